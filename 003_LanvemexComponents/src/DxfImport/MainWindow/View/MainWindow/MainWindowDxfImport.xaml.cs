@@ -1,0 +1,142 @@
+using System;
+using System.Windows;
+using System.Windows.Input;
+using System.Windows.Media;
+using Lanvemex.Components.Data;
+using Lanvemex.Components.DxfImport.MainWindow.ViewModel.MainWindow;
+using Lanvemex.Components.UI.BasicControls.Contracts;
+using Lanvemex.Components.UI.BasicControls.Extensions;
+using Lanvemex.Components.UI.VmControls.Common.DxfImport;
+
+namespace Lanvemex.Components.DxfImport.MainWindow.View.MainWindow
+{
+    /// <summary>
+    /// Interaction logic for MainWindowDxfImport.xaml
+    /// </summary>
+    public partial class MainWindowDxfImport : IHotKeyReceiver
+    {
+
+        #region Interface
+
+        #region Ctrs
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="MainWindowDxfImport"/> class.
+        /// </summary>
+        public MainWindowDxfImport()
+        {
+            TextOptions.SetTextFormattingMode(this, TextFormattingMode.Display);
+            // Class handlers apply to every Window and Menu in the process, not only this
+            // instance, so their key presses also reach this view model.
+            EventManager.RegisterClassHandler(typeof(Window), PreviewKeyDownEvent, new KeyEventHandler(OnWindowKeyDown));
+            EventManager.RegisterClassHandler(typeof(System.Windows.Controls.Menu), PreviewKeyDownEvent, new KeyEventHandler(OnWindowKeyDown));
+
+            InitializeComponent();
+			// Saved placement is restored first, then shrunk to the virtual screen, then moved
+			// inside it; sizing before moving lets MoveIntoView keep the whole window visible.
+			LoadWindowSize();
+			this.SizeToScreen();
+            this.MoveIntoView();
+        }
+
+        #endregion
+
+        #region Methods
+
+        /// <summary>
+        /// Bottom and right edges are pulled in first, then top and left are clamped, so the
+        /// top-left corner wins when the window does not fit. Example: screen height 1080, Top 900,
+        /// Height 400 gives Top 680.
+        /// </summary>
+        public void MoveIntoView()
+        {
+            //try to keep window size
+            if (Top + Height > SystemParameters.VirtualScreenHeight)
+            {
+                Top = SystemParameters.VirtualScreenHeight - Height;
+            }
+
+            if (Left + Width > SystemParameters.VirtualScreenWidth)
+            {
+                Left = SystemParameters.VirtualScreenWidth - Width;
+            }
+
+            if (Top < SystemParameters.VirtualScreenTop)
+            {
+                Top = SystemParameters.VirtualScreenTop;
+            }
+
+            if (Left < SystemParameters.VirtualScreenLeft)
+            {
+                Left = SystemParameters.VirtualScreenLeft;
+            }
+        }
+
+		public void SizeToScreen()
+		{
+			if (Height > SystemParameters.VirtualScreenHeight)
+			{
+				Height = SystemParameters.VirtualScreenHeight;
+			}
+			if (Width > SystemParameters.VirtualScreenWidth)
+			{
+				Width = SystemParameters.VirtualScreenWidth;
+			}
+		}
+
+        public void DelegateHotKey(KeyEventArgs e)
+        {
+            var vm = this.DataContext as MainWindowDxfImportViewModel;
+            if (vm != null)
+                vm.DelegateHotKey(e);
+        }
+
+        /// <summary>
+        /// Placement is saved on close and read back by LoadWindowSize on the next start.
+        /// </summary>
+        protected override void OnClosed(EventArgs e)
+        {
+            SaveDialogSize();
+
+            base.OnClosed(e);
+        }
+        #endregion
+
+        #region Private methods
+
+        private void LoadWindowSize()
+        {
+            var interprocessData = DependencyInjectionFactory.GetInstance<IInterProcessData>();
+            this.SetPositionSizeAndWindowsState(interprocessData.GetDxfImportStandalonePositionAndSize());
+        }
+
+        private void SaveDialogSize()
+        {
+            var interprocessData = DependencyInjectionFactory.GetInstance<IInterProcessData>();
+            interprocessData.SetDxfImportStandalonePositionAndSize(this.GetPositionSizeAndWindowsState());
+        }
+
+        private void OnWindowKeyDown(object sender, KeyEventArgs e)
+        {
+            var vm = this.DataContext as MainWindowDxfImportViewModel;
+            if (vm != null)
+                vm.DelegateHotKey(e);
+        }
+
+        /// <summary>
+        /// The Open command is forwarded to the recent-file handler with its original sender and
+        /// arguments.
+        /// </summary>
+        private void Open_Executed(object sender, ExecutedRoutedEventArgs e)
+        {
+            var vm = this.DataContext as MainWindowDxfImportViewModel;
+            if (vm != null)
+                vm.OpenRecentFileListItem(sender, e);
+        }
+
+        #endregion
+
+        #endregion
+
+    }
+}

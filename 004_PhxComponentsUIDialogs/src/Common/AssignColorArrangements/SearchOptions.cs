@@ -1,0 +1,18 @@
+using System.Windows;
+using System.Windows.Threading;
+using Phx.Components.UI.Dialogs.Common.FilterEditor;
+using Phx.Components.UI.Dialogs.Shape.SingleSintral;
+using Dalranix.Cps.Dialogs.Panel;
+using Dalranix.Cps.DialogsUtilities;
+using Dalranix.Cps.KnittingDomain.Common;
+using static Phx.Components.UI.Dialogs.Common.AssignColorArrangements.AssignColorArrangementsDialogVM;
+using TextboxWatermarkHelper = Phx.Components.UI.Dialogs.Common.AssignColorArrangements.TextboxWatermarkHelper;
+
+namespace Phx.Components.UI.Dialogs.Common.AssignColorArrangements
+{
+    /// <summary>
+    /// Scopes a search can cover, listed from the current selection outward to the whole project.
+    /// </summary>
+    public enum SearchOptions { Selection, Pattern, Group, Order, Project }
+
+}

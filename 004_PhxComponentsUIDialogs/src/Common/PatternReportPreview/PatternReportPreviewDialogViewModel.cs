@@ -1,0 +1,241 @@
+using ActiproSoftware.Windows.Controls.Ribbon.Data;
+using ActiproSoftware.Windows.Controls.Ribbon.Headless.Services;
+using DevExpress.XtraReports.UI;
+using GongSolutions.Wpf.DragDrop.Utilities;
+using Phx.Components.Data;
+using Phx.Components.Infrastructure;
+using Phx.Components.UI.ApplicationService;
+using Phx.Components.UI.ApplicationService.Registration.ToolRegistration.ToolServices;
+using Phx.Components.UI.ApplicationService.Services;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.BasicControls.Helpers.Picture;
+using Phx.Components.UI.BasicControls.Helpers.Picture.Thumbnail;
+using Phx.Components.UI.Dialogs.Common.PatternReport;
+using Phx.Components.UI.Dialogs.Common.PatternReportDesigner.Helper;
+using Phx.Components.UI.Dialogs.Common.ProgressBar;
+using Phx.Components.UI.Dialogs.Pattern.SinglePatternProperty;
+using Phx.Components.UI.VmControls.Common.MachineConfiguration;
+using Phx.Components.UI.VmControls.Common.MachineConfiguration.Expanders;
+using Phx.Components.UI.VmControls.Common.MachineConfiguration.Expanders.PatternExpander.SinglePattern;
+using Phx.Components.UI.VmControls.Common.MachineConfiguration.Tool.MachineTool.PatternRegion.BackCam;
+using Phx.Components.UI.VmControls.Common.PatternReport;
+using Phx.Components.UI.VmControls.Common.PatternReportEditor;
+using Phx.Components.UI.VmControls.Common.PatternReportEditor.DataContext;
+using Phx.Components.UI.VmControls.Common.PatternReportEditor.DataContext.Helper;
+using Phx.Components.UI.VmControls.Common.PatternReportEditor.DataContext.Helper.Edge;
+using Phx.Components.UI.VmControls.Common.PatternReportEditor.DataContext.Helper.PresserFoot;
+using Phx.Components.UI.VmControls.Common.PatternReportEditor.DataContext.Helper.Setting;
+using Phx.Components.UI.VmControls.Common.PatternReportEditor.DataContext.Helper.Yarn;
+using Phx.Components.UI.VmControls.Common.PatternReportEditor.DataContext.Helper.Yarn.YarnColor;
+using Phx.Components.UI.VmControls.Common.PatternReportEditor.PatternProjectData;
+using Phx.Components.UI.VmControls.Common.PatternReportEditor.PatternProjectData.SinglePatternReport.StatisticsTool;
+using Phx.Components.UI.VmControls.Common.PatternReportEditor.PatternProjectData.SinglePatternReport.StatisticsTool.StatMaterialItem;
+using Phx.Components.UI.VmControls.Common.PatternReportEditor.PatternProjectData.SinglePatternReport.StatisticsTool.StatMaterialItem.StatMaterialItemSSys;
+using Phx.Components.UI.VmControls.Common.PatternReportEditor.PatternProjectData.SinglePatternReport.StatisticsTool.StatMaterialItem.StatMaterialItemVegafiveRow;
+using Phx.Components.UI.VmControls.Common.PatternReportEditor.PatternProjectData.SinglePatternReport.StatisticsTool.StatMaterialYarnFeedingUnit;
+using Phx.Components.UI.VmControls.Common.PatternReportEditor.PatternProjectData.SinglePatternReport.StatisticsTool.StatMaterialYarnFeedingUnitSSys;
+using Phx.Components.UI.VmControls.Common.PatternReportEditor.PatternProjectData.SinglePatternReport.StatisticsTool.StatMaterialYarnFeedingUnitVegafiveRow;
+using Phx.Components.UI.VmControls.Common.PatternReportGalerie;
+using Phx.Components.UI.VmControls.Common.PatternReportGalerieFilter;
+using Phx.Components.UI.VmControls.Common.StatisticsTool.MainContainer;
+using Phx.Components.UI.VmControls.Common.StatisticsTool.Map;
+using Phx.Components.UI.VmControls.Common.StatisticsTool.MaterialMapItem;
+using Phx.Components.UI.VmControls.Common.StatisticsTool.YarnFeeding;
+using Phx.Components.UI.VmControls.Common.StatisticsTool.YarnFeeding.CircularElement;
+using Phx.Components.UI.VmControls.Common.StatisticsTool.YarnFeeding.FlatElement;
+using Phx.Components.UI.VmControls.Common.StatisticsTool.YarnFeeding.PointElement;
+using Phx.Components.UI.VmControls.Common.StatisticsTool.YarnMaterial;
+using Phx.Components.UI.VmControls.Common.YarnBallOrganizer;
+using Phx.Components.UI.VmControls.Common.YarnBallOrganizer.Helper;
+using Phx.Components.UI.VmControls.DataContext.DeviceConfiguration.ChinaPanel;
+using Phx.Components.UI.VmControls.DataContext.DeviceConfiguration.CouplingCam;
+using Phx.Components.UI.VmControls.DataContext.MachineConfiguration.Tool.MachineTool.PatternRegion;
+using Phx.Components.UI.VmControls.DataContext.PatternOrder.PatternStitchMode.StitchMode;
+using Phx.Components.UI.VmControls.DataContext.PatternOrder.PatternStitchMode.StitchMode.PatternHardware.ContainerViewModels.FeederKnifeSetting;
+using Phx.Components.UI.VmControls.DataContext.PatternOrder.PatternStitchMode.StitchMode.PatternHardware.CouplingDepth;
+using Phx.Components.UI.VmControls.DataContext.PatternOrder.PatternStitchMode.StitchMode.PatternHardware.CouplingPosition;
+using Phx.Components.UI.VmControls.DataContext.PatternOrder.PatternStitchMode.StitchMode.PatternHardware.CouplingWidthSelection;
+using Phx.Components.UI.VmControls.DataContext.PatternOrder.ReportConfiguration;
+using Phx.Components.UI.VmControls.DataContext.PatternOrder.ReportConfiguration.AdditionalInformation.Expert;
+using Phx.Components.UI.VmControls.DataContext.PatternOrder.ReportConfiguration.AdditionalInformation.Expert.EyeletMachine;
+using Phx.Components.UI.VmControls.DataContext.PatternOrder.ReportConfiguration.AdditionalInformation.Expert.EyeletMachineSettings;
+using Phx.Components.UI.VmControls.DataContext.PatternOrder.ReportConfiguration.AdditionalInformation.Expert.FourColor;
+using Phx.Components.UI.VmControls.DataContext.PatternOrder.ReportConfiguration.AdditionalInformation.Expert.Intarsia.MachineItem;
+using Phx.Components.UI.VmControls.DataContext.PatternOrder.ReportConfiguration.Components;
+using Phx.Components.UI.VmControls.DataContext.PatternOrder.ReportConfiguration.Components.AdditionalInformation;
+using Phx.Components.UI.VmControls.DataContext.PatternOrder.ReportConfiguration.Components.AdditionalInformation.Containers;
+using Phx.Components.UI.VmControls.DataContext.PatternOrder.ReportConfiguration.Components.AdditionalInformation.Containers.Expert;
+using Phx.Components.UI.VmControls.DataContext.PatternOrder.ReportConfiguration.Components.AdditionalInformation.Containers.Expert.EyeletMachine;
+using Phx.Components.UI.VmControls.DataContext.PatternOrder.ReportConfiguration.Components.AdditionalInformation.Containers.Expert.EyeletMachineSettings;
+using Phx.Components.UI.VmControls.DataContext.PatternOrder.ReportConfiguration.Components.AdditionalInformation.Containers.Expert.FourColor;
+using Phx.Components.UI.VmControls.DataContext.PatternOrder.ReportConfiguration.Components.AdditionalInformation.Containers.Expert.Intarsia.MachineItem;
+using Phx.Components.UI.VmControls.DataContext.PatternOrder.ReportConfiguration.Components.HardwareData;
+using Phx.Components.UI.VmControls.DataContext.PatternOrder.ReportConfiguration.Components.ReportOptions;
+using Phx.Components.UI.VmControls.DataContext.PatternOrder.ReportConfiguration.Components.SinglePattern;
+using Phx.Components.UI.VmControls.DataContext.PatternOrder.ReportConfiguration.Components.Ssr;
+using Phx.Components.UI.VmControls.DataContext.PatternOrder.ReportConfiguration.Components.StatisticsTool;
+using Phx.Components.UI.VmControls.DataContext.PatternOrder.ReportConfiguration.Components.yarn;
+using Phx.Components.UI.VmControls.DataContext.PatternOrder.ReportConfiguration.ReportLanguageSelection;
+using Phx.Components.UI.VmControls.DataContext.PatternOrder.ReportLayoutDesigner;
+using Phx.Components.UI.VmControls.DataContext.UpdateProject;
+using Phx.Components.UI.VmControls.MachineStateLog;
+using Phx.Components.UI.VmControls.MachineStateLog.Data;
+using Phx.Components.UI.VmControls.MachineStateLog.MachineConfiguration;
+using Phx.Components.UI.VmControls.MachineStateLog.MachineConfiguration.Data;
+using Phx.Components.UI.VmControls.PresserFootRecognition;
+using Phx.Components.VectorDrawing.Core.Data.Item;
+using Phx.Components.ViewModelFactory.External.MachineStateLog;
+using Phx.Components.ViewModelFactory.External.MachineStateLog.MachineConfiguration;
+using Phx.Components.ViewModelFactory.External.PatternFileBrowser;
+using Phx.Components.ViewModelFactory.External.PatternFileBrowser.FolderBookmarks;
+using Phx.Components.ViewModelFactory.External.PatternFileBrowser.NetworkShares;
+using Phx.Components.ViewModelFactory.MachineConfiguration;
+using Phx.Components.ViewModelFactory.MachineConfiguration.Expander.PatternExpander.SinglePattern;
+using Phx.Components.ViewModelFactory.PatternProject;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
+using Phx.Components.ViewModelFactory.ReportConfiguration.AdditionalInformation;
+using Phx.Components.ViewModelFactory.ReportConfiguration.AdditionalInformation.Expert;
+using Phx.Components.ViewModelFactory.ReportConfiguration.AdditionalInformation.Expert.Intarsia.MachineItem;
+using Phx.Components.ViewModelFactory.ReportConfiguration.ReportOptions;
+using Phx.Components.ViewModelFactory.ReportConfiguration.SinglePattern;
+using Phx.Components.ViewModelFactory.UpdateProject;
+using Phx.DataAccess.CPS.Enums;
+using Phx.Translation;
+using System;
+using System.Collections.Generic;
+using System.Net.NetworkInformation;
+using System.Windows;
+
+namespace Phx.Components.UI.Dialogs.Common.PatternReportPreview
+{
+    [HelpTopic(HelpTopicId.Designer_PatternReportPreviewDialog)]
+    public class PatternReportPreviewDialogViewModel : DialogViewModelBase
+    {
+        #region construction and destruction 
+
+        public PatternReportPreviewDialogViewModel(IPatternProjectDataViewModel patternProjectDataViewModel, string fileName, 
+            SelectedPatternReportItems selectedPatternReportItems)
+        {
+            PatternProjectDataViewModel = patternProjectDataViewModel;
+
+            var currentZoomFactor = InterProcessData.GetReportPreviewZoomFactor();
+            ZoomFactor = currentZoomFactor;
+
+            // The progress dialog is shown before work starts so the user sees the single "create
+            // pattern report" step while data is gathered.
+            var process = new Process(ProcessName.PatternReport)
+            {
+                DisplayName = TranslationManager.Translation["PatternReport_ProgressBar_MainProcess_Label"].ToString(),
+                SubProcesses = new List<SubProcess>
+                {
+                    new SubProcess(SubProcesses.OpenPatternReport)
+                    {
+                        DisplayName = TranslationManager.Translation["PatternReport_ProgressBar_CreatePatternReport_Label"]
+                            .ToString()
+                    },
+                }
+            };
+            var applicationService = DependencyInjectionFactory.GetInstance<IApplicationService>();
+            var progressBar = applicationService.DialogContainerService.ProcessProgressBarDialogService.OpenDialog();
+            progressBar.Init(process);
+            // DoModal is called with false, so construction carries on past this line and the
+            // report is built by StartProgress below.
+            progressBar.DoModal(Application.Current.MainWindow, false);
+
+            // Runs inside StartProgress. The data source is built and initialised before the
+            // layout is loaded, because the layout file is bound to it.
+            void CreateReport()
+            {
+                currentDataSource = new PatternReportDataSource(patternProjectDataViewModel,
+                    selectedPatternReportItems);
+                currentDataSource.Init();
+                // PatternReportDataSource is registered as trusted before FromFile, since the
+                // layout refers to that type and is deserialised by the load.
+                DevExpress.Utils.DeserializationSettings.RegisterTrustedClass(typeof(PatternReportDataSource));
+                Report = XtraReport.FromFile(fileName, true);
+                // The report gets a one-item list holding the same static instance that
+                // GetPatternReportData hands out.
+                Report.DataSource = new List<PatternReportDataSource>() { currentDataSource };
+                // The report storage root is the application's report directory, so later saves
+                // and loads of layouts resolve there.
+                DevExpress.XtraReports.Configuration.Settings.Default.StorageOptions.RootDirectory =
+                    ApplicationSettings.Directories.ReportDirectory;
+            }
+
+            // These locals are captured by Progress and updated in place through ref, so
+            // successive polls see the last reported values.
+            double currentProgress = 0;
+            int totalProgress = 0;
+
+            (double progress, int totalProgress) Progress()
+            {
+                currentDataSource?.GetProgress(ref currentProgress, ref totalProgress);
+                return (currentProgress, totalProgress);
+            }
+
+            applicationService.ProcessProgressBarService.StartProgress(process.MainProcessName,
+                SubProcesses.OpenPatternReport, CreateReport, Progress);
+        }
+
+        /// <summary>
+        /// Static, so GetPatternReportData can reach the instance without a view model. Only one
+        /// preview's data is held at a time, and a newer dialog replaces it.
+        /// </summary>
+        private static PatternReportDataSource currentDataSource;
+        public IPatternProjectDataViewModel PatternProjectDataViewModel { get; }
+        public XtraReport Report { get; set; }
+
+        /// <summary>
+        /// Starts at 1 but is overwritten in the constructor with the stored zoom level.
+        /// </summary>
+        private double zoomFactor = 1;
+        public double ZoomFactor
+        {
+            get => zoomFactor;
+            set
+            {
+                // Raises a change notification only when the value really differs, so unchanged
+                // zoom updates from the view do not cascade.
+                if (!ZoomFactor.Equals(value)) { zoomFactor = value; OnAutoPropertyChanged(); }
+            }
+        }
+
+        protected override bool OnOk()
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// The zoom level is stored only on cancel, rounded to two places, so 1.23456 is kept as
+        /// 1.23. OnOk does not store it.
+        /// </summary>
+        protected override void OnCancel()
+        {
+            var zoom = Math.Round(ZoomFactor, 2);
+            InterProcessData.SetReportPreviewZoomFactor(zoom);
+            base.OnCancel();
+        }
+
+        /// <summary>
+        /// Clearing the static data source lets the project data be released once the preview
+        /// closes. GetPatternReportData then returns a list holding null.
+        /// </summary>
+        public override void OnClosing(EventArgs eventArgs)
+        {
+            currentDataSource = null;
+            base.OnClosing(eventArgs);
+        }
+
+        /// <summary>
+        /// Entry point for data binding by member name. It always returns a one-item list wrapping
+        /// the current static data source, which may be null.
+        /// </summary>
+        public static List<PatternReportDataSource> GetPatternReportData()
+        {
+            return new List<PatternReportDataSource>() { currentDataSource };
+        }
+
+        #endregion construction and destruction 
+    }
+}

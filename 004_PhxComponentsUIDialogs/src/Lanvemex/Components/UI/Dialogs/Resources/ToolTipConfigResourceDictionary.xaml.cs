@@ -1,0 +1,15 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Lanvemex.Components.UI.Dialogs.Resources
+{
+    public partial class ToolTipConfigResourceDictionary : ResourceDictionary
+    {
+        /// <summary>
+        /// Constructor adds no logic; the dictionary's contents come from its markup.
+        /// </summary>
+        public ToolTipConfigResourceDictionary()
+        {
+        }
+    }
+}

@@ -1,0 +1,19 @@
+namespace Lanvemex.ViewModel
+{
+ /// <summary>
+ /// Identifies the grid columns. Name marks the column that accepts zip drops.
+ /// </summary>
+ internal enum Columns
+ {
+  Number,
+  Name,
+  UseSin,
+  UseJac,
+  UseSet,
+  Method,
+  Factor,
+  Mark,
+  CommandOrder,
+  Comment
+ }
+}

@@ -1,0 +1,38 @@
+using System;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Native.Drawing;
+
+namespace Phx.Components.Native;
+
+internal partial class RasterImageEchoBusinessNdBarArea : RasterImageEchoBusinessBase, IRasterImageEchoBusinessNdBarArea
+{
+    private IDrawing2NdBarAreaBase? drawingNdBarArea;
+
+    public virtual IDrawing2NdBarAreaBase? DrawingNdBarArea
+    {
+        get
+        {
+            return drawingNdBarArea;
+        }
+        set
+        {
+            drawingNdBarArea = value;
+        }
+    }
+
+    /// <summary>
+    /// Null when no ND bar area drawing is attached; otherwise that drawing's current active state.
+    /// </summary>
+    public override IStateDataBase? GetCurrentActiveState()
+    {
+        if (DrawingNdBarArea != null)
+        {
+            IStateDataBase currentActiveState = DrawingNdBarArea.CurrentActiveState;
+            GC.KeepAlive(this);
+            return currentActiveState;
+        }
+
+        GC.KeepAlive(this);
+        return null;
+    }
+}

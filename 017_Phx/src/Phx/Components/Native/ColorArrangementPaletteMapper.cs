@@ -1,0 +1,114 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+namespace Phx.Components.Native;
+
+public partial class ColorArrangementPaletteMapper : IDisposable
+{
+	private Phx.Components.Data.PatternData.PatternProject.IPatternProjectData patternProject;
+
+	private unsafe global::CRasterService* rasterService;
+
+	private EventHandler<ValueTuple<ushort, ColorArrangementChangeIdentity>>? updateRequired;
+
+	private unsafe void ReleaseManagedResources()
+	{
+		// Handlers are removed with new delegates built from the same instance methods; delegate
+		// equality matches on target and method, so each removal finds the one added earlier.
+		Phx.Components.Data.PatternData.KnittingElements.IColorArrangementCollection colorArrangementCollection = patternProject.ColorArrangementCollection;
+		colorArrangementCollection.CollectionChanged -= new EventHandler<System.EventArgs<Phx.Components.Data.PatternData.KnittingElements.ColorArrangementsCollectionChangeType, Phx.Components.Data.PatternData.KnittingElements.IColorArrangementData>>(OnCollectionChanged);
+		// Unsubscribes only from arrangements present now; one removed earlier keeps its handlers
+		// unless the collection-change handler detached them.
+		System.Collections.Generic.IEnumerator<Phx.Components.Data.PatternData.KnittingElements.IColorArrangementData> enumerator = patternProject.ColorArrangementCollection.ColorArrangements.GetEnumerator();
+		try
+		{
+			while (enumerator.MoveNext())
+			{
+				Phx.Components.Data.PatternData.KnittingElements.IColorArrangementData current = enumerator.Current;
+				Phx.Components.Data.PatternData.KnittingElements.IColorArrangementMetaData metaData = current.MetaData;
+				metaData.Changed -= new EventHandler<System.EventArgs<Phx.Components.Data.PatternData.KnittingElements.ColorArrangementMetaDataProperties>>(OnColorArrangementMetaDataChanged);
+				current.Changed -= new EventHandler<System.EventArgs<Phx.Components.Data.PatternData.KnittingElements.ColorArrangementDataProperties>>(OnColorArrangementChanged);
+			}
+		}
+		finally
+		{
+			if (enumerator != null)
+			{
+				enumerator.Dispose();
+			}
+		}
+		// Nulling the project and the native pointer is the last step, since the loop above still
+		// reads the project; a second call would throw on the null project.
+		patternProject = null;
+		rasterService = (global::CRasterService*)0;
+	}
+
+	public event EventHandler<ValueTuple<ushort, ColorArrangementChangeIdentity>> UpdateRequired
+	{
+		// Synchronized locks on this instance, so concurrent add and remove cannot lose a handler
+		// from the combined delegate.
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		add
+		{
+			updateRequired = (EventHandler<ValueTuple<ushort, ColorArrangementChangeIdentity>>)Delegate.Combine(updateRequired, value);
+			GC.KeepAlive(this);
+		}
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		remove
+		{
+			updateRequired = (EventHandler<ValueTuple<ushort, ColorArrangementChangeIdentity>>)Delegate.Remove(updateRequired, value);
+			GC.KeepAlive(this);
+		}
+	}
+
+	[SpecialName]
+	protected void raise_UpdateRequired(object value0, ValueTuple<ushort, ColorArrangementChangeIdentity> value1)
+	{
+		// Copying the field first means a handler removed on another thread between the check and
+		// the call cannot leave a null to invoke.
+		EventHandler<ValueTuple<ushort, ColorArrangementChangeIdentity>>? obj = updateRequired;
+		if (obj != null)
+		{
+			obj.Invoke(value0, value1);
+		}
+	}
+
+	private void OnColorArrangementChanged(object sender, System.EventArgs<Phx.Components.Data.PatternData.KnittingElements.ColorArrangementDataProperties> e)
+	{
+		// Only a change to the design rows for start is forwarded; every other property change is
+		// ignored here.
+		if (e.Argument == Phx.Components.Data.PatternData.KnittingElements.ColorArrangementDataProperties.NumberDesignRowsForStart)
+		{
+			EventHandler<ValueTuple<ushort, ColorArrangementChangeIdentity>>? obj = updateRequired;
+			// The sender is cast without a check, so this handler must only be attached to colour
+			// arrangement data.
+			Phx.Components.Data.Key16 key = ((Phx.Components.Data.PatternData.KnittingElements.IColorArrangementData)sender).Key;
+			ValueTuple<ushort, ColorArrangementChangeIdentity> arg = new ValueTuple<ushort, ColorArrangementChangeIdentity>(key.Key, ColorArrangementChangeIdentity.NumberDesignRowsForStart);
+			if (obj != null)
+			{
+				obj.Invoke(this, arg);
+			}
+		}
+		GC.KeepAlive(this);
+	}
+
+	/// <summary>
+	/// Without disposing, nothing is released: the project and the native pointer hold no unmanaged
+	/// resources of this object.
+	/// </summary>
+	protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+	{
+		if (disposing)
+		{
+			ReleaseManagedResources();
+		}
+	}
+
+	public void Dispose()
+	{
+		Dispose(disposing: true);
+		GC.SuppressFinalize((object)this);
+		GC.KeepAlive(this);
+	}
+}

@@ -1,0 +1,115 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+namespace Phx.Components.Native;
+
+public partial class ModulePaletteMapper : IDisposable
+{
+	private Phx.Components.Data.PatternData.PatternProject.IPatternProjectData patternProject;
+
+	private unsafe global::CRasterService* rasterService;
+
+	private EventHandler<ValueTuple<ushort, ModuleChangeIdentity>>? updateRequired;
+
+	private unsafe void ReleaseManagedResources()
+	{
+		// Detaches from the collection, then from every region host's module: each region, the
+		// metadata and the module itself.
+		Phx.Components.Data.PatternData.KnittingElements.IModuleCollection moduleCollection = patternProject.ModuleCollection;
+		moduleCollection.CollectionChanged -= new EventHandler<System.EventArgs<Phx.Components.Data.PatternData.KnittingElements.ModuleCollectionChangeType, Phx.Components.Data.PatternData.KnittingElements.IModuleRegionHost>>(OnCollectionChanged);
+		System.Collections.Generic.IEnumerator<Phx.Components.Data.PatternData.KnittingElements.IModuleRegionHost> enumerator = patternProject.ModuleCollection.ModuleRegionHosts.GetEnumerator();
+		try
+		{
+			while (enumerator.MoveNext())
+			{
+				Phx.Components.Data.PatternData.KnittingElements.IModuleData module = enumerator.Current.Module;
+				Phx.Components.Data.PatternData.State.IModuleStateData stateData = module.StateData;
+				Phx.Components.Data.PatternData.KnittingElements.IModuleMetaData metaData = module.MetaData;
+				// Regions belong to the module's state data, so they are walked per module; each
+				// inner enumerator is disposed even when a removal throws.
+				System.Collections.Generic.IEnumerator<Phx.Components.Data.PatternData.State.IModuleRegionData> enumerator2 = stateData.Regions.GetEnumerator();
+				try
+				{
+					while (enumerator2.MoveNext())
+					{
+						enumerator2.Current.Changed -= new EventHandler<System.EventArgs<Phx.Components.Data.PatternData.State.ModuleRegionDataProperties>>(OnRegionChanged);
+					}
+				}
+				finally
+				{
+					if (enumerator2 != null)
+					{
+						enumerator2.Dispose();
+					}
+				}
+				// Metadata and module handlers are removed after the regions; each removal matches
+				// by target and method, so order does not change the result.
+				metaData.Changed -= new EventHandler<System.EventArgs<Phx.Components.Data.PatternData.KnittingElements.ModuleMetaDataProperties>>(OnModuleMetaDataChanged);
+				module.Changed -= new EventHandler<System.EventArgs<Phx.Components.Data.PatternData.KnittingElements.ModuleDataProperties>>(OnModuleChanged);
+			}
+		}
+		finally
+		{
+			if (enumerator != null)
+			{
+				enumerator.Dispose();
+			}
+		}
+		// Cleared after both loops, which still read the project; a second release throws on the
+		// null project.
+		patternProject = null;
+		rasterService = (global::CRasterService*)0;
+	}
+
+	public event EventHandler<ValueTuple<ushort, ModuleChangeIdentity>> UpdateRequired
+	{
+		// Synchronized locks on this instance so add and remove cannot interleave and drop a
+		// handler.
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		add
+		{
+			updateRequired = (EventHandler<ValueTuple<ushort, ModuleChangeIdentity>>)Delegate.Combine(updateRequired, value);
+			GC.KeepAlive(this);
+		}
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		remove
+		{
+			updateRequired = (EventHandler<ValueTuple<ushort, ModuleChangeIdentity>>)Delegate.Remove(updateRequired, value);
+			GC.KeepAlive(this);
+		}
+	}
+
+	[SpecialName]
+	protected void raise_UpdateRequired(object value0, ValueTuple<ushort, ModuleChangeIdentity> value1)
+	{
+		EventHandler<ValueTuple<ushort, ModuleChangeIdentity>>? obj = updateRequired;
+		if (obj != null)
+		{
+			obj.Invoke(value0, value1);
+		}
+	}
+
+	/// <summary>
+	/// Module property changes raise nothing; the handler exists so its subscription can be removed
+	/// by matching delegate.
+	/// </summary>
+	private void OnModuleChanged(object sender, System.EventArgs<Phx.Components.Data.PatternData.KnittingElements.ModuleDataProperties> e)
+	{
+	}
+
+	protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+	{
+		if (disposing)
+		{
+			ReleaseManagedResources();
+		}
+	}
+
+	public void Dispose()
+	{
+		Dispose(disposing: true);
+		GC.SuppressFinalize((object)this);
+		GC.KeepAlive(this);
+	}
+}

@@ -1,0 +1,30 @@
+using System.Runtime.CompilerServices;
+using System.Windows.Input;
+using Lanvemex.Components.Tools.ImageImport;
+using Lanvemex.Components.Tools.ImageImport.Properties;
+using Lanvemex.Components.Tools.ImageImport.Type;
+using Lanvemex.Components.UI.BasicControls.BaseClasses;
+using Lanvemex.Components.UI.BasicControls.Commands;
+using System.Drawing.Imaging;
+using System.Windows;
+using System.Windows.Interop;
+using System.Windows.Media;
+
+using Path = System.IO.Path;
+
+namespace Lanvemex.Components.Tools.ImageImport.OpenWithList
+{
+    /// <summary>
+    /// A plain data holder. Its properties raise no change notifications, so edits made after
+    /// binding do not refresh bound views.
+    /// </summary>
+    public class AssosiatedPrograms
+    {
+        public ICommand OpenWithCommand { get; set; }
+        public ICommand OpenWithCommandReduced { get; set; }
+        public string Name { get; set; }
+        public string Command { get; set; }
+        public string[] Args { get; set; }
+        public ImageSource Icon { get; set; }
+    }
+}

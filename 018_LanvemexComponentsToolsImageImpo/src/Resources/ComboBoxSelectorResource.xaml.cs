@@ -1,0 +1,17 @@
+namespace Lanvemex.Components.Tools.ImageImport.Resources
+{
+    using Lanvemex.Components.UI.BasicControls.Helpers;
+
+    /// <summary>
+    /// Interaction logic for ComboBoxSelectorResource.xaml
+    /// </summary>
+    public partial class ComboBoxSelectorResourceDictionary
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ComboBoxSelectorResourceDictionary"/> class.
+        /// </summary>
+        public ComboBoxSelectorResourceDictionary()
+        {
+        }
+    }
+}

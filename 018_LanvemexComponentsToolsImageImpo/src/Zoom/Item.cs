@@ -1,0 +1,16 @@
+namespace Lanvemex.Components.Tools.ImageImport.Zoom
+{
+    /// <summary>
+    /// A single cell of a Table. It holds raw bytes.
+    /// </summary>
+    public class Item
+    {
+
+        public Item(byte[] bytes)
+        {
+            Bytes = bytes;
+        }
+
+        public byte[] Bytes { get; }
+    }
+}

@@ -1,0 +1,71 @@
+using System;
+using Phx.Components.Data.PatternData.MachineData;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Infrastructure;
+using Phx.Components.Injection.Abstract;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Base.Repositories;
+using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection;
+using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
+using Phx.Components.ViewModelFactory.PatternProject.Settings;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
+using Phx.Components.ViewModelFactory.StaticRepositories.Symbol;
+using Phx.Components.ViewModelFactory.ViewModel;
+
+namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer.Converter
+{
+    /// <summary>
+    /// Maps a StateKind to a 16 pixel drawing brush. It is also a markup extension, so XAML can use
+    /// it inline without declaring it as a resource.
+    /// </summary>
+    public class GetStateKindDrawingBrushConverter : System.Windows.Markup.MarkupExtension, System.Windows.Data.IValueConverter
+    {
+        public override object ProvideValue(IServiceProvider serviceProvider)
+        {
+            return this;
+        }
+
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            if (value is StateKind state)
+            {
+                var imageKey = "";
+                switch (state)
+                {
+                    case StateKind.Base:
+                        imageKey = "BaseState16";
+                        break;
+                    case StateKind.SymbolExp:
+                        imageKey = "SymbolViewExp16";
+                        break;
+                    case StateKind.SymbolTech:
+                        imageKey = "SymbolViewTech16";
+                        break;
+                    case StateKind.KnittingElement:
+                        imageKey = "KnittingElementBlue16";
+                        break;
+                    // SymbolAAC and any unlisted state leave the key empty, so no image is loaded
+                    // and the converter returns null.
+                    case StateKind.SymbolAAC:
+                    default:
+                        break;
+                }
+
+                if (!string.IsNullOrEmpty(imageKey))
+                {
+                    return ImageLibrary.LoadDrawingBrush(imageKey, false);
+                }
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// One-way only; a two-way binding that writes back will throw.
+        /// </summary>
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

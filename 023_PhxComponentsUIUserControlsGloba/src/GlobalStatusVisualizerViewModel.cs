@@ -1,0 +1,753 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Diagnostics;
+using System.Diagnostics.CodeAnalysis;
+using System.Linq;
+using System.Windows;
+using ActiproSoftware.Windows.Controls.Ribbon.Input;
+using JetBrains.Annotations;
+using Phx.Components.Business;
+using Phx.Components.Data;
+using Phx.Components.Data.IndividualPattern;
+using Phx.Components.Data.PatternData.Config;
+using Phx.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data.PatternData.PatternProject;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Data.Vectors;
+using Phx.Components.ImageLibrary;
+using Phx.Components.Infrastructure;
+using Phx.Components.Infrastructure.Messaging;
+using Phx.Components.Translation;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.Windows.InputDialogs;
+using Phx.Components.UI.BasicControls.Windows.MessageBoxes;
+using Phx.Components.ViewModelFactory;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Base.ImageLibrary;
+using Phx.Components.ViewModelFactory.Base.State;
+using Phx.Components.ViewModelFactory.PatternProject;
+using Phx.Components.ViewModelFactory.StaticRepositories.ClampNRows;
+using Phx.Components.ViewModelFactory.StaticRepositories.CounterType;
+using Phx.Components.ViewModelFactory.StaticRepositories.Cutter;
+using Phx.Components.ViewModelFactory.StaticRepositories.DrawingAttributes;
+using Phx.Components.ViewModelFactory.StaticRepositories.NeedleFlagNr;
+using Phx.Components.ViewModelFactory.StaticRepositories.PickerEnable;
+using Phx.Components.ViewModelFactory.StaticRepositories.PickerState;
+using Phx.Components.ViewModelFactory.StaticRepositories.RasterImageControlDataKind;
+using Phx.Components.ViewModelFactory.StaticRepositories.ShapeFlag;
+using Phx.Components.ViewModelFactory.StaticRepositories.SystemModification;
+using Phx.Components.ViewModelFactory.StaticRepositories.ToSen;
+using Phx.Components.ViewModelFactory.StaticRepositories.YarnCarrier;
+using Phx.Components.ViewModelFactory.StaticRepositories.YarnCarrierNr;
+using Phx.Extensions;
+using Phx.Types;
+using Phx.Utilities.Helpers;
+using Dalranix.Cps.ImageLibrary;
+using Dalranix.Cps.System.Drawing;
+using Dalranix.Cps.System.Drawing.Interfaces;
+using Dalranix.Cps.Vision.Interfaces;
+using System.Windows.Threading;
+
+namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
+{
+  public partial class GlobalStatusVisualizerViewModel : ViewModelBase, IEventAggregatorConsumer<ConfigurationDataChangedMessage>
+  {
+    #region Static
+
+    /// <summary>
+    /// This array gives the display order of the items. Any kind missing from it sorts before all
+    /// listed kinds.
+    /// </summary>
+    private static readonly DrawingAttributeKind[] SortedDrawingAttributeKinds = new[]
+                                                                                 {
+                                                                                   DrawingAttributeKind.NeedleFormStitch,
+                                                                                   DrawingAttributeKind.NeedleFlag,
+                                                                                   DrawingAttributeKind.NeedleFlagNr,
+                                                                                   DrawingAttributeKind.RowFormStitch,
+                                                                                   DrawingAttributeKind.SystemModification,
+                                                                                   DrawingAttributeKind.ShapeFlag,
+                                                                                   DrawingAttributeKind.InitToSenState,
+                                                                                   DrawingAttributeKind.InitToSenStateRepeat,
+                                                                                   DrawingAttributeKind.PatternEnd,
+                                                                                   DrawingAttributeKind.PatternStart,
+                                                                                   DrawingAttributeKind.RepeatEnd,
+                                                                                   DrawingAttributeKind.RepeatStart,
+                                                                                   DrawingAttributeKind.Yc,
+                                                                                   DrawingAttributeKind.CounterTypeYarn,
+                                                                                   DrawingAttributeKind.CounterTypePatternRepetition,
+                                                                                   DrawingAttributeKind.FollowCounter,
+                                                                                   DrawingAttributeKind.Sub,
+                                                                                   DrawingAttributeKind.ClampRow,
+                                                                                   DrawingAttributeKind.ClampNRows,
+                                                                                   DrawingAttributeKind.PickerEnable,
+                                                                                   DrawingAttributeKind.Cutter,
+                                                                                   DrawingAttributeKind.Picker0State,
+                                                                                   DrawingAttributeKind.QualityWarning,
+                                                                                   DrawingAttributeKind.PickerCount,
+                                                                                   DrawingAttributeKind.RefAlignmentEnd,
+                                                                                   DrawingAttributeKind.RefAlignmentStart,
+                                                                                   DrawingAttributeKind.TakeDownSensor,
+                                                                                   DrawingAttributeKind.TakeDownTrk,
+                                                                                   DrawingAttributeKind.TensionSensor,
+                                                                                   DrawingAttributeKind.LowLevelYourn,
+                                                                                   DrawingAttributeKind.HighLevelYourn,
+                                                                                   DrawingAttributeKind.ClampAlongOpen,
+                                                                                   DrawingAttributeKind.ClampAlongPart1,
+                                                                                   DrawingAttributeKind.ClampAlongPart2,
+                                                                                   DrawingAttributeKind.ClampAlongPart3,
+                                                                                   DrawingAttributeKind.AlarmBuzzer,
+                                                                                   DrawingAttributeKind.CameraFeed,
+                                                                                   DrawingAttributeKind.SelectedNeedlesDown,
+                                                                                   DrawingAttributeKind.SelectedNeedlesUp,
+                                                                                   DrawingAttributeKind.SelectedNeedlesRight,
+                                                                                   DrawingAttributeKind.SelectedNeedlesLeft,
+                                                                                   DrawingAttributeKind.SelectedNeedlesFrontLeft,
+                                                                                   DrawingAttributeKind.SelectedNeedlesFrontMid,
+                                                                                   DrawingAttributeKind.SelectedNeedlesFrontRight,
+                                                                                   DrawingAttributeKind.SelectedNeedlesRearLeft,
+                                                                                   DrawingAttributeKind.SelectedNeedlesRearMid,
+                                                                                   DrawingAttributeKind.SelectedNeedlesRearRight,
+                                                                                   DrawingAttributeKind.CpuYnAssignment
+                                                                                 };
+
+    #endregion
+
+    #region Fields
+
+    private readonly Data.Vectors.VectorCacheDefinition cacheDefinition
+      = new Data.Vectors.VectorCacheDefinition(VectorVariants.LineEnds);
+
+    private readonly ViewModelFactory.IFactory factory = DependencyInjectionFactory.GetInstance<ViewModelFactory.IFactory>();
+
+    private ActionRibbonCommand alignLeftCommand;
+    private ActionRibbonCommand alignRightCommand;
+
+    private HorizontalAlignment horizontalAlignment = HorizontalAlignment.Right;
+    private bool isGlobalStatusItemHeaderVisible = true;
+    private Thickness margin = new Thickness(0, 60, 20, 0);
+
+    #endregion
+
+    #region Constructors
+
+    public GlobalStatusVisualizerViewModel()
+    {
+      this.CloseCommand = new ActionCommand<DrawingAttributeItemViewModel>(this.OnCloseCommandExecute);
+
+      this.MinimizeCommand = new ActionRibbonCommand(() => { this.IsGlobalStatusItemHeaderVisible = !this.IsGlobalStatusItemHeaderVisible; },
+                                                     this.OnMinimizeCommand_CanExecute,
+                                                     true)
+                             {
+                               LabelTranslationKey  = "GlobalStatusVisualizer_HideHeader"
+                             };
+
+      // In the designer nothing is resolved or subscribed, so GlobalStatus stays null and Init
+      // returns early.
+      if (IsDesignMode)
+      {
+        return;
+      }
+
+      this.GlobalStatus = DependencyInjectionFactory.GetInstance<IGlobalStatus>();
+
+      this.GlobalStatus.DrawingAttributes.Changed += this.GlobalStatus_DrawingAttributesChanged;
+
+      EventAggregator.Subscribe(this);
+
+      // Stored settings are loaded last, after the subscriptions, so the saved panel position
+      // replaces the field defaults.
+      this.LoadLastSettings();
+    }
+
+    #endregion
+
+    #region Properties
+
+    public ObservableCollection<DrawingAttributeItemViewModel> DrawingAttributeItems { get; } = new ObservableCollection<DrawingAttributeItemViewModel>();
+
+    public ActionRibbonCommand AlignLeftCommand => this.alignLeftCommand ??= new ActionRibbonCommand(this.AlignLeft)
+                                                                             {
+                                                                               LabelTranslationKey  = "LayerSwitcher_AlignLeftCommand"
+                                                                             };
+
+    public ActionRibbonCommand AlignRightCommand => this.alignRightCommand ??= new ActionRibbonCommand(this.AlignRight)
+                                                                               {
+                                                                                 LabelTranslationKey  = "LayerSwitcher_AlignRightCommand"
+                                                                               };
+
+    [UsedImplicitly]
+    public ActionRibbonCommand ApplyAndContinueCommand { get; set; }
+
+    public ActionCommand<DrawingAttributeItemViewModel> CloseCommand { get; }
+
+    public IGlobalStatus GlobalStatus { get; }
+
+    private IDrawingAttribute.IDictionaryDrawingAttributes GlobalStatusDrawingAttributes => this.GlobalStatus.DrawingAttributes;
+
+    public HorizontalAlignment HorizontalAlignment
+    {
+      get => this.horizontalAlignment;
+      set
+      {
+        if (this.horizontalAlignment.Equals(value))
+        {
+          return;
+        }
+
+        this.horizontalAlignment = value;
+
+        this.SaveLastSettings();
+
+        this.OnAutoPropertyChanged();
+      }
+    }
+
+    public bool IsGlobalStatusItemHeaderVisible
+    {
+      get => this.isGlobalStatusItemHeaderVisible;
+      set
+      {
+        // Unlike the other setters, there is no equality check here, so every assignment notifies
+        // and persists even when the value is unchanged.
+        this.isGlobalStatusItemHeaderVisible = value;
+
+        this.OnAutoPropertyChanged();
+        // IsInvolvedUser depends on header visibility, so it has to be notified as well.
+        this.OnPropertyChanged(() => this.IsInvolvedUser);
+
+        this.InterProcessData.SetIsGlobalStatusItemHeaderVisible(this.IsGlobalStatusItemHeaderVisible);
+      }
+    }
+
+    public bool IsGlobalStatusVisualizerVisible => true;
+
+    public bool IsInvolvedUser => Environment.UserName.Equals("devuser") && Debugger.IsAttached && this.IsGlobalStatusItemHeaderVisible;
+
+    public Thickness Margin
+    {
+      get => this.margin;
+      set
+      {
+        if (this.margin.Equals(value))
+        {
+          return;
+        }
+
+        this.margin = value;
+
+        this.SaveLastSettings();
+
+        this.OnAutoPropertyChanged();
+      }
+    }
+
+    public ActionRibbonCommand MinimizeCommand { get; }
+
+    public IPatternProjectDataViewModel PatternProjectDataViewModel { get; set; }
+
+    public IRasterImageControlDataKindViewModel RasterImageControlDataKindViewModel=> ViewModel.Factory.GetRasterImageControlDataKindViewModel();
+
+    public IStateBaseViewModel StateDataBaseViewModel { get; private set; }
+
+    #endregion
+
+    #region IEventAggregatorConsumer<ConfigurationDataChangedMessage> Members
+
+    /// <summary>
+    /// Only tooling and CAD model projects react here, and only to value changes of CpuYnAssignment
+    /// on the current project's own pattern configuration. Messages for any other configuration
+    /// object are ignored.
+    /// </summary>
+    public void Handle(ConfigurationDataChangedMessage message)
+    {
+      var currentPatternProject = DependencyInjectionFactory.GetInstance<IGlobalStatus>().PatternProjectDataViewModel.PatternProjectData;
+
+      if (currentPatternProject?.ProjectKind is PatternProjectKind.Tooling or PatternProjectKind.CadModel)
+      {
+        var patternConfiguration = currentPatternProject.PatternCollection?.PatternConfiguration;
+
+        if (ReferenceEquals(message.Configuration, patternConfiguration) && message.Value is DrawingAttributeKind.CpuYnAssignment && message.Kind is ConfigurationDataChangedMessage.ChangeKind.Value)
+        {
+          this.UpdateDrawingAttributeItem(DrawingAttributeKind.CpuYnAssignment);
+        }
+      }
+    }
+
+    #endregion
+
+    #region Public Methods
+
+    public void AlignLeft()
+    {
+      this.HorizontalAlignment = HorizontalAlignment.Left;
+      // Each alignment has its own mirrored margin with 20 on the near side, and each assignment
+      // persists the settings on its own.
+      this.Margin              = new Thickness(20, 60, 0, 0);
+    }
+
+    public void AlignRight()
+    {
+      this.HorizontalAlignment = HorizontalAlignment.Right;
+      this.Margin              = new Thickness(0, 60, 20, 0);
+    }
+
+    public override void Cleanup()
+    {
+      // The handler is detached before saving so that the disposed view model no longer reacts to
+      // global status changes.
+      this.GlobalStatus.DrawingAttributes.Changed -= this.GlobalStatus_DrawingAttributesChanged;
+
+      this.SaveLastSettings();
+
+      base.Cleanup();
+    }
+
+    public void Init(IPatternProjectDataViewModel patternProjectDataViewModel, IStateBaseViewModel stateDataBaseViewModel)
+    {
+      this.PatternProjectDataViewModel = patternProjectDataViewModel;
+      this.StateDataBaseViewModel      = stateDataBaseViewModel;
+
+      if (this.GlobalStatus is null)
+      {
+        return;
+      }
+
+      // The list is rebuilt from scratch. An absent or empty attribute set produces only the None
+      // placeholder.
+      this.DrawingAttributeItems.Clear();
+
+      if (this.GlobalStatusDrawingAttributes is null)
+      {
+        this.UpdateDrawingAttributeItem(DrawingAttributeKind.None);
+      }
+      else
+      {
+        if (!this.GlobalStatusDrawingAttributes.Any())
+        {
+          this.UpdateDrawingAttributeItem(DrawingAttributeKind.None);
+        }
+
+        foreach (var drawingAttribute in this.GlobalStatusDrawingAttributes)
+        {
+          this.UpdateDrawingAttributeItem(drawingAttribute.Key);
+        }
+      }
+    }
+
+    #endregion
+
+    #region Private Methods
+
+    private DrawingAttributeItemViewModel CreateAndAddDrawingAttributeItemViewModel(DrawingAttributeKind kind)
+    {
+      var item = new DrawingAttributeItemViewModel
+                 {
+                   DrawingAttributeKind = kind
+                 };
+
+      // The None placeholder has no attribute behind it, so it gets no close button.
+      if (kind is DrawingAttributeKind.None)
+      {
+        item.CloseButtonVisibility = Visibility.Collapsed;
+      }
+
+      this.DrawingAttributeItems.Add(item);
+
+      // The list is resorted after each insertion by the item's position in
+      // SortedDrawingAttributeKinds. Kinds that are not listed get index -1 and therefore sort
+      // first, and None is one of them.
+      this.DrawingAttributeItems.Sort(x => Array.IndexOf(SortedDrawingAttributeKinds, x.DrawingAttributeKind));
+
+      return item;
+    }
+
+    private DrawingAttributeItemViewModel GetDrawingAttributeItemWithCreationIfNotExists(DrawingAttributeKind kind)
+    {
+      // This returns the first item of the kind only. Later items of the same kind are never
+      // returned here.
+      var item = this.DrawingAttributeItems.FirstOrDefault(item => item.DrawingAttributeKind.Equals(kind));
+
+      return item ?? this.CreateAndAddDrawingAttributeItemViewModel(kind);
+    }
+
+    /// <summary>
+    ///   Returns the IconResourceKey of the YcPreset
+    /// </summary>
+    private static string GetIconResourceKeyOfYcPresetInstruction(IControlDataYcPreset ycPreset)
+    {
+      if (ycPreset.ClampInstruction is not ClampInstruction.None)
+      {
+        if (ycPreset.ClampInstruction is ClampInstruction.ClampImmediate)
+        {
+          return "ClampImmediate16";
+        }
+
+        if (ycPreset.ClampInstruction is ClampInstruction.CdClampAfterNPatternRows)
+        {
+          return "CdClampAfterNPatternRows16";
+        }
+
+        if (ycPreset.ClampInstruction is ClampInstruction.CdClampAfterNTechnikRows)
+        {
+          return "CdClampAfterNTechnikRows16";
+        }
+
+        if (ycPreset.ClampInstruction is ClampInstruction.CdClampAfterPatternStart)
+        {
+          return "CdClampAfterPatternStart16";
+        }
+
+        if (ycPreset.ClampInstruction is ClampInstruction.CdDoNotClamp)
+        {
+          return "CdDoNotClamp16";
+        }
+
+        if (ycPreset.ClampInstruction is ClampInstruction.ClampAtPatternEnd)
+        {
+          return "ClampAtPatternEnd16";
+        }
+
+        // A clamp instruction that is set but has no mapping gets the error icon.
+        return "StateError16";
+      }
+
+      if (ycPreset.ClampOpenInstruction is not ClampInstruction.None)
+      {
+        if (ycPreset.ClampOpenInstruction is ClampInstruction.CdClampOpenImmediate)
+        {
+          return "CdClampOpenImmediate16";
+        }
+
+        if (ycPreset.ClampOpenInstruction is ClampInstruction.CdClampOpenAfterNPatternRows)
+        {
+          return "CdClampOpenAfterNPatternRows16";
+        }
+
+        if (ycPreset.ClampOpenInstruction is ClampInstruction.CdDoNotClampOpen)
+        {
+          return "CdDoNotClampOpen16";
+        }
+
+        return "StateError16";
+      }
+
+      // The preset properties are checked in a fixed priority order: clamp, clamp open, swing,
+      // exclude from combining, then border position. The first one that is set decides the icon.
+      if (ycPreset.IsSwing.HasValue)
+      {
+        if (ycPreset.IsSwing.HasValue)
+        {
+          return ycPreset.IsSwing.Value == true ? "YarnCarrierSwivelEnabled16" : "YarnCarrierNormal16";
+        }
+      }
+      else
+      {
+        if (ycPreset.IsExcludeFromCombining.HasValue)
+        {
+          if (ycPreset.IsExcludeFromCombining.HasValue)
+          {
+            return ycPreset.IsExcludeFromCombining.Value == true ? "Dummy16" : "Dummy16_Blue";
+          }
+        }
+        else
+        {
+          if (ycPreset.YcBorderPos is not IControlDataEnums.YCBorderPos.Middle)
+          {
+            if (ycPreset.YcBorderPos is IControlDataEnums.YCBorderPos.ToSen)
+            {
+              return "ToSenBorder16";
+            }
+
+            if (ycPreset.YcBorderPos is IControlDataEnums.YCBorderPos.WaitingPosition)
+            {
+              return "YarnCarrierWaitingPosition16";
+            }
+
+            if (ycPreset.YcBorderPos is IControlDataEnums.YCBorderPos.DoesNothing)
+            {
+              return "DoNothing16";
+            }
+          }
+        }
+      }
+
+      // This is reached when swing and exclude are both unset and the border position is Middle or
+      // has no mapping.
+      return "StateError16";
+    }
+
+    private void GlobalStatus_DrawingAttributesChanged(object sender, EventArgs<DrawingAttributeKind> e)
+    {
+      if (!this.IsGlobalStatusVisualizerVisible)
+      {
+        return;
+      }
+
+      // The None placeholder is shown while no attribute is active and removed as soon as one
+      // appears, so it never sits beside real items.
+      if (this.GlobalStatusDrawingAttributes is null || !this.GlobalStatusDrawingAttributes.Any())
+      {
+        this.UpdateDrawingAttributeItem(DrawingAttributeKind.None);
+      }
+      else if (this.DrawingAttributeItems.FirstOrDefault(item => item.DrawingAttributeKind == DrawingAttributeKind.None) != null)
+      {
+        this.DrawingAttributeItems.Remove(this.DrawingAttributeItems.FirstOrDefault(item => item.DrawingAttributeKind == DrawingAttributeKind.None));
+      }
+
+      // The changed kind is either still present, in which case its item is refreshed, or gone, in
+      // which case every item of that kind is dropped. There can be more than one, as with
+      // NeedleFlagNr, so the list is copied with ToArray before removal.
+      if (this.GlobalStatusDrawingAttributes?.ContainsKey(e.Argument) == true)
+      {
+        this.UpdateDrawingAttributeItem(e.Argument);
+      }
+      else
+      {
+        this.DrawingAttributeItems.Where(item => item.DrawingAttributeKind == e.Argument).ToArray().ForEach(m => this.DrawingAttributeItems.Remove(m));
+      }
+
+      // Special case
+      if (e.Argument == DrawingAttributeKind.Yc)
+      {
+        // GlobalStatusDrawingAttributes is dereferenced here without a null check, so this path
+        // assumes it is non-null whenever Yc or a carrier number changes.
+        if (this.GlobalStatusDrawingAttributes.ContainsKey(DrawingAttributeKind.YarnCarrierNr))
+        {
+          this.UpdateDrawingAttributeItem(DrawingAttributeKind.YarnCarrierNr);
+        }
+
+        if (this.GlobalStatusDrawingAttributes.ContainsKey(DrawingAttributeKind.YarnCarrierPlusNr))
+        {
+          this.UpdateDrawingAttributeItem(DrawingAttributeKind.YarnCarrierPlusNr);
+        }
+      }
+
+      if (e.Argument == DrawingAttributeKind.YarnCarrierNr || e.Argument == DrawingAttributeKind.YarnCarrierPlusNr)
+      {
+        if (this.GlobalStatusDrawingAttributes.ContainsKey(DrawingAttributeKind.Yc))
+        {
+          this.UpdateDrawingAttributeItem(DrawingAttributeKind.Yc);
+        }
+      }
+
+      // An empty property name raises change notification for every bound property at once.
+      this.OnPropertyChanged(string.Empty);
+    }
+
+    private void LoadLastSettings()
+    {
+      string data = this.InterProcessData.GetDrawingAttributesPanelPosition();
+
+      if (!string.IsNullOrEmpty(data))
+      {
+        string[] items = data.Split(';');
+
+        if (items.Length == 2)
+        {
+          var thickness = new Thickness();
+
+          string[] parts = items[0].Split(',');
+
+          if (parts.Length == 4)
+          {
+            thickness.Left   = Convert.ToDouble(parts[0]);
+            thickness.Top    = Convert.ToDouble(parts[1]);
+            thickness.Right  = Convert.ToDouble(parts[2]);
+            thickness.Bottom = Convert.ToDouble(parts[3]);
+          }
+
+          // The margin fields are written directly so that loading does not save the settings
+          // again. If the position string does not have four parts, the margin becomes all zeros.
+          this.margin = thickness;
+
+          if (Enum.TryParse(items[1], out HorizontalAlignment horizontalAlignment1))
+          {
+            this.horizontalAlignment = horizontalAlignment1;
+          }
+        }
+      }
+
+      // Going through the property setter raises notifications and writes the value straight back
+      // to InterProcessData.
+      this.IsGlobalStatusItemHeaderVisible = this.InterProcessData.GetIsGlobalStatusItemHeaderVisible();
+    }
+
+    [SuppressMessage("Style", "IDE0010:Add missing cases", Justification = "default missing")]
+    private void OnCloseCommandExecute(DrawingAttributeItemViewModel obj)
+    {
+      // Closing an item removes its attribute from the global status; the global status Changed
+      // event then rebuilds or drops the matching item, so this method never touches
+      // DrawingAttributeItems itself.
+      switch (obj.DrawingAttributeKind)
+      {
+        case DrawingAttributeKind.NeedleFlagNr:
+        {
+          // POST-BUOS Neue Nadelflags und die bisher vorhandenen kombinieren
+          var value = this.GlobalStatus.DrawingAttributes.FirstOrDefault(p => p.Key == obj.DrawingAttributeKind);
+
+          if (value.Value is IDrawingAttribute.IDrawingAttributeFormNeedleData formNeedleData)
+          {
+            // Several NeedleFlagNr items can share one attribute, one per flag. Closing one of
+            // them only clears that item's flag bits; the attribute itself is removed only when a
+            // single item is left.
+            if (this.DrawingAttributeItems.Count(m => m.DrawingAttributeKind == DrawingAttributeKind.NeedleFlagNr) > 1)
+            {
+              if (obj.ItemDetails is ShapeFlagItemViewModel flagItemViewModel)
+              {
+                if (flagItemViewModel.Value > 0)
+                {
+                  // This clears just the closed item's bits and keeps the rest. Example: FormFlags
+                  // 0b0110 with item Value 0b0010 leaves 0b0100.
+                  var formNeedleConfigurationValue = formNeedleData.FormFlags & ~flagItemViewModel.Value;
+
+                  formNeedleData.CheckAndSetShapeFlags(formNeedleConfigurationValue);
+                }
+                else
+                {
+                  // Für die Schablone nicht löschen da dies zum DrawingAttributeItems.Count == 1 führt !!!
+                  formNeedleData.DoDelete = false;
+                }
+              }
+              else
+              {
+                // An item without ShapeFlag details stands for the custom flag, so that bit and
+                // its module region host are cleared together.
+                var value1 = formNeedleData.FormFlags & ~FormFlags.CustomDalranix;
+
+                formNeedleData.CheckAndSetShapeFlags(value1);
+                formNeedleData.ModuleRegionHost = null;
+              }
+
+              // When other attributes are active, the changed data is merged in with AddAdditive;
+              // when NeedleFlagNr is the only one, Add replaces it outright.
+              if (this.GlobalStatus.DrawingAttributes.Any(p => p.Key != DrawingAttributeKind.NeedleFlagNr))
+              {
+                this.GlobalStatus.DrawingAttributes.AddAdditive(obj.DrawingAttributeKind, formNeedleData);
+              }
+              else
+              {
+                this.GlobalStatus.DrawingAttributes.Add(obj.DrawingAttributeKind, formNeedleData);
+              }
+            }
+            else
+            {
+              this.GlobalStatus.DrawingAttributes.Remove(obj.DrawingAttributeKind);
+            }
+          }
+
+          break;
+        }
+        case DrawingAttributeKind.SystemModification:
+        {
+          // POST-BUOS Neue SytemModifications und die bisher vorhandenen kombinieren
+          if (this.GlobalStatus.DrawingAttributes.TryGetValue(obj.DrawingAttributeKind, out IDrawingAttribute.IDrawingAttributeSystemModificationNeedleData sysModAttribute))
+          {
+            if (obj.ItemDetails is SystemModificationItemViewModel systemModKindItem)
+            {
+              // A single item carries either a rear or a front modification. The bits are cleared
+              // only on the side that is set; an item with both sides set, or neither, changes
+              // nothing here.
+              if (systemModKindItem.Value.Rear is not SystemModificationKind.Null && systemModKindItem.Value.Front == SystemModificationKind.Null)
+              {
+                // Going through byte keeps the complement within the enum's byte range before it
+                // is masked back onto Rear.
+                sysModAttribute.Rear &= (SystemModificationKind)(byte)~systemModKindItem.Value.Rear;
+              }
+
+              if (systemModKindItem.Value.Rear == SystemModificationKind.Null && systemModKindItem.Value.Front is not SystemModificationKind.Null)
+              {
+                sysModAttribute.Front &= (SystemModificationKind)(byte)~systemModKindItem.Value.Front;
+              }
+
+              // alle Flags zurücksetzen --> Attribut löschen
+              if (sysModAttribute.Front is SystemModificationKind.Null && sysModAttribute.Rear is SystemModificationKind.Null)
+              {
+                this.GlobalStatus.DrawingAttributes.Remove(obj.DrawingAttributeKind);
+              }
+              else
+              {
+                // This follows the same merge-or-replace rule as the NeedleFlagNr case above.
+                if (this.GlobalStatus.DrawingAttributes.Any(p => p.Key != obj.DrawingAttributeKind))
+                {
+                  this.GlobalStatus.DrawingAttributes.AddAdditive(obj.DrawingAttributeKind, sysModAttribute);
+                }
+                else
+                {
+                  this.GlobalStatus.DrawingAttributes.Add(obj.DrawingAttributeKind, sysModAttribute);
+                }
+              }
+            }
+          }
+
+          break;
+        }
+        case DrawingAttributeKind.InitToSenState:
+        {
+          // The repeat variant is removed together with InitToSenState, so closing the base item
+          // never leaves the repeat active.
+          this.GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.InitToSenStateRepeat);
+          this.GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.InitToSenState);
+
+          break;
+        }
+        default:
+        {
+          this.GlobalStatus.DrawingAttributes.Remove(obj.DrawingAttributeKind);
+
+          break;
+        }
+      }
+    }
+
+    private bool OnMinimizeCommand_CanExecute(object obj)
+    {
+      if (obj is ICheckableCommandParameter commandParameter)
+      {
+        // The checked state shows a hidden header. Setting Handled tells the ribbon to take this
+        // value.
+        commandParameter.IsChecked = !this.IsGlobalStatusItemHeaderVisible;
+        commandParameter.Handled   = true;
+      }
+
+      return true;
+    }
+
+    private void SaveLastSettings()
+    {
+      // The stored format is "left,top,right,bottom;alignment", for example "0,60,20,0;Right".
+      // LoadLastSettings parses exactly this layout.
+      this.InterProcessData.SetDrawingAttributesPanelPosition($"{this.Margin.Left},{this.Margin.Top},{this.Margin.Right},{this.Margin.Bottom};{this.HorizontalAlignment}");
+    }
+
+    private void SetItemDetailsDefaultHandler(object gsObj, DrawingAttributeItemViewModel drawingAttributeItem, IRepositoryDisplayName vm=null)
+    {
+      // A delete marker and a default marker each replace the details with a fixed icon and
+      // tooltip and clear the value list. If the object matches both, the default marker is set
+      // second and wins.
+      if (gsObj is IDrawingAttribute.IDrawingAttributeDelete)
+      {
+        drawingAttributeItem.ItemDetails = new IconResourceKeyAndTooltip
+                                           {
+                                             IconResourceKey = "Delete16",
+                                             ToolTip         = this.Translation["GlobalStatusVisualizer_DeleteValue_Tooltip"].ToString()
+                                           };
+
+        drawingAttributeItem.Items = null;
+      }
+
+      if (gsObj is IDrawingAttribute.IDrawingAttributeDefault)
+      {
+        drawingAttributeItem.ItemDetails = new IconResourceKeyAndTooltip
+                                           {
+                                             IconResourceKey =  "CdDrawingAttributeDefaultTypeSpecific16",
+                                             ToolTip         =  this.Translation["GlobalStatusVisualizer_DefaultValue_Tooltip"].ToString()
+                                           };
+
+        drawingAttributeItem.Items = null;
+      }
+    }
+
+    #endregion
+  }
+}

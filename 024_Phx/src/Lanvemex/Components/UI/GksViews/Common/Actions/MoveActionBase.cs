@@ -1,0 +1,24 @@
+using Lanvemex.Components.UI.GksViews.Common.DrawingVisualHosts;
+using Lanvemex.Components.UI.GksViews.Common.DrawingVisuals;
+using System.Windows;
+
+namespace Lanvemex.Components.UI.GksViews.Common.Actions
+{
+    /// <summary>
+    /// A drag: MoveDelta is called for each mouse step with the incremental delta, then
+    /// MoveCompleted once.
+    /// </summary>
+    internal abstract class MoveActionBase
+    {
+        internal MoveActionBase(SingleShapeVisualHostBase singleShapeVisualHostBase)
+        {
+            this.SingleShapeVisualHostBase = singleShapeVisualHostBase;
+        }
+
+        internal SingleShapeVisualHostBase SingleShapeVisualHostBase { get; private set; }
+
+        public abstract void MoveDelta(Point delta);
+
+        public abstract void MoveCompleted();
+    }
+}

@@ -1,0 +1,23 @@
+using Lanvemex.Components.UI.GksViews.Common.DrawingVisualHosts;
+using Lanvemex.Components.UI.GksViews.Common.DrawingVisuals;
+using System.Windows;
+
+namespace Lanvemex.Components.UI.GksViews.Common.Actions
+{
+    internal class MoveAnchorOfBaseShapeElementPointAction : MoveAnchorOfShapeElementPointActionBase
+    {
+        internal MoveAnchorOfBaseShapeElementPointAction(SingleShapeVisualHostBase singleShapeVisualHostBase, Anchor anchor) 
+            : base(singleShapeVisualHostBase, anchor)
+        {
+        }
+
+        /// <summary>
+        /// Applies the accumulated anchor offset to the base shape element's grading point.
+        /// </summary>
+        public override void MoveDelta(Point delta)
+        {
+            base.MoveDelta(delta);
+            this.DrawingVisual.MoveGradingPointBaseShapeElementDeltaTo(this.deltaPosition);
+        }
+    }
+}

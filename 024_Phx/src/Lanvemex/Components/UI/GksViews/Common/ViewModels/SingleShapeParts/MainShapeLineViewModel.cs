@@ -1,0 +1,20 @@
+using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShape;
+using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
+
+namespace Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
+
+/// <summary>
+/// Adds no members. MainShapeLinePointViewModel requires this type, while
+/// NextMainShapeLineViewModel accepts any MainShapeLineViewModelBase.
+/// </summary>
+public class MainShapeLineViewModel : MainShapeLineViewModelBase
+{
+    #region External
+
+    public MainShapeLineViewModel(GksSingleShapeViewModel gksSingleShapeViewModel, ITableItemShapeLineViewModel tableItemShapeLineViewModel) :
+    base(gksSingleShapeViewModel, tableItemShapeLineViewModel)
+    {
+    }
+
+    #endregion
+}

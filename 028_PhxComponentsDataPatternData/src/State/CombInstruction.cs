@@ -1,0 +1,15 @@
+using Phx.Components.Data.PatternData.Import;
+
+namespace Phx.Components.Data.PatternData.State;
+
+/// <summary>
+/// WaitPosition is 0 and is the default.
+/// </summary>
+[M1PlusImport]
+[EnumNativeExport]
+public enum CombInstruction
+{
+    WaitPosition,
+    Top,
+    Open
+}

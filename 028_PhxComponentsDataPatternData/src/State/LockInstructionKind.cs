@@ -1,0 +1,15 @@
+using Phx.Components.Data.PatternData.Import;
+
+namespace Phx.Components.Data.PatternData.State;
+
+/// <summary>
+/// KeepSequence is 0 and is the default.
+/// </summary>
+[M1PlusImport]
+[EnumNativeExport]
+public enum LockInstructionKind
+{
+    KeepSequence,
+    InlayRow,
+    EnclosingRow
+}

@@ -1,0 +1,27 @@
+using Phx.Platform.Serialization;
+
+#if NET
+
+using M1PlusExportAttribute = Phx.Platform.Serialization.M1PlusNativeExportAttribute;
+using M1PlusImportAttribute = Phx.Platform.Serialization.M1PlusNativeImportAttribute;
+using M1PlusExportOwner = Phx.Platform.Serialization.M1PlusNativeAttribute.MetaModuleType;
+
+#else
+
+using M1PlusExportAttribute = Phx.Platform.Serialization.M1PlusExportAttribute;
+using M1PlusImportAttribute = Phx.Platform.Serialization.M1PlusImportAttribute;
+using M1PlusExportOwner = Phx.Platform.Serialization.M1PlusAttribute.MetaModuleType;
+
+#endif
+
+namespace Phx.Components.Data.PatternData.State;
+
+[EnumNativeExport]
+public enum NeedleTransparency : byte
+{
+	InsideForm = 0,
+	Fixed = 1,
+	Dynamic = 2,
+	OutsideForm = 3,
+	DeleteTransparency = 4,
+}

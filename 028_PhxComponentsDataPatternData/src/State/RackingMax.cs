@@ -1,0 +1,12 @@
+namespace Phx.Components.Data.PatternData.State;
+
+/// <summary>
+/// Off is 0, so a default or zeroed value means no maximum racking.
+/// </summary>
+[EnumNativeExport]
+public enum RackingMax
+{
+	Off = 0,
+	LMax = 1,
+	RMax = 2
+}

@@ -1,0 +1,34 @@
+using Phx.Platform.Serialization;
+
+#if NET
+
+using M1PlusExportAttribute = Phx.Platform.Serialization.M1PlusNativeExportAttribute;
+using M1PlusImportAttribute = Phx.Platform.Serialization.M1PlusNativeImportAttribute;
+using M1PlusExportOwner = Phx.Platform.Serialization.M1PlusNativeAttribute.MetaModuleType;
+
+#else
+
+using M1PlusExportAttribute = Phx.Platform.Serialization.M1PlusExportAttribute;
+using M1PlusImportAttribute = Phx.Platform.Serialization.M1PlusImportAttribute;
+using M1PlusExportOwner = Phx.Platform.Serialization.M1PlusAttribute.MetaModuleType;
+
+#endif
+
+namespace Phx.Components.Data.PatternData.State;
+
+[M1PlusExport(OwnerMetaModuleType = M1PlusExportOwner.Domain), M1PlusImport] // also native for Method1.lib
+[EnumNativeExport]
+public enum RackingRelation
+{
+
+    /// <summary>
+    /// Absolute racking
+    /// </summary>
+	Absolute,
+    
+    /// <summary>
+    /// Relative racking
+    /// </summary>
+	Relative
+
+}

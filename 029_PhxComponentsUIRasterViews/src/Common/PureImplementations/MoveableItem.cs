@@ -1,0 +1,32 @@
+using System.Windows;
+using Phx.Components.Business;
+using Phx.Components.UI.RasterViews.Common.Interfaces;
+
+namespace Phx.Components.UI.RasterViews.Common.PureImplementations
+{
+	/// <summary>
+	/// A pure implementation of <see cref="IMoveableItem" />.
+	/// </summary>
+	class MoveableItem : IMoveableItem
+	{
+		#region Implementation of IMoveableItem
+
+		/// <summary>
+		/// Intentionally performs no movement.
+		/// </summary>
+		public void MoveAbsoluteTo(Point newPosition)
+		{
+			
+		}
+
+		public FixedDirectionType MovingFixedDirectionType { get; set; }
+
+		/// <summary>
+		/// Counts as fixed only when both directions are locked; a single locked direction still
+		/// allows movement.
+		/// </summary>
+		public bool IsMovingFixed => MovingFixedDirectionType == FixedDirectionType.Both;
+
+		#endregion
+	}
+}

@@ -1,0 +1,25 @@
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.Views;
+using Phx.Components.UI.RasterViews.Common.ResourcesAndDefinitions.DrawingToolReaderElementStatus;
+using Phx.Components.UI.RasterViews.ViewModels.DesignProjectControl;
+
+namespace Phx.Components.UI.RasterViews.Common.Resources.StatusBarResources;
+
+/// <summary>
+///     Interaction logic for SplitVerticalExpandedViewStatusBarControl.xaml
+/// </summary>
+public partial class SplitVerticalExpandedDrawingViewStatusBarControl
+{
+    #region Constructors and Destructors
+
+    /// <summary>
+    /// Builds the visual tree from the XAML part; the expanded view status bar's content is
+    /// declared there.
+    /// </summary>
+    public SplitVerticalExpandedDrawingViewStatusBarControl()
+    {
+        this.InitializeComponent();
+    }
+
+    #endregion
+}

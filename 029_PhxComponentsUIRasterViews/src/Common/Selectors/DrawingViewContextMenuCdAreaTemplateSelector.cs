@@ -1,0 +1,42 @@
+using System.Windows;
+using System.Windows.Controls;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.UI.RasterViews.ViewModels;
+
+namespace Phx.Components.UI.RasterViews.Common.Selectors {
+	public class DrawingViewContextMenuCdAreaTemplateSelector : DataTemplateSelector {
+		public DataTemplate PatternElementViewCdAreaContextMenuTemplate { get; set; }
+ 
+		public DataTemplate ExpandedViewCdAreaContextMenuTemplate { get; set; }
+ 
+		public DataTemplate TechnicViewCdAreaContextMenuTemplate { get; set; }
+
+		/// <summary>
+		/// PatternElementView is tested first. ExpandedView and KnittingActionView share one
+		/// template, and TechnicView has its own.
+		/// </summary>
+		public override DataTemplate SelectTemplate(object item, DependencyObject container) {
+			if(item is DrawingViewViewModelBase drawingViewViewModelBase) {
+				if(drawingViewViewModelBase.StateData.StateKind == StateKind.PatternElementView) {
+					return this.PatternElementViewCdAreaContextMenuTemplate;
+				}
+				StateKind stateKind = drawingViewViewModelBase.StateData.StateKind;
+				bool arg;
+				if(stateKind != StateKind.ExpandedView && stateKind != StateKind.KnittingActionView) {
+					arg = false;
+				}
+				else {
+					arg = true;
+				}
+				if(arg) {
+					return this.ExpandedViewCdAreaContextMenuTemplate;
+				}
+				if(drawingViewViewModelBase.StateData.StateKind == StateKind.TechnicView) {
+					return this.TechnicViewCdAreaContextMenuTemplate;
+				}
+			}
+			// Other state kinds and other item types go to the base selector and get no template.
+			return base.SelectTemplate(item, container);
+		}
+	}
+}

@@ -1,0 +1,44 @@
+using Lanvemex.Components.Data;
+using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
+using Lanvemex.Components.UI.RasterViews.ViewModels;
+using System.Windows.Input;
+using Lanvemex.Components.ViewModelFactory.ViewModel;
+using Lanvemex.Components.ViewModelFactory.Drawing;
+
+namespace Lanvemex.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
+{
+  /// <summary>
+  /// Deletes rows. The start is refused over the needle bar area and, in a CaMa view, over the
+  /// needle search area.
+  /// </summary>
+  public class DrawingToolDeleteRows : DrawingToolClickMoveBase
+  {
+    public DrawingToolDeleteRows(DrawingViewViewModelBase drawingViewViewModelBase)
+      : base(drawingViewViewModelBase, Factory.GetDrawingBusinessRepositoryViewModel().DrawingNdAreaDeleteRowsViewModel, Resources.Cursors.CursorResources.DeleteRows)
+    {
+    }
+
+    internal override bool StartAction(VisualHostBase visualHostBase, Position<int> startPositionRowColumnIndex, bool isExternalTriggeringAllowed = false)
+    {
+      if (this.DrawingViewViewModelBase.IsMouseOverNdBarArea == true)
+      {
+        return false;
+      }
+
+      var camaDrawingViewViewModelBase = this.DrawingViewViewModelBase as CaMaViewViewModel;
+      if ((camaDrawingViewViewModelBase != null) && camaDrawingViewViewModelBase.IsMouseOverNdSearchArea)
+      {
+        return false;
+      }
+
+      // An unfinished definition is committed before the new start replaces it.
+      if (this.WorkingMode == WorkingModeKind.Defining)
+      {
+        this.CallHitPointApply();
+      }
+
+      this.StartActionOf3rdPartyComponents(visualHostBase, startPositionRowColumnIndex, false);
+      return true;
+    }
+  }
+}

@@ -1,0 +1,46 @@
+using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
+using Lanvemex.Components.UI.RasterViews.ViewModels;
+using System.Windows.Input;
+using Lanvemex.Components.Native.Drawing;
+using Lanvemex.Components.UI.RasterViews.Common.Helpers;
+using System.Windows;
+using Lanvemex.Components.Native;
+using Lanvemex.Components.ViewModelFactory.ViewModel;
+
+namespace Lanvemex.Components.UI.RasterViews.Common.DrawingTools.NdBarAreaDrawingTools
+{
+  /// <summary>
+  /// A press starts the action and the release ends it, so the graspers follow a single drag.
+  /// </summary>
+  public class DrawingToolNdBarAreaClickMove : DrawingToolNdBarAreaBase
+  {
+    public DrawingToolNdBarAreaClickMove(DrawingViewViewModelBase drawingViewViewModelBase)
+      : base(drawingViewViewModelBase, Factory.GetDrawingBusinessRepositoryViewModel().DrawingNdBarAreaClickMoveViewModel, Cursors.Pen)
+    {
+    }
+
+    public override bool OnPreviewMouseLeftButtonDownFromHost(VisualHostBase visualHostBase, object sender, MouseButtonEventArgs mouseButtonEventArgs)
+    {
+      if ((this.WorkingMode == WorkingModeKind.Off) || (this.WorkingMode == WorkingModeKind.Defining))
+      {
+        var result = this.StartAction(visualHostBase);
+        if (result)
+        {
+          // Capture makes sure the button up reaches this host even when the pointer is released
+          // outside it.
+          Mouse.Capture(visualHostBase);
+        }
+
+        return result;
+      }
+
+      // A press during MoveGrasper is ignored; the release ends the action.
+      return false;
+    }
+
+    public override bool OnPreviewMouseLeftButtonUpFromHost(VisualHostBase visualHostBase, object sender, MouseButtonEventArgs mouseButtonEventArgs)
+    {
+      return this.EndAction(visualHostBase);
+    }
+  }
+}

@@ -1,0 +1,28 @@
+using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;
+
+namespace Phx.Components.UI.RasterViews.ViewModels.Options.DrawingView;
+
+/// <summary>
+///   ViewModel for DesignViewOptionControl (DesignView)
+/// </summary>
+/// <seealso cref="ViewOptionsControlViewModel{T}" />
+public class DesignViewOptionControlViewModel : ViewOptionsControlViewModel<IVmfDesignViewBaseOptionsViewModel>
+{
+    /// <summary>
+    ///   Initializes a new instance of the <see cref="DesignViewOptionControlViewModel" /> class.
+    /// </summary>
+    /// <param name="optionViewModel">The option view model.</param>
+    /// <param name="isKw">if set to <c>true</c> [is knitwear].</param>
+    public DesignViewOptionControlViewModel(IVmfDesignViewBaseOptionsViewModel optionViewModel, bool isKw) : base(optionViewModel)
+    {
+        // IsKw is assigned after base construction. It serves both the design and the design kw
+        // options, and with border support the window gets a minimum height of 260.
+        IsKw = isKw;
+    }
+
+    /// <summary>
+    ///   Gets a value indicating whether [support knitting element border].
+    /// </summary>
+    /// <value><c>true</c> if [support knitting element border]; otherwise, <c>false</c>.</value>
+    public override bool SupportKnittingElementBorder => true;
+}

@@ -1,0 +1,11 @@
+using System.Runtime.InteropServices;
+using System.Security.Permissions;
+
+namespace Online
+{
+    /// <summary>
+    /// This must match GetLoadedSelNameReadyEvent, so a handler should allow a null STR_Name.
+    /// </summary>
+    [ComVisible(false)]
+    public delegate void _DOnlineEvents_GetLoadedSelNameReadyEventEventHandler([MarshalAs(UnmanagedType.BStr)] string STR_Name);
+}

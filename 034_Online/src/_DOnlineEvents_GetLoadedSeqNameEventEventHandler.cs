@@ -1,0 +1,11 @@
+using System.Runtime.InteropServices;
+using System.Security.Permissions;
+
+namespace Online
+{
+    /// <summary>
+    /// It takes no arguments and mirrors GetLoadedSeqNameEvent, DispId 54, exactly.
+    /// </summary>
+    [ComVisible(false)]
+    public delegate void _DOnlineEvents_GetLoadedSeqNameEventEventHandler();
+}

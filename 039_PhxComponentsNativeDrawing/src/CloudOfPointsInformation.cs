@@ -1,0 +1,100 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using Phx.Components.Data;
+
+namespace Phx.Components.Native.Drawing;
+
+public partial class CloudOfPointsInformation : ICloudOfPointsInformation, IDisposable
+{
+	private unsafe CHitPointMatrix* hitPoints;
+
+	private Dimension<int> matrixOffset;
+
+	public unsafe CloudOfPointsInformation()
+	{
+		hitPoints = null;
+		matrixOffset = Dimension<int>.Empty;
+	}
+
+	private unsafe void DeleteHitPoints()
+	{
+		CHitPointMatrix* ptr = hitPoints;
+		if (ptr != null)
+		{
+			CHitPointMatrix* obj = ptr;
+			// Module1.wi runs on the matrix before Module1.delete frees it.
+			Module1.wi(obj);
+			Module1.delete(obj);
+			// Nulling the field makes a second call, such as a repeated Dispose, do nothing.
+			hitPoints = null;
+		}
+	}
+
+	public virtual int GetCountForUnitTest(int hitPointKind)
+	{
+		return GetCount((HitPointKind)(byte)hitPointKind);
+	}
+
+	public virtual unsafe bool IsEmpty
+	{
+		[return: MarshalAs(UnmanagedType.U1)]
+		get
+		{
+			int num;
+			// Counts only regular points, so a matrix holding only other kinds still reports
+			// empty.
+			if (hitPoints != null && GetCount(HitPointKind.Regular) != 0)
+			{
+				num = 0;
+			}
+			else
+			{
+				num = 1;
+			}
+			return (byte)num != 0;
+		}
+	}
+
+	public virtual unsafe void* GetHitPoints()
+	{
+		return hitPoints;
+	}
+
+	public unsafe CHitPointMatrix* HitPoints
+	{
+		get
+		{
+			return hitPoints;
+		}
+		set
+		{
+			CHitPointMatrix* hitPoints = this.hitPoints;
+			// Only frees the old matrix when a different pointer is assigned; re-assigning the
+			// same pointer keeps it alive, and the class then owns the new value.
+			if ((nint)hitPoints != (nint)value && hitPoints != null)
+			{
+				CHitPointMatrix* obj = hitPoints;
+				Module1.wi(obj);
+				Module1.delete(obj);
+			}
+			this.hitPoints = value;
+		}
+	}
+
+	protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+	{
+		// Native memory is freed only on an explicit Dispose; no finalizer path releases it.
+		if (disposing)
+		{
+			DeleteHitPoints();
+		}
+	}
+
+	public void Dispose()
+	{
+		Dispose(true);
+		GC.SuppressFinalize(this);
+		GC.KeepAlive(this);
+	}
+}

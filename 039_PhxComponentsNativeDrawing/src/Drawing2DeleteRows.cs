@@ -1,0 +1,87 @@
+using System;
+using System.Windows;
+using Phx.Components.Data;
+using Phx.Components.Data.Filters;
+using Phx.Components.Data.PatternData.State;
+
+namespace Phx.Components.Native.Drawing;
+
+/// <summary>
+/// Delete-rows tool. Two graspers mark the first and last row to delete. Columns span the full
+/// width when it is known.
+/// </summary>
+public class Drawing2DeleteRows : Drawing2, IDrawing2DeleteRows
+{
+	public override int MaxGraspers => 2;
+
+	public override bool HasFixedNumberOfGraspers => true;
+
+	public Drawing2DeleteRows()
+		: base(DrawingToolKind.DeleteRows)
+	{
+	}
+
+	/// <summary>
+	/// Mirror of the needle tool with the axes swapped. Rows always come from the graspers, and
+	/// columns come from the filter or state width, or otherwise from the grasper X range.
+	/// </summary>
+	protected unsafe override void UpdateHitPointsBoundingRectangle()
+	{
+		int num;
+		int num2 = 0;
+		int num3;
+		int num4;
+		if (currentFilter is IStateFilter stateFilter)
+		{
+			num = stateFilter.NrOfColumns - 1;
+		}
+		else if (currentActiveState is IStateDataBase stateDataBase)
+		{
+			num = stateDataBase.NrOfNeedles - 1;
+		}
+		else
+		{
+			if (graspers.Count == 1)
+			{
+				num2 = graspers[0].X;
+				num = graspers[0].X;
+			}
+			else
+			{
+				num2 = ((graspers[0].X < graspers[1].X) ? graspers[0] : graspers[1]).X;
+				// Without a filter or state, the right grasper's column is excluded. For example,
+				// X 1 and X 4 give columns 1..3.
+				num = ((graspers[0].X > graspers[1].X) ? graspers[0] : graspers[1]).X - 1;
+			}
+		}
+		if (graspers.Count == 1)
+		{
+			num3 = graspers[0].Y;
+			num4 = graspers[0].Y;
+		}
+		else
+		{
+			num3 = ((graspers[0].Y < graspers[1].Y) ? graspers[0] : graspers[1]).Y;
+			num4 = ((graspers[0].Y > graspers[1].Y) ? graspers[0] : graspers[1]).Y;
+		}
+		// Inclusive counts. For example, rows 4..6 give a height of 3.
+		Int32Rect value = new Int32Rect(num2, num3, num - num2 + 1, num4 - num3 + 1);
+		HitPointsBoundingRectangle = value;
+		GC.KeepAlive(this);
+	}
+
+	/// <summary>
+	/// After the first grasper, the column is pinned to the origin's column, so dragging only
+	/// changes rows.
+	/// </summary>
+	protected unsafe override Position<int> UpdateGrasperPositionAccordingOptions(Position<int> position, Position<int> originPosition)
+	{
+		Position<int> result = position;
+		if (graspers.Count > 0)
+		{
+			result.X = originPosition.X;
+		}
+		GC.KeepAlive(this);
+		return result;
+	}
+}

@@ -1,0 +1,12 @@
+namespace Lanvemex.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
+{
+    /// <summary>
+    /// Each mode creates the Sintral program and then adds one more step: check, then extract.
+    /// </summary>
+    public enum CreateSintralMode
+    {
+        CreateSintral,
+        CreateSintralAndSintralCheck,
+        CreateSintralAndSintralCheckAndExtract,
+    }
+}

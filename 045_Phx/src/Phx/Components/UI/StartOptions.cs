@@ -1,0 +1,241 @@
+using System.Linq;
+
+namespace Phx.Components.UI
+{
+    /// <summary>
+    /// The StartOptions are used for program start or to pass information to dialogs.<br />
+    /// They consist of a state and an index, e.g. newpattern 1.<br />
+    /// The start options map to cps commands, e.g. {newpattern} {1}<br />
+    /// The start options map to debug commands, e.g. /DDD[nosp1]<br />
+    /// <br />
+    /// Cps graphical user interface: The index is used to identify the selected item in the graphical user interface.<br />
+    /// Cps command: The index is used to identify the same element as on the graphical user interface.<br />
+    /// Keyboard: The key- and click-combinations are equal for the start options and the graphical user inferface elements.<br />
+    /// </summary>
+    public enum StartOptions
+    {
+        /// <summary>
+        /// empty start option that does not change anything.
+        /// </summary>
+        nosp,
+
+        /// <summary>
+        /// create a new pattern element (evp file) of the given index / syntax: newevp 1
+        /// </summary>
+        newevp,
+
+        /// <summary>
+        /// start cps with no network connection / syntax: nonet
+        /// </summary>
+        nonet,
+
+        /// <summary>
+        /// opens the dialog that asks the user for a description file / syntax: forceinstall
+        /// </summary>
+        forceinstall,
+
+        /// <summary>
+        /// add all cps entries into the windows uninstaller
+        /// syntax: uninstall
+        /// </summary>
+        uninstall,
+
+        /// <summary>
+        /// unpack help files from the zip archive
+        /// syntax: unpackhelp
+        /// </summary>
+        unpackhelp,
+
+        /// <summary>
+        /// create a new pattern / syntax: newpattern 0 | newpattern 1 | newpattern 2 | ...
+        /// </summary>
+        newpattern,
+
+        /// <summary>
+        /// create a new design pattern / syntax: design newpattern 0 | design newpattern 1 | design newpattern 2 | ...
+        /// </summary>
+        newdesignpattern,
+
+        /// <summary>
+        /// create a new knitting element / syntax: newknittingelement
+        /// </summary>
+        newknittingelement,
+
+        /// <summary>
+        /// create a new drawing element / syntax: newdrawingelement
+        /// </summary>
+        newdrawingelement,
+
+        /// <summary>
+        /// create a new technic element / syntax: newdevicetype
+        /// </summary>
+        newtechnicelement,
+
+        /// <summary>
+        /// create a new color arrangement / syntax: newcolorarrangement
+        /// </summary>
+        newcolorarrangement,
+
+        /// <summary>
+        /// create a new module arrangement / syntax: newmodulearrangement
+        /// </summary>
+        newmodulearrangement,
+
+        /// <summary>
+        /// create a new technic form element / syntax: newdevicearrangement
+        /// </summary>
+        newtechnicformelement,
+
+        /// <summary>
+        /// create a new shape element / syntax: newshape
+        /// </summary>
+        newshape,
+
+        /// <summary>
+        /// create a new kw shape element / syntax:  newkwshape
+        /// </summary>
+        newkwshape,
+
+        /// <summary>
+        /// create a new pattern element in the active pattern / syntax: newpatternelement
+        /// </summary>
+        newpatternelement,
+
+        /// <summary>
+        /// create a new mc jacquard element in the active pattern / syntax: newmcjacquard
+        /// </summary>
+        newmcjacquard,
+
+        /// <summary>
+        /// create a new mc jacquard element in the active pattern with a new selection / syntax: newmcjacquardselection
+        /// </summary>
+        newmcjacquardselection,
+
+        /// <summary>
+        /// opens the dialog that asks the user for a pattern that uses the size direction / syntax: newsizestopattern
+        /// </summary>
+        sizestopattern,
+
+        /// <summary>
+        /// opens the dialog that asks the user for a pattern that uses the size direction / syntax: sizestodesign
+        /// </summary>
+        sizestodesign,
+
+        /// <summary>
+        /// opens the dialog that asks the user for a design idx / syntax: designtopattern
+        /// </summary>
+        designtopattern,
+
+        /// <summary>
+        /// opens the dialog that asks the user for a pattern that uses a color bitmap / syntax: imagetopattern
+        /// </summary>
+        imagetopattern,
+
+        /// <summary>
+        /// opens the dialog that asks the user for a pattern design that uses a color bitmap / syntax: imagetodesignpattern
+        /// </summary>
+        imagetodesignpattern,
+
+        /// <summary>
+        /// creates a new grading shape element in the active pattern / syntax: newgradingshape
+        /// </summary>
+        newgradingshape,
+
+        /// <summary>
+        /// if an id is provided, the existing element is opened in a knitting element editor (e.g. fabric from m1plus import) / syntax: knittingelement
+        /// </summary>
+        knittingelement,
+
+        /// <summary>
+        /// if an id is provided, the existing element is opened in a pattern element editor / syntax: patternelement
+        /// </summary>
+        patternelement,
+
+        /// <summary>
+        /// if an id is provided, the existing element is opened in a color arrangement element editor / syntax: colorarrangement
+        /// </summary>
+        colorarrangement,
+
+        /// <summary>
+        /// if an id is provided, the existing element is opened in a knitting arrangement element editor / syntax: knittingarrangement
+        /// </summary>
+        knittingarrangement,
+
+        /// <summary>
+        /// triggers a check of the recovery space / syntax: recover
+        /// </summary>
+        recover,
+
+        /// <summary>
+        /// ignores an existing lock file and overwrites it / syntax: ignorelock
+        /// </summary>
+        ignorelock,
+
+        /// <summary>
+        /// Same as "newshape" with additional explicitly setted std machine. The value can be any valid index of the std machines in the setup database.
+        /// For example "shapefromdxfimport 17" will set the Flexnit 17/32 active.
+        /// /// Undocumented option.
+        /// </summary>
+        shapefromdxfimport,
+
+        /// <summary>
+        /// Start the Yc-View window (only availaible for testing).
+        /// </summary>
+        devYcView,
+
+        /// <summary>
+        /// Start the Fabric-Vizualizer window (only availaible for testing).
+        /// </summary>
+        devFabricView,
+
+        /// <summary>
+        /// creates a new kw pattern / syntax: newkwpattern 0 | newkwpattern 1 | ...
+        /// </summary>
+        newkwpattern,
+
+        /// <summary>
+        /// convert kw shape element to a new kw pattern / syntax: kwshapetokwpattern
+        /// </summary>
+        kwshapetokwpattern,
+
+        /// <summary>
+        /// creates a new line shape element in the active pattern / syntax: newlineshape
+        /// </summary>
+        lineshape,
+
+        /// <summary>
+        /// creates a new grading shape element in the active pattern / syntax: newgradingshape
+        /// </summary>
+        gradingshape,
+
+        /// <summary>
+        /// add option never to m1db import window / syntax: m1DbImportOption_NeverKeepDrawingKeColor
+        /// </summary>
+        m1DbImportOption_NeverKeepDrawingKeColor,
+
+        /// <summary>
+        /// add option always to m1db import window / syntax: m1DbImportOption_AlwaysKeepDrawingKeColor
+        /// </summary>
+        m1DbImportOption_AlwaysKeepDrawingKeColor,
+
+        /// <summary>
+        /// add option do not copy ke to db (keep m1plus file) / syntax: m1DbImportOption_DbgDoNotCopyKe2Db
+        /// </summary>
+        m1DbImportOption_DbgDoNotCopyKe2Db,
+
+        /// <summary>
+        /// add option do not exit after import of m1plus (keep fabric - only handle setting of m1plus file by cps) / syntax: m1DbImportOption_DbgDoNotExitAfterSmfm1FileImport
+        /// </summary>
+        m1DbImportOption_DbgDoNotExitAfterSmfm1FileImport,
+
+        /// <summary>
+        /// add option do not show log (keep m1plus file) / syntax: m1DbImportOption_DbgDoNotShowLogfile
+        /// </summary>
+        m1DbImportOption_DbgDoNotShowLogfile,
+
+        /// <summary>
+        /// add option keep guids (keep m1plus file guid similar to db knitting element) / syntax: m1DbImportOption_KeepM1plusGuid
+        /// </summary>
+        m1DbImportOption_KeepM1plusGuid,
+    }
+}

@@ -1,0 +1,27 @@
+using Phx.Components.Native.Drawing;
+using Phx.Components.Native.Exceptions;
+using Phx.Components.Native.Terminology;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Drawing.Helper;
+using Phx.Components.ViewModelFactory.StaticRepositories.DrawingClickMismatch;
+using Phx.Components.ViewModelFactory.StaticRepositories.DrawingNdBarArea;
+using Phx.Extensions;
+using Phx.Components.ViewModelFactory.StaticRepositories.DrawingNdBarArea;
+
+namespace Phx.Components.ViewModelFactory.Drawing
+{
+    /// <summary>
+    ///     ClickMove drawing area view model.
+    /// </summary>
+    public class DrawingNdBarAreaClickMoveViewModel : DrawingNdBarAreaBaseViewModel<IDrawing2NdBarAreaClickMove>, IDrawingNdBarAreaClickMoveViewModel
+    {
+        /// <summary>
+        /// Adds nothing beyond the base view model; every property and behaviour comes from
+        /// DrawingNdBarAreaBaseViewModel closed over the click-move drawing interface, mirroring
+        /// the click-click variant.
+        /// </summary>
+        public DrawingNdBarAreaClickMoveViewModel(IDrawing2NdBarAreaClickMove drawing) : base(drawing)
+        {
+        }
+    }
+}

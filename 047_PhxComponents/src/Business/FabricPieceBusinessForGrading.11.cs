@@ -1,0 +1,179 @@
+using Phx.Components.Business.Grading;
+using Phx.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
+using System.Collections.Generic; 
+using System.Drawing; 
+using System.Linq;
+using System.Windows;
+using System.Windows.Media;
+using System.Windows.Media.Imaging; 
+using System;
+using Phx.Components.Business.Base;
+using Newtonsoft.Json.Linq;
+
+namespace Phx.Components.Business
+{
+  internal partial class FabricPieceBusinessForGrading : FabricPieceBusinessBase, IFabricPieceBusinessForGrading
+  {
+    #region Private Methods
+
+    private byte[] DetectArea(
+      int enlargedWidth,
+      int enlargedHeight,
+      WriteableBitmap bitmap,
+      List<System.Windows.Media.Color> colors,
+      Position<int> position,
+      byte targetIndex)
+    {
+      // The buffer has a one-pixel border: bitmap pixel (x-1, y-1) lands at (x, y), and the border
+      // cells stay 0. That keeps the outside connected for the corner fill below.
+      byte[] pixels = new byte[enlargedWidth * enlargedHeight];
+      byte index1 = 2;
+      byte index2 = 3;
+      for (int index3 = 1; index3 < enlargedHeight - 1; ++index3)
+      {
+        for (int index4 = 1; index4 < enlargedWidth - 1; ++index4)
+        {
+          // The loops stop one short of each edge, so enlargedWidth and enlargedHeight must be at
+          // least the bitmap size plus 2.
+          if (colors.Contains(bitmap.GetPixel(index4 - 1, index3 - 1)))
+            pixels[index3 * enlargedWidth + index4] = index1;
+        }
+      }
+      // The seed is shifted by one to match the border offset. Only pixels of the matching colours
+      // joined to the seed get targetIndex.
+      Fill4Stack(position.X + 1, position.Y + 1, index1, targetIndex, pixels, enlargedWidth, enlargedHeight);
+
+      for (int i = 0; i < pixels.Length; ++i)
+      {
+        if (pixels[i] != targetIndex)
+          pixels[i] = 0;
+      }
+      // Flood from the zero border corner marks everything reachable from outside as 3.
+      // targetIndex must differ from 0 and 3, or the two fills mix.
+      Fill4Stack(0, 0, 0, index2, pixels, enlargedWidth, enlargedHeight);
+
+      // Anything the outside fill could not reach becomes targetIndex, so holes enclosed by the
+      // area are filled in as well.
+      for (int i = 0; i < pixels.Length; ++i)
+      {
+        if (pixels[i] != index2)
+          pixels[i] = targetIndex;
+      }
+
+      return pixels;
+    }
+
+    private List<System.Windows.Point> GetInitialEndPointList(
+      List<IFabricPieceBusinessBase.Direction> directions,
+      System.Windows.Point offset)
+    {
+      List<System.Windows.Point> pointList = new List<System.Windows.Point>() { offset };
+      double x = offset.X;
+      double y = offset.Y;
+      // Needs at least one direction; an empty list throws here.
+      IFabricPieceBusinessBase.Direction direction1 = directions[0];
+      for (int index = 0; index < directions.Count; ++index)
+      {
+        IFabricPieceBusinessBase.Direction direction2 = directions[index];
+        // A corner is recorded at the current position, before the step that turns. For example,
+        // Right, Right, Top from (0,0) gives (0,0), (2,0), (2,1).
+        if (direction2 != direction1)
+          pointList.Add(new System.Windows.Point(x, y));
+        switch (direction2)
+        {
+          case IFabricPieceBusinessBase.Direction.Bottom:
+            --y;
+            break;
+          case IFabricPieceBusinessBase.Direction.Left:
+            --x;
+            break;
+          case IFabricPieceBusinessBase.Direction.Right:
+            ++x;
+            break;
+          case IFabricPieceBusinessBase.Direction.Top:
+            ++y;
+            break;
+        }
+        direction1 = direction2;
+      }
+      pointList.Add(new System.Windows.Point(x, y));
+      return pointList;
+    }
+
+    private List<System.Windows.Point> DouglasPeuckerReduction(
+      List<System.Windows.Point> points,
+      double tolerance)
+    {
+      if (points == null || points.Count < 3)
+        return points;
+      int firstPoint = 0;
+      int lastPoint = points.Count - 1;
+      List<int> pointIndexsToKeep = new List<int>();
+      pointIndexsToKeep.Add(firstPoint);
+      pointIndexsToKeep.Add(lastPoint);
+      // A closed outline ends on its first point. Those zero-length baselines would divide by zero
+      // in PerpendicularDistance, so the trailing copies are skipped. The last index stays kept.
+      while (points[firstPoint].Equals(points[lastPoint]))
+        --lastPoint;
+      FabricPieceBusinessForGrading.DouglasPeuckerReduction(points, firstPoint, lastPoint, tolerance, ref pointIndexsToKeep);
+      List<System.Windows.Point> pointList = new List<System.Windows.Point>();
+      pointIndexsToKeep.Sort();
+      foreach (int index in pointIndexsToKeep)
+        pointList.Add(points[index]);
+      return pointList;
+    }
+
+    private static void DouglasPeuckerReduction(
+      List<System.Windows.Point> points,
+      int firstPoint,
+      int lastPoint,
+      double tolerance,
+      ref List<int> pointIndexsToKeep)
+    {
+      double num1 = 0.0;
+      int num2 = 0;
+      for (int index = firstPoint; index < lastPoint; ++index)
+      {
+        double distance = FabricPieceBusinessForGrading.PerpendicularDistance(points[firstPoint], points[lastPoint], points[index]);
+        if (distance > num1)
+        {
+          num1 = distance;
+          num2 = index;
+        }
+      }
+      // num2 stays 0 when no point is farther than 0, so there is nothing to split on.
+      if (num1 <= tolerance || num2 == 0)
+        return;
+      pointIndexsToKeep.Add(num2);
+      FabricPieceBusinessForGrading.DouglasPeuckerReduction(points, firstPoint, num2, tolerance, ref pointIndexsToKeep);
+      FabricPieceBusinessForGrading.DouglasPeuckerReduction(points, num2, lastPoint, tolerance, ref pointIndexsToKeep);
+    }
+
+    private static double PerpendicularDistance(
+      System.Windows.Point point1,
+      System.Windows.Point point2,
+      System.Windows.Point point)
+    {
+      // This is the triangle area from the shoelace formula; twice the area over the base gives
+      // the height. For (0,0), (4,0), (2,3): area 6, base 4, distance 3.
+      double num1 = Math.Abs(0.5 * (point1.X * point2.Y + point2.X * point.Y + point.X * point1.Y - point2.X * point1.Y - point.X * point2.Y - point1.X * point.Y));
+      double num2 = Math.Sqrt(Math.Pow(point1.X - point2.X, 2.0) + Math.Pow(point1.Y - point2.Y, 2.0));
+      return num1 / num2 * 2.0;
+    }
+
+    #endregion
+
+    #region Nested Classes
+
+    private enum YStepsInLine : byte
+    {
+      OnEvenNumberedRows,
+      OnOddNumberedRows,
+      OnEvenAndOddNumberedRows,
+      Undefined,
+    }
+
+    #endregion
+  }
+}

@@ -1,0 +1,1371 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Phx.Components.Business.Base;
+using Phx.Components.Business.Extensions;
+using Phx.Components.Business.Grading;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.Tables;
+using Phx.Components.ViewModelFactory;
+using Phx.Components.ViewModelFactory.Base.Table.TableItem;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Dimensioning;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeKeyPoint;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
+
+namespace Phx.Components.Business;
+
+internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradingPointBusinessForGrading
+{
+	internal GradingPointBusinessForGrading(ShapingGrading shaping)
+		: base(shaping)
+	{
+	}
+
+	public new ShapingGrading Shaping => base.Shaping as ShapingGrading;
+
+	public bool CanLocalMirrorringBeRemoved(ITableItemGradingPointViewModel gradingPointViewModel)
+	{
+		if (gradingPointViewModel == null)
+		{
+			return false;
+		}
+		if (gradingPointViewModel.DataItem.IsBare)
+		{
+			return false;
+		}
+		// Local mirroring here means a mirror dependency not on the vertical origin axis, or an
+		// axis dependency. The point can be released only if it has none of either.
+		List<IGradingPointDependencyViewModel> source = gradingPointViewModel.GradingPointDependenciesCollection.Where((IGradingPointDependencyViewModel dep) => dep.Kind == GradingPointDependendyKind.Mirror && !dep.IsMirroredOnVerticalOriginAxis).ToList();
+		List<IGradingPointDependencyViewModel> source2 = gradingPointViewModel.GradingPointDependenciesCollection.Where((IGradingPointDependencyViewModel dep) => dep.Kind == GradingPointDependendyKind.Axis).ToList();
+		if (!source.Any() && !source2.Any())
+		{
+			return true;
+		}
+		return false;
+	}
+
+	public bool CanBeInsertAnotherGradingPointBefore(ITableItemGradingPointViewModel gradingPointViewModel, bool insertMirrored)
+	{
+		if (gradingPointViewModel == null)
+		{
+			return false;
+		}
+		if (gradingPointViewModel.DataItem.IsBare)
+		{
+			return false;
+		}
+		IShapeSizeDataViewModel selectedShapeSizeDataViewModel = gradingPointViewModel.ShapeCollectionViewModel.GradingDataViewModel.SelectedShapeSizeDataViewModel;
+		ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm = gradingPointViewModel.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel);
+		if (refPositionInfoBaseVm.IsShapeMark)
+		{
+			return false;
+		}
+		// Without mirrored insertion, or when the point is already mirrored, insertion is allowed.
+		// Otherwise the previous line's point must be mirrored on the vertical origin axis.
+		if (!insertMirrored || gradingPointViewModel.IsMirroredOnVerticalOriginAxis || gradingPointViewModel.IsMirroredOnAdditionalShapeElementOriginAxis)
+		{
+			return true;
+		}
+		// The point is known here not to be a mark, so its position info is a shape line.
+		ITableItemShapeLineViewModel tableItemShapeLineViewModel = (ITableItemShapeLineViewModel)refPositionInfoBaseVm;
+		Key16 prevShapeLineKey = BasicShapeLineFcts.GetPreviousLineCom(tableItemShapeLineViewModel.SingleShapeDataViewModel.TableShapeLineViewModel.DataTable, tableItemShapeLineViewModel.ShapeElementDataViewModel.ShapeElementData, tableItemShapeLineViewModel.Key, true);
+		if (prevShapeLineKey.Key != Key16.Empty.Key)
+		{
+			ITableItemShapeLineViewModel tableItemShapeLineViewModel2 = tableItemShapeLineViewModel.SingleShapeDataViewModel.TableShapeLineViewModel.Items.FirstOrDefault((ITableItemShapeLineViewModel itm) => itm.Key.Equals(prevShapeLineKey));
+			if (tableItemShapeLineViewModel2 != null && tableItemShapeLineViewModel2.TableItemGradingPointViewModel.IsMirroredOnVerticalOriginAxis)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public IEnumerable<ITableItemGradingPointViewModel> GetPossibleSourceGradingPointsToSetMirrorGradingPoint(IShapeCollectionViewModel shapeCollectionViewModel, bool isMirroringOnHorizontalAxis)
+	{
+		foreach (ITableItemGradingPointViewModel item in shapeCollectionViewModel.GradingDataViewModel.TableGradingPointViewModel.Items.Where((ITableItemGradingPointViewModel gp) => !gp.IsGrouped))
+		{
+			if (!IsOriginFromAdditionalShapeElementWithOnlyOneSide(item))
+			{
+				yield return item;
+			}
+		}
+	}
+
+	public IEnumerable<ITableItemGradingPointViewModel> GetPossibleSourceGradingPointsToJoinGradingPoint(IShapeCollectionViewModel shapeCollectionViewModel)
+	{
+		foreach (ITableItemGradingPointViewModel item in shapeCollectionViewModel.GradingDataViewModel.TableGradingPointViewModel.Items)
+		{
+			if (!IsOriginFromAdditionalShapeElementWithOnlyOneSide(item))
+			{
+				yield return item;
+			}
+		}
+	}
+
+	public void MirrorGradingPointOnGradingPointAxis(ITableItemGradingPointViewModel gradingPointSource, ITableItemGradingPointViewModel gradingPointToMirror, ITableItemGradingPointViewModel gradingPointAxis, bool isMirroringHorizontal)
+	{
+		// Horizontal mirroring maps to the vertical-axis orientation and vertical mirroring to the
+		// horizontal-axis orientation.
+		GradingPointDependencyOrientation orientation = (isMirroringHorizontal ? GradingPointDependencyOrientation.OnVerticalAxis : GradingPointDependencyOrientation.OnHorizontalAxis);
+		SetGradingPointMirroring(gradingPointSource, gradingPointToMirror, withUpdate: true, orientation, gradingPointAxis);
+	}
+
+	public bool CanBeMirroredTo(ITableItemGradingPointViewModel sourceGradingPoint, ITableItemGradingPointViewModel targetGradingPoint)
+	{
+		if (sourceGradingPoint == null || targetGradingPoint == null)
+		{
+			return false;
+		}
+		if (sourceGradingPoint.DataItem.IsBare || targetGradingPoint.DataItem.IsBare)
+		{
+			return false;
+		}
+		// Both points must be end points of the same kind, must not be marks or must both be
+		// marks, must not be mirrored on the origin axis yet, and must not be grouped.
+		if (IsFirstGradingPoint(sourceGradingPoint) != IsFirstGradingPoint(targetGradingPoint))
+		{
+			return false;
+		}
+		if (!IsFromShapeElementBase(sourceGradingPoint) || !IsFromShapeElementBase(targetGradingPoint))
+		{
+			return false;
+		}
+		if (IsOriginFromAdditionalShapeElementWithOnlyOneSide(sourceGradingPoint) || IsOriginFromAdditionalShapeElementWithOnlyOneSide(targetGradingPoint))
+		{
+			return false;
+		}
+		IShapeSizeDataViewModel selectedShapeSizeDataViewModel = sourceGradingPoint.ShapeCollectionViewModel.GradingDataViewModel.SelectedShapeSizeDataViewModel;
+		ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm = sourceGradingPoint.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel);
+		ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm2 = targetGradingPoint.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel);
+		if (refPositionInfoBaseVm.IsShapeMark != refPositionInfoBaseVm2.IsShapeMark)
+		{
+			return false;
+		}
+		if (sourceGradingPoint.IsMirroredOnVerticalOriginAxis || targetGradingPoint.IsMirroredOnVerticalOriginAxis)
+		{
+			return false;
+		}
+		if (sourceGradingPoint.IsGrouped || targetGradingPoint.IsGrouped)
+		{
+			return false;
+		}
+		// The pair is rejected if the source's mirror partner already holds a mirror dependency to
+		// the same key as one of the target's mirror partners, because the two would then share a
+		// partner.
+		foreach (IGradingPointDependencyViewModel gradingPointDependencies in sourceGradingPoint.GradingPointDependenciesCollection)
+		{
+			if (gradingPointDependencies.Kind != GradingPointDependendyKind.Mirror)
+			{
+				continue;
+			}
+			IGradingPointDependencyViewModel[] gradingPointDependenciesCollection = targetGradingPoint.GradingPointDependenciesCollection;
+			foreach (IGradingPointDependencyViewModel gradingPointDependencyViewModel in gradingPointDependenciesCollection)
+			{
+				if (gradingPointDependencyViewModel.Kind != GradingPointDependendyKind.Mirror || gradingPointDependencies.KindMirrorGradingPointMirroredViewModel == null)
+				{
+					continue;
+				}
+				foreach (IGradingPointDependencyViewModel gradingPointDependencies2 in gradingPointDependencies.KindMirrorGradingPointMirroredViewModel.GradingPointDependenciesCollection)
+				{
+					if (gradingPointDependencies2.KindMirrorGradingPointMirrored.HasValue && gradingPointDependencyViewModel.KindMirrorGradingPointMirrored.HasValue && gradingPointDependencies2.KindMirrorGradingPointMirrored.Value.Key == gradingPointDependencyViewModel.KindMirrorGradingPointMirrored.Value.Key)
+					{
+						return false;
+					}
+				}
+			}
+		}
+		if (!refPositionInfoBaseVm.IsShapeMark)
+		{
+			ITableItemShapeLineViewModel tableItemShapeLineViewModel = (ITableItemShapeLineViewModel)refPositionInfoBaseVm;
+			ITableItemShapeLineViewModel tableItemShapeLineViewModel2 = (ITableItemShapeLineViewModel)refPositionInfoBaseVm2;
+			// Line points must lie on opposite halves of the main line, and must both be start
+			// points or both not.
+			if (tableItemShapeLineViewModel.LineLocationForMainLine == tableItemShapeLineViewModel2.LineLocationForMainLine)
+			{
+				return false;
+			}
+			if (tableItemShapeLineViewModel.IsStartForMainLine != tableItemShapeLineViewModel2.IsStartForMainLine)
+			{
+				return false;
+			}
+		}
+		// With dimensionings on both points, the pair is rejected when both are fixed along the
+		// same direction, because a mirror link could then not move either one.
+		if (GetDimensionings(sourceGradingPoint).Any() && GetDimensionings(targetGradingPoint).Any())
+		{
+			FixedDirectionType fixedDirectionInCurrentSize = GetFixedDirectionInCurrentSize(sourceGradingPoint);
+			FixedDirectionType fixedDirectionInCurrentSize2 = GetFixedDirectionInCurrentSize(targetGradingPoint);
+			if (fixedDirectionInCurrentSize == FixedDirectionType.Horizontal || fixedDirectionInCurrentSize == FixedDirectionType.Both)
+			{
+				if (fixedDirectionInCurrentSize2 == FixedDirectionType.Horizontal || fixedDirectionInCurrentSize2 == FixedDirectionType.Both)
+				{
+					return false;
+				}
+			}
+			if (fixedDirectionInCurrentSize == FixedDirectionType.Vertical || fixedDirectionInCurrentSize == FixedDirectionType.Both)
+			{
+				if (fixedDirectionInCurrentSize2 == FixedDirectionType.Vertical || fixedDirectionInCurrentSize2 == FixedDirectionType.Both)
+				{
+					return false;
+				}
+			}
+		}
+		if (IsOriginFromAdditionalShapeElementWithOnlyOneSide(sourceGradingPoint) || IsOriginFromAdditionalShapeElementWithOnlyOneSide(targetGradingPoint))
+		{
+			return false;
+		}
+		return true;
+	}
+
+	public IEnumerable<ITableItemGradingPointViewModel> GetPossibleGradingPointsForCreateSymmetry(ITableItemGradingPointViewModel sourceGradingPoint)
+	{
+		foreach (ITableItemGradingPointViewModel gp in sourceGradingPoint.FabricPieceViewModel.GetGradingPoints())
+		{
+			if (gp != sourceGradingPoint && CanBeMirroredTo(sourceGradingPoint, gp) && !IsOriginFromAdditionalShapeElementWithOnlyOneSide(gp))
+			{
+				yield return gp;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Only user points on a single-shape element qualify. The point must not sit on the symmetry
+	/// axis or be grouped, and an end point or a neighbouring line already mirrored over the origin
+	/// is required.
+	/// </summary>
+	public bool CanBeMirrored(ITableItemGradingPointViewModel gradingPointViewModel)
+	{
+		if (gradingPointViewModel == null)
+		{
+			return false;
+		}
+		if (gradingPointViewModel.DataItem.IsBare)
+		{
+			return false;
+		}
+		if (gradingPointViewModel.IsMirroredOnVerticalOriginAxis)
+		{
+			return false;
+		}
+		if (!IsPrevOrNextMirrored(gradingPointViewModel))
+		{
+			return false;
+		}
+		if (gradingPointViewModel.IsOnSymmetryAxis)
+		{
+			return false;
+		}
+		if (gradingPointViewModel.OriginKind != OriginKind.User)
+		{
+			return false;
+		}
+		IShapeSizeDataViewModel selectedShapeSizeDataViewModel = gradingPointViewModel.ShapeCollectionViewModel.GradingDataViewModel.SelectedShapeSizeDataViewModel;
+		ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm = gradingPointViewModel.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel);
+		if (refPositionInfoBaseVm != null && !refPositionInfoBaseVm.IsShapeMark && ((ITableItemShapeLineViewModel)refPositionInfoBaseVm).ShapeElementDataViewModel.ShapeElementType != ShapeElementType.SingleShape)
+		{
+			return false;
+		}
+		if (gradingPointViewModel.IsGrouped)
+		{
+			return false;
+		}
+		return true;
+	}
+
+	public IEnumerable<ITableItemGradingPointViewModel> GetPossibleGradingPointsForCombineAsRightStartPoint(ITableItemGradingPointViewModel leftStartGradingPoint)
+	{
+		if (leftStartGradingPoint == null)
+		{
+			return Enumerable.Empty<ITableItemGradingPointViewModel>();
+		}
+		if (leftStartGradingPoint.DataItem.IsBare)
+		{
+			return Enumerable.Empty<ITableItemGradingPointViewModel>();
+		}
+		// The right start point must belong to a different fabric piece than the left start point.
+		return GetPossibleGradingPointsForCombineAsLeftStartPoint(leftStartGradingPoint.ShapeCollectionViewModel).Where((ITableItemGradingPointViewModel itm) => itm.FabricPieceViewModel != leftStartGradingPoint.FabricPieceViewModel && !IsOriginFromAdditionalShapeElementWithOnlyOneSide(itm));
+	}
+
+	public IEnumerable<ITableItemGradingPointViewModel> GetPossibleGradingPointsForCombineAsLeftEndPoint(ITableItemGradingPointViewModel leftStartGradingPoint)
+	{
+		if (leftStartGradingPoint == null)
+		{
+			return Enumerable.Empty<ITableItemGradingPointViewModel>();
+		}
+		if (leftStartGradingPoint.DataItem.IsBare)
+		{
+			return Enumerable.Empty<ITableItemGradingPointViewModel>();
+		}
+		return GetPossibleGradingPointsForCombine(leftStartGradingPoint, clockwise: true);
+	}
+
+	public IEnumerable<ITableItemGradingPointViewModel> GetPossibleGradingPointsForCombineAsLeftStartPoint(IShapeCollectionViewModel shapeCollectionViewModel)
+	{
+		IShapeSizeDataViewModel currentSize = shapeCollectionViewModel.GradingDataViewModel.SelectedShapeSizeDataViewModel;
+		// Candidates come from every fabric piece. User marks, additional points and user lines on
+		// non-single-shape elements are left out.
+		foreach (ITableItemGradingPointViewModel gp in shapeCollectionViewModel.GradingDataViewModel.TableFabricPieceViewModel.Items.SelectMany((ITableItemFabricPieceViewModel itm) => itm.GetGradingPoints()))
+		{
+			ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm = gp.GetRefPositionInfoBaseVm(currentSize);
+			if (gp.OriginKind == OriginKind.User && refPositionInfoBaseVm.IsShapeMark)
+			{
+				continue;
+			}
+			ITableItemShapeLineViewModel tableItemShapeLineViewModel = refPositionInfoBaseVm.SingleShapeDataViewModel.TableShapeLineViewModel.Items.FirstOrDefault((ITableItemShapeLineViewModel a) => a.GradingPointKey.Key == gp.Key.Key);
+			if ((gp.OriginKind != OriginKind.User || tableItemShapeLineViewModel == null || tableItemShapeLineViewModel.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.SingleShape) && gp.OriginKind != OriginKind.Additional && !IsOriginFromAdditionalShapeElementWithOnlyOneSide(gp))
+			{
+				yield return gp;
+			}
+		}
+	}
+
+	/// <summary>
+	/// The pair cannot be inverted if either point is fixed on the moving axis for all sizes, or if
+	/// both are in the same group.
+	/// </summary>
+	public bool CanGradingPointsBeInverted(ITableItemGradingPointViewModel gp1, ITableItemGradingPointViewModel gp2, bool horizontal)
+	{
+		IShapeSizeDataViewModel selectedShapeSizeDataViewModel = gp1.ShapeCollectionViewModel.GradingDataViewModel.SelectedShapeSizeDataViewModel;
+		ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm = gp1.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel);
+		ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm2 = gp2.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel);
+		if (horizontal)
+		{
+			if (refPositionInfoBaseVm.IsAbsolutePositionXFixedAllSizes || refPositionInfoBaseVm2.IsAbsolutePositionXFixedAllSizes)
+			{
+				return false;
+			}
+		}
+		else if (refPositionInfoBaseVm.IsAbsolutePositionYFixedAllSizes || refPositionInfoBaseVm2.IsAbsolutePositionYFixedAllSizes)
+		{
+			return false;
+		}
+		if (gp1.IsGrouped && gp1.GetGradingPointGroupingViewModel() == gp2.GetGradingPointGroupingViewModel())
+		{
+			return false;
+		}
+		return true;
+	}
+
+	public bool CanFlipDimensioning(ITableItemGradingPointViewModel gpFixed, ITableItemGradingPointViewModel gpToFlip, bool horizontal)
+	{
+		if (gpFixed.IsGrouped && gpFixed.GetGradingPointGroupingViewModel() == gpToFlip.GetGradingPointGroupingViewModel())
+		{
+			return false;
+		}
+		return true;
+	}
+
+	public IEnumerable<ITableItemGradingPointViewModel> GetPossibleGradingPointsForCombineAsRightEndPoint(ITableItemGradingPointViewModel rightStartGradingPoint)
+	{
+		if (rightStartGradingPoint == null)
+		{
+			return Enumerable.Empty<ITableItemGradingPointViewModel>();
+		}
+		if (rightStartGradingPoint.DataItem.IsBare)
+		{
+			return Enumerable.Empty<ITableItemGradingPointViewModel>();
+		}
+		return GetPossibleGradingPointsForCombine(rightStartGradingPoint, clockwise: false);
+	}
+
+	public void InvertToGradingPoint(ITableItemGradingPointViewModel sourceGradingPoint, ITableItemGradingPointViewModel targetGradingPoint, bool horizontal, IShapeSizeDataViewModel sizeToModify = null)
+	{
+		IShapeSizeDataViewModel currentSize = sourceGradingPoint.ShapeCollectionViewModel.GradingDataViewModel.SelectedShapeSizeDataViewModel;
+		if (sizeToModify != null)
+		{
+			currentSize = sizeToModify;
+		}
+		// First throws if the piece has no single shape for the chosen size. sizeToModify lets
+		// callers apply this to a size other than the selected one.
+		ISingleShapeDataViewModel singleShape = sourceGradingPoint.FabricPieceViewModel.GetSingleShapeViewModels().First((ISingleShapeDataViewModel itm) => itm.ShapeSizeDataViewModel == currentSize);
+		ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm = sourceGradingPoint.GetRefPositionInfoBaseVm(currentSize);
+		ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm2 = targetGradingPoint.GetRefPositionInfoBaseVm(currentSize);
+		List<ITableItemGradingPointViewModel> gradingPointsToMove = new List<ITableItemGradingPointViewModel> { sourceGradingPoint };
+		List<ITableItemGradingPointViewModel> gradingPointsToMove2 = new List<ITableItemGradingPointViewModel> { targetGradingPoint };
+		if (horizontal)
+		{
+			// Swaps the two points along X. num is source minus target. Example: source 10 cm and
+			// target 14 cm give num = -4, so the source moves +4 to 14 and the target moves -4 to
+			// 10.
+			double num = refPositionInfoBaseVm.TargetPositionInCm.X - refPositionInfoBaseVm2.TargetPositionInCm.X;
+			// The all-sizes fixed flags are cleared for good, because both points change position.
+			// The move would otherwise be held back by the fixed flags.
+			refPositionInfoBaseVm.IsAbsolutePositionXFixedAllSizes = false;
+			refPositionInfoBaseVm2.IsAbsolutePositionXFixedAllSizes = false;
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove, -num, 0.0, targetGradingPoint, withUpdate: true, considerRotation: false);
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove2, num, 0.0, sourceGradingPoint, withUpdate: true, considerRotation: false);
+		}
+		else
+		{
+			double num2 = refPositionInfoBaseVm.TargetPositionInCm.Y - refPositionInfoBaseVm2.TargetPositionInCm.Y;
+			refPositionInfoBaseVm.IsAbsolutePositionYFixedAllSizes = false;
+			refPositionInfoBaseVm2.IsAbsolutePositionYFixedAllSizes = false;
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove, 0.0, 0.0 - num2, targetGradingPoint, withUpdate: true, considerRotation: false);
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove2, 0.0, num2, sourceGradingPoint, withUpdate: true, considerRotation: false);
+		}
+		// One update after both moves, so the shape is rebuilt from the final swapped positions.
+		Shaping.SingleShapeBusinessBaseInternal.UpdateSingleShapeForGrading(singleShape, referencingToPointsAndDimensionings: true, clone: true, fromGradingPointSetOrigin: false, null);
+	}
+
+	public void MirrorOnGradingPoint(ITableItemGradingPointViewModel sourceGradingPoint, ITableItemGradingPointViewModel targetGradingPoint, bool horizontal, IShapeSizeDataViewModel sizeToModify = null)
+	{
+		IShapeSizeDataViewModel currentSize = sourceGradingPoint.ShapeCollectionViewModel.GradingDataViewModel.SelectedShapeSizeDataViewModel;
+		if (sizeToModify != null)
+		{
+			currentSize = sizeToModify;
+		}
+		ISingleShapeDataViewModel singleShape = sourceGradingPoint.FabricPieceViewModel.GetSingleShapeViewModels().First((ISingleShapeDataViewModel itm) => itm.ShapeSizeDataViewModel == currentSize);
+		ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm = sourceGradingPoint.GetRefPositionInfoBaseVm(currentSize);
+		ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm2 = targetGradingPoint.GetRefPositionInfoBaseVm(currentSize);
+		List<ITableItemGradingPointViewModel> gradingPointsToMove = new List<ITableItemGradingPointViewModel> { sourceGradingPoint };
+		if (horizontal)
+		{
+			// Reflects the source across the target: the source moves twice its signed distance to
+			// the target. Example: source X 10 and target 14 give num = +4, and the source moves
+			// +8 to 18. Source 20 and target 14 give num = -6, and the source moves -12 to 8.
+			double num = Math.Abs(refPositionInfoBaseVm2.TargetPositionInCm.X - refPositionInfoBaseVm.TargetPositionInCm.X);
+			num = ((refPositionInfoBaseVm.TargetPositionInCm.X < refPositionInfoBaseVm2.TargetPositionInCm.X) ? num : (0.0 - num));
+			// The fixed flag is lifted only for the move and then restored, so a fixed point still
+			// gets reflected but stays fixed afterwards.
+			bool isAbsolutePositionXFixedAllSizes = refPositionInfoBaseVm.IsAbsolutePositionXFixedAllSizes;
+			refPositionInfoBaseVm.IsAbsolutePositionXFixedAllSizes = false;
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove, 2.0 * num, 0.0, targetGradingPoint, withUpdate: true, considerRotation: false);
+			refPositionInfoBaseVm.IsAbsolutePositionXFixedAllSizes = isAbsolutePositionXFixedAllSizes;
+		}
+		else
+		{
+			double num2 = Math.Abs(refPositionInfoBaseVm2.TargetPositionInCm.Y - refPositionInfoBaseVm.TargetPositionInCm.Y);
+			num2 = ((refPositionInfoBaseVm.TargetPositionInCm.Y < refPositionInfoBaseVm2.TargetPositionInCm.Y) ? num2 : (0.0 - num2));
+			bool isAbsolutePositionYFixedAllSizes = refPositionInfoBaseVm.IsAbsolutePositionYFixedAllSizes;
+			refPositionInfoBaseVm.IsAbsolutePositionYFixedAllSizes = false;
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove, 0.0, 2.0 * num2, targetGradingPoint, withUpdate: true, considerRotation: false);
+			refPositionInfoBaseVm.IsAbsolutePositionYFixedAllSizes = isAbsolutePositionYFixedAllSizes;
+		}
+		Shaping.SingleShapeBusinessBaseInternal.UpdateSingleShapeForGrading(singleShape, referencingToPointsAndDimensionings: true, clone: true, fromGradingPointSetOrigin: false, null);
+	}
+
+	public IEnumerable<ITableItemGradingPointViewModel> GetPossibleGradingPointsForRemoveMirrroringOnVerticalOriginAxis(IShapeCollectionViewModel shapeCollectionViewModel)
+	{
+		foreach (ITableItemGradingPointViewModel gp in shapeCollectionViewModel.GradingDataViewModel.TableFabricPieceViewModel.Items.SelectMany((ITableItemFabricPieceViewModel itm) => itm.GetGradingPoints()))
+		{
+			if (gp.GradingPointDependenciesCollection.ToList().Where((IGradingPointDependencyViewModel dep) => dep.Kind == GradingPointDependendyKind.Mirror && dep.IsMirroredOnVerticalOriginAxis).ToList().Any())
+			{
+				yield return gp;
+			}
+		}
+	}
+
+	public IEnumerable<ITableItemGradingPointViewModel> GetPossibleGradingPointsForDimensioning(ITableItemGradingPointViewModel sourceGradingPoint, bool isHorizontal)
+	{
+		if (IsOriginFromAdditionalShapeElementWithOnlyOneSide(sourceGradingPoint))
+		{
+			yield break;
+		}
+		List<ITableItemGradingPointViewModel> dependentPoints = GetAllDependentGradingPointsWithGrouping(sourceGradingPoint, isHorizontal);
+		// A point is offered if it is already dimensioned with the source, or if it does not
+		// already depend on the source along this axis.
+		foreach (ITableItemGradingPointViewModel possibleEndPoint in sourceGradingPoint.FabricPieceViewModel.GetGradingPoints())
+		{
+			if (possibleEndPoint == sourceGradingPoint || IsOriginFromAdditionalShapeElementWithOnlyOneSide(possibleEndPoint))
+			{
+				continue;
+			}
+			if (Shaping.GradingPointBusinessInternal.GetDimensionings(sourceGradingPoint).Any((ITableItemDimensioningViewModel dim) => dim.ConcreteDimensioningCollection.Any((IConcreteDimensioningViewModel cd) => (cd.TableItemDimensioningViewModel.IsHorizontal == isHorizontal && cd.StartGradingPointKey.Key == sourceGradingPoint.Key.Key && cd.EndGradingPointKey.Key == possibleEndPoint.Key.Key) || (cd.StartGradingPointKey.Key == possibleEndPoint.Key.Key && cd.EndGradingPointKey.Key == sourceGradingPoint.Key.Key))))
+			{
+				yield return possibleEndPoint;
+			}
+			if (!dependentPoints.Contains(possibleEndPoint))
+			{
+				yield return possibleEndPoint;
+			}
+		}
+	}
+
+	public IEnumerable<ITableItemGradingPointViewModel> GetPossibleGradingPointsForRemoveLocalMirrroring(IShapeCollectionViewModel shapeCollectionViewModel)
+	{
+		foreach (ITableItemGradingPointViewModel gp in shapeCollectionViewModel.GradingDataViewModel.TableFabricPieceViewModel.Items.SelectMany((ITableItemFabricPieceViewModel itm) => itm.GetGradingPoints()))
+		{
+			List<IGradingPointDependencyViewModel> source = gp.GradingPointDependenciesCollection.Where((IGradingPointDependencyViewModel dep) => dep.Kind == GradingPointDependendyKind.Mirror && !dep.IsMirroredOnVerticalOriginAxis).ToList();
+			List<IGradingPointDependencyViewModel> source2 = gp.GradingPointDependenciesCollection.Where((IGradingPointDependencyViewModel dep) => dep.Kind == GradingPointDependendyKind.Axis).ToList();
+			if (source.Any() || source2.Any())
+			{
+				yield return gp;
+			}
+		}
+	}
+
+	public IEnumerable<ITableItemGradingPointViewModel> GetPossibleGradingPointsToSetGradingPointPositionDependency(ITableItemGradingPointViewModel sourceGradingPoint, bool isHorizontal)
+	{
+		if (IsOriginFromAdditionalShapeElementWithOnlyOneSide(sourceGradingPoint))
+		{
+			yield break;
+		}
+		// The dependency closure is taken on the crossing axis, and the source's mirror partners
+		// are excluded.
+		List<ITableItemGradingPointViewModel> dependingPoints = GetAllDependentGradingPointsWithGrouping(sourceGradingPoint, !isHorizontal);
+		foreach (ITableItemGradingPointViewModel possibleEndPoint in sourceGradingPoint.FabricPieceViewModel.GetGradingPoints())
+		{
+			if (possibleEndPoint != sourceGradingPoint && !IsOriginFromAdditionalShapeElementWithOnlyOneSide(possibleEndPoint) && !dependingPoints.Contains(possibleEndPoint) && !sourceGradingPoint.GradingPointDependenciesCollection.Any((IGradingPointDependencyViewModel dp) => dp.Kind == GradingPointDependendyKind.Mirror && dp.KindMirrorGradingPointMirroredViewModel == possibleEndPoint))
+			{
+				yield return possibleEndPoint;
+			}
+		}
+	}
+
+	public IEnumerable<ITableItemGradingPointViewModel> GetPossibleGradingPointsToSetMirrorGradingPoint(ITableItemGradingPointViewModel sourceGradingPoint, ITableItemGradingPointViewModel axisGradingPoint, bool isMirroringHorizontalAxis)
+	{
+		if (IsOriginFromAdditionalShapeElementWithOnlyOneSide(sourceGradingPoint) || IsOriginFromAdditionalShapeElementWithOnlyOneSide(axisGradingPoint))
+		{
+			yield break;
+		}
+		// Here the flag maps directly: horizontal-axis mirroring gives the horizontal-axis
+		// orientation.
+		GradingPointDependencyOrientation orientation = (isMirroringHorizontalAxis ? GradingPointDependencyOrientation.OnHorizontalAxis : GradingPointDependencyOrientation.OnVerticalAxis);
+		FixedDirectionType fixedDirectionInCurrentSize = GetFixedDirectionInCurrentSize(sourceGradingPoint);
+		IShapeSizeDataViewModel currentSize = sourceGradingPoint.ShapeCollectionViewModel.GradingDataViewModel.SelectedShapeSizeDataViewModel;
+		ITableItemRefPositionInfoBaseViewModel gpSourceInfo = sourceGradingPoint.GetRefPositionInfoBaseVm(currentSize);
+		ITableItemRefPositionInfoBaseViewModel gpAxisInfo = axisGradingPoint.GetRefPositionInfoBaseVm(currentSize);
+		// Points already tied to the source on this axis are excluded, so a new mirror link cannot
+		// close a loop.
+		List<ITableItemGradingPointViewModel> dependingPoints = GetAllDependentGradingPoints(sourceGradingPoint, isMirroringHorizontalAxis);
+		foreach (ITableItemGradingPointViewModel gp in sourceGradingPoint.FabricPieceViewModel.GetGradingPoints())
+		{
+			if (gp == sourceGradingPoint || IsOriginFromAdditionalShapeElementWithOnlyOneSide(gp) || dependingPoints.Contains(gp) || gp == axisGradingPoint || gp.IsGrouped)
+			{
+				continue;
+			}
+			bool flag = true;
+			// A candidate is rejected if it is already the source's mirror partner, or if both the
+			// source and the candidate are fixed along the mirror direction.
+			List<IGradingPointDependencyViewModel> list = sourceGradingPoint.GradingPointDependenciesCollection.Where((IGradingPointDependencyViewModel itm) => itm.Kind == GradingPointDependendyKind.Mirror).ToList();
+			if (list.Any())
+			{
+				foreach (IGradingPointDependencyViewModel item in list)
+				{
+					if (item.KindMirrorGradingPointMirroredViewModel == gp)
+					{
+						flag = false;
+						break;
+					}
+					FixedDirectionType fixedDirectionInCurrentSize2 = GetFixedDirectionInCurrentSize(gp);
+					if (orientation == GradingPointDependencyOrientation.OnHorizontalAxis)
+					{
+						if (fixedDirectionInCurrentSize == FixedDirectionType.Horizontal && fixedDirectionInCurrentSize2 == FixedDirectionType.Horizontal)
+						{
+							flag = false;
+							break;
+						}
+					}
+					else if (fixedDirectionInCurrentSize == FixedDirectionType.Vertical && fixedDirectionInCurrentSize2 == FixedDirectionType.Vertical)
+					{
+						flag = false;
+						break;
+					}
+				}
+			}
+			List<IGradingPointDependencyViewModel> list2 = sourceGradingPoint.GradingPointDependenciesCollection.Where((IGradingPointDependencyViewModel itm) => itm.Kind == GradingPointDependendyKind.Axis).ToList();
+			if (list2.Any())
+			{
+				foreach (IGradingPointDependencyViewModel item2 in list2)
+				{
+					if (item2.KindAxisGradingPoint1ViewModel == gp || item2.KindAxisGradingPoint2ViewModel == gp)
+					{
+						flag = false;
+						break;
+					}
+				}
+			}
+			// The remaining checks run only when the candidate is not a position partner of the
+			// source. A position partner is never offered.
+			if (!sourceGradingPoint.GradingPointDependenciesCollection.Where((IGradingPointDependencyViewModel itm) => itm.Kind == GradingPointDependendyKind.Position).ToList().Any((IGradingPointDependencyViewModel dp) => dp.KindPositionGradingPointViewModel == gp))
+			{
+				foreach (IGradingPointDependencyViewModel gradingPointDependencies in sourceGradingPoint.GradingPointDependenciesCollection)
+				{
+					if (gradingPointDependencies.Kind != GradingPointDependendyKind.Mirror)
+					{
+						continue;
+					}
+					foreach (IGradingPointDependencyViewModel gradingPointDependenciesCollection in gp.GradingPointDependenciesCollection)
+					{
+						if (gradingPointDependenciesCollection.Kind == GradingPointDependendyKind.Mirror && gradingPointDependencies.KindMirrorGradingPointMirroredViewModel != null)
+						{
+							foreach (IGradingPointDependencyViewModel gradingPointDependencies2 in gradingPointDependencies.KindMirrorGradingPointMirroredViewModel.GradingPointDependenciesCollection)
+							{
+								if (gradingPointDependencies2.KindMirrorGradingPointMirrored.HasValue && gradingPointDependenciesCollection.KindMirrorGradingPointMirrored.HasValue && gradingPointDependencies2.KindMirrorGradingPointMirrored.Value.Key == gradingPointDependenciesCollection.KindMirrorGradingPointMirrored.Value.Key)
+								{
+									flag = false;
+									break;
+								}
+							}
+						}
+						if (gradingPointDependenciesCollection.Kind == GradingPointDependendyKind.Axis && ((gradingPointDependenciesCollection.Orientation != orientation && gradingPointDependenciesCollection.KindAxisGradingPoint1ViewModel == sourceGradingPoint) || gradingPointDependenciesCollection.KindAxisGradingPoint2ViewModel == sourceGradingPoint))
+						{
+							flag = false;
+							break;
+						}
+						if (!flag)
+						{
+							break;
+						}
+					}
+					if (!flag)
+					{
+						break;
+					}
+				}
+				if (flag)
+				{
+					if (gp == null)
+					{
+						throw new Exception("gp is null");
+					}
+					ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm = gp.GetRefPositionInfoBaseVm(currentSize);
+					if (refPositionInfoBaseVm == null)
+					{
+						throw new Exception("gpInfo is null");
+					}
+					// Two line points must lie on the same shape element, unless neither comes
+					// from the base element.
+					if (!gpSourceInfo.IsShapeMark && !refPositionInfoBaseVm.IsShapeMark)
+					{
+						IShapeElementDataViewModel shapeElementDataViewModel = ((ITableItemShapeLineViewModel)refPositionInfoBaseVm).ShapeElementDataViewModel;
+						IShapeElementDataViewModel shapeElementDataViewModel2 = ((ITableItemShapeLineViewModel)gpSourceInfo).ShapeElementDataViewModel;
+						bool flag2 = shapeElementDataViewModel == shapeElementDataViewModel2;
+						bool flag3 = !IsFromShapeElementBase(gp) && !IsFromShapeElementBase(sourceGradingPoint);
+						if (!flag2 && !flag3)
+						{
+							flag = false;
+						}
+					}
+					if (!isMirroringHorizontalAxis)
+					{
+						// If the source and the candidate are both fixed on the moving axis for
+						// all sizes, the candidate is skipped.
+						if (gpSourceInfo.IsAbsolutePositionXFixedAllSizes && gpAxisInfo.IsAbsolutePositionXFixedAllSizes && refPositionInfoBaseVm.IsAbsolutePositionXFixedAllSizes)
+						{
+							continue;
+						}
+						if (gpSourceInfo.IsAbsolutePositionXFixedAllSizes && refPositionInfoBaseVm.IsAbsolutePositionXFixedAllSizes)
+						{
+							continue;
+						}
+					}
+					else
+					{
+						if (gpSourceInfo.IsAbsolutePositionYFixedAllSizes && gpAxisInfo.IsAbsolutePositionYFixedAllSizes && refPositionInfoBaseVm.IsAbsolutePositionYFixedAllSizes)
+						{
+							continue;
+						}
+						if (gpSourceInfo.IsAbsolutePositionYFixedAllSizes && refPositionInfoBaseVm.IsAbsolutePositionYFixedAllSizes)
+						{
+							continue;
+						}
+					}
+					// When the source or the axis point is a last point of the base element,
+					// another base last point cannot be the target.
+					if ((IsFromShapeElementBase(sourceGradingPoint) && IsLastGradingPoint(sourceGradingPoint)) || (IsFromShapeElementBase(axisGradingPoint) && IsLastGradingPoint(axisGradingPoint)))
+					{
+						if (IsFromShapeElementBase(gp) && IsLastGradingPoint(gp))
+						{
+							flag = false;
+						}
+					}
+					if (flag)
+					{
+						yield return gp;
+					}
+				}
+			}
+		}
+	}
+
+	public bool MirrorTo(ITableItemGradingPointViewModel sourceGp, ITableItemGradingPointViewModel targetGp)
+	{
+		return MirrorGradingPoint(withUpdate: true, sourceGp, targetGp);
+	}
+
+	public IEnumerable<ITableItemGradingPointViewModel> GetPossibleAxisGradingPointsToSetMirrorGradingPoint(IShapeCollectionViewModel shapeCollectionViewModel, bool isMirroringOnHorizontalAxis, ITableItemGradingPointViewModel startGradingPoint)
+	{
+		foreach (ITableItemGradingPointViewModel gradingPoint in startGradingPoint.FabricPieceViewModel.GetGradingPoints())
+		{
+			// When the start point is a base-element point or a mark, individually constructed
+			// points cannot serve as the axis.
+			if (gradingPoint != startGradingPoint && !((IsFromShapeElementBase(startGradingPoint) || IsShapeMark(startGradingPoint)) && gradingPoint.OriginKind == OriginKind.IndividualPointConstructed) && !IsOriginFromAdditionalShapeElementWithOnlyOneSide(gradingPoint) && !IsOriginFromAdditionalShapeElementWithOnlyOneSide(startGradingPoint) && !gradingPoint.IsGrouped)
+			{
+				yield return gradingPoint;
+			}
+		}
+	}
+
+	public bool IsLocationLeftHalf(ITableItemGradingPointViewModel gp)
+	{
+		IShapeSizeDataViewModel selectedShapeSizeDataViewModel = gp.ShapeCollectionViewModel.GradingDataViewModel.SelectedShapeSizeDataViewModel;
+		return GetIsLocationLeftHalf(gp, selectedShapeSizeDataViewModel);
+	}
+
+	/// <summary>
+	/// If no partner is given, a point at the first or last position looks for the base-element
+	/// point at the same end on the opposite half. Otherwise a new grading point is created. A
+	/// point already mirrored on the vertical origin axis is rejected.
+	/// </summary>
+	internal bool MirrorGradingPoint(bool withUpdate, ITableItemGradingPointViewModel sourceGp, ITableItemGradingPointViewModel mirroredGradingPoint = null)
+	{
+		if (sourceGp.IsMirroredOnVerticalOriginAxis)
+		{
+			return false;
+		}
+		IShapeSizeDataViewModel selectedShapeSize = sourceGp.ShapeCollectionViewModel.GradingDataViewModel.SelectedShapeSizeDataViewModel;
+		if (mirroredGradingPoint == null)
+		{
+			if (IsFirstGradingPoint(sourceGp))
+			{
+				mirroredGradingPoint = sourceGp.FabricPieceViewModel.GetGradingPoints().FirstOrDefault((ITableItemGradingPointViewModel gp) => !IsShapeMark(gp) && IsFirstGradingPoint(gp) && GetIsLocationLeftHalf(gp, selectedShapeSize) != GetIsLocationLeftHalf(sourceGp, selectedShapeSize) && IsFromShapeElementBase(gp));
+			}
+			else if (IsLastGradingPoint(sourceGp))
+			{
+				// A last-point partner must not already be mirrored on the vertical origin axis,
+				// so one partner is never claimed twice.
+				mirroredGradingPoint = sourceGp.FabricPieceViewModel.GetGradingPoints().FirstOrDefault((ITableItemGradingPointViewModel gp) => !IsShapeMark(gp) && IsLastGradingPoint(gp) && GetIsLocationLeftHalf(gp, selectedShapeSize) != GetIsLocationLeftHalf(sourceGp, selectedShapeSize) && IsFromShapeElementBase(gp) && GetMirroredOnVerticalOriginAxisGradingPoint(gp) == null);
+			}
+			if (mirroredGradingPoint == null)
+			{
+				ITableItemRefGradingPoint tableItemRefGradingPoint = sourceGp.FabricPieceViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableGradingPointViewModel.CreateItem();
+				tableItemRefGradingPoint.FabricPieceKey = sourceGp.FabricPieceKey;
+				// A new point takes the next free main key so it cannot collide with existing
+				// grading points.
+				tableItemRefGradingPoint.Key = sourceGp.ShapeCollectionViewModel.GradingDataViewModel.TableGradingPointViewModel.DataTable.GetNextFreeMainKey();
+				mirroredGradingPoint = sourceGp.FabricPieceViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableGradingPointViewModel.AddItem(tableItemRefGradingPoint);
+			}
+		}
+		if (mirroredGradingPoint == null)
+		{
+			return false;
+		}
+		// The dependency is set without update, because the shape lines for every size are built
+		// below and updated afterwards.
+		SetGradingPointMirroring(sourceGp, mirroredGradingPoint, withUpdate: false, GradingPointDependencyOrientation.OnVerticalAxis);
+		foreach (ISingleShapeDataViewModel singleShape in sourceGp.FabricPieceViewModel.GetSingleShapeViewModels())
+		{
+			ITableShapeLineViewModel tableShapeLineViewModel = singleShape.TableShapeLineViewModel;
+			ITableItemRefShapeLine tableItemRefShapeLine = tableShapeLineViewModel.DataTable.FirstOrDefault((ITableItemRefShapeLine sl) => sl.GradingPointKey.Key == sourceGp.Key.Key);
+			// Every size must have a shape line bound to the source point. If one size lacks it,
+			// this returns false, and sizes already handled keep their changes.
+			if (tableItemRefShapeLine == null)
+			{
+				return false;
+			}
+			IShapeElementData shapeElementData = singleShape.GetShapeLineItemViewModel(tableItemRefShapeLine).ShapeElementDataViewModel.ShapeElementData;
+			// Only main lines on the not-applicable or right-half side are mirrored. The mirrored
+			// line goes to the other of these two locations.
+			if (tableItemRefShapeLine.LineLocationForMainLine == LineLocation.NotApplicable || tableItemRefShapeLine.LineLocationForMainLine == LineLocation.RightHalf)
+			{
+				LineLocation locationForMainLine = ((tableItemRefShapeLine.LineLocationForMainLine != LineLocation.NotApplicable) ? LineLocation.NotApplicable : LineLocation.RightHalf);
+				ITableItemRefShapeLine mirroredShapeLine = singleShape.TableShapeLineViewModel.DataTable.FirstOrDefault((ITableItemRefShapeLine sl) => sl.GradingPointKey.Key == mirroredGradingPoint.Key.Key);
+				ITableItemShapeLineViewModel tableItemShapeLineViewModel;
+				if (mirroredShapeLine != null)
+				{
+					tableItemShapeLineViewModel = singleShape.GetShapeLineItemViewModel(mirroredShapeLine);
+				}
+				else
+				{
+					ITableItemShapeLineViewModel shapeLineVm = Shaping.SingleShapeBusinessBaseInternal.GetShapeLineVmAndPositon(singleShape, singleShape.GetShapeLineItemViewModel(tableItemRefShapeLine), withBeziers: true, ignoreMarks: false).Item1;
+					ITableItemShapeLineViewModel mirroredOverOriginVm = Shaping.SingleShapeBusinessBaseInternal.GetShapeLineVmForMirroredGp(shapeLineVm);
+					// The new main line is inserted before the line mirrored over the origin, if
+					// there is one. An empty key means inserting at the default position.
+					Key16 nextShapeKey = mirroredOverOriginVm?.Key ?? Key16.Empty;
+					Key16 key2 = BasicShapeLineFcts.InsertMainLineCom(shapeElementData, tableShapeLineViewModel.DataTable, nextShapeKey, withUpdate: true, locationForMainLine, false);
+					// If the insert fails, this size is skipped and the rest are still processed.
+					if (key2.Key == Key16.Empty.Key)
+					{
+						continue;
+					}
+					ITableItemRefShapeLine tableItemRefShapeLine2 = tableShapeLineViewModel.DataTable[key2];
+					tableItemShapeLineViewModel = singleShape.GetShapeLineItemViewModel(tableItemRefShapeLine2);
+					tableItemShapeLineViewModel.DataItem.GradingPointKey = mirroredGradingPoint.Key;
+				}
+				ITableItemShapeLineViewModel tableItemShapeLineViewModel2 = singleShape.GetShapeLineItemViewModel(tableItemRefShapeLine);
+				// The mirrored X/Y state is set on the source line before its geometry is copied,
+				// so the copy carries the mirrored state.
+				Shaping.SingleShapeBusinessBaseInternal.SetMirrowedXYInternal(tableItemShapeLineViewModel2);
+				ITableItemShapeLineViewModel overOriginShapeLine = Shaping.SingleShapeBusinessBaseInternal.GetMirroredOverOriginShapeLine(tableItemShapeLineViewModel);
+				if (overOriginShapeLine != null)
+				{
+					Shaping.SingleShapeBusinessBaseInternal.CopyShapeLineDataToOtherShapeLine(singleShape.GetShapeLineItemViewModel(tableItemRefShapeLine), tableItemShapeLineViewModel, SingleShapeBusinessBase.InternalCopyKind.CopyGeometrieAndAttributes);
+					if (overOriginShapeLine.DataItem.IsBehaviourDefined)
+					{
+						Shaping.SingleShapeBusinessBaseInternal.UpdateShapeLineGeometryInternal(singleShape.GetShapeLineItemViewModel(overOriginShapeLine.DataItem), withUpdate: true, TableItemShapeLineViewModelProperties.AbsolutePositionInCm);
+					}
+				}
+				// The following line is copied to its origin-mirrored twin as well. The segment
+				// after the point changes shape when the point is mirrored.
+				Key16 nextLineCom = BasicShapeLineFcts.GetNextLineCom(tableShapeLineViewModel.DataTable, shapeElementData, tableItemRefShapeLine.Key, true);
+				if (nextLineCom.Key != Key16.Empty.Key)
+				{
+					ITableItemShapeLineViewModel tableItemShapeLineViewModel3 = tableShapeLineViewModel.Items.First((ITableItemShapeLineViewModel sl) => sl.Key.Key == nextLineCom.Key);
+					ITableItemShapeLineViewModel overOriginShapeLine2 = Shaping.SingleShapeBusinessBaseInternal.GetMirroredOverOriginShapeLine(tableItemShapeLineViewModel3);
+					if (overOriginShapeLine2 != null)
+					{
+						Shaping.SingleShapeBusinessBaseInternal.CopyShapeLineDataToOtherShapeLine(singleShape.GetShapeLineItemViewModel(tableItemShapeLineViewModel3.DataItem), singleShape.GetShapeLineItemViewModel(overOriginShapeLine2.DataItem), SingleShapeBusinessBase.InternalCopyKind.CopyGeometrieAndAttributes);
+						if (tableItemShapeLineViewModel3.DataItem.IsBehaviourDefined)
+						{
+							Shaping.SingleShapeBusinessBaseInternal.UpdateShapeLineGeometryInternal(singleShape.GetShapeLineItemViewModel(tableItemShapeLineViewModel3.DataItem), withUpdate: true, TableItemShapeLineViewModelProperties.AbsolutePositionInCm);
+						}
+					}
+				}
+				if (withUpdate)
+				{
+					Shaping.SingleShapeBusinessBaseInternal.UpdateSingleShapeForGrading(singleShape, referencingToPointsAndDimensionings: true, clone: false, fromGradingPointSetOrigin: false, null);
+				}
+			}
+		}
+		return true;
+	}
+
+	public bool Mirror(ITableItemGradingPointViewModel tableItemGradingPointViewModel, bool withUpdate = true)
+	{
+		if (IsShapeMark(tableItemGradingPointViewModel))
+		{
+			return MirrorGradingPointMark(tableItemGradingPointViewModel, withUpdate);
+		}
+		return MirrorGradingPoint(withUpdate, tableItemGradingPointViewModel);
+	}
+
+	internal void SetGradingPointPositionDependency(ITableItemGradingPointViewModel sourceGp, ITableItemGradingPointViewModel partnerGp, GradingPointDependencyOrientation orientation, bool withUpdate = true)
+	{
+		if (partnerGp == null)
+		{
+			throw new Exception("Dependeny set: partnerGp not existing!");
+		}
+		// The position dependency is written on both points, each naming the other. This keeps the
+		// link symmetric for the dependency walks.
+		IGradingPointDependencyRef gradingPointDependencyRef = sourceGp.CreateDependency(GradingPointDependendyKind.Position);
+		gradingPointDependencyRef.KindPositionGradingPoint = partnerGp.Key;
+		gradingPointDependencyRef.Orientation = orientation;
+		sourceGp.AddDependency(gradingPointDependencyRef);
+		IGradingPointDependencyRef gradingPointDependencyRef2 = partnerGp.CreateDependency(GradingPointDependendyKind.Position);
+		gradingPointDependencyRef2.KindPositionGradingPoint = sourceGp.Key;
+		gradingPointDependencyRef2.Orientation = orientation;
+		partnerGp.AddDependency(gradingPointDependencyRef2);
+		IShapeSizeDataViewModel selectedShapeSizeDataViewModel = sourceGp.ShapeCollectionViewModel.GradingDataViewModel.SelectedShapeSizeDataViewModel;
+		ISingleShapeDataViewModel singleShape = sourceGp.FabricPieceViewModel.GetSingleShapeViewModel(selectedShapeSizeDataViewModel);
+		ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm = sourceGp.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel);
+		ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm2 = partnerGp.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel);
+		// The dependencies are already stored at this point. Only the alignment and the update are
+		// skipped when a point has no position info in the selected size.
+		if (refPositionInfoBaseVm == null || refPositionInfoBaseVm2 == null)
+		{
+			return;
+		}
+		List<ITableItemGradingPointViewModel> gradingPointsToMove = new List<ITableItemGradingPointViewModel> { partnerGp };
+		List<ITableItemGradingPointViewModel> gradingPointsToMove2 = new List<ITableItemGradingPointViewModel> { sourceGp };
+		// For a horizontal-axis link, the Y values are made equal. The partner is moved onto the
+		// source's Y unless the partner is fixed in Y; in that case the source moves onto the
+		// partner's Y. If both are fixed, nothing moves. Example: source Y 5 and partner Y 8 give
+		// num = -3, so the partner moves to 5.
+		if (orientation == GradingPointDependencyOrientation.OnHorizontalAxis && !refPositionInfoBaseVm2.IsAbsolutePositionYFixedAllSizes)
+		{
+			double num = Math.Abs(refPositionInfoBaseVm.TargetPositionInCm.Y - refPositionInfoBaseVm2.TargetPositionInCm.Y);
+			num = ((refPositionInfoBaseVm2.TargetPositionInCm.Y < refPositionInfoBaseVm.TargetPositionInCm.Y) ? num : (0.0 - num));
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove, 0.0, num, sourceGp, withUpdate: true, considerRotation: false);
+		}
+		else if (orientation == GradingPointDependencyOrientation.OnHorizontalAxis && !refPositionInfoBaseVm.IsAbsolutePositionYFixedAllSizes)
+		{
+			double num2 = Math.Abs(refPositionInfoBaseVm2.TargetPositionInCm.Y - refPositionInfoBaseVm.TargetPositionInCm.Y);
+			num2 = ((refPositionInfoBaseVm.TargetPositionInCm.Y < refPositionInfoBaseVm2.TargetPositionInCm.Y) ? num2 : (0.0 - num2));
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove2, 0.0, num2, partnerGp, withUpdate: true, considerRotation: false);
+		}
+		// The vertical-axis link does the same on X. Orientation holds a single value, so at most
+		// one of the two blocks acts.
+		if (orientation == GradingPointDependencyOrientation.OnVerticalAxis && !refPositionInfoBaseVm2.IsAbsolutePositionXFixedAllSizes)
+		{
+			double num3 = Math.Abs(refPositionInfoBaseVm.TargetPositionInCm.X - refPositionInfoBaseVm2.TargetPositionInCm.X);
+			num3 = ((refPositionInfoBaseVm2.TargetPositionInCm.X < refPositionInfoBaseVm.TargetPositionInCm.X) ? num3 : (0.0 - num3));
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove, num3, 0.0, sourceGp, withUpdate: true, considerRotation: false);
+		}
+		else if (orientation == GradingPointDependencyOrientation.OnVerticalAxis && !refPositionInfoBaseVm.IsAbsolutePositionXFixedAllSizes)
+		{
+			double num4 = Math.Abs(refPositionInfoBaseVm2.TargetPositionInCm.X - refPositionInfoBaseVm.TargetPositionInCm.X);
+			num4 = ((refPositionInfoBaseVm.TargetPositionInCm.X < refPositionInfoBaseVm2.TargetPositionInCm.X) ? num4 : (0.0 - num4));
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove2, num4, 0.0, partnerGp, withUpdate: true, considerRotation: false);
+		}
+		// Alignment is done only in the selected size. All sizes are then refreshed so the other
+		// sizes pick up the new dependency.
+		if (!withUpdate)
+		{
+			return;
+		}
+		foreach (ISingleShapeDataViewModel singleShapeViewModel in sourceGp.FabricPieceViewModel.GetSingleShapeViewModels())
+		{
+			Shaping.SingleShapeBusinessBaseInternal.UpdateSingleShapeForGrading(singleShapeViewModel, referencingToPointsAndDimensionings: true, clone: true, fromGradingPointSetOrigin: false, null);
+		}
+	}
+
+	private IEnumerable<ITableItemGradingPointViewModel> GetPossibleGradingPointsForCombine(ITableItemGradingPointViewModel gradingPoint, bool clockwise)
+	{
+		ITableItemFabricPieceViewModel tableItemFabricPieceViewModel = gradingPoint.FabricPieceViewModel;
+		ISingleShapeDataViewModel singleShapeDataViewModel = tableItemFabricPieceViewModel.GetSingleShapeViewModels().FirstOrDefault();
+		// The origin point always heads the ring. The main-line points follow in sort order for
+		// one half, then the other half reversed, so the list runs round the outline once in the
+		// requested direction.
+		List<Key16> clockwiseOrderedGpKeys = new List<Key16> { tableItemFabricPieceViewModel.OriginGradingPointViewModel.Key };
+		if (singleShapeDataViewModel != null)
+		{
+			if (clockwise)
+			{
+				clockwiseOrderedGpKeys.AddRange(from s in singleShapeDataViewModel.TableShapeLineViewModel.Items.Where((ITableItemShapeLineViewModel sl) => sl.LineLocationForMainLine == LineLocation.NotApplicable && sl.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.SingleShape).OrderBy((ITableItemShapeLineViewModel itm) => itm.SortIndex)
+					select s.GradingPointKey);
+				clockwiseOrderedGpKeys.AddRange((from s in singleShapeDataViewModel.TableShapeLineViewModel.Items.Where((ITableItemShapeLineViewModel sl) => sl.LineLocationForMainLine == LineLocation.RightHalf && sl.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.SingleShape).OrderBy((ITableItemShapeLineViewModel itm) => itm.SortIndex)
+					select s.GradingPointKey).Reverse());
+			}
+			else
+			{
+				clockwiseOrderedGpKeys.AddRange(from s in singleShapeDataViewModel.TableShapeLineViewModel.Items.Where((ITableItemShapeLineViewModel sl) => sl.LineLocationForMainLine == LineLocation.RightHalf && sl.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.SingleShape).OrderBy((ITableItemShapeLineViewModel itm) => itm.SortIndex)
+					select s.GradingPointKey);
+				clockwiseOrderedGpKeys.AddRange((from s in singleShapeDataViewModel.TableShapeLineViewModel.Items.Where((ITableItemShapeLineViewModel sl) => sl.LineLocationForMainLine == LineLocation.NotApplicable && sl.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.SingleShape).OrderBy((ITableItemShapeLineViewModel itm) => itm.SortIndex)
+					select s.GradingPointKey).Reverse());
+			}
+		}
+		bool flag = false;
+		int num = 0;
+		// The point itself and the two keys after it in ring order are removed, wrapping from the
+		// end back to the origin key at index 0, so a combine partner is never the point or one of
+		// its two neighbours. Example with keys [O, A, B, C, D] and point C: the first pass
+		// removes C and D (count 2), the second pass continues at O (count 3) and stops, leaving
+		// [A, B]. With point A, A, B and C are removed, leaving [O, D]. If the point's key is not
+		// in the list, nothing is removed.
+		for (int i = 0; i < 2 && num <= 3; i++)
+		{
+			foreach (Key16 gpKey in clockwiseOrderedGpKeys.ToList())
+			{
+				if (gpKey.Key == gradingPoint.Key.Key || flag)
+				{
+					flag = true;
+					num++;
+					clockwiseOrderedGpKeys.Remove(gpKey);
+				}
+				if (num >= 3)
+				{
+					break;
+				}
+			}
+		}
+		IEnumerable<ITableItemGradingPointViewModel> gradingPoints = tableItemFabricPieceViewModel.GetGradingPoints();
+		// Keys are mapped back to grading points in ring order. A key with no matching grading
+		// point yields a null entry.
+		return clockwiseOrderedGpKeys.Select((Key16 clockwiseOrderedGpKey) => gradingPoints.FirstOrDefault((ITableItemGradingPointViewModel itm) => itm.Key.Equals(clockwiseOrderedGpKey)));
+	}
+
+	/// <summary>
+	/// Marks and end points always pass. Other line points need the previous or the next line
+	/// mirrored over the origin.
+	/// </summary>
+	private bool IsPrevOrNextMirrored(ITableItemGradingPointViewModel gradingPointViewModel)
+	{
+		IShapeSizeDataViewModel selectedShapeSizeDataViewModel = gradingPointViewModel.ShapeCollectionViewModel.GradingDataViewModel.SelectedShapeSizeDataViewModel;
+		ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm = gradingPointViewModel.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel);
+		if (refPositionInfoBaseVm.IsShapeMark)
+		{
+			return true;
+		}
+		if (IsFirstGradingPoint(gradingPointViewModel) || IsLastGradingPoint(gradingPointViewModel))
+		{
+			return true;
+		}
+		ITableItemShapeLineViewModel tableItemShapeLineViewModel = (ITableItemShapeLineViewModel)refPositionInfoBaseVm;
+		if (!Shaping.SingleShapeBusinessBaseInternal.IsPreviousOrNextShapeLineMirroredOverOrigin(tableItemShapeLineViewModel, isNextShape: true) && !Shaping.SingleShapeBusinessBaseInternal.IsPreviousOrNextShapeLineMirroredOverOrigin(tableItemShapeLineViewModel, isNextShape: false))
+		{
+			return false;
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// Collects the direct neighours along one axis: ends of dimensionings on that axis, position
+	/// and mirror partners whose orientation matches, and, if the point is fixed on that axis for
+	/// all sizes, every other point fixed the same way.
+	/// </summary>
+	private HashSet<ITableItemGradingPointViewModel> GetNewDependendPoints(ITableItemGradingPointViewModel currentSourceGradingpoint, bool isHorizontal)
+	{
+		HashSet<ITableItemGradingPointViewModel> hashSet = new HashSet<ITableItemGradingPointViewModel>();
+		foreach (ITableItemDimensioningViewModel item in (from d in GetDimensionings(currentSourceGradingpoint)
+			where d.IsHorizontal == isHorizontal
+			select d).ToList())
+		{
+			foreach (IConcreteDimensioningViewModel item2 in item.ConcreteDimensioningCollection)
+			{
+				if (item2.StartGradingPointKey.Key == currentSourceGradingpoint.Key.Key)
+				{
+					hashSet.Add(item2.EndGradingPointViewModel);
+				}
+				else if (item2.EndGradingPointKey.Key == currentSourceGradingpoint.Key.Key)
+				{
+					hashSet.Add(item2.StartGradingPointViewModel);
+				}
+			}
+		}
+		IGradingPointDependencyViewModel[] gradingPointDependenciesCollection = currentSourceGradingpoint.GradingPointDependenciesCollection;
+		foreach (IGradingPointDependencyViewModel gradingPointDependencyViewModel in gradingPointDependenciesCollection)
+		{
+			// A position dependency not on the horizontal axis counts for horizontal movement.
+			// Mirror dependencies below use the opposite test: any orientation other than the
+			// vertical axis counts for horizontal.
+			if (gradingPointDependencyViewModel.Kind == GradingPointDependendyKind.Position && (gradingPointDependencyViewModel.Orientation != GradingPointDependencyOrientation.OnHorizontalAxis) == isHorizontal)
+			{
+				hashSet.Add(gradingPointDependencyViewModel.KindPositionGradingPointViewModel);
+			}
+			if (gradingPointDependencyViewModel.Kind == GradingPointDependendyKind.Mirror && ((gradingPointDependencyViewModel.Orientation != GradingPointDependencyOrientation.OnVerticalAxis) ? true : false) == isHorizontal)
+			{
+				hashSet.Add(gradingPointDependencyViewModel.KindMirrorGradingPointMirroredViewModel);
+			}
+		}
+		IShapeSizeDataViewModel selectedShapeSizeDataViewModel = currentSourceGradingpoint.ShapeCollectionViewModel.GradingDataViewModel.SelectedShapeSizeDataViewModel;
+		if (isHorizontal)
+		{
+			if (currentSourceGradingpoint.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel).IsAbsolutePositionXFixedAllSizes)
+			{
+				foreach (ITableItemGradingPointViewModel item3 in from gp in currentSourceGradingpoint.FabricPieceViewModel.GetGradingPoints()
+					where gp != currentSourceGradingpoint && gp.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel).IsAbsolutePositionXFixedAllSizes
+					select gp)
+				{
+					hashSet.Add(item3);
+				}
+			}
+		}
+		else if (currentSourceGradingpoint.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel).IsAbsolutePositionYFixedAllSizes)
+		{
+			foreach (ITableItemGradingPointViewModel item4 in from gp in currentSourceGradingpoint.FabricPieceViewModel.GetGradingPoints()
+				where gp != currentSourceGradingpoint && gp.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel).IsAbsolutePositionYFixedAllSizes
+				select gp)
+			{
+				hashSet.Add(item4);
+			}
+		}
+		return hashSet;
+	}
+
+	private bool MirrorGradingPointMark(ITableItemGradingPointViewModel tableItemGradingPointViewModel, bool withUpdate = true)
+	{
+		ITableGradingPointViewModel tableGradingPointViewModel = tableItemGradingPointViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableGradingPointViewModel;
+		ITableItemRefGradingPoint tableItemRefGradingPoint = tableGradingPointViewModel.CreateItem();
+		tableItemRefGradingPoint.FabricPieceKey = tableItemGradingPointViewModel.FabricPieceKey;
+		ITableItemGradingPointViewModel tableItemGradingPointViewModel2 = tableGradingPointViewModel.AddItem(tableItemRefGradingPoint);
+		SetGradingPointMirroring(tableItemGradingPointViewModel, tableItemGradingPointViewModel2, withUpdate: false, GradingPointDependencyOrientation.OnVerticalAxis);
+		foreach (ISingleShapeDataViewModel singleShapeViewModel in tableItemGradingPointViewModel.FabricPieceViewModel.GetSingleShapeViewModels())
+		{
+			ITableShapeMarkViewModel tableShapeMarkViewModel = singleShapeViewModel.TableShapeMarkViewModel;
+			// First throws if some size has no mark bound to the source point, so the mark must
+			// exist in every size.
+			ITableItemShapeMarkViewModel tableItemShapeMarkViewModel = singleShapeViewModel.TableShapeMarkViewModel.Items.First((ITableItemShapeMarkViewModel sm) => sm.TableItemGradingPointViewModel == tableItemGradingPointViewModel);
+			ITableItemRefShapeMark tableItemRefShapeMark = tableShapeMarkViewModel.CreateItem();
+			// The new mark is bound to the new grading point's key, which AddItem assigned above.
+			tableItemRefShapeMark.GradingPointKey = ((ITableItemRefBase)tableItemRefGradingPoint).Key;
+			// A mark is mirrored by negating the X of both offsets, in units and in stitches,
+			// while keeping Y. Example: offset (3, 2) becomes (-3, 2).
+			tableItemRefShapeMark.OffsetInUnitAtShapeLine = new Position<double>(0.0 - tableItemShapeMarkViewModel.OffsetInUnitAtShapeLine.X, tableItemShapeMarkViewModel.OffsetInUnitAtShapeLine.Y);
+			tableItemRefShapeMark.SetAndMoveTargetPoint(tableItemRefShapeMark.OffsetInUnitAtShapeLine, false, false);
+			tableItemRefShapeMark.Alignment = tableItemShapeMarkViewModel.DataItem.Alignment;
+			tableItemRefShapeMark.ZIndex = tableItemShapeMarkViewModel.ZIndex;
+			tableItemRefShapeMark.OffsetInStitchesAtShapeLine = new Position<int>(0 - tableItemShapeMarkViewModel.DataItem.OffsetInStitchesAtShapeLine.X, tableItemShapeMarkViewModel.DataItem.OffsetInStitchesAtShapeLine.Y);
+			tableShapeMarkViewModel.AddItem(tableItemRefShapeMark);
+		}
+		if (withUpdate)
+		{
+			ISingleShapeDataViewModel[] singleShapeViewModels = tableItemGradingPointViewModel.FabricPieceViewModel.GetSingleShapeViewModels();
+			foreach (ISingleShapeDataViewModel singleShape in singleShapeViewModels)
+			{
+				Shaping.SingleShapeBusinessBaseInternal.UpdateSingleShapeForGrading(singleShape, referencingToPointsAndDimensionings: true, clone: true, fromGradingPointSetOrigin: false, null);
+			}
+		}
+		return true;
+	}
+
+	internal List<ITableItemGradingPointViewModel> GetAllDependentGradingPoints(ITableItemGradingPointViewModel sourceGradingPoint, bool isHorizontal)
+	{
+		List<ITableItemGradingPointViewModel> list = new List<ITableItemGradingPointViewModel> { sourceGradingPoint };
+		List<ITableItemGradingPointViewModel> list2 = new List<ITableItemGradingPointViewModel>();
+		int num = 0;
+		// This is a breadth-first closure. The list grows while it is read by index, and the loop
+		// ends once every entry has been expanded. Example: A depends on B and B on C, so the list
+		// goes [A] → [A, B] → [A, B, C]. The source is removed at the end, and the result is [B,
+		// C].
+		while (list2.Count < list.Count)
+		{
+			if (num + 1 > list.Count)
+			{
+				break;
+			}
+			ITableItemGradingPointViewModel tableItemGradingPointViewModel = list[num];
+			list2.Add(tableItemGradingPointViewModel);
+			foreach (ITableItemGradingPointViewModel newDependendPoint in GetNewDependendPoints(tableItemGradingPointViewModel, isHorizontal))
+			{
+				if (!list.Contains(newDependendPoint))
+				{
+					list.Add(newDependendPoint);
+				}
+			}
+			num++;
+		}
+		list.Remove(sourceGradingPoint);
+		return list;
+	}
+
+	internal List<ITableItemGradingPointViewModel> GetAllDependentGradingPointsWithGrouping(ITableItemGradingPointViewModel sourceGradingPoint, bool isHorizontal)
+	{
+		List<ITableItemGradingPointViewModel> list = new List<ITableItemGradingPointViewModel> { sourceGradingPoint };
+		List<ITableItemGradingPointViewModel> list2 = new List<ITableItemGradingPointViewModel>();
+		Dictionary<ushort, bool> internalGroupingDependency = new Dictionary<ushort, bool>();
+		Dictionary<ushort, List<ushort>> groupToGroupCallHistory = new Dictionary<ushort, List<ushort>>();
+		int num = 0;
+		// The same breadth-first closure as GetAllDependentGradingPoints. The two dictionaries are
+		// shared across all steps, so the group caching and the ping-pong guard cover the whole
+		// walk.
+		while (list2.Count < list.Count)
+		{
+			if (num + 1 > list.Count)
+			{
+				break;
+			}
+			ITableItemGradingPointViewModel tableItemGradingPointViewModel = list[num];
+			list2.Add(tableItemGradingPointViewModel);
+			foreach (ITableItemGradingPointViewModel newDependentPointsWithGrouping in GetNewDependentPointsWithGrouping(tableItemGradingPointViewModel, isHorizontal, internalGroupingDependency, groupToGroupCallHistory))
+			{
+				if (!list.Contains(newDependentPointsWithGrouping))
+				{
+					list.Add(newDependentPointsWithGrouping);
+				}
+			}
+			num++;
+		}
+		list.Remove(sourceGradingPoint);
+		return list;
+	}
+
+	private HashSet<ITableItemGradingPointViewModel> GetNewDependentPointsWithGrouping(ITableItemGradingPointViewModel singleSourceGradingPoint, bool isHorizontal, Dictionary<ushort, bool> internalGroupingDependency, Dictionary<ushort, List<ushort>> groupToGroupCallHistory)
+	{
+		// The source itself is part of the result set, and the caller's Contains check keeps it
+		// from being queued twice.
+		HashSet<ITableItemGradingPointViewModel> hashSet = new HashSet<ITableItemGradingPointViewModel> { singleSourceGradingPoint };
+		ITableItemGradingPointGroupingViewModel gradingPointGroup = singleSourceGradingPoint.GetGradingPointGroupingViewModel();
+		// A whole group is searched only when its members already depend on each other along this
+		// axis. Otherwise only the point itself is followed.
+		List<ITableItemGradingPointViewModel> list = ((gradingPointGroup == null || !HasGroupInternalDependency(gradingPointGroup, isHorizontal)) ? new List<ITableItemGradingPointViewModel> { singleSourceGradingPoint } : gradingPointGroup.GradingPointCollection.ToList());
+		foreach (ITableItemGradingPointViewModel item in list)
+		{
+			foreach (ITableItemDimensioningViewModel item2 in (from d in GetDimensionings(item)
+				where d.IsHorizontal == isHorizontal
+				select d).ToList())
+			{
+				foreach (IConcreteDimensioningViewModel concreteDimensioningViewModel in item2.ConcreteDimensioningCollection)
+				{
+					if (concreteDimensioningViewModel.StartGradingPointKey.Key == item.Key.Key || concreteDimensioningViewModel.EndGradingPointKey.Key == item.Key.Key)
+					{
+						ITableItemGradingPointViewModel tableItemGradingPointViewModel = ((concreteDimensioningViewModel.StartGradingPointKey.Key == item.Key.Key) ? concreteDimensioningViewModel.EndGradingPointViewModel : concreteDimensioningViewModel.StartGradingPointViewModel);
+						ITableItemGradingPointGroupingViewModel gradingPointGroupingViewModel = tableItemGradingPointViewModel.GetGradingPointGroupingViewModel();
+						if (gradingPointGroup != null && gradingPointGroupingViewModel != null)
+						{
+							// The pair is stored reversed: reaching group T from group S records S
+							// under T. When the walk later tries to go from T back to S, it finds
+							// S in T's list and does not add S's members again. This stops two
+							// linked groups from re-adding each other forever.
+							if (!groupToGroupCallHistory.ContainsKey(gradingPointGroup.Key.Key) || !groupToGroupCallHistory[gradingPointGroup.Key.Key].Contains(gradingPointGroupingViewModel.Key.Key))
+							{
+								if (groupToGroupCallHistory.ContainsKey(gradingPointGroupingViewModel.Key.Key))
+								{
+									groupToGroupCallHistory[gradingPointGroupingViewModel.Key.Key].Add(gradingPointGroup.Key.Key);
+								}
+								else
+								{
+									groupToGroupCallHistory.Add(gradingPointGroupingViewModel.Key.Key, new List<ushort> { gradingPointGroup.Key.Key });
+								}
+								foreach (ITableItemGradingPointViewModel item3 in gradingPointGroupingViewModel.GradingPointCollection)
+								{
+									hashSet.Add(item3);
+								}
+							}
+						}
+						else
+						{
+							hashSet.Add(tableItemGradingPointViewModel);
+						}
+					}
+				}
+			}
+			foreach (IGradingPointDependencyViewModel gradingPointDependencies in item.GradingPointDependenciesCollection)
+			{
+				if (gradingPointDependencies.Kind == GradingPointDependendyKind.Position && (gradingPointDependencies.Orientation != GradingPointDependencyOrientation.OnHorizontalAxis) == isHorizontal)
+				{
+					ITableItemGradingPointViewModel kindPositionGradingPointViewModel = gradingPointDependencies.KindPositionGradingPointViewModel;
+					if (kindPositionGradingPointViewModel != null)
+					{
+						ITableItemGradingPointGroupingViewModel gradingPointGroupingViewModel2 = kindPositionGradingPointViewModel.GetGradingPointGroupingViewModel();
+						if (gradingPointGroup != null && gradingPointGroupingViewModel2 != null)
+						{
+							// The same group-to-group guard as for dimensionings, applied to
+							// position dependencies.
+							if (!groupToGroupCallHistory.ContainsKey(gradingPointGroup.Key.Key) || !groupToGroupCallHistory[gradingPointGroup.Key.Key].Contains(gradingPointGroupingViewModel2.Key.Key))
+							{
+								if (groupToGroupCallHistory.ContainsKey(gradingPointGroupingViewModel2.Key.Key))
+								{
+									groupToGroupCallHistory[gradingPointGroupingViewModel2.Key.Key].Add(gradingPointGroup.Key.Key);
+								}
+								else
+								{
+									groupToGroupCallHistory.Add(gradingPointGroupingViewModel2.Key.Key, new List<ushort> { gradingPointGroup.Key.Key });
+								}
+								foreach (ITableItemGradingPointViewModel item4 in gradingPointGroupingViewModel2.GradingPointCollection)
+								{
+									hashSet.Add(item4);
+								}
+							}
+						}
+						else
+						{
+							hashSet.Add(kindPositionGradingPointViewModel);
+						}
+					}
+				}
+			}
+		}
+		// Mirror partners are taken from the single source point only, not from the other group
+		// members.
+		foreach (IGradingPointDependencyViewModel gradingPointDependencies2 in singleSourceGradingPoint.GradingPointDependenciesCollection)
+		{
+			if (gradingPointDependencies2.Kind == GradingPointDependendyKind.Mirror && ((gradingPointDependencies2.Orientation != GradingPointDependencyOrientation.OnVerticalAxis) ? true : false) == isHorizontal)
+			{
+				ITableItemGradingPointViewModel kindMirrorGradingPointMirroredViewModel = gradingPointDependencies2.KindMirrorGradingPointMirroredViewModel;
+				hashSet.Add(kindMirrorGradingPointMirroredViewModel);
+			}
+		}
+		IShapeSizeDataViewModel selectedShapeSizeDataViewModel = singleSourceGradingPoint.ShapeCollectionViewModel.GradingDataViewModel.SelectedShapeSizeDataViewModel;
+		if (isHorizontal)
+		{
+			if (singleSourceGradingPoint.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel).IsAbsolutePositionXFixedAllSizes)
+			{
+				foreach (ITableItemGradingPointViewModel item5 in from gp in singleSourceGradingPoint.FabricPieceViewModel.GetGradingPoints()
+					where gp != singleSourceGradingPoint && gp.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel).IsAbsolutePositionXFixedAllSizes
+					select gp)
+				{
+					hashSet.Add(item5);
+				}
+			}
+		}
+		else if (singleSourceGradingPoint.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel).IsAbsolutePositionYFixedAllSizes)
+		{
+			foreach (ITableItemGradingPointViewModel item6 in from gp in singleSourceGradingPoint.FabricPieceViewModel.GetGradingPoints()
+				where gp != singleSourceGradingPoint && gp.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel).IsAbsolutePositionYFixedAllSizes
+				select gp)
+			{
+				hashSet.Add(item6);
+			}
+		}
+		FixedDirectionType fixedDirectionInCurrentSize = GetFixedDirectionInCurrentSize(singleSourceGradingPoint);
+		// Points whose fixed direction covers this axis all move together. If the source is fixed
+		// on this axis, every point fixed on the same axis (or on both) is added.
+		if (fixedDirectionInCurrentSize == FixedDirectionType.Both || fixedDirectionInCurrentSize == (isHorizontal ? FixedDirectionType.Horizontal : FixedDirectionType.Vertical))
+		{
+			foreach (ITableItemGradingPointViewModel gradingPoint in singleSourceGradingPoint.FabricPieceViewModel.GetGradingPoints())
+			{
+				FixedDirectionType fixedDirectionInCurrentSize2 = GetFixedDirectionInCurrentSize(gradingPoint);
+				if (fixedDirectionInCurrentSize2 == FixedDirectionType.Both || fixedDirectionInCurrentSize2 == (isHorizontal ? FixedDirectionType.Horizontal : FixedDirectionType.Vertical))
+				{
+					hashSet.Add(gradingPoint);
+				}
+			}
+		}
+		if (gradingPointGroup != null)
+		{
+			bool value;
+			// The internal-dependency result is cached per group key for this walk, because
+			// HasGroupInternalDependency runs a full closure for each member.
+			if (internalGroupingDependency.ContainsKey(gradingPointGroup.Key.Key))
+			{
+				value = internalGroupingDependency[gradingPointGroup.Key.Key];
+			}
+			else
+			{
+				value = HasGroupInternalDependency(gradingPointGroup, isHorizontal);
+				internalGroupingDependency.Add(gradingPointGroup.Key.Key, value);
+			}
+			if (value)
+			{
+				foreach (ITableItemGradingPointViewModel gradingPointViewModel in gradingPointGroup.GradingPointCollection)
+				{
+					hashSet.Add(gradingPointViewModel);
+				}
+			}
+		}
+		// This is a snapshot. Points added below must not change the set being enumerated.
+		IEnumerable<ITableItemGradingPointViewModel> enumerable = from gp in hashSet.ToList()
+			where gp.IsGrouped
+			select gp;
+		foreach (ITableItemGradingPointViewModel item7 in enumerable)
+		{
+			ITableItemGradingPointGroupingViewModel gradingPointGroupingViewModel2 = item7.GetGradingPointGroupingViewModel();
+			if (gradingPointGroupingViewModel2 == null)
+			{
+				continue;
+			}
+			// A group member is pulled in when its relative group position on this axis equals
+			// that of a dependent member in any size, within 1e-7. Example: two members at 0.25 of
+			// the group width in some size are kept together.
+			foreach (IShapeSizeDataViewModel shapeSizeCollection in item7.ShapeCollectionViewModel.ShapeSizeCollection)
+			{
+				double val = (isHorizontal ? item7.GetRefPositionInfoBaseVm(shapeSizeCollection).GroupPositionInPercentage.X : item7.GetRefPositionInfoBaseVm(shapeSizeCollection).GroupPositionInPercentage.Y);
+				foreach (ITableItemGradingPointViewModel gradingPointViewModel2 in gradingPointGroupingViewModel2.GradingPointCollection)
+				{
+					if (gradingPointViewModel2 != item7 && !hashSet.Contains(gradingPointViewModel2))
+					{
+						double val2 = (isHorizontal ? gradingPointViewModel2.GetRefPositionInfoBaseVm(shapeSizeCollection).GroupPositionInPercentage.X : gradingPointViewModel2.GetRefPositionInfoBaseVm(shapeSizeCollection).GroupPositionInPercentage.Y);
+						if (Math.Abs(val - val2) < 1E-07)
+						{
+							hashSet.Add(gradingPointViewModel2);
+						}
+					}
+				}
+			}
+		}
+		return hashSet;
+	}
+
+	/// <summary>
+	/// True when some member, following dimensionings and dependencies along this axis, reaches
+	/// another member of the same group. Members with no dependency and no dimensioning are
+	/// skipped, because they cannot start such a chain.
+	/// </summary>
+	private bool HasGroupInternalDependency(ITableItemGradingPointGroupingViewModel group, bool isHorizontal)
+	{
+		if (group == null)
+		{
+			return false;
+		}
+		bool result = false;
+		foreach (ITableItemGradingPointViewModel gradingPoint in group.GradingPointCollection)
+		{
+			if (!gradingPoint.HasAxisDependency && !gradingPoint.HasAxisDependency && !gradingPoint.HasMirroringDependency && GetDimensionings(gradingPoint).Count <= 0)
+			{
+				continue;
+			}
+			foreach (ITableItemGradingPointViewModel allDependentGradingPoint in GetAllDependentGradingPoints(gradingPoint, isHorizontal))
+			{
+				if (group.GradingPointCollection.Contains(allDependentGradingPoint))
+				{
+					result = true;
+					break;
+				}
+			}
+			if (result)
+			{
+				break;
+			}
+		}
+		return result;
+	}
+}

@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Infrastructure;
+using Phx.Components.Messages;
+using Phx.Extensions;
+
+using Dalranix.Cps.Presentation;
+
+namespace Phx.Components.Business.Messages
+{
+    /// <summary>
+    /// Warning that a form mark names a knitting element with the wrong fabric type. The element
+    /// name fills the {0} placeholder through the "Module" parameter and is also kept in Module.
+    /// </summary>
+    public sealed class FAD_MarkWrongFabricTypeOfKnittingElementMessage :
+		EvidenceMessage
+	{
+		public FAD_MarkWrongFabricTypeOfKnittingElementMessage(string Module, Position<uint> pinPosition)
+			: base(EvidenceMessageKind.Warning | EvidenceMessageKind.DropContextWidthDocument, RasterFormFadeoutMessageKind.FAD_MarkWrongFabricTypeOfKnittingElement,false)
+		{
+           // Module must not be null, because calling ToString on null throws before the warning
+           // is built.
+           AddParameter( "Module", Module.ToString());
+            this.Module = Module;
+            BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
+			DevelopmentMessage = "Wrong fabric type of knitting element for form mark: Element {0}";
+		}
+		
+        public FAD_MarkWrongFabricTypeOfKnittingElementMessage(string Module, IEnumerable<(uint? x, uint y, ControlDataKind? controlKind)> pinPositions)
+			: base(EvidenceMessageKind.Warning | EvidenceMessageKind.DropContextWidthDocument, RasterFormFadeoutMessageKind.FAD_MarkWrongFabricTypeOfKnittingElement,false)
+		{
+            AddParameter( "Module", Module.ToString());
+            this.Module = Module;
+		    // A null sequence clears the pin list instead of filling it, so the warning then has
+		    // no pins.
+		    if (pinPositions != null)
+            {
+                pinPositions.ForEach(a => BackReferencePins.PinPositions.Add(a));
+			}
+			else
+			{
+			    BackReferencePins.PinPositions.Clear();
+			}
+			DevelopmentMessage = "Wrong fabric type of knitting element for form mark: Element {0}";
+		}
+	    public string Module { get; private set; }
+	}
+}

@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+
+using Phx.Components.Business.Messages.Messages.Resources;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Infrastructure;
+using Phx.Extensions;
+
+namespace Phx.Components.Business.Messages
+{
+    /// <summary>
+    ///     Class <see cref="JTD_NoNetEndRangesFoundMessage" />.
+    /// </summary>
+    public sealed class JTD_NoNetEndRangesFoundMessage : EvidenceMessage
+    {
+        #region Constructors
+
+        /// <summary>
+        ///     Initializes a new instance of the <see cref="JTD_NoNetEndRangesFoundMessage" /> class.
+        /// </summary>
+        /// <param name="pinPosition">The position of the pin.</param>
+        public JTD_NoNetEndRangesFoundMessage(Position<uint> pinPosition)
+            : base(EvidenceMessageKind.JacquardTransitionDesign, JacquardTransitionDesignMessageKind.JTD_NoNetEndRangesFound, false)
+        {
+            // Exactly one pin with no kind is recorded. No parameters are added.
+            BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
+            DevelopmentMessage = @"Keine Netzende-Bereiche für Netzjacquards gefunden";
+        }
+
+        /// <summary>
+        ///     Initializes a new instance of the <see cref="JTD_NoNetEndRangesFoundMessage" /> class.
+        /// </summary>
+        /// <param name="pinPositions">The positions of the pins.</param>
+        public JTD_NoNetEndRangesFoundMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions)
+            : base(EvidenceMessageKind.JacquardTransitionDesign, JacquardTransitionDesignMessageKind.JTD_NoNetEndRangesFound, false)
+        {
+            // An empty sequence passes this check and adds no pins. Only null takes the else
+            // branch.
+            if (pinPositions is not null is true)
+            {
+                // Tuples are copied in their given order.
+                pinPositions.ForEach(a => BackReferencePins.PinPositions.Add(a));
+            }
+            else
+            {
+                // Null input results in an empty pin list.
+                BackReferencePins.PinPositions.Clear();
+            }
+
+            DevelopmentMessage = @"Keine Netzende-Bereiche für Netzjacquards gefunden";
+        }
+
+        #endregion Constructors
+    }
+}

@@ -1,0 +1,47 @@
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.State;
+using Phx.Extensions;
+using Phx.Components.Infrastructure;
+using System.Collections.Generic;
+
+namespace Phx.Components.Business.Messages;
+
+/// <summary>
+/// Represents an evidence notification for a missing knitting element of a widening will
+/// ShapeToFormValidation.
+/// </summary>
+/// <remarks>This message provides the position of the error. This type is part of the Raster ShapeToFormValidation
+/// infrastructure.</remarks>
+public sealed class RAZ_WideningKnittingElementNotFoundMessage : EvidenceMessage
+{
+    /// <summary>
+    /// Initializes a new instance for a single pin position.
+    /// </summary>
+    /// <param name="pinPosition">The position of the error.</param>
+    public RAZ_WideningKnittingElementNotFoundMessage(Position<uint> pinPosition)
+        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+            ShapeToFormMessageKind.RAZ_WideningKnittingElementNotFound, false)
+    {
+        // The pin is the only information stored, since no parameters are added. Its control data
+        // kind is null.
+        BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
+        // This developer text has two placeholders, while this constructor supplies no parameters.
+        DevelopmentMessage = "Knitting element missing for widening: ShapeLine #{0} => KE/NA {1}";
+    }
+
+    /// <summary>
+    /// Initializes a new instance for several pin positions.
+    /// </summary>
+    public RAZ_WideningKnittingElementNotFoundMessage(IEnumerable<(uint? x, uint y, ControlDataKind? cdx)> pinPositions)
+        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+            ShapeToFormMessageKind.RAZ_WideningKnittingElementNotFound, false)
+    {
+        // A null sequence gives a message without marked positions. Otherwise every tuple is kept.
+        if (pinPositions is not null)
+            pinPositions.ForEach(a => BackReferencePins.PinPositions.Add(a));
+        else
+            BackReferencePins.PinPositions.Clear();
+        // The developer text is the same as in the single-pin constructor.
+        DevelopmentMessage = "Knitting element missing for widening: ShapeLine #{0} => KE/NA {1}";
+    }
+}

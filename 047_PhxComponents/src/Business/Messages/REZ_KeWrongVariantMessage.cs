@@ -1,0 +1,100 @@
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Infrastructure;
+using Phx.Extensions;
+
+namespace Phx.Components.Business.Messages;
+
+/// <summary>
+/// <para><b>»module {0} has invalid variant selection«</b></para>
+///
+/// <para><b>Platzhalter für die Parameter aus der Ressourcendatei</b></para>
+///		<code>0: Name</code>
+/// </summary>
+public sealed class REZ_KeWrongVariantMessage : EvidenceMessage
+{
+	#region Constructors
+
+	/// <summary>
+	/// <para><b>»module {0} has invalid variant selection«</b></para>
+	///
+	/// <para><b>Platzhalter für die Parameter aus der Ressourcendatei</b></para>
+	///		<code>0: Name</code>
+	/// </summary>
+	public REZ_KeWrongVariantMessage(
+		// ModelError:
+		string					Name,
+
+		// EvidenceMessage:
+		Position<uint>			pinPosition
+	) : base(
+		EvidenceMessageKind.ModelError,
+		PendingFormUpdaterMessageKind.REZ_KeWrongVariant,
+		false
+	)
+	{
+		// The parameter name "Name" must match placeholder {0}. A null name fails here, before
+		// anything else is set.
+		AddParameter(nameof(Name), Name.ToString());
+		this.Name = Name;
+
+		// Exactly one pin is recorded, without a control-data kind.
+		BackReferencePins.PinPositions.Add((
+			pinPosition.X,
+			pinPosition.Y,
+			null
+		));
+
+		// The {0} in this text is filled from the "Name" parameter registered above.
+		DevelopmentMessage = "module {0} has invalid variant selection";
+	}
+
+	/// <summary>
+	/// <para><b>»module {0} has invalid variant selection«</b></para>
+	///
+	/// <para><b>Platzhalter für die Parameter aus der Ressourcendatei</b></para>
+	///		<code>0: Name</code>
+	/// </summary>
+	public REZ_KeWrongVariantMessage(
+		// ModelError:
+		string												Name,
+
+		// EvidenceMessage:
+		IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>?	pinPositions
+	) : base(
+		EvidenceMessageKind.ModelError,
+		PendingFormUpdaterMessageKind.REZ_KeWrongVariant,
+		false
+	)
+	{
+		// The parameter name "Name" must match placeholder {0} in the resource text.
+		AddParameter(nameof(Name), Name.ToString());
+		this.Name = Name;
+
+		if (pinPositions != null)
+		{
+			// Pins are copied in enumeration order, including any control-data kind.
+			pinPositions.ForEach(BackReferencePins.PinPositions.Add);
+		}
+		else
+		{
+			// A null sequence leaves the pin list empty.
+			BackReferencePins.PinPositions.Clear();
+		}
+
+		DevelopmentMessage = "module {0} has invalid variant selection";
+	}
+
+	#endregion
+
+	#region Public Properties
+
+	/// <summary>
+	/// <para><b>»module {0} has invalid variant selection«</b></para>
+	///
+	/// <para><b>Platzhalter für die Parameter aus der Ressourcendatei</b></para>
+	///		<code>0: Name</code>
+	/// </summary>
+	public string			Name { get; private set; }
+	#endregion
+}

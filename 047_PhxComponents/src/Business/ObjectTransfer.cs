@@ -1,0 +1,14 @@
+using Phx.Components.Business.MachineState;
+using Phx.Components.Business.MachineState.Serialization;
+using Phx.Components.Data.Accessor;
+using Dalranix.Cps.System.Compression;
+
+namespace Phx.Components.Business
+{
+    /// <summary>
+    /// Empty implementation of IObjectTransfer; it adds no members of its own.
+    /// </summary>
+    class ObjectTransfer : IObjectTransfer
+    {
+    }
+}

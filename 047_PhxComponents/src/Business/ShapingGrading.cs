@@ -1,0 +1,164 @@
+using Phx.Components.Business.Base;
+using Phx.Components.Business.Base.Commands;
+using Phx.Components.Business.Grading;
+using Phx.Components.Data.Converter;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
+using SpacedRaglanInjectionPattern.Components.Business.Base;
+using SpacedRaglanInjectionPattern.Components.Render;
+using static Phx.Components.Data.PatternData.ShapeCollection.Shapes.ShapeRules;
+
+namespace Phx.Components.Business
+{
+    /// <summary>
+    /// Grading-mode shaping: fills every business slot of the base with its grading variant and
+    /// registers the change handlers that keep caches, single shapes and rasterization in step with
+    /// grading edits.
+    /// </summary>
+    class ShapingGrading : ShapingBase
+    {
+        /// <summary>
+        /// Each business object receives this instance, so the slots must be assigned here before
+        /// any of them is used through the base getters.
+        /// </summary>
+        public ShapingGrading(IShapeCollectionViewModel shapeCollection)
+        {
+            ControlDimensioningBusinessInternal = new ControlDimensioningBusinessForGrading(this);
+            FabricPieceBusinessBaseInternal = new FabricPieceBusinessForGrading(this);
+            GradingPointBusinessInternal = new GradingPointBusinessForGrading(this);
+            GradingPointGroupingBusinessInternal = new GradingPointGroupingBusinessForGrading(this);
+            GradingPropertiesBusinessInternal = new GradingPropertiesBusinessForGrading(this);
+            KnittingRangeBusinessInternal = new KnittingRangeBusinessForGrading(this);
+            KnittingRangePlacementBusinessInternal = new KnittingRangePlacementBusinessForGrading(this);
+            MeasurementBusinessInternal = new MeasurementBusinessForGrading(this);
+            RearrangeBusinessInternal = new RearrangeBusinessForGrading(this);
+            ShapeLineBusinessInternal = new ShapeLineBusinessForGrading(this);
+            ShapeMarkBusinessInternal = new ShapeMarkBusinessForGrading(this);
+            ShapeSizeBusinessInternal = new ShapeSizeBusinessForGrading(this);
+            SingleShapeBusinessBaseInternal = new SingleShapeBusinessForGrading(this);
+            // Stepping info has no grading variant; the shared base implementation is given this
+            // grading instance.
+            SteppingInfoBusinessBaseInternal = new SteppingInfoBusinessBase(this as ShapingGrading);
+            StitchDensityBusinessInternal = new StitchDensityBusinessForGrading(this);
+
+            // The handlers are created first and only then registered, so each is fully built
+            // before it can receive a change.
+            CreateControlDimensionConstraintHandler = new CreateControlDimensionConstraintHandler();
+            // The pattern cache handler is the only one bound to a shape collection; a
+            // ShapingGrading instance therefore serves just the collection passed in.
+            PatternCacheForGradingChangeHandler = new PatternCacheForGradingChangeHandler(shapeCollection);
+            UpdateSingleShapeForGradingChangeHandler = new UpdateSingleShapeForGradingChangeHandler();
+            UpdateRasterizationChangeHandler = new UpdateRasterizationChangeHandler();
+
+            CreateControlDimensionConstraintHandler.RegisterHandler();
+            PatternCacheForGradingChangeHandler.RegisterHandler();
+            UpdateSingleShapeForGradingChangeHandler.RegisterHandler();
+            UpdateRasterizationChangeHandler.RegisterHandler();
+        }
+
+        public CreateControlDimensionConstraintHandler CreateControlDimensionConstraintHandler { get; private set; }
+
+        public PatternCacheForGradingChangeHandler PatternCacheForGradingChangeHandler { get; private set; }
+
+        public UpdateSingleShapeForGradingChangeHandler UpdateSingleShapeForGradingChangeHandler { get; private set; }
+
+        public UpdateRasterizationChangeHandler UpdateRasterizationChangeHandler { get; private set; }
+        /// <summary>
+        /// Narrows the base property to the grading interface; "as" yields null if the slot ever
+        /// holds an object without that interface, so callers get null rather than an exception.
+        /// </summary>
+        public new IControlDimensioningBusinessForGrading ControlDimensioningBusiness
+        {
+            get
+            {
+                IControlDimensioningBusinessForGrading result =
+                    base.ControlDimensioningBusiness as IControlDimensioningBusinessForGrading;
+                return result;
+            }
+        }
+        /// <summary>
+        /// Same narrowing as above; the cast succeeds because the constructor stores the grading
+        /// variant in this slot.
+        /// </summary>
+        public new IFabricPieceBusinessForGrading FabricPieceBusiness
+        {
+            get
+            {
+                IFabricPieceBusinessForGrading result = base.FabricPieceBusiness as IFabricPieceBusinessForGrading;
+                return result;
+            }
+        }
+        public new IGradingPointBusinessForGrading GradingPointBusiness
+        {
+            get
+            {
+                IGradingPointBusinessForGrading result = base.GradingPointBusiness as IGradingPointBusinessForGrading;
+                return result;
+            }
+        }
+        public new IGradingPropertiesBusinessForGrading GradingPropertiesBusiness
+        {
+            get
+            {
+                IGradingPropertiesBusinessForGrading result = base.GradingPropertiesBusiness as IGradingPropertiesBusinessForGrading;
+                return result;
+            }
+        }
+        public new IKnittingRangeBusinessForGrading KnittingRangeBusiness
+        {
+            get
+            {
+                IKnittingRangeBusinessForGrading result = base.KnittingRangeBusiness as IKnittingRangeBusinessForGrading;
+                return result;
+            }
+        }
+        public new IMeasurementBusinessForGrading MeasurementBusiness
+        {
+            get
+            {
+                IMeasurementBusinessForGrading result = base.MeasurementBusiness as IMeasurementBusinessForGrading;
+                return result;
+            }
+        }
+        /// <summary>
+        /// Narrows to IShapeLineBusinessForGradingBase, which the constructor's
+        /// ShapeLineBusinessForGrading must implement for this to be non-null.
+        /// </summary>
+        public new IShapeLineBusinessForGradingBase ShapeLineBusiness
+        {
+            get
+            {
+                IShapeLineBusinessForGradingBase result = base.ShapeLineBusiness as IShapeLineBusinessForGradingBase;
+                return result;
+            }
+        }
+        public new IShapeSizeBusinessForGrading ShapeSizeBusiness
+        {
+            get
+            {
+                IShapeSizeBusinessForGrading result = base.ShapeSizeBusiness as IShapeSizeBusinessForGrading;
+                return result;
+            }
+        }
+        public new ISingleShapeBusinessForGrading SingleShapeBusiness
+        {
+            get
+            {
+                ISingleShapeBusinessForGrading result = base.SingleShapeBusiness as ISingleShapeBusinessForGrading;
+                return result;
+            }
+        }
+
+        /// <summary>
+        /// Same narrowing pattern; null only if the slot is later replaced by an object of another
+        /// type.
+        /// </summary>
+        public new IStitchDensityBusinessForGrading StitchDensityBusiness
+        {
+            get
+            {
+                IStitchDensityBusinessForGrading result = base.StitchDensityBusiness as IStitchDensityBusinessForGrading;
+                return result;
+            }
+        }
+    }
+}

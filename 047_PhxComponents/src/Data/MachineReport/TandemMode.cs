@@ -1,0 +1,11 @@
+namespace Phx.Components.Data.MachineReport;
+
+/// <summary>
+/// The values are implicit, so Undef is 0. Reordering changes any stored numbers.
+/// </summary>
+public enum TandemMode
+{
+    Undef,
+    Synchron,
+    Asynchron
+}

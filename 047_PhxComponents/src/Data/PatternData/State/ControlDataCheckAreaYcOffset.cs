@@ -1,0 +1,522 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+
+using Phx.Components.Data.PatternData;
+
+using System.Xml.Linq;
+
+
+namespace Phx.Components.Data.PatternData.State
+{
+	/// <summary>
+	/// State.
+	/// </summary>
+	internal class ControlDataCheckAreaYcOffset : ControlDataBase, IControlDataCheckAreaYcOffset
+	{
+		/// <summary>
+		/// Copy this.
+		/// </summary>
+		/// <returns>Copy.</returns>
+		public override IControlDataBaseRw PhxClone()
+		{
+			// MemberwiseClone shares the dictionary with this instance, so the clone gets its own
+			// copy below; otherwise edits to the clone would leak into the undo original.
+			ControlDataCheckAreaYcOffset copy = (ControlDataCheckAreaYcOffset)MemberwiseClone();
+			copy.IsDefaultBuffer = false;
+
+			// The copy is shallow: the dictionary is new but the CheckAreaYcOffsetData entries are
+			// the same instances as in the source.
+			copy.checkAreaYcOffsets = new Dictionary<IControlDataEnums.CheckAreaYcOffsetKind, CheckAreaYcOffsetData>(this.checkAreaYcOffsets);
+
+			return copy;
+		}
+
+		#region IControlDataState
+
+		/// <summary>
+		/// Auto.
+		/// </summary>
+		public override bool IsAuto
+		{
+			get
+			{
+				return base.IsAuto;
+			}
+			set
+			{
+				if (base.IsAuto != value)
+				{
+					base.IsAuto = value;
+
+					// Switching to auto discards any explicit offsets, so turning auto off later
+					// starts from an empty set rather than restoring old values.
+					if (base.IsAuto)
+					{
+						checkAreaYcOffsets.Clear();
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Transparent.
+		/// </summary>
+		public override bool IsTransparent
+		{
+			get
+			{
+				return base.IsTransparent;
+			}
+			set
+			{
+				if (base.IsTransparent != value)
+				{
+					base.IsTransparent = value;
+
+					// Same rule as auto: a transparent setting holds no offsets of its own.
+					if (base.IsTransparent)
+					{
+						checkAreaYcOffsets.Clear();
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Get write.
+		/// </summary>
+		/// <returns></returns>
+		public IControlDataCheckAreaYcOffsetRw GetWriteable()
+		{
+			// With undo enabled, callers edit a clone so the current instance stays untouched as
+			// the undo state; without it they edit this instance directly.
+			if (IsUndoAbility)
+			{
+				return (IControlDataCheckAreaYcOffsetRw)PhxClone();
+			}
+			else
+			{
+				return this;
+			}
+		}
+
+		#endregion
+
+		#region IControlDataStateRw
+
+		/// <summary>
+		/// Draw kind.
+		/// </summary>
+		public override ControlDataKind Kind
+		{
+			get { return ControlDataKind.CheckAreaYcOffset; }
+		}
+
+		/// <summary>
+		/// Reset data.
+		/// </summary>
+		public override void Reset()
+		{
+			// Reset replaces the dictionary instead of clearing it, so a clone that still shares
+			// the old dictionary is not affected.
+			checkAreaYcOffsets = new();
+		}
+
+		/// <summary>
+		/// Add offset data.
+		/// </summary>
+		/// <param name="checkAreaYcOffsetData">Offset data.</param>
+		public void Add(CheckAreaYcOffsetData checkAreaYcOffsetData)
+		{
+			// Default and specific kinds are mutually exclusive: adding Default drops every
+			// specific kind, and adding any specific kind drops Default.
+			if (checkAreaYcOffsetData.CheckAreaYcOffsetKind == IControlDataEnums.CheckAreaYcOffsetKind.Default)
+			{
+				checkAreaYcOffsets.Clear();
+			}
+			else if (checkAreaYcOffsetData.CheckAreaYcOffsetKind != IControlDataEnums.CheckAreaYcOffsetKind.Default)
+			{
+				checkAreaYcOffsets.Remove(IControlDataEnums.CheckAreaYcOffsetKind.Default);
+			}
+
+			// A second entry of the same kind overwrites the first rather than adding a duplicate.
+			checkAreaYcOffsets[checkAreaYcOffsetData.CheckAreaYcOffsetKind] = checkAreaYcOffsetData;
+
+			// Adding explicit data always leaves both flags false; the flag setters only clear the
+			// dictionary when a flag turns on, so the entry just added survives.
+			IsAuto = false;
+			IsTransparent = false;
+		}
+
+		/// <summary>
+		/// Remove offset data.
+		/// </summary>
+		/// <param name="checkAreaYcOffsetData">Offset data.</param>
+		/// <returns>True if removed; false if not found.</returns>
+		public bool Remove(CheckAreaYcOffsetData checkAreaYcOffsetData)
+		{
+			// Only the kind is used as the key; the offset value of the argument is ignored.
+			return checkAreaYcOffsets.Remove(checkAreaYcOffsetData.CheckAreaYcOffsetKind);
+		}
+
+		/// <summary>
+		/// Values.
+		/// </summary>
+		public IReadOnlyCollection<CheckAreaYcOffsetData> Values
+		{
+			get { return checkAreaYcOffsets.Values; }
+		}
+
+		#endregion
+
+		#region IDataContract
+
+		/// <summary>
+		/// Save data set.
+		/// </summary>
+		/// <param name="schema">Schema.</param>
+		/// <param name="targetNode">Node.</param>
+		/// <returns>Saved node or null if nothing has been saved.</returns>
+		public override YElement? Save(IStorageSchema schema, YElement targetNode)
+		{
+			// A version of -1 means the schema does not store this data set at all.
+			int version = schema[StorageDataIdentifier.dataset178];
+
+			switch (version)
+			{
+				case -1:
+					{
+						return null;
+					}
+
+				case 2:
+					{
+						Save(version, targetNode);
+
+						// In auto or transparent state no offset elements are written, matching
+						// the setters that clear the offsets.
+						if (!isAuto && !isTransparent)
+						{
+							foreach (CheckAreaYcOffsetData checkAreaYcOffsetData in checkAreaYcOffsets.Values)
+							{
+								YElement node = new YElement("n0");
+
+								node.SetAttributeValue("c1", checkAreaYcOffsetData.CheckAreaYcOffsetKind);
+								// The byte offset is written as an int so it is stored as a plain
+								// number.
+								node.SetAttributeValue("c2", (int)checkAreaYcOffsetData.OffsetNeedles);
+
+								targetNode.Add(node);
+							}
+						}
+
+						break;
+					}
+
+				default:
+					{
+						throw new VersionNotFoundException(GetType().FullName + ": " + version.ToString());
+					}
+			}
+
+			// A node holding only its version attribute carries no information and is dropped.
+			if (!targetNode.HasElementsOrAttributesExceptV)
+			{
+				// Don't save it if all are default values
+				return null;
+			}
+
+			return targetNode;
+		}
+
+		/// <summary>
+		/// Try to load data set.
+		/// </summary>
+		/// <param name="node">YXml node.</param>
+		/// <returns>True if node successfuly read; false if node don't match.</returns>
+		public override bool Load(YElement node)
+		{
+			switch (node.VersionAttribute())
+			{
+				case -1:
+					{
+						FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, true);
+						return false;
+					}
+
+				// Version 1 files use a different child element identifier than version 2; the
+				// per-element attribute parsing is otherwise the same.
+				case 1:
+					{
+						for (XmlKind Kind = node.AttribIteratorXmlKindFirst();
+							Kind != XmlKind.XmlKindNull;
+							Kind = node.AttribIteratorXmlKindNext())
+						{
+							switch (Kind)
+							{
+								case StorageAttributeIdentifier.attribute178_auto:
+									{
+										if (!node.AttribIteratorValue(out isAuto))
+										{
+											FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue, false);
+										}
+										break;
+									}
+
+								case StorageAttributeIdentifier.attribute178_transparent:
+									{
+										if (!node.AttribIteratorValue(out isTransparent))
+										{
+											FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue, false);
+										}
+										break;
+									}
+							}
+						}
+
+						// Each child element becomes one entry only if both its kind and its
+						// offset parse; a partial element is reported and skipped.
+						for (XmlKind xmlKind = node.ElementIteratorXmlKindFirst(out YElement root);
+							xmlKind != XmlKind.XmlKindNull;
+							xmlKind = node.ElementIteratorXmlKindNext(root))
+						{
+							switch (xmlKind)
+							{
+								case StorageAttributeIdentifier.attribute178_0:
+									{
+										IControlDataEnums.CheckAreaYcOffsetKind checkAreaYcOffsetKindTemp = IControlDataEnums.CheckAreaYcOffsetKind.Default;
+										byte offsetNeedlesTemp = 0;
+										int valueCount = 0;
+
+										for (XmlKind Kind = root.AttribIteratorXmlKindFirst();
+											Kind != XmlKind.XmlKindNull;
+											Kind = root.AttribIteratorXmlKindNext())
+										{
+											switch (Kind)
+											{
+												case StorageAttributeIdentifier.attribute178_1:
+													{
+														string checkAreaYcOffsetKind;
+
+														if (!root.AttribIteratorValue(out checkAreaYcOffsetKind)
+															||
+															!Enum.TryParse(
+																checkAreaYcOffsetKind,
+																out checkAreaYcOffsetKindTemp)
+														)
+														{
+															FileReportWriter.AddError(node.Name.LocalName, root.Name.LocalName, FileReport.ErrorType.InvalidValue, false);
+															// valueCount is not increased, so this element is
+															// not added.
+															break;
+														}
+
+														++valueCount;
+
+														break;
+													}
+
+												case StorageAttributeIdentifier.attribute178_2:
+													{
+														if (!root.AttribIteratorValue(out offsetNeedlesTemp))
+														{
+															FileReportWriter.AddError(node.Name.LocalName, root.Name.LocalName, FileReport.ErrorType.InvalidValue, false);
+														}
+														else
+														{
+															++valueCount;
+														}
+														break;
+													}
+											}
+										}
+
+										// Check number of values and add if data is correct!
+										if (valueCount == 2)
+										{
+											// Going through Add keeps the Default/specific
+											// exclusion and sets auto and transparent back to
+											// false even if the attributes above set them true.
+											Add(
+												new CheckAreaYcOffsetData(
+													checkAreaYcOffsetKindTemp,
+													offsetNeedlesTemp
+												)
+											);
+										}
+										break;
+									}
+							}
+						}
+
+						break;
+					}
+
+				case 2:
+					{
+						for (XmlKind Kind = node.AttribIteratorXmlKindFirst();
+							Kind != XmlKind.XmlKindNull;
+							Kind = node.AttribIteratorXmlKindNext())
+						{
+							switch (Kind)
+							{
+								// These attributes are known in this node and carry nothing for
+								// this data set, so they are skipped without a warning.
+								case StorageDataIdentifier.dataset178_none:
+								case StorageCollectionIdentifier.collection182:
+								case StorageCollectionIdentifier.collection187:
+								case StorageCollectionIdentifier.collection206:
+								case StorageCollectionIdentifier.collection224:
+								case StorageCollectionIdentifier.collection216:
+								case StorageCollectionIdentifier.collection214:
+								case StorageCollectionIdentifier.collection213:
+								case StorageCollectionIdentifier.collection210:
+								case StorageCollectionIdentifier.collection209:
+									{
+										break;
+									}
+
+								case StorageAttributeIdentifier.attribute178_auto:
+									{
+										if (!node.AttribIteratorValue(out isAuto))
+										{
+											FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue, false);
+										}
+										break;
+									}
+
+								case StorageAttributeIdentifier.attribute178_transparent:
+									{
+										if (!node.AttribIteratorValue(out isTransparent))
+										{
+											FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue, false);
+										}
+										break;
+									}
+
+								default:
+									{
+										FileReportWriter.AddWarning(node.Name.LocalName, Kind, FileReport.WarningType.ValueIgnored);
+										break;
+									}
+							}
+						}
+
+						for (XmlKind Kind = node.ElementIteratorXmlKindFirst(out YElement root);
+							Kind != XmlKind.XmlKindNull;
+							Kind = node.ElementIteratorXmlKindNext(root))
+						{
+							switch (Kind)
+							{
+								case StorageCollectionIdentifier.collection178:
+									{
+										IControlDataEnums.CheckAreaYcOffsetKind checkAreaYcOffsetKindTemp = IControlDataEnums.CheckAreaYcOffsetKind.Default;
+										byte offsetNeedlesTemp = 0;
+										int valueCount = 0;
+
+										for (XmlKind xmlKind = root.AttribIteratorXmlKindFirst();
+											xmlKind != XmlKind.XmlKindNull;
+											xmlKind = root.AttribIteratorXmlKindNext())
+										{
+											switch (xmlKind)
+											{
+												case StorageAttributeIdentifier.attribute178_1:
+													{
+														string checkAreaYcOffsetKind;
+
+														if (!root.AttribIteratorValue(out checkAreaYcOffsetKind)
+															||
+															!Enum.TryParse(
+																checkAreaYcOffsetKind,
+																out checkAreaYcOffsetKindTemp)
+														)
+														{
+															FileReportWriter.AddError(node.Name.LocalName, root.Name.LocalName, FileReport.ErrorType.InvalidValue, false);
+															break;
+														}
+
+														++valueCount;
+
+														break;
+													}
+
+												case StorageAttributeIdentifier.attribute178_2:
+													{
+														if (!root.AttribIteratorValue(out offsetNeedlesTemp))
+														{
+															FileReportWriter.AddError(node.Name.LocalName, root.Name.LocalName, FileReport.ErrorType.InvalidValue, false);
+														}
+														else
+														{
+															++valueCount;
+														}
+														break;
+													}
+											}
+										}
+
+										// Check number of values and add if data is correct!
+										if (valueCount == 2)
+										{
+											Add(
+												new CheckAreaYcOffsetData(
+													checkAreaYcOffsetKindTemp,
+													offsetNeedlesTemp
+												)
+											);
+										}
+										break;
+									}
+
+								default:
+									{
+										FileReportWriter.AddWarning(node.Name.LocalName, Kind, FileReport.WarningType.ValueIgnored);
+										break;
+									}
+							}
+						}
+						break;
+					}
+
+				default:
+					{
+						FileReportWriter.AddError(node.Name.LocalName, "VersionAttribute", FileReport.ErrorType.InvalidValue, false);
+						break;
+					}
+			}
+
+			// Version errors and bad values are only reported; true is returned unless the version
+			// attribute is missing entirely.
+			return true;
+		}
+
+		#endregion
+
+		#region internal
+
+		internal override bool IsEqual(ControlDataBase other)
+		{
+			CompareResult result = ControlDataBase.BaseIsEqual(this, other);
+
+			if (result == CompareResult.CheckForDetails)
+			{
+				ControlDataCheckAreaYcOffset cd = (ControlDataCheckAreaYcOffset)other;
+
+				// Entries are compared by kind and offset only; dictionary order does not matter.
+				return checkAreaYcOffsets.Count == cd.checkAreaYcOffsets.Count &&
+					checkAreaYcOffsets.All(valuePair =>
+					cd.checkAreaYcOffsets.ContainsKey(valuePair.Key) &&
+					(cd.checkAreaYcOffsets[valuePair.Key].OffsetNeedles == valuePair.Value.OffsetNeedles));
+			}
+
+			return result == CompareResult.Equal;
+		}
+
+		#endregion internal
+
+		/// <summary>Check area Yc offset values.</summary>
+		private Dictionary<IControlDataEnums.CheckAreaYcOffsetKind, CheckAreaYcOffsetData> checkAreaYcOffsets = new();
+	}
+}

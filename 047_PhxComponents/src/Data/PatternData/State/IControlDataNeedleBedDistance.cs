@@ -1,0 +1,23 @@
+namespace Phx.Components.Data.PatternData.State;
+
+using Data;
+using Data.PatternData;
+using JetBrains.Annotations;
+
+/// <summary>
+/// Needle bed distance (Gestrickdicke)
+/// </summary>
+public interface IControlDataNeedleBedDistance : IControlDataBase
+{
+  /// <summary>
+  /// Gets the key
+  /// </summary>
+  [CanBeNull]
+  Key16? Key { get; }
+
+  /// <summary>
+  /// Gets an object which can be changed (writable)
+  /// </summary>
+  /// <returns>Read/write copy of control data</returns>
+  IControlDataNeedleBedDistanceRw GetWriteable();
+}

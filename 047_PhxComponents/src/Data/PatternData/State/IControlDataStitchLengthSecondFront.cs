@@ -1,0 +1,12 @@
+namespace Phx.Components.Data.PatternData.State
+{
+    public interface IControlDataStitchLengthSecondFront : IControlDataStitchLengthFront
+    {
+        /// <summary>
+        /// Hides the inherited GetWriteable, so a caller holding the base-typed reference gets the
+        /// base writable type.
+        /// </summary>
+        IControlDataStitchLengthSecondFrontRw GetWriteable();
+
+    }
+}

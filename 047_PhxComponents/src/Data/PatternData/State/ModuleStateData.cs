@@ -1,0 +1,1893 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Drawing;
+using System.Diagnostics;
+using System.Diagnostics.CodeAnalysis;
+using Phx.Components.Data.PatternData.KnittingElements;
+using System.Linq;
+using System.Windows;
+using System.Windows.Media.Imaging;
+using System.Xml.Linq;
+using JetBrains.Annotations;
+using Phx.Components.Data.Filters;
+using Phx.Components.Data.PatternData.Collections;
+using Phx.Components.Data.PatternData.Config;
+using Phx.Components.Data.PatternData.Machine;
+using Phx.Components.Data.PatternData.Pattern;
+using Phx.Components.Data.PatternData.PatternProject;
+using Phx.Components.Native;
+using Phx.Extensions;
+namespace Phx.Components.Data.PatternData.State;
+
+[DebuggerDisplay("ModuleStateData: {this.Module?.MetaData.Name} IsInEditMode={this.Module?.IsInEditMode}")]
+internal class ModuleStateData : StateDataBase, IModuleStateData
+{
+	private readonly HashSet<ushort> uniqueKeys = new HashSet<ushort>();
+
+	private readonly List<ModuleRegionData> regions = new List<ModuleRegionData>();
+
+	public override StateKind StateKind => StateKind.Module;
+
+	internal override PatternProjectData PatternProject => Module.PatternProject;
+
+	public int NrOfTechnicalRows
+	{
+		get
+		{
+			int num = 0;
+			foreach (RowData rows_t in rows)
+			{
+				if (rows_t.IsTechnicalRow)
+				{
+					num++;
+				}
+			}
+			return num;
+		}
+	}
+
+	public int NrOfDesignRows
+	{
+		get
+		{
+			int num = 0;
+			foreach (RowData rows_t in rows)
+			{
+				if (rows_t.IsDesignRow)
+				{
+					num++;
+				}
+			}
+			return num;
+		}
+	}
+
+	public IReadOnlyList<IRowData> TechnicalRows
+	{
+		get
+		{
+			List<IRowData> list = new List<IRowData>();
+			foreach (RowData rows_t in rows)
+			{
+				if (rows_t.IsTechnicalRow)
+				{
+					list.Add(rows_t);
+				}
+			}
+			return list;
+		}
+	}
+
+	public IReadOnlyList<IRowData> DesignRows
+	{
+		get
+		{
+			List<IRowData> list = new List<IRowData>();
+			foreach (RowData rows_t in rows)
+			{
+				if (rows_t.IsDesignRow)
+				{
+					list.Add(rows_t);
+				}
+			}
+			return list;
+		}
+	}
+
+	public override bool IsStateKw => Module?.MetaData.FabricType == FabricType.Kw;
+
+	public ModuleStateData()
+	{
+		colorsAndSettingsForRasterViews = new ColorsAndSettingsForRasterViewsData(this);
+	}
+
+	public IModuleRegionData CopyRegion(IModuleRegionData sourceRegion)
+	{
+		// A region with no rows cannot be copied and returns null. Otherwise each source row is
+		// appended as a new row at the end and tagged with the new region.
+		IRowData firstRow = sourceRegion.FirstRow;
+		IRowData lastRow = sourceRegion.LastRow;
+		if (firstRow != null && lastRow != null)
+		{
+			int rowIndex = firstRow.RowIndex;
+			int rowIndex2 = lastRow.RowIndex;
+			ITransactionTask current = TransactionManagerAccess.Instance?.Current;
+			ITaskItemDataObject iTaskItemDataObject = null;
+			// The undo record is opened before the rows are added, but the region itself is
+			// attached only after the loop has finished.
+			if (current != null && current.IsOpened)
+			{
+				iTaskItemDataObject = current.CreateDataObjectElement(this);
+				iTaskItemDataObject.Type = TransactionModification.Added;
+				iTaskItemDataObject.Reference = this;
+				iTaskItemDataObject.Parameters.Add(TransactionChangedTopic.Regions);
+			}
+			// The new region takes its key from CreateRegion; it is not assigned here the way the
+			// AddRegion overloads assign one.
+			ModuleRegionData moduleRegionData = CreateRegion();
+			for (int i = rowIndex; i <= rowIndex2; i++)
+			{
+				RowData rowByIndex = GetRowByIndex(i);
+				IRowData iRowData = AddRow(rowByIndex);
+				iRowData.RegionOrSinglePatternKey = moduleRegionData.Key;
+			}
+			if (current != null && current.IsOpened && iTaskItemDataObject != null)
+			{
+				iTaskItemDataObject.Parameters.Add(moduleRegionData);
+				current.Add(iTaskItemDataObject);
+			}
+			// This value is overwritten right away by UpdateRegionSortIndexes, which renumbers
+			// every region from the list order.
+			moduleRegionData.SortIndex = regions.Count;
+			regions.Add(moduleRegionData);
+			UpdateRegionSortIndexes();
+			// Renumbering starts at the first row of the copy, which sits at the end because the
+			// copied rows were appended.
+			RenumberRows(moduleRegionData.FirstRow?.RowIndex ?? 0);
+			SetModified();
+			if (ChangeReport != null)
+			{
+				ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.RegionAdded;
+			}
+			return moduleRegionData;
+		}
+		return null;
+	}
+
+	public IModuleRegionData CopyRegion(ModuleRegionKind regionKind)
+	{
+		IModuleRegionData moduleRegionData = Regions.FirstOrDefault((ModuleRegionData reg) => reg.RegionKind == regionKind);
+		if (moduleRegionData == null)
+		{
+			return null;
+		}
+		return CopyRegion(moduleRegionData);
+	}
+
+	public bool RemoveRegion(Key16 regionKey)
+	{
+		IModuleRegionData moduleRegionData = Regions.FirstOrDefault((ModuleRegionData reg) => reg.Key.Key == regionKey.Key);
+		if (moduleRegionData == null)
+		{
+			return false;
+		}
+		return RemoveRegion(moduleRegionData);
+	}
+
+	public bool RemoveRegion(IModuleRegionData region)
+	{
+		// The rows are removed through RemoveRows, which also drops the region once none of its
+		// rows are left.
+		IRowData firstRow = region.FirstRow;
+		IRowData lastRow = region.LastRow;
+		if (firstRow != null && lastRow != null)
+		{
+			int rowIndex = firstRow.RowIndex;
+			int num = lastRow.RowIndex - rowIndex + 1;
+			RemoveRows(rowIndex, num);
+		}
+		UpdateRegionSortIndexes();
+		return true;
+	}
+
+	public override BitmapSource CreateThumbnail(Dimension<int> thumbnailDimension)
+	{
+		using IRasterImageThumbnail rasterImageThumbnail = DependencyInjectionFactory.GetInstance<IRasterImageThumbnail>();
+		IKnittingElementStateFilter instance = DependencyInjectionFactory.GetInstance<IKnittingElementStateFilter>();
+		// The preview prefers the region kind that has the default enum value, then
+		// CustomerModule, then the kind of the first region. With no regions the default kind is
+		// passed.
+		ModuleRegionKind regionKind = default(ModuleRegionKind);
+		if (Regions.Count > 0 && Regions.All((ModuleRegionData region) => region.RegionKind != regionKind))
+		{
+			regionKind = ModuleRegionKind.CustomerModule;
+			if (Regions.All((ModuleRegionData region) => region.RegionKind != regionKind))
+			{
+				regionKind = Regions.First().RegionKind;
+			}
+		}
+		switch (Module.ModuleType)
+		{
+		case ModuleTypes.KE:
+		case ModuleTypes.ShortRowingModule:
+			// A module with connections and exactly one design row is previewed from its design
+			// rows; otherwise these types show technical rows only.
+			if (Module.MetaData.HasConnections && NrOfDesignRows == 1)
+			{
+				instance.Init(this, tryShowTechnicalRows: false, tryShowDesignRows: true, regionKind);
+			}
+			else
+			{
+				instance.Init(this, tryShowTechnicalRows: true, tryShowDesignRows: false, regionKind);
+			}
+			break;
+		case ModuleTypes.KittHeel:
+			instance.Init(this, tryShowTechnicalRows: true, tryShowDesignRows: true, regionKind);
+			break;
+		case ModuleTypes.CylinderIntarsiaKnitting:
+		case ModuleTypes.KR:
+			instance.Init(this, tryShowTechnicalRows: true, tryShowDesignRows: false, regionKind);
+			break;
+		default:
+			instance.Init(this, tryShowTechnicalRows: true, tryShowDesignRows: true, regionKind);
+			break;
+		}
+		rasterImageThumbnail.SetStateAndFilter(this, instance);
+		return rasterImageThumbnail.CreateThumbnail(thumbnailDimension.Width, thumbnailDimension.Height);
+	}
+
+	public override void UpdateTransactionClient()
+	{
+		Module.UpdateThumbnail();
+		base.UpdateTransactionClient();
+	}
+
+	public override void CopyContent(IStateDataBase targetState, bool withRows)
+	{
+		// The target must be a ModuleStateData, or the cast throws InvalidCastException.
+		ModuleStateData moduleStateData = (ModuleStateData)targetState;
+		base.CopyContent(moduleStateData, withRows);
+		if (withRows)
+		{
+			// Regions and used keys are only replaced together with rows, so a region never refers
+			// to rows that were not copied.
+			moduleStateData.regions.Clear();
+			moduleStateData.uniqueKeys.Clear();
+			foreach (ModuleRegionData region in regions)
+			{
+				ModuleRegionData moduleRegionData = moduleStateData.CreateRegion();
+				region.CopyTo(moduleRegionData);
+				moduleStateData.regions.Add(moduleRegionData);
+				moduleStateData.AddUniqueRegionKey(moduleRegionData.Key);
+			}
+		}
+	}
+
+	IModuleData IModuleStateData.Module => (IModuleData)base.Presenter;
+
+	internal ModuleData Module => (ModuleData)base.Presenter;
+
+	internal ModuleData Presenter
+	{
+		get
+		{
+			return base.Presenter as ModuleData;
+		}
+		set
+		{
+			base.Presenter = value;
+		}
+	}
+
+	public override IMachineData FindMachineData()
+	{
+		return PatternProject.PatternCollection?.MachineData;
+	}
+
+	public override IConfigurationData FindConfigurationData()
+	{
+		return PatternProject.PatternCollection?.PatternConfiguration;
+	}
+
+	public override IModuleCollection FindModulesDataPresenter()
+	{
+		return PatternProject.ModuleCollection;
+	}
+
+	public override IColorArrangementCollection FindColorArrangementDataPresenter()
+	{
+		return PatternProject.ColorArrangementCollection;
+	}
+
+	public override IModuleArrangementCollection FindModuleArrangementDataPresenter()
+	{
+		return PatternProject.ModuleArrangementCollection;
+	}
+
+	public ModuleRegionData CreateRegion()
+	{
+		return new ModuleRegionData(this);
+	}
+
+	IReadOnlyList<IModuleRegionData> IModuleStateData.Regions => regions;
+
+	public IReadOnlyList<ModuleRegionData> Regions => regions;
+
+	public IModuleRegionData GetRegionByRowIndex(int rowIndex)
+	{
+		// Looks up the region key of the row at that index; returns null when no region carries
+		// that key.
+		ushort key = GetRowByIndex(rowIndex).RegionOrSinglePatternKey.Key;
+		foreach (ModuleRegionData region in regions)
+		{
+			if (region.Key.Key == key)
+			{
+				return region;
+			}
+		}
+		return null;
+	}
+
+	public IEnumerable<IRowData> GetRowsOfRegion(IModuleRegionData region)
+	{
+		ushort theRegionKey = region.Key.Key;
+		foreach (RowData row in rows)
+		{
+			if (row.RegionOrSinglePatternKey.Key == theRegionKey)
+			{
+				yield return row;
+			}
+		}
+	}
+
+	int IModuleStateData.IndexOfRegion(IModuleRegionData region)
+	{
+		return IndexOfRegion((ModuleRegionData)region);
+	}
+
+	internal int IndexOfRegion(ModuleRegionData region)
+	{
+		return regions.IndexOf(region);
+	}
+
+	/// <summary>
+	/// The key is the lowest number from 1 upward that is not used by any region. Rows are only
+	/// tagged when the state already holds rows.
+	/// </summary>
+	public IModuleRegionData AddRegion(uint startRowId, uint endRowId)
+	{
+		ModuleRegionData region = CreateRegion();
+		region.Key = GetNextFreeRegionKey();
+		region.SortIndex = regions.Count + 1;
+		ITransactionTask current = TransactionManagerAccess.Instance?.Current;
+		if (current != null && current.IsOpened)
+		{
+			ITaskItemDataObject iTaskItemDataObject = current.CreateDataObjectElement(this);
+			iTaskItemDataObject.Type = TransactionModification.Added;
+			iTaskItemDataObject.Reference = this;
+			iTaskItemDataObject.Parameters.Add(TransactionChangedTopic.Regions);
+			iTaskItemDataObject.Parameters.Add(region);
+			current.Add(iTaskItemDataObject);
+		}
+		if (rows.Any())
+		{
+			// GetRowRange is expected to return the rows from the start row id to the end row id.
+			GetRowRange(startRowId, endRowId).ForEach(delegate(IRowData range)
+			{
+				range.RegionOrSinglePatternKey = region.Key;
+			});
+		}
+		AddRegionToCollection(region);
+		return region;
+	}
+
+	public IModuleRegionData AddRegion(IRowData[] regionRows)
+	{
+		ModuleRegionData region = CreateRegion();
+		region.Key = GetNextFreeRegionKey();
+		region.SortIndex = regions.Count + 1;
+		ITransactionTask current = TransactionManagerAccess.Instance?.Current;
+		if (current != null && current.IsOpened)
+		{
+			ITaskItemDataObject iTaskItemDataObject = current.CreateDataObjectElement(this);
+			iTaskItemDataObject.Type = TransactionModification.Added;
+			iTaskItemDataObject.Reference = this;
+			iTaskItemDataObject.Parameters.Add(TransactionChangedTopic.Regions);
+			iTaskItemDataObject.Parameters.Add(region);
+			current.Add(iTaskItemDataObject);
+		}
+		if (rows.Any())
+		{
+			regionRows.ForEach(delegate(IRowData row)
+			{
+				row.RegionOrSinglePatternKey = region.Key;
+			});
+		}
+		AddRegionToCollection(region);
+		return region;
+	}
+
+	public int GetWidthOfRegion(IModuleRegionData region)
+	{
+		IRowData[] array = GetRowsOfRegion(region).ToArray();
+		if (array.Length == 0)
+		{
+			return 0;
+		}
+		return GetWidthOfRegionRows(array);
+	}
+
+	void IModuleStateData.MoveRegion(IModuleRegionData region, int newSortIndex)
+	{
+		MoveRegion((ModuleRegionData)region, newSortIndex);
+	}
+
+	internal void MoveRegion(ModuleRegionData region, int newSortIndex)
+	{
+		// newSortIndex is a position in the regions list, and the list order must match the order
+		// of the region row blocks in rows. The rows are moved first, then the list entry.
+		int num = regions.IndexOf(region);
+		uint num2;
+		bool flag = false;
+		// Moving down puts the block after the last row of the target region; moving up puts it
+		// before that region's first row. An equal index returns without any change and without
+		// recording an undo step.
+		if (newSortIndex > num)
+		{
+			num2 = (uint)(regions[newSortIndex].LastRow?.RowId ?? 0);
+			flag = true;
+		}
+		else
+		{
+			if (newSortIndex >= num)
+			{
+				return;
+			}
+			num2 = (uint)(regions[newSortIndex].FirstRow?.RowId ?? 0);
+		}
+		// The region's rows must form one contiguous block from FirstRow to LastRow; everything
+		// between them is moved along with it.
+		List<RowData> list = rows.ToList();
+		int num3 = list.IndexOf((RowData)region.FirstRow);
+		int num4 = list.IndexOf((RowData)region.LastRow) - num3 + 1;
+		List<RowData> list2 = new List<RowData>();
+		for (int i = 0; i < num4; i++)
+		{
+			list2.Add(list[num3 + i]);
+		}
+		list.RemoveRange(num3, num4);
+		// The anchor row is looked up again after the block has been removed, because removing the
+		// block shifts the indexes of the rows behind it.
+		int num5 = list.IndexOf(GetRowByUid(num2)) + (flag ? 1 : 0);
+		list.InsertRange(num5, list2);
+		rows = list;
+		// All rows are renumbered from index 0 because the move can change indexes on both sides
+		// of the block.
+		RenumberRows(0);
+		regions.Remove(region);
+		regions.Insert(newSortIndex, region);
+		if (IsUndoAbility)
+		{
+			ITransactionTask current = TransactionManagerAccess.Instance?.Current;
+			if (current != null && current.IsOpened)
+			{
+				ITaskItemDataObject iTaskItemDataObject = current.CreateDataObjectElement(this);
+				iTaskItemDataObject.Type = TransactionModification.RegionPositionChanged;
+				iTaskItemDataObject.Reference = this;
+				iTaskItemDataObject.Parameters.Add(region.Key);
+				iTaskItemDataObject.Parameters.Add(TransactionChangedTopic.Order);
+				// The old and new list indexes are stored at Parameters[2] and [3]; undo moves
+				// back to [2] and redo moves forward to [3].
+				iTaskItemDataObject.Parameters.Add(num);
+				iTaskItemDataObject.Parameters.Add(newSortIndex);
+				current.Add(iTaskItemDataObject);
+			}
+		}
+		UpdateRegionSortIndexes();
+		SetModified();
+		if (ChangeReport != null)
+		{
+			ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.RegionChanged;
+		}
+	}
+
+	[SuppressMessage("Usage", "PH3009:IProject is not captured into a closure - So it is ok", Justification = "project was checked keep it as it is.")]
+	internal ModuleStateData CreateStateFromRegion([JetBrains.Annotations.NotNull] IModuleRegionData region, [JetBrains.Annotations.NotNull] IModuleData newPresenter)
+	{
+		// The region's rows are assumed to be contiguous; the new state takes the rows starting at
+		// the index of the first one.
+		IRowData[] array = GetRowsOfRegion(region).ToArray();
+		if (array.Length == 0)
+		{
+			return null;
+		}
+		int rowIndex = array[0].RowIndex;
+		int width;
+		// When technical rows exist, only they decide the width, so design rows wider than them do
+		// not widen the new state.
+		if (array.Any((IRowData row) => row.IsTechnicalRow))
+		{
+			width = GetWidthOfRegionRows((from row in array
+				where row.IsTechnicalRow
+				select row).ToArray());
+		}
+		else
+		{
+			width = GetWidthOfRegionRows(array);
+		}
+		ModuleStateData moduleStateData = new ModuleStateData();
+		moduleStateData.defaultNeedleData.InitFrom(defaultNeedleData, withUnsupportedKinds: false);
+		moduleStateData.defaultNeedleData.AllocDefaultBuffers(width);
+		moduleStateData.defaultControlDataOfState.InitFrom(defaultControlDataOfState);
+		moduleStateData.CreateStateData(NrOfNeedles, array.Length);
+		// Copies content without rows; the rows are filled in afterwards by index and then the id
+		// lookup is rebuilt.
+		CopyContent(moduleStateData, false);
+		moduleStateData.Presenter = (ModuleData)newPresenter;
+		moduleStateData.regions.Clear();
+		for (int i = 0; i < array.Length; i++)
+		{
+			moduleStateData.SetRowByIndex(i, GetRowByIndex(rowIndex + i));
+		}
+		moduleStateData.rowsById = moduleStateData.rows.ToDictionary((RowData row) => row.RowId);
+		// Needles beyond the width in use are trimmed so the new state is only as wide as the
+		// region.
+		if (width < NrOfNeedles)
+		{
+			moduleStateData.RemoveNeedles(width, NrOfNeedles - width, false);
+		}
+		// Column settings are copied by index for the columns kept in the new state.
+		for (int j = 0; j < moduleStateData.Columns.Count; j++)
+		{
+			ColumnData columnData = Columns[j];
+			ColumnData columnData2 = moduleStateData.Columns[j];
+			columnData.CopyTo(columnData2);
+		}
+		ModuleRegionData moduleRegionData = moduleStateData.CreateRegion();
+		region.CopyTo(moduleRegionData);
+		moduleStateData.regions.Add(moduleRegionData);
+		moduleStateData.Regions.First().ModuleStateData = moduleStateData;
+		return moduleStateData;
+	}
+
+	/// <summary>
+	/// Returns one more than the highest needle index in use on either bed, counting actions,
+	/// divide symbols and colours. Example: last used index 9 gives width 10; no data in use gives
+	/// 1, assuming LastIndexOf returns -1 when nothing matches.
+	/// </summary>
+	private static int GetWidthOfRegionRows(IRowData[] sourceRows)
+	{
+		int num = 0;
+		foreach (IRowData iRowData in sourceRows)
+		{
+			INeedleDataNeedleAction orDefault = iRowData.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NdActFront);
+			num = Math.Max(num, orDefault.LastIndexOf((NeedleActionId a) => a != NeedleActionId.kActNone));
+			INeedleDataNeedleAction orDefault2 = iRowData.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NdActRear);
+			num = Math.Max(num, orDefault2.LastIndexOf((NeedleActionId a) => a != NeedleActionId.kActNone));
+			INeedleDataSymbolId orDefault3 = iRowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NdStuSymbol);
+			num = Math.Max(num, orDefault3.LastIndexOf((SymbolId a) => a == SymbolId.kSymboDivideHalfDark || a == SymbolId.kSymboDivideHalfLight));
+			INeedleDataColorIndexFront orDefault4 = iRowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.NdColFront);
+			num = Math.Max(num, orDefault4.LastIndexOf((Key16 a) => a.Key != Key16.Empty.Key));
+			INeedleDataColorIndexRear orDefault5 = iRowData.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.NdColRear);
+			num = Math.Max(num, orDefault5.LastIndexOf((Key16 a) => a.Key != Key16.Empty.Key));
+		}
+		return num + 1;
+	}
+
+	/// <summary>
+	/// Returns the lowest unused key starting at 1 and reserves it. The lock guards only this set.
+	/// </summary>
+	internal Key16 GetUniqueRegionKey()
+	{
+		lock (uniqueKeys)
+		{
+			ushort num = 1;
+			while (uniqueKeys.Contains(num))
+			{
+				num++;
+			}
+			uniqueKeys.Add(num);
+			return new Key16(num);
+		}
+	}
+
+	internal bool AddUniqueRegionKey(Key16 key)
+	{
+		lock (uniqueKeys)
+		{
+			return uniqueKeys.Add(key.Key);
+		}
+	}
+
+	private void UpdateRegionSortIndexes()
+	{
+		// Sort indexes run in reverse list order and start at 1, so the last region in the list
+		// gets 1 and the first gets Count. Example: three regions A, B, C get 3, 2, 1.
+		int num = 1;
+		foreach (ModuleRegionData item in regions.AsEnumerable().Reverse())
+		{
+			item.SortIndex = num++;
+		}
+	}
+
+	internal void AddRegionToCollection([JetBrains.Annotations.NotNull] ModuleRegionData region)
+	{
+		regions.Add(region);
+		UpdateRegionSortIndexes();
+		SetModified();
+		if (ChangeReport != null)
+		{
+			ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.RegionAdded;
+		}
+	}
+
+	private void RemoveRegionFromCollection(int index)
+	{
+		if (index >= 0 && index < regions.Count)
+		{
+			regions.RemoveAt(index);
+			SetModified();
+			if (ChangeReport != null)
+			{
+				ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.RegionRemoved;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Key 0 is never handed out. Loading stops at a debugger break when a row still carries key 0.
+	/// </summary>
+	protected Key16 GetNextFreeRegionKey()
+	{
+		ushort num = 1;
+		while (num < ushort.MaxValue)
+		{
+			if (regions.All((ModuleRegionData region) => region.Key.Key != num))
+			{
+				return new Key16(num);
+			}
+			ushort num2 = num;
+			num = (ushort)(num2 + 1);
+		}
+		// Thrown once every key from 1 up to 65534 is taken.
+		throw new NotFiniteNumberException("No free region key anymore");
+	}
+
+	[SuppressMessage("CodeQuality", "IDE0079:Remove unnecessary suppression", Justification = "Resharper cases an error in an old version")]
+	[SuppressMessage("ReSharper", "RedundantSuppressNullableWarningExpression", Justification = "Resharper cases an error in an old version")]
+	public override void HandleUndoOperation(ITaskItemDataBase taskItemBase)
+	{
+		if (!(taskItemBase is ITaskItemDataObject iTaskItemDataObject))
+		{
+			return;
+		}
+		if (iTaskItemDataObject.Reference is List<CommentData>)
+		{
+			base.HandleUndoOperation(taskItemBase);
+		}
+		if (iTaskItemDataObject.Reference is StateDataBase)
+		{
+			switch (iTaskItemDataObject.Type)
+			{
+			case TransactionModification.Added:
+			{
+				// Undo of Added only removes the last region or the last row. This relies on the
+				// undone addition still being at the end of its list.
+				switch ((TransactionChangedTopic)iTaskItemDataObject.Parameters[0])
+				{
+				case TransactionChangedTopic.Regions:
+					RemoveRegionFromCollection(regions.Count - 1);
+					// The flag is set again after RemoveRegionFromCollection. That call sets it
+					// only when ChangeReport is not null, but this line dereferences ChangeReport
+					// unconditionally.
+					base.ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.RegionRemoved;
+					break;
+				case TransactionChangedTopic.Rows:
+				{
+					List<RowData> list = rows.ToList();
+					list.RemoveAt(rows.Count - 1);
+					rows = list;
+					break;
+				}
+				}
+				break;
+			}
+			case TransactionModification.Inserted:
+			{
+				switch ((TransactionChangedTopic)iTaskItemDataObject.Parameters[0])
+				{
+				case TransactionChangedTopic.Columns:
+				{
+					int num14 = (int)iTaskItemDataObject.Parameters[1];
+					int num15 = (int)iTaskItemDataObject.Parameters[2];
+					bool delegateKeepTransparent = (bool)iTaskItemDataObject.Parameters[3];
+					bool updatePatternData2 = (bool)iTaskItemDataObject.Parameters[5];
+					if (delegateKeepTransparent)
+					{
+						// With the keep-transparent flag the inserted columns begin one position
+						// after the stored index, which matches redo inserting at num5 + 1 when
+						// at-the-end is set.
+						num14++;
+					}
+					// Removing at the same index count times deletes a contiguous run, because
+					// each removal shifts the next column into that slot.
+					for (int n = num15; n > 0; n--)
+					{
+						columns.RemoveAt(num14);
+					}
+					nrOfNeedles -= num15;
+					defaultNeedleData.AllocDefaultBuffers(nrOfNeedles);
+					foreach (RowData row in rows)
+					{
+						row.RemoveNeedles(num14, num15, updatePatternData2);
+					}
+					RenumberNeedleBarRowNumbers(num14);
+					break;
+				}
+				case TransactionChangedTopic.Rows:
+				{
+					List<RowData> list = rows.ToList();
+					int num16 = (int)iTaskItemDataObject.Parameters[1];
+					int num17 = (int)iTaskItemDataObject.Parameters[2];
+					bool flag = (bool)iTaskItemDataObject.Parameters[3];
+					// When rows were inserted above, they start one index after the stored row
+					// index, the same offset InsertRows used.
+					num16 += (flag ? 1 : 0);
+					for (int num18 = num17; num18 > 0; num18--)
+					{
+						list.RemoveAt(num16);
+					}
+					rows = list;
+					// Renumbering only happens when the start index lies past the end of the list.
+					if (num16 > rows.Count)
+					{
+						RenumberRows(num16);
+					}
+					break;
+				}
+				case TransactionChangedTopic.Range:
+				{
+					StateDirection stateDirection = (StateDirection)iTaskItemDataObject.Parameters[1];
+					Dictionary<int, List<PhxSpan<int>>> dictionary = (Dictionary<int, List<PhxSpan<int>>>)iTaskItemDataObject.Parameters[2];
+					// outputRowRanges is indexed by row; the loop skips rows that have no entry in
+					// the recorded area dictionary.
+					GetBoundariesOfArea(input: dictionary, outputBoundingBox: out var outputBoundingBox, outputRowRanges: out var outputRowRanges, outputOriginalNeedleRows: out var outputOriginalNeedleRows);
+					int num = (int)outputBoundingBox.Top;
+					int num2 = (int)outputBoundingBox.Bottom;
+					if (stateDirection != StateDirection.Left && stateDirection != StateDirection.Right)
+					{
+						break;
+					}
+					ushort type = (ushort)iTaskItemDataObject.Parameters[3];
+					// An empty row supplies blank needle data that is pasted into the gap left
+					// after the needles have been shifted.
+					RowData rowData = new RowData(this);
+					rowData.CreateEmptyNeedleActionAndColor();
+					for (int i = num; i <= num2; i++)
+					{
+						if (!dictionary.TryGetValue(i, out _))
+						{
+							continue;
+						}
+						int val = outputRowRanges[i].Count;
+						int num11 = outputRowRanges[i].Start;
+						int num12;
+						int num13;
+						int val2;
+						if (stateDirection == StateDirection.Left)
+						{
+							// For a left move the range start is shifted by the stored width minus
+							// its count; for a right move it is shifted by its count. Undo
+							// reverses the shift the redo branch performs.
+							num11 += type - val;
+							num12 = 0;
+							num13 = val;
+							val2 = num11;
+						}
+						else
+						{
+							num11 += val;
+							num12 = num11 + val;
+							num13 = num11;
+							val2 = NrOfNeedles - num12;
+						}
+						rows[i].MoveNeedles(num12, num13, val2);
+						if (num12 > num13)
+						{
+							int num3 = num12 - num13;
+							int num4 = num13 + val2;
+							PasteNeedles(num4, num4, num3, deselect: false, rowData, rows[i], pasteComms: false);
+						}
+						else
+						{
+							int num5 = num12;
+							int num6 = num13 - num12;
+							PasteNeedles(num5, num5, num6, deselect: false, rowData, rows[i], pasteComms: false);
+						}
+					}
+					break;
+				}
+				}
+				break;
+			}
+			case TransactionModification.Removed:
+			{
+				switch ((TransactionChangedTopic)iTaskItemDataObject.Parameters[0])
+				{
+				case TransactionChangedTopic.Columns:
+				{
+					List<int> list5 = (List<int>)iTaskItemDataObject.Parameters[1];
+					List<IColumnData> list6 = (List<IColumnData>)iTaskItemDataObject.Parameters[2];
+					bool delegateKeepTransparent = (bool)iTaskItemDataObject.Parameters[3];
+					IPatternElementData sourceElements = (IPatternElementData)iTaskItemDataObject.Parameters[4];
+					// Needle count and default buffers are grown before the columns and row
+					// needles are restored, so every buffer is large enough for the reinserted
+					// positions.
+					nrOfNeedles += list6.Count;
+					defaultNeedleData.AllocDefaultBuffers(nrOfNeedles);
+					// The indices and column objects are paired by position and inserted in
+					// ascending order, so each index refers to the final layout.
+					for (int num19 = 0; num19 < list5.Count; num19++)
+					{
+						columns.Insert(list5[num19], (ColumnData)list6[num19]);
+					}
+					int insertPos = list5[0];
+					foreach (RowData row2 in rows)
+					{
+						row2.UndoRemoveNeedles(list5, delegateKeepTransparent);
+					}
+					PasteNeedles(sourceElements, insertPos, delegateKeepTransparent);
+					RenumberNeedleBarRowNumbers(insertPos);
+					break;
+				}
+				case TransactionChangedTopic.Rows:
+				{
+					List<int> list2 = (List<int>)iTaskItemDataObject.Parameters[1];
+					List<IRowData> list3 = (List<IRowData>)iTaskItemDataObject.Parameters[2];
+					// Regions deleted together with their rows are stored as (index, region) pairs
+					// in ascending order. Reversing them before inserting restores each region at
+					// its original index.
+					List<ValueTuple<int, ModuleRegionData>> list4 = (List<ValueTuple<int, ModuleRegionData>>)iTaskItemDataObject.Parameters[3];
+					List<RowData> list = rows.ToList();
+					for (int num6 = 0; num6 < list2.Count; num6++)
+					{
+						list.Insert(list2[num6], (RowData)list3[num6]);
+					}
+					rows = list;
+					if (list4.Any())
+					{
+						// List.Reverse changes the stored list in place, so a later redo walks
+						// these regions in reversed order. Redo only removes them by reference, so
+						// the order does not matter there.
+						list4.Reverse();
+						foreach (var (index, item) in list4)
+						{
+							regions.Insert(index, item);
+						}
+						UpdateRegionSortIndexes();
+						SetModified();
+						base.ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.RegionAdded;
+					}
+					if (list2[0] > list.Count)
+					{
+						RenumberRows(list2[0]);
+					}
+					break;
+				}
+				}
+				break;
+			}
+			case TransactionModification.Duplicate:
+			{
+				switch ((TransactionChangedTopic)iTaskItemDataObject.Parameters[0])
+				{
+				case TransactionChangedTopic.Columns:
+				{
+					int num7 = (int)iTaskItemDataObject.Parameters[2];
+					int num8 = (int)iTaskItemDataObject.Parameters[3];
+					int num9 = (int)iTaskItemDataObject.Parameters[4];
+					bool delegateKeepTransparent = (bool)iTaskItemDataObject.Parameters[6];
+					// A duplicate added count times repeat copies, so count * repeat columns or
+					// rows are removed at the destination index.
+					for (int l = num7 * num9; l > 0; l--)
+					{
+						columns.RemoveAt(num8);
+					}
+					nrOfNeedles -= num7 * num9;
+					defaultNeedleData.AllocDefaultBuffers(nrOfNeedles);
+					foreach (RowData row3 in rows)
+					{
+						row3.RemoveNeedles(num8, num7 * num9, delegateKeepTransparent);
+					}
+					RenumberNeedleBarRowNumbers(num8);
+					break;
+				}
+				case TransactionChangedTopic.Rows:
+				{
+					int num = (int)iTaskItemDataObject.Parameters[2];
+					int num2 = (int)iTaskItemDataObject.Parameters[3];
+					int num3 = (int)iTaskItemDataObject.Parameters[4];
+					List<RowData> list = rows.ToList();
+					int num4 = num2;
+					for (int j = num * num3; j > 0; j--)
+					{
+						list.RemoveAt(num4);
+					}
+					rows = list;
+					if (num4 > rows.Count)
+					{
+						RenumberRows(num4);
+					}
+					break;
+				}
+				}
+				break;
+			}
+			case TransactionModification.RegionPositionChanged:
+			{
+				Key16 regionKey3 = (Key16)iTaskItemDataObject.Parameters[0];
+				ModuleRegionData moduleRegionData2 = regions.FirstOrDefault((ModuleRegionData itm) => itm.Key.Key == regionKey3.Key);
+				TransactionChangedTopic transactionChangedTopic2 = (TransactionChangedTopic)iTaskItemDataObject.Parameters[1];
+				if (moduleRegionData2 != null && transactionChangedTopic2 == TransactionChangedTopic.Order)
+				{
+					int newSortIndex3 = (int)iTaskItemDataObject.Parameters[2];
+					// Undo moves the region back to the index it had before the move;
+					// FixRegionOrder then rebuilds the list order from the row positions.
+					MoveRegion(moduleRegionData2, newSortIndex3);
+					FixRegionOrder();
+				}
+				base.ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.RegionChanged;
+				break;
+			}
+			}
+			// Every state-level undo step raises a size change and rebuilds the row-id lookup,
+			// because rows may have been replaced or reordered.
+			StateSizeChangedArgument e2 = new StateSizeChangedArgument();
+			OnSizeChanged(e2);
+			rowsById = rows.ToDictionary((RowData rowData) => rowData.RowId);
+		}
+		// Row-level changes are only applied while the row still belongs to this state;
+		// Parameters[1] holds the old value and Parameters[2] holds the new value.
+		if (iTaskItemDataObject.Reference is RowData rowData2 && rows.Contains(rowData2))
+		{
+			switch (iTaskItemDataObject.Type)
+			{
+			case TransactionModification.Changed:
+				if (iTaskItemDataObject.Parameters[0] is NeedleDataKind)
+				{
+					// Undo writes back the old value at Parameters[1]; the matching redo branch
+					// writes the new value at Parameters[2].
+					NeedleDataBase needleData = (NeedleDataBase)iTaskItemDataObject.Parameters[1];
+					NeedleDataKind needleBoardKind = (NeedleDataKind)iTaskItemDataObject.Parameters[0];
+					rowData2.Set(needleBoardKind, needleData);
+				}
+				else
+				{
+					rowData2.Set((ControlDataKind)iTaskItemDataObject.Parameters[0], (IControlDataBaseRw)iTaskItemDataObject.Parameters[1]);
+				}
+				break;
+			case TransactionModification.Removed:
+				if (iTaskItemDataObject.Parameters[0] is ControlDataKind)
+				{
+					rowData2.Set((ControlDataKind)iTaskItemDataObject.Parameters[0], (IControlDataBaseRw)iTaskItemDataObject.Parameters[1]);
+				}
+				break;
+			// Undoing a select deselects, and undoing a deselect selects again.
+			case TransactionModification.Select:
+				if (iTaskItemDataObject.Parameters[0] is ControlDataKind)
+				{
+					rowData2.DeselectCd((ControlDataKind)iTaskItemDataObject.Parameters[0]);
+				}
+				break;
+			case TransactionModification.Deselect:
+				if (iTaskItemDataObject.Parameters[0] is ControlDataKind)
+				{
+					rowData2.SelectCd((ControlDataKind)iTaskItemDataObject.Parameters[0]);
+				}
+				break;
+			}
+		}
+		if (iTaskItemDataObject.Reference is ColumnData columnData && columns.Contains(columnData))
+		{
+			switch (iTaskItemDataObject.Type)
+			{
+			case TransactionModification.Changed:
+				columnData.Set((ControlDataKind)iTaskItemDataObject.Parameters[0], (IControlDataBaseRw)iTaskItemDataObject.Parameters[1]);
+				break;
+			case TransactionModification.Removed:
+				if (iTaskItemDataObject.Parameters[0] is ControlDataKind)
+				{
+					columnData.Set((ControlDataKind)iTaskItemDataObject.Parameters[0], (IControlDataBaseRw)iTaskItemDataObject.Parameters[1]);
+				}
+				break;
+			}
+		}
+		// The guard checks Parameters[1], and the undo branch writes Parameters[1] as well.
+		if (iTaskItemDataObject.Reference is DefaultControlDataOfState && iTaskItemDataObject.Type == TransactionModification.Changed && iTaskItemDataObject.Parameters[0] is ControlDataKind && iTaskItemDataObject.Parameters[1] != null)
+		{
+			DefaultControlData.Set((IControlDataBaseRw)iTaskItemDataObject.Parameters[1]);
+		}
+	}
+
+	[SuppressMessage("CodeQuality", "IDE0079:Remove unnecessary suppression", Justification = "Resharper cases an error in an old version")]
+	[SuppressMessage("ReSharper", "RedundantSuppressNullableWarningExpression", Justification = "Resharper cases an error in an old version")]
+	public override void HandleRedoOperation(ITaskItemDataBase taskItemBase)
+	{
+		if (!(taskItemBase is ITaskItemDataObject iTaskItemDataObject))
+		{
+			return;
+		}
+		if (iTaskItemDataObject.Reference is List<CommentData>)
+		{
+			base.HandleRedoOperation(taskItemBase);
+		}
+		if (iTaskItemDataObject.Reference is StateDataBase)
+		{
+			switch (iTaskItemDataObject.Type)
+			{
+			case TransactionModification.Added:
+			{
+				switch ((TransactionChangedTopic)iTaskItemDataObject.Parameters[0])
+				{
+				case TransactionChangedTopic.Rows:
+				{
+					List<RowData> list = rows.ToList();
+					string value = (string)iTaskItemDataObject.Parameters[1];
+					// "Clone" rows are deep-copied into a fresh unattached row on every redo.
+					// "Default" rows reinsert the stored instance. Any other value leaves the rows
+					// unchanged.
+					if (!(value == "Clone"))
+					{
+						if (value == "Default")
+						{
+							RowData item = (RowData)iTaskItemDataObject.Parameters[2];
+							list.Add(item);
+						}
+					}
+					else
+					{
+						RowData rowData3 = (RowData)iTaskItemDataObject.Parameters[2];
+						RowData rowData4 = CreateUnattachedRow();
+						rowData3.CopyTo(rowData4, deepCopy: true);
+						list.Add(rowData4);
+					}
+					rows = list;
+					break;
+				}
+				case TransactionChangedTopic.Regions:
+				{
+					ModuleRegionData region = (ModuleRegionData)iTaskItemDataObject.Parameters[1];
+					AddRegionToCollection(region);
+					break;
+				}
+				}
+				break;
+			}
+			case TransactionModification.Inserted:
+			{
+				switch ((TransactionChangedTopic)iTaskItemDataObject.Parameters[0])
+				{
+				case TransactionChangedTopic.Columns:
+				{
+					int num5 = (int)iTaskItemDataObject.Parameters[1];
+					int num6 = (int)iTaskItemDataObject.Parameters[2];
+					bool delegateAtTheEnd = (bool)iTaskItemDataObject.Parameters[3];
+					bool delegateRemapLeftRight = (bool)iTaskItemDataObject.Parameters[4];
+					bool delegateKeepTransparent = (bool)iTaskItemDataObject.Parameters[5];
+					ColumnData[] array2 = (ColumnData[])iTaskItemDataObject.Parameters[6];
+					for (int k = 0; k < num6; k++)
+					{
+						// With at-the-end set, the columns go after the anchor column instead of
+						// before it.
+						int index = ((!delegateAtTheEnd) ? num5 : (num5 + 1)) + k;
+						columns.Insert(index, array2[k]);
+					}
+					nrOfNeedles += num6;
+					defaultNeedleData.AllocDefaultBuffers(nrOfNeedles);
+					foreach (RowData row3 in rows)
+					{
+						row3.InsertNeedles(num5, num6, delegateAtTheEnd, delegateRemapLeftRight, delegateKeepTransparent);
+					}
+					RenumberNeedleBarRowNumbers(num5);
+					break;
+				}
+				case TransactionChangedTopic.Rows:
+				{
+					int num = (int)iTaskItemDataObject.Parameters[1];
+					int num2 = (int)iTaskItemDataObject.Parameters[2];
+					bool flag = (bool)iTaskItemDataObject.Parameters[3];
+					IRowData[] array = (IRowData[])iTaskItemDataObject.Parameters[4];
+					List<RowData> list = rows.ToList();
+					for (int i = 0; i < num2; i++)
+					{
+						int index2 = i + (flag ? (num + 1) : num);
+						list.Insert(index2, (RowData)array[i]);
+					}
+					rows = list;
+					if (num > rows.Count)
+					{
+						RenumberRows(num);
+					}
+					break;
+				}
+				case TransactionChangedTopic.Range:
+				{
+					StateDirection stateDirection = (StateDirection)iTaskItemDataObject.Parameters[1];
+					Dictionary<int, List<PhxSpan<int>>> dictionary = (Dictionary<int, List<PhxSpan<int>>>)iTaskItemDataObject.Parameters[2];
+					GetBoundariesOfArea(input: dictionary, outputBoundingBox: out var outputBoundingBox, outputRowRanges: out var outputRowRanges, outputOriginalNeedleRows: out var outputOriginalNeedleRows);
+					int num3 = (int)outputBoundingBox.Top;
+					int num4 = (int)outputBoundingBox.Bottom;
+					if (stateDirection != StateDirection.Left && stateDirection != StateDirection.Right)
+					{
+						break;
+					}
+					ushort type = (ushort)iTaskItemDataObject.Parameters[3];
+					RowData rowData = new RowData(this);
+					rowData.CreateEmptyNeedleActionAndColor();
+					for (int j = num3; j <= num4; j++)
+					{
+						// Redo needs an entry in both the recorded area and the computed ranges
+						// before it changes a row.
+						if (!dictionary.TryGetValue(j, out var value) || !outputRowRanges.TryGetValue(j, out var value2))
+						{
+							continue;
+						}
+						int start = value2.Start;
+						// num7 is the last needle index of the range, inclusive. Example: start 4,
+						// count 3 gives 6.
+						int num7 = value2.Start + value2.Count - 1;
+						int count = value2.Count;
+						int num8;
+						int num9;
+						int val;
+						if (stateDirection == StateDirection.Left)
+						{
+							num8 = count;
+							num9 = 0;
+							val = start - num8 + type;
+						}
+						else
+						{
+							num8 = num7 + 1;
+							num9 = num8 + count;
+							val = NrOfNeedles - num9;
+						}
+						rows[j].MoveNeedles(num8, num9, val);
+						if (num8 < num9)
+						{
+							int num10 = num8;
+							int val2 = num9 - num8;
+							PasteNeedles(num10, num10, val2, deselect: false, rowData, rows[j], pasteComms: false);
+						}
+						else
+						{
+							int num11 = num8 - num9;
+							int num12 = num9 + val;
+							PasteNeedles(num12, num12, num11, deselect: false, rowData, rows[j], pasteComms: false);
+						}
+					}
+					break;
+				}
+				}
+				break;
+			}
+			case TransactionModification.Removed:
+			{
+				switch ((TransactionChangedTopic)iTaskItemDataObject.Parameters[0])
+				{
+				case TransactionChangedTopic.Columns:
+				{
+					List<int> list2 = (List<int>)iTaskItemDataObject.Parameters[1];
+					List<IColumnData> list3 = (List<IColumnData>)iTaskItemDataObject.Parameters[2];
+					bool updatePatternData = (bool)iTaskItemDataObject.Parameters[3];
+					nrOfNeedles -= list3.Count;
+					defaultNeedleData.AllocDefaultBuffers(nrOfNeedles);
+					foreach (IColumnData item2 in list3)
+					{
+						columns.Remove((ColumnData)item2);
+					}
+					foreach (RowData row in rows)
+					{
+						row.RemoveNeedles(list2, updatePatternData);
+					}
+					RenumberNeedleBarRowNumbers(list2[0]);
+					break;
+				}
+				case TransactionChangedTopic.Rows:
+				{
+					List<int> list = (List<int>)iTaskItemDataObject.Parameters[1];
+					List<IRowData> list4 = (List<IRowData>)iTaskItemDataObject.Parameters[2];
+					List<ValueTuple<int, ModuleRegionData>> list5 = (List<ValueTuple<int, ModuleRegionData>>)iTaskItemDataObject.Parameters[3];
+					List<RowData> list6 = rows.ToList();
+					foreach (IRowData item3 in list4)
+					{
+						list6.Remove((RowData)item3);
+					}
+					rows = list6;
+					if (list5.Any())
+					{
+						// Rows and regions are removed by object reference, so the stored
+						// instances must be the same ones that undo inserted.
+						foreach (var (_, item4) in list5)
+						{
+							regions.Remove(item4);
+						}
+						UpdateRegionSortIndexes();
+						SetModified();
+						base.ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.RegionRemoved;
+					}
+					if (list[0] > list6.Count)
+					{
+						RenumberRows(list[0]);
+					}
+					break;
+				}
+				}
+				break;
+			}
+			case TransactionModification.Duplicate:
+			{
+				switch ((TransactionChangedTopic)iTaskItemDataObject.Parameters[0])
+				{
+				case TransactionChangedTopic.Columns:
+				{
+					int num3 = (int)iTaskItemDataObject.Parameters[1];
+					int num4 = (int)iTaskItemDataObject.Parameters[2];
+					int num5 = (int)iTaskItemDataObject.Parameters[3];
+					int num6 = (int)iTaskItemDataObject.Parameters[4];
+					bool keepTransparent = (bool)iTaskItemDataObject.Parameters[5];
+					bool delegateKeepTransparent = (bool)iTaskItemDataObject.Parameters[6];
+					IColumnData[] array2 = (IColumnData[])iTaskItemDataObject.Parameters[7];
+					for (int k = 0; k < num4 * num6; k++)
+					{
+						int num7 = num3 + k;
+						columns.Insert(num7, array2[k] as ColumnData);
+					}
+					nrOfNeedles += num4 * num6;
+					defaultNeedleData.AllocDefaultBuffers(nrOfNeedles);
+					// Each repeat copies the source block again. Copy l is read from source index
+					// + width * l, because earlier copies shift the source columns.
+					for (int l = 0; l < num6; l++)
+					{
+						int fromIndex = num5 + num4 * l;
+						foreach (RowData row in rows)
+						{
+							row.InsertNeedleRange(num3, num4, fromIndex, 1, keepTransparent, delegateKeepTransparent);
+						}
+					}
+					RenumberNeedleBarRowNumbers(num5);
+					break;
+				}
+				case TransactionChangedTopic.Rows:
+				{
+					int num = (int)iTaskItemDataObject.Parameters[2];
+					int num2 = (int)iTaskItemDataObject.Parameters[3];
+					int num3 = (int)iTaskItemDataObject.Parameters[4];
+					IRowData[] array = (IRowData[])iTaskItemDataObject.Parameters[5];
+					int num8 = num * num3;
+					List<RowData> list = rows.ToList();
+					for (int m = 0; m < num8; m++)
+					{
+						int index = num2 + m;
+						list.Insert(index, (RowData)array[m]);
+					}
+					rows = list;
+					if (num2 > rows.Count)
+					{
+						RenumberRows(num2);
+					}
+					break;
+				}
+				}
+				break;
+			}
+			case TransactionModification.RegionPositionChanged:
+			{
+				Key16 regionKey2 = (Key16)iTaskItemDataObject.Parameters[0];
+				ModuleRegionData moduleRegionData = regions.FirstOrDefault((ModuleRegionData itm) => itm.Key.Key == regionKey2.Key);
+				TransactionChangedTopic transactionChangedTopic = (TransactionChangedTopic)iTaskItemDataObject.Parameters[1];
+				if (moduleRegionData != null && transactionChangedTopic == TransactionChangedTopic.Order)
+				{
+					int newSortIndex2 = (int)iTaskItemDataObject.Parameters[3];
+					MoveRegion(moduleRegionData, newSortIndex2);
+					FixRegionOrder();
+				}
+				base.ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.RegionChanged;
+				break;
+			}
+			}
+			StateSizeChangedArgument e2 = new StateSizeChangedArgument();
+			OnSizeChanged(e2);
+			rowsById = rows.ToDictionary((RowData rowData2) => rowData2.RowId);
+		}
+		if (iTaskItemDataObject.Reference is RowData rowData5 && rows.Contains(rowData5))
+		{
+			switch (iTaskItemDataObject.Type)
+			{
+			case TransactionModification.Changed:
+				if (iTaskItemDataObject.Parameters[0] is NeedleDataKind)
+				{
+					rowData5.Set((NeedleDataKind)iTaskItemDataObject.Parameters[0], (NeedleDataBase)iTaskItemDataObject.Parameters[2]);
+				}
+				else
+				{
+					rowData5.Set((ControlDataKind)iTaskItemDataObject.Parameters[0], (IControlDataBaseRw)iTaskItemDataObject.Parameters[2]);
+				}
+				break;
+			case TransactionModification.Removed:
+				if (iTaskItemDataObject.Parameters[0] is ControlDataKind)
+				{
+					rowData5.Set((ControlDataKind)iTaskItemDataObject.Parameters[0], (IControlDataBaseRw)iTaskItemDataObject.Parameters[2]);
+				}
+				break;
+			case TransactionModification.Select:
+				if (iTaskItemDataObject.Parameters[0] is ControlDataKind)
+				{
+					rowData5.SelectCd((ControlDataKind)iTaskItemDataObject.Parameters[0]);
+				}
+				break;
+			case TransactionModification.Deselect:
+				if (iTaskItemDataObject.Parameters[0] is ControlDataKind)
+				{
+					rowData5.DeselectCd((ControlDataKind)iTaskItemDataObject.Parameters[0]);
+				}
+				break;
+			}
+		}
+		if (iTaskItemDataObject.Reference is ColumnData columnData && columns.Contains(columnData))
+		{
+			switch (iTaskItemDataObject.Type)
+			{
+			case TransactionModification.Changed:
+				columnData.Set((ControlDataKind)iTaskItemDataObject.Parameters[0], (IControlDataBaseRw)iTaskItemDataObject.Parameters[2]);
+				break;
+			case TransactionModification.Removed:
+				if (iTaskItemDataObject.Parameters[0] is ControlDataKind)
+				{
+					columnData.Set((ControlDataKind)iTaskItemDataObject.Parameters[0], (IControlDataBaseRw)iTaskItemDataObject.Parameters[2]);
+				}
+				break;
+			}
+		}
+		// The guard checks Parameters[1] while the value written comes from Parameters[2].
+		if (iTaskItemDataObject.Reference is DefaultControlDataOfState && iTaskItemDataObject.Type == TransactionModification.Changed && iTaskItemDataObject.Parameters[0] is ControlDataKind && iTaskItemDataObject.Parameters[1] != null)
+		{
+			DefaultControlData.Set((IControlDataBaseRw)iTaskItemDataObject.Parameters[2]);
+		}
+	}
+
+	private void FixRegionOrder()
+	{
+		List<ModuleRegionData> list = regions.ToList();
+		regions.Clear();
+		// Regions are ordered by the index of their first row. A region without rows has a null
+		// key, and OrderBy puts it first.
+		foreach (ModuleRegionData item in list.OrderBy((ModuleRegionData itm) => itm.FirstRow?.RowIndex))
+		{
+			regions.Add(item);
+		}
+		UpdateRegionSortIndexes();
+	}
+
+	public void ClearRegions()
+	{
+		regions.Clear();
+	}
+
+	public override YElement Save(IStorageSchema schema, YElement targetNode)
+	{
+		// Only schema version 6 can be written; any other version that is not -1 throws, and -1
+		// writes nothing.
+		int num = schema[StorageDataIdentifier.dataset054];
+		if (num != -1)
+		{
+			if (num == 6)
+			{
+				foreach (ModuleRegionData region in regions)
+				{
+					// Regions are written before the base state block.
+					targetNode.Add(region.Save(schema, new YElement("n0")));
+				}
+				targetNode.Add(base.Save(schema, new YElement("b")));
+				targetNode.SetAttributeValue("v", num);
+			}
+			else
+			{
+				throw new VersionNotFoundException(GetType().FullName + ": " + num.ToString());
+			}
+			if (!targetNode.HasAttributes)
+			{
+				return null;
+			}
+			return targetNode;
+		}
+		return null;
+	}
+
+	public override bool Load(YElement node)
+	{
+		int num = node.VersionAttribute();
+		if (num == -1)
+		{
+			FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, true);
+			return false;
+		}
+		// Version 4 files mark automatic control data as transparent after loading. Both 4 and 5
+		// then remove the remaining automatic entries; 6 is taken as it is.
+		if (num == 4)
+		{
+			regions.Clear();
+			for (XmlKind xmlKind = node.ElementIteratorXmlKindFirst(out var childNode); xmlKind != XmlKind.NoNode; xmlKind = node.ElementIteratorXmlKindNext(childNode))
+			{
+				switch (xmlKind)
+				{
+				case XmlKind.StateData:
+				{
+					if (!base.Load(childNode))
+					{
+						return false;
+					}
+					foreach (RowData row in rows)
+					{
+						foreach (ControlDataKind usedControlDatum in row.UsedControlData)
+						{
+							// The back bed iota offset is always kept, even when it is automatic.
+							if (usedControlDatum != ControlDataKind.CdIotaOffsetBackBed)
+							{
+								IControlDataBase orDefault = row.GetOrDefault<IControlDataBase>(usedControlDatum);
+								if (orDefault.IsAuto)
+								{
+									IControlDataBaseRw writeable = orDefault.GetWriteable();
+									writeable.IsTransparent = true;
+									row.SetDirect(usedControlDatum, writeable);
+								}
+							}
+						}
+					}
+					break;
+				}
+				case XmlKind.Region:
+				{
+					ModuleRegionData moduleRegionData = new ModuleRegionData(this);
+					if (!moduleRegionData.Load(childNode))
+					{
+						return false;
+					}
+					regions.Add(moduleRegionData);
+					break;
+				}
+				default:
+					FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
+					break;
+				}
+			}
+			ConvertControlDataIsAutoToDefault();
+		}
+		else if (num == 5)
+		{
+			regions.Clear();
+			for (XmlKind xmlKind2 = node.ElementIteratorXmlKindFirst(out YElement childNode2); xmlKind2 != XmlKind.NoNode; xmlKind2 = node.ElementIteratorXmlKindNext(childNode2))
+			{
+				switch (xmlKind2)
+				{
+				case XmlKind.StateData:
+					if (!base.Load(childNode2))
+					{
+						return false;
+					}
+					break;
+				case XmlKind.Region:
+				{
+					ModuleRegionData moduleRegionData2 = new ModuleRegionData(this);
+					if (!moduleRegionData2.Load(childNode2))
+					{
+						return false;
+					}
+					regions.Add(moduleRegionData2);
+					break;
+				}
+				default:
+					FileReportWriter.AddError(node.Name.LocalName, xmlKind2, FileReport.ErrorType.InvalidValue);
+					break;
+				}
+			}
+			ConvertControlDataIsAutoToDefault();
+		}
+		else if (num == 6)
+		{
+			regions.Clear();
+			for (XmlKind xmlKind3 = node.ElementIteratorXmlKindFirst(out var childNode3); xmlKind3 != XmlKind.NoNode; xmlKind3 = node.ElementIteratorXmlKindNext(childNode3))
+			{
+				switch (xmlKind3)
+				{
+				case XmlKind.StateData:
+					if (!base.Load(childNode3))
+					{
+						return false;
+					}
+					break;
+				case XmlKind.Region:
+				{
+					ModuleRegionData moduleRegionData3 = new ModuleRegionData(this);
+					if (!moduleRegionData3.Load(childNode3))
+					{
+						return false;
+					}
+					regions.Add(moduleRegionData3);
+					break;
+				}
+				default:
+					FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+					break;
+				}
+			}
+		}
+		else
+		{
+			// An unsupported version is only reported, and the method still returns true with the
+			// regions unchanged.
+			FileReportWriter.AddError(node.Name.LocalName, "VersionAttribute", FileReport.ErrorType.VersionUnsupported);
+		}
+		if (rows.Any((RowData row) => row.RegionOrSinglePatternKey.Key == 0))
+		{
+			Debugger.Break();
+		}
+		void ConvertControlDataIsAutoToDefault()
+		{
+			foreach (RowData row2 in rows)
+			{
+				foreach (ControlDataKind value in Enum.GetValues(typeof(ControlDataKind)))
+				{
+					if (value != ControlDataKind.CdIotaOffsetBackBed && row2.GetOrDefault(value)
+						.IsAuto)
+					{
+						row2.Remove(value);
+					}
+				}
+			}
+		}
+		return true;
+	}
+
+	protected override string TemporaryFileName => throw new NotSupportedException("States of Knitting elements cannot be saved standalone");
+
+	public override IRowData[] InsertRows(int rowIndex, int count, bool insertAbove, bool copyNeedleData, bool copyControlData)
+	{
+		ITransactionTask current = TransactionManagerAccess.Instance?.Current;
+		ITaskItemDataObject iTaskItemDataObject = null;
+		if (IsUndoAbility && current != null && current.IsOpened)
+		{
+			iTaskItemDataObject = current.CreateDataObjectElement(this);
+			iTaskItemDataObject.Type = TransactionModification.Inserted;
+			iTaskItemDataObject.Reference = this;
+			iTaskItemDataObject.Parameters.Add(TransactionChangedTopic.Rows);
+			iTaskItemDataObject.Parameters.Add(rowIndex);
+			iTaskItemDataObject.Parameters.Add(count);
+			iTaskItemDataObject.Parameters.Add(insertAbove);
+		}
+		// The target row must belong to a known region, or the call throws before any row is
+		// inserted.
+		ModuleRegionData moduleRegionData = regions.FirstOrDefault((ModuleRegionData region) => GetRowByIndex(rowIndex).RegionOrSinglePatternKey.Key == region.Key.Key);
+		Key16 regionOrSinglePatternKey;
+		bool flag;
+		bool flag2;
+		if (moduleRegionData != null)
+		{
+			regionOrSinglePatternKey = moduleRegionData.Key;
+			int num = moduleRegionData.FirstRow.RowIndex;
+			int num2 = moduleRegionData.LastRow.RowIndex;
+			// The region boundary flags only decide whether RegionChanged is reported.
+			flag = num == rowIndex && !insertAbove;
+			flag2 = num2 == rowIndex && insertAbove;
+		}
+		else
+		{
+			throw new InvalidOperationException("Row without region definition");
+		}
+		IRowData[] array = new IRowData[count];
+		List<RowData> list = rows.ToList();
+		for (int i = 0; i < count; i++)
+		{
+			RowData rowData = new RowData(this);
+			uint nextUniqueRowId = GetNextUniqueRowId();
+			// Inserting above places the new rows after rowIndex; otherwise the row at rowIndex
+			// moves down. This naming is used consistently here and in the undo offset.
+			int num5 = i + ((!insertAbove) ? rowIndex : (rowIndex + 1));
+			rowData.RowNumber = num5 + 1;
+			rowData.RowId = nextUniqueRowId;
+			rowData.RegionOrSinglePatternKey = regionOrSinglePatternKey;
+			// rows[rowIndex] still refers to the original row because the edits go to a copy of
+			// the list that replaces rows only after the loop.
+			rowData.IsRowSelected = rows[rowIndex].IsRowSelected;
+			if (copyControlData)
+			{
+				rows[rowIndex].CopyControlDataTo(rowData);
+				rowData.VisualRowNumber = rows[rowIndex].VisualRowNumber;
+			}
+			else
+			{
+				rowData.VisualRowNumber = rows[rowIndex].VisualRowNumber;
+			}
+			if (!copyControlData && !copyNeedleData)
+			{
+				// A row that copies neither control nor needle data becomes a technical row.
+				rowData.IsDesignRow = false;
+			}
+			if (copyNeedleData)
+			{
+				rows[rowIndex].CopyNeedleDataTo(rowData);
+			}
+			else
+			{
+				rowData.CreateEmptyNeedleActionAndColor();
+				rows[rowIndex].CopySelectionNeedleDataTo(rowData);
+			}
+			rowData.AdjustNdRackingFromCd();
+			array[i] = rowData;
+			list.Insert(num5, rowData);
+			rowsById[nextUniqueRowId] = rowData;
+		}
+		rows = list;
+		int num6 = ((!insertAbove) ? rowIndex : (rowIndex + 1));
+		RenumberRows(num6);
+		if (flag2 || flag)
+		{
+			ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.RegionChanged;
+		}
+		// The inserted rows are added last as Parameters[4], which redo reads back.
+		if (IsUndoAbility && current != null && current.IsOpened)
+		{
+			iTaskItemDataObject?.Parameters.Add(array);
+			current.Add(iTaskItemDataObject);
+		}
+		SetModified();
+		StateSizeChangedArgument e = new StateSizeChangedArgument
+		{
+			NewRows = array
+		};
+		OnSizeChanged(e);
+		return array;
+	}
+
+	public override void InsertRows(int rowIndex, IRowData[] newRows, bool insertAbove)
+	{
+		ITransactionTask current = TransactionManagerAccess.Instance?.Current;
+		ITaskItemDataObject iTaskItemDataObject = null;
+		if (IsUndoAbility && current != null && current.IsOpened)
+		{
+			iTaskItemDataObject = current.CreateDataObjectElement(this);
+			iTaskItemDataObject.Type = TransactionModification.Inserted;
+			iTaskItemDataObject.Reference = this;
+			iTaskItemDataObject.Parameters.Add(TransactionChangedTopic.Rows);
+			iTaskItemDataObject.Parameters.Add(rowIndex);
+			iTaskItemDataObject.Parameters.Add(newRows.Length);
+			iTaskItemDataObject.Parameters.Add(insertAbove);
+		}
+		ModuleRegionData moduleRegionData = regions.FirstOrDefault((ModuleRegionData region) => GetRowByIndex(rowIndex).RegionOrSinglePatternKey.Key == region.Key.Key);
+		Key16 regionOrSinglePatternKey;
+		bool flag;
+		bool flag2;
+		if (moduleRegionData != null)
+		{
+			regionOrSinglePatternKey = moduleRegionData.Key;
+			int num = moduleRegionData.FirstRow.RowIndex;
+			int num2 = moduleRegionData.LastRow.RowIndex;
+			flag = num == rowIndex && !insertAbove;
+			flag2 = num2 == rowIndex && insertAbove;
+		}
+		else
+		{
+			throw new InvalidOperationException("Row without region definition");
+		}
+		List<RowData> list = rows.ToList();
+		for (int i = 0; i < newRows.Length; i++)
+		{
+			RowData rowData = (RowData)newRows[i];
+			uint nextUniqueRowId = GetNextUniqueRowId();
+			int num3 = i + (insertAbove ? (rowIndex + 1) : rowIndex);
+			rowData.RowNumber = num3 + 1;
+			rowData.RowId = nextUniqueRowId;
+			rowData.RegionOrSinglePatternKey = regionOrSinglePatternKey;
+			rowData.IsRowSelected = rows[rowIndex].IsRowSelected;
+			rowData.VisualRowNumber = rows[rowIndex].VisualRowNumber;
+			rowData.AdjustNdRackingFromCd();
+			newRows[i] = rowData;
+			rowData.IsUnattachedRow = false;
+			list.Insert(num3, rowData);
+			rowsById[nextUniqueRowId] = rowData;
+		}
+		rows = list;
+		// Renumbering starts at rowIndex in either direction, which also covers the above case
+		// that starts one row later.
+		RenumberRows(rowIndex);
+		if (flag2 || flag)
+		{
+			ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.RegionChanged;
+		}
+		if (IsUndoAbility && current != null && current.IsOpened)
+		{
+			iTaskItemDataObject?.Parameters.Add(newRows);
+			current.Add(iTaskItemDataObject);
+		}
+		SetModified();
+		StateSizeChangedArgument e = new StateSizeChangedArgument
+		{
+			NewRows = newRows
+		};
+		OnSizeChanged(e);
+	}
+
+	[SuppressMessage("ReSharper", "RedundantSuppressNullableWarningExpression")]
+	public override void RemoveRows(IEnumerable<IRowData> deleteRows)
+	{
+		if (deleteRows == null)
+		{
+			return;
+		}
+		// Rows are sorted by index so the stored indices ascend and undo can insert them back in
+		// order.
+		List<IRowData> list = deleteRows.OrderBy((IRowData data) => data.RowIndex).ToList();
+		List<int> indices = list.Select((IRowData row) => row.RowIndex).ToList();
+		if (indices.Count == 0)
+		{
+			return;
+		}
+		ITransactionTask current = TransactionManagerAccess.Instance?.Current;
+		ITaskItemDataObject iTaskItemDataObject = null;
+		if (current != null && current.IsOpened)
+		{
+			iTaskItemDataObject = current.CreateDataObjectElement(this);
+			iTaskItemDataObject.Type = TransactionModification.Removed;
+			iTaskItemDataObject.Reference = this;
+			iTaskItemDataObject.Parameters.Add(TransactionChangedTopic.Rows);
+			iTaskItemDataObject.Parameters.Add(indices);
+			iTaskItemDataObject.Parameters.Add(list);
+		}
+		bool flag = false;
+		bool flag2 = false;
+		foreach (IRowData rowData in list)
+		{
+			ModuleRegionData moduleRegionData = regions.FirstOrDefault((ModuleRegionData region) => rowData.RegionOrSinglePatternKey.Key == region.Key.Key);
+			if (moduleRegionData != null)
+			{
+				flag |= moduleRegionData.FirstRow == rowData;
+				flag2 |= moduleRegionData.LastRow == rowData;
+			}
+		}
+		List<RowData> list2 = rows.ToList();
+		foreach (IRowData item in list.ToList())
+		{
+			list2.Remove((RowData)item);
+			rowsById.Remove(item.RowId);
+		}
+		rows = list2;
+		// Renumbering starts at the lowest removed index, clamped to the last row that remains.
+		if (rows.Count > 0)
+		{
+			int num = Math.Min(indices[0], rows.Count - 1);
+			RenumberRows(num);
+		}
+		List<ValueTuple<int, ModuleRegionData>> list3 = new List<ValueTuple<int, ModuleRegionData>>();
+		List<ModuleRegionData> list4 = regions.ToList();
+		// A region whose last row was removed is dropped and remembered with its list index so
+		// undo can restore it.
+		foreach (ModuleRegionData regionDataBase in list4)
+		{
+			if (rows.All((RowData row) => row.RegionOrSinglePatternKey.Key != regionDataBase.Key.Key))
+			{
+				list3.Add(new ValueTuple<int, ModuleRegionData>(regions.IndexOf(regionDataBase), regionDataBase));
+				regions.Remove(regionDataBase);
+			}
+		}
+		if (flag2 || flag)
+		{
+			ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.RegionChanged;
+		}
+		if (list3.Any())
+		{
+			UpdateRegionSortIndexes();
+			ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.RegionRemoved;
+		}
+		if (current != null && current.IsOpened && StateKind == StateKind.Module && iTaskItemDataObject != null)
+		{
+			// A copy of every remaining region is stored as Parameters[4]; the undo and redo
+			// handlers shown here do not read it.
+			List<ValueTuple<int, ModuleRegionData>> list5 = regions.Select(delegate(ModuleRegionData region)
+			{
+				ModuleRegionData moduleRegionData2 = CreateRegion();
+				region.CopyTo(moduleRegionData2);
+				return new ValueTuple<int, ModuleRegionData>(regions.IndexOf(region), moduleRegionData2);
+			}).ToList();
+			iTaskItemDataObject.Parameters.Add(list3);
+			iTaskItemDataObject.Parameters.Add(list5);
+			current.Add(iTaskItemDataObject);
+		}
+		StateSizeChangedArgument e = new StateSizeChangedArgument
+		{
+			OldRows = list
+		};
+		OnSizeChanged(e);
+		SetModified();
+	}
+
+	public override void UpdateVisualRowNumbers(int fromRowIndex)
+	{
+		if (Presenter == null)
+		{
+			return;
+		}
+		// Visual row numbers are only maintained for the module types listed here; for every other
+		// type the stored numbers are left as they are.
+		if (Presenter.ModuleType != ModuleTypes.KE && Presenter.ModuleType != ModuleTypes.KR && Presenter.ModuleType != ModuleTypes.CylinderPatternKnitting && Presenter.ModuleType != ModuleTypes.KH && Presenter.ModuleType != ModuleTypes.CylinderIntarsiaKnitting && Presenter.ModuleType != ModuleTypes.ZBRING && Presenter.ModuleType != ModuleTypes.CCOTEBAS && Presenter.ModuleType != ModuleTypes.CJRING && Presenter.ModuleType != ModuleTypes.CBOTEBAS && Presenter.ModuleType != ModuleTypes.CDRING)
+		{
+			return;
+		}
+		int currentVisualRowNumber = 0;
+		Key16 currentRegionKey = Key16.Empty;
+		// Counting continues from the row before fromRowIndex, so a partial renumber joins
+		// seamlessly onto the rows that are not touched.
+		if (fromRowIndex > 0)
+		{
+			RowData rowByIndex = GetRowByIndex(fromRowIndex - 1);
+			currentVisualRowNumber = rowByIndex.VisualRowNumber;
+			currentRegionKey = rowByIndex.RegionOrSinglePatternKey;
+		}
+		List<RowData> rowsToUpdate = rows.Skip(fromRowIndex).ToList();
+		// KE and KR count design rows as group starts; the other listed types regroup by the
+		// existing numbers.
+		if (Presenter.ModuleType == ModuleTypes.KE || Presenter.ModuleType == ModuleTypes.KR)
+		{
+			VisualRowRenumberAlgorithmForKeWithDesignRows(rowsToUpdate, currentRegionKey, currentVisualRowNumber);
+		}
+		else
+		{
+			VisualRowRenumberAlgorithmForKeWithoutDesignRows(rowsToUpdate, currentRegionKey, currentVisualRowNumber);
+		}
+	}
+
+	public override void UpdateVisualRowNumbers()
+	{
+		UpdateVisualRowNumbers(0);
+	}
+
+	private static void VisualRowRenumberAlgorithmForKeWithDesignRows(List<RowData> rowsToUpdate, Key16 currentRegionKey, int currentVisualRowNumber)
+	{
+		// A new visual row number starts at every design row and at every change of region;
+		// technical rows that follow a design row share its number. Example: rows D T T D T in one
+		// region get 1 1 1 2 2.
+		foreach (RowData item in rowsToUpdate)
+		{
+			if (item.IsDesignRow || item.RegionOrSinglePatternKey.Key != currentRegionKey.Key)
+			{
+				currentVisualRowNumber++;
+				currentRegionKey = item.RegionOrSinglePatternKey;
+			}
+			if (item.VisualRowNumber != currentVisualRowNumber)
+			{
+				item.VisualRowNumber = currentVisualRowNumber;
+			}
+		}
+	}
+
+	private static void VisualRowRenumberAlgorithmForKeWithoutDesignRows(List<RowData> rowsToUpdate, Key16 currentRegionKey, int currentVisualRowNumber)
+	{
+		int visualRowNumber = currentVisualRowNumber;
+		ushort key = currentRegionKey.Key;
+		// Rows that already shared a visual number and a region keep sharing one, and each new
+		// group gets the next consecutive number. Example: old numbers 3 3 7 7 7 in one region
+		// become 1 1 2 2 2 when counting starts from zero.
+		foreach (RowData item in rowsToUpdate)
+		{
+			// The comparison is against the old number of the previous row, not the new one, so
+			// groups are detected from the numbering that existed before this pass.
+			if (item.VisualRowNumber != visualRowNumber || item.RegionOrSinglePatternKey.Key != key)
+			{
+				visualRowNumber = item.VisualRowNumber;
+				key = item.RegionOrSinglePatternKey.Key;
+				currentVisualRowNumber++;
+			}
+			item.VisualRowNumber = currentVisualRowNumber;
+		}
+	}
+}

@@ -1,0 +1,784 @@
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.Mutation;
+using Phx.Components.Data.PatternData.State.Elements;
+
+namespace Phx.Components.Data.PatternData.State
+{
+  using System;
+  using System.Collections.Generic;
+  using System.Linq;
+
+  internal partial class RowData : IRowData
+  {
+    public void ClearNeedles(
+      int fromPosition,
+      int count,
+      bool considerRacking,
+      NeedleDataKind[] needleData
+    )
+    {
+      // Defaults are looked up per kind from the parent state, so a cleared range takes the same
+      // value as a fresh row.
+      var defaultNeedleData = parentState.DefaultNeedleData;
+
+      var updatedPosition = fromPosition;
+      var updatedCount = count;
+      // Only the rear-bed kinds below use the shifted range; front kinds always use fromPosition
+      // and count unchanged.
+      if (considerRacking)
+      {
+        var cf = ((IControlDataRackingRearValue)GetOrDefault(ControlDataKind.RackingRear)).Value;
+        // A missing racking value counts as zero. Example: fromPosition 5 with racking 3 gives 2,
+        // and count stays the same.
+        updatedPosition -= cf ?? 0;
+        // A start that would fall below zero is clamped to needle 0. Example: fromPosition 2 with
+        // racking 4 gives -2, clamped to 0, and the count is left as it was.
+        updatedPosition = Math.Max(0, updatedPosition);
+        // The count shrinks only when the shifted start moves to the right of fromPosition.
+        // Example: fromPosition 2 with racking -4 gives 6, so the count drops by 4 and the end of
+        // the range stays the same.
+        if (updatedPosition > fromPosition)
+        {
+          updatedCount = count - (updatedPosition - fromPosition);
+        }
+      }
+
+      // Duplicate kinds in the array just fill the same range again. An empty array leaves the row
+      // unchanged.
+      foreach (var key in needleData)
+      {
+        // Kinds the row does not use are skipped, so no storage is created for them here.
+        if (!usedNeedleData.ContainsKey(key))
+        {
+          continue;
+        }
+
+        switch (key)
+        {
+          case NeedleDataKind.SymbolIdFront:
+            {
+              // GetWriteable returns the writable form that Fill acts on, and Set stores it back
+              // under the same kind. Every case below repeats this read, fill and store order.
+              INeedleDataBaseRw<SymbolId> item =
+                GetOrDefault<INeedleDataBase<SymbolId>>(key).GetWriteable();
+              item.Fill(fromPosition, count, (SymbolId)defaultNeedleData.GetDefaultValue(key));
+              Set(key, item);
+            }
+
+            break;
+          case NeedleDataKind.NeedleAllocationAssignmentFront:
+          case NeedleDataKind.NeedleAllocationFront:
+          case NeedleDataKind.VerticalPositionFront:
+          case NeedleDataKind.VerticalPositionRear:
+          case NeedleDataKind.YarnCarrierKey:
+          case NeedleDataKind.StitchLengthKeyFront:
+          case NeedleDataKind.StitchLengthKeyRear:
+          case NeedleDataKind.TakeDownKey:
+          case NeedleDataKind.SpeedKey:
+          case NeedleDataKind.FabricPressKey:
+          case NeedleDataKind.ModuleKey:
+            {
+              // The cast must match the element type stored for this kind. A mismatch throws
+              // InvalidCastException at run time.
+              NeedleDataBase<Key16> item = (NeedleDataBase<Key16>)GetOrDefault(key).GetWriteable();
+              item.Fill(fromPosition, count, (Key16)defaultNeedleData.GetDefaultValue(key));
+              Set(key, item);
+            }
+
+            break;
+          case NeedleDataKind.NeedleAllocationAssignmentRear:
+          case NeedleDataKind.NeedleAllocationRear:
+          case NeedleDataKind.NeedleAllocationRmf:
+            {
+              NeedleDataBase<Key16> item = (NeedleDataBase<Key16>)GetOrDefault(key).GetWriteable();
+              // Rear allocation data follows the rear racking, so it is cleared over the shifted
+              // range.
+              item.Fill(updatedPosition, updatedCount, (Key16)defaultNeedleData.GetDefaultValue(key));
+              Set(key, item);
+            }
+
+            break;
+          case NeedleDataKind.NeedleActionFront:
+            {
+              NeedleDataBase<FKey32> item = (NeedleDataBase<FKey32>)GetOrDefault(key).GetWriteable();
+              item.Fill(fromPosition, count, (FKey32)defaultNeedleData.GetDefaultValue(key));
+              Set(key, item);
+            }
+
+            break;
+          case NeedleDataKind.NeedleActionRear:
+            {
+              NeedleDataBase<int> item = (NeedleDataBase<int>)GetOrDefault(key).GetWriteable();
+              item.Fill(fromPosition, count, (int)defaultNeedleData.GetDefaultValue(key));
+              Set(key, item);
+            }
+
+            break;
+          case NeedleDataKind.NeedleActionIdFront:
+            {
+              NeedleDataBase<NeedleActionId> item = (NeedleDataBase<NeedleActionId>)GetOrDefault(key).GetWriteable();
+              item.Fill(fromPosition, count, (NeedleActionId)defaultNeedleData.GetDefaultValue(key));
+              Set(key, item);
+            }
+
+            break;
+          case NeedleDataKind.NeedleActionIdRear:
+            {
+              NeedleDataBase<NeedleActionId> item = (NeedleDataBase<NeedleActionId>)GetOrDefault(key).GetWriteable();
+              // Rear action ids are shifted by racking. The row-type queries read this data, so
+              // clearing it changes what they report once the cache is rebuilt.
+              item.Fill(updatedPosition, updatedCount, (NeedleActionId)defaultNeedleData.GetDefaultValue(key));
+              Set(key, item);
+            }
+
+            break;
+          case NeedleDataKind.NeedleFeeder:
+          case NeedleDataKind.KnitEffectFront:
+          case NeedleDataKind.KnitEffectRear:
+            {
+              NeedleDataBase<KeKey16> item = (NeedleDataBase<KeKey16>)GetOrDefault(key).GetWriteable();
+              item.Fill(fromPosition, count, (KeKey16)defaultNeedleData.GetDefaultValue(key));
+              Set(key, item);
+            }
+
+            break;
+          case NeedleDataKind.StitchLengthSecondKind:
+            {
+              NeedleDataBase<StitchLengthSecondKind> item = (NeedleDataBase<StitchLengthSecondKind>)GetOrDefault(key).GetWriteable();
+              item.Fill(fromPosition, count, (StitchLengthSecondKind)defaultNeedleData.GetDefaultValue(key));
+              Set(key, item);
+            }
+
+            break;
+          case NeedleDataKind.StitchLengthSecondKindBackup:
+            {
+              NeedleDataBase<StitchLengthSecondKind> item = (NeedleDataBase<StitchLengthSecondKind>)GetOrDefault(key).GetWriteable();
+              // The backup of the second stitch-length kind uses the shifted rear range.
+              item.Fill(updatedPosition, updatedCount, (StitchLengthSecondKind)defaultNeedleData.GetDefaultValue(key));
+              Set(key, item);
+            }
+
+            break;
+          case NeedleDataKind.NeedleMovement:
+          case NeedleDataKind.NeedleMovementBackup:
+          case NeedleDataKind.PlatingKind:
+          case NeedleDataKind.GroupIndex:
+          case NeedleDataKind.SourceLayer:
+            {
+              NeedleDataBase<ushort> item = (NeedleDataBase<ushort>)GetOrDefault(key).GetWriteable();
+              item.Fill(fromPosition, count, (ushort)defaultNeedleData.GetDefaultValue(key));
+              Set(key, item);
+            }
+
+            break;
+          case NeedleDataKind.DeleteFlags:
+            {
+              NeedleDataBase<DeleteFlags> item = (NeedleDataBase<DeleteFlags>)GetOrDefault(key).GetWriteable();
+              item.Fill(fromPosition, count, (DeleteFlags)defaultNeedleData.GetDefaultValue(key));
+              Set(key, item);
+            }
+
+            break;
+          case NeedleDataKind.FormFlags:
+          case NeedleDataKind.FormFlagsBackup:
+            {
+              NeedleDataBase<FormFlags> item = (NeedleDataBase<FormFlags>)GetOrDefault(key).GetWriteable();
+              item.Fill(fromPosition, count, (FormFlags)defaultNeedleData.GetDefaultValue(key));
+              Set(key, item);
+            }
+
+            break;
+          case NeedleDataKind.UserFlags:
+          case NeedleDataKind.UserFlagsBackup:
+          case NeedleDataKind.MarkerFlags:
+          case NeedleDataKind.LayerFlags:
+            {
+              NeedleDataBase<byte> item = (NeedleDataBase<byte>)GetOrDefault(key).GetWriteable();
+              item.Fill(fromPosition, count, (byte)defaultNeedleData.GetDefaultValue(key));
+              Set(key, item);
+            }
+
+            break;
+          case NeedleDataKind.KwLayer:
+            {
+              NeedleDataBase<KwLayer> item = (NeedleDataBase<KwLayer>)GetOrDefault(key).GetWriteable();
+              item.Fill(fromPosition, count, (KwLayer)defaultNeedleData.GetDefaultValue(key));
+              Set(key, item);
+            }
+
+            break;
+          case NeedleDataKind.YarnCarrierPosition:
+            {
+              NeedleDataBase<ExpandFlags> item = (NeedleDataBase<ExpandFlags>)GetOrDefault(key).GetWriteable();
+              item.Fill(fromPosition, count, (ExpandFlags)defaultNeedleData.GetDefaultValue(key));
+              Set(key, item);
+            }
+
+            break;
+          case NeedleDataKind.FormSelection:
+            {
+              NeedleDataBase<FormPieceSeparationFlags> item = (NeedleDataBase<FormPieceSeparationFlags>)GetOrDefault(key).GetWriteable();
+              item.Fill(fromPosition, count, (FormPieceSeparationFlags)defaultNeedleData.GetDefaultValue(key));
+              Set(key, item);
+            }
+
+            break;
+          case NeedleDataKind.NeedleSelectionFlags:
+          case NeedleDataKind.NeedleSelectionFlagsFront:
+          case NeedleDataKind.NeedleSelectionFlagsRear:
+            {
+              NeedleDataBase<SelectionKind> item = (NeedleDataBase<SelectionKind>)GetOrDefault(key).GetWriteable();
+              item.Fill(fromPosition, count, (SelectionKind)defaultNeedleData.GetDefaultValue(key));
+              Set(key, item);
+            }
+
+            break;
+          case NeedleDataKind.NeedleAllocationAssignmentBackupFront:
+          case NeedleDataKind.NeedleAllocationBackupFront:
+            {
+              NeedleDataBase<NeedleAllocationId> item = (NeedleDataBase<NeedleAllocationId>)GetOrDefault(key).GetWriteable();
+              item.Fill(fromPosition, count, (NeedleAllocationId)defaultNeedleData.GetDefaultValue(key));
+              Set(key, item);
+            }
+
+            break;
+          case NeedleDataKind.NeedleAllocationAssignmentBackupRear:
+          case NeedleDataKind.NeedleAllocationBackupRear:
+            {
+              NeedleDataBase<NeedleAllocationId> item = (NeedleDataBase<NeedleAllocationId>)GetOrDefault(key).GetWriteable();
+              // Rear allocation backups use the shifted range, like the live rear allocation data.
+              item.Fill(updatedPosition, updatedCount, (NeedleAllocationId)defaultNeedleData.GetDefaultValue(key));
+              Set(key, item);
+            }
+
+            break;
+          case NeedleDataKind.SystemModificationKind:
+            {
+              NeedleDataBase<SystemModificationKind> item = (NeedleDataBase<SystemModificationKind>)GetOrDefault(key).GetWriteable();
+              item.Fill(fromPosition, count, (SystemModificationKind)defaultNeedleData.GetDefaultValue(key));
+              Set(key, item);
+            }
+
+            break;
+          case NeedleDataKind.NeedleTransparency:
+            {
+              NeedleDataBase<SystemModificationKind> item = (NeedleDataBase<SystemModificationKind>)GetOrDefault(key).GetWriteable();
+              // This kind uses the shifted rear range.
+              item.Fill(updatedPosition, updatedCount, (SystemModificationKind)defaultNeedleData.GetDefaultValue(key));
+              Set(key, item);
+            }
+
+            break;
+          case NeedleDataKind.AdditionalInformation:
+            {
+              NeedleDataBase<NeedleTransparency> item = (NeedleDataBase<NeedleTransparency>)GetOrDefault(key).GetWriteable();
+              item.Fill(fromPosition, count, (NeedleTransparency)defaultNeedleData.GetDefaultValue(key));
+              Set(key, item);
+            }
+
+            break;
+          case NeedleDataKind.NeedleColor:
+          case NeedleDataKind.NeedleColorBackup:
+          case NeedleDataKind.NeedleInfo:
+            {
+              NeedleDataBase<uint> item = (NeedleDataBase<uint>)GetOrDefault(key).GetWriteable();
+              item.Fill(fromPosition, count, (uint)defaultNeedleData.GetDefaultValue(key));
+              Set(key, item);
+            }
+
+            break;
+          case NeedleDataKind.NeedleRangeMarkPrfg:
+            {
+              NeedleDataBase<NeedleRangeMark> item = (NeedleDataBase<NeedleRangeMark>)GetOrDefault(key).GetWriteable();
+              item.Fill(fromPosition, count, (NeedleRangeMark)defaultNeedleData.GetDefaultValue(key));
+              Set(key, item);
+            }
+
+            break;
+          case NeedleDataKind.JacInsertion:
+            {
+              NeedleDataBase<JKey16> item = (NeedleDataBase<JKey16>)GetOrDefault(key).GetWriteable();
+              item.Fill(fromPosition, count, (JKey16)defaultNeedleData.GetDefaultValue(key));
+              Set(key, item);
+            }
+
+            break;
+          case NeedleDataKind.WarpRotation:
+            {
+              NeedleDataBase<WarpRotationKind> item = (NeedleDataBase<WarpRotationKind>)GetOrDefault(key).GetWriteable();
+              item.Fill(fromPosition, count, (WarpRotationKind)defaultNeedleData.GetDefaultValue(key));
+              Set(key, item);
+            }
+
+            // Kinds with no case here are ignored without error, even when the row uses them.
+            break;
+        }
+
+      }
+    }
+
+    /// <summary>
+    /// Each action query builds the action cache on first use. Later reads reuse the set and the
+    /// aggregate built then.
+    /// </summary>
+    public bool IsTransferRow
+    {
+      get
+      {
+        if (this.needleActionCache == null)
+        {
+          this.CreateNeedleActionCache();
+        }
+
+        // aggregat is the bitwise OR of every action id in the row, so this is true when any id
+        // present has bit 64 set.
+        return (this.aggregat & 64) == 64;
+      }
+    }
+
+    public bool IsKnitRow
+    {
+      get
+      {
+        if (this.needleActionCache == null)
+        {
+          this.CreateNeedleActionCache();
+        }
+
+        // True when any action id present has bit 128 set.
+        return (this.aggregat & 128) == 128;
+      }
+    }
+
+    public bool IsCastOffLoopSinkRow
+    {
+      get
+      {
+        if (this.needleActionCache == null)
+        {
+          this.CreateNeedleActionCache();
+        }
+
+        // True when any action id present has bit 32 set.
+        return (this.aggregat & 32) == 32;
+      }
+    }
+
+    public bool IsCastOffRow
+    {
+      get
+      {
+        if (needleActionCache == null)
+        {
+          this.CreateNeedleActionCache();
+        }
+
+        // Unlike the flag tests above, this compares exact ids and not OR-ed bits.
+        foreach (var na in needleActionCache)
+        {
+          switch (na)
+          {
+            case NeedleActionId.CastOffLow:
+            case NeedleActionId.CastOffHigh:
+              return true;
+          }
+        }
+
+        return false;
+      }
+    }
+    public bool IsLoopSinkingRow
+    {
+      get
+      {
+        if (this.needleActionCache == null)
+        {
+          this.CreateNeedleActionCache();
+        }
+
+        foreach (var na in this.needleActionCache)
+        {
+          switch (na)
+          {
+            case NeedleActionId.LoopSink:
+              return true;
+          }
+        }
+
+        return false;
+      }
+    }
+    public bool IsSplitRow
+    {
+      get
+      {
+        if (this.needleActionCache == null)
+        {
+          this.CreateNeedleActionCache();
+        }
+
+        foreach (var na in this.needleActionCache)
+        {
+          switch (na)
+          {
+            case NeedleActionId.Split:
+            case NeedleActionId.SplitLow:
+              return true;
+          }
+        }
+
+        return false;
+      }
+    }
+    public bool IsDeliverOrCastOffFloatRow
+    {
+      get
+      {
+        if (this.needleActionCache == null)
+        {
+          this.CreateNeedleActionCache();
+        }
+
+        foreach (var na in this.needleActionCache)
+        {
+          switch (na)
+          {
+            case NeedleActionId.DeliveredHigh:
+            case NeedleActionId.DeliveredLow:
+            case NeedleActionId.CastOffFloat:
+              return true;
+          }
+        }
+
+        return false;
+      }
+    }
+
+    /// <summary>
+    /// Unlike IsDeliverOrCastOffFloatRow, CastOffFloat alone does not count here.
+    /// </summary>
+    public bool IsDeliverFloatRow
+    {
+      get
+      {
+        if (this.needleActionCache == null)
+        {
+          this.CreateNeedleActionCache();
+        }
+
+        foreach (var na in this.needleActionCache)
+        {
+          switch (na)
+          {
+            case NeedleActionId.DeliveredHigh:
+            case NeedleActionId.DeliveredLow:
+              return true;
+          }
+        }
+
+        return false;
+      }
+    }
+
+    public bool IsCastOffFloatRow
+    {
+      get
+      {
+        if (this.needleActionCache == null)
+        {
+          this.CreateNeedleActionCache();
+        }
+
+        foreach (var na in this.needleActionCache)
+        {
+          switch (na)
+          {
+            case NeedleActionId.CastOffFloat:
+              return true;
+          }
+        }
+
+        return false;
+      }
+    }
+
+    /// <summary>
+    /// Only the ids listed below count. Any other id, including a default or empty value, does not
+    /// make the row a choosing row.
+    /// </summary>
+    public bool IsNeedleChoosingInRow
+    {
+      get
+      {
+        if (this.needleActionCache == null)
+        {
+          this.CreateNeedleActionCache();
+        }
+
+        foreach (var na in this.needleActionCache)
+        {
+          switch (na)
+          {
+            case NeedleActionId.LoopSink:
+            case NeedleActionId.CastOffLow:
+            case NeedleActionId.CastOffHigh:
+            case NeedleActionId.TransferFrontToRear:
+            case NeedleActionId.TransferRearToFront:
+            case NeedleActionId.TransferRearToAux:
+            case NeedleActionId.TransferFrontToAux:
+            case NeedleActionId.TransferAuxToRear:
+            case NeedleActionId.TransferAuxToFront:
+            case NeedleActionId.TransferAuxRearToAuxFront:
+            case NeedleActionId.TransferAuxFrontToAuxRear:
+            case NeedleActionId.Knit:
+            case NeedleActionId.KnitLow:
+            case NeedleActionId.Hold:
+            case NeedleActionId.HoldLow:
+            case NeedleActionId.CastOffFloat:
+            case NeedleActionId.Miss:
+            case NeedleActionId.Split:
+            case NeedleActionId.SplitLow:
+            case NeedleActionId.DeliveredHigh:
+            case NeedleActionId.DeliveredLow:
+            case NeedleActionId.SplitCounterRow:
+              return true;
+          }
+        }
+
+        return false;
+      }
+    }
+
+    public bool IsEmptyRow
+    {
+      get
+      {
+        if (this.needleActionCache == null)
+        {
+          this.CreateNeedleActionCache();
+        }
+
+        // 224 covers bits 32, 64 and 128. An empty row must also have bit 1 clear and no non-zero
+        // warp rotation.
+        return (this.aggregat & 224) == 0 && (this.aggregat & 1) == 0 && !this.IsWarpRotationRow();
+      }
+    }
+
+    public bool IsEmptyOrNANotRow
+    {
+      get
+      {
+        if (needleActionCache == null)
+        {
+          this.CreateNeedleActionCache();
+        }
+
+        // Same as IsEmptyRow except that bit 1 is ignored.
+        return (this.aggregat & 224) == 0 && !this.IsWarpRotationRow();
+      }
+    }
+
+    public bool IsNeedleActionInRow(NeedleActionId needleAction)
+    {
+      if (this.needleActionCache == null)
+      {
+        this.CreateNeedleActionCache();
+      }
+
+      // Exact membership test against the ids in the front and rear action data.
+      return this.needleActionCache.Contains(needleAction);
+    }
+
+    public bool IsAnyAuxNeedleActionInRow()
+    {
+      if (needleActionCache == null)
+      {
+        this.CreateNeedleActionCache();
+      }
+
+      // True for any of the four aux transfer ids. The two methods below each check a subset of
+      // them.
+      return this.needleActionCache.Contains(NeedleActionId.TransferAuxToRear) ||
+        this.needleActionCache.Contains(NeedleActionId.TransferAuxToFront) ||
+        this.needleActionCache.Contains(NeedleActionId.TransferAuxRearToAuxFront) ||
+        this.needleActionCache.Contains(NeedleActionId.TransferAuxFrontToAuxRear);
+    }
+
+    public bool IsAnyAuxTransferUpInRow()
+    {
+      if (needleActionCache == null)
+      {
+        this.CreateNeedleActionCache();
+      }
+
+      // The up direction covers aux-to-rear and aux-rear-to-aux-front.
+      return this.needleActionCache.Contains(NeedleActionId.TransferAuxToRear) ||
+             this.needleActionCache.Contains(NeedleActionId.TransferAuxRearToAuxFront);
+    }
+
+    public bool IsAnyAuxTransferDownInRow()
+    {
+      if (needleActionCache == null)
+      {
+        this.CreateNeedleActionCache();
+      }
+
+      // The down direction covers aux-to-front and aux-front-to-aux-rear.
+      return this.needleActionCache.Contains(NeedleActionId.TransferAuxToFront) ||
+        this.needleActionCache.Contains(NeedleActionId.TransferAuxFrontToAuxRear);
+    }
+
+    public bool IsWarpRotationRow()
+    {
+      if (warpRotationCache == null)
+      {
+        this.CreateWarpRotationCache();
+      }
+
+      // True when at least one non-zero warp rotation is present. Zero values are removed when the
+      // cache is built.
+      return warpRotationCache.Any();
+    }
+
+    private void CreateNeedleActionCache()
+    {
+      // The cache holds the distinct action ids from both the front and rear data.
+      this.needleActionCache =
+        new HashSet<NeedleActionId>(this.GetOrDefault<NeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionIdFront)
+          .Occurrences
+          .Union(this.GetOrDefault<NeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionIdRear).Occurrences));
+      // Aggregate without a seed throws on an empty sequence, so an empty set skips it and
+      // aggregat keeps its earlier value.
+      if (this.needleActionCache.Count > 0)
+      {
+        lock (this.needleActionCache)
+        {
+          // The ids are OR-ed through a byte cast, so only the low eight bits of each id reach
+          // aggregat.
+          this.aggregat = (byte)this.needleActionCache.Aggregate(
+            (working, next) =>
+              (NeedleActionId)((byte)working | (byte)next));
+        }
+      }
+    }
+
+    private void CreateWarpRotationCache()
+    {
+      this.warpRotationCache =
+        new HashSet<WarpRotationKind>(
+          this.GetOrDefault<NeedleDataWarpRotation>(NeedleDataKind.WarpRotation).Occurrences);
+      // Zero is dropped, so it never counts as a rotation in IsWarpRotationRow.
+      this.warpRotationCache = this.warpRotationCache.Where(a => (ushort)a != 0).ToHashSet<WarpRotationKind>();
+    }
+
+    /// <summary>
+    /// Applies one recorded property change. Undo writes OldValue and redo writes NewValue. Tasks
+    /// whose Property is not a RowDataProperty are ignored.
+    /// </summary>
+    public virtual void Process(IDataTaskRef dataTaskRef, ProcessType processType)
+    {
+      Enum dataTaskRefKind = dataTaskRef.Property;
+      if (dataTaskRefKind is RowDataProperty)
+      {
+        switch ((RowDataProperty)dataTaskRefKind)
+        {
+          case RowDataProperty.RowNumber:
+            // The cast to IDataTaskRef<int> must match the type used when the task was recorded. A
+            // mismatch throws InvalidCastException.
+            RowNumber = (ProcessType.Undo == processType) ? ((IDataTaskRef<int>)dataTaskRef).OldValue : ((IDataTaskRef<int>)dataTaskRef).NewValue;
+            break;
+
+          case RowDataProperty.RowId:
+            RowId = (ProcessType.Undo == processType) ? ((IDataTaskRef<uint>)dataTaskRef).OldValue : ((IDataTaskRef<uint>)dataTaskRef).NewValue;
+            break;
+
+          case RowDataProperty.VisualRowNumber:
+            VisualRowNumber = (ProcessType.Undo == processType) ? ((IDataTaskRef<int>)dataTaskRef).OldValue : ((IDataTaskRef<int>)dataTaskRef).NewValue;
+            break;
+
+          case RowDataProperty.IsRowSelected:
+            IsRowSelected = (ProcessType.Undo == processType) ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+            break;
+
+          case RowDataProperty.IsDesignRow:
+            IsDesignRow = (ProcessType.Undo == processType) ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+            break;
+
+          case RowDataProperty.RowKind:
+            RowKind = (ProcessType.Undo == processType) ? ((IDataTaskRef<RowKind>)dataTaskRef).OldValue : ((IDataTaskRef<RowKind>)dataTaskRef).NewValue;
+            break;
+
+          case RowDataProperty.RegionOrSinglePatternKey:
+            RegionOrSinglePatternKey = (ProcessType.Undo == processType) ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
+            break;
+
+          case RowDataProperty.JacWorkFlowYc:
+            JacWorkFlowYc = (ProcessType.Undo == processType) ? ((IDataTaskRef<JacWorkFlowYcKind>)dataTaskRef).OldValue : ((IDataTaskRef<JacWorkFlowYcKind>)dataTaskRef).NewValue;
+            break;
+
+          case RowDataProperty.IsInsertedForStartInPendingForm:
+            IsInsertedForStartInPendingForm = (ProcessType.Undo == processType) ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+            break;
+
+          default:
+            // A RowDataProperty with no case here throws instead of being skipped.
+            throw new ArgumentOutOfRangeException();
+        }
+      }
+    }
+
+    private void AddTransactionTask<T>(T oldValue, T newValue, Enum property)
+    {
+      // No task is recorded when the parent state has undo turned off or when no transaction
+      // manager instance exists.
+      if (this.parentState.IsUndoAbility)
+      {
+        // The task keeps both values so that Process can apply either direction later.
+        TransactionManagerAccess.Instance?.AddDataTaskElementIfTransactionIsOpen(this, oldValue, newValue, property, this.parentState);
+      }
+    }
+
+    private SymbolId[] ConvertToNewerSymbolIdsOfSchema6_2(SymbolId[] source)
+    {
+      // The switch reads the source and writes the clone, so each code is mapped once from its
+      // original value. Without the clone, codes that become another mapped code in the same pass
+      // would map again.
+      SymbolId[] updated = (SymbolId[])source.Clone();
+      for (int i = 0; i < source.Length; i++)
+      {
+        switch ((ushort)source[i])
+        {
+          case 0x423: updated[i] = (SymbolId)0x41D; break;
+          case 0x424: updated[i] = (SymbolId)0x41E; break;
+          case 0x425: updated[i] = (SymbolId)0x41F; break;
+          case 0x426: updated[i] = (SymbolId)0x420; break;
+          case 0x41D: updated[i] = (SymbolId)0x421; break;
+          case 0x41E: updated[i] = (SymbolId)0x422; break;
+          case 0x41F: updated[i] = (SymbolId)0x423; break;
+          case 0x420: updated[i] = (SymbolId)0x424; break;
+          case 0x421: updated[i] = (SymbolId)0x425; break;
+          case 0x422: updated[i] = (SymbolId)0x426; break;
+          // Codes outside the table keep their cloned value.
+          default: continue;
+        }
+      }
+      return updated;
+    }
+
+    private SymbolId[] ConvertToNewerSymbolIdsOfSchema6_3(SymbolId[] source)
+    {
+      // Codes not found in the lookup table keep their original value. The input array is never
+      // modified.
+      SymbolId[] updated = (SymbolId[])source.Clone();
+      for (int i = 0; i < source.Length; i++)
+      {
+        ushort value;
+        if (oldNewSymbolIdsFor6_3.TryGetValue((ushort)source[i], out value))
+        {
+          updated[i] = (SymbolId)value;
+        }
+      }
+      return updated;
+    }
+  }
+}

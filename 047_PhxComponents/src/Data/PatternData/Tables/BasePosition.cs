@@ -1,0 +1,20 @@
+namespace Phx.Components.Data.PatternData.Tables;
+
+/// <summary>
+/// Left and Right are the basic positions; values 3 to 10 run from the far left to the far right.
+/// </summary>
+[M1PlusImport]
+public enum BasePosition
+{
+    Undefined = 0,
+    Left = 1,
+    Right = 2,
+	LLLL = 3,
+	LLL = 4,
+	LL = 5,
+	L = 6,
+	R = 7,
+	RR = 8,
+	RRR = 9,
+	RRRR = 10,
+}

@@ -1,0 +1,68 @@
+#nullable enable
+using System;
+using System.Collections.Generic;
+using Phx.Components.Data.PatternData;
+
+namespace Phx.Components.Data.PatternData.Tables;
+
+/// <summary>
+/// Interface that describes the node ycli reference. 
+/// </summary>
+public partial interface ITableItemRefNodeYcli : ITableItemRefNodeBase
+{
+    /// <summary>
+    /// Event appears, if the properties of the node changed.
+    /// </summary>
+    event EventHandler<EventArgs<TableItemRefNodeYcliProperties>>? NodeChanged;
+
+    /// <summary>
+    /// Event is thrown when the yarn carrier collection changes.
+    /// </summary>
+    event EventHandler<EventArgs<YarnCarrierCollectionChangeType, IYcliYarnCarrierValue>>? YarnCarrierCollectionChanged;
+
+    /// <summary>
+    /// The description flag defaults to true. As with the yci node, values are keyed by yarn
+    /// carrier number, and a copy may raise YarnCarrierCollectionChanged on the target.
+    /// </summary>
+    void CopyTo(ITableItemRefNodeYcli target, bool withEmptyDescription = true);
+    /// <summary>
+    /// Compares while ignoring the description. The indexer returns null when no value exists for
+    /// the carrier number.
+    /// </summary>
+    public bool IsEqualWithoutDescription(ITableItemRefNodeBase other);
+
+    /// <summary>
+    /// Gets all yarn carrier values.
+    /// </summary>
+    IReadOnlyCollection<IYcliYarnCarrierValue> Values { get; }
+
+    /// <summary>
+    /// Determines whether the collection contains a value with the specified yarn carrier number.
+    /// </summary>
+    /// <param name="yarnCarrierNumber">The yarn carrier number.</param>
+    /// <returns>
+    /// 	<c>true</c> if collection contains a value with the specified yarn carrier number; otherwise, <c>false</c>.
+    /// </returns>
+    bool ExistsValue(byte yarnCarrierNumber);
+
+    /// <summary>
+    /// Gets the yarn carrier value at the specified yarn carrier number.
+    /// </summary>
+    /// <value>
+    /// The instance for the specied yarn carrier number or null if no value with specified yarn carrier number exists.
+    /// </value>
+    IYcliYarnCarrierValue? this[byte yarnCarrierNumber] { get; }
+
+    /// <summary>
+    /// Creates new yarn carrier value instance for the specied yarn carrier number.
+    /// </summary>
+    /// <param name="yarnCarrierNumber">The yarn carrier number.</param>
+    /// <returns>The instance for the specied yarn carrier number.</returns>
+    IYcliYarnCarrierValue CreateValue(byte yarnCarrierNumber);
+
+    /// <summary>
+    /// Removes and invalidates the yarn carrier value for the specied yarn carrier number.
+    /// </summary>
+    /// <param name="yarnCarrierNumber">The yarn carrier number.</param>
+    void RemoveValue(byte yarnCarrierNumber);
+}

@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using JetBrains.Annotations;
+using Phx.Components.Data.PatternData.PatternProject;
+
+namespace Phx.Components.Data.PatternData.Tables;
+
+/// <summary>
+/// Interface for a reference to the GlobalSintralFunctionCall table.
+/// </summary>
+public interface ITableRefGlobalSintralFunctionCall : ITableRefBase<ITableItemRefGlobalSintralFunctionCall>
+{
+    /// <summary>
+    /// Gets a reference to the pattern projet.
+    /// </summary>
+    [NotNull]
+    IPatternProjectData PatternProject { get; }
+
+    /// <summary>
+    /// Gets the next free main key.
+    /// </summary>
+    /// <returns>The next free main key.</returns>
+    Key16 GetNextFreeMainKey();
+
+    /// <summary>
+    /// Gets the next free sub key.
+    /// </summary>
+    /// <param name="mainKey">The main key.</param>
+    /// <returns>The next free sub key.</returns>
+    Key16 GetNextFreeSubKey(Key16 mainKey);
+
+    /// <summary>
+    /// Get all items with a specific group key independent from a department.
+    /// </summary>
+    /// <param name="groupIndex">The group key.</param>
+    /// <returns>All items with the group key.</returns>
+    [NotNull]
+    IEnumerable<ITableItemRefGlobalSintralFunctionCall> GetItemsByGroup(GlobalSintralGroupMainIndex groupIndex);
+
+    /// <summary>
+    /// Loads the template from a specific xml node.
+    /// </summary>
+    /// <param name="node">The xml node.</param>
+    /// <param name="doOverwriteExisting">Specifies whether existing items are to be replaced.</param>
+    /// <returns>Successful or not.</returns>
+    bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
+}

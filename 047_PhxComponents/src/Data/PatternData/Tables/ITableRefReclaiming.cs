@@ -1,0 +1,24 @@
+using JetBrains.Annotations;
+
+namespace Phx.Components.Data.PatternData.Tables;
+
+/// <summary>
+/// Interface for the Reclaiming table.
+/// </summary>
+public interface ITableRefReclaiming :
+    ITableRefParameterBase<ITableItemRefReclaiming>
+{
+    /// <summary>
+    /// Gets the next free PNP index.
+    /// </summary>
+    /// <returns>The next free PNP index.</returns>
+    ushort? GetNextFreePNPIndex();
+
+    /// <summary>
+    /// Loads the template from a specific xml node.
+    /// </summary>
+    /// <param name="node">The xml node.</param>
+    /// <param name="doOverwriteExisting">Specifies whether existing items are to be replaced.</param>
+    /// <returns>Successful or not.</returns>
+    bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
+}

@@ -1,0 +1,18 @@
+using JetBrains.Annotations;
+
+namespace Phx.Components.Data.PatternData.Tables;
+
+/// <summary>
+/// Interface for the Sfo table.
+/// </summary>
+public interface ITableRefSfo :
+    ITableRefParameterBase<ITableItemRefSfo>
+{
+    /// <summary>
+    /// Loads the template from a specific xml node.
+    /// </summary>
+    /// <param name="node">The xml node.</param>
+    /// <param name="doOverwriteExisting">Specifies whether existing items are to be replaced.</param>
+    /// <returns>Successful or not.</returns>
+    bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
+}

@@ -1,0 +1,31 @@
+using JetBrains.Annotations;
+using Phx.Components.Data.PatternData.PatternProject;
+
+namespace Phx.Components.Data.PatternData.Tables;
+
+/// <summary>
+/// Interface for the Yarn table.
+/// </summary>
+public interface ITableRefYarn :
+    ITableRefBase<ITableItemRefYarn>
+{
+    /// <summary>
+    /// Gets the pattern project to which this table belongs.
+    /// </summary>
+    [NotNull]
+    IPatternProjectData PatternProject { get; }
+
+    /// <summary>
+    /// Retrieves the next free key.
+    /// </summary>
+    /// <returns>The next free key.</returns>
+    Key16 GetNextFreeKey();
+
+    /// <summary>
+    /// Loads the template from a specific xml node.
+    /// </summary>
+    /// <param name="node">The xml node.</param>
+    /// <param name="doOverwriteExisting">Specifies whether existing items are to be replaced.</param>
+    /// <returns>Successful or not.</returns>
+    bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
+}

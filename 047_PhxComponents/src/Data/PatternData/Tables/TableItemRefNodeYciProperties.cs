@@ -1,0 +1,18 @@
+namespace Phx.Components.Data.PatternData.Tables
+{
+  /// <summary>
+  /// Lists properties within <see cref="ITableItemRefNodeYci"/>
+  /// </summary>
+  public enum TableItemRefNodeYciProperties
+  {
+    /// <summary>
+    /// Contains the key of the corresponding single pattern.
+    /// </summary>
+    SinglePatternKey,
+
+    /// <summary>
+    /// Contains the description of the corresponding single pattern.
+    /// </summary>
+    Description
+  }
+}

@@ -1,0 +1,11 @@
+namespace Phx.Components.Data.PatternData.Tables
+{
+  /// <summary>
+  /// Starts at 1, so default 0 matches no member.
+  /// </summary>
+  public enum TableItemTakeDownMainType
+  {
+    Direct = 1,
+    Index = 2,
+  }
+}

@@ -1,0 +1,13 @@
+namespace Phx.Components.Data
+{
+    /// <summary>
+    /// Which repository an item comes from. The first member is 0 and is therefore the default.
+    /// </summary>
+    public enum RepositoryKind
+    {
+        Dalranix,
+        Customer,
+        Team,
+        Share
+    }
+}

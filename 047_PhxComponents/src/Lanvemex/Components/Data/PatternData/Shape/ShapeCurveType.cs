@@ -1,0 +1,72 @@
+namespace Lanvemex.Components.Data.PatternData.Shape;
+
+/// <summary>
+/// Defines the curve way of single shape start, bindoff or fade-out line
+/// </summary>
+public enum ShapeCurveType
+{
+    /// <summary>
+    /// no curve defined
+    /// </summary>
+    Undefined = 0,
+
+    /// <summary>
+    /// straight line without curving 
+    /// </summary>
+    Line = 1,
+
+    /// <summary>
+    /// J-shaped curve 
+    /// </summary>
+    JCurve = 2,
+
+    /// <summary>
+    /// Mirrored J-shaped curve on vertical axis
+    /// </summary>
+    JCurveMirrored = 3,
+
+    /// <summary>
+    /// S-shaped curve
+    /// </summary>
+    SCurve = 4,
+
+    /// <summary>
+    /// Shell curved or concave 
+    /// </summary>
+    QuadrantConcave = 5,
+
+    /// <summary>
+    /// Shell curve or convex 
+    /// </summary>
+    QuadrantConvex = 6,
+
+    /// <summary>
+    /// Norwegian steps
+    /// </summary>
+    FairIsle = 7,
+
+    /// <summary>
+    /// Sharp inner bend
+    /// </summary>
+    AngularInsideForm = 8,
+
+    /// <summary>
+    /// Sharp outer bend
+    /// </summary>
+    AngularOutsideForm = 9,
+
+    /// <summary>
+    /// Steps defined in a table of pattern-state
+    /// </summary>
+    PresetStepping = 10,
+
+    /// <summary>
+    /// User can determine the steps as he wants to
+    /// </summary>
+    UserDefined = 11,
+
+    /// <summary>
+    /// S-shaped curve which is turned 90° to the right.
+    /// </summary>
+    SCurveTurned = 12,
+}

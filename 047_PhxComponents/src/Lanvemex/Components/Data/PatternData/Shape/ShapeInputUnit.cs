@@ -1,0 +1,20 @@
+using JetBrains.Annotations;
+
+namespace Lanvemex.Components.Data.PatternData.Shape;
+
+/// <summary>
+/// Specifies the unit of shape input.
+/// </summary>
+[UsedImplicitly]
+public enum ShapeInputUnit
+{
+    /// <summary>
+    /// Input unit in centimeter (cm).
+    /// </summary>
+    cm,
+
+    /// <summary>
+    /// Input unit in inch.
+    /// </summary>
+    inch
+}

@@ -1,0 +1,18 @@
+using JetBrains.Annotations;
+
+namespace Lanvemex.Components.Data.PatternData.Shape;
+
+/// <summary>    /// Defines type of single shape narrowings.    /// </summary>
+[UsedImplicitly]
+public enum ShapeNarrowingType
+{
+    /// <summary>
+    /// Standard type for likely all tube patterns and some single shape patterns.
+    /// </summary>
+    Standard,
+
+    /// <summary>
+    /// Proprietary type for multi-step designs.
+    /// </summary>
+    MultiStep
+}

@@ -1,0 +1,188 @@
+using JetBrains.Annotations;
+using Lanvemex.Components.Data.PatternData.Shape;
+using Lanvemex.Components.Data.PatternData.Tables;
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+
+namespace Lanvemex.Components.Data.PatternData.Start;
+
+/// <summary>
+/// Interface to interact between instances of <see cref="KwStartTubeData"/> and clients.
+/// </summary>
+[Guid("BBC2F95A-75C1-4EDE-8ED4-0047F8A396A3")]
+public interface IKwStartTubeData : IDataContractRef, ILanvemexCloneable<IKwStartTubeData>
+{
+    #region Events
+
+    /// <summary>
+    /// Occurs when one of the properties has been changed.
+    /// </summary>
+    event EventHandler<EventArgs<KwStartTubeDataProperties>> Changed;
+
+    /// <summary>
+    /// Occurs when a <see cref="IMultiStepNarrowingItemRef"/> has been changed.
+    /// </summary>
+    event EventHandler<EventArgs<MultiStepNarrowingItemsChangeType, IMultiStepNarrowingItemRef>> MultiStepNarrowingItemsCollectionChanged;
+
+    /// <summary>
+    /// Occurs when a <see cref="IMultiStepWideningItemRef"/> has been changed.
+    /// </summary>
+    event EventHandler<EventArgs<MultiStepWideningItemsChangeType, IMultiStepWideningItemRef>> MultiStepWideningItemsCollectionChanged;
+
+    #endregion
+
+    #region Methods
+
+    /// <summary>
+    /// Copies the values of this instance to target object.
+    /// </summary>
+    /// <param name="target">The target object.</param>
+    void CopyTo([NotNull] IKwStartTubeData target);
+
+    #endregion
+
+    #region Properties
+
+    /// <summary>
+    /// The Pipe-Data-Link, which should be applied to Kw-tube.
+    /// </summary>
+    int TubeDataLinkIndex { get; set; }
+
+    /// <summary>
+    /// The reduce width of first start.
+    /// </summary>
+    short ReduceWidthOfFirstStart { get; set; }
+
+    /// <summary>
+    /// The percentage amount of start rows in percent, which shall be knitted on different pipes elements.
+    /// </summary>
+    short SuspendedRowsInPercent { get; set; }
+
+    /// <summary>
+    /// The step offset of calculated insert position from middle of start element.
+    /// </summary>
+    short MoveInsertPositionStartElementOffset { get; set; }
+
+    /// <summary>
+    /// Determines whether doubling is enabled or not.
+    /// </summary>
+    bool UseDoubling { get; set; }
+
+    /// <summary>
+    /// Determines whether inverse doubling is enabled or not.
+    /// </summary>
+    bool UseInverseDoubling { get; set; }
+
+    /// <summary>
+    /// Gets or sets the element key or needle action id which is used to fill between doubling markers.
+    /// </summary>
+    UnionKeKeyOrId DoublingElementKeyOrId { get; set; }
+
+    /// <summary>
+    /// Gets or sets the element key or needle action id which is used to fill between inverse doubling markers.
+    /// </summary>
+    UnionKeKeyOrId InverseDoublingElementKeyOrId { get; set; }
+
+    /// <summary>
+    /// Doubling: Width in stitches from middle to left doubling anchor.
+    /// </summary>
+    ushort DoublingWidthLeft { get; set; }
+
+    /// <summary>
+    /// Doubling: Width in stitches from middle to right doubling anchor.
+    /// </summary>
+    ushort DoublingWidthRight { get; set; }
+
+    /// <summary>
+    /// Mode in which distance between middle of start and each anchor is determined.
+    /// </summary>
+    DistanceMode DoublingDistanceToMiddleMode { get; set; }
+
+    /// <summary>
+    /// The fixed distance between middle of start and each anchor.
+    /// </summary>
+    ushort DoublingDistanceToMiddleFixedValue { get; set; }
+
+    /// <summary>
+    /// Mode in which distance between anchors is determined.
+    /// </summary>
+    DistanceMode DoublingDistanceToEachOtherMode { get; set; }
+
+    /// <summary>
+    /// The fixed distance between anchors.
+    /// </summary>
+    ushort DoublingDistanceToEachOtherFixedValue { get; set; }
+
+    /// <summary>
+    /// How a DoublingNarrowing is displayed.
+    /// </summary>
+    ShapeNarrowingLook DoublingShapeNarrowingLook { get; set; }
+
+    /// <summary>
+    /// Determines how <see cref="MultiStepNarrowingItemData.StepWidth"/> of <see cref="MultiStepNarrowingItemData"/> is generated.
+    /// </summary>
+    ShapeOverlapWidthNarrowing DoublingShapeOverlapWidthNarrowing { get; set; }
+
+    /// <summary>
+    /// How step element should be moved automatically.
+    /// </summary>
+    StepAutoMoveMode DoublingStepAutoMoveMode { get; set; }
+
+
+    /// <summary>
+    /// Doubling: Width in stitches from middle to left doubling anchor.
+    /// </summary>
+    ushort InverseDoublingWidthLeft { get; set; }
+
+    /// <summary>
+    /// Doubling: Width in stitches from middle to right doubling anchor.
+    /// </summary>
+    ushort InverseDoublingWidthRight { get; set; }
+
+    /// <summary>
+    /// Collection of <see cref="IMultiStepNarrowingItemRef"/>.
+    /// </summary>
+    [NotNull]
+    IReadOnlyList<IMultiStepNarrowingItemRef> MultiStepNarrowingItems { get; }
+
+    /// <summary>
+    /// Collection of <see cref="IMultiStepWideningItemRef"/>.
+    /// </summary>
+    [NotNull]
+    IReadOnlyList<IMultiStepWideningItemRef> MultiStepWideningItems { get; }
+
+    /// <summary>
+    /// Creates a new <see cref="IMultiStepNarrowingItemData"/> and returns the result.
+    /// </summary>
+    [NotNull]
+    IMultiStepNarrowingItemRef CreateMultiStepNarrowingItem();
+
+    /// <summary>
+    /// Creates a new <see cref="IMultiStepWideningItemData"/> and returns the result.
+    /// </summary>
+    [NotNull]
+    IMultiStepWideningItemRef CreateMultiStepWideningItem();
+
+    /// <summary>
+    /// Adds a new narrowing item.
+    /// </summary>
+    void AddMultiStepNarrowingItem([NotNull] IMultiStepNarrowingItemRef item);
+
+    /// <summary>
+    /// Adds a widening item.
+    /// </summary>
+    void AddMultiStepWideningItem([NotNull] IMultiStepWideningItemRef item);
+
+    /// <summary>
+    /// Deletes a narrowing item.
+    /// </summary>
+    void DeleteMultiStepNarrowingItem([NotNull] IMultiStepNarrowingItemRef item);
+
+    /// <summary>
+    /// Deletes a widening item.
+    /// </summary>
+    void DeleteMultiStepWideningItem([NotNull] IMultiStepWideningItemRef item);
+
+    #endregion
+}

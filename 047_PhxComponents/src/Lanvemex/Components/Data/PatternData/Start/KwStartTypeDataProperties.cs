@@ -1,0 +1,18 @@
+namespace Lanvemex.Components.Data.PatternData.Start
+{
+    /// <summary>
+    /// Defines all properties of class <see cref="KwStartTypeData"/>.
+    /// </summary>
+    public enum KwStartTypeDataProperties
+    {
+        /// <summary>
+        /// Gets / Sets the start element references.
+        /// </summary>
+        StartElementKeyOrId,
+
+        /// <summary>
+        /// The minimal height of start area in stitches.
+        /// </summary>
+        MinimalHeightInStitches
+    }
+}

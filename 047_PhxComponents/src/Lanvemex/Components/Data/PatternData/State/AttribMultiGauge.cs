@@ -1,0 +1,22 @@
+using System;
+using JetBrains.Annotations;
+
+namespace Lanvemex.Components.Data.PatternData.State;
+
+/// <summary>
+/// Every stitch contains the used gauge for knitting (coarse, fine or both).
+/// </summary>
+[Flags]
+[UsedImplicitly]
+public enum AttribMultiGauge : byte
+{
+    /// <summary>
+    /// Point is for coarse (weak) gauge.
+    /// </summary>
+    Coarse = 0,
+
+    /// <summary>
+    /// Point is for fine (strong) gauge.
+    /// </summary>
+    Fine = 1
+}

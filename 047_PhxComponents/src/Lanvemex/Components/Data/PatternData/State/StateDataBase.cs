@@ -1,0 +1,931 @@
+using Lanvemex.Basics.DataModel;
+using Lanvemex.Core;
+using Lanvemex.Components.Data.ChangeSupport;
+using Lanvemex.Components.Data.InstructionProgram;
+using Lanvemex.Components.Data.NeedleData;
+using Lanvemex.Components.Data.PatternData.Tables;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using System.Threading.Tasks;
+
+namespace Lanvemex.Components.Data.PatternData.State
+{
+    #region State
+    /// <summary>
+    /// Защищённый базовый класс для базового состояния данных
+    /// </summary>
+    internal abstract partial class StateDataBase : IStateDataBase
+    {
+        #region Методы
+
+        /// <summary>
+        /// Обновление информации об использовании
+        /// </summary>
+        public virtual void UpdateUsedInformation()
+        {
+            #region дополняем обработку состояний используемыми ссылками
+            #region инициализируем коллекции ссылок на таблицы
+            // инициируем коллекцию хранения ключей
+            var tableKeys = new HashSet<Key16>[59];
+            // проходим все возможные типы таблиц
+            for (int i = 0; i < tableKeys.Length; i++)
+            {
+                // создаем коллекцию ключей таблицы
+                tableKeys[i] = new HashSet<Key16>();
+            }
+
+            // создаем коллекцию для хранения ключей музыкальных таблиц
+            var keKeys = new HashSet<Key16>();
+            // создаем коллекцию для хранения ключей таблиц комбинаций решеток
+            var caKeys = new HashSet<Key16>();
+            // создаем коллекцию для хранения ключей комбинаций нитеводителей
+            var kaKeys = new HashSet<Key16>();
+            #endregion
+            #region обрабатываем используемые управляющие данные состояния
+            // обрабатываем таблицу комбинации решеток
+            var ca = defaultControlDataOfState.Get<IControlDataCA>(ControlDataKind.DATA_KIND_CA);
+            // если в таблице используется комбинация решеток
+            if (ca.Key.HasValue && ca.Key.Value.Key != 0)
+            {
+                // добавляем ключ таблицы в коллекцию музыкальных таблиц
+                keKeys.Add(ca.Key.Value);
+                // добавляем ключ в коллекцию комбинаций решеток
+                caKeys.Add(ca.Key.Value);
+            }
+
+            // обрабатываем таблицу комбинации нитеводителей
+            var ma = defaultControlDataOfState.Get<IControlDataMa>(ControlDataKind.DATA_KIND_MA);
+            // если в таблице используется комбинация нитеводителей
+            if (ma.Key.HasValue && ma.Key.Value.Key != 0)
+            {
+                // добавляем ключ таблицы в коллекцию музыкальных таблиц
+                keKeys.Add(ma.Key.Value);
+                // добавляем ключ в коллекцию комбинаций нитеводителей
+                kaKeys.Add(ma.Key.Value);
+            }
+
+            // обрабатываем таблицу опускания главной системы вязания
+            var takeDownMain = defaultControlDataOfState.Get<IControlDataTakeDownMain>(ControlDataKind.DATA_KIND_TAKE_DOWN_MAIN);
+            // если в таблице используется опускание главной системы вязания
+            if (takeDownMain.Key.HasValue && takeDownMain.Key.Value.Key != 0)
+                // добавляем ключ в таблицу опускания главной системы вязания
+                tableKeys[(int)TableKind.TableTakeDown].Add(takeDownMain.Key.Value);
+
+            // обрабатываем таблицу опускания вспомогательной системы вязания
+            var takeDownAuxiliary = defaultControlDataOfState.Get<IControlDataTakeDownAuxiliary>(ControlDataKind.DATA_KIND_TAKE_DOWN_AUXILIARY);
+            // если в таблице используется опускание вспомогательной системы вязания
+            if (takeDownAuxiliary.Key.HasValue && takeDownAuxiliary.Key.Value.Key != 0)
+                // добавляем ключ в таблицу опускания вспомогательной системы вязания
+                tableKeys[(int)TableKind.TableTakeDownAx].Add(takeDownAuxiliary.Key.Value);
+
+            // обрабатываем таблицу скорости каретки
+            var carriageSpeed = defaultControlDataOfState.Get<IControlDataCarriageSpeed>(ControlDataKind.DATA_KIND_CARRIAGE_SPEED);
+            // если в таблице используется скорость каретки
+            if (carriageSpeed.Key.HasValue && carriageSpeed.Key.Value.Key != 0)
+                // добавляем ключ в таблицу скорости каретки
+                tableKeys[(int)TableKind.TableCarriageSpeedKind].Add(carriageSpeed.Key.Value);
+
+
+            // обрабатываем таблицу поставщиков
+            var provider = defaultControlDataOfState.Get<IControlDataFournisseur>(ControlDataKind.DATA_KIND_FOURNISSEUR);
+            // если в таблице используется поставщик
+            if (provider.Key.HasValue && provider.Key.Value.Key != 0)
+                // добавляем ключ в таблицу поставщиков
+                tableKeys[(int)TableKind.TableFournisseur].Add(provider.Key.Value);
+
+
+            // обрабатываем перечень таблиц печати
+            var sintralPrint = defaultControlDataOfState.Get<IControlDataSintralPrint>(ControlDataKind.DATA_KIND_SINTRAL_PRINT);
+            // проходим все ключи таблиц
+            foreach (var key in sintralPrint.Keys)
+                // добавляем найденный ключ
+                tableKeys[(int)TableKind.Sintral].Add(key);
+
+            // обрабатываем таблицы циклов
+            var cycles = defaultControlDataOfState.Get<IControlDataCycles>(ControlDataKind.DATA_KIND_CYCLES);
+            // проходим все ключи таблиц
+            foreach (var key in cycles.Keys)
+                // добавляем найденный ключ
+                tableKeys[(int)TableKind.Table].Add(key);
+
+            // обрабатываем таблицу функции выбора
+            var selectionFunction = defaultControlDataOfState.Get<IControlDataSintralFunction>(ControlDataKind.DATA_KIND_SINTRAL_FUNCTION);
+            // если в таблице используется функция выбора
+            if (selectionFunction.Key.HasValue && selectionFunction.Key.Value.Key != 0)
+                // добавляем ключ в таблицу функции выбора
+                tableKeys[(int)TableKind.TableSelectionFunctionKind].Add(selectionFunction.Key.Value);
+
+            // обрабатываем таблицу длины стежка
+            var stitchLengthFront = defaultControlDataOfState.Get<IControlDataStitchLengthFront>(ControlDataKind.DATA_KIND_STITCH_LENGTH_FRONT);
+            // если в таблице используется длина стежка
+            if (stitchLengthFront.Key.HasValue && stitchLengthFront.Key.Value.Key != 0)
+                // добавляем ключ в таблицу длины стежка
+                tableKeys[(int)TableKind.TableStitchLength].Add(stitchLengthFront.Key.Value);
+
+            // обрабатываем таблицу длины стежка
+            var stitchLengthRear = defaultControlDataOfState.Get<IControlDataStitchLengthRear>(ControlDataKind.DATA_KIND_STITCH_LENGTH_REAR);
+            // если в таблице используется длина стежка
+            if (stitchLengthRear.Key.HasValue && stitchLengthRear.Key.Value.Key != 0)
+                // добавляем ключ в таблицу длины стежка
+                tableKeys[(int)TableKind.TableStitchLength].Add(stitchLengthRear.Key.Value);
+
+            // обрабатываем таблицу длины второго яруса стежка
+            var stitchLengthSecondFront = defaultControlDataOfState.Get<IControlDataStitchLengthSecondFront>(ControlDataKind.DATA_KIND_STITCH_LENGTH_SECOND_FRONT);
+            // если в таблице используется длина стежка
+            if (stitchLengthSecondFront.Key.HasValue && stitchLengthSecondFront.Key.Value.Key != 0)
+                // добавляем ключ в таблицу длины стежка
+                tableKeys[(int)TableKind.TableSecondStitchLength].Add(stitchLengthSecondFront.Key.Value);
+
+            // обрабатываем таблицу длины второго яруса стежка
+            var stitchLengthSecondRear = defaultControlDataOfState.Get<IControlDataStitchLengthSecondRear>(ControlDataKind.DATA_KIND_STITCH_LENGTH_SECOND_REAR);
+            // если в таблице используется длина стежка
+            if (stitchLengthSecondRear.Key.HasValue && stitchLengthSecondRear.Key.Value.Key != 0)
+                // добавляем ключ в таблицу длины стежка
+                tableKeys[(int)TableKind.TableSecondStitchLength].Add(stitchLengthSecondRear.Key.Value);
+
+            // обрабатываем таблицу величины возврата
+            var reclaimingFront = defaultControlDataOfState.Get<IControlDataReclaimingFront>(ControlDataKind.DATA_KIND_RECLAIMING_FRONT);
+            // если в таблице используется величина возврата
+            if (reclaimingFront.Key.HasValue && reclaimingFront.Key.Value.Key != 0)
+                // добавляем ключ в таблицу величины возврата
+                tableKeys[(int)TableKind.TableReclaiming].Add(reclaimingFront.Key.Value);
+
+            // обрабатываем таблицу величины возврата
+            var reclaimingRear = defaultControlDataOfState.Get<IControlDataReclaimingRear>(ControlDataKind.DATA_KIND_RECLAIMING_REAR);
+            // если в таблице используется величина возврата
+            if (reclaimingRear.Key.HasValue && reclaimingRear.Key.Value.Key != 0)
+                // добавляем ключ в таблицу величины возврата
+                tableKeys[(int)TableKind.TableReclaiming].Add(reclaimingRear.Key.Value);
+
+            // обрабатываем таблицу ydi
+            var ydi = defaultControlDataOfState.Get<IControlDataYdi>(ControlDataKind.DATA_KIND_YDI);
+            // если в таблице используется ydi
+            if (ydi.Key.HasValue && ydi.Key.Value.Key != 0)
+                // добавляем ключ в таблицу ydi
+                tableKeys[(int)TableKind.TableYdi].Add(ydi.Key.Value);
+
+            // обрабатываем таблицу коррекции диаметра пружины платины
+            var presserFootCorrection = defaultControlDataOfState.Get<IControlDataPresserFootCorrection>(ControlDataKind.DATA_KIND_PRESSER_FOOT_CORRECTION);
+            // если в таблице используется коррекция диаметра пружины платины
+            if (presserFootCorrection.Key.HasValue && presserFootCorrection.Key.Value.Key != 0)
+                // добавляем ключ в таблицу коррекции диаметра пружины платины
+                tableKeys[(int)TableKind.TablePresserFootCorrection].Add(presserFootCorrection.Key.Value);
+
+            // обрабатываем таблицу YPI
+            var ypi = defaultControlDataOfState.Get<IControlDataYpi>(ControlDataKind.DATA_KIND_YPI);
+            // если в таблице используется YPI
+            if (ypi.Key.HasValue && ypi.Key.Value.Key != 0)
+                // добавляем ключ в таблицу YPI
+                tableKeys[(int)TableKind.TableYpi].Add(ypi.Key.Value);
+
+            // обрабатываем таблицу YCI
+            var yci = defaultControlDataOfState.Get<IControlDataYci>(ControlDataKind.DATA_KIND_YCI);
+            // если в таблице используется YCI
+            if (yci.Key.HasValue && yci.Key.Value.Key != 0)
+                // добавляем ключ в таблицу YCI
+                tableKeys[(int)TableKind.TableYci].Add(yci.Key.Value);
+
+            // обрабатываем таблицу YCLI
+            var ycli = defaultControlDataOfState.Get<IControlDataYcli>(ControlDataKind.DATA_KIND_YCLI);
+            // если в таблице используется YCLI
+            if (ycli.Key.HasValue && ycli.Key.Value.Key != 0)
+                // добавляем ключ в таблицу YCLI
+                tableKeys[(int)TableKind.TableYcli].Add(ycli.Key.Value);
+
+            // обрабатываем таблицу коррекции задвижки
+            var rackingCorrection = defaultControlDataOfState.Get<IControlDataRackingCorrection>(ControlDataKind.DATA_KIND_RACKING_CORRECTION);
+            // если в таблице используется UVTO
+            if (rackingCorrection.Key.HasValue && rackingCorrection.Key.Value.Key != 0)
+                // добавляем ключ в таблицу UVTO
+                tableKeys[(int)TableKind.TableRackingCorrection].Add(rackingCorrection.Key.Value);
+
+            // обрабатываем таблицу коррекции диаметра пружины платины
+            presserFootCorrection = defaultControlDataOfState.Get<IControlDataPresserFootCorrection>(ControlDataKind.DATA_KIND_PRESSER_FOOT_CORRECTION);
+            // если в таблице используется коррекция диаметра пружины платины
+            if (presserFootCorrection.Key.HasValue && presserFootCorrection.Key.Value.Key != 0)
+                // добавляем ключ в таблицу коррекции диаметра пружины платины
+                tableKeys[(int)TableKind.TablePresserFootCorrection].Add(presserFootCorrection.Key.Value);
+
+            // обрабатываем таблицу поставщика данных
+            provider = defaultControlDataOfState.Get<IControlDataFournisseur>(ControlDataKind.DATA_KIND_FOURNISSEUR);
+            // если в таблице используется поставщик данных
+            if (provider.Key.HasValue && provider.Key.Value.Key != 0)
+                // добавляем ключ в таблицу поставщика данных
+                tableKeys[(int)TableKind.TableFournisseur].Add(provider.Key.Value);
+
+            // обрабатываем таблицу коррекции расстояния между игольницами
+            var distance = defaultControlDataOfState.Get<IControlDataNeedleBedDistance>(ControlDataKind.DATA_KIND_NEEDLE_BED_DISTANCE);
+            // если в таблице используется коррекции расстояния между игольницами
+            if (distance.Key.HasValue && distance.Key.Value.Key != 0)
+                // добавляем ключ в таблицу коррекции расстояния между игольницами
+                tableKeys[(int)TableKind.TableNeedleBedDistance].Add(distance.Key.Value);
+            #endregion
+
+            #region обрабатываем используемые ключи данных второй картинки
+            // если используется ключ комбинации решеток по умолчанию
+            if (defaultNeedleData.DefaultFormModuleKey.Key != 0)
+                // добавляем ключ таблицы к коллекции комбинаций решеток
+                keKeys.Add(defaultNeedleData.DefaultFormModuleKey.UnFlaggedKey);
+
+            // если используется ключ комбинации решеток по умолчанию
+            if (defaultNeedleData.DefaultFormModuleKeyL1.Key != 0)
+                // добавляем ключ таблицы к коллекции комбинаций решеток
+                keKeys.Add(defaultNeedleData.DefaultFormModuleKeyL1.UnFlaggedKey);
+
+            // если используется ключ жаккарда по умолчанию
+            if (defaultNeedleData.DefaultJacquardKeyValue.Key != 0)
+                // добавляем ключ таблицы к коллекции жаккардов
+                tableKeys[(int)TableKind.TableJacquard].Add(defaultNeedleData.DefaultJacquardKeyValue.UnFlaggedKey);
+
+            // если используется ключ комбинации нитеводителей по умолчанию
+            if (defaultNeedleData.DefaultKeKeyValue.Key != 0)
+                // добавляем ключ таблицы к коллекции комбинаций нитеводителей
+                keKeys.Add(defaultNeedleData.DefaultKeKeyValue.UnFlaggedKey);
+
+            // если индекс длины стежка ЯВНО определен для переднего переплетающего яруса
+            if (defaultNeedleData.DefaultStitchLengthIndexFrontValue.Key != 0)
+                // добавляем ключ таблицы к коллекции длин стежков
+                tableKeys[(int)TableKind.TableStitchLength].Add(defaultNeedleData.DefaultStitchLengthIndexFrontValue);
+
+            // если индекс длины стежка ЯВНО определен для заднего переплетающего яруса
+            if (defaultNeedleData.DefaultStitchLengthIndexRearValue.Key != 0)
+                // добавляем ключ таблицы к коллекции длин стежков
+                tableKeys[(int)TableKind.TableStitchLength].Add(defaultNeedleData.DefaultStitchLengthIndexRearValue);
+            #endregion
+
+            #region обрабатываем используемые ссылки на таблицы для каждой строки
+            // запускаем многопоточную обработку строк
+            Parallel.ForEach(rows, (row) =>
+            {
+                // инициируем признак того, что формирование ссылки для переднего яруса нитеводителя выполнялось
+                var f = false;
+                // инициируем признак того, что формирование ссылки для заднего яруса нитеводителя выполнялось
+                var r = false;
+                #region обрабатываем используемые управляющие данные для строки
+                // проходим все используемые данные
+                foreach (var usedControlData in row.UsedControlData)
+                {
+                    // в зависимости от типа управляющих данных
+                    switch (usedControlData)
+                    {
+                        // если определены явные управляющие данные
+                        case ControlDataKind.DATA_KIND_EXPLICIT:
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается таблица комбинации решеток
+                        case ControlDataKind.DATA_KIND_CA:
+                            // обрабатываем таблицу комбинации решеток
+                            var ca = row.GetOrDefault<IControlDataCA>(ControlDataKind.DATA_KIND_CA);
+                            // если в таблице используется комбинация решеток
+                            if (ca.Key.HasValue && ca.Key.Value.Key != 0)
+                                // блокируем доступ к музыкальным таблицам
+                                lock (keKeys)
+                                {
+                                    // добавляем ключ таблицы в коллекцию музыкальных таблиц
+                                    keKeys.Add(ca.Key.Value);
+                                    // добавляем ключ в коллекцию комбинаций решеток
+                                    caKeys.Add(ca.Key.Value);
+                                }
+
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается таблица комбинации нитеводителей
+                        case ControlDataKind.DATA_KIND_MA:
+                            // обрабатываем таблицу комбинации нитеводителей
+                            var ma = row.GetOrDefault<IControlDataMa>(ControlDataKind.DATA_KIND_MA);
+                            // если в таблице используется комбинация нитеводителей
+                            if (ma.Key.HasValue && ma.Key.Value.Key != 0)
+                                // блокируем доступ к музыкальным таблицам
+                                lock (keKeys)
+                                {
+                                    // добавляем ключ таблицы в коллекцию музыкальных таблиц
+                                    keKeys.Add(ma.Key.Value);
+                                    // добавляем ключ в коллекцию комбинаций нитеводителей
+                                    kaKeys.Add(ma.Key.Value);
+                                }
+
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается таблица опускания главной системы вязания
+                        case ControlDataKind.DATA_KIND_TAKE_DOWN_MAIN:
+                            // обрабатываем таблицу опускания главной системы вязания
+                            var takeDownMain = row.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.DATA_KIND_TAKE_DOWN_MAIN);
+                            // если в таблице используется опускание главной системы вязания
+                            if (takeDownMain.Key.HasValue && takeDownMain.Key.Value.Key != 0)
+                                // блокируем доступ к таблице комбинаций опусканий главной вязальной системы
+                                lock (tableKeys[(int)TableKind.TableTakeDown])
+                                    // добавляем ключ таблицы к комбинаций опусканий главной вязальной системы
+                                    tableKeys[(int)TableKind.TableTakeDown].Add(takeDownMain.Key.Value);
+
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается таблица опускания вспомогательной системы вязания
+                        case ControlDataKind.DATA_KIND_TAKE_DOWN_AUXILIARY:
+                            // обрабатываем таблицу опускания вспомогательной системы вязания
+                            var takeDownAuxiliary = row.GetOrDefault<IControlDataTakeDownAuxiliary>(ControlDataKind.DATA_KIND_TAKE_DOWN_AUXILIARY);
+                            // если в таблице используется опускание вспомогательной системы вязания
+                            if (takeDownAuxiliary.Key.HasValue && takeDownAuxiliary.Key.Value.Key != 0)
+                                // блокируем доступ к таблице комбинаций опусканий вспомогательной вязальной системы
+                                lock (tableKeys[(int)TableKind.TableTakeDownAx])
+                                    // добавляем ключ таблицы к комбинаций опусканий вспомогательной вязальной системы
+                                    tableKeys[(int)TableKind.TableTakeDownAx].Add(takeDownAuxiliary.Key.Value);
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается таблица скорости вязания
+                        case ControlDataKind.DATA_KIND_CARRIAGE_SPEED:
+                            // обрабатываем таблицу скорости вязания
+                            var carriageSpeed = row.GetOrDefault<IControlDataCarriageSpeed>(ControlDataKind.DATA_KIND_CARRIAGE_SPEED);
+                            // если в таблице используется скорость каретки
+                            if (carriageSpeed.Key.HasValue && carriageSpeed.Key.Value.Key != 0)
+                                // блокируем доступ к таблице скорости каретки
+                                lock (tableKeys[(int)TableKind.TableCarriageSpeedKind])
+                                    // добавляем ключ таблицы в коллекцию скоростей каретки
+                                    tableKeys[(int)TableKind.TableCarriageSpeedKind].Add(carriageSpeed.Key.Value);
+                            // выходим из обработки
+                            break;
+                        // если обрабатывается таблица печати
+                        case ControlDataKind.DATA_KIND_SINTRAL_PRINT:
+                            // обрабатываем таблицу печати
+                            var sintralPrint = row.GetOrDefault<IControlDataSintralPrint>(ControlDataKind.DATA_KIND_SINTRAL_PRINT);
+
+                            // проходим все ключи таблиц
+                            foreach (var key in sintralPrint.Keys)
+                            {
+                                // блокируем доступ к таблице
+                                lock (tableKeys[(int)TableKind.Sintral])
+                                    // добавляем ключ таблицы
+                                    tableKeys[(int)TableKind.Sintral].Add(key);
+                            }
+
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается таблица циклов
+                        case ControlDataKind.DATA_KIND_CYCLES:
+                            // обрабатываем таблицу циклов
+                            var cycles = row.GetOrDefault<IControlDataCycles>(ControlDataKind.DATA_KIND_CYCLES);
+
+                            // проходим все ключи таблиц
+                            foreach (var key in cycles.Keys)
+                            {
+                                // блокируем доступ к таблице
+                                lock (tableKeys[(int)TableKind.Table])
+                                    // добавляем ключ таблицы
+                                    tableKeys[(int)TableKind.Table].Add(key);
+                            }
+
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается таблица функции выбора
+                        case ControlDataKind.DATA_KIND_SINTRAL_FUNCTION:
+                            // обрабатываем таблицу функции выбора
+                            var selectionFunction = row.GetOrDefault<IControlDataSintralFunction>(ControlDataKind.DATA_KIND_SINTRAL_FUNCTION);
+                            // если в таблице используется функция выбора
+                            if (selectionFunction.Key.HasValue && selectionFunction.Key.Value.Key != 0)
+                                // блокируем доступ к таблице функции выбора
+                                lock (tableKeys[(int)TableKind.TableSelectionFunctionKind])
+                                    // добавляем ключ таблицы к коллекции функций выбора
+                                    tableKeys[(int)TableKind.TableSelectionFunctionKind].Add(selectionFunction.Key.Value);
+
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается данные длины стежка переднего переплетенияя
+                        case ControlDataKind.DATA_KIND_STITCH_LENGTH_FRONT:
+                            // обрабатываем таблицу длины стежка переднего переплетенияя
+                            var stitchLengthFront = row.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.DATA_KIND_STITCH_LENGTH_FRONT);
+                            // если в таблице используется длина стежка
+                            if (stitchLengthFront.Key.HasValue && stitchLengthFront.Key.Value.Key != 0)
+                                // блокируем доступ к таблице длин стежков
+                                lock (tableKeys[(int)TableKind.TableStitchLength])
+                                    // добавляем ключ таблицы к коллекции длин стежков
+                                    tableKeys[(int)TableKind.TableStitchLength].Add(stitchLengthFront.Key.Value);
+
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается данные длины стежка заднего переплетения
+                        case ControlDataKind.DATA_KIND_STITCH_LENGTH_REAR:
+                            // обрабатываем таблицу длины стежка заднего переплетения
+                            var stitchLengthRear = row.GetOrDefault<IControlDataStitchLengthRear>(ControlDataKind.DATA_KIND_STITCH_LENGTH_REAR);
+                            // если в таблице используется длина стежка
+                            if (stitchLengthRear.Key.HasValue && stitchLengthRear.Key.Value.Key != 0)
+                                // блокируем доступ к таблице длин стежков
+                                lock (tableKeys[(int)TableKind.TableStitchLength])
+                                    // добавляем ключ таблицы к коллекции длин стежков
+                                    tableKeys[(int)TableKind.TableStitchLength].Add(stitchLengthRear.Key.Value);
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается таблица длины стежка второго яруса переднего переплетенияя
+                        case ControlDataKind.DATA_KIND_STITCH_LENGTH_SECOND_FRONT:
+                            // обрабатываем длину стежка второго яруса переднего переплетенияя
+                            var stitchLengthSecondFront = row.GetOrDefault<IControlDataStitchLengthSecondFront>(ControlDataKind.DATA_KIND_STITCH_LENGTH_SECOND_FRONT);
+                            // если в таблице используется длина стежка
+                            if (stitchLengthSecondFront.Key.HasValue && stitchLengthSecondFront.Key.Value.Key != 0)
+                                // блокируем доступ к таблице длин стежков
+                                lock (tableKeys[(int)TableKind.TableSecondStitchLength])
+                                    // добавляем ключ таблицы к коллекции длин стежков
+                                    tableKeys[(int)TableKind.TableSecondStitchLength].Add(stitchLengthSecondFront.Key.Value);
+
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается данные длины стежка второго яруса заднего переплетения
+                        case ControlDataKind.DATA_KIND_STITCH_LENGTH_SECOND_REAR:
+                            // обрабатываем длину стежка второго яруса заднего переплетения
+                            var stitchLengthSecondRear = row.GetOrDefault<IControlDataStitchLengthSecondRear>(ControlDataKind.DATA_KIND_STITCH_LENGTH_SECOND_REAR);
+                            // если в таблице используется длина стежка
+                            if (stitchLengthSecondRear.Key.HasValue && stitchLengthSecondRear.Key.Value.Key != 0)
+                                // блокируем доступ к таблице длин стежков
+                                lock (tableKeys[(int)TableKind.TableSecondStitchLength])
+                                    // добавляем ключ таблицы к коллекции длин стежков
+                                    tableKeys[(int)TableKind.TableSecondStitchLength].Add(stitchLengthSecondRear.Key.Value);
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается данные величины возврата переднего яруса
+                        case ControlDataKind.DATA_KIND_RECLAIMING_FRONT:
+                            // обрабатываем таблицу величины возврата переднего яруса
+                            var reclaimingFront = row.GetOrDefault<IControlDataReclaimingFront>(ControlDataKind.DATA_KIND_RECLAIMING_FRONT);
+                            // если в таблице используется величина возврата
+                            if (reclaimingFront.Key.HasValue && reclaimingFront.Key.Value.Key != 0)
+                                // блокируем доступ к таблице таблице переднего яруса
+                                lock (tableKeys[(int)TableKind.TableReclaiming])
+                                    // добавляем ключ таблицы к таблице переднего яруса
+                                    tableKeys[(int)TableKind.TableReclaiming].Add(reclaimingFront.Key.Value);
+
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается данные величины возврата заднего яруса
+                        case ControlDataKind.DATA_KIND_RECLAIMING_REAR:
+                            // обрабатываем таблицу величины возврата заднего яруса
+                            var reclaimingRear = row.GetOrDefault<IControlDataReclaimingRear>(ControlDataKind.DATA_KIND_RECLAIMING_REAR);
+                            // если в таблице используется величина возврата
+                            if (reclaimingRear.Key.HasValue && reclaimingRear.Key.Value.Key != 0)
+                                // блокируем доступ к таблице таблице заднего яруса
+                                lock (tableKeys[(int)TableKind.TableReclaiming])
+                                    // добавляем ключ таблицы к таблице заднего яруса
+                                    tableKeys[(int)TableKind.TableReclaiming].Add(reclaimingRear.Key.Value);
+
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается таблица ydi
+                        case ControlDataKind.DATA_KIND_YDI:
+                            // обрабатываем таблицу ydi
+                            var ydi = row.GetOrDefault<IControlDataYdi>(ControlDataKind.DATA_KIND_YDI);
+                            // если в таблице используется
+                            if (ydi.Key.HasValue && ydi.Key.Value.Key != 0)
+                                // блокируем доступ к таблице
+                                lock (tableKeys[(int)TableKind.TableYdi])
+                                    // добавляем ключ таблицы
+                                    tableKeys[(int)TableKind.TableYdi].Add(ydi.Key.Value);
+
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается таблица коррекции диаметра пружины платины
+                        case ControlDataKind.DATA_KIND_PRESSER_FOOT_CORRECTION:
+                            // обрабатываем таблицу коррекции диаметра пружины платины
+                            var presserFootCorrection = row.GetOrDefault<IControlDataPresserFootCorrection>(ControlDataKind.DATA_KIND_PRESSER_FOOT_CORRECTION);
+                            // если в таблице используется коррекция диаметра пружины платины
+                            if (presserFootCorrection.Key.HasValue && presserFootCorrection.Key.Value.Key != 0)
+                                // блокируем доступ к таблице
+                                lock (tableKeys[(int)TableKind.TablePresserFootCorrection])
+                                    // добавляем ключ таблицы
+                                    tableKeys[(int)TableKind.TablePresserFootCorrection].Add(presserFootCorrection.Key.Value);
+
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается таблица коррекции расстояния между игольницами
+                        case ControlDataKind.DATA_KIND_NEEDLE_BED_DISTANCE:
+                            // обрабатываем таблицу коррекции расстояния между игольницами
+                            var distance = row.GetOrDefault<IControlDataNeedleBedDistance>(ControlDataKind.DATA_KIND_NEEDLE_BED_DISTANCE);
+                            // если в таблице используется коррекции расстояния между игольницами
+                            if (distance.Key.HasValue && distance.Key.Value.Key != 0)
+                                // блокируем доступ к таблице
+                                lock (tableKeys[(int)TableKind.TableNeedleBedDistance])
+                                    // добавляем ключ таблицы
+                                    tableKeys[(int)TableKind.TableNeedleBedDistance].Add(distance.Key.Value);
+
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается таблица YPI
+                        case ControlDataKind.DATA_KIND_YPI:
+                            // обрабатываем таблицу YPI
+                            var ypi = row.GetOrDefault<IControlDataYpi>(ControlDataKind.DATA_KIND_YPI);
+                            // если в таблице используется YPI
+                            if (ypi.Key.HasValue && ypi.Key.Value.Key != 0)
+                                // блокируем доступ к таблице
+                                lock (tableKeys[(int)TableKind.TableYpi])
+                                    // добавляем ключ таблицы
+                                    tableKeys[(int)TableKind.TableYpi].Add(ypi.Key.Value);
+
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается таблица YCI
+                        case ControlDataKind.DATA_KIND_YCI:
+                            // обрабатываем таблицу YCI
+                            var yci = row.GetOrDefault<IControlDataYci>(ControlDataKind.DATA_KIND_YCI);
+                            // если в таблице используется YCI
+                            if (yci.Key.HasValue && yci.Key.Value.Key != 0)
+                                // блокируем доступ к таблице
+                                lock (tableKeys[(int)TableKind.TableYci])
+                                    // добавляем ключ таблицы
+                                    tableKeys[(int)TableKind.TableYci].Add(yci.Key.Value);
+
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается таблица YCLI
+                        case ControlDataKind.DATA_KIND_YCLI:
+                            // обрабатываем таблицу YCLI
+                            var ycli = row.GetOrDefault<IControlDataYcli>(ControlDataKind.DATA_KIND_YCLI);
+                            // если в таблице используется YCLI
+                            if (ycli.Key.HasValue && ycli.Key.Value.Key != 0)
+                                // блокируем доступ к таблице
+                                lock (tableKeys[(int)TableKind.TableYcli])
+                                    // добавляем ключ таблицы
+                                    tableKeys[(int)TableKind.TableYcli].Add(ycli.Key.Value);
+
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается протокол строк вывода
+                        case ControlDataKind.DATA_KIND_ROW_RANGE:
+                            // обрабатываем таблицу используемых меток вывода
+                            var outputReference = row.GetOrDefault<IControlDataRowRangeMarks>(ControlDataKind.DATA_KIND_ROW_RANGE);
+                            // запоминаем используемые метки вывода
+                            foreach (var markKey in outputReference.Keys)
+                                // блокируем доступ к таблице маркеров отрисовки
+                                lock (tableKeys[(int)TableKind.TableMarker])
+                                    // добавляем ссылку на маркер
+                                    tableKeys[(int)TableKind.TableMarker].Add(markKey);
+
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается таблица коррекции задвижки
+                        case ControlDataKind.DATA_KIND_RACKING_CORRECTION:
+                            // обрабатываем таблицу коррекции задвижки
+                            var rackingCorrection = row.GetOrDefault<IControlDataRackingCorrection>(ControlDataKind.DATA_KIND_RACKING_CORRECTION);
+                            // если в таблице используется UVTO
+                            if (rackingCorrection.Key.HasValue && rackingCorrection.Key.Value.Key != 0)
+                                // блокируем доступ к таблице
+                                lock (tableKeys[(int)TableKind.TableRackingCorrection])
+                                    // добавляем ключ таблицы
+                                    tableKeys[(int)TableKind.TableRackingCorrection].Add(rackingCorrection.Key.Value);
+
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается таблица поставщика данных
+                        case ControlDataKind.DATA_KIND_FOURNISSEUR:
+                            // обрабатываем таблицу поставщика данных
+                            var provider = row.GetOrDefault<IControlDataFournisseur>(ControlDataKind.DATA_KIND_FOURNISSEUR);
+                            // если в таблице используется поставщик данных
+                            if (provider.Key.HasValue && provider.Key.Value.Key != 0)
+                                // блокируем доступ к таблице
+                                lock (tableKeys[(int)TableKind.TableFournisseur])
+                                    // добавляем ключ таблицы
+                                    tableKeys[(int)TableKind.TableFournisseur].Add(provider.Key.Value);
+
+                            // выходим из обработки
+                            break;
+                    }
+                }
+                #endregion
+
+                #region обрабатываем используемые данные игл строки
+                // проходим все используемые данные иглы
+                foreach (var usedNeedleData in row.UsedNeedleData)
+                {
+                    // в зависимости от типа данных иглы
+                    switch (usedNeedleData)
+                    {
+                        // если обрабатывается комбинация решеток
+                        case NeedleDataKind.DATA_KIND_FORM_MODULE_KEY:
+                            // обрабатываем комбинацию решеток строки
+                            var me = row.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.DATA_KIND_FORM_MODULE_KEY);
+                            // блокируем доступ к комбинации решетки
+                            lock (keKeys)
+                                // проходим все возможные варианты комбинаций
+                                foreach (var key in me.Occurrences)
+                                    // если ключ используется
+                                    if (key.Key != 0) keKeys.Add(key.UnFlaggedKey);
+
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается комбинация решеток С ПРИНЯТИЕМ В РАСЧЕТ ПЕРВОГО УРОВНЯ
+                        case NeedleDataKind.DATA_KIND_FORM_MODULE_KEY_L1:
+                            // обрабатываем комбинацию решеток строки
+                            var l1 = row.GetOrDefault<INeedleDataFormModuleKeyL1>(NeedleDataKind.DATA_KIND_FORM_MODULE_KEY_L1);
+                            // блокируем доступ к комбинации решетки
+                            lock (keKeys)
+                                // проходим все возможные варианты комбинаций
+                                foreach (var key in l1.Occurrences)
+                                    // если ключ используется
+                                    if (key.Key != 0) keKeys.Add(key.UnFlaggedKey);
+
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается метка комбинации решеток
+                        case NeedleDataKind.DATA_KIND_FORM_MARK_KEY:
+                            // обрабатываем метку комбинации решеток строки
+                            var mt = row.GetOrDefault<INeedleDataFormMarkKey>(NeedleDataKind.DATA_KIND_FORM_MARK_KEY);
+                            // блокируем доступ к таблице меток
+                            lock (tableKeys[(int)TableKind.TableFormMarker])
+                                // проходим все возможные варианты комбинаций
+                                foreach (var key in mt.Occurrences)
+                                    // если ключ используется)
+                                    if (key.Key != 0) tableKeys[(int)TableKind.TableFormMarker].Add(key);
+
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается таблица выбора переднего цвета
+                        case NeedleDataKind.DATA_KIND_FORE_BORDER_COLOR_KEY:
+                            // обрабатываем таблицу выбора переднего цвета строки
+                            var mu = row.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.DATA_KIND_FORE_BORDER_COLOR_KEY);
+                            // блокируем доступ к таблице цветов
+                            lock (tableKeys[(int)TableKind.TableBorderColor])
+                                // проходим все возможные варианты комбинаций
+                                foreach (var key in mu.Occurrences)
+                                    // если ключ используется)
+                                    if (key.Key != 0) tableKeys[(int)TableKind.TableBorderColor].Add(key);
+
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается комбинация нитеводителей
+                        case NeedleDataKind.DATA_KIND_KE_KEY:
+                            // обрабатываем комбинацию нитеводителей строки
+                            var md = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.DATA_KIND_KE_KEY);
+                            // блокируем доступ к комбинации нитеводителей
+                            lock (keKeys)
+                                // проходим все возможные варианты комбинаций
+                                foreach (var key in md.Occurrences)
+                                    // если ключ используется)
+                                    if (key.Key != 0) keKeys.Add(key.UnFlaggedKey);
+
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается таблица выбора цвета переднего яруса
+                        case NeedleDataKind.DATA_KIND_FORE_ARRANGEMENT_COLOR_KEY:
+                            // мы обработали ссылки
+                            f = true;
+
+                            // обрабатываем индексы цвета переднего яруса строки
+                            var np = row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.DATA_KIND_FORE_ARRANGEMENT_COLOR_KEY);
+                            // блокируем доступ к таблице цветов
+                            lock (tableKeys[(int)TableKind.TableArrangementColor])
+                            {
+                                // проходим все возможные варианты комбинаций
+                                foreach (var key in np.Occurrences)
+                                {
+                                    // если ключ используется)
+                                    if (key.Key != 0)
+                                    {
+                                        // добавляем ключ цвета к коллекции использования
+                                        tableKeys[(int)TableKind.TableArrangementColor].Add(key);
+
+                                        // если используется явная система цветов
+                                        if (key.GetTableColorType() == TableColorTypes.MultiSystemColor)
+                                            // если мульти графика определена
+                                            if (PatternProject.TableMultiSystemColor.ContainsKey(key))
+                                                // проходим все возможные цвета
+                                                foreach (var k in PatternProject.TableMultiSystemColor[key].ColorKeys)
+                                                    // добавляем ключ цвета к коллекции использования
+                                                    tableKeys[(int)TableKind.TableArrangementColor].Add(k);
+
+                                        // если используется цвет платирования
+                                        if (key.GetTableColorType() == TableColorTypes.PlatingColor)
+                                            // если мульти графика определена
+                                            if (PatternProject.TablePlatingColor.ContainsKey(key))
+                                            {
+                                                // запоминаем ключ таблицы
+                                                var t = PatternProject.TablePlatingColor[key];
+                                                // проходим все возможные цвета
+                                                foreach (var k in t.ColorKeys)
+                                                    // добавляем ключ цвета к коллекции использования
+                                                    tableKeys[(int)TableKind.TableArrangementColor].Add(k);
+                                                // блокируем доступ к таблице Ypi
+                                                lock (tableKeys[(int)TableKind.TableYpi])
+                                                    // проходим все возможные Ypi
+                                                    foreach (var k in t.YpiKeys)
+                                                        // добавляем ключ Ypi к коллекции использования
+                                                        tableKeys[(int)TableKind.TableYpi].Add(k);
+                                            }
+                                    }
+                                }
+                            }
+
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается таблица выбора цвета заднего яруса
+                        case NeedleDataKind.DATA_KIND_REAR_ARRANGEMENT_COLOR_KEY:
+                            // мы обработали ссылки
+                            r = true;
+
+                            // обрабатываем индексы цвета заднего яруса строки
+                            var nb = row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.DATA_KIND_REAR_ARRANGEMENT_COLOR_KEY);
+                            // блокируем доступ к таблице цветов
+                            lock (tableKeys[(int)TableKind.TableArrangementColor])
+                            {
+                                // проходим все возможные варианты комбинаций
+                                foreach (var key in nb.Occurrences)
+                                {
+                                    // если ключ используется)
+                                    if (key.Key != 0)
+                                    {
+                                        // добавляем ключ цвета к коллекции использования
+                                        tableKeys[(int)TableKind.TableArrangementColor].Add(key);
+
+                                        // если используется явная система цветов
+                                        if (key.GetTableColorType() == TableColorTypes.MultiSystemColor)
+                                            // если мульти графика определена
+                                            if (PatternProject.TableMultiSystemColor.ContainsKey(key))
+                                                // проходим все возможные цвета
+                                                foreach (var k in PatternProject.TableMultiSystemColor[key].ColorKeys)
+
+                                                    // добавляем ключ цвета к коллекции использования
+                                                    tableKeys[(int)TableKind.TableArrangementColor].Add(k);
+
+                                        // если используется цвет платирования
+                                        if (key.GetTableColorType() == TableColorTypes.PlatingColor)
+                                            // если мульти графика определена
+                                            if (PatternProject.TablePlatingColor.ContainsKey(key))
+                                            {
+                                                // запоминаем ссылки на таблицу
+                                                var t = PatternProject.TablePlatingColor[key];
+                                                // проходим все возможные цвета
+                                                foreach (var k in t.ColorKeys)
+                                                    // добавляем ключ цвета к коллекции использования
+                                                    tableKeys[(int)TableKind.TableArrangementColor].Add(k);
+                                                // блокируем доступ к таблице Ypi
+                                                lock (tableKeys[(int)TableKind.TableYpi])
+                                                    // проходим все возможные Ypi
+                                                    foreach (var k in t.YpiKeys)
+                                                        // добавляем ключ Ypi к коллекции использования
+                                                        tableKeys[(int)TableKind.TableYpi].Add(k);
+                                            }
+                                    }
+                                }
+                            }
+
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается таблица выбора индексов длины стежков
+                        case NeedleDataKind.DATA_KIND_STITCH_LENGTH_INDEX:
+                        // Front and rear stitch-length indices share this body, and the data is
+                        // fetched with usedNeedleData rather than a fixed kind, so each label
+                        // reads its own row data. If the two are ever split into separate cases,
+                        // each must pass its own kind. Both feed the same TableStitchLength set
+                        // that the row's control-data stitch lengths and the state defaults also
+                        // fill. Because rows run in parallel, every write to that set must take
+                        // the same per-set lock. Keys whose Key is 0 are skipped. Unlike the
+                        // jacquard and module keys, these keys are stored as they are, not through
+                        // UnFlaggedKey, which matches how the state's default stitch-length
+                        // indices are added above.
+                        case NeedleDataKind.DATA_KIND_STITCH_LENGTH_INDEX_REAR:
+                            // обрабатываем индексы длины стежков строки
+                            var nj = row.GetOrDefault<INeedleDataStitchLengthIndex>(usedNeedleData);
+                            // блокируем доступ к таблице длин стежков
+                            lock (tableKeys[(int)TableKind.TableStitchLength])
+                                // проходим все возможные варианты комбинаций
+                                foreach (var key in nj.Occurrences)
+                                    // если ключ используется)
+                                    if (key.Key != 0) tableKeys[(int)TableKind.TableStitchLength].Add(key);
+
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается таблица выбора индексов жаккарда
+                        case NeedleDataKind.DATA_KIND_JACQUARD_KEY:
+                            // обрабатываем индексы жаккарда строки
+                            var nd = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.DATA_KIND_JACQUARD_KEY);
+                            // блокируем доступ к таблице жаккардов
+                            lock (tableKeys[(int)TableKind.TableJacquard])
+                                // проходим все возможные варианты комбинаций
+                                foreach (var key in nd.Occurrences)
+                                   // если ключ используется
+                                   if (key.Key != 0) tableKeys[(int)TableKind.TableJacquard].Add(key.UnFlaggedKey);
+
+                            // выходим из обработки
+                            break;
+
+                        // если обрабатывается таблица выбора цвета ЯЦ
+                        case NeedleDataKind.DATA_KIND_WARP_YC_COLOR_KEY:
+                            // обрабатываем индексы цвета ЯЦ строки
+                            var ys = row.GetOrDefault<INeedleDataWarpYcColorKey>(NeedleDataKind.DATA_KIND_WARP_YC_COLOR_KEY);
+                            // блокируем доступ к таблице цветов
+                            lock (tableKeys[(int)TableKind.TableArrangementColor])
+                            {
+                                // проходим все возможные варианты комбинаций
+                                foreach (var key in ys.Occurrences)
+                                    // если ключ используется)
+                                    if (key.Key != 0)
+                                    {
+                                        // добавляем ключ цвета к коллекции использования
+                                        tableKeys[(int)TableKind.TableArrangementColor].Add(key);
+                                    }
+                            }
+
+                            // выходим из обработки
+                            break;
+                    }
+                }
+
+                // если ссылки формирования цвета переднего яруса нитеводителя не обработаны
+                if (!f && defaultNeedleData.DefaultColorIndexFrontValue.Key != 0)
+                    // блокируем доступ к таблице цветов
+                    lock (tableKeys[(int)TableKind.TableArrangementColor])
+                        // добавляем ключ цвета к коллекции использования
+                        tableKeys[(int)TableKind.TableArrangementColor].Add(defaultNeedleData.DefaultColorIndexFrontValue);
+
+                // если ссылки формирования цвета заднего яруса нитеводителя не обработаны
+                if (!r && defaultNeedleData.DefaultColorIndexRearValue.Key != 0)
+                    // блокируем доступ к таблице цветов
+                    lock (tableKeys[(int)TableKind.TableArrangementColor])
+                        // добавляем ключ цвета к коллекции использования
+                        tableKeys[(int)TableKind.TableArrangementColor].Add(defaultNeedleData.DefaultColorIndexRearValue);
+                #endregion
+            });
+            #endregion
+
+            #region обрабатываем используемые ссылки на таблицы для каждого столбца
+            // запускаем многопоточную обработку столбцов
+            Parallel.ForEach(columns, (column) =>
+            {
+                // проходим все используемые данные
+                foreach (var usedControlData in column.UsedControlData)
+                {
+                    // в зависимости от типа управляющих данных
+                    switch (usedControlData)
+                    {
+                        // если обрабатывается циклы переключения столбца
+                        case ControlDataKind.DATA_KIND_COLUMN_CYCLES:
+                            // обрабатываем таблицу циклов столбца
+                            var columnCounts = column.GetOrDefault<IControlDataColumnCycles>(ControlDataKind.DATA_KIND_COLUMN_CYCLES);
+
+                            // проходим все ключи таблиц
+                            foreach (var key in columnCounts.Keys)
+                            {
+                                // блокируем доступ к таблице
+                                lock (tableKeys[(int)TableKind.TableColumnCycles])
+                                    // добавляем ключ таблицы
+                                    tableKeys[(int)TableKind.TableColumnCycles].Add(key);
+                            }
+
+                            // выходим из обработки
+                            break;
+                    }
+                }
+            });
+            #endregion
+
+            #region добавляем ссылки вложенных ключей таблицы
+            // берем таблицу жаккардов
+            var TableJacquard = PatternProject.TableJacquard;
+            // проходим все ссылки на жаккарды
+            foreach (var jacquard in tableKeys[(int)TableKind.TableJacquard])
+                // если таблица определена
+                if (TableJacquard.TryGetValue(jacquard, out var table))
+                    // проходим все ссылки на музыкальные ссылки
+                    foreach (var item in table.ColorSequence1Items)
+                        // добавляем ссылки на таблицу цветов
+                        tableKeys[(int)TableKind.TableArrangementColor].Add(item.ColorKey);
+
+            // добавляем собранные ссылки на комбинации
+            usedInformation.AddModuleReferences(keKeys, this);
+            // добавляем ссылки на комбинации решеток
+            usedInformation.AddColorArrangementReferences(caKeys, this);
+            // добавляем ссылки на комбинации нитеводителий
+            usedInformation.AddModuleArrangementReferences(kaKeys, this);
+            // добавляем ссылки на таблицы
+            usedInformation.AddTableReferences(tableKeys, this);
+            #endregion
+            #endregion
+        }
+
+        #endregion
+    }
+    #endregion
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Runtime.InteropServices;
+using JetBrains.Annotations;
+using Lanvemex.Components.Business.IDrawingAttribute;
+using Lanvemex.Components.Native.Drawing;
+
+namespace Lanvemex.Components.Native
+{
+    /// <summary>
+    /// Interface to calculate all actions which are not rendering for the needle area (nd area).
+    /// </summary>
+    [Guid("6CCF365D-C351-4C3C-96B1-D13AC9B44407")]
+    // ReSharper disable once InconsistentNaming
+    public interface IRasterImageEchoBusinessNdArea : IRasterImageEchoBusinessBase, IDisposable
+    {
+        /// <summary>
+        /// The implementation should throw an error, if one of the properties "DrawingAttributes",
+        /// "AreaType", "ExtensionMode" or "Drawing" are not set
+        /// </summary>
+        [NotNull]
+        IDrawing2 Drawing { get; set; }
+
+        /// <see cref="IRasterImageEchoBusinessBase.CalculateEchoForRasterImage(Lanvemex.Components.Native.InsertExtensionMode,Lanvemex.Components.Business.IDrawingAttribute.IDrawingAttributeInsertMode,int)"/>
+        IRasterImageEchoProxy CalculateEchoForRasterImage(InsertExtensionMode insertExtensionMode,
+            IDrawingAttributeInsertMode insertMode, int horizontalStateOffset, ICloudOfPointsInformation cloudOfHitpoints);
+    }
+}

@@ -1,0 +1,266 @@
+using Lanvemex.Components.Data;
+using Lanvemex.Components.Data.PatternData.Machine;
+using Lanvemex.Components.Data.PatternData.State;
+using Lanvemex.Components.Data.PatternData.Tables;
+using Lanvemex.Components.Data.PatternData.Variables;
+using Lanvemex.Components.Data.SharedData;
+using Lanvemex.Components.Data.Version;
+using Lanvemex.Components.Framework;
+using Lanvemex.Components.Framework.Form;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Lanvemex.Components.Technic;
+
+public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClamp, IProcessUnitTechnicBase, IProcessUnitBase
+{
+    private void ComputePreset(Lanvemex.Components.Data.PatternData.State.IRowData row, bool doClamp)
+    {
+        Lanvemex.Components.Data.PatternData.State.IControlDataYcPreset controlDataYcPreset = row.GetOrDefault<Lanvemex.Components.Data.PatternData.State.IControlDataYcPreset>(Lanvemex.Components.Data.PatternData.State.ControlDataKind.YcPreset);
+        Lanvemex.Components.Data.PatternData.State.IControlDataYcsRw controlDataYcs = row.GetOrDefault<Lanvemex.Components.Data.PatternData.State.IControlDataYcs>(Lanvemex.Components.Data.PatternData.State.ControlDataKind.Ycs).GetWriteable();
+        foreach (Lanvemex.Components.Data.PatternData.State.IControlDataYcRw yc in (IEnumerable<Lanvemex.Components.Data.PatternData.State.IControlDataYcRw>)controlDataYcs)
+        {
+            // Only carriers not seen in earlier rows are handled here, and only when this row's
+            // preset asks for neither clamping nor opening; the next preset that uses the carrier
+            // then decides its clamp state.
+            if (rowsFloatLock.Contains(row) && !ycInUse.Contains(yc.YcColorKey) && controlDataYcPreset.ClampInstruction == ClampInstruction.ClampNo && controlDataYcPreset.ClampOpenInstruction == ClampInstruction.ClampNo)
+            {
+                // The search begins after the last float-and-lock row and stops at the first row
+                // that uses the same carrier key, or at the end of the pattern.
+                Lanvemex.Components.Data.PatternData.State.IRowData nextRow = lastFloatAndLockRow;
+                bool found = false;
+                do
+                {
+                    nextRow = ((Lanvemex.Components.Data.PatternData.State.IStateDataBase)State).GetNextRow(nextRow);
+                    if (nextRow == null)
+                    {
+                        break;
+                    }
+                    found = ((IEnumerable<Lanvemex.Components.Data.PatternData.State.IControlDataYc>)nextRow.GetOrDefault<Lanvemex.Components.Data.PatternData.State.IControlDataYcs>(Lanvemex.Components.Data.PatternData.State.ControlDataKind.Ycs)).Any((Lanvemex.Components.Data.PatternData.State.IControlDataYc x) => x.YcColorKey.Key == yc.YcColorKey.Key);
+                }
+                while (!found);
+                // The carrier never knits again, so nothing is copied and the loop moves on to the
+                // next carrier; continue skips the ycInUse.Add below.
+                if (!found)
+                {
+                    continue;
+                }
+                Lanvemex.Components.Data.PatternData.State.IControlDataYcPreset nextPreset = nextRow.GetOrDefault<Lanvemex.Components.Data.PatternData.State.IControlDataYcPreset>(Lanvemex.Components.Data.PatternData.State.ControlDataKind.YcPreset);
+                // An opening instruction on the next preset wins over a clamp instruction; ClampNo
+                // and a missing value both count as no instruction.
+                if (nextPreset.ClampOpenInstruction.HasValue && nextPreset.ClampOpenInstruction != ClampInstruction.ClampNo)
+                {
+                    yc.Clamp = nextPreset.ClampOpenInstruction.Value;
+                    yc.ClampOffsetRow = nextPreset.ClampOpenOffsetRows ?? 0;
+                    row.Set(Lanvemex.Components.Data.PatternData.State.ControlDataKind.Ycs, (Lanvemex.Components.Data.PatternData.State.IControlDataBaseRw)controlDataYcs);
+                }
+                else if (nextPreset.ClampInstruction.HasValue && nextPreset.ClampInstruction != ClampInstruction.ClampNo)
+                {
+                    yc.Clamp = nextPreset.ClampInstruction.Value;
+                    // Both branches take the offset from ClampOpenOffsetRows, even when the value
+                    // copied is the clamp instruction.
+                    yc.ClampOffsetRow = nextPreset.ClampOpenOffsetRows ?? 0;
+                    row.Set(Lanvemex.Components.Data.PatternData.State.ControlDataKind.Ycs, (Lanvemex.Components.Data.PatternData.State.IControlDataBaseRw)controlDataYcs);
+                }
+            }
+            // A carrier is marked as in use after its first row, so the lookahead above runs at
+            // most once per carrier key.
+            ycInUse.Add(yc.YcColorKey);
+        }
+        // Auto or transparent presets, or presets with no clamp, no opening and no border
+        // position, leave the carriers unchanged.
+        if (((Lanvemex.Components.Data.PatternData.State.IControlDataBase)controlDataYcPreset).IsAuto || ((Lanvemex.Components.Data.PatternData.State.IControlDataBase)controlDataYcPreset).IsTransparent || (controlDataYcPreset.ClampInstruction == ClampInstruction.ClampNo && controlDataYcPreset.ClampOpenInstruction == ClampInstruction.ClampNo && controlDataYcPreset.YcBorderPos == Lanvemex.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.None))
+        {
+            return;
+        }
+        foreach (Lanvemex.Components.Data.PatternData.State.IControlDataYcRw yc in (IEnumerable<Lanvemex.Components.Data.PatternData.State.IControlDataYcRw>)controlDataYcs)
+        {
+            // With doClamp set, comb clamping applies to every carrier. Without it, it applies
+            // only to comb thread colors, plus the chosen inner carrier on the one row allowed to
+            // clamp it.
+            if ((controlDataYcPreset.ClampInstruction == ClampInstruction.ClampComb && (doClamp || (!doClamp && IsCombThreadColor(yc.UsedDesignColorKey)))) || (!doClamp && yc.YcColorKey.Key == innerYcIfCombThreatIsAtOuterPosition.Key && row.RowId == rowIdOfAllowClampInnerYcOfCombThread))
+            {
+                YcType yarnCarrierType = tableYc[yc.YcColorKey].YarnCarrierType;
+                ClampRow clampRow = new ClampRow();
+                // Inlay carriers need a row of their own for the clamp. Other carriers are clamped
+                // at the end of their color field, which is also the target row.
+                clampRow.separateRowRequired = IsInlayType(yarnCarrierType);
+                clampRow.ycColor = yc.YcColorKey;
+                clampRow.colorFieldRow = (clampRow.rowDest = GetEndOfColorField(colorFieldsWithoutGap, GetCPTColor(yc), yc.YcColorKey, row));
+                clampRow.designColor = yc.UsedDesignColorKey;
+                clampRow.isFromControlColumn = true;
+                AddToClampList(clampRow);
+            }
+            if (controlDataYcPreset.ClampInstruction == ClampInstruction.ClampDown && doClamp)
+            {
+                // The scan window runs from the row after this one up to vRowOffset inclusive, so
+                // an offset of 2 with row index 10 asks GetVRowOffset for 3 rows ahead and checks
+                // every row up to the returned index.
+                int vRowOffset = GetVRowOffset(row.RowIndex, controlDataYcPreset.ClampOffsetRows.Value + 1);
+                bool knitsAlready = false;
+                // If the carrier knits again inside the offset window it cannot be clamped down in
+                // time; the row is recorded as a conflict instead of producing a clamp row.
+                for (int i = row.RowIndex + 1; i <= vRowOffset; i++)
+                {
+                    if (((IEnumerable<Lanvemex.Components.Data.PatternData.State.IControlDataYc>)State.GetRowByIndex(i).GetOrDefault<Lanvemex.Components.Data.PatternData.State.IControlDataYcs>(Lanvemex.Components.Data.PatternData.State.ControlDataKind.Ycs)).Any((Lanvemex.Components.Data.PatternData.State.IControlDataYc a) => a.YcColorKey.Key == yc.YcColorKey.Key))
+                    {
+                        List<(uint?, uint, Lanvemex.Components.Data.PatternData.State.ControlDataKind?)> pinPositions = ycKnitsAlreadyPinPositions;
+                        ValueTuple<uint?, uint, Lanvemex.Components.Data.PatternData.State.ControlDataKind?> pinPosition = default(ValueTuple<uint?, uint, Lanvemex.Components.Data.PatternData.State.ControlDataKind?>);
+                        pinPosition.Item1 = null;
+                        pinPosition.Item2 = row.RowId;
+                        pinPosition.Item3 = Lanvemex.Components.Data.PatternData.State.ControlDataKind.YcPreset;
+                        pinPositions.Add(pinPosition);
+                        ycKnitsAlreadyList.Add(searchSyntaxGenerator.SearchRowById(row.RowId));
+                        knitsAlready = true;
+                        break;
+                    }
+                }
+                if (!knitsAlready)
+                {
+                    ClampRow clampRow = new ClampRow();
+                    clampRow.ycColor = yc.YcColorKey;
+                    clampRow.separateRowRequired = true;
+                    clampRow.colorFieldRow = GetEndOfColorField(colorFieldsWithoutGap, GetCPTColor(yc), yc.YcColorKey, row);
+                    clampRow.rowDest = State.GetRowByIndex(vRowOffset);
+                    clampRow.designColor = yc.UsedDesignColorKey;
+                    clampRow.isFromControlColumn = true;
+                    AddToClampList(clampRow);
+                }
+            }
+            // Clamp-soon needs a start row that is not the last row, because the search for the
+            // next knit row goes past it.
+            if (controlDataYcPreset.ClampInstruction == ClampInstruction.ClampSoon && doClamp && lastStartRow != null && lastStartRow.RowIndex != State.LastRow.RowIndex)
+            {
+                bool knitsSoon = false;
+                // Only the first knit row after lastStartRow is checked. If the carrier knits
+                // there, the row is recorded as a conflict; otherwise the clamp is placed at
+                // lastStartRow.
+                Lanvemex.Components.Data.PatternData.State.IRowData nextKnitRow = lastStartRow;
+                do
+                {
+                    nextKnitRow = ((Lanvemex.Components.Data.PatternData.State.IStateDataBase)State).GetNextRow(nextKnitRow);
+                }
+                while (!nextKnitRow.IsKnitRow);
+                if (((IEnumerable<Lanvemex.Components.Data.PatternData.State.IControlDataYc>)nextKnitRow.GetOrDefault<Lanvemex.Components.Data.PatternData.State.IControlDataYcs>(Lanvemex.Components.Data.PatternData.State.ControlDataKind.Ycs)).Any((Lanvemex.Components.Data.PatternData.State.IControlDataYc a) => a.YcColorKey.Key == yc.YcColorKey.Key))
+                {
+                    List<(uint?, uint, Lanvemex.Components.Data.PatternData.State.ControlDataKind?)> pinPositions = ycKnitsSoonPinPositions;
+                    ValueTuple<uint?, uint, Lanvemex.Components.Data.PatternData.State.ControlDataKind?> pinPosition = default(ValueTuple<uint?, uint, Lanvemex.Components.Data.PatternData.State.ControlDataKind?>);
+                    pinPosition.Item1 = null;
+                    pinPosition.Item2 = row.RowId;
+                    pinPosition.Item3 = Lanvemex.Components.Data.PatternData.State.ControlDataKind.YcPreset;
+                    pinPositions.Add(pinPosition);
+                    ycKnitsSoonList.Add(searchSyntaxGenerator.SearchRowById(row.RowId));
+                    knitsSoon = true;
+                }
+                if (!knitsSoon)
+                {
+                    ClampRow clampRow = new ClampRow();
+                    clampRow.ycColor = yc.YcColorKey;
+                    clampRow.separateRowRequired = true;
+                    clampRow.colorFieldRow = GetEndOfColorField(colorFieldsWithoutGap, GetCPTColor(yc), yc.YcColorKey, row);
+                    clampRow.rowDest = lastStartRow;
+                    clampRow.designColor = yc.UsedDesignColorKey;
+                    clampRow.isFromControlColumn = true;
+                    AddToClampList(clampRow);
+                }
+            }
+            if (controlDataYcPreset.ClampInstruction == ClampInstruction.ClampBeforeCutoff && doClamp)
+            {
+                YcType yarnCarrierType = tableYc[yc.YcColorKey].YarnCarrierType;
+                // Clamping before cast-off applies only to inlay carriers or when devore on the
+                // front system or flex ply is active, and only when a row before cast-off exists.
+                if (isDevoreOnFrontSystemOrFlexPly || IsInlayType(yarnCarrierType))
+                {
+                    if (lastRowBeforeCastOff != null)
+                    {
+                        ClampRow clampRow = new ClampRow();
+                        clampRow.ycColor = yc.YcColorKey;
+                        clampRow.separateRowRequired = true;
+                        clampRow.colorFieldRow = GetEndOfColorField(colorFieldsWithoutGap, GetCPTColor(yc), yc.YcColorKey, row);
+                        clampRow.rowDest = lastRowBeforeCastOff;
+                        clampRow.designColor = yc.UsedDesignColorKey;
+                        clampRow.isFromControlColumn = true;
+                        AddToClampList(clampRow);
+                    }
+                }
+            }
+            if (controlDataYcPreset.ClampOpenInstruction == ClampInstruction.ClampOff && yc != null)
+            {
+                yc.Clamp = controlDataYcPreset.ClampOpenInstruction.Value;
+                row.Set(Lanvemex.Components.Data.PatternData.State.ControlDataKind.Ycs, (Lanvemex.Components.Data.PatternData.State.IControlDataBaseRw)controlDataYcs);
+            }
+            if (controlDataYcPreset.ClampOpenInstruction == ClampInstruction.ClampYcHalf && yc != null)
+            {
+                yc.Clamp = controlDataYcPreset.ClampOpenInstruction.Value;
+                row.Set(Lanvemex.Components.Data.PatternData.State.ControlDataKind.Ycs, (Lanvemex.Components.Data.PatternData.State.IControlDataBaseRw)controlDataYcs);
+                // The forced opening applies only while this row lies within the float-and-lock
+                // range, bounds included.
+                if (firstFloatAndLockRow != null && row.RowIndex <= lastFloatAndLockRow.RowIndex && row.RowIndex >= firstFloatAndLockRow.RowIndex)
+                {
+                    // Searching starts after the last float-and-lock row, not after this row, so
+                    // the forced opening lands on the first later row where this carrier knits
+                    // again.
+                    Lanvemex.Components.Data.PatternData.State.IRowData nextRow = rowsFloatLock.Last();
+                    bool found = false;
+                    do
+                    {
+                        nextRow = ((Lanvemex.Components.Data.PatternData.State.IStateDataBase)State).GetNextRow(nextRow);
+                        if (nextRow == null)
+                        {
+                            break;
+                        }
+                        found = ((IEnumerable<Lanvemex.Components.Data.PatternData.State.IControlDataYc>)nextRow.GetOrDefault<Lanvemex.Components.Data.PatternData.State.IControlDataYcs>(Lanvemex.Components.Data.PatternData.State.ControlDataKind.Ycs)).Any((Lanvemex.Components.Data.PatternData.State.IControlDataYc x) => x.YcColorKey.Key == yc.YcColorKey.Key);
+                    }
+                    while (!found);
+                    // If the carrier never knits again, no forced opening is queued for it.
+                    if (!found)
+                    {
+                        continue;
+                    }
+                    // The forced value of 20 is stored unchanged for each carrier that reappears
+                    // after the float-and-lock range.
+                    ForcedClampOpen forcedClampOpen = new ForcedClampOpen
+                    {
+                        row = nextRow,
+                        ycColor = yc.YcColorKey,
+                        forcedClampOpenValue = 20
+                    };
+                    forcedClampOpenList.Add(forcedClampOpen);
+                }
+            }
+            if (controlDataYcPreset.ClampOpenInstruction == ClampInstruction.ClampRowPerRow && yc != null)
+            {
+                yc.Clamp = controlDataYcPreset.ClampOpenInstruction.Value;
+                // Row-per-row opening requires ClampOpenOffsetRows to be set; Value throws when it
+                // is null.
+                yc.ClampOffsetRow = controlDataYcPreset.ClampOpenOffsetRows.Value;
+                row.Set(Lanvemex.Components.Data.PatternData.State.ControlDataKind.Ycs, (Lanvemex.Components.Data.PatternData.State.IControlDataBaseRw)controlDataYcs);
+            }
+            Lanvemex.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos? yCBorderPos = controlDataYcPreset.YcBorderPos;
+            // Border and border-with-offset are exclusive values, so at most one of these two
+            // blocks changes a carrier.
+            if (yCBorderPos == Lanvemex.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.Border)
+            {
+                if (yc != null)
+                {
+                    yc.BorderPos = yCBorderPos.Value;
+                }
+                row.Set(Lanvemex.Components.Data.PatternData.State.ControlDataKind.Ycs, (Lanvemex.Components.Data.PatternData.State.IControlDataBaseRw)controlDataYcs);
+            }
+            yCBorderPos = controlDataYcPreset.YcBorderPos;
+            if (yCBorderPos == Lanvemex.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.BorderWithOffset)
+            {
+                if (yc != null)
+                {
+                    yc.BorderPos = controlDataYcPreset.YcBorderPos.Value;
+                    // The needle offset is copied only for the offset variant and must be set on
+                    // the preset.
+                    yc.BorderPosOffsetNeedle = controlDataYcPreset.YcBorderPosOffsetNeedle.Value;
+                }
+                row.Set(Lanvemex.Components.Data.PatternData.State.ControlDataKind.Ycs, (Lanvemex.Components.Data.PatternData.State.IControlDataBaseRw)controlDataYcs);
+            }
+        }
+    }
+}

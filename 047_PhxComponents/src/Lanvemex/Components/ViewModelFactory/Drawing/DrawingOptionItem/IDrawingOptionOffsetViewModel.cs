@@ -1,0 +1,18 @@
+using Lanvemex.Components.Data;
+using Lanvemex.Components.ViewModelFactory.Base;
+using System.ComponentModel;
+
+namespace Lanvemex.Components.ViewModelFactory.Drawing.DrawingOptionItem;
+
+/// <summary>
+/// Offset panel contract, where Offset combines OffsetX and OffsetY.
+/// </summary>
+public interface IDrawingOptionOffsetViewModel : IRepositoryBindingBase, INotifyPropertyChanged
+{
+    //Offset
+    Dimension<int> Offset { get; set; }
+
+    int OffsetX { get; set; }
+
+    int OffsetY { get; set; }
+}

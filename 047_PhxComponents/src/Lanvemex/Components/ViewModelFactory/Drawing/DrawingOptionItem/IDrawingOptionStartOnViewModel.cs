@@ -1,0 +1,13 @@
+using Lanvemex.Components.ViewModelFactory.Base;
+using System.ComponentModel;
+
+namespace Lanvemex.Components.ViewModelFactory.Drawing.DrawingOptionItem;
+
+/// <summary>
+/// Holds only the start-on-center flag.
+/// </summary>
+public interface IDrawingOptionStartOnViewModel : IRepositoryBindingBase, INotifyPropertyChanged
+{
+    //Start On
+    bool IsStartOnCenter { get; set; }
+}

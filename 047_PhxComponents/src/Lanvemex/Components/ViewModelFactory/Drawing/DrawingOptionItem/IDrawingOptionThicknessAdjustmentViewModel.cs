@@ -1,0 +1,21 @@
+using Lanvemex.Components.Native.Drawing;
+using Lanvemex.Components.ViewModelFactory.Base;
+using System.ComponentModel;
+
+namespace Lanvemex.Components.ViewModelFactory.Drawing.DrawingOptionItem;
+
+/// <summary>
+/// Thickness adjustment panel, with flags that mirror ThicknessAdjustment.
+/// </summary>
+public interface IDrawingOptionThicknessAdjustmentViewModel : IRepositoryBindingBase, INotifyPropertyChanged
+{
+    //Drawing tool adjustment
+    Adjustment ThicknessAdjustment { get; set; }
+
+    bool IsAdjustmentEnabled { get; }
+
+    bool IsAdjustmentCenter { get; set; }
+    bool IsAdjustmentLeft { get; set; }
+
+    bool IsAdjustmentRight { get; set; }
+}

@@ -1,0 +1,12 @@
+using Lanvemex.Components.ViewModelFactory.Base;
+using System.ComponentModel;
+
+namespace Lanvemex.Components.ViewModelFactory.Drawing.DrawingOptionItem;
+
+/// <summary>
+/// The line thickness for a tool.
+/// </summary>
+public interface IDrawingOptionThicknessViewModel : IRepositoryBindingBase, INotifyPropertyChanged
+{
+    int Thickness { get; set; }
+}

@@ -1,0 +1,50 @@
+using JetBrains.Annotations;
+using Lanvemex.Components.Native;
+using Lanvemex.Components.Native.Drawing;
+using Lanvemex.Components.UI.BasicControls.CustomControls.NumericUpDown;
+using Lanvemex.Components.ViewModelFactory.Base;
+using System.Collections.Generic;
+
+namespace Lanvemex.Components.ViewModelFactory.Drawing;
+
+/// <summary>
+/// Base contract for drawings in needle bar areas, with graspers and a cloud of points.
+/// </summary>
+public interface IDrawingNdBarAreaBaseViewModel : IDrawingBaseViewModel, IKwDrawingViewModel
+{
+    int BoundingLeft { get; }
+    int BoundingRight { get; }
+    /// <summary>
+    /// The horizontal bounds of the area.
+    /// </summary>
+    int BoundingWidth { get; }
+
+    CloudEffectKind CloudKind { get; }
+
+    /// <summary>
+    /// Never null; it may be empty.
+    /// </summary>
+    [NotNull]
+    IReadOnlyList<PositionOfNdBarArea> CloudOfPoints { get; }
+
+    IDrawing2NdBarAreaBase Drawing { get; }
+
+    IReadOnlyList<PositionOfNdBarArea> Graspers { get; }
+
+    RasterImageColumnDataKind[] VisibleColumnDataKinds { get; set; }
+    /// <summary>
+    /// These set the start, move and end grasper positions.
+    /// </summary>
+    void SetEndGrasper(PositionOfNdBarArea position);
+    void SetMoveGrasper(PositionOfNdBarArea position);
+    void SetStartGrasper(PositionOfNdBarArea position);
+}
+
+/// <summary>
+/// Typed variant; Drawing hides the base member with the concrete type.
+/// </summary>
+public interface IDrawingNdBarAreaBaseViewModel<out T> : IDrawingNdBarAreaBaseViewModel
+    where T : IDrawing2NdBarAreaBase
+{
+    new T Drawing { get; }
+}

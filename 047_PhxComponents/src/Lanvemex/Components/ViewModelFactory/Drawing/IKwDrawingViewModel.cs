@@ -1,0 +1,28 @@
+using Lanvemex.Components.Data;
+using Lanvemex.Components.Data.PatternData.State;
+using Lanvemex.Components.ViewModelFactory.Base;
+using System.Collections.Generic;
+using System.ComponentModel;
+
+namespace Lanvemex.Components.ViewModelFactory.Drawing;
+
+/// <summary>
+/// Kw layer state for a drawing element that raises change notifications.
+/// </summary>
+public interface IKwDrawingViewModel : IRepositoryBindingBase, INotifyPropertyChanged
+{
+    KwLayer KwLayerMode { get; set; }
+
+    /// <summary>
+    /// Entries may be null.
+    /// </summary>
+    IReadOnlyList<KwLayer?> KwLayersOfDrawingElement { get; set; }
+
+    Dimension<int> KwLayerFilterSizeOfDrawingElement { get; set; }
+
+    Position<KwLayer> KwLayerInfoOfFirstRowColumnOfDrawingElement { get; set; }
+    /// <summary>
+    /// Tells whether KwLayerInfoOfFirstRowColumnOfDrawingElement holds a value.
+    /// </summary>
+    bool HasKwLayerInfoOfFirstRowColumnOfDrawingElement { get; set; }
+}

@@ -1,0 +1,26 @@
+using Lanvemex.Components.ViewModelFactory.Base;
+using Lanvemex.Components.ViewModelFactory.Option.Layout;
+using Lanvemex.Components.ViewModelFactory.Option.ViewOption;
+using System.ComponentModel;
+
+namespace Lanvemex.Components.ViewModelFactory.Option;
+
+/// <summary>
+/// Top-level options contract that groups layout, general and default view settings.
+/// </summary>
+public interface IOptionManagementViewModel : IRepositoryBindingBase, INotifyPropertyChanged
+{
+    // Layout configuration
+    ILayoutConfigurationViewModel LayoutConfigurationViewModel { get; }
+
+    // General options
+    IGeneralOptionViewModel GeneralOptionViewModel { get; }
+
+    // Default view settings
+    IDefaultViewSettingsViewModel DefaultViewSettingsViewModel { get; }
+
+    // Methods
+    void SaveLayoutConfiguration();
+    // Saving
+    void SaveBeforeClose(string positionSizeAndWindowsState, bool isRepositoryItem);
+}

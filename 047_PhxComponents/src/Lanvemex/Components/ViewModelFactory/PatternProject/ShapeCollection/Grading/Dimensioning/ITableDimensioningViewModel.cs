@@ -1,0 +1,40 @@
+#nullable enable
+
+using Lanvemex.Components.ViewModelFactory.Base.Table;
+using Lanvemex.Components.Data.PatternData.Tables;
+using Lanvemex.Components.UI.BasicControls.Validation;
+
+namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Dimensioning;
+
+#region public interface ITableDimensioningViewModel
+/// <summary>
+/// Represents a reference to a dimensioning table.
+/// </summary>
+public interface ITableDimensioningViewModel : ITableRefBaseViewModel<ITableRefDimensioning, ITableItemRefDimensioning, ITableItemDimensioningViewModel>, ITableRefBaseViewModel
+{
+    /// <summary>
+    /// Validates whether the correction in cm value is valid.
+    /// </summary>
+    Validator CorrectionInCmValidation { get; }
+
+    /// <summary>
+    /// Invalid when <see cref="Validator.ErrorMessage"/> != <see cref="string.Empty"/>
+    /// </summary>
+    Validator CorrectionInInchValidation { get; }
+
+    /// <summary>
+    /// Gets a <see cref="Validator"/>.
+    /// </summary>
+    Validator CorrectionInStitchesValidation { get; }
+
+    /// <summary>
+    /// Gets a <see cref="Validator"/>.
+    /// </summary>
+    Validator LengthInCmValidation { get; }
+
+    /// <summary>
+    /// Gets a <see cref="Validator"/>.
+    /// </summary>
+    Validator LengthInInchValidation { get; }
+}
+#endregion

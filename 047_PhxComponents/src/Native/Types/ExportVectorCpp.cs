@@ -1,0 +1,33 @@
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.States;
+
+namespace Phx.Components.Native.Types
+{
+	/// <summary>
+	/// Two-component float vector; each set notifies even if the value is unchanged.
+	/// </summary>
+	public class ExportVectorCpp : BindingBase
+	{
+		private float x;
+		private float y;
+
+		public float X
+		{
+			get { return x; }
+			set
+			{
+				x = value;
+				OnAutoPropertyChanged();
+			}
+		}
+		public float Y
+		{
+			get { return y; }
+			set
+			{
+				y = value;
+				OnAutoPropertyChanged();
+			}
+		}
+	}
+}

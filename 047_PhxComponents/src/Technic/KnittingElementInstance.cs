@@ -1,0 +1,68 @@
+using Phx.Components.Data.PatternData.State;
+
+namespace Phx.Components.Technic
+{
+    public class KnittingElementInstance
+    {
+        public readonly IList<PatternSpanUnit> PatternSpanUnitList;
+        public CarriageDirection? OpenConnectionsCarDir;
+        public int OpenConnectionsCnt;
+        public bool IsCpHandleToghether;
+
+        public KnittingElementInstance(bool isCpHandleTogether = false)
+        {
+            PatternSpanUnitList = [];
+            IsCpHandleToghether = isCpHandleTogether;
+
+            OpenConnectionsCnt = 0;
+            OpenConnectionsCarDir = null;
+        }
+
+        /// <summary>
+        /// Both null gives true; a null left side with a non-null right side gives false.
+        /// </summary>
+        public static bool operator ==(KnittingElementInstance first, KnittingElementInstance second)
+        {
+            if (first is null && second is null)
+            {
+                return true;
+            }
+
+            return first is not null && first.Equals(second);
+        }
+
+        public static bool operator !=(KnittingElementInstance first, KnittingElementInstance second)
+        {
+            return !(first == second);
+        }
+
+        public override bool Equals(object obj)
+        {
+            // Two instances are equal when their first spans share source row index and span
+            // start; the list must not be empty, since First() throws on an empty list, on either
+            // side.
+            if (obj is not KnittingElementInstance second
+                || PatternSpanUnitList.First().SrcRowIndex != second.PatternSpanUnitList.First().SrcRowIndex
+                || PatternSpanUnitList.First().Span.Start != second.PatternSpanUnitList.First().Span.Start)
+            {
+                return false;
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// The hash is taken from the list reference while Equals compares first-span values, so
+        /// equal instances with different lists can hash differently.
+        /// </summary>
+        public override int GetHashCode()
+        {
+            if (PatternSpanUnitList is null)
+            {
+                return 0;
+            }
+
+            return PatternSpanUnitList.GetHashCode();
+        }
+    }
+}

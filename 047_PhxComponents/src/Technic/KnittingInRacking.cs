@@ -1,0 +1,13 @@
+namespace Phx.Components.Technic
+{
+	/// <summary>
+	/// Undefined is 0. The two racking kinds are separate bits and can be combined.
+	/// </summary>
+	[System.FlagsAttribute]
+	public enum KnittingInRacking
+	{
+		Undefined     = 0,
+		VJAnVRacking  = 1,
+		VJA0Racking   = 2,
+	}
+}

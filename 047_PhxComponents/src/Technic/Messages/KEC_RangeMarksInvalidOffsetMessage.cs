@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Infrastructure;
+using Phx.Extensions;
+
+namespace Phx.Components.Technic.Messages;
+
+/// <summary>
+/// Error raised when the x-offset from repeat range 2 to repeat range 1 differs from the offset
+/// from range 1 to the start range. For example, offsets of 4 and 4 pass, while 4 and 5 raise this
+/// message.
+/// </summary>
+public sealed class KEC_RangeMarksInvalidOffsetMessage : EvidenceMessage
+{
+    #region Constructors
+
+    /// <summary>
+    /// A single selection query, with a pin only when a position is given.
+    /// </summary>
+    public KEC_RangeMarksInvalidOffsetMessage(object context, string selectionQuery,
+        Position<uint>? pinPosition) : base(
+        EvidenceMessageKind.Error | EvidenceMessageKind.AssemblyCheck, KECheckMessageKind.KEC_RangeMarksInvalidOffset, true)
+    {
+        if (pinPosition.HasValue == true)
+        {
+            // X goes into the nullable first slot of the pin tuple; the kind slot is left null.
+            BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, ControlDataKind?>(pinPosition.Value.X, pinPosition.Value.Y, default));
+        }
+
+        // The text is split in two for line length only and is joined into one sentence.
+        DevelopmentMessage = "Der x-Offset zwischen Wiederholbereich_2 und Wiederholbereich_1 muss identisch sein " +
+                             "zum x-Offset zwischen Wiederholbereich_1 und Bereich Start";
+        // Held weakly, so this message alone does not keep the context object alive.
+        Context = new WeakReference<object>(context);
+        BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
+    }
+
+    /// <summary>
+    /// Several queries and exactly one pin, which is always added.
+    /// </summary>
+    public KEC_RangeMarksInvalidOffsetMessage(object context, IEnumerable<string> selectionQueryList,
+        Position<uint> pinPosition) : base(
+        EvidenceMessageKind.Error | EvidenceMessageKind.AssemblyCheck, KECheckMessageKind.KEC_RangeMarksInvalidOffset, true)
+    {
+        BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, ControlDataKind?>(pinPosition.X, pinPosition.Y, default));
+        DevelopmentMessage = "Der x-Offset zwischen Wiederholbereich_2 und Wiederholbereich_1 muss identisch sein " +
+                             "zum x-Offset zwischen Wiederholbereich_1 und Bereich Start";
+        Context = new WeakReference<object>(context);
+        selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);
+    }
+
+    /// <summary>
+    /// Pins are passed in as ready-made tuples, so each one can carry its own kind or a null X.
+    /// </summary>
+    public KEC_RangeMarksInvalidOffsetMessage(object context, IEnumerable<string> selectionQueryList,
+        IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>>? pinPositions)
+        : base(EvidenceMessageKind.Error | EvidenceMessageKind.AssemblyCheck,
+            KECheckMessageKind.KEC_RangeMarksInvalidOffset, true)
+    {
+        DevelopmentMessage = "Der x-Offset zwischen Wiederholbereich_2 und Wiederholbereich_1 muss identisch sein " +
+                             "zum x-Offset zwischen Wiederholbereich_1 und Bereich Start";
+        Context = new WeakReference<object>(context);
+        selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);
+
+        if (pinPositions != null)
+        {
+            pinPositions.ForEach(a => BackReferencePins.PinPositions.Add(a));
+        }
+        else
+        {
+            // A null pin list leaves the message with no pins.
+            BackReferencePins.PinPositions.Clear();
+        }
+    }
+
+    #endregion
+}

@@ -1,0 +1,55 @@
+namespace Phx.Components.Technic
+{
+    internal static class ProblemKindExtensions
+    {
+        static int[] problemScore;
+
+        internal static int[] ProblemScores
+        {
+            get 
+            {
+                if (problemScore == null)
+                    Init();
+                return problemScore;
+            }
+        }
+
+        static void Init()
+        {
+            // One entry per 16-bit combination of flags; each score is the sum of its single-flag
+            // scores, so ProblemKind values must stay below bit 16.
+            problemScore = new int[1 << 16];
+            problemScore[(int)ProblemKind.Result_AK_Before_FF] = 1000;
+            problemScore[(int)ProblemKind.Result_IK4_BelowLimit] = 200;
+            problemScore[(int)ProblemKind.Result_IK4_AboveLimit] = 200;
+            problemScore[(int)ProblemKind.Result_AK_3HPosis] = 100;
+            problemScore[(int)ProblemKind.Result_FadingPosis] = 50;
+            problemScore[(int)ProblemKind.Result_Toluerance_Single] = 10;
+            // Elevation problems score far above all others together, so any combination
+            // containing one ranks worse than any combination without.
+            problemScore[(int)ProblemKind.Result_ElevationProblem] = 10000;
+            problemScore[(int)ProblemKind.Result_ElevationProblemCloseToZ] = 10000;
+            problemScore[(int)ProblemKind.Result_TBDinconsitent] = 1000;
+            problemScore[(int)ProblemKind.Result_SchjpinukProblem] = 5;
+            problemScore[(int)ProblemKind.Result_TolerancesAdded] = 2;
+            problemScore[(int)ProblemKind.OrderDetermindByHeight] = 1;
+            problemScore[(int)ProblemKind.Result_SplcingProblem] = 10;
+
+
+            ProblemKind[] values = (ProblemKind[])Enum.GetValues(typeof(ProblemKind));
+
+            for (int i = 0; i < problemScore.Length; i++)
+            {
+                int totalScore = 0;
+                foreach (ProblemKind flag in values)
+                {
+                    // Flags not given a score above add 0, and a zero flag value always matches
+                    // but adds only its own entry.
+                    if ((i & (int)flag) == (int)flag)
+                        totalScore += problemScore[(int)flag];
+                }
+                problemScore[i] = totalScore;
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Phx.Components.UI.BasicControls.Contracts;
+
+using Phx.Components.UI.Ui.Input;
+
+public interface IHotKeyCommandProvider
+{
+   /// <summary>
+   /// The hot key that invokes this provider's command.
+   /// </summary>
+   Hotkey HotKey { get; }
+}

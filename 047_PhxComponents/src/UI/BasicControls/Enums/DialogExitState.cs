@@ -1,0 +1,11 @@
+namespace Phx.Components.UI.BasicControls.Enums
+{
+    /// <summary>
+    /// Outcome of a dialog; OK is the first member and so the default value of an unset variable.
+    /// </summary>
+    public enum DialogExitState
+    {
+        OK,
+        Cancel,
+    }
+}

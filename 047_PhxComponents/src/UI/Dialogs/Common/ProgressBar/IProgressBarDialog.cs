@@ -1,0 +1,63 @@
+using System;
+using System.Runtime.InteropServices;
+
+using Phx.Components.Infrastructure;
+using Phx.Components.UI.BasicControls.Contracts;
+
+namespace Phx.Components.UI.Dialogs.Common.ProgressBar;
+
+[Guid("5195D9BD-5C25-44F0-A8B0-F5520F7B0FF7")]
+public interface IProgressBarDialog : IDialogBase, ICleanup, IHotKeyClient
+{
+    /// <summary>
+    /// The work run while the progress bar shows.
+    /// </summary>
+    Action ToDo { get; set; }
+}
+
+/// <summary>
+/// Progress dialog that tracks a process made of named sub-steps.
+/// </summary>
+[Guid("E1B50D9C-4BEF-4FF8-8B22-319D52B65AAE")]
+public interface IProcessProgressBarDialog : IDialogBase, ICleanup, IHotKeyClient
+{
+    void Init(Process process);
+
+    /// <summary>
+    /// Returns a sub-step by its index within the process.
+    /// </summary>
+    SubProcess GetProcess(int subProcess);
+
+    void StartProcess(SubProcess processName);
+}
+
+public enum ProcessName
+{
+    OpenFabricViewExpandedProcess,
+    OpenPatternReport
+}
+
+/// <summary>
+/// Sub-steps of opening the fabric view, listed in the order they run.
+/// </summary>
+public enum SubProcesses_OpenFabricView
+{
+    Expand,
+    InitAndReadData,
+    StartDisplay
+}
+
+public enum SubProcesses_OpenPatternReport
+{
+    Create
+}
+
+/// <summary>
+/// Lifecycle of a step; NotStarted is the default.
+/// </summary>
+public enum ProcessState
+{
+    NotStarted,
+    Working,
+    Finished
+}

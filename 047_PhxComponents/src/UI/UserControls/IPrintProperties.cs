@@ -1,0 +1,32 @@
+using System.ComponentModel;
+using System.Runtime.InteropServices;
+using System.Windows;
+
+namespace Phx.Components.UI.UserControls;
+
+[Guid("085BBCC3-A459-48CE-AEDE-6C942CE700CD")]
+public interface IPrintProperties : ICleanup
+{
+    FrameworkElement View { get; }
+    /// <summary>
+    /// The mode picks customer layout, default layout or print preview; parent is the owning
+    /// window.
+    /// </summary>
+    void InitViewModel (PrintMode mode, Window parent);
+
+    void Unload ();
+    /// <summary>
+    /// May cancel the closing through the event arguments.
+    /// </summary>
+    void OnClosing (CancelEventArgs cancelEventArgs);
+}
+
+/// <summary>
+/// Numeric values are fixed explicitly; keep them if the mode is stored or passed as a number.
+/// </summary>
+public enum PrintMode
+{
+    CustomerLayout = 0,
+    DefaultLayout = 1,
+    PrintPreview = 2
+}

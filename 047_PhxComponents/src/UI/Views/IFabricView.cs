@@ -1,0 +1,13 @@
+using System.Runtime.InteropServices;
+
+namespace Phx.Components.UI.Views;
+
+[Guid("BBE88467-4ECF-4F5C-B744-E8EF869D0A55")]
+public interface IFabricView : IHotKeyClient, ICleanup
+{
+    void Init (ISinglePatternStateDataBase singlePatternStateDataBase);
+    void CenterView (uint rowId, int needleIndex);
+    void SyncMousePosition (int columnIndex, uint rowId);
+    bool GetMouseOverStatePosition (out int columnIndex, out uint rowId);
+    bool IsPositionVisible (uint rowId, int needleIndex);
+}

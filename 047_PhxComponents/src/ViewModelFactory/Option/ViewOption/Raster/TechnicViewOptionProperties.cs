@@ -1,0 +1,89 @@
+namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster
+{
+    /// <summary>
+    /// Properties of the technic view options.
+    /// </summary>
+    public enum TechnicViewOptionProperties
+    {
+        /// <summary>
+        /// Property Id
+        /// </summary>
+        Id,
+        /// <summary>
+        /// Property SerializationId
+        /// </summary>
+        SerializationId,
+        /// <summary>
+        /// Property Zoom
+        /// </summary>
+        Zoom,
+        /// <summary>
+        /// Property ScrollViewerOrNeedlePositionOffset
+        /// </summary>
+        ScrollViewerOrNeedlePositionOffset,
+        /// <summary>
+        /// Property InitialFloatingSize
+        /// </summary>
+        InitialFloatingSize,
+        /// <summary>
+        /// Property OpenFloating
+        /// </summary>
+        OpenFloating,
+        /// <summary>
+        /// Property LastDisplayContainer
+        /// </summary>
+        LastDisplayContainer,
+        /// <summary>
+        /// Property ControlDataLayout
+        /// </summary>
+        ControlDataLayout,
+        /// <summary>
+        /// Property ShowBigShapeSymbol
+        /// </summary>
+        ShowBigShapeSymbol,
+        /// <summary>
+        /// Property ShowNeedleAllocation
+        /// </summary>
+        ShowNeedleAllocation,
+        /// <summary>
+        /// Property ShowRacking
+        /// </summary>
+        ShowRacking,
+        /// <summary>
+        /// Property ShowStructureShadow
+        /// </summary>
+        ShowStructureShadow,
+        /// <summary>
+        /// Property ShowStitchDensityScaling
+        /// </summary>
+        ShowStitchDensityScaling,
+        /// <summary>
+        /// Property ShowSecondStitchLength
+        /// </summary>
+        ShowSecondStitchLength,
+        /// <summary>
+        /// Property ShowDrawingToolDistanceInformationControl
+        /// </summary>
+        ShowDrawingToolDistanceInformationControl,
+        /// <summary>
+        /// Property ShowYarnCarrier
+        /// </summary>
+        ShowYarnCarrier,
+        /// <summary>
+        /// Property ShowWarpNeedleBar
+        /// </summary>
+        ShowWarpNeedleBar,
+        /// <summary>
+        /// Property ShowRasterformSymbols
+        /// </summary>
+        ShowRasterformSymbols,
+        /// <summary>
+        /// Property ShowCollapsedState
+        /// </summary>
+        ShowCollapsedState,
+        /// <summary>
+        /// Property IsModified
+        /// </summary>
+        IsModified,
+    }
+}

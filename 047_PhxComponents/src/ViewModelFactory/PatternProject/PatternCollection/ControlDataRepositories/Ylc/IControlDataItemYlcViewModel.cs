@@ -1,0 +1,14 @@
+namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.Ylc
+{
+    using Data.PatternData.State;
+    using Data.PatternData.State.ControlDataArgs;
+
+    using Base;
+
+    /// <inheritdoc cref="IControlDataItemYlcViewModel" />
+    public interface IControlDataItemYlcViewModel : IControlDataRepositoryItem<IControlDataYlcRw>, IIndicatorWithIconResourceAndValueAndDisplayTextViewModel
+    {
+        /// <see cref="ControlDataYlcArgs.IsOff" />
+        bool? IsOff { get; set; }
+    }
+}

@@ -1,0 +1,60 @@
+using System;
+using Phx.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.Tables;
+using Phx.Components.Infrastructure;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine.Node.TableRepositories.MultiStepNarrowingItemRef;
+
+namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine.Node
+{
+    /// <summary>
+    /// View model of a <see cref="IMultiStepNarrowingItemRef"/>
+    /// </summary>
+    public interface IMultiStepNarrowingItemRefViewModel : IRepositoryBindingBase
+    {
+        /// <summary>
+        /// See <see cref="ITableItemMultiStepNarrowingItemRefViewModel.PropertyChangedAction"/>
+        /// </summary>
+        event EventHandler<EventArgs<MultiStepNarrowingItemRefProperties>> ItemChanged;
+
+        /// <summary>
+        /// The distance in stitches of the steppings seen from the border.
+        /// </summary>
+        short Distance { get; set; }
+
+        /// <summary>
+        /// Gets the maximum valid value for <see cref="Distance"/>.
+        /// </summary>
+        ushort MaxDistanceValue { get; }
+
+        /// <summary>
+        /// Gets the minimum valid value for <see cref="Distance"/>.
+        /// </summary>
+        short MinDistanceValue { get; }
+
+        /// <summary>
+        /// Index is always right side of row.
+        /// </summary>
+        ushort Index { get; set; }
+
+        /// <summary>
+        /// Decides on the appearance of the narrowings.
+        /// </summary>
+        ShapeNarrowingLook ShapeNarrowingLook { get; set; }
+
+        /// <summary>
+        /// Indicates how narrowing/widening segments are handled when they collide.
+        /// </summary>
+        ShapeOverlapWidthNarrowing ShapeOverlapWidthNarrowing { get; set; }
+
+        /// <summary>
+        /// Gets the <see cref="IMultiStepNarrowingItemRef"/>.
+        /// </summary>
+        IMultiStepNarrowingItemRef DataItem { get; }
+
+        /// <summary>
+        /// Arbitrary index identifying a row in an automatically calculated piece stepping.
+        /// </summary>
+        ushort SteppingRowIndex { get; set; }
+    }
+}

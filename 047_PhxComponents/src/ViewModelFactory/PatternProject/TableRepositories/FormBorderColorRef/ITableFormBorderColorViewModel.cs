@@ -1,0 +1,23 @@
+using System;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.Tables;
+using Phx.Components.UI.BasicControls.Validation;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Base.Table;
+
+namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormBorderColorRef
+{
+	/// <summary>
+	/// The color of the shape forms border repository.
+	/// </summary>
+	public interface ITableFormBorderColorViewModel: ITableRefBaseViewModel<ITableRefFormBorderColor, ITableItemRefFormBorderColor, ITableItemFormBorderColorViewModel>
+	{
+		/// <summary>
+		/// Will be risen, when any relevant property in the wrapped data object changes through an internal
+		/// or an external change.
+		/// </summary>
+		event EventHandler<EventArgs<ITableItemFormBorderColorViewModel, TableItemRefFormBorderColorProperties>> ItemChanged;
+
+	}
+
+}

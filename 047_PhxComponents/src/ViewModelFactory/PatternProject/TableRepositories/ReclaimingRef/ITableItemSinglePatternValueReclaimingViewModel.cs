@@ -1,0 +1,14 @@
+using Phx.Components.Infrastructure;
+using Phx.Components.ViewModelFactory.StaticRepositories.ReclaimingMode;
+using System.ComponentModel;
+
+namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ReclaimingRef
+{
+	/// <summary>
+	/// Per-pattern reclaiming value; unlike the node value it is a non-nullable short.
+	/// </summary>
+	public interface ITableItemSinglePatternValueReclaimingViewModel : ITableItemSinglePatternValuesViewModelBase, INotifyPropertyChanged, ICleanup
+	{
+		short Value { get; }
+	}
+}

@@ -1,0 +1,17 @@
+using Phx.Components.UI.BasicControls.BaseClasses;
+
+namespace Phx.Components.UI.VmControls.Common.StartConfig
+{
+
+	public partial class NewKwPatternStartConfigControl : UserControlBase
+	{
+    /// <summary>
+    /// Everything beyond loading the XAML comes from the base class.
+    /// </summary>
+    public NewKwPatternStartConfigControl()
+	  {
+		InitializeComponent();
+	  }
+
+	}
+}

@@ -1,0 +1,16 @@
+using Phx.Components.UI.BasicControls.BaseClasses;
+
+namespace Phx.Components.UI.VmControls.Common.StartConfig
+{
+	public partial class NewSinglePatternStartConfigControl : UserControlBase
+	{
+    /// <summary>
+    /// Everything beyond loading the XAML comes from the base class.
+    /// </summary>
+    public NewSinglePatternStartConfigControl()
+	  {
+		InitializeComponent();
+	  }
+
+	}
+}

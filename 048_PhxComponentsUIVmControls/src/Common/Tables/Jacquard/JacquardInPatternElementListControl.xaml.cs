@@ -1,0 +1,21 @@
+using Dalranix.Cps.Framework.Extensions;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
+{
+    /// <summary>
+    /// Interaktionslogik für JacquardInPatternElementListControl.xaml
+    /// </summary>
+    public partial class JacquardInPatternElementListControl : StackPanel
+    {
+        #region CONSTRUCTORS
+        public JacquardInPatternElementListControl()
+        {
+            // Loads the panel's XAML content; the panel has no children or bindings before this
+            // call.
+            InitializeComponent();
+        }
+        #endregion CONSTRUCTORS
+    }
+}

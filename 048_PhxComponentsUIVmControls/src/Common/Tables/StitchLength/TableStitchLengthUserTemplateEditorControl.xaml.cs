@@ -1,0 +1,36 @@
+using Phx.Components.UI.VmControls.Common.Tables.Base;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLengthRef;
+
+namespace Phx.Components.UI.VmControls.Common.Tables.StitchLength;
+
+/// <summary>
+/// Interaction logic for TableStitchLengthUserTemplateEditorControl.xaml
+/// </summary>
+public partial class TableStitchLengthUserTemplateEditorControl : TableControlBase
+{
+    #region Constructors
+
+    public TableStitchLengthUserTemplateEditorControl()
+    {
+        InitializeComponent();
+    }
+
+    #endregion Constructors
+
+    #region Methods
+
+    /// <summary>
+    /// Only a TableBaseControlViewModel context is handed the grid; any other DataContext leaves
+    /// the grid unbound.
+    /// </summary>
+    protected override void InitialDataContext()
+    {
+        if (this.DataContext is TableBaseControlViewModel dataContext)
+        {
+            dataContext.SetInitialDataGrid(DataGridControl);
+        }
+    }
+
+    #endregion Methods
+
+}

@@ -1,0 +1,20 @@
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
+using Phx.Components.ViewModelFactory.ViewModel;
+
+namespace Phx.Components.UI.VmControls.KnittingArrangeElement.KnittingArrangeElementProperties
+{
+  /// <summary>
+  /// Interaction logic for KnittingArrangeElementPropertiesBackstageView.xaml
+  /// </summary>
+  public partial class KnittingArrangeElementPropertiesBackstageView : UserControlBase
+  {
+    /// <summary>
+    /// InitializeComponent must run before any named XAML element is used.
+    /// </summary>
+    public KnittingArrangeElementPropertiesBackstageView()
+    {
+      InitializeComponent();
+    }
+  }
+}

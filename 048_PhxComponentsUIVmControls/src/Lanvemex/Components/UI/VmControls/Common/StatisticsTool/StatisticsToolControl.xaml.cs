@@ -1,0 +1,14 @@
+using Lanvemex.Components.UI.BasicControls.BaseClasses;
+namespace Lanvemex.Components.UI.VmControls.Common.StatisticsTool
+{
+    public partial class StatisticsToolControl : UserControlBase
+    {
+        /// <summary>
+        /// Empty control; all content comes from the markup.
+        /// </summary>
+        public StatisticsToolControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using Lanvemex.Components.Data.PatternData.State;
+using Lanvemex.Components.UI.BasicControls.BaseClasses;
+using Lanvemex.Components.ViewModelFactory.PatternProject;
+using Lanvemex.Components.ViewModelFactory.ViewModel;
+using System.Windows.Controls;
+
+namespace Lanvemex.Components.UI.VmControls.Common.StatisticsTool.SubContainer
+{
+    public partial class RackingCorrectionSubContainerControl : UserControlBase
+    {
+        /// <summary>
+        /// Code-behind for the racking correction sub-tab; the rows and sort order come from
+        /// RackingCorrectionSubContainerViewModel.
+        /// </summary>
+        public RackingCorrectionSubContainerControl()
+        {
+            // InitializeComponent must run first so the elements declared in the XAML exist before
+            // the control is used.
+            this.InitializeComponent();
+        }
+    }
+}

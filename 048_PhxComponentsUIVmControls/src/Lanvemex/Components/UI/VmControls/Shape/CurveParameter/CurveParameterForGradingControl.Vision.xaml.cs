@@ -1,0 +1,14 @@
+using Lanvemex.Components.UI.BasicControls.BaseClasses;
+
+namespace Lanvemex.Components.UI.VmControls.Shape.CurveParameter;
+
+/// <summary>
+///     CurveParameterForGradingControl.xaml 的交互逻辑
+/// </summary>
+public partial class CurveParameterForGradingControl : UserControlBase
+{
+    /// <summary>
+    /// 构造函数
+    /// </summary>
+    public CurveParameterForGradingControl() => InitializeComponent();
+}

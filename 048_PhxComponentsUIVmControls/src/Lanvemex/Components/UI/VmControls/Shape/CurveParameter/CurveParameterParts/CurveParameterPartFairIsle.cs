@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace Lanvemex.Components.UI.VmControls.Shape.CurveParameter.CurveParameterParts;
+
+public partial class CurveParameterPartFairIsle
+{
+    /// <summary>
+    /// The code-behind only loads the XAML layout and has no logic.
+    /// </summary>
+    public CurveParameterPartFairIsle() => InitializeComponent();
+}

@@ -1,0 +1,422 @@
+using GongSolutions.Wpf.DragDrop;
+using Microsoft.Xaml.Behaviors;
+using Phx.Components.Data.PatternData.Config;
+using Phx.Components.Data.PatternData.PatternHead;
+using Phx.Components.Data.PatternData.Interfaces;
+using Phx.Components.Data.Resources.Translations;
+using Phx.Components.Distibution.UI.ModalDialog.Models;
+using Phx.Components.Infrastructure;
+using Phx.Components.Infrastructure.Interceptors;
+using Phx.Components.Infrastructure.Logging;
+using Phx.Components.Port_IO.Interfaces;
+using Phx.Components.UI.VmControls.Contracts;
+using Phx.Components.UI.VmControls.Pattern.Configuration.Behaviour;
+using Phx.Components.UI.VmControls.Pattern.Configuration.Converter;
+using Phx.Components.UI.VmControls.Pattern.Configuration.Helper;
+using Phx.Components.UI.VmControls.Pattern.Configuration.Interfaces;
+using Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfiguration.ToolTip;
+using Phx.Components.UI.VmControls.Utils.Helper;
+using Dalranix.Cms.PatternData;
+using System.Xml.Serialization;
+using static Phx.Components.Data.PatternData.Config.ConfigurationProperties;
+using SectionType = Phx.Components.UI.VmControls.Pattern.Configuration.Helper.SectionType;
+
+namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfiguration
+{
+    public partial class RegionizedConfigurations : ICleanup
+    {
+
+        /// <summary>
+        /// Refreshes the tooltip of the entry that belongs to a changed setting, and for some
+        /// settings also the tooltip of a substitute entry that stands in for a group of settings.
+        /// Any value with no case here is ignored, so a setting added to the panel whose tooltip
+        /// should follow its value needs a case of its own.
+        /// </summary>
+        internal void UpdateTooltips(ConfigurationProperties configurationProperties)
+        {
+            // Each case names its key twice, once as the enum value to match and once as the key
+            // passed on, because the entry to refresh is not always the one that changed. Bare
+            // names such as mcStart in a case label come from the static import of
+            // ConfigurationProperties, while the second argument of the same name is a member of
+            // this class.
+            switch (configurationProperties)
+            {
+                // Same-named pairs such as mcStart and DoS0YOnMcStart are not assumed; the shown
+                // mapping pairs a key with a member whose name differs, so a rename on either side
+                // must keep this pairing intact.
+                case mcStart:
+                    UpdateToolTipInfo(mcStart, DoS0YOnMcStart);
+                    break;
+                case mcStop:
+                    UpdateToolTipInfo(mcStop, DoS0YBeforeMcStop);
+                    break;
+                // The tooltip for mcStopS0 is taken from MessageTextMcStop and the one for
+                // mcStartS0 from FurtherCommands, so these keys do not map to members named like
+                // them.
+                case mcStopS0:
+                    UpdateToolTipInfo(mcStopS0, MessageTextMcStop);
+                    break;
+                case mcStartS0:
+                    UpdateToolTipInfo(mcStartS0, FurtherCommands);
+                    break;
+                case mcShiftGroup:
+                    UpdateToolTipInfo(mcShiftGroup, DoGroupTransferRows);
+                    break;
+                case CombShiftMinGroupOpening:
+                    UpdateToolTipInfo(CombShiftMinGroupOpening, DoMinimizeSintralByFunction);
+                    break;
+                // From here on most keys are written fully qualified, because the member passed as
+                // the second argument has the same name as the enum value and a bare name there
+                // would refer to the member instead.
+                case ConfigurationProperties.CycleSwitchInSintralSetup2:
+                    UpdateToolTipInfo(ConfigurationProperties.CycleSwitchInSintralSetup2, CycleSwitchInSintralSetup2);
+                    break;
+                case ConfigurationProperties.SintralFunctionCombThread:
+                    UpdateToolTipInfo(ConfigurationProperties.SintralFunctionCombThread, SintralFunctionCombThread);
+                    break;
+                case ConfigurationProperties.SintralFunctionCombThread2Piece:
+                    UpdateToolTipInfo(ConfigurationProperties.SintralFunctionCombThread2Piece, SintralFunctionCombThread2Piece);
+                    break;
+                case ustAmKnitInWorkingSection:
+                    UpdateToolTipInfo(ustAmKnitInWorkingSection, Sen1StartPosition);
+                    break;
+
+                case CombGYHome:
+                    UpdateToolTipInfo(CombGYHome, KnitYgHomeKe);
+                    break;
+                case CombYgForOpenNeck:
+                    UpdateToolTipInfo(CombYgForOpenNeck, YgForOpenNeckKe);
+                    break;
+                case ConfigurationProperties.UseProtectionRow:
+                    UpdateToolTipInfo(ConfigurationProperties.UseProtectionRow, UseProtectionRow);
+                    break;
+                case ConfigurationProperties.ProtectionRowWithCombKe:
+                    UpdateToolTipInfo(ConfigurationProperties.ProtectionRowWithCombKe, ProtectionRowWithCombKe);
+                    break;
+                case ConfigurationProperties.ProtectionRowWithoutCombKe:
+                    UpdateToolTipInfo(ConfigurationProperties.ProtectionRowWithoutCombKe, ProtectionRowWithoutCombKe);
+                    break;
+                case ConfigurationProperties.ProtectionRowColorKey:
+                    // The colour key has its own entry and also feeds the substitute ProtectionRow
+                    // entry, so both tooltips are refreshed; dropping the second call leaves the
+                    // substitute showing the old colour.
+                    UpdateToolTipInfo(ConfigurationProperties.ProtectionRowColorKey, ProtectionRowColorKey);
+                    UpdateToolTipInfo(SubstituteProperty.ProtectionRow, ProtectionRow);
+                    break;
+                // Mirrors the first protection row colour key for the second row, which has its
+                // own substitute entry ProtectionRow2.
+                case ConfigurationProperties.ProtectionRowColorKey2:
+                    UpdateToolTipInfo(ConfigurationProperties.ProtectionRowColorKey2, ProtectionRowColorKey2);
+                    UpdateToolTipInfo(SubstituteProperty.ProtectionRow2, ProtectionRow2);
+                    break;
+                case ConfigurationProperties.ProtectionRowKnotKe:
+                    UpdateToolTipInfo(ConfigurationProperties.ProtectionRowKnotKe, ProtectionRowKnotKe);
+                    break;
+                case ConfigurationProperties.KwShapeCuttingOutKind:
+                    UpdateToolTipInfo(ConfigurationProperties.KwShapeCuttingOutKind, KwShapeCuttingOutKind);
+                    break;
+                case ConfigurationProperties.KwDistanceSleeveBody:
+                    UpdateToolTipInfo(ConfigurationProperties.KwDistanceSleeveBody, KwDistanceSleeveBody);
+                    break;
+                case ConfigurationProperties.CanReducedCombHooks:
+                    UpdateToolTipInfo(ConfigurationProperties.CanReducedCombHooks, CanReducedCombHooks);
+                    break;
+                case ConfigurationProperties.IsClampingDisableAfterKnitIn:
+                    UpdateToolTipInfo(ConfigurationProperties.IsClampingDisableAfterKnitIn, IsClampingDisableAfterKnitIn);
+                    break;
+                case ConfigurationProperties.IsCombthreadModule:
+                    UpdateToolTipInfo(ConfigurationProperties.IsCombthreadModule, IsCombthreadModule);
+                    break;
+                // The key CombThreadKeProperties has no entry of its own in this mapping; only its
+                // substitute is refreshed.
+                case ConfigurationProperties.CombThreadKeProperties:
+                    UpdateToolTipInfo(SubstituteProperty.CombThreadKeProperties, CombThreadKeProperties);
+                    break;
+                case ConfigurationProperties.CombThread2PiecesKeProperties:
+                    UpdateToolTipInfo(SubstituteProperty.CombThread2PiecesKeProperties, CombThread2PiecesKeProperties);
+                    break;
+                // A change to the sensors and print behaviour setting refreshes the same
+                // substitute as CombThreadKeProperties, since that substitute shows both settings.
+                // A new setting shown through that substitute needs a case that refreshes it in
+                // the same way.
+                case CombthreadSensorsAndPrintBehaviorAmKnitIn:
+                    UpdateToolTipInfo(SubstituteProperty.CombThreadKeProperties, CombThreadKeProperties);
+                    break;
+                // Two-piece counterpart of the case above, mapping onto the two-piece substitute.
+                case CombthreadSensorsAndPrintBehaviorAmKnitIn2Pieces:
+                    UpdateToolTipInfo(SubstituteProperty.CombThread2PiecesKeProperties, CombThread2PiecesKeProperties);
+                    break;
+                case ConfigurationProperties.KnitInOnePartKe:
+                    UpdateToolTipInfo(ConfigurationProperties.KnitInOnePartKe, KnitInOnePartKe);
+                    break;
+                case ConfigurationProperties.KnitInTwoPartsKe:
+                    UpdateToolTipInfo(ConfigurationProperties.KnitInTwoPartsKe, KnitInTwoPartsKe);
+                    break;
+                case ConfigurationProperties.KnitInBetweenPartsKe:
+                    UpdateToolTipInfo(ConfigurationProperties.KnitInBetweenPartsKe, KnitInBetweenPartsKe);
+                    break;
+                // Clamping at cast-off and clamp use are shown only through substitute entries, so
+                // the substitute key is passed rather than the configuration key.
+                case ConfigurationProperties.PartClampingAtCastOff:
+                    UpdateToolTipInfo(SubstituteProperty.PartClampingAtCastOff, PartClampingAtCastOff);
+                    break;
+                case ConfigurationProperties.PartClampUsed:
+                    UpdateToolTipInfo(SubstituteProperty.PartClampUsed, PartClampUsed);
+                    break;
+                // The print key and the comb-from-print switch both feed the CombFromSintralPrint
+                // substitute, so either change refreshes it after the own entry.
+                case ConfigurationProperties.SintralPrintKeyRs17:
+                    UpdateToolTipInfo(ConfigurationProperties.SintralPrintKeyRs17, SintralPrintKeyRs17);
+                    UpdateToolTipInfo(SubstituteProperty.CombFromSintralPrint, CombFromSintralPrint);
+                    break;
+                case ConfigurationProperties.UseCombFromSintralPrint:
+                    // UseCombFromSintralPrint is cast to IRegionizedConfigurationItemViewModel,
+                    // unlike the other members passed here, so the member must keep implementing
+                    // that interface for the call to compile.
+                    UpdateToolTipInfo(ConfigurationProperties.UseCombFromSintralPrint, (IRegionizedConfigurationItemViewModel)UseCombFromSintralPrint);
+                    UpdateToolTipInfo(SubstituteProperty.CombFromSintralPrint, CombFromSintralPrint);
+                    break;
+                // The transition properties are shown only through substitute entries; the keys
+                // with the suffix 1 further down refresh the same substitutes.
+                case ConfigurationProperties.KnittingPieceTransitionKeProperties:
+                    UpdateToolTipInfo(SubstituteProperty.KnittingPieceTransitionKeProperties, KnittingPieceTransitionKeProperties);
+                    break;
+                case ConfigurationProperties.KnittingPieceTransitionKe2PiecesProperties:
+                    UpdateToolTipInfo(SubstituteProperty.KnittingPieceTransitionKe2PiecesProperties, KnittingPieceTransitionKe2PiecesProperties);
+                    break;
+                case ConfigurationProperties.SintralFunctionKnittingPieceTransition:
+                    UpdateToolTipInfo(ConfigurationProperties.SintralFunctionKnittingPieceTransition, SintralFunctionKnittingPieceTransition);
+                    break;
+                case ConfigurationProperties.SintralFunctionKnittingPieceTransition2Pieces:
+                    UpdateToolTipInfo(ConfigurationProperties.SintralFunctionKnittingPieceTransition2Pieces, SintralFunctionKnittingPieceTransition2Pieces);
+                    break;
+                case ConfigurationProperties.IsKnittingPieceTransitionModule:
+                    UpdateToolTipInfo(ConfigurationProperties.IsKnittingPieceTransitionModule, IsKnittingPieceTransitionModule);
+                    break;
+                // This second key for transition properties maps to the same substitute as
+                // KnittingPieceTransitionKeProperties, so a change through either key refreshes
+                // one shared entry.
+                case KnittingPieceTransitionKeProperties1:
+                    UpdateToolTipInfo(SubstituteProperty.KnittingPieceTransitionKeProperties, KnittingPieceTransitionKeProperties);
+                    break;
+                // Two-piece counterpart of the case above, sharing the two-piece transition
+                // substitute.
+                case KnittingPieceTransitionKe2PiecesProperties1:
+                    UpdateToolTipInfo(SubstituteProperty.KnittingPieceTransitionKe2PiecesProperties, KnittingPieceTransitionKe2PiecesProperties);
+                    break;
+                case ConfigurationProperties.AutomaticClampAndCutMode:
+                    UpdateToolTipInfo(ConfigurationProperties.AutomaticClampAndCutMode, AutomaticClampAndCutMode);
+                    break;
+                case ConfigurationProperties.AutomaticClampOpenRowCount:
+                    UpdateToolTipInfo(ConfigurationProperties.AutomaticClampOpenRowCount, AutomaticClampOpenRowCount);
+                    break;
+                case ConfigurationProperties.IsAutomaticClampInEmptyRowAndNarrowing:
+                    UpdateToolTipInfo(ConfigurationProperties.IsAutomaticClampInEmptyRowAndNarrowing, IsAutomaticClampInEmptyRowAndNarrowing);
+                    break;
+                case ConfigurationProperties.KwKnitToInterspace:
+                    UpdateToolTipInfo(ConfigurationProperties.KwKnitToInterspace, KwKnitToInterspace);
+                    break;
+                case ConfigurationProperties.SeparatePatternAreasInstruction:
+                    UpdateToolTipInfo(ConfigurationProperties.SeparatePatternAreasInstruction, SeparatePatternAreasInstruction);
+                    break;
+                case ConfigurationProperties.NpjP:
+                    UpdateToolTipInfo(ConfigurationProperties.NpjP, NpjP);
+                    break;
+                case ConfigurationProperties.NpjN:
+                    UpdateToolTipInfo(ConfigurationProperties.NpjN, NpjN);
+                    break;
+                case ConfigurationProperties.IsNPJCombineYarnCarriers:
+                    UpdateToolTipInfo(ConfigurationProperties.IsNPJCombineYarnCarriers, IsNPJCombineYarnCarriers);
+                    break;
+                case ConfigurationProperties.IsYcCombineIncludeRowsWithCA:
+                    UpdateToolTipInfo(ConfigurationProperties.IsYcCombineIncludeRowsWithCA, IsYcCombineIncludeRowsWithCA);
+                    break;
+                case ConfigurationProperties.IsSwitchOffFabriceSensorOnW0:
+                    UpdateToolTipInfo(ConfigurationProperties.IsSwitchOffFabriceSensorOnW0, IsSwitchOffFabriceSensorOnW0);
+                    break;
+                case ConfigurationProperties.YcCombineInstruction:
+                    UpdateToolTipInfo(ConfigurationProperties.YcCombineInstruction, YcCombineInstruction);
+                    break;
+                case ConfigurationProperties.AdditionalDistanceForYcCorrection:
+                    UpdateToolTipInfo(ConfigurationProperties.AdditionalDistanceForYcCorrection, AdditionalDistanceForYcCorrection);
+                    break;
+                case ConfigurationProperties.CanShiftNeedleActionWhileKnitInRacking:
+                    UpdateToolTipInfo(ConfigurationProperties.CanShiftNeedleActionWhileKnitInRacking, CanShiftNeedleActionWhileKnitInRacking);
+                    break;
+                case ConfigurationProperties.KnitTuckWithNonLoopSunkenTuck:
+                    UpdateToolTipInfo(ConfigurationProperties.KnitTuckWithNonLoopSunkenTuck, KnitTuckWithNonLoopSunkenTuck);
+                    break;
+                case ConfigurationProperties.IsBorderFixationForMultipleYarnCarriersPerRow:
+                    UpdateToolTipInfo(ConfigurationProperties.IsBorderFixationForMultipleYarnCarriersPerRow, IsBorderFixationForMultipleYarnCarriersPerRow);
+                    break;
+                case ConfigurationProperties.BorderFixationRightAndLeftKnittingElement:
+                    UpdateToolTipInfo(ConfigurationProperties.BorderFixationRightAndLeftKnittingElement, BorderFixationRightAndLeftKnittingElement);
+                    break;
+                case ConfigurationProperties.BorderFixationBehaviour:
+                    UpdateToolTipInfo(ConfigurationProperties.BorderFixationBehaviour, BorderFixationBehaviour);
+                    break;
+                case ConfigurationProperties.BorderFixationDistance:
+                    UpdateToolTipInfo(ConfigurationProperties.BorderFixationDistance, BorderFixationDistance);
+                    break;
+                case ConfigurationProperties.IsLockYarnAreaFixationWeft:
+                    UpdateToolTipInfo(ConfigurationProperties.IsLockYarnAreaFixationWeft, IsLockYarnAreaFixationWeft);
+                    break;
+                case ConfigurationProperties.KwOpenMainTakeDownAfterNarrowingCount:
+                    UpdateToolTipInfo(ConfigurationProperties.KwOpenMainTakeDownAfterNarrowingCount, KwOpenMainTakeDownAfterNarrowingCount);
+                    break;
+                case ConfigurationProperties.KwOpenMainTakeDownMethod:
+                    UpdateToolTipInfo(ConfigurationProperties.KwOpenMainTakeDownMethod, KwOpenMainTakeDownMethod);
+                    break;
+                case ConfigurationProperties.KwOpenMainTakeDownWaitingTimeSeconds:
+                    UpdateToolTipInfo(ConfigurationProperties.KwOpenMainTakeDownWaitingTimeSeconds, KwOpenMainTakeDownWaitingTimeSeconds);
+                    break;
+                case ConfigurationProperties.IsKwWideningCorrection:
+                    UpdateToolTipInfo(ConfigurationProperties.IsKwWideningCorrection, IsKwWideningCorrection);
+                    break;
+                case ConfigurationProperties.YarnLengthControlWorkingMode:
+                    UpdateToolTipInfo(ConfigurationProperties.YarnLengthControlWorkingMode, YarnLengthControlWorkingMode);
+                    break;
+                // The Description keys have their own entries and are refreshed on their own; a
+                // change to a working mode or correction value does not refresh the matching
+                // description entry.
+                case ConfigurationProperties.YarnLengthControlWorkingModeDescription:
+                    UpdateToolTipInfo(ConfigurationProperties.YarnLengthControlWorkingModeDescription, YarnLengthControlWorkingModeDescription);
+                    break;
+                case ConfigurationProperties.YarnLengthControlCorrectionAllWheels:
+                    UpdateToolTipInfo(ConfigurationProperties.YarnLengthControlCorrectionAllWheels, YarnLengthControlCorrectionAllWheels);
+                    break;
+                case ConfigurationProperties.YarnLengthControlCorrectionAllWheelsDescription:
+                    UpdateToolTipInfo(ConfigurationProperties.YarnLengthControlCorrectionAllWheelsDescription, YarnLengthControlCorrectionAllWheelsDescription);
+                    break;
+                case ConfigurationProperties.YarnLengthControlMaxDeviationPerRow:
+                    UpdateToolTipInfo(ConfigurationProperties.YarnLengthControlMaxDeviationPerRow, YarnLengthControlMaxDeviationPerRow);
+                    break;
+                case ConfigurationProperties.YarnLengthControlMaxDeviationPerRowDescription:
+                    UpdateToolTipInfo(ConfigurationProperties.YarnLengthControlMaxDeviationPerRowDescription, YarnLengthControlMaxDeviationPerRowDescription);
+                    break;
+                case ConfigurationProperties.YarnLengthControlCorrectionOriginal:
+                    UpdateToolTipInfo(ConfigurationProperties.YarnLengthControlCorrectionOriginal, YarnLengthControlCorrectionOriginal);
+                    break;
+                case ConfigurationProperties.YarnLengthControlCorrectionOriginalDescription:
+                    UpdateToolTipInfo(ConfigurationProperties.YarnLengthControlCorrectionOriginalDescription, YarnLengthControlCorrectionOriginalDescription);
+                    break;
+                case ConfigurationProperties.YarnLengthControlMinDistanceOriginal:
+                    UpdateToolTipInfo(ConfigurationProperties.YarnLengthControlMinDistanceOriginal, YarnLengthControlMinDistanceOriginal);
+                    break;
+                case ConfigurationProperties.YarnLengthControlMinDistanceOriginalChangedNeedles:
+                    UpdateToolTipInfo(ConfigurationProperties.YarnLengthControlMinDistanceOriginalChangedNeedles, YarnLengthControlMinDistanceOriginalChangedNeedles);
+                    break;
+                case ConfigurationProperties.YarnLengthControlMinDistanceOriginalDescription:
+                    UpdateToolTipInfo(ConfigurationProperties.YarnLengthControlMinDistanceOriginalDescription, YarnLengthControlMinDistanceOriginalDescription);
+                    break;
+                // From here to the end each key maps to the member of the same name with no
+                // substitute involved.
+                case ConfigurationProperties.Ydf:
+                    UpdateToolTipInfo(ConfigurationProperties.Ydf, Ydf);
+                    break;
+                case ConfigurationProperties.DoEqualizeRackingOnStroke:
+                    UpdateToolTipInfo(ConfigurationProperties.DoEqualizeRackingOnStroke, DoEqualizeRackingOnStroke);
+                    break;
+                case ConfigurationProperties.UseMiddleRacking:
+                    UpdateToolTipInfo(ConfigurationProperties.UseMiddleRacking, UseMiddleRacking);
+                    break;
+                case ConfigurationProperties.EqualizeRackingOnStrokeInSingleBedKnitting:
+                    UpdateToolTipInfo(ConfigurationProperties.EqualizeRackingOnStrokeInSingleBedKnitting, EqualizeRackingOnStrokeInSingleBedKnitting);
+                    break;
+                case ConfigurationProperties.DoOptimizeStrokeOnTechRun:
+                    UpdateToolTipInfo(ConfigurationProperties.DoOptimizeStrokeOnTechRun, DoOptimizeStrokeOnTechRun);
+                    break;
+                case ConfigurationProperties.DoOptimizeStrokeOnSecondTechRun:
+                    UpdateToolTipInfo(ConfigurationProperties.DoOptimizeStrokeOnSecondTechRun, DoOptimizeStrokeOnSecondTechRun);
+                    break;
+                case ConfigurationProperties.DoOptimizeYd:
+                    UpdateToolTipInfo(ConfigurationProperties.DoOptimizeYd, DoOptimizeYd);
+                    break;
+                case ConfigurationProperties.YdDistanceFirstYc:
+                    UpdateToolTipInfo(ConfigurationProperties.YdDistanceFirstYc, YdDistanceFirstYc);
+                    break;
+                case ConfigurationProperties.YdDistanceYcStaggering:
+                    UpdateToolTipInfo(ConfigurationProperties.YdDistanceYcStaggering, YdDistanceYcStaggering);
+                    break;
+                case ConfigurationProperties.IkatNeedleCountForSystemSplit:
+                    UpdateToolTipInfo(ConfigurationProperties.IkatNeedleCountForSystemSplit, IkatNeedleCountForSystemSplit);
+                    break;
+                case ConfigurationProperties.FloatBindingDistance:
+                    UpdateToolTipInfo(ConfigurationProperties.FloatBindingDistance, FloatBindingDistance);
+                    break;
+                case ConfigurationProperties.CanPickUpOneNeedle:
+                    UpdateToolTipInfo(ConfigurationProperties.CanPickUpOneNeedle, CanPickUpOneNeedle);
+                    break;
+                case ConfigurationProperties.IsMultiFabricPiecesActive:
+                    UpdateToolTipInfo(ConfigurationProperties.IsMultiFabricPiecesActive, IsMultiFabricPiecesActive);
+                    break;
+                case ConfigurationProperties.MultiFabricPiecesNumberOfRepeats:
+                    UpdateToolTipInfo(ConfigurationProperties.MultiFabricPiecesNumberOfRepeats, MultiFabricPiecesNumberOfRepeats);
+                    break;
+                case ConfigurationProperties.MultiFabricPiecesDistanceFromMiddleNeedles:
+                    UpdateToolTipInfo(ConfigurationProperties.MultiFabricPiecesDistanceFromMiddleNeedles, MultiFabricPiecesDistanceFromMiddleNeedles);
+                    break;
+                case ConfigurationProperties.MultiFabricPiecesDistanceBetweenBordersNeedles:
+                    UpdateToolTipInfo(ConfigurationProperties.MultiFabricPiecesDistanceBetweenBordersNeedles, MultiFabricPiecesDistanceBetweenBordersNeedles);
+                    break;
+                case ConfigurationProperties.MultiFabricPiecesByDesignDistanceFromMiddleNeedles:
+                    UpdateToolTipInfo(ConfigurationProperties.MultiFabricPiecesByDesignDistanceFromMiddleNeedles, MultiFabricPiecesByDesignDistanceFromMiddleNeedles);
+                    break;
+                case ConfigurationProperties.MultiFabricPiecesByDesignDistanceBetweenBordersNeedles:
+                    UpdateToolTipInfo(ConfigurationProperties.MultiFabricPiecesByDesignDistanceBetweenBordersNeedles, MultiFabricPiecesByDesignDistanceBetweenBordersNeedles);
+                    break;
+                case ConfigurationProperties.MultiFabricPiecesByDesignDistanceMode:
+                    UpdateToolTipInfo(ConfigurationProperties.MultiFabricPiecesByDesignDistanceMode, MultiFabricPiecesByDesignDistanceMode);
+                    break;
+                case ConfigurationProperties.MultiFabricPiecesDistanceMode:
+                    UpdateToolTipInfo(ConfigurationProperties.MultiFabricPiecesDistanceMode, MultiFabricPiecesDistanceMode);
+                    break;
+                case ConfigurationProperties.CuttedModuleFadeoutKind:
+                    UpdateToolTipInfo(ConfigurationProperties.CuttedModuleFadeoutKind, CuttedModuleFadeoutKind);
+                    break;
+                case ConfigurationProperties.FillingCuttedModuleFadeout:
+                    UpdateToolTipInfo(ConfigurationProperties.FillingCuttedModuleFadeout, FillingCuttedModuleFadeout);
+                    break;
+                case ConfigurationProperties.TakeDownInEmptyStrokes:
+                    UpdateToolTipInfo(ConfigurationProperties.TakeDownInEmptyStrokes, TakeDownInEmptyStrokes);
+                    break;
+                case ConfigurationProperties.IsWarpUsingSwinging:
+                    UpdateToolTipInfo(ConfigurationProperties.IsWarpUsingSwinging, IsWarpUsingSwinging);
+                    break;
+                case ConfigurationProperties.ProtectionRowColorMode:
+                    UpdateToolTipInfo(ConfigurationProperties.ProtectionRowColorMode, ProtectionRowColorMode);
+                    break;
+                case ConfigurationProperties.IsSizeTableCorrectionOn:
+                    UpdateToolTipInfo(ConfigurationProperties.IsSizeTableCorrectionOn, IsSizeTableCorrectionOn);
+                    break;
+                case ConfigurationProperties.SizeTableCycle:
+                    UpdateToolTipInfo(ConfigurationProperties.SizeTableCycle, SizeTableCycle);
+                    break;
+                case ConfigurationProperties.SizeTableCorrectionLeft:
+                    UpdateToolTipInfo(ConfigurationProperties.SizeTableCorrectionLeft, SizeTableCorrectionLeft);
+                    break;
+                case ConfigurationProperties.SizeTableCorrectionRight:
+                    UpdateToolTipInfo(ConfigurationProperties.SizeTableCorrectionRight, SizeTableCorrectionRight);
+                    break;
+                case ConfigurationProperties.SizeTableHelpCounterLeft1:
+                    UpdateToolTipInfo(ConfigurationProperties.SizeTableHelpCounterLeft1, SizeTableHelpCounterLeft1);
+                    break;
+                case ConfigurationProperties.SizeTableHelpCounterLeft2:
+                    UpdateToolTipInfo(ConfigurationProperties.SizeTableHelpCounterLeft2, SizeTableHelpCounterLeft2);
+                    break;
+                case ConfigurationProperties.SizeTableHelpCounterLeft3:
+                    UpdateToolTipInfo(ConfigurationProperties.SizeTableHelpCounterLeft3, SizeTableHelpCounterLeft3);
+                    break;
+                case ConfigurationProperties.SizeTableHelpCounterRight1:
+                    UpdateToolTipInfo(ConfigurationProperties.SizeTableHelpCounterRight1, SizeTableHelpCounterRight1);
+                    break;
+                case ConfigurationProperties.SizeTableHelpCounterRight2:
+                    UpdateToolTipInfo(ConfigurationProperties.SizeTableHelpCounterRight2, SizeTableHelpCounterRight2);
+                    break;
+                case ConfigurationProperties.SizeTableHelpCounterRight3:
+                    UpdateToolTipInfo(ConfigurationProperties.SizeTableHelpCounterRight3, SizeTableHelpCounterRight3);
+                    break;
+            }
+        }
+    }
+}

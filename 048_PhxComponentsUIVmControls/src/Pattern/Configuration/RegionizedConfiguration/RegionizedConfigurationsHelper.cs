@@ -1,0 +1,516 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.Config;
+using Phx.Components.Data.PatternData.Tables;
+using Phx.Components.UI.Custom;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YdiRef;
+using Phx.Extensions;
+
+namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfiguration
+{
+    public partial class RegionizedConfigurations
+    {
+        /// <summary>
+        /// Sets the tooltip of every setting once, walking all ConfigurationProperties values so a
+        /// value added to the enum gets a tooltip without touching this method.
+        /// </summary>
+        internal void InitTooltips()
+        {
+            foreach (ConfigurationProperties p in Enum.GetValues(typeof(ConfigurationProperties)))
+                UpdateTooltips(p);
+        }
+
+        /// <summary>
+        /// Maps every ConfigurationProperties value to whether the given configuration overrides it
+        /// (true) or inherits it (false). Every enum value gets an entry, so IsRegionized can index
+        /// the result without a missing-key lookup.
+        /// </summary>
+        private Dictionary<ConfigurationProperties, bool> BuildRegionInfo(IConfigurationData configuration)
+        {
+            var inheritanceInfos = new Dictionary<ConfigurationProperties, bool>();
+            // Fetched once before the loop; each property is then only tested for membership in
+            // it.
+            var noneInheritedUi = GetNoneInheritUiProperties(configuration);
+
+            foreach (ConfigurationProperties p in Enum.GetValues(typeof(ConfigurationProperties)))
+            {
+                inheritanceInfos[p] = noneInheritedUi.Contains(p);
+            }
+
+            return inheritanceInfos;
+        }
+
+        /// <summary>
+        /// Reloads each displayed setting from the newly selected region's configuration, then
+        /// refreshes sections and groups. The group update comes last so that it sees the reloaded
+        /// values.
+        /// </summary>
+        private void OnRegionChanged()
+        {
+            foreach (ConfigurationProperties p in Enum.GetValues(typeof(ConfigurationProperties)))
+            {
+                ReloadValue(p);
+            }
+
+            UpdateSectionsAndGroups();
+        }
+
+        /// <summary>
+        /// Reloads the view model entry bound to one setting. Some settings reload two entries, and
+        /// some different settings reload the same entry, so this is not a one-to-one mapping. Enum
+        /// values without a case are left untouched silently.
+        /// </summary>
+        private void ReloadValue(ConfigurationProperties configurationProperties)
+        {
+            switch (configurationProperties)
+            {
+                case ConfigurationProperties.DoS0YOnMcStart:
+                    DoS0YOnMcStart.Reload();
+                    break;
+                case ConfigurationProperties.DoS0YBeforeMcStop:
+                    DoS0YBeforeMcStop.Reload();
+                    break;
+                case ConfigurationProperties.MessageTextMcStop:
+                    MessageTextMcStop.Reload();
+                    break;
+                case ConfigurationProperties.FurtherCommands:
+                    FurtherCommands.Reload();
+                    break;
+                case ConfigurationProperties.DoGroupTransferRows:
+                    DoGroupTransferRows.Reload();
+                    break;
+                case ConfigurationProperties.DoMinimizeSintralByFunction:
+                    DoMinimizeSintralByFunction.Reload();
+                    break;
+                case ConfigurationProperties.CycleSwitchInSintralSetup2:
+                    CycleSwitchInSintralSetup2.Reload();
+                    break;
+                case ConfigurationProperties.SintralFunctionCombThread:
+                    SintralFunctionCombThread.Reload();
+                    break;
+                case ConfigurationProperties.SintralFunctionCombThread2Piece:
+                    SintralFunctionCombThread2Piece.Reload();
+                    break;
+                case ConfigurationProperties.Sen1StartPosition:
+                    Sen1StartPosition.Reload();
+                    break;
+
+                case ConfigurationProperties.KnitYgHomeKe:
+                    KnitYgHomeKe.Reload();
+                    break;
+                case ConfigurationProperties.YgForOpenNeckKe:
+                    YgForOpenNeckKe.Reload();
+                    break;
+                case ConfigurationProperties.UseProtectionRow:
+                    UseProtectionRow.Reload();
+                    break;
+                case ConfigurationProperties.ProtectionRowWithCombKe:
+                    ProtectionRowWithCombKe.Reload();
+                    break;
+                case ConfigurationProperties.ProtectionRowWithoutCombKe:
+                    ProtectionRowWithoutCombKe.Reload();
+                    break;
+                // The colour key also drives the protection row entry, so both are reloaded
+                // together.
+                case ConfigurationProperties.ProtectionRowColorKey:
+                    ProtectionRowColorKey.Reload();
+                    ProtectionRow.Reload();
+                    break;
+                // Same pairing as above, for the second protection row.
+                case ConfigurationProperties.ProtectionRowColorKey2:
+                    ProtectionRowColorKey2.Reload();
+                    ProtectionRow2.Reload();
+                    break;
+                case ConfigurationProperties.ProtectionRowKnotKe:
+                    ProtectionRowKnotKe.Reload();
+                    break;
+                case ConfigurationProperties.KwShapeCuttingOutKind:
+                    KwShapeCuttingOutKind.Reload();
+                    break;
+                case ConfigurationProperties.KwDistanceSleeveBody:
+                    KwDistanceSleeveBody.Reload();
+                    break;
+                case ConfigurationProperties.CanReducedCombHooks:
+                    CanReducedCombHooks.Reload();
+                    break;
+                case ConfigurationProperties.PartClampingAtCastOff:
+                    PartClampingAtCastOff.Reload();
+                    break;
+                case ConfigurationProperties.IsClampingDisableAfterKnitIn:
+                    IsClampingDisableAfterKnitIn.Reload();
+                    break;
+                case ConfigurationProperties.IsCombthreadModule:
+                    IsCombthreadModule.Reload();
+                    break;
+                case ConfigurationProperties.CombThreadKeProperties:
+                    CombThreadKeProperties.Reload();
+                    break;
+                case ConfigurationProperties.CombThread2PiecesKeProperties:
+                    CombThread2PiecesKeProperties.Reload();
+                    break;
+                // This flag has no entry of its own; it is shown as part of the comb thread
+                // properties, so those are reloaded.
+                case ConfigurationProperties.UseCombthreadForCastOff:
+                    CombThreadKeProperties.Reload();
+                    break;
+                // Same as the previous case, for the two-piece comb thread properties.
+                case ConfigurationProperties.UseCombthreadForCastOff2Pieces:
+                    CombThread2PiecesKeProperties.Reload();
+                    break;
+                case ConfigurationProperties.KnitInOnePartKe:
+                    KnitInOnePartKe.Reload();
+                    break;
+                case ConfigurationProperties.KnitInTwoPartsKe:
+                    KnitInTwoPartsKe.Reload();
+                    break;
+                case ConfigurationProperties.KnitInBetweenPartsKe:
+                    KnitInBetweenPartsKe.Reload();
+                    break;
+                // Reloads the same entry as PartClampingAtCastOff.
+                case ConfigurationProperties.PartClampingCastOff:
+                    PartClampingAtCastOff.Reload();
+                    break;
+                case ConfigurationProperties.PartClampUsed:
+                    PartClampUsed.Reload();
+                    break;
+                // The print key change also reloads CombFromSintralPrint.
+                case ConfigurationProperties.SintralPrintKey_RS17_Before_RS18:
+                    SintralPrintKeyRs17.Reload();
+                    CombFromSintralPrint.Reload();
+                    break;
+                // Also reloads CombFromSintralPrint, which is shared with the print key case
+                // above.
+                case ConfigurationProperties.UseCombFromSintralPrint:
+                    UseCombFromSintralPrint.Reload();
+                    CombFromSintralPrint.Reload();
+                    break;
+                case ConfigurationProperties.KnittingPieceTransitionKeProperties:
+                    KnittingPieceTransitionKeProperties.Reload();
+                    break;
+                case ConfigurationProperties.KnittingPieceTransitionKe2PiecesProperties:
+                    KnittingPieceTransitionKe2PiecesProperties.Reload();
+                    break;
+                case ConfigurationProperties.SintralFunctionKnittingPieceTransition:
+                    SintralFunctionKnittingPieceTransition.Reload();
+                    break;
+                case ConfigurationProperties.SintralFunctionKnittingPieceTransition2Pieces:
+                    SintralFunctionKnittingPieceTransition2Pieces.Reload();
+                    break;
+                case ConfigurationProperties.IsKnittingPieceTransitionModule:
+                    IsKnittingPieceTransitionModule.Reload();
+                    break;
+
+                // This flag has no entry of its own; it is shown inside the knitting piece
+                // transition properties, so those are reloaded.
+                case ConfigurationProperties.UseKnittingPieceTransitionForCastOff:
+                    KnittingPieceTransitionKeProperties.Reload();
+                    break;
+                // Same as the previous case, for the two-piece transition properties.
+                case ConfigurationProperties.UseKnittingPieceTransitionForCastOff2Pieces:
+                    KnittingPieceTransitionKe2PiecesProperties.Reload();
+                    break;
+                case ConfigurationProperties.AutomaticClampAndCutMode:
+                    AutomaticClampAndCutMode.Reload();
+                    break;
+                case ConfigurationProperties.AutomaticClampOpenRowCount:
+                    AutomaticClampOpenRowCount.Reload();
+                    break;
+                case ConfigurationProperties.IsAutomaticClampInEmptyRowAndNarrowing:
+                    IsAutomaticClampInEmptyRowAndNarrowing.Reload();
+                    break;
+                case ConfigurationProperties.KwKnitToInterspace:
+                    KwKnitToInterspace.Reload();
+                    break;
+                case ConfigurationProperties.SeparatePatternAreasInstruction:
+                    SeparatePatternAreasInstruction.Reload();
+                    break;
+
+                case ConfigurationProperties.NpjP:
+                    NpjP.Reload();
+                    break;
+                case ConfigurationProperties.NpjN:
+                    NpjN.Reload();
+                    break;
+                case ConfigurationProperties.IsNPJCombineYarnCarriers:
+                    IsNPJCombineYarnCarriers.Reload();
+                    break;
+                case ConfigurationProperties.IsYcCombineIncludeRowsWithCA:
+                    IsYcCombineIncludeRowsWithCA.Reload();
+                    break;
+                case ConfigurationProperties.IsSwitchOffFabriceSensorOnW0:
+                    IsSwitchOffFabriceSensorOnW0.Reload();
+                    break;
+                case ConfigurationProperties.YcCombineInstruction:
+                    YcCombineInstruction.Reload();
+                    break;
+                case ConfigurationProperties.AdditionalDistanceForYcCorrection:
+                    AdditionalDistanceForYcCorrection.Reload();
+                    break;
+
+                case ConfigurationProperties.CanShiftNeedleActionWhileKnitInRacking:
+                    CanShiftNeedleActionWhileKnitInRacking.Reload();
+                    break;
+
+                case ConfigurationProperties.KnitTuckWithNonLoopSunkenTuck:
+                    KnitTuckWithNonLoopSunkenTuck.Reload();
+                    break;
+
+                case ConfigurationProperties.IsBorderFixationForMultipleYarnCarriersPerRow:
+                    IsBorderFixationForMultipleYarnCarriersPerRow.Reload();
+                    break;
+                case ConfigurationProperties.BorderFixationRightAndLeftKnittingElement:
+                    BorderFixationRightAndLeftKnittingElement.Reload();
+                    break;
+                case ConfigurationProperties.BorderFixationBehaviour:
+                    BorderFixationBehaviour.Reload();
+                    break;
+                case ConfigurationProperties.BorderFixationDistance:
+                    BorderFixationDistance.Reload();
+                    break;
+
+                case ConfigurationProperties.IsLockYarnAreaFixationWeft:
+                    IsLockYarnAreaFixationWeft.Reload();
+                    break;
+
+                case ConfigurationProperties.KwOpenMainTakedownAfterNarrowingCount:
+                    KwOpenMainTakeDownAfterNarrowingCount.Reload();
+                    break;
+                case ConfigurationProperties.KwOpenMainTakedownMethod:
+                    KwOpenMainTakeDownMethod.Reload();
+                    break;
+                case ConfigurationProperties.KwOpenMainTakedownWaitingTimeSeconds:
+                    KwOpenMainTakeDownWaitingTimeSeconds.Reload();
+                    break;
+
+                case ConfigurationProperties.IsKwWideningCorrection:
+                    IsKwWideningCorrection.Reload();
+                    break;
+
+                case ConfigurationProperties.YarnLengthControlWorkingMode:
+                    YarnLengthControlWorkingMode.Reload();
+                    break;
+                case ConfigurationProperties.YarnLengthControlWorkingModeDescription:
+                    YarnLengthControlWorkingModeDescription.Reload();
+                    break;
+                case ConfigurationProperties.YarnLengthControlCorrectionAllWheels:
+                    YarnLengthControlCorrectionAllWheels.Reload();
+                    break;
+                case ConfigurationProperties.YarnLengthControlCorrectionAllWheelsDescription:
+                    YarnLengthControlCorrectionAllWheelsDescription.Reload();
+                    break;
+                case ConfigurationProperties.YarnLengthControlMaxDeviationPerRow:
+                    YarnLengthControlMaxDeviationPerRow.Reload();
+                    break;
+                case ConfigurationProperties.YarnLengthControlMaxDeviationPerRowDescription:
+                    YarnLengthControlMaxDeviationPerRowDescription.Reload();
+                    break;
+                case ConfigurationProperties.YarnLengthControlCorrectionOriginal:
+                    YarnLengthControlCorrectionOriginal.Reload();
+                    break;
+                case ConfigurationProperties.YarnLengthControlCorrectionOriginalDescription:
+                    YarnLengthControlCorrectionOriginalDescription.Reload();
+                    break;
+                case ConfigurationProperties.YarnLengthControlMinDistanceOriginal:
+                    YarnLengthControlMinDistanceOriginal.Reload();
+                    break;
+                case ConfigurationProperties.YarnLengthControlMinDistanceOriginalChangedNeedles:
+                    YarnLengthControlMinDistanceOriginalChangedNeedles.Reload();
+                    break;
+                case ConfigurationProperties.YarnLengthControlMinDistanceOriginalDescription:
+                    YarnLengthControlMinDistanceOriginalDescription.Reload();
+                    break;
+
+                case ConfigurationProperties.Ydf:
+                    Ydf.Reload();
+                    break;
+
+                case ConfigurationProperties.DoEqualizeRackingOnStroke:
+                    DoEqualizeRackingOnStroke.Reload();
+                    break;
+                case ConfigurationProperties.UseMiddleRacking:
+                    UseMiddleRacking.Reload();
+                    break;
+                case ConfigurationProperties.EqualizeRackingOnStrokeInSingleBedKnitting:
+                    EqualizeRackingOnStrokeInSingleBedKnitting.Reload();
+                    break;
+                case ConfigurationProperties.DoOptimizeStrokeOnTechRun:
+                    DoOptimizeStrokeOnTechRun.Reload();
+                    break;
+                case ConfigurationProperties.DoOptimizeStrokeOnSecondTechRun:
+                    DoOptimizeStrokeOnSecondTechRun.Reload();
+                    break;
+
+                case ConfigurationProperties.DoOptimizeYd:
+                    DoOptimizeYd.Reload();
+                    break;
+                case ConfigurationProperties.YdDistanceFirstYc:
+                    YdDistanceFirstYc.Reload();
+                    break;
+                case ConfigurationProperties.YdDistanceYcStaggering:
+                    YdDistanceYcStaggering.Reload();
+                    break;
+
+                case ConfigurationProperties.IkatNeedleCountForSystemSplit:
+                    IkatNeedleCountForSystemSplit.Reload();
+                    break;
+
+                case ConfigurationProperties.FloatBindingDistance:
+                    FloatBindingDistance.Reload();
+                    break;
+
+                case ConfigurationProperties.CanPickUpOneNeedle:
+                    CanPickUpOneNeedle.Reload();
+                    break;
+
+                case ConfigurationProperties.IsMultiFabricPiecesActive:
+                    IsMultiFabricPiecesActive.Reload();
+                    break;
+                case ConfigurationProperties.MultiFabricPiecesNumberOfRepeats:
+                    MultiFabricPiecesNumberOfRepeats.Reload();
+                    break;
+                case ConfigurationProperties.MultiFabricPiecesDistanceFromMiddleNeedles:
+                    MultiFabricPiecesDistanceFromMiddleNeedles.Reload();
+                    break;
+                case ConfigurationProperties.MultiFabricPiecesDistanceBetweenBordersNeedles:
+                    MultiFabricPiecesDistanceBetweenBordersNeedles.Reload();
+                    break;
+                case ConfigurationProperties.MultiFabricPiecesByDesignDistanceFromMiddleNeedles:
+                    MultiFabricPiecesByDesignDistanceFromMiddleNeedles.Reload();
+                    break;
+                case ConfigurationProperties.MultiFabricPiecesByDesignDistanceBetweenBordersNeedles:
+                    MultiFabricPiecesByDesignDistanceBetweenBordersNeedles.Reload();
+                    break;
+                case ConfigurationProperties.MultiFabricPiecesByDesignDistanceMode:
+                    MultiFabricPiecesByDesignDistanceMode.Reload();
+                    break;
+                case ConfigurationProperties.MultiFabricPiecesDistanceMode:
+                    MultiFabricPiecesDistanceMode.Reload();
+                    break;
+
+                case ConfigurationProperties.CuttedModuleFadeoutKind:
+                    CuttedModuleFadeoutKind.Reload();
+                    break;
+                case ConfigurationProperties.FillingCuttedModuleFadeout:
+                    FillingCuttedModuleFadeout.Reload();
+                    break;
+                // These settings are listed on purpose with no reload, so that they are handled
+                // explicitly rather than falling through unnoticed.
+                case ConfigurationProperties.CuttedRegionKnit:
+                case ConfigurationProperties.KnitIntarsiaWithoutInsert:
+                case ConfigurationProperties.WasteBasketYarnKnit:
+                case ConfigurationProperties.KnitIkat:
+                case ConfigurationProperties.ThinRowsCutKnit:
+                case ConfigurationProperties.WasteBasketBarCutKnit:
+                    break;
+
+                case ConfigurationProperties.TakeDownInEmptyStrokes:
+                    TakeDownInEmptyStrokes.Reload();
+                    break;
+
+                case ConfigurationProperties.IsWarpUsingSwinging:
+                    IsWarpUsingSwinging.Reload();
+                    break;
+                case ConfigurationProperties.ProtectionRowColorMode:
+                    ProtectionRowColorMode.Reload();
+                    break;
+                case ConfigurationProperties.IsSizeTableCorrectionOn:
+                    IsSizeTableCorrectionOn.Reload();
+                    break;
+                case ConfigurationProperties.SizeTableCycle:
+                    SizeTableCycle.Reload();
+                    break;
+                case ConfigurationProperties.SizeTableCorrectionLeft:
+                    SizeTableCorrectionLeft.Reload();
+                    break;
+                case ConfigurationProperties.SizeTableCorrectionRight:
+                    SizeTableCorrectionRight.Reload();
+                    break;
+                case ConfigurationProperties.SizeTableHelpCounterLeft1:
+                    SizeTableHelpCounterLeft1.Reload();
+                    break;
+                case ConfigurationProperties.SizeTableHelpCounterLeft2:
+                    SizeTableHelpCounterLeft2.Reload();
+                    break;
+                case ConfigurationProperties.SizeTableHelpCounterLeft3:
+                    SizeTableHelpCounterLeft3.Reload();
+                    break;
+                case ConfigurationProperties.SizeTableHelpCounterRight1:
+                    SizeTableHelpCounterRight1.Reload();
+                    break;
+                case ConfigurationProperties.SizeTableHelpCounterRight2:
+                    SizeTableHelpCounterRight2.Reload();
+                    break;
+                case ConfigurationProperties.SizeTableHelpCounterRight3:
+                    SizeTableHelpCounterRight3.Reload();
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// True only when a single pattern is selected and that pattern overrides the setting. With
+        /// the empty key, meaning the whole collection is selected, this is always false. The
+        /// dictionary lookup throws if the selected key has no entry in
+        /// regionizedInfoOfConfigurations.
+        /// </summary>
+        private bool IsRegionized(ConfigurationProperties configProperty)
+        {
+            // The key check comes first, so the dictionary is never indexed with the empty key.
+            return singlePatternKey.Key != Key16.Empty.Key && regionizedInfoOfConfigurations[singlePatternKey][configProperty];
+        }
+
+        /// <summary>
+        /// Drops the override of one setting so it takes its parent's value again. With the empty
+        /// key, this acts on the collection-wide configuration; otherwise it acts on the selected
+        /// pattern's configuration.
+        /// </summary>
+        private void ResetValue(ConfigurationProperties configProperty)
+        {
+            IConfigurationData configurationData = singlePatternKey.Key == Key16.Empty.Key
+                ? patternProjectData.PatternCollection.PatternConfiguration
+                : GetSinglePatternCurrentConfig();
+            // The Yd optimisation check below must run after the reset, because it reads the value
+            // that results from it.
+            configurationData.ResetToParent(configProperty);
+
+            // Only DoOptimizeYd has a side effect outside the configuration: its additional Yd
+            // table entries may need removing.
+            if (configProperty == ConfigurationProperties.DoOptimizeYd)
+                UpdateYdOptimizedFlag(configurationData, singlePatternKey);
+        }
+
+        /// <summary>
+        /// When Yd optimisation is off in the given configuration, this removes the AdditionalYD
+        /// table nodes that it made obsolete. When it is on, or the configuration is null, nothing
+        /// changes.
+        /// </summary>
+        private void UpdateYdOptimizedFlag(IConfigurationData configuration, Key16 keyOfSinglePattern)
+        {
+            // The property pattern also rejects null, so a null configuration is a no-op.
+            if (configuration is { DoOptimizeYd: false })
+            {
+                ITableYdiViewModel vm = PatternCollectionViewModel.PatternProjectDataViewModel.TableYdiViewModel;
+
+                // For a single pattern, only that pattern's node is removed, and the method
+                // returns before the collection-wide sweep.
+                if (keyOfSinglePattern.Key != Key16.Empty.Key)
+                {
+                    // If the table has no AdditionalYD item, the null-conditional call skips the
+                    // removal instead of throwing.
+                    vm.Items.FirstOrDefault(m => m.ItemType == TableItemYdiType.AdditionalYD)?.RemoveNode(keyOfSinglePattern);
+                    return;
+                }
+
+                // For the collection-wide case, only patterns that do not override DoOptimizeYd
+                // are collected. They inherit the now-disabled value, so their nodes are removed.
+                // Patterns with their own override keep their nodes.
+                var keys = regionizedInfoOfConfigurations.Where(p => !p.Value[ConfigurationProperties.DoOptimizeYd]).Select(p => p.Key).ToArray();
+                // The AdditionalYD item is looked up again for each key. If there are no matching
+                // keys, nothing is removed.
+                keys.ForEach(itm => vm.Items.FirstOrDefault(itm2 => itm2.ItemType == TableItemYdiType.AdditionalYD)?.RemoveNode(itm));
+            }
+        }
+    }
+}
