@@ -38,7 +38,7 @@ def build():
             continue
         path = os.path.relpath(os.path.normpath(m.group(1)), root).replace(os.sep, '/')
         if re.match(r'^\d\d\d_', path) and path not in errors:
-            errors[path] = '%s: %s' % (m.group(3), m.group(4)[:110])
+            errors[path] = '%s: %s' % (m.group(3), m.group(4)[:80])
         elif not re.match(r'^\d\d\d_', path):
             other.append(line.strip())
     return p.returncode, errors, other
