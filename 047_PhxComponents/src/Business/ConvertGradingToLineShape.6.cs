@@ -11,7 +11,7 @@ namespace Phx.Components.Business {
     /// <summary>
     /// Diese Klasse kümmert sich um die Anpassung der Schnittteile und der Schnittteilbasis, wenn das Schnittteil von Grading nach Linie umgestellt sind.
     /// </summary>
-    internal class ConvertGradingToLineShape : IConvertGradingToLineShape {
+    internal partial class ConvertGradingToLineShape : IConvertGradingToLineShape {
         /// <summary>
         /// Konvertiert ein Einzelteil von Grading zu Linienmodus
         /// </summary>

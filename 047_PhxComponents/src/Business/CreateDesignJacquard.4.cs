@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Collections;
 using System.Windows;
 using Phx.Components.Data;

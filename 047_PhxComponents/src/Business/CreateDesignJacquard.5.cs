@@ -1,5 +1,6 @@
 #region Using Directives
 
+using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Phx.Components.Business.Messages;
 using Phx.Components.Data;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Business.Core;
 using Phx.Business.Core.Collections;
 using Phx.Components.Data;

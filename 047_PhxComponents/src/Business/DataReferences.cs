@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ActiproSoftware.Windows.Extensions;
 using Phx.Components.Data.PatternData.AllocationTables;
 using Phx.Components.Data.PatternData.KnittingElements;

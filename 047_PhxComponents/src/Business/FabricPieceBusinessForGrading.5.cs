@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.BaseClasses.ViewModel;
 using Phx.Components.Business.Base;
 using Phx.Components.Business.Grading;

@@ -6,6 +6,7 @@ namespace Phx.Components.Business
     using Phx.Components.Data.PatternData.Tables;
 
     using JetBrains.Annotations;
+    using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
 
     /// <summary>
     /// The suppression attribute keeps this member naming as is, since callers depend on this exact

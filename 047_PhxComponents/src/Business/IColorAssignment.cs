@@ -7,6 +7,7 @@ namespace Phx.Components.Business
     using Phx.Components.Data.PatternData.Tables;
 
     using JetBrains.Annotations;
+    using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
 
     /// <summary>
     /// The Guid and the suppressed naming rule keep this contract stable for COM callers.

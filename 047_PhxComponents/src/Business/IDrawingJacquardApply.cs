@@ -13,6 +13,7 @@ namespace Phx.Components.Business
     using Phx.Components.Infrastructure;
 
     using JetBrains.Annotations;
+    using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
 
     [SuppressMessage("ReSharper", "InconsistentNaming", Justification = "Guaranteed Compatibility with other entities")]
     [Guid("B8F9FD6C-170B-4DA7-8A2E-2762DAD77600")]

@@ -8,6 +8,7 @@ namespace Phx.Components.Business
     using Phx.Components.Data.PatternData.Shape;
 
     using JetBrains.Annotations;
+    using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
 
     /// <summary>
     /// Each overload checks one kind of data and returns whether its features are available.

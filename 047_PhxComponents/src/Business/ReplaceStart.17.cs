@@ -1,5 +1,6 @@
 namespace Phx.Components.Business;
 
+using JetBrains.Annotations;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -20,7 +20,6 @@ namespace Phx.Components.Business;
 
 internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, ISingleShapeBusinessForGrading
 {
-	public ShapingGrading Shaping { get; }
 
 	private bool CalcVerticalGradingPointPosition(double targetMeasurementValue, ITableItemGradingPointViewModel gpStart, ITableItemGradingPointViewModel gpEnd, MeasurementsCalculationDepth currentCalculationDepth, bool ignorePreviousGradients)
     {

@@ -44,7 +44,6 @@ namespace Phx.Components.Business
     internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, ISingleShapeBusinessForGrading
     {
         #region Properties
-        public ShapingGrading Shaping { get; }
         #endregion
 
         #region Methods

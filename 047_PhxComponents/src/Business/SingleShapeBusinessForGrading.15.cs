@@ -16,7 +16,7 @@ using Phx.Components.ViewModelFactory;
 
 namespace Phx.Components.Business
 {
-    internal class SingleShapeBusinessForGrading : SingleShapeBusinessBase, Grading.ISingleShapeBusinessForGrading
+    internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, Grading.ISingleShapeBusinessForGrading
     {
         //Create shape lines for vectorized files
         private void CreateShapeLinesForVectorizedShapeElement(ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ISingleShapeDataViewModel singleShapeVm, List<Tuple<ITableItemRefGradingPoint, Position<double>, SteppingHeight>> gradingPoints, IShapeElementData shapeElement, LineLocation lineLocation)

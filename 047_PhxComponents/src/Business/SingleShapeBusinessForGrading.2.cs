@@ -1,3 +1,4 @@
+using JetBrains.Annotations;
 using Phx.Base.Annotations;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
 using System;
@@ -52,7 +53,7 @@ namespace Phx.Components.Business
     /// The Grading part only for <see cref="SingleShapeBusiness"/>.
     /// </summary>
     [UsedImplicitly]
-    internal class SingleShapeBusinessForGrading : SingleShapeBusinessBase,
+    internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase,
         ISingleShapeBusinessForGrading
     {
         /// <summary>

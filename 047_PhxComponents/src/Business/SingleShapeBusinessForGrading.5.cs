@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using Phx.Components.Business.Grading;
 using Phx.Components.Data;
 using Phx.Components.Entities.Grading;

@@ -22,7 +22,6 @@ namespace Phx.Components.Business
 {
     internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, ISingleShapeBusinessForGrading
     {
-        public ShapingGrading Shaping { get; }
 
         /// <summary>
         /// Проверить и выставить зеркальные позиции.

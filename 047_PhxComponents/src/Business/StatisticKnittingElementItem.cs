@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using Phx.Components.Business;
 using Phx.Components.Data;
 

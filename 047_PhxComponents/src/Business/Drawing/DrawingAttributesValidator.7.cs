@@ -12,7 +12,7 @@ using Phx.Translation;
 
 namespace Phx.Components.Business.Drawing
 {
-    internal class DrawingAttributesValidator : IDrawingAttributesValidator
+    internal partial class DrawingAttributesValidator : IDrawingAttributesValidator
     {
         /// <summary>
         /// Checks each requested drawing attribute against a knitting arrangement element and

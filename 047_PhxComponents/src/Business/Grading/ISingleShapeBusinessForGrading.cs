@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Phx.Components.Business.Base;
 using Phx.Components.Data;

@@ -1,3 +1,5 @@
+using System;
+using System.Runtime.InteropServices;
 namespace Phx.Components.Business.Helpers;
 
 /// <summary>

@@ -1,3 +1,5 @@
+using System;
+using System.Runtime.InteropServices;
 using Phx.Components.Data.PatternData.KnittingElements;
 
 namespace Phx.Components.Business.IDrawingAttribute;

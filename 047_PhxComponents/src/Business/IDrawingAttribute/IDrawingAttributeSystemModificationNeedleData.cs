@@ -1,3 +1,5 @@
+using System;
+using System.Runtime.InteropServices;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 

@@ -1,3 +1,5 @@
+using System;
+using System.Runtime.InteropServices;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
 using System.Windows.Input;

@@ -1,3 +1,5 @@
+using System;
+using System.Runtime.InteropServices;
 using System.Collections.Generic;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;

@@ -1,3 +1,5 @@
+using System;
+using System.Runtime.InteropServices;
 using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.PatternProject;

@@ -1,3 +1,5 @@
+using System;
+using System.Runtime.InteropServices;
 using Phx.Components.Data.Geometries;
 using Phx.Components.Data.Lines;
 using Phx.Components.Data.PatternData.LineObjectCollection;

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.IO;
 using System.Xml.Linq;
 using Phx.Components.Business.Importers.Nodes;
 using Phx.Components.Data.PatternData.KnittingElements;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO.Compression;
 using System.Xml.Linq;
 using Phx.Components.Data.PatternData;

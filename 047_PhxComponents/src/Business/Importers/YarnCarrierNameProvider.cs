@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using JetBrains.Annotations;
 using Phx.Components.Data;
 using Carriername = Phx.Components.Data.PatternData.Tables.YarnCarrierNames;

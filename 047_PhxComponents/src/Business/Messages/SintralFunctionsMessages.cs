@@ -6,52 +6,6 @@ using System.Collections.Generic;
 namespace Phx.Components.Business.Messages
 {
     /// <summary>
-    /// Members take implicit values from 0 in declaration order, so inserting or reordering a
-    /// member changes the number of every member after it. Each message class below passes exactly
-    /// one of these members to its base.
-    /// </summary>
-    public enum SintralFunctionsMessageKind
-    {
-        /// <summary>
-        /// Error during the code analysis in row {Line}: The desired key was not found in the MS<e> table.
-        /// </summary>
-        RSF_MSECKeyNotFound,
-
-        /// <summary>
-        /// Error during the code analysis in row {Line}: The desired key was not found in the WMF table.
-        /// </summary>
-        RSF_WMFKeyNotFound,
-
-        /// <summary>
-        /// Error during code analysis in row {Line}: The desired key was not found in the cycle table.
-        /// </summary>
-        RSF_CycleKeyNotFound,
-
-        /// <summary>
-        /// Error during the code analysis in row {Line}: Equal sign expected after the key.
-        /// </summary>
-        RSF_EqualSignRequired,
-
-        /// <summary>
-        /// Error during the code analysis in row {Line}: Only a single key may be defined in a row. 
-        /// </summary>
-        RSF_OnlyOneKeyDefinition,
-
-        /// <summary>
-        /// Error during the code analysis in row {Line}: Invalid tracknumber detection. 
-        /// </summary>
-        RSF_YcTrackNumber,
-
-        /// <summary>
-        /// Error during the code analysis in row {Line}: No sintral function found. 
-        /// </summary>
-        RSF_NoFunctionFound
-
-
-
-    }
-
-    /// <summary>
     /// Each message has two constructors: one takes a single Position, the other takes a ready list
     /// of pins that may also carry control data. Both record the same Line and the same development
     /// text, so a caller can use either one.

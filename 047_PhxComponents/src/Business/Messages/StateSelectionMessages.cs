@@ -6,38 +6,6 @@ using System.Collections.Generic;
 namespace Phx.Components.Business.Messages
 {
     /// <summary>
-    /// Members take implicit values from 0 in declaration order, so reordering or inserting members
-    /// changes the numbers that follow.
-    /// </summary>
-    public enum StateSelectionMessageKind
-    {
-        /// <summary>
-        /// Insert modification above/insert below is not allowed.
-        /// </summary>
-        SSE_InsertUpBelowInKnittingElement,
-
-        /// <summary>
-        ///  Delete modification above/below is not allowed.
-        /// </summary>
-        SSE_DeleteAboveBelowInKnittingElement,
-
-        /// <summary>
-        ///  Selection is not available in this action.
-        /// </summary>
-        SSE_NoSelection,
-
-        /// <summary>
-        ///  Selection is equal to the height of the Selection as Pattern compononet.
-        /// </summary>
-        SSE_SelectionHeighAsPattern,
-
-        /// <summary>
-        ///  Selection is equal to the Wide of the Selection as Pattern compononet.
-        /// </summary>
-        SSE_SelectionWideAsPattern
-    }
-
-    /// <summary>
     /// The selection messages are raised as FatalError with false as the third base argument,
     /// unlike the code-analysis errors, which pass Error and true. None of them carries a line
     /// number; only the pin positions locate the problem.

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Collections.Concurrent;
 using Phx.Components.Business.Global;
 using Phx.Components.Business.LineElement;

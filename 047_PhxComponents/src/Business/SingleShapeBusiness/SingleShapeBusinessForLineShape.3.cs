@@ -64,7 +64,7 @@ using System.Xml.Linq;
 using FileFormat = Phx.Components.Data.Phasing.FileFormat;
 namespace Phx.Components.Business.SingleShapeBusiness
 {
-    internal class SingleShapeBusinessForLineShape : SingleShapeBusinessBase, ISingleShapeBusinessForLineShape
+    internal partial class SingleShapeBusinessForLineShape : SingleShapeBusinessBase, ISingleShapeBusinessForLineShape
     {
         
         

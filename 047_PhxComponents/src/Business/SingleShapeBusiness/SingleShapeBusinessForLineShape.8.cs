@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace Phx.Components.Business.SingleShapeBusiness;
 
 internal partial class SingleShapeBusinessForLineShape : SingleShapeBusinessBase, ISingleShapeBusinessForLineShape

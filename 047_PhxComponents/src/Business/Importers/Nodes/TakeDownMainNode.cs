@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace Phx.Components.Business.Importers.Nodes
 {
     /// <summary>

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Components.SetupEditor.SetupProject.Tables;
 
