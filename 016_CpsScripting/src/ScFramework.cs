@@ -1,0 +1,56 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace System.Xml.Linq
+{
+    /// <summary>
+    /// Managed side of the smartcard licence framework in the native runtime: reads the licence
+    /// data (EVP) that the runtime holds for the inserted card.
+    /// </summary>
+    public static class ScFramework
+    {
+        private const string DllName = "Dalranix.Cps.Runtime.dll";
+
+        /// <summary>
+        /// Which licence entry on the card is read.
+        /// </summary>
+        public enum EvpId
+        {
+            EvpIdAutoCreate = 2,
+        }
+
+        /// <summary>
+        /// Kind of licence; a licence can carry several limits at once.
+        /// </summary>
+        [Flags]
+        public enum EvpType
+        {
+        }
+
+        /// <summary>
+        /// State of a licence entry.
+        /// </summary>
+        [Flags]
+        public enum EvpState
+        {
+            EvpStateValidLicence = 1,
+        }
+
+        [DllImport(DllName, EntryPoint = "GetCpsEvpData")]
+        private static extern bool GetCpsEvpDataNative(EvpId evpId, out EvpType evpType, out long validityDate, out short connectionLimit,
+            out int availableCount, out int usedCount, out byte enabledLicenses, out EvpState state);
+
+        /// <summary>
+        /// Reads one licence entry from the card. Returns false when the runtime has no data for
+        /// it. The validity date comes back in UTC (as a Windows file time).
+        /// </summary>
+        public static bool GetCpsEvpData(EvpId evpId, out EvpType evpType, out DateTime validityDate, out short connectionLimit,
+            out int availableCount, out int usedCount, out byte enabledLicenses, out EvpState state)
+        {
+            bool result = GetCpsEvpDataNative(evpId, out evpType, out long fileTime, out connectionLimit, out availableCount, out usedCount,
+                out enabledLicenses, out state);
+            validityDate = DateTime.FromFileTimeUtc(fileTime);
+            return result;
+        }
+    }
+}
