@@ -8,6 +8,7 @@ using System.Runtime.InteropServices;
 using Phx.Translation;
 using System.Collections.Immutable;
 using System.Linq;
+using System.Xml.Linq;
 
 namespace Cps.Scripting
 {
@@ -118,18 +119,18 @@ namespace Cps.Scripting
                 byte enabledLicenses;
                 ScFramework.EvpState state;
 
-                if (ScFramework.GetCpsEvpData(ScFramework.EvpId.Evp2, out cardType, out validityDate, out connectionLimit,
+                if (ScFramework.GetCpsEvpData(ScFramework.EvpId.EvpIdAutoCreate, out cardType, out validityDate, out connectionLimit,
                     out availableAutocreateRuns, out usedAutocreateRuns, out enabledLicenses, out state))
                 {
                     // When the available count is int.MaxValue no real count is known, so a valid
                     // card just shows "> 0". Otherwise the remaining runs are available minus
                     // used, for example 50 - 12 prints 38.
-                    if (availableAutocreateRuns != int.MaxValue && state == ScFramework.EvpState.Valid)
+                    if (availableAutocreateRuns != int.MaxValue && state == ScFramework.EvpState.EvpStateValidLicence)
                     {
                         // show number of available autocreate runs
                         Console.WriteLine(TranslationManager.Translation["Smartcard_AvailableAutocreateRuns"].ToString() + (availableAutocreateRuns - usedAutocreateRuns).ToString());
                     }
-                    else if (state == ScFramework.EvpState.Valid)
+                    else if (state == ScFramework.EvpState.EvpStateValidLicence)
                     {
                         Console.WriteLine(TranslationManager.Translation["Smartcard_AvailableAutocreateRuns"].ToString() + " > 0");
                     }

@@ -1,0 +1,104 @@
+/*
+ * Stand-in for the native runtime Dalranix.Cps.Runtime.dll, whose licence part talks to a
+ * smartcard reader. Here there is no reader and no card: the runtime keeps the message texts the
+ * program registers, starts, and always reports that no valid card was found. No licence bits are
+ * ever set and no card check passes.
+ */
+#include <stdint.h>
+#include <stdlib.h>
+#include <string.h>
+#include <wchar.h>
+
+#define MAX_MESSAGES 64
+
+/* Return codes of Startup, as the callers handle them: 0 success, 1 or 9 no valid card. */
+#define SC_NO_VALID_CARD 1
+
+struct message
+{
+    uint32_t id;
+    uint16_t *text; /* UTF-16 as sent by the caller (LPWStr) */
+};
+
+static struct message messages[MAX_MESSAGES];
+static int messageCount;
+
+static size_t utf16_length(const uint16_t *text)
+{
+    size_t n = 0;
+    while (text[n] != 0)
+        n++;
+    return n;
+}
+
+/* Keeps (or replaces) the text for one message id; the runtime shows these in its own messages. */
+int AddPhxMessageText(uint32_t msgId, const uint16_t *msgText)
+{
+    if (msgText == NULL)
+        return 0;
+
+    size_t size = (utf16_length(msgText) + 1) * sizeof(uint16_t);
+    uint16_t *copy = malloc(size);
+    if (copy == NULL)
+        return 0;
+    memcpy(copy, msgText, size);
+
+    for (int i = 0; i < messageCount; i++)
+    {
+        if (messages[i].id == msgId)
+        {
+            free(messages[i].text);
+            messages[i].text = copy;
+            return 1;
+        }
+    }
+
+    if (messageCount == MAX_MESSAGES)
+    {
+        free(copy);
+        return 0;
+    }
+
+    messages[messageCount].id = msgId;
+    messages[messageCount].text = copy;
+    messageCount++;
+    return 1;
+}
+
+/* No card reader here: no licence bits, and the answer is always "no valid card". */
+int Startup(int32_t *activeLicenceBits)
+{
+    if (activeLicenceBits != NULL)
+        *activeLicenceBits = 0;
+    return SC_NO_VALID_CARD;
+}
+
+/* Drops the registered texts. */
+int Shutdown(void)
+{
+    for (int i = 0; i < messageCount; i++)
+        free(messages[i].text);
+    messageCount = 0;
+    return 1;
+}
+
+/* There is no card to answer. */
+int ChkCard(void)
+{
+    return 0;
+}
+
+/* No card, so no licence data: every output is cleared and the call fails. */
+int GetCpsEvpData(int32_t evpId, int32_t *evpType, int64_t *validityDate, int16_t *connectionLimit,
+                  int32_t *availableCount, int32_t *usedCount, uint8_t *enabledLicenses, int32_t *state)
+{
+    (void)evpId;
+    *evpType = 0;
+    *validityDate = 0;
+    *connectionLimit = 0;
+    *availableCount = 0;
+    *usedCount = 0;
+    *enabledLicenses = 0;
+    *state = 0;
+    return 0;
+}
