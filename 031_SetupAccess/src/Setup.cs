@@ -211,7 +211,7 @@ namespace SetupAccess
         
         public WpFElement? GetWpFElement(int wpfMenue)
         {
-            return this.GetSetupElement("_WpF-DATA_", "W+F" + wpfMenue) as WpFElement;
+            return this.GetSetupElement("_WpF-DATA_", "WpF" + wpfMenue) as WpFElement;
         }
 
         public WBFElement? GetWBFElement(int wbfMenue)

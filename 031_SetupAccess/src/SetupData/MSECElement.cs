@@ -1,0 +1,7 @@
+namespace SetupAccess.SetupData
+{
+    public class MSECElement : SetupElementBase
+    {
+        public double Value { get; set; }
+    }
+}

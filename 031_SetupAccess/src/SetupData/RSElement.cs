@@ -1,0 +1,7 @@
+namespace SetupAccess.SetupData
+{
+    public class RSElement : SetupElementBase
+    {
+        public int Value { get; set; }
+    }
+}

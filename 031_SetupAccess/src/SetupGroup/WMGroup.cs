@@ -1,0 +1,8 @@
+using SetupAccess.SetupData;
+
+namespace SetupAccess.SetupGroup
+{
+    internal class WMGroup : NamedEntryGroup<WMElement>
+    {
+    }
+}
