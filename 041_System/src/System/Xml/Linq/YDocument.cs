@@ -4,7 +4,7 @@ using System.Xml;
 
 namespace System.Xml.Linq
 {
-    public class YDocument
+    public partial class YDocument
     {
         internal YElement m_rootElement;
         public YDocument()
