@@ -3,7 +3,7 @@ using System.Windows;
 using ActiproSoftware.Products;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Components.UI.Theme;
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using Lanvemex.Translation;
 using Lanvemex.ViewModel;
 using Lanvemex.View;

@@ -1,5 +1,5 @@
 using Lanvemex.Components.Business;
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Components.UI.Dialogs;
 using Lanvemex.Components.UI.Theme;

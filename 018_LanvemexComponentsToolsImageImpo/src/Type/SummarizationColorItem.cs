@@ -1,5 +1,5 @@
 using Lanvemex.Components.Business.TypeDefinition;
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using Lanvemex.Components.Tools.ImageImport;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Xml.Serialization;
 using Microsoft.Win32;
 using Lanvemex.Components.Business.TypeDefinition;
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Lanvemex.Components.Data.PatternData.PrintData;
+using Phx.Components.Data.PatternData.PrintData;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Components.UI.BasicControls.ActionCommands;
 using Lanvemex.Components.UI.UserControls;

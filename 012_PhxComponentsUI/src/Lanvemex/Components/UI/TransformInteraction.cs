@@ -8,7 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using Lanvemex.Components.UI.UserControls;
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using Lanvemex.Translation;
 
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;

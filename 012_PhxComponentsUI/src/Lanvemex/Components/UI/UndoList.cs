@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Lanvemex.Components.UI.UserControls;
-using Lanvemex.Components.Data.PatternData.PrintData;
-using Lanvemex.Components.Data;
+using Phx.Components.Data.PatternData.PrintData;
+using Phx.Components.Data;
 
 namespace Lanvemex.Components.UI
 {

@@ -1,10 +1,10 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.Shape;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.Tables;
 
 namespace Lanvemex.Components.Business
 {

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.State;
-using Lanvemex.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Data.PatternData.Tables.ColorRanges;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Tables.ColorRanges;
 
 namespace Lanvemex.Components.Business
 {

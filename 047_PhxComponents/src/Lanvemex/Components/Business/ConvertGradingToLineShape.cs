@@ -1,8 +1,8 @@
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.LineShape;
-using Lanvemex.Components.Data.PatternData.Line;
-using Lanvemex.Components.Data.PatternData.Shape;
-using Lanvemex.Components.Data.Point;
+using Phx.Components.Data;
+using Phx.Components.Data.LineShape;
+using Phx.Components.Data.PatternData.Line;
+using Phx.Components.Data.PatternData.Shape;
+using Phx.Components.Data.Point;
 using System.Collections.Generic;
 
 namespace Lanvemex.Components.Business

@@ -1,11 +1,11 @@
 namespace Lanvemex.Components.Business;
 
 using System;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.Diamond;
-using Lanvemex.Components.Data.PatternData.KnittingElements;
-using Lanvemex.Components.Data.PatternData.State;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.Diamond;
+using Phx.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data.PatternData.State;
 
 /// <summary>
 /// Represents a Diamond in the pattern

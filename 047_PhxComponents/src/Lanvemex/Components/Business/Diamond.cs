@@ -1,6 +1,6 @@
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.Diamond;
-using Lanvemex.Components.Data.PatternData.State;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.Diamond;
+using Phx.Components.Data.PatternData.State;
 
 namespace Lanvemex.Components.Business
 {

@@ -1,7 +1,7 @@
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.KnittingElements;
-using Lanvemex.Components.Data.PatternData.State;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data.PatternData.State;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,9 +1,9 @@
 using JetBrains.Annotations;
 using Lanvemex.Components.Business.Localizing;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.KnittingElements;
-using Lanvemex.Components.Data.PatternData.PatternProject;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data.PatternData.PatternProject;
 using Lanvemex.Components.Mathematics.Lanvemex;
 using Lanvemex.Components.Technic;
 using System;

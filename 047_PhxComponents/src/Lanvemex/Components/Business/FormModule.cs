@@ -1,6 +1,6 @@
 using JetBrains.Annotations;
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.KnittingElements;
 using Lanvemex.Components.Mathematics.Lanvemex;
 using Lanvemex.Components.Variables;
 using System;

@@ -1,7 +1,7 @@
 using System.Linq;
 using Lanvemex.Components.Business.Messages;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.State;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.State;
 
 namespace Lanvemex.Components.Business
 {

@@ -2,19 +2,19 @@ using System.Text;
 using Lanvemex.Business;
 using Lanvemex.Business.Comptuters;
 using Lanvemex.Components.Business.Structuring;
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.Editor.ParameterData;
-using Lanvemex.Components.Data.PatternData.Start;
-using Lanvemex.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.Editor.ParameterData;
+using Phx.Components.Data.PatternData.Start;
+using Phx.Components.Data.PatternData.State;
 using Lanvemex.Extensions;
 using Lanvemex.General;
 
 namespace Lanvemex.Components.Business;
 
-using Content    = Lanvemex.Components.Data.PatternData.Content.IContent;
-using Fill       = Lanvemex.Components.Data.PatternData.Fill.IFillData;
-using Module     = Lanvemex.Components.Data.PatternData.IModule;
-using ModuleData = Lanvemex.Components.Data.PatternData.ModuleDataImpl;
+using Content    = Phx.Components.Data.PatternData.Content.IContent;
+using Fill       = Phx.Components.Data.PatternData.Fill.IFillData;
+using Module     = Phx.Components.Data.PatternData.IModule;
+using ModuleData = Phx.Components.Data.PatternData.ModuleDataImpl;
 
 
 #region Public IReplaceStart

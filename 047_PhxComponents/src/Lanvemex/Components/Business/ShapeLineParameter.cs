@@ -1,5 +1,5 @@
-using Lanvemex.Components.Data.PatternData.Shape;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.Variables;
 using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
 

@@ -25,8 +25,8 @@ using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeS
 using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
 using Lanvemex.Components.Business.Base.Service;
 using Lanvemex.Data.Json.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
-using Lanvemex.Components.Data.PatternData.Shape;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.Business.ShapeCollection.FabricPiece;
 using Lanvemex.Components.Business.ShapeCollection.SingleShapeBusiness.Grading;
 using Lanvemex.Components.Business.Extensions;
@@ -47,7 +47,7 @@ namespace Lanvemex.Components.Business
                 return;
             }
 
-            Lanvemex.Components.Data.Position<double> offsetInUnit = new Lanvemex.Components.Data.Position<double>(shapeMark.TargetPositionInCm.X + offsetLinearX, shapeMark.TargetPositionInCm.Y + offsetLinearY);
+            Phx.Components.Data.Position<double> offsetInUnit = new Phx.Components.Data.Position<double>(shapeMark.TargetPositionInCm.X + offsetLinearX, shapeMark.TargetPositionInCm.Y + offsetLinearY);
 
             // The offset is written to the data item first. The X and Y moves below then read it
             // back through the view model, so this assignment must come before them.
@@ -75,7 +75,7 @@ namespace Lanvemex.Components.Business
         /// </summary>
         private void MoveShapeLineEndPoint(ITableItemShapeLineViewModel tableItemRefShapeLine, double offsetLinearX, double offsetLinearY, bool processMirrorred)
         {
-            Lanvemex.Components.Data.Position<double> position = new Lanvemex.Components.Data.Position<double>(tableItemRefShapeLine.TargetPositionInCm.X + offsetLinearX, tableItemRefShapeLine.TargetPositionInCm.Y + offsetLinearY);
+            Phx.Components.Data.Position<double> position = new Phx.Components.Data.Position<double>(tableItemRefShapeLine.TargetPositionInCm.X + offsetLinearX, tableItemRefShapeLine.TargetPositionInCm.Y + offsetLinearY);
             tableItemRefShapeLine.DataItem.SetAndMoveTargetX(position.X, false, false);
             tableItemRefShapeLine.DataItem.SetAndMoveTargetY(position.Y, false, false);
             if (processMirrorred)

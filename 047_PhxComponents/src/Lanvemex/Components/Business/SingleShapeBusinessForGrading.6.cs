@@ -1,10 +1,10 @@
 using Lanvemex.Components.Business.Extensions;
 using Lanvemex.Components.Business.Grading;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.Matching;
-using Lanvemex.Components.Data.PatternData.Measurements;
-using Lanvemex.Components.Data.PatternData.Shape;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
+using Phx.Components.Data.Matching;
+using Phx.Components.Data.PatternData.Measurements;
+using Phx.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;
 using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;

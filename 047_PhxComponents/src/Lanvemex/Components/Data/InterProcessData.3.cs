@@ -4,7 +4,7 @@ using System.Reflection.Metadata;
 using Microsoft.Win32;
 using Lanvemex.Components.SaveLoad;
 
-namespace Lanvemex.Components.Data
+namespace Phx.Components.Data
 {
     /// <summary>
     /// InterprocessData

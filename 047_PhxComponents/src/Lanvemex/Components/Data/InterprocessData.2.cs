@@ -2,7 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Linq;
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using System.Windows;
 using Dalranix.Cps.Version;
 using Dalranix.Cps.System.Extensions;
@@ -16,7 +16,7 @@ using Logger = Lanvemex.Components.Framework.Logger;
 using TraceLevel = Lanvemex.Components.Framework.TraceLevel;
 using Dalranix.Cps.Shell.PopupMessage;
 
-namespace Lanvemex.Components.Data
+namespace Phx.Components.Data
 {
 	using System;
 

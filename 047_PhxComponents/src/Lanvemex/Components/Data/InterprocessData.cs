@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Data
+namespace Phx.Components.Data
 {
     #region Using Directives
 

@@ -3,28 +3,28 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
-using Lanvemex.Components.Data.Modification;
-using Lanvemex.Components.Data.Modification.Shape;
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.Config;
-using Lanvemex.Components.Data.PatternData.General;
-using Lanvemex.Components.Data.PatternData.Grading;
-using Lanvemex.Components.Data.PatternData.Knit;
-using Lanvemex.Components.Data.PatternData.KnittingElements;
-using Lanvemex.Components.Data.PatternData.Machine;
-using Lanvemex.Components.Data.PatternData.PatternProject;
-using Lanvemex.Components.Data.PatternData.Pattern;
-using Lanvemex.Components.Data.PatternData.Shape;
-using Lanvemex.Components.Data.PatternData.State;
-using Lanvemex.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Data.Templates;
-using Lanvemex.Components.Data.Wizard;
+using Phx.Components.Data.Modification;
+using Phx.Components.Data.Modification.Shape;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.Config;
+using Phx.Components.Data.PatternData.General;
+using Phx.Components.Data.PatternData.Grading;
+using Phx.Components.Data.PatternData.Knit;
+using Phx.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data.PatternData.Machine;
+using Phx.Components.Data.PatternData.PatternProject;
+using Phx.Components.Data.PatternData.Pattern;
+using Phx.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.Tables;
+using Phx.Components.Data.Templates;
+using Phx.Components.Data.Wizard;
 using Lanvemex.Components.Infrastructure.ApplicationSettings;
 using Lanvemex.Components.Localization;
 using Lanvemex.Extensions;
 
 
-namespace Lanvemex.Components.Data
+namespace Phx.Components.Data
 {
     /// <summary>
     ///     Provides functionality to load templates.
@@ -2387,7 +2387,7 @@ namespace Lanvemex.Components.Data
                 return false;
             }
 
-            string nameVal = "Lanvemex.Components.Data.Templates." + searchPartDictionary[partString.ToLower()];
+            string nameVal = "Phx.Components.Data.Templates." + searchPartDictionary[partString.ToLower()];
 
             // The class is looked up by name in the assembly that defines IGksTemplateSetter, in
             // the Templates namespace. A mapped name with no class, or a type that does not

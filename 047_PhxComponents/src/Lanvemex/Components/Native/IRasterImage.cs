@@ -1,10 +1,10 @@
 using JetBrains.Annotations;
 using Lanvemex.Components.Business;
 using Lanvemex.Components.Business.IDrawingAttribute;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.Filters;
-using Lanvemex.Components.Data.PatternData.Pattern;
-using Lanvemex.Components.Data.PatternData.State;
+using Phx.Components.Data;
+using Phx.Components.Data.Filters;
+using Phx.Components.Data.PatternData.Pattern;
+using Phx.Components.Data.PatternData.State;
 using Lanvemex.Components.Native.Drawing;
 using System;
 using System.Runtime.InteropServices;

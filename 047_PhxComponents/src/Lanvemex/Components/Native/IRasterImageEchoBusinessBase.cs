@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using JetBrains.Annotations;
 using Lanvemex.Components.Business.IDrawingAttribute;
-using Lanvemex.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.State;
 
 namespace Lanvemex.Components.Native
 {

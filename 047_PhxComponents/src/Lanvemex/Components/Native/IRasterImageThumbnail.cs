@@ -2,8 +2,8 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows.Media.Imaging;
 using JetBrains.Annotations;
-using Lanvemex.Components.Data.Filters;
-using Lanvemex.Components.Data.PatternData.State;
+using Phx.Components.Data.Filters;
+using Phx.Components.Data.PatternData.State;
 
 namespace Lanvemex.Components.Native
 {

@@ -1,8 +1,8 @@
 using System;
 using System.Windows;
 
-using Lanvemex.Components.Data.PatternData.State;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.Native.Types;
 
 namespace Lanvemex.Components.Native

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using Lanvemex.Components.Data.PatternData.Yarn;
+using Phx.Components.Data.PatternData.Yarn;
 using Lanvemex.Components.ViewModelFactory.PatternProject.YarnCollection;
 
 namespace Lanvemex.Components.Native

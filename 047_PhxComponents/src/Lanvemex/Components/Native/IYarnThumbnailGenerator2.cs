@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 using System.Windows.Media.Imaging;
 
-using Lanvemex.Components.Data.PatternData.Yarn.Elements;
+using Phx.Components.Data.PatternData.Yarn.Elements;
 using Lanvemex.Components.Native.Types;
 using JetBrains.Annotations;
 using Svg;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using Lanvemex.Components.Data.PatternData.Pattern;
+using Phx.Components.Data.PatternData.Pattern;
 using Lanvemex.Components.Infrastructure;
 
 namespace Lanvemex.Components.Native

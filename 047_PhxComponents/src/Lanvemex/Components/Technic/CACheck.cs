@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.KnittingElements;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Components.Infrastructure.MessagingSystem;
 using Lanvemex.Components.Technic.Messages;

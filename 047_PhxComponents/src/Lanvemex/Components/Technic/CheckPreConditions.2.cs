@@ -1,9 +1,9 @@
 using Lanvemex.Components.Business;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.Config;
-using Lanvemex.Components.Data.PatternData.Machine;
-using Lanvemex.Components.Data.PatternData.State;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.Config;
+using Phx.Components.Data.PatternData.Machine;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.Factory;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Components.Technic.Messages;

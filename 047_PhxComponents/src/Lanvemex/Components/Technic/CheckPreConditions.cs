@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Lanvemex.Components.Business;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.State;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.State;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Components.Technic.Messages;
 

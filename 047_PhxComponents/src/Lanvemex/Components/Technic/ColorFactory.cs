@@ -1,11 +1,11 @@
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.PatternProject;
-using Lanvemex.Components.Data.PatternData.Pattern;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.PatternProject;
+using Phx.Components.Data.PatternData.Pattern;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.Infrastructure.Datastructures;
 using Lanvemex.Components.Infrastructure.SequentialIO;
 

@@ -4,10 +4,10 @@ using System.Linq;
 namespace Lanvemex.Components.Technic
 {
 	using System.Xml.Linq;
-	using Lanvemex.Components.Data;
-	using Lanvemex.Components.Data.PatternData.Machine;
-	using Lanvemex.Components.Data.PatternData.State;
-	using Lanvemex.Components.Data.PatternData.Tables;
+	using Phx.Components.Data;
+	using Phx.Components.Data.PatternData.Machine;
+	using Phx.Components.Data.PatternData.State;
+	using Phx.Components.Data.PatternData.Tables;
 
     internal partial class CreateSintral : ICreateSintral
 	{

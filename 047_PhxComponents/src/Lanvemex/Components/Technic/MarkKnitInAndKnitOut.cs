@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using Lanvemex.Components.Data.PatternData.Pattern;
-using Lanvemex.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.Pattern;
+using Phx.Components.Data.PatternData.State;
 using Lanvemex.Components.Infrastructure;
 
 

@@ -1,6 +1,6 @@
-using Lanvemex.Components.Data.PatternData.Machine;
-using Lanvemex.Components.Data.PatternData.State;
-using Lanvemex.Components.Data.PatternData.State.IControlDataEnums;
+using Phx.Components.Data.PatternData.Machine;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.State.IControlDataEnums;
 using System.Collections.Generic;
 
 namespace Lanvemex.Components.Technic

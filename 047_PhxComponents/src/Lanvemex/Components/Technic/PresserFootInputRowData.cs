@@ -1,4 +1,4 @@
-using Lanvemex.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.State;
 
 namespace Lanvemex.Components.Technic
 {

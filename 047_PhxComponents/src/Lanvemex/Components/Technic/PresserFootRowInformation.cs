@@ -1,5 +1,5 @@
-using Lanvemex.Components.Data.PatternData.State;
-using Lanvemex.Components.Data.PatternData.State.IControlDataEnums;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.State.IControlDataEnums;
 
 namespace Lanvemex.Components.Technic
 {

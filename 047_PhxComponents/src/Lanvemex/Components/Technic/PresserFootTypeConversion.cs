@@ -1,5 +1,5 @@
-using Lanvemex.Components.Data.PatternData.Machine;
-using Lanvemex.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.Machine;
+using Phx.Components.Data.PatternData.State;
 
 namespace Lanvemex.Components.Technic
 {

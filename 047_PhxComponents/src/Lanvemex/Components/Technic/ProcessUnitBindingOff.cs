@@ -1,8 +1,8 @@
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.KnittingElements;
-using Lanvemex.Components.Data.PatternData.State;
-using Lanvemex.Components.Data.PatternData.State.DrawOrder;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.State.DrawOrder;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.Framework.Client;
 using Dalranix.Cps.Algorithms;
 using Dalranix.Cps.Common;

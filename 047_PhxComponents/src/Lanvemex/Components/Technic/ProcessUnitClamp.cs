@@ -1,10 +1,10 @@
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.Machine;
-using Lanvemex.Components.Data.PatternData.State;
-using Lanvemex.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Data.PatternData.Variables;
-using Lanvemex.Components.Data.SharedData;
-using Lanvemex.Components.Data.Version;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.Machine;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Variables;
+using Phx.Components.Data.SharedData;
+using Phx.Components.Data.Version;
 using Lanvemex.Components.Framework;
 using Lanvemex.Components.Framework.Form;
 using System;
@@ -16,11 +16,11 @@ namespace Lanvemex.Components.Technic;
 
 public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClamp, IProcessUnitTechnicBase, IProcessUnitBase
 {
-    private void ComputePreset(Lanvemex.Components.Data.PatternData.State.IRowData row, bool doClamp)
+    private void ComputePreset(Phx.Components.Data.PatternData.State.IRowData row, bool doClamp)
     {
-        Lanvemex.Components.Data.PatternData.State.IControlDataYcPreset controlDataYcPreset = row.GetOrDefault<Lanvemex.Components.Data.PatternData.State.IControlDataYcPreset>(Lanvemex.Components.Data.PatternData.State.ControlDataKind.YcPreset);
-        Lanvemex.Components.Data.PatternData.State.IControlDataYcsRw controlDataYcs = row.GetOrDefault<Lanvemex.Components.Data.PatternData.State.IControlDataYcs>(Lanvemex.Components.Data.PatternData.State.ControlDataKind.Ycs).GetWriteable();
-        foreach (Lanvemex.Components.Data.PatternData.State.IControlDataYcRw yc in (IEnumerable<Lanvemex.Components.Data.PatternData.State.IControlDataYcRw>)controlDataYcs)
+        Phx.Components.Data.PatternData.State.IControlDataYcPreset controlDataYcPreset = row.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataYcPreset>(Phx.Components.Data.PatternData.State.ControlDataKind.YcPreset);
+        Phx.Components.Data.PatternData.State.IControlDataYcsRw controlDataYcs = row.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataYcs>(Phx.Components.Data.PatternData.State.ControlDataKind.Ycs).GetWriteable();
+        foreach (Phx.Components.Data.PatternData.State.IControlDataYcRw yc in (IEnumerable<Phx.Components.Data.PatternData.State.IControlDataYcRw>)controlDataYcs)
         {
             // Only carriers not seen in earlier rows are handled here, and only when this row's
             // preset asks for neither clamping nor opening; the next preset that uses the carrier
@@ -29,16 +29,16 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
             {
                 // The search begins after the last float-and-lock row and stops at the first row
                 // that uses the same carrier key, or at the end of the pattern.
-                Lanvemex.Components.Data.PatternData.State.IRowData nextRow = lastFloatAndLockRow;
+                Phx.Components.Data.PatternData.State.IRowData nextRow = lastFloatAndLockRow;
                 bool found = false;
                 do
                 {
-                    nextRow = ((Lanvemex.Components.Data.PatternData.State.IStateDataBase)State).GetNextRow(nextRow);
+                    nextRow = ((Phx.Components.Data.PatternData.State.IStateDataBase)State).GetNextRow(nextRow);
                     if (nextRow == null)
                     {
                         break;
                     }
-                    found = ((IEnumerable<Lanvemex.Components.Data.PatternData.State.IControlDataYc>)nextRow.GetOrDefault<Lanvemex.Components.Data.PatternData.State.IControlDataYcs>(Lanvemex.Components.Data.PatternData.State.ControlDataKind.Ycs)).Any((Lanvemex.Components.Data.PatternData.State.IControlDataYc x) => x.YcColorKey.Key == yc.YcColorKey.Key);
+                    found = ((IEnumerable<Phx.Components.Data.PatternData.State.IControlDataYc>)nextRow.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataYcs>(Phx.Components.Data.PatternData.State.ControlDataKind.Ycs)).Any((Phx.Components.Data.PatternData.State.IControlDataYc x) => x.YcColorKey.Key == yc.YcColorKey.Key);
                 }
                 while (!found);
                 // The carrier never knits again, so nothing is copied and the loop moves on to the
@@ -47,14 +47,14 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
                 {
                     continue;
                 }
-                Lanvemex.Components.Data.PatternData.State.IControlDataYcPreset nextPreset = nextRow.GetOrDefault<Lanvemex.Components.Data.PatternData.State.IControlDataYcPreset>(Lanvemex.Components.Data.PatternData.State.ControlDataKind.YcPreset);
+                Phx.Components.Data.PatternData.State.IControlDataYcPreset nextPreset = nextRow.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataYcPreset>(Phx.Components.Data.PatternData.State.ControlDataKind.YcPreset);
                 // An opening instruction on the next preset wins over a clamp instruction; ClampNo
                 // and a missing value both count as no instruction.
                 if (nextPreset.ClampOpenInstruction.HasValue && nextPreset.ClampOpenInstruction != ClampInstruction.ClampNo)
                 {
                     yc.Clamp = nextPreset.ClampOpenInstruction.Value;
                     yc.ClampOffsetRow = nextPreset.ClampOpenOffsetRows ?? 0;
-                    row.Set(Lanvemex.Components.Data.PatternData.State.ControlDataKind.Ycs, (Lanvemex.Components.Data.PatternData.State.IControlDataBaseRw)controlDataYcs);
+                    row.Set(Phx.Components.Data.PatternData.State.ControlDataKind.Ycs, (Phx.Components.Data.PatternData.State.IControlDataBaseRw)controlDataYcs);
                 }
                 else if (nextPreset.ClampInstruction.HasValue && nextPreset.ClampInstruction != ClampInstruction.ClampNo)
                 {
@@ -62,7 +62,7 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
                     // Both branches take the offset from ClampOpenOffsetRows, even when the value
                     // copied is the clamp instruction.
                     yc.ClampOffsetRow = nextPreset.ClampOpenOffsetRows ?? 0;
-                    row.Set(Lanvemex.Components.Data.PatternData.State.ControlDataKind.Ycs, (Lanvemex.Components.Data.PatternData.State.IControlDataBaseRw)controlDataYcs);
+                    row.Set(Phx.Components.Data.PatternData.State.ControlDataKind.Ycs, (Phx.Components.Data.PatternData.State.IControlDataBaseRw)controlDataYcs);
                 }
             }
             // A carrier is marked as in use after its first row, so the lookahead above runs at
@@ -71,11 +71,11 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
         }
         // Auto or transparent presets, or presets with no clamp, no opening and no border
         // position, leave the carriers unchanged.
-        if (((Lanvemex.Components.Data.PatternData.State.IControlDataBase)controlDataYcPreset).IsAuto || ((Lanvemex.Components.Data.PatternData.State.IControlDataBase)controlDataYcPreset).IsTransparent || (controlDataYcPreset.ClampInstruction == ClampInstruction.ClampNo && controlDataYcPreset.ClampOpenInstruction == ClampInstruction.ClampNo && controlDataYcPreset.YcBorderPos == Lanvemex.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.None))
+        if (((Phx.Components.Data.PatternData.State.IControlDataBase)controlDataYcPreset).IsAuto || ((Phx.Components.Data.PatternData.State.IControlDataBase)controlDataYcPreset).IsTransparent || (controlDataYcPreset.ClampInstruction == ClampInstruction.ClampNo && controlDataYcPreset.ClampOpenInstruction == ClampInstruction.ClampNo && controlDataYcPreset.YcBorderPos == Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.None))
         {
             return;
         }
-        foreach (Lanvemex.Components.Data.PatternData.State.IControlDataYcRw yc in (IEnumerable<Lanvemex.Components.Data.PatternData.State.IControlDataYcRw>)controlDataYcs)
+        foreach (Phx.Components.Data.PatternData.State.IControlDataYcRw yc in (IEnumerable<Phx.Components.Data.PatternData.State.IControlDataYcRw>)controlDataYcs)
         {
             // With doClamp set, comb clamping applies to every carrier. Without it, it applies
             // only to comb thread colors, plus the chosen inner carrier on the one row allowed to
@@ -104,13 +104,13 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
                 // time; the row is recorded as a conflict instead of producing a clamp row.
                 for (int i = row.RowIndex + 1; i <= vRowOffset; i++)
                 {
-                    if (((IEnumerable<Lanvemex.Components.Data.PatternData.State.IControlDataYc>)State.GetRowByIndex(i).GetOrDefault<Lanvemex.Components.Data.PatternData.State.IControlDataYcs>(Lanvemex.Components.Data.PatternData.State.ControlDataKind.Ycs)).Any((Lanvemex.Components.Data.PatternData.State.IControlDataYc a) => a.YcColorKey.Key == yc.YcColorKey.Key))
+                    if (((IEnumerable<Phx.Components.Data.PatternData.State.IControlDataYc>)State.GetRowByIndex(i).GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataYcs>(Phx.Components.Data.PatternData.State.ControlDataKind.Ycs)).Any((Phx.Components.Data.PatternData.State.IControlDataYc a) => a.YcColorKey.Key == yc.YcColorKey.Key))
                     {
-                        List<(uint?, uint, Lanvemex.Components.Data.PatternData.State.ControlDataKind?)> pinPositions = ycKnitsAlreadyPinPositions;
-                        ValueTuple<uint?, uint, Lanvemex.Components.Data.PatternData.State.ControlDataKind?> pinPosition = default(ValueTuple<uint?, uint, Lanvemex.Components.Data.PatternData.State.ControlDataKind?>);
+                        List<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions = ycKnitsAlreadyPinPositions;
+                        ValueTuple<uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?> pinPosition = default(ValueTuple<uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?>);
                         pinPosition.Item1 = null;
                         pinPosition.Item2 = row.RowId;
-                        pinPosition.Item3 = Lanvemex.Components.Data.PatternData.State.ControlDataKind.YcPreset;
+                        pinPosition.Item3 = Phx.Components.Data.PatternData.State.ControlDataKind.YcPreset;
                         pinPositions.Add(pinPosition);
                         ycKnitsAlreadyList.Add(searchSyntaxGenerator.SearchRowById(row.RowId));
                         knitsAlready = true;
@@ -137,19 +137,19 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
                 // Only the first knit row after lastStartRow is checked. If the carrier knits
                 // there, the row is recorded as a conflict; otherwise the clamp is placed at
                 // lastStartRow.
-                Lanvemex.Components.Data.PatternData.State.IRowData nextKnitRow = lastStartRow;
+                Phx.Components.Data.PatternData.State.IRowData nextKnitRow = lastStartRow;
                 do
                 {
-                    nextKnitRow = ((Lanvemex.Components.Data.PatternData.State.IStateDataBase)State).GetNextRow(nextKnitRow);
+                    nextKnitRow = ((Phx.Components.Data.PatternData.State.IStateDataBase)State).GetNextRow(nextKnitRow);
                 }
                 while (!nextKnitRow.IsKnitRow);
-                if (((IEnumerable<Lanvemex.Components.Data.PatternData.State.IControlDataYc>)nextKnitRow.GetOrDefault<Lanvemex.Components.Data.PatternData.State.IControlDataYcs>(Lanvemex.Components.Data.PatternData.State.ControlDataKind.Ycs)).Any((Lanvemex.Components.Data.PatternData.State.IControlDataYc a) => a.YcColorKey.Key == yc.YcColorKey.Key))
+                if (((IEnumerable<Phx.Components.Data.PatternData.State.IControlDataYc>)nextKnitRow.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataYcs>(Phx.Components.Data.PatternData.State.ControlDataKind.Ycs)).Any((Phx.Components.Data.PatternData.State.IControlDataYc a) => a.YcColorKey.Key == yc.YcColorKey.Key))
                 {
-                    List<(uint?, uint, Lanvemex.Components.Data.PatternData.State.ControlDataKind?)> pinPositions = ycKnitsSoonPinPositions;
-                    ValueTuple<uint?, uint, Lanvemex.Components.Data.PatternData.State.ControlDataKind?> pinPosition = default(ValueTuple<uint?, uint, Lanvemex.Components.Data.PatternData.State.ControlDataKind?>);
+                    List<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions = ycKnitsSoonPinPositions;
+                    ValueTuple<uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?> pinPosition = default(ValueTuple<uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?>);
                     pinPosition.Item1 = null;
                     pinPosition.Item2 = row.RowId;
-                    pinPosition.Item3 = Lanvemex.Components.Data.PatternData.State.ControlDataKind.YcPreset;
+                    pinPosition.Item3 = Phx.Components.Data.PatternData.State.ControlDataKind.YcPreset;
                     pinPositions.Add(pinPosition);
                     ycKnitsSoonList.Add(searchSyntaxGenerator.SearchRowById(row.RowId));
                     knitsSoon = true;
@@ -189,12 +189,12 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
             if (controlDataYcPreset.ClampOpenInstruction == ClampInstruction.ClampOff && yc != null)
             {
                 yc.Clamp = controlDataYcPreset.ClampOpenInstruction.Value;
-                row.Set(Lanvemex.Components.Data.PatternData.State.ControlDataKind.Ycs, (Lanvemex.Components.Data.PatternData.State.IControlDataBaseRw)controlDataYcs);
+                row.Set(Phx.Components.Data.PatternData.State.ControlDataKind.Ycs, (Phx.Components.Data.PatternData.State.IControlDataBaseRw)controlDataYcs);
             }
             if (controlDataYcPreset.ClampOpenInstruction == ClampInstruction.ClampYcHalf && yc != null)
             {
                 yc.Clamp = controlDataYcPreset.ClampOpenInstruction.Value;
-                row.Set(Lanvemex.Components.Data.PatternData.State.ControlDataKind.Ycs, (Lanvemex.Components.Data.PatternData.State.IControlDataBaseRw)controlDataYcs);
+                row.Set(Phx.Components.Data.PatternData.State.ControlDataKind.Ycs, (Phx.Components.Data.PatternData.State.IControlDataBaseRw)controlDataYcs);
                 // The forced opening applies only while this row lies within the float-and-lock
                 // range, bounds included.
                 if (firstFloatAndLockRow != null && row.RowIndex <= lastFloatAndLockRow.RowIndex && row.RowIndex >= firstFloatAndLockRow.RowIndex)
@@ -202,16 +202,16 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
                     // Searching starts after the last float-and-lock row, not after this row, so
                     // the forced opening lands on the first later row where this carrier knits
                     // again.
-                    Lanvemex.Components.Data.PatternData.State.IRowData nextRow = rowsFloatLock.Last();
+                    Phx.Components.Data.PatternData.State.IRowData nextRow = rowsFloatLock.Last();
                     bool found = false;
                     do
                     {
-                        nextRow = ((Lanvemex.Components.Data.PatternData.State.IStateDataBase)State).GetNextRow(nextRow);
+                        nextRow = ((Phx.Components.Data.PatternData.State.IStateDataBase)State).GetNextRow(nextRow);
                         if (nextRow == null)
                         {
                             break;
                         }
-                        found = ((IEnumerable<Lanvemex.Components.Data.PatternData.State.IControlDataYc>)nextRow.GetOrDefault<Lanvemex.Components.Data.PatternData.State.IControlDataYcs>(Lanvemex.Components.Data.PatternData.State.ControlDataKind.Ycs)).Any((Lanvemex.Components.Data.PatternData.State.IControlDataYc x) => x.YcColorKey.Key == yc.YcColorKey.Key);
+                        found = ((IEnumerable<Phx.Components.Data.PatternData.State.IControlDataYc>)nextRow.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataYcs>(Phx.Components.Data.PatternData.State.ControlDataKind.Ycs)).Any((Phx.Components.Data.PatternData.State.IControlDataYc x) => x.YcColorKey.Key == yc.YcColorKey.Key);
                     }
                     while (!found);
                     // If the carrier never knits again, no forced opening is queued for it.
@@ -236,21 +236,21 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
                 // Row-per-row opening requires ClampOpenOffsetRows to be set; Value throws when it
                 // is null.
                 yc.ClampOffsetRow = controlDataYcPreset.ClampOpenOffsetRows.Value;
-                row.Set(Lanvemex.Components.Data.PatternData.State.ControlDataKind.Ycs, (Lanvemex.Components.Data.PatternData.State.IControlDataBaseRw)controlDataYcs);
+                row.Set(Phx.Components.Data.PatternData.State.ControlDataKind.Ycs, (Phx.Components.Data.PatternData.State.IControlDataBaseRw)controlDataYcs);
             }
-            Lanvemex.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos? yCBorderPos = controlDataYcPreset.YcBorderPos;
+            Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos? yCBorderPos = controlDataYcPreset.YcBorderPos;
             // Border and border-with-offset are exclusive values, so at most one of these two
             // blocks changes a carrier.
-            if (yCBorderPos == Lanvemex.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.Border)
+            if (yCBorderPos == Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.Border)
             {
                 if (yc != null)
                 {
                     yc.BorderPos = yCBorderPos.Value;
                 }
-                row.Set(Lanvemex.Components.Data.PatternData.State.ControlDataKind.Ycs, (Lanvemex.Components.Data.PatternData.State.IControlDataBaseRw)controlDataYcs);
+                row.Set(Phx.Components.Data.PatternData.State.ControlDataKind.Ycs, (Phx.Components.Data.PatternData.State.IControlDataBaseRw)controlDataYcs);
             }
             yCBorderPos = controlDataYcPreset.YcBorderPos;
-            if (yCBorderPos == Lanvemex.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.BorderWithOffset)
+            if (yCBorderPos == Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.BorderWithOffset)
             {
                 if (yc != null)
                 {
@@ -259,7 +259,7 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
                     // the preset.
                     yc.BorderPosOffsetNeedle = controlDataYcPreset.YcBorderPosOffsetNeedle.Value;
                 }
-                row.Set(Lanvemex.Components.Data.PatternData.State.ControlDataKind.Ycs, (Lanvemex.Components.Data.PatternData.State.IControlDataBaseRw)controlDataYcs);
+                row.Set(Phx.Components.Data.PatternData.State.ControlDataKind.Ycs, (Phx.Components.Data.PatternData.State.IControlDataBaseRw)controlDataYcs);
             }
         }
     }

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using Lanvemex.Components.Messages;
 using Lanvemex.Components.Technic.Messages;
 using System.Collections.Concurrent;
@@ -7,12 +7,12 @@ using System.Collections.Concurrent;
 using System.Timers;
 
 
-using Lanvemex.Components.Data.PatternData.State;
-using Lanvemex.Components.Data.PatternData.Messages;
-using Lanvemex.Components.Data.PatternData.Tables.LanvemexReferences;
-using Lanvemex.Components.Data.PatternData.Tables.CrossReferences;
-using Lanvemex.Components.Data.PatternData.Tables.Management;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.Messages;
+using Phx.Components.Data.PatternData.Tables.LanvemexReferences;
+using Phx.Components.Data.PatternData.Tables.CrossReferences;
+using Phx.Components.Data.PatternData.Tables.Management;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.Algorithms.ErrorHandling;
 using Lanvemex.Components.Algorithms.RuleEngine;
 using Lanvemex.Components.Algorithms.EarlyTermination;

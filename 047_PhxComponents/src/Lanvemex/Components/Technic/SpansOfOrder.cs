@@ -3,7 +3,7 @@ namespace Lanvemex.Components.Technic
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Tables;
 
 /// <summary>
 /// Per-order collection of yarn areas and yarn-carrier areas across all patterns of one order. It
@@ -13,7 +13,7 @@ using Lanvemex.Components.Data.PatternData.Tables;
 /// </summary>
 class SpansOfOrder
 {
-    internal Lanvemex.Components.Data.PatternData.Pattern.IOrderData Order;
+    internal Phx.Components.Data.PatternData.Pattern.IOrderData Order;
     internal SpansOfSinglePattern[] SpansOfSinglePattern;
     internal ColorFactory ColorFactory;
     internal ColorFactory ColorFactoryOfDesignColors;
@@ -31,7 +31,7 @@ class SpansOfOrder
     /// </summary>
     internal List<YcArea> YcAreas;
 
-    internal Lanvemex.Components.Data.Key16[] WarpYcColors;
+    internal Phx.Components.Data.Key16[] WarpYcColors;
     /// <summary>
     /// Sorted view of the yc areas, linked from YcArea.SortedYcArea. Knit-side and part-number
     /// results are computed on these and then copied back to YcAreas.
@@ -48,7 +48,7 @@ class SpansOfOrder
 
 
 
-    internal SpansOfOrder(Lanvemex.Components.Data.PatternData.Pattern.IOrderData order, ColorFactory colorFactory, ColorFactory colorFactoryOfDesignColors, int numPatterns)
+    internal SpansOfOrder(Phx.Components.Data.PatternData.Pattern.IOrderData order, ColorFactory colorFactory, ColorFactory colorFactoryOfDesignColors, int numPatterns)
     {
         Order = order;
         ColorFactory = colorFactory;
@@ -65,7 +65,7 @@ class SpansOfOrder
     /// pattern links, then ColorFactory, then ColorFactoryOfDesignColors, and it must match the
     /// writer.
     /// </summary>
-    internal void Read(Lanvemex.Components.Infrastructure.SequentialIO.TypedReader r, ImportArrays a, Lanvemex.Components.Data.PatternData.Pattern.IOrderData order)
+    internal void Read(Lanvemex.Components.Infrastructure.SequentialIO.TypedReader r, ImportArrays a, Phx.Components.Data.PatternData.Pattern.IOrderData order)
     {
         Order = order;
         int localVersion = -1;
@@ -106,14 +106,14 @@ class SpansOfOrder
     internal void StoreAssignedYarnCarriersAtTechnicColorsUsingYCTable()
     {
         // yCTable is read but not used in this loop.
-        Lanvemex.Components.Data.PatternData.Tables.ITableRefYc yCTable = ColorFactory.order.RecolorSlimState.TableYcRecolor;
-        foreach (Lanvemex.Components.Data.PatternData.Tables.ITableItemRefTechnicColor c in ColorFactory.order.RecolorSlimState.TableTechnicColorRecolor)
+        Phx.Components.Data.PatternData.Tables.ITableRefYc yCTable = ColorFactory.order.RecolorSlimState.TableYcRecolor;
+        foreach (Phx.Components.Data.PatternData.Tables.ITableItemRefTechnicColor c in ColorFactory.order.RecolorSlimState.TableTechnicColorRecolor)
         {
             var designedTechnic = c;
             var referredDesignColorKey = designedTechnic.Key;
             // Technic colors with an empty carrier key are skipped, so their areas keep whatever
             // AssignedYarnCarrierIndex they already had.
-            if (designedTechnic.AssignedYarnCarrierKey.Key != Lanvemex.Components.Data.Key16.Empty.Key)
+            if (designedTechnic.AssignedYarnCarrierKey.Key != Phx.Components.Data.Key16.Empty.Key)
             {
                 // ToArray takes a snapshot, so the query is run once before any area is changed.
                 // Every YcArea with this design colour gets the carrier, not just the first one.
@@ -157,7 +157,7 @@ class SpansOfOrder
                     if (i != j)
                     {
                         YcArea aor2 = YcAreas[j];
-                        if (aor2.DesignColorKey.GetTableColorType() != Lanvemex.Components.Data.PatternData.Tables.TableColorTypes.TechnicColor)
+                        if (aor2.DesignColorKey.GetTableColorType() != Phx.Components.Data.PatternData.Tables.TableColorTypes.TechnicColor)
                         {
                             if (aor2.ycOrMagazinKey.Key == aor.AssignedYarnCarrierIndex)
                             {
@@ -184,7 +184,7 @@ class SpansOfOrder
         for (int i = 0; i < YcAreas.Count; i++)
         {
             YcArea aor = YcAreas[i];
-            if (aor.DesignColorKey.GetTableColorType() == Lanvemex.Components.Data.PatternData.Tables.TableColorTypes.TechnicColor)
+            if (aor.DesignColorKey.GetTableColorType() == Phx.Components.Data.PatternData.Tables.TableColorTypes.TechnicColor)
             {
                 if (aor.SubstituteIndex < 0)
                 {
@@ -202,7 +202,7 @@ class SpansOfOrder
                         {
                             if (YcColorPerYcArea[j] == key)
                             {
-                                if (YcAreas[j].ycOrMagazinKey.GetTableColorType() == Lanvemex.Components.Data.PatternData.Tables.TableColorTypes.MagazinColor)
+                                if (YcAreas[j].ycOrMagazinKey.GetTableColorType() == Phx.Components.Data.PatternData.Tables.TableColorTypes.MagazinColor)
                                 {
                                     // Stops a technic area from being made its own substitute.
                                     if (j != aor.YcAreaIndex)
@@ -225,13 +225,13 @@ class SpansOfOrder
     /// </summary>
     /// <param name="patternProject"></param>
 
-    internal void LoadAll_IsForceUseForMachine_AndAll_IsFromSintralFunction_YarnCarriers(Lanvemex.Components.Data.PatternData.PatternProject.IPatternProjectData patternProject)
+    internal void LoadAll_IsForceUseForMachine_AndAll_IsFromSintralFunction_YarnCarriers(Phx.Components.Data.PatternData.PatternProject.IPatternProjectData patternProject)
     {
         var usedFlagChecker = DependencyInjectionFactory.GetInstance<Lanvemex.Components.Business.IUsedFlagChecker>();
         // Worklist of keys still waiting for an area. The bool marks keys that come from a Sintral
         // function. Entries are removed as they are handled by the carrier loop; whatever is left
         // is handled after that loop.
-        var binsOrJacquardColorAreExpended = new List<(Lanvemex.Components.Data.Key16 key, bool binsOrJacquardColorAreExpendet)>();
+        var binsOrJacquardColorAreExpended = new List<(Phx.Components.Data.Key16 key, bool binsOrJacquardColorAreExpendet)>();
         if (patternProject is not null)
         {
             // Checker results start out flagged as not from Sintral. The technic loop below may
@@ -249,7 +249,7 @@ class SpansOfOrder
         //included in the yc_areas.
         var yCTable = ColorFactory.order.RecolorSlimState.TableYcRecolor;
         var technicYarnColorTable = ColorFactory.order.RecolorSlimState.TableTechnicColorRecolor;
-        foreach (Lanvemex.Components.Data.PatternData.Tables.ITableItemRefTechnicColor typed in technicYarnColorTable)
+        foreach (Phx.Components.Data.PatternData.Tables.ITableItemRefTechnicColor typed in technicYarnColorTable)
         {
             if (typed.IsFromSintralFunction)
             {
@@ -274,9 +274,9 @@ class SpansOfOrder
         // to Key16.
         for (ushort ycIndex = 65; ycIndex <= 128; ycIndex++)
         {
-            if (yCTable.ContainsKey((Lanvemex.Components.Data.Key16)ycIndex))
+            if (yCTable.ContainsKey((Phx.Components.Data.Key16)ycIndex))
             {
-                var ycEntry = yCTable[(Lanvemex.Components.Data.Key16)ycIndex];
+                var ycEntry = yCTable[(Phx.Components.Data.Key16)ycIndex];
                 var technicColorsOfYc = technicYarnColorTable.Where(a => a.AssignedYarnCarrierKey.Key == ycEntry.Key.Key).ToArray();
 
                 // True when any technic colour bound to this carrier comes from a Sintral
@@ -375,7 +375,7 @@ class SpansOfOrder
                         YcArea? yac = YcAreas.FirstOrDefault(a => a.ycOrMagazinKey.Key == ycIndex);
                         if (yac == null)
                         {
-                            yac = new YcArea(YcAreas.Count, (Lanvemex.Components.Data.Key16)ycIndex);
+                            yac = new YcArea(YcAreas.Count, (Phx.Components.Data.Key16)ycIndex);
                             yac.ycOrMagazinKey = ycEntry.Key;
                             YcAreas.Add(yac);
                         }
@@ -415,11 +415,11 @@ class SpansOfOrder
         {
             foreach (var item in binsOrJacquardColorAreExpended)
             {
-                Lanvemex.Components.Data.PatternData.Tables.TableColorTypes typ = item.Item1.GetTableColorType();
+                Phx.Components.Data.PatternData.Tables.TableColorTypes typ = item.Item1.GetTableColorType();
                 switch (typ)
                 {
-                    case Lanvemex.Components.Data.PatternData.Tables.TableColorTypes.YarnCarrierColor:
-                    case Lanvemex.Components.Data.PatternData.Tables.TableColorTypes.MagazinColor:
+                    case Phx.Components.Data.PatternData.Tables.TableColorTypes.YarnCarrierColor:
+                    case Phx.Components.Data.PatternData.Tables.TableColorTypes.MagazinColor:
                         var yc = YcAreas.FirstOrDefault(a => a.ycOrMagazinKey.Key == item.key.Key);
                         if (yc == null)
                         {
@@ -434,7 +434,7 @@ class SpansOfOrder
                         }
 
                         break;
-                    case Lanvemex.Components.Data.PatternData.Tables.TableColorTypes.TechnicColor:
+                    case Phx.Components.Data.PatternData.Tables.TableColorTypes.TechnicColor:
                         var yc2 = YcAreas.FirstOrDefault(a => a.DesignColorKey.Key == item.key.Key);
                         if (yc2 == null)
                         {
@@ -849,7 +849,7 @@ class SpansOfOrder
             a3.YcOrMagazinIsKnitInOpositeSide = false;
             if (patternIndicesOfMostLeftColor[yaIndex] >= 0)
             {
-                if ((leftRightSideRestrictionsAllowed == false) || (a3.DesignColorKey.GetTableColorType() == Lanvemex.Components.Data.PatternData.Tables.TableColorTypes.YarnCarrierColor))
+                if ((leftRightSideRestrictionsAllowed == false) || (a3.DesignColorKey.GetTableColorType() == Phx.Components.Data.PatternData.Tables.TableColorTypes.YarnCarrierColor))
                 {
                     CalculateNumberOfYcAreasLeftAndRightOfGivenArea(patternIndicesOfMostLeftColor[yaIndex], rowIndicesOfMostLeftColor[yaIndex], a3, out int leftCount, out int rightCount);
                     if (leftCount == rightCount)
@@ -1036,7 +1036,7 @@ class SpansOfOrder
                 var a2 = implicitKnitDirection.YcAreas[aIndex];
                 if (a2.SortedYcArea == a)
                 {
-                    if (Lanvemex.Components.Data.PatternData.Tables.ColorTableKeyExtension.GetTableColorType(a2.DesignColorKey) != Lanvemex.Components.Data.PatternData.Tables.TableColorTypes.TechnicColor)
+                    if (Phx.Components.Data.PatternData.Tables.ColorTableKeyExtension.GetTableColorType(a2.DesignColorKey) != Phx.Components.Data.PatternData.Tables.TableColorTypes.TechnicColor)
                     {
                         dontUseTwoFarberKink = false;
                     }

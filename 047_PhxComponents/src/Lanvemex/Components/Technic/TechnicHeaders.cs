@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics;
 using Lanvemex.Components.Infrastructure.SequentialIO;
-using Lanvemex.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Data.PatternData.State;
-using Lanvemex.Components.Data.PatternData.Machine;
-using Lanvemex.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.Machine;
+using Phx.Components.Data.PatternData;
 
 namespace Lanvemex.Components.Technic
 {

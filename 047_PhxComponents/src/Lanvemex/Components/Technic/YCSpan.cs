@@ -1,6 +1,6 @@
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.State;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.Tables;
 
 namespace Lanvemex.Components.Technic
 {

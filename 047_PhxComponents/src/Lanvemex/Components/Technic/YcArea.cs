@@ -1,4 +1,4 @@
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 
 namespace Lanvemex.Components.Technic
 {
@@ -98,7 +98,7 @@ namespace Lanvemex.Components.Technic
         /// <summary>
         /// Sometimes the DLL bakepattern optimization does set, which knitting direction will be used. This channel is added for SCALA. 
         /// </summary>
-        internal Data.PatternData.Tables.KnittingDirection knittingDirectionInFirstRow;
+        internal Phx.Components.Data.PatternData.Tables.KnittingDirection knittingDirectionInFirstRow;
 
         /// <summary>
         /// If a textile part is multipart the yarn carrier changes can encounter in both parts. In order to store your decision which one will be the real data another YCArea is created.
@@ -124,7 +124,7 @@ namespace Lanvemex.Components.Technic
             // -2 marks the part as undefined until the pattern analysis decides it; ToString
             // prints a part only when it is above zero.
             partNumber = -2;
-            knittingDirectionInFirstRow = Data.PatternData.Tables.KnittingDirection.Undefined;
+            knittingDirectionInFirstRow = Phx.Components.Data.PatternData.Tables.KnittingDirection.Undefined;
         }
 
         /// <summary>

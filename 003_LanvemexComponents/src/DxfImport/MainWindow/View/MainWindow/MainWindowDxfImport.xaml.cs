@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using Lanvemex.Components.DxfImport.MainWindow.ViewModel.MainWindow;
 using Lanvemex.Components.UI.BasicControls.Contracts;
 using Lanvemex.Components.UI.BasicControls.Extensions;

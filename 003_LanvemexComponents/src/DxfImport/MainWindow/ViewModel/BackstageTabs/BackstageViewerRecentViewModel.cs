@@ -1,6 +1,6 @@
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using Lanvemex.Components.UI.BasicControls.Helpers;
 using ActiproSoftware.Windows.DocumentManagement;
 using System.Windows.Controls.Primitives;

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Xml.Linq;
 using ActiproSoftware.Windows.DocumentManagement;
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using Lanvemex.Components.ImageLibrary;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Components.Project;

@@ -8,7 +8,7 @@ namespace Lanvemex.Components.SetupEditor.SetupProject {
     /// are ignored so no notification fires.
     /// </summary>
     public class SetupDataAscon : Lanvemex.Components.UI.BasicControls.BaseClasses.BindingBase {
-        private Lanvemex.Components.Data.PatternData.Config.YarnLengthControlWorkingMode ylcWorkingMode;
+        private Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode ylcWorkingMode;
         private string ylcWorkingModeDescription;
         private double ylcCorrectionOriginal;
         private string ylcCorrectionOriginalDescription;
@@ -41,7 +41,7 @@ namespace Lanvemex.Components.SetupEditor.SetupProject {
             this.modifyParent = modifyParent;
         }
 
-        public Lanvemex.Components.Data.PatternData.Config.YarnLengthControlWorkingMode YlcWorkingMode {
+        public Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode YlcWorkingMode {
             get => ylcWorkingMode;
             set {
                 // Assigning the current value is a no-op: the setup stays unmodified and no event
@@ -213,19 +213,19 @@ namespace Lanvemex.Components.SetupEditor.SetupProject {
         /// binding refresh gets a different list instance. The order here is the order shown in the
         /// combo box.
         /// </summary>
-        public List<UI.VmControls.Pattern.Configuration.Sections.SectionViewModelBase.ComboItem<Lanvemex.Components.Data.PatternData.Config.YarnLengthControlWorkingMode>> PossibleWorkingModes {
+        public List<UI.VmControls.Pattern.Configuration.Sections.SectionViewModelBase.ComboItem<Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode>> PossibleWorkingModes {
             get {
-                return new List<UI.VmControls.Pattern.Configuration.Sections.SectionViewModelBase.ComboItem<Lanvemex.Components.Data.PatternData.Config.YarnLengthControlWorkingMode>>() {
-                    new UI.VmControls.Pattern.Configuration.Sections.SectionViewModelBase.ComboItem<Lanvemex.Components.Data.PatternData.Config.YarnLengthControlWorkingMode>() {
-                        Value = Data.PatternData.Config.YarnLengthControlWorkingMode.Inactive,
+                return new List<UI.VmControls.Pattern.Configuration.Sections.SectionViewModelBase.ComboItem<Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode>>() {
+                    new UI.VmControls.Pattern.Configuration.Sections.SectionViewModelBase.ComboItem<Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode>() {
+                        Value = Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode.Inactive,
                         Resource = Lanvemex.Translation.TranslationManager.Translation["ConfigurationControl_ComboBoxItem_YclTabWorkingModeNone"].ToString()
                     },
-                    new UI.VmControls.Pattern.Configuration.Sections.SectionViewModelBase.ComboItem<Lanvemex.Components.Data.PatternData.Config.YarnLengthControlWorkingMode>() {
-                        Value = Data.PatternData.Config.YarnLengthControlWorkingMode.WorkingInMmWithOriginal,
+                    new UI.VmControls.Pattern.Configuration.Sections.SectionViewModelBase.ComboItem<Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode>() {
+                        Value = Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode.WorkingInMmWithOriginal,
                         Resource = Lanvemex.Translation.TranslationManager.Translation["ConfigurationControl_ComboBoxItem_YclTabWorkingModeWorkingInMm"].ToString()
                     },
-                    new UI.VmControls.Pattern.Configuration.Sections.SectionViewModelBase.ComboItem<Lanvemex.Components.Data.PatternData.Config.YarnLengthControlWorkingMode>() {
-                        Value = Data.PatternData.Config.YarnLengthControlWorkingMode.WorkingInDistanceUnitWithOriginal,
+                    new UI.VmControls.Pattern.Configuration.Sections.SectionViewModelBase.ComboItem<Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode>() {
+                        Value = Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode.WorkingInDistanceUnitWithOriginal,
                         Resource = Lanvemex.Translation.TranslationManager.Translation["ConfigurationControl_ComboBoxItem_YclTabWorkingModeWorkingWithOriginal"].ToString()
                     },
                 };

@@ -7,7 +7,7 @@ namespace Lanvemex.Components.SetupEditor.SetupProject
     using System.Globalization;
     using System.Linq;
     using System.Xml.Linq;
-    using Lanvemex.Components.Data.PatternData.Tables;
+    using Phx.Components.Data.PatternData.Tables;
     using Lanvemex.Components.SetupEditor.SetupProject.Tables;
 
     public partial class SetupProjectData : Lanvemex.Components.UI.BasicControls.BaseClasses.BindingBase

@@ -1,5 +1,5 @@
 using System.Xml.Linq;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.SetupEditor.SetupProject.Tables;
 using Lanvemex.Components.UI.BasicControls.BaseClasses;
 

@@ -4,8 +4,8 @@ using System.Xml.Linq;
 
 using JetBrains.Annotations;
 
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
 using Lanvemex.Components.Native.Drawing;
 
 namespace Lanvemex.Components.ViewModelFactory.Drawing

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 
 namespace Lanvemex.Components.Business.Drawing
 {

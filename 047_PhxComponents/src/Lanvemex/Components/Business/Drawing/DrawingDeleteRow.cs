@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 
 namespace Lanvemex.Components.Business.Drawing
 {

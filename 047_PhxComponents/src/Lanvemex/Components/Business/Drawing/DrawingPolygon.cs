@@ -1,4 +1,4 @@
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using Lanvemex.Components.Native.Drawing;
 using System;
 using System.Collections.Generic;

@@ -1,9 +1,9 @@
 using JetBrains.Annotations;
 using Lanvemex.Components.Business.IDrawingAttribute;
-using Lanvemex.Components.Data.PatternData.KnittingElements;
-using Lanvemex.Components.Data.PatternData.State;
-using Lanvemex.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Data.Renderer;
+using Phx.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.Tables;
+using Phx.Components.Data.Renderer;
 using Lanvemex.Components.Native;
 using Lanvemex.Components.UI.BasicControls.BaseClasses;
 using Lanvemex.Components.ViewModelFactory.DataFactory;

@@ -1,10 +1,10 @@
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.KnittingElements;
 using Lanvemex.Components.Infrastructure;
 using System;
 using JetBrains.Annotations;
 using Lanvemex.Components.Business.IDrawingAttribute;
-using Lanvemex.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.State;
 
 namespace Lanvemex.Components.Business.DrawingAttribute;
 /// <summary>

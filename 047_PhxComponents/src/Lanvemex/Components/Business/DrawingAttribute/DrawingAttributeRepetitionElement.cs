@@ -1,5 +1,5 @@
 using JetBrains.Annotations;
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Components.UI.BasicControls.BaseClasses;
 using System;

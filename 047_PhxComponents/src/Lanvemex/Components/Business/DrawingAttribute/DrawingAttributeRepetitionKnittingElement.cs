@@ -1,7 +1,7 @@
 using System;
 using JetBrains.Annotations;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.KnittingElements;
 
 namespace Lanvemex.Components.Business.DrawingAttribute;
 

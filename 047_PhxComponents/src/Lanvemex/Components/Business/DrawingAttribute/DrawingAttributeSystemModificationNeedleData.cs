@@ -1,5 +1,5 @@
 using Lanvemex.Components.Business.IDrawingAttribute;
-using Lanvemex.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.State;
 using System.Diagnostics;
 
 namespace Lanvemex.Components.Business.DrawingAttribute;

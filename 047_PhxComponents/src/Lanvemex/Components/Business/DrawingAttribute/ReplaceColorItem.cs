@@ -1,8 +1,8 @@
 using JetBrains.Annotations;
 using Lanvemex.Components.Business.IDrawingAttribute;
 using Lanvemex.Components.Business.IExpReColor;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Components.UI.BasicControls.ActionCommands;
 using Lanvemex.Components.UI.BasicControls.BaseClasses;

@@ -2,8 +2,8 @@ using System.Linq;
 
 using JetBrains.Annotations;
 
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.Tables;
 
 namespace Lanvemex.Components.Business.Localizing
 {

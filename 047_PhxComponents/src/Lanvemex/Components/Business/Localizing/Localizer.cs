@@ -6,18 +6,18 @@ using JetBrains.Annotations;
 
 using Lanvemex.Components.Business.Localizing;
 using Lanvemex.Components.DataAccess.Pattern;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.Access.LayoutAppliObjects.LayoutApplicationData;
-using Lanvemex.Components.Data.Access.LayoutAppliObjects.PatternPieces;
-using Lanvemex.Components.Data.Access.LayoutAppliObjects.Orders;
-using Lanvemex.Components.Data.DataBlocks;
-using Lanvemex.Components.Data.Exceptions;
-using Lanvemex.Components.Data.GerberModelData;
-using Lanvemex.Components.Data.MarkerData;
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.PatternProject;
-using Lanvemex.Components.Data.PatternData.Shape;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
+using Phx.Components.Data.Access.LayoutAppliObjects.LayoutApplicationData;
+using Phx.Components.Data.Access.LayoutAppliObjects.PatternPieces;
+using Phx.Components.Data.Access.LayoutAppliObjects.Orders;
+using Phx.Components.Data.DataBlocks;
+using Phx.Components.Data.Exceptions;
+using Phx.Components.Data.GerberModelData;
+using Phx.Components.Data.MarkerData;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.PatternProject;
+using Phx.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.Tables;
 
 
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using JetBrains.Annotations;
-using Lanvemex.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.Shape;
 using Lanvemex.Components.Infrastructure;
 
 namespace Lanvemex.Components.Business.SelectionService

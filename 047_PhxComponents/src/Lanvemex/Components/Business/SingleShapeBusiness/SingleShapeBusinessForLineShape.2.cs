@@ -1,7 +1,7 @@
 using Lanvemex.Components.Business.Base;
 using Lanvemex.Components.Business.LineShape;
 using Lanvemex.Components.Common.General;
-using Lanvemex.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.Shape;
 using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
 using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 using System.Linq;
@@ -25,12 +25,12 @@ namespace Lanvemex.Components.Business.SingleShapeBusiness
             foreach (var element in elements)
             {
                 // Elements with no geometry mirror have nothing to pair.
-                if (element.GeometryMirrorType != Data.PatternData.MirrorKind.NO)
+                if (element.GeometryMirrorType != Phx.Components.Data.PatternData.MirrorKind.NO)
                 {
                     // Only left-half main lines are used as the source, so each mirrored pair is
                     // written once, from the left side.
                     var lines = element.TableItemShapeLineCollection
-                        .Where(sl => sl.IsMainLine && sl.LineLocationForMainLine == Data.PatternData.Shape.LineLocation.LeftHalf)
+                        .Where(sl => sl.IsMainLine && sl.LineLocationForMainLine == Phx.Components.Data.PatternData.Shape.LineLocation.LeftHalf)
                         .OrderBy(sl => sl.SortIndex);
 
                     foreach (var shapeLine in lines)

@@ -4,10 +4,10 @@ namespace Lanvemex.Components.Business.SingleShapeBusiness {
     using Lanvemex.Components.Business.LineShape;
     using Lanvemex.Components.Context;
     using Lanvemex.Components.Context.Coordinates;
-    using Lanvemex.Components.Data;
-    using Lanvemex.Components.Data.PatternData;
-    using Lanvemex.Components.Data.PatternData.Shape;
-    using Lanvemex.Components.Data.PatternData.Tables;
+    using Phx.Components.Data;
+    using Phx.Components.Data.PatternData;
+    using Phx.Components.Data.PatternData.Shape;
+    using Phx.Components.Data.PatternData.Tables;
     using Lanvemex.Components.ViewModelFactory.Base.Table;
     using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.ControlDimensioning;
     using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;

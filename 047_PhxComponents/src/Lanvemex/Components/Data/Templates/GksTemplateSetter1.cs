@@ -1,11 +1,11 @@
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.Shape;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.Tables;
 
-namespace Lanvemex.Components.Data.Templates;
+namespace Phx.Components.Data.Templates;
 
 /// <summary>
 /// The class Guid is the same value that is written as ShapeTypeControlId on every dimensioning row

@@ -2,18 +2,18 @@ using System;
 using System.Runtime.InteropServices;
 using Lanvemex.Data;
 using Lanvemex.Components;
-using Lanvemex.Components.Data.DocumentData;
-using Lanvemex.Components.Data.ProductData;
-using Lanvemex.Components.Data.Templates;  
-using Lanvemex.Components.Data.PatternData.Calculations.Kkd;
-using Lanvemex.Components.Data.PatternData.Garment;
-using Lanvemex.Components.Data.PatternData.Shape;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.DocumentData;
+using Phx.Components.Data.ProductData;
+using Phx.Components.Data.Templates;  
+using Phx.Components.Data.PatternData.Calculations.Kkd;
+using Phx.Components.Data.PatternData.Garment;
+using Phx.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.Tables;
 using Logging;
-using Lanvemex.Components.Data.PatternData;
+using Phx.Components.Data.PatternData;
 using System.Linq;
 
-namespace Lanvemex.Components.Data.Templates
+namespace Phx.Components.Data.Templates
 {
 	/// <summary>
 	/// The fixed GUID gives this setter a stable identity. Anything that finds or registers the

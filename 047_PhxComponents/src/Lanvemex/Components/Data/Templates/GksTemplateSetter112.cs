@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.Shape;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.Tables;
 
-namespace Lanvemex.Components.Data.Templates {
+namespace Phx.Components.Data.Templates {
 	/// <summary>
 	/// The fixed GuidAttribute gives this template type a stable identity. Anything that looks the
 	/// template up by that Guid depends on it never changing.

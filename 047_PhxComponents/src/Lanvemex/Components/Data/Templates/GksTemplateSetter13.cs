@@ -1,10 +1,10 @@
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.Shape;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.Tables;
 using System;
 using System.Linq;
 
-namespace Lanvemex.Components.Data.Templates
+namespace Phx.Components.Data.Templates
 {
     [System.Runtime.InteropServices.Guid("d115c49f-2e8e-4ee5-a3a4-161e27e8738f")]
     public sealed class GksTemplateSetter13 : IGksTemplateSetter

@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.Shape;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.DataBasics.Basic;
 using Lanvemex.Framework.Data;
 
-namespace Lanvemex.Components.Data.Templates
+namespace Phx.Components.Data.Templates
 {
     /// <summary>
     /// Dieser Setter ergänzt die Musterdaten um Messungen, Formeln, Dimensionierungen und Graduierungspunkte,
@@ -501,7 +501,7 @@ namespace Lanvemex.Components.Data.Templates
             gradingPoint1361.FabricPieceKey=Key16.Parse("51");
             // Mirror dependencies come in pairs. 1361 names 1362, and 1362 names 1361 further
             // down. If a point is removed or renamed, its partner must be changed as well.
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint1361Mirr = gradingPoint1361.CreateDependency(GradingPointDependendyKind.Mirror);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint1361Mirr = gradingPoint1361.CreateDependency(GradingPointDependendyKind.Mirror);
             // All mirror dependencies in this setter use the vertical axis. Each left-side point
             // has a partner on the right.
             gradingPoint1361Mirr.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
@@ -514,7 +514,7 @@ namespace Lanvemex.Components.Data.Templates
             // 1363
             var gradingPoint1363 = tableGradingPoint.CreateItem();
             gradingPoint1363.FabricPieceKey=Key16.Parse("51");
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint1363Mirr = gradingPoint1363.CreateDependency(GradingPointDependendyKind.Mirror);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint1363Mirr = gradingPoint1363.CreateDependency(GradingPointDependendyKind.Mirror);
             gradingPoint1363Mirr.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
             gradingPoint1363Mirr.KindMirrorGradingPointMirrored=Key16.Parse("1364");
             gradingPoint1363.AddDependency(gradingPoint1363Mirr);
@@ -525,7 +525,7 @@ namespace Lanvemex.Components.Data.Templates
             // 1365
             var gradingPoint1365 = tableGradingPoint.CreateItem();
             gradingPoint1365.FabricPieceKey=Key16.Parse("51");
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint1365Mirr = gradingPoint1365.CreateDependency(GradingPointDependendyKind.Mirror);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint1365Mirr = gradingPoint1365.CreateDependency(GradingPointDependendyKind.Mirror);
             gradingPoint1365Mirr.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
             gradingPoint1365Mirr.KindMirrorGradingPointMirrored=Key16.Parse("1366");
             gradingPoint1365.AddDependency(gradingPoint1365Mirr);
@@ -536,7 +536,7 @@ namespace Lanvemex.Components.Data.Templates
             // 1362
             var gradingPoint1362 = tableGradingPoint.CreateItem();
             gradingPoint1362.FabricPieceKey=Key16.Parse("51");
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint1362Mirr = gradingPoint1362.CreateDependency(GradingPointDependendyKind.Mirror);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint1362Mirr = gradingPoint1362.CreateDependency(GradingPointDependendyKind.Mirror);
             gradingPoint1362Mirr.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
             gradingPoint1362Mirr.KindMirrorGradingPointMirrored=Key16.Parse("1361");
             gradingPoint1362.AddDependency(gradingPoint1362Mirr);
@@ -547,7 +547,7 @@ namespace Lanvemex.Components.Data.Templates
             // 1364
             var gradingPoint1364 = tableGradingPoint.CreateItem();
             gradingPoint1364.FabricPieceKey=Key16.Parse("51");
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint1364Mirr = gradingPoint1364.CreateDependency(GradingPointDependendyKind.Mirror);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint1364Mirr = gradingPoint1364.CreateDependency(GradingPointDependendyKind.Mirror);
             gradingPoint1364Mirr.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
             gradingPoint1364Mirr.KindMirrorGradingPointMirrored=Key16.Parse("1363");
             gradingPoint1364.AddDependency(gradingPoint1364Mirr);
@@ -558,7 +558,7 @@ namespace Lanvemex.Components.Data.Templates
             // 1366
             var gradingPoint1366 = tableGradingPoint.CreateItem();
             gradingPoint1366.FabricPieceKey=Key16.Parse("51");
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint1366Mirr = gradingPoint1366.CreateDependency(GradingPointDependendyKind.Mirror);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint1366Mirr = gradingPoint1366.CreateDependency(GradingPointDependendyKind.Mirror);
             gradingPoint1366Mirr.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
             gradingPoint1366Mirr.KindMirrorGradingPointMirrored=Key16.Parse("1365");
             gradingPoint1366.AddDependency(gradingPoint1366Mirr);
@@ -573,7 +573,7 @@ namespace Lanvemex.Components.Data.Templates
             // 2367
             var gradingPoint2367 = tableGradingPoint.CreateItem();
             gradingPoint2367.FabricPieceKey=Key16.Parse("52");
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint2367Mirr = gradingPoint2367.CreateDependency(GradingPointDependendyKind.Mirror);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint2367Mirr = gradingPoint2367.CreateDependency(GradingPointDependendyKind.Mirror);
             gradingPoint2367Mirr.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
             gradingPoint2367Mirr.KindMirrorGradingPointMirrored=Key16.Parse("2368");
             gradingPoint2367.AddDependency(gradingPoint2367Mirr);
@@ -584,7 +584,7 @@ namespace Lanvemex.Components.Data.Templates
             // 2365
             var gradingPoint2365 = tableGradingPoint.CreateItem();
             gradingPoint2365.FabricPieceKey=Key16.Parse("52");
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint2365Mirr = gradingPoint2365.CreateDependency(GradingPointDependendyKind.Mirror);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint2365Mirr = gradingPoint2365.CreateDependency(GradingPointDependendyKind.Mirror);
             gradingPoint2365Mirr.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
             gradingPoint2365Mirr.KindMirrorGradingPointMirrored=Key16.Parse("2366");
             gradingPoint2365.AddDependency(gradingPoint2365Mirr);
@@ -595,7 +595,7 @@ namespace Lanvemex.Components.Data.Templates
             // 2363
             var gradingPoint2363 = tableGradingPoint.CreateItem();
             gradingPoint2363.FabricPieceKey=Key16.Parse("52");
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint2363Mirr = gradingPoint2363.CreateDependency(GradingPointDependendyKind.Mirror);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint2363Mirr = gradingPoint2363.CreateDependency(GradingPointDependendyKind.Mirror);
             gradingPoint2363Mirr.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
             gradingPoint2363Mirr.KindMirrorGradingPointMirrored=Key16.Parse("2364");
             gradingPoint2363.AddDependency(gradingPoint2363Mirr);
@@ -606,7 +606,7 @@ namespace Lanvemex.Components.Data.Templates
             // 2361
             var gradingPoint2361 = tableGradingPoint.CreateItem();
             gradingPoint2361.FabricPieceKey=Key16.Parse("52");
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint2361Mirr = gradingPoint2361.CreateDependency(GradingPointDependendyKind.Mirror);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint2361Mirr = gradingPoint2361.CreateDependency(GradingPointDependendyKind.Mirror);
             gradingPoint2361Mirr.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
             gradingPoint2361Mirr.KindMirrorGradingPointMirrored=Key16.Parse("2362");
             gradingPoint2361.AddDependency(gradingPoint2361Mirr);
@@ -617,7 +617,7 @@ namespace Lanvemex.Components.Data.Templates
             // 2368
             var gradingPoint2368 = tableGradingPoint.CreateItem();
             gradingPoint2368.FabricPieceKey=Key16.Parse("52");
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint2368Mirr = gradingPoint2368.CreateDependency(GradingPointDependendyKind.Mirror);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint2368Mirr = gradingPoint2368.CreateDependency(GradingPointDependendyKind.Mirror);
             gradingPoint2368Mirr.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
             gradingPoint2368Mirr.KindMirrorGradingPointMirrored=Key16.Parse("2367");
             gradingPoint2368.AddDependency(gradingPoint2368Mirr);
@@ -628,7 +628,7 @@ namespace Lanvemex.Components.Data.Templates
             // 2366
             var gradingPoint2366 = tableGradingPoint.CreateItem();
             gradingPoint2366.FabricPieceKey=Key16.Parse("52");
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint2366Mirr = gradingPoint2366.CreateDependency(GradingPointDependendyKind.Mirror);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint2366Mirr = gradingPoint2366.CreateDependency(GradingPointDependendyKind.Mirror);
             gradingPoint2366Mirr.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
             gradingPoint2366Mirr.KindMirrorGradingPointMirrored=Key16.Parse("2365");
             gradingPoint2366.AddDependency(gradingPoint2366Mirr);
@@ -639,7 +639,7 @@ namespace Lanvemex.Components.Data.Templates
             // 2364
             var gradingPoint2364 = tableGradingPoint.CreateItem();
             gradingPoint2364.FabricPieceKey=Key16.Parse("52");
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint2364Mirr = gradingPoint2364.CreateDependency(GradingPointDependendyKind.Mirror);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint2364Mirr = gradingPoint2364.CreateDependency(GradingPointDependendyKind.Mirror);
             gradingPoint2364Mirr.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
             gradingPoint2364Mirr.KindMirrorGradingPointMirrored=Key16.Parse("2363");
             gradingPoint2364.AddDependency(gradingPoint2364Mirr);
@@ -650,7 +650,7 @@ namespace Lanvemex.Components.Data.Templates
             // 2362
             var gradingPoint2362 = tableGradingPoint.CreateItem();
             gradingPoint2362.FabricPieceKey=Key16.Parse("52");
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint2362Mirr = gradingPoint2362.CreateDependency(GradingPointDependendyKind.Mirror);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint2362Mirr = gradingPoint2362.CreateDependency(GradingPointDependendyKind.Mirror);
             gradingPoint2362Mirr.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
             gradingPoint2362Mirr.KindMirrorGradingPointMirrored=Key16.Parse("2361");
             gradingPoint2362.AddDependency(gradingPoint2362Mirr);
@@ -669,7 +669,7 @@ namespace Lanvemex.Components.Data.Templates
             // This is the independent origin point of piece 65. Its position dependency names
             // 15301, and 15301 names 65470 in turn, so the two are bound to each other.
             gradingPoint65470.OriginKind = OriginKind.Independent;
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint65470Posi = gradingPoint65470.CreateDependency(GradingPointDependendyKind.Position);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint65470Posi = gradingPoint65470.CreateDependency(GradingPointDependendyKind.Position);
             gradingPoint65470Posi.KindPositionGradingPoint=Key16.Parse("15301");
             gradingPoint65470.AddDependency(gradingPoint65470Posi);
             gradingPoint65470.Key=Key16.Parse("65470");
@@ -677,14 +677,14 @@ namespace Lanvemex.Components.Data.Templates
             // 15301
             var gradingPoint15301 = tableGradingPoint.CreateItem();
             gradingPoint15301.FabricPieceKey=Key16.Parse("65");
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint15301Mirr = gradingPoint15301.CreateDependency(GradingPointDependendyKind.Mirror);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint15301Mirr = gradingPoint15301.CreateDependency(GradingPointDependendyKind.Mirror);
             gradingPoint15301Mirr.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
             gradingPoint15301Mirr.KindMirrorGradingPointMirrored=Key16.Parse("15302");
             gradingPoint15301.AddDependency(gradingPoint15301Mirr);
             gradingPoint15301.ShapeTypeControlId=Guid.Parse("c7f2d339-b3a8-4122-9e8e-b33a28f7b109");
             // 15301 carries two dependencies: a mirror to 15302 and a position dependency back to
             // the origin 65470.
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint15301Posi = gradingPoint15301.CreateDependency(GradingPointDependendyKind.Position);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint15301Posi = gradingPoint15301.CreateDependency(GradingPointDependendyKind.Position);
             gradingPoint15301Posi.KindPositionGradingPoint=Key16.Parse("65470");
             gradingPoint15301.AddDependency(gradingPoint15301Posi);
             gradingPoint15301.Key=Key16.Parse("15301");
@@ -693,7 +693,7 @@ namespace Lanvemex.Components.Data.Templates
             // 15303
             var gradingPoint15303 = tableGradingPoint.CreateItem();
             gradingPoint15303.FabricPieceKey=Key16.Parse("65");
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint15303Mirr = gradingPoint15303.CreateDependency(GradingPointDependendyKind.Mirror);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint15303Mirr = gradingPoint15303.CreateDependency(GradingPointDependendyKind.Mirror);
             gradingPoint15303Mirr.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
             gradingPoint15303Mirr.KindMirrorGradingPointMirrored=Key16.Parse("15304");
             gradingPoint15303.AddDependency(gradingPoint15303Mirr);
@@ -703,7 +703,7 @@ namespace Lanvemex.Components.Data.Templates
             // 15302
             var gradingPoint15302 = tableGradingPoint.CreateItem();
             gradingPoint15302.FabricPieceKey=Key16.Parse("65");
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint15302Mirr = gradingPoint15302.CreateDependency(GradingPointDependendyKind.Mirror);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint15302Mirr = gradingPoint15302.CreateDependency(GradingPointDependendyKind.Mirror);
             gradingPoint15302Mirr.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
             gradingPoint15302Mirr.KindMirrorGradingPointMirrored=Key16.Parse("15301");
             gradingPoint15302.AddDependency(gradingPoint15302Mirr);
@@ -713,7 +713,7 @@ namespace Lanvemex.Components.Data.Templates
             // 15304
             var gradingPoint15304 = tableGradingPoint.CreateItem();
             gradingPoint15304.FabricPieceKey=Key16.Parse("65");
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint15304Mirr = gradingPoint15304.CreateDependency(GradingPointDependendyKind.Mirror);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint15304Mirr = gradingPoint15304.CreateDependency(GradingPointDependendyKind.Mirror);
             gradingPoint15304Mirr.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
             gradingPoint15304Mirr.KindMirrorGradingPointMirrored=Key16.Parse("15303");
             gradingPoint15304.AddDependency(gradingPoint15304Mirr);
@@ -723,7 +723,7 @@ namespace Lanvemex.Components.Data.Templates
             // 15305
             var gradingPoint15305 = tableGradingPoint.CreateItem();
             gradingPoint15305.FabricPieceKey=Key16.Parse("65");
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint15305Mirr = gradingPoint15305.CreateDependency(GradingPointDependendyKind.Mirror);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint15305Mirr = gradingPoint15305.CreateDependency(GradingPointDependendyKind.Mirror);
             gradingPoint15305Mirr.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
             gradingPoint15305Mirr.KindMirrorGradingPointMirrored=Key16.Parse("15306");
             gradingPoint15305.AddDependency(gradingPoint15305Mirr);
@@ -733,7 +733,7 @@ namespace Lanvemex.Components.Data.Templates
             // 15306
             var gradingPoint15306 = tableGradingPoint.CreateItem();
             gradingPoint15306.FabricPieceKey=Key16.Parse("65");
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint15306Mirr = gradingPoint15306.CreateDependency(GradingPointDependendyKind.Mirror);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint15306Mirr = gradingPoint15306.CreateDependency(GradingPointDependendyKind.Mirror);
             gradingPoint15306Mirr.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
             gradingPoint15306Mirr.KindMirrorGradingPointMirrored=Key16.Parse("15305");
             gradingPoint15306.AddDependency(gradingPoint15306Mirr);
@@ -772,7 +772,7 @@ namespace Lanvemex.Components.Data.Templates
             // This is the origin for piece 66. It is built like 65470, with its position
             // dependency pointing at 16301.
             gradingPoint65469.OriginKind = OriginKind.Independent;
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint65469Posi = gradingPoint65469.CreateDependency(GradingPointDependendyKind.Position);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint65469Posi = gradingPoint65469.CreateDependency(GradingPointDependendyKind.Position);
             gradingPoint65469Posi.KindPositionGradingPoint=Key16.Parse("16301");
             gradingPoint65469.AddDependency(gradingPoint65469Posi);
             gradingPoint65469.Key=Key16.Parse("65469");
@@ -780,14 +780,14 @@ namespace Lanvemex.Components.Data.Templates
             // 16301
             var gradingPoint16301 = tableGradingPoint.CreateItem();
             gradingPoint16301.FabricPieceKey=Key16.Parse("66");
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint16301Mirr = gradingPoint16301.CreateDependency(GradingPointDependendyKind.Mirror);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint16301Mirr = gradingPoint16301.CreateDependency(GradingPointDependendyKind.Mirror);
             gradingPoint16301Mirr.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
             gradingPoint16301Mirr.KindMirrorGradingPointMirrored=Key16.Parse("16302");
             gradingPoint16301.AddDependency(gradingPoint16301Mirr);
             gradingPoint16301.ShapeTypeControlId=Guid.Parse("c7f2d339-b3a8-4122-9e8e-b33a28f7b109");
             // As with 15301, this point has both a mirror dependency and a position dependency,
             // here back to 65469.
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint16301Posi = gradingPoint16301.CreateDependency(GradingPointDependendyKind.Position);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint16301Posi = gradingPoint16301.CreateDependency(GradingPointDependendyKind.Position);
             gradingPoint16301Posi.KindPositionGradingPoint=Key16.Parse("65469");
             gradingPoint16301.AddDependency(gradingPoint16301Posi);
             gradingPoint16301.Key=Key16.Parse("16301");
@@ -795,7 +795,7 @@ namespace Lanvemex.Components.Data.Templates
             // 16302
             var gradingPoint16302 = tableGradingPoint.CreateItem();
             gradingPoint16302.FabricPieceKey=Key16.Parse("66");
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint16302Mirr = gradingPoint16302.CreateDependency(GradingPointDependendyKind.Mirror);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint16302Mirr = gradingPoint16302.CreateDependency(GradingPointDependendyKind.Mirror);
             gradingPoint16302Mirr.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
             gradingPoint16302Mirr.KindMirrorGradingPointMirrored=Key16.Parse("16301");
             gradingPoint16302.AddDependency(gradingPoint16302Mirr);
@@ -805,7 +805,7 @@ namespace Lanvemex.Components.Data.Templates
             // 16303
             var gradingPoint16303 = tableGradingPoint.CreateItem();
             gradingPoint16303.FabricPieceKey=Key16.Parse("66");
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint16303Mirr = gradingPoint16303.CreateDependency(GradingPointDependendyKind.Mirror);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint16303Mirr = gradingPoint16303.CreateDependency(GradingPointDependendyKind.Mirror);
             gradingPoint16303Mirr.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
             gradingPoint16303Mirr.KindMirrorGradingPointMirrored=Key16.Parse("16304");
             gradingPoint16303.AddDependency(gradingPoint16303Mirr);
@@ -815,7 +815,7 @@ namespace Lanvemex.Components.Data.Templates
             // 16304
             var gradingPoint16304 = tableGradingPoint.CreateItem();
             gradingPoint16304.FabricPieceKey=Key16.Parse("66");
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint16304Mirr = gradingPoint16304.CreateDependency(GradingPointDependendyKind.Mirror);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint16304Mirr = gradingPoint16304.CreateDependency(GradingPointDependendyKind.Mirror);
             gradingPoint16304Mirr.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
             gradingPoint16304Mirr.KindMirrorGradingPointMirrored=Key16.Parse("16303");
             gradingPoint16304.AddDependency(gradingPoint16304Mirr);
@@ -825,7 +825,7 @@ namespace Lanvemex.Components.Data.Templates
             // 16305
             var gradingPoint16305 = tableGradingPoint.CreateItem();
             gradingPoint16305.FabricPieceKey=Key16.Parse("66");
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint16305Mirr = gradingPoint16305.CreateDependency(GradingPointDependendyKind.Mirror);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint16305Mirr = gradingPoint16305.CreateDependency(GradingPointDependendyKind.Mirror);
             gradingPoint16305Mirr.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
             gradingPoint16305Mirr.KindMirrorGradingPointMirrored=Key16.Parse("16306");
             gradingPoint16305.AddDependency(gradingPoint16305Mirr);
@@ -835,7 +835,7 @@ namespace Lanvemex.Components.Data.Templates
             // 16306
             var gradingPoint16306 = tableGradingPoint.CreateItem();
             gradingPoint16306.FabricPieceKey=Key16.Parse("66");
-            Lanvemex.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint16306Mirr = gradingPoint16306.CreateDependency(GradingPointDependendyKind.Mirror);
+            Phx.Components.Data.PatternData.Tables.IGradingPointDependencyRef gradingPoint16306Mirr = gradingPoint16306.CreateDependency(GradingPointDependendyKind.Mirror);
             gradingPoint16306Mirr.Orientation = GradingPointDependencyOrientation.OnVerticalAxis;
             gradingPoint16306Mirr.KindMirrorGradingPointMirrored=Key16.Parse("16305");
             gradingPoint16306.AddDependency(gradingPoint16306Mirr);

@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lanvemex.Components.Data.PatternData.Shape;
-using Lanvemex.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Data.PatternData;
-using Key16 = Lanvemex.Components.Data.PatternData.Key16;
+using Phx.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData;
+using Key16 = Phx.Components.Data.PatternData.Key16;
 using DataColor = Dalranix.Cps.DataBasics.DataColor;
 using System.Runtime.InteropServices;
 
-namespace Lanvemex.Components.Data.Templates
+namespace Phx.Components.Data.Templates
 {
     /// <summary>
     /// Класс, реализующий интерфейс IGksTemplateSetter.<para>Данные для шаблона "АБСТРАКТНАЯ ЗАДАЧА 3"</para>

@@ -1,12 +1,12 @@
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.Calculation;
-using Lanvemex.Components.Data.PatternData.Shape;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.Calculation;
+using Phx.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.Tables;
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;
 
-namespace Lanvemex.Components.Data.Templates
+namespace Phx.Components.Data.Templates
 {
     [Guid("4a3602b1-a11b-40e6-825c-d05469414977")]
     public sealed class GksTemplateSetter35 : IGksTemplateSetter

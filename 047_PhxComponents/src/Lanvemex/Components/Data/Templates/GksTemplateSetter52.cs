@@ -1,16 +1,16 @@
 using System;
 using System.Linq;
-using Lanvemex.Components.Data.Templates;
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Data.PatternData.Shape;
+using Phx.Components.Data.Templates;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Shape;
 using System.Runtime.InteropServices;
 
-namespace Lanvemex.Components.Data.Templates {
+namespace Phx.Components.Data.Templates {
     [Guid("f2f19b2b-d95d-481f-855f-39f89406355c")]
     public sealed class GksTemplateSetter52 : IGksTemplateSetter {
 
-        public void SetTemplateData(Lanvemex.Components.Data.PatternData.Shape.IShapeCollection shapeData) {
+        public void SetTemplateData(Phx.Components.Data.PatternData.Shape.IShapeCollection shapeData) {
 
             // Default size
             shapeData.Grading.SelectedShapeSizeId = Guid.Parse("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
@@ -51,8 +51,8 @@ namespace Lanvemex.Components.Data.Templates {
             // the formula table resolves them by key, not by the order they were added in.
             formula.FormulaExpression = "[F18200]*2+[F18300]*2";
             formula.UsedMeasurementOrFormula = new[] {
-                new Lanvemex.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: false, Lanvemex.Components.Data.PatternData.Key16.Parse("18200")),
-                new Lanvemex.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: false, Lanvemex.Components.Data.PatternData.Key16.Parse("18300"))
+                new Phx.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: false, Phx.Components.Data.PatternData.Key16.Parse("18200")),
+                new Phx.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: false, Phx.Components.Data.PatternData.Key16.Parse("18300"))
             };
 
             formula.ShapeTypeControlId = Guid.Parse("c7f2d339-b3a8-4122-9e8e-b33a28f7b109");
@@ -75,8 +75,8 @@ namespace Lanvemex.Components.Data.Templates {
             // 18 cm, that is Sqrt(144 + 81) = 15, and the result is 15 minus [P0.4].
             formula.FormulaExpression = "Sqrt(Pow([M5700],2)+Pow([M5600]/2,2))-[P0.4]";
             formula.UsedMeasurementOrFormula = new[] {
-                new Lanvemex.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: true, Lanvemex.Components.Data.PatternData.Key16.Parse("5700")),
-                new Lanvemex.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: true, Lanvemex.Components.Data.PatternData.Key16.Parse("5600"))
+                new Phx.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: true, Phx.Components.Data.PatternData.Key16.Parse("5700")),
+                new Phx.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: true, Phx.Components.Data.PatternData.Key16.Parse("5600"))
             };
 
             formula.ShapeTypeControlId = Guid.Parse("c7f2d339-b3a8-4122-9e8e-b33a28f7b109");
@@ -96,10 +96,10 @@ namespace Lanvemex.Components.Data.Templates {
             // 16100 is listed twice in the references although the expression reads it twice.
             formula.FormulaExpression = "Sqrt(Pow([M5800],2)+Pow(([M5600]-[F16100])/2,2))+[F16100]/2-[P0.3]";
             formula.UsedMeasurementOrFormula = new[] {
-                new Lanvemex.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: true, Lanvemex.Components.Data.PatternData.Key16.Parse("5800")),
-                new Lanvemex.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: true, Lanvemex.Components.Data.PatternData.Key16.Parse("5600")),
-                new Lanvemex.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: false, Lanvemex.Components.Data.PatternData.Key16.Parse("16100")),
-                new Lanvemex.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: false, Lanvemex.Components.Data.PatternData.Key16.Parse("16100"))
+                new Phx.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: true, Phx.Components.Data.PatternData.Key16.Parse("5800")),
+                new Phx.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: true, Phx.Components.Data.PatternData.Key16.Parse("5600")),
+                new Phx.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: false, Phx.Components.Data.PatternData.Key16.Parse("16100")),
+                new Phx.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: false, Phx.Components.Data.PatternData.Key16.Parse("16100"))
             };
 
             formula.ShapeTypeControlId = Guid.Parse("c7f2d339-b3a8-4122-9e8e-b33a28f7b109");
@@ -118,8 +118,8 @@ namespace Lanvemex.Components.Data.Templates {
             // with 18800 = 40 and 18300 = 10, 18600 = 50 and 18700 = 60.
             formula.FormulaExpression = "[F18800]+[F18300]";
             formula.UsedMeasurementOrFormula = new[] {
-                new Lanvemex.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: false, Lanvemex.Components.Data.PatternData.Key16.Parse("18800")),
-                new Lanvemex.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: false, Lanvemex.Components.Data.PatternData.Key16.Parse("18300"))
+                new Phx.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: false, Phx.Components.Data.PatternData.Key16.Parse("18800")),
+                new Phx.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: false, Phx.Components.Data.PatternData.Key16.Parse("18300"))
             };
 
             formula.ShapeTypeControlId = Guid.Parse("c7f2d339-b3a8-4122-9e8e-b33a28f7b109");
@@ -136,8 +136,8 @@ namespace Lanvemex.Components.Data.Templates {
             formula = tableFormulas.CreateItem();
             formula.FormulaExpression = "[F18800]+[F18300]*2";
             formula.UsedMeasurementOrFormula = new[] {
-                new Lanvemex.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: false, Lanvemex.Components.Data.PatternData.Key16.Parse("18800")),
-                new Lanvemex.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: false, Lanvemex.Components.Data.PatternData.Key16.Parse("18300"))
+                new Phx.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: false, Phx.Components.Data.PatternData.Key16.Parse("18800")),
+                new Phx.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: false, Phx.Components.Data.PatternData.Key16.Parse("18300"))
             };
 
             formula.ShapeTypeControlId = Guid.Parse("c7f2d339-b3a8-4122-9e8e-b33a28f7b109");
@@ -157,9 +157,9 @@ namespace Lanvemex.Components.Data.Templates {
             // them.
             formula.FormulaExpression = "[M5200]-[M5700]+[F18200]";
             formula.UsedMeasurementOrFormula = new[] {
-                new Lanvemex.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: true, Lanvemex.Components.Data.PatternData.Key16.Parse("5200")),
-                new Lanvemex.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: true, Lanvemex.Components.Data.PatternData.Key16.Parse("5700")),
-                new Lanvemex.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: false, Lanvemex.Components.Data.PatternData.Key16.Parse("18200"))
+                new Phx.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: true, Phx.Components.Data.PatternData.Key16.Parse("5200")),
+                new Phx.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: true, Phx.Components.Data.PatternData.Key16.Parse("5700")),
+                new Phx.Components.Data.PatternData.Tables.UsedMeasurementOrFormulaReference(isUsedAsHoleSizeInTemplate: false, Phx.Components.Data.PatternData.Key16.Parse("18200"))
             };
 
             formula.ShapeTypeControlId = Guid.Parse("c7f2d339-b3a8-4122-9e8e-b33a28f7b109");
@@ -312,8 +312,8 @@ namespace Lanvemex.Components.Data.Templates {
             {
                 // The points on piece 51 come in pairs, 1363/1364 and 1365/1366, each mirroring
                 // the other across the vertical axis. Moving one moves its partner.
-                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
-                dependency.Orientation = Lanvemex.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
+                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
+                dependency.Orientation = Phx.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
                 dependency.KindMirrorGradingPointMirrored = Key16.Parse("1364");
 
                 gradingPoint.AddDependency(dependency);
@@ -325,8 +325,8 @@ namespace Lanvemex.Components.Data.Templates {
             gradingPoint = tableGradingPoints.CreateItem();
             gradingPoint.FabricPieceKey = Key16.Parse("51");
             {
-                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
-                dependency.Orientation = Lanvemex.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
+                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
+                dependency.Orientation = Phx.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
                 dependency.KindMirrorGradingPointMirrored = Key16.Parse("1363");
 
                 gradingPoint.AddDependency(dependency);
@@ -338,8 +338,8 @@ namespace Lanvemex.Components.Data.Templates {
             gradingPoint = tableGradingPoints.CreateItem();
             gradingPoint.FabricPieceKey = Key16.Parse("51");
             {
-                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
-                dependency.Orientation = Lanvemex.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
+                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
+                dependency.Orientation = Phx.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
                 dependency.KindMirrorGradingPointMirrored = Key16.Parse("1366");
 
                 gradingPoint.AddDependency(dependency);
@@ -351,8 +351,8 @@ namespace Lanvemex.Components.Data.Templates {
             gradingPoint = tableGradingPoints.CreateItem();
             gradingPoint.FabricPieceKey = Key16.Parse("51");
             {
-                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
-                dependency.Orientation = Lanvemex.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
+                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
+                dependency.Orientation = Phx.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
                 dependency.KindMirrorGradingPointMirrored = Key16.Parse("1365");
 
                 gradingPoint.AddDependency(dependency);
@@ -364,8 +364,8 @@ namespace Lanvemex.Components.Data.Templates {
             gradingPoint = tableGradingPoints.CreateItem();
             gradingPoint.FabricPieceKey = Key16.Parse("52");
             {
-                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
-                dependency.Orientation = Lanvemex.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
+                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
+                dependency.Orientation = Phx.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
                 dependency.KindMirrorGradingPointMirrored = Key16.Parse("2364");
                 gradingPoint.AddDependency(dependency);
             }
@@ -376,8 +376,8 @@ namespace Lanvemex.Components.Data.Templates {
             gradingPoint = tableGradingPoints.CreateItem();
             gradingPoint.FabricPieceKey = Key16.Parse("52");
             {
-                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
-                dependency.Orientation = Lanvemex.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
+                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
+                dependency.Orientation = Phx.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
                 dependency.KindMirrorGradingPointMirrored = Key16.Parse("2363");
                 gradingPoint.AddDependency(dependency);
             }
@@ -386,8 +386,8 @@ namespace Lanvemex.Components.Data.Templates {
                 // Besides its mirror partner, 2364 takes its vertical position from reference
                 // point 65483. Point 65483 in turn depends on 2364 vertically, so the two are tied
                 // to each other.
-                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Position);
-                dependency.Orientation = Lanvemex.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
+                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Position);
+                dependency.Orientation = Phx.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
                 dependency.KindPositionGradingPoint = Key16.Parse("65483");
                 gradingPoint.AddDependency(dependency);
             }
@@ -401,14 +401,14 @@ namespace Lanvemex.Components.Data.Templates {
             // other points grade relative to it.
             gradingPoint.OriginKind = OriginKind.OriginAllSizes; //Reference point
             {
-                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Position);
+                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Position);
                 // The first dependency has no orientation set, so 65483 follows point 2301 without
                 // an axis restriction. Only the second dependency limits itself to the vertical
                 // axis.
                 dependency.KindPositionGradingPoint = Key16.Parse("2301");
                 gradingPoint.AddDependency(dependency);
-                dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Position);
-                dependency.Orientation = Lanvemex.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
+                dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Position);
+                dependency.Orientation = Phx.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
                 dependency.KindPositionGradingPoint = Key16.Parse("2364");
                 gradingPoint.AddDependency(dependency);
             }
@@ -418,8 +418,8 @@ namespace Lanvemex.Components.Data.Templates {
             gradingPoint = tableGradingPoints.CreateItem();
             gradingPoint.FabricPieceKey = Key16.Parse("52");
             {
-                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
-                dependency.Orientation = Lanvemex.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
+                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
+                dependency.Orientation = Phx.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
                 dependency.KindMirrorGradingPointMirrored = Key16.Parse("2362");
                 gradingPoint.AddDependency(dependency);
             }
@@ -430,13 +430,13 @@ namespace Lanvemex.Components.Data.Templates {
             gradingPoint = tableGradingPoints.CreateItem();
             gradingPoint.FabricPieceKey = Key16.Parse("52");
             {
-                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
-                dependency.Orientation = Lanvemex.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
+                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
+                dependency.Orientation = Phx.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
                 dependency.KindMirrorGradingPointMirrored = Key16.Parse("2361");
                 gradingPoint.AddDependency(dependency);
                 // Point 2362 mirrors 2361 and also follows the position of 2302. Point 2302 in
                 // turn depends on 2362, so these two are linked both ways.
-                dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Position);
+                dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Position);
                 dependency.KindPositionGradingPoint = Key16.Parse("2302");
                 gradingPoint.AddDependency(dependency);
             }
@@ -447,14 +447,14 @@ namespace Lanvemex.Components.Data.Templates {
             gradingPoint = tableGradingPoints.CreateItem();
             gradingPoint.FabricPieceKey = Key16.Parse("52");
             {
-                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
-                dependency.Orientation = Lanvemex.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
+                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
+                dependency.Orientation = Phx.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
                 dependency.KindMirrorGradingPointMirrored = Key16.Parse("2301");
                 gradingPoint.AddDependency(dependency);
             }
             gradingPoint.ShapeTypeControlId = Guid.Parse("fab3e5c5-d239-47f2-90cf-18e681800a56");
             {
-                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Position);
+                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Position);
                 dependency.KindPositionGradingPoint = Key16.Parse("2362");
                 gradingPoint.AddDependency(dependency);
             }
@@ -468,7 +468,7 @@ namespace Lanvemex.Components.Data.Templates {
             // reference points of piece 52, and it follows 13301, which in turn depends on it.
             gradingPoint.OriginKind = OriginKind.OriginAllSizes; //Reference point
             {
-                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Position);
+                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Position);
                 dependency.KindPositionGradingPoint = Key16.Parse("13301");
                 gradingPoint.AddDependency(dependency);
             }
@@ -478,11 +478,11 @@ namespace Lanvemex.Components.Data.Templates {
             gradingPoint = tableGradingPoints.CreateItem();
             gradingPoint.FabricPieceKey = Key16.Parse("63");
             {
-                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
-                dependency.Orientation = Lanvemex.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
+                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
+                dependency.Orientation = Phx.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
                 dependency.KindMirrorGradingPointMirrored = Key16.Parse("13302");
                 gradingPoint.AddDependency(dependency);
-                dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Position);
+                dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Position);
                 // Point 13301 is tied both to its mirror partner 13302 and to anchor 65472.
                 // Because of this, the trim piece grades from its anchor.
                 dependency.KindPositionGradingPoint = Key16.Parse("65472");
@@ -495,8 +495,8 @@ namespace Lanvemex.Components.Data.Templates {
             gradingPoint = tableGradingPoints.CreateItem();
             gradingPoint.FabricPieceKey = Key16.Parse("63");
             {
-                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
-                dependency.Orientation = Lanvemex.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
+                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
+                dependency.Orientation = Phx.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
                 dependency.KindMirrorGradingPointMirrored = Key16.Parse("13304");
                 gradingPoint.AddDependency(dependency);
             }
@@ -507,8 +507,8 @@ namespace Lanvemex.Components.Data.Templates {
             gradingPoint = tableGradingPoints.CreateItem();
             gradingPoint.FabricPieceKey = Key16.Parse("63");
             {
-                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
-                dependency.Orientation = Lanvemex.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
+                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
+                dependency.Orientation = Phx.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
                 dependency.KindMirrorGradingPointMirrored = Key16.Parse("13301");
                 gradingPoint.AddDependency(dependency);
             }
@@ -519,8 +519,8 @@ namespace Lanvemex.Components.Data.Templates {
             gradingPoint = tableGradingPoints.CreateItem();
             gradingPoint.FabricPieceKey = Key16.Parse("63");
             {
-                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
-                dependency.Orientation = Lanvemex.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
+                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
+                dependency.Orientation = Phx.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
                 dependency.KindMirrorGradingPointMirrored = Key16.Parse("13303");
                 gradingPoint.AddDependency(dependency);
             }
@@ -531,8 +531,8 @@ namespace Lanvemex.Components.Data.Templates {
             gradingPoint = tableGradingPoints.CreateItem();
             gradingPoint.FabricPieceKey = Key16.Parse("63");
             {
-                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
-                dependency.Orientation = Lanvemex.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
+                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
+                dependency.Orientation = Phx.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
                 dependency.KindMirrorGradingPointMirrored = Key16.Parse("13306");
                 gradingPoint.AddDependency(dependency);
             }
@@ -543,8 +543,8 @@ namespace Lanvemex.Components.Data.Templates {
             gradingPoint = tableGradingPoints.CreateItem();
             gradingPoint.FabricPieceKey = Key16.Parse("63");
             {
-                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
-                dependency.Orientation = Lanvemex.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
+                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
+                dependency.Orientation = Phx.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
                 dependency.KindMirrorGradingPointMirrored = Key16.Parse("13305");
                 gradingPoint.AddDependency(dependency);
             }
@@ -571,7 +571,7 @@ namespace Lanvemex.Components.Data.Templates {
             gradingPoint.ShapeTypeControlId = Guid.Parse("c7f2d339-b3a8-4122-9e8e-b33a28f7b109"); //Reference point
             gradingPoint.OriginKind = OriginKind.OriginAllSizes; //Reference point
             {
-                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Position);
+                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Position);
                 // This is the same anchor arrangement as 65472/13301 above, applied to piece 64.
                 dependency.KindPositionGradingPoint = Key16.Parse("14301");
                 gradingPoint.AddDependency(dependency);
@@ -582,11 +582,11 @@ namespace Lanvemex.Components.Data.Templates {
             gradingPoint = tableGradingPoints.CreateItem();
             gradingPoint.FabricPieceKey = Key16.Parse("64");
             {
-                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
-                dependency.Orientation = Lanvemex.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
+                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
+                dependency.Orientation = Phx.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
                 dependency.KindMirrorGradingPointMirrored = Key16.Parse("14302");
                 gradingPoint.AddDependency(dependency);
-                dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Position);
+                dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Position);
                 dependency.KindPositionGradingPoint = Key16.Parse("65471");
                 gradingPoint.AddDependency(dependency);
             }
@@ -597,8 +597,8 @@ namespace Lanvemex.Components.Data.Templates {
             gradingPoint = tableGradingPoints.CreateItem();
             gradingPoint.FabricPieceKey = Key16.Parse("64");
             {
-                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
-                dependency.Orientation = Lanvemex.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
+                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
+                dependency.Orientation = Phx.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
                 dependency.KindMirrorGradingPointMirrored = Key16.Parse("14304");
                 gradingPoint.AddDependency(dependency);
             }
@@ -609,8 +609,8 @@ namespace Lanvemex.Components.Data.Templates {
             gradingPoint = tableGradingPoints.CreateItem();
             gradingPoint.FabricPieceKey = Key16.Parse("64");
             {
-                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
-                dependency.Orientation = Lanvemex.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
+                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
+                dependency.Orientation = Phx.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
                 dependency.KindMirrorGradingPointMirrored = Key16.Parse("14301");
                 gradingPoint.AddDependency(dependency);
             }
@@ -621,8 +621,8 @@ namespace Lanvemex.Components.Data.Templates {
             gradingPoint = tableGradingPoints.CreateItem();
             gradingPoint.FabricPieceKey = Key16.Parse("64");
             {
-                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
-                dependency.Orientation = Lanvemex.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
+                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
+                dependency.Orientation = Phx.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
                 dependency.KindMirrorGradingPointMirrored = Key16.Parse("14303");
                 gradingPoint.AddDependency(dependency);
             }
@@ -633,8 +633,8 @@ namespace Lanvemex.Components.Data.Templates {
             gradingPoint = tableGradingPoints.CreateItem();
             gradingPoint.FabricPieceKey = Key16.Parse("64");
             {
-                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
-                dependency.Orientation = Lanvemex.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
+                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
+                dependency.Orientation = Phx.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
                 dependency.KindMirrorGradingPointMirrored = Key16.Parse("14306");
                 gradingPoint.AddDependency(dependency);
             }
@@ -645,8 +645,8 @@ namespace Lanvemex.Components.Data.Templates {
             gradingPoint = tableGradingPoints.CreateItem();
             gradingPoint.FabricPieceKey = Key16.Parse("64");
             {
-                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Lanvemex.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
-                dependency.Orientation = Lanvemex.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
+                IGradingPointDependencyRef dependency = gradingPoint.CreateDependency(Phx.Components.Data.PatternData.Tables.GradingPointDependendyKind.Mirror);
+                dependency.Orientation = Phx.Components.Data.PatternData.Tables.GradingPointDependencyOrientation.OnVerticalAxis;
                 dependency.KindMirrorGradingPointMirrored = Key16.Parse("14305");
                 gradingPoint.AddDependency(dependency);
             }
@@ -679,10 +679,10 @@ namespace Lanvemex.Components.Data.Templates {
             // vertical reference.
             fabricPiece.VerticalReferenceGradingPointKey = Key16.Parse("13303");
             fabricPiece.LinkingRowStitchLengthKey = Key16.Parse("4200");
-            fabricPiece.LinkingRowPosition = Lanvemex.Components.Data.PatternData.Tables.LinkingRowPositionKind.RangeOfShape;
-            fabricPiece.ProtectionRowsRef.WithCombKnittingElementOrNeedleAction = Lanvemex.Components.Data.PatternData.UnionKeKeyOrId.Parse("89daf70e-31a5-471b-acd0-0c801bcc22b1");
-            fabricPiece.ProtectionRowsRef.WithoutCombKnittingElementOrNeedleAction = Lanvemex.Components.Data.PatternData.UnionKeKeyOrId.Parse("bc9b7399-2988-4d39-b70c-bdb283586409");
-            fabricPiece.FillKnittingElementOrNeedleAction = Lanvemex.Components.Data.PatternData.UnionKeKeyOrId.Parse("2d8cf4ba-6604-4f39-aeac-216c032b581c");
+            fabricPiece.LinkingRowPosition = Phx.Components.Data.PatternData.Tables.LinkingRowPositionKind.RangeOfShape;
+            fabricPiece.ProtectionRowsRef.WithCombKnittingElementOrNeedleAction = Phx.Components.Data.PatternData.UnionKeKeyOrId.Parse("89daf70e-31a5-471b-acd0-0c801bcc22b1");
+            fabricPiece.ProtectionRowsRef.WithoutCombKnittingElementOrNeedleAction = Phx.Components.Data.PatternData.UnionKeKeyOrId.Parse("bc9b7399-2988-4d39-b70c-bdb283586409");
+            fabricPiece.FillKnittingElementOrNeedleAction = Phx.Components.Data.PatternData.UnionKeKeyOrId.Parse("2d8cf4ba-6604-4f39-aeac-216c032b581c");
             fabricPiece.Key = Key16.Parse("63");
             fabricPiece.Name = @"gid:{94078ef9-2e5d-4a81-817f-3dc1b229b8b5}";
             tableFabricPieces.AddOrSet(fabricPiece);
@@ -693,20 +693,20 @@ namespace Lanvemex.Components.Data.Templates {
             fabricPiece.ShapeTypeControlId = Guid.Parse("c7f2d339-b3a8-4122-9e8e-b33a28f7b109");
             fabricPiece.VerticalReferenceGradingPointKey = Key16.Parse("14303");
             fabricPiece.LinkingRowStitchLengthKey = Key16.Parse("4200");
-            fabricPiece.LinkingRowPosition = Lanvemex.Components.Data.PatternData.Tables.LinkingRowPositionKind.RangeOfShape;
-            fabricPiece.ProtectionRowsRef.WithCombKnittingElementOrNeedleAction = Lanvemex.Components.Data.PatternData.UnionKeKeyOrId.Parse("89daf70e-31a5-471b-acd0-0c801bcc22b1");
-            fabricPiece.ProtectionRowsRef.WithoutCombKnittingElementOrNeedleAction = Lanvemex.Components.Data.PatternData.UnionKeKeyOrId.Parse("bc9b7399-2988-4d39-b70c-bdb283586409");
-            fabricPiece.FillKnittingElementOrNeedleAction = Lanvemex.Components.Data.PatternData.UnionKeKeyOrId.Parse("2d8cf4ba-6604-4f39-aeac-216c032b581c");
+            fabricPiece.LinkingRowPosition = Phx.Components.Data.PatternData.Tables.LinkingRowPositionKind.RangeOfShape;
+            fabricPiece.ProtectionRowsRef.WithCombKnittingElementOrNeedleAction = Phx.Components.Data.PatternData.UnionKeKeyOrId.Parse("89daf70e-31a5-471b-acd0-0c801bcc22b1");
+            fabricPiece.ProtectionRowsRef.WithoutCombKnittingElementOrNeedleAction = Phx.Components.Data.PatternData.UnionKeKeyOrId.Parse("bc9b7399-2988-4d39-b70c-bdb283586409");
+            fabricPiece.FillKnittingElementOrNeedleAction = Phx.Components.Data.PatternData.UnionKeKeyOrId.Parse("2d8cf4ba-6604-4f39-aeac-216c032b581c");
             fabricPiece.Key = Key16.Parse("64");
             fabricPiece.Name = @"gid:{011e5c86-0a1a-4356-8032-f416a388424a}";
             tableFabricPieces.AddOrSet(fabricPiece);
 
 
             // Measurement Sequence
-            Lanvemex.Components.Data.PatternData.CustomMetaDataItem metaData = (Lanvemex.Components.Data.PatternData.CustomMetaDataItem)shapeData.MetaData.GetCustomMetaData("MeasurementSequence");
+            Phx.Components.Data.PatternData.CustomMetaDataItem metaData = (Phx.Components.Data.PatternData.CustomMetaDataItem)shapeData.MetaData.GetCustomMetaData("MeasurementSequence");
             if (metaData == null) {
                 // metadata not found - create a new one
-                metaData = new Lanvemex.Components.Data.PatternData.CustomMetaDataItem {
+                metaData = new Phx.Components.Data.PatternData.CustomMetaDataItem {
                     Value = new System.Collections.Generic.List<Key16>()
                 };
             }
@@ -720,7 +720,7 @@ namespace Lanvemex.Components.Data.Templates {
             });
             // A fresh item is written back under the same name, which stores the sequence even
             // when the item did not exist before.
-            shapeData.MetaData.SetCustomMetaData("MeasurementSequence", new Lanvemex.Components.Data.PatternData.CustomMetaDataItem { Value = sequence });
+            shapeData.MetaData.SetCustomMetaData("MeasurementSequence", new Phx.Components.Data.PatternData.CustomMetaDataItem { Value = sequence });
 
 
 
@@ -818,7 +818,7 @@ namespace Lanvemex.Components.Data.Templates {
                     // cm, the same ratio the new trim pieces use.
                     shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.BindOff;
                     shapeLine.IsDynamicLineFunction = true;
-                    shapeLine.BindOffKnittingElement = Lanvemex.Components.Data.PatternData.UnionKeKeyOrId.Parse("ae9bad31-0736-454a-b00b-976460f0585b");
+                    shapeLine.BindOffKnittingElement = Phx.Components.Data.PatternData.UnionKeKeyOrId.Parse("ae9bad31-0736-454a-b00b-976460f0585b");
                     shapeLine.GradingPointKey = Key16.Parse("1365");
                     shapeLine.Key = Key16.Parse("36500");
                     shapeLine.ItemColor = new DataColor("#ffc04000");
@@ -837,7 +837,7 @@ namespace Lanvemex.Components.Data.Templates {
                     shapeLine.SteppingFactorHandKnitting = 0;
                     shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.BindOff;
                     shapeLine.IsDynamicLineFunction = true;
-                    shapeLine.BindOffKnittingElement = Lanvemex.Components.Data.PatternData.UnionKeKeyOrId.Parse("ae9bad31-0736-454a-b00b-976460f0585b");
+                    shapeLine.BindOffKnittingElement = Phx.Components.Data.PatternData.UnionKeKeyOrId.Parse("ae9bad31-0736-454a-b00b-976460f0585b");
                     shapeLine.GradingPointKey = Key16.Parse("1366");
                     shapeLine.Key = Key16.Parse("36600");
                     shapeLine.ItemColor = new DataColor("#ff8c632b");
@@ -975,7 +975,7 @@ namespace Lanvemex.Components.Data.Templates {
                 shapeLine.FadeOut.Width = 0;
                 // An all-zero id here means no fill element is set. Width 0 disables the fade-out
                 // anyway.
-                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Lanvemex.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
+                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Phx.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
                 shapeLine.StitchLengthBorderWidthFront = 0;
                 shapeLine.StitchLengthBorderWidthRear = 0;
                 shapeLine.StitchLengthBorderKeyFront = Key16.Empty;
@@ -997,7 +997,7 @@ namespace Lanvemex.Components.Data.Templates {
                 shapeLine.IsStartForMainLine = true;
                 shapeLine.Key = Key16.Parse("30300");
                 shapeLine.FadeOut.Width = 0;
-                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Lanvemex.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
+                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Phx.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
                 shapeLine.StitchLengthBorderWidthFront = 0;
                 shapeLine.StitchLengthBorderWidthRear = 0;
                 shapeLine.StitchLengthBorderKeyFront = Key16.Empty;
@@ -1019,7 +1019,7 @@ namespace Lanvemex.Components.Data.Templates {
                 shapeLine.Key = Key16.Parse("30200");
                 shapeLine.ItemColor = new DataColor("#ffffffa4");
                 shapeLine.FadeOut.Width = 0;
-                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Lanvemex.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
+                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Phx.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
                 shapeLine.StitchLengthBorderWidthFront = 0;
                 shapeLine.StitchLengthBorderWidthRear = 0;
                 shapeLine.StitchLengthBorderKeyFront = Key16.Empty;
@@ -1042,7 +1042,7 @@ namespace Lanvemex.Components.Data.Templates {
                 shapeLine.Key = Key16.Parse("30400");
                 shapeLine.ItemColor = new DataColor("#ffffffa4");
                 shapeLine.FadeOut.Width = 0;
-                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Lanvemex.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
+                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Phx.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
                 shapeLine.StitchLengthBorderWidthFront = 0;
                 shapeLine.StitchLengthBorderWidthRear = 0;
                 shapeLine.StitchLengthBorderKeyFront = Key16.Empty;
@@ -1063,7 +1063,7 @@ namespace Lanvemex.Components.Data.Templates {
                 shapeLine.Key = Key16.Parse("30500");
                 shapeLine.ItemColor = new DataColor("#ff4040e0");
                 shapeLine.FadeOut.Width = 0;
-                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Lanvemex.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
+                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Phx.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
                 shapeLine.StitchLengthBorderWidthFront = 0;
                 shapeLine.StitchLengthBorderWidthRear = 0;
                 shapeLine.StitchLengthBorderKeyFront = Key16.Empty;
@@ -1085,7 +1085,7 @@ namespace Lanvemex.Components.Data.Templates {
                 shapeLine.Key = Key16.Parse("30600");
                 shapeLine.ItemColor = new DataColor("#ff408080");
                 shapeLine.FadeOut.Width = 0;
-                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Lanvemex.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
+                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Phx.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
                 shapeLine.StitchLengthBorderWidthFront = 0;
                 shapeLine.StitchLengthBorderWidthRear = 0;
                 shapeLine.StitchLengthBorderKeyFront = Key16.Empty;
@@ -1109,7 +1109,7 @@ namespace Lanvemex.Components.Data.Templates {
                 shapeLine.Key = Key16.Parse("30700");
                 shapeLine.ItemColor = new DataColor("#ffc04000");
                 shapeLine.FadeOut.Width = 0;
-                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Lanvemex.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
+                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Phx.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
                 shapeLine.StitchLengthBorderWidthFront = 0;
                 shapeLine.StitchLengthBorderWidthRear = 0;
                 shapeLine.StitchLengthBorderKeyFront = Key16.Empty;
@@ -1131,7 +1131,7 @@ namespace Lanvemex.Components.Data.Templates {
                 shapeLine.Key = Key16.Parse("30800");
                 shapeLine.ItemColor = new DataColor("#ff8c632b");
                 shapeLine.FadeOut.Width = 0;
-                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Lanvemex.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
+                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Phx.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
                 shapeLine.StitchLengthBorderWidthFront = 0;
                 shapeLine.StitchLengthBorderWidthRear = 0;
                 shapeLine.StitchLengthBorderKeyFront = Key16.Empty;
@@ -1151,7 +1151,7 @@ namespace Lanvemex.Components.Data.Templates {
                 shapeMark = tableShapeMarks.CreateItem();
                 shapeMark.ShapeMarkKind = ShapeMarkKind.LineDependend;
                 shapeMark.PositionAtShapeLine = ShapeMarkLinePos.AtEndPosition;
-                shapeMark.KnittingElement = Lanvemex.Components.Data.PatternData.UnionKeKeyOrId.Parse("7818be39-6538-4128-8113-5dd8aca12807");
+                shapeMark.KnittingElement = Phx.Components.Data.PatternData.UnionKeKeyOrId.Parse("7818be39-6538-4128-8113-5dd8aca12807");
                 // The line-dependent mark has no grading point of its own (key 0). It is placed at
                 // the end of its line, offset by 0.3 units and one stitch.
                 shapeMark.OffsetInUnitAtShapeLine = new Position<double>(0.3, 0.0d);
@@ -1198,7 +1198,7 @@ namespace Lanvemex.Components.Data.Templates {
                 shapeLine.GradingPointKey = Key16.Parse("14301");
                 shapeLine.Key = Key16.Parse("30100");
                 shapeLine.FadeOut.Width = 0;
-                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Lanvemex.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
+                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Phx.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
                 shapeLine.StitchLengthBorderWidthFront = 0;
                 shapeLine.StitchLengthBorderWidthRear = 0;
                 shapeLine.StitchLengthBorderKeyFront = Key16.Empty;
@@ -1219,7 +1219,7 @@ namespace Lanvemex.Components.Data.Templates {
                 shapeLine.IsStartForMainLine = true;
                 shapeLine.Key = Key16.Parse("30300");
                 shapeLine.FadeOut.Width = 0;
-                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Lanvemex.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
+                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Phx.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
                 shapeLine.StitchLengthBorderWidthFront = 0;
                 shapeLine.StitchLengthBorderWidthRear = 0;
                 shapeLine.StitchLengthBorderKeyFront = Key16.Empty;
@@ -1241,7 +1241,7 @@ namespace Lanvemex.Components.Data.Templates {
                 shapeLine.Key = Key16.Parse("30200");
                 shapeLine.ItemColor = new DataColor("#ffffffa4");
                 shapeLine.FadeOut.Width = 0;
-                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Lanvemex.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
+                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Phx.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
                 shapeLine.StitchLengthBorderWidthFront = 0;
                 shapeLine.StitchLengthBorderWidthRear = 0;
                 shapeLine.StitchLengthBorderKeyFront = Key16.Empty;
@@ -1264,7 +1264,7 @@ namespace Lanvemex.Components.Data.Templates {
                 shapeLine.Key = Key16.Parse("30400");
                 shapeLine.ItemColor = new DataColor("#ffffffa4");
                 shapeLine.FadeOut.Width = 0;
-                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Lanvemex.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
+                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Phx.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
                 shapeLine.StitchLengthBorderWidthFront = 0;
                 shapeLine.StitchLengthBorderWidthRear = 0;
                 shapeLine.StitchLengthBorderKeyFront = Key16.Empty;
@@ -1285,7 +1285,7 @@ namespace Lanvemex.Components.Data.Templates {
                 shapeLine.Key = Key16.Parse("30500");
                 shapeLine.ItemColor = new DataColor("#ff4040e0");
                 shapeLine.FadeOut.Width = 0;
-                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Lanvemex.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
+                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Phx.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
                 shapeLine.StitchLengthBorderWidthFront = 0;
                 shapeLine.StitchLengthBorderWidthRear = 0;
                 shapeLine.StitchLengthBorderKeyFront = Key16.Empty;
@@ -1307,7 +1307,7 @@ namespace Lanvemex.Components.Data.Templates {
                 shapeLine.Key = Key16.Parse("30600");
                 shapeLine.ItemColor = new DataColor("#ff408080");
                 shapeLine.FadeOut.Width = 0;
-                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Lanvemex.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
+                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Phx.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
                 shapeLine.StitchLengthBorderWidthFront = 0;
                 shapeLine.StitchLengthBorderWidthRear = 0;
                 shapeLine.StitchLengthBorderKeyFront = Key16.Empty;
@@ -1329,7 +1329,7 @@ namespace Lanvemex.Components.Data.Templates {
                 shapeLine.Key = Key16.Parse("30700");
                 shapeLine.ItemColor = new DataColor("#ffc04000");
                 shapeLine.FadeOut.Width = 0;
-                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Lanvemex.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
+                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Phx.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
                 shapeLine.StitchLengthBorderWidthFront = 0;
                 shapeLine.StitchLengthBorderWidthRear = 0;
                 shapeLine.StitchLengthBorderKeyFront = Key16.Empty;
@@ -1351,7 +1351,7 @@ namespace Lanvemex.Components.Data.Templates {
                 shapeLine.Key = Key16.Parse("30800");
                 shapeLine.ItemColor = new DataColor("#ff8c632b");
                 shapeLine.FadeOut.Width = 0;
-                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Lanvemex.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
+                shapeLine.FadeOut.FillingKnittingElementKeyOrId = Phx.Components.Data.PatternData.UnionKeKeyOrId.Parse("00000000-0000-0000-0000-000000000000");
                 shapeLine.StitchLengthBorderWidthFront = 0;
                 shapeLine.StitchLengthBorderWidthRear = 0;
                 shapeLine.StitchLengthBorderKeyFront = Key16.Empty;
@@ -1370,7 +1370,7 @@ namespace Lanvemex.Components.Data.Templates {
                 shapeMark = tableShapeMarks.CreateItem();
                 shapeMark.ShapeMarkKind = ShapeMarkKind.LineDependend;
                 shapeMark.PositionAtShapeLine = ShapeMarkLinePos.AtEndPosition;
-                shapeMark.KnittingElement = Lanvemex.Components.Data.PatternData.UnionKeKeyOrId.Parse("7818be39-6538-4128-8113-5dd8aca12807");
+                shapeMark.KnittingElement = Phx.Components.Data.PatternData.UnionKeKeyOrId.Parse("7818be39-6538-4128-8113-5dd8aca12807");
                 shapeMark.OffsetInUnitAtShapeLine = new Position<double>(0.3, 0.0d);
                 shapeMark.GradingPointKey = Key16.Parse("0");
                 shapeMark.OffsetInStitchesAtShapeLine = new Position<int>(1, 0);

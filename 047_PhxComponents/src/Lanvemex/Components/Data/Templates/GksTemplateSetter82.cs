@@ -2,17 +2,17 @@ using System;
 using System.Linq;
 using System.Runtime.InteropServices;
 
-using Lanvemex.Components.Data.Templates;
+using Phx.Components.Data.Templates;
 using Lanvemex.Components.Framework.Scripting.Api;
-using Lanvemex.Components.Data.SizeManagement;
-using Lanvemex.Components.Data.ScriptingAccess;
-using Lanvemex.Components.Data.Patterns;
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.Shape;
-using Lanvemex.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Data.UserDataBase;
+using Phx.Components.Data.SizeManagement;
+using Phx.Components.Data.ScriptingAccess;
+using Phx.Components.Data.Patterns;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.Tables;
+using Phx.Components.Data.UserDataBase;
 
-namespace Lanvemex.Components.Data.Templates
+namespace Phx.Components.Data.Templates
 {
     [Guid("b9596960-6b6b-4e4b-9a2a-27df22121ebd")]
     public sealed class GksTemplateSetter82 : IGksTemplateSetter

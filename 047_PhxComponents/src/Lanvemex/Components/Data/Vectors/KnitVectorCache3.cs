@@ -1,11 +1,11 @@
-using Lanvemex.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.State;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows;
 
-namespace Lanvemex.Components.Data.Vectors
+namespace Phx.Components.Data.Vectors
 {
   /// <summary> 
   /// Cache of "no-size" (vector drawing) knit symbols

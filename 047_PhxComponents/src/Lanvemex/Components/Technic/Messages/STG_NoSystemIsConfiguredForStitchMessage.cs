@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.State;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.State;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Extensions;
 

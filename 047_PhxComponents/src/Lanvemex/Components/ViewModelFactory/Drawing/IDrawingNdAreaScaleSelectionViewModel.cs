@@ -1,8 +1,8 @@
 using JetBrains.Annotations;
 using Lanvemex.Components.Basics;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.KnittingElements;
-using Lanvemex.Components.Data.PatternProject;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data.PatternProject;
 using Lanvemex.Components.Localization;
 using Lanvemex.Components.Native.Drawing;
 using Lanvemex.Components.Native.Extensions;

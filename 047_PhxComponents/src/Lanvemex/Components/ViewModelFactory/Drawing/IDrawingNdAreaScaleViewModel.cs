@@ -1,6 +1,6 @@
 using JetBrains.Annotations;
 using Lanvemex.Components.Basics;
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using Lanvemex.Components.Localization;
 using Lanvemex.Components.Native;
 using Lanvemex.Components.Native.Drawing;

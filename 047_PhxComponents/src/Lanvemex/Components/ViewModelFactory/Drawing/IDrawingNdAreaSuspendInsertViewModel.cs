@@ -1,5 +1,5 @@
 using JetBrains.Annotations;
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using Lanvemex.Components.Native.Drawing;
 using Lanvemex.Components.ViewModelFactory.Drawing.DrawingOptionItem;
 using System;

@@ -1,4 +1,4 @@
-using Lanvemex.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data.PatternData.KnittingElements;
 using Lanvemex.Components.Native.Drawing;
 using Lanvemex.Components.UI.BasicControls.ActionCommands;
 using Lanvemex.Components.ViewModelFactory.Drawing.DrawingOptionItem;

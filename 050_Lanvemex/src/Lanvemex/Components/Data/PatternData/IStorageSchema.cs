@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using JetBrains.Annotations;
 
-namespace Lanvemex.Components.Data.PatternData
+namespace Phx.Components.Data.PatternData
 {
    /// <summary>
    /// Interface für Strukturen (in der Regel XML-Elemente), die verschiedene in verschiedenen Versionen vorliegen.

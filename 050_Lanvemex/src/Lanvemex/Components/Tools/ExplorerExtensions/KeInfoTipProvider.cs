@@ -4,8 +4,8 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.IO;
 using System.IO.Compression;
-using Lanvemex.Components.Data.PatternData.FileMetaBlock;
-using Lanvemex.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data.PatternData.FileMetaBlock;
+using Phx.Components.Data.PatternData.KnittingElements;
 using System.Linq;
 using System.Runtime.InteropServices.ComTypes;
 

@@ -8,7 +8,7 @@ using System.Runtime.InteropServices;
 
 using Microsoft.WindowsAPICodePack.ShellExtensions;
 
-using Lanvemex.Components.Data.PatternData.FileMetaBlock;
+using Phx.Components.Data.PatternData.FileMetaBlock;
 
 namespace Lanvemex.Components.Tools.ExplorerExtensions
 {

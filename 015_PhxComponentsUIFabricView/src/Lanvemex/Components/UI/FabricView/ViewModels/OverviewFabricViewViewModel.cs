@@ -1,5 +1,5 @@
-using Lanvemex.Components.Data.PatternData.PatternProject;
-using Lanvemex.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.PatternProject;
+using Phx.Components.Data.PatternData.State;
 using Lanvemex.Components.Native;
 using Lanvemex.Components.Native.Types;
 using Lanvemex.Components.UI.FabricView.ViewModels.Modules;

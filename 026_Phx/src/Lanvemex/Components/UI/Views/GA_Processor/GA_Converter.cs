@@ -1,5 +1,5 @@
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.UI.Interfaces;
 using Lanvemex.Components.UI.Views.Colors;
 using Lanvemex.Components.UI.Views.GA_Processor;

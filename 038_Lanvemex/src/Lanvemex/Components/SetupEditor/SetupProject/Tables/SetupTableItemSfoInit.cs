@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Components.ViewModelFactory.Base;
 using Lanvemex.Components.ViewModelFactory.DefaultItems;

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.Infrastructure;
 
 namespace Lanvemex.Components.SetupEditor.SetupProject.Tables

@@ -1,6 +1,6 @@
 using System;
 
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.Infrastructure;
 
 namespace Lanvemex.Components.SetupEditor.SetupProject.Tables

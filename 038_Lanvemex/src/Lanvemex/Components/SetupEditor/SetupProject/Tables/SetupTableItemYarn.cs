@@ -1,5 +1,5 @@
 using System;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.Img.Generics;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Components.ViewModelFactory.StaticRepositories.YarnQualityUnit;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.Img.Generics;
 using Lanvemex.Components.Infrastructure;
 

@@ -1,6 +1,6 @@
 using ActiproSoftware.Windows.Controls.Docking;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
 using Lanvemex.Components.UI.ApplicationService.Services;
 using Lanvemex.Components.UI.BasicControls.Contracts;
 using Lanvemex.Components.UI.MainWindow.ViewModel.MainWindow;

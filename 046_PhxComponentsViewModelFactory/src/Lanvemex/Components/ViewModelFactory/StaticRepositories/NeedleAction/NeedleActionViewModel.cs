@@ -1,8 +1,8 @@
 using System.Windows;
 using Lanvemex.Cps.Mediator.Messages;
 using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.State;
 using Lanvemex.Components.ViewModelFactory.Base;
 using Lanvemex.Components.ViewModelFactory.data;
 using Lanvemex.Components.ViewModelFactory.InteractionMessages;

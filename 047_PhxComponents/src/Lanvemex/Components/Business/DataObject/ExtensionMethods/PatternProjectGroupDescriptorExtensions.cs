@@ -1,11 +1,11 @@
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.KnittingElements;
-using Lanvemex.Components.Data.PatternData.Yarn.Elements;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data.PatternData.Yarn.Elements;
 using Lanvemex.Extensions;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using static Lanvemex.Components.Data.PatternData.FileReport;
+using static Phx.Components.Data.PatternData.FileReport;
 
 namespace Lanvemex.Components.Business.DataObject.ExtensionMethods
 {
@@ -46,7 +46,7 @@ namespace Lanvemex.Components.Business.DataObject.ExtensionMethods
             // entry; an empty group yields an empty list, never null.
             knittingElements = kes;
             groupDescription.Descriptors
-               .Where(a => a.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.KnittingElement)
+               .Where(a => a.ProjectKind == Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.KnittingElement)
                .ForEach(a =>
                {
                    // FileReport is static shared state, so it is reset before each descriptor;
@@ -80,7 +80,7 @@ namespace Lanvemex.Components.Business.DataObject.ExtensionMethods
             List<(string Name, IPatternElementData PatternElement, IEnumerable<ErrorItem>? Errors)> pes = new List<(string Name, IPatternElementData PatternElement, IEnumerable<ErrorItem>? Errors)>();
             patternElements = pes;
             groupDescription.Descriptors
-                .Where(a => a.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.PatternElement)
+                .Where(a => a.ProjectKind == Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.PatternElement)
                 .ForEach(a =>
                 {
                     FileReport.Init();
@@ -155,7 +155,7 @@ namespace Lanvemex.Components.Business.DataObject.ExtensionMethods
             List<(string Name, IColorArrangementData ColorArrangement, IEnumerable<ErrorItem>? Errors)> cas = new List<(string Name, IColorArrangementData ColorArrangementata, IEnumerable<ErrorItem>? Errors)>();
             colorArrangeElements = cas;
             groupDescription.Descriptors
-                .Where(a => a.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.ColorUnitArrangement)
+                .Where(a => a.ProjectKind == Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.ColorUnitArrangement)
                 .ForEach(a =>
                 {
                     FileReport.Init();
@@ -180,7 +180,7 @@ namespace Lanvemex.Components.Business.DataObject.ExtensionMethods
             List<(string Name, IModuleArrangementData KnittingArrangement, IEnumerable<ErrorItem>? Errors)> kas = new List<(string Name, IModuleArrangementData KnittingArrangement, IEnumerable<ErrorItem>? Errors)>();
             knittingArrangeElements = kas;
             groupDescription.Descriptors
-                .Where(a => a.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.KnittingArrangement)
+                .Where(a => a.ProjectKind == Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.KnittingArrangement)
                 .ForEach(a =>
                 {
                     FileReport.Init();

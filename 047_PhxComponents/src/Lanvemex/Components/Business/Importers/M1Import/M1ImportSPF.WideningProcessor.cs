@@ -4,19 +4,19 @@ namespace Lanvemex.Components.Business.Importers.M1Import {
 	using System.Linq;
 	using SystemFramework = global::System;
 	using Lanvemex.Framework.Exceptions;
-	using Lanvemex.Components.Data.PatternData;
-	using Lanvemex.Components.Data.PatternData.Directions.Bodydata;
-    using Lanvemex.Components.Data.PatternData.Directions.Values;
-	using Lanvemex.Components.Data.PatternData.State;
+	using Phx.Components.Data.PatternData;
+	using Phx.Components.Data.PatternData.Directions.Bodydata;
+    using Phx.Components.Data.PatternData.Directions.Values;
+	using Phx.Components.Data.PatternData.State;
 	
     using Lanvemex.Framework;
-	using Lanvemex.Components.Data.PatternData.Directions;
-	using Lanvemex.Components.Data.PatternData.Directions.Attributes;
-	using Lanvemex.Components.Data.PatternData.Directions.Markings;
+	using Phx.Components.Data.PatternData.Directions;
+	using Phx.Components.Data.PatternData.Directions.Attributes;
+	using Phx.Components.Data.PatternData.Directions.Markings;
 	using Lanvemex.Components.Common.Dialogs;
 	using Lanvemex.Components.Framework;
 	using Lanvemex.Components.Business.PatternDataMgt;
-	using Lanvemex.Components.Data.PatternData.KnittingElements;
+	using Phx.Components.Data.PatternData.KnittingElements;
 	
 	using Lanvemex.Components.Business.BusinessLogic.Validation;
 	using Lanvemex.Components.Business.Operations.Optimize;

@@ -1,10 +1,10 @@
 using System;
 using System.Linq;
 using JetBrains.Annotations;
-using Lanvemex.Components.Data.PatternData.Config;
-using Lanvemex.Components.Data.PatternData.Pattern;
-using Lanvemex.Components.Data.PatternData.PatternProject;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Config;
+using Phx.Components.Data.PatternData.Pattern;
+using Phx.Components.Data.PatternData.PatternProject;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Extensions;
 
 namespace Lanvemex.Components.Business.Importers.Nodes;

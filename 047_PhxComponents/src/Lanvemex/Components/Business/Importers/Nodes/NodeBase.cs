@@ -1,6 +1,6 @@
 using JetBrains.Annotations;
-using Lanvemex.Components.Data.PatternData.Pattern;
-using Lanvemex.Components.Data.PatternData.PatternProject;
+using Phx.Components.Data.PatternData.Pattern;
+using Phx.Components.Data.PatternData.PatternProject;
 using System.Linq;
 
 namespace Lanvemex.Components.Business.Importers.Nodes;

@@ -5,15 +5,15 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Xml.Linq;
 using JetBrains.Annotations;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.PatternProject;
-using Lanvemex.Components.Data.PatternData.Shape;
-using Lanvemex.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Data.PatternData.Yarn;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.PatternProject;
+using Phx.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Yarn;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Extensions;
 
-namespace Lanvemex.Components.Data.PatternData.Grading
+namespace Phx.Components.Data.PatternData.Grading
 {
   /// <summary>
   /// grading data

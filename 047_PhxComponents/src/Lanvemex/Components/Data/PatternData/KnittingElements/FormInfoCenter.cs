@@ -1,10 +1,10 @@
 using JetBrains.Annotations;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.KnittingElements;
 using System.Data;
 
-namespace Lanvemex.Components.Data.PatternData.KnittingElements
+namespace Phx.Components.Data.PatternData.KnittingElements
 {
     internal class FormInfoCenter : IFormInfoCenter, IDataContract
     {

@@ -13,22 +13,22 @@ using op = System.Collections.ObjectModel;
 using JetBrains.Annotations;
 
 using Lanvemex.Components;
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using Lanvemex.Components.Infrastructure;
 
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.Pattern;
-using Lanvemex.Components.Data.PatternData.Config;
-using Lanvemex.Components.Data.PatternData.KnittingElements;
-using Lanvemex.Components.Data.PatternData.Machine;
-using Lanvemex.Components.Data.PatternData.ModificationHistory;
-using Lanvemex.Components.Data.PatternData.Start;
-using Lanvemex.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Data.PatternData.State;
-using Lanvemex.Components.Data.PatternData.PatternProject;
-using Lanvemex.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.Pattern;
+using Phx.Components.Data.PatternData.Config;
+using Phx.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data.PatternData.Machine;
+using Phx.Components.Data.PatternData.ModificationHistory;
+using Phx.Components.Data.PatternData.Start;
+using Phx.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.PatternProject;
+using Phx.Components.Data.PatternData.Shape;
 
-namespace Lanvemex.Components.Data.PatternData.Pattern
+namespace Phx.Components.Data.PatternData.Pattern
 {
 #region Interface IPatternCollection
 /// <summary>

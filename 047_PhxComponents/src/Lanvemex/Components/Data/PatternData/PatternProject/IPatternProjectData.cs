@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using JetBrains.Annotations;
 using Lanvemex.Components;
-using Lanvemex.Components.Data.PatternData.KnittingElements;
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Data.PatternData.Yarn;
+using Phx.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Yarn;
 
-namespace Lanvemex.Components.Data.PatternData.PatternProject
+namespace Phx.Components.Data.PatternData.PatternProject
 {
 /// <summary>
 /// Interface that defines a pattern project

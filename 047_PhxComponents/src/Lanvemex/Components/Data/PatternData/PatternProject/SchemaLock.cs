@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Data.PatternData.PatternProject
+namespace Phx.Components.Data.PatternData.PatternProject
 {
     /// <summary>
     /// A process-wide mutable name, empty until something assigns it.

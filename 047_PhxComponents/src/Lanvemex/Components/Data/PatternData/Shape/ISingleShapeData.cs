@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using JetBrains.Annotations;
-using Lanvemex.Components.Data.PatternData.KnittingElements;
-using Lanvemex.Components.Data.PatternData.PatternProject;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data.PatternData.PatternProject;
+using Phx.Components.Data.PatternData.Tables;
 
-namespace Lanvemex.Components.Data.PatternData.Shape;
+namespace Phx.Components.Data.PatternData.Shape;
 
 /// <summary>
 /// Interface for <see cref="SingleShapeData"/>.

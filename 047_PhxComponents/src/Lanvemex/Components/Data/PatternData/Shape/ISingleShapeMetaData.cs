@@ -1,8 +1,8 @@
 using JetBrains.Annotations;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Tables;
 using System;
 
-namespace Lanvemex.Components.Data.PatternData.Shape;
+namespace Phx.Components.Data.PatternData.Shape;
 
 /// <summary>
 /// Interface to interact with <see cref="SingleShapeMetaData"/>

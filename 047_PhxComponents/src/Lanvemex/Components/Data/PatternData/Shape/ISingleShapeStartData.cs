@@ -1,7 +1,7 @@
 using JetBrains.Annotations;
 using System;
 
-namespace Lanvemex.Components.Data.PatternData.Shape
+namespace Phx.Components.Data.PatternData.Shape
 {
     /// <summary>
     /// Start settings held by a single shape. Rs1 is nullable, so a null value means no Rs1 has

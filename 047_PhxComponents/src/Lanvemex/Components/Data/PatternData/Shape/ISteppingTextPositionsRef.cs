@@ -1,7 +1,7 @@
 using JetBrains.Annotations;
 using System;
 
-namespace Lanvemex.Components.Data.PatternData.Shape;
+namespace Phx.Components.Data.PatternData.Shape;
 
 /// <summary>
 /// Interface to interact with <see cref="SteppingTextPositionsRefProperties"/>.

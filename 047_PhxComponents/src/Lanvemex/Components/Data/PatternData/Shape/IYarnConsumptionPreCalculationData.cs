@@ -2,7 +2,7 @@ using JetBrains.Annotations;
 using System;
 using System.Collections.Generic;
 
-namespace Lanvemex.Components.Data.PatternData.Shape;
+namespace Phx.Components.Data.PatternData.Shape;
 
 /// <summary>
 /// Defines data for yarn consumption pre calculation.

@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Data.PatternData.Shape
+namespace Phx.Components.Data.PatternData.Shape
 {
     using System;
     using System.Collections.Generic;
@@ -7,8 +7,8 @@ namespace Lanvemex.Components.Data.PatternData.Shape
     using System.Xml.Linq;
     using System.Xml.Serialization;
     using JetBrains.Annotations;
-    using Lanvemex.Components.Data.PatternData.State;
-    using Lanvemex.Components.Data.PatternData.Tables;
+    using Phx.Components.Data.PatternData.State;
+    using Phx.Components.Data.PatternData.Tables;
     using Lanvemex.Components.Infrastructure;
 
     internal class RangeAttributeItem : IRangeAttributeItem

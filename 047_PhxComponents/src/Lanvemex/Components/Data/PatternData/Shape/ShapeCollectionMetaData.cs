@@ -1,19 +1,19 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.CustomMeta;
-using Lanvemex.Components.Data.PatternData.ModificationHistory;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.CustomMeta;
+using Phx.Components.Data.PatternData.ModificationHistory;
 using Lanvemex.Components.Infrastructure;
 using System;
 using System.Data;
-using static Lanvemex.Components.Data.PatternData.ModificationHistory.ModificationHistoryItem;
-using static Lanvemex.Components.Data.PatternData.FileReportWriter;
-using static Lanvemex.Components.Data.PatternData.FileReport;
-using Lanvemex.Components.Data.PatternData.PatternProject;
+using static Phx.Components.Data.PatternData.ModificationHistory.ModificationHistoryItem;
+using static Phx.Components.Data.PatternData.FileReportWriter;
+using static Phx.Components.Data.PatternData.FileReport;
+using Phx.Components.Data.PatternData.PatternProject;
 
-namespace Lanvemex.Components.Data.PatternData.Shape
+namespace Phx.Components.Data.PatternData.Shape
 {
     /// <summary>
     /// The name, fabric type, description, file path, thumbnail and edit history of a shape

@@ -1,6 +1,6 @@
 using JetBrains.Annotations;
 
-namespace Lanvemex.Components.Data.PatternData.Shape;
+namespace Phx.Components.Data.PatternData.Shape;
 
 /// <summary>
 /// Defines all properties of class <see cref="ShapeCollectionMetaData"/>.

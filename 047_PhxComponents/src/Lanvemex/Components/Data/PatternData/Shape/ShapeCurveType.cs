@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Data.PatternData.Shape;
+namespace Phx.Components.Data.PatternData.Shape;
 
 /// <summary>
 /// Defines the curve way of single shape start, bindoff or fade-out line

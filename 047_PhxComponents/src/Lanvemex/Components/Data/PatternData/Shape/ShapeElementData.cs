@@ -5,12 +5,12 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
-using Lanvemex.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Data.PatternData.Yarn;
+using Phx.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Yarn;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Extensions;
 
-namespace Lanvemex.Components.Data.PatternData.Shape;
+namespace Phx.Components.Data.PatternData.Shape;
 
 [DebuggerDisplay("ShapeElement Key = {Key.Key}, Type = {shapeElementType}")]
 internal class ShapeElementData : IShapeElementData, IDataContractRef, IDataContract, IModifyEnqueue

@@ -1,6 +1,6 @@
 using JetBrains.Annotations;
 
-namespace Lanvemex.Components.Data.PatternData.Shape;
+namespace Phx.Components.Data.PatternData.Shape;
 
 /// <summary>
 /// These are the key ranges of the ShapeLines. (The shape keys with no lower value are available for special purposes)

@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Data.PatternData.Shape;
+namespace Phx.Components.Data.PatternData.Shape;
 
 /// <summary>
 /// Identifies on which point of the line it should be oriented with the next line.

@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Data.PatternData.Shape
+namespace Phx.Components.Data.PatternData.Shape
 {
     /// <summary>
     /// Specifies the kind (property) of shape mark.

@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Data.PatternData.Shape;
+namespace Phx.Components.Data.PatternData.Shape;
 
 /// <summary>
 /// Specifies whether <see cref="ISingleShapeData.StitchDensityX"/> specifies number of <see cref="ISingleShapeData.StitchDensityX"/> or number of shape steps.

@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Data.PatternData.Shape;
+namespace Phx.Components.Data.PatternData.Shape;
 
 /// <summary>
 /// What should be done if number of steps of a multi-step does not divide the number of stitches.

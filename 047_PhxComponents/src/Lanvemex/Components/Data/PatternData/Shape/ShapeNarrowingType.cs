@@ -1,6 +1,6 @@
 using JetBrains.Annotations;
 
-namespace Lanvemex.Components.Data.PatternData.Shape;
+namespace Phx.Components.Data.PatternData.Shape;
 
 /// <summary>    /// Defines type of single shape narrowings.    /// </summary>
 [UsedImplicitly]

@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Data.PatternData.Shape;
+namespace Phx.Components.Data.PatternData.Shape;
 
 /// <summary>
 /// Specifies a change type of the shape elements of a single shape.

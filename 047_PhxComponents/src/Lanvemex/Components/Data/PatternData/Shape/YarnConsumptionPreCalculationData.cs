@@ -1,16 +1,16 @@
 using System.Collections.Generic;
 using System.Xml.Linq;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Extensions;
 using System;
 using System.Linq;
 using System.Data;
-using Key16 = Lanvemex.Components.Data.Key16;
+using Key16 = Phx.Components.Data.Key16;
 using JetBrains.Annotations;
 
-namespace Lanvemex.Components.Data.PatternData.Shape
+namespace Phx.Components.Data.PatternData.Shape
 {
     /// <summary>
     /// Per-yarn shares, total weight, the flag for a hand-set weight and the stitch count of a

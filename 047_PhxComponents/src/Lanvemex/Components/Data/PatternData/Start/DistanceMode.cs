@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Data.PatternData.Start;
+namespace Phx.Components.Data.PatternData.Start;
 
 /// <summary>
 /// Mode in which distance between knitting-elements is determined.

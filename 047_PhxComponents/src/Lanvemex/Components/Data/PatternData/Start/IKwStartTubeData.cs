@@ -1,11 +1,11 @@
 using JetBrains.Annotations;
-using Lanvemex.Components.Data.PatternData.Shape;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.Tables;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
-namespace Lanvemex.Components.Data.PatternData.Start;
+namespace Phx.Components.Data.PatternData.Start;
 
 /// <summary>
 /// Interface to interact between instances of <see cref="KwStartTubeData"/> and clients.

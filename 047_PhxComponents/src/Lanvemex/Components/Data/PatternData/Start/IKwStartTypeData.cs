@@ -2,7 +2,7 @@ using JetBrains.Annotations;
 using System;
 using System.Runtime.InteropServices;
 
-namespace Lanvemex.Components.Data.PatternData.Start;
+namespace Phx.Components.Data.PatternData.Start;
 
 /// <summary>
 /// Interface to interact between instances of <see cref="KwStartTypeData"/> and clients.

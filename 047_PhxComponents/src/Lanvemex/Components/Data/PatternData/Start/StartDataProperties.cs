@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Data.PatternData.Start;
+namespace Phx.Components.Data.PatternData.Start;
 
 /// <summary>
 /// Defines all properties of class <see cref="StartData"/>.

@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Data.PatternData.State;
+namespace Phx.Components.Data.PatternData.State;
 
 /// <summary>
 /// Markers (but also the stitches) can be assigned to different groups here, e.g. Which are then only visible in the Grading view.

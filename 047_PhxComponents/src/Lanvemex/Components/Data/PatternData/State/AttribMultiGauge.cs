@@ -1,7 +1,7 @@
 using System;
 using JetBrains.Annotations;
 
-namespace Lanvemex.Components.Data.PatternData.State;
+namespace Phx.Components.Data.PatternData.State;
 
 /// <summary>
 /// Every stitch contains the used gauge for knitting (coarse, fine or both).

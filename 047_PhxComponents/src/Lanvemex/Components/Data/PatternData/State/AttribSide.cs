@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Data.PatternData.State;
+namespace Phx.Components.Data.PatternData.State;
 
 /// <summary>
 /// A stitch is among others on a LeaveSide (left or right).

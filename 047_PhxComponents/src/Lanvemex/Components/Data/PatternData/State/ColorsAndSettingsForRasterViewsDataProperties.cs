@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Data.PatternData.State;
+namespace Phx.Components.Data.PatternData.State;
 
 /// <summary>
 /// Defines all properties of class <see cref="ColorsAndSettingsForRasterViewsData"/>.

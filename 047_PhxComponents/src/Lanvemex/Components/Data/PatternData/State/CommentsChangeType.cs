@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Data.PatternData.State;
+namespace Phx.Components.Data.PatternData.State;
 
 /// <summary>
 /// Specifies a change type for comments.

@@ -1,6 +1,6 @@
 using System;
 
-namespace Lanvemex.Components.Data.PatternData.State;
+namespace Phx.Components.Data.PatternData.State;
 
 /// <summary>
 /// Eyelet type to be compared

@@ -1,6 +1,6 @@
 using JetBrains.Annotations;
 
-namespace Lanvemex.Components.Data.PatternData.State;
+namespace Phx.Components.Data.PatternData.State;
 
 /// <summary>
 /// Compression algorithm to use for compressing of 針抜き情報.

@@ -1,10 +1,10 @@
-using Lanvemex.Components.Data.PatternData.Contexts;
-using Lanvemex.Components.Data.PatternData.Description;
-using Lanvemex.Components.Data.PatternData.Support;
+using Phx.Components.Data.PatternData.Contexts;
+using Phx.Components.Data.PatternData.Description;
+using Phx.Components.Data.PatternData.Support;
 using System;
 using System.Xml.Linq;
 
-namespace Lanvemex.Components.Data.PatternData.State
+namespace Phx.Components.Data.PatternData.State
 {
     /// <summary>
     /// Represents control data for instruction for the kind of transfer for an in-between flat board when being placed into a pile.

@@ -1,11 +1,11 @@
-using Lanvemex.Components.Data.PatternData;
+using Phx.Components.Data.PatternData;
 
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 
-namespace Lanvemex.Components.Data.PatternData.State
+namespace Phx.Components.Data.PatternData.State
 {
     /// <summary>
     /// Contains a 'YC' subsystem activation set.

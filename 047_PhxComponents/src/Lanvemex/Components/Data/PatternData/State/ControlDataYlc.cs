@@ -1,7 +1,7 @@
-using Lanvemex.Components.Data.PatternData;
+using Phx.Components.Data.PatternData;
 
 
-namespace Lanvemex.Components.Data.PatternData.State
+namespace Phx.Components.Data.PatternData.State
 {
     /// <summary>
     /// Represents the YLC command.

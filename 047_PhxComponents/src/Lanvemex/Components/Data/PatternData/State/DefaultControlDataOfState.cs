@@ -6,18 +6,18 @@ using System.Windows;
 using System.Windows.Input;
 using System.Xml.Linq;
 using Microsoft.Win32;
-using Lanvemex.Components.Data.Messages;
-using Lanvemex.Components.Data.PatternData.Pattern;
-using Lanvemex.Components.Data.PatternData.Structure;
-using Lanvemex.Components.Data.PatternData.Structure.Events;
+using Phx.Components.Data.Messages;
+using Phx.Components.Data.PatternData.Pattern;
+using Phx.Components.Data.PatternData.Structure;
+using Phx.Components.Data.PatternData.Structure.Events;
 using Lanvemex.Transaction;
-using Lanvemex.Components.Data.PatternData.DocumentComparer;
-using Lanvemex.Components.Data.PatternData.Bitmap;
-using Lanvemex.Components.Data.PatternData.PatternProject;
-using Lanvemex.Components.Data.PatternData.YarnColor;
-using Lanvemex.Components.Data.PatternData.Structure.Events.ControlData;
+using Phx.Components.Data.PatternData.DocumentComparer;
+using Phx.Components.Data.PatternData.Bitmap;
+using Phx.Components.Data.PatternData.PatternProject;
+using Phx.Components.Data.PatternData.YarnColor;
+using Phx.Components.Data.PatternData.Structure.Events.ControlData;
 
-namespace Lanvemex.Components.Data.PatternData.State
+namespace Phx.Components.Data.PatternData.State
 {
     internal class DefaultControlDataOfState : IDefaultControlDataOfState, IDataContract
     {

@@ -1,6 +1,6 @@
 using System;
 
-namespace Lanvemex.Components.Data.PatternData.State;
+namespace Phx.Components.Data.PatternData.State;
 
 /// <summary>
 /// Filter function type to be applied to the stitches

@@ -1,6 +1,6 @@
 using JetBrains.Annotations;
 
-namespace Lanvemex.Components.Data.PatternData.State;
+namespace Phx.Components.Data.PatternData.State;
 
 /// <summary>
 /// Filter mode to be applied to stitch area without a comment filter function (e.g. Culling, CommentOnly or Tolerance).

@@ -4,10 +4,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.KnittingElements;
 
-namespace Lanvemex.Components.Data.PatternData.State
+namespace Phx.Components.Data.PatternData.State
 {
     internal class ModuleIdentify : IModuleIdentify
     {

@@ -1,15 +1,15 @@
 using Lanvemex.Basics.DataModel;
 using Lanvemex.Core;
-using Lanvemex.Components.Data.ChangeSupport;
-using Lanvemex.Components.Data.InstructionProgram;
-using Lanvemex.Components.Data.NeedleData;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.ChangeSupport;
+using Phx.Components.Data.InstructionProgram;
+using Phx.Components.Data.NeedleData;
+using Phx.Components.Data.PatternData.Tables;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 
-namespace Lanvemex.Components.Data.PatternData.State
+namespace Phx.Components.Data.PatternData.State
 {
     #region State
     /// <summary>

@@ -1,17 +1,17 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Lanvemex.Components.Data.PatternData.Pattern;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Pattern;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.Infrastructure;
 using Task = System.Threading.Tasks.Task;
 using System.Collections.Generic;
 using System.IO;
-using Lanvemex.Components.Data.PatternData.Machine;
-using Lanvemex.Components.Data.PatternData.Config;
-using Lanvemex.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data.PatternData.Machine;
+using Phx.Components.Data.PatternData.Config;
+using Phx.Components.Data.PatternData.KnittingElements;
 
-namespace Lanvemex.Components.Data.PatternData.State
+namespace Phx.Components.Data.PatternData.State
 {
     /// <summary>
     /// Yc-State.

@@ -1,10 +1,10 @@
 using System;
 using System.Xml.Linq;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
 using Lanvemex.Components.Infrastructure;
 
-namespace Lanvemex.Components.Data.PatternData.Tables
+namespace Phx.Components.Data.PatternData.Tables
 {
     /// <summary>
     /// One measured line between a start and an end grading point, with a factor, an offset and a

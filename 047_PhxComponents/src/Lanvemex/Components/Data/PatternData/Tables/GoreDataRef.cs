@@ -1,12 +1,12 @@
 using System;
 using System.Data;
 using System.Xml.Linq;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
 using JetBrains.Annotations;
 using Lanvemex.Components.Infrastructure;
 
-namespace Lanvemex.Components.Data.PatternData.Tables
+namespace Phx.Components.Data.PatternData.Tables
 {
   #region Interface
   /// <summary>

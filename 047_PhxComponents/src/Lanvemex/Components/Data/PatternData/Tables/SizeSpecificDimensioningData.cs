@@ -1,11 +1,11 @@
 using System;
 using System.Xml.Linq;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Framework.Extensions.PatternData;
 
-namespace Lanvemex.Components.Data.PatternData.Tables
+namespace Phx.Components.Data.PatternData.Tables
 {
     /// <summary>
     /// Correction for one size, identified by ShapeSizeId, in centimetres and in stitches. Changes

@@ -1,11 +1,11 @@
 using System;
 using System.Data;
 using System.Xml.Linq;
-using Lanvemex.Components.Data.PatternData.CaItems;
-using Lanvemex.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.CaItems;
+using Phx.Components.Data.PatternData.Shape;
 using Lanvemex.Components.Infrastructure;
 
-namespace Lanvemex.Components.Data.PatternData.Tables
+namespace Phx.Components.Data.PatternData.Tables
 {
 
   /// <summary>

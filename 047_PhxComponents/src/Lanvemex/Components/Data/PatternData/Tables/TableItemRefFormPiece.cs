@@ -1,12 +1,12 @@
 using System;
 using System.Data;
 using System.Xml.Linq;
-using Lanvemex.Components.Data.PatternData.CaItems;
-using Lanvemex.Components.Data.PatternData.KnitData;
-using Lanvemex.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.CaItems;
+using Phx.Components.Data.PatternData.KnitData;
+using Phx.Components.Data.PatternData.Shape;
 using Lanvemex.Components.Infrastructure;
 
-namespace Lanvemex.Components.Data.PatternData.Tables
+namespace Phx.Components.Data.PatternData.Tables
 {
   /// <summary>
   /// This is a section that defines machine parameter for the following section in machine order.

@@ -2,15 +2,15 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using JetBrains.Annotations;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.Pattern;
-using Lanvemex.Components.Data.PatternData.PatternProject;
-using Lanvemex.Components.Data.PatternData.Tables.TableExtensions;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.Pattern;
+using Phx.Components.Data.PatternData.PatternProject;
+using Phx.Components.Data.PatternData.Tables.TableExtensions;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Translation;
 
-namespace Lanvemex.Components.Data.PatternData.Tables
+namespace Phx.Components.Data.PatternData.Tables
 {
     /// <summary>
     /// Table item reference node

@@ -1,8 +1,8 @@
 using System;
 using System.Data;
-using Lanvemex.Components.Data.PatternData;
+using Phx.Components.Data.PatternData;
 
-namespace Lanvemex.Components.Data.PatternData.Tables
+namespace Phx.Components.Data.PatternData.Tables
 {
     /// <summary>
     /// Single element (reference) inside the parent element <see cref="TableItemRefCycle"/>

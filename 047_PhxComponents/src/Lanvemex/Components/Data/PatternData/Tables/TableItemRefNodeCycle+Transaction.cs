@@ -1,9 +1,9 @@
 using System;
 using JetBrains.Annotations;
-using Lanvemex.Components.Data.PatternData.Tables.TableExtensions;
-using Lanvemex.Components.Data;
+using Phx.Components.Data.PatternData.Tables.TableExtensions;
+using Phx.Components.Data;
 
-namespace Lanvemex.Components.Data.PatternData.Tables
+namespace Phx.Components.Data.PatternData.Tables
 {
     /// <summary>
     /// Single element (reference) inside the parent element <see cref="TableItemRefCycle"/>

@@ -4,15 +4,15 @@ using System.Data;
 using System.Linq;
 using System.Xml.Linq;
 using JetBrains.Annotations;
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.Pattern;
-using Lanvemex.Components.Data.PatternData.PatternProject;
-using Lanvemex.Components.Data.PatternData.Tables.TableExtensions;
-using Lanvemex.Components.Data.Tolerances;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.Pattern;
+using Phx.Components.Data.PatternData.PatternProject;
+using Phx.Components.Data.PatternData.Tables.TableExtensions;
+using Phx.Components.Data.Tolerances;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Translation;
 
-namespace Lanvemex.Components.Data.PatternData.Tables;
+namespace Phx.Components.Data.PatternData.Tables;
 
 internal class TableItemRefNodeYcli(TableItemRefYcli tableItemYcli, Key16 singlePatternKey) : TableItemRefNodeBase, ITableItemRefNodeYcli
 {

@@ -4,13 +4,13 @@ using System.Data;
 using System.Linq;
 using System.Xml.Linq;
 using JetBrains.Annotations;
-using Lanvemex.Components.Data.PatternData.Pattern;
-using Lanvemex.Components.Data.PatternData.PatternProject;
-using Lanvemex.Components.Data.PatternData.Tables.TableExtensions;
+using Phx.Components.Data.PatternData.Pattern;
+using Phx.Components.Data.PatternData.PatternProject;
+using Phx.Components.Data.PatternData.Tables.TableExtensions;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Translation;
 
-namespace Lanvemex.Components.Data.PatternData.Tables
+namespace Phx.Components.Data.PatternData.Tables
 {
     #region types
 

@@ -1,12 +1,12 @@
 using System;
-using Lanvemex.Components.Data.PatternData.Helpers;
-using Lanvemex.Components.Data.PatternData.Messages;
-using Lanvemex.Components.Data.PatternData.PatternProject;
-using Lanvemex.Components.Data.PatternData.Tables.TableExtensions;
+using Phx.Components.Data.PatternData.Helpers;
+using Phx.Components.Data.PatternData.Messages;
+using Phx.Components.Data.PatternData.PatternProject;
+using Phx.Components.Data.PatternData.Tables.TableExtensions;
 using Lanvemex.Components.Infrastructure;
 using System.Xml.Linq;
 
-namespace Lanvemex.Components.Data.PatternData.Tables
+namespace Phx.Components.Data.PatternData.Tables
 {
     #region Interfaces
     /// <summary>
@@ -761,4 +761,4 @@ namespace Lanvemex.Components.Data.PatternData.Tables
         private SintralExecutionDefinitionType executionDefinition;
     } // END TableItemRefRowSintralFunctionCall
     #endregion TableEntry
-} // END namespace Lanvemex.Components.Data.PatternData.Tables
+} // END namespace Phx.Components.Data.PatternData.Tables

@@ -7,19 +7,19 @@ using System.Xml.Linq;
 
 using JetBrains.Annotations;
 using Lanvemex;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Data.PatternData.Tables.TableExtensions;
-using Lanvemex.Components.Data.PatternData.Pattern;
-using Lanvemex.Components.Data.PatternData.PatternProject;
-using Lanvemex.Components.Data.PatternData.Messages;
-using Lanvemex.Components.Data.PatternData.FileReport;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Tables.TableExtensions;
+using Phx.Components.Data.PatternData.Pattern;
+using Phx.Components.Data.PatternData.PatternProject;
+using Phx.Components.Data.PatternData.Messages;
+using Phx.Components.Data.PatternData.FileReport;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Translation;
 
 
-namespace Lanvemex.Components.Data.PatternData.Tables
+namespace Phx.Components.Data.PatternData.Tables
 {
     /// <summary>
     /// This item class represents a YCI-Item normally called "Yarn Carrier Mechanism".

@@ -5,15 +5,15 @@ using System.Data;
 using System.Linq;
 using System.Xml.Linq;
 using JetBrains.Annotations;
-using Lanvemex.Components.Data.UtilityInterface;
-using Lanvemex.Components.Data.Extension;
-using Lanvemex.Components.Data.Extension.YXml;
-using Lanvemex.Components.Data.PatternData.Link;
-using Lanvemex.Components.Data.PatternData.Tables.Utility;
-using Lanvemex.Components.Data.PatternData.Yarn;
+using Phx.Components.Data.UtilityInterface;
+using Phx.Components.Data.Extension;
+using Phx.Components.Data.Extension.YXml;
+using Phx.Components.Data.PatternData.Link;
+using Phx.Components.Data.PatternData.Tables.Utility;
+using Phx.Components.Data.PatternData.Yarn;
 using Lanvemex.Components.Infrastructure;
 
-namespace Lanvemex.Components.Data.PatternData.Tables
+namespace Phx.Components.Data.PatternData.Tables
 {
 	/// <summary>
 	/// Keyed item store; members marked ThreadSafe guard the dictionary with a lock on it.

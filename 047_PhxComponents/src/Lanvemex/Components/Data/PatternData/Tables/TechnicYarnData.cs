@@ -1,10 +1,10 @@
 using System;
 using JetBrains.Annotations;
-using Lanvemex.Components.Data.Extension;
-using Lanvemex.Components.Data.Extension.YXml;
-using Lanvemex.Components.Data.PatternData.Number;
+using Phx.Components.Data.Extension;
+using Phx.Components.Data.Extension.YXml;
+using Phx.Components.Data.PatternData.Number;
 
-namespace Lanvemex.Components.Data.PatternData.Tables
+namespace Phx.Components.Data.PatternData.Tables
 {
 	/// <summary>
 	/// Plain record with no undo recording or change events; a yarn counts as used when either

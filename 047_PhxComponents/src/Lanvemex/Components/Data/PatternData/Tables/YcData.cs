@@ -3,16 +3,16 @@ using System.Collections.Generic;
 using System.Data;
 using System.Xml.Linq;
 using System.Xml.Serialization;
-using Lanvemex.Components.Data.UtilityInterface;
-using Lanvemex.Components.Data.Extension;
-using Lanvemex.Components.Data.Extension.YXml;
-using Lanvemex.Components.Data.PatternData.Link;
-using Lanvemex.Components.Data.PatternData.Number;
-using Lanvemex.Components.Data.PatternData.Pattern;
+using Phx.Components.Data.UtilityInterface;
+using Phx.Components.Data.Extension;
+using Phx.Components.Data.Extension.YXml;
+using Phx.Components.Data.PatternData.Link;
+using Phx.Components.Data.PatternData.Number;
+using Phx.Components.Data.PatternData.Pattern;
 using Lanvemex.Components.Infrastructure;
 using JetBrains.Annotations;
 
-namespace Lanvemex.Components.Data.PatternData.Tables
+namespace Phx.Components.Data.PatternData.Tables
 {
 	/// <summary>
 	/// Each setter records undo data, marks the owning item modified and fires Changed, but only

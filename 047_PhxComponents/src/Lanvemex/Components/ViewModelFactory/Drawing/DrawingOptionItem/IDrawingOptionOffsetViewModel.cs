@@ -1,4 +1,4 @@
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using Lanvemex.Components.ViewModelFactory.Base;
 using System.ComponentModel;
 

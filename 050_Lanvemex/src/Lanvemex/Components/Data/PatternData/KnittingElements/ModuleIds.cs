@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using JetBrains.Annotations;
 
-namespace Lanvemex.Components.Data.PatternData.KnittingElements
+namespace Phx.Components.Data.PatternData.KnittingElements
 {
    /// <summary>
    /// Definiert die Strickelement-Typen, die in einer Musterdatei dataStructure-Elemente enthalten.

@@ -3,7 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Xml.Serialization;
 using JetBrains.Annotations;
 
-namespace Lanvemex.Components.Data.PatternData.KnittingElements
+namespace Phx.Components.Data.PatternData.KnittingElements
 
 {
 

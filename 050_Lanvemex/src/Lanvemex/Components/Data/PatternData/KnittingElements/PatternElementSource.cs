@@ -1,7 +1,7 @@
 using System.Xml.Serialization;
 using JetBrains.Annotations;
 
-namespace Lanvemex.Components.Data.PatternData.KnittingElements
+namespace Phx.Components.Data.PatternData.KnittingElements
 {
    /// <summary>
    /// Only Invalid has an explicit value, so CopyOperation is 1 and each following member is one

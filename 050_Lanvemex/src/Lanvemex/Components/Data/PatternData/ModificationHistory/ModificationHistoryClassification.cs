@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Data.PatternData.ModificationHistory
+namespace Phx.Components.Data.PatternData.ModificationHistory
 {
    /// <summary>
    /// No member has an explicit value, so Imported is 0 and is also the default of an unset field;

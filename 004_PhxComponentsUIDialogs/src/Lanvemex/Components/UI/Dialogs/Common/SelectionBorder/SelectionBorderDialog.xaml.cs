@@ -2,7 +2,7 @@ using Lanvemex.Components.UI.ApplicationService.Services;
 using Lanvemex.Components.UI.BasicControls.Contracts;
 using Lanvemex.Components.UI.BasicControls.Extensions;
 using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using System;
 using System.Windows;
 

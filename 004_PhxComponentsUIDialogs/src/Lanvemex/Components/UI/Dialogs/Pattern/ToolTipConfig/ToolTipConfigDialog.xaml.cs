@@ -1,4 +1,4 @@
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using Lanvemex.Components.ViewModelFactory.Option.SymbolViewToolTip;
 using Lanvemex.Components.UI.BasicControls.BaseClasses;
 using System;

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Input;
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using Lanvemex.Components.UI.GksViews.Common.DrawingVisualHosts;
 using Lanvemex.Components.UI.GksViews.Common.DrawingVisuals;
 using Lanvemex.Components.UI.GksViews.Common.Helpers;

@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Input;
 using Lanvemex.Components.Business;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.UI.GksViews.Common.DrawingVisualHosts;
 using Lanvemex.Components.UI.GksViews.Common.Helpers;
 using Lanvemex.Components.UI.GksViews.Common.Resources;

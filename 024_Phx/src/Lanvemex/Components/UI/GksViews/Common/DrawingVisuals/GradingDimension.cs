@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Media;
 
 using Lanvemex.Components.Business.ComObject.Interfaces;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.UI.BasicControls.Controls;
 using Lanvemex.Components.UI.BasicControls.Helpers;
 using Lanvemex.Components.UI.ExceptionAssistant.UiHelpers.FacadeControl;

@@ -1,4 +1,4 @@
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using Lanvemex.Components.UI.BasicControls.Controls;
 using Lanvemex.Components.UI.GksViews.Common.Helpers;
 using Lanvemex.Components.UI.GksViews.Common.Interfaces;

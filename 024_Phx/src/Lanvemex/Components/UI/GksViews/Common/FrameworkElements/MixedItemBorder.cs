@@ -1,5 +1,5 @@
 using ActiproSoftware.Windows.Media;
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using Lanvemex.Components.Infrastructure.Selectable;
 using Lanvemex.Components.UI.BasicControls.Helpers;
 using Lanvemex.Components.UI.GksViews.Common.DrawingVisualHosts;

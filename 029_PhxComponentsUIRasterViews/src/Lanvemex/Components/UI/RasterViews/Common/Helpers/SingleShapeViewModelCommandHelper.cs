@@ -1,7 +1,7 @@
 using JetBrains.Annotations;
 using Lanvemex.Components.Business;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.Shape;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.Shape;
 using Lanvemex.Components.UI.RasterViews.Common.DrawingVisuals.SingleShapeVisuals;
 using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
 using Lanvemex.Components.UI.RasterViews.ViewModels.Models.SingleShape;

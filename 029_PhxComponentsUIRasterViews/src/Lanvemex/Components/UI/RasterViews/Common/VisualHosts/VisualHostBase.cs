@@ -7,7 +7,7 @@ namespace Lanvemex.Components.UI.RasterViews.Common.VisualHosts
     using System.Windows.Controls;
     using System.Windows.Input;
     using System.Windows.Media;
-    using Lanvemex.Components.Data;
+    using Phx.Components.Data;
     using Lanvemex.Components.Infrastructure;
     using Lanvemex.Components.UI.BasicControls.Controls;
     using Lanvemex.Components.UI.RasterViews.Common.DrawingVisuals;

@@ -2,7 +2,7 @@ namespace Lanvemex.Components.SetupEditor.ViewModel.Table.RackingCorrection;
 
 using Dalranix.Cps.DataBasics;
 
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.SetupEditor.Resources;
 using Lanvemex.Components.SetupEditor.SetupProject.Tables;
 using Lanvemex.Components.UI;

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Data;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.SetupEditor.SetupProject.Tables;
 using Lanvemex.Components.UI;
 using Lanvemex.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;

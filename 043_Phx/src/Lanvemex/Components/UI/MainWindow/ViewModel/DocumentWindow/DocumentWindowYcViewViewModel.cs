@@ -2,9 +2,9 @@ namespace Lanvemex.Components.UI.MainWindow.ViewModel.DocumentWindow
 {
     using ActiproSoftware.Windows.Controls.Docking.Serialization;
 
-    using Lanvemex.Components.Data;
-    using Lanvemex.Components.Data.PatternData;
-    using Lanvemex.Components.Data.PatternData.State;
+    using Phx.Components.Data;
+    using Phx.Components.Data.PatternData;
+    using Phx.Components.Data.PatternData.State;
     using Lanvemex.Components.DependencyInject;
     using Lanvemex.Components.Infrastructure;
     using Lanvemex.Components.UI;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Components.UI.ApplicationService.Services;
 using Lanvemex.Components.UI.BasicControls.BaseClasses;

@@ -1,8 +1,8 @@
 using Lanvemex.Components.Business.Services;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.ProductPatternRefTable;
-using Lanvemex.Components.Data.PatternData.RecipeCarriageSpeed.Movement;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.ProductPatternRefTable;
+using Phx.Components.Data.PatternData.RecipeCarriageSpeed.Movement;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.UI.ApplicationService.Services;
 using Lanvemex.Components.UI.MainWindow.ViewModel.MainWindow;
 using Lanvemex.Components.UI.VmControls.Common.Tables.CarriageSpeed;

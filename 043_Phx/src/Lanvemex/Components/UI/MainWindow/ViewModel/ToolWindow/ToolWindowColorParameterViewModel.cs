@@ -1,5 +1,5 @@
 using Lanvemex.Components.Business;
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using Lanvemex.Components.UI.ApplicationService.Services;
 using Lanvemex.Components.UI.MainWindow.ViewModel.MainWindow;
 using Lanvemex.Components.UI.VmControls.Common.Tables.ColorParameter;

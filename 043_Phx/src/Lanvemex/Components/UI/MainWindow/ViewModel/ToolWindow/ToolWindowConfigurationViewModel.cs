@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Input;
-using Lanvemex.Components.Data.PatternData.Config;
+using Phx.Components.Data.PatternData.Config;
 using Lanvemex.Components.UI.ApplicationService.Services;
 using Lanvemex.Components.UI.BasicControls.BaseClasses;
 using Lanvemex.Components.UI.MainWindow.ViewModel.MainWindow;

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.UI.ApplicationService.Services;
 using Lanvemex.Components.UI.MainWindow.ViewModel.MainWindow;
 using Lanvemex.Components.UI.VmControls.Common.Tables.Jacquard;

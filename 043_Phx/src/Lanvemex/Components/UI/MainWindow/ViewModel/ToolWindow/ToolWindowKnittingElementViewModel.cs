@@ -1,6 +1,6 @@
 using System;
 using Lanvemex.Components.UI.ApplicationService.Services;
-using Lanvemex.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data.PatternData.KnittingElements;
 using Lanvemex.Components.UI.MainWindow.ViewModel.MainWindow;
 using Lanvemex.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingElementList;
 

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Components.UI.BasicControls.BaseClasses;
 using Lanvemex.Components.ViewModelFactory.Base;

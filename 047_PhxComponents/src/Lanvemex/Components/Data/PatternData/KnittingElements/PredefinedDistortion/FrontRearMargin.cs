@@ -1,6 +1,6 @@
 using System;
 
-namespace Lanvemex.Components.Data.PatternData.KnittingElements.PredefinedDistortion
+namespace Phx.Components.Data.PatternData.KnittingElements.PredefinedDistortion
 {
     /// <summary>
     /// Pairs a front and a rear byte value. As a mutable struct, a copy taken from a property or

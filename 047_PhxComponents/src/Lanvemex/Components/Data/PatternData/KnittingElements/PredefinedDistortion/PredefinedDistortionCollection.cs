@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Xml.Linq;
 
-namespace Lanvemex.Components.Data.PatternData.KnittingElements.PredefinedDistortion
+namespace Phx.Components.Data.PatternData.KnittingElements.PredefinedDistortion
 {
     public class PredefinedDistortionCollection : IPredefinedDistortionCollection, IDataContract
     {

@@ -4,7 +4,7 @@ using System.IO;
 
 using Lanvemex.Components.Infrastructure;
 
-namespace Lanvemex.Components.Data.PatternData.Yarn.Elements
+namespace Phx.Components.Data.PatternData.Yarn.Elements
 {
    /// <summary>
    /// Base for yarn elements that carry a key, an identity and metadata. Every setter records an

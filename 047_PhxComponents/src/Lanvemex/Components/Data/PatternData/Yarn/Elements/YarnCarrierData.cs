@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Data.PatternData.Yarn.Elements
+namespace Phx.Components.Data.PatternData.Yarn.Elements
 {
    using System;
    using System.Collections.Generic;

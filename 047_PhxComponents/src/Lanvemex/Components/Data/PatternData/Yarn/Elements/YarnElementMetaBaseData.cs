@@ -1,4 +1,4 @@
-using Lanvemex.Components.Data.PatternData.ModificationHistory;
+using Phx.Components.Data.PatternData.ModificationHistory;
 
 using System;
 using System.Collections.Generic;
@@ -6,7 +6,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Xml.Linq;
 
-namespace Lanvemex.Components.Data.PatternData.Yarn.Elements;
+namespace Phx.Components.Data.PatternData.Yarn.Elements;
 
 /// <summary>
 /// Provides common meta information about a <see cref="YarnBaseElementData"/>.

@@ -4,9 +4,9 @@ using System.ComponentModel;
 
 using JetBrains.Annotations;
 
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.PrintData;
-using Lanvemex.Components.Data.PatternData.Shape;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.PrintData;
+using Phx.Components.Data.PatternData.Shape;
 
 using Lanvemex.Components.ViewModelFactory.Base;
 using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.BackgroundImageRef;

@@ -7,8 +7,8 @@ using System.Windows;
 using System.Windows.Input;
 using Lanvemex.Components.Business;
 using Lanvemex.Components.Business.Base;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.UI.ApplicationService;
 using Lanvemex.Components.UI.BasicControls.ActionCommands;
 using Lanvemex.Components.UI.BasicControls.BaseClasses;
@@ -17,7 +17,7 @@ using Lanvemex.Components.ViewModelFactory.Base.Table;
 using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.KnittingRange;
 using Lanvemex.Translation;
-using KnittingRangePlacementDataProperties = Lanvemex.Components.Data.PatternData.Tables.KnittingRangePlacementDataProperties;
+using KnittingRangePlacementDataProperties = Phx.Components.Data.PatternData.Tables.KnittingRangePlacementDataProperties;
 
 namespace Lanvemex.Components.UI.UserControls.ShapeShared.PopupWindows.KnittingRangePlacementEditor
 {

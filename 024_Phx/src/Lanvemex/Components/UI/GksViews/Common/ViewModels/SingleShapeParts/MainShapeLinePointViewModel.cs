@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.Shape;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.Shape;
 using Lanvemex.Components.UI.BasicControls.ActionCommands;
 using Lanvemex.Components.UI.BasicControls.Helpers;
 using Lanvemex.Components.UI.GksViews.Common.Helpers;

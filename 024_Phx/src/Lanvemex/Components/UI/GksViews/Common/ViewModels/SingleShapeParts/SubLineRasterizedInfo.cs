@@ -1,5 +1,5 @@
 using System.Windows;
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 
 namespace Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.Shape;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.Shape;
 using Lanvemex.Components.UI.GksViews.Common.DrawingTools;
 using Lanvemex.Components.UI.GksViews.Common.Helpers;
 using Lanvemex.Components.UI.GksViews.Common.Interfaces;

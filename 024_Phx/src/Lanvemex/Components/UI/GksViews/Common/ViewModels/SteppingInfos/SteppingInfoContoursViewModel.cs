@@ -1,10 +1,10 @@
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.Grading;
-using Lanvemex.Components.Data.PatternData.Shape;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.Grading;
+using Phx.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.UI.BasicControls.BaseClasses;
 using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShape;
 using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;

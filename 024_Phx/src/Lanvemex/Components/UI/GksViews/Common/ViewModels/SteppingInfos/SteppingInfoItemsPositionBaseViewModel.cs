@@ -1,5 +1,5 @@
 using System.Windows;
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using Lanvemex.Components.UI.BasicControls.BaseClasses;
 using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShape;
 using Lanvemex.Extensions.UI;

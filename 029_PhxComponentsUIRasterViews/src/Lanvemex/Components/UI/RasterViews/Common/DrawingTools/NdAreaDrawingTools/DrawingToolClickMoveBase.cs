@@ -1,4 +1,4 @@
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
 using Lanvemex.Components.UI.RasterViews.ViewModels;
 using System.Windows.Input;

@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Media;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 using Lanvemex.Components.Business;
-using Lanvemex.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.Shape;
 using Lanvemex.Components.UI.BasicControls.Controls;
 using Lanvemex.Components.UI.RasterViews.Common.Helpers;
 using Lanvemex.Components.UI.RasterViews.Common.Resources;

@@ -1,9 +1,9 @@
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.PatternProject;
-using Lanvemex.Components.Data.PatternData.Pattern.PlatingPattern;
-using Lanvemex.Components.Data.PatternData.PatternProject.WorkArea;
-using Lanvemex.Components.Data.PatternData.State;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.PatternProject;
+using Phx.Components.Data.PatternData.Pattern.PlatingPattern;
+using Phx.Components.Data.PatternData.PatternProject.WorkArea;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.UI.RasterViews.Common.Helpers;
 using Lanvemex.Components.UI.RasterViews.ViewModels.CdArea.ToolTip.RepositoryViewModelWrappers;
 using Lanvemex.Components.UI.RasterViews.ViewModels.CdArea.ToolTip.RepositoryViewModelWrappers.ContextMenu;
@@ -374,7 +374,7 @@ internal static class RepositoryItemExtension
     {
         // The ATorArb instruction is shown through the additional take-down repository instead of
         // the take-down table. Its header therefore comes from that repository.
-        if (item.TakeDownMainInstruction == Data.PatternData.State.IControlDataEnums.TakeDownMain.ATorArb)
+        if (item.TakeDownMainInstruction == Phx.Components.Data.PatternData.State.IControlDataEnums.TakeDownMain.ATorArb)
         {
             var additionalTakeDown = drawingViewViewModelBase.PatternProjectDataViewModel.ControlDataTakeDownMainAdditionalViewModel;
             screenTipHeader = additionalTakeDown.DisplayName;
@@ -1024,7 +1024,7 @@ internal static class RepositoryItemExtension
 
         // AllDefect2P counts as the unset border position. A match also needs equal needle
         // offsets.
-        if (ycPresetControlData.YcBorderPos != Lanvemex.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.AllDefect2P && ycPresetControlData.YcBorderPos == controlDataItemYcPresetRepository.YcBorderPos &&
+        if (ycPresetControlData.YcBorderPos != Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.AllDefect2P && ycPresetControlData.YcBorderPos == controlDataItemYcPresetRepository.YcBorderPos &&
             ycPresetControlData.YcBorderPosOffsetNeedle == controlDataItemYcPresetRepository.YcBorderPosOffsetNeedle)
         {
             return true;

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 
-using Lanvemex.Components.Data.Base;
-using Lanvemex.Components.Data.PatternData.State;
+using Phx.Components.Data.Base;
+using Phx.Components.Data.PatternData.State;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Components.Native;
 using Lanvemex.Components.UI.RasterViews.ViewModels.Base;

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using Lanvemex.Components.Data.PatternData.State;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Components.Native;
 using Lanvemex.Components.Resources;

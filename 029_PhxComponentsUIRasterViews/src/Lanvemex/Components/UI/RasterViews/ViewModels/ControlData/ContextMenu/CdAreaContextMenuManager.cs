@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media;
 using Lanvemex.Components.Business.IDrawingAttribute;
-using Lanvemex.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.State;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Components.Native;
 using Lanvemex.Components.UI.BasicControls.ActionCommands;

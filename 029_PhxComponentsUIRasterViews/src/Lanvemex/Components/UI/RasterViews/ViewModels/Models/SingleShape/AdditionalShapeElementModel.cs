@@ -1,14 +1,14 @@
 using System.Linq;
 using Lanvemex.Components.Business;
-using Lanvemex.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.Shape;
 using Lanvemex.Components.UI.ApplicationService;
 using Lanvemex.Components.UI.BasicControls.Helpers;
 using Lanvemex.Components.UI.RasterViews.ViewModels.SingleShape;
 using Lanvemex.Components.UI.RasterViews.ViewModels.SingleShape.ShapeElementSettings.Base;
 using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
 using System.Collections.Generic;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.LanvemexDataBase;
+using Phx.Components.Data;
+using Phx.Components.Data.LanvemexDataBase;
 using Lanvemex.Components.UI.BasicControls.ActionCommands;
 using System;
 using Lanvemex.Components.UI.ApplicationService.Services;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.UI.BasicControls.Helpers;
 using Lanvemex.Components.UI.RasterViews.Common.Helpers;
 using Lanvemex.Components.UI.RasterViews.ViewModels.SingleShape;
@@ -14,8 +14,8 @@ using Lanvemex.Components.UI.BasicControls.ActionCommands;
 using Lanvemex.Components.UI.RasterViews.ViewModels.SingleShape.FiberLine;
 using Lanvemex.Extensions.UI;
 using Point = System.Windows.Point;
-using TransactionId = Lanvemex.Components.Data.TransactionId;
-using TransactionUnit = Lanvemex.Components.Data.TransactionUnit;
+using TransactionId = Phx.Components.Data.TransactionId;
+using TransactionUnit = Phx.Components.Data.TransactionUnit;
 
 namespace Lanvemex.Components.UI.RasterViews.ViewModels.Models.SingleShape
 {

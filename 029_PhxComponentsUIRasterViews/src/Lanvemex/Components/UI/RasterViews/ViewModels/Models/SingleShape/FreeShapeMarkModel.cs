@@ -1,5 +1,5 @@
 using Lanvemex.Components.Business.Base;
-using Lanvemex.Components.Data.PatternData.Tables.RefEnums;
+using Phx.Components.Data.PatternData.Tables.RefEnums;
 using Lanvemex.Components.UI.BasicControls.ActionCommands;
 using Lanvemex.Components.UI.BasicControls.Helpers;
 using Lanvemex.Components.UI.RasterViews.Common.Helpers;

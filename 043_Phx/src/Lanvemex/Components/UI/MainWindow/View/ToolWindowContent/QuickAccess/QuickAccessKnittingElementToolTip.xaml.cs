@@ -63,7 +63,7 @@ public partial class QuickAccessKnittingElementToolTip
 
         var showTooltipPreview = model.ParentViewModel.ShowTooltipPreview;
 
-        if (model.ParentViewModel.PatternProjectDataViewModel.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.StitchFileSets)
+        if (model.ParentViewModel.PatternProjectDataViewModel.ProjectKind == Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.StitchFileSets)
         {
             //Do not display tooltip preview in a stitchFileSet
             showTooltipPreview = false;
@@ -89,7 +89,7 @@ public partial class QuickAccessKnittingElementToolTip
                     showTooltipPreview = false;
                 }
 
-                if (temp1.ModuleType == Data.PatternData.KnittingElements.ModuleTypes.RawModule)
+                if (temp1.ModuleType == Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.RawModule)
                 {
                     showTooltipPreview = false;
                 }
@@ -205,7 +205,7 @@ public partial class QuickAccessKnittingElementToolTip
     /// Passing null only releases the current temporary view model; a non-null project also creates
     /// a new one.
     /// </summary>
-    private void ManageTemporarayPatternProjectViewModel(Data.PatternData.PatternProject.IPatternProjectData? patternProjectData)
+    private void ManageTemporarayPatternProjectViewModel(Phx.Components.Data.PatternData.PatternProject.IPatternProjectData? patternProjectData)
     {
         if (currentTempPatternProjectViewModel != null)
         {

@@ -1,4 +1,4 @@
-using Lanvemex.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data.PatternData.KnittingElements;
 using Lanvemex.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 using System.Collections.Generic;
 

@@ -1,5 +1,5 @@
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.State;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.State;
 using Lanvemex.Components.ViewModelFactory.Base;
 using System;
 using System.Collections.Generic;

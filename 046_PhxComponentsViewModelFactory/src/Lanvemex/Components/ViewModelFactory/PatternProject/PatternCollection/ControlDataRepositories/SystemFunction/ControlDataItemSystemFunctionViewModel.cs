@@ -1,4 +1,4 @@
-using Lanvemex.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.State;
 using Lanvemex.Components.Infrastructure.ApplicationSettings;
 using Lanvemex.Components.Infrastructure.TranslationServer;
 using Lanvemex.Components.ViewModelFactory.Base;

@@ -1,4 +1,4 @@
-using Lanvemex.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.State;
 using Lanvemex.Components.ViewModelFactory.Base;
 using System;
 using System.Collections.Generic;

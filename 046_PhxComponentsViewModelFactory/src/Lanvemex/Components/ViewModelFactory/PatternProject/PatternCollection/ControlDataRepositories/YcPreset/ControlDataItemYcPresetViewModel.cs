@@ -3,7 +3,7 @@ namespace Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.
     using System.Globalization;
     using System.Windows.Media;
 
-    using Lanvemex.Components.Data.PatternData.State;
+    using Phx.Components.Data.PatternData.State;
     using Lanvemex.Components.ViewModelFactory.Base;
     using Lanvemex.Components.Infrastructure;
 
@@ -122,16 +122,16 @@ namespace Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.
                 {
                     switch (this.ControlData.ClampInstruction.Value)
                     {
-                        case global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.ClampImmediate:
+                        case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampImmediate:
                             break;
-                        case global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.ClampAfterRows:
-                        case global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.ClampAfterTechnicRows:
-                        case global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.ClampAroundPatternStart:
+                        case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampAfterRows:
+                        case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampAfterTechnicRows:
+                        case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampAroundPatternStart:
                             hasEditableValue = true;
                             break;
-                        case global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.ClampAfterPatternEnd:
+                        case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampAfterPatternEnd:
                             break;
-                        case global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.DoNotClamp:
+                        case global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp:
                             break;
                     }
                 }
@@ -147,16 +147,16 @@ namespace Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.
                     {
                         switch (this.ControlData.ClampOpenInstruction.Value)
                         {
-                            case global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.ClampImmediate:
+                            case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampImmediate:
                                 break;
-                            case global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.ClampAfterRows:
-                            case global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.ClampAfterTechnicRows:
-                            case global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.ClampAroundPatternStart:
+                            case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampAfterRows:
+                            case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampAfterTechnicRows:
+                            case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampAroundPatternStart:
                                 hasEditableValue = true;
                                 break;
-                            case global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.ClampAfterPatternEnd:
+                            case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampAfterPatternEnd:
                                 break;
-                            case global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.DoNotClamp:
+                            case global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp:
                                 break;
                         }
                     }
@@ -266,21 +266,21 @@ namespace Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.
             {
                 if(this.ControlData.ClampInstruction != null)
                 {
-                    if(this.ControlData.ClampInstruction != global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                    if(this.ControlData.ClampInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
                     {
                         return (this.ClampOffsetRows);
                     }
                 }
                 if (this.ControlData.ClampOpenInstruction != null)
                 {
-                    if (this.ControlData.ClampOpenInstruction != global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                    if (this.ControlData.ClampOpenInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
                     {
                         return (this.ClampOpenOffsetRows);
                     }
                 }
                 if (this.ControlData.YcBorderPos != null)
                 {
-                    if (this.ControlData.YcBorderPos != Lanvemex.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp)
+                    if (this.ControlData.YcBorderPos != Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp)
                     {
                         return (this.YcBorderPosOffsetNeedle);
                     }
@@ -295,7 +295,7 @@ namespace Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.
             {
                 if (this.ControlData.ClampInstruction != null)
                 {
-                    if (this.ControlData.ClampInstruction != global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                    if (this.ControlData.ClampInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
                     {
                         // Each of these assignments goes through the property setter. That setter
                         // ignores null and unchanged values, refreshes the display text and raises
@@ -305,14 +305,14 @@ namespace Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.
                 }
                 if (this.ControlData.ClampOpenInstruction != null)
                 {
-                    if (this.ControlData.ClampOpenInstruction != global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                    if (this.ControlData.ClampOpenInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
                     {
                         ClampOpenOffsetRows = value;
                     }
                 }
                 if (this.ControlData.YcBorderPos != null)
                 {
-                    if (this.ControlData.YcBorderPos != Lanvemex.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp)
+                    if (this.ControlData.YcBorderPos != Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp)
                     {
                         YcBorderPosOffsetNeedle = value;
                     }
@@ -333,21 +333,21 @@ namespace Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.
             {
                 if (this.ControlData.ClampInstruction != null)
                 {
-                    if (this.ControlData.ClampInstruction != global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                    if (this.ControlData.ClampInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
                     {
                         return (this.ValueRangeMinimumClampOffsetRows);
                     }
                 }
                 if (this.ControlData.ClampOpenInstruction != null)
                 {
-                    if (this.ControlData.ClampOpenInstruction != global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                    if (this.ControlData.ClampOpenInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
                     {
                         return (this.ValueRangeMinimumClampOpenOffsetRows);
                     }
                 }
                 if (this.ControlData.YcBorderPos != null)
                 {
-                    if (this.ControlData.YcBorderPos != Lanvemex.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp)
+                    if (this.ControlData.YcBorderPos != Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp)
                     {
                         return (this.ValueRangeMinimumYcBorderPosOffsetNeedle);
                     }
@@ -365,21 +365,21 @@ namespace Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.
             {
                 if (this.ControlData.ClampInstruction != null)
                 {
-                    if (this.ControlData.ClampInstruction != global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                    if (this.ControlData.ClampInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
                     {
                         return (this.ValueRangeMaximumClampOffsetRows);
                     }
                 }
                 if (this.ControlData.ClampOpenInstruction != null)
                 {
-                    if (this.ControlData.ClampOpenInstruction != global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                    if (this.ControlData.ClampOpenInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
                     {
                         return (this.ValueRangeMaximumClampOpenOffsetRows);
                     }
                 }
                 if (this.ControlData.YcBorderPos != null)
                 {
-                    if (this.ControlData.YcBorderPos != Lanvemex.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp)
+                    if (this.ControlData.YcBorderPos != Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp)
                     {
                         return (this.ValueRangeMaximumYcBorderPosOffsetNeedle);
                     }
@@ -722,8 +722,8 @@ namespace Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.
             // with default(bool?) means this is a test for not-null.
             if ((this.IsSwing != default(bool?))
                 && (!this.IsExcludeFromCombining.HasValue)
-                && (this.ClampInstruction == global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
-                && (this.ClampOpenInstruction == global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                && (this.ClampInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                && (this.ClampOpenInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
                 && (this.YcBorderPos == IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp))
             {
                 return true;
@@ -737,8 +737,8 @@ namespace Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.
             // DoNotClamp, a null clamp instruction also passes this test.
             if ((!this.IsSwing.HasValue)
                 && (!this.IsExcludeFromCombining.HasValue)
-                && (this.ClampInstruction != global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
-                && (this.ClampOpenInstruction == global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                && (this.ClampInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                && (this.ClampOpenInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
                 && (this.YcBorderPos == IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp))
             {
                 return true;
@@ -751,8 +751,8 @@ namespace Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.
             // Combining case: only the combining exclusion is set, whether true or false.
             if ((this.IsExcludeFromCombining != default(bool?))
                 && (!this.IsSwing.HasValue)
-                && (this.ClampInstruction == global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
-                && (this.ClampOpenInstruction == global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                && (this.ClampInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                && (this.ClampOpenInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
                 && (this.YcBorderPos == IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp))
             {
                 return true;
@@ -766,8 +766,8 @@ namespace Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.
             // is not equal to YCBorderPos_DontClamp, null also passes this test.
             if ((!this.IsSwing.HasValue)
                 && (!this.IsExcludeFromCombining.HasValue)
-                && (this.ClampInstruction == global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
-                && (this.ClampOpenInstruction == global::Lanvemex.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                && (this.ClampInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                && (this.ClampOpenInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
                 && (this.YcBorderPos != IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp))
             {
                 return true;

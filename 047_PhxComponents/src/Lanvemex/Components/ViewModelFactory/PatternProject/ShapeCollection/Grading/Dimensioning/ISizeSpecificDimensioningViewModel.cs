@@ -5,7 +5,7 @@ using System.ComponentModel;
 using Lanvemex.Components.ViewModelFactory.Base;
 using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Tables;
 
 
 

@@ -1,7 +1,7 @@
 #nullable enable
 
 using Lanvemex.Components.ViewModelFactory.Base.Table;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.UI.BasicControls.Validation;
 
 namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Dimensioning;

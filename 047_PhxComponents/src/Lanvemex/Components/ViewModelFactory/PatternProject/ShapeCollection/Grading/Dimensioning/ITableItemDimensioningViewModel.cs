@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 
 using JetBrains.Annotations;
 
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Tables;
 
 using Lanvemex.Components.ViewModelFactory.Base;
 using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;
@@ -11,7 +11,7 @@ using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.Fabr
 using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Formula;
 using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Measurement;
 
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection;
 
 

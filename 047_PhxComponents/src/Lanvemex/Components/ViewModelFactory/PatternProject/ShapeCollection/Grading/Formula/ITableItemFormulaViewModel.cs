@@ -5,9 +5,9 @@ using JetBrains.Annotations;
 using NCalc;
 
 using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Tables;
 
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 
 
 

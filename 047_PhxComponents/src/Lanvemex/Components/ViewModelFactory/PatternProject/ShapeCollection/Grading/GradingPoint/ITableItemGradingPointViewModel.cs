@@ -3,10 +3,10 @@ using System.Collections.ObjectModel;
 
 using JetBrains.Annotations;
 
-using Lanvemex.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.Shape;
 
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.ViewModelFactory.Base;
 using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
 using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;

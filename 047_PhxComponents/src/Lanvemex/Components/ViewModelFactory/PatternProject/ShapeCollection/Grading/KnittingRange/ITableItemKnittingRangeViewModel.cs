@@ -6,16 +6,16 @@ using JetBrains.Annotations;
 
 using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;
 using Lanvemex.Components.ViewModelFactory.PatternProject.RepositoryCollection;
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.State;
 using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
 using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
 using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLengthRef;
 using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.TakeDownMainRef;
 using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.TakeDownAuxiliaryRef;
 
-using Lanvemex.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Data;
+using Phx.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
 using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Formula;
 using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Measurement;
 using Lanvemex.Components.ViewModelFactory.Base.Table;

@@ -1,8 +1,8 @@
 #nullable enable
 
 using Lanvemex.Components.ViewModelFactory.Base.Table;
-using Lanvemex.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Data;
+using Phx.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
 
 namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.KnittingRange;
 

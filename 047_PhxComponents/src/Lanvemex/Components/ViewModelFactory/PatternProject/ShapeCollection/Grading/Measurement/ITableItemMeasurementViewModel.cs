@@ -1,7 +1,7 @@
 #nullable enable
 using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;
 using Lanvemex.Components.ViewModelFactory.PatternProject.RepositoryCollection;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Tables;
 
 
 namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Measurement

@@ -1,6 +1,6 @@
 #nullable enable
 
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.ViewModelFactory.Base.Table;
 using Lanvemex.Components.UI.BasicControls.Validation;
 

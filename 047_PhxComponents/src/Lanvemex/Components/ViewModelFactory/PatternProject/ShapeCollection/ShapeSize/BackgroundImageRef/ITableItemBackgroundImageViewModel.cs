@@ -2,9 +2,9 @@
 
 using System;
 using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.State;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
 
 namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.BackgroundImageRef;

@@ -1,6 +1,6 @@
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.KnittingTechnique;
-using Lanvemex.Components.Data.PatternData.Shape;
+using Phx.Components.Data;
+using Phx.Components.Data.KnittingTechnique;
+using Phx.Components.Data.PatternData.Shape;
 using Lanvemex.Components.ViewModelFactory.Base;
 using Lanvemex.Components.ViewModelFactory.Base.Table.TableRepository;
 using System;

@@ -1,11 +1,11 @@
-using Lanvemex.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.State;
 using Lanvemex.Components.UI.BasicControls.BaseClasses;
 using Lanvemex.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper.StepMark;
 using System.Linq;
 using Lanvemex.Components.Control.NamedPosition;
-using Lanvemex.Components.Data.PatternProject.PatternCollection;
-using Lanvemex.Components.Data.PatternProject.PatternCollection.ControlDataClamps.Base;
-using Lanvemex.Components.Data.PatternProject.PatternCollection.ControlDataRepositories.CollectionClamp;
+using Phx.Components.Data.PatternProject.PatternCollection;
+using Phx.Components.Data.PatternProject.PatternCollection.ControlDataClamps.Base;
+using Phx.Components.Data.PatternProject.PatternCollection.ControlDataRepositories.CollectionClamp;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Components.ViewModelFactory.Base;
 using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.CollectionClamp;

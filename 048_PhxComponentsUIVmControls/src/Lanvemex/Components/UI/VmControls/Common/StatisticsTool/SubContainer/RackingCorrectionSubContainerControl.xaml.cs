@@ -1,4 +1,4 @@
-using Lanvemex.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.State;
 using Lanvemex.Components.UI.BasicControls.BaseClasses;
 using Lanvemex.Components.ViewModelFactory.PatternProject;
 using Lanvemex.Components.ViewModelFactory.ViewModel;

@@ -8,8 +8,8 @@ namespace Lanvemex.Components.UI.VmControls.Common.StatisticsTool.SubContainer
 	using System.Windows.Media;
 	using System.Windows.Shapes;
 	using Lanvemex.Components.Business;
-	using Lanvemex.Components.Data;
-	using Lanvemex.Components.Data.PatternData.Tables;
+	using Phx.Components.Data;
+	using Phx.Components.Data.PatternData.Tables;
 	using Lanvemex.Components.Infrastructure;
 	using Lanvemex.Components.UI.BasicControls.BaseClasses;
 	using Lanvemex.Components.UI.BasicControls.Extensions;

@@ -4,7 +4,7 @@ namespace Lanvemex.Components.UI.VmControls.Common.StatisticsTool.SubContainer
 	using System.Linq;
 	using Business;
 	using Data;
-	using Data.PatternData.Tables;
+	using Phx.Components.Data.PatternData.Tables;
 	using BasicControls.BaseClasses;
 	using Dialogs.Common.StatisticsTool;
 	using Helper;

@@ -3,8 +3,8 @@ namespace Lanvemex.Components.UI.VmControls.Common.StatisticsTool.SubContainer
 	using System.Collections.Generic;
 	using System.Linq;
 	using Lanvemex.Components.Business;
-	using Lanvemex.Components.Data;
-	using Lanvemex.Components.Data.PatternData.Tables;
+	using Phx.Components.Data;
+	using Phx.Components.Data.PatternData.Tables;
 	using Lanvemex.Components.UI.BasicControls.BaseClasses;
 	using Lanvemex.Components.UI.Dialogs.Common.StatisticsTool;
 	using Lanvemex.Components.UI.VmControls.Common.StatisticsTool.Helper;

@@ -2,9 +2,9 @@ using System.Linq;
 
 using GongSolutions.Wpf.DragDrop;
 
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.QueryExtensions;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.QueryExtensions;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.UI.BasicControls.BaseClasses;
 using Lanvemex.Components.ViewModelFactory.PatternProject;
 using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;

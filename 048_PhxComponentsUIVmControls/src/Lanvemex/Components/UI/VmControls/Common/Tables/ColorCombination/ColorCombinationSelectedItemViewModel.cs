@@ -1,9 +1,9 @@
 using System;
 
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.QueryExtensions;
-using Lanvemex.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Data.Tables.Base;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.QueryExtensions;
+using Phx.Components.Data.PatternData.Tables;
+using Phx.Components.Data.Tables.Base;
 using Lanvemex.Components.Infrastructure;
 using Lanvemex.Components.UI.BasicControls.BaseClasses;
 using Lanvemex.Components.ViewModelFactory.PatternProject;

@@ -6,14 +6,14 @@ using Lanvemex.Components.UI.VmControls.Common.KnittingActionSelector;
 using Lanvemex.Components.UI.VmControls.Common.KnittingActionSelector.Helper;
 using Lanvemex.Components.UI.VmControls.Common.Tables.Base;
 using Lanvemex.Components.UI.VmControls.Common.Tables.Base.Columns;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.KnittingElements.Base;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.KnittingElements.Base;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.ViewModelFactory;
 using Lanvemex.Components.ViewModelFactory.PatternProject.Base;
 using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.FormMarksRef;
-using IKnittingElement = Lanvemex.Components.Data.PatternData.KnittingElements.Base.IKnittingElement;
+using IKnittingElement = Phx.Components.Data.PatternData.KnittingElements.Base.IKnittingElement;
 using Lanvemex.Components.ViewModelFactory.PatternProject.KnittingElements.Base;
 
 namespace Lanvemex.Components.UI.VmControls.Common.Tables.FormMarks {

@@ -16,10 +16,10 @@ using ActiproSoftware.Windows;
 using JetBrains.Annotations;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using Lanvemex.Components.Business;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.Config;
-using Lanvemex.Components.Data.PatternData.Pattern;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.Config;
+using Phx.Components.Data.PatternData.Pattern;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.UI.BasicControls.ActionCommands;
 using Lanvemex.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using Lanvemex.Components.UI.BasicControls.Enums;
@@ -57,7 +57,7 @@ namespace Lanvemex.Components.UI.VmControls.Common.Tables.GlobalSintralFunctionC
     /// </summary>
     /// <seealso>
     ///     <cref>
-    ///         Lanvemex.Components.UI.VmControls.Common.Tables.Base.TableBaseControlViewModel&lt;Lanvemex.Components.Data.PatternData.Tables.ITableRefGlobalSintralFunctionCall, Lanvemex.Components.Data.PatternData.Tables.ITableItemRefGlobalSintralFunctionCall, Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.GlobalSintralFunctionCallRef.ITableItemGlobalSintralFunctionCallViewModel, Lanvemex.Components.UI.VmControls.Common.Tables.GlobalSintralFunctionCall.TableItemGlobalSintralFunctionCallWrapperViewModel&gt;
+    ///         Lanvemex.Components.UI.VmControls.Common.Tables.Base.TableBaseControlViewModel&lt;Phx.Components.Data.PatternData.Tables.ITableRefGlobalSintralFunctionCall, Phx.Components.Data.PatternData.Tables.ITableItemRefGlobalSintralFunctionCall, Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.GlobalSintralFunctionCallRef.ITableItemGlobalSintralFunctionCallViewModel, Lanvemex.Components.UI.VmControls.Common.Tables.GlobalSintralFunctionCall.TableItemGlobalSintralFunctionCallWrapperViewModel&gt;
     ///     </cref>
     /// </seealso>
     [HelpTopic(HelpTopicId.TableGlobalSintralFunctionCall)]

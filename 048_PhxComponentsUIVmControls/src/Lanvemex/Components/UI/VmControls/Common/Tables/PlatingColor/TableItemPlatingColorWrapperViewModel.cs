@@ -1,8 +1,8 @@
 using System;
 using System.Windows.Media;
 
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.UI.BasicControls.ActionCommands;
 using Lanvemex.Components.UI.BasicControls.BaseClasses;
 using Lanvemex.Components.UI.BasicControls.Contracts;

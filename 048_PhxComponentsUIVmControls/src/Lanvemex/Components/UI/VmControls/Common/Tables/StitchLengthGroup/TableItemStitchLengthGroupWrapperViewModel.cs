@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.BasicData.Tables;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
+using Phx.Components.Data.BasicData.Tables;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.Localization.MultiBindingConverter;
 using Lanvemex.Components.UI.BasicControls.Contracts;
 using Lanvemex.Components.UI.BasicControls.Enums;

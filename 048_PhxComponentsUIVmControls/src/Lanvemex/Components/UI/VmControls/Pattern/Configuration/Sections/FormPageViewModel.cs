@@ -4,11 +4,11 @@ using System.Collections.Generic;
 using System.Xml.Linq;
 using Lanvemex.Components.Framework;
 using Lanvemex.Components.ViewModelFactory;
-using Lanvemex.Components.Data.PatternData.Config;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.KnittingElements;
-using Lanvemex.Components.Data.PatternData.PatternProject;
+using Phx.Components.Data.PatternData.Config;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data.PatternData.PatternProject;
 
 using Lanvemex.Components.UI.VmControls.Common.KnittingActionSelector;
 using Lanvemex.Components.UI.VmControls.Pattern.Configuration.Helper;

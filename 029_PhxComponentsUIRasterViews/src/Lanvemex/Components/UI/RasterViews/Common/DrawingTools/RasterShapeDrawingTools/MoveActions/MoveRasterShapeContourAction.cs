@@ -1,6 +1,6 @@
 using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
 using Lanvemex.Components.UI.RasterViews.Common.DrawingVisuals.RasterShapeVisuals;
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using Lanvemex.Extensions.UI;
 
 namespace Lanvemex.Components.UI.RasterViews.Common.DrawingTools.RasterShapeDrawingTools.MoveActions

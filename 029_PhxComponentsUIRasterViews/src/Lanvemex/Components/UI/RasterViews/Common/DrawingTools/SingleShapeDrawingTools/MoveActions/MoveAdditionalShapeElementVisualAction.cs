@@ -1,6 +1,6 @@
 using System.Windows;
 using Lanvemex.Components.Business;
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using Lanvemex.Components.UI.RasterViews.Common.DrawingVisuals.SingleShapeVisuals;
 using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
 using Lanvemex.Extensions.UI;
@@ -31,7 +31,7 @@ namespace Lanvemex.Components.UI.RasterViews.Common.DrawingTools.SingleShapeDraw
             var x = AdditionalShapeElementVisual.AdditionalShapeElementModel.SingleShapeViewModel.StatusInfoDeltaMovementRowsColumns.X;
             var y = AdditionalShapeElementVisual.AdditionalShapeElementModel.SingleShapeViewModel.StatusInfoDeltaMovementRowsColumns.Y;
 
-            if (AdditionalShapeElementVisual.AdditionalShapeElementModel.SingleShapeViewModel.DesignViewViewModel.SinglePatternDataViewModel.KnittingTechnology == Lanvemex.Components.Data.PatternData.KnittingTechnology.Jacquard)
+            if (AdditionalShapeElementVisual.AdditionalShapeElementModel.SingleShapeViewModel.DesignViewViewModel.SinglePatternDataViewModel.KnittingTechnology == Phx.Components.Data.PatternData.KnittingTechnology.Jacquard)
             {
                 // In case of jacquard, the horizontal delta is calculated on number of needles.
                 // In the jacquard pattern, each dot on the first row is displayed two times horizontally on the cps pattern drawing control.

@@ -1,5 +1,5 @@
 using System.Windows;
-using Lanvemex.Components.Data;
+using Phx.Components.Data;
 using Lanvemex.Components.UI.RasterViews.Common.DrawingVisuals.SingleShapeVisuals;
 using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
 using Lanvemex.Extensions.UI;

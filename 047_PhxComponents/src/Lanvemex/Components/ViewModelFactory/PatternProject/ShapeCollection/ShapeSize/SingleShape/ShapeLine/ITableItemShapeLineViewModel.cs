@@ -1,8 +1,8 @@
 using JetBrains.Annotations;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.KnittingTechnique;
-using Lanvemex.Components.Data.PatternData.Shape;
-using Lanvemex.Components.Data.PatternData.Tables;
+using Phx.Components.Data;
+using Phx.Components.Data.KnittingTechnique;
+using Phx.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.Tables;
 using Lanvemex.Components.ViewModelFactory.Base.Table;
 using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;
 using Lanvemex.Components.ViewModelFactory.Base.Table.TableRepository;

@@ -1,9 +1,9 @@
 using JetBrains.Annotations;
-using Lanvemex.Components.Data;
-using Lanvemex.Components.Data.KnittingTechnique;
-using Lanvemex.Components.Data.PatternData;
-using Lanvemex.Components.Data.PatternData.KnittingElements;
-using Lanvemex.Components.Data.PatternData.Shape;
+using Phx.Components.Data;
+using Phx.Components.Data.KnittingTechnique;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data.PatternData.Shape;
 using Lanvemex.Components.ViewModelFactory.Base;
 using Lanvemex.Components.ViewModelFactory.Base.Table.TableRepository;
 using Lanvemex.Components.ViewModelFactory.PatternProject.RepositoryCollection;
