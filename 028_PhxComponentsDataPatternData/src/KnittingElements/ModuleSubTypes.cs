@@ -1,6 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 
-using Phx.Components.Data.PatternData.Import;
 
 namespace Phx.Components.Data.PatternData.KnittingElements;
 

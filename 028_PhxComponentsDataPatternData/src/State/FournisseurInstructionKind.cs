@@ -1,4 +1,3 @@
-using Phx.Components.Data.PatternData.Import;
 
 namespace Phx.Components.Data.PatternData.State;
 

@@ -2,7 +2,6 @@
 
 using System.ComponentModel;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Logging;
 
 #endregion
 

@@ -3,7 +3,6 @@ namespace Phx.Components.Data
 	using System;
 	using System.Diagnostics.CodeAnalysis;
 
-	using Phx.Common;
 
 
 	public partial class InterprocessData : IInterProcessData

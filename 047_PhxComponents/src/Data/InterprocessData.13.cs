@@ -1,4 +1,3 @@
-using Phx.Components.Base;
 
 using System.Xml.Linq;
 

@@ -2,8 +2,6 @@ namespace Phx.Components.Data
 {
     using System.Windows.Media;
     using System.Xml.Linq;
-    using Phx.Shared.Contracts.Data;
-    using Phx.Shared.Contracts.Vision;
     using SystemColor = System.Windows.Media.Color;
 
     /// <summary>

@@ -2,7 +2,6 @@ namespace Phx.Components.Data
 {
     using System;
     using System.Xml.Linq;
-    using Framework.Utilities;
 
     public partial class InterprocessData : IInterProcessData
     {

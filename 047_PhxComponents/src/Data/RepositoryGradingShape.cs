@@ -13,7 +13,6 @@ using Phx.Components.Data.PatternData.ModificationHistory;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.Repository;
 using Phx.Components.Infrastructure;
-using Phx.Components.ViewModelFactory.ViewModel;
 using Telegram = Phx.Components.Data.Repository.Telegram;
 using TelegramResponse = Phx.Components.Data.Repository.TelegramResponse;
 

@@ -4,7 +4,6 @@ using Phx.Components.Data.PatternData.ModificationHistory;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.Repository;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
-using Phx.Components.ViewModelFactory.ViewModel;
 using Phx;
 using System;
 using System.Diagnostics;

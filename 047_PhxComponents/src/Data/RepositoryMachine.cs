@@ -12,7 +12,6 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.Repository;
 using Phx.Components.Infrastructure.ApplicationSettings;
-using Phx.Components.Infrastructure.InterProcessCommunication;
 
 namespace Phx.Components.Data
 {

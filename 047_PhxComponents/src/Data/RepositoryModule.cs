@@ -7,7 +7,6 @@ using Phx.Components.Business;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.ModificationHistory;
-using Phx.Components.Data.PatternData.Screens.SubScreens.IrregularDesign;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.UsedFlags;
 using Phx.Components.Data.Repository;

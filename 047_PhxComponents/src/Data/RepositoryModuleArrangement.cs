@@ -13,8 +13,6 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Technic;
 using Phx.Components.Infrastructure;
-using Phx.Components.Data.PatternData.State.Metrics;
-using Phx.Components.Data.Usb;
 using System.Windows.Threading;
 using System.Drawing.Imaging;
 

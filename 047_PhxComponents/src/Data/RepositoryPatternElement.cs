@@ -12,7 +12,6 @@ namespace Phx.Components.Data
     using System.Windows.Media.Imaging;
     using Phx.Components.Data.PatternData;
     using Phx.Components.Data.PatternData.KnittingElements;
-    using Phx.Components.Data.PatternData.MessageHandling;
     using Phx.Components.Data.PatternData.State;
     using Phx.Components.Data.PatternData.Tables;
     using Phx.Components.Data.PatternData.UsedFlags;

@@ -3,16 +3,11 @@ using System.IO;
 using System.Linq;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using Phx.Common;
-using Phx.Common.Compression;
-using Phx.Common.Graphics;
-using Phx.DependencyInjection;
 using Phx.Components.Data.PatternData.Yarn;
 using Phx.Components.Data.PatternData.Yarn.Elements;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.ModificationHistory;
 using Phx.Components.Infrastructure.ApplicationSettings;
-using Phx.Components.Infrastructure.Compression;
 using Phx.Components.Data.Repository;
 using Phx.Components.Native;
 

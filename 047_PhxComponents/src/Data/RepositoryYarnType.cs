@@ -2,7 +2,6 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Yarn.Elements;
 using Phx.Components.Data.Repository;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.Compression;
 using Phx.Components.Native;
 using System;
 using System.Diagnostics;

@@ -8,7 +8,6 @@ using Phx.Components.Business;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Translation;
-using Phx.Components.Data.PatternData.Project;
 using Phx.Components.Data.PatternData.Pattern;
 
 namespace Phx.Components.Data.MachineReport

@@ -4,7 +4,6 @@ using System.Xml;
 using System.Xml.Linq;
 
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Components.Data.PatternData.PatternSettings;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.State;
 

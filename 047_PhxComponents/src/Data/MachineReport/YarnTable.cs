@@ -7,10 +7,8 @@ using System.Xml;
 using System.Xml.Linq;
 using Phx.Components.Business;
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Components.Data.PatternData.Project;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Framework;
 using Phx.Components.Infrastructure;
 using Phx.Translation;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Phx.Components.Data.PatternData.Tables;
 using System.Data;
 using System.Xml.Linq;
-using TCLDB01;
 
 namespace Phx.Components.Data.PatternData
 {

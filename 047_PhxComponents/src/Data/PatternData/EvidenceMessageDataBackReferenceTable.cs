@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Phx.Components.Data.PatternData.Tables;
-using TCLDB01;
 
 namespace Phx.Components.Data.PatternData
 {

@@ -6,7 +6,6 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.Tables.ColorRanges;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.Project;
 
 namespace Phx.Components.Data.PatternData
 {

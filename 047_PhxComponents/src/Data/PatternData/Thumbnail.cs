@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Xml.Linq;
-using Phx.Components.Data.PatternData.Properties;
 using Phx.Components.Infrastructure;
 
 namespace Phx.Components.Data.PatternData

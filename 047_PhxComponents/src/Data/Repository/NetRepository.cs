@@ -1,4 +1,3 @@
-using FluentFTP;
 using Phx.Components.Infrastructure;
 using System;
 using System.Collections.Generic;

@@ -3,9 +3,6 @@
 using System;
 using System.Linq;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.FabricPieces;
-using Phx.Components.Data.PatternData.Library;
-using Phx.Components.Data.PatternData.Measurements;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.Shape;
 

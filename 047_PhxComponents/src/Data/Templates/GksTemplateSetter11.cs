@@ -1,11 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
-using Phx.Components.Data.Exceptions;
-using Phx.Components.Data.Grading;
-using Phx.Components.Data.PatternData.Pieces;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.Templates.Tables;
 
 namespace Phx.Components.Data.Templates;
 

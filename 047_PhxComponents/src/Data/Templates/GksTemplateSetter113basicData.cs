@@ -1,8 +1,6 @@
-using Phx.Components.Data.ControlData;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.Yarn;
 using System;
 using System.Collections.Generic;
 using System.Linq;

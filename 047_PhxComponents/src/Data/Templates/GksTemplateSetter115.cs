@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
-using Phx.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Vision.Data;
 
 namespace Phx.Components.Data.Templates
 {

@@ -1,18 +1,10 @@
 using System;
 using System.Linq;
 
-using Phx.Common;
-using Phx.Common.Helpers;
-using Phx.Common.Types;
-using Phx.Common.EventAggregator.Events;
 
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Images;
-using Phx.Components.Data.PatternData.Machines;
 using Phx.Components.Data.PatternData.Shape;
-using Phx.Components.Data.PatternData.Styles;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.ValueItems;
 using Phx.Components.Data.Templates;
 
 using System.Runtime.InteropServices;

@@ -1,8 +1,6 @@
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.Templates.Interfaces;
-using Phx.TransportableData;
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;

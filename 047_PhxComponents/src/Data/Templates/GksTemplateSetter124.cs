@@ -3,7 +3,6 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.Templates;
-using Phx.DataBasics;
 
 namespace Phx.Components.Data.Templates
 {

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Scripting.Base;
-using Phx.Components.Scripting.Base.Script.ProtectionRows;
 
 
 #pragma warning disable S1075 // URIs should not be hardcoded

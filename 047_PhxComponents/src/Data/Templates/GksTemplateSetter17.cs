@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using Phx.Components.Data.PatternData.Catalog;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.Templates;

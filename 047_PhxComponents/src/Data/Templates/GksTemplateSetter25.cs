@@ -1,5 +1,4 @@
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Knitting;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
 using System;

@@ -1,5 +1,4 @@
 using System;
-using Phx.Components.Data.PatternData.Math;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
 using System.Runtime.InteropServices;

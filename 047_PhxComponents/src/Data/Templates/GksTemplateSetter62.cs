@@ -1,7 +1,4 @@
 using System.Runtime.InteropServices;
-using Phx.Components.Data.PatternData.ConstructionElement;
-using Phx.Components.Data.PatternData.ConstructionElement.Formula;
-using Phx.Components.Data.PatternData.ConstructionElement.Point;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
 using Key16 = Phx.Components.Data.PatternData.Tables.Key16;

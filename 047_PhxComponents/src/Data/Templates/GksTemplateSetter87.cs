@@ -1,4 +1,3 @@
-using Phx.Components.Data.PatternData.Entities;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
 using Dalranix.Cps.KeyManagement;

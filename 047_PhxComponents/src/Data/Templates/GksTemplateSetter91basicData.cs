@@ -6,7 +6,6 @@ namespace Phx.Components.Data.Templates
     using Phx.Components.Data.PatternData;
     using Phx.Components.Data.PatternData.Shape;
     using Phx.Components.Data.PatternData.Tables;
-    using Phx.Components.Data.PatternData.Templates;
 
     /// <summary>
     /// Sets template data: 91basicData

@@ -2,10 +2,7 @@
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;
-using Phx.ApplicationFramework;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Errors;
-using Phx.Components.Data.PatternData.Fabric;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
 

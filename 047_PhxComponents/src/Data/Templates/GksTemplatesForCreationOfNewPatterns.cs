@@ -1,5 +1,3 @@
-using Phx.Components.Data.PatternData.Ancestors;
-using Phx.Components.Data.PatternData.Seam;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
 using System;

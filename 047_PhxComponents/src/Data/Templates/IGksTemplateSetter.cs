@@ -1,7 +1,6 @@
 using JetBrains.Annotations;
 
 using Phx.Components.Data.PatternData.Shape;
-using Phx.System.GeometricShapes.Line;
 
 namespace Phx.Components.Data.Templates
 {

@@ -1,8 +1,5 @@
-using Phx.Components.Data.GraphicDataSets;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.PracticalBlocks;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.Utilities;
 using System.Buffers;
 using System.Collections.Concurrent;
 using System.Windows;

@@ -1,6 +1,5 @@
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Needles;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

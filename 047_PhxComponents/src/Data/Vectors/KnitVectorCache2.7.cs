@@ -1,4 +1,3 @@
-using Phx.Components.Logic;
 using Dalranix.Cps.Framework;
 using Dalranix.Cps.Framework.Logic;
 using System.Windows;

@@ -3,7 +3,6 @@ using Phx.Components.Data.PatternData.Collections;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Extensions;
 using System;
 using System.Windows;
 using System.Windows.Media;

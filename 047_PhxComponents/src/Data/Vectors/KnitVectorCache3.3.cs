@@ -4,10 +4,8 @@ using System.Drawing;
 using System.Drawing.Imaging;
 
 using Phx.Components.Data;
-using Phx.Components.Data.Compiler;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.Symbols;
 using Phx.Components.Infrastructure;
 using Phx.Extensions.UI;
 

@@ -5,8 +5,6 @@ using System.Runtime.InteropServices;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Phx.Components.Data.PatternData.State;
-using Svg;
-using Svg.Pathing;
 using Bitmap = System.Drawing.Bitmap;
 
 namespace Phx.Components.Data.Vectors

@@ -1,14 +1,6 @@
 using System.Collections.Concurrent;
 using JetBrains.Annotations;
-using Phx.Components.Data.Cache;
-using Phx.Components.Data.Internal;
-using Phx.Components.Data.Reference;
-using Phx.Components.ErrorHandling;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.DataSources;
-using Phx.Components.Infrastructure.Locking;
-using Phx.Components.Plugin;
-using Phx.Core;
 using Phx.Framework;
 
 namespace Phx.Components.Data.PatternData.Config

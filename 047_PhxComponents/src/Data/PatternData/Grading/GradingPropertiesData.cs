@@ -5,7 +5,6 @@ using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.Yarn;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.Notifications;
 using JetBrains.Annotations;
 
 namespace Phx.Components.Data.PatternData.Grading

@@ -9,7 +9,6 @@ using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Resources;
 
 namespace Phx.Components.Data.PatternData.KnittingElements
 {

@@ -3,7 +3,6 @@
 using System;
 using JetBrains.Annotations;
 
-using Phx.Components.Data.PatternData.Core;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Infrastructure;
 #endregion

@@ -7,7 +7,6 @@ using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.CustomMeta;
 using Phx.Components.Data.PatternData.ModificationHistory;
 using Phx.Components.Infrastructure;
-using Phx.Components.Shared.TransactionManager;
 using ModificationHistoryItem = Phx.Components.Data.PatternData.ModificationHistory.ModificationHistoryItem;
 
 namespace Phx.Components.Data.PatternData.KnittingElements

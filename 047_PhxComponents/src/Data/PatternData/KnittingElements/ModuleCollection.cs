@@ -10,7 +10,6 @@ using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.ModificationHistory;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Draw.Region;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic;
 

@@ -1,6 +1,5 @@
 using System.Collections.Immutable;
 using System.Linq;
-using Phx.Components.Data.PatternData.Cad;
 using Phx.Components.Data.PatternData.State;
 
 namespace Phx.Components.Data.PatternData.KnittingElements

@@ -9,7 +9,6 @@ using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.KnittingElements.MCJacquard;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Data.PatternData.KnittingElements.Core;
 
 namespace Phx.Components.Data.PatternData.KnittingElements
 {

@@ -20,7 +20,6 @@ using Phx.Components.Data.PatternData.KnittingElements.PredefinedDistortion;
 using Phx.Components.Data.PatternData.ModificationHistory;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.Sintral;
 using Phx.Components.Data.PatternData.UsedFlags;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI;
@@ -29,7 +28,6 @@ using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.FileMetaBlock;
 using Phx.Components.Data.PatternData.KnittingElements.MCJacquard;
 using Phx.Components.Data.PatternData.Yarn;
-using Phx.Components.Data.PatternData.IO;
 using Phx.Extensions;
 using Phx.Framework;
 #endregion

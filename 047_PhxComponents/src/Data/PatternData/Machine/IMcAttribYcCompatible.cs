@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 
-using Phx.CPU.Common.Misc;
 
 namespace Phx.Components.Data.PatternData.Machine {
     /// <summary>Machine attribut <see cref="Machine.McAttribYcCompatible"/>.</summary>

@@ -17,7 +17,6 @@ using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.Yarn;
-using Phx.Components.Data.VarianceTables;
 using Phx.Components.Infrastructure;
 using Phx.Framework;
 

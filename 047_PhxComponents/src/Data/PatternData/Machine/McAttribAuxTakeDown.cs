@@ -1,16 +1,12 @@
 using System;
 using System.Data;
 using System.Xml.Linq;
-using Phx.Components.Data.Json;
 
 namespace Phx.Components.Data.PatternData.Machine
 {
     #region using
 
     using Infrastructure;
-    using Machine.Handling;
-    using PatternDataManipulation;
-    using Storage;
 
     #endregion
     

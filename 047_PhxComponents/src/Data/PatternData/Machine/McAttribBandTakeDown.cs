@@ -7,10 +7,6 @@ namespace Phx.Components.Data.PatternData.Machine
     #region using
 
     using Infrastructure;
-    using Machine.Handling;
-    using PatternDataManipulation;
-    using Storage;
-	using Phx.Components.Data.Json;
 
     #endregion
     

@@ -6,7 +6,6 @@ using System.Xml.Linq;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.State.IControlDataEnums;
 using Phx.Components.Infrastructure;
-using Phx.Components.Settings;
 
 namespace Phx.Components.Data.PatternData.Machine
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Phx.Components.Infrastructure;
-using Phx.Components.Resources;
 using System.Xml.Linq;
 
 namespace Phx.Components.Data.PatternData.Machine

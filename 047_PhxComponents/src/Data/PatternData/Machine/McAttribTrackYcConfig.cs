@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Phx.Components.Data.PatternTypeBlock;
 using Phx.Components.Infrastructure;
-using Phx.Components.Resources;
 using System.Xml.Linq;
 
 namespace Phx.Components.Data.PatternData.Machine

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Xml.Linq;
-using Phx.Components.Data.PatternData.Machine.Interfaces;
 using Phx.Components.Infrastructure;
 
 namespace Phx.Components.Data.PatternData.Machine

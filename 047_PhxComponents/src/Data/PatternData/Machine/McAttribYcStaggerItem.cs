@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using Phx.Components.Data.PatternData.Machine.Interfaces;
 
 namespace Phx.Components.Data.PatternData.Machine
 {

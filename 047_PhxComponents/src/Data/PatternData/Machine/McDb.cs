@@ -3,8 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using JetBrains.Annotations;
-using Phx.Components.ErrorHandling;
-using Phx.Components.Scripting;
 using Phx.Framework;
 
 namespace Phx.Components.Data.PatternData.Machine

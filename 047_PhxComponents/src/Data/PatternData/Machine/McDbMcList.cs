@@ -4,10 +4,8 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using JetBrains.Annotations;
-using Phx.Components.ErrorHandling;
 using Phx.Framework;
 using Phx.Components.Infrastructure;
-using Phx.Core;
 
 namespace Phx.Components.Data.PatternData.Machine
 {

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using JetBrains.Annotations;
-using Phx.Components.Data.Cache;
-using Phx.Components.ErrorHandling;
 using Phx.Components.Infrastructure;
-using Phx.Core;
 using Phx.Framework;
 
 namespace Phx.Components.Data.PatternData.Machine

@@ -1,4 +1,3 @@
-using Phx.CPU.Common.Misc;
 
 namespace Phx.Components.Data.PatternData.Machine {
     /// <summary>

@@ -6,13 +6,9 @@ using System.Linq;
 
 using Phx.Components.Data.PatternData.Contracts;
 using Phx.Components.Data.PatternData.ModificationHistory;
-using Phx.Components.Data.PatternData.Pattern.Recolor;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.M1;
-using Phx.CPU.Common.Data;
-using Phx.CPU.Common.Misc;
 
 using Constants = Base.Constants;
 using GCM = Global.Helper.GlobalResources.ClientMachine;

@@ -1,25 +1,19 @@
 using Newtonsoft.Json;
 
-using Phx.CPU.Common.Data;
 
-using Global.Helper;
-using Global;
 using GM = Phx.Components.Data.PatternData.Machine;
 using CpuCommonTables = Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.M1;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.ModificationHistory;
 using Phx.Components.Data.PatternData.Contracts;
-using Phx.CPU.Common.Misc;
 using GCM = Global.Helper.GlobalResources.ClientMachine;
 using GS = Global.Helper.GlobalGeneralSettings;
 using GLH = Global.Helper.GlobalLocalizationHelper;
 using LS = Phx.CPU.Common.Extension.LinqExtensions;
 using GC = Global.Constants;
 using JetBrains.Annotations;
-using Phx.Components.Data.PatternData.Pattern.Recolor;
 
 namespace Phx.Components.Data.PatternData.Pattern {
     /// <summary>

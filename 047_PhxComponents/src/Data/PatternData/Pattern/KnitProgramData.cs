@@ -1,8 +1,5 @@
-using Phx.Components.Algorithms.GeometryKernel;
 using Phx.Components.Data.PatternData.Messages;
-using Phx.Components.Data.PatternData.ParameterData;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Framework;
 using Phx.Components.Infrastructure;
 using Dalranix.Cps.Common.Data.NodeData;
 using System;

@@ -1,6 +1,5 @@
 namespace Phx.Components.Data.PatternData.Pattern {
     using NCalc;
-    using Phx.Components.Data.PatternData.Pattern.Event;
     using Phx.Components.Infrastructure;
     using Phx.Translation;
     using System;
@@ -15,22 +14,12 @@ namespace Phx.Components.Data.PatternData.Pattern {
     using JetBrains.Annotations;
     using Phx.Components;
     using Phx.Components.Data;
-    using Phx.Components.Data.MachineData;
-    using Phx.Components.Data.MachineData.BaseData;
-    using Phx.Components.Data.MachineData.Infrastructure;
     using Phx.Components.Data.PatternData;
-    using Phx.Components.Data.PatternData.AuxiliaryYarns;
-    using Phx.Components.Data.PatternData.ColorArrangement;
-    using Phx.Components.Data.PatternData.Combinations;
-    using Phx.Components.Data.PatternData.ModuleArrangement;
     using Phx.Components.Data.PatternData.PatternProject;
-    using Phx.Components.Data.PatternData.Presentation;
-    using Phx.Components.Data.PatternData.RepeatArea;
     using Phx.Components.Data.PatternData.State;
     using Phx.Components.Data.PatternData.Tables;
     using Phx.Components.Data.PatternData.UsedFlags;
     using Phx.Components.Data.PatternData.Yarn;
-    using Phx.Save;
     using System.Xml.Linq;
     using System.Xml.Serialization;
 

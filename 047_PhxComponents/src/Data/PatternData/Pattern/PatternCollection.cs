@@ -1,6 +1,5 @@
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data.PatternData.ModificationHistory;
-using Phx.Components.Data.PatternData.Pattern.FileMetaBlock;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.State;
@@ -23,13 +22,9 @@ using Phx.Framework;
 using Phx.Translation;
 using BitmapFrame = System.Windows.Media.Imaging.BitmapFrame;
 using Image = System.Drawing.Image;
-using Phx.Components.Data.PatternData.TechnicData;
 using Phx.Components.Native;
-using Phx.Components.Data.PatternData.KnitProgramData;
-using Phx.Components.Data.PatternData.LatticeModel;
 using PngBitmapEncoder = System.Windows.Media.Imaging.PngBitmapEncoder;
 using PngInterlaceOption = System.Windows.Media.Imaging.PngInterlaceOption;
-using Phx.Components.Data.PatternData.ModuleData.Yarns;
 
 namespace Phx.Components.Data.PatternData.Pattern
 {

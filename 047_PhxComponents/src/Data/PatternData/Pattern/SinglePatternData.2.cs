@@ -1,9 +1,6 @@
 using JetBrains.Annotations;
-using Phx.Components.Data.PatternData.Attributes;
 using Phx.Components.Data.PatternData.Config;
-using Phx.Components.Data.PatternData.MeshFashion;
 using Phx.Components.Data.PatternData.PatternProject;
-using Phx.Components.Data.PatternData.PlateComposition;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.UsedFlags;
@@ -14,7 +11,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Xml.Serialization;
 using Phx.Components.Data.PatternData.Start;
-using Phx.Components.Data.PatternData.State.Backup;
 using Phx.Translation;
 
 namespace Phx.Components.Data.PatternData.Pattern

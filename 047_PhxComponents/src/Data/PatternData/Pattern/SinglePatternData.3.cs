@@ -1,6 +1,3 @@
-using Phx.Components.Base;
-using Phx.Components.Core;
-using Phx.Components.Data.Editor;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;

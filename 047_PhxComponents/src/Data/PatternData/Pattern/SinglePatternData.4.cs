@@ -4,19 +4,15 @@ using System.Diagnostics;
 using System.Linq;
 using System.Reactive.Linq;
 using Phx.Components.Business;
-using Phx.Components.Data.PatternData.Comparer;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Start;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.UsedFlags;
-using Phx.Components.Data.PrivateImplementations;
-using Phx.Components.Framework.StyleManager;
 using Phx.Components.Infrastructure;
 using Phx.Components.Infrastructure.ApplicationSettings;
 using JetBrains.Annotations;
-using Phx.Components.Data.PatternData.KnitProgram;
 
 namespace Phx.Components.Data.PatternData.Pattern
 {

@@ -3,33 +3,12 @@ using System.Data;
 using System.Windows;
 using JetBrains.Annotations;
 using Phx.Components.Business;
-using Phx.Components.Business.CodeScanner;
-using Phx.Components.Data.PatternData.Calculation.YarnConsumption;
 using Phx.Components.Data.PatternData.Config;
-using Phx.Components.Data.PatternData.Expand;
-using Phx.Components.Data.PatternData.Knit;
-using Phx.Components.Data.PatternData.Order;
-using Phx.Components.Data.PatternData.Order.TubeAndType;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Start;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Technic;
-using Phx.Components.Data.PatternData.Tubes;
-using Phx.Components.Data.PatternData.Yarns;
-using Phx.Components.Function.Godmother;
-using Phx.Components.Function.ViaCad;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.Graph;
-using Phx.Components.Infrastructure.Reference;
-using Phx.Components.Infrastructure.ScriptValues;
-using Phx.Components.Infrastructure.WorkFlow.Base;
-using Phx.Components.Infrastructure.WorkFlow.Impl.Forms;
-using Phx.Components.Infrastructure.WorkFlow.Impl.Start;
-using Phx.Components.Infrastructure.WorkFlow.Impl.Tubes;
-using Phx.Components.Infrastructure.WorkFlow.Impl.Yarns;
-using Phx.Components.UI.Ribbon.Business;
-using Phx.System.Handling;
 
 namespace Phx.Components.Data.PatternData.Pattern
 {

@@ -2,18 +2,10 @@ using System;
 using System.Linq;
 using System.Xml.Linq;
 using Phx.Components.Data.PatternData.Config;
-using Phx.Components.Data.PatternData.RampData;
-using Phx.Components.Data.PatternData.Solutions;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.SymbolsAndColor;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.Borderline;
-using Phx.Components.Data.PatternData.Tables.Chars;
-using Phx.Components.Data.PatternData.Tables.Colors;
-using Phx.Components.Data.PatternData.Tables.TableItem;
 using Dalranix.Cps.Framework.Misc;
 using Phx.Components.Infrastructure;
-using Phx.Components.Tools3d;
 using ILogger = Phx.Components.Infrastructure.ILogger;
 using Phx.Components.Data.PatternData.Start;
 

@@ -9,8 +9,6 @@ using System.Windows;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using JetBrains.Annotations;
-using Phx.Backend.Expressions.Iff;
-using Phx.Components.Algorithms.Pattern;
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.PatternProject;
@@ -18,15 +16,7 @@ using Phx.Components.Data.PatternData.Start;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.UsedFlags;
-using Phx.Components.Data.Tables;
-using Phx.Components.Data.Yarn;
-using Phx.Components.Extensions;
 using Phx.Components.Infrastructure;
-using Phx.Components.Resource;
-using Phx.Contracts.Data.PatternData;
-using Phx.Contracts.Data.PatternData.PatternProject;
-using Phx.Contracts.Data.PatternData.State;
-using Phx.Serialization;
 using Phx.Translation;
 
 

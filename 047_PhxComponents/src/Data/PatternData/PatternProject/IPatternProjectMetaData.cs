@@ -1,7 +1,5 @@
 using System;
-using Phx.Core.Metastore;
 using JetBrains.Annotations;
-using Phx.Components.Data.Contexts;
 
 namespace Phx.Components.Data.PatternData.PatternProject
 {

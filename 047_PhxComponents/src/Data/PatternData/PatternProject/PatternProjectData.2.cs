@@ -1,17 +1,11 @@
 using System;
 using System.Data;
-using Phx.Components.Data.PatternData.Analysis;
-using Phx.Components.Data.PatternData.ColorSystemData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Components.Data.PatternData.PatternProject.Compare;
-using Phx.Components.Data.PatternData.Repair;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.Yarn;
-using Phx.Components.Data.PatternProjectConversion;
 using Phx.Components.Infrastructure;
-using Phx.Components.Tools.Compare;
 using System.Linq;
 using Phx.Components.Data;
 using Dalranix.Utility;

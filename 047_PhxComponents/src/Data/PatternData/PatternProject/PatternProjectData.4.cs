@@ -1,17 +1,9 @@
 using JetBrains.Annotations;
-using Phx.Components.Data.PatternData.FabricParameter;
-using Phx.Components.Data.PatternData.JacquardProxies;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.KnittingMachine;
-using Phx.Components.Data.PatternData.Layout;
 using Phx.Components.Data.PatternData.Machine;
-using Phx.Components.Data.PatternData.Multicolor.ColorArrangement;
-using Phx.Components.Data.PatternData.Multicolor.SystemColor;
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Components.Data.PatternData.Proxies;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Utils;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -3,7 +3,6 @@ using System.Data;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Utils;
 using Phx.Components.Infrastructure;
 
 namespace Phx.Components.Data.PatternData.PatternProject;

@@ -1,10 +1,5 @@
-using Phx.Asserts;
 using Phx.Components;
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Core;
-using Phx.Components.Data.PatternData.ObjectData;
-using Phx.Components.Data.PatternData.ObjectData.Details;
-using Phx.Components.Data.PatternData.PrintData.ImageMetaData.Templates;
 using Phx.Components.Data.PatternData.Shape;
 using System;
 using System.Data;

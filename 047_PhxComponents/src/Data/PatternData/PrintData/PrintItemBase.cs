@@ -1,5 +1,4 @@
 using Phx;
-using Phx.Asserts;
 using Phx.Components;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Shape;

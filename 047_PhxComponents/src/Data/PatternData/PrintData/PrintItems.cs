@@ -2,7 +2,6 @@ using JetBrains.Annotations;
 using Phx;
 using Phx.Components;
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.PrintData.ImageMetaData.Templates;
 using Phx.Components.Data.PatternData.Shape;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Phx.Core.Metastore;
-using Phx.Components.Data.PatternData.KnittingElements.Cam.Design;
 using Phx.Components.Data.PatternData.Grading;
 using Phx.Components.Infrastructure;
 using JetBrains.Annotations;

@@ -1,5 +1,4 @@
 using System;
-using Phx.Core.Metastore;
 using JetBrains.Annotations;
 
 namespace Phx.Components.Data.PatternData.Shape

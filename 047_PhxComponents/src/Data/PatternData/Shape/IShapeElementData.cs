@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Phx.Core.Metastore;
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.KnittingElements;

@@ -1,5 +1,4 @@
 using System;
-using Phx.Core.Metastore;
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.KnittingElements;
 

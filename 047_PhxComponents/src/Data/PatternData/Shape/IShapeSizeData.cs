@@ -1,5 +1,4 @@
 using System;
-using Phx.Core.Metastore;
 using JetBrains.Annotations;
 using Microsoft.Win32.SafeHandles;
 using System.Collections.Generic;

@@ -1,6 +1,4 @@
 using Phx.Components.Data;
-using Phx.Components.Extensions;
-using Phx.Components.Modeling;
 
 namespace Phx.Components.Data.PatternData.Shape
 {

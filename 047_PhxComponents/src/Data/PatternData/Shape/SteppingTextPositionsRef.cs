@@ -1,11 +1,5 @@
 using System;
 using System.Xml.Linq;
-using Phx.Components.Data.PatternData.Shape.Arrows;
-using Phx.Components.Data.PatternData.Shape.Auxillary;
-using Phx.Components.Data.PatternData.Shape.BoundingBoxes;
-using Phx.Components.Data.PatternData.Shape.Contours;
-using Phx.Components.Data.PatternData.Shape.Lines;
-using Phx.Components.Data.PatternData.Shape.Stitches;
 using Phx.Components.Infrastructure;
 using static Phx.Components.Data.PatternData.FileReport;
 

@@ -4,7 +4,6 @@ using System;
 using System.Diagnostics;
 using System.Xml.Linq;
 using Phx.Components.Infrastructure;
-using Phx.Data;
 using Phx;
 
 namespace Phx.Components.Data.PatternData.Start;

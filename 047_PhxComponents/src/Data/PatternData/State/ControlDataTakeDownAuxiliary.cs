@@ -4,7 +4,6 @@ using System.Data;
 
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Properties;
 
 namespace Phx.Components.Data.PatternData.State {
   /// <summary>

@@ -1,4 +1,3 @@
-using Phx.Components.Utilities;
 using System;
 using static Phx.Components.Data.PatternData.FileReport;
 using static Phx.Components.Data.PatternData.FileReportWriter;

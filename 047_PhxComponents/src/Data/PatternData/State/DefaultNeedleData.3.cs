@@ -1,8 +1,5 @@
 using System;
 
-using Phx.Components.Data.Collections.Views.Session;
-using Phx.Components.Data.Iterators;
-using Phx.System;
 
 namespace Phx.Components.Data.PatternData.State
 {

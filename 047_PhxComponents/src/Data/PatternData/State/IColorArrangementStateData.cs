@@ -1,6 +1,5 @@
 namespace Phx.Components.Data.PatternData.State;
 
-using Message;
 using KnittingElements;
 
 /// <summary>

@@ -2,7 +2,6 @@ using JetBrains.Annotations;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Debug;
 
 namespace Phx.Components.Data.PatternData.State;
 

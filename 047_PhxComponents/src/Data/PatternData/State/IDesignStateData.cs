@@ -1,6 +1,5 @@
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Design;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
 

@@ -1,4 +1,3 @@
-using Phx.Debug;
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Pattern;

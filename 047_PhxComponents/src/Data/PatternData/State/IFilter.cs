@@ -1,7 +1,6 @@
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Debug;
 using _ = System.Int32;
 
 

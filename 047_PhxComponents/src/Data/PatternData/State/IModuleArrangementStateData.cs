@@ -2,7 +2,6 @@ using JetBrains.Annotations;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Debug;
 using _ = System.Int32;
 using UnreachableExceptionErrorException = Phx.Debug.UnreachableExceptionErrorException;
 

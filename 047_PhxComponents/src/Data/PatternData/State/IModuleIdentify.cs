@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Windows;
-using Phx.Debug;
 
 namespace Phx.Components.Data.PatternData.State;
 

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Phx.Debug;
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.Syntax;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.KnittingElements;
 

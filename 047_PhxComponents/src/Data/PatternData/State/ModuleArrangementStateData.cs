@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Xml.Linq;
-using Konstrukt.Files;
-using Konstrukt.Files.FormatConversionBase;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Config;

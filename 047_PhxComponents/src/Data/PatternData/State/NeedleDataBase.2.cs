@@ -1,4 +1,3 @@
-using Phx.Components.Data.PatternData.StateModifiers;
 using System;
 using System.Collections.Generic;
 using System.Linq;

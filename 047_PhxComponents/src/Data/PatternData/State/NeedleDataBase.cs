@@ -1,5 +1,3 @@
-using Phx.Components.Data.Core;
-using Phx.Components.Data.NeedleBedData;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

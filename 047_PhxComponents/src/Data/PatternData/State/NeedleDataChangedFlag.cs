@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 
-using Phx.Components.Common;
 using Phx.Components.Data;
 
 namespace Phx.Components.Data.PatternData.State {

@@ -3,8 +3,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.PatternProject;
-using Phx.Components.Data.PatternData.State.ActiveStates;
-using Phx.Components.Data.PatternData.State.Geometry;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using System.Xml.Serialization;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Phx.Components.Common;
 using Phx.Components.Data;
 
 namespace Phx.Components.Data.PatternData.State {

@@ -2,12 +2,9 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using JetBrains.Annotations;
-using Phx.Base.IO;
 using Phx.Components.Data.PatternData.Config;
-using Phx.Components.Data.PatternData.FileFormat;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Components.Data.PatternData.Pattern.PatternOperation;
 using Phx.Components.Data.PatternData.PatternProject;
 
 namespace Phx.Components.Data.PatternData.State

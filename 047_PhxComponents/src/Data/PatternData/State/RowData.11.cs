@@ -1,6 +1,4 @@
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Mutation;
-using Phx.Components.Data.PatternData.State.Elements;
 
 namespace Phx.Components.Data.PatternData.State
 {

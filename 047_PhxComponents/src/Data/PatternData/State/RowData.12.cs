@@ -4,8 +4,6 @@ using System.Data;
 using System.Linq;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.DataStructures;
-using Phx.HippoDataBasacis.DataBasics;
-using Phx.Types;
 
 namespace Phx.Components.Data.PatternData.State {
 	internal partial class RowData : IRowData {

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data.PatternData.Helpers;
-using Phx.Components.Data.PatternData.StateExtensions;
-using Phx.Components.SystemExtensions.Text;
-using Phx.Components.Visualization.Helpers;
 
 // ReSharper disable ConditionIsAlwaysTrueOrFalse
 

@@ -4,7 +4,6 @@ namespace Phx.Components.Data.PatternData.State
     using System.Collections.Generic;
     using System.Linq;
 
-    using Phx.Components.Data.PatternData.State.Kinds;
 
     /// <summary>
     /// Data class to handle 1 row state.

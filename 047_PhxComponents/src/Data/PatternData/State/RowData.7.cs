@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Phx.Components.Data.PatternData.Detachment;
-using Phx_Components_System_System;
 
 
 namespace Phx.Components.Data.PatternData.State {

@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Phx.Components.Data.PatternData.ControlData;
-using Phx.Components.Data.PatternData.Symbols.BasicSymbols;
-using Phx.Components.Data.PatternData.UndoRedo.Undoables.Rows.Modify;
 
 
 namespace Phx.Components.Data.PatternData.State;

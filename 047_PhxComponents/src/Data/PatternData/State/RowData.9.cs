@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Annotations;
-using Phx.Components.Data.Allocations;
 using Phx.Extensions;
 
 namespace Phx.Components.Data.PatternData.State

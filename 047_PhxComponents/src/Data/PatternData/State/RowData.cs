@@ -7,9 +7,7 @@ using Phx.Components.Data.PatternData.CustomMeta;
 using Phx.Components.Data.PatternData.DataStructures;
 using Phx.Components.Data.PatternData.Exceptions;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.KnitPlanElements;
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Components.Data.PatternData.Utility;
 
 namespace Phx.Components.Data.PatternData.State
 {

@@ -1,4 +1,3 @@
-using Phx.Components.Data.PatternData.Content;
 using System;
 using System.Collections;
 using System.Collections.Generic;

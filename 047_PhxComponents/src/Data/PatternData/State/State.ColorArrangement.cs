@@ -4,7 +4,6 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
-using Phx.Components.Framework;
 using System;
 using System.Data;
 using System.Diagnostics;

@@ -8,7 +8,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.PatternProject;
-using Phx.Components.Data.PatternData.Property;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 

@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using System.Xml.Linq;
 using Phx.Components.Data.PatternData.FileReport;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.ToolsAndPartTrees;
 
 namespace Phx.Components.Data.PatternData.State;
 

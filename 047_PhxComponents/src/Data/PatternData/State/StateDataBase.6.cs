@@ -3,12 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
-using Phx.Components.Common;
-using Phx.Components.Data.Layers;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.RedTape;
-using Phx.Components.Data.PatternData.Threads;
-using Phx.Components.Data.PatternData.Yarns;
 
 namespace Phx.Components.Data.PatternData.State;
 

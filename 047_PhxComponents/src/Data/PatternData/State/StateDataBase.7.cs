@@ -7,15 +7,12 @@ using System.Windows;
 using System.Windows.Media.Imaging;
 using JetBrains.Annotations;
 using Phx.Components.Business;
-using Phx.Components.Global.Util.Extensions;
-using Phx.Components.Global.Util.Logging;
 using Phx.Components.Infrastructure;
 using Phx.Components.Native;
 using Phx.Components.Native.NativeExtensions;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.KnittingElements.MCJacquard;
-using Phx.Components.Data.Tasks.TaskData.WorkingCoils;
 using static Phx.Components.Data.PatternData.Pattern.StateDataChangedMessage;
 
 namespace Phx.Components.Data.PatternData.State {

@@ -9,9 +9,6 @@ using System.Xml.Linq;
 
 using Phx.Components.Data.PatternData.CustomMeta;
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Components.Data.PatternData.TransactionPresenter;
-using Phx.Components.Native.Helper;
-using Phx.Tools.Extensions;
 
 using static Phx.Components.Data.PatternData.FileReport;
 using static Phx.Components.Data.PatternData.StorageDataIdentifier;

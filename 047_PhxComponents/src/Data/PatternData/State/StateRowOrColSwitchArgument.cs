@@ -1,4 +1,3 @@
-using Phx.Tools.Algorithms;
 
 namespace Phx.Components.Data.PatternData.State {
    /// <summary>

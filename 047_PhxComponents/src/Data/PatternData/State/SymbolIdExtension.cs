@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using Phx.Components.Data.Imaging.State;
 using Phx.Components.Data.Vectors;
 using Phx.Components.Infrastructure;
 

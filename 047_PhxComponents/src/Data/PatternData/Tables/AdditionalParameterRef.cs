@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Xml.Linq;
 using JetBrains.Annotations;
-using Phx.Components.Data.PatternData.ExtremX;
-using Phx.Components.Data.PatternData.NeedleBed;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Infrastructure;
 using SingleBed = Phx.Components.Data.PatternData.NeedleBed.SingleBed;

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Xml.Linq;
 using JetBrains.Annotations;
-using Phx.Components.Data.PatternData.Diagnostic;
 using Phx.Components.Infrastructure;
 
 namespace Phx.Components.Data.PatternData.Tables;

@@ -5,7 +5,6 @@ namespace Phx.Components.Data.PatternData.Tables;
 
 using JetBrains.Annotations;
 
-using Phx.Algorithms;
 
 using System.Collections.Generic;
 

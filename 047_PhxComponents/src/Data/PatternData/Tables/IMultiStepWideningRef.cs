@@ -2,7 +2,6 @@ namespace Phx.Components.Data.PatternData.Tables;
 
 using JetBrains.Annotations;
 
-using Phx.Algorithms;
 using Phx.Components.Data.PatternData.Shape;
 
 using System.Collections.Generic;

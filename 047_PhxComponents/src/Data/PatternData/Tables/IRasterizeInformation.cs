@@ -2,7 +2,6 @@ namespace Phx.Components.Data.PatternData.Tables;
 
 using JetBrains.Annotations;
 
-using Phx.Algorithms;
 
 /// <summary>
 /// Rasterizing results of shape lines; the arrays are null until set.

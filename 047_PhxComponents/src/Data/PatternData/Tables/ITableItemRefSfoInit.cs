@@ -4,7 +4,6 @@ namespace Phx.Components.Data.PatternData.Tables
     using JetBrains.Annotations;
     using Newtonsoft.Json;
     using Phx.Components.Data;
-    using Phx.Components.Data.Extensions;
     using Phx.Components.Data.PatternData.Pattern;
     
     /// <summary>

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Data;
 using System.Xml.Linq;
 using JetBrains.Annotations;
-using Phx.Components.BorderData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.Element;
 using Phx.Components.Infrastructure;
 
 namespace Phx.Components.Data.PatternData.Tables

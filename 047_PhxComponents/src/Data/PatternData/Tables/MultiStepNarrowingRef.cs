@@ -5,7 +5,6 @@ using System.Linq;
 using System.Xml.Linq;
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.Shape;
-using Phx.Components.Data.PatternData.Shape.ShapeElements;
 using Phx.Components.Data.PatternData.Start;
 using Phx.Components.Data.PatternData.Yarn;
 using Phx.Components.Infrastructure;

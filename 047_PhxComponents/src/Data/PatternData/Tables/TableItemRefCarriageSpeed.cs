@@ -8,7 +8,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Messages;
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Components.Data.PatternData.Tables.Contracts;
 using Phx.Components.Data.PatternData.Tables.TableExtensions;
 using Phx.Components.Infrastructure;
 using Phx.Translation;

@@ -6,7 +6,6 @@ using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.Start;
 using Phx.Components.Data.PatternData.UsedFlags;
 using Phx.Components.Infrastructure;
-using Phx.Components.Localization;
 
 namespace Phx.Components.Data.PatternData.Tables
 {

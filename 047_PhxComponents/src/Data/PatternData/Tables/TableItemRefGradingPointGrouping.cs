@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Xml.Linq;
 
-using Phx.Components.Data.PatternData.Annotations;
 using Phx.Components.Infrastructure;
 
 namespace Phx.Components.Data.PatternData.Tables;

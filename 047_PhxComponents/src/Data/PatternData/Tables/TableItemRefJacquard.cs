@@ -1,4 +1,3 @@
-using Phx.Components.Data.Key16Extension;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;

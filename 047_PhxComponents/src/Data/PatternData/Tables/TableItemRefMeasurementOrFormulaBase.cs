@@ -1,4 +1,3 @@
-using Phx.Type.CommonData;
 
 namespace Phx.Components.Data.PatternData.Tables;
 

@@ -5,10 +5,7 @@ using System.Xml.Linq;
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.Tables.TableExtensions;
-using Phx.Components.Data.PatternData.TableView;
 using Phx.Components.Infrastructure;
-using Phx.Components.Logging.LogMessageData;
-using Phx.Components.Properties;
 using Phx.Translation;
 
 namespace Phx.Components.Data.PatternData.Tables

@@ -7,10 +7,6 @@ using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Infrastructure;
 using System.Xml.Linq;
-using Phx.Components.Data.PatternData.InitComponents;
-using Phx.Components.Data.PatternData.ProductionOrder;
-using Phx.Components.Data.PatternData.PatternWork;
-using Phx.Components.Data.PatternData.SinglePatternInitializer;
 
 
 #endregion

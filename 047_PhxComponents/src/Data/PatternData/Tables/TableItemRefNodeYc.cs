@@ -5,8 +5,6 @@ using System.Xml.Linq;
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.Tables.TableExtensions;
-using Phx.Components.Data.PatternData.TManipulation;
-using Phx.Components.Data.PatternData.Xml;
 using Phx.Components.Infrastructure;
 
 namespace Phx.Components.Data.PatternData.Tables

@@ -5,7 +5,6 @@ using System.Xml.Linq;
 using Phx.Components.Infrastructure;
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.Tables.TableExtensions;
-using Phx.Components.Data.PatternData.TablesAccessor;
 using Phx.Translation;
 using System.Data;
 using System.Linq;

@@ -1,7 +1,5 @@
-using Phx.Components.Data.PatternData.Tables.Versions;
 using System;
 using System.Xml.Serialization;
-using Phx.Components.Data.PatternData.Tables.Versions.v2;
 
 namespace Phx.Components.Data.PatternData.Tables
 {

@@ -4,10 +4,7 @@ using System;
 
 using JetBrains.Annotations;
 
-using Phx.Components.Data.PatternData.JacquardStitchPass.JacquardData.Repeat;
 using Phx.Components.Data.PatternData.Shape;
-using Phx.Components.Data.PatternData.TransactionManager.DataTasks;
-using Phx.Components.Data.PatternData.TransactionManager.Operations;
 using Phx.Components.Infrastructure;
 
 namespace Phx.Components.Data.PatternData.Tables

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Xml.Linq;
 using JetBrains.Annotations;
 using Phx.Components.Data;
-using Phx.Components.Data.Extensions;
 using Phx.Components.Data.PatternData.Messages;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;

@@ -7,8 +7,6 @@ using System.Xml.Serialization;
 
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Infrastructure;
-using Phx.IPhx;
-using Phx.IPhx.Interface;
 using Phx.Translation;
 using Phx.Components.Data.PatternData.Pattern;
 using JetBrains.Annotations;

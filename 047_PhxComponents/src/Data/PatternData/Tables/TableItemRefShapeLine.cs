@@ -4,11 +4,9 @@ namespace Phx.Components.Data.PatternData.Tables
     using System.Collections.Generic;
     using System.Xml.Linq;
     using Phx.Components.Data;
-    using Phx.Components.Data.Delegates;
     using Phx.Components.Data.PatternData.Shape;
     using Phx.Components.Data.PatternData.Tables;
     using Phx.Components.Infrastructure;
-    using Phx.Components.Infrastructure.Logging;
     using Phx.Translation;
 
     /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using Phx.Components.Data.PatternData.Libraries.Legacy;
 using Phx.Components.Infrastructure;
 using System.Xml.Linq;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Phx.Components.Data.PatternData.Libraries.Legacy;
 using Phx.Components.Data.PatternData.Messages;
 using Phx.Components.Data.PatternData.Tables.TableExtensions;
 using Phx.Components.Infrastructure;

@@ -7,7 +7,6 @@ using JetBrains.Annotations;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Infrastructure;
-using Phx.Components.IO.Helper;
 using Dalranix;
 using Dalranix.IO.XML;
 using System.Xml.Linq;

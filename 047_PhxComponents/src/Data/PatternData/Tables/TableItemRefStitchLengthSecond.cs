@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Xml.Linq;
 using JetBrains.Annotations;
-using Phx.Components.Data.PatternData.TableInterface;
 using Phx.Components.Infrastructure;
 using Phx.Translation;
 

@@ -3,7 +3,6 @@ using System.Data;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Infrastructure;
-using Phx.Components.IO.Helper;
 using static Phx.Components.Data.PatternData.FileReport;
 using static Phx.Components.Data.PatternData.FileReportWriter;
 using System.Xml.Linq;

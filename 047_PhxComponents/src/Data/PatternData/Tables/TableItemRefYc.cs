@@ -5,8 +5,6 @@ using System.Diagnostics;
 using System.Linq;
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.Machine;
-using Phx.Components.Data.PatternData.Tables.ReadOnly;
-using Phx.Components.Data.PatternData.UserData;
 using Phx.Components.Infrastructure;
 using System.Xml.Linq;
 

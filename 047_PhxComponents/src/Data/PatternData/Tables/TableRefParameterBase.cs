@@ -1,7 +1,6 @@
 using System.Linq;
 using JetBrains.Annotations;
 using Dalranix.Cps.DataBasics;
-using Phx.Components.Data.PatternData.IO;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.UsedFlags;
 

@@ -3,7 +3,6 @@ using System;
 using JetBrains.Annotations;
 
 using Phx.Components.Data.PatternData.Shape;
-using Phx.Components.Data.PatternData.TransactionManager.DataTasks;
 using Phx.Components.Infrastructure;
 
 namespace Phx.Components.Data.PatternData.Tables

@@ -2,7 +2,6 @@ using System.Security.Cryptography;
 using System.Collections.Concurrent;
 using System.Reflection.Metadata;
 using Microsoft.Win32;
-using Lanvemex.Components.SaveLoad;
 
 namespace Phx.Components.Data
 {

@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
-using Phx.Components.Data.Modification;
-using Phx.Components.Data.Modification.Shape;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Config;
-using Phx.Components.Data.PatternData.General;
 using Phx.Components.Data.PatternData.Grading;
-using Phx.Components.Data.PatternData.Knit;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.PatternProject;
@@ -18,10 +14,8 @@ using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.Templates;
-using Phx.Components.Data.Wizard;
 using Lanvemex.Components.Infrastructure.ApplicationSettings;
-using Lanvemex.Components.Localization;
-using Lanvemex.Extensions;
+using Phx.Extensions;
 
 
 namespace Phx.Components.Data

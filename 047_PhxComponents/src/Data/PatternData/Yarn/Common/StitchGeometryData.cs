@@ -2,12 +2,9 @@ using System;
 using System.Data;
 using System.Globalization;
 using System.Xml.Linq;
-using Phx.Components.Data.LogicalPatternData;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Yarn.Common;
 using Phx.Components.Data.PatternData.Yarn.Elements;
-using Phx.Components.Data.PatternData.Yarn.Parts;
-using Phx.Components.Data.PatternData.Yarn.Parts.Patterns;
 using Phx.Components.Infrastructure;
 
 namespace Phx.Components.Data.PatternData.Yarn.Common

@@ -4,12 +4,8 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
-using Phx.Common;
 using Phx.Components.Data.PatternData.ModificationHistory;
 using Phx.Components.Infrastructure;
-using Phx.Diagnostics;
-using Phx.Diagnostics.PDD;
-using Phx.IO;
 using XmlExtensions = Phx.Components.Data.XmlExtensions;
 namespace Phx.Components.Data.PatternData.Yarn.Elements
 {

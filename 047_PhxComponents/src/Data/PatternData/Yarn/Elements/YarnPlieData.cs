@@ -3,12 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Xml.Linq;
-using Phx.Common;
 using Phx.Components.Data.PatternData.Yarn.Elements.PlieModels;
 using Phx.Components.Infrastructure;
-using Phx.Diagnostics;
-using Phx.Diagnostics.PDD;
-using Phx.IO;
 using XmlExtensions = Phx.Components.Data.XmlExtensions;
 namespace Phx.Components.Data.PatternData.Yarn.Elements
 {

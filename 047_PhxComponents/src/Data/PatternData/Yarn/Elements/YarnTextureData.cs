@@ -11,7 +11,6 @@ using Phx;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.ModificationHistory;
-using Phx.Components.Infrastructure.Compression;
 
 namespace Phx.Components.Data.PatternData.Yarn.Elements
 {

@@ -1,15 +1,9 @@
 using System;
 using System.Runtime.InteropServices;
-using Lanvemex.Data;
 using Lanvemex.Components;
-using Phx.Components.Data.DocumentData;
-using Phx.Components.Data.ProductData;
 using Phx.Components.Data.Templates;  
-using Phx.Components.Data.PatternData.Calculations.Kkd;
-using Phx.Components.Data.PatternData.Garment;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Logging;
 using Phx.Components.Data.PatternData;
 using System.Linq;
 

@@ -5,8 +5,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.DataBasics.Basic;
-using Lanvemex.Framework.Data;
 
 namespace Phx.Components.Data.Templates
 {

@@ -3,14 +3,9 @@ using System.Linq;
 using System.Runtime.InteropServices;
 
 using Phx.Components.Data.Templates;
-using Lanvemex.Components.Framework.Scripting.Api;
-using Phx.Components.Data.SizeManagement;
-using Phx.Components.Data.ScriptingAccess;
-using Phx.Components.Data.Patterns;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.UserDataBase;
 
 namespace Phx.Components.Data.Templates
 {

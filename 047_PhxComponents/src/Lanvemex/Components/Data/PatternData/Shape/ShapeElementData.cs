@@ -8,7 +8,7 @@ using System.Xml.Linq;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.Yarn;
 using Lanvemex.Components.Infrastructure;
-using Lanvemex.Extensions;
+using Phx.Extensions;
 
 namespace Phx.Components.Data.PatternData.Shape;
 

@@ -3,7 +3,7 @@ using System.Xml.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Lanvemex.Components.Infrastructure;
-using Lanvemex.Extensions;
+using Phx.Extensions;
 using System;
 using System.Linq;
 using System.Data;

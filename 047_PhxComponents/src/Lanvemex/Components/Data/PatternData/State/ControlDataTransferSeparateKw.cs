@@ -1,6 +1,3 @@
-using Phx.Components.Data.PatternData.Contexts;
-using Phx.Components.Data.PatternData.Description;
-using Phx.Components.Data.PatternData.Support;
 using System;
 using System.Xml.Linq;
 

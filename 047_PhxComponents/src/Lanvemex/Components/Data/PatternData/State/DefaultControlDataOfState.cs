@@ -8,14 +8,7 @@ using System.Xml.Linq;
 using Microsoft.Win32;
 using Phx.Components.Data.Messages;
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Components.Data.PatternData.Structure;
-using Phx.Components.Data.PatternData.Structure.Events;
-using Lanvemex.Transaction;
-using Phx.Components.Data.PatternData.DocumentComparer;
-using Phx.Components.Data.PatternData.Bitmap;
 using Phx.Components.Data.PatternData.PatternProject;
-using Phx.Components.Data.PatternData.YarnColor;
-using Phx.Components.Data.PatternData.Structure.Events.ControlData;
 
 namespace Phx.Components.Data.PatternData.State
 {

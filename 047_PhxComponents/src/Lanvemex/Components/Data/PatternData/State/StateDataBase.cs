@@ -1,8 +1,3 @@
-using Lanvemex.Basics.DataModel;
-using Lanvemex.Core;
-using Phx.Components.Data.ChangeSupport;
-using Phx.Components.Data.InstructionProgram;
-using Phx.Components.Data.NeedleData;
 using Phx.Components.Data.PatternData.Tables;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

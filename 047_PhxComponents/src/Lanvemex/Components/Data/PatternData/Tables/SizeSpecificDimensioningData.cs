@@ -3,7 +3,6 @@ using System.Xml.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Lanvemex.Components.Infrastructure;
-using Lanvemex.Framework.Extensions.PatternData;
 
 namespace Phx.Components.Data.PatternData.Tables
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Xml.Linq;
-using Phx.Components.Data.PatternData.CaItems;
 using Phx.Components.Data.PatternData.Shape;
 using Lanvemex.Components.Infrastructure;
 

@@ -1,8 +1,6 @@
 using System;
 using System.Data;
 using System.Xml.Linq;
-using Phx.Components.Data.PatternData.CaItems;
-using Phx.Components.Data.PatternData.KnitData;
 using Phx.Components.Data.PatternData.Shape;
 using Lanvemex.Components.Infrastructure;
 

@@ -10,7 +10,7 @@ using Phx.Components.Data.PatternData.Tables.TableExtensions;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Translation;
+using Phx.Translation;
 using JetBrains.Annotations;
 
 namespace Phx.Components.Data.PatternData.Tables

@@ -8,9 +8,8 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Tables.TableExtensions;
-using Phx.Components.Data.Tolerances;
 using Lanvemex.Components.Infrastructure;
-using Lanvemex.Translation;
+using Phx.Translation;
 
 namespace Phx.Components.Data.PatternData.Tables;
 

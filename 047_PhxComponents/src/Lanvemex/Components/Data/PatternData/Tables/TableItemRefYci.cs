@@ -16,7 +16,7 @@ using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Messages;
 using Phx.Components.Data.PatternData.FileReport;
 using Lanvemex.Components.Infrastructure;
-using Lanvemex.Translation;
+using Phx.Translation;
 
 
 namespace Phx.Components.Data.PatternData.Tables

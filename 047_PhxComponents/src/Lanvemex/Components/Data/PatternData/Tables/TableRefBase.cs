@@ -5,11 +5,6 @@ using System.Data;
 using System.Linq;
 using System.Xml.Linq;
 using JetBrains.Annotations;
-using Phx.Components.Data.UtilityInterface;
-using Phx.Components.Data.Extension;
-using Phx.Components.Data.Extension.YXml;
-using Phx.Components.Data.PatternData.Link;
-using Phx.Components.Data.PatternData.Tables.Utility;
 using Phx.Components.Data.PatternData.Yarn;
 using Lanvemex.Components.Infrastructure;
 

@@ -1,8 +1,5 @@
 using System;
 using JetBrains.Annotations;
-using Phx.Components.Data.Extension;
-using Phx.Components.Data.Extension.YXml;
-using Phx.Components.Data.PatternData.Number;
 
 namespace Phx.Components.Data.PatternData.Tables
 {
