@@ -1,3 +1,4 @@
+using JetBrains.Annotations;
 using System.Xml.Linq;
 using Phx.Extensions;
 

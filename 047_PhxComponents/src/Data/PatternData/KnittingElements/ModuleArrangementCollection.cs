@@ -1,3 +1,5 @@
+using JetBrains.Annotations;
+using System.Diagnostics;
 namespace Phx.Components.Data.PatternData.KnittingElements;
 
 [DebuggerDisplay("ModuleArrangementCollection: {moduleArrangements.Count} MAs")]

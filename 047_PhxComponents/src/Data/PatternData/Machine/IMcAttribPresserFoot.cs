@@ -1,3 +1,4 @@
+using System.Collections.ObjectModel;
 namespace Phx.Components.Data.PatternData.Machine {
     using ST = Machine.PresserFootType;
     using C = Phx.Components.Data.PatternData.State.IControlDataEnums;

@@ -1,3 +1,4 @@
+using System.Collections.ObjectModel;
 namespace Phx.Components.Data.PatternData.Machine {
     /// <summary>Machine attribut <see cref="Machine.McAttribSystemFunction"/>.</summary>
     public interface IMcAttribSystemFunction : IDataContract {

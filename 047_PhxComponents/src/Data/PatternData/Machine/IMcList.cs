@@ -1,3 +1,4 @@
+using System.Collections.ObjectModel;
 namespace Phx.Components.Data.PatternData.Machine {
     /// <summary>Provide a list of all supported machines.</summary>
     public interface IMcList : IDataContract {

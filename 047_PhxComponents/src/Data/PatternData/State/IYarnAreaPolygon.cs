@@ -1,3 +1,4 @@
+using JetBrains.Annotations;
 using System.Windows;
 
 namespace Phx.Components.Data.PatternData.State;

@@ -1,3 +1,4 @@
+using JetBrains.Annotations;
 using Phx.Components.Data.PatternData;
 
 namespace Phx.Components.Data.PatternData.Tables;

@@ -1,3 +1,4 @@
+using JetBrains.Annotations;
 namespace Phx.Components.Data.PatternData.Tables;
 
 /// <summary>

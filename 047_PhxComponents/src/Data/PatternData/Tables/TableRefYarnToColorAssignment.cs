@@ -8,6 +8,7 @@ namespace Phx.Components.Data.PatternData.Tables
     using System.Xml.Linq;
 
     using JetBrains.Annotations;
+    using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
 
     using Phx.Components.Data.PatternData.PatternProject;
 

@@ -12,6 +12,7 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Translation;
 using JetBrains.Annotations;
+using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
 
 namespace Phx.Components.Data.PatternData.Tables
 {
