@@ -1,0 +1,224 @@
+// Stand-in for ActiproSoftware.Windows.Controls.Docking: docking windows (tool windows and document
+// windows) are content controls that a dock site hosts; they keep their state (docked, floating,
+// auto-hidden, document), whether they are open, and when they were last active.
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Markup;
+using System.Windows.Media;
+
+[assembly: XmlnsDefinition("http://schemas.actiprosoftware.com/winfx/xaml/docking", "ActiproSoftware.Windows.Controls.Docking")]
+
+namespace ActiproSoftware.Windows.Controls.Docking
+{
+    public enum DockingWindowState
+    {
+        Docked,
+        Floating,
+        AutoHide,
+        Document,
+        MaximizedDocument,
+    }
+
+    public abstract class DockingWindow : ContentControl
+    {
+        public static readonly DependencyProperty TitleProperty =
+            DependencyProperty.Register(nameof(Title), typeof(string), typeof(DockingWindow));
+
+        public static readonly DependencyProperty IsSelectedProperty =
+            DependencyProperty.Register(nameof(IsSelected), typeof(bool), typeof(DockingWindow), new PropertyMetadata(false));
+
+        public static readonly DependencyProperty IsActiveProperty =
+            DependencyProperty.Register(nameof(IsActive), typeof(bool), typeof(DockingWindow), new PropertyMetadata(false));
+
+        public static readonly DependencyProperty IsOpenProperty =
+            DependencyProperty.Register(nameof(IsOpen), typeof(bool), typeof(DockingWindow), new PropertyMetadata(false));
+
+        public static readonly DependencyProperty StateProperty =
+            DependencyProperty.Register(nameof(State), typeof(DockingWindowState), typeof(DockingWindow), new PropertyMetadata(DockingWindowState.Docked));
+
+        public static readonly DependencyProperty ImageSourceProperty =
+            DependencyProperty.Register(nameof(ImageSource), typeof(ImageSource), typeof(DockingWindow));
+
+        protected DockingWindow()
+        {
+            UniqueId = Guid.NewGuid();
+        }
+
+        public string Title
+        {
+            get => (string)GetValue(TitleProperty);
+            set => SetValue(TitleProperty, value);
+        }
+
+        public bool IsSelected
+        {
+            get => (bool)GetValue(IsSelectedProperty);
+            set => SetValue(IsSelectedProperty, value);
+        }
+
+        public bool IsActive
+        {
+            get => (bool)GetValue(IsActiveProperty);
+            set => SetValue(IsActiveProperty, value);
+        }
+
+        public bool IsOpen
+        {
+            get => (bool)GetValue(IsOpenProperty);
+            private set => SetValue(IsOpenProperty, value);
+        }
+
+        public DockingWindowState State
+        {
+            get => (DockingWindowState)GetValue(StateProperty);
+            protected set => SetValue(StateProperty, value);
+        }
+
+        public ImageSource ImageSource
+        {
+            get => (ImageSource)GetValue(ImageSourceProperty);
+            set => SetValue(ImageSourceProperty, value);
+        }
+
+        public Guid UniqueId { get; set; }
+
+        public string SerializationId { get; set; }
+
+        /// <summary>Windows of one group are shown together.</summary>
+        public string WindowGroupName { get; set; }
+
+        public bool CanClose { get; set; } = true;
+
+        public bool CanDock { get; set; } = true;
+
+        public bool CanAttach { get; set; } = true;
+
+        public bool CanFloat { get; set; } = true;
+
+        public bool CanAutoHide { get; set; } = true;
+
+        public bool IsFloating => State == DockingWindowState.Floating;
+
+        public DateTime LastActiveDateTime { get; internal set; }
+
+        /// <summary>The dock site that hosts this window.</summary>
+        public DockSite DockSite { get; internal set; }
+
+        /// <summary>The element the window is shown in (its dock site, or the floating window's content).</summary>
+        public FrameworkElement DockHost => DockSite;
+
+        /// <summary>The container the window is shown in.</summary>
+        public FrameworkElement ParentContainer => Parent as FrameworkElement;
+
+        public void Open()
+        {
+            DockSite?.OpenWindow(this);
+            IsOpen = true;
+        }
+
+        public void Close()
+        {
+            if (!IsOpen) return;
+            if (DockSite != null && !DockSite.CanCloseWindow(this)) return;
+            IsOpen = false;
+            IsActive = false;
+            DockSite?.CloseWindow(this);
+        }
+
+        public void Activate()
+        {
+            if (!IsOpen) Open();
+            DockSite?.ActivateWindow(this);
+            Focus();
+        }
+
+        public void Float()
+        {
+            State = DockingWindowState.Floating;
+            if (!IsOpen) Open();
+        }
+
+        internal void SetActive(bool active)
+        {
+            IsActive = active;
+            IsSelected = active || IsSelected;
+            if (active) LastActiveDateTime = DateTime.Now;
+        }
+    }
+
+    public class ToolWindow : DockingWindow
+    {
+        public ToolWindow()
+        {
+        }
+
+        public ToolWindow(DockSite dockSite)
+        {
+            DockSite = dockSite;
+            dockSite?.ToolWindows.Add(this);
+        }
+
+        /// <summary>Docks the window to a side of the target (the dock site or another window).</summary>
+        public void Dock(FrameworkElement target, Side side)
+        {
+            State = DockingWindowState.Docked;
+            DockedSide = side;
+            if (!IsOpen) Open();
+        }
+
+        public Side DockedSide { get; private set; } = Side.Left;
+
+        public void AutoHide()
+        {
+            State = DockingWindowState.AutoHide;
+            if (!IsOpen) Open();
+        }
+
+        public void AutoHide(Side side)
+        {
+            DockedSide = side;
+            AutoHide();
+        }
+    }
+
+    public class DocumentWindow : DockingWindow
+    {
+        public DocumentWindow()
+        {
+            State = DockingWindowState.Document;
+        }
+
+        public DocumentWindow(DockSite dockSite) : this()
+        {
+            DockSite = dockSite;
+            dockSite?.DocumentWindows.Add(this);
+        }
+
+        public string FileName { get; set; }
+
+        public bool CanMoveToNextContainer => false;
+
+        public bool CanMoveToPreviousContainer => false;
+
+        public bool CanMoveToNewHorizontalContainer => false;
+
+        public bool CanMoveToNewVerticalContainer => false;
+
+        /// <summary>Moves the document to the previous container; the stand-in has one container, so there is none.</summary>
+        public void MoveToPreviousContainer()
+        {
+        }
+
+        public static RoutedCommand MoveToNextContainerCommand { get; } = new RoutedCommand(nameof(MoveToNextContainerCommand), typeof(DocumentWindow));
+
+        public static RoutedCommand MoveToPreviousContainerCommand { get; } = new RoutedCommand(nameof(MoveToPreviousContainerCommand), typeof(DocumentWindow));
+
+        public static RoutedCommand MoveToNewHorizontalContainerCommand { get; } = new RoutedCommand(nameof(MoveToNewHorizontalContainerCommand), typeof(DocumentWindow));
+
+        public static RoutedCommand MoveToNewVerticalContainerCommand { get; } = new RoutedCommand(nameof(MoveToNewVerticalContainerCommand), typeof(DocumentWindow));
+
+        public static RoutedCommand MoveToPrimaryMdiHostCommand { get; } = new RoutedCommand(nameof(MoveToPrimaryMdiHostCommand), typeof(DocumentWindow));
+    }
+}
