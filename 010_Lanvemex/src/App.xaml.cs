@@ -1,12 +1,12 @@
 using System;
 using System.Windows;
 using ActiproSoftware.Products;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.UI.Theme;
+using Phx.Components.Infrastructure;
+using Phx.Components.UI.Theme;
 using Phx.Components.Data;
-using Lanvemex.Translation;
-using Lanvemex.ViewModel;
-using Lanvemex.View;
+using Phx.Translation;
+using Phx.ViewModel;
+using Phx.View;
 using System.Linq;
 using System.Runtime;
 using System.Windows.Controls;

@@ -1,8 +1,8 @@
-using Lanvemex.Components.Tools.ImageImport.ImageImportInterfaces;
-using Lanvemex.Components.Tools.ImageImport.OpenWithList;
+using Phx.Components.Tools.ImageImport.ImageImportInterfaces;
+using Phx.Components.Tools.ImageImport.OpenWithList;
 using System.Collections.Generic;
 
-namespace Lanvemex.Components.Tools.ImageImport {
+namespace Phx.Components.Tools.ImageImport {
     /// <summary>
     /// Two entries are equal when their Name matches, even if they are different objects.
     /// </summary>

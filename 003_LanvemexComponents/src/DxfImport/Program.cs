@@ -1,11 +1,11 @@
-using Lanvemex.Components.Business;
+using Phx.Components.Business;
 using Phx.Components.Data;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.UI.Dialogs;
-using Lanvemex.Components.UI.Theme;
+using Phx.Components.Infrastructure;
+using Phx.Components.UI.Dialogs;
+using Phx.Components.UI.Theme;
 using ActiproSoftware.Products;
 using ActiproSoftware.Windows.Themes;
-using Lanvemex.Translation;
+using Phx.Translation;
 using System;
 using System.Diagnostics;
 using System.Linq;
@@ -14,13 +14,13 @@ using System.Runtime;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Media;
-using Lanvemex.Components.DxfImport.MainWindow.View.MainWindow;
-using Lanvemex.Components.DxfImport.MainWindow.ViewModel.MainWindow;
+using Phx.Components.DxfImport.MainWindow.View.MainWindow;
+using Phx.Components.DxfImport.MainWindow.ViewModel.MainWindow;
 using System.Configuration;
 using System.Windows.Interop;
 using System.Windows.Threading;
 
-namespace Lanvemex.Components.DxfImport
+namespace Phx.Components.DxfImport
 {
     /// <summary>
     /// Application start point

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Lanvemex.Components.DxfImport.Interfaces;
+using Phx.Components.DxfImport.Interfaces;
 
-namespace Lanvemex.Components.DxfImport
+namespace Phx.Components.DxfImport
 {
 	/// <summary>
 	/// Undo moves a command from the undo stack to the redo stack and Redo moves it back, so each

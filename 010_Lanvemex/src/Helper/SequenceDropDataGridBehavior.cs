@@ -5,13 +5,13 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Microsoft.Xaml.Behaviors;
-using Lanvemex.Components.UI.BasicControls.Controls.DataGrid;
-using Lanvemex.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Helper;
-using Lanvemex.ViewModel;
+using Phx.Components.UI.BasicControls.Controls.DataGrid;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Helper;
+using Phx.ViewModel;
 
-namespace Lanvemex.Helper;
+namespace Phx.Helper;
 
 /// <summary>
 /// Simple Drop Behavior to Drag&Drop *.zip files into the sequence editor

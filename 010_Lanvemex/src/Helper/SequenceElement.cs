@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.ViewModel;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.ViewModel;
 
-namespace Lanvemex.Helper;
+namespace Phx.Helper;
 
 /// <summary>
 /// Simple Class to pack the row data of the SequenceEditor

@@ -1,11 +1,11 @@
 using System;
 using System.Windows;
 using ActiproSoftware.Windows.Controls.Ribbon;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.ViewModel;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.ViewModel;
 using Window = ActiproSoftware.Windows.Controls.Ribbon.RibbonWindow;
 
-namespace Lanvemex.View
+namespace Phx.View
 {
     public partial class SequenceEditorDialog : RibbonWindow
     {

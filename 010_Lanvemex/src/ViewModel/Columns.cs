@@ -1,4 +1,4 @@
-namespace Lanvemex.ViewModel
+namespace Phx.ViewModel
 {
  /// <summary>
  /// Identifies the grid columns. Name marks the column that accepts zip drops.

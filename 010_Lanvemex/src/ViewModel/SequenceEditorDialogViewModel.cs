@@ -1,10 +1,10 @@
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Components.UI.Dialogs.Common;
-using Lanvemex.Helper;
-using Lanvemex.Translation;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.Dialogs.Common;
+using Phx.Helper;
+using Phx.Translation;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,7 +17,7 @@ using System.Windows;
 using System.Windows.Data;
 using System.Xml.Linq;
 
-namespace Lanvemex.ViewModel
+namespace Phx.ViewModel
 {
     public class SequenceEditorDialogViewModel : ViewModelBase
     {

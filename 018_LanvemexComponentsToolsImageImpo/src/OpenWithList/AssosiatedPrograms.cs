@@ -1,10 +1,10 @@
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
-using Lanvemex.Components.Tools.ImageImport;
-using Lanvemex.Components.Tools.ImageImport.Properties;
-using Lanvemex.Components.Tools.ImageImport.Type;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.UI.BasicControls.Commands;
+using Phx.Components.Tools.ImageImport;
+using Phx.Components.Tools.ImageImport.Properties;
+using Phx.Components.Tools.ImageImport.Type;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.Commands;
 using System.Drawing.Imaging;
 using System.Windows;
 using System.Windows.Interop;
@@ -12,7 +12,7 @@ using System.Windows.Media;
 
 using Path = System.IO.Path;
 
-namespace Lanvemex.Components.Tools.ImageImport.OpenWithList
+namespace Phx.Components.Tools.ImageImport.OpenWithList
 {
     /// <summary>
     /// A plain data holder. Its properties raise no change notifications, so edits made after

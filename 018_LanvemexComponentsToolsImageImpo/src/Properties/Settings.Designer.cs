@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Tools.ImageImport.Properties {
+namespace Phx.Components.Tools.ImageImport.Properties {
     
     
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]

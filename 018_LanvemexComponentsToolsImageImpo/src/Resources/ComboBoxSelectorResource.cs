@@ -1,7 +1,7 @@
-using Lanvemex.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.BasicControls.Helpers;
 using System.Runtime.CompilerServices;
 
-namespace Lanvemex.Components.Tools.ImageImport.Resources
+namespace Phx.Components.Tools.ImageImport.Resources
 {
     public class ComboBoxSelectorResource
     {

@@ -1,6 +1,6 @@
-namespace Lanvemex.Components.Tools.ImageImport.Resources
+namespace Phx.Components.Tools.ImageImport.Resources
 {
-    using Lanvemex.Components.UI.BasicControls.Helpers;
+    using Phx.Components.UI.BasicControls.Helpers;
 
     /// <summary>
     /// Interaction logic for ComboBoxSelectorResource.xaml

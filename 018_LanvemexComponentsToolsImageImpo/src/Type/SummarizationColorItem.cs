@@ -1,14 +1,14 @@
-using Lanvemex.Components.Business.TypeDefinition;
+using Phx.Components.Business.TypeDefinition;
 using Phx.Components.Data;
-using Lanvemex.Components.Tools.ImageImport;
+using Phx.Components.Tools.ImageImport;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.BaseClasses;
 
-namespace Lanvemex.Components.Tools.ImageImport.Type
+namespace Phx.Components.Tools.ImageImport.Type
 {
     /// <summary>
     /// Pairs a source colour with its target pattern colour. Only the two colours are serialized;

@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
 using Microsoft.Win32;
-using Lanvemex.Components.Business.TypeDefinition;
+using Phx.Components.Business.TypeDefinition;
 using Phx.Components.Data;
 using System.Windows;
 using System.Windows.Controls.Primitives;
@@ -14,9 +14,9 @@ using System.Windows.Media.Imaging;
 using Color = System.Windows.Media.Color;
 using ColorConverter = System.Windows.Media.ColorConverter;
 using Cursor = System.Windows.Input.Cursor;
-using Lanvemex.Components.Tools.ImageImport.Type;
+using Phx.Components.Tools.ImageImport.Type;
 
-namespace Lanvemex.Components.Tools.ImageImport.Type
+namespace Phx.Components.Tools.ImageImport.Type
 {
     /// <summary>
     /// Stateless helpers for file dialogs, a checkerboard brush, pixel access, colour conversion,

@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace Lanvemex.Components.Tools.ImageImport.View;
+namespace Phx.Components.Tools.ImageImport.View;
 
 /// <summary>
 /// Interaction logic for ColorSettingsView.vision.xaml

@@ -1,6 +1,6 @@
 using System;
 
-namespace Lanvemex.Components.Tools.ImageImport.Zoom
+namespace Phx.Components.Tools.ImageImport.Zoom
 {
     /// <summary>
     /// Event data for a change in display size. It carries the new pixel dimensions and the image

@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Tools.ImageImport.Zoom
+namespace Phx.Components.Tools.ImageImport.Zoom
 {
     /// <summary>
     /// A single cell of a Table. It holds raw bytes.

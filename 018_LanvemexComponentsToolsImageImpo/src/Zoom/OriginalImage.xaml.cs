@@ -1,9 +1,9 @@
-using Lanvemex.Components.Tools.ImageImport.Zoom.ViewModel;
+using Phx.Components.Tools.ImageImport.Zoom.ViewModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 
-namespace Lanvemex.Components.Tools.ImageImport.Zoom
+namespace Phx.Components.Tools.ImageImport.Zoom
 {
     public partial class OriginalImage : UserControl
     {

@@ -1,11 +1,11 @@
-using Lanvemex.Components.Tools.ImageImport.Zoom.ViewModel;
+using Phx.Components.Tools.ImageImport.Zoom.ViewModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
-namespace Lanvemex.Components.Tools.ImageImport.Zoom
+namespace Phx.Components.Tools.ImageImport.Zoom
 {
     public partial class ReducedImage : UserControl
     {

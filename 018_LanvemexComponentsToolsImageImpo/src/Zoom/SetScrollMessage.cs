@@ -1,6 +1,6 @@
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 
-namespace Lanvemex.Components.Tools.ImageImport.Zoom
+namespace Phx.Components.Tools.ImageImport.Zoom
 {
     /// <summary>
     /// Asks the main view model to record a new scroll position.

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 
-namespace Lanvemex.Components.Tools.ImageImport.Zoom
+namespace Phx.Components.Tools.ImageImport.Zoom
 {
     /// <summary>
     /// A grid of Rows. CountRows and CountColumns are declared sizes, not the number of rows

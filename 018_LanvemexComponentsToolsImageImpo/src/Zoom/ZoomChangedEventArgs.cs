@@ -1,6 +1,6 @@
 using System;
 
-namespace Lanvemex.Components.Tools.ImageImport.Zoom
+namespace Phx.Components.Tools.ImageImport.Zoom
 {
     /// <summary>
     /// Event data carrying the zoom step change requested by a view.

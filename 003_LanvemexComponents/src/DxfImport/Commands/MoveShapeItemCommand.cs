@@ -1,9 +1,9 @@
 using System;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
-using Lanvemex.Components.DxfImport.Interfaces;
+using Phx.Components.DxfImport.Interfaces;
 
-namespace Lanvemex.Components.DxfImport.Commands
+namespace Phx.Components.DxfImport.Commands
 {
     class MoveShapeItemCommand : IUndoRedoCommand
     {

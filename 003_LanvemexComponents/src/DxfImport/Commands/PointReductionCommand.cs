@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using devDept.Eyeshot.Entities;
-using Lanvemex.Components.DxfImport.Interfaces;
-using Lanvemex.Components.UI.VmControls.Common.DxfImport;
+using Phx.Components.DxfImport.Interfaces;
+using Phx.Components.UI.VmControls.Common.DxfImport;
 
-namespace Lanvemex.Components.DxfImport.Commands
+namespace Phx.Components.DxfImport.Commands
 {
     /// <summary>
     /// Holds, for each block reference, the entities it changed and their ChangeType. The same

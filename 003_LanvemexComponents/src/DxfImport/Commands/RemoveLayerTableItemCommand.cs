@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using devDept.Eyeshot.Entities;
-using Lanvemex.Components.DxfImport.Interfaces;
-using Lanvemex.Components.UI.VmControls.Common.DxfImport.Tables.Layer;
+using Phx.Components.DxfImport.Interfaces;
+using Phx.Components.UI.VmControls.Common.DxfImport.Tables.Layer;
 
-namespace Lanvemex.Components.DxfImport.Commands
+namespace Phx.Components.DxfImport.Commands
 {
     /// <summary>
     /// Keeps, for each removed layer row, the blocks and the entities taken from each block. Undo

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.ObjectModel;
 using devDept.Eyeshot.Entities;
-using Lanvemex.Components.DxfImport.Interfaces;
+using Phx.Components.DxfImport.Interfaces;
 
-namespace Lanvemex.Components.DxfImport.Commands
+namespace Phx.Components.DxfImport.Commands
 {
     /// <summary>
     /// Stores the undo and redo angles separately instead of deriving one from the other. The

@@ -1,8 +1,8 @@
 using System;
 using devDept.Eyeshot.Entities;
-using Lanvemex.Components.DxfImport.Interfaces;
+using Phx.Components.DxfImport.Interfaces;
 
-namespace Lanvemex.Components.DxfImport.Commands
+namespace Phx.Components.DxfImport.Commands
 {
     class ScaleCommand : IUndoRedoCommand
     {

@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.DxfImport.Interfaces
+namespace Phx.Components.DxfImport.Interfaces
 {
     /// <summary>
     /// Undo and Redo must reverse each other, so a command can be replayed back and forth any

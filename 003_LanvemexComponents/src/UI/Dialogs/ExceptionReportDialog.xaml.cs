@@ -1,9 +1,9 @@
-using Lanvemex.Components.UI.Theme;
+using Phx.Components.UI.Theme;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Lanvemex.Components.UI.Dialogs
+namespace Phx.Components.UI.Dialogs
 {
     /// <summary>
     /// Interaction logic for ExceptionReportDialog.xaml

@@ -1,17 +1,17 @@
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.Tools.ImageImport.Common;
-using Lanvemex.Components.Tools.ImageImport.OpenWithList;
-using Lanvemex.Components.Tools.ImageImport.ViewModel;
-using Lanvemex.Components.UI.BasicControls;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Extensions;
+using Phx.Components.Infrastructure;
+using Phx.Components.Tools.ImageImport.Common;
+using Phx.Components.Tools.ImageImport.OpenWithList;
+using Phx.Components.Tools.ImageImport.ViewModel;
+using Phx.Components.UI.BasicControls;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 
-namespace Lanvemex.Components.Tools.ImageImport.Zoom.ViewModel
+namespace Phx.Components.Tools.ImageImport.Zoom.ViewModel
 {
     /// <summary>
     /// Holds the shared zoom and scroll state for the original and reduced previews and broadcasts

@@ -1,12 +1,12 @@
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.Tools.ImageImport.Zoom.Commands;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.Infrastructure;
+using Phx.Components.Tools.ImageImport.Zoom.Commands;
+using Phx.Components.UI.BasicControls.BaseClasses;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 
-namespace Lanvemex.Components.Tools.ImageImport.Zoom.ViewModel
+namespace Phx.Components.Tools.ImageImport.Zoom.ViewModel
 {
     /// <summary>
     /// Scrolls the original image to match PaintMessage and reports user scrolling as

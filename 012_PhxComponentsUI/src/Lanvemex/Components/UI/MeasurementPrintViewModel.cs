@@ -5,16 +5,16 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using Phx.Components.Data.PatternData.PrintData;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.UI.UserControls;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
+using Phx.Components.Infrastructure;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.UserControls;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
 
 #endregion
 
-namespace Lanvemex.Components.UI;
+namespace Phx.Components.UI;
 
 /// <summary>
 /// Lays out a measurement sheet as three stacked panels (header, body, footer) that edit the item

@@ -7,14 +7,14 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using Lanvemex.Components.UI.UserControls;
+using Phx.Components.UI.UserControls;
 using Phx.Components.Data;
-using Lanvemex.Translation;
+using Phx.Translation;
 
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 using Button=ActiproSoftware.Windows.Controls.Ribbon.Controls.Button;
 
-namespace Lanvemex.Components.UI
+namespace Phx.Components.UI
 {
 	/// <summary>
 	/// An interactive printing control.

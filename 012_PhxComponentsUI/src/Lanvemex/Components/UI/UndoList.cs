@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using Lanvemex.Components.UI.UserControls;
+using Phx.Components.UI.UserControls;
 using Phx.Components.Data.PatternData.PrintData;
 using Phx.Components.Data;
 
-namespace Lanvemex.Components.UI
+namespace Phx.Components.UI
 {
 	/// <summary>
 	/// Holds the state of one item before and after an edit, together with the panel it belongs to.

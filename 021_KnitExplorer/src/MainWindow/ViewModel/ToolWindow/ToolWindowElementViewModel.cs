@@ -17,13 +17,13 @@ using KnitExplorer.RepositoryProviderViewModels.Services;
 using KnitExplorer.RepositoryProviderViewModels.ToolWindow;
 using Phx.Components.Data;
 using Phx.Components.Data.Repository;
-using Lanvemex.Components.Framework;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.UI;
-using Lanvemex.Components.UI.BaseClasses;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Extensions;
-using BindingBase = Lanvemex.Components.UI.BasicControls.BaseClasses.BindingBase;
+using Phx.Components.Framework;
+using Phx.Components.Infrastructure;
+using Phx.Components.UI;
+using Phx.Components.UI.BaseClasses;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Extensions;
+using BindingBase = Phx.Components.UI.BasicControls.BaseClasses.BindingBase;
 
 namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
 {

@@ -6,7 +6,7 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
 
-namespace Lanvemex.Components.Business
+namespace Phx.Components.Business
 {
     /// <summary>
     /// Basic functions for line handling.
@@ -587,9 +587,9 @@ namespace Lanvemex.Components.Business
                 {
                     // The substitution row is inserted after the main line key. The converted
                     // stepping subline is then placed relative to it.
-                    Key16 subShapeLineKey = Lanvemex.Components.Business.BasicShapeLineFcts.CreateHandKnittingShapeLineForOmittedHeightGks(shapeElement, shapeLineTable, mainLineKey, true, mainLineKey);
+                    Key16 subShapeLineKey = Phx.Components.Business.BasicShapeLineFcts.CreateHandKnittingShapeLineForOmittedHeightGks(shapeElement, shapeLineTable, mainLineKey, true, mainLineKey);
 
-                    Key16 convShapeLineKey = Lanvemex.Components.Business.BasicShapeLineFcts.ConvertMainLineSteppingToSubLine(shapeElement, shapeLineTable, mainLineKey, true, subShapeLineKey);  // Subline sets immediately before Mainline
+                    Key16 convShapeLineKey = Phx.Components.Business.BasicShapeLineFcts.ConvertMainLineSteppingToSubLine(shapeElement, shapeLineTable, mainLineKey, true, subShapeLineKey);  // Subline sets immediately before Mainline
                     ITableItemRefShapeLine subLine = shapeLineTable[convShapeLineKey];
                     subLine.IsHandKnittingSuppressFirstYForSubLine = true;
 

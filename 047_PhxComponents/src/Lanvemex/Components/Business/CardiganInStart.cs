@@ -7,7 +7,7 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.Tables.ColorRanges;
 
-namespace Lanvemex.Components.Business
+namespace Phx.Components.Business
 {
     /// <summary>
     /// Methode die controleert welke sprongen er tussen de eerste rij van een cardigan stuk en het einde van het anker zou kunnen zitten.

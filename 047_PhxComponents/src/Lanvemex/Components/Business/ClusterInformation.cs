@@ -1,12 +1,12 @@
-	namespace Lanvemex.Components.Business
+	namespace Phx.Components.Business
 	{
 		using System;
 		using System.Collections.Generic;
 		using System.Linq;
 		using System.Windows.Media;
 		using Lanvemex.Algorithm;
-		using Lanvemex.Components.Business.TypeDefinition;
-		using Lanvemex.Components.Tools.ImageImport.Type;
+		using Phx.Components.Business.TypeDefinition;
+		using Phx.Components.Tools.ImageImport.Type;
 
 		/// <summary>
 		/// This class has functions to process image with clustering technique.

@@ -6,7 +6,7 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Windows;
 
-namespace Lanvemex.Components.Business
+namespace Phx.Components.Business
 {
     #region Browzwear -- Common classes
 

@@ -3,7 +3,7 @@ using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Lanvemex.Components.Business
+namespace Phx.Components.Business
 {
 
     /// <summary>

@@ -5,7 +5,7 @@ using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.Point;
 using System.Collections.Generic;
 
-namespace Lanvemex.Components.Business
+namespace Phx.Components.Business
 {
 
   /// <summary>   Convert Shape in Grade to LineShape. </summary>

@@ -1,11 +1,11 @@
-namespace Lanvemex.Components.Business
+namespace Phx.Components.Business
 {
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;
 	using System.Security;
 	using System.Windows.Media;
-	using Lanvemex.Components.Business.TypeDefinition;
+	using Phx.Components.Business.TypeDefinition;
 
 	/// <summary>
 	/// Depending on the <see cref="ColorReductionType"/>

@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Lanvemex.Components.Business;
+using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Technic;
+using Phx.Components.Technic;
 
-namespace Lanvemex.Components.Business
+namespace Phx.Components.Business
 {
     /// <summary>
     /// Klasse zum Ermitteln von Designsymbolen.

@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Business;
+namespace Phx.Components.Business;
 
 using System;
 using Phx.Components.Data;

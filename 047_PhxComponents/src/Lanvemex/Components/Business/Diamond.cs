@@ -2,7 +2,7 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Diamond;
 using Phx.Components.Data.PatternData.State;
 
-namespace Lanvemex.Components.Business
+namespace Phx.Components.Business
 {
     internal partial class Diamond : IDiamond
     {

@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Business
+namespace Phx.Components.Business
 {
 	using System;
 	using System.Collections.Generic;
@@ -7,8 +7,8 @@ namespace Lanvemex.Components.Business
 	using System.Windows.Media;
 	using System.Windows.Media.Imaging;
 	using Lanvemex.Algorithm;
-	using Lanvemex.Components.Business.TypeDefinition;
-	using Lanvemex.Components.Tools.ImageImport.Type;
+	using Phx.Components.Business.TypeDefinition;
+	using Phx.Components.Tools.ImageImport.Type;
 
 	/// <summary>
 	/// Performs color dithering with variable number of color buckets using Floyd-Steinberg algorithm.

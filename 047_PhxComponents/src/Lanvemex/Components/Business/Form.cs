@@ -6,7 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Lanvemex.Components.Business
+namespace Phx.Components.Business
 {
     internal sealed class Form
     {

@@ -1,13 +1,13 @@
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Lanvemex.Components.Mathematics.Lanvemex;
-using Lanvemex.Components.Variables;
+using Phx.Components.Mathematics.Lanvemex;
+using Phx.Components.Variables;
 using System;
 using System.Diagnostics;
 using System.Windows;
 
-namespace Lanvemex.Components.Business;
+namespace Phx.Components.Business;
 /// <summary>
 /// FormModule
 /// </summary>

@@ -1,9 +1,9 @@
 using System.Linq;
-using Lanvemex.Components.Business.Messages;
+using Phx.Components.Business.Messages;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 
-namespace Lanvemex.Components.Business
+namespace Phx.Components.Business
 {
     partial class FormShapeElement
     {

@@ -1,13 +1,13 @@
 using System;
 
-namespace Lanvemex.Components.Business
+namespace Phx.Components.Business
 {
     internal class GradingCalculationKnittingRanges
     {
         /// <summary>
         /// Centimetre-based range: FirstSpecificRow and LastSpecificRow stay 0.
         /// </summary>
-        public GradingCalculationKnittingRanges(double start, double end, Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity.ITableItemStitchDensityViewModel density, int zIndex, Lanvemex.Components.ViewModelFactory.Base.Table.IKnittingRangePlacementDataViewModel knittingRangePlacementDataViewModel)
+        public GradingCalculationKnittingRanges(double start, double end, Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity.ITableItemStitchDensityViewModel density, int zIndex, Phx.Components.ViewModelFactory.Base.Table.IKnittingRangePlacementDataViewModel knittingRangePlacementDataViewModel)
         {
             this.StartYInCm = start;
             this.EndYInCm = end;
@@ -20,7 +20,7 @@ namespace Lanvemex.Components.Business
         /// Row-based range: StartYInCm and EndYInCm stay 0, so HeightInCm is 0 unless they are set
         /// later.
         /// </summary>
-        public GradingCalculationKnittingRanges(int firstSpecificRow, int lastSpecificRow, Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity.ITableItemStitchDensityViewModel density, int zIndex, Lanvemex.Components.ViewModelFactory.Base.Table.IKnittingRangePlacementDataViewModel knittingRangePlacementDataViewModel)
+        public GradingCalculationKnittingRanges(int firstSpecificRow, int lastSpecificRow, Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity.ITableItemStitchDensityViewModel density, int zIndex, Phx.Components.ViewModelFactory.Base.Table.IKnittingRangePlacementDataViewModel knittingRangePlacementDataViewModel)
         {
             this.FirstSpecificRow = firstSpecificRow;
             this.LastSpecificRow = lastSpecificRow;

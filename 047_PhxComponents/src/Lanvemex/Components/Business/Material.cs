@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 
-namespace Lanvemex.Components.Business;
+namespace Phx.Components.Business;
 
 public class Material_type
 {

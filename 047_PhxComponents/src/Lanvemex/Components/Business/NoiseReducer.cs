@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Windows.Media;
 
-namespace Lanvemex.Components.Business {
+namespace Phx.Components.Business {
     public class NoiseReducer {
         /// <summary>
         ///     Pixels

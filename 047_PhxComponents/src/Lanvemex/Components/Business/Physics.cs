@@ -6,7 +6,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
-namespace Lanvemex.Components.Business
+namespace Phx.Components.Business
 {
 	#region Browzwear -- Physics
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Media;
 
-namespace Lanvemex.Components.Business {
+namespace Phx.Components.Business {
     /// <summary>
     /// Orders pixels by their colour distance from the centre, so sorting a neighbourhood puts the
     /// closest colours first.

@@ -1,15 +1,15 @@
 using System.Text;
 using Lanvemex.Business;
 using Lanvemex.Business.Comptuters;
-using Lanvemex.Components.Business.Structuring;
+using Phx.Components.Business.Structuring;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Editor.ParameterData;
 using Phx.Components.Data.PatternData.Start;
 using Phx.Components.Data.PatternData.State;
-using Lanvemex.Extensions;
+using Phx.Extensions;
 using Lanvemex.General;
 
-namespace Lanvemex.Components.Business;
+namespace Phx.Components.Business;
 
 using Content    = Phx.Components.Data.PatternData.Content.IContent;
 using Fill       = Phx.Components.Data.PatternData.Fill.IFillData;

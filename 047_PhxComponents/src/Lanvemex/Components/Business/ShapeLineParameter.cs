@@ -1,9 +1,9 @@
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Variables;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
+using Phx.Components.Variables;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
 
-namespace Lanvemex.Components.Business;
+namespace Phx.Components.Business;
 /// <summary>
 /// ShapeLineParameter
 /// </summary>

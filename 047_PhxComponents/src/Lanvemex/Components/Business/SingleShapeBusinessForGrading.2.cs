@@ -1,26 +1,26 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lanvemex.Components.Business.Extensions;
-using Lanvemex.Components.Business.Grading;
+using Phx.Components.Business.Extensions;
+using Phx.Components.Business.Grading;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Framework.ProjectFramework.Project;
-using Lanvemex.Components.ViewModelFactory.Base.Dispatcher;
-using Lanvemex.Components.ViewModelFactory.Base.Table;
-using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;
-using Lanvemex.Components.ViewModelFactory.Base.TableRef;
-using Lanvemex.Components.ViewModelFactory.Base.TableRef.TableItemRefItems;
-using Lanvemex.Components.ViewModelFactory.PatternProject;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
-using Lanvemex.Components.UI.Dialogs.Common;
+using Phx.Components.Framework.ProjectFramework.Project;
+using Phx.Components.ViewModelFactory.Base.Dispatcher;
+using Phx.Components.ViewModelFactory.Base.Table;
+using Phx.Components.ViewModelFactory.Base.Table.TableItem;
+using Phx.Components.ViewModelFactory.Base.TableRef;
+using Phx.Components.ViewModelFactory.Base.TableRef.TableItemRefItems;
+using Phx.Components.ViewModelFactory.PatternProject;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
+using Phx.Components.UI.Dialogs.Common;
 
-namespace Lanvemex.Components.Business
+namespace Phx.Components.Business
 {
     /// <summary>
     /// Enthält die interal-Definition für alle öffentlichen Schnittstellen-Elemente für Grading in der Klasse "<see cref="SingleShapeBusinessForGrading"/>".

@@ -1,24 +1,24 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lanvemex.Components.Business.Base;
-using Lanvemex.Components.Business.Grading;
-using Lanvemex.Components.Business.Extensions;
+using Phx.Components.Business.Base;
+using Phx.Components.Business.Grading;
+using Phx.Components.Business.Extensions;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.ViewModelFactory;
-using Lanvemex.Components.ViewModelFactory.Base.Table;
-using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Dimensioning;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
-using Lanvemex.Extensions.UI;
+using Phx.Components.ViewModelFactory;
+using Phx.Components.ViewModelFactory.Base.Table;
+using Phx.Components.ViewModelFactory.Base.Table.TableItem;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Dimensioning;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
+using Phx.Extensions.UI;
 
-namespace Lanvemex.Components.Business
+namespace Phx.Components.Business
 {
     partial class SingleShapeBusinessForGrading
         : SingleShapeBusinessBase, ISingleShapeBusinessForGrading

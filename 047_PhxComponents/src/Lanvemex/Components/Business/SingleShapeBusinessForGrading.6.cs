@@ -1,19 +1,19 @@
-using Lanvemex.Components.Business.Extensions;
-using Lanvemex.Components.Business.Grading;
+using Phx.Components.Business.Extensions;
+using Phx.Components.Business.Grading;
 using Phx.Components.Data;
 using Phx.Components.Data.Matching;
 using Phx.Components.Data.PatternData.Measurements;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
-using Lanvemex.Infrastructure.Graphics;
+using Phx.Components.ViewModelFactory.Base.Table.TableItem;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
+using Phx.Infrastructure.Graphics;
 using Lanvemex.Vision.Business.General.MeasurementInformation.Matching;
 using System;
 using System.Collections.Generic;
@@ -23,7 +23,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Point = System.Windows.Point;
 
-namespace Lanvemex.Components.Business;
+namespace Phx.Components.Business;
 
 internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, ISingleShapeBusinessForGrading
 {

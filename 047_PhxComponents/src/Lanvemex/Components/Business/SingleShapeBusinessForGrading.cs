@@ -1,7 +1,7 @@
 using System.Data;
 using Newtonsoft.Json.Linq;
-using Lanvemex.Components.Business.Extensions;
-using Lanvemex.Components.Business.Grading;
+using Phx.Components.Business.Extensions;
+using Phx.Components.Business.Grading;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Arrays;
@@ -12,20 +12,20 @@ using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Properties;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
 using Lanvemex.System.Diagnostics;
-using ITableItemGradingPointViewModel = Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint.ITableItemGradingPointViewModel;
+using ITableItemGradingPointViewModel = Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint.ITableItemGradingPointViewModel;
 
-namespace Lanvemex.Components.Business;
+namespace Phx.Components.Business;
 
 internal class SingleShapeBusinessForGrading : SingleShapeBusinessBase, ISingleShapeBusinessForGrading {
     internal SingleShapeBusinessForGrading(ShapingGrading shaping) : base(shaping) { }
     public new ShapingGrading Shaping => base.Shaping as ShapingGrading;
 
-    public Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint.ITableItemGradingPointViewModel CreateGradingPointForShapeLine(ITableItemShapeLineViewModel destShapeLine,
+    public Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint.ITableItemGradingPointViewModel CreateGradingPointForShapeLine(ITableItemShapeLineViewModel destShapeLine,
         double offsetLinearX, double offsetLinearY, bool insertMirrored,
         Guid shapeTypeControlId = default, Key16 gradingPointKey = default, Key16 mirroredGradingPointKey = default) {
         SingleShapeDataViewModel = destShapeLine.SingleShapeDataViewModel;

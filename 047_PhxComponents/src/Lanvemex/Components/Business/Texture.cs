@@ -8,7 +8,7 @@ using System.IO.Compression;
 using System.Windows;
 using System.Windows.Media.Imaging;
 
-namespace Lanvemex.Components.Business
+namespace Phx.Components.Business
 {
     #region Browzwear -- Texture
 

@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-namespace Lanvemex.Components.Business
+namespace Phx.Components.Business
 {
     /// <summary>
     /// Rendering settings for the material. The V10 and V11 pairs share one JSON key, and the

@@ -14,7 +14,7 @@ using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.Templates;
-using Lanvemex.Components.Infrastructure.ApplicationSettings;
+using Phx.Components.Infrastructure.ApplicationSettings;
 using Phx.Extensions;
 
 

@@ -1,18 +1,18 @@
 using JetBrains.Annotations;
-using Lanvemex.Components.Business;
-using Lanvemex.Components.Business.IDrawingAttribute;
+using Phx.Components.Business;
+using Phx.Components.Business.IDrawingAttribute;
 using Phx.Components.Data;
 using Phx.Components.Data.Filters;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
-using Lanvemex.Components.Native.Drawing;
+using Phx.Components.Native.Drawing;
 using System;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
-namespace Lanvemex.Components.Native
+namespace Phx.Components.Native
 {
     /// <summary>
     /// Native raster view. BeginInit and EndInit bracket a batch of setting changes, and the

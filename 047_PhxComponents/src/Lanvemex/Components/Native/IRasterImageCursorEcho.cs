@@ -2,9 +2,9 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows.Media.Imaging;
 using JetBrains.Annotations;
-using Lanvemex.Components.Business.IDrawingAttribute;
+using Phx.Components.Business.IDrawingAttribute;
 
-namespace Lanvemex.Components.Native
+namespace Phx.Components.Native
 {
 
     /// <summary>

@@ -1,10 +1,10 @@
 using System;
 using System.Runtime.InteropServices;
 using JetBrains.Annotations;
-using Lanvemex.Components.Business.IDrawingAttribute;
+using Phx.Components.Business.IDrawingAttribute;
 using Phx.Components.Data.PatternData.State;
 
-namespace Lanvemex.Components.Native
+namespace Phx.Components.Native
 {
     /// <summary>
     /// Base interface to calculate all actions which are not rendering.

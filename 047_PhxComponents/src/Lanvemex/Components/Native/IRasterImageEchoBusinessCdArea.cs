@@ -1,10 +1,10 @@
 using System;
 using System.Runtime.InteropServices;
 using JetBrains.Annotations;
-using Lanvemex.Components.Business;
-using Lanvemex.Components.Native.Drawing;
+using Phx.Components.Business;
+using Phx.Components.Native.Drawing;
 
-namespace Lanvemex.Components.Native
+namespace Phx.Components.Native
 {
     /// <summary>
     /// Interface to calculate all actions which are not rendering for the control data (cd) area.

@@ -1,10 +1,10 @@
 using System;
 using System.Runtime.InteropServices;
 using JetBrains.Annotations;
-using Lanvemex.Components.Business.IDrawingAttribute;
-using Lanvemex.Components.Native.Drawing;
+using Phx.Components.Business.IDrawingAttribute;
+using Phx.Components.Native.Drawing;
 
-namespace Lanvemex.Components.Native
+namespace Phx.Components.Native
 {
     /// <summary>
     /// Interface to calculate all actions which are not rendering for the needle area (nd area).
@@ -20,7 +20,7 @@ namespace Lanvemex.Components.Native
         [NotNull]
         IDrawing2 Drawing { get; set; }
 
-        /// <see cref="IRasterImageEchoBusinessBase.CalculateEchoForRasterImage(Lanvemex.Components.Native.InsertExtensionMode,Lanvemex.Components.Business.IDrawingAttribute.IDrawingAttributeInsertMode,int)"/>
+        /// <see cref="IRasterImageEchoBusinessBase.CalculateEchoForRasterImage(Phx.Components.Native.InsertExtensionMode,Phx.Components.Business.IDrawingAttribute.IDrawingAttributeInsertMode,int)"/>
         IRasterImageEchoProxy CalculateEchoForRasterImage(InsertExtensionMode insertExtensionMode,
             IDrawingAttributeInsertMode insertMode, int horizontalStateOffset, ICloudOfPointsInformation cloudOfHitpoints);
     }

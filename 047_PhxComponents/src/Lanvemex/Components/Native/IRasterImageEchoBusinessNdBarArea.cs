@@ -1,9 +1,9 @@
 using System;
 using System.Runtime.InteropServices;
 using JetBrains.Annotations;
-using Lanvemex.Components.Native.Drawing;
+using Phx.Components.Native.Drawing;
 
-namespace Lanvemex.Components.Native
+namespace Phx.Components.Native
 {
     /// <summary>
     /// Interface to calculate all actions which are not rendering for the needle bar (nd bar) area.

@@ -1,7 +1,7 @@
 using System;
 using JetBrains.Annotations;
 
-namespace Lanvemex.Components.Native
+namespace Phx.Components.Native
 {
     /// <summary>
     /// It is an IDisposable-interface (IDisposable-proxy) to wrap the native class RasterImageEcho.

@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Native
+namespace Phx.Components.Native
 {
     /// <summary>
     /// Switches needle masking on the raster image on and off.

@@ -5,7 +5,7 @@ using JetBrains.Annotations;
 using Phx.Components.Data.Filters;
 using Phx.Components.Data.PatternData.State;
 
-namespace Lanvemex.Components.Native
+namespace Phx.Components.Native
 {
     /// <summary>
     /// Non gui renderer. Methods may throw native exceptions.

@@ -3,9 +3,9 @@ using System.Windows;
 
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Native.Types;
+using Phx.Components.Native.Types;
 
-namespace Lanvemex.Components.Native
+namespace Phx.Components.Native
 {
     /// <summary>
     /// 3D fabric view for a single pattern. Call Init first, and use the Update methods after data

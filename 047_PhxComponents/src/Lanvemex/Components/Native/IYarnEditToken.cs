@@ -1,7 +1,7 @@
 using System.Windows;
-using Lanvemex.Components.Native.Types;
+using Phx.Components.Native.Types;
 
-namespace Lanvemex.Components.Native
+namespace Phx.Components.Native
 {
     /// <summary>
     /// Edit session returned by IYarnThumbnailGenerator2.StartEdit for one yarn element.

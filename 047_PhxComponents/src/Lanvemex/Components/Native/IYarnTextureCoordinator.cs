@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Phx.Components.Data.PatternData.Yarn;
-using Lanvemex.Components.ViewModelFactory.PatternProject.YarnCollection;
+using Phx.Components.ViewModelFactory.PatternProject.YarnCollection;
 
-namespace Lanvemex.Components.Native
+namespace Phx.Components.Native
 {
     /// <summary>
     /// One shared instance. Group invalidations between StartTransaction and EndTransaction.

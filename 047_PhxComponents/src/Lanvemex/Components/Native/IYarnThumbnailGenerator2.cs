@@ -4,11 +4,11 @@ using System.Runtime.InteropServices;
 using System.Windows.Media.Imaging;
 
 using Phx.Components.Data.PatternData.Yarn.Elements;
-using Lanvemex.Components.Native.Types;
+using Phx.Components.Native.Types;
 using JetBrains.Annotations;
 using Svg;
 
-namespace Lanvemex.Components.Native
+namespace Phx.Components.Native
 {
     /// <summary>
     /// One shared instance. Pair every StartEdit with EndEdit for the same element.

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Windows.Media.Imaging;
-using Lanvemex.Components.Native.Types;
+using Phx.Components.Native.Types;
 
-namespace Lanvemex.Components.Native
+namespace Phx.Components.Native
 {
     // ReSharper disable once InconsistentNaming
     [Guid("955090E1-D65A-45C8-9AC8-3F1CCD4E1DAF")]

@@ -5,9 +5,9 @@ using System.Windows.Media.Imaging;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Native.Types;
+using Phx.Components.Native.Types;
 
-namespace Lanvemex.Components.Native
+namespace Phx.Components.Native
 {
     // ReSharper disable once InconsistentNaming
     [Guid("955090E1-D65A-45C8-9AC8-3F1CCD4E1FFF")]

@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Native
+namespace Phx.Components.Native
 {
     /// <summary>
     /// Additional setup for the repetition/extension/slope

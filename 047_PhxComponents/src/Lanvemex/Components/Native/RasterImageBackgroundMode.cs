@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Native
+namespace Phx.Components.Native
 {
     /// <summary>
     /// Chooses what colors the background of the raster cells.

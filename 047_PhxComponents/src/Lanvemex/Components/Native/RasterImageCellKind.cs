@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Native
+namespace Phx.Components.Native
 {
     /// <summary>
     /// Kinds of cells found by the nd area hit test, ordered as bars above, then the cell, then

@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Native
+namespace Phx.Components.Native
 {
     /// <summary>
     /// Byte-backed kinds for the nd bar columns.

@@ -2,11 +2,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.Infrastructure.MessagingSystem;
-using Lanvemex.Components.Technic.Messages;
+using Phx.Components.Infrastructure;
+using Phx.Components.Infrastructure.MessagingSystem;
+using Phx.Components.Technic.Messages;
 
-namespace Lanvemex.Components.Technic
+namespace Phx.Components.Technic
 {
     internal partial class CACheck:ICACheck
     {

@@ -1,20 +1,20 @@
-using Lanvemex.Components.Business;
+using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Factory;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.Technic.Messages;
-using Lanvemex.Components.ViewModelFactory.ViewModel;
+using Phx.Components.Factory;
+using Phx.Components.Infrastructure;
+using Phx.Components.Technic.Messages;
+using Phx.Components.ViewModelFactory.ViewModel;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
-namespace Lanvemex.Components.Technic
+namespace Phx.Components.Technic
 {
     /// <summary>
     /// Service for specification of technical/global preconditions for patterns.
@@ -60,7 +60,7 @@ namespace Lanvemex.Components.Technic
                     missingYcTypes.Add(entry.YarnCarrierType);
                 }
             }
-            var ycTypeViewModel = Lanvemex.Components.ViewModelFactory.ViewModel.Factory.GetYcTypeViewModel();
+            var ycTypeViewModel = Phx.Components.ViewModelFactory.ViewModel.Factory.GetYcTypeViewModel();
             if (missingYcTypes.Any())
             {
                 StringBuilder namesBuilder = new StringBuilder();

@@ -1,13 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using Lanvemex.Components.Business;
+using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.Technic.Messages;
+using Phx.Components.Infrastructure;
+using Phx.Components.Technic.Messages;
 
-namespace Lanvemex.Components.Technic {
+namespace Phx.Components.Technic {
     public partial class CheckPreConditions : ICheckPreConditions {
         /// <summary>
         /// Checks the rows in the range for ADF carriage directions and interlock systems. It

@@ -6,10 +6,10 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Infrastructure.Datastructures;
-using Lanvemex.Components.Infrastructure.SequentialIO;
+using Phx.Components.Infrastructure.Datastructures;
+using Phx.Components.Infrastructure.SequentialIO;
 
-namespace Lanvemex.Components.Technic
+namespace Phx.Components.Technic
 {
     /// <summary>
     /// Owns the colour entries for one Technic or Recolor run. Colour keys are 16-bit: the low byte
@@ -244,7 +244,7 @@ namespace Lanvemex.Components.Technic
         }
 
         /// <summary>
-        /// only internal for the Lanvemex.Components.Technic.ColorRepository Test. 
+        /// only internal for the Phx.Components.Technic.ColorRepository Test. 
         /// </summary>
         internal ColorFactory() {
         }

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-namespace Lanvemex.Components.Technic
+namespace Phx.Components.Technic
 {
 	using System.Xml.Linq;
 	using Phx.Components.Data;

@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Technic;
+namespace Phx.Components.Technic;
 
 
 /// <summary>

@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Technic;
+namespace Phx.Components.Technic;
 
 /// <summary>
 /// This solver uses a modified version of Knuth's dancing links to quickly

@@ -8,7 +8,7 @@ using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 
-namespace Lanvemex.Components.Technic
+namespace Phx.Components.Technic
 {
     partial class KEInsert : IKEInsert
     {

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 
 
-namespace Lanvemex.Components.Technic
+namespace Phx.Components.Technic
 {
     public class MarkKnitInAndKnitOut : IMarkKnitInAndKnitOut
     {

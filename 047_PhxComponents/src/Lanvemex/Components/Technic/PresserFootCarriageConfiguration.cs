@@ -3,7 +3,7 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.State.IControlDataEnums;
 using System.Collections.Generic;
 
-namespace Lanvemex.Components.Technic
+namespace Phx.Components.Technic
 {
   /// <summary>
   /// Carriage presser-foot layout per knitting system, kept apart for strokes to the right and to

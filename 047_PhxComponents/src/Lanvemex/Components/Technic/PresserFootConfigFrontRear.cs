@@ -1,6 +1,6 @@
 using Phx.Components.Data.PatternData.State;
 
-namespace Lanvemex.Components.Technic
+namespace Phx.Components.Technic
 {
   /// <summary>
   /// Presser-foot kind fitted at the front and at the rear of one position.

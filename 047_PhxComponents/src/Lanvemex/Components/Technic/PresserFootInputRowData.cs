@@ -1,6 +1,6 @@
 using Phx.Components.Data.PatternData.State;
 
-namespace Lanvemex.Components.Technic
+namespace Phx.Components.Technic
 {
   /// <summary>
   /// Per-row flags comparing the current row with the previous stroke row, plus the W and E

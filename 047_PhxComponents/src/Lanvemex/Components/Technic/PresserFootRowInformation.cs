@@ -1,7 +1,7 @@
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.State.IControlDataEnums;
 
-namespace Lanvemex.Components.Technic
+namespace Phx.Components.Technic
 {
   /// <summary>
   /// Presser-foot inputs for one technic row plus the system and direction it asks for.

@@ -1,7 +1,7 @@
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
 
-namespace Lanvemex.Components.Technic
+namespace Phx.Components.Technic
 {
   /// <summary>
   /// Maps presser-foot kinds between the numeric kind scheme and the type-id scheme; only five

@@ -1,7 +1,7 @@
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using JetBrains.Annotations;
-using Lanvemex.Components.Business.Localizing;
+using Phx.Components.Business.Localizing;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Config;
@@ -10,11 +10,11 @@ using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.Technic.AutoTest;
-using Lanvemex.Translation;
+using Phx.Components.Infrastructure;
+using Phx.Components.Technic.AutoTest;
+using Phx.Translation;
 
-namespace Lanvemex.Components.Technic;
+namespace Phx.Components.Technic;
 
 [ThreadSafe]
 public abstract class ProcessUnitBase : IProcessUnitBase

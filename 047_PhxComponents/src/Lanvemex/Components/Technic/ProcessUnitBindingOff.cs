@@ -3,7 +3,7 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.State.DrawOrder;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Framework.Client;
+using Phx.Components.Framework.Client;
 using Dalranix.Cps.Algorithms;
 using Dalranix.Cps.Common;
 using Dalranix.Cps.Common.Extensions;
@@ -13,7 +13,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
 
-namespace Lanvemex.Components.Technic
+namespace Phx.Components.Technic
 {
     public partial class ProcessUnitBindingOff : ProcessUnitTechnicBase, IProcessUnitBindingOff
     {

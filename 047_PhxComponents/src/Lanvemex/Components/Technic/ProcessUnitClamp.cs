@@ -5,14 +5,14 @@ using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.Variables;
 using Phx.Components.Data.SharedData;
 using Phx.Components.Data.Version;
-using Lanvemex.Components.Framework;
-using Lanvemex.Components.Framework.Form;
+using Phx.Components.Framework;
+using Phx.Components.Framework.Form;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Lanvemex.Components.Technic;
+namespace Phx.Components.Technic;
 
 public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClamp, IProcessUnitTechnicBase, IProcessUnitBase
 {

@@ -1,7 +1,7 @@
-using Lanvemex.Components.Technic.Messages;
+using Phx.Components.Technic.Messages;
 using System.Collections.Generic;
 
-namespace Lanvemex.Components.Technic
+namespace Phx.Components.Technic
 {
   public class ProcessingAndErrorState
   {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Phx.Components.Data;
-using Lanvemex.Components.Messages;
-using Lanvemex.Components.Technic.Messages;
+using Phx.Components.Messages;
+using Phx.Components.Technic.Messages;
 using System.Collections.Concurrent;
 
 using System.Timers;
@@ -13,22 +13,22 @@ using Phx.Components.Data.PatternData.Tables.LanvemexReferences;
 using Phx.Components.Data.PatternData.Tables.CrossReferences;
 using Phx.Components.Data.PatternData.Tables.Management;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Algorithms.ErrorHandling;
-using Lanvemex.Components.Algorithms.RuleEngine;
-using Lanvemex.Components.Algorithms.EarlyTermination;
-using Lanvemex.Components.Algorithms.Systemlog;
-using Lanvemex.Components.Algorithms.Collections;
-using Lanvemex.Components.Algorithms.Exceptions;
+using Phx.Components.Algorithms.ErrorHandling;
+using Phx.Components.Algorithms.RuleEngine;
+using Phx.Components.Algorithms.EarlyTermination;
+using Phx.Components.Algorithms.Systemlog;
+using Phx.Components.Algorithms.Collections;
+using Phx.Components.Algorithms.Exceptions;
 
-using Lanvemex.Components.Algorithms.Events;
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Algorithms.Events;
+using Phx.Components.Infrastructure;
 
-using Lanvemex.Components.TechnicStrokeGeneration.ManufacturingProcesses;
+using Phx.Components.TechnicStrokeGeneration.ManufacturingProcesses;
 
-using Lanvemex.Components.TechnicStrokeGeneration;
-using Lanvemex.Components.Algorithms.MaterialsHandling;
+using Phx.Components.TechnicStrokeGeneration;
+using Phx.Components.Algorithms.MaterialsHandling;
 
-namespace Lanvemex.Components.Technic
+namespace Phx.Components.Technic
 {
     /// <summary>
     /// In this file the code for "handling" one row for the stroke generation process is defined 

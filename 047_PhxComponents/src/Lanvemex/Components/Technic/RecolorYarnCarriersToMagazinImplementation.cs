@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
-using Lanvemex.Components.Business;
+using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 
-namespace Lanvemex.Components.Technic
+namespace Phx.Components.Technic
 {
     internal static class RecolorYarnCarriersToMagazinImplementation
     {

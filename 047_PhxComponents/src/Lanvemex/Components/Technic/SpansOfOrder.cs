@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Technic
+namespace Phx.Components.Technic
 {
 using System;
 using System.Collections.Generic;
@@ -65,7 +65,7 @@ class SpansOfOrder
     /// pattern links, then ColorFactory, then ColorFactoryOfDesignColors, and it must match the
     /// writer.
     /// </summary>
-    internal void Read(Lanvemex.Components.Infrastructure.SequentialIO.TypedReader r, ImportArrays a, Phx.Components.Data.PatternData.Pattern.IOrderData order)
+    internal void Read(Phx.Components.Infrastructure.SequentialIO.TypedReader r, ImportArrays a, Phx.Components.Data.PatternData.Pattern.IOrderData order)
     {
         Order = order;
         int localVersion = -1;
@@ -76,7 +76,7 @@ class SpansOfOrder
             SpansOfSinglePattern = new SpansOfSinglePattern[numberOfLinks];
             for (long i = 0; i < numberOfLinks; i++)
             {
-                SpansOfSinglePattern[i] = Lanvemex.Components.Technic.SpansOfSinglePattern.ReadLink(r, a);
+                SpansOfSinglePattern[i] = Phx.Components.Technic.SpansOfSinglePattern.ReadLink(r, a);
             }
             ColorFactory = ColorFactory.ReadLink(r, a);
             ColorFactoryOfDesignColors = ColorFactory.ReadLink(r, a);
@@ -227,7 +227,7 @@ class SpansOfOrder
 
     internal void LoadAll_IsForceUseForMachine_AndAll_IsFromSintralFunction_YarnCarriers(Phx.Components.Data.PatternData.PatternProject.IPatternProjectData patternProject)
     {
-        var usedFlagChecker = DependencyInjectionFactory.GetInstance<Lanvemex.Components.Business.IUsedFlagChecker>();
+        var usedFlagChecker = DependencyInjectionFactory.GetInstance<Phx.Components.Business.IUsedFlagChecker>();
         // Worklist of keys still waiting for an area. The bool marks keys that come from a Sintral
         // function. Entries are removed as they are handled by the carrier loop; whatever is left
         // is handled after that loop.
@@ -521,14 +521,14 @@ class SpansOfOrder
     /// nonzero values, the last pattern wins. numPartsInOrder is the maximum over the patterns.
     /// Example: if pattern 0 finds 2 parts and pattern 1 finds 3, numPartsInOrder is 3.
     /// </summary>
-    internal void CalculateNumPartsInOrderAndPartNumbersOfSortedYcAreas(List<Lanvemex.Components.Infrastructure.EvidenceMessage> messages)
+    internal void CalculateNumPartsInOrderAndPartNumbersOfSortedYcAreas(List<Phx.Components.Infrastructure.EvidenceMessage> messages)
     {
         int[][] yaPerPattern = Order.OrderedSinglePatterns.Select(a => a.RowIndexsInRecolorSlimState).ToArray();
         int[] ycPartNumbers = new int[SortedYcAreas.Length];
         int numOfPartsInAll = 0;
         for (int patternIndex = 0; patternIndex < SpansOfSinglePattern.Length; patternIndex++)
         {
-            Lanvemex.Components.Technic.SpansOfSinglePattern.FindPartnumbersInSinglePattern(this, patternIndex, yaPerPattern, out int[] ycPartNumbersInPattern, out int numPartsInPattern, messages);
+            Phx.Components.Technic.SpansOfSinglePattern.FindPartnumbersInSinglePattern(this, patternIndex, yaPerPattern, out int[] ycPartNumbersInPattern, out int numPartsInPattern, messages);
             numOfPartsInAll = Math.Max(numOfPartsInAll, numPartsInPattern);
             for (int ycIndexOfAllYc = 0; ycIndexOfAllYc < SortedYcAreas.Length; ycIndexOfAllYc++)
             {
@@ -575,7 +575,7 @@ class SpansOfOrder
 
         for (int spansIndex = 0; spansIndex < nativeCount; spansIndex++)
         {
-            Lanvemex.Components.Technic.SpansOfSinglePattern.Chk4Differences(yNative.SpansOfSinglePattern[spansIndex], y2.SpansOfSinglePattern[spansIndex], doThrow, ref identical);
+            Phx.Components.Technic.SpansOfSinglePattern.Chk4Differences(yNative.SpansOfSinglePattern[spansIndex], y2.SpansOfSinglePattern[spansIndex], doThrow, ref identical);
         }
     }
 
@@ -1148,7 +1148,7 @@ class SpansOfOrder
     {
         var impDir = this;
         bool useKnitInOppiteSide = false;
-        foreach (Lanvemex.Components.Technic.SpansOfSinglePattern x in impDir.SpansOfSinglePattern)
+        foreach (Phx.Components.Technic.SpansOfSinglePattern x in impDir.SpansOfSinglePattern)
         {
             if (x.UseAutomaticKnitInOpositeSide())
             {

@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics;
-using Lanvemex.Components.Infrastructure.SequentialIO;
+using Phx.Components.Infrastructure.SequentialIO;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData;
 
-namespace Lanvemex.Components.Technic
+namespace Phx.Components.Technic
 {
     public class LinkedYarnSegmentSpanRow : IEnumerable<LinkedYarnSegmentSpan>
     {

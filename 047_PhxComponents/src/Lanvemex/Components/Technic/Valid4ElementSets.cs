@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lanvemex.Components.Technic.YarnAreaCalculator;
+using Phx.Components.Technic.YarnAreaCalculator;
 
-namespace Lanvemex.Components.Technic
+namespace Phx.Components.Technic
 {
     /// <summary>
     /// Holds every group of four carrier bits (0..31) that may share one track, with the orderings

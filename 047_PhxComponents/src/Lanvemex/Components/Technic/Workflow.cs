@@ -5,10 +5,10 @@ using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
 
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Translation;
+using Phx.Components.Infrastructure;
+using Phx.Translation;
 
-namespace Lanvemex.Components.Technic
+namespace Phx.Components.Technic
 {
     public class Workflow
     {
@@ -55,7 +55,7 @@ namespace Lanvemex.Components.Technic
                 Assembly assembly = Assembly.GetExecutingAssembly();
                 // The fallback resource name is built from the file name only, so the lookup
                 // ignores the directory part of fileName.
-                string resourceName = "Lanvemex.Components.Technic.workflows." + Path.GetFileName(fileName);
+                string resourceName = "Phx.Components.Technic.workflows." + Path.GetFileName(fileName);
                 using Stream? embeddedFile = assembly.GetManifestResourceStream(resourceName);
                 if (embeddedFile == null)
                     return false;
@@ -106,7 +106,7 @@ namespace Lanvemex.Components.Technic
                     // The element name must match a type name in this namespace of the executing
                     // assembly; the saved element names have to follow the same rule for a file to
                     // load again.
-                    Type? type = Assembly.GetExecutingAssembly().GetType("Lanvemex.Components.Technic." + element.Name);
+                    Type? type = Assembly.GetExecutingAssembly().GetType("Phx.Components.Technic." + element.Name);
                     if (type == null)
                     {
                         // Inside a pattern an unknown type only makes Load return false, while a

@@ -2,7 +2,7 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 
-namespace Lanvemex.Components.Technic
+namespace Phx.Components.Technic
 {
     /// <summary>
     /// A YC span describes a YC start and stop range within one row. YC's spans were named color span in earlier versions.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Lanvemex.Components.Technic
+namespace Phx.Components.Technic
 {
     /// <summary>
     /// YC spans describe the carrier areas which are used in one row. 

@@ -1,8 +1,8 @@
-using Lanvemex.Components.Infrastructure.Algorithms.Combinatorics;
+using Phx.Components.Infrastructure.Algorithms.Combinatorics;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Lanvemex.Components.Technic
+namespace Phx.Components.Technic
 {
     /// <summary>
     /// Class used to calculated all the possible permutation of the YC colors that can be substituted with each possible magazin colors of a single design color.

@@ -1,6 +1,6 @@
 using Phx.Components.Data;
 
-namespace Lanvemex.Components.Technic
+namespace Phx.Components.Technic
 {
     /// <summary>
     /// Info stored for each yarn carrier area

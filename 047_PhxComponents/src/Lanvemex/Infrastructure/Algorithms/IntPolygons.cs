@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 using System;
-using Lanvemex.Infrastructure.Datastructures;
-using Lanvemex.Infrastructure.Graphics;
-using Lanvemex.Infrastructure.Numbers;
+using Phx.Infrastructure.Datastructures;
+using Phx.Infrastructure.Graphics;
+using Phx.Infrastructure.Numbers;
 
-namespace Lanvemex.Infrastructure.Algorithms
+namespace Phx.Infrastructure.Algorithms
 {
     /// <summary>
     /// Sweep-line search for shared boundary stretches between tagged polygons. CalculateOverlapps

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Lanvemex.Infrastructure.Datastructures
+namespace Phx.Infrastructure.Datastructures
 {
 	/// <summary>
 	/// same as the C# Dictionary class, except rather than throw an exception, it returns null

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Lanvemex.Infrastructure.Datastructures
+namespace Phx.Infrastructure.Datastructures
 {
 	//Directed graph
 	public class GenericDirectedGraph<T1, T2> where T1 : class

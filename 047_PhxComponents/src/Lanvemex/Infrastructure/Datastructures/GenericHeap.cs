@@ -1,6 +1,6 @@
 using System;
 
-namespace Lanvemex.Infrastructure.Datastructures
+namespace Phx.Infrastructure.Datastructures
 {
 	/// <summary>
 	/// A binary min-heap over a fixed array; heapIndex maps each element's GetIndex() to its

@@ -1,4 +1,4 @@
-namespace Lanvemex.Infrastructure.Datastructures
+namespace Phx.Infrastructure.Datastructures
 {
 	/// <summary>
 	/// Same min-heap as GenericHeap, but the one-based position is kept on the element itself and

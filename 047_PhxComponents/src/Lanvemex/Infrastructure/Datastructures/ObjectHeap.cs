@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Lanvemex.Infrastructure.Datastructures
+namespace Phx.Infrastructure.Datastructures
 {
 	/// <summary>
 	/// A min-heap of interface elements; when a Comparer is supplied it replaces each element's

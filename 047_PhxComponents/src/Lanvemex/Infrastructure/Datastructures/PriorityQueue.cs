@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-namespace Lanvemex.Infrastructure.Datastructures
+namespace Phx.Infrastructure.Datastructures
 {
 	/// <summary>
 	/// A binary heap on a List with no fixed capacity; the ordering is set by Compare, or by the

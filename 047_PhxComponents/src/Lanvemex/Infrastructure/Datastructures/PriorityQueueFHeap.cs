@@ -1,6 +1,6 @@
 using System;
 
-namespace Lanvemex.Infrastructure.Datastructures
+namespace Phx.Infrastructure.Datastructures
 {
 	/// <summary>
 	/// A priority queue based on a Fibonacci heap, using .Net Generics

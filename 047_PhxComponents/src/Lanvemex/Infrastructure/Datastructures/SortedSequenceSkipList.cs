@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 
-namespace Lanvemex.Infrastructure.Datastructures
+namespace Phx.Infrastructure.Datastructures
 {
     /// <summary>
     /// A skip-list-based sorted sequence.

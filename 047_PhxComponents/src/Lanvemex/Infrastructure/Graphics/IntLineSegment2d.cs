@@ -1,8 +1,8 @@
 using System;
 using System.Drawing;
-using Lanvemex.Infrastructure.Numbers;
+using Phx.Infrastructure.Numbers;
 
-namespace Lanvemex.Infrastructure.Graphics
+namespace Phx.Infrastructure.Graphics
 {
     /// <summary>
     /// Line segment with integer endpoints; the direction d is cached at construction, so endpoints

@@ -1,7 +1,7 @@
 using System;
-using Lanvemex.Infrastructure.Numbers;
+using Phx.Infrastructure.Numbers;
 
-namespace Lanvemex.Infrastructure.Graphics
+namespace Phx.Infrastructure.Graphics
 {
    
     /// <summary>

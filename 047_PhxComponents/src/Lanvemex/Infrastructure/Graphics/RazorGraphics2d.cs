@@ -1,6 +1,6 @@
-using Lanvemex.Infrastructure.Numbers;
+using Phx.Infrastructure.Numbers;
 
-namespace Lanvemex.Infrastructure.Graphics
+namespace Phx.Infrastructure.Graphics
 {
     /// <summary>
     /// Intersection point together with the ids of both segments and the tag value interpolated on

@@ -1,4 +1,4 @@
-namespace Lanvemex.Infrastructure.Graphics
+namespace Phx.Infrastructure.Graphics
 {
     /// <summary>
     /// A vector paired with how many times it repeats; equality needs both parts to match.

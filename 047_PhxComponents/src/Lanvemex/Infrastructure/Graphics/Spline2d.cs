@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Lanvemex.Infrastructure.Graphics
+namespace Phx.Infrastructure.Graphics
 {
     /// <summary>
     /// Piecewise cubic Bezier curve through P; D holds the tangent vector at each point.

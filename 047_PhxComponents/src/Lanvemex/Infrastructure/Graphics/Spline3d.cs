@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Lanvemex.Infrastructure.Graphics
+namespace Phx.Infrastructure.Graphics
 {
     /// <summary>
     /// 3D version of the piecewise Bezier spline through P, with tangent vectors D.

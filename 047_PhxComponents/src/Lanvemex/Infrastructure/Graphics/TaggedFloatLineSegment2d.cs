@@ -1,4 +1,4 @@
-namespace Lanvemex.Infrastructure.Graphics
+namespace Phx.Infrastructure.Graphics
 {
     /// <summary>
     /// Float segment that carries a value of type T and tag values at its start and end.

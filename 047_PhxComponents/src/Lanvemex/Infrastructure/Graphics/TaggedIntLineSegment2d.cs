@@ -1,8 +1,8 @@
 using System;
 
-using Lanvemex.Infrastructure.Numbers;
+using Phx.Infrastructure.Numbers;
 
-namespace Lanvemex.Infrastructure.Graphics
+namespace Phx.Infrastructure.Graphics
 {
 	/// <summary>
 	/// This class expands on the basic IntLineSegment2D class by adding a "tag" that, by default, lies

@@ -1,6 +1,6 @@
-using Lanvemex.Infrastructure.Numbers;
+using Phx.Infrastructure.Numbers;
 
-namespace Lanvemex.Infrastructure.Graphics
+namespace Phx.Infrastructure.Graphics
 {
 	/// <summary>
 	/// A rational segment that also carries a value of type T in Tag.

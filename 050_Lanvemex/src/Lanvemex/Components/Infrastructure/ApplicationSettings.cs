@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.Infrastructure
+namespace Phx.Components.Infrastructure
 {
    /// <summary>
    /// Application settings

@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace Lanvemex.Components.DxfImport.MainWindow.View.BackstageTabs
+namespace Phx.Components.DxfImport.MainWindow.View.BackstageTabs
 {
     /// <summary>
     /// Interaction logic for BackstageViewerRecent.xaml

@@ -3,12 +3,12 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using Phx.Components.Data;
-using Lanvemex.Components.DxfImport.MainWindow.ViewModel.MainWindow;
-using Lanvemex.Components.UI.BasicControls.Contracts;
-using Lanvemex.Components.UI.BasicControls.Extensions;
-using Lanvemex.Components.UI.VmControls.Common.DxfImport;
+using Phx.Components.DxfImport.MainWindow.ViewModel.MainWindow;
+using Phx.Components.UI.BasicControls.Contracts;
+using Phx.Components.UI.BasicControls.Extensions;
+using Phx.Components.UI.VmControls.Common.DxfImport;
 
-namespace Lanvemex.Components.DxfImport.MainWindow.View.MainWindow
+namespace Phx.Components.DxfImport.MainWindow.View.MainWindow
 {
     /// <summary>
     /// Interaction logic for MainWindowDxfImport.xaml

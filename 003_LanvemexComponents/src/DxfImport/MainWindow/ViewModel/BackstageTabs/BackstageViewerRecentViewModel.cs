@@ -1,11 +1,11 @@
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.Infrastructure;
+using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.Data;
-using Lanvemex.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.BasicControls.Helpers;
 using ActiproSoftware.Windows.DocumentManagement;
 using System.Windows.Controls.Primitives;
 
-namespace Lanvemex.Components.DxfImport.MainWindow.ViewModel.BackstageTabs
+namespace Phx.Components.DxfImport.MainWindow.ViewModel.BackstageTabs
 {
 	public class BackstageViewerRecentViewModel : BindingBase, ICleanup
 	{

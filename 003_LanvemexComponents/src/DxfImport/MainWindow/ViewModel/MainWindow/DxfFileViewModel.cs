@@ -3,16 +3,16 @@ using System.IO;
 using System.Xml.Linq;
 using ActiproSoftware.Windows.DocumentManagement;
 using Phx.Components.Data;
-using Lanvemex.Components.ImageLibrary;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.Project;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Components.UI.Phython.Console;
-using Lanvemex.Components.UI.VmControls.Common.DxfImport;
-using Lanvemex.Components.ViewModelFactory.PatternProject;
+using Phx.Components.ImageLibrary;
+using Phx.Components.Infrastructure;
+using Phx.Components.Project;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.Phython.Console;
+using Phx.Components.UI.VmControls.Common.DxfImport;
+using Phx.Components.ViewModelFactory.PatternProject;
 
-namespace Lanvemex.Components.DxfImport.MainWindow.ViewModel.MainWindow
+namespace Phx.Components.DxfImport.MainWindow.ViewModel.MainWindow
 {
     /// <summary>
     /// Contains all information about one dxf file

@@ -1,13 +1,13 @@
-using Lanvemex.Components.Native;
-using Lanvemex.Components.Infrastructure.XNAMath;
+using Phx.Components.Native;
+using Phx.Components.Infrastructure.XNAMath;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using Lanvemex.Infrastructure.Graphics;
+using Phx.Infrastructure.Graphics;
 using System.Linq;
 
 
-namespace Lanvemex.Components.UI.Views
+namespace Phx.Components.UI.Views
 {
     /// <summary>
     /// Owns the device, textures, shaders, constant buffer and render targets. CreateDevice must
@@ -1075,8 +1075,8 @@ namespace Lanvemex.Components.UI.Views
 
             // get Catmull-Rom-Spline Basis Matrix
             const int SPLINE_CATMULLROM = 7;
-            Lanvemex.Infrastructure.Graphics.AllSplines.SplineBasisMatrix basis = Lanvemex.Infrastructure.Graphics.AllSplines.GetBasisMatrix(
-                (Lanvemex.Infrastructure.Graphics.AllSplines.SplineType)(SPLINE_CATMULLROM),
+            Phx.Infrastructure.Graphics.AllSplines.SplineBasisMatrix basis = Phx.Infrastructure.Graphics.AllSplines.GetBasisMatrix(
+                (Phx.Infrastructure.Graphics.AllSplines.SplineType)(SPLINE_CATMULLROM),
                 kappa2);
 
             // transfer Catmull-Rom-Spline Basis Matrix to DirectX

@@ -1,6 +1,6 @@
-using Lanvemex.Components.UI.Views.GA_Processor;
+using Phx.Components.UI.Views.GA_Processor;
 
-namespace Lanvemex.Components.UI.Views
+namespace Phx.Components.UI.Views
 {
     public class GA_KnittingElementRowEnd : GA_KnittingElement
     {

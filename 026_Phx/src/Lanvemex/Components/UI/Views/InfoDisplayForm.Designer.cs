@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.UI.Views
+namespace Phx.Components.UI.Views
 {
     partial class InfoDisplayForm
     {

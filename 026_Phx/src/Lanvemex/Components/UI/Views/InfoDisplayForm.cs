@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
-namespace Lanvemex.Components.UI.Views
+namespace Phx.Components.UI.Views
 {
     public partial class InfoDisplayForm : Form
     {

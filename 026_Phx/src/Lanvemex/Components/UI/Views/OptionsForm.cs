@@ -1,9 +1,9 @@
-using Lanvemex.Components.UI.Views.GA_Processor;
-using Lanvemex.Translation;
+using Phx.Components.UI.Views.GA_Processor;
+using Phx.Translation;
 using System;
 using System.Windows.Forms;
 
-namespace Lanvemex.Components.UI.Views
+namespace Phx.Components.UI.Views
 {
     public partial class OptionsForm : Form
     {

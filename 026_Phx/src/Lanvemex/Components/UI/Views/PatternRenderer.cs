@@ -10,13 +10,13 @@ using System.Windows.Media;
 using System.Windows;
 using System.Windows.Media.Media3D;
 using System.Windows.Interop;
-using Lanvemex.Components.Native;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.UI.Views.GA_Processor;
-using Lanvemex.Infrastructure.Graphics;
+using Phx.Components.Native;
+using Phx.Components.Infrastructure;
+using Phx.Components.UI.Views.GA_Processor;
+using Phx.Infrastructure.Graphics;
 using System.Globalization;
 
-namespace Lanvemex.Components.UI.Views
+namespace Phx.Components.UI.Views
 {
 	/// <summary>
 	/// Builds and owns the Direct3D buffers for one fabric view. Buffers are filled into the

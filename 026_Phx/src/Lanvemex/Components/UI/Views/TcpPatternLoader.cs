@@ -2,9 +2,9 @@ using System;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
-using Lanvemex.Components.UI.Views.GA_Processor;
+using Phx.Components.UI.Views.GA_Processor;
 
-namespace Lanvemex.Components.UI.Views
+namespace Phx.Components.UI.Views
 {
     public class TcpPatternLoader
     {

@@ -1,8 +1,8 @@
 using System;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.Infrastructure;
+using Phx.Components.UI.BasicControls.BaseClasses;
 
-namespace Lanvemex.Components.SetupEditor.SetupProject
+namespace Phx.Components.SetupEditor.SetupProject
 {
     /// <summary>
     /// Holds the editable general fields of a setup. Every real change marks the owning

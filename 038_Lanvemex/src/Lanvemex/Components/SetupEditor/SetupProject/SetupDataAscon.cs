@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 
-namespace Lanvemex.Components.SetupEditor.SetupProject {
+namespace Phx.Components.SetupEditor.SetupProject {
     /// <summary>
     /// Editable yarn length control section of a setup. Every setter that stores a new value marks
     /// the owning setup as modified and raises Changed with the property that changed; equal values
     /// are ignored so no notification fires.
     /// </summary>
-    public class SetupDataAscon : Lanvemex.Components.UI.BasicControls.BaseClasses.BindingBase {
+    public class SetupDataAscon : Phx.Components.UI.BasicControls.BaseClasses.BindingBase {
         private Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode ylcWorkingMode;
         private string ylcWorkingModeDescription;
         private double ylcCorrectionOriginal;
@@ -218,15 +218,15 @@ namespace Lanvemex.Components.SetupEditor.SetupProject {
                 return new List<UI.VmControls.Pattern.Configuration.Sections.SectionViewModelBase.ComboItem<Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode>>() {
                     new UI.VmControls.Pattern.Configuration.Sections.SectionViewModelBase.ComboItem<Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode>() {
                         Value = Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode.Inactive,
-                        Resource = Lanvemex.Translation.TranslationManager.Translation["ConfigurationControl_ComboBoxItem_YclTabWorkingModeNone"].ToString()
+                        Resource = Phx.Translation.TranslationManager.Translation["ConfigurationControl_ComboBoxItem_YclTabWorkingModeNone"].ToString()
                     },
                     new UI.VmControls.Pattern.Configuration.Sections.SectionViewModelBase.ComboItem<Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode>() {
                         Value = Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode.WorkingInMmWithOriginal,
-                        Resource = Lanvemex.Translation.TranslationManager.Translation["ConfigurationControl_ComboBoxItem_YclTabWorkingModeWorkingInMm"].ToString()
+                        Resource = Phx.Translation.TranslationManager.Translation["ConfigurationControl_ComboBoxItem_YclTabWorkingModeWorkingInMm"].ToString()
                     },
                     new UI.VmControls.Pattern.Configuration.Sections.SectionViewModelBase.ComboItem<Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode>() {
                         Value = Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode.WorkingInDistanceUnitWithOriginal,
-                        Resource = Lanvemex.Translation.TranslationManager.Translation["ConfigurationControl_ComboBoxItem_YclTabWorkingModeWorkingWithOriginal"].ToString()
+                        Resource = Phx.Translation.TranslationManager.Translation["ConfigurationControl_ComboBoxItem_YclTabWorkingModeWorkingWithOriginal"].ToString()
                     },
                 };
             }

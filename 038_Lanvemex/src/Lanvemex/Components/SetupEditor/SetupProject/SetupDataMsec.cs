@@ -1,11 +1,11 @@
 using System;
 
-namespace Lanvemex.Components.SetupEditor.SetupProject {
+namespace Phx.Components.SetupEditor.SetupProject {
     /// <summary>
     /// Editable section holding three values with their comments and a row count. Each real change
     /// marks the setup modified, raises Changed, then the property change notification.
     /// </summary>
-    public class SetupDataMsec : Lanvemex.Components.UI.BasicControls.BaseClasses.BindingBase {
+    public class SetupDataMsec : Phx.Components.UI.BasicControls.BaseClasses.BindingBase {
         private double mSECI;
         private string mSECIComment;
         private double mSECC;

@@ -1,11 +1,11 @@
 using System;
 
-namespace Lanvemex.Components.SetupEditor.SetupProject {
+namespace Phx.Components.SetupEditor.SetupProject {
     /// <summary>
     /// Single value with a comment. Changing the value also refreshes the stitch length table of
     /// the owning setup, whose sums depend on it.
     /// </summary>
-    public class SetupDataNpk : Lanvemex.Components.UI.BasicControls.BaseClasses.BindingBase {
+    public class SetupDataNpk : Phx.Components.UI.BasicControls.BaseClasses.BindingBase {
         private double value;
         private string comment;
 

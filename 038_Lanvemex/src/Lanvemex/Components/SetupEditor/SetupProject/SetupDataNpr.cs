@@ -1,11 +1,11 @@
 using System;
 
-namespace Lanvemex.Components.SetupEditor.SetupProject {
+namespace Phx.Components.SetupEditor.SetupProject {
     /// <summary>
     /// Four front and rear, left and right values with one shared comment. Each is independent;
     /// changing one neither touches nor validates the others.
     /// </summary>
-    public class SetupDataNpr : Lanvemex.Components.UI.BasicControls.BaseClasses.BindingBase {
+    public class SetupDataNpr : Phx.Components.UI.BasicControls.BaseClasses.BindingBase {
         private double frontToLeft;
         private double rearToLeft;
         private double frontToRight;

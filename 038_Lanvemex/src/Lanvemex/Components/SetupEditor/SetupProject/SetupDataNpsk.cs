@@ -1,11 +1,11 @@
 using System;
 
-namespace Lanvemex.Components.SetupEditor.SetupProject {
+namespace Phx.Components.SetupEditor.SetupProject {
     /// <summary>
     /// Single value with a comment. Unlike the similar value section, changing this value triggers
     /// no table recalculation.
     /// </summary>
-    public class SetupDataNpsk : Lanvemex.Components.UI.BasicControls.BaseClasses.BindingBase {
+    public class SetupDataNpsk : Phx.Components.UI.BasicControls.BaseClasses.BindingBase {
         private double value;
         private string comment;
 

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 
-namespace Lanvemex.Components.SetupEditor.SetupProject {
+namespace Phx.Components.SetupEditor.SetupProject {
     /// <summary>
     /// List of carrier assignment items. Items are added and removed only through AddItem and
     /// RemoveItem, which keep each item's parent link in step with membership.
     /// </summary>
-    public class SetupDataSFYGA : Lanvemex.Components.UI.BasicControls.BaseClasses.BindingBase {
+    public class SetupDataSFYGA : Phx.Components.UI.BasicControls.BaseClasses.BindingBase {
         private readonly SetupProjectData modifyParent;
 
         public event EventHandler<EventArgs<SetupDataSFYGAProperties>> Changed {
@@ -83,7 +83,7 @@ namespace Lanvemex.Components.SetupEditor.SetupProject {
     /// One carrier assignment. With no parent, as after removal or before adding, edits still raise
     /// events but mark nothing modified.
     /// </summary>
-    public class SetupDataSFYGAItem : Lanvemex.Components.UI.BasicControls.BaseClasses.BindingBase {
+    public class SetupDataSFYGAItem : Phx.Components.UI.BasicControls.BaseClasses.BindingBase {
         private string yarnCarrierName;
         private ushort fournisseurGroup;
         private int fournisseurModel;

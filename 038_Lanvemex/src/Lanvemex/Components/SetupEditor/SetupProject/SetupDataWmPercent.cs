@@ -1,11 +1,11 @@
 using System;
 
-namespace Lanvemex.Components.SetupEditor.SetupProject {
+namespace Phx.Components.SetupEditor.SetupProject {
     /// <summary>
     /// Two short values with their comments. Values are not range-checked here; any short is
     /// stored.
     /// </summary>
-    public class SetupDataWmPercent : Lanvemex.Components.UI.BasicControls.BaseClasses.BindingBase {
+    public class SetupDataWmPercent : Phx.Components.UI.BasicControls.BaseClasses.BindingBase {
         private short valueWmP;
         private string commentWmP;
         private short valueWmKP;

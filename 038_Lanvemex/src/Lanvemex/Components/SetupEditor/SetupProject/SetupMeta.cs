@@ -1,11 +1,11 @@
 using System;
 
-namespace Lanvemex.Components.SetupEditor.SetupProject {
+namespace Phx.Components.SetupEditor.SetupProject {
     /// <summary>
     /// Machine identity of the setup. Each real change marks the setup modified and raises Changed,
     /// then the property change notification.
     /// </summary>
-    public class SetupMeta : Lanvemex.Components.UI.BasicControls.BaseClasses.BindingBase {
+    public class SetupMeta : Phx.Components.UI.BasicControls.BaseClasses.BindingBase {
         private uint machineNumber;
         private string hostName;
         private short onlineId;

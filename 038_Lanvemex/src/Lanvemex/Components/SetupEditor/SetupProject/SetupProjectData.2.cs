@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.SetupEditor.SetupProject
+namespace Phx.Components.SetupEditor.SetupProject
 {
     using System;
     using System.Collections.ObjectModel;
@@ -8,9 +8,9 @@ namespace Lanvemex.Components.SetupEditor.SetupProject
     using System.Linq;
     using System.Xml.Linq;
     using Phx.Components.Data.PatternData.Tables;
-    using Lanvemex.Components.SetupEditor.SetupProject.Tables;
+    using Phx.Components.SetupEditor.SetupProject.Tables;
 
-    public partial class SetupProjectData : Lanvemex.Components.UI.BasicControls.BaseClasses.BindingBase
+    public partial class SetupProjectData : Phx.Components.UI.BasicControls.BaseClasses.BindingBase
     {
         /// <summary>
         /// Loads the auxiliary take-down rows. Each element named with a three-character prefix and

@@ -1,11 +1,11 @@
-using Lanvemex.Components.SetupEditor.SetupProject.Tables;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.SetupEditor.SetupProject.Tables;
+using Phx.Components.UI.BasicControls.BaseClasses;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 
-namespace Lanvemex.Components.SetupEditor.SetupProject
+namespace Phx.Components.SetupEditor.SetupProject
 {
     public partial class SetupProjectData : BindingBase
     {

@@ -1,9 +1,9 @@
 using System.Xml.Linq;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.SetupEditor.SetupProject.Tables;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.SetupEditor.SetupProject.Tables;
+using Phx.Components.UI.BasicControls.BaseClasses;
 
-namespace Lanvemex.Components.SetupEditor.SetupProject
+namespace Phx.Components.SetupEditor.SetupProject
 {
     /// <summary>
     /// Stores the setup project data and saves it in the SCE format.

@@ -4,10 +4,10 @@ using System.Linq;
 using System.Xml.Linq;
 
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.SetupEditor.Framework;
-using Lanvemex.Components.SetupEditor.SetupProject.Tables;
+using Phx.Components.SetupEditor.Framework;
+using Phx.Components.SetupEditor.SetupProject.Tables;
 
-namespace Lanvemex.Components.SetupEditor.SetupProject
+namespace Phx.Components.SetupEditor.SetupProject
 {
 	public partial class SetupProjectData : UI.BasicControls.BaseClasses.BindingBase
 	{

@@ -1,7 +1,7 @@
 using System.Windows.Media.Imaging;
 using JetBrains.Annotations;
 using Lanvemex;
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 using System.Diagnostics;
 
 namespace System.Windows.Media.Imaging;

@@ -6,9 +6,9 @@ using JetBrains.Annotations;
 
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Lanvemex.Components.Native.Drawing;
+using Phx.Components.Native.Drawing;
 
-namespace Lanvemex.Components.ViewModelFactory.Drawing
+namespace Phx.Components.ViewModelFactory.Drawing
 {
     /// <summary>
     /// The row counts, insert direction, scale fix point, positions and sizes are stored on the

@@ -4,9 +4,9 @@ using System.ComponentModel;
 using System.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Lanvemex.Components.Native.Drawing;
+using Phx.Components.Native.Drawing;
 
-namespace Lanvemex.Components.Business.Drawing
+namespace Phx.Components.Business.Drawing
 {
 	/// <summary>
 	/// Renders drawings in the form of circles or ellipses. 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using Phx.Components.Data;
 
-namespace Lanvemex.Components.Business.Drawing
+namespace Phx.Components.Business.Drawing
 {
 	/// <summary>
 	/// Drawing for delete mode.
@@ -15,7 +15,7 @@ namespace Lanvemex.Components.Business.Drawing
 			// Fixed settings: auto thickness, centred stroke and no parity, because delete lines
 			// offer no user settings.
 			this.ThicknessMode = ThicknessMode.Auto;
-			this.ThicknessAdjustment = Lanvemex.Components.Native.Drawing.Adjustment.Centered;
+			this.ThicknessAdjustment = Phx.Components.Native.Drawing.Adjustment.Centered;
 			this.ParityModeX = Parity.Undefined;
 			this.ParityModeY = Parity.Undefined;
 		}

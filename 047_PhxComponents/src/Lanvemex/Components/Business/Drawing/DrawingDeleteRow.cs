@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 using Phx.Components.Data;
 
-namespace Lanvemex.Components.Business.Drawing
+namespace Phx.Components.Business.Drawing
 {
 	/// <summary>
 	/// A delete row drawing. This drawing is used by the automatic production pre-calculation facility. The drawing render method will paint a blanking line related to the first

@@ -1,12 +1,12 @@
 using Phx.Components.Data;
-using Lanvemex.Components.Native.Drawing;
+using Phx.Components.Native.Drawing;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Xml.Linq;
 
-namespace Lanvemex.Components.Business.Drawing
+namespace Phx.Components.Business.Drawing
 {
     /// <summary>
     /// Polygon for Drawingpad

@@ -1,10 +1,10 @@
 using Phx.Components.Data;
-using Lanvemex.Components.Native;
-using Lanvemex.Components.Native.Drawing;
+using Phx.Components.Native;
+using Phx.Components.Native.Drawing;
 using System.Drawing;
 using System.Linq;
 
-namespace Lanvemex.Components.Business.Drawing
+namespace Phx.Components.Business.Drawing
 {
     /// <summary>
     /// Base for shapes filled with a grid of knitting elements. It caches the fill result

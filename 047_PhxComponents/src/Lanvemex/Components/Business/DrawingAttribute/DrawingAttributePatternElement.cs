@@ -1,18 +1,18 @@
 using JetBrains.Annotations;
-using Lanvemex.Components.Business.IDrawingAttribute;
+using Phx.Components.Business.IDrawingAttribute;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.Renderer;
-using Lanvemex.Components.Native;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.ViewModelFactory.DataFactory;
-using Lanvemex.Components.ViewModelFactory.Interfaces;
-using Lanvemex.Components.ViewModelFactory.StaticRepositories;
+using Phx.Components.Native;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.ViewModelFactory.DataFactory;
+using Phx.Components.ViewModelFactory.Interfaces;
+using Phx.Components.ViewModelFactory.StaticRepositories;
 using System;
 using System.Linq;
 
-namespace Lanvemex.Components.Business.DrawingAttribute;
+namespace Phx.Components.Business.DrawingAttribute;
 
 /// <summary>
 /// Drawing tool state for one pattern element. The source data stays untransformed; subclasses can

@@ -1,12 +1,12 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 using System;
 using JetBrains.Annotations;
-using Lanvemex.Components.Business.IDrawingAttribute;
+using Phx.Components.Business.IDrawingAttribute;
 using Phx.Components.Data.PatternData.State;
 
-namespace Lanvemex.Components.Business.DrawingAttribute;
+namespace Phx.Components.Business.DrawingAttribute;
 /// <summary>
 /// Pattern element tool that adds X and Y repetition. The active element is the repeated copy held
 /// by the inner repetition helper, not the source.

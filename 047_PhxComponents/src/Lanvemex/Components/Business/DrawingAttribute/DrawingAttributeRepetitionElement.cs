@@ -1,11 +1,11 @@
 using JetBrains.Annotations;
 using Phx.Components.Data;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.Infrastructure;
+using Phx.Components.UI.BasicControls.BaseClasses;
 using System;
-using Lanvemex.Components.Business.IDrawingAttribute;
+using Phx.Components.Business.IDrawingAttribute;
 
-namespace Lanvemex.Components.Business.DrawingAttribute;
+namespace Phx.Components.Business.DrawingAttribute;
 
 /// <summary>
 /// Base for repetition helpers. It holds the X/Y repetition factor, starting at (1, 1), and leaves

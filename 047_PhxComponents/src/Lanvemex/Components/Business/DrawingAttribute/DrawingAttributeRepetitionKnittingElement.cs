@@ -3,7 +3,7 @@ using JetBrains.Annotations;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
 
-namespace Lanvemex.Components.Business.DrawingAttribute;
+namespace Phx.Components.Business.DrawingAttribute;
 
 /// <summary>
 /// Repetition helper for a regionized knitting module. It rebuilds the repeated module whenever the

@@ -2,7 +2,7 @@ using JetBrains.Annotations;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
 
-namespace Lanvemex.Components.Business.DrawingAttribute;
+namespace Phx.Components.Business.DrawingAttribute;
 
 /// <summary>
 /// Repetition helper for pattern element data. It keeps the source element and its repeated copy in

@@ -1,8 +1,8 @@
-using Lanvemex.Components.Business.IDrawingAttribute;
+using Phx.Components.Business.IDrawingAttribute;
 using Phx.Components.Data.PatternData.State;
 using System.Diagnostics;
 
-namespace Lanvemex.Components.Business.DrawingAttribute;
+namespace Phx.Components.Business.DrawingAttribute;
 
 /// <summary>
 /// Front and rear bed system modification plus a delete flag. Equality and hashing use exactly

@@ -1,16 +1,16 @@
 using JetBrains.Annotations;
-using Lanvemex.Components.Business.IDrawingAttribute;
-using Lanvemex.Components.Business.IExpReColor;
+using Phx.Components.Business.IDrawingAttribute;
+using Phx.Components.Business.IExpReColor;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.Infrastructure;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.BasicControls.BaseClasses;
 using System;
 using System.Windows.Media;
-using Lanvemex.Translation;
+using Phx.Translation;
 
-namespace Lanvemex.Components.Business.DrawingAttribute;
+namespace Phx.Components.Business.DrawingAttribute;
 
 /// <summary>
 /// One old-to-new colour swap row. The new colour starts equal to the old one, and Reset restores

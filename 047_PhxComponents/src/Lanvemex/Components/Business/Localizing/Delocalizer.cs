@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using JetBrains.Annotations;
-using Lanvemex.Components.Business.Segregation;
+using Phx.Components.Business.Segregation;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
@@ -14,14 +14,14 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.Yarn;
 using Phx.Components.Data.PatternData.Yarn.Elements;
-using Lanvemex.Components.Gateway.Factory;
-using Lanvemex.Components.ViewModelFactory.PatternProject;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
-using Lanvemex.Components.ViewModelFactory.ViewModel;
+using Phx.Components.Gateway.Factory;
+using Phx.Components.ViewModelFactory.PatternProject;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
+using Phx.Components.ViewModelFactory.ViewModel;
 
 // ReSharper disable MemberHidesStaticFromOuterClass
 
-namespace Lanvemex.Components.Business.Localizing
+namespace Phx.Components.Business.Localizing
 {
     /// <summary>
     /// Turns parts that live inside a pattern project into self-contained copies. Each copy gets

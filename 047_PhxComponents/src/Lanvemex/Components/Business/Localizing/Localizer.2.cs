@@ -5,7 +5,7 @@ using JetBrains.Annotations;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
 
-namespace Lanvemex.Components.Business.Localizing
+namespace Phx.Components.Business.Localizing
 {
 	internal partial class Localizer : ILocalizer
 	{

@@ -4,8 +4,8 @@ using System.Runtime.InteropServices;
 using System.Text;
 using JetBrains.Annotations;
 
-using Lanvemex.Components.Business.Localizing;
-using Lanvemex.Components.DataAccess.Pattern;
+using Phx.Components.Business.Localizing;
+using Phx.Components.DataAccess.Pattern;
 using Phx.Components.Data;
 using Phx.Components.Data.Access.LayoutAppliObjects.LayoutApplicationData;
 using Phx.Components.Data.Access.LayoutAppliObjects.PatternPieces;
@@ -21,9 +21,9 @@ using Phx.Components.Data.PatternData.Tables;
 
 
 
-using Lanvemex.Translation;
+using Phx.Translation;
 
-namespace Lanvemex.Components.Business.Localizing
+namespace Phx.Components.Business.Localizing
 {
 	internal partial class Localizer : ILocalizer
 	{

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.Shape;
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 
-namespace Lanvemex.Components.Business.SelectionService
+namespace Phx.Components.Business.SelectionService
 {
     /// <summary>
     /// Inheritel from <see cref="IEventAggregatorMessage"/>

@@ -1,12 +1,12 @@
-using Lanvemex.Components.Business.Base;
-using Lanvemex.Components.Business.LineShape;
-using Lanvemex.Components.Common.General;
+using Phx.Components.Business.Base;
+using Phx.Components.Business.LineShape;
+using Phx.Components.Common.General;
 using Phx.Components.Data.PatternData.Shape;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 using System.Linq;
 
-namespace Lanvemex.Components.Business.SingleShapeBusiness
+namespace Phx.Components.Business.SingleShapeBusiness
 {
     /// <summary>
     /// SingleShapeBusinessForLineShape

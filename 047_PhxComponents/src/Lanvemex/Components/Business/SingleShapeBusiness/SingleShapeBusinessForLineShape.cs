@@ -1,20 +1,20 @@
-namespace Lanvemex.Components.Business.SingleShapeBusiness {
-    using Lanvemex.Components.Algorithms.Shaping.LineShape;
-    using Lanvemex.Components.Business.Base;
-    using Lanvemex.Components.Business.LineShape;
-    using Lanvemex.Components.Context;
-    using Lanvemex.Components.Context.Coordinates;
+namespace Phx.Components.Business.SingleShapeBusiness {
+    using Phx.Components.Algorithms.Shaping.LineShape;
+    using Phx.Components.Business.Base;
+    using Phx.Components.Business.LineShape;
+    using Phx.Components.Context;
+    using Phx.Components.Context.Coordinates;
     using Phx.Components.Data;
     using Phx.Components.Data.PatternData;
     using Phx.Components.Data.PatternData.Shape;
     using Phx.Components.Data.PatternData.Tables;
-    using Lanvemex.Components.ViewModelFactory.Base.Table;
-    using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.ControlDimensioning;
-    using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
-    using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
-    using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
-    using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
-    using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
+    using Phx.Components.ViewModelFactory.Base.Table;
+    using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.ControlDimensioning;
+    using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
+    using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
+    using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
+    using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
+    using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
     using System;
     using System.Collections.Generic;
     using System.Linq;

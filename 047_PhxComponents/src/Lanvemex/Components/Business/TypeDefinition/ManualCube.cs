@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Windows.Media;
 
-namespace Lanvemex.Components.Business.TypeDefinition
+namespace Phx.Components.Business.TypeDefinition
 {
     /// <summary>
     /// Box with a fixed colour; it never splits further.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media;
 
-namespace Lanvemex.Components.Business.TypeDefinition
+namespace Phx.Components.Business.TypeDefinition
 {
     /// <summary>
     /// Builds its result once in the constructor; Cubes holds one ManualCube per final box.

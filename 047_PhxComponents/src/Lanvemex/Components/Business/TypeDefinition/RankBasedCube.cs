@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Media;
 
-namespace Lanvemex.Components.Business.TypeDefinition
+namespace Phx.Components.Business.TypeDefinition
 {
     /// <summary>
     /// Orders entries by their int value and halves the list on each split.

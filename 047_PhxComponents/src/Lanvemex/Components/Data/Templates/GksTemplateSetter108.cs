@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using Lanvemex.Components;
+using Phx.Components;
 using Phx.Components.Data.Templates;  
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;

@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Extensions;
+using Phx.Components.Infrastructure;
+using Phx.Extensions;
 
-namespace Lanvemex.Components.Technic.Messages
+namespace Phx.Components.Technic.Messages
 {
     /// <summary>
     /// Kein System kann gemäß Systemkonfiguration auf dem Nadelbett {0} Masche stricken.

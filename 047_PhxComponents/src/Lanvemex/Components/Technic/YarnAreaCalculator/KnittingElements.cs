@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Lanvemex.Algorithms;
-using Lanvemex.Infrastructure.Datastructures;
-using Lanvemex.Infrastructure;
+using Phx.Infrastructure.Datastructures;
+using Phx.Infrastructure;
 
-namespace Lanvemex.Components.Technic.YarnAreaCalculator
+namespace Phx.Components.Technic.YarnAreaCalculator
 {
     public class KnittingRow
     {

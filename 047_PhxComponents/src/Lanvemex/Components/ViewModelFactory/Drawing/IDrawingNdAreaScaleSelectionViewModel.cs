@@ -1,27 +1,27 @@
 using JetBrains.Annotations;
-using Lanvemex.Components.Basics;
+using Phx.Components.Basics;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternProject;
-using Lanvemex.Components.Localization;
-using Lanvemex.Components.Native.Drawing;
-using Lanvemex.Components.Native.Extensions;
-using Lanvemex.Components.Native.KwKnit;
-using Lanvemex.Components.UI;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.UI.BasicControls.CustomControls;
-using Lanvemex.Components.UI.BasicControls.CustomControls.NumericUpDown;
-using Lanvemex.Components.UI.Services.DialogServices;
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.Document;
-using Lanvemex.Components.ViewModelFactory.Drawing.DrawingOptionItem;
-using Lanvemex.Components.ViewModelFactory.Option;
-using Lanvemex.Components.ViewModelFactory.Option.ViewOption.Raster;
+using Phx.Components.Localization;
+using Phx.Components.Native.Drawing;
+using Phx.Components.Native.Extensions;
+using Phx.Components.Native.KwKnit;
+using Phx.Components.UI;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.BasicControls.CustomControls;
+using Phx.Components.UI.BasicControls.CustomControls.NumericUpDown;
+using Phx.Components.UI.Services.DialogServices;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Document;
+using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;
+using Phx.Components.ViewModelFactory.Option;
+using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Lanvemex.Components.ViewModelFactory.Drawing;
+namespace Phx.Components.ViewModelFactory.Drawing;
 
 /// <summary>
 /// View-model contract for scaling a selected area; it combines the area drawing base with the Kw

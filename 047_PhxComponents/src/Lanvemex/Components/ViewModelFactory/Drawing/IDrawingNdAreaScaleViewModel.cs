@@ -1,24 +1,24 @@
 using JetBrains.Annotations;
-using Lanvemex.Components.Basics;
+using Phx.Components.Basics;
 using Phx.Components.Data;
-using Lanvemex.Components.Localization;
-using Lanvemex.Components.Native;
-using Lanvemex.Components.Native.Drawing;
-using Lanvemex.Components.Native.Extensions;
-using Lanvemex.Components.UI;
-using Lanvemex.Components.UI.BasicControls.Bindings;
-using Lanvemex.Components.UI.BasicControls.CustomControls.NumericUpDown;
-using Lanvemex.Components.UI.Controls.Framework.Theming.ColorArgb32Palette;
-using Lanvemex.Components.UI.Services.DialogServices;
-using Lanvemex.Components.UI.Services.DialogServices.ViewAssociation;
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.Document;
-using Lanvemex.Components.ViewModelFactory.Drawing.DrawingOptionItem;
-using Lanvemex.Components.ViewModelFactory.Option;
+using Phx.Components.Localization;
+using Phx.Components.Native;
+using Phx.Components.Native.Drawing;
+using Phx.Components.Native.Extensions;
+using Phx.Components.UI;
+using Phx.Components.UI.BasicControls.Bindings;
+using Phx.Components.UI.BasicControls.CustomControls.NumericUpDown;
+using Phx.Components.UI.Controls.Framework.Theming.ColorArgb32Palette;
+using Phx.Components.UI.Services.DialogServices;
+using Phx.Components.UI.Services.DialogServices.ViewAssociation;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Document;
+using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;
+using Phx.Components.ViewModelFactory.Option;
 using System.Windows;
 using System.Windows.Media;
 
-namespace Lanvemex.Components.ViewModelFactory.Drawing;
+namespace Phx.Components.ViewModelFactory.Drawing;
 
 /// <summary>
 /// View-model contract for scaling a drawing element, with the same scale fields as the selection

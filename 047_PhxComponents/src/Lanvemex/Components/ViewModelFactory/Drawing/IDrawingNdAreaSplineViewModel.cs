@@ -1,7 +1,7 @@
-using Lanvemex.Components.Native.Drawing;
-using Lanvemex.Components.ViewModelFactory.Drawing.DrawingOptionItem;
+using Phx.Components.Native.Drawing;
+using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;
 
-namespace Lanvemex.Components.ViewModelFactory.Drawing;
+namespace Phx.Components.ViewModelFactory.Drawing;
 
 /// <summary>
 /// Spline tool contract, combining the thickness, thickness adjustment and dot/space option panels.

@@ -1,8 +1,8 @@
-using Lanvemex.Components.Native.Drawing;
-using Lanvemex.Components.ViewModelFactory.Drawing.DrawingOptionItem;
-using Lanvemex.Components.ViewModelFactory.StaticRepositories.GradientModeKind;
+using Phx.Components.Native.Drawing;
+using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;
+using Phx.Components.ViewModelFactory.StaticRepositories.GradientModeKind;
 
-namespace Lanvemex.Components.ViewModelFactory.Drawing;
+namespace Phx.Components.ViewModelFactory.Drawing;
 
 /// <summary>
 /// Spray can tool contract, which takes the layer and thickness panels.

@@ -1,10 +1,10 @@
 using JetBrains.Annotations;
 using Phx.Components.Data;
-using Lanvemex.Components.Native.Drawing;
-using Lanvemex.Components.ViewModelFactory.Drawing.DrawingOptionItem;
+using Phx.Components.Native.Drawing;
+using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;
 using System;
 
-namespace Lanvemex.Components.ViewModelFactory.Drawing;
+namespace Phx.Components.ViewModelFactory.Drawing;
 
 /// <summary>
 /// Contract for inserting a drawing element at a suspend, including extra rows.

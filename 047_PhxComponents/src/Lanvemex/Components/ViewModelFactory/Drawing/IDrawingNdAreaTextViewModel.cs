@@ -1,13 +1,13 @@
 using Phx.Components.Data.PatternData.KnittingElements;
-using Lanvemex.Components.Native.Drawing;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.ViewModelFactory.Drawing.DrawingOptionItem;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
+using Phx.Components.Native.Drawing;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Media;
 
-namespace Lanvemex.Components.ViewModelFactory.Drawing;
+namespace Phx.Components.ViewModelFactory.Drawing;
 
 /// <summary>
 /// Text tool contract, taking the offset and Y scale factor option panels.

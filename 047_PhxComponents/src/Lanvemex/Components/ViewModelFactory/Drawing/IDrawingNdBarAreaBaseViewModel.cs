@@ -1,11 +1,11 @@
 using JetBrains.Annotations;
-using Lanvemex.Components.Native;
-using Lanvemex.Components.Native.Drawing;
-using Lanvemex.Components.UI.BasicControls.CustomControls.NumericUpDown;
-using Lanvemex.Components.ViewModelFactory.Base;
+using Phx.Components.Native;
+using Phx.Components.Native.Drawing;
+using Phx.Components.UI.BasicControls.CustomControls.NumericUpDown;
+using Phx.Components.ViewModelFactory.Base;
 using System.Collections.Generic;
 
-namespace Lanvemex.Components.ViewModelFactory.Drawing;
+namespace Phx.Components.ViewModelFactory.Drawing;
 
 /// <summary>
 /// Base contract for drawings in needle bar areas, with graspers and a cloud of points.

@@ -1,10 +1,10 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Lanvemex.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Base;
 using System.Collections.Generic;
 using System.ComponentModel;
 
-namespace Lanvemex.Components.ViewModelFactory.Drawing;
+namespace Phx.Components.ViewModelFactory.Drawing;
 
 /// <summary>
 /// Kw layer state for a drawing element that raises change notifications.

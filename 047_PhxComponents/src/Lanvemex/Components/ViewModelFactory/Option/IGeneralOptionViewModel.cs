@@ -1,10 +1,10 @@
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.Option.Layout;
-using Lanvemex.Components.ViewModelFactory.Option.SymbolViewToolTip;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Option.Layout;
+using Phx.Components.ViewModelFactory.Option.SymbolViewToolTip;
 using System.ComponentModel;
-using Lanvemex.Components.UI.BasicControls.Enums;
+using Phx.Components.UI.BasicControls.Enums;
 
-namespace Lanvemex.Components.ViewModelFactory.Option;
+namespace Phx.Components.ViewModelFactory.Option;
 
 /// <summary>
 /// General options, holding the tooltip and layout sub-options.

@@ -1,6 +1,6 @@
 using System.Xml.Linq;
 
-namespace Lanvemex.Components.ViewModelFactory.Option;
+namespace Phx.Components.ViewModelFactory.Option;
 
 /// <summary>
 /// Contract for saving to and loading from XML.

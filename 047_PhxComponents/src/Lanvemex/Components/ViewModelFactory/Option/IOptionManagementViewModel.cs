@@ -1,9 +1,9 @@
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.Option.Layout;
-using Lanvemex.Components.ViewModelFactory.Option.ViewOption;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Option.Layout;
+using Phx.Components.ViewModelFactory.Option.ViewOption;
 using System.ComponentModel;
 
-namespace Lanvemex.Components.ViewModelFactory.Option;
+namespace Phx.Components.ViewModelFactory.Option;
 
 /// <summary>
 /// Top-level options contract that groups layout, general and default view settings.

@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.ViewModelFactory.Option;
+namespace Phx.Components.ViewModelFactory.Option;
 
 /// <summary>
 /// The kinds of symbol view; Any stands for no particular view.

@@ -1,6 +1,6 @@
-using Lanvemex.Infrastructure.Graphics;
+using Phx.Infrastructure.Graphics;
 
-namespace Lanvemex.Infrastructure.Algorithms.FloatLines;
+namespace Phx.Infrastructure.Algorithms.FloatLines;
 
 public static class Basic
 {

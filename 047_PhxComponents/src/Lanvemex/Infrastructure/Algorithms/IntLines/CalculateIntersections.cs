@@ -1,10 +1,10 @@
-using Lanvemex.Infrastructure.Graphics;
-using Lanvemex.Infrastructure.Datastructures;
-using Lanvemex.Infrastructure.Numbers;
-using RatVectorSit = Lanvemex.Infrastructure.Datastructures.SortedSequenceSkipList<Lanvemex.Infrastructure.Graphics.RatVector2d, object>.ElementID;
-using IntLineSegmentSit = Lanvemex.Infrastructure.Datastructures.SortedSequenceSkipList<Lanvemex.Infrastructure.Graphics.IntLineSegment2d, Lanvemex.Infrastructure.Datastructures.SortedSequenceSkipList<Lanvemex.Infrastructure.Graphics.RatVector2d, object>.ElementID>.ElementID;
+using Phx.Infrastructure.Graphics;
+using Phx.Infrastructure.Datastructures;
+using Phx.Infrastructure.Numbers;
+using RatVectorSit = Phx.Infrastructure.Datastructures.SortedSequenceSkipList<Phx.Infrastructure.Graphics.RatVector2d, object>.ElementID;
+using IntLineSegmentSit = Phx.Infrastructure.Datastructures.SortedSequenceSkipList<Phx.Infrastructure.Graphics.IntLineSegment2d, Phx.Infrastructure.Datastructures.SortedSequenceSkipList<Phx.Infrastructure.Graphics.RatVector2d, object>.ElementID>.ElementID;
 
-namespace Lanvemex.Infrastructure.Algorithms.IntLines;
+namespace Phx.Infrastructure.Algorithms.IntLines;
 
 public static class CalculateIntersections
 {

@@ -1,6 +1,6 @@
-using Lanvemex.Infrastructure.Graphics;
+using Phx.Infrastructure.Graphics;
 
-namespace Lanvemex.Infrastructure.Algorithms.RatLines;
+namespace Phx.Infrastructure.Algorithms.RatLines;
 
 /// <summary>
 /// Groups segments that share the same tag into pieces connected through exactly equal endpoints.

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 
 #endregion
 
-namespace Lanvemex.Components.Tools.ExplorerExtensions
+namespace Phx.Components.Tools.ExplorerExtensions
 {
    /// <summary>
    /// Please refer to MSDN - https://msdn.microsoft.com/en-us/library/windows/desktop/bb774630(v=vs.85).aspx

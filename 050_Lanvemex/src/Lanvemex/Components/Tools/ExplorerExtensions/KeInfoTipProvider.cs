@@ -9,7 +9,7 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using System.Linq;
 using System.Runtime.InteropServices.ComTypes;
 
-namespace Lanvemex.Components.Tools.ExplorerExtensions
+namespace Phx.Components.Tools.ExplorerExtensions
 {
   /// <summary>
   /// COM infotip handler for .smf files: the shell calls Load with the file path, then GetInfoTip,

@@ -8,7 +8,7 @@ using System.Runtime.InteropServices;
 using Microsoft.WindowsAPICodePack.ShellExtensions;
 using Phx.Components.Data.PatternData.FileMetaBlock;
 
-namespace Lanvemex.Components.Tools.ExplorerExtensions
+namespace Phx.Components.Tools.ExplorerExtensions
 {
   /// <summary>
   /// Thumbnail handler for .smf, run in-process because process isolation is disabled.

@@ -8,7 +8,7 @@ using Phx.Components.Data.PatternData.FileMetaBlock;
 using System.Linq;
 using System.Runtime.InteropServices.ComTypes;
 
-namespace Lanvemex.Components.Tools.ExplorerExtensions
+namespace Phx.Components.Tools.ExplorerExtensions
 {
   /// <summary>
   /// COM infotip handler for .smaf arrangement files, with the same Load-then-GetInfoTip flow.

@@ -8,7 +8,7 @@ using System.Text;
 
 using Phx.Components.Data.PatternData.FileMetaBlock;
 
-namespace Lanvemex.Components.Tools.ExplorerExtensions
+namespace Phx.Components.Tools.ExplorerExtensions
 {
 	/// <summary>
 	/// Infotip handler for .spef files. Explorer hands it the file path through IPersistFile.Load

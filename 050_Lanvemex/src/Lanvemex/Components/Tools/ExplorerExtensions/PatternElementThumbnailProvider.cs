@@ -10,7 +10,7 @@ using Microsoft.WindowsAPICodePack.ShellExtensions;
 
 using Phx.Components.Data.PatternData.FileMetaBlock;
 
-namespace Lanvemex.Components.Tools.ExplorerExtensions
+namespace Phx.Components.Tools.ExplorerExtensions
 {
 	/// <summary>
 	/// Thumbnail provider for .spef files, run in process. It has the same flow as the .sprf

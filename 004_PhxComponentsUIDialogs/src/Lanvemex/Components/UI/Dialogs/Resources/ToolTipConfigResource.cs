@@ -1,6 +1,6 @@
-using Lanvemex.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.BasicControls.Helpers;
 
-namespace Lanvemex.Components.UI.Dialogs.Resources 
+namespace Phx.Components.UI.Dialogs.Resources 
 {
     /// <summary>
     /// Static access to the tooltip configuration templates. Each property returns the resource

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Lanvemex.Components.UI.Dialogs.Resources
+namespace Phx.Components.UI.Dialogs.Resources
 {
     public partial class ToolTipConfigResourceDictionary : ResourceDictionary
     {

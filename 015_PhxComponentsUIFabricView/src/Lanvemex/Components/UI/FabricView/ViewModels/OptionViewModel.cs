@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Media;
-using Lanvemex.Components.Native;
-using Lanvemex.Components.Native.Types;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.ViewModelFactory.Option.ViewOption.Fabric;
+using Phx.Components.Native;
+using Phx.Components.Native.Types;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.ViewModelFactory.Option.ViewOption.Fabric;
 
-namespace Lanvemex.Components.UI.FabricView.ViewModels;
+namespace Phx.Components.UI.FabricView.ViewModels;
 
 #region base Fabric
 

@@ -1,13 +1,13 @@
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
-using Lanvemex.Components.Native;
-using Lanvemex.Components.Native.Types;
-using Lanvemex.Components.UI.FabricView.ViewModels.Modules;
-using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
-using Lanvemex.Components.ViewModelFactory.Option.ViewOption.Fabric;
+using Phx.Components.Native;
+using Phx.Components.Native.Types;
+using Phx.Components.UI.FabricView.ViewModels.Modules;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
+using Phx.Components.ViewModelFactory.Option.ViewOption.Fabric;
 
 
-namespace Lanvemex.Components.UI.FabricView.ViewModels;
+namespace Phx.Components.UI.FabricView.ViewModels;
 
 
 /// <summary>

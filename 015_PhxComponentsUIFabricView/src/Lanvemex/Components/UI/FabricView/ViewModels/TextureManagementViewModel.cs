@@ -5,12 +5,12 @@ using System.IO;
 using System.Linq;
 using System.Windows.Data;
 using Microsoft.WindowsAPICodePack.Dialogs;
-using Lanvemex.Components.Native.Types;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.UI.BasicControls.Helpers;
+using Phx.Components.Native.Types;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.Helpers;
 
-namespace Lanvemex.Components.UI.FabricView.ViewModels;
+namespace Phx.Components.UI.FabricView.ViewModels;
 
 /// <summary>
 /// View model for the texture list. One collection feeds two sorted views: a filtered one for

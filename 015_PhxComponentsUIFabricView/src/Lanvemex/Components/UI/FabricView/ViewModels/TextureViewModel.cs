@@ -1,8 +1,8 @@
 using System;
-using Lanvemex.Components.Native.Types;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.Native.Types;
+using Phx.Components.UI.BasicControls.BaseClasses;
 
-namespace Lanvemex.Components.UI.FabricView.ViewModels;
+namespace Phx.Components.UI.FabricView.ViewModels;
 
 /// <summary>
 /// Read-only snapshot of one bitmap's fields, taken at construction.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Lanvemex.Components.UI.Views.GA_Processor
+namespace Phx.Components.UI.Views.GA_Processor
 {
     /// <summary>
     /// Intervals live in an implicit binary tree over 0..maxValue, with children at 2i+1 and 2i+2.

@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.UI.Views.GA_Processor
+namespace Phx.Components.UI.Views.GA_Processor
 {
     public class GA_Constants
     {

@@ -1,19 +1,19 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.UI.Interfaces;
-using Lanvemex.Components.UI.Views.Colors;
-using Lanvemex.Components.UI.Views.GA_Processor;
-using Lanvemex.Infrastructure.Graphics;
-using Lanvemex.Infrastructure.Log;
+using Phx.Components.UI.Interfaces;
+using Phx.Components.UI.Views.Colors;
+using Phx.Components.UI.Views.GA_Processor;
+using Phx.Infrastructure.Graphics;
+using Phx.Infrastructure.Log;
 using Lanvemex.VmContainer.Pattern;
 using Dalranix.Cps.FabricView;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using static Lanvemex.Components.UI.Views.GA_Processor.GA_KnittingElement;
-using static Lanvemex.Components.UI.Views.GA_Processor.GA_Types;
+using static Phx.Components.UI.Views.GA_Processor.GA_KnittingElement;
+using static Phx.Components.UI.Views.GA_Processor.GA_Types;
 
-namespace Lanvemex.Components.UI.Views.GA_Processor
+namespace Phx.Components.UI.Views.GA_Processor
 {
     public class GA_Converter
     {

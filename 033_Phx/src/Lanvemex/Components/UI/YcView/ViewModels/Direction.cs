@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.UI.YcView.ViewModels;
+namespace Phx.Components.UI.YcView.ViewModels;
 
 /// <summary>
 /// Direction of a property adjustment.

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.SetupEditor.SetupProject.Tables;
+using Phx.Components.Infrastructure;
+using Phx.Components.SetupEditor.SetupProject.Tables;
 
-namespace Lanvemex.Components.SetupEditor.SetupProject.Tables
+namespace Phx.Components.SetupEditor.SetupProject.Tables
 {
     /// <summary>
     /// Setup table base.

@@ -1,14 +1,14 @@
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.Infrastructure;
+using Phx.Components.UI.BasicControls.BaseClasses;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BasicValidator = Lanvemex.Components.UI.BasicControls.Validation.Validator;
-using BasicRangeRule = Lanvemex.Components.UI.BasicControls.Validation.Rules.RangeRule;
-using BasicDenyValuesRule = Lanvemex.Components.UI.BasicControls.Validation.Rules.DenyValuesRule;
-using BasicDenyEmptyValueRule = Lanvemex.Components.UI.BasicControls.Validation.Rules.DenyEmptyValueRule;
+using BasicValidator = Phx.Components.UI.BasicControls.Validation.Validator;
+using BasicRangeRule = Phx.Components.UI.BasicControls.Validation.Rules.RangeRule;
+using BasicDenyValuesRule = Phx.Components.UI.BasicControls.Validation.Rules.DenyValuesRule;
+using BasicDenyEmptyValueRule = Phx.Components.UI.BasicControls.Validation.Rules.DenyEmptyValueRule;
 
-namespace Lanvemex.Components.SetupEditor.SetupProject.Tables
+namespace Phx.Components.SetupEditor.SetupProject.Tables
 {
     /// <summary>
     /// Base for one row of a setup table. It holds the row's index and description, and passes

@@ -1,7 +1,7 @@
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 using System;
 
-namespace Lanvemex.Components.SetupEditor.SetupProject.Tables
+namespace Phx.Components.SetupEditor.SetupProject.Tables
 {
     /// <summary>
     /// Row of the carriage speed table, with a speed type and a speed. Its index can also be set

@@ -1,7 +1,7 @@
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 using System;
 
-namespace Lanvemex.Components.SetupEditor.SetupProject.Tables
+namespace Phx.Components.SetupEditor.SetupProject.Tables
 {
     /// <summary>
     /// Row of the cycle table, holding a single unsigned value next to the index and description.

@@ -1,7 +1,7 @@
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 using System;
 
-namespace Lanvemex.Components.SetupEditor.SetupProject.Tables
+namespace Phx.Components.SetupEditor.SetupProject.Tables
 {
     /// <summary>
     /// Row holding a named setting as free text: a name, a value and a type, all kept as strings.

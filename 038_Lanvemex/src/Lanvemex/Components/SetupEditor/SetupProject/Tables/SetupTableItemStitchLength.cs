@@ -2,9 +2,9 @@ using System;
 using System.Linq;
 
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 
-namespace Lanvemex.Components.SetupEditor.SetupProject.Tables
+namespace Phx.Components.SetupEditor.SetupProject.Tables
 {
     /// <summary>
     /// Row of the stitch length table; its Sum depends on the project Npk value and, when assigned,

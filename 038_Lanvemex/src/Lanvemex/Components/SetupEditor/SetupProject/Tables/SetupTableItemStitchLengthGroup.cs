@@ -1,9 +1,9 @@
 using System;
 using System.Collections.ObjectModel;
 
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 
-namespace Lanvemex.Components.SetupEditor.SetupProject.Tables
+namespace Phx.Components.SetupEditor.SetupProject.Tables
 {
     /// <summary>
     /// Row of the stitch length group table; its NpValue is added to the Sum of every stitch length

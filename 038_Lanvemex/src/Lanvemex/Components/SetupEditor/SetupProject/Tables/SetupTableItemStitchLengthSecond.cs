@@ -1,9 +1,9 @@
 using System;
 
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 
-namespace Lanvemex.Components.SetupEditor.SetupProject.Tables
+namespace Phx.Components.SetupEditor.SetupProject.Tables
 {
     /// <summary>
     /// Row of the second stitch length table: a single value with change tracking and no derived

@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.DefaultItems;
-using Lanvemex.Components.ViewModelFactory.StaticRepositories.TakeDownAuxiliaryOpenInstruction;
-using Lanvemex.Components.ViewModelFactory.ViewModel;
+using Phx.Components.Infrastructure;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.DefaultItems;
+using Phx.Components.ViewModelFactory.StaticRepositories.TakeDownAuxiliaryOpenInstruction;
+using Phx.Components.ViewModelFactory.ViewModel;
 
-namespace Lanvemex.Components.SetupEditor.SetupProject.Tables
+namespace Phx.Components.SetupEditor.SetupProject.Tables
 {
     /// <summary>
     /// Row of the take-down aid table; each setting is nullable, and null is an unset entry.

@@ -1,15 +1,15 @@
 using System;
 using System.Collections.Generic;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Img.Generics;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.UI.BasicControls.Validation;
-using Lanvemex.Components.UI.BasicControls.Validation.Rules;
-using Lanvemex.Components.ViewModelFactory.StaticRepositories.BeltActionType;
-using Lanvemex.Components.ViewModelFactory.ViewModel;
-using Lanvemex.Framework;
+using Phx.Components.Img.Generics;
+using Phx.Components.Infrastructure;
+using Phx.Components.UI.BasicControls.Validation;
+using Phx.Components.UI.BasicControls.Validation.Rules;
+using Phx.Components.ViewModelFactory.StaticRepositories.BeltActionType;
+using Phx.Components.ViewModelFactory.ViewModel;
+using Phx.Framework;
 
-namespace Lanvemex.Components.SetupEditor.SetupProject.Tables
+namespace Phx.Components.SetupEditor.SetupProject.Tables
 {
     /// <summary>
     /// A take-down belt row. The belt action decides which stored value BeltValue exposes, how it

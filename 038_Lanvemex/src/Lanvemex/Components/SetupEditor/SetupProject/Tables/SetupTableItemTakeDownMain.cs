@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Img.Generics;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.UI.BasicControls.Validation;
-using Lanvemex.Components.UI.BasicControls.Validation.Rules;
-using Lanvemex.Framework;
+using Phx.Components.Img.Generics;
+using Phx.Components.Infrastructure;
+using Phx.Components.UI.BasicControls.Validation;
+using Phx.Components.UI.BasicControls.Validation.Rules;
+using Phx.Framework;
 
-namespace Lanvemex.Components.SetupEditor.SetupProject.Tables
+namespace Phx.Components.SetupEditor.SetupProject.Tables
 {
     /// <summary>
     /// A main take-down row. Every setting is nullable, so an unset value can be told apart from

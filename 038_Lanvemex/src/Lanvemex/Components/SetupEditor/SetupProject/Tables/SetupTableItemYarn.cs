@@ -1,11 +1,11 @@
 using System;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Img.Generics;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.ViewModelFactory.StaticRepositories.YarnQualityUnit;
-using Lanvemex.Components.ViewModelFactory.ViewModel;
+using Phx.Components.Img.Generics;
+using Phx.Components.Infrastructure;
+using Phx.Components.ViewModelFactory.StaticRepositories.YarnQualityUnit;
+using Phx.Components.ViewModelFactory.ViewModel;
 
-namespace Lanvemex.Components.SetupEditor.SetupProject.Tables;
+namespace Phx.Components.SetupEditor.SetupProject.Tables;
 
 /// <summary>
 /// A yarn table row. Each setter marks the row modified and raises Changed only when the value

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Lanvemex.Components.Img.Generics;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Framework;
+using Phx.Components.Img.Generics;
+using Phx.Components.Infrastructure;
+using Phx.Framework;
 
-namespace Lanvemex.Components.SetupEditor.SetupProject.Tables
+namespace Phx.Components.SetupEditor.SetupProject.Tables
 {
     /// <summary>
     /// A yarn carrier row holding the cabinet width, both engaging widths and the NCC value for one

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Img.Generics;
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Img.Generics;
+using Phx.Components.Infrastructure;
 
 
-namespace Lanvemex.Components.SetupEditor.SetupProject.Tables
+namespace Phx.Components.SetupEditor.SetupProject.Tables
 {
     /// <summary>
     /// A row for the left engaging width of a carrier. It also offers the list of carrier names to

@@ -1,9 +1,9 @@
 using System;
-using Lanvemex.Components.Img.Generics;
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Img.Generics;
+using Phx.Components.Infrastructure;
 
 
-namespace Lanvemex.Components.SetupEditor.SetupProject.Tables
+namespace Phx.Components.SetupEditor.SetupProject.Tables
 {
     /// <summary>
     /// A yarn carrier row that holds only a name and a cabinet width.

@@ -1,10 +1,10 @@
 using System;
-using Lanvemex.Components.SetupEditor.SetupProject.Exceptions;
-using Lanvemex.Components.SetupEditor.SetupProject.Projects;
-using Lanvemex.Components.SetupEditor.UIPlugins.Infrastructure;
-using Lanvemex.Components.SetupEditor.ViewsAndResources.Generic;
+using Phx.Components.SetupEditor.SetupProject.Exceptions;
+using Phx.Components.SetupEditor.SetupProject.Projects;
+using Phx.Components.SetupEditor.UIPlugins.Infrastructure;
+using Phx.Components.SetupEditor.ViewsAndResources.Generic;
 
-namespace Lanvemex.Components.SetupEditor.SetupProject.Tables;
+namespace Phx.Components.SetupEditor.SetupProject.Tables;
 
 /// <summary>
 /// One row of the yarn-measure setup table: front and rear stitch-length keys, a measuring wheel

@@ -8,22 +8,22 @@ using JetBrains.Annotations;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.System;
-using Lanvemex.Components.UI;
-using Lanvemex.Components.UI.BasicControls;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.UI.BasicControls.Contracts;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Components.UI.Contracts;
-using Lanvemex.Components.UI.Dialogs.Common;
-using Lanvemex.Components.SetupEditor.View.Dialog;
+using Phx.Components.Infrastructure;
+using Phx.Components.System;
+using Phx.Components.UI;
+using Phx.Components.UI.BasicControls;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.Contracts;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.Contracts;
+using Phx.Components.UI.Dialogs.Common;
+using Phx.Components.SetupEditor.View.Dialog;
 using Lanvemex.Cps.Library.Services;
 using SRName = ActiproSoftware.Products.Shared.SRName;
 using RibbonSRName = ActiproSoftware.Products.Ribbon.SRName;
 
-namespace Lanvemex.Components.SetupEditor.ViewModel.MainWindow
+namespace Phx.Components.SetupEditor.ViewModel.MainWindow
 {
     /// <summary>
     /// View model behind the setup editor's main ribbon window. It owns at most one open setup

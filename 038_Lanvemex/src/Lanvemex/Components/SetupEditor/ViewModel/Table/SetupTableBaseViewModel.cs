@@ -3,14 +3,14 @@ using System.Collections;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Data;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.SetupEditor.SetupProject.Tables;
-using Lanvemex.Components.UI;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.SetupEditor.SetupProject.Tables;
+using Phx.Components.UI;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 
-namespace Lanvemex.Components.SetupEditor.ViewModel.Table
+namespace Phx.Components.SetupEditor.ViewModel.Table
 {
     /// <summary>
     /// View model of <see cref="SetupTable{TData}"/>.

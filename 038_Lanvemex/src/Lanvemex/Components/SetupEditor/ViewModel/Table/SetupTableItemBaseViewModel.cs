@@ -1,8 +1,8 @@
 using System;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.SetupEditor.SetupProject.Tables;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.SetupEditor.SetupProject.Tables;
 
-namespace Lanvemex.Components.SetupEditor.ViewModel.Table
+namespace Phx.Components.SetupEditor.ViewModel.Table
 {
     /// <summary>
     /// View model of <see cref="SetupTableItemBase"/>.

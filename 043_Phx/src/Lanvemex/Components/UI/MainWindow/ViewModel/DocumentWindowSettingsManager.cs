@@ -1,9 +1,9 @@
-using Lanvemex.Components.DataProvider.Settings;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.DataProvider.Settings;
+using Phx.Components.UI.BasicControls.BaseClasses;
 using System;
 using System.Xml.Linq;
 
-namespace Lanvemex.Components.UI.MainWindow.ViewModel;
+namespace Phx.Components.UI.MainWindow.ViewModel;
 
 /// <summary>
 /// Keeps one dock permission per DocumentWindowType as attributes on a single XML element, named by

@@ -5,15 +5,15 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using ActiproSoftware.Windows.Controls.Docking;
 using ActiproSoftware.Windows.Controls.Docking.Primitives;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.UI.MainWindow.ViewModel.DocumentWindow;
-using Lanvemex.Components.UI.MainWindow.ViewModel.DocumentWindow.FabricView2;
-using Lanvemex.Components.UI.MainWindow.ViewModel.DocumentWindow.LineShapeView;
-using Lanvemex.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView;
-using Lanvemex.Components.ViewModelFactory.Option.ViewOption;
-using Lanvemex.Extensions;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.MainWindow.ViewModel.DocumentWindow;
+using Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.FabricView2;
+using Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.LineShapeView;
+using Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView;
+using Phx.Components.ViewModelFactory.Option.ViewOption;
+using Phx.Extensions;
 
-namespace Lanvemex.Components.UI.MainWindow.ViewModel
+namespace Phx.Components.UI.MainWindow.ViewModel
 {
     /// <summary>
     /// Helper class for layout/position management for <see cref="DocumentWindowViewModelBase"/>.

@@ -1,14 +1,14 @@
 using ActiproSoftware.Windows.Controls.Docking;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Lanvemex.Components.UI.ApplicationService.Services;
-using Lanvemex.Components.UI.BasicControls.Contracts;
-using Lanvemex.Components.UI.MainWindow.ViewModel.MainWindow;
+using Phx.Components.UI.ApplicationService.Services;
+using Phx.Components.UI.BasicControls.Contracts;
+using Phx.Components.UI.MainWindow.ViewModel.MainWindow;
 using System;
 using System.ComponentModel;
 using System.Windows;
 
-namespace Lanvemex.Components.UI.MainWindow.ViewModel;
+namespace Phx.Components.UI.MainWindow.ViewModel;
 
 /// <summary>
 /// Holds the content view model, either given up front or created lazily by the factory on first
@@ -81,7 +81,7 @@ public abstract class ToolWindowViewModelBase<TViewModel> : ToolWindowViewModelB
         ViewModelInitialized();
     }
 
-    public override Lanvemex.Components.UI.BasicControls.BaseClasses.BindingBase ContentViewModel => ToolWindowContentViewModel as Lanvemex.Components.UI.BasicControls.BaseClasses.BindingBase;
+    public override Phx.Components.UI.BasicControls.BaseClasses.BindingBase ContentViewModel => ToolWindowContentViewModel as Phx.Components.UI.BasicControls.BaseClasses.BindingBase;
 
     protected virtual void ViewModelInitialized() { }
 
@@ -101,7 +101,7 @@ public abstract class ToolWindowViewModelBase : DockingViewModelBase, IToolWindo
     private ToolItemState state;
     private bool canBecomeDocument;
 
-    public abstract Lanvemex.Components.UI.BasicControls.BaseClasses.BindingBase ContentViewModel { get; }
+    public abstract Phx.Components.UI.BasicControls.BaseClasses.BindingBase ContentViewModel { get; }
 
     private Size containerDockedSize = new(600, 480);
     private ToolItemDockSide defaultDockSide = ToolItemDockSide.Right;

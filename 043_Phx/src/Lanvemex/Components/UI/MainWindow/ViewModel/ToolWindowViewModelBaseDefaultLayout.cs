@@ -1,12 +1,12 @@
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.UI.BasicControls.Contracts;
-using Lanvemex.Components.UI.MainWindow.ViewModel.MainWindow;
-using Lanvemex.Translation;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.BasicControls.Contracts;
+using Phx.Components.UI.MainWindow.ViewModel.MainWindow;
+using Phx.Translation;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Lanvemex.Components.UI.MainWindow.ViewModel;
+namespace Phx.Components.UI.MainWindow.ViewModel;
 
 /// <summary>
 /// Tool window base that adds a "save as default" entry to the docking context menu, storing a

@@ -1,6 +1,6 @@
 using ActiproSoftware.Windows.Controls.Docking.Serialization;
 
-namespace Lanvemex.Components.ViewModelFactory.Option.ViewOption
+namespace Phx.Components.ViewModelFactory.Option.ViewOption
 {
     /// <summary>
     /// Supplies and accepts the Actipro dock site layout for document windows, and raises events

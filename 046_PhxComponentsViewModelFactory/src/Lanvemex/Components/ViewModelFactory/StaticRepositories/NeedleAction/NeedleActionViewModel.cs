@@ -1,19 +1,19 @@
 using System.Windows;
 using Lanvemex.Cps.Mediator.Messages;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.data;
-using Lanvemex.Components.ViewModelFactory.InteractionMessages;
-using Lanvemex.Components.ViewModelFactory.Managers;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.data;
+using Phx.Components.ViewModelFactory.InteractionMessages;
+using Phx.Components.ViewModelFactory.Managers;
 using Lanvemex.Cps.UserRightsManager;
 using Lanvemex.Cps.UserRightsManager.ValueObjects;
 using Lanvemex.Cps.UserRightsManager.ViewControlConcepts;
 using Lanvemex.Cps.UserRightsManager.ViewControlConcepts.Base;
-using Lanvemex.Components.UI.Mediator.Messages;
+using Phx.Components.UI.Mediator.Messages;
 
-namespace Lanvemex.Components.ViewModelFactory.StaticRepositories.NeedleAction
+namespace Phx.Components.ViewModelFactory.StaticRepositories.NeedleAction
 {
    /// <summary>
    /// This is a fixed repository of INeedleActionItemViewModel entries keyed by NeedleActionIds,

@@ -1,13 +1,13 @@
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Yarn.Elements;
-using Lanvemex.Extensions;
+using Phx.Extensions;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using static Phx.Components.Data.PatternData.FileReport;
 
-namespace Lanvemex.Components.Business.DataObject.ExtensionMethods
+namespace Phx.Components.Business.DataObject.ExtensionMethods
 {
     public static class PatternProjectGroupDescriptorExtensions
     {

@@ -1,27 +1,27 @@
-namespace Lanvemex.Components.Business.Importers.M1Import {
+namespace Phx.Components.Business.Importers.M1Import {
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;
 	using SystemFramework = global::System;
-	using Lanvemex.Framework.Exceptions;
+	using Phx.Framework.Exceptions;
 	using Phx.Components.Data.PatternData;
 	using Phx.Components.Data.PatternData.Directions.Bodydata;
     using Phx.Components.Data.PatternData.Directions.Values;
 	using Phx.Components.Data.PatternData.State;
 	
-    using Lanvemex.Framework;
+    using Phx.Framework;
 	using Phx.Components.Data.PatternData.Directions;
 	using Phx.Components.Data.PatternData.Directions.Attributes;
 	using Phx.Components.Data.PatternData.Directions.Markings;
-	using Lanvemex.Components.Common.Dialogs;
-	using Lanvemex.Components.Framework;
-	using Lanvemex.Components.Business.PatternDataMgt;
+	using Phx.Components.Common.Dialogs;
+	using Phx.Components.Framework;
+	using Phx.Components.Business.PatternDataMgt;
 	using Phx.Components.Data.PatternData.KnittingElements;
 	
-	using Lanvemex.Components.Business.BusinessLogic.Validation;
-	using Lanvemex.Components.Business.Operations.Optimize;
-	using Lanvemex.Components.Business.Mali.ImportM1;
-	using Lanvemex.Components.Business.Operations.Compare;
+	using Phx.Components.Business.BusinessLogic.Validation;
+	using Phx.Components.Business.Operations.Optimize;
+	using Phx.Components.Business.Mali.ImportM1;
+	using Phx.Components.Business.Operations.Compare;
 	
 	public partial class ImportSPF : IImportSPF {
         

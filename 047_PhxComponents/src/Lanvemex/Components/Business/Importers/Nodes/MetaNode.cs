@@ -5,9 +5,9 @@ using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Extensions;
+using Phx.Extensions;
 
-namespace Lanvemex.Components.Business.Importers.Nodes;
+namespace Phx.Components.Business.Importers.Nodes;
 
 /// <summary>
 /// Holds the settings read from one pattern file; nullable values and empty comment strings mean

@@ -3,7 +3,7 @@ using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
 using System.Linq;
 
-namespace Lanvemex.Components.Business.Importers.Nodes;
+namespace Phx.Components.Business.Importers.Nodes;
 
 /// <summary>
 /// Basisklasse für XML-Objekte, die Daten für die Musterdatenbank aus Dalranix CG Pat-Dateien schreiben

@@ -11,7 +11,7 @@ using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.Yarn;
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 using Phx.Extensions;
 
 namespace Phx.Components.Data.PatternData.Grading

@@ -12,9 +12,9 @@ using op = System.Collections.ObjectModel;
 
 using JetBrains.Annotations;
 
-using Lanvemex.Components;
+using Phx.Components;
 using Phx.Components.Data;
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Pattern;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using JetBrains.Annotations;
-using Lanvemex.Components;
+using Phx.Components;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Tables;

@@ -9,7 +9,7 @@ namespace Phx.Components.Data.PatternData.Shape
     using JetBrains.Annotations;
     using Phx.Components.Data.PatternData.State;
     using Phx.Components.Data.PatternData.Tables;
-    using Lanvemex.Components.Infrastructure;
+    using Phx.Components.Infrastructure;
 
     internal class RangeAttributeItem : IRangeAttributeItem
     {

@@ -5,7 +5,7 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.CustomMeta;
 using Phx.Components.Data.PatternData.ModificationHistory;
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 using System;
 using System.Data;
 using static Phx.Components.Data.PatternData.ModificationHistory.ModificationHistoryItem;

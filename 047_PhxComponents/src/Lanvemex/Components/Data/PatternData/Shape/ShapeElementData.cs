@@ -7,7 +7,7 @@ using System.Linq;
 using System.Xml.Linq;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.Yarn;
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 using Phx.Extensions;
 
 namespace Phx.Components.Data.PatternData.Shape;

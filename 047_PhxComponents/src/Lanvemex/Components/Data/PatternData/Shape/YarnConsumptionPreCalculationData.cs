@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Xml.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 using Phx.Extensions;
 using System;
 using System.Linq;

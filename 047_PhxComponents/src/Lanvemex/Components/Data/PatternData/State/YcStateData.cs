@@ -3,7 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 using Task = System.Threading.Tasks.Task;
 using System.Collections.Generic;
 using System.IO;

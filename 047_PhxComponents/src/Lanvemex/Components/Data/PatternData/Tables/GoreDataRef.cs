@@ -4,7 +4,7 @@ using System.Xml.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using JetBrains.Annotations;
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 
 namespace Phx.Components.Data.PatternData.Tables
 {

@@ -5,7 +5,7 @@ using System.Xml.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Shape;
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 
 namespace Phx.Components.Data.PatternData.Tables
 {

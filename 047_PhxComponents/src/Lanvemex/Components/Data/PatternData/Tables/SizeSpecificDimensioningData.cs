@@ -2,7 +2,7 @@ using System;
 using System.Xml.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 
 namespace Phx.Components.Data.PatternData.Tables
 {

@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Xml.Linq;
 using Phx.Components.Data.PatternData.Shape;
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 
 namespace Phx.Components.Data.PatternData.Tables
 {

@@ -7,7 +7,7 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Tables.TableExtensions;
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 using Phx.Translation;
 
 namespace Phx.Components.Data.PatternData.Tables

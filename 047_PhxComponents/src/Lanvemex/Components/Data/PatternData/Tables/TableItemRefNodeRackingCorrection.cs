@@ -5,7 +5,7 @@ using System.Linq;
 using System.Xml.Linq;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 using Phx.Components.Data.PatternData.Tables.TableExtensions;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;

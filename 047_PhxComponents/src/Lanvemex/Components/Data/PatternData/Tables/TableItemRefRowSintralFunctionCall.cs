@@ -3,7 +3,7 @@ using Phx.Components.Data.PatternData.Helpers;
 using Phx.Components.Data.PatternData.Messages;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Tables.TableExtensions;
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 using System.Xml.Linq;
 
 namespace Phx.Components.Data.PatternData.Tables

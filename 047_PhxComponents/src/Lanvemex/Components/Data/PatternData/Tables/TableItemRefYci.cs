@@ -15,7 +15,7 @@ using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Messages;
 using Phx.Components.Data.PatternData.FileReport;
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 using Phx.Translation;
 
 

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Xml.Linq;
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.Yarn;
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 
 namespace Phx.Components.Data.PatternData.Tables
 {

@@ -4,7 +4,7 @@ using System.Data;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using Phx.Components.Data.PatternData.Pattern;
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 using JetBrains.Annotations;
 
 namespace Phx.Components.Data.PatternData.Tables

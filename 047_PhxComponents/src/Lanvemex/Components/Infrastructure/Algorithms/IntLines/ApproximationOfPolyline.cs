@@ -1,8 +1,8 @@
 using System;
 using System.Runtime.CompilerServices;
-using Lanvemex.Infrastructure.Graphics;
+using Phx.Infrastructure.Graphics;
 
-namespace Lanvemex.Components.Infrastructure.Algorithms.IntLines
+namespace Phx.Components.Infrastructure.Algorithms.IntLines
 {
     public class ApproximationOfPolyline
     {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
 
-namespace Lanvemex.Components.Infrastructure.Algorithms.IntLines
+namespace Phx.Components.Infrastructure.Algorithms.IntLines
 {
     public class ApproximationOfPolylineWithRepeatedLines
     {
@@ -14,14 +14,14 @@ namespace Lanvemex.Components.Infrastructure.Algorithms.IntLines
         private static ReachedPosition[][] positions;
         private Heap heap;
 
-        public ApproximationOfPolylineWithRepeatedLines(Lanvemex.Infrastructure.Graphics.FloatVector2d[] points, Lanvemex.Infrastructure.Graphics.IntVector2d[] validLines, int maxNumLines)
+        public ApproximationOfPolylineWithRepeatedLines(Phx.Infrastructure.Graphics.FloatVector2d[] points, Phx.Infrastructure.Graphics.IntVector2d[] validLines, int maxNumLines)
         {
             Init(points, validLines, maxNumLines);
         }
 
-        private bool PointIsLeftOfLine(Lanvemex.Infrastructure.Graphics.FloatVector2d pointToCheck, Lanvemex.Infrastructure.Graphics.FloatVector2d pointOnLine, Lanvemex.Infrastructure.Graphics.FloatVector2d directionOfLine) 
+        private bool PointIsLeftOfLine(Phx.Infrastructure.Graphics.FloatVector2d pointToCheck, Phx.Infrastructure.Graphics.FloatVector2d pointOnLine, Phx.Infrastructure.Graphics.FloatVector2d directionOfLine) 
         {
-            Lanvemex.Infrastructure.Graphics.FloatVector2d vecToPoint = new Lanvemex.Infrastructure.Graphics.FloatVector2d(pointToCheck.X - pointOnLine.X, pointToCheck.Y - pointOnLine.Y);
+            Phx.Infrastructure.Graphics.FloatVector2d vecToPoint = new Phx.Infrastructure.Graphics.FloatVector2d(pointToCheck.X - pointOnLine.X, pointToCheck.Y - pointOnLine.Y);
 
             // This is the 2D cross product of the direction with the vector to the point. A
             // positive value means the point lies to the left, counter-clockwise. Points exactly
@@ -31,18 +31,18 @@ namespace Lanvemex.Components.Infrastructure.Algorithms.IntLines
             return (crossProduct > 0);
         }
 
-        private bool PointIsRightOfLine(Lanvemex.Infrastructure.Graphics.FloatVector2d pointToCheck, Lanvemex.Infrastructure.Graphics.FloatVector2d pointOnLine, Lanvemex.Infrastructure.Graphics.FloatVector2d directionOfLine)
+        private bool PointIsRightOfLine(Phx.Infrastructure.Graphics.FloatVector2d pointToCheck, Phx.Infrastructure.Graphics.FloatVector2d pointOnLine, Phx.Infrastructure.Graphics.FloatVector2d directionOfLine)
         {
-            Lanvemex.Infrastructure.Graphics.FloatVector2d vecToPoint = new Lanvemex.Infrastructure.Graphics.FloatVector2d(pointToCheck.X - pointOnLine.X, pointToCheck.Y - pointOnLine.Y);
+            Phx.Infrastructure.Graphics.FloatVector2d vecToPoint = new Phx.Infrastructure.Graphics.FloatVector2d(pointToCheck.X - pointOnLine.X, pointToCheck.Y - pointOnLine.Y);
 
             double crossProduct = directionOfLine.Y * vecToPoint.X - directionOfLine.X * vecToPoint.Y;
 
             return (crossProduct > 0);
         }
 
-        private void ProjectPointToLine(Lanvemex.Infrastructure.Graphics.FloatVector2d pointToProject, Lanvemex.Infrastructure.Graphics.FloatVector2d pointOnLine, Lanvemex.Infrastructure.Graphics.FloatVector2d directionOfLine, out Lanvemex.Infrastructure.Graphics.FloatVector2d projectedPoint)
+        private void ProjectPointToLine(Phx.Infrastructure.Graphics.FloatVector2d pointToProject, Phx.Infrastructure.Graphics.FloatVector2d pointOnLine, Phx.Infrastructure.Graphics.FloatVector2d directionOfLine, out Phx.Infrastructure.Graphics.FloatVector2d projectedPoint)
         {
-            Lanvemex.Infrastructure.Graphics.FloatVector2d vecToPoint = new Lanvemex.Infrastructure.Graphics.FloatVector2d(pointToProject.X - pointOnLine.X, pointToProject.Y - pointOnLine.Y);
+            Phx.Infrastructure.Graphics.FloatVector2d vecToPoint = new Phx.Infrastructure.Graphics.FloatVector2d(pointToProject.X - pointOnLine.X, pointToProject.Y - pointOnLine.Y);
 
             // Dividing by the squared length of the direction lets non-unit integer directions
             // project correctly. A zero direction would divide by zero, but zero vectors are
@@ -53,7 +53,7 @@ namespace Lanvemex.Components.Infrastructure.Algorithms.IntLines
             float projectedPointX = pointOnLine.X + benumerator / bedenominator * directionOfLine.X;
             float projectedPointY = pointOnLine.Y + benumerator / bedenominator * directionOfLine.Y;
 
-            projectedPoint = new Lanvemex.Infrastructure.Graphics.FloatVector2d(projectedPointX, projectedPointY);
+            projectedPoint = new Phx.Infrastructure.Graphics.FloatVector2d(projectedPointX, projectedPointY);
         }
 
         /// <summary>
@@ -61,12 +61,12 @@ namespace Lanvemex.Components.Infrastructure.Algorithms.IntLines
         /// flattest. Of the directions with Y greater than 0, it picks the one with the smallest
         /// X/Y, the steepest. The defaults (1,0) and (0,1) apply only when no direction qualifies.
         /// </summary>
-        private void FindLeftAndRightBorders(out Lanvemex.Infrastructure.Graphics.FloatVector2d leftBorderDirection, out Lanvemex.Infrastructure.Graphics.FloatVector2d rightBorderDirection)
+        private void FindLeftAndRightBorders(out Phx.Infrastructure.Graphics.FloatVector2d leftBorderDirection, out Phx.Infrastructure.Graphics.FloatVector2d rightBorderDirection)
         {
-            leftBorderDirection = new Lanvemex.Infrastructure.Graphics.FloatVector2d(1, 0);
-            rightBorderDirection = new Lanvemex.Infrastructure.Graphics.FloatVector2d(0, 1);
+            leftBorderDirection = new Phx.Infrastructure.Graphics.FloatVector2d(1, 0);
+            rightBorderDirection = new Phx.Infrastructure.Graphics.FloatVector2d(0, 1);
 
-            foreach (Lanvemex.Infrastructure.Graphics.IntVector2d lineDirection in validLines)
+            foreach (Phx.Infrastructure.Graphics.IntVector2d lineDirection in validLines)
             {
                 if (lineDirection.X > 0)
                 {
@@ -93,13 +93,13 @@ namespace Lanvemex.Components.Infrastructure.Algorithms.IntLines
 
         // Points cannot be left of (0,0)-(0,1) or right of (0,0)-(1, 0) for this algorithm, so there are corrected according to lineDirections, as leftBorderDirection (1, 0) and rightBorderDirection (0, 1)
         // Points need to be sorted ascending by y coordinates
-        internal void CorrectInputData(ref List<Lanvemex.Infrastructure.Graphics.FloatVector2d> pointsToCheck)
+        internal void CorrectInputData(ref List<Phx.Infrastructure.Graphics.FloatVector2d> pointsToCheck)
         {
-            FindLeftAndRightBorders(out Lanvemex.Infrastructure.Graphics.FloatVector2d leftBorderDirection, out Lanvemex.Infrastructure.Graphics.FloatVector2d rightBorderDirection);
+            FindLeftAndRightBorders(out Phx.Infrastructure.Graphics.FloatVector2d leftBorderDirection, out Phx.Infrastructure.Graphics.FloatVector2d rightBorderDirection);
             
-            Lanvemex.Infrastructure.Graphics.FloatVector2d pointOnBothLines = new Lanvemex.Infrastructure.Graphics.FloatVector2d(0, 0);
+            Phx.Infrastructure.Graphics.FloatVector2d pointOnBothLines = new Phx.Infrastructure.Graphics.FloatVector2d(0, 0);
 
-            Lanvemex.Infrastructure.Graphics.FloatVector2d pointOnRightMostLine = pointsToCheck[pointsToCheck.Count - 1];
+            Phx.Infrastructure.Graphics.FloatVector2d pointOnRightMostLine = pointsToCheck[pointsToCheck.Count - 1];
             if (PointIsLeftOfLine(pointOnRightMostLine, pointOnBothLines, leftBorderDirection))
             {
                 ProjectPointToLine(pointOnRightMostLine, pointOnBothLines, leftBorderDirection, out pointOnRightMostLine);
@@ -107,8 +107,8 @@ namespace Lanvemex.Components.Infrastructure.Algorithms.IntLines
 
                 // When the endpoint lies outside the wedge, only the border direction can follow
                 // it. The direction set is therefore reduced to that single direction.
-                validLines = new Lanvemex.Infrastructure.Graphics.IntVector2d[1];
-                validLines[0] = new Lanvemex.Infrastructure.Graphics.IntVector2d((int)leftBorderDirection.X, (int)leftBorderDirection.Y);
+                validLines = new Phx.Infrastructure.Graphics.IntVector2d[1];
+                validLines[0] = new Phx.Infrastructure.Graphics.IntVector2d((int)leftBorderDirection.X, (int)leftBorderDirection.Y);
 
                 numValidLines = 1;
             }
@@ -116,8 +116,8 @@ namespace Lanvemex.Components.Infrastructure.Algorithms.IntLines
             {
                 ProjectPointToLine(pointOnRightMostLine, pointOnBothLines, rightBorderDirection, out pointOnRightMostLine);
 
-                validLines = new Lanvemex.Infrastructure.Graphics.IntVector2d[1];
-                validLines[0] = new Lanvemex.Infrastructure.Graphics.IntVector2d((int)rightBorderDirection.X, (int)rightBorderDirection.Y);
+                validLines = new Phx.Infrastructure.Graphics.IntVector2d[1];
+                validLines[0] = new Phx.Infrastructure.Graphics.IntVector2d((int)rightBorderDirection.X, (int)rightBorderDirection.Y);
 
                 numValidLines = 1;
             }
@@ -135,7 +135,7 @@ namespace Lanvemex.Components.Infrastructure.Algorithms.IntLines
                 pointOnBothLines = pointsToCheck[i];
                 for (int j = 1; j < pointsToCheck.Count - 1; j++)
                 {
-                    Lanvemex.Infrastructure.Graphics.FloatVector2d pointToCheck = pointsToCheck[j];
+                    Phx.Infrastructure.Graphics.FloatVector2d pointToCheck = pointsToCheck[j];
                     if (PointIsLeftOfLine(pointToCheck, pointOnBothLines, leftBorderDirection))
                     {
                         ProjectPointToLine(pointToCheck, pointOnBothLines, leftBorderDirection, out pointToCheck);
@@ -150,7 +150,7 @@ namespace Lanvemex.Components.Infrastructure.Algorithms.IntLines
                 pointOnBothLines = pointsToCheck[pointsToCheck.Count - 1 - i];
                 for (int j = 1; j < pointsToCheck.Count - 1; j++)
                 {
-                    Lanvemex.Infrastructure.Graphics.FloatVector2d pointToCheck = pointsToCheck[j];
+                    Phx.Infrastructure.Graphics.FloatVector2d pointToCheck = pointsToCheck[j];
                     if (PointIsLeftOfLine(pointToCheck, pointOnBothLines, rightBorderDirection))
                     {
                         ProjectPointToLine(pointToCheck, pointOnBothLines, rightBorderDirection, out pointToCheck);
@@ -276,18 +276,18 @@ namespace Lanvemex.Components.Infrastructure.Algorithms.IntLines
             maxX = int.MinValue;
             maxY = int.MinValue;
 
-            foreach (Lanvemex.Infrastructure.Graphics.IntVector2d line in validLines)
+            foreach (Phx.Infrastructure.Graphics.IntVector2d line in validLines)
             {
                 maxX = Math.Max(maxX, line.X);
                 maxY = Math.Max(maxY, line.Y);
             }
         }
 
-        private Lanvemex.Infrastructure.Graphics.FloatVector2d[] inputPoints;
-        private Lanvemex.Infrastructure.Graphics.FloatVector2d[] points;
+        private Phx.Infrastructure.Graphics.FloatVector2d[] inputPoints;
+        private Phx.Infrastructure.Graphics.FloatVector2d[] points;
 
-        private Lanvemex.Infrastructure.Graphics.IntVector2d[] inputValidLines;
-        private Lanvemex.Infrastructure.Graphics.IntVector2d[] validLines;
+        private Phx.Infrastructure.Graphics.IntVector2d[] inputValidLines;
+        private Phx.Infrastructure.Graphics.IntVector2d[] validLines;
         private int numValidLines;
 
         private int maxNumLines;
@@ -324,7 +324,7 @@ namespace Lanvemex.Components.Infrastructure.Algorithms.IntLines
                 return false;
             }
 
-            validLines = new Lanvemex.Infrastructure.Graphics.IntVector2d[numValidLines];
+            validLines = new Phx.Infrastructure.Graphics.IntVector2d[numValidLines];
             int l = 0;
             for (int i = 0; i < inputValidLines.Length; i++)
             {
@@ -332,7 +332,7 @@ namespace Lanvemex.Components.Infrastructure.Algorithms.IntLines
                 {
                     // Only magnitudes are kept. The sign is restored for every result line at once
                     // by xNeg and yNeg, so every step in the result shares the same quadrant.
-                    validLines[l] = new Lanvemex.Infrastructure.Graphics.IntVector2d(Math.Abs(inputValidLines[i].X), Math.Abs(inputValidLines[i].Y));
+                    validLines[l] = new Phx.Infrastructure.Graphics.IntVector2d(Math.Abs(inputValidLines[i].X), Math.Abs(inputValidLines[i].Y));
                     l++;
                 }
             }
@@ -354,8 +354,8 @@ namespace Lanvemex.Components.Infrastructure.Algorithms.IntLines
             }
 
             // remove all redundant points (where x and y are the same as its upper or lower neighbour points) from pointsList
-            List<Lanvemex.Infrastructure.Graphics.FloatVector2d> pointsList = new List<Lanvemex.Infrastructure.Graphics.FloatVector2d>();
-            Lanvemex.Infrastructure.Graphics.FloatVector2d p;
+            List<Phx.Infrastructure.Graphics.FloatVector2d> pointsList = new List<Phx.Infrastructure.Graphics.FloatVector2d>();
+            Phx.Infrastructure.Graphics.FloatVector2d p;
             for (int i = 0; i < inputPoints.Length; i++)
             {
                 p = inputPoints[i];
@@ -390,11 +390,11 @@ namespace Lanvemex.Components.Infrastructure.Algorithms.IntLines
             {
                 if (xFlip)
                 {
-                    pointsList[i] = new Lanvemex.Infrastructure.Graphics.FloatVector2d(-(pointsList[i].X - x0), pointsList[i].Y - y0);
+                    pointsList[i] = new Phx.Infrastructure.Graphics.FloatVector2d(-(pointsList[i].X - x0), pointsList[i].Y - y0);
                 }
                 else
                 {
-                    pointsList[i] = new Lanvemex.Infrastructure.Graphics.FloatVector2d(pointsList[i].X - x0, pointsList[i].Y - y0);
+                    pointsList[i] = new Phx.Infrastructure.Graphics.FloatVector2d(pointsList[i].X - x0, pointsList[i].Y - y0);
                 }
             }
 
@@ -437,7 +437,7 @@ namespace Lanvemex.Components.Infrastructure.Algorithms.IntLines
         }
 
 
-        private bool Init(Lanvemex.Infrastructure.Graphics.FloatVector2d[] points, Lanvemex.Infrastructure.Graphics.IntVector2d[] validLines, int maxNumLines)
+        private bool Init(Phx.Infrastructure.Graphics.FloatVector2d[] points, Phx.Infrastructure.Graphics.IntVector2d[] validLines, int maxNumLines)
         {
             this.inputPoints = points;
             this.inputValidLines = validLines;
@@ -529,7 +529,7 @@ namespace Lanvemex.Components.Infrastructure.Algorithms.IntLines
 
                 for (short lineIndex = 0; lineIndex < numValidLines; lineIndex++) {
 
-                    Lanvemex.Infrastructure.Graphics.IntVector2d lineVec = validLines[lineIndex];
+                    Phx.Infrastructure.Graphics.IntVector2d lineVec = validLines[lineIndex];
                     // The step directions have non-negative components, because
                     // CopyAndFlipInputData takes their absolute values. So newY and newX only
                     // grow, and only the upper bounds need checking.
@@ -627,7 +627,7 @@ namespace Lanvemex.Components.Infrastructure.Algorithms.IntLines
         [StructLayout(LayoutKind.Sequential)]
         public struct RepeatedIntVector2d
         {
-            public Lanvemex.Infrastructure.Graphics.IntVector2d line;
+            public Phx.Infrastructure.Graphics.IntVector2d line;
             public int repeatCount;
             public int originalIndex;
         }
@@ -664,7 +664,7 @@ namespace Lanvemex.Components.Infrastructure.Algorithms.IntLines
 
 
 
-            Lanvemex.Infrastructure.Graphics.IntVector2d vec = validLines[nextLine];
+            Phx.Infrastructure.Graphics.IntVector2d vec = validLines[nextLine];
 
             res = new RepeatedIntVector2d[bestLineCount];
 

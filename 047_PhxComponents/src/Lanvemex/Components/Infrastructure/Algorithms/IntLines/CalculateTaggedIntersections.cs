@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using Lanvemex.Infrastructure.Numbers;
-using Lanvemex.Infrastructure.Graphics;
-using Lanvemex.Infrastructure.Datastructures;
+using Phx.Infrastructure.Numbers;
+using Phx.Infrastructure.Graphics;
+using Phx.Infrastructure.Datastructures;
 
-namespace Lanvemex.Components.Infrastructure.Algorithms.IntLines
+namespace Phx.Components.Infrastructure.Algorithms.IntLines
 {
 	/// <summary>
     /// Calculates exact rational intersections amongst tagged line segments.

@@ -2,9 +2,9 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Lanvemex.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.BasicControls.Helpers;
 
-namespace Lanvemex.Components.UI.BasicControls.Behavior
+namespace Phx.Components.UI.BasicControls.Behavior
 {
     /// <summary>
     /// Stellt Verhaltensweisen die auf ein 'ComboBox' angewendet werden kann bereit

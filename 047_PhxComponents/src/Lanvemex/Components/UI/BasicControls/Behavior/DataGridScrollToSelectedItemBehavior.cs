@@ -2,9 +2,9 @@ using System.Windows;
 using System.Windows.Automation.Peers;
 using System.Windows.Controls.Primitives;
 using Microsoft.Xaml.Behaviors;
-using Lanvemex.Components.UI.BasicControls.Controls.DataGrid;
+using Phx.Components.UI.BasicControls.Controls.DataGrid;
 
-namespace Lanvemex.Components.UI.BasicControls.Behavior
+namespace Phx.Components.UI.BasicControls.Behavior
 {
     /// <summary>
     /// Dieses Verhalten bildet die Grundlage für das automatische Scrollen eines DataGrid. 

@@ -9,7 +9,7 @@ using System.Windows.Data;
 using System.Windows.Markup.Primitives;
 using System.Windows.Media;
 
-namespace Lanvemex.Components.UI.BasicControls.Behavior
+namespace Phx.Components.UI.BasicControls.Behavior
 {
     /// <summary>
     /// Attached Debug property that hooks binding-trace and binding-inspection handlers to an

@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Microsoft.Xaml.Behaviors;
 
-namespace Lanvemex.Components.UI.BasicControls.Behavior
+namespace Phx.Components.UI.BasicControls.Behavior
 {
     /// <summary>
     /// Lets the user drag the element with the left button inside HostPanel and pulls it back in

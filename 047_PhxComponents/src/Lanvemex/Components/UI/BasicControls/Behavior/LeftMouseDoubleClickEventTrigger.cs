@@ -2,7 +2,7 @@ using System;
 using System.Windows.Input;
 using Microsoft.Xaml.Behaviors;
 
-namespace Lanvemex.Components.UI.BasicControls.Behavior
+namespace Phx.Components.UI.BasicControls.Behavior
 {
     public class LeftMouseDoubleClickEventTrigger : EventTrigger
     {

@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 
-namespace Lanvemex.Components.UI.BasicControls.Controls;
+namespace Phx.Components.UI.BasicControls.Controls;
 
 public partial class FastShadow : Decorator
 {

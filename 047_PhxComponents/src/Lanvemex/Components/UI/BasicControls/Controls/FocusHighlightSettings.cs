@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.UI.BasicControls.Controls;
+namespace Phx.Components.UI.BasicControls.Controls;
 
 /// <summary>
 /// Process-wide switches. HighlightControl reads them only when one of its state properties

@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 
 
-namespace Lanvemex.Components.UI.BasicControls.Controls;
+namespace Phx.Components.UI.BasicControls.Controls;
 
 /// <summary>
 /// Overlay panel that draws an L-shaped mark in each corner, coloured by the pane's state. It is

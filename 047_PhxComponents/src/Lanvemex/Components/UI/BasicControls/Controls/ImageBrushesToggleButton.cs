@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.UI.BasicControls.Controls;
+namespace Phx.Components.UI.BasicControls.Controls;
 
 /// <summary>
 /// Adds no members to StatusBarButton; only the type itself differs.

@@ -1,5 +1,5 @@
-using Lanvemex.Components.UI.BasicControls.Controls.PositionManagers;
-using Lanvemex.Components.UI.BasicControls.Controls.Extensions;
+using Phx.Components.UI.BasicControls.Controls.PositionManagers;
+using Phx.Components.UI.BasicControls.Controls.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -12,7 +12,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 
-namespace Lanvemex.Components.UI.BasicControls.Controls
+namespace Phx.Components.UI.BasicControls.Controls
 {
     /// <summary>
     /// Represents a custom control that displays a ruler (basic step between values aims to increase by one unit)

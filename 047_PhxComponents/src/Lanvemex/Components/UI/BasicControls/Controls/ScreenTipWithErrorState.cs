@@ -2,7 +2,7 @@ using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 using System.Windows;
 using System.Windows.Media;
 
-namespace Lanvemex.Components.UI.BasicControls.Controls
+namespace Phx.Components.UI.BasicControls.Controls
 {
     public class ScreenTipWithErrorState : ScreenTip
     {

@@ -1,4 +1,4 @@
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 using System;
 using System.Windows;
 using System.Windows.Controls.Primitives;
@@ -7,7 +7,7 @@ using ActiproSoftware.Windows.Themes;
 using System.Windows.Media.Imaging;
 using ActiproSoftware.Windows.Media;
 
-namespace Lanvemex.Components.UI.BasicControls.Controls
+namespace Phx.Components.UI.BasicControls.Controls
 {
 	public class StatusBarButton : ToggleButton, ICleanup
 	{

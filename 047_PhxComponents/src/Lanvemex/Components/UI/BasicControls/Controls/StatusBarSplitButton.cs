@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Input;
 
-namespace Lanvemex.Components.UI.BasicControls.Controls
+namespace Phx.Components.UI.BasicControls.Controls
 {
     /// <summary>
     /// A button for use within a status bar item that has a secondary area that toggles something and can have a different command assigned.

@@ -1,9 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Lanvemex.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.BasicControls.Helpers;
 
-namespace Lanvemex.Components.UI.BasicControls.Controls
+namespace Phx.Components.UI.BasicControls.Controls
 {
     /// <summary>
     /// Represents the content presenter with specific visual styling that

@@ -1,7 +1,7 @@
-using Lanvemex.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Base;
 using System.ComponentModel;
 
-namespace Lanvemex.Components.ViewModelFactory.Drawing.DrawingOptionItem;
+namespace Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;
 
 /// <summary>
 /// Dot and space counts, editable only when IsDotsAndSpacesEnabled is set.

@@ -1,7 +1,7 @@
-using Lanvemex.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Base;
 using System.ComponentModel;
 
-namespace Lanvemex.Components.ViewModelFactory.Drawing.DrawingOptionItem;
+namespace Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;
 
 /// <summary>
 /// Layer choice flags; IsKwLayerSupported tells whether they apply.

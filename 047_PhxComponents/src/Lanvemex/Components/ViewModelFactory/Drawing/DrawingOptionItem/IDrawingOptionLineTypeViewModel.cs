@@ -1,9 +1,9 @@
-using Lanvemex.Components.Native.Drawing;
-using Lanvemex.Components.ViewModelFactory.Base;
+using Phx.Components.Native.Drawing;
+using Phx.Components.ViewModelFactory.Base;
 using System.ComponentModel;
 using System.Windows.Input;
 
-namespace Lanvemex.Components.ViewModelFactory.Drawing.DrawingOptionItem;
+namespace Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;
 
 /// <summary>
 /// Line type panel contract; the IsLineType flags mirror LineType.

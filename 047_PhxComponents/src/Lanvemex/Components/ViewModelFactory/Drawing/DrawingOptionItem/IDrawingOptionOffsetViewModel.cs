@@ -1,8 +1,8 @@
 using Phx.Components.Data;
-using Lanvemex.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Base;
 using System.ComponentModel;
 
-namespace Lanvemex.Components.ViewModelFactory.Drawing.DrawingOptionItem;
+namespace Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;
 
 /// <summary>
 /// Offset panel contract, where Offset combines OffsetX and OffsetY.

@@ -1,8 +1,8 @@
-using Lanvemex.Components.Native.Drawing;
-using Lanvemex.Components.ViewModelFactory.Base;
+using Phx.Components.Native.Drawing;
+using Phx.Components.ViewModelFactory.Base;
 using System.ComponentModel;
 
-namespace Lanvemex.Components.ViewModelFactory.Drawing.DrawingOptionItem;
+namespace Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;
 
 /// <summary>
 /// Thickness adjustment panel, with flags that mirror ThicknessAdjustment.

@@ -1,11 +1,11 @@
-using Lanvemex.Components.ViewModelFactory.Option.OpenViewParameter;
-using Lanvemex.Components.ViewModelFactory.Option.ViewOption.Fabric;
-using Lanvemex.Components.ViewModelFactory.Option.ViewOption.Raster;
-using Lanvemex.Components.ViewModelFactory.Option.ViewOption.Shape;
-using Lanvemex.Components.ViewModelFactory.Option.ViewOption.StitchNotation;
+using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
+using Phx.Components.ViewModelFactory.Option.ViewOption.Fabric;
+using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;
+using Phx.Components.ViewModelFactory.Option.ViewOption.Shape;
+using Phx.Components.ViewModelFactory.Option.ViewOption.StitchNotation;
 using System.Xml.Linq;
 
-namespace Lanvemex.Components.ViewModelFactory.Option.FileOption;
+namespace Phx.Components.ViewModelFactory.Option.FileOption;
 
 /// <summary>
 /// Per-document options with a view option lookup for each view kind.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Lanvemex.Components.ViewModelFactory.Option.FileOption;
+namespace Phx.Components.ViewModelFactory.Option.FileOption;
 
 /// <summary>
 /// Pattern document options, including yarn carrier and single pattern options.

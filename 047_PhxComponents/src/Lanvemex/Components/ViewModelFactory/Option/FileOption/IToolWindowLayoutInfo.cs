@@ -1,6 +1,6 @@
 using System.Windows;
 
-namespace Lanvemex.Components.ViewModelFactory.Option.FileOption;
+namespace Phx.Components.ViewModelFactory.Option.FileOption;
 
 /// <summary>
 /// The saved state of one tool window.

@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.ViewModelFactory.Option.FileOption;
+namespace Phx.Components.ViewModelFactory.Option.FileOption;
 
 /// <summary>
 /// Layouts of the tool windows for the yarn carrier definition.

@@ -1,11 +1,11 @@
-using Lanvemex.Components.Basics;
-using Lanvemex.Components.ViewModelFactory.Option.Layout.Enum;
+using Phx.Components.Basics;
+using Phx.Components.ViewModelFactory.Option.Layout.Enum;
 using System;
 using System.ComponentModel;
 using System.Windows.Media;
 using System.Xml.Linq;
 
-namespace Lanvemex.Components.ViewModelFactory.Option.Layout;
+namespace Phx.Components.ViewModelFactory.Option.Layout;
 
 /// <summary>
 /// One saved layout configuration.

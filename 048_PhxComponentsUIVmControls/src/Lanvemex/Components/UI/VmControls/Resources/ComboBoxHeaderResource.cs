@@ -1,8 +1,8 @@
-using Lanvemex.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.BasicControls.Helpers;
 using System.Runtime.CompilerServices;
 using System.Windows;
 
-namespace Lanvemex.Components.UI.VmControls.Resources;
+namespace Phx.Components.UI.VmControls.Resources;
 
 /// <summary>
 /// ComboBox头模板字典

@@ -1,8 +1,8 @@
-using Lanvemex.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.BasicControls.Helpers;
 using System.Windows;
-using Lanvemex.Components.UI.VmControls.Resources;
+using Phx.Components.UI.VmControls.Resources;
 
-namespace Lanvemex.Components.UI.VmControls.Resources
+namespace Phx.Components.UI.VmControls.Resources
 {
     /// <summary>
     /// Static facade over one shared resource dictionary: every property fetches its entry on each

@@ -1,12 +1,12 @@
-using Lanvemex.Components.UI.ApplicationService.Services;
-using Lanvemex.Components.UI.BasicControls.Contracts;
-using Lanvemex.Components.UI.BasicControls.Extensions;
-using Lanvemex.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.ApplicationService.Services;
+using Phx.Components.UI.BasicControls.Contracts;
+using Phx.Components.UI.BasicControls.Extensions;
+using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.Data;
 using System;
 using System.Windows;
 
-namespace Lanvemex.Components.UI.Dialogs.Common.SelectionBorder
+namespace Phx.Components.UI.Dialogs.Common.SelectionBorder
 {
     /// <summary>
     /// Interaction logic for SelectionBorderDialog.xaml

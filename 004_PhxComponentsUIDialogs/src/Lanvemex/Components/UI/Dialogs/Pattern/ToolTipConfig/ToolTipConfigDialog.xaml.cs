@@ -1,14 +1,14 @@
 using Phx.Components.Data;
-using Lanvemex.Components.ViewModelFactory.Option.SymbolViewToolTip;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.ViewModelFactory.Option.SymbolViewToolTip;
+using Phx.Components.UI.BasicControls.BaseClasses;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Lanvemex.Components.UI.BasicControls.Extensions;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Components.ViewModelFactory.PatternProject;
+using Phx.Components.UI.BasicControls.Extensions;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.ViewModelFactory.PatternProject;
 
-namespace Lanvemex.Components.UI.Dialogs.Pattern.ToolTipConfig
+namespace Phx.Components.UI.Dialogs.Pattern.ToolTipConfig
 {
     /// <summary>
     /// Interaction logic for ToolTipConfigDialog.xaml

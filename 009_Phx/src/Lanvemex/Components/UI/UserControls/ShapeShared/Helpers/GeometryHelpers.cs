@@ -1,9 +1,9 @@
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using Lanvemex.Components.UI.BasicControls.Extensions;
+using Phx.Components.UI.BasicControls.Extensions;
 
-namespace Lanvemex.Components.UI.UserControls.ShapeShared.Helpers
+namespace Phx.Components.UI.UserControls.ShapeShared.Helpers
 {
     public static class GeometryHelpers
     {

@@ -1,8 +1,8 @@
-using Lanvemex.Components.UI.GksViews.Common.DrawingVisualHosts;
-using Lanvemex.Components.UI.GksViews.Common.DrawingVisuals;
+using Phx.Components.UI.GksViews.Common.DrawingVisualHosts;
+using Phx.Components.UI.GksViews.Common.DrawingVisuals;
 using System.Windows;
 
-namespace Lanvemex.Components.UI.GksViews.Common.Actions
+namespace Phx.Components.UI.GksViews.Common.Actions
 {
     /// <summary>
     /// A drag: MoveDelta is called for each mouse step with the incremental delta, then

@@ -1,9 +1,9 @@
-using Lanvemex.Components.UI.GksViews.Common.DrawingVisualHosts;
-using Lanvemex.Components.UI.GksViews.Common.DrawingVisuals;
-using Lanvemex.Extensions.UI;
+using Phx.Components.UI.GksViews.Common.DrawingVisualHosts;
+using Phx.Components.UI.GksViews.Common.DrawingVisuals;
+using Phx.Extensions.UI;
 using System.Windows;
 
-namespace Lanvemex.Components.UI.GksViews.Common.Actions
+namespace Phx.Components.UI.GksViews.Common.Actions
 {
     /// <summary>
     /// Accumulates anchor movement in the visual's unrotated frame; subclasses apply deltaPosition.

@@ -1,9 +1,9 @@
-using Lanvemex.Components.UI.GksViews.Common.DrawingVisualHosts;
-using Lanvemex.Components.UI.GksViews.Common.DrawingVisuals;
-using Lanvemex.Extensions;
+using Phx.Components.UI.GksViews.Common.DrawingVisualHosts;
+using Phx.Components.UI.GksViews.Common.DrawingVisuals;
+using Phx.Extensions;
 using System.Windows;
 
-namespace Lanvemex.Components.UI.GksViews.Common.Actions
+namespace Phx.Components.UI.GksViews.Common.Actions
 {
     internal class MoveDimensionAction : MoveDrawingVisualActionBase<DimensionBase>
     {

@@ -1,11 +1,11 @@
-using Lanvemex.Components.Business;
-using Lanvemex.Components.Business.Appearance;
-using Lanvemex.Components.UI.GksViews.Common.DrawingVisualHosts;
-using Lanvemex.Components.UI.GksViews.Common.DrawingVisuals;
-using Lanvemex.Components.UI.GksViews.Common.Interfaces;
+using Phx.Components.Business;
+using Phx.Components.Business.Appearance;
+using Phx.Components.UI.GksViews.Common.DrawingVisualHosts;
+using Phx.Components.UI.GksViews.Common.DrawingVisuals;
+using Phx.Components.UI.GksViews.Common.Interfaces;
 using System.Windows;
 
-namespace Lanvemex.Components.UI.GksViews.Common.Actions
+namespace Phx.Components.UI.GksViews.Common.Actions
 {
     internal abstract class MoveDrawingVisualActionBase<T> : MoveActionBase
         where T : IMoveableItem

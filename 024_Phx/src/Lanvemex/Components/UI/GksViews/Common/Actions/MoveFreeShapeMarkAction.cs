@@ -1,12 +1,12 @@
-using Lanvemex.Components.Business.LabeledSelectable;
-using Lanvemex.Components.UI.GksViews.Common.DrawingVisualHosts;
-using Lanvemex.Components.UI.GksViews.Common.DrawingVisuals;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
+using Phx.Components.Business.LabeledSelectable;
+using Phx.Components.UI.GksViews.Common.DrawingVisualHosts;
+using Phx.Components.UI.GksViews.Common.DrawingVisuals;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 using System;
 using System.Linq;
 using System.Windows;
 
-namespace Lanvemex.Components.UI.GksViews.Common.Actions
+namespace Phx.Components.UI.GksViews.Common.Actions
 {
     /// <summary>
     /// Moves a free mark; when the point is mirrored on the vertical origin axis, its mirror

@@ -1,10 +1,10 @@
-using Lanvemex.Components.UI.GksViews.Common.DrawingVisualHosts;
-using Lanvemex.Components.UI.GksViews.Common.DrawingVisuals;
-using Lanvemex.Extensions.UI;
-using Lanvemex.Components.Business.Appearance;
+using Phx.Components.UI.GksViews.Common.DrawingVisualHosts;
+using Phx.Components.UI.GksViews.Common.DrawingVisuals;
+using Phx.Extensions.UI;
+using Phx.Components.Business.Appearance;
 using System.Windows;
 
-namespace Lanvemex.Components.UI.GksViews.Common.Actions
+namespace Phx.Components.UI.GksViews.Common.Actions
 {
     internal class MoveGradingPointActionBase<T> : MoveDrawingVisualActionBase<T>
         where T : GradingPointBase

@@ -1,10 +1,10 @@
-using Lanvemex.Components.Business.Appearance;
-using Lanvemex.Components.Business.PatternProject.ShapeCollection;
-using Lanvemex.Components.Infrastructure.Selectable;
-using Lanvemex.Components.UI.GksViews.Common.Extensions;
-using Lanvemex.Components.UI.GksViews.Common.FrameworkElements;
-using Lanvemex.Components.UI.GksViews.Common.Selection;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels;
+using Phx.Components.Business.Appearance;
+using Phx.Components.Business.PatternProject.ShapeCollection;
+using Phx.Components.Infrastructure.Selectable;
+using Phx.Components.UI.GksViews.Common.Extensions;
+using Phx.Components.UI.GksViews.Common.FrameworkElements;
+using Phx.Components.UI.GksViews.Common.Selection;
+using Phx.Components.UI.GksViews.Common.ViewModels;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -13,7 +13,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 
-namespace Lanvemex.Components.UI.GksViews.Common.Adorners
+namespace Phx.Components.UI.GksViews.Common.Adorners
 {
     /// <summary>
     /// Rubber-band selection overlay for a panel of mixed items; it draws the band and selects the

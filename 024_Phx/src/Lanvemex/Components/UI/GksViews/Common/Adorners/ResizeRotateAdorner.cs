@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Media;
 
-namespace Lanvemex.Components.UI.GksViews.Common.Adorners
+namespace Phx.Components.UI.GksViews.Common.Adorners
 {
     /// <summary>
     /// Hosts one ResizeRotateControl over the item; the control's template presumably supplies the

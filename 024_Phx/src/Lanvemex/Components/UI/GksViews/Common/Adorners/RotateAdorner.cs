@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Media;
 
-namespace Lanvemex.Components.UI.GksViews.Common.Adorners
+namespace Phx.Components.UI.GksViews.Common.Adorners
 {
     /// <summary>
     /// Hosts one RotateControl over the item; the template binds to the adorned element through

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Lanvemex.Components.UI.GksViews.Common.Adorners
+namespace Phx.Components.UI.GksViews.Common.Adorners
 {
     /// <summary>
     /// Look-less control styled by its default theme style.

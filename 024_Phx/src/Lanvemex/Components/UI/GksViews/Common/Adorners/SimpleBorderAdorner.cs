@@ -3,7 +3,7 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using JetBrains.Annotations;
 
-namespace Lanvemex.Components.UI.GksViews.Common.Adorners
+namespace Phx.Components.UI.GksViews.Common.Adorners
 {
     /// <summary>
     /// Draws a 1-unit red rectangle over the adorned element.

@@ -2,19 +2,19 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
-using Lanvemex.Components.UI.Dialogs;
-using Lanvemex.Components.UI.Dialogs.Shape.NewDimensioning;
-using Lanvemex.Components.UI.GksViews.Common.DrawingVisualHosts;
-using Lanvemex.Components.UI.GksViews.Common.DrawingVisuals;
-using Lanvemex.Components.UI.GksViews.Common.Helpers;
-using Lanvemex.Components.UI.GksViews.Common.Interfaces;
-using Lanvemex.Components.UI.GksViews.Common.Resources;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
-using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;
-using Lanvemex.Translation;
+using Phx.Components.UI.Dialogs;
+using Phx.Components.UI.Dialogs.Shape.NewDimensioning;
+using Phx.Components.UI.GksViews.Common.DrawingVisualHosts;
+using Phx.Components.UI.GksViews.Common.DrawingVisuals;
+using Phx.Components.UI.GksViews.Common.Helpers;
+using Phx.Components.UI.GksViews.Common.Interfaces;
+using Phx.Components.UI.GksViews.Common.Resources;
+using Phx.Components.UI.GksViews.Common.ViewModels;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
+using Phx.Components.ViewModelFactory.Base.Table.TableItem;
+using Phx.Translation;
 
-namespace Lanvemex.Components.UI.GksViews.Common.DrawingTools
+namespace Phx.Components.UI.GksViews.Common.DrawingTools
 {
     /// <summary>
     /// Tool for drawing a grading dimension between two grading points of a single shape. The first

@@ -2,19 +2,19 @@ using System;
 using System.Linq;
 using System.Windows.Input;
 using Phx.Components.Data;
-using Lanvemex.Components.UI.GksViews.Common.DrawingVisualHosts;
-using Lanvemex.Components.UI.GksViews.Common.DrawingVisuals;
-using Lanvemex.Components.UI.GksViews.Common.Helpers;
-using Lanvemex.Components.UI.GksViews.Common.Resources;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
-using Lanvemex.Components.UI.IGksViews.DrawingTools;
-using Lanvemex.Components.UI.UserControls.ShapeShared.PopupWindows.KnittingRangePlacementEditor;
-using Lanvemex.Components.ViewModelFactory.Base.Table;
-using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.KnittingRange;
+using Phx.Components.UI.GksViews.Common.DrawingVisualHosts;
+using Phx.Components.UI.GksViews.Common.DrawingVisuals;
+using Phx.Components.UI.GksViews.Common.Helpers;
+using Phx.Components.UI.GksViews.Common.Resources;
+using Phx.Components.UI.GksViews.Common.ViewModels;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
+using Phx.Components.UI.IGksViews.DrawingTools;
+using Phx.Components.UI.UserControls.ShapeShared.PopupWindows.KnittingRangePlacementEditor;
+using Phx.Components.ViewModelFactory.Base.Table;
+using Phx.Components.ViewModelFactory.Base.Table.TableItem;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.KnittingRange;
 
-namespace Lanvemex.Components.UI.GksViews.Common.DrawingTools
+namespace Phx.Components.UI.GksViews.Common.DrawingTools
 {
     /// <summary>
     /// Tool that attaches a knitting range to the shape line or mark under the mouse. It opens the

@@ -1,20 +1,20 @@
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using Lanvemex.Components.Business;
+using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.UI.GksViews.Common.DrawingVisualHosts;
-using Lanvemex.Components.UI.GksViews.Common.DrawingVisuals;
-using Lanvemex.Components.UI.GksViews.Common.Helpers;
-using Lanvemex.Components.UI.GksViews.Common.Resources;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShape;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Dimensioning;
-using Lanvemex.Extensions.UI;
+using Phx.Components.UI.GksViews.Common.DrawingVisualHosts;
+using Phx.Components.UI.GksViews.Common.DrawingVisuals;
+using Phx.Components.UI.GksViews.Common.Helpers;
+using Phx.Components.UI.GksViews.Common.Resources;
+using Phx.Components.UI.GksViews.Common.ViewModels;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShape;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Dimensioning;
+using Phx.Extensions.UI;
 
-namespace Lanvemex.Components.UI.GksViews.Common.DrawingTools
+namespace Phx.Components.UI.GksViews.Common.DrawingTools
 {
 	/// <summary>
 	/// Tool that adds a grading point on a shape line where it is clicked. It can optionally add a

@@ -1,15 +1,15 @@
 using System.Windows;
 using System.Windows.Input;
-using Lanvemex.Components.Business;
+using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.UI.GksViews.Common.DrawingVisualHosts;
-using Lanvemex.Components.UI.GksViews.Common.Helpers;
-using Lanvemex.Components.UI.GksViews.Common.Resources;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShape;
+using Phx.Components.UI.GksViews.Common.DrawingVisualHosts;
+using Phx.Components.UI.GksViews.Common.Helpers;
+using Phx.Components.UI.GksViews.Common.Resources;
+using Phx.Components.UI.GksViews.Common.ViewModels;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShape;
 
-namespace Lanvemex.Components.UI.GksViews.Common.DrawingTools
+namespace Phx.Components.UI.GksViews.Common.DrawingTools
 {
 	/// <summary>
 	/// Tool that places a marking point at the last clicked position on a grading shape. It can

@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
-using Lanvemex.Components.UI.GksViews.Common.Helpers;
-using Lanvemex.Extensions;
-using Lanvemex.Extensions.UI;
+using Phx.Components.UI.GksViews.Common.Helpers;
+using Phx.Extensions;
+using Phx.Extensions.UI;
 
-namespace Lanvemex.Components.UI.GksViews.Common.DrawingVisuals
+namespace Phx.Components.UI.GksViews.Common.DrawingVisuals
 {
     internal sealed class DiagramAxis : DrawingVisualBase
     {

@@ -2,15 +2,15 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
-using Lanvemex.Components.Business;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Components.UI.GksViews.Common.Helpers;
-using Lanvemex.Components.UI.GksViews.Common.Resources;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
-using Lanvemex.Extensions;
-using Lanvemex.Extensions.UI;
+using Phx.Components.Business;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.GksViews.Common.Helpers;
+using Phx.Components.UI.GksViews.Common.Resources;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
+using Phx.Extensions;
+using Phx.Extensions.UI;
 
-namespace Lanvemex.Components.UI.GksViews.Common.DrawingVisuals
+namespace Phx.Components.UI.GksViews.Common.DrawingVisuals
 {
     /// <summary>
     /// A dimension annotation moves only along its own axis. When it is highlighted, it draws

@@ -1,11 +1,11 @@
 using System;
 using System.Windows;
 using System.Windows.Media;
-using Lanvemex.Components.UI.BasicControls.Controls;
-using Lanvemex.Components.UI.GksViews.Common.Resources;
-using Lanvemex.Extensions.UI;
+using Phx.Components.UI.BasicControls.Controls;
+using Phx.Components.UI.GksViews.Common.Resources;
+using Phx.Extensions.UI;
 
-namespace Lanvemex.Components.UI.GksViews.Common.DrawingVisuals
+namespace Phx.Components.UI.GksViews.Common.DrawingVisuals
 {
     /// <summary>
     /// Base class for all editor visuals. It owns one pen and the fill brush, and repaints itself

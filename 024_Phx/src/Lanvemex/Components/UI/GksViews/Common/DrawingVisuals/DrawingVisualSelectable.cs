@@ -1,11 +1,11 @@
 using System.Windows;
 using System.Windows.Media;
-using Lanvemex.Components.Infrastructure.Selectable;
-using Lanvemex.Components.UI.GksViews.Common.Interfaces;
-using Lanvemex.Components.UI.GksViews.Common.Resources;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
+using Phx.Components.Infrastructure.Selectable;
+using Phx.Components.UI.GksViews.Common.Interfaces;
+using Phx.Components.UI.GksViews.Common.Resources;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 
-namespace Lanvemex.Components.UI.GksViews.Common.DrawingVisuals
+namespace Phx.Components.UI.GksViews.Common.DrawingVisuals
 {
     /// <summary>
     /// A selectable visual uses its drawn geometry as the hit-test area unless a subclass overrides

@@ -1,7 +1,7 @@
 using System;
-using Lanvemex.Components.Infrastructure.Selectable;
+using Phx.Components.Infrastructure.Selectable;
 
-namespace Lanvemex.Components.UI.GksViews.Common.DrawingVisuals
+namespace Phx.Components.UI.GksViews.Common.DrawingVisuals
 {
     /// <summary>
     /// Holds the flags that decide how a visual is styled. Every effective flag change raises

@@ -4,10 +4,10 @@ using System.Windows.Media;
 
 using ActiproSoftware.Windows.Media;
 
-using Lanvemex.Components.UI.GksViews.Common.Resources;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
+using Phx.Components.UI.GksViews.Common.Resources;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 
-namespace Lanvemex.Components.UI.GksViews.Common.DrawingVisuals
+namespace Phx.Components.UI.GksViews.Common.DrawingVisuals
 {
     /// <summary>
     /// Mark drawn as one cubic Bezier from the local origin to UiPointInCmOrStitches, with both

@@ -3,26 +3,26 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Media;
 
-using Lanvemex.Components.Business.ComObject.Interfaces;
+using Phx.Components.Business.ComObject.Interfaces;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.UI.BasicControls.Controls;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Components.UI.ExceptionAssistant.UiHelpers.FacadeControl;
-using Lanvemex.Components.UI.GksViews.Common.Helpers;
-using Lanvemex.Components.UI.GksViews.Common.Resources;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
-using Lanvemex.Components.UI.Shortcut.Controls;
-using Lanvemex.Components.UI.Shortcut.ShortcutMenus.ToolTips;
-using Lanvemex.Components.Version.Version.PublicApi.ChangeSet;
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.Base.Grading.DimensionCorrection;
-using Lanvemex.Components.ViewModelFactory.Base.Grading.Styling;
-using Lanvemex.Extensions;
-using Lanvemex.Extensions.UI;
-using Lanvemex.Translation;
+using Phx.Components.UI.BasicControls.Controls;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.ExceptionAssistant.UiHelpers.FacadeControl;
+using Phx.Components.UI.GksViews.Common.Helpers;
+using Phx.Components.UI.GksViews.Common.Resources;
+using Phx.Components.UI.GksViews.Common.ViewModels;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
+using Phx.Components.UI.Shortcut.Controls;
+using Phx.Components.UI.Shortcut.ShortcutMenus.ToolTips;
+using Phx.Components.Version.Version.PublicApi.ChangeSet;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Base.Grading.DimensionCorrection;
+using Phx.Components.ViewModelFactory.Base.Grading.Styling;
+using Phx.Extensions;
+using Phx.Extensions.UI;
+using Phx.Translation;
 
-namespace Lanvemex.Components.UI.GksViews.Common.DrawingVisuals
+namespace Phx.Components.UI.GksViews.Common.DrawingVisuals
 {
     /// <summary>
     /// Dimension line between two grading points, labelled with its length in cm or inches, the

@@ -1,16 +1,16 @@
 using Phx.Components.Data;
-using Lanvemex.Components.UI.BasicControls.Controls;
-using Lanvemex.Components.UI.GksViews.Common.Helpers;
-using Lanvemex.Components.UI.GksViews.Common.Interfaces;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
-using Lanvemex.Extensions.UI;
-using Lanvemex.Translation;
+using Phx.Components.UI.BasicControls.Controls;
+using Phx.Components.UI.GksViews.Common.Helpers;
+using Phx.Components.UI.GksViews.Common.Interfaces;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
+using Phx.Extensions.UI;
+using Phx.Translation;
 using System;
 using System.Windows;
 using System.Windows.Media;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 
-namespace Lanvemex.Components.UI.GksViews.Common.DrawingVisuals;
+namespace Phx.Components.UI.GksViews.Common.DrawingVisuals;
 
 /// <summary>
 ///     Defines the ShapeMarkPoint specific <see cref="GradingPointBase"/>, that visually represents a mark point

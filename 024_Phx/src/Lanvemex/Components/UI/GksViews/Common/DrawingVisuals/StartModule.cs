@@ -1,13 +1,13 @@
-using Lanvemex.Components.UI.BasicControls.Controls;
-using Lanvemex.Components.UI.GksViews.Common.Helpers;
-using Lanvemex.Components.UI.GksViews.Common.Resources;
-using Lanvemex.Extensions.UI;
+using Phx.Components.UI.BasicControls.Controls;
+using Phx.Components.UI.GksViews.Common.Helpers;
+using Phx.Components.UI.GksViews.Common.Resources;
+using Phx.Extensions.UI;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 
-namespace Lanvemex.Components.UI.GksViews.Common.DrawingVisuals;
+namespace Phx.Components.UI.GksViews.Common.DrawingVisuals;
 
 /// <summary>
 ///     Defines the GaugeRail specific <see cref="DrawingVisualSelectable" />

@@ -1,13 +1,13 @@
-using Lanvemex.Components.UI.BasicControls.Controls;
-using Lanvemex.Components.UI.GksViews.Common.Helpers;
-using Lanvemex.Components.UI.GksViews.Common.Resources;
+using Phx.Components.UI.BasicControls.Controls;
+using Phx.Components.UI.GksViews.Common.Helpers;
+using Phx.Components.UI.GksViews.Common.Resources;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 
-namespace Lanvemex.Components.UI.GksViews.Common.DrawingVisuals;
+namespace Phx.Components.UI.GksViews.Common.DrawingVisuals;
 
 /// <summary>
 ///     Represents the border of the start segment on top of a view element <see cref="StartModule" />

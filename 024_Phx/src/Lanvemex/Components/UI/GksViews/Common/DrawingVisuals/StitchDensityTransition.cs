@@ -1,13 +1,13 @@
-using Lanvemex.Components.UI.BasicControls.Controls;
-using Lanvemex.Components.UI.GksViews.Common.Interfaces;
-using Lanvemex.Extensions;
-using Lanvemex.Extensions.UI;
+using Phx.Components.UI.BasicControls.Controls;
+using Phx.Components.UI.GksViews.Common.Interfaces;
+using Phx.Extensions;
+using Phx.Extensions.UI;
 using System.Windows;
 using System.Windows.Media;
-using Lanvemex.Components.UI.GksViews.Common.Helpers;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
+using Phx.Components.UI.GksViews.Common.Helpers;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 
-namespace Lanvemex.Components.UI.GksViews.Common.DrawingVisuals;
+namespace Phx.Components.UI.GksViews.Common.DrawingVisuals;
 
 /// <summary>
 ///     A breaking point describes the transition of a higher stitch density to a lower

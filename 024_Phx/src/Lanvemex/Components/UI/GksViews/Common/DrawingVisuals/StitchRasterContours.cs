@@ -1,10 +1,10 @@
-using Lanvemex.Components.UI.BasicControls.Controls;
+using Phx.Components.UI.BasicControls.Controls;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 
-namespace Lanvemex.Components.UI.GksViews.Common.DrawingVisuals;
+namespace Phx.Components.UI.GksViews.Common.DrawingVisuals;
 
 /// <summary>
 ///     Contains the geometries of the stitch rasters as <see cref="ContourGeometry" />

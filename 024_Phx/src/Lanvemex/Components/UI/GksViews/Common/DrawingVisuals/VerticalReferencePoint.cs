@@ -1,9 +1,9 @@
-using Lanvemex.Extensions.UI;
+using Phx.Extensions.UI;
 using System.Windows;
 using System.Windows.Media;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 
-namespace Lanvemex.Components.UI.GksViews.Common.DrawingVisuals;
+namespace Phx.Components.UI.GksViews.Common.DrawingVisuals;
 
 /// <summary>
 ///     Defines a vertical reference point using a line with a fixed amount of cm

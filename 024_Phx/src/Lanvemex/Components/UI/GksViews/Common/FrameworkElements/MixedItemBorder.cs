@@ -1,15 +1,15 @@
 using ActiproSoftware.Windows.Media;
 using Phx.Components.Data;
-using Lanvemex.Components.Infrastructure.Selectable;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Components.UI.GksViews.Common.DrawingVisualHosts;
-using Lanvemex.Components.UI.GksViews.Common.Extensions;
-using Lanvemex.Components.UI.GksViews.Common.Helpers;
-using Lanvemex.Components.UI.GksViews.Common.Resources;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.ReferenceImage;
-using Lanvemex.Extensions;
-using Lanvemex.Extensions.UI;
+using Phx.Components.Infrastructure.Selectable;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.GksViews.Common.DrawingVisualHosts;
+using Phx.Components.UI.GksViews.Common.Extensions;
+using Phx.Components.UI.GksViews.Common.Helpers;
+using Phx.Components.UI.GksViews.Common.Resources;
+using Phx.Components.UI.GksViews.Common.ViewModels;
+using Phx.Components.UI.GksViews.Common.ViewModels.ReferenceImage;
+using Phx.Extensions;
+using Phx.Extensions.UI;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,7 +18,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 
-namespace Lanvemex.Components.UI.GksViews.Common.FrameworkElements;
+namespace Phx.Components.UI.GksViews.Common.FrameworkElements;
 
 /// <summary>
 /// Used for Main Fabric Pieces and Flat Fabric Pieces.

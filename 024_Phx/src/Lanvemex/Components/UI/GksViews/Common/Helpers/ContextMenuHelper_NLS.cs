@@ -1,9 +1,9 @@
-using Lanvemex.Components.UI.BasicControls.Extensions;
+using Phx.Components.UI.BasicControls.Extensions;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Lanvemex.Components.UI.GksViews.Common.Helpers
+namespace Phx.Components.UI.GksViews.Common.Helpers
 {
     /// <summary>
     /// Builds the right-click menus of the shape editor. Each Create method clears the given menu

@@ -1,8 +1,8 @@
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Lanvemex.Components.UI.GksViews.Common.Helpers
+namespace Phx.Components.UI.GksViews.Common.Helpers
 {
     internal static class ContourHelper
     {

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
-using Lanvemex.Extensions;
-using Lanvemex.Extensions.UI;
+using Phx.Extensions;
+using Phx.Extensions.UI;
 
-namespace Lanvemex.Components.UI.GksViews.Common.Helpers
+namespace Phx.Components.UI.GksViews.Common.Helpers
 {
 	internal static class DimensionGeometryHelper
 	{

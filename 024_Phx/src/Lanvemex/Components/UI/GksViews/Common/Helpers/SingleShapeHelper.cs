@@ -5,22 +5,22 @@ using System.Windows;
 using JetBrains.Annotations;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Shape;
-using Lanvemex.Components.UI.GksViews.Common.DrawingVisualHosts;
-using Lanvemex.Components.UI.GksViews.Common.Extensions;
-using Lanvemex.Components.UI.GksViews.Common.Interfaces;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShape;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
-using Lanvemex.Components.UI.UserControls.ShapeShared.Helpers;
-using Lanvemex.Components.ViewModelFactory.Base.Table;
-using Lanvemex.Components.ViewModelFactory.Option;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement.ShapeElementAnchor;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
-using Lanvemex.Extensions;
-using Lanvemex.Extensions.Core;
-using Lanvemex.Extensions.UI;
+using Phx.Components.UI.GksViews.Common.DrawingVisualHosts;
+using Phx.Components.UI.GksViews.Common.Extensions;
+using Phx.Components.UI.GksViews.Common.Interfaces;
+using Phx.Components.UI.GksViews.Common.ViewModels;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShape;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
+using Phx.Components.UI.UserControls.ShapeShared.Helpers;
+using Phx.Components.ViewModelFactory.Base.Table;
+using Phx.Components.ViewModelFactory.Option;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement.ShapeElementAnchor;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
+using Phx.Extensions;
+using Phx.Extensions.Core;
+using Phx.Extensions.UI;
 
-namespace Lanvemex.Components.UI.GksViews.Common.Helpers
+namespace Phx.Components.UI.GksViews.Common.Helpers
 {
     internal static class SingleShapeHelper
     {

@@ -4,13 +4,13 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using System.Globalization;
 using Lanvemex.Apps.Common.Model;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Extensions.UI.Geometry;
-using Lanvemex.Extensions.UI;
-using Lanvemex.Components.UI.GksViews.Common.Helpers;
-using Lanvemex.Components.UI.GksViews.Common.Model;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Extensions.UI.Geometry;
+using Phx.Extensions.UI;
+using Phx.Components.UI.GksViews.Common.Helpers;
+using Phx.Components.UI.GksViews.Common.Model;
 
-namespace Lanvemex.Components.UI.GksViews.Common.Helpers
+namespace Phx.Components.UI.GksViews.Common.Helpers
 {
     /// <summary>
     /// Class for text and formattedText helper methods

@@ -1,9 +1,9 @@
 using System.Windows;
-using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
-using Lanvemex.Components.UI.RasterViews.ViewModels.DrawingToolsControllers;
+using Phx.Components.UI.RasterViews.Common.VisualHosts;
+using Phx.Components.UI.RasterViews.ViewModels.DrawingToolsControllers;
 using Microsoft.Xaml.Behaviors;
 
-namespace Lanvemex.Components.UI.RasterViews.Common.Behaviors
+namespace Phx.Components.UI.RasterViews.Common.Behaviors
 {
     /// <summary>
     /// Hands one drawing surface to a drawing tools controller, filling whichever of its three host

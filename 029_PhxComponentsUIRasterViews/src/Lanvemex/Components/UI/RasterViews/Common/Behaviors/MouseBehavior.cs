@@ -1,8 +1,8 @@
 using System.Windows;
-using Lanvemex.Components.UI.RasterViews.ViewModels;
+using Phx.Components.UI.RasterViews.ViewModels;
 using Microsoft.Xaml.Behaviors;
 
-namespace Lanvemex.Components.UI.RasterViews.Common.Behaviors
+namespace Phx.Components.UI.RasterViews.Common.Behaviors
 {
     /// <summary>
     /// Publishes the pointer position relative to the attached element and passes each move on to a

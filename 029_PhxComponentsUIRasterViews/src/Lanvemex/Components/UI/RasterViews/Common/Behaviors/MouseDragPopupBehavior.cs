@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls.Primitives;
 using Microsoft.Xaml.Behaviors;
 
-namespace Lanvemex.Components.UI.RasterViews.Common.Behaviors
+namespace Phx.Components.UI.RasterViews.Common.Behaviors
 {
     /// <summary>
     /// Lets a popup be dragged by its content with the left button.

@@ -1,10 +1,10 @@
 using System.Windows;
 using System.Windows.Input;
-using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
+using Phx.Components.UI.RasterViews.Common.VisualHosts;
 using MouseEventArgs = System.Windows.Input.MouseEventArgs;
 using Microsoft.Xaml.Behaviors;
 
-namespace Lanvemex.Components.UI.RasterViews.Common.Behaviors
+namespace Phx.Components.UI.RasterViews.Common.Behaviors
 {
     /// <summary>
     /// Forwards the attached element's mouse events to the current target surface, which subclasses

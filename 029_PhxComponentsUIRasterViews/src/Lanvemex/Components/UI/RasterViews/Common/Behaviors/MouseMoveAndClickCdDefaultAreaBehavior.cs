@@ -2,14 +2,14 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Lanvemex.Components.Native;
-using Lanvemex.Components.UI.RasterViews.ViewModels;
-using Lanvemex.Components.UI.RasterViews.ViewModels.RasterImage;
-using Lanvemex.Components.ViewModelFactory.ViewModel;
+using Phx.Components.Native;
+using Phx.Components.UI.RasterViews.ViewModels;
+using Phx.Components.UI.RasterViews.ViewModels.RasterImage;
+using Phx.Components.ViewModelFactory.ViewModel;
 using MouseEventArgs = System.Windows.Input.MouseEventArgs;
 using Microsoft.Xaml.Behaviors;
 
-namespace Lanvemex.Components.UI.RasterViews.Common.Behaviors
+namespace Phx.Components.UI.RasterViews.Common.Behaviors
 {
     /// <summary>
     /// Tracks the control-data entry under the pointer, shows its name as a tooltip, and toggles

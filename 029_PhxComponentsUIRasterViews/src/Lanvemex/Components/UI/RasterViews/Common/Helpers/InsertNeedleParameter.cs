@@ -1,9 +1,9 @@
-using Lanvemex.Components.Business;
-using Lanvemex.Components.Business.IDrawingAttribute;
-using Lanvemex.Components.Native.Drawing;
+using Phx.Components.Business;
+using Phx.Components.Business.IDrawingAttribute;
+using Phx.Components.Native.Drawing;
 using JetBrains.Annotations;
 
-namespace Lanvemex.Components.UI.RasterViews.Common.Helpers;
+namespace Phx.Components.UI.RasterViews.Common.Helpers;
 
 public class InsertNeedleParameter
 {

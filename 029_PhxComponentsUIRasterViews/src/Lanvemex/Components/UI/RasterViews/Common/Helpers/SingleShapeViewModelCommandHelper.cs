@@ -1,21 +1,21 @@
 using JetBrains.Annotations;
-using Lanvemex.Components.Business;
+using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Shape;
-using Lanvemex.Components.UI.RasterViews.Common.DrawingVisuals.SingleShapeVisuals;
-using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
-using Lanvemex.Components.UI.RasterViews.ViewModels.Models.SingleShape;
-using Lanvemex.Components.UI.RasterViews.ViewModels.SingleShape;
-using Lanvemex.Components.UI.UserControls.ShapeShared.PopupWindows.KnittingRangePlacementEditor;
-using Lanvemex.Components.ViewModelFactory.Base.Table;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.ControlDimensioning;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
+using Phx.Components.UI.RasterViews.Common.DrawingVisuals.SingleShapeVisuals;
+using Phx.Components.UI.RasterViews.Common.VisualHosts;
+using Phx.Components.UI.RasterViews.ViewModels.Models.SingleShape;
+using Phx.Components.UI.RasterViews.ViewModels.SingleShape;
+using Phx.Components.UI.UserControls.ShapeShared.PopupWindows.KnittingRangePlacementEditor;
+using Phx.Components.ViewModelFactory.Base.Table;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.ControlDimensioning;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Lanvemex.Components.UI.RasterViews.Common.Helpers;
+namespace Phx.Components.UI.RasterViews.Common.Helpers;
 
 internal static class SingleShapeViewModelCommandHelper
 {

@@ -1,8 +1,8 @@
-namespace Lanvemex.Components.UI.RasterViews.Common.Selectors
+namespace Phx.Components.UI.RasterViews.Common.Selectors
 {
     using System.Windows;
     using System.Windows.Controls;
-    using Lanvemex.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Base;
+    using Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Base;
 
     public class MenuItemBaseTypeTemplateSelector : DataTemplateSelector
     {

@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.UI.RasterViews.Common.VisualHosts
+namespace Phx.Components.UI.RasterViews.Common.VisualHosts
 {
     using System;
     using System.Collections.Generic;
@@ -8,16 +8,16 @@ namespace Lanvemex.Components.UI.RasterViews.Common.VisualHosts
     using System.Windows.Input;
     using System.Windows.Media;
     using Phx.Components.Data;
-    using Lanvemex.Components.Infrastructure;
-    using Lanvemex.Components.UI.BasicControls.Controls;
-    using Lanvemex.Components.UI.RasterViews.Common.DrawingVisuals;
-    using Lanvemex.Components.UI.RasterViews.Common.DrawingVisuals.CursorEchos;
-    using Lanvemex.Components.UI.RasterViews.Common.DrawingVisuals.PinVisuals;
-    using Lanvemex.Components.UI.RasterViews.ViewModels;
-    using Lanvemex.Components.UI.RasterViews.ViewModels.Models.PinModels;
-    using Lanvemex.Components.UI.RasterViews.ViewModels.SingleShape;
-    using Lanvemex.Extensions;
-    using Lanvemex.Extensions.UI;
+    using Phx.Components.Infrastructure;
+    using Phx.Components.UI.BasicControls.Controls;
+    using Phx.Components.UI.RasterViews.Common.DrawingVisuals;
+    using Phx.Components.UI.RasterViews.Common.DrawingVisuals.CursorEchos;
+    using Phx.Components.UI.RasterViews.Common.DrawingVisuals.PinVisuals;
+    using Phx.Components.UI.RasterViews.ViewModels;
+    using Phx.Components.UI.RasterViews.ViewModels.Models.PinModels;
+    using Phx.Components.UI.RasterViews.ViewModels.SingleShape;
+    using Phx.Extensions;
+    using Phx.Extensions.UI;
     using Size = System.Windows.Size;
     using Point = System.Windows.Point;
 

@@ -1,11 +1,11 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Lanvemex.Components.UI.RasterViews.Common.Behaviors;
-using Lanvemex.Components.UI.RasterViews.Common.Resources.CursorControls;
-using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
+using Phx.Components.UI.RasterViews.Common.Behaviors;
+using Phx.Components.UI.RasterViews.Common.Resources.CursorControls;
+using Phx.Components.UI.RasterViews.Common.VisualHosts;
 
-namespace Lanvemex.Components.UI.RasterViews.Views.DrawingViews {
+namespace Phx.Components.UI.RasterViews.Views.DrawingViews {
     /// <summary>
     /// Interaction logic for SplitVerticalDesignView.xaml
     /// </summary>

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 
-namespace Lanvemex.Components.UI.YcView.Common.Behaviors;
+namespace Phx.Components.UI.YcView.Common.Behaviors;
 
 /// <summary>
 /// Represents a wrapper class around the DirectXControl to expose needed methods while keeping dependencies

@@ -1,8 +1,8 @@
 using System.Windows;
 using Microsoft.Xaml.Behaviors;
-using Lanvemex.Components.UI.YcView.ViewModels;
+using Phx.Components.UI.YcView.ViewModels;
 
-namespace Lanvemex.Components.UI.YcView.Common.Behaviors;
+namespace Phx.Components.UI.YcView.Common.Behaviors;
 
 /// <summary>
 /// Behavior used to handle the resizing of the view area.

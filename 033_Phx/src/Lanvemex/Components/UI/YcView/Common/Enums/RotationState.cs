@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.UI.YcView.Common.Enums;
+namespace Phx.Components.UI.YcView.Common.Enums;
 
 /// <summary>
 /// Rotation state.

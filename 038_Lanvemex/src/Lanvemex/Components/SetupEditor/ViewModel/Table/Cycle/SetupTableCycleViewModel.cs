@@ -1,13 +1,13 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Lanvemex.Components.SetupEditor.SetupProject.Tables;
-using Lanvemex.Components.UI;
-using Lanvemex.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Framework;
+using Phx.Components.SetupEditor.SetupProject.Tables;
+using Phx.Components.UI;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Framework;
 
-namespace Lanvemex.Components.SetupEditor.ViewModel.Table.Cycle;
+namespace Phx.Components.SetupEditor.ViewModel.Table.Cycle;
 
 /// <summary>
 /// View model for the cycle table: one row per item, holding an index, a whole number value and a

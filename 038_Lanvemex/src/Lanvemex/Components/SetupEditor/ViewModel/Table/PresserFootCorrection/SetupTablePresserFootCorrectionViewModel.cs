@@ -1,13 +1,13 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Lanvemex.Components.SetupEditor.SetupProject.Tables;
-using Lanvemex.Components.UI;
-using Lanvemex.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Framework;
+using Phx.Components.SetupEditor.SetupProject.Tables;
+using Phx.Components.UI;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Framework;
 
-namespace Lanvemex.Components.SetupEditor.ViewModel.Table.PresserFootCorrection;
+namespace Phx.Components.SetupEditor.ViewModel.Table.PresserFootCorrection;
 
 /// <summary>
 /// View model for the presser foot correction table: one row per table item, with a down and an up

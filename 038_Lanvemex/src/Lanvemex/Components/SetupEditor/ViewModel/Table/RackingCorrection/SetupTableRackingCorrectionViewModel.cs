@@ -1,18 +1,18 @@
-namespace Lanvemex.Components.SetupEditor.ViewModel.Table.RackingCorrection;
+namespace Phx.Components.SetupEditor.ViewModel.Table.RackingCorrection;
 
 using Dalranix.Cps.DataBasics;
 
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.SetupEditor.Resources;
-using Lanvemex.Components.SetupEditor.SetupProject.Tables;
-using Lanvemex.Components.UI;
-using Lanvemex.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Components.UI.BasicControls.Validation;
-using Lanvemex.Components.UI.Helper;
-using Lanvemex.Components.UI.InfoTip;
-using Lanvemex.Components.ViewModelFactory.StaticRepositories.DirectionType;
-using Lanvemex.Framework;
+using Phx.Components.SetupEditor.Resources;
+using Phx.Components.SetupEditor.SetupProject.Tables;
+using Phx.Components.UI;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.BasicControls.Validation;
+using Phx.Components.UI.Helper;
+using Phx.Components.UI.InfoTip;
+using Phx.Components.ViewModelFactory.StaticRepositories.DirectionType;
+using Phx.Framework;
 
 using System.Windows.Controls;
 

@@ -1,15 +1,15 @@
 #region Using Directives
 
-using Lanvemex.Components.SetupEditor.Resources;
-using Lanvemex.Components.SetupEditor.SetupProject.Tables;
-using Lanvemex.Components.UI;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Components.UI.BasicControls.MVVM;
-using Lanvemex.Components.UI.BasicControls.Validation;
-using Lanvemex.Components.UI.BasicControls.Validation.Rules;
-using Lanvemex.Framework;
+using Phx.Components.SetupEditor.Resources;
+using Phx.Components.SetupEditor.SetupProject.Tables;
+using Phx.Components.UI;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.BasicControls.MVVM;
+using Phx.Components.UI.BasicControls.Validation;
+using Phx.Components.UI.BasicControls.Validation.Rules;
+using Phx.Framework;
 
 using System;
 using System.Collections;
@@ -21,7 +21,7 @@ using System.Windows.Controls;
 
 #endregion
 
-namespace Lanvemex.Components.SetupEditor.ViewModel.Table.StitchLengthGroup;
+namespace Phx.Components.SetupEditor.ViewModel.Table.StitchLengthGroup;
 
 [HelpTopic(HelpTopicId.TableStitchLengthGroup)]
 public sealed class SetupTableStitchLengthGroupViewModel : SetupTableBaseViewModel<SetupTableItemStitchLengthGroup>

@@ -1,15 +1,15 @@
 using System.Windows;
-using Lanvemex.Components.SetupEditor.SetupProject;
-using Lanvemex.Components.SetupEditor.SetupProject.Tables;
-using Lanvemex.Components.SetupEditor.ViewModel.Commands;
-using Lanvemex.Components.UI;
-using Lanvemex.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Components.UI.HelpSystem;
-using Lanvemex.Framework;
-using SelectionUnit = Lanvemex.Components.SetupEditor.SetupProject.Setup.Settings.SelectionUnit;
+using Phx.Components.SetupEditor.SetupProject;
+using Phx.Components.SetupEditor.SetupProject.Tables;
+using Phx.Components.SetupEditor.ViewModel.Commands;
+using Phx.Components.UI;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.HelpSystem;
+using Phx.Framework;
+using SelectionUnit = Phx.Components.SetupEditor.SetupProject.Setup.Settings.SelectionUnit;
 
-namespace Lanvemex.Components.SetupEditor.ViewModel.Table.StitchLengthSecond;
+namespace Phx.Components.SetupEditor.ViewModel.Table.StitchLengthSecond;
 
 /// <summary>
 /// Grid view model for the second stitch-length table. Unlike the first table, it has a single

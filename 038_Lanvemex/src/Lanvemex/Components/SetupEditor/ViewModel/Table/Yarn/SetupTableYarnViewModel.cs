@@ -3,14 +3,14 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Data;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.SetupEditor.SetupProject.Tables;
-using Lanvemex.Components.UI;
-using Lanvemex.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
-using Lanvemex.Components.UI.BasicControls.Controls.DataGrid.TemplateSelector;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Components.UI.VmControls.Resources;
+using Phx.Components.SetupEditor.SetupProject.Tables;
+using Phx.Components.UI;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.TemplateSelector;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.VmControls.Resources;
 
-namespace Lanvemex.Components.SetupEditor.ViewModel.Table.Yarn {
+namespace Phx.Components.SetupEditor.ViewModel.Table.Yarn {
     [HelpTopic(HelpTopicId.V3_Table_YarnTable)]
     public sealed class SetupTableYarnViewModel : SetupTableBaseViewModel<SetupTableItemYarn> {
         
@@ -67,7 +67,7 @@ namespace Lanvemex.Components.SetupEditor.ViewModel.Table.Yarn {
             ColumnsSource.Add(new NumberColumnPropertyWrapper(Columns.ThreadCount) { Binding = Property.NameOf(() => DummyItem.ThreadCount), MaxValue = 32, MinValue = 1, StepSize = 1, ColumnProperties ={TranslationKey = "Tables_YarnMeasureWheel_Column_ThreadCount",TranslationToolTipKey = "Tables_YarnToColorAssignment_Column_ThreadCount_ToolTip"}});
             // Stays null and only appears inside the expression that names the Value path for
             // SelectedValuePath.
-            Lanvemex.Components.ViewModelFactory.StaticRepositories.YarnQualityUnit.IYarnQualityUnitItemViewModel dummyItem2 = null;
+            Phx.Components.ViewModelFactory.StaticRepositories.YarnQualityUnit.IYarnQualityUnitItemViewModel dummyItem2 = null;
             ColumnsSource.Add(new ComboBoxColumnPropertyWrapper(Columns.YarnUnit) { Binding = Property.NameOf(() => DummyItem.QualityUnit), ItemsSourceBindingPath = Property.NameOf(() => DummyItem.YarnQualityUnitViewModel.Items), ComboBoxItemTemplateSelector = ComboBoxSelectorResource.YarnQualityUnitTemplateSelector, SelectedValuePath = Property.NameOf(() => dummyItem2.Value),ColumnProperties = {TranslationKey = "Tables_YarnMeasureWheel_Column_YarnUnit", TranslationToolTipKey = "Tables_YarnDefinition_Column_QualityUnity_ToolTip"}});
             ColumnsSource.Add(new TextColumnPropertyWrapper(Columns.Description) { Binding = Property.NameOf(() => DummyItem.Description), ColumnProperties =
                 { TranslationKey = "DescriptionHeaderTables", TranslationToolTipKey = "DescriptionTooltipTables" } });

@@ -1,8 +1,8 @@
-namespace Lanvemex.Components.SetupEditor.ViewModel.Table.YarnCarrier
+namespace Phx.Components.SetupEditor.ViewModel.Table.YarnCarrier
 {
-  using Lanvemex.Components.SetupEditor.SetupProject.Tables;
-  using Lanvemex.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
-  using Lanvemex.Components.UI.BasicControls.Helpers;
+  using Phx.Components.SetupEditor.SetupProject.Tables;
+  using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
+  using Phx.Components.UI.BasicControls.Helpers;
   using System.Windows;
 
   /// <summary>

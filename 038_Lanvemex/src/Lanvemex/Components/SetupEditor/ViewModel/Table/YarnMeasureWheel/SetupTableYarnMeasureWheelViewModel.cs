@@ -3,15 +3,15 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.SetupEditor.Exceptions;
-using Lanvemex.Components.SetupEditor.Resources;
-using Lanvemex.Components.SetupEditor.SetupProject.Tables;
-using Lanvemex.Components.UI;
-using Lanvemex.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
-using static Lanvemex.Components.UI.BasicControls.Helpers.Property;
+using Phx.Components.Infrastructure;
+using Phx.Components.SetupEditor.Exceptions;
+using Phx.Components.SetupEditor.Resources;
+using Phx.Components.SetupEditor.SetupProject.Tables;
+using Phx.Components.UI;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
+using static Phx.Components.UI.BasicControls.Helpers.Property;
 
-namespace Lanvemex.Components.SetupEditor.ViewModel.Table.YarnMeasureWheel;
+namespace Phx.Components.SetupEditor.ViewModel.Table.YarnMeasureWheel;
 
 /// <summary>
 /// View model for <see cref="SetupTable{TItem}"/>.

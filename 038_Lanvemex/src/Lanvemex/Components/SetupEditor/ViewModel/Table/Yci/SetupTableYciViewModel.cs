@@ -1,12 +1,12 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Lanvemex.Components.SetupEditor.SetupProject.Tables;
-using Lanvemex.Components.UI;
-using Lanvemex.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
-using Lanvemex.Components.UI.BasicControls.Helpers;
+using Phx.Components.SetupEditor.SetupProject.Tables;
+using Phx.Components.UI;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
+using Phx.Components.UI.BasicControls.Helpers;
 
-namespace Lanvemex.Components.SetupEditor.ViewModel.Table.Yci;
+namespace Phx.Components.SetupEditor.ViewModel.Table.Yci;
 
 /// <summary>
 /// Lists carrier entries. When an entry is added, it is seeded with correction values copied from

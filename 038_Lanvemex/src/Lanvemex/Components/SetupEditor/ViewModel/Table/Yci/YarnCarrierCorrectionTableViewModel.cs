@@ -1,13 +1,13 @@
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Data;
-using Lanvemex.Components.SetupEditor.SetupProject.Tables;
-using Lanvemex.Components.UI;
-using Lanvemex.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Framework;
+using Phx.Components.SetupEditor.SetupProject.Tables;
+using Phx.Components.UI;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Framework;
 
-namespace Lanvemex.Components.SetupEditor.ViewModel.Table.Yci
+namespace Phx.Components.SetupEditor.ViewModel.Table.Yci
 {
     [HelpTopic((HelpTopicId)197217)]
     public sealed class YarnCarrierCorrectionTableViewModel

@@ -1,12 +1,12 @@
 using System.Collections.ObjectModel;
 using System.Linq;
 
-using Lanvemex.Components.SetupEditor.SetupProject.Tables;
-using Lanvemex.Components.SetupEditor.ViewModel.Table.Yc;
-using Lanvemex.Components.UI;
-using Lanvemex.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
+using Phx.Components.SetupEditor.SetupProject.Tables;
+using Phx.Components.SetupEditor.ViewModel.Table.Yc;
+using Phx.Components.UI;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 
-namespace Lanvemex.Components.SetupEditor.ViewModel.Table.Ycli;
+namespace Phx.Components.SetupEditor.ViewModel.Table.Ycli;
 
 /// <summary>
 /// This class is the view model of the YCLI table.
@@ -47,7 +47,7 @@ public sealed class SetupTableYcliViewModel : SetupTableBaseViewModel<SetupTable
         // Index cells are read-only, so row numbering cannot be edited from the grid.
         ColumnsSource.Add(new TextColumnPropertyWrapper(Columns.Index)
         {
-            Binding = Lanvemex.Components.UI.BasicControls.Helpers.Property.NameOf(() => DummyItem.Index),
+            Binding = Phx.Components.UI.BasicControls.Helpers.Property.NameOf(() => DummyItem.Index),
             CellProperties =
             {
                 CanUserEdit = false
@@ -61,7 +61,7 @@ public sealed class SetupTableYcliViewModel : SetupTableBaseViewModel<SetupTable
 
         ColumnsSource.Add(new TextColumnPropertyWrapper(Columns.Description)
         {
-            Binding = Lanvemex.Components.UI.BasicControls.Helpers.Property.NameOf(() => DummyItem.Description),
+            Binding = Phx.Components.UI.BasicControls.Helpers.Property.NameOf(() => DummyItem.Description),
             ColumnProperties =
             {
                 TranslationKey = "DescriptionHeaderTables",

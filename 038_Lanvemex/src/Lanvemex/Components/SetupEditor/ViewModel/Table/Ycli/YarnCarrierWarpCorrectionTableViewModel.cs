@@ -1,12 +1,12 @@
 using System;
 using System.Collections.ObjectModel;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.SetupEditor.SetupProject.Tables;
-using Lanvemex.Components.UI;
-using Lanvemex.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
-using Lanvemex.Components.UI.BasicControls.Helpers;
+using Phx.Components.Infrastructure;
+using Phx.Components.SetupEditor.SetupProject.Tables;
+using Phx.Components.UI;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
+using Phx.Components.UI.BasicControls.Helpers;
 
-namespace Lanvemex.Components.SetupEditor.ViewModel.Table.Ycli;
+namespace Phx.Components.SetupEditor.ViewModel.Table.Ycli;
 
 /// <summary>
 /// Lists one correction row per yarn carrier. The columns are built once in the constructor and are

@@ -3,12 +3,12 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
-using Lanvemex.Components.SetupEditor.SetupProject.Tables;
-using Lanvemex.Components.SetupEditor.ViewModel.Table.Yd;
-using Lanvemex.Components.UI;
-using Lanvemex.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
+using Phx.Components.SetupEditor.SetupProject.Tables;
+using Phx.Components.SetupEditor.ViewModel.Table.Yd;
+using Phx.Components.UI;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 
-namespace Lanvemex.Components.SetupEditor.ViewModel.Table.Ydi;
+namespace Phx.Components.SetupEditor.ViewModel.Table.Ydi;
 
 /// <summary>
 /// This class is the view model of the YDI position table.
@@ -60,7 +60,7 @@ public sealed class SetupTableYdiViewModel : SetupTableBaseViewModel<SetupTableI
         // renumber rows from the grid.
         ColumnsSource.Add(new TextColumnPropertyWrapper(Columns.Index)
         {
-            Binding = Lanvemex.Components.UI.BasicControls.Helpers.Property.NameOf(() => DummyItem.Index),
+            Binding = Phx.Components.UI.BasicControls.Helpers.Property.NameOf(() => DummyItem.Index),
             CanBeNull = false,
             CellProperties =
             {
@@ -78,7 +78,7 @@ public sealed class SetupTableYdiViewModel : SetupTableBaseViewModel<SetupTableI
 
         ColumnsSource.Add(new TextColumnPropertyWrapper(Columns.Description)
         {
-            Binding = Lanvemex.Components.UI.BasicControls.Helpers.Property.NameOf(() => DummyItem.Description),
+            Binding = Phx.Components.UI.BasicControls.Helpers.Property.NameOf(() => DummyItem.Description),
             ColumnProperties =
             {
                 TranslationKey = "DescriptionHeaderTables",

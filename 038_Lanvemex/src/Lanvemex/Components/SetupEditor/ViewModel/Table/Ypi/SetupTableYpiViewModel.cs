@@ -1,12 +1,12 @@
 using System.Windows;
 
-using Lanvemex.Components.SetupEditor.SetupProject.Tables;
-using Lanvemex.Components.SetupEditor.ViewModel.Table.Yp;
-using Lanvemex.Components.UI;
-using Lanvemex.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
-using Lanvemex.Framework;
+using Phx.Components.SetupEditor.SetupProject.Tables;
+using Phx.Components.SetupEditor.ViewModel.Table.Yp;
+using Phx.Components.UI;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
+using Phx.Framework;
 
-namespace Lanvemex.Components.SetupEditor.ViewModel.Table.Ypi;
+namespace Phx.Components.SetupEditor.ViewModel.Table.Ypi;
 
 /// <summary>
 /// This class is the view model of the YPI positions table.
@@ -64,7 +64,7 @@ public sealed class SetupTableYpiViewModel : SetupTableBaseViewModel<SetupTableI
         // index is rejected in the cell rather than left to the row's other checks.
         ColumnsSource.Add(new TextColumnPropertyWrapper(Columns.Index)
         {
-            Binding = Lanvemex.Components.UI.BasicControls.Helpers.Property.NameOf(() => DummyItem.Index),
+            Binding = Phx.Components.UI.BasicControls.Helpers.Property.NameOf(() => DummyItem.Index),
             CanBeNull = false,
             ValidationBindingPath = UI.BasicControls.Helpers.Property.NameOf(() => DummyItem.IndexValidation),
             CellProperties =
@@ -83,7 +83,7 @@ public sealed class SetupTableYpiViewModel : SetupTableBaseViewModel<SetupTableI
         // place matches stringFormatOneDigit.
         ColumnsSource.Add(new NumberColumnPropertyWrapper(Columns.EngagingWidthLeft)
         {
-            Binding = Lanvemex.Components.UI.BasicControls.Helpers.Property.NameOf(() => DummyItem.EngagingWidthLeft),
+            Binding = Phx.Components.UI.BasicControls.Helpers.Property.NameOf(() => DummyItem.EngagingWidthLeft),
             StringFormat = stringFormatOneDigit,
             DecimalPlaces = 1,
             StepSize = SetupRanges.Table_YarnCarrier_YPI_MeshWidthToLeft_Increment,
@@ -104,7 +104,7 @@ public sealed class SetupTableYpiViewModel : SetupTableBaseViewModel<SetupTableI
         // so the two can have different limits and steps.
         ColumnsSource.Add(new NumberColumnPropertyWrapper(Columns.HeightOffsetToLeft)
         {
-            Binding = Lanvemex.Components.UI.BasicControls.Helpers.Property.NameOf(() => DummyItem.HeightOffsetToLeft),
+            Binding = Phx.Components.UI.BasicControls.Helpers.Property.NameOf(() => DummyItem.HeightOffsetToLeft),
             StringFormat = stringFormatOneDigit,
             DecimalPlaces = 1,
             StepSize = SetupRanges.Table_YarnCarrier_YPI_HeightOffsetToLeft_Increment,
@@ -122,7 +122,7 @@ public sealed class SetupTableYpiViewModel : SetupTableBaseViewModel<SetupTableI
         // so changing one side's limits never affects the other.
         ColumnsSource.Add(new NumberColumnPropertyWrapper(Columns.EngagingWidthRight)
         {
-            Binding = Lanvemex.Components.UI.BasicControls.Helpers.Property.NameOf(() => DummyItem.EngagingWidthRight),
+            Binding = Phx.Components.UI.BasicControls.Helpers.Property.NameOf(() => DummyItem.EngagingWidthRight),
             StringFormat = stringFormatOneDigit,
             DecimalPlaces = 1,
             StepSize = SetupRanges.Table_YarnCarrier_YPI_MeshWidthToRight_Increment,
@@ -143,7 +143,7 @@ public sealed class SetupTableYpiViewModel : SetupTableBaseViewModel<SetupTableI
         // so all four values display alike.
         ColumnsSource.Add(new NumberColumnPropertyWrapper(Columns.HeightOffsetToRight)
         {
-            Binding = Lanvemex.Components.UI.BasicControls.Helpers.Property.NameOf(() => DummyItem.HeightOffsetToRight),
+            Binding = Phx.Components.UI.BasicControls.Helpers.Property.NameOf(() => DummyItem.HeightOffsetToRight),
             StringFormat = stringFormatOneDigit,
             DecimalPlaces = 1,
             StepSize = SetupRanges.Table_YarnCarrier_YPI_HeightOffsetToRight_Increment,
@@ -160,7 +160,7 @@ public sealed class SetupTableYpiViewModel : SetupTableBaseViewModel<SetupTableI
         // Description has no range or null rule and accepts free text.
         ColumnsSource.Add(new TextColumnPropertyWrapper(Columns.Description)
         {
-            Binding = Lanvemex.Components.UI.BasicControls.Helpers.Property.NameOf(() => DummyItem.Description),
+            Binding = Phx.Components.UI.BasicControls.Helpers.Property.NameOf(() => DummyItem.Description),
             ColumnProperties =
             {
                 TranslationKey = "DescriptionHeaderTables",

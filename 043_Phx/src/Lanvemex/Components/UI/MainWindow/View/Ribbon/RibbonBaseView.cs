@@ -3,9 +3,9 @@ using System.Linq;
 using ActiproSoftware.Windows.Controls.Bars;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 using ActiproSoftware.Windows.Controls.Ribbon.Input;
-using Lanvemex.Translation;
+using Phx.Translation;
 
-namespace Lanvemex.Components.UI.MainWindow.View.Ribbon;
+namespace Phx.Components.UI.MainWindow.View.Ribbon;
 
 /// <summary>
 /// Base view for <see cref="Ribbon"/>.

@@ -1,6 +1,6 @@
 using ActiproSoftware.Windows.Controls.Bars;
 
-namespace Lanvemex.Components.UI.MainWindow.View.Ribbon;
+namespace Phx.Components.UI.MainWindow.View.Ribbon;
 
 /// <summary>
 /// Interaction logic for RibbonColorArrangeElementView.xaml

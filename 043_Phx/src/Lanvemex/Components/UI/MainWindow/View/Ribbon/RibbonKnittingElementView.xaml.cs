@@ -1,7 +1,7 @@
 using ActiproSoftware.Windows.Controls.Bars;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 
-namespace Lanvemex.Components.UI.MainWindow.View.Ribbon;
+namespace Phx.Components.UI.MainWindow.View.Ribbon;
 
 /// <summary>
 /// Interaction logic for RibbonKnittingElementView.xaml

@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.UI.MainWindow.View.Ribbon;
+namespace Phx.Components.UI.MainWindow.View.Ribbon;
 
 /// <summary>
 /// Interaction logic for RibbonKwLineShapeView.xaml

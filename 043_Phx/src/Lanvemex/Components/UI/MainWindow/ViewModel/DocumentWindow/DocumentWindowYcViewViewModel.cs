@@ -1,32 +1,32 @@
-namespace Lanvemex.Components.UI.MainWindow.ViewModel.DocumentWindow
+namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow
 {
     using ActiproSoftware.Windows.Controls.Docking.Serialization;
 
     using Phx.Components.Data;
     using Phx.Components.Data.PatternData;
     using Phx.Components.Data.PatternData.State;
-    using Lanvemex.Components.DependencyInject;
-    using Lanvemex.Components.Infrastructure;
-    using Lanvemex.Components.UI;
-    using Lanvemex.Components.UI.BasicControls.Dialogs;
-    using Lanvemex.Components.UI.Dialogs.Common;
-    using Lanvemex.Components.UI.MainWindow.ViewModel.MainWindow.Pattern;
-    using Lanvemex.Components.UI.MainWindow.ViewModel.Ribbon.Pattern;
-    using Lanvemex.Components.UI.YcView.ViewModels;
-    using Lanvemex.Components.ViewModelFactory.Base;
-    using Lanvemex.Components.ViewModelFactory.Option.OpenViewParameter;
-    using Lanvemex.Components.ViewModelFactory.Option.ViewOption;
-    using Lanvemex.Components.ViewModelFactory.Option.ViewOption.PatternForcings;
-    using Lanvemex.Components.ViewModelFactory.Option.ViewOption.Raster;
-    using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.Order;
-    using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
-    using Lanvemex.Extensions;
+    using Phx.Components.DependencyInject;
+    using Phx.Components.Infrastructure;
+    using Phx.Components.UI;
+    using Phx.Components.UI.BasicControls.Dialogs;
+    using Phx.Components.UI.Dialogs.Common;
+    using Phx.Components.UI.MainWindow.ViewModel.MainWindow.Pattern;
+    using Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern;
+    using Phx.Components.UI.YcView.ViewModels;
+    using Phx.Components.ViewModelFactory.Base;
+    using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
+    using Phx.Components.ViewModelFactory.Option.ViewOption;
+    using Phx.Components.ViewModelFactory.Option.ViewOption.PatternForcings;
+    using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;
+    using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order;
+    using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
+    using Phx.Extensions;
     using System;
     using System.Linq;
     using System.Windows;
     using System.Windows.Input;
 
-    using MouseButtons = Lanvemex.Components.ViewModelFactory.Base.MouseButtons;
+    using MouseButtons = Phx.Components.ViewModelFactory.Base.MouseButtons;
 
     public class DocumentWindowYcViewViewModel : DocumentWindowViewModelBase, IDocumentWindowStateDataViewModelBase, IDocumentWindowLayoutStorageProvider
     {

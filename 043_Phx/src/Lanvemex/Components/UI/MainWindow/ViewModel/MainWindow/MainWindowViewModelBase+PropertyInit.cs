@@ -1,34 +1,34 @@
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.UI.ApplicationService.Services;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.UI.MainWindow.ViewModel.ToolWindow;
-using Lanvemex.Components.UI.MainWindow.ViewModel.ToolWindowContent.ModuleArrangementList;
-using Lanvemex.Components.UI.MainWindow.ViewModel.ToolWindowContent.PatternElementList;
-using Lanvemex.Components.UI.MainWindow.ViewModel.ToolWindowContent;
-using Lanvemex.Components.UI.VmControls.Common.ColorSelection.Pattern;
-using Lanvemex.Components.UI.VmControls.Common.NeedleActionSymbols;
-using Lanvemex.Components.UI.VmControls.Common.Output;
-using Lanvemex.Components.UI.VmControls.Common.SetupEditor;
-using Lanvemex.Components.UI.VmControls.Common.ShapeAttributeSymbols;
-using Lanvemex.Components.UI.VmControls.Common.Tables.Measurement;
-using Lanvemex.Components.UI.VmControls.Common.Tables.MultiSystemColor;
-using Lanvemex.Components.UI.VmControls.Common.Tables.PlatingColor;
-using Lanvemex.Components.UI.VmControls.Common.Tables.PresserFootCorrection;
-using Lanvemex.Components.UI.VmControls.Common.Tables.RackingCorrection;
-using Lanvemex.Components.UI.VmControls.Common.Tables.RowSintralFunctionCall;
-using Lanvemex.Components.UI.VmControls.Common.Tables.SintralPrint;
-using Lanvemex.Components.UI.VmControls.Pattern.PatternManagement;
-using Lanvemex.Components.UI.VmControls.Shape.ShapeElementProperties;
-using Lanvemex.Components.UI.VmControls.Shape.ShapeLineAttribute;
-using Lanvemex.Components.UI.VmControls.Shape.ShapeLineProperties;
-using Lanvemex.Components.UI.VmControls.Shape.ShapeList;
+using Phx.Components.Infrastructure;
+using Phx.Components.UI.ApplicationService.Services;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.MainWindow.ViewModel.ToolWindow;
+using Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.ModuleArrangementList;
+using Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.PatternElementList;
+using Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent;
+using Phx.Components.UI.VmControls.Common.ColorSelection.Pattern;
+using Phx.Components.UI.VmControls.Common.NeedleActionSymbols;
+using Phx.Components.UI.VmControls.Common.Output;
+using Phx.Components.UI.VmControls.Common.SetupEditor;
+using Phx.Components.UI.VmControls.Common.ShapeAttributeSymbols;
+using Phx.Components.UI.VmControls.Common.Tables.Measurement;
+using Phx.Components.UI.VmControls.Common.Tables.MultiSystemColor;
+using Phx.Components.UI.VmControls.Common.Tables.PlatingColor;
+using Phx.Components.UI.VmControls.Common.Tables.PresserFootCorrection;
+using Phx.Components.UI.VmControls.Common.Tables.RackingCorrection;
+using Phx.Components.UI.VmControls.Common.Tables.RowSintralFunctionCall;
+using Phx.Components.UI.VmControls.Common.Tables.SintralPrint;
+using Phx.Components.UI.VmControls.Pattern.PatternManagement;
+using Phx.Components.UI.VmControls.Shape.ShapeElementProperties;
+using Phx.Components.UI.VmControls.Shape.ShapeLineAttribute;
+using Phx.Components.UI.VmControls.Shape.ShapeLineProperties;
+using Phx.Components.UI.VmControls.Shape.ShapeList;
 using System;
 using System.Windows;
 using System.Windows.Threading;
-using Lanvemex.Components.UI.VmControls.Shape.ShapeMarkProperties;
+using Phx.Components.UI.VmControls.Shape.ShapeMarkProperties;
 using System.Collections.ObjectModel;
 
-namespace Lanvemex.Components.UI.MainWindow.ViewModel.MainWindow;
+namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow;
 
 /// 每个ToolWindowViewModel都应具有唯一不变的SerializationId，一旦确定绝不改变！！！
 
@@ -36,9 +36,9 @@ public abstract partial class MainWindowViewModelBase
 {
     #region Property
 
-    public Lanvemex.Components.ViewModelFactory.PatternProject.IPatternProjectDataViewModel PatternProjectDataViewModel { get; }
+    public Phx.Components.ViewModelFactory.PatternProject.IPatternProjectDataViewModel PatternProjectDataViewModel { get; }
 
-    public Lanvemex.Components.ViewModelFactory.Option.IOptionManagementViewModel OptionManagementViewModel { get; }
+    public Phx.Components.ViewModelFactory.Option.IOptionManagementViewModel OptionManagementViewModel { get; }
 
     public ShapeAttributeSymbolsViewModel ShapeAttributeSymbolsViewModel { get; }
 
@@ -77,7 +77,7 @@ public abstract partial class MainWindowViewModelBase
     /// <summary>
     ///     初始化测量表工具窗口
     /// </summary>
-    protected void InitToolWindowMeasurementViewModel(Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.IShapeCollectionViewModel shapeCollectionViewModel)
+    protected void InitToolWindowMeasurementViewModel(Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.IShapeCollectionViewModel shapeCollectionViewModel)
     {
         // The shapeCollectionViewModel argument is captured by the factory. It is also
         // dereferenced immediately for DataContract, so passing null throws here.
@@ -100,7 +100,7 @@ public abstract partial class MainWindowViewModelBase
     /// <summary>
     ///     初始化颜色分配工具窗口
     /// </summary>
-    protected void InitToolWindowMultiSystemColorViewModel(Lanvemex.Components.ViewModelFactory.PatternProject.IPatternProjectDataViewModel tablePresenterViewModel, bool supportGlobalStatus)
+    protected void InitToolWindowMultiSystemColorViewModel(Phx.Components.ViewModelFactory.PatternProject.IPatternProjectDataViewModel tablePresenterViewModel, bool supportGlobalStatus)
     {
         // supportGlobalStatus is passed through unchanged to the table control view model. It has
         // no effect on the window itself.
@@ -120,7 +120,7 @@ public abstract partial class MainWindowViewModelBase
 
     #region Toolwindow - Needle Action Symbols
 
-    protected void InitToolWindowNeedleActionViewModel(Lanvemex.Components.ViewModelFactory.PatternProject.IPatternProjectDataViewModel patternProjectDataViewModel)
+    protected void InitToolWindowNeedleActionViewModel(Phx.Components.ViewModelFactory.PatternProject.IPatternProjectDataViewModel patternProjectDataViewModel)
     {
         // The needle action content combines the instance's option settings with the project
         // passed in. It has no DataContract, unlike the colour tables.
@@ -142,7 +142,7 @@ public abstract partial class MainWindowViewModelBase
     /// <summary>
     ///     初始化花型排列工具窗口
     /// </summary>
-    protected void InitToolWindowOrderViewModel(Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.IPatternCollectionViewModel patternCollectionViewModel)
+    protected void InitToolWindowOrderViewModel(Phx.Components.ViewModelFactory.PatternProject.PatternCollection.IPatternCollectionViewModel patternCollectionViewModel)
     {
         ToolWindowOrderViewModel toolWindowViewModel = new(this, () => new PatternManagementViewModel(patternCollectionViewModel))
         {
@@ -184,7 +184,7 @@ public abstract partial class MainWindowViewModelBase
     /// <summary>
     ///     初始化颜色分配工具窗口
     /// </summary>
-    protected void InitToolWindowPatternColorViewModel(Lanvemex.Components.ViewModelFactory.PatternProject.IPatternProjectDataViewModel tablePresenterViewModel)
+    protected void InitToolWindowPatternColorViewModel(Phx.Components.ViewModelFactory.PatternProject.IPatternProjectDataViewModel tablePresenterViewModel)
     {
         ToolWindowPatternColorViewModel toolWindowViewModel = new(this, () => new PatternColorControlViewModel(tablePresenterViewModel))
         {
@@ -205,7 +205,7 @@ public abstract partial class MainWindowViewModelBase
     /// <summary>
     ///     初始化花纹模块工具窗口
     /// </summary>
-    protected void InitToolWindowPatternElementViewModel(Lanvemex.Components.ViewModelFactory.PatternProject.PatternElementCollection.IPatternElementCollectionViewModel dataSource)
+    protected void InitToolWindowPatternElementViewModel(Phx.Components.ViewModelFactory.PatternProject.PatternElementCollection.IPatternElementCollectionViewModel dataSource)
     {
         // With a null source this method returns before anything is created.
         // ToolWindowPatternElementViewModel keeps its previous value and no panel is added to
@@ -234,7 +234,7 @@ public abstract partial class MainWindowViewModelBase
     /// <summary>
     ///     初始化颜色分配工具窗口
     /// </summary>
-    protected void InitToolWindowPlatingColorViewModel(Lanvemex.Components.ViewModelFactory.PatternProject.IPatternProjectDataViewModel patternProjectDataViewModel, bool supportGlobalStatus)
+    protected void InitToolWindowPlatingColorViewModel(Phx.Components.ViewModelFactory.PatternProject.IPatternProjectDataViewModel patternProjectDataViewModel, bool supportGlobalStatus)
     {
         ToolWindowPlatingColorViewModel toolWindowViewModel = new(this, () => new TablePlatingColorControlViewModel(patternProjectDataViewModel, supportGlobalStatus))
         {
@@ -255,7 +255,7 @@ public abstract partial class MainWindowViewModelBase
     /// <summary>
     ///     初始化压脚纠正工具窗口
     /// </summary>
-    protected void InitToolWindowPresserFootCorrectionViewModel(Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.PresserFootCorrection.ITablePresserFootCorrectionViewModel dataSource)
+    protected void InitToolWindowPresserFootCorrectionViewModel(Phx.Components.ViewModelFactory.PatternProject.TableRepositories.PresserFootCorrection.ITablePresserFootCorrectionViewModel dataSource)
     {
         // A null source means no presser foot correction panel is created or added, and the
         // property is left as it was.
@@ -282,7 +282,7 @@ public abstract partial class MainWindowViewModelBase
     /// <summary>
     ///     初始化四归纠正工具窗口
     /// </summary>
-    protected void InitToolWindowRackingCorrectionViewModel(Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.RackingCorrectionRef.ITableRackingCorrectionViewModel dataSource)
+    protected void InitToolWindowRackingCorrectionViewModel(Phx.Components.ViewModelFactory.PatternProject.TableRepositories.RackingCorrectionRef.ITableRackingCorrectionViewModel dataSource)
     {
         // A null source means no racking correction panel is created or added, and the property is
         // left as it was.
@@ -309,7 +309,7 @@ public abstract partial class MainWindowViewModelBase
     /// <summary>
     ///     初始化Sintral函数调用工具窗口
     /// </summary>
-    protected void InitToolWindowRowSintralFunctionCallViewModel(Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.RowSintralFunctionCallRef.ITableRowSintralFunctionCallViewModel dataSource)
+    protected void InitToolWindowRowSintralFunctionCallViewModel(Phx.Components.ViewModelFactory.PatternProject.TableRepositories.RowSintralFunctionCallRef.ITableRowSintralFunctionCallViewModel dataSource)
     {
         // A null source means no function call panel is created or added, and the property is left
         // as it was.
@@ -334,7 +334,7 @@ public abstract partial class MainWindowViewModelBase
 
     #region Toolwindow - Setup Data
 
-    protected void InitToolWindowSetupDataViewModel(Lanvemex.Components.ViewModelFactory.PatternProject.IPatternProjectDataViewModel patternProjectDataViewModel)
+    protected void InitToolWindowSetupDataViewModel(Phx.Components.ViewModelFactory.PatternProject.IPatternProjectDataViewModel patternProjectDataViewModel)
     {
         // The setup editor's own initialisation is not started by the factory. It is started by
         // the idle-priority dispatcher call below.
@@ -362,7 +362,7 @@ public abstract partial class MainWindowViewModelBase
     /// <summary>
     ///     初始化消息输出工具窗口
     /// </summary>
-    protected void InitToolWindowOutputMessagesViewModel(Lanvemex.Components.ViewModelFactory.PatternProject.IPatternProjectDataViewModel patternProjectDataViewModel)
+    protected void InitToolWindowOutputMessagesViewModel(Phx.Components.ViewModelFactory.PatternProject.IPatternProjectDataViewModel patternProjectDataViewModel)
     {
         ToolWindowOutputMessagesViewModel toolWindowViewModel = new(this, () => new OutputControlViewModel(patternProjectDataViewModel))
         {
@@ -382,7 +382,7 @@ public abstract partial class MainWindowViewModelBase
 
     #region Toolwindow - Shape Attribute
 
-    protected void InitToolWindowShapeAttributeViewModel(Lanvemex.Components.ViewModelFactory.PatternProject.IPatternProjectDataViewModel patternProjectDataViewModel)
+    protected void InitToolWindowShapeAttributeViewModel(Phx.Components.ViewModelFactory.PatternProject.IPatternProjectDataViewModel patternProjectDataViewModel)
     {
         // The factory returns the existing ShapeAttributeSymbolsViewModel instead of building a
         // new one. Every invocation therefore yields that same instance.
@@ -402,7 +402,7 @@ public abstract partial class MainWindowViewModelBase
 
     #region Toolwindow - Shape Configruation
 
-    protected void InitToolWindowShapeConfigurationViewModel(Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.IShapeCollectionViewModel shapeCollectionViewModel)
+    protected void InitToolWindowShapeConfigurationViewModel(Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.IShapeCollectionViewModel shapeCollectionViewModel)
     {
         // This window receives the collection view model directly rather than through a content
         // factory.
@@ -421,7 +421,7 @@ public abstract partial class MainWindowViewModelBase
 
     #region Toolwindow - Shape KW Configruation
 
-    protected void InitToolWindowShapeKwConfigurationViewModel(Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.IShapeCollectionViewModel shapeCollectionViewModel)
+    protected void InitToolWindowShapeKwConfigurationViewModel(Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.IShapeCollectionViewModel shapeCollectionViewModel)
     {
         // This window uses the same icon and the same title key as the shape configuration window.
         // The two can only be told apart by their SerializationId.
@@ -440,7 +440,7 @@ public abstract partial class MainWindowViewModelBase
 
     #region Toolwindow - Machine Configruation
 
-    protected void InitToolWindowMachineConfigurationViewModel(Lanvemex.Components.ViewModelFactory.PatternProject.IPatternProjectDataViewModel patternProjectDataViewModel)
+    protected void InitToolWindowMachineConfigurationViewModel(Phx.Components.ViewModelFactory.PatternProject.IPatternProjectDataViewModel patternProjectDataViewModel)
     {
         // The project view model is handed to the window directly rather than through a content
         // factory.
@@ -476,7 +476,7 @@ public abstract partial class MainWindowViewModelBase
 
     #region Toolwindow - Shape Grading Configruation
 
-    protected void InitToolWindowShapeGradingConfigurationViewModel(Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.IShapeCollectionViewModel shapeCollectionViewModel)
+    protected void InitToolWindowShapeGradingConfigurationViewModel(Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.IShapeCollectionViewModel shapeCollectionViewModel)
     {
         ToolWindowShapeGradingConfigurationViewModel toolWindowViewModel = new(this, shapeCollectionViewModel)
         {
@@ -493,7 +493,7 @@ public abstract partial class MainWindowViewModelBase
 
     #region Toolwindow - Shape Line Attribute
 
-    protected void InitToolWindowShapeLineAttributeViewModel(Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.IShapeCollectionViewModel shapeCollectionViewModel)
+    protected void InitToolWindowShapeLineAttributeViewModel(Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.IShapeCollectionViewModel shapeCollectionViewModel)
     {
         ToolWindowShapeLineAttributesViewModel toolWindowViewModel = new(this, () => new ShapeLineAttributeViewModel(shapeCollectionViewModel))
         {
@@ -539,7 +539,7 @@ public abstract partial class MainWindowViewModelBase
 
     #region Toolwindow - Shape Line Property
 
-    protected void InitToolWindowShapeLinePropertyViewModel(Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.IShapeCollectionViewModel shapeCollectionViewModel)
+    protected void InitToolWindowShapeLinePropertyViewModel(Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.IShapeCollectionViewModel shapeCollectionViewModel)
     {
         ToolWindowShapeLinePropertyViewModel toolWindowViewModel = new(this, () => new ShapeLinePropertiesControlViewModel(shapeCollectionViewModel))
         {
@@ -556,7 +556,7 @@ public abstract partial class MainWindowViewModelBase
 
     #region Toolwindow - Shape Mark Property
 
-    protected void InitToolWindowShapeMarkPropertyViewModel(Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.IShapeCollectionViewModel shapeCollectionViewModel, bool isGks)
+    protected void InitToolWindowShapeMarkPropertyViewModel(Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.IShapeCollectionViewModel shapeCollectionViewModel, bool isGks)
     {
         // isGks is passed on to the mark properties view model. It does not change how the window
         // itself is set up.
@@ -581,7 +581,7 @@ public abstract partial class MainWindowViewModelBase
     /// <summary>
     ///     Initializes the shape list tool window.
     /// </summary>
-    protected void InitToolWindowShapeViewModel(Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.IShapeCollectionViewModel collectionSource)
+    protected void InitToolWindowShapeViewModel(Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.IShapeCollectionViewModel collectionSource)
     {
         // A null collection means no shape list panel is created or added, and the property is
         // left as it was.
@@ -609,7 +609,7 @@ public abstract partial class MainWindowViewModelBase
     /// <summary>
     ///     初始化印花表格工具窗口
     /// </summary>
-    protected void InitToolWindowSintralPrintViewModel(Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.SintralPrintRef.ITableSintralPrintViewModel dataSource)
+    protected void InitToolWindowSintralPrintViewModel(Phx.Components.ViewModelFactory.PatternProject.TableRepositories.SintralPrintRef.ITableSintralPrintViewModel dataSource)
     {
         // A null source means no print table panel is created or added, and the property is left
         // as it was.

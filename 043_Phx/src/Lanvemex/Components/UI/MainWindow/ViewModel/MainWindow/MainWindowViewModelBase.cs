@@ -2,34 +2,34 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.UI.ApplicationService.Services;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.UI.MainWindow.ViewModel.DocumentWindow;
-using Lanvemex.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView;
-using Lanvemex.Components.UI.MainWindow.ViewModel.ToolWindow;
-using Lanvemex.Components.UI.MainWindow.ViewModel.ToolWindowContent.ColorArrangementList;
-using Lanvemex.Components.UI.VmControls.Common.ColorCombination;
-using Lanvemex.Components.UI.VmControls.Common.DebuggingTreeView;
-using Lanvemex.Components.UI.VmControls.Common.GlobalStatusMonitor;
-using Lanvemex.Components.UI.VmControls.Common.ImportReport;
-using Lanvemex.Components.UI.VmControls.Common.Tables.CarriageSpeed;
-using Lanvemex.Components.UI.VmControls.Common.Tables.ColorParameter;
-using Lanvemex.Components.UI.VmControls.Common.Tables.FormBorderColor;
-using Lanvemex.Components.UI.VmControls.Common.Tables.FormMarks;
-using Lanvemex.Components.UI.VmControls.Common.Tables.Jacquard;
-using Lanvemex.Components.UI.VmControls.Common.Tables.KnittingRange;
-using Lanvemex.Components.UI.VmControls.Pattern.Comment;
-using Lanvemex.Components.UI.VmControls.Pattern.Configuration;
-using Lanvemex.Components.ViewModelFactory.PatternProject;
-using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection;
-using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
-using Lanvemex.Components.ViewModelFactory.PatternProject.PatternElementCollection;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.CarriageSpeedRef;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.JacquardRef;
+using Phx.Components.Infrastructure;
+using Phx.Components.UI.ApplicationService.Services;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.MainWindow.ViewModel.DocumentWindow;
+using Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView;
+using Phx.Components.UI.MainWindow.ViewModel.ToolWindow;
+using Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.ColorArrangementList;
+using Phx.Components.UI.VmControls.Common.ColorCombination;
+using Phx.Components.UI.VmControls.Common.DebuggingTreeView;
+using Phx.Components.UI.VmControls.Common.GlobalStatusMonitor;
+using Phx.Components.UI.VmControls.Common.ImportReport;
+using Phx.Components.UI.VmControls.Common.Tables.CarriageSpeed;
+using Phx.Components.UI.VmControls.Common.Tables.ColorParameter;
+using Phx.Components.UI.VmControls.Common.Tables.FormBorderColor;
+using Phx.Components.UI.VmControls.Common.Tables.FormMarks;
+using Phx.Components.UI.VmControls.Common.Tables.Jacquard;
+using Phx.Components.UI.VmControls.Common.Tables.KnittingRange;
+using Phx.Components.UI.VmControls.Pattern.Comment;
+using Phx.Components.UI.VmControls.Pattern.Configuration;
+using Phx.Components.ViewModelFactory.PatternProject;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
+using Phx.Components.ViewModelFactory.PatternProject.PatternElementCollection;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.CarriageSpeedRef;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.JacquardRef;
 
-namespace Lanvemex.Components.UI.MainWindow.ViewModel.MainWindow
+namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
     {
     /// <inheritdoc cref="IToolWindowManagerService" />
     /// <inheritdoc cref="IEventAggregatorConsumer{ActivateHelpMessage}" />
@@ -323,9 +323,9 @@ namespace Lanvemex.Components.UI.MainWindow.ViewModel.MainWindow
         /// <summary>
         /// This window has no fixed SerializationId, unlike the other tool windows here.
         /// </summary>
-        protected void InitToolWindowColorViewModel(Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef.ITableColorViewModel dataSource)
+        protected void InitToolWindowColorViewModel(Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef.ITableColorViewModel dataSource)
             {
-            var toolWindowColorViewModel = new ToolWindowColorViewModel(this, () => new Lanvemex.Components.UI.VmControls.Common.Tables.TableColorControlViewModel(dataSource))
+            var toolWindowColorViewModel = new ToolWindowColorViewModel(this, () => new Phx.Components.UI.VmControls.Common.Tables.TableColorControlViewModel(dataSource))
                 {
                 Icon16 = "Dummy16",
                 TitleTranslationKey = "PatternColor_TitleColorTool",

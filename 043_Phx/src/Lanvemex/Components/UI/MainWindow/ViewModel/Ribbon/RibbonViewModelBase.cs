@@ -1,9 +1,9 @@
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.UI.ApplicationService.Services;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.ApplicationService.Services;
 
-namespace Lanvemex.Components.UI.MainWindow.ViewModel.Ribbon
+namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon
 {
     public abstract partial class RibbonViewModelBase : ViewModelBase
     {

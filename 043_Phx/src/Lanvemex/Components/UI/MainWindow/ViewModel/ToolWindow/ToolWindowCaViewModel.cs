@@ -1,9 +1,9 @@
-using Lanvemex.Components.UI.ApplicationService.Services;
-using Lanvemex.Components.UI.MainWindow.ViewModel.MainWindow;
-using Lanvemex.Components.UI.MainWindow.ViewModel.ToolWindowContent.ColorArrangementList;
+using Phx.Components.UI.ApplicationService.Services;
+using Phx.Components.UI.MainWindow.ViewModel.MainWindow;
+using Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.ColorArrangementList;
 using System;
 
-namespace Lanvemex.Components.UI.MainWindow.ViewModel.ToolWindow;
+namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindow;
 
 /// <summary>
 /// Color arrangement panel; all behavior comes from the base class.

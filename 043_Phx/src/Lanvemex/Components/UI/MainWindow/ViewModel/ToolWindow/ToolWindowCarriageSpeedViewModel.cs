@@ -1,16 +1,16 @@
-using Lanvemex.Components.Business.Services;
+using Phx.Components.Business.Services;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.ProductPatternRefTable;
 using Phx.Components.Data.PatternData.RecipeCarriageSpeed.Movement;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.UI.ApplicationService.Services;
-using Lanvemex.Components.UI.MainWindow.ViewModel.MainWindow;
-using Lanvemex.Components.UI.VmControls.Common.Tables.CarriageSpeed;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.CarriageSpeedRef;
+using Phx.Components.UI.ApplicationService.Services;
+using Phx.Components.UI.MainWindow.ViewModel.MainWindow;
+using Phx.Components.UI.VmControls.Common.Tables.CarriageSpeed;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.CarriageSpeedRef;
 using System;
 using System.Linq;
 
-namespace Lanvemex.Components.UI.MainWindow.ViewModel.ToolWindow;
+namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindow;
 /// <summary>
 /// Carriage-speed panel that opens on demand and selects rows by key.
 /// </summary>

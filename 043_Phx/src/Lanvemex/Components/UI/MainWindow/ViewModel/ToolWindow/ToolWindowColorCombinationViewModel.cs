@@ -1,9 +1,9 @@
-using Lanvemex.Components.UI.ApplicationService.Services;
-using Lanvemex.Components.UI.MainWindow.ViewModel.MainWindow;
-using Lanvemex.Components.UI.VmControls.Common.ColorCombination;
+using Phx.Components.UI.ApplicationService.Services;
+using Phx.Components.UI.MainWindow.ViewModel.MainWindow;
+using Phx.Components.UI.VmControls.Common.ColorCombination;
 using System;
 
-namespace Lanvemex.Components.UI.MainWindow.ViewModel.ToolWindow;
+namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindow;
 
 public class ToolWindowColorCombinationViewModel : ToolWindowViewModelBase<ColorCombinationControlViewModel>, IToolWindowColorCombinationViewModel
 {

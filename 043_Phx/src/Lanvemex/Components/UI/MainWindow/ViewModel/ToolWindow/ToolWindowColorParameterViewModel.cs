@@ -1,11 +1,11 @@
-using Lanvemex.Components.Business;
+using Phx.Components.Business;
 using Phx.Components.Data;
-using Lanvemex.Components.UI.ApplicationService.Services;
-using Lanvemex.Components.UI.MainWindow.ViewModel.MainWindow;
-using Lanvemex.Components.UI.VmControls.Common.Tables.ColorParameter;
+using Phx.Components.UI.ApplicationService.Services;
+using Phx.Components.UI.MainWindow.ViewModel.MainWindow;
+using Phx.Components.UI.VmControls.Common.Tables.ColorParameter;
 using System;
 
-namespace Lanvemex.Components.UI.MainWindow.ViewModel.ToolWindow;
+namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindow;
 
 public class ToolWindowColorParameterViewModel : ToolWindowViewModelBase<TableColorParameterControlViewModel>, IToolWindowColorParameterViewModel
 {

@@ -1,10 +1,10 @@
 using System;
-using Lanvemex.Components.UI;
-using Lanvemex.Components.UI.ApplicationService.Services;
-using Lanvemex.Components.UI.MainWindow.ViewModel.MainWindow;
-using Lanvemex.Components.UI.VmControls.Pattern.Comment;
+using Phx.Components.UI;
+using Phx.Components.UI.ApplicationService.Services;
+using Phx.Components.UI.MainWindow.ViewModel.MainWindow;
+using Phx.Components.UI.VmControls.Pattern.Comment;
 
-namespace Lanvemex.Components.UI.MainWindow.ViewModel.ToolWindow
+namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindow
 {
     /// <summary>
     /// Viewmodel for tool window Comment.

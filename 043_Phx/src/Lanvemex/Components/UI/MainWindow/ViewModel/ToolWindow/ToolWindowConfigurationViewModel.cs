@@ -1,14 +1,14 @@
 using System;
 using System.Windows.Input;
 using Phx.Components.Data.PatternData.Config;
-using Lanvemex.Components.UI.ApplicationService.Services;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.UI.MainWindow.ViewModel.MainWindow;
-using Lanvemex.Components.UI.VmControls.Pattern.Configuration;
-using Lanvemex.Components.UI.VmControls.Pattern.Configuration.Sections;
-using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
+using Phx.Components.UI.ApplicationService.Services;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.MainWindow.ViewModel.MainWindow;
+using Phx.Components.UI.VmControls.Pattern.Configuration;
+using Phx.Components.UI.VmControls.Pattern.Configuration.Sections;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
 
-namespace Lanvemex.Components.UI.MainWindow.ViewModel.ToolWindow
+namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindow
 {
     /// <summary>
     /// Unlike the generic tool windows, this one holds its configuration view model itself and

@@ -1,9 +1,9 @@
 using System;
-using Lanvemex.Components.UI.ApplicationService.Services;
-using Lanvemex.Components.UI.MainWindow.ViewModel.MainWindow;
-using Lanvemex.Components.UI.VmControls.Common.DebuggingTreeView;
+using Phx.Components.UI.ApplicationService.Services;
+using Phx.Components.UI.MainWindow.ViewModel.MainWindow;
+using Phx.Components.UI.VmControls.Common.DebuggingTreeView;
 
-namespace Lanvemex.Components.UI.MainWindow.ViewModel.ToolWindow
+namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindow
 {
     /// <summary>
     /// Viewmodel for tool window Debugging

@@ -4,14 +4,14 @@ using System.Linq;
 using System.Windows;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.UI.ApplicationService.Services;
-using Lanvemex.Components.UI.MainWindow.ViewModel.MainWindow;
-using Lanvemex.Components.UI.VmControls.Common.Tables.FormMarks;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.FormMarksRef;
-using Lanvemex.Extensions.UI;
+using Phx.Components.UI.ApplicationService.Services;
+using Phx.Components.UI.MainWindow.ViewModel.MainWindow;
+using Phx.Components.UI.VmControls.Common.Tables.FormMarks;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormMarksRef;
+using Phx.Extensions.UI;
 
 
-namespace Lanvemex.Components.UI.MainWindow.ViewModel.ToolWindow
+namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindow
 {
     /// <summary>
     /// Viewmodel for tool window FormMarks.

@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.UI.ApplicationService.Services;
-using Lanvemex.Components.UI.MainWindow.ViewModel.MainWindow;
-using Lanvemex.Components.UI.VmControls.Common.Tables.Jacquard;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.JacquardRef;
+using Phx.Components.UI.ApplicationService.Services;
+using Phx.Components.UI.MainWindow.ViewModel.MainWindow;
+using Phx.Components.UI.VmControls.Common.Tables.Jacquard;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.JacquardRef;
 
-namespace Lanvemex.Components.UI.MainWindow.ViewModel.ToolWindow
+namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindow
 {
     /// <summary>
     /// Viewmodel for tool window Jacquard.

@@ -1,10 +1,10 @@
 using System;
-using Lanvemex.Components.UI.ApplicationService.Services;
+using Phx.Components.UI.ApplicationService.Services;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Lanvemex.Components.UI.MainWindow.ViewModel.MainWindow;
-using Lanvemex.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingElementList;
+using Phx.Components.UI.MainWindow.ViewModel.MainWindow;
+using Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingElementList;
 
-namespace Lanvemex.Components.UI.MainWindow.ViewModel.ToolWindow
+namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindow
 {
     /// <summary>
     /// Viewmodel for tool window KnittingElement.

@@ -1,7 +1,7 @@
-using Lanvemex.Components.UI.ApplicationService.Services;
-using Lanvemex.Components.UI.VmControls.Common.SetupEditor;
+using Phx.Components.UI.ApplicationService.Services;
+using Phx.Components.UI.VmControls.Common.SetupEditor;
 using System.Linq;
-namespace Lanvemex.Components.UI.MainWindow.ViewModel.ToolWindow
+namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindow
 {
     /// <summary>
     /// ViewModel for the ToolWindow.

@@ -1,15 +1,15 @@
 using System;
 using System.Collections.ObjectModel;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.BaseClasses;
 using System.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.Base.Table.Node;
-using Lanvemex.Extensions;
+using Phx.Components.Infrastructure;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Base.Table.Node;
+using Phx.Extensions;
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.YciRef;
+namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YciRef;
 
 /// <summary>
 /// Node ViewModel base for nodes from tables containing <see cref="ITableItemRefNodeYci" />.

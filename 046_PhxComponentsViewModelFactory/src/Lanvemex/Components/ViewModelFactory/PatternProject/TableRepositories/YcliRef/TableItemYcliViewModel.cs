@@ -4,17 +4,17 @@ using System.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.UI.BasicControls.Validation;
-using Lanvemex.Components.UI.BasicControls.Validation.Rules;
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;
-using Lanvemex.Components.ViewModelFactory.Base.ValidationHelper;
-using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
-using Lanvemex.Extensions;
+using Phx.Components.Infrastructure;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.Validation;
+using Phx.Components.UI.BasicControls.Validation.Rules;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Base.Table.TableItem;
+using Phx.Components.ViewModelFactory.Base.ValidationHelper;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
+using Phx.Extensions;
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.YcliRef;
+namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YcliRef;
 
 /// <summary>
 /// Base class for YCL-Tabelleneinträge

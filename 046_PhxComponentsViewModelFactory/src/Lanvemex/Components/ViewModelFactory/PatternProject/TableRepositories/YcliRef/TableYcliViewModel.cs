@@ -3,14 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.Base.Table;
-using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;
-using Lanvemex.Components.ViewModelFactory.Base.ValidationHelper;
+using Phx.Components.Infrastructure;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Base.Table;
+using Phx.Components.ViewModelFactory.Base.Table.TableItem;
+using Phx.Components.ViewModelFactory.Base.ValidationHelper;
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.YcliRef;
+namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YcliRef;
 
 /// <summary>
 /// Base for YCLI Tables.

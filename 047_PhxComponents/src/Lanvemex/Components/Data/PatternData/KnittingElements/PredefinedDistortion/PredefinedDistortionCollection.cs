@@ -1,4 +1,4 @@
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.IO;
 
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 
 namespace Phx.Components.Data.PatternData.Yarn.Elements
 {

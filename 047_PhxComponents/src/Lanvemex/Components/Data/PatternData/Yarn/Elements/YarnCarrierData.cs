@@ -7,7 +7,7 @@ namespace Phx.Components.Data.PatternData.Yarn.Elements
    using System.Linq;
    using System.Xml.Linq;
 
-   using Lanvemex.Components.Infrastructure;
+   using Phx.Components.Infrastructure;
 
    /// <summary>
    /// Yarn carrier element that also keeps an ordered list of linked coloured-yarn Guids.

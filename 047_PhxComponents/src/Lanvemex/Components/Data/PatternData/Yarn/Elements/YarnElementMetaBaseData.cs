@@ -13,8 +13,8 @@ namespace Phx.Components.Data.PatternData.Yarn.Elements;
 /// </summary>
 public class YarnElementMetaBaseData : IYarnElementMetaBaseData, IDataContractRef, IDataContract, ILanvemexCloneable<IYarnElementMetaBaseData>, IModifyEnqueue, ILanvemexCloneable<YarnElementMetaBaseData>
 {
-    private readonly Lanvemex.Components.Infrastructure.WeakEvent changedEvent = new();
-    private readonly Lanvemex.Components.Infrastructure.WeakEvent modificationHistoryCollectionChangedEvent = new();
+    private readonly Phx.Components.Infrastructure.WeakEvent changedEvent = new();
+    private readonly Phx.Components.Infrastructure.WeakEvent modificationHistoryCollectionChangedEvent = new();
 
     private string name;
     private string filePath;

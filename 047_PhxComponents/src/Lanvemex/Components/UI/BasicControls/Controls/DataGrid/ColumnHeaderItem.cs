@@ -1,14 +1,14 @@
 using System.Windows.Media;
 
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 
-namespace Lanvemex.Components.UI.BasicControls.Controls.DataGrid;
+namespace Phx.Components.UI.BasicControls.Controls.DataGrid;
 
 /// <summary>
 ///     The column headers context menu item wrapper
 /// </summary>
-/// <seealso cref="Lanvemex.Components.UI.BasicControls.BaseClasses.BindingBase" />
+/// <seealso cref="Phx.Components.UI.BasicControls.BaseClasses.BindingBase" />
 public class ColumnHeaderItem : BindingBase
 {
     #region Fields

@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using JetBrains.Annotations;
 
-namespace Lanvemex.Components.UI.BasicControls.Controls.DataGrid;
+namespace Phx.Components.UI.BasicControls.Controls.DataGrid;
 
 /// <summary>
 /// Helper class including attached DataGrid properties

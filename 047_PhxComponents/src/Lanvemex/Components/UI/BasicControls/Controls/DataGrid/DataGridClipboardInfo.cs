@@ -2,7 +2,7 @@ using System;
 using JetBrains.Annotations;
 using Newtonsoft.Json;
 
-namespace Lanvemex.Components.UI.BasicControls.Controls.DataGrid;
+namespace Phx.Components.UI.BasicControls.Controls.DataGrid;
 
 public sealed class DataGridClipboardInfo
 {

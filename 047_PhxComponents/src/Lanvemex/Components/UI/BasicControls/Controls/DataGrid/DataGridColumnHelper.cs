@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.UI.BasicControls.Controls.DataGrid
+namespace Phx.Components.UI.BasicControls.Controls.DataGrid
 {
   using ColumnDefinition;
   using System.Windows;

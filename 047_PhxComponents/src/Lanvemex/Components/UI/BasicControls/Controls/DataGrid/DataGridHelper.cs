@@ -1,4 +1,4 @@
-using Lanvemex.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.BasicControls.Helpers;
 using System.Windows.Controls.Primitives;
 using System;
 using System.Collections;
@@ -12,11 +12,11 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
-using Lanvemex.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using System.Reflection;
-using Lanvemex.Components.UI.BasicControls.Validation;
+using Phx.Components.UI.BasicControls.Validation;
 
-namespace Lanvemex.Components.UI.BasicControls.Controls.DataGrid
+namespace Phx.Components.UI.BasicControls.Controls.DataGrid
 {
   /// <summary>
   /// Helpers for the grid cells and columns. Most of them read non-public WPF members by

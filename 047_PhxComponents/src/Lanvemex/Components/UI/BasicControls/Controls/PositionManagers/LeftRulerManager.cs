@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
 
-namespace Lanvemex.Components.UI.BasicControls.Controls.PositionManagers
+namespace Phx.Components.UI.BasicControls.Controls.PositionManagers
 {
     /// <summary>
     /// Manage the positions of the <see cref="Ruler"/> control on the left side

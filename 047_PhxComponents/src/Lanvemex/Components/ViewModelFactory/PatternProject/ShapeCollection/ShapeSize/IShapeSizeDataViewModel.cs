@@ -8,13 +8,13 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.PrintData;
 using Phx.Components.Data.PatternData.Shape;
 
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.BackgroundImageRef;
-using Lanvemex.Components.ViewModelFactory.PatternProject.RepositoryCollection;
-using Lanvemex.Components.UI.BasicControls.Validation;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.BackgroundImageRef;
+using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
+using Phx.Components.UI.BasicControls.Validation;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
+namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 
 #region public interface IShapeSizeDataViewModel
 /// <summary>

@@ -3,12 +3,12 @@ using devDept.Eyeshot.Control;
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
 using devDept.Graphics;
-using Lanvemex.Components.Infrastructure;
+using Phx.Components.Infrastructure;
 using System.Collections.ObjectModel;
 using devDept.Eyeshot.Translators;
 using Point = System.Windows.Point;
 
-namespace Lanvemex.Components.UI.VmControls.Common.DxfImport
+namespace Phx.Components.UI.VmControls.Common.DxfImport
 {
 
     /// <summary>

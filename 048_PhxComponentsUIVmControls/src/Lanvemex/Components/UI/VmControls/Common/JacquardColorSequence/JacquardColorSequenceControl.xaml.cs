@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.UI.VmControls.Common.JacquardColorSequence
+namespace Phx.Components.UI.VmControls.Common.JacquardColorSequence
 {
     #region Using Directives
 
@@ -7,10 +7,10 @@ namespace Lanvemex.Components.UI.VmControls.Common.JacquardColorSequence
     using System.Diagnostics.CodeAnalysis;
     using System.Windows.Input;
 
-    using Lanvemex.Components.UI.BasicControls.ActionCommands;
-    using Lanvemex.Components.UI.BasicControls.BaseClasses;
-    using Lanvemex.Components.UI.BasicControls.Helpers;
-    using Lanvemex.Components.UI.BasicControls.Helpers.DragDrop;
+    using Phx.Components.UI.BasicControls.ActionCommands;
+    using Phx.Components.UI.BasicControls.BaseClasses;
+    using Phx.Components.UI.BasicControls.Helpers;
+    using Phx.Components.UI.BasicControls.Helpers.DragDrop;
 
     #endregion
 

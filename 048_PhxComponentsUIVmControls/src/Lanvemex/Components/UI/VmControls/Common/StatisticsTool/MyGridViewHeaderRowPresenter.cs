@@ -6,8 +6,8 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-namespace Lanvemex.Components.UI.VmControls.Common.StatisticsTool
+using Phx.Components.UI.BasicControls.Helpers;
+namespace Phx.Components.UI.VmControls.Common.StatisticsTool
 {
     /// <summary>
     /// Header row presenter that copies each MyGridViewColumn's HeaderToolTip and

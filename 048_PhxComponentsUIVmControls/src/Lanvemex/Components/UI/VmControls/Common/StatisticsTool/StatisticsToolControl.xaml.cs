@@ -1,5 +1,5 @@
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-namespace Lanvemex.Components.UI.VmControls.Common.StatisticsTool
+using Phx.Components.UI.BasicControls.BaseClasses;
+namespace Phx.Components.UI.VmControls.Common.StatisticsTool
 {
     public partial class StatisticsToolControl : UserControlBase
     {

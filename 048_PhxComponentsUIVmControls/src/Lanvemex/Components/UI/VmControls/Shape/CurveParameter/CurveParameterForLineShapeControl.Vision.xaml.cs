@@ -1,6 +1,6 @@
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.BaseClasses;
 
-namespace Lanvemex.Components.UI.VmControls.Shape.CurveParameter;
+namespace Phx.Components.UI.VmControls.Shape.CurveParameter;
 
 /// <summary>
 ///     CurveParameterForLineShapeControl.xaml 的交互逻辑

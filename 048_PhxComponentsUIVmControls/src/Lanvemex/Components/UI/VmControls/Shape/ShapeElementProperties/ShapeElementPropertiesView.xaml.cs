@@ -1,6 +1,6 @@
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.BaseClasses;
 
-namespace Lanvemex.Components.UI.VmControls.Shape.ShapeElementProperties
+namespace Phx.Components.UI.VmControls.Shape.ShapeElementProperties
 {
     public partial class ShapeElementPropertiesView : UserControlBase
     {

@@ -1,9 +1,9 @@
 using devDept.Eyeshot.Entities;
-using Lanvemex.Components.UI.Dialogs.Common.DxfImport.Undo;
+using Phx.Components.UI.Dialogs.Common.DxfImport.Undo;
 using System;
 using System.Collections.ObjectModel;
 
-namespace Lanvemex.Components.UI.Dialogs.Common.DxfImport.Commands {
+namespace Phx.Components.UI.Dialogs.Common.DxfImport.Commands {
     /// <summary>
     /// Undo and redo make the same call with the same items, because mirroring twice restores the
     /// original.

@@ -1,9 +1,9 @@
 using devDept.Eyeshot.Entities;
 using devDept.Geometry;
-using Lanvemex.Components.UI.Dialogs.Common.DxfImport.Undo;
+using Phx.Components.UI.Dialogs.Common.DxfImport.Undo;
 using System;
 
-namespace Lanvemex.Components.UI.Dialogs.Common.DxfImport.Commands {
+namespace Phx.Components.UI.Dialogs.Common.DxfImport.Commands {
     /// <summary>
     /// The flag tells the action which way to move: true on undo, false on redo, with the same two
     /// points and entity both times.

@@ -1,10 +1,10 @@
 using devDept.Eyeshot.Entities;
-using Lanvemex.Components.UI.Dialogs.Common.DxfImport.Undo;
-using Lanvemex.Components.UI.VmControls.Common.DxfImport;
+using Phx.Components.UI.Dialogs.Common.DxfImport.Undo;
+using Phx.Components.UI.VmControls.Common.DxfImport;
 using System;
 using System.Collections.Generic;
 
-namespace Lanvemex.Components.UI.Dialogs.Common.DxfImport.Commands {
+namespace Phx.Components.UI.Dialogs.Common.DxfImport.Commands {
     /// <summary>
     /// Undo and redo hand the action the same map of block references to original entities and
     /// change kinds; only the flag differs, true for undo.

@@ -1,11 +1,11 @@
 using devDept.Eyeshot;
 using devDept.Eyeshot.Entities;
-using Lanvemex.Components.UI.Dialogs.Common.DxfImport.Undo;
-using Lanvemex.Components.UI.VmControls.Common.DxfImport.Tables.Layer;
+using Phx.Components.UI.Dialogs.Common.DxfImport.Undo;
+using Phx.Components.UI.VmControls.Common.DxfImport.Tables.Layer;
 using System;
 using System.Collections.Generic;
 
-namespace Lanvemex.Components.UI.Dialogs.Common.DxfImport.Commands {
+namespace Phx.Components.UI.Dialogs.Common.DxfImport.Commands {
     /// <summary>
     /// The map keeps each removed layer row with the blocks and entities it held, so undo can
     /// restore them; the flag is true on undo and false on redo.

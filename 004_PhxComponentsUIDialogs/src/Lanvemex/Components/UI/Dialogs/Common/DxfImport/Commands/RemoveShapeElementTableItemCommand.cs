@@ -1,11 +1,11 @@
 using devDept.Eyeshot;
 using devDept.Eyeshot.Entities;
-using Lanvemex.Components.UI.Dialogs.Common.DxfImport.Undo;
-using Lanvemex.Components.UI.VmControls.Common.DxfImport.Tables.ShapeElement;
+using Phx.Components.UI.Dialogs.Common.DxfImport.Undo;
+using Phx.Components.UI.VmControls.Common.DxfImport.Tables.ShapeElement;
 using System;
 using System.Collections.Generic;
 
-namespace Lanvemex.Components.UI.Dialogs.Common.DxfImport.Commands {
+namespace Phx.Components.UI.Dialogs.Common.DxfImport.Commands {
     /// <summary>
     /// The map keeps each removed shape element row with its blocks and entities, so undo can put
     /// them back; the action receives true on undo and false on redo.

@@ -1,9 +1,9 @@
 using devDept.Eyeshot.Entities;
-using Lanvemex.Components.UI.Dialogs.Common.DxfImport.Undo;
+using Phx.Components.UI.Dialogs.Common.DxfImport.Undo;
 using System;
 using System.Collections.ObjectModel;
 
-namespace Lanvemex.Components.UI.Dialogs.Common.DxfImport.Commands {
+namespace Phx.Components.UI.Dialogs.Common.DxfImport.Commands {
     /// <summary>
     /// Both angles are stored rather than negating one, so the caller decides what undo applies;
     /// for example, undo 90 after redo 90 depends on the action.

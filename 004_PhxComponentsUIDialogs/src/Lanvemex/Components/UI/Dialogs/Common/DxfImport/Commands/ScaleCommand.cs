@@ -1,7 +1,7 @@
-using Lanvemex.Components.UI.Dialogs.Common.DxfImport.Undo;
+using Phx.Components.UI.Dialogs.Common.DxfImport.Undo;
 using System;
 
-namespace Lanvemex.Components.UI.Dialogs.Common.DxfImport.Commands {
+namespace Phx.Components.UI.Dialogs.Common.DxfImport.Commands {
     internal class ScaleCommand : IUndoRedoCommand {
         private readonly Action<double> undoredoaction;
         private readonly double scale;

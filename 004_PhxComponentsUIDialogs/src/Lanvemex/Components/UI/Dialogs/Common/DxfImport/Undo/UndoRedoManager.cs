@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Lanvemex.Components.UI.Dialogs.Common.DxfImport.Undo {
+namespace Phx.Components.UI.Dialogs.Common.DxfImport.Undo {
     public class UndoRedoManager {
 
         #region Public Properties

@@ -1,15 +1,15 @@
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Extensions;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Extensions;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows;
-using Lanvemex.Components.UI.BasicControls.Contracts;
-using Lanvemex.Components.UI.BasicControls.Extensions;
+using Phx.Components.UI.BasicControls.Contracts;
+using Phx.Components.UI.BasicControls.Extensions;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Lanvemex.Components.UI.Dialogs.Shape.AssignKwShapes.Helper
+namespace Phx.Components.UI.Dialogs.Shape.AssignKwShapes.Helper
 {
     /// <summary>
     /// View model behind one row's delete button. It holds the row index and the owning dialog view

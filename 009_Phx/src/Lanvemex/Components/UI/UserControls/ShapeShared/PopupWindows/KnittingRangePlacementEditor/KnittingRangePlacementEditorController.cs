@@ -1,7 +1,7 @@
 using System.Windows;
-using Lanvemex.Components.ViewModelFactory.Base.Table;
+using Phx.Components.ViewModelFactory.Base.Table;
 
-namespace Lanvemex.Components.UI.UserControls.ShapeShared.PopupWindows.KnittingRangePlacementEditor
+namespace Phx.Components.UI.UserControls.ShapeShared.PopupWindows.KnittingRangePlacementEditor
 {
     /// <summary>
     /// Keeps at most one placement editor open at a time; the static state is shared by all

@@ -5,21 +5,21 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using Lanvemex.Components.Business;
-using Lanvemex.Components.Business.Base;
+using Phx.Components.Business;
+using Phx.Components.Business.Base;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.UI.ApplicationService;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.UI.BasicControls.Extensions;
-using Lanvemex.Components.ViewModelFactory.Base.Table;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.KnittingRange;
-using Lanvemex.Translation;
+using Phx.Components.UI.ApplicationService;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.Extensions;
+using Phx.Components.ViewModelFactory.Base.Table;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.KnittingRange;
+using Phx.Translation;
 using KnittingRangePlacementDataProperties = Phx.Components.Data.PatternData.Tables.KnittingRangePlacementDataProperties;
 
-namespace Lanvemex.Components.UI.UserControls.ShapeShared.PopupWindows.KnittingRangePlacementEditor
+namespace Phx.Components.UI.UserControls.ShapeShared.PopupWindows.KnittingRangePlacementEditor
 {
     /// <summary>
     /// Edits one knitting range placement. Each change is written in its own transaction and then

@@ -1,7 +1,7 @@
 using System.Windows;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.BaseClasses;
 
-namespace Lanvemex.Components.UI.UserControls.ShapeShared.PopupWindows.KnittingRangePlacementEditor
+namespace Phx.Components.UI.UserControls.ShapeShared.PopupWindows.KnittingRangePlacementEditor
 {
     public partial class KnittingRangePlacementEditorWindow : PopupBase
     {

@@ -1,10 +1,10 @@
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Interop;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.Helpers;
 
-namespace Lanvemex.Components.UI.UserControls.ShapeShared.PopupWindows.ShapeElementAnchorOffsetEditor
+namespace Phx.Components.UI.UserControls.ShapeShared.PopupWindows.ShapeElementAnchorOffsetEditor
 {
     public partial class ShapeElementAnchorOffsetEditorWindow : PopupBase
     {

@@ -1,14 +1,14 @@
-using Lanvemex.Components.Business;
-using Lanvemex.Components.Business.Shape.ShapeSize;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShape;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShapeParts.Dimensions.Helpers;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
+using Phx.Components.Business;
+using Phx.Components.Business.Shape.ShapeSize;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShape;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts.Dimensions.Helpers;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
 using System.Collections.Generic;
 
 
-namespace Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
+namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
 {
     /// <summary>
     /// Ribbon actions for a free-form mark; the base class picks which of the two command lists to

@@ -1,13 +1,13 @@
 using System.Windows;
-using Lanvemex.Components.Business;
-using Lanvemex.Components.UI.GksViews.Common.Helpers;
-using Lanvemex.Components.UI.GksViews.Common.Interfaces;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShape;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
+using Phx.Components.Business;
+using Phx.Components.UI.GksViews.Common.Helpers;
+using Phx.Components.UI.GksViews.Common.Interfaces;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShape;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
 using Dalranix.Cps.Mvvm;
 
 
-namespace Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
+namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
 {
     /// <summary>
     /// Holds a grading point's position, dependency, symmetry and drawing-order flags; the flags

@@ -3,17 +3,17 @@ using System.Linq;
 using System.Windows;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Shape;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Components.UI.GksViews.Common.Helpers;
-using Lanvemex.Components.UI.GksViews.Common.Interfaces;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShape;
-using Lanvemex.Components.UI.IGksViews.DrawingTools;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
-using Lanvemex.Extensions.UI;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.GksViews.Common.Helpers;
+using Phx.Components.UI.GksViews.Common.Interfaces;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShape;
+using Phx.Components.UI.IGksViews.DrawingTools;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
+using Phx.Extensions.UI;
 
-namespace Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
+namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 
 public sealed class MainShapeLinePointViewModel : GksGradingPointViewModel
 {

@@ -1,7 +1,7 @@
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShape;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShape;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 
-namespace Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
+namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 
 /// <summary>
 /// Adds no members. MainShapeLinePointViewModel requires this type, while

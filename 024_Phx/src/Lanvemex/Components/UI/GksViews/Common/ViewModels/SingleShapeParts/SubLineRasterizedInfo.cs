@@ -1,7 +1,7 @@
 using System.Windows;
 using Phx.Components.Data;
 
-namespace Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
+namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 
 /// <summary>
 /// The point constructor takes Position from the last entry as its starting location.

@@ -3,23 +3,23 @@ using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Shape;
-using Lanvemex.Components.UI.GksViews.Common.DrawingTools;
-using Lanvemex.Components.UI.GksViews.Common.Helpers;
-using Lanvemex.Components.UI.GksViews.Common.Interfaces;
-using Lanvemex.Components.UI.GksViews.Common.PopupWindows.DimensionEditor;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShape;
-using Lanvemex.Components.UI.IGksViews.DrawingTools;
-using Lanvemex.Components.UI.UserControls.ShapeShared.PopupWindows.KnittingRangePlacementEditor;
-using Lanvemex.Components.ViewModelFactory;
-using Lanvemex.Components.ViewModelFactory.Base.Table;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.ControlDimensioning;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Dimensioning;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
-using Lanvemex.Extensions;
+using Phx.Components.UI.GksViews.Common.DrawingTools;
+using Phx.Components.UI.GksViews.Common.Helpers;
+using Phx.Components.UI.GksViews.Common.Interfaces;
+using Phx.Components.UI.GksViews.Common.PopupWindows.DimensionEditor;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShape;
+using Phx.Components.UI.IGksViews.DrawingTools;
+using Phx.Components.UI.UserControls.ShapeShared.PopupWindows.KnittingRangePlacementEditor;
+using Phx.Components.ViewModelFactory;
+using Phx.Components.ViewModelFactory.Base.Table;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.ControlDimensioning;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Dimensioning;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
+using Phx.Extensions;
 
-namespace Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
+namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 
 /// <summary>
 /// Editor actions on a single shape's parts: deleting selections in one undo step, clearing joins

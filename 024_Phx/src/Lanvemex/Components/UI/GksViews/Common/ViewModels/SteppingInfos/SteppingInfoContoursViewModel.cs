@@ -5,13 +5,13 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Grading;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShape;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
-using Lanvemex.Extensions;
-using Lanvemex.Extensions.UI;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShape;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
+using Phx.Extensions;
+using Phx.Extensions.UI;
 
-namespace Lanvemex.Components.UI.GksViews.Common.ViewModels.SteppingInfos
+namespace Phx.Components.UI.GksViews.Common.ViewModels.SteppingInfos
 {
     /// <summary>
     /// Movable box listing one row per line of the piece's contour; its position is stored in

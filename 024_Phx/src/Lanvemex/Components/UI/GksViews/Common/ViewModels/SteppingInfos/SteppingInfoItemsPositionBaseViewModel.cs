@@ -1,10 +1,10 @@
 using System.Windows;
 using Phx.Components.Data;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShape;
-using Lanvemex.Extensions.UI;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShape;
+using Phx.Extensions.UI;
 
-namespace Lanvemex.Components.UI.GksViews.Common.ViewModels.SteppingInfos
+namespace Phx.Components.UI.GksViews.Common.ViewModels.SteppingInfos
 {
     /// <summary>
     /// Base for stepping text boxes that the user can drag. The stored data position is an integer

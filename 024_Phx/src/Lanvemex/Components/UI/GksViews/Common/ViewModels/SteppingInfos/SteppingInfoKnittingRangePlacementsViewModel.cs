@@ -1,11 +1,11 @@
 using System.Linq;
 using System.Text;
 using System.Windows;
-using Lanvemex.Components.UI.GksViews.Common.ViewModels.SingleShape;
-using Lanvemex.Extensions;
-using Lanvemex.Extensions.UI;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShape;
+using Phx.Extensions;
+using Phx.Extensions.UI;
 
-namespace Lanvemex.Components.UI.GksViews.Common.ViewModels.SteppingInfos
+namespace Phx.Components.UI.GksViews.Common.ViewModels.SteppingInfos
 {
     /// <summary>
     /// Repräsentiert eine vom Benutzer auf der View verschiebbare Info

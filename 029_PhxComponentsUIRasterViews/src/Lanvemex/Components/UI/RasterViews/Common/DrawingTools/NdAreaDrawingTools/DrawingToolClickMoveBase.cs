@@ -1,10 +1,10 @@
 using Phx.Components.Data;
-using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
-using Lanvemex.Components.UI.RasterViews.ViewModels;
+using Phx.Components.UI.RasterViews.Common.VisualHosts;
+using Phx.Components.UI.RasterViews.ViewModels;
 using System.Windows.Input;
-using Lanvemex.Components.ViewModelFactory.Drawing;
+using Phx.Components.ViewModelFactory.Drawing;
 
-namespace Lanvemex.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
+namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 {
   /// <summary>
   /// Click-move base whose mouse moves add temporary graspers at the validated mouse cell while the

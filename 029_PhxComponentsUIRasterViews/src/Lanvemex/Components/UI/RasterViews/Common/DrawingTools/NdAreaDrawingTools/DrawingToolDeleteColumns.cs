@@ -1,11 +1,11 @@
 using Phx.Components.Data;
-using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
-using Lanvemex.Components.UI.RasterViews.ViewModels;
+using Phx.Components.UI.RasterViews.Common.VisualHosts;
+using Phx.Components.UI.RasterViews.ViewModels;
 using System.Windows.Input;
-using Lanvemex.Components.ViewModelFactory.ViewModel;
-using Lanvemex.Components.ViewModelFactory.Drawing;
+using Phx.Components.ViewModelFactory.ViewModel;
+using Phx.Components.ViewModelFactory.Drawing;
 
-namespace Lanvemex.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
+namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 {
   /// <summary>
   /// Deletes needle columns over the marked range. The start is refused over the CD area or when

@@ -1,12 +1,12 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Lanvemex.Components.Native.Drawing;
-using Lanvemex.Components.UI.BasicControls.ViewModels;
-using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
-using Lanvemex.Components.UI.RasterViews.ViewModels;
-using Lanvemex.Components.UI.RasterViews.ViewModels.KwProperties;
+using Phx.Components.Native.Drawing;
+using Phx.Components.UI.BasicControls.ViewModels;
+using Phx.Components.UI.RasterViews.Common.VisualHosts;
+using Phx.Components.UI.RasterViews.ViewModels;
+using Phx.Components.UI.RasterViews.ViewModels.KwProperties;
 
-namespace Lanvemex.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
+namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 {
   /// <summary>
   /// Refuses column deletion while the design filter state is folded or collapsed, because the size

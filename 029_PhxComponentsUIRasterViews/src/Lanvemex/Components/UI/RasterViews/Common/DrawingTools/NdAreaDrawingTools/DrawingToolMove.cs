@@ -5,20 +5,20 @@ using System.Windows;
 using System.Windows.Input;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Lanvemex.Components.Native.Drawing;
-using Lanvemex.Components.UI.RasterViews.Common.DrawingTools.CdAreaDrawingTools;
-using Lanvemex.Components.UI.RasterViews.Common.DrawingTools.NdBarAreaDrawingTools;
-using Lanvemex.Components.UI.RasterViews.Common.DrawingVisuals;
-using Lanvemex.Components.UI.RasterViews.Common.DrawingVisuals.DrawingToolVisuals;
-using Lanvemex.Components.UI.RasterViews.Common.Resources.Cursors;
-using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
-using Lanvemex.Components.UI.RasterViews.ViewModels;
-using Lanvemex.Components.UI.RasterViews.ViewModels.Models;
-using Lanvemex.Components.ViewModelFactory.Drawing;
-using Lanvemex.Components.ViewModelFactory.ViewModel;
-using Lanvemex.Extensions.UI;
+using Phx.Components.Native.Drawing;
+using Phx.Components.UI.RasterViews.Common.DrawingTools.CdAreaDrawingTools;
+using Phx.Components.UI.RasterViews.Common.DrawingTools.NdBarAreaDrawingTools;
+using Phx.Components.UI.RasterViews.Common.DrawingVisuals;
+using Phx.Components.UI.RasterViews.Common.DrawingVisuals.DrawingToolVisuals;
+using Phx.Components.UI.RasterViews.Common.Resources.Cursors;
+using Phx.Components.UI.RasterViews.Common.VisualHosts;
+using Phx.Components.UI.RasterViews.ViewModels;
+using Phx.Components.UI.RasterViews.ViewModels.Models;
+using Phx.Components.ViewModelFactory.Drawing;
+using Phx.Components.ViewModelFactory.ViewModel;
+using Phx.Extensions.UI;
 
-namespace Lanvemex.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools;
+namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools;
 
 /// <summary>
 /// Move tool for the needle, row and bar areas. While idle it tracks the hovered selection and

@@ -1,17 +1,17 @@
-using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
+using Phx.Components.UI.RasterViews.Common.VisualHosts;
 using System.Windows.Input;
-using Lanvemex.Components.Native.Drawing;
-using Lanvemex.Components.Localization;
-using Lanvemex.Components.Native;
-using Lanvemex.Extensions.UI;
-using Lanvemex.Components.UI.RasterViews.Common.Helpers;
-using Lanvemex.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools;
+using Phx.Components.Native.Drawing;
+using Phx.Components.Localization;
+using Phx.Components.Native;
+using Phx.Extensions.UI;
+using Phx.Components.UI.RasterViews.Common.Helpers;
+using Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools;
 using System.Windows;
-using Lanvemex.Components.UI.RasterViews.ViewModels;
-using Lanvemex.Components.UI.BasicControls.ViewModels;
-using Lanvemex.Components.ViewModelFactory.Drawing;
+using Phx.Components.UI.RasterViews.ViewModels;
+using Phx.Components.UI.BasicControls.ViewModels;
+using Phx.Components.ViewModelFactory.Drawing;
 
-namespace Lanvemex.Components.UI.RasterViews.Common.DrawingTools.NdBarAreaDrawingTools
+namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdBarAreaDrawingTools
 {
   /// <summary>
   /// Base for tools that set start and end graspers in the needle bar area. StartAction places the

@@ -1,15 +1,15 @@
 using System;
 using System.Windows.Input;
-using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
-using Lanvemex.Components.UI.RasterViews.ViewModels;
-using Lanvemex.Components.UI.RasterViews.ViewModels.KwProperties;
+using Phx.Components.UI.RasterViews.Common.VisualHosts;
+using Phx.Components.UI.RasterViews.ViewModels;
+using Phx.Components.UI.RasterViews.ViewModels.KwProperties;
 using System.Windows;
-using Lanvemex.Components.UI.RasterViews.Common.Helpers;
-using Lanvemex.Components.Native.Drawing;
-using Lanvemex.Components.Native;
-using Lanvemex.Components.ViewModelFactory.ViewModel;
+using Phx.Components.UI.RasterViews.Common.Helpers;
+using Phx.Components.Native.Drawing;
+using Phx.Components.Native;
+using Phx.Components.ViewModelFactory.ViewModel;
 
-namespace Lanvemex.Components.UI.RasterViews.Common.DrawingTools.NdBarAreaDrawingTools
+namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdBarAreaDrawingTools
 {
   /// <summary>
   /// The first click sets the start and the second click sets the end. A press followed by a drag

@@ -1,10 +1,10 @@
-using Lanvemex.Components.Common;
-using Lanvemex.Components.Common.Logging;
-using Lanvemex.Components.Native.Drawing;
-using Lanvemex.Components.UI.RasterViews.ViewModels;
-using Lanvemex.Components.UI.RasterViews.ViewModels.KwProperties;
+using Phx.Components.Common;
+using Phx.Components.Common.Logging;
+using Phx.Components.Native.Drawing;
+using Phx.Components.UI.RasterViews.ViewModels;
+using Phx.Components.UI.RasterViews.ViewModels.KwProperties;
 
-namespace Lanvemex.Components.UI.RasterViews.Common.DrawingTools.NdBarAreaDrawingTools
+namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdBarAreaDrawingTools
 {
   /// <summary>
   /// The click-click tool that snaps to the matching Kw layer column when layer information is

@@ -1,13 +1,13 @@
-using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
-using Lanvemex.Components.UI.RasterViews.ViewModels;
+using Phx.Components.UI.RasterViews.Common.VisualHosts;
+using Phx.Components.UI.RasterViews.ViewModels;
 using System.Windows.Input;
-using Lanvemex.Components.Native.Drawing;
-using Lanvemex.Components.UI.RasterViews.Common.Helpers;
+using Phx.Components.Native.Drawing;
+using Phx.Components.UI.RasterViews.Common.Helpers;
 using System.Windows;
-using Lanvemex.Components.Native;
-using Lanvemex.Components.ViewModelFactory.ViewModel;
+using Phx.Components.Native;
+using Phx.Components.ViewModelFactory.ViewModel;
 
-namespace Lanvemex.Components.UI.RasterViews.Common.DrawingTools.NdBarAreaDrawingTools
+namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdBarAreaDrawingTools
 {
   /// <summary>
   /// A press starts the action and the release ends it, so the graspers follow a single drag.

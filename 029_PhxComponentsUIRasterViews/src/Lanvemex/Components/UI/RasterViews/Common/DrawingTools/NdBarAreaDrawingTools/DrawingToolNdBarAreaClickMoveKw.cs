@@ -1,9 +1,9 @@
-using Lanvemex.Components.UI.RasterViews.ViewModels;
-using Lanvemex.Components.UI.RasterViews.ViewModels.KwProperties;
-using Lanvemex.Components.UI.RasterViews.Common.DrawingVisuals.RasterImageVisuals;
-using Lanvemex.Components.Native.Drawing;
+using Phx.Components.UI.RasterViews.ViewModels;
+using Phx.Components.UI.RasterViews.ViewModels.KwProperties;
+using Phx.Components.UI.RasterViews.Common.DrawingVisuals.RasterImageVisuals;
+using Phx.Components.Native.Drawing;
 
-namespace Lanvemex.Components.UI.RasterViews.Common.DrawingTools.NdBarAreaDrawingTools
+namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdBarAreaDrawingTools
 {
   /// <summary>
   /// The click-move tool that snaps to the matching Kw layer column when layer information is

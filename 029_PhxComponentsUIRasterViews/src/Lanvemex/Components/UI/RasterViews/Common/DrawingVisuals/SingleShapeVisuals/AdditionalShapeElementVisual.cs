@@ -1,19 +1,19 @@
-namespace Lanvemex.Components.UI.RasterViews.Common.DrawingVisuals.SingleShapeVisuals;
+namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.SingleShapeVisuals;
 
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
-using Lanvemex.Components.Business;
+using Phx.Components.Business;
 using Phx.Components.Data.PatternData.Shape;
-using Lanvemex.Components.UI.BasicControls.Controls;
-using Lanvemex.Components.UI.RasterViews.Common.Helpers;
-using Lanvemex.Components.UI.RasterViews.Common.Resources;
-using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
-using Lanvemex.Components.UI.RasterViews.ViewModels.Models.SingleShape;
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Extensions.UI;
-using Lanvemex.Translation;
+using Phx.Components.UI.BasicControls.Controls;
+using Phx.Components.UI.RasterViews.Common.Helpers;
+using Phx.Components.UI.RasterViews.Common.Resources;
+using Phx.Components.UI.RasterViews.Common.VisualHosts;
+using Phx.Components.UI.RasterViews.ViewModels.Models.SingleShape;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Extensions.UI;
+using Phx.Translation;
 
 /// <summary>
 /// D+F的顯示

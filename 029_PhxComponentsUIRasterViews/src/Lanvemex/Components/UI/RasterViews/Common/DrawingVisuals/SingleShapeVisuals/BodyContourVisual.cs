@@ -1,12 +1,12 @@
-namespace Lanvemex.Components.UI.RasterViews.Common.DrawingVisuals.SingleShapeVisuals;
+namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.SingleShapeVisuals;
 
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
-using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
-using Lanvemex.Components.UI.RasterViews.ViewModels.Models.SingleShape;
-using Lanvemex.Extensions.UI;
+using Phx.Components.UI.RasterViews.Common.VisualHosts;
+using Phx.Components.UI.RasterViews.ViewModels.Models.SingleShape;
+using Phx.Extensions.UI;
 
 /// <summary>
 /// 顯示身型輪廓線

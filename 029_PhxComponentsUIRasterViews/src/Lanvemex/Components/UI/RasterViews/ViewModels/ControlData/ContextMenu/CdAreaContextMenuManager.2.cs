@@ -3,28 +3,28 @@ using System.Collections.Generic;
 
 using Phx.Components.Data.Base;
 using Phx.Components.Data.PatternData.State;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.Native;
-using Lanvemex.Components.UI.RasterViews.ViewModels.Base;
-using Lanvemex.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Base;
-using Lanvemex.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.BaseContainers;
-using Lanvemex.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.YcPreset;
+using Phx.Components.Infrastructure;
+using Phx.Components.Native;
+using Phx.Components.UI.RasterViews.ViewModels.Base;
+using Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Base;
+using Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.BaseContainers;
+using Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.YcPreset;
 
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.PatternProject;
-using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories;
-using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.Stroke;
-using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.TakeDownFabricSensor;
-using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.TakeDownMainOpen;
-using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.TransferCastingOffCombine;
-using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.TransferMultiSystem;
-using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.TransferSeparateKw;
-using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.TransferSurrounding;
-using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.WarpCamElement;
-using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.YcPreset;
-using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.Ylc;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.PatternProject;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.Stroke;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.TakeDownFabricSensor;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.TakeDownMainOpen;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.TransferCastingOffCombine;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.TransferMultiSystem;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.TransferSeparateKw;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.TransferSurrounding;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.WarpCamElement;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.YcPreset;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.Ylc;
 
-namespace Lanvemex.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu;
+namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu;
 
 public partial class CdAreaContextMenuManager : ICleanup
 {

@@ -3,19 +3,19 @@ using System.Linq;
 
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.Native;
-using Lanvemex.Components.Resources;
-using Lanvemex.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Base;
-using Lanvemex.Components.UI.RasterViews.ViewModels.ControlData.Parameters;
-using Lanvemex.Components.UI.RasterViews.ViewModels.ControlData.Parameters.Base;
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.Base.Table;
-using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;
-using Lanvemex.Components.ViewModelFactory.PatternProject;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.CarriageSpeedRef;
+using Phx.Components.Infrastructure;
+using Phx.Components.Native;
+using Phx.Components.Resources;
+using Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Base;
+using Phx.Components.UI.RasterViews.ViewModels.ControlData.Parameters;
+using Phx.Components.UI.RasterViews.ViewModels.ControlData.Parameters.Base;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Base.Table;
+using Phx.Components.ViewModelFactory.Base.Table.TableItem;
+using Phx.Components.ViewModelFactory.PatternProject;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.CarriageSpeedRef;
 
-namespace Lanvemex.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu;
+namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu;
 
 public partial class CdAreaContextMenuManager : ICleanup
 {

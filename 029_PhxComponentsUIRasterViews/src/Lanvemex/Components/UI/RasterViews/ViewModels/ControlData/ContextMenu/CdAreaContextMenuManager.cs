@@ -2,17 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media;
-using Lanvemex.Components.Business.IDrawingAttribute;
+using Phx.Components.Business.IDrawingAttribute;
 using Phx.Components.Data.PatternData.State;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.Native;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Base;
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.RackingRearType;
-using Lanvemex.Translation;
+using Phx.Components.Infrastructure;
+using Phx.Components.Native;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Base;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.RackingRearType;
+using Phx.Translation;
 
-namespace Lanvemex.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
+namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 {
     public partial class CdAreaContextMenuManager : ICleanup
     {

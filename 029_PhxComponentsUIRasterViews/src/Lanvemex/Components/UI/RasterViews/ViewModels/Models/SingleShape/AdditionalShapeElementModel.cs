@@ -1,19 +1,19 @@
 using System.Linq;
-using Lanvemex.Components.Business;
+using Phx.Components.Business;
 using Phx.Components.Data.PatternData.Shape;
-using Lanvemex.Components.UI.ApplicationService;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Components.UI.RasterViews.ViewModels.SingleShape;
-using Lanvemex.Components.UI.RasterViews.ViewModels.SingleShape.ShapeElementSettings.Base;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
+using Phx.Components.UI.ApplicationService;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.RasterViews.ViewModels.SingleShape;
+using Phx.Components.UI.RasterViews.ViewModels.SingleShape.ShapeElementSettings.Base;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
 using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.LanvemexDataBase;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.BasicControls.ActionCommands;
 using System;
-using Lanvemex.Components.UI.ApplicationService.Services;
+using Phx.Components.UI.ApplicationService.Services;
 
-namespace Lanvemex.Components.UI.RasterViews.ViewModels.Models.SingleShape
+namespace Phx.Components.UI.RasterViews.ViewModels.Models.SingleShape
 {
     /// <summary>
     /// View model for one additional shape element on the single-shape raster view. It mirrors the

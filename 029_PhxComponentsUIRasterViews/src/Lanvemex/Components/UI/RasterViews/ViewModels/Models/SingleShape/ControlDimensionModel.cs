@@ -2,22 +2,22 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Components.UI.RasterViews.Common.Helpers;
-using Lanvemex.Components.UI.RasterViews.ViewModels.SingleShape;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.ControlDimensioning;
-using Lanvemex.Components.BasicControls.Behaviors.MouseDrag;
-using Lanvemex.Components.Business.Base;
-using Lanvemex.Components.Shared.Extensions;
-using Lanvemex.Components.UI.BasicControls;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.UI.RasterViews.ViewModels.SingleShape.FiberLine;
-using Lanvemex.Extensions.UI;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.RasterViews.Common.Helpers;
+using Phx.Components.UI.RasterViews.ViewModels.SingleShape;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.ControlDimensioning;
+using Phx.Components.BasicControls.Behaviors.MouseDrag;
+using Phx.Components.Business.Base;
+using Phx.Components.Shared.Extensions;
+using Phx.Components.UI.BasicControls;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.RasterViews.ViewModels.SingleShape.FiberLine;
+using Phx.Extensions.UI;
 using Point = System.Windows.Point;
 using TransactionId = Phx.Components.Data.TransactionId;
 using TransactionUnit = Phx.Components.Data.TransactionUnit;
 
-namespace Lanvemex.Components.UI.RasterViews.ViewModels.Models.SingleShape
+namespace Phx.Components.UI.RasterViews.ViewModels.Models.SingleShape
 {
     /// <summary>
     /// Model of one control dimension between two grading points. It works out the line's end

@@ -1,12 +1,12 @@
-using Lanvemex.Components.Business;
-using Lanvemex.Components.Business.Base;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Components.UI.RasterViews.ViewModels.SingleShape;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
+using Phx.Components.Business;
+using Phx.Components.Business.Base;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.RasterViews.ViewModels.SingleShape;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
 using System.Windows;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.BasicControls.ActionCommands;
 
-namespace Lanvemex.Components.UI.RasterViews.ViewModels.Models.SingleShape
+namespace Phx.Components.UI.RasterViews.ViewModels.Models.SingleShape
 {
     /// <summary>
     /// Base for grading point models. The direction, last-point and left-half flags are read from

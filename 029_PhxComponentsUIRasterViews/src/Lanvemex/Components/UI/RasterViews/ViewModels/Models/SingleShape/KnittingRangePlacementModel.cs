@@ -1,13 +1,13 @@
 using System.Collections.Generic;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Components.UI.RasterViews.Common.Helpers;
-using Lanvemex.Components.UI.RasterViews.ViewModels.SingleShape;
-using Lanvemex.Components.UI.RasterViews.ViewModels.SingleShape.ShapeElementSettings.Base;
-using Lanvemex.Components.ViewModelFactory.Base.Table;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.Base;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.RasterViews.Common.Helpers;
+using Phx.Components.UI.RasterViews.ViewModels.SingleShape;
+using Phx.Components.UI.RasterViews.ViewModels.SingleShape.ShapeElementSettings.Base;
+using Phx.Components.ViewModelFactory.Base.Table;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.Base;
 
-namespace Lanvemex.Components.UI.RasterViews.ViewModels.Models.SingleShape
+namespace Phx.Components.UI.RasterViews.ViewModels.Models.SingleShape
 {
     /// <summary>
     /// Model of one knitting range placement. Its only ribbon command deletes the current selection

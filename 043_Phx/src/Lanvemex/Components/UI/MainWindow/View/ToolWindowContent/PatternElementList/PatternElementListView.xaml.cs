@@ -1,7 +1,7 @@
-using UiBaseClasses = Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Helpers = Lanvemex.Components.UI.BasicControls.Helpers;
+using UiBaseClasses = Phx.Components.UI.BasicControls.BaseClasses;
+using Helpers = Phx.Components.UI.BasicControls.Helpers;
 
-namespace Lanvemex.Components.UI.MainWindow.View.ToolWindowContent.PatternElementList;
+namespace Phx.Components.UI.MainWindow.View.ToolWindowContent.PatternElementList;
 
 public partial class PatternElementListView : UiBaseClasses.UserControlBase
 {

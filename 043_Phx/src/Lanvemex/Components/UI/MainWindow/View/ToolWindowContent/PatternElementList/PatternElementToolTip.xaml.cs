@@ -1,10 +1,10 @@
 using System.Windows;
-using Lanvemex.Components.UI.MainWindow.ViewModel.ToolWindowContent.PatternElementList;
-using Lanvemex.Components.UI.RasterViews.ViewModels;
-using Lanvemex.Components.UI.RasterViews.Views.RasterViews;
-using Lanvemex.Components.ViewModelFactory.ViewModel;
+using Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.PatternElementList;
+using Phx.Components.UI.RasterViews.ViewModels;
+using Phx.Components.UI.RasterViews.Views.RasterViews;
+using Phx.Components.ViewModelFactory.ViewModel;
 
-namespace Lanvemex.Components.UI.MainWindow.View.ToolWindowContent.PatternElementList;
+namespace Phx.Components.UI.MainWindow.View.ToolWindowContent.PatternElementList;
 
 public partial class PatternElementToolTip
 {

@@ -1,13 +1,13 @@
 using System.Windows;
 using System.Windows.Controls;
-using Lanvemex.Components.UI.MainWindow.ViewModel.ToolWindowContent.QuickAccess;
-using Lanvemex.Components.UI.RasterViews.ViewModels;
-using Lanvemex.Components.UI.RasterViews.Views.RasterViews;
-using Lanvemex.Components.ViewModelFactory.PatternProject;
-using Lanvemex.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
-using Lanvemex.Components.ViewModelFactory.ViewModel;
+using Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.QuickAccess;
+using Phx.Components.UI.RasterViews.ViewModels;
+using Phx.Components.UI.RasterViews.Views.RasterViews;
+using Phx.Components.ViewModelFactory.PatternProject;
+using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
+using Phx.Components.ViewModelFactory.ViewModel;
 
-namespace Lanvemex.Components.UI.MainWindow.View.ToolWindowContent.QuickAccess;
+namespace Phx.Components.UI.MainWindow.View.ToolWindowContent.QuickAccess;
 
 public partial class QuickAccessKnittingElementToolTip
 {

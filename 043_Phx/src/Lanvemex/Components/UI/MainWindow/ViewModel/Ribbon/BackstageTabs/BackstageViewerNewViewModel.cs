@@ -1,6 +1,6 @@
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.BaseClasses;
 
-namespace Lanvemex.Components.UI.MainWindow.ViewModel.Ribbon.BackstageTabs
+namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.BackstageTabs
 {
     [HelpTopic(HelpTopicId.StartNew)]
     public class BackstageViewerNewViewModel : BindingBase

@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
+namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
 {
     /// <summary>
     /// Each mode creates the Sintral program and then adds one more step: check, then extract.

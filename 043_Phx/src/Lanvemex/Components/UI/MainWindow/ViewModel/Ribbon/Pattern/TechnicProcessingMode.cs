@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
+namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
 {
     /// <summary>
     /// Modes run in order of increasing scope, each after the first one step further than the one

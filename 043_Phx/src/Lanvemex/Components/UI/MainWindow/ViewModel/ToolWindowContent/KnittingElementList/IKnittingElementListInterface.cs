@@ -1,8 +1,8 @@
 using Phx.Components.Data.PatternData.KnittingElements;
-using Lanvemex.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
+using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 using System.Collections.Generic;
 
-namespace Lanvemex.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingElementList
+namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingElementList
 {
     /// <summary>
     /// Interface to expose services to the KnittingActionList

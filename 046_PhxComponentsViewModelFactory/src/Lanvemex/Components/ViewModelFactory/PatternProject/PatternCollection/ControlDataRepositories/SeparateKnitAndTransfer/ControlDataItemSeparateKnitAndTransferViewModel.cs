@@ -1,11 +1,11 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Lanvemex.Components.Infrastructure.ApplicationSettings;
-using Lanvemex.Components.Infrastructure.TranslationServer;
-using Lanvemex.Components.ViewModelFactory.Base;
+using Phx.Components.Infrastructure.ApplicationSettings;
+using Phx.Components.Infrastructure.TranslationServer;
+using Phx.Components.ViewModelFactory.Base;
 
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.SeparateKnitAndTransfer
+namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.SeparateKnitAndTransfer
 {
 	#region Interface
 

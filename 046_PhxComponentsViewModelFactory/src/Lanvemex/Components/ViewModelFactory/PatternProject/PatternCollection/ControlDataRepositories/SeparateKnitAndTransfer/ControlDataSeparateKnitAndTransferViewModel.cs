@@ -1,10 +1,10 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Lanvemex.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Base;
 using System.Collections.Generic;
 
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.SeparateKnitAndTransfer
+namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.SeparateKnitAndTransfer
 {
 	#region Interface
 

@@ -1,12 +1,12 @@
 using Phx.Components.Data.PatternData.State;
-using Lanvemex.Components.Infrastructure.ApplicationSettings;
-using Lanvemex.Components.Infrastructure.TranslationServer;
-using Lanvemex.Components.ViewModelFactory.Base;
+using Phx.Components.Infrastructure.ApplicationSettings;
+using Phx.Components.Infrastructure.TranslationServer;
+using Phx.Components.ViewModelFactory.Base;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Media;
 
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.SystemFunction
+namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.SystemFunction
 {
 	#region Interface
 

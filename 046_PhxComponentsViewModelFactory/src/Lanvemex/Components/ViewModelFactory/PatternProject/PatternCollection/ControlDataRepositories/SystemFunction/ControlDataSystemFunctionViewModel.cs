@@ -1,12 +1,12 @@
 using Phx.Components.Data.PatternData.State;
-using Lanvemex.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Base;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.SystemFunction
+namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.SystemFunction
 {
 	#region Interface
 

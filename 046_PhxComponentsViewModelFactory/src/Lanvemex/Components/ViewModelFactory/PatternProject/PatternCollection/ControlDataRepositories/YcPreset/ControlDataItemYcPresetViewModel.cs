@@ -1,11 +1,11 @@
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.YcPreset
+namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.YcPreset
 {
     using System.Globalization;
     using System.Windows.Media;
 
     using Phx.Components.Data.PatternData.State;
-    using Lanvemex.Components.ViewModelFactory.Base;
-    using Lanvemex.Components.Infrastructure;
+    using Phx.Components.ViewModelFactory.Base;
+    using Phx.Components.Infrastructure;
 
     /// <summary>
     /// The symboleview item of <see cref="ControlDataCollectionYcPresetViewModel"/>.

@@ -1,13 +1,13 @@
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.Base.Table;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
+using Phx.Components.Infrastructure;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Base.Table;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.FabricPiece {
+namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.FabricPiece {
 
     /// <summary>
     /// Fabric piece table of the grading data; keeps one view model per row and forwards row

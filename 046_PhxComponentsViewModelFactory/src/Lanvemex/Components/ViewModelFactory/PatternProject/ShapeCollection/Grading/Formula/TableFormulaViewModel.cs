@@ -1,13 +1,13 @@
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.UI.BasicControls.Validation;
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.Base.Table;
+using Phx.Components.Infrastructure;
+using Phx.Components.UI.BasicControls.Validation;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Base.Table;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Formula {
+namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Formula {
 
     /// <summary>
     /// Formula table of the grading data; wraps each formula row in a view model and forwards row

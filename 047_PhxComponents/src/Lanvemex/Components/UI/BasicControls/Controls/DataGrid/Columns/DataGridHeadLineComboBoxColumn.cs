@@ -3,10 +3,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
-using Lanvemex.Components.UI.BasicControls.Controls.DataGrid;
-using Lanvemex.Components.UI.BasicControls.Controls.DataGrid.Controls;
+using Phx.Components.UI.BasicControls.Controls.DataGrid;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.Controls;
 
-namespace Lanvemex.Components.UI.BasicControls.Controls.DataGrid.Columns
+namespace Phx.Components.UI.BasicControls.Controls.DataGrid.Columns
 {
     /// <summary>
     ///     Stellt eine Spalte im <see cref="LanvemexDataGrid" /> Steuerelement bereit, die die Anzeige von Spaltenwerten in

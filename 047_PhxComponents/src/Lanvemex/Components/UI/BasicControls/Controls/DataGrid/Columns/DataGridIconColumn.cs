@@ -3,7 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
 
-namespace Lanvemex.Components.UI.BasicControls.Controls.DataGrid.Columns
+namespace Phx.Components.UI.BasicControls.Controls.DataGrid.Columns
 {
     /// <summary>
     ///     Represents a column whose cell contents is a Rectangle element.

@@ -1,9 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Lanvemex.Components.UI.BasicControls.Controls.DataGrid.Controls;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.Controls;
 
-namespace Lanvemex.Components.UI.BasicControls.Controls.DataGrid.Columns
+namespace Phx.Components.UI.BasicControls.Controls.DataGrid.Columns
 {
 	public class DataGridImageColumn : DataGridColumnBase
 	{

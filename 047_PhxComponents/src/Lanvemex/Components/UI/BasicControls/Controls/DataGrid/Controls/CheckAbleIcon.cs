@@ -5,7 +5,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Media;
 
-namespace Lanvemex.Components.UI.BasicControls.Controls.DataGrid.Controls
+namespace Phx.Components.UI.BasicControls.Controls.DataGrid.Controls
 {
     /// <summary>
     /// Just like a <see cref="CheckBox"/> and a <see cref="IconCheckBox"/>, but the icon can change when the state changes.

@@ -1,10 +1,10 @@
 using Lanvemex;
-using Lanvemex.Components.UI.BasicControls.Controls.DataGrid;
+using Phx.Components.UI.BasicControls.Controls.DataGrid;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Media;
 
-namespace Lanvemex.Components.UI.BasicControls.Controls.DataGrid.Controls
+namespace Phx.Components.UI.BasicControls.Controls.DataGrid.Controls
 {
     /// <summary>
     /// A DataGridTextBlockComboBox that shows a color bar and a shadow where the color is used.

@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 
-namespace Lanvemex.Components.UI.BasicControls.Controls.DataGrid.Controls
+namespace Phx.Components.UI.BasicControls.Controls.DataGrid.Controls
 {
     /// <summary>
     /// A Visual only DataGridButton. Must be triggert with the Events (Mose Leave and Move)

@@ -4,7 +4,7 @@ using System.Windows.Automation.Peers;
 using System.Windows.Automation.Provider;
 using System.Windows.Controls;
 
-namespace Lanvemex.Components.UI.BasicControls.Controls.DataGrid.Controls
+namespace Phx.Components.UI.BasicControls.Controls.DataGrid.Controls
 {
     /// <summary>
     /// Just a normal <see cref="ComboBox"/>, but with more view logic.

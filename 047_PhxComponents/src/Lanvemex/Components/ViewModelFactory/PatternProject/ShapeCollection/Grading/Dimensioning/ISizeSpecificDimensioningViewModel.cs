@@ -2,15 +2,15 @@
 
 using System.ComponentModel;
 
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 
 using Phx.Components.Data.PatternData.Tables;
 
 
 
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Dimensioning;
+namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Dimensioning;
 
 #region interface ISizeSpecificDimensioningViewModel
 /// <summary>

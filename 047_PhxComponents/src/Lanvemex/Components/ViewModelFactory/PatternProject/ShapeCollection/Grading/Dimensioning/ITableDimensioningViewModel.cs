@@ -1,10 +1,10 @@
 #nullable enable
 
-using Lanvemex.Components.ViewModelFactory.Base.Table;
+using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.UI.BasicControls.Validation;
+using Phx.Components.UI.BasicControls.Validation;
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Dimensioning;
+namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Dimensioning;
 
 #region public interface ITableDimensioningViewModel
 /// <summary>

@@ -5,18 +5,18 @@ using JetBrains.Annotations;
 
 using Phx.Components.Data.PatternData.Tables;
 
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Formula;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Measurement;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Base.Table.TableItem;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Formula;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Measurement;
 
 using Phx.Components.Data;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 
 
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Dimensioning;
+namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Dimensioning;
 
 #region public interface ITableItemDimensioningViewModel
 /// <summary>

@@ -1,5 +1,5 @@
 #nullable enable
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Formula;
+namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Formula;
 
 #region public enum FormulaError
 /// <summary>

@@ -1,10 +1,10 @@
 #nullable enable
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.ViewModelFactory.Base.Table;
+using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.Data.PatternData;
-using Lanvemex.Components.UI.BasicControls.Validation;
+using Phx.Components.UI.BasicControls.Validation;
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Formula;
+namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Formula;
 
 /// <summary>
 /// Table of formula items. Names produced by GetNewItemText must stay unique within this one table.

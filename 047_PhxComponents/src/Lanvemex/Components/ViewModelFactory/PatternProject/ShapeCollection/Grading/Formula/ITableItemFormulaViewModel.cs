@@ -4,14 +4,14 @@ using JetBrains.Annotations;
 
 using NCalc;
 
-using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;
+using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.Data.PatternData.Tables;
 
 using Phx.Components.Data;
 
 
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Formula;
+namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Formula;
 
 #region public interface ITableItemFormulaViewModel
 /// <summary>

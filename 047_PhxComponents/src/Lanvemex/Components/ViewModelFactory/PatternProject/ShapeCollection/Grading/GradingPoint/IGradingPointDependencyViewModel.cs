@@ -7,10 +7,10 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
 
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
+namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
 
 #region interface IGradingPointDependencyViewModel
 /// <summary>

@@ -7,16 +7,16 @@ using Phx.Components.Data.PatternData.Shape;
 
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
-using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
+using Phx.Components.ViewModelFactory.Base.Table.TableItem;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 
 
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
+namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
 
 #region interface ITableItemGradingPointViewModel
 /// <summary>

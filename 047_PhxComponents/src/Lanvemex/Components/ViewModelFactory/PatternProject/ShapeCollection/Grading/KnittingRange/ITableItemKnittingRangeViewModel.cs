@@ -4,28 +4,28 @@ using System.Collections.ObjectModel;
 
 using JetBrains.Annotations;
 
-using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;
-using Lanvemex.Components.ViewModelFactory.PatternProject.RepositoryCollection;
+using Phx.Components.ViewModelFactory.Base.Table.TableItem;
+using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLengthRef;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.TakeDownMainRef;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.TakeDownAuxiliaryRef;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLengthRef;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeDownMainRef;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeDownAuxiliaryRef;
 
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Formula;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Measurement;
-using Lanvemex.Components.ViewModelFactory.Base.Table;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.CarriageSpeedRef;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Formula;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Measurement;
+using Phx.Components.ViewModelFactory.Base.Table;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.CarriageSpeedRef;
 
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 
 
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.KnittingRange;
+namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.KnittingRange;
 
 #region interface ITableItemKnittingRangeViewModel
 /// <summary>
@@ -117,7 +117,7 @@ public interface ITableItemKnittingRangeViewModel : ITableItemRefBaseViewModel<I
 
     /// <summary>
     /// Gets or sets the color of the cell that this <see
-    /// cref="Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.KnittingRange.ITableKnittingRangeViewModel" />
+    /// cref="Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.KnittingRange.ITableKnittingRangeViewModel" />
     /// represents.
     /// </summary>
     [NotNull]

@@ -1,10 +1,10 @@
 #nullable enable
 
-using Lanvemex.Components.ViewModelFactory.Base.Table;
+using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data;
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.KnittingRange;
+namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.KnittingRange;
 
 /// <summary>
 /// Table of knitting ranges. It also reports changes in where each range is placed on the shapes.

@@ -1,10 +1,10 @@
 #nullable enable
-using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;
-using Lanvemex.Components.ViewModelFactory.PatternProject.RepositoryCollection;
+using Phx.Components.ViewModelFactory.Base.Table.TableItem;
+using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
 using Phx.Components.Data.PatternData.Tables;
 
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Measurement
+namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Measurement
 {
     #region ITableItemMeasurementViewModel IF
     /// <summary>

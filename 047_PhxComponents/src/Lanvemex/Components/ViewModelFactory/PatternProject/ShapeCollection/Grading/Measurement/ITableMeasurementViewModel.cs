@@ -1,10 +1,10 @@
 #nullable enable
 
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.ViewModelFactory.Base.Table;
-using Lanvemex.Components.UI.BasicControls.Validation;
+using Phx.Components.ViewModelFactory.Base.Table;
+using Phx.Components.UI.BasicControls.Validation;
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Measurement;
+namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Measurement;
 
 /// <summary>
 /// Table of measurement items. The cm and inch validators report on the same quantities in either

@@ -2,9 +2,9 @@
 
 using System;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.ViewModelFactory.Base.Table;
+using Phx.Components.ViewModelFactory.Base.Table;
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.BackgroundImageRef;
+namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.BackgroundImageRef;
 
 /// <summary>
 /// Table of background images placed on single shapes.

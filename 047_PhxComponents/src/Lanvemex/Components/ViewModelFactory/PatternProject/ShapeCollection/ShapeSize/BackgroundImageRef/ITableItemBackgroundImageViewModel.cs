@@ -1,13 +1,13 @@
 #nullable enable
 
 using System;
-using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;
+using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.BackgroundImageRef;
+namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.BackgroundImageRef;
 
 public interface ITableItemBackgroundImageViewModel : ITableItemRefBaseViewModel<ITableItemRefBackgroundImage>,
     IHighlightMouseOverInformation

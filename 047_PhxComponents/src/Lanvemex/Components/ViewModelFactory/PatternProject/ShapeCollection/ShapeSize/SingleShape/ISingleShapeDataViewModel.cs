@@ -5,29 +5,29 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.ViewModelFactory;
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;
-using Lanvemex.Components.ViewModelFactory.Base.Table.TableRepository;
-using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern.PendingForm;
-using Lanvemex.Components.ViewModelFactory.PatternProject.RepositoryCollection;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.GoreRepository;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine.Node;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
-using Lanvemex.Components.ViewModelFactory.StaticRepositories;
-using Lanvemex.Components.ViewModelFactory.StaticRepositories.ShapeInputType;
-using Lanvemex.Components.ViewModelFactory.StaticRepositories.ShapeInputUnit;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.ViewModelFactory;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Base.Table.TableItem;
+using Phx.Components.ViewModelFactory.Base.Table.TableRepository;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern.PendingForm;
+using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.GoreRepository;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine.Node;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
+using Phx.Components.ViewModelFactory.StaticRepositories;
+using Phx.Components.ViewModelFactory.StaticRepositories.ShapeInputType;
+using Phx.Components.ViewModelFactory.StaticRepositories.ShapeInputUnit;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
+namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 
 /// <summary>
 /// View model for one shape of a shape size; it pairs key setters with resolved view models and

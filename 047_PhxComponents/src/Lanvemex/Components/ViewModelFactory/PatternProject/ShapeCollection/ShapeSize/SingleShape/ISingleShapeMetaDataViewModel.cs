@@ -1,12 +1,12 @@
 using Phx.Components.Data;
 using Phx.Components.Data.KnittingTechnique;
 using Phx.Components.Data.PatternData.Shape;
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.Base.Table.TableRepository;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Base.Table.TableRepository;
 using System;
 using System.ComponentModel;
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
+namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 
 /// <summary>
 /// Meta data of a single shape: usage flags, grading view position and prebuilt thumbnails at fixed

@@ -1,17 +1,17 @@
 using Phx.Components.Data.PatternData.State;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper.StepMark;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper.StepMark;
 using System.Linq;
-using Lanvemex.Components.Control.NamedPosition;
+using Phx.Components.Control.NamedPosition;
 using Phx.Components.Data.PatternProject.PatternCollection;
 using Phx.Components.Data.PatternProject.PatternCollection.ControlDataClamps.Base;
 using Phx.Components.Data.PatternProject.PatternCollection.ControlDataRepositories.CollectionClamp;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.CollectionClamp;
-using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.NeedleData.NeedleDataUnionKeys;
+using Phx.Components.Infrastructure;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.CollectionClamp;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.NeedleData.NeedleDataUnionKeys;
 
-namespace Lanvemex.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
+namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
 {
     public partial class SearchOrReplaceOptionViewModel : BindingBase, ICleanup
     {

@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.UI.VmControls.Common.StatisticsTool.MainContainer
+namespace Phx.Components.UI.VmControls.Common.StatisticsTool.MainContainer
 {
 	using System;
 	using System.Collections.Generic;

@@ -1,10 +1,10 @@
 using Phx.Components.Data.PatternData.State;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.ViewModelFactory.PatternProject;
-using Lanvemex.Components.ViewModelFactory.ViewModel;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.ViewModelFactory.PatternProject;
+using Phx.Components.ViewModelFactory.ViewModel;
 using System.Windows.Controls;
 
-namespace Lanvemex.Components.UI.VmControls.Common.StatisticsTool.SubContainer
+namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
 {
     public partial class RackingCorrectionSubContainerControl : UserControlBase
     {

@@ -1,22 +1,22 @@
 using Lanvemex.Basics.DataStructures;
-using Lanvemex.Components.Framework;
-using Lanvemex.Components.UI.VmControls.Common.StatisticsTool.MainContainer;
-using Lanvemex.Components.UI.VmControls.Common.StatisticsTool.Helper;
-using Lanvemex.Components.Business;
-using Lanvemex.Components.Controls.PlugIns.MenuItemControl;
+using Phx.Components.Framework;
+using Phx.Components.UI.VmControls.Common.StatisticsTool.MainContainer;
+using Phx.Components.UI.VmControls.Common.StatisticsTool.Helper;
+using Phx.Components.Business;
+using Phx.Components.Controls.PlugIns.MenuItemControl;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.UI.Dialogs.Common.StatisticsTool;
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.RackingCorrectionRef;
-using Lanvemex.Components.ViewModelFactory.StaticRepositories.Machine.MachineModels;
-using Lanvemex.Translation;
+using Phx.Components.UI.Dialogs.Common.StatisticsTool;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.RackingCorrectionRef;
+using Phx.Components.ViewModelFactory.StaticRepositories.Machine.MachineModels;
+using Phx.Translation;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Lanvemex.Components.UI.VmControls.Common.StatisticsTool.SubContainer
+namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
 {
     public partial class RackingCorrectionSubContainerViewModel : BaseContainerViewModel<StatisticsToolTab>
     {

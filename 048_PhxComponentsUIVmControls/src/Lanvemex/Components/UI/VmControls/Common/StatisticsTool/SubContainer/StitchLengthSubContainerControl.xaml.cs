@@ -1,6 +1,6 @@
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.BaseClasses;
 
-namespace Lanvemex.Components.UI.VmControls.Common.StatisticsTool.SubContainer
+namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
 {
     public partial class StitchLengthSubContainerControl : UserControlBase
     {

@@ -1,29 +1,29 @@
 using Lanvemex.Basics.DataStructures;
-using Lanvemex.Components.Framework;
-using Lanvemex.Components.UI.VmControls.Common.StatisticsTool.MainContainer;
-using Lanvemex.Components.UI.VmControls.Common.StatisticsTool.Helper;
-using Lanvemex.Components.Business;
-using Lanvemex.Components.Controls.PlugIns.MenuItemControl;
+using Phx.Components.Framework;
+using Phx.Components.UI.VmControls.Common.StatisticsTool.MainContainer;
+using Phx.Components.UI.VmControls.Common.StatisticsTool.Helper;
+using Phx.Components.Business;
+using Phx.Components.Controls.PlugIns.MenuItemControl;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.UI.Dialogs.Common.StatisticsTool;
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.RackingCorrectionRef;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLengthRef;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.StitchWidthRef;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.ThreadPathRef;
-using Lanvemex.Components.ViewModelFactory.StaticRepositories.Machine.MachineModels;
-using Lanvemex.Components.ViewModelFactory.StaticRepositories.NeedleAction;
-using Lanvemex.Components.ViewModelFactory.PatternProject;
-using Lanvemex.Components.ViewModelFactory.ViewModel;
-using Lanvemex.Translation;
+using Phx.Components.UI.Dialogs.Common.StatisticsTool;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.RackingCorrectionRef;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLengthRef;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchWidthRef;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ThreadPathRef;
+using Phx.Components.ViewModelFactory.StaticRepositories.Machine.MachineModels;
+using Phx.Components.ViewModelFactory.StaticRepositories.NeedleAction;
+using Phx.Components.ViewModelFactory.PatternProject;
+using Phx.Components.ViewModelFactory.ViewModel;
+using Phx.Translation;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
 
-namespace Lanvemex.Components.UI.VmControls.Common.StatisticsTool.SubContainer
+namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
 {
     public partial class StitchLengthSubContainerViewModel : BaseContainerViewModel<StatisticsToolTab>
     {

@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.UI.VmControls.Common.StatisticsTool.SubContainer
+namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
 {
 	using System;
 	using System.Collections.Generic;
@@ -7,26 +7,26 @@ namespace Lanvemex.Components.UI.VmControls.Common.StatisticsTool.SubContainer
 	using System.Windows.Controls;
 	using System.Windows.Media;
 	using System.Windows.Shapes;
-	using Lanvemex.Components.Business;
+	using Phx.Components.Business;
 	using Phx.Components.Data;
 	using Phx.Components.Data.PatternData.Tables;
-	using Lanvemex.Components.Infrastructure;
-	using Lanvemex.Components.UI.BasicControls.BaseClasses;
-	using Lanvemex.Components.UI.BasicControls.Extensions;
-	using Lanvemex.Components.UI.Dialogs.Common.StatisticsTool;
-	using Lanvemex.Components.UI.VmControls.Common.StatisticsTool.Helper;
-	using Lanvemex.Components.UI.VmControls.Common.StatisticsTool.MainContainer;
-	using Lanvemex.Components.ViewModelFactory.Base;
-	using Lanvemex.Components.ViewModelFactory.Base.Table;
-	using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;
-	using Lanvemex.Components.ViewModelFactory.PatternProject;
-	using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.Order;
-	using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.Order.MultiSystemYarnCarrierRef;
-	using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.Order.PlatingYarnCarrierRef;
-	using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.Order.YcRef;
-	using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
-	using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.YciRef;
-	using Lanvemex.Extensions.UI;
+	using Phx.Components.Infrastructure;
+	using Phx.Components.UI.BasicControls.BaseClasses;
+	using Phx.Components.UI.BasicControls.Extensions;
+	using Phx.Components.UI.Dialogs.Common.StatisticsTool;
+	using Phx.Components.UI.VmControls.Common.StatisticsTool.Helper;
+	using Phx.Components.UI.VmControls.Common.StatisticsTool.MainContainer;
+	using Phx.Components.ViewModelFactory.Base;
+	using Phx.Components.ViewModelFactory.Base.Table;
+	using Phx.Components.ViewModelFactory.Base.Table.TableItem;
+	using Phx.Components.ViewModelFactory.PatternProject;
+	using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order;
+	using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.MultiSystemYarnCarrierRef;
+	using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.PlatingYarnCarrierRef;
+	using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.YcRef;
+	using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
+	using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YciRef;
+	using Phx.Extensions.UI;
 	using GongSolutions.Wpf.DragDrop.Utilities;
 
 	/// <summary>

@@ -1,4 +1,4 @@
-namespace Lanvemex.Components.UI.VmControls.Common.StatisticsTool.SubContainer
+namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
 {
 	using System.Collections.Generic;
 	using System.Linq;

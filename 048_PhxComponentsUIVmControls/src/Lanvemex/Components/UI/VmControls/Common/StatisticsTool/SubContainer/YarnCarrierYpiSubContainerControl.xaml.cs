@@ -1,18 +1,18 @@
-namespace Lanvemex.Components.UI.VmControls.Common.StatisticsTool.SubContainer
+namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
 {
 	using System.Collections.Generic;
 	using System.Linq;
-	using Lanvemex.Components.Business;
+	using Phx.Components.Business;
 	using Phx.Components.Data;
 	using Phx.Components.Data.PatternData.Tables;
-	using Lanvemex.Components.UI.BasicControls.BaseClasses;
-	using Lanvemex.Components.UI.Dialogs.Common.StatisticsTool;
-	using Lanvemex.Components.UI.VmControls.Common.StatisticsTool.Helper;
-	using Lanvemex.Components.UI.VmControls.Common.StatisticsTool.MainContainer;
-	using Lanvemex.Components.ViewModelFactory.Base;
-	using Lanvemex.Components.ViewModelFactory.Base.Table;
-	using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;
-	using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.YpiRef;
+	using Phx.Components.UI.BasicControls.BaseClasses;
+	using Phx.Components.UI.Dialogs.Common.StatisticsTool;
+	using Phx.Components.UI.VmControls.Common.StatisticsTool.Helper;
+	using Phx.Components.UI.VmControls.Common.StatisticsTool.MainContainer;
+	using Phx.Components.ViewModelFactory.Base;
+	using Phx.Components.ViewModelFactory.Base.Table;
+	using Phx.Components.ViewModelFactory.Base.Table.TableItem;
+	using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YpiRef;
 
 	/// <summary>
 	/// Interaction logic for <see cref="YarnCarrierYpiSubContainerControl.xaml"/>

@@ -5,14 +5,14 @@ using GongSolutions.Wpf.DragDrop;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.QueryExtensions;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.ViewModelFactory.PatternProject;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.ColorSchemaRef;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.ViewModelFactory.PatternProject;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorSchemaRef;
 
 using JetBrains.Annotations;
 
-namespace Lanvemex.Components.UI.VmControls.Common.Tables.ColorCombination
+namespace Phx.Components.UI.VmControls.Common.Tables.ColorCombination
 {
     /// <summary>
     /// Row view model for one yarn colour of the selected combination; it is also the drop target

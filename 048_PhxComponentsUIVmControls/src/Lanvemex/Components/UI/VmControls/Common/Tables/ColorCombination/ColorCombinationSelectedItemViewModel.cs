@@ -4,11 +4,11 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.QueryExtensions;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.Tables.Base;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.ViewModelFactory.PatternProject;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.ColorSchemaRef;
+using Phx.Components.Infrastructure;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.ViewModelFactory.PatternProject;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorSchemaRef;
 
 using System.Collections.ObjectModel;
 using System.Windows.Data;
@@ -16,7 +16,7 @@ using System.Windows.Threading;
 
 using JetBrains.Annotations;
 
-namespace Lanvemex.Components.UI.VmControls.Common.Tables.ColorCombination
+namespace Phx.Components.UI.VmControls.Common.Tables.ColorCombination
 {
     /// <summary>
     /// Shows the colours of one selected combination; the rows are rebuilt whenever the combination

@@ -1,6 +1,6 @@
-using Lanvemex.Components.UI.VmControls.Common.Tables.Base;
+using Phx.Components.UI.VmControls.Common.Tables.Base;
 
-namespace Lanvemex.Components.UI.VmControls.Common.Tables.ColorCombination
+namespace Phx.Components.UI.VmControls.Common.Tables.ColorCombination
 {
     public partial class TableColorCombinationControl
     {

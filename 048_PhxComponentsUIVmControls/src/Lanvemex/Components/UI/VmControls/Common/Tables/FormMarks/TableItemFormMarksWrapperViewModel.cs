@@ -2,21 +2,21 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
-using Lanvemex.Components.UI.VmControls.Common.KnittingActionSelector;
-using Lanvemex.Components.UI.VmControls.Common.KnittingActionSelector.Helper;
-using Lanvemex.Components.UI.VmControls.Common.Tables.Base;
-using Lanvemex.Components.UI.VmControls.Common.Tables.Base.Columns;
+using Phx.Components.UI.VmControls.Common.KnittingActionSelector;
+using Phx.Components.UI.VmControls.Common.KnittingActionSelector.Helper;
+using Phx.Components.UI.VmControls.Common.Tables.Base;
+using Phx.Components.UI.VmControls.Common.Tables.Base.Columns;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements.Base;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.ViewModelFactory;
-using Lanvemex.Components.ViewModelFactory.PatternProject.Base;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.FormMarksRef;
+using Phx.Components.ViewModelFactory;
+using Phx.Components.ViewModelFactory.PatternProject.Base;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormMarksRef;
 using IKnittingElement = Phx.Components.Data.PatternData.KnittingElements.Base.IKnittingElement;
-using Lanvemex.Components.ViewModelFactory.PatternProject.KnittingElements.Base;
+using Phx.Components.ViewModelFactory.PatternProject.KnittingElements.Base;
 
-namespace Lanvemex.Components.UI.VmControls.Common.Tables.FormMarks {
+namespace Phx.Components.UI.VmControls.Common.Tables.FormMarks {
 	public class TableItemFormMarksWrapperViewModel : TableItemBaseWrapperViewModel<ITableItemRefFormMarks, ITableItemFormMarksViewModel> {
 
 		bool isKnittingElementSelectorOpen;

@@ -15,49 +15,49 @@ using System.Xml.Linq;
 using ActiproSoftware.Windows;
 using JetBrains.Annotations;
 using Microsoft.WindowsAPICodePack.Dialogs;
-using Lanvemex.Components.Business;
+using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
-using Lanvemex.Components.UI.BasicControls.Enums;
-using Lanvemex.Components.UI.BasicControls.Extensions;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Components.UI.BasicControls.Helpers.EventArgumentHelper;
-using Lanvemex.Components.UI.Dialogs.Common.SyntaxTextEditor;
-using Lanvemex.Components.UI.VmControls.Common.Tables.Base;
-using Lanvemex.Components.UI.VmControls.Pattern.Configuration;
-using Lanvemex.Components.UI.VmControls.Pattern.Configuration.FurtherFunctions.Duro.GlobalSintralFunctions;
-using Lanvemex.Components.UI.VmControls.Pattern.Configuration.Helper;
-using Lanvemex.Components.UI.VmControls.Pattern.Configuration.Interfaces;
-using Lanvemex.Components.UI.VmControls.Pattern.Configuration.RegionizedConfiguration;
-using Lanvemex.Components.UI.VmControls.Pattern.Configuration.Sections;
-using Lanvemex.Components.UI.VmControls.Resources;
-using Lanvemex.Components.ViewModelFactory.DefaultItems;
-using Lanvemex.Components.ViewModelFactory.PatternProject;
-using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.Configuration;
-using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.Order;
-using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.GlobalSintralFunctionCallRef;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.SinglePatternGroupRef;
-using Lanvemex.Components.ViewModelFactory.StaticRepositories.SintralInstructionPosition;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
+using Phx.Components.UI.BasicControls.Enums;
+using Phx.Components.UI.BasicControls.Extensions;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.BasicControls.Helpers.EventArgumentHelper;
+using Phx.Components.UI.Dialogs.Common.SyntaxTextEditor;
+using Phx.Components.UI.VmControls.Common.Tables.Base;
+using Phx.Components.UI.VmControls.Pattern.Configuration;
+using Phx.Components.UI.VmControls.Pattern.Configuration.FurtherFunctions.Duro.GlobalSintralFunctions;
+using Phx.Components.UI.VmControls.Pattern.Configuration.Helper;
+using Phx.Components.UI.VmControls.Pattern.Configuration.Interfaces;
+using Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfiguration;
+using Phx.Components.UI.VmControls.Pattern.Configuration.Sections;
+using Phx.Components.UI.VmControls.Resources;
+using Phx.Components.ViewModelFactory.DefaultItems;
+using Phx.Components.ViewModelFactory.PatternProject;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Configuration;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.GlobalSintralFunctionCallRef;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.SinglePatternGroupRef;
+using Phx.Components.ViewModelFactory.StaticRepositories.SintralInstructionPosition;
 using Lanvemex.Data;
-using Lanvemex.Extensions;
-using Lanvemex.Translation;
+using Phx.Extensions;
+using Phx.Translation;
 using Lanvemex.Xml.Extensions;
 
 #endregion Using Directives
 
-namespace Lanvemex.Components.UI.VmControls.Common.Tables.GlobalSintralFunctionCall
+namespace Phx.Components.UI.VmControls.Common.Tables.GlobalSintralFunctionCall
 {
     /// <summary>
-    /// Provides a ViewModel for <see cref="Lanvemex.Components.UI.VmControls.Common.Tables.GlobalSintralFunctionCall.TableGlobalSintralFunctionCallControl"/>
+    /// Provides a ViewModel for <see cref="Phx.Components.UI.VmControls.Common.Tables.GlobalSintralFunctionCall.TableGlobalSintralFunctionCallControl"/>
     /// </summary>
     /// <seealso>
     ///     <cref>
-    ///         Lanvemex.Components.UI.VmControls.Common.Tables.Base.TableBaseControlViewModel&lt;Phx.Components.Data.PatternData.Tables.ITableRefGlobalSintralFunctionCall, Phx.Components.Data.PatternData.Tables.ITableItemRefGlobalSintralFunctionCall, Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.GlobalSintralFunctionCallRef.ITableItemGlobalSintralFunctionCallViewModel, Lanvemex.Components.UI.VmControls.Common.Tables.GlobalSintralFunctionCall.TableItemGlobalSintralFunctionCallWrapperViewModel&gt;
+    ///         Phx.Components.UI.VmControls.Common.Tables.Base.TableBaseControlViewModel&lt;Phx.Components.Data.PatternData.Tables.ITableRefGlobalSintralFunctionCall, Phx.Components.Data.PatternData.Tables.ITableItemRefGlobalSintralFunctionCall, Phx.Components.ViewModelFactory.PatternProject.TableRepositories.GlobalSintralFunctionCallRef.ITableItemGlobalSintralFunctionCallViewModel, Phx.Components.UI.VmControls.Common.Tables.GlobalSintralFunctionCall.TableItemGlobalSintralFunctionCallWrapperViewModel&gt;
     ///     </cref>
     /// </seealso>
     [HelpTopic(HelpTopicId.TableGlobalSintralFunctionCall)]

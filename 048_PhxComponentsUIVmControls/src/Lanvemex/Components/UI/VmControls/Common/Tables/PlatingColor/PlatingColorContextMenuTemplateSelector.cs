@@ -1,12 +1,12 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using Lanvemex.Components.UI.VmControls.Common.Tables.PlatingColor;
-using Lanvemex.Components.ViewModelFactory.DefaultItems;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.YpiRef;
-using Lanvemex.Components.ViewModelFactory.StaticRepositories.WeftYarnFlags;
+using Phx.Components.UI.VmControls.Common.Tables.PlatingColor;
+using Phx.Components.ViewModelFactory.DefaultItems;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YpiRef;
+using Phx.Components.ViewModelFactory.StaticRepositories.WeftYarnFlags;
 
-namespace Lanvemex.Components.UI.VmControls.Common.Tables.PlatingColor;
+namespace Phx.Components.UI.VmControls.Common.Tables.PlatingColor;
 
 /// <summary>
 /// Picks the context menu template by the runtime type of the row item; items matching none of the

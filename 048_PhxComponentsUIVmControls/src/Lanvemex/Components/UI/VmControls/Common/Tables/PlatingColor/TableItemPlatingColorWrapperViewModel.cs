@@ -3,13 +3,13 @@ using System.Windows.Media;
 
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.UI.BasicControls.Contracts;
-using Lanvemex.Components.UI.VmControls.Common.NewColorSelection;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.PlatingColorRef;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.Contracts;
+using Phx.Components.UI.VmControls.Common.NewColorSelection;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.PlatingColorRef;
 
-namespace Lanvemex.Components.UI.VmControls.Common.Tables.PlatingColor;
+namespace Phx.Components.UI.VmControls.Common.Tables.PlatingColor;
 
 public class TableItemPlatingColorWrapperViewModel(TablePlatingColorControlViewModel parentViewModel,
     ITableItemPlatingColorViewModel itemViewModel) : BindingBase, IChangeableColor

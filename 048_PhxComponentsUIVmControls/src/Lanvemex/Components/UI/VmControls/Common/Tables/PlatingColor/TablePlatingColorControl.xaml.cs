@@ -2,9 +2,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-using Lanvemex.Components.UI.VmControls.Common.Tables.Base;
+using Phx.Components.UI.VmControls.Common.Tables.Base;
 
-namespace Lanvemex.Components.UI.VmControls.Common.Tables.PlatingColor;
+namespace Phx.Components.UI.VmControls.Common.Tables.PlatingColor;
 
 /// <summary>
 /// Interaction logic for TablePlatingColorControl.xaml

@@ -4,14 +4,14 @@ using System.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.BasicData.Tables;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Localization.MultiBindingConverter;
-using Lanvemex.Components.UI.BasicControls.Contracts;
-using Lanvemex.Components.UI.BasicControls.Enums;
-using Lanvemex.Components.UI.VmControls.Common.Tables.Base;
-using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLengthGroup;
+using Phx.Components.Localization.MultiBindingConverter;
+using Phx.Components.UI.BasicControls.Contracts;
+using Phx.Components.UI.BasicControls.Enums;
+using Phx.Components.UI.VmControls.Common.Tables.Base;
+using Phx.Components.ViewModelFactory.Base.Table.TableItem;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLengthGroup;
 
-namespace Lanvemex.Components.UI.VmControls.Common.Tables.StitchLengthGroup
+namespace Phx.Components.UI.VmControls.Common.Tables.StitchLengthGroup
 {
     /// <summary>
     /// Wraps one stitch length group row for the table, either as the group's main row or as one of

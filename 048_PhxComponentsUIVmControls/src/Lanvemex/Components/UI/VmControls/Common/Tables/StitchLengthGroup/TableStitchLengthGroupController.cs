@@ -1,8 +1,8 @@
 using System.Windows;
-using Lanvemex.Components.Localization.Helpers;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLengthGroup;
+using Phx.Components.Localization.Helpers;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLengthGroup;
 
-namespace Lanvemex.Components.UI.VmControls.Common.Tables.StitchLengthGroup
+namespace Phx.Components.UI.VmControls.Common.Tables.StitchLengthGroup
 {
     public class TableStitchLengthGroupController
     {

@@ -1,12 +1,12 @@
-namespace Lanvemex.Components.UI.VmControls.Pattern.Configuration.Sections
+namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
 {
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Markup;
 using System.Windows.Media.Animation;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using P=Lanvemex.Components;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using P=Phx.Components;
 
 
 /// <summary>

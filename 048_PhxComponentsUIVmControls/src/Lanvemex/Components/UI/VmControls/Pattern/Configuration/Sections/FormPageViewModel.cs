@@ -2,20 +2,20 @@ using System.Linq;
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
-using Lanvemex.Components.Framework;
-using Lanvemex.Components.ViewModelFactory;
+using Phx.Components.Framework;
+using Phx.Components.ViewModelFactory;
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.PatternProject;
 
-using Lanvemex.Components.UI.VmControls.Common.KnittingActionSelector;
-using Lanvemex.Components.UI.VmControls.Pattern.Configuration.Helper;
-using Lanvemex.Components.UI.VmControls.Pattern.Configuration.Interfaces;
-using Lanvemex.Components.UI.VmControls.Pattern.Configuration.RegionizedConfiguration;
-using P = Lanvemex.Components;
-namespace Lanvemex.Components.UI.VmControls.Pattern.Configuration.Sections;
+using Phx.Components.UI.VmControls.Common.KnittingActionSelector;
+using Phx.Components.UI.VmControls.Pattern.Configuration.Helper;
+using Phx.Components.UI.VmControls.Pattern.Configuration.Interfaces;
+using Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfiguration;
+using P = Phx.Components;
+namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections;
 
 /// <summary>
 /// FormPageViewModel

@@ -1,8 +1,8 @@
-namespace Lanvemex.Components.UI.VmControls.Pattern.Configuration.Sections
+namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
 {
 using System.Windows;
 using System.Windows.Controls;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.BaseClasses;
 
 
 /// <summary>

@@ -5,17 +5,17 @@ using JetBrains.Annotations;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.Infrastructure;
-using Lanvemex.Components.UI.ApplicationService;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.UI.VmControls.Pattern.YarnCarrierRefControls.Helper;
-using Lanvemex.Components.UI.VmControls.Pattern.YarnCarrierRefControls.YarnCarrierPropertiesTechPreset;
-using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;
-using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.Order.YcRef;
-using Lanvemex.Extensions;
+using Phx.Components.Infrastructure;
+using Phx.Components.UI.ApplicationService;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.Helper;
+using Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.YarnCarrierPropertiesTechPreset;
+using Phx.Components.ViewModelFactory.Base.Table.TableItem;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.YcRef;
+using Phx.Extensions;
 
-namespace Lanvemex.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModelTechPreset
+namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModelTechPreset
 {
 	public class YcDomainTechPresetViewModel : BindingBase, ICleanup
 	{

@@ -1,7 +1,7 @@
-namespace Lanvemex.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModelTechPreset
+namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModelTechPreset
 {
-    using Lanvemex.Components.Infrastructure;
-    using Lanvemex.Components.UI.BasicControls.BaseClasses;
+    using Phx.Components.Infrastructure;
+    using Phx.Components.UI.BasicControls.BaseClasses;
     using System.Collections.Generic;
 
     /// <summary>

@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace Lanvemex.Components.UI.VmControls.Shape.CurveParameter.CurveParameterParts;
+namespace Phx.Components.UI.VmControls.Shape.CurveParameter.CurveParameterParts;
 
 public partial class CurveParameterPartUserdefined
 {

@@ -1,7 +1,7 @@
 using System.Windows;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 
-namespace Lanvemex.Components.UI.VmControls.Shape.CurveParameter.CurveParameterPopup;
+namespace Phx.Components.UI.VmControls.Shape.CurveParameter.CurveParameterPopup;
 
 ///<summary>
 /// 曲线生成参数弹窗的静态控制器，用于统一处理属性应用逻辑

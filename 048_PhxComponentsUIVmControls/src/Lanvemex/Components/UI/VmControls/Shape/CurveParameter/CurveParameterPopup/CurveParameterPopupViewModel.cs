@@ -1,11 +1,11 @@
 using System.Windows.Input;
-using Lanvemex.Components.UI.ApplicationService;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.UI.VmControls.Shape.ShapeLineAttribute;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
+using Phx.Components.UI.ApplicationService;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.VmControls.Shape.ShapeLineAttribute;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 
-namespace Lanvemex.Components.UI.VmControls.Shape.CurveParameter.CurveParameterPopup;
+namespace Phx.Components.UI.VmControls.Shape.CurveParameter.CurveParameterPopup;
 
 ///<summary>
 /// 曲线生成参数ViewModel

@@ -1,7 +1,7 @@
 using System.Windows.Controls;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.BaseClasses;
 
-namespace Lanvemex.Components.UI.VmControls.Shape.CurveParameter.CurveParameterPopup;
+namespace Phx.Components.UI.VmControls.Shape.CurveParameter.CurveParameterPopup;
 
 ///<summary>
 /// 曲线生成参数弹窗

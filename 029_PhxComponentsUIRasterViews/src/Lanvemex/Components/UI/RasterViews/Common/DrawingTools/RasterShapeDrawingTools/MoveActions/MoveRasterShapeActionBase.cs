@@ -1,12 +1,12 @@
-using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
-using Lanvemex.Components.UI.RasterViews.Common.DrawingVisuals.RasterShapeVisuals;
+using Phx.Components.UI.RasterViews.Common.VisualHosts;
+using Phx.Components.UI.RasterViews.Common.DrawingVisuals.RasterShapeVisuals;
 using Phx.Components.Data;
-using Lanvemex.Components.Business;
-using Lanvemex.Components.UI.RasterViews.Common.Interfaces;
-using Lanvemex.Extensions.UI;
+using Phx.Components.Business;
+using Phx.Components.UI.RasterViews.Common.Interfaces;
+using Phx.Extensions.UI;
 using System.Windows;
 
-namespace Lanvemex.Components.UI.RasterViews.Common.DrawingTools.RasterShapeDrawingTools.MoveActions
+namespace Phx.Components.UI.RasterViews.Common.DrawingTools.RasterShapeDrawingTools.MoveActions
 {
   /// <summary>
   /// Base for actions that move a raster shape visual by whole rows and columns. Subclasses turn a

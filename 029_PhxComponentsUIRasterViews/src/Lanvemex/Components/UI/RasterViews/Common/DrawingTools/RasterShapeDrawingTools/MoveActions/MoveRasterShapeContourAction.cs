@@ -1,9 +1,9 @@
-using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
-using Lanvemex.Components.UI.RasterViews.Common.DrawingVisuals.RasterShapeVisuals;
+using Phx.Components.UI.RasterViews.Common.VisualHosts;
+using Phx.Components.UI.RasterViews.Common.DrawingVisuals.RasterShapeVisuals;
 using Phx.Components.Data;
-using Lanvemex.Extensions.UI;
+using Phx.Extensions.UI;
 
-namespace Lanvemex.Components.UI.RasterViews.Common.DrawingTools.RasterShapeDrawingTools.MoveActions
+namespace Phx.Components.UI.RasterViews.Common.DrawingTools.RasterShapeDrawingTools.MoveActions
 {
   internal class MoveRasterShapeContourAction : MoveRasterShapePartActionBase<RasterShapeContourVisual>
   {

@@ -1,10 +1,10 @@
-using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
-using Lanvemex.Components.UI.RasterViews.Common.DrawingVisuals.RasterShapeVisuals;
+using Phx.Components.UI.RasterViews.Common.VisualHosts;
+using Phx.Components.UI.RasterViews.Common.DrawingVisuals.RasterShapeVisuals;
 using Phx.Components.Data;
-using Lanvemex.Components.Business;
-using Lanvemex.Components.UI.RasterViews.Common.Interfaces;
+using Phx.Components.Business;
+using Phx.Components.UI.RasterViews.Common.Interfaces;
 
-namespace Lanvemex.Components.UI.RasterViews.Common.DrawingTools.RasterShapeDrawingTools.MoveActions
+namespace Phx.Components.UI.RasterViews.Common.DrawingTools.RasterShapeDrawingTools.MoveActions
 {
   /// <summary>
   /// Base for moves of one part of a shape that may be locked to a single axis.

@@ -1,11 +1,11 @@
-using Lanvemex.Components.Business;
+using Phx.Components.Business;
 using Phx.Components.Data;
-using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
-using Lanvemex.Components.UI.RasterViews.Common.DrawingVisuals.SingleShapeVisuals;
-using Lanvemex.Components.UI.RasterViews.Common.Interfaces;
-using Lanvemex.Extensions.UI;
+using Phx.Components.UI.RasterViews.Common.VisualHosts;
+using Phx.Components.UI.RasterViews.Common.DrawingVisuals.SingleShapeVisuals;
+using Phx.Components.UI.RasterViews.Common.Interfaces;
+using Phx.Extensions.UI;
 
-namespace Lanvemex.Components.UI.RasterViews.Common.DrawingTools.SingleShapeDrawingTools.MoveActions
+namespace Phx.Components.UI.RasterViews.Common.DrawingTools.SingleShapeDrawingTools.MoveActions
 {
     /// <summary>
     /// Base for one drag of a single shape part. MoveDelta is called repeatedly during the drag for

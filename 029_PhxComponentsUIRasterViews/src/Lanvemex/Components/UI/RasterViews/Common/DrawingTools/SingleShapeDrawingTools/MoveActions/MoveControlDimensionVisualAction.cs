@@ -1,10 +1,10 @@
 using System.Windows;
 using Phx.Components.Data;
-using Lanvemex.Components.UI.RasterViews.Common.DrawingVisuals.SingleShapeVisuals;
-using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
-using Lanvemex.Extensions.UI;
+using Phx.Components.UI.RasterViews.Common.DrawingVisuals.SingleShapeVisuals;
+using Phx.Components.UI.RasterViews.Common.VisualHosts;
+using Phx.Extensions.UI;
 
-namespace Lanvemex.Components.UI.RasterViews.Common.DrawingTools.SingleShapeDrawingTools.MoveActions
+namespace Phx.Components.UI.RasterViews.Common.DrawingTools.SingleShapeDrawingTools.MoveActions
 {
     class MoveControlDimensionVisualAction : MoveSingleShapePartVisualActionBase<ControlDimensionVisual>
     {

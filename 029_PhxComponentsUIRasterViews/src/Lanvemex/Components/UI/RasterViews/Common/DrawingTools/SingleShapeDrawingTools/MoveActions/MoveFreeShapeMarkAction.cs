@@ -1,7 +1,7 @@
-using Lanvemex.Components.UI.RasterViews.Common.DrawingVisuals.SingleShapeVisuals;
-using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
+using Phx.Components.UI.RasterViews.Common.DrawingVisuals.SingleShapeVisuals;
+using Phx.Components.UI.RasterViews.Common.VisualHosts;
 
-namespace Lanvemex.Components.UI.RasterViews.Common.DrawingTools.SingleShapeDrawingTools.MoveActions
+namespace Phx.Components.UI.RasterViews.Common.DrawingTools.SingleShapeDrawingTools.MoveActions
 {
     /// <summary>
     /// Free marks move like shape line points, but without line echoes or a committing step of

@@ -1,18 +1,18 @@
-using Lanvemex.Components.Business;
+using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Shape;
-using Lanvemex.Components.UI.ApplicationService;
-using Lanvemex.Components.UI.RasterViews.Common.DrawingVisuals.SingleShapeVisuals;
-using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
-using Lanvemex.Components.UI.RasterViews.ViewModels.Models.SingleShape;
-using Lanvemex.Extensions;
-using Lanvemex.Extensions.UI;
+using Phx.Components.UI.ApplicationService;
+using Phx.Components.UI.RasterViews.Common.DrawingVisuals.SingleShapeVisuals;
+using Phx.Components.UI.RasterViews.Common.VisualHosts;
+using Phx.Components.UI.RasterViews.ViewModels.Models.SingleShape;
+using Phx.Extensions;
+using Phx.Extensions.UI;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
 
-namespace Lanvemex.Components.UI.RasterViews.Common.DrawingTools.SingleShapeDrawingTools.MoveActions
+namespace Phx.Components.UI.RasterViews.Common.DrawingTools.SingleShapeDrawingTools.MoveActions
 {
     /// <summary>
     /// Moving an outline point hides the original lines that touch it and draws echo lines instead.

@@ -1,10 +1,10 @@
-using Lanvemex.Components.Business;
+using Phx.Components.Business;
 using Phx.Components.Data;
-using Lanvemex.Components.UI.RasterViews.Common.DrawingVisuals.SingleShapeVisuals;
-using Lanvemex.Components.UI.RasterViews.Common.Interfaces;
-using Lanvemex.Components.UI.RasterViews.Common.VisualHosts;
+using Phx.Components.UI.RasterViews.Common.DrawingVisuals.SingleShapeVisuals;
+using Phx.Components.UI.RasterViews.Common.Interfaces;
+using Phx.Components.UI.RasterViews.Common.VisualHosts;
 
-namespace Lanvemex.Components.UI.RasterViews.Common.DrawingTools.SingleShapeDrawingTools.MoveActions
+namespace Phx.Components.UI.RasterViews.Common.DrawingTools.SingleShapeDrawingTools.MoveActions
 {
     /// <summary>
     /// Adds the direction lock shared by moves of shape parts.

@@ -1,9 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Xaml.Behaviors;
-using Lanvemex.Components.UI.MainWindow.ViewModel.ToolWindowContent.ColorArrangementList;
+using Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.ColorArrangementList;
 
-namespace Lanvemex.Components.UI.MainWindow.View.ToolWindowContent.ColorArrangementList.Behaviors;
+namespace Phx.Components.UI.MainWindow.View.ToolWindowContent.ColorArrangementList.Behaviors;
 
 /// <summary>
 /// Behavior that scrolls into view to the given <see cref="ColorArrangementItemWrapperViewModel"/> element.

@@ -4,18 +4,18 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Lanvemex.Components.Business;
-using Lanvemex.Components.Business.Localizing;
+using Phx.Components.Business;
+using Phx.Components.Business.Localizing;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.CustomMeta;
 using Phx.Components.Data.PatternData.PatternProject;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingElementList.Helper;
-using Lanvemex.Components.UI.MainWindow.ViewModel.ToolWindowContent.PatternElementList;
-using Lanvemex.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingElementList.Helper;
+using Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.PatternElementList;
+using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 
-namespace Lanvemex.Components.UI.MainWindow.View.ToolWindowContent.PatternElementList.Behaviors;
+namespace Phx.Components.UI.MainWindow.View.ToolWindowContent.PatternElementList.Behaviors;
 
 using Microsoft.Xaml.Behaviors;
 

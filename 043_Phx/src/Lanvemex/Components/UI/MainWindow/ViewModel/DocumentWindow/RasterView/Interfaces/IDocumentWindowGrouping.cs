@@ -1,6 +1,6 @@
-using Lanvemex.Components.UI.MainWindow.ViewModel.MainWindow;
+using Phx.Components.UI.MainWindow.ViewModel.MainWindow;
 
-namespace Lanvemex.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView.Interfaces
+namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView.Interfaces
 {
     /// <summary>
     /// Contract for a document window that belongs to a named window group and can be opened or

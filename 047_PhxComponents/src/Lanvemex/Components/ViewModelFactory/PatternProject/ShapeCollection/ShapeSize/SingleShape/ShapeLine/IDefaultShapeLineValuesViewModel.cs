@@ -4,14 +4,14 @@ using Phx.Components.Data.KnittingTechnique;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.Base.Table.TableRepository;
-using Lanvemex.Components.ViewModelFactory.PatternProject.RepositoryCollection;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Base.Table.TableRepository;
+using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading;
 using System;
 using System.ComponentModel;
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
+namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 
 /// <summary>
 /// Default values new shape lines take: fillings per stepping kind, narrowing and widening widths,

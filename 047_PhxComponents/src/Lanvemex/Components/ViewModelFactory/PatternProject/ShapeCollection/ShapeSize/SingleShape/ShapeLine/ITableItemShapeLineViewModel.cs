@@ -3,20 +3,20 @@ using Phx.Components.Data;
 using Phx.Components.Data.KnittingTechnique;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Lanvemex.Components.ViewModelFactory.Base.Table;
-using Lanvemex.Components.ViewModelFactory.Base.Table.TableItem;
-using Lanvemex.Components.ViewModelFactory.Base.Table.TableRepository;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine.Node;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
-using Lanvemex.Components.ViewModelFactory.StaticRepositories.ShapeCurveType;
+using Phx.Components.ViewModelFactory.Base.Table;
+using Phx.Components.ViewModelFactory.Base.Table.TableItem;
+using Phx.Components.ViewModelFactory.Base.Table.TableRepository;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine.Node;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
+using Phx.Components.ViewModelFactory.StaticRepositories.ShapeCurveType;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows.Media;
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
+namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 
 /// <summary>
 /// View model for one shape line table entry: main line or sub line, its stepping, sizes in cm and

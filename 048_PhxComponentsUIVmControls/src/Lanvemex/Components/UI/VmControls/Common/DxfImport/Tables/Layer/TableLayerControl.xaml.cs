@@ -1,7 +1,7 @@
 using JetBrains.Annotations;
-using Lanvemex.Components.UI.VmControls.Common.Tables.Base;
+using Phx.Components.UI.VmControls.Common.Tables.Base;
 
-namespace Lanvemex.Components.UI.VmControls.Common.DxfImport.Tables.Layer;
+namespace Phx.Components.UI.VmControls.Common.DxfImport.Tables.Layer;
 
 [UsedImplicitly]
 [PublicAPI]

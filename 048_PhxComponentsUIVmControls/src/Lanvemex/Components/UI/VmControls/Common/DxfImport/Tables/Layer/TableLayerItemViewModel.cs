@@ -3,17 +3,17 @@ using JetBrains.Annotations;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.UI.BasicControls.CommonDialogs.UserDialogs;
-using Lanvemex.Components.UI.BasicControls.Enums;
-using Lanvemex.Components.UI.Dialogs.Common.ColorSelection;
-using Lanvemex.Components.UI.VmControls.Common.DxfImport.Tables.ShapeElement;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.CommonDialogs.UserDialogs;
+using Phx.Components.UI.BasicControls.Enums;
+using Phx.Components.UI.Dialogs.Common.ColorSelection;
+using Phx.Components.UI.VmControls.Common.DxfImport.Tables.ShapeElement;
 using System.Drawing;
 using System.Windows.Media;
 using Lanvemex;
 
-namespace Lanvemex.Components.UI.VmControls.Common.DxfImport.Tables.Layer;
+namespace Phx.Components.UI.VmControls.Common.DxfImport.Tables.Layer;
 
 /// <summary>
 /// One row in the layer table, wrapping a single layer and showing its name together with its layer

@@ -1,8 +1,8 @@
-using Lanvemex.Components.UI.VmControls.Common.Tables.Base;
+using Phx.Components.UI.VmControls.Common.Tables.Base;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Lanvemex.Components.UI.VmControls.Common.DxfImport.Tables.ShapeElement
+namespace Phx.Components.UI.VmControls.Common.DxfImport.Tables.ShapeElement
 {
     /// <summary>
     /// Interaction logic for TableShapeElementControl.xaml

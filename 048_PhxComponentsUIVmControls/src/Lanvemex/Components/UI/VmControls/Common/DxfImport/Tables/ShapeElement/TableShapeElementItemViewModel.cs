@@ -3,10 +3,10 @@ using Lanvemex.Foundation.Framework.Models;
 using devDept.Eyeshot;
 using devDept.Eyeshot.Translators;
 using JetBrains.Annotations;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.BasicControls.BaseClasses;
 
-namespace Lanvemex.Components.UI.VmControls.Common.DxfImport.Tables.ShapeElement
+namespace Phx.Components.UI.VmControls.Common.DxfImport.Tables.ShapeElement
 {
     public class TableShapeElementItemViewModel : ViewModelBase
     {

@@ -7,15 +7,15 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Input;
 using JetBrains.Annotations;
-using Lanvemex.Components.UI.BasicControls.ActionCommands;
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
-using Lanvemex.Components.UI.BasicControls.Helpers;
-using Lanvemex.Components.UI.VmControls.Common.Tables.Base;
-using Lanvemex.Components.UI.VmControls.Resources;
-using Lanvemex.Extensions;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.VmControls.Common.Tables.Base;
+using Phx.Components.UI.VmControls.Resources;
+using Phx.Extensions;
 
-namespace Lanvemex.Components.UI.VmControls.Common.DxfImport.Tables.ShapeElement
+namespace Phx.Components.UI.VmControls.Common.DxfImport.Tables.ShapeElement
 {
     /// <summary>
     /// View model behind the shape element table: one row per block of the imported drawing, kept

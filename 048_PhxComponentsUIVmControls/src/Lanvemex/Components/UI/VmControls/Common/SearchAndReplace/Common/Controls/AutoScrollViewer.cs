@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 
-namespace Lanvemex.Components.UI.VmControls.Common.SearchAndReplace.Common.Controls;
+namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Common.Controls;
 
 /// <summary>
 /// A ScrollViewer that scrolls to the end every time AutoScrollToEnd changes value.

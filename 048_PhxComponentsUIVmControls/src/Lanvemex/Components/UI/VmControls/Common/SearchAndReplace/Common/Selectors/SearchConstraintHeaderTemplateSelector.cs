@@ -1,10 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using Lanvemex.Components.Business;
-using Lanvemex.Components.UI.VmControls.Common.SearchAndReplace.ViewModels;
+using Phx.Components.Business;
+using Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels;
 
-namespace Lanvemex.Components.UI.VmControls.Common.SearchAndReplace.Common.Selectors;
+namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Common.Selectors;
 
 /// <summary>
 /// Picks the header template for a search or replace category from its DrawingAttribute, so

@@ -1,11 +1,11 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using Lanvemex.Components.ViewModelFactory.PatternProject.KnittingElementCollection.RowRangeMarkRef;
-using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.TransferMultiSystem;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
+using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection.RowRangeMarkRef;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.TransferMultiSystem;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
 
-namespace Lanvemex.Components.UI.VmControls.Common.SearchAndReplace.Common.Selectors;
+namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Common.Selectors;
 
 /// <summary>
 /// Chooses the ListBoxItem container style from the runtime type of each item; a null item is

@@ -1,6 +1,6 @@
-using Lanvemex.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.BaseClasses;
 
-namespace Lanvemex.Components.UI.VmControls.Common.Tables.Yci.DetailView {
+namespace Phx.Components.UI.VmControls.Common.Tables.Yci.DetailView {
 
     public partial class YciDetailViewControl : UserControlBase {
         /// <summary>

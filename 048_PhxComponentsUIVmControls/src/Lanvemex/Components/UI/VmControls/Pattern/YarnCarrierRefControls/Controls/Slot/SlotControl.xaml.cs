@@ -6,19 +6,19 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
-using Lanvemex.Components.Business;
+using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.Tables.ColorRanges;
-using Lanvemex.Components.UI.BasicControls.Helpers.DragDrop;
-using Lanvemex.Components.UI.VmControls.Pattern.YarnCarrierRefControls.Helper;
-using Lanvemex.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel;
-using Lanvemex.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModelTechPreset;
-using Lanvemex.Components.ViewModelFactory.PatternProject.PatternCollection;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
+using Phx.Components.UI.BasicControls.Helpers.DragDrop;
+using Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.Helper;
+using Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel;
+using Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModelTechPreset;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
 
-namespace Lanvemex.Components.UI.VmControls.Pattern.YarnCarrierRefControls.Controls.Slot;
+namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.Controls.Slot;
 
 [TemplatePart(Name="PART_SlotColor", Type=typeof(Button))]
 [TemplatePart(Name="PART_YarnColor", Type=typeof(Button))]

@@ -1,14 +1,14 @@
 using Phx.Components.Data;
 using Phx.Components.Data.KnittingTechnique;
 using Phx.Components.Data.PatternData.Shape;
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.Base.Table.TableRepository;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Base.Table.TableRepository;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
 using System;
 using System.ComponentModel;
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement.ShapeElementAnchor;
+namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement.ShapeElementAnchor;
 
 /// <summary>
 /// Anchor of a shape element: horizontal and vertical grading points, both for this element and its

@@ -4,14 +4,14 @@ using Phx.Components.Data.KnittingTechnique;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Shape;
-using Lanvemex.Components.ViewModelFactory.Base;
-using Lanvemex.Components.ViewModelFactory.Base.Table.TableRepository;
-using Lanvemex.Components.ViewModelFactory.PatternProject.RepositoryCollection;
-using Lanvemex.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Base.Table.TableRepository;
+using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
 using System;
 using System.ComponentModel;
 
-namespace Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement.ShapeElementFillOptions;
+namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement.ShapeElementFillOptions;
 
 /// <summary>
 /// Fill and border settings of a shape element: colours, knitting elements, border sizes per side
