@@ -5,15 +5,7 @@ using global::System.Collections.Generic;
 using global::System.Linq;
 using global::System.Text;
 using global::Phx.Components.Business.Drawing;
-using global::Phx.Components.Business.System;
 using global::Phx.Components.Data;
-using global::Phx.Components.Data.PhxDocument;
-using global::Phx.Components.Native.Control;
-using global::Phx.Components.Native.Lib;
-using global::Dalranix.Cps;
-using global::Dalranix.Cps.System.Exceptions;
-using global::Dalranix.Cps.System.IO;
-using global::Dalranix.Cps.Vision.Basics;
 
 /// <summary>
 /// Polygon drawing tool whose points can be added without a fixed count and whose second and later

@@ -7,11 +7,6 @@ using global::System.Text;
 using global::System.Windows;
 using global::Phx.Components.Business.Drawing;
 using global::Phx.Components.Data;
-using global::Phx.Components.Native.Lib;
-using global::Phx.Components.Native.Data;
-using global::Dalranix.Cps.System.Exceptions;
-using global::Dalranix.Cps.Vision.Basics;
-using global::Phx.Components.Kw;
 
 /// <summary>
 /// Rectangle drawing tool defined by exactly two corner handles, with optional square shape,

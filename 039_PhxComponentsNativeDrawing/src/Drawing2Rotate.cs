@@ -2,16 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Windows.Media;
 using Phx.Components.Data;
-using Phx.Components.Data.CalculatorEditFieldDatas;
-using Phx.Components.Data.KwMachine;
-using Phx.Components.Data.KwMachine.Needles;
-using Phx.Components.Data.PatternData.DrawData;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Drawing.DataAdapters;
-using Phx.Components.Drawing.SelectionTest;
-using Phx.Components.Up;
-using Phx.Components.Up.Serialization;
-using Phx.Components.Up.Serialization.Xml;
 
 namespace Phx.Components.Native.Drawing
 {

@@ -1,14 +1,9 @@
 using System;
 using Phx.Components.Business;
 using Phx.Components.Data;
-using Phx.Components.Data.CalculatorEditFieldDatas;
 using Phx.Components.Data.PatternData.KnittingElements;
 using System.Runtime;
 using System.Runtime.CompilerServices;
-using Phx.Components.Up;
-using Phx.Components.Data.PatternData.DrawData;
-using Phx.Components.Data.KwMachine;
-using Phx.Components.Data.KwMachine.Needles;
 
 namespace Phx.Components.Native.Drawing
 {

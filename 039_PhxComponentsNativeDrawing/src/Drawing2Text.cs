@@ -6,17 +6,10 @@ using System.Drawing;
 using Phx;
 using Phx.Components;
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Serialization;
 using Phx.Components.Business;
 using Phx.Components.Business.Drawing;
-using Phx.Components.Dialogs;
-using Phx.Components.Business.PerformedCalculator;
-using Phx.Components.Data.PatternData.KnittingProperties;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Projection;
-using Phx.Components.Network.Datagrams;
-using Phx.Components.Business.Serialization;
 
 namespace Phx.Components.Native.Drawing
 {

@@ -2,9 +2,7 @@ using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Functional;
 using Phx.Components.Infrastructure;
-using Phx.Components.MachineInterface;
 using Phx.Components.Technic.Messages;
 using System.Collections.Generic;
 

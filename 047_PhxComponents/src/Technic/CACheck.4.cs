@@ -1,15 +1,11 @@
-using PatConverter;
 using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.Settings;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
-using Phx.Components.Technic.Messages.Repeats;
-using PrismLib.Serialize.Reflection;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;

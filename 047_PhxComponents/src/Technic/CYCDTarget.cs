@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Numerics;
 
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.DyedData;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Tools;

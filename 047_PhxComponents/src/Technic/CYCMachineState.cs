@@ -1,14 +1,9 @@
 using System;
-using Phx.Components.Data.MachineData.Attributes;
-using Phx.Components.Data.PatternData.FdfTypes;
 using Phx.Components.Data.PatternData.Tables;
 using System.Collections.Generic;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.System.Resources.Errors;
-using Phx.Components.Data.PatternData.ExtTableItems;
-using Phx.Components.Algorithms.Tools;
 using System.Linq;
 using Phx.Components.Data.PatternData.Machine;
 using System.Runtime.CompilerServices;

@@ -4,7 +4,6 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Design;
 using System;
 using System.Collections.Generic;
 using System.Linq;

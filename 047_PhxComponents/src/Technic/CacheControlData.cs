@@ -3,7 +3,6 @@ using System.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Framework.PatternData.State;
 
 namespace Phx.Components.Technic
 {

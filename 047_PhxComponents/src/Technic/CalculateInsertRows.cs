@@ -1,6 +1,5 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Helpers;
 using Phx.Components.Data.PatternData.KnittingElements;
 
 

@@ -1,4 +1,3 @@
-using Phx.Components.System.Miscelaneous;
 using Phx.Components.Data.PatternData.State;
 
 namespace Phx.Components.Technic

@@ -1,5 +1,4 @@
 using Phx.Components.Data;
-using Phx.Components.Data.Net;
 using Phx.Components.Data.PatternData.State;
 using System.Collections.Generic;
 

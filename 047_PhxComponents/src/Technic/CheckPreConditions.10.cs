@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Business.PatternProjectValidation.CheckHandles;
 using Phx.Components.Technic.Messages;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;

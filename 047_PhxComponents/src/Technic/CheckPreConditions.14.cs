@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Logging;
-using Phx.Components.Algorithm.PreConditionsChecker;
-using Phx.Components.Code;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.Colors;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
 

@@ -1,9 +1,7 @@
 using Phx.Components.Infrastructure;
-using Dalranix.Cps.Shared;
 using Phx.Components.Data.PatternData.State;
 using Phx.Extensions;
 using Phx.Components.Data;
-using Phx.Components.Infrastructure.Application;
 using Phx.Components.Technic.Messages;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,6 @@ using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.Utility;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
 using static Phx.Components.Data.PatternData.State.IControlDataEnums;

@@ -5,30 +5,9 @@ using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
-using Phx.Components.Technic.Messages.Infrastructure.AttributeHandles;
-using Phx.Components.Tools.Formatting;
-using Phx.Components.Tools.Strings;
-using SearchSyntax;
-using Phx.Components.Data.Common;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Common;
-using Phx.Components.Data.PatternData.Logic;
-using Phx.Components.Data.PatternData.Logic.DependingRuleCheck;
-using Phx.Components.Data.PatternData.Logic.StitchPart;
-using Phx.Components.Data.PatternData.Logic.StitchPart.StitchesAmount.Cacher;
-using Phx.Components.Data.PatternData.Needles;
 using Phx.Components.Data.PatternData.Yarn;
-using Phx.Components.Data.PatternData.Yarn.Forecast.Feeding;
-using Phx.Components.Data.PatternData.Yarn.Forecast.Project;
-using Phx.Components.Patterning.Validation.Interface.StateLines;
 using Phx.Components.Tools;
-using Phx.Components.Tools.Logics;
-using Phx.Components.Data.PatternData.Data;
-using Phx.Components.Data.PatternData.Machine.Attributes;
-using Phx.Components.Framework.Infrastructure;
-using Phx.Components.Patterning.Validation.Interface;
-using Phx.Components.Tools.PatternData;
-using Phx.Components.Tools.Strings;
 
 namespace Phx.Components.Technic
 {

@@ -5,10 +5,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Colors;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Diagnostics;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
 

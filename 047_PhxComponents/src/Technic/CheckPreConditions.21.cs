@@ -1,5 +1,4 @@
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.Data;
 using Phx.Components.Technic.Messages;
 using System;
 using System.Collections.Generic;
@@ -8,8 +7,6 @@ using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
 using static Phx.Components.Infrastructure.Data.WpfMessageHandlingResult;
 using Phx.Components.Data;
-using Phx.Components.Data.PhxSet;
-using Phx.Components.Data.PhxPoint;
 using static Phx.Components.Data.PatternData.State.IRowDataEnums;
 using PhxColor = Phx.Components.Data.PhxColor.PhxColor;
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Machine;

@@ -2,7 +2,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.UsedFlags;
-using Phx.Components.Framework;
 using Phx.Components.Infrastructure;
 using System.Collections.Generic;
 using System.IO.Packaging;

@@ -1,20 +1,14 @@
 #nullable enable
 
 using Phx.Components.Data;
-using Phx.Components.Data.Needles;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.Rows;
-using Phx.Components.Functional.Extensions;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.Action;
 
 using System.Collections.Generic;
 using System.Linq;
-using Phx.Components.Technic.BackwardTransfers;
 using Phx.Components.Technic.Messages;
 using Phx.Components.Data.PatternData.Helpers;
-using Phx.Components.Technic.Helpers;
 
 namespace Phx.Components.Technic
 {

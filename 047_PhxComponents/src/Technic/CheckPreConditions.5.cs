@@ -9,12 +9,8 @@ using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Diagnostics;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
-using Phx.Components.Technic.Shared.Calculators;
-using Phx.Components.TRequest;
-using Phx.Components.TRequest.Exceptions;
  
 namespace Phx.Components.Technic
 {

@@ -1,31 +1,18 @@
 using System;
-using ActiproSoftware.ProductSuite.ObjectModel;
-using ActiproSoftware.Text;
-using ActiproSoftware.Text.Parsing;
-using Phx.Components.Context;
-using Phx.Components.Data.PatternData.Connections;
-using Phx.Components.Data.PatternData.Operation;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Media;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Entities;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
-using Phx.Components.NeedleBed.NeedleBedGraphical;
-using Phx.Components.Script.Evaluating.Parser;
-using Phx.Components.Script.Evaluating.Syntax;
 using Phx.Components.Technic.Messages;
-using Phx.Components.Technic.Search;
-using Phx.Components.VisionDown.DesignSimulation;
 using Phx.Translation;
 using ColorST = System.Windows.Media.Color;
-using Phx.Components.Data.PatternData.State.TechnicState;
 
 namespace Phx.Components.Technic
 {

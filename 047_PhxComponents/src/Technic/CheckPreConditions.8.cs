@@ -16,7 +16,7 @@ namespace Phx.Components.Technic
     /// index the machine needs. Results are appended to the caller's list, which is never cleared
     /// here.
     /// </summary>
-    public class CheckPreConditions : ICheckPreConditions
+    public partial class CheckPreConditions : ICheckPreConditions
     {
         /// <summary>
         /// Überprüft, ob für die Tabelleneinträge, auf die verwiesen wird, die Indexe gesetzt sind.

@@ -1,15 +1,9 @@
-using Phx.Components.Base.MachineModelDefinitionService;
-using Phx.Components.Base.PatternModelDefinitionService;
 using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Config;
-using Phx.Components.Data.PatternData.HotCodeZone;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Time;
-using Phx.Components.Data.PatternData.Units;
-using Phx.Components.Dependencies.PatternData.Machine;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
 using System;
@@ -28,7 +22,6 @@ namespace Phx.Components.Technic
     public partial class CheckPreConditions : ICheckPreConditions
     {
         
-        private readonly ISearchQueryBuilder searchSyntaxGenerator;
 
         /// <summary>
         /// Checks the ADF vertical move.

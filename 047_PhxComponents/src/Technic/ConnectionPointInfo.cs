@@ -5,10 +5,6 @@ namespace Phx.Components.Technic
     using Phx.Components.Data;
     using Phx.Components.Data.PatternData;
     using Phx.Components.Data.PatternData.State;
-    using Phx.Components.Framework;
-    using Phx.Components.UserInformation;
-    using Dalranix.Cps.DataBasics;
-    using Dalranix.Cps.UserInformation;
 
     /// <summary>The info about knit directions and splits segments.</summary>
     public class ConnectionPointInfo : IConnectionPointInfo

@@ -1,5 +1,3 @@
-using Phx.Components.Data.MachineData;
-using Phx.Components.Data.PatternData.App.ViewLayer.Operation;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Infrastructure;
 

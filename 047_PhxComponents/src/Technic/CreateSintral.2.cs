@@ -5,31 +5,13 @@ using System.IO.Compression;
 using System.Xml;
 using System.Xml.Linq;
 
-using Phx.Common;
-using Phx.Common.IO;
-using Phx.Common.Helper;
-using Phx.Common.Basics;
 
-using Phx.Components.Basics;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Xml;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.XmlTables;
 using Phx.Components.Data.PatternData.Machine;
-using Phx.Components.Data.Version;
-using Phx.Components.Data.Comment;
-using Phx.Components.Assets;
-using Phx.Components.Data.Assets;
-using Phx.Components.Assets.Types;
-using Phx.Components.Render.SintralRender;
-using Phx.Components.Scripting;
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Components.Scripting.Functions.GrammarRecognition.Interpreter;
-using Phx.Components.Basics.Api;
-using Phx.Components.Control;
-using Phx.Components.Data.KnittingNeedles;
 using Phx.Translation;
 
 namespace Phx.Components.Technic

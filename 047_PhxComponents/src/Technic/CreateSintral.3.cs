@@ -3,25 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Xml.Linq;
-using Phx.Algorithms.Backgrounds.Usages.Utilities;
-using Phx.Components.Base.Utilities;
-using Phx.Components.Core.Contracts;
-using Phx.Components.Core.Controls;
-using Phx.Components.Core.Managers;
-using Phx.Components.Core.Pdf.Contracts;
-using Phx.Components.Core.TeachInDatas.Layers;
-using Phx.Components.Core.TeachInDatas.Objects;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Config;
-using Phx.Components.Data.PatternData.Elements.Objects.Visualization;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
-using Phx.Components.Data.PatternData.PatternProject.TeachInData;
-using Phx.Components.Data.PatternData.Plate.Dwg;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Models;
 using Phx.Translation;
 
 namespace Phx.Components.Technic

@@ -1,12 +1,9 @@
-using Phx.Components.Data.GeneralData.Device;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Features.Reverse;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Tools.ExtensionMethods;
 using System;
 using System.Collections.Generic;
 using System.Linq;

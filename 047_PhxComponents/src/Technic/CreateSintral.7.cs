@@ -7,7 +7,6 @@ using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.PatternProject;
-using Phx.Components.Data.PatternData.Enums;
 using Phx.Components.Data;
 
 namespace Phx.Components.Technic;

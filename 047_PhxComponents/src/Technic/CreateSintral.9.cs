@@ -9,12 +9,8 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
-using Phx.Components.Data.PatternData.Project;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.Forms;
-using Phx.Components.Data.PatternData.StockFilmAndFinishingData;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Service;
 
 namespace Phx.Components.Technic
 {

@@ -2,12 +2,10 @@ using System.Text.RegularExpressions;
 using System.Xml.Linq;
 
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Algorithms;
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Localization;
 using Phx.Translation;
 
 namespace Phx.Components.Technic

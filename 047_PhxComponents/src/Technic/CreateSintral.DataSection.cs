@@ -1,14 +1,11 @@
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Complement;
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data.PatternData.Machine;
-using Phx.Components.Data.PatternData.MachineResidenceMemory;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.Optimze.Optimize.Interfaces;
 using System;
 using System.Linq;
 using System.Xml.Linq;

@@ -13,26 +13,13 @@ using Phx.Components.Data;
 using Phx.Components.Data.MachineReport;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Config;
-using Phx.Components.Data.PatternData.Cycle;
-using Phx.Components.Data.PatternData.Digitizer;
 using Phx.Components.Data.PatternData.Machine;
-using Phx.Components.Data.PatternData.MeasuringWheel;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.YarnCarrier;
-using Phx.Components.Data.PatternData.YarnFeeder;
-using Phx.Components.Data.PatternData.YarnGuide;
-using Phx.Components.Data.PatternData.YarnGuiding;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.ColorTable;
-using Phx.Components.Infrastructure.Machine;
-using Phx.Components.S0YAppBuilder;
-using Phx.Components.WeaveAppBuilder;
-using Phx.Inspector;
 using Phx.Translation;
-using Dalranix.Cps.System;
 
 namespace Phx.Components.Technic
 {

@@ -78,7 +78,7 @@ namespace Phx.Components.Technic
         /// Carriage direction taken from the leftmost element; null counts as neither left-to-right
         /// nor right-to-left in CdIsLeftToRight and CdIsRightToLeft.
         /// </summary>
-        public PatternData.State.CarriageDirection? Cd;
+        public Data.PatternData.State.CarriageDirection? Cd;
         public CycSpanFlags Flags;
 
         public int NumSmallerSpansProcessed;
@@ -368,22 +368,22 @@ namespace Phx.Components.Technic
             return true;
         }
 
-        internal static bool CdIsLeftToRight(PatternData.State.CarriageDirection? cd)
+        internal static bool CdIsLeftToRight(Data.PatternData.State.CarriageDirection? cd)
         {
             if (cd == null)
                 return false;
-            if (cd == PatternData.State.CarriageDirection.FromDefaultRight_FirstRound ||
-                cd == PatternData.State.CarriageDirection.FromDefaultRight_LastRound)
+            if (cd == Data.PatternData.State.CarriageDirection.FromDefaultRight_FirstRound ||
+                cd == Data.PatternData.State.CarriageDirection.FromDefaultRight_LastRound)
                 return true;
             return false;
 
         }
-        internal static bool CdIsRightToLeft(PatternData.State.CarriageDirection? cd)
+        internal static bool CdIsRightToLeft(Data.PatternData.State.CarriageDirection? cd)
         {
             if (cd == null)
                 return false;
-            if (cd == PatternData.State.CarriageDirection.FromDefaultLeft_FirstRound ||
-                cd == PatternData.State.CarriageDirection.FromDefaultLeft_LastRound)
+            if (cd == Data.PatternData.State.CarriageDirection.FromDefaultLeft_FirstRound ||
+                cd == Data.PatternData.State.CarriageDirection.FromDefaultLeft_LastRound)
                 return true;
             return false;
         }
@@ -581,24 +581,24 @@ namespace Phx.Components.Technic
             int startCol = LeftCol;
             int endCol = RightCol;
 
-            PatternData.State.IRowData originalrow = CollisionHandling.stateData.GetRowByIndex(OriginalRow);
-            PatternData.State.IRowData destrow = CollisionHandling.stateData.GetRowByIndex(DestinationRow);
+            Data.PatternData.State.IRowData originalrow = CollisionHandling.stateData.GetRowByIndex(OriginalRow);
+            Data.PatternData.State.IRowData destrow = CollisionHandling.stateData.GetRowByIndex(DestinationRow);
 
             if (OriginalRow != DestinationRow)
             {
                 // Copies needles to the destination row, then clears the source over the same
                 // column range.
-                originalrow.CopyNeedles(startCol, startCol, endCol - startCol + 1, CYCWriter.AllNeedleData, PatternData.State.ConsiderRacking.SourceAndDestinationPosition, destrow);
+                originalrow.CopyNeedles(startCol, startCol, endCol - startCol + 1, CYCWriter.AllNeedleData, Data.PatternData.State.ConsiderRacking.SourceAndDestinationPosition, destrow);
                 originalrow.ClearNeedles(startCol, endCol - startCol + 1, true, CYCWriter.AllNeedleData);
             }
 
-            var destYCs = destrow.GetOrDefault<PatternData.State.IControlDataYcs>(PatternData.State.ControlDataKind.Ycs).GetWriteable();
+            var destYCs = destrow.GetOrDefault<Data.PatternData.State.IControlDataYcs>(Data.PatternData.State.ControlDataKind.Ycs).GetWriteable();
             var dict = (Dictionary<Key16, YcKickData>)originalrow.MetaData.GetCustomMetaData("YcKickDataDict")?.Value;
 
             foreach (var fdfIndex in FdfIndex)
             {
                 Key16 key = (Key16)fdfIndex;
-                var originalYCs = originalrow.GetOrDefault<PatternData.State.IControlDataYcs>(PatternData.State.ControlDataKind.Ycs).GetWriteable();
+                var originalYCs = originalrow.GetOrDefault<Data.PatternData.State.IControlDataYcs>(Data.PatternData.State.ControlDataKind.Ycs).GetWriteable();
                 var originalYC = originalYCs.GetYC(key).GetWriteable();
 
                 originalYCs.Remove(originalYC);
@@ -668,16 +668,16 @@ namespace Phx.Components.Technic
 
             int startCol = LeftCol;
             int endCol = RightCol;
-            PatternData.State.IRowData originalrow = CollisionHandling.stateData.GetRowByIndex(OriginalRow);
-            PatternData.State.IRowData destrow = CollisionHandling.stateData.GetRowByIndex(DestinationRow);
+            Data.PatternData.State.IRowData originalrow = CollisionHandling.stateData.GetRowByIndex(OriginalRow);
+            Data.PatternData.State.IRowData destrow = CollisionHandling.stateData.GetRowByIndex(DestinationRow);
 
             if (OriginalRow != DestinationRow)
             {
-                destrow.CopyNeedles(startCol, startCol, endCol - startCol + 1, CYCWriter.AllNeedleData, PatternData.State.ConsiderRacking.SourceAndDestinationPosition, originalrow);
+                destrow.CopyNeedles(startCol, startCol, endCol - startCol + 1, CYCWriter.AllNeedleData, Data.PatternData.State.ConsiderRacking.SourceAndDestinationPosition, originalrow);
                 destrow.ClearNeedles(startCol, endCol - startCol + 1, true, CYCWriter.AllNeedleData);
             }
 
-            var origYCs = originalrow.GetOrDefault<PatternData.State.IControlDataYcs>(PatternData.State.ControlDataKind.Ycs).GetWriteable();
+            var origYCs = originalrow.GetOrDefault<Data.PatternData.State.IControlDataYcs>(Data.PatternData.State.ControlDataKind.Ycs).GetWriteable();
             var origYcCount = origYCs.Count;
             // Kick data is read from the row below the destination, which ExecuteMoveInPattern
             // filled when the destination was above 0.
@@ -687,7 +687,7 @@ namespace Phx.Components.Technic
             foreach (var fdfIndex in FdfIndex)
             {
                 Key16 key = (Key16)fdfIndex;
-                var destYCs = destrow.GetOrDefault<PatternData.State.IControlDataYcs>(PatternData.State.ControlDataKind.Ycs).GetWriteable();
+                var destYCs = destrow.GetOrDefault<Data.PatternData.State.IControlDataYcs>(Data.PatternData.State.ControlDataKind.Ycs).GetWriteable();
                 var yc = destYCs.GetYC(key).GetWriteable();
 
                 destYCs.Remove(yc);

@@ -2,7 +2,6 @@ using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Infrastructure;
-using Phx.Components.System.DependencyManagement;
 using System;
 using System.Collections.Generic;
 using System.Linq;

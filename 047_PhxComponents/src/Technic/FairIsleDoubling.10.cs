@@ -7,7 +7,6 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.ObjectModel;
 
 namespace Phx.Components.Technic
 {

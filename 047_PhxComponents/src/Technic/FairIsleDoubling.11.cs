@@ -5,7 +5,6 @@ namespace Phx.Components.Technic
 	using Phx.Components.Data.PatternData.State;
 	using Phx.Components.Data.PatternData;
 	using Phx.Components.Data.PatternData.KnittingElements;
-	using Phx.Components.Data.KnittingMachineInterface;
 	using Phx.Components.Data;
 	using System.Linq;
 	using Phx.Components;

@@ -1,7 +1,6 @@
 #region Using statements
 // Framework
 using System;
-using Phx.Components.Panels.MachineBoard.Interface.Technic;
 
 #endregion
 

@@ -1,19 +1,10 @@
 using Phx.Components.Business;
-using Phx.Config;
-using Phx.Models.Explorer;
-using Phx.SchematicPattern.Explorer;
 using Phx.Tools;
-using Phx.Tools.Dialogs;
-using Phx.Tools.Windows;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Linq.Expressions;
-using Phx.Language;
-using Phx.Models.Inspector;
-using Phx.Components.Core.Edit;
-using Phx.Tools.Windows.Input;
 
 namespace Phx.Components.Technic
 {

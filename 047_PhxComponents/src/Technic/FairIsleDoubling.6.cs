@@ -1,7 +1,5 @@
-using Phx.Components.Business.Calculations.Helper;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.PatternSchemes.Permutations;
 using Phx.Components.Data.PatternData.State;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@
 
 using System.Linq;
 
-using Phx.Components.Common;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 namespace Phx.Components.Technic;
 public partial class FairIsleDoubling:IFairIsleDoubling
 {

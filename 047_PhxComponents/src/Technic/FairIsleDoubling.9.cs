@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Microsoft.WindowsAPICodePack.Shell;
 using NCalc;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -9,21 +8,13 @@ using Phx.Components.Business;
 using Phx.Components.Business.Localizing;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.KnittingTechnic;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Open;
 using Phx.Components.Technic.Messages;
 
-using Phx.Language;
-using Dalranix.Cps.ControlDataConverting;
 using System.Collections.Concurrent;
-using Phx.Components.Presentation;
-using Phx.Components.Presentation.Controls;
-using Phx.Components.Presentation.Controls.Tools;
-using Phx.Components.Presentation.BaseClasses;
 
 namespace Phx.Components.Technic
 {

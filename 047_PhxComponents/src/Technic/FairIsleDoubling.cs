@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ActiproSoftware.Windows;
 using Phx.Components.Business;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
@@ -9,7 +8,6 @@ using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Resources.Language;
 using Color = System.Windows.Media.Color;
 using IExpandedState = Phx.Components.Data.PatternData.State.IExpandedStateData;
 

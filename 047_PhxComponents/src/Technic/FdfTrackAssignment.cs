@@ -1,4 +1,3 @@
-using Phx.Components.Algorithm;
 using Phx.Components.Infrastructure.Win32Helper;
 using System;
 using System.Collections.Generic;

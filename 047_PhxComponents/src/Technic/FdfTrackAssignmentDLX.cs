@@ -1,6 +1,4 @@
-using StrollFramework;
 using System.Diagnostics;
-using WpfHelpers;
 
 namespace Phx.Components.Technic
 {

@@ -1,3 +1,4 @@
+using System;
 namespace Phx.Components.Technic
 {
     /// <summary>

@@ -6,7 +6,6 @@ using Phx.Components.Native;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using LicenseProduct = Phx.System.LicenseShield.LicenseProduct;
 
 namespace Phx.Components.Technic
 {

@@ -2,7 +2,6 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using LicenseProduct = Phx.System.LicenseShield.LicenseProduct;
 
 namespace Phx.Components.Technic
 {

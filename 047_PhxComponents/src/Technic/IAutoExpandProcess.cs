@@ -2,7 +2,6 @@ using Phx.Components.Data.PatternData.Pattern;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Threading.Tasks;
-using LicenseProduct = Phx.System.LicenseShield.LicenseProduct;
 using Phx.Components.Data.PatternData.State;
 
 namespace Phx.Components.Technic

@@ -1,5 +1,4 @@
 using Phx.Components.Data.PatternData.State;
-using LicenseProduct = Phx.System.LicenseShield.LicenseProduct;
 
 namespace Phx.Components.Technic
 {

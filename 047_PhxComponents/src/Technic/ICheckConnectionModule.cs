@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Infrastructure;
-using Phx.System.CpsApplication;
-using LicenseProduct = Phx.System.LicenseShield.LicenseProduct;
 
 namespace Phx.Components.Technic
 {

@@ -5,8 +5,6 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using System.Collections.Generic;
 using JetBrains.Annotations;
-using Phx.System.CpsApplication;
-using LicenseProduct = Phx.System.LicenseShield.LicenseProduct;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data.PatternData.KnittingElements;

@@ -1,7 +1,6 @@
 using System.Runtime.InteropServices;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Pattern;
-using LicenseProduct = Phx.System.LicenseShield.LicenseProduct;
 
 namespace Phx.Components.Technic
 {

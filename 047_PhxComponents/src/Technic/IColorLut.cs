@@ -1,4 +1,3 @@
-using LicenseProduct = Phx.System.LicenseShield.LicenseProduct;
 using Phx.Components.Data;
 
 namespace Phx.Components.Technic

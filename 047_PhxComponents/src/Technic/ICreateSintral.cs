@@ -2,12 +2,9 @@ using System.Runtime.InteropServices;
 using Phx.Components.Data.PatternData.State;
 using System;
 using System.Xml.Linq;
-using Phx.Core.Model;
 using Phx.Components.Infrastructure;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Business.Importers;
-using Phx.System.CpsApplication;
-using LicenseProduct = Phx.System.LicenseShield.LicenseProduct;
 
 namespace Phx.Components.Technic
 {

@@ -5,7 +5,6 @@ using Phx.Components.Data.PatternData.State;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using LicenseProduct = Phx.System.LicenseShield.LicenseProduct;
 
 namespace Phx.Components.Technic
 {

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;

@@ -1,14 +1,6 @@
-using Phx.Components.Data.PatternData.Structure;
 using Phx.Components.Data.PatternData.Pattern;
-using Dalranix.Cps.ScriptingEngine;
 
-using Phx.Components.BaseClasses;
 using Phx.Components.Infrastructure.SequentialIO;
-using Phx.Components.Infrastructure.Codecs;
-using Phx.Components.Data.PatternData.Structure.YarnSegmentUtil;
-using Phx.Components.Data.PatternData.Filter;
-using Phx.Components.SVGUtils;
-using Phx.Components.Technic.Connection;
 
 namespace Phx.Components.Technic
 {

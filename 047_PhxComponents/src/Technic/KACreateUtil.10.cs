@@ -6,10 +6,6 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.SupportFunctions;
-using Phx.Components.Language;
-using Phx.Components.Data.PatternData.Document;
-using Phx.Components.Data.PatternData.General;
 using Phx.Components.Data.PatternData.Shape;
 
 namespace Phx.Components.Technic

@@ -4,11 +4,9 @@ using System.Linq;
 using Phx.Components.Data;
 using Phx.Components.Infrastructure;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.DataKeys;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.Modulo;
 using Phx.Components.Data.PatternData.Helpers;
 using Phx.Components.Data.PatternData;
 

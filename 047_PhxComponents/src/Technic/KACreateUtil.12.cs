@@ -4,19 +4,12 @@ namespace Phx.Components.Technic
 	using System.Collections.Generic;
 	using System.Diagnostics;
 	using System.Linq;
-	using Phoenix.Components.Data.Misc;
 	using Phx.Components.Data;
-	using Phx.Components.Data.Extensions;
-	using Phx.Components.Data.KnittingData;
 	using Phx.Components.Data.PatternData;
-	using Phx.Components.Data.PatternData.AttributesAndActions;
-	using Phx.Components.Data.PatternData.AttributesAndActions.Base;
 	using Phx.Components.Data.PatternData.KnittingElements;
-	using Phx.Components.Data.PatternData.Memory;
 	using Phx.Components.Data.PatternData.PatternProject;
 	using Phx.Components.Data.PatternData.Shape;
 	using Phx.Components.Data.PatternData.State;
-	using Phx.Components.Data.Watch;
 
 	/// <summary>
 	/// The class provides an interface for insertion of an attribute into working state

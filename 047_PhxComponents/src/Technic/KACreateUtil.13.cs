@@ -10,10 +10,7 @@ using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.KnittingTechnic.Technic.KEMatching;
-using Phx.Components.KnittingTechnic.Technic.KEMatching.DataClasses;
-using Phx.Components.Resources.Descriptors;
-using Phx.Components.Technic.KEMatching;
+using static Phx.Components.Technic.KEMatching;
 using Phx.Components.Technic.Messages;
 
 #endregion

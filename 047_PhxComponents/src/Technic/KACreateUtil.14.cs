@@ -1,4 +1,3 @@
-using Phx.Components.GenericBasicKit;
 using Phx.Components.Technic.Messages;
 using System;
 using System.Collections.Generic;
@@ -10,7 +9,6 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Infrastructure;
 using Phx.Components.Business;
-using Phx.Components.Data.Axioms;
 using static Phx.Components.Data.PatternData.State.IStateDataBase;
 using Phx.Components.Data.PatternData.Shape;
 

@@ -1,9 +1,7 @@
 using Phx.Components.Data;
-using Phx.Components.Data.KnittingMachineParameters.Kam;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Framework;
 using Phx.Extensions;
 using System;
 using System.Collections.Concurrent;

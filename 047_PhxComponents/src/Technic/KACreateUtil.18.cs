@@ -1,11 +1,6 @@
-using Phx.Components.Data.PatternData.KaFormModul;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.PatternProject;
-using Phx.Components.Data.PatternData.Project;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.Project;
-using Phx.Components.KAFormModGenerator;
-using Phx.Components.Technic.KAModule;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,15 +1,13 @@
+using System;
+using System.Collections.Generic;
 using System.Collections;
 using System.Diagnostics;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.Properties;
-using Phx.Components.Face;
 using Phx.Components.Business;
-using Phx.Components.Interface.Vision;
 
 using Phx.Components.Infrastructure;
-using Phx.Idm.Interface;
 
 namespace Phx.Components.Technic;
 

@@ -1,26 +1,10 @@
-using Phx.ConfigTypes.KeConfig;
-using Phx.Tools.ExtMethods;
-using Phx.Tools.Localization;
-using Phx.Types.Localization;
-using Dalranix.Cps.DataBasics.Types;
-using Dalranix.Cps.IScripting;
 
 namespace Phx.Components.Technic
 {
-  using Configuration;
   using Data;
-  using Data.MasterAssignment;
   using Data.PatternData;
-  using Data.PatternData.OverlayPattern;
-  using Data.PatternData.ProgramOptions;
   using Data.PatternData.State;
-  using Data.PatternData.TechnicKnitting;
-  using Data.PatternData.Transformation;
-  using Phx.Data.PatternData.KnittingElements;
-  using Phx.Framework.Patterns.Resources;
   using Phx.Tools;
-  using Dalranix.Cps.DataBasics.ProgramOptions;
-  using Dalranix.Cps.Version.Engines;
   using System;
   using System.Collections.Generic;
   using System.Linq;

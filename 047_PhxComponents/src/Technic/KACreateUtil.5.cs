@@ -9,21 +9,12 @@ namespace Phx.Components.Technic
   using Phx.Components.Data;
   using Phx.Components.Data.PatternData;
   using Phx.Components.Data.PatternData.KnittingElements;
-  using Phx.Components.Data.PatternData.MotifElements;
   using Phx.Components.Data.PatternData.Pattern;
   using Phx.Components.Data.PatternData.PatternProject;
   using Phx.Components.Data.PatternData.State;
   using Phx.Components.Data.PatternData.Yarn;
   using Phx.Components.Technic;
-  using Phx.Components.Technic.Closure;
-  using Phx.Components.Technic.Faults;
-  using Phx.Components.Technic.Task;
-  using Phx.Components.Technic.Task.CreationRequests;
-  using Phx.Components.Util;
-  using Phx.PatternData.State;
 
-  using Dalranix.Cps.DataBasics;
-  using Dalranix.Cps.System;
 
   using IYarn = Phx.Basics.PatternData.Yarn.Model.IYarn;
 

@@ -3,11 +3,6 @@ namespace Phx.Components.Technic
     using Phx.Components.Data.PatternData;
     using Phx.Components.Data.PatternData.PatternProject;
     using Phx.Components.Data.PatternData.State;
-    using Phx.Components.Data.PatternData.Translation;
-    using Phx.Components.Technic.TechTranslator;
-    using Phx.Components.Technic.TechTranslator.Calculation;
-    using Phx.Components.Technic.TechTranslator.TAssignRow;
-    using Phx.Components.Technic.TechTranslator.Util;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -1,16 +1,9 @@
 using Phx.Components.Data;
-using Phx.Components.Data.DocKeys;
-using Phx.Components.Data.PatternData.Communication;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.State;
-using Dalranix.Cps.DataBasics.Components.Code;
-using Dalranix.Cps.DataBasics.Components.Data.PatternData.Sketch;
-using Dalranix.Cps.DataBasics.MessageAssistant;
-using Dalranix.Cps.Framework.ExceptionProcessor;
-using Dalranix.Cps.System;
 using System;
 using System.Collections.Generic;
 using System.Linq;

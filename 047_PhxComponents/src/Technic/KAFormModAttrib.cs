@@ -3,7 +3,6 @@ using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data;
-using Phx.Components.Technic.Extensions;
 using Phx.Extensions;
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Business;
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Knitting;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;

@@ -1,10 +1,7 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.ControlControlDataKind;
 using Phx.Components.Infrastructure;
-using Phx.Components.State;
-using Phx.Components.State.Symbols;
 using Phx.Components.Technic.Messages;
 using Phx.Components.Tools;
 using System;

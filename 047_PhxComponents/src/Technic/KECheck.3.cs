@@ -6,19 +6,11 @@ namespace Phx.Components.Technic
     using Phx.Components.Business;
     using Phx.Components.Data.PatternData.KnittingElements;
     using Phx.Components.Data.PatternData.State;
-    using Phx.Components.Data.PatternData.TemplateElements;
     using Phx.Components.Infrastructure;
     using Phx.Components.Technic.Messages;
-    using Phx.Components.Technic.Validation;
 
     public partial class KECheck : IKECheck
     {
-        /// <summary>
-        /// Latched to true once any jacquard tile in any region has a function column. Nothing here
-        /// sets it back to false.
-        /// </summary>
-        private bool doCheckSearchAttribsOutOfTiles = false;
-
         private bool CheckConnectionPoints()
         {
             // Only the pass or fail result is wanted, so the connection point list is discarded.

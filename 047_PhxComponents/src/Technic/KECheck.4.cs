@@ -154,8 +154,6 @@ namespace Phx.Components.Technic
             return true;
         }
 
-        private bool doCheckSearchAttribsOutOfTiles;
-
         private bool CheckMultiWideningFormElement()
         {
             bool result = true;

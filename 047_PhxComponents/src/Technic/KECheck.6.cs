@@ -4,18 +4,15 @@ using System.Linq;
 using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Control;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.PatternExtensions;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.Internal;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
 using Phx.Components.Tools;
 
 namespace Phx.Components.Technic
 {
-	public class KECheck : IKECheck
+	public partial class KECheck : IKECheck
 	{
 		#region Private methods
 

@@ -1,13 +1,8 @@
-using Phx.Components.Common.Infrastructure;
-using Phx.Components.Common.UI;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.Search;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.Colors;
-using Phx.Components.Helper;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
 using System;

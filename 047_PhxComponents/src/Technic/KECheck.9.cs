@@ -1,29 +1,18 @@
+using System.Collections.Generic;
 using Phx.Components.Business;
 using Phx.Components.Data;
-using Phx.Components.Data.MetaDataCollections;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Framework.DependencyInjection;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.Framework.Messages;
-using Phx.Components.Technic.Matching.PatternSizeMatching;
 using Phx.Components.Technic.Messages;
-using Dalranix.Cps.System.Diagnostics.Stopwatch;
-using Dalranix.Cps.System.Text;
 using System.Diagnostics.CodeAnalysis;
 
 namespace Phx.Components.Technic
 {
     public partial class KECheck : IKECheck
     {
-        /// <summary>
-        /// When set, CheckTechnicRowsInVisualRow also checks definition colours against connection
-        /// symbols.
-        /// </summary>
-        private bool doCheckDefinitionColorWithUseOfConnectionSymbol;
-
         /// <summary>
         /// This groups rows by visual row. Each visual row needs exactly one design row with a
         /// valid symbol, and technical rows that match it. Every failure is collected in

@@ -1,9 +1,5 @@
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.R2Ctrl.PresetData;
-using Phx.Components.Data.R2Ctrl.State;
-using Phx.Components.DataMap.Data;
-using Phx.Components.DataMap.Data.InputData;
 
 namespace Phx.Components.Technic
 {

@@ -2,17 +2,8 @@ using System.Data.SqlTypes;
 using System.Diagnostics.SymbolStore;
 using System.Windows.Media.Animation;
 using Phx.Components.Data;
-using Phx.Components.Data.Device;
-using Phx.Components.Data.Fabric;
-using Phx.Components.Data.KnitPattern;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.Generator;
-using Phx.Components.MemoryEditor.Iso;
-using Phx.Components.MemoryEditor.KnittingProgram;
-using Phx.Components.Serializer.KnittingProgram;
-using Phx.Components.Signals.Signal;
-using Dalranix.Cps.IScripting.KeUtils;
 
 namespace Phx.Components.Technic
 {

@@ -6,15 +6,10 @@ namespace Phx.Components.Technic
     using Phx.Components.Data;
     using Phx.Components.Data.PatternData.State;
     using Phx.Components.Data.PatternData.KnittingElements;
-    using Phx.Components.Technic.Functions.KE;
     using System.Collections;
     using System.Security.Cryptography;
     using System.Windows.Media.TextFormatting;
-    using Phx.Components.RowPatternEdit.General;
     using NCalc;
-    using ActiproSoftware.Windows.Extensions;
-    using Phx.Components.Technic.Functions.Needle;
-    using Phx.Components.RowPatternControl.DrawingData.RowPatternDrawingData;
 
     partial class KEInsert : IKEInsert
     {

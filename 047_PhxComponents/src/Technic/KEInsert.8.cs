@@ -1,23 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Phx.Components.Data.Design;
-using Phx.Components.Data.Design.Yarns;
-using Phx.Components.Data.Design.Patterns;
-using Phx.Components.Data.Design.Patterns.Actions;
-using Phx.Components.Data.Design.Patterns.Layers;
-using Phx.Components.Data.Design.Patterns.Rows;
-using Phx.Components.Data.Design.ReusableCode;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PhxMe;
 using Phx.Extensions;
-using Phx.Components.Entitylot;
-using Dalranix.Cps.DataBasics.HelperReferences;
-using Phx.Data.Design.Patterns.Actions;
-using Phx.Components.Data.Design.Yarns.YarnAssignment;
 
 namespace Phx.Components.Technic
 {

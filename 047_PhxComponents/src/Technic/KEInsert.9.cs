@@ -4,8 +4,6 @@ using System.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Extensions;
-using Phx.Components.Model.DependencyInjection;
 
 namespace Phx.Components.Technic
 {

@@ -7,7 +7,6 @@ using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Config;
-using Phx.Components.Data.PatternData.CoreStandardLibrary;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;

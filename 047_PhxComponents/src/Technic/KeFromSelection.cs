@@ -6,7 +6,6 @@ using Phx.Components.Business;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.KeKeys;
 using Phx.Translation;
 
 namespace Phx.Components.Technic

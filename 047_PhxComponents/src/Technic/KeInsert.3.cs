@@ -1,14 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
-using Phx.Components.Business.KePattern;
-using Phx.Components.Business.KePattern.Factories;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.DataInterface;
-using Phx.Vision.ViewModel;
 
 namespace Phx.Components.Technic;
 

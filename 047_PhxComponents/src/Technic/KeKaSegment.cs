@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data;
-using Phx.Components.Data.ColorData;
-using Phx.Components.Data.KeMaSearch;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Analyze;
 using Phx.Components.Data.PatternData.State;
 
 namespace Phx.Components.Technic

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using Phx.Components.Data;
-using Phx.Components.Data.ColorData;
-using Phx.Components.Data.KeMaSearch;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Analyze;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data.PatternData.State;
 
 namespace Phx.Components.Technic

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.DataLib.Architecture;
 
 namespace Phx.Components.Technic
 {

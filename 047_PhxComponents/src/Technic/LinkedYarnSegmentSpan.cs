@@ -2,7 +2,6 @@ using Phx.Components.Technic.YarnAreaCalculator;
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Infrastructure.SequentialIO;
-using Phx.Infrastructure.Datastructures;
 using System;
 
 namespace Phx.Components.Technic

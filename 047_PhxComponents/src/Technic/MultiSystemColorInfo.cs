@@ -1,6 +1,4 @@
 using Phx.Components.Data;
-using Phx.Components.Data.Json;
-using Phx.Components.Data.PatternData.Items;
 
 namespace Phx.Components.Technic
 {

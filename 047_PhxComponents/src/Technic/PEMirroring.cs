@@ -6,10 +6,8 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
-using Phx.Core;
 using Phx.Extensions;
 using System.Collections;
-using Phx.Components.Data.PatternData.QueryParametersMatcher;
 using Phx.Components.Technic;
 using System.Linq;
 

@@ -4,7 +4,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.TechnicStrokeGeneration;
-using Phx.Components.Technic.Tracer;
 
 namespace Phx.Components.Technic
 {

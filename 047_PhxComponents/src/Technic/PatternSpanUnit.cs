@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using Phx.Components.Data.PatternData.State;
 
 namespace Phx.Components.Technic

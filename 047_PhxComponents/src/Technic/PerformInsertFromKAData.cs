@@ -1,11 +1,7 @@
 using Phx.Components.Data;
-using Phx.Components.Data.ColorData;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.KnittingElements.ImportExport;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.Simulation;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Framework.Persistency;
 using static System.Collections.Specialized.BitVector32;
 
 namespace Phx.Components.Technic

@@ -1,7 +1,6 @@
 #nullable enable
 using System;
 using System.Linq;
-using Phx.Components.Infrastructure.Collections;
 using Phx.Components.Infrastructure.SequentialIO;
 using Phx.Components.Data.PatternData.Tables;
 

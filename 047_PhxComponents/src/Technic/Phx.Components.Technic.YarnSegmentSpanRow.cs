@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Phx.Components.Infrastructure.Collections;
 using Phx.Components.Infrastructure.SequentialIO;
 using Phx.Components.Technic;
 

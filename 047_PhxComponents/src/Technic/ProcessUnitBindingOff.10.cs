@@ -4,18 +4,10 @@ using System.Linq;
 using System.Windows.Media;
 using Phx.Components.Business;
 using Phx.Components.Data;
-using Phx.Components.Data.IO.PatternData;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
-using Phx.Components.Interop;
-using Phx.Components.Mvvm.Mapping;
-using Phx.Components.Technic.Configuration;
 using Phx.Components.Technic.Messages;
-using Phx.Components.Technic.Utilities;
-using Phx.Cps.DataBasics;
-using Phx.Cps.Framework.CpsType;
-using Phx.Cps.System;
 
 namespace Phx.Components.Technic
 {

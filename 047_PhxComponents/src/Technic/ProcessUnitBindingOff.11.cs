@@ -2,25 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Business;
-using Phx.Components.Configurations;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.Plc;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.ColorRanges;
-using Phx.Components.Devices.Knitting.Yns;
+using static Phx.Components.Data.PatternData.Tables.ColorRanges;
 using Phx.Components.Infrastructure;
-using Phx.Components.KnittingExplorer.Data;
-using Phx.Components.PieceInformationGeneration.Common.Generation;
-using Phx.Components.QueryBuilding;
-using Phx.Components.Scripting.Dialogs;
-using Phx.Components.Utilities;
-using Phx.Components.Utilities.Serialization;
-using Phx.Components.Utilities.StateData;
-using Phx.Components.ViewModels.NeedleSetOptimization;
-using Phx.Components.ViewModels.Xml.Configuration.AgilePieceGeneration.Compression;
-using Phx.Components.Visualization;
 
 namespace Phx.Components.Technic
 {

@@ -2,10 +2,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Product;
-using Phx.Components.System.Logging;
-using Phx.Components.System.Messaging;
-using Phx.Components.System.Performance;
 using static Phx.Components.Data.PatternData.State.NeedleActionId;
 using static Phx.Components.Data.PatternData.State.SymbolId;
 

@@ -4,21 +4,15 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.MachineTechnic;
 #if VISION
 using Phx.Components.PatternBinding;
 #endif
 using Phx.Components.Technic.Messages;
-using Phx.Components.Versioning;
 using Phx.Extensions;
-using Dalranix.Dev.Kio.PatText.Identifier;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using static Phx.Components.Technic.ProcessUnitBindingOff;
-using Dalranix.Cps.Framework;
-using Phx.Components.Technic.Helpers;
-using Phx.Components.PatternBinding.Services;
 
 namespace Phx.Components.Technic
 {

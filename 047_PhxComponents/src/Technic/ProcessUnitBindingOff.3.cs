@@ -1,14 +1,9 @@
 using Phx.Components;
-using Phx.Components.Base;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Manageability;
 using Phx.Components.Technic;
 using Phx.Framework;
-using Phx.Language.PatternManagement;
-using Dalranix.Cps.Framework;
-using Dalranix.Cps.System.Diagnostics;
 using System;
 using System.Linq;
 

@@ -4,8 +4,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.KnittingElements;
-using Dalranix.Cps.Framework.Utilities;
 using KeRegionizedModule = Phx.Components.Data.PatternData.KnittingElements.KeRegionizedModule;
 
 namespace Phx.Components.Technic;

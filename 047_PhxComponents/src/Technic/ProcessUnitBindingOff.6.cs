@@ -7,17 +7,10 @@ using System.Xml.Serialization;
 using System.Reactive.Linq;
 using System.Data;
 
-using Phx.Components.Algorithms;
 using Phx.Components.Business;
-using Phx.Components.Common;
-using Phx.Components.Constants;
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Results;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Framework;
-using Phx.Components.System;
 using Phx.Components.Technic.Messages;
-using Phx.Components.Types;
 
 using static Phx.Components.System.VisionFallbackRules;
 

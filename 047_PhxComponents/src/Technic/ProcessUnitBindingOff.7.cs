@@ -5,10 +5,7 @@ using System.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.Offsets;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.IScripting;
-using Phx.Modules.Integration.PatternData.PhxTextile;
 
 namespace Phx.Components.Technic;
 

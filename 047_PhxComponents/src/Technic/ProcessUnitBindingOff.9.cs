@@ -2,15 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data;
-using Phx.Components.Data.Extensions;
-using Phx.Components.Data.Infrastructure.Patterns;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Delegates;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.CompilerTasking;
 using Phx.Components.Technic.Messages;
 
 namespace Phx.Components.Technic

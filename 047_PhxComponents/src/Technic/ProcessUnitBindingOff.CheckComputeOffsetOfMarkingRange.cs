@@ -1,9 +1,6 @@
-using Phx.Components.Layout.Util;
 using System;
 using System.Linq;
-using Phx.Components.CarriageControl;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.KeTile;
 
 namespace Phx.Components.Technic;
 

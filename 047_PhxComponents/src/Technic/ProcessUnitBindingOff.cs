@@ -13,7 +13,6 @@ namespace Phx.Components.Technic
   using Data.PatternData.State;
   using Data.PatternData.Tables;
 
-  using Domain.Core;
 
   using Extensions;
 

@@ -9,7 +9,6 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.ContentOperations;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
 using Key16 = Phx.Components.Data.Key16;

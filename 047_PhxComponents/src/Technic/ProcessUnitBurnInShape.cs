@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Phx.Components;
 using JetBrains.Annotations;
-using Phx.Components.Algorithms;
 using Phx.Components.Business;
 using Phx.Components.Business.Messages;
 using Phx.Components.Data;

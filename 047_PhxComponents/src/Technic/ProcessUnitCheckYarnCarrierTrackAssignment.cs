@@ -1,8 +1,4 @@
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.States;
-using Dalranix.Cps.Framework.IO.Files;
-using Dalranix.Cps.Framework.Messages;
-using Dalranix.Cps.Version;
 using System.Collections.Generic;
 
 

@@ -5,7 +5,6 @@ using System.Text;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.Blocks;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;

@@ -1,12 +1,7 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Enums;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Technic.Helper;
-using Phx.Components.Technic.Properties;
-using Phx.Data;
-using Phx.Util.Logging;
 using System;
 using System.Collections.Generic;
 using System.Linq;

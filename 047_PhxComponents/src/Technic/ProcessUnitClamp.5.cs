@@ -1,14 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using Phx.Components.Configuration.System;
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Shapes;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
-using Phx.Components.JacqExchange;
-using Phx.Components.Localization;
-using Phx.Components.Utilities;
 using static Phx.Components.Data.PatternData.State.IControlDataEnums;
 
 namespace Phx.Components.Technic

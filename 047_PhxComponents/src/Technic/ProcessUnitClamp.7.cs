@@ -8,10 +8,6 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Technic.KeHandling;
-using Phx.Components.Technic.KnackingUpDockingKeHandling;
-using Phx.Components.Technic.YarnCarriers;
-using Phx.IScripting.PackageForPatternvision;
 using Phx.Translation;
 
 namespace Phx.Components.Technic

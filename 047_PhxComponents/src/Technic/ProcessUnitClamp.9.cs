@@ -1,15 +1,10 @@
-using Phx.Components.Basics;
-using Phx.Components.Basics.Extensions;
 using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Machine;
-using Phx.Components.Data.PatternData.Settings;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.Project;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
-using Phx.Components.Technic.Technic.UnitBasics;
 using System.Collections.Generic;
 using System.Linq;
 using System;

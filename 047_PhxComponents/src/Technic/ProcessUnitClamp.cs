@@ -2,46 +2,12 @@ namespace Phx.Components.Technic;
 
 using System.Collections.Generic;
 using System.Windows;
-using Dalranix.Cps.System.PhxMessages;
-using Dalranix.Cps.Algorithms;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
-using Phx.Interfaces.PatternData.Takedown;
-using Phx.Interfaces.PatternData.YarnCarrier;
-using Phx.Interfaces.PatternData.Pattern;
-using Phx.Components.MessageLogBase.PhxMessages;
 
 public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClamp
 {
-    /// <summary>
-    /// Inclusive row range: both first and last belong to the section, so a one-row section has
-    /// first equal to last.
-    /// </summary>
-    private record struct RowRange(int first, int last)
-    {
-        /// <summary>
-        /// Returns false for every index when first is greater than last, so an inverted range acts
-        /// as empty.
-        /// </summary>
-        public readonly bool inRange(int index) { return this.first <= index && index <= this.last; }
-    }
-
-    /// <summary>
-    /// Per-row clamp state; rSum is nullable so a row without a computed sum can be told apart from
-    /// a sum of zero.
-    /// </summary>
-    private record struct ClampRow
-    {
-        public bool clampOpen;
-        public bool releaseCutWire;
-        public bool csoVerlagernVerst;
-        public bool referenceInsideJB;
-        public bool ausgleichYcRowNutz;
-        public bool ausgleichYdRowNutz;
-        public int? rSum;
-        public bool isThreadCutter;
-    }
 
     #region private Member Data's
 

@@ -5,9 +5,6 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Components.Business;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Technic.Technic.UnitBasics;
-using Phx.Components.Basics;
-using Phx.Components.Basics.Extensions;
 using Phx.Components.Technic.Messages;
 
 namespace Phx.Components.Technic

@@ -1,18 +1,14 @@
+using System.Collections.Generic;
 using Phx.Components.Business;
 using Phx.Components.Data;
-using Phx.Components.Data.Extensions;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Config;
-using Phx.Components.Data.PatternData.Database;
-using Phx.Components.Data.PatternData.fs_tan;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.Types.Algorithms;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
-using Phx.Components.Technic.Tables;
 using System.Diagnostics;
 
 namespace Phx.Components.Technic;

@@ -4,16 +4,10 @@ using System.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Config;
-using Phx.Components.Data.PatternData.CylinderGeometry;
 using Phx.Components.Data.PatternData.Machine;
-using Phx.Components.Data.PatternData.Setup;
-using Phx.Components.Data.PatternData.Simulation;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.StrokeResults;
-using Phx.Components.Data.PatternData.StrokeResults.Algorithms;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.UsedFlags;
-using Phx.Components.Data.PatternData.YarnData;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
 

@@ -5,7 +5,6 @@ using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.Data;
 using Phx.Components.Technic.Messages;
 
 namespace Phx.Components.Technic

@@ -3,14 +3,11 @@ namespace Phx.Components.Technic;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ExpandCaData;
+using static ExpandCaData;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Matrix;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.Primitives;
 using Phx.Components.Technic;
-using Phx.Kmu.Components.Text;
 
 public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnitExpandCa
 {

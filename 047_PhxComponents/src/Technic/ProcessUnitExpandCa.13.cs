@@ -3,19 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Phx.Components.Data;
-using Phx.Components.Data.BodyParts;
-using Phx.Components.Data.Extensions;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.ProgramBuilder;
-using Phx.Components.Resources;
-using Phx.Components.Technic.Extensions;
 
-using Dalranix.Cps.Base;
-using Dalranix.Cps.Data;
-using Dalranix.Cps.Service.Exceptions;
-using Dalranix.Cps.Vision.Services.ProcessUnitExpandCa;
 
 namespace Phx.Components.Technic
 {

@@ -5,16 +5,12 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.Style;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Visualization;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.Extensions;
 using Phx.Components.Technic.Messages;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Dalranix.Cps.System.Infrastructure.Extensions;
 
 namespace Phx.Components.Technic
 {

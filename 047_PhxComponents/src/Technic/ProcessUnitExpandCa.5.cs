@@ -3,17 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-using Phx.Components.Framework;
-using Phx.Components.Framework.Report;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.Machine;
-using Phx.Components.Data.Diagram;
-using Phx.Components.Capabilities;
-using Phx.Components.Capabilities.Xml;
-using Phx.Components.Data.PatternData.Search;
-using Phx.Components.TranslationMemory;
-using Phx.Components.Vision;
 using Phx.Components.Data.PatternData.State;
 
 #nullable enable

@@ -3,18 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Business;
 using Phx.Components.Data;
-using Phx.Components.Data.KnittingControl;
-using Phx.Components.Data.Material;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Export;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Framework;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.Exports;
 using Phx.Components.Technic.Messages;
-using Phx.Components.Utilities;
 using IStateGetSet = Phx.Components.Data.PatternData.State.IStateGetSet;
 using Rectangle = Phx.Components.Data.PatternData.Rectangle;
 

@@ -1,18 +1,13 @@
-using Phx.Components.AlgorithmSupport;
 using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Patterning;
-using Phx.Components.TechnicSupport;
 using Phx.Components.Technic.Messages;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
-using Phx.Components.Data.Instructions;
-using Phx.Components.Data.PatternData.FabricAttributes;
 
 namespace Phx.Components.Technic
 {

@@ -12,9 +12,6 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
-using Phx.Components.Technic.Scripting;
-using Phx.Components.Technic.State;
-using Phx.Components.Technic.Visualization.ToolWindows;
 using Phx.Translation;
 
 namespace Phx.Components.Technic;

@@ -5,61 +5,14 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Phx.Components.Business;
-using Phx.Components.Cache;
-using Phx.Components.Core.Math;
 using Phx.Components.Data;
-using Phx.Components.Domain;
 using Phx.Components.Infrastructure;
-using Phx.Components.Settings.Module.Technic;
-using Phx.Components.Technic.Calculations;
-using Phx.Components.Technic.CalculationSystemNpt;
-using Phx.Components.Technic.ColorGraph;
-using Phx.Components.Technic.DynamicFunctionReplacement;
-using Phx.Components.Technic.ExpandPattern;
-using Phx.Components.Technic.ExpessionParser;
-using Phx.Components.Technic.HelperAlgorithm;
-using Phx.Components.Technic.IntelliKnitProcess.Algorithm;
-using Phx.Components.Technic.KnittingLanguage;
 using Phx.Components.Technic.Messages;
-using Phx.Components.Symbols.MachineConfig;
-using Phx.Components.Technic.Assemblies;
-using Phx.Components.Technic.Extensions;
-using Phx.Components.Technic.Extensions.Assembly;
-using Phx.Components.Technic.Extensions.Assembly.Builder;
-using Phx.Components.Technic.Extensions.Assembly.BuildingStatements;
-using Phx.Components.Technic.Extensions.Assembly.Statement;
-using Phx.Components.Technic.IntelliKnitProcess.PreProcess.ConnectionToPattern;
-using Phx.Components.Technic.PlanningUnits.NPT;
-using Phx.Components.Technic.Preprocessing;
 using static Phx.Components.Data.PatternData.State.NeedleColorUtilities;
 using static Phx.Components.Technic.Calculations.CreateStitchLengthCalculations;
 using static Phx.Components.Technic.ExpandPattern.ExpandCaHelper;
-using Phx.TableServices.CalculationParameters;
 using static Phx.Components.Data.PatternData.MachineData.StandardParameters.ENK.EnkMachineParameters;
-using Phx.Components.Data.PatternData.MachineData.StandardParameters;
-using Phx.Components.Data.PatternData.MachineData.StandardParameters.NPT;
-using Phx.Components.Data.PatternData.MachineData.StandardParameters.GCM;
-using Phx.Components.Technic.PlanningUnits.NPT.Settings;
-using Phx.Components.Business.PatternViewModels;
-using Phx.Components.Infrastructure.Enumerator;
-using Phx.Components.Settings.ValueObjects;
-using Phx.Components.Symbols;
-using Phx.Components.Technic.Calculations.ExtendedComposedNetsPhxCs.DecomposingAlgorithms.ImageToComposedNetsKnitch;
-using Phx.Components.Technic.Messages.PatternProjectViewer;
-using Phx.Components.Technic.PlanningUnits.Analysis.YarnSystem;
-using Phx.Components.Technic.PlanningUnits.Construct.CalculationBuilder;
 using static Phx.Components.Technic.PlanningUnits.Expand.ExpandCaAlgorithms.AlgorithmHelpers;
-using Phx.Components.Technic.PlanningUnits.Expand.ExpandCaAlgorithms;
-using Phx.Components.Domain.MachineConfig;
-using Phx.Components.Technic.PlanningUnits.Analysis.YarnUnderlayColorCalculator.NppMachineData;
-using Phx.Components.Business.PatternViewModels.CalculationsDesigns;
-using Phx.Components.Technic.PlanningUnits.Analyze.Knittability;
-using Phx.Components.Technic.PlanningUnits.Analyze;
-using Phx.Components.Technic.Extensions.Assembly.BuildingStatements.Connectors;
-using Phx.Components.Technic.KnittingLanguage.PhxData.Symbols;
-using Phx.Components.Technic.Extensions.Assembly.Utils;
-using Phx.Components.Technic.Extensions.Assembly.BuildingStatements.ActionBuilder;
-using Phx.Components.Technic.Extensions.Assembly.Utils.CalculationContainer;
 
 namespace Phx.Components.Technic
 {
@@ -82,7 +35,7 @@ namespace Phx.Components.Technic
         private List<int> rowIndicesJacMlFound;
         private HashSet<ushort> caKeysWithMessages;
         private List<CaColorsNotFound> caColorsNotFound;
-        private PatternData.State.ControlDataKind[] copyCaControlData;
+        private Data.PatternData.State.ControlDataKind[] copyCaControlData;
         private bool isWarpMc;
         private Dictionary<Key16, Key16[]> substitutionColorsForMts;
 
@@ -98,7 +51,7 @@ namespace Phx.Components.Technic
         private ExpandCaData.LayerInfo[] validLayers;
         private ITableRefJacquard tableJacquard;
         private ISearchQueryBuilder searchSyntaxGenerator;
-        private HashSet<PatternData.State.ControlDataKind> availableControlData;
+        private HashSet<Data.PatternData.State.ControlDataKind> availableControlData;
 
         private List<Key16> colorsChecked;
         private HashSet<Key16> caKeysDuplicatedForMts;
@@ -108,10 +61,10 @@ namespace Phx.Components.Technic
 
         public List<CalculatedColorData> CalculatedColorDataList;
 
-        HashSet<PatternData.State.NeedleDataKind> copyNeedleDataKindForAdditionalRows;
-        HashSet<PatternData.State.NeedleDataKind> copyNeedleDataKindForAdditionalRowsAndJac;
-        HashSet<PatternData.State.NeedleDataKind> copyNeedleDataKindForMainRows;
-        HashSet<PatternData.State.NeedleDataKind> checkNeedleDataforAdditionalData;
+        HashSet<Data.PatternData.State.NeedleDataKind> copyNeedleDataKindForAdditionalRows;
+        HashSet<Data.PatternData.State.NeedleDataKind> copyNeedleDataKindForAdditionalRowsAndJac;
+        HashSet<Data.PatternData.State.NeedleDataKind> copyNeedleDataKindForMainRows;
+        HashSet<Data.PatternData.State.NeedleDataKind> checkNeedleDataforAdditionalData;
 
         List<ExpandCaData.PatternFormInfo> patternFormInfo;
         Dictionary<uint, IReadOnlyList<(PhxSpan<int> span, byte selfSelectLayer, byte substLayer)>> knitAreaSpansPerRow;
@@ -136,7 +89,7 @@ namespace Phx.Components.Technic
             // When every row's CA is automatic there is nothing to expand. The early return comes
             // before gauge checking, message collection and renumbering, so none of the later
             // fields are initialised on this path.
-            if (this.State.Rows.All(row => row.GetOrDefault<PatternData.State.IControlDataCA>(PatternData.State.ControlDataKind.CA).IsAuto))
+            if (this.State.Rows.All(row => row.GetOrDefault<Data.PatternData.State.IControlDataCA>(Data.PatternData.State.ControlDataKind.CA).IsAuto))
             {
                 return;
             }
@@ -163,8 +116,8 @@ namespace Phx.Components.Technic
 
             // The default front and rear stitch length keys are read once here and kept for the
             // whole run.
-            this.defaultStitchLengthFront = this.State.DefaultControlData.Get<PatternData.State.IControlDataStitchLengthFront>(PatternData.State.ControlDataKind.StitchLengthFront).Key;
-            this.defaultStitchLengthRear = this.State.DefaultControlData.Get<PatternData.State.IControlDataStitchLengthRear>(PatternData.State.ControlDataKind.StitchLengthRear).Key;
+            this.defaultStitchLengthFront = this.State.DefaultControlData.Get<Data.PatternData.State.IControlDataStitchLengthFront>(Data.PatternData.State.ControlDataKind.StitchLengthFront).Key;
+            this.defaultStitchLengthRear = this.State.DefaultControlData.Get<Data.PatternData.State.IControlDataStitchLengthRear>(Data.PatternData.State.ControlDataKind.StitchLengthRear).Key;
             this.rowIndicesJacMlFound = new List<int>();
             this.rowIndicesProtectedMlFound = new List<int>();
             this.caKeysWithMessages = new HashSet<ushort>();
@@ -181,10 +134,10 @@ namespace Phx.Components.Technic
 
             this.searchSyntaxGenerator = DependencyInjectionFactory.GetInstance<ISearchQueryBuilder>();
 
-            this.availableControlData = new HashSet<PatternData.State.ControlDataKind>();
+            this.availableControlData = new HashSet<Data.PatternData.State.ControlDataKind>();
             // Collects only the control data kinds this machine supports. The set sizes
             // CacheDestRowData below.
-            foreach (PatternData.State.ControlDataKind controlDataKind in Enum.GetValues(typeof(PatternData.State.ControlDataKind)))
+            foreach (Data.PatternData.State.ControlDataKind controlDataKind in Enum.GetValues(typeof(Data.PatternData.State.ControlDataKind)))
             {
                 if (this.MachineData.IsControlDataAvailable(controlDataKind))
                 {
@@ -195,17 +148,17 @@ namespace Phx.Components.Technic
             // Starts from every control data kind, then drops the kinds that identify or drive the
             // CA entry itself (CA key, last-row markers, CP, PM, Butt, merge). The rest are copied
             // onto the expanded rows.
-            this.copyCaControlData = Enum.GetValues(typeof(PatternData.State.ControlDataKind)) as PatternData.State.ControlDataKind[];
+            this.copyCaControlData = Enum.GetValues(typeof(Data.PatternData.State.ControlDataKind)) as Data.PatternData.State.ControlDataKind[];
             if (this.copyCaControlData != null)
             {
-                this.copyCaControlData = this.copyCaControlData.Where(cdk => cdk != PatternData.State.ControlDataKind.Butt
-                                                                             && cdk != PatternData.State.ControlDataKind.CAKey
-                                                                             && cdk != PatternData.State.ControlDataKind.CALastH
-                                                                             && cdk != PatternData.State.ControlDataKind.CALastHw
-                                                                             && cdk != PatternData.State.ControlDataKind.CP
-                                                                             && cdk != PatternData.State.ControlDataKind.CPKey
-                                                                             && cdk != PatternData.State.ControlDataKind.PM
-                                                                             && cdk != PatternData.State.ControlDataKind.UseMerge).ToArray();
+                this.copyCaControlData = this.copyCaControlData.Where(cdk => cdk != Data.PatternData.State.ControlDataKind.Butt
+                                                                             && cdk != Data.PatternData.State.ControlDataKind.CAKey
+                                                                             && cdk != Data.PatternData.State.ControlDataKind.CALastH
+                                                                             && cdk != Data.PatternData.State.ControlDataKind.CALastHw
+                                                                             && cdk != Data.PatternData.State.ControlDataKind.CP
+                                                                             && cdk != Data.PatternData.State.ControlDataKind.CPKey
+                                                                             && cdk != Data.PatternData.State.ControlDataKind.PM
+                                                                             && cdk != Data.PatternData.State.ControlDataKind.UseMerge).ToArray();
             }
 
             // A single scratch row as wide as the state's needle count, holding only the control

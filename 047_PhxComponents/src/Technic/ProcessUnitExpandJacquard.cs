@@ -5,7 +5,6 @@ using System.Linq;
 using JetBrains.Annotations;
 using Phx.Components.Business;
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Functions;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;

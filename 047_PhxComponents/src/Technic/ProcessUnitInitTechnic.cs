@@ -12,7 +12,6 @@ using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Technic.Messages;
-using Phx.Components.Technic.UnderlyingSystem;
 
 namespace Phx.Components.Technic
 {

@@ -1,7 +1,6 @@
 using System.Linq;
 using Phx.Components;
 using Phx.Components.Business;
-using Phx.Components.Business.Configuration;
 using Phx.Components.Business.Localizing;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
@@ -9,8 +8,6 @@ using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Framework.DependencyInjection;
-using Phx.Components.Localization;
 using Phx.Components.Technic.Messages;
 using Phx.Translation;
 

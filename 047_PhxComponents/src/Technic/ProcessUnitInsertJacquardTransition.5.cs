@@ -2,17 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data;
-using Phx.Components.Data.Endless;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.History;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Framework.Outbound;
-using Phx.Components.FunctionalElements.Endless;
-using Phx.Components.Ifc.Technic;
-using Phx.Components.Technic.Shared;
-using Dalranix.Cps.System;
 
 namespace Phx.Components.Technic;
 

@@ -1,14 +1,8 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.KnittingElements.Jacquard;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.UtilityClasses;
-using Phx.Components.Data.UtilityClasses.Settings;
-using Phx.Components.KnittingElementsPositioningCore;
-using Phx.Components.Shared;
-using Phx.Components.ElementNavigator;
 using System.Collections.Generic;
 using System.Linq;
 

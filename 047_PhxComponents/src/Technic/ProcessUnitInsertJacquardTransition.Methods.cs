@@ -4,22 +4,10 @@ using System.Linq;
 using System.Linq.Expressions;
 using NCalc;
 using NCalc.Handlers;
-using Phx.Components.Compilation.Resource;
-using Phx.Components.Compilation.Resource.Delegates;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Control;
-using Phx.Components.Data.PatternData.Layout;
-using Phx.Components.Data.PatternData.MachineDefinition;
-using Phx.Components.Data.PatternData.MachineDefinition.Resources;
-using Phx.Components.Data.PatternData.ProductDefinition.BitmapTransformation;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.Common;
-using Phx.Components.Data.PatternData.State.Common.SN;
-using Phx.Components.Data.PatternData.State.Common.TT3;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.YarnPathAccess;
-using Phx.Components.System.Logic;
 using string_t = System.String;
 
 namespace Phx.Components.Technic

@@ -74,27 +74,11 @@ namespace Phx.Components.Technic {
         /// </summary>
         private Range<int>[] visualRowRanges;
 
-        /// <summary>
-        /// The source rows with jacquard key values.
-        /// </summary>
-        private readonly List<JacquardRangeInfo> jacquardRanges = [];
-
-        /// <summary>
-        /// Measures the phases of Start. The results go into timesMeasures for trace output.
-        /// </summary>
-        private readonly Stopwatch stopwatch = new Stopwatch();
-
-        private readonly List<string> timesMeasures = [];
         // message which is created when transition elements cannot be inserted based on row 0
         private IJT_CannotInsertTransitionWithOverwriteInStartMessage messageCannotInsertTransitionWithOverwriteInStart = null;
 
         // message which is created when transition elements cannot be inserted because of other Jacquard elements
         private IJT_CannotInsertTransitionWithOverwriteInJacquardMessage messageCannotInsertTransitionWithOverwriteInJacquard = null;
-
-        /// <summary>
-        /// Trace output of the range list and timings depends on this switch being set to Info.
-        /// </summary>
-        private static readonly TraceSwitch SwitchTrace = new("Technic", "Technic switch");
 
         #region ProcessUnitBase abstracts
 

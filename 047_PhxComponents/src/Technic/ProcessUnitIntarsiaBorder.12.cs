@@ -1,20 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows;
 
 using Phx.Components.Data;
-using Phx.Components.Data.FormInformation;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Framework.Editor.ProcessUnitPropertiesDialog;
-using Phx.Components.Framework.Extension;
-using Phx.Components.Framework.PatternProcessing.ProcessUnit;
-using Phx.Components.Gui.Algorithm;
-using Phx.Components.GUI.Algorithm;
-using Phx.Components.Resources;
-using Phx.Components.System.Framework;
 
 namespace Phx.Components.Technic
 {

@@ -5,17 +5,9 @@ namespace Phx.Components.Technic
     using System.Linq;
     using P = Phx.Components.Resources.PhxResources;
     using Phx.Components.Data;
-    using Phx.Components.Algorithm;
-    using Phx.Components.Data.PrintersAndSettings;
-    using Phx.Components.Data.ExtensionMethods;
-    using Phx.Components.Data.Physikal;
-    using Phx.Components.Algorithm.PhxCollections;
     using Phx.Components.Data.PatternData.KnittingElements;
     using Phx.Components.Data.PatternData;
     using Phx.Components.Data.PatternData.State;
-    using Phx.Components.Data.PatternData.State.CDS;
-    using Phx.Components.Data.PatternData.State.KeTile;
-    using Phx.Components.Technic.Components.ErrorInfo;
     using static Technic.Components.ProcessUnitPattern;
 
     public partial class ProcessUnitIntarsiaBorder : ProcessUnitTechnicBase, IProcessUnitIntarsiaBorder
@@ -68,15 +60,8 @@ namespace Phx.Components.Technic
             MultigaugeBorder,
         }
 
-        private class BorderRangeInfo
+        private partial class BorderRangeInfo
         {
-            public bool isLeft;
-            public PhxSpan<int> feedRange;
-            public bool isShortening;
-            public PhxSpan<int> PatternSpan { get; }
-            public byte stepByFPM;
-            public int additionalPosForTransition;
-
             /// <summary>
             /// Outer edge position of the border after feed correction: the first column on the
             /// left, the last column on the right. It also includes the transition offset, which

@@ -5,14 +5,9 @@ using System.Linq;
 using System.Windows.Controls;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.FancyStitches;
-using Phx.Components.Data.PatternData.FancyStitches.FeedModificationOperations;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.MeshAndPattern;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Ka.Basics.FeederDirector.Properties;
-using Phx.Environment;
 
 #endregion
 

@@ -3,8 +3,6 @@ namespace Phx.Components.Technic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.DesignData.PackedDataKeys;
-using Phx.Components.Rasterization;
 
 /// <summary>
 /// Problem definition:

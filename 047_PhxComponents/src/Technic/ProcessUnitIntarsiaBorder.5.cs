@@ -5,8 +5,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Util.Control;
-using Phx.Components.Util.PatternData;
 using PD_LockInstructionKind = Phx.Components.Data.PatternData.State.LockInstructionKind;
 
 namespace Phx.Components.Technic;

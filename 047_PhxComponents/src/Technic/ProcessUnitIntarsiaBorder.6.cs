@@ -2,23 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Attributes;
-using Phx.Components.Data.PatternData.Extensions;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.KeTile;
 using Phx.Components.Data.PatternData.Tables;
-using MachineData.Attrib.XmlFragment;
-using Phx.Components.Base;
-using Phx.Components.CommonModules;
-using Phx.Components.CommonModules.Multigauge;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Images;
-using Phx.Components.ModuleCheck;
-using Phx.Components.PatternOutput;
-using Phx.Components.ProcessSpace;
-using Phx.Components.SvgToGray;
-using Phx.Services.Basics;
 using Key = Phx.Components.Data.Key16;
 
 namespace Phx.Components.Technic

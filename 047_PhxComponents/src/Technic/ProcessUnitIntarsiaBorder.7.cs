@@ -1,7 +1,6 @@
 using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.Helper;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
 using Phx.Extensions;

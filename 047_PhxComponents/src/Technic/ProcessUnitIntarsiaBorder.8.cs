@@ -1,17 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Dalranix.Cps.Framework.DataStructures;
-using Phx.Win.Components.Settings;
 using NCalc;
 using Phx.Components.Data;
-using Phx.Components.Data.Extensions;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.Extension;
-using Phx.Components.Data.PatternData.State.KeHandling;
-using Phx.Components.Data.Projects;
-using Phx.Components.Data.Units;
 
 namespace Phx.Components.Technic
 {

@@ -3,12 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Ie;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Setup;
-using Phx.DataBasics;
-using Phx.System;
 
 namespace Phx.Components.Technic
 {

@@ -1,17 +1,11 @@
-using ActiproSoftware.Utilities;
 using Phx.Components.Business;
 using Phx.Components.Data;
-using Phx.Components.Data.DataTypeExtensions;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.TableTypeExtensions;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
-using Dalranix;
-using Dalranix.Cps.Algorithms;
-using Dalranix.Cps.Algorithms.BasicAlgorithms;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

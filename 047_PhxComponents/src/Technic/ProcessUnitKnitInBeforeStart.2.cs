@@ -7,14 +7,8 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Infrastructure;
-using Phx.Components.Data.ConsistencyCheck;
-using Phx.Components.Data.Compression;
-using Phx.Components.Data.Tables;
-using Phx.Components.Data.Tables.Parameter;
 using Phx.Components.Tools;
-using Phx.Components.Vision.Query;
 
-using Kiwi;
 using PhxDevice2 = Phx.Components.Data.PatternData.State.PhxDevice;
 
 using KeKey16 = Phx.Components.Data.KeKey16;

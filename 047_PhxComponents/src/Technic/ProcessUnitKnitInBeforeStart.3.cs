@@ -4,21 +4,12 @@ namespace Phx.Components.Technic
     using System.Collections.Generic;
     using System.Linq;
     using Phx.Components.Data;
-    using Phx.Components.Data.DesignColorIndex;
     using Phx.Components.Data.PatternData;
     using Phx.Components.Data.PatternData.Config;
     using Phx.Components.Data.PatternData.KnittingElements;
-    using Phx.Components.Data.PatternData.MachineParameters;
-    using Phx.Components.Data.PatternData.Management;
     using Phx.Components.Data.PatternData.State;
     using Phx.Components.Data.PatternData.Tables;
     using Phx.Components.Infrastructure;
-    using Phx.Components.Library.Logging;
-    using Phx.Components.Library.PipelineFramework;
-    using Phx.Components.Pq;
-    using Phx.Components.PqMachineParameterTable;
-    using Phx.Components.Technic.CursorFormat;
-    using Phx.Components.Technic.KnitInActionList;
     using Phx.Components.Technic.Messages;
 
     public partial class ProcessUnitKnitInBeforeStart : ProcessUnitTechnicBase, IProcessUnitKnitInBeforeStart

@@ -9,11 +9,7 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic;
-using Phx.Components.Technic.KnittingElements;
 using Phx.Components.Technic.Messages;
-using Phx.Components.Technic.PreKnittingElements;
-using Phx.Mathematic;
-using Phx.Threading;
 
 namespace Phx.Components.Technic
 {

@@ -1,11 +1,9 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.Settings;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Dalranix.Rendaren.System;
 using Phx.Components.Technic.Messages;
 
 namespace Phx.Components.Technic

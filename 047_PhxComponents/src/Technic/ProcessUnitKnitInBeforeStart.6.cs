@@ -1,26 +1,12 @@
+using System.Collections.Generic;
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Comb;
-using Phx.Components.Data.PatternData.Infrastructure;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Machine;
-using Phx.Components.Data.PatternData.Model;
-using Phx.Components.Data.PatternData.Program;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.Symbols;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Framework;
 using Phx.Components.Infrastructure;
-using Phx.Components.System.Text;
-using Phx.Components.Techn;
 using Phx.Components.Technic.Messages;
-using Phx.Components.Technic.Messages.InvalidReasons;
-using Phx.Components.Technic.Messages.Localizations.KIS;
-using Phx.Components.Technic.Settings;
-using Phx.Drawing;
-using Phx.Generics;
-using Phx.Windows.Controls.Dialogs;
-using Dalranix.Cps.Localization;
-using Dalranix.Cps.Localization.Resources;
+using static Phx.Components.Technic.Settings;
 
 namespace Phx.Components.Technic;
 

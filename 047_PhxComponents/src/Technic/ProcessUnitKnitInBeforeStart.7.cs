@@ -1,20 +1,13 @@
 using System.Windows;
 using Phx.Components.Data;
-using Phx.Types;
 using System.Collections.Generic;
 using System;
 using System.Linq;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Machine;
-using Phx.Components.Data.PatternData.Configs;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.Pattern;
-using Dalranix.IrisRendarenLib;
-using Dalranix.Rendaren.TranslationMemory;
-using Dalranix.IrisRendarenLib.DesignPatterns;
-using Phx.Components.Data.PatternData.Valid;
-using Phx.Components.Technic.PsKnitInBeforeStart.Helper;
 
 namespace Phx.Components.Technic
 {

@@ -6,12 +6,10 @@ namespace Phx.Components.Technic
     using Phx.Components.Data;
     using Phx.Components.Data.PatternData;
     using Phx.Components.Data.PatternData.Config;
-    using Phx.Components.Data.PatternData.Design;
     using Phx.Components.Data.PatternData.Machine;
     using Phx.Components.Data.PatternData.State;
     using Phx.Components.Data.PatternData.Tables;
     using Phx.Components.Infrastructure;
-    using Phx.Components.Technic.Helper;
     using Phx.Components.Technic.Messages;
 
     /// <summary>

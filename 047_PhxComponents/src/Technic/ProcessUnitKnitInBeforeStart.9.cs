@@ -3,23 +3,13 @@ namespace Phx.Components.Technic;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Phx.Common.Diagnostics;
 
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Attrib;
-using Phx.Components.Data.PatternData.Attrib.Clamp;
-using Phx.Components.Data.PatternData.Attrib.System;
-using Phx.Components.Data.PatternData.BasicData;
 using Phx.Components.Data.PatternData.Config;
-using Phx.Components.Data.PatternData.Geometry;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Yarncolor;
-using Phx.Components.Defects;
-using Phx.Components.Technic.RowData;
-using Phx.Components.Compiler.TechnicCompiler;
 
 public partial class ProcessUnitKnitInBeforeStart : ProcessUnitTechnicBase, IProcessUnitKnitInBeforeStart
 {

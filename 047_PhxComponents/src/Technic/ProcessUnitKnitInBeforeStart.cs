@@ -1,12 +1,10 @@
-using Phx.Components.Data.PatternData.Analysis;
+using System.Collections.Generic;
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Framework;
 using Phx.Components.Infrastructure;
-using Phx.Components.Message;
 using System.Diagnostics;
 
 namespace Phx.Components.Technic

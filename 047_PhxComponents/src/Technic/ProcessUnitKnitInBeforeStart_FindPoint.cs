@@ -1,14 +1,10 @@
 #nullable enable
 using System.Collections.Generic;
 using Phx.Components.Business;
-using Phx.Components.Configuration.Generics;
 using Phx.Components.Data;
-using Phx.Components.Data.DryRun;
-using Phx.Components.Data.Patterning;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Vision.Handling.Technic.ProcessUnits;
 using static Phx.Vision.Handling.Technic.ProcessUnits.ProcessUnitKnitInBeforeStartValues;
 
 namespace Phx.Components.Technic

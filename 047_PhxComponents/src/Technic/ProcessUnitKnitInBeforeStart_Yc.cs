@@ -2,15 +2,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Phx.Components.Configuration;
-using Phx.Components.Configuration.Generics;
 using Phx.Components.Data;
-using Phx.Components.Data.Patterning;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Translation;
-using Phx.Vision.Handling.Technic.ProcessUnits;
 
 namespace Phx.Components.Technic
 {
@@ -391,19 +387,6 @@ namespace Phx.Components.Technic
             InnerGroup = 1,
             OuterGroup = 2,
             Always = 3,
-        }
-
-        private enum FloatAndLock
-        {
-            RightInInnerGroup = 30101,
-            RightOutInnerGroup = 30103,
-            RightInOuterGroup = 30102,
-            RightOutOuterGroup = 30104,
-
-            LeftInInnerGroup = 30111,
-            LeftOutInnerGroup = 30113,
-            LeftInOuterGroup = 30112,
-            LeftOutOuterGroup = 30114,
         }
 
         private class YcInfo

@@ -6,31 +6,10 @@ using System.Runtime.InteropServices;
 using System.Windows; // MessageBox
 using System.Windows.Threading;
 using System.Xml.Serialization;
-using Phx.Common.Settings;
-using Phx.Common.Units;
 using Phx.Components.Data;
-using Phx.Components.Data.Basics;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Basics;
-using Phx.Components.Data.PatternData.Constants;
-using Phx.Components.Data.PatternData.Containers;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.EvalInfos;
-using Phx.Components.Data.PatternData.State.Gadgets;
-using Phx.Components.Data.ProcessUnits;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.CommonDialogs;
-using Phx.Components.Infrastructure.PatternData.Extensions;
-using Phx.Components.Infrastructure.ServiceProvider;
-using Phx.Components.Program;
-using Phx.Components.Technic.EditPatternDataDialog;
-using Phx.Components.Technic.EditPatternDataDialog.EvalInfos;
-using Phx.Schedulers.SingleConnection;
-using Phx.Tools.Technical;
-using Phx.Tools.Technical.EmbeddedDebugging;
-using Phx.Logging;
-using Phx.Components.Technic.KeepPatDat;
-using Phx.Components.Data.PatternData.Prepared;
 
 namespace Phx.Components.Technic
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.Contracts;
 using System.Linq;
-using Phx.Components.API;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
@@ -10,7 +9,6 @@ using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Technique;
 using static Phx.Components.Technic.IProcessUnitTechnicBase;
 
 namespace Phx.Components.Technic

@@ -1,16 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Phx.Components.Assistance;
 using Phx.Components.Data;
-using Phx.Components.Data.MachineData;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Actions;
-using Phx.Components.Data.PatternData.Machines;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Framework;
-using Phx.NET.Assistance;
 using Phx.Translation;
 
 namespace Phx.Components.Technic

@@ -4,9 +4,7 @@ namespace Phx.Components.Technic
     using System.Collections.Generic;
     using System.Linq;
 
-    using Kernel;
 
-    using Phx.Common.Catalog.Common.DataCatalog;
     using Phx.Components.Data;
     using Phx.Components.Data.PatternData;
     using Phx.Components.Data.PatternData.KnittingElements;
@@ -14,10 +12,7 @@ namespace Phx.Components.Technic
     using Phx.Components.Infrastructure;
     using Phx.Components.Technic.Messages;
     using Phx.Extensions;
-    using Phx.Kernel;
-    using Phx.Kernel.Data.Fabric;
 
-    using ShapeStretch;
 
     /// <summary>
     /// Wendet Kettenmuster in ein bestehendes Produktionsmuster ein.

@@ -7,12 +7,6 @@ using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData;
-using Phx.Components.IScripting.Framework;
-using Phx.Components.Technic.Framework;
-using Phx.Components.Technic.Interfaces;
-using Phx.Components.Technic.Globals;
-using Phx.Components.Technic.Framework.Attributes;
-using Phx.Components.Data.PatternData.State.BasicData;
 
 namespace Phx.Components.Technic
 {

@@ -3,25 +3,12 @@ using System.Collections.Generic;
 using OperationTypes = Phx.Components.Data.PatternData.KnittingElements.OperationTypes;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.ProductionData;
-using Phx.Components.Data.PatternData.ProductionData.KnittingForms;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Foundation;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.Params;
-using Phx.Components.State;
-using Phx.Components.StateServices;
-using Phx.Components.Module.PieceGraphicsServices;
-using Phx.Components.PieceGraphics;
-using Phx.Components.Data.PieceGraphics;
-using Phx.Components.Engine;
-using Phx.Components.Core;
-using Phx.Components.Foundation.Launcher.EquipmentAssignment;
-using Phx.Core.Contracts;
 
 namespace Phx.Components.Technic
 {

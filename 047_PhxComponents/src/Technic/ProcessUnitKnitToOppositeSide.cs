@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MachineData.Attrib;
 using NeedleBed = MachineData.Attrib.NeedleBed;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Config;
@@ -10,15 +9,11 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using TableColors = Phx.Components.Data.PatternData.Tables.TableColors;
 using Phx.Components.Business;
 using Phx.Components.Data.PatternData.Machine;
-using Phx.Components.Data.PatternData.Properties;
-using Phx.Components.Data.PatternData.Skin;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Components.Data.PatternData.BV;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
 using Phx.Extensions;
-using Phx.Dalranix.Algorithms;
 
 namespace Phx.Components.Technic
 {

@@ -2,15 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using Phx.Components.Assistants;
 using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.Visional;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.Technic;
 using Phx.Components.Technic.Messages;
 
 namespace Phx.Components.Technic;

@@ -1,4 +1,3 @@
-using Phx.Components.Data.Extensions;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;

@@ -4,13 +4,10 @@ using System.IO;
 using System.Linq;
 using Phx.Components.Business;
 using Phx.Components.Data;
-using Phx.Components.Data.Base;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Execution.Enums;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
-using Phx.System.Infrastructure;
 
 namespace Phx.Components.Technic
 {

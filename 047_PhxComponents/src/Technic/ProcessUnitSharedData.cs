@@ -1,5 +1,4 @@
 using Phx.Components.Technic.Structures;
-using Phx.Components.Technic.Vision.Functions;
 using System;
 using System.IO;
 using System.Net.NetworkInformation;

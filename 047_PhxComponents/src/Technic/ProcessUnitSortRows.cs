@@ -12,8 +12,6 @@ using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
-using Phx.Components.Shared.Methods;
-using Dalranix.Cps.Algorithms.SortingEncoding;
 
 namespace Phx.Components.Technic {
 

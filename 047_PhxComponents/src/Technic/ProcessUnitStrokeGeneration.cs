@@ -4,26 +4,16 @@ using System.Linq;
 using System.Threading;
 using System.Windows;
 using JetBrains.Annotations;
-using Phx.Common.Configuration;
 using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.FunctionMemory;
 using Phx.Components.Infrastructure;
-using Phx.Components.TandemClamp;
 using Phx.Components.Technic;
 using Phx.Components.Technic.Messages;
-using Phx.Components.Technic.Plueschkamm.Utility;
-using Phx.Components.Technic.Puk;
-using Phx.Components.Technic.StrokeGeneration.Data;
-using Phx.Components.Technic.StrokeGeneratorPreprocessing;
 using Phx.Components.TechnicStrokeGeneration;
-using Phx.Components.TechnicStrokeGeneration.Data;
 using Phx.Translation;
-using Twintech.Communication.Storage;
-using Phx.Components.Technic.Preprocessing.YarnCollisions;
 
 namespace Phx.Components.Technic {
     using static ProcessUnitStrokeGenerationHelper;

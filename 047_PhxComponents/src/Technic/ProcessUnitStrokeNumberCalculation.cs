@@ -1,5 +1,4 @@
 using Phx.Components.Infrastructure;
-using Phx.Components.Interfaces;
 using Phx.Components.Technic.Messages;
 
 namespace Phx.Components.Technic

@@ -3,7 +3,6 @@ using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Dalranix.Cps.Framework;
 using System;
 using System.Collections.Generic;
 using System.Linq;

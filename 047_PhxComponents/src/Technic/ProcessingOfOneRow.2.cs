@@ -1,14 +1,8 @@
 using Phx.Components.Data;
-using Phx.Components.Data.MachineConfiguration.Clamp;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.DataBasics;
-using Phx.Components.Diagnostics;
-using Phx.Components.Stitch;
 using Phx.Components.Technic;
-using Phx.Components.Technic.Css;
 using Phx.Components.Technic.Messages;
 using Phx.Components.TechnicStrokeGeneration;
-using Phx.Components.TechnicStrokeGeneration.StrokeModifications;
 using System;
 using System.Linq;
 

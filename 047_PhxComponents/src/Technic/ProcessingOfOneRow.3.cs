@@ -1,10 +1,7 @@
 namespace Phx.Components.Technic;
 
 using System.Linq;
-using Phx.Components.Common.Properties;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.IControlDataEnums;
-using Phx.Components.Framework.ComponentData;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
 using Phx.Components.TechnicStrokeGeneration;

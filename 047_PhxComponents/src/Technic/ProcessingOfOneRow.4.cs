@@ -1,18 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Knitpro;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Helper;
 using Phx.Components.Technic.Messages;
 using Phx.Components.TechnicStrokeGeneration;
-using Phx.Framework.Logging;
-using Phx.Framework.Math;
-using Phx.Framework.WPF;
 using CarriageDirection = Phx.Components.Data.PatternData.State.CarriageDirection;
 using KnittingSystem = Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem;
-using Phx.Components.Technic.Utils;
 
 namespace Phx.Components.Technic
 {

@@ -1,7 +1,5 @@
-using Phx.Components.Data.PatternData.PatternType;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.ScrapData;
 using System;
 using System.Collections.Generic;
 using System.Linq;

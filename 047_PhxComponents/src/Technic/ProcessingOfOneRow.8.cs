@@ -2,8 +2,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.Helpers.Finalization;
-using Phx.Components.Technic.Helpers.Finalization.Rules;
 using Phx.Components.Technic.Messages;
 using Phx.Components.TechnicStrokeGeneration;
 using System;

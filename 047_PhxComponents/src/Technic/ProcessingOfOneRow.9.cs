@@ -13,7 +13,7 @@ namespace Phx.Components.Technic
     /// <summary>
     /// class which contains functions to process one row
     /// </summary>
-    internal class ProcessingOfOneRow
+    internal partial class ProcessingOfOneRow
     {
         /// <summary>
         /// The system side of the deflector for the presser foot.

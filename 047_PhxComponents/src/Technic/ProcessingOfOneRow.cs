@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data;
 using Phx.Components.TechnicStrokeGeneration;
-using Phx.Components.Knitting.Mc.Attrib.ConfigData;
-using Phx.Components.Data.Simulation;
 using KnittingSystem = Phx.Components.Data.PatternData.State.IControlDataEnums.KnittingSystem;
 
 namespace Phx.Components.Technic

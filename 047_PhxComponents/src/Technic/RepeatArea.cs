@@ -3,8 +3,6 @@ namespace Phx.Components.Technic
     using Phx.Components.Business;
     using Phx.Components.Data;
     using Phx.Components.Data.PatternData.State;
-    using Phx.Components.Framework;
-    using Dalranix.Cps.DataBasics;
 
     /// <summary>repeat area inner class.</summary>
     internal class RepeatArea

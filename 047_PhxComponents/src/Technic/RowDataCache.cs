@@ -1,17 +1,10 @@
 using Phx.Components;
-using Phx.Components.Converter;
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Base;
-using Phx.Components.Data.PatternData.DataStructure;
-using Phx.Components.Data.PatternData.IteratorExtension;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Components.Data.PatternData.PatternDataAccessExtension;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Technic;
-using Phx.Components.Data.Utils;
 using Phx.Components.TechnicStrokeGeneration;
 using System;
 using System.Collections.Generic;

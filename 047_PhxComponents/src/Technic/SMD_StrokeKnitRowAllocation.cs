@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.Keys;
 
 namespace Phx.Components.Technic
 {

@@ -3,7 +3,6 @@ using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Types;
 
 namespace Phx.Components.Technic
 {  

@@ -3,16 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Flags;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.Language;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.Style;
-using Phx.Components.Data.PatternData.Table;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Technic.KaLayoutData;
-using Phx.Components.Technic.PhxKeTable;
 
 namespace Phx.Components.Technic
 {

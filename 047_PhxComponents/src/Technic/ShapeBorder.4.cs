@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Phx.Components.Collections;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
@@ -10,7 +9,7 @@ using Phx.Components.Data.PatternData.State;
 namespace Phx.Components.Technic
 {
     /// General declaration how to handle shape-borders.
-    internal class ShapeBorder : IShapeBorder
+    internal partial class ShapeBorder : IShapeBorder
     {
         /// <summary>
         /// Clears or writes the form module keys and form flags of the grouped rows.

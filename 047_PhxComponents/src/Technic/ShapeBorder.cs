@@ -5,19 +5,14 @@ using System.Linq;
 
 using Phx.Components.Business;
 using Phx.Components.Data;
-using Phx.Components.Data.ErrorRepository;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Collections;
-using Phx.Components.Data.PatternData.ErrorIds;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Components.Data.PatternData.Processing.Pattern;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.Utilities;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.Utilities;
 using Phx.Extensions;
 
 using JetBrains.Annotations;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Phx.Infrastructure.Datastructures;
 using System.Diagnostics;
 using System.Collections;
 

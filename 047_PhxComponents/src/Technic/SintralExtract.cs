@@ -1,25 +1,13 @@
 #nullable enable
-using Phx.Components.Framework;
-using Phx.Components.Framework.Logging;
 using Phx.Components.Infrastructure;
-using Phx.Components.Core.Cad.TechnicalArea;
 using Phx.Components.Data;
-using Phx.Components.Data.DataTable.Machine;
-using Phx.Components.Data.Dimension;
-using Phx.Components.Data.Internal;
 using Phx.Components.Data.MachineReport;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.Sintral;
-using Phx.Components.Data.WorkLayout;
-using Phx.Components.Framework;
-using Phx.Components.Framework.WorkLayout;
 using Phx.Components.Infrastructure;
-using Phx.Components.UI.Dialogs.Common.WorkLayout;
 using Phx.Translation;
-using ReactiveUI;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,14 +16,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using Phx.Components.Core.Cad.TechnicalArea;
-using Phx.Components.Core.Cad.TechnicalArea.Dialog;
 using Phx.Components.UI.Dialogs.Common;
-using Phx.Components.Core.Cad.TechnicalArea.Dialog;
-using Phx.Components.Core.Cad.TechnicalArea.UserControls;
-using Phx.Components.Data.DataTable.TechnicalArea;
-using Phx.Components.Data.Sintral;
-using Phx.Components.Technic.Designer.CrossView.Simulation;
 
 namespace Phx.Components.Technic
 {

@@ -1,5 +1,3 @@
-using Phx.Infrastructure.Datastructures;
-using Phx.Infrastructure.DataBasics;
 
 namespace Phx.Components.Technic
 {

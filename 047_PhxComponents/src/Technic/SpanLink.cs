@@ -1,4 +1,3 @@
-using Phx.Infrastructure.Datastructures;
 using Phx.Components.Infrastructure.SequentialIO;
 
 namespace Phx.Components.Technic

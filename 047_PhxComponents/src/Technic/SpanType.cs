@@ -1,7 +1,5 @@
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.Saving;
-using Phx.Components.Technic.Data;
 using System;
 using System.Diagnostics.CodeAnalysis;
 

@@ -1,13 +1,9 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Loading;
-using Phx.Components.Data.PatternData.Saving;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.Saving;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.Infrastructure.SequentialIO;
-using Phx.Components.Technic.Data;
 using Phx.Components.Technic.Messages;
 using System;
 using System.Collections;

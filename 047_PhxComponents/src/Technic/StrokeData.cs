@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.Moves;
 using Phx.Components.TechnicStrokeGeneration;
 
 namespace Phx.Components.Technic

@@ -8,7 +8,6 @@ using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Technic.Messages;
 using Phx.Components.Infrastructure;
-using Phx.Components.Message;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data;

@@ -1,6 +1,5 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Technic.YarnFlow;
 using System;
 using System.Collections.Generic;
 using System.Reflection.Emit;

@@ -1,7 +1,6 @@
 using Phx.Components;
 using Phx.Components.Technic;
 using Phx.Components.Technic.YarnAreaCalculator;
-using Dalranix.Cps.DataBasics.Machines;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,14 +1,9 @@
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.File;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Infrastructure.Navigation;
-using Phx.Components.Infrastructure.Resources;
-using Phx.Components.Infrastructure.Resources.ResourceLocators;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.App.UI.Pages.Planning.ShapingEditorWP;
 
 namespace Phx.Components.Technic
 {

@@ -1,5 +1,4 @@
 using Phx.Components.Data;
-using Phx.Components.Data.Extensions;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;

@@ -5,11 +5,7 @@ using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
-using Dalranix.Cps.Common;
 
-using Phx.Components.Data.PatternData.Compilation.Infrastructure;
-using Phx.Components.Data.PatternData.Tables.YcColorSets;
-using Phx.Components.Data.Resource;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,15 +3,12 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.System.DependencyManagement;
-using Phx.Components.System.Helpers.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
-using Phx.Components.Technic.Yarn;
 
 namespace Phx.Components.Technic
 {

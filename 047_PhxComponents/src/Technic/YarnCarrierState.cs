@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 
 using Phx.Components.Data;
-using Phx.Components.Data.Validation;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData;
 

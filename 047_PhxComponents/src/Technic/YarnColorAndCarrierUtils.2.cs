@@ -17,7 +17,6 @@ using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
-using Phx.Components.Infrastructure.ApplicationSettings;
 using Phx.Translation;
 using System.IO;
 using System.ComponentModel;
@@ -32,7 +31,7 @@ namespace Phx.Components.Technic
   /// Column positions ending in "Times2" are doubled: the front needle of column c is 2*c and the
   /// rear needle is 2*c+1. For example, column 5 is 10 on the front bed and 11 on the rear bed.
   /// </summary>
-  internal static class YarnColorAndCarrierUtils
+  internal static partial class YarnColorAndCarrierUtils
   {
     #region Recolor
 

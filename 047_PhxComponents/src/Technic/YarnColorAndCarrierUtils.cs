@@ -4,14 +4,11 @@ using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
-using Phx.Components.System.DependencyManagement;
-using Phx.Components.System.Helpers.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using Phx.Components.Infrastructure.Bridge;
 using Phx.Components.Technic.Messages;
 
 namespace Phx.Components.Technic

@@ -8,8 +8,6 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Technic;
-using Phx.Components.TechnicStrokeGeneration.AlsProcessing;
-using Dalranix.Cps.Algorithms;
 
 namespace Phx.Components.TechnicStrokeGeneration;
 internal class MultiSystemProcessing

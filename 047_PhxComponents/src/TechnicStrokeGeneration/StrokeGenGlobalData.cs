@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Business;
 using Phx.Components.Data;
-using Phx.Components.Data.NotAssignedToLibraries.SpecialKeys;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data.PatternData.Machine;

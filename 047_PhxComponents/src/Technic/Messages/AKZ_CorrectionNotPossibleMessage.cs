@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Implemented.Technical.Operations.AutomaticKnitWideningCorrection;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 
@@ -20,7 +19,7 @@ namespace Phx.Components.Technic.Messages
         /// selection query.
         /// </summary>
         public AKZ_CorrectionNotPossibleMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.ProcessUnitKwAutomaticWideningCorrection, ProcessUnitKwAutomaticWideningCorrectionMessageKind.AKZ_CorrectionNotPossible, false)
+            : base(EvidenceMessageKind.AKZ, ProcessUnitKwAutomaticWideningCorrectionMessageKind.AKZ_CorrectionNotPossible, false)
         {
             if (pinPosition.HasValue)
             {
@@ -38,7 +37,7 @@ namespace Phx.Components.Technic.Messages
         /// Both a pin and a query list are required. A null list throws in ForEach.
         /// </summary>
         public AKZ_CorrectionNotPossibleMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.ProcessUnitKwAutomaticWideningCorrection, ProcessUnitKwAutomaticWideningCorrectionMessageKind.AKZ_CorrectionNotPossible, false)
+            : base(EvidenceMessageKind.AKZ, ProcessUnitKwAutomaticWideningCorrectionMessageKind.AKZ_CorrectionNotPossible, false)
         {
             BackReferencePins.PinPositions.Add((pinPositionX: pinPosition.X, pinPositionY: pinPosition.Y, controlDataForPin: null));
             DevelopmentMessage = "Die Zunahme konnte nicht korrigiert werden.";
@@ -52,7 +51,7 @@ namespace Phx.Components.Technic.Messages
         /// check on pinPositions is reached.
         /// </summary>
         public AKZ_CorrectionNotPossibleMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.ProcessUnitKwAutomaticWideningCorrection, ProcessUnitKwAutomaticWideningCorrectionMessageKind.AKZ_CorrectionNotPossible, false)
+            : base(EvidenceMessageKind.AKZ, ProcessUnitKwAutomaticWideningCorrectionMessageKind.AKZ_CorrectionNotPossible, false)
         {
             DevelopmentMessage = "Die Zunahme konnte nicht korrigiert werden.";
             this.Context = new WeakReference<object>(context);

@@ -19,7 +19,7 @@ namespace Phx.Components.Technic.Messages
         /// message carries no context or selection query.
         /// </summary>
         public ALI_InvalidInitializationMessage(Position<UInt32> pinPosition) 
-            : base(EvidenceMessageKind.StateAlignment, StateAlignmentMessageKind.ALI_InvalidInitialization, false)
+            : base(EvidenceMessageKind.ALI, StateAlignmentMessageKind.ALI_InvalidInitialization, false)
         {
             // The pin marks where the initialisation check failed, for example an alignment range
             // found in row 0.
@@ -32,7 +32,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="pinPositions">ist NULL so werden vorhandene PinPositions gelöscht.</param>
         public ALI_InvalidInitializationMessage(IEnumerable<(UInt32?, UInt32, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.StateAlignment, StateAlignmentMessageKind.ALI_InvalidInitialization, false)
+            : base(EvidenceMessageKind.ALI, StateAlignmentMessageKind.ALI_InvalidInitialization, false)
         {
             // Null clears existing pins; an empty sequence adds nothing.
             if (pinPositions != null)

@@ -22,7 +22,7 @@ namespace Phx.Components.Technic.Messages
         /// The Row parameter shadows the property, so this.Row is needed to reach the property.
         /// </summary>
         public ALI_InvalidOrderOfAlignmentRangesMessage(String Row, Object context, String selectionQuery, Position<UInt32>? pinPosition) 
-            : base(EvidenceMessageKind.StateAlignment, StateAlignmentMessageKind.ALI_InvalidOrderOfAlignmentRanges, false)
+            : base(EvidenceMessageKind.ALI, StateAlignmentMessageKind.ALI_InvalidOrderOfAlignmentRanges, false)
         {
             // Row is stored both as a named parameter for message text and as a property; a null
             // Row throws on ToString before anything else is set.
@@ -43,7 +43,7 @@ namespace Phx.Components.Technic.Messages
         /// Multi-query overload; the pin is required and always added.
         /// </summary>
         public ALI_InvalidOrderOfAlignmentRangesMessage(String Row, Object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.StateAlignment, StateAlignmentMessageKind.ALI_InvalidOrderOfAlignmentRanges, false)
+            : base(EvidenceMessageKind.ALI, StateAlignmentMessageKind.ALI_InvalidOrderOfAlignmentRanges, false)
         {
             this.AddParameter("Row", Row.ToString());
             this.Row = Row;
@@ -61,7 +61,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="pinPositions">ist NULL so werden vorhandene PinPositions gelöscht.</param>
         public ALI_InvalidOrderOfAlignmentRangesMessage(String Row, Object context, IEnumerable<String> selectionQueryList, IEnumerable<(UInt32?, UInt32, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.StateAlignment, StateAlignmentMessageKind.ALI_InvalidOrderOfAlignmentRanges, false)
+            : base(EvidenceMessageKind.ALI, StateAlignmentMessageKind.ALI_InvalidOrderOfAlignmentRanges, false)
         {
             // Row is set first here too, so a null Row fails before any pins or queries are
             // stored.

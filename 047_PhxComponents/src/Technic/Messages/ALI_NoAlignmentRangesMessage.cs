@@ -17,7 +17,7 @@ namespace Phx.Components.Technic.Messages
         /// Carries only a pin; no context or selection query is stored.
         /// </summary>
         public ALI_NoAlignmentRangesMessage(Position<UInt32> pinPosition) 
-            : base(EvidenceMessageKind.StateAlignment, StateAlignmentMessageKind.ALI_NoAlignmentRanges, false)
+            : base(EvidenceMessageKind.ALI, StateAlignmentMessageKind.ALI_NoAlignmentRanges, false)
         {
             // Third tuple slot stays null since a Position has no ControlDataKind.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -29,7 +29,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="pinPositions">ist NULL so werden vorhandene PinPositions gelöscht.</param>
         public ALI_NoAlignmentRangesMessage(IEnumerable<(UInt32?, UInt32, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.StateAlignment, StateAlignmentMessageKind.ALI_NoAlignmentRanges, false)
+            : base(EvidenceMessageKind.ALI, StateAlignmentMessageKind.ALI_NoAlignmentRanges, false)
         {
             // Null clears existing pins; otherwise tuples are appended unchanged, duplicates
             // included.

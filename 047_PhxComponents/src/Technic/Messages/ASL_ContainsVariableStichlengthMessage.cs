@@ -17,7 +17,7 @@ namespace Phx.Components.Technic.Messages
         /// Only a pin is recorded; this message has no context or selection query.
         /// </summary>
         public ASL_ContainsVariableStichlengthMessage(Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.ProcessUnitAdjustStitchLengths, ProcessUnitAdjustStitchLengthsMessageKind.ASL_ContainsVariableStichlength, false)
+            : base(EvidenceMessageKind.ASL, ProcessUnitAdjustStitchLengthsMessageKind.ASL_ContainsVariableStichlength, false)
         {
             // The kind slot is null because a Position carries no ControlDataKind.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -29,7 +29,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="pinPositions">ist NULL so werden vorhandene PinPositions gelöscht.</param>
         public ASL_ContainsVariableStichlengthMessage(IEnumerable<(UInt32?, UInt32, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.ProcessUnitAdjustStitchLengths, ProcessUnitAdjustStitchLengthsMessageKind.ASL_ContainsVariableStichlength, false)
+            : base(EvidenceMessageKind.ASL, ProcessUnitAdjustStitchLengthsMessageKind.ASL_ContainsVariableStichlength, false)
         {
             // Null clears existing pins; otherwise each tuple is appended as given.
             if (pinPositions != null)

@@ -18,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         /// stitch-length messages.
         /// </summary>
         public ASL_StitchLengthConflictBetweenControlDataAndNeedleDataMessage(Object context, String selectionQuery, Position<UInt32>? pinPosition) 
-            : base(EvidenceMessageKind.ProcessUnitAdjustStitchLengths, ProcessUnitAdjustStitchLengthsMessageKind.ASL_StitchLengthConflictBetweenControlDataAndNeedleData, false)
+            : base(EvidenceMessageKind.ASL, ProcessUnitAdjustStitchLengthsMessageKind.ASL_StitchLengthConflictBetweenControlDataAndNeedleData, false)
         {
             // Only X and Y are stored; the kind slot stays null.
             if (pinPosition.HasValue)
@@ -34,7 +34,7 @@ namespace Phx.Components.Technic.Messages
         /// Multi-query overload; the pin is mandatory and always recorded.
         /// </summary>
         public ASL_StitchLengthConflictBetweenControlDataAndNeedleDataMessage(Object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.ProcessUnitAdjustStitchLengths, ProcessUnitAdjustStitchLengthsMessageKind.ASL_StitchLengthConflictBetweenControlDataAndNeedleData, false)
+            : base(EvidenceMessageKind.ASL, ProcessUnitAdjustStitchLengthsMessageKind.ASL_StitchLengthConflictBetweenControlDataAndNeedleData, false)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -49,7 +49,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="pinPositions">ist NULL so werden vorhandene PinPositions gelöscht.</param>
         public ASL_StitchLengthConflictBetweenControlDataAndNeedleDataMessage(Object context, IEnumerable<String> selectionQueryList, IEnumerable<(UInt32?, UInt32, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.ProcessUnitAdjustStitchLengths, ProcessUnitAdjustStitchLengthsMessageKind.ASL_StitchLengthConflictBetweenControlDataAndNeedleData, false)
+            : base(EvidenceMessageKind.ASL, ProcessUnitAdjustStitchLengthsMessageKind.ASL_StitchLengthConflictBetweenControlDataAndNeedleData, false)
         {
 
             // This overload keeps null X values and ControlDataKind entries from the given tuples.

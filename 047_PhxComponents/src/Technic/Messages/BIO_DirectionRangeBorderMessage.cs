@@ -1,7 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.R3x;
 using Phx.Extensions;
 using System;
 using System.Collections.Generic;
@@ -19,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="context">The context object associated with the message.</param>
         /// <param name="selectionQuery">The selection query associated with the message.</param>
         /// <param name="pinPosition">The pin position associated with the message, if any.</param>
-        public BIO_DirectionRangeBorderMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.Error, ProcessUnitBindingOffMessageKind.BIO_DirectionRangeBorder, true)
+        public BIO_DirectionRangeBorderMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_DirectionRangeBorder, true)
         {
             // Only a present position becomes a pin back-reference. The pin type slot is left null
             // because a Position carries only X and Y.
@@ -38,7 +37,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="context">The context object associated with the message.</param>
 		/// <param name="selectionQueryList">The list of selection queries associated with the message.</param>
         /// <param name="pinPosition">The pin position associated with the message.</param>
-        public BIO_DirectionRangeBorderMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.Error, ProcessUnitBindingOffMessageKind.BIO_DirectionRangeBorder, true)
+        public BIO_DirectionRangeBorderMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_DirectionRangeBorder, true)
         {
             // The position here is not nullable, so one pin is always recorded.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -52,7 +51,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="context">The context object associated with the message.</param>
         /// <param name="selectionQueryList">The list of selection queries associated with the message.</param>
         /// <param name="pinPositions">The pin positions associated with the message, if any.</param>
-		public BIO_DirectionRangeBorderMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PinPicture, uint PinPlacement, ControlDataKind? TypePin)>? pinPositions) : base(EvidenceMessageKind.Error, ProcessUnitBindingOffMessageKind.BIO_DirectionRangeBorder, true)
+		public BIO_DirectionRangeBorderMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PinPicture, uint PinPlacement, ControlDataKind? TypePin)>? pinPositions) : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_DirectionRangeBorder, true)
         {
             DevelopmentMessage = "Binding off cannot be applied at border because direction is wrong";
             Context = new WeakReference<object>(context);

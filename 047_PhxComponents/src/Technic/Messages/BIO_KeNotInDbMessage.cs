@@ -13,7 +13,7 @@ namespace Phx.Components.Technic.Messages
 	/// </summary>
 	public sealed class BIO_KeNotInDbMessage : EvidenceMessage
 	{
-		public BIO_KeNotInDbMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.ProcessUnitBindingOff, ProcessUnitBindingOffMessageKind.BIO_KeNotInDb, false)
+		public BIO_KeNotInDbMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_KeNotInDb, false)
 		{
 			// A single position carries no control-data property, so the third tuple element is
 			// null.
@@ -22,7 +22,7 @@ namespace Phx.Components.Technic.Messages
 			DevelopmentMessage = "There is no knitting element for binding off";
 		}
 
-		public BIO_KeNotInDbMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? Property)>? pinPositions) : base(EvidenceMessageKind.ProcessUnitBindingOff, ProcessUnitBindingOffMessageKind.BIO_KeNotInDb, false)
+		public BIO_KeNotInDbMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? Property)>? pinPositions) : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_KeNotInDb, false)
 		{
 			// A null sequence is accepted and leaves the message with an empty pin list instead of
 			// throwing.

@@ -1,7 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.R3x;
 using Phx.Extensions;
 using System.Collections.Generic;
 
@@ -17,7 +16,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="Name">The name of the binding-off module.</param>
         /// <param name="pinPosition">The pin position associated with the message.</param>
-        public BIO_KeNotValidMessage(string Name, Position<uint> pinPosition) : base(EvidenceMessageKind.Error, ProcessUnitBindingOffMessageKind.BIO_KeNotValid, true)
+        public BIO_KeNotValidMessage(string Name, Position<uint> pinPosition) : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_KeNotValid, true)
         {
             // Name must not be null, because calling ToString on a null string throws
             // NullReferenceException here. The parameter key is "Name" through nameof.
@@ -34,7 +33,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="Name">The name of the binding-off module.</param>
         /// <param name="pinPositions">The pin positions associated with the message, if any.</param>
-		public BIO_KeNotValidMessage(string Name, IEnumerable<(uint? PinPicture, uint PinPlacement, ControlDataKind? TypePin)>? pinPositions) : base(EvidenceMessageKind.Error, ProcessUnitBindingOffMessageKind.BIO_KeNotValid, true)
+		public BIO_KeNotValidMessage(string Name, IEnumerable<(uint? PinPicture, uint PinPlacement, ControlDataKind? TypePin)>? pinPositions) : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_KeNotValid, true)
         {
             AddParameter(nameof(Name), Name.ToString());
 			this.Name = Name;

@@ -1,7 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.R3x;
 using Phx.Extensions;
 using System;
 using System.Collections.Generic;
@@ -19,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="context">The context object associated with the message.</param>
         /// <param name="selectionQuery">The selection query associated with the message.</param>
         /// <param name="pinPosition">The pin position associated with the message, if any.</param>
-        public BIO_KeVariantError1x1Message(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.Error, ProcessUnitBindingOffMessageKind.BIO_KeVariantError1x1, true)
+        public BIO_KeVariantError1x1Message(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_KeVariantError1x1, true)
         {
             // A missing position means no pin back-reference. The pin type is never known from a
             // single position, so it is null.
@@ -41,7 +40,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="context">The context object associated with the message.</param>
         /// <param name="selectionQueryList">The list of selection queries associated with the message.</param>
         /// <param name="pinPosition">The pin position associated with the message.</param>
-		public BIO_KeVariantError1x1Message(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.Error, ProcessUnitBindingOffMessageKind.BIO_KeVariantError1x1, true)
+		public BIO_KeVariantError1x1Message(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_KeVariantError1x1, true)
         {
             // One pin is always added here, since the position cannot be null.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -55,7 +54,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="context">The context object associated with the message.</param>
         /// <param name="selectionQueryList">The list of selection queries associated with the message.</param>
         /// <param name="pinPositions">The pin positions associated with the message, if any.</param>
-		public BIO_KeVariantError1x1Message(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PinPicture, uint PinPlacement, ControlDataKind? TypePin)>? pinPositions) : base(EvidenceMessageKind.Error, ProcessUnitBindingOffMessageKind.BIO_KeVariantError1x1, true)
+		public BIO_KeVariantError1x1Message(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PinPicture, uint PinPlacement, ControlDataKind? TypePin)>? pinPositions) : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_KeVariantError1x1, true)
         {
             DevelopmentMessage = "Das ausgewählte Strickelement für Abketteln enthält keine Variante für die Stricktechnik '1x1'!\nWählen Sie die gewünschte Variante aus und starten Sie die Technikbearbeitung erneut";
             Context = new WeakReference<object>(context);

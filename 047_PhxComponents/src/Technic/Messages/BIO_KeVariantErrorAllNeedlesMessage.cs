@@ -1,7 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.R3x;
 using Phx.Extensions;
 using System;
 using System.Collections.Generic;
@@ -19,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="context">The context object associated with the message.</param>
         /// <param name="selectionQuery">The selection query associated with the message.</param>
         /// <param name="pinPosition">The pin position associated with the message, if any.</param>
-        public BIO_KeVariantErrorAllNeedlesMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.Error, ProcessUnitBindingOffMessageKind.BIO_KeVariantErrorAllNeedles, true)
+        public BIO_KeVariantErrorAllNeedlesMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_KeVariantErrorAllNeedles, true)
         {
             // A missing position means no pin back-reference. A single position has no pin type,
             // so that slot is null.
@@ -40,7 +39,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="context">The context object associated with the message.</param>
         /// <param name="selectionQueryList">The list of selection queries associated with the message.</param>
         /// <param name="pinPosition">The pin position associated with the message.</param>
-		public BIO_KeVariantErrorAllNeedlesMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.Error, ProcessUnitBindingOffMessageKind.BIO_KeVariantErrorAllNeedles, true)
+		public BIO_KeVariantErrorAllNeedlesMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_KeVariantErrorAllNeedles, true)
         {
             // The position is not nullable here, so one pin is always recorded.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -54,7 +53,7 @@ namespace Phx.Components.Technic.Messages
 		/// <param name="context">The context object associated with the message.</param>
         /// <param name="selectionQueryList">The list of selection queries associated with the message.</param>
         /// <param name="pinPositions">The pin positions associated with the message, if any.</param>
-		public BIO_KeVariantErrorAllNeedlesMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PinPicture, uint PinPlacement, ControlDataKind? TypePin)>? pinPositions) : base(EvidenceMessageKind.Error, ProcessUnitBindingOffMessageKind.BIO_KeVariantErrorAllNeedles, true)
+		public BIO_KeVariantErrorAllNeedlesMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PinPicture, uint PinPlacement, ControlDataKind? TypePin)>? pinPositions) : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_KeVariantErrorAllNeedles, true)
         {
             DevelopmentMessage = "Das ausgewählte Strickelement für Abketteln enthält keine Variante für die Stricktechnik 'alle Nadeln'!\nWählen Sie die gewünschte Variante aus und starten Sie die Technikbearbeitung erneut";
             Context = new WeakReference<object>(context);

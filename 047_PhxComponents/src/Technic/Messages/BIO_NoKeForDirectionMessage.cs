@@ -1,7 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.R3x;
 using Phx.Extensions;
 using System;
 using System.Collections.Generic;
@@ -19,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="context">The context object associated with the message.</param>
         /// <param name="selectionQuery">The selection query associated with the message.</param>
         /// <param name="pinPosition">The pin position associated with the message, if any.</param>
-        public BIO_NoKeForDirectionMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.Error, ProcessUnitBindingOffMessageKind.BIO_NoKeForDirection, true)
+        public BIO_NoKeForDirectionMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_NoKeForDirection, true)
         {
             // A null pin position adds no pin back-reference, so the message then points only at
             // the selection query. The third tuple item stays null because a single position
@@ -39,7 +38,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="context">The context object associated with the message.</param>
         /// <param name="selectionQueryList">The list of selection queries associated with the message.</param>
         /// <param name="pinPosition">The pin position associated with the message.</param>
-        public BIO_NoKeForDirectionMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.Error, ProcessUnitBindingOffMessageKind.BIO_NoKeForDirection, true)
+        public BIO_NoKeForDirectionMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_NoKeForDirection, true)
         {
             // This overload always records exactly one pin, with no pin type.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -53,7 +52,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="context">The context object associated with the message.</param>
         /// <param name="selectionQueryList">The list of selection queries associated with the message.</param>
         /// <param name="pinPositions">The pin positions associated with the message, if any.</param>
-		public BIO_NoKeForDirectionMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PinPicture, uint PinPlacement, ControlDataKind? TypePin)>? pinPositions) : base(EvidenceMessageKind.Error, ProcessUnitBindingOffMessageKind.BIO_NoKeForDirection, true)
+		public BIO_NoKeForDirectionMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PinPicture, uint PinPlacement, ControlDataKind? TypePin)>? pinPositions) : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_NoKeForDirection, true)
         {
             DevelopmentMessage = "There is no knitting element for required direction";
             Context = new WeakReference<object>(context);

@@ -1,7 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.R3x;
 using Phx.Extensions;
 using System;
 using System.Collections.Generic;
@@ -19,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="context">The context object associated with the message.</param>
         /// <param name="selectionQuery">The selection query associated with the message.</param>
         /// <param name="pinPosition">The pin position associated with the message, if any.</param>
-        public BIO_PlatingColorIsWeftMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.Error, ProcessUnitBindingOffMessageKind.BIO_PlatingColorIsWeft, true)
+        public BIO_PlatingColorIsWeftMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_PlatingColorIsWeft, true)
         {
             // Without a position no pin back-reference is added. A single position never carries a
             // pin type.
@@ -40,7 +39,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="context">The context object associated with the message.</param>
 		/// <param name="selectionQueryList">The list of selection queries associated with the message.</param>
         /// <param name="pinPosition">The pin position associated with the message.</param>
-        public BIO_PlatingColorIsWeftMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.Error, ProcessUnitBindingOffMessageKind.BIO_PlatingColorIsWeft, true)
+        public BIO_PlatingColorIsWeftMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_PlatingColorIsWeft, true)
         {
             // This overload always adds exactly one pin, with a null pin type.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -54,7 +53,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="context">The context object associated with the message.</param>
         /// <param name="selectionQueryList">The list of selection queries associated with the message.</param>
         /// <param name="pinPositions">The pin positions associated with the message, if any.</param>
-		public BIO_PlatingColorIsWeftMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PinPicture, uint PinPlacement, ControlDataKind? TypePin)>? pinPositions) : base(EvidenceMessageKind.Error, ProcessUnitBindingOffMessageKind.BIO_PlatingColorIsWeft, true)
+		public BIO_PlatingColorIsWeftMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PinPicture, uint PinPlacement, ControlDataKind? TypePin)>? pinPositions) : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_PlatingColorIsWeft, true)
         {
             DevelopmentMessage = "For BindOff there is a Plating-Color used which is defined as a weft";
             Context = new WeakReference<object>(context);

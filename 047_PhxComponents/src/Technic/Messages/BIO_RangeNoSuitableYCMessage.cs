@@ -1,7 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.R3x;
 using Phx.Extensions;
 using System.Collections.Generic;
 
@@ -17,7 +16,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="YarnColor">The yarn color without a yarn carrier color.</param>
         /// <param name="pinPosition">The pin position associated with the message.</param>
-        public BIO_RangeNoSuitableYCMessage(ushort YarnColor, Position<uint> pinPosition) : base(EvidenceMessageKind.Error, ProcessUnitBindingOffMessageKind.BIO_RangeNoSuitableYC, true)
+        public BIO_RangeNoSuitableYCMessage(ushort YarnColor, Position<uint> pinPosition) : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_RangeNoSuitableYC, true)
         {
             // The parameter key comes from nameof, so renaming the constructor parameter also
             // renames the key. The value is the plain decimal text of the color; for example, 12
@@ -35,7 +34,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="YarnColor">The yarn color without a yarn carrier color.</param>
         /// <param name="pinPositions">The pin positions associated with the message, if any.</param>
-		public BIO_RangeNoSuitableYCMessage(ushort YarnColor, IEnumerable<(uint? PinPicture, uint PinPlacement, ControlDataKind? TypePin)>? pinPositions) : base(EvidenceMessageKind.Error, ProcessUnitBindingOffMessageKind.BIO_RangeNoSuitableYC, true)
+		public BIO_RangeNoSuitableYCMessage(ushort YarnColor, IEnumerable<(uint? PinPicture, uint PinPlacement, ControlDataKind? TypePin)>? pinPositions) : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_RangeNoSuitableYC, true)
         {
             AddParameter(nameof(YarnColor), YarnColor.ToString());
 			this.YarnColor = YarnColor;

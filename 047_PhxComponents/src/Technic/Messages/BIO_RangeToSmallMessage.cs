@@ -13,7 +13,7 @@ namespace Phx.Components.Technic.Messages
 	/// </summary>
 	public sealed class BIO_RangeToSmallMessage : EvidenceMessage
 	{
-		public BIO_RangeToSmallMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.ProcessUnitBindingOff, ProcessUnitBindingOffMessageKind.BIO_RangeToSmall, true)
+		public BIO_RangeToSmallMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_RangeToSmall, true)
 		{
 			// Without a position, the message refers back only to the selection.
 			if (pinPosition.HasValue)
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
 			BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
 		}
 
-		public BIO_RangeToSmallMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.ProcessUnitBindingOff, ProcessUnitBindingOffMessageKind.BIO_RangeToSmall, true)
+		public BIO_RangeToSmallMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_RangeToSmall, true)
 		{
 			BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -38,7 +38,7 @@ namespace Phx.Components.Technic.Messages
 			selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);
 		}
 
-		public BIO_RangeToSmallMessage(object context, IEnumerable<string>? selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Property)>? pinPositions) : base(EvidenceMessageKind.ProcessUnitBindingOff, ProcessUnitBindingOffMessageKind.BIO_RangeToSmall, true)
+		public BIO_RangeToSmallMessage(object context, IEnumerable<string>? selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Property)>? pinPositions) : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_RangeToSmall, true)
 		{
 			DevelopmentMessage = "The area for binding off is to thin";
 

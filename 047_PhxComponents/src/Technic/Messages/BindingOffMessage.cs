@@ -2,14 +2,10 @@ using System;
 using System.Collections.Generic;
 using Phx.Components;
 
-using Phx.Infrastructure.Scripting;
-using Phx.String;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
-using Phx.Components.Data.Patterns;
-using Phx.StyleGraphEditor.Components.ValueEditors;
 
 namespace Phx.Components.Technic.Messages
 {
@@ -25,7 +21,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         public BIO_InvalidKnittingElementMessage(string ModuleName, Position<uint> pinPosition
             )
-            : base(EvidenceMessageKind.Error, ProcessUnitBindingOffMessageKind.BIO_InvalidKnittingElement, true)
+            : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_InvalidKnittingElement, true)
         {
             // This is the only parameter, and it lines up with the single {0} in the text below.
             // The same value is also kept as the ModuleName property.
@@ -37,7 +33,7 @@ namespace Phx.Components.Technic.Messages
 
         public BIO_InvalidKnittingElementMessage(string ModuleName, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions
             )
-            : base(EvidenceMessageKind.Error, ProcessUnitBindingOffMessageKind.BIO_InvalidKnittingElement, true)
+            : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_InvalidKnittingElement, true)
         {
             AddParameter("ModuleName", ModuleName.ToString());
             this.ModuleName = ModuleName;
@@ -68,7 +64,7 @@ namespace Phx.Components.Technic.Messages
         /// state. This is an Error, whereas the fixation messages are Fatal.
         /// </summary>
         public BIO_MissingKnittingActionsMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitBindingOffMessageKind.BIO_MissingKnittingActions, false)
+            : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_MissingKnittingActions, false)
         {
             if (pinPosition.HasValue)
                 base.BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -83,7 +79,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public BIO_MissingKnittingActionsMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitBindingOffMessageKind.BIO_MissingKnittingActions, false)
+            : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_MissingKnittingActions, false)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Abkettelmodule können nur auf strickende Nadelaktionen eingesetzt werden!";
@@ -96,7 +92,7 @@ namespace Phx.Components.Technic.Messages
         /// Kettelreihen-Modul eingesetzt auf strickender Nadel
         /// </summary>
         public BIO_MissingKnittingActionsMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
-            : base(EvidenceMessageKind.Error, ProcessUnitBindingOffMessageKind.BIO_MissingKnittingActions, false)
+            : base(EvidenceMessageKind.BIO, ProcessUnitBindingOffMessageKind.BIO_MissingKnittingActions, false)
         {
             DevelopmentMessage = "Abkettelmodule können nur auf strickende Nadelaktionen eingesetzt werden!";
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.TechnicalMessages.BackReferences;
 using Phx.Extensions;
 
 namespace Phx.Components.Technic.Messages
@@ -20,7 +19,7 @@ namespace Phx.Components.Technic.Messages
         /// way.
         /// </summary>
         public CAC_AmountOfConditionalNumbersInPatternBorderColumnsMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.CACheckError, CACheckMessageKind.CAC_AmountOfConditionalNumbersInPatternBorderColumns, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_AmountOfConditionalNumbersInPatternBorderColumns, true)
         {
             if (pinPosition != null)
             {
@@ -39,7 +38,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_AmountOfConditionalNumbersInPatternBorderColumnsMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.CACheckError, CACheckMessageKind.CAC_AmountOfConditionalNumbersInPatternBorderColumns, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_AmountOfConditionalNumbersInPatternBorderColumns, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -55,7 +54,7 @@ namespace Phx.Components.Technic.Messages
         /// Pins are taken over as given, keeping any null x or control kind.
         /// </summary>
         public CAC_AmountOfConditionalNumbersInPatternBorderColumnsMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlKind)>pinPositions)
-            : base(EvidenceMessageKind.CACheckError, CACheckMessageKind.CAC_AmountOfConditionalNumbersInPatternBorderColumns, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_AmountOfConditionalNumbersInPatternBorderColumns, true)
         {
 
             DevelopmentMessage = "Alternative Nummern in Gestrickrandspalten müssen jeweils in gleicher Anzahl vorkommen!";

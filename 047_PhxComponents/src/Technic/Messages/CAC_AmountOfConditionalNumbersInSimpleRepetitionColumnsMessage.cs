@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.TechnicalMessages.BackReferences;
 using Phx.Extensions;
 
 namespace Phx.Components.Technic.Messages
@@ -19,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pin position means the message carries no pin, only the selection query.
         /// </summary>
         public CAC_AmountOfConditionalNumbersInSimpleRepetitionColumnsMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.CACheckError, CACheckMessageKind.CAC_AmountOfConditionalNumbersInSimpleRepetitionColumns, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_AmountOfConditionalNumbersInSimpleRepetitionColumns, true)
         {
             if (pinPosition != null)
             {
@@ -40,7 +39,7 @@ namespace Phx.Components.Technic.Messages
         /// Always exactly one pin here, as the position is not nullable.
         /// </summary>
         public CAC_AmountOfConditionalNumbersInSimpleRepetitionColumnsMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.CACheckError, CACheckMessageKind.CAC_AmountOfConditionalNumbersInSimpleRepetitionColumns, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_AmountOfConditionalNumbersInSimpleRepetitionColumns, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -55,7 +54,7 @@ namespace Phx.Components.Technic.Messages
         /// Each pin tuple is added unchanged, null x or control kind included.
         /// </summary>
         public CAC_AmountOfConditionalNumbersInSimpleRepetitionColumnsMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlKind)>pinPositions)
-            : base(EvidenceMessageKind.CACheckError, CACheckMessageKind.CAC_AmountOfConditionalNumbersInSimpleRepetitionColumns, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_AmountOfConditionalNumbersInSimpleRepetitionColumns, true)
         {
 
             DevelopmentMessage = "Alternative Nummern in Einfachwiederholspalten müssen je Suchfarbe in jeweils gleicher Anzahl vorkommen!";

@@ -12,7 +12,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class CAC_ColorInTransferRowMessage : EvidenceMessage
     {
         public CAC_ColorInTransferRowMessage(object context, string selectionQuery, Data.Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_ColorInTransferRow, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_ColorInTransferRow, true)
         {
             // The pin is added only for a non-null position, and its third field is null because a
             // Position carries no control data kind.
@@ -28,7 +28,7 @@ namespace Phx.Components.Technic.Messages
         /// Adds every query in the list and always exactly one pin.
         /// </summary>
         public CAC_ColorInTransferRowMessage(object context, IEnumerable<string> selectionQueryList, Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_ColorInTransferRow, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_ColorInTransferRow, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Color found in transfer row!";
@@ -41,7 +41,7 @@ namespace Phx.Components.Technic.Messages
         /// list clears the pins rather than adding.
         /// </summary>
         public CAC_ColorInTransferRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? pinId, uint pinIndex, Data.PatternData.State.ControlDataKind? controlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_ColorInTransferRow, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_ColorInTransferRow, true)
         {
             DevelopmentMessage = "Color found in transfer row!";
             Context = new WeakReference<object>(context);

@@ -14,7 +14,7 @@ using System.Collections.Generic;
 public sealed class CAC_DesignRowWithoutValidSymbolsMessage : EvidenceMessage
 {
     public CAC_DesignRowWithoutValidSymbolsMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(MessageKind.Technic_Editing_PatternEvidenceMessage, CACheckMessageKind.CAC_DesignRowWithoutValidSymbols, true)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_DesignRowWithoutValidSymbols, true)
     {
         // A missing pin adds nothing, so the message then points only at the selection. X widens
         // to uint? and the kind stays null.
@@ -30,7 +30,7 @@ public sealed class CAC_DesignRowWithoutValidSymbolsMessage : EvidenceMessage
     /// passed.
     /// </summary>
     public CAC_DesignRowWithoutValidSymbolsMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(MessageKind.Technic_Editing_PatternEvidenceMessage, CACheckMessageKind.CAC_DesignRowWithoutValidSymbols, true)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_DesignRowWithoutValidSymbols, true)
     {
         BackReferencePins.PinPositions.Add(((uint?, uint, ControlDataKind?))(pinPosition.X, pinPosition.Y, default));
         DevelopmentMessage = $"Design-Reihe enthält keine gültigen Daten. Das Strickelement kann nicht eingesetzt werden.";
@@ -39,7 +39,7 @@ public sealed class CAC_DesignRowWithoutValidSymbolsMessage : EvidenceMessage
     }
 
     public CAC_DesignRowWithoutValidSymbolsMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-        : base(MessageKind.Technic_Editing_PatternEvidenceMessage, CACheckMessageKind.CAC_DesignRowWithoutValidSymbols, true)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_DesignRowWithoutValidSymbols, true)
     {
         DevelopmentMessage = $"Design-Reihe enthält keine gültigen Daten. Das Strickelement kann nicht eingesetzt werden.";
         Context            = new(context);

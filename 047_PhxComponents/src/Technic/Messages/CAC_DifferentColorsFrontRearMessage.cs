@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class CAC_DifferentColorsFrontRearMessage : Phx.Components.Infrastructure.EvidenceMessage
     {
         public CAC_DifferentColorsFrontRearMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.PrjError, CACheckMessageKind.CAC_DifferentColorsFrontRear)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_DifferentColorsFrontRear, true)
         {
             // A pin is optional here. Without one, the message links back only through the
             // selection query.
@@ -29,7 +29,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_DifferentColorsFrontRearMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.PrjError, CACheckMessageKind.CAC_DifferentColorsFrontRear)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_DifferentColorsFrontRear, true)
         {
             // The pin is added with a null ControlDataKind. Only the pin-list overload can carry a
             // kind.
@@ -40,7 +40,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_DifferentColorsFrontRearMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.PrjError, CACheckMessageKind.CAC_DifferentColorsFrontRear)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_DifferentColorsFrontRear, true)
         {
             this.DevelopmentMessage = "Unterschiedliche Farben auf vorderem und hinterem Nadelbett nicht zulässig!";
             Context = new(context);

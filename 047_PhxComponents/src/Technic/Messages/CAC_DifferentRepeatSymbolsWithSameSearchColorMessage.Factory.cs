@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
         public CAC_DifferentRepeatSymbolsWithSameSearchColorMessage(
             object context,
             string selectionQuery,
-            Position<uint>? pinPosition) : base(EvidenceMessageKind.PatternCaC, CACheckMessageKind.CAC_DifferentRepeatSymbolsWithSameSearchColor, true)
+            Position<uint>? pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_DifferentRepeatSymbolsWithSameSearchColor, true)
         {
             // A null pin adds nothing and leaves the pin list as the base constructor set it up.
             if (pinPosition is not null)
@@ -33,7 +33,7 @@ namespace Phx.Components.Technic.Messages
         public CAC_DifferentRepeatSymbolsWithSameSearchColorMessage(
             object context,
             IEnumerable<string> selectionQueryList,
-            Position<uint> pinPosition) : base(EvidenceMessageKind.PatternCaC, CACheckMessageKind.CAC_DifferentRepeatSymbolsWithSameSearchColor, true)
+            Position<uint> pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_DifferentRepeatSymbolsWithSameSearchColor, true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = $"Unterschiedliche Wiederholsymbole mit derselben Suchfarbe sind nicht zulässig!";
@@ -49,7 +49,7 @@ namespace Phx.Components.Technic.Messages
         public CAC_DifferentRepeatSymbolsWithSameSearchColorMessage(
             object context,
             IEnumerable<string> selectionQueryList,
-            IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(EvidenceMessageKind.PatternCaC, CACheckMessageKind.CAC_DifferentRepeatSymbolsWithSameSearchColor, true)
+            IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_DifferentRepeatSymbolsWithSameSearchColor, true)
         {
             this.DevelopmentMessage = $"Unterschiedliche Wiederholsymbole mit derselben Suchfarbe sind nicht zulässig!";
             this.Context = new System.WeakReference<object>(context);

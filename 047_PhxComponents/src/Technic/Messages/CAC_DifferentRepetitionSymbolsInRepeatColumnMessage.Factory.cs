@@ -18,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         public CAC_DifferentRepetitionSymbolsInRepeatColumnMessage(
             object context,
             string selectionQuery,
-            Position<uint>? pinPosition) : base(EvidenceMessageKind.PatternCaC, CACheckMessageKind.CAC_DifferentRepetitionSymbolsInRepeatColumn, true)
+            Position<uint>? pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_DifferentRepetitionSymbolsInRepeatColumn, true)
         {
             if (pinPosition is not null)
             {
@@ -38,7 +38,7 @@ namespace Phx.Components.Technic.Messages
         public CAC_DifferentRepetitionSymbolsInRepeatColumnMessage(
             object context,
             IEnumerable<string> selectionQueryList,
-            Position<uint> pinPosition) : base(EvidenceMessageKind.PatternCaC, CACheckMessageKind.CAC_DifferentRepetitionSymbolsInRepeatColumn, true)
+            Position<uint> pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_DifferentRepetitionSymbolsInRepeatColumn, true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = $"Innerhalb eines Rapportes in der Rapportspalte dürfen keine unterschiedlichen Wiederholungswerte angegeben werden";
@@ -54,7 +54,7 @@ namespace Phx.Components.Technic.Messages
         public CAC_DifferentRepetitionSymbolsInRepeatColumnMessage(
             object context,
             IEnumerable<string> selectionQueryList,
-            IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(EvidenceMessageKind.PatternCaC, CACheckMessageKind.CAC_DifferentRepetitionSymbolsInRepeatColumn, true)
+            IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_DifferentRepetitionSymbolsInRepeatColumn, true)
         {
             this.DevelopmentMessage = $"Innerhalb eines Rapportes in der Rapportspalte dürfen keine unterschiedlichen Wiederholungswerte angegeben werden";
             this.Context = new System.WeakReference<object>(context);

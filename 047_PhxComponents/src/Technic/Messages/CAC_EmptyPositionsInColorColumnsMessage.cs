@@ -13,7 +13,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class CAC_EmptyPositionsInColorColumnsMessage : EvidenceMessage
     {
         public CAC_EmptyPositionsInColorColumnsMessage(object context, string selectionQuery, Position<uint>? pinPosition) 
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Check, CACheckMessageKind.CAC_EmptyPositionsInColorColumns, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_EmptyPositionsInColorColumns, true)
         {
             // A null position means no pin. The selection query is added in either case.
             if (pinPosition != null) 
@@ -25,7 +25,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_EmptyPositionsInColorColumnsMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Check, CACheckMessageKind.CAC_EmptyPositionsInColorColumns, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_EmptyPositionsInColorColumns, true)
         {
             // The pin is not optional here, and the third tuple item, the control data kind, stays
             // null.
@@ -38,7 +38,7 @@ namespace Phx.Components.Technic.Messages
         }
         
         public CAC_EmptyPositionsInColorColumnsMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Check, CACheckMessageKind.CAC_EmptyPositionsInColorColumns, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_EmptyPositionsInColorColumns, true)
         {
             DevelopmentMessage = "Leere Positionen in Farbspalten von verwendeten Segmenten sind nicht zulässig.";
                 

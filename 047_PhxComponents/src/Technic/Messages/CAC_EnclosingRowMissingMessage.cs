@@ -22,7 +22,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQuery">The selectionQuery pointing to the cause of this instance.</param>
         /// <param name="pinPosition">The <see cref="Position{T}"/> of this instance.</param>
         public CAC_EnclosingRowMissingMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.CheckFailed, CACheckMessageKind.CAC_EnclosingRowMissing, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_EnclosingRowMissing, true)
         {
             // A null position leaves the pin list untouched, so only the selection query points at
             // the inlay row.
@@ -52,7 +52,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">A container with strings of selectionQueries pointing to the cause of this instance.</param>
         /// <param name="pinPosition">The <see cref="Position{T}"/> of this instance.</param>
         public CAC_EnclosingRowMissingMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.CheckFailed, CACheckMessageKind.CAC_EnclosingRowMissing, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_EnclosingRowMissing, true)
         {
             // This constructor always adds exactly one pin, because the position cannot be null.
             BackReferencePins.PinPositions.Add(((uint?)pinPosition.X, pinPosition.Y, default(ControlDataKind?)));
@@ -73,7 +73,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">A container with strings of selectionQueries pointing to the cause of this instance.</param>
         /// <param name="pinPositions">An optional container with <see cref="Position{T}"/>s of this instance. To release the memory held by this container please provide null.</param>
         public CAC_EnclosingRowMissingMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PatternColumn, uint RowId, ControlDataKind? ControlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.CheckFailed, CACheckMessageKind.CAC_EnclosingRowMissing, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_EnclosingRowMissing, true)
         {
             DevelopmentMessage = "Nach einer Einlege-Reihe muss eine Umschließungs-Reihe definiert sein!";
             Context = new WeakReference<object>(context);

@@ -22,7 +22,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQuery">The selectionQuery pointing to the cause of this instance.</param>
         /// <param name="pinPosition">The <see cref="Position{T}"/> of this instance.</param>
         public CAC_InlayRowMissingMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.CheckFailed, CACheckMessageKind.CAC_InlayRowMissing, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InlayRowMissing, true)
         {
             // With a null position no pin is recorded, and the selection query alone locates the
             // enclosing row.
@@ -53,7 +53,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">A container with strings of selectionQueries pointing to the cause of this instance.</param>
         /// <param name="pinPosition">The <see cref="Position{T}"/> of this instance.</param>
         public CAC_InlayRowMissingMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.CheckFailed, CACheckMessageKind.CAC_InlayRowMissing, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InlayRowMissing, true)
         {
             // Since the position is not nullable, one pin is always added.
             BackReferencePins.PinPositions.Add(((uint?)pinPosition.X, pinPosition.Y, default(ControlDataKind?)));
@@ -74,7 +74,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">A container with strings of selectionQueries pointing to the cause of this instance.</param>
         /// <param name="pinPositions">An optional container with <see cref="Position{T}"/>s of this instance. To release the memory held by this container please provide null.</param>
         public CAC_InlayRowMissingMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PatternColumn, uint RowId, ControlDataKind? ControlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.CheckFailed, CACheckMessageKind.CAC_InlayRowMissing, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InlayRowMissing, true)
         {
             DevelopmentMessage = "Vor einer Umschließungs-Reihe muss eine Einlege-Reihe definiert sein!";
             Context = new WeakReference<object>(context);

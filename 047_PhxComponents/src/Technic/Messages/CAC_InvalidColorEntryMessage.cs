@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace Phx.Components.Technic.Messages;
 
 /// <summary>
@@ -7,7 +8,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class CAC_InvalidColorEntryMessage : EvidenceMessage
 {
     public CAC_InvalidColorEntryMessage(object context, string selectionQuery, Phx.Components.Data.Position<uint>? pinPosition) :
-        base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_InvalidColorEntry, true)
+        base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidColorEntry, true)
     {
         // The pin is skipped when the position is null. The query alone then locates the problem.
         if (pinPosition != null)
@@ -21,7 +22,7 @@ public sealed class CAC_InvalidColorEntryMessage : EvidenceMessage
     }
 
     public CAC_InvalidColorEntryMessage(object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition) :
-        base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_InvalidColorEntry, true)
+        base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidColorEntry, true)
     {
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
     
@@ -33,7 +34,7 @@ public sealed class CAC_InvalidColorEntryMessage : EvidenceMessage
 
     public CAC_InvalidColorEntryMessage(object context, IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? V)>? pinPositions) :
-                    base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_InvalidColorEntry, true)
+                    base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidColorEntry, true)
     {
         this.DevelopmentMessage = $"Unzulässiger Farbeintrag gefunden";                
         // Holding the context weakly keeps this message from prolonging its lifetime.

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace Phx.Components.Technic.Messages;
 
 /// <summary>
@@ -7,7 +8,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class CAC_InvalidColorInFunctionColumnMessage : EvidenceMessage
 {
     public CAC_InvalidColorInFunctionColumnMessage(object context, string selectionQuery, Phx.Components.Data.Position<uint>? pinPosition) :
-        base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_InvalidColorInFunctionColumn, true)
+        base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidColorInFunctionColumn, true)
     {
         if (pinPosition != null)
         {
@@ -20,7 +21,7 @@ public sealed class CAC_InvalidColorInFunctionColumnMessage : EvidenceMessage
     }
 
     public CAC_InvalidColorInFunctionColumnMessage(object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition) :
-        base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_InvalidColorInFunctionColumn, true)
+        base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidColorInFunctionColumn, true)
     {
         // The position here is not nullable, so this overload always adds exactly one pin.
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -32,7 +33,7 @@ public sealed class CAC_InvalidColorInFunctionColumnMessage : EvidenceMessage
 
     public CAC_InvalidColorInFunctionColumnMessage(object context, IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? V)>? pinPositions) :
-                    base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_InvalidColorInFunctionColumn, true)
+                    base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidColorInFunctionColumn, true)
     {
         this.DevelopmentMessage = $"Unzulässige Farbe in Funktionsspalte";                
         // The context is held weakly and is not kept alive by the message.

@@ -22,7 +22,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQuery">The selectionQuery pointing to the cause of this instance.</param>
         /// <param name="pinPosition">The <see cref="Position{T}"/> of this instance.</param>
         public CAC_InvalidColorInPatternBorderColumnMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.CheckFailed, CACheckMessageKind.CAC_InvalidColorInPatternBorderColumn, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidColorInPatternBorderColumn, true)
         {
             // A null position adds no pin, leaving only the selection query to point at the border
             // column.
@@ -52,7 +52,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">A container with strings of selectionQueries pointing to the cause of this instance.</param>
         /// <param name="pinPosition">The <see cref="Position{T}"/> of this instance.</param>
         public CAC_InvalidColorInPatternBorderColumnMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.CheckFailed, CACheckMessageKind.CAC_InvalidColorInPatternBorderColumn, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidColorInPatternBorderColumn, true)
         {
             // Because the position is not nullable, exactly one pin is always added.
             BackReferencePins.PinPositions.Add(((uint?)pinPosition.X, pinPosition.Y, default(ControlDataKind?)));
@@ -73,7 +73,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">A container with strings of selectionQueries pointing to the cause of this instance.</param>
         /// <param name="pinPositions">An optional container with <see cref="Position{T}"/>s of this instance. To release the memory held by this container please provide null.</param>
         public CAC_InvalidColorInPatternBorderColumnMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PatternColumn, uint RowId, ControlDataKind? ControlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.CheckFailed, CACheckMessageKind.CAC_InvalidColorInPatternBorderColumn, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidColorInPatternBorderColumn, true)
         {
             DevelopmentMessage = "Unzulässige Farbe in Gestrickrandspalte.";
             Context = new WeakReference<object>(context);

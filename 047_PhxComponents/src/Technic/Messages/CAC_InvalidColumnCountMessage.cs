@@ -11,7 +11,7 @@ namespace Phx.Components.Technic.Messages
 	{
 		/// <summary>Constructs the instance for a message about invalid quantity of columns.</summary>
 		/// <param name="pinPosition">The property <see cref="BackReferencePins" /> gets it's initial value from this parameter.</param>
-		public CAC_InvalidColumnCountMessage(global::Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.CommandParameterInvalid, CACheckMessageKind.CAC_InvalidColumnCount, true)
+		public CAC_InvalidColumnCountMessage(global::Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidColumnCount, true)
 		{
 			// The single pin has a non-null column and no data kind.
 			BackReferencePins.PinPositions.Add((new uint?(pinPosition.X), pinPosition.Y, null));
@@ -20,7 +20,7 @@ namespace Phx.Components.Technic.Messages
 
 		/// <summary>Constructs the instance for a message about the quantity of columns.</summary>
 		/// <param name="pinPositions">The property <see cref="BackReferencePins" /> gets it's initial value from this parameter.</param>
-		public CAC_InvalidColumnCountMessage(IEnumerable<(uint? x, uint y, Phx.Components.Data.PatternData.State.ControlDataKind? dataKind)>? pinPositions) : base(EvidenceMessageKind.CommandParameterInvalid, CACheckMessageKind.CAC_InvalidColumnCount, true)
+		public CAC_InvalidColumnCountMessage(IEnumerable<(uint? x, uint y, Phx.Components.Data.PatternData.State.ControlDataKind? dataKind)>? pinPositions) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidColumnCount, true)
 		{
 			// A null sequence leaves the pin list empty, even if it already held entries. An empty
 			// sequence adds nothing.

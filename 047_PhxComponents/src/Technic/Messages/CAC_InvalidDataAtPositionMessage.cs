@@ -13,7 +13,7 @@ using System.Collections.Generic;
 public sealed class CAC_InvalidDataAtPositionMessage : EvidenceMessage
 {
     public CAC_InvalidDataAtPositionMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(MessageKind.Technic_Editing_PatternEvidenceMessage, CACheckMessageKind.CAC_InvalidDataAtPosition, true)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidDataAtPosition, true)
     {
         // No pin is added for a null position. When a position is given, X becomes nullable and
         // the kind is null.
@@ -28,7 +28,7 @@ public sealed class CAC_InvalidDataAtPositionMessage : EvidenceMessage
     /// Always records exactly one pin with a null kind, however many selection queries are given.
     /// </summary>
     public CAC_InvalidDataAtPositionMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(MessageKind.Technic_Editing_PatternEvidenceMessage, CACheckMessageKind.CAC_InvalidDataAtPosition, true)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidDataAtPosition, true)
     {
         BackReferencePins.PinPositions.Add(((uint?, uint, ControlDataKind?))(pinPosition.X, pinPosition.Y, default));
         DevelopmentMessage = $"Kettfaden-Technik: Daten sind an dieser Position nicht zulässig.";
@@ -37,7 +37,7 @@ public sealed class CAC_InvalidDataAtPositionMessage : EvidenceMessage
     }
 
     public CAC_InvalidDataAtPositionMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-        : base(MessageKind.Technic_Editing_PatternEvidenceMessage, CACheckMessageKind.CAC_InvalidDataAtPosition, true)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidDataAtPosition, true)
     {
         DevelopmentMessage = $"Kettfaden-Technik: Daten sind an dieser Position nicht zulässig.";
         Context            = new(context);

@@ -12,7 +12,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class CAC_InvalidDataEntriesMessage : EvidenceMessage
     {
         public CAC_InvalidDataEntriesMessage(object context, string selectionQuery, Position<uint>? pinPosition) 
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Check, CACheckMessageKind.CAC_InvalidDataEntries, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidDataEntries, true)
         {
             // A pin is added only for a non-null position. The selection query is always recorded.
             if (pinPosition != null) 
@@ -24,7 +24,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_InvalidDataEntriesMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Check, CACheckMessageKind.CAC_InvalidDataEntries, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidDataEntries, true)
         {
             // One pin is always added, with no control data kind.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -35,7 +35,7 @@ namespace Phx.Components.Technic.Messages
         }
         
         public CAC_InvalidDataEntriesMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Check, CACheckMessageKind.CAC_InvalidDataEntries, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidDataEntries, true)
         {
             // This text must stay identical across all three constructors.
             DevelopmentMessage = "Symbol und Nadelaktion ist an derselben Position nicht zulässig.";

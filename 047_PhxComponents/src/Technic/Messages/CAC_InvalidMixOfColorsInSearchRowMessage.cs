@@ -22,7 +22,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQuery">The selectionQuery pointing to the cause of this instance.</param>
         /// <param name="pinPosition">The <see cref="Position{T}"/> of this instance.</param>
         public CAC_InvalidMixOfColorsInSearchRowMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.CheckFailed, CACheckMessageKind.CAC_InvalidMixOfColorsInSearchRow, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidMixOfColorsInSearchRow, true)
         {
             // HasValue behaves like a null test on the nullable position. Without a value no pin
             // is added, and only the selection query locates the search row.
@@ -52,7 +52,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">A container with strings of selectionQueries pointing to the cause of this instance.</param>
         /// <param name="pinPosition">The <see cref="Position{T}"/> of this instance.</param>
         public CAC_InvalidMixOfColorsInSearchRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.CheckFailed, CACheckMessageKind.CAC_InvalidMixOfColorsInSearchRow, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidMixOfColorsInSearchRow, true)
         {
             // A non-nullable position means one pin is always recorded.
             BackReferencePins.PinPositions.Add(((uint?)pinPosition.X, pinPosition.Y, default(ControlDataKind?)));
@@ -73,7 +73,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">A container with strings of selectionQueries pointing to the cause of this instance.</param>
         /// <param name="pinPositions">An optional container with <see cref="Position{T}"/>s of this instance. To release the memory held by this container please provide null.</param>
         public CAC_InvalidMixOfColorsInSearchRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PatternColumn, uint RowId, ControlDataKind? ControlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.CheckFailed, CACheckMessageKind.CAC_InvalidMixOfColorsInSearchRow, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidMixOfColorsInSearchRow, true)
         {
             DevelopmentMessage = "In der Suchreihe dürfen nur Platzhalterfarben oder nur Nicht-Platzhalterfarben verwendet werden.";
             Context = new WeakReference<object>(context);

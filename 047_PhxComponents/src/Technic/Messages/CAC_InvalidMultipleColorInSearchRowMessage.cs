@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace Phx.Components.Technic.Messages;
 
 /// <summary>
@@ -7,7 +8,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class CAC_InvalidMultipleColorInSearchRowMessage : EvidenceMessage
 {
     public CAC_InvalidMultipleColorInSearchRowMessage(object context, string selectionQuery, Phx.Components.Data.Position<uint>? pinPosition) :
-        base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_InvalidMultipleColorInSearchRow, true)
+        base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidMultipleColorInSearchRow, true)
     {
         // A null position adds no pin. The single selection query still marks the offending place.
         if (pinPosition != null)
@@ -22,7 +23,7 @@ public sealed class CAC_InvalidMultipleColorInSearchRowMessage : EvidenceMessage
     }
 
     public CAC_InvalidMultipleColorInSearchRowMessage(object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition) :
-        base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_InvalidMultipleColorInSearchRow, true)
+        base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidMultipleColorInSearchRow, true)
     {
         // This overload always adds one pin, and the pin's control data kind is null.
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -35,7 +36,7 @@ public sealed class CAC_InvalidMultipleColorInSearchRowMessage : EvidenceMessage
 
     public CAC_InvalidMultipleColorInSearchRowMessage(object context, IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? V)>? pinPositions) :
-                    base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_InvalidMultipleColorInSearchRow, true)
+                    base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidMultipleColorInSearchRow, true)
     {
         this.DevelopmentMessage = $"Mehrfacher Eintrag derselben Suchfarbe innerhalb eines Formteils ist nicht zulässig";
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.TechnicalMessages.BackReferences;
 using Phx.Extensions;
 
 namespace Phx.Components.Technic.Messages
@@ -19,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         /// argument.
         /// </summary>
         public CAC_InvalidMultipleColorPerKnitAreaKWMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.CACheckError, CACheckMessageKind.CAC_InvalidMultipleColorPerKnitAreaKW, false)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidMultipleColorPerKnitAreaKW, false)
         {
             if (pinPosition != null)
             {
@@ -39,7 +38,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_InvalidMultipleColorPerKnitAreaKWMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.CACheckError, CACheckMessageKind.CAC_InvalidMultipleColorPerKnitAreaKW, false)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidMultipleColorPerKnitAreaKW, false)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -54,7 +53,7 @@ namespace Phx.Components.Technic.Messages
         /// Each supplied pin tuple is copied in as given, including a null x or control kind.
         /// </summary>
         public CAC_InvalidMultipleColorPerKnitAreaKWMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlKind)> pinPositions)
-            : base(EvidenceMessageKind.CACheckError, CACheckMessageKind.CAC_InvalidMultipleColorPerKnitAreaKW, false)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidMultipleColorPerKnitAreaKW, false)
         {
 
             DevelopmentMessage = "Nur der erste Eintrag im ausführenden Bereich der identischen Suchfarbe wird innerhalb eines gemeinsames Formteils und Lage ausgewertet!";

@@ -11,7 +11,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class CAC_InvalidNeedleActionCombinationMessage : EvidenceMessage
     {
         public CAC_InvalidNeedleActionCombinationMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Check, CACheckMessageKind.CAC_InvalidNeedleActionCombination, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidNeedleActionCombination, true)
         {
             // A pin is added only when a position is given. The selection query is recorded in
             // both cases.
@@ -24,7 +24,7 @@ namespace Phx.Components.Technic.Messages
         }
         
         public CAC_InvalidNeedleActionCombinationMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Check, CACheckMessageKind.CAC_InvalidNeedleActionCombination, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidNeedleActionCombination, true)
         {
             // This overload always pins exactly one position, and the control data kind stays
             // null.
@@ -36,7 +36,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_InvalidNeedleActionCombinationMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Check, CACheckMessageKind.CAC_InvalidNeedleActionCombination, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidNeedleActionCombination, true)
         {
             // This text is shared word for word with the other two constructors.
             DevelopmentMessage = "Fehlerhafte Nadelaktion verhindert die Strickbarkeit.";

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace Phx.Components.Technic.Messages;
 
 /// <summary>
@@ -7,7 +8,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class CAC_InvalidNeedleActionInFunctionColumnMessage : EvidenceMessage
 {
     public CAC_InvalidNeedleActionInFunctionColumnMessage(object context, string selectionQuery, Phx.Components.Data.Position<uint>? pinPosition) :
-        base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_InvalidNeedleActionInFunctionColumn, true)
+        base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidNeedleActionInFunctionColumn, true)
     {
         // The pin is optional. With null, the message points back by its selection query only.
         if (pinPosition != null)
@@ -21,7 +22,7 @@ public sealed class CAC_InvalidNeedleActionInFunctionColumnMessage : EvidenceMes
     }
 
     public CAC_InvalidNeedleActionInFunctionColumnMessage(object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition) :
-        base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_InvalidNeedleActionInFunctionColumn, true)
+        base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidNeedleActionInFunctionColumn, true)
     {
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
     
@@ -33,7 +34,7 @@ public sealed class CAC_InvalidNeedleActionInFunctionColumnMessage : EvidenceMes
 
     public CAC_InvalidNeedleActionInFunctionColumnMessage(object context, IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? V)>? pinPositions) :
-                    base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_InvalidNeedleActionInFunctionColumn, true)
+                    base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidNeedleActionInFunctionColumn, true)
     {
         this.DevelopmentMessage = $"Unzulässige Nadelaktion in Funktionsspalte";                
         this.Context = new WeakReference<object>(context);

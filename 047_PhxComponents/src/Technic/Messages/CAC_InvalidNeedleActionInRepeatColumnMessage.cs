@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace Phx.Components.Technic.Messages;
 
 /// <summary>
@@ -7,7 +8,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class CAC_InvalidNeedleActionInRepeatColumnMessage : EvidenceMessage
 {
     public CAC_InvalidNeedleActionInRepeatColumnMessage(object context, string selectionQuery, Phx.Components.Data.Position<uint>? pinPosition) :
-        base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_InvalidNeedleActionInRepeatColumn, true)
+        base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidNeedleActionInRepeatColumn, true)
     {
         // A null position means no pin is added. The selection query is recorded regardless.
         if (pinPosition != null)
@@ -21,7 +22,7 @@ public sealed class CAC_InvalidNeedleActionInRepeatColumnMessage : EvidenceMessa
     }
 
     public CAC_InvalidNeedleActionInRepeatColumnMessage(object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition) :
-        base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_InvalidNeedleActionInRepeatColumn, true)
+        base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidNeedleActionInRepeatColumn, true)
     {
         // One pin is always added here, with its control data kind left null.
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -33,7 +34,7 @@ public sealed class CAC_InvalidNeedleActionInRepeatColumnMessage : EvidenceMessa
 
     public CAC_InvalidNeedleActionInRepeatColumnMessage(object context, IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? V)>? pinPositions) :
-                    base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_InvalidNeedleActionInRepeatColumn, true)
+                    base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidNeedleActionInRepeatColumn, true)
     {
         this.DevelopmentMessage = $"Unzulässige Nadelaktion in Wiederholspalte";                
         // The reference is weak, so the context can still be collected while the message exists.

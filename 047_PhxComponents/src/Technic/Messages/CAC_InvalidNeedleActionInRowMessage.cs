@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace Phx.Components.Technic.Messages;
 
 /// <summary>
@@ -7,7 +8,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class CAC_InvalidNeedleActionInRowMessage : EvidenceMessage
 {
     public CAC_InvalidNeedleActionInRowMessage(object context, string selectionQuery, Phx.Components.Data.Position<uint>? pinPosition) :
-        base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_InvalidNeedleActionInRow, true)
+        base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidNeedleActionInRow, true)
     {
         if (pinPosition != null)
         {
@@ -20,7 +21,7 @@ public sealed class CAC_InvalidNeedleActionInRowMessage : EvidenceMessage
     }
 
     public CAC_InvalidNeedleActionInRowMessage(object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition) :
-        base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_InvalidNeedleActionInRow, true)
+        base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidNeedleActionInRow, true)
     {
         // A single-position pin carries only X and Y. Its control data kind is always null.
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -33,7 +34,7 @@ public sealed class CAC_InvalidNeedleActionInRowMessage : EvidenceMessage
 
     public CAC_InvalidNeedleActionInRowMessage(object context, IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? V)>? pinPositions) :
-                    base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_InvalidNeedleActionInRow, true)
+                    base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidNeedleActionInRow, true)
     {
         this.DevelopmentMessage = $"Unzulässige Nadelaktion in Reihe";                
         this.Context = new WeakReference<object>(context);

@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
         public CAC_InvalidOrderOfRepeatSymbolsMessage(
             object context,
             string selectionQuery,
-            Position<uint>? pinPosition) : base(EvidenceMessageKind.PatternCaC, CACheckMessageKind.CAC_InvalidOrderOfRepeatSymbols, true)
+            Position<uint>? pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidOrderOfRepeatSymbols, true)
         {
             // Without a pin, the selection query is the only back reference this message carries.
             if (pinPosition is not null)
@@ -32,7 +32,7 @@ namespace Phx.Components.Technic.Messages
         public CAC_InvalidOrderOfRepeatSymbolsMessage(
             object context,
             IEnumerable<string> selectionQueryList,
-            Position<uint> pinPosition) : base(EvidenceMessageKind.PatternCaC, CACheckMessageKind.CAC_InvalidOrderOfRepeatSymbols, true)
+            Position<uint> pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidOrderOfRepeatSymbols, true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = $"Unzulässige Reihenfolge der Wiederholsymbole gefunden!";
@@ -48,7 +48,7 @@ namespace Phx.Components.Technic.Messages
         public CAC_InvalidOrderOfRepeatSymbolsMessage(
             object context,
             IEnumerable<string> selectionQueryList,
-            IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(EvidenceMessageKind.PatternCaC, CACheckMessageKind.CAC_InvalidOrderOfRepeatSymbols, true)
+            IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidOrderOfRepeatSymbols, true)
         {
             this.DevelopmentMessage = $"Unzulässige Reihenfolge der Wiederholsymbole gefunden!";
             this.Context = new System.WeakReference<object>(context);

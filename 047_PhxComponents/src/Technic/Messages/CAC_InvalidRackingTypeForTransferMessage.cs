@@ -13,7 +13,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class CAC_InvalidRackingTypeForTransferMessage : EvidenceMessage
     {
         public CAC_InvalidRackingTypeForTransferMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Check, CACheckMessageKind.CAC_InvalidRackingTypeForTransfer, false)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidRackingTypeForTransfer, false)
         {
             // A null position adds no pin. The selection query still marks the faulty spot.
             if (pinPosition != null) 
@@ -25,7 +25,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_InvalidRackingTypeForTransferMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Check, CACheckMessageKind.CAC_InvalidRackingTypeForTransfer, false)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidRackingTypeForTransfer, false)
         {
             // Always adds one pin here, with no control data kind.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -37,7 +37,7 @@ namespace Phx.Components.Technic.Messages
         }
         
         public CAC_InvalidRackingTypeForTransferMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Check, CACheckMessageKind.CAC_InvalidRackingTypeForTransfer, false)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidRackingTypeForTransfer, false)
         {
             DevelopmentMessage = "Falsche Versatzart in Umhängereihe.";
                 

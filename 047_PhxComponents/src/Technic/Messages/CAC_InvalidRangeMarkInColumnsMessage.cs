@@ -19,12 +19,12 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="context">Name of the context, which the message itself only refers to weakly (via <see cref="WeakReference{T}"/>).</param>
         public CAC_InvalidRangeMarkInColumnsMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, CACheckMessageKind.CAC_InvalidRangeMarkInColumns, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidRangeMarkInColumns, true)
         {
             // The pin is optional here. Without it, only the selection query points at the fault.
             if (pinPosition.HasValue)
             {
-                BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, PatternData.State.ControlDataKind?>((uint)pinPosition.Value.X,
+                BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, Data.PatternData.State.ControlDataKind?>((uint)pinPosition.Value.X,
                     (uint)pinPosition.Value.Y, null));
             }
 
@@ -41,9 +41,9 @@ namespace Phx.Components.Technic.Messages
         /// added.
         /// </summary>
         public CAC_InvalidRangeMarkInColumnsMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-             : base(EvidenceMessageKind.Error, CACheckMessageKind.CAC_InvalidRangeMarkInColumns, true)
+             : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidRangeMarkInColumns, true)
         {
-            BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, PatternData.State.ControlDataKind?>((uint)pinPosition.X,
+            BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, Data.PatternData.State.ControlDataKind?>((uint)pinPosition.X,
                 (uint)pinPosition.Y, null));
 
             this.DevelopmentMessage = String.Format("Wiederholbereiche sind nur in Farbspalten zulässig!");
@@ -56,8 +56,8 @@ namespace Phx.Components.Technic.Messages
         public CAC_InvalidRangeMarkInColumnsMessage(
             object context,
             IEnumerable<string> selectionQueryList,
-            IEnumerable<ValueTuple<uint?, uint, PatternData.State.ControlDataKind?>>? pinPositions)
-            : base(EvidenceMessageKind.Error, CACheckMessageKind.CAC_InvalidRangeMarkInColumns, true)
+            IEnumerable<ValueTuple<uint?, uint, Data.PatternData.State.ControlDataKind?>>? pinPositions)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidRangeMarkInColumns, true)
         {
             this.DevelopmentMessage = String.Format("Wiederholbereiche sind nur in Farbspalten zulässig!");
             Context = new WeakReference<object>(context);

@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
         public CAC_InvalidRepetitionInRepeatColumnMessage(
             object context,
             string selectionQuery,
-            Position<uint>? pinPosition) : base(EvidenceMessageKind.PatternCaC, CACheckMessageKind.CAC_InvalidRepetitionInRepeatColumn, true)
+            Position<uint>? pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidRepetitionInRepeatColumn, true)
         {
             // Only a supplied pin is recorded, and always with null control data.
             if (pinPosition is not null)
@@ -37,7 +37,7 @@ namespace Phx.Components.Technic.Messages
         public CAC_InvalidRepetitionInRepeatColumnMessage(
             object context,
             IEnumerable<string> selectionQueryList,
-            Position<uint> pinPosition) : base(EvidenceMessageKind.PatternCaC, CACheckMessageKind.CAC_InvalidRepetitionInRepeatColumn, true)
+            Position<uint> pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidRepetitionInRepeatColumn, true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = $"Gibt es Farbsegmente, die in mehreren vertikalen Wiederholungen arbeiten, müssen definierte Wiederholungsangaben gemacht werden";
@@ -52,7 +52,7 @@ namespace Phx.Components.Technic.Messages
         public CAC_InvalidRepetitionInRepeatColumnMessage(
             object context,
             IEnumerable<string> selectionQueryList,
-            IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(EvidenceMessageKind.PatternCaC, CACheckMessageKind.CAC_InvalidRepetitionInRepeatColumn, true)
+            IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidRepetitionInRepeatColumn, true)
         {
             this.DevelopmentMessage = $"Gibt es Farbsegmente, die in mehreren vertikalen Wiederholungen arbeiten, müssen definierte Wiederholungsangaben gemacht werden";
             this.Context = new System.WeakReference<object>(context);

@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
 		/// <param name="selectionQuery">The property <see cref="BackReferenceStateSelections" /> initially has value from this parameter.</param>
 		/// <param name="pinPosition">The property <see cref="BackReferencePins" /> gets it's initial value from this parameter.</param>
 		public CAC_InvalidShapeColorPairsMessage(object context, string selectionQuery, Phx.Components.Data.Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.CommandParameterInvalid, CACheckMessageKind.CAC_InvalidShapeColorPairs, true)
+			: base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidShapeColorPairs, true)
 		{
 			// A null position is accepted and gives a message with no pin.
 			if (pinPosition.HasValue)
@@ -35,7 +35,7 @@ namespace Phx.Components.Technic.Messages
 		/// <param name="context">The context of the problem.</param>
 		/// <param name="selectionQueryList">The property <see cref="BackReferenceStateSelections" /> initially has value from this parameter.</param>
 		/// <param name="pinPosition">The property <see cref="BackReferencePins" /> gets it's initial value from this parameter.</param>
-		public CAC_InvalidShapeColorPairsMessage(object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.CommandParameterInvalid, CACheckMessageKind.CAC_InvalidShapeColorPairs, true)
+		public CAC_InvalidShapeColorPairsMessage(object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidShapeColorPairs, true)
 		{
 			// The position is not nullable here, so this overload always adds exactly one pin.
 			BackReferencePins.PinPositions.Add((new uint?(pinPosition.X), pinPosition.Y, null));
@@ -50,7 +50,7 @@ namespace Phx.Components.Technic.Messages
 		/// <param name="selectionQueryList">The property <see cref="BackReferenceStateSelections" /> initially has value from this parameter.</param>
 		/// <param name="pinPositions">The property <see cref="BackReferencePins" /> gets it's initial value from this parameter.</param>
 		public CAC_InvalidShapeColorPairsMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, Phx.Components.Data.PatternData.State.ControlDataKind? dataKind)>? pinPositions)
-			: base(EvidenceMessageKind.CommandParameterInvalid, CACheckMessageKind.CAC_InvalidShapeColorPairs, true)
+			: base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidShapeColorPairs, true)
 		{
 			DevelopmentMessage = "Left and right shape columns do not match!";
 			Context = new WeakReference<object>(context);

@@ -12,7 +12,7 @@ namespace Phx.Components.Technic.Messages
      public sealed class CAC_InvalidSymbolCombinationMessage : EvidenceMessage
     {
         public CAC_InvalidSymbolCombinationMessage(object context, string selectionQuery, Position<uint>? pinPosition) 
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Check, CACheckMessageKind.CAC_InvalidSymbolCombination, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolCombination, true)
         {
             // Pinned only when a position is given. The selection query is added regardless.
             if (pinPosition != null) 
@@ -24,7 +24,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_InvalidSymbolCombinationMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Check, CACheckMessageKind.CAC_InvalidSymbolCombination, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolCombination, true)
         {
             // Always pins one position, and its control data kind stays null.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -35,7 +35,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_InvalidSymbolCombinationMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Check, CACheckMessageKind.CAC_InvalidSymbolCombination, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolCombination, true)
         {
             // Keep this text in step with the other two constructors.
             DevelopmentMessage = "Vorgabe passt nicht zur Lagendefinition der Spalte.";

@@ -12,7 +12,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class CAC_InvalidSymbolEntryMessage : EvidenceMessage
     {
         public CAC_InvalidSymbolEntryMessage(object context, string selectionQuery, Position<uint>? pinPosition) 
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Check, CACheckMessageKind.CAC_InvalidSymbolEntry, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolEntry, true)
         {
             // A null position adds no pin. The selection query is still added for highlighting.
             if (pinPosition != null) 
@@ -24,7 +24,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_InvalidSymbolEntryMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Check, CACheckMessageKind.CAC_InvalidSymbolEntry, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolEntry, true)
         {
             // This overload always adds one pin, and its control data kind stays null.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -35,7 +35,7 @@ namespace Phx.Components.Technic.Messages
         }
         
         public CAC_InvalidSymbolEntryMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Check, CACheckMessageKind.CAC_InvalidSymbolEntry, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolEntry, true)
         {
             // Repeated in all three constructors; change them together.
             DevelopmentMessage = "Symbol an unzulässiger Position gefunden.";

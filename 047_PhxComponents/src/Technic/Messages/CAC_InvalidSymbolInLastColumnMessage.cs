@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
 		/// <param name="selectionQuery">The property <see cref="BackReferenceStateSelections" /> initially has value from this parameter.</param>
 		/// <param name="pinPosition">The property <see cref="BackReferencePins" /> gets it's initial value from this parameter.</param>
 		public CAC_InvalidSymbolInLastColumnMessage(object context, string selectionQuery, Phx.Components.Data.Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.CommandParameterInvalid, CACheckMessageKind.CAC_InvalidSymbolInLastColumn, true)
+			: base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolInLastColumn, true)
 		{
 			// No pin is added when the position is null. The message still carries its context and
 			// query.
@@ -36,7 +36,7 @@ namespace Phx.Components.Technic.Messages
 		/// <param name="selectionQueryList">The property <see cref="BackReferenceStateSelections" /> initially has value from this parameter.</param>
 		/// <param name="pinPosition">The property <see cref="BackReferencePins" /> gets it's initial value from this parameter.</param>
 		public CAC_InvalidSymbolInLastColumnMessage(object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition) : 
-			base(EvidenceMessageKind.CommandParameterInvalid, CACheckMessageKind.CAC_InvalidSymbolInLastColumn, true)
+			base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolInLastColumn, true)
 		{
 			// This overload always adds one pin because its position cannot be null.
 			BackReferencePins.PinPositions.Add((new uint?(pinPosition.X), pinPosition.Y, null));
@@ -51,7 +51,7 @@ namespace Phx.Components.Technic.Messages
 		/// <param name="selectionQueryList">The property <see cref="BackReferenceStateSelections" /> initially has value from this parameter.</param>
 		/// <param name="pinPositions">The property <see cref="BackReferencePins" /> gets it's initial value from this parameter.</param>
 		public CAC_InvalidSymbolInLastColumnMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, Phx.Components.Data.PatternData.State.ControlDataKind? dataKind)>? pinPositions)
-			: base(EvidenceMessageKind.CommandParameterInvalid, CACheckMessageKind.CAC_InvalidSymbolInLastColumn, true)
+			: base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolInLastColumn, true)
 		{
 			DevelopmentMessage = "Invalid symbol found in the last column!";
 			Context = new WeakReference<object>(context);

@@ -12,7 +12,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class CAC_InvalidSymbolsInAlternativeExcessWidthRowMessage : EvidenceMessage
     {
         public CAC_InvalidSymbolsInAlternativeExcessWidthRowMessage(object context, string selectionQuery, Data.Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_InvalidSymbolsInAlternativeExcessWidthRow, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolsInAlternativeExcessWidthRow, true)
         {
             // No pin is recorded for a null position; the null third field marks a pin with no
             // control data kind.
@@ -29,7 +29,7 @@ namespace Phx.Components.Technic.Messages
         /// listed queries.
         /// </summary>
         public CAC_InvalidSymbolsInAlternativeExcessWidthRowMessage(object context, IEnumerable<string> selectionQueryList, Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_InvalidSymbolsInAlternativeExcessWidthRow, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolsInAlternativeExcessWidthRow, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Invalid symbol found in alternative excess width row!";
@@ -42,7 +42,7 @@ namespace Phx.Components.Technic.Messages
         /// nothing and keeps what is there.
         /// </summary>
         public CAC_InvalidSymbolsInAlternativeExcessWidthRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? pinId, uint pinIndex, Data.PatternData.State.ControlDataKind? controlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_InvalidSymbolsInAlternativeExcessWidthRow, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolsInAlternativeExcessWidthRow, true)
         {
             DevelopmentMessage = "Invalid symbol found in alternative excess width row!";
             Context = new WeakReference<object>(context);

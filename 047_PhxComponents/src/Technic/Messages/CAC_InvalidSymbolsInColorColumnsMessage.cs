@@ -19,7 +19,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="context">Name of the context, which the message itself only refers to weakly (via <see cref="WeakReference{T}"/>).</param>
         public CAC_InvalidSymbolsInColorColumnsMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, CACheckMessageKind.CAC_InvalidSymbolsInColorColumns, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolsInColorColumns, true)
         {
             // When no position is given, no pin is added, so consumers must handle an empty pin
             // list.
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
             {
                 // The first slot takes X and the second takes Y, and the kind stays null. A pin at
                 // (3, 7) becomes (3, 7, null).
-                BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, PatternData.State.ControlDataKind?>((uint)pinPosition.Value.X,
+                BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, Data.PatternData.State.ControlDataKind?>((uint)pinPosition.Value.X,
                     (uint)pinPosition.Value.Y, null));
             }
 
@@ -42,9 +42,9 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_InvalidSymbolsInColorColumnsMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-             : base(EvidenceMessageKind.Error, CACheckMessageKind.CAC_InvalidSymbolsInColorColumns, true)
+             : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolsInColorColumns, true)
         {
-            BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, PatternData.State.ControlDataKind?>((uint)pinPosition.X,
+            BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, Data.PatternData.State.ControlDataKind?>((uint)pinPosition.X,
                 (uint)pinPosition.Y, null));
 
             this.DevelopmentMessage = String.Format("Invalid symbol found in the color column!");
@@ -56,8 +56,8 @@ namespace Phx.Components.Technic.Messages
         public CAC_InvalidSymbolsInColorColumnsMessage(
             object context,
             IEnumerable<string> selectionQueryList,
-            IEnumerable<ValueTuple<uint?, uint, PatternData.State.ControlDataKind?>>? pinPositions)
-            : base(EvidenceMessageKind.Error, CACheckMessageKind.CAC_InvalidSymbolsInColorColumns, true)
+            IEnumerable<ValueTuple<uint?, uint, Data.PatternData.State.ControlDataKind?>>? pinPositions)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolsInColorColumns, true)
         {
             this.DevelopmentMessage = String.Format("Invalid symbol found in the color column!");
             Context = new WeakReference<object>(context);

@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
 		/// <param name="selectionQuery">The property <see cref="BackReferenceStateSelections" /> initially has value from this parameter.</param>
 		/// <param name="pinPosition">The property <see cref="BackReferencePins" /> gets it's initial value from this parameter.</param>
 		public CAC_InvalidSymbolsInFunctionColumnMessage(object context, string selectionQuery, Phx.Components.Data.Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.CommandParameterInvalid, CACheckMessageKind.CAC_InvalidSymbolsInFunctionColumn, true)
+			: base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolsInFunctionColumn, true)
 		{
 			// A null position is allowed and results in no pin rather than a failure.
 			if (pinPosition.HasValue)
@@ -36,7 +36,7 @@ namespace Phx.Components.Technic.Messages
 		/// <param name="context">The context of the problem.</param>
 		/// <param name="selectionQueryList">The property <see cref="BackReferenceStateSelections" /> initially has value from this parameter.</param>
 		/// <param name="pinPosition">The property <see cref="BackReferencePins" /> gets it's initial value from this parameter.</param>
-		public CAC_InvalidSymbolsInFunctionColumnMessage(object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.CommandParameterInvalid, CACheckMessageKind.CAC_InvalidSymbolsInFunctionColumn, true)
+		public CAC_InvalidSymbolsInFunctionColumnMessage(object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolsInFunctionColumn, true)
 		{
 			// One pin is always added; the non-nullable position leaves no empty case.
 			BackReferencePins.PinPositions.Add((new uint?(pinPosition.X), pinPosition.Y, null));
@@ -51,7 +51,7 @@ namespace Phx.Components.Technic.Messages
 		/// <param name="selectionQueryList">The property <see cref="BackReferenceStateSelections" /> initially has value from this parameter.</param>
 		/// <param name="pinPositions">The property <see cref="BackReferencePins" /> gets it's initial value from this parameter.</param>
 		public CAC_InvalidSymbolsInFunctionColumnMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, Phx.Components.Data.PatternData.State.ControlDataKind? dataKind)>? pinPositions)
-			: base(EvidenceMessageKind.CommandParameterInvalid, CACheckMessageKind.CAC_InvalidSymbolsInFunctionColumn, true)
+			: base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolsInFunctionColumn, true)
 		{
 			DevelopmentMessage = "Invalid symbol found in the function column!";
 			Context = new WeakReference<object>(context);

@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
 		/// <param name="selectionQuery">The property <see cref="BackReferenceStateSelections" /> initially has value from this parameter.</param>
 		/// <param name="pinPosition">The property <see cref="BackReferencePins" /> gets it's initial value from this parameter.</param>
 		public CAC_InvalidSymbolsInRepeatRowMessage(object context, string selectionQuery, Phx.Components.Data.Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.CommandParameterInvalid, CACheckMessageKind.CAC_InvalidSymbolsInRepeatRow, true)
+			: base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolsInRepeatRow, true)
 		{
 			// The pin is optional here: null adds none, but the query is still recorded.
 			if (pinPosition.HasValue)
@@ -34,7 +34,7 @@ namespace Phx.Components.Technic.Messages
 		/// <param name="context">The context of the problem.</param>
 		/// <param name="selectionQueryList">The property <see cref="BackReferenceStateSelections" /> initially has value from this parameter.</param>
 		/// <param name="pinPosition">The property <see cref="BackReferencePins" /> gets it's initial value from this parameter.</param>
-		public CAC_InvalidSymbolsInRepeatRowMessage(object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.CommandParameterInvalid, CACheckMessageKind.CAC_InvalidSymbolsInRepeatRow, true)
+		public CAC_InvalidSymbolsInRepeatRowMessage(object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolsInRepeatRow, true)
 		{
 			// This overload cannot produce a message without a pin.
 			BackReferencePins.PinPositions.Add((new uint?(pinPosition.X), pinPosition.Y, null));
@@ -49,7 +49,7 @@ namespace Phx.Components.Technic.Messages
 		/// <param name="selectionQueryList">The property <see cref="BackReferenceStateSelections" /> initially has value from this parameter.</param>
 		/// <param name="pinPositions">The property <see cref="BackReferencePins" /> gets it's initial value from this parameter.</param>
 		public CAC_InvalidSymbolsInRepeatRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, Phx.Components.Data.PatternData.State.ControlDataKind? dataKind)>? pinPositions)
-			: base(EvidenceMessageKind.CommandParameterInvalid, CACheckMessageKind.CAC_InvalidSymbolsInRepeatRow, true)
+			: base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolsInRepeatRow, true)
 		{
 			DevelopmentMessage = "Invalid symbol found in repeating row!";
 			Context = new WeakReference<object>(context);

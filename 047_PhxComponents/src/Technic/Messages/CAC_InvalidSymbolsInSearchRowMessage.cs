@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
 		/// <param name="selectionQuery">The property <see cref="BackReferenceStateSelections" /> initially has value from this parameter.</param>
 		/// <param name="pinPosition">The property <see cref="BackReferencePins" /> gets it's initial value from this parameter.</param>
 		public CAC_InvalidSymbolsInSearchRowMessage(object context, string selectionQuery, Phx.Components.Data.Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.CommandParameterInvalid, CACheckMessageKind.CAC_InvalidSymbolsInSearchRow, true)
+			: base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolsInSearchRow, true)
 		{
 			// No pin for a null position; the message is still built with context and query.
 			if (pinPosition.HasValue)
@@ -34,7 +34,7 @@ namespace Phx.Components.Technic.Messages
 		/// <param name="context">The context of the problem.</param>
 		/// <param name="selectionQueryList">The property <see cref="BackReferenceStateSelections" /> initially has value from this parameter.</param>
 		/// <param name="pinPosition">The property <see cref="BackReferencePins" /> gets it's initial value from this parameter.</param>
-		public CAC_InvalidSymbolsInSearchRowMessage(object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.CommandParameterInvalid, CACheckMessageKind.CAC_InvalidSymbolsInSearchRow, true)
+		public CAC_InvalidSymbolsInSearchRowMessage(object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolsInSearchRow, true)
 		{
 			// Always exactly one pin, since the position is not nullable.
 			BackReferencePins.PinPositions.Add((new uint?(pinPosition.X), pinPosition.Y, null));
@@ -49,7 +49,7 @@ namespace Phx.Components.Technic.Messages
 		/// <param name="selectionQueryList">The property <see cref="BackReferenceStateSelections" /> initially has value from this parameter.</param>
 		/// <param name="pinPositions">The property <see cref="BackReferencePins" /> gets it's initial value from this parameter.</param>
 		public CAC_InvalidSymbolsInSearchRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, Phx.Components.Data.PatternData.State.ControlDataKind? dataKind)>? pinPositions)
-			: base(EvidenceMessageKind.CommandParameterInvalid, CACheckMessageKind.CAC_InvalidSymbolsInSearchRow, true)
+			: base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolsInSearchRow, true)
 		{
 			DevelopmentMessage = "Invalid symbol found in searching row!";
 			Context = new WeakReference<object>(context);

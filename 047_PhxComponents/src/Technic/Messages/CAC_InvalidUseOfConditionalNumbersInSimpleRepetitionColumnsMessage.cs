@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.TechnicalMessages.BackReferences;
 using Phx.Extensions;
 
 namespace Phx.Components.Technic.Messages
@@ -19,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         /// Passing null for the pin position skips the pin; the selection query is still recorded.
         /// </summary>
         public CAC_InvalidUseOfConditionalNumbersInSimpleRepetitionColumnsMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.CACheckError, CACheckMessageKind.CAC_InvalidUseOfConditionalNumbersInSimpleRepetitionColumns, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidUseOfConditionalNumbersInSimpleRepetitionColumns, true)
         {
             if (pinPosition != null)
             {
@@ -41,7 +40,7 @@ namespace Phx.Components.Technic.Messages
         /// This overload always adds one pin, since the position type is not nullable.
         /// </summary>
         public CAC_InvalidUseOfConditionalNumbersInSimpleRepetitionColumnsMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.CACheckError, CACheckMessageKind.CAC_InvalidUseOfConditionalNumbersInSimpleRepetitionColumns, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidUseOfConditionalNumbersInSimpleRepetitionColumns, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -57,7 +56,7 @@ namespace Phx.Components.Technic.Messages
         /// Selection queries are recorded first, then the pins exactly as supplied.
         /// </summary>
         public CAC_InvalidUseOfConditionalNumbersInSimpleRepetitionColumnsMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlKind)>pinPositions)
-            : base(EvidenceMessageKind.CACheckError, CACheckMessageKind.CAC_InvalidUseOfConditionalNumbersInSimpleRepetitionColumns, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidUseOfConditionalNumbersInSimpleRepetitionColumns, true)
         {
 
             DevelopmentMessage = "Alle in den Wiederholspalten vorkommenden Alternative Nummern müssen in den Einfachwiederholspalten vorhanden sein!";

@@ -13,7 +13,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class CAC_InvalidUseOfPlaceholderColorsInExecutiveRowsMessage : EvidenceMessage
     {
         public CAC_InvalidUseOfPlaceholderColorsInExecutiveRowsMessage(object context, string selectionQuery, Position<uint>? pinPosition) 
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Check, CACheckMessageKind.CAC_InvalidUseOfPlaceholderColorsInExecutiveRows, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidUseOfPlaceholderColorsInExecutiveRows, true)
         {
             // No pin is added when the position is null. The single selection query is added
             // either way.
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_InvalidUseOfPlaceholderColorsInExecutiveRowsMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Check, CACheckMessageKind.CAC_InvalidUseOfPlaceholderColorsInExecutiveRows, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidUseOfPlaceholderColorsInExecutiveRows, true)
         {
             // The position is not nullable here, so one pin is always added, with no control data
             // kind.
@@ -40,7 +40,7 @@ namespace Phx.Components.Technic.Messages
         }
         
         public CAC_InvalidUseOfPlaceholderColorsInExecutiveRowsMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Check, CACheckMessageKind.CAC_InvalidUseOfPlaceholderColorsInExecutiveRows, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidUseOfPlaceholderColorsInExecutiveRows, true)
         {
             DevelopmentMessage = "Im ausführenden Bereich dürfen nur Platzhalterfarben verwendet werden, die auch als Suchfarbe vorkommen.";
                 

@@ -13,7 +13,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class CAC_InvalidUseOfPlaceholderColorsInSearchRowMessage : EvidenceMessage
     {
         public CAC_InvalidUseOfPlaceholderColorsInSearchRowMessage(object context, string selectionQuery, Position<uint>? pinPosition) 
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Check, CACheckMessageKind.CAC_InvalidUseOfPlaceholderColorsInSearchRow, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidUseOfPlaceholderColorsInSearchRow, true)
         {
             // A null pin position adds no pin. The selection query is still recorded, so the spot
             // can be highlighted but not pinned.
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_InvalidUseOfPlaceholderColorsInSearchRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Check, CACheckMessageKind.CAC_InvalidUseOfPlaceholderColorsInSearchRow, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidUseOfPlaceholderColorsInSearchRow, true)
         {
             // This overload always adds exactly one pin, and its control data kind stays null.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -38,7 +38,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_InvalidUseOfPlaceholderColorsInSearchRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Check, CACheckMessageKind.CAC_InvalidUseOfPlaceholderColorsInSearchRow, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidUseOfPlaceholderColorsInSearchRow, true)
         {
             DevelopmentMessage = "In der Suchreihe darf pro Farbsegment nur eine Platzhalterfarbe verwendet werden.";
                 

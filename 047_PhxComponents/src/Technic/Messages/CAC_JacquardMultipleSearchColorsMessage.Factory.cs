@@ -19,7 +19,7 @@ namespace Phx.Components.Technic.Messages
         public CAC_JacquardMultipleSearchColorsMessage(
             object context,
             string selectionQuery,
-            Position<uint>? pinPosition) : base(EvidenceMessageKind.PatternCaC, CACheckMessageKind.CAC_JacquardMultipleSearchColors, true)
+            Position<uint>? pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_JacquardMultipleSearchColors, true)
         {
             if (pinPosition is not null)
             {
@@ -38,7 +38,7 @@ namespace Phx.Components.Technic.Messages
         public CAC_JacquardMultipleSearchColorsMessage(
             object context,
             IEnumerable<string> selectionQueryList,
-            Position<uint> pinPosition) : base(EvidenceMessageKind.PatternCaC, CACheckMessageKind.CAC_JacquardMultipleSearchColors, true)
+            Position<uint> pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_JacquardMultipleSearchColors, true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = $"In Segmenten mit Jacquard ist nur eine Suchfarbe zulässig!";
@@ -53,7 +53,7 @@ namespace Phx.Components.Technic.Messages
         public CAC_JacquardMultipleSearchColorsMessage(
             object context,
             IEnumerable<string> selectionQueryList,
-            IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(EvidenceMessageKind.PatternCaC, CACheckMessageKind.CAC_JacquardMultipleSearchColors, true)
+            IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_JacquardMultipleSearchColors, true)
         {
             this.DevelopmentMessage = $"In Segmenten mit Jacquard ist nur eine Suchfarbe zulässig!";
             this.Context = new System.WeakReference<object>(context);

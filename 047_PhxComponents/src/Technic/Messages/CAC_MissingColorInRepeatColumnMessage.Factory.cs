@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
         public CAC_MissingColorInRepeatColumnMessage(
             object context,
             string selectionQuery,
-            Position<uint>? pinPosition) : base(EvidenceMessageKind.PatternCaC, CACheckMessageKind.CAC_MissingColorInRepeatColumn, true)
+            Position<uint>? pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_MissingColorInRepeatColumn, true)
         {
             // With no pin, the message still points at the selection but offers no position to
             // jump to.
@@ -38,7 +38,7 @@ namespace Phx.Components.Technic.Messages
         public CAC_MissingColorInRepeatColumnMessage(
             object context,
             IEnumerable<string> selectionQueryList,
-            Position<uint> pinPosition) : base(EvidenceMessageKind.PatternCaC, CACheckMessageKind.CAC_MissingColorInRepeatColumn, true)
+            Position<uint> pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_MissingColorInRepeatColumn, true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = $"Fehlende Farbe in Rapportspalte";
@@ -53,7 +53,7 @@ namespace Phx.Components.Technic.Messages
         public CAC_MissingColorInRepeatColumnMessage(
             object context,
             IEnumerable<string> selectionQueryList,
-            IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(EvidenceMessageKind.PatternCaC, CACheckMessageKind.CAC_MissingColorInRepeatColumn, true)
+            IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_MissingColorInRepeatColumn, true)
         {
             this.DevelopmentMessage = $"Fehlende Farbe in Rapportspalte";
             this.Context = new System.WeakReference<object>(context);

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.TechnicalMessages.BackReferences;
 using Phx.Extensions;
 
 namespace Phx.Components.Technic.Messages
@@ -19,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         /// selection query.
         /// </summary>
         public CAC_MissingKwFormPieceNumberMessage(object context, string selectionQuery, Position<uint>?  pinPosition)
-            : base(EvidenceMessageKind.CACheckError, CACheckMessageKind.CAC_MissingKwFormPieceNumber, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_MissingKwFormPieceNumber, true)
         {
             if (pinPosition != null)
             {
@@ -41,7 +40,7 @@ namespace Phx.Components.Technic.Messages
         /// The position is not nullable, so this overload always adds exactly one pin.
         /// </summary>
         public CAC_MissingKwFormPieceNumberMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.CACheckError, CACheckMessageKind.CAC_MissingKwFormPieceNumber, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_MissingKwFormPieceNumber, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -54,7 +53,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_MissingKwFormPieceNumberMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlKind)> pinPositions)
-            : base(EvidenceMessageKind.CACheckError, CACheckMessageKind.CAC_MissingKwFormPieceNumber, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_MissingKwFormPieceNumber, true)
         {
 
             DevelopmentMessage = "CA form piece number missing!";

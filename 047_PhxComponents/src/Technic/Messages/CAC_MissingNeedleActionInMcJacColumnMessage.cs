@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.TechnicalMessages.BackReferences;
 using Phx.Extensions;
 
 namespace Phx.Components.Technic.Messages
@@ -19,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         /// still added.
         /// </summary>
         public CAC_MissingNeedleActionInMcJacColumnMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.CACheckError, CACheckMessageKind.CAC_MissingNeedleActionInMcJacColumn, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_MissingNeedleActionInMcJacColumn, true)
         {
             if (pinPosition != null)
             {
@@ -41,7 +40,7 @@ namespace Phx.Components.Technic.Messages
         /// This overload always records one pin because the position cannot be null.
         /// </summary>
         public CAC_MissingNeedleActionInMcJacColumnMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.CACheckError, CACheckMessageKind.CAC_MissingNeedleActionInMcJacColumn, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_MissingNeedleActionInMcJacColumn, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -57,7 +56,7 @@ namespace Phx.Components.Technic.Messages
         /// Accepts several pins with optional x and control kind per entry.
         /// </summary>
         public CAC_MissingNeedleActionInMcJacColumnMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlKind)>pinPositions)
-            : base(EvidenceMessageKind.CACheckError, CACheckMessageKind.CAC_MissingNeedleActionInMcJacColumn, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_MissingNeedleActionInMcJacColumn, true)
         {
 
             DevelopmentMessage = "Ungültige Nadelaktion in Farbspalte mit Mc-Jacquard gefunden!";

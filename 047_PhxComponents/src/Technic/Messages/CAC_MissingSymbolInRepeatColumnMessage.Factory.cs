@@ -18,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         public CAC_MissingSymbolInRepeatColumnMessage(
             object context,
             string selectionQuery,
-            Position<uint>? pinPosition) : base(EvidenceMessageKind.PatternCaC, CACheckMessageKind.CAC_MissingSymbolInRepeatColumn, true)
+            Position<uint>? pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_MissingSymbolInRepeatColumn, true)
         {
             // Position is a struct, so the null check is on the nullable wrapper and Value is read
             // only after it.
@@ -39,7 +39,7 @@ namespace Phx.Components.Technic.Messages
         public CAC_MissingSymbolInRepeatColumnMessage(
             object context,
             IEnumerable<string> selectionQueryList,
-            Position<uint> pinPosition) : base(EvidenceMessageKind.PatternCaC, CACheckMessageKind.CAC_MissingSymbolInRepeatColumn, true)
+            Position<uint> pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_MissingSymbolInRepeatColumn, true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = $"Fehlende Wiederholungsangabe in Rapportspalte";
@@ -55,7 +55,7 @@ namespace Phx.Components.Technic.Messages
         public CAC_MissingSymbolInRepeatColumnMessage(
             object context,
             IEnumerable<string> selectionQueryList,
-            IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(EvidenceMessageKind.PatternCaC, CACheckMessageKind.CAC_MissingSymbolInRepeatColumn, true)
+            IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_MissingSymbolInRepeatColumn, true)
         {
             this.DevelopmentMessage = $"Fehlende Wiederholungsangabe in Rapportspalte";
             this.Context = new System.WeakReference<object>(context);

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.TechnicalMessages.BackReferences;
 using Phx.Extensions;
 
 namespace Phx.Components.Technic.Messages
@@ -18,7 +17,7 @@ namespace Phx.Components.Technic.Messages
         /// With a null pin position only the selection query links the message back.
         /// </summary>
         public CAC_NestedConditionalNumbersMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.CACheckError, CACheckMessageKind.CAC_NestedConditionalNumbers, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_NestedConditionalNumbers, true)
         {
             if (pinPosition != null)
             {
@@ -36,7 +35,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_NestedConditionalNumbersMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.CACheckError, CACheckMessageKind.CAC_NestedConditionalNumbers, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_NestedConditionalNumbers, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -51,7 +50,7 @@ namespace Phx.Components.Technic.Messages
         /// Pins are added unchanged, including any null x or control kind.
         /// </summary>
         public CAC_NestedConditionalNumbersMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlKind)> pinPositions)
-            : base(EvidenceMessageKind.CACheckError, CACheckMessageKind.CAC_NestedConditionalNumbers, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_NestedConditionalNumbers, true)
         {
 
             DevelopmentMessage = "Verschachteltes Vorkommen von Alternativen Nummern ist nicht zulässig!";

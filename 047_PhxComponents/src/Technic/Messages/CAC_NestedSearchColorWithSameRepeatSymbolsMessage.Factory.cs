@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
         public CAC_NestedSearchColorWithSameRepeatSymbolsMessage(
             object context,
             string selectionQuery,
-            Position<uint>? pinPosition) : base(EvidenceMessageKind.PatternCaC, CACheckMessageKind.CAC_NestedSearchColorWithSameRepeatSymbols, true)
+            Position<uint>? pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_NestedSearchColorWithSameRepeatSymbols, true)
         {
             if (pinPosition is not null)
             {
@@ -35,7 +35,7 @@ namespace Phx.Components.Technic.Messages
         public CAC_NestedSearchColorWithSameRepeatSymbolsMessage(
             object context,
             IEnumerable<string> selectionQueryList,
-            Position<uint> pinPosition) : base(EvidenceMessageKind.PatternCaC, CACheckMessageKind.CAC_NestedSearchColorWithSameRepeatSymbols, true)
+            Position<uint> pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_NestedSearchColorWithSameRepeatSymbols, true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = $"Verschachtelte Suchfarben innerhalb derselben Wiederholsymbole sind nicht zulässig!";
@@ -51,7 +51,7 @@ namespace Phx.Components.Technic.Messages
         public CAC_NestedSearchColorWithSameRepeatSymbolsMessage(
             object context,
             IEnumerable<string> selectionQueryList,
-            IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(EvidenceMessageKind.PatternCaC, CACheckMessageKind.CAC_NestedSearchColorWithSameRepeatSymbols, true)
+            IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_NestedSearchColorWithSameRepeatSymbols, true)
         {
             this.DevelopmentMessage = $"Verschachtelte Suchfarben innerhalb derselben Wiederholsymbole sind nicht zulässig!";
             this.Context = new System.WeakReference<object>(context);

@@ -12,7 +12,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class CAC_NoCarriageDirInColorRowMessage : EvidenceMessage
     {
         public CAC_NoCarriageDirInColorRowMessage(object context, string selectionQuery, Data.Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_NoCarriageDirInColorRow, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_NoCarriageDirInColorRow, true)
         {
             // A null position still yields a message, but with no pin to point back to.
             if (pinPosition.HasValue)
@@ -32,7 +32,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         public CAC_NoCarriageDirInColorRowMessage(object context, IEnumerable<string> selectionQueryList, Data.Position<uint> pinPosition)
 
-            : base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_NoCarriageDirInColorRow, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_NoCarriageDirInColorRow, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "No carriage direction found in color row!";
@@ -45,7 +45,7 @@ namespace Phx.Components.Technic.Messages
         /// instead of adding, which also drops any the base may have put in.
         /// </summary>
         public CAC_NoCarriageDirInColorRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? pinId, uint pinIndex, Data.PatternData.State.ControlDataKind? controlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_NoCarriageDirInColorRow, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_NoCarriageDirInColorRow, true)
         {
             DevelopmentMessage = "No carriage direction found in color row!";
             Context = new WeakReference<object>(context);

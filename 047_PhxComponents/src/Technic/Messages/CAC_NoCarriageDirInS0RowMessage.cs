@@ -22,7 +22,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQuery">The selectionQuery pointing to the cause of this instance.</param>
         /// <param name="pinPosition">The <see cref="Position{T}"/> of this instance.</param>
         public CAC_NoCarriageDirInS0RowMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.CheckFailed, CACheckMessageKind.CAC_NoCarriageDirInS0Row, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_NoCarriageDirInS0Row, true)
         {
             // A null position adds no pin, so only the selection query then points at the row.
             if (pinPosition is not null)
@@ -52,7 +52,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">A container with strings of selectionQueries pointing to the cause of this instance.</param>
         /// <param name="pinPosition">The <see cref="Position{T}"/> of this instance.</param>
         public CAC_NoCarriageDirInS0RowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.CheckFailed, CACheckMessageKind.CAC_NoCarriageDirInS0Row, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_NoCarriageDirInS0Row, true)
         {
             // The position here is not nullable, so exactly one pin is always recorded.
             BackReferencePins.PinPositions.Add(((uint?)pinPosition.X, pinPosition.Y, default(ControlDataKind?)));
@@ -73,7 +73,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">A container with strings of selectionQueries pointing to the cause of this instance.</param>
         /// <param name="pinPositions">An optional container with <see cref="Position{T}"/>s of this instance. To release the memory held by this container please provide null.</param>
         public CAC_NoCarriageDirInS0RowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PatternColumn, uint RowId, ControlDataKind? ControlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.CheckFailed, CACheckMessageKind.CAC_NoCarriageDirInS0Row, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_NoCarriageDirInS0Row, true)
         {
             DevelopmentMessage = "S0-Reihen benötigen eine Schlittenrichtung!";
             Context = new WeakReference<object>(context);

@@ -12,7 +12,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class CAC_OutsideFormWithColorMessage : EvidenceMessage
     {
         public CAC_OutsideFormWithColorMessage(object context, string selectionQuery, Data.Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_OutsideFormWithColor, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_OutsideFormWithColor, true)
         {
           // A null position adds no pin, and the third tuple field is null because a Position has
           // no control data kind.
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
         /// Every query in the list is added in its order, and one pin is always added.
         /// </summary>
         public CAC_OutsideFormWithColorMessage(object context, IEnumerable<string> selectionQueryList, Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_OutsideFormWithColor, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_OutsideFormWithColor, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "'Outside shape' with color found!";
@@ -40,7 +40,7 @@ namespace Phx.Components.Technic.Messages
         /// sequence adds nothing and keeps it.
         /// </summary>
         public CAC_OutsideFormWithColorMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? pinId, uint pinIndex, Data.PatternData.State.ControlDataKind? controlDataKind)>? pinPositions )
-            : base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_OutsideFormWithColor, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_OutsideFormWithColor, true)
         {
             DevelopmentMessage = "'Outside shape' with color found!";
             Context = new WeakReference<object>(context);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace Phx.Components.Technic.Messages;
 
 /// <summary>
@@ -7,7 +8,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class CAC_RangeMarksInInlayRowMessage : EvidenceMessage
 {
     public CAC_RangeMarksInInlayRowMessage(object context, string selectionQuery, Phx.Components.Data.Position<uint>? pinPosition) :
-        base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_RangeMarksInInlayRow, false)
+        base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksInInlayRow, false)
     {
         // A null position adds no pin. Only the selection query points back.
         if (pinPosition != null)
@@ -21,7 +22,7 @@ public sealed class CAC_RangeMarksInInlayRowMessage : EvidenceMessage
     }
 
     public CAC_RangeMarksInInlayRowMessage(object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition) :
-        base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_RangeMarksInInlayRow, false)
+        base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksInInlayRow, false)
     {
         // Exactly one pin is added, and its control data kind is null.
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -33,7 +34,7 @@ public sealed class CAC_RangeMarksInInlayRowMessage : EvidenceMessage
 
     public CAC_RangeMarksInInlayRowMessage(object context, IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? V)>? pinPositions) :
-                    base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_RangeMarksInInlayRow, false)
+                    base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksInInlayRow, false)
     {
         this.DevelopmentMessage = $"Abketteln mit Schussangabe in Steuerspalte gefunden. Strickbarkeit nicht gewährleistet";
         // The reference is weak, so the message does not extend the context's lifetime.

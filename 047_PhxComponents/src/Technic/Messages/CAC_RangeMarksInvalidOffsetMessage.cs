@@ -19,13 +19,13 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="context">Name of the context, which the message itself only refers to weakly (via <see cref="WeakReference{T}"/>).</param>
         public CAC_RangeMarksInvalidOffsetMessage(object context, string selectionQuery, 
-            Position<uint>? pinPosition) : base(EvidenceMessageKind.Error, CACheckMessageKind.CAC_RangeMarksInvalidOffset, true)
+            Position<uint>? pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksInvalidOffset, true)
         {
             // The pin is added only when a position is supplied. Otherwise only the selection
             // query identifies the spot.
             if (pinPosition.HasValue)
             {
-                BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, PatternData.State.ControlDataKind?>((uint)pinPosition.Value.X,
+                BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, Data.PatternData.State.ControlDataKind?>((uint)pinPosition.Value.X,
                     (uint)pinPosition.Value.Y, null));
             }
 
@@ -40,10 +40,10 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_RangeMarksInvalidOffsetMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) 
-             : base(EvidenceMessageKind.Error, CACheckMessageKind.CAC_RangeMarksInvalidOffset, true)
+             : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksInvalidOffset, true)
         {
             // This overload always records exactly one pin with a null kind.
-            BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, PatternData.State.ControlDataKind?>((uint)pinPosition.X,
+            BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, Data.PatternData.State.ControlDataKind?>((uint)pinPosition.X,
                 (uint)pinPosition.Y, null));
 
             this.DevelopmentMessage = String.Format("Der x-Offset zwischen Wiederholbereich_2 und Wiederholbereich_1 muss identisch sein zum x-Offset zwischen Wiederholbereich_1 und Bereich Start");
@@ -55,8 +55,8 @@ namespace Phx.Components.Technic.Messages
         public CAC_RangeMarksInvalidOffsetMessage(
             object context,
             IEnumerable<string> selectionQueryList,
-            IEnumerable<ValueTuple<uint?, uint, PatternData.State.ControlDataKind?>>? pinPositions)
-            : base(EvidenceMessageKind.Error, CACheckMessageKind.CAC_RangeMarksInvalidOffset, true)
+            IEnumerable<ValueTuple<uint?, uint, Data.PatternData.State.ControlDataKind?>>? pinPositions)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksInvalidOffset, true)
         {
             this.DevelopmentMessage = String.Format("Der x-Offset zwischen Wiederholbereich_2 und Wiederholbereich_1 muss identisch sein zum x-Offset zwischen Wiederholbereich_1 und Bereich Start");
             Context = new WeakReference<object>(context);

@@ -19,13 +19,13 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="context">Name of the context, which the message itself only refers to weakly (via <see cref="WeakReference{T}"/>).</param>
         public CAC_RangeMarksInvalidOrderMessage(object context, string selectionQuery,
-             Position<uint>? pinPosition) : base(EvidenceMessageKind.Error, CACheckMessageKind.CAC_RangeMarksInvalidOrder, true)
+             Position<uint>? pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksInvalidOrder, true)
         {
             if(pinPosition.HasValue)
             {
                 // The optional position becomes one pin with a null kind, for example (1, 6)
                 // becomes (1, 6, null).
-                BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, PatternData.State.ControlDataKind?>((uint)pinPosition.Value.X,
+                BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, Data.PatternData.State.ControlDataKind?>((uint)pinPosition.Value.X,
                     (uint)pinPosition.Value.Y, null));
             }
 
@@ -39,9 +39,9 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_RangeMarksInvalidOrderMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) 
-             : base(EvidenceMessageKind.Error, CACheckMessageKind.CAC_RangeMarksInvalidOrder, true)
+             : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksInvalidOrder, true)
         {
-            BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, PatternData.State.ControlDataKind?>((uint)pinPosition.X,
+            BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, Data.PatternData.State.ControlDataKind?>((uint)pinPosition.X,
                 (uint)pinPosition.Y, null));
 
             this.DevelopmentMessage = String.Format("Ungültige Reihenfolge von Wiederholbereichen");
@@ -54,8 +54,8 @@ namespace Phx.Components.Technic.Messages
         public CAC_RangeMarksInvalidOrderMessage(
             object context,
             IEnumerable<string> selectionQueryList,
-            IEnumerable<ValueTuple<uint?, uint, PatternData.State.ControlDataKind?>>? pinPositions)
-            : base(EvidenceMessageKind.Error, CACheckMessageKind.CAC_RangeMarksInvalidOrder, true)
+            IEnumerable<ValueTuple<uint?, uint, Data.PatternData.State.ControlDataKind?>>? pinPositions)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksInvalidOrder, true)
         {
             this.DevelopmentMessage = String.Format("Ungültige Reihenfolge von Wiederholbereichen");
             Context = new WeakReference<object>(context);

@@ -19,13 +19,13 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="context">Name of the context, which the message itself only refers to weakly (via <see cref="WeakReference{T}"/>).</param>
         public CAC_RangeMarksInvalidRangeMarksMessage(object context, string selectionQuery, 
-            Position<uint>? pinPosition) : base(EvidenceMessageKind.Error, CACheckMessageKind.CAC_RangeMarksInvalidRangeMarks, true)
+            Position<uint>? pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksInvalidRangeMarks, true)
         {
             if (pinPosition.HasValue)
             {
                 // X and Y are stored as the second and first slots with no kind, so (5, 2) becomes
                 // (5, 2, null).
-                BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, PatternData.State.ControlDataKind?>((uint)pinPosition.Value.X,
+                BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, Data.PatternData.State.ControlDataKind?>((uint)pinPosition.Value.X,
                     (uint)pinPosition.Value.Y, null));
             }
 
@@ -40,9 +40,9 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_RangeMarksInvalidRangeMarksMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) 
-            : base(EvidenceMessageKind.Error, CACheckMessageKind.CAC_RangeMarksInvalidRangeMarks, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksInvalidRangeMarks, true)
         {
-            BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, PatternData.State.ControlDataKind?>((uint)pinPosition.X, 
+            BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, Data.PatternData.State.ControlDataKind?>((uint)pinPosition.X, 
                 (uint)pinPosition.Y, null));
 
             this.DevelopmentMessage = String.Format("Ungültige Bereichsmarkierungen vorhanden");
@@ -54,8 +54,8 @@ namespace Phx.Components.Technic.Messages
         public CAC_RangeMarksInvalidRangeMarksMessage(
             object context,
             IEnumerable<string> selectionQueryList,
-            IEnumerable<ValueTuple<uint?, uint, PatternData.State.ControlDataKind?>>? pinPositions)
-            : base(EvidenceMessageKind.Error, CACheckMessageKind.CAC_RangeMarksInvalidRangeMarks, true)
+            IEnumerable<ValueTuple<uint?, uint, Data.PatternData.State.ControlDataKind?>>? pinPositions)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksInvalidRangeMarks, true)
         {
             this.DevelopmentMessage = String.Format("Ungültige Bereichsmarkierungen vorhanden");
             Context = new WeakReference<object>(context);

@@ -19,12 +19,12 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="context">Name of the context, which the message itself only refers to weakly (via <see cref="WeakReference{T}"/>).</param>
         public CAC_RangeMarksNoGapAllowedMessage(object context, string selectionQuery, 
-            Position<uint>? pinPosition) : base(EvidenceMessageKind.Error, CACheckMessageKind.CAC_RangeMarksNoGapAllowed, true)
+            Position<uint>? pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksNoGapAllowed, true)
         {
             // Without a position, no pin is stored, and the query alone marks the faulty spot.
             if (pinPosition.HasValue)
             {
-                BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, PatternData.State.ControlDataKind?>((uint)pinPosition.Value.X,
+                BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, Data.PatternData.State.ControlDataKind?>((uint)pinPosition.Value.X,
                     (uint)pinPosition.Value.Y, null));
             }
 
@@ -39,10 +39,10 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_RangeMarksNoGapAllowedMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) 
-             : base(EvidenceMessageKind.Error, CACheckMessageKind.CAC_RangeMarksNoGapAllowed, true)
+             : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksNoGapAllowed, true)
         {
             // A pin is always stored here because the position parameter cannot be null.
-            BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, PatternData.State.ControlDataKind?>((uint)pinPosition.X,
+            BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, Data.PatternData.State.ControlDataKind?>((uint)pinPosition.X,
                 (uint)pinPosition.Y, null));
 
             this.DevelopmentMessage = String.Format("Es darf keine vertikale Unterbrechung zwischen den Wiederholbereichen geben");
@@ -54,8 +54,8 @@ namespace Phx.Components.Technic.Messages
         public CAC_RangeMarksNoGapAllowedMessage(
             object context,
             IEnumerable<string> selectionQueryList,
-            IEnumerable<ValueTuple<uint?, uint, PatternData.State.ControlDataKind?>>? pinPositions)
-            : base(EvidenceMessageKind.Error, CACheckMessageKind.CAC_RangeMarksNoGapAllowed, true)
+            IEnumerable<ValueTuple<uint?, uint, Data.PatternData.State.ControlDataKind?>>? pinPositions)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksNoGapAllowed, true)
         {
             this.DevelopmentMessage = String.Format("Es darf keine vertikale Unterbrechung zwischen den Wiederholbereichen geben");
             Context = new WeakReference<object>(context);

@@ -19,13 +19,13 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="context">Name of the context, which the message itself only refers to weakly (via <see cref="WeakReference{T}"/>).</param>
         public CAC_RangeMarksSameRangeSameWidthMessage(object context, string selectionQuery, 
-            Data.Position<uint>? pinPosition) : base(EvidenceMessageKind.Error, CACheckMessageKind.CAC_RangeMarksSameRangeSameWidth, true)
+            Data.Position<uint>? pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksSameRangeSameWidth, true)
         {
             if (pinPosition.HasValue)
             {
                 // Only X and Y are known here, so the kind slot is null. A position (4, 9) is
                 // stored as (4, 9, null).
-                BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, PatternData.State.ControlDataKind?>((uint)pinPosition.Value.X,
+                BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, Data.PatternData.State.ControlDataKind?>((uint)pinPosition.Value.X,
                     (uint)pinPosition.Value.Y, null));
             }
 
@@ -43,9 +43,9 @@ namespace Phx.Components.Technic.Messages
         /// The fully qualified name denotes the same Position type imported by the using directive.
         /// </summary>
         public CAC_RangeMarksSameRangeSameWidthMessage(object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition) 
-             : base(EvidenceMessageKind.Error, CACheckMessageKind.CAC_RangeMarksSameRangeSameWidth, true)
+             : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksSameRangeSameWidth, true)
         {
-            BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, PatternData.State.ControlDataKind?>((uint)pinPosition.X,
+            BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, Data.PatternData.State.ControlDataKind?>((uint)pinPosition.X,
                 (uint)pinPosition.Y, null));
 
             this.DevelopmentMessage = String.Format("Ein Bereich muss immer dieselbe Breite haben wie in der Reihe darunter");
@@ -57,8 +57,8 @@ namespace Phx.Components.Technic.Messages
         public CAC_RangeMarksSameRangeSameWidthMessage(
             object context,
             IEnumerable<string> selectionQueryList,
-            IEnumerable<ValueTuple<uint?, uint, PatternData.State.ControlDataKind?>>? pinPositions)
-            : base(EvidenceMessageKind.Error, CACheckMessageKind.CAC_RangeMarksSameRangeSameWidth, true)
+            IEnumerable<ValueTuple<uint?, uint, Data.PatternData.State.ControlDataKind?>>? pinPositions)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksSameRangeSameWidth, true)
         {
             this.DevelopmentMessage = String.Format("Ein Bereich muss immer dieselbe Breite haben wie in der Reihe darunter");
             Context = new WeakReference<object>(context);

@@ -20,13 +20,13 @@ namespace Phx.Components.Technic.Messages
         /// <param name="context">Name of the context, which the message itself only refers to weakly (via <see cref="WeakReference{T}"/>).</param>
         public CAC_RangeMarksTooManyRangesMessage(object context, string selectionQuery,
              Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, CACheckMessageKind.CAC_RangeMarksTooManyRanges, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksTooManyRanges, true)
         {
             if (pinPosition.HasValue)
             {
                 // A pin is recorded only when a position was supplied. Null means the message
                 // carries queries but no pin.
-                BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, PatternData.State.ControlDataKind?>((uint)pinPosition.Value.X,
+                BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, Data.PatternData.State.ControlDataKind?>((uint)pinPosition.Value.X,
                     (uint)pinPosition.Value.Y, null));
             }
 
@@ -41,9 +41,9 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_RangeMarksTooManyRangesMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-             : base(EvidenceMessageKind.Error, CACheckMessageKind.CAC_RangeMarksTooManyRanges, true)
+             : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksTooManyRanges, true)
         {
-            BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, PatternData.State.ControlDataKind?>((uint)pinPosition.X,
+            BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, Data.PatternData.State.ControlDataKind?>((uint)pinPosition.X,
                 (uint)pinPosition.Y, null));
 
             this.DevelopmentMessage = String.Format("Zu viele Wiederholbereiche definiert");
@@ -53,8 +53,8 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_RangeMarksTooManyRangesMessage(object context, IEnumerable<string> selectionQueryList, 
-            IEnumerable<ValueTuple<uint?, uint, PatternData.State.ControlDataKind?>>? pinPositions)
-            : base(EvidenceMessageKind.Error, CACheckMessageKind.CAC_RangeMarksTooManyRanges, true)
+            IEnumerable<ValueTuple<uint?, uint, Data.PatternData.State.ControlDataKind?>>? pinPositions)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksTooManyRanges, true)
         {
             this.DevelopmentMessage = String.Format("Zu viele Wiederholbereiche definiert");
             Context = new WeakReference<object>(context);

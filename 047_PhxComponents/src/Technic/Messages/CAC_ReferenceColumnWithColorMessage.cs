@@ -11,7 +11,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class CAC_ReferenceColumnWithColorMessage : EvidenceMessage
     {
         public CAC_ReferenceColumnWithColorMessage(object context, string selectionQuery, Data.Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_ReferenceColumnWithColor, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_ReferenceColumnWithColor, true)
         {
             // A missing position leaves the message without a pin, and the query is still
             // recorded.
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
         /// Several queries with exactly one pin, whose control data kind is null.
         /// </summary>
         public CAC_ReferenceColumnWithColorMessage(object context, IEnumerable<string> selectionQueryList, Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_ReferenceColumnWithColor, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_ReferenceColumnWithColor, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Color not allowed in searching row!";
@@ -40,7 +40,7 @@ namespace Phx.Components.Technic.Messages
         /// list clears the pins.
         /// </summary>
         public CAC_ReferenceColumnWithColorMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? pinId, uint pinIndex, Data.PatternData.State.ControlDataKind? controlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_ReferenceColumnWithColor, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_ReferenceColumnWithColor, true)
         {
             DevelopmentMessage = "Color not allowed in searching row!";
             Context = new WeakReference<object>(context);

@@ -12,7 +12,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class CAC_ReferenceColumnWithoutPatternColumnMessage : EvidenceMessage
     {
         public CAC_ReferenceColumnWithoutPatternColumnMessage(object context, string selectionQuery, Data.Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_ReferenceColumnWithoutPatternColumn, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_ReferenceColumnWithoutPatternColumn, true)
         {
             // The nullable position lets callers raise the message when no pin is known; the null
             // third field marks it as having no control data kind.
@@ -28,7 +28,7 @@ namespace Phx.Components.Technic.Messages
         /// The position is required here, so the message always holds one pin.
         /// </summary>
         public CAC_ReferenceColumnWithoutPatternColumnMessage(object context, IEnumerable<string> selectionQueryList, Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_ReferenceColumnWithoutPatternColumn, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_ReferenceColumnWithoutPatternColumn, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "A reference column requires at least one pattern column!";
@@ -41,7 +41,7 @@ namespace Phx.Components.Technic.Messages
         /// empty list adds no pins and clears nothing.
         /// </summary>
         public CAC_ReferenceColumnWithoutPatternColumnMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? pinId, uint pinIndex, Data.PatternData.State.ControlDataKind? controlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_ReferenceColumnWithoutPatternColumn, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_ReferenceColumnWithoutPatternColumn, true)
         {
             DevelopmentMessage = "A reference column requires at least one pattern column!";
             Context = new WeakReference<object>(context);

@@ -13,7 +13,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class CAC_RepeatRowNotFoundMessage : EvidenceMessage
     {
         public CAC_RepeatRowNotFoundMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_RepeatRowNotFound, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RepeatRowNotFound, true)
         {
 
           BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -26,7 +26,7 @@ namespace Phx.Components.Technic.Messages
         /// points at nothing.
         /// </summary>
         public CAC_RepeatRowNotFoundMessage(IEnumerable<(uint? pinId, uint pinIndex, ControlDataKind? controlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_RepeatRowNotFound, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RepeatRowNotFound, true)
         {
           if (pinPositions != null) { pinPositions.ForEach(a => BackReferencePins.PinPositions.Add(a)); }
           else { BackReferencePins.PinPositions.Clear(); }

@@ -22,7 +22,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQuery">The selectionQuery pointing to the cause of this instance.</param>
         /// <param name="pinPosition">The <see cref="Position{T}"/> of this instance.</param>
         public CAC_S0RowContainsDataMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.CheckFailed, CACheckMessageKind.CAC_S0RowContainsData, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_S0RowContainsData, true)
         {
             // When the position is null, no pin is added and the selection query alone locates the
             // row.
@@ -52,7 +52,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">A container with strings of selectionQueries pointing to the cause of this instance.</param>
         /// <param name="pinPosition">The <see cref="Position{T}"/> of this instance.</param>
         public CAC_S0RowContainsDataMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.CheckFailed, CACheckMessageKind.CAC_S0RowContainsData, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_S0RowContainsData, true)
         {
             // A non-nullable position means this constructor always adds one pin.
             BackReferencePins.PinPositions.Add(((uint?)pinPosition.X, pinPosition.Y, default(ControlDataKind?)));
@@ -74,7 +74,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">A container with strings of selectionQueries pointing to the cause of this instance.</param>
         /// <param name="pinPositions">An optional container with <see cref="Position{T}"/>s of this instance. To release the memory held by this container please provide null.</param>
         public CAC_S0RowContainsDataMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PatternColumn, uint RowId, ControlDataKind? ControlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.CheckFailed, CACheckMessageKind.CAC_S0RowContainsData, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_S0RowContainsData, true)
         {
             DevelopmentMessage = "S0-Reihen dürfen keine Strick- und Umhängedaten enthalten!";
             Context = new WeakReference<object>(context);

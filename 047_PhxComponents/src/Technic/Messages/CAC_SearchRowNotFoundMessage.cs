@@ -13,7 +13,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class CAC_SearchRowNotFoundMessage : EvidenceMessage
     {
         public CAC_SearchRowNotFoundMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_SearchRowNotFound, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_SearchRowNotFound, true)
         {
 
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -26,7 +26,7 @@ namespace Phx.Components.Technic.Messages
         /// no pin.
         /// </summary>
         public CAC_SearchRowNotFoundMessage(IEnumerable<(uint? pinId, uint pinIndex, ControlDataKind? controlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_SearchRowNotFound, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_SearchRowNotFound, true)
         {
             if (pinPositions != null) { pinPositions.ForEach(a => BackReferencePins.PinPositions.Add(a)); }
             else { BackReferencePins.PinPositions.Clear(); }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.TechnicalMessages.BackReferences;
 using Phx.Extensions;
 
 namespace Phx.Components.Technic.Messages
@@ -19,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         /// query is then recorded.
         /// </summary>
         public CAC_SymbolOnlyForKwStateMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.CACheckError, CACheckMessageKind.CAC_SymbolOnlyForKwState, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_SymbolOnlyForKwState, true)
         {
             if (pinPosition != null)
             {
@@ -37,7 +36,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_SymbolOnlyForKwStateMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.CACheckError, CACheckMessageKind.CAC_SymbolOnlyForKwState, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_SymbolOnlyForKwState, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -52,7 +51,7 @@ namespace Phx.Components.Technic.Messages
         /// Pins are added after the selection queries and keep their control kinds as given.
         /// </summary>
         public CAC_SymbolOnlyForKwStateMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlKind)> pinPositions)
-            : base(EvidenceMessageKind.CACheckError, CACheckMessageKind.CAC_SymbolOnlyForKwState, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_SymbolOnlyForKwState, true)
         {
 
             DevelopmentMessage = "Symbol only supported by knit and wear!";

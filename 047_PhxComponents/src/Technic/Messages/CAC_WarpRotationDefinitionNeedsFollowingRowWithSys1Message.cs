@@ -14,7 +14,7 @@ using System.Collections.Generic;
 public sealed class CAC_WarpRotationDefinitionNeedsFollowingRowWithSys1Message : EvidenceMessage
 {
     public CAC_WarpRotationDefinitionNeedsFollowingRowWithSys1Message(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(MessageKind.Technic_Editing_PatternEvidenceMessage, CACheckMessageKind.CAC_WarpRotationDefinitionNeedsFollowingRowWithSys1, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_WarpRotationDefinitionNeedsFollowingRowWithSys1, true)
     {
         // Only a present pin is recorded. An absent one leaves the pin list as it stands, and the
         // kind is always null here.
@@ -29,7 +29,7 @@ public sealed class CAC_WarpRotationDefinitionNeedsFollowingRowWithSys1Message :
     /// Several selection queries share one mandatory pin, and its control-data kind is left null.
     /// </summary>
     public CAC_WarpRotationDefinitionNeedsFollowingRowWithSys1Message(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(MessageKind.Technic_Editing_PatternEvidenceMessage, CACheckMessageKind.CAC_WarpRotationDefinitionNeedsFollowingRowWithSys1, true)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_WarpRotationDefinitionNeedsFollowingRowWithSys1, true)
     {
         BackReferencePins.PinPositions.Add(((uint?, uint, ControlDataKind?))(pinPosition.X, pinPosition.Y, default));
         DevelopmentMessage = $"Kettfaden-Technik: eine Reihe mit Drehbewegung benötigt aktuell eine folgende Reihe zum Einsammeln mit System S1 .";
@@ -38,7 +38,7 @@ public sealed class CAC_WarpRotationDefinitionNeedsFollowingRowWithSys1Message :
     }
 
     public CAC_WarpRotationDefinitionNeedsFollowingRowWithSys1Message(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-        : base(MessageKind.Technic_Editing_PatternEvidenceMessage, CACheckMessageKind.CAC_WarpRotationDefinitionNeedsFollowingRowWithSys1, true)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_WarpRotationDefinitionNeedsFollowingRowWithSys1, true)
     {
         DevelopmentMessage = $"Kettfaden-Technik: eine Reihe mit Drehbewegung benötigt aktuell eine folgende Reihe zum Einsammeln mit System S1 .";
         Context            = new(context);

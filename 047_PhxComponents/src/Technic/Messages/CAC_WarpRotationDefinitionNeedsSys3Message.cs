@@ -14,7 +14,7 @@ using System.Collections.Generic;
 public sealed class CAC_WarpRotationDefinitionNeedsSys3Message : EvidenceMessage
 {
     public CAC_WarpRotationDefinitionNeedsSys3Message(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(MessageKind.Technic_Editing_PatternEvidenceMessage, CACheckMessageKind.CAC_WarpRotationDefinitionNeedsSys3, true)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_WarpRotationDefinitionNeedsSys3, true)
     {
         // When no position is given, no pin is added and the message relies on the selection query
         // alone.
@@ -30,7 +30,7 @@ public sealed class CAC_WarpRotationDefinitionNeedsSys3Message : EvidenceMessage
     /// null.
     /// </summary>
     public CAC_WarpRotationDefinitionNeedsSys3Message(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(MessageKind.Technic_Editing_PatternEvidenceMessage, CACheckMessageKind.CAC_WarpRotationDefinitionNeedsSys3, true)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_WarpRotationDefinitionNeedsSys3, true)
     {
         BackReferencePins.PinPositions.Add(((uint?, uint, ControlDataKind?))(pinPosition.X, pinPosition.Y, default));
         DevelopmentMessage = $"Kettfaden-Technik: Drehangaben benötigen aktuell System S3.";
@@ -39,7 +39,7 @@ public sealed class CAC_WarpRotationDefinitionNeedsSys3Message : EvidenceMessage
     }
 
     public CAC_WarpRotationDefinitionNeedsSys3Message(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-        : base(MessageKind.Technic_Editing_PatternEvidenceMessage, CACheckMessageKind.CAC_WarpRotationDefinitionNeedsSys3, true)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_WarpRotationDefinitionNeedsSys3, true)
     {
         DevelopmentMessage = $"Kettfaden-Technik: Drehangaben benötigen aktuell System S3.";
         Context            = new(context);

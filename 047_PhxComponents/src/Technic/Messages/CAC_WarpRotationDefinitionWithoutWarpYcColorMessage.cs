@@ -15,7 +15,7 @@ using System.Collections.Generic;
 public sealed class CAC_WarpRotationDefinitionWithoutWarpYcColorMessage : EvidenceMessage
 {
     public CAC_WarpRotationDefinitionWithoutWarpYcColorMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(MessageKind.Technic_Editing_PatternEvidenceMessage, CACheckMessageKind.CAC_WarpRotationDefinitionWithoutWarpYcColor, true)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_WarpRotationDefinitionWithoutWarpYcColor, true)
     {
         // A null position adds no pin. A given one is stored with X as uint? and a null kind.
         if (pinPosition.HasValue)
@@ -29,7 +29,7 @@ public sealed class CAC_WarpRotationDefinitionWithoutWarpYcColorMessage : Eviden
     /// The single pin is mandatory and is added before the text and context are set.
     /// </summary>
     public CAC_WarpRotationDefinitionWithoutWarpYcColorMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(MessageKind.Technic_Editing_PatternEvidenceMessage, CACheckMessageKind.CAC_WarpRotationDefinitionWithoutWarpYcColor, true)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_WarpRotationDefinitionWithoutWarpYcColor, true)
     {
         BackReferencePins.PinPositions.Add(((uint?, uint, ControlDataKind?))(pinPosition.X, pinPosition.Y, default));
         DevelopmentMessage = $"Kettfaden-Technik: Drehangaben benötigen eine Fadenführerfarbe.";
@@ -38,7 +38,7 @@ public sealed class CAC_WarpRotationDefinitionWithoutWarpYcColorMessage : Eviden
     }
 
     public CAC_WarpRotationDefinitionWithoutWarpYcColorMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-        : base(MessageKind.Technic_Editing_PatternEvidenceMessage, CACheckMessageKind.CAC_WarpRotationDefinitionWithoutWarpYcColor, true)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_WarpRotationDefinitionWithoutWarpYcColor, true)
     {
         DevelopmentMessage = $"Kettfaden-Technik: Drehangaben benötigen eine Fadenführerfarbe.";
         Context            = new(context);

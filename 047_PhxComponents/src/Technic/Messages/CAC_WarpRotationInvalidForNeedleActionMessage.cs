@@ -22,7 +22,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQuery">The selectionQuery pointing to the cause of this instance.</param>
         /// <param name="pinPosition">The <see cref="Position{T}"/> of this instance.</param>
         public CAC_WarpRotationInvalidForNeedleActionMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.CheckFailed, CACheckMessageKind.CAC_WarpRotationInvalidForNeedleAction, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_WarpRotationInvalidForNeedleAction, true)
         {
             // With no position, no pin is added, and the cause is located only through the
             // selection query.
@@ -53,7 +53,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">A container with strings of selectionQueries pointing to the cause of this instance.</param>
         /// <param name="pinPosition">The <see cref="Position{T}"/> of this instance.</param>
         public CAC_WarpRotationInvalidForNeedleActionMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.CheckFailed, CACheckMessageKind.CAC_WarpRotationInvalidForNeedleAction, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_WarpRotationInvalidForNeedleAction, true)
         {
             // The position cannot be null here, so this constructor always adds exactly one pin.
             BackReferencePins.PinPositions.Add(((uint?)pinPosition.X, pinPosition.Y, default(ControlDataKind?)));
@@ -74,7 +74,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">A container with strings of selectionQueries pointing to the cause of this instance.</param>
         /// <param name="pinPositions">An optional container with <see cref="Position{T}"/>s of this instance. To release the memory held by this container please provide null.</param>
         public CAC_WarpRotationInvalidForNeedleActionMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PatternColumn, uint RowId, ControlDataKind? ControlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.CheckFailed, CACheckMessageKind.CAC_WarpRotationInvalidForNeedleAction, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_WarpRotationInvalidForNeedleAction, true)
         {
             DevelopmentMessage = "Kettfaden-Technik: Drehbewegung passt nicht zur ausgetriebenen Nadel.";
             Context = new WeakReference<object>(context);

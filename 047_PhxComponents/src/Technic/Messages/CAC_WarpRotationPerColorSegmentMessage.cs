@@ -13,7 +13,7 @@ using System.Collections.Generic;
 public sealed class CAC_WarpRotationPerColorSegmentMessage : EvidenceMessage
 {
     public CAC_WarpRotationPerColorSegmentMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(MessageKind.Technic_Editing_PatternEvidenceMessage, CACheckMessageKind.CAC_WarpRotationPerColorSegment, true)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_WarpRotationPerColorSegment, true)
     {
         // A missing position leaves the pins untouched. A present one is stored with a null
         // control-data kind.
@@ -29,7 +29,7 @@ public sealed class CAC_WarpRotationPerColorSegmentMessage : EvidenceMessage
     /// it.
     /// </summary>
     public CAC_WarpRotationPerColorSegmentMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(MessageKind.Technic_Editing_PatternEvidenceMessage, CACheckMessageKind.CAC_WarpRotationPerColorSegment, true)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_WarpRotationPerColorSegment, true)
     {
         BackReferencePins.PinPositions.Add(((uint?, uint, ControlDataKind?))(pinPosition.X, pinPosition.Y, default));
         DevelopmentMessage = $"Kettfaden-Technik: je Farb-Segment darf je Reihe nur eine Drehrichtung angegeben werden.";
@@ -38,7 +38,7 @@ public sealed class CAC_WarpRotationPerColorSegmentMessage : EvidenceMessage
     }
 
     public CAC_WarpRotationPerColorSegmentMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-        : base(MessageKind.Technic_Editing_PatternEvidenceMessage, CACheckMessageKind.CAC_WarpRotationPerColorSegment, true)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_WarpRotationPerColorSegment, true)
     {
         DevelopmentMessage = $"Kettfaden-Technik: je Farb-Segment darf je Reihe nur eine Drehrichtung angegeben werden.";
         Context            = new(context);

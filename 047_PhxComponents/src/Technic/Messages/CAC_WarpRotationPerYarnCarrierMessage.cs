@@ -13,7 +13,7 @@ using System.Collections.Generic;
 public sealed class CAC_WarpRotationPerYarnCarrierMessage : EvidenceMessage
 {
     public CAC_WarpRotationPerYarnCarrierMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(MessageKind.Technic_Editing_PatternEvidenceMessage, CACheckMessageKind.CAC_WarpRotationPerYarnCarrier, true)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_WarpRotationPerYarnCarrier, true)
     {
         // Without a pin position the message carries the selection query only. The pin's X becomes
         // nullable and its kind null.
@@ -29,7 +29,7 @@ public sealed class CAC_WarpRotationPerYarnCarrierMessage : EvidenceMessage
     /// single grid position.
     /// </summary>
     public CAC_WarpRotationPerYarnCarrierMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(MessageKind.Technic_Editing_PatternEvidenceMessage, CACheckMessageKind.CAC_WarpRotationPerYarnCarrier, true)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_WarpRotationPerYarnCarrier, true)
     {
         BackReferencePins.PinPositions.Add(((uint?, uint, ControlDataKind?))(pinPosition.X, pinPosition.Y, default));
         DevelopmentMessage = $"Kettfaden-Technik: je Fadenführer darf je Reihe nur eine Drehrichtung angegeben werden.";
@@ -38,7 +38,7 @@ public sealed class CAC_WarpRotationPerYarnCarrierMessage : EvidenceMessage
     }
 
     public CAC_WarpRotationPerYarnCarrierMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-        : base(MessageKind.Technic_Editing_PatternEvidenceMessage, CACheckMessageKind.CAC_WarpRotationPerYarnCarrier, true)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_WarpRotationPerYarnCarrier, true)
     {
         DevelopmentMessage = $"Kettfaden-Technik: je Fadenführer darf je Reihe nur eine Drehrichtung angegeben werden.";
         Context            = new(context);

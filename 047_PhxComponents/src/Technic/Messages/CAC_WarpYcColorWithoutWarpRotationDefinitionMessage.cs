@@ -14,7 +14,7 @@ using System.Collections.Generic;
 public sealed class CAC_WarpYcColorWithoutWarpRotationDefinitionMessage : EvidenceMessage
 {
     public CAC_WarpYcColorWithoutWarpRotationDefinitionMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(MessageKind.Technic_Editing_PatternEvidenceMessage, CACheckMessageKind.CAC_WarpYcColorWithoutWarpRotationDefinition, true)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_WarpYcColorWithoutWarpRotationDefinition, true)
     {
         // Without a pin position only the selection is referenced. With one, the kind is stored as
         // null.
@@ -29,7 +29,7 @@ public sealed class CAC_WarpYcColorWithoutWarpRotationDefinitionMessage : Eviden
     /// Adds one pin only, so all given selections are marked at that one grid position.
     /// </summary>
     public CAC_WarpYcColorWithoutWarpRotationDefinitionMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(MessageKind.Technic_Editing_PatternEvidenceMessage, CACheckMessageKind.CAC_WarpYcColorWithoutWarpRotationDefinition, true)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_WarpYcColorWithoutWarpRotationDefinition, true)
     {
         BackReferencePins.PinPositions.Add(((uint?, uint, ControlDataKind?))(pinPosition.X, pinPosition.Y, default));
         DevelopmentMessage = $"Kettfaden-Technik: Farbe ohne Drehangabe gefunden.";
@@ -38,7 +38,7 @@ public sealed class CAC_WarpYcColorWithoutWarpRotationDefinitionMessage : Eviden
     }
 
     public CAC_WarpYcColorWithoutWarpRotationDefinitionMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-        : base(MessageKind.Technic_Editing_PatternEvidenceMessage, CACheckMessageKind.CAC_WarpYcColorWithoutWarpRotationDefinition, true)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_WarpYcColorWithoutWarpRotationDefinition, true)
     {
         DevelopmentMessage = $"Kettfaden-Technik: Farbe ohne Drehangabe gefunden.";
         Context            = new(context);

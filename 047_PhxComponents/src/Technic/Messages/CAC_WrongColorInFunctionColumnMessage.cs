@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace Phx.Components.Technic.Messages;
 
 /// <summary>
@@ -7,7 +8,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class CAC_WrongColorInFunctionColumnMessage : EvidenceMessage
 {
     public CAC_WrongColorInFunctionColumnMessage(object context, string selectionQuery, Phx.Components.Data.Position<uint>? pinPosition) :
-        base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_WrongColorInFunctionColumn, true)
+        base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_WrongColorInFunctionColumn, true)
     {
         // A null position adds no pin. The message then points back through its selection query
         // alone.
@@ -24,7 +25,7 @@ public sealed class CAC_WrongColorInFunctionColumnMessage : EvidenceMessage
     }
 
     public CAC_WrongColorInFunctionColumnMessage(object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition) :
-        base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_WrongColorInFunctionColumn, true)
+        base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_WrongColorInFunctionColumn, true)
     {
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
     
@@ -36,7 +37,7 @@ public sealed class CAC_WrongColorInFunctionColumnMessage : EvidenceMessage
 
     public CAC_WrongColorInFunctionColumnMessage(object context, IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? V)>? pinPositions) :
-                    base(EvidenceMessageKind.BackReference, CACheckMessageKind.CAC_WrongColorInFunctionColumn, true)
+                    base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_WrongColorInFunctionColumn, true)
     {
         this.DevelopmentMessage = $"Unzulässige Farbe in Funktionsspalte (Formspalte, Bezugsspalte,...)";
 

@@ -1,9 +1,7 @@
 using Phx.Components.Infrastructure;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Technic.n3MKIII;
 using Phx.Extensions;
-using Phx.Extensions.Controlised;
 using System.Collections.Generic;
 
 namespace Phx.Components.Technic.Messages;
@@ -17,7 +15,7 @@ public sealed class CAC_PatternBorderSymbolWithColorMessage : EvidenceMessage
     /// Creates a new instance of the <see cref="CAC_PatternBorderSymbolWithColorMessage"/> class.
     /// </summary>
     public CAC_PatternBorderSymbolWithColorMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        :base(EvidenceMessageKind.Low, CACheckMessageKind.CAC_PatternBorderSymbolWithColor)
+        :base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_PatternBorderSymbolWithColor, false)
     {
         // A null position leaves the message without a pin, but the selection query is still
         // recorded. The third tuple item is default, which for ControlDataKind? is null, so a pin
@@ -36,7 +34,7 @@ public sealed class CAC_PatternBorderSymbolWithColorMessage : EvidenceMessage
     /// Creates a new instance of the <see cref="CAC_PatternBorderSymbolWithColorMessage"/> class.
     /// </summary>
     public CAC_PatternBorderSymbolWithColorMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Low, CACheckMessageKind.CAC_PatternBorderSymbolWithColor)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_PatternBorderSymbolWithColor, false)
     {
         // The position here is not nullable, so this overload always adds exactly one pin, with no
         // control-data kind.
@@ -55,7 +53,7 @@ public sealed class CAC_PatternBorderSymbolWithColorMessage : EvidenceMessage
     public CAC_PatternBorderSymbolWithColorMessage(object context, 
         IEnumerable<string> selectionQueryList, 
         IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.Low, CACheckMessageKind.CAC_PatternBorderSymbolWithColor)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_PatternBorderSymbolWithColor, false)
     {
         DevelopmentMessage = "'Pattern border symbol' with color found!";
         Context = new(context);
@@ -84,7 +82,7 @@ public sealed class CAC_PatternBorderColumnInvalidSymbolMessage : EvidenceMessag
     /// Creates a new instance of the <see cref="CAC_PatternBorderColumnInvalidSymbolMessage"/> class.
     /// </summary>
     public CAC_PatternBorderColumnInvalidSymbolMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Low, CACheckMessageKind.CAC_PatternBorderColumnInvalidSymbol)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_PatternBorderColumnInvalidSymbol, false)
     {
         // A null position adds no pin, and the selection query is still recorded. The control-data
         // kind of the pin is null.
@@ -100,7 +98,7 @@ public sealed class CAC_PatternBorderColumnInvalidSymbolMessage : EvidenceMessag
     /// Creates a new instance of the <see cref="CAC_PatternBorderColumnInvalidSymbolMessage"/> class.
     /// </summary>
     public CAC_PatternBorderColumnInvalidSymbolMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Low, CACheckMessageKind.CAC_PatternBorderColumnInvalidSymbol)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_PatternBorderColumnInvalidSymbol, false)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
 
@@ -116,7 +114,7 @@ public sealed class CAC_PatternBorderColumnInvalidSymbolMessage : EvidenceMessag
     public CAC_PatternBorderColumnInvalidSymbolMessage(object context, 
         IEnumerable<string> selectionQueryList, 
         IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.Low, CACheckMessageKind.CAC_PatternBorderColumnInvalidSymbol)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_PatternBorderColumnInvalidSymbol, false)
     {
         DevelopmentMessage = "Pattern border column with invalid symbol in repetition row found!";
         Context = new(context);
@@ -142,7 +140,7 @@ public sealed class CAC_MissingReferenceColumnMessage : EvidenceMessage
     /// Creates a new instance of the <see cref="CAC_MissingReferenceColumnMessage"/> class.
     /// </summary>
     public CAC_MissingReferenceColumnMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Low, CACheckMessageKind.CAC_MissingReferenceColumn)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_MissingReferenceColumn, false)
     {
         // A null position adds no pin, and the selection query is still recorded. The control-data
         // kind of the pin is null.
@@ -158,7 +156,7 @@ public sealed class CAC_MissingReferenceColumnMessage : EvidenceMessage
     /// Creates a new instance of the <see cref="CAC_MissingReferenceColumnMessage"/> class.
     /// </summary>
     public CAC_MissingReferenceColumnMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Low, CACheckMessageKind.CAC_MissingReferenceColumn)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_MissingReferenceColumn, false)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
 
@@ -174,7 +172,7 @@ public sealed class CAC_MissingReferenceColumnMessage : EvidenceMessage
     public CAC_MissingReferenceColumnMessage(object context, 
         IEnumerable<string> selectionQueryList, 
         IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.Low, CACheckMessageKind.CAC_MissingReferenceColumn)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_MissingReferenceColumn, false)
     {
         DevelopmentMessage = "Missing reference column!";
         Context = new(context);
@@ -198,7 +196,7 @@ public sealed class CAC_InvalidUseOfPatternBorderSymbolsMessage : EvidenceMessag
     /// Creates a new instance of the <see cref="CAC_InvalidUseOfPatternBorderSymbolsMessage"/> class.
     /// </summary>
     public CAC_InvalidUseOfPatternBorderSymbolsMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Low, CACheckMessageKind.CAC_InvalidUseOfPatternBorderSymbols)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidUseOfPatternBorderSymbols, false)
     {
         // A null position adds no pin, and the selection query is still recorded. The control-data
         // kind of the pin is null.
@@ -216,7 +214,7 @@ public sealed class CAC_InvalidUseOfPatternBorderSymbolsMessage : EvidenceMessag
     /// Creates a new instance of the <see cref="CAC_InvalidUseOfPatternBorderSymbolsMessage"/> class.
     /// </summary>
     public CAC_InvalidUseOfPatternBorderSymbolsMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Low, CACheckMessageKind.CAC_InvalidUseOfPatternBorderSymbols)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidUseOfPatternBorderSymbols, false)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
 
@@ -231,7 +229,7 @@ public sealed class CAC_InvalidUseOfPatternBorderSymbolsMessage : EvidenceMessag
     public CAC_InvalidUseOfPatternBorderSymbolsMessage(object context, 
         IEnumerable<string> selectionQueryList, 
         IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.Low, CACheckMessageKind.CAC_InvalidUseOfPatternBorderSymbols)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidUseOfPatternBorderSymbols, false)
     {
         DevelopmentMessage = "Pro Strickbereich ist nur ein Segment je Gestrickrand-Vorgabe-Richtung zulässig!";
         Context = new(context);
@@ -254,7 +252,7 @@ public sealed class CAC_InvalidReferenceColumnMessage : EvidenceMessage
     /// Creates a new instance of the <see cref="CAC_InvalidReferenceColumnMessage"/> class.
     /// </summary>
     public CAC_InvalidReferenceColumnMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Low, CACheckMessageKind.CAC_InvalidReferenceColumn)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidReferenceColumn, false)
     {
         // A null position adds no pin, and the selection query is still recorded. The control-data
         // kind of the pin is null.
@@ -270,7 +268,7 @@ public sealed class CAC_InvalidReferenceColumnMessage : EvidenceMessage
     /// Creates a new instance of the <see cref="CAC_InvalidReferenceColumnMessage"/> class.
     /// </summary>
     public CAC_InvalidReferenceColumnMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Low, CACheckMessageKind.CAC_InvalidReferenceColumn)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidReferenceColumn, false)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
 
@@ -285,7 +283,7 @@ public sealed class CAC_InvalidReferenceColumnMessage : EvidenceMessage
     public CAC_InvalidReferenceColumnMessage(object context, 
         IEnumerable<string> selectionQueryList, 
         IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.Low, CACheckMessageKind.CAC_InvalidReferenceColumn)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidReferenceColumn, false)
     {
         DevelopmentMessage = "Invalid reference column!";
         Context = new(context);
@@ -308,7 +306,7 @@ public sealed class CAC_RangeMarkMissingMessage : EvidenceMessage
     /// Creates a new instance of the <see cref="CAC_RangeMarkMissingMessage"/> class.
     /// </summary>
     public CAC_RangeMarkMissingMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Low, CACheckMessageKind.CAC_RangeMarkMissing)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarkMissing, false)
     {
         // A null position adds no pin, and the selection query is still recorded. The control-data
         // kind of the pin is null.
@@ -324,7 +322,7 @@ public sealed class CAC_RangeMarkMissingMessage : EvidenceMessage
     /// Creates a new instance of the <see cref="CAC_RangeMarkMissingMessage"/> class.
     /// </summary>
     public CAC_RangeMarkMissingMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Low, CACheckMessageKind.CAC_RangeMarkMissing)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarkMissing, false)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
 
@@ -340,7 +338,7 @@ public sealed class CAC_RangeMarkMissingMessage : EvidenceMessage
     public CAC_RangeMarkMissingMessage(object context,
         IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.Low, CACheckMessageKind.CAC_RangeMarkMissing)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarkMissing, false)
     {
         DevelopmentMessage = "Mindestens ein Wiederholbereich fehlt!";
         Context = new(context);
@@ -365,7 +363,7 @@ public sealed class CAC_ShapeColumnsMissingMessage : EvidenceMessage
     /// Creates a new instance of the <see cref="CAC_ShapeColumnsMissingMessage"/> class.
     /// </summary>
     public CAC_ShapeColumnsMissingMessage(Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Low, CACheckMessageKind.CAC_ShapeColumnsMissing)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_ShapeColumnsMissing, false)
     {
         // Only one pin and the text are set. Unlike the other messages, no Context or selection
         // query is attached.
@@ -377,7 +375,7 @@ public sealed class CAC_ShapeColumnsMissingMessage : EvidenceMessage
     /// Creates a new instance of the <see cref="CAC_ShapeColumnsMissingMessage"/> class.
     /// </summary>
     public CAC_ShapeColumnsMissingMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.Low, CACheckMessageKind.CAC_ShapeColumnsMissing)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_ShapeColumnsMissing, false)
     {
         // A null list clears the pins and an empty list keeps them, as in the other messages. This
         // class sets no Context and no selection query, so the pins are the only back reference it
@@ -401,7 +399,7 @@ public sealed class CAC_FabricPieceSymbolsMissingMessage : EvidenceMessage
     /// Creates a new instance of the <see cref="CAC_FabricPieceSymbolsMissingMessage"/> class.
     /// </summary>
     public CAC_FabricPieceSymbolsMissingMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Low, CACheckMessageKind.CAC_FabricPieceSymbolsMissing)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_FabricPieceSymbolsMissing, false)
     {
         // A null position adds no pin, and the selection query is still recorded. The control-data
         // kind of the pin is null.
@@ -419,7 +417,7 @@ public sealed class CAC_FabricPieceSymbolsMissingMessage : EvidenceMessage
     /// Creates a new instance of the <see cref="CAC_FabricPieceSymbolsMissingMessage"/> class.
     /// </summary>
     public CAC_FabricPieceSymbolsMissingMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Low, CACheckMessageKind.CAC_FabricPieceSymbolsMissing)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_FabricPieceSymbolsMissing, false)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
         
@@ -434,7 +432,7 @@ public sealed class CAC_FabricPieceSymbolsMissingMessage : EvidenceMessage
     public CAC_FabricPieceSymbolsMissingMessage(object context,
         IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.Low, CACheckMessageKind.CAC_FabricPieceSymbolsMissing)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_FabricPieceSymbolsMissing, false)
     {
         DevelopmentMessage = "Die erste und letzte Formspalte müssen mit Strickteil-Symbolen definiert sein!";
         Context = new(context);
@@ -459,7 +457,7 @@ public sealed class CAC_InvalidEntryInReferenceColumnsMessage : EvidenceMessage
     /// Creates a new instance of the <see cref="CAC_InvalidEntryInReferenceColumnsMessage"/> class.
     /// </summary>
     public CAC_InvalidEntryInReferenceColumnsMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Low, CACheckMessageKind.CAC_InvalidEntryInReferenceColumns)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidEntryInReferenceColumns, false)
     {
         // A null position adds no pin, and the selection query is still recorded. The control-data
         // kind of the pin is null.
@@ -475,7 +473,7 @@ public sealed class CAC_InvalidEntryInReferenceColumnsMessage : EvidenceMessage
     /// Creates a new instance of the <see cref="CAC_InvalidEntryInReferenceColumnsMessage"/> class.
     /// </summary>
     public CAC_InvalidEntryInReferenceColumnsMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Low, CACheckMessageKind.CAC_InvalidEntryInReferenceColumns)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidEntryInReferenceColumns, false)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
 
@@ -490,7 +488,7 @@ public sealed class CAC_InvalidEntryInReferenceColumnsMessage : EvidenceMessage
     public CAC_InvalidEntryInReferenceColumnsMessage(object context,
         IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.Low, CACheckMessageKind.CAC_InvalidEntryInReferenceColumns)
+        : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidEntryInReferenceColumns, false)
     {
         DevelopmentMessage = "Ungültiger Eintrag in Referenzspalte!";
         Context = new(context);

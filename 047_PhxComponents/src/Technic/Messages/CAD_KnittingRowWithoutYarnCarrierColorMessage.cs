@@ -18,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="context">The context.</param>
         public CAD_KnittingRowWithoutYarnCarrierColorMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Warning, ProcessUnitCarriageDirectionMessageKind.CAD_KnittingRowWithoutYarnCarrierColor, true)
+            : base(EvidenceMessageKind.CAD, ProcessUnitCarriageDirectionMessageKind.CAD_KnittingRowWithoutYarnCarrierColor, true)
         {
             // Without a pin position the message still carries its context and selection query,
             // only no pin back-reference.
@@ -39,7 +39,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="context">The context.</param>
         public CAD_KnittingRowWithoutYarnCarrierColorMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Warning, ProcessUnitCarriageDirectionMessageKind.CAD_KnittingRowWithoutYarnCarrierColor, true)
+            : base(EvidenceMessageKind.CAD, ProcessUnitCarriageDirectionMessageKind.CAD_KnittingRowWithoutYarnCarrierColor, true)
         {
             // The single pin is stored with a null Control.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -52,7 +52,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="context">The context.</param>
         public CAD_KnittingRowWithoutYarnCarrierColorMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Control)> pinPositions)
-            : base(EvidenceMessageKind.Warning, ProcessUnitCarriageDirectionMessageKind.CAD_KnittingRowWithoutYarnCarrierColor, true)
+            : base(EvidenceMessageKind.CAD, ProcessUnitCarriageDirectionMessageKind.CAD_KnittingRowWithoutYarnCarrierColor, true)
         {
             this.DevelopmentMessage = "Missing yarn carrier color in knitting row";
             this.Context = new WeakReference<object>(context);

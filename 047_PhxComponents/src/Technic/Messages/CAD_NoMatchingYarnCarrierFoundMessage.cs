@@ -18,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         /// queries with one pin, or several queries with a pin list.
         /// </summary>
         public CAD_NoMatchingYarnCarrierFoundMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Warning, ProcessUnitCarriageDirectionMessageKind.CAD_NoMatchingYarnCarrierFound, true)
+            : base(EvidenceMessageKind.CAD, ProcessUnitCarriageDirectionMessageKind.CAD_NoMatchingYarnCarrierFound, true)
         {
             if (pinPosition.HasValue)
             {
@@ -32,7 +32,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAD_NoMatchingYarnCarrierFoundMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Warning, ProcessUnitCarriageDirectionMessageKind.CAD_NoMatchingYarnCarrierFound, true)
+            : base(EvidenceMessageKind.CAD, ProcessUnitCarriageDirectionMessageKind.CAD_NoMatchingYarnCarrierFound, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = "No matching yarncarrier for given direction found";
@@ -41,7 +41,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAD_NoMatchingYarnCarrierFoundMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Control)> pinPositions)
-            : base(EvidenceMessageKind.Warning, ProcessUnitCarriageDirectionMessageKind.CAD_NoMatchingYarnCarrierFound, true)
+            : base(EvidenceMessageKind.CAD, ProcessUnitCarriageDirectionMessageKind.CAD_NoMatchingYarnCarrierFound, true)
         {
             this.DevelopmentMessage = "No matching yarncarrier for given direction found";
             this.Context = new WeakReference<object>(context);

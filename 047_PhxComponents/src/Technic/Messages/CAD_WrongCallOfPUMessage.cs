@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
         /// <summary>
         /// Always exactly one pin, with X as RowTarget, Y as RowInStripe and no control data kind.
         /// </summary>
-        public CAD_WrongCallOfPUMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.Error_CarriageDirection, ProcessUnitCarriageDirectionMessageKind.CAD_WrongCallOfPU, true)
+        public CAD_WrongCallOfPUMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.CAD, ProcessUnitCarriageDirectionMessageKind.CAD_WrongCallOfPU, true)
         {
             BackReferencePins.PinPositions.Add(new (pinPosition.X, pinPosition.Y, null));
             // No parameters, so this text has no placeholders.
@@ -22,7 +22,7 @@ namespace Phx.Components.Technic.Messages
         }
 
 
-        public CAD_WrongCallOfPUMessage(IEnumerable<(uint? RowTarget, uint RowInStripe, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.Error_CarriageDirection, ProcessUnitCarriageDirectionMessageKind.CAD_WrongCallOfPU, true)
+        public CAD_WrongCallOfPUMessage(IEnumerable<(uint? RowTarget, uint RowInStripe, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.CAD, ProcessUnitCarriageDirectionMessageKind.CAD_WrongCallOfPU, true)
         {
             // Null clears all pins; otherwise each given position is appended in order.
             if (pinPositions != null)

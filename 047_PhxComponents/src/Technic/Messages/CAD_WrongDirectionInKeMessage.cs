@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
         /// Reports a single knitting element whose carriage direction does not match the pattern
         /// colour.
         /// </summary>
-        public CAD_WrongDirectionInKeMessage(int RowNumber, int ErrorPos, ushort PatternColor, Position<uint> pinPosition) : base(EvidenceMessageKind.Error_CarriageDirection, ProcessUnitCarriageDirectionMessageKind.CAD_WrongDirectionInKe, true)
+        public CAD_WrongDirectionInKeMessage(int RowNumber, int ErrorPos, ushort PatternColor, Position<uint> pinPosition) : base(EvidenceMessageKind.CAD, ProcessUnitCarriageDirectionMessageKind.CAD_WrongDirectionInKe, true)
         {
             // Added in placeholder order: row 12, needle position 40 and colour 3 read "in row 12
             // at needle position 40 ... pattern color 3".
@@ -32,7 +32,7 @@ namespace Phx.Components.Technic.Messages
             DevelopmentMessage = $"The carriage direction of the knitting element in row {{0}} at needle position {{1}} does not confirm with the evaluated carriage direction for the pattern color {{2}}";
         }
 
-        public CAD_WrongDirectionInKeMessage(int RowNumber, int ErrorPos, ushort PatternColor, IEnumerable<(uint? RowTarget, uint RowInStripe, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.Error_CarriageDirection, ProcessUnitCarriageDirectionMessageKind.CAD_WrongDirectionInKe, true)
+        public CAD_WrongDirectionInKeMessage(int RowNumber, int ErrorPos, ushort PatternColor, IEnumerable<(uint? RowTarget, uint RowInStripe, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.CAD, ProcessUnitCarriageDirectionMessageKind.CAD_WrongDirectionInKe, true)
         {
             AddParameter(nameof(RowNumber), RowNumber.ToString());
             AddParameter(nameof(ErrorPos), ErrorPos.ToString());

@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
         /// Reports a carriage direction that differs from the one evaluated for the pattern colour
         /// MainColor.
         /// </summary>
-        public CAD_WrongDirectionInPatternMessage(ushort MainColor, object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.Error_CarriageDirection, ProcessUnitCarriageDirectionMessageKind.CAD_WrongDirectionInPattern, true)
+        public CAD_WrongDirectionInPatternMessage(ushort MainColor, object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.CAD, ProcessUnitCarriageDirectionMessageKind.CAD_WrongDirectionInPattern, true)
         {
             // MainColor is the only parameter and matches {0} in DevelopmentMessage.
             AddParameter(nameof(MainColor), MainColor.ToString());
@@ -34,7 +34,7 @@ namespace Phx.Components.Technic.Messages
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
 
-        public CAD_WrongDirectionInPatternMessage(ushort MainColor, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.Error_CarriageDirection, ProcessUnitCarriageDirectionMessageKind.CAD_WrongDirectionInPattern, true)
+        public CAD_WrongDirectionInPatternMessage(ushort MainColor, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.CAD, ProcessUnitCarriageDirectionMessageKind.CAD_WrongDirectionInPattern, true)
         {
             AddParameter(nameof(MainColor), MainColor.ToString());
             this.MainColor = MainColor;
@@ -47,7 +47,7 @@ namespace Phx.Components.Technic.Messages
         }
 
 
-        public CAD_WrongDirectionInPatternMessage(ushort MainColor, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? RowTarget, uint RowInStripe, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.Error_CarriageDirection, ProcessUnitCarriageDirectionMessageKind.CAD_WrongDirectionInPattern, true)
+        public CAD_WrongDirectionInPatternMessage(ushort MainColor, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? RowTarget, uint RowInStripe, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.CAD, ProcessUnitCarriageDirectionMessageKind.CAD_WrongDirectionInPattern, true)
         {
             AddParameter(nameof(MainColor), MainColor.ToString());
             this.MainColor = MainColor;

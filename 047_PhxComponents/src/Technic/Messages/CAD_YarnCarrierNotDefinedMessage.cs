@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
         /// <summary>
         /// Reports a pattern colour MainColor with no entry in the yarn carrier table.
         /// </summary>
-        public CAD_YarnCarrierNotDefinedMessage(ushort MainColor, object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.Error_CarriageDirection, ProcessUnitCarriageDirectionMessageKind.CAD_YarnCarrierNotDefined, true)
+        public CAD_YarnCarrierNotDefinedMessage(ushort MainColor, object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.CAD, ProcessUnitCarriageDirectionMessageKind.CAD_YarnCarrierNotDefined, true)
         {
             // MainColor matches {0} in DevelopmentMessage.
             AddParameter(nameof(MainColor), MainColor.ToString());
@@ -33,7 +33,7 @@ namespace Phx.Components.Technic.Messages
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
 
-        public CAD_YarnCarrierNotDefinedMessage(ushort MainColor, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.Error_CarriageDirection, ProcessUnitCarriageDirectionMessageKind.CAD_YarnCarrierNotDefined, true)
+        public CAD_YarnCarrierNotDefinedMessage(ushort MainColor, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.CAD, ProcessUnitCarriageDirectionMessageKind.CAD_YarnCarrierNotDefined, true)
         {
             AddParameter(nameof(MainColor), MainColor.ToString());
             this.MainColor = MainColor;
@@ -47,7 +47,7 @@ namespace Phx.Components.Technic.Messages
         }
 
 
-        public CAD_YarnCarrierNotDefinedMessage(ushort MainColor, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? RowTarget, uint RowInStripe, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.Error_CarriageDirection, ProcessUnitCarriageDirectionMessageKind.CAD_YarnCarrierNotDefined, true)
+        public CAD_YarnCarrierNotDefinedMessage(ushort MainColor, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? RowTarget, uint RowInStripe, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.CAD, ProcessUnitCarriageDirectionMessageKind.CAD_YarnCarrierNotDefined, true)
         {
             AddParameter(nameof(MainColor), MainColor.ToString());
             this.MainColor = MainColor;

@@ -18,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         /// context are still recorded.
         /// </summary>
         public CAD_YarnCarrierNotEvaluatedMessage(ushort PatternColor, object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Warning, ProcessUnitCarriageDirectionMessageKind.CAD_YarnCarrierNotEvaluated, true)
+            : base(EvidenceMessageKind.CAD, ProcessUnitCarriageDirectionMessageKind.CAD_YarnCarrierNotEvaluated, true)
         {
             // Registered as text for the {0} placeholder in DevelopmentMessage. The property is
             // set separately, so both must be kept in step.
@@ -39,7 +39,7 @@ namespace Phx.Components.Technic.Messages
         /// Single pin from a plain position. Its Control entry is always null.
         /// </summary>
         public CAD_YarnCarrierNotEvaluatedMessage(ushort PatternColor, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Warning, ProcessUnitCarriageDirectionMessageKind.CAD_YarnCarrierNotEvaluated, true)
+            : base(EvidenceMessageKind.CAD, ProcessUnitCarriageDirectionMessageKind.CAD_YarnCarrierNotEvaluated, true)
         {
             this.AddParameter(nameof(this.PatternColor), PatternColor.ToString());
             this.PatternColor = PatternColor;
@@ -54,7 +54,7 @@ namespace Phx.Components.Technic.Messages
         /// message with no pins at all.
         /// </summary>
         public CAD_YarnCarrierNotEvaluatedMessage(ushort PatternColor, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Control)> pinPositions)
-            : base(EvidenceMessageKind.Warning, ProcessUnitCarriageDirectionMessageKind.CAD_YarnCarrierNotEvaluated, true)
+            : base(EvidenceMessageKind.CAD, ProcessUnitCarriageDirectionMessageKind.CAD_YarnCarrierNotEvaluated, true)
         {
             this.AddParameter(nameof(this.PatternColor), PatternColor.ToString());
             this.PatternColor = PatternColor;

@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
         /// Reports a yarn carrier that was evaluated for PatternColor but is missing from internal
         /// data.
         /// </summary>
-        public CAD_YarnCarrierNotFoundInternalMessage(ushort PatternColor, object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.Error_CarriageDirection, ProcessUnitCarriageDirectionMessageKind.CAD_YarnCarrierNotFoundInternal, true)
+        public CAD_YarnCarrierNotFoundInternalMessage(ushort PatternColor, object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.CAD, ProcessUnitCarriageDirectionMessageKind.CAD_YarnCarrierNotFoundInternal, true)
         {
             // PatternColor is the only parameter and matches {0} in DevelopmentMessage.
             AddParameter(nameof(PatternColor), PatternColor.ToString());
@@ -38,7 +38,7 @@ namespace Phx.Components.Technic.Messages
         /// <summary>
         /// This overload always records exactly one pin, plus one selection entry per query.
         /// </summary>
-        public CAD_YarnCarrierNotFoundInternalMessage(ushort PatternColor, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.Error_CarriageDirection, ProcessUnitCarriageDirectionMessageKind.CAD_YarnCarrierNotFoundInternal, true)
+        public CAD_YarnCarrierNotFoundInternalMessage(ushort PatternColor, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.CAD, ProcessUnitCarriageDirectionMessageKind.CAD_YarnCarrierNotFoundInternal, true)
         {
             AddParameter(nameof(PatternColor), PatternColor.ToString());
             this.PatternColor = PatternColor;
@@ -51,7 +51,7 @@ namespace Phx.Components.Technic.Messages
         }
 
 
-        public CAD_YarnCarrierNotFoundInternalMessage(ushort PatternColor, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? RowTarget, uint RowInStripe, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.Error_CarriageDirection, ProcessUnitCarriageDirectionMessageKind.CAD_YarnCarrierNotFoundInternal, true)
+        public CAD_YarnCarrierNotFoundInternalMessage(ushort PatternColor, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? RowTarget, uint RowInStripe, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.CAD, ProcessUnitCarriageDirectionMessageKind.CAD_YarnCarrierNotFoundInternal, true)
         {
             AddParameter(nameof(PatternColor), PatternColor.ToString());
             this.PatternColor = PatternColor;

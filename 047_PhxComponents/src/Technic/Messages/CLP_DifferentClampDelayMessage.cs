@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class CLP_DifferentClampDelayMessage : EvidenceMessage
 {
     public CLP_DifferentClampDelayMessage(string YarnCarrier, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ProcessUnitClamp, ProcessUnitClampMessageKind.CLP_DifferentClampDelay, false)
+        : base(EvidenceMessageKind.CLP, ProcessUnitClampMessageKind.CLP_DifferentClampDelay, false)
     {
         AddParameter("YarnCarrier", YarnCarrier.ToString());
         this.YarnCarrier = YarnCarrier;
@@ -27,7 +27,7 @@ public sealed class CLP_DifferentClampDelayMessage : EvidenceMessage
     }
 
     public CLP_DifferentClampDelayMessage(string YarnCarrier, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-       : base(EvidenceMessageKind.ProcessUnitClamp, ProcessUnitClampMessageKind.CLP_DifferentClampDelay, false)
+       : base(EvidenceMessageKind.CLP, ProcessUnitClampMessageKind.CLP_DifferentClampDelay, false)
     {
         AddParameter("YarnCarrier", YarnCarrier.ToString());
         this.YarnCarrier = YarnCarrier;

@@ -21,7 +21,7 @@ namespace Phx.Components.Technic.Messages
     /// pin is the only back reference.
     /// </summary>
     public CLP_StartModuleNotFoundMessage(Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Error, ProcessUnitClampMessageKind.CLP_StartModuleNotFound)
+      : base(EvidenceMessageKind.CLP, ProcessUnitClampMessageKind.CLP_StartModuleNotFound, true)
     {
       BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
       DevelopmentMessage = @"Start module not found. Cut and Clamp was not executed.";
@@ -32,7 +32,7 @@ namespace Phx.Components.Technic.Messages
     /// pins are added in order.
     /// </summary>
     public CLP_StartModuleNotFoundMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-      : base(EvidenceMessageKind.Error, ProcessUnitClampMessageKind.CLP_StartModuleNotFound)
+      : base(EvidenceMessageKind.CLP, ProcessUnitClampMessageKind.CLP_StartModuleNotFound, true)
     {
       if (pinPositions != null)
         pinPositions.ForEach(a => { BackReferencePins.PinPositions.Add(a); });

@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class CLP_ToBorderPosInsteadClampingMessage : EvidenceMessage
 {
     public CLP_ToBorderPosInsteadClampingMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.ProcessUnitClamp, ProcessUnitClampMessageKind.CLP_ToBorderPosInsteadClamping, false)
+        : base(EvidenceMessageKind.CLP, ProcessUnitClampMessageKind.CLP_ToBorderPosInsteadClamping, false)
     {
         // The pin is optional here; the selection query is always added even when no pin is given.
         if (pinPosition.HasValue)
@@ -26,7 +26,7 @@ public sealed class CLP_ToBorderPosInsteadClampingMessage : EvidenceMessage
     }
 
     public CLP_ToBorderPosInsteadClampingMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ProcessUnitClamp, ProcessUnitClampMessageKind.CLP_ToBorderPosInsteadClamping, false)
+        : base(EvidenceMessageKind.CLP, ProcessUnitClampMessageKind.CLP_ToBorderPosInsteadClamping, false)
     {
         BackReferencePins.PinPositions.Add(item: (pinPosition.X, pinPosition.Y, ControlDataKind: null));
         DevelopmentMessage = $"Ein oder mehrere Fadenführer werden nicht in die Klemme sondern an die Position '!' gefahren.";
@@ -36,7 +36,7 @@ public sealed class CLP_ToBorderPosInsteadClampingMessage : EvidenceMessage
     }
 
     public CLP_ToBorderPosInsteadClampingMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.ProcessUnitClamp, ProcessUnitClampMessageKind.CLP_ToBorderPosInsteadClamping, false)
+        : base(EvidenceMessageKind.CLP, ProcessUnitClampMessageKind.CLP_ToBorderPosInsteadClamping, false)
     {
         DevelopmentMessage = $"Ein oder mehrere Fadenführer werden nicht in die Klemme sondern an die Position '!' gefahren.";
         Context = new System.WeakReference<object>(context);

@@ -21,7 +21,7 @@ namespace Phx.Components.Technic.Messages
     /// YarnCarrier must not be null, since ToString is called on it.
     /// </summary>
     public CLP_YarnCarrierNotKnittedInBeforeStartMessage(string YarnCarrier, Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Error, ProcessUnitClampMessageKind.CLP_YarnCarrierNotKnittedInBeforeStart, true)
+      : base(EvidenceMessageKind.CLP, ProcessUnitClampMessageKind.CLP_YarnCarrierNotKnittedInBeforeStart, true)
     {
       AddParameter("YarnCarrier", YarnCarrier.ToString()); 
       this.YarnCarrier = YarnCarrier;
@@ -34,7 +34,7 @@ namespace Phx.Components.Technic.Messages
     /// list rather than adding to it.
     /// </summary>
     public CLP_YarnCarrierNotKnittedInBeforeStartMessage(string YarnCarrier, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-      : base(EvidenceMessageKind.Error, ProcessUnitClampMessageKind.CLP_YarnCarrierNotKnittedInBeforeStart, true)
+      : base(EvidenceMessageKind.CLP, ProcessUnitClampMessageKind.CLP_YarnCarrierNotKnittedInBeforeStart, true)
     {
       AddParameter("YarnCarrier", YarnCarrier.ToString()); 
       this.YarnCarrier = YarnCarrier;

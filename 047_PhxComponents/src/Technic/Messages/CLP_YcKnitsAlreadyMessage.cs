@@ -13,7 +13,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class CLP_YcKnitsAlreadyMessage : EvidenceMessage
 {
     public CLP_YcKnitsAlreadyMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.ProcessUnitClamp, ProcessUnitClampMessageKind.CLP_YcKnitsAlready, false)
+        : base(EvidenceMessageKind.CLP, ProcessUnitClampMessageKind.CLP_YcKnitsAlready, false)
     {
         // A null pin position adds no back-reference pin, while the selection query is still
         // recorded.
@@ -27,7 +27,7 @@ public sealed class CLP_YcKnitsAlreadyMessage : EvidenceMessage
     }
 
     public CLP_YcKnitsAlreadyMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ProcessUnitClamp, ProcessUnitClampMessageKind.CLP_YcKnitsAlready, false)
+        : base(EvidenceMessageKind.CLP, ProcessUnitClampMessageKind.CLP_YcKnitsAlready, false)
     {
         BackReferencePins.PinPositions.Add(item: (pinPosition.X, pinPosition.Y, ControlDataKind: null));
         DevelopmentMessage = $"Das verzögerte Klemmen kann nicht ausgeführt werden, da der Fadenführer zuvor wieder strickt.";
@@ -38,7 +38,7 @@ public sealed class CLP_YcKnitsAlreadyMessage : EvidenceMessage
     }
 
     public CLP_YcKnitsAlreadyMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.ProcessUnitClamp, ProcessUnitClampMessageKind.CLP_YcKnitsAlready, false)
+        : base(EvidenceMessageKind.CLP, ProcessUnitClampMessageKind.CLP_YcKnitsAlready, false)
     {
         DevelopmentMessage = $"Das verzögerte Klemmen kann nicht ausgeführt werden, da der Fadenführer zuvor wieder strickt.";
         Context = new System.WeakReference<object>(context);

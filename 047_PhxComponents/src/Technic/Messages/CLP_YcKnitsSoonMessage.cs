@@ -13,7 +13,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class CLP_YcKnitsSoonMessage : EvidenceMessage
 {
     public CLP_YcKnitsSoonMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-    : base(EvidenceMessageKind.ProcessUnitClamp, ProcessUnitClampMessageKind.CLP_YcKnitsSoon, false)
+    : base(EvidenceMessageKind.CLP, ProcessUnitClampMessageKind.CLP_YcKnitsSoon, false)
     {
         // Without a pin position only the selection query points back into the pattern.
         if (pinPosition.HasValue)
@@ -25,7 +25,7 @@ public sealed class CLP_YcKnitsSoonMessage : EvidenceMessage
     }
 
     public CLP_YcKnitsSoonMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-    : base(EvidenceMessageKind.ProcessUnitClamp, ProcessUnitClampMessageKind.CLP_YcKnitsSoon, false)
+    : base(EvidenceMessageKind.CLP, ProcessUnitClampMessageKind.CLP_YcKnitsSoon, false)
     {
         BackReferencePins.PinPositions.Add(item: (pinPosition.X, pinPosition.Y, ControlDataKind: null));
         DevelopmentMessage = $"Das verzögerte Klemmen wird nicht ausgeführt, da der Fadenführer gleich wieder strickt.";
@@ -35,7 +35,7 @@ public sealed class CLP_YcKnitsSoonMessage : EvidenceMessage
     }
 
     public CLP_YcKnitsSoonMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-    : base(EvidenceMessageKind.ProcessUnitClamp, ProcessUnitClampMessageKind.CLP_YcKnitsSoon, false)
+    : base(EvidenceMessageKind.CLP, ProcessUnitClampMessageKind.CLP_YcKnitsSoon, false)
     {
         DevelopmentMessage = $"Das verzögerte Klemmen wird nicht ausgeführt, da der Fadenführer gleich wieder strickt.";
         Context = new System.WeakReference<object>(context);

@@ -21,7 +21,7 @@ namespace Phx.Components.Technic.Messages
     /// query is kept, so the single pin is the only link back to the pattern.
     /// </summary>
     public CLP_YcNotOnHomePositionMessage(string YarnCarrier, Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Error, ProcessUnitClampMessageKind.CLP_YcNotOnHomePosition)
+      : base(EvidenceMessageKind.CLP, ProcessUnitClampMessageKind.CLP_YcNotOnHomePosition, true)
     {
       AddParameter("YarnCarrier", YarnCarrier.ToString()); 
       this.YarnCarrier = YarnCarrier;
@@ -34,7 +34,7 @@ namespace Phx.Components.Technic.Messages
     /// order, each with its ControlDataKind.
     /// </summary>
     public CLP_YcNotOnHomePositionMessage(string YarnCarrier, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-      : base(EvidenceMessageKind.Error, ProcessUnitClampMessageKind.CLP_YcNotOnHomePosition)
+      : base(EvidenceMessageKind.CLP, ProcessUnitClampMessageKind.CLP_YcNotOnHomePosition, true)
     {
       AddParameter("YarnCarrier", YarnCarrier.ToString()); 
       this.YarnCarrier = YarnCarrier;

@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Phx.Components.Data;
-using Phx.Components.Data.Localization;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.System;
-using Phx.Components.Technic.Machine;
-using Phx.Components.Technic.Programs;
 using Phx.Extensions;
 
 namespace Phx.Components.Technic.Messages
@@ -27,7 +23,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQuery">Backreference selection query of involved yarn carrier</param>
         /// <param name="pinPosition">Backreference pin position of involved yarn carrier</param>
         public COC_CollisionMessage(string YarnCarrier1, string YarnCarrier2, object context, string selectionQuery, Position<uint>? pinPosition)
-     : base(EvidenceMessageKind.ProcessDocument,
+     : base(EvidenceMessageKind.COC,
             ProcessUnitCollisionCheckMessageKind.COC_Collision, true)
         {
             // The parameter names match the {0} and {1} placeholders in the development message,
@@ -60,7 +56,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">Backreference selection queries of involved yarn carrier</param>
         /// <param name="pinPosition">Backreference pin position of involved yarn carrier</param>
         public COC_CollisionMessage(string YarnCarrier1, string YarnCarrier2, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-    : base(EvidenceMessageKind.ProcessDocument,
+    : base(EvidenceMessageKind.COC,
            ProcessUnitCollisionCheckMessageKind.COC_Collision, true)
         {
             AddParameter("YarnCarrier1", YarnCarrier1.ToString());
@@ -86,7 +82,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">Backreference selection queries of involved yarn carrier</param>
         /// <param name="pinPositions">Backreference pin positions of involved yarn carrier</param>
         public COC_CollisionMessage(string YarnCarrier1, string YarnCarrier2, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions)
-             : base(EvidenceMessageKind.ProcessDocument,
+             : base(EvidenceMessageKind.COC,
                     ProcessUnitCollisionCheckMessageKind.COC_Collision, true)
         {
             AddParameter("YarnCarrier1", YarnCarrier1.ToString());

@@ -13,7 +13,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class COP_CannotSwingBackInsidePresserFootDownRangeMessage : EvidenceMessage
     {
         public COP_CannotSwingBackInsidePresserFootDownRangeMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitCollisionPreventionMessageKind.COP_CannotSwingBackInsidePresserFootDownRange, true)
+            : base(EvidenceMessageKind.COP, ProcessUnitCollisionPreventionMessageKind.COP_CannotSwingBackInsidePresserFootDownRange, true)
         {
             // A null position adds no pin back-reference; the selection query is still recorded.
             if (pinPosition != null) 
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public COP_CannotSwingBackInsidePresserFootDownRangeMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitCollisionPreventionMessageKind.COP_CannotSwingBackInsidePresserFootDownRange, true)
+            : base(EvidenceMessageKind.COP, ProcessUnitCollisionPreventionMessageKind.COP_CannotSwingBackInsidePresserFootDownRange, true)
         {
 
             BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
@@ -37,7 +37,7 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);
         }
         public COP_CannotSwingBackInsidePresserFootDownRangeMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-           : base(EvidenceMessageKind.Error, ProcessUnitCollisionPreventionMessageKind.COP_CannotSwingBackInsidePresserFootDownRange, true)
+           : base(EvidenceMessageKind.COP, ProcessUnitCollisionPreventionMessageKind.COP_CannotSwingBackInsidePresserFootDownRange, true)
         {
             DevelopmentMessage = "Der Fadenführer kollidiert beim Einschwenken mit dem Einstreifer";
             Context = new(context);

@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Phx.Components.Data;
-using Phx.Components.Data.Localization;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.System;
-using Phx.Components.Technic.Machine;
-using Phx.Components.Technic.Programs;
 using Phx.Extensions;
 
 namespace Phx.Components.Technic.Messages
@@ -26,7 +22,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQuery">Backreference selection query of involved yarn carrier</param>
         /// <param name="pinPosition">Backreference pin position of involved yarn carrier</param>
         public COP_CollisionCausedByCorrectionMessage(string YarnCarrier, object context, string selectionQuery, Position<uint>? pinPosition)
-     : base(EvidenceMessageKind.ProcessErrorMessage,
+     : base(EvidenceMessageKind.COP,
             ProcessUnitCollisionPreventionMessageKind.COP_CollisionCausedByCorrection, true)
         {
             // The single key "YarnCarrier" fills placeholder {0}; a null carrier throws on
@@ -54,7 +50,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">Backreference selection queries of involved yarn carrier</param>
         /// <param name="pinPosition">Backreference pin position of involved yarn carrier</param>
         public COP_CollisionCausedByCorrectionMessage(string YarnCarrier, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-    : base(EvidenceMessageKind.ProcessErrorMessage,
+    : base(EvidenceMessageKind.COP,
            ProcessUnitCollisionPreventionMessageKind.COP_CollisionCausedByCorrection, true)
         {
             AddParameter("YarnCarrier", YarnCarrier.ToString());
@@ -75,7 +71,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">Backreference selection queries of involved yarn carrier</param>
         /// <param name="pinPositions">Backreference pin positions of involved yarn carrier</param>
         public COP_CollisionCausedByCorrectionMessage(string YarnCarrier, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions)
-             : base(EvidenceMessageKind.ProcessErrorMessage,
+             : base(EvidenceMessageKind.COP,
                     ProcessUnitCollisionPreventionMessageKind.COP_CollisionCausedByCorrection, true)
         {
             AddParameter("YarnCarrier", YarnCarrier.ToString());

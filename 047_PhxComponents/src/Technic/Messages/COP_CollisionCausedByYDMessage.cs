@@ -13,7 +13,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class COP_CollisionCausedByYDMessage : EvidenceMessage
     {
         public COP_CollisionCausedByYDMessage(string YarnCarrier, object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitCollisionPreventionMessageKind.COP_CollisionCausedByYD, true)
+            : base(EvidenceMessageKind.COP, ProcessUnitCollisionPreventionMessageKind.COP_CollisionCausedByYD, true)
         {
             // ToString is called on YarnCarrier, so it must not be null.
             AddParameter("YarnCarrier", YarnCarrier.ToString());
@@ -29,7 +29,7 @@ namespace Phx.Components.Technic.Messages
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public COP_CollisionCausedByYDMessage(string YarnCarrier, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitCollisionPreventionMessageKind.COP_CollisionCausedByYD, true)
+            : base(EvidenceMessageKind.COP, ProcessUnitCollisionPreventionMessageKind.COP_CollisionCausedByYD, true)
         {
             AddParameter("YarnCarrier", YarnCarrier.ToString());
             this.YarnCarrier = YarnCarrier;
@@ -44,7 +44,7 @@ namespace Phx.Components.Technic.Messages
         /// Pin tuples are added unchanged, so X may be null and a ControlDataKind may be set.
         /// </summary>
         public COP_CollisionCausedByYDMessage(string YarnCarrier, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-           : base(EvidenceMessageKind.Error, ProcessUnitCollisionPreventionMessageKind.COP_CollisionCausedByYD, true)
+           : base(EvidenceMessageKind.COP, ProcessUnitCollisionPreventionMessageKind.COP_CollisionCausedByYD, true)
         {
             AddParameter("YarnCarrier", YarnCarrier.ToString());
             this.YarnCarrier = YarnCarrier;

@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class COP_ESCIReplacedMessage : EvidenceMessage
     {
         public COP_ESCIReplacedMessage(Int32 EsciIndex, Object context, String selectionQuery, Position<UInt32>? pinPosition)
-            : base(EvidenceMessageKind.TechnicProcessEveryDevice, ProcessUnitCollisionPreventionMessageKind.COP_ESCIReplaced, false)
+            : base(EvidenceMessageKind.COP, ProcessUnitCollisionPreventionMessageKind.COP_ESCIReplaced, false)
         {
             // Fills placeholder {0}. Nothing here checks the index range, so zero or negative
             // values pass through.
@@ -35,7 +35,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public COP_ESCIReplacedMessage(Int32 EsciIndex, Object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.TechnicProcessEveryDevice, ProcessUnitCollisionPreventionMessageKind.COP_ESCIReplaced, false)
+            : base(EvidenceMessageKind.COP, ProcessUnitCollisionPreventionMessageKind.COP_ESCIReplaced, false)
         {
             AddParameter("EsciIndex", EsciIndex.ToString());
 
@@ -49,7 +49,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public COP_ESCIReplacedMessage(Int32 EsciIndex, Object context, IEnumerable<String> selectionQueryList, IEnumerable<(UInt32? x, UInt32 y, ControlDataKind? controlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.TechnicProcessEveryDevice, ProcessUnitCollisionPreventionMessageKind.COP_ESCIReplaced, false)
+            : base(EvidenceMessageKind.COP, ProcessUnitCollisionPreventionMessageKind.COP_ESCIReplaced, false)
         {
             AddParameter("EsciIndex", EsciIndex.ToString());
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.Machine;
 using Phx.Extensions;
 
 namespace Phx.Components.Technic.Messages
@@ -23,7 +22,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQuery">Backreference selection query of involved row</param>
         /// <param name="pinPosition">Backreference pin position of involved row</param>
         public COP_InfiniteLoopDetectedMessage(int RowNumber, object context, string selectionQuery, Position<uint>? pinPosition)
-     : base(EvidenceMessageKind.ProcessErrorMessage,
+     : base(EvidenceMessageKind.COP,
             ProcessUnitCollisionPreventionMessageKind.COP_InfiniteLoopDetected, true)
         {
             // The key "RowNumber" feeds placeholder {0} in the development message; the number is
@@ -50,7 +49,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">Backreference selection queries of involved row</param>
         /// <param name="pinPosition">Backreference pin position of involved row</param>
         public COP_InfiniteLoopDetectedMessage(int RowNumber, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-    : base(EvidenceMessageKind.ProcessErrorMessage,
+    : base(EvidenceMessageKind.COP,
            ProcessUnitCollisionPreventionMessageKind.COP_InfiniteLoopDetected, true)
         {
             AddParameter("RowNumber", RowNumber.ToString());
@@ -71,7 +70,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">Backreference selection queries of involved row</param>
         /// <param name="pinPositions">Backreference pin positions of involved row</param>
         public COP_InfiniteLoopDetectedMessage(int RowNumber, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions)
-             : base(EvidenceMessageKind.ProcessErrorMessage,
+             : base(EvidenceMessageKind.COP,
                     ProcessUnitCollisionPreventionMessageKind.COP_InfiniteLoopDetected, true)
         {
             AddParameter("RowNumber", RowNumber.ToString());

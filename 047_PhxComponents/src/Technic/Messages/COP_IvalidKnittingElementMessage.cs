@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class COP_IvalidKnittingElementMessage : EvidenceMessage
     {
         public COP_IvalidKnittingElementMessage(Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.TechnicProcessEveryDevice, ProcessUnitCollisionPreventionMessageKind.COP_IvalidKnittingElement, true)
+            : base(EvidenceMessageKind.COP, ProcessUnitCollisionPreventionMessageKind.COP_IvalidKnittingElement, true)
         {
 
             BackReferencePins.PinPositions.Add(new (pinPosition.X, pinPosition.Y, null));
@@ -22,7 +22,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public COP_IvalidKnittingElementMessage(IEnumerable<(UInt32? x, UInt32 y, ControlDataKind? controlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.TechnicProcessEveryDevice, ProcessUnitCollisionPreventionMessageKind.COP_IvalidKnittingElement, true)
+            : base(EvidenceMessageKind.COP, ProcessUnitCollisionPreventionMessageKind.COP_IvalidKnittingElement, true)
         {
 
             // A null sequence clears the pin list. An empty sequence adds nothing.

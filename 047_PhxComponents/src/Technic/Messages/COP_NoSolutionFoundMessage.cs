@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class COP_NoSolutionFoundMessage : EvidenceMessage
     {
         public COP_NoSolutionFoundMessage(String YarnCarrier, Object context, String selectionQuery, Position<UInt32>? pinPosition)
-            : base(EvidenceMessageKind.TechnicProcessEveryDevice, ProcessUnitCollisionPreventionMessageKind.COP_NoSolutionFound, false)
+            : base(EvidenceMessageKind.COP, ProcessUnitCollisionPreventionMessageKind.COP_NoSolutionFound, false)
         {
             // Fills placeholder {0}. A null YarnCarrier throws on ToString.
             AddParameter("YarnCarrier", YarnCarrier.ToString());
@@ -32,7 +32,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public COP_NoSolutionFoundMessage(String YarnCarrier, Object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.TechnicProcessEveryDevice, ProcessUnitCollisionPreventionMessageKind.COP_NoSolutionFound, false)
+            : base(EvidenceMessageKind.COP, ProcessUnitCollisionPreventionMessageKind.COP_NoSolutionFound, false)
         {
             AddParameter("YarnCarrier", YarnCarrier.ToString());
 
@@ -45,7 +45,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public COP_NoSolutionFoundMessage(String YarnCarrier, Object context, IEnumerable<String> selectionQueryList, IEnumerable<(UInt32? x, UInt32 y, ControlDataKind? controlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.TechnicProcessEveryDevice, ProcessUnitCollisionPreventionMessageKind.COP_NoSolutionFound, false)
+            : base(EvidenceMessageKind.COP, ProcessUnitCollisionPreventionMessageKind.COP_NoSolutionFound, false)
         {
             AddParameter("YarnCarrier", YarnCarrier.ToString());
 

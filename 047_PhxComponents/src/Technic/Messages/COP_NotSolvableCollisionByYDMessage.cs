@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class COP_NotSolvableCollisionByYDMessage : EvidenceMessage
     {
         public COP_NotSolvableCollisionByYDMessage(String YarnCarrier1, String YarnCarrier2, Object context, String selectionQuery, Position<UInt32>? pinPosition)
-            : base(EvidenceMessageKind.TechnicProcessEveryDevice, ProcessUnitCollisionPreventionMessageKind.COP_NotSolvableCollisionByYD, true)
+            : base(EvidenceMessageKind.COP, ProcessUnitCollisionPreventionMessageKind.COP_NotSolvableCollisionByYD, true)
         {
             // YarnCarrier1 fills {0} and YarnCarrier2 fills {1}. If either is null, ToString
             // throws here.
@@ -35,7 +35,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public COP_NotSolvableCollisionByYDMessage(String YarnCarrier1, String YarnCarrier2, Object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.TechnicProcessEveryDevice, ProcessUnitCollisionPreventionMessageKind.COP_NotSolvableCollisionByYD, true)
+            : base(EvidenceMessageKind.COP, ProcessUnitCollisionPreventionMessageKind.COP_NotSolvableCollisionByYD, true)
         {
             AddParameter("YarnCarrier1", YarnCarrier1.ToString());
             AddParameter("YarnCarrier2", YarnCarrier2.ToString());
@@ -51,7 +51,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public COP_NotSolvableCollisionByYDMessage(String YarnCarrier1, String YarnCarrier2, Object context, IEnumerable<String> selectionQueryList, IEnumerable<(UInt32? x, UInt32 y, ControlDataKind? controlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.TechnicProcessEveryDevice, ProcessUnitCollisionPreventionMessageKind.COP_NotSolvableCollisionByYD, true)
+            : base(EvidenceMessageKind.COP, ProcessUnitCollisionPreventionMessageKind.COP_NotSolvableCollisionByYD, true)
         {
             AddParameter("YarnCarrier1", YarnCarrier1.ToString());
             AddParameter("YarnCarrier2", YarnCarrier2.ToString());

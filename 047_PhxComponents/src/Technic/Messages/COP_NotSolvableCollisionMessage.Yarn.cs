@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Phx.Components.Data;
-using Phx.Components.Data.Localization;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.System;
-using Phx.Components.Technic.Machine;
-using Phx.Components.Technic.Programs;
 using Phx.Extensions;
 
 namespace Phx.Components.Technic.Messages
@@ -27,7 +23,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQuery">Backreference selection query of involved yarn carrier</param>
         /// <param name="pinPosition">Backreference pin position of involved yarn carrier</param>
         public COP_NotSolvableCollisionMessage(string YarnCarrier1, string YarnCarrier2, object context, string selectionQuery, Position<uint>? pinPosition)
-     : base(EvidenceMessageKind.ProcessErrorMessage,
+     : base(EvidenceMessageKind.COP,
             ProcessUnitCollisionPreventionMessageKind.COP_NotSolvableCollision, true)
         {
             // Same parameter keys as the collision check message, but the kind is
@@ -59,7 +55,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">Backreference selection queries of involved yarn carrier</param>
         /// <param name="pinPosition">Backreference pin position of involved yarn carrier</param>
         public COP_NotSolvableCollisionMessage(string YarnCarrier1, string YarnCarrier2, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-    : base(EvidenceMessageKind.ProcessErrorMessage,
+    : base(EvidenceMessageKind.COP,
            ProcessUnitCollisionPreventionMessageKind.COP_NotSolvableCollision, true)
         {
             AddParameter("YarnCarrier1", YarnCarrier1.ToString());
@@ -84,7 +80,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">Backreference selection queries of involved yarn carrier</param>
         /// <param name="pinPositions">Backreference pin positions of involved yarn carrier</param>
         public COP_NotSolvableCollisionMessage(string YarnCarrier1, string YarnCarrier2, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions)
-             : base(EvidenceMessageKind.ProcessErrorMessage,
+             : base(EvidenceMessageKind.COP,
                     ProcessUnitCollisionPreventionMessageKind.COP_NotSolvableCollision, true)
         {
             AddParameter("YarnCarrier1", YarnCarrier1.ToString());

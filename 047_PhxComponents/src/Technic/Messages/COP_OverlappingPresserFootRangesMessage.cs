@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class COP_OverlappingPresserFootRangesMessage : EvidenceMessage
     {
         public COP_OverlappingPresserFootRangesMessage(Object context, String selectionQuery, Position<UInt32>? pinPosition)
-            : base(EvidenceMessageKind.TechnicProcessEveryDevice, ProcessUnitCollisionPreventionMessageKind.COP_OverlappingPresserFootRanges, false)
+            : base(EvidenceMessageKind.COP, ProcessUnitCollisionPreventionMessageKind.COP_OverlappingPresserFootRanges, false)
         {
 
             if (pinPosition != null)
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public COP_OverlappingPresserFootRangesMessage(Object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.TechnicProcessEveryDevice, ProcessUnitCollisionPreventionMessageKind.COP_OverlappingPresserFootRanges, false)
+            : base(EvidenceMessageKind.COP, ProcessUnitCollisionPreventionMessageKind.COP_OverlappingPresserFootRanges, false)
         {
 
             // The position is required here, so one pin is always recorded.
@@ -38,7 +38,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public COP_OverlappingPresserFootRangesMessage(Object context, IEnumerable<String> selectionQueryList, IEnumerable<(UInt32? x, UInt32 y, ControlDataKind? controlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.TechnicProcessEveryDevice, ProcessUnitCollisionPreventionMessageKind.COP_OverlappingPresserFootRanges, false)
+            : base(EvidenceMessageKind.COP, ProcessUnitCollisionPreventionMessageKind.COP_OverlappingPresserFootRanges, false)
         {
 
             DevelopmentMessage = @"Der angegebene Einstreifer-Korrekturwert führt zu widersprüchlichen Schaltzeitpunkten. Der Einstreifer wird nicht aktiviert!";

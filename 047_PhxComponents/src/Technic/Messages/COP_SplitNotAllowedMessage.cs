@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class COP_SplitNotAllowedMessage : EvidenceMessage
     {
         public COP_SplitNotAllowedMessage(Int32 RowNumber, String YarnCarrier, Object context, String selectionQuery, Position<UInt32>? pinPosition)
-            : base(EvidenceMessageKind.TechnicProcessEveryDevice, ProcessUnitCollisionPreventionMessageKind.COP_SplitNotAllowed, true)
+            : base(EvidenceMessageKind.COP, ProcessUnitCollisionPreventionMessageKind.COP_SplitNotAllowed, true)
         {
             // Parameters are added in the order of the {0} and {1} placeholders in
             // DevelopmentMessage. A null YarnCarrier throws on ToString before anything is
@@ -38,7 +38,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public COP_SplitNotAllowedMessage(Int32 RowNumber, String YarnCarrier, Object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.TechnicProcessEveryDevice, ProcessUnitCollisionPreventionMessageKind.COP_SplitNotAllowed, true)
+            : base(EvidenceMessageKind.COP, ProcessUnitCollisionPreventionMessageKind.COP_SplitNotAllowed, true)
         {
             AddParameter("RowNumber", RowNumber.ToString());
             AddParameter("YarnCarrier", YarnCarrier.ToString());
@@ -53,7 +53,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public COP_SplitNotAllowedMessage(Int32 RowNumber, String YarnCarrier, Object context, IEnumerable<String> selectionQueryList, IEnumerable<(UInt32? x, UInt32 y, ControlDataKind? controlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.TechnicProcessEveryDevice, ProcessUnitCollisionPreventionMessageKind.COP_SplitNotAllowed, true)
+            : base(EvidenceMessageKind.COP, ProcessUnitCollisionPreventionMessageKind.COP_SplitNotAllowed, true)
         {
             AddParameter("RowNumber", RowNumber.ToString());
             AddParameter("YarnCarrier", YarnCarrier.ToString());

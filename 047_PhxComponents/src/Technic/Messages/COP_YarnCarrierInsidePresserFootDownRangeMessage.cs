@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.Machine;
 using Phx.Extensions;
 
 namespace Phx.Components.Technic.Messages
@@ -22,7 +21,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQuery">Backreference selection query of involved yarn carrier</param>
         /// <param name="pinPosition">Backreference pin position of involved yarn carrier</param>
         public COP_YarnCarrierInsidePresserFootDownRangeMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-     : base(EvidenceMessageKind.ProcessErrorMessage,
+     : base(EvidenceMessageKind.COP,
             ProcessUnitCollisionPreventionMessageKind.COP_YarnCarrierInsidePresserFootDownRange, true)
         {
 
@@ -46,7 +45,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">Backreference selection queries of involved yarn carrier</param>
         /// <param name="pinPosition">Backreference pin position of involved yarn carrier</param>
         public COP_YarnCarrierInsidePresserFootDownRangeMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-    : base(EvidenceMessageKind.ProcessErrorMessage,
+    : base(EvidenceMessageKind.COP,
            ProcessUnitCollisionPreventionMessageKind.COP_YarnCarrierInsidePresserFootDownRange, true)
         {
 
@@ -65,7 +64,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">Backreference selection queries of involved yarn carrier</param>
         /// <param name="pinPositions">Backreference pin positions of involved yarn carrier</param>
         public COP_YarnCarrierInsidePresserFootDownRangeMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions)
-             : base(EvidenceMessageKind.ProcessErrorMessage,
+             : base(EvidenceMessageKind.COP,
                     ProcessUnitCollisionPreventionMessageKind.COP_YarnCarrierInsidePresserFootDownRange, true)
         {
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Automation.TargetContent;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
@@ -23,7 +22,7 @@ namespace Phx.Components.Technic.Messages
     /// with no pin. YC1 and YC2 must not be null, because ToString is called on them first.
     /// </summary>
     public CTA_CollisionBetweenYarnCarriersDuringKnitInMessage(string YC1, string YC2, int Row, object context, string selectionQuery, Position<uint> ?pinPosition)
-      : base(EvidenceMessageKind.Error, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_CollisionBetweenYarnCarriersDuringKnitIn)
+      : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_CollisionBetweenYarnCarriersDuringKnitIn, true)
     {
       AddParameter("YC1", YC1.ToString()); 
       AddParameter("YC2", YC2.ToString()); 
@@ -46,7 +45,7 @@ namespace Phx.Components.Technic.Messages
     /// Here pinPosition is not nullable, so exactly one pin is always added.
     /// </summary>
     public CTA_CollisionBetweenYarnCarriersDuringKnitInMessage(string YC1, string YC2, int Row, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Error, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_CollisionBetweenYarnCarriersDuringKnitIn)
+      : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_CollisionBetweenYarnCarriersDuringKnitIn, true)
     {
       AddParameter("YC1", YC1.ToString()); 
       AddParameter("YC2", YC2.ToString()); 
@@ -66,7 +65,7 @@ namespace Phx.Components.Technic.Messages
     /// ControlDataKind.
     /// </summary>
     public CTA_CollisionBetweenYarnCarriersDuringKnitInMessage(string YC1, string YC2, int Row, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-      : base(EvidenceMessageKind.Error, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_CollisionBetweenYarnCarriersDuringKnitIn)
+      : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_CollisionBetweenYarnCarriersDuringKnitIn, true)
     {
       AddParameter("YC1", YC1.ToString()); 
       AddParameter("YC2", YC2.ToString()); 

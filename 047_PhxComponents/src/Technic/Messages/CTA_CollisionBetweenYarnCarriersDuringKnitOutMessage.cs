@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Automation.TargetContent;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
@@ -23,7 +22,7 @@ namespace Phx.Components.Technic.Messages
     /// and YC2 must not be null, since ToString is called on them before anything is stored.
     /// </summary>
     public CTA_CollisionBetweenYarnCarriersDuringKnitOutMessage(string YC1, string YC2, int Row, object context, string selectionQuery, Position<uint> ?pinPosition)
-      : base(EvidenceMessageKind.Error, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_CollisionBetweenYarnCarriersDuringKnitOut)
+      : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_CollisionBetweenYarnCarriersDuringKnitOut, true)
     {
       AddParameter("YC1", YC1.ToString()); 
       AddParameter("YC2", YC2.ToString()); 
@@ -45,7 +44,7 @@ namespace Phx.Components.Technic.Messages
     /// The pin is a non-nullable position here, so one pin is always added.
     /// </summary>
     public CTA_CollisionBetweenYarnCarriersDuringKnitOutMessage(string YC1, string YC2, int Row, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Error, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_CollisionBetweenYarnCarriersDuringKnitOut)
+      : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_CollisionBetweenYarnCarriersDuringKnitOut, true)
     {
       AddParameter("YC1", YC1.ToString()); 
       AddParameter("YC2", YC2.ToString()); 
@@ -65,7 +64,7 @@ namespace Phx.Components.Technic.Messages
     /// ControlDataKind.
     /// </summary>
     public CTA_CollisionBetweenYarnCarriersDuringKnitOutMessage(string YC1, string YC2, int Row, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-      : base(EvidenceMessageKind.Error, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_CollisionBetweenYarnCarriersDuringKnitOut)
+      : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_CollisionBetweenYarnCarriersDuringKnitOut, true)
     {
       AddParameter("YC1", YC1.ToString()); 
       AddParameter("YC2", YC2.ToString()); 

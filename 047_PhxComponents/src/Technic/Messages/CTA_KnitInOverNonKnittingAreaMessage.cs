@@ -23,7 +23,7 @@ namespace Phx.Components.Technic.Messages
                                                     , object context
                                                     , string selectionQuery
                                                     , Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.ProcessUnitCheckYarnCarrierTrackAssignment
+            : base(EvidenceMessageKind.CTA
                    , ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind
                    .CTA_KnitInOverNonKnittingArea
                    , false)
@@ -59,7 +59,7 @@ namespace Phx.Components.Technic.Messages
                                                     , object context
                                                     , IEnumerable<string> selectionQueryList
                                                     , Position<uint> pinPosition)
-            : base(EvidenceMessageKind.ProcessUnitCheckYarnCarrierTrackAssignment
+            : base(EvidenceMessageKind.CTA
                    , ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind
                    .CTA_KnitInOverNonKnittingArea
                    , false)
@@ -89,7 +89,7 @@ namespace Phx.Components.Technic.Messages
                                                     , object context
                                                     , IEnumerable<string> selectionQueryList
                                              , IEnumerable<(uint? X, uint Y, ControlDataKind? kind)> pinPositions)
-            : base(EvidenceMessageKind.ProcessUnitCheckYarnCarrierTrackAssignment
+            : base(EvidenceMessageKind.CTA
                    , ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind
                    .CTA_KnitInOverNonKnittingArea
                    , false)

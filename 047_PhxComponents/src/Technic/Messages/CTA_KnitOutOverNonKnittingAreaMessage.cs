@@ -22,7 +22,7 @@ namespace Phx.Components.Technic.Messages
                                                      , object context
                                                      , string selectionQuery
                                                      , Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.ProcessUnitCheckYarnCarrierTrackAssignment
+            : base(EvidenceMessageKind.CTA
                    , ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind
                    .CTA_KnitOutOverNonKnittingArea
                    , false)
@@ -58,7 +58,7 @@ namespace Phx.Components.Technic.Messages
                                                      , object context
                                                      , IEnumerable<string> selectionQueryList
                                                      , Position<uint> pinPosition)
-            : base(EvidenceMessageKind.ProcessUnitCheckYarnCarrierTrackAssignment
+            : base(EvidenceMessageKind.CTA
                    , ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind
                    .CTA_KnitOutOverNonKnittingArea
                    , false)
@@ -88,7 +88,7 @@ namespace Phx.Components.Technic.Messages
                                                      , object context
                                                      , IEnumerable<string> selectionQueryList
                                              , IEnumerable<(uint? X, uint Y, ControlDataKind? kind)> pinPositions)
-            : base(EvidenceMessageKind.ProcessUnitCheckYarnCarrierTrackAssignment
+            : base(EvidenceMessageKind.CTA
                    , ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind
                    .CTA_KnitOutOverNonKnittingArea
                    , false)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Automation.TargetContent;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
@@ -23,7 +22,7 @@ namespace Phx.Components.Technic.Messages
     /// YarnCarrierName must not be null, since ToString is called on it.
     /// </summary>
     public CTA_MovingOverOutsideFormAreaMessage(string YarnCarrierName, int Row, object context, string selectionQuery, Position<uint> ?pinPosition)
-      : base(EvidenceMessageKind.Error, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_MovingOverOutsideFormArea)
+      : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_MovingOverOutsideFormArea, true)
     {
       AddParameter("YarnCarrierName", YarnCarrierName.ToString()); 
       AddParameter("Row", Row.ToString()); 
@@ -43,7 +42,7 @@ namespace Phx.Components.Technic.Messages
     /// The non-nullable pinPosition means this overload always adds exactly one pin.
     /// </summary>
     public CTA_MovingOverOutsideFormAreaMessage(string YarnCarrierName, int Row, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Error, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_MovingOverOutsideFormArea)
+      : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_MovingOverOutsideFormArea, true)
     {
       AddParameter("YarnCarrierName", YarnCarrierName.ToString()); 
       AddParameter("Row", Row.ToString()); 
@@ -60,7 +59,7 @@ namespace Phx.Components.Technic.Messages
     /// each ControlDataKind.
     /// </summary>
     public CTA_MovingOverOutsideFormAreaMessage(string YarnCarrierName, int Row, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-      : base(EvidenceMessageKind.Error, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_MovingOverOutsideFormArea)
+      : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_MovingOverOutsideFormArea, true)
     {
       AddParameter("YarnCarrierName", YarnCarrierName.ToString()); 
       AddParameter("Row", Row.ToString()); 

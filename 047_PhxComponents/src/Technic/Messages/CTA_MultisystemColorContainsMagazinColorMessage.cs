@@ -19,7 +19,7 @@ namespace Phx.Components.Technic.Messages
         public CTA_MultisystemColorContainsMagazinColorMessage(string MultisystemColor
                                                            , int YarnColor
                                                            , Position<uint> pinPosition)
-            : base(EvidenceMessageKind.ProcessUnitCheckYarnCarrierTrackAssignment
+            : base(EvidenceMessageKind.CTA
                    , ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind
                    .CTA_MultisystemColorContainsMagazinColor
                    , false)
@@ -45,7 +45,7 @@ namespace Phx.Components.Technic.Messages
         public CTA_MultisystemColorContainsMagazinColorMessage(string MultisystemColor
                                                            , int YarnColor
             , IEnumerable<(uint? X, uint Y, ControlDataKind? kind)> pinPositions)
-            : base(EvidenceMessageKind.ProcessUnitCheckYarnCarrierTrackAssignment
+            : base(EvidenceMessageKind.CTA
                    , ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind
                    .CTA_MultisystemColorContainsMagazinColor
                    , false)

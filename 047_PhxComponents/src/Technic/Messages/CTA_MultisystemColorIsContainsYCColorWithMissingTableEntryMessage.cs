@@ -22,7 +22,7 @@ namespace Phx.Components.Technic.Messages
     /// is stored.
     /// </summary>
     public CTA_MultisystemColorIsContainsYCColorWithMissingTableEntryMessage(string MultisystemColor, string YCColor, Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Error, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_MultisystemColorIsContainsYCColorWithMissingTableEntry)
+      : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_MultisystemColorIsContainsYCColorWithMissingTableEntry, true)
     {
       AddParameter("MultisystemColor", MultisystemColor.ToString()); 
       AddParameter("YCColor", YCColor.ToString()); 
@@ -39,7 +39,7 @@ namespace Phx.Components.Technic.Messages
     /// is copied in order with each ControlDataKind.
     /// </summary>
     public CTA_MultisystemColorIsContainsYCColorWithMissingTableEntryMessage(string MultisystemColor, string YCColor, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-      : base(EvidenceMessageKind.Error, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_MultisystemColorIsContainsYCColorWithMissingTableEntry)
+      : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_MultisystemColorIsContainsYCColorWithMissingTableEntry, true)
     {
       AddParameter("MultisystemColor", MultisystemColor.ToString()); 
       AddParameter("YCColor", YCColor.ToString()); 

@@ -21,7 +21,7 @@ namespace Phx.Components.Technic.Messages
     /// query is stored, so the pin is the only way back to the pattern.
     /// </summary>
     public CTA_MultisystemColorIsEmptyMessage(string MultisystemColor, Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Error, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_MultisystemColorIsEmpty)
+      : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_MultisystemColorIsEmpty, true)
     {
       AddParameter("MultisystemColor", MultisystemColor.ToString()); 
       this.MultisystemColor = MultisystemColor;
@@ -34,7 +34,7 @@ namespace Phx.Components.Technic.Messages
     /// sequence is added in order, each with its ControlDataKind.
     /// </summary>
     public CTA_MultisystemColorIsEmptyMessage(string MultisystemColor, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-      : base(EvidenceMessageKind.Error, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_MultisystemColorIsEmpty)
+      : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_MultisystemColorIsEmpty, true)
     {
       AddParameter("MultisystemColor", MultisystemColor.ToString()); 
       this.MultisystemColor = MultisystemColor;

@@ -18,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         /// true. This message holds neither a context nor a selection query, only pins.
         /// </summary>
         public CTA_OKMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Fine, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_OK, false)
+            : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_OK, false)
         {
 
             // The single pin is stored with a null Control.
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CTA_OKMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? Control)> pinPositions)
-            : base(EvidenceMessageKind.Fine, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_OK, false)
+            : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_OK, false)
         {
 
             // A null list ends with an empty pin list. Tuples are added as given, Control
@@ -53,7 +53,7 @@ namespace Phx.Components.Technic.Messages
         /// where the colour begins; no range check is made.
         /// </summary>
         public CTA_MagazinColorFoundMessage(int Color, int Row, object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Fine, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_MagazinColorFound, false)
+            : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_MagazinColorFound, false)
         {
             // Added in placeholder order, Color for {0} and Row for {1}. Keep this order matched
             // to the DevelopmentMessage text.
@@ -73,7 +73,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CTA_MagazinColorFoundMessage(int Color, int Row, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Fine, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_MagazinColorFound, false)
+            : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_MagazinColorFound, false)
         {
             this.AddParameter(nameof(Color), Color.ToString());
             this.AddParameter(nameof(Row), Row.ToString());
@@ -89,7 +89,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pin list leaves no pins. Otherwise tuples keep their Control values.
         /// </summary>
         public CTA_MagazinColorFoundMessage(int Color, int Row, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Control)> pinPositions)
-            : base(EvidenceMessageKind.Fine, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_MagazinColorFound, false)
+            : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_MagazinColorFound, false)
         {
             this.AddParameter(nameof(Color), Color.ToString());
             this.AddParameter(nameof(Row), Row.ToString());
@@ -121,7 +121,7 @@ namespace Phx.Components.Technic.Messages
         /// Same layout as the magazin colour message. Only the message kind and the text differ.
         /// </summary>
         public CTA_YarnColorFoundMessage(int Color, int Row, object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Fine, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_YarnColorFound, false)
+            : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_YarnColorFound, false)
         {
             // Color fills {0} and Row fills {1}, so the call order must follow the placeholders.
             this.AddParameter(nameof(Color), Color.ToString());
@@ -139,7 +139,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CTA_YarnColorFoundMessage(int Color, int Row, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Fine, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_YarnColorFound, false)
+            : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_YarnColorFound, false)
         {
             this.AddParameter(nameof(Color), Color.ToString());
             this.AddParameter(nameof(Row), Row.ToString());
@@ -155,7 +155,7 @@ namespace Phx.Components.Technic.Messages
         /// Null clears the pin list. Given tuples are added unchanged.
         /// </summary>
         public CTA_YarnColorFoundMessage(int Color, int Row, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Control)> pinPositions)
-            : base(EvidenceMessageKind.Fine, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_YarnColorFound, false)
+            : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_YarnColorFound, false)
         {
             this.AddParameter(nameof(Color), Color.ToString());
             this.AddParameter(nameof(Row), Row.ToString());
@@ -188,7 +188,7 @@ namespace Phx.Components.Technic.Messages
         /// Carries no context and no selection query, only the colour and its pins.
         /// </summary>
         public CTA_TechnicalColorHasNoYarnCarrierMessage(int Color, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Fine, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_TechnicalColorHasNoYarnCarrier, false)
+            : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_TechnicalColorHasNoYarnCarrier, false)
         {
 
             // Registered for the {0} placeholder.
@@ -202,7 +202,7 @@ namespace Phx.Components.Technic.Messages
         /// A null list ends with no pins, and tuples keep their Control values.
         /// </summary>
         public CTA_TechnicalColorHasNoYarnCarrierMessage(int Color, IEnumerable<(uint? X, uint Y, ControlDataKind? Control)> pinPositions)
-            : base(EvidenceMessageKind.Fine, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_TechnicalColorHasNoYarnCarrier, false)
+            : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_TechnicalColorHasNoYarnCarrier, false)
         {
             this.AddParameter(nameof(Color), Color.ToString());
             this.Color = Color;
@@ -230,7 +230,7 @@ namespace Phx.Components.Technic.Messages
         /// and {1} placeholders.
         /// </summary>
         public CTA_PlatingColorContainsYarnColorMessage(string PlatingColor, int YarnColor, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Fine, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_PlatingColorContainsYarnColor, false)
+            : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_PlatingColorContainsYarnColor, false)
         {
             // Plating colour goes first for {0}, yarn colour second for {1}. Keep this order
             // matched to the text.
@@ -246,7 +246,7 @@ namespace Phx.Components.Technic.Messages
         /// Null clears the pins. Given tuples keep their Control value.
         /// </summary>
         public CTA_PlatingColorContainsYarnColorMessage(string PlatingColor, int YarnColor, IEnumerable<(uint? X, uint Y, ControlDataKind? Control)> pinPositions)
-            : base(EvidenceMessageKind.Fine, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_PlatingColorContainsYarnColor, false)
+            : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_PlatingColorContainsYarnColor, false)
         {
             this.AddParameter(nameof(PlatingColor), PlatingColor.ToString());
             this.AddParameter(nameof(YarnColor), YarnColor.ToString());
@@ -278,7 +278,7 @@ namespace Phx.Components.Technic.Messages
         /// an int, and no context or selection query is kept.
         /// </summary>
         public CTA_MultisystemColorContainsYarnColorMessage(string MultisystemColor, int YarnColor, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Fine, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_MultisystemColorContainsYarnColor, false)
+            : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_MultisystemColorContainsYarnColor, false)
         {
             // Call order matches the placeholders, multisystem colour {0} then yarn colour {1}.
             this.AddParameter(nameof(MultisystemColor), MultisystemColor.ToString());
@@ -293,7 +293,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pin list leaves the message with no pins.
         /// </summary>
         public CTA_MultisystemColorContainsYarnColorMessage(string MultisystemColor, int YarnColor, IEnumerable<(uint? X, uint Y, ControlDataKind? Control)> pinPositions)
-            : base(EvidenceMessageKind.Fine, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_MultisystemColorContainsYarnColor, false)
+            : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_MultisystemColorContainsYarnColor, false)
         {
             this.AddParameter(nameof(MultisystemColor), MultisystemColor.ToString());
             this.AddParameter(nameof(YarnColor), YarnColor.ToString());

@@ -20,7 +20,7 @@ namespace Phx.Components.Technic.Messages
         public CTA_PlatingColorContainsMagazinColorMessage(string PlatingColor
                                                            , int MagazinColor
                                                            , Position<uint> pinPosition)
-            : base(EvidenceMessageKind.ProcessUnitCheckYarnCarrierTrackAssignment
+            : base(EvidenceMessageKind.CTA
                    , ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind
                    .CTA_PlatingColorContainsMagazinColor
                    , false)
@@ -46,7 +46,7 @@ namespace Phx.Components.Technic.Messages
         public CTA_PlatingColorContainsMagazinColorMessage(string PlatingColor
                                                            , int MagazinColor
             , IEnumerable<(uint? X, uint Y, ControlDataKind? kind)> pinPositions)
-            : base(EvidenceMessageKind.ProcessUnitCheckYarnCarrierTrackAssignment
+            : base(EvidenceMessageKind.CTA
                    , ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind
                    .CTA_PlatingColorContainsMagazinColor
                    , false)

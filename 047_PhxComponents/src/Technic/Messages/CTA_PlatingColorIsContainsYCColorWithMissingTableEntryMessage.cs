@@ -21,7 +21,7 @@ namespace Phx.Components.Technic.Messages
     /// selection query is kept, and the single pin is the only back reference.
     /// </summary>
     public CTA_PlatingColorIsContainsYCColorWithMissingTableEntryMessage(string PlatingColor, string YCColor, Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Error, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_PlatingColorIsContainsYCColorWithMissingTableEntry)
+      : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_PlatingColorIsContainsYCColorWithMissingTableEntry, true)
     {
       AddParameter("PlatingColor", PlatingColor.ToString()); 
       AddParameter("YCColor", YCColor.ToString()); 
@@ -38,7 +38,7 @@ namespace Phx.Components.Technic.Messages
     /// are added in their given order.
     /// </summary>
     public CTA_PlatingColorIsContainsYCColorWithMissingTableEntryMessage(string PlatingColor, string YCColor, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-      : base(EvidenceMessageKind.Error, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_PlatingColorIsContainsYCColorWithMissingTableEntry)
+      : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_PlatingColorIsContainsYCColorWithMissingTableEntry, true)
     {
       AddParameter("PlatingColor", PlatingColor.ToString()); 
       AddParameter("YCColor", YCColor.ToString()); 

@@ -22,7 +22,7 @@ namespace Phx.Components.Technic.Messages
     /// pattern.
     /// </summary>
     public CTA_PlatingColorIsEmptyMessage(string PlatingColor, Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Error, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_PlatingColorIsEmpty)
+      : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_PlatingColorIsEmpty, true)
     {
       AddParameter("PlatingColor", PlatingColor.ToString()); 
       this.PlatingColor = PlatingColor;
@@ -35,7 +35,7 @@ namespace Phx.Components.Technic.Messages
     /// pins are added in order.
     /// </summary>
     public CTA_PlatingColorIsEmptyMessage(string PlatingColor, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-      : base(EvidenceMessageKind.Error, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_PlatingColorIsEmpty)
+      : base(EvidenceMessageKind.CTA, ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind.CTA_PlatingColorIsEmpty, true)
     {
       AddParameter("PlatingColor", PlatingColor.ToString()); 
       this.PlatingColor = PlatingColor;

@@ -18,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         public CTA_TechnicalColorIsAssgnedToMagazinColorMessage(int Color
                                                              , int MagazinColor
                                                              , Position<uint> pinPosition)
-            : base(EvidenceMessageKind.ProcessUnitCheckYarnCarrierTrackAssignment
+            : base(EvidenceMessageKind.CTA
                    , ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind
                    .CTA_TechnicalColorIsAssgnedToMagazinColor
                    , false)
@@ -43,7 +43,7 @@ namespace Phx.Components.Technic.Messages
         public CTA_TechnicalColorIsAssgnedToMagazinColorMessage(int Color
                                                              , int MagazinColor
              , IEnumerable<(uint? X, uint Y, ControlDataKind? kind)> pinPositions)
-            : base(EvidenceMessageKind.ProcessUnitCheckYarnCarrierTrackAssignment
+            : base(EvidenceMessageKind.CTA
                    , ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind
                    .CTA_TechnicalColorIsAssgnedToMagazinColor
                    , false)

@@ -19,7 +19,7 @@ namespace Phx.Components.Technic.Messages
         public CTA_TechnicalColorIsAssgnedToTooManyColorsMessage(int Color
                                                                  , string ColorsThaHaveThisTechnicColorAssgined
                                                                  , Position<uint> pinPosition)
-            : base(EvidenceMessageKind.ProcessUnitCheckYarnCarrierTrackAssignment
+            : base(EvidenceMessageKind.CTA
                    , ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind
                    .CTA_TechnicalColorIsAssgnedToTooManyColors
                    , false)
@@ -46,7 +46,7 @@ namespace Phx.Components.Technic.Messages
         public CTA_TechnicalColorIsAssgnedToTooManyColorsMessage(int Color
                                                                  , string ColorsThaHaveThisTechnicColorAssgined
              , IEnumerable<(uint? X, uint Y, ControlDataKind? kind)> pinPositions)
-            : base(EvidenceMessageKind.ProcessUnitCheckYarnCarrierTrackAssignment
+            : base(EvidenceMessageKind.CTA
                    , ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind
                    .CTA_TechnicalColorIsAssgnedToTooManyColors
                    , false)

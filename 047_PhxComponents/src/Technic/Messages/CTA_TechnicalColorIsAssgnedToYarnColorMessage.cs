@@ -18,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         public CTA_TechnicalColorIsAssgnedToYarnColorMessage(int Color
                                                              , int YarnColor
                                                              , Position<uint> pinPosition)
-            : base(EvidenceMessageKind.ProcessUnitCheckYarnCarrierTrackAssignment
+            : base(EvidenceMessageKind.CTA
                    , ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind
                    .CTA_TechnicalColorIsAssgnedToYarnColor
                    , false)
@@ -43,7 +43,7 @@ namespace Phx.Components.Technic.Messages
         public CTA_TechnicalColorIsAssgnedToYarnColorMessage(int Color
                                                              , int YarnColor
              , IEnumerable<(uint? X, uint Y, ControlDataKind? kind)> pinPositions)
-            : base(EvidenceMessageKind.ProcessUnitCheckYarnCarrierTrackAssignment
+            : base(EvidenceMessageKind.CTA
                    , ProcessUnitCheckYarnCarrierTrackAssignmentMessageKind
                    .CTA_TechnicalColorIsAssgnedToYarnColor
                    , false)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Evidence;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 
@@ -27,7 +26,7 @@ namespace Phx.Components.Technic.Messages
             String keName,
             Position<UInt32> pinPosition
         ) : base(
-                EvidenceMessageKind.ProcessUnitCombThread,
+                EvidenceMessageKind.CTH,
                 ProcessUnitCombThreadMessageKind.CTH_KeLocalizeFailed,
                 true
             )
@@ -52,7 +51,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<(UInt32? x, UInt32 y, ControlDataKind? controlDataKind)>? pinPositions
         )
             : base(
-                EvidenceMessageKind.ProcessUnitCombThread,
+                EvidenceMessageKind.CTH,
                 ProcessUnitCombThreadMessageKind.CTH_KeLocalizeFailed,
                 true
             )

@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class CTH_KeNotInDbMessage : EvidenceMessage
     {
         public CTH_KeNotInDbMessage(Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.TechnicProcessCombComb, ProcessUnitCombThreadMessageKind.CTH_KeNotInDb, false)
+            : base(EvidenceMessageKind.CTH, ProcessUnitCombThreadMessageKind.CTH_KeNotInDb, false)
         {
 
             BackReferencePins.PinPositions.Add(new (pinPosition.X, pinPosition.Y, null));
@@ -22,7 +22,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CTH_KeNotInDbMessage(IEnumerable<(UInt32? x, UInt32 y, ControlDataKind? controlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.TechnicProcessCombComb, ProcessUnitCombThreadMessageKind.CTH_KeNotInDb, false)
+            : base(EvidenceMessageKind.CTH, ProcessUnitCombThreadMessageKind.CTH_KeNotInDb, false)
         {
 
             // A null sequence clears the pin list. An empty sequence adds nothing.

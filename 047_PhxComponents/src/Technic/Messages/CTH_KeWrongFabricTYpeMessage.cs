@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Evidence;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 
@@ -28,7 +27,7 @@ namespace Phx.Components.Technic.Messages
             String keName,
             Position<UInt32> pinPosition
         ) : base(
-                EvidenceMessageKind.ProcessUnitCombThread,
+                EvidenceMessageKind.CTH,
                 ProcessUnitCombThreadMessageKind.CTH_KeWrongFabricType,
                 false
             )
@@ -54,7 +53,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<(UInt32? x, UInt32 y, ControlDataKind? controlDataKind)>? pinPositions
         )
             : base(
-                EvidenceMessageKind.ProcessUnitCombThread,
+                EvidenceMessageKind.CTH,
                 ProcessUnitCombThreadMessageKind.CTH_KeWrongFabricType,
                 false
             )

@@ -11,7 +11,7 @@ namespace Phx.Components.Technic.Messages
     /// </summary>
     public sealed class CTH_NeedleBedCenterMessage : EvidenceMessage
     {
-        public CTH_NeedleBedCenterMessage(string YarnCarrier, Position<uint> pinPosition) : base(
+        public CTH_NeedleBedCenterMessage(string YarnCarrier, Position<uint> pinPosition) : base(EvidenceMessageKind.CTH,
               EvidenceMessageKind.CTH_NeedleBedCenter,
               ProcessUnitCombThreadMessageKind.CTH_NeedleBedCenter, // Both kinds of this message are the same!
               true)
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
             this.DevelopmentMessage = "The marking for middle pattern cannot be applied to middle of needle bed";
         }
 
-        public CTH_NeedleBedCenterMessage(string YarnCarrier, IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(
+        public CTH_NeedleBedCenterMessage(string YarnCarrier, IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.CTH,
               EvidenceMessageKind.CTH_NeedleBedCenter,
               ProcessUnitCombThreadMessageKind.CTH_NeedleBedCenter, // Both kinds of this message are the same!
               true)

@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class CTH_NoYcNearCombThreadMessage : EvidenceMessage
     {
         public CTH_NoYcNearCombThreadMessage(String YarnCarrier, Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.TechnicProcessCombComb, ProcessUnitCombThreadMessageKind.CTH_NoYcNearCombThread, true)
+            : base(EvidenceMessageKind.CTH, ProcessUnitCombThreadMessageKind.CTH_NoYcNearCombThread, true)
         {
             // Fills placeholder {0}. A null YarnCarrier throws on ToString.
             AddParameter("YarnCarrier", YarnCarrier.ToString());
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CTH_NoYcNearCombThreadMessage(String YarnCarrier, IEnumerable<(UInt32? x, UInt32 y, ControlDataKind? controlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.TechnicProcessCombComb, ProcessUnitCombThreadMessageKind.CTH_NoYcNearCombThread, true)
+            : base(EvidenceMessageKind.CTH, ProcessUnitCombThreadMessageKind.CTH_NoYcNearCombThread, true)
         {
             AddParameter("YarnCarrier", YarnCarrier.ToString());
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Evidence;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 
@@ -28,7 +27,7 @@ namespace Phx.Components.Technic.Messages
             Position<UInt32>? pinPosition
 
         ) : base(
-                EvidenceMessageKind.ProcessUnitCombThread,
+                EvidenceMessageKind.CTH,
                 ProcessUnitCombThreadMessageKind.CTH_PositionToCombHookNotPossible,
                 true
             )
@@ -60,7 +59,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<String> selectionQueryList,
             Position<UInt32> pinPosition
         ) : base(
-                EvidenceMessageKind.ProcessUnitCombThread,
+                EvidenceMessageKind.CTH,
                 ProcessUnitCombThreadMessageKind.CTH_PositionToCombHookNotPossible,
                 true
             )
@@ -87,7 +86,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<String> selectionQueryList,
             IEnumerable<(UInt32? x, UInt32 y, ControlDataKind? controlDataKind)>? pinPositions
         ) : base(
-                EvidenceMessageKind.ProcessUnitCombThread,
+                EvidenceMessageKind.CTH,
                 ProcessUnitCombThreadMessageKind.CTH_PositionToCombHookNotPossible,
                 true
             )

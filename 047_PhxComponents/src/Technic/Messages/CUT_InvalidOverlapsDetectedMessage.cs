@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
         /// Unconnected fabric pieces are referenced through a selection query and, optionally, a
         /// pattern position.
         /// </summary>
-        public CUT_InvalidOverlapsDetectedMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.Error_Knitpattern, ProcessUnitBurnInShapeMessageKind.CUT_InvalidOverlapsDetected, false)
+        public CUT_InvalidOverlapsDetectedMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.CUT, ProcessUnitBurnInShapeMessageKind.CUT_InvalidOverlapsDetected, false)
         {
             // Without a position, only the selection query points at the affected fabric.
             if (pinPosition.HasValue)
@@ -33,7 +33,7 @@ namespace Phx.Components.Technic.Messages
         /// <summary>
         /// This overload always records one pin, plus one selection entry per query in the list.
         /// </summary>
-        public CUT_InvalidOverlapsDetectedMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.Error_Knitpattern, ProcessUnitBurnInShapeMessageKind.CUT_InvalidOverlapsDetected, false)
+        public CUT_InvalidOverlapsDetectedMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.CUT, ProcessUnitBurnInShapeMessageKind.CUT_InvalidOverlapsDetected, false)
         {
             BackReferencePins.PinPositions.Add(new (pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = $"Unconnected fabric pieces were identified that can no longer be knitted in multiple pieces.";
@@ -42,7 +42,7 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);
         }
 
-        public CUT_InvalidOverlapsDetectedMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? RowTarget, uint RowInStripe, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.Error_Knitpattern, ProcessUnitBurnInShapeMessageKind.CUT_InvalidOverlapsDetected, false)
+        public CUT_InvalidOverlapsDetectedMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? RowTarget, uint RowInStripe, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.CUT, ProcessUnitBurnInShapeMessageKind.CUT_InvalidOverlapsDetected, false)
         {
             DevelopmentMessage = $"Unconnected fabric pieces were identified that can no longer be knitted in multiple pieces.";
             this.Context = new WeakReference<object>(context);

@@ -11,7 +11,7 @@ namespace Phx.Components.Technic.Messages
     /// </summary>
     public sealed class CUT_MtsOverlapsDetectedMessage : EvidenceMessage
     {
-        public CUT_MtsOverlapsDetectedMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.Error_Knitpattern, ProcessUnitBurnInShapeMessageKind.CUT_MtsOverlapsDetected, false)
+        public CUT_MtsOverlapsDetectedMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.CUT, ProcessUnitBurnInShapeMessageKind.CUT_MtsOverlapsDetected, false)
         {
             // Always exactly one pin, with X as RowTarget, Y as RowInStripe and no control data
             // kind.
@@ -20,7 +20,7 @@ namespace Phx.Components.Technic.Messages
             DevelopmentMessage = $"Overlaps in fabric pieces detected";
         }
 
-        public CUT_MtsOverlapsDetectedMessage(IEnumerable<(uint? RowTarget, uint RowInStripe, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.Error_Knitpattern, ProcessUnitBurnInShapeMessageKind.CUT_MtsOverlapsDetected, false)
+        public CUT_MtsOverlapsDetectedMessage(IEnumerable<(uint? RowTarget, uint RowInStripe, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.CUT, ProcessUnitBurnInShapeMessageKind.CUT_MtsOverlapsDetected, false)
         {
             // Null clears all pins; otherwise every given position is appended in order,
             // duplicates included.

@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
         /// Reports a fabric piece count above the supported maximum and pins the message to a
         /// single pattern position.
         /// </summary>
-        public CUT_MtsPiecesSupportedExceedMessage(int MaximumPieces, int DetectedPieces, Position<uint> pinPosition) : base(EvidenceMessageKind.Error_Knitpattern, ProcessUnitBurnInShapeMessageKind.CUT_MtsPiecesSupportedExceed, false)
+        public CUT_MtsPiecesSupportedExceedMessage(int MaximumPieces, int DetectedPieces, Position<uint> pinPosition) : base(EvidenceMessageKind.CUT, ProcessUnitBurnInShapeMessageKind.CUT_MtsPiecesSupportedExceed, false)
         {
             // Parameters are added in placeholder order, so MaximumPieces matches {0} and
             // DetectedPieces matches {1}; a limit of 4 with 6 found reads "only 4 ... but 6 were
@@ -32,7 +32,7 @@ namespace Phx.Components.Technic.Messages
             DevelopmentMessage = $"There are only {{0}} fabric pieces supported but {{1}} were found";
         }
 
-        public CUT_MtsPiecesSupportedExceedMessage(int MaximumPieces, int DetectedPieces, IEnumerable<(uint? RowTarget, uint RowInStripe, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.Error_Knitpattern, ProcessUnitBurnInShapeMessageKind.CUT_MtsPiecesSupportedExceed, false)
+        public CUT_MtsPiecesSupportedExceedMessage(int MaximumPieces, int DetectedPieces, IEnumerable<(uint? RowTarget, uint RowInStripe, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.CUT, ProcessUnitBurnInShapeMessageKind.CUT_MtsPiecesSupportedExceed, false)
         {
             AddParameter(nameof(MaximumPieces), MaximumPieces.ToString());
             AddParameter(nameof(DetectedPieces), DetectedPieces.ToString());

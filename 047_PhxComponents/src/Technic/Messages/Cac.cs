@@ -18,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="selectionQuery">Auswahl für die der Fehler zutrifft, zb. segment=2 oder sequence=ss4 oder 2:0,3:0.</param>
         public CAC_RangeMarksInvalidSizeXMessage(object context, string selectionQuery, Position<uint>? pinPosition = null)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Checking, CACheckMessageKind.CAC_RangeMarksInvalidSizeX, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksInvalidSizeX, true)
         {
             // Without a pin position the message carries only its selection query and no pin.
             if (pinPosition != null)
@@ -42,7 +42,7 @@ namespace Phx.Components.Technic.Messages
         /// pin is always added.
         /// </summary>
         public CAC_RangeMarksInvalidSizeXMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Checking, CACheckMessageKind.CAC_RangeMarksInvalidSizeX, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksInvalidSizeX, true)
         {
             // This pin always has a non-null X and a null Kind.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -59,7 +59,7 @@ namespace Phx.Components.Technic.Messages
         /// someKind). The other two always add pins of the form (x, y, null).
         /// </summary>
         public CAC_RangeMarksInvalidSizeXMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Checking, CACheckMessageKind.CAC_RangeMarksInvalidSizeX, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksInvalidSizeX, true)
         {
             DevelopmentMessage = "Die Breite von Bereich ´Erste Wiederholung´ und Bereich ´Folgende Wiederholung´ muss identisch sein";
             Context = new WeakReference<object>(context);
@@ -92,7 +92,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="selectionQuery">Auswahl für die der Fehler zutrifft, zb. segment=2 oder sequence=ss4 oder 2:0,3:0.</param>
         public CAC_RangeMarksInvalidSizeYMessage(object context, string selectionQuery, Position<uint>? pinPosition = null)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Checking, CACheckMessageKind.CAC_RangeMarksInvalidSizeY, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksInvalidSizeY, true)
         {
             if (pinPosition != null)
             {
@@ -109,7 +109,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_RangeMarksInvalidSizeYMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Checking, CACheckMessageKind.CAC_RangeMarksInvalidSizeY, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksInvalidSizeY, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -119,7 +119,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_RangeMarksInvalidSizeYMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Checking, CACheckMessageKind.CAC_RangeMarksInvalidSizeY, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksInvalidSizeY, true)
         {
             DevelopmentMessage = "Die Höhe von Bereich ´Erste Wiederholung´ und Bereich ´Folgende Wiederholung´ muss identisch sein";
             Context = new WeakReference<object>(context);
@@ -148,7 +148,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="selectionQuery">Auswahl für die der Fehler zutrifft, zb. segment=2 oder sequence=ss4 oder 2:0,3:0.</param>
         public CAC_RangeMarksFirstRangeKindMessage(object context, string selectionQuery, Position<uint>? pinPosition = null)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Checking, CACheckMessageKind.CAC_RangeMarksFirstRangeKind, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksFirstRangeKind, true)
         {
             if (pinPosition != null)
             {
@@ -165,7 +165,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_RangeMarksFirstRangeKindMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Checking, CACheckMessageKind.CAC_RangeMarksFirstRangeKind, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksFirstRangeKind, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -175,7 +175,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_RangeMarksFirstRangeKindMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Checking, CACheckMessageKind.CAC_RangeMarksFirstRangeKind, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarksFirstRangeKind, true)
         {
             DevelopmentMessage = "Der erste Wiederholbereich muss vom Typ Start sein";
             Context = new WeakReference<object>(context);
@@ -204,7 +204,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="selectionQuery">Auswahl für die der Fehler zutrifft, zb. segment=2 oder sequence=ss4 oder 2:0,3:0.</param>
         public CAC_WrongColorInRepeatColumnMessage(object context, string selectionQuery, Position<uint>? pinPosition = null)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Checking, CACheckMessageKind.CAC_WrongColorInRepeatColumn, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_WrongColorInRepeatColumn, true)
         {
             if (pinPosition != null)
             {
@@ -220,7 +220,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_WrongColorInRepeatColumnMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Checking, CACheckMessageKind.CAC_WrongColorInRepeatColumn, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_WrongColorInRepeatColumn, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -230,7 +230,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_WrongColorInRepeatColumnMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Checking, CACheckMessageKind.CAC_WrongColorInRepeatColumn, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_WrongColorInRepeatColumn, true)
         {
             DevelopmentMessage = "Unzulässige Farbe in Rapportspalte";
             Context = new WeakReference<object>(context);
@@ -259,7 +259,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="selectionQuery">Auswahl für die der Fehler zutrifft, zb. segment=2 oder sequence=ss4 oder 2:0,3:0.</param>
         public CAC_RangeMarkAndRepeatColumnUsedMessage(object context, string selectionQuery, Position<uint>? pinPosition = null)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Checking, CACheckMessageKind.CAC_RangeMarkAndRepeatColumnUsed, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarkAndRepeatColumnUsed, true)
         {
             if (pinPosition != null)
             {
@@ -274,7 +274,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_RangeMarkAndRepeatColumnUsedMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Checking, CACheckMessageKind.CAC_RangeMarkAndRepeatColumnUsed, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarkAndRepeatColumnUsed, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -284,7 +284,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_RangeMarkAndRepeatColumnUsedMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Checking, CACheckMessageKind.CAC_RangeMarkAndRepeatColumnUsed, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_RangeMarkAndRepeatColumnUsed, true)
         {
             DevelopmentMessage = "Definitions of range marks and in the repeat column in one ColorArrangement are not allowed!";
             Context = new WeakReference<object>(context);
@@ -313,7 +313,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="selectionQuery">Auswahl für die der Fehler zutrifft, zb. segment=2 oder sequence=ss4 oder 2:0,3:0.</param>
         public CAC_MissingSymbolInReferenceColumnMessage(object context, string selectionQuery, Position<uint>? pinPosition = null)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Checking, CACheckMessageKind.CAC_MissingSymbolInReferenceColumn, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_MissingSymbolInReferenceColumn, true)
         {
             if (pinPosition != null)
             {
@@ -328,7 +328,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_MissingSymbolInReferenceColumnMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Checking, CACheckMessageKind.CAC_MissingSymbolInReferenceColumn, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_MissingSymbolInReferenceColumn, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -338,7 +338,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_MissingSymbolInReferenceColumnMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Checking, CACheckMessageKind.CAC_MissingSymbolInReferenceColumn, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_MissingSymbolInReferenceColumn, true)
         {
             DevelopmentMessage = "Color segment is used: a definition in the reference column is missing";
             Context = new WeakReference<object>(context);
@@ -367,7 +367,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="selectionQuery">Auswahl für die der Fehler zutrifft, zb. segment=2 oder sequence=ss4 oder 2:0,3:0.</param>
         public CAC_MissingColorInColorColumnMessage(object context, string selectionQuery, Position<uint>? pinPosition = null)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Checking, CACheckMessageKind.CAC_MissingColorInColorColumn, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_MissingColorInColorColumn, true)
         {
             if (pinPosition != null)
             {
@@ -382,7 +382,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_MissingColorInColorColumnMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Checking, CACheckMessageKind.CAC_MissingColorInColorColumn, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_MissingColorInColorColumn, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -392,7 +392,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_MissingColorInColorColumnMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Checking, CACheckMessageKind.CAC_MissingColorInColorColumn, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_MissingColorInColorColumn, true)
         {
             DevelopmentMessage = "Position with needle action but without color ist not valid";
             Context = new WeakReference<object>(context);
@@ -421,7 +421,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="selectionQuery">Auswahl für die der Fehler zutrifft, zb. segment=2 oder sequence=ss4 oder 2:0,3:0.</param>
         public CAC_KnittingAndTransferInSameRowMessage(object context, string selectionQuery, Position<uint>? pinPosition = null)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Checking, CACheckMessageKind.CAC_KnittingAndTransferInSameRow, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_KnittingAndTransferInSameRow, true)
         {
             if (pinPosition != null)
             {
@@ -436,7 +436,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_KnittingAndTransferInSameRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Checking, CACheckMessageKind.CAC_KnittingAndTransferInSameRow, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_KnittingAndTransferInSameRow, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -446,7 +446,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CAC_KnittingAndTransferInSameRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.Checking, CACheckMessageKind.CAC_KnittingAndTransferInSameRow, true)
+            : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_KnittingAndTransferInSameRow, true)
         {
             DevelopmentMessage = "Knitting and transfer definitions not allowed in same row";
             Context = new WeakReference<object>(context);

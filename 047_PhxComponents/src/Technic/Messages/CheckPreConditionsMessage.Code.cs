@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class PRE_DuplicateIndexInTableAsErrorMessage : EvidenceMessage
 {
    public PRE_DuplicateIndexInTableAsErrorMessage(string Table, ushort Index, Position<uint> pinPosition) :
-      base(EvidenceMessageKind.CheckPreConditions, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_DuplicateIndexInTableAsError, true)
+      base(EvidenceMessageKind.PRE, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_DuplicateIndexInTableAsError, true)
    {
       // Table must not be null, because ToString is called on it before the message is built.
       AddParameter("Table", Table.ToString());
@@ -33,7 +33,7 @@ public sealed class PRE_DuplicateIndexInTableAsErrorMessage : EvidenceMessage
    /// in order, duplicates included.
    /// </summary>
    public PRE_DuplicateIndexInTableAsErrorMessage(string Table, ushort Index, IEnumerable<(uint? pinPositionX, uint pinPositionY, ControlDataKind? controlDataKind)>? pinPositions) :
-      base(EvidenceMessageKind.CheckPreConditions, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_DuplicateIndexInTableAsError, true)
+      base(EvidenceMessageKind.PRE, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_DuplicateIndexInTableAsError, true)
    {
       AddParameter("Table", Table.ToString());
       AddParameter("Index", Index.ToString());
@@ -71,7 +71,7 @@ public sealed class PRE_MissingKwKnittingLayerMessage : EvidenceMessage
    /// query links the message back to the pattern.
    /// </summary>
    public PRE_MissingKwKnittingLayerMessage(object context, string selectionQuery, Position<uint>? pinPosition) :
-      base(EvidenceMessageKind.CheckPreConditions, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_MissingKwKnittingLayer, true)
+      base(EvidenceMessageKind.PRE, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_MissingKwKnittingLayer, true)
    {
       if (pinPosition.HasValue == true) {
          BackReferencePins.PinPositions.Add(((uint?)pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -90,7 +90,7 @@ public sealed class PRE_MissingKwKnittingLayerMessage : EvidenceMessage
    /// in this form.
    /// </summary>
    public PRE_MissingKwKnittingLayerMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) :
-      base(EvidenceMessageKind.CheckPreConditions, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_MissingKwKnittingLayer, true)
+      base(EvidenceMessageKind.PRE, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_MissingKwKnittingLayer, true)
    {
       BackReferencePins.PinPositions.Add(((uint?)pinPosition.X, pinPosition.Y, null));
 
@@ -105,7 +105,7 @@ public sealed class PRE_MissingKwKnittingLayerMessage : EvidenceMessage
    /// Selection queries are added whether or not pins are given.
    /// </summary>
    public PRE_MissingKwKnittingLayerMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? pinPositionX, uint pinPositionY, ControlDataKind? controlDataKind)>? pinPositions) :
-      base(EvidenceMessageKind.CheckPreConditions, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_MissingKwKnittingLayer, true)
+      base(EvidenceMessageKind.PRE, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_MissingKwKnittingLayer, true)
    {
       DevelopmentMessage = "Fehlende oder unvollständige Kw-Stricklagen, ein Einfügen der Aussetzreihen ist nicht möglich.";
 
@@ -130,7 +130,7 @@ public sealed class PRE_NeedleActionAutoTransferToOutsideFormMessage : EvidenceM
    /// Pin, selection and context handling match PRE_MissingKwKnittingLayerMessage.
    /// </summary>
    public PRE_NeedleActionAutoTransferToOutsideFormMessage(object context, string selectionQuery, Position<uint>? pinPosition) :
-      base(EvidenceMessageKind.CheckPreConditions, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_NeedleActionAutoTransferToOutsideForm, false)
+      base(EvidenceMessageKind.PRE, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_NeedleActionAutoTransferToOutsideForm, false)
    {
       if (pinPosition.HasValue == true) {
          BackReferencePins.PinPositions.Add(((uint?)pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -146,7 +146,7 @@ public sealed class PRE_NeedleActionAutoTransferToOutsideFormMessage : EvidenceM
    /// Several selection queries, one required pin position.
    /// </summary>
    public PRE_NeedleActionAutoTransferToOutsideFormMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) :
-      base(EvidenceMessageKind.CheckPreConditions, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_NeedleActionAutoTransferToOutsideForm, false)
+      base(EvidenceMessageKind.PRE, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_NeedleActionAutoTransferToOutsideForm, false)
    {
       BackReferencePins.PinPositions.Add(((uint?)pinPosition.X, pinPosition.Y, null));
 
@@ -160,7 +160,7 @@ public sealed class PRE_NeedleActionAutoTransferToOutsideFormMessage : EvidenceM
    /// Pins come only from the list. With null, the pin back-references stay empty.
    /// </summary>
    public PRE_NeedleActionAutoTransferToOutsideFormMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? pinPositionX, uint pinPositionY, ControlDataKind? controlDataKind)>? pinPositions) :
-      base(EvidenceMessageKind.CheckPreConditions, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_NeedleActionAutoTransferToOutsideForm, false)
+      base(EvidenceMessageKind.PRE, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_NeedleActionAutoTransferToOutsideForm, false)
    {
       DevelopmentMessage = "Nadelaktion 'Optionales Umhängen' wird im markierten Bereich gelöscht!";
 
@@ -185,7 +185,7 @@ public sealed class PRE_DuplicateIndexInCycleTablesMessage : EvidenceMessage
    /// kept.
    /// </summary>
    public PRE_DuplicateIndexInCycleTablesMessage(ushort Index, Position<uint> pinPosition) :
-      base(EvidenceMessageKind.CheckPreConditions, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_DuplicateIndexInCycleTables, true)
+      base(EvidenceMessageKind.PRE, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_DuplicateIndexInCycleTables, true)
    {
       AddParameter("Index", Index.ToString());
       this.Index = Index;
@@ -200,7 +200,7 @@ public sealed class PRE_DuplicateIndexInCycleTablesMessage : EvidenceMessage
    /// without removing duplicates.
    /// </summary>
    public PRE_DuplicateIndexInCycleTablesMessage(ushort Index, IEnumerable<(uint? pinPositionX, uint pinPositionY, ControlDataKind? controlDataKind)>? pinPositions) :
-      base(EvidenceMessageKind.CheckPreConditions, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_DuplicateIndexInCycleTables, true)
+      base(EvidenceMessageKind.PRE, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_DuplicateIndexInCycleTables, true)
    {
       AddParameter("Index", Index.ToString());
       this.Index = Index;

@@ -16,7 +16,7 @@ public sealed class PRE_NeedlebedDistanceIsToLargeMessage : EvidenceMessage
    /// and precision are up to the caller. It must not be null, because ToString is called on it.
    /// </summary>
    public PRE_NeedlebedDistanceIsToLargeMessage(string MaxValue, object context, string selectionQuery, Position<uint>? pinPosition) :
-      base(EvidenceMessageKind.CheckPreConditions, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_NeedlebedDistanceIsToLarge, false)
+      base(EvidenceMessageKind.PRE, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_NeedlebedDistanceIsToLarge, false)
    {
       AddParameter("MaxValue", MaxValue.ToString());
       this.MaxValue = MaxValue;
@@ -39,7 +39,7 @@ public sealed class PRE_NeedlebedDistanceIsToLargeMessage : EvidenceMessage
    /// form.
    /// </summary>
    public PRE_NeedlebedDistanceIsToLargeMessage(string MaxValue, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) :
-      base(EvidenceMessageKind.CheckPreConditions, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_NeedlebedDistanceIsToLarge, false)
+      base(EvidenceMessageKind.PRE, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_NeedlebedDistanceIsToLarge, false)
    {
       AddParameter("MaxValue", MaxValue.ToString());
       this.MaxValue = MaxValue;
@@ -57,7 +57,7 @@ public sealed class PRE_NeedlebedDistanceIsToLargeMessage : EvidenceMessage
    /// tuples are added in order without removing duplicates.
    /// </summary>
    public PRE_NeedlebedDistanceIsToLargeMessage(string MaxValue, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? pinPositionX, uint pinPositionY, ControlDataKind? controlDataKind)>? pinPositions) :
-      base(EvidenceMessageKind.CheckPreConditions, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_NeedlebedDistanceIsToLarge, false)
+      base(EvidenceMessageKind.PRE, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_NeedlebedDistanceIsToLarge, false)
    {
       AddParameter("MaxValue", MaxValue.ToString());
       this.MaxValue = MaxValue;
@@ -90,7 +90,7 @@ public sealed class PRE_NeedlebedDistanceIsToSmallMessage : EvidenceMessage
    /// be null for the same reason.
    /// </summary>
    public PRE_NeedlebedDistanceIsToSmallMessage(string MinValue, object context, string selectionQuery, Position<uint>? pinPosition) :
-      base(EvidenceMessageKind.CheckPreConditions, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_NeedlebedDistanceIsToSmall, false)
+      base(EvidenceMessageKind.PRE, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_NeedlebedDistanceIsToSmall, false)
    {
       AddParameter("MinValue", MinValue.ToString());
       this.MinValue = MinValue;
@@ -109,7 +109,7 @@ public sealed class PRE_NeedlebedDistanceIsToSmallMessage : EvidenceMessage
    /// Several selection queries, one required pin position.
    /// </summary>
    public PRE_NeedlebedDistanceIsToSmallMessage(string MinValue, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) :
-      base(EvidenceMessageKind.CheckPreConditions, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_NeedlebedDistanceIsToSmall, false)
+      base(EvidenceMessageKind.PRE, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_NeedlebedDistanceIsToSmall, false)
    {
       AddParameter("MinValue", MinValue.ToString());
       this.MinValue = MinValue;
@@ -126,7 +126,7 @@ public sealed class PRE_NeedlebedDistanceIsToSmallMessage : EvidenceMessage
    /// List form. A null list leaves the pin back-references empty.
    /// </summary>
    public PRE_NeedlebedDistanceIsToSmallMessage(string MinValue, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? pinPositionX, uint pinPositionY, ControlDataKind? controlDataKind)>? pinPositions) :
-      base(EvidenceMessageKind.CheckPreConditions, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_NeedlebedDistanceIsToSmall, false)
+      base(EvidenceMessageKind.PRE, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_NeedlebedDistanceIsToSmall, false)
    {
       AddParameter("MinValue", MinValue.ToString());
       this.MinValue = MinValue;
@@ -160,7 +160,7 @@ public sealed class PRE_NeedlebedDistanceConflictWithPresserFootMessage : Eviden
    /// messages, it passes false to the base.
    /// </summary>
    public PRE_NeedlebedDistanceConflictWithPresserFootMessage(string MinValue , object context, string selectionQuery, Position<uint>? pinPosition) :
-      base(EvidenceMessageKind.CheckPreConditions, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_NeedlebedDistanceConflictWithPresserFoot, false)
+      base(EvidenceMessageKind.PRE, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_NeedlebedDistanceConflictWithPresserFoot, false)
    {
       AddParameter("MinValue", MinValue.ToString());
       this.MinValue = MinValue;
@@ -179,7 +179,7 @@ public sealed class PRE_NeedlebedDistanceConflictWithPresserFootMessage : Eviden
    /// Several selection queries are added in order. The pin position is required.
    /// </summary>
    public PRE_NeedlebedDistanceConflictWithPresserFootMessage(string MinValue, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) :
-      base(EvidenceMessageKind.CheckPreConditions, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_NeedlebedDistanceConflictWithPresserFoot, false)
+      base(EvidenceMessageKind.PRE, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_NeedlebedDistanceConflictWithPresserFoot, false)
    {
       AddParameter("MinValue", MinValue.ToString());
       this.MinValue = MinValue;
@@ -197,7 +197,7 @@ public sealed class PRE_NeedlebedDistanceConflictWithPresserFootMessage : Eviden
    /// regardless.
    /// </summary>
    public PRE_NeedlebedDistanceConflictWithPresserFootMessage(string MinValue, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? pinPositionX, uint pinPositionY, ControlDataKind? controlDataKind)>? pinPositions) :
-      base(EvidenceMessageKind.CheckPreConditions, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_NeedlebedDistanceConflictWithPresserFoot, false)
+      base(EvidenceMessageKind.PRE, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_NeedlebedDistanceConflictWithPresserFoot, false)
    {
       AddParameter("MinValue", MinValue.ToString());
       this.MinValue = MinValue;

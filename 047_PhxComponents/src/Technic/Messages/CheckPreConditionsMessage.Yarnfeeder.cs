@@ -18,7 +18,7 @@ public sealed class PRE_YarnfeederQsWeaveInPresserfootNotSupportedMessage : Evid
    /// only the X/Y position.
    /// </summary>
    public PRE_YarnfeederQsWeaveInPresserfootNotSupportedMessage(Position<uint> pinPosition) :
-      base( EvidenceMessageKind.CheckPreConditions, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_YarnfeederQsWeaveInPresserfootNotSupported, true )
+      base( EvidenceMessageKind.PRE, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_YarnfeederQsWeaveInPresserfootNotSupported, true )
    {
       BackReferencePins.PinPositions.Add( (pinPosition.X, pinPosition.Y, null) );
 
@@ -31,7 +31,7 @@ public sealed class PRE_YarnfeederQsWeaveInPresserfootNotSupportedMessage : Evid
    /// back-references empty.
    /// </summary>
    public PRE_YarnfeederQsWeaveInPresserfootNotSupportedMessage(IEnumerable<(uint? pinPositionX, uint pinPositionY, ControlDataKind? controlDataKind)>? pinPositions) :
-      base( EvidenceMessageKind.CheckPreConditions, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_YarnfeederQsWeaveInPresserfootNotSupported, true )
+      base( EvidenceMessageKind.PRE, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_YarnfeederQsWeaveInPresserfootNotSupported, true )
    {
       if (pinPositions != null) {
          pinPositions.ForEach( a => { BackReferencePins.PinPositions.Add( a ); } );
@@ -54,7 +54,7 @@ public sealed class PRE_YarnfeederQsWithoutWeaveInPresserfootMessage : EvidenceM
    /// and text differ.
    /// </summary>
    public PRE_YarnfeederQsWithoutWeaveInPresserfootMessage(Position<uint> pinPosition) :
-      base(EvidenceMessageKind.CheckPreConditions, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_YarnfeederQsWithoutWeaveInPresserfoot, true)
+      base(EvidenceMessageKind.PRE, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_YarnfeederQsWithoutWeaveInPresserfoot, true)
    {
       BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -62,7 +62,7 @@ public sealed class PRE_YarnfeederQsWithoutWeaveInPresserfootMessage : EvidenceM
    }
 
    public PRE_YarnfeederQsWithoutWeaveInPresserfootMessage(IEnumerable<(uint? pinPositionX, uint pinPositionY, ControlDataKind? controlDataKind)>? pinPositions) :
-      base(EvidenceMessageKind.CheckPreConditions, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_YarnfeederQsWithoutWeaveInPresserfoot, true)
+      base(EvidenceMessageKind.PRE, (CheckPreConditionsMessageKind)CheckPreConditionsMessageKind.PRE_YarnfeederQsWithoutWeaveInPresserfoot, true)
    {
       if (pinPositions != null) {
          pinPositions.ForEach(a => { BackReferencePins.PinPositions.Add(a); });

@@ -3,7 +3,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
-using Phx.SDK;
 
 namespace Phx.Components.Technic.Messages;
 
@@ -15,7 +14,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class PRE_KnittingElementMissingMessage : EvidenceMessage
 {
     public PRE_KnittingElementMissingMessage(Position<uint> pinPosition)
-        : base(EvidenceMessageKind.RectangularEvidence, CheckPreConditionsMessageKind.PRE_KnittingElementMissing, true)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_KnittingElementMissing, true)
     {
         // A single position always records a concrete X, and its kind stays null because no
         // control data kind is known for a bare pin.
@@ -24,7 +23,7 @@ public sealed class PRE_KnittingElementMissingMessage : EvidenceMessage
     }
     
     public PRE_KnittingElementMissingMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions)
-        : base(EvidenceMessageKind.RectangularEvidence, CheckPreConditionsMessageKind.PRE_KnittingElementMissing, true)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_KnittingElementMissing, true)
     {
         // A null sequence yields a message with an empty pin list rather than throwing. Clear()
         // guarantees that, whatever the base constructor put there.
@@ -55,7 +54,7 @@ public sealed class PRE_DirectionsWithMultiInsideAreasMessage : EvidenceMessage
     /// can point only at the selection.
     /// </summary>
     public PRE_DirectionsWithMultiInsideAreasMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.RectangularEvidence, CheckPreConditionsMessageKind.PRE_DirectionsWithMultiInsideAreas)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_DirectionsWithMultiInsideAreas, true)
     {
         if (pinPosition.HasValue)
         {
@@ -75,7 +74,7 @@ public sealed class PRE_DirectionsWithMultiInsideAreasMessage : EvidenceMessage
     /// query in the list.
     /// </summary>
     public PRE_DirectionsWithMultiInsideAreasMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.RectangularEvidence, CheckPreConditionsMessageKind.PRE_DirectionsWithMultiInsideAreas)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_DirectionsWithMultiInsideAreas, true)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         DevelopmentMessage = "Carriage direction not allowed for multi inside areas";
@@ -91,7 +90,7 @@ public sealed class PRE_DirectionsWithMultiInsideAreasMessage : EvidenceMessage
     /// the pins empty, but the queries are still recorded.
     /// </summary>
     public PRE_DirectionsWithMultiInsideAreasMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions)
-        : base(EvidenceMessageKind.RectangularEvidence, CheckPreConditionsMessageKind.PRE_DirectionsWithMultiInsideAreas)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_DirectionsWithMultiInsideAreas, true)
     {
         DevelopmentMessage = "Carriage direction not allowed for multi inside areas";
 
@@ -119,7 +118,7 @@ public sealed class PRE_DirectionsWithMultiInsideAreasMessage : EvidenceMessage
 public sealed class PRE_ThreadDeliverYarnfeederMessage : EvidenceMessage
 {
     public PRE_ThreadDeliverYarnfeederMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.RectangularEvidence, CheckPreConditionsMessageKind.PRE_ThreadDeliverYarnfeeder)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_ThreadDeliverYarnfeeder, true)
     {
         if (pinPosition.HasValue)
         {
@@ -133,7 +132,7 @@ public sealed class PRE_ThreadDeliverYarnfeederMessage : EvidenceMessage
     }
 
     public PRE_ThreadDeliverYarnfeederMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.RectangularEvidence, CheckPreConditionsMessageKind.PRE_ThreadDeliverYarnfeeder)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_ThreadDeliverYarnfeeder, true)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         DevelopmentMessage = "Bei 'Schuss mit Umhängen' wird gleichzeitiges Stricken mit Fadenführer nicht empfohlen. Zum Verriegeln wird statt Umhängen dann Splitten verwendet.";
@@ -143,7 +142,7 @@ public sealed class PRE_ThreadDeliverYarnfeederMessage : EvidenceMessage
     }
 
     public PRE_ThreadDeliverYarnfeederMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions)
-        : base(EvidenceMessageKind.RectangularEvidence, CheckPreConditionsMessageKind.PRE_ThreadDeliverYarnfeeder)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_ThreadDeliverYarnfeeder, true)
     {
         DevelopmentMessage = "Bei 'Schuss mit Umhängen' wird gleichzeitiges Stricken mit Fadenführer nicht empfohlen. Zum Verriegeln wird statt Umhängen dann Splitten verwendet.";
 
@@ -168,7 +167,7 @@ public sealed class PRE_ThreadDeliverYarnfeederMessage : EvidenceMessage
 public sealed class PRE_WarpInvalidColorUsedMessage : EvidenceMessage
 {
     public PRE_WarpInvalidColorUsedMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.RectangularEvidence, CheckPreConditionsMessageKind.PRE_WarpInvalidColorUsed, true)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpInvalidColorUsed, true)
     {
         if (pinPosition.HasValue)
         {
@@ -184,7 +183,7 @@ public sealed class PRE_WarpInvalidColorUsedMessage : EvidenceMessage
     }
 
     public PRE_WarpInvalidColorUsedMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.RectangularEvidence, CheckPreConditionsMessageKind.PRE_WarpInvalidColorUsed, true)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpInvalidColorUsed, true)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         DevelopmentMessage = "Kettfadentechnik: es wurde eine ungültige Farbe verwendet. Für Kettbewegungen sind aktuell nur Fadenführerfarben der Schienen 5 bis 8 zulässig.";
@@ -194,7 +193,7 @@ public sealed class PRE_WarpInvalidColorUsedMessage : EvidenceMessage
     }
 
     public PRE_WarpInvalidColorUsedMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions)
-        : base(EvidenceMessageKind.RectangularEvidence, CheckPreConditionsMessageKind.PRE_WarpInvalidColorUsed, true)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpInvalidColorUsed, true)
     {
         DevelopmentMessage = "Kettfadentechnik: es wurde eine ungültige Farbe verwendet. Für Kettbewegungen sind aktuell nur Fadenführerfarben der Schienen 5 bis 8 zulässig.";
 
@@ -218,7 +217,7 @@ public sealed class PRE_WarpInvalidColorUsedMessage : EvidenceMessage
 public sealed class PRE_WarpInvalidPositionCntMessage : EvidenceMessage
 {
     public PRE_WarpInvalidPositionCntMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.RectangularEvidence, CheckPreConditionsMessageKind.PRE_WarpInvalidPositionCnt, true)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpInvalidPositionCnt, true)
     {
         if (pinPosition.HasValue)
         {
@@ -232,7 +231,7 @@ public sealed class PRE_WarpInvalidPositionCntMessage : EvidenceMessage
     }
 
     public PRE_WarpInvalidPositionCntMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.RectangularEvidence, CheckPreConditionsMessageKind.PRE_WarpInvalidPositionCnt, true)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpInvalidPositionCnt, true)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         DevelopmentMessage = "Kettfadentechnik: die Breite der eingezeichneten Kettbewegungen muss zum verwendeten Kettfadenführer passen.";
@@ -242,7 +241,7 @@ public sealed class PRE_WarpInvalidPositionCntMessage : EvidenceMessage
     }
 
     public PRE_WarpInvalidPositionCntMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions)
-        : base(EvidenceMessageKind.RectangularEvidence, CheckPreConditionsMessageKind.PRE_WarpInvalidPositionCnt, true)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpInvalidPositionCnt, true)
     {
         DevelopmentMessage = "Kettfadentechnik: die Breite der eingezeichneten Kettbewegungen muss zum verwendeten Kettfadenführer passen.";
 
@@ -267,7 +266,7 @@ public sealed class PRE_WarpInvalidPositionCntMessage : EvidenceMessage
 public sealed class PRE_AdfVerticalMoveMessage : EvidenceMessage
 {
     public PRE_AdfVerticalMoveMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.RectangularEvidence, CheckPreConditionsMessageKind.PRE_AdfVerticalMove, true)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_AdfVerticalMove, true)
     {
         if (pinPosition.HasValue)
         {
@@ -281,7 +280,7 @@ public sealed class PRE_AdfVerticalMoveMessage : EvidenceMessage
     }
 
     public PRE_AdfVerticalMoveMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.RectangularEvidence, CheckPreConditionsMessageKind.PRE_AdfVerticalMove, true)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_AdfVerticalMove, true)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         DevelopmentMessage = "In Reihen mit vertikaler Fdf-Bewegung darf nur 'Flottung ohne Umhängen' enthalten sein.";
@@ -291,7 +290,7 @@ public sealed class PRE_AdfVerticalMoveMessage : EvidenceMessage
     }
 
     public PRE_AdfVerticalMoveMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions)
-        : base(EvidenceMessageKind.RectangularEvidence, CheckPreConditionsMessageKind.PRE_AdfVerticalMove, true)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_AdfVerticalMove, true)
     {
         DevelopmentMessage = "In Reihen mit vertikaler Fdf-Bewegung darf nur 'Flottung ohne Umhängen' enthalten sein.";
 
@@ -315,7 +314,7 @@ public sealed class PRE_AdfVerticalMoveMessage : EvidenceMessage
 public sealed class PRE_S0WithNeedleActionMessage : EvidenceMessage
 {
     public PRE_S0WithNeedleActionMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.RectangularEvidence, CheckPreConditionsMessageKind.PRE_S0WithNeedleAction, true)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_S0WithNeedleAction, true)
     {
         if (pinPosition.HasValue)
         {
@@ -331,7 +330,7 @@ public sealed class PRE_S0WithNeedleActionMessage : EvidenceMessage
     }
 
     public PRE_S0WithNeedleActionMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.RectangularEvidence, CheckPreConditionsMessageKind.PRE_S0WithNeedleAction, true)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_S0WithNeedleAction, true)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         DevelopmentMessage = "In einer Reihe mit Strick- oder Umhängeaktionen ist S0 eingetragen, dies ist nicht zulässig!";
@@ -341,7 +340,7 @@ public sealed class PRE_S0WithNeedleActionMessage : EvidenceMessage
     }
 
     public PRE_S0WithNeedleActionMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions)
-        : base(EvidenceMessageKind.RectangularEvidence, CheckPreConditionsMessageKind.PRE_S0WithNeedleAction, true)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_S0WithNeedleAction, true)
     {
         DevelopmentMessage = "In einer Reihe mit Strick- oder Umhängeaktionen ist S0 eingetragen, dies ist nicht zulässig!";
 

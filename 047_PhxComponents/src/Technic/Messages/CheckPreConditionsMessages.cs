@@ -12,7 +12,7 @@ namespace Phx.Components.Technic.Messages
     /// </summary>
     public sealed class PRE_YcMainAndSubColorMessage : Components.Infrastructure.EvidenceMessage
     {
-        public PRE_YcMainAndSubColorMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.TVT, CheckPreConditionsMessageKind.PRE_YcMainAndSubColor, true)
+        public PRE_YcMainAndSubColorMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_YcMainAndSubColor, true)
         {
             // Without a position the message gets no pin. The pin's control data is left at
             // default, which is null for ControlDataKind?.
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
 
-        public PRE_YcMainAndSubColorMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.TVT, CheckPreConditionsMessageKind.PRE_YcMainAndSubColor, true)
+        public PRE_YcMainAndSubColorMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_YcMainAndSubColor, true)
         {
             // This overload always adds exactly one pin, because the position here is not
             // nullable.
@@ -39,7 +39,7 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(x => BackReferenceStateSelections.SelectionQueries.Add(x));
         }
 
-        public PRE_YcMainAndSubColorMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(Components.Infrastructure.EvidenceMessageKind.TVT, CheckPreConditionsMessageKind.PRE_YcMainAndSubColor, true)
+        public PRE_YcMainAndSubColorMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(Components.Infrastructure.EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_YcMainAndSubColor, true)
         {
             DevelopmentMessage = "Reihe enthält eine Haupt- oder Unterfarbe mit unterschiedlichen Daten";
             Context = new(context);
@@ -67,7 +67,7 @@ namespace Phx.Components.Technic.Messages
     /// </summary>
     public sealed class PRE_ColorWithoutNeedleactionMessage : Components.Infrastructure.EvidenceMessage
     {
-        public PRE_ColorWithoutNeedleactionMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.TVT, CheckPreConditionsMessageKind.PRE_ColorWithoutNeedleaction, true)
+        public PRE_ColorWithoutNeedleactionMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_ColorWithoutNeedleaction, true)
         {
             if (pinPosition.HasValue)
             {
@@ -78,7 +78,7 @@ namespace Phx.Components.Technic.Messages
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
 
-        public PRE_ColorWithoutNeedleactionMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.TVT, CheckPreConditionsMessageKind.PRE_ColorWithoutNeedleaction, true)
+        public PRE_ColorWithoutNeedleactionMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_ColorWithoutNeedleaction, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
             DevelopmentMessage = "A color must have knitting needles assigned";
@@ -86,7 +86,7 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(x => BackReferenceStateSelections.SelectionQueries.Add(x));
         }
 
-        public PRE_ColorWithoutNeedleactionMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(Components.Infrastructure.EvidenceMessageKind.TVT, CheckPreConditionsMessageKind.PRE_ColorWithoutNeedleaction, true)
+        public PRE_ColorWithoutNeedleactionMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(Components.Infrastructure.EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_ColorWithoutNeedleaction, true)
         {
             DevelopmentMessage = "A color must have knitting needles assigned";
             Context = new(context);
@@ -119,7 +119,7 @@ namespace Phx.Components.Technic.Messages
             get; private set;
         }
 
-        public PRE_YcTypeConflictOnTrackMessage(int Track, string YcTypes, Position<uint> pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.TVT, CheckPreConditionsMessageKind.PRE_YcTypeConflictOnTrack, true)
+        public PRE_YcTypeConflictOnTrackMessage(int Track, string YcTypes, Position<uint> pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_YcTypeConflictOnTrack, true)
         {
             // Track is added first and YcTypes second, in the same order as {0} and {1} in the
             // message text. nameof gives the keys "Track" and "YcTypes", so renaming the
@@ -141,7 +141,7 @@ namespace Phx.Components.Technic.Messages
             DevelopmentMessage = "Die Fadenführertypen auf Schiene {0} sind nicht kompatibel: {1}";
         }
 
-        public PRE_YcTypeConflictOnTrackMessage(int Track, string YcTypes, IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(Components.Infrastructure.EvidenceMessageKind.TVT, CheckPreConditionsMessageKind.PRE_YcTypeConflictOnTrack, true)
+        public PRE_YcTypeConflictOnTrackMessage(int Track, string YcTypes, IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(Components.Infrastructure.EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_YcTypeConflictOnTrack, true)
         {
             this.AddParameter(nameof(Track), Track.ToString());
             this.AddParameter(nameof(YcTypes), YcTypes.ToString());
@@ -175,7 +175,7 @@ namespace Phx.Components.Technic.Messages
             get; private set;
         }
 
-        public PRE_YcTypeConflictMachineMessage(string YcTypes, Position<uint> pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.TVT, CheckPreConditionsMessageKind.PRE_YcTypeConflictMachine, true)
+        public PRE_YcTypeConflictMachineMessage(string YcTypes, Position<uint> pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_YcTypeConflictMachine, true)
         {
             this.AddParameter(nameof(YcTypes), YcTypes.ToString());
             this.YcTypes = YcTypes;
@@ -186,7 +186,7 @@ namespace Phx.Components.Technic.Messages
             DevelopmentMessage = "Diese Fadenführertypen sind für die Maschine nicht erlaubt: {0}";
         }
 
-        public PRE_YcTypeConflictMachineMessage(string YcTypes, IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(Components.Infrastructure.EvidenceMessageKind.TVT, CheckPreConditionsMessageKind.PRE_YcTypeConflictMachine, true)
+        public PRE_YcTypeConflictMachineMessage(string YcTypes, IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(Components.Infrastructure.EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_YcTypeConflictMachine, true)
         {
             this.AddParameter(nameof(YcTypes), YcTypes.ToString());
             this.YcTypes = YcTypes;
@@ -213,7 +213,7 @@ namespace Phx.Components.Technic.Messages
     /// </summary>
     public sealed class PRE_NeedleactionForAdfMessage : Components.Infrastructure.EvidenceMessage
     {
-        public PRE_NeedleactionForAdfMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.TVT, CheckPreConditionsMessageKind.PRE_NeedleactionForAdf, true)
+        public PRE_NeedleactionForAdfMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NeedleactionForAdf, true)
         {
             if (pinPosition.HasValue)
             {
@@ -224,7 +224,7 @@ namespace Phx.Components.Technic.Messages
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
 
-        public PRE_NeedleactionForAdfMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.TVT, CheckPreConditionsMessageKind.PRE_NeedleactionForAdf, true)
+        public PRE_NeedleactionForAdfMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NeedleactionForAdf, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
             DevelopmentMessage = "Nadelaktionen 'Schussfaden / Umhängen nach hinten/vorne mit Flottung' nur bei ADF-Maschinen erlaubt";
@@ -232,7 +232,7 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(x => BackReferenceStateSelections.SelectionQueries.Add(x));
         }
 
-        public PRE_NeedleactionForAdfMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(Components.Infrastructure.EvidenceMessageKind.TVT, CheckPreConditionsMessageKind.PRE_NeedleactionForAdf, true)
+        public PRE_NeedleactionForAdfMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(Components.Infrastructure.EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NeedleactionForAdf, true)
         {
             DevelopmentMessage = "Nadelaktionen 'Schussfaden / Umhängen nach hinten/vorne mit Flottung' nur bei ADF-Maschinen erlaubt";
             Context = new(context);
@@ -258,7 +258,7 @@ namespace Phx.Components.Technic.Messages
     /// </summary>
     public sealed class PRE_NeedleActionWrongCombinationMessage : Components.Infrastructure.EvidenceMessage
     {
-        public PRE_NeedleActionWrongCombinationMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.TVT, CheckPreConditionsMessageKind.PRE_NeedleActionWrongCombination, true)
+        public PRE_NeedleActionWrongCombinationMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NeedleActionWrongCombination, true)
         {
             if (pinPosition.HasValue)
             {
@@ -269,7 +269,7 @@ namespace Phx.Components.Technic.Messages
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
 
-        public PRE_NeedleActionWrongCombinationMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.TVT, CheckPreConditionsMessageKind.PRE_NeedleActionWrongCombination, true)
+        public PRE_NeedleActionWrongCombinationMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NeedleActionWrongCombination, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
             DevelopmentMessage = "Die Nadelauswahl beinhaltet ungültige Kombinationen (z.B. Umhängen und Stricken in einer Reihe)";
@@ -277,7 +277,7 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(x => BackReferenceStateSelections.SelectionQueries.Add(x));
         }
 
-        public PRE_NeedleActionWrongCombinationMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(Components.Infrastructure.EvidenceMessageKind.TVT, CheckPreConditionsMessageKind.PRE_NeedleActionWrongCombination, true)
+        public PRE_NeedleActionWrongCombinationMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(Components.Infrastructure.EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NeedleActionWrongCombination, true)
         {
             DevelopmentMessage = "Die Nadelauswahl beinhaltet ungültige Kombinationen (z.B. Umhängen und Stricken in einer Reihe)";
             Context = new(context);
@@ -299,7 +299,7 @@ namespace Phx.Components.Technic.Messages
     /// </summary>
     public sealed class PRE_NeedleActionAuxNeedleBedMessage : Components.Infrastructure.EvidenceMessage
     {
-        public PRE_NeedleActionAuxNeedleBedMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.TVT, CheckPreConditionsMessageKind.PRE_NeedleActionAuxNeedleBed, true)
+        public PRE_NeedleActionAuxNeedleBedMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NeedleActionAuxNeedleBed, true)
         {
             if (pinPosition.HasValue)
             {
@@ -310,7 +310,7 @@ namespace Phx.Components.Technic.Messages
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
 
-        public PRE_NeedleActionAuxNeedleBedMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.TVT, CheckPreConditionsMessageKind.PRE_NeedleActionAuxNeedleBed, true)
+        public PRE_NeedleActionAuxNeedleBedMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NeedleActionAuxNeedleBed, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
             DevelopmentMessage = "Nadelaktionen für Zusatznadelbetten gefunden, obwohl die ausgewählte Maschine nur 2 Nadelbetten hat";
@@ -318,7 +318,7 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(x => BackReferenceStateSelections.SelectionQueries.Add(x));
         }
 
-        public PRE_NeedleActionAuxNeedleBedMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(Components.Infrastructure.EvidenceMessageKind.TVT, CheckPreConditionsMessageKind.PRE_NeedleActionAuxNeedleBed, true)
+        public PRE_NeedleActionAuxNeedleBedMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(Components.Infrastructure.EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NeedleActionAuxNeedleBed, true)
         {
             DevelopmentMessage = "Nadelaktionen für Zusatznadelbetten gefunden, obwohl die ausgewählte Maschine nur 2 Nadelbetten hat";
             Context = new(context);
@@ -342,7 +342,7 @@ namespace Phx.Components.Technic.Messages
     /// </summary>
     public sealed class PRE_CountSysFuncExceededMessage : Components.Infrastructure.EvidenceMessage
     {
-        public PRE_CountSysFuncExceededMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.TVT, CheckPreConditionsMessageKind.PRE_CountSysFuncExceeded, true)
+        public PRE_CountSysFuncExceededMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_CountSysFuncExceeded, true)
         {
             if (pinPosition.HasValue)
             {
@@ -353,7 +353,7 @@ namespace Phx.Components.Technic.Messages
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
 
-        public PRE_CountSysFuncExceededMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.TVT, CheckPreConditionsMessageKind.PRE_CountSysFuncExceeded, true)
+        public PRE_CountSysFuncExceededMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_CountSysFuncExceeded, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
             DevelopmentMessage = "Maximale Anzahl der Systemfunktionen pro Reihe überschritten";
@@ -361,7 +361,7 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(x => BackReferenceStateSelections.SelectionQueries.Add(x));
         }
 
-        public PRE_CountSysFuncExceededMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(Components.Infrastructure.EvidenceMessageKind.TVT, CheckPreConditionsMessageKind.PRE_CountSysFuncExceeded, true)
+        public PRE_CountSysFuncExceededMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(Components.Infrastructure.EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_CountSysFuncExceeded, true)
         {
             DevelopmentMessage = "Maximale Anzahl der Systemfunktionen pro Reihe überschritten";
             Context = new(context);
@@ -383,14 +383,14 @@ namespace Phx.Components.Technic.Messages
     /// </summary>
     public sealed class PRE_ClampDisabledAfterKnitInConflictMessage : Components.Infrastructure.EvidenceMessage
     {
-        public PRE_ClampDisabledAfterKnitInConflictMessage(Position<uint> pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.TVT, CheckPreConditionsMessageKind.PRE_ClampDisabledAfterKnitInConflict, true)
+        public PRE_ClampDisabledAfterKnitInConflictMessage(Position<uint> pinPosition) : base(Components.Infrastructure.EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_ClampDisabledAfterKnitInConflict, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
             // The text is fixed and has no placeholders, so no parameter is added.
             DevelopmentMessage = "Konfiguration: Falsches Modul für 'Einstricken vor Anfang' zugewiesen. Bei deaktivierter Einstellung 'Klemmen nach Einstricken der Fadenführer deaktivieren' darf das Einstrickmodul folgende Sintralbefehle nicht enthalten: Y-CR0L Y-CR0R.";
         }
 
-        public PRE_ClampDisabledAfterKnitInConflictMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(Components.Infrastructure.EvidenceMessageKind.TVT, CheckPreConditionsMessageKind.PRE_ClampDisabledAfterKnitInConflict, true)
+        public PRE_ClampDisabledAfterKnitInConflictMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(Components.Infrastructure.EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_ClampDisabledAfterKnitInConflict, true)
         {
             if (pinPositions != null)
             {

@@ -17,7 +17,7 @@ namespace Phx.Components.Technic.Messages
         /// ready-made pin tuples. All of them raise a Warning of the same kind.
         /// </summary>
         public STG_PlueschNoValidNeedleSelectionMessage(object context, string selectionQuery, Position<uint>? pinPosition) :
-            base(EvidenceMessageKind.Warning, ProcessUnitStrokeGenerationMessageKind.STG_PlueschNoValidNeedleSelection, true)
+            base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_PlueschNoValidNeedleSelection, true)
         {
             // A null position is skipped here, so this overload can leave PinPositions with no
             // entry from this call.
@@ -38,7 +38,7 @@ namespace Phx.Components.Technic.Messages
         /// Position&lt;uint&gt; is not nullable here, so this overload always adds exactly one pin.
         /// </summary>
         public STG_PlueschNoValidNeedleSelectionMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) :
-            base(EvidenceMessageKind.Warning, ProcessUnitStrokeGenerationMessageKind.STG_PlueschNoValidNeedleSelection, true)
+            base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_PlueschNoValidNeedleSelection, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Die Nadelauswahl des ersten und zweiten Plüschsystems ist nicht identisch.";
@@ -53,7 +53,7 @@ namespace Phx.Components.Technic.Messages
         /// which the Position-based overloads cannot express.
         /// </summary>
         public STG_PlueschNoValidNeedleSelectionMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)>? pinPositions) :
-            base(EvidenceMessageKind.Warning, ProcessUnitStrokeGenerationMessageKind.STG_PlueschNoValidNeedleSelection, true)
+            base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_PlueschNoValidNeedleSelection, true)
         {
             DevelopmentMessage = "Die Nadelauswahl des ersten und zweiten Plüschsystems ist nicht identisch.";
             Context = new(context);
@@ -89,7 +89,7 @@ namespace Phx.Components.Technic.Messages
         /// NullReferenceException at the ToString call, before any pin or query is recorded.
         /// </summary>
         public STG_StitchCamMaxStitchLengthMessage(string MaxStitchLength, object context, string selectionQuery, Position<uint>? pinPosition) :
-            base(EvidenceMessageKind.Warning, ProcessUnitStrokeGenerationMessageKind.STG_StitchCamMaxStitchLength, true)
+            base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_StitchCamMaxStitchLength, true)
         {
             // The text below has a single placeholder, {0}, and this is the only parameter added,
             // so a second placeholder would need a second AddParameter call. Calling ToString on a
@@ -110,7 +110,7 @@ namespace Phx.Components.Technic.Messages
         /// This overload always adds exactly one pin, taken from the non-nullable position.
         /// </summary>
         public STG_StitchCamMaxStitchLengthMessage(string MaxStitchLength, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) :
-            base(EvidenceMessageKind.Warning, ProcessUnitStrokeGenerationMessageKind.STG_StitchCamMaxStitchLength, true)
+            base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_StitchCamMaxStitchLength, true)
         {
             AddParameter("MaxStitchLength", MaxStitchLength.ToString());
             this.MaxStitchLength = MaxStitchLength;
@@ -124,7 +124,7 @@ namespace Phx.Components.Technic.Messages
         /// the queries remain.
         /// </summary>
         public STG_StitchCamMaxStitchLengthMessage(string MaxStitchLength, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)>? pinPositions) :
-            base(EvidenceMessageKind.Warning, ProcessUnitStrokeGenerationMessageKind.STG_StitchCamMaxStitchLength, true)
+            base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_StitchCamMaxStitchLength, true)
         {
             AddParameter("MaxStitchLength", MaxStitchLength.ToString());
             this.MaxStitchLength = MaxStitchLength;
@@ -156,7 +156,7 @@ namespace Phx.Components.Technic.Messages
         /// SystemNumber throws at the ToString call before anything else is stored.
         /// </summary>
         public STG_HoldingDeepInSystemNotPossibleMessage(string SystemNumber, object context, string selectionQuery, Position<uint>? pinPosition) :
-            base(EvidenceMessageKind.Warning, ProcessUnitStrokeGenerationMessageKind.STG_HoldingDeepInSystemNotPossible, true)
+            base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_HoldingDeepInSystemNotPossible, true)
         {
             // This single parameter is the only value for the {0} in the text, e.g. "3" gives "Das
             // System 3 kann nicht tiefhalten".
@@ -174,7 +174,7 @@ namespace Phx.Components.Technic.Messages
         /// This overload always adds exactly one pin.
         /// </summary>
         public STG_HoldingDeepInSystemNotPossibleMessage(string SystemNumber, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) :
-            base(EvidenceMessageKind.Warning, ProcessUnitStrokeGenerationMessageKind.STG_HoldingDeepInSystemNotPossible, true)
+            base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_HoldingDeepInSystemNotPossible, true)
         {
             AddParameter("SystemNumber", SystemNumber.ToString());
             this.SystemNumber = SystemNumber;
@@ -184,7 +184,7 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);
         }
         public STG_HoldingDeepInSystemNotPossibleMessage(string SystemNumber, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)>? pinPositions) :
-            base(EvidenceMessageKind.Warning, ProcessUnitStrokeGenerationMessageKind.STG_HoldingDeepInSystemNotPossible, true)
+            base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_HoldingDeepInSystemNotPossible, true)
         {
             AddParameter("SystemNumber", SystemNumber.ToString());
             this.SystemNumber = SystemNumber;
@@ -211,7 +211,7 @@ namespace Phx.Components.Technic.Messages
         /// text has no placeholder.
         /// </summary>
         public STG_PlatingYarnInRowWithDifferentPresserFootSettingMessage(object context, string selectionQuery, Position<uint>? pinPosition) :
-            base(EvidenceMessageKind.Warning, ProcessUnitStrokeGenerationMessageKind.STG_PlatingYarnInRowWithDifferentPresserFootSetting, true)
+            base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_PlatingYarnInRowWithDifferentPresserFootSetting, true)
         {
             if (pinPosition is not null)
             {
@@ -222,7 +222,7 @@ namespace Phx.Components.Technic.Messages
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public STG_PlatingYarnInRowWithDifferentPresserFootSettingMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) :
-            base(EvidenceMessageKind.Warning, ProcessUnitStrokeGenerationMessageKind.STG_PlatingYarnInRowWithDifferentPresserFootSetting, true)
+            base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_PlatingYarnInRowWithDifferentPresserFootSetting, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Es kommen Plattierfarben mit widersprüchlichen Einstreifervorgaben vor.";
@@ -230,7 +230,7 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);
         }
         public STG_PlatingYarnInRowWithDifferentPresserFootSettingMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)>? pinPositions) :
-            base(EvidenceMessageKind.Warning, ProcessUnitStrokeGenerationMessageKind.STG_PlatingYarnInRowWithDifferentPresserFootSetting, true)
+            base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_PlatingYarnInRowWithDifferentPresserFootSetting, true)
         {
             DevelopmentMessage = "Es kommen Plattierfarben mit widersprüchlichen Einstreifervorgaben vor.";
             Context = new(context);
@@ -255,7 +255,7 @@ namespace Phx.Components.Technic.Messages
         /// other warning in this file passes true. Keep all three overloads in step if it changes.
         /// </summary>
         public STG_UsageOfQsInRowWithNeedleSelectionMessage(object context, string selectionQuery, Position<uint>? pinPosition) :
-            base(EvidenceMessageKind.Warning, ProcessUnitStrokeGenerationMessageKind.STG_UsageOfQsInRowWithNeedleSelection, false)
+            base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_UsageOfQsInRowWithNeedleSelection, false)
         {
             if (pinPosition is not null)
             {
@@ -266,7 +266,7 @@ namespace Phx.Components.Technic.Messages
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public STG_UsageOfQsInRowWithNeedleSelectionMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) :
-            base(EvidenceMessageKind.Warning, ProcessUnitStrokeGenerationMessageKind.STG_UsageOfQsInRowWithNeedleSelection, false)
+            base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_UsageOfQsInRowWithNeedleSelection, false)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Es wird eine Schussfunktion Qs in Verbindung mit einer Nadelauswahl verwendet. Dies ist nicht empfohlen.";
@@ -274,7 +274,7 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);
         }
         public STG_UsageOfQsInRowWithNeedleSelectionMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)>? pinPositions) :
-            base(EvidenceMessageKind.Warning, ProcessUnitStrokeGenerationMessageKind.STG_UsageOfQsInRowWithNeedleSelection, false)
+            base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_UsageOfQsInRowWithNeedleSelection, false)
         {
             DevelopmentMessage = "Es wird eine Schussfunktion Qs in Verbindung mit einer Nadelauswahl verwendet. Dies ist nicht empfohlen.";
             Context = new(context);
@@ -299,7 +299,7 @@ namespace Phx.Components.Technic.Messages
         /// substitution.
         /// </summary>
         public STG_UsageOfWeftNeedleActionWithoutWeftOfYcMessage(object context, string selectionQuery, Position<uint>? pinPosition) :
-            base(EvidenceMessageKind.Warning, ProcessUnitStrokeGenerationMessageKind.STG_UsageOfWeftNeedleActionWithoutWeftOfYc, true)
+            base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_UsageOfWeftNeedleActionWithoutWeftOfYc, true)
         {
             if (pinPosition is not null)
             {
@@ -310,7 +310,7 @@ namespace Phx.Components.Technic.Messages
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public STG_UsageOfWeftNeedleActionWithoutWeftOfYcMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) :
-            base(EvidenceMessageKind.Warning, ProcessUnitStrokeGenerationMessageKind.STG_UsageOfWeftNeedleActionWithoutWeftOfYc, true)
+            base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_UsageOfWeftNeedleActionWithoutWeftOfYc, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Es ist eine 'Nadelaktion mit Schussfunktion' eingetragen ohne, dass ein Fadenführer als 'Schuss' verwendet wird.";
@@ -318,7 +318,7 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);
         }
         public STG_UsageOfWeftNeedleActionWithoutWeftOfYcMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)>? pinPositions) :
-            base(EvidenceMessageKind.Warning, ProcessUnitStrokeGenerationMessageKind.STG_UsageOfWeftNeedleActionWithoutWeftOfYc, true)
+            base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_UsageOfWeftNeedleActionWithoutWeftOfYc, true)
         {
             DevelopmentMessage = "Es ist eine 'Nadelaktion mit Schussfunktion' eingetragen ohne, dass ein Fadenführer als 'Schuss' verwendet wird.";
             Context = new(context);
@@ -342,7 +342,7 @@ namespace Phx.Components.Technic.Messages
         /// Same three-overload layout; no parameters are added.
         /// </summary>
         public STG_MachineTypeCanNotSplitMessage(object context, string selectionQuery, Position<uint>? pinPosition) :
-            base(EvidenceMessageKind.Warning, ProcessUnitStrokeGenerationMessageKind.STG_MachineTypeCanNotSplit, true)
+            base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_MachineTypeCanNotSplit, true)
         {
             if (pinPosition is not null)
             {
@@ -353,7 +353,7 @@ namespace Phx.Components.Technic.Messages
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public STG_MachineTypeCanNotSplitMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) :
-            base(EvidenceMessageKind.Warning, ProcessUnitStrokeGenerationMessageKind.STG_MachineTypeCanNotSplit, true)
+            base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_MachineTypeCanNotSplit, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Die aktuelle Maschine kann die Nadelaktion Split nicht stricken.";
@@ -361,7 +361,7 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);
         }
         public STG_MachineTypeCanNotSplitMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)>? pinPositions) :
-            base(EvidenceMessageKind.Warning, ProcessUnitStrokeGenerationMessageKind.STG_MachineTypeCanNotSplit, true)
+            base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_MachineTypeCanNotSplit, true)
         {
             DevelopmentMessage = "Die aktuelle Maschine kann die Nadelaktion Split nicht stricken.";
             Context = new(context);
@@ -385,7 +385,7 @@ namespace Phx.Components.Technic.Messages
         /// Same three-overload layout; no parameters are added.
         /// </summary>
         public STG_MachineCanNotKnitPtsMessage(object context, string selectionQuery, Position<uint>? pinPosition) :
-            base(EvidenceMessageKind.Warning, ProcessUnitStrokeGenerationMessageKind.STG_MachineCanNotKnitPts, true)
+            base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_MachineCanNotKnitPts, true)
         {
             if (pinPosition is not null)
             {
@@ -396,7 +396,7 @@ namespace Phx.Components.Technic.Messages
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public STG_MachineCanNotKnitPtsMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) :
-            base(EvidenceMessageKind.Warning, ProcessUnitStrokeGenerationMessageKind.STG_MachineCanNotKnitPts, true)
+            base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_MachineCanNotKnitPts, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Die aktuelle Maschine kann nicht mehrere Maschenlängen stricken (PTS).";
@@ -404,7 +404,7 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);
         }
         public STG_MachineCanNotKnitPtsMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)>? pinPositions) :
-            base(EvidenceMessageKind.Warning, ProcessUnitStrokeGenerationMessageKind.STG_MachineCanNotKnitPts, true)
+            base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_MachineCanNotKnitPts, true)
         {
             DevelopmentMessage = "Die aktuelle Maschine kann nicht mehrere Maschenlängen stricken (PTS).";
             Context = new(context);

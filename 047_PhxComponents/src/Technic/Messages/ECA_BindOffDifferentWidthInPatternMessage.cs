@@ -13,7 +13,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class ECA_BindOffDifferentWidthInPatternMessage : EvidenceMessage
 {
     public ECA_BindOffDifferentWidthInPatternMessage(string CaName, int CaColumn, object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.ProcessUnitExpandCa,
+        : base(EvidenceMessageKind.ECA,
             ProcessUnitExpandCaMessageKind.ECA_BindOffDifferentWidthInPattern, true)
     {
         // The adding order matches the text: CaName is {0} and CaColumn is {1}. CaName must not be
@@ -37,7 +37,7 @@ public sealed class ECA_BindOffDifferentWidthInPatternMessage : EvidenceMessage
 
     public ECA_BindOffDifferentWidthInPatternMessage(string CaName, int CaColumn, object context,
         IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ProcessUnitExpandCa,
+        : base(EvidenceMessageKind.ECA,
             ProcessUnitExpandCaMessageKind.ECA_BindOffDifferentWidthInPattern, true)
     {
         AddParameter("CaName", CaName.ToString());
@@ -55,7 +55,7 @@ public sealed class ECA_BindOffDifferentWidthInPatternMessage : EvidenceMessage
     public ECA_BindOffDifferentWidthInPatternMessage(string CaName, int CaColumn, object context,
         IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.ProcessUnitExpandCa,
+        : base(EvidenceMessageKind.ECA,
             ProcessUnitExpandCaMessageKind.ECA_BindOffDifferentWidthInPattern, true)
     {
         AddParameter("CaName", CaName.ToString());

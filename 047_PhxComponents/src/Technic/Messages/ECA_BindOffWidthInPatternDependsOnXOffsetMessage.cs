@@ -20,9 +20,9 @@ namespace Phx.Components.Technic.Messages
             string selectionQuery,
             Data.Position<uint>? pinPosition)
             : base(
-                kind: EvidenceMessageKind.Element,
-                type: ProcessUnitExpandCaMessageKind.ECA_BindOffWidthInPatternDependsOnXOffset,
-                markAsFinalMessage: true)
+                EvidenceMessageKind.ECA,
+                ProcessUnitExpandCaMessageKind.ECA_BindOffWidthInPatternDependsOnXOffset,
+                true)
         {
             // The two parameters fill {0} and {1} of the text in the order added, so reordering
             // these lines swaps name and column in the output. A null CaName throws here.
@@ -53,9 +53,9 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             Data.Position<uint> pinPosition)
             : base(
-                kind: EvidenceMessageKind.Element,
-                type: ProcessUnitExpandCaMessageKind.ECA_BindOffWidthInPatternDependsOnXOffset,
-                markAsFinalMessage: true)
+                EvidenceMessageKind.ECA,
+                ProcessUnitExpandCaMessageKind.ECA_BindOffWidthInPatternDependsOnXOffset,
+                true)
         {
             this.AddParameter("CaName", CaName.ToString());
             this.AddParameter("CaColumn", CaColumn.ToString());
@@ -85,9 +85,9 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlKind)>? pinPositions)
             : base(
-                kind: EvidenceMessageKind.Element,
-                type: ProcessUnitExpandCaMessageKind.ECA_BindOffWidthInPatternDependsOnXOffset,
-                markAsFinalMessage: true)
+                EvidenceMessageKind.ECA,
+                ProcessUnitExpandCaMessageKind.ECA_BindOffWidthInPatternDependsOnXOffset,
+                true)
         {
             this.AddParameter("CaName", CaName.ToString());
             this.AddParameter("CaColumn", CaColumn.ToString());

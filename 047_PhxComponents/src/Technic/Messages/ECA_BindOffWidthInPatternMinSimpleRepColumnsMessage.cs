@@ -20,9 +20,9 @@ namespace Phx.Components.Technic.Messages
             string selectionQuery,
             Data.Position<uint>? pinPosition)
             : base(
-                kind: EvidenceMessageKind.Element,
-                type: ProcessUnitExpandCaMessageKind.ECA_BindOffWidthInPatternMinSimpleRepColumns,
-                markAsFinalMessage: true)
+                EvidenceMessageKind.ECA,
+                ProcessUnitExpandCaMessageKind.ECA_BindOffWidthInPatternMinSimpleRepColumns,
+                true)
         {
             // CaName is added before CaColumn, matching the {0} and {1} order in the text below,
             // so keep the two in step. A null CaName throws here, before any state is set.
@@ -52,9 +52,9 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             Data.Position<uint> pinPosition)
             : base(
-                kind: EvidenceMessageKind.Element,
-                type: ProcessUnitExpandCaMessageKind.ECA_BindOffWidthInPatternMinSimpleRepColumns,
-                markAsFinalMessage: true)
+                EvidenceMessageKind.ECA,
+                ProcessUnitExpandCaMessageKind.ECA_BindOffWidthInPatternMinSimpleRepColumns,
+                true)
         {
             this.AddParameter("CaName", CaName.ToString());
             this.AddParameter("CaColumn", CaColumn.ToString());
@@ -78,9 +78,9 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlKind)>? pinPositions)
             : base(
-                kind: EvidenceMessageKind.Element,
-                type: ProcessUnitExpandCaMessageKind.ECA_BindOffWidthInPatternMinSimpleRepColumns,
-                markAsFinalMessage: true)
+                EvidenceMessageKind.ECA,
+                ProcessUnitExpandCaMessageKind.ECA_BindOffWidthInPatternMinSimpleRepColumns,
+                true)
         {
             this.AddParameter("CaName", CaName.ToString());
             this.AddParameter("CaColumn", CaColumn.ToString());

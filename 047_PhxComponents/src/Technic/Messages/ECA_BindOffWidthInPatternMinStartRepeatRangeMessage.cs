@@ -20,9 +20,9 @@ namespace Phx.Components.Technic.Messages
             string selectionQuery,
             Data.Position<uint>? pinPosition)
             : base(
-                kind: EvidenceMessageKind.Element,
-                type: ProcessUnitExpandCaMessageKind.ECA_BindOffWidthInPatternMinStartRepeatRange,
-                markAsFinalMessage: true)
+                EvidenceMessageKind.ECA,
+                ProcessUnitExpandCaMessageKind.ECA_BindOffWidthInPatternMinStartRepeatRange,
+                true)
         {
             // Parameter order must follow the placeholders, CaName for {0} and CaColumn for {1}. A
             // column of 3 is stored as the text "3". A null CaName throws at this call.
@@ -54,9 +54,9 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             Data.Position<uint> pinPosition)
             : base(
-                kind: EvidenceMessageKind.Element,
-                type: ProcessUnitExpandCaMessageKind.ECA_BindOffWidthInPatternMinStartRepeatRange,
-                markAsFinalMessage: true)
+                EvidenceMessageKind.ECA,
+                ProcessUnitExpandCaMessageKind.ECA_BindOffWidthInPatternMinStartRepeatRange,
+                true)
         {
             this.AddParameter("CaName", CaName.ToString());
             this.AddParameter("CaColumn", CaColumn.ToString());
@@ -85,9 +85,9 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlKind)>? pinPositions)
             : base(
-                kind: EvidenceMessageKind.Element,
-                type: ProcessUnitExpandCaMessageKind.ECA_BindOffWidthInPatternMinStartRepeatRange,
-                markAsFinalMessage: true)
+                EvidenceMessageKind.ECA,
+                ProcessUnitExpandCaMessageKind.ECA_BindOffWidthInPatternMinStartRepeatRange,
+                true)
         {
             this.AddParameter("CaName", CaName.ToString());
             this.AddParameter("CaColumn", CaColumn.ToString());

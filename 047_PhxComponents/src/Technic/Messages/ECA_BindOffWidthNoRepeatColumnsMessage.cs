@@ -19,9 +19,9 @@ namespace Phx.Components.Technic.Messages
             string selectionQuery,
             Data.Position<uint>? pinPosition)
             : base(
-                kind: EvidenceMessageKind.Element,
-                type: ProcessUnitExpandCaMessageKind.ECA_BindOffWidthNoRepeatColumns,
-                markAsFinalMessage: true)
+                EvidenceMessageKind.ECA,
+                ProcessUnitExpandCaMessageKind.ECA_BindOffWidthNoRepeatColumns,
+                true)
         {
             // Added in placeholder order, CaName as {0} and CaColumn as {1}. Changing the order
             // here without changing the text would mislabel both values. A null CaName throws.
@@ -50,9 +50,9 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             Data.Position<uint> pinPosition)
             : base(
-                kind: EvidenceMessageKind.Element,
-                type: ProcessUnitExpandCaMessageKind.ECA_BindOffWidthNoRepeatColumns,
-                markAsFinalMessage: true)
+                EvidenceMessageKind.ECA,
+                ProcessUnitExpandCaMessageKind.ECA_BindOffWidthNoRepeatColumns,
+                true)
         {
             this.AddParameter("CaName", CaName.ToString());
             this.AddParameter("CaColumn", CaColumn.ToString());
@@ -76,9 +76,9 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlKind)>? pinPositions)
             : base(
-                kind: EvidenceMessageKind.Element,
-                type: ProcessUnitExpandCaMessageKind.ECA_BindOffWidthNoRepeatColumns,
-                markAsFinalMessage: true)
+                EvidenceMessageKind.ECA,
+                ProcessUnitExpandCaMessageKind.ECA_BindOffWidthNoRepeatColumns,
+                true)
         {
             this.AddParameter("CaName", CaName.ToString());
             this.AddParameter("CaColumn", CaColumn.ToString());

@@ -18,9 +18,9 @@ namespace Phx.Components.Technic.Messages
             string selectionQuery,
             Data.Position<uint>? pinPosition)
             : base(
-                kind: EvidenceMessageKind.Element,
-                type: ProcessUnitExpandCaMessageKind.ECA_CaCheckFailed,
-                markAsFinalMessage: true)
+                EvidenceMessageKind.ECA,
+                ProcessUnitExpandCaMessageKind.ECA_CaCheckFailed,
+                true)
         {
             // The only parameter, filling the quoted {0} in the text below. A null CaName throws
             // before any state is set.
@@ -45,9 +45,9 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             Data.Position<uint> pinPosition)
             : base(
-                kind: EvidenceMessageKind.Element,
-                type: ProcessUnitExpandCaMessageKind.ECA_CaCheckFailed,
-                markAsFinalMessage: true)
+                EvidenceMessageKind.ECA,
+                ProcessUnitExpandCaMessageKind.ECA_CaCheckFailed,
+                true)
         {
             this.AddParameter("CaName", CaName.ToString());
 
@@ -67,9 +67,9 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlKind)>? pinPositions)
             : base(
-                kind: EvidenceMessageKind.Element,
-                type: ProcessUnitExpandCaMessageKind.ECA_CaCheckFailed,
-                markAsFinalMessage: true)
+                EvidenceMessageKind.ECA,
+                ProcessUnitExpandCaMessageKind.ECA_CaCheckFailed,
+                true)
         {
             this.AddParameter("CaName", CaName.ToString());
 

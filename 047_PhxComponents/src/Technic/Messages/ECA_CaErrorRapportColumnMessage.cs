@@ -19,9 +19,9 @@ namespace Phx.Components.Technic.Messages
             string selectionQuery,
             Data.Position<uint>? pinPosition)
             : base(
-                kind: EvidenceMessageKind.Element,
-                type: ProcessUnitExpandCaMessageKind.ECA_CaErrorRapportColumn,
-                markAsFinalMessage: true)
+                EvidenceMessageKind.ECA,
+                ProcessUnitExpandCaMessageKind.ECA_CaErrorRapportColumn,
+                true)
         {
             // The only parameter, feeding the single {0} placeholder. A null CaName throws here.
             this.AddParameter("CaName", CaName.ToString());
@@ -48,9 +48,9 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             Data.Position<uint> pinPosition)
             : base(
-                kind: EvidenceMessageKind.Element,
-                type: ProcessUnitExpandCaMessageKind.ECA_CaErrorRapportColumn,
-                markAsFinalMessage: true)
+                EvidenceMessageKind.ECA,
+                ProcessUnitExpandCaMessageKind.ECA_CaErrorRapportColumn,
+                true)
         {
             this.AddParameter("CaName", CaName.ToString());
 
@@ -72,9 +72,9 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlKind)>? pinPositions)
             : base(
-                kind: EvidenceMessageKind.Element,
-                type: ProcessUnitExpandCaMessageKind.ECA_CaErrorRapportColumn,
-                markAsFinalMessage: true)
+                EvidenceMessageKind.ECA,
+                ProcessUnitExpandCaMessageKind.ECA_CaErrorRapportColumn,
+                true)
         {
             this.AddParameter("CaName", CaName.ToString());
 

@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class ECA_CaNoColorsFoundInPatternMessage : EvidenceMessage
     {
         public ECA_CaNoColorsFoundInPatternMessage(string CaName, int FromVisRowDesignState, int ToVisRowDesignState, Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.Technic, (Enum)ProcessUnitExpandCaMessageKind.ECA_CaNoColorsFoundInPattern)
+            : base(EvidenceMessageKind.ECA, (Enum)ProcessUnitExpandCaMessageKind.ECA_CaNoColorsFoundInPattern, true)
         {
             // The three parameters are added in the order of the {0}, {1} and {2} placeholders in
             // DevelopmentMessage, so keep both in step. CaName must not be null, because
@@ -32,7 +32,7 @@ namespace Phx.Components.Technic.Messages
             this.DevelopmentMessage = "Für ein ColorArrangement wurden mindestens für einen Zyklus keine Reihen erzeugt, da keine der Suchfarben im Muster gefunden wurden. Ca: {0}! DesignState Musterreihe {1} bis {2}";
         }
         public ECA_CaNoColorsFoundInPatternMessage(string CaName, int FromVisRowDesignState, int ToVisRowDesignState, IEnumerable<(UInt32?, UInt32, ControlDataKind?)>? pinPositions)
-          : base(EvidenceMessageKind.Technic, (Enum)ProcessUnitExpandCaMessageKind.ECA_CaNoColorsFoundInPattern)
+          : base(EvidenceMessageKind.ECA, (Enum)ProcessUnitExpandCaMessageKind.ECA_CaNoColorsFoundInPattern, true)
         {
             this.AddParameter("CaName", CaName.ToString());
             this.AddParameter("FromVisRowDesignState", FromVisRowDesignState.ToString());

@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages {
         /// <param name="CaName">The color arrangement name.</param>
         /// <param name="pinPosition">The pin position referencing the cell making use of the unsupported color arrangement.</param>
         public ECA_CaNotSupportedControlColumnDataMessage(string CaName, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitExpandCaMessageKind.ECA_CaNotSupportedControlColumnData, true) {
+            : base(EvidenceMessageKind.ECA, ProcessUnitExpandCaMessageKind.ECA_CaNotSupportedControlColumnData, true) {
             // A null name throws on ToString() before the pin is added.
             AddParameter("CaName", CaName.ToString());
             this.CaName = CaName;
@@ -35,7 +35,7 @@ namespace Phx.Components.Technic.Messages {
         /// <param name="CaName">The color arrangement name.</param>
         /// <param name="pinPositions">The pin positions referencing the cells defining the node making use of the unsupported color arrangement.</param>
         public ECA_CaNotSupportedControlColumnDataMessage(string CaName, IEnumerable<(uint? col, uint row, ControlDataKind? ctrlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.Error, ProcessUnitExpandCaMessageKind.ECA_CaNotSupportedControlColumnData, true) {
+            : base(EvidenceMessageKind.ECA, ProcessUnitExpandCaMessageKind.ECA_CaNotSupportedControlColumnData, true) {
 
             AddParameter("CaName", CaName.ToString());
             this.CaName = CaName;

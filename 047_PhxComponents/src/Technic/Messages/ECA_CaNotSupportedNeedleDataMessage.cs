@@ -18,7 +18,7 @@ namespace Phx.Components.Technic.Messages {
         /// <param name="selectionQuery">Query to the selection whose variant of Color Arrangement is searched for.</param>
         /// <param name="pinPosition">The pin position referencing the cell making use of the unsupported color arrangement.</param>
         public ECA_CaNotSupportedNeedleDataMessage(string CaName, object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitExpandCaMessageKind.ECA_CaNotSupportedNeedleData, true) {
+            : base(EvidenceMessageKind.ECA, ProcessUnitExpandCaMessageKind.ECA_CaNotSupportedNeedleData, true) {
             // Calling ToString() on a null name throws, so CaName is guaranteed non-null after
             // construction.
             AddParameter("CaName", CaName.ToString());
@@ -46,7 +46,7 @@ namespace Phx.Components.Technic.Messages {
         /// <param name="selectionQueryList">Queries to the selections whose variants of Color Arrangement are searched for.</param>
         /// <param name="pinPosition">The pin position referencing the cell making use of the unsupported color arrangement.</param>
         public ECA_CaNotSupportedNeedleDataMessage(string CaName, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitExpandCaMessageKind.ECA_CaNotSupportedNeedleData, true) {
+            : base(EvidenceMessageKind.ECA, ProcessUnitExpandCaMessageKind.ECA_CaNotSupportedNeedleData, true) {
 
             // A null name throws here, before any pin or query is recorded.
             AddParameter("CaName", CaName.ToString());
@@ -70,7 +70,7 @@ namespace Phx.Components.Technic.Messages {
         /// <param name="selectionQueryList">Queries to the selections whose variants of Color Arrangement are searched for.</param>
         /// <param name="pinPositions">The pin positions referencing the cells defining the node making use of the unsupported color arrangement.</param>
         public ECA_CaNotSupportedNeedleDataMessage(string CaName, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? col, uint row, ControlDataKind? ctrlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.Error, ProcessUnitExpandCaMessageKind.ECA_CaNotSupportedNeedleData, true) {
+            : base(EvidenceMessageKind.ECA, ProcessUnitExpandCaMessageKind.ECA_CaNotSupportedNeedleData, true) {
 
             AddParameter("CaName", CaName.ToString());
             this.CaName = CaName;

@@ -18,7 +18,7 @@ namespace Phx.Components.Technic.Messages {
         /// <param name="selectionQuery">Query to the selection whose variant of Color Arrangement is searched for.</param>
         /// <param name="pinPosition">The pin position referencing the cell defining the node making use of the unfound color arrangement</param>
         public ECA_CaRegionNotFoundMessage(string CaName, object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitExpandCaMessageKind.ECA_CaRegionNotFound, true) {
+            : base(EvidenceMessageKind.ECA, ProcessUnitExpandCaMessageKind.ECA_CaRegionNotFound, true) {
             // CaName.ToString() dereferences the name, so a null name throws here before anything
             // is recorded. CaName is therefore never null on a constructed message.
             AddParameter("CaName", CaName.ToString());
@@ -49,7 +49,7 @@ namespace Phx.Components.Technic.Messages {
         /// <param name="selectionQueryList">Query to the selections whose variants of Color Arrangement are searched for.</param>
         /// <param name="pinPosition">The pin position referencing the cell defining the node making use of the unfound color arrangement.</param>
         public ECA_CaRegionNotFoundMessage(string CaName, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitExpandCaMessageKind.ECA_CaRegionNotFound, true) {
+            : base(EvidenceMessageKind.ECA, ProcessUnitExpandCaMessageKind.ECA_CaRegionNotFound, true) {
             AddParameter("CaName", CaName.ToString());
             this.CaName = CaName;
 
@@ -71,7 +71,7 @@ namespace Phx.Components.Technic.Messages {
         /// <param name="selectionQueryList">Queries to the selections whose variants of Color Arrangement are searched for.</param>
         /// <param name="pinPositions">The pin positions referencing the cells defining the node making use of the unfound color arrangement.</param>
         public ECA_CaRegionNotFoundMessage(string CaName, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? col, uint row, ControlDataKind? ctrlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.Error, ProcessUnitExpandCaMessageKind.ECA_CaRegionNotFound, true) {
+            : base(EvidenceMessageKind.ECA, ProcessUnitExpandCaMessageKind.ECA_CaRegionNotFound, true) {
             AddParameter("CaName", CaName.ToString());
             this.CaName = CaName;
 

@@ -17,7 +17,7 @@ namespace Phx.Components.Technic.Messages {
         /// <param name="selectionQuery">Query to the selection whose variant of Color Arrangement is searched for.</param>
         /// <param name="pinPosition">The pin position referencing the cell defining the node making use of the color arrangement.</param>
         public ECA_CaWithWarningsMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitExpandCaMessageKind.ECA_CaWithWarnings, false) {
+            : base(EvidenceMessageKind.ECA, ProcessUnitExpandCaMessageKind.ECA_CaWithWarnings, false) {
             // A null position means the message carries no pin. Otherwise the column is cast to
             // nullable and no control data kind is set.
             if (pinPosition != null) {
@@ -41,7 +41,7 @@ namespace Phx.Components.Technic.Messages {
         /// <param name="selectionQueryList">Queries to the selections whose variants of Color Arrangement are searched for.</param>
         /// <param name="pinPosition">The pin position referencing the cell defining the node making use of the color arrangement.</param>
         public ECA_CaWithWarningsMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitExpandCaMessageKind.ECA_CaWithWarnings, false) {
+            : base(EvidenceMessageKind.ECA, ProcessUnitExpandCaMessageKind.ECA_CaWithWarnings, false) {
             // This overload always adds one pin.
             BackReferencePins.PinPositions.Add(((uint?)pinPosition.X, pinPosition.Y, null));
 
@@ -59,7 +59,7 @@ namespace Phx.Components.Technic.Messages {
         /// <param name="selectionQueryList">Queries to the selections whose variants of Color Arrangement are searched for.</param>
         /// <param name="pinPositions">The pin positions referencing the cells defining the node making use of the color arrangement.</param>
         public ECA_CaWithWarningsMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? col, uint row, ControlDataKind? ctrlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.Error, ProcessUnitExpandCaMessageKind.ECA_CaWithWarnings, false) {
+            : base(EvidenceMessageKind.ECA, ProcessUnitExpandCaMessageKind.ECA_CaWithWarnings, false) {
 
             DevelopmentMessage = "Im Muster sind ColorArrangements zugewiesen, die Warnungen enthalten.";
 

@@ -18,7 +18,7 @@ namespace Phx.Components.Technic.Messages {
         /// <param name="selectionQuery">Query to the selection whose variant of Color Arrangement is searched for.</param>
         /// <param name="pinPosition">The pin position referencing the cell making use of the unsupported color arrangement.</param>
         public ECA_CaWithWarpFunctionFoundMessage(string CaName, object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitExpandCaMessageKind.ECA_CaWithWarpFunctionFound, true) {
+            : base(EvidenceMessageKind.ECA, ProcessUnitExpandCaMessageKind.ECA_CaWithWarpFunctionFound, true) {
             // ToString() on a null name throws, so CaName is never null once the message exists.
             AddParameter("CaName", CaName.ToString());
             this.CaName = CaName;
@@ -45,7 +45,7 @@ namespace Phx.Components.Technic.Messages {
         /// <param name="selectionQueryList">Query to the selections whose variants of Color Arrangement is searched for.</param>
         /// <param name="pinPosition">The pin position referencing the cell making use of the unsupported color arrangement.</param>
         public ECA_CaWithWarpFunctionFoundMessage(string CaName, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitExpandCaMessageKind.ECA_CaWithWarpFunctionFound, true) {
+            : base(EvidenceMessageKind.ECA, ProcessUnitExpandCaMessageKind.ECA_CaWithWarpFunctionFound, true) {
             // A null name fails here before the pin and queries are recorded.
             AddParameter("CaName", CaName.ToString());
             this.CaName = CaName;
@@ -69,7 +69,7 @@ namespace Phx.Components.Technic.Messages {
         /// <param name="selectionQueryList">Queries to the selections whose variant of Color Arrangements are searched for.</param>
         /// <param name="pinPositions">The pin positions referencing the cells making use of the unsupported color arrangement.</param>
         public ECA_CaWithWarpFunctionFoundMessage(string CaName, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? col, uint row, ControlDataKind? ctrlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.Error, ProcessUnitExpandCaMessageKind.ECA_CaWithWarpFunctionFound, true) {
+            : base(EvidenceMessageKind.ECA, ProcessUnitExpandCaMessageKind.ECA_CaWithWarpFunctionFound, true) {
             AddParameter("CaName", CaName.ToString());
             this.CaName = CaName;
 

@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
   public sealed class ECA_CaWrongFabricTypeMessage : EvidenceMessage
   {
     public ECA_CaWrongFabricTypeMessage(string CaName, object context, string selectionQuery, Position<UInt32>? pinPosition)
-      : base(EvidenceMessageKind.Technic, (Enum)ProcessUnitExpandCaMessageKind.ECA_CaWrongFabricType)
+      : base(EvidenceMessageKind.ECA, (Enum)ProcessUnitExpandCaMessageKind.ECA_CaWrongFabricType, true)
     {
       this.AddParameter("CaName", CaName.ToString());
       this.CaName = CaName;
@@ -33,7 +33,7 @@ namespace Phx.Components.Technic.Messages
     }
 
     public ECA_CaWrongFabricTypeMessage(string CaName, object context, IEnumerable<string> selectionQueryList, Position<UInt32> pinPosition)
-      : base(EvidenceMessageKind.Technic, (Enum)ProcessUnitExpandCaMessageKind.ECA_CaWrongFabricType)
+      : base(EvidenceMessageKind.ECA, (Enum)ProcessUnitExpandCaMessageKind.ECA_CaWrongFabricType, true)
     {
       this.AddParameter("CaName", CaName.ToString());
       this.CaName = CaName;
@@ -45,7 +45,7 @@ namespace Phx.Components.Technic.Messages
     }
 
     public ECA_CaWrongFabricTypeMessage(string CaName, object context, IEnumerable<string> selectionQueryList, IEnumerable<(UInt32?, UInt32, ControlDataKind?)>? pinPositions)
-      : base(EvidenceMessageKind.Technic, (Enum)ProcessUnitExpandCaMessageKind.ECA_CaWrongFabricType)
+      : base(EvidenceMessageKind.ECA, (Enum)ProcessUnitExpandCaMessageKind.ECA_CaWrongFabricType, true)
     {
       this.AddParameter("CaName", CaName.ToString());
       this.CaName = CaName;

@@ -12,7 +12,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class ECA_JacEntryNotFoundMessage : EvidenceMessage
 {
     public ECA_JacEntryNotFoundMessage(string CaName, int CaRowNumber, int CaColumn, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ProcessUnitExpandCa,
+        : base(EvidenceMessageKind.ECA,
             ProcessUnitExpandCaMessageKind.ECA_JacEntryNotFound, true)
     {
         // CaName must not be null, because ToString would throw. The adding order CaName,
@@ -32,7 +32,7 @@ public sealed class ECA_JacEntryNotFoundMessage : EvidenceMessage
 
     public ECA_JacEntryNotFoundMessage(string CaName, int CaRowNumber, int CaColumn,
         IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.ProcessUnitExpandCa,
+        : base(EvidenceMessageKind.ECA,
             ProcessUnitExpandCaMessageKind.ECA_JacEntryNotFound, true)
     {
         AddParameter("CaName", CaName.ToString());

@@ -17,7 +17,7 @@ namespace Phx.Components.Technic.Messages {
         /// <param name="selectionQuery">Query to the selection whose variant of Color Arrangement is searched for.</param>
         /// <param name="pinPosition">The pin position referencing the cell defining the node making use of the color arrangement.</param>
         public ECA_JacWithConflictingMLMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitExpandCaMessageKind.ECA_JacWithConflictingML, false) {
+            : base(EvidenceMessageKind.ECA, ProcessUnitExpandCaMessageKind.ECA_JacWithConflictingML, false) {
             // Only a non-null position adds a back reference. Its column is cast to nullable and
             // its control data kind is left null.
             if (pinPosition != null) {
@@ -41,7 +41,7 @@ namespace Phx.Components.Technic.Messages {
         /// <param name="selectionQueryList">Queries to the selections whose variants of Color Arrangement are searched for.</param>
         /// <param name="pinPosition">The pin position referencing the cell defining the node making use of the color arrangement.</param>
         public ECA_JacWithConflictingMLMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitExpandCaMessageKind.ECA_JacWithConflictingML, false) {
+            : base(EvidenceMessageKind.ECA, ProcessUnitExpandCaMessageKind.ECA_JacWithConflictingML, false) {
             // Exactly one pin is always recorded, because the position is not nullable in this
             // overload.
             BackReferencePins.PinPositions.Add(((uint?)pinPosition.X, pinPosition.Y, null));
@@ -60,7 +60,7 @@ namespace Phx.Components.Technic.Messages {
         /// <param name="selectionQueryList">Queries to the selections whose variants of Color Arrangement are searched for.</param>
         /// <param name="pinPositions">The pin positions referencing the cells defining the node making use of the color arrangement.</param>
         public ECA_JacWithConflictingMLMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? col, uint row, ControlDataKind? ctrlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.Error, ProcessUnitExpandCaMessageKind.ECA_JacWithConflictingML, false) {
+            : base(EvidenceMessageKind.ECA, ProcessUnitExpandCaMessageKind.ECA_JacWithConflictingML, false) {
 
             DevelopmentMessage = "Es gibt einen Konflikt bei der Maschenlänge. Diese ist im CA vorhanden und soll auch vom Modul verwendet werden. Es wird die Maschenlänge vom Modul verwendet.";
 

@@ -12,7 +12,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class ECA_KawNotSupportedMessage : EvidenceMessage
 {
     public ECA_KawNotSupportedMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.ProcessUnitExpandCa,
+        : base(EvidenceMessageKind.ECA,
             ProcessUnitExpandCaMessageKind.ECA_KawNotSupported, false)
     {
         // Without a pin the message is still reported, located only through the selection query.
@@ -30,7 +30,7 @@ public sealed class ECA_KawNotSupportedMessage : EvidenceMessage
 
     public ECA_KawNotSupportedMessage(object context,
         IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ProcessUnitExpandCa,
+        : base(EvidenceMessageKind.ECA,
             ProcessUnitExpandCaMessageKind.ECA_KawNotSupported, false)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -43,7 +43,7 @@ public sealed class ECA_KawNotSupportedMessage : EvidenceMessage
     public ECA_KawNotSupportedMessage(object context,
         IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.ProcessUnitExpandCa,
+        : base(EvidenceMessageKind.ECA,
             ProcessUnitExpandCaMessageKind.ECA_KawNotSupported, false)
     {
         DevelopmentMessage = "Knit And Wear is not supported yet.";

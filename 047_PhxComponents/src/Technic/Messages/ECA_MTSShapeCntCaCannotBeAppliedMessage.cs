@@ -18,7 +18,7 @@ namespace Phx.Components.Technic.Messages {
         /// <param name="selectionQuery">Query to the selection whose variant of Color Arrangement is searched for.</param>
         /// <param name="pinPosition">The pin position referencing the cell making use of the color arrangement in its definition.</param>
         public ECA_MTSShapeCntCaCannotBeAppliedMessage(string CaName, object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitExpandCaMessageKind.ECA_MTSShapeCntCaCannotBeApplied, true) {
+            : base(EvidenceMessageKind.ECA, ProcessUnitExpandCaMessageKind.ECA_MTSShapeCntCaCannotBeApplied, true) {
             // Calling ToString() on the name makes a null CaName throw at this point.
             AddParameter("CaName", CaName.ToString());
             this.CaName = CaName;
@@ -46,7 +46,7 @@ namespace Phx.Components.Technic.Messages {
         /// <param name="selectionQueryList">Queries to the selections whose variants of Color Arrangement are searched for.</param>
         /// <param name="pinPosition">The pin position referencing the cell making use of the color arrangement in its definition.</param>
         public ECA_MTSShapeCntCaCannotBeAppliedMessage(string CaName, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitExpandCaMessageKind.ECA_MTSShapeCntCaCannotBeApplied, true) {
+            : base(EvidenceMessageKind.ECA, ProcessUnitExpandCaMessageKind.ECA_MTSShapeCntCaCannotBeApplied, true) {
             // A null name throws here, before anything else is recorded.
             AddParameter("CaName", CaName.ToString());
             this.CaName = CaName;
@@ -69,7 +69,7 @@ namespace Phx.Components.Technic.Messages {
         /// <param name="selectionQueryList">Queries to the selections whose variants of Color Arrangement are searched for.</param>
         /// <param name="pinPositions">The pin positions referencing the cells defining the node making use of the color arrangement.</param>
         public ECA_MTSShapeCntCaCannotBeAppliedMessage(string CaName, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? col, uint row, ControlDataKind? ctrlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.Error, ProcessUnitExpandCaMessageKind.ECA_MTSShapeCntCaCannotBeApplied, true) {
+            : base(EvidenceMessageKind.ECA, ProcessUnitExpandCaMessageKind.ECA_MTSShapeCntCaCannotBeApplied, true) {
             AddParameter("CaName", CaName.ToString());
             this.CaName = CaName;
 

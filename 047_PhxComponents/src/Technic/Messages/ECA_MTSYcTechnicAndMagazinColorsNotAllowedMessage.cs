@@ -19,7 +19,7 @@ namespace Phx.Components.Technic.Messages {
         /// <param name="selectionQuery">Query to the selection whose variant of Color Arrangement is searched for.</param>
         /// <param name="pinPosition">The pin position referencing the cell making use of the unsupported color arrangement.</param>
         public ECA_MTSYcTechnicAndMagazinColorsNotAllowedMessage(string CaName, object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitExpandCaMessageKind.ECA_MTSYcTechnicAndMagazinColorsNotAllowed, true) {
+            : base(EvidenceMessageKind.ECA, ProcessUnitExpandCaMessageKind.ECA_MTSYcTechnicAndMagazinColorsNotAllowed, true) {
             // CaName.ToString() throws on a null name, so the stored CaName is never null.
             AddParameter("CaName", CaName.ToString());
             this.CaName = CaName;
@@ -47,7 +47,7 @@ namespace Phx.Components.Technic.Messages {
         /// <param name="selectionQueryList">Queries to the selections whose variants of Color Arrangement are searched for.</param>
         /// <param name="pinPosition">The pin position referencing the cell making use of the unsupported color arrangement.</param>
         public ECA_MTSYcTechnicAndMagazinColorsNotAllowedMessage(string CaName, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitExpandCaMessageKind.ECA_MTSYcTechnicAndMagazinColorsNotAllowed, true) {
+            : base(EvidenceMessageKind.ECA, ProcessUnitExpandCaMessageKind.ECA_MTSYcTechnicAndMagazinColorsNotAllowed, true) {
             // A null name throws here before the pin or queries are recorded.
             AddParameter("CaName", CaName.ToString());
             this.CaName = CaName;
@@ -70,7 +70,7 @@ namespace Phx.Components.Technic.Messages {
         /// <param name="selectionQueryList">Queries to the selections whose variants of Color Arrangement are searched for.</param>
         /// <param name="pinPositions">The pin positions referencing the cells defining the node making use of the unsupported color arrangement.</param>
         public ECA_MTSYcTechnicAndMagazinColorsNotAllowedMessage(string CaName, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? col, uint row, ControlDataKind? ctrlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.Error, ProcessUnitExpandCaMessageKind.ECA_MTSYcTechnicAndMagazinColorsNotAllowed, true) {
+            : base(EvidenceMessageKind.ECA, ProcessUnitExpandCaMessageKind.ECA_MTSYcTechnicAndMagazinColorsNotAllowed, true) {
             AddParameter("CaName", CaName.ToString());
             this.CaName = CaName;
 

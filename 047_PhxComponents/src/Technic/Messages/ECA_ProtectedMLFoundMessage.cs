@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
   public sealed class ECA_ProtectedMLFoundMessage : EvidenceMessage
   {
     public ECA_ProtectedMLFoundMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-      : base(EvidenceMessageKind.Technic, (Enum)ProcessUnitExpandCaMessageKind.ECA_ProtectedMLFound)
+      : base(EvidenceMessageKind.ECA, (Enum)ProcessUnitExpandCaMessageKind.ECA_ProtectedMLFound, true)
     {
       if (pinPosition != null)
       {
@@ -29,7 +29,7 @@ namespace Phx.Components.Technic.Messages
     }
 
     public ECA_ProtectedMLFoundMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Technic, (Enum)ProcessUnitExpandCaMessageKind.ECA_ProtectedMLFound)
+      : base(EvidenceMessageKind.ECA, (Enum)ProcessUnitExpandCaMessageKind.ECA_ProtectedMLFound, true)
     {
       this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
       this.DevelopmentMessage = "Im angezeigten Bereich wird der geschützte Maschenlängenwert aus dem Muster beibehalten!";
@@ -39,7 +39,7 @@ namespace Phx.Components.Technic.Messages
     }
 
     public ECA_ProtectedMLFoundMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)>? pinPositions)
-      : base(EvidenceMessageKind.Technic, (Enum)ProcessUnitExpandCaMessageKind.ECA_ProtectedMLFound)
+      : base(EvidenceMessageKind.ECA, (Enum)ProcessUnitExpandCaMessageKind.ECA_ProtectedMLFound, true)
     {
       this.DevelopmentMessage = "Im angezeigten Bereich wird der geschützte Maschenlängenwert aus dem Muster beibehalten!";
       this.Context = new WeakReference<object>(context);

@@ -12,7 +12,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class ECA_ShapeCntNotCorrectMessage : EvidenceMessage
 {
     public ECA_ShapeCntNotCorrectMessage(int RowNumber, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ProcessUnitExpandCa,
+        : base(EvidenceMessageKind.ECA,
             ProcessUnitExpandCaMessageKind.ECA_ShapeCntNotCorrect, true)
     {
         // RowNumber is kept both as a string parameter and as a typed property, and the two must
@@ -28,7 +28,7 @@ public sealed class ECA_ShapeCntNotCorrectMessage : EvidenceMessage
 
     public ECA_ShapeCntNotCorrectMessage(int RowNumber,
         IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.ProcessUnitExpandCa,
+        : base(EvidenceMessageKind.ECA,
             ProcessUnitExpandCaMessageKind.ECA_ShapeCntNotCorrect, true)
     {
         AddParameter("RowNumber", RowNumber.ToString());

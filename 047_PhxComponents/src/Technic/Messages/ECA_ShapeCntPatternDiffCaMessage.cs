@@ -13,7 +13,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class ECA_ShapeCntPatternDiffCaMessage : EvidenceMessage
 {
     public ECA_ShapeCntPatternDiffCaMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.ProcessUnitExpandCa,
+        : base(EvidenceMessageKind.ECA,
             ProcessUnitExpandCaMessageKind.ECA_ShapeCntPatternDiffCa, true)
     {
         // A missing pin is allowed, and the single selection query still records where the fault
@@ -33,7 +33,7 @@ public sealed class ECA_ShapeCntPatternDiffCaMessage : EvidenceMessage
 
     public ECA_ShapeCntPatternDiffCaMessage(object context,
         IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ProcessUnitExpandCa,
+        : base(EvidenceMessageKind.ECA,
             ProcessUnitExpandCaMessageKind.ECA_ShapeCntPatternDiffCa, true)
     {
         // The pin is added before the queries. The two collections are independent, so the order
@@ -49,7 +49,7 @@ public sealed class ECA_ShapeCntPatternDiffCaMessage : EvidenceMessage
     public ECA_ShapeCntPatternDiffCaMessage(object context,
         IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.ProcessUnitExpandCa,
+        : base(EvidenceMessageKind.ECA,
             ProcessUnitExpandCaMessageKind.ECA_ShapeCntPatternDiffCa, true)
     {
         DevelopmentMessage =

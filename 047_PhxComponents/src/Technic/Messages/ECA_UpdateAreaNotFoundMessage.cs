@@ -13,7 +13,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class ECA_UpdateAreaNotFoundMessage : EvidenceMessage
 {
     public ECA_UpdateAreaNotFoundMessage(Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ProcessUnitExpandCa,
+        : base(EvidenceMessageKind.ECA,
             ProcessUnitExpandCaMessageKind.ECA_UpdateAreaNotFound, false)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -21,7 +21,7 @@ public sealed class ECA_UpdateAreaNotFoundMessage : EvidenceMessage
     }
 
     public ECA_UpdateAreaNotFoundMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.ProcessUnitExpandCa,
+        : base(EvidenceMessageKind.ECA,
             ProcessUnitExpandCaMessageKind.ECA_UpdateAreaNotFound, false)
     {
         // A null list clears the pins, while an empty one adds none.

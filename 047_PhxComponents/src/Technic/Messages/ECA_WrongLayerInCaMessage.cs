@@ -12,7 +12,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class ECA_WrongLayerInCaMessage : EvidenceMessage
 {
     public ECA_WrongLayerInCaMessage(int RowNumber, int RefNumber, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ProcessUnitExpandCa,
+        : base(EvidenceMessageKind.ECA,
             ProcessUnitExpandCaMessageKind.ECA_WrongLayerInCa, false)
     {
         // RefNumber is the second parameter added, which matches {1} in the text. RowNumber sits
@@ -31,7 +31,7 @@ public sealed class ECA_WrongLayerInCaMessage : EvidenceMessage
 
     public ECA_WrongLayerInCaMessage(int RowNumber, int RefNumber,
         IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.ProcessUnitExpandCa,
+        : base(EvidenceMessageKind.ECA,
             ProcessUnitExpandCaMessageKind.ECA_WrongLayerInCa, false)
     {
         AddParameter("RowNumber", RowNumber.ToString());

@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
   public sealed class EJA_ColorOfJacquardCouldNotBeSummarizedInOneRowMessage : EvidenceMessage
   {
     public EJA_ColorOfJacquardCouldNotBeSummarizedInOneRowMessage(int RowNumber, object context, string selectionQuery, Position<UInt32>? pinPosition)
-      : base(EvidenceMessageKind.Readout, (Enum)ProcessUnitExpandJacquardMessageKind.EJA_ColorOfJacquardCouldNotBeSummarizedInOneRow)
+      : base(EvidenceMessageKind.EJA, (Enum)ProcessUnitExpandJacquardMessageKind.EJA_ColorOfJacquardCouldNotBeSummarizedInOneRow, false)
     {
       this.AddParameter("RowNumber", RowNumber.ToString());
       this.RowNumber = RowNumber;
@@ -32,7 +32,7 @@ namespace Phx.Components.Technic.Messages
     }
 
     public EJA_ColorOfJacquardCouldNotBeSummarizedInOneRowMessage(int RowNumber, object context, IEnumerable<string> selectionQueryList, Position<UInt32> pinPosition)
-      : base(EvidenceMessageKind.Readout, (Enum)ProcessUnitExpandJacquardMessageKind.EJA_ColorOfJacquardCouldNotBeSummarizedInOneRow)
+      : base(EvidenceMessageKind.EJA, (Enum)ProcessUnitExpandJacquardMessageKind.EJA_ColorOfJacquardCouldNotBeSummarizedInOneRow, false)
     {
       this.AddParameter("RowNumber", RowNumber.ToString());
       this.RowNumber = RowNumber;
@@ -44,7 +44,7 @@ namespace Phx.Components.Technic.Messages
     }
 
     public EJA_ColorOfJacquardCouldNotBeSummarizedInOneRowMessage(int RowNumber, object context, IEnumerable<string> selectionQueryList, IEnumerable<(UInt32?, UInt32, ControlDataKind?)>? pinPositions)
-      : base(EvidenceMessageKind.Readout, (Enum)ProcessUnitExpandJacquardMessageKind.EJA_ColorOfJacquardCouldNotBeSummarizedInOneRow)
+      : base(EvidenceMessageKind.EJA, (Enum)ProcessUnitExpandJacquardMessageKind.EJA_ColorOfJacquardCouldNotBeSummarizedInOneRow, false)
     {
       this.AddParameter("RowNumber", RowNumber.ToString());
       this.RowNumber = RowNumber;

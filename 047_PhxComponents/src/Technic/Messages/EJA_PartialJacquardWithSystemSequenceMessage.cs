@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
   public sealed class EJA_PartialJacquardWithSystemSequenceMessage : EvidenceMessage
   {
     public EJA_PartialJacquardWithSystemSequenceMessage(object context, string selectionQuery, Position<UInt32>? pinPosition)
-      : base(EvidenceMessageKind.Readout, (Enum)ProcessUnitExpandJacquardMessageKind.EJA_PartialJacquardWithSystemSequence)
+      : base(EvidenceMessageKind.EJA, (Enum)ProcessUnitExpandJacquardMessageKind.EJA_PartialJacquardWithSystemSequence, false)
     {
       // A missing position yields a message without pins, but it still has its selection query.
       if (pinPosition != null)
@@ -30,7 +30,7 @@ namespace Phx.Components.Technic.Messages
     }
 
     public EJA_PartialJacquardWithSystemSequenceMessage(object context, IEnumerable<string> selectionQueryList, Position<UInt32> pinPosition)
-      : base(EvidenceMessageKind.Readout, (Enum)ProcessUnitExpandJacquardMessageKind.EJA_PartialJacquardWithSystemSequence)
+      : base(EvidenceMessageKind.EJA, (Enum)ProcessUnitExpandJacquardMessageKind.EJA_PartialJacquardWithSystemSequence, false)
     {
       this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
       this.DevelopmentMessage = "A Jacquard with System Sequence was not assigned over the whole with of the pattern. The System Sequence was ignored.";
@@ -40,7 +40,7 @@ namespace Phx.Components.Technic.Messages
     }
 
     public EJA_PartialJacquardWithSystemSequenceMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(UInt32?, UInt32, ControlDataKind?)>? pinPositions)
-      : base(EvidenceMessageKind.Readout, (Enum)ProcessUnitExpandJacquardMessageKind.EJA_PartialJacquardWithSystemSequence)
+      : base(EvidenceMessageKind.EJA, (Enum)ProcessUnitExpandJacquardMessageKind.EJA_PartialJacquardWithSystemSequence, false)
     {
       this.DevelopmentMessage = "A Jacquard with System Sequence was not assigned over the whole with of the pattern. The System Sequence was ignored.";
       this.Context = new WeakReference<object>(context);

@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
   public sealed class EJA_SystemSequenceAndSecondColorSequenceMessage : EvidenceMessage
   {
     public EJA_SystemSequenceAndSecondColorSequenceMessage(int JacquardNumber, object context, string selectionQuery, Position<UInt32>? pinPosition)
-      : base(EvidenceMessageKind.Readout, (Enum)ProcessUnitExpandJacquardMessageKind.EJA_SystemSequenceAndSecondColorSequence)
+      : base(EvidenceMessageKind.EJA, (Enum)ProcessUnitExpandJacquardMessageKind.EJA_SystemSequenceAndSecondColorSequence, false)
     {
       // JacquardNumber is the only parameter and fills the {0} placeholder of "ID:{0}" in
       // DevelopmentMessage, so it must stay the first parameter added.
@@ -35,7 +35,7 @@ namespace Phx.Components.Technic.Messages
     }
 
     public EJA_SystemSequenceAndSecondColorSequenceMessage(int JacquardNumber, object context, IEnumerable<string> selectionQueryList, Position<UInt32> pinPosition)
-      : base(EvidenceMessageKind.Readout, (Enum)ProcessUnitExpandJacquardMessageKind.EJA_SystemSequenceAndSecondColorSequence)
+      : base(EvidenceMessageKind.EJA, (Enum)ProcessUnitExpandJacquardMessageKind.EJA_SystemSequenceAndSecondColorSequence, false)
     {
       this.AddParameter("JacquardNumber", JacquardNumber.ToString());
       this.JacquardNumber = JacquardNumber;
@@ -47,7 +47,7 @@ namespace Phx.Components.Technic.Messages
     }
 
     public EJA_SystemSequenceAndSecondColorSequenceMessage(int JacquardNumber, object context, IEnumerable<string> selectionQueryList, IEnumerable<(UInt32?, UInt32, ControlDataKind?)>? pinPositions)
-      : base(EvidenceMessageKind.Readout, (Enum)ProcessUnitExpandJacquardMessageKind.EJA_SystemSequenceAndSecondColorSequence)
+      : base(EvidenceMessageKind.EJA, (Enum)ProcessUnitExpandJacquardMessageKind.EJA_SystemSequenceAndSecondColorSequence, false)
     {
       this.AddParameter("JacquardNumber", JacquardNumber.ToString());
       this.JacquardNumber = JacquardNumber;

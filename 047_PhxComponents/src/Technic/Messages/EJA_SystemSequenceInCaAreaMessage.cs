@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
   public sealed class EJA_SystemSequenceInCaAreaMessage : EvidenceMessage
   {
     public EJA_SystemSequenceInCaAreaMessage(object context, string selectionQuery, Position<UInt32>? pinPosition)
-      : base(EvidenceMessageKind.Readout, (Enum)ProcessUnitExpandJacquardMessageKind.EJA_SystemSequenceInCaArea)
+      : base(EvidenceMessageKind.EJA, (Enum)ProcessUnitExpandJacquardMessageKind.EJA_SystemSequenceInCaArea, false)
     {
       // No pin is added when no position is given, and the selection query is added either way.
       if (pinPosition != null)
@@ -29,7 +29,7 @@ namespace Phx.Components.Technic.Messages
     }
 
     public EJA_SystemSequenceInCaAreaMessage(object context, IEnumerable<string> selectionQueryList, Position<UInt32> pinPosition)
-      : base(EvidenceMessageKind.Readout, (Enum)ProcessUnitExpandJacquardMessageKind.EJA_SystemSequenceInCaArea)
+      : base(EvidenceMessageKind.EJA, (Enum)ProcessUnitExpandJacquardMessageKind.EJA_SystemSequenceInCaArea, false)
     {
       this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
       this.DevelopmentMessage = "In rows with Color Arrangements are no Jacquards with System Sequence allowed. The System Sequence was ignored.";
@@ -39,7 +39,7 @@ namespace Phx.Components.Technic.Messages
     }
 
     public EJA_SystemSequenceInCaAreaMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(UInt32?, UInt32, ControlDataKind?)>? pinPositions)
-      : base(EvidenceMessageKind.Readout, (Enum)ProcessUnitExpandJacquardMessageKind.EJA_SystemSequenceInCaArea)
+      : base(EvidenceMessageKind.EJA, (Enum)ProcessUnitExpandJacquardMessageKind.EJA_SystemSequenceInCaArea, false)
     {
       this.DevelopmentMessage = "In rows with Color Arrangements are no Jacquards with System Sequence allowed. The System Sequence was ignored.";
       this.Context = new WeakReference<object>(context);

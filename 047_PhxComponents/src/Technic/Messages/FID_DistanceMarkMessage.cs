@@ -20,7 +20,7 @@ public sealed class FID_DistanceMarkMessage : EvidenceMessage
    /// with 'SelektionQueryList' and 'PinPosition'
    /// </summary>
    public FID_DistanceMarkMessage(object context, string selectionQuery, System.Nullable<Position<uint>> pinPosition)
-      : base(EvidenceMessageKind.Fid, FairIsleDoublingMessageKind.FID_DistanceMark, true)
+      : base(EvidenceMessageKind.FID, FairIsleDoublingMessageKind.FID_DistanceMark, true)
    {
 
       // A null position adds no pin, leaving the selection query as the only reference.
@@ -41,7 +41,7 @@ public sealed class FID_DistanceMarkMessage : EvidenceMessage
    /// with 'SelektionQueryList' and 'PinPosition'
    /// </summary>
    public FID_DistanceMarkMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Fid, FairIsleDoublingMessageKind.FID_DistanceMark, true)
+      : base(EvidenceMessageKind.FID, FairIsleDoublingMessageKind.FID_DistanceMark, true)
    {
 
       // The position is required here, so one pin is always present.
@@ -57,7 +57,7 @@ public sealed class FID_DistanceMarkMessage : EvidenceMessage
    /// with 'SelektionQueryList' and 'PinPositions'
    /// </summary>
    public FID_DistanceMarkMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)> pinPositions)
-      : base(EvidenceMessageKind.Fid, FairIsleDoublingMessageKind.FID_DistanceMark, true)
+      : base(EvidenceMessageKind.FID, FairIsleDoublingMessageKind.FID_DistanceMark, true)
    {
       this.DevelopmentMessage = "Zwischen den einzelnen Markierungen müssen sich mindestens 2 Nadeln befinden";
       this.Context = new WeakReference<object>(context);

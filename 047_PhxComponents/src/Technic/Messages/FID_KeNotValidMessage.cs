@@ -19,7 +19,7 @@ public sealed class FID_KeNotValidMessage : EvidenceMessage
    /// with 'PinPosition'
    /// </summary>
    public FID_KeNotValidMessage(Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Fid, FairIsleDoublingMessageKind.FID_KeNotValid, true)
+      : base(EvidenceMessageKind.FID, FairIsleDoublingMessageKind.FID_KeNotValid, true)
    {
 
       // X is cast to uint? to fit the pin tuple. No control data kind belongs to a bare position.
@@ -33,7 +33,7 @@ public sealed class FID_KeNotValidMessage : EvidenceMessage
    /// with 'PinPositions'
    /// </summary>
    public FID_KeNotValidMessage(IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)> pinPositions)
-      : base(EvidenceMessageKind.Fid, FairIsleDoublingMessageKind.FID_KeNotValid, true)
+      : base(EvidenceMessageKind.FID, FairIsleDoublingMessageKind.FID_KeNotValid, true)
    {
 
       // Given tuples are added as they are. A null sequence results in an empty pin list.

@@ -19,7 +19,7 @@ public sealed class FID_KeVariantError1x1Message : EvidenceMessage
    /// with 'PinPosition'
    /// </summary>
    public FID_KeVariantError1x1Message(Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Fid, FairIsleDoublingMessageKind.FID_KeVariantError1x1, true)
+      : base(EvidenceMessageKind.FID, FairIsleDoublingMessageKind.FID_KeVariantError1x1, true)
    {
 
       // One pin with nullable X cast and no control data kind. This is the only location recorded.
@@ -33,7 +33,7 @@ public sealed class FID_KeVariantError1x1Message : EvidenceMessage
    /// with 'PinPositions'
    /// </summary>
    public FID_KeVariantError1x1Message(IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)> pinPositions)
-      : base(EvidenceMessageKind.Fid, FairIsleDoublingMessageKind.FID_KeVariantError1x1, true)
+      : base(EvidenceMessageKind.FID, FairIsleDoublingMessageKind.FID_KeVariantError1x1, true)
    {
 
       // Positions are copied as given. A null sequence leaves the message without any pin.

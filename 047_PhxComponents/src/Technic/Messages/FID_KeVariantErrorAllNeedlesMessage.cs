@@ -19,7 +19,7 @@ public sealed class FID_KeVariantErrorAllNeedlesMessage : EvidenceMessage
    /// with 'PinPosition'
    /// </summary>
    public FID_KeVariantErrorAllNeedlesMessage(Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Fid, FairIsleDoublingMessageKind.FID_KeVariantErrorAllNeedles, true)
+      : base(EvidenceMessageKind.FID, FairIsleDoublingMessageKind.FID_KeVariantErrorAllNeedles, true)
    {
 
       // The single position is stored with X widened to uint? and a null control data kind.
@@ -33,7 +33,7 @@ public sealed class FID_KeVariantErrorAllNeedlesMessage : EvidenceMessage
    /// with 'PinPositions'
    /// </summary>
    public FID_KeVariantErrorAllNeedlesMessage(IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)> pinPositions)
-      : base(EvidenceMessageKind.Fid, FairIsleDoublingMessageKind.FID_KeVariantErrorAllNeedles, true)
+      : base(EvidenceMessageKind.FID, FairIsleDoublingMessageKind.FID_KeVariantErrorAllNeedles, true)
    {
 
       // Each given tuple is kept unchanged. On null the pin list is emptied, so the message

@@ -20,7 +20,7 @@ public sealed class FID_NeedleBedMismatchMessage : EvidenceMessage
    /// with 'SelektionQueryList' and 'PinPosition'
    /// </summary>
    public FID_NeedleBedMismatchMessage(object context, string selectionQuery, System.Nullable<Position<uint>> pinPosition)
-      : base(EvidenceMessageKind.Fid, FairIsleDoublingMessageKind.FID_NeedleBedMismatch, true)
+      : base(EvidenceMessageKind.FID, FairIsleDoublingMessageKind.FID_NeedleBedMismatch, true)
    {
 
       // A missing pin position is allowed. The selection query alone then identifies the place.
@@ -42,7 +42,7 @@ public sealed class FID_NeedleBedMismatchMessage : EvidenceMessage
    /// with 'SelektionQueryList' and 'PinPosition'
    /// </summary>
    public FID_NeedleBedMismatchMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Fid, FairIsleDoublingMessageKind.FID_NeedleBedMismatch, true)
+      : base(EvidenceMessageKind.FID, FairIsleDoublingMessageKind.FID_NeedleBedMismatch, true)
    {
 
       // Non-nullable position, so exactly one pin is added.
@@ -58,7 +58,7 @@ public sealed class FID_NeedleBedMismatchMessage : EvidenceMessage
    /// with 'SelektionQueryList' and 'PinPositions'
    /// </summary>
    public FID_NeedleBedMismatchMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)> pinPositions)
-      : base(EvidenceMessageKind.Fid, FairIsleDoublingMessageKind.FID_NeedleBedMismatch, true)
+      : base(EvidenceMessageKind.FID, FairIsleDoublingMessageKind.FID_NeedleBedMismatch, true)
    {
       this.DevelopmentMessage = "Zugewiesenes Modul enthält Nadelaktionen für Zusatzbetten. Es wird eine Maschine ohne Zusatzbetten verwendet";
       this.Context = new WeakReference<object>(context);

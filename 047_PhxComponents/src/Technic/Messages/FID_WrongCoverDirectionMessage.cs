@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Events;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 
@@ -16,7 +15,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class FID_WrongCoverDirectionMessage : EvidenceMessage
     {
         public FID_WrongCoverDirectionMessage(object context, String selectionQuery, Position<UInt32>? pinPosition)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.VeryImportant, FairIsleDoublingMessageKind.FID_WrongCoverDirection, true)
+            : base(EvidenceMessageKind.FID, FairIsleDoublingMessageKind.FID_WrongCoverDirection, true)
         {
             // A null position adds no pin, leaving the selection query as the only back-reference.
             if (pinPosition.HasValue) BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -32,7 +31,7 @@ namespace Phx.Components.Technic.Messages
         /// appended in list order.
         /// </summary>
         public FID_WrongCoverDirectionMessage(object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.VeryImportant, FairIsleDoublingMessageKind.FID_WrongCoverDirection, true)
+            : base(EvidenceMessageKind.FID, FairIsleDoublingMessageKind.FID_WrongCoverDirection, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -42,7 +41,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public FID_WrongCoverDirectionMessage(object context, IEnumerable<String> selectionQueryList, IEnumerable<(UInt32?, UInt32, ControlDataKind?)>? pinPositions)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.VeryImportant, FairIsleDoublingMessageKind.FID_WrongCoverDirection, true)
+            : base(EvidenceMessageKind.FID, FairIsleDoublingMessageKind.FID_WrongCoverDirection, true)
         {
             DevelopmentMessage = "Die Richtungen der Formmarkierungen sind unterschiedlich";
             // Kept weakly so a stale message cannot hold the pattern object in memory.

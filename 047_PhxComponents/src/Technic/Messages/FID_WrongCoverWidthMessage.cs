@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Events;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 
@@ -16,7 +15,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class FID_WrongCoverWidthMessage : EvidenceMessage
     {
         public FID_WrongCoverWidthMessage(object context, String selectionQuery, Position<UInt32>? pinPosition)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.VeryImportant, FairIsleDoublingMessageKind.FID_WrongCoverWidth, true)
+            : base(EvidenceMessageKind.FID, FairIsleDoublingMessageKind.FID_WrongCoverWidth, true)
         {
             // A missing position is allowed; the pin list then stays as the base left it and only
             // the selection query points into the pattern.
@@ -31,7 +30,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public FID_WrongCoverWidthMessage(object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.VeryImportant, FairIsleDoublingMessageKind.FID_WrongCoverWidth, true)
+            : base(EvidenceMessageKind.FID, FairIsleDoublingMessageKind.FID_WrongCoverWidth, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -45,7 +44,7 @@ namespace Phx.Components.Technic.Messages
         /// unchanged.
         /// </summary>
         public FID_WrongCoverWidthMessage(object context, IEnumerable<String> selectionQueryList, IEnumerable<(UInt32?, UInt32, ControlDataKind?)>? pinPositions)
-            : base(EvidenceMessageKind.Error | EvidenceMessageKind.VeryImportant, FairIsleDoublingMessageKind.FID_WrongCoverWidth, true)
+            : base(EvidenceMessageKind.FID, FairIsleDoublingMessageKind.FID_WrongCoverWidth, true)
         {
             DevelopmentMessage = "Nur Überdeckweite 1 oder 2 in Doublingmarkierungen erlaubt";
             Context = new WeakReference<Object>(context);

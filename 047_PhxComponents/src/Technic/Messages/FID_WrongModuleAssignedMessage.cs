@@ -20,7 +20,7 @@ public sealed class FID_WrongModuleAssignedMessage : EvidenceMessage
    /// with 'SelektionQueryList' and 'PinPosition'
    /// </summary>
    public FID_WrongModuleAssignedMessage(object context, string selectionQuery, System.Nullable<Position<uint>> pinPosition)
-      : base(EvidenceMessageKind.Fid, FairIsleDoublingMessageKind.FID_WrongModuleAssigned, true)
+      : base(EvidenceMessageKind.FID, FairIsleDoublingMessageKind.FID_WrongModuleAssigned, true)
    {
 
       // A null pin position adds no pin back-reference, so the message then points only at the
@@ -44,7 +44,7 @@ public sealed class FID_WrongModuleAssignedMessage : EvidenceMessage
    /// with 'SelektionQueryList' and 'PinPosition'
    /// </summary>
    public FID_WrongModuleAssignedMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Fid, FairIsleDoublingMessageKind.FID_WrongModuleAssigned, true)
+      : base(EvidenceMessageKind.FID, FairIsleDoublingMessageKind.FID_WrongModuleAssigned, true)
    {
 
       // This overload takes a non-nullable position, so exactly one pin is always recorded.
@@ -60,7 +60,7 @@ public sealed class FID_WrongModuleAssignedMessage : EvidenceMessage
    /// with 'SelektionQueryList' and 'PinPositions'
    /// </summary>
    public FID_WrongModuleAssignedMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)> pinPositions)
-      : base(EvidenceMessageKind.Fid, FairIsleDoublingMessageKind.FID_WrongModuleAssigned, true)
+      : base(EvidenceMessageKind.FID, FairIsleDoublingMessageKind.FID_WrongModuleAssigned, true)
    {
       this.DevelopmentMessage = "Allen Formmarkierungen für Doubling muss das gleiche Module zugewiesen sein";
       this.Context = new WeakReference<object>(context);

@@ -20,7 +20,7 @@ public sealed class FID_WrongSteppingMessage : EvidenceMessage
    /// with 'SelektionQueryList' and 'PinPosition'
    /// </summary>
    public FID_WrongSteppingMessage(object context, string selectionQuery, System.Nullable<Position<uint>> pinPosition)
-      : base(EvidenceMessageKind.Fid, FairIsleDoublingMessageKind.FID_WrongStepping, false)
+      : base(EvidenceMessageKind.FID, FairIsleDoublingMessageKind.FID_WrongStepping, false)
    {
 
       // With no pin position, only the selection query locates the problem.
@@ -41,7 +41,7 @@ public sealed class FID_WrongSteppingMessage : EvidenceMessage
    /// with 'SelektionQueryList' and 'PinPosition'
    /// </summary>
    public FID_WrongSteppingMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Fid, FairIsleDoublingMessageKind.FID_WrongStepping, false)
+      : base(EvidenceMessageKind.FID, FairIsleDoublingMessageKind.FID_WrongStepping, false)
    {
 
       // The position is non-nullable here, so one pin is always recorded.
@@ -57,7 +57,7 @@ public sealed class FID_WrongSteppingMessage : EvidenceMessage
    /// with 'SelektionQueryList' and 'PinPositions'
    /// </summary>
    public FID_WrongSteppingMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)> pinPositions)
-      : base(EvidenceMessageKind.Fid, FairIsleDoublingMessageKind.FID_WrongStepping, false)
+      : base(EvidenceMessageKind.FID, FairIsleDoublingMessageKind.FID_WrongStepping, false)
    {
       this.DevelopmentMessage = "Die Formstufung passt nicht zur Summe der Überdeckweiten der Doublingmarkierungen";
       this.Context = new WeakReference<object>(context);

@@ -2,13 +2,9 @@ using System;
 using System.Collections.Generic;
 using Phx.Components;
 using Phx.Components.Infrastructure;
-using Phx.Infrastructure.Scripting;
-using Phx.String;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Extensions;
-using Phx.Infrastructure.Processes;
-using Phx.StyleGraphEditor.Components.ValueEditors;
 
 namespace Phx.Components.Technic.Messages
 {
@@ -25,7 +21,7 @@ namespace Phx.Components.Technic.Messages
         /// a back reference.
         /// </summary>
         public FIX_NoTileFoundMessage(string Name, object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Fatal, ProcessUnitBorderFixationMessageKind.FIX_NoTileFound, false)
+            : base(EvidenceMessageKind.FIX, ProcessUnitBorderFixationMessageKind.FIX_NoTileFound, false)
         {
             // The text below has no placeholder, so Name reaches readers only through this
             // parameter and the Name property.
@@ -47,7 +43,7 @@ namespace Phx.Components.Technic.Messages
         /// Keine freie Kachel gefunden fuer Saum mit Schlitten-Ausrichtung gefunden
         /// </summary>
         public FIX_NoTileFoundMessage(string Name, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Fatal, ProcessUnitBorderFixationMessageKind.FIX_NoTileFound, false)
+            : base(EvidenceMessageKind.FIX, ProcessUnitBorderFixationMessageKind.FIX_NoTileFound, false)
         {
             AddParameter("Name", Name.ToString());
             this.Name = Name;
@@ -66,7 +62,7 @@ namespace Phx.Components.Technic.Messages
         /// Keine freie Kachel gefunden fuer Saum mit Schlitten-Ausrichtung gefunden
         /// </summary>
         public FIX_NoTileFoundMessage(string Name, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
-            : base(EvidenceMessageKind.Fatal, ProcessUnitBorderFixationMessageKind.FIX_NoTileFound, false)
+            : base(EvidenceMessageKind.FIX, ProcessUnitBorderFixationMessageKind.FIX_NoTileFound, false)
         {
             AddParameter("Name", Name.ToString());
             this.Name = Name;
@@ -103,7 +99,7 @@ namespace Phx.Components.Technic.Messages
         /// single pin, and one selection query. Only the kind and the text differ.
         /// </summary>
         public FIX_NoMatchingRowsMessage(string Name, object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Fatal, ProcessUnitBorderFixationMessageKind.FIX_NoMatchingRows, false)
+            : base(EvidenceMessageKind.FIX, ProcessUnitBorderFixationMessageKind.FIX_NoMatchingRows, false)
         {
             AddParameter("Name", Name.ToString());
             this.Name = Name;
@@ -122,7 +118,7 @@ namespace Phx.Components.Technic.Messages
         /// Keine Matching-Reihe im Modul gefunden
         /// </summary>
         public FIX_NoMatchingRowsMessage(string Name, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Fatal, ProcessUnitBorderFixationMessageKind.FIX_NoMatchingRows, false)
+            : base(EvidenceMessageKind.FIX, ProcessUnitBorderFixationMessageKind.FIX_NoMatchingRows, false)
         {
             AddParameter("Name", Name.ToString());
             this.Name = Name;
@@ -140,7 +136,7 @@ namespace Phx.Components.Technic.Messages
         /// Keine Matching-Reihe im Modul gefunden
         /// </summary>
         public FIX_NoMatchingRowsMessage(string Name, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
-            : base(EvidenceMessageKind.Fatal, ProcessUnitBorderFixationMessageKind.FIX_NoMatchingRows, false)
+            : base(EvidenceMessageKind.FIX, ProcessUnitBorderFixationMessageKind.FIX_NoMatchingRows, false)
         {
             AddParameter("Name", Name.ToString());
             this.Name = Name;
@@ -177,7 +173,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         public FIX_LocalizingErrorMessage(string Module, Position<uint> pinPosition
             )
-            : base(EvidenceMessageKind.Fatal, ProcessUnitBorderFixationMessageKind.FIX_LocalizingError, true)
+            : base(EvidenceMessageKind.FIX, ProcessUnitBorderFixationMessageKind.FIX_LocalizingError, true)
         {
             AddParameter("Module", Module.ToString());
 
@@ -189,7 +185,7 @@ namespace Phx.Components.Technic.Messages
 
         public FIX_LocalizingErrorMessage(string Module, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions
             )
-            : base(EvidenceMessageKind.Fatal, ProcessUnitBorderFixationMessageKind.FIX_LocalizingError, true)
+            : base(EvidenceMessageKind.FIX, ProcessUnitBorderFixationMessageKind.FIX_LocalizingError, true)
         {
             AddParameter("Module", Module.ToString());
 
@@ -223,7 +219,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         public FIX_IvalidKnittingElementMessage(string ModuleName, Position<uint> pinPosition
             )
-            : base(EvidenceMessageKind.Fatal, ProcessUnitBorderFixationMessageKind.FIX_IvalidKnittingElement, true)
+            : base(EvidenceMessageKind.FIX, ProcessUnitBorderFixationMessageKind.FIX_IvalidKnittingElement, true)
         {
             AddParameter("ModuleName", ModuleName.ToString());
 
@@ -235,7 +231,7 @@ namespace Phx.Components.Technic.Messages
 
         public FIX_IvalidKnittingElementMessage(string ModuleName, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions
             )
-            : base(EvidenceMessageKind.Fatal, ProcessUnitBorderFixationMessageKind.FIX_IvalidKnittingElement, true)
+            : base(EvidenceMessageKind.FIX, ProcessUnitBorderFixationMessageKind.FIX_IvalidKnittingElement, true)
         {
             AddParameter("ModuleName", ModuleName.ToString());
 
@@ -265,7 +261,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         public FIX_WrongFabricTypeMessage(string Module, Position<uint> pinPosition
             )
-            : base(EvidenceMessageKind.Fatal, ProcessUnitBorderFixationMessageKind.FIX_WrongFabricType, false)
+            : base(EvidenceMessageKind.FIX, ProcessUnitBorderFixationMessageKind.FIX_WrongFabricType, false)
         {
             // Single parameter for the {0} in the text. Module must not be null. Unlike the other
             // Fatal messages in this file, this kind is raised with false as the third base
@@ -279,7 +275,7 @@ namespace Phx.Components.Technic.Messages
 
         public FIX_WrongFabricTypeMessage(string Module, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions
             )
-            : base(EvidenceMessageKind.Fatal, ProcessUnitBorderFixationMessageKind.FIX_WrongFabricType, false)
+            : base(EvidenceMessageKind.FIX, ProcessUnitBorderFixationMessageKind.FIX_WrongFabricType, false)
         {
             AddParameter("Module", Module.ToString());
             this.Module = Module;
@@ -310,7 +306,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         public FIX_KnittingElementNotFoundMessage(Position<uint> pinPosition
             )
-            : base(EvidenceMessageKind.Fatal, ProcessUnitBorderFixationMessageKind.FIX_KnittingElementNotFound, true)
+            : base(EvidenceMessageKind.FIX, ProcessUnitBorderFixationMessageKind.FIX_KnittingElementNotFound, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Knitting element for border fixation not found!";
@@ -318,7 +314,7 @@ namespace Phx.Components.Technic.Messages
 
         public FIX_KnittingElementNotFoundMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions
             )
-            : base(EvidenceMessageKind.Fatal, ProcessUnitBorderFixationMessageKind.FIX_KnittingElementNotFound, true)
+            : base(EvidenceMessageKind.FIX, ProcessUnitBorderFixationMessageKind.FIX_KnittingElementNotFound, true)
         {
             pinPositions?.ForEach(a => BackReferencePins.PinPositions.Add(a));
             // Null clears the pin list instead of throwing.
@@ -339,7 +335,7 @@ namespace Phx.Components.Technic.Messages
         #region Constructor
         public FIX_RegionNotFoundMessage(string Module, Position<uint> pinPosition
             )
-            : base(EvidenceMessageKind.Fatal, ProcessUnitBorderFixationMessageKind.FIX_RegionNotFound, true)
+            : base(EvidenceMessageKind.FIX, ProcessUnitBorderFixationMessageKind.FIX_RegionNotFound, true)
         {
             // Module fills the role of the single {0} in the text. It must not be null.
             AddParameter("Module", Module.ToString());
@@ -351,7 +347,7 @@ namespace Phx.Components.Technic.Messages
 
         public FIX_RegionNotFoundMessage(string Module, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions
             )
-            : base(EvidenceMessageKind.Fatal, ProcessUnitBorderFixationMessageKind.FIX_RegionNotFound, true)
+            : base(EvidenceMessageKind.FIX, ProcessUnitBorderFixationMessageKind.FIX_RegionNotFound, true)
         {
             AddParameter("Module", Module.ToString());
             this.Module = Module;

@@ -24,7 +24,7 @@ namespace Phx.Components.Technic.Messages
 
         public IBO_NotAllPositionsMatchedMessage(string keName, string Suchattribute, object context, string selectionQuery, Phx.Components.Data.Position<uint>? pinPosition)
             :
-            base(EvidenceMessageKind.KnittingPattern, ProcessUnitIntarsiaBorderMessageKind.IBO_NotAllPositionsMatched, true)
+            base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_NotAllPositionsMatched, true)
         {
             // keName and Suchattribute must not be null, because ToString() on a null string
             // throws before the message is built; the parameter names here must match those that
@@ -57,7 +57,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         public IBO_NotAllPositionsMatchedMessage(string keName, string Suchattribute, object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition)
             :
-            base(EvidenceMessageKind.KnittingPattern, ProcessUnitIntarsiaBorderMessageKind.IBO_NotAllPositionsMatched, true)
+            base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_NotAllPositionsMatched, true)
         {
             this.AddParameter("keName", keName.ToString());
             this.AddParameter("Suchattribute", Suchattribute.ToString());
@@ -76,7 +76,7 @@ namespace Phx.Components.Technic.Messages
         }
         public IBO_NotAllPositionsMatchedMessage(string keName, string Suchattribute, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, Phx.Components.Data.PatternData.State.ControlDataKind? cdk)> pinPositions)
             :
-            base(EvidenceMessageKind.KnittingPattern, ProcessUnitIntarsiaBorderMessageKind.IBO_NotAllPositionsMatched, true)
+            base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_NotAllPositionsMatched, true)
         {
             this.AddParameter("keName", keName.ToString());
             this.AddParameter("Suchattribute", Suchattribute.ToString());
@@ -117,7 +117,7 @@ namespace Phx.Components.Technic.Messages
 
         public IBO_WeftYarnAndWeftFixRowsProblemMessage(string keName, object context, string selectionQuery, Phx.Components.Data.Position<uint>? pinPosition)
             :
-            base(EvidenceMessageKind.KnittingPattern, ProcessUnitIntarsiaBorderMessageKind.IBO_WeftYarnAndWeftFixRowsProblem, true)
+            base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_WeftYarnAndWeftFixRowsProblem, true)
         {
             // keName fills {0} in the text below and must not be null.
             this.AddParameter("keName", keName.ToString());
@@ -135,7 +135,7 @@ namespace Phx.Components.Technic.Messages
 
         public IBO_WeftYarnAndWeftFixRowsProblemMessage(string keName, object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition)
             :
-            base(EvidenceMessageKind.KnittingPattern, ProcessUnitIntarsiaBorderMessageKind.IBO_WeftYarnAndWeftFixRowsProblem, true)
+            base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_WeftYarnAndWeftFixRowsProblem, true)
         {
             this.AddParameter("keName", keName.ToString());
 
@@ -151,7 +151,7 @@ namespace Phx.Components.Technic.Messages
 
         public IBO_WeftYarnAndWeftFixRowsProblemMessage(string keName, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, Phx.Components.Data.PatternData.State.ControlDataKind? cdk)> pinPositions)
             :
-            base(EvidenceMessageKind.KnittingPattern, ProcessUnitIntarsiaBorderMessageKind.IBO_WeftYarnAndWeftFixRowsProblem, true)
+            base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_WeftYarnAndWeftFixRowsProblem, true)
         {
             this.AddParameter("keName", keName.ToString());
 
@@ -182,7 +182,7 @@ namespace Phx.Components.Technic.Messages
 
         public IBO_NotEnoughPositionsForIntarsiaBindingEntryMessage(object context, string selectionQuery, Phx.Components.Data.Position<uint>? pinPosition)
             :
-            base(EvidenceMessageKind.KnittingPattern, ProcessUnitIntarsiaBorderMessageKind.IBO_NotEnoughPositionsForIntarsiaBindingEntry, true)
+            base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_NotEnoughPositionsForIntarsiaBindingEntry, true)
         {
             if (pinPosition.HasValue)
                 this.BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -195,7 +195,7 @@ namespace Phx.Components.Technic.Messages
 
         public IBO_NotEnoughPositionsForIntarsiaBindingEntryMessage(object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition)
             :
-            base(EvidenceMessageKind.KnittingPattern, ProcessUnitIntarsiaBorderMessageKind.IBO_NotEnoughPositionsForIntarsiaBindingEntry, true)
+            base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_NotEnoughPositionsForIntarsiaBindingEntry, true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -206,7 +206,7 @@ namespace Phx.Components.Technic.Messages
         }
         public IBO_NotEnoughPositionsForIntarsiaBindingEntryMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, Phx.Components.Data.PatternData.State.ControlDataKind? cdk)> pinPositions)
             :
-            base(EvidenceMessageKind.KnittingPattern, ProcessUnitIntarsiaBorderMessageKind.IBO_NotEnoughPositionsForIntarsiaBindingEntry, true)
+            base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_NotEnoughPositionsForIntarsiaBindingEntry, true)
         {
             // No pin is added before this point, so the only pins are those taken from the list
             // below.
@@ -240,7 +240,7 @@ namespace Phx.Components.Technic.Messages
         public IBO_KeRegionNotFoundMessage(
             string keName, Phx.Components.Data.Position<uint> pinPosition)
             :
-            base(EvidenceMessageKind.KnittingPattern, ProcessUnitIntarsiaBorderMessageKind.IBO_KeRegionNotFound, true)
+            base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_KeRegionNotFound, true)
         {
             this.AddParameter("keName", keName.ToString());
 
@@ -255,7 +255,7 @@ namespace Phx.Components.Technic.Messages
         public IBO_KeRegionNotFoundMessage(
             string keName, IEnumerable<(uint? x, uint y, Phx.Components.Data.PatternData.State.ControlDataKind? cdk)> pinPositions)
             :
-            base(EvidenceMessageKind.KnittingPattern, ProcessUnitIntarsiaBorderMessageKind.IBO_KeRegionNotFound, true)
+            base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_KeRegionNotFound, true)
         {
             this.AddParameter("keName", keName.ToString());
 
@@ -293,7 +293,7 @@ namespace Phx.Components.Technic.Messages
         public IBO_KeWrongFabricTypeMessage(
             string keName, Phx.Components.Data.Position<uint> pinPosition)
             :
-            base(EvidenceMessageKind.KnittingPattern, ProcessUnitIntarsiaBorderMessageKind.IBO_KeWrongFabricType, false)
+            base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_KeWrongFabricType, false)
         {
             this.AddParameter("keName", keName.ToString());
 
@@ -306,7 +306,7 @@ namespace Phx.Components.Technic.Messages
         public IBO_KeWrongFabricTypeMessage(
             string keName, IEnumerable<(uint? x, uint y, Phx.Components.Data.PatternData.State.ControlDataKind? cdk)> pinPositions)
             :
-            base(EvidenceMessageKind.KnittingPattern, ProcessUnitIntarsiaBorderMessageKind.IBO_KeWrongFabricType, false)
+            base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_KeWrongFabricType, false)
         {
             this.AddParameter("keName", keName.ToString());
 
@@ -340,7 +340,7 @@ namespace Phx.Components.Technic.Messages
         public IBO_KeLocalizeFailedMessage(
             string keName, Phx.Components.Data.Position<uint> pinPosition)
             :
-            base(EvidenceMessageKind.KnittingPattern, ProcessUnitIntarsiaBorderMessageKind.IBO_KeLocalizeFailed, true)
+            base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_KeLocalizeFailed, true)
         {
             this.AddParameter("keName", keName.ToString());
 
@@ -353,7 +353,7 @@ namespace Phx.Components.Technic.Messages
         public IBO_KeLocalizeFailedMessage(
             string keName, IEnumerable<(uint? x, uint y, Phx.Components.Data.PatternData.State.ControlDataKind? cdk)> pinPositions)
             :
-            base(EvidenceMessageKind.KnittingPattern, ProcessUnitIntarsiaBorderMessageKind.IBO_KeLocalizeFailed, true)
+            base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_KeLocalizeFailed, true)
         {
             this.AddParameter("keName", keName.ToString());
 
@@ -385,7 +385,7 @@ namespace Phx.Components.Technic.Messages
         public KIS_KeNotInDbMessage(
             Phx.Components.Data.Position<uint> pinPosition)
             :
-            base(EvidenceMessageKind.KnitInBeforeStart, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeNotInDb, false)
+            base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeNotInDb, false)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
 
@@ -394,7 +394,7 @@ namespace Phx.Components.Technic.Messages
         public KIS_KeNotInDbMessage(
             IEnumerable<(uint? x, uint y, Phx.Components.Data.PatternData.State.ControlDataKind? cdk)> pinPositions)
             :
-            base(EvidenceMessageKind.KnitInBeforeStart, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeNotInDb, false)
+            base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeNotInDb, false)
         {
             // A null list leaves the message with no pin back-references.
             if (pinPositions != null)
@@ -425,7 +425,7 @@ namespace Phx.Components.Technic.Messages
 
         public KIS_WrongCarriageDirInKeMessage(string keName, object context, string selectionQuery, Phx.Components.Data.Position<uint>? pinPosition)
             :
-            base(EvidenceMessageKind.KnitInBeforeStart, ProcessUnitKnitInBeforeStartMessageKind.KIS_WrongCarriageDirInKe, true)
+            base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_WrongCarriageDirInKe, true)
         {
             // keName fills {0} in the text below and must not be null.
             this.AddParameter("keName", keName.ToString());
@@ -445,7 +445,7 @@ namespace Phx.Components.Technic.Messages
 
         public KIS_WrongCarriageDirInKeMessage(string keName, object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition)
             :
-            base(EvidenceMessageKind.KnitInBeforeStart, ProcessUnitKnitInBeforeStartMessageKind.KIS_WrongCarriageDirInKe, true)
+            base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_WrongCarriageDirInKe, true)
         {
             this.AddParameter("keName", keName.ToString());
 
@@ -460,7 +460,7 @@ namespace Phx.Components.Technic.Messages
         }
         public KIS_WrongCarriageDirInKeMessage(string keName, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, Phx.Components.Data.PatternData.State.ControlDataKind? cdk)> pinPositions)
             :
-            base(EvidenceMessageKind.KnitInBeforeStart, ProcessUnitKnitInBeforeStartMessageKind.KIS_WrongCarriageDirInKe, true)
+            base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_WrongCarriageDirInKe, true)
         {
             this.AddParameter("keName", keName.ToString());
 

@@ -22,7 +22,7 @@ namespace Phx.Components.Technic.Messages {
             object context,
             string selectionQuery,
             Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitIntarsiaBorderMessageKind.IBO_CreatePatternElementFailed, true) {
+            : base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_CreatePatternElementFailed, true) {
             // Parameters are added in the same order as the {0} and {1} placeholders of
             // DevelopmentMessage, keName first and Suchattribute second.
             AddParameter("keName", keName.ToString());
@@ -48,7 +48,7 @@ namespace Phx.Components.Technic.Messages {
             object context,
             IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitIntarsiaBorderMessageKind.IBO_CreatePatternElementFailed, true) {
+            : base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_CreatePatternElementFailed, true) {
             AddParameter("keName", keName.ToString());
             AddParameter("Suchattribute", Suchattribute.ToString());
 
@@ -70,7 +70,7 @@ namespace Phx.Components.Technic.Messages {
             object context,
             IEnumerable<string> selectionQueryList,
             IEnumerable<(uint?, uint, ControlDataKind?)>? pinPositions)
-            : base(EvidenceMessageKind.Error, ProcessUnitIntarsiaBorderMessageKind.IBO_CreatePatternElementFailed, true) {
+            : base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_CreatePatternElementFailed, true) {
             AddParameter("keName", keName.ToString());
             AddParameter("Suchattribute", Suchattribute.ToString());
 

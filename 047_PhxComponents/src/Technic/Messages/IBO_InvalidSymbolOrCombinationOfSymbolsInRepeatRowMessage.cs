@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages {
         public string keName { get; private set; }
 
         public IBO_InvalidSymbolOrCombinationOfSymbolsInRepeatRowMessage(string keName, object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitIntarsiaBorderMessageKind.IBO_InvalidSymbolOrCombinationOfSymbolsInRepeatRow, true) {
+            : base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_InvalidSymbolOrCombinationOfSymbolsInRepeatRow, true) {
             // keName.ToString() dereferences the argument, so a null keName throws here before any
             // state is stored.
             AddParameter("keName", keName.ToString());
@@ -39,7 +39,7 @@ namespace Phx.Components.Technic.Messages {
             object context,
             IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitIntarsiaBorderMessageKind.IBO_InvalidSymbolOrCombinationOfSymbolsInRepeatRow, true) {
+            : base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_InvalidSymbolOrCombinationOfSymbolsInRepeatRow, true) {
             AddParameter("keName", keName.ToString());
 
             this.keName = keName;
@@ -57,7 +57,7 @@ namespace Phx.Components.Technic.Messages {
             object context,
             IEnumerable<string> selectionQueryList,
             IEnumerable<(uint?, uint, ControlDataKind?)>? pinPositions)
-            : base(EvidenceMessageKind.Error, ProcessUnitIntarsiaBorderMessageKind.IBO_InvalidSymbolOrCombinationOfSymbolsInRepeatRow, true) {
+            : base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_InvalidSymbolOrCombinationOfSymbolsInRepeatRow, true) {
             AddParameter("keName", keName.ToString());
 
             this.keName = keName;

@@ -1,18 +1,15 @@
 #region Using directives
-using Phx.Collections.Generic;
 using Phx.Extensions;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Components.Data;
-using Phx.Helpers;
-using Phx.Components.Data.PatternData.State.General;
 using System.Collections.Generic;
 #endregion
 namespace Phx.Components.Technic.Messages;
 public sealed class IJT_KeFoundInDbButInvalidMessage : EvidenceMessage
 {
     #region Constructor
-    public IJT_KeFoundInDbButInvalidMessage(string KeName, Position<uint> pinPosition) : base(EvidenceMessageKind.ProcessUnitInsertJacquardTransition, ProcessUnitInsertJacquardTransitionMessageKind.IJT_KeFoundInDbButInvalid, true)
+    public IJT_KeFoundInDbButInvalidMessage(string KeName, Position<uint> pinPosition) : base(EvidenceMessageKind.IJT, ProcessUnitInsertJacquardTransitionMessageKind.IJT_KeFoundInDbButInvalid, true)
     {
         AddParameter(nameof(KeName), KeName.ToString());
         this.KeName = KeName;
@@ -20,7 +17,7 @@ public sealed class IJT_KeFoundInDbButInvalidMessage : EvidenceMessage
         DevelopmentMessage = "Knitting element '{0}' from database for the jacquard net transition is invalid!";
     }
 
-    public IJT_KeFoundInDbButInvalidMessage(string KeName, IEnumerable<(uint? X, uint Y, ControlDataKind?)>? pinPositions) : base(EvidenceMessageKind.ProcessUnitInsertJacquardTransition, ProcessUnitInsertJacquardTransitionMessageKind.IJT_KeFoundInDbButInvalid, true)
+    public IJT_KeFoundInDbButInvalidMessage(string KeName, IEnumerable<(uint? X, uint Y, ControlDataKind?)>? pinPositions) : base(EvidenceMessageKind.IJT, ProcessUnitInsertJacquardTransitionMessageKind.IJT_KeFoundInDbButInvalid, true)
     {
         AddParameter(nameof(KeName), KeName.ToString());
         this.KeName = KeName;

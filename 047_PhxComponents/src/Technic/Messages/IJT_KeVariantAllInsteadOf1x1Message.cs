@@ -1,20 +1,16 @@
 #region Using directives
-using Phx.Collections.Generic;
 using Phx.Extensions;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Components.Data;
 using System;
-using Phx.Helpers;
-using Phx.Components.Data.PatternData.State.Pins;
 using System.Collections.Generic;
-using Phx.Components.Data.PatternData.State.General;
 #endregion
 namespace Phx.Components.Technic.Messages;
 public sealed class IJT_KeVariantAllInsteadOf1x1Message : EvidenceMessage
 {
     #region Constructor
-    public IJT_KeVariantAllInsteadOf1x1Message(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.ProcessUnitInsertJacquardTransition, ProcessUnitInsertJacquardTransitionMessageKind.IJT_KeVariantAllInsteadOf1x1, false)
+    public IJT_KeVariantAllInsteadOf1x1Message(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.IJT, ProcessUnitInsertJacquardTransitionMessageKind.IJT_KeVariantAllInsteadOf1x1, false)
     {
         if (pinPosition.HasValue)
         {
@@ -26,7 +22,7 @@ public sealed class IJT_KeVariantAllInsteadOf1x1Message : EvidenceMessage
         BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
     }
 
-    public IJT_KeVariantAllInsteadOf1x1Message(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.ProcessUnitInsertJacquardTransition, ProcessUnitInsertJacquardTransitionMessageKind.IJT_KeVariantAllInsteadOf1x1, false)
+    public IJT_KeVariantAllInsteadOf1x1Message(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.IJT, ProcessUnitInsertJacquardTransitionMessageKind.IJT_KeVariantAllInsteadOf1x1, false)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -36,7 +32,7 @@ public sealed class IJT_KeVariantAllInsteadOf1x1Message : EvidenceMessage
         selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);
     }
 
-    public IJT_KeVariantAllInsteadOf1x1Message(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind?)>? pinPositions) : base(EvidenceMessageKind.ProcessUnitInsertJacquardTransition, ProcessUnitInsertJacquardTransitionMessageKind.IJT_KeVariantAllInsteadOf1x1, false)
+    public IJT_KeVariantAllInsteadOf1x1Message(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind?)>? pinPositions) : base(EvidenceMessageKind.IJT, ProcessUnitInsertJacquardTransitionMessageKind.IJT_KeVariantAllInsteadOf1x1, false)
     {
         DevelopmentMessage = "Das ausgewählte Strickelement für Jacquard-Übergang enthält keine Variante für die Stricktechnik '1x1'!\n" +
                              "Stattdessen wurde die Variante 'alle Nadeln' eingefügt!";

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Phx.Components.Core;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -28,7 +27,7 @@ namespace Phx.Components.Technic.Messages
         /// pin.
         /// </summary>
         public IPT_TooManyYcAtSamePositionMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(InitParameterTablesEvidenceKinds.InitParameterTables, ProcessUnitInitParameterTablesMessageKind.IPT_TooManyYcAtSamePosition, false)
+            : base(EvidenceMessageKind.IPT, ProcessUnitInitParameterTablesMessageKind.IPT_TooManyYcAtSamePosition, false)
         {
             if (pinPosition.HasValue)
                 BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -41,7 +40,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public IPT_TooManyYcAtSamePositionMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-               : base(InitParameterTablesEvidenceKinds.InitParameterTables, ProcessUnitInitParameterTablesMessageKind.IPT_TooManyYcAtSamePosition, false)
+               : base(EvidenceMessageKind.IPT, ProcessUnitInitParameterTablesMessageKind.IPT_TooManyYcAtSamePosition, false)
         {
             BackReferencePins.PinPositions.Add(((uint?)pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = @"The yarn carriers are too close to each other. Risk of damages!";
@@ -54,7 +53,7 @@ namespace Phx.Components.Technic.Messages
         /// The three overloads must keep the same text and kind, as they report the same condition.
         /// </summary>
         public IPT_TooManyYcAtSamePositionMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlKind)>? pinPositions)
-               : base(InitParameterTablesEvidenceKinds.InitParameterTables, ProcessUnitInitParameterTablesMessageKind.IPT_TooManyYcAtSamePosition, false)
+               : base(EvidenceMessageKind.IPT, ProcessUnitInitParameterTablesMessageKind.IPT_TooManyYcAtSamePosition, false)
         {
             DevelopmentMessage = @"The yarn carriers are too close to each other. Risk of damages!";
             Context = new(context);

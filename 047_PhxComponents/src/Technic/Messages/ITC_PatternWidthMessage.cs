@@ -1,5 +1,3 @@
-using Phx.Components.Core;
-using Phx.Components.Core.ViewModels.Ribbon;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -28,7 +26,7 @@ namespace Phx.Components.Technic.Messages
         /// The single pin is stored with X widened to nullable and no control-data kind.
         /// </summary>
         public ITC_PatternWidthMessage(Position<uint> pinPosition)
-            : base(InitTechnicEvidenceKinds.InitTechnic, ProcessUnitInitTechnicMessageKind.ITC_PatternWidth, true)
+            : base(EvidenceMessageKind.ITC, ProcessUnitInitTechnicMessageKind.ITC_PatternWidth, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "The pattern ist wider than the needlebed width";
@@ -39,7 +37,7 @@ namespace Phx.Components.Technic.Messages
         /// can end up with no pin back-reference.
         /// </summary>
         public ITC_PatternWidthMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlKind)>? pinPositions)
-            : base(InitTechnicEvidenceKinds.InitTechnic, ProcessUnitInitTechnicMessageKind.ITC_PatternWidth, true)
+            : base(EvidenceMessageKind.ITC, ProcessUnitInitTechnicMessageKind.ITC_PatternWidth, true)
         {
             if (pinPositions is not null)
                 pinPositions.ForEach(a => BackReferencePins.PinPositions.Add(a));
@@ -60,7 +58,7 @@ namespace Phx.Components.Technic.Messages
         /// its width is odd.
         /// </summary>
         public ITC_PatternCenterMessage(Position<uint> pinPosition)
-            : base(InitTechnicEvidenceKinds.InitTechnic, ProcessUnitInitTechnicMessageKind.ITC_PatternCenter, true)
+            : base(EvidenceMessageKind.ITC, ProcessUnitInitTechnicMessageKind.ITC_PatternCenter, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Die Mustermitte kann nicht auf die Nadelbettmitte platziert werden";
@@ -70,7 +68,7 @@ namespace Phx.Components.Technic.Messages
         /// As with the pattern-width message, null clears the pins instead of adding none.
         /// </summary>
         public ITC_PatternCenterMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlKind)>? pinPositions)
-            : base(InitTechnicEvidenceKinds.InitTechnic, ProcessUnitInitTechnicMessageKind.ITC_PatternCenter, true)
+            : base(EvidenceMessageKind.ITC, ProcessUnitInitTechnicMessageKind.ITC_PatternCenter, true)
         {
             if (pinPositions is not null)
                 pinPositions.ForEach(a => BackReferencePins.PinPositions.Add(a));
@@ -89,7 +87,7 @@ namespace Phx.Components.Technic.Messages
         /// Points at the pin where recolouring is needed; yarn carriers must already be assigned.
         /// </summary>
         public ITC_RecolorRequiredMessage(Position<uint> pinPosition)
-            : base(InitTechnicEvidenceKinds.InitTechnic, ProcessUnitInitTechnicMessageKind.ITC_RecolorRequired, true)
+            : base(EvidenceMessageKind.ITC, ProcessUnitInitTechnicMessageKind.ITC_RecolorRequired, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = $"Yarn carrier have to be defined before technic";
@@ -100,7 +98,7 @@ namespace Phx.Components.Technic.Messages
         /// included.
         /// </summary>
         public ITC_RecolorRequiredMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlKind)>? pinPositions)
-            : base(InitTechnicEvidenceKinds.InitTechnic, ProcessUnitInitTechnicMessageKind.ITC_RecolorRequired, true)
+            : base(EvidenceMessageKind.ITC, ProcessUnitInitTechnicMessageKind.ITC_RecolorRequired, true)
         {
             if (pinPositions is not null)
                 pinPositions.ForEach(a => BackReferencePins.PinPositions.Add(a));
@@ -120,7 +118,7 @@ namespace Phx.Components.Technic.Messages
         /// found.
         /// </summary>
         public ITC_NeedleBedMiddlePositionInvalidMessage(Position<uint> pinPosition)
-                   : base(InitTechnicEvidenceKinds.InitTechnic, ProcessUnitInitTechnicMessageKind.ITC_NeedleBedMiddlePositionInvalid, true)
+                   : base(EvidenceMessageKind.ITC, ProcessUnitInitTechnicMessageKind.ITC_NeedleBedMiddlePositionInvalid, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "The needlebed middle position ist set outside the needlecount range of the machine.";
@@ -130,7 +128,7 @@ namespace Phx.Components.Technic.Messages
         /// Null clears the pins, matching the other technique messages.
         /// </summary>
         public ITC_NeedleBedMiddlePositionInvalidMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlKind)>? pinPositions)
-            : base(InitTechnicEvidenceKinds.InitTechnic, ProcessUnitInitTechnicMessageKind.ITC_NeedleBedMiddlePositionInvalid, true)
+            : base(EvidenceMessageKind.ITC, ProcessUnitInitTechnicMessageKind.ITC_NeedleBedMiddlePositionInvalid, true)
         {
             if (pinPositions is not null)
                 pinPositions.ForEach(a => BackReferencePins.PinPositions.Add(a));

@@ -18,7 +18,7 @@ public sealed class KAF_MaColorWithCaMessage : EvidenceMessage
         object context,
         string selectionQuery, 
         Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.TechnicGeneratorEvidenceTypes, KAFromSelectionMessageKind.KAF_MaColorWithCa)
+        : base(EvidenceMessageKind.KAF, KAFromSelectionMessageKind.KAF_MaColorWithCa, true)
     {
         // With no pin, only the single selection query is recorded. An empty query string is still
         // added.
@@ -37,7 +37,7 @@ public sealed class KAF_MaColorWithCaMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList, 
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.TechnicGeneratorEvidenceTypes, KAFromSelectionMessageKind.KAF_MaColorWithCa)
+        : base(EvidenceMessageKind.KAF, KAFromSelectionMessageKind.KAF_MaColorWithCa, true)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y,null));
         DevelopmentMessage = "Die Farbsegmente in den Module Arrangements haben in Reihen mit CA keine Auswirkung. Das Auflösen richtet sich nach den Farbvorgaben vom CA.";
@@ -49,7 +49,7 @@ public sealed class KAF_MaColorWithCaMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList, 
         IEnumerable<(uint? pinPositionX, uint pinPositionY, ControlDataKind? controlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.TechnicGeneratorEvidenceTypes, KAFromSelectionMessageKind.KAF_MaColorWithCa)
+        : base(EvidenceMessageKind.KAF, KAFromSelectionMessageKind.KAF_MaColorWithCa, true)
     {
         DevelopmentMessage = "Die Farbsegmente in den Module Arrangements haben in Reihen mit CA keine Auswirkung. Das Auflösen richtet sich nach den Farbvorgaben vom CA.";
         Context = new WeakReference<object>(context);

@@ -17,7 +17,7 @@ public sealed class KAF_NoBorderStepMessage : EvidenceMessage
         object context,
         string selectionQuery, 
         Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.TechnicGeneratorEvidenceTypes, KAFromSelectionMessageKind.KAF_NoBorderStep)
+        : base(EvidenceMessageKind.KAF, KAFromSelectionMessageKind.KAF_NoBorderStep, true)
     {
         // A null pin is accepted here. The message then carries only the selection query and
         // points to no needle position.
@@ -36,7 +36,7 @@ public sealed class KAF_NoBorderStepMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList, 
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.TechnicGeneratorEvidenceTypes, KAFromSelectionMessageKind.KAF_NoBorderStep)
+        : base(EvidenceMessageKind.KAF, KAFromSelectionMessageKind.KAF_NoBorderStep, true)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y,null));
         DevelopmentMessage = "Es konnte keine Formrandstufe erkannt werden.";
@@ -48,7 +48,7 @@ public sealed class KAF_NoBorderStepMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList, 
         IEnumerable<(uint? pinPositionX, uint pinPositionY, ControlDataKind? controlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.TechnicGeneratorEvidenceTypes, KAFromSelectionMessageKind.KAF_NoBorderStep)
+        : base(EvidenceMessageKind.KAF, KAFromSelectionMessageKind.KAF_NoBorderStep, true)
     {
         DevelopmentMessage = "Es konnte keine Formrandstufe erkannt werden.";
         Context = new WeakReference<object>(context);

@@ -17,7 +17,7 @@ public sealed class KAF_NoTileFoundMessage : EvidenceMessage
         object context,
         string selectionQuery, 
         Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.TechnicGeneratorEvidenceTypes, KAFromSelectionMessageKind.KAF_NoTileFound)
+        : base(EvidenceMessageKind.KAF, KAFromSelectionMessageKind.KAF_NoTileFound, true)
     {
         // Without a pin, only the selection query links the message back to the pattern.
         if (pinPosition.HasValue)
@@ -33,7 +33,7 @@ public sealed class KAF_NoTileFoundMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList, 
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.TechnicGeneratorEvidenceTypes, KAFromSelectionMessageKind.KAF_NoTileFound)
+        : base(EvidenceMessageKind.KAF, KAFromSelectionMessageKind.KAF_NoTileFound, true)
     {
         // This overload always adds exactly one pin. The X value widens to the nullable slot, and
         // the control-data kind stays null.
@@ -47,7 +47,7 @@ public sealed class KAF_NoTileFoundMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList, 
         IEnumerable<(uint? pinPositionX, uint pinPositionY, ControlDataKind? controlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.TechnicGeneratorEvidenceTypes, KAFromSelectionMessageKind.KAF_NoTileFound)
+        : base(EvidenceMessageKind.KAF, KAFromSelectionMessageKind.KAF_NoTileFound, true)
     {
         DevelopmentMessage = "Es konnte keine Kachel im Modul gefunden werden.";
         // Weak link only. The message must not extend the lifetime of its source, and the target

@@ -17,7 +17,7 @@ public sealed class KAF_NotEnoughRowsMessage : EvidenceMessage
         object context,
         string selectionQuery, 
         Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.TechnicGeneratorEvidenceTypes, KAFromSelectionMessageKind.KAF_NotEnoughRows)
+        : base(EvidenceMessageKind.KAF, KAFromSelectionMessageKind.KAF_NotEnoughRows, true)
     {
         // The pin is optional here. Without it the message references only the selection query.
         if (pinPosition.HasValue)
@@ -33,7 +33,7 @@ public sealed class KAF_NotEnoughRowsMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList, 
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.TechnicGeneratorEvidenceTypes, KAFromSelectionMessageKind.KAF_NotEnoughRows)
+        : base(EvidenceMessageKind.KAF, KAFromSelectionMessageKind.KAF_NotEnoughRows, true)
     {
         // This overload requires a position and records it with a null control-data kind.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y,null));
@@ -46,7 +46,7 @@ public sealed class KAF_NotEnoughRowsMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList, 
         IEnumerable<(uint? pinPositionX, uint pinPositionY, ControlDataKind? controlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.TechnicGeneratorEvidenceTypes, KAFromSelectionMessageKind.KAF_NotEnoughRows)
+        : base(EvidenceMessageKind.KAF, KAFromSelectionMessageKind.KAF_NotEnoughRows, true)
     {
         DevelopmentMessage = "Für das Modul sind bis zur nächsten Formstufung nicht genug Reihen vorhanden.";
         // Held weakly, so the source can be collected while the message is still listed. Readers

@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
     /// </summary>
     /// <param name="pinPosition"> <see cref="Position{uint}"/> Nadelversatz im Betten-Dorf</param>
     public KEC_AllNeedleRegionMissingMessage(Position<uint> pinPosition)
-    : base(Infrastructure.EvidenceMessageKind.Other, KECheckMessageKind.KEC_AllNeedleRegionMissing, true)
+    : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_AllNeedleRegionMissing, true)
     {
       // The control data kind is null because a bed position has none.
       BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -28,7 +28,7 @@ namespace Phx.Components.Technic.Messages
     /// </summary>
     /// <param name="pinPositions"><see cref="Position{uint}"/> Nadelversatz im Patterndorf</param>    
     public KEC_AllNeedleRegionMissingMessage(IEnumerable<(uint? pX, uint pY, Data.PatternData.State.ControlDataKind?)>? pinPositions)
-      : base(Infrastructure.EvidenceMessageKind.Other, KECheckMessageKind.KEC_AllNeedleRegionMissing, true)
+      : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_AllNeedleRegionMissing, true)
     {
       if (pinPositions != null)
       {

@@ -15,14 +15,14 @@ namespace Phx.Components.Technic.Messages
     /// </summary>
     public sealed class KEC_AttributRowNotFoundMessage : EvidenceMessage
     {
-        public KEC_AttributRowNotFoundMessage(Position<UInt32> pinPosition) : base(EvidenceMessageKind.FormatInformation, KECheckMessageKind.KEC_AttributRowNotFound, true)
+        public KEC_AttributRowNotFoundMessage(Position<UInt32> pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_AttributRowNotFound, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "No attribute row found!";
         }
 
 
-        public KEC_AttributRowNotFoundMessage(IEnumerable<(UInt32? X, UInt32 Y, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.FormatInformation, KECheckMessageKind.KEC_AttributRowNotFound, true)
+        public KEC_AttributRowNotFoundMessage(IEnumerable<(UInt32? X, UInt32 Y, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_AttributRowNotFound, true)
         {
             // A null list leaves the pin collection emptied rather than filled.
             if(pinPositions != null)

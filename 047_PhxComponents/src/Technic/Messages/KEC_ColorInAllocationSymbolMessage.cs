@@ -18,7 +18,7 @@ public sealed class KEC_ColorInAllocationSymbolMessage : EvidenceMessage
         object context,
         string selectionQuery, 
         Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.TechnicCheckEvidenceTypes, KECheckMessageKind.KEC_ColorInAllocationSymbol, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_ColorInAllocationSymbol, true)
     {
         // Without a pin, the selection query is the only link back to the pattern.
         if (pinPosition.HasValue)
@@ -34,7 +34,7 @@ public sealed class KEC_ColorInAllocationSymbolMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList, 
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.TechnicCheckEvidenceTypes, KECheckMessageKind.KEC_ColorInAllocationSymbol, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_ColorInAllocationSymbol, true)
     {
         // Exactly one pin is always added here, with no control-data kind attached.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y,null));
@@ -47,7 +47,7 @@ public sealed class KEC_ColorInAllocationSymbolMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList, 
         IEnumerable<(uint? pinPositionX, uint pinPositionY, ControlDataKind? controlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.TechnicCheckEvidenceTypes, KECheckMessageKind.KEC_ColorInAllocationSymbol, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_ColorInAllocationSymbol, true)
     {
         DevelopmentMessage = "In allocation rows are only group symbol 1 and 2 allowed!";
         // Weak reference, so the message never keeps its source alive. Readers must allow for a

@@ -1,21 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Phx.Components.Controls.Controls;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Colorplanning;
-using Phx.Components.Data.PatternData.Model;
-using Phx.Components.Data.PatternData.Properties;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Framework.ClientFramework;
-using Phx.Components.Framework.CorrectionFramework;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.ILogic;
-using Phx.Components.Technic.NumberAttribute;
-using Phx.Components.Technic.PatternRepair2.Messages;
-using Phx.Components.Technic.PatternRepair2.Repair;
-using Phx.Components.Technic.PlausibilityCheckFramework;
 using Phx.Extensions;
-using Dalranix.Localization.Main.Services;
 using static Phx.Components.Technic.PatternRepair2.Messages.KEC_ConnectionPointCarriageDirectionMessage;
 using Data = Phx.Components.Data;
 
@@ -35,7 +23,7 @@ public sealed class KEC_ConnectionPointNeighborNaMessage : EvidenceMessage
     object context,
     string selectionQuery,
     Data.Position<uint>? pinPosition)
-    : base((EvidenceMessageKind) 221184 /*0x036000*/, (Enum) KECheckMessageKind.KEC_ConnectionPointNeighborNa, true)
+    : base(EvidenceMessageKind.KEC, (Enum) KECheckMessageKind.KEC_ConnectionPointNeighborNa, true)
   {
     // Without a position no pin is highlighted, yet the selection query is added regardless.
     if (pinPosition.HasValue)
@@ -50,7 +38,7 @@ public sealed class KEC_ConnectionPointNeighborNaMessage : EvidenceMessage
     object context,
     IEnumerable<string> selectionQueryList,
     Data.Position<uint> pinPosition)
-    : base((EvidenceMessageKind) 221184 /*0x036000*/, (Enum) KECheckMessageKind.KEC_ConnectionPointNeighborNa, true)
+    : base(EvidenceMessageKind.KEC, (Enum) KECheckMessageKind.KEC_ConnectionPointNeighborNa, true)
   {
     // The pin is always recorded here. X is cast to uint? for the tuple, and the control data kind
     // is left null.
@@ -67,7 +55,7 @@ public sealed class KEC_ConnectionPointNeighborNaMessage : EvidenceMessage
     object context,
     IEnumerable<string> selectionQueryList,
     IEnumerable<(uint?, uint, Data.PatternData.State.ControlDataKind?)> pinPositions)
-    : base((EvidenceMessageKind) 221184 /*0x036000*/, (Enum) KECheckMessageKind.KEC_ConnectionPointNeighborNa, true)
+    : base(EvidenceMessageKind.KEC, (Enum) KECheckMessageKind.KEC_ConnectionPointNeighborNa, true)
   {
     this.DevelopmentMessage = "Symbol ´Verbindung´ muss neben einer strickenden Nadelaktion positioniert sein!";
     this.Context = new WeakReference<object>(context);

@@ -1,21 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Phx.Components.Controls.Controls;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Colorplanning;
-using Phx.Components.Data.PatternData.Model;
-using Phx.Components.Data.PatternData.Properties;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Framework.ClientFramework;
-using Phx.Components.Framework.CorrectionFramework;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.ILogic;
-using Phx.Components.Technic.NumberAttribute;
-using Phx.Components.Technic.PatternRepair2.Messages;
-using Phx.Components.Technic.PatternRepair2.Repair;
-using Phx.Components.Technic.PlausibilityCheckFramework;
 using Phx.Extensions;
-using Dalranix.Localization.Main.Services;
 using static Phx.Components.Technic.PatternRepair2.Messages.KEC_ConnectionPointCarriageDirectionMessage;
 using Data = Phx.Components.Data;
 
@@ -35,7 +23,7 @@ public sealed class KEC_ConnectionPointOuterEdgeMessage : EvidenceMessage
     object context,
     string selectionQuery,
     Data.Position<uint>? pinPosition)
-    : base((EvidenceMessageKind) 221184 /*0x036000*/, (Enum) KECheckMessageKind.KEC_ConnectionPointOuterEdge, true)
+    : base(EvidenceMessageKind.KEC, (Enum) KECheckMessageKind.KEC_ConnectionPointOuterEdge, true)
   {
     // When no position is given, only the selection query marks the problem.
     if (pinPosition.HasValue)
@@ -50,7 +38,7 @@ public sealed class KEC_ConnectionPointOuterEdgeMessage : EvidenceMessage
     object context,
     IEnumerable<string> selectionQueryList,
     Data.Position<uint> pinPosition)
-    : base((EvidenceMessageKind) 221184 /*0x036000*/, (Enum) KECheckMessageKind.KEC_ConnectionPointOuterEdge, true)
+    : base(EvidenceMessageKind.KEC, (Enum) KECheckMessageKind.KEC_ConnectionPointOuterEdge, true)
   {
     // X becomes uint? to match the pin tuple, and no control data kind is attached.
     BackReferencePins.PinPositions.Add(((uint?) pinPosition.X, pinPosition.Y, new Data.PatternData.State.ControlDataKind?()));
@@ -66,7 +54,7 @@ public sealed class KEC_ConnectionPointOuterEdgeMessage : EvidenceMessage
     object context,
     IEnumerable<string> selectionQueryList,
     IEnumerable<(uint?, uint, Data.PatternData.State.ControlDataKind?)> pinPositions)
-    : base((EvidenceMessageKind) 221184 /*0x036000*/, (Enum) KECheckMessageKind.KEC_ConnectionPointOuterEdge, true)
+    : base(EvidenceMessageKind.KEC, (Enum) KECheckMessageKind.KEC_ConnectionPointOuterEdge, true)
   {
     this.DevelopmentMessage = "Symbol ´Verbindung´ muss am Außenrand positioniert sein!";
     this.Context = new WeakReference<object>(context);

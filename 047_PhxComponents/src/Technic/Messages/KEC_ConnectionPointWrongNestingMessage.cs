@@ -12,7 +12,7 @@ namespace Phx.Components.Technic.Messages
         /// <summary>Konstruktor.</summary>
         /// <param name="context">Kontext.</param>
         /// <param name="selectionQuery">Selektionsabfrage.</param>
-        public KEC_ConnectionPointWrongNestingMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.DataAnalysisError, KECheckMessageKind.KEC_ConnectionPointWrongNesting, true)
+        public KEC_ConnectionPointWrongNestingMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_ConnectionPointWrongNesting, true)
         {
             // Without a pin position only the selection is referenced, and no placeholder pin is
             // stored.
@@ -29,7 +29,7 @@ namespace Phx.Components.Technic.Messages
         /// <summary>Konstruktor.</summary>
         /// <param name="context">Kontext.</param>
         /// <param name="selectionQueryList">Selektionsabfrageliste.</param>
-        public KEC_ConnectionPointWrongNestingMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.DataAnalysisError, KECheckMessageKind.KEC_ConnectionPointWrongNesting, true)
+        public KEC_ConnectionPointWrongNestingMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_ConnectionPointWrongNesting, true)
         {
             // This overload always records the pin, with no data kind attached.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -43,7 +43,7 @@ namespace Phx.Components.Technic.Messages
         /// <summary>Konstruktor.</summary>
         /// <param name="context">Kontext.</param>
         /// <param name="selectionQueryList">Selektionsabfrageliste.</param>
-        public KEC_ConnectionPointWrongNestingMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? DataKind)> pinPositions) : base(EvidenceMessageKind.DataAnalysisError, KECheckMessageKind.KEC_ConnectionPointWrongNesting, true)
+        public KEC_ConnectionPointWrongNestingMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? DataKind)> pinPositions) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_ConnectionPointWrongNesting, true)
         {
             DevelopmentMessage = "Unzulässige Verschachtelung von Anschlusssequenzen!";
             Context = new System.WeakReference<object>(context);

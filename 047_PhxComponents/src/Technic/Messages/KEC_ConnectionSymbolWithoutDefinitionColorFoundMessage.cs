@@ -25,7 +25,7 @@ public sealed class KEC_ConnectionSymbolWithoutDefinitionColorFoundMessage : Evi
         object context,
         string selectionQuery,
         Position<uint>? pinPosition) : base(
-        EvidenceMessageKind.DesignRow | EvidenceMessageKind.Migrated,
+        EvidenceMessageKind.KEC,
         KECheckMessageKind.KEC_ConnectionSymbolWithoutDefinitionColorFound,
         true)
     {
@@ -52,7 +52,7 @@ public sealed class KEC_ConnectionSymbolWithoutDefinitionColorFoundMessage : Evi
         object context,
         IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition) : base(
-        EvidenceMessageKind.DesignRow | EvidenceMessageKind.Migrated,
+        EvidenceMessageKind.KEC,
         KECheckMessageKind.KEC_ConnectionSymbolWithoutDefinitionColorFound,
         true)
     {
@@ -74,7 +74,7 @@ public sealed class KEC_ConnectionSymbolWithoutDefinitionColorFoundMessage : Evi
         object context,
         IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) : base(
-        EvidenceMessageKind.DesignRow | EvidenceMessageKind.Migrated,
+        EvidenceMessageKind.KEC,
         KECheckMessageKind.KEC_ConnectionSymbolWithoutDefinitionColorFound,
         true)
     {

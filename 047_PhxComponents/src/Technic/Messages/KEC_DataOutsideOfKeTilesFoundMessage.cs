@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
 	public sealed class KEC_DataOutsideOfKeTilesFoundMessage : EvidenceMessage
 	{
 		public KEC_DataOutsideOfKeTilesFoundMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.Severe, KECheckMessageKind.KEC_DataOutsideOfKeTilesFound, false)
+			: base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DataOutsideOfKeTilesFound, false)
 		{
 			// Without a pin position, only the selection query links back to the out-of-tile data.
 			if (pinPosition != null)
@@ -26,7 +26,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
 		public KEC_DataOutsideOfKeTilesFoundMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-			: base(EvidenceMessageKind.Severe, KECheckMessageKind.KEC_DataOutsideOfKeTilesFound, false)
+			: base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DataOutsideOfKeTilesFound, false)
 		{
 			BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 			DevelopmentMessage = "Es wurden Daten außerhalb der Kacheln gefunden. Diese fließen nicht in eine Auswertung mit ein!";
@@ -38,7 +38,7 @@ namespace Phx.Components.Technic.Messages
 		/// Pins are copied as supplied, with their optional X and state kind.
 		/// </summary>
 		public KEC_DataOutsideOfKeTilesFoundMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? StateKind)> pinPositions)
-			: base(EvidenceMessageKind.Severe, KECheckMessageKind.KEC_DataOutsideOfKeTilesFound, false)
+			: base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DataOutsideOfKeTilesFound, false)
 		{
 			DevelopmentMessage = "Es wurden Daten außerhalb der Kacheln gefunden. Diese fließen nicht in eine Auswertung mit ein!";
 			Context = new WeakReference<object>(context);

@@ -12,7 +12,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class KEC_DefinitionColorWithoutConnectionSymbolFoundMessage : Infrastructure.EvidenceMessage
     {
         public KEC_DefinitionColorWithoutConnectionSymbolFoundMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(Infrastructure.EvidenceMessageKind.ValidationError, KECheckMessageKind.KEC_DefinitionColorWithoutConnectionSymbolFound)
+            : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DefinitionColorWithoutConnectionSymbolFound, true)
         {
             // A missing position leaves the message without a pin; the single query is stored
             // regardless.
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public KEC_DefinitionColorWithoutConnectionSymbolFoundMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(Infrastructure.EvidenceMessageKind.ValidationError, KECheckMessageKind.KEC_DefinitionColorWithoutConnectionSymbolFound)
+            : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DefinitionColorWithoutConnectionSymbolFound, true)
         {
             // Exactly one pin is always recorded here, with a null control data kind.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
@@ -39,7 +39,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public KEC_DefinitionColorWithoutConnectionSymbolFoundMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlData)> pinPositions)
-            : base(Infrastructure.EvidenceMessageKind.ValidationError, KECheckMessageKind.KEC_DefinitionColorWithoutConnectionSymbolFound)
+            : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DefinitionColorWithoutConnectionSymbolFound, true)
         {
             DevelopmentMessage = $"Es wurde eine Definitionsfarbe ohne Anschluss-Attribut gefunden.";
 

@@ -12,7 +12,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class KEC_DesignRowOnlyTransparentValidMessage : Infrastructure.EvidenceMessage
     {
         public KEC_DesignRowOnlyTransparentValidMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(Infrastructure.EvidenceMessageKind.ValidationError, KECheckMessageKind.KEC_DesignRowOnlyTransparentValid)
+            : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DesignRowOnlyTransparentValid, true)
         {
             // Without a position no pin is added, but the query still points at the offending
             // state.
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public KEC_DesignRowOnlyTransparentValidMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(Infrastructure.EvidenceMessageKind.ValidationError, KECheckMessageKind.KEC_DesignRowOnlyTransparentValid)
+            : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DesignRowOnlyTransparentValid, true)
         {
             // This overload always adds exactly one pin, whose control data kind stays null.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
@@ -39,7 +39,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public KEC_DesignRowOnlyTransparentValidMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlData)> pinPositions)
-            : base(Infrastructure.EvidenceMessageKind.ValidationError, KECheckMessageKind.KEC_DesignRowOnlyTransparentValid)
+            : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DesignRowOnlyTransparentValid, true)
         {
             DevelopmentMessage = $"In der Designreihe muss ´Transparent´ stehen, wenn in erster Technikreihe darüber NA ´Undefiniert´ steht.";
 

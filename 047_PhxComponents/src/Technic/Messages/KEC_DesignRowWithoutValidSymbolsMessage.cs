@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -12,7 +13,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class KEC_DesignRowWithoutValidSymbolsMessage : EvidenceMessage
     {
         public KEC_DesignRowWithoutValidSymbolsMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Invalid, KECheckMessageKind.KEC_DesignRowWithoutValidSymbols, true)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DesignRowWithoutValidSymbols, true)
         {
             // Without a position the message points only at the selection query.
             if (pinPosition != null)
@@ -26,7 +27,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public KEC_DesignRowWithoutValidSymbolsMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Invalid, KECheckMessageKind.KEC_DesignRowWithoutValidSymbols, true)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DesignRowWithoutValidSymbols, true)
         {
             // The pin becomes (X, Y, null): X fills the TlNumber slot, Y the Position.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -40,7 +41,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             IEnumerable<(uint? TlNumber, uint Position, ControlDataKind? ControlDataKind)>? pinPositions)
 
-            : base(EvidenceMessageKind.Invalid, KECheckMessageKind.KEC_DesignRowWithoutValidSymbols, true)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DesignRowWithoutValidSymbols, true)
         {
             DevelopmentMessage = "Design-Reihe enthält keine gültigen Daten. Das Strickelement kann nicht eingesetzt werden.";
             Context = new WeakReference<object>(context);

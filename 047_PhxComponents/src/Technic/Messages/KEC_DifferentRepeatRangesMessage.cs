@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
     /// </summary>
     public sealed class KEC_DifferentRepeatRangesMessage : EvidenceMessage
     {
-        public KEC_DifferentRepeatRangesMessage(Object context, String selectionQuery, Position<UInt32>? pinPosition) : base(EvidenceMessageKind.FormatInformation, KECheckMessageKind.KEC_DifferentRepeatRanges, true)
+        public KEC_DifferentRepeatRangesMessage(Object context, String selectionQuery, Position<UInt32>? pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DifferentRepeatRanges, true)
         {
             // Without a position, no pin is recorded.
             if(pinPosition != null)
@@ -26,7 +26,7 @@ namespace Phx.Components.Technic.Messages
         }
 
 
-        public KEC_DifferentRepeatRangesMessage(Object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition) : base(EvidenceMessageKind.FormatInformation, KECheckMessageKind.KEC_DifferentRepeatRanges, true)
+        public KEC_DifferentRepeatRangesMessage(Object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DifferentRepeatRanges, true)
         {
             // A single position always yields one pin, with its control data kind left null.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -37,7 +37,7 @@ namespace Phx.Components.Technic.Messages
         }
 
 
-        public KEC_DifferentRepeatRangesMessage(Object context, IEnumerable<String> selectionQueryList, IEnumerable<(UInt32? X, UInt32 Y, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.FormatInformation, KECheckMessageKind.KEC_DifferentRepeatRanges, true)
+        public KEC_DifferentRepeatRangesMessage(Object context, IEnumerable<String> selectionQueryList, IEnumerable<(UInt32? X, UInt32 Y, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DifferentRepeatRanges, true)
         {
             DevelopmentMessage = "Unterschiedliche Wiederhol-Bereiche nicht zulässig";
             Context = new WeakReference<Object>(context);

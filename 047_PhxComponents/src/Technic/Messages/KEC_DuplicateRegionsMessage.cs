@@ -19,14 +19,14 @@ public sealed class KEC_DuplicateRegionsMessage : EvidenceMessage
     /// Always exactly one pin, with a null kind.
     /// </summary>
     public KEC_DuplicateRegionsMessage(Position<uint> pinPosition) : base(
-        EvidenceMessageKind.Error | EvidenceMessageKind.AssemblyCheck, KECheckMessageKind.KEC_DuplicateRegions, true)
+        EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DuplicateRegions, true)
     {
         BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, ControlDataKind?>(pinPosition.X, pinPosition.Y, default));
         DevelopmentMessage = "Es sind mehrere Regionen gleichen Typs vorhanden!";
     }
 
     public KEC_DuplicateRegionsMessage(IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>>? pinPositions) : base(
-        EvidenceMessageKind.Error | EvidenceMessageKind.AssemblyCheck, KECheckMessageKind.KEC_DuplicateRegions, true)
+        EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DuplicateRegions, true)
     {
         if (pinPositions != null)
         {

@@ -19,7 +19,7 @@ namespace Phx.Components.Technic.Messages
     /// <param name="selectionQuery"> StateSelectionItem.SelectionQueryBuilder</param>
     /// <param name="pinPosition"><see cref="Position{uint}"/> Nadelversatz im Objektdorf</param>
     public KEC_FirstRegionWithoutDataMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-    : base(Infrastructure.EvidenceMessageKind.Other, KECheckMessageKind.KEC_FirstRegionWithoutData, true)
+    : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_FirstRegionWithoutData, true)
     {
       // A null position records no pin back-reference; the selection query is still added below.
       if (pinPosition != null)
@@ -42,7 +42,7 @@ namespace Phx.Components.Technic.Messages
     /// <param name="selectionQueryList">Liste der gültigen Auswahl-Ids der betroffenen Regionen</param>
     /// <param name="pinPosition"><see cref="Position{uint}"/> Nadelversatz im Objektdorf</param>
     public KEC_FirstRegionWithoutDataMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-    : base(Infrastructure.EvidenceMessageKind.Other, KECheckMessageKind.KEC_FirstRegionWithoutData, true)
+    : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_FirstRegionWithoutData, true)
     {
       // Position is a non-nullable value here, so exactly one pin entry is always added.
       BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -64,7 +64,7 @@ namespace Phx.Components.Technic.Messages
     IEnumerable<string> selectionQueryList,
     IEnumerable<(uint? pX, uint pY, Data.PatternData.State.ControlDataKind?)>? pinPositions
     )
-    : base(Infrastructure.EvidenceMessageKind.Other, KECheckMessageKind.KEC_FirstRegionWithoutData, true)
+    : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_FirstRegionWithoutData, true)
     {
       // The message text is identical across all three constructors, so the kind, not the text,
       // distinguishes the cases.

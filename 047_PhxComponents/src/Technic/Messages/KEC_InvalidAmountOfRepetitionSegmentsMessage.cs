@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -12,7 +13,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class KEC_InvalidAmountOfRepetitionSegmentsMessage : EvidenceMessage
     {
         public KEC_InvalidAmountOfRepetitionSegmentsMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Invalid, KECheckMessageKind.KEC_InvalidAmountOfRepetitionSegments, true)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidAmountOfRepetitionSegments, true)
         {
             // A null position leaves the pin list untouched, so only the selection query refers
             // back.
@@ -33,7 +34,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition)
 
-            : base(EvidenceMessageKind.Invalid, KECheckMessageKind.KEC_InvalidAmountOfRepetitionSegments, true)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidAmountOfRepetitionSegments, true)
         {
             // Always adds one pin, with X in the TlNumber slot, Y as Position and no
             // ControlDataKind.
@@ -48,7 +49,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             IEnumerable<(uint? TlNumber, uint Position, ControlDataKind? ControlDataKind)>? pinPositions)
 
-            : base(EvidenceMessageKind.Invalid, KECheckMessageKind.KEC_InvalidAmountOfRepetitionSegments, true)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidAmountOfRepetitionSegments, true)
         {
             DevelopmentMessage = "Unzulässige Anzahl von Wiederhol-Segmenten";
             Context = new WeakReference<object>(context);
@@ -68,7 +69,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class KEC_InvalidAmountOfStartSegmentsInsideFormMessage : EvidenceMessage
     {
         public KEC_InvalidAmountOfStartSegmentsInsideFormMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Invalid, KECheckMessageKind.KEC_InvalidAmountOfStartSegmentsInsideForm, true)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidAmountOfStartSegmentsInsideForm, true)
         {
             // A null position adds no pin.
             if (pinPosition != null)
@@ -87,7 +88,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition)
 
-            : base(EvidenceMessageKind.Invalid, KECheckMessageKind.KEC_InvalidAmountOfStartSegmentsInsideForm, true)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidAmountOfStartSegmentsInsideForm, true)
         {
             // The position is not nullable here, so exactly one pin is always added.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -101,7 +102,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             IEnumerable<(uint? TlNumber, uint Position, ControlDataKind? ControlDataKind)>? pinPositions)
 
-            : base(EvidenceMessageKind.Invalid, KECheckMessageKind.KEC_InvalidAmountOfStartSegmentsInsideForm, true)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidAmountOfStartSegmentsInsideForm, true)
         {
             DevelopmentMessage = "Unzulässige Anzahl von Start-Segmenten in innerhalb Form Bereichen";
             Context = new WeakReference<object>(context);
@@ -121,7 +122,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class KEC_InvalidAmountOfStartSegmentsOutsideFormMessage : EvidenceMessage
     {
         public KEC_InvalidAmountOfStartSegmentsOutsideFormMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Invalid, KECheckMessageKind.KEC_InvalidAmountOfStartSegmentsOutsideForm, true)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidAmountOfStartSegmentsOutsideForm, true)
         {
             // Without a position, only the selection query refers back.
             if (pinPosition != null)
@@ -139,7 +140,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition)
 
-            : base(EvidenceMessageKind.Invalid, KECheckMessageKind.KEC_InvalidAmountOfStartSegmentsOutsideForm, true)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidAmountOfStartSegmentsOutsideForm, true)
         {
             // X fills the TlNumber slot and Y the Position; ControlDataKind is left null.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -153,7 +154,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             IEnumerable<(uint? TlNumber, uint Position, ControlDataKind? ControlDataKind)>? pinPositions)
 
-            : base(EvidenceMessageKind.Invalid, KECheckMessageKind.KEC_InvalidAmountOfStartSegmentsOutsideForm, true)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidAmountOfStartSegmentsOutsideForm, true)
         {
             DevelopmentMessage = "Unzulässige Anzahl von Start-Segmenten in außerhalb Form Bereichen";
             Context = new WeakReference<object>(context);
@@ -172,7 +173,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class KEC_InvalidAmountOfEndSegmentsOutsideFormMessage : EvidenceMessage
     {
         public KEC_InvalidAmountOfEndSegmentsOutsideFormMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Invalid, KECheckMessageKind.KEC_InvalidAmountOfEndSegmentsOutsideForm, true)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidAmountOfEndSegmentsOutsideForm, true)
         {
             // A null position adds no pin.
             if (pinPosition != null)
@@ -186,7 +187,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public KEC_InvalidAmountOfEndSegmentsOutsideFormMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Invalid, KECheckMessageKind.KEC_InvalidAmountOfEndSegmentsOutsideForm, true)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidAmountOfEndSegmentsOutsideForm, true)
         {
             // Always adds one pin, built as (X, Y, null).
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -200,7 +201,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             IEnumerable<(uint? TlNumber, uint Position, ControlDataKind? ControlDataKind)>? pinPositions)
 
-            : base(EvidenceMessageKind.Invalid, KECheckMessageKind.KEC_InvalidAmountOfEndSegmentsOutsideForm, true)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidAmountOfEndSegmentsOutsideForm, true)
         {
             DevelopmentMessage = "Unzulässige Anzahl von End-Segmenten in außerhalb Form Bereichen";
             Context = new WeakReference<object>(context);

@@ -12,7 +12,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class KEC_InvalidArrangementOfShapeExcessSymbolsInSegmentMessage : Infrastructure.EvidenceMessage
     {
         public KEC_InvalidArrangementOfShapeExcessSymbolsInSegmentMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(Infrastructure.EvidenceMessageKind.ValidationError, KECheckMessageKind.KEC_InvalidArrangementOfShapeExcessSymbolsInSegment)
+            : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidArrangementOfShapeExcessSymbolsInSegment, true)
         {
             // If the position is missing, no pin is recorded, but the context and the query are
             // kept.
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public KEC_InvalidArrangementOfShapeExcessSymbolsInSegmentMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(Infrastructure.EvidenceMessageKind.ValidationError, KECheckMessageKind.KEC_InvalidArrangementOfShapeExcessSymbolsInSegment)
+            : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidArrangementOfShapeExcessSymbolsInSegment, true)
         {
             // This overload always records exactly one pin, with no control data kind.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
@@ -39,7 +39,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public KEC_InvalidArrangementOfShapeExcessSymbolsInSegmentMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlData)> pinPositions)
-            : base(Infrastructure.EvidenceMessageKind.ValidationError, KECheckMessageKind.KEC_InvalidArrangementOfShapeExcessSymbolsInSegment)
+            : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidArrangementOfShapeExcessSymbolsInSegment, true)
         {
             DevelopmentMessage = $"Unzulässige Anordnung der Überbreite-Form-Symbole im Segment";
 

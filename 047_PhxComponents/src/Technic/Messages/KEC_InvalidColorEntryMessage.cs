@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
     /// </summary>
     public sealed class KEC_InvalidColorEntryMessage : EvidenceMessage
     {
-        public KEC_InvalidColorEntryMessage(Object context, String selectionQuery, Position<UInt32>? pinPosition) : base(EvidenceMessageKind.FormatInformation, KECheckMessageKind.KEC_InvalidColorEntry, true)
+        public KEC_InvalidColorEntryMessage(Object context, String selectionQuery, Position<UInt32>? pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidColorEntry, true)
         {
             // No pin is added when the position is null.
             if(pinPosition != null)
@@ -26,7 +26,7 @@ namespace Phx.Components.Technic.Messages
         }
 
 
-        public KEC_InvalidColorEntryMessage(Object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition) : base(EvidenceMessageKind.FormatInformation, KECheckMessageKind.KEC_InvalidColorEntry, true)
+        public KEC_InvalidColorEntryMessage(Object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidColorEntry, true)
         {
             // Always one pin. The single-position form carries no control data kind.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -36,7 +36,7 @@ namespace Phx.Components.Technic.Messages
         }
 
 
-        public KEC_InvalidColorEntryMessage(Object context, IEnumerable<String> selectionQueryList, IEnumerable<(UInt32? X, UInt32 Y, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.FormatInformation, KECheckMessageKind.KEC_InvalidColorEntry, true)
+        public KEC_InvalidColorEntryMessage(Object context, IEnumerable<String> selectionQueryList, IEnumerable<(UInt32? X, UInt32 Y, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidColorEntry, true)
         {
             DevelopmentMessage = "Unzulässiger Farbeintrag gefunden";
             Context = new WeakReference<Object>(context);

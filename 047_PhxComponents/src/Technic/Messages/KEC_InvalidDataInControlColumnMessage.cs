@@ -12,7 +12,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class KEC_InvalidDataInControlColumnMessage : Infrastructure.EvidenceMessage
     {
         public KEC_InvalidDataInControlColumnMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(Infrastructure.EvidenceMessageKind.ValidationError, KECheckMessageKind.KEC_InvalidDataInControlColumn)
+            : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidDataInControlColumn, true)
         {
             // Without a position no pin is stored, and the user then relies on the selection query
             // alone.
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public KEC_InvalidDataInControlColumnMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(Infrastructure.EvidenceMessageKind.ValidationError, KECheckMessageKind.KEC_InvalidDataInControlColumn)
+            : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidDataInControlColumn, true)
         {
             // This overload always adds one pin, with its control data kind left null.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
@@ -39,7 +39,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public KEC_InvalidDataInControlColumnMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlData)> pinPositions)
-            : base(Infrastructure.EvidenceMessageKind.ValidationError, KECheckMessageKind.KEC_InvalidDataInControlColumn)
+            : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidDataInControlColumn, true)
         {
             DevelopmentMessage = $"Ungültiges Datum in Steuerspalte vorhanden! Bitte setzen Sie einen gültigen Wert.";
 

@@ -12,7 +12,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class KEC_InvalidDrawingWidthOfDrawingModuleMessage : Infrastructure.EvidenceMessage
     {
         public KEC_InvalidDrawingWidthOfDrawingModuleMessage(Position<uint> pinPosition)
-            : base(Infrastructure.EvidenceMessageKind.ValidationError, KECheckMessageKind.KEC_InvalidDrawingWidthOfDrawingModule)
+            : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidDrawingWidthOfDrawingModule, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
 
@@ -20,7 +20,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public KEC_InvalidDrawingWidthOfDrawingModuleMessage(IEnumerable<(uint? x, uint y, ControlDataKind? controlData)> pinPositions)
-            : base(Infrastructure.EvidenceMessageKind.ValidationError, KECheckMessageKind.KEC_InvalidDrawingWidthOfDrawingModule)
+            : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidDrawingWidthOfDrawingModule, true)
         {
             // A null list gives a message with no pins at all.
             if (pinPositions is not null)

@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
     /// </summary>
     public sealed class KEC_InvalidMultipleColorInSearchRowMessage : EvidenceMessage
     {
-        public KEC_InvalidMultipleColorInSearchRowMessage(Object context, String selectionQuery, Position<UInt32>? pinPosition) : base(EvidenceMessageKind.FormatInformation, KECheckMessageKind.KEC_InvalidMultipleColorInSearchRow, true)
+        public KEC_InvalidMultipleColorInSearchRowMessage(Object context, String selectionQuery, Position<UInt32>? pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidMultipleColorInSearchRow, true)
         {
             // A null position records no pin, but the selection query is still added.
             if(pinPosition != null)
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
         }
 
 
-        public KEC_InvalidMultipleColorInSearchRowMessage(Object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition) : base(EvidenceMessageKind.FormatInformation, KECheckMessageKind.KEC_InvalidMultipleColorInSearchRow, true)
+        public KEC_InvalidMultipleColorInSearchRowMessage(Object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidMultipleColorInSearchRow, true)
         {
             // The position's X and Y become one pin whose control data kind is null.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -37,7 +37,7 @@ namespace Phx.Components.Technic.Messages
         }
 
 
-        public KEC_InvalidMultipleColorInSearchRowMessage(Object context, IEnumerable<String> selectionQueryList, IEnumerable<(UInt32? X, UInt32 Y, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.FormatInformation, KECheckMessageKind.KEC_InvalidMultipleColorInSearchRow, true)
+        public KEC_InvalidMultipleColorInSearchRowMessage(Object context, IEnumerable<String> selectionQueryList, IEnumerable<(UInt32? X, UInt32 Y, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidMultipleColorInSearchRow, true)
         {
             DevelopmentMessage = "Mehrfacher Eintrag derselben Suchfarbe innerhalb eines Formteils ist nicht zulässig";
             // The context is held weakly and may be collected while the message still exists.

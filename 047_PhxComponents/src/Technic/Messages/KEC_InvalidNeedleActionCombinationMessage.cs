@@ -24,7 +24,7 @@ public sealed class KEC_InvalidNeedleActionCombinationMessage : EvidenceMessage
         object context,
         string selectionQuery,
         Position<uint>? pinPosition) : base(
-        EvidenceMessageKind.DesignRow | EvidenceMessageKind.Migrated,
+        EvidenceMessageKind.KEC,
         KECheckMessageKind.KEC_InvalidNeedleActionCombination,
         true)
     {
@@ -50,7 +50,7 @@ public sealed class KEC_InvalidNeedleActionCombinationMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition) : base(
-        EvidenceMessageKind.DesignRow | EvidenceMessageKind.Migrated,
+        EvidenceMessageKind.KEC,
         KECheckMessageKind.KEC_InvalidNeedleActionCombination,
         true)
     {
@@ -71,7 +71,7 @@ public sealed class KEC_InvalidNeedleActionCombinationMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) : base(
-        EvidenceMessageKind.DesignRow | EvidenceMessageKind.Migrated,
+        EvidenceMessageKind.KEC,
         KECheckMessageKind.KEC_InvalidNeedleActionCombination,
         true)
     {

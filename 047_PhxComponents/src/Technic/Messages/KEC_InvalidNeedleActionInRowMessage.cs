@@ -16,7 +16,7 @@ public sealed class KEC_InvalidNeedleActionInRowMessage : EvidenceMessage
     #region constructors
 
     public KEC_InvalidNeedleActionInRowMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.KnitEssentialsCheck, KECheckMessageKind.KEC_InvalidNeedleActionInRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidNeedleActionInRow, true)
     {
         // Only a non-null position becomes a pin, and its control kind is left null.
         if (pinPosition is not null)
@@ -31,7 +31,7 @@ public sealed class KEC_InvalidNeedleActionInRowMessage : EvidenceMessage
     }
 
     public KEC_InvalidNeedleActionInRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.KnitEssentialsCheck, KECheckMessageKind.KEC_InvalidNeedleActionInRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidNeedleActionInRow, true)
     {
         // Exactly one pin is always added, because this overload takes a non-nullable position.
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -42,7 +42,7 @@ public sealed class KEC_InvalidNeedleActionInRowMessage : EvidenceMessage
     }
 
     public KEC_InvalidNeedleActionInRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Control)>? pinPositions)
-        : base(EvidenceMessageKind.KnitEssentialsCheck, KECheckMessageKind.KEC_InvalidNeedleActionInRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidNeedleActionInRow, true)
     {
         this.DevelopmentMessage = "Unzulässige Nadelaktion in Reihe";
         this.Context = new System.WeakReference<object>(context);

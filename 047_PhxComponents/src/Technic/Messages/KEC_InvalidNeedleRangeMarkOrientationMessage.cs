@@ -13,7 +13,7 @@ namespace Phx.Components.Technic.Messages
 	public sealed class KEC_InvalidNeedleRangeMarkOrientationMessage : EvidenceMessage
 	{
 		public KEC_InvalidNeedleRangeMarkOrientationMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.Severe, KECheckMessageKind.KEC_InvalidNeedleRangeMarkOrientation, true)
+			: base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidNeedleRangeMarkOrientation, true)
 		{
 			if (pinPosition != null)
 				BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
 		/// The pin is not nullable here, so this overload always adds exactly one pin.
 		/// </summary>
 		public KEC_InvalidNeedleRangeMarkOrientationMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-			: base(EvidenceMessageKind.Severe, KECheckMessageKind.KEC_InvalidNeedleRangeMarkOrientation, true)
+			: base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidNeedleRangeMarkOrientation, true)
 		{
 			BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 			DevelopmentMessage = "Wiederholbereiche müssen spaltenweise eingetragen sein.";
@@ -40,7 +40,7 @@ namespace Phx.Components.Technic.Messages
 		/// always set X and leave the kind null.
 		/// </summary>
 		public KEC_InvalidNeedleRangeMarkOrientationMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? StateKind)> pinPositions)
-			: base(EvidenceMessageKind.Severe, KECheckMessageKind.KEC_InvalidNeedleRangeMarkOrientation, true)
+			: base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidNeedleRangeMarkOrientation, true)
 		{
 			DevelopmentMessage = "Wiederholbereiche müssen spaltenweise eingetragen sein.";
 			Context = new WeakReference<object>(context);

@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
 	public sealed class KEC_InvalidNeedleRangeMarksFoundMessage : EvidenceMessage
 	{
 		public KEC_InvalidNeedleRangeMarksFoundMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.Severe, KECheckMessageKind.KEC_InvalidNeedleRangeMarksFound, true)
+			: base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidNeedleRangeMarksFound, true)
 		{
 			// A null pin position adds no pin, so the message then links back through its
 			// selection query alone.
@@ -28,7 +28,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
 		public KEC_InvalidNeedleRangeMarksFoundMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-			: base(EvidenceMessageKind.Severe, KECheckMessageKind.KEC_InvalidNeedleRangeMarksFound, true)
+			: base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidNeedleRangeMarksFound, true)
 		{
 			BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 			DevelopmentMessage = "Ungültige Wiederholbereiche gefunden.";
@@ -37,7 +37,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
 		public KEC_InvalidNeedleRangeMarksFoundMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? StateKind)> pinPositions)
-			: base(EvidenceMessageKind.Severe, KECheckMessageKind.KEC_InvalidNeedleRangeMarksFound, true)
+			: base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidNeedleRangeMarksFound, true)
 		{
 			DevelopmentMessage = "Ungültige Wiederholbereiche gefunden.";
 			Context = new WeakReference<object>(context);

@@ -17,7 +17,7 @@ public sealed class KEC_InvalidRangeMarkInRowMessage:EvidenceMessage
     /// The pin is optional here; the single selection query is always recorded.
     /// </summary>
     public KEC_InvalidRangeMarkInRowMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Error, KECheckMessageKind.KEC_InvalidRangeMarkInRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidRangeMarkInRow, true)
     {
         if (pinPosition.HasValue)
             BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -31,7 +31,7 @@ public sealed class KEC_InvalidRangeMarkInRowMessage:EvidenceMessage
     /// One pin is always added, with a null control data kind.
     /// </summary>
     public KEC_InvalidRangeMarkInRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Error, KECheckMessageKind.KEC_InvalidRangeMarkInRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidRangeMarkInRow, true)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         DevelopmentMessage = "Unzulässiges Gruppierungs-Symbol in Reihe";
@@ -44,7 +44,7 @@ public sealed class KEC_InvalidRangeMarkInRowMessage:EvidenceMessage
     /// data kind of each entry.
     /// </summary>
     public KEC_InvalidRangeMarkInRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-          : base(EvidenceMessageKind.Error, KECheckMessageKind.KEC_InvalidRangeMarkInRow, true)
+          : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidRangeMarkInRow, true)
     {
 
         DevelopmentMessage = "Unzulässiges Gruppierungs-Symbol in Reihe";

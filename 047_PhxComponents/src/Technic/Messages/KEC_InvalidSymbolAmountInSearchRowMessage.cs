@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
     /// </summary>
     public sealed class KEC_InvalidSymbolAmountInSearchRowMessage : EvidenceMessage
     {
-        public KEC_InvalidSymbolAmountInSearchRowMessage(Object context, String selectionQuery, Position<UInt32>? pinPosition) : base(EvidenceMessageKind.FormatInformation, KECheckMessageKind.KEC_InvalidSymbolAmountInSearchRow, true)
+        public KEC_InvalidSymbolAmountInSearchRowMessage(Object context, String selectionQuery, Position<UInt32>? pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolAmountInSearchRow, true)
         {
             // The position is optional. When it is null, no pin is highlighted.
             if(pinPosition != null)
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
         }
 
 
-        public KEC_InvalidSymbolAmountInSearchRowMessage(Object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition) : base(EvidenceMessageKind.FormatInformation, KECheckMessageKind.KEC_InvalidSymbolAmountInSearchRow, true)
+        public KEC_InvalidSymbolAmountInSearchRowMessage(Object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolAmountInSearchRow, true)
         {
             // Exactly one pin, with X and Y copied from the position and control data kind null.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -38,7 +38,7 @@ namespace Phx.Components.Technic.Messages
         }
 
 
-        public KEC_InvalidSymbolAmountInSearchRowMessage(Object context, IEnumerable<String> selectionQueryList, IEnumerable<(UInt32? X, UInt32 Y, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.FormatInformation, KECheckMessageKind.KEC_InvalidSymbolAmountInSearchRow, true)
+        public KEC_InvalidSymbolAmountInSearchRowMessage(Object context, IEnumerable<String> selectionQueryList, IEnumerable<(UInt32? X, UInt32 Y, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolAmountInSearchRow, true)
         {
             DevelopmentMessage = "Zulässige Anzahl gleicher Symbole in einer Reihe überschritten";
             Context = new WeakReference<Object>(context);

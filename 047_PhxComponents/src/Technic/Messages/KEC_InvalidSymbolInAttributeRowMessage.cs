@@ -16,7 +16,7 @@ public sealed class KEC_InvalidSymbolInAttributeRowMessage : EvidenceMessage
     #region constructors
 
     public KEC_InvalidSymbolInAttributeRowMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.KnitEssentialsCheck, KECheckMessageKind.KEC_InvalidSymbolInAttributeRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolInAttributeRow, true)
     {
         // A null position only skips the pin. The selection query is recorded either way.
         if (pinPosition is not null)
@@ -33,7 +33,7 @@ public sealed class KEC_InvalidSymbolInAttributeRowMessage : EvidenceMessage
     }
 
     public KEC_InvalidSymbolInAttributeRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.KnitEssentialsCheck, KECheckMessageKind.KEC_InvalidSymbolInAttributeRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolInAttributeRow, true)
     {
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         this.DevelopmentMessage = "Unzulässiges Symbol in Attributsreihe";
@@ -43,7 +43,7 @@ public sealed class KEC_InvalidSymbolInAttributeRowMessage : EvidenceMessage
     }
 
     public KEC_InvalidSymbolInAttributeRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Control)>? pinPositions)
-        : base(EvidenceMessageKind.KnitEssentialsCheck, KECheckMessageKind.KEC_InvalidSymbolInAttributeRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolInAttributeRow, true)
     {
         this.DevelopmentMessage = "Unzulässiges Symbol in Attributsreihe";
         this.Context = new System.WeakReference<object>(context);

@@ -16,7 +16,7 @@ public sealed class KEC_InvalidSymbolInFunctionColumnMessage : EvidenceMessage
     #region constructors
 
     public KEC_InvalidSymbolInFunctionColumnMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.KnitEssentialsCheck, KECheckMessageKind.KEC_InvalidSymbolInFunctionColumn, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolInFunctionColumn, true)
     {
         // A null position adds no pin, and the query is still added below.
         if (pinPosition is not null)
@@ -32,7 +32,7 @@ public sealed class KEC_InvalidSymbolInFunctionColumnMessage : EvidenceMessage
     }
 
     public KEC_InvalidSymbolInFunctionColumnMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.KnitEssentialsCheck, KECheckMessageKind.KEC_InvalidSymbolInFunctionColumn, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolInFunctionColumn, true)
     {
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         this.DevelopmentMessage = "Unzulässiges Symbol in Funktionsspalte";
@@ -42,7 +42,7 @@ public sealed class KEC_InvalidSymbolInFunctionColumnMessage : EvidenceMessage
     }
 
     public KEC_InvalidSymbolInFunctionColumnMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Control)>? pinPositions)
-        : base(EvidenceMessageKind.KnitEssentialsCheck, KECheckMessageKind.KEC_InvalidSymbolInFunctionColumn, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolInFunctionColumn, true)
     {
         this.DevelopmentMessage = "Unzulässiges Symbol in Funktionsspalte";
         this.Context = new System.WeakReference<object>(context);

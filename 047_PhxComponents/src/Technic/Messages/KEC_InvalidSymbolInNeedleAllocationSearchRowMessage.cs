@@ -18,7 +18,7 @@ public sealed class KEC_InvalidSymbolInNeedleAllocationSearchRowMessage:Evidence
     /// even when it is empty.
     /// </summary>
     public KEC_InvalidSymbolInNeedleAllocationSearchRowMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Error, KECheckMessageKind.KEC_InvalidSymbolInNeedleAllocationSearchRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolInNeedleAllocationSearchRow, true)
     {
         if (pinPosition.HasValue)
             BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -33,7 +33,7 @@ public sealed class KEC_InvalidSymbolInNeedleAllocationSearchRowMessage:Evidence
     /// Exactly one pin is added here, carrying X and Y but no control data kind.
     /// </summary>
     public KEC_InvalidSymbolInNeedleAllocationSearchRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Error, KECheckMessageKind.KEC_InvalidSymbolInNeedleAllocationSearchRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolInNeedleAllocationSearchRow, true)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         DevelopmentMessage = "Unzulässiges Symbol in Nadelbelegungs-Suchreihe";
@@ -46,7 +46,7 @@ public sealed class KEC_InvalidSymbolInNeedleAllocationSearchRowMessage:Evidence
     /// empty pin list rather than failing.
     /// </summary>
     public KEC_InvalidSymbolInNeedleAllocationSearchRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-          : base(EvidenceMessageKind.Error, KECheckMessageKind.KEC_InvalidSymbolInNeedleAllocationSearchRow, true)
+          : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolInNeedleAllocationSearchRow, true)
     {
 
         DevelopmentMessage = "Unzulässiges Symbol in Nadelbelegungs-Suchreihe";

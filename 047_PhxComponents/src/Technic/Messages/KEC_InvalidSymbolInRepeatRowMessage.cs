@@ -16,7 +16,7 @@ public sealed class KEC_InvalidSymbolInRepeatRowMessage : EvidenceMessage
     #region constructors
 
     public KEC_InvalidSymbolInRepeatRowMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.KnitEssentialsCheck, KECheckMessageKind.KEC_InvalidSymbolInRepeatRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolInRepeatRow, true)
     {
         if (pinPosition is not null)
         {
@@ -32,7 +32,7 @@ public sealed class KEC_InvalidSymbolInRepeatRowMessage : EvidenceMessage
     }
 
     public KEC_InvalidSymbolInRepeatRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.KnitEssentialsCheck, KECheckMessageKind.KEC_InvalidSymbolInRepeatRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolInRepeatRow, true)
     {
         // The position is not nullable, so there is always one pin, added before the queries.
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -43,7 +43,7 @@ public sealed class KEC_InvalidSymbolInRepeatRowMessage : EvidenceMessage
     }
 
     public KEC_InvalidSymbolInRepeatRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Control)>? pinPositions)
-        : base(EvidenceMessageKind.KnitEssentialsCheck, KECheckMessageKind.KEC_InvalidSymbolInRepeatRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolInRepeatRow, true)
     {
         this.DevelopmentMessage = "Unzulässiges Symbol in Wiederholreihe";
         this.Context = new System.WeakReference<object>(context);

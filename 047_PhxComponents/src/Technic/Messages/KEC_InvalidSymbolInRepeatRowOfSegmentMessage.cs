@@ -12,7 +12,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class KEC_InvalidSymbolInRepeatRowOfSegmentMessage : Infrastructure.EvidenceMessage
     {
         public KEC_InvalidSymbolInRepeatRowOfSegmentMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(Infrastructure.EvidenceMessageKind.ValidationError, KECheckMessageKind.KEC_InvalidSymbolInRepeatRowOfSegment)
+            : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolInRepeatRowOfSegment, true)
         {
             // With no position the message carries no pin, so the user cannot jump to a cell. The
             // context and the single query are still stored.
@@ -28,7 +28,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public KEC_InvalidSymbolInRepeatRowOfSegmentMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(Infrastructure.EvidenceMessageKind.ValidationError, KECheckMessageKind.KEC_InvalidSymbolInRepeatRowOfSegment)
+            : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolInRepeatRowOfSegment, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
 
@@ -39,7 +39,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public KEC_InvalidSymbolInRepeatRowOfSegmentMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlData)> pinPositions)
-            : base(Infrastructure.EvidenceMessageKind.ValidationError, KECheckMessageKind.KEC_InvalidSymbolInRepeatRowOfSegment)
+            : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolInRepeatRowOfSegment, true)
         {
             DevelopmentMessage = $"Unzulässiges Symbol in Wiederholreihe eines Segments";
 

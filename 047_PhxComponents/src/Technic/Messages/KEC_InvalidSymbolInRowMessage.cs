@@ -16,7 +16,7 @@ public sealed class KEC_InvalidSymbolInRowMessage:EvidenceMessage
     /// A missing pin position means the message refers only to its selection query.
     /// </summary>
     public KEC_InvalidSymbolInRowMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Error, KECheckMessageKind.KEC_InvalidSymbolInRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolInRow, true)
     {
         if (pinPosition.HasValue)
             BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -31,7 +31,7 @@ public sealed class KEC_InvalidSymbolInRowMessage:EvidenceMessage
     /// kind.
     /// </summary>
     public KEC_InvalidSymbolInRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Error, KECheckMessageKind.KEC_InvalidSymbolInRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolInRow, true)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         DevelopmentMessage = "Unzulässiges Symbol in Reihe";
@@ -44,7 +44,7 @@ public sealed class KEC_InvalidSymbolInRowMessage:EvidenceMessage
     /// included.
     /// </summary>
     public KEC_InvalidSymbolInRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-          : base(EvidenceMessageKind.Error, KECheckMessageKind.KEC_InvalidSymbolInRow, true)
+          : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolInRow, true)
     {
 
         DevelopmentMessage = "Unzulässiges Symbol in Reihe";

@@ -16,7 +16,7 @@ public sealed class KEC_InvalidSymbolInSearchRowMessage : EvidenceMessage
     #region constructors
 
     public KEC_InvalidSymbolInSearchRowMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.KnitEssentialsCheck, KECheckMessageKind.KEC_InvalidSymbolInSearchRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolInSearchRow, true)
     {
         // A missing position leaves the pin list untouched while the query is still recorded.
         if (pinPosition is not null)
@@ -32,7 +32,7 @@ public sealed class KEC_InvalidSymbolInSearchRowMessage : EvidenceMessage
     }
 
     public KEC_InvalidSymbolInSearchRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.KnitEssentialsCheck, KECheckMessageKind.KEC_InvalidSymbolInSearchRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolInSearchRow, true)
     {
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         this.DevelopmentMessage = "Unzulässiges Symbol in Suchreihe";
@@ -42,7 +42,7 @@ public sealed class KEC_InvalidSymbolInSearchRowMessage : EvidenceMessage
     }
 
     public KEC_InvalidSymbolInSearchRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Control)>? pinPositions)
-        : base(EvidenceMessageKind.KnitEssentialsCheck, KECheckMessageKind.KEC_InvalidSymbolInSearchRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolInSearchRow, true)
     {
         this.DevelopmentMessage = "Unzulässiges Symbol in Suchreihe";
         this.Context = new System.WeakReference<object>(context);

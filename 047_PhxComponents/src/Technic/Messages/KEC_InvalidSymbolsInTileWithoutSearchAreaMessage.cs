@@ -13,7 +13,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class KEC_InvalidSymbolsInTileWithoutSearchAreaMessage : EvidenceMessage
 {
     public KEC_InvalidSymbolsInTileWithoutSearchAreaMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.ErrorAllowed, KECheckMessageKind.KEC_InvalidSymbolsInTileWithoutSearchArea, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolsInTileWithoutSearchArea, true)
     {
         // Without a position, only the selection query is recorded.
         if (pinPosition != null)
@@ -30,7 +30,7 @@ public sealed class KEC_InvalidSymbolsInTileWithoutSearchAreaMessage : EvidenceM
 
     public KEC_InvalidSymbolsInTileWithoutSearchAreaMessage(object context, IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ErrorAllowed, KECheckMessageKind.KEC_InvalidSymbolsInTileWithoutSearchArea, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolsInTileWithoutSearchArea, true)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         
@@ -43,7 +43,7 @@ public sealed class KEC_InvalidSymbolsInTileWithoutSearchAreaMessage : EvidenceM
 
     public KEC_InvalidSymbolsInTileWithoutSearchAreaMessage(object context, IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.ErrorAllowed, KECheckMessageKind.KEC_InvalidSymbolsInTileWithoutSearchArea, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolsInTileWithoutSearchArea, true)
     {
         DevelopmentMessage = "Ungültiges Symbol in Kachel ohne Suchbereich gefunden";
                 

@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
     /// </summary>
     public sealed class KEC_InvalidVisualRowEntryMessage : EvidenceMessage
     {
-        public KEC_InvalidVisualRowEntryMessage(Object context, String selectionQuery, Position<UInt32>? pinPosition) : base(EvidenceMessageKind.FormatInformation, KECheckMessageKind.KEC_InvalidVisualRowEntry, true)
+        public KEC_InvalidVisualRowEntryMessage(Object context, String selectionQuery, Position<UInt32>? pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidVisualRowEntry, true)
         {
             // With a null position, only the selection query points at the row.
             if(pinPosition != null)
@@ -26,7 +26,7 @@ namespace Phx.Components.Technic.Messages
         }
 
 
-        public KEC_InvalidVisualRowEntryMessage(Object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition) : base(EvidenceMessageKind.FormatInformation, KECheckMessageKind.KEC_InvalidVisualRowEntry, true)
+        public KEC_InvalidVisualRowEntryMessage(Object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidVisualRowEntry, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Such-, Wiederhol- und Attributsreihen müssen jeweils eine eigene Musterreihe sein";
@@ -36,7 +36,7 @@ namespace Phx.Components.Technic.Messages
         }
 
 
-        public KEC_InvalidVisualRowEntryMessage(Object context, IEnumerable<String> selectionQueryList, IEnumerable<(UInt32? X, UInt32 Y, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.FormatInformation, KECheckMessageKind.KEC_InvalidVisualRowEntry, true)
+        public KEC_InvalidVisualRowEntryMessage(Object context, IEnumerable<String> selectionQueryList, IEnumerable<(UInt32? X, UInt32 Y, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidVisualRowEntry, true)
         {
             DevelopmentMessage = "Such-, Wiederhol- und Attributsreihen müssen jeweils eine eigene Musterreihe sein";
             Context = new WeakReference<Object>(context);

@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
     /// </summary>
     public sealed class KEC_InvalidVisualRowNumberMessage : EvidenceMessage
     {
-        public KEC_InvalidVisualRowNumberMessage(Object context, String selectionQuery, Position<UInt32>? pinPosition) : base(EvidenceMessageKind.FormatInformation, KECheckMessageKind.KEC_InvalidVisualRowNumber, true)
+        public KEC_InvalidVisualRowNumberMessage(Object context, String selectionQuery, Position<UInt32>? pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidVisualRowNumber, true)
         {
             // The position is optional here. When it is null, only the selection query is
             // recorded.
@@ -28,7 +28,7 @@ namespace Phx.Components.Technic.Messages
         }
 
 
-        public KEC_InvalidVisualRowNumberMessage(Object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition) : base(EvidenceMessageKind.FormatInformation, KECheckMessageKind.KEC_InvalidVisualRowNumber, true)
+        public KEC_InvalidVisualRowNumberMessage(Object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidVisualRowNumber, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Falsche Musterreihennummer gefunden";
@@ -37,7 +37,7 @@ namespace Phx.Components.Technic.Messages
         }
 
 
-        public KEC_InvalidVisualRowNumberMessage(Object context, IEnumerable<String> selectionQueryList, IEnumerable<(UInt32? X, UInt32 Y, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.FormatInformation, KECheckMessageKind.KEC_InvalidVisualRowNumber, true)
+        public KEC_InvalidVisualRowNumberMessage(Object context, IEnumerable<String> selectionQueryList, IEnumerable<(UInt32? X, UInt32 Y, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidVisualRowNumber, true)
         {
             DevelopmentMessage = "Falsche Musterreihennummer gefunden";
             Context = new WeakReference<Object>(context);

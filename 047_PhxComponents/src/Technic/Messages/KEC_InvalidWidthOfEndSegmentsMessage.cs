@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -12,7 +13,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class KEC_InvalidWidthOfEndSegmentsMessage : EvidenceMessage
     {
         public KEC_InvalidWidthOfEndSegmentsMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Invalid, KECheckMessageKind.KEC_InvalidWidthOfEndSegments, true)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidWidthOfEndSegments, true)
         {
             // A null position adds no pin, so only the selection query refers back.
             if (pinPosition != null)
@@ -31,7 +32,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition)
 
-            : base(EvidenceMessageKind.Invalid, KECheckMessageKind.KEC_InvalidWidthOfEndSegments, true)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidWidthOfEndSegments, true)
         {
             // The position is not nullable here, so one pin, (X, Y, null), is always added.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -45,7 +46,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             IEnumerable<(uint? TlNumber, uint Position, ControlDataKind? ControlDataKind)>? pinPositions)
 
-            : base(EvidenceMessageKind.Invalid, KECheckMessageKind.KEC_InvalidWidthOfEndSegments, true)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidWidthOfEndSegments, true)
         {
             DevelopmentMessage = "End-Segmente dürfen nicht dieselbe Breite haben";
             Context = new WeakReference<object>(context);

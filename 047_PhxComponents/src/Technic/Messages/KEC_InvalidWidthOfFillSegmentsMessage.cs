@@ -24,7 +24,7 @@ public sealed class KEC_InvalidWidthOfFillSegmentsMessage : EvidenceMessage
         object context,
         string selectionQuery,
         Position<uint>? pinPosition) : base(
-        EvidenceMessageKind.DesignRow | EvidenceMessageKind.Migrated,
+        EvidenceMessageKind.KEC,
         KECheckMessageKind.KEC_InvalidWidthOfFillSegments,
         true)
     {
@@ -51,7 +51,7 @@ public sealed class KEC_InvalidWidthOfFillSegmentsMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition) : base(
-        EvidenceMessageKind.DesignRow | EvidenceMessageKind.Migrated,
+        EvidenceMessageKind.KEC,
         KECheckMessageKind.KEC_InvalidWidthOfFillSegments,
         true)
     {
@@ -73,7 +73,7 @@ public sealed class KEC_InvalidWidthOfFillSegmentsMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) : base(
-        EvidenceMessageKind.DesignRow | EvidenceMessageKind.Migrated,
+        EvidenceMessageKind.KEC,
         KECheckMessageKind.KEC_InvalidWidthOfFillSegments,
         true)
     {

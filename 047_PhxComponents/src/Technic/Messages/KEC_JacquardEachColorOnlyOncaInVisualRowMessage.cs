@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
 	public sealed class KEC_JacquardEachColorOnlyOncaInVisualRowMessage : EvidenceMessage
 	{
 		public KEC_JacquardEachColorOnlyOncaInVisualRowMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.Severe, KECheckMessageKind.KEC_JacquardEachColorOnlyOncaInVisualRow, true)
+			: base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_JacquardEachColorOnlyOncaInVisualRow, true)
 		{
 			// A null pin position is allowed and simply adds no pin.
 			if (pinPosition != null)
@@ -26,7 +26,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
 		public KEC_JacquardEachColorOnlyOncaInVisualRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-			: base(EvidenceMessageKind.Severe, KECheckMessageKind.KEC_JacquardEachColorOnlyOncaInVisualRow, true)
+			: base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_JacquardEachColorOnlyOncaInVisualRow, true)
 		{
 			BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 			DevelopmentMessage = "Pro Musterreihe darf eine Farbe nur in einer Technikreihe vorkommen.";
@@ -38,7 +38,7 @@ namespace Phx.Components.Technic.Messages
 		/// Each pin may carry its own state kind and a null X. The other overloads never do.
 		/// </summary>
 		public KEC_JacquardEachColorOnlyOncaInVisualRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? StateKind)> pinPositions)
-			: base(EvidenceMessageKind.Severe, KECheckMessageKind.KEC_JacquardEachColorOnlyOncaInVisualRow, true)
+			: base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_JacquardEachColorOnlyOncaInVisualRow, true)
 		{
 			DevelopmentMessage = "Pro Musterreihe darf eine Farbe nur in einer Technikreihe vorkommen.";
 			Context = new WeakReference<object>(context);

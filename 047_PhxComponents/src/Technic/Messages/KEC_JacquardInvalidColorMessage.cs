@@ -13,7 +13,7 @@ namespace Phx.Components.Technic.Messages
 	public sealed class KEC_JacquardInvalidColorMessage : EvidenceMessage
 	{
 		public KEC_JacquardInvalidColorMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.Severe, KECheckMessageKind.KEC_JacquardInvalidColor, true)
+			: base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_JacquardInvalidColor, true)
 		{
 			if (pinPosition != null)
 				BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -28,7 +28,7 @@ namespace Phx.Components.Technic.Messages
 		/// This overload always adds one pin, whose state kind is null.
 		/// </summary>
 		public KEC_JacquardInvalidColorMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-			: base(EvidenceMessageKind.Severe, KECheckMessageKind.KEC_JacquardInvalidColor, true)
+			: base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_JacquardInvalidColor, true)
 		{
 			BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 			DevelopmentMessage = "Es sind nur Definitionsfarben zulässig.";
@@ -37,7 +37,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
 		public KEC_JacquardInvalidColorMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? StateKind)> pinPositions)
-			: base(EvidenceMessageKind.Severe, KECheckMessageKind.KEC_JacquardInvalidColor, true)
+			: base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_JacquardInvalidColor, true)
 		{
 			DevelopmentMessage = "Es sind nur Definitionsfarben zulässig.";
 			Context = new WeakReference<object>(context);

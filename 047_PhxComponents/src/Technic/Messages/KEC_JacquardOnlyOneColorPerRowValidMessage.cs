@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
 		/// A single selection query plus an optional pin. A null pin adds nothing.
 		/// </summary>
 		public KEC_JacquardOnlyOneColorPerRowValidMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.Severe, KECheckMessageKind.KEC_JacquardOnlyOneColorPerRowValid, true)
+			: base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_JacquardOnlyOneColorPerRowValid, true)
 		{
 			if (pinPosition != null)
 				BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
 		public KEC_JacquardOnlyOneColorPerRowValidMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-			: base(EvidenceMessageKind.Severe, KECheckMessageKind.KEC_JacquardOnlyOneColorPerRowValid, true)
+			: base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_JacquardOnlyOneColorPerRowValid, true)
 		{
 			BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 			DevelopmentMessage = "Pro Reihe ist nur eine Farbe zulässig.";
@@ -40,7 +40,7 @@ namespace Phx.Components.Technic.Messages
 		/// state kind may be set.
 		/// </summary>
 		public KEC_JacquardOnlyOneColorPerRowValidMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? StateKind)> pinPositions)
-			: base(EvidenceMessageKind.Severe, KECheckMessageKind.KEC_JacquardOnlyOneColorPerRowValid, true)
+			: base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_JacquardOnlyOneColorPerRowValid, true)
 		{
 			DevelopmentMessage = "Pro Reihe ist nur eine Farbe zulässig.";
 			Context = new WeakReference<object>(context);

@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
     /// </summary>
     public sealed class KEC_KeSubTypeNotSupportedMessage : EvidenceMessage
     {
-        public KEC_KeSubTypeNotSupportedMessage(String keSubType, Position<UInt32> pinPosition) : base(EvidenceMessageKind.FormatInformation, KECheckMessageKind.KEC_KeSubTypeNotSupported, true)
+        public KEC_KeSubTypeNotSupportedMessage(String keSubType, Position<UInt32> pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_KeSubTypeNotSupported, true)
         {
             // A null keSubType throws here, since ToString is called on it.
             AddParameter("keSubType", keSubType.ToString());
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
         }
 
 
-        public KEC_KeSubTypeNotSupportedMessage(String keSubType, IEnumerable<(UInt32? X, UInt32 Y, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.FormatInformation, KECheckMessageKind.KEC_KeSubTypeNotSupported, true)
+        public KEC_KeSubTypeNotSupportedMessage(String keSubType, IEnumerable<(UInt32? X, UInt32 Y, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_KeSubTypeNotSupported, true)
         {
             AddParameter("keSubType", keSubType.ToString());
             this.keSubType = keSubType;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace Phx.Components.Technic.Messages;
 
 /// <summary>
@@ -13,7 +14,7 @@ public sealed class KEC_KnittingAndTransferNeedleActionInSameRowMessage : Eviden
     /// <param name="selectionQuery">The selection query for the target.</param>
     /// <param name="pinPosition">The pin position of the message. If no pin position is given one won't be set.</param>
     public KEC_KnittingAndTransferNeedleActionInSameRowMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Attention, KECheckMessageKind.KEC_KnittingAndTransferNeedleActionInSameRow)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_KnittingAndTransferNeedleActionInSameRow, false)
     {
         // With no pin position no pin is added, and only the selection query marks the row.
         if (pinPosition != null)
@@ -36,7 +37,7 @@ public sealed class KEC_KnittingAndTransferNeedleActionInSameRowMessage : Eviden
     /// <param name="selectionQueryList">The list of selection queries for the target.</param>
     /// <param name="pinPosition">The pin position of the message.</param>
     public KEC_KnittingAndTransferNeedleActionInSameRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Attention, KECheckMessageKind.KEC_KnittingAndTransferNeedleActionInSameRow)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_KnittingAndTransferNeedleActionInSameRow, false)
     {
         // The position cannot be null in this overload, so the message always has one pin.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -54,7 +55,7 @@ public sealed class KEC_KnittingAndTransferNeedleActionInSameRowMessage : Eviden
     /// <param name="selectionQueryList">The list of selection queries for the target.</param>
     /// <param name="pinPositions">The pin positions of the message.</param>
     public KEC_KnittingAndTransferNeedleActionInSameRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.Attention, KECheckMessageKind.KEC_KnittingAndTransferNeedleActionInSameRow)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_KnittingAndTransferNeedleActionInSameRow, false)
     {
         DevelopmentMessage = "Umhängevorgabe und Strickvorgabe in einer Reihe gefunden!";
         Context = new WeakReference<object>(context);

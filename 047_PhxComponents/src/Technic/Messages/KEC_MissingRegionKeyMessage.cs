@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace Phx.Components.Technic.Messages;
 
 /// <summary>
@@ -10,7 +11,7 @@ public sealed class KEC_MissingRegionKeyMessage : EvidenceMessage
     /// </summary>
     /// <param name="pinPosition">The pin position of the message.</param>
     public KEC_MissingRegionKeyMessage(Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Attention, KECheckMessageKind.KEC_MissingRegionKey)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_MissingRegionKey, false)
     {
         // This message has no context and no selection query; the pin is the only back reference.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -22,7 +23,7 @@ public sealed class KEC_MissingRegionKeyMessage : EvidenceMessage
     /// </summary>
     /// <param name="pinPositions">The pin positions of the message.</param>
     public KEC_MissingRegionKeyMessage(IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.Attention, KECheckMessageKind.KEC_MissingRegionKey)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_MissingRegionKey, false)
     {
         // Tuples are added unchanged; null x and control data kind values are preserved.
         if (pinPositions != null)

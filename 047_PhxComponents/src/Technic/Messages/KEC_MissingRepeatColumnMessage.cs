@@ -16,7 +16,7 @@ public sealed class KEC_MissingRepeatColumnMessage : EvidenceMessage
     #region constructors
 
     public KEC_MissingRepeatColumnMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.KnitEssentialsCheck, KECheckMessageKind.KEC_MissingRepeatColumn, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_MissingRepeatColumn, true)
     {
         if (pinPosition is not null)
         {
@@ -32,7 +32,7 @@ public sealed class KEC_MissingRepeatColumnMessage : EvidenceMessage
     }
 
     public KEC_MissingRepeatColumnMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.KnitEssentialsCheck, KECheckMessageKind.KEC_MissingRepeatColumn, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_MissingRepeatColumn, true)
     {
         // The position cannot be null here, so this constructor always adds exactly one pin.
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -43,7 +43,7 @@ public sealed class KEC_MissingRepeatColumnMessage : EvidenceMessage
     }
 
     public KEC_MissingRepeatColumnMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Control)>? pinPositions)
-        : base(EvidenceMessageKind.KnitEssentialsCheck, KECheckMessageKind.KEC_MissingRepeatColumn, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_MissingRepeatColumn, true)
     {
         this.DevelopmentMessage = "Die Begrenzung 'Wiederholungsspalte' fehlt";
         this.Context = new System.WeakReference<object>(context);

@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
 	public sealed class KEC_MissingSymbolInDesignRowWithRangeMarkMessage : EvidenceMessage
 	{
 		public KEC_MissingSymbolInDesignRowWithRangeMarkMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.Severe, KECheckMessageKind.KEC_MissingSymbolInDesignRowWithRangeMark, true)
+			: base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_MissingSymbolInDesignRowWithRangeMark, true)
 		{
 			// With no pin position, only the selection query below ties the message to the
 			// pattern.
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
 		public KEC_MissingSymbolInDesignRowWithRangeMarkMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-			: base(EvidenceMessageKind.Severe, KECheckMessageKind.KEC_MissingSymbolInDesignRowWithRangeMark, true)
+			: base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_MissingSymbolInDesignRowWithRangeMark, true)
 		{
 			BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 			DevelopmentMessage = "Wiederholbereiche in Designreihen dürfen nicht das Symbol ´Transparent´enthalten.";
@@ -39,7 +39,7 @@ namespace Phx.Components.Technic.Messages
 		/// Entries are added in the given order and unchanged, including any null X or state kind.
 		/// </summary>
 		public KEC_MissingSymbolInDesignRowWithRangeMarkMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? StateKind)> pinPositions)
-			: base(EvidenceMessageKind.Severe, KECheckMessageKind.KEC_MissingSymbolInDesignRowWithRangeMark, true)
+			: base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_MissingSymbolInDesignRowWithRangeMark, true)
 		{
 			DevelopmentMessage = "Wiederholbereiche in Designreihen dürfen nicht das Symbol ´Transparent´enthalten.";
 			Context = new WeakReference<object>(context);

@@ -12,7 +12,7 @@ namespace Phx.Components.Technic.Messages
         /// <summary>Konstruktor.</summary>
         /// <param name="context">Kontext.</param>
         /// <param name="selectionQuery">Selektionsabfrage.</param>
-        public KEC_MultiWideningWrongSymbolInSearchRowMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.DataAnalysisError, KECheckMessageKind.KEC_MultiWideningWrongSymbolInSearchRow, true)
+        public KEC_MultiWideningWrongSymbolInSearchRowMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_MultiWideningWrongSymbolInSearchRow, true)
         {
             // A back-reference pin is added only when a pin position is given, and a null ties the
             // message to the selection alone.
@@ -30,7 +30,7 @@ namespace Phx.Components.Technic.Messages
         /// <summary>Konstruktor.</summary>
         /// <param name="context">Kontext.</param>
         /// <param name="selectionQueryList">Selektionsabfrageliste.</param>
-        public KEC_MultiWideningWrongSymbolInSearchRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.DataAnalysisError, KECheckMessageKind.KEC_MultiWideningWrongSymbolInSearchRow, true)
+        public KEC_MultiWideningWrongSymbolInSearchRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_MultiWideningWrongSymbolInSearchRow, true)
         {
             // The pin is added unconditionally, with its data kind left null.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -43,7 +43,7 @@ namespace Phx.Components.Technic.Messages
         /// <summary>Konstruktor.</summary>
         /// <param name="context">Kontext.</param>
         /// <param name="selectionQueryList">Selektionsabfrageliste.</param>
-        public KEC_MultiWideningWrongSymbolInSearchRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? DataKind)> pinPositions) : base(EvidenceMessageKind.DataAnalysisError, KECheckMessageKind.KEC_MultiWideningWrongSymbolInSearchRow, true)
+        public KEC_MultiWideningWrongSymbolInSearchRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? DataKind)> pinPositions) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_MultiWideningWrongSymbolInSearchRow, true)
         {
             DevelopmentMessage = "Unzulässiges Symbol in Suchreihe. Es ist nur 'Zunahme um 1 Nadel' zulässig!";
             Context = new System.WeakReference<object>(context);

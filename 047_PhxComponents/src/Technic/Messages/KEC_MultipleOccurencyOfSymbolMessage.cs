@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
     /// </summary>
     public sealed class KEC_MultipleOccurencyOfSymbolMessage : EvidenceMessage
     {
-        public KEC_MultipleOccurencyOfSymbolMessage(Object context, String selectionQuery, Position<UInt32>? pinPosition) : base(EvidenceMessageKind.FormatInformation, KECheckMessageKind.KEC_MultipleOccurencyOfSymbol, true)
+        public KEC_MultipleOccurencyOfSymbolMessage(Object context, String selectionQuery, Position<UInt32>? pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_MultipleOccurencyOfSymbol, true)
         {
             // A null position adds no pin, so the message then points only at the selection query.
             if(pinPosition != null)
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
         }
 
 
-        public KEC_MultipleOccurencyOfSymbolMessage(Object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition) : base(EvidenceMessageKind.FormatInformation, KECheckMessageKind.KEC_MultipleOccurencyOfSymbol, true)
+        public KEC_MultipleOccurencyOfSymbolMessage(Object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_MultipleOccurencyOfSymbol, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Mehrfaches Verwenden eines Symbols nicht zulässig";
@@ -36,7 +36,7 @@ namespace Phx.Components.Technic.Messages
         }
 
 
-        public KEC_MultipleOccurencyOfSymbolMessage(Object context, IEnumerable<String> selectionQueryList, IEnumerable<(UInt32? X, UInt32 Y, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.FormatInformation, KECheckMessageKind.KEC_MultipleOccurencyOfSymbol, true)
+        public KEC_MultipleOccurencyOfSymbolMessage(Object context, IEnumerable<String> selectionQueryList, IEnumerable<(UInt32? X, UInt32 Y, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_MultipleOccurencyOfSymbol, true)
         {
             DevelopmentMessage = "Mehrfaches Verwenden eines Symbols nicht zulässig";
             Context = new WeakReference<Object>(context);

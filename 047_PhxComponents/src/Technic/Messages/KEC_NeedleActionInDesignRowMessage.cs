@@ -17,7 +17,7 @@ public sealed class KEC_NeedleActionInDesignRowMessage : EvidenceMessage
         object context,
         string selectionQuery, 
         Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.TechnicCheckEvidenceTypes, KECheckMessageKind.KEC_NeedleActionInDesignRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NeedleActionInDesignRow, true)
     {
         // A null pin is allowed, and the message then holds only the selection query.
         if (pinPosition.HasValue)
@@ -33,7 +33,7 @@ public sealed class KEC_NeedleActionInDesignRowMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList, 
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.TechnicCheckEvidenceTypes, KECheckMessageKind.KEC_NeedleActionInDesignRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NeedleActionInDesignRow, true)
     {
         // This overload always records one pin. The X value fills the nullable slot, and the
         // control-data kind is null.
@@ -47,7 +47,7 @@ public sealed class KEC_NeedleActionInDesignRowMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList, 
         IEnumerable<(uint? pinPositionX, uint pinPositionY, ControlDataKind? controlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.TechnicCheckEvidenceTypes, KECheckMessageKind.KEC_NeedleActionInDesignRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NeedleActionInDesignRow, true)
     {
         DevelopmentMessage = "Needle action in design row found!";
         // The source is referenced weakly and may be collected while the message is still in use,

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace Phx.Components.Technic.Messages;
 
 /// <summary>
@@ -12,7 +13,7 @@ public sealed class KEC_NoAttribPictureSideInJacquardTileMessage : EvidenceMessa
     /// <param name="selectionQuery">The selection query for the target.</param>
     /// <param name="pinPosition">The pin position of the message. If no pin position is given one won't be set.</param>
     public KEC_NoAttribPictureSideInJacquardTileMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Attention, KECheckMessageKind.KEC_NoAttribPictureSideInJacquardTile)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NoAttribPictureSideInJacquardTile, false)
     {
         // A null pin position leaves the message without a pin, so only the selection query points
         // at the target.
@@ -37,7 +38,7 @@ public sealed class KEC_NoAttribPictureSideInJacquardTileMessage : EvidenceMessa
     /// <param name="selectionQueryList">The list of selection query for the target.</param>
     /// <param name="pinPosition">The pin position of the message.</param>
     public KEC_NoAttribPictureSideInJacquardTileMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Attention, KECheckMessageKind.KEC_NoAttribPictureSideInJacquardTile)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NoAttribPictureSideInJacquardTile, false)
     {
         // The pin position is not nullable in this overload, so exactly one pin is always added.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -55,7 +56,7 @@ public sealed class KEC_NoAttribPictureSideInJacquardTileMessage : EvidenceMessa
     /// <param name="selectionQueryList">The list of selection query for the target.</param>
     /// <param name="pinPositions">The pin positions of the message.</param>
     public KEC_NoAttribPictureSideInJacquardTileMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.Attention, KECheckMessageKind.KEC_NoAttribPictureSideInJacquardTile)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NoAttribPictureSideInJacquardTile, false)
     {
         DevelopmentMessage = "Kachel ohne Angabe der Bildseite in den Attributen gefunden!";
         Context = new WeakReference<object>(context);

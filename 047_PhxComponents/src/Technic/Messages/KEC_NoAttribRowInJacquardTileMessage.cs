@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace Phx.Components.Technic.Messages;
 
 /// <summary>
@@ -12,7 +13,7 @@ public sealed class KEC_NoAttribRowInJacquardTileMessage : EvidenceMessage
     /// <param name="selectionQuery">The selection query for the target.</param>
     /// <param name="pinPosition">The pin position of the message. If no pin position is given one won't be set.</param>
     public KEC_NoAttribRowInJacquardTileMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Attention, KECheckMessageKind.KEC_NoAttribRowInJacquardTile)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NoAttribRowInJacquardTile, false)
     {
         // Without a pin position the message carries no pin and relies on the selection query
         // alone.
@@ -37,7 +38,7 @@ public sealed class KEC_NoAttribRowInJacquardTileMessage : EvidenceMessage
     /// <param name="selectionQueryList">The list of selection queries for the target.</param>
     /// <param name="pinPosition">The pin position of the message.</param>
     public KEC_NoAttribRowInJacquardTileMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Attention, KECheckMessageKind.KEC_NoAttribRowInJacquardTile)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NoAttribRowInJacquardTile, false)
     {
         // This overload takes a non-nullable position, so one pin is always present.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -55,7 +56,7 @@ public sealed class KEC_NoAttribRowInJacquardTileMessage : EvidenceMessage
     /// <param name="selectionQueryList">The list of selection queries for the target.</param>
     /// <param name="pinPositions">The pin positions of the message.</param>
     public KEC_NoAttribRowInJacquardTileMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.Attention, KECheckMessageKind.KEC_NoAttribRowInJacquardTile)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NoAttribRowInJacquardTile, false)
     {
         DevelopmentMessage = "Kachel ohne Attributreihe gefunden!";
         Context = new WeakReference<object>(context);

@@ -16,7 +16,7 @@ public sealed class KEC_NoCarriageDirInKnitRowMessage : EvidenceMessage
     #region constructors
 
     public KEC_NoCarriageDirInKnitRowMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.KnitEssentialsCheck, KECheckMessageKind.KEC_NoCarriageDirInKnitRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NoCarriageDirInKnitRow, true)
     {
         // Without a position the message carries no pin, but the selection query is still added.
         if (pinPosition is not null)
@@ -33,7 +33,7 @@ public sealed class KEC_NoCarriageDirInKnitRowMessage : EvidenceMessage
     }
 
     public KEC_NoCarriageDirInKnitRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.KnitEssentialsCheck, KECheckMessageKind.KEC_NoCarriageDirInKnitRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NoCarriageDirInKnitRow, true)
     {
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         this.DevelopmentMessage = "Each knitting row needs a carriage direction to be set!";
@@ -43,7 +43,7 @@ public sealed class KEC_NoCarriageDirInKnitRowMessage : EvidenceMessage
     }
 
     public KEC_NoCarriageDirInKnitRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Control)>? pinPositions)
-        : base(EvidenceMessageKind.KnitEssentialsCheck, KECheckMessageKind.KEC_NoCarriageDirInKnitRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NoCarriageDirInKnitRow, true)
     {
         this.DevelopmentMessage = "Each knitting row needs a carriage direction to be set!";
         this.Context = new System.WeakReference<object>(context);

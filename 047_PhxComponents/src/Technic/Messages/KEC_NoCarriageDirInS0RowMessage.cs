@@ -12,7 +12,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class KEC_NoCarriageDirInS0RowMessage : Infrastructure.EvidenceMessage
     {
         public KEC_NoCarriageDirInS0RowMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(Infrastructure.EvidenceMessageKind.ValidationError, KECheckMessageKind.KEC_NoCarriageDirInS0Row)
+            : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NoCarriageDirInS0Row, true)
         {
             // With no position the message has no pin, but context and query are still set.
             if (pinPosition.HasValue)
@@ -26,7 +26,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public KEC_NoCarriageDirInS0RowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(Infrastructure.EvidenceMessageKind.ValidationError, KECheckMessageKind.KEC_NoCarriageDirInS0Row)
+            : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NoCarriageDirInS0Row, true)
         {
             // This overload always records one pin, with the control data kind left null.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
@@ -38,7 +38,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public KEC_NoCarriageDirInS0RowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlData)> pinPositions)
-            : base(Infrastructure.EvidenceMessageKind.ValidationError, KECheckMessageKind.KEC_NoCarriageDirInS0Row)
+            : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NoCarriageDirInS0Row, true)
         {
             DevelopmentMessage = $"S0-Reihen benötigen eine Schlittenrichtung!";
 

@@ -12,7 +12,7 @@ namespace Phx.Components.Technic.Messages
         /// <summary>Konstruktor.</summary>
         /// <param name="context">Kontext.</param>
         /// <param name="selectionQuery">Selektionsabfrage.</param>
-        public KEC_NoDesignRowInJacquardTileMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.DataAnalysisError, KECheckMessageKind.KEC_NoDesignRowInJacquardTile, true)
+        public KEC_NoDesignRowInJacquardTileMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NoDesignRowInJacquardTile, true)
         {
             // A missing pin position is not an error, and the message then points only at the
             // selection.
@@ -30,7 +30,7 @@ namespace Phx.Components.Technic.Messages
         /// <summary>Konstruktor.</summary>
         /// <param name="context">Kontext.</param>
         /// <param name="selectionQueryList">Selektionsabfrageliste.</param>
-        public KEC_NoDesignRowInJacquardTileMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.DataAnalysisError, KECheckMessageKind.KEC_NoDesignRowInJacquardTile, true)
+        public KEC_NoDesignRowInJacquardTileMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NoDesignRowInJacquardTile, true)
         {
             // This overload always records exactly one pin, with no data kind.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -42,7 +42,7 @@ namespace Phx.Components.Technic.Messages
         /// <summary>Konstruktor.</summary>
         /// <param name="context">Kontext.</param>
         /// <param name="selectionQueryList">Selektionsabfrageliste.</param>
-        public KEC_NoDesignRowInJacquardTileMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? DataKind)> pinPositions) : base(EvidenceMessageKind.DataAnalysisError, KECheckMessageKind.KEC_NoDesignRowInJacquardTile, true)
+        public KEC_NoDesignRowInJacquardTileMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? DataKind)> pinPositions) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NoDesignRowInJacquardTile, true)
         {
             DevelopmentMessage = "Kachel ohne Designreihe in der Steuerspalte gefunden!";
             Context = new System.WeakReference<object>(context);

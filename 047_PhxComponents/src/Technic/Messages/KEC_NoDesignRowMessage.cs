@@ -17,7 +17,7 @@ public sealed class KEC_NoDesignRowMessage : EvidenceMessage
         object context,
         string selectionQuery, 
         Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.TechnicCheckEvidenceTypes, KECheckMessageKind.KEC_NoDesignRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NoDesignRow, true)
     {
         // Without a pin, the message refers back through the selection query alone.
         if (pinPosition.HasValue)
@@ -33,7 +33,7 @@ public sealed class KEC_NoDesignRowMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList, 
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.TechnicCheckEvidenceTypes, KECheckMessageKind.KEC_NoDesignRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NoDesignRow, true)
     {
         // Always adds exactly one pin here, with the control-data kind left null.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y,null));
@@ -46,7 +46,7 @@ public sealed class KEC_NoDesignRowMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList, 
         IEnumerable<(uint? pinPositionX, uint pinPositionY, ControlDataKind? controlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.TechnicCheckEvidenceTypes, KECheckMessageKind.KEC_NoDesignRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NoDesignRow, true)
     {
         DevelopmentMessage = "No design row found!";
         // Held weakly so the message cannot prolong the lifetime of its source. Consumers must

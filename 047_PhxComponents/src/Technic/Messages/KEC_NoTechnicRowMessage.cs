@@ -17,7 +17,7 @@ public sealed class KEC_NoTechnicRowMessage : EvidenceMessage
         object context,
         string selectionQuery, 
         Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.TechnicCheckEvidenceTypes, KECheckMessageKind.KEC_NoTechnicRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NoTechnicRow, true)
     {
         // A null pin adds nothing, leaving only the selection query as a back-reference.
         if (pinPosition.HasValue)
@@ -35,7 +35,7 @@ public sealed class KEC_NoTechnicRowMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList, 
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.TechnicCheckEvidenceTypes, KECheckMessageKind.KEC_NoTechnicRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NoTechnicRow, true)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y,null));
         DevelopmentMessage = "Keine Technikreihe im Muster gefunden!";
@@ -47,7 +47,7 @@ public sealed class KEC_NoTechnicRowMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList, 
         IEnumerable<(uint? pinPositionX, uint pinPositionY, ControlDataKind? controlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.TechnicCheckEvidenceTypes, KECheckMessageKind.KEC_NoTechnicRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NoTechnicRow, true)
     {
         DevelopmentMessage = "Keine Technikreihe im Muster gefunden!";
         Context = new WeakReference<object>(context);

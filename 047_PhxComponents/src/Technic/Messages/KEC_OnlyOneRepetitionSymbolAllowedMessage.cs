@@ -13,7 +13,7 @@ namespace Phx.Components.Technic.Messages
 	public sealed class KEC_OnlyOneRepetitionSymbolAllowedMessage : EvidenceMessage
 	{
 		public KEC_OnlyOneRepetitionSymbolAllowedMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.Severe, KECheckMessageKind.KEC_OnlyOneRepetitionSymbolAllowed, true)
+			: base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_OnlyOneRepetitionSymbolAllowed, true)
 		{
 			// A null pin adds nothing, so the message may carry no pin at all.
 			if (pinPosition != null)
@@ -25,7 +25,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
 		public KEC_OnlyOneRepetitionSymbolAllowedMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-			: base(EvidenceMessageKind.Severe, KECheckMessageKind.KEC_OnlyOneRepetitionSymbolAllowed, true)
+			: base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_OnlyOneRepetitionSymbolAllowed, true)
 		{
 			BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 			DevelopmentMessage = "Es ist nur ein Wiederholsymbol erlaubt";
@@ -37,7 +37,7 @@ namespace Phx.Components.Technic.Messages
 		/// The only overload that accepts several pins, each with an optional X and state kind.
 		/// </summary>
 		public KEC_OnlyOneRepetitionSymbolAllowedMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? StateKind)> pinPositions)
-			: base(EvidenceMessageKind.Severe, KECheckMessageKind.KEC_OnlyOneRepetitionSymbolAllowed, true)
+			: base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_OnlyOneRepetitionSymbolAllowed, true)
 		{
 			DevelopmentMessage = "Es ist nur ein Wiederholsymbol erlaubt";
 			Context = new WeakReference<object>(context);

@@ -13,7 +13,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class KEC_OperatingSymbolsAllOrNoneMessage : EvidenceMessage
 {
     public KEC_OperatingSymbolsAllOrNoneMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.ErrorAllowed, KECheckMessageKind.KEC_OperatingSymbolsAllOrNone, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_OperatingSymbolsAllOrNone, true)
     {
         if (pinPosition != null)
         {
@@ -29,7 +29,7 @@ public sealed class KEC_OperatingSymbolsAllOrNoneMessage : EvidenceMessage
 
     public KEC_OperatingSymbolsAllOrNoneMessage(object context, IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ErrorAllowed, KECheckMessageKind.KEC_OperatingSymbolsAllOrNone, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_OperatingSymbolsAllOrNone, true)
     {
         // Unlike the first constructor, the position is required, so exactly one pin without a
         // control data kind is always added.
@@ -45,7 +45,7 @@ public sealed class KEC_OperatingSymbolsAllOrNoneMessage : EvidenceMessage
 
     public KEC_OperatingSymbolsAllOrNoneMessage(object context, IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.ErrorAllowed, KECheckMessageKind.KEC_OperatingSymbolsAllOrNone, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_OperatingSymbolsAllOrNone, true)
     {
         DevelopmentMessage = "Die Steuersymbole Attributreihe, Wiederholreihe und Suchreihe müssen entweder alle oder keines davon vorhanden sein";
                 

@@ -17,7 +17,7 @@ public sealed class KEC_RangeMarkMissingMessage : EvidenceMessage
     /// Without a pin position only the selection query is recorded as a back reference.
     /// </summary>
     public KEC_RangeMarkMissingMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Error, KECheckMessageKind.KEC_RangeMarkMissing, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RangeMarkMissing, true)
     {
         if (pinPosition.HasValue)
             BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -31,7 +31,7 @@ public sealed class KEC_RangeMarkMissingMessage : EvidenceMessage
     /// The single pin is stored with a null control data kind.
     /// </summary>
     public KEC_RangeMarkMissingMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Error, KECheckMessageKind.KEC_RangeMarkMissing, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RangeMarkMissing, true)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         DevelopmentMessage = "Mindestens ein Wiederholbereich fehlt!";
@@ -44,7 +44,7 @@ public sealed class KEC_RangeMarkMissingMessage : EvidenceMessage
     /// enumeration order.
     /// </summary>
     public KEC_RangeMarkMissingMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-          : base(EvidenceMessageKind.Error, KECheckMessageKind.KEC_RangeMarkMissing, true)
+          : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RangeMarkMissing, true)
     {
 
         DevelopmentMessage = "Mindestens ein Wiederholbereich fehlt!";

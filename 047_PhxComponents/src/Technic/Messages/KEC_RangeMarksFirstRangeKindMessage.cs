@@ -20,7 +20,7 @@ public sealed class KEC_RangeMarksFirstRangeKindMessage : EvidenceMessage
     /// </summary>
     public KEC_RangeMarksFirstRangeKindMessage(object context, string selectionQuery,
         Position<uint>? pinPosition) : base(
-        EvidenceMessageKind.Error | EvidenceMessageKind.AssemblyCheck, KECheckMessageKind.KEC_RangeMarksFirstRangeKind, true)
+        EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RangeMarksFirstRangeKind, true)
     {
         if (pinPosition.HasValue == true)
         {
@@ -39,7 +39,7 @@ public sealed class KEC_RangeMarksFirstRangeKindMessage : EvidenceMessage
     /// </summary>
     public KEC_RangeMarksFirstRangeKindMessage(object context, IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition) : base(
-        EvidenceMessageKind.Error | EvidenceMessageKind.AssemblyCheck, KECheckMessageKind.KEC_RangeMarksFirstRangeKind, true)
+        EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RangeMarksFirstRangeKind, true)
     {
         BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, ControlDataKind?>(pinPosition.X, pinPosition.Y, default));
         DevelopmentMessage = "Der erste Wiederholbereich muss vom Typ Start sein";
@@ -52,7 +52,7 @@ public sealed class KEC_RangeMarksFirstRangeKindMessage : EvidenceMessage
     /// </summary>
     public KEC_RangeMarksFirstRangeKindMessage(object context, IEnumerable<string> selectionQueryList,
         IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>>? pinPositions)
-        : base(EvidenceMessageKind.Error | EvidenceMessageKind.AssemblyCheck,
+        : base(EvidenceMessageKind.KEC,
             KECheckMessageKind.KEC_RangeMarksFirstRangeKind, true)
     {
         DevelopmentMessage = "Der erste Wiederholbereich muss vom Typ Start sein";

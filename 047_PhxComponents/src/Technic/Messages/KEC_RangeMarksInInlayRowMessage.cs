@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -16,7 +17,7 @@ namespace Phx.Components.Technic.Messages
             string selectionQuery,
             Position<uint>? pinPosition)
 
-            : base(EvidenceMessageKind.Invalid, KECheckMessageKind.KEC_RangeMarksInInlayRow, false)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RangeMarksInInlayRow, false)
         {
             // A null position adds no pin, so the message can carry only its selection query.
             if (pinPosition != null)
@@ -34,7 +35,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition)
 
-            : base(EvidenceMessageKind.Invalid, KECheckMessageKind.KEC_RangeMarksInInlayRow, false)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RangeMarksInInlayRow, false)
         {
             // X goes into the TlNumber slot and Y into Position; ControlDataKind stays null.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -48,7 +49,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             IEnumerable<(uint? TlNumber, uint Position, ControlDataKind? ControlDataKind)>? pinPositions)
 
-            : base(EvidenceMessageKind.Invalid, KECheckMessageKind.KEC_RangeMarksInInlayRow, false)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RangeMarksInInlayRow, false)
         {
             DevelopmentMessage = "Abketteln mit Schussangabe in Steuerspalte gefunden. Strickbarkeit nicht gewährleistet";
             Context = new WeakReference<object>(context);

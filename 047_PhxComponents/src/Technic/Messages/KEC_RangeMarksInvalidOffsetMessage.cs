@@ -21,7 +21,7 @@ public sealed class KEC_RangeMarksInvalidOffsetMessage : EvidenceMessage
     /// </summary>
     public KEC_RangeMarksInvalidOffsetMessage(object context, string selectionQuery,
         Position<uint>? pinPosition) : base(
-        EvidenceMessageKind.Error | EvidenceMessageKind.AssemblyCheck, KECheckMessageKind.KEC_RangeMarksInvalidOffset, true)
+        EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RangeMarksInvalidOffset, true)
     {
         if (pinPosition.HasValue == true)
         {
@@ -42,7 +42,7 @@ public sealed class KEC_RangeMarksInvalidOffsetMessage : EvidenceMessage
     /// </summary>
     public KEC_RangeMarksInvalidOffsetMessage(object context, IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition) : base(
-        EvidenceMessageKind.Error | EvidenceMessageKind.AssemblyCheck, KECheckMessageKind.KEC_RangeMarksInvalidOffset, true)
+        EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RangeMarksInvalidOffset, true)
     {
         BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, ControlDataKind?>(pinPosition.X, pinPosition.Y, default));
         DevelopmentMessage = "Der x-Offset zwischen Wiederholbereich_2 und Wiederholbereich_1 muss identisch sein " +
@@ -56,7 +56,7 @@ public sealed class KEC_RangeMarksInvalidOffsetMessage : EvidenceMessage
     /// </summary>
     public KEC_RangeMarksInvalidOffsetMessage(object context, IEnumerable<string> selectionQueryList,
         IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>>? pinPositions)
-        : base(EvidenceMessageKind.Error | EvidenceMessageKind.AssemblyCheck,
+        : base(EvidenceMessageKind.KEC,
             KECheckMessageKind.KEC_RangeMarksInvalidOffset, true)
     {
         DevelopmentMessage = "Der x-Offset zwischen Wiederholbereich_2 und Wiederholbereich_1 muss identisch sein " +

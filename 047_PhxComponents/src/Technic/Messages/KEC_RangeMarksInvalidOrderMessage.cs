@@ -20,7 +20,7 @@ public sealed class KEC_RangeMarksInvalidOrderMessage : EvidenceMessage
     /// </summary>
     public KEC_RangeMarksInvalidOrderMessage(object context, string selectionQuery,
         Position<uint>? pinPosition) : base(
-        EvidenceMessageKind.Error | EvidenceMessageKind.AssemblyCheck, KECheckMessageKind.KEC_RangeMarksInvalidOrder, true)
+        EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RangeMarksInvalidOrder, true)
     {
         if (pinPosition.HasValue == true)
         {
@@ -39,7 +39,7 @@ public sealed class KEC_RangeMarksInvalidOrderMessage : EvidenceMessage
     /// </summary>
     public KEC_RangeMarksInvalidOrderMessage(object context, IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Error | EvidenceMessageKind.AssemblyCheck,
+        : base(EvidenceMessageKind.KEC,
             KECheckMessageKind.KEC_RangeMarksInvalidOrder, true)
     {
         BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, ControlDataKind?>(pinPosition.X, pinPosition.Y, default));
@@ -53,7 +53,7 @@ public sealed class KEC_RangeMarksInvalidOrderMessage : EvidenceMessage
     /// </summary>
     public KEC_RangeMarksInvalidOrderMessage(object? context, IEnumerable<string> selectionQueryList,
         IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>>? pinPositions)
-        : base(EvidenceMessageKind.Error | EvidenceMessageKind.AssemblyCheck,
+        : base(EvidenceMessageKind.KEC,
             KECheckMessageKind.KEC_RangeMarksInvalidOrder, true)
     {
         DevelopmentMessage = "Ungültige Reihenfolge von Wiederholbereichen";

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace Phx.Components.Technic.Messages;
 
 /// <summary>
@@ -12,7 +13,7 @@ public sealed class KEC_RangeMarksInvalidRangeMarksMessage : EvidenceMessage
     /// <param name="selectionQuery">The selection query for the target.</param>
     /// <param name="pinPosition">The pin position of the message. If no pin position is given one won't be set.</param>
     public KEC_RangeMarksInvalidRangeMarksMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Attention, KECheckMessageKind.KEC_RangeMarksInvalidRangeMarks)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RangeMarksInvalidRangeMarks, false)
     {
         // No pin is added when the position is null; the selection query then is the only pointer.
         if (pinPosition != null)
@@ -35,7 +36,7 @@ public sealed class KEC_RangeMarksInvalidRangeMarksMessage : EvidenceMessage
     /// <param name="selectionQueryList">The list of selection queries for the target.</param>
     /// <param name="pinPosition">The pin position of the message.</param>
     public KEC_RangeMarksInvalidRangeMarksMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Attention, KECheckMessageKind.KEC_RangeMarksInvalidRangeMarks)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RangeMarksInvalidRangeMarks, false)
     {
         // The non-nullable position guarantees exactly one pin in this overload.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -52,7 +53,7 @@ public sealed class KEC_RangeMarksInvalidRangeMarksMessage : EvidenceMessage
     /// <param name="selectionQueryList">The list of selection queries for the target.</param>
     /// <param name="pinPositions">The pin positions of the message.</param>
     public KEC_RangeMarksInvalidRangeMarksMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.Attention, KECheckMessageKind.KEC_RangeMarksInvalidRangeMarks)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RangeMarksInvalidRangeMarks, false)
     {
         DevelopmentMessage = "Ungültige Bereichsmarkierungen vorhanden";
         Context = new WeakReference<object>(context);

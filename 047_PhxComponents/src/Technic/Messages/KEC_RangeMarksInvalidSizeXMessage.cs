@@ -20,7 +20,7 @@ public sealed class KEC_RangeMarksInvalidSizeXMessage : EvidenceMessage
     /// </summary>
     public KEC_RangeMarksInvalidSizeXMessage(object context, string selectionQuery,
         Position<uint>? pinPosition) : base(
-        EvidenceMessageKind.Error | EvidenceMessageKind.AssemblyCheck, KECheckMessageKind.KEC_RangeMarksInvalidSizeX, true)
+        EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RangeMarksInvalidSizeX, true)
     {
         if (pinPosition.HasValue == true)
         {
@@ -39,7 +39,7 @@ public sealed class KEC_RangeMarksInvalidSizeXMessage : EvidenceMessage
     /// </summary>
     public KEC_RangeMarksInvalidSizeXMessage(object context, IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition) : base(
-        EvidenceMessageKind.Error | EvidenceMessageKind.AssemblyCheck, KECheckMessageKind.KEC_RangeMarksInvalidSizeX, true)
+        EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RangeMarksInvalidSizeX, true)
     {
         BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, ControlDataKind?>(pinPosition.X, pinPosition.Y, default));
         DevelopmentMessage = "Die Breite von Bereich ´Erste Wiederholung´ und Bereich ´Folgende Wiederholung´ muss identisch sein";
@@ -52,7 +52,7 @@ public sealed class KEC_RangeMarksInvalidSizeXMessage : EvidenceMessage
     /// </summary>
     public KEC_RangeMarksInvalidSizeXMessage(object? context, IEnumerable<string> selectionQueryList,
         IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>>? pinPositions)
-        : base(EvidenceMessageKind.Error | EvidenceMessageKind.AssemblyCheck,
+        : base(EvidenceMessageKind.KEC,
             KECheckMessageKind.KEC_RangeMarksInvalidSizeX, true)
     {
         DevelopmentMessage = "Die Breite von Bereich ´Erste Wiederholung´ und Bereich ´Folgende Wiederholung´ muss identisch sein";

@@ -21,7 +21,7 @@ public sealed class KEC_RangeMarksNoGapAllowedMessage : EvidenceMessage
     /// </summary>
     public KEC_RangeMarksNoGapAllowedMessage(object context, string selectionQuery,
         Position<uint>? pinPosition) : base(
-        EvidenceMessageKind.Error | EvidenceMessageKind.AssemblyCheck, KECheckMessageKind.KEC_RangeMarksNoGapAllowed, true)
+        EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RangeMarksNoGapAllowed, true)
     {
         if (pinPosition.HasValue == true)
         {
@@ -40,7 +40,7 @@ public sealed class KEC_RangeMarksNoGapAllowedMessage : EvidenceMessage
     /// </summary>
     public KEC_RangeMarksNoGapAllowedMessage(object context, IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition) : base(
-        EvidenceMessageKind.Error | EvidenceMessageKind.AssemblyCheck, KECheckMessageKind.KEC_RangeMarksNoGapAllowed, true)
+        EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RangeMarksNoGapAllowed, true)
     {
         BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, ControlDataKind?>(pinPosition.X, pinPosition.Y, default));
         DevelopmentMessage = "Es darf keine vertikale Unterbrechung zwischen den Wiederholbereichen geben";
@@ -53,7 +53,7 @@ public sealed class KEC_RangeMarksNoGapAllowedMessage : EvidenceMessage
     /// </summary>
     public KEC_RangeMarksNoGapAllowedMessage(object? context, IEnumerable<string> selectionQueryList,
         IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>>? pinPositions)
-        : base(EvidenceMessageKind.Error | EvidenceMessageKind.AssemblyCheck,
+        : base(EvidenceMessageKind.KEC,
             KECheckMessageKind.KEC_RangeMarksNoGapAllowed, true)
     {
         DevelopmentMessage = "Es darf keine vertikale Unterbrechung zwischen den Wiederholbereichen geben";

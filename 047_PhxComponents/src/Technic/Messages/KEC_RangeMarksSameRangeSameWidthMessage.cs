@@ -21,7 +21,7 @@ public sealed class KEC_RangeMarksSameRangeSameWidthMessage : EvidenceMessage
     /// </summary>
     public KEC_RangeMarksSameRangeSameWidthMessage(object context, string selectionQuery,
         Position<uint>? pinPosition) : base(
-        EvidenceMessageKind.Error | EvidenceMessageKind.AssemblyCheck, KECheckMessageKind.KEC_RangeMarksSameRangeSameWidth, true)
+        EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RangeMarksSameRangeSameWidth, true)
     {
         if (pinPosition.HasValue == true)
         {
@@ -40,7 +40,7 @@ public sealed class KEC_RangeMarksSameRangeSameWidthMessage : EvidenceMessage
     /// </summary>
     public KEC_RangeMarksSameRangeSameWidthMessage(object context, IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition) : base(
-        EvidenceMessageKind.Error | EvidenceMessageKind.AssemblyCheck, KECheckMessageKind.KEC_RangeMarksSameRangeSameWidth, true)
+        EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RangeMarksSameRangeSameWidth, true)
     {
         BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, ControlDataKind?>(pinPosition.X, pinPosition.Y, default));
         DevelopmentMessage = "Ein Bereich muss immer dieselbe Breite haben wie in der Reihe darunter";
@@ -53,7 +53,7 @@ public sealed class KEC_RangeMarksSameRangeSameWidthMessage : EvidenceMessage
     /// </summary>
     public KEC_RangeMarksSameRangeSameWidthMessage(object context, IEnumerable<string> selectionQueryList,
         IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>>? pinPositions)
-        : base(EvidenceMessageKind.Error | EvidenceMessageKind.AssemblyCheck,
+        : base(EvidenceMessageKind.KEC,
             KECheckMessageKind.KEC_RangeMarksSameRangeSameWidth, true)
     {
         DevelopmentMessage = "Ein Bereich muss immer dieselbe Breite haben wie in der Reihe darunter";

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace Phx.Components.Technic.Messages;
 
 /// <summary>
@@ -12,7 +13,7 @@ public sealed class KEC_RangeMarksTooManyRangesMessage : EvidenceMessage
     /// <param name="selectionQuery">The selection query for the target.</param>
     /// <param name="pinPosition">The pin position of the message. If no pin position is given one won't be set.</param>
     public KEC_RangeMarksTooManyRangesMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Attention, KECheckMessageKind.KEC_RangeMarksTooManyRanges)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RangeMarksTooManyRanges, false)
     {
         // A null position means the message has no pin and only the selection query locates it.
         if (pinPosition != null)
@@ -35,7 +36,7 @@ public sealed class KEC_RangeMarksTooManyRangesMessage : EvidenceMessage
     /// <param name="selectionQueryList">The list of selection queries for the target.</param>
     /// <param name="pinPosition">The pin position of the message.</param>
     public KEC_RangeMarksTooManyRangesMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Attention, KECheckMessageKind.KEC_RangeMarksTooManyRanges)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RangeMarksTooManyRanges, false)
     {
         // This overload always adds one pin, since the position is not nullable.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -52,7 +53,7 @@ public sealed class KEC_RangeMarksTooManyRangesMessage : EvidenceMessage
     /// <param name="selectionQueryList">The list of selection queries for the target.</param>
     /// <param name="pinPositions">The pin positions of the message.</param>
     public KEC_RangeMarksTooManyRangesMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.Attention, KECheckMessageKind.KEC_RangeMarksTooManyRanges)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RangeMarksTooManyRanges, false)
     {
         DevelopmentMessage = "Zu viele Wiederholbereiche definiert";
         Context = new WeakReference<object>(context);

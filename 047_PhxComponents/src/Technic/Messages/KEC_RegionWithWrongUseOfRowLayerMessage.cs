@@ -24,7 +24,7 @@ public sealed class KEC_RegionWithWrongUseOfRowLayerMessage : EvidenceMessage
         object context,
         string selectionQuery,
         Position<uint>? pinPosition) : base(
-        EvidenceMessageKind.DesignRow | EvidenceMessageKind.Migrated,
+        EvidenceMessageKind.KEC,
         KECheckMessageKind.KEC_RegionWithWrongUseOfRowLayer,
         true)
     {
@@ -51,7 +51,7 @@ public sealed class KEC_RegionWithWrongUseOfRowLayerMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition) : base(
-        EvidenceMessageKind.DesignRow | EvidenceMessageKind.Migrated,
+        EvidenceMessageKind.KEC,
         KECheckMessageKind.KEC_RegionWithWrongUseOfRowLayer,
         true)
     {
@@ -72,7 +72,7 @@ public sealed class KEC_RegionWithWrongUseOfRowLayerMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) : base(
-        EvidenceMessageKind.DesignRow | EvidenceMessageKind.Migrated,
+        EvidenceMessageKind.KEC,
         KECheckMessageKind.KEC_RegionWithWrongUseOfRowLayer,
         true)
     {

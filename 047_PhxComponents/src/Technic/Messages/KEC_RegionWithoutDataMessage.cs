@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -11,7 +12,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class KEC_RegionWithoutDataMessage : EvidenceMessage
     {
         public KEC_RegionWithoutDataMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Invalid, KECheckMessageKind.KEC_RegionWithoutData, true)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RegionWithoutData, true)
         {
             if (pinPosition != null)
             {
@@ -29,7 +30,7 @@ namespace Phx.Components.Technic.Messages
         /// The position is not nullable here, so this overload always adds exactly one pin.
         /// </summary>
         public KEC_RegionWithoutDataMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Invalid, KECheckMessageKind.KEC_RegionWithoutData, true)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RegionWithoutData, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Region enthält keine gültigen Daten";
@@ -42,7 +43,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             IEnumerable<(uint? TlNumber, uint Position, ControlDataKind? ControlDataKind)>? pinPositions)
 
-            : base(EvidenceMessageKind.Invalid, KECheckMessageKind.KEC_RegionWithoutData, true)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RegionWithoutData, true)
         {
             DevelopmentMessage = "Region enthält keine gültigen Daten";
             Context = new WeakReference<object>(context);

@@ -11,7 +11,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class KEC_S0RowContainsDataMessage : Infrastructure.EvidenceMessage
     {
         public KEC_S0RowContainsDataMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(Infrastructure.EvidenceMessageKind.ValidationError, KECheckMessageKind.KEC_S0RowContainsData)
+            : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_S0RowContainsData, true)
         {
             // Only a present position produces a pin; the context and query are set either way.
             if (pinPosition.HasValue)
@@ -25,7 +25,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public KEC_S0RowContainsDataMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(Infrastructure.EvidenceMessageKind.ValidationError, KECheckMessageKind.KEC_S0RowContainsData)
+            : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_S0RowContainsData, true)
         {
             // This overload always adds exactly one pin, with no control data kind.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
@@ -37,7 +37,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public KEC_S0RowContainsDataMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlData)> pinPositions)
-            : base(Infrastructure.EvidenceMessageKind.ValidationError, KECheckMessageKind.KEC_S0RowContainsData)
+            : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_S0RowContainsData, true)
         {
             DevelopmentMessage = $"S0-Reihen dürfen keine Strick- und Umhängedaten enthalten!";
 

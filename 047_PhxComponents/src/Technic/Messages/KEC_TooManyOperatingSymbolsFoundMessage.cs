@@ -13,7 +13,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class KEC_TooManyOperatingSymbolsFoundMessage : EvidenceMessage
 {
     public KEC_TooManyOperatingSymbolsFoundMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.ErrorAllowed, KECheckMessageKind.KEC_TooManyOperatingSymbolsFound, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_TooManyOperatingSymbolsFound, true)
     {
         // A null position adds no pin. Pins added here never carry a control data kind.
         if (pinPosition != null)
@@ -30,7 +30,7 @@ public sealed class KEC_TooManyOperatingSymbolsFoundMessage : EvidenceMessage
 
     public KEC_TooManyOperatingSymbolsFoundMessage(object context, IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ErrorAllowed, KECheckMessageKind.KEC_TooManyOperatingSymbolsFound, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_TooManyOperatingSymbolsFound, true)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         
@@ -43,7 +43,7 @@ public sealed class KEC_TooManyOperatingSymbolsFoundMessage : EvidenceMessage
 
     public KEC_TooManyOperatingSymbolsFoundMessage(object context, IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.ErrorAllowed, KECheckMessageKind.KEC_TooManyOperatingSymbolsFound, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_TooManyOperatingSymbolsFound, true)
     {
         DevelopmentMessage = "Die Steuersymbole Attributreihe, Wiederholreihe und Suchreihe dürfen je Kachel nur einmal auftreten und nur im Suchbereich vorkommen";
                 

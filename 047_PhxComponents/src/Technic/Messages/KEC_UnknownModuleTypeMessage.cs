@@ -12,7 +12,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class KEC_UnknownModuleTypeMessage : Infrastructure.EvidenceMessage
     {
         public KEC_UnknownModuleTypeMessage(Position<uint> pinPosition)
-            : base(Infrastructure.EvidenceMessageKind.ValidationError, KECheckMessageKind.KEC_UnknownModuleType, false)
+            : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_UnknownModuleType, false)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
 
@@ -20,7 +20,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public KEC_UnknownModuleTypeMessage(IEnumerable<(uint? x, uint y, ControlDataKind? controlData)> pinPositions)
-            : base(Infrastructure.EvidenceMessageKind.ValidationError, KECheckMessageKind.KEC_UnknownModuleType, false)
+            : base(Infrastructure.EvidenceMessageKind.KEC, KECheckMessageKind.KEC_UnknownModuleType, false)
         {
             // A null list leaves the pin list empty.
             if (pinPositions is not null)

@@ -17,7 +17,7 @@ public sealed class KEC_VisualRowMismatchMessage : EvidenceMessage
         object context,
         string selectionQuery, 
         Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.TechnicCheckEvidenceTypes, KECheckMessageKind.KEC_VisualRowMismatch, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_VisualRowMismatch, true)
     {
         // A null pin is accepted, so the message points back only through the selection query.
         if (pinPosition.HasValue)
@@ -33,7 +33,7 @@ public sealed class KEC_VisualRowMismatchMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList, 
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.TechnicCheckEvidenceTypes, KECheckMessageKind.KEC_VisualRowMismatch, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_VisualRowMismatch, true)
     {
         // This overload requires a position and always adds it with a null control-data kind.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y,null));
@@ -46,7 +46,7 @@ public sealed class KEC_VisualRowMismatchMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList, 
         IEnumerable<(uint? pinPositionX, uint pinPositionY, ControlDataKind? controlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.TechnicCheckEvidenceTypes, KECheckMessageKind.KEC_VisualRowMismatch, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_VisualRowMismatch, true)
     {
         DevelopmentMessage = "Control rows and executing rows are in the same visual row!";
         // Held weakly so the source can be collected independently of the message. The target must

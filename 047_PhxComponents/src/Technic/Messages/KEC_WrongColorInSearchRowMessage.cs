@@ -20,7 +20,7 @@ public sealed class KEC_WrongColorInSearchRowMessage : EvidenceMessage
     /// </summary>
     public KEC_WrongColorInSearchRowMessage(object context, string selectionQuery,
         Position<uint>? pinPosition) : base(
-        EvidenceMessageKind.Error | EvidenceMessageKind.AssemblyCheck, KECheckMessageKind.KEC_WrongColorInSearchRow, true)
+        EvidenceMessageKind.KEC, KECheckMessageKind.KEC_WrongColorInSearchRow, true)
     {
         if (pinPosition.HasValue == true)
         {
@@ -39,7 +39,7 @@ public sealed class KEC_WrongColorInSearchRowMessage : EvidenceMessage
     /// </summary>
     public KEC_WrongColorInSearchRowMessage(object context, IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition) : base(
-        EvidenceMessageKind.Error | EvidenceMessageKind.AssemblyCheck, KECheckMessageKind.KEC_WrongColorInSearchRow, true)
+        EvidenceMessageKind.KEC, KECheckMessageKind.KEC_WrongColorInSearchRow, true)
     {
         BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, ControlDataKind?>(pinPosition.X, pinPosition.Y, default));
         DevelopmentMessage = "Unzulässige Farbe in Suchreihe";
@@ -52,7 +52,7 @@ public sealed class KEC_WrongColorInSearchRowMessage : EvidenceMessage
     /// </summary>
     public KEC_WrongColorInSearchRowMessage(object? context, IEnumerable<string> selectionQueryList,
         IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>>? pinPositions)
-        : base(EvidenceMessageKind.Error | EvidenceMessageKind.AssemblyCheck,
+        : base(EvidenceMessageKind.KEC,
             KECheckMessageKind.KEC_WrongColorInSearchRow, true)
     {
         DevelopmentMessage = "Unzulässige Farbe in Suchreihe";

@@ -18,7 +18,7 @@ public sealed class KEC_WrongDesignRowInVisualRowMessage:EvidenceMessage
     /// query.
     /// </summary>
     public KEC_WrongDesignRowInVisualRowMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Error, KECheckMessageKind.KEC_WrongDesignRowInVisualRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_WrongDesignRowInVisualRow, true)
     {
         if (pinPosition.HasValue)
             BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -33,7 +33,7 @@ public sealed class KEC_WrongDesignRowInVisualRowMessage:EvidenceMessage
     /// This overload always adds exactly one pin, with no control data kind.
     /// </summary>
     public KEC_WrongDesignRowInVisualRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Error, KECheckMessageKind.KEC_WrongDesignRowInVisualRow, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_WrongDesignRowInVisualRow, true)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         DevelopmentMessage = "Unzulässige Designreihe in Musterreihe gefunden!";
@@ -46,7 +46,7 @@ public sealed class KEC_WrongDesignRowInVisualRowMessage:EvidenceMessage
     /// added as given, including a null X.
     /// </summary>
     public KEC_WrongDesignRowInVisualRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-          : base(EvidenceMessageKind.Error, KECheckMessageKind.KEC_WrongDesignRowInVisualRow, true)
+          : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_WrongDesignRowInVisualRow, true)
     {
             
         DevelopmentMessage = "Unzulässige Designreihe in Musterreihe gefunden!";

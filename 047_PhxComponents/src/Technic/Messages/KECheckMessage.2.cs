@@ -18,7 +18,7 @@ public sealed class KEC_InvalidRegionStartPosMessage : EvidenceMessage
     /// can point at a selection alone.
     /// </summary>
     public KEC_InvalidRegionStartPosMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.KECheck, KECheckMessageKind.KEC_InvalidRegionStartPos, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidRegionStartPos, true)
     {
         if (pinPosition is not null)
             BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, default));
@@ -33,7 +33,7 @@ public sealed class KEC_InvalidRegionStartPosMessage : EvidenceMessage
     /// list is added in enumeration order.
     /// </summary>
     public KEC_InvalidRegionStartPosMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.KECheck, KECheckMessageKind.KEC_InvalidRegionStartPos, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidRegionStartPos, true)
     {
         // X converts from uint to uint?, so pins recorded here always have an X. Only the tuple
         // overload can carry a null X.
@@ -49,7 +49,7 @@ public sealed class KEC_InvalidRegionStartPosMessage : EvidenceMessage
     /// and control data kind.
     /// </summary>
     public KEC_InvalidRegionStartPosMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataReferencedOrAdded)>? pinPositions)
-        : base(EvidenceMessageKind.KECheck, KECheckMessageKind.KEC_InvalidRegionStartPos, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidRegionStartPos, true)
     {
         DevelopmentMessage = "Alle Regions müssen auf der selben Position mit einer gültigen Nadelaktion beginnen";
         Context = new(context);
@@ -77,7 +77,7 @@ public sealed class KEC_InvalidUsedNeedleCntMessage : EvidenceMessage
     public int Multiple { get; private set; }
 
     public KEC_InvalidUsedNeedleCntMessage(int Multiple, object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.KECheck, KECheckMessageKind.KEC_InvalidUsedNeedleCnt, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidUsedNeedleCnt, true)
     {
         // The message text has a single {0} placeholder, and this is the only parameter added.
         // Multiple = 3 gives the text "3"; int.ToString uses the current culture.
@@ -99,7 +99,7 @@ public sealed class KEC_InvalidUsedNeedleCntMessage : EvidenceMessage
     /// present.
     /// </summary>
     public KEC_InvalidUsedNeedleCntMessage(int Multiple, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.KECheck, KECheckMessageKind.KEC_InvalidUsedNeedleCnt, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidUsedNeedleCnt, true)
     {
         AddParameter("Multiple", Multiple.ToString());
         this.Multiple = Multiple;
@@ -112,7 +112,7 @@ public sealed class KEC_InvalidUsedNeedleCntMessage : EvidenceMessage
     }
 
     public KEC_InvalidUsedNeedleCntMessage(int Multiple, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataReferencedOrAdded)>? pinPositions)
-        : base(EvidenceMessageKind.KECheck, KECheckMessageKind.KEC_InvalidUsedNeedleCnt, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidUsedNeedleCnt, true)
     {
         AddParameter("Multiple", Multiple.ToString());
         this.Multiple = Multiple;
@@ -139,7 +139,7 @@ public sealed class KEC_TooManyRepeatRangesMessage : EvidenceMessage
     /// With a null position only the selection query points at the problem.
     /// </summary>
     public KEC_TooManyRepeatRangesMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.KECheck, KECheckMessageKind.KEC_TooManyRepeatRanges, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_TooManyRepeatRanges, true)
     {
         if (pinPosition is not null)
             BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, default));
@@ -150,7 +150,7 @@ public sealed class KEC_TooManyRepeatRangesMessage : EvidenceMessage
     }
 
     public KEC_TooManyRepeatRangesMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.KECheck, KECheckMessageKind.KEC_TooManyRepeatRanges, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_TooManyRepeatRanges, true)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
 
@@ -160,7 +160,7 @@ public sealed class KEC_TooManyRepeatRangesMessage : EvidenceMessage
     }
 
     public KEC_TooManyRepeatRangesMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataReferencedOrAdded)>? pinPositions)
-        : base(EvidenceMessageKind.KECheck, KECheckMessageKind.KEC_TooManyRepeatRanges, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_TooManyRepeatRanges, true)
     {
         DevelopmentMessage = "Es sind zu viele Wiederhol-Nadel-Bereiche definiert";
         Context = new(context);
@@ -183,7 +183,7 @@ public sealed class KEC_SubTypeMissingMessage : EvidenceMessage
     /// One pin is always recorded because the position cannot be null.
     /// </summary>
     public KEC_SubTypeMissingMessage(Position<uint> pinPosition)
-        : base(EvidenceMessageKind.KECheck, KECheckMessageKind.KEC_SubTypeMissing, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_SubTypeMissing, true)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
 
@@ -191,7 +191,7 @@ public sealed class KEC_SubTypeMissingMessage : EvidenceMessage
     }
 
     public KEC_SubTypeMissingMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataReferencedOrAdded)>? pinPositions)
-        : base(EvidenceMessageKind.KECheck, KECheckMessageKind.KEC_SubTypeMissing, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_SubTypeMissing, true)
     {
         // Pins are added before DevelopmentMessage here, unlike the other tuple overloads. Neither
         // step reads the other, so the order has no effect.
@@ -210,7 +210,7 @@ public sealed class KEC_SubTypeMissingMessage : EvidenceMessage
 public sealed class KEC_InvalidNeedleActionInFunctionColumnMessage : EvidenceMessage
 {
     public KEC_InvalidNeedleActionInFunctionColumnMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.KECheck, KECheckMessageKind.KEC_InvalidNeedleActionInFunctionColumn, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidNeedleActionInFunctionColumn, true)
     {
         if (pinPosition is not null)
             BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, default));
@@ -221,7 +221,7 @@ public sealed class KEC_InvalidNeedleActionInFunctionColumnMessage : EvidenceMes
     }
 
     public KEC_InvalidNeedleActionInFunctionColumnMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.KECheck, KECheckMessageKind.KEC_InvalidNeedleActionInFunctionColumn, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidNeedleActionInFunctionColumn, true)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
 
@@ -231,7 +231,7 @@ public sealed class KEC_InvalidNeedleActionInFunctionColumnMessage : EvidenceMes
     }
 
     public KEC_InvalidNeedleActionInFunctionColumnMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataReferencedOrAdded)>? pinPositions)
-        : base(EvidenceMessageKind.KECheck, KECheckMessageKind.KEC_InvalidNeedleActionInFunctionColumn, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidNeedleActionInFunctionColumn, true)
     {
         DevelopmentMessage = "Unzulässige Nadelaktion in Funktionsspalte";
         Context = new(context);
@@ -250,7 +250,7 @@ public sealed class KEC_InvalidNeedleActionInFunctionColumnMessage : EvidenceMes
 public sealed class KEC_InvalidColorInFunctionColumnMessage : EvidenceMessage
 {
     public KEC_InvalidColorInFunctionColumnMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.KECheck, KECheckMessageKind.KEC_InvalidColorInFunctionColumn, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidColorInFunctionColumn, true)
     {
         if (pinPosition is not null)
             BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, default));
@@ -261,7 +261,7 @@ public sealed class KEC_InvalidColorInFunctionColumnMessage : EvidenceMessage
     }
 
     public KEC_InvalidColorInFunctionColumnMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.KECheck, KECheckMessageKind.KEC_InvalidColorInFunctionColumn, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidColorInFunctionColumn, true)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
 
@@ -271,7 +271,7 @@ public sealed class KEC_InvalidColorInFunctionColumnMessage : EvidenceMessage
     }
 
     public KEC_InvalidColorInFunctionColumnMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataReferencedOrAdded)>? pinPositions)
-        : base(EvidenceMessageKind.KECheck, KECheckMessageKind.KEC_InvalidColorInFunctionColumn, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidColorInFunctionColumn, true)
     {
         DevelopmentMessage = "Unzulässige Farbe in Funktionsspalte";
         Context = new(context);
@@ -290,7 +290,7 @@ public sealed class KEC_InvalidColorInFunctionColumnMessage : EvidenceMessage
 public sealed class KEC_InvalidNeedleActionInRepeatColumnMessage : EvidenceMessage
 {
     public KEC_InvalidNeedleActionInRepeatColumnMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.KECheck, KECheckMessageKind.KEC_InvalidNeedleActionInRepeatColumn, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidNeedleActionInRepeatColumn, true)
     {
         if (pinPosition is not null)
             BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, default));
@@ -301,7 +301,7 @@ public sealed class KEC_InvalidNeedleActionInRepeatColumnMessage : EvidenceMessa
     }
 
     public KEC_InvalidNeedleActionInRepeatColumnMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.KECheck, KECheckMessageKind.KEC_InvalidNeedleActionInRepeatColumn, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidNeedleActionInRepeatColumn, true)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
 
@@ -311,7 +311,7 @@ public sealed class KEC_InvalidNeedleActionInRepeatColumnMessage : EvidenceMessa
     }
 
     public KEC_InvalidNeedleActionInRepeatColumnMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataReferencedOrAdded)>? pinPositions)
-        : base(EvidenceMessageKind.KECheck, KECheckMessageKind.KEC_InvalidNeedleActionInRepeatColumn, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidNeedleActionInRepeatColumn, true)
     {
         DevelopmentMessage = "Unzulässige Nadelaktion in Wiederholspalte";
         Context = new(context);
@@ -331,7 +331,7 @@ public sealed class KEC_InvalidNeedleActionInRepeatColumnMessage : EvidenceMessa
 public sealed class KEC_InvalidColorUsedMessage : EvidenceMessage
 {
     public KEC_InvalidColorUsedMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.KECheck, KECheckMessageKind.KEC_InvalidColorUsed, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidColorUsed, true)
     {
         if (pinPosition is not null)
             BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, default));
@@ -342,7 +342,7 @@ public sealed class KEC_InvalidColorUsedMessage : EvidenceMessage
     }
 
     public KEC_InvalidColorUsedMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.KECheck, KECheckMessageKind.KEC_InvalidColorUsed, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidColorUsed, true)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
 
@@ -352,7 +352,7 @@ public sealed class KEC_InvalidColorUsedMessage : EvidenceMessage
     }
 
     public KEC_InvalidColorUsedMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataReferencedOrAdded)>? pinPositions)
-        : base(EvidenceMessageKind.KECheck, KECheckMessageKind.KEC_InvalidColorUsed, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidColorUsed, true)
     {
         DevelopmentMessage = "Unzulässige Farbe verwendet: in Kammfadenmodulen sind nur Kammgarne zulässig";
         Context = new(context);
@@ -371,7 +371,7 @@ public sealed class KEC_InvalidColorUsedMessage : EvidenceMessage
 public sealed class KEC_InvalidSymbolInRepeatColumnMessage : EvidenceMessage
 {
     public KEC_InvalidSymbolInRepeatColumnMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.KECheck, KECheckMessageKind.KEC_InvalidSymbolInRepeatColumn, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolInRepeatColumn, true)
     {
         if (pinPosition is not null)
             BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, default));
@@ -382,7 +382,7 @@ public sealed class KEC_InvalidSymbolInRepeatColumnMessage : EvidenceMessage
     }
 
     public KEC_InvalidSymbolInRepeatColumnMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.KECheck, KECheckMessageKind.KEC_InvalidSymbolInRepeatColumn, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolInRepeatColumn, true)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
 
@@ -395,7 +395,7 @@ public sealed class KEC_InvalidSymbolInRepeatColumnMessage : EvidenceMessage
     /// A null pinPositions clears the pins, but the selection queries from the list are kept.
     /// </summary>
     public KEC_InvalidSymbolInRepeatColumnMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataReferencedOrAdded)>? pinPositions)
-        : base(EvidenceMessageKind.KECheck, KECheckMessageKind.KEC_InvalidSymbolInRepeatColumn, true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidSymbolInRepeatColumn, true)
     {
         DevelopmentMessage = "Unzulässiges Symbol in Wiederholspalte";
         Context = new(context);

@@ -15,7 +15,7 @@ public sealed class KEC_RegionRowMismatchMessage : EvidenceMessage
 {
     public KEC_RegionRowMismatchMessage(
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.PatternFault, KECheckMessageKind.KEC_RegionRowMismatch, mergeable: true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RegionRowMismatch, true)
     {
         // The single-position overloads always store null as the control kind. Only the list
         // overloads let a caller supply a kind for each pin.
@@ -28,7 +28,7 @@ public sealed class KEC_RegionRowMismatchMessage : EvidenceMessage
     /// </summary>
     public KEC_RegionRowMismatchMessage(
         IEnumerable<(uint? x, uint y, ControlDataKind? kind)>? pinPositions)
-        : base(EvidenceMessageKind.PatternFault, KECheckMessageKind.KEC_RegionRowMismatch, mergeable: true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_RegionRowMismatch, true)
     {
         // A null list does not leave the pin list as the base constructor set it up: Clear()
         // empties it, so this message never carries pins. An empty list gives the same outcome but
@@ -60,7 +60,7 @@ public sealed class KEC_CountDesignRowsGreaterCountTechnicRowsMessage : Evidence
         object context,
         string selectionQuery,
         Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.PatternFault, KECheckMessageKind.KEC_CountDesignRowsGreaterCountTechnicRows, mergeable: true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_CountDesignRowsGreaterCountTechnicRows, true)
     {
         // Position<uint> is a struct, so a missing position arrives as null and is skipped. The
         // message then has a selection query but no pin. When a position is present, its uint X
@@ -83,7 +83,7 @@ public sealed class KEC_CountDesignRowsGreaterCountTechnicRowsMessage : Evidence
         object context,
         IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.PatternFault, KECheckMessageKind.KEC_CountDesignRowsGreaterCountTechnicRows, mergeable: true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_CountDesignRowsGreaterCountTechnicRows, true)
     {
         BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
 
@@ -100,7 +100,7 @@ public sealed class KEC_CountDesignRowsGreaterCountTechnicRowsMessage : Evidence
         object context,
         IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? x, uint y, ControlDataKind? kind)>? pinPositions)
-        : base(EvidenceMessageKind.PatternFault, KECheckMessageKind.KEC_CountDesignRowsGreaterCountTechnicRows, mergeable: true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_CountDesignRowsGreaterCountTechnicRows, true)
     {
         DevelopmentMessage = $"The quantity of design rows is higher than the quantity of technical rows!";
         Context = new(context);
@@ -126,7 +126,7 @@ public sealed class KEC_NoDesignRowInVisualRowMessage : EvidenceMessage
         object context,
         string selectionQuery,
         Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.PatternFault, KECheckMessageKind.KEC_NoDesignRowInVisualRow, mergeable: true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NoDesignRowInVisualRow, true)
     {
         if (pinPosition is not null)
             BackReferencePins.PinPositions.Add(new(pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -140,7 +140,7 @@ public sealed class KEC_NoDesignRowInVisualRowMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.PatternFault, KECheckMessageKind.KEC_NoDesignRowInVisualRow, mergeable: true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NoDesignRowInVisualRow, true)
     {
         BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
 
@@ -152,7 +152,7 @@ public sealed class KEC_NoDesignRowInVisualRowMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? x, uint y, ControlDataKind? kind)>? pinPositions)
-        : base(EvidenceMessageKind.PatternFault, KECheckMessageKind.KEC_NoDesignRowInVisualRow, mergeable: true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NoDesignRowInVisualRow, true)
     {
         DevelopmentMessage = $"Keine Designreihe in Musterreihe gefunden!";
         Context = new(context);
@@ -176,7 +176,7 @@ public sealed class KEC_MultiDesignRowInVisualRowMessage : EvidenceMessage
         object context,
         string selectionQuery,
         Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.PatternFault, KECheckMessageKind.KEC_MultiDesignRowInVisualRow, mergeable: true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_MultiDesignRowInVisualRow, true)
     {
         if (pinPosition is not null)
             BackReferencePins.PinPositions.Add(new(pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -190,7 +190,7 @@ public sealed class KEC_MultiDesignRowInVisualRowMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.PatternFault, KECheckMessageKind.KEC_MultiDesignRowInVisualRow, mergeable: true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_MultiDesignRowInVisualRow, true)
     {
         BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
 
@@ -202,7 +202,7 @@ public sealed class KEC_MultiDesignRowInVisualRowMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? x, uint y, ControlDataKind? kind)>? pinPositions)
-        : base(EvidenceMessageKind.PatternFault, KECheckMessageKind.KEC_MultiDesignRowInVisualRow, mergeable: true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_MultiDesignRowInVisualRow, true)
     {
         DevelopmentMessage = $"Mehr als 1 Designreihe in Musterreihe gefunden!";
         Context = new(context);
@@ -225,7 +225,7 @@ public sealed class KEC_DesignSymbolInTechnicRowMessage : EvidenceMessage
         object context,
         string selectionQuery,
         Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.PatternFault, KECheckMessageKind.KEC_DesignSymbolInTechnicRow, mergeable: true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DesignSymbolInTechnicRow, true)
     {
         if (pinPosition is not null)
             BackReferencePins.PinPositions.Add(new(pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -240,7 +240,7 @@ public sealed class KEC_DesignSymbolInTechnicRowMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.PatternFault, KECheckMessageKind.KEC_DesignSymbolInTechnicRow, mergeable: true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DesignSymbolInTechnicRow, true)
     {
         BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
 
@@ -252,7 +252,7 @@ public sealed class KEC_DesignSymbolInTechnicRowMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? x, uint y, ControlDataKind? kind)>? pinPositions)
-        : base(EvidenceMessageKind.PatternFault, KECheckMessageKind.KEC_DesignSymbolInTechnicRow, mergeable: true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DesignSymbolInTechnicRow, true)
     {
         DevelopmentMessage = $"Designsymbole in Technikreihe gefunden!";
         Context = new(context);
@@ -275,7 +275,7 @@ public sealed class KEC_YarnColorOnNeedleMessage : EvidenceMessage
         object context,
         string selectionQuery,
         Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.PatternFault, KECheckMessageKind.KEC_YarnColorOnNeedle, mergeable: true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_YarnColorOnNeedle, true)
     {
         if(pinPosition is not null)
             BackReferencePins.PinPositions.Add(new(pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -289,7 +289,7 @@ public sealed class KEC_YarnColorOnNeedleMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.PatternFault, KECheckMessageKind.KEC_YarnColorOnNeedle, mergeable: true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_YarnColorOnNeedle, true)
     {
         BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
 
@@ -301,7 +301,7 @@ public sealed class KEC_YarnColorOnNeedleMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? x, uint y, ControlDataKind? kind)>? pinPositions)
-        : base(EvidenceMessageKind.PatternFault, KECheckMessageKind.KEC_YarnColorOnNeedle, mergeable: true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_YarnColorOnNeedle, true)
     {
         DevelopmentMessage = $"Nadelaktionen mit Garnfarbe gefunden!";
         Context = new(context);
@@ -324,7 +324,7 @@ public sealed class KEC_NoTechnicRowInVisualRowMessage : EvidenceMessage
         object context,
         string selectionQuery,
         Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.PatternFault, KECheckMessageKind.KEC_NoTechnicRowInVisualRow, mergeable: true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NoTechnicRowInVisualRow, true)
     {
         if (pinPosition is not null)
             BackReferencePins.PinPositions.Add(new(pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -338,7 +338,7 @@ public sealed class KEC_NoTechnicRowInVisualRowMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.PatternFault, KECheckMessageKind.KEC_NoTechnicRowInVisualRow, mergeable: true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NoTechnicRowInVisualRow, true)
     {
         BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
 
@@ -350,7 +350,7 @@ public sealed class KEC_NoTechnicRowInVisualRowMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? x, uint y, ControlDataKind? kind)>? pinPositions)
-        : base(EvidenceMessageKind.PatternFault, KECheckMessageKind.KEC_NoTechnicRowInVisualRow, mergeable: true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_NoTechnicRowInVisualRow, true)
     {
         DevelopmentMessage = $"Keine Technikreihe in Musterreihe gefunden!";
         Context = new(context);
@@ -373,7 +373,7 @@ public sealed class KEC_ConnectionPointNotCompleteMessage : EvidenceMessage
         object context,
         string selectionQuery,
         Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.PatternFault, KECheckMessageKind.KEC_ConnectionPointNotComplete, mergeable: true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_ConnectionPointNotComplete, true)
     {
         if (pinPosition is not null)
             BackReferencePins.PinPositions.Add(new(pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -387,7 +387,7 @@ public sealed class KEC_ConnectionPointNotCompleteMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.PatternFault, KECheckMessageKind.KEC_ConnectionPointNotComplete, mergeable: true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_ConnectionPointNotComplete, true)
     {
         BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
 
@@ -399,7 +399,7 @@ public sealed class KEC_ConnectionPointNotCompleteMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? x, uint y, ControlDataKind? kind)>? pinPositions)
-        : base(EvidenceMessageKind.PatternFault, KECheckMessageKind.KEC_ConnectionPointNotComplete, mergeable: true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_ConnectionPointNotComplete, true)
     {
         DevelopmentMessage = $"Jede Anschlusssequenz muss aus 2 Anschlusssymbolen bestehen. Es fehlt das zweite Anschlusssymbol mit derselben Hintergrundfarbe!";
         Context = new(context);
@@ -421,7 +421,7 @@ public sealed class KEC_ConnectionPointNewColorRequiredMessage : EvidenceMessage
         object context,
         string selectionQuery,
         Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.PatternFault, KECheckMessageKind.KEC_ConnectionPointNewColorRequired, mergeable: true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_ConnectionPointNewColorRequired, true)
     {
         if (pinPosition is not null)
             BackReferencePins.PinPositions.Add(new(pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -435,7 +435,7 @@ public sealed class KEC_ConnectionPointNewColorRequiredMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.PatternFault, KECheckMessageKind.KEC_ConnectionPointNewColorRequired, mergeable: true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_ConnectionPointNewColorRequired, true)
     {
         BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
 
@@ -447,7 +447,7 @@ public sealed class KEC_ConnectionPointNewColorRequiredMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? x, uint y, ControlDataKind? kind)>? pinPositions)
-        : base(EvidenceMessageKind.PatternFault, KECheckMessageKind.KEC_ConnectionPointNewColorRequired, mergeable: true)
+        : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_ConnectionPointNewColorRequired, true)
     {
         DevelopmentMessage = $"Jede Sequenz muss eine andere Hintergrundfarbe enthalten. Diese Farbe wurde bereits verwendet!";
         Context = new(context);

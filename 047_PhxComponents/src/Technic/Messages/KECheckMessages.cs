@@ -1,8 +1,6 @@
 using Phx.Components.Data;
-using Phx.Components.Data.Extensions;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.Types;
 using Phx.Extensions;
 using System;
 using System.Collections.Generic;
@@ -16,7 +14,7 @@ namespace Phx.Components.Technic.Messages;
 /// </summary>
 public sealed class KEC_ConnectionPointCarDirNotConformWithCpTypeMessage : EvidenceMessage
 {
-    public KEC_ConnectionPointCarDirNotConformWithCpTypeMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.TechnicalCheck, KECheckMessageKind.KEC_ConnectionPointCarDirNotConformWithCpType)
+    public KEC_ConnectionPointCarDirNotConformWithCpTypeMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_ConnectionPointCarDirNotConformWithCpType, true)
     {
         // A null position adds no pin, so the message then points back only through its selection
         // query.
@@ -33,14 +31,14 @@ public sealed class KEC_ConnectionPointCarDirNotConformWithCpTypeMessage : Evide
     /// Overload for several selections sharing one pin. The position cannot be null here, so
     /// exactly one pin is always added.
     /// </summary>
-    public KEC_ConnectionPointCarDirNotConformWithCpTypeMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.TechnicalCheck, KECheckMessageKind.KEC_ConnectionPointCarDirNotConformWithCpType)
+    public KEC_ConnectionPointCarDirNotConformWithCpTypeMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_ConnectionPointCarDirNotConformWithCpType, true)
     {
         this.BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
         this.DevelopmentMessage = "Schlittenrichtungen passen nicht zu gesetztem Anschlusssymbol.";
         this.Context = new WeakReference<object>(context);
         selectionQueryList.ForEach(this.BackReferenceStateSelections.SelectionQueries.Add);
     }
-    public KEC_ConnectionPointCarDirNotConformWithCpTypeMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PatternId, uint PatternRowIndex, ControlDataKind? DataKind)>? pinPositions) : base(EvidenceMessageKind.TechnicalCheck, KECheckMessageKind.KEC_ConnectionPointCarDirNotConformWithCpType)
+    public KEC_ConnectionPointCarDirNotConformWithCpTypeMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PatternId, uint PatternRowIndex, ControlDataKind? DataKind)>? pinPositions) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_ConnectionPointCarDirNotConformWithCpType, true)
     {
         // The development text is repeated in every constructor, so change all three together.
         this.DevelopmentMessage = "Schlittenrichtungen passen nicht zu gesetztem Anschlusssymbol.";
@@ -61,7 +59,7 @@ public sealed class KEC_ConnectionPointCarDirNotConformWithCpTypeMessage : Evide
 /// </summary>
 public sealed class KEC_ConnectionPointConstantDirWrongUseMessage : EvidenceMessage
 {
-    public KEC_ConnectionPointConstantDirWrongUseMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.TechnicalCheck, KECheckMessageKind.KEC_ConnectionPointConstantDirWrongUse)
+    public KEC_ConnectionPointConstantDirWrongUseMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_ConnectionPointConstantDirWrongUse, true)
     {
         if (pinPosition != null)
             this.BackReferencePins.PinPositions.Add(new(pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -71,14 +69,14 @@ public sealed class KEC_ConnectionPointConstantDirWrongUseMessage : EvidenceMess
         this.Context = new WeakReference<object>(context);
         this.BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
     }
-    public KEC_ConnectionPointConstantDirWrongUseMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.TechnicalCheck, KECheckMessageKind.KEC_ConnectionPointConstantDirWrongUse)
+    public KEC_ConnectionPointConstantDirWrongUseMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_ConnectionPointConstantDirWrongUse, true)
     {
         this.BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
         this.DevelopmentMessage = "Anschlusssymbol passt nicht zu Anschlusspunkttyp.";
         this.Context = new WeakReference<object>(context);
         selectionQueryList.ForEach(this.BackReferenceStateSelections.SelectionQueries.Add);
     }
-    public KEC_ConnectionPointConstantDirWrongUseMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PatternId, uint PatternRowIndex, ControlDataKind? DataKind)>? pinPositions) : base(EvidenceMessageKind.TechnicalCheck, KECheckMessageKind.KEC_ConnectionPointConstantDirWrongUse)
+    public KEC_ConnectionPointConstantDirWrongUseMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PatternId, uint PatternRowIndex, ControlDataKind? DataKind)>? pinPositions) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_ConnectionPointConstantDirWrongUse, true)
     {
         this.DevelopmentMessage = "Anschlusssymbol passt nicht zu Anschlusspunkttyp.";
         this.Context = new WeakReference<object>(context);
@@ -96,7 +94,7 @@ public sealed class KEC_ConnectionPointConstantDirWrongUseMessage : EvidenceMess
 /// </summary>
 public sealed class KEC_DelayedCastOffMissingFunctionColumnMessage : EvidenceMessage
 {
-    public KEC_DelayedCastOffMissingFunctionColumnMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.TechnicalCheck, KECheckMessageKind.KEC_DelayedCastOffMissingFunctionColumn, IsFixable: false)
+    public KEC_DelayedCastOffMissingFunctionColumnMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DelayedCastOffMissingFunctionColumn, false)
     {
         if (pinPosition != null)
             this.BackReferencePins.PinPositions.Add(new(pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -107,14 +105,14 @@ public sealed class KEC_DelayedCastOffMissingFunctionColumnMessage : EvidenceMes
         this.Context = new WeakReference<object>(context);
         this.BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
     }
-    public KEC_DelayedCastOffMissingFunctionColumnMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.TechnicalCheck, KECheckMessageKind.KEC_DelayedCastOffMissingFunctionColumn, IsFixable: false)
+    public KEC_DelayedCastOffMissingFunctionColumnMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DelayedCastOffMissingFunctionColumn, false)
     {
         this.BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
         this.DevelopmentMessage = "Für das verzögerte Abwerfen wird die Funktionsspalte benötigt mit dem Symbol 'Einfügemodus mit Reihen-Offset, Einfügen nach n Musterreihen'.";
         this.Context = new WeakReference<object>(context);
         selectionQueryList.ForEach(this.BackReferenceStateSelections.SelectionQueries.Add);
     }
-    public KEC_DelayedCastOffMissingFunctionColumnMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PatternId, uint PatternRowIndex, ControlDataKind? DataKind)>? pinPositions) : base(EvidenceMessageKind.TechnicalCheck, KECheckMessageKind.KEC_DelayedCastOffMissingFunctionColumn, IsFixable: false)
+    public KEC_DelayedCastOffMissingFunctionColumnMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PatternId, uint PatternRowIndex, ControlDataKind? DataKind)>? pinPositions) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DelayedCastOffMissingFunctionColumn, false)
     {
         this.DevelopmentMessage = "Für das verzögerte Abwerfen wird die Funktionsspalte benötigt mit dem Symbol 'Einfügemodus mit Reihen-Offset, Einfügen nach n Musterreihen'.";
         this.Context = new WeakReference<object>(context);
@@ -131,7 +129,7 @@ public sealed class KEC_DelayedCastOffMissingFunctionColumnMessage : EvidenceMes
 /// </summary>
 public sealed class KEC_DelayedCastOffMissingSymbolMessage : EvidenceMessage
 {
-    public KEC_DelayedCastOffMissingSymbolMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.TechnicalCheck, KECheckMessageKind.KEC_DelayedCastOffMissingSymbol, IsFixable: false)
+    public KEC_DelayedCastOffMissingSymbolMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DelayedCastOffMissingSymbol, false)
     {
         if (pinPosition != null)
             this.BackReferencePins.PinPositions.Add(new(pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -140,14 +138,14 @@ public sealed class KEC_DelayedCastOffMissingSymbolMessage : EvidenceMessage
         this.Context = new WeakReference<object>(context);
         this.BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
     }
-    public KEC_DelayedCastOffMissingSymbolMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.TechnicalCheck, KECheckMessageKind.KEC_DelayedCastOffMissingSymbol, IsFixable: false)
+    public KEC_DelayedCastOffMissingSymbolMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DelayedCastOffMissingSymbol, false)
     {
         this.BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
         this.DevelopmentMessage = "Für das verzögerte Abwerfen fehlt in der Funktionsspalte das  Symbol 'Einfügemodus mit Reihen-Offset, Einfügen nach n Musterreihen'.";
         this.Context = new WeakReference<object>(context);
         selectionQueryList.ForEach(this.BackReferenceStateSelections.SelectionQueries.Add);
     }
-    public KEC_DelayedCastOffMissingSymbolMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PatternId, uint PatternRowIndex, ControlDataKind? DataKind)>? pinPositions) : base(EvidenceMessageKind.TechnicalCheck, KECheckMessageKind.KEC_DelayedCastOffMissingSymbol, IsFixable: false)
+    public KEC_DelayedCastOffMissingSymbolMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PatternId, uint PatternRowIndex, ControlDataKind? DataKind)>? pinPositions) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DelayedCastOffMissingSymbol, false)
     {
         this.DevelopmentMessage = "Für das verzögerte Abwerfen fehlt in der Funktionsspalte das  Symbol 'Einfügemodus mit Reihen-Offset, Einfügen nach n Musterreihen'.";
         this.Context = new WeakReference<object>(context);
@@ -164,7 +162,7 @@ public sealed class KEC_DelayedCastOffMissingSymbolMessage : EvidenceMessage
 /// </summary>
 public sealed class KEC_DelayedCastOffMissingValueMessage : EvidenceMessage
 {
-    public KEC_DelayedCastOffMissingValueMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.TechnicalCheck, KECheckMessageKind.KEC_DelayedCastOffMissingValue, IsFixable: false)
+    public KEC_DelayedCastOffMissingValueMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DelayedCastOffMissingValue, false)
     {
         if (pinPosition != null)
             this.BackReferencePins.PinPositions.Add(new(pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -173,14 +171,14 @@ public sealed class KEC_DelayedCastOffMissingValueMessage : EvidenceMessage
         this.Context = new WeakReference<object>(context);
         this.BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
     }
-    public KEC_DelayedCastOffMissingValueMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.TechnicalCheck, KECheckMessageKind.KEC_DelayedCastOffMissingValue, IsFixable: false)
+    public KEC_DelayedCastOffMissingValueMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DelayedCastOffMissingValue, false)
     {
         this.BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
         this.DevelopmentMessage = "Bei Verwendung des Symbols 'Einfügemodus mit Reihen-Offset, Einfügen nach n Musterreihen' in der Funktionsspalte muss in den Moduleigenschaften 'Verzögertes Abwerfen' ausgewählt sein.";
         this.Context = new WeakReference<object>(context);
         selectionQueryList.ForEach(this.BackReferenceStateSelections.SelectionQueries.Add);
     }
-    public KEC_DelayedCastOffMissingValueMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PatternId, uint PatternRowIndex, ControlDataKind? DataKind)>? pinPositions) : base(EvidenceMessageKind.TechnicalCheck, KECheckMessageKind.KEC_DelayedCastOffMissingValue, IsFixable: false)
+    public KEC_DelayedCastOffMissingValueMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PatternId, uint PatternRowIndex, ControlDataKind? DataKind)>? pinPositions) : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DelayedCastOffMissingValue, false)
     {
         this.DevelopmentMessage = "Bei Verwendung des Symbols 'Einfügemodus mit Reihen-Offset, Einfügen nach n Musterreihen' in der Funktionsspalte muss in den Moduleigenschaften 'Verzögertes Abwerfen' ausgewählt sein.";
         this.Context = new WeakReference<object>(context);

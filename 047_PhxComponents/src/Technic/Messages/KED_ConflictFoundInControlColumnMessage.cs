@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Evidence;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 
@@ -28,7 +27,7 @@ namespace Phx.Components.Technic.Messages
             String selectionQuery,
             Position<UInt32>? pinPosition
         ) : base(
-                EvidenceMessageKind.ProcessUnitEvaluateKeData,
+                EvidenceMessageKind.KED,
                 ProcessUnitEvaluateKeDataMessageKind.KED_ConflictFoundInControlColumn,
                 false
             )
@@ -59,7 +58,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<String> selectionQueryList,
             Position<UInt32> pinPosition
         ) : base(
-                EvidenceMessageKind.ProcessUnitEvaluateKeData,
+                EvidenceMessageKind.KED,
                 ProcessUnitEvaluateKeDataMessageKind.KED_ConflictFoundInControlColumn,
                 false
             )
@@ -83,7 +82,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<String> selectionQueryList,
             IEnumerable<(UInt32? x, UInt32 y, ControlDataKind? controlDataKind)>? pinPositions
         ) : base(
-                EvidenceMessageKind.ProcessUnitEvaluateKeData,
+                EvidenceMessageKind.KED,
                 ProcessUnitEvaluateKeDataMessageKind.KED_ConflictFoundInControlColumn,
                 false
             )

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Evidence;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 
@@ -26,7 +25,7 @@ namespace Phx.Components.Technic.Messages
             String Steuerspalte,
             Position<UInt32> pinPosition
         ) : base(
-                EvidenceMessageKind.ProcessUnitEvaluateKeData,
+                EvidenceMessageKind.KED,
                 ProcessUnitEvaluateKeDataMessageKind.KED_NotSupportedControlData,
                 false
             )
@@ -52,7 +51,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<(UInt32? x, UInt32 y, ControlDataKind? controlDataKind)>? pinPositions
         )
             : base(
-                EvidenceMessageKind.ProcessUnitEvaluateKeData,
+                EvidenceMessageKind.KED,
                 ProcessUnitEvaluateKeDataMessageKind.KED_NotSupportedControlData,
                 false
             )

@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
         /// as given, without a check.
         /// </summary>
         public KIO_IncompleteMatchWarningMessage(object context, string selectionQuery, Data.Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.InformationalMessage| EvidenceMessageKind.ModelMessage, ProcessUnitKnitInOutMessageKind.KIO_IncompleteMatchWarning, false)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_IncompleteMatchWarning, false)
         {
             if (pinPosition.HasValue)
             {
@@ -32,7 +32,7 @@ namespace Phx.Components.Technic.Messages
         /// Always records exactly one pin, with no control flag.
         /// </summary>
         public KIO_IncompleteMatchWarningMessage(object context, IEnumerable<string> selectionQueryList, Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.InformationalMessage| EvidenceMessageKind.ModelMessage, ProcessUnitKnitInOutMessageKind.KIO_IncompleteMatchWarning, false)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_IncompleteMatchWarning, false)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = "Das ausgewählte Modul konnte nicht vollständig eingesetzt werden! Keine passende Nadelbelegung gefunden";
@@ -45,7 +45,7 @@ namespace Phx.Components.Technic.Messages
         /// an empty one adds none.
         /// </summary>
         public KIO_IncompleteMatchWarningMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlFlag)> pinPositions)
-            : base(EvidenceMessageKind.InformationalMessage| EvidenceMessageKind.ModelMessage, ProcessUnitKnitInOutMessageKind.KIO_IncompleteMatchWarning, false)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_IncompleteMatchWarning, false)
         {
             this.DevelopmentMessage = "Das ausgewählte Modul konnte nicht vollständig eingesetzt werden! Keine passende Nadelbelegung gefunden";
             this.Context = new WeakReference<object>(context);

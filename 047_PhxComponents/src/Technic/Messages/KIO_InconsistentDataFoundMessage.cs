@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
         /// given.
         /// </summary>
         public KIO_InconsistentDataFoundMessage(object context, string selectionQuery, Data.Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.InformationalMessage| EvidenceMessageKind.ModelMessage, ProcessUnitKnitInOutMessageKind.KIO_InconsistentDataFound, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_InconsistentDataFound, true)
         {
             if (pinPosition.HasValue)
             {
@@ -30,7 +30,7 @@ namespace Phx.Components.Technic.Messages
         /// Always records exactly one pin, with no control flag.
         /// </summary>
         public KIO_InconsistentDataFoundMessage(object context, IEnumerable<string> selectionQueryList, Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.InformationalMessage| EvidenceMessageKind.ModelMessage, ProcessUnitKnitInOutMessageKind.KIO_InconsistentDataFound, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_InconsistentDataFound, true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = "Inconsistent data found. Please contact the DALRANIX Helpline.";
@@ -43,7 +43,7 @@ namespace Phx.Components.Technic.Messages
         /// control flags included.
         /// </summary>
         public KIO_InconsistentDataFoundMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlFlag)> pinPositions)
-            : base(EvidenceMessageKind.InformationalMessage| EvidenceMessageKind.ModelMessage, ProcessUnitKnitInOutMessageKind.KIO_InconsistentDataFound, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_InconsistentDataFound, true)
         {
             this.DevelopmentMessage = "Inconsistent data found. Please contact the DALRANIX Helpline.";
             this.Context = new WeakReference<object>(context);

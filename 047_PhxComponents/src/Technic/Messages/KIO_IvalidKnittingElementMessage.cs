@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
         /// control flag.
         /// </summary>
         public KIO_IvalidKnittingElementMessage(string ModuleName, Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.InformationalMessage | EvidenceMessageKind.ModelMessage, ProcessUnitKnitInOutMessageKind.KIO_IvalidKnittingElement, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_IvalidKnittingElement, true)
         {
             base.AddParameter(nameof(ModuleName), ModuleName.ToString());
             this.ModuleName = ModuleName;
@@ -25,7 +25,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pinPositions leaves no pins. The tuples keep their own control flags.
         /// </summary>
         public KIO_IvalidKnittingElementMessage(string ModuleName, IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlFlag)> pinPositions)
-            : base(EvidenceMessageKind.InformationalMessage | EvidenceMessageKind.ModelMessage, ProcessUnitKnitInOutMessageKind.KIO_IvalidKnittingElement, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_IvalidKnittingElement, true)
         {
             base.AddParameter(nameof(ModuleName), ModuleName.ToString());
             this.ModuleName = ModuleName;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -15,7 +16,7 @@ public sealed class KIO_KeVariantError1x1Message : EvidenceMessage
     /// </summary>
     /// <param name="pinPosition">Die Position im Muster.</param>
     public KIO_KeVariantError1x1Message(Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ProcessUnitKnitInOut, ProcessUnitKnitInOutMessageKind.KIO_KeVariantError1x1, true)
+        : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_KeVariantError1x1, true)
     {
         // The message adds no parameters, and its text has no placeholder. The pin, with a null
         // control data kind, is its only back reference.
@@ -32,7 +33,7 @@ public sealed class KIO_KeVariantError1x1Message : EvidenceMessage
     /// </summary>
     /// <param name="pinPositions">Die Positionen im Muster.</param>
     public KIO_KeVariantError1x1Message(IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.ProcessUnitKnitInOut, ProcessUnitKnitInOutMessageKind.KIO_KeVariantError1x1, true)
+        : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_KeVariantError1x1, true)
     {
         // A null sequence empties the pin list; an empty one adds no pins.
         if (pinPositions != null)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -15,7 +16,7 @@ public sealed class KIO_KeVariantErrorAllNeedlesMessage : EvidenceMessage
     /// </summary>
     /// <param name="pinPosition">Die Position im Muster.</param>
     public KIO_KeVariantErrorAllNeedlesMessage(Position<uint> pinPosition)
-    : base(EvidenceMessageKind.ProcessUnitKnitInOut, ProcessUnitKnitInOutMessageKind.KIO_KeVariantErrorAllNeedles, true)
+    : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_KeVariantErrorAllNeedles, true)
     {
         // Exactly one pin is always added, because Position<uint> is a non-nullable struct here.
         // The message carries no parameters or Context.
@@ -32,7 +33,7 @@ public sealed class KIO_KeVariantErrorAllNeedlesMessage : EvidenceMessage
     /// </summary>
     /// <param name="pinPositions">Die Positionen im Muster.</param>
     public KIO_KeVariantErrorAllNeedlesMessage(IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.ProcessUnitKnitInOut, ProcessUnitKnitInOutMessageKind.KIO_KeVariantErrorAllNeedles, true)
+        : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_KeVariantErrorAllNeedles, true)
     {
         // Null clears the pin list rather than leaving it; an empty sequence adds nothing.
         if (pinPositions != null)

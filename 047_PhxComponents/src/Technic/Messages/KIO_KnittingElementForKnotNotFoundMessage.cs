@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
         /// Records exactly one pin, with no control flag.
         /// </summary>
         public KIO_KnittingElementForKnotNotFoundMessage(Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.InformationalMessage | EvidenceMessageKind.ModelMessage, ProcessUnitKnitInOutMessageKind.KIO_KnittingElementForKnotNotFound, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_KnittingElementForKnotNotFound, true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = "Knitting element for knot not found!";
@@ -25,7 +25,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pin list leaves no pins. The tuples are added with their own control flags.
         /// </summary>
         public KIO_KnittingElementForKnotNotFoundMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlFlag)> pinPositions)
-            : base(EvidenceMessageKind.InformationalMessage | EvidenceMessageKind.ModelMessage, ProcessUnitKnitInOutMessageKind.KIO_KnittingElementForKnotNotFound, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_KnittingElementForKnotNotFound, true)
         {
             if(pinPositions != null)
             {

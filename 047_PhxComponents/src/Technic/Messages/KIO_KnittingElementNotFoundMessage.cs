@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
         /// Exactly one pin is added, with no control flag.
         /// </summary>
         public KIO_KnittingElementNotFoundMessage(Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.InformationalMessage | EvidenceMessageKind.ModelMessage, ProcessUnitKnitInOutMessageKind.KIO_KnittingElementNotFound, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_KnittingElementNotFound, true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = "Knitting element for knit in/out not found!";
@@ -24,7 +24,7 @@ namespace Phx.Components.Technic.Messages
         /// A null list leaves the message without pins. The tuples keep their control flags.
         /// </summary>
         public KIO_KnittingElementNotFoundMessage(IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlFlag)> pinPositions)
-            : base(EvidenceMessageKind.InformationalMessage | EvidenceMessageKind.ModelMessage, ProcessUnitKnitInOutMessageKind.KIO_KnittingElementNotFound, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_KnittingElementNotFound, true)
         {
             if (pinPositions != null)
             {

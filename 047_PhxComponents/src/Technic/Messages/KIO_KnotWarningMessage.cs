@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
         /// a check.
         /// </summary>
         public KIO_KnotWarningMessage(object context, string selectionQuery, Data.Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.InformationalMessage | EvidenceMessageKind.ModelMessage, ProcessUnitKnitInOutMessageKind.KIO_KnotWarning, false)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_KnotWarning, false)
         {
             if (pinPosition.HasValue)
             {
@@ -32,7 +32,7 @@ namespace Phx.Components.Technic.Messages
         /// Always records exactly one pin, with no control flag.
         /// </summary>
         public KIO_KnotWarningMessage(object context, IEnumerable<string> selectionQueryList, Data.Position<uint> pinPosition)
-        : base(EvidenceMessageKind.InformationalMessage | EvidenceMessageKind.ModelMessage, ProcessUnitKnitInOutMessageKind.KIO_KnotWarning, false)
+        : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_KnotWarning, false)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = "Modified behavior of row-offsets for knitting-in / knots! Marked position may got moved.";
@@ -45,7 +45,7 @@ namespace Phx.Components.Technic.Messages
         /// flags included.
         /// </summary>
         public KIO_KnotWarningMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlFlag)> pinPositions)
-            : base(EvidenceMessageKind.InformationalMessage | EvidenceMessageKind.ModelMessage, ProcessUnitKnitInOutMessageKind.KIO_KnotWarning, false)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_KnotWarning, false)
         {
             this.DevelopmentMessage = "Modified behavior of row-offsets for knitting-in / knots! Marked position may got moved.";
             this.Context = new WeakReference<object>(context);

@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
         /// with no control flag.
         /// </summary>
         public KIO_LocalizeFailedMessage(string Module, Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.InformationalMessage | EvidenceMessageKind.ModelMessage, ProcessUnitKnitInOutMessageKind.KIO_LocalizeFailed, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_LocalizeFailed, true)
         {
             base.AddParameter(nameof(Module), Module.ToString());
             this.Module = Module;
@@ -26,7 +26,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pin list leaves the message without pins. An empty list adds none.
         /// </summary>
         public KIO_LocalizeFailedMessage(string Module, IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlFlag)> pinPositions)
-            : base(EvidenceMessageKind.InformationalMessage | EvidenceMessageKind.ModelMessage, ProcessUnitKnitInOutMessageKind.KIO_LocalizeFailed, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_LocalizeFailed, true)
         {
             base.AddParameter(nameof(Module), Module.ToString());
             this.Module = Module;

@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
         /// with no control flag.
         /// </summary>
         public KIO_RegionNotFoundMessage(string Module, Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.InformationalMessage | EvidenceMessageKind.ModelMessage, ProcessUnitKnitInOutMessageKind.KIO_RegionNotFound, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_RegionNotFound, true)
         {
             base.AddParameter(nameof(Module), Module.ToString());
             this.Module = Module;
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pinPositions leaves no pins. An empty one adds none.
         /// </summary>
         public KIO_RegionNotFoundMessage(string Module, IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlFlag)> pinPositions)
-            : base(EvidenceMessageKind.InformationalMessage | EvidenceMessageKind.ModelMessage, ProcessUnitKnitInOutMessageKind.KIO_RegionNotFound, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_RegionNotFound, true)
         {
             base.AddParameter(nameof(Module), Module.ToString());
             this.Module = Module;

@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
         /// null, and then no pin is recorded.
         /// </summary>
         public KIO_TileYcCountErrorMessage(string Module, object context, string selectionQuery, Data.Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.InformationalMessage | EvidenceMessageKind.ModelMessage, ProcessUnitKnitInOutMessageKind.KIO_TileYcCountError, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_TileYcCountError, true)
         {
             // This single parameter fills the {0} placeholder at the start of the text.
             base.AddParameter(nameof(Module), Module.ToString());
@@ -34,7 +34,7 @@ namespace Phx.Components.Technic.Messages
         /// Always records exactly one pin, with no control flag.
         /// </summary>
         public KIO_TileYcCountErrorMessage(string Module, object context, IEnumerable<string> selectionQueryList, Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.InformationalMessage | EvidenceMessageKind.ModelMessage, ProcessUnitKnitInOutMessageKind.KIO_TileYcCountError, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_TileYcCountError, true)
         {
             base.AddParameter(nameof(Module), Module.ToString());
             this.Module = Module;
@@ -48,7 +48,7 @@ namespace Phx.Components.Technic.Messages
         /// control flags included.
         /// </summary>
         public KIO_TileYcCountErrorMessage(string Module, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlFlag)> pinPositions)
-            : base(EvidenceMessageKind.InformationalMessage | EvidenceMessageKind.ModelMessage, ProcessUnitKnitInOutMessageKind.KIO_TileYcCountError, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_TileYcCountError, true)
         {
             base.AddParameter(nameof(Module), Module.ToString());
             this.Module = Module;

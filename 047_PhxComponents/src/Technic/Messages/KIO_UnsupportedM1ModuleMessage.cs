@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -21,7 +23,7 @@ public sealed class KIO_UnsupportedM1ModuleMessage : EvidenceMessage
     /// <param name="Substitude">Die Id des Moduls.</param>
     /// <param name="pinPosition">Die Position im Muster.</param>
     public KIO_UnsupportedM1ModuleMessage(Guid Substitude, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ProcessUnitKnitInOut, ProcessUnitKnitInOutMessageKind.KIO_UnsupportedM1Module, false)
+        : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_UnsupportedM1Module, false)
     {
         // Guid.ToString() uses the default "D" format: 32 hex digits in groups of 8-4-4-4-12
         // joined by hyphens, 36 characters in all. The base's third argument is false here, as for
@@ -41,7 +43,7 @@ public sealed class KIO_UnsupportedM1ModuleMessage : EvidenceMessage
     /// <param name="Substitude">Die Id des Moduls.</param>
     /// <param name="pinPositions">Die Positionen im Muster.</param>
     public KIO_UnsupportedM1ModuleMessage(Guid Substitude, IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.ProcessUnitKnitInOut, ProcessUnitKnitInOutMessageKind.KIO_UnsupportedM1Module, false)
+        : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_UnsupportedM1Module, false)
     {
         this.AddParameter("Substitude", Substitude.ToString());
         this.Substitude = Substitude;

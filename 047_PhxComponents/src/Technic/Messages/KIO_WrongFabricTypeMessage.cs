@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
         /// with no control flag.
         /// </summary>
         public KIO_WrongFabricTypeMessage(string Module, Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.InformationalMessage | EvidenceMessageKind.ModelMessage, ProcessUnitKnitInOutMessageKind.KIO_WrongFabricType, false)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_WrongFabricType, false)
         {
             base.AddParameter(nameof(Module), Module.ToString());
             this.Module = Module;
@@ -26,7 +26,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pinPositions leaves no pins. The tuples are copied with their control flags.
         /// </summary>
         public KIO_WrongFabricTypeMessage(string Module, IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlFlag)> pinPositions)
-    : base(EvidenceMessageKind.InformationalMessage | EvidenceMessageKind.ModelMessage, ProcessUnitKnitInOutMessageKind.KIO_WrongFabricType, false)
+    : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_WrongFabricType, false)
         {
             base.AddParameter(nameof(Module), Module.ToString());
             this.Module = Module;

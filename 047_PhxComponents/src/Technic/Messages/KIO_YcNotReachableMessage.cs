@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
         /// anything is recorded.
         /// </summary>
         public KIO_YcNotReachableMessage(string YarnCarrier, object context, string selectionQuery, Data.Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.InformationalMessage | EvidenceMessageKind.ModelMessage, ProcessUnitKnitInOutMessageKind.KIO_YcNotReachable, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_YcNotReachable, true)
         {
             // The text below holds one placeholder, {0}, and this is the only parameter added.
             base.AddParameter(nameof(YarnCarrier), YarnCarrier.ToString());
@@ -36,7 +36,7 @@ namespace Phx.Components.Technic.Messages
         /// Always records exactly one pin, with no control flag.
         /// </summary>
         public KIO_YcNotReachableMessage(string YarnCarrier, object context, IEnumerable<string> selectionQueryList, Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.InformationalMessage | EvidenceMessageKind.ModelMessage, ProcessUnitKnitInOutMessageKind.KIO_YcNotReachable, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_YcNotReachable, true)
         {
             base.AddParameter(nameof(YarnCarrier), YarnCarrier.ToString());
             this.YarnCarrier = YarnCarrier;
@@ -51,7 +51,7 @@ namespace Phx.Components.Technic.Messages
         /// unchanged, control flags included.
         /// </summary>
         public KIO_YcNotReachableMessage(string YarnCarrier, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlFlag)> pinPositions)
-            : base(EvidenceMessageKind.InformationalMessage | EvidenceMessageKind.ModelMessage, ProcessUnitKnitInOutMessageKind.KIO_YcNotReachable, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_YcNotReachable, true)
         {
             base.AddParameter(nameof(YarnCarrier), YarnCarrier.ToString());
             this.YarnCarrier = YarnCarrier;

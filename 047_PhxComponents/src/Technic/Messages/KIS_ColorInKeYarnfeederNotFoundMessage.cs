@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -23,7 +24,7 @@ public sealed class KIS_ColorInKeYarnfeederNotFoundMessage : EvidenceMessage
     /// <param name="selectionQuery">Die selectionQuery des Fadenführers</param>
     /// <param name="pinPosition">Die Position im Muster.</param>
     public KIS_ColorInKeYarnfeederNotFoundMessage(string keName, object context, string selectionQuery, Position<uint>? pinPosition = null)
-        : base(EvidenceMessageKind.Verification, ProcessUnitKnitInBeforeStartMessageKind.KIS_ColorInKeYarnfeederNotFound, true)
+        : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_ColorInKeYarnfeederNotFound, true)
     {
         // keName.ToString() throws NullReferenceException on a null name, so a null keName fails
         // here before any pin or query is recorded.
@@ -53,7 +54,7 @@ public sealed class KIS_ColorInKeYarnfeederNotFoundMessage : EvidenceMessage
     /// <param name="selectionQueryList">Die selectionQuery des Fadenführers</param>
     /// <param name="pinPosition">Die Position im Muster.</param>
     public KIS_ColorInKeYarnfeederNotFoundMessage(string keName, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Verification, ProcessUnitKnitInBeforeStartMessageKind.KIS_ColorInKeYarnfeederNotFound, true)
+        : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_ColorInKeYarnfeederNotFound, true)
     {
         this.AddParameter("keName", keName.ToString());
         this.keName = keName;
@@ -75,7 +76,7 @@ public sealed class KIS_ColorInKeYarnfeederNotFoundMessage : EvidenceMessage
     /// <param name="selectionQueryList">Die selectionQuery des Fadenführers</param>
     /// <param name="pinPositions">Die Positionen im Muster.</param>
     public KIS_ColorInKeYarnfeederNotFoundMessage(string keName, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.Verification, ProcessUnitKnitInBeforeStartMessageKind.KIS_ColorInKeYarnfeederNotFound, true)
+        : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_ColorInKeYarnfeederNotFound, true)
     {
         this.AddParameter("keName", keName.ToString());
         this.keName = keName;

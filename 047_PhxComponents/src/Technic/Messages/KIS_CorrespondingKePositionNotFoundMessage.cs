@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -23,7 +24,7 @@ public sealed class KIS_CorrespondingKePositionNotFoundMessage : EvidenceMessage
     /// <param name="selectionQuery">Die selectionQuery des Fadenführers</param>
     /// <param name="pinPosition">Die Position im Muster.</param>
     public KIS_CorrespondingKePositionNotFoundMessage(string keName, object context, string selectionQuery, Position<uint>? pinPosition = null)
-        : base(EvidenceMessageKind.Verification, ProcessUnitKnitInBeforeStartMessageKind.KIS_CorrespondingKePositionNotFound, true)
+        : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_CorrespondingKePositionNotFound, true)
     {
         // A null keName throws NullReferenceException here. The name is stored unchanged after
         // being added as the "keName" parameter.
@@ -53,7 +54,7 @@ public sealed class KIS_CorrespondingKePositionNotFoundMessage : EvidenceMessage
     /// <param name="selectionQueryList">Die selectionQuery des Fadenführers</param>
     /// <param name="pinPosition">Die Position im Muster.</param>
     public KIS_CorrespondingKePositionNotFoundMessage(string keName, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Verification, ProcessUnitKnitInBeforeStartMessageKind.KIS_CorrespondingKePositionNotFound, true)
+        : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_CorrespondingKePositionNotFound, true)
     {
         this.AddParameter("keName", keName.ToString());
         this.keName = keName;
@@ -73,7 +74,7 @@ public sealed class KIS_CorrespondingKePositionNotFoundMessage : EvidenceMessage
     /// <param name="selectionQueryList">Die selectionQuery des Fadenführers</param>
     /// <param name="pinPositions">Die Positionen im Muster.</param>
     public KIS_CorrespondingKePositionNotFoundMessage(string keName, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.Verification, ProcessUnitKnitInBeforeStartMessageKind.KIS_CorrespondingKePositionNotFound, true)
+        : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_CorrespondingKePositionNotFound, true)
     {
         this.AddParameter("keName", keName.ToString());
         this.keName = keName;

@@ -23,7 +23,7 @@ namespace Phx.Components.Technic.Messages
         public KIS_Ke1PiecePattern2PiecesMessage(
             string keName,
             Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Message_Warning, ProcessUnitKnitInBeforeStartMessageKind.KIS_Ke1PiecePattern2Pieces, true)
+            : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_Ke1PiecePattern2Pieces, true)
         {
             // Throws if keName is null, since ToString is called on it. The key comes from nameof,
             // so renaming the parameter renames the key.
@@ -37,7 +37,7 @@ namespace Phx.Components.Technic.Messages
         public KIS_Ke1PiecePattern2PiecesMessage(
             string keName,
             IEnumerable<(uint?, uint, State.ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.Message_Warning, ProcessUnitKnitInBeforeStartMessageKind.KIS_Ke1PiecePattern2Pieces, true)
+            : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_Ke1PiecePattern2Pieces, true)
         {
             AddParameter(nameof(keName), keName.ToString());
             this.keName = keName;

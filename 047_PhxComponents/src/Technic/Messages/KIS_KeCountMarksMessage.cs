@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
         #region Constructors
         public KIS_KeCountMarksMessage(string keName,
                                        Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.ProcessUnitRelated,
+            : base(EvidenceMessageKind.KIS,
                    ProcessUnitKnitInBeforeStartMessageKind.KIS_KeCountMarks,
                    true)
         {
@@ -32,7 +32,7 @@ namespace Phx.Components.Technic.Messages
 
         public KIS_KeCountMarksMessage(string keName,
                                        IEnumerable<(UInt32?, uint, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.ProcessUnitRelated,
+            : base(EvidenceMessageKind.KIS,
                    ProcessUnitKnitInBeforeStartMessageKind.KIS_KeCountMarks,
                    true)
         {

@@ -23,7 +23,7 @@ namespace Phx.Components.Technic.Messages
         public KIS_KeCountYcAutarcMessage(
             string keName,
             Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Message_Warning, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeCountYcAutarc, true)
+            : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeCountYcAutarc, true)
         {
             // Throws if keName is null, since ToString is called on it. The key comes from nameof,
             // so renaming the parameter renames the key.
@@ -38,7 +38,7 @@ namespace Phx.Components.Technic.Messages
         public KIS_KeCountYcAutarcMessage(
             string keName,
             IEnumerable<(uint?, uint, State.ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.Message_Warning, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeCountYcAutarc, true)
+            : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeCountYcAutarc, true)
         {
             AddParameter(nameof(keName), keName.ToString());
             this.keName = keName;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -21,7 +22,7 @@ public sealed class KIS_KeLocalizeFailedMessage : EvidenceMessage
     /// <param name="keName">Der Name des Strickelement.</param>
     /// <param name="pinPosition">Die Position im Muster.</param>
     public KIS_KeLocalizeFailedMessage(string keName, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Verification, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeLocalizeFailed, true)
+        : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeLocalizeFailed, true)
     {
         // A null keName throws NullReferenceException here, so no pin is recorded for it.
         this.AddParameter("keName", keName.ToString());
@@ -41,7 +42,7 @@ public sealed class KIS_KeLocalizeFailedMessage : EvidenceMessage
     /// <param name="keName">Der Name des Strickelement.</param>
     /// <param name="pinPositions">Die Positionen im Muster.</param>
     public KIS_KeLocalizeFailedMessage(string keName, IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.Verification, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeLocalizeFailed, true)
+        : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeLocalizeFailed, true)
     {
         this.AddParameter("keName", keName.ToString());
         this.keName = keName;

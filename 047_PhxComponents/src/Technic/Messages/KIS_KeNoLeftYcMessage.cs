@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
         #region Constructors
         public KIS_KeNoLeftYcMessage(string keName,
                                      Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.ProcessUnitRelated,
+            : base(EvidenceMessageKind.KIS,
                    ProcessUnitKnitInBeforeStartMessageKind.KIS_KeNoLeftYc,
                    true)
         {
@@ -31,7 +31,7 @@ namespace Phx.Components.Technic.Messages
 
         public KIS_KeNoLeftYcMessage(string keName,
                                      IEnumerable<(UInt32?, uint, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.ProcessUnitRelated,
+            : base(EvidenceMessageKind.KIS,
                    ProcessUnitKnitInBeforeStartMessageKind.KIS_KeNoLeftYc,
                    true)
         {

@@ -22,7 +22,7 @@ namespace Phx.Components.Technic.Messages
 
         public KIS_KeNoRowRepeatLeftInOuterMessage(
             Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Message_Warning, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeNoRowRepeatLeftInOuter, true)
+            : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeNoRowRepeatLeftInOuter, true)
         {
             // A single position becomes one tuple with no control-data kind.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -31,7 +31,7 @@ namespace Phx.Components.Technic.Messages
         }
         public KIS_KeNoRowRepeatLeftInOuterMessage(
             IEnumerable<(uint?, uint, State.ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.Message_Warning, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeNoRowRepeatLeftInOuter, true)
+            : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeNoRowRepeatLeftInOuter, true)
         {
             if(pinPositions != null)
             {

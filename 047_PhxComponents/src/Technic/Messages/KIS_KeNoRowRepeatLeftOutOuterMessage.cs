@@ -22,7 +22,7 @@ namespace Phx.Components.Technic.Messages
 
         public KIS_KeNoRowRepeatLeftOutOuterMessage(
             Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Message_Warning, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeNoRowRepeatLeftOutOuter, true)
+            : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeNoRowRepeatLeftOutOuter, true)
         {
             // A single position becomes one tuple with no control-data kind.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -31,7 +31,7 @@ namespace Phx.Components.Technic.Messages
         }
         public KIS_KeNoRowRepeatLeftOutOuterMessage(
             IEnumerable<(uint?, uint, State.ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.Message_Warning, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeNoRowRepeatLeftOutOuter, true)
+            : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeNoRowRepeatLeftOutOuter, true)
         {
             if(pinPositions != null)
             {

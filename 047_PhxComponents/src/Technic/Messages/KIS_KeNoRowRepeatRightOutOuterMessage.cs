@@ -22,7 +22,7 @@ namespace Phx.Components.Technic.Messages
 
         public KIS_KeNoRowRepeatRightOutOuterMessage(
             Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Message_Warning, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeNoRowRepeatRightOutOuter, true)
+            : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeNoRowRepeatRightOutOuter, true)
         {
             // A single position becomes one tuple with no control-data kind.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -31,7 +31,7 @@ namespace Phx.Components.Technic.Messages
         }
         public KIS_KeNoRowRepeatRightOutOuterMessage(
             IEnumerable<(uint?, uint, State.ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.Message_Warning, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeNoRowRepeatRightOutOuter, true)
+            : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeNoRowRepeatRightOutOuter, true)
         {
             if(pinPositions != null)
             {

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -22,7 +23,7 @@ public sealed class KIS_KeNotEnoughSearchAreasMessage : EvidenceMessage
     /// <param name="keName">Der Name des Strickelement</param>
     /// <param name="pinPosition">Die Position im Muster.</param>
     public KIS_KeNotEnoughSearchAreasMessage(string keName, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Verification, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeNotEnoughSearchAreas, true)
+        : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeNotEnoughSearchAreas, true)
     {
         // A null keName throws NullReferenceException at ToString, before the pin is added.
         this.AddParameter("keName", keName.ToString());
@@ -39,7 +40,7 @@ public sealed class KIS_KeNotEnoughSearchAreasMessage : EvidenceMessage
     /// <param name="keName">Der Name des Strickelement</param>
     /// <param name="pinPositions">Die Positionen im Muster.</param>
     public KIS_KeNotEnoughSearchAreasMessage(string keName, IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.Verification, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeNotEnoughSearchAreas, true)
+        : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeNotEnoughSearchAreas, true)
     {
         this.AddParameter("keName", keName.ToString());
         this.keName = keName;

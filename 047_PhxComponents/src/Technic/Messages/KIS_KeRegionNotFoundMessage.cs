@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -21,7 +22,7 @@ public sealed class KIS_KeRegionNotFoundMessage : EvidenceMessage
     /// <param name="keName">Der Name des Strickelement.</param>
     /// <param name="pinPosition">Die Position im Muster.</param>
     public KIS_KeRegionNotFoundMessage(string keName, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Verification, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeRegionNotFound, true)
+        : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeRegionNotFound, true)
     {
         // ToString on a null keName throws NullReferenceException before the pin is added.
         this.AddParameter("keName", keName.ToString());
@@ -39,7 +40,7 @@ public sealed class KIS_KeRegionNotFoundMessage : EvidenceMessage
     /// <param name="keName">Der Name des Strickelement.</param>
     /// <param name="pinPositions">Die Position im Muster.</param>
     public KIS_KeRegionNotFoundMessage(string keName, IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.Verification, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeRegionNotFound, true)
+        : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeRegionNotFound, true)
     {
         this.AddParameter("keName", keName.ToString());
         this.keName = keName;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -21,7 +22,7 @@ public sealed class KIS_KeWrongFabricTypeMessage : EvidenceMessage
     /// <param name="keName">Der Name des Strickelement.</param>
     /// <param name="pinPosition">Die Position im Muster.</param>
     public KIS_KeWrongFabricTypeMessage(string keName, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Verification, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeWrongFabricType, false)
+        : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeWrongFabricType, false)
     {
         // Unlike most knit-in messages here, this one passes false as the base's third argument. A
         // null keName throws NullReferenceException at ToString.
@@ -40,7 +41,7 @@ public sealed class KIS_KeWrongFabricTypeMessage : EvidenceMessage
     /// <param name="keName">Der Name des Strickelement.</param>
     /// <param name="pinPositions">Die Positionen im Muster.</param>
     public KIS_KeWrongFabricTypeMessage(string keName, IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.Verification, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeWrongFabricType, false)
+        : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_KeWrongFabricType, false)
     {
         this.AddParameter("keName", keName.ToString());
         this.keName = keName;

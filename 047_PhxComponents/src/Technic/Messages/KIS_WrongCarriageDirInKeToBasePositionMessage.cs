@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -23,7 +24,7 @@ public sealed class KIS_WrongCarriageDirInKeToBasePositionMessage : EvidenceMess
     /// <param name="selectionQuery">Die selectionQuery des Fadenführers</param>
     /// <param name="pinPosition">Die Position im Muster.</param>
     public KIS_WrongCarriageDirInKeToBasePositionMessage(string keName, object context, string selectionQuery, Position<uint>? pinPosition = null)
-        : base(EvidenceMessageKind.Verification, ProcessUnitKnitInBeforeStartMessageKind.KIS_WrongCarriageDirInKeToBasePosition, true)
+        : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_WrongCarriageDirInKeToBasePosition, true)
     {
         // Calling ToString on a null keName throws NullReferenceException, so nothing else is
         // recorded for a null name.
@@ -52,7 +53,7 @@ public sealed class KIS_WrongCarriageDirInKeToBasePositionMessage : EvidenceMess
     /// <param name="selectionQueryList">Die selectionQuery des Fadenführers</param>
     /// <param name="pinPosition">Die Position im Muster.</param>
     public KIS_WrongCarriageDirInKeToBasePositionMessage(string keName, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Verification, ProcessUnitKnitInBeforeStartMessageKind.KIS_WrongCarriageDirInKeToBasePosition, true)
+        : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_WrongCarriageDirInKeToBasePosition, true)
     {
         this.AddParameter("keName", keName.ToString());
         this.keName = keName;
@@ -71,7 +72,7 @@ public sealed class KIS_WrongCarriageDirInKeToBasePositionMessage : EvidenceMess
     /// <param name="selectionQueryList">Die selectionQuery des Fadenführers</param>
     /// <param name="pinPositions">Die Positionen im Muster.</param>
     public KIS_WrongCarriageDirInKeToBasePositionMessage(string keName, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.Verification, ProcessUnitKnitInBeforeStartMessageKind.KIS_WrongCarriageDirInKeToBasePosition, true)
+        : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_WrongCarriageDirInKeToBasePosition, true)
     {
         this.AddParameter("keName", keName.ToString());
         this.keName = keName;

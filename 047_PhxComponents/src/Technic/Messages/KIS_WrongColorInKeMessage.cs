@@ -24,7 +24,7 @@ namespace Phx.Components.Technic.Messages
             string keName,
             string colorIndices,
             Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Message_Warning, ProcessUnitKnitInBeforeStartMessageKind.KIS_WrongColorInKe, true)
+            : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_WrongColorInKe, true)
         {
             // Both strings must be non-null, since ToString is called on each. The name is added
             // before the colours, in the same order as {0} and {1}; keep the two in step.
@@ -41,7 +41,7 @@ namespace Phx.Components.Technic.Messages
             string keName,
             string colorIndices,
             IEnumerable<(uint?, uint, State.ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.Message_Warning, ProcessUnitKnitInBeforeStartMessageKind.KIS_WrongColorInKe, true)
+            : base(EvidenceMessageKind.KIS, ProcessUnitKnitInBeforeStartMessageKind.KIS_WrongColorInKe, true)
         {
             AddParameter(nameof(keName), keName.ToString());
             AddParameter(nameof(colorIndices), colorIndices.ToString());

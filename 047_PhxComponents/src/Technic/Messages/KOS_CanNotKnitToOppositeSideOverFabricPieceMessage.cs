@@ -1,5 +1,4 @@
 using System;
-using Phx.Components.Common;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 using System.Collections.Generic;
@@ -24,7 +23,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPosition"></param>
         /// <returns>Message</returns>
         public KOS_CanNotKnitToOppositeSideOverFabricPieceMessage(String YarnCarrier1, Object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.EC_VISION, ProcessUnitKnitToOppositeSideMessageKind.KOS_CanNotKnitToOppositeSideOverFabricPiece, true)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_CanNotKnitToOppositeSideOverFabricPiece, true)
         {
             // YarnCarrier1 must be non-null, since ToString() on a null reference throws before
             // the message is built. nameof ties the key to the argument name.
@@ -53,7 +52,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPosition"></param>
         /// <returns>Message</returns>
         public KOS_CanNotKnitToOppositeSideOverFabricPieceMessage(String YarnCarrier1, Object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.EC_VISION, ProcessUnitKnitToOppositeSideMessageKind.KOS_CanNotKnitToOppositeSideOverFabricPiece, true)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_CanNotKnitToOppositeSideOverFabricPiece, true)
         {
             AddParameter(nameof(YarnCarrier1), YarnCarrier1.ToString());
             this.YarnCarrier1 = YarnCarrier1;
@@ -76,7 +75,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPositions"></param>
         /// <returns>Message</returns>
         public KOS_CanNotKnitToOppositeSideOverFabricPieceMessage(String YarnCarrier1, Object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? kind)> pinPositions)
-            : base(EvidenceMessageKind.EC_VISION, ProcessUnitKnitToOppositeSideMessageKind.KOS_CanNotKnitToOppositeSideOverFabricPiece, true)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_CanNotKnitToOppositeSideOverFabricPiece, true)
         {
             AddParameter(nameof(YarnCarrier1), YarnCarrier1.ToString());
             this.YarnCarrier1 = YarnCarrier1;

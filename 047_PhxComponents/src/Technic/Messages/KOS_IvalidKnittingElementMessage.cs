@@ -1,5 +1,4 @@
 using System;
-using Phx.Components.Common;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -22,7 +21,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPosition"></param>
         /// <returns>Message</returns>
         public KOS_IvalidKnittingElementMessage(String Module, Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.EC_VISION, ProcessUnitKnitToOppositeSideMessageKind.KOS_IvalidKnittingElement, true)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_IvalidKnittingElement, true)
         {
             // Module must be non-null, because calling ToString() on it throws otherwise. The key
             // is "Module" through nameof, so renaming the argument renames the key.
@@ -42,7 +41,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPositions"></param>
         /// <returns>Message</returns>
         public KOS_IvalidKnittingElementMessage(String Module, IEnumerable<(uint? x, uint y, ControlDataKind? kind)> pinPositions)
-            : base(EvidenceMessageKind.EC_VISION, ProcessUnitKnitToOppositeSideMessageKind.KOS_IvalidKnittingElement, true)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_IvalidKnittingElement, true)
         {
             AddParameter(nameof(Module), Module.ToString());
             this.Module = Module;

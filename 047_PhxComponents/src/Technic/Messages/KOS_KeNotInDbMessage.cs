@@ -1,5 +1,4 @@
 using System;
-using Phx.Components.Common;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 using System.Collections.Generic;
@@ -22,7 +21,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPosition"></param>
         /// <returns>Message</returns>
         public KOS_KeNotInDbMessage(Guid Id, Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.EC_VISION, ProcessUnitKnitToOppositeSideMessageKind.KOS_KeNotInDb, false)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_KeNotInDb, false)
         {
             // The parameter key comes from nameof, so renaming the constructor argument renames
             // the key. Guid.ToString() gives the default hyphenated "D" form.
@@ -42,7 +41,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPositions"></param>
         /// <returns>Message</returns>
         public KOS_KeNotInDbMessage(Guid Id, IEnumerable<(uint? x, uint y, ControlDataKind? kind)> pinPositions)
-            : base(EvidenceMessageKind.EC_VISION, ProcessUnitKnitToOppositeSideMessageKind.KOS_KeNotInDb, false)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_KeNotInDb, false)
         {
             AddParameter(nameof(Id), Id.ToString());
             this.Id = Id;

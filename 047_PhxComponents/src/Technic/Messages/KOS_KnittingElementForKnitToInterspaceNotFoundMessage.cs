@@ -1,4 +1,3 @@
-using Phx.Components.Common;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -20,7 +19,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPosition">Tested Pin Position.</param>
         /// <returns>Message</returns>
         public KOS_KnittingElementForKnitToInterspaceNotFoundMessage(Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.EC_VISION, ProcessUnitKnitToOppositeSideMessageKind.KOS_KnittingElementForKnitToInterspaceNotFound, true)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_KnittingElementForKnitToInterspaceNotFound, true)
         {
             // The message carries no parameters, only the tested position with a null kind, and
             // the text has no placeholder.
@@ -37,7 +36,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPositions">Tested Pin Position.</param>
         /// <returns>Message</returns>
         public KOS_KnittingElementForKnitToInterspaceNotFoundMessage(IEnumerable<(uint? x, uint y, ControlDataKind? kind)> pinPositions)
-            : base(EvidenceMessageKind.EC_VISION, ProcessUnitKnitToOppositeSideMessageKind.KOS_KnittingElementForKnitToInterspaceNotFound, true)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_KnittingElementForKnitToInterspaceNotFound, true)
         {
             // A null sequence clears the pins instead of throwing. Each entry is otherwise added
             // with its kind, and its x may be null.

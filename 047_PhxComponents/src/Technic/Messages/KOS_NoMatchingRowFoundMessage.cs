@@ -1,4 +1,3 @@
-using Phx.Components.Common;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -20,7 +19,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPosition">Tested Pin Position.</param>
         /// <returns>Message</returns>
         public KOS_NoMatchingRowFoundMessage(Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.EC_VISION, ProcessUnitKnitToOppositeSideMessageKind.KOS_NoMatchingRowFound, true)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_NoMatchingRowFound, true)
         {
             // Only the position is recorded, with a null kind. No parameters are added, which
             // matches a text without placeholders.
@@ -37,7 +36,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPositions">Tested Pin Position.</param>
         /// <returns>Message</returns>
         public KOS_NoMatchingRowFoundMessage(IEnumerable<(uint? x, uint y, ControlDataKind? kind)> pinPositions)
-            : base(EvidenceMessageKind.EC_VISION, ProcessUnitKnitToOppositeSideMessageKind.KOS_NoMatchingRowFound, true)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_NoMatchingRowFound, true)
         {
             // Passing null clears the pin list. Tuples with a null x are added unchanged.
             if(pinPositions != null)

@@ -1,4 +1,3 @@
-using Phx.Components.Common;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -20,7 +19,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPosition">Tested Pin Position.</param>
         /// <returns>Message</returns>
         public KOS_NoRangeMarkFoundMessage(Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.EC_VISION, ProcessUnitKnitToOppositeSideMessageKind.KOS_NoRangeMarkFound, true)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_NoRangeMarkFound, true)
         {
             // This message adds no parameters, so its text has no placeholder and the position is
             // the only data it carries.
@@ -37,7 +36,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPositions">Tested Pin Position.</param>
         /// <returns>Message</returns>
         public KOS_NoRangeMarkFoundMessage(IEnumerable<(uint? x, uint y, ControlDataKind? kind)> pinPositions)
-            : base(EvidenceMessageKind.EC_VISION, ProcessUnitKnitToOppositeSideMessageKind.KOS_NoRangeMarkFound, true)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_NoRangeMarkFound, true)
         {
             // A null sequence clears the pins and leaves a message with no position. An empty
             // sequence adds nothing.

@@ -1,4 +1,3 @@
-using Phx.Components.Common;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -20,7 +19,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPosition">Tested Pin Position.</param>
         /// <returns>Message</returns>
         public KOS_NoRangeMarkLeftFoundMessage(Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.EC_VISION, ProcessUnitKnitToOppositeSideMessageKind.KOS_NoRangeMarkLeftFound, true)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_NoRangeMarkLeftFound, true)
         {
             // Stores one pin with a null kind and no parameters, so the text has no placeholder to
             // fill.
@@ -37,7 +36,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPositions">Tested Pin Position.</param>
         /// <returns>Message</returns>
         public KOS_NoRangeMarkLeftFoundMessage(IEnumerable<(uint? x, uint y, ControlDataKind? kind)> pinPositions)
-            : base(EvidenceMessageKind.EC_VISION, ProcessUnitKnitToOppositeSideMessageKind.KOS_NoRangeMarkLeftFound, true)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_NoRangeMarkLeftFound, true)
         {
             // A null sequence clears the pins rather than throwing. Otherwise entries keep their
             // given kinds and order.

@@ -1,4 +1,3 @@
-using Phx.Components.Common;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -20,7 +19,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPosition">Tested Pin Position.</param>
         /// <returns>Message</returns>
         public KOS_NoRangeMarkRightFoundMessage(Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.EC_VISION, ProcessUnitKnitToOppositeSideMessageKind.KOS_NoRangeMarkRightFound, true)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_NoRangeMarkRightFound, true)
         {
             // One pin is stored with a null kind. There is no AddParameter call, so the text must
             // not contain placeholders.
@@ -37,7 +36,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPositions">Tested Pin Position.</param>
         /// <returns>Message</returns>
         public KOS_NoRangeMarkRightFoundMessage(IEnumerable<(uint? x, uint y, ControlDataKind? kind)> pinPositions)
-            : base(EvidenceMessageKind.EC_VISION, ProcessUnitKnitToOppositeSideMessageKind.KOS_NoRangeMarkRightFound, true)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_NoRangeMarkRightFound, true)
         {
             // A null sequence clears the list instead of throwing, so the message may carry no
             // pins at all. Otherwise each entry is added with its kind.

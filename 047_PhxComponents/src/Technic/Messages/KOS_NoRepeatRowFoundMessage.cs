@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Implemented.Technical.Operations.KnitToOppositeSide;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 
@@ -18,7 +17,7 @@ namespace Phx.Components.Technic.Messages
         /// coordinates are known here.
         /// </summary>
         public KOS_NoRepeatRowFoundMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.ProcessUnitKnitToOppositeSide, ProcessUnitKnitToOppositeSideMessageKind.KOS_NoRepeatRowFound, true)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_NoRepeatRowFound, true)
         {
             BackReferencePins.PinPositions.Add((pinPositionX: pinPosition.X, pinPositionY: pinPosition.Y, controlDataForPin: null));
             DevelopmentMessage = "Knitting-in to empty space modules require a repeat row";
@@ -29,7 +28,7 @@ namespace Phx.Components.Technic.Messages
         /// Message saying there doesn't exist one or more repeat rows for one or more pins in the module
         /// </summary>
         public KOS_NoRepeatRowFoundMessage(IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.ProcessUnitKnitToOppositeSide, ProcessUnitKnitToOppositeSideMessageKind.KOS_NoRepeatRowFound, true)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_NoRepeatRowFound, true)
         {
             if (pinPositions != null)
             {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Implemented.Technical.Operations.KnitToOppositeSide;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 
@@ -18,7 +17,7 @@ namespace Phx.Components.Technic.Messages
         /// coordinates are known here.
         /// </summary>
         public KOS_NoSearchRowFoundMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.ProcessUnitKnitToOppositeSide, ProcessUnitKnitToOppositeSideMessageKind.KOS_NoSearchRowFound, true)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_NoSearchRowFound, true)
         {
             BackReferencePins.PinPositions.Add((pinPositionX: pinPosition.X, pinPositionY: pinPosition.Y, controlDataForPin: null));
             DevelopmentMessage = "Knitting-in to empty space modules require a search row";
@@ -29,7 +28,7 @@ namespace Phx.Components.Technic.Messages
         /// Message saying there doesn't exist one or more search rows for one or more pins in the module
         /// </summary>
         public KOS_NoSearchRowFoundMessage(IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.ProcessUnitKnitToOppositeSide, ProcessUnitKnitToOppositeSideMessageKind.KOS_NoSearchRowFound, true)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_NoSearchRowFound, true)
         {
             if (pinPositions != null)
             {

@@ -1,5 +1,4 @@
 using System;
-using Phx.Components.Common;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 using System.Collections.Generic;
@@ -24,7 +23,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPosition"></param>
         /// <returns>Message</returns>
         public KOS_Q_QW_IsKnittingMessage(String YarnCarrier1, Object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.EC_VISION, ProcessUnitKnitToOppositeSideMessageKind.KOS_Q_QW_IsKnitting, false)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_Q_QW_IsKnitting, false)
         {
             // ToString() on a null YarnCarrier1 throws, so callers must pass a name. The key
             // follows the argument name through nameof.
@@ -52,7 +51,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPosition"></param>
         /// <returns>Message</returns>
         public KOS_Q_QW_IsKnittingMessage(String YarnCarrier1, Object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.EC_VISION, ProcessUnitKnitToOppositeSideMessageKind.KOS_Q_QW_IsKnitting, false)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_Q_QW_IsKnitting, false)
         {
             AddParameter(nameof(YarnCarrier1), YarnCarrier1.ToString());
             this.YarnCarrier1 = YarnCarrier1;
@@ -74,7 +73,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPositions"></param>
         /// <returns>Message</returns>
         public KOS_Q_QW_IsKnittingMessage(String YarnCarrier1, Object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? kind)> pinPositions)
-            : base(EvidenceMessageKind.EC_VISION, ProcessUnitKnitToOppositeSideMessageKind.KOS_Q_QW_IsKnitting, false)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_Q_QW_IsKnitting, false)
         {
             AddParameter(nameof(YarnCarrier1), YarnCarrier1.ToString());
             this.YarnCarrier1 = YarnCarrier1;

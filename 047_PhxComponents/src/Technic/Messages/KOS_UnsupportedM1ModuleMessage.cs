@@ -1,5 +1,4 @@
 using System;
-using Phx.Components.Common;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 using System.Collections.Generic;
@@ -22,7 +21,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPosition"></param>
         /// <returns>Message</returns>
         public KOS_UnsupportedM1ModuleMessage(Guid Substitude, Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.EC_VISION, ProcessUnitKnitToOppositeSideMessageKind.KOS_UnsupportedM1Module, false)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_UnsupportedM1Module, false)
         {
             // Substitude is a Guid, so unlike the string arguments elsewhere it cannot be null and
             // ToString() cannot throw. The key follows the argument name via nameof.
@@ -42,7 +41,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPositions"></param>
         /// <returns>Message</returns>
         public KOS_UnsupportedM1ModuleMessage(Guid Substitude, IEnumerable<(uint? x, uint y, ControlDataKind? kind)> pinPositions)
-            : base(EvidenceMessageKind.EC_VISION, ProcessUnitKnitToOppositeSideMessageKind.KOS_UnsupportedM1Module, false)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_UnsupportedM1Module, false)
         {
             AddParameter(nameof(Substitude), Substitude.ToString());
             this.Substitude = Substitude;

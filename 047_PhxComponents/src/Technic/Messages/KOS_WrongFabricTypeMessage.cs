@@ -1,5 +1,4 @@
 using System;
-using Phx.Components.Common;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -22,7 +21,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPosition">Tested Pin Position.</param>
         /// <returns>Message</returns>
         public KOS_WrongFabricTypeMessage(String Module, Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.EC_VISION, ProcessUnitKnitToOppositeSideMessageKind.KOS_WrongFabricType, false)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_WrongFabricType, false)
         {
             // Module must not be null, because ToString() on it throws. nameof keeps the key equal
             // to the argument name.
@@ -42,7 +41,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPositions">Tested Pin Position.</param>
         /// <returns>Message</returns>
         public KOS_WrongFabricTypeMessage(String Module, IEnumerable<(uint? x, uint y, ControlDataKind? kind)> pinPositions)
-            : base(EvidenceMessageKind.EC_VISION, ProcessUnitKnitToOppositeSideMessageKind.KOS_WrongFabricType, false)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_WrongFabricType, false)
         {
             AddParameter(nameof(Module), Module.ToString());
             this.Module = Module;

@@ -1,5 +1,4 @@
 using System;
-using Phx.Components.Common;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 using System.Collections.Generic;
@@ -24,7 +23,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPosition"></param>
         /// <returns>Message</returns>
         public KOS_YcBlockedMessage(String YarnCarrier1, String YarnCarrier2, Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.EC_VISION, ProcessUnitKnitToOppositeSideMessageKind.KOS_YcBlocked, true)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_YcBlocked, true)
         {
             // ToString() on a null carrier name throws, so both carrier arguments must be
             // non-null. The keys come from nameof and follow the argument names.
@@ -48,7 +47,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPositions"></param>
         /// <returns>Message</returns>
         public KOS_YcBlockedMessage(string YarnCarrier1, string YarnCarrier2, IEnumerable<(uint? x, uint y, ControlDataKind? kind)> pinPositions)
-            : base(EvidenceMessageKind.EC_VISION, ProcessUnitKnitToOppositeSideMessageKind.KOS_YcBlocked, true)
+            : base(EvidenceMessageKind.KOS, ProcessUnitKnitToOppositeSideMessageKind.KOS_YcBlocked, true)
         {
             AddParameter(nameof(YarnCarrier1), YarnCarrier1.ToString());
             AddParameter(nameof(YarnCarrier2), YarnCarrier2.ToString());

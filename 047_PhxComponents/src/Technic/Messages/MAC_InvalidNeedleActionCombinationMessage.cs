@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class MAC_InvalidNeedleActionCombinationMessage : EvidenceMessage
 {
     public MAC_InvalidNeedleActionCombinationMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Warning, MACheckMessageKind.MAC_InvalidNeedleActionCombination, true)
+        : base(EvidenceMessageKind.MAC, MACheckMessageKind.MAC_InvalidNeedleActionCombination, true)
     {
         // The pin comes from a nullable position, and null adds nothing.
         if (pinPosition.HasValue)
@@ -28,7 +28,7 @@ public sealed class MAC_InvalidNeedleActionCombinationMessage : EvidenceMessage
     }
 
     public MAC_InvalidNeedleActionCombinationMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Warning, MACheckMessageKind.MAC_InvalidNeedleActionCombination, true)
+        : base(EvidenceMessageKind.MAC, MACheckMessageKind.MAC_InvalidNeedleActionCombination, true)
     {
         // Single-pin overload: the pin carries no control data kind.
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -38,7 +38,7 @@ public sealed class MAC_InvalidNeedleActionCombinationMessage : EvidenceMessage
     }
 
     public MAC_InvalidNeedleActionCombinationMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)>? pinPositions)
-        : base(EvidenceMessageKind.Warning, MACheckMessageKind.MAC_InvalidNeedleActionCombination, true)
+        : base(EvidenceMessageKind.MAC, MACheckMessageKind.MAC_InvalidNeedleActionCombination, true)
     {
         this.DevelopmentMessage = "Fehlerhafte Nadelaktion verhindert die Strickbarkeit.";
         this.Context = new WeakReference<object>(context);

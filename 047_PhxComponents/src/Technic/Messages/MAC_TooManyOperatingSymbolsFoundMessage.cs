@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class MAC_TooManyOperatingSymbolsFoundMessage : EvidenceMessage
 {
     public MAC_TooManyOperatingSymbolsFoundMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Warning, MACheckMessageKind.MAC_TooManyOperatingSymbolsFound, true)
+        : base(EvidenceMessageKind.MAC, MACheckMessageKind.MAC_TooManyOperatingSymbolsFound, true)
     {
         // A null pin position adds no pin, but the selection query is still recorded.
         if (pinPosition.HasValue)
@@ -28,7 +28,7 @@ public sealed class MAC_TooManyOperatingSymbolsFoundMessage : EvidenceMessage
     }
 
     public MAC_TooManyOperatingSymbolsFoundMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Warning, MACheckMessageKind.MAC_TooManyOperatingSymbolsFound, true)
+        : base(EvidenceMessageKind.MAC, MACheckMessageKind.MAC_TooManyOperatingSymbolsFound, true)
     {
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         this.DevelopmentMessage = "The symbols for attribute row, repeat row and search row are only allowed once and only in the search area!";
@@ -37,7 +37,7 @@ public sealed class MAC_TooManyOperatingSymbolsFoundMessage : EvidenceMessage
     }
 
     public MAC_TooManyOperatingSymbolsFoundMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)>? pinPositions)
-        : base(EvidenceMessageKind.Warning, MACheckMessageKind.MAC_TooManyOperatingSymbolsFound, true)
+        : base(EvidenceMessageKind.MAC, MACheckMessageKind.MAC_TooManyOperatingSymbolsFound, true)
     {
         this.DevelopmentMessage = "The symbols for attribute row, repeat row and search row are only allowed once and only in the search area!";
         this.Context = new WeakReference<object>(context);

@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class MAC_YarnColorOnNeedleMessage : EvidenceMessage
 {
     public MAC_YarnColorOnNeedleMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Warning, MACheckMessageKind.MAC_YarnColorOnNeedle, true)
+        : base(EvidenceMessageKind.MAC, MACheckMessageKind.MAC_YarnColorOnNeedle, true)
     {
         // With no pin position, the message points only at the selection query.
         if (pinPosition.HasValue)
@@ -28,7 +28,7 @@ public sealed class MAC_YarnColorOnNeedleMessage : EvidenceMessage
     }
 
     public MAC_YarnColorOnNeedleMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Warning, MACheckMessageKind.MAC_YarnColorOnNeedle, true)
+        : base(EvidenceMessageKind.MAC, MACheckMessageKind.MAC_YarnColorOnNeedle, true)
     {
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         this.DevelopmentMessage = "A NeedleAction with yarn color was found!";
@@ -37,7 +37,7 @@ public sealed class MAC_YarnColorOnNeedleMessage : EvidenceMessage
     }
 
     public MAC_YarnColorOnNeedleMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)>? pinPositions)
-        : base(EvidenceMessageKind.Warning, MACheckMessageKind.MAC_YarnColorOnNeedle, true)
+        : base(EvidenceMessageKind.MAC, MACheckMessageKind.MAC_YarnColorOnNeedle, true)
     {
         this.DevelopmentMessage = "A NeedleAction with yarn color was found!";
         this.Context = new WeakReference<object>(context);

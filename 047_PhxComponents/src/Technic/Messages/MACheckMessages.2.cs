@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Extensions;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 
@@ -19,9 +18,9 @@ namespace Phx.Components.Technic.Messages
         /// added as given, with no check of its own.
         /// </summary>
         public MAC_RepeatRowNotFoundMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.MAC,
                    MACheckMessageKind.MAC_RepeatRowNotFound,
-                   isSourceErrorCheck: true)
+                   true)
         {
             // A position is stored as (X, Y, null): X fills the rowIndex slot, Y fills the
             // pinIndex slot, and no ControlDataKind is attached. For example, X = 3 and Y = 17
@@ -40,9 +39,9 @@ namespace Phx.Components.Technic.Messages
         /// cannot be null here.
         /// </summary>
         public MAC_RepeatRowNotFoundMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.MAC,
                    MACheckMessageKind.MAC_RepeatRowNotFound,
-                   isSourceErrorCheck: true)
+                   true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "No repeat row in Module Arrangement found!";
@@ -56,9 +55,9 @@ namespace Phx.Components.Technic.Messages
         /// be null, and its own ControlDataKind.
         /// </summary>
         public MAC_RepeatRowNotFoundMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? rowIndex, uint pinIndex, ControlDataKind? controlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.MAC,
                    MACheckMessageKind.MAC_RepeatRowNotFound,
-                   isSourceErrorCheck: true)
+                   true)
         {
             DevelopmentMessage = "No repeat row in Module Arrangement found!";
 
@@ -83,9 +82,9 @@ namespace Phx.Components.Technic.Messages
     public sealed class MAC_SearchRowNotFoundMessage : EvidenceMessage
     {
         public MAC_SearchRowNotFoundMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.MAC,
                    MACheckMessageKind.MAC_SearchRowNotFound,
-                   isSourceErrorCheck: true)
+                   true)
         {
             // A null position records no pin.
             if (pinPosition.HasValue)
@@ -96,9 +95,9 @@ namespace Phx.Components.Technic.Messages
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public MAC_SearchRowNotFoundMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.MAC,
                    MACheckMessageKind.MAC_SearchRowNotFound,
-                   isSourceErrorCheck: true)
+                   true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "No search row in Module Arrangement found!";
@@ -107,9 +106,9 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);
         }
         public MAC_SearchRowNotFoundMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? rowIndex, uint pinIndex, ControlDataKind? controlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.MAC,
                    MACheckMessageKind.MAC_SearchRowNotFound,
-                   isSourceErrorCheck: true)
+                   true)
         {
             DevelopmentMessage = "No search row in Module Arrangement found!";
 
@@ -131,9 +130,9 @@ namespace Phx.Components.Technic.Messages
     public sealed class MAC_InvalidSymbolInFunctionColumnMessage : EvidenceMessage
     {
         public MAC_InvalidSymbolInFunctionColumnMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.MAC,
                    MACheckMessageKind.MAC_InvalidSymbolInFunctionColumn,
-                   isSourceErrorCheck: true)
+                   true)
         {
             // A null position records no pin.
             if (pinPosition.HasValue)
@@ -144,9 +143,9 @@ namespace Phx.Components.Technic.Messages
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public MAC_InvalidSymbolInFunctionColumnMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.MAC,
                    MACheckMessageKind.MAC_InvalidSymbolInFunctionColumn,
-                   isSourceErrorCheck: true)
+                   true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Invalid Symbol in Function-Column found!";
@@ -155,9 +154,9 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);
         }
         public MAC_InvalidSymbolInFunctionColumnMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? rowIndex, uint pinIndex, ControlDataKind? controlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.MAC,
                    MACheckMessageKind.MAC_InvalidSymbolInFunctionColumn,
-                   isSourceErrorCheck: true)
+                   true)
         {
             DevelopmentMessage = "Invalid Symbol in Function-Column found!";
 
@@ -179,9 +178,9 @@ namespace Phx.Components.Technic.Messages
     public sealed class MAC_InvalidSymbolInAttributeRowMessage : EvidenceMessage
     {
         public MAC_InvalidSymbolInAttributeRowMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.MAC,
                    MACheckMessageKind.MAC_InvalidSymbolInAttributeRow,
-                   isSourceErrorCheck: true)
+                   true)
         {
             // A null position records no pin.
             if (pinPosition.HasValue)
@@ -192,9 +191,9 @@ namespace Phx.Components.Technic.Messages
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public MAC_InvalidSymbolInAttributeRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.MAC,
                    MACheckMessageKind.MAC_InvalidSymbolInAttributeRow,
-                   isSourceErrorCheck: true)
+                   true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Invalid Symbol in attribute row found!";
@@ -203,9 +202,9 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);
         }
         public MAC_InvalidSymbolInAttributeRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? rowIndex, uint pinIndex, ControlDataKind? controlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.MAC,
                    MACheckMessageKind.MAC_InvalidSymbolInAttributeRow,
-                   isSourceErrorCheck: true)
+                   true)
         {
             DevelopmentMessage = "Invalid Symbol in attribute row found!";
 
@@ -227,9 +226,9 @@ namespace Phx.Components.Technic.Messages
     public sealed class MAC_InvalidSymbolInRowMessage : EvidenceMessage
     {
         public MAC_InvalidSymbolInRowMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.MAC,
                    MACheckMessageKind.MAC_InvalidSymbolInRow,
-                   isSourceErrorCheck: true)
+                   true)
         {
             // A null position records no pin.
             if (pinPosition.HasValue)
@@ -240,9 +239,9 @@ namespace Phx.Components.Technic.Messages
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public MAC_InvalidSymbolInRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.MAC,
                    MACheckMessageKind.MAC_InvalidSymbolInRow,
-                   isSourceErrorCheck: true)
+                   true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Invalid Symbol in row found!";
@@ -251,9 +250,9 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);
         }
         public MAC_InvalidSymbolInRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? rowIndex, uint pinIndex, ControlDataKind? controlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.MAC,
                    MACheckMessageKind.MAC_InvalidSymbolInRow,
-                   isSourceErrorCheck: true)
+                   true)
         {
             DevelopmentMessage = "Invalid Symbol in row found!";
 
@@ -275,9 +274,9 @@ namespace Phx.Components.Technic.Messages
     public sealed class MAC_InvalidSymbolInRepeatRowMessage : EvidenceMessage
     {
         public MAC_InvalidSymbolInRepeatRowMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.MAC,
                    MACheckMessageKind.MAC_InvalidSymbolInRepeatRow,
-                   isSourceErrorCheck: true)
+                   true)
         {
             // A null position records no pin.
             if (pinPosition.HasValue)
@@ -288,9 +287,9 @@ namespace Phx.Components.Technic.Messages
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public MAC_InvalidSymbolInRepeatRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.MAC,
                    MACheckMessageKind.MAC_InvalidSymbolInRepeatRow,
-                   isSourceErrorCheck: true)
+                   true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Invalid Symbol in repeat row found!";
@@ -299,9 +298,9 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);
         }
         public MAC_InvalidSymbolInRepeatRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? rowIndex, uint pinIndex, ControlDataKind? controlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.MAC,
                    MACheckMessageKind.MAC_InvalidSymbolInRepeatRow,
-                   isSourceErrorCheck: true)
+                   true)
         {
             DevelopmentMessage = "Invalid Symbol in repeat row found!";
 
@@ -323,9 +322,9 @@ namespace Phx.Components.Technic.Messages
     public sealed class MAC_InvalidSymbolInSearchRowMessage : EvidenceMessage
     {
         public MAC_InvalidSymbolInSearchRowMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.MAC,
                    MACheckMessageKind.MAC_InvalidSymbolInSearchRow,
-                   isSourceErrorCheck: true)
+                   true)
         {
             // A null position records no pin.
             if (pinPosition.HasValue)
@@ -336,9 +335,9 @@ namespace Phx.Components.Technic.Messages
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public MAC_InvalidSymbolInSearchRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.MAC,
                    MACheckMessageKind.MAC_InvalidSymbolInSearchRow,
-                   isSourceErrorCheck: true)
+                   true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Invalid Symbol in search row found!";
@@ -347,9 +346,9 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);
         }
         public MAC_InvalidSymbolInSearchRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? rowIndex, uint pinIndex, ControlDataKind? controlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.MAC,
                    MACheckMessageKind.MAC_InvalidSymbolInSearchRow,
-                   isSourceErrorCheck: true)
+                   true)
         {
             DevelopmentMessage = "Invalid Symbol in search row found!";
 
@@ -371,9 +370,9 @@ namespace Phx.Components.Technic.Messages
     public sealed class MAC_InvalidNeedleActionInRowMessage : EvidenceMessage
     {
         public MAC_InvalidNeedleActionInRowMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.MAC,
                    MACheckMessageKind.MAC_InvalidNeedleActionInRow,
-                   isSourceErrorCheck: true)
+                   true)
         {
             // A null position records no pin.
             if (pinPosition.HasValue)
@@ -384,9 +383,9 @@ namespace Phx.Components.Technic.Messages
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public MAC_InvalidNeedleActionInRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.MAC,
                    MACheckMessageKind.MAC_InvalidNeedleActionInRow,
-                   isSourceErrorCheck: true)
+                   true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Invalid NeedleAction in row found!";
@@ -395,9 +394,9 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);
         }
         public MAC_InvalidNeedleActionInRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? rowIndex, uint pinIndex, ControlDataKind? controlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.MAC,
                    MACheckMessageKind.MAC_InvalidNeedleActionInRow,
-                   isSourceErrorCheck: true)
+                   true)
         {
             DevelopmentMessage = "Invalid NeedleAction in row found!";
 
@@ -419,9 +418,9 @@ namespace Phx.Components.Technic.Messages
     public sealed class MAC_InvalidColorEntryMessage : EvidenceMessage
     {
         public MAC_InvalidColorEntryMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.MAC,
                    MACheckMessageKind.MAC_InvalidColorEntry,
-                   isSourceErrorCheck: true)
+                   true)
         {
             // A null position records no pin.
             if (pinPosition.HasValue)
@@ -432,9 +431,9 @@ namespace Phx.Components.Technic.Messages
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public MAC_InvalidColorEntryMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.MAC,
                    MACheckMessageKind.MAC_InvalidColorEntry,
-                   isSourceErrorCheck: true)
+                   true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Invalid Color Entry found!";
@@ -443,9 +442,9 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);
         }
         public MAC_InvalidColorEntryMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? rowIndex, uint pinIndex, ControlDataKind? controlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.MAC,
                    MACheckMessageKind.MAC_InvalidColorEntry,
-                   isSourceErrorCheck: true)
+                   true)
         {
             DevelopmentMessage = "Invalid Color Entry found!";
 

@@ -1,5 +1,4 @@
 using Phx.Components.Data;
-using Phx.Components.Data.Extensions;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
@@ -14,7 +13,7 @@ namespace Phx.Components.Technic.Messages;
 /// </summary>
 public sealed class MAC_NoTechnicRowMessage : EvidenceMessage
 {
-    public MAC_NoTechnicRowMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.ModuleArrangementCheck, MACheckMessageKind.MAC_NoTechnicRow)
+    public MAC_NoTechnicRowMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.MAC, MACheckMessageKind.MAC_NoTechnicRow, true)
     {
         // A null position adds no pin, so the selection query is then the only back reference.
         if (pinPosition != null)
@@ -25,14 +24,14 @@ public sealed class MAC_NoTechnicRowMessage : EvidenceMessage
         this.Context = new WeakReference<object>(context);
         this.BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
     }
-    public MAC_NoTechnicRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.ModuleArrangementCheck, MACheckMessageKind.MAC_NoTechnicRow)
+    public MAC_NoTechnicRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.MAC, MACheckMessageKind.MAC_NoTechnicRow, true)
     {
         this.BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
         this.DevelopmentMessage = "No technic row in Module Arrangement!";
         this.Context = new WeakReference<object>(context);
         selectionQueryList.ForEach(this.BackReferenceStateSelections.SelectionQueries.Add);
     }
-    public MAC_NoTechnicRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PatternId, uint PatternRowIndex, ControlDataKind? DataKind)>? pinPositions) : base(EvidenceMessageKind.ModuleArrangementCheck, MACheckMessageKind.MAC_NoTechnicRow)
+    public MAC_NoTechnicRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PatternId, uint PatternRowIndex, ControlDataKind? DataKind)>? pinPositions) : base(EvidenceMessageKind.MAC, MACheckMessageKind.MAC_NoTechnicRow, true)
     {
         this.DevelopmentMessage = "No technic row in Module Arrangement!";
         this.Context = new WeakReference<object>(context);
@@ -54,13 +53,13 @@ public sealed class MAC_InvalidColumnCountMessage : EvidenceMessage
     /// <summary>
     /// The position is required, and exactly one pin is added with a null data kind.
     /// </summary>
-    public MAC_InvalidColumnCountMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.ModuleArrangementCheck, MACheckMessageKind.MAC_InvalidColumnCount)
+    public MAC_InvalidColumnCountMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.MAC, MACheckMessageKind.MAC_InvalidColumnCount, true)
     {
         this.BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
         // The text states the rule being checked: an arrangement needs at least one column.
         this.DevelopmentMessage = "Column number in Module Arrangement must be >= 1!";
     }
-    public MAC_InvalidColumnCountMessage(IEnumerable<(uint? PatternId, uint PatternRowIndex, ControlDataKind? DataKind)>? pinPositions) : base(EvidenceMessageKind.ModuleArrangementCheck, MACheckMessageKind.MAC_InvalidColumnCount)
+    public MAC_InvalidColumnCountMessage(IEnumerable<(uint? PatternId, uint PatternRowIndex, ControlDataKind? DataKind)>? pinPositions) : base(EvidenceMessageKind.MAC, MACheckMessageKind.MAC_InvalidColumnCount, true)
     {
         // Here the pins come before the text, unlike in the other classes, but nothing depends on
         // that order. Null clears the list, so the message has no pins.
@@ -78,7 +77,7 @@ public sealed class MAC_InvalidColumnCountMessage : EvidenceMessage
 /// </summary>
 public sealed class MAC_InvalidVisualRowNumberMessage : EvidenceMessage
 {
-    public MAC_InvalidVisualRowNumberMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.ModuleArrangementCheck, MACheckMessageKind.MAC_InvalidVisualRowNumber)
+    public MAC_InvalidVisualRowNumberMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.MAC, MACheckMessageKind.MAC_InvalidVisualRowNumber, true)
     {
         if (pinPosition != null)
             this.BackReferencePins.PinPositions.Add(new(pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -87,14 +86,14 @@ public sealed class MAC_InvalidVisualRowNumberMessage : EvidenceMessage
         this.Context = new WeakReference<object>(context);
         this.BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
     }
-    public MAC_InvalidVisualRowNumberMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.ModuleArrangementCheck, MACheckMessageKind.MAC_InvalidVisualRowNumber)
+    public MAC_InvalidVisualRowNumberMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.MAC, MACheckMessageKind.MAC_InvalidVisualRowNumber, true)
     {
         this.BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
         this.DevelopmentMessage = "Wrong Visual row number in Module Arrangement found!";
         this.Context = new WeakReference<object>(context);
         selectionQueryList.ForEach(this.BackReferenceStateSelections.SelectionQueries.Add);
     }
-    public MAC_InvalidVisualRowNumberMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PatternId, uint PatternRowIndex, ControlDataKind? DataKind)>? pinPositions) : base(EvidenceMessageKind.ModuleArrangementCheck, MACheckMessageKind.MAC_InvalidVisualRowNumber)
+    public MAC_InvalidVisualRowNumberMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PatternId, uint PatternRowIndex, ControlDataKind? DataKind)>? pinPositions) : base(EvidenceMessageKind.MAC, MACheckMessageKind.MAC_InvalidVisualRowNumber, true)
     {
         this.DevelopmentMessage = "Wrong Visual row number in Module Arrangement found!";
         this.Context = new WeakReference<object>(context);
@@ -111,7 +110,7 @@ public sealed class MAC_InvalidVisualRowNumberMessage : EvidenceMessage
 /// </summary>
 public sealed class MAC_AttributRowNotFoundMessage : EvidenceMessage
 {
-    public MAC_AttributRowNotFoundMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.ModuleArrangementCheck, MACheckMessageKind.MAC_AttributRowNotFound)
+    public MAC_AttributRowNotFoundMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.MAC, MACheckMessageKind.MAC_AttributRowNotFound, true)
     {
         if (pinPosition != null)
             this.BackReferencePins.PinPositions.Add(new(pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -120,14 +119,14 @@ public sealed class MAC_AttributRowNotFoundMessage : EvidenceMessage
         this.Context = new WeakReference<object>(context);
         this.BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
     }
-    public MAC_AttributRowNotFoundMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.ModuleArrangementCheck, MACheckMessageKind.MAC_AttributRowNotFound)
+    public MAC_AttributRowNotFoundMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.MAC, MACheckMessageKind.MAC_AttributRowNotFound, true)
     {
         this.BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
         this.DevelopmentMessage = "No attribute row in Module Arrangement found!";
         this.Context = new WeakReference<object>(context);
         selectionQueryList.ForEach(this.BackReferenceStateSelections.SelectionQueries.Add);
     }
-    public MAC_AttributRowNotFoundMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PatternId, uint PatternRowIndex, ControlDataKind? DataKind)>? pinPositions) : base(EvidenceMessageKind.ModuleArrangementCheck, MACheckMessageKind.MAC_AttributRowNotFound)
+    public MAC_AttributRowNotFoundMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PatternId, uint PatternRowIndex, ControlDataKind? DataKind)>? pinPositions) : base(EvidenceMessageKind.MAC, MACheckMessageKind.MAC_AttributRowNotFound, true)
     {
         this.DevelopmentMessage = "No attribute row in Module Arrangement found!";
         this.Context = new WeakReference<object>(context);

@@ -14,7 +14,7 @@ public sealed class YCA_TrackAssignmentNoCoverageOfTracksPossibleMessage : Evide
     /// Constructors that fill the infomation needed
     /// </summary>
     public YCA_TrackAssignmentNoCoverageOfTracksPossibleMessage(Data.Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Warning, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoCoverageOfTracksPossible, true)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoCoverageOfTracksPossible, true)
     {
         // One pin, stored without control data, marks where no track coverage was found.
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -25,7 +25,7 @@ public sealed class YCA_TrackAssignmentNoCoverageOfTracksPossibleMessage : Evide
     /// Constructors that fill the infomation needed
     /// </summary>
     public YCA_TrackAssignmentNoCoverageOfTracksPossibleMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)>? pinPositions)
-        : base(EvidenceMessageKind.Warning, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoCoverageOfTracksPossible, true)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoCoverageOfTracksPossible, true)
     {
         // Pins are added in the order the sequence yields them.
         if (pinPositions != null)

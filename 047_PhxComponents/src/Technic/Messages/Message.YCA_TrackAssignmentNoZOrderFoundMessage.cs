@@ -14,7 +14,7 @@ public sealed class YCA_TrackAssignmentNoZOrderFoundMessage : EvidenceMessage
     /// Constructors that fill the infomation needed
     /// </summary>
     public YCA_TrackAssignmentNoZOrderFoundMessage(Data.Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Info, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoZOrderFound, false)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoZOrderFound, false)
     {
         // Reported with Info kind, not Warning, and with false as the third base argument, unlike
         // the coverage and carrier messages.
@@ -26,7 +26,7 @@ public sealed class YCA_TrackAssignmentNoZOrderFoundMessage : EvidenceMessage
     /// Constructors that fill the infomation needed
     /// </summary>
     public YCA_TrackAssignmentNoZOrderFoundMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)>? pinPositions)
-        : base(EvidenceMessageKind.Info, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoZOrderFound, false)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoZOrderFound, false)
     {
         if (pinPositions != null)
         {

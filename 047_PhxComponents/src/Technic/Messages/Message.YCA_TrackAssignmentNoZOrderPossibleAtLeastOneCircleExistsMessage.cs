@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
         /// Constructors that fill the infomation needed
         /// </summary>
         public YCA_TrackAssignmentNoZOrderPossibleAtLeastOneCircleExistsMessage(Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Warning, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoZOrderPossibleAtLeastOneCircleExists, false)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoZOrderPossibleAtLeastOneCircleExists, false)
         {
             // This applies when at least one circle exists. The sibling message is the stricter
             // case where only circles exist.
@@ -26,7 +26,7 @@ namespace Phx.Components.Technic.Messages
         /// Constructors that fill the infomation needed
         /// </summary>
         public YCA_TrackAssignmentNoZOrderPossibleAtLeastOneCircleExistsMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)>? pinPositions)
-            : base(EvidenceMessageKind.Warning, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoZOrderPossibleAtLeastOneCircleExists, false)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoZOrderPossibleAtLeastOneCircleExists, false)
         {
             if (pinPositions != null)
             {

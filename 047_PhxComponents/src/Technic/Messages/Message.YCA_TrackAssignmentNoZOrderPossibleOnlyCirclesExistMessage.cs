@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
         /// Constructors that fill the infomation needed
         /// </summary>
         public YCA_TrackAssignmentNoZOrderPossibleOnlyCirclesExistMessage(Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Warning, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoZOrderPossibleOnlyCirclesExist, false)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoZOrderPossibleOnlyCirclesExist, false)
         {
             // This applies when every part of the z order information is a circle. The sibling
             // message covers the case of at least one circle.
@@ -26,7 +26,7 @@ namespace Phx.Components.Technic.Messages
         /// Constructors that fill the infomation needed
         /// </summary>
         public YCA_TrackAssignmentNoZOrderPossibleOnlyCirclesExistMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)>? pinPositions)
-            : base(EvidenceMessageKind.Warning, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoZOrderPossibleOnlyCirclesExist, false)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoZOrderPossibleOnlyCirclesExist, false)
         {
             if (pinPositions != null)
             {

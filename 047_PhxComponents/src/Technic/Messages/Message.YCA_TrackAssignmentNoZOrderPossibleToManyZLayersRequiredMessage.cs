@@ -14,7 +14,7 @@ public sealed class YCA_TrackAssignmentNoZOrderPossibleToManyZLayersRequiredMess
     /// Constructors that fill the infomation needed
     /// </summary>
     public YCA_TrackAssignmentNoZOrderPossibleToManyZLayersRequiredMessage(Data.Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Warning, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoZOrderPossibleToManyZLayersRequired, false)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoZOrderPossibleToManyZLayersRequired, false)
     {
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         // The limit of 8 z layers exists here only as text. Changing the limit means changing this
@@ -26,7 +26,7 @@ public sealed class YCA_TrackAssignmentNoZOrderPossibleToManyZLayersRequiredMess
     /// Constructors that fill the infomation needed
     /// </summary>
     public YCA_TrackAssignmentNoZOrderPossibleToManyZLayersRequiredMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)>? pinPositions)
-        : base(EvidenceMessageKind.Warning, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoZOrderPossibleToManyZLayersRequired, false)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoZOrderPossibleToManyZLayersRequired, false)
     {
         if (pinPositions != null)
         {

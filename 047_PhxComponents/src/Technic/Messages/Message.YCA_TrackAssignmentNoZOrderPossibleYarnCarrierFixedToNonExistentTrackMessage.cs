@@ -14,7 +14,7 @@ public sealed class YCA_TrackAssignmentNoZOrderPossibleYarnCarrierFixedToNonExis
     /// Constructors that fill the infomation needed
     /// </summary>
     public YCA_TrackAssignmentNoZOrderPossibleYarnCarrierFixedToNonExistentTrackMessage(Data.Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Warning, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoZOrderPossibleYarnCarrierFixedToNonExistentTrack, false)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoZOrderPossibleYarnCarrierFixedToNonExistentTrack, false)
     {
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         // The bound of 7 exists here only as text. Changing it means changing this string in both
@@ -26,7 +26,7 @@ public sealed class YCA_TrackAssignmentNoZOrderPossibleYarnCarrierFixedToNonExis
     /// Constructors that fill the infomation needed
     /// </summary>
     public YCA_TrackAssignmentNoZOrderPossibleYarnCarrierFixedToNonExistentTrackMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)>? pinPositions)
-        : base(EvidenceMessageKind.Warning, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoZOrderPossibleYarnCarrierFixedToNonExistentTrack, false)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoZOrderPossibleYarnCarrierFixedToNonExistentTrack, false)
     {
         if (pinPositions != null)
         {

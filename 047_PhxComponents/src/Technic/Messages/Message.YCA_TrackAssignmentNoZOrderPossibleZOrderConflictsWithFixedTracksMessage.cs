@@ -14,7 +14,7 @@ public sealed class YCA_TrackAssignmentNoZOrderPossibleZOrderConflictsWithFixedT
     /// Constructors that fill the infomation needed
     /// </summary>
     public YCA_TrackAssignmentNoZOrderPossibleZOrderConflictsWithFixedTracksMessage(Data.Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Warning, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoZOrderPossibleZOrderConflictsWithFixedTracks, false)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoZOrderPossibleZOrderConflictsWithFixedTracks, false)
     {
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         // Warning that the z order cannot be met while keeping the fixed track assignment. One
@@ -26,7 +26,7 @@ public sealed class YCA_TrackAssignmentNoZOrderPossibleZOrderConflictsWithFixedT
     /// Constructors that fill the infomation needed
     /// </summary>
     public YCA_TrackAssignmentNoZOrderPossibleZOrderConflictsWithFixedTracksMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)>? pinPositions)
-        : base(EvidenceMessageKind.Warning, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoZOrderPossibleZOrderConflictsWithFixedTracks, false)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoZOrderPossibleZOrderConflictsWithFixedTracks, false)
     {
         if (pinPositions != null)
         {

@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
         /// Constructors that fill the infomation needed
         /// </summary>
         public YCA_TrackAssignmentOKMessage(Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Success, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentOK, true)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentOK, true)
         {
             // One pin, stored without control data, marks where the successful assignment applies.
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -26,7 +26,7 @@ namespace Phx.Components.Technic.Messages
         /// Constructors that fill the infomation needed
         /// </summary>
         public YCA_TrackAssignmentOKMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)>? pinPositions)
-            : base(EvidenceMessageKind.Success, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentOK, true)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentOK, true)
         {
             // Success counterpart of the track assignment failures. Pins are added in the order
             // the sequence yields them.

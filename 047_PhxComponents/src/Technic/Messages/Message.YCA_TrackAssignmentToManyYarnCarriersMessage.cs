@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
         /// Constructors that fill the infomation needed
         /// </summary>
         public YCA_TrackAssignmentToManyYarnCarriersMessage(int NumCarriersNeeded, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentToManyYarnCarriers, true)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentToManyYarnCarriers, true)
         {
             // The count is registered under the name NumCarriersNeeded, so it is available as a
             // message parameter and through the property below. This is the only track assignment
@@ -32,7 +32,7 @@ namespace Phx.Components.Technic.Messages
         /// Constructors that fill the infomation needed
         /// </summary>
         public YCA_TrackAssignmentToManyYarnCarriersMessage(int NumCarriersNeeded, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)>? pinPositions)
-            : base(EvidenceMessageKind.Error, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentToManyYarnCarriers, true)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentToManyYarnCarriers, true)
         {
             AddParameter(nameof(NumCarriersNeeded), NumCarriersNeeded.ToString());
             this.NumCarriersNeeded = NumCarriersNeeded;

@@ -2,9 +2,7 @@ namespace Phx.Components.Technic.Messages
 {
     using Phx.Components.Data.PatternData;
     using Phx.Components.Data.PatternData.State;
-    using Phx.Components.Data.PatternData.Ranges;
     using Phx.Components.Infrastructure;
-    using Phx.Components.Infrastructure.Validation;
 	using Phx.Extensions;
 	using System;
     using System.Collections.Generic;
@@ -23,7 +21,7 @@ namespace Phx.Components.Technic.Messages
         /// from a single position always carry a null control data kind.
         /// </summary>
         public KIO_TileRepetitionWidthErrorMessage(string Module, object context, string selectionQuery, Data.Position<UInt32>? pinPosition)
-            : base(EvidenceMessageKind.Parameter, ProcessUnitKnitInOutMessageKind.KIO_TileRepetitionWidthError, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_TileRepetitionWidthError, true)
         {
             // Module must not be null, since ToString is called on it before anything is stored.
             // This holds for every constructor that takes Module.
@@ -45,7 +43,7 @@ namespace Phx.Components.Technic.Messages
         /// This overload always adds exactly one pin and takes every query from the list.
         /// </summary>
         public KIO_TileRepetitionWidthErrorMessage(string Module, object context, IEnumerable<string> selectionQueryList, Data.Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.Parameter, ProcessUnitKnitInOutMessageKind.KIO_TileRepetitionWidthError, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_TileRepetitionWidthError, true)
         {
             AddParameter("Module", Module.ToString());
             this.Module = Module;
@@ -62,7 +60,7 @@ namespace Phx.Components.Technic.Messages
         /// and the message points only at its selections.
         /// </summary>
         public KIO_TileRepetitionWidthErrorMessage(string Module, object context, IEnumerable<string> selectionQueryList, IEnumerable<(UInt32? x, UInt32 y, ControlDataKind? cp)> pinPositions)
-            : base(EvidenceMessageKind.Parameter, ProcessUnitKnitInOutMessageKind.KIO_TileRepetitionWidthError, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_TileRepetitionWidthError, true)
         {
             AddParameter("Module", Module.ToString());
             this.Module = Module;
@@ -92,7 +90,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pin position adds no pin, leaving only the selection query as back reference.
         /// </summary>
         public KIO_TileProcessingOrderErrorMessage(string Module, object context, string selectionQuery, Data.Position<UInt32>? pinPosition)
-            : base(EvidenceMessageKind.Parameter, ProcessUnitKnitInOutMessageKind.KIO_TileProcessingOrderError, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_TileProcessingOrderError, true)
         {
             AddParameter("Module", Module.ToString());
             this.Module = Module;
@@ -105,7 +103,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public KIO_TileProcessingOrderErrorMessage(string Module, object context, IEnumerable<string> selectionQueryList, Data.Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.Parameter, ProcessUnitKnitInOutMessageKind.KIO_TileProcessingOrderError, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_TileProcessingOrderError, true)
         {
             AddParameter("Module", Module.ToString());
             this.Module = Module;
@@ -120,7 +118,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pin sequence clears the pin list rather than leaving it as it was.
         /// </summary>
         public KIO_TileProcessingOrderErrorMessage(string Module, object context, IEnumerable<string> selectionQueryList, IEnumerable<(UInt32? x, UInt32 y, ControlDataKind? cp)> pinPositions)
-            : base(EvidenceMessageKind.Parameter, ProcessUnitKnitInOutMessageKind.KIO_TileProcessingOrderError, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_TileProcessingOrderError, true)
         {
             AddParameter("Module", Module.ToString());
             this.Module = Module;
@@ -146,7 +144,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pin position adds no pin, leaving only the selection query as back reference.
         /// </summary>
         public KIO_TileDirectionErrorMessage(string Module, object context, string selectionQuery, Data.Position<UInt32>? pinPosition)
-            : base(EvidenceMessageKind.Parameter, ProcessUnitKnitInOutMessageKind.KIO_TileDirectionError, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_TileDirectionError, true)
         {
             AddParameter("Module", Module.ToString());
             this.Module = Module;
@@ -159,7 +157,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public KIO_TileDirectionErrorMessage(string Module, object context, IEnumerable<string> selectionQueryList, Data.Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.Parameter, ProcessUnitKnitInOutMessageKind.KIO_TileDirectionError, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_TileDirectionError, true)
         {
             AddParameter("Module", Module.ToString());
             this.Module = Module;
@@ -174,7 +172,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pin sequence clears the pin list rather than leaving it as it was.
         /// </summary>
         public KIO_TileDirectionErrorMessage(string Module, object context, IEnumerable<string> selectionQueryList, IEnumerable<(UInt32? x, UInt32 y, ControlDataKind? cp)> pinPositions)
-            : base(EvidenceMessageKind.Parameter, ProcessUnitKnitInOutMessageKind.KIO_TileDirectionError, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_TileDirectionError, true)
         {
             AddParameter("Module", Module.ToString());
             this.Module = Module;
@@ -200,7 +198,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pin position adds no pin, leaving only the selection query as back reference.
         /// </summary>
         public KIO_TileErrorMessage(string Module, object context, string selectionQuery, Data.Position<UInt32>? pinPosition)
-            : base(EvidenceMessageKind.Parameter, ProcessUnitKnitInOutMessageKind.KIO_TileError, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_TileError, true)
         {
             AddParameter("Module", Module.ToString());
             this.Module = Module;
@@ -213,7 +211,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public KIO_TileErrorMessage(string Module, object context, IEnumerable<string> selectionQueryList, Data.Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.Parameter, ProcessUnitKnitInOutMessageKind.KIO_TileError, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_TileError, true)
         {
             AddParameter("Module", Module.ToString());
             this.Module = Module;
@@ -228,7 +226,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pin sequence clears the pin list rather than leaving it as it was.
         /// </summary>
         public KIO_TileErrorMessage(string Module, object context, IEnumerable<string> selectionQueryList, IEnumerable<(UInt32? x, UInt32 y, ControlDataKind? cp)> pinPositions)
-            : base(EvidenceMessageKind.Parameter, ProcessUnitKnitInOutMessageKind.KIO_TileError, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_TileError, true)
         {
             AddParameter("Module", Module.ToString());
             this.Module = Module;
@@ -252,7 +250,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class KIO_KeMissingForKickingMessage : EvidenceMessage
     {
         public KIO_KeMissingForKickingMessage(Data.Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.Parameter, ProcessUnitKnitInOutMessageKind.KIO_KeMissingForKicking, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_KeMissingForKicking, true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default(Data.PatternData.State.ControlDataKind?)));
 
@@ -264,7 +262,7 @@ namespace Phx.Components.Technic.Messages
         /// all.
         /// </summary>
         public KIO_KeMissingForKickingMessage(IEnumerable<(UInt32? x, UInt32 y, ControlDataKind? cp)> pinPositions)
-            : base(EvidenceMessageKind.Parameter, ProcessUnitKnitInOutMessageKind.KIO_KeMissingForKicking, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_KeMissingForKicking, true)
         {
 
             // Add pins if given.
@@ -284,7 +282,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pin position adds no pin, leaving only the selection query as back reference.
         /// </summary>
         public KIO_FullWidthWarningMessage(object context, string selectionQuery, Data.Position<UInt32>? pinPosition)
-            : base(EvidenceMessageKind.Parameter, ProcessUnitKnitInOutMessageKind.KIO_FullWidthWarning, false)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_FullWidthWarning, false)
         {
             if (pinPosition.HasValue)
                 this.BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, default(Data.PatternData.State.ControlDataKind?)));
@@ -295,7 +293,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public KIO_FullWidthWarningMessage(object context, IEnumerable<string> selectionQueryList, Data.Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.Parameter, ProcessUnitKnitInOutMessageKind.KIO_FullWidthWarning, false)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_FullWidthWarning, false)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default(Data.PatternData.State.ControlDataKind?)));
 
@@ -308,7 +306,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pin sequence clears the pin list rather than leaving it as it was.
         /// </summary>
         public KIO_FullWidthWarningMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(UInt32? x, UInt32 y, ControlDataKind? cp)> pinPositions)
-            : base(EvidenceMessageKind.Parameter, ProcessUnitKnitInOutMessageKind.KIO_FullWidthWarning, false)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_FullWidthWarning, false)
         {
 
             this.DevelopmentMessage = "Whole width knit in row necessary!";// Fallback, should not be seen anywhere.
@@ -331,7 +329,7 @@ namespace Phx.Components.Technic.Messages
         /// Name must not be null, since ToString is called on it first.
         /// </summary>
         public KIO_NoSegmentErrorMessage(string Name, Data.Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.Parameter, ProcessUnitKnitInOutMessageKind.KIO_NoSegmentError, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_NoSegmentError, true)
         {
             AddParameter("Name", Name.ToString());
             this.Name = Name;
@@ -345,7 +343,7 @@ namespace Phx.Components.Technic.Messages
         /// all.
         /// </summary>
         public KIO_NoSegmentErrorMessage(string Name, IEnumerable<(UInt32? x, UInt32 y, ControlDataKind? cp)> pinPositions)
-            : base(EvidenceMessageKind.Parameter, ProcessUnitKnitInOutMessageKind.KIO_NoSegmentError, true)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_NoSegmentError, true)
         {
             AddParameter("Name", Name.ToString());
             this.Name = Name;
@@ -369,7 +367,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pin position adds no pin, leaving only the selection query as back reference.
         /// </summary>
         public KIO_OffsetIgnoredWarningMessage(object context, string selectionQuery, Data.Position<UInt32>? pinPosition)
-            : base(EvidenceMessageKind.Parameter, ProcessUnitKnitInOutMessageKind.KIO_OffsetIgnoredWarning, false)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_OffsetIgnoredWarning, false)
         {
             if (pinPosition.HasValue)
                 this.BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, default(Data.PatternData.State.ControlDataKind?)));
@@ -380,7 +378,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public KIO_OffsetIgnoredWarningMessage(object context, IEnumerable<string> selectionQueryList, Data.Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.Parameter, ProcessUnitKnitInOutMessageKind.KIO_OffsetIgnoredWarning, false)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_OffsetIgnoredWarning, false)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default(Data.PatternData.State.ControlDataKind?)));
 
@@ -393,7 +391,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pin sequence clears the pin list rather than leaving it as it was.
         /// </summary>
         public KIO_OffsetIgnoredWarningMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(UInt32? x, UInt32 y, ControlDataKind? cp)> pinPositions)
-            : base(EvidenceMessageKind.Parameter, ProcessUnitKnitInOutMessageKind.KIO_OffsetIgnoredWarning, false)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_OffsetIgnoredWarning, false)
         {
 
             this.DevelopmentMessage = "Der Reihenoffset beim Einstricken konnte nicht umgesetzt werden!";// Fallback, should not be seen anywhere.
@@ -415,7 +413,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pin position adds no pin, leaving only the selection query as back reference.
         /// </summary>
         public KIO_NoMatchWarningMessage(object context, string selectionQuery, Data.Position<UInt32>? pinPosition)
-            : base(EvidenceMessageKind.Parameter, ProcessUnitKnitInOutMessageKind.KIO_NoMatchWarning, false)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_NoMatchWarning, false)
         {
             if (pinPosition.HasValue)
                 this.BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, default(Data.PatternData.State.ControlDataKind?)));
@@ -426,7 +424,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public KIO_NoMatchWarningMessage(object context, IEnumerable<string> selectionQueryList, Data.Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.Parameter, ProcessUnitKnitInOutMessageKind.KIO_NoMatchWarning, false)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_NoMatchWarning, false)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default(Data.PatternData.State.ControlDataKind?)));
 
@@ -439,7 +437,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pin sequence clears the pin list rather than leaving it as it was.
         /// </summary>
         public KIO_NoMatchWarningMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(UInt32? x, UInt32 y, ControlDataKind? cp)> pinPositions)
-            : base(EvidenceMessageKind.Parameter, ProcessUnitKnitInOutMessageKind.KIO_NoMatchWarning, false)
+            : base(EvidenceMessageKind.KIO, ProcessUnitKnitInOutMessageKind.KIO_NoMatchWarning, false)
         {
 
             this.DevelopmentMessage = "Das ausgewählte Modul konnte nicht eingesetzt werden! Keine passende Nadelbelegung gefunden";// Fallback, should not be seen anywhere.

@@ -17,7 +17,7 @@ namespace Phx.Components.Technic.Messages
         /// null, because calling ToString on a null string throws a NullReferenceException before
         /// any pin is recorded. The single position becomes one pin with no control data kind.
         /// </summary>
-        public IJT_LocalizedKeInvalidMessage(string KeName, Data.Position<uint> pinPosition) : base(EvidenceMessageKind.Error, ProcessUnitInsertJacquardTransitionMessageKind.IJT_LocalizedKeInvalid, true)
+        public IJT_LocalizedKeInvalidMessage(string KeName, Data.Position<uint> pinPosition) : base(EvidenceMessageKind.IJT, ProcessUnitInsertJacquardTransitionMessageKind.IJT_LocalizedKeInvalid, true)
         {
 
             // The parameter is stored as "KeName", with a capital K. Lookups by name must use this
@@ -33,7 +33,7 @@ namespace Phx.Components.Technic.Messages
         /// keeps its own nullable X and ControlDataKind. A null sequence does not throw; it leaves
         /// the message with no back-referenced pins.
         /// </summary>
-        public IJT_LocalizedKeInvalidMessage(string KeName, IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.Error, ProcessUnitInsertJacquardTransitionMessageKind.IJT_LocalizedKeInvalid, true)
+        public IJT_LocalizedKeInvalidMessage(string KeName, IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.IJT, ProcessUnitInsertJacquardTransitionMessageKind.IJT_LocalizedKeInvalid, true)
         {
             AddParameter("KeName", KeName.ToString());
             this.KeName = KeName;
@@ -65,7 +65,7 @@ namespace Phx.Components.Technic.Messages
         /// null pinPosition adds no pin, but the selection query is still recorded, so the message
         /// can point at a selection alone.
         /// </summary>
-        public IJT_CannotInsertTransitionWithOverwriteInStartMessage(string KeName, object context, string selectionQuery, Data.Position<uint>? pinPosition) : base(EvidenceMessageKind.Information, ProcessUnitInsertJacquardTransitionMessageKind.IJT_CannotInsertTransitionWithOverwriteInStart, false)
+        public IJT_CannotInsertTransitionWithOverwriteInStartMessage(string KeName, object context, string selectionQuery, Data.Position<uint>? pinPosition) : base(EvidenceMessageKind.IJT, ProcessUnitInsertJacquardTransitionMessageKind.IJT_CannotInsertTransitionWithOverwriteInStart, false)
         {
 
             AddParameter("KeName", KeName.ToString());
@@ -88,7 +88,7 @@ namespace Phx.Components.Technic.Messages
         /// added. The queries are added in list order, and only the pin sequence gets a null check
         /// anywhere in these messages.
         /// </summary>
-        public IJT_CannotInsertTransitionWithOverwriteInStartMessage(string KeName, object context, IEnumerable<string> selectionQueryList, Data.Position<uint> pinPosition) : base(EvidenceMessageKind.Information, ProcessUnitInsertJacquardTransitionMessageKind.IJT_CannotInsertTransitionWithOverwriteInStart, false)
+        public IJT_CannotInsertTransitionWithOverwriteInStartMessage(string KeName, object context, IEnumerable<string> selectionQueryList, Data.Position<uint> pinPosition) : base(EvidenceMessageKind.IJT, ProcessUnitInsertJacquardTransitionMessageKind.IJT_CannotInsertTransitionWithOverwriteInStart, false)
         {
 
             AddParameter("KeName", KeName.ToString());
@@ -103,7 +103,7 @@ namespace Phx.Components.Technic.Messages
         /// The selection queries are added before the pins. A null pin sequence therefore still
         /// leaves the queries in place.
         /// </summary>
-        public IJT_CannotInsertTransitionWithOverwriteInStartMessage(string KeName, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.Information, ProcessUnitInsertJacquardTransitionMessageKind.IJT_CannotInsertTransitionWithOverwriteInStart, false)
+        public IJT_CannotInsertTransitionWithOverwriteInStartMessage(string KeName, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.IJT, ProcessUnitInsertJacquardTransitionMessageKind.IJT_CannotInsertTransitionWithOverwriteInStart, false)
         {
 
             AddParameter("KeName", KeName.ToString());
@@ -135,7 +135,7 @@ namespace Phx.Components.Technic.Messages
         /// This follows the same rules as the start-area message. Only the message kind and the
         /// text differ.
         /// </summary>
-        public IJT_CannotInsertTransitionWithOverwriteInJacquardMessage(string KeName, object context, string selectionQuery, Data.Position<uint>? pinPosition) : base(EvidenceMessageKind.Information, ProcessUnitInsertJacquardTransitionMessageKind.IJT_CannotInsertTransitionWithOverwriteInJacquard, false)
+        public IJT_CannotInsertTransitionWithOverwriteInJacquardMessage(string KeName, object context, string selectionQuery, Data.Position<uint>? pinPosition) : base(EvidenceMessageKind.IJT, ProcessUnitInsertJacquardTransitionMessageKind.IJT_CannotInsertTransitionWithOverwriteInJacquard, false)
         {
 
             AddParameter("KeName", KeName.ToString());
@@ -149,7 +149,7 @@ namespace Phx.Components.Technic.Messages
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
 
-        public IJT_CannotInsertTransitionWithOverwriteInJacquardMessage(string KeName, object context, IEnumerable<string> selectionQueryList, Data.Position<uint> pinPosition) : base(EvidenceMessageKind.Information, ProcessUnitInsertJacquardTransitionMessageKind.IJT_CannotInsertTransitionWithOverwriteInJacquard, false)
+        public IJT_CannotInsertTransitionWithOverwriteInJacquardMessage(string KeName, object context, IEnumerable<string> selectionQueryList, Data.Position<uint> pinPosition) : base(EvidenceMessageKind.IJT, ProcessUnitInsertJacquardTransitionMessageKind.IJT_CannotInsertTransitionWithOverwriteInJacquard, false)
         {
 
             AddParameter("KeName", KeName.ToString());
@@ -160,7 +160,7 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);
         }
 
-        public IJT_CannotInsertTransitionWithOverwriteInJacquardMessage(string KeName, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.Information, ProcessUnitInsertJacquardTransitionMessageKind.IJT_CannotInsertTransitionWithOverwriteInJacquard, false)
+        public IJT_CannotInsertTransitionWithOverwriteInJacquardMessage(string KeName, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.IJT, ProcessUnitInsertJacquardTransitionMessageKind.IJT_CannotInsertTransitionWithOverwriteInJacquard, false)
         {
 
             AddParameter("KeName", KeName.ToString());
@@ -194,7 +194,7 @@ namespace Phx.Components.Technic.Messages
         /// "12". A ushort cannot be null, so this parameter cannot fail the way the KeName ones
         /// can. A null pinPosition adds no pin, but the query is still recorded.
         /// </summary>
-        public IYC_ColorNotValidMessage(ushort ColorInPattern, object context, string selectionQuery, Data.Position<uint>? pinPosition) : base(EvidenceMessageKind.Error, ProcessUnitInsertYarnCarrierMessageKind.IYC_ColorNotValid, true)
+        public IYC_ColorNotValidMessage(ushort ColorInPattern, object context, string selectionQuery, Data.Position<uint>? pinPosition) : base(EvidenceMessageKind.IYC, ProcessUnitInsertYarnCarrierMessageKind.IYC_ColorNotValid, true)
         {
 
             AddParameter("ColorInPattern", ColorInPattern.ToString());
@@ -208,7 +208,7 @@ namespace Phx.Components.Technic.Messages
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
 
-        public IYC_ColorNotValidMessage(ushort ColorInPattern, object context, IEnumerable<string> selectionQueryList, Data.Position<uint> pinPosition) : base(EvidenceMessageKind.Error, ProcessUnitInsertYarnCarrierMessageKind.IYC_ColorNotValid, true)
+        public IYC_ColorNotValidMessage(ushort ColorInPattern, object context, IEnumerable<string> selectionQueryList, Data.Position<uint> pinPosition) : base(EvidenceMessageKind.IYC, ProcessUnitInsertYarnCarrierMessageKind.IYC_ColorNotValid, true)
         {
 
             AddParameter("ColorInPattern", ColorInPattern.ToString());
@@ -219,7 +219,7 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);
         }
 
-        public IYC_ColorNotValidMessage(ushort ColorInPattern, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.Error, ProcessUnitInsertYarnCarrierMessageKind.IYC_ColorNotValid, true)
+        public IYC_ColorNotValidMessage(ushort ColorInPattern, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.IYC, ProcessUnitInsertYarnCarrierMessageKind.IYC_ColorNotValid, true)
         {
 
             AddParameter("ColorInPattern", ColorInPattern.ToString());
@@ -250,14 +250,14 @@ namespace Phx.Components.Technic.Messages
         /// No parameter is added, which matches a text with no placeholder. This overload always
         /// records exactly one pin.
         /// </summary>
-        public IBO_KeNotInDbMessage(Data.Position<uint> pinPosition) : base(EvidenceMessageKind.Error, ProcessUnitIntarsiaBorderMessageKind.IBO_KeNotInDb, true)
+        public IBO_KeNotInDbMessage(Data.Position<uint> pinPosition) : base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_KeNotInDb, true)
         {
 
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Knitting element for Intarsia border processing not found!";
         }
 
-        public IBO_KeNotInDbMessage(IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.Error, ProcessUnitIntarsiaBorderMessageKind.IBO_KeNotInDb, true)
+        public IBO_KeNotInDbMessage(IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_KeNotInDb, true)
         {
 
             if (pinPositions != null)
@@ -283,7 +283,7 @@ namespace Phx.Components.Technic.Messages
         /// The parameter is stored as "keName", lowercase. keName must not be null, for the same
         /// ToString reason as KeName.
         /// </summary>
-        public IBO_KeCheckFailedMessage(string keName, Data.Position<uint> pinPosition) : base(EvidenceMessageKind.Error, ProcessUnitIntarsiaBorderMessageKind.IBO_KeCheckFailed, true)
+        public IBO_KeCheckFailedMessage(string keName, Data.Position<uint> pinPosition) : base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_KeCheckFailed, true)
         {
 
             AddParameter("keName", keName.ToString());
@@ -292,7 +292,7 @@ namespace Phx.Components.Technic.Messages
             DevelopmentMessage = "Knitting element {0} for Intarsia border processing is invalid!";
         }
 
-        public IBO_KeCheckFailedMessage(string keName, IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.Error, ProcessUnitIntarsiaBorderMessageKind.IBO_KeCheckFailed, true)
+        public IBO_KeCheckFailedMessage(string keName, IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_KeCheckFailed, true)
         {
 
             AddParameter("keName", keName.ToString());
@@ -321,7 +321,7 @@ namespace Phx.Components.Technic.Messages
         /// No parameter is added, and the text has no placeholder. A null pinPosition leaves only
         /// the selection query and the weak context.
         /// </summary>
-        public IBO_NotEnoughPositionsForBorderTreatmentEntryMessage(object context, string selectionQuery, Data.Position<uint>? pinPosition) : base(EvidenceMessageKind.Error, ProcessUnitIntarsiaBorderMessageKind.IBO_NotEnoughPositionsForBorderTreatmentEntry, true)
+        public IBO_NotEnoughPositionsForBorderTreatmentEntryMessage(object context, string selectionQuery, Data.Position<uint>? pinPosition) : base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_NotEnoughPositionsForBorderTreatmentEntry, true)
         {
 
             if (pinPosition != null)
@@ -336,7 +336,7 @@ namespace Phx.Components.Technic.Messages
         /// <summary>
         /// Exactly one pin is always recorded here, before the queries.
         /// </summary>
-        public IBO_NotEnoughPositionsForBorderTreatmentEntryMessage(object context, IEnumerable<string> selectionQueryList, Data.Position<uint> pinPosition) : base(EvidenceMessageKind.Error, ProcessUnitIntarsiaBorderMessageKind.IBO_NotEnoughPositionsForBorderTreatmentEntry, true)
+        public IBO_NotEnoughPositionsForBorderTreatmentEntryMessage(object context, IEnumerable<string> selectionQueryList, Data.Position<uint> pinPosition) : base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_NotEnoughPositionsForBorderTreatmentEntry, true)
         {
 
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -349,7 +349,7 @@ namespace Phx.Components.Technic.Messages
         /// The queries are recorded before the pins. A null pin sequence yields no pins but keeps
         /// the queries.
         /// </summary>
-        public IBO_NotEnoughPositionsForBorderTreatmentEntryMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.Error, ProcessUnitIntarsiaBorderMessageKind.IBO_NotEnoughPositionsForBorderTreatmentEntry, true)
+        public IBO_NotEnoughPositionsForBorderTreatmentEntryMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.IBO, ProcessUnitIntarsiaBorderMessageKind.IBO_NotEnoughPositionsForBorderTreatmentEntry, true)
         {
 
             DevelopmentMessage = "Nicht genügend Platz, um Randbearbeitung einzutragen";

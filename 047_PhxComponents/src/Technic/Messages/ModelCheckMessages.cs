@@ -17,7 +17,7 @@ namespace Phx.Components.Technic.Messages
         /// The final true is passed to the base for every overload of these messages, so all three
         /// kinds are built the same way.
         /// </summary>
-        public CAC_InvalidSymbolsInShapeColumnsMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.ERROR, CACheckMessageKind.CAC_InvalidSymbolsInShapeColumns, true)
+        public CAC_InvalidSymbolsInShapeColumnsMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolsInShapeColumns, true)
         {
             // A null pin position still yields a message; it then has no pin, only its selection
             // query.
@@ -32,7 +32,7 @@ namespace Phx.Components.Technic.Messages
             Context = new WeakReference<object>(context);
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
-        public CAC_InvalidSymbolsInShapeColumnsMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.ERROR, CACheckMessageKind.CAC_InvalidSymbolsInShapeColumns, true)
+        public CAC_InvalidSymbolsInShapeColumnsMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolsInShapeColumns, true)
         {
             // This overload always adds exactly one pin, since the position is not nullable.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -42,7 +42,7 @@ namespace Phx.Components.Technic.Messages
             // giving an empty selection.
             selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);
         }
-        public CAC_InvalidSymbolsInShapeColumnsMessage(object context, IEnumerable<string> selectionQueryList,     IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.ERROR, CACheckMessageKind.CAC_InvalidSymbolsInShapeColumns, true)
+        public CAC_InvalidSymbolsInShapeColumnsMessage(object context, IEnumerable<string> selectionQueryList,     IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolsInShapeColumns, true)
         {
             DevelopmentMessage = "Invalid symbol found in the shape column!";
             Context = new WeakReference<object>(context);
@@ -72,7 +72,7 @@ namespace Phx.Components.Technic.Messages
     /// </summary>
     public sealed class CAC_InvalidSymbolsInReferenceColumnsMessage : EvidenceMessage
     {
-        public CAC_InvalidSymbolsInReferenceColumnsMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.ERROR, CACheckMessageKind.CAC_InvalidSymbolsInReferenceColumns, true)
+        public CAC_InvalidSymbolsInReferenceColumnsMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolsInReferenceColumns, true)
         {
             if (pinPosition.HasValue)
             {
@@ -83,7 +83,7 @@ namespace Phx.Components.Technic.Messages
             // Exactly one query is added, even when it is null or empty.
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
-        public CAC_InvalidSymbolsInReferenceColumnsMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.ERROR, CACheckMessageKind.CAC_InvalidSymbolsInReferenceColumns, true)
+        public CAC_InvalidSymbolsInReferenceColumnsMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolsInReferenceColumns, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Invalid symbol found in the reference column!";
@@ -91,7 +91,7 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);
         }
         public CAC_InvalidSymbolsInReferenceColumnsMessage(object context, IEnumerable<string> selectionQueryList,
-            IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.ERROR, CACheckMessageKind.CAC_InvalidSymbolsInReferenceColumns, true)
+            IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolsInReferenceColumns, true)
         {
             DevelopmentMessage = "Invalid symbol found in the reference column!";
             Context = new WeakReference<object>(context);
@@ -115,7 +115,7 @@ namespace Phx.Components.Technic.Messages
     /// </summary>
     public sealed class CAC_InvalidSymbolsInRepeatColumnMessage : EvidenceMessage
     {
-        public CAC_InvalidSymbolsInRepeatColumnMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.ERROR, CACheckMessageKind.CAC_InvalidSymbolsInRepeatColumn, true)
+        public CAC_InvalidSymbolsInRepeatColumnMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolsInRepeatColumn, true)
         {
             if (pinPosition.HasValue)
             {
@@ -126,7 +126,7 @@ namespace Phx.Components.Technic.Messages
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
 
-        public CAC_InvalidSymbolsInRepeatColumnMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.ERROR, CACheckMessageKind.CAC_InvalidSymbolsInRepeatColumn, true)
+        public CAC_InvalidSymbolsInRepeatColumnMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolsInRepeatColumn, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Invalid symbol found in the repeat column!";
@@ -134,7 +134,7 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);
         }
         public CAC_InvalidSymbolsInRepeatColumnMessage(object context, IEnumerable<string> selectionQueryList,
-            IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.ERROR, CACheckMessageKind.CAC_InvalidSymbolsInRepeatColumn, true)
+            IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions) : base(EvidenceMessageKind.CAC, CACheckMessageKind.CAC_InvalidSymbolsInRepeatColumn, true)
         {
             DevelopmentMessage = "Invalid symbol found in the repeat column!";
             Context = new WeakReference<object>(context);

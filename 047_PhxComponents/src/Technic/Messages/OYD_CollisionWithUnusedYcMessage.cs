@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Implemented.Technical.Operations.OptimizeYd;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 
@@ -16,7 +15,7 @@ namespace Phx.Components.Technic.Messages
 	public sealed class OYD_CollisionWithUnusedYcMessage : EvidenceMessage
 	{
 		public OYD_CollisionWithUnusedYcMessage(string YarnCarrier, int RowNumber, int TrackNumber, object context, string selectionQuery, Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.ProcessUnitOptimizeYd, ProcessUnitoptimizeYdMessageKind.OYD_CollisionWithUnusedYc, true)
+			: base(EvidenceMessageKind.OYD, ProcessUnitoptimizeYdMessageKind.OYD_CollisionWithUnusedYc, true)
 		{
 			// The parameter order YarnCarrier, RowNumber, TrackNumber matches {0}, {1}, {2} in the
 			// development text; keep the two in step.
@@ -45,7 +44,7 @@ namespace Phx.Components.Technic.Messages
 		/// Requires a pin and a non-null selection query list.
 		/// </summary>
 		public OYD_CollisionWithUnusedYcMessage(string YarnCarrier, int RowNumber, int TrackNumber, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-			: base(EvidenceMessageKind.ProcessUnitOptimizeYd, ProcessUnitoptimizeYdMessageKind.OYD_CollisionWithUnusedYc, true)
+			: base(EvidenceMessageKind.OYD, ProcessUnitoptimizeYdMessageKind.OYD_CollisionWithUnusedYc, true)
 		{
 			AddParameter("YarnCarrier", YarnCarrier.ToString());
 			AddParameter("RowNumber", RowNumber.ToString());
@@ -65,7 +64,7 @@ namespace Phx.Components.Technic.Messages
 		/// that point.
 		/// </summary>
 		public OYD_CollisionWithUnusedYcMessage(string YarnCarrier, int RowNumber, int TrackNumber, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-			: base(EvidenceMessageKind.ProcessUnitOptimizeYd, ProcessUnitoptimizeYdMessageKind.OYD_CollisionWithUnusedYc, true)
+			: base(EvidenceMessageKind.OYD, ProcessUnitoptimizeYdMessageKind.OYD_CollisionWithUnusedYc, true)
 		{
 			AddParameter("YarnCarrier", YarnCarrier.ToString());
 			AddParameter("RowNumber", RowNumber.ToString());

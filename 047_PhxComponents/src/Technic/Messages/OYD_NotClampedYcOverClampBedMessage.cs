@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Implemented.Technical.Operations.OptimizeYd;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 
@@ -16,7 +15,7 @@ namespace Phx.Components.Technic.Messages
 	public sealed class OYD_NotClampedYcOverClampBedMessage : EvidenceMessage
 	{
 		public OYD_NotClampedYcOverClampBedMessage(string YarnCarrier, object context, string selectionQuery, Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.ProcessUnitOptimizeYd, ProcessUnitoptimizeYdMessageKind.OYD_NotClampedYcOverClampBed, true)
+			: base(EvidenceMessageKind.OYD, ProcessUnitoptimizeYdMessageKind.OYD_NotClampedYcOverClampBed, true)
 		{
 
 			// The parameter named "YarnCarrier" presumably fills {0} in the development text; a
@@ -39,7 +38,7 @@ namespace Phx.Components.Technic.Messages
 		/// list.
 		/// </summary>
 		public OYD_NotClampedYcOverClampBedMessage(string YarnCarrier, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-			: base(EvidenceMessageKind.ProcessUnitOptimizeYd, ProcessUnitoptimizeYdMessageKind.OYD_NotClampedYcOverClampBed, true)
+			: base(EvidenceMessageKind.OYD, ProcessUnitoptimizeYdMessageKind.OYD_NotClampedYcOverClampBed, true)
 		{
 			AddParameter("YarnCarrier", YarnCarrier.ToString());
 			this.YarnCarrier = YarnCarrier;
@@ -54,7 +53,7 @@ namespace Phx.Components.Technic.Messages
 		/// A null pin list clears the pin back-references, but a null query list still throws.
 		/// </summary>
 		public OYD_NotClampedYcOverClampBedMessage(string YarnCarrier, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-			: base(EvidenceMessageKind.ProcessUnitOptimizeYd, ProcessUnitoptimizeYdMessageKind.OYD_NotClampedYcOverClampBed, true)
+			: base(EvidenceMessageKind.OYD, ProcessUnitoptimizeYdMessageKind.OYD_NotClampedYcOverClampBed, true)
 		{
 			AddParameter("YarnCarrier", YarnCarrier.ToString());
 			this.YarnCarrier = YarnCarrier;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Implemented.Technical.Operations.OptimizeYd;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 
@@ -16,7 +15,7 @@ namespace Phx.Components.Technic.Messages
 	public sealed class OYD_TooManyYcAtSamePositionMessage : EvidenceMessage
 	{
 		public OYD_TooManyYcAtSamePositionMessage(string YarnCarriers, object context, string selectionQuery, Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.ProcessUnitOptimizeYd, ProcessUnitoptimizeYdMessageKind.OYD_TooManyYcAtSamePosition, true)
+			: base(EvidenceMessageKind.OYD, ProcessUnitoptimizeYdMessageKind.OYD_TooManyYcAtSamePosition, true)
 		{
 			// The string is added as the "YarnCarriers" parameter, which presumably fills {0} in
 			// the development text. A null value throws on ToString.
@@ -37,7 +36,7 @@ namespace Phx.Components.Technic.Messages
 		/// Requires a pin; a null selection query list throws in ForEach.
 		/// </summary>
 		public OYD_TooManyYcAtSamePositionMessage(string YarnCarriers, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-			: base(EvidenceMessageKind.ProcessUnitOptimizeYd, ProcessUnitoptimizeYdMessageKind.OYD_TooManyYcAtSamePosition, true)
+			: base(EvidenceMessageKind.OYD, ProcessUnitoptimizeYdMessageKind.OYD_TooManyYcAtSamePosition, true)
 		{
 			AddParameter("YarnCarriers", YarnCarriers.ToString());
 			this.YarnCarriers = YarnCarriers;
@@ -52,7 +51,7 @@ namespace Phx.Components.Technic.Messages
 		/// Pins are added after the queries, and a null pin list leaves no pin references.
 		/// </summary>
 		public OYD_TooManyYcAtSamePositionMessage(string YarnCarriers, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-			: base(EvidenceMessageKind.ProcessUnitOptimizeYd, ProcessUnitoptimizeYdMessageKind.OYD_TooManyYcAtSamePosition, true)
+			: base(EvidenceMessageKind.OYD, ProcessUnitoptimizeYdMessageKind.OYD_TooManyYcAtSamePosition, true)
 		{
 			AddParameter("YarnCarriers", YarnCarriers.ToString());
 			this.YarnCarriers = YarnCarriers;

@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
         ///Constructing the message for check preconditions in case of PRE_AuxNeedleBedsTransferDeliverInSameRow.
         ///</summary>
         ///<param name="pinPosition">positionX, positionY</param>
-        public PRE_AuxNeedleBedsTransferDeliverInSameRowMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.TemporaryError, CheckPreConditionsMessageKind.PRE_AuxNeedleBedsTransferDeliverInSameRow, true)
+        public PRE_AuxNeedleBedsTransferDeliverInSameRowMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_AuxNeedleBedsTransferDeliverInSameRow, true)
         {
             // The pin is optional. When absent, only the selection query refers back into the
             // pattern.
@@ -34,7 +34,7 @@ namespace Phx.Components.Technic.Messages
         ///Constructing the message for check preconditions in case of PRE_AuxNeedleBedsTransferDeliverInSameRow.
         ///</summary>
         ///<param name="pinPosition">positionX, positionY</param>
-        public PRE_AuxNeedleBedsTransferDeliverInSameRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.TemporaryError, CheckPreConditionsMessageKind.PRE_AuxNeedleBedsTransferDeliverInSameRow, true)
+        public PRE_AuxNeedleBedsTransferDeliverInSameRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_AuxNeedleBedsTransferDeliverInSameRow, true)
         {
             // This overload always adds exactly one pin, with a null control kind.
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
@@ -48,7 +48,7 @@ namespace Phx.Components.Technic.Messages
         ///Constructing the message for check preconditions in case of PRE_AuxNeedleBedsTransferDeliverInSameRow.
         ///</summary>
         ///<param name="pinPositions">list of (positionX, positionY)</param>
-        public PRE_AuxNeedleBedsTransferDeliverInSameRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? posx, uint posy, Data.PatternData.State.ControlDataKind? controlKind)> pinPositions) : base(EvidenceMessageKind.TemporaryError, CheckPreConditionsMessageKind.PRE_AuxNeedleBedsTransferDeliverInSameRow, true)
+        public PRE_AuxNeedleBedsTransferDeliverInSameRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? posx, uint posy, Data.PatternData.State.ControlDataKind? controlKind)> pinPositions) : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_AuxNeedleBedsTransferDeliverInSameRow, true)
         {
             this.DevelopmentMessage = "Gleichzeitiges Geben und Nehmen auf ein Zusatzbett in einer Reihe nicht erlaubt.";
             this.Context = new System.WeakReference<object>(context);

@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_CarriageDirectionIsMissingMessage : Phx.Components.Infrastructure.EvidenceMessage
     {
         public PRE_CarriageDirectionIsMissingMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.PreCondition, CheckPreConditionsMessageKind.PRE_CarriageDirectionIsMissing)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_CarriageDirectionIsMissing, true)
         {
             // A pin is optional here. Without one, only the selection query links back.
             if (pinPosition.HasValue)
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_CarriageDirectionIsMissingMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.PreCondition, CheckPreConditionsMessageKind.PRE_CarriageDirectionIsMissing)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_CarriageDirectionIsMissing, true)
         {
             // The pin is added with a null ControlDataKind. Only the pin-list overload can supply
             // a kind.
@@ -38,7 +38,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_CarriageDirectionIsMissingMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.PreCondition, CheckPreConditionsMessageKind.PRE_CarriageDirectionIsMissing)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_CarriageDirectionIsMissing, true)
         {
             this.DevelopmentMessage = "CarriageDirection is missing";
             Context = new(context);

@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
         ///</summary>
         ///<param name="ClampPos">Klemmfachteilung Positions</param>
         ///<param name="pinPosition">positionX, positionY</param>
-        public PRE_ClampCollectionOpenCloseMessage(string ClampPos, object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.TemporaryError, CheckPreConditionsMessageKind.PRE_ClampCollectionOpenClose, true)
+        public PRE_ClampCollectionOpenCloseMessage(string ClampPos, object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_ClampCollectionOpenClose, true)
         {
             // In every constructor of this class ClampPos must be non-null, or ToString throws
             // NullReferenceException first. It fills {0} in the development message.
@@ -40,7 +40,7 @@ namespace Phx.Components.Technic.Messages
         ///</summary>
         ///<param name="ClampPos">Klemmfachteilung Positions</param>
         ///<param name="pinPosition">positionX, positionY</param>
-        public PRE_ClampCollectionOpenCloseMessage(string ClampPos, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.TemporaryError, CheckPreConditionsMessageKind.PRE_ClampCollectionOpenClose, true)
+        public PRE_ClampCollectionOpenCloseMessage(string ClampPos, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_ClampCollectionOpenClose, true)
         {
             AddParameter("ClampPos", ClampPos.ToString() );
             this.ClampPos = ClampPos;
@@ -57,7 +57,7 @@ namespace Phx.Components.Technic.Messages
         ///</summary>
         ///<param name="ClampPos">Klemmfachteilung Positions</param>
         ///<param name="pinPositions">list of (positionX, positionY)</param>
-        public PRE_ClampCollectionOpenCloseMessage(string ClampPos, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? posx, uint posy, Data.PatternData.State.ControlDataKind? controlKind)> pinPositions) : base(EvidenceMessageKind.TemporaryError, CheckPreConditionsMessageKind.PRE_ClampCollectionOpenClose, true)
+        public PRE_ClampCollectionOpenCloseMessage(string ClampPos, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? posx, uint posy, Data.PatternData.State.ControlDataKind? controlKind)> pinPositions) : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_ClampCollectionOpenClose, true)
         {
             AddParameter("ClampPos", ClampPos.ToString() );
             this.ClampPos = ClampPos;

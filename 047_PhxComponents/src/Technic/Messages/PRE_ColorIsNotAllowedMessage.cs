@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
         /// Single-query overload, where the pin may be absent.
         /// </summary>
         public PRE_ColorIsNotAllowedMessage(ushort ColorKey, object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.PreCondition, CheckPreConditionsMessageKind.PRE_ColorIsNotAllowed)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_ColorIsNotAllowed, true)
         {
             // The key "ColorKey" comes from nameof and matches the property. It fills {0} in the
             // text, so key 7 reads "ColorId 7 not allowed".
@@ -30,7 +30,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_ColorIsNotAllowedMessage(ushort ColorKey, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.PreCondition, CheckPreConditionsMessageKind.PRE_ColorIsNotAllowed)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_ColorIsNotAllowed, true)
         {
             AddParameter(nameof(ColorKey), ColorKey.ToString());
             this.ColorKey = ColorKey;
@@ -43,7 +43,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_ColorIsNotAllowedMessage(ushort ColorKey, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.PreCondition, CheckPreConditionsMessageKind.PRE_ColorIsNotAllowed)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_ColorIsNotAllowed, true)
         {
             AddParameter(nameof(ColorKey), ColorKey.ToString());
             this.ColorKey = ColorKey;

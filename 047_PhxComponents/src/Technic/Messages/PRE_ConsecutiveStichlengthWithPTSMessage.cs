@@ -20,7 +20,7 @@ namespace Phx.Components.Technic.Messages
         public PRE_ConsecutiveStichlengthWithPTSMessage(
             object context,
             string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_ConsecutiveStichlengthWithPTS)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_ConsecutiveStichlengthWithPTS, true)
         {
             if (pinPosition.HasValue)
             {
@@ -48,7 +48,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_ConsecutiveStichlengthWithPTS)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_ConsecutiveStichlengthWithPTS, true)
         {
             this.BackReferencePins.PinPositions.Add(
                 (
@@ -70,7 +70,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             IEnumerable<string> selectionQueryList,
             IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_ConsecutiveStichlengthWithPTS)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_ConsecutiveStichlengthWithPTS, true)
         {
             this.DevelopmentMessage = "Im Muster werden unterschiedliche Maschenlängen mit '!' in Folge verwendet. Dies wird von der Maschine nicht unterstützt.";
             this.Context = new(context);

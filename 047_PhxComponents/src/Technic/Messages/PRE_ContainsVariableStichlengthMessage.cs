@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
     {
         public PRE_ContainsVariableStichlengthMessage(
             Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_ContainsVariableStichlength)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_ContainsVariableStichlength, true)
         {
             // Control data is null because only a needle position is known at this point.
             this.BackReferencePins.PinPositions.Add(
@@ -30,7 +30,7 @@ namespace Phx.Components.Technic.Messages
 
         public PRE_ContainsVariableStichlengthMessage(
             IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_ContainsVariableStichlength)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_ContainsVariableStichlength, true)
         {
             // A null sequence leaves the pin list empty instead of failing on enumeration.
             if (pinPositions != null)

@@ -17,7 +17,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             string selectionQuery,
             Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_Devore1SysFrontRearWithoutCamModification, isUsedInHighestEvidenceComputation: true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysFrontRearWithoutCamModification, true)
         {
             // Without a position, the message relies on the context and the single selection
             // query.
@@ -41,7 +41,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_Devore1SysFrontRearWithoutCamModification, isUsedInHighestEvidenceComputation: true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysFrontRearWithoutCamModification, true)
         {
             // The position is stored with null control data, since the caller supplies only
             // coordinates.
@@ -65,7 +65,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             IEnumerable<string> selectionQueryList,
             IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_Devore1SysFrontRearWithoutCamModification, isUsedInHighestEvidenceComputation: true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysFrontRearWithoutCamModification, true)
         {
             this.DevelopmentMessage = "Systemfunktion 'Devore (1 System) vorne und hinten' ohne notwendige Schloss-Modifikation!";
             this.Context = new(context);

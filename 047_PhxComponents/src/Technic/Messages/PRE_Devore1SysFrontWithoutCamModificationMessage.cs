@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
         public PRE_Devore1SysFrontWithoutCamModificationMessage(
             object context,
             string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_Devore1SysFrontWithoutCamModification, isUsedInHighestEvidenceComputation: true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysFrontWithoutCamModification, true)
         {
             // A missing position adds no pin entry. The query is still recorded.
             if (pinPosition.HasValue)
@@ -39,7 +39,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_Devore1SysFrontWithoutCamModification, isUsedInHighestEvidenceComputation: true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysFrontWithoutCamModification, true)
         {
             // A non-nullable position always yields exactly one pin, with null control data.
             this.BackReferencePins.PinPositions.Add(
@@ -62,7 +62,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             IEnumerable<string> selectionQueryList,
             IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_Devore1SysFrontWithoutCamModification, isUsedInHighestEvidenceComputation: true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysFrontWithoutCamModification, true)
         {
             this.DevelopmentMessage = "Systemfunktion 'Devore (1 System) vorne' ohne notwendige Schloss-Modifikation!";
             this.Context = new(context);

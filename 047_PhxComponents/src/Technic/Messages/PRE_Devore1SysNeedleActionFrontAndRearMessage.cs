@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
         public PRE_Devore1SysNeedleActionFrontAndRearMessage(
             object context,
             string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_Devore1SysNeedleActionFrontAndRear)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysNeedleActionFrontAndRear, true)
         {
             if (pinPosition.HasValue)
             {
@@ -40,7 +40,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_Devore1SysNeedleActionFrontAndRear)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysNeedleActionFrontAndRear, true)
         {
             this.BackReferencePins.PinPositions.Add(
                 (
@@ -63,7 +63,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             IEnumerable<string> selectionQueryList,
             IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_Devore1SysNeedleActionFrontAndRear)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysNeedleActionFrontAndRear, true)
         {
             this.DevelopmentMessage = "Nadelaktion 'Devore (1 System)' auch auf gegenüberliegenden Nadel gesetzt. Dies ist nicht empfohlen.";
             this.Context = new(context);

@@ -20,7 +20,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQuery">Query to find items. See <see cref="PatternAccess"/> for a list of supported queries.</param>
         /// <param name="pinPosition">The optionally position of Pin node.</param>
         public PRE_Devore1SysNoYpiSetMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-              : base(EvidenceMessageKind.RuleCanceled, CheckPreConditionsMessageKind.PRE_Devore1SysNoYpiSet, false)
+              : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysNoYpiSet, false)
         {
             // An absent pin is skipped, and the selection query then becomes the only
             // back-reference.
@@ -44,7 +44,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">Query to find items. See <see cref="PatternAccess"/> for a list of supported queries.</param>
         /// <param name="pinPosition">The position of Pin node.</param>
         public PRE_Devore1SysNoYpiSetMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-              : base(EvidenceMessageKind.RuleCanceled, CheckPreConditionsMessageKind.PRE_Devore1SysNoYpiSet, false)
+              : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysNoYpiSet, false)
         {
             // Because the position is mandatory, this overload always records one pin.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -60,7 +60,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">Query to find items. See <see cref="PatternAccess"/> for a list of supported queries.</param>
         /// <param name="pinPositions">The optional positions of Pin nodes.</param>
         public PRE_Devore1SysNoYpiSetMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlData)>? pinPositions)
-              : base(EvidenceMessageKind.RuleCanceled, CheckPreConditionsMessageKind.PRE_Devore1SysNoYpiSet, false)
+              : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysNoYpiSet, false)
         {
             DevelopmentMessage = "Bei 'Devore 1 systemig' benötigen Fadenführer einen YPI-Wert.";
             Context = new WeakReference<object>(context);

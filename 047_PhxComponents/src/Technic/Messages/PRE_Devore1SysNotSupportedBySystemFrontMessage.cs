@@ -18,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         /// With a null position, only the selection query locates the affected actions.
         /// </summary>
         public PRE_Devore1SysNotSupportedBySystemFrontMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.ErrorBlockTop, CheckPreConditionsMessageKind.PRE_Devore1SysNotSupportedBySystemFront, false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysNotSupportedBySystemFront, false)
         {
             // The third tuple element is null because a plain position has no control kind.
             if (pinPosition != null) this.BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -29,7 +29,7 @@ namespace Phx.Components.Technic.Messages
             this.BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public PRE_Devore1SysNotSupportedBySystemFrontMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.ErrorBlockTop, CheckPreConditionsMessageKind.PRE_Devore1SysNotSupportedBySystemFront, false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysNotSupportedBySystemFront, false)
         {
             // This overload always records exactly one pin. The selection list may be empty.
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -40,7 +40,7 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(this.BackReferenceStateSelections.SelectionQueries.Add);
         }
         public PRE_Devore1SysNotSupportedBySystemFrontMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? CtlTopIdx, uint UntIdx, ControlDataKind? CtlKind)>? pinPositions)
-            : base(EvidenceMessageKind.ErrorBlockTop, CheckPreConditionsMessageKind.PRE_Devore1SysNotSupportedBySystemFront, false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysNotSupportedBySystemFront, false)
         {
             DevelopmentMessage = "'Devore 1 systemig' wird von diesem System auf dem vorderen Nadelbett nicht unterstützt, 'Devore 1 systemig' wird daher bei den Nadelaktionen entfernt.";
             Context = new(context);

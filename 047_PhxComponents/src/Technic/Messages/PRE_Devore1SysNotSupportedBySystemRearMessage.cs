@@ -20,7 +20,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQuery">Query to find items. See <see cref="PatternAccess"/> for a list of supported queries.</param>
         /// <param name="pinPosition">The optionally position of Pin node.</param>
         public PRE_Devore1SysNotSupportedBySystemRearMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-              : base(EvidenceMessageKind.RuleCanceled, CheckPreConditionsMessageKind.PRE_Devore1SysNotSupportedBySystemRear, false)
+              : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysNotSupportedBySystemRear, false)
         {
             // The pin is optional here. Without one, the message links back only through the
             // single selection query.
@@ -46,7 +46,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">Query to find items. See <see cref="PatternAccess"/> for a list of supported queries.</param>
         /// <param name="pinPosition">The position of Pin node.</param>
         public PRE_Devore1SysNotSupportedBySystemRearMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-              : base(EvidenceMessageKind.RuleCanceled, CheckPreConditionsMessageKind.PRE_Devore1SysNotSupportedBySystemRear, false)
+              : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysNotSupportedBySystemRear, false)
         {
             // Unlike the first constructor, the pin is required here, so exactly one pin entry
             // with null control data is always added.
@@ -63,7 +63,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">Query to find items. See <see cref="PatternAccess"/> for a list of supported queries.</param>
         /// <param name="pinPositions">The optional positions of Pin nodes.</param>
         public PRE_Devore1SysNotSupportedBySystemRearMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlData)>? pinPositions)
-              : base(EvidenceMessageKind.RuleCanceled, CheckPreConditionsMessageKind.PRE_Devore1SysNotSupportedBySystemRear, false)
+              : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysNotSupportedBySystemRear, false)
         {
             DevelopmentMessage = "'Devore 1 systemig' wird von diesem System auf dem hinteren Nadelbett nicht unterstützt, 'Devore 1 systemig' wird daher bei den Nadelaktionen entfernt.";
             Context = new WeakReference<object>(context);

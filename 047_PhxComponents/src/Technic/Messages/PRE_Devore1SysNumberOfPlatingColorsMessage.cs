@@ -21,7 +21,7 @@ namespace Phx.Components.Technic.Messages
         #region Constructor
 
         public PRE_Devore1SysNumberOfPlatingColorsMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Plain2DLevel5, CheckPreConditionsMessageKind.PRE_Devore1SysNumberOfPlatingColors, false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysNumberOfPlatingColors, false)
         {
             // A null pin position gives a message with no pin, but the selection query is still
             // added.
@@ -36,7 +36,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_Devore1SysNumberOfPlatingColorsMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Plain2DLevel5, CheckPreConditionsMessageKind.PRE_Devore1SysNumberOfPlatingColors, false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysNumberOfPlatingColors, false)
         {
             // This overload always adds exactly one pin, with a null ControlDataKind. For example,
             // position (3, 7) becomes pin (3, 7, null).
@@ -49,7 +49,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_Devore1SysNumberOfPlatingColorsMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.Plain2DLevel5, CheckPreConditionsMessageKind.PRE_Devore1SysNumberOfPlatingColors, false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysNumberOfPlatingColors, false)
         {
             DevelopmentMessage = "Bei 'Devore 1 systemig' werden maximal 2 Plattierfarben empfohlen.";
 

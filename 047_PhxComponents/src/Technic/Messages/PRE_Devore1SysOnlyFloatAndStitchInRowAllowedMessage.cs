@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
         /// Only the selection query is mandatory. A null position means no pin is shown.
         /// </summary>
         public PRE_Devore1SysOnlyFloatAndStitchInRowAllowedMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.ErrorBlockTop, CheckPreConditionsMessageKind.PRE_Devore1SysOnlyFloatAndStitchInRowAllowed, false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysOnlyFloatAndStitchInRowAllowed, false)
         {
             // The control kind is null because a plain X/Y point carries none.
             if (pinPosition != null) this.BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
             this.BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public PRE_Devore1SysOnlyFloatAndStitchInRowAllowedMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.ErrorBlockTop, CheckPreConditionsMessageKind.PRE_Devore1SysOnlyFloatAndStitchInRowAllowed, false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysOnlyFloatAndStitchInRowAllowed, false)
         {
             // Exactly one pin is added, and an empty selection list is accepted as is.
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -38,7 +38,7 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(this.BackReferenceStateSelections.SelectionQueries.Add);
         }
         public PRE_Devore1SysOnlyFloatAndStitchInRowAllowedMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? CtlTopIdx, uint UntIdx, ControlDataKind? CtlKind)>? pinPositions)
-            : base(EvidenceMessageKind.ErrorBlockTop, CheckPreConditionsMessageKind.PRE_Devore1SysOnlyFloatAndStitchInRowAllowed, false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysOnlyFloatAndStitchInRowAllowed, false)
         {
             DevelopmentMessage = "Bei 'Devore 1 systemig' ist in der Reihe nur Flottung und Masche erlaubt.";
             Context = new(context);

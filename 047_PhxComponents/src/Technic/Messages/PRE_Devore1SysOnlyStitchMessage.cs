@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
         /// A null position skips the pin, but the selection query is always added.
         /// </summary>
         public PRE_Devore1SysOnlyStitchMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.ErrorBlockTop, CheckPreConditionsMessageKind.PRE_Devore1SysOnlyStitch, false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysOnlyStitch, false)
         {
             // No control kind is known for a plain position, so null is stored.
             if (pinPosition != null) this.BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
             this.BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public PRE_Devore1SysOnlyStitchMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.ErrorBlockTop, CheckPreConditionsMessageKind.PRE_Devore1SysOnlyStitch, false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysOnlyStitch, false)
         {
             // One pin is always added alongside whatever selection queries are passed.
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -38,7 +38,7 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(this.BackReferenceStateSelections.SelectionQueries.Add);
         }
         public PRE_Devore1SysOnlyStitchMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? CtlTopIdx, uint UntIdx, ControlDataKind? CtlKind)>? pinPositions)
-            : base(EvidenceMessageKind.ErrorBlockTop, CheckPreConditionsMessageKind.PRE_Devore1SysOnlyStitch, false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysOnlyStitch, false)
         {
             DevelopmentMessage = "'Devore 1 systemig' ist nur bei Masche erlaubt. 'Devore 1 systemig' wird bei den anderen Nadelaktionen entfernt.";
             Context = new(context);

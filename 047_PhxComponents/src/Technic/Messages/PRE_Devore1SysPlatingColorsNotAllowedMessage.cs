@@ -20,7 +20,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQuery">Query to find items. See <see cref="PatternAccess"/> for a list of supported queries.</param>
         /// <param name="pinPosition">The optionally position of Pin node.</param>
         public PRE_Devore1SysPlatingColorsNotAllowedMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-              : base(EvidenceMessageKind.RuleCanceled, CheckPreConditionsMessageKind.PRE_Devore1SysPlatingColorsNotAllowed, true)
+              : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysPlatingColorsNotAllowed, true)
         {
             // Like the warp and invalid-action error messages, this type passes true as the third
             // base argument in every constructor. The other Devore messages pass false.
@@ -43,7 +43,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">Query to find items. See <see cref="PatternAccess"/> for a list of supported queries.</param>
         /// <param name="pinPosition">The position of Pin node.</param>
         public PRE_Devore1SysPlatingColorsNotAllowedMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-              : base(EvidenceMessageKind.RuleCanceled, CheckPreConditionsMessageKind.PRE_Devore1SysPlatingColorsNotAllowed, true)
+              : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysPlatingColorsNotAllowed, true)
         {
             // The pin is required here, so one entry is always added, unlike the optional-pin
             // constructor.
@@ -60,7 +60,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">Query to find items. See <see cref="PatternAccess"/> for a list of supported queries.</param>
         /// <param name="pinPositions">The optional positions of Pin nodes.</param>
         public PRE_Devore1SysPlatingColorsNotAllowedMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlData)>? pinPositions)
-              : base(EvidenceMessageKind.RuleCanceled, CheckPreConditionsMessageKind.PRE_Devore1SysPlatingColorsNotAllowed, true)
+              : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysPlatingColorsNotAllowed, true)
         {
             DevelopmentMessage = "Bei 'Devore 1 systemig' sind keine Plattierfarben erlaubt.";
             Context = new WeakReference<object>(context);

@@ -17,7 +17,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             string selectionQuery,
             Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_Devore1SysRearWithoutCamModification, isUsedInHighestEvidenceComputation: true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysRearWithoutCamModification, true)
         {
             // A null position records no needle. Only the context and the query locate the
             // problem.
@@ -41,7 +41,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_Devore1SysRearWithoutCamModification, isUsedInHighestEvidenceComputation: true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysRearWithoutCamModification, true)
         {
             this.BackReferencePins.PinPositions.Add(
                 (
@@ -64,7 +64,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             IEnumerable<string> selectionQueryList,
             IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_Devore1SysRearWithoutCamModification, isUsedInHighestEvidenceComputation: true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysRearWithoutCamModification, true)
         {
             this.DevelopmentMessage = "Systemfunktion 'Devore (1 System) hinten' ohne notwendige Schloss-Modifikation!";
             this.Context = new(context);

@@ -20,7 +20,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQuery">Query to find items. See <see cref="PatternAccess"/> for a list of supported queries.</param>
         /// <param name="pinPosition">The optionally position of Pin node.</param>
         public PRE_Devore1SysSetControlDataMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-              : base(EvidenceMessageKind.RuleCanceled, CheckPreConditionsMessageKind.PRE_Devore1SysSetControlData, false)
+              : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysSetControlData, false)
         {
             // A null pin adds nothing, and the message then points back through the selection
             // query alone.
@@ -45,7 +45,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">Query to find items. See <see cref="PatternAccess"/> for a list of supported queries.</param>
         /// <param name="pinPosition">The position of Pin node.</param>
         public PRE_Devore1SysSetControlDataMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-              : base(EvidenceMessageKind.RuleCanceled, CheckPreConditionsMessageKind.PRE_Devore1SysSetControlData, false)
+              : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysSetControlData, false)
         {
             // The pin is mandatory in this overload, so one pin entry is always added.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -61,7 +61,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">Query to find items. See <see cref="PatternAccess"/> for a list of supported queries.</param>
         /// <param name="pinPositions">The optional positions of Pin nodes.</param>
         public PRE_Devore1SysSetControlDataMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlData)>? pinPositions)
-              : base(EvidenceMessageKind.RuleCanceled, CheckPreConditionsMessageKind.PRE_Devore1SysSetControlData, false)
+              : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysSetControlData, false)
         {
             DevelopmentMessage = "Nadelsymbol 'Motiffaden' gefunden, Systemfunktion 'Devore 1 systemig' wird gesetzt.";
             Context = new WeakReference<object>(context);

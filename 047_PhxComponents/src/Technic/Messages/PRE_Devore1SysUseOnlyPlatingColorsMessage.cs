@@ -21,7 +21,7 @@ namespace Phx.Components.Technic.Messages
         #region Constructor
 
         public PRE_Devore1SysUseOnlyPlatingColorsMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Plain2DLevel5, CheckPreConditionsMessageKind.PRE_Devore1SysUseOnlyPlatingColors, false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysUseOnlyPlatingColors, false)
         {
             // With a null position no pin is added; the selection query still is.
             if ( pinPosition != null ) {
@@ -35,7 +35,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_Devore1SysUseOnlyPlatingColorsMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Plain2DLevel5, CheckPreConditionsMessageKind.PRE_Devore1SysUseOnlyPlatingColors, false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysUseOnlyPlatingColors, false)
         {
             // Exactly one pin, carrying the given X and Y and a null ControlDataKind.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default(ControlDataKind?)));
@@ -47,7 +47,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_Devore1SysUseOnlyPlatingColorsMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.Plain2DLevel5, CheckPreConditionsMessageKind.PRE_Devore1SysUseOnlyPlatingColors, false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysUseOnlyPlatingColors, false)
         {
             DevelopmentMessage = "Bei 'Devore 1 systemig' müssen Plattierfarben verwendet werden.";
 

@@ -20,7 +20,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQuery">Query to find items. See <see cref="PatternAccess"/> for a list of supported queries.</param>
         /// <param name="pinPosition">The optionally position of Pin node.</param>
         public PRE_Devore1SysWeftYcNotAllowedMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-              : base(EvidenceMessageKind.RuleCanceled, CheckPreConditionsMessageKind.PRE_Devore1SysWeftYcNotAllowed, false)
+              : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysWeftYcNotAllowed, false)
         {
             // With no pin given, only the selection query ties the message to the pattern.
             if (pinPosition is not null)
@@ -44,7 +44,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">Query to find items. See <see cref="PatternAccess"/> for a list of supported queries.</param>
         /// <param name="pinPosition">The position of Pin node.</param>
         public PRE_Devore1SysWeftYcNotAllowedMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-              : base(EvidenceMessageKind.RuleCanceled, CheckPreConditionsMessageKind.PRE_Devore1SysWeftYcNotAllowed, false)
+              : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysWeftYcNotAllowed, false)
         {
             // This overload always records exactly one pin, built from the required position.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -60,7 +60,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">Query to find items. See <see cref="PatternAccess"/> for a list of supported queries.</param>
         /// <param name="pinPositions">The optional positions of Pin nodes.</param>
         public PRE_Devore1SysWeftYcNotAllowedMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlData)>? pinPositions)
-              : base(EvidenceMessageKind.RuleCanceled, CheckPreConditionsMessageKind.PRE_Devore1SysWeftYcNotAllowed, false)
+              : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysWeftYcNotAllowed, false)
         {
             DevelopmentMessage = "Bei 'Devore 1 systemig' ist kein Schussfadenführer erlaubt.";
             Context = new WeakReference<object>(context);

@@ -21,7 +21,7 @@ namespace Phx.Components.Technic.Messages
         #region Constructor
 
         public PRE_Devore1SysYpiInControlColumnNotAllowedMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Plain2DLevel5, CheckPreConditionsMessageKind.PRE_Devore1SysYpiInControlColumnNotAllowed, false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysYpiInControlColumnNotAllowed, false)
         {
             // The pin is optional here: null means no back-reference pin, while the selection
             // query is always recorded.
@@ -38,7 +38,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_Devore1SysYpiInControlColumnNotAllowedMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Plain2DLevel5, CheckPreConditionsMessageKind.PRE_Devore1SysYpiInControlColumnNotAllowed, false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysYpiInControlColumnNotAllowed, false)
         {
             // The position is non-nullable, so this overload always yields one pin with a null
             // kind.
@@ -51,7 +51,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_Devore1SysYpiInControlColumnNotAllowedMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.Plain2DLevel5, CheckPreConditionsMessageKind.PRE_Devore1SysYpiInControlColumnNotAllowed, false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_Devore1SysYpiInControlColumnNotAllowed, false)
         {
             DevelopmentMessage = "Bei 'Devore 1 systemig' ist kein YPI in der Steuerspalte erlaubt.";
 

@@ -3,7 +3,6 @@ using System.Windows;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Messaging;
 using Phx.Extensions;
 
 namespace Phx.Components.Technic.Messages
@@ -15,7 +14,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_DifferntStartEndPatternWidthMessage : EvidenceMessage
     {
         public PRE_DifferntStartEndPatternWidthMessage(int StartWidth, int EndWidth, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_DifferntStartEndPatternWidth, retry: false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_DifferntStartEndPatternWidth, false)
         {
             // Start is added before end, matching {0} for start and {1} for end. For widths 120
             // and 118, the parameters hold the strings "120" and "118".
@@ -30,7 +29,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_DifferntStartEndPatternWidthMessage(int StartWidth, int EndWidth, IEnumerable<(uint? X, uint Y, ControlDataKind? State)>? pinPositions)
-            : base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_DifferntStartEndPatternWidth, retry: false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_DifferntStartEndPatternWidth, false)
         {
             AddParameter("StartWidth", StartWidth.ToString());
             AddParameter("EndWidth", EndWidth.ToString());

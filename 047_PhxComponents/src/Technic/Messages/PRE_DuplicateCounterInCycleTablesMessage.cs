@@ -1,7 +1,5 @@
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Actions;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.Triggers;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 using System;

@@ -13,7 +13,7 @@ namespace Phx.Components.Technic.Messages {
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1001:TypesThatOwnDisposableFieldsShouldBeDisposable", Justification = "<Ausstehend>")]
     public sealed class PRE_DuplicateIndexInTableAsInfoMessage : EvidenceMessage {
         public PRE_DuplicateIndexInTableAsInfoMessage(string Table, ushort Index, Position<uint> pinPosition) :
-            base(EvidenceMessageKind.IncompleteData, CheckPreConditionsMessageKind.PRE_DuplicateIndexInTableAsInfo, false) {
+            base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_DuplicateIndexInTableAsInfo, false) {
 
             // Parameters are added in the order Table then Index, matching {0} and {1} in the
             // message text; reordering these swaps the output.
@@ -29,7 +29,7 @@ namespace Phx.Components.Technic.Messages {
         }
 
         public PRE_DuplicateIndexInTableAsInfoMessage(string Table, ushort Index, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions) :
-            base(EvidenceMessageKind.IncompleteData, CheckPreConditionsMessageKind.PRE_DuplicateIndexInTableAsInfo, false) {
+            base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_DuplicateIndexInTableAsInfo, false) {
 
             this.AddParameter(nameof(Table), Table.ToString());
             this.AddParameter(nameof(Index), Index.ToString());

@@ -20,7 +20,7 @@ public sealed class PRE_FlexPlyNumberOfPlatingColorsMessage : EvidenceMessage
     /// Single-selection form, where the pin may be null.
     /// </summary>
     public PRE_FlexPlyNumberOfPlatingColorsMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Warning, CheckPreConditionsMessageKind.PRE_FlexPlyNumberOfPlatingColors, false)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_FlexPlyNumberOfPlatingColors, false)
     {
         // A missing pin leaves only the selection as a back-reference.
         if (pinPosition != null)
@@ -41,7 +41,7 @@ public sealed class PRE_FlexPlyNumberOfPlatingColorsMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Warning, CheckPreConditionsMessageKind.PRE_FlexPlyNumberOfPlatingColors, false)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_FlexPlyNumberOfPlatingColors, false)
     {
         BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
 
@@ -57,7 +57,7 @@ public sealed class PRE_FlexPlyNumberOfPlatingColorsMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>>? pinPositions)
-        : base(EvidenceMessageKind.Warning, CheckPreConditionsMessageKind.PRE_FlexPlyNumberOfPlatingColors, false)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_FlexPlyNumberOfPlatingColors, false)
     {
         DevelopmentMessage = "Bei 'FlexPly' werden maximal 2 Plattierfarben empfohlen.";
         Context = new(context);

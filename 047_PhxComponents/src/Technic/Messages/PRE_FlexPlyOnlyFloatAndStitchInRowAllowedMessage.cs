@@ -20,7 +20,7 @@ public sealed class PRE_FlexPlyOnlyFloatAndStitchInRowAllowedMessage : EvidenceM
     /// Single-selection form, where the pin is optional.
     /// </summary>
     public PRE_FlexPlyOnlyFloatAndStitchInRowAllowedMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Warning, CheckPreConditionsMessageKind.PRE_FlexPlyOnlyFloatAndStitchInRowAllowed, false)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_FlexPlyOnlyFloatAndStitchInRowAllowed, false)
     {
         // Without a pin, the warning points back only to the selection query.
         if (pinPosition != null)
@@ -41,7 +41,7 @@ public sealed class PRE_FlexPlyOnlyFloatAndStitchInRowAllowedMessage : EvidenceM
         object context,
         IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Warning, CheckPreConditionsMessageKind.PRE_FlexPlyOnlyFloatAndStitchInRowAllowed, false)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_FlexPlyOnlyFloatAndStitchInRowAllowed, false)
     {
         BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
 
@@ -57,7 +57,7 @@ public sealed class PRE_FlexPlyOnlyFloatAndStitchInRowAllowedMessage : EvidenceM
         object context,
         IEnumerable<string> selectionQueryList,
         IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>>? pinPositions)
-        : base(EvidenceMessageKind.Warning, CheckPreConditionsMessageKind.PRE_FlexPlyOnlyFloatAndStitchInRowAllowed, false)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_FlexPlyOnlyFloatAndStitchInRowAllowed, false)
     {
         DevelopmentMessage = "Bei 'FlexPly' ist in der Reihe nur Flottung und Masche erlaubt.";
         Context = new(context);

@@ -20,7 +20,7 @@ public sealed class PRE_FlexPlyOnlyStitchMessage : EvidenceMessage
     /// Single-selection form, where the pin may be absent.
     /// </summary>
     public PRE_FlexPlyOnlyStitchMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Warning, CheckPreConditionsMessageKind.PRE_FlexPlyOnlyStitch, false)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_FlexPlyOnlyStitch, false)
     {
         // A null pin adds no pin, so only the selection query is referenced.
         if (pinPosition != null)
@@ -41,7 +41,7 @@ public sealed class PRE_FlexPlyOnlyStitchMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Warning, CheckPreConditionsMessageKind.PRE_FlexPlyOnlyStitch, false)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_FlexPlyOnlyStitch, false)
     {
         BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
         DevelopmentMessage = "'FlexPly' ist nur bei Masche erlaubt. 'FlexPly' wird bei den anderen Nadelaktionen entfernt.";
@@ -56,7 +56,7 @@ public sealed class PRE_FlexPlyOnlyStitchMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>>? pinPositions)
-        : base(EvidenceMessageKind.Warning, CheckPreConditionsMessageKind.PRE_FlexPlyOnlyStitch, false)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_FlexPlyOnlyStitch, false)
     {
         DevelopmentMessage = "'FlexPly' ist nur bei Masche erlaubt. 'FlexPly' wird bei den anderen Nadelaktionen entfernt.";
         Context = new(context);

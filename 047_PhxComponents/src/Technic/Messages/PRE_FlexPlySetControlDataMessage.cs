@@ -20,7 +20,7 @@ public sealed class PRE_FlexPlySetControlDataMessage : EvidenceMessage
     /// Single-selection form, where the pin is optional.
     /// </summary>
     public PRE_FlexPlySetControlDataMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Warning, CheckPreConditionsMessageKind.PRE_FlexPlySetControlData, false)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_FlexPlySetControlData, false)
     {
         // Without a pin, the message points only at the selection.
         if (pinPosition != null)
@@ -41,7 +41,7 @@ public sealed class PRE_FlexPlySetControlDataMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Warning, CheckPreConditionsMessageKind.PRE_FlexPlySetControlData, false)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_FlexPlySetControlData, false)
     {
         BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
 
@@ -57,7 +57,7 @@ public sealed class PRE_FlexPlySetControlDataMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>>? pinPositions)
-        : base(EvidenceMessageKind.Warning, CheckPreConditionsMessageKind.PRE_FlexPlySetControlData, false)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_FlexPlySetControlData, false)
     {
         DevelopmentMessage = "Nadelsymbol 'Motiffaden' gefunden, Systemfunktion 'FlexPly' wird gesetzt.";
         Context = new(context);

@@ -20,7 +20,7 @@ public sealed class PRE_FlexPlyUseOnlyPlatingColorsMessage : EvidenceMessage
     /// Single-selection form, where the pin is optional.
     /// </summary>
     public PRE_FlexPlyUseOnlyPlatingColorsMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Warning, CheckPreConditionsMessageKind.PRE_FlexPlyUseOnlyPlatingColors, false)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_FlexPlyUseOnlyPlatingColors, false)
     {
         // If no pin is given, only the selection query is referenced.
         if (pinPosition != null)
@@ -41,7 +41,7 @@ public sealed class PRE_FlexPlyUseOnlyPlatingColorsMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Warning, CheckPreConditionsMessageKind.PRE_FlexPlyUseOnlyPlatingColors, false)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_FlexPlyUseOnlyPlatingColors, false)
     {
         BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
 
@@ -57,7 +57,7 @@ public sealed class PRE_FlexPlyUseOnlyPlatingColorsMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>>? pinPositions)
-        : base(EvidenceMessageKind.Warning, CheckPreConditionsMessageKind.PRE_FlexPlyUseOnlyPlatingColors, false)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_FlexPlyUseOnlyPlatingColors, false)
     {
         DevelopmentMessage = "Bei 'FlexPly' müssen Plattierfarben verwendet werden.";
         Context = new(context);

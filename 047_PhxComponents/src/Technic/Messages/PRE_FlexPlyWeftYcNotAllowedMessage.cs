@@ -20,7 +20,7 @@ public sealed class PRE_FlexPlyWeftYcNotAllowedMessage : EvidenceMessage
     /// Single-selection form, where the pin is optional.
     /// </summary>
     public PRE_FlexPlyWeftYcNotAllowedMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Warning, CheckPreConditionsMessageKind.PRE_FlexPlyWeftYcNotAllowed, false)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_FlexPlyWeftYcNotAllowed, false)
     {
         // Without a pin, only the selection query is referenced.
         if (pinPosition != null)
@@ -38,7 +38,7 @@ public sealed class PRE_FlexPlyWeftYcNotAllowedMessage : EvidenceMessage
     /// One selection list and one pin, which is always added.
     /// </summary>
     public PRE_FlexPlyWeftYcNotAllowedMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Warning, CheckPreConditionsMessageKind.PRE_FlexPlyWeftYcNotAllowed, false)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_FlexPlyWeftYcNotAllowed, false)
     {
         BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
 
@@ -54,7 +54,7 @@ public sealed class PRE_FlexPlyWeftYcNotAllowedMessage : EvidenceMessage
         object context,
         IEnumerable<string> selectionQueryList,
         IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>>? pinPositions)
-        : base(EvidenceMessageKind.Warning, CheckPreConditionsMessageKind.PRE_FlexPlyWeftYcNotAllowed, false)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_FlexPlyWeftYcNotAllowed, false)
     {
         DevelopmentMessage = "Bei 'FlexPly' ist kein Schussfadenführer erlaubt.";
         Context = new(context);

@@ -17,7 +17,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             string selectionQuery,
             Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_FlexPlyWithoutCamModification, isUsedInHighestEvidenceComputation: true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_FlexPlyWithoutCamModification, true)
         {
             // A null pin position adds nothing to the pins. The query still points to the
             // selection.
@@ -41,7 +41,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_FlexPlyWithoutCamModification, isUsedInHighestEvidenceComputation: true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_FlexPlyWithoutCamModification, true)
         {
             // This overload always records exactly one needle, with null control data.
             this.BackReferencePins.PinPositions.Add(
@@ -64,7 +64,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             IEnumerable<string> selectionQueryList,
             IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_FlexPlyWithoutCamModification, isUsedInHighestEvidenceComputation: true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_FlexPlyWithoutCamModification, true)
         {
             this.DevelopmentMessage = "Systemfunktion 'FlexPly vorne und hinten' ohne notwendige Schloss-Modifikation!";
             this.Context = new(context);

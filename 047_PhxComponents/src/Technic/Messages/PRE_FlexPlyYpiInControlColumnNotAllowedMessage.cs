@@ -20,7 +20,7 @@ public sealed class PRE_FlexPlyYpiInControlColumnNotAllowedMessage : EvidenceMes
     /// Single-selection form, where the pin may be null.
     /// </summary>
     public PRE_FlexPlyYpiInControlColumnNotAllowedMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Warning, CheckPreConditionsMessageKind.PRE_FlexPlyYpiInControlColumnNotAllowed, false)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_FlexPlyYpiInControlColumnNotAllowed, false)
     {
         // No pin is added when none is given, so only the selection is referenced.
         if (pinPosition != null)
@@ -41,7 +41,7 @@ public sealed class PRE_FlexPlyYpiInControlColumnNotAllowedMessage : EvidenceMes
         object context,
         IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Warning, CheckPreConditionsMessageKind.PRE_FlexPlyYpiInControlColumnNotAllowed, false)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_FlexPlyYpiInControlColumnNotAllowed, false)
     {
         BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
 
@@ -57,7 +57,7 @@ public sealed class PRE_FlexPlyYpiInControlColumnNotAllowedMessage : EvidenceMes
         object context,
         IEnumerable<string> selectionQueryList,
         IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>>? pinPositions)
-        : base(EvidenceMessageKind.Warning, CheckPreConditionsMessageKind.PRE_FlexPlyYpiInControlColumnNotAllowed, false)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_FlexPlyYpiInControlColumnNotAllowed, false)
     {
         DevelopmentMessage = "Bei 'FlexPly' ist kein YPI in der Steuerspalte erlaubt.";
         Context = new(context);

@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
         /// Takes one optional position and one selection query. No parameters are added, because
         /// the text has no placeholders.
         /// </summary>
-        public PRE_FournisseurIndexNotInSetupMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.TemporaryError, CheckPreConditionsMessageKind.PRE_FournisseurIndexNotInSetup, true)
+        public PRE_FournisseurIndexNotInSetupMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_FournisseurIndexNotInSetup, true)
         {
             // Without a position, no pin is added. The selection query is still recorded.
             if (pinPosition.HasValue)
@@ -31,7 +31,7 @@ namespace Phx.Components.Technic.Messages
         /// Always records exactly one pin, followed by every query in the order the list yields
         /// them.
         /// </summary>
-        public PRE_FournisseurIndexNotInSetupMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.TemporaryError, CheckPreConditionsMessageKind.PRE_FournisseurIndexNotInSetup, true)
+        public PRE_FournisseurIndexNotInSetupMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_FournisseurIndexNotInSetup, true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
             this.DevelopmentMessage = "Fournisseur-Index ist nicht im Setup vorhanden.";
@@ -42,7 +42,7 @@ namespace Phx.Components.Technic.Messages
         /// Accepts a null pin list and then records no pins. The queries are added first in any
         /// case.
         /// </summary>
-        public PRE_FournisseurIndexNotInSetupMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? posx, uint posy, Data.PatternData.State.ControlDataKind? controlKind)> pinPositions) : base(EvidenceMessageKind.TemporaryError, CheckPreConditionsMessageKind.PRE_FournisseurIndexNotInSetup, true)
+        public PRE_FournisseurIndexNotInSetupMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? posx, uint posy, Data.PatternData.State.ControlDataKind? controlKind)> pinPositions) : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_FournisseurIndexNotInSetup, true)
         {
             this.DevelopmentMessage = "Fournisseur-Index ist nicht im Setup vorhanden.";
             this.Context = new System.WeakReference<object>(context);

@@ -20,7 +20,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQuery">Query to find items. See <see cref="PatternAccess"/> for a list of supported queries.</param>
         /// <param name="pinPosition">The optionally position of Pin node.</param>
         public PRE_InvalidNeedleActionErrorMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-              : base(EvidenceMessageKind.RuleCanceled, CheckPreConditionsMessageKind.PRE_InvalidNeedleActionError, true)
+              : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_InvalidNeedleActionError, true)
         {
             // This type passes true as the third base argument, whereas
             // PRE_InvalidNeedleActionWarningMessage passes false with the same text. A missing pin
@@ -46,7 +46,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">Query to find items. See <see cref="PatternAccess"/> for a list of supported queries.</param>
         /// <param name="pinPosition">The position of Pin node.</param>
         public PRE_InvalidNeedleActionErrorMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-              : base(EvidenceMessageKind.RuleCanceled, CheckPreConditionsMessageKind.PRE_InvalidNeedleActionError, true)
+              : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_InvalidNeedleActionError, true)
         {
             // The pin is required in this overload, so one entry is always added.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -62,7 +62,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">Query to find items. See <see cref="PatternAccess"/> for a list of supported queries.</param>
         /// <param name="pinPositions">The optional positions of Pin nodes.</param>
         public PRE_InvalidNeedleActionErrorMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlData)>? pinPositions)
-              : base(EvidenceMessageKind.RuleCanceled, CheckPreConditionsMessageKind.PRE_InvalidNeedleActionError, true)
+              : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_InvalidNeedleActionError, true)
         {
             DevelopmentMessage = "Fehlerhafte Nadelaktion, Muster wird nicht strickbar sein.";
             Context = new WeakReference<object>(context);

@@ -20,7 +20,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQuery">Query to find items. See <see cref="PatternAccess"/> for a list of supported queries.</param>
         /// <param name="pinPosition">The optionally position of Pin node.</param>
         public PRE_InvalidNeedleActionWarningMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-              : base(EvidenceMessageKind.RuleCanceled, CheckPreConditionsMessageKind.PRE_InvalidNeedleActionWarning, false)
+              : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_InvalidNeedleActionWarning, false)
         {
             // The text matches PRE_InvalidNeedleActionErrorMessage. This type differs only in its
             // message kind and in passing false as the third base argument.
@@ -44,7 +44,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">Query to find items. See <see cref="PatternAccess"/> for a list of supported queries.</param>
         /// <param name="pinPosition">The position of Pin node.</param>
         public PRE_InvalidNeedleActionWarningMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-              : base(EvidenceMessageKind.RuleCanceled, CheckPreConditionsMessageKind.PRE_InvalidNeedleActionWarning, false)
+              : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_InvalidNeedleActionWarning, false)
         {
             // The required position always produces one pin entry with null control data.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -60,7 +60,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">Query to find items. See <see cref="PatternAccess"/> for a list of supported queries.</param>
         /// <param name="pinPositions">The optional positions of Pin nodes.</param>
         public PRE_InvalidNeedleActionWarningMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlData)>? pinPositions)
-              : base(EvidenceMessageKind.RuleCanceled, CheckPreConditionsMessageKind.PRE_InvalidNeedleActionWarning, false)
+              : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_InvalidNeedleActionWarning, false)
         {
             DevelopmentMessage = "Fehlerhafte Nadelaktion, Muster wird nicht strickbar sein.";
             Context = new WeakReference<object>(context);

@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
         ///Constructing the message for check preconditions in case of PRE_InvalidTableKey.
         ///</summary>
         ///<param name="pinPosition">positionX, positionY</param>
-        public PRE_InvalidTableKeyMessage(string Table, int Key, object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.TemporaryError, CheckPreConditionsMessageKind.PRE_InvalidTableKey, true)
+        public PRE_InvalidTableKeyMessage(string Table, int Key, object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_InvalidTableKey, true)
         {
             // Table must be non-null, or ToString throws NullReferenceException. Key is an int and
             // any value, negative included, formats without error.
@@ -41,7 +41,7 @@ namespace Phx.Components.Technic.Messages
         ///Constructing the message for check preconditions in case of PRE_InvalidTableKey.
         ///</summary>
         ///<param name="pinPosition">positionX, positionY</param>
-        public PRE_InvalidTableKeyMessage(string Table, int Key, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.TemporaryError, CheckPreConditionsMessageKind.PRE_InvalidTableKey, true)
+        public PRE_InvalidTableKeyMessage(string Table, int Key, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_InvalidTableKey, true)
         {
             AddParameter("Table", Table.ToString() );
             AddParameter("Key", Key.ToString() );
@@ -58,7 +58,7 @@ namespace Phx.Components.Technic.Messages
         ///Constructing the message for check preconditions in case of PRE_InvalidTableKey.
         ///</summary>
         ///<param name="pinPositions">list of (positionX, positionY)</param>
-        public PRE_InvalidTableKeyMessage(string Table, int Key, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? posx, uint posy, Data.PatternData.State.ControlDataKind? controlKind)> pinPositions) : base(EvidenceMessageKind.TemporaryError, CheckPreConditionsMessageKind.PRE_InvalidTableKey, true)
+        public PRE_InvalidTableKeyMessage(string Table, int Key, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? posx, uint posy, Data.PatternData.State.ControlDataKind? controlKind)> pinPositions) : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_InvalidTableKey, true)
         {
             AddParameter("Table", Table.ToString() );
             AddParameter("Key", Key.ToString() );

@@ -13,7 +13,7 @@ namespace Phx.Components.Technic.Messages {
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1001:TypesThatOwnDisposableFieldsShouldBeDisposable", Justification = "<Ausstehend>")]
     public sealed class PRE_KnittingElementRegionMissingMessage : EvidenceMessage {
         public PRE_KnittingElementRegionMissingMessage(string Module, string Region, Position<uint> pinPosition) : 
-            base(EvidenceMessageKind.IncompleteData,
+            base(EvidenceMessageKind.PRE,
                 CheckPreConditionsMessageKind.PRE_KnittingElementRegionMissing, true) {
 
             // Module must come before Region so the parameter order matches {0} and {1}.
@@ -29,7 +29,7 @@ namespace Phx.Components.Technic.Messages {
         }
 
         public PRE_KnittingElementRegionMissingMessage(string Module, string Region, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions) : 
-            base(EvidenceMessageKind.IncompleteData, CheckPreConditionsMessageKind.PRE_KnittingElementRegionMissing, true) {
+            base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_KnittingElementRegionMissing, true) {
 
             this.AddParameter(nameof(Module), Module.ToString());
             this.AddParameter(nameof(Region), Region.ToString());

@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_KnittingNeedleWithoutYarnCarrierMessage : Phx.Components.Infrastructure.EvidenceMessage
     {
         public PRE_KnittingNeedleWithoutYarnCarrierMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.PreCondition, CheckPreConditionsMessageKind.PRE_KnittingNeedleWithoutYarnCarrier)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_KnittingNeedleWithoutYarnCarrier, true)
         {
             // A pin is optional here. Without one, only the selection query links back.
             if (pinPosition.HasValue)
@@ -28,7 +28,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_KnittingNeedleWithoutYarnCarrierMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.PreCondition, CheckPreConditionsMessageKind.PRE_KnittingNeedleWithoutYarnCarrier)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_KnittingNeedleWithoutYarnCarrier, true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = "There must exist at least one yarncarrier in a knitrow";
@@ -41,7 +41,7 @@ namespace Phx.Components.Technic.Messages
         /// a single pin with a null kind.
         /// </summary>
         public PRE_KnittingNeedleWithoutYarnCarrierMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.PreCondition, CheckPreConditionsMessageKind.PRE_KnittingNeedleWithoutYarnCarrier)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_KnittingNeedleWithoutYarnCarrier, true)
         {
             this.DevelopmentMessage = "There must exist at least one yarncarrier in a knitrow";
             Context = new(context);

@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_KnittingSystemIsMissingMessage : Phx.Components.Infrastructure.EvidenceMessage
     {
         public PRE_KnittingSystemIsMissingMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.PreCondition, CheckPreConditionsMessageKind.PRE_KnittingSystemIsMissing)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_KnittingSystemIsMissing, true)
         {
             // A pin is optional here. Without one, only the selection query links back.
             if (pinPosition.HasValue)
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_KnittingSystemIsMissingMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.PreCondition, CheckPreConditionsMessageKind.PRE_KnittingSystemIsMissing)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_KnittingSystemIsMissing, true)
         {
             // The pin is added with a null ControlDataKind. Only the pin-list overload can supply
             // a kind.
@@ -38,7 +38,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_KnittingSystemIsMissingMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.PreCondition, CheckPreConditionsMessageKind.PRE_KnittingSystemIsMissing)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_KnittingSystemIsMissing, true)
         {
             this.DevelopmentMessage = "Knitting-System is missing";
             Context = new(context);

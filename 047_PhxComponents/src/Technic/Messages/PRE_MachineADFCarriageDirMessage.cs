@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -12,7 +13,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_MachineADFCarriageDirMessage : EvidenceMessage
     {
         public PRE_MachineADFCarriageDirMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_MachineADFCarriageDir, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MachineADFCarriageDir, true)
         {
             // A null position gives no pin, but the query is still added.
             if (pinPosition != null)
@@ -26,7 +27,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_MachineADFCarriageDirMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_MachineADFCarriageDir, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MachineADFCarriageDir, true)
         {
             // This overload always adds one pin with a null kind.
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -37,7 +38,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_MachineADFCarriageDirMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_MachineADFCarriageDir, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MachineADFCarriageDir, true)
         {
             this.DevelopmentMessage = "Autarkic carriage direction found, but no autarkic machine used";
             this.Context = new WeakReference<object>(context);

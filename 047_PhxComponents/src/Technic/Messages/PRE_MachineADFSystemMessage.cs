@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -12,7 +13,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_MachineADFSystemMessage : EvidenceMessage
     {
         public PRE_MachineADFSystemMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_MachineADFSystem, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MachineADFSystem, true)
         {
             // With a null position no pin is added, but the selection query still is.
             if (pinPosition != null)
@@ -25,7 +26,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_MachineADFSystemMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_MachineADFSystem, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MachineADFSystem, true)
         {
             // Exactly one pin is recorded, with no control data kind.
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -36,7 +37,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_MachineADFSystemMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_MachineADFSystem, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MachineADFSystem, true)
         {
             this.DevelopmentMessage = "Autarkic system found, but no autarkic machine used";
             this.Context = new WeakReference<object>(context);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -12,7 +13,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_MachineClampConfigurationMessage : EvidenceMessage
     {
         public PRE_MachineClampConfigurationMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_MachineClampConfiguration, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MachineClampConfiguration, true)
         {
             // Exactly one pin, with its kind left null.
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -21,7 +22,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_MachineClampConfigurationMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_MachineClampConfiguration, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MachineClampConfiguration, true)
         {
             // A null list leaves the message without any pins.
             if (pinPositions != null)

@@ -13,7 +13,7 @@ namespace Phx.Components.Technic.Messages
   public sealed class PRE_MachineStopTimeMessage : EvidenceMessage
   {
     public PRE_MachineStopTimeMessage(string ActTime, string MaxTime, Object context, string selectionQuery, Position<uint>? pinPosition)
-    : base(EvidenceMessageKind.VisionContentPosition, CheckPreConditionsMessageKind.PRE_MachineStopTime, true)
+    : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MachineStopTime, true)
     {
       // ActTime and MaxTime must not be null, since ToString is called on them.
       this.AddParameter("ActTime", ActTime.ToString());
@@ -37,7 +37,7 @@ namespace Phx.Components.Technic.Messages
     }
 
     public PRE_MachineStopTimeMessage(string ActTime, string MaxTime, Object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-    : base(EvidenceMessageKind.VisionContentPosition, CheckPreConditionsMessageKind.PRE_MachineStopTime, true)
+    : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MachineStopTime, true)
     {
       this.AddParameter("ActTime", ActTime.ToString());
       this.AddParameter("MaxTime", MaxTime.ToString());
@@ -54,7 +54,7 @@ namespace Phx.Components.Technic.Messages
     }
 
     public PRE_MachineStopTimeMessage(string ActTime, string MaxTime, Object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-    : base(EvidenceMessageKind.VisionContentPosition, CheckPreConditionsMessageKind.PRE_MachineStopTime, true)
+    : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MachineStopTime, true)
     {
       this.AddParameter("ActTime", ActTime.ToString());
       this.AddParameter("MaxTime", MaxTime.ToString());

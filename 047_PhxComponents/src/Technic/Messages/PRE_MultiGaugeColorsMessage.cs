@@ -13,7 +13,7 @@ namespace Phx.Components.Technic.Messages {
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1001:TypesThatOwnDisposableFieldsShouldBeDisposable", Justification = "<Ausstehend>")]
     public sealed class PRE_MultiGaugeColorsMessage : EvidenceMessage {
         public PRE_MultiGaugeColorsMessage(object context, string selectionQuery, Position<uint>? pinPosition) : 
-            base(EvidenceMessageKind.IncompleteData, CheckPreConditionsMessageKind.PRE_MultiGaugeColors, false) {
+            base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MultiGaugeColors, false) {
             // A null pin leaves the pin list without an entry, so the message can point only
             // through its selection query.
             if(pinPosition != null) {
@@ -29,7 +29,7 @@ namespace Phx.Components.Technic.Messages {
         }
 
         public PRE_MultiGaugeColorsMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : 
-            base(EvidenceMessageKind.IncompleteData, CheckPreConditionsMessageKind.PRE_MultiGaugeColors, false) {
+            base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MultiGaugeColors, false) {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
             this.DevelopmentMessage = "MultiGauge-Bereich und feiner Bereich in benachbarter Nadel mit derselben Farbe vorhanden";
@@ -43,7 +43,7 @@ namespace Phx.Components.Technic.Messages {
         /// overloads, which always add a null kind.
         /// </summary>
         public PRE_MultiGaugeColorsMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions) :
-            base(EvidenceMessageKind.IncompleteData, CheckPreConditionsMessageKind.PRE_MultiGaugeColors, false) {
+            base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MultiGaugeColors, false) {
 
             this.DevelopmentMessage = "MultiGauge-Bereich und feiner Bereich in benachbarter Nadel mit derselben Farbe vorhanden";
 

@@ -3,7 +3,6 @@ using System.Windows;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Messaging;
 using Phx.Extensions;
 
 namespace Phx.Components.Technic.Messages
@@ -15,7 +14,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_MultiPieceFabricClampCastOffAndYGnfMessage : EvidenceMessage
     {
         public PRE_MultiPieceFabricClampCastOffAndYGnfMessage(string YarnFeeder, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_MultiPieceFabricClampCastOffAndYGnf, retry: false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MultiPieceFabricClampCastOffAndYGnf, false)
         {
             // A null YarnFeeder throws here, because ToString is called on it first.
             AddParameter("YarnFeeder", YarnFeeder.ToString());
@@ -28,7 +27,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_MultiPieceFabricClampCastOffAndYGnfMessage(string YarnFeeder, IEnumerable<(uint? X, uint Y, ControlDataKind? State)>? pinPositions)
-            : base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_MultiPieceFabricClampCastOffAndYGnf, retry: false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MultiPieceFabricClampCastOffAndYGnf, false)
         {
             AddParameter("YarnFeeder", YarnFeeder.ToString());
             this.YarnFeeder = YarnFeeder;

@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
         ///Constructing the message for check preconditions in case of PRE_MultiPieceFabricCombModulDontSupport2Part.
         ///</summary>
         ///<param name="pinPosition">positionX, positionY</param>
-        public PRE_MultiPieceFabricCombModulDontSupport2PartMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.TemporaryError, CheckPreConditionsMessageKind.PRE_MultiPieceFabricCombModulDontSupport2Part, false)
+        public PRE_MultiPieceFabricCombModulDontSupport2PartMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MultiPieceFabricCombModulDontSupport2Part, false)
         {
             // Exactly one pin is recorded, with no control kind. The message carries no parameters
             // and no context.
@@ -28,7 +28,7 @@ namespace Phx.Components.Technic.Messages
         ///Constructing the message for check preconditions in case of PRE_MultiPieceFabricCombModulDontSupport2Part.
         ///</summary>
         ///<param name="pinPositions">list of (positionX, positionY)</param>
-        public PRE_MultiPieceFabricCombModulDontSupport2PartMessage(IEnumerable<(uint? posx, uint posy, Data.PatternData.State.ControlDataKind? controlKind)> pinPositions) : base(EvidenceMessageKind.TemporaryError, CheckPreConditionsMessageKind.PRE_MultiPieceFabricCombModulDontSupport2Part, false)
+        public PRE_MultiPieceFabricCombModulDontSupport2PartMessage(IEnumerable<(uint? posx, uint posy, Data.PatternData.State.ControlDataKind? controlKind)> pinPositions) : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MultiPieceFabricCombModulDontSupport2Part, false)
         {
             // A null sequence is accepted and leaves the pin list empty. Otherwise positions are
             // appended in order with their control kinds.

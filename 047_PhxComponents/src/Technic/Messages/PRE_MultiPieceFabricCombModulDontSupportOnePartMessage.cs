@@ -3,7 +3,6 @@ using System.Windows;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Messaging;
 using Phx.Extensions;
 
 namespace Phx.Components.Technic.Messages
@@ -15,7 +14,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_MultiPieceFabricCombModulDontSupportOnePartMessage : EvidenceMessage
     {
         public PRE_MultiPieceFabricCombModulDontSupportOnePartMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_MultiPieceFabricCombModulDontSupportOnePart, retry: false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MultiPieceFabricCombModulDontSupportOnePart, false)
         {
 
             // A single position is stored with a null state.
@@ -23,7 +22,7 @@ namespace Phx.Components.Technic.Messages
             DevelopmentMessage = "Kamm-Modul unterstützt kein einteiliges Stricken.";
         }
         public PRE_MultiPieceFabricCombModulDontSupportOnePartMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? State)>? pinPositions)
-            : base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_MultiPieceFabricCombModulDontSupportOnePart, retry: false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MultiPieceFabricCombModulDontSupportOnePart, false)
         {
 
             if (pinPositions != null)

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Messaging;
 using Phx.Extensions;
 
 namespace Phx.Components.Technic.Messages
@@ -15,7 +14,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_MultiPieceFabricFloatAndLockModulDontSupport2PartMessage : EvidenceMessage
     {
         public PRE_MultiPieceFabricFloatAndLockModulDontSupport2PartMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_MultiPieceFabricFloatAndLockModulDontSupport2Part, retry: false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MultiPieceFabricFloatAndLockModulDontSupport2Part, false)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -23,7 +22,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_MultiPieceFabricFloatAndLockModulDontSupport2PartMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? State)>? pinPositions)
-            : base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_MultiPieceFabricFloatAndLockModulDontSupport2Part, retry: false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MultiPieceFabricFloatAndLockModulDontSupport2Part, false)
         {
             if (pinPositions != null)
             {

@@ -3,7 +3,6 @@ using System.Windows;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Messaging;
 using Phx.Extensions;
 
 namespace Phx.Components.Technic.Messages
@@ -15,7 +14,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_MultiPieceFabricFloatAndLockModulDontSupportOnePartMessage : EvidenceMessage
     {
         public PRE_MultiPieceFabricFloatAndLockModulDontSupportOnePartMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_MultiPieceFabricFloatAndLockModulDontSupportOnePart, retry: false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MultiPieceFabricFloatAndLockModulDontSupportOnePart, false)
         {
             // The single-position form always records exactly one pin, with a null state.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -24,7 +23,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_MultiPieceFabricFloatAndLockModulDontSupportOnePartMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? State)>? pinPositions)
-            : base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_MultiPieceFabricFloatAndLockModulDontSupportOnePart, retry: false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MultiPieceFabricFloatAndLockModulDontSupportOnePart, false)
         {
             if (pinPositions != null)
             {

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
@@ -11,7 +12,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class PRE_MultiPieceFabricOutsideFdfWayMessage : EvidenceMessage
 {
     public PRE_MultiPieceFabricOutsideFdfWayMessage(object context, string selectionQuery, Data.Position<uint>? pinPosition) :
-      base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_MultiPieceFabricOutsideFdfWay, false)
+      base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MultiPieceFabricOutsideFdfWay, false)
     {
         // Without a position, only the selection query ties the message to the pattern.
         if (pinPosition != null)
@@ -25,7 +26,7 @@ public sealed class PRE_MultiPieceFabricOutsideFdfWayMessage : EvidenceMessage
     }
 
     public PRE_MultiPieceFabricOutsideFdfWayMessage(object context, IEnumerable<string> selectionQueryList, Data.Position<uint> pinPosition) :
-      base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_MultiPieceFabricOutsideFdfWay, false)
+      base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MultiPieceFabricOutsideFdfWay, false)
     {
         // Single pins are stored with a null control data kind.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -36,7 +37,7 @@ public sealed class PRE_MultiPieceFabricOutsideFdfWayMessage : EvidenceMessage
     }
 
     public PRE_MultiPieceFabricOutsideFdfWayMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions) :
-      base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_MultiPieceFabricOutsideFdfWay, false)
+      base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MultiPieceFabricOutsideFdfWay, false)
     {
         DevelopmentMessage = "Das Stricksystem kann den Fadenführer nicht bedienen!";
         Context = new WeakReference<object>(context);

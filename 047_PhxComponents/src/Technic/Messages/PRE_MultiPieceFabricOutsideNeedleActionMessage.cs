@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
@@ -11,7 +12,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class PRE_MultiPieceFabricOutsideNeedleActionMessage : EvidenceMessage
 {
     public PRE_MultiPieceFabricOutsideNeedleActionMessage(object context, string selectionQuery, Data.Position<uint>? pinPosition) :
-      base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_MultiPieceFabricOutsideNeedleAction, false)
+      base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MultiPieceFabricOutsideNeedleAction, false)
     {
         // A null position adds no pin, so the selection query is then the only link back.
         if (pinPosition != null)
@@ -25,7 +26,7 @@ public sealed class PRE_MultiPieceFabricOutsideNeedleActionMessage : EvidenceMes
     }
 
     public PRE_MultiPieceFabricOutsideNeedleActionMessage(object context, IEnumerable<string> selectionQueryList, Data.Position<uint> pinPosition) :
-      base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_MultiPieceFabricOutsideNeedleAction, false)
+      base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MultiPieceFabricOutsideNeedleAction, false)
     {
         // Single pins carry no control data kind, hence null in the third slot.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -37,7 +38,7 @@ public sealed class PRE_MultiPieceFabricOutsideNeedleActionMessage : EvidenceMes
     }
 
     public PRE_MultiPieceFabricOutsideNeedleActionMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions) :
-     base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_MultiPieceFabricOutsideNeedleAction, false)
+     base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MultiPieceFabricOutsideNeedleAction, false)
     {
         DevelopmentMessage = "Das Stricksystem kann die Nadelposition(en) nicht bedienen!";
         this.Context = new WeakReference<object>(context);

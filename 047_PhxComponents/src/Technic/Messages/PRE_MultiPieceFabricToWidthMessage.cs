@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
@@ -11,7 +12,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class PRE_MultiPieceFabricToWidthMessage : EvidenceMessage
 {
     public PRE_MultiPieceFabricToWidthMessage(int TotalWidth, int NeedleBedWidth, Data.Position<uint> pinPosition) : 
-        base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_MultiPieceFabricToWidth, false)
+        base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MultiPieceFabricToWidth, false)
     {
         // The text names the total width as {0} and the bed width as {1}, the order the parameters
         // are added in. For example, 420 and 400 become "420" and "400".
@@ -28,7 +29,7 @@ public sealed class PRE_MultiPieceFabricToWidthMessage : EvidenceMessage
     }
 
     public PRE_MultiPieceFabricToWidthMessage(int TotalWidth, int NeedleBedWidth, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions) :
-        base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_MultiPieceFabricToWidth, false)
+        base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MultiPieceFabricToWidth, false)
     {
         AddParameter(nameof(TotalWidth), TotalWidth.ToString());
         AddParameter(nameof(NeedleBedWidth), NeedleBedWidth.ToString());

@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_HalfRackingConflictsWithNeedleActionsMessage : EvidenceMessage
     {
         public PRE_HalfRackingConflictsWithNeedleActionsMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.PRE_StateError,
+            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
                    CheckPreConditionsMessageKind.PRE_HalfRackingConflictsWithNeedleActions, true)
         {
             // A null position adds no pin, so the selection query alone locates the conflict.
@@ -26,7 +26,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_HalfRackingConflictsWithNeedleActionsMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.PRE_StateError,
+            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
                    CheckPreConditionsMessageKind.PRE_HalfRackingConflictsWithNeedleActions, true)
         {
             // This overload always adds exactly one pin, with no control-data kind.
@@ -37,7 +37,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_HalfRackingConflictsWithNeedleActionsMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PinX, uint PinY, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.PRE_StateError,
+            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
                    CheckPreConditionsMessageKind.PRE_HalfRackingConflictsWithNeedleActions, true)
         {
             DevelopmentMessage = "Needleaction conflicts with halfracking";
@@ -64,7 +64,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_TransferRackingConflictsWithNeedleActionsMessage : EvidenceMessage
     {
         public PRE_TransferRackingConflictsWithNeedleActionsMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.PRE_StateError,
+            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
                    CheckPreConditionsMessageKind.PRE_TransferRackingConflictsWithNeedleActions, true)
         {
             // A null position adds no pin.
@@ -75,7 +75,7 @@ namespace Phx.Components.Technic.Messages
         }
         
         public PRE_TransferRackingConflictsWithNeedleActionsMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.PRE_StateError,
+            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
                    CheckPreConditionsMessageKind.PRE_TransferRackingConflictsWithNeedleActions, true)
         {
             // Exactly one pin, with its kind left null.
@@ -86,7 +86,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_TransferRackingConflictsWithNeedleActionsMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PinX, uint PinY, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.PRE_StateError,
+            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
                    CheckPreConditionsMessageKind.PRE_TransferRackingConflictsWithNeedleActions, true)
         {
             DevelopmentMessage = "Needleaction conflicts with transfer racking";
@@ -112,7 +112,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_TransferRackingConflictsWithSplitMessage : EvidenceMessage
     {
         public PRE_TransferRackingConflictsWithSplitMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.PRE_StateError,
+            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
                    CheckPreConditionsMessageKind.PRE_TransferRackingConflictsWithSplit, true)
         {
             // A null position adds no pin.
@@ -124,7 +124,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_TransferRackingConflictsWithSplitMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.PRE_StateError,
+            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
                    CheckPreConditionsMessageKind.PRE_TransferRackingConflictsWithSplit, true)
         {
             // Exactly one pin, with its kind left null.
@@ -136,7 +136,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_TransferRackingConflictsWithSplitMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PinX, uint PinY, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.PRE_StateError,
+            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
                    CheckPreConditionsMessageKind.PRE_TransferRackingConflictsWithSplit, true)
         {
             DevelopmentMessage = "Needleaction conflicts with Split in the same row";

@@ -3,11 +3,7 @@ using System;
 using System.Collections.Generic;
 using Phx.Extensions;
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Shaping;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.Library;
-using Phx.Components.Infrastructure.Patterning;
-using Phx.Components.Infrastructure.Shapings;
 namespace Phx.Components.Technic.Messages
 {
     /// <summary>
@@ -19,7 +15,7 @@ namespace Phx.Components.Technic.Messages
     {
         public PRE_NeedleActionInSystemLoopSinkingMessage(object context, string selectionQuery,
                                                           Position<uint>? pinPosition)
-                : base(EvidenceMessageKind.CheckPreconditionMessage,
+                : base(EvidenceMessageKind.PRE,
                        Phx.Components.Technic.Messages.CheckPreConditionsMessageKind.PRE_NeedleActionInSystemLoopSinking,
                        true)
         {
@@ -41,7 +37,7 @@ namespace Phx.Components.Technic.Messages
 
         public PRE_NeedleActionInSystemLoopSinkingMessage(object context, IEnumerable<string> selectionQueryList,
                                                           Position<uint> pinPosition)
-                : base(EvidenceMessageKind.CheckPreconditionMessage,
+                : base(EvidenceMessageKind.PRE,
                        Phx.Components.Technic.Messages.CheckPreConditionsMessageKind.PRE_NeedleActionInSystemLoopSinking,
                        true)
         {
@@ -59,7 +55,7 @@ namespace Phx.Components.Technic.Messages
         public PRE_NeedleActionInSystemLoopSinkingMessage(object context,
                                                           IEnumerable<string> selectionQueryList,
                                                           IEnumerable<(uint? X, uint Y, ControlDataKind? Behaviour)> pinPositions)
-                : base(EvidenceMessageKind.CheckPreconditionMessage,
+                : base(EvidenceMessageKind.PRE,
                        Phx.Components.Technic.Messages.CheckPreConditionsMessageKind.PRE_NeedleActionInSystemLoopSinking,
                        true)
         {

@@ -13,7 +13,7 @@ namespace Phx.Components.Technic.Messages {
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1001:TypesThatOwnDisposableFieldsShouldBeDisposable", Justification = "<Ausstehend>")]
     public sealed class PRE_NeedleActionInSystemNotSunkenTuckMessage : EvidenceMessage {
         public PRE_NeedleActionInSystemNotSunkenTuckMessage(object context, string selectionQuery, Position<uint>? pinPosition) : 
-            base(EvidenceMessageKind.IncompleteData, CheckPreConditionsMessageKind.PRE_NeedleActionInSystemNotSunkenTuck, true) {
+            base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NeedleActionInSystemNotSunkenTuck, true) {
             
             // Without a pin the message is located only by its selection query.
             if(pinPosition != null) {
@@ -28,7 +28,7 @@ namespace Phx.Components.Technic.Messages {
         }
 
         public PRE_NeedleActionInSystemNotSunkenTuckMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : 
-            base(EvidenceMessageKind.IncompleteData, CheckPreConditionsMessageKind.PRE_NeedleActionInSystemNotSunkenTuck, true) {
+            base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NeedleActionInSystemNotSunkenTuck, true) {
             // The pin is added before the query list is read, so the pin is already recorded if
             // enumerating the queries throws.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -41,7 +41,7 @@ namespace Phx.Components.Technic.Messages {
 
         public PRE_NeedleActionInSystemNotSunkenTuckMessage(object context, IEnumerable<string> selectionQueryList,
             IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions) :
-            base(EvidenceMessageKind.IncompleteData, CheckPreConditionsMessageKind.PRE_NeedleActionInSystemNotSunkenTuck, true) {
+            base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NeedleActionInSystemNotSunkenTuck, true) {
 
             this.DevelopmentMessage = "System function for not sunken tuck not available";
 

@@ -4,11 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Phx.Extensions;
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Shaping;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.Library;
-using Phx.Components.Infrastructure.Patterning;
-using Phx.Components.Infrastructure.Shapings;
 namespace Phx.Components.Technic.Messages
 {
     /// <summary>
@@ -19,7 +15,7 @@ namespace Phx.Components.Technic.Messages
     {
         public PRE_NeedleActionInSystemReceiveAdditionalMessage(object context, string selectionQuery,
                                                                 Position<uint>? pinPosition)
-                : base(EvidenceMessageKind.CheckPreconditionMessage,
+                : base(EvidenceMessageKind.PRE,
                        Phx.Components.Technic.Messages.CheckPreConditionsMessageKind.PRE_NeedleActionInSystemReceiveAdditional,
                        true)
         {
@@ -42,7 +38,7 @@ namespace Phx.Components.Technic.Messages
 
         public PRE_NeedleActionInSystemReceiveAdditionalMessage(object context, IEnumerable<string> selectionQueryList,
                                                                 Position<uint> pinPosition)
-                : base(EvidenceMessageKind.CheckPreconditionMessage,
+                : base(EvidenceMessageKind.PRE,
                        Phx.Components.Technic.Messages.CheckPreConditionsMessageKind.PRE_NeedleActionInSystemReceiveAdditional,
                        true)
         {
@@ -62,7 +58,7 @@ namespace Phx.Components.Technic.Messages
         public PRE_NeedleActionInSystemReceiveAdditionalMessage(object context,
                                                                 IEnumerable<string> selectionQueryList,
                                                                 IEnumerable<(uint? X, uint Y, ControlDataKind? Behaviour)> pinPositions)
-                : base(EvidenceMessageKind.CheckPreconditionMessage,
+                : base(EvidenceMessageKind.PRE,
                        Phx.Components.Technic.Messages.CheckPreConditionsMessageKind.PRE_NeedleActionInSystemReceiveAdditional,
                        true)
         {

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -12,7 +13,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_NeedleActionInSystemStitchMessage : EvidenceMessage
     {
         public PRE_NeedleActionInSystemStitchMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_NeedleActionInSystemStitch, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NeedleActionInSystemStitch, true)
         {
             // A null position adds no pin, yet the selection query is still stored.
             if (pinPosition != null)
@@ -25,7 +26,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_NeedleActionInSystemStitchMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_NeedleActionInSystemStitch, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NeedleActionInSystemStitch, true)
         {
             // This overload always adds one pin whose kind is null.
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -36,7 +37,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_NeedleActionInSystemStitchMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_NeedleActionInSystemStitch, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NeedleActionInSystemStitch, true)
         {
             this.DevelopmentMessage = "System function for stitch not available";
             this.Context = new WeakReference<object>(context);

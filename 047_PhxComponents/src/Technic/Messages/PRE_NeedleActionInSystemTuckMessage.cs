@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -12,7 +13,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_NeedleActionInSystemTuckMessage : EvidenceMessage
     {
         public PRE_NeedleActionInSystemTuckMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_NeedleActionInSystemTuck, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NeedleActionInSystemTuck, true)
         {
             // A null position adds no pin, but the selection query is still kept.
             if (pinPosition != null)
@@ -25,7 +26,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_NeedleActionInSystemTuckMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_NeedleActionInSystemTuck, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NeedleActionInSystemTuck, true)
         {
             // Exactly one pin is added, with a null control data kind.
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -36,7 +37,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_NeedleActionInSystemTuckMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_NeedleActionInSystemTuck, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NeedleActionInSystemTuck, true)
         {
             this.DevelopmentMessage = "System function for tuck not available";
             this.Context = new WeakReference<object>(context);

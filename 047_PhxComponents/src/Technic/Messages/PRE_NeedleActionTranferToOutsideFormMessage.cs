@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
@@ -11,7 +12,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class PRE_NeedleActionTranferToOutsideFormMessage : EvidenceMessage
 {
     public PRE_NeedleActionTranferToOutsideFormMessage(object context, string selectionQuery, Data.Position<uint>? pinPosition) :
-      base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_NeedleActionTranferToOutsideForm, false)
+      base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NeedleActionTranferToOutsideForm, false)
     {
         // A null position adds no pin, and the selection query still ties the message back.
         if (pinPosition != null)
@@ -24,7 +25,7 @@ public sealed class PRE_NeedleActionTranferToOutsideFormMessage : EvidenceMessag
     }
 
     public PRE_NeedleActionTranferToOutsideFormMessage(object context, IEnumerable<string> selectionQueryList, Data.Position<uint> pinPosition) :
-               base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_NeedleActionTranferToOutsideForm, false)
+               base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NeedleActionTranferToOutsideForm, false)
     {
         // The single pin carries no control data kind.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -35,7 +36,7 @@ public sealed class PRE_NeedleActionTranferToOutsideFormMessage : EvidenceMessag
     }
 
     public PRE_NeedleActionTranferToOutsideFormMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions) :
-              base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_NeedleActionTranferToOutsideForm, false)
+              base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NeedleActionTranferToOutsideForm, false)
     {
         DevelopmentMessage = "Nadelaktion 'Umhängen' wird in 'Abwerfen' umgewandelt!";
         Context = new WeakReference<object>(context);

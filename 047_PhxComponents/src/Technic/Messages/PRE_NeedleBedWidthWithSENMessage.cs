@@ -18,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         ///<param name="PatternWidth">Die gesamte Musterbreite der SEN Bereiche</param>
         ///<param name="NeedleBedWidth">Nadelbettbreite der Wirkbrett</param>
         ///<param name="pinPosition">positionX, positionY</param>
-        public PRE_NeedleBedWidthWithSENMessage(int NumberOfSEN, int PatternWidth, int NeedleBedWidth, Position<uint> pinPosition) : base(EvidenceMessageKind.TemporaryError, CheckPreConditionsMessageKind.PRE_NeedleBedWidthWithSEN, true)
+        public PRE_NeedleBedWidthWithSENMessage(int NumberOfSEN, int PatternWidth, int NeedleBedWidth, Position<uint> pinPosition) : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NeedleBedWidthWithSEN, true)
         {
             // Parameters are added as NumberOfSEN, PatternWidth, NeedleBedWidth, matching
             // placeholders {0}, {1} and {2} in the development message. Keep the two in step when
@@ -44,7 +44,7 @@ namespace Phx.Components.Technic.Messages
         ///<param name="PatternWidth">Die gesamte Musterbreite der SEN Bereiche</param>
         ///<param name="NeedleBedWidth">Nadelbettbreite der Wirkbrett</param>
         ///<param name="pinPositions">list of (positionX, positionY)</param>
-        public PRE_NeedleBedWidthWithSENMessage(int NumberOfSEN, int PatternWidth, int NeedleBedWidth, IEnumerable<(uint? posx, uint posy, Data.PatternData.State.ControlDataKind? controlKind)> pinPositions) : base(EvidenceMessageKind.TemporaryError, CheckPreConditionsMessageKind.PRE_NeedleBedWidthWithSEN, true)
+        public PRE_NeedleBedWidthWithSENMessage(int NumberOfSEN, int PatternWidth, int NeedleBedWidth, IEnumerable<(uint? posx, uint posy, Data.PatternData.State.ControlDataKind? controlKind)> pinPositions) : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NeedleBedWidthWithSEN, true)
         {
             AddParameter("NumberOfSEN", NumberOfSEN.ToString() );
             AddParameter("PatternWidth", PatternWidth.ToString() );

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -12,7 +13,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_NeedleactionInFrontWithoutColorMessage : EvidenceMessage
     {
         public PRE_NeedleactionInFrontWithoutColorMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_NeedleactionInFrontWithoutColor, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NeedleactionInFrontWithoutColor, true)
         {
             // A null position adds no pin, but the selection query is recorded anyway.
             if (pinPosition != null)
@@ -26,7 +27,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_NeedleactionInFrontWithoutColorMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_NeedleactionInFrontWithoutColor, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NeedleactionInFrontWithoutColor, true)
         {
             // Always exactly one pin, with a null control data kind.
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -37,7 +38,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_NeedleactionInFrontWithoutColorMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_NeedleactionInFrontWithoutColor, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NeedleactionInFrontWithoutColor, true)
         {
             this.DevelopmentMessage = "Knitting needles must have a color assigned and the color for front and rear has to be the same.";
             this.Context = new WeakReference<object>(context);

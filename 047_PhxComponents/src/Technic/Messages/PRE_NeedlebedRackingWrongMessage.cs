@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_WrongNBRearRackingValueMessage : EvidenceMessage
     {
         public PRE_WrongNBRearRackingValueMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.PRE_StateError,
+            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
                    CheckPreConditionsMessageKind.PRE_WrongNBRearRackingValue, true)
         {
             // Without a position, the selection query alone points at the fault.
@@ -29,7 +29,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WrongNBRearRackingValueMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.PRE_StateError,
+            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
                    CheckPreConditionsMessageKind.PRE_WrongNBRearRackingValue, true)
         {
             // Always exactly one pin here, with no control-data kind.
@@ -40,7 +40,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WrongNBRearRackingValueMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PinX, uint PinY, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.PRE_StateError,
+            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
                    CheckPreConditionsMessageKind.PRE_WrongNBRearRackingValue, true)
         {
             DevelopmentMessage = "The value of racking of rear needlebed is too big";
@@ -68,7 +68,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_WrongAdditionalNBFrontRackingValueMessage : EvidenceMessage
     {
         public PRE_WrongAdditionalNBFrontRackingValueMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.PRE_StateError,
+            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
                    CheckPreConditionsMessageKind.PRE_WrongAdditionalNBFrontRackingValue, true)
         {
             // A null position adds no pin.
@@ -79,7 +79,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WrongAdditionalNBFrontRackingValueMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.PRE_StateError,
+            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
                    CheckPreConditionsMessageKind.PRE_WrongAdditionalNBFrontRackingValue, true)
         {
             // Exactly one pin, with its kind left null.
@@ -90,7 +90,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WrongAdditionalNBFrontRackingValueMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PinX, uint PinY, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.PRE_StateError,
+            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
                    CheckPreConditionsMessageKind.PRE_WrongAdditionalNBFrontRackingValue, true)
         {
             DevelopmentMessage = "The value of racking of aditional front needlebed is too big";
@@ -116,7 +116,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_WrongAdditionalNBRearRackingValueMessage : EvidenceMessage
     {
         public PRE_WrongAdditionalNBRearRackingValueMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.PRE_StateError,
+            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
                    CheckPreConditionsMessageKind.PRE_WrongAdditionalNBRearRackingValue, true)
         {
             // A null position adds no pin.
@@ -127,7 +127,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WrongAdditionalNBRearRackingValueMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.PRE_StateError,
+            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
                    CheckPreConditionsMessageKind.PRE_WrongAdditionalNBRearRackingValue, true)
         {
             // Exactly one pin, with its kind left null.
@@ -138,7 +138,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WrongAdditionalNBRearRackingValueMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PinX, uint PinY, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.PRE_StateError,
+            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
                    CheckPreConditionsMessageKind.PRE_WrongAdditionalNBRearRackingValue, true)
         {
             DevelopmentMessage = "The value of racking of aditional rear needlebed is too big";

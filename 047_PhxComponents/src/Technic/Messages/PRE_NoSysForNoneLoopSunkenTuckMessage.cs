@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
         ///Constructing the message for check preconditions in case of PRE_NoSysForNoneLoopSunkenTuck.
         ///</summary>
         ///<param name="pinPosition">positionX, positionY</param>
-        public PRE_NoSysForNoneLoopSunkenTuckMessage(string System, string NeedleBed, Position<uint> pinPosition) : base(EvidenceMessageKind.TemporaryError, CheckPreConditionsMessageKind.PRE_NoSysForNoneLoopSunkenTuck, false)
+        public PRE_NoSysForNoneLoopSunkenTuckMessage(string System, string NeedleBed, Position<uint> pinPosition) : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NoSysForNoneLoopSunkenTuck, false)
         {
             // Inside this class the name System means the string parameter or property, not the
             // framework namespace. Framework types would need global::System here.
@@ -34,7 +34,7 @@ namespace Phx.Components.Technic.Messages
         ///Constructing the message for check preconditions in case of PRE_NoSysForNoneLoopSunkenTuck.
         ///</summary>
         ///<param name="pinPositions">list of (positionX, positionY)</param>
-        public PRE_NoSysForNoneLoopSunkenTuckMessage(string System, string NeedleBed, IEnumerable<(uint? posx, uint posy, Data.PatternData.State.ControlDataKind? controlKind)> pinPositions) : base(EvidenceMessageKind.TemporaryError, CheckPreConditionsMessageKind.PRE_NoSysForNoneLoopSunkenTuck, false)
+        public PRE_NoSysForNoneLoopSunkenTuckMessage(string System, string NeedleBed, IEnumerable<(uint? posx, uint posy, Data.PatternData.State.ControlDataKind? controlKind)> pinPositions) : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NoSysForNoneLoopSunkenTuck, false)
         {
             AddParameter("System", System.ToString() );
             AddParameter("NeedleBed", NeedleBed.ToString() );

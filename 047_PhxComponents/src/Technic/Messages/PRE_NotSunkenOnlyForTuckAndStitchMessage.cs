@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
@@ -11,7 +12,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class PRE_NotSunkenOnlyForTuckAndStitchMessage : EvidenceMessage
 {
     public PRE_NotSunkenOnlyForTuckAndStitchMessage(object context, string selectionQuery, Data.Position<uint>? pinPosition) :
-        base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_NotSunkenOnlyForTuckAndStitch, false)
+        base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NotSunkenOnlyForTuckAndStitch, false)
     {
         // A null position adds no pin, leaving the selection query as the only link.
         if (pinPosition != null)
@@ -24,7 +25,7 @@ public sealed class PRE_NotSunkenOnlyForTuckAndStitchMessage : EvidenceMessage
     }
 
     public PRE_NotSunkenOnlyForTuckAndStitchMessage(object context, IEnumerable<string> selectionQueryList, Data.Position<uint> pinPosition) :
-        base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_NotSunkenOnlyForTuckAndStitch, false)
+        base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NotSunkenOnlyForTuckAndStitch, false)
     {
         // Single pins go in with a null control data kind.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -35,7 +36,7 @@ public sealed class PRE_NotSunkenOnlyForTuckAndStitchMessage : EvidenceMessage
     }
 
     public PRE_NotSunkenOnlyForTuckAndStitchMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions) :
-        base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_NotSunkenOnlyForTuckAndStitch, false)
+        base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NotSunkenOnlyForTuckAndStitch, false)
     {
         DevelopmentMessage = "'Nicht kuliert' ist nur bei Fang oder Masche erlaubt. 'Nicht kuliert' wird bei den anderen Nadelaktionen entfernt.";
         Context = new WeakReference<object>(context);

@@ -1,7 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Messaging;
 using Phx.Extensions;
 using System;
 using System.Collections.Generic;
@@ -16,7 +15,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_NotSunkenStitchAndNotSunkenTuckInSameRowNotAllowedMessage : EvidenceMessage
     {
         public PRE_NotSunkenStitchAndNotSunkenTuckInSameRowNotAllowedMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_NotSunkenStitchAndNotSunkenTuckInSameRowNotAllowed, retry: true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NotSunkenStitchAndNotSunkenTuckInSameRowNotAllowed, true)
         {
             // A missing position still yields a message tied to the selection query.
             if (pinPosition != null)
@@ -33,7 +32,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_NotSunkenStitchAndNotSunkenTuckInSameRowNotAllowedMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_NotSunkenStitchAndNotSunkenTuckInSameRowNotAllowed, retry: true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NotSunkenStitchAndNotSunkenTuckInSameRowNotAllowed, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -47,7 +46,7 @@ namespace Phx.Components.Technic.Messages
         /// Only this overload accepts positions whose X is null, and it keeps each pin's state.
         /// </summary>
         public PRE_NotSunkenStitchAndNotSunkenTuckInSameRowNotAllowedMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? State)>? pinPositions)
-            : base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_NotSunkenStitchAndNotSunkenTuckInSameRowNotAllowed, retry: true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NotSunkenStitchAndNotSunkenTuckInSameRowNotAllowed, true)
         {
             DevelopmentMessage = "Die Nadelaktionen 'Nicht kulierte Masche' und 'Nicht kulierter Fang' sind in einer Reihe nicht erlaubt.";
             Context = new WeakReference<object>(context);

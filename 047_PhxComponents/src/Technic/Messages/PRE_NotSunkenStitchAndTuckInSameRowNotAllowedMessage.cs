@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
@@ -11,7 +12,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class PRE_NotSunkenStitchAndTuckInSameRowNotAllowedMessage : EvidenceMessage
 {
     public PRE_NotSunkenStitchAndTuckInSameRowNotAllowedMessage(object context, string selectionQuery, Data.Position<uint>? pinPosition) :
-        base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_NotSunkenStitchAndTuckInSameRowNotAllowed, true)
+        base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NotSunkenStitchAndTuckInSameRowNotAllowed, true)
     {
         // A null position adds no pin, so only the selection query links back.
         if (pinPosition != null)
@@ -24,7 +25,7 @@ public sealed class PRE_NotSunkenStitchAndTuckInSameRowNotAllowedMessage : Evide
     }
 
     public PRE_NotSunkenStitchAndTuckInSameRowNotAllowedMessage(object context, IEnumerable<string> selectionQueryList, Data.Position<uint> pinPosition) :
-        base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_NotSunkenStitchAndTuckInSameRowNotAllowed, true)
+        base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NotSunkenStitchAndTuckInSameRowNotAllowed, true)
     {
         // The single pin is stored with a null control data kind.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -35,7 +36,7 @@ public sealed class PRE_NotSunkenStitchAndTuckInSameRowNotAllowedMessage : Evide
     }
 
     public PRE_NotSunkenStitchAndTuckInSameRowNotAllowedMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions) :
-        base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_NotSunkenStitchAndTuckInSameRowNotAllowed, true)
+        base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NotSunkenStitchAndTuckInSameRowNotAllowed, true)
     {
         DevelopmentMessage = "Die Nadelaktionen 'Nicht kulierte Masche' und 'Fang' sind in einer Reihe nicht erlaubt.";
         Context = new WeakReference<object>(context);

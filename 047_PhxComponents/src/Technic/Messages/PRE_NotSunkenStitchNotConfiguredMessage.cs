@@ -1,7 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Messaging;
 using Phx.Extensions;
 using System;
 using System.Collections.Generic;
@@ -16,7 +15,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_NotSunkenStitchNotConfiguredMessage : EvidenceMessage
     {
         public PRE_NotSunkenStitchNotConfiguredMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_NotSunkenStitchNotConfigured, retry: true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NotSunkenStitchNotConfigured, true)
         {
             // A null position records no pin, so the message can point to the selection alone.
             if (pinPosition != null)
@@ -32,7 +31,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_NotSunkenStitchNotConfiguredMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_NotSunkenStitchNotConfigured, retry: true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NotSunkenStitchNotConfigured, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -43,7 +42,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_NotSunkenStitchNotConfiguredMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? State)>? pinPositions)
-            : base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_NotSunkenStitchNotConfigured, retry: true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NotSunkenStitchNotConfigured, true)
         {
             DevelopmentMessage = "Kein System kann gemäß Systemkonfiguration die Nadelaktion 'Nicht kulierte Masche' stricken.";
             Context = new WeakReference<object>(context);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
@@ -11,7 +12,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class PRE_NotSunkenStitchNotPossibleMessage : EvidenceMessage
 {
     public PRE_NotSunkenStitchNotPossibleMessage(object context, string selectionQuery, Data.Position<uint>? pinPosition) :
-        base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_NotSunkenStitchNotPossible, false)
+        base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NotSunkenStitchNotPossible, false)
     {
         // The position is optional. Without it, the message points back only through its selection
         // query.
@@ -25,7 +26,7 @@ public sealed class PRE_NotSunkenStitchNotPossibleMessage : EvidenceMessage
     }
 
     public PRE_NotSunkenStitchNotPossibleMessage(object context, IEnumerable<string> selectionQueryList, Data.Position<uint> pinPosition) :
-        base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_NotSunkenStitchNotPossible, false)
+        base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NotSunkenStitchNotPossible, false)
     {
         // The single pin carries a null control data kind.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -36,7 +37,7 @@ public sealed class PRE_NotSunkenStitchNotPossibleMessage : EvidenceMessage
     }
 
     public PRE_NotSunkenStitchNotPossibleMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions) :
-        base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_NotSunkenStitchNotPossible, false)
+        base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NotSunkenStitchNotPossible, false)
     {
         DevelopmentMessage = "Maschine unterstützt keine 'Nicht kuliert Masche', 'Nicht kuliert' wird daher bei Maschen entfernt.";
         Context = new WeakReference<object>(context);

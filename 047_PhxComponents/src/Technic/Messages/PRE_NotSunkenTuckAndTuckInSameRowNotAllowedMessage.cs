@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
@@ -11,7 +12,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class PRE_NotSunkenTuckAndTuckInSameRowNotAllowedMessage : EvidenceMessage
 {
     public PRE_NotSunkenTuckAndTuckInSameRowNotAllowedMessage(object context, string selectionQuery, Data.Position<uint>? pinPosition) :
-      base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_NotSunkenTuckAndTuckInSameRowNotAllowed, false)
+      base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NotSunkenTuckAndTuckInSameRowNotAllowed, false)
     {
         // A null position records no pin.
         if (pinPosition != null)
@@ -24,7 +25,7 @@ public sealed class PRE_NotSunkenTuckAndTuckInSameRowNotAllowedMessage : Evidenc
     }
 
     public PRE_NotSunkenTuckAndTuckInSameRowNotAllowedMessage(object context, IEnumerable<string> selectionQueryList, Data.Position<uint> pinPosition) :
-        base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_NotSunkenTuckAndTuckInSameRowNotAllowed, false)
+        base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NotSunkenTuckAndTuckInSameRowNotAllowed, false)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -34,7 +35,7 @@ public sealed class PRE_NotSunkenTuckAndTuckInSameRowNotAllowedMessage : Evidenc
     }
 
     public PRE_NotSunkenTuckAndTuckInSameRowNotAllowedMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions) :
-      base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_NotSunkenTuckAndTuckInSameRowNotAllowed, false)
+      base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NotSunkenTuckAndTuckInSameRowNotAllowed, false)
     {
         DevelopmentMessage = "Fang und 'nicht kulierter Fang' in einer Reihe nicht erlaubt. Fang wird daher in 'nicht kulierter Fang' gewandelt.";
         Context = new WeakReference<object>(context);

@@ -1,7 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Messaging;
 using Phx.Extensions;
 using System;
 using System.Collections.Generic;
@@ -16,7 +15,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_NotSunkenTuckNotConfiguredMessage : EvidenceMessage
     {
         public PRE_NotSunkenTuckNotConfiguredMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_NotSunkenTuckNotConfigured, retry: true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NotSunkenTuckNotConfigured, true)
         {
             // Without a position, only the selection query is recorded.
             if (pinPosition != null)
@@ -32,7 +31,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_NotSunkenTuckNotConfiguredMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_NotSunkenTuckNotConfigured, retry: true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NotSunkenTuckNotConfigured, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -45,7 +44,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_NotSunkenTuckNotConfiguredMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? State)>? pinPositions)
-            : base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_NotSunkenTuckNotConfigured, retry: true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_NotSunkenTuckNotConfigured, true)
         {
             DevelopmentMessage = "Kein System kann gemäß Systemkonfiguration die Nadelaktion 'Nicht kulierter Fang' stricken.";
             Context = new WeakReference<object>(context);

@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
         /// really overlap or that a start row is not after its end row.
         /// </summary>
         public PRE_OverlappingCyclesMessage(int Cycle1FromRow, int Cycle1ToRow, int Cycle2FromRow, int Cycle2ToRow, object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.PreCondition, CheckPreConditionsMessageKind.PRE_OverlappingCycles)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_OverlappingCycles, true)
         {
             // This call order matches the text's placeholders: {0} Cycle1FromRow, {1} Cycle1ToRow,
             // {2} Cycle2FromRow, {3} Cycle2ToRow. Keep the two in step in all three overloads.
@@ -40,7 +40,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_OverlappingCyclesMessage(int Cycle1FromRow, int Cycle1ToRow, int Cycle2FromRow, int Cycle2ToRow, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.PreCondition, CheckPreConditionsMessageKind.PRE_OverlappingCycles)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_OverlappingCycles, true)
         {
             AddParameter(nameof(Cycle1FromRow), Cycle1FromRow.ToString());
             AddParameter(nameof(Cycle1ToRow), Cycle1ToRow.ToString());
@@ -58,7 +58,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_OverlappingCyclesMessage(int Cycle1FromRow, int Cycle1ToRow, int Cycle2FromRow, int Cycle2ToRow, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.PreCondition, CheckPreConditionsMessageKind.PRE_OverlappingCycles)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_OverlappingCycles, true)
         {
             AddParameter(nameof(Cycle1FromRow), Cycle1FromRow.ToString());
             AddParameter(nameof(Cycle1ToRow), Cycle1ToRow.ToString());

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -14,7 +15,7 @@ namespace Phx.Components.Technic.Messages
         public int NeedleCount { get; private set; }
 
         public PRE_PatternConflictsWithNeedleBedWidthMessage(int NeedleCount, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_PatternConflictsWithNeedleBedWidth, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_PatternConflictsWithNeedleBedWidth, true)
         {
             // The count is stored both as a string parameter named NeedleCount and as the typed
             // property below.
@@ -28,7 +29,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_PatternConflictsWithNeedleBedWidthMessage(int NeedleCount, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_PatternConflictsWithNeedleBedWidth, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_PatternConflictsWithNeedleBedWidth, true)
         {
             AddParameter(nameof(NeedleCount), NeedleCount.ToString());
             this.NeedleCount = NeedleCount;

@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
         ///Constructing the message for check preconditions in case of PRE_PlatingColorsWithSameEngagingWidth.
         ///</summary>
         ///<param name="pinPosition">positionX, positionY</param>
-        public PRE_PlatingColorsWithSameEngagingWidthMessage(string PlatingColors, Position<uint> pinPosition) : base(EvidenceMessageKind.TemporaryError, CheckPreConditionsMessageKind.PRE_PlatingColorsWithSameEngagingWidth, false)
+        public PRE_PlatingColorsWithSameEngagingWidthMessage(string PlatingColors, Position<uint> pinPosition) : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_PlatingColorsWithSameEngagingWidth, false)
         {
             // PlatingColors must be non-null, because calling ToString on null throws
             // NullReferenceException here. It is the only parameter, so it alone fills {0} in the
@@ -31,7 +31,7 @@ namespace Phx.Components.Technic.Messages
         ///Constructing the message for check preconditions in case of PRE_PlatingColorsWithSameEngagingWidth.
         ///</summary>
         ///<param name="pinPositions">list of (positionX, positionY)</param>
-        public PRE_PlatingColorsWithSameEngagingWidthMessage(string PlatingColors, IEnumerable<(uint? posx, uint posy, Data.PatternData.State.ControlDataKind? controlKind)> pinPositions) : base(EvidenceMessageKind.TemporaryError, CheckPreConditionsMessageKind.PRE_PlatingColorsWithSameEngagingWidth, false)
+        public PRE_PlatingColorsWithSameEngagingWidthMessage(string PlatingColors, IEnumerable<(uint? posx, uint posy, Data.PatternData.State.ControlDataKind? controlKind)> pinPositions) : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_PlatingColorsWithSameEngagingWidth, false)
         {
             AddParameter("PlatingColors", PlatingColors.ToString() );
             this.PlatingColors = PlatingColors;

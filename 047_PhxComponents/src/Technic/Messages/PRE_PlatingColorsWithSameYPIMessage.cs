@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
         ///Constructing the message for check preconditions in case of PRE_PlatingColorsWithSameYPI.
         ///</summary>
         ///<param name="pinPosition">positionX, positionY</param>
-        public PRE_PlatingColorsWithSameYPIMessage(string PlatingColors, Position<uint> pinPosition) : base(EvidenceMessageKind.TemporaryError, CheckPreConditionsMessageKind.PRE_PlatingColorsWithSameYPI, false)
+        public PRE_PlatingColorsWithSameYPIMessage(string PlatingColors, Position<uint> pinPosition) : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_PlatingColorsWithSameYPI, false)
         {
             // PlatingColors must not be null, since ToString on a null string throws
             // NullReferenceException before anything is recorded. The value fills {0} in the
@@ -31,7 +31,7 @@ namespace Phx.Components.Technic.Messages
         ///Constructing the message for check preconditions in case of PRE_PlatingColorsWithSameYPI.
         ///</summary>
         ///<param name="pinPositions">list of (positionX, positionY)</param>
-        public PRE_PlatingColorsWithSameYPIMessage(string PlatingColors, IEnumerable<(uint? posx, uint posy, Data.PatternData.State.ControlDataKind? controlKind)> pinPositions) : base(EvidenceMessageKind.TemporaryError, CheckPreConditionsMessageKind.PRE_PlatingColorsWithSameYPI, false)
+        public PRE_PlatingColorsWithSameYPIMessage(string PlatingColors, IEnumerable<(uint? posx, uint posy, Data.PatternData.State.ControlDataKind? controlKind)> pinPositions) : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_PlatingColorsWithSameYPI, false)
         {
             AddParameter("PlatingColors", PlatingColors.ToString() );
             this.PlatingColors = PlatingColors;

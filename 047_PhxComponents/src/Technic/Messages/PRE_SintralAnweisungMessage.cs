@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Events;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 
@@ -16,7 +15,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_SintralAnweisungMessage : EvidenceMessage
     {
         public PRE_SintralAnweisungMessage(object context, String selectionQuery, Position<UInt32>? pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_SintralAnweisung, false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_SintralAnweisung, false)
         {
             // Without a position the message still carries its selection query but points to no
             // pin.
@@ -33,7 +32,7 @@ namespace Phx.Components.Technic.Messages
         /// query in the list.
         /// </summary>
         public PRE_SintralAnweisungMessage(object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_SintralAnweisung, false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_SintralAnweisung, false)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -43,7 +42,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_SintralAnweisungMessage(object context, IEnumerable<String> selectionQueryList, IEnumerable<(UInt32?, UInt32, ControlDataKind?)>? pinPositions)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_SintralAnweisung, false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_SintralAnweisung, false)
         {
             DevelopmentMessage = "Bei den Sintral-Anweisungen steht bei Ausführung undefiniert.";
             // Weak reference: the message must not extend the lifetime of the pattern object it

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Events;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 
@@ -16,7 +15,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_SintralFunktionMessage : EvidenceMessage
     {
         public PRE_SintralFunktionMessage(object context, String selectionQuery, Position<UInt32>? pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_SintralFunktion, false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_SintralFunktion, false)
         {
             // A null position adds no pin, so the message can carry a selection query with no pin
             // back-reference.
@@ -31,7 +30,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_SintralFunktionMessage(object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_SintralFunktion, false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_SintralFunktion, false)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -45,7 +44,7 @@ namespace Phx.Components.Technic.Messages
         /// overloads, which always store a null kind.
         /// </summary>
         public PRE_SintralFunktionMessage(object context, IEnumerable<String> selectionQueryList, IEnumerable<(UInt32?, UInt32, ControlDataKind?)>? pinPositions)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_SintralFunktion, false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_SintralFunktion, false)
         {
             DevelopmentMessage = "Bei der Sintral-Funktion steht bei Ausführung undefiniert.";
             Context = new WeakReference<Object>(context);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -12,7 +13,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_SystemCountMessage : EvidenceMessage
     {
         public PRE_SystemCountMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_SystemCount, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_SystemCount, true)
         {
             // A null position skips the pin, but the query is still recorded.
             if (pinPosition != null)
@@ -25,7 +26,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_SystemCountMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_SystemCount, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_SystemCount, true)
         {
             // Always records a single pin with a null kind.
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -36,7 +37,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_SystemCountMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_SystemCount, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_SystemCount, true)
         {
             this.DevelopmentMessage = "System not available";
             this.Context = new WeakReference<object>(context);

@@ -18,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         /// A null position adds no pin, but the selection query is still recorded.
         /// </summary>
         public PRE_ThreadDeliverYarnfeederAndSplitStitchMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.ErrorBlockTop, CheckPreConditionsMessageKind.PRE_ThreadDeliverYarnfeederAndSplitStitch, false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_ThreadDeliverYarnfeederAndSplitStitch, false)
         {
             // A plain position has no control kind, so null goes in the third slot.
             if (pinPosition != null) this.BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -29,7 +29,7 @@ namespace Phx.Components.Technic.Messages
             this.BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public PRE_ThreadDeliverYarnfeederAndSplitStitchMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.ErrorBlockTop, CheckPreConditionsMessageKind.PRE_ThreadDeliverYarnfeederAndSplitStitch, false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_ThreadDeliverYarnfeederAndSplitStitch, false)
         {
             // This overload always adds exactly one pin, whatever the length of the selection
             // list.
@@ -41,7 +41,7 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(this.BackReferenceStateSelections.SelectionQueries.Add);
         }
         public PRE_ThreadDeliverYarnfeederAndSplitStitchMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? CtlTopIdx, uint UntIdx, ControlDataKind? CtlKind)>? pinPositions)
-            : base(EvidenceMessageKind.ErrorBlockTop, CheckPreConditionsMessageKind.PRE_ThreadDeliverYarnfeederAndSplitStitch, false)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_ThreadDeliverYarnfeederAndSplitStitch, false)
         {
             DevelopmentMessage = "Mit vorlaufendem Q-Fadenführer kann keine Split-Masche erzeugt werden.";
             Context = new(context);

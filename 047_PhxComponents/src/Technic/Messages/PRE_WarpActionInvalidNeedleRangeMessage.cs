@@ -17,7 +17,7 @@ namespace Phx.Components.Technic.Messages
         /// With a null position, only the selection query tells the user where the problem is.
         /// </summary>
         public PRE_WarpActionInvalidNeedleRangeMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.ErrorBlockTop, CheckPreConditionsMessageKind.PRE_WarpActionInvalidNeedleRange, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpActionInvalidNeedleRange, true)
         {
             // The control kind stays null for positions built from a plain X/Y point.
             if (pinPosition != null) this.BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -28,7 +28,7 @@ namespace Phx.Components.Technic.Messages
             this.BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public PRE_WarpActionInvalidNeedleRangeMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.ErrorBlockTop, CheckPreConditionsMessageKind.PRE_WarpActionInvalidNeedleRange, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpActionInvalidNeedleRange, true)
         {
             // Pins are added before selections in this overload. Nothing here depends on that
             // order.
@@ -40,7 +40,7 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(this.BackReferenceStateSelections.SelectionQueries.Add);
         }
         public PRE_WarpActionInvalidNeedleRangeMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? CtlTopIdx, uint UntIdx, ControlDataKind? CtlKind)>? pinPositions)
-            : base(EvidenceMessageKind.ErrorBlockTop, CheckPreConditionsMessageKind.PRE_WarpActionInvalidNeedleRange, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpActionInvalidNeedleRange, true)
         {
             DevelopmentMessage = "Die Breite des Kett-Bereich stimmt nicht mit der Breite des Kett-Fadenführers überein.";
             Context = new(context);

@@ -17,7 +17,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pinPosition adds no pin, but the single selection query is still recorded.
         /// </summary>
         public PRE_WarpActionWithAutomaticYcMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.ErrorBlockTop, CheckPreConditionsMessageKind.PRE_WarpActionWithAutomaticYc, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpActionWithAutomaticYc, true)
         {
             // A single position has no control kind, so the third tuple element is always null.
             if (pinPosition != null) this.BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -31,7 +31,7 @@ namespace Phx.Components.Technic.Messages
         /// Because the position is not nullable here, exactly one pin is always added.
         /// </summary>
         public PRE_WarpActionWithAutomaticYcMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.ErrorBlockTop, CheckPreConditionsMessageKind.PRE_WarpActionWithAutomaticYc, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpActionWithAutomaticYc, true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -41,7 +41,7 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(this.BackReferenceStateSelections.SelectionQueries.Add);
         }
         public PRE_WarpActionWithAutomaticYcMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? CtlTopIdx, uint UntIdx, ControlDataKind? CtlKind)>? pinPositions)
-            : base(EvidenceMessageKind.ErrorBlockTop, CheckPreConditionsMessageKind.PRE_WarpActionWithAutomaticYc, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpActionWithAutomaticYc, true)
         {
             DevelopmentMessage = "Kett-Bewegung ohne definierten Fdf-Typ gefunden.";
             Context = new(context);

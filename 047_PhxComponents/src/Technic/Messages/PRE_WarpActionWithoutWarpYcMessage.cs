@@ -17,7 +17,7 @@ namespace Phx.Components.Technic.Messages
         /// A missing position skips the pin but never the selection query.
         /// </summary>
         public PRE_WarpActionWithoutWarpYcMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.ErrorBlockTop, CheckPreConditionsMessageKind.PRE_WarpActionWithoutWarpYc, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpActionWithoutWarpYc, true)
         {
             // Control kind is null because a plain position does not carry one.
             if (pinPosition != null) this.BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -28,7 +28,7 @@ namespace Phx.Components.Technic.Messages
             this.BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public PRE_WarpActionWithoutWarpYcMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.ErrorBlockTop, CheckPreConditionsMessageKind.PRE_WarpActionWithoutWarpYc, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpActionWithoutWarpYc, true)
         {
             // One pin is always added here. An empty selection list still yields a message with
             // that pin.
@@ -40,7 +40,7 @@ namespace Phx.Components.Technic.Messages
             selectionQueryList.ForEach(this.BackReferenceStateSelections.SelectionQueries.Add);
         }
         public PRE_WarpActionWithoutWarpYcMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? CtlTopIdx, uint UntIdx, ControlDataKind? CtlKind)>? pinPositions)
-            : base(EvidenceMessageKind.ErrorBlockTop, CheckPreConditionsMessageKind.PRE_WarpActionWithoutWarpYc, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpActionWithoutWarpYc, true)
         {
             DevelopmentMessage = "Kett-Bewegung ohne zulässigen Kett-Fadenführer gefunden";
             Context = new(context);

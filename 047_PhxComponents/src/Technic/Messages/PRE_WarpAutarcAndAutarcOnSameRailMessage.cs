@@ -4,9 +4,7 @@ using System.Windows;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Messaging;
 using Phx.Extensions;
-using Phx.Properties;
 
 namespace Phx.Components.Technic.Messages
 {
@@ -17,7 +15,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_WarpAutarcAndAutarcOnSameRailMessage : EvidenceMessage
     {
         public PRE_WarpAutarcAndAutarcOnSameRailMessage(byte Track1, byte Track2, byte Rail, object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_WarpAutarcAndAutarcOnSameRail, retry: true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpAutarcAndAutarcOnSameRail, true)
         {
             // Parameters are added as Track1, Track2, Rail, the same order as placeholders {0},
             // {1} and {2}. Each byte prints as a decimal from 0 to 255; for example, Rail 3 gives
@@ -42,7 +40,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WarpAutarcAndAutarcOnSameRailMessage(byte Track1, byte Track2, byte Rail, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_WarpAutarcAndAutarcOnSameRail, retry: true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpAutarcAndAutarcOnSameRail, true)
         {
             AddParameter("Track1", Track1.ToString());
             AddParameter("Track2", Track2.ToString());
@@ -60,7 +58,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WarpAutarcAndAutarcOnSameRailMessage(byte Track1, byte Track2, byte Rail, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? State)>? pinPositions)
-            : base(EvidenceMessageKind.Technical, CheckPreConditionsMessageKind.PRE_WarpAutarcAndAutarcOnSameRail, retry: true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpAutarcAndAutarcOnSameRail, true)
         {
             AddParameter("Track1", Track1.ToString());
             AddParameter("Track2", Track2.ToString());

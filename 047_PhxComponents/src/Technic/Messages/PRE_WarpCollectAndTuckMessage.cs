@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
         public PRE_WarpCollectAndTuckMessage(
             object context,
             string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_WarpCollectAndTuck, isUsedInHighestEvidenceComputation: true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpCollectAndTuck, true)
         {
             // Without a position, the message points only to the selection query.
             if (pinPosition.HasValue)
@@ -41,7 +41,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_WarpCollectAndTuck, isUsedInHighestEvidenceComputation: true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpCollectAndTuck, true)
         {
             this.BackReferencePins.PinPositions.Add(
                 (
@@ -63,7 +63,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             IEnumerable<string> selectionQueryList,
             IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_WarpCollectAndTuck, isUsedInHighestEvidenceComputation: true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpCollectAndTuck, true)
         {
             this.DevelopmentMessage = "Die Nadelaktionen 'Fang' und 'stehengelassene Nadeln Einsammeln mit Fang in Fanghöhe' erfordern unterschiedliche Stricksysteme.";
             this.Context = new(context);

@@ -21,7 +21,7 @@ namespace Phx.Components.Technic.Messages
         #region Constructor
 
         public PRE_WarpDifferentWarpActionInRowMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Plain2DLevel5, CheckPreConditionsMessageKind.PRE_WarpDifferentWarpActionInRow, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpDifferentWarpActionInRow, true)
         {
             // Without a position the message has no pin, though the selection query is still
             // attached.
@@ -36,7 +36,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WarpDifferentWarpActionInRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Plain2DLevel5, CheckPreConditionsMessageKind.PRE_WarpDifferentWarpActionInRow, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpDifferentWarpActionInRow, true)
         {
             // One pin is always added. For example, (8, 2) becomes (8, 2, null).
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default(ControlDataKind?)));
@@ -48,7 +48,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WarpDifferentWarpActionInRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.Plain2DLevel5, CheckPreConditionsMessageKind.PRE_WarpDifferentWarpActionInRow, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpDifferentWarpActionInRow, true)
         {
             DevelopmentMessage = "Unterschiedliche Kett-Aktionen in einer Reihe gefunden.";
 

@@ -21,7 +21,7 @@ namespace Phx.Components.Technic.Messages
         #region Constructor
 
         public PRE_WarpNoCollectMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Plain2DLevel5, CheckPreConditionsMessageKind.PRE_WarpNoCollect, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpNoCollect, true)
         {
             // The pin is optional: null skips it, and the query is still added.
             if ( pinPosition != null ) {
@@ -35,7 +35,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WarpNoCollectMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Plain2DLevel5, CheckPreConditionsMessageKind.PRE_WarpNoCollect, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpNoCollect, true)
         {
             // Always one pin, with the kind left null.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default(ControlDataKind?)));
@@ -47,7 +47,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WarpNoCollectMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.Plain2DLevel5, CheckPreConditionsMessageKind.PRE_WarpNoCollect, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpNoCollect, true)
         {
             DevelopmentMessage = "Im System S1 müssen alle Nadeln eingesammelt werden, die mit System S3 vor der Kett-Aktion ausgetrieben wurden.";
 

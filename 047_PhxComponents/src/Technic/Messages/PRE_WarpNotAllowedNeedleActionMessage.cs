@@ -20,7 +20,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQuery">Query to find items. See <see cref="PatternAccess"/> for a list of supported queries.</param>
         /// <param name="pinPosition">The optionally position of Pin node.</param>
         public PRE_WarpNotAllowedNeedleActionMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-              : base(EvidenceMessageKind.RuleCanceled, CheckPreConditionsMessageKind.PRE_WarpNotAllowedNeedleAction, true)
+              : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpNotAllowedNeedleAction, true)
         {
             // This type passes true as the third base argument in all constructors, as do the
             // plating colour and invalid-action error messages. Without a pin, only the selection
@@ -45,7 +45,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">Query to find items. See <see cref="PatternAccess"/> for a list of supported queries.</param>
         /// <param name="pinPosition">The position of Pin node.</param>
         public PRE_WarpNotAllowedNeedleActionMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-              : base(EvidenceMessageKind.RuleCanceled, CheckPreConditionsMessageKind.PRE_WarpNotAllowedNeedleAction, true)
+              : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpNotAllowedNeedleAction, true)
         {
             // Here the pin cannot be omitted, so exactly one pin entry is added.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -61,7 +61,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="selectionQueryList">Query to find items. See <see cref="PatternAccess"/> for a list of supported queries.</param>
         /// <param name="pinPositions">The optional positions of Pin nodes.</param>
         public PRE_WarpNotAllowedNeedleActionMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlData)>? pinPositions)
-              : base(EvidenceMessageKind.RuleCanceled, CheckPreConditionsMessageKind.PRE_WarpNotAllowedNeedleAction, true)
+              : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpNotAllowedNeedleAction, true)
         {
             DevelopmentMessage = "Werden Nadeln auf Fanghöhe ausgetrieben, die auf Fanghöhe stehen bleiben ist ein gleichzeitiges Stricken mit Fang nicht möglich.";
             Context = new WeakReference<object>(context);

@@ -21,7 +21,7 @@ namespace Phx.Components.Technic.Messages
         #region Constructor
 
         public PRE_WarpWrongPreparedSystemMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Plain2DLevel5, CheckPreConditionsMessageKind.PRE_WarpWrongPreparedSystem, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpWrongPreparedSystem, true)
         {
             // A missing position leaves the message without a pin; the query is added either way.
             if ( pinPosition != null ) {
@@ -35,7 +35,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WarpWrongPreparedSystemMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Plain2DLevel5, CheckPreConditionsMessageKind.PRE_WarpWrongPreparedSystem, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpWrongPreparedSystem, true)
         {
             // Always one pin. For example, (12, 4) is stored as (12, 4, null).
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default(ControlDataKind?)));
@@ -47,7 +47,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WarpWrongPreparedSystemMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.Plain2DLevel5, CheckPreConditionsMessageKind.PRE_WarpWrongPreparedSystem, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpWrongPreparedSystem, true)
         {
             DevelopmentMessage = "Nur mit System S3 dürfen die Nadeln für eine Kett-Aktion vorbereitet werden.";
 

@@ -21,7 +21,7 @@ namespace Phx.Components.Technic.Messages
         #region Constructor
 
         public PRE_WarpWrongSystemWithNoNeedleActionMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Plain2DLevel5, CheckPreConditionsMessageKind.PRE_WarpWrongSystemWithNoNeedleAction, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpWrongSystemWithNoNeedleAction, true)
         {
             // A null pin position means no pin is attached; the single selection query is still
             // stored.
@@ -37,7 +37,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WarpWrongSystemWithNoNeedleActionMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Plain2DLevel5, CheckPreConditionsMessageKind.PRE_WarpWrongSystemWithNoNeedleAction, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpWrongSystemWithNoNeedleAction, true)
         {
             // This overload cannot omit the pin: one entry is always added, with a null
             // ControlDataKind.
@@ -50,7 +50,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WarpWrongSystemWithNoNeedleActionMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.Plain2DLevel5, CheckPreConditionsMessageKind.PRE_WarpWrongSystemWithNoNeedleAction, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpWrongSystemWithNoNeedleAction, true)
         {
             DevelopmentMessage = "Bei einer Kett-Aktion ohne Nadelaktion muss in der Steuerspalte 'System' der Wert 'Y' ohne Überfahrweg verwendet werden.";
 
@@ -76,7 +76,7 @@ namespace Phx.Components.Technic.Messages
         #region Constructor
 
         public PRE_WarpWrongDirectionWithNoNeedleActionMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Plain2DLevel5, CheckPreConditionsMessageKind.PRE_WarpWrongDirectionWithNoNeedleAction, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpWrongDirectionWithNoNeedleAction, true)
         {
             // A null position adds no pin, but the selection query is recorded regardless.
             if ( pinPosition != null ) {
@@ -90,7 +90,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WarpWrongDirectionWithNoNeedleActionMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Plain2DLevel5, CheckPreConditionsMessageKind.PRE_WarpWrongDirectionWithNoNeedleAction, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpWrongDirectionWithNoNeedleAction, true)
         {
             // Always exactly one pin, with a null kind. For example, (5, 0) becomes (5, 0, null).
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default(ControlDataKind?)));
@@ -102,7 +102,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WarpWrongDirectionWithNoNeedleActionMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.Plain2DLevel5, CheckPreConditionsMessageKind.PRE_WarpWrongDirectionWithNoNeedleAction, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpWrongDirectionWithNoNeedleAction, true)
         {
             DevelopmentMessage = "Bei einer Kett-Aktion ohne Nadelaktion muss in der Steuerspalte 'Schlittenrichtung' der Wert 'Y- Fadenführer in Strickposition' eintragen werden.";
 

@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_WarpYcTypeOnRailNotAllowedMessage : EvidenceMessage
     {
         public PRE_WarpYcTypeOnRailNotAllowedMessage(byte Track, byte Rail, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.ErrorBlockTop, CheckPreConditionsMessageKind.PRE_WarpYcTypeOnRailNotAllowed, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpYcTypeOnRailNotAllowed, true)
         {
             // Track is added before Rail. Keep that order in line with {0} and {1} in the
             // development text.
@@ -33,7 +33,7 @@ namespace Phx.Components.Technic.Messages
         /// problem.
         /// </summary>
         public PRE_WarpYcTypeOnRailNotAllowedMessage(byte Track, byte Rail, IEnumerable<(uint? CtlTopIdx, uint UntIdx, ControlDataKind? CtlKind)>? pinPositions)
-            : base(EvidenceMessageKind.ErrorBlockTop, CheckPreConditionsMessageKind.PRE_WarpYcTypeOnRailNotAllowed, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WarpYcTypeOnRailNotAllowed, true)
         {
             this.AddParameter("Track", Track.ToString());
             this.AddParameter("Rail", Rail.ToString());

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
@@ -13,7 +14,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_WrongColorAssignmentPlatingOrMultisystemMessage : EvidenceMessage
     {
         public PRE_WrongColorAssignmentPlatingOrMultisystemMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_WrongColorAssignmentPlatingOrMultisystem, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WrongColorAssignmentPlatingOrMultisystem, true)
         {
             // A null position adds no pin, but the selection query is still recorded.
             if (pinPosition != null)
@@ -27,7 +28,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WrongColorAssignmentPlatingOrMultisystemMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_WrongColorAssignmentPlatingOrMultisystem, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WrongColorAssignmentPlatingOrMultisystem, true)
         {
             // This overload always records exactly one pin, with no control data kind.
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -38,7 +39,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WrongColorAssignmentPlatingOrMultisystemMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_WrongColorAssignmentPlatingOrMultisystem, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_WrongColorAssignmentPlatingOrMultisystem, true)
         {
             this.DevelopmentMessage = "Invalid plating or multisystem color. At least one of the assigned colors is not valid or there is not assigned color";
             this.Context = new WeakReference<object>(context);

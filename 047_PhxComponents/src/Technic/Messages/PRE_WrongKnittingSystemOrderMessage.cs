@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_WrongKnittingSystemOrderMessage : EvidenceMessage
     {
         public PRE_WrongKnittingSystemOrderMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.PRE_StateError,
+            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
                    CheckPreConditionsMessageKind.PRE_WrongKnittingSystemOrder, true)
         {
             // A null position adds no pin, so only the selection query identifies the fault.
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WrongKnittingSystemOrderMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.PRE_StateError,
+            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
                    CheckPreConditionsMessageKind.PRE_WrongKnittingSystemOrder, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -37,7 +37,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WrongKnittingSystemOrderMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PinX, uint PinY, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.PRE_StateError,
+            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
                    CheckPreConditionsMessageKind.PRE_WrongKnittingSystemOrder, true)
         {
             DevelopmentMessage = "Knitting-System's are not in order";

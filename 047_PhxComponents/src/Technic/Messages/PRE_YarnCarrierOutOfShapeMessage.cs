@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
         /// as typed properties. Keep both in step.
         /// </summary>
         public PRE_YarnCarrierOutOfShapeMessage(int RowNumber, ushort YarnCarrier, ushort ColorPosNeedle, object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.PreCondition, CheckPreConditionsMessageKind.PRE_YarnCarrierOutOfShape)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_YarnCarrierOutOfShape, true)
         {
             // The keys come from nameof on the parameters, which share the property names.
             // Renaming a parameter therefore renames its key.
@@ -39,7 +39,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_YarnCarrierOutOfShapeMessage(int RowNumber, ushort YarnCarrier, ushort ColorPosNeedle, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.PreCondition, CheckPreConditionsMessageKind.PRE_YarnCarrierOutOfShape)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_YarnCarrierOutOfShape, true)
         {
             AddParameter(nameof(RowNumber), RowNumber.ToString());
             AddParameter(nameof(YarnCarrier), YarnCarrier.ToString());
@@ -55,7 +55,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_YarnCarrierOutOfShapeMessage(int RowNumber, ushort YarnCarrier, ushort ColorPosNeedle, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.PreCondition, CheckPreConditionsMessageKind.PRE_YarnCarrierOutOfShape)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_YarnCarrierOutOfShape, true)
         {
             AddParameter(nameof(RowNumber), RowNumber.ToString());
             AddParameter(nameof(YarnCarrier), YarnCarrier.ToString());

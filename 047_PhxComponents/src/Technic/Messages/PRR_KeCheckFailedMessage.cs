@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
         /// <summary>
         /// Creates new instance of <see cref="PRR_KeCheckFailedMessage"/>.
         /// </summary>
-        public PRR_KeCheckFailedMessage(string keName, object context, string selectionQuery, Position<uint>? pinPosition) : base(ProcessUnitProtectionRowsMessageKind.PRR_KeCheckFailed)
+        public PRR_KeCheckFailedMessage(string keName, object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.PRR,ProcessUnitProtectionRowsMessageKind.PRR_KeCheckFailed, true)
         {
             // The parameter is registered under the name "keName" and fills the {0} placeholder of
             // DevelopmentMessage. A null keName throws here, before any state is set.
@@ -42,7 +42,7 @@ namespace Phx.Components.Technic.Messages
         /// Creates new instance of <see cref="PRR_KeCheckFailedMessage"/>.
         /// </summary>
         public PRR_KeCheckFailedMessage(string keName, object context,
-       IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(ProcessUnitProtectionRowsMessageKind.PRR_KeCheckFailed)
+       IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.PRR,ProcessUnitProtectionRowsMessageKind.PRR_KeCheckFailed, true)
         {
             AddParameter(nameof(keName), keName.ToString());
             this.keName = keName;
@@ -62,7 +62,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         public PRR_KeCheckFailedMessage(string keName, object context,
         IEnumerable<string> selectionQueryList,
-        IEnumerable<(uint? X, uint Y, ControlDataKind? Mode)>? pinPositions) : base(ProcessUnitProtectionRowsMessageKind.PRR_KeCheckFailed)
+        IEnumerable<(uint? X, uint Y, ControlDataKind? Mode)>? pinPositions) : base(EvidenceMessageKind.PRR,ProcessUnitProtectionRowsMessageKind.PRR_KeCheckFailed, true)
         {
             AddParameter(nameof(keName), keName.ToString());
             this.keName = keName;

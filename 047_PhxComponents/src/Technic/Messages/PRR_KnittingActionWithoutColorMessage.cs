@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
         /// <summary>
         /// Creates new instance of <see cref="PRR_KnittingActionWithoutColorMessage"/>.
         /// </summary>
-        public PRR_KnittingActionWithoutColorMessage(string Module, Position<uint> pinPosition) : base(ProcessUnitProtectionRowsMessageKind.PRR_KnittingActionWithoutColor)
+        public PRR_KnittingActionWithoutColorMessage(string Module, Position<uint> pinPosition) : base(EvidenceMessageKind.PRR,ProcessUnitProtectionRowsMessageKind.PRR_KnittingActionWithoutColor, true)
         {
             // The parameter under the name "Module" fills {0}. A null value throws before the
             // message has any state.
@@ -28,7 +28,7 @@ namespace Phx.Components.Technic.Messages
         /// Creates new instance of <see cref="PRR_KnittingActionWithoutColorMessage"/>.
         /// </summary>
         public PRR_KnittingActionWithoutColorMessage(string Module,
-                   IEnumerable<(uint? X, uint Y, ControlDataKind? Mode)>? pinPositions) : base(ProcessUnitProtectionRowsMessageKind.PRR_KnittingActionWithoutColor)
+                   IEnumerable<(uint? X, uint Y, ControlDataKind? Mode)>? pinPositions) : base(EvidenceMessageKind.PRR,ProcessUnitProtectionRowsMessageKind.PRR_KnittingActionWithoutColor, true)
         {
             AddParameter(nameof(Module), Module.ToString());
             this.Module = Module;

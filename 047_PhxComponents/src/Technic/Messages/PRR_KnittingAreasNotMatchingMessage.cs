@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
         /// <summary>
         /// Creates new instance of <see cref="PRR_KnittingAreasNotMatchingMessage"/>.
         /// </summary>
-        public PRR_KnittingAreasNotMatchingMessage(string Module, Position<uint> pinPosition) : base(ProcessUnitProtectionRowsMessageKind.PRR_KnittingAreasNotMatching)
+        public PRR_KnittingAreasNotMatchingMessage(string Module, Position<uint> pinPosition) : base(EvidenceMessageKind.PRR,ProcessUnitProtectionRowsMessageKind.PRR_KnittingAreasNotMatching, true)
         {
             // Registers "Module" as the value for {0} in DevelopmentMessage. A null Module throws
             // here, so no message is created.
@@ -28,7 +28,7 @@ namespace Phx.Components.Technic.Messages
         /// Creates new instance of <see cref="PRR_KnittingAreasNotMatchingMessage"/>.
         /// </summary>
         public PRR_KnittingAreasNotMatchingMessage(string Module,
-                   IEnumerable<(uint? X, uint Y, ControlDataKind? Mode)>? pinPositions) : base(ProcessUnitProtectionRowsMessageKind.PRR_KnittingAreasNotMatching)
+                   IEnumerable<(uint? X, uint Y, ControlDataKind? Mode)>? pinPositions) : base(EvidenceMessageKind.PRR,ProcessUnitProtectionRowsMessageKind.PRR_KnittingAreasNotMatching, true)
         {
             AddParameter(nameof(Module), Module.ToString());
             this.Module = Module;

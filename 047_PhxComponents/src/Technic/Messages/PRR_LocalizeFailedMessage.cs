@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
         /// <summary>
         /// Creates new instance of <see cref="PRR_LocalizeFailedMessage"/>.
         /// </summary>
-        public PRR_LocalizeFailedMessage(string Module, Position<uint> pinPosition) : base(ProcessUnitProtectionRowsMessageKind.PRR_LocalizeFailed)
+        public PRR_LocalizeFailedMessage(string Module, Position<uint> pinPosition) : base(EvidenceMessageKind.PRR,ProcessUnitProtectionRowsMessageKind.PRR_LocalizeFailed, true)
         {
             // The parameter name "Module" must match what the message display expects for {0}. A
             // null value throws here.
@@ -28,7 +28,7 @@ namespace Phx.Components.Technic.Messages
         /// Creates new instance of <see cref="PRR_LocalizeFailedMessage"/>.
         /// </summary>
         public PRR_LocalizeFailedMessage(string Module,
-                   IEnumerable<(uint? X, uint Y, ControlDataKind? Mode)>? pinPositions) : base(ProcessUnitProtectionRowsMessageKind.PRR_LocalizeFailed)
+                   IEnumerable<(uint? X, uint Y, ControlDataKind? Mode)>? pinPositions) : base(EvidenceMessageKind.PRR,ProcessUnitProtectionRowsMessageKind.PRR_LocalizeFailed, true)
         {
             AddParameter(nameof(Module), Module.ToString());
             this.Module = Module;

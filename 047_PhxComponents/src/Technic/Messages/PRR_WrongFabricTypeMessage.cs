@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
         /// <summary>
         /// Creates new instance of <see cref="PRR_WrongFabricTypeMessage"/>.
         /// </summary>
-        public PRR_WrongFabricTypeMessage(string Module, Position<uint> pinPosition) : base(ProcessUnitProtectionRowsMessageKind.PRR_WrongFabricType)
+        public PRR_WrongFabricTypeMessage(string Module, Position<uint> pinPosition) : base(EvidenceMessageKind.PRR,ProcessUnitProtectionRowsMessageKind.PRR_WrongFabricType, true)
         {
             // Registered under the name "Module", which fills {0}. A null Module throws before any
             // pin is added.
@@ -28,7 +28,7 @@ namespace Phx.Components.Technic.Messages
         /// Creates new instance of <see cref="PRR_WrongFabricTypeMessage"/>.
         /// </summary>
         public PRR_WrongFabricTypeMessage(string Module,
-               IEnumerable<(uint? X, uint Y, ControlDataKind? Mode)>? pinPositions) : base(ProcessUnitProtectionRowsMessageKind.PRR_WrongFabricType)
+               IEnumerable<(uint? X, uint Y, ControlDataKind? Mode)>? pinPositions) : base(EvidenceMessageKind.PRR,ProcessUnitProtectionRowsMessageKind.PRR_WrongFabricType, true)
         {
             AddParameter(nameof(Module), Module.ToString());
             this.Module = Module;

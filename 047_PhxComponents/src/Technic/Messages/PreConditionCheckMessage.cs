@@ -4,7 +4,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
-using Dalranix.Cps.TranslationMemory;
 
 namespace Phx.Components.Technic.Messages
 {
@@ -18,7 +17,7 @@ namespace Phx.Components.Technic.Messages
         /// carries none.
         /// </summary>
         public PRE_ClampEnabledAfterKnitInConflictMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_ClampEnabledAfterKnitInConflict, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_ClampEnabledAfterKnitInConflict, true)
         {
             // The cast widens X to uint? so the position fits the pin tuple, whose x slot is
             // nullable.
@@ -30,7 +29,7 @@ namespace Phx.Components.Technic.Messages
         /// Takes pins that already carry their own control kind and adds each one as given.
         /// </summary>
         public PRE_ClampEnabledAfterKnitInConflictMessage(IEnumerable<(uint? x, uint y, ControlDataKind? controlKind)> pinPositions)
-        : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_ClampEnabledAfterKnitInConflict, true)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_ClampEnabledAfterKnitInConflict, true)
         {
             if (pinPositions != null)
             {
@@ -58,7 +57,7 @@ namespace Phx.Components.Technic.Messages
         /// the state selection.
         /// </summary>
         public PRE_YcClampConflictMachineMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_YcClampConflictMachine, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_YcClampConflictMachine, true)
         {
             if (pinPosition != null)
             {
@@ -76,7 +75,7 @@ namespace Phx.Components.Technic.Messages
         /// Unlike the first overload, the pin is required here.
         /// </summary>
         public PRE_YcClampConflictMachineMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_YcClampConflictMachine, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_YcClampConflictMachine, true)
         {
             BackReferencePins.PinPositions.Add(((uint?)pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Fadenführer fährt in die Klemme obwohl Klemmen deaktiviert ist.";
@@ -89,7 +88,7 @@ namespace Phx.Components.Technic.Messages
         /// still yields a complete message with no pins.
         /// </summary>
         public PRE_YcClampConflictMachineMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlKind)> pinPositions)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_YcClampConflictMachine, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_YcClampConflictMachine, true)
         {
             DevelopmentMessage = "Fadenführer fährt in die Klemme obwohl Klemmen deaktiviert ist.";
             Context = new System.WeakReference<object>(context);
@@ -113,7 +112,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_DuplicateIndexInTableMessage : EvidenceMessage
     {
         public PRE_DuplicateIndexInTableMessage(string Table, ushort Index, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_DuplicateIndexInTable, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_DuplicateIndexInTable, true)
         {
             // Table must not be null because ToString is called on it. Parameters are added in the
             // order of the {0} and {1} placeholders in the text below.
@@ -129,7 +128,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_DuplicateIndexInTableMessage(string Table, ushort Index, IEnumerable<(uint? x, uint y, ControlDataKind? controlKind)> pinPositions)
-        : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_DuplicateIndexInTable, true)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_DuplicateIndexInTable, true)
         {
             // The same null rule and parameter order apply as in the single-pin constructor.
             AddParameter(nameof(Table), Table.ToString());
@@ -164,7 +163,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_DuplicateCounterInCycleTableMessage : EvidenceMessage
     {
         public PRE_DuplicateCounterInCycleTableMessage(string Counter, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_DuplicateCounterInCycleTable, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_DuplicateCounterInCycleTable, true)
         {
             // Counter must not be null because ToString is called on it. It fills placeholder {0}
             // in the text below.
@@ -175,7 +174,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_DuplicateCounterInCycleTableMessage(string Counter, IEnumerable<(uint? x, uint y, ControlDataKind? controlKind)> pinPositions)
-        : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_DuplicateCounterInCycleTable, true)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_DuplicateCounterInCycleTable, true)
         {
             // The same null rule applies as in the single-pin constructor.
             AddParameter(nameof(Counter), Counter.ToString());
@@ -200,7 +199,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_MissingIndexInTableMessage : EvidenceMessage
     {
         public PRE_MissingIndexInTableMessage(string Table, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_MissingIndexInTable, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MissingIndexInTable, true)
         {
             // Table must not be null because ToString is called on it. It fills placeholder {0} in
             // the text below.
@@ -211,7 +210,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_MissingIndexInTableMessage(string Table, IEnumerable<(uint? x, uint y, ControlDataKind? controlKind)> pinPositions)
-        : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_MissingIndexInTable, true)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MissingIndexInTable, true)
         {
             // The same null rule applies as in the single-pin constructor.
             AddParameter(nameof(Table), Table.ToString());
@@ -243,7 +242,7 @@ namespace Phx.Components.Technic.Messages
         /// refers to the selection only.
         /// </summary>
         public PRE_MultiSystemColorInKnitRowMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_MultiSystemColorInKnitRow, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MultiSystemColorInKnitRow, true)
         {
             if (pinPosition != null)
             {
@@ -257,7 +256,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_MultiSystemColorInKnitRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_MultiSystemColorInKnitRow, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MultiSystemColorInKnitRow, true)
         {
             BackReferencePins.PinPositions.Add(((uint?)pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Mehrsystemiges Stricken ist nur über die ganze Breite erlaubt";
@@ -269,7 +268,7 @@ namespace Phx.Components.Technic.Messages
         /// The pins are added last, and a null sequence leaves the pin list empty.
         /// </summary>
         public PRE_MultiSystemColorInKnitRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlKind)> pinPositions)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_MultiSystemColorInKnitRow, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_MultiSystemColorInKnitRow, true)
         {
             DevelopmentMessage = "Mehrsystemiges Stricken ist nur über die ganze Breite erlaubt";
             Context = new System.WeakReference<object>(context);
@@ -290,7 +289,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_CheckYcTableForSintralCarrierMessage : EvidenceMessage
     {
         public PRE_CheckYcTableForSintralCarrierMessage(byte track, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_CheckYcTableForSintralCarrier, true)
+            : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_CheckYcTableForSintralCarrier, true)
         {
             // track is a byte, so the value lies in 0..255. It is registered under the parameter
             // name "track".
@@ -302,7 +301,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_CheckYcTableForSintralCarrierMessage(byte track, IEnumerable<(uint? x, uint y, ControlDataKind? controlKind)> pinPositions)
-        : base(EvidenceMessageKind.Error, CheckPreConditionsMessageKind.PRE_CheckYcTableForSintralCarrier, true)
+        : base(EvidenceMessageKind.PRE, CheckPreConditionsMessageKind.PRE_CheckYcTableForSintralCarrier, true)
         {
             AddParameter(nameof(track), track.ToString());
             this.track = track;

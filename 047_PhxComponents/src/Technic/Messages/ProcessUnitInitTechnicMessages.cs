@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Global;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.ProcessingAreas.ENS.Data;
 using Phx.Extensions;
 
 namespace Phx.Components.Technic.Messages
@@ -21,7 +19,7 @@ namespace Phx.Components.Technic.Messages
 		/// is always left null.
 		/// </summary>
 		public ITC_ExpandedStateHasErrorsMessage(Position<uint> pinPosition)
-            : base((EvidenceMessageKind)StateMessageKind.PrInTe_Technic, (ProcessUnitInitTechnicMessageKind.ITC_ExpandedStateHasErrors), true)
+            : base(EvidenceMessageKind.ITC, (ProcessUnitInitTechnicMessageKind.ITC_ExpandedStateHasErrors), true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "The expanded state has errors.";
@@ -29,7 +27,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public ITC_ExpandedStateHasErrorsMessage(IEnumerable<(uint? XPos, uint YPos, ControlDataKind? ControlDataKind)> pinPositions)
-            : base((EvidenceMessageKind)StateMessageKind.PrInTe_Technic,ProcessUnitInitTechnicMessageKind.ITC_ExpandedStateHasErrors,true)
+            : base(EvidenceMessageKind.ITC,ProcessUnitInitTechnicMessageKind.ITC_ExpandedStateHasErrors,true)
         {
             // A null sequence adds no pins and empties any pins already present, so the message
             // ends up with no back references. An empty sequence leaves the collection as the base
@@ -55,7 +53,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class ITC_InvalidMachineTypeDesignMachineMessage : EvidenceMessage
     {
 		public ITC_InvalidMachineTypeDesignMachineMessage(Position<uint> pinPosition)
-            : base((EvidenceMessageKind)StateMessageKind.PrInTe_Technic, (ProcessUnitInitTechnicMessageKind.ITC_InvalidMachineTypeDesignMachine), true)
+            : base(EvidenceMessageKind.ITC, (ProcessUnitInitTechnicMessageKind.ITC_InvalidMachineTypeDesignMachine), true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "The current machine type 'design' is not valid. Please change the machine type.";
@@ -67,7 +65,7 @@ namespace Phx.Components.Technic.Messages
         /// kinds. Duplicate positions are not filtered out.
         /// </summary>
         public ITC_InvalidMachineTypeDesignMachineMessage(IEnumerable<(uint? XPos, uint YPos, ControlDataKind? ControlDataKind)> pinPositions)
-            : base((EvidenceMessageKind)StateMessageKind.PrInTe_Technic,ProcessUnitInitTechnicMessageKind.ITC_InvalidMachineTypeDesignMachine,true)
+            : base(EvidenceMessageKind.ITC,ProcessUnitInitTechnicMessageKind.ITC_InvalidMachineTypeDesignMachine,true)
         {
             if (pinPositions != null)
             {
@@ -88,7 +86,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class ITC_CollectionClampCommandsIgnoredAtAutomaticClampProcessMessage : EvidenceMessage
     {
 		public ITC_CollectionClampCommandsIgnoredAtAutomaticClampProcessMessage(Position<uint> pinPosition)
-            : base((EvidenceMessageKind)StateMessageKind.PrInTe_Technic, (ProcessUnitInitTechnicMessageKind.ITC_CollectionClampCommandsIgnoredAtAutomaticClampProcess), false)
+            : base(EvidenceMessageKind.ITC, (ProcessUnitInitTechnicMessageKind.ITC_CollectionClampCommandsIgnoredAtAutomaticClampProcess), false)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Es wurden Befehle der Steuerspalte 'Sammelklemme' ignoriert, da in der Konfiguration automatisches Klemmen aktiviert ist.";
@@ -96,7 +94,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public ITC_CollectionClampCommandsIgnoredAtAutomaticClampProcessMessage(IEnumerable<(uint? XPos, uint YPos, ControlDataKind? ControlDataKind)> pinPositions)
-            : base((EvidenceMessageKind)StateMessageKind.PrInTe_Technic,ProcessUnitInitTechnicMessageKind.ITC_CollectionClampCommandsIgnoredAtAutomaticClampProcess,false)
+            : base(EvidenceMessageKind.ITC,ProcessUnitInitTechnicMessageKind.ITC_CollectionClampCommandsIgnoredAtAutomaticClampProcess,false)
         {
             if (pinPositions != null)
             {
@@ -117,7 +115,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class ITC_TechicProcessingCanNotStartMessage : EvidenceMessage
     {
 		public ITC_TechicProcessingCanNotStartMessage(Position<uint> pinPosition)
-            : base((EvidenceMessageKind)StateMessageKind.PrInTe_Technic, (ProcessUnitInitTechnicMessageKind.ITC_TechicProcessingCanNotStart), true)
+            : base(EvidenceMessageKind.ITC, (ProcessUnitInitTechnicMessageKind.ITC_TechicProcessingCanNotStart), true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Die Technikbearbeitung kann nicht gestartet werden, wegen schwerer Fehler beim Expandieren.";
@@ -125,7 +123,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public ITC_TechicProcessingCanNotStartMessage(IEnumerable<(uint? XPos, uint YPos, ControlDataKind? ControlDataKind)> pinPositions)
-            : base((EvidenceMessageKind)StateMessageKind.PrInTe_Technic,ProcessUnitInitTechnicMessageKind.ITC_TechicProcessingCanNotStart,true)
+            : base(EvidenceMessageKind.ITC,ProcessUnitInitTechnicMessageKind.ITC_TechicProcessingCanNotStart,true)
         {
             if (pinPositions != null)
             {

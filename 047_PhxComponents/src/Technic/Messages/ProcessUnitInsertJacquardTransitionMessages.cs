@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Global;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.ProcessingAreas.ENS.Data;
-using Phx.Components.Technic.ProcessingAreas.JT_JacquardTransition.ProcessUnits.InsertJacquardTransition.Data;
 using Phx.Extensions;
 
 namespace Phx.Components.Technic.Messages
@@ -18,7 +15,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class IJT_KeNotInDbMessage : EvidenceMessage
     {
 		public IJT_KeNotInDbMessage(Position<uint> pinPosition)
-            : base((EvidenceMessageKind)StateMessageKind.PrInTe_JacquardTransition, (ProcessUnitInsertJacquardTransitionMessageKind.IJT_KeNotInDb), false)
+            : base(EvidenceMessageKind.IJT, (ProcessUnitInsertJacquardTransitionMessageKind.IJT_KeNotInDb), false)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Es wurde kein Strickelement für Jacquard-Übergang gefunden.";
@@ -30,7 +27,7 @@ namespace Phx.Components.Technic.Messages
         /// sequence appends each entry in enumeration order.
         /// </summary>
         public IJT_KeNotInDbMessage(IEnumerable<(uint? XPos, uint YPos, ControlDataKind? ControlDataKind)> pinPositions)
-            : base((EvidenceMessageKind)StateMessageKind.PrInTe_JacquardTransition,ProcessUnitInsertJacquardTransitionMessageKind.IJT_KeNotInDb,false)
+            : base(EvidenceMessageKind.IJT,ProcessUnitInsertJacquardTransitionMessageKind.IJT_KeNotInDb,false)
         {
             if (pinPositions != null)
             {
@@ -55,7 +52,7 @@ namespace Phx.Components.Technic.Messages
 		/// placeholder {0}. A Guid is a value type, so Substitude can never be null here.
 		/// </summary>
 		public IJT_UnsupportedM1ModuleMessage(Guid Substitude, Position<uint> pinPosition)
-            : base((EvidenceMessageKind)StateMessageKind.PrInTe_JacquardTransition, (ProcessUnitInsertJacquardTransitionMessageKind.IJT_UnsupportedM1Module), false)
+            : base(EvidenceMessageKind.IJT, (ProcessUnitInsertJacquardTransitionMessageKind.IJT_UnsupportedM1Module), false)
         {
             AddParameter("Substitude", Substitude.ToString());
             this.Substitude = Substitude;
@@ -68,7 +65,7 @@ namespace Phx.Components.Technic.Messages
         /// may be null.
         /// </summary>
         public IJT_UnsupportedM1ModuleMessage(Guid Substitude, IEnumerable<(uint? XPos, uint YPos, ControlDataKind? ControlDataKind)> pinPositions)
-            : base((EvidenceMessageKind)StateMessageKind.PrInTe_JacquardTransition,ProcessUnitInsertJacquardTransitionMessageKind.IJT_UnsupportedM1Module,false)
+            : base(EvidenceMessageKind.IJT,ProcessUnitInsertJacquardTransitionMessageKind.IJT_UnsupportedM1Module,false)
         {
             AddParameter("Substitude", Substitude.ToString());
             this.Substitude = Substitude;
@@ -96,7 +93,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class IJT_KeVariantError1x1Message : EvidenceMessage
     {
 		public IJT_KeVariantError1x1Message(Position<uint> pinPosition)
-            : base((EvidenceMessageKind)StateMessageKind.PrInTe_JacquardTransition, (ProcessUnitInsertJacquardTransitionMessageKind.IJT_KeVariantError1x1), true)
+            : base(EvidenceMessageKind.IJT, (ProcessUnitInsertJacquardTransitionMessageKind.IJT_KeVariantError1x1), true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Das ausgewählte Strickelement für Jacquard-Übergang enthält keine Variante für die Stricktechnik '1x1'!\nWählen Sie die gewünschte Variante aus und starten Sie die Technikbearbeitung erneut";
@@ -104,7 +101,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public IJT_KeVariantError1x1Message(IEnumerable<(uint? XPos, uint YPos, ControlDataKind? ControlDataKind)> pinPositions)
-            : base((EvidenceMessageKind)StateMessageKind.PrInTe_JacquardTransition,ProcessUnitInsertJacquardTransitionMessageKind.IJT_KeVariantError1x1,true)
+            : base(EvidenceMessageKind.IJT,ProcessUnitInsertJacquardTransitionMessageKind.IJT_KeVariantError1x1,true)
         {
             if (pinPositions != null)
             {
@@ -125,7 +122,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class IJT_KeVariantErrorAllNeedlesMessage : EvidenceMessage
     {
 		public IJT_KeVariantErrorAllNeedlesMessage(Position<uint> pinPosition)
-            : base((EvidenceMessageKind)StateMessageKind.PrInTe_JacquardTransition, (ProcessUnitInsertJacquardTransitionMessageKind.IJT_KeVariantErrorAllNeedles), true)
+            : base(EvidenceMessageKind.IJT, (ProcessUnitInsertJacquardTransitionMessageKind.IJT_KeVariantErrorAllNeedles), true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Das ausgewählte Strickelement für Jacquard-Übergang enthält keine Variante für die Stricktechnik 'alle Nadeln'!\nWählen Sie die gewünschte Variante aus und starten Sie die Technikbearbeitung erneut";
@@ -133,7 +130,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public IJT_KeVariantErrorAllNeedlesMessage(IEnumerable<(uint? XPos, uint YPos, ControlDataKind? ControlDataKind)> pinPositions)
-            : base((EvidenceMessageKind)StateMessageKind.PrInTe_JacquardTransition,ProcessUnitInsertJacquardTransitionMessageKind.IJT_KeVariantErrorAllNeedles,true)
+            : base(EvidenceMessageKind.IJT,ProcessUnitInsertJacquardTransitionMessageKind.IJT_KeVariantErrorAllNeedles,true)
         {
             if (pinPositions != null)
             {
@@ -158,7 +155,7 @@ namespace Phx.Components.Technic.Messages
 		/// a NullReferenceException before the message is built.
 		/// </summary>
 		public IJT_KeVariantNotFoundErrorMessage(string PictureSide, string KeSubType, Position<uint> pinPosition)
-            : base((EvidenceMessageKind)StateMessageKind.PrInTe_JacquardTransition, (ProcessUnitInsertJacquardTransitionMessageKind.IJT_KeVariantNotFoundError), true)
+            : base(EvidenceMessageKind.IJT, (ProcessUnitInsertJacquardTransitionMessageKind.IJT_KeVariantNotFoundError), true)
         {
             // The parameter order must stay PictureSide first, then KeSubType, so that each value
             // matches its position in the formatted text.
@@ -176,7 +173,7 @@ namespace Phx.Components.Technic.Messages
         /// may be null, and that clears the pin list.
         /// </summary>
         public IJT_KeVariantNotFoundErrorMessage(string PictureSide, string KeSubType, IEnumerable<(uint? XPos, uint YPos, ControlDataKind? ControlDataKind)> pinPositions)
-            : base((EvidenceMessageKind)StateMessageKind.PrInTe_JacquardTransition,ProcessUnitInsertJacquardTransitionMessageKind.IJT_KeVariantNotFoundError,true)
+            : base(EvidenceMessageKind.IJT,ProcessUnitInsertJacquardTransitionMessageKind.IJT_KeVariantNotFoundError,true)
         {
             AddParameter("PictureSide", PictureSide.ToString());
             AddParameter("KeSubType", KeSubType.ToString());

@@ -38,7 +38,7 @@ namespace Phx.Components.Technic.Messages
 
         public KOS_KnittingElementRegionNotFoundMessage(
             string Module, Position<uint> pinPosition)
-            : base(M4M.MessageGroup.TechnicMessage,
+            : base(EvidenceMessageKind.KOS,
             ProcessUnitKnitToOppositeSideMessageKind.KOS_KnittingElementRegionNotFound, true)
         {
             // Module must not be null: ToString() on it throws before the parameter or property is
@@ -52,7 +52,7 @@ namespace Phx.Components.Technic.Messages
 
         public KOS_KnittingElementRegionNotFoundMessage(
             string Module, IEnumerable<(uint? X, uint Y, ControlDataKind? controlData )> pinPositions)
-            : base(M4M.MessageGroup.TechnicMessage,
+            : base(EvidenceMessageKind.KOS,
             ProcessUnitKnitToOppositeSideMessageKind.KOS_KnittingElementRegionNotFound, true)
         {
             AddParameter("Module", Module.ToString());
@@ -99,7 +99,7 @@ namespace Phx.Components.Technic.Messages
 
         public KOS_LocalizeFailedMessage(
             string Module, Position<uint> pinPosition)
-            : base(M4M.MessageGroup.TechnicMessage,
+            : base(EvidenceMessageKind.KOS,
             ProcessUnitKnitToOppositeSideMessageKind.KOS_LocalizeFailed, true)
         {
             // Module must not be null: ToString() on it throws before the parameter or property is
@@ -112,7 +112,7 @@ namespace Phx.Components.Technic.Messages
 
         public KOS_LocalizeFailedMessage(
             string Module, IEnumerable<(uint? X, uint Y, ControlDataKind? controlData )> pinPositions)
-            : base(M4M.MessageGroup.TechnicMessage,
+            : base(EvidenceMessageKind.KOS,
             ProcessUnitKnitToOppositeSideMessageKind.KOS_LocalizeFailed, true)
         {
             AddParameter("Module", Module.ToString());
@@ -146,7 +146,7 @@ namespace Phx.Components.Technic.Messages
 		#region Public
 
         public KOS_KnittingElementForKnitToOppositeSideNotFoundMessage(Position<uint> pinPosition)
-            : base(M4M.MessageGroup.TechnicMessage,
+            : base(EvidenceMessageKind.KOS,
             ProcessUnitKnitToOppositeSideMessageKind.KOS_KnittingElementForKnitToOppositeSideNotFound, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -154,7 +154,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
         public KOS_KnittingElementForKnitToOppositeSideNotFoundMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? controlData )> pinPositions)
-            : base(M4M.MessageGroup.TechnicMessage,
+            : base(EvidenceMessageKind.KOS,
             ProcessUnitKnitToOppositeSideMessageKind.KOS_KnittingElementForKnitToOppositeSideNotFound, true)
         {
             if (pinPositions != null)
@@ -186,7 +186,7 @@ namespace Phx.Components.Technic.Messages
 		#region Public
 
         public KOS_NoAttributeRowFoundMessage(Position<uint> pinPosition)
-            : base(M4M.MessageGroup.TechnicMessage,
+            : base(EvidenceMessageKind.KOS,
             ProcessUnitKnitToOppositeSideMessageKind.KOS_NoAttributeRowFound, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -194,7 +194,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
         public KOS_NoAttributeRowFoundMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? controlData )> pinPositions)
-            : base(M4M.MessageGroup.TechnicMessage,
+            : base(EvidenceMessageKind.KOS,
             ProcessUnitKnitToOppositeSideMessageKind.KOS_NoAttributeRowFound, true)
         {
             if (pinPositions != null)

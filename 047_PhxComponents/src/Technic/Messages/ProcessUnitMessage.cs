@@ -2,13 +2,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Phx.Components;
 using Phx.Components.Infrastructure;
-using Phx.Infrastructure.Scripting;
-using Phx.String;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Extensions;
-using Phx.Infrastructure.Processes;
-using Phx.StyleGraphEditor.Components.ValueEditors;
 
 namespace Phx.Components.Technic.Messages
 {
@@ -25,7 +21,7 @@ namespace Phx.Components.Technic.Messages
         /// with 8. Minimal 12 is required".
         /// </summary>
         public CUT_MtsDistanceToMiddleTooSmallMessage(int Distance, int MinDistance, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitBurnInShapeMessageKind.CUT_MtsDistanceToMiddleTooSmall, false)
+            : base(EvidenceMessageKind.CUT, ProcessUnitBurnInShapeMessageKind.CUT_MtsDistanceToMiddleTooSmall, false)
         {
             // The parameters are added in placeholder order, Distance for {0} before MinDistance
             // for {1}. Swapping these calls would swap the numbers against the text.
@@ -39,7 +35,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CUT_MtsDistanceToMiddleTooSmallMessage(int Distance, int MinDistance, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
-            : base(EvidenceMessageKind.Error, ProcessUnitBurnInShapeMessageKind.CUT_MtsDistanceToMiddleTooSmall, false)
+            : base(EvidenceMessageKind.CUT, ProcessUnitBurnInShapeMessageKind.CUT_MtsDistanceToMiddleTooSmall, false)
         {
             AddParameter("Distance", Distance.ToString());
             AddParameter("MinDistance", MinDistance.ToString());
@@ -73,7 +69,7 @@ namespace Phx.Components.Technic.Messages
         /// exceeds the availables needles 400 of the machine".
         /// </summary>
         public CUT_MtsNotEnoughNeedlesMessage(int RequiredNeedles, int AvailableNeedles, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitBurnInShapeMessageKind.CUT_MtsNotEnoughNeedles, false)
+            : base(EvidenceMessageKind.CUT, ProcessUnitBurnInShapeMessageKind.CUT_MtsNotEnoughNeedles, false)
         {
             // Added in the order of {0} and {1}, required before available. Keep this order if the
             // text changes.
@@ -87,7 +83,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CUT_MtsNotEnoughNeedlesMessage(int RequiredNeedles, int AvailableNeedles, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
-            : base(EvidenceMessageKind.Error, ProcessUnitBurnInShapeMessageKind.CUT_MtsNotEnoughNeedles, false)
+            : base(EvidenceMessageKind.CUT, ProcessUnitBurnInShapeMessageKind.CUT_MtsNotEnoughNeedles, false)
         {
             AddParameter("RequiredNeedles", RequiredNeedles.ToString());
             AddParameter("AvailableNeedles", AvailableNeedles.ToString());

@@ -1,6 +1,5 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.Types;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 using System.Collections.Generic;
@@ -24,7 +23,7 @@ namespace Phx.Components.Technic.Messages
             string selectionQuery,
             Position<uint>? pinPosition)
             : base(
-                 EvidenceMessageKind.Development,
+                 EvidenceMessageKind.STG,
                  ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForDevorreOneSystem,
                  true)
         {
@@ -58,7 +57,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition)
             : base(
-                 EvidenceMessageKind.Development,
+                 EvidenceMessageKind.STG,
                  ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForDevorreOneSystem,
                  true)
         {
@@ -85,7 +84,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)>? pinPositions)
             : base(
-                 EvidenceMessageKind.Development,
+                 EvidenceMessageKind.STG,
                  ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForDevorreOneSystem,
                  true)
         {
@@ -122,7 +121,7 @@ namespace Phx.Components.Technic.Messages
     {
         public STG_ClampOfYcsNotPossibleMessage(Position<uint> pinPosition)
             : base(
-                 EvidenceMessageKind.Development,
+                 EvidenceMessageKind.STG,
                  ProcessUnitStrokeGenerationMessageKind.STG_ClampOfYcsNotPossible,
                  true)
         {
@@ -134,7 +133,7 @@ namespace Phx.Components.Technic.Messages
         public STG_ClampOfYcsNotPossibleMessage(
             IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)>? pinPositions)
             : base(
-                 EvidenceMessageKind.Development,
+                 EvidenceMessageKind.STG,
                  ProcessUnitStrokeGenerationMessageKind.STG_ClampOfYcsNotPossible,
                  true)
         {
@@ -166,7 +165,7 @@ namespace Phx.Components.Technic.Messages
             string selectionQuery,
             Position<uint>? pinPosition)
             : base(
-                 EvidenceMessageKind.Development,
+                 EvidenceMessageKind.STG,
                  ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForFlexPly,
                  true)
         {
@@ -189,7 +188,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition)
             : base(
-                 EvidenceMessageKind.Development,
+                 EvidenceMessageKind.STG,
                  ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForFlexPly,
                  true)
         {
@@ -208,7 +207,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)>? pinPositions)
             : base(
-                 EvidenceMessageKind.Development,
+                 EvidenceMessageKind.STG,
                  ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForFlexPly,
                  true)
         {
@@ -245,7 +244,7 @@ namespace Phx.Components.Technic.Messages
             string selectionQuery,
             Position<uint>? pinPosition)
             : base(
-                 EvidenceMessageKind.Development,
+                 EvidenceMessageKind.STG,
                  ProcessUnitStrokeGenerationMessageKind.STG_QtWithWeftFunctionWithoutPresserFootUsage,
                  false)
         {
@@ -265,7 +264,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition)
             : base(
-                 EvidenceMessageKind.Development,
+                 EvidenceMessageKind.STG,
                  ProcessUnitStrokeGenerationMessageKind.STG_QtWithWeftFunctionWithoutPresserFootUsage,
                  false)
         {
@@ -285,7 +284,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string> selectionQueryList,
             IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)>? pinPositions)
             : base(
-                 EvidenceMessageKind.Development,
+                 EvidenceMessageKind.STG,
                  ProcessUnitStrokeGenerationMessageKind.STG_QtWithWeftFunctionWithoutPresserFootUsage,
                  false)
         {

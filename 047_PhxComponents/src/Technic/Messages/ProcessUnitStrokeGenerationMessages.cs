@@ -1,8 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.Messages.MachineData;
-using Phx.Configuration.Machine;
 using System;
 using System.Collections.Generic;
 using Phx.Extensions;
@@ -25,9 +23,9 @@ namespace Phx.Components.Technic.Messages
         public STG_TransferFromAndToAddionalBedIsWrongMessage(object context,
                                                               string selectionQuery,
                                                               Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.STG,
                    ProcessUnitStrokeGenerationMessageKind.STG_TransferFromAndToAddionalBedIsWrong,
-                   embedStackTrace: true)
+                   true)
         {
             // Position<uint>? is a nullable value, so a missing position leaves the message
             // without any pin rather than adding one at a default position.
@@ -55,9 +53,9 @@ namespace Phx.Components.Technic.Messages
         public STG_TransferFromAndToAddionalBedIsWrongMessage(object context,
                                                               IEnumerable<string> selectionQueryList,
                                                               Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.STG,
                    ProcessUnitStrokeGenerationMessageKind.STG_TransferFromAndToAddionalBedIsWrong,
-                   embedStackTrace: true)
+                   true)
         {
             // This overload takes a non-nullable Position<uint>, so it always adds exactly one
             // pin.
@@ -76,9 +74,9 @@ namespace Phx.Components.Technic.Messages
         public STG_TransferFromAndToAddionalBedIsWrongMessage(object context,
                                                               IEnumerable<string> selectionQueryList,
                                                               IEnumerable<(uint? X, uint Y, ControlDataKind? DataKind)> pinPositions)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.STG,
                    ProcessUnitStrokeGenerationMessageKind.STG_TransferFromAndToAddionalBedIsWrong,
-                   embedStackTrace: true)
+                   true)
         {
             DevelopmentMessage = "Die Umhängeaktionen auf ein Zusatzbett hinauf und vom Zusatzbett herunter sind nicht korrekt.";
             Context = new WeakReference<object>(context);
@@ -120,9 +118,9 @@ namespace Phx.Components.Technic.Messages
         public STG_AsyncTandemKnittingWithLeftRightKnittingInSameRowMessage(object context,
                                                                             string selectionQuery,
                                                                             Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.STG,
                    ProcessUnitStrokeGenerationMessageKind.STG_AsyncTandemKnittingWithLeftRightKnittingInSameRow,
-                   embedStackTrace: true)
+                   true)
         {
             // A missing position adds no pin; a present one adds exactly one, with no control data
             // kind.
@@ -146,9 +144,9 @@ namespace Phx.Components.Technic.Messages
         public STG_AsyncTandemKnittingWithLeftRightKnittingInSameRowMessage(object context,
                                                                             IEnumerable<string> selectionQueryList,
                                                                             Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.STG,
                    ProcessUnitStrokeGenerationMessageKind.STG_AsyncTandemKnittingWithLeftRightKnittingInSameRow,
-                   embedStackTrace: true)
+                   true)
         {
             // The position is not nullable here, so exactly one pin is always added.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -165,9 +163,9 @@ namespace Phx.Components.Technic.Messages
         public STG_AsyncTandemKnittingWithLeftRightKnittingInSameRowMessage(object context,
                                                                             IEnumerable<string> selectionQueryList,
                                                                             IEnumerable<(uint? X, uint Y, ControlDataKind? DataKind)> pinPositions)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.STG,
                    ProcessUnitStrokeGenerationMessageKind.STG_AsyncTandemKnittingWithLeftRightKnittingInSameRow,
-                   embedStackTrace: true)
+                   true)
         {
             DevelopmentMessage = "Bei auseinander gekoppelten Schlitten wurden in einer Strickreihe Strickaktionen für den linken und rechten Schlitten gefunden.";
             Context = new WeakReference<object>(context);
@@ -210,9 +208,9 @@ namespace Phx.Components.Technic.Messages
                                                                  object context,
                                                                  string selectionQuery,
                                                                  Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.STG,
                    ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForNotSunkenStitch,
-                   embedStackTrace: true)
+                   true)
         {
             // Needlebed must not be null: calling ToString on a null string throws a
             // NullReferenceException here, before any other member of the message is set. For a
@@ -244,9 +242,9 @@ namespace Phx.Components.Technic.Messages
                                                                  object context,
                                                                  IEnumerable<string> selectionQueryList,
                                                                  Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.STG,
                    ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForNotSunkenStitch,
-                   embedStackTrace: true)
+                   true)
         {
             // Same null rule as the first overload: a null Needlebed throws here.
             AddParameter("Needlebed", Needlebed.ToString());
@@ -268,9 +266,9 @@ namespace Phx.Components.Technic.Messages
                                                                  object context,
                                                                  IEnumerable<string> selectionQueryList,
                                                                  IEnumerable<(uint? X, uint Y, ControlDataKind? DataKind)> pinPositions)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.STG,
                    ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForNotSunkenStitch,
-                   embedStackTrace: true)
+                   true)
         {
             // A null Needlebed throws here, before the pin sequence is looked at.
             AddParameter("Needlebed", Needlebed.ToString());
@@ -307,9 +305,9 @@ namespace Phx.Components.Technic.Messages
         public STG_CollisionWithSinkerFromCorrectionOfInlayposInCurrentSystemMessage(object context,
                                                                                      string selectionQuery,
                                                                                      Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.STG,
                    ProcessUnitStrokeGenerationMessageKind.STG_CollisionWithSinkerFromCorrectionOfInlayposInCurrentSystem,
-                   embedStackTrace: true)
+                   true)
         {
             // A missing position adds no pin; a present one adds a single pin without a control
             // data kind.
@@ -332,9 +330,9 @@ namespace Phx.Components.Technic.Messages
         public STG_CollisionWithSinkerFromCorrectionOfInlayposInCurrentSystemMessage(object context,
                                                                                      IEnumerable<string> selectionQueryList,
                                                                                      Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.STG,
                    ProcessUnitStrokeGenerationMessageKind.STG_CollisionWithSinkerFromCorrectionOfInlayposInCurrentSystem,
-                   embedStackTrace: true)
+                   true)
         {
             // Non-nullable position, so exactly one pin is always added.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -354,9 +352,9 @@ namespace Phx.Components.Technic.Messages
         public STG_CollisionWithSinkerFromCorrectionOfInlayposInCurrentSystemMessage(object context,
                                                                                      IEnumerable<string> selectionQueryList,
                                                                                      IEnumerable<(uint? X, uint Y, ControlDataKind? DataKind)> pinPositions)
-            : base(EvidenceMessageKind.Error,
+            : base(EvidenceMessageKind.STG,
                    ProcessUnitStrokeGenerationMessageKind.STG_CollisionWithSinkerFromCorrectionOfInlayposInCurrentSystem,
-                   embedStackTrace: true)
+                   true)
         {
             DevelopmentMessage = "Über YCI ist die Einlegeposition mindestens eines Fadenführers so weit korrigiert, dass es " +
                                  " zu einer Kollision mit dem W-Einstreifer des aktuellen Systems kommt.";

@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
         /// view kind.
         /// </summary>
         public YGH_WrongModuleTypeForStandardMessage(Position<uint> pinPosition) 
-            : base(EvidenceMessageKind.StitchBlockSyntax, ProcessUnitYGHomeMessageKind.YGH_WrongModuleTypeForStandard, true)
+            : base(EvidenceMessageKind.YGH, ProcessUnitYGHomeMessageKind.YGH_WrongModuleTypeForStandard, true)
         {
             // The view part of the entry is always null here, so the pin carries no control data
             // kind.
@@ -28,7 +28,7 @@ namespace Phx.Components.Technic.Messages
         /// of throwing.
         /// </summary>
         public YGH_WrongModuleTypeForStandardMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlKind)> pinPositions)
-            : base(EvidenceMessageKind.StitchBlockSyntax, ProcessUnitYGHomeMessageKind.YGH_WrongModuleTypeForStandard, true)
+            : base(EvidenceMessageKind.YGH, ProcessUnitYGHomeMessageKind.YGH_WrongModuleTypeForStandard, true)
         {
             // Entries are appended in the given order, and duplicates are kept as given.
             if (pinPositions != null)
@@ -49,7 +49,7 @@ namespace Phx.Components.Technic.Messages
         /// pin without a view kind.
         /// </summary>
         public YGH_WrongModuleTypeForVNeckMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.StitchBlockSyntax, ProcessUnitYGHomeMessageKind.YGH_WrongModuleTypeForVNeck, true)
+            : base(EvidenceMessageKind.YGH, ProcessUnitYGHomeMessageKind.YGH_WrongModuleTypeForVNeck, true)
         {
             this.BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, default(ControlDataKind?)));
             this.DevelopmentMessage = "Das ausgewählte Strickelement für YG-Home über den Halsausschnitt hinweg in der Konfiguration kann nicht verwendet werden. Es sind nur Module mit Kacheln erlaubt.";
@@ -58,7 +58,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pinPositions leaves the message with an empty pin list instead of failing.
         /// </summary>
         public YGH_WrongModuleTypeForVNeckMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlKind)> pinPositions)
-            : base(EvidenceMessageKind.StitchBlockSyntax, ProcessUnitYGHomeMessageKind.YGH_WrongModuleTypeForVNeck, true)
+            : base(EvidenceMessageKind.YGH, ProcessUnitYGHomeMessageKind.YGH_WrongModuleTypeForVNeck, true)
         {
             if (pinPositions != null)
                 pinPositions.ForEach(a => this.BackReferencePins.PinPositions.Add(a));
@@ -77,7 +77,7 @@ namespace Phx.Components.Technic.Messages
         /// Marks the message as an error tied to one pin, with no control data kind.
         /// </summary>
         public YGH_IvalidKnittingElementMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.StitchBlockSyntax, ProcessUnitYGHomeMessageKind.YGH_IvalidKnittingElement, true)
+            : base(EvidenceMessageKind.YGH, ProcessUnitYGHomeMessageKind.YGH_IvalidKnittingElement, true)
         {
             this.BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, default(ControlDataKind?)));
             this.DevelopmentMessage = "Invalid knitting element for knit yarn carrier to home position assigned.";
@@ -86,7 +86,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pinPositions is tolerated and results in an empty pin list.
         /// </summary>
         public YGH_IvalidKnittingElementMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlKind)> pinPositions)
-            : base(EvidenceMessageKind.StitchBlockSyntax, ProcessUnitYGHomeMessageKind.YGH_IvalidKnittingElement, true)
+            : base(EvidenceMessageKind.YGH, ProcessUnitYGHomeMessageKind.YGH_IvalidKnittingElement, true)
         {
             if (pinPositions != null)
                 pinPositions.ForEach(a => this.BackReferencePins.PinPositions.Add(a));

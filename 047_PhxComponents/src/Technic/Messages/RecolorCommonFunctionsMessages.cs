@@ -13,7 +13,7 @@ using System.Collections.Generic;
 public sealed class YCA_ErrorDifferentColorOnBedsMessage : EvidenceMessage
 {
     public YCA_ErrorDifferentColorOnBedsMessage(Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ErrorsUndDurchgefahlen, RecolorCommonFunctionsMessageKind.YCA_ErrorDifferentColorOnBeds, true)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_ErrorDifferentColorOnBeds, true)
     {
         // A single position becomes one back-reference entry. X fills the nullable first slot, and
         // the control-data kind is left null because a bare position carries none.
@@ -27,7 +27,7 @@ public sealed class YCA_ErrorDifferentColorOnBedsMessage : EvidenceMessage
     /// unchanged, including any control-data kind.
     /// </summary>
     public YCA_ErrorDifferentColorOnBedsMessage(IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-        : base(EvidenceMessageKind.ErrorsUndDurchgefahlen, RecolorCommonFunctionsMessageKind.YCA_ErrorDifferentColorOnBeds, true)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_ErrorDifferentColorOnBeds, true)
     {
         // A null sequence is allowed and is not an error. It yields a notice with no pin
         // references.
@@ -54,14 +54,14 @@ public sealed class YCA_ErrorDifferentColorOnBedsMessage : EvidenceMessage
 public sealed class YCA_WarningInitialisationWasRequiredDueToPlatingORMultisystemMessage : EvidenceMessage
 {
     public YCA_WarningInitialisationWasRequiredDueToPlatingORMultisystemMessage(Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ErrorsUndDurchgefahlen, RecolorCommonFunctionsMessageKind.YCA_WarningInitialisationWasRequiredDueToPlatingORMultisystem, false)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_WarningInitialisationWasRequiredDueToPlatingORMultisystem, false)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         DevelopmentMessage = $"Neuberechnung der Fadenführerzuordnung war notwendig da Platier- oder Multisystemfarben im Muster verwendet werden";
     }
 
     public YCA_WarningInitialisationWasRequiredDueToPlatingORMultisystemMessage(IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-        : base(EvidenceMessageKind.ErrorsUndDurchgefahlen, RecolorCommonFunctionsMessageKind.YCA_WarningInitialisationWasRequiredDueToPlatingORMultisystem, false)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_WarningInitialisationWasRequiredDueToPlatingORMultisystem, false)
     {
         if (pinPositions is not null)
         {
@@ -82,14 +82,14 @@ public sealed class YCA_WarningInitialisationWasRequiredDueToPlatingORMultisyste
 public sealed class YCA_WarningInitialisationWasRequiredDueToMoreThan400YarnAreasMessage : EvidenceMessage
 {
     public YCA_WarningInitialisationWasRequiredDueToMoreThan400YarnAreasMessage(Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ErrorsUndDurchgefahlen, RecolorCommonFunctionsMessageKind.YCA_WarningInitialisationWasRequiredDueToMoreThan400YarnAreas, false)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_WarningInitialisationWasRequiredDueToMoreThan400YarnAreas, false)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         DevelopmentMessage = $"Neuberechnung der Fadenführerzuordnung war notwendig da mehr als 400 Garnbereiche im Muster vorkommen";
     }
 
     public YCA_WarningInitialisationWasRequiredDueToMoreThan400YarnAreasMessage(IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-        : base(EvidenceMessageKind.ErrorsUndDurchgefahlen, RecolorCommonFunctionsMessageKind.YCA_WarningInitialisationWasRequiredDueToMoreThan400YarnAreas, false)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_WarningInitialisationWasRequiredDueToMoreThan400YarnAreas, false)
     {
         if (pinPositions is not null)
         {
@@ -110,14 +110,14 @@ public sealed class YCA_WarningInitialisationWasRequiredDueToMoreThan400YarnArea
 public sealed class YCA_ErrorYarnCarrierAssignmentFailedMessage : EvidenceMessage
 {
     public YCA_ErrorYarnCarrierAssignmentFailedMessage(Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ErrorsUndDurchgefahlen, RecolorCommonFunctionsMessageKind.YCA_ErrorYarnCarrierAssignmentFailed, true)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_ErrorYarnCarrierAssignmentFailed, true)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         DevelopmentMessage = $"Die Berechnung der FDF Grundstellung wurde nicht erfolgreich durchgeführt";
     }
 
     public YCA_ErrorYarnCarrierAssignmentFailedMessage(IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-        : base(EvidenceMessageKind.ErrorsUndDurchgefahlen, RecolorCommonFunctionsMessageKind.YCA_ErrorYarnCarrierAssignmentFailed, true)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_ErrorYarnCarrierAssignmentFailed, true)
     {
         if (pinPositions is not null)
         {
@@ -137,7 +137,7 @@ public sealed class YCA_ErrorYarnCarrierAssignmentFailedMessage : EvidenceMessag
 public sealed class YCA_YarnCarrierIsNotValidForCurrentKnittingMachineMessage: EvidenceMessage
 {
     public YCA_YarnCarrierIsNotValidForCurrentKnittingMachineMessage(string Color, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ErrorsUndDurchgefahlen, RecolorCommonFunctionsMessageKind.YCA_YarnCarrierIsNotValidForCurrentKnittingMachine, true)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_YarnCarrierIsNotValidForCurrentKnittingMachine, true)
     {
         // Color is dereferenced here, so a null name throws before any parameter or pin is stored.
         // The parameter key is the literal "Color", taken from nameof.
@@ -153,7 +153,7 @@ public sealed class YCA_YarnCarrierIsNotValidForCurrentKnittingMachineMessage: E
     /// Same rules as the single-pin overload. Only the source of the pin references differs.
     /// </summary>
     public YCA_YarnCarrierIsNotValidForCurrentKnittingMachineMessage(string Color, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-        : base(EvidenceMessageKind.ErrorsUndDurchgefahlen, RecolorCommonFunctionsMessageKind.YCA_YarnCarrierIsNotValidForCurrentKnittingMachine, true)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_YarnCarrierIsNotValidForCurrentKnittingMachine, true)
     {
         AddParameter(nameof(Color), Color.ToString());
         this.Color = Color;
@@ -182,7 +182,7 @@ public sealed class YCA_YarnCarrierIsNotValidForCurrentKnittingMachineMessage: E
 public sealed class YCA_YarnCarrierCollisionDuringKnitInMessage : EvidenceMessage
 {
     public YCA_YarnCarrierCollisionDuringKnitInMessage(string FDF1, string FDF2, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ErrorsUndDurchgefahlen, RecolorCommonFunctionsMessageKind.YCA_YarnCarrierCollisionDuringKnitIn, true)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_YarnCarrierCollisionDuringKnitIn, true)
     {
         // FDF1 is added before FDF2, which matches the order of {0} and {1} in the text. Swapping
         // these two lines swaps the names in the message. A null name throws at ToString.
@@ -196,7 +196,7 @@ public sealed class YCA_YarnCarrierCollisionDuringKnitInMessage : EvidenceMessag
     }
 
     public YCA_YarnCarrierCollisionDuringKnitInMessage(string FDF1, string FDF2, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-        : base(EvidenceMessageKind.ErrorsUndDurchgefahlen, RecolorCommonFunctionsMessageKind.YCA_YarnCarrierCollisionDuringKnitIn, true)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_YarnCarrierCollisionDuringKnitIn, true)
     {
         AddParameter(nameof(FDF1), FDF1.ToString());
         AddParameter(nameof(FDF2), FDF2.ToString());
@@ -225,7 +225,7 @@ public sealed class YCA_YarnCarrierCollisionDuringKnitInMessage : EvidenceMessag
 public sealed class YCA_YarnCarrierCollisionDuringKnitOutMessage : EvidenceMessage
 {
     public YCA_YarnCarrierCollisionDuringKnitOutMessage(string FDF1, string FDF2, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ErrorsUndDurchgefahlen, RecolorCommonFunctionsMessageKind.YCA_YarnCarrierCollisionDuringKnitOut, true)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_YarnCarrierCollisionDuringKnitOut, true)
     {
         AddParameter(nameof(FDF1), FDF1.ToString());
         AddParameter(nameof(FDF2), FDF2.ToString());
@@ -236,7 +236,7 @@ public sealed class YCA_YarnCarrierCollisionDuringKnitOutMessage : EvidenceMessa
     }
 
     public YCA_YarnCarrierCollisionDuringKnitOutMessage(string FDF1, string FDF2, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-        : base(EvidenceMessageKind.ErrorsUndDurchgefahlen, RecolorCommonFunctionsMessageKind.YCA_YarnCarrierCollisionDuringKnitOut, true)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_YarnCarrierCollisionDuringKnitOut, true)
     {
         AddParameter(nameof(FDF1), FDF1.ToString());
         AddParameter(nameof(FDF2), FDF2.ToString());
@@ -265,7 +265,7 @@ public sealed class YCA_YarnCarrierCollisionDuringKnitOutMessage : EvidenceMessa
 public sealed class YCA_YarnCarrierCollisionMessage : EvidenceMessage
 {
     public YCA_YarnCarrierCollisionMessage(string FDF1, string FDF2, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ErrorsUndDurchgefahlen, RecolorCommonFunctionsMessageKind.YCA_YarnCarrierCollision, true)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_YarnCarrierCollision, true)
     {
         AddParameter(nameof(FDF1), FDF1.ToString());
         AddParameter(nameof(FDF2), FDF2.ToString());
@@ -276,7 +276,7 @@ public sealed class YCA_YarnCarrierCollisionMessage : EvidenceMessage
     }
 
     public YCA_YarnCarrierCollisionMessage(string FDF1, string FDF2, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-        : base(EvidenceMessageKind.ErrorsUndDurchgefahlen, RecolorCommonFunctionsMessageKind.YCA_YarnCarrierCollision, true)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_YarnCarrierCollision, true)
     {
         AddParameter(nameof(FDF1), FDF1.ToString());
         AddParameter(nameof(FDF2), FDF2.ToString());
@@ -305,14 +305,14 @@ public sealed class YCA_YarnCarrierCollisionMessage : EvidenceMessage
 public sealed class YCA_ZOrderIgnoredMessage : EvidenceMessage
 {
     public YCA_ZOrderIgnoredMessage(Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ErrorsUndDurchgefahlen, RecolorCommonFunctionsMessageKind.YCA_ZOrderIgnored, false)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_ZOrderIgnored, false)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         DevelopmentMessage = $"Zierstichlage wurde ignoriert. Grundstellung sonst nicht berechnenbar";
     }
 
     public YCA_ZOrderIgnoredMessage(IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-        : base(EvidenceMessageKind.ErrorsUndDurchgefahlen, RecolorCommonFunctionsMessageKind.YCA_ZOrderIgnored, false)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_ZOrderIgnored, false)
     {
         if (pinPositions is not null)
         {
@@ -332,7 +332,7 @@ public sealed class YCA_ZOrderIgnoredMessage : EvidenceMessage
 public sealed class YCA_PTErrorWrongNumberOfColorsMessage : EvidenceMessage
 {
     public YCA_PTErrorWrongNumberOfColorsMessage(string ColorName, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ErrorsUndDurchgefahlen, RecolorCommonFunctionsMessageKind.YCA_PTErrorWrongNumberOfColors, true)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_PTErrorWrongNumberOfColors, true)
     {
         // The parameter key is "ColorName", which differs from the "Color" key used by the carrier
         // notice. Code that reads parameters by key must use the matching name.
@@ -344,7 +344,7 @@ public sealed class YCA_PTErrorWrongNumberOfColorsMessage : EvidenceMessage
     }
 
     public YCA_PTErrorWrongNumberOfColorsMessage(string ColorName, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-        : base(EvidenceMessageKind.ErrorsUndDurchgefahlen, RecolorCommonFunctionsMessageKind.YCA_PTErrorWrongNumberOfColors, true)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_PTErrorWrongNumberOfColors, true)
     {
         AddParameter(nameof(ColorName), ColorName.ToString());
         this.ColorName = ColorName;
@@ -371,7 +371,7 @@ public sealed class YCA_PTErrorWrongNumberOfColorsMessage : EvidenceMessage
 public sealed class YCA_PTErrorSameColorMoreThanOnceMessage : EvidenceMessage
 {
     public YCA_PTErrorSameColorMoreThanOnceMessage(string ColorName, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ErrorsUndDurchgefahlen, RecolorCommonFunctionsMessageKind.YCA_PTErrorSameColorMoreThanOnce, true)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_PTErrorSameColorMoreThanOnce, true)
     {
         AddParameter(nameof(ColorName), ColorName.ToString());
         this.ColorName = ColorName;
@@ -380,7 +380,7 @@ public sealed class YCA_PTErrorSameColorMoreThanOnceMessage : EvidenceMessage
     }
 
     public YCA_PTErrorSameColorMoreThanOnceMessage(string ColorName, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-        : base(EvidenceMessageKind.ErrorsUndDurchgefahlen, RecolorCommonFunctionsMessageKind.YCA_PTErrorSameColorMoreThanOnce, true)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_PTErrorSameColorMoreThanOnce, true)
     {
         AddParameter(nameof(ColorName), ColorName.ToString());
         this.ColorName = ColorName;
@@ -405,14 +405,14 @@ public sealed class YCA_PTErrorSameColorMoreThanOnceMessage : EvidenceMessage
 public sealed class YCA_ErrorInvalidStateMessage : EvidenceMessage
 {
     public YCA_ErrorInvalidStateMessage(Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ErrorsUndDurchgefahlen, RecolorCommonFunctionsMessageKind.YCA_ErrorInvalidState, true)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_ErrorInvalidState, true)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         DevelopmentMessage = $"Yarn Carrier Assignment was called with invalid state Data. This is an internal Error";
     }
 
     public YCA_ErrorInvalidStateMessage(IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-        : base(EvidenceMessageKind.ErrorsUndDurchgefahlen, RecolorCommonFunctionsMessageKind.YCA_ErrorInvalidState, true)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_ErrorInvalidState, true)
     {
         if (pinPositions is not null)
         {
@@ -434,7 +434,7 @@ public sealed class YCA_ErrorInvalidStateMessage : EvidenceMessage
 public sealed class YCA_PtErrorWrongColorCombinationMessage : EvidenceMessage
 {
     public YCA_PtErrorWrongColorCombinationMessage(string ColorName, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ErrorsUndDurchgefahlen, RecolorCommonFunctionsMessageKind.YCA_PtErrorWrongColorCombination, true)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_PtErrorWrongColorCombination, true)
     {
         AddParameter(nameof(ColorName), ColorName.ToString());
         this.ColorName = ColorName;
@@ -445,7 +445,7 @@ public sealed class YCA_PtErrorWrongColorCombinationMessage : EvidenceMessage
     }
 
     public YCA_PtErrorWrongColorCombinationMessage(string ColorName, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-        : base(EvidenceMessageKind.ErrorsUndDurchgefahlen, RecolorCommonFunctionsMessageKind.YCA_PtErrorWrongColorCombination, true)
+        : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_PtErrorWrongColorCombination, true)
     {
         AddParameter(nameof(ColorName), ColorName.ToString());
         this.ColorName = ColorName;

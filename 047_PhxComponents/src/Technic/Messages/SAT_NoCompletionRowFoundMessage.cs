@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class SAT_NoCompletionRowFoundMessage : Infrastructure.EvidenceMessage
     {
         public SAT_NoCompletionRowFoundMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(ProcessUnitSortAdditionalTransferMessageKind.SAT_NoCompletionRowFound, silent: true)
+            : base(EvidenceMessageKind.SAT,ProcessUnitSortAdditionalTransferMessageKind.SAT_NoCompletionRowFound, true)
         {
             // With a null position no pin is added, and the selection query alone locates the
             // problem.
@@ -35,7 +35,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         public SAT_NoCompletionRowFoundMessage(object context,
             IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(ProcessUnitSortAdditionalTransferMessageKind.SAT_NoCompletionRowFound, silent: true)
+            : base(EvidenceMessageKind.SAT,ProcessUnitSortAdditionalTransferMessageKind.SAT_NoCompletionRowFound, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -51,7 +51,7 @@ namespace Phx.Components.Technic.Messages
         public SAT_NoCompletionRowFoundMessage(object context,
             IEnumerable<string> selectionQueryList,
             IEnumerable<(uint? X, uint Y, ControlDataKind? Mode)>? pinPositions)
-            : base(ProcessUnitSortAdditionalTransferMessageKind.SAT_NoCompletionRowFound, silent: true)
+            : base(EvidenceMessageKind.SAT,ProcessUnitSortAdditionalTransferMessageKind.SAT_NoCompletionRowFound, true)
         {
             DevelopmentMessage = "Es wurde keine Reihe gefunden, in welcher alle auf ein Zusatzbett gehängten Maschen wieder nach unten gehängt werden";
             Context = new WeakReference<object>(context);

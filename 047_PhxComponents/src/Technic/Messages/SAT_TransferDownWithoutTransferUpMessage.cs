@@ -20,7 +20,7 @@ public sealed class SAT_TransferDownWithoutTransferUpMessage : EvidenceMessage {
     /// <param name="selectionQuery">Selection query.</param>
     /// <param name="pinPosition">Xy-Coordinates of the problem</param>
     public SAT_TransferDownWithoutTransferUpMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.TechnicAdditionalTransfer, ProcessUnitSortAdditionalTransferMessageKind.SAT_TransferDownWithoutTransferUp, isSubstantial: true) {
+        : base(EvidenceMessageKind.SAT, ProcessUnitSortAdditionalTransferMessageKind.SAT_TransferDownWithoutTransferUp, true) {
         // Without a position no pin is recorded, but the selection query is still added, so the
         // message can point at a selection alone.
         if (pinPosition.HasValue) {
@@ -41,7 +41,7 @@ public sealed class SAT_TransferDownWithoutTransferUpMessage : EvidenceMessage {
     /// <param name="context">Context.</param>
     /// <param name="pinPosition">Xy-Coordinates of the problem</param>
     public SAT_TransferDownWithoutTransferUpMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.TechnicAdditionalTransfer, ProcessUnitSortAdditionalTransferMessageKind.SAT_TransferDownWithoutTransferUp, isSubstantial: true) {
+        : base(EvidenceMessageKind.SAT, ProcessUnitSortAdditionalTransferMessageKind.SAT_TransferDownWithoutTransferUp, true) {
         // The position is required here, so this overload always records exactly one pin, before
         // the selection queries.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -59,7 +59,7 @@ public sealed class SAT_TransferDownWithoutTransferUpMessage : EvidenceMessage {
     /// <param name="context">Context.</param>
     /// <param name="pinPositions">Xy-Coordinates of the problem</param>
     public SAT_TransferDownWithoutTransferUpMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? cd)>? pinPositions)
-        : base(EvidenceMessageKind.TechnicAdditionalTransfer, ProcessUnitSortAdditionalTransferMessageKind.SAT_TransferDownWithoutTransferUp, isSubstantial: true) {
+        : base(EvidenceMessageKind.SAT, ProcessUnitSortAdditionalTransferMessageKind.SAT_TransferDownWithoutTransferUp, true) {
         this.DevelopmentMessage = "Umhängen von einem Zusatzbett auf ein Hauptnadelbett ohne vorheriges Umhängen auf das Zusatzbett nicht möglich";
         this.Context = new(context);
         selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);

@@ -18,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         /// Single-query overload; without a pin position only the selection query is recorded.
         /// </summary>
         public SCF_InvalidKeOffsetFoundMessage(Object context, String selectionQuery, Position<UInt32>? pinPosition) 
-            : base(EvidenceMessageKind.SortRowsCommonFunctions, SortRowsCommonFunctionsMessageKind.SCF_InvalidKeOffsetFound, true)
+            : base(EvidenceMessageKind.SCF, SortRowsCommonFunctionsMessageKind.SCF_InvalidKeOffsetFound, true)
         {
             // The ControlDataKind slot is left null because a Position carries no kind.
             if (pinPosition.HasValue)
@@ -34,7 +34,7 @@ namespace Phx.Components.Technic.Messages
         /// Multi-query overload; the pin is mandatory and always recorded.
         /// </summary>
         public SCF_InvalidKeOffsetFoundMessage(Object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.SortRowsCommonFunctions, SortRowsCommonFunctionsMessageKind.SCF_InvalidKeOffsetFound, true)
+            : base(EvidenceMessageKind.SCF, SortRowsCommonFunctionsMessageKind.SCF_InvalidKeOffsetFound, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -49,7 +49,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="pinPositions">ist NULL so werden vorhandene PinPositions gelöscht.</param>
         public SCF_InvalidKeOffsetFoundMessage(Object context, IEnumerable<String> selectionQueryList, IEnumerable<(UInt32?, UInt32, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.SortRowsCommonFunctions, SortRowsCommonFunctionsMessageKind.SCF_InvalidKeOffsetFound, true)
+            : base(EvidenceMessageKind.SCF, SortRowsCommonFunctionsMessageKind.SCF_InvalidKeOffsetFound, true)
         {
 
             // Tuples may carry a null X and a ControlDataKind, which are stored as given.

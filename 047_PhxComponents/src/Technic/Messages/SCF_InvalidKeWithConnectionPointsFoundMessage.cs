@@ -18,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         /// selection without any pin.
         /// </summary>
         public SCF_InvalidKeWithConnectionPointsFoundMessage(Object context, String selectionQuery, Position<UInt32>? pinPosition) 
-            : base(EvidenceMessageKind.SortRowsCommonFunctions, SortRowsCommonFunctionsMessageKind.SCF_InvalidKeWithConnectionPointsFound, true)
+            : base(EvidenceMessageKind.SCF, SortRowsCommonFunctionsMessageKind.SCF_InvalidKeWithConnectionPointsFound, true)
         {
             // Only X and Y are taken; the third tuple slot (ControlDataKind) stays null for pins
             // from a Position.
@@ -36,7 +36,7 @@ namespace Phx.Components.Technic.Messages
         /// Multi-query overload; the pin position is required here and always added.
         /// </summary>
         public SCF_InvalidKeWithConnectionPointsFoundMessage(Object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition)
-            : base(EvidenceMessageKind.SortRowsCommonFunctions, SortRowsCommonFunctionsMessageKind.SCF_InvalidKeWithConnectionPointsFound, true)
+            : base(EvidenceMessageKind.SCF, SortRowsCommonFunctionsMessageKind.SCF_InvalidKeWithConnectionPointsFound, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -51,7 +51,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="pinPositions">ist NULL so werden vorhandene PinPositions gelöscht.</param>
         public SCF_InvalidKeWithConnectionPointsFoundMessage(Object context, IEnumerable<String> selectionQueryList, IEnumerable<(UInt32?, UInt32, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.SortRowsCommonFunctions, SortRowsCommonFunctionsMessageKind.SCF_InvalidKeWithConnectionPointsFound, true)
+            : base(EvidenceMessageKind.SCF, SortRowsCommonFunctionsMessageKind.SCF_InvalidKeWithConnectionPointsFound, true)
         {
 
             // This overload allows a null X in each pin tuple and carries the ControlDataKind

@@ -18,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         /// Carries no context and no selection query, only the pin where the size limit is reached.
         /// </summary>
         public SCF_TooManyRowsInPatternAfterConnectionPointsMessage(Position<UInt32> pinPosition) 
-            : base(EvidenceMessageKind.SortRowsCommonFunctions, SortRowsCommonFunctionsMessageKind.SCF_TooManyRowsInPatternAfterConnectionPoints, true)
+            : base(EvidenceMessageKind.SCF, SortRowsCommonFunctionsMessageKind.SCF_TooManyRowsInPatternAfterConnectionPoints, true)
         {
             // Kind slot stays null; only X and Y come from the Position.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -30,7 +30,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="pinPositions">ist NULL so werden vorhandene PinPositions gelöscht.</param>
         public SCF_TooManyRowsInPatternAfterConnectionPointsMessage(IEnumerable<(UInt32?, UInt32, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.SortRowsCommonFunctions, SortRowsCommonFunctionsMessageKind.SCF_TooManyRowsInPatternAfterConnectionPoints, true)
+            : base(EvidenceMessageKind.SCF, SortRowsCommonFunctionsMessageKind.SCF_TooManyRowsInPatternAfterConnectionPoints, true)
         {
             // Null clears existing pins; otherwise every tuple, including a null X or a kind, is
             // appended.

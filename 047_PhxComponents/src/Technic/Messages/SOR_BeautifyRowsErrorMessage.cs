@@ -22,7 +22,7 @@ public sealed class SOR_BeautifyRowsErrorMessage : EvidenceMessage {
     /// </summary>
     /// <param name="pinPosition">Xy-Coordinates of the scheme error</param>
     public SOR_BeautifyRowsErrorMessage(Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Technic, ProcessUnitSortRowsMessageKind.SOR_BeautifyRowsError, isSubstantial: false) {
+        : base(EvidenceMessageKind.SOR, ProcessUnitSortRowsMessageKind.SOR_BeautifyRowsError, false) {
         // This message carries only pins, with no context or selection query, and is raised as not
         // substantial. The control data kind stays null.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -34,7 +34,7 @@ public sealed class SOR_BeautifyRowsErrorMessage : EvidenceMessage {
     /// </summary>
     /// <param name="pinPositions">Xy-Coordinates of the scheme errors</param>
     public SOR_BeautifyRowsErrorMessage(IEnumerable<(uint? x, uint y, ControlDataKind? cd)>? pinPositions)
-        : base(EvidenceMessageKind.Technic, ProcessUnitSortRowsMessageKind.SOR_BeautifyRowsError, isSubstantial: false) {
+        : base(EvidenceMessageKind.SOR, ProcessUnitSortRowsMessageKind.SOR_BeautifyRowsError, false) {
         // Entries are added in enumeration order; they may carry a null x and a control data kind.
         if (pinPositions != null) {
             pinPositions.ForEach(a => BackReferencePins.PinPositions.Add(a));

@@ -22,7 +22,7 @@ public sealed class SOR_CarriageDirectionInVNeckMessage : EvidenceMessage {
     /// <param name="selectionQuery">Selection query.</param>
     /// <param name="pinPosition">Xy-Coordinates of the scheme error</param>
     public SOR_CarriageDirectionInVNeckMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Technic, ProcessUnitSortRowsMessageKind.SOR_CarriageDirectionInVNeck, isSubstantial: false) {
+        : base(EvidenceMessageKind.SOR, ProcessUnitSortRowsMessageKind.SOR_CarriageDirectionInVNeck, false) {
         // A missing position records no pin, but the selection query below is still attached.
         if (pinPosition.HasValue) {
             // A single position has no control data kind, so the third slot is null.
@@ -42,7 +42,7 @@ public sealed class SOR_CarriageDirectionInVNeckMessage : EvidenceMessage {
     /// <param name="selectionQueryList">Selection query List.</param>
     /// <param name="pinPosition">Xy-Coordinates of the scheme error</param>
     public SOR_CarriageDirectionInVNeckMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Technic, ProcessUnitSortRowsMessageKind.SOR_CarriageDirectionInVNeck, isSubstantial: false) {
+        : base(EvidenceMessageKind.SOR, ProcessUnitSortRowsMessageKind.SOR_CarriageDirectionInVNeck, false) {
         // The position is mandatory in this overload, so exactly one pin is always recorded.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         this.DevelopmentMessage = "Defined carriage direction in area of separate rows with standard method found. Therefore this method can not be used in the complete area.";
@@ -58,7 +58,7 @@ public sealed class SOR_CarriageDirectionInVNeckMessage : EvidenceMessage {
     /// <param name="selectionQueryList">Selection query List.</param>
     /// <param name="pinPositions">Xy-Coordinates of the scheme error</param>
     public SOR_CarriageDirectionInVNeckMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? cd)>? pinPositions)
-        : base(EvidenceMessageKind.Technic, ProcessUnitSortRowsMessageKind.SOR_CarriageDirectionInVNeck, isSubstantial: false) {
+        : base(EvidenceMessageKind.SOR, ProcessUnitSortRowsMessageKind.SOR_CarriageDirectionInVNeck, false) {
         this.DevelopmentMessage = "Defined carriage direction in area of separate rows with standard method found. Therefore this method can not be used in the complete area.";
         this.Context = new(context);
         selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);

@@ -22,7 +22,7 @@ public sealed class SOR_WeftRowProblemMessage : EvidenceMessage {
     /// <param name="selectionQuery">Selection query.</param>
     /// <param name="pinPosition">Xy-Coordinates of the scheme error</param>
     public SOR_WeftRowProblemMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Technic, ProcessUnitSortRowsMessageKind.SOR_WeftRowProblem, isSubstantial: true) {
+        : base(EvidenceMessageKind.SOR, ProcessUnitSortRowsMessageKind.SOR_WeftRowProblem, true) {
         // With no position, only the selection query identifies the split weft rows.
         if (pinPosition.HasValue) {
             // The control data kind is left null for a single position.
@@ -43,7 +43,7 @@ public sealed class SOR_WeftRowProblemMessage : EvidenceMessage {
     /// <param name="selectionQueryList">Selection query List.</param>
     /// <param name="pinPosition">Xy-Coordinates of the scheme error</param>
     public SOR_WeftRowProblemMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Technic, ProcessUnitSortRowsMessageKind.SOR_WeftRowProblem, isSubstantial: true) {
+        : base(EvidenceMessageKind.SOR, ProcessUnitSortRowsMessageKind.SOR_WeftRowProblem, true) {
         // This overload requires a position, so it always adds exactly one pin ahead of the
         // queries.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -61,7 +61,7 @@ public sealed class SOR_WeftRowProblemMessage : EvidenceMessage {
     /// <param name="selectionQueryList">Selection query List.</param>
     /// <param name="pinPositions">Xy-Coordinates of the scheme error</param>
     public SOR_WeftRowProblemMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? cd)>? pinPositions)
-        : base(EvidenceMessageKind.Technic, ProcessUnitSortRowsMessageKind.SOR_WeftRowProblem, isSubstantial: true) {
+        : base(EvidenceMessageKind.SOR, ProcessUnitSortRowsMessageKind.SOR_WeftRowProblem, true) {
         this.DevelopmentMessage = "Schussfaden Einlegereihen und Schussfaden Fixierreihen dürfen nicht aufgeteilt und nicht voneinander getrennt werden";
         this.Context = new(context);
         selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);

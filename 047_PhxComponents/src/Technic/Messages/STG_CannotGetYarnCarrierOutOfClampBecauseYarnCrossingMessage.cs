@@ -16,7 +16,7 @@ public sealed class STG_CannotGetYarnCarrierOutOfClampBecauseYarnCrossingMessage
     /// A null pin position skips the pin only. The selection query is still recorded.
     /// </summary>
     public STG_CannotGetYarnCarrierOutOfClampBecauseYarnCrossingMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.V_Error, ProcessUnitStrokeGenerationMessageKind.STG_CannotGetYarnCarrierOutOfClampBecauseYarnCrossing, true)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_CannotGetYarnCarrierOutOfClampBecauseYarnCrossing, true)
     {
 
 
@@ -35,7 +35,7 @@ public sealed class STG_CannotGetYarnCarrierOutOfClampBecauseYarnCrossingMessage
     /// The pin is not nullable here, so one pin is always added before the queries.
     /// </summary>
     public STG_CannotGetYarnCarrierOutOfClampBecauseYarnCrossingMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-       : base(EvidenceMessageKind.V_Error, ProcessUnitStrokeGenerationMessageKind.STG_CannotGetYarnCarrierOutOfClampBecauseYarnCrossing, true)
+       : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_CannotGetYarnCarrierOutOfClampBecauseYarnCrossing, true)
     {
         this.BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
 
@@ -48,7 +48,7 @@ public sealed class STG_CannotGetYarnCarrierOutOfClampBecauseYarnCrossingMessage
     /// Accepts a full pin list with optional X and control data kind per entry. Null means no pins.
     /// </summary>
     public STG_CannotGetYarnCarrierOutOfClampBecauseYarnCrossingMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-      : base(EvidenceMessageKind.V_Error, ProcessUnitStrokeGenerationMessageKind.STG_CannotGetYarnCarrierOutOfClampBecauseYarnCrossing, true)
+      : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_CannotGetYarnCarrierOutOfClampBecauseYarnCrossing, true)
     {
 
 

@@ -19,7 +19,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             string selectionQuery,
             Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.ProcessUnitStrokeGeneration,
+            : base(EvidenceMessageKind.STG,
                  ProcessUnitStrokeGenerationMessageKind.STG_CarriageDirectionInRowWithAdditionalTransferIgnoredWarning,
                  false)
         {
@@ -34,7 +34,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             System.Collections.Generic.IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition)
-            : base(EvidenceMessageKind.ProcessUnitStrokeGeneration,
+            : base(EvidenceMessageKind.STG,
                  ProcessUnitStrokeGenerationMessageKind.STG_CarriageDirectionInRowWithAdditionalTransferIgnoredWarning,
                  false)
         {
@@ -50,7 +50,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             System.Collections.Generic.IEnumerable<string> selectionQueryList,
             System.Collections.Generic.IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.ProcessUnitStrokeGeneration,
+            : base(EvidenceMessageKind.STG,
                  ProcessUnitStrokeGenerationMessageKind.STG_CarriageDirectionInRowWithAdditionalTransferIgnoredWarning,
                  false)
         {

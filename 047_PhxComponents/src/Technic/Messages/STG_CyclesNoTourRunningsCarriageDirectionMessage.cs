@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Phx.Components.Infrastructure;
-using Phx.Components.Resource.Resources;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.Resource;
 using Phx.Extensions;
 
 namespace Phx.Components.Technic.Messages
@@ -21,7 +19,7 @@ namespace Phx.Components.Technic.Messages
 		/// reference only a state selection.
 		/// </summary>
 		public STG_CyclesNoTourRunningsCarriageDirectionMessage(object context, string selectionQuery, Phx.Components.Data.Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.TimedOut, (ProcessUnitStrokeGenerationMessageKind.STG_CyclesNoTourRunningsCarriageDirection), true)
+			: base(EvidenceMessageKind.STG, (ProcessUnitStrokeGenerationMessageKind.STG_CyclesNoTourRunningsCarriageDirection), true)
 		{
 			if(pinPosition.HasValue)
 			{
@@ -36,7 +34,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
 		public STG_CyclesNoTourRunningsCarriageDirectionMessage(object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition)
-			: base(EvidenceMessageKind.TimedOut, (ProcessUnitStrokeGenerationMessageKind.STG_CyclesNoTourRunningsCarriageDirection), true)
+			: base(EvidenceMessageKind.STG, (ProcessUnitStrokeGenerationMessageKind.STG_CyclesNoTourRunningsCarriageDirection), true)
 		{
 			// The non-nullable overload always adds one pin, with control data left null.
 			BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -52,7 +50,7 @@ namespace Phx.Components.Technic.Messages
 		/// Use this overload for several pins or for pins that carry control data.
 		/// </summary>
 		public STG_CyclesNoTourRunningsCarriageDirectionMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlData)> pinPositions)
-			: base(EvidenceMessageKind.TimedOut, (ProcessUnitStrokeGenerationMessageKind.STG_CyclesNoTourRunningsCarriageDirection), true)
+			: base(EvidenceMessageKind.STG, (ProcessUnitStrokeGenerationMessageKind.STG_CyclesNoTourRunningsCarriageDirection), true)
 		{
 			this.DevelopmentMessage = "Beim Rapportende ist auf Grund der Schlittenrichtung kein Fadenführerrundlauf gegeben.";
 

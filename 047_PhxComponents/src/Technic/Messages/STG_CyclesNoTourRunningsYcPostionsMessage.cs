@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Phx.Components.Infrastructure;
-using Phx.Components.Resource.Resources;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.Resource;
 using Phx.Extensions;
 
 namespace Phx.Components.Technic.Messages
@@ -17,7 +15,7 @@ namespace Phx.Components.Technic.Messages
 		#region Constructor ...
 
 		public STG_CyclesNoTourRunningsYcPostionsMessage(string CycleName, string YcName, object context, string selectionQuery, Phx.Components.Data.Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.TimedOut, (ProcessUnitStrokeGenerationMessageKind.STG_CyclesNoTourRunningsYcPostions), true)
+			: base(EvidenceMessageKind.STG, (ProcessUnitStrokeGenerationMessageKind.STG_CyclesNoTourRunningsYcPostions), true)
 		{
 			// Both names must be non-null, since ToString on null throws, and each is kept both as
 			// a parameter and as a property.
@@ -41,7 +39,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
 		public STG_CyclesNoTourRunningsYcPostionsMessage(string CycleName, string YcName, object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition)
-			: base(EvidenceMessageKind.TimedOut, (ProcessUnitStrokeGenerationMessageKind.STG_CyclesNoTourRunningsYcPostions), true)
+			: base(EvidenceMessageKind.STG, (ProcessUnitStrokeGenerationMessageKind.STG_CyclesNoTourRunningsYcPostions), true)
 		{
 			base.AddParameter("CycleName", CycleName.ToString());
 			base.AddParameter("YcName", YcName.ToString());
@@ -58,7 +56,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
 		public STG_CyclesNoTourRunningsYcPostionsMessage(string CycleName, string YcName, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlData)> pinPositions)
-			: base(EvidenceMessageKind.TimedOut, (ProcessUnitStrokeGenerationMessageKind.STG_CyclesNoTourRunningsYcPostions), true)
+			: base(EvidenceMessageKind.STG, (ProcessUnitStrokeGenerationMessageKind.STG_CyclesNoTourRunningsYcPostions), true)
 		{
 			base.AddParameter("CycleName", CycleName.ToString());
 			base.AddParameter("YcName", YcName.ToString());

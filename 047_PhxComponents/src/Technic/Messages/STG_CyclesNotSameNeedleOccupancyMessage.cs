@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Phx.Components.Infrastructure;
-using Phx.Components.Resource.Resources;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.Resource;
 using Phx.Extensions;
 
 namespace Phx.Components.Technic.Messages
@@ -17,7 +15,7 @@ namespace Phx.Components.Technic.Messages
 		#region Constructor ...
 
 		public STG_CyclesNotSameNeedleOccupancyMessage(string RowColumn, object context, string selectionQuery, Phx.Components.Data.Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.TimedOut, (ProcessUnitStrokeGenerationMessageKind.STG_CyclesNotSameNeedleOccupancy), true)
+			: base(EvidenceMessageKind.STG, (ProcessUnitStrokeGenerationMessageKind.STG_CyclesNotSameNeedleOccupancy), true)
 		{
 			// RowColumn is an already formatted string inserted unchanged, and it must be
 			// non-null.
@@ -37,7 +35,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
 		public STG_CyclesNotSameNeedleOccupancyMessage(string RowColumn, object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition)
-			: base(EvidenceMessageKind.TimedOut, (ProcessUnitStrokeGenerationMessageKind.STG_CyclesNotSameNeedleOccupancy), true)
+			: base(EvidenceMessageKind.STG, (ProcessUnitStrokeGenerationMessageKind.STG_CyclesNotSameNeedleOccupancy), true)
 		{
 			base.AddParameter("RowColumn", RowColumn.ToString());
 			this.RowColumn = RowColumn;
@@ -52,7 +50,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
 		public STG_CyclesNotSameNeedleOccupancyMessage(string RowColumn, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlData)> pinPositions)
-			: base(EvidenceMessageKind.TimedOut, (ProcessUnitStrokeGenerationMessageKind.STG_CyclesNotSameNeedleOccupancy), true)
+			: base(EvidenceMessageKind.STG, (ProcessUnitStrokeGenerationMessageKind.STG_CyclesNotSameNeedleOccupancy), true)
 		{
 			base.AddParameter("RowColumn", RowColumn.ToString());
 			this.RowColumn = RowColumn;

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Phx.Components.Infrastructure;
-using Phx.Components.Resource.Resources;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.Resource;
 using Phx.Extensions;
 
 namespace Phx.Components.Technic.Messages
@@ -16,7 +14,7 @@ namespace Phx.Components.Technic.Messages
 		#region Constructor ...
 
 		public STG_CyclesOverlappingMessage(object context, string selectionQuery, Phx.Components.Data.Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.TimedOut, (ProcessUnitStrokeGenerationMessageKind.STG_CyclesOverlapping), true)
+			: base(EvidenceMessageKind.STG, (ProcessUnitStrokeGenerationMessageKind.STG_CyclesOverlapping), true)
 		{
 			if(pinPosition.HasValue)
 			{
@@ -33,7 +31,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
 		public STG_CyclesOverlappingMessage(object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition)
-			: base(EvidenceMessageKind.TimedOut, (ProcessUnitStrokeGenerationMessageKind.STG_CyclesOverlapping), true)
+			: base(EvidenceMessageKind.STG, (ProcessUnitStrokeGenerationMessageKind.STG_CyclesOverlapping), true)
 		{
 			BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -45,7 +43,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
 		public STG_CyclesOverlappingMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlData)> pinPositions)
-			: base(EvidenceMessageKind.TimedOut, (ProcessUnitStrokeGenerationMessageKind.STG_CyclesOverlapping), true)
+			: base(EvidenceMessageKind.STG, (ProcessUnitStrokeGenerationMessageKind.STG_CyclesOverlapping), true)
 		{
 			this.DevelopmentMessage = "Die Rapporte überlappen sich.";
 

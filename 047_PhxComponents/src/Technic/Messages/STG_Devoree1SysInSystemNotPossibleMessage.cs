@@ -1,6 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Technic.Resources;
+using static Phx.Components.Technic.Resources;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 
@@ -18,7 +18,7 @@ public sealed class STG_Devoree1SysInSystemNotPossibleMessage : EvidenceMessage
     /// <param name="pinPosition">Optional parameter to preset a pin position, that should be highlighted within the <see cref="T:SelectionQueries"/>. The current pin position wil be ignored.</param>
     public STG_Devoree1SysInSystemNotPossibleMessage(string                System, object context, string selectionQuery,
                                                      Data.Position<uint>?pinPosition)
-        : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_Devoree1SysInSystemNotPossible)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_Devoree1SysInSystemNotPossible, true)
     {
         // Inside this constructor the name System means the string parameter, not the namespace or
         // the property. Calling ToString on it returns the same string, but a null System throws
@@ -44,7 +44,7 @@ public sealed class STG_Devoree1SysInSystemNotPossibleMessage : EvidenceMessage
                                                      object                        context,
                                                      System.Collections.Generic.IEnumerable<string> selectionQueryList,
                                                      Data.Position<uint>           pinPosition)
-        : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_Devoree1SysInSystemNotPossible)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_Devoree1SysInSystemNotPossible, true)
     {
         AddParameter("System", System.ToString());
         this.System = System;
@@ -66,7 +66,7 @@ public sealed class STG_Devoree1SysInSystemNotPossibleMessage : EvidenceMessage
                                                      System.Collections.Generic.IEnumerable<string>                  selectionQueryList,
                                                      System.Collections.Generic.IEnumerable<(uint? x, uint y, ControlDataKind? e)>?
                                                                                                                     pinPositions)
-        : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_Devoree1SysInSystemNotPossible)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_Devoree1SysInSystemNotPossible, true)
     {
         AddParameter("System", System.ToString());
         this.System = System;

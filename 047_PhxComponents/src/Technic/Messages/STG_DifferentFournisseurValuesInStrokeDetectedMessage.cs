@@ -14,7 +14,7 @@ public sealed class STG_DifferentFournisseurValuesInStrokeDetectedMessage: Evide
     /// <param name="selectionQuery">The path within the Pattern data to the StateData object, that is related to the message.</param>
     /// <param name="pinPosition">Optional parameter to preset a pin position, that should be highlighted within the <see cref="T:SelectionQueries"/>. The current pin position wil be ignored.</param>
     public STG_DifferentFournisseurValuesInStrokeDetectedMessage(object context, string selectionQuery,                                                       Data.Position<uint>?pinPosition)
-        : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_DifferentFournisseurValuesInStrokeDetected)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_DifferentFournisseurValuesInStrokeDetected, true)
     {
         // A null position adds no pin. Otherwise only X and Y are stored, with no ControlDataKind.
         if (pinPosition is not null) BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -33,7 +33,7 @@ public sealed class STG_DifferentFournisseurValuesInStrokeDetectedMessage: Evide
     public STG_DifferentFournisseurValuesInStrokeDetectedMessage(object                        context,
                                                                  System.Collections.Generic.IEnumerable<string> selectionQueryList,
                                                                  Data.Position<uint>           pinPosition)
-        : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_DifferentFournisseurValuesInStrokeDetected)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_DifferentFournisseurValuesInStrokeDetected, true)
     {
         // Because the position is non-nullable here, this overload always adds one pin.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -53,7 +53,7 @@ public sealed class STG_DifferentFournisseurValuesInStrokeDetectedMessage: Evide
                                                                  System.Collections.Generic
                                                                         .IEnumerable<(uint? x, uint y, ControlDataKind? e)>?
                                                                      pinPositions)
-        : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_DifferentFournisseurValuesInStrokeDetected)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_DifferentFournisseurValuesInStrokeDetected, true)
     {
         this.DevelopmentMessage = "Innerhalb eines Hubes wurden verschiedene Fournisseurwerte entdeckt";
         this.Context = new(context);

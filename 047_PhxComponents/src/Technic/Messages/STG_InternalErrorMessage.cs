@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.Resource;
 using Phx.Components.Infrastructure;
-using Phx.Components.Resource.Resources;
 using Phx.Extensions;
 
 namespace Phx.Components.Technic.Messages
@@ -20,7 +18,7 @@ namespace Phx.Components.Technic.Messages
 		/// A null pinPosition adds no pin, so the message then points only at the selection query.
 		/// </summary>
 		public STG_InternalErrorMessage(int RowNumber, string Text, object context, string selectionQuery, Phx.Components.Data.Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.TimedOut, (ProcessUnitStrokeGenerationMessageKind.STG_InternalError), true)
+			: base(EvidenceMessageKind.STG, (ProcessUnitStrokeGenerationMessageKind.STG_InternalError), true)
 		{
 			base.AddParameter("RowNumber", RowNumber.ToString());
 			// Text must not be null, because calling ToString on null throws.
@@ -46,7 +44,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
         public STG_InternalErrorMessage(int RowNumber, string Text, object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.TimedOut, (ProcessUnitStrokeGenerationMessageKind.STG_InternalError), true)
+            : base(EvidenceMessageKind.STG, (ProcessUnitStrokeGenerationMessageKind.STG_InternalError), true)
         {
 			base.AddParameter("RowNumber", RowNumber.ToString());
 			base.AddParameter("Text", Text.ToString());
@@ -63,7 +61,7 @@ namespace Phx.Components.Technic.Messages
         }
 
 		public STG_InternalErrorMessage(int RowNumber, string Text, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlData)> pinPositions)
-			: base(EvidenceMessageKind.TimedOut, (ProcessUnitStrokeGenerationMessageKind.STG_InternalError), true)
+			: base(EvidenceMessageKind.STG, (ProcessUnitStrokeGenerationMessageKind.STG_InternalError), true)
 		{
 			base.AddParameter("RowNumber", RowNumber.ToString());
 			base.AddParameter("Text", Text.ToString());

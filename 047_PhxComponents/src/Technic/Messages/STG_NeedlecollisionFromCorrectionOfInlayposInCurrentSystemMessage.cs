@@ -16,7 +16,7 @@ public sealed class STG_NeedlecollisionFromCorrectionOfInlayposInCurrentSystemMe
     /// The query is always recorded. The pin only when pinPosition has a value.
     /// </summary>
     public STG_NeedlecollisionFromCorrectionOfInlayposInCurrentSystemMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.V_Error, ProcessUnitStrokeGenerationMessageKind.STG_NeedlecollisionFromCorrectionOfInlayposInCurrentSystem, true)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_NeedlecollisionFromCorrectionOfInlayposInCurrentSystem, true)
     {
         if (pinPosition.HasValue)
         {
@@ -33,7 +33,7 @@ public sealed class STG_NeedlecollisionFromCorrectionOfInlayposInCurrentSystemMe
     /// A required pin, so one pin is always added before the queries.
     /// </summary>
     public STG_NeedlecollisionFromCorrectionOfInlayposInCurrentSystemMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-       : base(EvidenceMessageKind.V_Error, ProcessUnitStrokeGenerationMessageKind.STG_NeedlecollisionFromCorrectionOfInlayposInCurrentSystem, true)
+       : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_NeedlecollisionFromCorrectionOfInlayposInCurrentSystem, true)
     {
         this.BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
 
@@ -46,7 +46,7 @@ public sealed class STG_NeedlecollisionFromCorrectionOfInlayposInCurrentSystemMe
     /// Tuple pins may leave X or the control data kind null.
     /// </summary>
     public STG_NeedlecollisionFromCorrectionOfInlayposInCurrentSystemMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-      : base(EvidenceMessageKind.V_Error, ProcessUnitStrokeGenerationMessageKind.STG_NeedlecollisionFromCorrectionOfInlayposInCurrentSystem, true)
+      : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_NeedlecollisionFromCorrectionOfInlayposInCurrentSystem, true)
     {
 
 

@@ -16,7 +16,7 @@ public sealed class STG_NeedlecollisionFromCorrectionOfInlayposInPreviousSystemM
     /// Unlike the other messages in this group, the third base argument is false.
     /// </summary>
     public STG_NeedlecollisionFromCorrectionOfInlayposInPreviousSystemMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.V_Error, ProcessUnitStrokeGenerationMessageKind.STG_NeedlecollisionFromCorrectionOfInlayposInPreviousSystem, false)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_NeedlecollisionFromCorrectionOfInlayposInPreviousSystem, false)
     {
         if (pinPosition.HasValue)
         {
@@ -34,7 +34,7 @@ public sealed class STG_NeedlecollisionFromCorrectionOfInlayposInPreviousSystemM
     /// This overload always adds exactly one pin and also passes false to the base.
     /// </summary>
     public STG_NeedlecollisionFromCorrectionOfInlayposInPreviousSystemMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-       : base(EvidenceMessageKind.V_Error, ProcessUnitStrokeGenerationMessageKind.STG_NeedlecollisionFromCorrectionOfInlayposInPreviousSystem, false)
+       : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_NeedlecollisionFromCorrectionOfInlayposInPreviousSystem, false)
     {
         this.BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
 
@@ -47,7 +47,7 @@ public sealed class STG_NeedlecollisionFromCorrectionOfInlayposInPreviousSystemM
     /// The tuple overload, with the same false base argument as the others here.
     /// </summary>
     public STG_NeedlecollisionFromCorrectionOfInlayposInPreviousSystemMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-      : base(EvidenceMessageKind.V_Error, ProcessUnitStrokeGenerationMessageKind.STG_NeedlecollisionFromCorrectionOfInlayposInPreviousSystem, false)
+      : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_NeedlecollisionFromCorrectionOfInlayposInPreviousSystem, false)
     {
 
 

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Phx.Components.Infrastructure;
-using Phx.Components.Resource.Resources;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.Resource;
 using Phx.Extensions;
 
 namespace Phx.Components.Technic.Messages
@@ -20,7 +18,7 @@ namespace Phx.Components.Technic.Messages
 		/// Even without a pin position, the selection query is still recorded.
 		/// </summary>
 		public STG_NoCombinationOfCarriageDirectionAndSystemPossibleMessage(object context, string selectionQuery, Phx.Components.Data.Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.TimedOut, (ProcessUnitStrokeGenerationMessageKind.STG_NoCombinationOfCarriageDirectionAndSystemPossible), true)
+			: base(EvidenceMessageKind.STG, (ProcessUnitStrokeGenerationMessageKind.STG_NoCombinationOfCarriageDirectionAndSystemPossible), true)
 		{
 			if(pinPosition.HasValue)
 			{
@@ -35,7 +33,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
 		public STG_NoCombinationOfCarriageDirectionAndSystemPossibleMessage(object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition)
-			: base(EvidenceMessageKind.TimedOut, (ProcessUnitStrokeGenerationMessageKind.STG_NoCombinationOfCarriageDirectionAndSystemPossible), true)
+			: base(EvidenceMessageKind.STG, (ProcessUnitStrokeGenerationMessageKind.STG_NoCombinationOfCarriageDirectionAndSystemPossible), true)
 		{
 			// This overload always records exactly one pin, with null control data.
 			BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -51,7 +49,7 @@ namespace Phx.Components.Technic.Messages
 		/// Pin tuples are taken as given, so x may be null and control data may be set.
 		/// </summary>
 		public STG_NoCombinationOfCarriageDirectionAndSystemPossibleMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlData)> pinPositions)
-			: base(EvidenceMessageKind.TimedOut, (ProcessUnitStrokeGenerationMessageKind.STG_NoCombinationOfCarriageDirectionAndSystemPossible), true)
+			: base(EvidenceMessageKind.STG, (ProcessUnitStrokeGenerationMessageKind.STG_NoCombinationOfCarriageDirectionAndSystemPossible), true)
 		{
 			this.DevelopmentMessage = "Es kann keine gültige Kombination von Schlittenrichtung und System gefunden werden.";
 

@@ -1,6 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Technic.Resources;
+using static Phx.Components.Technic.Resources;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 
@@ -15,7 +15,7 @@ public sealed class STG_NoPlueschSysUsedMessage : EvidenceMessage
     /// <param name="selectionQuery">The path within the Pattern data to the StateData object, that is related to the message.</param>
     /// <param name="pinPosition">Optional parameter to preset a pin position, that should be highlighted within the <see cref="T:SelectionQueries"/>. The current pin position wil be ignored.</param>
     public STG_NoPlueschSysUsedMessage(object context, string selectionQuery,                                                Data.Position<uint>?pinPosition)
-        : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_NoPlueschSysUsed)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_NoPlueschSysUsed, true)
     {
         // A null position adds no pin. A given one keeps only X and Y.
         if (pinPosition is not null) BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -34,7 +34,7 @@ public sealed class STG_NoPlueschSysUsedMessage : EvidenceMessage
     public STG_NoPlueschSysUsedMessage(object                        context,
                                        System.Collections.Generic.IEnumerable<string> selectionQueryList,
                                        Data.Position<uint>           pinPosition)
-        : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_NoPlueschSysUsed)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_NoPlueschSysUsed, true)
     {
         // This overload cannot receive a null position, so it always adds one pin without a
         // ControlDataKind.
@@ -55,7 +55,7 @@ public sealed class STG_NoPlueschSysUsedMessage : EvidenceMessage
                                        System.Collections.Generic
                                               .IEnumerable<(uint? x, uint y, ControlDataKind? e)>?
                                            pinPositions)
-        : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_NoPlueschSysUsed)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_NoPlueschSysUsed, true)
     {
         this.DevelopmentMessage = "Die Systemfunktion kann nicht ausgeführt werden:\n" +
                                   "Die aktuelle Maschine ist nicht für Plüsch oder devoré knit-Technik konfiguriert.";

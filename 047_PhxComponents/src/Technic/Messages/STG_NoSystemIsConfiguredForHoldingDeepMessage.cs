@@ -17,7 +17,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             string selectionQuery,
             Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.ProcessUnitStrokeGeneration,
+            : base(EvidenceMessageKind.STG,
                  ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForHoldingDeep,
                  true)
         {
@@ -40,7 +40,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             System.Collections.Generic.IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition)
-            : base(EvidenceMessageKind.ProcessUnitStrokeGeneration,
+            : base(EvidenceMessageKind.STG,
                  ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForHoldingDeep,
                  true)
         {
@@ -61,7 +61,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             System.Collections.Generic.IEnumerable<string> selectionQueryList,
             System.Collections.Generic.IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.ProcessUnitStrokeGeneration,
+            : base(EvidenceMessageKind.STG,
                  ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForHoldingDeep,
                  true)
         {

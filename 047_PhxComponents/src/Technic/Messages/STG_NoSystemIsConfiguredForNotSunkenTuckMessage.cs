@@ -20,7 +20,7 @@ public sealed class STG_NoSystemIsConfiguredForNotSunkenTuckMessage : EvidenceMe
     /// Needlebed must not be null, because ToString is called on it before anything else.
     /// </summary>
     public STG_NoSystemIsConfiguredForNotSunkenTuckMessage(string Needlebed, object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.V_Error, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForNotSunkenTuck, true)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForNotSunkenTuck, true)
     {
         // Registered under the key "Needlebed". The text below holds a {0} placeholder for this
         // bed.
@@ -42,7 +42,7 @@ public sealed class STG_NoSystemIsConfiguredForNotSunkenTuckMessage : EvidenceMe
     /// Same parameter handling as the first constructor, but a pin is always required.
     /// </summary>
     public STG_NoSystemIsConfiguredForNotSunkenTuckMessage(string Needlebed, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-       : base(EvidenceMessageKind.V_Error, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForNotSunkenTuck, true)
+       : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForNotSunkenTuck, true)
     {
         AddParameter("Needlebed", Needlebed.ToString());
         this.Needlebed = Needlebed;
@@ -58,7 +58,7 @@ public sealed class STG_NoSystemIsConfiguredForNotSunkenTuckMessage : EvidenceMe
     /// cleared.
     /// </summary>
     public STG_NoSystemIsConfiguredForNotSunkenTuckMessage(string Needlebed, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-      : base(EvidenceMessageKind.V_Error, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForNotSunkenTuck, true)
+      : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForNotSunkenTuck, true)
     {
         AddParameter("Needlebed", Needlebed.ToString());
         this.Needlebed = Needlebed;

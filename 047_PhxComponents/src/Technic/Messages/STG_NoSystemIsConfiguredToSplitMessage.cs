@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.Resource;
 using Phx.Components.Infrastructure;
-using Phx.Components.Resource.Resources;
 using Phx.Extensions;
 
 namespace Phx.Components.Technic.Messages
@@ -21,7 +19,7 @@ namespace Phx.Components.Technic.Messages
 		/// it the same in all three overloads.
 		/// </summary>
 		public STG_NoSystemIsConfiguredToSplitMessage(object context, string selectionQuery, Phx.Components.Data.Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.TimedOut, (ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredToSplit), false)
+			: base(EvidenceMessageKind.STG, (ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredToSplit), false)
 		{
 			if(pinPosition.HasValue)
 			{
@@ -36,7 +34,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
 		public STG_NoSystemIsConfiguredToSplitMessage(object context, IEnumerable<string> selectionQueryList, Phx.Components.Data.Position<uint> pinPosition)
-			: base(EvidenceMessageKind.TimedOut, (ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredToSplit), false)
+			: base(EvidenceMessageKind.STG, (ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredToSplit), false)
 		{
 			BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
@@ -51,7 +49,7 @@ namespace Phx.Components.Technic.Messages
 		/// This overload passes the same false flag as the other two.
 		/// </summary>
 		public STG_NoSystemIsConfiguredToSplitMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlData)> pinPositions)
-					: base(EvidenceMessageKind.TimedOut, (ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredToSplit), false)
+					: base(EvidenceMessageKind.STG, (ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredToSplit), false)
 		{
 			this.DevelopmentMessage = "Kein System kann gemäß Systemkonfiguration die Nadelaktion Split auf dem vorderen Nadelbett stricken.";
 

@@ -20,7 +20,7 @@ namespace Phx.Components.Technic.Messages
            object context,
            string selectionQuery,
            Position<uint>? pinPosition)
-           : base(EvidenceMessageKind.ProcessUnitStrokeGeneration,
+           : base(EvidenceMessageKind.STG,
                 ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredToSplitRear,
                 false)
         {
@@ -37,7 +37,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             System.Collections.Generic.IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition)
-            : base(EvidenceMessageKind.ProcessUnitStrokeGeneration,
+            : base(EvidenceMessageKind.STG,
                  ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredToSplitRear,
                  false)
         {
@@ -52,7 +52,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             System.Collections.Generic.IEnumerable<string> selectionQueryList,
             System.Collections.Generic.IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.ProcessUnitStrokeGeneration,
+            : base(EvidenceMessageKind.STG,
                  ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredToSplitRear,
                  false)
         {

@@ -18,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pinPosition adds no pin, and the single selectionQuery is always added.
         /// </summary>
         public STG_NotSupportedPresserfootTypeDetectedMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Documentation | EvidenceMessageKind.ProcessUnit, ProcessUnitStrokeGenerationMessageKind.STG_NotSupportedPresserfootTypeDetected, true)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_NotSupportedPresserfootTypeDetected, true)
         {
             if (pinPosition != null)
             {
@@ -34,7 +34,7 @@ namespace Phx.Components.Technic.Messages
         /// overload.
         /// </summary>
         public STG_NotSupportedPresserfootTypeDetectedMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Documentation | EvidenceMessageKind.ProcessUnit, ProcessUnitStrokeGenerationMessageKind.STG_NotSupportedPresserfootTypeDetected, true)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_NotSupportedPresserfootTypeDetected, true)
         {
             base.BackReferencePins.PinPositions.Add(((uint?)pinPosition.X, pinPosition.Y, (ControlDataKind?)null));
             base.DevelopmentMessage = "In der Konfiguration wurde ein unbekannter Einstreifer-Typ angegeben.";
@@ -47,7 +47,7 @@ namespace Phx.Components.Technic.Messages
         /// rather than adding nothing.
         /// </summary>
         public STG_NotSupportedPresserfootTypeDetectedMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.Documentation | EvidenceMessageKind.ProcessUnit, ProcessUnitStrokeGenerationMessageKind.STG_NotSupportedPresserfootTypeDetected, true)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_NotSupportedPresserfootTypeDetected, true)
         {
             base.DevelopmentMessage = "In der Konfiguration wurde ein unbekannter Einstreifer-Typ angegeben.";
             base.Context = new WeakReference<object>(context);

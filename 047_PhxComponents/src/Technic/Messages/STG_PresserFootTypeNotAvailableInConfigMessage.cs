@@ -18,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         /// parameter is added before the text that contains the {0} placeholder.
         /// </summary>
         public STG_PresserFootTypeNotAvailableInConfigMessage(string PfType, object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Documentation | EvidenceMessageKind.ProcessUnit, ProcessUnitStrokeGenerationMessageKind.STG_PresserFootTypeNotAvailableInConfig, true)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_PresserFootTypeNotAvailableInConfig, true)
         {
             AddParameter("PfType", PfType.ToString());
             this.PfType = PfType;
@@ -42,7 +42,7 @@ namespace Phx.Components.Technic.Messages
         /// in enumeration order.
         /// </summary>
         public STG_PresserFootTypeNotAvailableInConfigMessage(string PfType, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Documentation | EvidenceMessageKind.ProcessUnit, ProcessUnitStrokeGenerationMessageKind.STG_PresserFootTypeNotAvailableInConfig, true)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_PresserFootTypeNotAvailableInConfig, true)
         {
             AddParameter("PfType", PfType.ToString());
             this.PfType = PfType;
@@ -57,7 +57,7 @@ namespace Phx.Components.Technic.Messages
         /// them as they were.
         /// </summary>
         public STG_PresserFootTypeNotAvailableInConfigMessage(string PfType, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.Documentation | EvidenceMessageKind.ProcessUnit, ProcessUnitStrokeGenerationMessageKind.STG_PresserFootTypeNotAvailableInConfig, true)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_PresserFootTypeNotAvailableInConfig, true)
         {
             AddParameter("PfType", PfType.ToString());
             this.PfType = PfType;

@@ -14,7 +14,7 @@ public sealed class STG_PresserfootKnitInNotCompatibleBecauseNoPresserfootConfig
     /// <param name="selectionQuery">The path within the Pattern data to the StateData object, that is related to the message.</param>
     /// <param name="pinPosition">Optional parameter to preset a pin position, that should be highlighted within the <see cref="T:SelectionQueries"/>. The current pin position wil be ignored.</param>
     public STG_PresserfootKnitInNotCompatibleBecauseNoPresserfootConfiguaredAtSystemMessage(object context, string selectionQuery,                                                                            Data.Position<uint>?pinPosition)
-        : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_PresserfootKnitInNotCompatibleBecauseNoPresserfootConfiguaredAtSystem)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_PresserfootKnitInNotCompatibleBecauseNoPresserfootConfiguaredAtSystem, true)
     {
         // A null position adds no pin at all. The third tuple item is null because this overload
         // has no ControlDataKind to attach to the pin.
@@ -36,7 +36,7 @@ public sealed class STG_PresserfootKnitInNotCompatibleBecauseNoPresserfootConfig
     public STG_PresserfootKnitInNotCompatibleBecauseNoPresserfootConfiguaredAtSystemMessage(object                             context,
                                                                                                System.Collections.Generic.IEnumerable<string> selectionQueryList,
                                                                                                Data.Position<uint>                            pinPosition)
-        : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_PresserfootKnitInNotCompatibleBecauseNoPresserfootConfiguaredAtSystem)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_PresserfootKnitInNotCompatibleBecauseNoPresserfootConfiguaredAtSystem, true)
     {
         // Position is a non-nullable value here, so this overload always records exactly one pin,
         // with coordinates only.
@@ -57,7 +57,7 @@ public sealed class STG_PresserfootKnitInNotCompatibleBecauseNoPresserfootConfig
                                                                                                System.Collections.Generic.IEnumerable<string>                          selectionQueryList,
                                                                                                System.Collections.Generic
                                                                                                      .IEnumerable<(uint? x, uint y, ControlDataKind? e)>?pinPositions)
-        : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_PresserfootKnitInNotCompatibleBecauseNoPresserfootConfiguaredAtSystem)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_PresserfootKnitInNotCompatibleBecauseNoPresserfootConfiguaredAtSystem, true)
     {
         this.DevelopmentMessage = "Die Einstrick-Einstreifer Anweisung ist nicht kompatibel\n" +
                                   "mit der Konfiguration der Stricksysteme.";

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Windows;
 
 using Phx.Components.Infrastructure;
@@ -23,7 +24,7 @@ namespace Phx.Components.Technic.Messages
             string? selectionQuery,
             Phx.Components.Data.Position<uint>? pinPosition)
             : base(
-                EvidenceMessageKind.Error,
+                EvidenceMessageKind.STG,
                 ProcessUnitStrokeGenerationMessageKind.STG_PresserfootKnitInNotCompatibleBecauseTransferOrSplitInCurrentsystem,
                 true)
         {
@@ -47,7 +48,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string>? selectionQueryList,
             Phx.Components.Data.Position<uint> pinPosition)
             : base(
-                EvidenceMessageKind.Error,
+                EvidenceMessageKind.STG,
                 ProcessUnitStrokeGenerationMessageKind.STG_PresserfootKnitInNotCompatibleBecauseTransferOrSplitInCurrentsystem,
                 true)
         {
@@ -61,7 +62,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string>? selectionQueryList,
             IEnumerable<(uint? position, uint position1, Phx.Components.Data.PatternData.State.ControlDataKind? stateControlDataKind)>? pinPositions)
             : base(
-                EvidenceMessageKind.Error,
+                EvidenceMessageKind.STG,
                 ProcessUnitStrokeGenerationMessageKind.STG_PresserfootKnitInNotCompatibleBecauseTransferOrSplitInCurrentsystem,
                 true)
         {

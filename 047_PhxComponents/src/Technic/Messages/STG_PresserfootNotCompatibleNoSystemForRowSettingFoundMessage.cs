@@ -14,7 +14,7 @@ public sealed class STG_PresserfootNotCompatibleNoSystemForRowSettingFoundMessag
     /// <param name="selectionQuery">The path within the Pattern data to the StateData object, that is related to the message.</param>
     /// <param name="pinPosition">Optional parameter to preset a pin position, that should be highlighted within the <see cref="T:SelectionQueries"/>. The current pin position wil be ignored.</param>
     public STG_PresserfootNotCompatibleNoSystemForRowSettingFoundMessage(object context, string selectionQuery,                                                                                     Data.Position<uint>?pinPosition)
-        : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_PresserfootNotCompatibleNoSystemForRowSettingFound)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_PresserfootNotCompatibleNoSystemForRowSettingFound, true)
     {
         // With no position, no pin is added. With one, only X and Y are kept and the
         // ControlDataKind slot is null.
@@ -35,7 +35,7 @@ public sealed class STG_PresserfootNotCompatibleNoSystemForRowSettingFoundMessag
     public STG_PresserfootNotCompatibleNoSystemForRowSettingFoundMessage(object                        context,
                                                                              System.Collections.Generic.IEnumerable<string> selectionQueryList,
                                                                              Data.Position<uint>       pinPosition)
-        : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_PresserfootNotCompatibleNoSystemForRowSettingFound)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_PresserfootNotCompatibleNoSystemForRowSettingFound, true)
     {
         // This overload takes a non-nullable position, so it always adds exactly one pin.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -56,7 +56,7 @@ public sealed class STG_PresserfootNotCompatibleNoSystemForRowSettingFoundMessag
                                                                              System.Collections.Generic
                                                                                     .IEnumerable<(uint? x, uint y, ControlDataKind? e)>?
                                                                                  pinPositions)
-        : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_PresserfootNotCompatibleNoSystemForRowSettingFound)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_PresserfootNotCompatibleNoSystemForRowSettingFound, true)
     {
         this.DevelopmentMessage = "Es konnte kein System mit einer geeigneten\n" +
                                   "Einstreifer-Konfiguration gefunden werden.";

@@ -18,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         /// message points only to the selection query.
         /// </summary>
         public STG_PresserfootTypeOnSideNotAvailableMessage(string PfType, object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Documentation | EvidenceMessageKind.ProcessUnit, ProcessUnitStrokeGenerationMessageKind.STG_PresserfootTypeOnSideNotAvailable, true)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_PresserfootTypeOnSideNotAvailable, true)
         {
             AddParameter("PfType", PfType.ToString());
             this.PfType = PfType;
@@ -42,7 +42,7 @@ namespace Phx.Components.Technic.Messages
         /// query in the list.
         /// </summary>
         public STG_PresserfootTypeOnSideNotAvailableMessage(string PfType, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Documentation | EvidenceMessageKind.ProcessUnit, ProcessUnitStrokeGenerationMessageKind.STG_PresserfootTypeOnSideNotAvailable, true)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_PresserfootTypeOnSideNotAvailable, true)
         {
             AddParameter("PfType", PfType.ToString());
             this.PfType = PfType;
@@ -57,7 +57,7 @@ namespace Phx.Components.Technic.Messages
         /// sequence empties the pin collection.
         /// </summary>
         public STG_PresserfootTypeOnSideNotAvailableMessage(string PfType, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.Documentation | EvidenceMessageKind.ProcessUnit, ProcessUnitStrokeGenerationMessageKind.STG_PresserfootTypeOnSideNotAvailable, true)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_PresserfootTypeOnSideNotAvailable, true)
         {
             AddParameter("PfType", PfType.ToString());
             this.PfType = PfType;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Windows;
 
 using Phx.Components.Infrastructure;
@@ -22,7 +23,7 @@ namespace Phx.Components.Technic.Messages
             string? selectionQuery,
             Phx.Components.Data.Position<uint>? pinPosition)
             : base(
-                EvidenceMessageKind.Error,
+                EvidenceMessageKind.STG,
                 ProcessUnitStrokeGenerationMessageKind.STG_PresserfootWeaveNotCompatibleBecauseKnitinCurrentsystem,
                 true)
         {
@@ -46,7 +47,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string>? selectionQueryList,
             Phx.Components.Data.Position<uint> pinPosition)
             : base(
-                EvidenceMessageKind.Error,
+                EvidenceMessageKind.STG,
                 ProcessUnitStrokeGenerationMessageKind.STG_PresserfootWeaveNotCompatibleBecauseKnitinCurrentsystem,
                 true)
         {
@@ -60,7 +61,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string>? selectionQueryList,
             IEnumerable<(uint? position, uint position1, Phx.Components.Data.PatternData.State.ControlDataKind? stateControlDataKind)>? pinPositions)
             : base(
-                EvidenceMessageKind.Error,
+                EvidenceMessageKind.STG,
                 ProcessUnitStrokeGenerationMessageKind.STG_PresserfootWeaveNotCompatibleBecauseKnitinCurrentsystem,
                 true)
         {

@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
 	public sealed class STG_PresserfootWeaveNotCompatiblewithWeftfunctionMessage : EvidenceMessage
 	{
 		public STG_PresserfootWeaveNotCompatiblewithWeftfunctionMessage(Object context, String selectionQuery, Position<UInt32>? pinPosition)
-			:base((Phx.Components.Infrastructure.EvidenceMessageKind)327680, (Enum)	ProcessUnitStrokeGenerationMessageKind.STG_PresserfootWeaveNotCompatiblewithWeftfunction, true) 
+			:base(EvidenceMessageKind.STG, (Enum)	ProcessUnitStrokeGenerationMessageKind.STG_PresserfootWeaveNotCompatiblewithWeftfunction, true) 
 		{
 			// The pin is optional here: without it the message carries only the state-selection
 			// back reference.
@@ -30,7 +30,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
 		public STG_PresserfootWeaveNotCompatiblewithWeftfunctionMessage(Object context, IEnumerable<String> selectionQueryList, Position<UInt32> pinPosition)
-			: base((Phx.Components.Infrastructure.EvidenceMessageKind)327680, (Enum)ProcessUnitStrokeGenerationMessageKind.STG_PresserfootWeaveNotCompatiblewithWeftfunction, true) 
+			: base(EvidenceMessageKind.STG, (Enum)ProcessUnitStrokeGenerationMessageKind.STG_PresserfootWeaveNotCompatiblewithWeftfunction, true) 
 		{
 			this.BackReferencePins.PinPositions.Add(new ValueTuple<UInt32?, UInt32, ControlDataKind?>(pinPosition.X, pinPosition.Y, null));
 			this.DevelopmentMessage = "Die Schuss-Einstreifer Anweisung ist nicht kompatibel\nmit der Schussfunktion des Fadenführers in dieser Reihe.\nMögliche Ursache:\nFalsche Schlittenrichtung oder Systemseite bei den Einstreifertypen 3A oder 3B." ;
@@ -39,7 +39,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
 		public STG_PresserfootWeaveNotCompatiblewithWeftfunctionMessage(Object context,IEnumerable<String> selectionQueryList, IEnumerable<ValueTuple<UInt32?, UInt32, ControlDataKind?>>? pinPositions)
-			: base((Phx.Components.Infrastructure.EvidenceMessageKind)327680, (Enum)ProcessUnitStrokeGenerationMessageKind.STG_PresserfootWeaveNotCompatiblewithWeftfunction, true)
+			: base(EvidenceMessageKind.STG, (Enum)ProcessUnitStrokeGenerationMessageKind.STG_PresserfootWeaveNotCompatiblewithWeftfunction, true)
 		{
 			this.DevelopmentMessage = "Die Schuss-Einstreifer Anweisung ist nicht kompatibel\nmit der Schussfunktion des Fadenführers in dieser Reihe.\nMögliche Ursache:\nFalsche Schlittenrichtung oder Systemseite bei den Einstreifertypen 3A oder 3B." ;
 			this.Context = new System.WeakReference<object?>(context);

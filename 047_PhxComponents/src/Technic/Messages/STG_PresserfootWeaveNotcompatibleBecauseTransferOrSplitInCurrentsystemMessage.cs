@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Windows;
 
 using Phx.Components.Infrastructure;
@@ -23,7 +24,7 @@ namespace Phx.Components.Technic.Messages
             string? selectionQuery,
             Phx.Components.Data.Position<uint>? pinPosition)
             : base(
-                EvidenceMessageKind.Error,
+                EvidenceMessageKind.STG,
                 ProcessUnitStrokeGenerationMessageKind.STG_PresserfootWeaveNotcompatibleBecauseTransferOrSplitInCurrentsystem,
                 true)
         {
@@ -49,7 +50,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string>? selectionQueryList,
             Phx.Components.Data.Position<uint> pinPosition)
             : base(
-                EvidenceMessageKind.Error,
+                EvidenceMessageKind.STG,
                 ProcessUnitStrokeGenerationMessageKind.STG_PresserfootWeaveNotcompatibleBecauseTransferOrSplitInCurrentsystem,
                 true)
         {
@@ -63,7 +64,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<string>? selectionQueryList,
             IEnumerable<(uint? position, uint position1, Phx.Components.Data.PatternData.State.ControlDataKind? stateControlDataKind)>? pinPositions)
             : base(
-                EvidenceMessageKind.Error,
+                EvidenceMessageKind.STG,
                 ProcessUnitStrokeGenerationMessageKind.STG_PresserfootWeaveNotcompatibleBecauseTransferOrSplitInCurrentsystem,
                 true)
         {

@@ -19,7 +19,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pinPosition adds no pin, so the message then points only at the selection query.
         /// </summary>
         public STG_QwWithWeftFunctionWithoutPresserFootUsageMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Documentation | EvidenceMessageKind.ProcessUnit, ProcessUnitStrokeGenerationMessageKind.STG_QwWithWeftFunctionWithoutPresserFootUsage, false)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_QwWithWeftFunctionWithoutPresserFootUsage, false)
         {
             if (pinPosition != null)
             {
@@ -35,7 +35,7 @@ namespace Phx.Components.Technic.Messages
         /// to every query in the list.
         /// </summary>
         public STG_QwWithWeftFunctionWithoutPresserFootUsageMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Documentation | EvidenceMessageKind.ProcessUnit, ProcessUnitStrokeGenerationMessageKind.STG_QwWithWeftFunctionWithoutPresserFootUsage, false)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_QwWithWeftFunctionWithoutPresserFootUsage, false)
         {
             base.BackReferencePins.PinPositions.Add(((uint?)pinPosition.X, pinPosition.Y, (ControlDataKind?)null));
             base.DevelopmentMessage = "Der Fadenführertyp Qw wird mit Schussfunktion ohne Schusseinstreifer verwendet.\nDies ist nicht empfohlen.";
@@ -49,7 +49,7 @@ namespace Phx.Components.Technic.Messages
         /// may have added.
         /// </summary>
         public STG_QwWithWeftFunctionWithoutPresserFootUsageMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.Documentation | EvidenceMessageKind.ProcessUnit, ProcessUnitStrokeGenerationMessageKind.STG_QwWithWeftFunctionWithoutPresserFootUsage, false)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_QwWithWeftFunctionWithoutPresserFootUsage, false)
         {
             base.DevelopmentMessage = "Der Fadenführertyp Qw wird mit Schussfunktion ohne Schusseinstreifer verwendet.\nDies ist nicht empfohlen.";
             base.Context = new WeakReference<object>(context);

@@ -18,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pinPosition skips the pin. Exactly one selection query is stored.
         /// </summary>
         public STG_QwWithoutPresserFootUsageWithNeedleSelectionMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Documentation | EvidenceMessageKind.ProcessUnit, ProcessUnitStrokeGenerationMessageKind.STG_QwWithoutPresserFootUsageWithNeedleSelection, false)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_QwWithoutPresserFootUsageWithNeedleSelection, false)
         {
             if (pinPosition != null)
             {
@@ -34,7 +34,7 @@ namespace Phx.Components.Technic.Messages
         /// not be null.
         /// </summary>
         public STG_QwWithoutPresserFootUsageWithNeedleSelectionMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Documentation | EvidenceMessageKind.ProcessUnit, ProcessUnitStrokeGenerationMessageKind.STG_QwWithoutPresserFootUsageWithNeedleSelection, false)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_QwWithoutPresserFootUsageWithNeedleSelection, false)
         {
             base.BackReferencePins.PinPositions.Add(((uint?)pinPosition.X, pinPosition.Y, (ControlDataKind?)null));
             base.DevelopmentMessage = "Der Fadenführertyp Qw wird in einer Technikreihe mit Schussfunktion ohne Schusseinstreifer aber mit Nadelauswahl verwendet.\nDies ist nicht empfohlen.";
@@ -47,7 +47,7 @@ namespace Phx.Components.Technic.Messages
         /// collection instead of adding none.
         /// </summary>
         public STG_QwWithoutPresserFootUsageWithNeedleSelectionMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.Documentation | EvidenceMessageKind.ProcessUnit, ProcessUnitStrokeGenerationMessageKind.STG_QwWithoutPresserFootUsageWithNeedleSelection, false)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_QwWithoutPresserFootUsageWithNeedleSelection, false)
         {
             base.DevelopmentMessage = "Der Fadenführertyp Qw wird in einer Technikreihe mit Schussfunktion ohne Schusseinstreifer aber mit Nadelauswahl verwendet.\nDies ist nicht empfohlen.";
             base.Context = new WeakReference<object>(context);

@@ -21,7 +21,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPosition">Hard pin position</param>
         /// <remarks>STG_RRKnittingIsNotPossibleForCurrentMcConfiguration</remarks>
         public STG_RRKnittingIsNotPossibleForCurrentMcConfigurationMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Warning, ProcessUnitStrokeGenerationMessageKind.STG_RRKnittingIsNotPossibleForCurrentMcConfiguration, false)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_RRKnittingIsNotPossibleForCurrentMcConfiguration, false)
         {
 			// A null pin position is allowed here and simply leaves the pin back references empty,
 			// so the message then points only at the selection.
@@ -44,7 +44,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPosition">Hard pin position</param>
         /// <remarks>STG_RRKnittingIsNotPossibleForCurrentMcConfiguration</remarks>
         public STG_RRKnittingIsNotPossibleForCurrentMcConfigurationMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Warning, ProcessUnitStrokeGenerationMessageKind.STG_RRKnittingIsNotPossibleForCurrentMcConfiguration, false)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_RRKnittingIsNotPossibleForCurrentMcConfiguration, false)
         {
             // This overload takes a non-nullable position, so exactly one pin is always recorded.
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -63,7 +63,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPositions">Enumerable of hard pin position</param>
         /// <remarks>STG_RRKnittingIsNotPossibleForCurrentMcConfiguration</remarks>
         public STG_RRKnittingIsNotPossibleForCurrentMcConfigurationMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? knitCarrierControlData)> pinPositions)
-            : base(EvidenceMessageKind.Warning, ProcessUnitStrokeGenerationMessageKind.STG_RRKnittingIsNotPossibleForCurrentMcConfiguration, false)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_RRKnittingIsNotPossibleForCurrentMcConfiguration, false)
         {
             this.DevelopmentMessage = "Die aktuelle Maschinenkonfiguration kann im Umhängeversatz keine gegenüberliegenden Nadeln austreiben.\nDer Versatz der Technikreihe wurde angepasst.";
             this.Context = new System.WeakReference<object>(context);

@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages {
 	/// </summary>
 	public sealed class STG_RowProcAdfHareAndHedgehogErrorMessage : EvidenceMessage {
 		public STG_RowProcAdfHareAndHedgehogErrorMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.StG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfHareAndHedgehogError, isCoreMessage: true) {
+			: base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfHareAndHedgehogError, true) {
 			// Without a pin position no pin back-reference is added; the control data kind is
 			// always null.
 			if (pinPosition.HasValue) { BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null)); }
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages {
 		}
 
 		public STG_RowProcAdfHareAndHedgehogErrorMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-			: base(EvidenceMessageKind.StG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfHareAndHedgehogError, isCoreMessage: true) {
+			: base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfHareAndHedgehogError, true) {
 			BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 			DevelopmentMessage = "Time for reverse system related yarn carrier run is too short!";
 			Context = new System.WeakReference<object>(context);
@@ -39,7 +39,7 @@ namespace Phx.Components.Technic.Messages {
 			IEnumerable<string> selectionQueryList,
 			IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)> pinPositions
 		)
-			: base(EvidenceMessageKind.StG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfHareAndHedgehogError, isCoreMessage: true) {
+			: base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfHareAndHedgehogError, true) {
 			DevelopmentMessage = "Time for reverse system related yarn carrier run is too short!";
 			Context = new System.WeakReference<object>(context);
 			selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);

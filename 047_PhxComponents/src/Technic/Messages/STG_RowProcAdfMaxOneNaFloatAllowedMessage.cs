@@ -17,7 +17,7 @@ namespace Phx.Components.Technic.Messages {
 		/// Single-query form; the pin is optional.
 		/// </summary>
 		public STG_RowProcAdfMaxOneNaFloatAllowedMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.StG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfMaxOneNaFloatAllowed, isCoreMessage: true) {
+			: base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfMaxOneNaFloatAllowed, true) {
 			// Only a pin with a value is recorded, and it gets no control data kind.
 			if (pinPosition.HasValue) { BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null)); }
 			DevelopmentMessage = "Too many floats in system independent yarn carrier run!";
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages {
 		}
 
 		public STG_RowProcAdfMaxOneNaFloatAllowedMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-			: base(EvidenceMessageKind.StG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfMaxOneNaFloatAllowed, isCoreMessage: true) {
+			: base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfMaxOneNaFloatAllowed, true) {
 			BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 			DevelopmentMessage = "Too many floats in system independent yarn carrier run!";
 			Context = new System.WeakReference<object>(context);
@@ -39,7 +39,7 @@ namespace Phx.Components.Technic.Messages {
 			IEnumerable<string> selectionQueryList,
 			IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)> pinPositions
 		)
-			: base(EvidenceMessageKind.StG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfMaxOneNaFloatAllowed, isCoreMessage: true) {
+			: base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfMaxOneNaFloatAllowed, true) {
 			DevelopmentMessage = "Too many floats in system independent yarn carrier run!";
 			Context = new System.WeakReference<object>(context);
 			selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);

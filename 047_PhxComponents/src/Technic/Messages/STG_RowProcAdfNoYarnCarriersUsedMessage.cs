@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages {
 	/// </summary>
 	public sealed class STG_RowProcAdfNoYarnCarriersUsedMessage : EvidenceMessage {
 		public STG_RowProcAdfNoYarnCarriersUsedMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.StG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfNoYarnCarriersUsed, isCoreMessage: true) {
+			: base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfNoYarnCarriersUsed, true) {
 			if (pinPosition.HasValue) { BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null)); }
 			DevelopmentMessage = "No yarn carrier defined for system independent yarn carrier run!";
 			Context = new System.WeakReference<object>(context);
@@ -25,7 +25,7 @@ namespace Phx.Components.Technic.Messages {
 		/// Adds every query in the list; the single pin is required and always recorded.
 		/// </summary>
 		public STG_RowProcAdfNoYarnCarriersUsedMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-			: base(EvidenceMessageKind.StG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfNoYarnCarriersUsed, isCoreMessage: true) {
+			: base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfNoYarnCarriersUsed, true) {
 			BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 			DevelopmentMessage = "No yarn carrier defined for system independent yarn carrier run!";
 			// The message holds the context only weakly, so consumers must expect it to have been
@@ -39,7 +39,7 @@ namespace Phx.Components.Technic.Messages {
 			IEnumerable<string> selectionQueryList,
 			IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)> pinPositions
 		)
-			: base(EvidenceMessageKind.StG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfNoYarnCarriersUsed, isCoreMessage: true) {
+			: base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfNoYarnCarriersUsed, true) {
 			DevelopmentMessage = "No yarn carrier defined for system independent yarn carrier run!";
 			Context = new System.WeakReference<object>(context);
 			selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);

@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages {
 	/// </summary>
 	public sealed class STG_RowProcAdfOnlyNaFloatAllowedMessage : EvidenceMessage {
 		public STG_RowProcAdfOnlyNaFloatAllowedMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.StG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfOnlyNaFloatAllowed, isCoreMessage: true) {
+			: base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfOnlyNaFloatAllowed, true) {
 			if (pinPosition.HasValue) { BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null)); }
 			DevelopmentMessage = "Invalid needle action in system independent yarn carrier run!";
 			Context = new System.WeakReference<object>(context);
@@ -26,7 +26,7 @@ namespace Phx.Components.Technic.Messages {
 		/// control data kind.
 		/// </summary>
 		public STG_RowProcAdfOnlyNaFloatAllowedMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-			: base(EvidenceMessageKind.StG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfOnlyNaFloatAllowed, isCoreMessage: true) {
+			: base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfOnlyNaFloatAllowed, true) {
 			BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 			DevelopmentMessage = "Invalid needle action in system independent yarn carrier run!";
 			// A weak reference lets the context be collected while the message still exists.
@@ -39,7 +39,7 @@ namespace Phx.Components.Technic.Messages {
 			IEnumerable<string> selectionQueryList,
 			IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)> pinPositions
 		)
-			: base(EvidenceMessageKind.StG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfOnlyNaFloatAllowed, isCoreMessage: true) {
+			: base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcAdfOnlyNaFloatAllowed, true) {
 			DevelopmentMessage = "Invalid needle action in system independent yarn carrier run!";
 			Context = new System.WeakReference<object>(context);
 			selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);

@@ -17,7 +17,7 @@ namespace Phx.Components.Technic.Messages {
 		/// Convenience form for one selection query; pass null when no pin position is known.
 		/// </summary>
 		public STG_RowProcCannotClampGivenDirectionMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.StG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcCannotClampGivenDirection, isCoreMessage: true) {
+			: base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcCannotClampGivenDirection, true) {
 			if (pinPosition.HasValue) { BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null)); }
 			DevelopmentMessage = "Yarn carrier cannot be clamped with this carriage direction!";
 			// The context is referenced weakly so that it can still be collected while the message
@@ -27,7 +27,7 @@ namespace Phx.Components.Technic.Messages {
 		}
 
 		public STG_RowProcCannotClampGivenDirectionMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-			: base(EvidenceMessageKind.StG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcCannotClampGivenDirection, isCoreMessage: true) {
+			: base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcCannotClampGivenDirection, true) {
 			BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 			DevelopmentMessage = "Yarn carrier cannot be clamped with this carriage direction!";
 			Context = new System.WeakReference<object>(context);
@@ -39,7 +39,7 @@ namespace Phx.Components.Technic.Messages {
 			IEnumerable<string> selectionQueryList,
 			IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)> pinPositions
 		)
-			: base(EvidenceMessageKind.StG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcCannotClampGivenDirection, isCoreMessage: true) {
+			: base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcCannotClampGivenDirection, true) {
 			DevelopmentMessage = "Yarn carrier cannot be clamped with this carriage direction!";
 			Context = new System.WeakReference<object>(context);
 			selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);

@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages {
 	/// </summary>
 	public sealed class STG_RowProcCannotClampOnRackingMessage : EvidenceMessage {
 		public STG_RowProcCannotClampOnRackingMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.StG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcCannotClampOnRacking, isCoreMessage: true) {
+			: base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcCannotClampOnRacking, true) {
 			// A missing pin is skipped silently; only the selection query then points back to the
 			// pattern.
 			if (pinPosition.HasValue) { BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null)); }
@@ -25,7 +25,7 @@ namespace Phx.Components.Technic.Messages {
 		}
 
 		public STG_RowProcCannotClampOnRackingMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-			: base(EvidenceMessageKind.StG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcCannotClampOnRacking, isCoreMessage: true) {
+			: base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcCannotClampOnRacking, true) {
 			BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 			DevelopmentMessage = "Yarn carrier can not be clamped due to racking of rear needle bed!";
 			Context = new System.WeakReference<object>(context);
@@ -41,7 +41,7 @@ namespace Phx.Components.Technic.Messages {
 			IEnumerable<string> selectionQueryList,
 			IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)> pinPositions
 		)
-			: base(EvidenceMessageKind.StG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcCannotClampOnRacking, isCoreMessage: true) {
+			: base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcCannotClampOnRacking, true) {
 			DevelopmentMessage = "Yarn carrier can not be clamped due to racking of rear needle bed!";
 			Context = new System.WeakReference<object>(context);
 			selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);

@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages {
 	/// </summary>
 	public sealed class STG_RowProcCannotGetYarnCarrierOnRackingMessage : EvidenceMessage {
 		public STG_RowProcCannotGetYarnCarrierOnRackingMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-			: base(EvidenceMessageKind.StG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcCannotGetYarnCarrierOnRacking, isCoreMessage: true) {
+			: base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcCannotGetYarnCarrierOnRacking, true) {
 			// With no pin, the message points back only through its selection query.
 			if (pinPosition.HasValue) { BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null)); }
 			DevelopmentMessage = "Yarn carrier can not be taken from the clamp due to racking of rear needle bed!";
@@ -25,7 +25,7 @@ namespace Phx.Components.Technic.Messages {
 		}
 
 		public STG_RowProcCannotGetYarnCarrierOnRackingMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-			: base(EvidenceMessageKind.StG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcCannotGetYarnCarrierOnRacking, isCoreMessage: true) {
+			: base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcCannotGetYarnCarrierOnRacking, true) {
 			BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 			DevelopmentMessage = "Yarn carrier can not be taken from the clamp due to racking of rear needle bed!";
 			Context = new System.WeakReference<object>(context);
@@ -41,7 +41,7 @@ namespace Phx.Components.Technic.Messages {
 			IEnumerable<string> selectionQueryList,
 			IEnumerable<(uint? x, uint y, ControlDataKind? controlDataKind)> pinPositions
 		)
-			: base(EvidenceMessageKind.StG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcCannotGetYarnCarrierOnRacking, isCoreMessage: true) {
+			: base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_RowProcCannotGetYarnCarrierOnRacking, true) {
 			DevelopmentMessage = "Yarn carrier can not be taken from the clamp due to racking of rear needle bed!";
 			Context = new System.WeakReference<object>(context);
 			selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);

@@ -21,7 +21,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             string selectionQuery,
             Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.ProcessUnitStrokeGeneration,
+            : base(EvidenceMessageKind.STG,
                  ProcessUnitStrokeGenerationMessageKind.STG_RowProcClampNotAccessibleBecauseSwitchableCycle,
                  true)
         {
@@ -42,7 +42,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             System.Collections.Generic.IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition)
-            : base(EvidenceMessageKind.ProcessUnitStrokeGeneration,
+            : base(EvidenceMessageKind.STG,
                  ProcessUnitStrokeGenerationMessageKind.STG_RowProcClampNotAccessibleBecauseSwitchableCycle,
                  true)
         {
@@ -59,7 +59,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             System.Collections.Generic.IEnumerable<string> selectionQueryList,
             System.Collections.Generic.IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.ProcessUnitStrokeGeneration,
+            : base(EvidenceMessageKind.STG,
                  ProcessUnitStrokeGenerationMessageKind.STG_RowProcClampNotAccessibleBecauseSwitchableCycle,
                  true)
         {

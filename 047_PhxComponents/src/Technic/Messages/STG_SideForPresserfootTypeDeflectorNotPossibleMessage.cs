@@ -18,7 +18,7 @@ namespace Phx.Components.Technic.Messages
         /// Only one query is stored. A null pinPosition leaves the pin list as the base created it.
         /// </summary>
         public STG_SideForPresserfootTypeDeflectorNotPossibleMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Documentation | EvidenceMessageKind.ProcessUnit, ProcessUnitStrokeGenerationMessageKind.STG_SideForPresserfootTypeDeflectorNotPossible, false)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_SideForPresserfootTypeDeflectorNotPossible, false)
         {
             if (pinPosition != null)
             {
@@ -36,7 +36,7 @@ namespace Phx.Components.Technic.Messages
         /// enumerates it directly.
         /// </summary>
         public STG_SideForPresserfootTypeDeflectorNotPossibleMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Documentation | EvidenceMessageKind.ProcessUnit, ProcessUnitStrokeGenerationMessageKind.STG_SideForPresserfootTypeDeflectorNotPossible, false)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_SideForPresserfootTypeDeflectorNotPossible, false)
         {
             base.BackReferencePins.PinPositions.Add(((uint?)pinPosition.X, pinPosition.Y, (ControlDataKind?)null));
             base.DevelopmentMessage = "In mindestens einer Technikreihe sind die Fadenführer mit Stehfäden vor und hinter den Spuren des Schussfadenführers platziert.\n Dadurch kann die Systemseite des Einstreifers nicht automatisch ermittelt werden.";
@@ -49,7 +49,7 @@ namespace Phx.Components.Technic.Messages
         /// instead of leaving it untouched, so any pins already present are dropped.
         /// </summary>
         public STG_SideForPresserfootTypeDeflectorNotPossibleMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.Documentation | EvidenceMessageKind.ProcessUnit, ProcessUnitStrokeGenerationMessageKind.STG_SideForPresserfootTypeDeflectorNotPossible, false)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_SideForPresserfootTypeDeflectorNotPossible, false)
         {
             base.DevelopmentMessage = "In mindestens einer Technikreihe sind die Fadenführer mit Stehfäden vor und hinter den Spuren des Schussfadenführers platziert.\n Dadurch kann die Systemseite des Einstreifers nicht automatisch ermittelt werden.";
             base.Context = new WeakReference<object>(context);

@@ -18,7 +18,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             string selectionQuery,
             Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.ProcessUnitStrokeGeneration,
+            : base(EvidenceMessageKind.STG,
                  ProcessUnitStrokeGenerationMessageKind.STG_StitchLengthExceedsMaxValueForDevidedCam,
                  true)
         {
@@ -46,7 +46,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             System.Collections.Generic.IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition)
-            : base(EvidenceMessageKind.ProcessUnitStrokeGeneration,
+            : base(EvidenceMessageKind.STG,
                  ProcessUnitStrokeGenerationMessageKind.STG_StitchLengthExceedsMaxValueForDevidedCam,
                  true)
         {
@@ -66,7 +66,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             System.Collections.Generic.IEnumerable<string> selectionQueryList,
             System.Collections.Generic.IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.ProcessUnitStrokeGeneration,
+            : base(EvidenceMessageKind.STG,
                  ProcessUnitStrokeGenerationMessageKind.STG_StitchLengthExceedsMaxValueForDevidedCam,
                  true)
         {

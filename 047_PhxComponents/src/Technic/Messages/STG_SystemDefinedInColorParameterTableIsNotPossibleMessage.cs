@@ -16,7 +16,7 @@ public sealed class STG_SystemDefinedInColorParameterTableIsNotPossibleMessage :
     /// The single query is always added. The pin only when it has a value.
     /// </summary>
     public STG_SystemDefinedInColorParameterTableIsNotPossibleMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.V_Error, ProcessUnitStrokeGenerationMessageKind.STG_SystemDefinedInColorParameterTableIsNotPossible, true)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_SystemDefinedInColorParameterTableIsNotPossible, true)
     {
         if (pinPosition.HasValue)
         {
@@ -33,7 +33,7 @@ public sealed class STG_SystemDefinedInColorParameterTableIsNotPossibleMessage :
     /// The required pin means this overload always yields exactly one pin.
     /// </summary>
     public STG_SystemDefinedInColorParameterTableIsNotPossibleMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-       : base(EvidenceMessageKind.V_Error, ProcessUnitStrokeGenerationMessageKind.STG_SystemDefinedInColorParameterTableIsNotPossible, true)
+       : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_SystemDefinedInColorParameterTableIsNotPossible, true)
     {
         this.BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
 
@@ -46,7 +46,7 @@ public sealed class STG_SystemDefinedInColorParameterTableIsNotPossibleMessage :
     /// For callers holding tuple pins, possibly with a null X or a set control data kind.
     /// </summary>
     public STG_SystemDefinedInColorParameterTableIsNotPossibleMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-      : base(EvidenceMessageKind.V_Error, ProcessUnitStrokeGenerationMessageKind.STG_SystemDefinedInColorParameterTableIsNotPossible, true)
+      : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_SystemDefinedInColorParameterTableIsNotPossible, true)
     {
 
 

@@ -17,7 +17,7 @@ public sealed class STG_WeftRowAndFixingRowSeparatedMessage : EvidenceMessage
     /// query is added either way.
     /// </summary>
     public STG_WeftRowAndFixingRowSeparatedMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.V_Error, ProcessUnitStrokeGenerationMessageKind.STG_WeftRowAndFixingRowSeparated, true)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_WeftRowAndFixingRowSeparated, true)
     {
         if (pinPosition.HasValue)
         {
@@ -35,7 +35,7 @@ public sealed class STG_WeftRowAndFixingRowSeparatedMessage : EvidenceMessage
     /// exactly one pin.
     /// </summary>
     public STG_WeftRowAndFixingRowSeparatedMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-       : base(EvidenceMessageKind.V_Error, ProcessUnitStrokeGenerationMessageKind.STG_WeftRowAndFixingRowSeparated, true)
+       : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_WeftRowAndFixingRowSeparated, true)
     {
         this.BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
 
@@ -48,7 +48,7 @@ public sealed class STG_WeftRowAndFixingRowSeparatedMessage : EvidenceMessage
     /// Takes pins as tuples, so callers can set a per-pin control data kind or leave X null.
     /// </summary>
     public STG_WeftRowAndFixingRowSeparatedMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-      : base(EvidenceMessageKind.V_Error, ProcessUnitStrokeGenerationMessageKind.STG_WeftRowAndFixingRowSeparated, true)
+      : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_WeftRowAndFixingRowSeparated, true)
     {
 
 

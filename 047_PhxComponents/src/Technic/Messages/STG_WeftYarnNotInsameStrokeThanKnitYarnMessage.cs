@@ -1,7 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Resources;
-using Phx.Components.Technic.Resources;
+using static Phx.Components.Technic.Resources;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 
@@ -19,7 +18,7 @@ public sealed class STG_WeftYarnNotInsameStrokeThanKnitYarnMessage : EvidenceMes
     /// <param name="pinPosition">Optional parameter to preset a pin position, that should be highlighted within the <see cref="T:SelectionQueries"/>. The current pin position wil be ignored.</param>
     public STG_WeftYarnNotInsameStrokeThanKnitYarnMessage(string System, object context, string selectionQuery,
                                                           Data.Position<uint>?pinPosition)
-        : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_WeftYarnNotInsameStrokeThanKnitYarn)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_WeftYarnNotInsameStrokeThanKnitYarn, true)
     {
         // System is the string parameter here, because it hides the namespace and the property of
         // the same name. ToString returns the same string, and a null argument throws here, before
@@ -46,7 +45,7 @@ public sealed class STG_WeftYarnNotInsameStrokeThanKnitYarnMessage : EvidenceMes
                                                           object                        context,
                                                           System.Collections.Generic.IEnumerable<string> selectionQueryList,
                                                           Data.Position<uint>           pinPosition)
-        : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_WeftYarnNotInsameStrokeThanKnitYarn)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_WeftYarnNotInsameStrokeThanKnitYarn, true)
     {
         AddParameter("System", System.ToString());
         this.System = System;
@@ -70,7 +69,7 @@ public sealed class STG_WeftYarnNotInsameStrokeThanKnitYarnMessage : EvidenceMes
                                                           System.Collections.Generic.IEnumerable<string>                  selectionQueryList,
                                                           System.Collections.Generic.IEnumerable<(uint? x, uint y, ControlDataKind? e)>?
                                                                                                                          pinPositions)
-        : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_WeftYarnNotInsameStrokeThanKnitYarn)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_WeftYarnNotInsameStrokeThanKnitYarn, true)
     {
         AddParameter("System", System.ToString());
         this.System = System;

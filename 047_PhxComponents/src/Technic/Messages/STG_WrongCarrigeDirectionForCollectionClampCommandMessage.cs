@@ -15,7 +15,7 @@ public sealed class STG_WrongCarrigeDirectionForCollectionClampCommandMessage : 
     /// A null pin position yields a message with a query but no pin.
     /// </summary>
     public STG_WrongCarrigeDirectionForCollectionClampCommandMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.V_Error, ProcessUnitStrokeGenerationMessageKind.STG_WrongCarrigeDirectionForCollectionClampCommand, true)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_WrongCarrigeDirectionForCollectionClampCommand, true)
     {
         if (pinPosition.HasValue)
         {
@@ -32,7 +32,7 @@ public sealed class STG_WrongCarrigeDirectionForCollectionClampCommandMessage : 
     /// The pin is required here, so exactly one pin is added.
     /// </summary>
     public STG_WrongCarrigeDirectionForCollectionClampCommandMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-       : base(EvidenceMessageKind.V_Error, ProcessUnitStrokeGenerationMessageKind.STG_WrongCarrigeDirectionForCollectionClampCommand, true)
+       : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_WrongCarrigeDirectionForCollectionClampCommand, true)
     {
         this.BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
 
@@ -45,7 +45,7 @@ public sealed class STG_WrongCarrigeDirectionForCollectionClampCommandMessage : 
     /// The tuple overload lets each pin carry its own control data kind.
     /// </summary>
     public STG_WrongCarrigeDirectionForCollectionClampCommandMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-      : base(EvidenceMessageKind.V_Error, ProcessUnitStrokeGenerationMessageKind.STG_WrongCarrigeDirectionForCollectionClampCommand, true)
+      : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_WrongCarrigeDirectionForCollectionClampCommand, true)
     {
 
         this.DevelopmentMessage = "Die Schlittenrichtung passt nicht zur verwendeten Sammelklemme.";

@@ -1,6 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Technic.Resources;
+using static Phx.Components.Technic.Resources;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 
@@ -15,7 +15,7 @@ public sealed class STG_YcTypeQnotCompatibleWithSinkerMessage: EvidenceMessage
     /// <param name="selectionQuery">The path within the Pattern data to the StateData object, that is related to the message.</param>
     /// <param name="pinPosition">Optional parameter to preset a pin position, that should be highlighted within the <see cref="T:SelectionQueries"/>. The current pin position wil be ignored.</param>
     public STG_YcTypeQnotCompatibleWithSinkerMessage(object context, string selectionQuery,                                                     Data.Position<uint>?pinPosition)
-        : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_YcTypeQnotCompatibleWithSinker)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_YcTypeQnotCompatibleWithSinker, true)
     {
         // Without a position no pin is added. With one, the ControlDataKind slot stays null.
         if (pinPosition is not null) BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -35,7 +35,7 @@ public sealed class STG_YcTypeQnotCompatibleWithSinkerMessage: EvidenceMessage
     public STG_YcTypeQnotCompatibleWithSinkerMessage(object                        context,
                                                      System.Collections.Generic.IEnumerable<string> selectionQueryList,
                                                      Data.Position<uint>           pinPosition)
-        : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_YcTypeQnotCompatibleWithSinker)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_YcTypeQnotCompatibleWithSinker, true)
     {
         // The non-nullable position means this overload always records one pin, with coordinates
         // only.
@@ -57,7 +57,7 @@ public sealed class STG_YcTypeQnotCompatibleWithSinkerMessage: EvidenceMessage
                                                      System.Collections.Generic
                                                             .IEnumerable<(uint? x, uint y, ControlDataKind? e)>?
                                                          pinPositions)
-        : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_YcTypeQnotCompatibleWithSinker)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_YcTypeQnotCompatibleWithSinker, true)
     {
         this.DevelopmentMessage = "Es wird ein Einstreifer und ein Fadenführertyp Q verwendet.\n" +
                                   "Dies ist nicht zulässig.";

@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
         /// carries no pin but still records the selection query.
         /// </summary>
         public SHA_DifferentStartConditionsMessage(ushort MainColor, object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.SemanticHandler, SharedMessageKind.SHA_DifferentStartConditions, true)
+            : base(EvidenceMessageKind.SHA, SharedMessageKind.SHA_DifferentStartConditions, true)
         {
             // The parameter is registered under its name, and the typed value is kept in MainColor
             // for callers that need the number itself.
@@ -38,7 +38,7 @@ namespace Phx.Components.Technic.Messages
         /// always attached.
         /// </summary>
         public SHA_DifferentStartConditionsMessage(ushort MainColor, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.SemanticHandler, SharedMessageKind.SHA_DifferentStartConditions, true)
+            : base(EvidenceMessageKind.SHA, SharedMessageKind.SHA_DifferentStartConditions, true)
         {
             this.AddParameter("MainColor", MainColor.ToString());
             this.MainColor = MainColor;
@@ -53,7 +53,7 @@ namespace Phx.Components.Technic.Messages
         /// list, while the queries stay in place.
         /// </summary>
         public SHA_DifferentStartConditionsMessage(ushort MainColor, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlKind)> pinPositions)
-            : base(EvidenceMessageKind.SemanticHandler, SharedMessageKind.SHA_DifferentStartConditions, true)
+            : base(EvidenceMessageKind.SHA, SharedMessageKind.SHA_DifferentStartConditions, true)
         {
             this.AddParameter("MainColor", MainColor.ToString());
             this.MainColor = MainColor;
@@ -84,7 +84,7 @@ namespace Phx.Components.Technic.Messages
         /// Reported as an error with one pin when no machine data is available.
         /// </summary>
         public SHA_NoMachineDataMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.SemanticHandler, SharedMessageKind.SHA_NoMachineData, true)
+            : base(EvidenceMessageKind.SHA, SharedMessageKind.SHA_NoMachineData, true)
         {
             this.BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, default(ControlDataKind?)));
             this.DevelopmentMessage = "Internal error: No machine data found!";
@@ -93,7 +93,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pinPositions yields a message with an empty pin list.
         /// </summary>
         public SHA_NoMachineDataMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlKind)> pinPositions)
-            : base(EvidenceMessageKind.SemanticHandler, SharedMessageKind.SHA_NoMachineData, true)
+            : base(EvidenceMessageKind.SHA, SharedMessageKind.SHA_NoMachineData, true)
         {
             if (pinPositions != null)
             {
@@ -117,7 +117,7 @@ namespace Phx.Components.Technic.Messages
         /// it means a null carrier name throws here.
         /// </summary>
         public SHA_NotSupportedYcTypeMessage(string YarnCarrier, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.SemanticHandler, SharedMessageKind.SHA_NotSupportedYcType, true)
+            : base(EvidenceMessageKind.SHA, SharedMessageKind.SHA_NotSupportedYcType, true)
         {
             this.AddParameter("YarnCarrier", YarnCarrier.ToString());
             this.YarnCarrier = YarnCarrier;
@@ -128,7 +128,7 @@ namespace Phx.Components.Technic.Messages
         /// The same as the single-pin overload, but a null pinPositions leaves the pin list empty.
         /// </summary>
         public SHA_NotSupportedYcTypeMessage(string YarnCarrier, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlKind)> pinPositions)
-            : base(EvidenceMessageKind.SemanticHandler, SharedMessageKind.SHA_NotSupportedYcType, true)
+            : base(EvidenceMessageKind.SHA, SharedMessageKind.SHA_NotSupportedYcType, true)
         {
             this.AddParameter("YarnCarrier", YarnCarrier.ToString());
             this.YarnCarrier = YarnCarrier;
@@ -158,7 +158,7 @@ namespace Phx.Components.Technic.Messages
         /// the machine as a whole.
         /// </summary>
         public SHA_NotSupportedYcTypeOnTrackMessage(string YarnCarrier, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.SemanticHandler, SharedMessageKind.SHA_NotSupportedYcTypeOnTrack, true)
+            : base(EvidenceMessageKind.SHA, SharedMessageKind.SHA_NotSupportedYcTypeOnTrack, true)
         {
             this.AddParameter("YarnCarrier", YarnCarrier.ToString());
             this.YarnCarrier = YarnCarrier;
@@ -166,7 +166,7 @@ namespace Phx.Components.Technic.Messages
             this.DevelopmentMessage = "Dem Fadenführer {0} ist ein Typ zugewiesen, der auf dieser Schiene nicht zulässig ist!";
         }
         public SHA_NotSupportedYcTypeOnTrackMessage(string YarnCarrier, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlKind)> pinPositions)
-            : base(EvidenceMessageKind.SemanticHandler, SharedMessageKind.SHA_NotSupportedYcTypeOnTrack, true)
+            : base(EvidenceMessageKind.SHA, SharedMessageKind.SHA_NotSupportedYcTypeOnTrack, true)
         {
             this.AddParameter("YarnCarrier", YarnCarrier.ToString());
             this.YarnCarrier = YarnCarrier;
@@ -193,7 +193,7 @@ namespace Phx.Components.Technic.Messages
         /// swaps the {0} and {1} placeholders.
         /// </summary>
         public SHA_IncompatibleYcTypesMessage(string YarnCarrier1, string YarnCarrier2, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.SemanticHandler, SharedMessageKind.SHA_IncompatibleYcTypes, true)
+            : base(EvidenceMessageKind.SHA, SharedMessageKind.SHA_IncompatibleYcTypes, true)
         {
             this.AddParameter("YarnCarrier1", YarnCarrier1.ToString());
             this.AddParameter("YarnCarrier2", YarnCarrier2.ToString());
@@ -207,7 +207,7 @@ namespace Phx.Components.Technic.Messages
         /// ToString is called on each.
         /// </summary>
         public SHA_IncompatibleYcTypesMessage(string YarnCarrier1, string YarnCarrier2, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlKind)> pinPositions)
-            : base(EvidenceMessageKind.SemanticHandler, SharedMessageKind.SHA_IncompatibleYcTypes, true)
+            : base(EvidenceMessageKind.SHA, SharedMessageKind.SHA_IncompatibleYcTypes, true)
         {
             this.AddParameter("YarnCarrier1", YarnCarrier1.ToString());
             this.AddParameter("YarnCarrier2", YarnCarrier2.ToString());
@@ -237,7 +237,7 @@ namespace Phx.Components.Technic.Messages
         /// sign.
         /// </summary>
         public SHA_InvalidTrackOrderMessage(int Track1, int Track2, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.SemanticHandler, SharedMessageKind.SHA_InvalidTrackOrder, true)
+            : base(EvidenceMessageKind.SHA, SharedMessageKind.SHA_InvalidTrackOrder, true)
         {
             this.AddParameter("Track1", Track1.ToString());
             this.AddParameter("Track2", Track2.ToString());
@@ -250,7 +250,7 @@ namespace Phx.Components.Technic.Messages
         /// A null pinPositions leaves the message without pins.
         /// </summary>
         public SHA_InvalidTrackOrderMessage(int Track1, int Track2, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlKind)> pinPositions)
-            : base(EvidenceMessageKind.SemanticHandler, SharedMessageKind.SHA_InvalidTrackOrder, true)
+            : base(EvidenceMessageKind.SHA, SharedMessageKind.SHA_InvalidTrackOrder, true)
         {
             this.AddParameter("Track1", Track1.ToString());
             this.AddParameter("Track2", Track2.ToString());

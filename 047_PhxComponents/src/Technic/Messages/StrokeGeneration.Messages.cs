@@ -22,7 +22,7 @@ namespace Phx.Components.Technic.Messages
 			string selectionQuery, 
 			Position<uint>? pinPosition
 			)
-			: base(EvidenceMessageKind.Error | EvidenceMessageKind.InfoPane, (Enum)ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForLoopSinking, true)
+			: base(EvidenceMessageKind.STG, (Enum)ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForLoopSinking, true)
 			{
 			// Calling ToString on a null Needlebed throws here, before any other state is set.
 			AddParameter(nameof(Needlebed), Needlebed.ToString());
@@ -43,9 +43,9 @@ namespace Phx.Components.Technic.Messages
 			IEnumerable<string> selectionQueryList, 
 			Position<uint> pinPosition
 			) : 
-			base(EvidenceMessageKind.Error | EvidenceMessageKind.InfoPane, 
+			base(EvidenceMessageKind.STG, 
 				(Enum)ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForLoopSinking, 
-				shouldRefocusSelection: true)
+				true)
 			{
 			AddParameter(nameof(Needlebed), Needlebed.ToString());
 			this.Needlebed = Needlebed;
@@ -63,9 +63,9 @@ namespace Phx.Components.Technic.Messages
 			IEnumerable<string> selectionQueryList, 
 			IEnumerable<(uint? X, uint Y, ControlDataKind? LoopInformation)>? pinPositions
 			) : 
-			base(EvidenceMessageKind.Error | EvidenceMessageKind.InfoPane, 
+			base(EvidenceMessageKind.STG, 
 				(Enum)ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForLoopSinking, 
-				shouldRefocusSelection: true)
+				true)
 			{
 			AddParameter(nameof(Needlebed), Needlebed.ToString());
 			this.Needlebed = Needlebed;
@@ -93,7 +93,7 @@ namespace Phx.Components.Technic.Messages
 			string selectionQuery, 
 			Position<uint>? pinPosition)
 			: 
-			base(EvidenceMessageKind.Error | EvidenceMessageKind.InfoPane, (Enum)ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransfer, true) 
+			base(EvidenceMessageKind.STG, (Enum)ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransfer, true) 
 			{
 			// Throws on a null Needlebed, as above.
 			AddParameter(nameof(Needlebed), Needlebed.ToString());
@@ -110,9 +110,9 @@ namespace Phx.Components.Technic.Messages
 			IEnumerable<string> selectionQueryList, 
 			Position<uint> pinPosition
 			) : 
-			base(EvidenceMessageKind.Error | EvidenceMessageKind.InfoPane, 
+			base(EvidenceMessageKind.STG, 
 				(Enum)ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransfer, 
-				shouldRefocusSelection: true)
+				true)
 			{
 			AddParameter(nameof(Needlebed), Needlebed.ToString());
 			this.Needlebed = Needlebed;
@@ -128,9 +128,9 @@ namespace Phx.Components.Technic.Messages
 			IEnumerable<string> selectionQueryList, 
 			IEnumerable<(uint? X, uint Y, ControlDataKind? LoopInformation)>? pinPositions
 			) : 
-			base(EvidenceMessageKind.Error | EvidenceMessageKind.InfoPane, 
+			base(EvidenceMessageKind.STG, 
 				(Enum)ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransfer, 
-				shouldRefocusSelection: true)
+				true)
 			{
 			AddParameter(nameof(Needlebed), Needlebed.ToString());
 			this.Needlebed = Needlebed;

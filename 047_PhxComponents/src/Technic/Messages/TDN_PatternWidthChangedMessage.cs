@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class TDN_PatternWidthChangedMessage : EvidenceMessage
     {
         public TDN_PatternWidthChangedMessage(string WmfIndexes, Position<uint> pinPosition) 
-            : base(EvidenceMessageKind.Warning, ProcessUnitTakeDownMessageKind.TDN_PatternWidthChanged, false)
+            : base(EvidenceMessageKind.TDN, ProcessUnitTakeDownMessageKind.TDN_PatternWidthChanged, false)
         {
 			// The parameter is registered under the name "WmfIndexes", which must stay in step
 			// with the property name and the placeholder; a null argument fails at ToString.
@@ -26,7 +26,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
         public TDN_PatternWidthChangedMessage(string WmfIndexes, IEnumerable<(uint? x, uint y, ControlDataKind? knitCarrierControlData)> pinPositions) 
-            : base(EvidenceMessageKind.Warning, ProcessUnitTakeDownMessageKind.TDN_PatternWidthChanged, false)
+            : base(EvidenceMessageKind.TDN, ProcessUnitTakeDownMessageKind.TDN_PatternWidthChanged, false)
         {
 			AddParameter("WmfIndexes", WmfIndexes.ToString());
 			this.WmfIndexes = WmfIndexes;

@@ -21,7 +21,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPosition">Hard pin position</param>
         /// <remarks>TFJ_TuckDistanceError</remarks>
         public TFJ_TuckDistanceErrorMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Warning, ProcessUnitTuckToFloatJacquardMessageKind.TFJ_TuckDistanceError, false)
+            : base(EvidenceMessageKind.TFJ, ProcessUnitTuckToFloatJacquardMessageKind.TFJ_TuckDistanceError, false)
         {
 			// A null pin position is allowed and leaves the pin list untouched, so only the
 			// selection points at the problem.
@@ -44,7 +44,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPosition">Hard pin position</param>
         /// <remarks>TFJ_TuckDistanceError</remarks>
         public TFJ_TuckDistanceErrorMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Warning, ProcessUnitTuckToFloatJacquardMessageKind.TFJ_TuckDistanceError, false)
+            : base(EvidenceMessageKind.TFJ, ProcessUnitTuckToFloatJacquardMessageKind.TFJ_TuckDistanceError, false)
         {
             // The non-nullable overload always records exactly one pin.
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -63,7 +63,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPositions">Enumerable of hard pin position</param>
         /// <remarks>TFJ_TuckDistanceError</remarks>
         public TFJ_TuckDistanceErrorMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? knitCarrierControlData)> pinPositions)
-            : base(EvidenceMessageKind.Warning, ProcessUnitTuckToFloatJacquardMessageKind.TFJ_TuckDistanceError, false)
+            : base(EvidenceMessageKind.TFJ, ProcessUnitTuckToFloatJacquardMessageKind.TFJ_TuckDistanceError, false)
         {
             this.DevelopmentMessage = "Der angegebene Wert für die maximale Flottungslänge konnte nicht eingehalten werden";
             this.Context = new System.WeakReference<object>(context);

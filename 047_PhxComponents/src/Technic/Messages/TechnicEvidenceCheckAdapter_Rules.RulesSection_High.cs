@@ -23,7 +23,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         public KEC_NoColumnLayerDefinedMessage(object context, string selectionQuery, Position<uint>? pinPosition)
             : base(
-            EvidenceMessageKind.High,
+            EvidenceMessageKind.KEC,
                 KECheckMessageKind.KEC_NoColumnLayerDefined, true)
         {
             // A null pin position is allowed and simply adds no pin. The selection query is added
@@ -43,7 +43,7 @@ namespace Phx.Components.Technic.Messages
 
         public KEC_NoColumnLayerDefinedMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
             : base(
-                EvidenceMessageKind.High,
+                EvidenceMessageKind.KEC,
                 KECheckMessageKind.KEC_NoColumnLayerDefined, true)
         {
             // This overload always adds exactly one pin, with no control data.
@@ -61,7 +61,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         public KEC_NoColumnLayerDefinedMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
             : base(
-                EvidenceMessageKind.High,
+                EvidenceMessageKind.KEC,
                 KECheckMessageKind.KEC_NoColumnLayerDefined, true)
         {
             this.DevelopmentMessage = "Fehlende Spaltenlage.";
@@ -84,7 +84,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class KEC_InvalidColumnLayerMessage : EvidenceMessage
     {
         public KEC_InvalidColumnLayerMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.High, KECheckMessageKind.KEC_InvalidColumnLayer, true)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_InvalidColumnLayer, true)
         {
             if (pinPosition != null)
                 this.BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -95,7 +95,7 @@ namespace Phx.Components.Technic.Messages
 
         public KEC_InvalidColumnLayerMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
             : base(
-            EvidenceMessageKind.High,
+            EvidenceMessageKind.KEC,
                 KECheckMessageKind.KEC_InvalidColumnLayer, true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -106,7 +106,7 @@ namespace Phx.Components.Technic.Messages
 
         public KEC_InvalidColumnLayerMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
             : base(
-                EvidenceMessageKind.High,
+                EvidenceMessageKind.KEC,
                 KECheckMessageKind.KEC_InvalidColumnLayer, true)
         {
             this.DevelopmentMessage = "Unzulässige Spaltenlage.";
@@ -125,7 +125,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class KEC_WrongColumnLayerInColumnMessage : EvidenceMessage
     {
         public KEC_WrongColumnLayerInColumnMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.High, KECheckMessageKind.KEC_WrongColumnLayerInColumn, true)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_WrongColumnLayerInColumn, true)
         {
             if (pinPosition != null)
                 this.BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -136,7 +136,7 @@ namespace Phx.Components.Technic.Messages
 
         public KEC_WrongColumnLayerInColumnMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
             : base(
-            EvidenceMessageKind.High,
+            EvidenceMessageKind.KEC,
                 KECheckMessageKind.KEC_WrongColumnLayerInColumn, true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -147,7 +147,7 @@ namespace Phx.Components.Technic.Messages
 
         public KEC_WrongColumnLayerInColumnMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
             : base(
-                EvidenceMessageKind.High,
+                EvidenceMessageKind.KEC,
                 KECheckMessageKind.KEC_WrongColumnLayerInColumn, true)
         {
             this.DevelopmentMessage = "Falsche Spaltenlage definiert.";
@@ -170,7 +170,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class KEC_BindOffSymbolsWithoutColorMessage : EvidenceMessage
     {
         public KEC_BindOffSymbolsWithoutColorMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.High,
+            : base(EvidenceMessageKind.KEC,
                 KECheckMessageKind.KEC_BindOffSymbolsWithoutColor, true)
         {
             if (pinPosition != null)
@@ -182,7 +182,7 @@ namespace Phx.Components.Technic.Messages
 
         public KEC_BindOffSymbolsWithoutColorMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
             : base(
-            EvidenceMessageKind.High,
+            EvidenceMessageKind.KEC,
                 KECheckMessageKind.KEC_BindOffSymbolsWithoutColor, true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -193,7 +193,7 @@ namespace Phx.Components.Technic.Messages
 
         public KEC_BindOffSymbolsWithoutColorMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
             : base(
-                EvidenceMessageKind.High,
+                EvidenceMessageKind.KEC,
                 KECheckMessageKind.KEC_BindOffSymbolsWithoutColor, true)
         {
             this.DevelopmentMessage = "Bind off symbols need a definition color.";
@@ -213,7 +213,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class KEC_BindOffSymbolsWithDifferentColorsMessage : EvidenceMessage
     {
         public KEC_BindOffSymbolsWithDifferentColorsMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.High,
+            : base(EvidenceMessageKind.KEC,
                 KECheckMessageKind.KEC_BindOffSymbolsWithDifferentColors, true)
         {
             if (pinPosition != null)
@@ -225,7 +225,7 @@ namespace Phx.Components.Technic.Messages
 
         public KEC_BindOffSymbolsWithDifferentColorsMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
             : base(
-            EvidenceMessageKind.High,
+            EvidenceMessageKind.KEC,
                 KECheckMessageKind.KEC_BindOffSymbolsWithDifferentColors, true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -236,7 +236,7 @@ namespace Phx.Components.Technic.Messages
 
         public KEC_BindOffSymbolsWithDifferentColorsMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
             : base(
-                EvidenceMessageKind.High,
+                EvidenceMessageKind.KEC,
                 KECheckMessageKind.KEC_BindOffSymbolsWithDifferentColors, true)
         {
             this.DevelopmentMessage = "Bind off symbols need one definition color.";
@@ -260,7 +260,7 @@ namespace Phx.Components.Technic.Messages
     {
         public KEC_InvalidSizeOfModuleMessage(Position<uint> pinPosition)
             : base(
-                EvidenceMessageKind.High,
+                EvidenceMessageKind.KEC,
                 KECheckMessageKind.KEC_InvalidSizeOfModule, true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -269,7 +269,7 @@ namespace Phx.Components.Technic.Messages
 
         public KEC_InvalidSizeOfModuleMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
             : base(
-                EvidenceMessageKind.High,
+                EvidenceMessageKind.KEC,
                 KECheckMessageKind.KEC_InvalidSizeOfModule, true)
         {
             // Same null handling as the other pin-list overloads: null clears the pins, anything
@@ -289,7 +289,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class KEC_DifferentRackingMessage : EvidenceMessage
     {
         public KEC_DifferentRackingMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.High, KECheckMessageKind.KEC_DifferentRacking, false)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_DifferentRacking, false)
         {
             if (pinPosition != null)
                 this.BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -302,7 +302,7 @@ namespace Phx.Components.Technic.Messages
 
         public KEC_DifferentRackingMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
             : base(
-                EvidenceMessageKind.High,
+                EvidenceMessageKind.KEC,
                 KECheckMessageKind.KEC_DifferentRacking, false)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -313,7 +313,7 @@ namespace Phx.Components.Technic.Messages
 
         public KEC_DifferentRackingMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
             : base(
-                EvidenceMessageKind.High,
+                EvidenceMessageKind.KEC,
                 KECheckMessageKind.KEC_DifferentRacking, false)
         {
             this.DevelopmentMessage = "Designreihe und erste strickende Technikreihe enthalten unterschiedlichen Versatzdaten. Es wird der Versatz der Designreihe verwendet.";
@@ -332,7 +332,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class KEC_ExecutingRowMissingMessage : EvidenceMessage
     {
         public KEC_ExecutingRowMissingMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.High, KECheckMessageKind.KEC_ExecutingRowMissing, true)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_ExecutingRowMissing, true)
         {
             if (pinPosition != null)
                 this.BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -343,7 +343,7 @@ namespace Phx.Components.Technic.Messages
 
         public KEC_ExecutingRowMissingMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
             : base(
-            EvidenceMessageKind.High,
+            EvidenceMessageKind.KEC,
                 KECheckMessageKind.KEC_ExecutingRowMissing, true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -354,7 +354,7 @@ namespace Phx.Components.Technic.Messages
 
         public KEC_ExecutingRowMissingMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
             : base(
-                EvidenceMessageKind.High,
+                EvidenceMessageKind.KEC,
                 KECheckMessageKind.KEC_ExecutingRowMissing, true)
         {
             this.DevelopmentMessage = "Eine Kachel benötigt mindestens eine ausführende Reihe.";
@@ -374,7 +374,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class KEC_OutsideShapeSegmentAtStartEndMessage : EvidenceMessage
     {
         public KEC_OutsideShapeSegmentAtStartEndMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.High, KECheckMessageKind.KEC_OutsideShapeSegmentAtStartEnd, true)
+            : base(EvidenceMessageKind.KEC, KECheckMessageKind.KEC_OutsideShapeSegmentAtStartEnd, true)
         {
             if (pinPosition != null)
                 this.BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -387,7 +387,7 @@ namespace Phx.Components.Technic.Messages
 
         public KEC_OutsideShapeSegmentAtStartEndMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
             : base(
-            EvidenceMessageKind.High,
+            EvidenceMessageKind.KEC,
                 KECheckMessageKind.KEC_OutsideShapeSegmentAtStartEnd, true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -398,7 +398,7 @@ namespace Phx.Components.Technic.Messages
 
         public KEC_OutsideShapeSegmentAtStartEndMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
             : base(
-                EvidenceMessageKind.High,
+                EvidenceMessageKind.KEC,
                 KECheckMessageKind.KEC_OutsideShapeSegmentAtStartEnd, true)
         {
             this.DevelopmentMessage = "Anfangsmodule mit alternativen Endbereichen und erstem/letztem Segment 'außerhalb Form' werden noch nicht unterstützt.";

@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class WYF_KeCheckFailedMessage : EvidenceMessage
     {
         public WYF_KeCheckFailedMessage(string keName, Position<uint> pinPosition) 
-            : base(EvidenceMessageKind.Warning, ProcessUnitWeftYarnFixationMessageKind.WYF_KeCheckFailed, true)
+            : base(EvidenceMessageKind.WYF, ProcessUnitWeftYarnFixationMessageKind.WYF_KeCheckFailed, true)
         {
 			// "keName" fills the "{0}" placeholder of the developer text; a null name throws at
 			// ToString before anything is recorded.
@@ -26,7 +26,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
         public WYF_KeCheckFailedMessage(string keName, IEnumerable<(uint? x, uint y, ControlDataKind? knitCarrierControlData)> pinPositions) 
-            : base(EvidenceMessageKind.Warning, ProcessUnitWeftYarnFixationMessageKind.WYF_KeCheckFailed, true)
+            : base(EvidenceMessageKind.WYF, ProcessUnitWeftYarnFixationMessageKind.WYF_KeCheckFailed, true)
         {
 			AddParameter("keName", keName.ToString());
 			this.keName = keName;

@@ -1,7 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.Properties;
 using Phx.Extensions;
 using System.Collections.Generic;
 using System.Windows;
@@ -21,7 +20,7 @@ namespace Phx.Components.Technic.Messages
         /// The pin position is stored as a single back reference with no control data.
         /// </summary>
         public YCA_CalculationFailedInternalErrorMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Technic, RecolorCommonFunctionsMessageKind.YCA_CalculationFailedInternalError)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_CalculationFailedInternalError, true)
         {
             // default for the nullable ControlDataKind is null, so this reference carries no
             // control data.
@@ -35,7 +34,7 @@ namespace Phx.Components.Technic.Messages
         /// The pin positions are enumerated once, in the given order, and duplicates are kept.
         /// </summary>
         public YCA_CalculationFailedInternalErrorMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
-            : base(EvidenceMessageKind.Technic, RecolorCommonFunctionsMessageKind.YCA_CalculationFailedInternalError)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_CalculationFailedInternalError, true)
         {
             if (pinPositions != null)
             {

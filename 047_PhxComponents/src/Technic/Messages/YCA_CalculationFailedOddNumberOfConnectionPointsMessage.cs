@@ -1,8 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.Model.YarnCarrier;
-using Phx.Components.Technic.Properties;
 using Phx.Extensions;
 using System.Collections.Generic;
 
@@ -24,7 +22,7 @@ namespace Phx.Components.Technic.Messages
         /// The parameter shadows the property, so this. is needed to set the property.
         /// </summary>
         public YCA_CalculationFailedOddNumberOfConnectionPointsMessage(string Position, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Technic, RecolorCommonFunctionsMessageKind.YCA_CalculationFailedOddNumberOfConnectionPoints)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_CalculationFailedOddNumberOfConnectionPoints, true)
         {
             // A null Position throws here, before any parameter, property or pin is stored.
             AddParameter("Position", Position.ToString());
@@ -41,7 +39,7 @@ namespace Phx.Components.Technic.Messages
         /// The pin positions are enumerated once, in order, with duplicates kept.
         /// </summary>
         public YCA_CalculationFailedOddNumberOfConnectionPointsMessage(string Position, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
-            : base(EvidenceMessageKind.Technic, RecolorCommonFunctionsMessageKind.YCA_CalculationFailedOddNumberOfConnectionPoints)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_CalculationFailedOddNumberOfConnectionPoints, true)
         {
             AddParameter("Position", Position.ToString());
             this.Position = Position;

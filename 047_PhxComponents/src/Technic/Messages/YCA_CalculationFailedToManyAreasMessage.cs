@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
 		/// The count is stored both as a string parameter for the {0} placeholder and as the typed
 		/// property, so both must be kept in step.
 		/// </summary>
-		public YCA_CalculationFailedToManyAreasMessage(int NumAreasNecessary, Position<uint> pinPosition) : base(EvidenceMessageKind.RecolorComonFuncs, RecolorCommonFunctionsMessageKind.YCA_CalculationFailedToManyAreas, true)
+		public YCA_CalculationFailedToManyAreasMessage(int NumAreasNecessary, Position<uint> pinPosition) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_CalculationFailedToManyAreas, true)
 			{
 			// The parameter key is the literal "NumAreasNecessary" from nameof, so renaming the
 			// argument changes the key the formatted text looks up.
@@ -30,7 +30,7 @@ namespace Phx.Components.Technic.Messages
 		/// Here the parameter is also added before the positions, so the count is reported even
 		/// when the sequence is null.
 		/// </summary>
-		public YCA_CalculationFailedToManyAreasMessage(int NumAreasNecessary, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.RecolorComonFuncs, RecolorCommonFunctionsMessageKind.YCA_CalculationFailedToManyAreas, true)
+		public YCA_CalculationFailedToManyAreasMessage(int NumAreasNecessary, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_CalculationFailedToManyAreas, true)
 			{
 			AddParameter(nameof(NumAreasNecessary), NumAreasNecessary.ToString());
 			this.NumAreasNecessary = NumAreasNecessary;

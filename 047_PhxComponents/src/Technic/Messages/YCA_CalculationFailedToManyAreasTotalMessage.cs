@@ -1,7 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.Properties;
 using Phx.Extensions;
 using System.Collections.Generic;
 
@@ -23,7 +22,7 @@ namespace Phx.Components.Technic.Messages
         /// The area count is passed both as a string parameter and as a typed int property.
         /// </summary>
         public YCA_CalculationFailedToManyAreasTotalMessage(int NumAreasNecessary, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Technic, RecolorCommonFunctionsMessageKind.YCA_CalculationFailedToManyAreasTotal)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_CalculationFailedToManyAreasTotal, true)
         {
             // The count is formatted with the current culture's integer ToString, so a value of 12
             // gives "12".
@@ -40,7 +39,7 @@ namespace Phx.Components.Technic.Messages
         /// The pin positions are enumerated once, and duplicates are kept in the order given.
         /// </summary>
         public YCA_CalculationFailedToManyAreasTotalMessage(int NumAreasNecessary, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
-            : base(EvidenceMessageKind.Technic, RecolorCommonFunctionsMessageKind.YCA_CalculationFailedToManyAreasTotal)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_CalculationFailedToManyAreasTotal, true)
         {
             AddParameter("NumAreasNecessary", NumAreasNecessary.ToString());
             this.NumAreasNecessary = NumAreasNecessary;

@@ -7,14 +7,14 @@ namespace Phx.Components.Technic.Messages
     /// <summary>
     /// Wiedersprüchliche Schlittenrichtungen in einer Zeile (YCA_Core_1002)
     /// </summary>
-    [EvidenceMessage((int)EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_ConflictingCarriageDirectionInsideRow, hasBackReferencePin: true, recreationSteps: null, DevelopmentMessage = "Wiedersprüchliche Schlittenrichtungen in einer Zeile. Farbe: {0}")]
+    [EvidenceMessage((int)EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_ConflictingCarriageDirectionInsideRow, hasBackReferencePin: true, recreationSteps: null, DevelopmentMessage = "Wiedersprüchliche Schlittenrichtungen in einer Zeile. Farbe: {0}")]
     public sealed class YCA_ConflictingCarriageDirectionInsideRowMessage : EvidenceMessage
     {
         /// <summary>
         /// Wiedersprüchliche Schlittenrichtungen in einer Zeile.
         /// </summary>
         [ConstructorID(RecolorCommonFunctionsMessageKind.YCA_ConflictingCarriageDirectionInsideRow)]
-        public YCA_ConflictingCarriageDirectionInsideRowMessage(string ColorName, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_ConflictingCarriageDirectionInsideRow, hasBackReferencePin: true)
+        public YCA_ConflictingCarriageDirectionInsideRowMessage(string ColorName, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_ConflictingCarriageDirectionInsideRow, true)
         {
             // A null colour name fails here with a NullReferenceException. The parameter key
             // "ColorName" must match what formatting of this message expects.
@@ -31,7 +31,7 @@ namespace Phx.Components.Technic.Messages
         /// Wiedersprüchliche Schlittenrichtungen in einer Zeile. (YCA_Core_1002)
         /// </summary>
         [ConstructorID(RecolorCommonFunctionsMessageKind.YCA_ConflictingCarriageDirectionInsideRow)]
-        public YCA_ConflictingCarriageDirectionInsideRowMessage(string ColorName, IEnumerable<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions) : base(EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_ConflictingCarriageDirectionInsideRow, hasBackReferencePin: true)
+        public YCA_ConflictingCarriageDirectionInsideRowMessage(string ColorName, IEnumerable<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_ConflictingCarriageDirectionInsideRow, true)
         {
             AddParameter("ColorName", ColorName.ToString());
             this.ColorName = ColorName;

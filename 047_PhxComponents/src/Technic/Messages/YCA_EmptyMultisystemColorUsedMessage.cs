@@ -1,7 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.Properties;
 using Phx.Extensions;
 using System.Collections.Generic;
 using System.Windows;
@@ -27,7 +26,7 @@ namespace Phx.Components.Technic.Messages
         /// The parameter shadows the Color property, so the property is set through this.
         /// </summary>
         public YCA_EmptyMultisystemColorUsedMessage(string Color, Position<uint> pinPosition)
-              : base(EvidenceMessageKind.Technic, RecolorCommonFunctionsMessageKind.YCA_EmptyMultisystemColorUsed)
+              : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_EmptyMultisystemColorUsed, true)
         {
             // A null Color throws at ToString before any state is stored.
             AddParameter("Color", Color.ToString());
@@ -45,7 +44,7 @@ namespace Phx.Components.Technic.Messages
         /// and any duplicates.
         /// </summary>
         public YCA_EmptyMultisystemColorUsedMessage(string Color, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
-              : base(EvidenceMessageKind.Technic, RecolorCommonFunctionsMessageKind.YCA_EmptyMultisystemColorUsed)
+              : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_EmptyMultisystemColorUsed, true)
         {
             AddParameter("Color", Color.ToString());
             this.Color = Color;

@@ -1,7 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.Properties;
 using Phx.Extensions;
 using System.Collections.Generic;
 using System.Windows;
@@ -25,7 +24,7 @@ namespace Phx.Components.Technic.Messages
         /// The colour name is both a message parameter and a public property.
         /// </summary>
         public YCA_EmptyPlatingColorUsedMessage(string Color, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Technic, RecolorCommonFunctionsMessageKind.YCA_EmptyPlatingColorUsed)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_EmptyPlatingColorUsed, true)
         {
             // A null Color throws before the message stores anything.
             AddParameter("Color", Color.ToString());
@@ -42,7 +41,7 @@ namespace Phx.Components.Technic.Messages
         /// Every given pin position is added in order, and duplicates are not removed.
         /// </summary>
         public YCA_EmptyPlatingColorUsedMessage(string Color, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
-            : base(EvidenceMessageKind.Technic, RecolorCommonFunctionsMessageKind.YCA_EmptyPlatingColorUsed)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_EmptyPlatingColorUsed, true)
         {
             AddParameter("Color", Color.ToString());
             this.Color = Color;

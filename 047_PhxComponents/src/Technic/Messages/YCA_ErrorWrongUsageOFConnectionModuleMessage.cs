@@ -15,9 +15,9 @@ namespace Phx.Components.Technic.Messages
         /// <summary>Initializes a new instance of the <see cref="YCA_ErrorWrongUsageOFConnectionModuleMessage" /> class.</summary>
         public YCA_ErrorWrongUsageOFConnectionModuleMessage(string ModuleName, Position<uint> pinPosition) :
             base(
-                Kind: EvidenceMessageKind.DesignError,
-            messageKind: RecolorCommonFunctionsMessageKind.YCA_ErrorWrongUsageOFConnectionModule,
-            Fatal: true
+                EvidenceMessageKind.YCA,
+            RecolorCommonFunctionsMessageKind.YCA_ErrorWrongUsageOFConnectionModule,
+            true
         )
         {
             // The module name is stored twice: once as a text parameter for the message
@@ -37,9 +37,9 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         public YCA_ErrorWrongUsageOFConnectionModuleMessage(string ModuleName, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions) :
             base(
-                Kind: EvidenceMessageKind.DesignError,
-            messageKind: RecolorCommonFunctionsMessageKind.YCA_ErrorWrongUsageOFConnectionModule,
-            Fatal: true
+                EvidenceMessageKind.YCA,
+            RecolorCommonFunctionsMessageKind.YCA_ErrorWrongUsageOFConnectionModule,
+            true
         )
         {
             this.AddParameter(nameof(ModuleName), (ModuleName).ToString());

@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
 		/// The single-position overload stores the pin with no control-data kind, so the back
 		/// reference carries only X and Y.
 		/// </summary>
-		public YCA_ExistingYarnCarrierAssignmentHadToBeIgnoredMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.RecolorComonFuncs, RecolorCommonFunctionsMessageKind.YCA_ExistingYarnCarrierAssignmentHadToBeIgnored, false)
+		public YCA_ExistingYarnCarrierAssignmentHadToBeIgnoredMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_ExistingYarnCarrierAssignmentHadToBeIgnored, false)
 			{
 			BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 			DevelopmentMessage = "The Existing Yarn Carrier Assigment had to be ignored.";
@@ -26,7 +26,7 @@ namespace Phx.Components.Technic.Messages
 		/// Positions are appended in enumeration order and are not deduplicated, so repeated
 		/// entries are listed again.
 		/// </summary>
-		public YCA_ExistingYarnCarrierAssignmentHadToBeIgnoredMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.RecolorComonFuncs, RecolorCommonFunctionsMessageKind.YCA_ExistingYarnCarrierAssignmentHadToBeIgnored, false)
+		public YCA_ExistingYarnCarrierAssignmentHadToBeIgnoredMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_ExistingYarnCarrierAssignmentHadToBeIgnored, false)
 			{
 			// A null sequence leaves the back-reference list emptied rather than throwing, so the
 			// message still reports its kind without positions.

@@ -12,7 +12,7 @@ namespace Phx.Components.Technic.Messages
 		/// <summary>
 		/// A Position has no kind, so null is stored in the kind slot of the tuple.
 		/// </summary>
-		public YCA_FoundInvalidColorMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.RecolorComonFuncs, RecolorCommonFunctionsMessageKind.YCA_FoundInvalidColor, true)
+		public YCA_FoundInvalidColorMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_FoundInvalidColor, true)
 			{
 			BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 			DevelopmentMessage = "Eine Garnfarbe oder eine Magazinfarbe ist im Muster vorhanden";
@@ -21,7 +21,7 @@ namespace Phx.Components.Technic.Messages
 		/// <summary>
 		/// Entries are added in enumeration order without deduplication.
 		/// </summary>
-		public YCA_FoundInvalidColorMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.RecolorComonFuncs, RecolorCommonFunctionsMessageKind.YCA_FoundInvalidColor, true)
+		public YCA_FoundInvalidColorMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_FoundInvalidColor, true)
 			{
 			// A null sequence is tolerated and leaves the back-reference list empty.
 			if (pinPositions is not null)

@@ -15,9 +15,9 @@ namespace Phx.Components.Technic.Messages
         /// <summary>Initializes a new instance of the <see cref="YCA_FoundInvalidExpandedColorMessage" /> class.</summary>
         public YCA_FoundInvalidExpandedColorMessage(Position<uint> pinPosition) :
             base(
-            Kind: EvidenceMessageKind.DesignError,
-            messageKind: RecolorCommonFunctionsMessageKind.YCA_FoundInvalidExpandedColor,
-            Fatal: true
+            EvidenceMessageKind.YCA,
+            RecolorCommonFunctionsMessageKind.YCA_FoundInvalidExpandedColor,
+            true
         )
         {
             // This message has no parameters, so the pin is the only pointer to where the invalid
@@ -31,9 +31,9 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         public YCA_FoundInvalidExpandedColorMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions) :
             base(
-            Kind: EvidenceMessageKind.DesignError,
-            messageKind: RecolorCommonFunctionsMessageKind.YCA_FoundInvalidExpandedColor,
-            Fatal: true
+            EvidenceMessageKind.YCA,
+            RecolorCommonFunctionsMessageKind.YCA_FoundInvalidExpandedColor,
+            true
         )
         {
             // A null sequence adds no pins and clears the list, so no position is reported.

@@ -8,14 +8,14 @@ namespace Phx.Components.Technic.Messages
     /// Within one pattern plating row Color and Child color of the same color are assigned to different
     /// (YCA_Core_1004)
     /// </summary>
-    [EvidenceMessage((int)EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_IdenticalColorForDifferentPlatingWeftYarnCarrierTypes, hasBackReferencePin: true, recreationSteps: null, DevelopmentMessage = "Zwei Platierfaren enthalten die selbe Kind Farbe mit unterschiedlichen Schussfadenführertypen: {0}, {1}")]
+    [EvidenceMessage((int)EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_IdenticalColorForDifferentPlatingWeftYarnCarrierTypes, hasBackReferencePin: true, recreationSteps: null, DevelopmentMessage = "Zwei Platierfaren enthalten die selbe Kind Farbe mit unterschiedlichen Schussfadenführertypen: {0}, {1}")]
     public sealed class YCA_IdenticalColorForDifferentPlatingWeftYarnCarrierTypesMessage : EvidenceMessage
     {
         /// <summary>
         /// Within one pattern plating row Color and Child color of the same color are assigned to different
         /// </summary>
         [ConstructorID(RecolorCommonFunctionsMessageKind.YCA_IdenticalColorForDifferentPlatingWeftYarnCarrierTypes)]
-        public YCA_IdenticalColorForDifferentPlatingWeftYarnCarrierTypesMessage(string ColorName1, string ColorName2, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_IdenticalColorForDifferentPlatingWeftYarnCarrierTypes, hasBackReferencePin: true)
+        public YCA_IdenticalColorForDifferentPlatingWeftYarnCarrierTypesMessage(string ColorName1, string ColorName2, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_IdenticalColorForDifferentPlatingWeftYarnCarrierTypes, true)
         {
             // Two parameters are added in this order; ColorName1 corresponds to {0} and ColorName2
             // to {1} in the development text. Either argument being null throws at ToString().
@@ -36,7 +36,7 @@ namespace Phx.Components.Technic.Messages
         /// (YCA_Core_1004)
         /// </summary>
         [ConstructorID(RecolorCommonFunctionsMessageKind.YCA_IdenticalColorForDifferentPlatingWeftYarnCarrierTypes)]
-        public YCA_IdenticalColorForDifferentPlatingWeftYarnCarrierTypesMessage(string ColorName1, string ColorName2, IEnumerable<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions) : base(EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_IdenticalColorForDifferentPlatingWeftYarnCarrierTypes, hasBackReferencePin: true)
+        public YCA_IdenticalColorForDifferentPlatingWeftYarnCarrierTypesMessage(string ColorName1, string ColorName2, IEnumerable<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_IdenticalColorForDifferentPlatingWeftYarnCarrierTypes, true)
         {
             // Both names are dereferenced, so both must be non-null. Swapping these two calls
             // swaps the colours shown for {0} and {1}.
@@ -77,14 +77,14 @@ namespace Phx.Components.Technic.Messages
     /// Within one pattern an eight-prong row and a platting row assign both the same color.
     /// (YCA_Core_1005)
     /// </summary>
-    [EvidenceMessage((int)EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_ColorHasConflictingPlatingWeftYarnCarrierTypes, hasBackReferencePin: true, recreationSteps: null, DevelopmentMessage = "Für eine Farbe ist sowohl Fadenführertyp Q ind Qw gesetzt: {0}")]
+    [EvidenceMessage((int)EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_ColorHasConflictingPlatingWeftYarnCarrierTypes, hasBackReferencePin: true, recreationSteps: null, DevelopmentMessage = "Für eine Farbe ist sowohl Fadenführertyp Q ind Qw gesetzt: {0}")]
     public sealed class YCA_ColorHasConflictingPlatingWeftYarnCarrierTypesMessage : EvidenceMessage
     {
         /// <summary>
         /// Within one pattern an eight-prong row and a platting row assign both the same color.
         /// </summary>
         [ConstructorID(RecolorCommonFunctionsMessageKind.YCA_ColorHasConflictingPlatingWeftYarnCarrierTypes)]
-        public YCA_ColorHasConflictingPlatingWeftYarnCarrierTypesMessage(string ColorName, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_ColorHasConflictingPlatingWeftYarnCarrierTypes, hasBackReferencePin: true)
+        public YCA_ColorHasConflictingPlatingWeftYarnCarrierTypesMessage(string ColorName, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_ColorHasConflictingPlatingWeftYarnCarrierTypes, true)
         {
             // A null colour name throws here. The key "ColorName" is the name this message's
             // parameter is found under.
@@ -100,7 +100,7 @@ namespace Phx.Components.Technic.Messages
         /// Within one pattern an eight-prong row and a platting row assign both the same color. (YCA_Core_1005)
         /// </summary>
         [ConstructorID(RecolorCommonFunctionsMessageKind.YCA_ColorHasConflictingPlatingWeftYarnCarrierTypes)]
-        public YCA_ColorHasConflictingPlatingWeftYarnCarrierTypesMessage(string ColorName, IEnumerable<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions) : base(EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_ColorHasConflictingPlatingWeftYarnCarrierTypes, hasBackReferencePin: true)
+        public YCA_ColorHasConflictingPlatingWeftYarnCarrierTypesMessage(string ColorName, IEnumerable<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_ColorHasConflictingPlatingWeftYarnCarrierTypes, true)
         {
             AddParameter("ColorName", ColorName.ToString());
             this.ColorName = ColorName;

@@ -15,9 +15,9 @@ namespace Phx.Components.Technic.Messages
         /// <summary>Initializes a new instance of the <see cref="YCA_InnerTrackPositionEmptyButOuterOccupiedMessage" /> class.</summary>
         public YCA_InnerTrackPositionEmptyButOuterOccupiedMessage(string Tracks, Position<uint> pinPosition) :
             base(
-            Kind: EvidenceMessageKind.DesignError,
-            messageKind: RecolorCommonFunctionsMessageKind.YCA_InnerTrackPositionEmptyButOuterOccupied,
-            Fatal: true
+            EvidenceMessageKind.YCA,
+            RecolorCommonFunctionsMessageKind.YCA_InnerTrackPositionEmptyButOuterOccupied,
+            true
         )
         {
             // The tracks text fills placeholder {0} and is also kept as a typed property.
@@ -34,9 +34,9 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         public YCA_InnerTrackPositionEmptyButOuterOccupiedMessage(string Tracks, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions) :
             base(
-            Kind: EvidenceMessageKind.DesignError,
-            messageKind: RecolorCommonFunctionsMessageKind.YCA_InnerTrackPositionEmptyButOuterOccupied,
-            Fatal: true
+            EvidenceMessageKind.YCA,
+            RecolorCommonFunctionsMessageKind.YCA_InnerTrackPositionEmptyButOuterOccupied,
+            true
         )
         {
             this.AddParameter(nameof(Tracks), (Tracks).ToString());

@@ -9,7 +9,7 @@ namespace Phx.Components.Technic.Messages
     /// kombiniert werden
     /// (YCA_Core_1014)
     /// </summary>
-    [EvidenceMessage((int)EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_InvalidConnectionModuleCombination, hasBackReferencePin: true, recreationSteps: null, DevelopmentMessage = "Ungültige Kombination von Modulen mit Anschlusspunkten. Module mit und ohne Schlittenrichtung können nicht kombiniert werden")]
+    [EvidenceMessage((int)EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_InvalidConnectionModuleCombination, hasBackReferencePin: true, recreationSteps: null, DevelopmentMessage = "Ungültige Kombination von Modulen mit Anschlusspunkten. Module mit und ohne Schlittenrichtung können nicht kombiniert werden")]
     public sealed class YCA_InvalidConnectionModuleCombinationMessage : EvidenceMessage
     {
         /// <summary>
@@ -17,7 +17,7 @@ namespace Phx.Components.Technic.Messages
         /// kombiniert werden
         /// </summary>
         [ConstructorID(RecolorCommonFunctionsMessageKind.YCA_InvalidConnectionModuleCombination)]
-        public YCA_InvalidConnectionModuleCombinationMessage(Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_InvalidConnectionModuleCombination, hasBackReferencePin: true)
+        public YCA_InvalidConnectionModuleCombinationMessage(Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_InvalidConnectionModuleCombination, true)
         {
             // This message has no parameters, so only the pin identifies the location; it is built
             // from X and Y with a null control data kind.
@@ -33,7 +33,7 @@ namespace Phx.Components.Technic.Messages
         /// (YCA_Core_1014)
         /// </summary>
         [ConstructorID(RecolorCommonFunctionsMessageKind.YCA_InvalidConnectionModuleCombination)]
-        public YCA_InvalidConnectionModuleCombinationMessage(IEnumerable<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions) : base(EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_InvalidConnectionModuleCombination, hasBackReferencePin: true)
+        public YCA_InvalidConnectionModuleCombinationMessage(IEnumerable<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_InvalidConnectionModuleCombination, true)
         {
             // With a null sequence the message carries neither parameters nor pins, so nothing
             // points to the offending position.

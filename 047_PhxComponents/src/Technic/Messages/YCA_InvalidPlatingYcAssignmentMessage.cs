@@ -9,7 +9,7 @@ namespace Phx.Components.Technic.Messages
     /// Es wurde mehr als ein Fadenführer innerhalb einer Platierfarbe in einer Reihe gefunden. Alle zusätzlichen müssen
     /// eine veränderbare Eingriffsweite haben (YCA_Core_1003)
     /// </summary>
-    [EvidenceMessage((int)EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_InvalidPlatingYcAssignment, hasBackReferencePin: true, recreationSteps: null, DevelopmentMessage = "Im Muster wurde Plattieren mit mehreren Fadenführern gefunden. Außer einem Fadenführer müssen alle eine veränderbare Eingriffsweite haben. Farbe: {0}")]
+    [EvidenceMessage((int)EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_InvalidPlatingYcAssignment, hasBackReferencePin: true, recreationSteps: null, DevelopmentMessage = "Im Muster wurde Plattieren mit mehreren Fadenführern gefunden. Außer einem Fadenführer müssen alle eine veränderbare Eingriffsweite haben. Farbe: {0}")]
     public sealed class YCA_InvalidPlatingYcAssignmentMessage : EvidenceMessage
     {
         /// <summary>
@@ -17,7 +17,7 @@ namespace Phx.Components.Technic.Messages
         /// müssen eine veränderbare Eingriffsweite haben.
         /// </summary>
         [ConstructorID(RecolorCommonFunctionsMessageKind.YCA_InvalidPlatingYcAssignment)]
-        public YCA_InvalidPlatingYcAssignmentMessage(string ColorName, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_InvalidPlatingYcAssignment, hasBackReferencePin: true)
+        public YCA_InvalidPlatingYcAssignmentMessage(string ColorName, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_InvalidPlatingYcAssignment, true)
         {
             // ToString() on a null colour name throws, so the argument must be non-null.
             // "ColorName" is the parameter key used when the message is formatted.
@@ -35,7 +35,7 @@ namespace Phx.Components.Technic.Messages
         /// müssen eine veränderbare Eingriffsweite haben (YCA_Core_1003)
         /// </summary>
         [ConstructorID(RecolorCommonFunctionsMessageKind.YCA_InvalidPlatingYcAssignment)]
-        public YCA_InvalidPlatingYcAssignmentMessage(string ColorName, IEnumerable<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions) : base(EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_InvalidPlatingYcAssignment, hasBackReferencePin: true)
+        public YCA_InvalidPlatingYcAssignmentMessage(string ColorName, IEnumerable<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_InvalidPlatingYcAssignment, true)
         {
             AddParameter("ColorName", ColorName.ToString());
             this.ColorName = ColorName;

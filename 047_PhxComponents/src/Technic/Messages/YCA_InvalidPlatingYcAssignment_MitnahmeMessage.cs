@@ -8,14 +8,14 @@ namespace Phx.Components.Technic.Messages
     /// Plattieren mit mehreren Fadenführern:Alle Q-Qw Fadenführer der Plattierfarbe müssen unterschiedliche
     /// Mitnahmeweiten haben. (YCA_Core_1011)
     /// </summary>
-    [EvidenceMessage((int)EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_InvalidPlatingYcAssignment_Mitnahme, hasBackReferencePin: false, recreationSteps: null, DevelopmentMessage = "Alle Q-Qw Fadenführer der Plattierfarbe sollten unterschiedliche Mitnahmeweiten haben. Farbe: {0}")]
+    [EvidenceMessage((int)EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_InvalidPlatingYcAssignment_Mitnahme, hasBackReferencePin: false, recreationSteps: null, DevelopmentMessage = "Alle Q-Qw Fadenführer der Plattierfarbe sollten unterschiedliche Mitnahmeweiten haben. Farbe: {0}")]
     public sealed class YCA_InvalidPlatingYcAssignment_MitnahmeMessage : EvidenceMessage
     {
         /// <summary>
         /// Alle Q-Qw Fadenführer der Plattierfarbe müssen unterschiedliche Mitnahmeweiten haben.
         /// </summary>
         [ConstructorID(RecolorCommonFunctionsMessageKind.YCA_InvalidPlatingYcAssignment_Mitnahme)]
-        public YCA_InvalidPlatingYcAssignment_MitnahmeMessage(string ColorName, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_InvalidPlatingYcAssignment_Mitnahme, hasBackReferencePin: false)
+        public YCA_InvalidPlatingYcAssignment_MitnahmeMessage(string ColorName, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_InvalidPlatingYcAssignment_Mitnahme, false)
         {
             // ToString() throws on a null colour name. The key "ColorName" must agree with the
             // parameter name used for formatting.
@@ -34,7 +34,7 @@ namespace Phx.Components.Technic.Messages
         /// Mitnahmeweiten haben. (YCA_Core_1011)
         /// </summary>
         [ConstructorID(RecolorCommonFunctionsMessageKind.YCA_InvalidPlatingYcAssignment_Mitnahme)]
-        public YCA_InvalidPlatingYcAssignment_MitnahmeMessage(string ColorName, IEnumerable<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions) : base(EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_InvalidPlatingYcAssignment_Mitnahme, hasBackReferencePin: false)
+        public YCA_InvalidPlatingYcAssignment_MitnahmeMessage(string ColorName, IEnumerable<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_InvalidPlatingYcAssignment_Mitnahme, false)
         {
             // The same null requirement applies to the colour name in this overload.
             AddParameter("ColorName", ColorName.ToString());

@@ -8,14 +8,14 @@ namespace Phx.Components.Technic.Messages
     /// Plattieren mit mehreren Fadenführern:Alle Qs Fadenführer der Plattierfarbe müssen unterschiedliche
     /// Eingriffsweiten haben. (YCA_Core_1010)
     /// </summary>
-    [EvidenceMessage((int)EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_InvalidPlatingYcAssignment_QS, hasBackReferencePin: false, recreationSteps: null, DevelopmentMessage = "Alle Qs Fadenführer der Plattierfarbe x müssen unterschiedliche Eingriffsweiten haben. Farbe: {0}")]
+    [EvidenceMessage((int)EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_InvalidPlatingYcAssignment_QS, hasBackReferencePin: false, recreationSteps: null, DevelopmentMessage = "Alle Qs Fadenführer der Plattierfarbe x müssen unterschiedliche Eingriffsweiten haben. Farbe: {0}")]
     public sealed class YCA_InvalidPlatingYcAssignment_QSMessage : EvidenceMessage
     {
         /// <summary>
         /// Alle Qs Fadenführer der Plattierfarbe müssen unterschiedliche Eingriffsweiten haben.
         /// </summary>
         [ConstructorID(RecolorCommonFunctionsMessageKind.YCA_InvalidPlatingYcAssignment_QS)]
-        public YCA_InvalidPlatingYcAssignment_QSMessage(string ColorName, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_InvalidPlatingYcAssignment_QS, hasBackReferencePin: false)
+        public YCA_InvalidPlatingYcAssignment_QSMessage(string ColorName, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_InvalidPlatingYcAssignment_QS, false)
         {
             // A null colour name throws at ToString(). "ColorName" is the key the parameter is
             // stored under.
@@ -34,7 +34,7 @@ namespace Phx.Components.Technic.Messages
         /// Eingriffsweiten haben. (YCA_Core_1010)
         /// </summary>
         [ConstructorID(RecolorCommonFunctionsMessageKind.YCA_InvalidPlatingYcAssignment_QS)]
-        public YCA_InvalidPlatingYcAssignment_QSMessage(string ColorName, IEnumerable<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions) : base(EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_InvalidPlatingYcAssignment_QS, hasBackReferencePin: false)
+        public YCA_InvalidPlatingYcAssignment_QSMessage(string ColorName, IEnumerable<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_InvalidPlatingYcAssignment_QS, false)
         {
             // Requires a non-null colour name, as in the single-position overload.
             AddParameter("ColorName", ColorName.ToString());

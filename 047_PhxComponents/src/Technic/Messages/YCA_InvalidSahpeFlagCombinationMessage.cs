@@ -28,7 +28,7 @@ public sealed class YCA_InvalidSahpeFlagCombinationMessage : EvidenceMessage
     /// positions.
     /// </summary>
     public YCA_InvalidSahpeFlagCombinationMessage(
-        IEnumerable<(uint? X, uint Y, PatternData.State.ControlDataKind? Kind)> pinPositions)
+        IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? Kind)> pinPositions)
         : base((EvidenceMessageKind)212992, RecolorCommonFunctionsMessageKind.YCA_InvalidSahpeFlagCombination, true)
     {
         // Pins are appended in the order the caller enumerates them. Duplicates are kept.

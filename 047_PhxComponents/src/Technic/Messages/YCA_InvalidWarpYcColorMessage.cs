@@ -15,9 +15,9 @@ namespace Phx.Components.Technic.Messages
         /// <summary>Initializes a new instance of the <see cref="YCA_InvalidWarpYcColorMessage" /> class.</summary>
         public YCA_InvalidWarpYcColorMessage(string Colors, Position<uint> pinPosition) :
             base(
-            Kind: EvidenceMessageKind.DesignError,
-            messageKind: RecolorCommonFunctionsMessageKind.YCA_InvalidWarpYcColor,
-            Fatal: true
+            EvidenceMessageKind.YCA,
+            RecolorCommonFunctionsMessageKind.YCA_InvalidWarpYcColor,
+            true
         )
         {
             // All invalid colours travel as one string, which fills {0} and is also kept as a
@@ -34,9 +34,9 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         public YCA_InvalidWarpYcColorMessage(string Colors, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions) :
             base(
-            Kind: EvidenceMessageKind.DesignError,
-            messageKind: RecolorCommonFunctionsMessageKind.YCA_InvalidWarpYcColor,
-            Fatal: true
+            EvidenceMessageKind.YCA,
+            RecolorCommonFunctionsMessageKind.YCA_InvalidWarpYcColor,
+            true
         )
         {
             this.AddParameter(nameof(Colors), (Colors).ToString());

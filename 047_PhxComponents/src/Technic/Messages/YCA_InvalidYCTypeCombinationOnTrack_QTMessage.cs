@@ -3,20 +3,11 @@ namespace Phx.Components.Technic.Messages
     using Phx.Components.Infrastructure;
     using Phx.Components.Data;
     using Phx.Components.Data.PatternData;
-    using Phx.Components.Data.PatternData.Simulation;
     using Phx.Components.Data.PatternData.State;
-    using Phx.Components.Data.PatternData.ImageProcessor;
-    using Phx.Components.Data.Statistics;
     using System.Collections;
     using System.Collections.Generic;
-    using Phx.Components.Data.PatternData.ExpressionParsing;
-    using Phx.Components.Framework.Geometry;
     using Phx.Extensions;
     using System.Runtime.CompilerServices;
-    using Phx.Core;
-    using Phx.Framework.Common;
-    using Phx.Framework.PublicStringResources.Messages;
-    using Phx.HardwareDescription.Framework.Data;
 
     /// <summary>
     /// Error message for a track that holds more than one QT yarn carrier.
@@ -32,7 +23,7 @@ namespace Phx.Components.Technic.Messages
         /// User infos: Please contact support, mentioning this message
         /// </summary>
         public YCA_InvalidYCTypeCombinationOnTrack_QTMessage(string TrackNumbers, Phx.Components.Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, RecolorCommonFunctionsMessageKind.YCA_InvalidYCTypeCombinationOnTrack_QT, true)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_InvalidYCTypeCombinationOnTrack_QT, true)
         {
             // TrackNumbers may hold several tracks as a single string. Null throws here, because
             // ToString is called on it.
@@ -47,7 +38,7 @@ namespace Phx.Components.Technic.Messages
         /// Variant taking several pin tuples.
         /// </summary>
         public YCA_InvalidYCTypeCombinationOnTrack_QTMessage(string TrackNumbers, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.Error, RecolorCommonFunctionsMessageKind.YCA_InvalidYCTypeCombinationOnTrack_QT, true)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_InvalidYCTypeCombinationOnTrack_QT, true)
         {
             this.AddParameter("TrackNumbers", TrackNumbers.ToString());
             this.TrackNumbers = TrackNumbers;

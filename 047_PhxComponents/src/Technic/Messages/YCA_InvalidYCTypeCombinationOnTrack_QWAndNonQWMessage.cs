@@ -3,20 +3,11 @@ namespace Phx.Components.Technic.Messages
     using Phx.Components.Infrastructure;
     using Phx.Components.Data;
     using Phx.Components.Data.PatternData;
-    using Phx.Components.Data.PatternData.Simulation;
     using Phx.Components.Data.PatternData.State;
-    using Phx.Components.Data.PatternData.ImageProcessor;
-    using Phx.Components.Data.Statistics;
     using System.Collections;
     using System.Collections.Generic;
-    using Phx.Components.Data.PatternData.ExpressionParsing;
-    using Phx.Components.Framework.Geometry;
     using Phx.Extensions;
     using System.Runtime.CompilerServices;
-    using Phx.Core;
-    using Phx.Framework.Common;
-    using Phx.Framework.PublicStringResources.Messages;
-    using Phx.HardwareDescription.Framework.Data;
 
     /// <summary>
     /// Error message for a track where a QW yarn carrier is combined with carriers of other types.
@@ -32,7 +23,7 @@ namespace Phx.Components.Technic.Messages
         /// User infos: Please contact support, mentioning this message
         /// </summary>
         public YCA_InvalidYCTypeCombinationOnTrack_QWAndNonQWMessage(string TrackNumbers, Phx.Components.Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, RecolorCommonFunctionsMessageKind.YCA_InvalidYCTypeCombinationOnTrack_QWAndNonQW, true)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_InvalidYCTypeCombinationOnTrack_QWAndNonQW, true)
         {
             // TrackNumbers is a string, so a caller can pass several track numbers already
             // formatted. Null throws here, because ToString is called on it.
@@ -47,7 +38,7 @@ namespace Phx.Components.Technic.Messages
         /// Overload for several pins. A null argument is tolerated.
         /// </summary>
         public YCA_InvalidYCTypeCombinationOnTrack_QWAndNonQWMessage(string TrackNumbers, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.Error, RecolorCommonFunctionsMessageKind.YCA_InvalidYCTypeCombinationOnTrack_QWAndNonQW, true)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_InvalidYCTypeCombinationOnTrack_QWAndNonQW, true)
         {
             this.AddParameter("TrackNumbers", TrackNumbers.ToString());
             this.TrackNumbers = TrackNumbers;

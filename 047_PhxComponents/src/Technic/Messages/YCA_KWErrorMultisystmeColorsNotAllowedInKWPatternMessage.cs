@@ -3,20 +3,11 @@ namespace Phx.Components.Technic.Messages
     using Phx.Components.Infrastructure;
     using Phx.Components.Data;
     using Phx.Components.Data.PatternData;
-    using Phx.Components.Data.PatternData.Simulation;
     using Phx.Components.Data.PatternData.State;
-    using Phx.Components.Data.PatternData.ImageProcessor;
-    using Phx.Components.Data.Statistics;
     using System.Collections;
     using System.Collections.Generic;
-    using Phx.Components.Data.PatternData.ExpressionParsing;
-    using Phx.Components.Framework.Geometry;
     using Phx.Extensions;
     using System.Runtime.CompilerServices;
-    using Phx.Core;
-    using Phx.Framework.Common;
-    using Phx.Framework.PublicStringResources.Messages;
-    using Phx.HardwareDescription.Framework.Data;
 
     /// <summary>
     /// Error message for a multisystem color used in a Knit and Wear pattern. It records the color
@@ -33,7 +24,7 @@ namespace Phx.Components.Technic.Messages
         /// User infos: Please contact support, mentioning this message
         /// </summary>
         public YCA_KWErrorMultisystmeColorsNotAllowedInKWPatternMessage(string ColorName, Phx.Components.Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, RecolorCommonFunctionsMessageKind.YCA_KWErrorMultisystmeColorsNotAllowedInKWPattern, true)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_KWErrorMultisystmeColorsNotAllowedInKWPattern, true)
         {
             // A null ColorName throws here, because ToString is called on it.
             this.AddParameter("ColorName", ColorName.ToString());
@@ -48,7 +39,7 @@ namespace Phx.Components.Technic.Messages
         /// Variant taking many pins. Tuples may carry a null X and a ControlDataKind.
         /// </summary>
         public YCA_KWErrorMultisystmeColorsNotAllowedInKWPatternMessage(string ColorName, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.Error, RecolorCommonFunctionsMessageKind.YCA_KWErrorMultisystmeColorsNotAllowedInKWPattern, true)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_KWErrorMultisystmeColorsNotAllowedInKWPattern, true)
         {
             this.AddParameter("ColorName", ColorName.ToString());
             this.ColorName = ColorName;

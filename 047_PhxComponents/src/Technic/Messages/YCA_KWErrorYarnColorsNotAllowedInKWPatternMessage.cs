@@ -31,7 +31,7 @@ public sealed class YCA_KWErrorYarnColorsNotAllowedInKWPatternMessage : Evidence
     /// Multi-pin form. A null pin sequence yields a message with no highlighted positions.
     /// </summary>
     public YCA_KWErrorYarnColorsNotAllowedInKWPatternMessage(string ColorName,
-        IEnumerable<(uint? X, uint Y, PatternData.State.ControlDataKind? Kind)> pinPositions)
+        IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? Kind)> pinPositions)
         : base((EvidenceMessageKind)212992, RecolorCommonFunctionsMessageKind.YCA_KWErrorYarnColorsNotAllowedInKWPattern, true)
     {
         AddParameter(nameof(ColorName), ColorName.ToString());

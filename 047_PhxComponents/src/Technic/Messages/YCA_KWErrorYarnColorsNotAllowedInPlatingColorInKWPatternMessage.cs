@@ -3,20 +3,11 @@ namespace Phx.Components.Technic.Messages
     using Phx.Components.Infrastructure;
     using Phx.Components.Data;
     using Phx.Components.Data.PatternData;
-    using Phx.Components.Data.PatternData.Simulation;
     using Phx.Components.Data.PatternData.State;
-    using Phx.Components.Data.PatternData.ImageProcessor;
-    using Phx.Components.Data.Statistics;
     using System.Collections;
     using System.Collections.Generic;
-    using Phx.Components.Data.PatternData.ExpressionParsing;
-    using Phx.Components.Framework.Geometry;
     using Phx.Extensions;
     using System.Runtime.CompilerServices;
-    using Phx.Core;
-    using Phx.Framework.Common;
-    using Phx.Framework.PublicStringResources.Messages;
-    using Phx.HardwareDescription.Framework.Data;
 
     /// <summary>
     /// Error message raised when a yarn color is found inside a plating color of a Knit and Wear
@@ -34,7 +25,7 @@ namespace Phx.Components.Technic.Messages
         /// User infos: Please contact support, mentioning this message
         /// </summary>
         public YCA_KWErrorYarnColorsNotAllowedInPlatingColorInKWPatternMessage(string ColorName, Phx.Components.Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, RecolorCommonFunctionsMessageKind.YCA_KWErrorYarnColorsNotAllowedInPlatingColorInKWPattern, true)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_KWErrorYarnColorsNotAllowedInPlatingColorInKWPattern, true)
         {
             // ColorName must not be null: calling ToString on it throws before anything is
             // recorded. The parameter is registered before the property is set, so the order of
@@ -52,7 +43,7 @@ namespace Phx.Components.Technic.Messages
         /// ControlDataKind.
         /// </summary>
         public YCA_KWErrorYarnColorsNotAllowedInPlatingColorInKWPatternMessage(string ColorName, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.Error, RecolorCommonFunctionsMessageKind.YCA_KWErrorYarnColorsNotAllowedInPlatingColorInKWPattern, true)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_KWErrorYarnColorsNotAllowedInPlatingColorInKWPattern, true)
         {
             this.AddParameter("ColorName", ColorName.ToString());
             this.ColorName = ColorName;

@@ -3,20 +3,11 @@ namespace Phx.Components.Technic.Messages
     using Phx.Components.Infrastructure;
     using Phx.Components.Data;
     using Phx.Components.Data.PatternData;
-    using Phx.Components.Data.PatternData.Simulation;
     using Phx.Components.Data.PatternData.State;
-    using Phx.Components.Data.PatternData.ImageProcessor;
-    using Phx.Components.Data.Statistics;
     using System.Collections;
     using System.Collections.Generic;
-    using Phx.Components.Data.PatternData.ExpressionParsing;
-    using Phx.Components.Framework.Geometry;
     using Phx.Extensions;
     using System.Runtime.CompilerServices;
-    using Phx.Core;
-    using Phx.Framework.Common;
-    using Phx.Framework.PublicStringResources.Messages;
-    using Phx.HardwareDescription.Framework.Data;
 
     /// <summary>
     /// Message for a knitting out direction given without a module in the color parameter table;
@@ -34,7 +25,7 @@ namespace Phx.Components.Technic.Messages
         /// User infos: Please contact support, mentioning this message
         /// </summary>
         public YCA_KnittingOutDirectionWithoutModuleIsIgnoredMessage(string Color, Phx.Components.Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, RecolorCommonFunctionsMessageKind.YCA_KnittingOutDirectionWithoutModuleIsIgnored, false)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_KnittingOutDirectionWithoutModuleIsIgnored, false)
         {
             // A null Color throws here, because ToString is called on it.
             this.AddParameter("Color", Color.ToString());
@@ -48,7 +39,7 @@ namespace Phx.Components.Technic.Messages
         /// Overload for several pins.
         /// </summary>
         public YCA_KnittingOutDirectionWithoutModuleIsIgnoredMessage(string Color, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.Error, RecolorCommonFunctionsMessageKind.YCA_KnittingOutDirectionWithoutModuleIsIgnored, false)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_KnittingOutDirectionWithoutModuleIsIgnored, false)
         {
             this.AddParameter("Color", Color.ToString());
             this.Color = Color;

@@ -34,7 +34,7 @@ public sealed class YCA_LeftRightOrderOfYarnCarriersNotValidForPartArrangementMe
     /// highlights.
     /// </summary>
     public YCA_LeftRightOrderOfYarnCarriersNotValidForPartArrangementMessage(string ColorName1,
-        string ColorName2, IEnumerable<(uint? X, uint Y, PatternData.State.ControlDataKind? Kind)> pinPositions)
+        string ColorName2, IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? Kind)> pinPositions)
         : base((EvidenceMessageKind)212992, RecolorCommonFunctionsMessageKind.YCA_LeftRightOrderOfYarnCarriersNotValidForPartArrangement, true)
     {
         AddParameter(nameof(ColorName1), ColorName1.ToString());

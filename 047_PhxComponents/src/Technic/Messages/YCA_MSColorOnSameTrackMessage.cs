@@ -7,14 +7,14 @@ namespace Phx.Components.Technic.Messages
     /// <summary>
     /// Farben für Multsystemmitglieder wurden gleichentrackt (YCA_Core_1008)
     /// </summary>
-    [EvidenceMessage((int)EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_MSColorOnSameTrack, hasBackReferencePin: true, recreationSteps: null, DevelopmentMessage = "Multisystem member colors assigned to the same track: {0}")]
+    [EvidenceMessage((int)EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_MSColorOnSameTrack, hasBackReferencePin: true, recreationSteps: null, DevelopmentMessage = "Multisystem member colors assigned to the same track: {0}")]
     public sealed class YCA_MSColorOnSameTrackMessage : EvidenceMessage
     {
         /// <summary>
         /// Farben für Multsystemmitglieder wurden gleichentrackt
         /// </summary>
         [ConstructorID(RecolorCommonFunctionsMessageKind.YCA_MSColorOnSameTrack)]
-        public YCA_MSColorOnSameTrackMessage(string MsColorName, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_MSColorOnSameTrack, hasBackReferencePin: true)
+        public YCA_MSColorOnSameTrackMessage(string MsColorName, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_MSColorOnSameTrack, true)
         {
             // MsColorName.ToString() throws on a null argument, so callers must pass a non-null
             // name. The key "MsColorName" must stay in step with the parameter key used for
@@ -32,7 +32,7 @@ namespace Phx.Components.Technic.Messages
         /// Farben für Multsystemmitglieder wurden gleichentrackt (YCA_Core_1008)
         /// </summary>
         [ConstructorID(RecolorCommonFunctionsMessageKind.YCA_MSColorOnSameTrack)]
-        public YCA_MSColorOnSameTrackMessage(string MsColorName, IEnumerable<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions) : base(EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_MSColorOnSameTrack, hasBackReferencePin: true)
+        public YCA_MSColorOnSameTrackMessage(string MsColorName, IEnumerable<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_MSColorOnSameTrack, true)
         {
             AddParameter("MsColorName", MsColorName.ToString());
             this.MsColorName = MsColorName;

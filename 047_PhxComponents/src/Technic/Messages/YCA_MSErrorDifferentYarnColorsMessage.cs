@@ -1,7 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.Properties;
 using Phx.Extensions;
 using System.Collections.Generic;
 using System.Windows;
@@ -29,7 +28,7 @@ namespace Phx.Components.Technic.Messages
         /// The parameter shadows the property, so the assignment goes through this.
         /// </summary>
         public YCA_MSErrorDifferentYarnColorsMessage(string ColorName, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Technic, RecolorCommonFunctionsMessageKind.YCA_MSErrorDifferentYarnColors)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_MSErrorDifferentYarnColors, true)
         {
             // A null ColorName throws before anything is stored.
             AddParameter("ColorName", ColorName.ToString());
@@ -46,7 +45,7 @@ namespace Phx.Components.Technic.Messages
         /// The pins are added in enumeration order, and duplicate positions are not merged.
         /// </summary>
         public YCA_MSErrorDifferentYarnColorsMessage(string ColorName, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
-            : base(EvidenceMessageKind.Technic, RecolorCommonFunctionsMessageKind.YCA_MSErrorDifferentYarnColors)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_MSErrorDifferentYarnColors, true)
         {
             AddParameter("ColorName", ColorName.ToString());
             this.ColorName = ColorName;

@@ -1,7 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.Properties;
 using Phx.Extensions;
 using System.Collections.Generic;
 using System.Windows;
@@ -30,7 +29,7 @@ namespace Phx.Components.Technic.Messages
         /// ColorName.
         /// </summary>
         public YCA_MSErrorWrongNumberOfColorsMessage(string ColorName, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Technic, RecolorCommonFunctionsMessageKind.YCA_MSErrorWrongNumberOfColors)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_MSErrorWrongNumberOfColors, true)
         {
             // A null ColorName throws here, before any pin is stored.
             AddParameter("ColorName", ColorName.ToString());
@@ -46,7 +45,7 @@ namespace Phx.Components.Technic.Messages
         /// Each tuple is added as given, including its X, which may be null, and its control data.
         /// </summary>
         public YCA_MSErrorWrongNumberOfColorsMessage(string ColorName, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
-            : base(EvidenceMessageKind.Technic, RecolorCommonFunctionsMessageKind.YCA_MSErrorWrongNumberOfColors)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_MSErrorWrongNumberOfColors, true)
         {
             AddParameter("ColorName", ColorName.ToString());
             this.ColorName = ColorName;

@@ -30,7 +30,7 @@ public sealed class YCA_MagazinColorPassesSeparationSymbolMessage : EvidenceMess
     /// Multi-pin form. A null sequence leaves the message with no highlighted positions.
     /// </summary>
     public YCA_MagazinColorPassesSeparationSymbolMessage(string Mag,
-        IEnumerable<(uint? X, uint Y, PatternData.State.ControlDataKind? Kind)> pinPositions)
+        IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? Kind)> pinPositions)
         : base((EvidenceMessageKind)212992, RecolorCommonFunctionsMessageKind.YCA_MagazinColorPassesSeparationSymbol, true)
     {
         AddParameter(nameof(Mag), Mag.ToString());

@@ -3,20 +3,11 @@ namespace Phx.Components.Technic.Messages
     using Phx.Components.Infrastructure;
     using Phx.Components.Data;
     using Phx.Components.Data.PatternData;
-    using Phx.Components.Data.PatternData.Simulation;
     using Phx.Components.Data.PatternData.State;
-    using Phx.Components.Data.PatternData.ImageProcessor;
-    using Phx.Components.Data.Statistics;
     using System.Collections;
     using System.Collections.Generic;
-    using Phx.Components.Data.PatternData.ExpressionParsing;
-    using Phx.Components.Framework.Geometry;
     using Phx.Extensions;
     using System.Runtime.CompilerServices;
-    using Phx.Core;
-    using Phx.Framework.Common;
-    using Phx.Framework.PublicStringResources.Messages;
-    using Phx.HardwareDescription.Framework.Data;
 
     /// <summary>
     /// Error message for a magazine color used more than once. The parameter name is the German
@@ -33,7 +24,7 @@ namespace Phx.Components.Technic.Messages
         /// User infos: Please contact support, mentioning this message
         /// </summary>
         public YCA_MagazinColorUsedMoreThanOnceMessage(string Magazinfarbe, Phx.Components.Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, RecolorCommonFunctionsMessageKind.YCA_MagazinColorUsedMoreThanOnce, true)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_MagazinColorUsedMoreThanOnce, true)
         {
             // A null argument throws here, because ToString is called on it.
             this.AddParameter("Magazinfarbe", Magazinfarbe.ToString());
@@ -47,7 +38,7 @@ namespace Phx.Components.Technic.Messages
         /// Overload for several pins.
         /// </summary>
         public YCA_MagazinColorUsedMoreThanOnceMessage(string Magazinfarbe, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.Error, RecolorCommonFunctionsMessageKind.YCA_MagazinColorUsedMoreThanOnce, true)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_MagazinColorUsedMoreThanOnce, true)
         {
             this.AddParameter("Magazinfarbe", Magazinfarbe.ToString());
             this.Magazinfarbe = Magazinfarbe;

@@ -15,9 +15,9 @@ namespace Phx.Components.Technic.Messages
         /// <summary>Initializes a new instance of the <see cref="YCA_MinNumberOfYarnAreasMessage" /> class.</summary>
         public YCA_MinNumberOfYarnAreasMessage(string ColorName, int NumCarriersNeeded, Position<uint> pinPosition) :
             base(
-            Kind: EvidenceMessageKind.DesignError,
-            messageKind: RecolorCommonFunctionsMessageKind.YCA_MinNumberOfYarnAreas,
-            Fatal: false
+            EvidenceMessageKind.YCA,
+            RecolorCommonFunctionsMessageKind.YCA_MinNumberOfYarnAreas,
+            false
         )
         {
             // Parameters are added in the same order as the placeholders: ColorName fills {0}, and
@@ -39,9 +39,9 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         public YCA_MinNumberOfYarnAreasMessage(string ColorName, int NumCarriersNeeded, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions) :
             base(
-            Kind: EvidenceMessageKind.DesignError,
-            messageKind: RecolorCommonFunctionsMessageKind.YCA_MinNumberOfYarnAreas,
-            Fatal: false
+            EvidenceMessageKind.YCA,
+            RecolorCommonFunctionsMessageKind.YCA_MinNumberOfYarnAreas,
+            false
         )
         {
             this.AddParameter(nameof(ColorName), (ColorName).ToString());

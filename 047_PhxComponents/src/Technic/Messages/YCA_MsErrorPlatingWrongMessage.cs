@@ -1,7 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.Properties;
 using Phx.Extensions;
 using System.Collections.Generic;
 using System.Windows;
@@ -30,7 +29,7 @@ namespace Phx.Components.Technic.Messages
         /// colour combination message.
         /// </summary>
         public YCA_MsErrorPlatingWrongMessage(string ColorName, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Technic, RecolorCommonFunctionsMessageKind.YCA_MsErrorPlatingWrong)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_MsErrorPlatingWrong, true)
         {
             // A null ColorName throws before any state is stored.
             AddParameter("ColorName", ColorName.ToString());
@@ -47,7 +46,7 @@ namespace Phx.Components.Technic.Messages
         /// The pin positions are enumerated once, and their order and duplicates are kept.
         /// </summary>
         public YCA_MsErrorPlatingWrongMessage(string ColorName, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
-            : base(EvidenceMessageKind.Technic, RecolorCommonFunctionsMessageKind.YCA_MsErrorPlatingWrong)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_MsErrorPlatingWrong, true)
         {
             AddParameter("ColorName", ColorName.ToString());
             this.ColorName = ColorName;

@@ -1,7 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.Properties;
 using Phx.Extensions;
 using System.Windows;
 using System.Windows.Controls;
@@ -29,7 +28,7 @@ namespace Phx.Components.Technic.Messages
         /// recorded.
         /// </summary>
         public YCA_MsErrorSameMagazinOrYcColorMoreThanOnceMessage(string ColorName, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Technic, RecolorCommonFunctionsMessageKind.YCA_MsErrorSameMagazinOrYcColorMoreThanOnce)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_MsErrorSameMagazinOrYcColorMoreThanOnce, true)
         {
             // A null ColorName throws at ToString before the message stores anything.
             AddParameter("ColorName", ColorName.ToString());
@@ -46,7 +45,7 @@ namespace Phx.Components.Technic.Messages
         /// The pin positions are enumerated once, in order, with duplicates kept.
         /// </summary>
         public YCA_MsErrorSameMagazinOrYcColorMoreThanOnceMessage(string ColorName, System.Collections.Generic.IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
-            : base(EvidenceMessageKind.Technic, RecolorCommonFunctionsMessageKind.YCA_MsErrorSameMagazinOrYcColorMoreThanOnce)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_MsErrorSameMagazinOrYcColorMoreThanOnce, true)
         {
             AddParameter("ColorName", ColorName.ToString());
             this.ColorName = ColorName;

@@ -1,7 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.Properties;
 using Phx.Extensions;
 using System.Collections.Generic;
 using System.Windows;
@@ -30,7 +29,7 @@ namespace Phx.Components.Technic.Messages
         /// colour and the allowed alternatives.
         /// </summary>
         public YCA_MsErrorWrongColorCombinationMessage(string ColorName, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Technic, RecolorCommonFunctionsMessageKind.YCA_MsErrorWrongColorCombination)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_MsErrorWrongColorCombination, true)
         {
             // A null ColorName throws here, before any pin or property is set.
             AddParameter("ColorName", ColorName.ToString());
@@ -47,7 +46,7 @@ namespace Phx.Components.Technic.Messages
         /// Each given tuple is added unchanged, in order, and duplicates are kept.
         /// </summary>
         public YCA_MsErrorWrongColorCombinationMessage(string ColorName, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
-            : base(EvidenceMessageKind.Technic, RecolorCommonFunctionsMessageKind.YCA_MsErrorWrongColorCombination)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_MsErrorWrongColorCombination, true)
         {
             AddParameter("ColorName", ColorName.ToString());
             this.ColorName = ColorName;

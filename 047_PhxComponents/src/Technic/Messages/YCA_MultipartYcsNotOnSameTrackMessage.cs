@@ -3,20 +3,11 @@ namespace Phx.Components.Technic.Messages
     using Phx.Components.Infrastructure;
     using Phx.Components.Data;
     using Phx.Components.Data.PatternData;
-    using Phx.Components.Data.PatternData.Simulation;
     using Phx.Components.Data.PatternData.State;
-    using Phx.Components.Data.PatternData.ImageProcessor;
-    using Phx.Components.Data.Statistics;
     using System.Collections;
     using System.Collections.Generic;
-    using Phx.Components.Data.PatternData.ExpressionParsing;
-    using Phx.Components.Framework.Geometry;
     using Phx.Extensions;
     using System.Runtime.CompilerServices;
-    using Phx.Core;
-    using Phx.Framework.Common;
-    using Phx.Framework.PublicStringResources.Messages;
-    using Phx.HardwareDescription.Framework.Data;
 
     /// <summary>
     /// Error message for when the yarn carriers of two parts could not be placed on the same track.
@@ -32,7 +23,7 @@ namespace Phx.Components.Technic.Messages
         /// User infos: Please contact support, mentioning this message
         /// </summary>
         public YCA_MultipartYcsNotOnSameTrackMessage(Phx.Components.Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, RecolorCommonFunctionsMessageKind.YCA_MultipartYcsNotOnSameTrack, false)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_MultipartYcsNotOnSameTrack, false)
         {
             // Passes false to the base constructor, unlike most messages here, which pass true.
             // One pin is stored with a null ControlDataKind.
@@ -44,7 +35,7 @@ namespace Phx.Components.Technic.Messages
         /// Overload for several pins.
         /// </summary>
         public YCA_MultipartYcsNotOnSameTrackMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.Error, RecolorCommonFunctionsMessageKind.YCA_MultipartYcsNotOnSameTrack, false)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_MultipartYcsNotOnSameTrack, false)
         {
             // A null sequence yields an empty pin list.
             if (pinPositions != null)

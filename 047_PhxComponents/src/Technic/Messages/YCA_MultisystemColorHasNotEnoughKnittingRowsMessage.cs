@@ -15,9 +15,9 @@ namespace Phx.Components.Technic.Messages
         /// <summary>Initializes a new instance of the <see cref="YCA_MultisystemColorHasNotEnoughKnittingRowsMessage" /> class.</summary>
         public YCA_MultisystemColorHasNotEnoughKnittingRowsMessage(string ColorName, Position<uint> pinPosition) :
             base(
-            Kind: EvidenceMessageKind.DesignError,
-            messageKind: RecolorCommonFunctionsMessageKind.YCA_MultisystemColorHasNotEnoughKnittingRows,
-            Fatal: true
+            EvidenceMessageKind.YCA,
+            RecolorCommonFunctionsMessageKind.YCA_MultisystemColorHasNotEnoughKnittingRows,
+            true
         )
         {
             // The colour name fills placeholder {0} and is also kept as a typed property.
@@ -35,9 +35,9 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         public YCA_MultisystemColorHasNotEnoughKnittingRowsMessage(string ColorName, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions) :
             base(
-            Kind: EvidenceMessageKind.DesignError,
-            messageKind: RecolorCommonFunctionsMessageKind.YCA_MultisystemColorHasNotEnoughKnittingRows,
-            Fatal: true
+            EvidenceMessageKind.YCA,
+            RecolorCommonFunctionsMessageKind.YCA_MultisystemColorHasNotEnoughKnittingRows,
+            true
         )
         {
             this.AddParameter(nameof(ColorName), (ColorName).ToString());

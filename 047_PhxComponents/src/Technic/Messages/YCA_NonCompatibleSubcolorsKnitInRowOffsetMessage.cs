@@ -15,9 +15,9 @@ namespace Phx.Components.Technic.Messages
         /// <summary>Initializes a new instance of the <see cref="YCA_NonCompatibleSubcolorsKnitInRowOffsetMessage" /> class.</summary>
         public YCA_NonCompatibleSubcolorsKnitInRowOffsetMessage(Position<uint> pinPosition) :
             base(
-            Kind: EvidenceMessageKind.DesignError,
-            messageKind: RecolorCommonFunctionsMessageKind.YCA_NonCompatibleSubcolorsKnitInRowOffset,
-            Fatal: true
+            EvidenceMessageKind.YCA,
+            RecolorCommonFunctionsMessageKind.YCA_NonCompatibleSubcolorsKnitInRowOffset,
+            true
         )
         {
             // This message has no parameters; the pin alone shows the row where the knit-in row
@@ -31,9 +31,9 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         public YCA_NonCompatibleSubcolorsKnitInRowOffsetMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions) :
             base(
-            Kind: EvidenceMessageKind.DesignError,
-            messageKind: RecolorCommonFunctionsMessageKind.YCA_NonCompatibleSubcolorsKnitInRowOffset,
-            Fatal: true
+            EvidenceMessageKind.YCA,
+            RecolorCommonFunctionsMessageKind.YCA_NonCompatibleSubcolorsKnitInRowOffset,
+            true
         )
         {
             // A null sequence is not rejected; the pin list is cleared, so no position is shown.

@@ -15,9 +15,9 @@ namespace Phx.Components.Technic.Messages
         /// <summary>Initializes a new instance of the <see cref="YCA_NonCompatibleSubcolorsKnitInRowPlacementMessage" /> class.</summary>
         public YCA_NonCompatibleSubcolorsKnitInRowPlacementMessage(Position<uint> pinPosition) :
             base(
-            Kind: EvidenceMessageKind.DesignError,
-            messageKind: RecolorCommonFunctionsMessageKind.YCA_NonCompatibleSubcolorsKnitInRowPlacement,
-            Fatal: true
+            EvidenceMessageKind.YCA,
+            RecolorCommonFunctionsMessageKind.YCA_NonCompatibleSubcolorsKnitInRowPlacement,
+            true
         )
         {
             // This message has no parameters; the pin marks the row where the knit-in row
@@ -31,9 +31,9 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         public YCA_NonCompatibleSubcolorsKnitInRowPlacementMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions) :
             base(
-            Kind: EvidenceMessageKind.DesignError,
-            messageKind: RecolorCommonFunctionsMessageKind.YCA_NonCompatibleSubcolorsKnitInRowPlacement,
-            Fatal: true
+            EvidenceMessageKind.YCA,
+            RecolorCommonFunctionsMessageKind.YCA_NonCompatibleSubcolorsKnitInRowPlacement,
+            true
         )
         {
             // A null sequence clears the pin list and does not throw, so the message refers to no

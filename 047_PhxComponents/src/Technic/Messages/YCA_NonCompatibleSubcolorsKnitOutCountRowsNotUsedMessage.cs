@@ -15,9 +15,9 @@ namespace Phx.Components.Technic.Messages
         /// <summary>Initializes a new instance of the <see cref="YCA_NonCompatibleSubcolorsKnitOutCountRowsNotUsedMessage" /> class.</summary>
         public YCA_NonCompatibleSubcolorsKnitOutCountRowsNotUsedMessage(Position<uint> pinPosition) :
             base(
-            Kind: EvidenceMessageKind.DesignError,
-            messageKind: RecolorCommonFunctionsMessageKind.YCA_NonCompatibleSubcolorsKnitOutCountRowsNotUsed,
-            Fatal: false
+            EvidenceMessageKind.YCA,
+            RecolorCommonFunctionsMessageKind.YCA_NonCompatibleSubcolorsKnitOutCountRowsNotUsed,
+            false
         )
         {
             // Unlike the other subcolour clashes this one is not fatal, so calculation may
@@ -32,9 +32,9 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         public YCA_NonCompatibleSubcolorsKnitOutCountRowsNotUsedMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions) :
             base(
-            Kind: EvidenceMessageKind.DesignError,
-            messageKind: RecolorCommonFunctionsMessageKind.YCA_NonCompatibleSubcolorsKnitOutCountRowsNotUsed,
-            Fatal: false
+            EvidenceMessageKind.YCA,
+            RecolorCommonFunctionsMessageKind.YCA_NonCompatibleSubcolorsKnitOutCountRowsNotUsed,
+            false
         )
         {
             // A null sequence clears the pin list and does not throw, so no position is reported.

@@ -15,9 +15,9 @@ namespace Phx.Components.Technic.Messages
         /// <summary>Initializes a new instance of the <see cref="YCA_NonCompatibleSubcolorsKnitOutDirectionMessage" /> class.</summary>
         public YCA_NonCompatibleSubcolorsKnitOutDirectionMessage(Position<uint> pinPosition) :
             base(
-            Kind: EvidenceMessageKind.DesignError,
-            messageKind: RecolorCommonFunctionsMessageKind.YCA_NonCompatibleSubcolorsKnitOutDirection,
-            Fatal: true
+            EvidenceMessageKind.YCA,
+            RecolorCommonFunctionsMessageKind.YCA_NonCompatibleSubcolorsKnitOutDirection,
+            true
         )
         {
             // This message has no parameters; the pin marks the row where the knit-out directions
@@ -31,9 +31,9 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         public YCA_NonCompatibleSubcolorsKnitOutDirectionMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions) :
             base(
-            Kind: EvidenceMessageKind.DesignError,
-            messageKind: RecolorCommonFunctionsMessageKind.YCA_NonCompatibleSubcolorsKnitOutDirection,
-            Fatal: true
+            EvidenceMessageKind.YCA,
+            RecolorCommonFunctionsMessageKind.YCA_NonCompatibleSubcolorsKnitOutDirection,
+            true
         )
         {
             // A null sequence is not rejected; the pin list is cleared, so the message has no

@@ -15,9 +15,9 @@ namespace Phx.Components.Technic.Messages
         /// <summary>Initializes a new instance of the <see cref="YCA_NonCompatibleSubcolorsKnitOutRowPlacementMessage" /> class.</summary>
         public YCA_NonCompatibleSubcolorsKnitOutRowPlacementMessage(Position<uint> pinPosition) :
             base(
-            Kind: EvidenceMessageKind.DesignError,
-            messageKind: RecolorCommonFunctionsMessageKind.YCA_NonCompatibleSubcolorsKnitOutRowPlacement,
-            Fatal: true
+            EvidenceMessageKind.YCA,
+            RecolorCommonFunctionsMessageKind.YCA_NonCompatibleSubcolorsKnitOutRowPlacement,
+            true
         )
         {
             // This message has no parameters; the pin marks the row where the knit-out row
@@ -31,9 +31,9 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         public YCA_NonCompatibleSubcolorsKnitOutRowPlacementMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions) :
             base(
-            Kind: EvidenceMessageKind.DesignError,
-            messageKind: RecolorCommonFunctionsMessageKind.YCA_NonCompatibleSubcolorsKnitOutRowPlacement,
-            Fatal: true
+            EvidenceMessageKind.YCA,
+            RecolorCommonFunctionsMessageKind.YCA_NonCompatibleSubcolorsKnitOutRowPlacement,
+            true
         )
         {
             // A null sequence clears the pin list and does not throw, so no position is reported.

@@ -15,9 +15,9 @@ namespace Phx.Components.Technic.Messages
         /// <summary>Initializes a new instance of the <see cref="YCA_PatternCarriageDirectionNotCompatibleWithConnectionModuleMessage" /> class.</summary>
         public YCA_PatternCarriageDirectionNotCompatibleWithConnectionModuleMessage(string ModuleName, Position<uint> pinPosition) :
             base(
-            Kind: EvidenceMessageKind.DesignError,
-            messageKind: RecolorCommonFunctionsMessageKind.YCA_PatternCarriageDirectionNotCompatibleWithConnectionModule,
-            Fatal: true
+            EvidenceMessageKind.YCA,
+            RecolorCommonFunctionsMessageKind.YCA_PatternCarriageDirectionNotCompatibleWithConnectionModule,
+            true
         )
         {
             // The module name fills placeholder {0} and is also kept as a typed property.
@@ -34,9 +34,9 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         public YCA_PatternCarriageDirectionNotCompatibleWithConnectionModuleMessage(string ModuleName, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions) :
             base(
-            Kind: EvidenceMessageKind.DesignError,
-            messageKind: RecolorCommonFunctionsMessageKind.YCA_PatternCarriageDirectionNotCompatibleWithConnectionModule,
-            Fatal: true
+            EvidenceMessageKind.YCA,
+            RecolorCommonFunctionsMessageKind.YCA_PatternCarriageDirectionNotCompatibleWithConnectionModule,
+            true
         )
         {
             this.AddParameter(nameof(ModuleName), (ModuleName).ToString());

@@ -2,10 +2,8 @@ using System.Windows;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.Properties;
 using Phx.Components.Data;
 using Phx.Extensions;
-using Phx.Components.Technic.Model.YarnCarrier;
 using Phx.Components.Data.PatternData.State;
 
 namespace Phx.Components.Technic.Messages
@@ -22,7 +20,7 @@ namespace Phx.Components.Technic.Messages
         /// informative: false is passed to the base, and this message carries no text parameters.
         /// </summary>
         public YCA_PreviousYcAssignmentIgnoredMessage(Position<uint> pinPosition)
-               : base(EvidenceMessageKind.Technic, RecolorCommonFunctionsMessageKind.YCA_PreviousYcAssignmentIgnored, informative: false)
+               : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_PreviousYcAssignmentIgnored, false)
         {
             // default for the nullable ControlDataKind is null, so no control data is attached.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
@@ -35,7 +33,7 @@ namespace Phx.Components.Technic.Messages
         /// The pin positions are enumerated once, in order, with duplicates kept.
         /// </summary>
         public YCA_PreviousYcAssignmentIgnoredMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
-               : base(EvidenceMessageKind.Technic, RecolorCommonFunctionsMessageKind.YCA_PreviousYcAssignmentIgnored, informative: false)
+               : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_PreviousYcAssignmentIgnored, false)
         {
             if (pinPositions != null)
             {

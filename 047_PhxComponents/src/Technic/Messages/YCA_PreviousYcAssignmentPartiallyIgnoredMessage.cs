@@ -1,8 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.Model.YarnCarrier;
-using Phx.Components.Technic.Properties;
 using Phx.Extensions;
 using System.Collections.Generic;
 
@@ -24,7 +22,7 @@ namespace Phx.Components.Technic.Messages
         /// informative: false is passed to the base, as in the other ignored messages.
         /// </summary>
         public YCA_PreviousYcAssignmentPartiallyIgnoredMessage(string Color, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Technic, RecolorCommonFunctionsMessageKind.YCA_PreviousYcAssignmentPartiallyIgnored, informative: false)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_PreviousYcAssignmentPartiallyIgnored, false)
         {
             // The value is named Color, but the text labels it Yarn Carrier; a null value throws
             // here.
@@ -41,7 +39,7 @@ namespace Phx.Components.Technic.Messages
         /// The pins are added in enumeration order, and duplicates are not removed.
         /// </summary>
         public YCA_PreviousYcAssignmentPartiallyIgnoredMessage(string Color, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
-            : base(EvidenceMessageKind.Technic, RecolorCommonFunctionsMessageKind.YCA_PreviousYcAssignmentPartiallyIgnored, informative: false)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_PreviousYcAssignmentPartiallyIgnored, false)
         {
             AddParameter("Color", Color.ToString());
             this.Color = Color;

@@ -3,20 +3,11 @@ namespace Phx.Components.Technic.Messages
     using Phx.Components.Infrastructure;
     using Phx.Components.Data;
     using Phx.Components.Data.PatternData;
-    using Phx.Components.Data.PatternData.Simulation;
     using Phx.Components.Data.PatternData.State;
-    using Phx.Components.Data.PatternData.ImageProcessor;
-    using Phx.Components.Data.Statistics;
     using System.Collections;
     using System.Collections.Generic;
-    using Phx.Components.Data.PatternData.ExpressionParsing;
-    using Phx.Components.Framework.Geometry;
     using Phx.Extensions;
     using System.Runtime.CompilerServices;
-    using Phx.Core;
-    using Phx.Framework.Common;
-    using Phx.Framework.PublicStringResources.Messages;
-    using Phx.HardwareDescription.Framework.Data;
 
     /// <summary>
     /// Error message for when a Q yarn carrier could not get a track to itself. It has no
@@ -32,7 +23,7 @@ namespace Phx.Components.Technic.Messages
         /// User infos: Please contact support, mentioning this message
         /// </summary>
         public YCA_QYarnCarrierCouldNotBePlacedALoneOnATrackMessage(Phx.Components.Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, RecolorCommonFunctionsMessageKind.YCA_QYarnCarrierCouldNotBePlacedALoneOnATrack, true)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_QYarnCarrierCouldNotBePlacedALoneOnATrack, true)
         {
             // One back reference is stored as (X, Y, null).
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -43,7 +34,7 @@ namespace Phx.Components.Technic.Messages
         /// Overload taking many pins.
         /// </summary>
         public YCA_QYarnCarrierCouldNotBePlacedALoneOnATrackMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.Error, RecolorCommonFunctionsMessageKind.YCA_QYarnCarrierCouldNotBePlacedALoneOnATrack, true)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_QYarnCarrierCouldNotBePlacedALoneOnATrack, true)
         {
             // A null argument is accepted.
             if (pinPositions != null)

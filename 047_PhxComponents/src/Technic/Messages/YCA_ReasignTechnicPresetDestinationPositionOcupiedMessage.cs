@@ -13,7 +13,7 @@ namespace Phx.Components.Technic.Messages
 		/// techColorName must not be null, since ToString is called on it before anything else and
 		/// would throw.
 		/// </summary>
-		public YCA_ReasignTechnicPresetDestinationPositionOcupiedMessage(string techColorName, Position<uint> pinPosition) : base(EvidenceMessageKind.RecolorComonFuncs, RecolorCommonFunctionsMessageKind.YCA_ReasignTechnicPresetDestinationPositionOcupied, true)
+		public YCA_ReasignTechnicPresetDestinationPositionOcupiedMessage(string techColorName, Position<uint> pinPosition) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_ReasignTechnicPresetDestinationPositionOcupied, true)
 			{
 			// The parameter is registered under the name "techColorName", which the {0}
 			// placeholder in the message text is expected to use, so renaming the argument changes
@@ -29,7 +29,7 @@ namespace Phx.Components.Technic.Messages
 		/// This overload has the same null rule for techColorName, while the position sequence
 		/// itself may be null.
 		/// </summary>
-		public YCA_ReasignTechnicPresetDestinationPositionOcupiedMessage(string techColorName, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.RecolorComonFuncs, RecolorCommonFunctionsMessageKind.YCA_ReasignTechnicPresetDestinationPositionOcupied, true)
+		public YCA_ReasignTechnicPresetDestinationPositionOcupiedMessage(string techColorName, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_ReasignTechnicPresetDestinationPositionOcupied, true)
 			{
 			AddParameter(nameof(techColorName), techColorName.ToString());
 			this.techColorName = techColorName;

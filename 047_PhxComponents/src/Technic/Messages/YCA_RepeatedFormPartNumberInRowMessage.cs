@@ -28,7 +28,7 @@ public sealed class YCA_RepeatedFormPartNumberInRowMessage : EvidenceMessage
     /// kept.
     /// </summary>
     public YCA_RepeatedFormPartNumberInRowMessage(
-        IEnumerable<(uint? X, uint Y, PatternData.State.ControlDataKind? Kind)> pinPositions)
+        IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? Kind)> pinPositions)
         : base((EvidenceMessageKind)212992, RecolorCommonFunctionsMessageKind.YCA_RepeatedFormPartNumberInRow, true)
     {
         // Enumerates the caller's sequence once, at construction time.

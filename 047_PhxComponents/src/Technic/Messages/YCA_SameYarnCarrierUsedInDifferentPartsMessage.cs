@@ -32,7 +32,7 @@ public sealed class YCA_SameYarnCarrierUsedInDifferentPartsMessage : EvidenceMes
     /// Same as the single-pin form, except that a null pin sequence produces no highlights.
     /// </summary>
     public YCA_SameYarnCarrierUsedInDifferentPartsMessage(string ColorName,
-        IEnumerable<(uint? X, uint Y, PatternData.State.ControlDataKind? Kind)> pinPositions)
+        IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? Kind)> pinPositions)
         : base((EvidenceMessageKind)212992, RecolorCommonFunctionsMessageKind.YCA_SameYarnCarrierUsedInDifferentParts, true)
     {
         AddParameter(nameof(ColorName), ColorName.ToString());

@@ -8,14 +8,14 @@ namespace Phx.Components.Technic.Messages
     /// Eine Technikfarbe oder Magazinfarbe oder Fadenführerfarbe wurde nicht durchgängig in einer Reihe verwendet
     /// (YCA_Core_1001)
     /// </summary>
-    [EvidenceMessage((int)EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_TechnicOrMagazineOrYCColorUsedUnconnectedInsideRow, hasBackReferencePin: true, recreationSteps: null, DevelopmentMessage = "Eine Technikfarbe oder Magazinfarbe oder Fadenführerfarbe wurde nicht durchgängig in einer Reihe verwendet. Farbe: {0}")]
+    [EvidenceMessage((int)EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TechnicOrMagazineOrYCColorUsedUnconnectedInsideRow, hasBackReferencePin: true, recreationSteps: null, DevelopmentMessage = "Eine Technikfarbe oder Magazinfarbe oder Fadenführerfarbe wurde nicht durchgängig in einer Reihe verwendet. Farbe: {0}")]
     public sealed class YCA_TechnicOrMagazineOrYCColorUsedUnconnectedInsideRowMessage : EvidenceMessage
     {
         /// <summary>
         /// Eine Technikfarbe oder Magazinfarbe oder Fadenführerfarbe wurde nicht durchgängig in einer Reihe verwendet
         /// </summary>
         [ConstructorID(RecolorCommonFunctionsMessageKind.YCA_TechnicOrMagazineOrYCColorUsedUnconnectedInsideRow)]
-        public YCA_TechnicOrMagazineOrYCColorUsedUnconnectedInsideRowMessage(string ColorName, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_TechnicOrMagazineOrYCColorUsedUnconnectedInsideRow, hasBackReferencePin: true)
+        public YCA_TechnicOrMagazineOrYCColorUsedUnconnectedInsideRowMessage(string ColorName, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TechnicOrMagazineOrYCColorUsedUnconnectedInsideRow, true)
         {
             // A null colour name throws at ToString() before anything else is set. The key
             // "ColorName" is the name the parameter is looked up by, so it must not change
@@ -35,7 +35,7 @@ namespace Phx.Components.Technic.Messages
         /// (YCA_Core_1001)
         /// </summary>
         [ConstructorID(RecolorCommonFunctionsMessageKind.YCA_TechnicOrMagazineOrYCColorUsedUnconnectedInsideRow)]
-        public YCA_TechnicOrMagazineOrYCColorUsedUnconnectedInsideRowMessage(string ColorName, IEnumerable<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions) : base(EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_TechnicOrMagazineOrYCColorUsedUnconnectedInsideRow, hasBackReferencePin: true)
+        public YCA_TechnicOrMagazineOrYCColorUsedUnconnectedInsideRowMessage(string ColorName, IEnumerable<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TechnicOrMagazineOrYCColorUsedUnconnectedInsideRow, true)
         {
             AddParameter("ColorName", ColorName.ToString());
             this.ColorName = ColorName;

@@ -12,7 +12,7 @@ namespace Phx.Components.Technic.Messages
 		/// <summary>
 		/// The pin is added without a control-data kind, so only its coordinates are referenced.
 		/// </summary>
-		public YCA_TechnicPresetExistsIfSintralFdfsAreIgnoredMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.RecolorComonFuncs, RecolorCommonFunctionsMessageKind.YCA_TechnicPresetExistsIfSintralFdfsAreIgnored, true)
+		public YCA_TechnicPresetExistsIfSintralFdfsAreIgnoredMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TechnicPresetExistsIfSintralFdfsAreIgnored, true)
 			{
 			BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 			DevelopmentMessage = "The Track assignment does not exist because yarn carries are fixed by a sintral function.";
@@ -21,7 +21,7 @@ namespace Phx.Components.Technic.Messages
 		/// <summary>
 		/// Positions are appended in the order given, and repeated positions appear more than once.
 		/// </summary>
-		public YCA_TechnicPresetExistsIfSintralFdfsAreIgnoredMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.RecolorComonFuncs, RecolorCommonFunctionsMessageKind.YCA_TechnicPresetExistsIfSintralFdfsAreIgnored, true)
+		public YCA_TechnicPresetExistsIfSintralFdfsAreIgnoredMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TechnicPresetExistsIfSintralFdfsAreIgnored, true)
 			{
 			// Passing null does not throw; the message keeps its kind and text but ends up with an
 			// empty position list.

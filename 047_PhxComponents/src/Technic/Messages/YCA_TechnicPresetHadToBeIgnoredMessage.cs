@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
 		/// The single position is recorded with a null kind because a Position carries no
 		/// control-data kind.
 		/// </summary>
-		public YCA_TechnicPresetHadToBeIgnoredMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.RecolorComonFuncs, RecolorCommonFunctionsMessageKind.YCA_TechnicPresetHadToBeIgnored, false)
+		public YCA_TechnicPresetHadToBeIgnoredMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TechnicPresetHadToBeIgnored, false)
 			{
 			BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 			DevelopmentMessage = "The Existing Technic Preset had to be ignored.";
@@ -26,7 +26,7 @@ namespace Phx.Components.Technic.Messages
 		/// Each tuple is copied into the back references in enumeration order, and duplicates are
 		/// not removed.
 		/// </summary>
-		public YCA_TechnicPresetHadToBeIgnoredMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.RecolorComonFuncs, RecolorCommonFunctionsMessageKind.YCA_TechnicPresetHadToBeIgnored, false)
+		public YCA_TechnicPresetHadToBeIgnoredMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TechnicPresetHadToBeIgnored, false)
 			{
 			// A null argument empties the back-reference list instead of failing, so callers may
 			// pass null when no position is known.

@@ -1,7 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.Properties;
 using Phx.Extensions;
 using System.Windows;
 using System.Windows.Controls;
@@ -25,7 +24,7 @@ namespace Phx.Components.Technic.Messages
         /// default.
         /// </summary>
         public YCA_TechnicPresetPartialyIgnoredMessage(string ColorsIgnored, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Technic, RecolorCommonFunctionsMessageKind.YCA_TechnicPresetPartialyIgnored, informative: false)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TechnicPresetPartialyIgnored, false)
         {
             // The ignored colours arrive as one preformatted string and are passed through
             // unchanged; a null value throws here.
@@ -44,7 +43,7 @@ namespace Phx.Components.Technic.Messages
         /// false.
         /// </summary>
         public YCA_TechnicPresetPartialyIgnoredMessage(string ColorsIgnored, System.Collections.Generic.IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions)
-            : base(EvidenceMessageKind.Technic, RecolorCommonFunctionsMessageKind.YCA_TechnicPresetPartialyIgnored, informative: false)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TechnicPresetPartialyIgnored, false)
         {
             AddParameter("ColorsIgnored", ColorsIgnored.ToString());
             this.ColorsIgnored = ColorsIgnored;

@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
 		/// from the true used by the preset-destination, invalid-colour and too-many-areas
 		/// messages.
 		/// </summary>
-		public YCA_TrackAssignmentZOrderRequirementsIgnoredMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.RecolorComonFuncs, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentZOrderRequirementsIgnored, false)
+		public YCA_TrackAssignmentZOrderRequirementsIgnoredMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentZOrderRequirementsIgnored, false)
 			{
 			BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 			DevelopmentMessage = "Die Anforderungen für die sichere Fadeneinlage mussten ignoriert werden";
@@ -23,7 +23,7 @@ namespace Phx.Components.Technic.Messages
 		/// <summary>
 		/// Positions are added one by one in the order given, and duplicates are kept.
 		/// </summary>
-		public YCA_TrackAssignmentZOrderRequirementsIgnoredMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.RecolorComonFuncs, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentZOrderRequirementsIgnored, false)
+		public YCA_TrackAssignmentZOrderRequirementsIgnoredMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentZOrderRequirementsIgnored, false)
 			{
 			// Null is accepted and clears the list, so the message is still created with no
 			// positions attached.

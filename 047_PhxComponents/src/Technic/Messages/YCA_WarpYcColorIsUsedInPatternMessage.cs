@@ -8,7 +8,7 @@ namespace Phx.Components.Technic.Messages
     /// Kettfadenfarbe wurde im Design oder Muster ein YX-Fadenführer verwendet, obwohl dort der Parameter domYCType = 0
     /// gesetzt ist (YCA_Core_1006)
     /// </summary>
-    [EvidenceMessage((int)EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_WarpYcColorIsUsedInPattern, hasBackReferencePin: true, recreationSteps: null, DevelopmentMessage = "Warp Yc Color is used in pattern: {0}")]
+    [EvidenceMessage((int)EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_WarpYcColorIsUsedInPattern, hasBackReferencePin: true, recreationSteps: null, DevelopmentMessage = "Warp Yc Color is used in pattern: {0}")]
     public sealed class YCA_WarpYcColorIsUsedInPatternMessage : EvidenceMessage
     {
         /// <summary>
@@ -16,7 +16,7 @@ namespace Phx.Components.Technic.Messages
         /// gesetzt ist.
         /// </summary>
         [ConstructorID(RecolorCommonFunctionsMessageKind.YCA_WarpYcColorIsUsedInPattern)]
-        public YCA_WarpYcColorIsUsedInPatternMessage(string ColorName, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_WarpYcColorIsUsedInPattern, hasBackReferencePin: true)
+        public YCA_WarpYcColorIsUsedInPatternMessage(string ColorName, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_WarpYcColorIsUsedInPattern, true)
         {
             // ColorName.ToString() dereferences the argument, so a null colour name throws here
             // before any pin is recorded. The parameter name "ColorName" is the key the message
@@ -36,7 +36,7 @@ namespace Phx.Components.Technic.Messages
         /// gesetzt ist.
         /// </summary>
         [ConstructorID(RecolorCommonFunctionsMessageKind.YCA_WarpYcColorIsUsedInPattern)]
-        public YCA_WarpYcColorIsUsedInPatternMessage(string ColorName, IEnumerable<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions) : base(EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_WarpYcColorIsUsedInPattern, hasBackReferencePin: true)
+        public YCA_WarpYcColorIsUsedInPatternMessage(string ColorName, IEnumerable<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_WarpYcColorIsUsedInPattern, true)
         {
             AddParameter("ColorName", ColorName.ToString());
             this.ColorName = ColorName;

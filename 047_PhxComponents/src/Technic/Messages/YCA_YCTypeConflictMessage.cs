@@ -3,21 +3,12 @@ namespace Phx.Components.Technic.Messages
     using Phx.Components.Infrastructure;
     using Phx.Components.Data;
     using Phx.Components.Data.PatternData;
-    using Phx.Components.Data.PatternData.Simulation;
     using Phx.Components.Data.PatternData.State;
-    using Phx.Components.Data.PatternData.ImageProcessor;
-    using Phx.Components.Data.Statistics;
     using System;
     using System.Collections;
     using System.Collections.Generic;
-    using Phx.Components.Data.PatternData.ExpressionParsing;
-    using Phx.Components.Framework.Geometry;
     using Phx.Extensions;
     using System.Runtime.CompilerServices;
-    using Phx.Core;
-    using Phx.Framework.Common;
-    using Phx.Framework.PublicStringResources.Messages;
-    using Phx.HardwareDescription.Framework.Data;
 
     /// <summary>
     /// Error message for a yarn carrier with a wrong type. It names the carrier and the type it
@@ -35,7 +26,7 @@ namespace Phx.Components.Technic.Messages
         /// User infos: Please contact support, mentioning this message
         /// </summary>
         public YCA_YCTypeConflictMessage(string YcName, string YcTypeCorrect, Phx.Components.Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, RecolorCommonFunctionsMessageKind.YCA_YCTypeConflict, true)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_YCTypeConflict, true)
         {
             // Parameters are registered in the order YcName, YcTypeCorrect, matching {0} and {1}
             // in the text. Swapping them swaps the values in the output. Null for either argument
@@ -53,7 +44,7 @@ namespace Phx.Components.Technic.Messages
         /// Overload for several pins, with the same two parameters.
         /// </summary>
         public YCA_YCTypeConflictMessage(string YcName, string YcTypeCorrect, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.Error, RecolorCommonFunctionsMessageKind.YCA_YCTypeConflict, true)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_YCTypeConflict, true)
         {
             // Keep this order in step with the first constructor and with the placeholders.
             this.AddParameter("YcName", YcName.ToString());

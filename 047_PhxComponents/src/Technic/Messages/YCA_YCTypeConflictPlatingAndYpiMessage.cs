@@ -3,21 +3,12 @@ namespace Phx.Components.Technic.Messages
     using Phx.Components.Infrastructure;
     using Phx.Components.Data;
     using Phx.Components.Data.PatternData;
-    using Phx.Components.Data.PatternData.Simulation;
     using Phx.Components.Data.PatternData.State;
-    using Phx.Components.Data.PatternData.ImageProcessor;
-    using Phx.Components.Data.Statistics;
     using System;
     using System.Collections;
     using System.Collections.Generic;
-    using Phx.Components.Data.PatternData.ExpressionParsing;
-    using Phx.Components.Framework.Geometry;
     using Phx.Extensions;
     using System.Runtime.CompilerServices;
-    using Phx.Core;
-    using Phx.Framework.Common;
-    using Phx.Framework.PublicStringResources.Messages;
-    using Phx.HardwareDescription.Framework.Data;
 
     /// <summary>
     /// Error message for a color whose yarn carrier type is defined twice with differing values. It
@@ -36,7 +27,7 @@ namespace Phx.Components.Technic.Messages
         /// User infos: Please contact support, mentioning this message
         /// </summary>
         public YCA_YCTypeConflictPlatingAndYpiMessage(string ColorName, string YcType1, string YcType2, Phx.Components.Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, RecolorCommonFunctionsMessageKind.YCA_YCTypeConflictPlatingAndYpi, true)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_YCTypeConflictPlatingAndYpi, true)
         {
             // Three parameters are registered in this order to fill {0}, {1} and {2}: color, first
             // type, second type. Reordering these lines changes the output. Any null argument
@@ -56,7 +47,7 @@ namespace Phx.Components.Technic.Messages
         /// Overload for several pins, with the same three parameters.
         /// </summary>
         public YCA_YCTypeConflictPlatingAndYpiMessage(string ColorName, string YcType1, string YcType2, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.Error, RecolorCommonFunctionsMessageKind.YCA_YCTypeConflictPlatingAndYpi, true)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_YCTypeConflictPlatingAndYpi, true)
         {
             // Order must match the first constructor and the placeholders.
             this.AddParameter("ColorName", ColorName.ToString());

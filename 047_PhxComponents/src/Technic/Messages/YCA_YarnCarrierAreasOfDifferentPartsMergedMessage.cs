@@ -32,7 +32,7 @@ public sealed class YCA_YarnCarrierAreasOfDifferentPartsMergedMessage : Evidence
     /// still throws.
     /// </summary>
     public YCA_YarnCarrierAreasOfDifferentPartsMergedMessage(string ColorName,
-        IEnumerable<(uint? X, uint Y, PatternData.State.ControlDataKind? Kind)> pinPositions)
+        IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? Kind)> pinPositions)
         : base((EvidenceMessageKind)212992, RecolorCommonFunctionsMessageKind.YCA_YarnCarrierAreasOfDifferentPartsMerged, true)
     {
         AddParameter(nameof(ColorName), ColorName.ToString());

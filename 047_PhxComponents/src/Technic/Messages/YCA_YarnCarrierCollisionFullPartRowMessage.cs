@@ -33,7 +33,7 @@ public sealed class YCA_YarnCarrierCollisionFullPartRowMessage : EvidenceMessage
     /// Multi-pin form with the same argument roles. Null pin input produces no highlights.
     /// </summary>
     public YCA_YarnCarrierCollisionFullPartRowMessage(string FDF1, string FDF2,
-        IEnumerable<(uint? X, uint Y, PatternData.State.ControlDataKind? Kind)> pinPositions)
+        IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? Kind)> pinPositions)
         : base((EvidenceMessageKind)212992, RecolorCommonFunctionsMessageKind.YCA_YarnCarrierCollisionFullPartRow, true)
     {
         AddParameter(nameof(FDF1), FDF1.ToString());

@@ -3,20 +3,11 @@ namespace Phx.Components.Technic.Messages
     using Phx.Components.Infrastructure;
     using Phx.Components.Data;
     using Phx.Components.Data.PatternData;
-    using Phx.Components.Data.PatternData.Simulation;
     using Phx.Components.Data.PatternData.State;
-    using Phx.Components.Data.PatternData.ImageProcessor;
-    using Phx.Components.Data.Statistics;
     using System.Collections;
     using System.Collections.Generic;
-    using Phx.Components.Data.PatternData.ExpressionParsing;
-    using Phx.Components.Framework.Geometry;
     using Phx.Extensions;
     using System.Runtime.CompilerServices;
-    using Phx.Core;
-    using Phx.Framework.Common;
-    using Phx.Framework.PublicStringResources.Messages;
-    using Phx.HardwareDescription.Framework.Data;
 
     /// <summary>
     /// Error message for a yarn carrier assigned more than once. Only the carrier name and its pins
@@ -33,7 +24,7 @@ namespace Phx.Components.Technic.Messages
         /// User infos: Please contact support, mentioning this message
         /// </summary>
         public YCA_YarnCarrierColorUsedMoreThanOnceMessage(string YarnCarrierName, Phx.Components.Data.Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, RecolorCommonFunctionsMessageKind.YCA_YarnCarrierColorUsedMoreThanOnce, true)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_YarnCarrierColorUsedMoreThanOnce, true)
         {
             // A null YarnCarrierName throws here, because ToString is called on it.
             this.AddParameter("YarnCarrierName", YarnCarrierName.ToString());
@@ -47,7 +38,7 @@ namespace Phx.Components.Technic.Messages
         /// Overload that reports every pin where the carrier appears.
         /// </summary>
         public YCA_YarnCarrierColorUsedMoreThanOnceMessage(string YarnCarrierName, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.Error, RecolorCommonFunctionsMessageKind.YCA_YarnCarrierColorUsedMoreThanOnce, true)
+            : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_YarnCarrierColorUsedMoreThanOnce, true)
         {
             this.AddParameter("YarnCarrierName", YarnCarrierName.ToString());
             this.YarnCarrierName = YarnCarrierName;

@@ -30,7 +30,7 @@ public sealed class YCA_YarnCarrierOnLockedPositionUsedMessage : EvidenceMessage
     /// Multi-pin form. A null pin sequence produces a message with no highlights.
     /// </summary>
     public YCA_YarnCarrierOnLockedPositionUsedMessage(string Yc,
-        IEnumerable<(uint? X, uint Y, PatternData.State.ControlDataKind? Kind)> pinPositions)
+        IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? Kind)> pinPositions)
         : base((EvidenceMessageKind)212992, RecolorCommonFunctionsMessageKind.YCA_YarnCarrierOnLockedPositionUsed, true)
     {
         AddParameter(nameof(Yc), Yc.ToString());

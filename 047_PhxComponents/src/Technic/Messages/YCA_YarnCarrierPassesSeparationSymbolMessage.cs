@@ -30,7 +30,7 @@ public sealed class YCA_YarnCarrierPassesSeparationSymbolMessage : EvidenceMessa
     /// Multi-pin form. A null sequence leaves the message with no highlighted positions.
     /// </summary>
     public YCA_YarnCarrierPassesSeparationSymbolMessage(string FDF,
-        IEnumerable<(uint? X, uint Y, PatternData.State.ControlDataKind? Kind)> pinPositions)
+        IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? Kind)> pinPositions)
         : base((EvidenceMessageKind)212992, RecolorCommonFunctionsMessageKind.YCA_YarnCarrierPassesSeparationSymbol, true)
     {
         AddParameter(nameof(FDF), FDF.ToString());

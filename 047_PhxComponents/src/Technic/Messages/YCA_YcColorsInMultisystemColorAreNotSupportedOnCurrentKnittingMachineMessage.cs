@@ -34,7 +34,7 @@ public sealed class YCA_YcColorsInMultisystemColorAreNotSupportedOnCurrentKnitti
     /// list empty.
     /// </summary>
     public YCA_YcColorsInMultisystemColorAreNotSupportedOnCurrentKnittingMachineMessage(
-        string MultiSystemColor, string YcColors, IEnumerable<(uint? X, uint Y, PatternData.State.ControlDataKind? Kind)> pinPositions)
+        string MultiSystemColor, string YcColors, IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? Kind)> pinPositions)
         : base((EvidenceMessageKind)212992, RecolorCommonFunctionsMessageKind.YCA_YcColorsInMultisystemColorAreNotSupportedOnCurrentKnittingMachine, true)
     {
         AddParameter(nameof(MultiSystemColor), MultiSystemColor.ToString());

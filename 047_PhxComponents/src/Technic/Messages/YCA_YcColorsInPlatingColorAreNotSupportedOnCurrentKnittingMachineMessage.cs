@@ -35,7 +35,7 @@ public sealed class YCA_YcColorsInPlatingColorAreNotSupportedOnCurrentKnittingMa
     /// highlighted positions.
     /// </summary>
     public YCA_YcColorsInPlatingColorAreNotSupportedOnCurrentKnittingMachineMessage(
-        string PlatingColor, string YcColors, IEnumerable<(uint? X, uint Y, PatternData.State.ControlDataKind? Kind)> pinPositions)
+        string PlatingColor, string YcColors, IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? Kind)> pinPositions)
         : base((EvidenceMessageKind)212992, RecolorCommonFunctionsMessageKind.YCA_YcColorsInPlatingColorAreNotSupportedOnCurrentKnittingMachine, true)
     {
         AddParameter(nameof(PlatingColor), PlatingColor.ToString());

@@ -7,14 +7,14 @@ namespace Phx.Components.Technic.Messages
     /// <summary>
     /// Der YC Typ Q wird auf der ausgewählten Strickmachine nicht unterstützt.(YCA_Core_1012)
     /// </summary>
-    [EvidenceMessage((int)EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_YcTypeQNotSupportedOnSelectedKnittingMachine, hasBackReferencePin: true, recreationSteps: null, DevelopmentMessage = "Der Fadenführertype Q wird auf der ausgewählten Strickmachine nicht unterstützt. Farbe: {0}")]
+    [EvidenceMessage((int)EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_YcTypeQNotSupportedOnSelectedKnittingMachine, hasBackReferencePin: true, recreationSteps: null, DevelopmentMessage = "Der Fadenführertype Q wird auf der ausgewählten Strickmachine nicht unterstützt. Farbe: {0}")]
     public sealed class YCA_YcTypeQNotSupportedOnSelectedKnittingMachineMessage : EvidenceMessage
     {
         /// <summary>
         /// Der YC Typ Q wird auf der ausgewählten Strickmachine nicht unterstützt.
         /// </summary>
         [ConstructorID(RecolorCommonFunctionsMessageKind.YCA_YcTypeQNotSupportedOnSelectedKnittingMachine)]
-        public YCA_YcTypeQNotSupportedOnSelectedKnittingMachineMessage(string ColorName, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_YcTypeQNotSupportedOnSelectedKnittingMachine, hasBackReferencePin: true)
+        public YCA_YcTypeQNotSupportedOnSelectedKnittingMachineMessage(string ColorName, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_YcTypeQNotSupportedOnSelectedKnittingMachine, true)
         {
             // A null colour name throws here. The key "ColorName" names the parameter for
             // formatting.
@@ -31,7 +31,7 @@ namespace Phx.Components.Technic.Messages
         /// Der YC Typ Q wird auf der ausgewählten Strickmachine nicht unterstützt. (YCA_Core_1012)
         /// </summary>
         [ConstructorID(RecolorCommonFunctionsMessageKind.YCA_YcTypeQNotSupportedOnSelectedKnittingMachine)]
-        public YCA_YcTypeQNotSupportedOnSelectedKnittingMachineMessage(string ColorName, IEnumerable<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions) : base(EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_YcTypeQNotSupportedOnSelectedKnittingMachine, hasBackReferencePin: true)
+        public YCA_YcTypeQNotSupportedOnSelectedKnittingMachineMessage(string ColorName, IEnumerable<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_YcTypeQNotSupportedOnSelectedKnittingMachine, true)
         {
             // Requires a non-null colour name, like the other overload.
             AddParameter("ColorName", ColorName.ToString());

@@ -7,14 +7,14 @@ namespace Phx.Components.Technic.Messages
     /// <summary>
     /// Der YC Typ Qw wird auf der ausgewählten Strickmachine nicht unterstützt.(YCA_Core_1013)
     /// </summary>
-    [EvidenceMessage((int)EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_YcTypeQWNotSupportedOnSelectedKnittingMachine, hasBackReferencePin: true, recreationSteps: null, DevelopmentMessage = "Der Fadenführertype Qw wird auf der ausgewählten Strickmachine nicht unterstützt. Farbe: {0}")]
+    [EvidenceMessage((int)EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_YcTypeQWNotSupportedOnSelectedKnittingMachine, hasBackReferencePin: true, recreationSteps: null, DevelopmentMessage = "Der Fadenführertype Qw wird auf der ausgewählten Strickmachine nicht unterstützt. Farbe: {0}")]
     public sealed class YCA_YcTypeQWNotSupportedOnSelectedKnittingMachineMessage : EvidenceMessage
     {
         /// <summary>
         /// Der YC Typ Qw wird auf der ausgewählten Strickmachine nicht unterstützt.
         /// </summary>
         [ConstructorID(RecolorCommonFunctionsMessageKind.YCA_YcTypeQWNotSupportedOnSelectedKnittingMachine)]
-        public YCA_YcTypeQWNotSupportedOnSelectedKnittingMachineMessage(string ColorName, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_YcTypeQWNotSupportedOnSelectedKnittingMachine, hasBackReferencePin: true)
+        public YCA_YcTypeQWNotSupportedOnSelectedKnittingMachineMessage(string ColorName, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_YcTypeQWNotSupportedOnSelectedKnittingMachine, true)
         {
             // A null colour name throws at ToString(). "ColorName" must stay the parameter key
             // this message is formatted with.
@@ -31,7 +31,7 @@ namespace Phx.Components.Technic.Messages
         /// Der YC Typ Qw wird auf der ausgewählten Strickmachine nicht unterstützt. (YCA_Core_1013)
         /// </summary>
         [ConstructorID(RecolorCommonFunctionsMessageKind.YCA_YcTypeQWNotSupportedOnSelectedKnittingMachine)]
-        public YCA_YcTypeQWNotSupportedOnSelectedKnittingMachineMessage(string ColorName, IEnumerable<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions) : base(EvidenceMessageKind.PatternWrong, RecolorCommonFunctionsMessageKind.YCA_YcTypeQWNotSupportedOnSelectedKnittingMachine, hasBackReferencePin: true)
+        public YCA_YcTypeQWNotSupportedOnSelectedKnittingMachineMessage(string ColorName, IEnumerable<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions) : base(EvidenceMessageKind.YCA, RecolorCommonFunctionsMessageKind.YCA_YcTypeQWNotSupportedOnSelectedKnittingMachine, true)
         {
             // The colour name must again be non-null.
             AddParameter("ColorName", ColorName.ToString());

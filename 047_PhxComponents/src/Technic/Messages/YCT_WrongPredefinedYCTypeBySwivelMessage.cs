@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages;
 public sealed class YCT_WrongPredefinedYCTypeBySwivelMessage : EvidenceMessage
 {
     public YCT_WrongPredefinedYCTypeBySwivelMessage(string YarnCarrier, object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.ProcessUnitEvaluateYcType,
+        : base(EvidenceMessageKind.YCT,
             ProcessUnitEvaluateYcTypeMessageKind.YCT_WrongPredefinedYCTypeBySwivel, true)
     {
         // YarnCarrier must not be null, because ToString on it would throw. The value fills {0} in
@@ -38,7 +38,7 @@ public sealed class YCT_WrongPredefinedYCTypeBySwivelMessage : EvidenceMessage
 
     public YCT_WrongPredefinedYCTypeBySwivelMessage(string YarnCarrier, object context,
         IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ProcessUnitEvaluateYcType,
+        : base(EvidenceMessageKind.YCT,
             ProcessUnitEvaluateYcTypeMessageKind.YCT_WrongPredefinedYCTypeBySwivel, true)
     {
         AddParameter("YarnCarrier", YarnCarrier.ToString());
@@ -53,7 +53,7 @@ public sealed class YCT_WrongPredefinedYCTypeBySwivelMessage : EvidenceMessage
 
     public YCT_WrongPredefinedYCTypeBySwivelMessage(string YarnCarrier, object context, IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.ProcessUnitEvaluateYcType,
+        : base(EvidenceMessageKind.YCT,
             ProcessUnitEvaluateYcTypeMessageKind.YCT_WrongPredefinedYCTypeBySwivel, true)
     {
         AddParameter("YarnCarrier", YarnCarrier.ToString());

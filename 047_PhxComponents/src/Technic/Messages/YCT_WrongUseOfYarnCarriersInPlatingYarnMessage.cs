@@ -14,7 +14,7 @@ public sealed class YCT_WrongUseOfYarnCarriersInPlatingYarnMessage : EvidenceMes
 {
     public YCT_WrongUseOfYarnCarriersInPlatingYarnMessage(object context, string selectionQuery,
         Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.ProcessUnitEvaluateYcType,
+        : base(EvidenceMessageKind.YCT,
             ProcessUnitEvaluateYcTypeMessageKind.YCT_WrongUseOfYarnCarriersInPlatingYarn, true)
     {
         // A missing pin position is allowed. The selection query then carries the location alone.
@@ -34,7 +34,7 @@ public sealed class YCT_WrongUseOfYarnCarriersInPlatingYarnMessage : EvidenceMes
 
     public YCT_WrongUseOfYarnCarriersInPlatingYarnMessage(object context,
         IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.ProcessUnitEvaluateYcType,
+        : base(EvidenceMessageKind.YCT,
             ProcessUnitEvaluateYcTypeMessageKind.YCT_WrongUseOfYarnCarriersInPlatingYarn, true)
     {
         // With this overload the pin is mandatory, and the query list may add zero or more
@@ -50,7 +50,7 @@ public sealed class YCT_WrongUseOfYarnCarriersInPlatingYarnMessage : EvidenceMes
     public YCT_WrongUseOfYarnCarriersInPlatingYarnMessage(object context,
         IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.ProcessUnitEvaluateYcType,
+        : base(EvidenceMessageKind.YCT,
             ProcessUnitEvaluateYcTypeMessageKind.YCT_WrongUseOfYarnCarriersInPlatingYarn, true)
     {
         DevelopmentMessage =

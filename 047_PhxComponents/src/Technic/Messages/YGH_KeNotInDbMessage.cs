@@ -14,7 +14,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class YGH_KeNotInDbMessage : EvidenceMessage
     {
         public YGH_KeNotInDbMessage(System.Guid Id, Position<uint> pinPosition) 
-            : base(EvidenceMessageKind.Error, ProcessUnitYGHomeMessageKind.YGH_KeNotInDb, false)
+            : base(EvidenceMessageKind.YGH, ProcessUnitYGHomeMessageKind.YGH_KeNotInDb, false)
         {
 			// The Guid is stored as its default string form so it can fill the "{0}" placeholder
 			// in the developer text.
@@ -25,7 +25,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
         public YGH_KeNotInDbMessage(System.Guid Id, IEnumerable<(uint? x, uint y, ControlDataKind? knitCarrierControlData)> pinPositions) 
-            : base(EvidenceMessageKind.Error, ProcessUnitYGHomeMessageKind.YGH_KeNotInDb, false)
+            : base(EvidenceMessageKind.YGH, ProcessUnitYGHomeMessageKind.YGH_KeNotInDb, false)
         {
 			AddParameter("Id", Id.ToString());
 			this.Id = Id;

@@ -21,7 +21,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPosition">Hard pin position</param>
         /// <remarks>YGH_KeVariantAllNeedlsInstead1x1</remarks>
         public YGH_KeVariantAllNeedlsInstead1x1Message(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Warning, ProcessUnitYGHomeMessageKind.YGH_KeVariantAllNeedlsInstead1x1, false)
+            : base(EvidenceMessageKind.YGH, ProcessUnitYGHomeMessageKind.YGH_KeVariantAllNeedlsInstead1x1, false)
         {
 			// A null pin position is allowed and leaves only the selection as the back reference.
 			if (pinPosition.HasValue)
@@ -43,7 +43,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPosition">Hard pin position</param>
         /// <remarks>YGH_KeVariantAllNeedlsInstead1x1</remarks>
         public YGH_KeVariantAllNeedlsInstead1x1Message(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Warning, ProcessUnitYGHomeMessageKind.YGH_KeVariantAllNeedlsInstead1x1, false)
+            : base(EvidenceMessageKind.YGH, ProcessUnitYGHomeMessageKind.YGH_KeVariantAllNeedlsInstead1x1, false)
         {
             // The non-nullable overload always records exactly one pin.
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -61,7 +61,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPositions">Enumerable of hard pin position</param>
         /// <remarks>YGH_KeVariantAllNeedlsInstead1x1</remarks>
         public YGH_KeVariantAllNeedlsInstead1x1Message(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? knitCarrierControlData)> pinPositions)
-            : base(EvidenceMessageKind.Warning, ProcessUnitYGHomeMessageKind.YGH_KeVariantAllNeedlsInstead1x1, false)
+            : base(EvidenceMessageKind.YGH, ProcessUnitYGHomeMessageKind.YGH_KeVariantAllNeedlsInstead1x1, false)
         {
             this.DevelopmentMessage = "Das ausgewählte Strickelement für YG-Home enthält keine Variante für die Stricktechnik '1x1'!\nEs wurde die Variante für die Stricktechnik 'alle Nadeln' eingesetzt.";
             this.Context = new System.WeakReference<object>(context);

@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class YGH_KeVariantError1x1Message : EvidenceMessage
     {
         public YGH_KeVariantError1x1Message(Position<uint> pinPosition) 
-            : base(EvidenceMessageKind.Error, ProcessUnitYGHomeMessageKind.YGH_KeVariantError1x1, true)
+            : base(EvidenceMessageKind.YGH, ProcessUnitYGHomeMessageKind.YGH_KeVariantError1x1, true)
         {
 			// Only the pin position is recorded; this message has no context and no state
 			// selections.
@@ -24,7 +24,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
         public YGH_KeVariantError1x1Message(IEnumerable<(uint? x, uint y, ControlDataKind? knitCarrierControlData)> pinPositions) 
-            : base(EvidenceMessageKind.Error, ProcessUnitYGHomeMessageKind.YGH_KeVariantError1x1, true)
+            : base(EvidenceMessageKind.YGH, ProcessUnitYGHomeMessageKind.YGH_KeVariantError1x1, true)
         {
 			// A null pin sequence leads to an empty pin list, so the error then points at no
 			// pattern position.

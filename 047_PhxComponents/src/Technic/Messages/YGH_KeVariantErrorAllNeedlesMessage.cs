@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class YGH_KeVariantErrorAllNeedlesMessage : EvidenceMessage
     {
         public YGH_KeVariantErrorAllNeedlesMessage(Position<uint> pinPosition) 
-            : base(EvidenceMessageKind.Error, ProcessUnitYGHomeMessageKind.YGH_KeVariantErrorAllNeedles, true)
+            : base(EvidenceMessageKind.YGH, ProcessUnitYGHomeMessageKind.YGH_KeVariantErrorAllNeedles, true)
         {
 			// Only the pin position is recorded; this message has no context and no state
 			// selections.
@@ -24,7 +24,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
         public YGH_KeVariantErrorAllNeedlesMessage(IEnumerable<(uint? x, uint y, ControlDataKind? knitCarrierControlData)> pinPositions) 
-            : base(EvidenceMessageKind.Error, ProcessUnitYGHomeMessageKind.YGH_KeVariantErrorAllNeedles, true)
+            : base(EvidenceMessageKind.YGH, ProcessUnitYGHomeMessageKind.YGH_KeVariantErrorAllNeedles, true)
         {
 			// A null pin sequence leads to an empty pin list rather than an exception.
 			if (pinPositions != null)

@@ -22,7 +22,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPosition">Hard pin position</param>
         /// <remarks>YGH_NoPlatingColorForWeftYarnFound</remarks>
         public YGH_NoPlatingColorForWeftYarnFoundMessage(string YarnCarrier, object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Warning, ProcessUnitYGHomeMessageKind.YGH_NoPlatingColorForWeftYarnFound, false)
+            : base(EvidenceMessageKind.YGH, ProcessUnitYGHomeMessageKind.YGH_NoPlatingColorForWeftYarnFound, false)
         {
 			// The yarn carrier fills the "{0}" placeholder and is registered before the pins, so a
 			// null carrier throws before any back reference is added.
@@ -49,7 +49,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPosition">Hard pin position</param>
         /// <remarks>YGH_NoPlatingColorForWeftYarnFound</remarks>
         public YGH_NoPlatingColorForWeftYarnFoundMessage(string YarnCarrier, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Warning, ProcessUnitYGHomeMessageKind.YGH_NoPlatingColorForWeftYarnFound, false)
+            : base(EvidenceMessageKind.YGH, ProcessUnitYGHomeMessageKind.YGH_NoPlatingColorForWeftYarnFound, false)
         {
 			AddParameter("YarnCarrier", YarnCarrier.ToString());
 			this.YarnCarrier = YarnCarrier;
@@ -71,7 +71,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="pinPositions">Enumerable of hard pin position</param>
         /// <remarks>YGH_NoPlatingColorForWeftYarnFound</remarks>
         public YGH_NoPlatingColorForWeftYarnFoundMessage(string YarnCarrier, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? knitCarrierControlData)> pinPositions)
-            : base(EvidenceMessageKind.Warning, ProcessUnitYGHomeMessageKind.YGH_NoPlatingColorForWeftYarnFound, false)
+            : base(EvidenceMessageKind.YGH, ProcessUnitYGHomeMessageKind.YGH_NoPlatingColorForWeftYarnFound, false)
         {
 			AddParameter("YarnCarrier", YarnCarrier.ToString());
 			this.YarnCarrier = YarnCarrier;

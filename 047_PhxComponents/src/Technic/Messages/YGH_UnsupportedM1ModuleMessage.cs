@@ -15,7 +15,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class YGH_UnsupportedM1ModuleMessage : EvidenceMessage
     {
         public YGH_UnsupportedM1ModuleMessage(System.Guid Substitude, Position<uint> pinPosition) 
-            : base(EvidenceMessageKind.Error, ProcessUnitYGHomeMessageKind.YGH_UnsupportedM1Module, false)
+            : base(EvidenceMessageKind.YGH, ProcessUnitYGHomeMessageKind.YGH_UnsupportedM1Module, false)
         {
 			// The parameter name "Substitude" is spelled as the property, and the two must match
 			// for the lookup by name.
@@ -26,7 +26,7 @@ namespace Phx.Components.Technic.Messages
 		}
 
         public YGH_UnsupportedM1ModuleMessage(System.Guid Substitude, IEnumerable<(uint? x, uint y, ControlDataKind? knitCarrierControlData)> pinPositions) 
-            : base(EvidenceMessageKind.Error, ProcessUnitYGHomeMessageKind.YGH_UnsupportedM1Module, false)
+            : base(EvidenceMessageKind.YGH, ProcessUnitYGHomeMessageKind.YGH_UnsupportedM1Module, false)
         {
 			AddParameter("Substitude", Substitude.ToString());
 			this.Substitude = Substitude;

@@ -3,8 +3,6 @@ namespace Phx.Components.Technic.Messages
     using System.Collections.Generic;
     using System.Linq;
 
-    using Phx.Components.Data.KnittingSequence.PIN;
-    using Phx.Components.Data.Machine.KnittingMachine.YarnCarrier;
     using Phx.Components.Data.PatternData.State;
     using Phx.Components.Infrastructure;
     using Phx.Extensions;
@@ -22,7 +20,7 @@ namespace Phx.Components.Technic.Messages
         /// </param>
         public YCA_TrackAssignmentNoZOrderPossibleTooManyYarnCarriersFixedOnSameTrackMessage(Data.Position<uint> pinPosition)
             : base(
-                EvidenceMessageKind.ErrorPatternAndMachineConfigurationNotSupported,
+                EvidenceMessageKind.YCA,
                 RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoZOrderPossibleTooManyYarnCarriersFixedOnSameTrack,
                 true)
 
@@ -41,7 +39,7 @@ namespace Phx.Components.Technic.Messages
         /// </param>
         public YCA_TrackAssignmentNoZOrderPossibleTooManyYarnCarriersFixedOnSameTrackMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? DataKind)> pinPositions)
             : base(
-                EvidenceMessageKind.ErrorPatternAndMachineConfigurationNotSupported,
+                EvidenceMessageKind.YCA,
                 RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNoZOrderPossibleTooManyYarnCarriersFixedOnSameTrack,
                 true)
         {
@@ -83,7 +81,7 @@ namespace Phx.Components.Technic.Messages
         /// </param>
         public YCA_YarnCarrierConfigurationNotSupportedMessage(Data.Position<uint> pinPosition)
             : base(
-                EvidenceMessageKind.ErrorPatternAndMachineConfigurationNotSupported,
+                EvidenceMessageKind.YCA,
                 RecolorCommonFunctionsMessageKind.YCA_YarnCarrierConfigurationNotSupported,
                 false)
         {
@@ -99,7 +97,7 @@ namespace Phx.Components.Technic.Messages
         /// </param>
         public YCA_YarnCarrierConfigurationNotSupportedMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? DataKind)> pinPositions)
             : base(
-                EvidenceMessageKind.ErrorPatternAndMachineConfigurationNotSupported,
+                EvidenceMessageKind.YCA,
                 RecolorCommonFunctionsMessageKind.YCA_YarnCarrierConfigurationNotSupported,
                 false)
         {
@@ -140,7 +138,7 @@ namespace Phx.Components.Technic.Messages
         /// </param>
         public YCA_TrackConfigurationNotSupportedMessage(int numTracks, Data.Position<uint> pinPosition)
             : base(
-                EvidenceMessageKind.ErrorPatternAndMachineConfigurationNotSupported,
+                EvidenceMessageKind.YCA,
                 RecolorCommonFunctionsMessageKind.YCA_TrackConfigurationNotSupported,
                 false)
         {
@@ -167,7 +165,7 @@ namespace Phx.Components.Technic.Messages
         /// </param>
         public YCA_TrackConfigurationNotSupportedMessage(int numTracks, IEnumerable<(uint? X, uint Y, ControlDataKind? DataKind)> pinPositions)
             : base(
-                EvidenceMessageKind.ErrorPatternAndMachineConfigurationNotSupported,
+                EvidenceMessageKind.YCA,
                 RecolorCommonFunctionsMessageKind.YCA_TrackConfigurationNotSupported,
                 false)
         {
@@ -213,7 +211,7 @@ namespace Phx.Components.Technic.Messages
         /// </param>
         public YCA_TrackYarnCarrierArrangementNotSupportedMessage(int diffTrack, Data.Position<uint> pinPosition)
             : base(
-                EvidenceMessageKind.ErrorPatternAndMachineConfigurationNotSupported,
+                EvidenceMessageKind.YCA,
                 RecolorCommonFunctionsMessageKind.YCA_TrackYarnCarrierArrangementNotSupported,
                 false)
         {
@@ -238,7 +236,7 @@ namespace Phx.Components.Technic.Messages
         /// </param>
         public YCA_TrackYarnCarrierArrangementNotSupportedMessage(int diffTrack, IEnumerable<(uint? X, uint Y, ControlDataKind? DataKind)> pinPositions)
             : base(
-                EvidenceMessageKind.ErrorPatternAndMachineConfigurationNotSupported,
+                EvidenceMessageKind.YCA,
                 RecolorCommonFunctionsMessageKind.YCA_TrackYarnCarrierArrangementNotSupported,
                 false)
         {
@@ -284,7 +282,7 @@ namespace Phx.Components.Technic.Messages
         /// </param>
         public YCA_YarnCarrierNotSupportedOnKnittingMachineMessage(string ycName, Data.Position<uint> pinPosition)
             : base(
-                EvidenceMessageKind.ErrorPatternAndMachineConfigurationNotSupported,
+                EvidenceMessageKind.YCA,
                 RecolorCommonFunctionsMessageKind.YCA_YarnCarrierNotSupportedOnKnittingMachine,
                 true)
         {
@@ -308,7 +306,7 @@ namespace Phx.Components.Technic.Messages
         /// </param>
         public YCA_YarnCarrierNotSupportedOnKnittingMachineMessage(string ycName, IEnumerable<(uint? X, uint Y, ControlDataKind? DataKind)> pinPositions)
             : base(
-                EvidenceMessageKind.ErrorPatternAndMachineConfigurationNotSupported,
+                EvidenceMessageKind.YCA,
                 RecolorCommonFunctionsMessageKind.YCA_YarnCarrierNotSupportedOnKnittingMachine,
                 true)
         {
@@ -353,7 +351,7 @@ namespace Phx.Components.Technic.Messages
         /// </param>
         public YCA_TrackAssignmentNotPossibleDueToBlockedTracksMessage(Data.Position<uint> pinPosition)
             : base(
-                EvidenceMessageKind.ErrorPatternAndMachineConfigurationNotSupported,
+                EvidenceMessageKind.YCA,
                 RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNotPossibleDueToBlockedTracks,
                 false)
 
@@ -374,7 +372,7 @@ namespace Phx.Components.Technic.Messages
         /// </param>
         public YCA_TrackAssignmentNotPossibleDueToBlockedTracksMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? DataKind)> pinPositions)
             : base(
-                EvidenceMessageKind.ErrorPatternAndMachineConfigurationNotSupported,
+                EvidenceMessageKind.YCA,
                 RecolorCommonFunctionsMessageKind.YCA_TrackAssignmentNotPossibleDueToBlockedTracks,
                 false)
         {

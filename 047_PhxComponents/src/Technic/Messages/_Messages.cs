@@ -1,6 +1,5 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Extensions;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 using System;
@@ -22,7 +21,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="RowNumber">The row number.</param>
         /// <param name="context">The MessageContext.</param>
         /// <param name="selectionQuery">The selectionQuery.</param>
-        public OYD_YDTooSmallMessage(string YarnCarrier, int RowNumber, object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.AlgorithmFeedbackWarning, ProcessUnitoptimizeYdMessageKind.OYD_YDTooSmall, true)
+        public OYD_YDTooSmallMessage(string YarnCarrier, int RowNumber, object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.OYD, ProcessUnitoptimizeYdMessageKind.OYD_YDTooSmall, true)
         {
         
             // YarnCarrier.ToString() is called on the string itself, so a null YarnCarrier throws
@@ -58,7 +57,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="RowNumber">The row number.</param>
         /// <param name="context">The MessageContext.</param>
         /// <param name="selectionQueryList">The selectionQuery list.</param>
-        public OYD_YDTooSmallMessage(string YarnCarrier, int RowNumber, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.AlgorithmFeedbackWarning, ProcessUnitoptimizeYdMessageKind.OYD_YDTooSmall, true)
+        public OYD_YDTooSmallMessage(string YarnCarrier, int RowNumber, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.OYD, ProcessUnitoptimizeYdMessageKind.OYD_YDTooSmall, true)
         {
         
             this.AddParameter("YarnCarrier", YarnCarrier.ToString());
@@ -85,7 +84,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="RowNumber">The row number.</param>
         /// <param name="context">The MessageContext.</param>
         /// <param name="selectionQueryList">The selectionQuery list.</param>
-        public OYD_YDTooSmallMessage(string YarnCarrier, int RowNumber, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.AlgorithmFeedbackWarning, ProcessUnitoptimizeYdMessageKind.OYD_YDTooSmall, true)
+        public OYD_YDTooSmallMessage(string YarnCarrier, int RowNumber, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.OYD, ProcessUnitoptimizeYdMessageKind.OYD_YDTooSmall, true)
         {
         
             this.AddParameter("YarnCarrier", YarnCarrier.ToString());
@@ -137,7 +136,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="RowNumber">The row number.</param>
         /// <param name="context">The MessageContext.</param>
         /// <param name="selectionQuery">The selectionQuery.</param>
-        public OYD_YDTooLargeMessage(string YarnCarrier, int RowNumber, object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.AlgorithmFeedbackWarning, ProcessUnitoptimizeYdMessageKind.OYD_YDTooLarge, true)
+        public OYD_YDTooLargeMessage(string YarnCarrier, int RowNumber, object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.OYD, ProcessUnitoptimizeYdMessageKind.OYD_YDTooLarge, true)
         {
         
             // A null YarnCarrier throws NullReferenceException from ToString() before any state is
@@ -171,7 +170,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="RowNumber">The row number.</param>
         /// <param name="context">The MessageContext.</param>
         /// <param name="selectionQueryList">The selectionQuery list.</param>
-        public OYD_YDTooLargeMessage(string YarnCarrier, int RowNumber, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.AlgorithmFeedbackWarning, ProcessUnitoptimizeYdMessageKind.OYD_YDTooLarge, true)
+        public OYD_YDTooLargeMessage(string YarnCarrier, int RowNumber, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.OYD, ProcessUnitoptimizeYdMessageKind.OYD_YDTooLarge, true)
         {
         
             this.AddParameter("YarnCarrier", YarnCarrier.ToString());
@@ -197,7 +196,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="RowNumber">The row number.</param>
         /// <param name="context">The MessageContext.</param>
         /// <param name="selectionQueryList">The selectionQuery list.</param>
-        public OYD_YDTooLargeMessage(string YarnCarrier, int RowNumber, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.AlgorithmFeedbackWarning, ProcessUnitoptimizeYdMessageKind.OYD_YDTooLarge, true)
+        public OYD_YDTooLargeMessage(string YarnCarrier, int RowNumber, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.OYD, ProcessUnitoptimizeYdMessageKind.OYD_YDTooLarge, true)
         {
         
             this.AddParameter("YarnCarrier", YarnCarrier.ToString());
@@ -248,7 +247,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="context">The MessageContext.</param>
         /// <param name="selectionQuery">The selectionQuery.</param>
-        public CHK_SintralCheckMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.AlgorithmFeedbackInformation, ProcessUnitPatternCheckMessageKind.CHK_SintralCheck, true)
+        public CHK_SintralCheckMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.CHK, ProcessUnitPatternCheckMessageKind.CHK_SintralCheck, true)
         {
         
             // This message has no parameters, so DevelopmentMessage has no placeholders to fill. A
@@ -270,7 +269,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="context">The MessageContext.</param>
         /// <param name="selectionQueryList">The selectionQuery list.</param>
-        public CHK_SintralCheckMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.AlgorithmFeedbackInformation, ProcessUnitPatternCheckMessageKind.CHK_SintralCheck, true)
+        public CHK_SintralCheckMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.CHK, ProcessUnitPatternCheckMessageKind.CHK_SintralCheck, true)
         {
 
             // The non-nullable position always produces exactly one pin entry.
@@ -288,7 +287,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="context">The MessageContext.</param>
         /// <param name="selectionQueryList">The selectionQuery list.</param>
-        public CHK_SintralCheckMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.AlgorithmFeedbackInformation, ProcessUnitPatternCheckMessageKind.CHK_SintralCheck, true)
+        public CHK_SintralCheckMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.CHK, ProcessUnitPatternCheckMessageKind.CHK_SintralCheck, true)
         {
 
             this.DevelopmentMessage = "Sintral check reports an error";
@@ -322,7 +321,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="context">The MessageContext.</param>
         /// <param name="selectionQuery">The selectionQuery.</param>
-        public PRR_KeNotInDbMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.AlgorithmFeedbackInformationMayReplaceProductionFile, ProcessUnitProtectionRowsMessageKind.PRR_KeNotInDb, false)
+        public PRR_KeNotInDbMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.PRR, ProcessUnitProtectionRowsMessageKind.PRR_KeNotInDb, false)
         {
         
             // This kind is built with false as the last base argument, where the optimize and
@@ -346,7 +345,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="context">The MessageContext.</param>
         /// <param name="selectionQueryList">The selectionQuery list.</param>
-        public PRR_KeNotInDbMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.AlgorithmFeedbackInformationMayReplaceProductionFile, ProcessUnitProtectionRowsMessageKind.PRR_KeNotInDb, false)
+        public PRR_KeNotInDbMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.PRR, ProcessUnitProtectionRowsMessageKind.PRR_KeNotInDb, false)
         {
 
             // This overload always adds one pin, and its control data kind is left null.
@@ -364,7 +363,7 @@ namespace Phx.Components.Technic.Messages
         /// </summary>
         /// <param name="context">The MessageContext.</param>
         /// <param name="selectionQueryList">The selectionQuery list.</param>
-        public PRR_KeNotInDbMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.AlgorithmFeedbackInformationMayReplaceProductionFile, ProcessUnitProtectionRowsMessageKind.PRR_KeNotInDb, false)
+        public PRR_KeNotInDbMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.PRR, ProcessUnitProtectionRowsMessageKind.PRR_KeNotInDb, false)
         {
 
             this.DevelopmentMessage = "Knitting element for protection rows not found";
@@ -396,7 +395,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="Module">The module.</param>
         /// <param name="context">The MessageContext.</param>
         /// <param name="selectionQuery">The selectionQuery.</param>
-        public PRR_KeVariantError1x1Message(string Module, object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.AlgorithmFeedbackInformationMayReplaceProductionFile, ProcessUnitProtectionRowsMessageKind.PRR_KeVariantError1x1, false)
+        public PRR_KeVariantError1x1Message(string Module, object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.PRR, ProcessUnitProtectionRowsMessageKind.PRR_KeVariantError1x1, false)
         {
         
             // Module.ToString() throws NullReferenceException for a null Module before any other
@@ -427,7 +426,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="Module">The module.</param>
         /// <param name="context">The MessageContext.</param>
         /// <param name="selectionQueryList">The selectionQuery list.</param>
-        public PRR_KeVariantError1x1Message(string Module, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.AlgorithmFeedbackInformationMayReplaceProductionFile, ProcessUnitProtectionRowsMessageKind.PRR_KeVariantError1x1, false)
+        public PRR_KeVariantError1x1Message(string Module, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.PRR, ProcessUnitProtectionRowsMessageKind.PRR_KeVariantError1x1, false)
         {
         
             this.AddParameter("Module", Module.ToString());
@@ -450,7 +449,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="Module">The module.</param>
         /// <param name="context">The MessageContext.</param>
         /// <param name="selectionQueryList">The selectionQuery list.</param>
-        public PRR_KeVariantError1x1Message(string Module, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.AlgorithmFeedbackInformationMayReplaceProductionFile, ProcessUnitProtectionRowsMessageKind.PRR_KeVariantError1x1, false)
+        public PRR_KeVariantError1x1Message(string Module, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.PRR, ProcessUnitProtectionRowsMessageKind.PRR_KeVariantError1x1, false)
         {
         
             this.AddParameter("Module", Module.ToString());
@@ -490,7 +489,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="Module">The module.</param>
         /// <param name="context">The MessageContext.</param>
         /// <param name="selectionQuery">The selectionQuery.</param>
-        public PRR_KeVariantErrorAllNeedlesMessage(string Module, object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.AlgorithmFeedbackInformationMayReplaceProductionFile, ProcessUnitProtectionRowsMessageKind.PRR_KeVariantErrorAllNeedles, false)
+        public PRR_KeVariantErrorAllNeedlesMessage(string Module, object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.PRR, ProcessUnitProtectionRowsMessageKind.PRR_KeVariantErrorAllNeedles, false)
         {
         
             // A null Module throws NullReferenceException from ToString() before anything is
@@ -519,7 +518,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="Module">The module.</param>
         /// <param name="context">The MessageContext.</param>
         /// <param name="selectionQueryList">The selectionQuery list.</param>
-        public PRR_KeVariantErrorAllNeedlesMessage(string Module, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.AlgorithmFeedbackInformationMayReplaceProductionFile, ProcessUnitProtectionRowsMessageKind.PRR_KeVariantErrorAllNeedles, false)
+        public PRR_KeVariantErrorAllNeedlesMessage(string Module, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.PRR, ProcessUnitProtectionRowsMessageKind.PRR_KeVariantErrorAllNeedles, false)
         {
         
             this.AddParameter("Module", Module.ToString());
@@ -542,7 +541,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="Module">The module.</param>
         /// <param name="context">The MessageContext.</param>
         /// <param name="selectionQueryList">The selectionQuery list.</param>
-        public PRR_KeVariantErrorAllNeedlesMessage(string Module, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.AlgorithmFeedbackInformationMayReplaceProductionFile, ProcessUnitProtectionRowsMessageKind.PRR_KeVariantErrorAllNeedles, false)
+        public PRR_KeVariantErrorAllNeedlesMessage(string Module, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.PRR, ProcessUnitProtectionRowsMessageKind.PRR_KeVariantErrorAllNeedles, false)
         {
         
             this.AddParameter("Module", Module.ToString());
@@ -582,7 +581,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="Substitude">The substitude.</param>
         /// <param name="context">The MessageContext.</param>
         /// <param name="selectionQuery">The selectionQuery.</param>
-        public PRR_UnsupportedM1ModuleMessage(System.Guid Substitude, object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.AlgorithmFeedbackInformationMayReplaceProductionFile, ProcessUnitProtectionRowsMessageKind.PRR_UnsupportedM1Module, false)
+        public PRR_UnsupportedM1ModuleMessage(System.Guid Substitude, object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.PRR, ProcessUnitProtectionRowsMessageKind.PRR_UnsupportedM1Module, false)
         {
         
             // Guid.ToString() uses the default "D" format, 32 hex digits in hyphenated groups, 36
@@ -614,7 +613,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="Substitude">The substitude.</param>
         /// <param name="context">The MessageContext.</param>
         /// <param name="selectionQueryList">The selectionQuery list.</param>
-        public PRR_UnsupportedM1ModuleMessage(System.Guid Substitude, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.AlgorithmFeedbackInformationMayReplaceProductionFile, ProcessUnitProtectionRowsMessageKind.PRR_UnsupportedM1Module, false)
+        public PRR_UnsupportedM1ModuleMessage(System.Guid Substitude, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.PRR, ProcessUnitProtectionRowsMessageKind.PRR_UnsupportedM1Module, false)
         {
         
             this.AddParameter("Substitude", Substitude.ToString());
@@ -637,7 +636,7 @@ namespace Phx.Components.Technic.Messages
         /// <param name="Substitude">The substitude.</param>
         /// <param name="context">The MessageContext.</param>
         /// <param name="selectionQueryList">The selectionQuery list.</param>
-        public PRR_UnsupportedM1ModuleMessage(System.Guid Substitude, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.AlgorithmFeedbackInformationMayReplaceProductionFile, ProcessUnitProtectionRowsMessageKind.PRR_UnsupportedM1Module, false)
+        public PRR_UnsupportedM1ModuleMessage(System.Guid Substitude, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.PRR, ProcessUnitProtectionRowsMessageKind.PRR_UnsupportedM1Module, false)
         {
         
             this.AddParameter("Substitude", Substitude.ToString());

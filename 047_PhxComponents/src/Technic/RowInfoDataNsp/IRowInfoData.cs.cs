@@ -1,41 +1,8 @@
+using System.Collections.Generic;
 using System.Windows;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-
-namespace Phx.Components.Technic.RowInfoDataNsp
-{
-    /// <summary>
-    /// enum to get the form area within the given row.
-    /// </summary>
-    public enum KEAreaTyp
-    {
-        /// <summary>
-        /// no knit element exsist
-        /// </summary>
-        none,
-
-        /// <summary>
-        /// knit element inside form only
-        /// </summary>
-        inside,
-
-        /// <summary>
-        /// knit element outside form only
-        /// </summary>
-        outside,
-
-        /// <summary>
-        /// knit element inside and/or outside form
-        /// </summary>
-        insideOutside,
-
-        /// <summary>
-        /// knit element over hole row width 
-        /// </summary>
-        all
-    }
-}
 
 namespace Phx.Components.Technic
 {

@@ -1,6 +1,4 @@
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.KillViewBase.Preview;
-using Phx.Infrastructure.Datastructures;
 using System;
 using System.Text;
 

@@ -4,7 +4,6 @@ using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technic.Extensions;
 using Phx.Components.Technic.Messages;
 using System;
 using System.Collections.Generic;

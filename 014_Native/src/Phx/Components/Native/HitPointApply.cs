@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using Phx.Components.Native.Drawing;
-using Phx.Components.Native.Needles;
 using PhxMisc = Phx.Components.Infrastructure;
 using PatternData = Phx.Components.Data.PatternData;
 using PatternState = Phx.Components.Data.PatternData.State;
@@ -16,9 +15,6 @@ using IDrawingX = Phx.Components.Native.Drawing.IDrawing2;
 using PhxDebug = System.Diagnostics.Debug;
 using PhxDependencyInjectionFactory = Phx.DependencyInjectionFactory;
 using Phx.Components.Data;
-using Phx.Components.Native.Boxes;
-using Phx.Components.Native.Forms;
-using Phx.Components.Native.Needles.Box;
 
 using Phx.Components.Business;
 

@@ -3,7 +3,6 @@ using System.Linq;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.MessagingSystem;
 using Phx.Components.Technic.Messages;
 
 namespace Phx.Components.Technic

@@ -6,7 +6,6 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Infrastructure.Datastructures;
 using Phx.Components.Infrastructure.SequentialIO;
 
 namespace Phx.Components.Technic

@@ -1,5 +1,5 @@
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.IControlDataEnums;
+using static Phx.Components.Data.PatternData.State.IControlDataEnums;
 
 namespace Phx.Components.Technic
 {

@@ -1,13 +1,7 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.DrawOrder;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Framework.Client;
-using Dalranix.Cps.Algorithms;
-using Dalranix.Cps.Common;
-using Dalranix.Cps.Common.Extensions;
-using Dalranix.Cps.IScripting;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Phx.Components.Data;
-using Phx.Components.Messages;
 using Phx.Components.Technic.Messages;
 using System.Collections.Concurrent;
 
@@ -9,24 +8,12 @@ using System.Timers;
 
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Messages;
-using Phx.Components.Data.PatternData.Tables.LanvemexReferences;
-using Phx.Components.Data.PatternData.Tables.CrossReferences;
-using Phx.Components.Data.PatternData.Tables.Management;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Algorithms.ErrorHandling;
-using Phx.Components.Algorithms.RuleEngine;
-using Phx.Components.Algorithms.EarlyTermination;
-using Phx.Components.Algorithms.Systemlog;
-using Phx.Components.Algorithms.Collections;
-using Phx.Components.Algorithms.Exceptions;
 
-using Phx.Components.Algorithms.Events;
 using Phx.Components.Infrastructure;
 
-using Phx.Components.TechnicStrokeGeneration.ManufacturingProcesses;
 
 using Phx.Components.TechnicStrokeGeneration;
-using Phx.Components.Algorithms.MaterialsHandling;
 
 namespace Phx.Components.Technic
 {

@@ -26,7 +26,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             string selectionQuery,
             Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForStitch, true)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForStitch, true)
         {
             // The "Needlebed" parameter supplies the {0} placeholder; a null bed fails here on
             // ToString.
@@ -59,7 +59,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForStitch, true)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForStitch, true)
         {
             this.AddParameter("Needlebed", Needlebed.ToString());
             this.Needlebed = Needlebed;
@@ -86,7 +86,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             IEnumerable<string> selectionQueryList,
             IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions)
-            : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForStitch, true)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForStitch, true)
         {
             this.AddParameter("Needlebed", Needlebed.ToString());
             this.Needlebed = Needlebed;

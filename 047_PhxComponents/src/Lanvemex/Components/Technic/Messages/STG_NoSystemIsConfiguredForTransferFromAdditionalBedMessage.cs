@@ -26,7 +26,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             string selectionQuery,
             Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferFromAdditionalBed, true)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferFromAdditionalBed, true)
         {
             // The parameter name "Needlebed" feeds the {0} placeholder of the text; a null bed
             // throws on ToString before anything else is set.
@@ -63,7 +63,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferFromAdditionalBed, true)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferFromAdditionalBed, true)
         {
             this.AddParameter("Needlebed", Needlebed.ToString());
             this.Needlebed = Needlebed;
@@ -89,7 +89,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             IEnumerable<string> selectionQueryList,
             IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions)
-            : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferFromAdditionalBed, true)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferFromAdditionalBed, true)
         {
             this.AddParameter("Needlebed", Needlebed.ToString());
             this.Needlebed = Needlebed;

@@ -28,7 +28,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             string selectionQuery,
             Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferToAdditionalBed, true)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferToAdditionalBed, true)
         {
             // The parameter name "Needlebed" is what the {0} placeholder in the message text is
             // filled from; ToString on a null bed throws before anything is recorded.
@@ -64,7 +64,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferToAdditionalBed, true)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferToAdditionalBed, true)
         {
             this.AddParameter("Needlebed", Needlebed.ToString());
             this.Needlebed = Needlebed;
@@ -91,7 +91,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             IEnumerable<string> selectionQueryList,
             IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions)
-            : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferToAdditionalBed, true)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferToAdditionalBed, true)
         {
             this.AddParameter("Needlebed", Needlebed.ToString());
             this.Needlebed = Needlebed;

@@ -26,7 +26,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             string selectionQuery,
             Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTuck, true)
+        : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTuck, true)
         {
             // Fills the {0} placeholder through the "Needlebed" parameter; a null bed throws on
             // ToString.
@@ -60,7 +60,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTuck, true)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTuck, true)
         {
             this.AddParameter("Needlebed", Needlebed.ToString());
             this.Needlebed = Needlebed;
@@ -86,7 +86,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             IEnumerable<string> selectionQueryList,
             IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions)
-            : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTuck, true)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTuck, true)
         {
             this.AddParameter("Needlebed", Needlebed.ToString());
             this.Needlebed = Needlebed;

@@ -24,7 +24,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             string selectionQuery,
             Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_PresserFootCommandNotCompatibleWithMachineConfiguration, true)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_PresserFootCommandNotCompatibleWithMachineConfiguration, true)
         {
             // This message has no needle bed, so no parameter is added; a missing position adds no
             // pin reference.
@@ -51,7 +51,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_PresserFootCommandNotCompatibleWithMachineConfiguration, true)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_PresserFootCommandNotCompatibleWithMachineConfiguration, true)
         {
             // The required position always yields exactly one pin reference.
             base.BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, ControlDataKind?>(pinPosition.X, pinPosition.Y, null));
@@ -72,7 +72,7 @@ namespace Phx.Components.Technic.Messages
             object context,
             IEnumerable<string> selectionQueryList,
             IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions)
-            : base(EvidenceMessageKind.Error, ProcessUnitStrokeGenerationMessageKind.STG_PresserFootCommandNotCompatibleWithMachineConfiguration, true)
+            : base(EvidenceMessageKind.STG, ProcessUnitStrokeGenerationMessageKind.STG_PresserFootCommandNotCompatibleWithMachineConfiguration, true)
         {
             this.DevelopmentMessage = "Der Einstreiferbefehl ist nicht kompatibel zur Maschinenkonfiguration.";
             this.Context = new System.WeakReference<object>(context);

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Lanvemex.Algorithms;
-using Phx.Infrastructure.Datastructures;
 using Phx.Infrastructure;
 
 namespace Phx.Components.Technic.YarnAreaCalculator
