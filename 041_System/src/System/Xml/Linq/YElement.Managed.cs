@@ -75,6 +75,11 @@ namespace System.Xml.Linq
 
         public XName Name => X.Name;
 
+        /// <summary>
+        /// The kind of this element's name.
+        /// </summary>
+        public XmlKind XmlKind => XmlKinds.Of(X.Name.LocalName);
+
         public static YElement Load(Stream stream)
         {
             return new YElement(XElement.Load(stream));
