@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 
 using Phx.Framework;
@@ -38,6 +39,15 @@ namespace System.Xml.Linq
         public YElement(XName name)
             : this(new XElement(name))
         {
+        }
+
+        /// <summary>
+        /// An element holding <paramref name="content"/> (a text, a child or a sequence of them).
+        /// </summary>
+        public YElement(XName name, object content)
+            : this(new XElement(name))
+        {
+            Add(content);
         }
 
         public YElement(XmlKind name)
@@ -189,6 +199,11 @@ namespace System.Xml.Linq
             return DescendantsElementsInternal(1, name);
         }
 
+        public YElement[] ElementsAsArray()
+        {
+            return Elements().ToArray();
+        }
+
         /// <summary>
         /// The nodes down to <paramref name="iDeep"/> levels below this element (1: the children), in
         /// document order.
@@ -289,6 +304,45 @@ namespace System.Xml.Linq
 
             return null;
         }
+
+        /// <summary>
+        /// The kinds of the attributes, walked with the attribute iterator (so the iterator's value
+        /// methods read the attribute at hand).
+        /// </summary>
+        public IEnumerable<XmlKind> AttribIteratorXmlKindFirstToLast()
+        {
+            for (XmlKind kind = AttribIteratorXmlKindFirst(); kind != XmlKind.None; kind = AttribIteratorXmlKindNext())
+            {
+                yield return kind;
+            }
+        }
+
+        /// <summary>
+        /// The attributes, walked with the attribute iterator; <see cref="AttribValue(out string)"/> reads
+        /// the attribute at hand.
+        /// </summary>
+        public IEnumerable<XAttribute> AttribsXmlKind()
+        {
+            for (bool found = AttribIteratorFirst(); found; found = AttribIteratorNext())
+            {
+                yield return NativeCaller.phx.CurrentAttribute(X);
+            }
+        }
+
+        /// <summary>
+        /// The kinds of the child elements with a handle on each.
+        /// </summary>
+        public IEnumerable<(XmlKind, YElement)> ElementIteratorXmlKindFirstToLast()
+        {
+            foreach (XElement child in X.Elements())
+            {
+                yield return (XmlKinds.Of(child.Name.LocalName), new YElement(child));
+            }
+        }
+
+        public bool AttribValue(out string value) => AttribIteratorValue(out value);
+
+        public bool AttribValue<T>(out T value) => AttribIteratorValue(out value);
 
         /// <summary>
         /// The value of the attribute iterator's current attribute; false when it stands on none.
