@@ -133,6 +133,21 @@ namespace System.Xml.Linq
 
         public void SetAttributeValue(XmlKind attribName, double attribValue) => SetAttributeValue((object)XmlKinds.NameOf(attribName), attribValue);
 
+        /// <summary>
+        /// The integer value of the version attribute named <paramref name="attribName"/> (an older
+        /// name than "v"), or <see cref="VersionError"/> when it is missing or no integer.
+        /// </summary>
+        public int ParseVersionAttribute(object attribName)
+        {
+            XAttribute attribute = X.Attribute(attribName.ToString());
+            return attribute != null && int.TryParse(attribute.Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out int version) ? version : VersionError;
+        }
+
+        public void SetVersionAttributeValue(int version)
+        {
+            SetAttributeValue("v", version);
+        }
+
         public YAttribute Attribute(XName name)
         {
             XAttribute attribute = X.Attribute(name);
