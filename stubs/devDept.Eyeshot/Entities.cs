@@ -186,6 +186,11 @@ namespace devDept.Eyeshot.Entities
 
         public Point3D Position { get; set; }
 
+        /// <summary>A point starts and ends at its position.</summary>
+        public Point3D StartPoint => Position;
+
+        public Point3D EndPoint => Position;
+
         protected override IEnumerable<Point3D> Points => new[] { Position };
 
         public override object Clone() => CopyBaseTo(new Point(Position.Clone()));

@@ -109,6 +109,9 @@ namespace devDept.Eyeshot
 
         public TimeSpan ExecutionTime { get; private set; }
 
+        /// <summary>The exception that made the work fail.</summary>
+        internal Exception Failure { get; private set; }
+
         protected abstract void DoWork();
 
         internal Task RunAsync() => Task.Run(() =>
@@ -123,6 +126,7 @@ namespace devDept.Eyeshot
             catch (Exception ex)
             {
                 Log += ex.ToString();
+                Failure = ex;
                 Status = workUnitStatus.Failed;
             }
             ExecutionTime = watch.Elapsed;
@@ -141,19 +145,42 @@ namespace devDept.Eyeshot
 
     public class WorkFailedEventArgs : EventArgs
     {
-        public WorkFailedEventArgs(WorkUnit workUnit, string error)
+        public WorkFailedEventArgs(WorkUnit workUnit, Exception exception)
         {
             WorkUnit = workUnit;
-            Error = error;
+            Exception = exception;
         }
 
         public WorkUnit WorkUnit { get; }
 
-        public string Error { get; }
+        /// <summary>The message of the failure.</summary>
+        public string Error => Exception?.Message;
+
+        public Exception Exception { get; }
+    }
+
+    /// <summary>An entity that was selected or deselected.</summary>
+    public class SelectedItem
+    {
+        public SelectedItem(Entities.Entity item)
+        {
+            Item = item;
+        }
+
+        public Entities.Entity Item { get; }
     }
 
     public class SelectionChangedEventArgs : EventArgs
     {
+        public SelectionChangedEventArgs(IList<SelectedItem> addedItems, IList<SelectedItem> removedItems)
+        {
+            AddedItems = addedItems;
+            RemovedItems = removedItems;
+        }
+
+        public IList<SelectedItem> AddedItems { get; }
+
+        public IList<SelectedItem> RemovedItems { get; }
     }
 
     public class ToolBarButton

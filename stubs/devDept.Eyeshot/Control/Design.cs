@@ -165,7 +165,7 @@ namespace devDept.Eyeshot.Control
                 busy--;
             }
             if (workUnit.Status == workUnitStatus.Completed) WorkCompleted?.Invoke(this, new WorkCompletedEventArgs(workUnit));
-            else WorkFailed?.Invoke(this, new WorkFailedEventArgs(workUnit, workUnit.Log));
+            else WorkFailed?.Invoke(this, new WorkFailedEventArgs(workUnit, workUnit.Failure));
         }
 
         protected void OnSelectionChanged(SelectionChangedEventArgs e) => SelectionChanged?.Invoke(this, e);
