@@ -150,7 +150,9 @@ public interface IKnitLan
     /// Handshake version identifier; both ends must send the same string, otherwise the open ends
     /// with ecOpenFailedWrongVersion.
     /// </summary>
+#if !NETFRAMEWORK // the .NET Framework runtime takes no constants in interfaces
     public const string KNITTP_VERSION = "{2AFDDA43-ED1F-0001-0000-47CB80B741B5}";
+#endif
 
     event EventHandler<ConnectionStateChangedEventArgs> ConnectionStateChanged;
     event EventHandler<string> UnknownReplyTelegramReceived;

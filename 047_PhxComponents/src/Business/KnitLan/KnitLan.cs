@@ -1,5 +1,6 @@
 namespace Phx.Components.Business.KnitLan;
 
+using System;
 using System.Diagnostics;
 using System.IO;
 using FluentFTP;
@@ -9,7 +10,7 @@ using Dalranix.Cps.Documents;
 /// <summary>
 /// Handles the network and file transfers between knitLAN client and knitLAN server.
 /// </summary>
-public class KnitLan : IKnitLanServer
+public class KnitLan : IKnitLanServer, IKnitLanClient
 {
 	/// <summary>
 	/// Trace switch used for Debugging.

@@ -1,5 +1,6 @@
 namespace Phx.Components.Business.KnitLan;
 
+using System;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;

@@ -1,5 +1,7 @@
 namespace Phx.Components.Business.KnitLan;
 
+using System;
+
 
 /// <summary>
 /// A class for the transmited telegram in the KnitLAN protocol.
