@@ -3,7 +3,6 @@ using System.IO;
 using System.Threading;
 using Phx;
 using Phx.Components.Business.KnitLan;
-using Phx.Components.Vision.Business;
 using Phx.Translation;
 using MessageBox = System.Windows.Forms.MessageBox;
 
@@ -81,21 +80,21 @@ namespace SendToMachineApp
                 OnlineError result = knitLan.Open(ipAddressString, this.knitLanId);
                 switch (result)
                 {
-                    case OnlineError.TransferTcpIpFailed:
+                    case OnlineError.ecOnlineError_ConnectFailed:
                         if (!isSilent)
                         {
                             MessageBox.Show(string.Format(TranslationManager.Translation["SendToMachine_ConnectFailed"].ToString(), ipAddressString), "CREATE: SendToMachine");
                         }
                         return (int)ExitCodes.ConnectFailed;
 
-                    case OnlineError.TransferFtpConnectionFailed:
+                    case OnlineError.ecOnlineError_FtpConnectFailed:
                         if (!isSilent)
                         {
                             MessageBox.Show(string.Format(TranslationManager.Translation["SendToMachine_FtpConnectFailed"].ToString(), ipAddressString), "CREATE: SendToMachine");
                         }
                         return (int)ExitCodes.ConnectFailed;
 
-                    case OnlineError.NoError:
+                    case OnlineError.ecOnlineError_None:
                         break;
 
                     default:
@@ -120,9 +119,9 @@ namespace SendToMachineApp
                     // the EAY wait early.
                     directCommandEvent.Reset();
                     result = knitLan.RequestDirectCommand("EALL");
-                    if (result != OnlineError.NoError)
+                    if (result != OnlineError.ecOnlineError_None)
                     {
-                        if (result == OnlineError.TransferWriteSocketFailed)
+                        if (result == OnlineError.ecOnlineError_WriteSocketFailed)
                         {
                             if (!isSilent)
                             {
@@ -152,9 +151,9 @@ namespace SendToMachineApp
                 {
                     directCommandEvent.Reset();
                     result = knitLan.RequestDirectCommand("EAY");
-                    if (result != OnlineError.NoError)
+                    if (result != OnlineError.ecOnlineError_None)
                     {
-                        if (result == OnlineError.TransferWriteSocketFailed)
+                        if (result == OnlineError.ecOnlineError_WriteSocketFailed)
                         {
                             if (!isSilent)
                             {
@@ -206,14 +205,14 @@ namespace SendToMachineApp
                 // the machine's load reply, and a rejected load becomes MachineError.
                 switch (result)
                 {
-                    case OnlineError.TransferTimeoutOccurred:
+                    case OnlineError.ecOnlineError_LoadFailed:
                         if (!isSilent)
                         {
                             MessageBox.Show(TranslationManager.Translation["SendToMachine_MachineLoadFailed"].ToString(), "CREATE: SendToMachine");
                         }
                         break;
 
-                    case OnlineError.TransferWriteSocketFailed:
+                    case OnlineError.ecOnlineError_WriteSocketFailed:
                         if (!isSilent)
                         {
                             MessageBox.Show(TranslationManager.Translation["SendToMachine_WriteSocketFailed"].ToString(), "CREATE: SendToMachine");
@@ -227,7 +226,7 @@ namespace SendToMachineApp
                         }
                         break;
 
-                    case OnlineError.NoError:
+                    case OnlineError.ecOnlineError_None:
                         // completeEvent is set only by Knitlan_TransferFileReadyReceived and is
                         // waited on once per run.
                         completeEvent.Wait();
@@ -258,7 +257,7 @@ namespace SendToMachineApp
         /// </summary>
         private void Knitlan_RequestDirectCommandReadyReceived(object sender, RequestDirectCommandReadyEventArgs e)
         {
-            if (e.Error == OnlineError.NoError)
+            if (e.Error == OnlineError.ecOnlineError_None)
             {
                 isReady = true;
             }
@@ -282,11 +281,11 @@ namespace SendToMachineApp
         {
             switch (e.Error)
             {
-                case OnlineError.NoError:
+                case OnlineError.ecOnlineError_None:
                     isReady = true;
                     break;
 
-                case OnlineError.TransferPatternLoadFailed:
+                case OnlineError.ecOnlineError_PatNotLoaded:
                     isReady = false;
                     if (!isSilent)
                     {
@@ -294,7 +293,7 @@ namespace SendToMachineApp
                     }
                     break;
 
-                case OnlineError.TransferTechnicZipLoadFailed:
+                case OnlineError.ecOnlineError_SinNotLoaded:
                     isReady = false;
                     if (!isSilent)
                     {
@@ -302,7 +301,7 @@ namespace SendToMachineApp
                     }
                     break;
 
-                case OnlineError.TransferDesignZipLoadFailed:
+                case OnlineError.ecOnlineError_JacNotLoaded:
                     isReady = false;
                     if (!isSilent)
                     {
@@ -310,7 +309,7 @@ namespace SendToMachineApp
                     }
                     break;
 
-                case OnlineError.TransferSyntaxError:
+                case OnlineError.ecOnlineError_ErrorInPattern:
                     isReady = false;
                     if (!isSilent)
                     {
@@ -318,7 +317,7 @@ namespace SendToMachineApp
                     }
                     break;
 
-                case OnlineError.TransferMachineIsRunning:
+                case OnlineError.ecOnlineError_MCIsRunning:
                     isReady = false;
                     if (!isSilent)
                     {
@@ -326,7 +325,7 @@ namespace SendToMachineApp
                     }
                     break;
 
-                case OnlineError.TransferActiveOrderInMachine:
+                case OnlineError.ecOnlineError_OrdActive:
                     isReady = false;
                     if (!isSilent)
                     {
@@ -334,7 +333,7 @@ namespace SendToMachineApp
                     }
                     break;
 
-                case OnlineError.TransferSequentialKnittingActive:
+                case OnlineError.ecOnlineError_SeqActive:
                     isReady = false;
                     if (!isSilent)
                     {
@@ -342,7 +341,7 @@ namespace SendToMachineApp
                     }
                     break;
 
-                case OnlineError.TransferTpOperationModeActive:
+                case OnlineError.ecOnlineError_TPActive:
                     isReady = false;
                     if (!isSilent)
                     {
@@ -350,7 +349,7 @@ namespace SendToMachineApp
                     }
                     break;
 
-                case OnlineError.TransferFtpFileUploadFailed:
+                case OnlineError.ecOnlineError_FtpUploadFailed:
                     isReady = false;
                     if (!isSilent)
                     {
@@ -377,12 +376,12 @@ namespace SendToMachineApp
         {
             switch (e.State)
             {
-                case ConnectionState.OpenConnection:
-                case ConnectionState.ActiveIdle:
+                case ConnectionState.ecOpenOk:
+                case ConnectionState.ecOpenByPartner:
                     isReady = true;
                     break;
 
-                case ConnectionState.OpenConnectionCanceled:
+                case ConnectionState.ecOpenFailed:
                     isReady = false;
                     if (!isSilent)
                     {
@@ -390,7 +389,7 @@ namespace SendToMachineApp
                     }
                     break;
 
-                case ConnectionState.OpenConnectionAlreadyOpened:
+                case ConnectionState.ecOpenFailedAlreadyConnected:
                     isReady = false;
                     if (!isSilent)
                     {
@@ -398,7 +397,7 @@ namespace SendToMachineApp
                     }
                     break;
 
-                case ConnectionState.OpenConnectionVersionMismatch:
+                case ConnectionState.ecOpenFailedWrongVersion:
                     isReady = false;
                     if (!isSilent)
                     {
@@ -406,7 +405,7 @@ namespace SendToMachineApp
                     }
                     break;
 
-                case ConnectionState.OpenConnectionWrongId:
+                case ConnectionState.ecOpenFailedWrongOnlineID:
                     isReady = false;
                     if (!isSilent)
                     {
