@@ -12,9 +12,6 @@ namespace Phx.Components.Business
 {
     internal partial class SearchAndReplace : ISearchAndReplace
     {
-        internal SearchAndReplaceStatus CurrentStatus { get; } = new SearchAndReplaceStatus();
-
-        internal SelectionHandler SelectionHandler { get; } = new SelectionHandler();
 
         #region Replace methods
 

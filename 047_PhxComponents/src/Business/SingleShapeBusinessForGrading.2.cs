@@ -56,10 +56,6 @@ namespace Phx.Components.Business
     internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase,
         ISingleShapeBusinessForGrading
     {
-        /// <summary>
-        /// Gets the <see cref="ShapingGrading"/>.
-        /// </summary>
-        public ShapingGrading Shaping { get; }
 
         /// <summary>
         /// Updates a line geometry internal.

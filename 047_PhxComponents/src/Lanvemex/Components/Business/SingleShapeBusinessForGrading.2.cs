@@ -27,7 +27,6 @@ namespace Phx.Components.Business
     /// </summary>
     partial class SingleShapeBusinessForGrading:SingleShapeBusinessBase,ISingleShapeBusinessForGrading
     {
-        public ShapingGrading Shaping { get; }
 
         #region ISingleShapeBusinessForGrading
 

@@ -21,7 +21,7 @@ using ITableItemGradingPointViewModel = Phx.Components.ViewModelFactory.PatternP
 
 namespace Phx.Components.Business;
 
-internal class SingleShapeBusinessForGrading : SingleShapeBusinessBase, ISingleShapeBusinessForGrading {
+internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, ISingleShapeBusinessForGrading {
     internal SingleShapeBusinessForGrading(ShapingGrading shaping) : base(shaping) { }
     public new ShapingGrading Shaping => base.Shaping as ShapingGrading;
 
