@@ -1,9 +1,9 @@
-global using System;
-global using System.Collections.Generic;
-global using System.Collections.Specialized;
-global using System.ComponentModel;
-global using System.Linq;
-global using System.Windows.Data;
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using System.Linq;
+using System.Windows.Data;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
