@@ -135,7 +135,7 @@ namespace Phx.Components.UI.BasicControls.BaseClasses
 
                 case HotkeyActions.ToggleResources:
                     // Without the right, the key is reported as not handled.
-                    if (AccessSecurity.IsRightGranted(SecurityRights.ToggleResourceBrowser))
+                    if (AccessSecurity.IsRightGranted(SecurityRights.ToggleVisualTextResources))
                     {
                         ResourceString.ShowResource = !ResourceString.ShowResource;
                         // Flips the shared flag, then refreshes through TranslationManager rather
@@ -219,7 +219,7 @@ namespace Phx.Components.UI.BasicControls.BaseClasses
 				}
 				// No value or NONE on the element itself: try its logical parent, then further
 				// ancestors.
-				if (((directlyOver != null) && (obj2 == null)) || ((obj2 != null) && (((HelpTopicId)obj2) == HelpTopicId.NONE)))
+				if (((directlyOver != null) && (obj2 == null)) || ((obj2 != null) && (((HelpTopicId)obj2) == HelpTopicId.NoValue)))
 				{
 					DependencyObject parent = ((FrameworkElement)directlyOver).Parent;
 					if (parent != null)
@@ -227,7 +227,7 @@ namespace Phx.Components.UI.BasicControls.BaseClasses
 						obj2 = parent.GetValue(PhoenixProperties.HelpTopicProperty);
 						customAttributes[0] = new HelpTopicAttribute((HelpTopicId)obj2);
 					}
-					if (((parent != null) && (obj2 == null)) || (((HelpTopicId)obj2) == HelpTopicId.NONE))
+					if (((parent != null) && (obj2 == null)) || (((HelpTopicId)obj2) == HelpTopicId.NoValue))
 					{
 						// Visits at most 99 more logical ancestors and stops at the root or at the
 						// first value other than NONE.
@@ -239,7 +239,7 @@ namespace Phx.Components.UI.BasicControls.BaseClasses
 								break;
 							}
 							obj2 = parent.GetValue(PhoenixProperties.HelpTopicProperty);
-							if (((HelpTopicId)obj2) != HelpTopicId.NONE)
+							if (((HelpTopicId)obj2) != HelpTopicId.NoValue)
 							{
 								customAttributes[0] = new HelpTopicAttribute((HelpTopicId)obj2);
 								break;
@@ -249,7 +249,7 @@ namespace Phx.Components.UI.BasicControls.BaseClasses
 				}
 				// Still no topic: fall back to the nearest ribbon Group, then to the first visual
 				// child, then to the first visual child of each ancestor.
-				if ((obj2 == null) || (((HelpTopicId)obj2) == HelpTopicId.NONE))
+				if ((obj2 == null) || (((HelpTopicId)obj2) == HelpTopicId.NoValue))
 				{
 					FrameworkElement element2 = VisualHelperClass.FindVisualParent((FrameworkElement)directlyOver, typeof(Group));
 					// The Group's value is taken even when it is NONE; the final check discards
@@ -267,7 +267,7 @@ namespace Phx.Components.UI.BasicControls.BaseClasses
 						{
 							obj2 = obj3.GetValue(PhoenixProperties.HelpTopicProperty);
 							customAttributes[0] = new HelpTopicAttribute((HelpTopicId)obj2);
-							if ((((HelpTopicId)obj2) == HelpTopicId.NONE) && (obj3 is FrameworkElement))
+							if ((((HelpTopicId)obj2) == HelpTopicId.NoValue) && (obj3 is FrameworkElement))
 							{
 								// When that child reports NONE, its logical parent is asked
 								// instead.
@@ -284,7 +284,7 @@ namespace Phx.Components.UI.BasicControls.BaseClasses
 						FrameworkElement reference = (FrameworkElement)directlyOver;
 						obj2 = reference.GetValue(PhoenixProperties.HelpTopicProperty);
 						customAttributes[0] = new HelpTopicAttribute((HelpTopicId)obj2);
-						if (((reference != null) && (obj2 == null)) || (((HelpTopicId)obj2) == HelpTopicId.NONE))
+						if (((reference != null) && (obj2 == null)) || (((HelpTopicId)obj2) == HelpTopicId.NoValue))
 						{
 							// Up to 99 logical ancestors, each checked through its first visual
 							// child rather than through the ancestor itself.
@@ -301,7 +301,7 @@ namespace Phx.Components.UI.BasicControls.BaseClasses
 									if (obj4 != null)
 									{
 										obj2 = obj4.GetValue(PhoenixProperties.HelpTopicProperty);
-										if ((((HelpTopicId)obj2) != HelpTopicId.NONE) && (obj4 is FrameworkElement))
+										if ((((HelpTopicId)obj2) != HelpTopicId.NoValue) && (obj4 is FrameworkElement))
 										{
 											customAttributes[0] = new HelpTopicAttribute((HelpTopicId)obj2);
 											break;
@@ -315,7 +315,7 @@ namespace Phx.Components.UI.BasicControls.BaseClasses
 			}
 			HelpTopicAttribute attribute = customAttributes[0] as HelpTopicAttribute;
 			// NONE counts as no topic, so the caller opens the general help.
-			if ((attribute == null) || (attribute.TopicId == HelpTopicId.NONE))
+			if ((attribute == null) || (attribute.TopicId == HelpTopicId.NoValue))
 			{
 				return null;
 			}
