@@ -1,3 +1,4 @@
+using Phx.Components.Data;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+using Phx.Infrastructure.Datastructures;
 using Phx.Components.Technic.YarnAreaCalculator;
 using System.Collections.Generic;
 using System.Linq;

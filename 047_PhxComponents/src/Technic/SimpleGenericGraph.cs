@@ -1,3 +1,4 @@
+using Phx.Infrastructure.Datastructures;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

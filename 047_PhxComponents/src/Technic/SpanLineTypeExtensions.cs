@@ -1,3 +1,4 @@
+using Phx.Infrastructure.Datastructures;
 
 namespace Phx.Components.Technic
 {

@@ -1,3 +1,4 @@
+using Phx.Infrastructure.Datastructures;
 using Phx.Components.Infrastructure.SequentialIO;
 
 namespace Phx.Components.Technic

@@ -1,3 +1,4 @@
+using Phx.Components.Data;
 using System.Collections.Generic;
 namespace Phx.Components.Technic.Messages;
 

@@ -14,124 +14,124 @@ public struct MovedYcType
     /// <summary>
     /// These four one-byte bools fill bytes 0 to 3 in front of the first int at 4.
     /// </summary>
-    [System.Runtime.InteropServices.FieldOffset(0)]
-    [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+    [global::System.Runtime.InteropServices.FieldOffset(0)]
+    [global::System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool Swiveled;
-    [System.Runtime.InteropServices.FieldOffset(1)]
-    [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+    [global::System.Runtime.InteropServices.FieldOffset(1)]
+    [global::System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool InClamp;
-    [System.Runtime.InteropServices.FieldOffset(2)]
-    [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+    [global::System.Runtime.InteropServices.FieldOffset(2)]
+    [global::System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool WaitPos;              // only for Clamps: start-Cilinder at racking
-    [System.Runtime.InteropServices.FieldOffset(3)]
-    [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+    [global::System.Runtime.InteropServices.FieldOffset(3)]
+    [global::System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool SEN_Flag;
 
     /// <summary>
     /// Ints from here up to 60 follow each other at 4-byte steps.
     /// </summary>
-    [System.Runtime.InteropServices.FieldOffset(4)]
+    [global::System.Runtime.InteropServices.FieldOffset(4)]
     public int MoveFrom;
-    [System.Runtime.InteropServices.FieldOffset(8)]
+    [global::System.Runtime.InteropServices.FieldOffset(8)]
     public int MoveTo;
-    [System.Runtime.InteropServices.FieldOffset(12)]
+    [global::System.Runtime.InteropServices.FieldOffset(12)]
     public int YDLeftDeziNic;
-    [System.Runtime.InteropServices.FieldOffset(16)]
+    [global::System.Runtime.InteropServices.FieldOffset(16)]
     public int YDRightDeziNic;
-    [System.Runtime.InteropServices.FieldOffset(20)]
+    [global::System.Runtime.InteropServices.FieldOffset(20)]
     public int HL;
-    [System.Runtime.InteropServices.FieldOffset(24)]
+    [global::System.Runtime.InteropServices.FieldOffset(24)]
     public int HR;
-    [System.Runtime.InteropServices.FieldOffset(28)]
+    [global::System.Runtime.InteropServices.FieldOffset(28)]
     public int CorrectionValueLeftDeziNic;
-    [System.Runtime.InteropServices.FieldOffset(32)]
+    [global::System.Runtime.InteropServices.FieldOffset(32)]
     public int CorrectionValueRightDeziNic;
-    [System.Runtime.InteropServices.FieldOffset(36)]
+    [global::System.Runtime.InteropServices.FieldOffset(36)]
     public int WaitPosOffset;         // only for Clamps: start-Cilinder at racking
-    [System.Runtime.InteropServices.FieldOffset(40)]
+    [global::System.Runtime.InteropServices.FieldOffset(40)]
     public int System;
-    [System.Runtime.InteropServices.FieldOffset(44)]
+    [global::System.Runtime.InteropServices.FieldOffset(44)]
     public int EngagingWidthLeft;         // only used for ZOrder-recoloring
-    [System.Runtime.InteropServices.FieldOffset(48)]
+    [global::System.Runtime.InteropServices.FieldOffset(48)]
     public int EngagingWidthRight;        // only used for ZOrder-recoloring
 
-    [System.Runtime.InteropServices.FieldOffset(52)]
+    [global::System.Runtime.InteropServices.FieldOffset(52)]
     public int FirstRaisedNeedle;
 
-    [System.Runtime.InteropServices.FieldOffset(56)]
+    [global::System.Runtime.InteropServices.FieldOffset(56)]
     public int LastRaisedNeedle;
 
     /// <summary>
     /// One-byte bools occupy 60 to 65, which is why the int after them starts at the unaligned
     /// offset 66.
     /// </summary>
-    [System.Runtime.InteropServices.FieldOffset(60)]
-    [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+    [global::System.Runtime.InteropServices.FieldOffset(60)]
+    [global::System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool LeftToRight;
 
-    [System.Runtime.InteropServices.FieldOffset(61)]
-    [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+    [global::System.Runtime.InteropServices.FieldOffset(61)]
+    [global::System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool IsPlatingAutarkic;
-    [System.Runtime.InteropServices.FieldOffset(62)]
-    [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+    [global::System.Runtime.InteropServices.FieldOffset(62)]
+    [global::System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool IsWeavePresserFootActive;
-    [System.Runtime.InteropServices.FieldOffset(63)]
-    [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+    [global::System.Runtime.InteropServices.FieldOffset(63)]
+    [global::System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool IsKnitInPresserFootActive;
-    [System.Runtime.InteropServices.FieldOffset(64)]
-    [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+    [global::System.Runtime.InteropServices.FieldOffset(64)]
+    [global::System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool IsInlayThread;
-    [System.Runtime.InteropServices.FieldOffset(65)]
-    [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+    [global::System.Runtime.InteropServices.FieldOffset(65)]
+    [global::System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool IsOverCollectionClampBed;
 
     /// <summary>
     /// A 4-byte int at 66 takes bytes 66 to 69, so the bool after it sits at 70.
     /// </summary>
-    [System.Runtime.InteropServices.FieldOffset(66)]
+    [global::System.Runtime.InteropServices.FieldOffset(66)]
     public int FabricPieceNumber;  // from Parker compiler
-    [System.Runtime.InteropServices.FieldOffset(70)]
-    [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+    [global::System.Runtime.InteropServices.FieldOffset(70)]
+    [global::System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool OutsideKnitBorder;
 
     /// <summary>
     /// Everything after the bool at 70 is unaligned: ints at 71 and 75, and doubles at 79 and 87,
     /// each 8 bytes wide.
     /// </summary>
-    [System.Runtime.InteropServices.FieldOffset(71)]
+    [global::System.Runtime.InteropServices.FieldOffset(71)]
     public int OverrunDeziNic;
-    [System.Runtime.InteropServices.FieldOffset(75)]
+    [global::System.Runtime.InteropServices.FieldOffset(75)]
     public int MaxOverrunDeziNic;
-    [System.Runtime.InteropServices.FieldOffset(79)]
+    [global::System.Runtime.InteropServices.FieldOffset(79)]
     public double AbsolutePosNic32;
-    [System.Runtime.InteropServices.FieldOffset(87)]
+    [global::System.Runtime.InteropServices.FieldOffset(87)]
     public double MaxAbsolutePosNic32;
 
     /// <summary>
     /// Starts at 95, directly after the double that occupies 87 to 94.
     /// </summary>
-    [System.Runtime.InteropServices.FieldOffset(95)]
+    [global::System.Runtime.InteropServices.FieldOffset(95)]
     public int NeedleCollisionRangeBegin; // Must be set only, when holding ops is used
 
-    [System.Runtime.InteropServices.FieldOffset(99)]
+    [global::System.Runtime.InteropServices.FieldOffset(99)]
     public int NeedleCollisionRangeEnd; // Must be set only, when holding ops is used
 
-    [System.Runtime.InteropServices.FieldOffset(103)]
+    [global::System.Runtime.InteropServices.FieldOffset(103)]
     public int LeftPresserFootRefPosNic32;
-    [System.Runtime.InteropServices.FieldOffset(107)]
+    [global::System.Runtime.InteropServices.FieldOffset(107)]
     public int RightPresserFootRefPosNic32;
     /// <summary>
     /// Two one-byte bools at 111 and 112, so LeftPresserFootPosNic32 starts at 113.
     /// </summary>
-    [System.Runtime.InteropServices.FieldOffset(111)]
-    [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+    [global::System.Runtime.InteropServices.FieldOffset(111)]
+    [global::System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool LeftPresserFootRangeValid;
-    [System.Runtime.InteropServices.FieldOffset(112)]
-    [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+    [global::System.Runtime.InteropServices.FieldOffset(112)]
+    [global::System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool RightPresserFootRangeValid;
-    [System.Runtime.InteropServices.FieldOffset(113)]
+    [global::System.Runtime.InteropServices.FieldOffset(113)]
     public int LeftPresserFootPosNic32;
-    [System.Runtime.InteropServices.FieldOffset(117)]
+    [global::System.Runtime.InteropServices.FieldOffset(117)]
     public int RightPresserFootPosNic32;
 
     #endregion

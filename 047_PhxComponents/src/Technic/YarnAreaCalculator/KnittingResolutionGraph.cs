@@ -1,3 +1,4 @@
+using Phx.Infrastructure.Datastructures;
 using Phx.Components.Data.PatternData.Tables;
 using System;
 using System.Text;
