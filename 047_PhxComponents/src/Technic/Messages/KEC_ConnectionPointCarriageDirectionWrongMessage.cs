@@ -4,7 +4,6 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
-using static Phx.Components.Technic.PatternRepair2.Messages.KEC_ConnectionPointCarriageDirectionMessage;
 using Data = Phx.Components.Data;
 
 #nullable disable
