@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using System.Linq;
+using Phx.Components.Technic;
+using Xunit;
+
+namespace Phx.Tests.Technic
+{
+    // The enumerations the yarn carrier track assignment searches with: the orders of the tracks
+    // and the bit counts of the covered carrier sets.
+    public class TrackAssignmentCombinatoricsTests
+    {
+        [Theory]
+        [InlineData(1)]
+        [InlineData(3)]
+        [InlineData(5)]
+        public void Every_order_of_the_tracks_comes_once_each_one_adjacent_swap_from_the_last(int tracks)
+        {
+            // The same array is handed out each time, so each order is copied.
+            List<int[]> orders = CombinatoricalAlgorithms.Permutations(tracks).Select(p => p.ToArray()).ToList();
+
+            int factorial = Enumerable.Range(1, tracks).Aggregate(1, (a, b) => a * b);
+            Assert.Equal(factorial, orders.Count);
+            Assert.Equal(factorial, orders.Select(o => string.Join(",", o)).Distinct().Count());
+            Assert.All(orders, o => Assert.Equal(Enumerable.Range(0, tracks), o.OrderBy(v => v)));
+            Assert.Equal(Enumerable.Range(0, tracks), orders[0]);
+            for (int i = 1; i < orders.Count; i++)
+            {
+                int[] changed = Enumerable.Range(0, tracks).Where(k => orders[i][k] != orders[i - 1][k]).ToArray();
+                Assert.Equal(2, changed.Length);
+                Assert.Equal(changed[0] + 1, changed[1]);
+            }
+        }
+
+        [Fact]
+        public void Bits_of_32_and_64_bit_carrier_sets_are_counted()
+        {
+            NumberOfBitsSet.DoInit();
+            Assert.Equal(0, NumberOfBitsSet.OnesCount(0u));
+            Assert.Equal(32, NumberOfBitsSet.OnesCount(uint.MaxValue));
+            Assert.Equal(3, NumberOfBitsSet.OnesCount(0x8001_0100u));
+            Assert.Equal(64, NumberOfBitsSet.OnesCount(ulong.MaxValue));
+            Assert.Equal(4, NumberOfBitsSet.OnesCount(0x8000_0001_0001_0001UL));
+        }
+    }
+}
