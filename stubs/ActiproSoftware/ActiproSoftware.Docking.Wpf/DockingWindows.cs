@@ -114,8 +114,9 @@ namespace ActiproSoftware.Windows.Controls.Docking
 
         public void Open()
         {
-            DockSite?.OpenWindow(this);
+            if (IsOpen) return;
             IsOpen = true;
+            DockSite?.OpenWindow(this);
         }
 
         public void Close()

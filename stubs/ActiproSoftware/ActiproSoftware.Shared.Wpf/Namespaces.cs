@@ -11,3 +11,11 @@ namespace ActiproSoftware.Windows.Controls.Grids { internal static class Namespa
 namespace ActiproSoftware.Windows.Controls.PropertyGrid.Editors { internal static class NamespaceMarker { } }
 namespace ActiproSoftware.Windows.Controls.DataGrid { internal static class NamespaceMarker { } }
 namespace ActiproSoftware.Windows.Controls.DataGrid.Models { internal static class NamespaceMarker { } }
+
+// Namespaces under ActiproSoftware that single files import without taking a type from them.
+namespace ActiproSoftware.Shared { internal static class NamespaceMarker { } }
+namespace ActiproSoftware.Shared.DragDrop { internal static class NamespaceMarker { } }
+namespace ActiproSoftware.ProductSuite.Foundation { internal static class NamespaceMarker { } }
+namespace ActiproSoftware.ProductSuite.ObjectModel { internal static class NamespaceMarker { } }
+namespace ActiproSoftware.Utilities { internal static class NamespaceMarker { } }
+namespace ActiproSoftware.Windows.Extensions.Media.Imaging { internal static class NamespaceMarker { } }
