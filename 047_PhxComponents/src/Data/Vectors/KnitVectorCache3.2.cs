@@ -2,7 +2,7 @@ using Phx.Components.Data.PatternData.State;
 
 namespace Phx.Components.Data.Vectors{
 
-    public static class KnitVectorCache3
+    public static partial class KnitVectorCache3
     {
         /// <summary>
         /// Returns the bottom and top background colours for one pattern symbol through two out

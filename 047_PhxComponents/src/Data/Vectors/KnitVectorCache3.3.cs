@@ -13,7 +13,7 @@ using Phx.Extensions.UI;
 /// Colour lookup for pattern symbols. The class holds no state, so every call works only from its
 /// arguments and the current application settings.
 /// </summary>
-public static class KnitVectorCache3
+public static partial class KnitVectorCache3
 {
     /// <summary>
     /// Returns the colour in which the symbol with the given id is drawn. Any id that no case lists

@@ -4,6 +4,8 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Svg;
+using Svg.Pathing;
 using Phx.Components.Data.PatternData.State;
 using Bitmap = System.Drawing.Bitmap;
 

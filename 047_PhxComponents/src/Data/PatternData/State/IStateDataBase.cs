@@ -205,7 +205,7 @@ public interface IStateDataBase : IDataContractRef, IUsedInformationPresenter, I
     /// <summary>
     /// Each tuple gives the row to insert and the index it goes to.
     /// </summary>
-    void InsertRows((int, IRowData)[] rowsWithInsertPositions);
+    void InsertRows((int Index, IRowData Row)[] rowsWithInsertPositions);
     void InsertRows(int rowIndex, IRowData[] newRows, bool insertAbove);
 
 
@@ -339,7 +339,7 @@ public interface IStateDataBase : IDataContractRef, IUsedInformationPresenter, I
     /// <param name="columnIndex"></param>
     /// <param name="rowIndex"></param>
     /// <returns>Left, Top, Right, Bottom</returns>
-    (int left, int top, int right, int bottom)? GetModuleBoundingRect(int columnIndex, int rowIndex);
+    (int X, int Y, int RightX, int BottomY)? GetModuleBoundingRect(int columnIndex, int rowIndex);
 
     /// <summary>
     /// The setter must not receive null. Use an empty array for "no messages".

@@ -21,3 +21,11 @@ public interface ITableRefParameterBase :
     [NotNull]
     IPatternProjectData PatternProject { get; }
 }
+
+/// <summary>
+/// Interface for a Table having a Parameter without index, typed by its items.
+/// </summary>
+public interface ITableRefParameterBase<T> : ITableRefParameterBase, ITableRefBase<T>
+    where T : ITableItemRefBase
+{
+}

@@ -40,6 +40,8 @@ namespace Phx.Components.Data.PatternData.Tables
         bool IsEqualWithNodes([NotNull] ITableItemRefBase other, [NotNull] ISinglePatternData singlePatternData);
 
         new ITableItemRefCycle PhxClone();
+
+        ITableItemRefNodeCycle MainNode { get; }
     }
 
     internal partial class TableItemRefCycle : TableItemRefParameterBase, ITableItemRefCycle

@@ -13,13 +13,6 @@ using Phx.Translation;
 
 namespace Phx.Components.Data.PatternData.Tables
 {
-   internal enum TableItemRefSfoProperties
-    {
-        TableFournisseurIndexKey,
-        FournisseurGroup,
-        IsUsed
-    }
-
     internal class TableItemRefSfo : TableItemRefParameterBase, ITableItemRefSfo
     {
         #region fields

@@ -7,22 +7,6 @@ using System.Runtime.InteropServices;
 
 namespace Phx.Components.Data.PatternData.Yarn.Elements
 {
-    /// <summary>Properties of <seealso cref="IYarnTextureData"/></summary>
-    public enum YarnTextureDataProperties
-    {
-        /// <summary><seealso cref="IYarnTextureData.Key"/>.</summary>
-        Key,
-
-        /// <summary><seealso cref="IYarnTextureData.Id"/>.</summary>
-        Id,
-
-        /// <summary><seealso cref="IYarnTextureData.MetaData"/>.</summary>
-        MetaData,
-
-        /// <summary><seealso cref="IYarnTextureData.ElementKind"/>.</summary>
-        ElementKind,
-    }
-
     /// <summary> Collection element change description of <seealso cref="IYarnTextureData.ColorReferences"/>. </summary>
     public enum YarnTextureDataColorReferencesCollectionChangeType
     {

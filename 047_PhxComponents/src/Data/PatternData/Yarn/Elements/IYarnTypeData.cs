@@ -7,40 +7,6 @@ using System.Runtime.InteropServices;
 
 namespace Phx.Components.Data.PatternData.Yarn.Elements
 {
-    /// <summary> Properties of <seealso cref="IYarnTypeData"/>. </summary>
-    public enum YarnTypeDataProperties
-    {
-        /// <summary>
-        /// Tells Changed listeners that the yarn type's Key changed. Changes to Plies arrive
-        /// through PliesCollectionChanged, and changes to the texture-like properties have no value
-        /// in this enum.
-        /// </summary>
-        Key,
-        /// <summary>
-        /// Reported when the yarn type's Id changes. Keep these names the same as in
-        /// YarnBaseElementDataProperties, because handlers may match the enums by name.
-        /// </summary>
-        Id,
-        /// <summary>
-        /// Reported when the yarn type's MetaData instance is exchanged.
-        /// </summary>
-        MetaData,
-        /// <summary>
-        /// Reported for the yarn type's ElementKind.
-        /// </summary>
-        ElementKind,
-    }
-
-    /// <summary> Collection element change description of <seealso cref="IYarnTypeData.Plies"/>.</summary>
-    public enum YarnTypeDataPliesCollectionChangeType
-    {
-        /// <summary> New item was added to the collection. </summary>
-        Added,
-
-        /// <summary> An item was removed from the collection. </summary>
-        Removed
-    }
-
     /// <summary> Describes the information of a yarn type element. </summary>
     [Guid("4F3CB597-7C66-4053-B2C3-687FD0373217")]
     public interface IYarnTypeData : IYarnBaseElementData, IPhxCloneable<IYarnTypeData>

@@ -27,6 +27,8 @@ namespace Phx.Components.Data.PatternData.Yarn.Elements.PlieModels
 		: IDataContractRef,
 			IPhxCloneable<IPlieStartParameterData>
 	{
+		event EventHandler<EventArgs<PlieStartParameterDataProperties>> Changed;
+
 		void CopyTo(IPlieStartParameterData target);
 
 		int Index { get; set; }

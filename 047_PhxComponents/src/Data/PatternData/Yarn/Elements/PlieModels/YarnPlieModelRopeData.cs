@@ -37,6 +37,10 @@ namespace Phx.Components.Data.PatternData.Yarn.Elements.PlieModels
 		: IDataContractRef,
 			IPhxCloneable<IYarnPlieModelRopeData>
 	{
+		event EventHandler<EventArgs<YarnPlieModelRopeDataProperties>> Changed;
+
+		void InitDefaults();
+
 		void CopyTo(IYarnPlieModelRopeData target);
 
 		float FibreThickness { get; set; }

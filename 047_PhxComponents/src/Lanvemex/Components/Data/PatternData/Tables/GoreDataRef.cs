@@ -9,27 +9,6 @@ using Phx.Components.Infrastructure;
 namespace Phx.Components.Data.PatternData.Tables
 {
   #region Interface
-  /// <summary>
-  /// Contract for a gore setting of one table shape line. Callers copy, edit and observe it through
-  /// this without knowing whether it is bare.
-  /// </summary>
-  interface IGoreDataRef
-  {
-    event EventHandler<EventArgs<GoreDataRefProperties>> Changed;
-
-    bool IsBare { get; }
-    void CopyTo(IGoreDataRef target);
-
-    /// <summary>
-    /// Null when the record is bare. Bare records record no undo steps and mark nothing as
-    /// modified.
-    /// </summary>
-    ITableItemRefShapeLine? TableItemShapeLine { get; }
-    bool IsBindOff { get; set; }
-    bool IsAlignNumberOfRows { get; set; } // set true, if full rows alignment is wanted.
-    short NumberOfRowsInGore { get; set; } // after 0 => so many rows in gore - not align
-    short NumberOfRowsAdditional { get; set; } // after 0 => some additional rows +/-
-  }
   #endregion
 
   /// <summary>

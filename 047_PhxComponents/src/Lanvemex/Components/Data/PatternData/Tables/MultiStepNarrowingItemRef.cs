@@ -10,23 +10,6 @@ using Phx.Components.Infrastructure;
 namespace Phx.Components.Data.PatternData.Tables
 {
   #region Interface
-  /// <summary>
-  /// Contract for one entry of a multi-step narrowing. An entry is placed by SteppingRowIndex and
-  /// Index.
-  /// </summary>
-  interface IMultiStepNarrowingItemRef
-  {
-    event EventHandler<EventArgs<MultiStepNarrowingItemRefProperties>> Changed;
-
-    void CopyTo(IMultiStepNarrowingItemRef target);
-
-    short Distance { get; set; }
-    ShapeNarrowingLook ShapeNarrowingLook { get; set; }
-    ShapeOverlapWidthNarrowing ShapeOverlapWidthNarrowing { get; set; }
-    ushort Index { get; set; }
-    ushort SteppingRowIndex { get; set; }
-    MultiStepSide Side { get; set; }
-  }
   #endregion
 
 

@@ -9,26 +9,6 @@ using System.Xml.Linq;
 namespace Phx.Components.Data.PatternData.Tables
 {
     #region Interfaces
-    /// <summary>
-    /// Contract for one row of the function-call table. Each setter records undo data and raises
-    /// change notification, so assigning a value counts as an edit.
-    /// </summary>
-    internal interface ITableItemRefRowSintralFunctionCall : ITableItemRefBase
-    {
-        ushort SortIndex { get; set; }
-        bool IsFirmware { get; set; }
-        DataColor ItemColor { get; set; }
-        bool IsFavorite { get; set; }
-        bool IsOverwritable { get; set; }
-        string Description { get; set; }
-        string Name { get; set; }
-        string MatchingName { get; set; }
-        string InstructionCode { get; set; }
-        string AdditionalInstruction { get; set; }
-        string Repeat { get; set; }
-        SintralExecutionDefinitionType ExecutionDefinition { get; set; }
-        ITableRefRowSintralFunctionCall Table { get; }
-    }
     #endregion Interfaces
 
     #region TableEntry
