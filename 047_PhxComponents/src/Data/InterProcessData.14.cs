@@ -880,12 +880,12 @@ namespace Phx.Components.Data
 		/// Default Value is {X = 200, Y = 200}
 		/// </summary>
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.TableFormBorderColorInitialFloatingPoint"/>.</returns>
-		public Phx.Drawing.Position<double> GetTableFormBorderColorInitialFloatingPoint()
+		public Position<double> GetTableFormBorderColorInitialFloatingPoint()
 		{
 			// The fallback is a new Position of (200, 200), X and Y in the same units the window
 			// uses. A fresh instance is built on each call, so callers never share one default
 			// object.
-			return this.GetValue(InterProcessDataKey.TableFormBorderColorInitialFloatingPoint, useFallbackIfKeyUnknown: false, fallbackValue: new Phx.Drawing.Position<double>(200, 200));
+			return this.GetValue(InterProcessDataKey.TableFormBorderColorInitialFloatingPoint, useFallbackIfKeyUnknown: false, fallbackValue: new Position<double>(200, 200));
 		}
 		/// <summary>
 		/// Initial floating widow point, that is configuration which is meant for testing purposes,
@@ -893,7 +893,7 @@ namespace Phx.Components.Data
 		/// If this value is missing, a value calculated from <c>other variables</c> must be set later on by the <c>owner</c>.
 		/// </summary>
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.TableFormBorderColorInitialFloatingPoint"/>.</returns>
-		public void SetTableFormBorderColorInitialFloatingPoint(Phx.Drawing.Position<double> value)
+		public void SetTableFormBorderColorInitialFloatingPoint(Position<double> value)
 		{
 			SetValue(InterProcessDataKey.TableFormBorderColorInitialFloatingPoint, value, useFallbackIfKeyUnknown: false);
 		}
@@ -907,7 +907,7 @@ namespace Phx.Components.Data
 		{
 			// Must stay equal to the fallback in the getter, (200, 200). Otherwise a reset and a
 			// missing key would place the window differently.
-			SetValue(InterProcessDataKey.TableFormBorderColorInitialFloatingPoint, new Phx.Drawing.Position<double>(200, 200), useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.TableFormBorderColorInitialFloatingPoint, new Position<double>(200, 200), useFallbackIfKeyUnknown: false);
 		}
 
 		/// <summary>
@@ -945,11 +945,11 @@ namespace Phx.Components.Data
 		/// Default Value is {X = 748, Y = 748}
 		/// </summary>
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.TableFormBorderColorInitialSize"/>.</returns>
-		public Phx.Drawing.Position<double> GetTableFormBorderColorInitialSize()
+		public Position<double> GetTableFormBorderColorInitialSize()
 		{
 			// For this size the fallback is (748, 748): X is the width and Y the height, reusing
 			// Position<double> as a size.
-			return this.GetValue(InterProcessDataKey.TableFormBorderColorInitialSize, useFallbackIfKeyUnknown: false, fallbackValue: new Phx.Drawing.Position<double>(748, 748));
+			return this.GetValue(InterProcessDataKey.TableFormBorderColorInitialSize, useFallbackIfKeyUnknown: false, fallbackValue: new Position<double>(748, 748));
 		}
 		/// <summary>
 		/// Initial floating widow size, that is configuration which is meant for testing purposes,
@@ -957,7 +957,7 @@ namespace Phx.Components.Data
 		/// If this value is missing, a value calculated from <c>other variables</c> must be set later on by the <c>owner</c>.
 		/// </summary>
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.TableFormBorderColorInitialSize"/>.</returns>
-		public void SetTableFormBorderColorInitialSize(Phx.Drawing.Position<double> value)
+		public void SetTableFormBorderColorInitialSize(Position<double> value)
 		{
 			SetValue(InterProcessDataKey.TableFormBorderColorInitialSize, value, useFallbackIfKeyUnknown: false);
 		}
@@ -971,7 +971,7 @@ namespace Phx.Components.Data
 		{
 			// Resets to (748, 748), the same size the getter falls back to. Keep both literals in
 			// step when changing the default.
-			SetValue(InterProcessDataKey.TableFormBorderColorInitialSize, new Phx.Drawing.Position<double>(748, 748), useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.TableFormBorderColorInitialSize, new Position<double>(748, 748), useFallbackIfKeyUnknown: false);
 		}
 
 		/// <summary>
@@ -1007,18 +1007,18 @@ namespace Phx.Components.Data
 		/// Default Value is {X = 200, Y = 200}
 		/// </summary>
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.TableFormMarksInitialFloatingPoint"/>.</returns>
-		public Phx.Drawing.Position<double> GetTableFormMarksInitialFloatingPoint()
+		public Position<double> GetTableFormMarksInitialFloatingPoint()
 		{
 			// The fallback point is (200, 200), the same start point as the other floating tool
 			// windows here.
-			return this.GetValue(InterProcessDataKey.TableFormMarksInitialFloatingPoint, useFallbackIfKeyUnknown: false, fallbackValue: new Phx.Drawing.Position<double>(200, 200));
+			return this.GetValue(InterProcessDataKey.TableFormMarksInitialFloatingPoint, useFallbackIfKeyUnknown: false, fallbackValue: new Position<double>(200, 200));
 		}
 		/// <summary>
 		/// Initial floating widow point, that is configuration which is meant for testing purposes,
 		/// used before <see cref="InterProcessDataKey.CanDockToolWindowSettings"/> are loaded.
 		/// </summary>
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.TableFormMarksInitialFloatingPoint"/>.</returns>
-		public void SetTableFormMarksInitialFloatingPoint(Phx.Drawing.Position<double> value)
+		public void SetTableFormMarksInitialFloatingPoint(Position<double> value)
 		{
 			SetValue(InterProcessDataKey.TableFormMarksInitialFloatingPoint, value, useFallbackIfKeyUnknown: false);
 		}
@@ -1030,7 +1030,7 @@ namespace Phx.Components.Data
 		public void ResetToDefaultTableFormMarksInitialFloatingPoint()
 		{
 			// Resets to (200, 200), matching the getter's fallback for this key.
-			SetValue(InterProcessDataKey.TableFormMarksInitialFloatingPoint, new Phx.Drawing.Position<double>(200, 200), useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.TableFormMarksInitialFloatingPoint, new Position<double>(200, 200), useFallbackIfKeyUnknown: false);
 		}
 
 		/// <summary>
@@ -1065,18 +1065,18 @@ namespace Phx.Components.Data
 		/// Default Value is {X = 700, Y = 400}
 		/// </summary>
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.TableFormMarksInitialSize"/>.</returns>
-		public Phx.Drawing.Position<double> GetTableFormMarksInitialSize()
+		public Position<double> GetTableFormMarksInitialSize()
 		{
 			// The fallback size is (700, 400): 700 wide and 400 high, so unlike the other windows
 			// this one is not square.
-			return this.GetValue(InterProcessDataKey.TableFormMarksInitialSize, useFallbackIfKeyUnknown: false, fallbackValue: new Phx.Drawing.Position<double>(700, 400));
+			return this.GetValue(InterProcessDataKey.TableFormMarksInitialSize, useFallbackIfKeyUnknown: false, fallbackValue: new Position<double>(700, 400));
 		}
 		/// <summary>
 		/// Initial floating widow size, that is configuration which is meant for testing purposes,
 		/// used before <see cref="InterProcessDataKey.CanDockToolWindowSettings"/> are loaded.
 		/// </summary>
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.TableFormMarksInitialSize"/>.</returns>
-		public void SetTableFormMarksInitialSize(Phx.Drawing.Position<double> value)
+		public void SetTableFormMarksInitialSize(Position<double> value)
 		{
 			SetValue(InterProcessDataKey.TableFormMarksInitialSize, value, useFallbackIfKeyUnknown: false);
 		}
@@ -1089,7 +1089,7 @@ namespace Phx.Components.Data
 		{
 			// Resets to (700, 400), matching the getter. Swapping the two numbers would give a
 			// tall window instead of a wide one.
-			SetValue(InterProcessDataKey.TableFormMarksInitialSize, new Phx.Drawing.Position<double>(700, 400), useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.TableFormMarksInitialSize, new Position<double>(700, 400), useFallbackIfKeyUnknown: false);
 		}
 
 		/// <summary>
@@ -1124,17 +1124,17 @@ namespace Phx.Components.Data
 		/// Default Value is {X = 200, Y = 200}
 		/// </summary>
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.ToolWindowYarnCarrierInitialFloatingPoint"/>.</returns>
-		public Phx.Drawing.Position<double> GetToolWindowYarnCarrierInitialFloatingPoint()
+		public Position<double> GetToolWindowYarnCarrierInitialFloatingPoint()
 		{
 			// The fallback point is (200, 200), matching the other tool windows.
-			return this.GetValue(InterProcessDataKey.ToolWindowYarnCarrierInitialFloatingPoint, useFallbackIfKeyUnknown: false, fallbackValue: new Phx.Drawing.Position<double>(200, 200));
+			return this.GetValue(InterProcessDataKey.ToolWindowYarnCarrierInitialFloatingPoint, useFallbackIfKeyUnknown: false, fallbackValue: new Position<double>(200, 200));
 		}
 		/// <summary>
 		/// Initial floating widow point, that is configuration which is meant for testing purposes,
 		/// used before <see cref="InterProcessDataKey.CanDockToolWindowSettings"/> are loaded.
 		/// </summary>
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.ToolWindowYarnCarrierInitialFloatingPoint"/>.</returns>
-		public void SetToolWindowYarnCarrierInitialFloatingPoint(Phx.Drawing.Position<double> value)
+		public void SetToolWindowYarnCarrierInitialFloatingPoint(Position<double> value)
 		{
 			SetValue(InterProcessDataKey.ToolWindowYarnCarrierInitialFloatingPoint, value, useFallbackIfKeyUnknown: false);
 		}
@@ -1146,7 +1146,7 @@ namespace Phx.Components.Data
 		public void ResetToDefaultToolWindowYarnCarrierInitialFloatingPoint()
 		{
 			// Resets to (200, 200), matching the getter's fallback.
-			SetValue(InterProcessDataKey.ToolWindowYarnCarrierInitialFloatingPoint, new Phx.Drawing.Position<double>(200, 200), useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.ToolWindowYarnCarrierInitialFloatingPoint, new Position<double>(200, 200), useFallbackIfKeyUnknown: false);
 		}
 
 		/// <summary>
@@ -1181,17 +1181,17 @@ namespace Phx.Components.Data
 		/// Default Value is {X = 1220, Y = 880}
 		/// </summary>
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.ToolWindowYarnCarrierInitialSize"/>.</returns>
-		public Phx.Drawing.Position<double> GetToolWindowYarnCarrierInitialSize()
+		public Position<double> GetToolWindowYarnCarrierInitialSize()
 		{
 			// The fallback size is (1220, 880), the largest default window in this file.
-			return this.GetValue(InterProcessDataKey.ToolWindowYarnCarrierInitialSize, useFallbackIfKeyUnknown: false, fallbackValue: new Phx.Drawing.Position<double>(1220, 880));
+			return this.GetValue(InterProcessDataKey.ToolWindowYarnCarrierInitialSize, useFallbackIfKeyUnknown: false, fallbackValue: new Position<double>(1220, 880));
 		}
 		/// <summary>
 		/// Initial floating widow size, that is configuration which is meant for testing purposes,
 		/// used before <see cref="InterProcessDataKey.CanDockToolWindowSettings"/> are loaded.
 		/// </summary>
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.ToolWindowYarnCarrierInitialSize"/>.</returns>
-		public void SetToolWindowYarnCarrierInitialSize(Phx.Drawing.Position<double> value)
+		public void SetToolWindowYarnCarrierInitialSize(Position<double> value)
 		{
 			SetValue(InterProcessDataKey.ToolWindowYarnCarrierInitialSize, value, useFallbackIfKeyUnknown: false);
 		}
@@ -1203,7 +1203,7 @@ namespace Phx.Components.Data
 		public void ResetToDefaultToolWindowYarnCarrierInitialSize()
 		{
 			// Resets to (1220, 880), matching the getter. Both literals must be changed together.
-			SetValue(InterProcessDataKey.ToolWindowYarnCarrierInitialSize, new Phx.Drawing.Position<double>(1220, 880), useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.ToolWindowYarnCarrierInitialSize, new Position<double>(1220, 880), useFallbackIfKeyUnknown: false);
 		}
 
 		/// <summary>
@@ -1239,11 +1239,11 @@ namespace Phx.Components.Data
 		/// Default Value is {X = 15, Y = 15}
 		/// </summary>
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.SingleShapeShapeTableInitialFloatingPoint"/>.</returns>
-		public Phx.Drawing.Position<double> GetSingleShapeShapeTableInitialFloatingPoint()
+		public Position<double> GetSingleShapeShapeTableInitialFloatingPoint()
 		{
 			// The fallback point is (15, 15), much closer to the origin than the (200, 200) used
 			// by the other windows.
-			return this.GetValue(InterProcessDataKey.SingleShapeShapeTableInitialFloatingPoint, useFallbackIfKeyUnknown: false, fallbackValue: new Phx.Drawing.Position<double>(15, 15));
+			return this.GetValue(InterProcessDataKey.SingleShapeShapeTableInitialFloatingPoint, useFallbackIfKeyUnknown: false, fallbackValue: new Position<double>(15, 15));
 		}
 		/// <summary>
 		/// Initial floating widow point, that is configuration which is meant for testing purposes,
@@ -1251,7 +1251,7 @@ namespace Phx.Components.Data
 		/// If this value is missing, a value calculated from <c>other variables</c> must be set later on by the <c>owner</c>.
 		/// </summary>
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.SingleShapeShapeTableInitialFloatingPoint"/>.</returns>
-		public void SetSingleShapeShapeTableInitialFloatingPoint(Phx.Drawing.Position<double> value)
+		public void SetSingleShapeShapeTableInitialFloatingPoint(Position<double> value)
 		{
 			SetValue(InterProcessDataKey.SingleShapeShapeTableInitialFloatingPoint, value, useFallbackIfKeyUnknown: false);
 		}
@@ -1264,7 +1264,7 @@ namespace Phx.Components.Data
 		public void ResetToDefaultSingleShapeShapeTableInitialFloatingPoint()
 		{
 			// Resets to (15, 15), matching the getter's fallback for this key.
-			SetValue(InterProcessDataKey.SingleShapeShapeTableInitialFloatingPoint, new Phx.Drawing.Position<double>(15, 15), useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.SingleShapeShapeTableInitialFloatingPoint, new Position<double>(15, 15), useFallbackIfKeyUnknown: false);
 		}
 
 		/// <summary>
@@ -1301,10 +1301,10 @@ namespace Phx.Components.Data
 		/// Default Value is {X = 1340, Y = 400}
 		/// </summary>
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.SingleShapeShapeTableInitialSize"/>.</returns>
-		public Phx.Drawing.Position<double> GetSingleShapeShapeTableInitialSize()
+		public Position<double> GetSingleShapeShapeTableInitialSize()
 		{
 			// The fallback size is (1340, 400): a wide, low window.
-			return this.GetValue(InterProcessDataKey.SingleShapeShapeTableInitialSize, useFallbackIfKeyUnknown: false, fallbackValue: new Phx.Drawing.Position<double>(1340, 400));
+			return this.GetValue(InterProcessDataKey.SingleShapeShapeTableInitialSize, useFallbackIfKeyUnknown: false, fallbackValue: new Position<double>(1340, 400));
 		}
 		/// <summary>
 		/// Initial floating widow size, that is configuration which is meant for testing purposes,
@@ -1312,7 +1312,7 @@ namespace Phx.Components.Data
 		/// If this value is missing, a value calculated from <c>other variables</c> must be set later on by the <c>owner</c>.
 		/// </summary>
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.SingleShapeShapeTableInitialSize"/>.</returns>
-		public void SetSingleShapeShapeTableInitialSize(Phx.Drawing.Position<double> value)
+		public void SetSingleShapeShapeTableInitialSize(Position<double> value)
 		{
 			SetValue(InterProcessDataKey.SingleShapeShapeTableInitialSize, value, useFallbackIfKeyUnknown: false);
 		}
@@ -1325,7 +1325,7 @@ namespace Phx.Components.Data
 		public void ResetToDefaultSingleShapeShapeTableInitialSize()
 		{
 			// Resets to (1340, 400), matching the getter.
-			SetValue(InterProcessDataKey.SingleShapeShapeTableInitialSize, new Phx.Drawing.Position<double>(1340, 400), useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.SingleShapeShapeTableInitialSize, new Position<double>(1340, 400), useFallbackIfKeyUnknown: false);
 		}
 
 		/// <summary>

@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.Repository;
-using Phx.Components.Infrastructure.ApplicationSettings;
+using static Phx.Components.Infrastructure.ApplicationSettings;
 
 namespace Phx.Components.Data
 {

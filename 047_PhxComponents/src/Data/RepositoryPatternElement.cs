@@ -16,7 +16,7 @@ namespace Phx.Components.Data
     using Phx.Components.Data.PatternData.Tables;
     using Phx.Components.Data.PatternData.UsedFlags;
     using Phx.Components.Data.Repository;
-    using Phx.Components.Infrastructure.ApplicationSettings;
+    using static Phx.Components.Infrastructure.ApplicationSettings;
     using Phx.Components.Technic;
 
     /// <summary>

@@ -7,7 +7,7 @@ using Phx.Components.Data.PatternData.Yarn;
 using Phx.Components.Data.PatternData.Yarn.Elements;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.ModificationHistory;
-using Phx.Components.Infrastructure.ApplicationSettings;
+using static Phx.Components.Infrastructure.ApplicationSettings;
 using Phx.Components.Data.Repository;
 using Phx.Components.Native;
 

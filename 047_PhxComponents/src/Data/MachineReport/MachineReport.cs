@@ -8,16 +8,16 @@ namespace Phx.Components.Data.MachineReport
 {
     internal class MachineReport : IMachineReport
     {
-        public static Version Version_1_0 = new Version(1, 0);
-        public static Version Version_1_5 = new Version(1, 5);
-        public static Version Version_2_0 = new Version(2, 0);
+        public static System.Version Version_1_0 = new System.Version(1, 0);
+        public static System.Version Version_1_5 = new System.Version(1, 5);
+        public static System.Version Version_2_0 = new System.Version(2, 0);
 
-        public static Version? usedVersion = null;
+        public static System.Version? usedVersion = null;
         /// <summary>
         /// Resolved once, then cached for the process lifetime. A change to CFGX_VER later in the
         /// process has no effect.
         /// </summary>
-        public static Version UsedVersion
+        public static System.Version UsedVersion
         {
             get
             {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Xml.Linq.Extensions;
+using static System.Xml.Linq.Extensions;
 
 using JetBrains.Annotations;
 

@@ -4,7 +4,7 @@ using System.Diagnostics;
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.ColorRanges;
+using static Phx.Components.Data.PatternData.Tables.ColorRanges;
 using Phx.Components.Data.PatternData.KnittingElements;
 
 namespace Phx.Components.Data.PatternData

@@ -10,7 +10,7 @@ using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.ApplicationSettings;
+using static Phx.Components.Infrastructure.ApplicationSettings;
 using static Phx.Components.Data.PatternData.IoStatus;
 using ITaskItemDataBase = Phx.Components.Data.ITaskItemDataBase;
 using ITransactionTask = Phx.Components.Data.ITransactionTask;

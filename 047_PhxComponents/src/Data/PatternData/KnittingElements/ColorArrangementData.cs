@@ -16,7 +16,7 @@ using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
 using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.FileMetaBlock;
+using static Phx.Components.Data.PatternData.FileMetaBlock;
 using Phx.Components.Data.PatternData.ModificationHistory;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;

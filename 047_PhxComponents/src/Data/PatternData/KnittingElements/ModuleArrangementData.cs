@@ -14,7 +14,7 @@ using JetBrains.Annotations;
 
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.FileMetaBlock;
+using static Phx.Components.Data.PatternData.FileMetaBlock;
 using Phx.Components.Data.PatternData.ModificationHistory;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;

@@ -24,7 +24,7 @@ using Phx.Components.Data.PatternData.KnittingElements.PredefinedDistortion;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Infrastructure;
 using Phx.Components.Native;
-using Phx.Components.Data.PatternData.FileMetaBlock;
+using static Phx.Components.Data.PatternData.FileMetaBlock;
 using Phx.Extensions;
 using Phx.Framework;
 using Phx.Translation;

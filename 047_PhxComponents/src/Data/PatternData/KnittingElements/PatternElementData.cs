@@ -25,7 +25,7 @@ using Phx.Components.Infrastructure;
 using Phx.Components.UI;
 using Phx.Components.Native;
 using Phx.Components.Data.PatternData.PatternProject;
-using Phx.Components.Data.PatternData.FileMetaBlock;
+using static Phx.Components.Data.PatternData.FileMetaBlock;
 using Phx.Components.Data.PatternData.KnittingElements.MCJacquard;
 using Phx.Components.Data.PatternData.Yarn;
 using Phx.Extensions;

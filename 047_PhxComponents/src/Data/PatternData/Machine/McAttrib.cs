@@ -21,10 +21,10 @@ internal class McAttrib : IMcAttrib, IDataContract
     /// The database and json versions are only set by the database constructor. An instance built
     /// empty or filled by Load leaves both null.
     /// </summary>
-    private Version _dbVersion;
-    private Version _jsonVersion;
-    public Version DbVersion => _dbVersion;
-    public Version JsonVersion => _jsonVersion;
+    private System.Version _dbVersion;
+    private System.Version _jsonVersion;
+    public System.Version DbVersion => _dbVersion;
+    public System.Version JsonVersion => _jsonVersion;
 
     /// <summary>
     /// Builds every group with its defaults and no database behind it. It is used as the target of

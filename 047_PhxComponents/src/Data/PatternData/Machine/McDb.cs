@@ -260,8 +260,8 @@ namespace Phx.Components.Data.PatternData.Machine
     /// </summary>
     class JsonDalranixMachine
     {
-        public Version JsonVersion { get; protected set; }
-        public Version DatabaseVersion { get; protected set; }
+        public System.Version JsonVersion { get; protected set; }
+        public System.Version DatabaseVersion { get; protected set; }
         public string Created { get; protected set; }
         public string FromDatabase { get; protected set; }
         public JsonBaseData Base { get; protected set; }
@@ -433,7 +433,7 @@ namespace Phx.Components.Data.PatternData.Machine
                                 case "Version":
                                     // System.Version throws on a malformed string, for example
                                     // "1.2.x", and the exception escapes Read.
-                                    this.JsonVersion = new Version(stringValue);
+                                    this.JsonVersion = new System.Version(stringValue);
                                     break;
                                 case "Created":
                                     this.Created = stringValue;
@@ -442,7 +442,7 @@ namespace Phx.Components.Data.PatternData.Machine
                                     this.FromDatabase = stringValue;
                                     break;
                                 case "DbVersion":
-                                    this.DatabaseVersion = new Version(stringValue);
+                                    this.DatabaseVersion = new System.Version(stringValue);
                                     break;
                                 default: // JSON Error
                                     throw new ArgumentException($"JsonTag {currentTag} not valid: Line {reader.LineNumber}");

@@ -11,7 +11,7 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.UsedFlags;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.ApplicationSettings;
+using static Phx.Components.Infrastructure.ApplicationSettings;
 using JetBrains.Annotations;
 
 namespace Phx.Components.Data.PatternData.Pattern

@@ -3,7 +3,7 @@ using System.Globalization;
 using System.Linq;
 
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Components.Data.PatternData.Shape.SingleShapeData;
+using static Phx.Components.Data.PatternData.Shape.SingleShapeData;
 using Phx.Components.UI;
 
 namespace Phx.Components.Data.PatternData.PatternProject;

@@ -6,7 +6,7 @@ using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.Yarn;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.ApplicationSettings;
+using static Phx.Components.Infrastructure.ApplicationSettings;
 using Phx.Extensions;
 using Phx.Extensions.UI;
 using Phx.Translation;

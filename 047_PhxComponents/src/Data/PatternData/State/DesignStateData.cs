@@ -1,7 +1,7 @@
 using JetBrains.Annotations;
 
 using Phx.Components.Data.PatternData.Config;
-using Phx.Components.Data.PatternData.FileReport;
+using static Phx.Components.Data.PatternData.FileReport;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Pattern;

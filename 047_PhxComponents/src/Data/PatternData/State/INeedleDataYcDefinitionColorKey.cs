@@ -1,15 +1,8 @@
 namespace Phx.Components.Data.PatternData.State;
 
-public interface INeedleDataYcDefinitionColorKeyFront: INeedleDataYcDefinitionColorKey
+/// <summary>
+/// Common read access of the front and rear needle data of this kind.
+/// </summary>
+public interface INeedleDataYcDefinitionColorKey : INeedleDataBase<Key16>
 {
-    /// <summary>
-    /// Returns the writable Rw variant for the front side. The rear interface returns its own Rw
-    /// type.
-    /// </summary>
-    INeedleDataYcDefinitionColorKeyFrontRw GetWriteable();
-}
-
-public interface INeedleDataYcDefinitionColorKeyRear: INeedleDataYcDefinitionColorKey
-{
-    INeedleDataYcDefinitionColorKeyRearRw GetWriteable();
 }

@@ -7,7 +7,7 @@ namespace Phx.Components.Data.PatternData.State {
     /// <summary>
     /// Per-needle X offset row of ushort values, one entry per needle.
     /// </summary>
-    internal sealed class NeedleDataCaOffsetX : NeedleDataBase<ushort>, INeedleDataCaOffsetXRw {
+    internal sealed class NeedleDataCaOffsetX : NeedleDataBase<ushort>, INeedleDataCaOffsetXRw, INeedleDataCaOffsetX {
         /// <summary>
         /// The count-and-value constructor ignores the passed default and uses 65535 as both
         /// default and out-of-range value, so IsEmptyAt treats 65535 as empty.

@@ -7,7 +7,7 @@ namespace Phx.Components.Data.PatternData.State {
     /// <summary>
     /// Per-needle Y offset row of ushort values, one entry per needle.
     /// </summary>
-    internal sealed class NeedleDataCaOffsetY : NeedleDataBase<ushort>, INeedleDataCaOffsetYRw {
+    internal sealed class NeedleDataCaOffsetY : NeedleDataBase<ushort>, INeedleDataCaOffsetYRw, INeedleDataCaOffsetY {
         /// <summary>
         /// The count-and-value constructor ignores the passed default and uses 65535 as both
         /// default and out-of-range value, so IsEmptyAt treats 65535 as empty.

@@ -7,7 +7,7 @@ namespace Phx.Components.Data.PatternData.State {
     /// <summary>
     /// Per-needle byte flag row; the default passed in is kept as is.
     /// </summary>
-    internal sealed class NeedleDataChangedFlag : NeedleDataBase<byte>, INeedleDataChangedFlagRw {
+    internal sealed class NeedleDataChangedFlag : NeedleDataBase<byte>, INeedleDataChangedFlagRw, INeedleDataChangedFlag {
         public NeedleDataChangedFlag(int count, byte value, byte defaultValue) : base(count, value, defaultValue) {
 
         }

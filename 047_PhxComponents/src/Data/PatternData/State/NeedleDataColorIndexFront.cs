@@ -7,7 +7,7 @@ namespace Phx.Components.Data.PatternData.State {
     /// <summary>
     /// Per-needle front colour keys; equality in this class compares only the Key member.
     /// </summary>
-    internal sealed class NeedleDataColorIndexFront : NeedleDataBase<Key16>, INeedleDataColorIndexFrontRw {
+    internal sealed class NeedleDataColorIndexFront : NeedleDataBase<Key16>, INeedleDataColorIndexFrontRw, INeedleDataColorIndexFront {
         public NeedleDataColorIndexFront(int count, Key16 value, Key16 defaultValue) : base(count, value, defaultValue) {
         }
 

@@ -9,7 +9,7 @@ namespace Phx.Components.Data.PatternData.State {
     /// Per-needle rear colour keys; both constructors set IsNeedleBedRear, so every instance is
     /// marked as rear bed.
     /// </summary>
-    internal sealed class NeedleDataColorIndexRear : NeedleDataBase<Key16>, INeedleDataColorIndexRearRw {
+    internal sealed class NeedleDataColorIndexRear : NeedleDataBase<Key16>, INeedleDataColorIndexRearRw, INeedleDataColorIndexRear {
         public NeedleDataColorIndexRear(int count, Key16 value, Key16 defaultValue) : base(count, value, defaultValue) {
             IsNeedleBedRear= true;
         }

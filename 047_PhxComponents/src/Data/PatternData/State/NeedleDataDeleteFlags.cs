@@ -7,7 +7,7 @@ namespace Phx.Components.Data.PatternData.State {
     /// <summary>
     /// Per-needle delete flags, compared by value against the default.
     /// </summary>
-    internal sealed class NeedleDataDeleteFlags : NeedleDataBase<DeleteFlags>, INeedleDataDeleteFlagsRw {
+    internal sealed class NeedleDataDeleteFlags : NeedleDataBase<DeleteFlags>, INeedleDataDeleteFlagsRw, INeedleDataDeleteFlags {
         public NeedleDataDeleteFlags(int count, DeleteFlags value, DeleteFlags defaultValue) :
             base(count, value, defaultValue) {
         }

@@ -6,7 +6,7 @@ namespace Phx.Components.Data.PatternData.State {
     /// <summary>
     /// Per-needle int row of design visual row values.
     /// </summary>
-    internal sealed class NeedleDataDesignVisualRow : NeedleDataBase<int>, INeedleDataDesignVisualRowRw {
+    internal sealed class NeedleDataDesignVisualRow : NeedleDataBase<int>, INeedleDataDesignVisualRowRw, INeedleDataDesignVisualRow {
         public NeedleDataDesignVisualRow(int count, int value, int defaultValue) : base(count, value, defaultValue) {
         }
         public NeedleDataDesignVisualRow(int[] data, int defaultValue) : base(data, defaultValue) {

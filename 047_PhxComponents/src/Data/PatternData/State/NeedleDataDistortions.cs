@@ -6,7 +6,7 @@ namespace Phx.Components.Data.PatternData.State {
     /// <summary>
     /// Per-needle distortion values stored as uint.
     /// </summary>
-    internal sealed class NeedleDataDistortions : NeedleDataBase<uint>, INeedleDataDistortionsRw {
+    internal sealed class NeedleDataDistortions : NeedleDataBase<uint>, INeedleDataDistortionsRw, INeedleDataDistortions {
         public NeedleDataDistortions(int count, uint value, uint defaultValue) : base(count, value, defaultValue) {
         }
 

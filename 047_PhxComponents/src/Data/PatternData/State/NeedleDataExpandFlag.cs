@@ -7,7 +7,7 @@ namespace Phx.Components.Data.PatternData.State {
     /// <summary>
     /// Per-needle expand flags, compared by value against the default.
     /// </summary>
-    internal sealed class NeedleDataExpandFlag : NeedleDataBase<ExpandFlags>, INeedleDataExpandFlagRw {
+    internal sealed class NeedleDataExpandFlag : NeedleDataBase<ExpandFlags>, INeedleDataExpandFlagRw, INeedleDataExpandFlag {
         public NeedleDataExpandFlag(int count, ExpandFlags value, ExpandFlags defaultValue) :
             base(count, value, defaultValue) {
         }

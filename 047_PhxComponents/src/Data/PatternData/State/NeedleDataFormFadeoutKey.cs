@@ -6,7 +6,7 @@ namespace Phx.Components.Data.PatternData.State {
     /// <summary>
     /// Per-needle form fadeout keys; no occurrence set can be passed in here.
     /// </summary>
-    internal sealed class NeedleDataFormFadeoutKey : NeedleDataBase<Key16>, INeedleDataFormFadeoutKeyRw {
+    internal sealed class NeedleDataFormFadeoutKey : NeedleDataBase<Key16>, INeedleDataFormFadeoutKeyRw, INeedleDataFormFadeoutKey {
         public NeedleDataFormFadeoutKey(int count, Key16 value, Key16 defaultValue) : base(count, value, defaultValue) {
         }
 

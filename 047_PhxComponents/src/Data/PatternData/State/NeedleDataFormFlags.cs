@@ -7,7 +7,7 @@ namespace Phx.Components.Data.PatternData.State {
     /// Per-needle form flags with bit helpers. Callers should edit through GetWriteable, because
     /// these helpers write to data directly.
     /// </summary>
-    internal sealed class NeedleDataFormFlags : NeedleDataBase<FormFlags>, INeedleDataFormFlagsRw {
+    internal sealed class NeedleDataFormFlags : NeedleDataBase<FormFlags>, INeedleDataFormFlagsRw, INeedleDataFormFlags {
         public NeedleDataFormFlags(int count, FormFlags value, FormFlags defaultValue) :
             base(count, value, defaultValue) {
         }

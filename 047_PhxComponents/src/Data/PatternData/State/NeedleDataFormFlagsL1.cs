@@ -5,7 +5,7 @@ using Phx.Components.Data.PatternData;
 namespace Phx.Components.Data.PatternData.State;
 
 /// <summary>The <see cref="INeedleDataFormFlagsL1"/> implementation.</summary>
-internal sealed class NeedleDataFormFlagsL1 : NeedleDataBase<FormFlags>, INeedleDataFormFlagsL1
+internal sealed class NeedleDataFormFlagsL1 : NeedleDataBase<FormFlags>, INeedleDataFormFlagsL1, INeedleDataFormFlagsL1Rw
 {
     #region - - - - - - Constructor(s) - - - - - -
 

@@ -7,7 +7,7 @@ namespace Phx.Components.Data.PatternData.State {
     /// <summary>
     /// Per-needle form border colour keys; equality here compares only Key.
     /// </summary>
-    internal sealed class NeedleDataFormFormBorderColorKey : NeedleDataBase<Key16>, INeedleDataFormBorderColorKeyRw {
+    internal sealed class NeedleDataFormFormBorderColorKey : NeedleDataBase<Key16>, INeedleDataFormBorderColorKeyRw, INeedleDataFormBorderColorKey {
         public NeedleDataFormFormBorderColorKey(int count, Key16 value, Key16 defaultValue) : base(count, value, defaultValue) {
         }
 

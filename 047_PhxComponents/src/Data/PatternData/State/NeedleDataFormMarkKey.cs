@@ -6,7 +6,7 @@ using Phx.Components.Data;
 namespace Phx.Components.Data.PatternData.State;
 
 /// <summary>The <see cref="INeedleDataFormMarkKey"/> implementation.</summary>
-internal sealed class NeedleDataFormMarkKey : NeedleDataBase<Key16>, INeedleDataFormMarkKey
+internal sealed class NeedleDataFormMarkKey : NeedleDataBase<Key16>, INeedleDataFormMarkKey, INeedleDataFormMarkKeyRw
 {
     #region - - - - - - Constructor(s) - - - - - -
 

@@ -6,7 +6,7 @@ using Phx.Components.Data;
 namespace Phx.Components.Data.PatternData.State;
 
 /// <summary>The <see cref="INeedleDataFormModuleKey"/> implementation.</summary>
-internal sealed class NeedleDataFormModuleKey : NeedleDataBase<KeKey16>, INeedleDataFormModuleKey
+internal sealed class NeedleDataFormModuleKey : NeedleDataBase<KeKey16>, INeedleDataFormModuleKey, INeedleDataFormModuleKeyRw
 {
     #region - - - - - - Constructor(s) - - - - - -
 

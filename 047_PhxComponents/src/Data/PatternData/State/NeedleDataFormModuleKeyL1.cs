@@ -6,7 +6,7 @@ using Phx.Components.Data;
 namespace Phx.Components.Data.PatternData.State;
 
 /// <summary>The <see cref="INeedleDataFormModuleKeyL1"/> implementation.</summary>
-internal sealed class NeedleDataFormModuleKeyL1 : NeedleDataBase<KeKey16>, INeedleDataFormModuleKeyL1
+internal sealed class NeedleDataFormModuleKeyL1 : NeedleDataBase<KeKey16>, INeedleDataFormModuleKeyL1, INeedleDataFormModuleKeyL1Rw
 {
     #region - - - - - - Constructor(s) - - - - - -
 

@@ -6,7 +6,7 @@ namespace Phx.Components.Data.PatternData.State;
 
 /// <summary>The <see cref="INeedleDataFormPieceSeparation"/> implementation.</summary>
 internal sealed class NeedleDataFormPieceSeparation : NeedleDataBase<FormPieceSeparationFlags>,
-    INeedleDataFormPieceSeparation
+    INeedleDataFormPieceSeparation, INeedleDataFormPieceSeparationRw
 {
     #region - - - - - - Constructor(s) - - - - - -
 

@@ -5,7 +5,7 @@ using Phx.Components.Data;
 namespace Phx.Components.Data.PatternData.State;
 
 /// <summary>The <see cref="INeedleDataFormReferenceKey"/> implementation.</summary>
-internal sealed class NeedleDataFormReferenceReferenceKey : NeedleDataBase<FKey32>, INeedleDataFormReferenceKey
+internal sealed class NeedleDataFormReferenceReferenceKey : NeedleDataBase<FKey32>, INeedleDataFormReferenceKey, INeedleDataFormReferenceKeyRw
 {
     #region - - - - - - Constructor(s) - - - - - -
 

@@ -6,7 +6,7 @@ using Phx.Components.Data;
 namespace Phx.Components.Data.PatternData.State;
 
 /// <summary>The <see cref="INeedleDataJacquardKey"/> implementation.</summary>
-internal sealed class NeedleDataJacquardKey : NeedleDataBase<JKey16>, INeedleDataJacquardKey
+internal sealed class NeedleDataJacquardKey : NeedleDataBase<JKey16>, INeedleDataJacquardKey, INeedleDataJacquardKeyRw
 {
     #region - - - - - - Constructor(s) - - - - - -
 

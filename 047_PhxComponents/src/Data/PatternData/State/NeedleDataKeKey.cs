@@ -8,7 +8,7 @@ namespace Phx.Components.Data.PatternData.State
     /// Per-needle buffer of KeKey16 values. Matching and the default test compare only the Key
     /// field, so two values with the same Key count as equal here.
     /// </summary>
-    internal sealed class NeedleDataKeKey : NeedleDataBase<KeKey16>, INeedleDataKeKey
+    internal sealed class NeedleDataKeKey : NeedleDataBase<KeKey16>, INeedleDataKeKey, INeedleDataKeKeyRw
     {
         public NeedleDataKeKey(int count, KeKey16 value, KeKey16 defaultValue)
             : base(count, value, defaultValue)

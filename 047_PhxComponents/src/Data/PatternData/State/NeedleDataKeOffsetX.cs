@@ -7,7 +7,7 @@ namespace Phx.Components.Data.PatternData.State
     /// Per-needle X offsets stored as ushort. 65535 acts as the default and out-of-range value in
     /// the count constructor.
     /// </summary>
-    internal sealed class NeedleDataKeOffsetX : NeedleDataBase<ushort>, INeedleDataKeOffsetX
+    internal sealed class NeedleDataKeOffsetX : NeedleDataBase<ushort>, INeedleDataKeOffsetX, INeedleDataKeOffsetXRw
     {
         /// <summary>
         /// The defaultValue argument is overwritten with 65535 after the base call. The fill value

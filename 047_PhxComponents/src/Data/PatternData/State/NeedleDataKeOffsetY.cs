@@ -7,7 +7,7 @@ namespace Phx.Components.Data.PatternData.State
     /// Per-needle Y offsets. The rules match the X buffer: 65535 is the default and out-of-range
     /// value in the count constructor.
     /// </summary>
-    internal sealed class NeedleDataKeOffsetY : NeedleDataBase<ushort>, INeedleDataKeOffsetY
+    internal sealed class NeedleDataKeOffsetY : NeedleDataBase<ushort>, INeedleDataKeOffsetY, INeedleDataKeOffsetYRw
     {
         /// <summary>
         /// The defaultValue argument is replaced by 65535 after construction. Only the value

@@ -8,7 +8,7 @@ namespace Phx.Components.Data.PatternData.State
     /// Front-bed needle actions. Reads outside the buffer yield MoeFlakeCasette rather than the
     /// default.
     /// </summary>
-    internal sealed class NeedleDataNeedleActionFront : NeedleDataBase<NeedleActionId>, INeedleDataNeedleActionFront
+    internal sealed class NeedleDataNeedleActionFront : NeedleDataBase<NeedleActionId>, INeedleDataNeedleActionFront, INeedleDataNeedleActionFrontRw
     {
         public NeedleDataNeedleActionFront(int count, NeedleActionId value, NeedleActionId defaultValue)
             : base(count, value, defaultValue)

@@ -8,7 +8,7 @@ namespace Phx.Components.Data.PatternData.State
     /// Rear-bed needle actions. They are flagged as rear bed and read MoeFlakeCasette outside the
     /// buffer.
     /// </summary>
-    internal sealed class NeedleDataNeedleActionRear : NeedleDataBase<NeedleActionId>, INeedleDataNeedleActionRear
+    internal sealed class NeedleDataNeedleActionRear : NeedleDataBase<NeedleActionId>, INeedleDataNeedleActionRear, INeedleDataNeedleActionRearRw
     {
         public NeedleDataNeedleActionRear(int count, NeedleActionId value, NeedleActionId defaultValue)
             : base(count, value, defaultValue)

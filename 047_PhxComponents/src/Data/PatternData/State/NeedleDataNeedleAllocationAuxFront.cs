@@ -7,7 +7,7 @@ namespace Phx.Components.Data.PatternData.State
     /// Auxiliary front-bed needle allocations. No out-of-range value is set here, so the base class
     /// value applies.
     /// </summary>
-    internal sealed class NeedleDataNeedleAllocationAuxFront : NeedleDataBase<NeedleAllocationId>, INeedleDataNeedleAllocationAuxFront
+    internal sealed class NeedleDataNeedleAllocationAuxFront : NeedleDataBase<NeedleAllocationId>, INeedleDataNeedleAllocationAuxFront, INeedleDataNeedleAllocationAuxFrontRw
     {
         public NeedleDataNeedleAllocationAuxFront(int count, NeedleAllocationId value, NeedleAllocationId defaultValue)
             : base(count, value, defaultValue)

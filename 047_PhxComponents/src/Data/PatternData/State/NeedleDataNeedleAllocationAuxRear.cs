@@ -7,7 +7,7 @@ namespace Phx.Components.Data.PatternData.State
     /// Auxiliary rear-bed needle allocations. Only the rear flag distinguishes this type from the
     /// front variant.
     /// </summary>
-    internal sealed class NeedleDataNeedleAllocationAuxRear : NeedleDataBase<NeedleAllocationId>, INeedleDataNeedleAllocationAuxRear
+    internal sealed class NeedleDataNeedleAllocationAuxRear : NeedleDataBase<NeedleAllocationId>, INeedleDataNeedleAllocationAuxRear, INeedleDataNeedleAllocationAuxRearRw
     {
         public NeedleDataNeedleAllocationAuxRear(int count, NeedleAllocationId value, NeedleAllocationId defaultValue)
             : base(count, value, defaultValue)

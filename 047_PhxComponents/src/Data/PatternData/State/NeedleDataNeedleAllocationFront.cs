@@ -6,7 +6,7 @@ namespace Phx.Components.Data.PatternData.State
     /// <summary>
     /// Main front-bed needle allocations. The out-of-range value is left to the base class.
     /// </summary>
-    internal sealed class NeedleDataNeedleAllocationFront : NeedleDataBase<NeedleAllocationId>, INeedleDataNeedleAllocationFront
+    internal sealed class NeedleDataNeedleAllocationFront : NeedleDataBase<NeedleAllocationId>, INeedleDataNeedleAllocationFront, INeedleDataNeedleAllocationFrontRw
     {
         public NeedleDataNeedleAllocationFront(int count, NeedleAllocationId value, NeedleAllocationId defaultValue)
             : base(count, value, defaultValue)

@@ -6,7 +6,7 @@ namespace Phx.Components.Data.PatternData.State
     /// <summary>
     /// Main rear-bed needle allocations, marked as rear bed in every constructor.
     /// </summary>
-    internal sealed class NeedleDataNeedleAllocationRear : NeedleDataBase<NeedleAllocationId>, INeedleDataNeedleAllocationRear
+    internal sealed class NeedleDataNeedleAllocationRear : NeedleDataBase<NeedleAllocationId>, INeedleDataNeedleAllocationRear, INeedleDataNeedleAllocationRearRw
     {
         public NeedleDataNeedleAllocationRear(int count, NeedleAllocationId value, NeedleAllocationId defaultValue)
             : base(count, value, defaultValue)

@@ -6,7 +6,7 @@ namespace Phx.Components.Data.PatternData.State
     /// <summary>
     /// Per-needle protection flags held as single bytes.
     /// </summary>
-    internal sealed class NeedleDataProtectionFlag : NeedleDataBase<byte>, INeedleDataProtectionFlag
+    internal sealed class NeedleDataProtectionFlag : NeedleDataBase<byte>, INeedleDataProtectionFlag, INeedleDataProtectionFlagRw
     {
         public NeedleDataProtectionFlag(int count, byte value, byte defaultValue)
             : base(count, value, defaultValue)

@@ -7,7 +7,7 @@ namespace Phx.Components.Data.PatternData.State
     /// <summary>
     /// Per-needle range marks. None is the default and out-of-range value in the count constructor.
     /// </summary>
-    internal sealed class NeedleDataRangeMarks : NeedleDataBase<NeedleRangeMark>, INeedleDataRangeMarks
+    internal sealed class NeedleDataRangeMarks : NeedleDataBase<NeedleRangeMark>, INeedleDataRangeMarks, INeedleDataRangeMarksRw
     {
         /// <summary>
         /// The defaultValue argument is replaced with None after the base call. Only the value

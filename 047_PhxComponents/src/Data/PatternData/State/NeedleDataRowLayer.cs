@@ -6,7 +6,7 @@ namespace Phx.Components.Data.PatternData.State
     /// <summary>
     /// Per-needle row layers of type KwLayer.
     /// </summary>
-    internal sealed class NeedleDataRowLayer : NeedleDataBase<KwLayer>, INeedleDataRowLayer
+    internal sealed class NeedleDataRowLayer : NeedleDataBase<KwLayer>, INeedleDataRowLayer, INeedleDataRowLayerRw
     {
         public NeedleDataRowLayer(int count, KwLayer value, KwLayer defaultValue)
             : base(count, value, defaultValue)

@@ -7,7 +7,7 @@ namespace Phx.Components.Data.PatternData.State
     /// <summary>
     /// Selection Stückliste.
     /// </summary>
-    internal sealed class NeedleDataSelection : NeedleDataBase<SelectionKind>, INeedleDataSelection
+    internal sealed class NeedleDataSelection : NeedleDataBase<SelectionKind>, INeedleDataSelection, INeedleDataSelectionRw
     {
         #region Constructor
 

@@ -7,7 +7,7 @@ namespace Phx.Components.Data.PatternData.State
     /// <summary>
     /// Selektiert NSSuche Hit Stückliste.
     /// </summary>
-    internal sealed class NeedleDataSelectionSearchHit : NeedleDataBase<SelectionKind>, INeedleDataSelectionSearchHit
+    internal sealed class NeedleDataSelectionSearchHit : NeedleDataBase<SelectionKind>, INeedleDataSelectionSearchHit, INeedleDataSelectionSearchHitRw
     {
         #region Constructor
 

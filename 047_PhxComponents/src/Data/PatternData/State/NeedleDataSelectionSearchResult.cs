@@ -7,7 +7,7 @@ namespace Phx.Components.Data.PatternData.State
     /// <summary>
     /// Selektiert NSSuche Result Stückliste.
     /// </summary>
-    internal sealed class NeedleDataSelectionSearchResult : NeedleDataBase<SelectionKind>, INeedleDataSelectionSearchResult
+    internal sealed class NeedleDataSelectionSearchResult : NeedleDataBase<SelectionKind>, INeedleDataSelectionSearchResult, INeedleDataSelectionSearchResultRw
     {
         #region Constructor
 

@@ -8,7 +8,7 @@ namespace Phx.Components.Data.PatternData.State
     /// <summary>
     /// Line Definition key bottom Stücklist.
     /// </summary>
-    internal sealed class NeedleDataShapeLineKeyBottom : NeedleDataBase<Key16>, INeedleDataShapeLineKeyBottom
+    internal sealed class NeedleDataShapeLineKeyBottom : NeedleDataBase<Key16>, INeedleDataShapeLineKeyBottom, INeedleDataShapeLineKeyBottomRw
     {
         #region Constructor
 

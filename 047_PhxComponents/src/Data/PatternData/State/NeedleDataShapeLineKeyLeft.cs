@@ -8,7 +8,7 @@ namespace Phx.Components.Data.PatternData.State
     /// <summary>
     /// Line Definition key Left Stücklist.
     /// </summary>
-    internal sealed class NeedleDataShapeLineKeyLeft : NeedleDataBase<Key16>, INeedleDataShapeLineKeyLeft
+    internal sealed class NeedleDataShapeLineKeyLeft : NeedleDataBase<Key16>, INeedleDataShapeLineKeyLeft, INeedleDataShapeLineKeyLeftRw
     {
         #region Constructor
 

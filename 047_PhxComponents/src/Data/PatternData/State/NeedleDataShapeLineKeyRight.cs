@@ -8,7 +8,7 @@ namespace Phx.Components.Data.PatternData.State
     /// <summary>
     /// Line Definition key Right Stücklist.
     /// </summary>
-    internal sealed class NeedleDataShapeLineKeyRight : NeedleDataBase<Key16>, INeedleDataShapeLineKeyRight
+    internal sealed class NeedleDataShapeLineKeyRight : NeedleDataBase<Key16>, INeedleDataShapeLineKeyRight, INeedleDataShapeLineKeyRightRw
     {
         #region Constructor
 

@@ -8,7 +8,7 @@ namespace Phx.Components.Data.PatternData.State
     /// <summary>
     /// Line Definition key top Stücklist.
     /// </summary>
-    internal sealed class NeedleDataShapeLineKeyTop : NeedleDataBase<Key16>, INeedleDataShapeLineKeyTop
+    internal sealed class NeedleDataShapeLineKeyTop : NeedleDataBase<Key16>, INeedleDataShapeLineKeyTop, INeedleDataShapeLineKeyTopRw
     {
         #region Constructor
 

@@ -7,7 +7,7 @@ namespace Phx.Components.Data.PatternData.State
     /// <summary>
     /// Source Needle Stückliste.
     /// </summary>
-    internal sealed class NeedleDataSourceNeedle : NeedleDataBase<UInt16>, INeedleDataSourceNeedle
+    internal sealed class NeedleDataSourceNeedle : NeedleDataBase<UInt16>, INeedleDataSourceNeedle, INeedleDataSourceNeedleRw
     {
         #region Constructor
 

@@ -7,7 +7,7 @@ namespace Phx.Components.Data.PatternData.State
     /// <summary>
     /// Source Row Stückliste.
     /// </summary>
-    internal sealed class NeedleDataSourceRow : NeedleDataBase<UInt32>, INeedleDataSourceRow
+    internal sealed class NeedleDataSourceRow : NeedleDataBase<UInt32>, INeedleDataSourceRow, INeedleDataSourceRowRw
     {
         #region Constructor
 

@@ -9,7 +9,7 @@ namespace Phx.Components.Data.PatternData.State
     /// <summary>
     /// StitchLengthIndex Stückliste.
     /// </summary>
-    internal sealed class NeedleDataStitchLengthIndexFront : NeedleDataBase<Key16>, INeedleDataStitchLengthIndexFront
+    internal sealed class NeedleDataStitchLengthIndexFront : NeedleDataBase<Key16>, INeedleDataStitchLengthIndexFront, INeedleDataStitchLengthIndexFrontRw
     {
         #region Constructor
 

@@ -9,7 +9,7 @@ namespace Phx.Components.Data.PatternData.State
     /// <summary>
     /// StitchLengthIndex Stückliste.
     /// </summary>
-    internal sealed class NeedleDataStitchLengthIndexRear : NeedleDataBase<Key16>, INeedleDataStitchLengthIndexRear
+    internal sealed class NeedleDataStitchLengthIndexRear : NeedleDataBase<Key16>, INeedleDataStitchLengthIndexRear, INeedleDataStitchLengthIndexRearRw
     {
         #region Constructor
 

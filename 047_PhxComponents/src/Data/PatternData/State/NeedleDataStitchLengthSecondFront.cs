@@ -8,7 +8,7 @@ namespace Phx.Components.Data.PatternData.State
     /// <summary>
     /// StitchLengthSecond Stückliste.
     /// </summary>
-    internal sealed class NeedleDataStitchLengthSecondFront : NeedleDataBase<StitchLengthSecondKind>, INeedleDataStitchLengthSecondFront
+    internal sealed class NeedleDataStitchLengthSecondFront : NeedleDataBase<StitchLengthSecondKind>, INeedleDataStitchLengthSecondFront, INeedleDataStitchLengthSecondFrontRw
     {
         #region Constructor
 

@@ -8,7 +8,7 @@ namespace Phx.Components.Data.PatternData.State
     /// <summary>
     /// StitchLengthSecond Stückliste.
     /// </summary>
-    internal sealed class NeedleDataStitchLengthSecondRear : NeedleDataBase<StitchLengthSecondKind>, INeedleDataStitchLengthSecondRear
+    internal sealed class NeedleDataStitchLengthSecondRear : NeedleDataBase<StitchLengthSecondKind>, INeedleDataStitchLengthSecondRear, INeedleDataStitchLengthSecondRearRw
     {
         #region Constructor
 

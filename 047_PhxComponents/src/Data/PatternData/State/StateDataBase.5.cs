@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 using System.Xml.Linq;
-using Phx.Components.Data.PatternData.FileReport;
+using static Phx.Components.Data.PatternData.FileReport;
 using Phx.Components.Data.PatternData.Tables;
 
 namespace Phx.Components.Data.PatternData.State;

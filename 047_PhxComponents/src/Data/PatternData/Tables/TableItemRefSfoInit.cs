@@ -1,7 +1,7 @@
 using Phx.Components.Data.PatternData.Messages;
 using System;
 using System.Collections.Generic;
-using Phx.Components.Data.PatternData.FileReport;
+using static Phx.Components.Data.PatternData.FileReport;
 using JetBrains.Annotations;
 using System.Linq;
 using Phx.Components.Data.PatternData.Pattern;

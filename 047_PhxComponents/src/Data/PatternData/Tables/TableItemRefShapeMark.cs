@@ -8,7 +8,7 @@ namespace Phx.Components.Data.PatternData.Tables
 	using System.Linq;
 	using System.Xml.Linq;
 	using Phx.Components.Data.PatternData;
-	using Phx.Components.Data.PatternData.FileReport;
+	using static Phx.Components.Data.PatternData.FileReport;
 	using Phx.Components.Data.PatternData.KnittingElements;
 	using Phx.Components.Data.PatternData.Shape;
 	using Phx.Components.Infrastructure;

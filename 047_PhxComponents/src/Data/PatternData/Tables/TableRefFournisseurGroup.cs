@@ -1,7 +1,7 @@
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Components.Data.PatternData.FileReport;
+using static Phx.Components.Data.PatternData.FileReport;
 using System;
 
 namespace Phx.Components.Data.PatternData.Tables

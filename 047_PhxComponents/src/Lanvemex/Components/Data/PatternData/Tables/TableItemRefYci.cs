@@ -14,7 +14,7 @@ using Phx.Components.Data.PatternData.Tables.TableExtensions;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Messages;
-using Phx.Components.Data.PatternData.FileReport;
+using static Phx.Components.Data.PatternData.FileReport;
 using Phx.Components.Infrastructure;
 using Phx.Translation;
 
