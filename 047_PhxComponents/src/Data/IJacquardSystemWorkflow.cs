@@ -72,7 +72,7 @@ public interface IJacquardSystemWorkflow
     ///     Gets the base positions for all other colors to be placed for the left hand side of the jacquard
     /// </summary>
     [NotNull]
-    (ushort Right, ushort Left)[] BasePositionsLeft
+    (ushort BrCarriageIndex, ushort BasePosition)[] BasePositionsLeft
     {
         // Each tuple holds Right first and Left second. Keep that order when filling or reading
         // the array, or the two positions swap.
@@ -83,7 +83,7 @@ public interface IJacquardSystemWorkflow
     ///     Gets the base positions for all other colors to be placed for the right hand side of the jacquard
     /// </summary>
     [NotNull]
-    (ushort Right, ushort Left)[] BasePositionsRight
+    (ushort BrCarriageIndex, ushort BasePosition)[] BasePositionsRight
     {
         // Uses the same (Right, Left) order as BasePositionsLeft.
         get;
@@ -95,7 +95,7 @@ public interface IJacquardSystemWorkflow
     ///     carrier is existing & the first actual knit row count is (1), that means array based you have to use (AccRow-1)
     /// </summary>
     [NotNull]
-    public (CarriageDirectionForJacquardRow carriageDirection, ushort YcOne, ushort YcTwo)[] Workflow
+    public (CarriageDirectionForJacquardRow carriageDirection, ushort ingSystemIndex, ushort basePosition)[] Workflow
     {
         // Rows are 1-based because of the initial hardware positioning pass, so knitting row n is
         // at index n - 1. Row 1 reads Workflow[0], and row 0 has no entry. The tuple fields here
@@ -109,6 +109,6 @@ public interface IJacquardSystemWorkflow
     /// </summary>
     /// <returns> A value tuple containing information </returns>
     [NotNull]
-    public (CarriageDirectionForJacquardRow CarriageDirection, ushort YcOneposition, ushort YcTwoposition)
+    public (CarriageDirectionForJacquardRow carriageDirection, ushort ingSystemIndex, ushort basePosition)
         GetInfoForPatternAndKnittingRow(int patternRow, int KnittingRow);
 }

@@ -40,7 +40,7 @@ public interface IStateFilter
     /// <summary>
     /// Gets the filter information of the complete rows and columns. Null if the row/column filter isn't used.
     /// </summary>
-    (ushort firstIdx, ushort lastIdx)[,] TransformFilterInfo { [DebuggerHidden] get; }
+    (ushort targetRow, ushort targetColumn)[,] TransformFilterInfo { [DebuggerHidden] get; }
 
 
     /// <summary>
@@ -59,7 +59,7 @@ public interface IStateFilter
     /// </summary>
     /// <param name="virtualColumnIndex">Index of the virtual column.</param>
     /// <param name="virtualRowIndex">Index of the virtual row.</param>
-    (int columnIndex, int rowIndex) GetStatePositionFromVirtualPosition(int virtualColumnIndex, int virtualRowIndex);
+    (int columnIndexOfState, int rowIndexOfState) GetStatePositionFromVirtualPosition(int virtualColumnIndex, int virtualRowIndex);
 
     /// <summary>
     /// Gets the index of the row of state.
@@ -78,7 +78,7 @@ public interface IStateFilter
     /// </summary>
     /// <param name="columnIndexOfState">Index of the column of state.</param>
     /// <param name="rowIndexOfState">Index of the row of state.</param>
-    (int columnIndex, int rowIndex) GetVirtualPositionFromStatePosition(int columnIndexOfState, int rowIndexOfState);
+    (int virtualColumnIndex, int virtualRowIndex) GetVirtualPositionFromStatePosition(int columnIndexOfState, int rowIndexOfState);
 
     /// <summary>
     /// Gets the index of the virtual row.
@@ -101,7 +101,7 @@ public interface IStateFilter
     /// <summary>
     /// Gets all filtered rows and columns.
     /// </summary>
-    (IReadOnlyList<IRowData> filteredRows, IReadOnlyList<IColumnData> filteredColumns) GetFilteredRowsAndColumns();
+    (IReadOnlyList<IRowData> rows, IReadOnlyList<IColumnData> columns) GetFilteredRowsAndColumns();
 
     /// <summary>
     /// Gets all filtered rows. 

@@ -78,7 +78,7 @@ public interface IEvidenceMessageDataBackReferencePins
     /// </para>
     /// </summary>
     [NotNull]
-    IList<(uint? X, uint Y, ControlDataKind? Context)> PinPositions { get; }
+    IList<(uint? x, uint y, ControlDataKind? Kind)> PinPositions { get; }
 
     /// <summary>
     /// references to pin offsets
@@ -96,7 +96,7 @@ public interface IEvidenceMessageDataBackReferencePins
     /// </para>
     /// </summary>
     [NotNull]
-    IList<(int? X, int Y, ControlDataKind? Context)> PinOffsets { get; }
+    IList<(int? x, int y, ControlDataKind? Kind)> PinOffsets { get; }
 }
 
 /// <summary>

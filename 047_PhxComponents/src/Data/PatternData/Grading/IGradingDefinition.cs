@@ -94,7 +94,7 @@ public interface IGradingDefinition : IDataContractRef
     /// RemoveCustomerField and RenameCustomerField.
     /// </summary>
     [NotNull]
-    (string Name, string Value)[] CustomerFields { get; }
+    (string FieldName, string FieldValue)[] CustomerFields { get; }
 
     /// <summary>
     /// Fields are found by name; the returned bool reports whether anything changed.

@@ -1,3 +1,5 @@
+using Phx.Components.Data.PatternData.PatternProject;
+using Phx.Components.Infrastructure;
 using JetBrains.Annotations;
 using System.Diagnostics;
 namespace Phx.Components.Data.PatternData.KnittingElements;

@@ -1,3 +1,4 @@
+using Phx.Components.Data.PatternData.PatternProject;
 using JetBrains.Annotations;
 using System.Diagnostics;
 namespace Phx.Components.Data.PatternData.KnittingElements;

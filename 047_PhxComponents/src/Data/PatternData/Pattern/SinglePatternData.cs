@@ -1,3 +1,4 @@
+using Phx.Components.Data.PatternData.Yarn;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,3 +1,4 @@
+using Phx.Components.PatternEngine.Checking;
 namespace Phx.Components.Data.PatternData.PatternProject;
 
 using System.Diagnostics;

@@ -40,7 +40,7 @@ public interface IRecolorSlimStateData : IStateDataBase
     bool IsModified { get; }
     void ResetModify();
     [NotNull]
-    (Guid, IEvidenceMessageData[])[] EvidenceMessagesOfExpandedStates { get; }
+    (Guid stateId, IEvidenceMessageData[] evidenceMessages)[] EvidenceMessagesOfExpandedStates { get; }
     void RemoveEvidenceMessage(IEvidenceMessageData messageToRemove);
 
     event EventHandler<EventArgs<YarnAreasDataCollectionChangeType, IYarnAreaData>> YarnAreasDataCollectionChanged;

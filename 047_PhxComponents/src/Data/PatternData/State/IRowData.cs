@@ -139,9 +139,9 @@ public interface IRowData : IDataContractRef
 
     [Pure, NotNull]
     [Obsolete("Use method GetInsideShapeSpansWithPieceNumbers")]
-    IReadOnlyList<(PhxSpan<int> Span, byte ShapeNumber)> GetInsideShapeSpansWithShapePartNumber();
+    IReadOnlyList<(PhxSpan<int> span, byte partNumber)> GetInsideShapeSpansWithShapePartNumber();
     [Pure, NotNull]
-    IReadOnlyList<(PhxSpan<int> Span, byte RowShapePartNumber, byte StitchAreaLinkShape)> GetInsideShapeSpansWithPieceNumbers();
+    IReadOnlyList<(PhxSpan<int> span, byte partNumber, byte kwPrimaryPatternPartNumber)> GetInsideShapeSpansWithPieceNumbers();
     [Pure, NotNull]
     IReadOnlyList<PhxSpan<int>> GetShapePartSpans();
 

@@ -76,13 +76,13 @@ public interface ITableItemRefPlatingColor : ITableItemRefBase {
   /// </summary>
   WeftYarnFlags GetWeftYarnFlags(int index);
 
-  (Key16, WeftYarnFlags) GetColorAndWeftYarnFlags(int index);
+  (Key16 colorKey, WeftYarnFlags plattingDepth) GetColorAndWeftYarnFlags(int index);
 
   /// <summary>
   /// Pairs each slot's colour key with its flags, so a caller does not need to keep two lists in
   /// step.
   /// </summary>
-  IEnumerable<(Key16, WeftYarnFlags)> GetColorAndWeftYarnFlags();
+  IEnumerable<(Key16 colorKey, WeftYarnFlags plattingDepth)> GetColorAndWeftYarnFlags();
 
   /////////////////////////////////////////////////YPI///////////////////////////////
   Key16 Ypi1Key { get; set; }
@@ -101,12 +101,12 @@ public interface ITableItemRefPlatingColor : ITableItemRefBase {
 
   Key16 GetYpiKey(int index);
 
-  (Key16, Key16) GetColorAndYpiKey(int index);
+  (Key16 colorKey, Key16 Key16) GetColorAndYpiKey(int index);
 
   /// <summary>
   /// Each pair is the colour key and the yarn-per-inch key of the same slot.
   /// </summary>
-  IEnumerable<(Key16, Key16)> GetColorAndYpiKeys();
+  IEnumerable<(Key16 colorKey, Key16 Key16)> GetColorAndYpiKeys();
 
   /// <summary>
   /// Resets one slot by index rather than the whole entry.

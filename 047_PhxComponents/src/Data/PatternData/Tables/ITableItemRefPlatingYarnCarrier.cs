@@ -71,7 +71,7 @@ public interface ITableItemRefPlatingYarnCarrier : ITableItemRefBase {
 
   void SetDesignColorForYcCalculationOnly(int index, Key16 reAssignKey);
 
-  (Key16, Key16) GetColorAndYpiKey(int index);
+  (Key16 color, Key16 ypi) GetColorAndYpiKey(int index);
   /// <summary>
   /// Weft flags are read only on the carrier; they are set on the plating colour entry.
   /// </summary>

@@ -1,3 +1,4 @@
+using Phx.Components.Infrastructure;
 namespace Phx.Components.Data.PatternData.Tables;
 
 /// <summary>

@@ -190,7 +190,7 @@ public interface IPatternCollectionMetaData : IDataContractRef, IDataContract
    /// methods below, which report through their bool result whether the change was made.
    /// </summary>
    [NotNull]
-   (string, string)[] CustomerFields { get; }
+   (string Key, string Value)[] CustomerFields { get; }
 
    bool SetCustomerField([NotNull] string fieldName, [NotNull] string value);
 

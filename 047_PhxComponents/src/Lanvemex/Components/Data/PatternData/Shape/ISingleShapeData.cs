@@ -183,7 +183,7 @@ public interface ISingleShapeData : IDataContractRef, ILanvemexCloneable<ISingle
     /// <summary>
     /// Pastes a single shape as a duplicate which keeps the original tube pattern size
     /// </summary>
-    void PasteForDuplicate((IShapeElementData shapeElementData, ITableItemRefShapeLine[] firstRangeAttributes) shapeElementTuple);
+    void PasteForDuplicate((IShapeElementData item, ITableItemRefShapeLine[] Lines) shapeElementTuple);
 
     /// <summary>
     /// Gets all additional shape elements.
