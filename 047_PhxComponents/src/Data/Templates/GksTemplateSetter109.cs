@@ -1,4 +1,4 @@
-using Key = Phx.Components.Data.PatternData.Key16;
+using Key = Phx.Components.Data.Key16;
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;

@@ -1,8 +1,8 @@
 using System.Linq;
 using System.Runtime.InteropServices;
 using Phx.Components.Data.PatternData.Shape;
-using DataColor = Phx.Components.Data.PatternData.DataColor;
-using Key16 = Phx.Components.Data.PatternData.Key16;
+using DataColor = Phx.Components.Data.DataColor;
+using Key16 = Phx.Components.Data.Key16;
 
 namespace Phx.Components.Data.Templates;
 

@@ -135,7 +135,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
         /// Every setter and FireSingleDiamondDataChangedEvent raise this with the one property that
         /// changed.
         /// </summary>
-        public event EventHandler<System.EventArgs<DiamondDataProperties>> Changed {
+        public event EventHandler<EventArgs<DiamondDataProperties>> Changed {
             add => this.changedEvent.Add(value);
             remove => this.changedEvent.Remove(value);
         }
@@ -1323,7 +1323,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
         }
 
         private void FireChangedEvent(DiamondDataProperties property) {
-            this.changedEvent.FireEvent(this, new System.EventArgs<DiamondDataProperties>(property));
+            this.changedEvent.FireEvent(this, new EventArgs<DiamondDataProperties>(property));
         }
 
         /// <summary>

@@ -45,7 +45,7 @@ public interface ISingleDiamondDataList : IDataContractRef
     /// <summary>
     /// Raised with the affected cells for each row or column that is inserted or removed.
     /// </summary>
-    event EventHandler<System.EventArgs<SingleDiamondDataListChangeType, IReadOnlyList<ISingleDiamondData>>> CollectionChanged;
+    event EventHandler<EventArgs<SingleDiamondDataListChangeType, IReadOnlyList<ISingleDiamondData>>> CollectionChanged;
 
     bool AreValuesEqual(ISingleDiamondDataList other);
     void Clear();

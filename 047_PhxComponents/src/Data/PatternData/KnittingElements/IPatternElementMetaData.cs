@@ -1,3 +1,4 @@
+using Phx.Components.Data.PatternData.State;
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.CustomMeta;
 

@@ -52,7 +52,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
             this.thumbnail = new Thumbnail(this.moduleArrangement);
         }
 
-        public event EventHandler<System.EventArgs<ModuleArrangementMetaDataProperties>> Changed
+        public event EventHandler<EventArgs<ModuleArrangementMetaDataProperties>> Changed
         {
             add { this.changedEvent.Add(value); }
             remove { this.changedEvent.Remove(value); }
@@ -396,7 +396,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
         private void FireChangedEvent(ModuleArrangementMetaDataProperties property)
         {
-            this.changedEvent.FireEvent(this, new System.EventArgs<ModuleArrangementMetaDataProperties>(property));
+            this.changedEvent.FireEvent(this, new EventArgs<ModuleArrangementMetaDataProperties>(property));
         }
 
         public void Process(IDataTaskRef dataTaskRef, ProcessType processType)

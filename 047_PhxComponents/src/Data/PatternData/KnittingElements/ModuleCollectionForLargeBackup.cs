@@ -1,5 +1,7 @@
+using System.Diagnostics.CodeAnalysis;
 using Phx.Components.Data.PatternData.PatternProject;
 using JetBrains.Annotations;
+using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
 using System.Diagnostics;
 namespace Phx.Components.Data.PatternData.KnittingElements;
 

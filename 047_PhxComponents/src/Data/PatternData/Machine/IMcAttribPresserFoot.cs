@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 namespace Phx.Components.Data.PatternData.Machine {
-    using ST = Machine.PresserFootType;
     using C = Phx.Components.Data.PatternData.State.IControlDataEnums;
     using Phx.Components.Data.PatternData.State;
 

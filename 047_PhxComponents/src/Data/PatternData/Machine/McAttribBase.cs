@@ -94,7 +94,7 @@ namespace Phx.Components.Data.PatternData.Machine
             }
         }
 
-        public event System.EventHandler<System.EventArgs<McBaseProperties>> DataChanged
+        public event System.EventHandler<EventArgs<McBaseProperties>> DataChanged
         {
             add => dataChangedEvent.Add(value);
             remove => dataChangedEvent.Remove(value);
@@ -114,7 +114,7 @@ namespace Phx.Components.Data.PatternData.Machine
                 AddTransactionTask(clientData.TypeName, value, McBaseProperties.TypeName);
                 // Handlers run before the new value is stored, so a handler that reads TypeName
                 // during the event still gets the old value.
-                dataChangedEvent.FireEvent(this, new System.EventArgs<McBaseProperties>(McBaseProperties.TypeName));
+                dataChangedEvent.FireEvent(this, new EventArgs<McBaseProperties>(McBaseProperties.TypeName));
 
                 clientData.TypeName = value;
                 HasClientData = true;
@@ -137,7 +137,7 @@ namespace Phx.Components.Data.PatternData.Machine
                 // ReSharper disable once ExplicitCallerInfoArgument
                 AddTransactionTask(clientData.FileName, value, McBaseProperties.FileName);
                 // Handlers see the old value; it is stored only after the event.
-                dataChangedEvent.FireEvent(this, new System.EventArgs<McBaseProperties>(McBaseProperties.FileName));
+                dataChangedEvent.FireEvent(this, new EventArgs<McBaseProperties>(McBaseProperties.FileName));
 
                 clientData.FileName = value;
                 HasClientData = true;
@@ -157,7 +157,7 @@ namespace Phx.Components.Data.PatternData.Machine
                 // ReSharper disable once ExplicitCallerInfoArgument
                 AddTransactionTask(clientData.FileNameConfigurationTemplate, value, McBaseProperties.FileNameConfigurationTemplate);
                 // Handlers see the old value; it is stored only after the event.
-                dataChangedEvent.FireEvent(this, new System.EventArgs<McBaseProperties>(McBaseProperties.FileNameConfigurationTemplate));
+                dataChangedEvent.FireEvent(this, new EventArgs<McBaseProperties>(McBaseProperties.FileNameConfigurationTemplate));
 
                 clientData.FileNameConfigurationTemplate = value;
                 HasClientData = true;
@@ -177,7 +177,7 @@ namespace Phx.Components.Data.PatternData.Machine
                 // ReSharper disable once ExplicitCallerInfoArgument
                 AddTransactionTask(clientData.FileNameKwConfigurationTemplate, value, McBaseProperties.FileNameKwConfigurationTemplate);
                 // Handlers see the old value; it is stored only after the event.
-                dataChangedEvent.FireEvent(this, new System.EventArgs<McBaseProperties>(McBaseProperties.FileNameKwConfigurationTemplate));
+                dataChangedEvent.FireEvent(this, new EventArgs<McBaseProperties>(McBaseProperties.FileNameKwConfigurationTemplate));
 
                 clientData.FileNameKwConfigurationTemplate = value;
                 HasClientData = true;
@@ -212,7 +212,7 @@ namespace Phx.Components.Data.PatternData.Machine
                 // ReSharper disable once ExplicitCallerInfoArgument
                 AddTransactionTask(clientData.ClientMcId, value, McBaseProperties.ClientMcId);
                 // Handlers see the old value; it is stored only after the event.
-                dataChangedEvent.FireEvent(this, new System.EventArgs<McBaseProperties>(McBaseProperties.ClientMcId));
+                dataChangedEvent.FireEvent(this, new EventArgs<McBaseProperties>(McBaseProperties.ClientMcId));
 
                 clientData.ClientMcId = value;
                 HasClientData = true;
@@ -232,7 +232,7 @@ namespace Phx.Components.Data.PatternData.Machine
                 // ReSharper disable once ExplicitCallerInfoArgument
                 AddTransactionTask(clientData.McOsVersion, value, McBaseProperties.McOsVersion);
                 // Handlers see the old value; it is stored only after the event.
-                dataChangedEvent.FireEvent(this, new System.EventArgs<McBaseProperties>(McBaseProperties.McOsVersion));
+                dataChangedEvent.FireEvent(this, new EventArgs<McBaseProperties>(McBaseProperties.McOsVersion));
 
                 clientData.McOsVersion = value;
                 HasClientData = true;
@@ -252,7 +252,7 @@ namespace Phx.Components.Data.PatternData.Machine
                 // ReSharper disable once ExplicitCallerInfoArgument
                 AddTransactionTask(clientData.NameServerId, value, McBaseProperties.NameServerId);
                 // Handlers see the old value; it is stored only after the event.
-                dataChangedEvent.FireEvent(this, new System.EventArgs<McBaseProperties>(McBaseProperties.NameServerId));
+                dataChangedEvent.FireEvent(this, new EventArgs<McBaseProperties>(McBaseProperties.NameServerId));
 
                 clientData.NameServerId = value;
                 HasClientData = true;
@@ -271,7 +271,7 @@ namespace Phx.Components.Data.PatternData.Machine
 
                 // ReSharper disable once ExplicitCallerInfoArgument
                 AddTransactionTask(hasClientData, value, McBaseProperties.HasClientData);
-                dataChangedEvent.FireEvent(this, new System.EventArgs<McBaseProperties>(McBaseProperties.HasClientData));
+                dataChangedEvent.FireEvent(this, new EventArgs<McBaseProperties>(McBaseProperties.HasClientData));
 
                 hasClientData = value;
 
@@ -298,7 +298,7 @@ namespace Phx.Components.Data.PatternData.Machine
 
                 // ReSharper disable once ExplicitCallerInfoArgument
                 AddTransactionTask(isClientMachine, value, McBaseProperties.IsClientMachine);
-                dataChangedEvent.FireEvent(this, new System.EventArgs<McBaseProperties>(McBaseProperties.IsClientMachine));
+                dataChangedEvent.FireEvent(this, new EventArgs<McBaseProperties>(McBaseProperties.IsClientMachine));
 
                 isClientMachine = value;
             }

@@ -10,13 +10,7 @@ using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 
-using Constants = Base.Constants;
-using GCM = Global.Helper.GlobalResources.ClientMachine;
-using GC = Global.Constants;
-using GLH = Global.Helper.GlobalLocalizationHelper;
 using GM = Phx.Components.Data.PatternData.Machine;
-using GS = Global.Helper.GlobalGeneralSettings;
-using LS = Phx.CPU.Common.Extension.LinqExtensions;
 using CpuCommonTables = Phx.Components.Data.PatternData.Tables;
 
 namespace Phx.Components.Data.PatternData.Pattern {

@@ -1,3 +1,4 @@
+using System.Threading;
 using Newtonsoft.Json;
 
 
@@ -8,11 +9,6 @@ using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.ModificationHistory;
 using Phx.Components.Data.PatternData.Contracts;
-using GCM = Global.Helper.GlobalResources.ClientMachine;
-using GS = Global.Helper.GlobalGeneralSettings;
-using GLH = Global.Helper.GlobalLocalizationHelper;
-using LS = Phx.CPU.Common.Extension.LinqExtensions;
-using GC = Global.Constants;
 using JetBrains.Annotations;
 
 namespace Phx.Components.Data.PatternData.Pattern {

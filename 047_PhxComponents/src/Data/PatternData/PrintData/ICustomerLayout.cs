@@ -43,7 +43,7 @@ namespace Phx.Components.Data.PatternData.PrintData
         /// <summary>
         /// Reads only the preview size from the file, without loading the whole layout.
         /// </summary>
-        Dimension<int> LoadPreview(string filename);
+        Dimension<int>? LoadPreview(string filename);
 
 
         /// <summary>

@@ -5,7 +5,6 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
 using _ = System.Int32;
-using UnreachableExceptionErrorException = Phx.Debug.UnreachableExceptionErrorException;
 
 namespace Phx.Components.Data.PatternData.State;
 

@@ -1,8 +1,15 @@
 namespace Phx.Components.Data.PatternData.State;
 
-/// <summary>
-/// Common read access of the front and rear needle data of this kind.
-/// </summary>
-public interface INeedleDataYcDefinitionColorKey : INeedleDataBase<Key16>
+public interface INeedleDataYcDefinitionColorKeyFront: INeedleDataYcDefinitionColorKey
 {
+    /// <summary>
+    /// Returns the writable Rw variant for the front side. The rear interface returns its own Rw
+    /// type.
+    /// </summary>
+    INeedleDataYcDefinitionColorKeyFrontRw GetWriteable();
+}
+
+public interface INeedleDataYcDefinitionColorKeyRear: INeedleDataYcDefinitionColorKey
+{
+    INeedleDataYcDefinitionColorKeyRearRw GetWriteable();
 }

@@ -59,13 +59,13 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
     /// <summary>
     /// Occurs when the changed.
     /// </summary>
-    public event EventHandler<System.EventArgs<Pattern.StateDataChangedMessage>> Changed
+    public event EventHandler<EventArgs<Pattern.StateDataChangedMessage>> Changed
     {
         add => this.changedEvent.Add(value);
         remove => this.changedEvent.Remove(value);
     }
 
-    public event EventHandler<System.EventArgs<string>> PropertyChanged
+    public event EventHandler<EventArgs<string>> PropertyChanged
     {
         add => this.propertyChangedEvent.Add(value);
         remove => this.propertyChangedEvent.Remove(value);
@@ -813,7 +813,7 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
 
     #region Commenting
 
-    public event EventHandler<System.EventArgs<CommentsChangeType, ICommentData>> CommentsCollectionChanged
+    public event EventHandler<EventArgs<CommentsChangeType, ICommentData>> CommentsCollectionChanged
     {
         add => this.commentsCollectionChangedEvent.Add(value);
         remove => this.commentsCollectionChangedEvent.Remove(value);
@@ -897,7 +897,7 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
 
     private void FireCommentsCollectionChangedEvent(CommentsChangeType changeType, ICommentData item)
     {
-        this.commentsCollectionChangedEvent.FireEvent(this, new System.EventArgs<CommentsChangeType, ICommentData>(changeType, item));
+        this.commentsCollectionChangedEvent.FireEvent(this, new EventArgs<CommentsChangeType, ICommentData>(changeType, item));
     }
     #endregion Commenting
 

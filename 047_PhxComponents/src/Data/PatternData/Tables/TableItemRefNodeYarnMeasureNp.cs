@@ -27,7 +27,7 @@ internal class TableItemRefNodeYarnMeasureNp : ITableItemRefNodeYarnMeasureNp
   /// Handlers are held by a WeakEvent, so a subscriber that is only referenced here can still be
   /// collected.
   /// </summary>
-  public event EventHandler<System.EventArgs<TableItemRefNodeYarnMeasureNpProperties>> NodeChanged
+  public event EventHandler<EventArgs<TableItemRefNodeYarnMeasureNpProperties>> NodeChanged
   {
     add => changedEvent.Add((Delegate)value);
     remove => changedEvent.Remove((Delegate)value);
@@ -162,7 +162,7 @@ internal class TableItemRefNodeYarnMeasureNp : ITableItemRefNodeYarnMeasureNp
     changedEvent.FireEvent(new object[2]
     {
       (object) this,
-      (object) new System.EventArgs<TableItemRefNodeYarnMeasureNpProperties>(property)
+      (object) new EventArgs<TableItemRefNodeYarnMeasureNpProperties>(property)
     });
   }
 

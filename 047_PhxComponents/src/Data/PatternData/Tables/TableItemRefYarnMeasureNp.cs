@@ -56,13 +56,13 @@ internal class TableItemRefYarnMeasureNp :
     return (ITableItemRefYarnMeasureNp) this.PhxCloneIntern();
   }
 
-  public event EventHandler<System.EventArgs<TableItemRefYarnMeasureNpProperties>> TableItemChanged
+  public event EventHandler<EventArgs<TableItemRefYarnMeasureNpProperties>> TableItemChanged
   {
     add => this.tableItemChangedEvent.Add((Delegate) value);
     remove => this.tableItemChangedEvent.Remove((Delegate) value);
   }
 
-  public event EventHandler<System.EventArgs<TableItemRefNodesChangeType, ITableItemRefNodeYarnMeasureNp>> NodesCollectionChanged
+  public event EventHandler<EventArgs<TableItemRefNodesChangeType, ITableItemRefNodeYarnMeasureNp>> NodesCollectionChanged
   {
     add => this.collectionChangedEvent.Add((Delegate) value);
     remove => this.collectionChangedEvent.Remove((Delegate) value);
@@ -277,7 +277,7 @@ internal class TableItemRefYarnMeasureNp :
     this.tableItemChangedEvent.FireEvent(new object[2]
     {
       (object) this,
-      (object) new System.EventArgs<TableItemRefYarnMeasureNpProperties>(property)
+      (object) new EventArgs<TableItemRefYarnMeasureNpProperties>(property)
     });
   }
 
@@ -288,7 +288,7 @@ internal class TableItemRefYarnMeasureNp :
     this.collectionChangedEvent.FireEvent(new object[2]
     {
       (object) this,
-      (object) new System.EventArgs<TableItemRefNodesChangeType, ITableItemRefNodeYarnMeasureNp>(type, (ITableItemRefNodeYarnMeasureNp) node)
+      (object) new EventArgs<TableItemRefNodesChangeType, ITableItemRefNodeYarnMeasureNp>(type, (ITableItemRefNodeYarnMeasureNp) node)
     });
   }
 

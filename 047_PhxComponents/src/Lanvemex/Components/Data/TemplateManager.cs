@@ -2457,7 +2457,7 @@ namespace Phx.Components.Data
                                 // The cloned item is marked as favorite and firmware and has its
                                 // matching name cleared before it is added to the project table.
                                 // The template item in the temporary collection is not changed.
-                                ITableItemRefStitchLength cloneItem = refTableSl.LanvemexClone();
+                                ITableItemRefStitchLength cloneItem = refTableSl.PhxClone();
                                 cloneItem.IsFavorite = true;
                                 cloneItem.IsFirmware = true;
                                 cloneItem.MatchingName = string.Empty;
@@ -2473,7 +2473,7 @@ namespace Phx.Components.Data
                                 tmpSl.LoadTemplate(fullName, false);
                                 if (tmpSl.TryGetValue(keyOfItemToLoad, out refTableSl))
                                 {
-                                    ITableItemRefStitchLength cloneItem = refTableSl.LanvemexClone();
+                                    ITableItemRefStitchLength cloneItem = refTableSl.PhxClone();
                                     cloneItem.IsFavorite = true;
                                     cloneItem.IsFirmware = true;
                                     cloneItem.MatchingName = string.Empty;
@@ -2491,7 +2491,7 @@ namespace Phx.Components.Data
                             ITableItemRefCarriageSpeed refTableCs;
                             if (tmpCs.TryGetValue(keyOfItemToLoad, out refTableCs))
                             {
-                                ITableItemRefCarriageSpeed cloneItem = refTableCs.LanvemexClone();
+                                ITableItemRefCarriageSpeed cloneItem = refTableCs.PhxClone();
                                 cloneItem.IsFavorite = true;
                                 cloneItem.IsFirmware = true;
                                 cloneItem.MatchingName = string.Empty;
@@ -2505,7 +2505,7 @@ namespace Phx.Components.Data
                                 tmpCs.LoadTemplate(fullName, false);
                                 if (tmpCs.TryGetValue(keyOfItemToLoad, out refTableCs))
                                 {
-                                    ITableItemRefCarriageSpeed cloneItem = refTableCs.LanvemexClone();
+                                    ITableItemRefCarriageSpeed cloneItem = refTableCs.PhxClone();
                                     cloneItem.IsFavorite = true;
                                     cloneItem.IsFirmware = true;
                                     cloneItem.MatchingName = string.Empty;
@@ -2523,7 +2523,7 @@ namespace Phx.Components.Data
                             ITableItemRefRackingCorrection refTableRc;
                             if (tmpRc.TryGetValue(keyOfItemToLoad, out refTableRc))
                             {
-                                ITableItemRefRackingCorrection cloneItem = refTableRc.LanvemexClone();
+                                ITableItemRefRackingCorrection cloneItem = refTableRc.PhxClone();
                                 cloneItem.IsFavorite = true;
                                 cloneItem.IsFirmware = true;
                                 cloneItem.MatchingName = string.Empty;
@@ -2537,7 +2537,7 @@ namespace Phx.Components.Data
                                 tmpRc.LoadTemplate(fullName, false);
                                 if (tmpRc.TryGetValue(keyOfItemToLoad, out refTableRc))
                                 {
-                                    ITableItemRefRackingCorrection cloneItem = refTableRc.LanvemexClone();
+                                    ITableItemRefRackingCorrection cloneItem = refTableRc.PhxClone();
                                     cloneItem.IsFavorite = true;
                                     cloneItem.IsFirmware = true;
                                     cloneItem.MatchingName = string.Empty;
@@ -2556,7 +2556,7 @@ namespace Phx.Components.Data
                             ITableItemRefPresserFootCorrection refTableRc;
                             if (tmpRc.TryGetValue(keyOfItemToLoad, out refTableRc))
                             {
-                                ITableItemRefPresserFootCorrection cloneItem = refTableRc.LanvemexClone();
+                                ITableItemRefPresserFootCorrection cloneItem = refTableRc.PhxClone();
                                 cloneItem.IsFavorite = true;
                                 cloneItem.IsFirmware = true;
                                 cloneItem.MatchingName = string.Empty;
@@ -2570,7 +2570,7 @@ namespace Phx.Components.Data
                                 tmpRc.LoadTemplate(fullName, false);
                                 if (tmpRc.TryGetValue(keyOfItemToLoad, out refTableRc))
                                 {
-                                    ITableItemRefPresserFootCorrection cloneItem = refTableRc.LanvemexClone();
+                                    ITableItemRefPresserFootCorrection cloneItem = refTableRc.PhxClone();
                                     cloneItem.IsFavorite = true;
                                     cloneItem.IsFirmware = true;
                                     cloneItem.MatchingName = string.Empty;
@@ -2588,7 +2588,7 @@ namespace Phx.Components.Data
                             ITableItemRefReclaiming refTableRc;
                             if (tmpRc.TryGetValue(keyOfItemToLoad, out refTableRc))
                             {
-                                ITableItemRefReclaiming cloneItem = refTableRc.LanvemexClone();
+                                ITableItemRefReclaiming cloneItem = refTableRc.PhxClone();
                                 cloneItem.IsFavorite = true;
                                 cloneItem.IsFirmware = true;
                                 cloneItem.MatchingName = string.Empty;
@@ -2602,7 +2602,7 @@ namespace Phx.Components.Data
                                 tmpRc.LoadTemplate(fullName, false);
                                 if (tmpRc.TryGetValue(keyOfItemToLoad, out refTableRc))
                                 {
-                                    ITableItemRefReclaiming cloneItem = refTableRc.LanvemexClone();
+                                    ITableItemRefReclaiming cloneItem = refTableRc.PhxClone();
                                     cloneItem.IsFavorite = true;
                                     cloneItem.IsFirmware = true;
                                     cloneItem.MatchingName = string.Empty;
@@ -2620,7 +2620,7 @@ namespace Phx.Components.Data
                             ITableItemRefStitchLengthSecond refTableRc;
                             if (tmpRc.TryGetValue(keyOfItemToLoad, out refTableRc))
                             {
-                                ITableItemRefStitchLengthSecond cloneItem = refTableRc.LanvemexClone();
+                                ITableItemRefStitchLengthSecond cloneItem = refTableRc.PhxClone();
                                 cloneItem.IsFavorite = true;
                                 cloneItem.IsFirmware = true;
                                 cloneItem.MatchingName = string.Empty;
@@ -2634,7 +2634,7 @@ namespace Phx.Components.Data
                                 tmpRc.LoadTemplate(fullName, false);
                                 if (tmpRc.TryGetValue(keyOfItemToLoad, out refTableRc))
                                 {
-                                    ITableItemRefStitchLengthSecond cloneItem = refTableRc.LanvemexClone();
+                                    ITableItemRefStitchLengthSecond cloneItem = refTableRc.PhxClone();
                                     cloneItem.IsFavorite = true;
                                     cloneItem.IsFirmware = true;
                                     cloneItem.MatchingName = string.Empty;
@@ -2652,7 +2652,7 @@ namespace Phx.Components.Data
                             ITableItemRefCycle refTableRc;
                             if (tmpRc.TryGetValue(keyOfItemToLoad, out refTableRc))
                             {
-                                ITableItemRefCycle cloneItem = refTableRc.LanvemexClone();
+                                ITableItemRefCycle cloneItem = refTableRc.PhxClone();
                                 cloneItem.IsFavorite = true;
                                 cloneItem.IsFirmware = true;
                                 cloneItem.MatchingName = string.Empty;
@@ -2666,7 +2666,7 @@ namespace Phx.Components.Data
                                 tmpRc.LoadTemplate(fullName, false);
                                 if (tmpRc.TryGetValue(keyOfItemToLoad, out refTableRc))
                                 {
-                                    ITableItemRefCycle cloneItem = refTableRc.LanvemexClone();
+                                    ITableItemRefCycle cloneItem = refTableRc.PhxClone();
                                     cloneItem.IsFavorite = true;
                                     cloneItem.IsFirmware = true;
                                     cloneItem.MatchingName = string.Empty;
@@ -2684,7 +2684,7 @@ namespace Phx.Components.Data
                             ITableItemRefColumnCycle refTableRc;
                             if (tmpRc.TryGetValue(keyOfItemToLoad, out refTableRc))
                             {
-                                ITableItemRefColumnCycle cloneItem = refTableRc.LanvemexClone();
+                                ITableItemRefColumnCycle cloneItem = refTableRc.PhxClone();
                                 cloneItem.IsFavorite = true;
                                 cloneItem.IsFirmware = true;
                                 cloneItem.MatchingName = string.Empty;
@@ -2698,7 +2698,7 @@ namespace Phx.Components.Data
                                 tmpRc.LoadTemplate(fullName, false);
                                 if (tmpRc.TryGetValue(keyOfItemToLoad, out refTableRc))
                                 {
-                                    ITableItemRefColumnCycle cloneItem = refTableRc.LanvemexClone();
+                                    ITableItemRefColumnCycle cloneItem = refTableRc.PhxClone();
                                     cloneItem.IsFavorite = true;
                                     cloneItem.IsFirmware = true;
                                     cloneItem.MatchingName = string.Empty;
@@ -2716,7 +2716,7 @@ namespace Phx.Components.Data
                             ITableItemRefTakeDownAuxiliary refTableRc;
                             if (tmpRc.TryGetValue(keyOfItemToLoad, out refTableRc))
                             {
-                                ITableItemRefTakeDownAuxiliary cloneItem = refTableRc.LanvemexClone();
+                                ITableItemRefTakeDownAuxiliary cloneItem = refTableRc.PhxClone();
                                 cloneItem.IsFavorite = true;
                                 cloneItem.IsFirmware = true;
                                 cloneItem.MatchingName = string.Empty;
@@ -2730,7 +2730,7 @@ namespace Phx.Components.Data
                                 tmpRc.LoadTemplate(fullName, false);
                                 if (tmpRc.TryGetValue(keyOfItemToLoad, out refTableRc))
                                 {
-                                    ITableItemRefTakeDownAuxiliary cloneItem = refTableRc.LanvemexClone();
+                                    ITableItemRefTakeDownAuxiliary cloneItem = refTableRc.PhxClone();
                                     cloneItem.IsFavorite = true;
                                     cloneItem.IsFirmware = true;
                                     cloneItem.MatchingName = string.Empty;
@@ -2748,7 +2748,7 @@ namespace Phx.Components.Data
                             ITableItemRefTakeDownMain refTableRc;
                             if (tmpRc.TryGetValue(keyOfItemToLoad, out refTableRc))
                             {
-                                ITableItemRefTakeDownMain cloneItem = refTableRc.LanvemexClone();
+                                ITableItemRefTakeDownMain cloneItem = refTableRc.PhxClone();
                                 cloneItem.IsFavorite = true;
                                 cloneItem.IsFirmware = true;
                                 cloneItem.MatchingName = string.Empty;
@@ -2762,7 +2762,7 @@ namespace Phx.Components.Data
                                 tmpRc.LoadTemplate(fullName, false);
                                 if (tmpRc.TryGetValue(keyOfItemToLoad, out refTableRc))
                                 {
-                                    ITableItemRefTakeDownMain cloneItem = refTableRc.LanvemexClone();
+                                    ITableItemRefTakeDownMain cloneItem = refTableRc.PhxClone();
                                     cloneItem.IsFavorite = true;
                                     cloneItem.IsFirmware = true;
                                     cloneItem.MatchingName = string.Empty;
@@ -2780,7 +2780,7 @@ namespace Phx.Components.Data
                             ITableItemRefSintralPrint refTableRc;
                             if (tmpRc.TryGetValue(keyOfItemToLoad, out refTableRc))
                             {
-                                ITableItemRefSintralPrint cloneItem = refTableRc.LanvemexClone();
+                                ITableItemRefSintralPrint cloneItem = refTableRc.PhxClone();
                                 cloneItem.IsFavorite = true;
                                 cloneItem.IsFirmware = true;
                                 cloneItem.MatchingName = string.Empty;
@@ -2794,7 +2794,7 @@ namespace Phx.Components.Data
                                 tmpRc.LoadTemplate(fullName, false);
                                 if (tmpRc.TryGetValue(keyOfItemToLoad, out refTableRc))
                                 {
-                                    ITableItemRefSintralPrint cloneItem = refTableRc.LanvemexClone();
+                                    ITableItemRefSintralPrint cloneItem = refTableRc.PhxClone();
                                     cloneItem.IsFavorite = true;
                                     cloneItem.IsFirmware = true;
                                     cloneItem.MatchingName = string.Empty;
@@ -2812,7 +2812,7 @@ namespace Phx.Components.Data
                             ITableItemRefRowSintralFunctionCall refTableRc;
                             if (tmpRc.TryGetValue(keyOfItemToLoad, out refTableRc))
                             {
-                                ITableItemRefRowSintralFunctionCall cloneItem = refTableRc.LanvemexClone();
+                                ITableItemRefRowSintralFunctionCall cloneItem = refTableRc.PhxClone();
                                 cloneItem.IsFavorite = true;
                                 cloneItem.IsFirmware = true;
                                 cloneItem.MatchingName = string.Empty;
@@ -2826,7 +2826,7 @@ namespace Phx.Components.Data
                                 tmpRc.LoadTemplate(fullName, false);
                                 if (tmpRc.TryGetValue(keyOfItemToLoad, out refTableRc))
                                 {
-                                    ITableItemRefRowSintralFunctionCall cloneItem = refTableRc.LanvemexClone();
+                                    ITableItemRefRowSintralFunctionCall cloneItem = refTableRc.PhxClone();
                                     cloneItem.IsFavorite = true;
                                     cloneItem.IsFirmware = true;
                                     cloneItem.MatchingName = string.Empty;
@@ -2844,7 +2844,7 @@ namespace Phx.Components.Data
                             ITableItemRefYci refTableRc;
                             if (tmpRc.TryGetValue(keyOfItemToLoad, out refTableRc))
                             {
-                                ITableItemRefYci cloneItem = refTableRc.LanvemexClone();
+                                ITableItemRefYci cloneItem = refTableRc.PhxClone();
                                 cloneItem.IsFavorite = true;
                                 cloneItem.IsFirmware = true;
                                 cloneItem.MatchingName = string.Empty;
@@ -2858,7 +2858,7 @@ namespace Phx.Components.Data
                                 tmpRc.LoadTemplate(fullName, false);
                                 if (tmpRc.TryGetValue(keyOfItemToLoad, out refTableRc))
                                 {
-                                    ITableItemRefYci cloneItem = refTableRc.LanvemexClone();
+                                    ITableItemRefYci cloneItem = refTableRc.PhxClone();
                                     cloneItem.IsFavorite = true;
                                     cloneItem.IsFirmware = true;
                                     cloneItem.MatchingName = string.Empty;
@@ -2876,7 +2876,7 @@ namespace Phx.Components.Data
                             ITableItemRefYdi refTableRc;
                             if (tmpRc.TryGetValue(keyOfItemToLoad, out refTableRc))
                             {
-                                ITableItemRefYdi cloneItem = refTableRc.LanvemexClone();
+                                ITableItemRefYdi cloneItem = refTableRc.PhxClone();
                                 cloneItem.IsFavorite = true;
                                 cloneItem.IsFirmware = true;
                                 cloneItem.MatchingName = string.Empty;
@@ -2890,7 +2890,7 @@ namespace Phx.Components.Data
                                 tmpRc.LoadTemplate(fullName, false);
                                 if (tmpRc.TryGetValue(keyOfItemToLoad, out refTableRc))
                                 {
-                                    ITableItemRefYdi cloneItem = refTableRc.LanvemexClone();
+                                    ITableItemRefYdi cloneItem = refTableRc.PhxClone();
                                     cloneItem.IsFavorite = true;
                                     cloneItem.IsFirmware = true;
                                     cloneItem.MatchingName = string.Empty;
@@ -2908,7 +2908,7 @@ namespace Phx.Components.Data
                             ITableItemRefYpi refTableRc;
                             if (tmpRc.TryGetValue(keyOfItemToLoad, out refTableRc))
                             {
-                                ITableItemRefYpi cloneItem = refTableRc.LanvemexClone();
+                                ITableItemRefYpi cloneItem = refTableRc.PhxClone();
                                 cloneItem.IsFavorite = true;
                                 cloneItem.IsFirmware = true;
                                 cloneItem.MatchingName = string.Empty;
@@ -2922,7 +2922,7 @@ namespace Phx.Components.Data
                                 tmpRc.LoadTemplate(fullName, false);
                                 if (tmpRc.TryGetValue(keyOfItemToLoad, out refTableRc))
                                 {
-                                    ITableItemRefYpi cloneItem = refTableRc.LanvemexClone();
+                                    ITableItemRefYpi cloneItem = refTableRc.PhxClone();
                                     cloneItem.IsFavorite = true;
                                     cloneItem.IsFirmware = true;
                                     cloneItem.MatchingName = string.Empty;

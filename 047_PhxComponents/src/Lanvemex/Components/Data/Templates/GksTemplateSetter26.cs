@@ -4,7 +4,7 @@ using System.Linq;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData;
-using Key16 = Phx.Components.Data.PatternData.Key16;
+using Key16 = Phx.Components.Data.Key16;
 using DataColor = Dalranix.Cps.DataBasics.DataColor;
 using System.Runtime.InteropServices;
 

@@ -10,7 +10,7 @@ namespace Phx.Components.Data.PatternData.Shape;
 /// <summary>
 /// Interface for <see cref="SingleShapeData"/>.
 /// </summary>
-public interface ISingleShapeData : IDataContractRef, ILanvemexCloneable<ISingleShapeData>
+public interface ISingleShapeData : IDataContractRef, IPhxCloneable<ISingleShapeData>
 {
     #region Events
 

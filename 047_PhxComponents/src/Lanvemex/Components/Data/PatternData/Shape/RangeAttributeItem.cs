@@ -53,7 +53,7 @@ namespace Phx.Components.Data.PatternData.Shape
         /// </summary>
         /// <returns>Cloned instance.</returns>
         [NotNull]
-        public IRangeAttributeItem LanvemexClone()
+        public IRangeAttributeItem PhxClone()
         {
             // The parameterless constructor leaves singleShape null, so CopyTo does not mark any
             // shape modified; the clone stays unattached until SingleShape is set.
@@ -204,7 +204,7 @@ namespace Phx.Components.Data.PatternData.Shape
                                         // its kind, so attributes absent from the file keep their
                                         // default values after Load.
                                         data = (ControlDataBase)defaultControlData.Get(myDataKind)
-                                            .LanvemexClone();
+                                            .PhxClone();
                                     }
                                     else if (Enum.TryParse(
                                                  controlDataNode.Name.LocalName.Substring(
@@ -212,7 +212,7 @@ namespace Phx.Components.Data.PatternData.Shape
                                                  out myDataKind))
                                     {
                                         data = (ControlDataBase)defaultControlData.Get(myDataKind)
-                                            .LanvemexClone();
+                                            .PhxClone();
                                     }
                                     else
                                     {
@@ -785,7 +785,7 @@ namespace Phx.Components.Data.PatternData.Shape
                                     if (Enum.TryParse(controlDataNode.Name.LocalName, out ControlDataKind myDataKind))
                                     {
                                         data = (ControlDataBase)defaultControlData.Get(myDataKind)
-                                            .LanvemexClone();
+                                            .PhxClone();
                                     }
                                     else if (Enum.TryParse(
                                                  controlDataNode.Name.LocalName.Substring(
@@ -793,7 +793,7 @@ namespace Phx.Components.Data.PatternData.Shape
                                                  out myDataKind))
                                     {
                                         data = (ControlDataBase)defaultControlData.Get(myDataKind)
-                                            .LanvemexClone();
+                                            .PhxClone();
                                     }
                                     else
                                     {

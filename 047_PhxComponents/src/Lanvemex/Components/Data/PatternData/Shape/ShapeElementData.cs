@@ -823,7 +823,7 @@ internal class ShapeElementData : IShapeElementData, IDataContractRef, IDataCont
 				ushort pasteShapeLineMainKey = 0;
 				// Each line is cloned first, so changing its key does not change the array that
 				// CopyForDuplicate returned.
-				foreach (var shapeLine in pasteShapeLineGroup.Select(shapeLine => shapeLine.LanvemexClone() ).Cast<ITableItemRefShapeLine>())
+				foreach (var shapeLine in pasteShapeLineGroup.Select(shapeLine => shapeLine.PhxClone() ).Cast<ITableItemRefShapeLine>())
 				{
 					var shapeLineKey = new Key16(shapeLine.Key.Key);
 					if (isFirst)

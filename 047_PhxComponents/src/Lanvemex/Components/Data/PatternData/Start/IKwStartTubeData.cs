@@ -11,7 +11,7 @@ namespace Phx.Components.Data.PatternData.Start;
 /// Interface to interact between instances of <see cref="KwStartTubeData"/> and clients.
 /// </summary>
 [Guid("BBC2F95A-75C1-4EDE-8ED4-0047F8A396A3")]
-public interface IKwStartTubeData : IDataContractRef, ILanvemexCloneable<IKwStartTubeData>
+public interface IKwStartTubeData : IDataContractRef, IPhxCloneable<IKwStartTubeData>
 {
     #region Events
 

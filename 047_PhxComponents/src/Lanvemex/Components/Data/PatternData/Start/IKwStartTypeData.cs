@@ -8,7 +8,7 @@ namespace Phx.Components.Data.PatternData.Start;
 /// Interface to interact between instances of <see cref="KwStartTypeData"/> and clients.
 /// </summary>
 [Guid("B6E7E406-E955-434C-9E6E-B83CECEE2A6A")]
-public interface IKwStartTypeData : IDataContractRef, ILanvemexCloneable<IKwStartTypeData>
+public interface IKwStartTypeData : IDataContractRef, IPhxCloneable<IKwStartTypeData>
 {
     #region Events
 

@@ -11,7 +11,7 @@ namespace Phx.Components.Data.PatternData.Start;
 /// Interface to interact between instances of <see cref="StartData"/> and clients.
 /// </summary>
 [Guid("AAF386C5-43B4-4173-9D3F-4B99C39A304E")]
-public interface IStartData : IDataContractRef, ILanvemexCloneable<IStartData>
+public interface IStartData : IDataContractRef, IPhxCloneable<IStartData>
 {
     #region Events
 

@@ -36,7 +36,7 @@ namespace Phx.Components.Data.PatternData.State
         {
             if (IsUndoAbility)
             {
-                return (IControlDataTransferMultiSystemRw)LanvemexClone();
+                return (IControlDataTransferMultiSystemRw)PhxClone();
             }
 
             // else

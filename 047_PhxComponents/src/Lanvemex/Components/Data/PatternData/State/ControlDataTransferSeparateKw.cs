@@ -18,7 +18,7 @@ namespace Phx.Components.Data.PatternData.State
         {
             if (IsUndoAbility)
             {
-                return (IControlDataTransferSeparateKwRw)LanvemexClone();
+                return (IControlDataTransferSeparateKwRw)PhxClone();
             }
 
             // else

@@ -41,7 +41,7 @@ namespace Phx.Components.Data.PatternData.State
         {
             if (IsUndoAbility)
             {
-                return (IControlDataTransferSurroundingRw)LanvemexClone();
+                return (IControlDataTransferSurroundingRw)PhxClone();
             }
 
             // else

@@ -17,7 +17,7 @@ namespace Phx.Components.Data.PatternData.State
         {
             if (IsUndoAbility)
             {
-                return (IControlDataWarpCamElementFrontRw)LanvemexClone();
+                return (IControlDataWarpCamElementFrontRw)PhxClone();
             }
 
             // else

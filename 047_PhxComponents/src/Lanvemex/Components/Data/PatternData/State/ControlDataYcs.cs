@@ -107,13 +107,13 @@ namespace Phx.Components.Data.PatternData.State
             if (IsUndoAbility == true)
             {
                 // --> saving state in undo/redo buffer
-                return (IControlDataYcsRw)LanvemexClone();  // writable clone
+                return (IControlDataYcsRw)PhxClone();  // writable clone
             }
             // The default buffer is shared, so writes always go to a copy of it.
             if (IsDefaultBuffer == true)
             {
                 // --> this is the default buffer - write-protection must be included
-                return (IControlDataYcsRw)LanvemexClone();  // writable clone
+                return (IControlDataYcsRw)PhxClone();  // writable clone
             }
             // Otherwise the instance itself is written in place.
             return this;
@@ -133,7 +133,7 @@ namespace Phx.Components.Data.PatternData.State
             return movedYcs.Where(yc => yc.YcColorKey.Key == colorId.Key).ElementAtOrDefault(0);
         }
 
-        public override IControlDataBaseRw LanvemexClone()
+        public override IControlDataBaseRw PhxClone()
         {
             // MemberwiseClone copies the references, so each collection is rebuilt below;
             // otherwise the copy and the original would share and change the same lists.

@@ -38,7 +38,7 @@ namespace Phx.Components.Data.PatternData.State
             {
                 // While undo is active a clone protects the buffered state; unlike Ycs there is no
                 // check for the default buffer here.
-                return (IControlDataYdiRw)LanvemexClone(); // writable clone
+                return (IControlDataYdiRw)PhxClone(); // writable clone
             }
             return this;
         }

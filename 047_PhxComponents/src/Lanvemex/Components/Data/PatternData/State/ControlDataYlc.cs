@@ -21,7 +21,7 @@ namespace Phx.Components.Data.PatternData.State
             {
                 // While undo is active a clone protects the buffered state; unlike Ycs there is no
                 // default-buffer check.
-                return (IControlDataYlcRw)LanvemexClone(); // writable clone
+                return (IControlDataYlcRw)PhxClone(); // writable clone
             }
             return this;
         }

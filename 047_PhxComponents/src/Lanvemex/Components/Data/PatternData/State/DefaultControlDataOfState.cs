@@ -186,7 +186,7 @@ namespace Phx.Components.Data.PatternData.State
                 {
                     // Each entry is cloned and stored by its own Kind, so the two instances share
                     // no control data objects after this call.
-                    this.defaults[(int)controlData.Kind] = (ControlDataBase)controlData.LanvemexClone();
+                    this.defaults[(int)controlData.Kind] = (ControlDataBase)controlData.PhxClone();
                 }
             }
 
@@ -449,7 +449,7 @@ namespace Phx.Components.Data.PatternData.State
 
             // A kind with no default gives null here, but the generic overload below throws on the
             // missing entry instead.
-            return this.defaults[(int)cdKind]?.LanvemexClone();
+            return this.defaults[(int)cdKind]?.PhxClone();
         }
 
         /// <summary>
@@ -465,7 +465,7 @@ namespace Phx.Components.Data.PatternData.State
 
             // Unlike the non-generic overload this has no null guard, so asking for a kind with no
             // default throws.
-            return (T)(IControlDataBase)this.defaults[(int)cdKind].LanvemexClone();
+            return (T)(IControlDataBase)this.defaults[(int)cdKind].PhxClone();
         }
 
         [ThreadSafe]
@@ -497,8 +497,8 @@ namespace Phx.Components.Data.PatternData.State
                     item.Type = TransactionModification.Changed;
                     item.Reference = this;
                     item.Parameters.Add(cdKind);
-                    item.Parameters.Add(this.defaults[(int)cdKind].LanvemexClone());
-                    item.Parameters.Add(value.LanvemexClone());
+                    item.Parameters.Add(this.defaults[(int)cdKind].PhxClone());
+                    item.Parameters.Add(value.PhxClone());
                     ta.Add(item);
                 }
 
@@ -519,7 +519,7 @@ namespace Phx.Components.Data.PatternData.State
 
                 // A clone is stored, so the caller's writeable object can change further without
                 // affecting the default.
-                this.defaults[(int)cdKind] = (ControlDataBase)value.LanvemexClone();
+                this.defaults[(int)cdKind] = (ControlDataBase)value.PhxClone();
             }
         }
 

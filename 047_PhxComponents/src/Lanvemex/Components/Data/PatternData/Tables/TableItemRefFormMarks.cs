@@ -57,7 +57,7 @@ namespace Phx.Components.Data.PatternData.Tables
     #endregion
 
 
-    #region ILanvemexCloneable
+    #region IPhxCloneable
 
     /// <summary>
     /// This clones the instance to a new instance and returns the new instance. The returned
@@ -87,7 +87,7 @@ namespace Phx.Components.Data.PatternData.Tables
     /// <remarks>
     /// <see cref="TableItemBase.ModifyParent" /> may not be set. 
     /// </remarks>
-    public new ITableItemRefFormMarks LanvemexClone() => (ITableItemRefFormMarks) this.LanvemexCloneIntern ();
+    public new ITableItemRefFormMarks PhxClone() => (ITableItemRefFormMarks) this.LanvemexCloneIntern ();
 
     #endregion
 

@@ -44,7 +44,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
     #endregion
 
-    #region ILanvemexCloneable
+    #region IPhxCloneable
 
     /// <summary>
     /// This clones the instance to a new instance and returns the new instance. The returned
@@ -72,7 +72,7 @@ namespace Phx.Components.Data.PatternData.Tables
     /// <remarks>
     /// <see cref="TableItemBase.ModifyParent" /> may not be set. 
     /// </remarks>
-    public new ITableItemRefFormPiece LanvemexClone() => (ITableItemRefFormPiece) this.LanvemexCloneIntern ();
+    public new ITableItemRefFormPiece PhxClone() => (ITableItemRefFormPiece) this.LanvemexCloneIntern ();
 
     #endregion
 

@@ -32,7 +32,7 @@ namespace Phx.Components.Data.PatternData.Tables
         }
         #endregion Constructors
 
-        #region ILanvemexCloneable<ITableItemRefBase> Members
+        #region IPhxCloneable<ITableItemRefBase> Members
         public override ITableItemRefBase LanvemexCloneIntern()
         {
             // The clone starts with a null parent, so its setters skip SetModified through the ?.
@@ -43,12 +43,12 @@ namespace Phx.Components.Data.PatternData.Tables
             return result;
         }
 
-        public ITableItemRefRowSintralFunctionCall LanvemexClone()
+        public ITableItemRefRowSintralFunctionCall PhxClone()
         {
             return (ITableItemRefRowSintralFunctionCall)LanvemexCloneIntern();
         }
 
-        #endregion ILanvemexCloneable<ITableItemRefBase> Members
+        #endregion IPhxCloneable<ITableItemRefBase> Members
 
         #region Events
         public event EventHandler<EventArgs<TableItemRefRowSintralFunctionCallProperties>> TableItemChanged

@@ -51,7 +51,7 @@ namespace Phx.Components.Data.PatternData.Tables
             return item;
         }
 
-        public ITableItemRefYci LanvemexClone()
+        public ITableItemRefYci PhxClone()
         {
             return (ITableItemRefYci) LanvemexCloneIntern();
         }

@@ -258,7 +258,7 @@ namespace Phx.Components.Data.PatternData.Tables
 					if (targetTable.TryGetValue(item.Key, out var _item))
 						item.CopyTo(_item, false); // Achtung: Es kommt keine Liste von IPatternSetData, da diese sonst auch zu kopieren sind, was vom Typ her aber nicht gemacht wird.
 					else
-						targetTable.Add(item.LanvemexClone());
+						targetTable.Add(item.PhxClone());
 				}
 			}
 		}

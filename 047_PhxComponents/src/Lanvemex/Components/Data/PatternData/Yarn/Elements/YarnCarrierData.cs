@@ -13,7 +13,7 @@ namespace Phx.Components.Data.PatternData.Yarn.Elements
    /// Yarn carrier element that also keeps an ordered list of linked coloured-yarn Guids.
    /// Duplicates are allowed.
    /// </summary>
-   public class YarnCarrierData : YarnBaseElementData, IYarnCarrierData, ILanvemexCloneable<YarnCarrierData>
+   public class YarnCarrierData : YarnBaseElementData, IYarnCarrierData, IPhxCloneable<YarnCarrierData>
    {
       #region Event Handling
 
@@ -66,14 +66,14 @@ namespace Phx.Components.Data.PatternData.Yarn.Elements
          this.CopyYarnWithColorGuidsCollection(target);
       }
 
-      IYarnCarrierData ILanvemexCloneable<IYarnCarrierData>.LanvemexClone()
+      IYarnCarrierData IPhxCloneable<IYarnCarrierData>.PhxClone()
       {
          var target = new YarnCarrierData();
          this.CopyTo(target);
          return target;
       }
 
-      public YarnCarrierData LanvemexClone()
+      public YarnCarrierData PhxClone()
       {
          var target = new YarnCarrierData();
          this.CopyTo(target);

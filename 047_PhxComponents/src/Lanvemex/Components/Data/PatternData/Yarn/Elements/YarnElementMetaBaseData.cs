@@ -11,7 +11,7 @@ namespace Phx.Components.Data.PatternData.Yarn.Elements;
 /// <summary>
 /// Provides common meta information about a <see cref="YarnBaseElementData"/>.
 /// </summary>
-public class YarnElementMetaBaseData : IYarnElementMetaBaseData, IDataContractRef, IDataContract, ILanvemexCloneable<IYarnElementMetaBaseData>, IModifyEnqueue, ILanvemexCloneable<YarnElementMetaBaseData>
+public class YarnElementMetaBaseData : IYarnElementMetaBaseData, IDataContractRef, IDataContract, IPhxCloneable<IYarnElementMetaBaseData>, IModifyEnqueue, IPhxCloneable<YarnElementMetaBaseData>
 {
     private readonly Phx.Components.Infrastructure.WeakEvent changedEvent = new();
     private readonly Phx.Components.Infrastructure.WeakEvent modificationHistoryCollectionChangedEvent = new();
@@ -545,7 +545,7 @@ public class YarnElementMetaBaseData : IYarnElementMetaBaseData, IDataContractRe
     }
 
     /// <inheritdoc/>
-    IYarnElementMetaBaseData ILanvemexCloneable<IYarnElementMetaBaseData>.LanvemexClone()
+    IYarnElementMetaBaseData IPhxCloneable<IYarnElementMetaBaseData>.PhxClone()
     {
         // The clone is built with the private constructor, so it has no modify parent and
         // SetModified calls during the copy reach nobody.
@@ -557,7 +557,7 @@ public class YarnElementMetaBaseData : IYarnElementMetaBaseData, IDataContractRe
     }
 
     /// <inheritdoc/>
-    public YarnElementMetaBaseData LanvemexClone()
+    public YarnElementMetaBaseData PhxClone()
     {
         YarnElementMetaBaseData clone = new YarnElementMetaBaseData();
 
