@@ -281,7 +281,7 @@ public struct KeKey16 : IComparable<KeKey16>, IEquatable<KeKey16>
 			switch (knittingLayer)
 			{
 			case KwLayer.L1:
-				region = ModuleRegionKind.Region1x1L1Left;
+				region = ModuleRegionKind.RegionKwL1Left;
 				break;
 			}
 		}
