@@ -363,7 +363,7 @@ internal class TableItemRefBackgroundImage : TableItemRefBase, ITableItemRefBack
     /// <param name="schema">Storage schema</param>
     /// <param name="targetNode">XML Node</param>
     /// <returns></returns>
-    public override XElement? Save(IStorageSchema schema, XElement targetNode)
+    public override YElement? Save(IStorageSchema schema, YElement targetNode)
     {
         // A schema version of -1 means this dataset is not stored at all, so nothing is written
         // and no "v" attribute is produced.
@@ -437,7 +437,7 @@ internal class TableItemRefBackgroundImage : TableItemRefBase, ITableItemRefBack
 
                 // The base class data goes into a child element "b", which Load hands back to
                 // base.Load.
-                targetNode.Add(base.Save(schema, new XElement("b")));
+                targetNode.Add(base.Save(schema, new YElement("b")));
 
                 #endregion
 
@@ -461,7 +461,7 @@ internal class TableItemRefBackgroundImage : TableItemRefBase, ITableItemRefBack
     /// </summary>
     /// <param name="node">XML Node</param>
     /// <returns></returns>
-    public override bool Load(XElement node)
+    public override bool Load(YElement node)
     {
         // A node without a version attribute gives -1 and is rejected as a wrong node.
         var version = node.VersionAttribute();
@@ -554,7 +554,7 @@ internal class TableItemRefBackgroundImage : TableItemRefBase, ITableItemRefBack
                 #endregion
 
                 #region read elements
-                var elementKind = node.ElementIteratorXmlKindFirst(out XElement subElement);
+                var elementKind = node.ElementIteratorXmlKindFirst(out YElement subElement);
                 while (elementKind != XmlKind.None)
                 {
                     if (elementKind == XmlKind.b)

@@ -231,7 +231,7 @@ namespace Phx.Components.Data.PatternData.Tables
 		/// and null is returned. Version 1 writes each entry as an "e" child. Any other version
 		/// throws.
 		/// </summary>
-		public override XElement Save(IStorageSchema schema, XElement targetNode)
+		public override YElement Save(IStorageSchema schema, YElement targetNode)
 		{
 			var version = schema[StorageDataIdentifier.dataset011];
 			switch (version)
@@ -242,7 +242,7 @@ namespace Phx.Components.Data.PatternData.Tables
 					lock (items)
 					{
 						foreach (var entry in items)
-							targetNode.Add(entry.Value.Save(schema, new XElement("e")));
+							targetNode.Add(entry.Value.Save(schema, new YElement("e")));
 					}
 					// "v" is set only when at least one entry was written. An empty table
 					// therefore returns null unless targetNode already carried attributes.

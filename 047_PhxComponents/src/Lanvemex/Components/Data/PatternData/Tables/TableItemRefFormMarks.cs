@@ -67,7 +67,7 @@ namespace Phx.Components.Data.PatternData.Tables
     /// <remarks>
     /// <see cref="TableItemBase.ModifyParent" /> may not be set. 
     /// </remarks>
-    public override ITableItemRefBase LanvemexCloneIntern()
+    public override ITableItemRefBase PhxCloneIntern()
     {
       // The clone starts with a null parent. Every setter reaches the parent only through
       // modifyParent?., so copying values into it marks no table modified.
@@ -87,7 +87,7 @@ namespace Phx.Components.Data.PatternData.Tables
     /// <remarks>
     /// <see cref="TableItemBase.ModifyParent" /> may not be set. 
     /// </remarks>
-    public new ITableItemRefFormMarks PhxClone() => (ITableItemRefFormMarks) this.LanvemexCloneIntern ();
+    public new ITableItemRefFormMarks PhxClone() => (ITableItemRefFormMarks) this.PhxCloneIntern ();
 
     #endregion
 

@@ -54,7 +54,7 @@ namespace Phx.Components.Data.PatternData.Tables
     /// <remarks>
     /// <see cref="TableItemBase.ModifyParent" /> may not be set. 
     /// </remarks>
-    public override ITableItemRefBase LanvemexCloneIntern()
+    public override ITableItemRefBase PhxCloneIntern()
     {
       // The clone starts with a null parent. The setters reach the parent only through
       // modifyParent?., so copying marks no table modified.
@@ -72,7 +72,7 @@ namespace Phx.Components.Data.PatternData.Tables
     /// <remarks>
     /// <see cref="TableItemBase.ModifyParent" /> may not be set. 
     /// </remarks>
-    public new ITableItemRefFormPiece PhxClone() => (ITableItemRefFormPiece) this.LanvemexCloneIntern ();
+    public new ITableItemRefFormPiece PhxClone() => (ITableItemRefFormPiece) this.PhxCloneIntern ();
 
     #endregion
 

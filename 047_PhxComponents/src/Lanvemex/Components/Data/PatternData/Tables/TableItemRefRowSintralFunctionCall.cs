@@ -33,7 +33,7 @@ namespace Phx.Components.Data.PatternData.Tables
         #endregion Constructors
 
         #region IPhxCloneable<ITableItemRefBase> Members
-        public override ITableItemRefBase LanvemexCloneIntern()
+        public override ITableItemRefBase PhxCloneIntern()
         {
             // The clone starts with a null parent, so its setters skip SetModified through the ?.
             // call and its Table is null.
@@ -45,7 +45,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
         public ITableItemRefRowSintralFunctionCall PhxClone()
         {
-            return (ITableItemRefRowSintralFunctionCall)LanvemexCloneIntern();
+            return (ITableItemRefRowSintralFunctionCall)PhxCloneIntern();
         }
 
         #endregion IPhxCloneable<ITableItemRefBase> Members

@@ -44,7 +44,7 @@ namespace Phx.Components.Data.PatternData.Tables
             mainNode.InitDefaults();
         }
 
-        public override ITableItemRefBase LanvemexCloneIntern()
+        public override ITableItemRefBase PhxCloneIntern()
         {
             TableItemRefYci item = new(null);
             CopyTo(item, true);
@@ -53,7 +53,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
         public ITableItemRefYci PhxClone()
         {
-            return (ITableItemRefYci) LanvemexCloneIntern();
+            return (ITableItemRefYci) PhxCloneIntern();
         }
 
         #region Events
