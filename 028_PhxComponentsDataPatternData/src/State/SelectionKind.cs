@@ -6,4 +6,4 @@ namespace Phx.Components.Data.PatternData.State;
 /// Each kind is its own bit, so one cell may carry several at once.
 /// </summary>
 [Flags, EnumNativeExport]
-public enum SelectionKind { Selection = 1, SearchResult = 2, SearchHit = 4 }
+public enum SelectionKind { None = 0, Selection = 1, SearchResult = 2, SearchHit = 4 }

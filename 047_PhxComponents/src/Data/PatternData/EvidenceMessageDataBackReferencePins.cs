@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using static System.Xml.Linq.Extensions;
+using System.Xml.Linq.Extensions;
 
 using JetBrains.Annotations;
 

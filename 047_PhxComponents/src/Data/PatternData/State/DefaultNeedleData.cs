@@ -194,13 +194,13 @@ namespace Phx.Components.Data.PatternData.State
 				new NeedleDataFormPieceSeparation(needles, DefaultFormPieceSeparationValue, DefaultFormPieceSeparationValue);
 
 			defaultNeedleData[NeedleDataKind.Selection] =
-				new NeedleDataSelection(needles, SelectionKind.NotSelected, SelectionKind.NotSelected);
+				new NeedleDataSelection(needles, SelectionKind.None, SelectionKind.None);
 
 			defaultNeedleData[NeedleDataKind.SelectionSearchHit] =
-				new NeedleDataSelectionSearchHit(needles, SelectionKind.NotSelected, SelectionKind.NotSelected);
+				new NeedleDataSelectionSearchHit(needles, SelectionKind.None, SelectionKind.None);
 
 			defaultNeedleData[NeedleDataKind.SelectionSearchResult] =
-				new NeedleDataSelectionSearchResult(needles, SelectionKind.NotSelected, SelectionKind.NotSelected);
+				new NeedleDataSelectionSearchResult(needles, SelectionKind.None, SelectionKind.None);
 
 			defaultNeedleData[NeedleDataKind.SourceRow] =
 				new NeedleDataSourceRow(needles, DefaultSourceRowValue, DefaultSourceRowValue);

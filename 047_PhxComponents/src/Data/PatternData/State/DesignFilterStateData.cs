@@ -165,7 +165,7 @@ namespace Phx.Components.Data.PatternData.State
                 else if(!rowDesignFilterState.IsDefault(NeedleDataKind.NeedleSelection))
                 {
                     var selection = rowDesignFilterState.GetOrDefault<INeedleDataSelection>(NeedleDataKind.NeedleSelection);
-                    if(selection.Occurrences.Any(o => o.HasFlag(SelectionKind.Local)))
+                    if(selection.Occurrences.Any(o => o.HasFlag(SelectionKind.Selection)))
                     {
                         if(yMin == -1)
                         {
@@ -174,20 +174,20 @@ namespace Phx.Components.Data.PatternData.State
                         yMax = i;
                         // X is taken from the first and last locally selected needle;
                         // FirstOrDefault is guarded by the Any check above.
-                        xMin = Math.Min(xMin, selection.IndexOf(selection.FirstOrDefault(s => s.HasFlag(SelectionKind.Local))));
-                        xMax = Math.Max(xMax, selection.LastIndexOf(selection.LastOrDefault(s => s.HasFlag(SelectionKind.Local))));
+                        xMin = Math.Min(xMin, selection.IndexOf(selection.FirstOrDefault(s => s.HasFlag(SelectionKind.Selection))));
+                        xMax = Math.Max(xMax, selection.LastIndexOf(selection.LastOrDefault(s => s.HasFlag(SelectionKind.Selection))));
                     }
                 }
                 // Control data selections extend Y only, never X, and their kinds are gathered for
                 // filtering later.
-                if(rowDesignFilterState.ControlDataSelections[SelectionKind.Local].Count > 0)
+                if(rowDesignFilterState.ControlDataSelections[SelectionKind.Selection].Count > 0)
                 {
                     if(yMin == -1)
                     {
                         yMin = i;
                     }
                     yMax = i;
-                    allSelectedControlDataKinds.UnionWith(rowDesignFilterState.ControlDataSelections[SelectionKind.Local]);
+                    allSelectedControlDataKinds.UnionWith(rowDesignFilterState.ControlDataSelections[SelectionKind.Selection]);
                 }
             }
 
@@ -324,7 +324,7 @@ namespace Phx.Components.Data.PatternData.State
                             {
                                 if(columns[x].IsColumnSelected || clearOldSelection)
                                 {
-                                    tempSelection[x] = tempSelection[x] | SelectionKind.Local;
+                                    tempSelection[x] = tempSelection[x] | SelectionKind.Selection;
                                 }
                             }
                             newSelection = tempSelection;
@@ -562,7 +562,7 @@ namespace Phx.Components.Data.PatternData.State
 
                     var usedCdKinds = allSelectedControlDataKinds.ToHashSet();
 
-                    var somethingSelectedLocal = rowDesignFilterState.GetOrDefault<INeedleDataSelection>(NeedleDataKind.NeedleSelection).Occurrences.Any(_Value => ((_Value & SelectionKind.Local) != 0));
+                    var somethingSelectedLocal = rowDesignFilterState.GetOrDefault<INeedleDataSelection>(NeedleDataKind.NeedleSelection).Occurrences.Any(_Value => ((_Value & SelectionKind.Selection) != 0));
 
                     // Racking kinds are always copied for rows with a selection, since pasted
                     // needle data depends on them.
@@ -578,7 +578,7 @@ namespace Phx.Components.Data.PatternData.State
                     
                     newRow.VisualRowNumber = rowDesignFilterState.VisualRowNumber;
 
-                    var cdSelections = rowDesignFilterState.ControlDataSelections[SelectionKind.Local];
+                    var cdSelections = rowDesignFilterState.ControlDataSelections[SelectionKind.Selection];
                     
                     // List<ControlDataKind> cdInclude causes problems because selected NeedleData
                     // can be affected by the selected ControlData.
@@ -810,7 +810,7 @@ namespace Phx.Components.Data.PatternData.State
                 // adjacent pair.
                 while(x <= end)
                 {
-                    if(selection[x].HasFlag(SelectionKind.Local))
+                    if(selection[x].HasFlag(SelectionKind.Selection))
                     {
                         var sourceRow = sourceRows[x];
                         var sourceNeedle = sourceNeedles[x];
@@ -847,7 +847,7 @@ namespace Phx.Components.Data.PatternData.State
                 // 2*newX+1, the left neighbour to the even slot.
                 while(x <= end)
                 {
-                    if(selection[x].HasFlag(SelectionKind.Local))
+                    if(selection[x].HasFlag(SelectionKind.Selection))
                     {
                         var sourceRow = sourceRows[x];
                         var sourceNeedle = sourceNeedles[x];
@@ -880,7 +880,7 @@ namespace Phx.Components.Data.PatternData.State
 
                 while(x <= end)
                 {
-                    if(selection[x].HasFlag(SelectionKind.Local))
+                    if(selection[x].HasFlag(SelectionKind.Selection))
                     {
                         newData[newX] = sourceDesignFilterState[x];
                     }
@@ -925,7 +925,7 @@ namespace Phx.Components.Data.PatternData.State
 
                 while(x <= end)
                 {
-                    if(selection[x].HasFlag(SelectionKind.Local))
+                    if(selection[x].HasFlag(SelectionKind.Selection))
                     {
                         var sourceRow = sourceRows[x];
                         var sourceNeedle = sourceNeedles[x];
@@ -954,7 +954,7 @@ namespace Phx.Components.Data.PatternData.State
 
                 while(x <= end)
                 {
-                    if(selection[x].HasFlag(SelectionKind.Local))
+                    if(selection[x].HasFlag(SelectionKind.Selection))
                     {
                         var sourceRow = sourceRows[x];
                         var sourceNeedle = sourceNeedles[x];
@@ -987,7 +987,7 @@ namespace Phx.Components.Data.PatternData.State
 					// from index 3; positions shifted outside the source stay default(T).
 					var workX = x - rackingValue;
 
-                    if(selection[x].HasFlag(SelectionKind.Local) && workX >= 0 && workX < sourceDesignFilterState.Length)
+                    if(selection[x].HasFlag(SelectionKind.Selection) && workX >= 0 && workX < sourceDesignFilterState.Length)
                     {
                         newData[newX] = sourceDesignFilterState[workX];
                     }

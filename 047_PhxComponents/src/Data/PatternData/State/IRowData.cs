@@ -98,12 +98,12 @@ public interface IRowData : IDataContractRef
     Dictionary<SelectionKind, HashSet<ControlDataKind>> ControlDataSelections { get; }
     /// <summary>
     /// The result is grouped per SelectionKind. Omitting selectionkind in SelectCd and DeselectCd
-    /// uses SelectionKind.Common.
+    /// uses SelectionKind.Selection.
     /// </summary>
     [Pure]
     HashSet<ControlDataKind> GetSelectedControlData(SelectionKind selectionKind);
-    void SelectCd(ControlDataKind kind, SelectionKind selectionkind = SelectionKind.Common);
-    void DeselectCd(ControlDataKind kind, SelectionKind selectionkind = SelectionKind.Common);
+    void SelectCd(ControlDataKind kind, SelectionKind selectionkind = SelectionKind.Selection);
+    void DeselectCd(ControlDataKind kind, SelectionKind selectionkind = SelectionKind.Selection);
     void ClearSelectedCds(SelectionKind selectionKind);
     void ClearAllSelectionsOfControlData();
 

@@ -45,7 +45,7 @@ namespace Phx.Components.Data.PatternData.State
                         var protectionFlag = row.GetOrDefault<INeedleDataProtectionFlag>(NeedleDataKind.ProtectionFlag).GetWriteable();
                         for (var i = 0; i < selection.Length; i++)
                         {
-                            if (selection[i].HasFlag(SelectionKind.Selected) || columnsSelected.Contains(i))
+                            if (selection[i].HasFlag(SelectionKind.Selection) || columnsSelected.Contains(i))
                             {
                                 protectionFlag[i] = 1;
                             }
@@ -110,7 +110,7 @@ namespace Phx.Components.Data.PatternData.State
                     // Only selected cells are cleared. Selected columns are not considered here.
                     for (var i = 0; i < selection.Length; i++)
                     {
-                        if (selection[i].HasFlag(SelectionKind.Selected))
+                        if (selection[i].HasFlag(SelectionKind.Selection))
                         {
                             protection[i] = 0;
                         }

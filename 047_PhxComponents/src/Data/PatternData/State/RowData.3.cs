@@ -36,9 +36,9 @@ namespace Phx.Components.Data.PatternData.State
 
         readonly Dictionary<SelectionKind, HashSet<ControlDataKind>> controlDataSelections = new Dictionary<SelectionKind, HashSet<ControlDataKind>>
         {
-            { SelectionKind.Work, new HashSet<ControlDataKind>() },
-            { SelectionKind.Aux, new HashSet<ControlDataKind>() },
-            { SelectionKind.Rpm, new HashSet<ControlDataKind>() }
+            { SelectionKind.Selection, new HashSet<ControlDataKind>() },
+            { SelectionKind.SearchResult, new HashSet<ControlDataKind>() },
+            { SelectionKind.SearchHit, new HashSet<ControlDataKind>() }
         };
 
         /// <summary>
@@ -626,7 +626,7 @@ namespace Phx.Components.Data.PatternData.State
                                 //Selection Kinds are now independent of whether selection is active or not
                                 for (var i = 0; i < this.usedNeedleData[kind].Length; i++)
                                 {
-                                    old[i] &= SelectionKind.Active;
+                                    old[i] &= SelectionKind.Selection;
                                 }
                                 taskDataObject.Parameters.Add(old);
                             }
@@ -644,7 +644,7 @@ namespace Phx.Components.Data.PatternData.State
                             //Selection Kinds are now independent of whether selection is active or not
                             for (var i = 0; i < newData.Length; i++)
                             {
-                                newData[i] &= SelectionKind.Active;
+                                newData[i] &= SelectionKind.Selection;
                             }
                             taskDataObject.Parameters.Add(newData);
                         }

@@ -246,7 +246,7 @@ internal partial class RowData : IRowData, IDataContractRef, IDataContract
                 case NeedleDataKind.SelectionValue:
                 case NeedleDataKind.SelectionValueRycBufferSl:
                 case NeedleDataKind.SelectionValueRycBufferSr:
-                    ((NeedleDataBase<SelectionKind>)array).Insert(spans, SelectionKind.Unselected);
+                    ((NeedleDataBase<SelectionKind>)array).Insert(spans, SelectionKind.None);
                     break;
 
                 case NeedleDataKind.SourceRow:

@@ -182,12 +182,12 @@ namespace Phx.Components.Data.PatternData.State
 					// the default needle data.
 					case NeedleDataKind.SelectionSelected:
 						var n39 = (NeedleDataSelectionSelected)writeable;
-						n39.Insert(insertSpans, SelectionKind.Unselected);
+						n39.Insert(insertSpans, SelectionKind.None);
 						break;
 					case NeedleDataKind.SelectionHighlighted:
 					case NeedleDataKind.SelectionMarked:
 						var n53 = (NeedleDataBase<SelectionKind>)writeable;
-						n53.Insert(insertSpans, SelectionKind.Unselected);
+						n53.Insert(insertSpans, SelectionKind.None);
 						break;
 					case NeedleDataKind.SourceRow:
 						var n40 = (NeedleDataSourceRow)writeable;

@@ -540,32 +540,32 @@ namespace Phx.Components.Data.PatternData.State
         return new Dictionary<SelectionKind, HashSet<ControlDataKind>>
         {
           {
-            SelectionKind.Network,
-            new HashSet<ControlDataKind>(controlDataSelections[SelectionKind.Network])
+            SelectionKind.Selection,
+            new HashSet<ControlDataKind>(controlDataSelections[SelectionKind.Selection])
           },
           {
-            SelectionKind.WorkflowDiagram,
-            new HashSet<ControlDataKind>(controlDataSelections[SelectionKind.WorkflowDiagram])
+            SelectionKind.SearchResult,
+            new HashSet<ControlDataKind>(controlDataSelections[SelectionKind.SearchResult])
           },
           {
-            SelectionKind.Navigator,
-            new HashSet<ControlDataKind>(controlDataSelections[SelectionKind.Navigator])
+            SelectionKind.SearchHit,
+            new HashSet<ControlDataKind>(controlDataSelections[SelectionKind.SearchHit])
           }
         };
       }
     }
 
     /// <summary>
-    /// Only Network, WorkflowDiagram and Navigator are kept. Any other kind asserts in debug builds
+    /// Only Selection, SearchResult and SearchHit are kept. Any other kind asserts in debug builds
     /// and yields an empty set.
     /// </summary>
     public HashSet<ControlDataKind> GetSelectedControlData(SelectionKind selectionKind)
     {
       switch (selectionKind)
       {
-        case SelectionKind.Network:
-        case SelectionKind.WorkflowDiagram:
-        case SelectionKind.Navigator:
+        case SelectionKind.Selection:
+        case SelectionKind.SearchResult:
+        case SelectionKind.SearchHit:
           return new HashSet<ControlDataKind>(controlDataSelections[selectionKind]);
       }
 
@@ -583,7 +583,7 @@ namespace Phx.Components.Data.PatternData.State
     /// </summary>
     /// <param name="kind">The control ID bits of the selected control data.</param>
     /// <param name="selectionkind">What kind of selection.</param>
-    public void SelectCd(ControlDataKind kind, SelectionKind selectionkind = SelectionKind.Network)
+    public void SelectCd(ControlDataKind kind, SelectionKind selectionkind = SelectionKind.Selection)
     {
       // Acts only when the kind is not yet selected, so repeated calls add no duplicate undo items
       // or reports. Unlike Set, the undo item is recorded whether or not the parent state has undo
@@ -623,7 +623,7 @@ namespace Phx.Components.Data.PatternData.State
     /// </summary>
     /// <param name="kind">The control ID bits of the selected control data.</param>
     /// <param name="selectionkind">What kind of selection.</param>
-    public void DeselectCd(ControlDataKind kind, SelectionKind selectionkind = SelectionKind.Network)
+    public void DeselectCd(ControlDataKind kind, SelectionKind selectionkind = SelectionKind.Selection)
     {
       // Acts only when the kind is selected, mirroring SelectCd.
       if (controlDataSelections[selectionkind].Contains(kind))
@@ -680,9 +680,9 @@ namespace Phx.Components.Data.PatternData.State
       {
         switch (selectionKind)
         {
-          case SelectionKind.Network:
-          case SelectionKind.WorkflowDiagram:
-          case SelectionKind.Navigator:
+          case SelectionKind.Selection:
+          case SelectionKind.SearchResult:
+          case SelectionKind.SearchHit:
           {
             foreach (var kind in controlDataSelections[selectionKind].ToArray())
             {

@@ -89,25 +89,25 @@ namespace Phx.Components.Data.PatternData.State
                 else if (!rowData.IsDefault(NeedleDataKind.Selection))
                 {
                     var selection = rowData.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection);
-                    if (selection.Occurrences.Any(s => s.HasFlag(SelectionKind.Selected)))
+                    if (selection.Occurrences.Any(s => s.HasFlag(SelectionKind.Selection)))
                     {
                         if (uMain == -1) uMain = row;
                         uSig = row;
                         // IndexOf and LastIndexOf are called with the first and last flagged
                         // values, which gives the leftmost and rightmost selected needle in this
                         // row.
-                        iColumnMin = Math.Min(iColumnMin, selection.IndexOf(selection.FirstOrDefault(s => s.HasFlag(SelectionKind.Selected))));
-                        iColumnMax = Math.Max(iColumnMax, selection.LastIndexOf(selection.LastOrDefault(s => s.HasFlag(SelectionKind.Selected))));
+                        iColumnMin = Math.Min(iColumnMin, selection.IndexOf(selection.FirstOrDefault(s => s.HasFlag(SelectionKind.Selection))));
+                        iColumnMax = Math.Max(iColumnMax, selection.LastIndexOf(selection.LastOrDefault(s => s.HasFlag(SelectionKind.Selection))));
                     }
                 }
 
                 // A row with only control data selected still extends the row range, but it leaves
                 // the column bounds unchanged.
-                if (rowData.ControlDataSelections[SelectionKind.Selected].Count > 0)
+                if (rowData.ControlDataSelections[SelectionKind.Selection].Count > 0)
                 {
                     if (uMain == -1) uMain = row;
                     uSig = row;
-                    controlDataKinds.UnionWith(rowData.ControlDataSelections[SelectionKind.Selected]);
+                    controlDataKinds.UnionWith(rowData.ControlDataSelections[SelectionKind.Selection]);
                 }
             }
 
@@ -382,7 +382,7 @@ namespace Phx.Components.Data.PatternData.State
                                 var selArr = rowData.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).GetWriteable();
                                 for (var i = 0; i < columns.Count; i++)
                                 {
-                                    if (columns[i].IsColumnSelected) selArr[i] |= SelectionKind.Selected;
+                                    if (columns[i].IsColumnSelected) selArr[i] |= SelectionKind.Selection;
                                 }
 
                                 selectionArrayForSlicing = selArr;
@@ -648,7 +648,7 @@ namespace Phx.Components.Data.PatternData.State
                         // do not carry over to the next.
                         var controlDataKindsCopy = controlDataKinds.ToHashSet();
                         {
-                            var rowIsSelectedOrQuantityPiecesSelected = rowData.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Occurrences.Any(selectionKind => (selectionKind & SelectionKind.Selected) != 0);
+                            var rowIsSelectedOrQuantityPiecesSelected = rowData.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Occurrences.Any(selectionKind => (selectionKind & SelectionKind.Selection) != 0);
                             if (rowData.IsRowSelected | rowIsSelectedOrQuantityPiecesSelected | fetchSelection)
                             {
                                 controlDataKindsCopy.UnionWith(cdConsiderForRacking);
@@ -660,7 +660,7 @@ namespace Phx.Components.Data.PatternData.State
                             slicedRowData.VisualRowNumber = rowData.VisualRowNumber;
                             {
                                 
-                                var cds = rowData.ControlDataSelections[SelectionKind.Selected];
+                                var cds = rowData.ControlDataSelections[SelectionKind.Selection];
                                 {
                                     var expandedCdIncludes = cdInclude.ToList();
                                     expandedCdIncludes.AddRange(cdConsiderForRacking);

@@ -183,7 +183,7 @@ internal abstract partial class StateDataBase:
                                 {
                                     // Only needles flagged for setting needle data values are
                                     // reset; other needles keep their values.
-                                    if (!selection[i].HasFlag(SelectionKind.CommandSetNeedleDataValue)) continue;
+                                    if (!selection[i].HasFlag(SelectionKind.Selection)) continue;
                                     if(isIntarsia)
                                         writeable[i] = DefaultNeedleData.DefaultSymbolIdValue;
                                     else
@@ -198,7 +198,7 @@ internal abstract partial class StateDataBase:
                                 if (writeable == null) continue;
                                 for (int i = 0; i < selection.Length; i++)
                                 {
-                                    if (!selection[i].HasFlag(SelectionKind.CommandSetNeedleDataValue)) continue;
+                                    if (!selection[i].HasFlag(SelectionKind.Selection)) continue;
                                     writeable[i] = NeedleActionId.Knit;
                                 }
                                 row.Set(kind, writeable);
@@ -210,7 +210,7 @@ internal abstract partial class StateDataBase:
                                 if (writeable == null) continue;
                                 for (int i = 0; i < selection.Length; i++)
                                 {
-                                    if (!selection[i].HasFlag(SelectionKind.CommandSetNeedleDataValue)) continue;
+                                    if (!selection[i].HasFlag(SelectionKind.Selection)) continue;
                                     if (considerRacking)
                                     {
                                         // With racking, selected needle i maps to rear index i
@@ -234,7 +234,7 @@ internal abstract partial class StateDataBase:
                                 if (writeable == null) continue;
                                 for (int i = 0; i < selection.Length; i++)
                                 {
-                                    if (!selection[i].HasFlag(SelectionKind.CommandSetNeedleDataValue)) continue;
+                                    if (!selection[i].HasFlag(SelectionKind.Selection)) continue;
                                     writeable[i] = frontKey;
                                 }
                                 row.Set(kind, writeable);
@@ -246,7 +246,7 @@ internal abstract partial class StateDataBase:
                                 if (writeable == null) continue;
                                 for (int i = 0; i < selection.Length; i++)
                                 {
-                                    if (!selection[i].HasFlag(SelectionKind.CommandSetNeedleDataValue)) continue;
+                                    if (!selection[i].HasFlag(SelectionKind.Selection)) continue;
                                     if (considerRacking)
                                     {
                                         var newIndex = i - rackingRear;
@@ -274,7 +274,7 @@ internal abstract partial class StateDataBase:
 								var writeable = row.GetOrDefault(kind).GetWriteable();
                                 for (int i = 0; i < selection.Length; i++)
                                 {
-                                    if (!selection[i].HasFlag(SelectionKind.CommandSetNeedleDataValue)) continue;
+                                    if (!selection[i].HasFlag(SelectionKind.Selection)) continue;
                                     if (considerRacking)
                                     {
                                         var newIndex = i - rackingRear;
@@ -301,7 +301,7 @@ internal abstract partial class StateDataBase:
 								var writeable = row.GetOrDefault(kind).GetWriteable();
                                 for (int i = 0; i < selection.Length; i++)
                                 {
-                                    if (!selection[i].HasFlag(SelectionKind.CommandSetNeedleDataValue)) continue;
+                                    if (!selection[i].HasFlag(SelectionKind.Selection)) continue;
                                     writeable.SetEmptyAt(i);
                                 }
                                 row.Set(kind, writeable);
@@ -318,7 +318,7 @@ internal abstract partial class StateDataBase:
 
 			// Control data values selected for reset on this row, handled differently depending on
 			// the state kind.
-			var selectedCds = row.GetSelectedControlData(SelectionKind.CommandSetNeedleDataValue);
+			var selectedCds = row.GetSelectedControlData(SelectionKind.Selection);
 			if (selectedCds.Any())
 			{
 				// In these views selected control data is cleared to null; in other states it is
@@ -467,9 +467,9 @@ internal abstract partial class StateDataBase:
 			rowElement.Add(new YAttribute("RowSelection", row.IsRowSelected.ToString()));
 
 			//Save ControlDataSelection
-			if (row.ControlDataSelections[SelectionKind.CommandSetNeedleDataValue].Count > 0)
+			if (row.ControlDataSelections[SelectionKind.Selection].Count > 0)
 			{
-				var temp = row.ControlDataSelections[SelectionKind.CommandSetNeedleDataValue];
+				var temp = row.ControlDataSelections[SelectionKind.Selection];
 				var cdSelectionElement = new YElement("ControlDataSelections");
 				foreach (var selectedControlData in temp)
 				{
@@ -573,7 +573,7 @@ internal abstract partial class StateDataBase:
 						{
 							// Restored control data selections are added to the row; selections
 							// already present are not cleared first.
-							row.SelectCd(cd, SelectionKind.CommandSetNeedleDataValue);
+							row.SelectCd(cd, SelectionKind.Selection);
 						}
 					}
 				}
@@ -604,7 +604,7 @@ internal abstract partial class StateDataBase:
 		var target = new T[end - start + 1];
 		for(int i = start; i <= end; i++)
 		{
-			if(selection[i].HasFlag(SelectionKind.CommandSetNeedleDataValue))
+			if(selection[i].HasFlag(SelectionKind.Selection))
 				target[i - start] = source[i];
 		}
 
@@ -621,7 +621,7 @@ internal abstract partial class StateDataBase:
 		var target = new T[end - start + 1];
 		for(int i = start; i <= end; i++)
 		{
-			if(selection[i].HasFlag(SelectionKind.CommandSetNeedleDataValue))
+			if(selection[i].HasFlag(SelectionKind.Selection))
 			{
 				var newIndex = i - rackingValue;
 				if (newIndex >= 0 && newIndex < selection.Length)

@@ -398,14 +398,14 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
                     case TransactionModification.Select:
                         if (taskItem.Parameters[0] is ControlDataKind)
                         {
-                            rowData1.DeselectCd((ControlDataKind)taskItem.Parameters[0], SelectionKind.Selected);
+                            rowData1.DeselectCd((ControlDataKind)taskItem.Parameters[0], SelectionKind.Selection);
                         }
                         break;
 
                     case TransactionModification.Deselect:
                         if (taskItem.Parameters[0] is ControlDataKind)
                         {
-                            rowData1.SelectCd((ControlDataKind)taskItem.Parameters[0], SelectionKind.Selected);
+                            rowData1.SelectCd((ControlDataKind)taskItem.Parameters[0], SelectionKind.Selection);
                         }
                         break;
 
@@ -769,14 +769,14 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
                     case TransactionModification.Select:
                         if (taskItem.Parameters[0] is ControlDataKind)
                         {
-                            rowData1.SelectCd((ControlDataKind)taskItem.Parameters[0], SelectionKind.Selected);
+                            rowData1.SelectCd((ControlDataKind)taskItem.Parameters[0], SelectionKind.Selection);
                         }
                         break;
 
                     case TransactionModification.Deselect:
                         if (taskItem.Parameters[0] is ControlDataKind)
                         {
-                            rowData1.DeselectCd((ControlDataKind)taskItem.Parameters[0], SelectionKind.Selected);
+                            rowData1.DeselectCd((ControlDataKind)taskItem.Parameters[0], SelectionKind.Selection);
                         }
                         break;
 
