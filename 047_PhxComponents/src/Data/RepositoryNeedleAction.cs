@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows.Media;
 using Phx.Components.Data.Repository;
 using Phx.Components.Infrastructure;
-using RepositoryItemProperties = Phx.Components.Data.Repository.RepositoryItemProperties;
+using RepositoryItemProperties = Phx.Components.Data.RepositoryItemProperties;
 
 namespace Phx.Components.Data
 {

@@ -1,3 +1,4 @@
+using System.Collections.ObjectModel;
 namespace Phx.Components.Data.PatternData
 {
     using Infrastructure;

@@ -1,7 +1,7 @@
 using System.Runtime.InteropServices;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Key16 = Phx.Components.Data.PatternData.Tables.Key16;
+using Key16 = Phx.Components.Data.Key16;
 
 namespace Phx.Components.Data.Templates;
 

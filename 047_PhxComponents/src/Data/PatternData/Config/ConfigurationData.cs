@@ -11,7 +11,7 @@ using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using static Phx.Components.Infrastructure.ApplicationSettings;
-using static Phx.Components.Data.PatternData.IoStatus;
+using static Phx.Components.Infrastructure.IoStatus;
 using ITaskItemDataBase = Phx.Components.Data.ITaskItemDataBase;
 using ITransactionTask = Phx.Components.Data.ITransactionTask;
 using ITransactionClient = Phx.Components.Data.ITransactionClient;

@@ -311,7 +311,7 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
   /// </summary>
   public void SetModified()
   {
-    if (Phx.Components.Data.PatternData.IoStatus.IsLoadingOrCloningActive)
+    if (Phx.Components.Infrastructure.IoStatus.IsLoadingOrCloningActive)
       return;
 
     isChanged = true;

@@ -9,7 +9,7 @@ using System.IO;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using static Phx.Components.Data.PatternData.Pattern.KnitProgramProperties;
-using static Phx.Components.Framework.FileReport;
+using static Phx.Components.Data.PatternData.FileReport;
 
 namespace Phx.Components.Data.PatternData.Pattern
 {

@@ -1,3 +1,4 @@
+using static Phx.Components.Data.PatternData.FileMetaBlock;
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data.PatternData.ModificationHistory;
 using Phx.Components.Data.PatternData.PatternProject;

@@ -6,7 +6,6 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Dalranix.Cps.Framework.Misc;
 using Phx.Components.Infrastructure;
-using ILogger = Phx.Components.Infrastructure.ILogger;
 using Phx.Components.Data.PatternData.Start;
 
 namespace Phx.Components.Data.PatternData.Pattern

@@ -15,7 +15,6 @@ using System.Windows.Media.Imaging;
 
 namespace Phx.Components.Data.PatternData.State
 {
-    using Filter;
 
     [System.Diagnostics.DebuggerDisplay("DesignState: {SinglePattern.Name}")]
     internal class DesignStateData : SinglePatternStateDataBase, IDesignStateData

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using static Phx.Components.Data.PatternData.PatternDataTypes;
 
 namespace Phx.Components.Data.PatternData.State
 {

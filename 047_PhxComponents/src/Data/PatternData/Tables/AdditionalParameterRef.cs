@@ -5,7 +5,6 @@ using System.Xml.Linq;
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Infrastructure;
-using SingleBed = Phx.Components.Data.PatternData.NeedleBed.SingleBed;
 
 namespace Phx.Components.Data.PatternData.Tables
 {

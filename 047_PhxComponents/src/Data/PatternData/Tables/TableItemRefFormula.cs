@@ -5,7 +5,6 @@ using System.Xml.Linq;
 
 using Phx.Components.Infrastructure;
 
-using static Phx.Components.Data.PatternData.ExUpdateMethods;
 
 namespace Phx.Components.Data.PatternData.Tables;
 

@@ -12,8 +12,6 @@ using Dalranix.Cps.System.Base;
 using System.Runtime.CompilerServices;
 using System.Xml.Linq;
 using Dalranix.Cps.Messages;
-using Logger = Phx.Components.Framework.Logger;
-using TraceLevel = Phx.Components.Framework.TraceLevel;
 using Dalranix.Cps.Shell.PopupMessage;
 
 namespace Phx.Components.Data

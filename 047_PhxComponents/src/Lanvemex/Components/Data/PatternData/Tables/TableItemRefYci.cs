@@ -6,7 +6,6 @@ using System.Xml;
 using System.Xml.Linq;
 
 using JetBrains.Annotations;
-using Lanvemex;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Tables;
