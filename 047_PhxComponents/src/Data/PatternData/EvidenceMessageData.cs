@@ -6,7 +6,7 @@ namespace Phx.Components.Data.PatternData
     using System.Linq;
     using System.Text;
     using System.Xml.Linq;
-    using static System.Xml.Linq.Extensions;
+    using System.Xml.Linq.Extensions;
 
     using JetBrains.Annotations;
 

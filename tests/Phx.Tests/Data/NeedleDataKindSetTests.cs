@@ -1,0 +1,38 @@
+using System.Linq;
+using Phx.Components.Data.PatternData.Collections;
+using Phx.Components.Data.PatternData.State;
+using Xunit;
+
+namespace Phx.Tests.Data
+{
+  /// <summary>
+  /// A row keeps the kinds of needle data it uses in a NeedleDataKindSet: a flag mask for
+  /// membership and the kinds in the order they were added.
+  /// </summary>
+  public class NeedleDataKindSetTests
+  {
+    [Fact]
+    public void Set_KeepsAddingOrder_RefusesRepeatsAndZero_AndCompactsOnRemove()
+    {
+      var set = new NeedleDataKindSet();
+
+      Assert.True(set.Add(NeedleDataKind.KeKeys));
+      Assert.True(set.Add(NeedleDataKind.SymbolId));
+      Assert.True(set.Add(NeedleDataKind.NeedleActionsRear));
+      Assert.False(set.Add(NeedleDataKind.SymbolId));
+      Assert.False(set.Add(0));
+      Assert.Equal(new[] { NeedleDataKind.KeKeys, NeedleDataKind.SymbolId, NeedleDataKind.NeedleActionsRear }, set.ToArray());
+      Assert.True(set.Contains(NeedleDataKind.SymbolId));
+      Assert.False(set.Contains(NeedleDataKind.ColorIndexesFront));
+
+      Assert.True(set.Remove(NeedleDataKind.SymbolId));
+      Assert.False(set.Remove(NeedleDataKind.SymbolId));
+      Assert.Equal(new[] { NeedleDataKind.KeKeys, NeedleDataKind.NeedleActionsRear }, set.ToArray());
+      Assert.Equal(2, set.Count);
+
+      set.Clear();
+      Assert.Empty(set);
+      Assert.True(set.Add(NeedleDataKind.SymbolId));
+    }
+  }
+}
