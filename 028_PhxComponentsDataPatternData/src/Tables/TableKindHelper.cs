@@ -9,5 +9,5 @@ public abstract class TableKindHelper
     /// <summary>
     /// Const for last table kind index.
     /// </summary>
-    public const int LAST_TABLE_KIND = (int)TableKind.TableFadeoutCurveSinusCos;
+    public const int LAST_TABLE_KIND = (int)TableKind.ColumnCycle;
 }

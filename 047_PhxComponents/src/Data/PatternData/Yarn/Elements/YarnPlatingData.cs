@@ -327,6 +327,13 @@ namespace Phx.Components.Data.PatternData.Yarn.Elements
 
         public override YarnElementKind ElementKind { get; } = YarnElementKind.Plating;
 
+        /// <summary>
+        /// A plating element has no thumbnail of its own to renew (as the yarn carrier).
+        /// </summary>
+        protected override void OnUpdateThumbnailRequest(object sender, EventArgs eventArgs)
+        {
+        }
+
         protected override void FireChangedEvent(
             YarnBaseElementDataProperties    property)
         {
