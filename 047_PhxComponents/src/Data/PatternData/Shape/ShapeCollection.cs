@@ -677,6 +677,23 @@ namespace Phx.Components.Data.PatternData.Shape
         }
 
         /// <summary>
+        /// Loads a shape file (the zip archive that SaveFile writes) into this empty collection;
+        /// a missing file gives false.
+        /// </summary>
+        public bool LoadFile(string filename)
+        {
+            if (!File.Exists(filename))
+            {
+                return false;
+            }
+
+            using (var stream = File.OpenRead(filename))
+            {
+                return this.LoadFromFileStream(stream);
+            }
+        }
+
+        /// <summary>
         /// Load shape details from the Stream
         /// </summary>
         /// <param name="stream">Stream object</param>
