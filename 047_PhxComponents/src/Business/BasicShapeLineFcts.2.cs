@@ -2,8 +2,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
-using Phx.Kvl;
-using Phx.Shared;
 using Phx.Translation;
 using System;
 using System.Collections.Generic;

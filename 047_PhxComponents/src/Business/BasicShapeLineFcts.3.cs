@@ -1,5 +1,4 @@
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.PatternSection;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
 using System;

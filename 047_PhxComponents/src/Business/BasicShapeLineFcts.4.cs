@@ -1,15 +1,9 @@
-using Phx.Application.Content.Data;
-using Phx.Application.Content.Data.Pattern;
 using Phx.Components.Business;
-using Phx.Components.Business.Ai.Converter.Extensions;
 using Phx.Components.Data;
-using Phx.Components.Data.Enum;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Enum;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Main;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,7 +6,6 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Framework.Utils;
 
 namespace Phx.Components.Business {
 	/// <summary>

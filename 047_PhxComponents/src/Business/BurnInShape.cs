@@ -9,7 +9,6 @@ namespace Phx.Components.Business {
 	using Phx.Components.Data.PatternData.Tables;
 	using Phx.Components.Infrastructure;
 	using Phx.Framework;
-	using Phx.VisionBase;
 
 	/// <summary>
 	/// The BurnInShape class inserts one or more forms into a state. The form to be inserted is defined by the pending form.

@@ -1,6 +1,5 @@
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.Utils;
 using System.Linq;
 
 namespace Phx.Components.Business;

@@ -1,4 +1,3 @@
-using Phx.Components.Business.RowState;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 

@@ -9,7 +9,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.ApplicationSettings;
 using Phx.Extensions;
 
 namespace Phx.Components.Business {

@@ -7,7 +7,6 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Con
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
-using Phx.Components.ViewModelFactory.PatternProject.Table;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
 
 namespace Phx.Components.Business;

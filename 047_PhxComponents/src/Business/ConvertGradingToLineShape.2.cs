@@ -6,7 +6,6 @@ namespace Phx.Components.Business
     using System.Linq;
     using System.Text;
     using Phx.Components.Data;
-    using Phx.Components.Data.PatternData.Basics;
     using Phx.Components.Data.PatternData.Shape;
     using Phx.Components.Data.PatternData.Tables;
     using Phx.Components.Business;

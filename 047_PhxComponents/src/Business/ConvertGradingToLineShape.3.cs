@@ -1,10 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Shape;
-using Phx.Components.Data.PatternData.Shape.Extensions;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.Extensions;
-using Phx.Components.Data.PatternData.Tables.Grading;
-using Phx.Components.Data.PatternData.Tables.ShapeLines;
 using System.Numerics;
 
 namespace Phx.Components.Business;

@@ -7,7 +7,6 @@ using System.Windows;
 using Phx.Components.Business.Localizing;
 using Phx.Components.Business.Messages;
 using Phx.Components.Data;
-using Phx.Components.Data.Keys;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;

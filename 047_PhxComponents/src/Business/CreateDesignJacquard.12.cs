@@ -4,13 +4,9 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Text;
-using Phx.Components.Business.Assistants;
-using Phx.Components.Business.Conditioning;
 using Phx.Components.Data;
-using Phx.Components.Data.Extensions;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.SearchRanges;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 

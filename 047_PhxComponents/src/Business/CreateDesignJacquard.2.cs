@@ -1,24 +1,14 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
-using Phx.Common;
 using Phx.Components.Business.Base;
-using Phx.Components.Common;
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Articles;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.EnumerationStateData;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Models;
-using Phx.Components.Models.Serialization.Helper;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Extensions;
-using Phx.Logging;
-using Phx.Logging.Services;
-using Phx.Support.Extensions.LinqExtensions;
 using Phx.Translation;
-using Phx.Utility;
 
 namespace Phx.Components.Business;
 

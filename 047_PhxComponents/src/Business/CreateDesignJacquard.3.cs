@@ -8,10 +8,8 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Validation;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
-using Phx.Interaction;
 
 namespace Phx.Components.Business
 {

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Phx.Business.Core;
-using Phx.Business.Core.Collections;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
@@ -8,7 +6,6 @@ using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.Tools;
 
 namespace Phx.Components.Business;
 

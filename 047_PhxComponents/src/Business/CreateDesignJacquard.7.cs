@@ -2,12 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Phx.Components.Base;
-using Phx.Components.Compute;
-using Phx.Components.Compute.ElementToPatternSymbol;
-using Phx.Components.Controls.PatternEditor;
-using Phx.Components.Define;
-using Phx.Components.DrawTechnology;
 using Phx.Components.Infrastructure;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
@@ -16,10 +10,7 @@ using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.UI.ApplicationService;
-using Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Extensions;
-using Phx.Trace;
-using Phx.Components.Resources;
 
 namespace Phx.Components.Business
 {

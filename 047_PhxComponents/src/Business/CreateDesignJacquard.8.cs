@@ -2,8 +2,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Task;
-using Phx.Subscribers.SubscriberDataExchange;
 using Phx.Translation;
 using Phx.Components.Infrastructure;
 using Phx.Components.Business.Messages;
@@ -12,7 +10,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using Phx.Components.Algorithms;
 using System.Windows;
 
 namespace Phx.Components.Business

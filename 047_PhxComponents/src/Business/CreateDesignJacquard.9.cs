@@ -10,7 +10,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Extensions;
-using Phx.Math;
 using Phx.Translation;
 
 using static System.Math;

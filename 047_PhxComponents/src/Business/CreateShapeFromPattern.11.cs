@@ -1,15 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Phx.Components.BasicData;
 using Phx.Components.Business.Base;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Shape;
-using Phx.Components.Drawing;
-using Phx.Components.IPatternProject;
-using Phx.Components.ViewModel.PatternProject;
-using Phx.Components.ViewModel.PatternProject.Cad;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
 
 namespace Phx.Components.Business

@@ -8,10 +8,7 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Message;
-using Phx.Components.ViewModelFactory.PatternProject.IO;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeData;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormBorderColorRef;
 
 namespace Phx.Components.Business

@@ -18,7 +18,6 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.S
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormMarksRef;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormShapeMarkRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormBorderColorRef;
 using Phx.Translation;
 using System;

@@ -1,15 +1,8 @@
-using Phx.Components.Business.Model;
-using Phx.Components.Business.Validators;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormBorderColorRef;
-using Phx.Portable.DllNr;
-using Phx.Portable.Messages;
-using Phx.Portable.Messages.Exceptions;
-using Phx.Portable.Messages.Exceptions.Service;
-using Phx.Portable.Messages.Message;
 
 namespace Phx.Components.Business;
 

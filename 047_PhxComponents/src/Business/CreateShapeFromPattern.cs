@@ -5,19 +5,14 @@ namespace Phx.Components.Business
 	using System.Linq;
 	using System.Windows;
     using Phx.Components.Data;
-    using Phx.Components.Data.Grading.GradingProperties;
     using Phx.Components.Data.PatternData;
     using Phx.Components.Data.PatternData.Grading;
     using Phx.Components.Data.PatternData.KnittingElements;
-    using Phx.Components.Data.PatternData.Ranges;
     using Phx.Components.Data.PatternData.Shape;
     using Phx.Components.Data.PatternData.State;
     using Phx.Components.Data.PatternData.Tables;
-    using Phx.Components.Data.RasterImage;
     using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
     using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormBorderColorRef;
-    using Phx.PresentationServices.DependencyInjection;
-    using Phx.PresentationServices.Mvc.PresentationManagement;
 
 	/// <summary>
 	///   This is a basic implementation of the <see cref="ICreateShapeFromPattern" />interface.

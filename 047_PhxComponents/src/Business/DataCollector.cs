@@ -1,10 +1,5 @@
 using Phx.Components.Data;
-using Phx.Components.Data.KeDb;
-using Phx.Components.Data.PatternData.Control;
-using Phx.Components.Data.PatternData.Information;
-using Phx.Components.Data.PatternData.Information.StatisticsInformation.DisplayPlanning;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.Needle;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using System;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ActiproSoftware.Windows.Extensions;
-using Phx.Components.Data.PatternData.AllocationTables;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Shape;

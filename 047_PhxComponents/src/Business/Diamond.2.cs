@@ -3,13 +3,9 @@ using System.Linq;
 using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.ApplicationDependent;
 using Phx.Components.Data.PatternData.Diamond;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.ProgressFile;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Framework;
-using Phx.Components.Framework.Data;
 using Phx.Components.Infrastructure;
 using NCalc;
 

@@ -1,13 +1,10 @@
 using System;
 using Phx.Components.Business.Drawing;
-using Phx.Components.Business.PatternPad;
 using Phx.Components.Data;
-using Phx.Components.Data.Interfaces;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Diamond;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.Symbol;
 
 namespace Phx.Components.Business
 {

@@ -3,8 +3,6 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Diamond;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
-using Phx.Interfaces;
-using Phx.Interfaces.Business;
 using System;
 using System.Collections.Generic;
 using System.Linq;

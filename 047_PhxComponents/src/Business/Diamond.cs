@@ -6,12 +6,10 @@ using System.Collections.Generic;
 
 using Phx.Components.Business.Localizing;
 using Phx.Components.Data;
-using Phx.Components.Data.KeSettings;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Diamond;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.MachineConfiguration;
 using Phx.Components.Technic;
 
 namespace Phx.Components.Business

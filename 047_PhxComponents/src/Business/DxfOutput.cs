@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Phx.Components.Business.Export;
 using Phx.Components.Data;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;

@@ -3,38 +3,20 @@ using System.Linq;
 
 using Phx.Components.Business.Base;
 using Phx.Components.Business.Grading;
-using Phx.Components.Controller;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.CutType;
 using Phx.Components.Data.PatternData.Grading;
-using Phx.Components.Data.PatternData.IT;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.DataAccess.PatternProject.CutType;
-using Phx.Components.DataAccess.PatternProject.CutType.ShapeReference;
-using Phx.Components.System.Common.Messenger;
-using Phx.Components.System.Common.Messenger.Messages;
 using Phx.Components.ViewModelFactory;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.IT.MinMaxShape;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ParentCutType.SimpleCutType;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.ShapeSizeData;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.CutType.ItemAssemblySheet;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.CutType.MaterialUsageInfo;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.CutType.QualityInfoCatalog;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.CutType.QualityInfoPosition;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.CutType.VariantDimension;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ProductInfo.AssemblyInfo;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ProductInfo.GarmentColor;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ProductInfo.ProductMaterial;
 
 namespace Phx.Components.Business
 {

@@ -1,17 +1,13 @@
 using Phx.Components.Business.Base;
 using Phx.Components.Business.Grading;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Mapping.Grading;
 using Phx.Components.ViewModelFactory.Base.Table;
-using Phx.Components.ViewModelFactory.Grading;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.FabricPiece;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Dimensioning;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
-using Phx.Components.ViewModelFactory.Project;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,12 +1,10 @@
 using Phx.Components.Business.Grading;
-using Phx.Components.Business.Shape;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Base.ShapeTypeControl;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
@@ -14,7 +12,6 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.S
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.GradingPoint;
 using Phx.Extensions.UI;
 using Phx.Translation;
 using System;

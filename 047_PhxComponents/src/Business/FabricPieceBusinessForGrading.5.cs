@@ -1,12 +1,9 @@
 using System.Collections.Generic;
-using Phx.Components.BaseClasses.ViewModel;
 using Phx.Components.Business.Base;
 using Phx.Components.Business.Grading;
 using Phx.Components.Data;
-using Phx.Components.Data.MathCore;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.Cuttingtable;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.ControlDimensioning;
@@ -16,12 +13,8 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.S
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
-using Phx.Components.ViewModelFactory.PatternProject.Table;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
 
-using Phx.Components.ViewModelFactory.Project;
-using Phx.Components.ViewModelFactory.Project.Version;
-using Phx.Components.ViewModelFactory.UiViewModels;
 
 namespace Phx.Components.Business
 {

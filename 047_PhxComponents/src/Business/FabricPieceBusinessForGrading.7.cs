@@ -5,17 +5,12 @@ using System.Windows.Input;
 using Phx.Components.Business.Base;
 using Phx.Components.Business.Grading;
 using Phx.Components.Data;
-using Phx.Components.Data.Dialogs;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPieceRelation;
-using Phx.DialogFactory;
-using Phx.SharedWpfFactory;
-using Phx.SharedWpfFactory.WpfStyles;
 
 namespace Phx.Components.Business;
 

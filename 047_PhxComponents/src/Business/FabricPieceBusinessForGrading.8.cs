@@ -4,8 +4,6 @@ using System.Linq;
 using System.Windows;
 using Phx.Components.Business.Grading;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Drawing.ElementLine;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.AutogradingPoint;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Dimensioning;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;

@@ -1,11 +1,9 @@
 using Phx.Components.Business.Base;
 using Phx.Components.Business.Grading;
-using Phx.Components.Business.UI;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.SettingsData.Configuration.Settings.Items.Paths;
 using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading;

@@ -1,29 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
-using Phx.Components.Business.Base.Scaling;
-using Phx.Components.Business.FabricPattern.ShapeCollection;
-using Phx.Components.Business.FabricPattern.ShapeCollection.Shaping;
-using Phx.Components.Business.FabricPattern.ShapeCollection.ShapeSize;
 using Phx.Components.Business.Grading;
 using Phx.Components.Data;
-using Phx.Components.Data.Key16Key16Management;
-using Phx.Components.Data.PatternData.Matching;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.Polygon;
-using Phx.Components.Data.PowerTable;
-using Phx.Components.Data.SizeF32;
-using Phx.Components.Data.SizeF64;
-using Phx.Components.Geometry.Shapes.Shape.Operations;
-using Phx.Components.Support.Constants;
-using Phx.Components.Support.Units;
-using Phx.Components.System.Enumerations;
-using Phx.Components.System.PhxExceptionClasses;
-using Phx.Components.ViewModelFactory.Application;
 using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
-using Phx.Components.ViewModelFactory.Modification;
-using Phx.Components.ViewModelFactory.PatternProject.Operations;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Dimensioning;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
@@ -31,9 +13,6 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.MathModel;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Measurement;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Table.Formula;
 
 namespace Phx.Components.Business
 {

@@ -6,11 +6,9 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
-using Phx.Components.Data.PatternData.Shared;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.Grading;
 
 namespace Phx.Components.Business
 {
@@ -20,7 +18,6 @@ namespace Phx.Components.Business
 	using JetBrains.Annotations;
 
 	using Phx.Components.Business.Messages;
-	using Phx.Components.Extensions.NonStaticMethodsWithThis;
 
 	internal class FadeOutJacquard : IFadeOutJacquard
 	{

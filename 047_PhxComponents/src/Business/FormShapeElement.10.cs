@@ -5,7 +5,6 @@ using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
-using Phx.Components.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,17 +7,13 @@ using System.Diagnostics;
 using System.Xml.Linq;
 
 using Phx.Components.Data;
-using Phx.Components.Data.Tracing;
 
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.Settings;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Business.Messages;
-using Phx.Interfaces;
-using Phx.Drawing;
 
 namespace Phx.Components.Business
 {

@@ -1,8 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Form;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.Measurement;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;

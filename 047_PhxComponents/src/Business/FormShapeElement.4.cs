@@ -6,13 +6,10 @@ using System.Windows;
 using System.Windows.Media;
 
 using Phx.Components.Data;
-using Phx.Components.Data.DatabaseCacheData;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Project;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Interfaces;
 using Rectangle = System.Windows.Rect;
 #nullable enable
 namespace Phx.Components.Business

@@ -1,15 +1,10 @@
 using Phx.Components.Business.Messages;
-using Phx.Components.Business.Raster;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.ElementDependend;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.Raster;
-using Phx.Components.Data.ScriptingServices;
-using Phx.Components.Framework.Util;
 using Phx.Components.Infrastructure;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,14 +3,10 @@ using System.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.Shared;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Spatial;
 using Phx.Components.Technic;
-using Phx.Kernel.Messages;
-using Phx.Kernel.Tracing;
 using Phx.Components.Business.Messages;
 
 namespace Phx.Components.Business

@@ -5,12 +5,9 @@ using System.Runtime.CompilerServices;
 using Phx.Components.Business.Messages;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Buildings;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Text;
 using Phx.Components.Infrastructure;
-using Phx.Components.Operation.Api.HistoryLog;
 
 namespace Phx.Components.Business
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data;
-using Phx.Components.Data.Config;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;

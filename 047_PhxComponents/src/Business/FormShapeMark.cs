@@ -1,5 +1,4 @@
 using System;
-using Phx.Components.Business.Infrastructure;
 using Phx.Components.Business.Messages;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;

@@ -5,7 +5,6 @@ using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Start;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.TechnologicalItems;
 using Phx.Extensions;
 using System;
 using System.Collections.Generic;

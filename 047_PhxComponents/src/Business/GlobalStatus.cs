@@ -15,7 +15,6 @@ namespace Phx.Components.Business
     using Phx.Components.Business.SelectionService;
     using Phx.Components.Data;
     using Phx.Components.Data.PatternData;
-    using Phx.Components.Data.PatternData.Archive;
     using Phx.Components.Data.PatternData.KnittingElements;
     using Phx.Components.Data.PatternData.PatternProject;
     using Phx.Components.Data.PatternData.Shape;

@@ -1,11 +1,8 @@
 using Phx.Components.Business.Base;
 using Phx.Components.Business.LineShape;
-using Phx.Components.Diagnostic;
-using Phx.Components.Diagnostic.Base;
 using Phx.Components.ViewModelFactory;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPointGrouping;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 
 namespace Phx.Components.Business

@@ -9,7 +9,6 @@ namespace Phx.Components.Business
     using Phx.Components.Data;
     using Phx.Components.Data.PatternData.Shape;
     using Phx.Components.Data.PatternData.Tables;
-    using Phx.Components.Framework;
     using Phx.Components.ViewModelFactory;
     using Phx.Components.ViewModelFactory.Base.Table.TableItem;
     using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;

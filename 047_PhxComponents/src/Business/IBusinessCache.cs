@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using Phx.Components.Infrastructure.State;
 
 namespace Phx.Components.Business
 {

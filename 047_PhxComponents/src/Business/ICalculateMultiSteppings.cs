@@ -1,5 +1,4 @@
 using System.Runtime.InteropServices;
-using Phx.Components.Business.RowState;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
 

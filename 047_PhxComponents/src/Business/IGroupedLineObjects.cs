@@ -1,4 +1,3 @@
-using Phx.Components.Business.ShapeData;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 

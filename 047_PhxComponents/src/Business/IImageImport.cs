@@ -4,7 +4,6 @@ using Phx.Components.Business.Type;
 using Phx.Components.Business.TypeDefinition;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.TranslationMemory;
 using Phx.Components.Tools.ImageImport.Type;
 using System;
 using System.Collections.Generic;

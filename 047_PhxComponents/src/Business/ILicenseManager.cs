@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Threading;
 using System.Xml.Linq.ScFramework;
 using Phx.Components.Infrastructure;
-using Phx.Components.Win32;
 
 namespace Phx.Components.Business
 {

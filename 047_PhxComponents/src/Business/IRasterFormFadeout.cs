@@ -1,8 +1,6 @@
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Components.Data.PatternData.PatternElement;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Extensions;
 using Phx.Components.Infrastructure;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

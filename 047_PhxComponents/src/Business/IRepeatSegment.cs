@@ -1,5 +1,3 @@
-using Phx.Components.Data.PatternData.PatternElement;
-using Phx.Components.Data.PatternData.PatternElement.Region;
 using Phx.Components.Data.PatternData.Tables;
 
 namespace Phx.Components.Business;

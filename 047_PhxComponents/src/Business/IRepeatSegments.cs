@@ -1,7 +1,5 @@
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.PatternElement;
-using Phx.Components.Data.PatternData.PatternElement.Region;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 

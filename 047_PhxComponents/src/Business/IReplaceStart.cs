@@ -6,24 +6,14 @@ using System.Runtime.InteropServices;
 using JetBrains.Annotations;
 
 using Phx.Components.Data;
-using Phx.Components.Data.ColorProfile;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Element;
-using Phx.Components.Data.PatternData.Identifiers;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.Knitting_Technic;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Start;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.Extensions;
-using Phx.Components.Data.PatternData.Transformation;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
-using Phx.Models.Kw_Data_to_Machine.Modules;
-using Phx.Models.Kw_Data_to_Machine.Modules.CglToKwUtility;
-using Phx.Models.Module_Data_Punchcards;
-using Phx.Models.Pattern_Meta_Data.Data_Contracts;
 
 namespace Phx.Components.Business
 {

@@ -1,7 +1,6 @@
 using JetBrains.Annotations;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.PatternElement.Region;
 using Phx.Components.Data.PatternData.State;
 using System.Runtime.InteropServices;
 

@@ -2,7 +2,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Components.Data.PatternData.PatternElement.Region;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using System;

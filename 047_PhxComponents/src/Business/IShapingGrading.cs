@@ -10,7 +10,6 @@ namespace Phx.Components.Business
     using Phx.Components.Data.PatternData.Shape;
     using Phx.Components.Data.PatternData.Start;
     using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
-    using Phx.System;
 
     /// <summary>
     ///   Interface for grading operations on shape files.

@@ -8,7 +8,6 @@ namespace Phx.Components.Business
     using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
     using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
     using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
-    using Phx.System;
 
     /// <summary>
     ///   Interface for single pendingforms

@@ -5,8 +5,6 @@ using System.Windows;
 using System.Windows.Media.Imaging;
 using System.Windows.Media;
 using Phx.Components.Business.TypeDefinition;
-using Phx.Components.Common;
-using Phx.Components.Controls.Types;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
@@ -18,7 +16,6 @@ using System.Collections.ObjectModel;
 using Phx.Components.Business.Type;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data;
-using Phx.Components.Data.Tools;
 using System.IO.Compression;
 
 namespace Phx.Components.Business

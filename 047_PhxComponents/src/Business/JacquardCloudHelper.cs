@@ -1,5 +1,3 @@
-using Phx.Components.Business.ImageAnalysis.Shapes;
-using Phx.Components.Business.ImageAnalysis.Shapes.Intefaces;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using System.Collections;

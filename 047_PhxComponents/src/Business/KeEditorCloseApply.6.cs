@@ -7,7 +7,6 @@ using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Technic;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.UI.Dialogs.Common.MultipleChoiceMessage;
-using Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Translation;
 
 namespace Phx.Components.Business;

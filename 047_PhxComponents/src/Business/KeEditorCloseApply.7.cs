@@ -12,11 +12,7 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Translation;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData;
-using Phx.Validator;
-using Phx.WorkflowNotifications;
 using Phx.Components.Data.PatternData.Start;
-using Phx.Components.Data.Machine;
-using Phx.FileConversion;
 
 namespace Phx.Components.Business
 {

@@ -3,13 +3,8 @@ namespace Phx.Components.Business
     using System;
     using System.Linq;
 
-    using Phx.Common.Data.Exceptions;
-    using Phx.Common.Error;
-    using Phx.Components.Business.CurrentReplace;
     using Phx.Components.Business.Localizing;
     using Phx.Components.Data;
-    using Phx.Components.Data.Cache;
-    using Phx.Components.Data.Configuration;
     using Phx.Components.Data.PatternData;
     using Phx.Components.Data.PatternData.KnittingElements;
     using Phx.Components.Data.PatternData.Pattern;

@@ -4,23 +4,12 @@ using System.Windows;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.UI.Dialogs.Common.MultipleChoiceMessage;
 using Phx.Components.ViewModelFactory.PatternProject.ColorArrangeElementCollection;
-using Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Infrastructure;
 using Phx.Translation;
-using Phx.Workspace;
-using Phx.Components.Business.Service;
-using Phx.Components.ViewModel.MainWindow.PatternProject.PatternProjectPackage.PatternProjectPropertiesPackage.PatternProjectGeneralOverview;
 using Phx.Components.ViewModelFactory.PatternProject;
-using Phx.Components.ViewModelFactory.PatternProject.UDK;
-using Phx.Workspace.IoC;
 using ColorArrangePreparation = Phx.Components.Data.PatternData.ColorArrangePreparation;
 using IColorArrangeParameterData = Phx.Components.Data.PatternData.IColorArrangeParameterData;
-using Phx.Components.Data.PatternData.ColorTable;
-using Phx.Components.Data.TechnicClipboard.OptionTree;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.PatternData_Basics;
-using Phx.Components.Data.PatternData.PatternData_Basics.NL;
-using Phx.Language;
 
 namespace Phx.Components.Business
 {

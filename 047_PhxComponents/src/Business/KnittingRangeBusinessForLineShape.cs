@@ -1,6 +1,5 @@
 using Phx.Components.Business.Base;
 using Phx.Components.Business.LineShape;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.LineShape;
 
 namespace Phx.Components.Business;
 

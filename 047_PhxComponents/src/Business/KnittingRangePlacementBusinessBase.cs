@@ -8,9 +8,7 @@ using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.KnittingRange;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.LineShape.SingleLineShape;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.SingleLineShapeOrMark;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
 
 namespace Phx.Components.Business;

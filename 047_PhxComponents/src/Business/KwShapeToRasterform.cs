@@ -5,22 +5,14 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Components.Data.PatternData.PatternAlgorithm;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Personalisation;
 using Phx.Translation;
 using Phx.Components.UI.AI.Util.MessageBox;
-using Phx.Components.Data.PatternData.Tool;
 using System.Windows;
-using Phx.Kwcc.Components.Model;
-using Phx.Components.Data.PatternData.Personalisation.SampleWeights;
-using Phx.Components.Data.PatternData.PartPatterns;
 using Phx.Components.UI.Dialogs.Common;
-using Phx.Kwcc.Components.CommonCode.KnittingLayer;
-using Phx.Components.Data.PatternData.KnittingData;
 
 namespace Phx.Components.Business
 {

@@ -11,7 +11,6 @@ using Phx.Components.Data.PatternData.Start;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic;
-using Phx.Components.Technic.KE;
 using Phx.Extensions;
 using JetBrains.Annotations;
 using Phx.Components.Business.Localizing;

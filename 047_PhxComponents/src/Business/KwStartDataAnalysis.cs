@@ -4,11 +4,8 @@ using System.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.Layout;
 using Phx.Components.Data.PatternData.Start;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.Traits.KwTraits;
-using Phx.Components.Data.PatternData.Traits.Traits;
 using Phx.Translation;
 
 namespace Phx.Components.Business;

@@ -5,7 +5,6 @@ using System.Windows;
 using JetBrains.Annotations;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Input;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.State;

@@ -2,18 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data;
-using Phx.Components.Data.Attributes;
-using Phx.Components.Data.EditData;
-using Phx.Components.Data.Output;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.Performance;
-using Phx.Components.Data.Technic;
-using Phx.Components.Data.Technic.FtPlus;
-using Phx.Components.Output;
-using Phx.Components.Output.OutputProcess;
 using Phx.Components.UI;
 namespace Phx.Components.Business;
 

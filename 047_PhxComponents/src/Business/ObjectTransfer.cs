@@ -1,6 +1,3 @@
-using Phx.Components.Business.MachineState;
-using Phx.Components.Business.MachineState.Serialization;
-using Phx.Components.Data.Accessor;
 using Dalranix.Cps.System.Compression;
 
 namespace Phx.Components.Business

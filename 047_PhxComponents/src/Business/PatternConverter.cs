@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows;
-using Phx.Components.Business.Arm.Knitting;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;

@@ -1,7 +1,6 @@
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Start;
-using Phx.Components.Constants;
 using Phx.Components.Data.PatternData.PatternProject;
 using System.Collections.Generic;
 using System;

@@ -9,7 +9,6 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Core.Diagnostics;
 using Phx.Translation;
 
 namespace Phx.Components.Business

@@ -10,8 +10,6 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.Service;
-using Phx.Components.Data.Service.State;
 using Phx.Components.Infrastructure;
 using Phx.Components.Native.NativeExtensions;
 

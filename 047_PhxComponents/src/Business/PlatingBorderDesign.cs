@@ -7,7 +7,6 @@ using JetBrains.Annotations;
 
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Extensions;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.State;

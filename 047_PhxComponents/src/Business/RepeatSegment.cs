@@ -1,4 +1,3 @@
-using Phx.Components.Frames.Contracts;
 
 
 namespace Phx.Components.Business;

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Frames.Contracts;
-using Phx.Components.Frames.Contracts.Editor;
 
 namespace Phx.Components.Business;
 /// <summary>

@@ -3,7 +3,6 @@ using Phx.Components.Business.Messages;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.SemanticApi.KwElement.View.Model;
 using Phx.Components.Infrastructure;
 using Phx.Extensions.UI;
 using System.Drawing;

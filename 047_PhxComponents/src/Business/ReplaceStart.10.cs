@@ -6,7 +6,6 @@ namespace Phx.Components.Business
     using Phx.Components.Business.Messages;
     using Phx.Components.Data;
     using Phx.Components.Data.PatternData;
-    using Phx.Components.Data.PatternData.FormModuleItemDetails;
     using Phx.Components.Data.PatternData.Shape;
     using Phx.Components.Data.PatternData.Start;
     using Phx.Components.Data.PatternData.State;

@@ -1,16 +1,13 @@
 using Phx.Components.Business.Extensions;
 using Phx.Components.Business.Messages;
-using Phx.Components.Client;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.FabricPiece;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Start;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Resources.Business;
 using Phx.Components.Technic;
 using System;
 using System.Collections.Generic;

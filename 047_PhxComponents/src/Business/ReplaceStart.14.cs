@@ -6,7 +6,6 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.TechnicElements;
 using Phx.Components.Technic;
 
 namespace Phx.Components.Business

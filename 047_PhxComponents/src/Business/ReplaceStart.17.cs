@@ -4,28 +4,16 @@ using JetBrains.Annotations;
 using System.Collections.Generic;
 using System.Linq;
 
-using Phx.Api;
-using Phx.Components.Business.Convert;
 using Phx.Components.Business.Messages;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.ApplyingDevices;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Components.Data.PatternData.Pattern.Actions;
-using Phx.Components.Data.PatternData.Pattern.DescriptionAreas;
-using Phx.Components.Data.PatternData.Pattern.Launch;
 using Phx.Components.Data.PatternData.Start;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PositionTransformation;
-using Phx.Components.Data.Transfer1.Pattern;
 using Phx.Components.UI.Dialogs.Common;
-using Phx.Components.Utility;
 using Phx.Extensions;
-using Phx.Modules.Frame;
-using Phx.Modules.Transfer1.Pattern;
-using Phx.MVc;
 using Phx.Platform;
 using Phx.Translation;
 

@@ -9,7 +9,6 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Start;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.SinglePattern.DesignFeatures;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Technic;
 using Phx.Extensions;

@@ -3,21 +3,12 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using Phx.Components.Data;
-using Phx.Components.Data.Key;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Edit.Communication;
-using Phx.Components.Data.PatternData.Edit.KnittingData;
-using Phx.Components.Data.PatternData.Edit.WorkflowData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.Start;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.Table;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Yarns;
-using Phx.Components.Business.Workflow;
-using Phx.Components.Business.Marker;
-using Phx.Components.Data.PatternData.KnittingElements.Rows;
 using Dalranix.Cps.DataBasics.Debug;
 
 namespace Phx.Components.Business

@@ -13,7 +13,6 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Technic;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Translation;
-using Phx.Windows.Enumerable;
 
 namespace Phx.Components.Business
 {

@@ -1,17 +1,7 @@
-using Phx.CloudIntegration;
-using Phx.CloudIntegration.CopyrightConfig;
-using Phx.Common;
-using Phx.Components.Algorithm.PhxLogicals;
 using Phx.Components.Business;
 using Phx.Components.Data;
-using Phx.Components.Data.Knot.Pewo;
-using Phx.Components.Data.Knot.Tubes;
-using Phx.Components.Data.Knot.UncommittedChanges;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.Needles.Types;
-using Phx.Components.Data.PatternData.Offsets;
-using Phx.Components.Data.PatternData.Patterns;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Translation;

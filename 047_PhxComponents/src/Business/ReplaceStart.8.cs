@@ -10,13 +10,8 @@ using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Start;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Model;
-using Phx.Components.Model.Option;
-using Phx.Components.Model.RegionizedModule;
-using Phx.Components.Presentation.Business;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Extensions;
-using Phx.Measuring;
 using Phx.Translation;
 
 namespace Phx.Components.Business;

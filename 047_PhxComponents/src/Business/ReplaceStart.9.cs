@@ -1,13 +1,5 @@
-using Phx.Components.Common;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.Programs;
-using Phx.Components.Data.PatternData.PullPla;
-using Phx.Components.Data.PatternData.SortingB;
-using Phx.Components.Data.PatternData.SortingF;
-using Phx.Components.Data.PatternData.SortingK;
-using Phx.Components.Data.PatternData.SortingSt;
-using Phx.Components.Data.PatternData.SortingT;
 using Phx.Components.Data.PatternData.Start;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;

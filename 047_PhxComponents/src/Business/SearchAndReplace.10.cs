@@ -7,19 +7,10 @@ namespace Phx.Components.Business
     using System.Linq;
     using System.Windows;
     using BuildingBlocks;
-    using Phx.Components.Core;
     using Phx.Components.Data;
-    using Phx.Components.Data.Converter;
-    using Phx.Components.Data.KnittingElements;
     using Phx.Components.Data.PatternData;
     using Phx.Components.Data.PatternData.KnittingElements;
     using Phx.Components.Data.PatternData.State;
-    using Phx.Components.Data.Units;
-    using Phx.Components.Framework;
-    using Phx.Components.Framework.Configuration;
-    using Phx.Components.Framework.DependencyInjection;
-    using Phx.Components.GiElements;
-    using Phx.Components.IScriptingAadIF;
     using Point = System.Windows.Point;
 
     /// <summary>

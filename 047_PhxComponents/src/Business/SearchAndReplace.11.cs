@@ -7,15 +7,9 @@ namespace Phx.Components.Business
     using System.Windows;
     using Phx.Components.Business.Localizing;
     using Phx.Components.Data;
-    using Phx.Components.Data.Exchange;
-    using Phx.Components.Data.Exchange.PatternData;
-    using Phx.Components.Data.Exchange.PatternData.KnittingElements;
-    using Phx.Components.Data.Exchange.PatternData.State;
-    using Phx.Components.Data.LibraryData;
     using Phx.Components.Data.PatternData;
     using Phx.Components.Data.PatternData.KnittingElements;
     using Phx.Components.Data.PatternData.State;
-    using Phx.Components.Data.ShapeRecorder;
     using Phx.Components.Technic;
     using Phx.Components.ViewModelFactory.Drawing;
 

@@ -1,29 +1,10 @@
 using System.Linq;
 using System.Reflection;
-using Phx.Components.Business.Association;
-using Phx.Components.Business.LauncherEditors.Annotations;
 using Phx.Components.Data;
-using Phx.Components.Data.General;
-using Phx.Components.Data.Delegation;
-using Phx.Components.Data.Delegation.Messager.Action;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.SpecificKnittingElements;
-using Phx.Components.Data.Unification;
-using Phx.Components.Framework.DependencyInjection;
-using Phx.Components.Business.Association.LocationType;
 using Phx.Components.Business.Localizing;
-using Phx.Components.Process.Project;
-using Phx.Components.Process.State.Data;
-using Phx.Components.Process.State.Editor.Find;
-using Phx.Components.Process.State.Editor.Find.ViewAndData;
-using Phx.Components.System.Logging;
 using Phx.Components.Technic;
-using Phx.Components.Technic.Analysis.Analysis;
-using Phx.Components.Technic.Analysis.Analysis.TextWithAttribution;
-using Phx.Components.Technic.Analysis.Analysis.Validation.Primary;
-using Phx.Components.Technic.DataExchange.Text.Csv;
-using Phx.Components.Technic.TextMessaging.Text;
 
 namespace Phx.Components.Business
 {

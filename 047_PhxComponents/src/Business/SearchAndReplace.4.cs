@@ -4,7 +4,6 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Technic;
-using Phx.Controls.Database.Data;
 using System;
 using System.ComponentModel.Design;
 using System.Linq;

@@ -1,11 +1,9 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.Path;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.Structure;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Phx.Components.Constants;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;

@@ -7,7 +7,6 @@ using System.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Framework;
 
 namespace Phx.Components.Business
 {

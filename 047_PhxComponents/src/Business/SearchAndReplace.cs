@@ -2,18 +2,10 @@ using System;
 using System.Collections;
 using System.Linq;
 using System.Windows;
-using Phx.Components.Common.Commands;
-using Phx.Components.Common.Logging;
-using Phx.Components.Common.Picture;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.DataSets.SearchAndReplace;
-using Phx.Components.FormulaParser;
-using Phx.Components.Business.Data;
-using Phx.Components.Data.PatternData.KnittingElements.Comments;
 using System.Reactive.Subjects;
-using Phx.Components.Business.Editors;
 
 namespace Phx.Components.Business
 {

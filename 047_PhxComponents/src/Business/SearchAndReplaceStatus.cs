@@ -1,7 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Logic.General;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;

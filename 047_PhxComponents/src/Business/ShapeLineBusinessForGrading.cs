@@ -1,9 +1,6 @@
 using Phx.Components.Business.Base;
 using Phx.Components.Business.Grading;
-using Phx.Components.ModelSupports.Base.Enums;
-using Phx.Components.ViewModelBase.Base;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Shaping;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,10 +1,8 @@
 using Phx.Components.Business.Base;
-using Phx.Components.Business.Base.Commands;
 using Phx.Components.Business.Grading;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.StitchTransfer.DataProvider;
 using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;

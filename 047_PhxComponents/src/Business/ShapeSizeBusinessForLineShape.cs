@@ -1,5 +1,4 @@
 using Phx.Components.Business.Base;
-using Phx.Components.Business.Base.Commands;
 using Phx.Components.Business.LineShape;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Shape;

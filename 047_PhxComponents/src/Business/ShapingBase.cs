@@ -1,5 +1,4 @@
 using Phx.Components.Business.Base;
-using Phx.Components.Solver.Business;
 
 namespace Phx.Components.Business
 {

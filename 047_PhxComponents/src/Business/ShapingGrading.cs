@@ -1,7 +1,5 @@
 using Phx.Components.Business.Base;
-using Phx.Components.Business.Base.Commands;
 using Phx.Components.Business.Grading;
-using Phx.Components.Data.Converter;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using SpacedRaglanInjectionPattern.Components.Business.Base;
 using SpacedRaglanInjectionPattern.Components.Render;

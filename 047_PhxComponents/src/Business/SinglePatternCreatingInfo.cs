@@ -1,4 +1,3 @@
-using Phx.Components.Data.PatternComparer;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data.PatternData.Start;

@@ -6,12 +6,8 @@ using Dalranix.Cps.System.Base.Extension;
 
 using Phx.Components.Business.Extensions;
 using Phx.Components.Data;
-using Phx.Components.Data.HotForming.Extensions;
-using Phx.Components.Data.ObjectExtensions.Extension;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.Pattern_ClosedItems.Extensions;
-using Phx.Components.Data.Render;
 using Phx.Components.ViewModelFactory;
 
 namespace Phx.Components.Business

@@ -13,9 +13,7 @@ using Phx.Components.Business.Extensions;
 using Phx.Components.Business.Grading;
 using Phx.Components.Data;
 using Phx.Extensions.UI;
-using Phx.Components.Business.Graded_Pattern;
 using System.Windows;
-using Phx.Extensions.Math;
 
 namespace Phx.Components.Business
 {

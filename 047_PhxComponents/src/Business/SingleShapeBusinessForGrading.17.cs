@@ -7,23 +7,12 @@ namespace Phx.Components.Business
     using Phx.Components.Data.PatternData;
     using Phx.Components.Data.PatternData.Shape;
     using Phx.Components.Data.PatternData.Tables;
-    using Phx.Components.Frontend.Language;
-    using Phx.Components.Frontend.Messages;
-    using Phx.Components.HelpingMethods;
-    using Phx.Components.Logic;
-    using Phx.Components.Logic.LineFunctionEditing;
-    using Phx.Components.Logic.Shape;
-    using Phx.Components.Specials;
     using Phx.Components.ViewModelFactory;
     using Phx.Components.ViewModelFactory.Base.Table;
-    using Phx.Components.ViewModelFactory.PatternProject.BindOffCorrectionCollection;
-    using Phx.Components.ViewModelFactory.PatternProject.ExplicitFormCorrections;
     using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
     using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
     using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
     using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
-    using Phx.Components.ViewModelFactory.PatternProject.TechnicalProperties.GradingProperties;
-    using Phx.Components.ViewModelFactory.PatternProject.TechnicalProperties.GradingProperties.GradingRanges;
     using Size = System.Windows.Size;
 
     internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, Grading.ISingleShapeBusinessForGrading

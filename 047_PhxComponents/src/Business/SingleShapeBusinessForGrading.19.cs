@@ -5,10 +5,8 @@ namespace Phx.Components.Business
     using System.ComponentModel.Design;
     using System.Linq;
     using System.Windows;
-    using Phx.Common;
     using Phx.Components.Business.Grading;
     using Phx.Components.Data;
-    using Phx.Components.Data.PatternData.Fit;
     using Phx.Components.Data.PatternData.Shape;
     using Phx.Components.Data.PatternData.Tables;
     using Phx.Components.Data.PatternData.Yarn;

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Phx.Components.Business.Base.Data;
-using Phx.Components.Business.BusinessHelper;
 using Phx.Components.Business.Grading;
 using Phx.Components.Data;
-using Phx.Components.Data.Model.Base;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table;
@@ -13,12 +10,8 @@ using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.KnittingRange;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeCondition.ShapeCondition;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeElement;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.FromToFreeInterpolation;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
-using Phx.Components.ViewModelFactory.PatternProject.Dalranix.ParamPopup.FormatSteppingShapes;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
 
 // ReSharper disable ConstantConditionalAccessQualifier

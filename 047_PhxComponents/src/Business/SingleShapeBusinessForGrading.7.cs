@@ -5,20 +5,14 @@ using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Business.Base;
 using Phx.Components.Business.Grading;
-using Phx.Components.Business.VariantPattern;
 using Phx.Components.Data;
-using Phx.Components.Data.Base.Table.Measurement;
-using Phx.Components.Data.PatternData.Fabric;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject;
-using Phx.Components.ViewModelFactory.PatternProject.Fabric;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
-using Phx.Components.ViewModelFactory.PatternProject.Variant;
-using Phx.Components.ViewModelFactory.ShapingProject;
 
 using static Phx.Data.Base.LoggingIds;
 

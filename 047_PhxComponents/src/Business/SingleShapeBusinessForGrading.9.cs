@@ -1,11 +1,8 @@
 using Phx.Components.Business.Base;
 using Phx.Components.Business.Extensions;
 using Phx.Components.Business.Grading;
-using Phx.Components.Business.ShapingBusiness.ForGrading.Service;
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Extensions;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Sl.Extensions;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
@@ -15,8 +12,6 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.S
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark.Dependency;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine.CSpline;
 using Phx.Components.Data.PatternData.Shape;
 using LineLocation = Phx.Components.Data.PatternData.Shape.LineLocation;
 

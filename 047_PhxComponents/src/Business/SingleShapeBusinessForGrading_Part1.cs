@@ -9,7 +9,6 @@ using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
-using Phx.Patterns.KnitPatterns;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement.ShapeElementAnchor;
 using Phx.Components.Business;
 using Phx.Components.Business.Base;
@@ -17,7 +16,6 @@ using Phx.Components.Business.Extensions;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using Dalranix.Cps.Shaping;
 using Dalranix.Cps.Version;
-using Phx.Patterns;
 using Dalranix.Cps.Common.Framework;
 using System.Windows;
 

@@ -1,5 +1,4 @@
 using Phx.Components.Data;
-using Phx.Components.DataSource;
 
 namespace Phx.Components.Business;
 

@@ -1,18 +1,13 @@
 using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.ButtongroundData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Machine;
-using Phx.Components.Data.PatternData.Marker;
-using Phx.Components.Data.PatternData.NeedleConfigurationData;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic;
-using Phx.Components.Framework.Controls.MessageBox;
 using System;
 using System.Linq;
-using Phx.Components.Data.PatternData.NonPatternSections;
 
 namespace Phx.Components.Business
 {

@@ -4,12 +4,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.Modules;
-using Phx.Components.Data.PatternData.Modules.ModuleDefinitions;
-using Phx.Components.Data.PatternData.ProjectOptions;
-using Phx.Components.Data.PatternData.ProjectOptions.ExtendedProts;
-using Phx.Components.Data.PatternData.SymbolTypes;
-using Phx.Components.Data.PatternManagement;
 using static Phx.Components.Data.PatternData.State.TechnicFirstLevelBase;
 
 namespace Phx.Components.Business

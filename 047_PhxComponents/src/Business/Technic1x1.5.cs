@@ -7,7 +7,6 @@ namespace Phx.Components.Business
     using Phx.Components.Business.Messages;
     using Phx.Components.Data;
     using Phx.Components.Data.PatternData;
-    using Phx.Components.Data.PatternData.Common;
     using Phx.Components.Data.PatternData.KnittingElements;
     using Phx.Components.Data.PatternData.PatternProject;
     using Phx.Components.Data.PatternData.State;

@@ -2,7 +2,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.Symbols;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using Phx.Components.Business.Planning;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;

@@ -1,4 +1,3 @@
-using Phx.Components.Business.Shaping;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;

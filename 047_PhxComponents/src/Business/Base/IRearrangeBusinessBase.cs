@@ -1,4 +1,3 @@
-using Phx.Components.Business.Shaping;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
 

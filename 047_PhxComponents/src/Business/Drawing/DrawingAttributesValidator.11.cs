@@ -1,6 +1,5 @@
 using Phx.Components.Business.IDrawingAttribute;
 using Phx.Components.Data.PatternData.State;
-using Phx.Controlling.UserInterface.ViewModels;
 using Phx.Translation;
 using System.Collections.Generic;
 using System.Linq;

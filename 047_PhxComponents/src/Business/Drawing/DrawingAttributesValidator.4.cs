@@ -4,11 +4,9 @@ using System.Linq;
 using JetBrains.Annotations;
 using Phx.Components.Business.IDrawingAttribute;
 using Phx.Components.Data.Filters;
-using Phx.Components.Data.PatternData.IntarsiaArtwork;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.States;
 using Phx.Translation;
 
 namespace Phx.Components.Business.Drawing;

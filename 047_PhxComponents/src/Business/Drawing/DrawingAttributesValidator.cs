@@ -3,7 +3,6 @@ using System.Linq;
 using JetBrains.Annotations;
 using Phx.Components.Business.Drawing;
 using Phx.Components.Business.IDrawingAttribute;
-using Phx.Components.Common;
 using Phx.Components.Data;
 using Phx.Components.Data.Filters;
 using Phx.Components.Data.PatternData;

@@ -1,7 +1,5 @@
 using Phx.Components.Native;
-using Phx.Components.Native.Data;
 using Phx.Components.Native.Drawing;
-using Phx.Components.Native.InteropServices;
 using Position = Phx.Components.Data.Position<int>;
 namespace Phx.Components.Business.Drawing
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Phx.Components.Native;
-using Phx.Components.Native.Data;
 using Phx.Components.Native.Drawing;
-using Phx.Components.Native.InteropServices;
 using Position = Phx.Components.Data.Position<int>;
 using PxSpan = Phx.Components.Data.PhxSpan<int>;
 namespace Phx.Components.Business.Drawing

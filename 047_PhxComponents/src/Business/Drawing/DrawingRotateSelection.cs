@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
-using Phx.Components.Algorithms;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Native.Drawing;

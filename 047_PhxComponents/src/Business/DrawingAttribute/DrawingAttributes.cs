@@ -15,7 +15,6 @@ namespace Phx.Components.Business.DrawingAttribute
     using Phx.Components.Data.PatternData.State;
     using Phx.Components.Data.PatternData.Tables;
     using Phx.Components.Infrastructure;
-    using Phx.Components.Infrastructure.LanguageStrings;
     using Phx.Components.UI.BasicControls.BaseClasses;
     using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
     using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;

@@ -1,10 +1,8 @@
 using Phx.Components.Business.Base;
-using Phx.Components.Common.Settings;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Dimensioning;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.LandMarkMeasurings;
 using System.Collections.Generic;
 
 namespace Phx.Components.Business.Grading

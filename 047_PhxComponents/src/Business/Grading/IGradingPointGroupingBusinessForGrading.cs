@@ -1,5 +1,4 @@
 using Phx.Components.Business.Base;
-using Phx.Components.Common.Settings;
 using Phx.Components.Data;
 using Phx.Components.ViewModelFactory;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;

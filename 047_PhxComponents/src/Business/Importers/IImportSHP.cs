@@ -1,8 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using Phx.Components.Data.Geometries;
-using Phx.Components.Data.Lines;
-using Phx.Components.Data.PatternData.LineObjectCollection;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;

@@ -6,8 +6,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Input;
 
-using Phx.Components.Business.ImpexpBuilders;
-using Phx.Components.Business.Marking;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.PatternProject;
@@ -23,7 +21,6 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.S
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
-using Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.Business.Importers
 {

@@ -10,7 +10,6 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Infrastructure.ApplicationSettings;
 using Phx.Components.Native.NativeExtensions;
 using Phx.Components.Technic;
 

@@ -11,8 +11,6 @@ using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.Extensions;
-using Phx.Components.Infrastructure.System;
 using ApplicationSettings = Phx.Components.Infrastructure.ApplicationSettings;
 
 namespace Phx.Components.Business.Importers

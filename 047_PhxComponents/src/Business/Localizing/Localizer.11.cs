@@ -2,16 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Annotations;
-using Phx.Components.Business.SinglePattern;
-using Phx.Components.Business.TableRef;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.Reflection;
-using Phx.Components.Data.SetUp;
-using Phx.Components.Data.StitchData;
-using Phx.Components.DataBase.Contexts;
-using Phx.Components.Helper;
 
 namespace Phx.Components.Business.Localizing;
 

@@ -7,10 +7,6 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using JetBrains.Annotations;
-using Phx.Components.Framework.CompositeItems;
-using Phx.Components.Problems;
-using Phx.Components.Data.MachineData;
-using Phx.Components.CDK;
 
 namespace Phx.Components.Business.Localizing
 {

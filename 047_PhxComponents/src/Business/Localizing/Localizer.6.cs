@@ -2,19 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Annotations;
-using Phx.Components.Business.FileIO;
-using Phx.Components.Business.FileIO.Archives;
 using Phx.Components.Business.Helpers;
 using Phx.Components.Data;
-using Phx.Components.Data.Constants;
-using Phx.Components.Data.Extensions;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.XMl;
 
 namespace Phx.Components.Business.Localizing
 {

@@ -1,6 +1,5 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Design.I18n;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 using System;

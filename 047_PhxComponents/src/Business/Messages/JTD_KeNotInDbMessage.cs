@@ -1,4 +1,3 @@
-using Phx.Components.Business.Messages.Messages.Resources;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;

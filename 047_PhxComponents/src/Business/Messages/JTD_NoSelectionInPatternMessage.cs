@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using Phx.Components.Business.Messages.Messages.Resources;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
-using Phx.Components.Messages;
 using Phx.Extensions;
 
 using Dalranix.Cps.Presentation;

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Phx.Components.Business.Tools;
 using Phx.Components.Data;
-using Phx.Components.Data.Abstractions;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Framework;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Phx.Extensions;
 using Phx.Components.Infrastructure;
-using Phx.Components.Business.ProductionCheckMessages;
 
 namespace Phx.Components.Business.Messages
 {

@@ -6,7 +6,6 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
-using Phx.Models.Vision;
 
 namespace Phx.Components.Business.Messages
 {

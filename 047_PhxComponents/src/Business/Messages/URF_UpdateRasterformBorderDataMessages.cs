@@ -2,9 +2,7 @@ namespace Phx.Components.Business.Messages {
     using System;
     using System.Collections.Generic;
     using Phx.Components.Data;
-    using Phx.Components.Data.PatternData.Shared;
     using Phx.Components.Data.PatternData.State;
-    using Phx.Components.Infrastructure.DevelopmentSupport;
     using Phx.Extensions;
     using Infrastructure;
 

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
-using Phx.Components.Base.Interface;
 using Phx.Components.Business;
 using Phx.Components.Data;
-using Phx.Components.Data.Copying;
-using Phx.Components.Data.Grading;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
@@ -32,7 +29,6 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.S
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormBorderColorRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormPieceRef;
-using Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.Business.SelectionService
 {

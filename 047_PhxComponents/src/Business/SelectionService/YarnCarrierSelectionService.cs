@@ -1,10 +1,6 @@
 using System.Linq;
 using JetBrains.Annotations;
-using Phx.Components.Business.ColorParameterSettings;
-using Phx.Components.Business.IManualInstructions;
-using Phx.Components.Business.YarnCarrierSettings;
 using Phx.Components.Infrastructure;
-using Phx.Components.Technology.Interfaces;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.YcRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorParameterRef;
 

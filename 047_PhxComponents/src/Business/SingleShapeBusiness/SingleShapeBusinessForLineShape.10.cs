@@ -3,10 +3,8 @@ using System.Linq;
 using Phx.Components.Business.Base;
 using Phx.Components.Business.LineShape;
 using Phx.Components.Data;
-using Phx.Components.ViewModelFactory.Base.Node.Specific.Calculation;
 using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.ViewModelFactory.Base.Table.Node;
-using Phx.Components.ViewModelFactory.Base.Table.Node.Specific.CommonOnly;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
 

@@ -1,21 +1,17 @@
 using System;
 using System.Linq;
 using Phx.Components.Business.LineShape;
-using Phx.Components.Business.Shaping;
-using Phx.Components.Business.Shaping.Fcts.Logic;
 using Phx.Components.Business.Base;
 using Phx.Components.Business.Extensions;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.ViewModelFactory.PatternProject.Pv;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeTopology;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
 
 namespace Phx.Components.Business.SingleShapeBusiness

@@ -10,9 +10,6 @@ using Phx.Components.Business.LineShape;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.GaugeStencil;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.KnittingTechnique;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.RulesStitchId;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
 
 namespace Phx.Components.Business.SingleShapeBusiness

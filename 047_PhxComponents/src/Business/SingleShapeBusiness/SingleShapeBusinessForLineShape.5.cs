@@ -1,11 +1,8 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Shape;
-using Phx.Components.Methods.Business;
-using Phx.Components.Methods.Business.Base.Parameters;
 using Phx.Components.Business.Base;
 using Phx.Components.Business.LineShape;
-using Phx.Components.Methods;
 using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject;
@@ -15,7 +12,6 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.S
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
-using Phx.Components.ViewModelFactory.VisionPanel;
 using System;
 using System.Collections.Generic;
 using System.Linq;

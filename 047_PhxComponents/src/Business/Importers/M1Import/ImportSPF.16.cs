@@ -1,11 +1,7 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Alignments;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.Layers;
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Components.Data.PatternData.Presser;
-using Phx.Components.Data.PatternData.Sequences;
 using Phx.Components.Data.PatternData.Tables;
 using System;
 using System.Collections.Generic;

@@ -1,23 +1,16 @@
 using System;
 using System.Linq;
 using System.Xml.Linq;
-using Phx.Core.Files.Help.eDM;
-using Phx.Components.Business.Importers.M1Import.Interfaces;
-using Phx.Components.Colors;
-using Phx.Components.Data.DataResource;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Components.Data.PatternData.Pattern.StitchFunctions.StitchProgram;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Key16 = Phx.Components.Data.Key16;
 using System.Windows;
 using System.Diagnostics;
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Notes;
-using Phx.Components.Data.PatternData.Pattern.ControlFunctions.Automatia;
 using MessageBox = System.Windows.MessageBox;
 namespace Phx.Components.Business.Importers.M1Import
 {

@@ -11,18 +11,12 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.Facts;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.Calibration;
-using Phx.Components.Data.PatternData.Settings;
 using Phx.Components.Data.Repository;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.Tables;
 using static Phx.Components.Data.PatternData.Tables.ITableRefSintralPrint;
-using Phx.Components.Business.Workspace;
 using Phx.Components.Business.Localizing;
-using Phx.Components.Business.Settings;
-using Phx.Components.Data.PatternData.CalculationCache;
 using static Phx.Components.Data.PatternData.State.IControlDataEnums;
 
 

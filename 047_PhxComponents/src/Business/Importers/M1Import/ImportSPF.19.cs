@@ -1,6 +1,5 @@
 using System.Linq;
 using Dalranix.Helpers;
-using Phx.Components.Presentation.Resources;
 
 namespace Phx.Components.Business.Importers.M1Import
 {

@@ -3,18 +3,9 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Color;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.NetAutomat;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Framework.DIP;
-using Phx.Components.Framework.Logging;
-using Phx.Components.Data.PatternData.MarkerBlock;
-using Phx.Components.Business.Creation.Import;
-using Phx.Components.Business.Creation;
-using Phx.Components.Data.PatternData.Layout;
-using Phx.Components.Data.Base.Compression;
 
 namespace Phx.Components.Business.Importers.M1Import
 {

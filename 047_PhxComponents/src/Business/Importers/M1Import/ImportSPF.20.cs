@@ -6,23 +6,12 @@ namespace Phx.Components.Business.Importers.M1Import
     using System.Collections.Generic;
     using System.ComponentModel.Composition;
     using System.Linq;
-    using Phx.Components.Business.Messaging;
-    using Phx.Components.Business.Submission;
-    using Phx.Components.Business.Svg;
-    using Phx.Components.Business.SymbolDescription;
-    using Phx.Components.Business.Text2Color;
     using Phx.Components.Data;
     using Phx.Components.Data.PatternData;
     using Phx.Components.Data.PatternData.KnittingElements;
     using Phx.Components.Data.PatternData.State;
     using Phx.Components.Data.PatternData.Tables;
-    using Phx.Components.Data.Project;
-    using Phx.Components.Domain;
-    using Phx.Components.Domain.Application;
-    using Phx.Components.MultiKe;
     using Phx.Components.Technic;
-    using Phx.Components.Vision.Submission.SymLib;
-    using Phx.Components.Vision.Task;
 
     /// <summary>
     /// The import spf.

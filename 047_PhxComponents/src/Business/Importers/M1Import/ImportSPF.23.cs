@@ -9,10 +9,6 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.Workspace;
-using Phx.Components.IO;
-using Phx.Components.Plugins;
-using Phx.Components.System;
 using Phx.Components.Technic;
 
 namespace Phx.Components.Business.Importers.M1Import

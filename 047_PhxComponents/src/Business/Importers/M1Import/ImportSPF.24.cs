@@ -1,6 +1,5 @@
 using ActiproSoftware.Windows.Controls.Docking;
 
-using Phx.Shared.Wpf.Windows;
 
 using Dalranix.Cps.Dialogs;
 using Dalranix.Cps.Dialogs.Definitions;
@@ -21,24 +20,14 @@ namespace Phx.Components.Business.Importers.M1Import
     using System.Reflection;
     using System.Xml.XPath;
     using Phx.Components.Data;
-    using Phx.Components.Data.Helpers;
     using Phx.Components.Data.PatternData;
     using Phx.Components.Data.PatternData.KnittingElements;
-    using Phx.Components.Data.PatternData.MotifSets;
-    using Phx.Components.Data.PatternData.PatternSettings;
     using Phx.Components.Data.PatternData.State;
     using Phx.Components.Data.PatternData.Tables;
     using Phx.Components.Data.PatternData.Yarn;
     using Phx.Components.Technic;
-    using Phx.Components.Technic.DesignSymbols;
-    using Phx.Components.Business.Manipulation;
-    using Phx.Framework.Wpf.Windows;
     using Dalranix.Cps.Business.Basic;
     using Dalranix.Cps.Business.Basic.Extensions;
-    using Phx.Components.Data.PatternData.State.Attributes;
-    using Phx.Components.CopyModule;
-    using Phx.Components.Data.PatternData.Presentation;
-    using Phx.Data.Extensions;
 
     public partial class ImportSPF : IImportSPF
     {

@@ -2,35 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data;
-using Phx.Components.Data.Colors;
-using Phx.Components.Data.Common;
-using Phx.Components.Data.Configuration;
-using Phx.Components.Data.Configuration.McAttrib;
-using Phx.Components.Data.Configuration.SysAttrib;
-using Phx.Components.Data.Configuration.SysDef;
-using Phx.Components.Data.Configuration.StandardM1.McAttrib;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Addons;
-using Phx.Components.Data.PatternData.Compiler;
-using Phx.Components.Data.PatternData.Compiler.Operations;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.LayerGroup;
-using Phx.Components.Data.PatternData.LayerGroup.ManagedLayerGroup;
 using Phx.Components.Data.PatternData.Machine;
-using Phx.Components.Data.PatternData.Needles;
-using Phx.Components.Data.PatternData.Patterns;
-using Phx.Components.Data.PatternData.PE_Sintral;
-using Phx.Components.Data.PatternData.Sintral;
-using Phx.Components.Data.PatternData.Sintral.FunctionCall;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.StateData.NeedleDataSlim;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.Core;
-using Phx.Components.Data.PatternData.YarnCarriers;
-using Phx.Components.Data.PatternData.YarnCarriers.Actions;
-using Phx.Components.Data.Project;
-using Phx.Components.Data.Project.Needles;
-using Phx.Components.Data.Project.Yarns;
 
 namespace Phx.Components.Business.Importers.M1Import
 {

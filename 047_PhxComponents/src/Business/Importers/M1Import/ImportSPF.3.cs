@@ -12,27 +12,11 @@ using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.Objects;
-using Phx.Components.Data.PatternData.TechnicalMetaData;
-using Phx.Components.Win.Export.SPRD_legacy;
-using Phx.Components.Business.Exceptions;
-using Phx.Compilers;
 using System.Xml.Schema;
-using Phx.Components.Data.PatternData.Pattern.DMS;
-using Phx.Components.Data.PatternData.TechnicalMetaData.PrintBuilder;
 using System.Data;
-using Phx.Components.Data.PatternData.Tables.DatatableROForItmListView;
 using ActiproSoftware.Windows.Controls.Primitives;
 using System.Diagnostics;
-using Phx.Components.Data.PatternData.SPRD;
-using Phx.Components.Data.PatternData.KnittingElements.IntelliKnitElements;
-using Phx.Components.Data.PatternData.KnittingElements.IntelliKnitElements.NonPersistableObjects;
 using System.Windows.Media.Media3D;
-using Phx.Components.Data.PatternData.AnalysisData;
-using Phx.Components.Business.Importer.SPF.ImportThreadArgs;
-using Phx.Components.Business.Exceptions.Import;
-using Phx.Components.Data.Graphics;
-using Phx.Components.Data.PatternData.KnittingElements.IntelliKnitElements.IntarsiaBinding;
 namespace Phx.Components.Business.Importers.M1Import
 {
     public partial class ImportSPF: IImportSPF

@@ -1,35 +1,19 @@
 using System.IO;
 
-using Phx.Components.Business.KnittDesign.ColorBoardDesign;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Components.Data.PatternData.Tools;
-using Phx.Components.Data.Xml.XmlModel;
-using Phx.Components.Framework.Helpers;
 using System.Resources;
 using Phx.Components.Data.PatternData.State;
 using System.Windows;
 using System.Linq;
-using Phx.Components.Data.PatternData.Serial;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.Constants;
-using Phx.Components.Business.Importers.Common;
-using Phx.Components.Business.Importers.Common.M1Import;
-using Phx.Components.Business.Importers.Common.PatternInfo;
-using Phx.Components.Business.Importers.Common.M1Import.Container;
-using Phx.Components.Business.Importers.Common.M1Import.Container.KnittingElements;
-using Phx.Components.Business.Importers.Common.M1Import.KnittingElements.TmpFromSpfKeConverter;
 
 
 
 
-using Phx.Components.Data.Base;
-using Phx.Components.Data.Xml;
 
 
-using Phx.Components.Data.ColorBoard.State;
-using Phx.Components.Data.ColorBoard.Attributes;
 
 
 namespace Phx.Components.Business.Importers.M1Import

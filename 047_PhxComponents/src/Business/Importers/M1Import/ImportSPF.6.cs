@@ -4,24 +4,14 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using Phx.Components.Business.Patterns.Importers;
-using Phx.Components.Business.Patterns.Importers.Processor;
-using Phx.Components.Business.PatternOperations;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Attributes;
-using Phx.Components.Data.PatternData.Information;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Framework.Logging;
-using Phx.Components.Business.PatternOperations.Messages;
-using Phx.Components.Framework.UI.Interfaces;
-using Phx.Components.Framework.UI.Common;
 using static Phx.Components.Business.Importers.M1Import.ImportExtensionFuctions;
 using static Phx.Components.Business.PatternOperations.ArtWorkOperations.ImportArtworkHelpers;
-using Phx.Components.Framework.SubSystem.Localization;
 #endregion
 
 namespace Phx.Components.Business.Importers.M1Import;

@@ -14,11 +14,7 @@ namespace Phx.Components.Business.Importers.M1Import
     using System.Windows;
     using System.Drawing.Imaging;
     using Phx.Components.Data;
-    using Phx.Components.Business.Color;
-    using Phx.Components.Data.TableColor;
-    using Phx.Components.Data.Tables;
     using Phx.Components.UI.UIRequest.WorkingMode;
-    using Phx.Components.Business.Importers.Common;
     using System.Xml.Linq;
 
     public partial class ImportSPF : IImportSPF

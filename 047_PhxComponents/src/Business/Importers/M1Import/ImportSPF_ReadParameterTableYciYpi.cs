@@ -3,16 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 
-using Phx.Components.Business.ProjectFileImporter;
 using Phx.Components.Data;
-using Phx.Components.Data.ProjectFile;
-using Phx.Components.Data.PatternData.Graphics;
-using Phx.Components.Data.PatternData.Graphics.PlainGraphicRows;
-using Phx.Components.Data.PatternData.Graphics.Positions;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Gconnection;
-using Phx.Components.Machine;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 

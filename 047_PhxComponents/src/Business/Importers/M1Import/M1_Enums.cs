@@ -1,9 +1,5 @@
 using Phx.Components.Data;
-using Phx.Components.Data.Configuration.StandardM1.McAttrib;
-using Phx.Components.Data.Configuration.SysAttrib;
-using Phx.Components.Data.Configuration.SysDef;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Colors;
 using Phx.Components.Data.PatternData.Machine;
 
 namespace Phx.Components.Business.Importers.M1Import

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Phx.Components.Business.Interfaces.MemoryHandling;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;

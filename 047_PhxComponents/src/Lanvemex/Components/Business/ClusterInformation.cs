@@ -4,7 +4,6 @@
 		using System.Collections.Generic;
 		using System.Linq;
 		using System.Windows.Media;
-		using Lanvemex.Algorithm;
 		using Phx.Components.Business.TypeDefinition;
 		using Phx.Components.Tools.ImageImport.Type;
 

@@ -1,8 +1,5 @@
 using Phx.Components.Data;
-using Phx.Components.Data.LineShape;
-using Phx.Components.Data.PatternData.Line;
 using Phx.Components.Data.PatternData.Shape;
-using Phx.Components.Data.Point;
 using System.Collections.Generic;
 
 namespace Phx.Components.Business

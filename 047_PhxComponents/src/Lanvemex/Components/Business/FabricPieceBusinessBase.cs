@@ -19,7 +19,6 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.S
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.DesignElement.DesignElement;
 using Phx.Components.Business.Localizing;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.ViewModelFactory.PatternProject.PatternElementCollection;
@@ -31,7 +30,6 @@ using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Business.Base;
 using Phx.Components.Business.LineShape;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
-using Phx.Components.ViewModelFactory.PatternProject.LineShape.ShapeElement.BasicShape;
 using Phx.Translation;
 using System.Windows.Media.Imaging;
 using System.Windows.Media;

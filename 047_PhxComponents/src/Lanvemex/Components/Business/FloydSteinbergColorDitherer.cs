@@ -6,7 +6,6 @@ namespace Phx.Components.Business
 	using System.Net.Mime;
 	using System.Windows.Media;
 	using System.Windows.Media.Imaging;
-	using Lanvemex.Algorithm;
 	using Phx.Components.Business.TypeDefinition;
 	using Phx.Components.Tools.ImageImport.Type;
 

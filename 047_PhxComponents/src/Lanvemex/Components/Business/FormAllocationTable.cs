@@ -4,7 +4,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.PatternProject;
-using Phx.Components.Mathematics.Lanvemex;
 using Phx.Components.Technic;
 using System;
 using System.Collections.Generic;

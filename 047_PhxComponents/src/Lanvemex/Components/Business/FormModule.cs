@@ -1,8 +1,6 @@
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Mathematics.Lanvemex;
-using Phx.Components.Variables;
 using System;
 using System.Diagnostics;
 using System.Windows;

@@ -1,13 +1,8 @@
 using System.Text;
-using Lanvemex.Business;
-using Lanvemex.Business.Comptuters;
-using Phx.Components.Business.Structuring;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Editor.ParameterData;
 using Phx.Components.Data.PatternData.Start;
 using Phx.Components.Data.PatternData.State;
 using Phx.Extensions;
-using Lanvemex.General;
 
 namespace Phx.Components.Business;
 

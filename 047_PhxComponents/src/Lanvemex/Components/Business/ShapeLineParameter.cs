@@ -1,6 +1,5 @@
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Variables;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
 
 namespace Phx.Components.Business;

@@ -2,18 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Business.Base;
-using Phx.Components.Business.Core;
-using Phx.Components.Business.Database;
-using Phx.Components.Business.Divergence;
-using Phx.Components.Business.FabricPiece;
 using Phx.Components.Business.Grading;
-using Phx.Components.Business.ShapeCollection.SingleShapeBusiness;
-using Phx.Components.Business.Tools;
-using Phx.Components.Business.Tools.Attributes;
-using Phx.Components.IShapeData;
 using Phx.Components.ViewModelFactory;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
-using Phx.Components.ViewModelFactory.ListItems;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Dimensioning;
@@ -23,12 +14,8 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.S
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
-using Phx.Components.Business.Base.Service;
-using Lanvemex.Data.Json.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Business.ShapeCollection.FabricPiece;
-using Phx.Components.Business.ShapeCollection.SingleShapeBusiness.Grading;
 using Phx.Components.Business.Extensions;
 
 namespace Phx.Components.Business

@@ -1,8 +1,6 @@
 using Phx.Components.Business.Extensions;
 using Phx.Components.Business.Grading;
 using Phx.Components.Data;
-using Phx.Components.Data.Matching;
-using Phx.Components.Data.PatternData.Measurements;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
@@ -14,7 +12,6 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.S
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
 using Phx.Infrastructure.Graphics;
-using Lanvemex.Vision.Business.General.MeasurementInformation.Matching;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Linq;
 
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.SetupEditor.Framework;
 using Phx.Components.SetupEditor.SetupProject.Tables;
 
 namespace Phx.Components.SetupEditor.SetupProject

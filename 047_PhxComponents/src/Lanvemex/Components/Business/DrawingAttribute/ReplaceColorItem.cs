@@ -1,6 +1,5 @@
 using JetBrains.Annotations;
 using Phx.Components.Business.IDrawingAttribute;
-using Phx.Components.Business.IExpReColor;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;

@@ -5,15 +5,7 @@ using System.Text;
 using JetBrains.Annotations;
 
 using Phx.Components.Business.Localizing;
-using Phx.Components.DataAccess.Pattern;
 using Phx.Components.Data;
-using Phx.Components.Data.Access.LayoutAppliObjects.LayoutApplicationData;
-using Phx.Components.Data.Access.LayoutAppliObjects.PatternPieces;
-using Phx.Components.Data.Access.LayoutAppliObjects.Orders;
-using Phx.Components.Data.DataBlocks;
-using Phx.Components.Data.Exceptions;
-using Phx.Components.Data.GerberModelData;
-using Phx.Components.Data.MarkerData;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Shape;

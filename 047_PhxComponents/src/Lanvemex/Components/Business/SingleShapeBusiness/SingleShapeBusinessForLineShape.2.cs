@@ -1,6 +1,5 @@
 using Phx.Components.Business.Base;
 using Phx.Components.Business.LineShape;
-using Phx.Components.Common.General;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;

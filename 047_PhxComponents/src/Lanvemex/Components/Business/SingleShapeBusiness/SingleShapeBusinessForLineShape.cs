@@ -1,9 +1,6 @@
 namespace Phx.Components.Business.SingleShapeBusiness {
-    using Phx.Components.Algorithms.Shaping.LineShape;
     using Phx.Components.Business.Base;
     using Phx.Components.Business.LineShape;
-    using Phx.Components.Context;
-    using Phx.Components.Context.Coordinates;
     using Phx.Components.Data;
     using Phx.Components.Data.PatternData;
     using Phx.Components.Data.PatternData.Shape;

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Img.Generics;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.Validation;
 using Phx.Components.UI.BasicControls.Validation.Rules;
 using Phx.Components.ViewModelFactory.StaticRepositories.BeltActionType;
-using Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Framework;
 
 namespace Phx.Components.SetupEditor.SetupProject.Tables

@@ -1,9 +1,7 @@
 using System;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Img.Generics;
 using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.StaticRepositories.YarnQualityUnit;
-using Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.SetupEditor.SetupProject.Tables;
 

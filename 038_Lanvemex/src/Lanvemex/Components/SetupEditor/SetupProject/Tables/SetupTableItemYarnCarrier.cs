@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Phx.Components.Img.Generics;
 using Phx.Components.Infrastructure;
 using Phx.Framework;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Img.Generics;
 using Phx.Components.Infrastructure;
 
 

@@ -1,5 +1,4 @@
 using System;
-using Phx.Components.Img.Generics;
 using Phx.Components.Infrastructure;
 
 

@@ -1,8 +1,4 @@
 using System;
-using Phx.Components.SetupEditor.SetupProject.Exceptions;
-using Phx.Components.SetupEditor.SetupProject.Projects;
-using Phx.Components.SetupEditor.UIPlugins.Infrastructure;
-using Phx.Components.SetupEditor.ViewsAndResources.Generic;
 
 namespace Phx.Components.SetupEditor.SetupProject.Tables;
 

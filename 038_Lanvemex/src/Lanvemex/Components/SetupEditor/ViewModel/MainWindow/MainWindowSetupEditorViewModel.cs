@@ -9,7 +9,6 @@ using Microsoft.WindowsAPICodePack.Dialogs;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Infrastructure;
-using Phx.Components.System;
 using Phx.Components.UI;
 using Phx.Components.UI.BasicControls;
 using Phx.Components.UI.BasicControls.ActionCommands;
@@ -18,8 +17,6 @@ using Phx.Components.UI.BasicControls.Contracts;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.Contracts;
 using Phx.Components.UI.Dialogs.Common;
-using Phx.Components.SetupEditor.View.Dialog;
-using Lanvemex.Cps.Library.Services;
 using SRName = ActiproSoftware.Products.Shared.SRName;
 using RibbonSRName = ActiproSoftware.Products.Ribbon.SRName;
 

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
-using Phx.Components.Utilities;
 using Phx.Components.ViewModelFactory.StaticRepositories.DirectionType;
-using Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.SetupEditor.SetupProject.Tables
 {

@@ -1,6 +1,5 @@
 using System;
 using Phx.Components.Infrastructure;
-using Phx.Components.Utilities;
 
 namespace Phx.Components.SetupEditor.SetupProject.Tables
 {

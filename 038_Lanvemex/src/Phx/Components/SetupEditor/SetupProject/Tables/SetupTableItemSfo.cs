@@ -1,10 +1,8 @@
 using System;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
-using Phx.Components.Utilities;
 using System.Collections.Generic;
 using Phx.Components.ViewModelFactory.StaticRepositories.OperationMode;
-using Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.SetupEditor.SetupProject.Tables
 {

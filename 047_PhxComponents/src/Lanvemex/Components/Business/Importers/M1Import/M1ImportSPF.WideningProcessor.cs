@@ -3,25 +3,12 @@ namespace Phx.Components.Business.Importers.M1Import {
 	using System.Collections.Generic;
 	using System.Linq;
 	using SystemFramework = global::System;
-	using Phx.Framework.Exceptions;
 	using Phx.Components.Data.PatternData;
-	using Phx.Components.Data.PatternData.Directions.Bodydata;
-    using Phx.Components.Data.PatternData.Directions.Values;
 	using Phx.Components.Data.PatternData.State;
 	
     using Phx.Framework;
-	using Phx.Components.Data.PatternData.Directions;
-	using Phx.Components.Data.PatternData.Directions.Attributes;
-	using Phx.Components.Data.PatternData.Directions.Markings;
-	using Phx.Components.Common.Dialogs;
-	using Phx.Components.Framework;
-	using Phx.Components.Business.PatternDataMgt;
 	using Phx.Components.Data.PatternData.KnittingElements;
 	
-	using Phx.Components.Business.BusinessLogic.Validation;
-	using Phx.Components.Business.Operations.Optimize;
-	using Phx.Components.Business.Mali.ImportM1;
-	using Phx.Components.Business.Operations.Compare;
 	
 	public partial class ImportSPF : IImportSPF {
         

@@ -3,7 +3,6 @@ namespace Phx.Components.SetupEditor.ViewModel.Table.RackingCorrection;
 using Dalranix.Cps.DataBasics;
 
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.SetupEditor.Resources;
 using Phx.Components.SetupEditor.SetupProject.Tables;
 using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;

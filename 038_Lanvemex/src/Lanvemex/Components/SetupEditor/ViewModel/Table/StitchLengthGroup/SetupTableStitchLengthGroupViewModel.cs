@@ -1,6 +1,5 @@
 #region Using Directives
 
-using Phx.Components.SetupEditor.Resources;
 using Phx.Components.SetupEditor.SetupProject.Tables;
 using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.ActionCommands;

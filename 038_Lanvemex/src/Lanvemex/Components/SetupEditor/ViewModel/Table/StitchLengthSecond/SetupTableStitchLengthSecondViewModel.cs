@@ -1,7 +1,6 @@
 using System.Windows;
 using Phx.Components.SetupEditor.SetupProject;
 using Phx.Components.SetupEditor.SetupProject.Tables;
-using Phx.Components.SetupEditor.ViewModel.Commands;
 using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using Phx.Components.UI.BasicControls.Helpers;

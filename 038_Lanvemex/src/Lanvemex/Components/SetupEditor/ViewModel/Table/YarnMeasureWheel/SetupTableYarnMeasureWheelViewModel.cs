@@ -4,8 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using Phx.Components.Infrastructure;
-using Phx.Components.SetupEditor.Exceptions;
-using Phx.Components.SetupEditor.Resources;
 using Phx.Components.SetupEditor.SetupProject.Tables;
 using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;

@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 
 using Phx.Components.SetupEditor.SetupProject.Tables;
-using Phx.Components.SetupEditor.ViewModel.Table.Yc;
 using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 

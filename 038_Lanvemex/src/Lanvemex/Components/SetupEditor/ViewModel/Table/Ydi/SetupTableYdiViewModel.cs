@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Phx.Components.SetupEditor.SetupProject.Tables;
-using Phx.Components.SetupEditor.ViewModel.Table.Yd;
 using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 

@@ -1,7 +1,6 @@
 using System.Windows;
 
 using Phx.Components.SetupEditor.SetupProject.Tables;
-using Phx.Components.SetupEditor.ViewModel.Table.Yp;
 using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using Phx.Framework;

@@ -1,4 +1,3 @@
-using Phx.Components.SetupEditor.Resources;
 using Phx.Components.SetupEditor.SetupProject.Tables;
 using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;

@@ -1,7 +1,5 @@
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.SetupEditor.Manager;
-using Phx.Components.SetupEditor.Resources;
 using Phx.Components.SetupEditor.SetupProject.Tables;
 using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;

@@ -3,10 +3,8 @@ using System.ComponentModel;
 
 using ActiproSoftware.Windows.Controls.Grids;
 
-using Phx.Components.SetupEditor.Resources;
 using Phx.Components.SetupEditor.SetupProject.Tables;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
-using Phx.LocationSystem;
 
 namespace Phx.Components.SetupEditor.ViewModel.Table.YarnCarrier
 {

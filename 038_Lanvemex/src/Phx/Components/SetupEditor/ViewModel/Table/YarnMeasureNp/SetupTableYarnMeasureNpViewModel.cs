@@ -1,8 +1,6 @@
-using Phx.Components.SetupEditor.Resources;
 using Phx.Components.SetupEditor.SetupProject.Tables;
 using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
-using Phx.LocationSystem;
 using System.ComponentModel;
 
 namespace Phx.Components.SetupEditor.ViewModel.Table.YarnMeasureNp
