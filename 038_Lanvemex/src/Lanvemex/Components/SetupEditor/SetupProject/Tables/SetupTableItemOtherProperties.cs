@@ -1,0 +1,14 @@
+namespace Phx.Components.SetupEditor.SetupProject.Tables
+{
+    /// <summary>
+    /// Names the property of <see cref="SetupTableItemOther"/> that a Changed event reports.
+    /// </summary>
+    public enum SetupTableItemOtherProperties
+    {
+        Name,
+
+        Value,
+
+        Type
+    }
+}
