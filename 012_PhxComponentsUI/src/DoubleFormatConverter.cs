@@ -5,6 +5,7 @@ using System.Windows.Data;
 using Property = Phx.Components.UI.BasicControls.Helpers.Property;
 using TableView;
 using Translation;
+using devDept.Geometry;
 
 namespace Phx.Components.UI
 {

@@ -1,3 +1,4 @@
+using System.Windows.Input;
 namespace Phx.Components.UI;
 
 /// <summary>

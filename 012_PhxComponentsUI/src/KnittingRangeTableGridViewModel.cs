@@ -4,6 +4,7 @@ using Phx.Components.Data.PatternData.Shape;
 using Printing;
 using Property = Phx.Components.UI.BasicControls.Helpers.Property;
 using TableView;
+using Phx.Components.UI;
 
 namespace Phx.Components.UI
 {

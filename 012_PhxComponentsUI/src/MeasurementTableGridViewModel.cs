@@ -6,6 +6,7 @@ using Phx.Components.ViewModelFactory.PatternProject.PatternChecking.ApparelMeas
 using Printing;
 using Property = Phx.Components.UI.BasicControls.Helpers.Property;
 using TableView;
+using Phx.Components.UI;
 
 namespace Phx.Components.UI
 {

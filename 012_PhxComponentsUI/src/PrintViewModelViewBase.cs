@@ -3,6 +3,8 @@ using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.Printing;
 using Phx.Components.UI.TableView;
+using System.Windows.Media;
+using System.Windows;
 
 namespace Phx.Components.UI;
 

@@ -3,6 +3,7 @@ using Phx.Components.UI.BasicControls.ActionCommands.Commands;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.PrintPropertiesControl.ViewModels;
 using Phx.Components.UI.UserControls.PrintSettings;
+using System.Windows;
 
 namespace Phx.Components.UI.UserControls;
 

@@ -4,6 +4,7 @@ using Phx.Components.ViewModelFactory.Option.ViewOption.Shape;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 using System.Windows.Ink;
 using System.Windows;
+using Lanvemex.Components.Data.PatternData.Shape;
 
 namespace Phx.Components.UI
 {

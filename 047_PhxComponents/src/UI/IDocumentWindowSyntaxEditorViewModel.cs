@@ -1,5 +1,6 @@
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
+using Lanvemex.Components.Data.PatternData.Pattern;
 
 namespace Phx.Components.UI
 {

@@ -30,6 +30,9 @@ using Phx.DependencyInjection;
 using Phx.NonCom;
 using Phx.Resources;
 using PointReductionCommand = Phx.Components.UI.Dialogs.Common.DxfImport.Commands.PointReductionCommand;
+using Lanvemex.Components.UI.VmControls.Common.DxfImport.Tables.Layer;
+using Lanvemex.Components.UI.VmControls.Common.DxfImport.Tables.ShapeElement;
+using devDept.Eyeshot;
 
 namespace Phx.Components.UI.Dialogs.Common.DxfImport
 {

@@ -10,6 +10,8 @@ using DevExpress.XtraPrinting.Preview;
 using System.Windows.Controls;
 using System.Windows;
 using Translation.Core;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using devDept.Geometry;
 
 
 namespace Phx.Components.UI.Dialogs.Common.ReportPreview

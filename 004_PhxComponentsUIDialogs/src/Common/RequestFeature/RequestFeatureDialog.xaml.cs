@@ -3,6 +3,7 @@ using Phx.Components.UI.BasicControls.Enums;
 using Phx.Components.Data;
 using Phx.Components.UI.BasicControls.Extensions;
 using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.BasicControls.BaseClasses;
 
 namespace Phx.Components.UI.Dialogs.Common.RequestFeature
 {

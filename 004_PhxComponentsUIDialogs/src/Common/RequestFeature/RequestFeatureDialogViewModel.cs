@@ -4,6 +4,7 @@ using Phx.Components.ViewModelFactory.UI;
 using Phx.Translation;
 using System;
 using System.Windows;
+using Phx.Components.UI.BasicControls.BaseClasses;
 
 namespace Phx.Components.UI.Dialogs.Common.RequestFeature;
 

@@ -4,6 +4,7 @@ using Phx.Components.Data;
 using Phx.Components.UI.BasicControls.Extensions;
 using System.Windows;
 using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.BasicControls.BaseClasses;
 
 namespace Phx.Components.UI.Dialogs.Common.RequestLicense
 {

@@ -5,6 +5,7 @@ using Phx.Translation;
 using System;
 using System.Windows;
 using System.Xml.Linq;
+using Phx.Components.UI.BasicControls.BaseClasses;
 
 namespace Phx.Components.UI.Dialogs.Common.RequestLicense;
 

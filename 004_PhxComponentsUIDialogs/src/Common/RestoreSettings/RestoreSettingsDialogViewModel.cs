@@ -2,6 +2,7 @@ using Phx.Components.ViewModelFactory.Data.BackupRestore;
 using Phx.Framework;
 using System;
 using System.IO.Compression;
+using Phx.Components.UI.BasicControls.BaseClasses;
 
 namespace Phx.Components.UI.Dialogs.Common.RestoreSettings;
 

@@ -17,6 +17,7 @@ using Phx.Components.ViewModelFactory.PatternProject.PatternCollection;
 using Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Extensions;
 using Screen = Phx.Components.UI.BasicControls.Helpers.Screen;
+using Lanvemex.Components.Data.PatternData.Pattern;
 
 namespace Phx.Components.UI.Dialogs.Pattern.DesignToPattern
 {

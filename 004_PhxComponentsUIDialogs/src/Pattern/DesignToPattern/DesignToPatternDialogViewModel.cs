@@ -29,6 +29,7 @@ using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order;
 using Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Extensions;
+using Lanvemex.Components.Data.PatternData.Pattern;
 
 namespace Phx.Components.UI.Dialogs.Pattern.DesignToPattern;
 

@@ -16,6 +16,7 @@ using SelectionChangedEventArgs = GongSolutions.Wpf.DragDrop.SelectionChangedEve
 using Phx.Components.UI.Dialogs.Pattern.Patterntechnics;
 using Phx.Components.UI.BasicControls.ComponentModel;
 using Phx.Components.UI.BasicControls.BaseClasses;
+using Lanvemex.Components.Data.PatternData.PatternProject;
 
 namespace Phx.Components.UI.Dialogs.Pattern.NewPattern
 {

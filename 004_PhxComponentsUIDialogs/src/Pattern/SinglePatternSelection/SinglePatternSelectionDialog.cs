@@ -1,3 +1,4 @@
+using Phx.ViewModel.SinglePatternSelection;
 namespace Phx.Components.UI.Dialogs.Pattern.SinglePatternSelection
 {
     using System;

@@ -11,6 +11,7 @@ using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
 using Phx.Translation;
+using Phx.Components.ViewModelFactory.PatternProject;
 
 namespace Phx.Components.UI.Dialogs.Pattern.SinglePatternSelection;
 

@@ -1,4 +1,6 @@
 using Phx.Components.UI.BasicControls.BaseClasses;
+using System.Windows.Media;
+using System.Windows;
 
 namespace Phx.Components.UI.PrintPropertiesControl.Helpers;
 

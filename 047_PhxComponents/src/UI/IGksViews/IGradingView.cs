@@ -1,6 +1,10 @@
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Input;
+using Phx.Components.UI.BasicControls.Contracts;
+using Phx.Components.Data.PatternData.Shape;
+using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
+using Phx.Components.Data;
 
 namespace Phx.Components.UI.IGksViews;
 

@@ -1,5 +1,7 @@
 using System.Runtime.InteropServices;
 using System.Threading;
+using Phx.Components.Infrastructure;
+using Phx.Components.Data.PatternData.Shape;
 
 namespace Phx.Components.UI.MainWindow;
 

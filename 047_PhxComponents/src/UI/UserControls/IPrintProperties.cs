@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Windows;
+using Phx.Components.Infrastructure;
 
 namespace Phx.Components.UI.UserControls;
 

@@ -1,4 +1,7 @@
 using System.Runtime.InteropServices;
+using Phx.Components.Infrastructure;
+using Phx.Components.UI.BasicControls.Contracts;
+using Phx.Components.Data.PatternData.State;
 
 namespace Phx.Components.UI.Views;
 

@@ -1,5 +1,10 @@
 using System.Runtime.InteropServices;
 using System.Windows.Media.Imaging;
+using Phx.Components.Infrastructure;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.Yarn;
 
 namespace Phx.Components.UI.Views;
 

@@ -1,5 +1,7 @@
 using System.Runtime.InteropServices;
 using System.Windows;
+using Phx.Components.Infrastructure;
+using Phx.Components.UI.BasicControls.Contracts;
 
 namespace Phx.Components.UI.Views;
 

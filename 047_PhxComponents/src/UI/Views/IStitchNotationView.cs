@@ -1,5 +1,8 @@
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using Phx.Components.Infrastructure;
+using Phx.Components.UI.BasicControls.Contracts;
+using Phx.Components.Data.PatternData.State;
 
 namespace Phx.Components.UI.Views;
 

@@ -18,6 +18,7 @@ using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 using Phx.Tracing;
 using Phx.Translation;
+using Lanvemex.Components.Data.PatternData.PatternProject;
 
 namespace Phx.Components.UI.ApplicationService.KnittingElement
 {

@@ -1,3 +1,4 @@
+using Lanvemex.Components.Data.PatternData.PatternProject;
 namespace Phx.Components.UI.ApplicationService.Services
 {
     using System;

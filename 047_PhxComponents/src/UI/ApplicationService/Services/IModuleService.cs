@@ -6,6 +6,8 @@ using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Key16 = Phx.Components.Data.Key16;
 using JetBrains.Annotations;
+using Lanvemex.Components.Data.PatternData.PatternProject;
+using Phx.Components.Data;
 
 namespace Phx.Components.UI.ApplicationService.Services
 {

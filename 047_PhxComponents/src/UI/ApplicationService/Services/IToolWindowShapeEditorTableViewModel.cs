@@ -1,3 +1,4 @@
+using Lanvemex.Components.Data.PatternData.Shape;
 namespace Phx.Components.UI.ApplicationService.Services;
 
 using Phx.Components.Data.PatternData.Shape;

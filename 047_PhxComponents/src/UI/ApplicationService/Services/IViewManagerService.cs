@@ -1,3 +1,5 @@
+using Lanvemex.Components.Data.PatternData.Pattern;
+using Lanvemex.Components.Data.PatternData.Shape;
 namespace Phx.Components.UI.ApplicationService.Services;
 
 using System.Collections.Generic;

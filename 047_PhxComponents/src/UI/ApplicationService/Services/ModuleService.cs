@@ -18,6 +18,7 @@ using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elemen
 using Phx.Components.ViewModelFactory.ViewModel;
 using System.IO;
 using System.Windows;
+using Lanvemex.Components.Data.PatternData.PatternProject;
 
 namespace Phx.Components.UI.ApplicationService.Services
 {

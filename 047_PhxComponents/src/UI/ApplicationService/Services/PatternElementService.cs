@@ -39,6 +39,9 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.KnittingElements.MCJacquard;
 using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
+using Lanvemex.Components.Data.PatternData.PatternProject;
+using Phx.Components.ViewModelFactory.PatternProject;
+using Phx.Components.Data.PatternData.PatternProject;
 
 namespace Phx.Components.UI.ApplicationService.Services
 {

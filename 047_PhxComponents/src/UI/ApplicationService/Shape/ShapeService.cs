@@ -1,3 +1,8 @@
+using Lanvemex.Components.Data.PatternData.PatternProject;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
+using Phx.Components.Data.PatternData.Shape;
+using Phx.Components.Business;
+using Phx.Components.Data.PatternData.PatternProject;
 namespace Phx.Components.UI.ApplicationService.Shape
 {
 	#region Using Directives

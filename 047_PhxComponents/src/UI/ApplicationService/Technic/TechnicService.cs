@@ -23,6 +23,8 @@ using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.Sin
 using Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Extensions;
 using Phx.Framework;
+using Lanvemex.Components.Data.PatternData.PatternProject;
+using Lanvemex.Components.Data.PatternData.Pattern;
 
 
 namespace Phx.Components.UI.ApplicationService.Technic {

@@ -20,6 +20,7 @@ using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using Phx.Components.ViewModelFactory.Drawing;
 
 namespace Phx.Components.ViewModelFactory.Drawing;
 

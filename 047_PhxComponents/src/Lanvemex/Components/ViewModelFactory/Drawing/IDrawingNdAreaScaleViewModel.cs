@@ -17,6 +17,7 @@ using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;
 using Phx.Components.ViewModelFactory.Option;
 using System.Windows;
 using System.Windows.Media;
+using Phx.Components.ViewModelFactory.Drawing;
 
 namespace Phx.Components.ViewModelFactory.Drawing;
 

@@ -1,5 +1,6 @@
 using Phx.Components.Native.Drawing;
 using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;
+using Phx.Components.ViewModelFactory.Drawing;
 
 namespace Phx.Components.ViewModelFactory.Drawing;
 

@@ -1,6 +1,7 @@
 using Phx.Components.Native.Drawing;
 using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;
 using Phx.Components.ViewModelFactory.StaticRepositories.GradientModeKind;
+using Phx.Components.ViewModelFactory.Drawing;
 
 namespace Phx.Components.ViewModelFactory.Drawing;
 

@@ -3,6 +3,7 @@ using Phx.Components.Data;
 using Phx.Components.Native.Drawing;
 using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;
 using System;
+using Phx.Components.ViewModelFactory.Drawing;
 
 namespace Phx.Components.ViewModelFactory.Drawing;
 

@@ -6,6 +6,7 @@ using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDen
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Media;
+using Phx.Components.ViewModelFactory.Drawing;
 
 namespace Phx.Components.ViewModelFactory.Drawing;
 

@@ -4,6 +4,7 @@ using Phx.Components.Native.Drawing;
 using Phx.Components.UI.BasicControls.CustomControls.NumericUpDown;
 using Phx.Components.ViewModelFactory.Base;
 using System.Collections.Generic;
+using Phx.Components.ViewModelFactory.Drawing;
 
 namespace Phx.Components.ViewModelFactory.Drawing;
 

@@ -5,6 +5,7 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Infrastructure;
+using Lanvemex.Components.Data.PatternData.PatternProject;
 
 namespace Phx.Components.UI.Dialogs.Pattern.NewPattern
 {

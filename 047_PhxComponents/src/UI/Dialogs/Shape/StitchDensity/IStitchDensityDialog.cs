@@ -1,4 +1,6 @@
 using System.Runtime.InteropServices;
+using Phx.Components.Infrastructure;
+using Phx.Components.UI.BasicControls.Contracts;
 
 namespace Phx.Components.UI.Dialogs.Shape.StitchDensity;
 

@@ -1,4 +1,8 @@
 using System.Runtime.InteropServices;
+using Phx.Components.Infrastructure;
+using Phx.Components.UI.BasicControls.Contracts;
+using Phx.Components.Data;
+using Phx.Components.ViewModelFactory.PatternProject.YarnCollection;
 
 namespace Phx.Components.UI.Dialogs.YarnElement.YarnTextureProperties;
 

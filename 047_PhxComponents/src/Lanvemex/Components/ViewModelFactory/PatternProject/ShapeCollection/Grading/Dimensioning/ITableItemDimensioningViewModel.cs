@@ -13,6 +13,7 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Mea
 
 using Phx.Components.Data;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Dimensioning;
 
 
 

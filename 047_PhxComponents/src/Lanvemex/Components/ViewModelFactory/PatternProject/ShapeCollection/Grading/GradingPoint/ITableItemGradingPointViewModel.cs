@@ -13,6 +13,7 @@ using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
+using Phx.Components.ViewModelFactory;
 
 
 

@@ -22,6 +22,7 @@ using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.CarriageSpeedRef;
 
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
+using Phx.Components.ViewModelFactory.Base;
 
 
 

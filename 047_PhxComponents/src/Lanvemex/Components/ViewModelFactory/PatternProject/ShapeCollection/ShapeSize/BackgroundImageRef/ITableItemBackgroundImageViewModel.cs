@@ -6,6 +6,7 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
+using Phx.Components.ViewModelFactory.Base;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.BackgroundImageRef;
 

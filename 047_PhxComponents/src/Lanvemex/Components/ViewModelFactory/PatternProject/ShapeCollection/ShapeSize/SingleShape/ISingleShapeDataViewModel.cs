@@ -26,6 +26,8 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
+using Lanvemex.Components.Data.PatternData.Shape;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 

@@ -5,6 +5,7 @@ using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table.TableRepository;
 using System;
 using System.ComponentModel;
+using Lanvemex.Components.Data.PatternData.Shape;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 
