@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using Phx.Components.UI.BasicControls.Helpers;
-using Phx.Components.Data.PatternData.PatternPresentation;
 
 namespace Phx.Components.UI
 {

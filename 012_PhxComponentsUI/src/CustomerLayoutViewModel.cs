@@ -2,7 +2,6 @@ using Phx.Components.UI.BasicControls.Helpers;
 using System.Windows;
 using Phx.Components.Data.PatternData.PrintData;
 using System;
-using Phx.Components.UI.BasicControls.SingleAndMultiSelectableControls;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.UserControls;
 

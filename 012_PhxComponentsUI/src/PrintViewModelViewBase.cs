@@ -1,8 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.Helpers;
-using Phx.Components.UI.Printing;
-using Phx.Components.UI.TableView;
 using System.Windows.Media;
 using System.Windows;
 

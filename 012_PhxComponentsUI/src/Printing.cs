@@ -1,10 +1,7 @@
 using Phx.Components.Business;
 using Phx.Components.Business.Base;
-using Phx.Components.Business.Interfaces;
-using Phx.Components.Data.PatternData.Files;
 using Phx.Components.Data.PatternData.PrintData;
 using Phx.Components.Data.PatternData.Shape;
-using Phx.Components.Database.DatabaseManagement;
 using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;

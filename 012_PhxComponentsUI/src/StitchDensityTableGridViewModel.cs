@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using Phx.Components.Data;
-using Phx.Components.ViewModelFactory.PatternProject.KnittingType;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
 using Printing;
 using Property = Phx.Components.UI.BasicControls.Helpers.Property;

@@ -1,6 +1,5 @@
 using System.Globalization;
 using Phx.Components.UI.BasicControls.Helpers;
-using Phx.Components.Data.PatternData.Shape.Yarn;
 using System.Windows.Media;
 
 namespace Phx.Components.UI

@@ -1,4 +1,3 @@
-using Phx.Components.UI.PrintPropertiesControl.ViewModels;
 using System.Windows.Input;
 
 namespace Phx.Components.UI.UserControls;

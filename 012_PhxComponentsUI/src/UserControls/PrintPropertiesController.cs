@@ -1,8 +1,5 @@
 using Phx.Components.Infrastructure;
-using Phx.Components.UI.BasicControls.ActionCommands.Commands;
 using Phx.Components.UI.BasicControls.Helpers;
-using Phx.Components.UI.PrintPropertiesControl.ViewModels;
-using Phx.Components.UI.UserControls.PrintSettings;
 using System.Windows;
 
 namespace Phx.Components.UI.UserControls;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using JetBrains.Annotations;
 
-using Phx.Components.Data.KW001_maschine_control_system;
 using Phx.Components.Native.Types;
 
 namespace Phx.Components.Native

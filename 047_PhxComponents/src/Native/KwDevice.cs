@@ -2,7 +2,6 @@ using System.Windows.Media;
 
 using JetBrains.Annotations;
 
-using Phx.Components.Data.PatternData.KnittingElements.RasterData;
 
 namespace Phx.Components.Native
 {

@@ -1,6 +1,4 @@
 using Newtonsoft.Json;
-using Phx.Components.Data.ColorData;
-using Phx.Components.Data.NamingScheme;
 
 namespace Phx.Components.Native
 {

@@ -1,10 +1,8 @@
 using Phx.Components.Data.PatternData.Shape;
-using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Shape;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 using System.Windows.Ink;
 using System.Windows;
-using Lanvemex.Components.Data.PatternData.Shape;
 
 namespace Phx.Components.UI
 {

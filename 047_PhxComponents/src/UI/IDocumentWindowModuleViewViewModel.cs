@@ -1,4 +1,3 @@
-using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection;

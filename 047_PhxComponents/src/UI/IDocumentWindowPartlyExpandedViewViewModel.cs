@@ -1,5 +1,4 @@
 using Phx.Components.Data.PatternData;
-using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;
 using System.Windows.Ink;
 using System.Windows;

@@ -1,4 +1,3 @@
-using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;
 using System.Windows.Ink;
 using System.Windows;

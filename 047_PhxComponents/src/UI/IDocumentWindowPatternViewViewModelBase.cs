@@ -1,7 +1,6 @@
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
 using System.Windows.Ink;
 using System.Windows;
-using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 using Phx.Components.Data.PatternData.State;
 
 namespace Phx.Components.UI

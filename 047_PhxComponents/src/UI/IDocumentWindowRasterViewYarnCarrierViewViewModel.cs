@@ -1,5 +1,4 @@
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order;
 using System.Windows.Ink;
 using System.Windows;

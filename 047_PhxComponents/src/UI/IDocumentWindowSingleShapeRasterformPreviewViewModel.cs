@@ -2,7 +2,6 @@ using Phx.Components.ViewModelFactory.PatternProject.PatternElementCollection;
 using System.Windows.Ink;
 using System.Windows;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;
 using JetBrains.Annotations;
 

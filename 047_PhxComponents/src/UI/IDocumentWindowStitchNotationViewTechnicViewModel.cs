@@ -1,4 +1,3 @@
-using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 using System.Windows.Ink;
 using System.Windows;
 using Phx.Components.Data.PatternData.State;

@@ -1,4 +1,3 @@
-using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 using Phx.Components.ViewModelFactory.Option.ViewOption.StitchNotation;
 using Phx.Components.UI.Views;
 using System.Windows.Ink;

@@ -1,6 +1,4 @@
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
-using Lanvemex.Components.Data.PatternData.Pattern;
 
 namespace Phx.Components.UI
 {

@@ -1,10 +1,6 @@
 using System.Windows;
 using System.Windows.Threading;
-using Phx.Components.UI.Dialogs.Common.FilterEditor;
 using Phx.Components.UI.Dialogs.Shape.SingleSintral;
-using Dalranix.Cps.Dialogs.Panel;
-using Dalranix.Cps.DialogsUtilities;
-using Dalranix.Cps.KnittingDomain.Common;
 using static Phx.Components.UI.Dialogs.Common.AssignColorArrangements.AssignColorArrangementsDialogVM;
 using TextboxWatermarkHelper = Phx.Components.UI.Dialogs.Common.AssignColorArrangements.TextboxWatermarkHelper;
 

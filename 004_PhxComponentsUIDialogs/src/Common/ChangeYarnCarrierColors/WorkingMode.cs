@@ -1,6 +1,4 @@
 using System.Windows;
-using Phx.Components.UI.Dialogs.Common.CloseOptions;
-using Dalranix.Cps.DialogsUtilities;
 using Image = System.Windows.Controls.Image;
 
 namespace Phx.Components.UI.Dialogs.Common.ChangeYarnCarrierColors

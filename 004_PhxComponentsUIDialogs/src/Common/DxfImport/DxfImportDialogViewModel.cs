@@ -10,9 +10,6 @@ using Microsoft.WindowsAPICodePack.Dialogs;
 using Microsoft.WindowsAPICodePack.Shell;
 using Phx.Components.Business.Importers;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Common.Data.PatternData.Tables.ItemViewModels.StitchDensity;
-using Phx.Components.Common.Data.PatternData.Utilities;
-using Phx.Components.Common.Data.PatternProject;
 using Phx.Components.Data;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.ActionCommands;
@@ -22,16 +19,9 @@ using Phx.Components.UI.VmControls.Common.DxfImport;
 using Phx.Components.UI.VmControls.Common.DxfImport.Tables.Layer;
 using Phx.Components.UI.VmControls.Common.DxfImport.Tables.ShapeElement;
 using Phx.Components.UI.VmControls.Common.StitchDensitySelector;
-using Phx.Components.UI.VmControls.Common.VmControls.Common.StitchDensity;
-using Phx.Components.UI.VmControls.Main;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
-using Phx.DependencyInjection;
-using Phx.NonCom;
-using Phx.Resources;
 using PointReductionCommand = Phx.Components.UI.Dialogs.Common.DxfImport.Commands.PointReductionCommand;
-using Lanvemex.Components.UI.VmControls.Common.DxfImport.Tables.Layer;
-using Lanvemex.Components.UI.VmControls.Common.DxfImport.Tables.ShapeElement;
 using devDept.Eyeshot;
 
 namespace Phx.Components.UI.Dialogs.Common.DxfImport

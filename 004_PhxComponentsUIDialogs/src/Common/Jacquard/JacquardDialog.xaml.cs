@@ -13,7 +13,6 @@ using Phx.Components.UI.BasicControls.Contracts;
 using Phx.Components.UI.BasicControls.Extensions;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.Dialogs.Common.JacquardConfig;
-using Phx.Components.UI.Theming;
 
 namespace Phx.Components.UI.Dialogs.Common.Jacquard
 {

@@ -10,11 +10,9 @@ using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Contracts;
 using Phx.Components.UI.Dialogs.Common.LayoutManagement;
-using Phx.Components.UI.Theming;
 using Phx.Components.UI.VmControls.Common.KnittingActionSelector;
 using Phx.Components.UI.VmControls.Common.KnittingActionSelector.Helper;
 using Phx.Components.ViewModelFactory.PatternProject;
-using Phx.Components.ViewModelFactory.PatternProject.Folders;
 
 namespace Phx.Components.UI.Dialogs.Common.KnittingElementSelector
 {

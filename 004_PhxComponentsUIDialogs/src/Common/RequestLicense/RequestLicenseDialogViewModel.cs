@@ -1,6 +1,5 @@
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.Contracts;
-using Phx.Components.ViewModelFactory.UI;
 using Phx.Translation;
 using System;
 using System.Windows;

@@ -1,4 +1,3 @@
-using Phx.Components.ViewModelFactory.Data.BackupRestore;
 using Phx.Framework;
 using System;
 using System.IO.Compression;

@@ -15,7 +15,6 @@ using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.VmControls.Common.ActiveDocumentWindowTitleControl;
-using Phx.Components.UI.VmControls.ContentWindowDock;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Common;
 using Phx.Translation;
 

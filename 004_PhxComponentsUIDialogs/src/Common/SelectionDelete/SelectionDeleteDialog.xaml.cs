@@ -7,8 +7,6 @@ using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Contracts;
 using Phx.Components.UI.BasicControls.Extensions;
 using Phx.Components.UI.BasicControls.Helpers;
-using Phx.Components.UI.BasicControls.Messages;
-using Phx.Components.UI.HelpInfo;
 
 namespace Phx.Components.UI.Dialogs.Common.SelectionDelete {
     /// <summary>

@@ -12,7 +12,6 @@ using Phx.Components.Infrastructure;
 using Phx.Components.UI.ApplicationService.Services;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.HelpInfo;
 using Phx.Components.UI.VmControls.Common.ActiveDocumentWindowTitleControl;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Common;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;

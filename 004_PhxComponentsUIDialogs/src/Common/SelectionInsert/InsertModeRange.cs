@@ -1,7 +1,4 @@
-using Dalranix.Cps.VisionNavigation.Queries;
 using System.Windows;
-using Dalranix.Cps.Vision;
-using Phx.Components.UI.Dialogs.Common.HintHost;
 
 namespace Phx.Components.UI.Dialogs.Common.SelectionInsert
 {

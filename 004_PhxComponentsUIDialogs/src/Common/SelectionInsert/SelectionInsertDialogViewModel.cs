@@ -19,10 +19,8 @@ using Phx.Components.Native.Drawing;
 using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.Infrastructure;
 using Phx.Components.UI.VmControls.Common.ActiveDocumentWindowTitleControl;
 using Phx.Translation;
-using Phx.ViewDefinition;
 
 namespace Phx.Components.UI.Dialogs.Common.SelectionInsert
 {

@@ -4,26 +4,15 @@ using Phx.Components.Business;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Enums;
 using Phx.Components.UI.BasicControls.Helpers;
-using Phx.Components.UI.Common.Helpers;
 using Phx.Components.UI.Dialogs.Common;
-using Phx.Components.UI.Dialogs.Report;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Diamond;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using System.Windows.Annotations;
-using Phx.Components.Functionality.Report;
-using Phx.Components.Functionality.Report.ReportPresentationDataCreator.UserReport;
 using System.Windows;
-using Phx.Components.Resource.Languages;
-using Phx.Components.UI.Dialogs.Common.WaitingWindow;
 using Phx.Components.UI.BasicControls.Extensions;
-using Phx.Components.UI.UserReqestReports;
 using Phx.Components.Data.PatternData.PatternProject;
-using Phx.Components.Data.DataCheck;
-using Phx.Components.Data.PatternData.FULL;
-using Phx.Components.Functionality.Report.ReportPresentationDataCreator.UserReport.ArgyleConfiguration;
-using Phx.Components.Business.PatternDataManagement;
 using Phx.Components.ViewModelFactory;
 
 namespace Phx.Components.UI.Dialogs.Pattern.Argyle

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Phx.Components.Infrastructure.Extensions;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Validation;
 using Phx.Components.UI.BasicControls.Validation.Rules;

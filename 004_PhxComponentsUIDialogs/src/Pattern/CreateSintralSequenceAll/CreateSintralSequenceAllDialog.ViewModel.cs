@@ -15,7 +15,6 @@ using Phx.Components.UI.BasicControls.Extensions;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.UI.Dialogs.Common.FolderBrowser;
 using Phx.Components.UI.VmControls.Pattern.CreateSintralSequenceAll;
-using Phx.Components.ViewModelFactory.Order;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection;
 
 namespace Phx.Components.UI.Dialogs.Pattern.CreateSintralSequenceAll

@@ -12,12 +12,9 @@ using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Contracts;
 using Phx.Components.UI.BasicControls.Extensions;
 using Phx.Components.UI.BasicControls.Helpers;
-using Phx.Components.UI.BasicControls.Presentation;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection;
-using Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Extensions;
 using Screen = Phx.Components.UI.BasicControls.Helpers.Screen;
-using Lanvemex.Components.Data.PatternData.Pattern;
 
 namespace Phx.Components.UI.Dialogs.Pattern.DesignToPattern
 {

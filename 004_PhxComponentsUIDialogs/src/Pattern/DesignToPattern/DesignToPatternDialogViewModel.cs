@@ -11,25 +11,18 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Components.Data.PatternData.Knitting;
 using Phx.Components.Data.PatternData.Start;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Import.Interfaces.Association;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Enums;
 using Phx.Components.UI.BasicControls.Validation;
 using Phx.Components.UI.BasicControls.Validation.Rules;
-using Phx.Components.UI.Dialogs.Pattern.Comb;
-using Phx.Components.UI.Dialogs.Pattern.IntarsiaSchemas;
 using Phx.Components.UI.Dialogs.Pattern.MachineSelection;
-using Phx.Components.UI.Support;
 using Phx.Components.UI.VmControls.Common.StartConfig;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order;
-using Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Extensions;
-using Lanvemex.Components.Data.PatternData.Pattern;
 
 namespace Phx.Components.UI.Dialogs.Pattern.DesignToPattern;
 

@@ -2,7 +2,6 @@ using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Translation;
-using Lanvemex.Components.Data.PatternData.Pattern;
 
 namespace Phx.Components.UI.Dialogs.Pattern.DesignToPattern
 {

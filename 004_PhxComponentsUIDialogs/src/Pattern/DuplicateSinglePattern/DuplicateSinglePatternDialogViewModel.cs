@@ -6,13 +6,8 @@ using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Validation;
 using Phx.Components.UI.BasicControls.Validation.Rules;
-using Phx.Components.UI.BasicControls.ViewBridge;
-using Phx.Components.UI.Dialogs.Pattern.Design;
-using Phx.Components.UI.Support;
-using Phx.Components.UI.VmControls.Common.MachineConfig;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern.PendingForm;
-using Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Extensions;
 using DialogResult = System.Windows.Forms.DialogResult;
 

@@ -1,4 +1,3 @@
-using Phx.Components.UI.BasicControls.Helper;
 using Phx.Components.UI.Theme;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.Native;

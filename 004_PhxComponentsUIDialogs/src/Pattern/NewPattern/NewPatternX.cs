@@ -1,15 +1,6 @@
 using System;
 using System.Security.Cryptography;
 using System.Windows;
-using Dalranix.Cps.Common;
-using Dalranix.Cps.Dialogs;
-using Dalranix.Cps.Dialogs.Communication;
-using Dalranix.Cps.Dialogs.Panel;
-using Dalranix.Cps.DialogsUtilities;
-using Dalranix.Cps.KnittingDomain.Common;
-using Phx.Components.UI.Dialogs.Markers;
-using Phx.Components.UI.Dialogs.Common.CssProcessChain;
-using Phx.Components.VmControlList;
 
 namespace Phx.Components.UI.Dialogs.Pattern.NewPattern
 {

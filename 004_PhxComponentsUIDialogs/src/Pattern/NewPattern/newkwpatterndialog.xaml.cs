@@ -1,4 +1,3 @@
-using Phx.Components.UI.Dialogs.Pattern.ElementDefinition;
 using Phx.Components.UI.Theme;
 using System;
 using System.Windows;
@@ -7,16 +6,11 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
-using Phx.Components.Data.PatternData.Pattern.Kw.Patterntechnics;
 using Phx.Components.UI.BasicControls.Extensions;
 using Size = System.Windows.Size;
 using Phx.Components.UI.BasicControls.Helpers;
-using Phx.Components.UI.BasicControls.ToolbarControls.GenericToolBar;
 using SelectionChangedEventArgs = GongSolutions.Wpf.DragDrop.SelectionChangedEventArgs;
-using Phx.Components.UI.Dialogs.Pattern.Patterntechnics;
-using Phx.Components.UI.BasicControls.ComponentModel;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Lanvemex.Components.Data.PatternData.PatternProject;
 
 namespace Phx.Components.UI.Dialogs.Pattern.NewPattern
 {

@@ -8,7 +8,6 @@ using Phx.Components.Data.PatternData.Start;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI;
-using Phx.Components.ViewModelFactory.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.IO;

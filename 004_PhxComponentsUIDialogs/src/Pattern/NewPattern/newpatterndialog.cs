@@ -6,7 +6,6 @@ using Phx.Components.UI.BasicControls.Extensions;
 using Phx.Components.UI.BasicControls.Helpers;
 using System;
 using System.Windows.Controls;
-using Lanvemex.Components.Data.PatternData.PatternProject;
 
 namespace Phx.Components.UI.Dialogs.Pattern.NewPattern;
 /// <summary>

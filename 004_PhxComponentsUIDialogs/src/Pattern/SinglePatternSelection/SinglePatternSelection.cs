@@ -1,12 +1,6 @@
 using System;
 using System.Windows.Threading;
-using Dalranix.Cps.Common;
-using Dalranix.Cps.Dialogs.Training;
-using Dalranix.Cps.DialogsUtilities;
-using Phx.Components.VmControlList;
-using Phx.Components.UI.Dialogs.Common.SintralAnalyzeResult;
 using System.Windows;
-using Dalranix.Cps.KnittingDomain.Common;
 
 namespace Phx.Components.UI.Dialogs.Pattern.SinglePatternSelection
 {

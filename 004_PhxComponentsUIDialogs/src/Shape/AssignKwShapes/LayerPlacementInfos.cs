@@ -1,4 +1,3 @@
-using Phx.Components.UI.Dialogs.Common.CssProcessChain;
 
 namespace Phx.Components.UI.Dialogs.Shape.AssignKwShapes
 {

@@ -8,7 +8,6 @@ using Phx.Components.ViewModelFactory.DefaultItems;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeNarrowingLook;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeOverlapWidthNarrowing;
-using Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.UI.Dialogs.Shape.MultiStepNarrowingDistances
 {

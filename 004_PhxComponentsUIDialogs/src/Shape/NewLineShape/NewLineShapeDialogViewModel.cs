@@ -3,7 +3,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Business;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.BasicControls.Helpers.Serialize;
 
 namespace Phx.Components.UI.Dialogs.Shape.NewLineShape
 {

@@ -5,7 +5,6 @@ using Phx.Components.Data;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Extensions;
 using Phx.Components.UI.BasicControls.Helpers;
-using Phx.Components.UI.BasicControls.PopUps;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 

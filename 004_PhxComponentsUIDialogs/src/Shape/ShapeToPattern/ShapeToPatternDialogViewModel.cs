@@ -20,7 +20,6 @@ using Phx.Components.UI.BasicControls.Enums;
 using Phx.Components.UI.BasicControls.Validation;
 using Phx.Components.UI.BasicControls.Validation.Rules;
 using Phx.Components.UI.Dialogs.Pattern.MachineSelection;
-using Phx.Components.UI.Enums;
 using Phx.Components.UI.VmControls.Common.StartConfig;
 using Phx.Components.ViewModelFactory;
 using Phx.Components.ViewModelFactory.PatternProject;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.ViewModelFactory.PatternProject.YarnCollection;
-using Phx.Resources;
 
 namespace Phx.Components.UI.Dialogs.YarnElement.YarnElementProperties;
 

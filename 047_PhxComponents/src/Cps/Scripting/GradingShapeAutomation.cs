@@ -1,20 +1,13 @@
 using Phx;
 using Phx.Components.Data;
 using Phx.Components.Business;
-using Phx.Components.Business.Converter;
 using Phx.Components.Business.Grading;
-using Phx.Components.Business.Initializer;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Start;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Workpiece.Shape.GradingData.Grading;
-using Phx.Components.Data.Shaping;
-using Phx.Components.FilenameCompleter;
-using Phx.Components.Imaging;
 using Phx.Components.UI.ApplicationService;
 using Phx.Components.ViewModelFactory.Base.Table;
-using Phx.Components.ViewModelFactory.FileMetaDataView.File;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Folder;
@@ -25,21 +18,14 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ShapeInitializer;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
-using Dalranix.Cps.IScripting.Api.CommandSet;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows;
 using Phx.Components.Business.Type;
-using Phx.Components.Data.PatternData.Repository.Folder.Elements;
-using Phx.Components.UI.ApplicationService.Dialog.Setup;
-using AutomationNames;
-using Phx.Components.Data.Graphic;
 
 namespace Cps.Scripting
 {

@@ -1,17 +1,14 @@
-using Cps.PatternProducer.ViewModels;
 using Phx;
 using Phx.Components.Business;
 using Phx.Components.Business.Localizing;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.Machine.Attrib.Gauges;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Infrastructure.ApplicationSettings;
 using Phx.Components.Technic;
 using Phx.Components.UI.ApplicationService;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection;

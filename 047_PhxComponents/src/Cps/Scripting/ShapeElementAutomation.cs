@@ -2,17 +2,14 @@ namespace Cps.Scripting
 {
     using System;
     using System.Linq;
-    using Phx.Components.Automation;
     using Phx.Components.Data;
     using Phx.Components.Data.PatternData;
-    using Phx.Components.GraphicsData.GraphicsCore;
     using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
     using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
     using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Folder;
     using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
     using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
     using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
-    using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement.FillElement;
 
     class ShapeElementAutomation : IShapeElementAutomation, IAutomationBase
     {

@@ -1,10 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
-using Cps.Automation;
-using Phx.Components.Data.Configuration;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Notches;
 
 namespace Cps.Scripting
 {

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using Phx.Components.Data;
-using Phx.Components.Data.Patching;
 
 namespace Phx.Components.Native.Drawing
 {

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
-using Phx.Components.Data.PatternData.Knitting;
 
 namespace Phx.Components.Native.Drawing
 {

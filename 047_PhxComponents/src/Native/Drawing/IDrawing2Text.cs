@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Media;
 using JetBrains.Annotations;
 using Phx.Components.Data;
-using Phx.Components.Data.Convenience;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Tables;
 

@@ -1,4 +1,3 @@
-using Phx.Components.Data.PatternData.Knitting;
 
 namespace Phx.Components.Native.Drawing
 {

@@ -1,5 +1,4 @@
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.BasicControls.States;
 
 namespace Phx.Components.Native.Types
 {

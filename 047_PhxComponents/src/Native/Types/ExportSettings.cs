@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.BasicControls.States;
 
 namespace Phx.Components.Native.Types
 {

@@ -1,8 +1,6 @@
 using System.Runtime.CompilerServices;
 using System.Windows;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.BasicControls.States;
-using Phx.Components.UI.BasicControls.WPainter.UI.Components.Toolbar;
 
 namespace Phx.Components.Native.Types
 {

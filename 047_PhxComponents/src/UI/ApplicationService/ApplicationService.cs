@@ -1,24 +1,12 @@
 using System;
 using System.Windows;
-using Phx.Components.Business.Validation;
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Color.Letter;
-using Phx.Components.Data.PatternData.Color.Piece;
-using Phx.Components.Data.PatternData.Generic.ColorArrangement;
-using Phx.Components.Data.PatternData.Generic.ModuleArrangement;
-using Phx.Components.Data.PatternData.GUI;
-using Phx.Components.Data.PatternData.GUI.Drawing;
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Components.Data.PatternData.Pattern.Modules;
-using Phx.Components.Data.PatternData.Technic;
-using Phx.Components.Data.PatternData.Yarn.Assignment;
 using Phx.Components.Data.PatternData.Yarn.Elements;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.Interfaces;
 using Phx.Components.UI.ApplicationService.DrawingTools;
 using Phx.Components.UI.ApplicationService.Services;
 using Phx.Components.UI.ApplicationService.Services.TransactionManager;
-using Phx.Components.UI.ViewModels.Base;
 
 namespace Phx.Components.UI.ApplicationService
 {

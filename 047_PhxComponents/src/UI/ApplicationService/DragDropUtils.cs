@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Phx.Components.Data.PatternData.FileReport;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Translation;
 using Phx.Components.UI.Dialogs.Common;

@@ -1,4 +1,3 @@
-using Dalranix.Cps.DxfImport.PatternParts;
 
 namespace Phx.Components.UI.Dialogs.Common.DxfImport.Undo
 {

@@ -1,5 +1,4 @@
 using System.Windows;
-using Phx.Components.UI.Dialogs.Common.CustomVisualHints;
 
 namespace Phx.Components.UI.Dialogs.Common.Options.Pages
 {

@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Phx.Components.UI.Dialogs.Pattern.SinglePatternProperty;
-using Phx.Components.UI.VmControls.Common.PatternReportEditor.PatternProjectData.SinglePatternReport.StatisticsTool;
-using Phx.Components.UI.VmControls.DataContext.MachineConfiguration.Tool.MachineTool.PatternRegion;
 using Phx.Translation;
 
 namespace Phx.Components.UI.Dialogs.Common.PatternReportDesigner.Helper

@@ -1,5 +1,3 @@
-using Phx.Components.UI.Dialogs.Common.PatternReportDesigner.Helper.PresserFoot;
-using Phx.Components.UI.VmControls.Common.MachineConfiguration.Expanders.PresserFootExpander.PresserFootSystemExpander.PresserFoot;
 using Phx.Translation;
 
 namespace Phx.Components.UI.Dialogs.Common.PatternReportDesigner.Helper

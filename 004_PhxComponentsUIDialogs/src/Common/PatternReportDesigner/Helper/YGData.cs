@@ -1,5 +1,3 @@
-using Phx.Image;
-using Dalranix.Cps.Vision.Cams;
 using System.Collections.Generic;
 
 namespace Phx.Components.UI.Dialogs.Common.PatternReportDesigner.Helper

@@ -10,7 +10,6 @@ using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 using Phx.Translation;
-using Lanvemex.Components.Data.PatternData.Shape;
 
 namespace Phx.Components.UI.Dialogs.Common.ReportDesigner.Helpers;
 

@@ -3,9 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using Phx.Components.Data;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Extensions;
-using Phx.Components.UI.BasicControls.PopUps;
-using Phx.Components.UI.BasicControls.Theme;
-using Phx.Components.UI.Resources;
 using Phx.Components.UI.UserControls;
 
 namespace Phx.Components.UI.Dialogs.Shape.Print.CustomerLayout

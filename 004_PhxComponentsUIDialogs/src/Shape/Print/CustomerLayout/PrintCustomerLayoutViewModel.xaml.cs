@@ -4,7 +4,6 @@ using ActiproSoftware.Windows.Controls.Ribbon;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Extensions;
-using Phx.Components.UI.BasicControls.PopUps;
 using Phx.Components.UI.UserControls;
 
 namespace Phx.Components.UI.Dialogs.Shape.Print.CustomerLayout

@@ -1,6 +1,4 @@
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.DataConv.Converters.Bool;
-using Phx.Components.UI.Dialogs.Patterns.DetailView.YarnParaDialog;
 using Phx.Components.UI.UserControls.HueSlider;
 using System;
 using System.Linq;

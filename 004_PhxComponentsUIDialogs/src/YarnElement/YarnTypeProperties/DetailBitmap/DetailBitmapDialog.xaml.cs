@@ -1,6 +1,4 @@
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.BasicControls.BasicViews;
-using Phx.Components.UI.Shared;
 using System;
 using System.Windows;
 using System.Windows.Media.Imaging;
@@ -8,7 +6,6 @@ using Phx.Components.Native;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.Infrastructure;
 using System.Timers;
-using Phx.Components.UI.Shared.SpatialIndex;
 
 namespace Phx.Components.UI.Dialogs.YarnElement.YarnTypeProperties.DetailBitmap
 {

@@ -1,9 +1,7 @@
 using Phx.Components.Business;
 using Phx.Components.Data;
-using Phx.Components.Helper;
 using Phx.Components.UI.ApplicationService.Services;
 using Phx.Components.UI.BasicControls.ActionCommands;
-using Phx.DependencyInjection;
 using Action = System.Action;
 using KeyEventArgs = System.Windows.Input.KeyEventArgs;
 

@@ -7,10 +7,7 @@ using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.IFunctions.DomainAccess;
-using Phx.Components.IO.ApplicationData;
 using Phx.Components.UI.ApplicationService.Services;
-using Phx.Components.UI.Behaviors;
 using Phx.Extensions;
 
 namespace Phx.Components.UI.ApplicationService.EvidenceMessage;

@@ -16,9 +16,7 @@ using Phx.Components.UI.ApplicationService.Services;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
-using Phx.Tracing;
 using Phx.Translation;
-using Lanvemex.Components.Data.PatternData.PatternProject;
 
 namespace Phx.Components.UI.ApplicationService.KnittingElement
 {

@@ -13,18 +13,14 @@ using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic;
-using Phx.Components.TranslationMemory.WordSubstitution;
 using Phx.Components.UI.ApplicationService.Services;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.UI.Dialogs.Common.FolderBrowser;
 using Phx.Components.UI.Dialogs.Pattern.SinglePatternSelection;
-using Phx.Components.UI.Extensions;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
-using Phx.Components.ViewModelFactory.ViewModel;
-using Phx.DataBasics.Datacontainer;
 using Phx.Translation;
 using static Phx.Components.Data.PatternData.FileReport;
 

@@ -6,7 +6,6 @@ using Phx.Components.Data;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.ApplicationService.Services;
 using Phx.Components.UI.BasicControls.Helpers;
-using Phx.Components.UI.Converter;
 using Phx.Framework;
 using System;
 using System.Collections.Generic;

@@ -2,10 +2,8 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.PatternProject;
 using Key16 = Phx.Components.Data.Key16;
-using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 using Phx.Components.ViewModelFactory.PatternProject;
 using JetBrains.Annotations;
-using Lanvemex.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data;
 
 namespace Phx.Components.UI.ApplicationService.Services

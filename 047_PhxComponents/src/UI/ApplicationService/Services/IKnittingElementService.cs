@@ -3,7 +3,6 @@ using Phx.Components.Data.PatternData.Yarn;
 using Phx.Components.Data.PatternData.Yarn.Elements;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
 using JetBrains.Annotations;
-using Lanvemex.Components.Data.PatternData.PatternProject;
 
 namespace Phx.Components.UI.ApplicationService.Services
 {

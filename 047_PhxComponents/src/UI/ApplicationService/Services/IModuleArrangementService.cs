@@ -4,7 +4,6 @@ using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Key16 = Phx.Components.Data.Key16;
 using JetBrains.Annotations;
-using Lanvemex.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data;
 
 namespace Phx.Components.UI.ApplicationService.Services

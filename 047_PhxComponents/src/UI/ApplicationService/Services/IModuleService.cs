@@ -2,11 +2,9 @@ using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.PatternProject;
-using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Key16 = Phx.Components.Data.Key16;
 using JetBrains.Annotations;
-using Lanvemex.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data;
 
 namespace Phx.Components.UI.ApplicationService.Services

@@ -5,7 +5,6 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.KnittingElements.MCJacquard;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject;
-using Lanvemex.Components.Data.PatternData.PatternProject;
 
 namespace Phx.Components.UI.ApplicationService.Services;
 

@@ -14,7 +14,6 @@ using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.Sin
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.YcRef;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YcTrackRef;
-using Lanvemex.Components.Data.PatternData.Pattern;
 
 namespace Phx.Components.UI.ApplicationService.Services;
 /// <summary>

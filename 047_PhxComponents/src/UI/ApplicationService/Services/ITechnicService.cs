@@ -3,8 +3,6 @@ using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
-using Lanvemex.Components.Data.PatternData.PatternProject;
-using Lanvemex.Components.Data.PatternData.Pattern;
 
 namespace Phx.Components.UI.ApplicationService.Services;
 /// <summary>

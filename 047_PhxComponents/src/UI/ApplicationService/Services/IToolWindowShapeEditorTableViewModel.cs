@@ -1,4 +1,3 @@
-using Lanvemex.Components.Data.PatternData.Shape;
 namespace Phx.Components.UI.ApplicationService.Services;
 
 using Phx.Components.Data.PatternData.Shape;

@@ -1,5 +1,3 @@
-using Lanvemex.Components.Data.PatternData.Pattern;
-using Lanvemex.Components.Data.PatternData.Shape;
 namespace Phx.Components.UI.ApplicationService.Services;
 
 using System.Collections.Generic;
@@ -10,7 +8,6 @@ using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.UI.BasicControls.Enums;
-using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 
 /// <summary>
 /// Opens, finds, reactivates and closes document views, and reports window layouts.

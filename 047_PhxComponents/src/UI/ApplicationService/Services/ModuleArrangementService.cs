@@ -1,4 +1,3 @@
-using Lanvemex.Components.Data.PatternData.PatternProject;
 namespace Phx.Components.UI.ApplicationService.Services
 {
     using System;
@@ -7,24 +6,18 @@ namespace Phx.Components.UI.ApplicationService.Services
     using System.Linq;
     using System.Windows;
 
-    using Phx.Components.Api.ColorArrangement.Provider;
-    using Phx.Components.Api.ModuleArrangement.Provider;
     using Phx.Components.Business;
     using Phx.Components.Data;
-    using Phx.Components.Data.Helper.DocumentFile;
     using Phx.Components.Data.PatternData;
     using Phx.Components.Data.PatternData.KnittingElements;
-    using Phx.Components.Data.PatternData.Message;
     using Phx.Components.Data.PatternData.PatternProject;
     using Phx.Components.Data.PatternData.State;
     using Phx.Components.Data.Templates;
     using Phx.Components.UI.Dialogs.Common;
     using Phx.Components.UI.Dialogs.KnittingArrangeElement.KnittingArrangeElementProperties;
-    using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
     using Phx.Components.ViewModelFactory.PatternProject;
     using Phx.Components.ViewModelFactory.PatternProject.KnittingArrangeElementCollection;
     using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
-    using Phx.Components.ViewModelFactory.ViewModel;
     using Phx.Translation;
 
     /// <summary>

@@ -12,13 +12,10 @@ using Phx.Translation;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.ViewModelFactory;
-using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
-using Phx.Components.ViewModelFactory.ViewModel;
 using System.IO;
 using System.Windows;
-using Lanvemex.Components.Data.PatternData.PatternProject;
 
 namespace Phx.Components.UI.ApplicationService.Services
 {

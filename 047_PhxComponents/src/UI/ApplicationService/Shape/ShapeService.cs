@@ -1,4 +1,3 @@
-using Lanvemex.Components.Data.PatternData.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Business;

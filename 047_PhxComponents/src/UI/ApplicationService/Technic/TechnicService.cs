@@ -16,15 +16,11 @@ using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.Services;
 using Phx.Components.Technic;
 using Phx.Components.UI.ApplicationService.Services;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
-using Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Extensions;
 using Phx.Framework;
-using Lanvemex.Components.Data.PatternData.PatternProject;
-using Lanvemex.Components.Data.PatternData.Pattern;
 
 
 namespace Phx.Components.UI.ApplicationService.Technic {

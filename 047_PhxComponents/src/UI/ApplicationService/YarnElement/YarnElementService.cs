@@ -1,29 +1,10 @@
 using Phx.Components.Business.Localizing;
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Generic.YarnType;
-using Phx.Components.Data.PatternData.Pattern.Elements;
-using Phx.Components.Data.PatternData.Pattern.Yarn;
 using Phx.Components.Data.PatternData.Yarn.Elements;
-using Phx.Components.Data.PatternData.Yarn.Enums;
-using Phx.Components.Data.PatternData.Yarn.Interfaces;
-using Phx.Components.Infrastructure.Interfaces.Validation;
-using Phx.Components.IPhxCommand;
-using Phx.Components.UI.ApplicationService.DesignService.YarnChange;
 using Phx.Components.UI.ApplicationService.Services;
-using Phx.Components.Control.Yarn.Functions;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Microsoft.Win32;
-using Phx.Components.UI.Yarn;
-using Phx.Components.ViewModelFactory.Localizing.Yarn;
-using Phx.Components.Control.Yarn.Functions.Analyzing;
-using Phx.Components.Infrastructure.Interfaces;
 using Phx.Components.UI.ApplicationService.Services.TransactionManager;
-using Phx.Components.UI.ApplicationService.DesignService;
-using Phx.Components.Infrastructure.Dialogs;
-using Phx.Components.UI.HelpersInternal;
-using Phx.Components.Data.PatternData.Yarn.Assignment;
-using Phx.Components.Control.Pattern.Pattern.Editor;
-using Phx.Components.Data.PatternData.Color.TypePiece;
 
 namespace Phx.Components.UI.ApplicationService.YarnElement
 {

@@ -1,6 +1,5 @@
 namespace Phx.Components.UI.BasicControls.Contracts;
 
-using Phx.Components.UI.Ui.Input;
 
 public interface IHotKeyCommandProvider
 {

@@ -5,7 +5,6 @@ using System.Windows.Data;
 using System.Windows.Markup;
 using ActiproSoftware.Windows.Media;
 using Phx.Components.UI.BasicControls.Extensions;
-using Phx.Components.UI.BasicControls.Helpers.ImageProviders;
 
 namespace Phx.Components.UI.BasicControls.Converter
 {

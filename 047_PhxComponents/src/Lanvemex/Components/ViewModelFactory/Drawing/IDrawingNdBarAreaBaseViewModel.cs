@@ -1,7 +1,6 @@
 using JetBrains.Annotations;
 using Phx.Components.Native;
 using Phx.Components.Native.Drawing;
-using Phx.Components.UI.BasicControls.CustomControls.NumericUpDown;
 using Phx.Components.ViewModelFactory.Base;
 using System.Collections.Generic;
 using Phx.Components.ViewModelFactory.Drawing;

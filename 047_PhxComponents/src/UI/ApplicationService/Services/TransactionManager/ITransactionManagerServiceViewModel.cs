@@ -5,7 +5,6 @@ using System.Windows.Input;
 using Phx.Components.Data;
 using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Base;
-using Phx.Components.ViewModelFactory.Option.Settings;
 
 /// <summary>
 /// A view model of data transaction manager that

@@ -3,7 +3,6 @@ using System.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.Knitting;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Diamond;
 using Phx.Components.Data.PatternData.Pattern;
@@ -11,7 +10,6 @@ using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Infrastructure;
-using Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.ViewModelFactory.Base;
 

@@ -16,7 +16,6 @@ using JetBrains.Annotations;
 using Newtonsoft.Json;
 using Phx.Components.Data;
 using Phx.Components.UI.BasicControls.Behavior;
-using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.Columns;
 using Phx.Components.UI.BasicControls.Converter;
 using Phx.Components.UI.BasicControls.Helpers;

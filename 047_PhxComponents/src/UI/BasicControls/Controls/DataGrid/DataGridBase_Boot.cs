@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.Behavior;
-using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using Phx.Components.UI.BasicControls.Converter;
 using Phx.Components.UI.BasicControls.Enums;
 using JetBrains.Annotations;

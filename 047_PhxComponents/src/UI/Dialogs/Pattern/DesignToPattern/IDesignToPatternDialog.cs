@@ -6,7 +6,6 @@ using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Infrastructure;
-using Lanvemex.Components.Data.PatternData.Pattern;
 
 namespace Phx.Components.UI.Dialogs.Pattern.DesignToPattern
 {

@@ -1,11 +1,9 @@
 using System.Runtime.InteropServices;
 using Phx.Components.UI.BasicControls.Contracts;
-using Phx.Components.ViewModelFactory.Constraints;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Infrastructure;
-using Lanvemex.Components.Data.PatternData.PatternProject;
 
 namespace Phx.Components.UI.Dialogs.Pattern.NewPattern
 {

@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.Contracts;
-using Lanvemex.Components.Data.PatternData.Shape;
 
 namespace Phx.Components.UI.Dialogs.Shape.NewShapeElement;
 

@@ -1,7 +1,6 @@
 using System.Runtime.InteropServices;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.Contracts;
-using Lanvemex.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 
 namespace Phx.Components.UI.Dialogs.Shape.SingleShapeProperties;

@@ -1,5 +1,4 @@
 using Phx.Components.UI.BasicControls.Controls.PositionManagers;
-using Phx.Components.UI.BasicControls.Controls.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,4 +1,3 @@
-using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Fabric;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Shape;

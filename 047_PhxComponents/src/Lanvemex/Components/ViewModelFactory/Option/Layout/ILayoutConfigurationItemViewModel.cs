@@ -1,4 +1,3 @@
-using Phx.Components.Basics;
 using Phx.Components.ViewModelFactory.Option.Layout.Enum;
 using System;
 using System.ComponentModel;

@@ -12,7 +12,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
-using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using System.Reflection;
 using Phx.Components.UI.BasicControls.Validation;
 

@@ -4,7 +4,6 @@ using Phx.Components.UI.Dialogs.Common.DxfImport.Undo;
 using Phx.Components.UI.VmControls.Common.DxfImport.Tables.Layer;
 using System;
 using System.Collections.Generic;
-using Lanvemex.Components.UI.VmControls.Common.DxfImport.Tables.Layer;
 
 namespace Phx.Components.UI.Dialogs.Common.DxfImport.Commands {
     /// <summary>

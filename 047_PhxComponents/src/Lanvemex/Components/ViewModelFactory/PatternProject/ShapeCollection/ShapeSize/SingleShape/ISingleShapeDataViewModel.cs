@@ -1,6 +1,5 @@
 using JetBrains.Annotations;
 using Phx.Components.Data;
-using Phx.Components.Data.KnittingTechnique;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Shape;
@@ -9,10 +8,8 @@ using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.ViewModelFactory;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
-using Phx.Components.ViewModelFactory.Base.Table.TableRepository;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern.PendingForm;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.GoreRepository;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine.Node;
@@ -27,7 +24,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
-using Lanvemex.Components.Data.PatternData.Shape;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 

@@ -1,11 +1,8 @@
 using Phx.Components.Data;
-using Phx.Components.Data.KnittingTechnique;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.ViewModelFactory.Base;
-using Phx.Components.ViewModelFactory.Base.Table.TableRepository;
 using System;
 using System.ComponentModel;
-using Lanvemex.Components.Data.PatternData.Shape;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 

@@ -1,8 +1,6 @@
 using Phx.Components.Data;
-using Phx.Components.Data.KnittingTechnique;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.ViewModelFactory.Base;
-using Phx.Components.ViewModelFactory.Base.Table.TableRepository;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
 using System;
