@@ -1,6 +1,4 @@
-extern alias DataCapture;
 
-using DataCapture::Dalranix.Cps.LinkLine.Algorithms;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;

@@ -19,7 +19,7 @@ namespace Phx.Components.Technic
 		/// toRow into info. info's FromNeedle/ToNeedle give the target range and
 		/// FromNeedleOrg/ToNeedleOrg give the source range.
 		/// </summary>
-		private void ShiftBindingOffSymbols(IRowData fromRow, IRowData toRow, ProcessUnitBindingOff.RangeInfo info)
+		private void ShiftBindingOffSymbols(IRowData fromRow, IRowData toRow, RangeInfo info)
 		{
 			IModuleCollection moduleCollection = this.PatternProject.ModuleCollection;
 			INeedleDataFormModuleKey formData = fromRow.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.ModuleKey);
@@ -203,7 +203,7 @@ namespace Phx.Components.Technic
 		/// when the walk exceeds a non-zero DistToKnit, or when a knitting, unflagged needle lies
 		/// just beyond the new end.
 		/// </summary>
-		private bool GetKnittingRange(IRowData row, ProcessUnitBindingOff.RangeInfo info, bool isShapeBorderLeft, bool isShapeBorderRight)
+		private bool GetKnittingRange(IRowData row, RangeInfo info, bool isShapeBorderLeft, bool isShapeBorderRight)
 		{
 			bool ret = false;
 			int posNud = 0;

@@ -19,7 +19,7 @@ public class SearchSettings : ISearchSettings
 	public IRowData? RowData { get; set; }
 	public KwLayer Layer { get; set; } = (KwLayer)0x80;
 	public Key16 ColorIndex { get; set; }
-	public IList<(IRowData rowData, ExpandFlags presetting)> PresetUidRows { get; set; } = new List<(IRowData rowData, ExpandFlags presetting)>();
+	public IList<(IRowData row, ExpandFlags rowExpandFlags)> PresetUidRows { get; set; } = new List<(IRowData row, ExpandFlags rowExpandFlags)>();
 	public void Init()
 	{
 		CAKey = Key16.Empty;

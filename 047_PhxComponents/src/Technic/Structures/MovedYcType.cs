@@ -5,8 +5,8 @@ namespace Phx.Components.Technic.Structures;
 /// and 79. The last int ends at byte 121. Every offset must match the native counterpart exactly,
 /// and inserting a field shifts everything after it.
 /// </summary>
-[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Explicit)]
-[System.Diagnostics.CodeAnalysis.SuppressMessage("Naming", "CA1720:YC contains type name", Justification = "recolor mimic property")]
+[global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Explicit)]
+[global::System.Diagnostics.CodeAnalysis.SuppressMessage("Naming", "CA1720:YC contains type name", Justification = "recolor mimic property")]
 public struct MovedYcType
 {
     #region Public Fields
