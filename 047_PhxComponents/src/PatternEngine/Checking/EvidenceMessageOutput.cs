@@ -1,5 +1,4 @@
 using Phx.Components.Infrastructure;
-using Phx.Components.PatternEngine.Common;
 
 namespace Phx.Components.PatternEngine.Checking
 {
