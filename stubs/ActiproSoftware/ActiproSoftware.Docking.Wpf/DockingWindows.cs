@@ -97,8 +97,6 @@ namespace ActiproSoftware.Windows.Controls.Docking
 
         public bool CanFloat { get; set; } = true;
 
-        public bool CanAutoHide { get; set; } = true;
-
         public bool IsFloating => State == DockingWindowState.Floating;
 
         public DateTime LastActiveDateTime { get; internal set; }
@@ -211,10 +209,6 @@ namespace ActiproSoftware.Windows.Controls.Docking
         public void MoveToPreviousContainer()
         {
         }
-
-        public static RoutedCommand MoveToNextContainerCommand { get; } = new RoutedCommand(nameof(MoveToNextContainerCommand), typeof(DocumentWindow));
-
-        public static RoutedCommand MoveToPreviousContainerCommand { get; } = new RoutedCommand(nameof(MoveToPreviousContainerCommand), typeof(DocumentWindow));
 
         public static RoutedCommand MoveToNewHorizontalContainerCommand { get; } = new RoutedCommand(nameof(MoveToNewHorizontalContainerCommand), typeof(DocumentWindow));
 

@@ -20,15 +20,7 @@ namespace ActiproSoftware.Windows
         {
         }
 
-        public bool IsDeferred => deferLevel > 0;
-
-        /// <summary>Holds back change notices until the returned object is disposed; then one Reset is raised.</summary>
-        public IDisposable DeferNotifications()
-        {
-            deferLevel++;
-            return new Deferral(this);
-        }
-
+        /// <summary>Holds back change notices until EndUpdate; then one Reset is raised.</summary>
         public void BeginUpdate() => deferLevel++;
 
         public void EndUpdate()
@@ -49,19 +41,6 @@ namespace ActiproSoftware.Windows
                 return;
             }
             base.OnCollectionChanged(e);
-        }
-
-        private sealed class Deferral : IDisposable
-        {
-            private DeferrableObservableCollection<T> owner;
-
-            public Deferral(DeferrableObservableCollection<T> owner) => this.owner = owner;
-
-            public void Dispose()
-            {
-                owner?.EndUpdate();
-                owner = null;
-            }
         }
     }
 }

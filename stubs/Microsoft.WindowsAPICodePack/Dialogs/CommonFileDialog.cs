@@ -54,14 +54,6 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
 
         public bool EnsureFileExists { get; set; }
 
-        public bool RestoreDirectory { get; set; }
-
-        public bool AddToMostRecentlyUsedList { get; set; } = true;
-
-        public bool ShowPlacesList { get; set; } = true;
-
-        public bool NavigateToShortcut { get; set; } = true;
-
         /// <summary>The 1-based index of the filter the user chose.</summary>
         public int SelectedFileTypeIndex { get; protected set; }
 
@@ -100,9 +92,6 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
                 fileDialog.CheckPathExists = EnsurePathExists;
                 fileDialog.CheckFileExists = EnsureFileExists;
                 fileDialog.ValidateNames = EnsureValidNames;
-                fileDialog.RestoreDirectory = RestoreDirectory;
-                fileDialog.AddToRecent = AddToMostRecentlyUsedList;
-                fileDialog.DereferenceLinks = NavigateToShortcut;
                 foreach (var place in places.OrderBy(p => p.Location == FileDialogAddPlaceLocation.Top ? 0 : 1))
                     fileDialog.CustomPlaces.Add(new Microsoft.Win32.FileDialogCustomPlace(place.Place.ParsingName));
             }
@@ -111,7 +100,6 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
                 folderDialog.Title = Title;
                 folderDialog.InitialDirectory = InitialDirectory ?? DefaultDirectory;
                 folderDialog.FolderName = DefaultFileName;
-                folderDialog.AddToRecent = AddToMostRecentlyUsedList;
             }
 
             var ok = owner != null ? dialog.ShowDialog(owner) : dialog.ShowDialog();
@@ -141,8 +129,6 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
 
         public bool IsFolderPicker { get; set; }
 
-        public bool AllowNonFileSystemItems { get; set; }
-
         public IEnumerable<string> FileNames => fileNames;
 
         public ICollection<ShellObject> FilesAsShellObject => fileNames.Select(ShellObject.FromParsingName).ToList();
@@ -169,14 +155,12 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
         {
         }
 
-        public bool OverwritePrompt { get; set; } = true;
-
         public bool AlwaysAppendDefaultExtension { get; set; }
 
         public ShellObject FileAsShellObject => FileName == null ? null : ShellObject.FromParsingName(FileName);
 
         protected override Microsoft.Win32.CommonDialog CreateDialog() =>
-            new Microsoft.Win32.SaveFileDialog { OverwritePrompt = OverwritePrompt, AddExtension = AlwaysAppendDefaultExtension };
+            new Microsoft.Win32.SaveFileDialog { AddExtension = AlwaysAppendDefaultExtension };
 
         protected override void ReadResult(Microsoft.Win32.CommonDialog dialog)
         {
@@ -203,14 +187,11 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
 
         public Collection<string> Extensions { get; } = new Collection<string>();
 
-        public bool ShowExtensions { get; set; } = true;
-
         internal string ToFilterString()
         {
             var patterns = string.Join(";", Extensions.Select(e => "*." + e));
             if (Extensions.Count == 0) patterns = "*.*";
-            var name = ShowExtensions ? $"{DisplayName} ({patterns})" : DisplayName;
-            return name + "|" + patterns;
+            return $"{DisplayName} ({patterns})|{patterns}";
         }
     }
 

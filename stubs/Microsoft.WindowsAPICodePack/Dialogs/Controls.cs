@@ -69,11 +69,8 @@ namespace Microsoft.WindowsAPICodePack.Dialogs.Controls
                 if (selectedIndex == value) return;
                 if (value < -1 || value >= Items.Count) throw new ArgumentOutOfRangeException(nameof(value));
                 selectedIndex = value;
-                SelectedIndexChanged?.Invoke(this, EventArgs.Empty);
             }
         }
-
-        public event EventHandler SelectedIndexChanged;
     }
 
     public class CommonFileDialogComboBoxItem

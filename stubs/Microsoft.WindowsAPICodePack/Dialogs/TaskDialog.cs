@@ -18,24 +18,9 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
     {
         None = 0,
         Ok = 1,
-        Yes = 2,
-        No = 4,
-        Cancel = 8,
-        Retry = 16,
         Close = 32,
     }
 
-    [Flags]
-    public enum TaskDialogStandardButtons
-    {
-        None = 0,
-        Ok = 1,
-        Yes = 2,
-        No = 4,
-        Cancel = 8,
-        Retry = 16,
-        Close = 32,
-    }
 
     public class TaskDialog : IDisposable
     {
@@ -51,12 +36,6 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
 
         public string DetailsExpandedText { get; set; }
 
-        public TaskDialogStandardButtons StandardButtons { get; set; } = TaskDialogStandardButtons.Ok;
-
-        public bool Cancelable { get; set; }
-
-        public IntPtr OwnerWindowHandle { get; set; }
-
         public TaskDialogResult Show()
         {
             var message = string.IsNullOrEmpty(InstructionText) ? Text
@@ -71,17 +50,9 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
                 TaskDialogStandardIcon.Information => MessageBoxImage.Information,
                 _ => MessageBoxImage.None,
             };
-            var buttons = StandardButtons.HasFlag(TaskDialogStandardButtons.Yes) || StandardButtons.HasFlag(TaskDialogStandardButtons.No)
-                ? (StandardButtons.HasFlag(TaskDialogStandardButtons.Cancel) ? MessageBoxButton.YesNoCancel : MessageBoxButton.YesNo)
-                : (StandardButtons.HasFlag(TaskDialogStandardButtons.Cancel) ? MessageBoxButton.OKCancel : MessageBoxButton.OK);
-            return MessageBox.Show(message ?? string.Empty, Caption ?? string.Empty, buttons, image) switch
-            {
-                MessageBoxResult.OK => TaskDialogResult.Ok,
-                MessageBoxResult.Yes => TaskDialogResult.Yes,
-                MessageBoxResult.No => TaskDialogResult.No,
-                MessageBoxResult.Cancel => TaskDialogResult.Cancel,
-                _ => TaskDialogResult.Close,
-            };
+            return MessageBox.Show(message ?? string.Empty, Caption ?? string.Empty, MessageBoxButton.OK, image) == MessageBoxResult.OK
+                ? TaskDialogResult.Ok
+                : TaskDialogResult.Close;
         }
 
         public void Dispose()

@@ -82,7 +82,5 @@ namespace Microsoft.WindowsAPICodePack.Shell
         public string ModuleName { get; set; }
 
         public int ResourceId { get; set; }
-
-        public string ReferencePath => $"{ModuleName},{ResourceId}";
     }
 }

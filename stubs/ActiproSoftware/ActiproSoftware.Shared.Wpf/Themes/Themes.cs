@@ -1,21 +1,15 @@
 // Stand-in for ActiproSoftware.Windows.Themes: the current theme name and whether it is dark, the
-// resource keys the callers put brushes under, and the theme catalog registration.
+// resource keys the callers put brushes under, the theme catalog registration and the window chrome.
 using System;
 using System.Collections.Generic;
 using System.Windows;
 
 namespace ActiproSoftware.Windows.Themes
 {
-    public static class ThemeNames
-    {
-        public const string Light = "Light";
-        public const string Dark = "Dark";
-    }
-
     public static class ThemeManager
     {
-        private static string currentTheme = ThemeNames.Light;
-        private static readonly HashSet<string> darkThemes = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { ThemeNames.Dark, "MetroDark", "OfficeColorfulDark", "OfficeBlack" };
+        private static string currentTheme = "Light";
+        private static readonly HashSet<string> darkThemes = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "Dark", "MetroDark", "OfficeColorfulDark", "OfficeBlack" };
 
         private static int updateLevel;
         private static string themeAtBeginUpdate;
@@ -88,11 +82,40 @@ namespace ActiproSoftware.Windows.Themes
     {
         private static T registered;
 
-        public static bool IsRegistered => registered != null;
-
         public static void Register()
         {
             registered ??= new T();
         }
+    }
+
+    /// <summary>The window chrome of a window: the content templates of its title bar. The stand-in
+    /// keeps the templates; the window keeps its standard title bar.</summary>
+    public class WindowChrome : DependencyObject
+    {
+        public static readonly DependencyProperty ChromeProperty =
+            DependencyProperty.RegisterAttached("Chrome", typeof(WindowChrome), typeof(WindowChrome), new PropertyMetadata(null));
+
+        public static readonly DependencyProperty TitleBarRightContentTemplateProperty =
+            DependencyProperty.Register(nameof(TitleBarRightContentTemplate), typeof(DataTemplate), typeof(WindowChrome));
+
+        public DataTemplate TitleBarRightContentTemplate
+        {
+            get => (DataTemplate)GetValue(TitleBarRightContentTemplateProperty);
+            set => SetValue(TitleBarRightContentTemplateProperty, value);
+        }
+
+        /// <summary>The chrome of the window, made on first use.</summary>
+        public static WindowChrome GetChrome(Window window)
+        {
+            var chrome = (WindowChrome)window.GetValue(ChromeProperty);
+            if (chrome == null)
+            {
+                chrome = new WindowChrome();
+                window.SetValue(ChromeProperty, chrome);
+            }
+            return chrome;
+        }
+
+        public static void SetChrome(Window window, WindowChrome value) => window.SetValue(ChromeProperty, value);
     }
 }
