@@ -345,6 +345,17 @@ namespace System.Xml.Linq
         }
 
         /// <summary>
+        /// The child elements, each with a handle of its own.
+        /// </summary>
+        public IEnumerable<YElement> ElementsXmlKind()
+        {
+            foreach (XElement child in X.Elements())
+            {
+                yield return new YElement(child);
+            }
+        }
+
+        /// <summary>
         /// The kinds of the child elements with a handle on each.
         /// </summary>
         public IEnumerable<(XmlKind, YElement)> ElementIteratorXmlKindFirstToLast()

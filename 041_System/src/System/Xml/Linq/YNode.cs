@@ -84,6 +84,11 @@ namespace System.Xml.Linq
     /// </summary>
     public class YAttribute
     {
+        /// <summary>
+        /// What the attribute iterator returns after the last attribute.
+        /// </summary>
+        public const XmlKind EmptyXmlKind = XmlKind.None;
+
         internal readonly XAttribute m_attribute;
 
         public YAttribute(XName name, object value)
