@@ -4,7 +4,6 @@ using Phx.Components.ViewModelFactory.Base.State;
 using Phx.Extensions;
 using System;
 using System.Collections.Generic;
-using Phx.Components.ViewModelFactory.Drawing.Helper;
 
 namespace Phx.Components.ViewModelFactory.Base
 {

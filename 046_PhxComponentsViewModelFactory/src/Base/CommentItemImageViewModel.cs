@@ -6,7 +6,6 @@ using Phx.Extensions;
 using System;
 using System.Linq;
 using System.Windows.Media.Imaging;
-using Phx.Components.ViewModelFactory.Drawing.Helper;
 
 namespace Phx.Components.ViewModelFactory.Base
 {

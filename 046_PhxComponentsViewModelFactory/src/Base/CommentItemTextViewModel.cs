@@ -2,7 +2,6 @@ using JetBrains.Annotations;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.UI.BasicControls.ActionCommands;
-using Phx.Components.UI.BasicControls.Style;
 using Phx.Components.UI.Dialogs;
 using Phx.Components.UI.Dialogs.Pattern.EditCommentText;
 using Phx.Components.ViewModelFactory.Base.State;
@@ -11,8 +10,6 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using Phx.Components.ViewModelFactory.Base;
-using Phx.Components.ViewModelFactory.Drawing.Helper;
-using Phx.Components.ViewModelFactory.Helper;
 
 namespace Phx.Components.ViewModelFactory.Base
 {

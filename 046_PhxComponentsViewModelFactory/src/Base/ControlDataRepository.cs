@@ -1,12 +1,11 @@
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Native;
 using Phx.Components.ViewModelFactory.StaticRepositories.RasterImageControlDataKind;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Extensions;
 using Phx.Translation;
 using System.Collections.Generic;
 using Phx.Components.ViewModelFactory.Base;
-using Phx.Components.ViewModelFactory.Common.Helper;
 
 namespace Phx.Components.ViewModelFactory.Base
 {
@@ -65,7 +64,7 @@ namespace Phx.Components.ViewModelFactory.Base
                 {
                     // Requires ControlDataKind to be valid at first access, since the cached item
                     // is never refreshed while set.
-                    rasterImageControlDataKindItemViewModel = Factory.GetRasterImageControlDataKindViewModel().GetItem(RasterImageControlDataKind);
+                    rasterImageControlDataKindItemViewModel = ViewModel.Factory.GetRasterImageControlDataKindViewModel().GetItem(RasterImageControlDataKind);
                 }
 
                 return rasterImageControlDataKindItemViewModel;

@@ -1,6 +1,5 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.SP;
 using Phx.Components.Data.PatternData.State;
 using Phx.Extensions;
 using Phx.Translation;

@@ -1,13 +1,8 @@
-using Phx.Components.UI.ThemeService;
-using Phx.Components.UI.BasicControls.Style;
-using Phx.Components.UI.BasicControls.Style.Icon32;
-using Phx.Components.UI.BasicControls.Style.Icon24;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data;
 using Phx.Extensions;
 using Phx.Translation;
 using System.Windows.Media;
-using Phx.Components.ViewModelFactory.Drawing.Helper;
 
 namespace Phx.Components.ViewModelFactory.Base
 {

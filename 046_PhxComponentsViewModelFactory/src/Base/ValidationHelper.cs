@@ -7,7 +7,6 @@ using Phx.Components.UI.BasicControls.Validation;
 using Phx.Components.UI.BasicControls.Validation.Rules;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.Option;
-using Phx.Components.ViewModelFactory.Option.ValueRange;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLengthGroup;

@@ -8,7 +8,7 @@ using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.Filters;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.FileReport;
+using static Phx.Components.Data.PatternData.FileReport;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;

@@ -1,20 +1,15 @@
 using System;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.BaseItems;
-using Phx.Components.Data.PatternData.FileReport;
+using static Phx.Components.Data.PatternData.FileReport;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Generic.Base;
 using Phx.Components.Native.Drawing;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;
 using System.Linq.Expressions;
-using Phx.Components.Native.Materials;
 using Phx.Components.Native;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Business;
-using Phx.Components.Data.GarmentData.Elements.X11;
-using Phx.Components.Native.FormulaNds;
 using System.Globalization;
 using System.Xml.Linq;
 

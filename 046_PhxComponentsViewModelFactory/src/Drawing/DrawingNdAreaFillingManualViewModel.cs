@@ -1,26 +1,12 @@
-using Phx.Components.Adapter.Interfaces;
 using Phx.Components.Business;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.FileReport;
-using Phx.Components.EventAggregator.Messaging;
-using Phx.Components.Kernel.DataAccess;
-using Phx.Components.Kernel.WPF.MVVM;
+using static Phx.Components.Data.PatternData.FileReport;
 using Phx.Components.Native.Drawing;
-using Phx.Components.Native.Library;
-using Phx.Components.Storage;
-using Phx.Components.Threading;
 using Phx.Components.ViewModelFactory.Base;
-using Phx.Components.ViewModelFactory.Drawing.DrawingAttribute;
 using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;
-using Phx.Components.ViewModelFactory.PaintData;
-using Phx.Components.ViewModelFactory.PaintData.GroupData;
-using Phx.Components.ViewModelFactory.PaintData.PatternColors;
-using Phx.Components.ViewModelFactory.PaintData.GinningPatternColors;
 using System;
 using System.Xml.Linq;
 using static Phx.DependencyInjectionFactory;
-using Phx.Components.ViewModelFactory.CommandItem;
-using Phx.Components.ViewModelFactory.History;
 
 namespace Phx.Components.ViewModelFactory.Drawing
 {

@@ -1,27 +1,13 @@
-using Phx.Components.Adapter.Interfaces;
 using Phx.Components.Business;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.FileReport;
+using static Phx.Components.Data.PatternData.FileReport;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.EventAggregator.Messaging;
-using Phx.Components.Kernel.DataAccess;
-using Phx.Components.Kernel.WPF.MVVM;
 using Phx.Components.Native.Drawing;
-using Phx.Components.Native.Library;
-using Phx.Components.Threading;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;
-using Phx.Components.ViewModelFactory.Extensions;
-using Phx.Components.ViewModelFactory.History;
-using Phx.Components.ViewModelFactory.MenuItem;
-using Phx.Components.ViewModelFactory.PaintData;
-using Phx.Components.ViewModelFactory.PaintData.GroupData;
-using Phx.Components.ViewModelFactory.PaintData.PatternColors;
-using Phx.Components.ViewModelFactory.PaintData.GinningPatternColors;
 using System;
 using System.Xml.Linq;
 using static Phx.DependencyInjectionFactory;
-using Phx.Components.ViewModelFactory.CommandItem;
 
 namespace Phx.Components.ViewModelFactory.Drawing
 {

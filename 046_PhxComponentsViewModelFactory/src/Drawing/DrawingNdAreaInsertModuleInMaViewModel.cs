@@ -3,7 +3,7 @@ using System.Xml.Linq;
 using ActiproSoftware.Shared;
 using ActiproSoftware.Windows;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.FileReport;
+using static Phx.Components.Data.PatternData.FileReport;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Native.Drawing;
 using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;

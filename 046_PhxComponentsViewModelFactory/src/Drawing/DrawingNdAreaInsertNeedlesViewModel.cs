@@ -4,11 +4,10 @@ using ActiproSoftware.Shared;
 using ActiproSoftware.Windows;
 using Phx.Components.Business;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.FileReport;
+using static Phx.Components.Data.PatternData.FileReport;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Native.Drawing;
-using Phx.Components.Routine;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;
 

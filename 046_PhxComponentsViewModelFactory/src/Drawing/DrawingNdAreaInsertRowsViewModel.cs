@@ -2,8 +2,6 @@ using System;
 using System.Xml.Linq;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Native.Drawing;
-using Phx.Components.Native.Measurement;
-using Phx.System.Expressions;
 
 namespace Phx.Components.ViewModelFactory.Drawing;
 

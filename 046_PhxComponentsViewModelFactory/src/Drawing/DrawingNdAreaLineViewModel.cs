@@ -1,10 +1,7 @@
 using Phx.Components.Business;
-using Phx.Components.Communication.InterComponents;
-using Phx.Components.Converter.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Native.Drawing;
-using Phx.Components.Setup.DataMode;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;
 using System;

@@ -3,7 +3,7 @@ using System.Xml.Linq;
 
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.FileReport;
+using static Phx.Components.Data.PatternData.FileReport;
 using Phx.Components.Native.Drawing;
 
 namespace Phx.Components.ViewModelFactory.Drawing;

@@ -2,7 +2,6 @@ using JetBrains.Annotations;
 using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Shared;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Native.Drawing;
 using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;

@@ -6,7 +6,7 @@ using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.Native;
 using Phx.Components.Native.Drawing;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.FileReport;
+using static Phx.Components.Data.PatternData.FileReport;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Business;

@@ -3,7 +3,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Native.Drawing;
 using Phx.Components.ViewModelFactory.Base;
-using Dalranix.Cps.System;
 using System;
 using System.Globalization;
 using System.Linq.Expressions;

@@ -8,7 +8,6 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Native.Drawing;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;
-using Dalranix.Cps.CommonSchema;
 
 #endregion
 

@@ -11,7 +11,6 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Native.Drawing;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;
-using Dalranix.Cps.CommonSchema;
 
 #endregion
 

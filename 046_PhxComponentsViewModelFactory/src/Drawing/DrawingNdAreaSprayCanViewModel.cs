@@ -5,13 +5,12 @@ using System.Linq.Expressions;
 using System.Xml.Linq;
 using Phx.Components.Business;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.FileReport;
+using static Phx.Components.Data.PatternData.FileReport;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Native.Drawing;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;
-using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem.LayerMode;
 using Phx.Components.ViewModelFactory.StaticRepositories.GradientModeKind;
 namespace Phx.Components.ViewModelFactory.Drawing
 {

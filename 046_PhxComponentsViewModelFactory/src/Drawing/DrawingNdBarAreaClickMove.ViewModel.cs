@@ -1,12 +1,6 @@
 using Phx.Components.Native.Drawing;
-using Phx.Components.Native.Exceptions;
-using Phx.Components.Native.Terminology;
 using Phx.Components.ViewModelFactory.Base;
-using Phx.Components.ViewModelFactory.Drawing.Helper;
-using Phx.Components.ViewModelFactory.StaticRepositories.DrawingClickMismatch;
-using Phx.Components.ViewModelFactory.StaticRepositories.DrawingNdBarArea;
 using Phx.Extensions;
-using Phx.Components.ViewModelFactory.StaticRepositories.DrawingNdBarArea;
 
 namespace Phx.Components.ViewModelFactory.Drawing
 {

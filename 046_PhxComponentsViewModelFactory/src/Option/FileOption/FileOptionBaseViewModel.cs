@@ -6,7 +6,6 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Enums;
-using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 using Phx.Components.ViewModelFactory.Option.ViewOption;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Fabric;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;

@@ -1,7 +1,3 @@
-using Phx.Components.Application.Dialogs;
-using Phx.Components.Data.PatternData.Patterns;
-using Phx.Components.Data.Structures.Topologies;
-using Phx.Components.IO.Serialization.Xpf;
 using Phx.Components.UI.BasicControls.Enums;
 using Phx.Components.ViewModelFactory.Option.ViewOption;
 using Phx.Components.ViewModelFactory.PatternProject;

@@ -1,6 +1,5 @@
 using Phx.Components.Data;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Dalranix.Cps.Version.Shared;
 using System;
 using System.Xml.Linq;
 using System.Xml.Serialization;

@@ -11,8 +11,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Phx.Components.Business;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.ViewModelFactory.PatternProject.ColorArrangeElementCollection.SingleColorArrangementViewModel;
-using Phx.Components.ViewModelFactory.PatternProject.Joins.Elements.ColorArrangeElement;
 using Phx.Extensions;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.ColorArrangeElementCollection

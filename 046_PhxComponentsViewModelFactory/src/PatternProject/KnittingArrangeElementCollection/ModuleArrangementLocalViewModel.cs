@@ -4,7 +4,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.AppEncoding;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.State;
 using Phx.Components.ViewModelFactory.Base.Thumbnail;

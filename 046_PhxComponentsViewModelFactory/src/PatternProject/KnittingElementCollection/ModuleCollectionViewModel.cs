@@ -1,9 +1,7 @@
 using PhoenixObjectPorts;
 using PhoenixObjectPorts.Business;
-using Phx.Annotations;
 using Phx.Components.Business;
 using Phx.Components.Data;
-using Phx.Components.Data.IO;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.UI.ApplicationService;

@@ -9,15 +9,12 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.ModificationHistory;
 using Phx.Components.Infrastructure;
-using Phx.Components.Presentation.Services.AttachedProperty;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Thumbnail;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern.Thumbnail;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 using Phx.Components.ViewModelFactory.StaticRepositories.FabricType;
-using Phx.Components.ViewModelFactory.ViewModel;
-using Phx.Info;
-using Phx.PatternModel.Aggregated.BasicShapePattern.Interfaces;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Translation;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection
@@ -103,7 +100,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
 
         public FabricType FabricType => MetaData.FabricType;
 
-        public IFabricTypeItemViewModel FabricTypeItemViewModel => Factory.GetFabricTypeViewModel().Items
+        public IFabricTypeItemViewModel FabricTypeItemViewModel => ViewModel.Factory.GetFabricTypeViewModel().Items
             .FirstOrDefault(itm => itm.Value == FabricType);
 
         public string FilePath

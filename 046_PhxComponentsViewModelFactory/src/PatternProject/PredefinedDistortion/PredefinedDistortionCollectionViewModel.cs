@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.KnittingElements.PredefinedDistortion;
-using Phx.Components.Data.Plm;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection;
 

@@ -6,7 +6,7 @@ using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elemen
 using Phx.Components.ViewModelFactory.StaticRepositories.KnittingTechnology;
 using Phx.Components.ViewModelFactory.StaticRepositories.KwLayer;
 using Phx.Components.ViewModelFactory.StaticRepositories.MirrorKind;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using System.Linq;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
@@ -17,7 +17,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
     /// sollten von durchzuführenden Änderungen Sprachressourcen betroffen sein, folgen Sie bitte den Hinweisen zur Lokalisierung:
     /// <para>"..Entwicklungsrichtlinien/Lokalisierung"</para>
     /// </summary>
-    public interface IKnittingActionIdentifierViewModel : IRepositoryBindingBase
+    public partial interface IKnittingActionIdentifierViewModel : IRepositoryBindingBase
     {
         /// <summary>
         /// Selects which repository lookup UpdateKnittingAction uses; IsPatternElement takes

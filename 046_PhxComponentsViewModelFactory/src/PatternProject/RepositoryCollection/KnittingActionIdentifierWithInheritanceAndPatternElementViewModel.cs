@@ -13,7 +13,7 @@ using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elemen
 using Phx.Components.ViewModelFactory.StaticRepositories.KnittingTechnology;
 using Phx.Components.ViewModelFactory.StaticRepositories.KwLayer;
 using Phx.Components.ViewModelFactory.StaticRepositories.MirrorKind;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
 {
@@ -66,11 +66,11 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
 		#endregion Constructor
 
 		#region Read only
-		private IEnumerable<IMirrorKindItemViewModel> MirrorKindItems { get { return Factory.GetMirrorKindViewModel().Items; } }
+		private IEnumerable<IMirrorKindItemViewModel> MirrorKindItems { get { return ViewModel.Factory.GetMirrorKindViewModel().Items; } }
 
-		private IEnumerable<IKnittingTechnologyItemViewModel> KnittingTechnologyItems { get { return Factory.GetKnittingTechnologyViewModel().Items; } }
+		private IEnumerable<IKnittingTechnologyItemViewModel> KnittingTechnologyItems { get { return ViewModel.Factory.GetKnittingTechnologyViewModel().Items; } }
 
-		private IEnumerable<IKwLayerItemViewModel> KwLayerItems { get { return Factory.GetKwLayerViewModel().Items; } }
+		private IEnumerable<IKwLayerItemViewModel> KwLayerItems { get { return ViewModel.Factory.GetKwLayerViewModel().Items; } }
 
 		public IRepositoryCollectionViewModel RepositoryCollectionViewModel { get; }
 		#endregion Read only

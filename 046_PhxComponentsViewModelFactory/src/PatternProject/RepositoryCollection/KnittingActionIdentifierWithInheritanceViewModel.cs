@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Phx.Components.Base.UI;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
@@ -12,7 +11,7 @@ using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elemen
 using Phx.Components.ViewModelFactory.StaticRepositories.KnittingTechnology;
 using Phx.Components.ViewModelFactory.StaticRepositories.KwLayer;
 using Phx.Components.ViewModelFactory.StaticRepositories.MirrorKind;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
 {
@@ -37,9 +36,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
         /// These lists are fetched from the factory on every read and are not cached. The lookups
         /// below call First on them, so each key value must appear in its list.
         /// </summary>
-        IEnumerable<IMirrorKindItemViewModel> MirrorKindItems => Factory.GetMirrorKindViewModel().Items;
-        IEnumerable<IKnittingTechnologyItemViewModel> KnittingTechnologyItems => Factory.GetKnittingTechnologyViewModel().Items;
-        IEnumerable<IKwLayerItemViewModel> KwLayerItems => Factory.GetKwLayerViewModel().Items;
+        IEnumerable<IMirrorKindItemViewModel> MirrorKindItems => ViewModel.Factory.GetMirrorKindViewModel().Items;
+        IEnumerable<IKnittingTechnologyItemViewModel> KnittingTechnologyItems => ViewModel.Factory.GetKnittingTechnologyViewModel().Items;
+        IEnumerable<IKwLayerItemViewModel> KwLayerItems => ViewModel.Factory.GetKwLayerViewModel().Items;
 
         public IRepositoryCollectionViewModel RepositoryCollectionViewModel => repositoryCollectionViewModel;
 

@@ -10,7 +10,6 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 using Phx.Extensions;
-using Phx.Repository;
 using PropertyChanged;
 using System;
 using System.Collections.Generic;

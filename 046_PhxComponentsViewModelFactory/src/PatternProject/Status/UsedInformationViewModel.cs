@@ -29,7 +29,6 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Gra
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.KnittingRange;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Measurement;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.Glosoll;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;

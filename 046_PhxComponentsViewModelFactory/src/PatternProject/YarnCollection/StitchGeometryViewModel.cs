@@ -8,8 +8,6 @@ using Phx.Components.Data.PatternData.Yarn.Common;
 using Phx.Components.Infrastructure;
 using Phx.Components.Native;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.Common.Helpers;
-using Phx.Components.Workbench.PatternEditorLight;
 using Phx.Components.ViewModelFactory.Base;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Phx.Components.Data.PatternData.Yarn.Elements;
 using Phx.Components.Infrastructure;
-using Phx.Components.ViewModelFactory.ActiproDock;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
 {

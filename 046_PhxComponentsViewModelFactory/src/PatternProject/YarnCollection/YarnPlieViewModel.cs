@@ -5,7 +5,7 @@ using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.ViewModelFactory.PatternProject.YarnCollection.PlieModels;
 using Phx.Components.ViewModelFactory.PatternProject.YarnCollection.PlieParameter;
 using Phx.Components.ViewModelFactory.StaticRepositories.PlieModelKind;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -111,7 +111,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
 		[NotNull]
 		public ReadOnlyObservableCollection<IPlieStartParameterViewModel> PlieStartCollection { get; }
 		[NotNull]
-		public IPlieModelKindViewModel PlieModelKindViewModel => Factory.GetPlieModelKindViewModel();
+		public IPlieModelKindViewModel PlieModelKindViewModel => ViewModel.Factory.GetPlieModelKindViewModel();
 		public IYarnPlieModelStandardViewModel YarnPlieModelStandardViewModel { get; }
 		[NotNull]
 		public IYarnPlieData Plie { get; }

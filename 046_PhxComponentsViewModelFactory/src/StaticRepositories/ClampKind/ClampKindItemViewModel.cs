@@ -1,5 +1,4 @@
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.VisionTypes;
 using Phx.Components.ViewModelFactory.Base;
 using System;
 using Clamp = Phx.Components.Data.PatternData.Tables.ClampKind;

@@ -1,7 +1,6 @@
 namespace Phx.Components.ViewModelFactory.StaticRepositories.KnittingElementSubTypes
 {
     using Phx.Components.Data.PatternData.KnittingElements;
-    using Phx.Components.Resources.Resource.Strings;
     using Phx.Components.ViewModelFactory.Base;
 
     /// <summary>

@@ -2,7 +2,6 @@ using System.Windows.Media;
 
 using Phx.Components.Data.PatternData;
 
-using Phx.Components.UI.BasicControls.IndicatorControls;
 using Phx.Components.ViewModelFactory.Base;
 
 namespace Phx.Components.ViewModelFactory.StaticRepositories.ShapeFlag

@@ -1,6 +1,5 @@
 using Phx.Components.Data.PatternData;
 
-using Phx.Components.UI.BasicControls.IndicatorControls;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.Data.PatternData.Shape;
 

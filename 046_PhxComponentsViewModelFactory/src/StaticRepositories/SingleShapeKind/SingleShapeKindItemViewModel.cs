@@ -1,4 +1,3 @@
-using Phx.Framework.Resources;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory.Base;
 

@@ -1,5 +1,4 @@
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.UI.Controls.IconTextComboBoxItem;
 using Phx.Components.ViewModelFactory.Base;
 
 namespace Phx.Components.ViewModelFactory.StaticRepositories.WeftYarnFlags;

@@ -1,4 +1,3 @@
-using Phx.Components.UI.Controls.IconTextComboBoxItem;
 using Phx.Components.ViewModelFactory.Base;
 
 namespace Phx.Components.ViewModelFactory.StaticRepositories.YpiInstructionKind;

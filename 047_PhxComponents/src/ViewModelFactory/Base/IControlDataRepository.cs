@@ -5,10 +5,6 @@ using System.Collections.Generic;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Native;
-using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.ModuleCalculation;
-using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.Needles;
-using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.StitchLengths;
-using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.YarnPackageTensions;
 using Phx.Components.ViewModelFactory.StaticRepositories.RasterImageControlDataKind;
 
 /// <summary>

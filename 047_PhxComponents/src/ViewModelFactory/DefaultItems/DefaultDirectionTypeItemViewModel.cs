@@ -1,12 +1,8 @@
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.UI.BasicControls;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.BasicControls.IconManagement;
-using Phx.Components.UI.BasicControls.SortAndFilter;
-using Phx.Components.UI.Localization;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.StaticRepositories.DirectionType;
-using Phx.Components.ViewModelFactory.StaticRepositories.Direction;
 using System;
 
 namespace Phx.Components.ViewModelFactory.DefaultItems;

@@ -4,9 +4,7 @@ using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Folder;
 using Phx.Components.Data.PatternData;
-using Phx.Components.UI.Localization;
 using Phx.Components.UI.BasicControls;
-using Phx.Components.UI.BasicControls.IconManagement;
 
 namespace Phx.Components.ViewModelFactory.DefaultItems;
 

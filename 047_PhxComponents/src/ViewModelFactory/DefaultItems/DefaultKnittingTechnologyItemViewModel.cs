@@ -1,14 +1,10 @@
 using Phx.Components.UI.BasicControls;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.BasicControls.IconManagement;
-using Phx.Components.UI.BasicControls.SortAndFilter;
-using Phx.Components.UI.Localization;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.Data.PatternData;
 using System;
 using System.Windows.Controls;
 using System.Windows.Markup;
-using Phx.Components.ViewModelFactory.Option.Base;
 using Phx.Components.ViewModelFactory.StaticRepositories.KnittingTechnology;
 
 namespace Phx.Components.ViewModelFactory.DefaultItems;

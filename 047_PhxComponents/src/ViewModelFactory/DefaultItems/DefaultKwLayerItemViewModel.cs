@@ -1,10 +1,7 @@
 using Phx.Components.UI.BasicControls;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.BasicControls.SortAndFilter;
-using Phx.Components.UI.Localization;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.UI.BasicControls.IconManagement;
 using Phx.Components.ViewModelFactory.StaticRepositories.KwLayer;
 
 namespace Phx.Components.ViewModelFactory.DefaultItems;

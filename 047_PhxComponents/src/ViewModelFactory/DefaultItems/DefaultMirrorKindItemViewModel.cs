@@ -1,8 +1,5 @@
 using Phx.Components.UI.BasicControls;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.BasicControls.IconManagement;
-using Phx.Components.UI.BasicControls.SortAndFilter;
-using Phx.Components.UI.Localization;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.Data.PatternData;
 using Phx.Components.ViewModelFactory.StaticRepositories.MirrorKind;

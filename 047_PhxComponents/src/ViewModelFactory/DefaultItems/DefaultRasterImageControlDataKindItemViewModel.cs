@@ -1,11 +1,7 @@
 using Phx.Components.Native;
 using Phx.Components.UI.BasicControls;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.BasicControls.IconManagement;
-using Phx.Components.UI.BasicControls.SortAndFilter;
-using Phx.Components.UI.Localization;
 using Phx.Components.ViewModelFactory.Base;
-using Phx.Components.ViewModelFactory.Option.Base;
 using Phx.Components.ViewModelFactory.StaticRepositories.ControlDataGroup;
 using Phx.Components.ViewModelFactory.StaticRepositories.RasterImageControlDataKind;
 

@@ -1,13 +1,7 @@
 using Phx.Components.UI.BasicControls;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.BasicControls.IconManagement;
-using Phx.Components.UI.BasicControls.SortAndFilter;
-using Phx.Components.UI.Localization;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.Data.PatternData.Shape;
-using Phx.Components.Infrastructure.ExportModel.Knitout.Data.DuplicationData;
-using Phx.Components.ViewModelFactory.Import;
-using Phx.Components.ViewModelFactory.StaticRepositories.Direction;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeNarrowingLook;
 
 namespace Phx.Components.ViewModelFactory.DefaultItems;

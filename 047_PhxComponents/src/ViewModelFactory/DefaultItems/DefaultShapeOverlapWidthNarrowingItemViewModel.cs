@@ -1,5 +1,4 @@
 using Phx.Components.Data.PatternData.Shape;
-using Phx.Components.UI.BasicControls.Base;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeOverlapWidthNarrowing;
 
 namespace Phx.Components.ViewModelFactory.DefaultItems

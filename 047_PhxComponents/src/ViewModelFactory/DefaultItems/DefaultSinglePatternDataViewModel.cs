@@ -5,7 +5,6 @@ using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Start;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.Symbol;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.ActionCommands;
@@ -707,13 +706,13 @@ namespace Phx.Components.ViewModelFactory.DefaultItems
         /// <summary>
         /// Is fired if a single pattern properties of an item has changed.
         /// </summary>
-        public event EventHandler<System.EventArgs<SinglePatternProperties>> Changed;
+        public event EventHandler<EventArgs<SinglePatternProperties>> Changed;
 
         /// <summary>
         /// On changed.
         /// </summary>
         /// <Param name="e">Arguments.</Param>
-        protected virtual void OnChanged(System.EventArgs<SinglePatternProperties> e)
+        protected virtual void OnChanged(EventArgs<SinglePatternProperties> e)
         {
             // The null-conditional call makes raising the event with no subscribers a no-op.
             Changed?.Invoke(this, e);

@@ -1,5 +1,4 @@
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.UI.BasicControls.Base;
 using Phx.Components.ViewModelFactory.StaticRepositories.SintralExecutionDefinitionType;
 
 namespace Phx.Components.ViewModelFactory.DefaultItems

@@ -57,13 +57,13 @@ namespace Phx.Components.ViewModelFactory.DefaultItems
         /// <summary>
         /// Is fired if some property of an item has changed.
         /// </summary>
-        public event EventHandler<System.EventArgs<TableItemRefCarriageSpeedProperties>> ItemChanged;
+        public event EventHandler<EventArgs<TableItemRefCarriageSpeedProperties>> ItemChanged;
 
         /// <summary>
         /// On item changed.
         /// </summary>
         /// <Param name="e">Arguments.</Param>
-        protected virtual void OnItemChanged(System.EventArgs<TableItemRefCarriageSpeedProperties> e)
+        protected virtual void OnItemChanged(EventArgs<TableItemRefCarriageSpeedProperties> e)
         {
             // The null-conditional call makes raising the event with no subscribers a no-op.
             // Nothing in this class raises it.

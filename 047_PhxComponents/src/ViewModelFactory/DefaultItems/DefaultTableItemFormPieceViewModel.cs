@@ -1,7 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Validation;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.Validation;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
@@ -155,7 +154,7 @@ namespace Phx.Components.ViewModelFactory.DefaultItems
                         // The selection event fires before the property notification. Its handlers
                         // therefore run before bindings are told of the change, though the field
                         // already holds true.
-                        itemIsSelectedUiWeakEvent.FireEvent(this, new System.EventArgs<ITableItemFormPieceViewModel>(this));
+                        itemIsSelectedUiWeakEvent.FireEvent(this, new EventArgs<ITableItemFormPieceViewModel>(this));
                     }
 
                     // Raised on both selection and deselection.
@@ -196,12 +195,12 @@ namespace Phx.Components.ViewModelFactory.DefaultItems
         /// <summary>
         /// Is fired if some property of an item has changed.
         /// </summary>
-        public event EventHandler<System.EventArgs<TableItemRefFormPieceProperties>> ItemChanged;
+        public event EventHandler<EventArgs<TableItemRefFormPieceProperties>> ItemChanged;
 
         /// <summary>
         /// Is fired if IsSelected has changed.
         /// </summary>
-        public event EventHandler<System.EventArgs<ITableItemFormPieceViewModel>> ItemIsSelectedChanged
+        public event EventHandler<EventArgs<ITableItemFormPieceViewModel>> ItemIsSelectedChanged
         {
             add
             {
@@ -220,7 +219,7 @@ namespace Phx.Components.ViewModelFactory.DefaultItems
         /// On item changed.
         /// </summary>
         /// <Param name="e">Arguments.</Param>
-        protected virtual void OnItemChanged(System.EventArgs<TableItemRefFormPieceProperties> e)
+        protected virtual void OnItemChanged(EventArgs<TableItemRefFormPieceProperties> e)
         {
             // The null-conditional call makes raising the event with no subscribers a no-op.
             ItemChanged?.Invoke(this, e);

@@ -32,7 +32,7 @@ namespace Phx.Components.ViewModelFactory.DefaultItems;
         /// <summary>
         /// Event that occurs after changes has been seen in one of the children.
         /// </summary>
-        public event EventHandler<System.EventArgs<TableItemRefRowRangeMarkProperties>> ItemChanged;
+        public event EventHandler<EventArgs<TableItemRefRowRangeMarkProperties>> ItemChanged;
 
         /// <summary>
         /// IndicatorColor
@@ -83,7 +83,7 @@ namespace Phx.Components.ViewModelFactory.DefaultItems;
         /// Executes the item changed event.
         /// </summary>
         /// <param name="e">The event data holding an updated <see cref="TableItemRefRowRangeMarkProperties">TableItemRefRowRangeMarkProperties</see>.</param>
-        protected virtual void OnItemChanged(System.EventArgs<TableItemRefRowRangeMarkProperties> e)
+        protected virtual void OnItemChanged(EventArgs<TableItemRefRowRangeMarkProperties> e)
         {
             // The null-conditional call reads the delegate once, so with no subscribers nothing
             // happens. A handler that unsubscribes concurrently cannot cause a null call.

@@ -36,7 +36,7 @@ public class DefaultTableItemSinglePatternGroupViewModel
     /// <summary>
     /// Event that occurs after changes has been seen in one of the children.
     /// </summary>
-    public event EventHandler<System.EventArgs<TableItemRefSinglePatternGroupProperties>> ItemChanged;
+    public event EventHandler<EventArgs<TableItemRefSinglePatternGroupProperties>> ItemChanged;
 
     /// <summary>
     /// The collection of <see cref="ISinglePatternDataViewModel">single patterns</see> 
@@ -64,7 +64,7 @@ public class DefaultTableItemSinglePatternGroupViewModel
     /// Executes the item changed event.
     /// </summary>
     /// <param name="e">The event data holding an updated <see cref="TableItemRefSinglePatternGroupProperties"/>.</param>
-    protected virtual void OnItemChanged(System.EventArgs<TableItemRefSinglePatternGroupProperties> e)
+    protected virtual void OnItemChanged(EventArgs<TableItemRefSinglePatternGroupProperties> e)
     {
         // Raises ItemChanged only when at least one handler is attached, and the read is taken
         // once. Derived classes overriding this must call the base method to keep notifying

@@ -91,13 +91,13 @@ public class DefaultTableItemSintralPrintViewModel
     /// <summary>
     /// Event that occurs after changes has been seen in one of the children.
     /// </summary>
-    public event EventHandler<System.EventArgs<TableItemRefSintralPrintProperties>> ItemChanged;
+    public event EventHandler<EventArgs<TableItemRefSintralPrintProperties>> ItemChanged;
 
     /// <summary>
     /// Executes the item changed event.
     /// </summary>
     /// <param name="e">The event data holding an updated <see cref="TableItemRefSintralPrintProperties">TableItemRefSintralPrintProperties</see>.</param>
-    protected virtual void OnItemChanged(System.EventArgs<TableItemRefSintralPrintProperties> e)
+    protected virtual void OnItemChanged(EventArgs<TableItemRefSintralPrintProperties> e)
     {
         // Invokes the handlers synchronously on the calling thread. If there are none, the call
         // does nothing. An exception thrown by a handler propagates to the caller of

@@ -75,13 +75,13 @@ public class DefaultTableItemStitchDensityViewModel
     /// <summary>
     /// Event that occurs after changes has been seen in one of the children.
     /// </summary>
-    public event EventHandler<System.EventArgs<TableItemRefStitchDensityProperties>> ItemChanged;
+    public event EventHandler<EventArgs<TableItemRefStitchDensityProperties>> ItemChanged;
 
     /// <summary>
     /// Executes the item changed event.
     /// </summary>
     /// <param name="e">The event data holding an updated <see cref="TableItemRefStitchDensityProperties">TableItemRefStitchDensityProperties</see>.</param>
-    protected virtual void OnItemChanged(System.EventArgs<TableItemRefStitchDensityProperties> e)
+    protected virtual void OnItemChanged(EventArgs<TableItemRefStitchDensityProperties> e)
     {
         // Handlers run synchronously in subscription order, and an empty invocation list is
         // skipped by the null check. IndicatorColor always mirrors Color, so handlers see both

@@ -20,7 +20,7 @@ public class DefaultTableItemStitchLengthViewModel
     /// <summary>
     /// Event that occurs after changes has been seen in one of the children.
     /// </summary>
-    public event EventHandler<System.EventArgs<TableItemRefStitchLengthProperties>> ItemChanged;
+    public event EventHandler<EventArgs<TableItemRefStitchLengthProperties>> ItemChanged;
 
     /// <summary>
     /// The designated table item's stitch length group viewmodel <see cref="ITableItemStitchLengthGroupViewModel"/>.
@@ -100,7 +100,7 @@ public class DefaultTableItemStitchLengthViewModel
     /// Executes the item changed event.
     /// </summary>
     /// <param name="e">The event data holding an updated <see cref="TableItemRefStitchLengthProperties">TableItemRefStitchLengthProperties</see>.</param>
-    protected virtual void OnItemChanged(System.EventArgs<TableItemRefStitchLengthProperties> e)
+    protected virtual void OnItemChanged(EventArgs<TableItemRefStitchLengthProperties> e)
     {
         // The delegate is read once before invoking, so a handler removed concurrently cannot
         // cause a null reference. With no subscribers the call does nothing. Overrides must call

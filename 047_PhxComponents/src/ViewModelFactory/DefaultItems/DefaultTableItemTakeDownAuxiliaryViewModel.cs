@@ -42,7 +42,7 @@ public class DefaultTableItemTakeDownAuxiliaryViewModel
     /// <summary>
     /// Event that occurs after changes has been seen in one of the children.
     /// </summary>
-    public event EventHandler<System.EventArgs<TableItemRefTakeDownAuxiliaryProperties>> ItemChanged;
+    public event EventHandler<EventArgs<TableItemRefTakeDownAuxiliaryProperties>> ItemChanged;
 
     /// <summary>
     /// Gets the single value <see cref="ITableItemSinglePatternValueTakeDownAuxiliaryViewModel" /> 
@@ -62,7 +62,7 @@ public class DefaultTableItemTakeDownAuxiliaryViewModel
     /// Executes the item changed event.
     /// </summary>
     /// <param name="e">The event data holding an updated <see cref="TableItemRefTakeDownAuxiliaryProperties">TableItemRefTakeDownAuxiliaryProperties</see>.</param>
-    protected virtual void OnItemChanged(System.EventArgs<TableItemRefTakeDownAuxiliaryProperties> e)
+    protected virtual void OnItemChanged(EventArgs<TableItemRefTakeDownAuxiliaryProperties> e)
     {
         // Nothing happens when no handler is attached. Handlers run synchronously and may throw
         // into the caller. Overrides must call the base method to keep notifying subscribers.

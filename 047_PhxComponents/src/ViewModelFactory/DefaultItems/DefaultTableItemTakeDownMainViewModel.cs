@@ -39,7 +39,7 @@ public class DefaultTableItemTakeDownMainViewModel
     /// <summary>
     /// Event that occurs after changes has been seen in one of the children.
     /// </summary>
-    public event EventHandler<System.EventArgs<TableItemRefTakeDownMainProperties>> ItemChanged;
+    public event EventHandler<EventArgs<TableItemRefTakeDownMainProperties>> ItemChanged;
 
     /// <summary>
     /// Gets the single value <see cref="ITableItemSinglePatternValueTakeDownMainViewModel" /> 
@@ -59,7 +59,7 @@ public class DefaultTableItemTakeDownMainViewModel
     /// Executes the item changed event.
     /// </summary>
     /// <param name="e">The event data holding an updated <see cref="TableItemRefTakeDownMainProperties">TableItemRefTakeDownMainProperties</see>.</param>
-    protected virtual void OnItemChanged(System.EventArgs<TableItemRefTakeDownMainProperties> e)
+    protected virtual void OnItemChanged(EventArgs<TableItemRefTakeDownMainProperties> e)
     {
         // The null-conditional invoke skips the call when the event has no subscribers. Handlers
         // run synchronously on the raising thread. Overrides must call the base method to keep

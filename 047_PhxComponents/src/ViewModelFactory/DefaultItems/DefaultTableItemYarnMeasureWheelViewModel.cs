@@ -16,7 +16,7 @@ public class DefaultTableItemYarnMeasureWheelViewModel
     /// <summary>
     /// Event that occurs after changes has been seen in one of the children.
     /// </summary>
-    public event EventHandler<System.EventArgs<TableItemRefYarnMeasureWheelProperties>> ItemChanged;
+    public event EventHandler<EventArgs<TableItemRefYarnMeasureWheelProperties>> ItemChanged;
 
     /// <summary>
     /// The correction <see cref="ITableItemRefYarnMeasureWheel.Correction"/> of the yarn measure wheel.
@@ -62,7 +62,7 @@ public class DefaultTableItemYarnMeasureWheelViewModel
     /// Executes the item changed event.
     /// </summary>
     /// <param name="e">The event data holding an updated <see cref="TableItemRefYarnMeasureWheelProperties">TableItemRefYarnMeasureWheelProperties</see>.</param>
-    protected virtual void OnItemChanged(System.EventArgs<TableItemRefYarnMeasureWheelProperties> e)
+    protected virtual void OnItemChanged(EventArgs<TableItemRefYarnMeasureWheelProperties> e)
     {
         // Raises ItemChanged synchronously when subscribers exist, otherwise nothing happens.
         // Correction is not clamped here to ValueRangeMinimumCorrection or

@@ -97,13 +97,13 @@ public class DefaultTableItemYarnViewModel
     /// <summary>
     /// Event that occurs after changes has been seen in one of the children.
     /// </summary>
-    public event EventHandler<System.EventArgs<TableItemRefYarnProperties>> ItemChanged;
+    public event EventHandler<EventArgs<TableItemRefYarnProperties>> ItemChanged;
 
     /// <summary>
     /// Executes the item changed event.
     /// </summary>
     /// <param name="e">The event data holding an updated <see cref="TableItemRefYarnProperties">TableItemRefYarnProperties</see>.</param>
-    protected virtual void OnItemChanged(System.EventArgs<TableItemRefYarnProperties> e)
+    protected virtual void OnItemChanged(EventArgs<TableItemRefYarnProperties> e)
     {
         // Raises ItemChanged synchronously when subscribers exist, otherwise nothing happens.
         // Quality and ThreadsInYarn are not checked here against the ValueRange bounds, so

@@ -2,7 +2,6 @@ using System.ComponentModel;
 
 using Phx.Components.Business;
 using Phx.Components.Data;
-using Phx.Components.Data.Arithmetic.Math;
 using Phx.Components.Data.Filters;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Native.Drawing;

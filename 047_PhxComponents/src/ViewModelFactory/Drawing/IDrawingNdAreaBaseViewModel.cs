@@ -1,7 +1,6 @@
 using System.Windows;
 
 using Phx.Components.Data;
-using Phx.Components.Data.Arithmetic;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Native;
 using Phx.Components.Native.Drawing;

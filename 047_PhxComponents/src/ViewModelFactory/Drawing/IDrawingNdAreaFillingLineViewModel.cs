@@ -1,5 +1,4 @@
 using Phx.Components.Business;
-using Phx.Components.Data.Arithmetic;
 using Phx.Components.Native;
 using Phx.Components.Native.Drawing;
 using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;

@@ -1,4 +1,3 @@
-using Phx.Components.Data.Arithmetic;
 using Phx.Components.Native;
 using Phx.Components.Native.Drawing;
 using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;

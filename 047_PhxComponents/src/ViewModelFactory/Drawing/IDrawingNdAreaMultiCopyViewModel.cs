@@ -1,5 +1,4 @@
 using Phx.Components.Data;
-using Phx.Components.Data.Arithmetic.Math;
 using Phx.Components.Native;
 using Phx.Components.Native.Drawing;
 using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;

@@ -7,15 +7,7 @@ using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ArtificialContour;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.Contour;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.JointEdge;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.RasterImage;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapePartRepeat;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.SpecialPoint;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.TextO;
-using Phx.Components.ViewModelFactory.Tours;
 
 
 namespace Phx.Components.ViewModelFactory.Base.Table.TableItem;

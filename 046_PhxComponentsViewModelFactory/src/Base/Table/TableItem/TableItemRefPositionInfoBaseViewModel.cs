@@ -2,8 +2,6 @@ using Phx.Components.Data;
 using Phx.Components.Infrastructure;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.UserInterface;
-using Phx.Components.ViewModelFactory.Base.Table.Element;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 using Phx.Extensions;

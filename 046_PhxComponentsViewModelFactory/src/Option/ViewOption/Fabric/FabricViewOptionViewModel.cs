@@ -4,7 +4,6 @@ using System.Xml.Linq;
 
 using Phx.Components.Data;
 using Phx.Components.Infrastructure;
-using Phx.Components.Option.ViewOption;
 using Phx.Components.ViewModelFactory.Option.ViewOption;
 
 namespace Phx.Components.ViewModelFactory.Option.ViewOption.Fabric;

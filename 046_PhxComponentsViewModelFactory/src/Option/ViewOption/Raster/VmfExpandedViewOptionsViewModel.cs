@@ -24,7 +24,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster
 
         internal override ViewOptionType ViewOptionType => ViewOptionType.SinglePatternExpandedRasterView;
 
-        public event EventHandler<System.EventArgs<ExpandedViewOptionProperties>> Changed
+        public event EventHandler<EventArgs<ExpandedViewOptionProperties>> Changed
         {
             add => changedEvent.Add(value);
             remove => changedEvent.Remove(value);
@@ -189,7 +189,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster
         /// </summary>
         private void FireChangedEvent(ExpandedViewOptionProperties property)
         {
-            changedEvent.FireEvent(this, new System.EventArgs<ExpandedViewOptionProperties>(property));
+            changedEvent.FireEvent(this, new EventArgs<ExpandedViewOptionProperties>(property));
             SetModified(true);
         }
 

@@ -87,7 +87,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster
             return false;
         }
 
-        public event EventHandler<System.EventArgs<JacquardViewOptionProperties>> Changed
+        public event EventHandler<EventArgs<JacquardViewOptionProperties>> Changed
         {
             add => changedEvent.Add(value);
             remove => changedEvent.Remove(value);
@@ -174,7 +174,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster
         /// </summary>
         private void FireChangedEvent(JacquardViewOptionProperties property)
         {
-            changedEvent.FireEvent(this, new System.EventArgs<JacquardViewOptionProperties>(property));
+            changedEvent.FireEvent(this, new EventArgs<JacquardViewOptionProperties>(property));
             SetModified(true);
         }
     }

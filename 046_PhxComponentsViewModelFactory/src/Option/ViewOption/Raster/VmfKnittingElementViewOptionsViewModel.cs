@@ -63,7 +63,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster
             return false;
         }
 
-        public event EventHandler<System.EventArgs<KnittingElementViewOptionProperties>> Changed
+        public event EventHandler<EventArgs<KnittingElementViewOptionProperties>> Changed
         {
             add => changedEvent.Add(value);
             remove => changedEvent.Remove(value);
@@ -112,7 +112,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster
 
         private void FireChangedEvent(KnittingElementViewOptionProperties property)
         {
-            changedEvent.FireEvent(this, new System.EventArgs<KnittingElementViewOptionProperties>(property));
+            changedEvent.FireEvent(this, new EventArgs<KnittingElementViewOptionProperties>(property));
             SetModified(true);
         }
     }

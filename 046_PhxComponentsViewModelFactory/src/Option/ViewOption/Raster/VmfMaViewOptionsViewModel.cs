@@ -20,7 +20,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster
 
         internal override ViewOptionType ViewOptionType => ViewOptionType.KnittingArrangeRasterView;
 
-        public event EventHandler<System.EventArgs<MaViewOptionProperties>> Changed
+        public event EventHandler<EventArgs<MaViewOptionProperties>> Changed
         {
             add => changedEvent.Add(value);
             remove => changedEvent.Remove(value);
@@ -36,7 +36,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster
 
         private void FireChangedEvent(MaViewOptionProperties property)
         {
-            changedEvent.FireEvent(this, new System.EventArgs<MaViewOptionProperties>(property));
+            changedEvent.FireEvent(this, new EventArgs<MaViewOptionProperties>(property));
             SetModified(true);
         }
     }

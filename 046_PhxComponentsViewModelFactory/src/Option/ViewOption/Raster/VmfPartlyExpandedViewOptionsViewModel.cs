@@ -24,7 +24,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster
 
         internal override ViewOptionType ViewOptionType => ViewOptionType.SinglePatternExpandedRasterView;
 
-        public event EventHandler<System.EventArgs<PartlyExpandedViewOptionProperties>> Changed
+        public event EventHandler<EventArgs<PartlyExpandedViewOptionProperties>> Changed
         {
             add => changedEvent.Add(value);
             remove => changedEvent.Remove(value);
@@ -177,7 +177,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster
         /// </summary>
         private void FireChangedEvent(PartlyExpandedViewOptionProperties property)
         {
-            changedEvent.FireEvent(this, new System.EventArgs<PartlyExpandedViewOptionProperties>(property));
+            changedEvent.FireEvent(this, new EventArgs<PartlyExpandedViewOptionProperties>(property));
             SetModified(true);
         }
 

@@ -1,7 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Infrastructure;
 
-using Dalranix.Cps.Version.Shared;
 
 using System;
 using System.Xml.Linq;

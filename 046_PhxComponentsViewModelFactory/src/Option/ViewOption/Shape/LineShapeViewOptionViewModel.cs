@@ -1,10 +1,8 @@
 using ActiproSoftware.Windows.Controls.Docking.Serialization;
 
-using Phx.Components.Data.ShapeData;
 using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Option.Layout;
 
-using Dalranix.Cps.Version.Shared;
 
 using System;
 using System.Collections.Generic;

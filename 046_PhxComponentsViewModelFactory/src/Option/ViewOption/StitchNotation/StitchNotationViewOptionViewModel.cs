@@ -1,6 +1,5 @@
 using Phx.Components.Data;
 using Phx.Components.Infrastructure;
-using Dalranix.Cps.Version.Shared;
 using System;
 using System.Globalization;
 using System.Xml.Linq;

@@ -3,10 +3,8 @@ using System.Windows.Media;
 
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.FilterExpressionTree;
 using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
-using Phx.Info;
 using Phx.Translation;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection.RowRangeMarkRef

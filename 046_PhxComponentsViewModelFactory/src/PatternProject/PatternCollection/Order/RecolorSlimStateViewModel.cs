@@ -3,18 +3,12 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Logging;
-using Phx.Components.UI.BasicControls.ViewModels;
-using Phx.Components.UI.LanguageProvider;
-using Phx.Components.Utils;
-using Phx.Components.Utils.Extensions;
 using Phx.Components.UI.BasicControls;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.MultiSystemYarnCarrierRef;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.PlatingYarnCarrierRef;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.YcRef;
-using Phx.Components.Roles;
 using Phx.Extensions;
 using System.Linq;
 using Phx.Components.Infrastructure;
@@ -104,7 +98,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
         #region IOut of date
 
         /// <inheritdoc/>
-        public event EventHandler<System.EventArgs<bool>> OutOfDateChanged
+        public event EventHandler<EventArgs<bool>> OutOfDateChanged
         {
             add { isOutOfDateWeakEvent.Add(value); }
             remove { isOutOfDateWeakEvent.Remove(value); }

@@ -14,8 +14,6 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
     using DefaultItems;
     using PatternCollection.Order.SinglePattern.Thumbnail;
     using PatternProject;
-    using Phx.Components.AppDirectories;
-    using Phx.Components.Data.FileSystem;
     using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Folder;
     using StaticRepositories.RepositoryFolders;
     using Translation;

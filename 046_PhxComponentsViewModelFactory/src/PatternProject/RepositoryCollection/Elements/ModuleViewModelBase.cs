@@ -10,7 +10,7 @@ using Phx.Components.ViewModelFactory.Option;
 using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern.Thumbnail;
 using Phx.Components.ViewModelFactory.StaticRepositories.ModuleTypes;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements
 {
@@ -256,7 +256,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
         {
             get
             {
-                return Factory.GetModuleTypesViewModel().Items
+                return ViewModel.Factory.GetModuleTypesViewModel().Items
                     .FirstOrDefault(itm => itm.Value == ModuleType);
             }
         }
@@ -435,7 +435,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
             return isPossible;
         }
 
-        public IGeneralOptionViewModel GeneralOptionViewModel => Factory.GetOptionManagementViewModel().GeneralOptionViewModel;
+        public IGeneralOptionViewModel GeneralOptionViewModel => ViewModel.Factory.GetOptionManagementViewModel().GeneralOptionViewModel;
 
         /// <summary>
         /// Falls back to the first region when no region matches ActiveRegionKind, and returns null

@@ -1,12 +1,9 @@
 using System;
 using System.ComponentModel;
-using Phx.Components.ComponentServices.EventServices;
-using Phx.Components.ComponentServices.PatternServices;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.UserSetting;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.ViewModelFactory.Base;

@@ -2,7 +2,6 @@ using System;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.Repository;
-using Phx.Components.ViewModelFactory.PatternProject.PatternOrRepositoryCollection.Elements;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 

@@ -8,7 +8,6 @@ using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.Validation;
 using Phx.Components.UI.BasicControls.Validation.Rules;
 using Phx.Components.ViewModelFactory.Base.Table;
-using Phx.Components.ViewModelFactory.Base.Validation;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.CarriageSpeedRef

@@ -10,8 +10,6 @@ using Phx.Components.UI.BasicControls.Validation;
 using Phx.Components.UI.BasicControls.Validation.Rules;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
-using Phx.Components.ViewModelFactory.Base.Validation;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.DemandRef;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.CarriageSpeedRef
 {

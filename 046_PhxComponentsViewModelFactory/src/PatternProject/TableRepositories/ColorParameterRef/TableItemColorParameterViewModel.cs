@@ -5,7 +5,6 @@ using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.Base.Table;
-using Phx.Components.ViewModelFactory.Base.Table.TableItem.SequenceList;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorParameterRef.Parameter;
 using Phx.Translation;

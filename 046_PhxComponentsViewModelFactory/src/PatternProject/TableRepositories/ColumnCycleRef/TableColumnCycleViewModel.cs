@@ -2,15 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Domain.Patterns;
 using Phx.Components.UI.BasicControls.Validation;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table;
-using Phx.Components.ViewModelFactory.PatternProject.CanInjection;
 
 
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.CanInjection.Firmware;
 using Phx.Components.ViewModelFactory.StaticRepositories.ColumnCycleBehaviorType;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColumnCycleRef;

@@ -4,19 +4,16 @@ using System.Diagnostics;
 using System.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Domain;
-using Phx.Components.Domain.Patterns;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.Validation;
 using Phx.Components.UI.BasicControls.Validation.Rules;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
-using Phx.Components.ViewModelFactory.PatternProject.CanInjection;
 
 
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection;
 using Phx.Components.ViewModelFactory.StaticRepositories.ColumnCycleBehaviorType;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Extensions;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColumnCycleRef;

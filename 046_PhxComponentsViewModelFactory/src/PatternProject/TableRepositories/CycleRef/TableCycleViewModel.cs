@@ -2,10 +2,9 @@ using System;
 using System.ComponentModel;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table;
-using Phx.Components.ViewModelFactory.Base.ValidationHelper;
+using static Phx.Components.ViewModelFactory.Base.ValidationHelper;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory.PatternProject;
-using Phx.Components.ViewModelFactory.StaticRepositories.GlobalColor;
 using System.Linq;
 using Phx.Components.Infrastructure;
 using Phx.Components.Data;
@@ -51,7 +50,7 @@ public class TableCycleViewModel : TableRefParameterBaseViewModel<ITableRefCycle
         return tableItemRefCycle;
     }
 
-    public event System.EventHandler<System.EventArgs<ITableItemCycleViewModel, TableItemRefCycleProperties>> ItemChanged
+    public event System.EventHandler<EventArgs<ITableItemCycleViewModel, TableItemRefCycleProperties>> ItemChanged
     {
         add
         {

@@ -5,7 +5,6 @@ using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.Sin
 using Phx.Components.ViewModelFactory.StaticRepositories.CycleBehaviorType;
 using System.Windows.Media;
 
-using Phx.Components.ViewModelFactory.StaticRepositories.GlobalColor;
 
 using System;
 using System.Diagnostics;
@@ -13,11 +12,9 @@ using System.Linq;
 using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Tables.Nodes;
 using Phx.Components.UI.BasicControls.Validation;
 using Phx.Components.UI.BasicControls.Validation.Rules;
-using Phx.Components.UI.Exceptions;
-using Phx.Components.ViewModelFactory.Base.ValidationHelper;
+using static Phx.Components.ViewModelFactory.Base.ValidationHelper;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.CycleRef;
 

@@ -4,7 +4,6 @@ using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory.Base.Table.Node;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.CycleRef;
 using Phx.Components.Infrastructure;
-using Phx.Components.Data.PatternData.Tables.Nodes;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.CycleRef;
 

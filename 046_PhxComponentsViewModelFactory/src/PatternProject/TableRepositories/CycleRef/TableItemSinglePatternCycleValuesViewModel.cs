@@ -1,6 +1,5 @@
 using System;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.ViewModelFactory.PatternProject.CanInjection;
 
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
 using TranslationManager = Phx.Translation.TranslationManager;

@@ -5,11 +5,9 @@ using System.Linq;
 using System.Windows.Media;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.Base;
 using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
-using Phx.Supporting;
 
 /// <summary> The tables tree binding class. </summary>
 public class TableFournisseurIndexViewModel : TableRefBaseViewModel<ITableRefFournisseurIndex, ITableItemRefFournisseurIndex, ITableItemFournisseurIndexViewModel>, ITableFournisseurIndexViewModel

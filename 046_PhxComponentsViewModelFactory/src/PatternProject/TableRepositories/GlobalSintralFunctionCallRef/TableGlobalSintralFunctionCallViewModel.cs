@@ -5,11 +5,9 @@ using System.Linq;
 using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.Base;
 using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
-using Phx.Supporting;
 using Phx.Translation;
 
 /// <summary> The tables tree binding class. </summary>

@@ -4,8 +4,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.BasicControls.Interfaces;
-using Phx.Components.UI.BasicControls.Interfaces.DirtyFlags;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.JacquardRef;

@@ -7,13 +7,11 @@ using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.Base;
 using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Configuration;
 using Phx.Components.ViewModelFactory.PatternProject.Status;
-using Phx.Supporting;
 using Phx.Translation;
 
 /// <summary> The tables tree binding class. </summary>

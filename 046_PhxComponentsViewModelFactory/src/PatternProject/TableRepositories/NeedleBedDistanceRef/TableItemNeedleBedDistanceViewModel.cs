@@ -7,7 +7,6 @@ using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Translation;
-using Phx.WPF.Core.ComponentModel;
 
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.NeedleBedDistanceRef

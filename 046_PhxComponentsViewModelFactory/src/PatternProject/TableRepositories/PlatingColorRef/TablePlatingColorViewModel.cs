@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.TableFactory;
 using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Base.Table;
 using System.ComponentModel;

@@ -6,7 +6,7 @@ using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.Validation;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table;
-using Phx.Components.ViewModelFactory.Base.ValidationHelper;
+using static Phx.Components.ViewModelFactory.Base.ValidationHelper;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.PresserFootCorrection;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.PresserFootCorrectionRef

@@ -5,7 +5,7 @@ using Data.PatternData.Tables;
 using Infrastructure;
 using ViewModelFactory.Base.Table.Node;
 using ViewModelFactory.StaticRepositories.DirectionType;
-using ViewModelFactory.ViewModel;
+using static ViewModelFactory.ViewModel;
 using static Phx.Components.Infrastructure.ValueRanges;
 
 /// <summary>

@@ -5,11 +5,10 @@ using System.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.Helpers;
 using Phx.Components.UI.BasicControls.Validation;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table;
-using Phx.Components.ViewModelFactory.Base.ValidationHelper;
+using static Phx.Components.ViewModelFactory.Base.ValidationHelper;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Extensions;
 

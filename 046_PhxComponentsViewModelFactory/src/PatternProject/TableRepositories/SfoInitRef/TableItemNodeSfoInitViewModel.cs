@@ -1,14 +1,10 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.Properties;
 using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Base;
-using Phx.Components.ViewModelFactory.Base.Comparer;
 using Phx.Components.ViewModelFactory.Base.Table.Node;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order;
-using Phx.Components.ViewModelFactory.PatternProject.PatternCollectionGroup.FavoriteGroup;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FournisseurGroupRef;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeOverSintralDatajoy;
 using Phx.Components.ViewModelFactory.StaticRepositories.OperationMode;
 using System;
 using System.Collections.Generic;

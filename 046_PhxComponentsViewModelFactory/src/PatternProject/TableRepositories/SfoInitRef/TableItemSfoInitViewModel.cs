@@ -1,9 +1,7 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.Properties;
 using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Base;
-using Phx.Components.ViewModelFactory.Base.Comparer;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using System;
 using System.Collections.Generic;

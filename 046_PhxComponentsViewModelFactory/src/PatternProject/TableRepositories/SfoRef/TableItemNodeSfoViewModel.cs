@@ -12,7 +12,7 @@ using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.Sin
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FournisseurGroupRef;
 using Phx.Components.ViewModelFactory.StaticRepositories;
 using Phx.Components.ViewModelFactory.StaticRepositories.OperationMode;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.SfoRef
 {

@@ -10,7 +10,6 @@ using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.KnittingElementCategoryRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.SinglePatternGroupRef;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.SinglePatternGroupRef

@@ -10,7 +10,7 @@ using Phx.Components.UI.BasicControls.Validation.Rules;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.StaticRepositories.SintralExecutionDefinitionType;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Translation;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.SintralPrintRef

@@ -2,13 +2,9 @@ using System;
 using System.Linq.Expressions;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Values;
-using Phx.Components.Data.PatternDataManipulator;
 using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Base;
-using Phx.Components.ViewModelFactory.Base.Table.Data;
 using Phx.Components.ViewModelFactory.Base.Table.Node;
-using Phx.Components.ViewModelFactory.ValuePropertyEditors;
 using Phx.Extensions;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLengthGroup

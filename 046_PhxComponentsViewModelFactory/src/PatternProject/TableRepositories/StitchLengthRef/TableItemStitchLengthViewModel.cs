@@ -1,14 +1,12 @@
 using System.Diagnostics;
 using System.Linq.Expressions;
-using Phx.Components.Core.Log;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Inf.UI.Validation.Rules;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.Validation;
 using Phx.Components.UI.BasicControls.Validation.Rules;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
-using Phx.Components.ViewModelFactory.Base.ValidationHelper;
+using static Phx.Components.ViewModelFactory.Base.ValidationHelper;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLengthGroup;
 using Phx.Translation;
 

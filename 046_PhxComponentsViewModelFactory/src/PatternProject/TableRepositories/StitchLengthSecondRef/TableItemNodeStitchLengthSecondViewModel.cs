@@ -25,7 +25,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Stitc
         private TableItemStitchLengthSecondViewModel ParentViewModel { get; }
 
         /// <inheritdoc />
-        public event EventHandler<System.EventArgs<TableItemRefNodeStitchLengthSecondProperties>> NodeChanged
+        public event EventHandler<EventArgs<TableItemRefNodeStitchLengthSecondProperties>> NodeChanged
         {
             add => this.itemChangedUiWeakEvent.Add(value);
             remove => this.itemChangedUiWeakEvent.Remove(value);
@@ -125,7 +125,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Stitc
         }
 
         /// <inheritdoc />
-        private void OnNodeChanged(object sender, System.EventArgs<TableItemRefNodeStitchLengthSecondProperties> e)
+        private void OnNodeChanged(object sender, EventArgs<TableItemRefNodeStitchLengthSecondProperties> e)
         {
             switch (e.Argument)
             {
@@ -139,7 +139,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Stitc
                     break;
             }
 
-            this.itemChangedUiWeakEvent.FireEvent(this, new System.EventArgs<TableItemRefNodeStitchLengthSecondProperties>(e.Argument));
+            this.itemChangedUiWeakEvent.FireEvent(this, new EventArgs<TableItemRefNodeStitchLengthSecondProperties>(e.Argument));
         }
 
         /// <summary>

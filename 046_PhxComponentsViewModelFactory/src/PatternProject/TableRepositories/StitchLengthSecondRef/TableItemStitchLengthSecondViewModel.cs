@@ -9,7 +9,7 @@ using Phx.Components.UI.BasicControls.Validation;
 using Phx.Components.UI.BasicControls.Validation.Rules;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
-using Phx.Components.ViewModelFactory.Base.ValidationHelper;
+using static Phx.Components.ViewModelFactory.Base.ValidationHelper;
 using static Phx.Components.ViewModelFactory.Factory;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Extensions;

@@ -10,7 +10,7 @@ using Phx.Components.UI.BasicControls.Validation.Rules;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
-using Phx.Components.ViewModelFactory.Base.ValidationHelper;
+using static Phx.Components.ViewModelFactory.Base.ValidationHelper;
 using static Phx.Components.ViewModelFactory.Factory;
 using Phx.Components.ViewModelFactory.PatternProject;
 

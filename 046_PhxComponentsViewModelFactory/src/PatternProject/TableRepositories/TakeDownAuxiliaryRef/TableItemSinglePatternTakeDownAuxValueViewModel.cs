@@ -2,9 +2,8 @@ using System;
 using System.Linq;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
-using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.TableRepositories;
 using Phx.Components.ViewModelFactory.StaticRepositories.TakeDownAuxiliaryOpenInstruction;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Translation;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeDownAuxiliaryRef;

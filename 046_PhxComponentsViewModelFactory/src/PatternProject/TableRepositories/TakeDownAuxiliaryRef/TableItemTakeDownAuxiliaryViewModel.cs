@@ -6,11 +6,11 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeD
     using System.Linq;
     using Base;
     using Base.Table.TableItem;
-    using Base.ValidationHelper;
+    using static Base.ValidationHelper;
     using Data;
     using Data.PatternData.Tables;
     using Extensions;
-    using Factory;
+    using static Factory;
     using Infrastructure;
     using PatternProject.PatternCollection.Order.SinglePattern;
     using UI.BasicControls.Validation;
@@ -184,7 +184,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeD
         }
 
         /// <inheritdoc />
-        public event EventHandler<System.EventArgs<TableItemRefTakeDownAuxiliaryProperties>> ItemChanged
+        public event EventHandler<EventArgs<TableItemRefTakeDownAuxiliaryProperties>> ItemChanged
         {
             add => this.itemChangedUiWeakEvent.Add(value);
             remove => this.itemChangedUiWeakEvent.Remove(value);
@@ -245,7 +245,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeD
         /// </summary>
         /// <param name="sender">The sender.</param>
         /// <param name="e">The <see cref="System.EventArgs{TableItemRefTakeDownAuxiliaryProperties}" /> instance containing the event data.</param>
-        private void OnTableItemChanged(object sender, System.EventArgs<TableItemRefTakeDownAuxiliaryProperties> e)
+        private void OnTableItemChanged(object sender, EventArgs<TableItemRefTakeDownAuxiliaryProperties> e)
         {
             switch (e.Argument)
             {
@@ -299,8 +299,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeD
 
             // Listeners of the item and of the whole table are notified for every property,
             // including ones not handled above.
-            this.itemChangedUiWeakEvent.FireEvent(this, new System.EventArgs<TableItemRefTakeDownAuxiliaryProperties>(e.Argument));
-            this.ParentViewModel.FireItemChangeEvent(this, new System.EventArgs<TableItemRefTakeDownAuxiliaryProperties>(e.Argument));
+            this.itemChangedUiWeakEvent.FireEvent(this, new EventArgs<TableItemRefTakeDownAuxiliaryProperties>(e.Argument));
+            this.ParentViewModel.FireItemChangeEvent(this, new EventArgs<TableItemRefTakeDownAuxiliaryProperties>(e.Argument));
         }
     }
 }

@@ -7,12 +7,12 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeD
     using Base;
     using Base.Table;
     using Base.Table.TableItem;
-    using Base.ValidationHelper;
+    using static Base.ValidationHelper;
     using Data;
     using Data.PatternData;
     using Data.PatternData.Tables;
     using Extensions;
-    using Factory;
+    using static Factory;
     using Infrastructure;
     using PatternProject.PatternCollection.Order.SinglePattern;
     using UI.BasicControls.Validation;
@@ -83,7 +83,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeD
         /// <summary>
         /// Occurs when [item changed].
         /// </summary>
-        public event EventHandler<System.EventArgs<ITableItemTakeDownAuxiliaryViewModel, TableItemRefTakeDownAuxiliaryProperties>> ItemChanged
+        public event EventHandler<EventArgs<ITableItemTakeDownAuxiliaryViewModel, TableItemRefTakeDownAuxiliaryProperties>> ItemChanged
         {
             add => this.itemChangedUiWeakEvent.Add(value);
             remove => this.itemChangedUiWeakEvent.Remove(value);
@@ -93,9 +93,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeD
         /// Forwards an item change with the item attached, so one table subscription covers every
         /// row.
         /// </summary>
-        internal void FireItemChangeEvent(TableItemTakeDownAuxiliaryViewModel tableItemTakeDownAuxiliaryViewModel, System.EventArgs<TableItemRefTakeDownAuxiliaryProperties> e)
+        internal void FireItemChangeEvent(TableItemTakeDownAuxiliaryViewModel tableItemTakeDownAuxiliaryViewModel, EventArgs<TableItemRefTakeDownAuxiliaryProperties> e)
         {
-            this.itemChangedUiWeakEvent.FireEvent(this, new System.EventArgs<ITableItemTakeDownAuxiliaryViewModel, TableItemRefTakeDownAuxiliaryProperties>(tableItemTakeDownAuxiliaryViewModel, e.Argument));
+            this.itemChangedUiWeakEvent.FireEvent(this, new EventArgs<ITableItemTakeDownAuxiliaryViewModel, TableItemRefTakeDownAuxiliaryProperties>(tableItemTakeDownAuxiliaryViewModel, e.Argument));
         }
 
         /// <inheritdoc />

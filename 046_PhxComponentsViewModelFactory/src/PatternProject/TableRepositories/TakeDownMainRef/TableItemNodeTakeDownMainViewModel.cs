@@ -9,7 +9,7 @@ using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table.Node;
 using Phx.Components.ViewModelFactory.StaticRepositories.BeltActionType;
 using Phx.Components.ViewModelFactory.StaticRepositories.WMNType;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeDownMainRef
 {
@@ -42,7 +42,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeD
         {
             // Finds the list item that matches the current BeltAction. Returns null when
             // BeltAction is null or has no entry in the list.
-            get { return Factory.GetBeltActionTypeViewModel().Items.FirstOrDefault(itm => itm.Value == BeltAction); }
+            get { return ViewModel.Factory.GetBeltActionTypeViewModel().Items.FirstOrDefault(itm => itm.Value == BeltAction); }
         }
 
         public byte? BlockingControl
@@ -380,7 +380,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeD
         public IWmnTypeItemViewModel TypeViewModel
         {
             // Returns null when Type is null or has no matching entry in the list.
-            get { return Factory.GetWmnTypeViewModel().Items.FirstOrDefault(itm => itm.Value == Type); }
+            get { return ViewModel.Factory.GetWmnTypeViewModel().Items.FirstOrDefault(itm => itm.Value == Type); }
         }
 
         /// <summary>

@@ -8,7 +8,7 @@ using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.Sin
 using System.Linq;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.StaticRepositories.BeltActionType;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Extensions;
 using static Phx.Translation.TranslationManager;
 

@@ -10,9 +10,7 @@ using Phx.Components.UI.BasicControls.Validation;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
-using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.TableRepositories;
-using Phx.Components.ViewModelFactory.StaticRepositories.TakeDownMainValue;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Translation;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeDownMainRef;

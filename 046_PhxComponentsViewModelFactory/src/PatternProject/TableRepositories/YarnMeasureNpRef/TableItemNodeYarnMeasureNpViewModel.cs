@@ -8,8 +8,6 @@ using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.ViewModelFactory.Base.Table.Node;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.AlaReductionRef;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.CylinderCountRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLengthRef;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YarnMeasureNpRef

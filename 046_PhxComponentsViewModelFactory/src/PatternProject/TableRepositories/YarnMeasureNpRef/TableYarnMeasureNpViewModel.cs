@@ -2,16 +2,10 @@ using System;
 using System.Linq;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory.Base.Table;
-using Phx.Components.Data.Yarn;
 using Phx.Components.ViewModelFactory.PatternProject;
 using System.ComponentModel;
 using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Base;
-using Phx.Components.ViewModelFactory.Base.HelperClasses;
-using Phx.Components.ViewModelFactory.Helpers;
-using Phx.Components.ViewModelFactory.PatternProject.Content;
-using Phx.Components.ViewModelFactory.PatternProject.Controls;
-using Phx.Components.ViewModelFactory.PatternProject.LicenseData;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YarnMeasureNpRef
 {

@@ -3,9 +3,7 @@ using System.ComponentModel;
 using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.DependencyInjectionResolver;
 using Phx.Components.Infrastructure;
-using Phx.Components.ViewModelFactory.Base.Node;
 using Phx.Components.ViewModelFactory.Base.Table.Node;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YarnMeasureWheelRef

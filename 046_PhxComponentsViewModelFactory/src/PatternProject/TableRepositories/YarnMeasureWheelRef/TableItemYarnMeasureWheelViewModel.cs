@@ -7,8 +7,6 @@ using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table.Node;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
-using Phx.Components.ViewModelFactory.Base.Table.TableItemNode;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.CylinderCountRef;
 using Phx.Translation;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YarnMeasureWheelRef

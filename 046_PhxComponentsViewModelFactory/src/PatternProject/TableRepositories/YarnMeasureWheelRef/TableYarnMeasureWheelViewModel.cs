@@ -4,10 +4,8 @@ using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Decorations;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YarnMeasureNpRef;
 using System.Linq;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.CylinderCountRef;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YarnMeasureWheelRef
 {

@@ -10,15 +10,6 @@ using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
-using Phx.Components.ViewModelFactory.PatternProject.SequenceCollection;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.CarriageOffsetRef;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ContrastTwistAssistTorqueRef;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ContrastTwistOffsetRef;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.HookHeightRef;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.SequenceSpeedRef;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ThreadToEyeletCompRef;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ThreadToEyeJvcResRef;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YarnTensionRef;
 using Phx.Extensions;
 using Phx.Translation;
 

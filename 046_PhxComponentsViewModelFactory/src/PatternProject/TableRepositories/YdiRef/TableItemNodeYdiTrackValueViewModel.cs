@@ -106,7 +106,7 @@ public class TableItemNodeYdiTrackValueViewModel : BindingBase, ITableItemNodeYd
         itemChangedUiWeakEvent.Clear();
     }
 
-    public event EventHandler<System.EventArgs<YdiTrackValueProperties>> ValueChanged
+    public event EventHandler<EventArgs<YdiTrackValueProperties>> ValueChanged
     {
         add
         {
@@ -118,7 +118,7 @@ public class TableItemNodeYdiTrackValueViewModel : BindingBase, ITableItemNodeYd
         }
     }
 
-    private void OnYdiTrackValueChanged(object? sender, System.EventArgs<YdiTrackValueProperties> e)
+    private void OnYdiTrackValueChanged(object? sender, EventArgs<YdiTrackValueProperties> e)
     {
         switch (e.Argument)
         {
@@ -130,6 +130,6 @@ public class TableItemNodeYdiTrackValueViewModel : BindingBase, ITableItemNodeYd
                 break;
         }
 
-        itemChangedUiWeakEvent.FireEvent(this, new System.EventArgs<YdiTrackValueProperties>(e.Argument));
+        itemChangedUiWeakEvent.FireEvent(this, new EventArgs<YdiTrackValueProperties>(e.Argument));
     }
 }

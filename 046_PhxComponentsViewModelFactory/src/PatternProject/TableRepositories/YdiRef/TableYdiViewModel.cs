@@ -1,8 +1,6 @@
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.BasicControls.Primitives;
 using Phx.Components.ViewModelFactory.Base.Table;
-using Phx.Components.ViewModelFactory.Validation;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Tables;
 using System;

@@ -59,7 +59,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YpiRe
         /// <summary>
         /// Only the listed node properties map to bindings here; any other argument is ignored.
         /// </summary>
-        private void NodeChanged(object? sender, System.EventArgs<TableItemRefNodeYpiProperties> e)
+        private void NodeChanged(object? sender, EventArgs<TableItemRefNodeYpiProperties> e)
         {
             switch (e.Argument)
             {

@@ -85,7 +85,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YpiRe
         /// Subscribers are held through a weak event, so they are not kept alive by this view
         /// model.
         /// </summary>
-        public event EventHandler<System.EventArgs<TableItemRefYpiProperties>> ItemChanged
+        public event EventHandler<EventArgs<TableItemRefYpiProperties>> ItemChanged
         {
             add
             {
@@ -141,7 +141,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YpiRe
             return null;
         }
 
-        private void OnTableItemChanged(object? sender, System.EventArgs<TableItemRefYpiProperties> e)
+        private void OnTableItemChanged(object? sender, EventArgs<TableItemRefYpiProperties> e)
         {
             switch (e.Argument)
             {
@@ -189,8 +189,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YpiRe
 
             // Every change is forwarded, including arguments not handled above, first to direct
             // subscribers and then through the table's aggregated event.
-            itemChangedUiWeakEvent.FireEvent(this, new System.EventArgs<TableItemRefYpiProperties>(e.Argument));
-            ParentViewModel.FireItemChangeEvent(this, new System.EventArgs<TableItemRefYpiProperties>(e.Argument));
+            itemChangedUiWeakEvent.FireEvent(this, new EventArgs<TableItemRefYpiProperties>(e.Argument));
+            ParentViewModel.FireItemChangeEvent(this, new EventArgs<TableItemRefYpiProperties>(e.Argument));
         }
     }
 }

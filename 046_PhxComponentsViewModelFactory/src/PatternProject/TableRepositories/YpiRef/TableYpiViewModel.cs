@@ -6,7 +6,6 @@ using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YarnRef;
 using Phx.Infrastructure;
-using Phx.Resources.Language;
 using Phx.Translation;
 using System;
 using System.Collections.Generic;
@@ -35,7 +34,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YpiRe
 
         }
 
-        public event EventHandler<System.EventArgs<ITableItemYpiViewModel, TableItemRefYpiProperties>> ItemChanged
+        public event EventHandler<EventArgs<ITableItemYpiViewModel, TableItemRefYpiProperties>> ItemChanged
         {
             add
             {
@@ -59,9 +58,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YpiRe
         /// <summary>
         /// Lets item view models raise the table-level event with themselves as the changed item.
         /// </summary>
-        internal void FireItemChangeEvent(TableItemYpiViewModel tableItemYpiViewModel, System.EventArgs<TableItemRefYpiProperties> e)
+        internal void FireItemChangeEvent(TableItemYpiViewModel tableItemYpiViewModel, EventArgs<TableItemRefYpiProperties> e)
         {
-            itemChangedUiWeakEvent.FireEvent(this, new System.EventArgs<ITableItemYpiViewModel, TableItemRefYpiProperties>(tableItemYpiViewModel, e.Argument));
+            itemChangedUiWeakEvent.FireEvent(this, new EventArgs<ITableItemYpiViewModel, TableItemRefYpiProperties>(tableItemYpiViewModel, e.Argument));
         }
 
         /// <summary>

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.DataCollection;
 using Phx.Components.ViewModelFactory.Base.Table.Node;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.KnittingRange;

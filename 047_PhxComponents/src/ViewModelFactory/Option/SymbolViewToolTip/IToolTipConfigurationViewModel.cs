@@ -1,5 +1,4 @@
 using System;
-using Phx.Components.Basics.Collections;
 using Phx.Components.ViewModelFactory.Base;
 using System.ComponentModel;
 using System.Collections.ObjectModel;

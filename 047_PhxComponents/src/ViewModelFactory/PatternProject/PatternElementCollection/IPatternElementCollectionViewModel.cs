@@ -3,9 +3,7 @@ using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection;
-using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection.MCJacquard;
 using Phx.Components.Data;
-using Phx.Components.Navigation;
 using Phx.Components.Data.PatternData.KnittingElements.MCJacquard;
 
 using PatternElementCollectionData = Phx.Components.Data.PatternData.KnittingElements.IPatternElementCollection;

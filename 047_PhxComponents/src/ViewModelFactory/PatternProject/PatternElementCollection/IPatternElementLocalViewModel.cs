@@ -2,7 +2,6 @@ using System;
 using JetBrains.Annotations;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.JacquardCalculation;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.KnittingElements.MCJacquard;
 using Phx.Components.Data.PatternData.ModificationHistory;

@@ -16,71 +16,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
 /// Depending on the actual establishment in a UI control (e.g. <i>KnittingActionListBox </i>,
 /// <i>KnittingActionComboBox</i>) a specific <see cref="KnittingActionComboBox.SelectionMode"/> can be set.
 /// </remarks>
-public interface IKnittingActionIdentifierViewModel : IRepositoryBindingBase
+public partial interface IKnittingActionIdentifierViewModel : IRepositoryBindingBase
 {
-    /// <summary>
-    /// Gets value which is either the key used within the context of <see cref="IPatternElementData"/> or the id value used in the <see cref="IRepositoryCollectionData"/> context.
-    /// </summary>
-    /// <returns>
-    /// A value which is either the key used within the context of <see cref="IPatternElementData"/> or the id value used in the <see cref="IRepositoryCollectionData"/> context.
-    /// </returns>
-    UnionKeKeyOrId UnionKeKeyOrId { get; set; }
-
-    /// <summary>
-    /// Gets a value indicating whether a knitting action has been selected.
-    /// </summary>
-    /// <returns>
-    /// A value indicating whether a knitting action has been selected.
-    /// </returns>
-    bool IsEmpty { get; }
-
-    /// <summary>
-    /// Gets selected <see cref="IKnittingActionViewModelBase"/> target.
-    /// </summary>
-    /// <returns>
-    /// The selected <see cref="IKnittingActionViewModelBase"/> target.
-    /// </returns>
-    IKnittingActionViewModelBase KnittingActionViewModel { get; }
-
-    /// <summary>
-    /// Gets the selected <see cref="IMirrorKindItemViewModel"/> target.
-    /// </summary>
-    /// <returns>
-    /// The selected <see cref="IMirrorKindItemViewModel"/> target.
-    /// </returns>
-    IMirrorKindItemViewModel KnittingElementMirrorKindViewModel { get; }
-
-    /// <summary>
-    /// Gets the selected <see cref="IKnittingTechnologyItemViewModel"/> target.
-    /// </summary>
-    /// <returns>
-    /// The selected <see cref="IKnittingTechnologyItemViewModel"/> target.
-    /// </returns>
-    IKnittingTechnologyItemViewModel KnittingElementKnittingTechnologyViewModel { get; }
-
-    /// <summary>
-    /// Gets selected <see cref="IKwLayerItemViewModel"/> target.
-    /// </summary>
-    /// <returns>
-    /// The selected <see cref="IKwLayerItemViewModel"/> target.
-    /// </returns>
-    IKwLayerItemViewModel KnittingElementKwLayerViewModel { get; }
-
-    /// <summary>
-    /// Gets a value indicating whether the selected item is a <see cref="PatternElementRepositoryLinkViewModel"/>.
-    /// </summary>
-    /// <returns>
-    /// A value indicating whether the selected item is a <see cref="PatternElementRepositoryLinkViewModel"/>.
-    /// </returns>
-    bool IsPatternElement { get; }
-
-    /// <summary>
-    /// Gets a value indicating whether the selected item is a <see cref="ColorArrangementLocalViewModel"/>.
-    /// </summary>
-    /// <returns>
-    /// A value indicating whether the selected item is a <see cref="IColorArrangementViewModelBase"/>.
-    /// </returns>
-    bool IsColorArrangement { get; }
+    // The members stand in the fuller piece beside the class (046 KnittingActionIdentifierViewModel.cs).
 }
 
 /// <summary>

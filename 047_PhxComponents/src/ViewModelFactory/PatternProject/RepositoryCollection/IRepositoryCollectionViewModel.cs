@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.Base;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection;

@@ -1,6 +1,5 @@
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.Pattern;
-using Phx.Components.Data.PatternData.Pattern.SinglePatternValuesRef;
 using Phx.Components.Infrastructure;
 using System.ComponentModel;
 

@@ -3,7 +3,6 @@ using Phx.Components.ViewModelFactory.Base;
 using System;
 using System.ComponentModel;
 using Phx.Components.Data.PatternData.Yarn.Common;
-using Phx.Components.Data.PatternData.Yarn.Elements.PlieModels.Rope;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection;
 

@@ -2,10 +2,8 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.Yarn;
 using Phx.Components.Data.PatternData.Yarn.Elements;
-using Phx.Components.Data.PatternData.Yarn.Elements.DataParameters.Carrier;
 using Phx.Components.ViewModelFactory.Base;
 using System;
-using Phx.Components.ViewModelFactory.Base.TreeListView;
 using Phx.Components.ViewModelFactory.PatternProject.YarnCollection.Common;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection;

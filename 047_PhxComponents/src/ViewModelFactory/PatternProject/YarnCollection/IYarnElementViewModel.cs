@@ -3,10 +3,7 @@ using System.ComponentModel;
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.Yarn;
 using Phx.Components.Data.PatternData.Yarn.Elements;
-using Phx.Components.Data.PatternData.Yarn.HardwareReferences.Tension;
 using Phx.Components.ViewModelFactory.Base;
-using Phx.Components.ViewModelFactory.Base.Indicator;
-using Phx.Components.ViewModelFactory.Base.TreeListView;
 using Phx.Components.ViewModelFactory.PatternProject.YarnCollection.Common;
 using WMI = System.Windows.Media.Imaging;
 

@@ -1,7 +1,6 @@
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.Yarn;
 using Phx.Components.Data.PatternData.Yarn.Elements;
-using Phx.Components.Data.PatternData.Yarn.Elements.DataParameters.Plating;
 using Phx.Components.ViewModelFactory.Base;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using Phx.Components.Data.PatternData.Yarn;
 using Phx.Components.Data.PatternData.Yarn.Elements;
-using Phx.Components.Data.PatternData.Yarn.HardwareReferences.Tension;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.PatternProject.YarnCollection.PlieModels;
 using Phx.Components.ViewModelFactory.PatternProject.YarnCollection.PlieParameter;

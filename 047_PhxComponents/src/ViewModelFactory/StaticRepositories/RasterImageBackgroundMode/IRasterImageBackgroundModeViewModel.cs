@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Phx.Components.Data.PatternData.Rasterizing;
 using Phx.Components.ViewModelFactory.Base;
 
 namespace Phx.Components.ViewModelFactory.StaticRepositories.RasterImageBackgroundMode;

@@ -1,4 +1,3 @@
-using Phx.Components.Data.PatternData.Layout;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.StaticRepositories.ControlDataGroup;
 using Native = Phx.Components.Native;

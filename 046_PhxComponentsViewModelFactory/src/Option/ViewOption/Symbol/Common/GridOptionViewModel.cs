@@ -6,10 +6,8 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.BaseClasses;
 
-using Dalranix.Cps.Version.Shared;
 
 using System.Xml.Linq;
-using Dalranix.Cps.Data;
 
 namespace Phx.Components.ViewModelFactory.Option.ViewOption.Symbol.Common;
 /// <summary>

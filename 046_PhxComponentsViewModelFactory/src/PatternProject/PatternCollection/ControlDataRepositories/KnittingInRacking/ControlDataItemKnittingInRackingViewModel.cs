@@ -1,5 +1,5 @@
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Infrastructure.ApplicationSettings;
+using static Phx.Components.Infrastructure.ApplicationSettings;
 using Phx.Components.ViewModelFactory.Base;
 
 // ReSharper disable once CheckNamespace

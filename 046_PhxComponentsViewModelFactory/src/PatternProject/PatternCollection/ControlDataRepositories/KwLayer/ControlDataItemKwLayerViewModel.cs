@@ -10,7 +10,7 @@ using KwLayer = Phx.Components.Data.PatternData.State.KwLayer;
 /// <summary>
 /// Interface for class "ControlDataItemKwLayerViewModel".
 /// </summary>
-public interface IControlDataItemKwLayerViewModel : IControlDataRepositoryItem<IControlDataKwLayerRw>
+public partial interface IControlDataItemKwLayerViewModel : IControlDataRepositoryItem<IControlDataKwLayerRw>
 {
 
 }

@@ -9,7 +9,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 /// <summary>
 /// Interface for class "ControlDataItemLockBorderFixationViewModel".
 /// </summary>
-public interface IControlDataItemLockBorderFixationViewModel : IControlDataRepositoryItem<IControlDataLockBorderFixationRw>
+public partial interface IControlDataItemLockBorderFixationViewModel : IControlDataRepositoryItem<IControlDataLockBorderFixationRw>
 {
 
 }

@@ -10,7 +10,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 /// <summary>
 /// Interface for class "ControlDataItemLockRearrangeRowViewModel".
 /// </summary>
-public interface IControlDataItemLockRearrangeRowViewModel : IControlDataRepositoryItem<IControlDataLockRearrangeRowRw>
+public partial interface IControlDataItemLockRearrangeRowViewModel : IControlDataRepositoryItem<IControlDataLockRearrangeRowRw>
 {
 
 }

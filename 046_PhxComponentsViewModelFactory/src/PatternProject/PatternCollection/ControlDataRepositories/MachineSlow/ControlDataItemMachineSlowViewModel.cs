@@ -8,7 +8,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 /// <summary>
 /// Interface for class "ControlDataItemMachineSlowViewModel".
 /// </summary>
-public interface IControlDataItemMachineSlowViewModel : IControlDataRepositoryItem<IControlDataMachineSlowRw>
+public partial interface IControlDataItemMachineSlowViewModel : IControlDataRepositoryItem<IControlDataMachineSlowRw>
 {
 
 }

@@ -8,7 +8,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 /// <summary>
 /// Interface for class "ControlDataItemMachineStopViewModel".
 /// </summary>
-public interface IControlDataItemMachineStopViewModel : IControlDataRepositoryItem<IControlDataMachineStopRw>
+public partial interface IControlDataItemMachineStopViewModel : IControlDataRepositoryItem<IControlDataMachineStopRw>
 {
 }
 

@@ -3,7 +3,7 @@ using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.StaticRepositories.PresserFootSystemSideKind;
 using Phx.Components.ViewModelFactory.StaticRepositories.PresserFootTypeKind;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using System.Linq;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.PresserFoot
@@ -73,10 +73,10 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 		}
 
 		/// <inheritdoc/>
-		public IPresserFootSystemSideKindViewModel PresserFootSystemSideKindViewModel => Factory.GetPresserFootSystemSideKindViewModel();
+		public IPresserFootSystemSideKindViewModel PresserFootSystemSideKindViewModel => ViewModel.Factory.GetPresserFootSystemSideKindViewModel();
 
 		/// <inheritdoc/>
-		public IPresserFootTypeKindViewModel PresserFootTypeKindViewModel => Factory.GetPresserFootTypeKindViewModel();
+		public IPresserFootTypeKindViewModel PresserFootTypeKindViewModel => ViewModel.Factory.GetPresserFootTypeKindViewModel();
 
 		/// <inheritdoc/>
 		public bool IsSystemSideKindVisible

@@ -1,8 +1,6 @@
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.PresserFoot;
-using Phx.Components.ViewModelFactory.PatternProject.PatternInformation;
-using Phx.Interface;
 using System.Collections.Generic;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.PresserFoot

@@ -1,6 +1,5 @@
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.ViewModelFactory.Base;
-using Phx.Interface;
 using System;
 using System.Collections.Generic;
 

@@ -1,8 +1,7 @@
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Base;
-using Phx.Components.ViewModelFactory.ViewModel;
-using Phx.Interface;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using System.Collections.Generic;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.RackingAdditionalFrontValue

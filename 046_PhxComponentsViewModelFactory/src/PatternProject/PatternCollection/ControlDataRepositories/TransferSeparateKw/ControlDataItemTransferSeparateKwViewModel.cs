@@ -1,6 +1,6 @@
 using System.Windows.Media;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.IControlDataEnums;
+using static Phx.Components.Data.PatternData.State.IControlDataEnums;
 using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Base;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.IControlDataEnums;
+using static Phx.Components.Data.PatternData.State.IControlDataEnums;
 using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Base;
 

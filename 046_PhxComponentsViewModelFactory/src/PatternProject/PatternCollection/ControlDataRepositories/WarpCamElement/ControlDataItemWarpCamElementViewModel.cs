@@ -1,5 +1,4 @@
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.DataBasics.Language;
 using Phx.Components.ViewModelFactory.Base;
 using System.Windows.Media;
 

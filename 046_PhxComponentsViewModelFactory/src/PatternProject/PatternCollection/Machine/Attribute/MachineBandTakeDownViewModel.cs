@@ -1,6 +1,5 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Machine;
-using Phx.Components.Data.SourceControl;
 using Phx.Components.Infrastructure;
 using Phx.Components.Native;
 using Phx.Components.UI.BasicControls.BaseClasses;
@@ -10,7 +9,7 @@ using Phx.Components.ViewModelFactory.Option.SymbolViewToolTip.ControlKind;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Machine;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeDownMainRef;
 using Phx.Components.ViewModelFactory.StaticRepositories.RasterImageControlDataKind;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using System;
 using System.Linq;
 
@@ -108,10 +107,10 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Machi
         internal void UpdateTakeDownIconsAndText()
         {
             IRasterImageControlDataKindViewModel rasterImageControlDataKindViewModel =
-                Factory.GetRasterImageControlDataKindViewModel();
+                ViewModel.Factory.GetRasterImageControlDataKindViewModel();
 
             IToolTipConfigurationControlKindViewModel toolTipConfigurationControlKindViewModel =
-                Factory.GetToolTipConfigurationControlKindViewModel();
+                ViewModel.Factory.GetToolTipConfigurationControlKindViewModel();
 
             // The same enabled/disabled choice selects every key below; the "_White" variant is
             // the light icon.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Machine;
-using Phx.Components.Data.SourceControl;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.BaseClasses;

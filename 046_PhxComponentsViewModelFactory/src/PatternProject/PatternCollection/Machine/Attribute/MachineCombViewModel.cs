@@ -1,7 +1,6 @@
 using System;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Machine;
-using Phx.Components.Data.SourceControl;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.BaseClasses;
 

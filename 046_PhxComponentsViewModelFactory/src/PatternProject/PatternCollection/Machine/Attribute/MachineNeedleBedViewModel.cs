@@ -1,5 +1,4 @@
 using Phx.Components.Data.PatternData.Machine;
-using Phx.Components.Data.SourceControl;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.UI.BasicControls.BaseClasses;
 

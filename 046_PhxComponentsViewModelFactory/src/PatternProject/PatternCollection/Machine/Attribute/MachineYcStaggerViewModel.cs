@@ -5,7 +5,6 @@ using System.Runtime.CompilerServices;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Infrastructure;
-using Phx.Components.Supervisors.Base;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Machine;

@@ -4,18 +4,13 @@ using System.Collections.ObjectModel;
 using System.Data.Common;
 using System.Linq;
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Queries;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
-using Phx.Components.System;
 using Phx.Components.Technic;
 using Phx.Components.ViewModelFactory.Base.Table;
-using Phx.Components.ViewModelFactory.PatternProject.CalculatePatternRef;
-using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.DesignProjectionRef;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.YcRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YarnToColorAssignmentRef;
-using Phx.Components.Vision.Mediator;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.YarnFeeding
 {

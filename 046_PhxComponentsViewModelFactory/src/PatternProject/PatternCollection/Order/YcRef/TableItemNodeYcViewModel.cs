@@ -6,10 +6,7 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.BasicControls.ViewModels;
-using Phx.Components.Utils;
 using Phx.Components.ViewModelFactory.Base;
-using Phx.Components.ViewModelFactory.PatternProject.YarnCarrierDefinitions.YarnCarrier.YarnCarrierPlating;
 using Phx.Translation;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.YcRef

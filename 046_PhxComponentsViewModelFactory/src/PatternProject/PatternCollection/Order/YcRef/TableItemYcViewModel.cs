@@ -12,7 +12,7 @@ using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FournisseurGroupRef;
 using Phx.Components.ViewModelFactory.StaticRepositories.YcType;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -608,7 +608,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
         /// Looks up the type view model by value. It is not cached and is re-evaluated on every
         /// read.
         /// </summary>
-        public IYcTypeItemViewModel YarnCarrierTypeViewModel => Factory.GetYcTypeViewModel().Items.FirstOrDefault(itm => itm.Value == YarnCarrierType);
+        public IYcTypeItemViewModel YarnCarrierTypeViewModel => ViewModel.Factory.GetYcTypeViewModel().Items.FirstOrDefault(itm => itm.Value == YarnCarrierType);
         #endregion YarnCarrierType
 
         #region YarnType

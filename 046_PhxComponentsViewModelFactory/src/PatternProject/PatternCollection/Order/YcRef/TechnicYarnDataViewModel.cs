@@ -4,20 +4,11 @@ using System.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Contracts;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.Specified;
-using Phx.Components.Devices.Caps;
 using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Base;
-using Phx.Components.ViewModelFactory.PatternProject.CommandProviders;
-using Phx.Components.ViewModelFactory.PatternProject.CommandProviders.Contract;
-using Phx.Components.ViewModelFactory.PatternProject.Database;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Machine;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Yarn;
-using Phx.Components.ViewModelFactory.Production;
 using Phx.Extensions;
-using Phx.Services.Adapters;
-using Phx.Toolkit.Command;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.YcRef;
 

@@ -13,7 +13,6 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 using System.Collections.ObjectModel;
 using Phx.Components.Data;
 using Phx.Components.Infrastructure;
-using Phx.Components.Interfaces;
 using Phx.Extensions;
 using System.Linq.Expressions;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;

@@ -5,7 +5,6 @@ using System.Linq.Expressions;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
-using Phx.Components.Resources;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Validation;
 using Phx.Components.ViewModelFactory.Base;

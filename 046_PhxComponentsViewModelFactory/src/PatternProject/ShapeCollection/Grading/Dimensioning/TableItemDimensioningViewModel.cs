@@ -10,7 +10,6 @@ using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Formula;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Measurement;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.IO;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
 using Phx.Extensions;
 

@@ -23,7 +23,6 @@ using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
 using Phx.Extensions;
-using Phx.Localization;
 using Phx.Translation;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.FabricPiece;

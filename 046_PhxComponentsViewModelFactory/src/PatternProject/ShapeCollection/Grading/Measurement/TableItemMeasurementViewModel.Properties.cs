@@ -8,8 +8,6 @@ using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Component;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.DimensioningPoint;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Formula;
 
 

@@ -96,7 +96,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
     /// <summary>
     /// This event is raised when a value of a parameter is changed.
     /// </summary>
-    public event EventHandler<System.EventArgs<Phx.Components.Data.PatternData.Tables.AdditionalParameterRefProperties>> ParameterChanged
+    public event EventHandler<EventArgs<Phx.Components.Data.PatternData.Tables.AdditionalParameterRefProperties>> ParameterChanged
     {
       add { parameterChangedUiWeakEvent.Add(value); }
       remove { parameterChangedUiWeakEvent.Remove(value); }
@@ -119,7 +119,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
     #endregion
 
     #region private methods
-    private void OnParameterChanged(object sender, System.EventArgs<Phx.Components.Data.PatternData.Tables.AdditionalParameterRefProperties> e)
+    private void OnParameterChanged(object sender, EventArgs<Phx.Components.Data.PatternData.Tables.AdditionalParameterRefProperties> e)
     {
       // An argument with no matching case raises no property notification but still reaches the
       // events below.
@@ -136,7 +136,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
             break;
       }
       // Fired for every argument after the binding notification.
-      parameterChangedUiWeakEvent.FireEvent(this, new System.EventArgs<Phx.Components.Data.PatternData.Tables.AdditionalParameterRefProperties>(e.Argument));
+      parameterChangedUiWeakEvent.FireEvent(this, new EventArgs<Phx.Components.Data.PatternData.Tables.AdditionalParameterRefProperties>(e.Argument));
 
       // Enstehende Änderung im Pattern.
       InternParentViewModel.ParentViewModel.FireParameterEvent(this, e.Argument);

@@ -176,7 +176,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
     /// <summary>
     /// This event is raised when a value of a parameter is changed.
     /// </summary>
-    public event EventHandler<System.EventArgs<Phx.Components.Data.PatternData.Tables.BorderProcessingParameterRefProperties>> ParameterChanged
+    public event EventHandler<EventArgs<Phx.Components.Data.PatternData.Tables.BorderProcessingParameterRefProperties>> ParameterChanged
     {
       add { parameterChangedUiWeakEvent.Add(value); }
       remove { parameterChangedUiWeakEvent.Remove(value); }
@@ -205,7 +205,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
     #endregion
 
     #region private methods
-    private void OnParameterChanged(object sender, System.EventArgs<Phx.Components.Data.PatternData.Tables.BorderProcessingParameterRefProperties> e)
+    private void OnParameterChanged(object sender, EventArgs<Phx.Components.Data.PatternData.Tables.BorderProcessingParameterRefProperties> e)
     {
       // Only the three knitting-element cases update wrappers and propagate defaults. Step values
       // have no inherited default.
@@ -254,7 +254,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
             break;
       }
       // Fired for every argument, including values the switch does not handle.
-      parameterChangedUiWeakEvent.FireEvent(this, new System.EventArgs<Phx.Components.Data.PatternData.Tables.BorderProcessingParameterRefProperties>(e.Argument));
+      parameterChangedUiWeakEvent.FireEvent(this, new EventArgs<Phx.Components.Data.PatternData.Tables.BorderProcessingParameterRefProperties>(e.Argument));
 
       // Enstehende Änderung im Pattern.
       InternParentViewModel.ParentViewModel.FireParameterEvent(this, e.Argument);

@@ -35,6 +35,6 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Common
     /// <summary>
     /// Raised with the key of the changed filter setting.
     /// </summary>
-    event EventHandler<System.EventArgs<KnittingElementFilterOptionProperties>> Changed;
+    event EventHandler<EventArgs<KnittingElementFilterOptionProperties>> Changed;
   }
 }

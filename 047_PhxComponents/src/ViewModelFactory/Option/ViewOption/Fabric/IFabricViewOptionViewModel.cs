@@ -26,6 +26,6 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Fabric
     /// <summary>
     /// Raised with the key of the changed fabric option.
     /// </summary>
-    event EventHandler<System.EventArgs<FabricViewOptionProperties>> Changed;
+    event EventHandler<EventArgs<FabricViewOptionProperties>> Changed;
   }
 }

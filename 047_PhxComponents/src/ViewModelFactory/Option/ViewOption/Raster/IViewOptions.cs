@@ -1,6 +1,5 @@
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.Profile;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Common;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Raster.Common;
@@ -40,7 +39,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster
         /// <summary>
         /// Raised with the key of the changed design option.
         /// </summary>
-        event EventHandler<System.EventArgs<DesignViewOptionProperties>> Changed;
+        event EventHandler<EventArgs<DesignViewOptionProperties>> Changed;
     }
 
     public interface IVmfExpandedViewOptionsViewModel : IVmfRasterViewBaseOptionsViewModel
@@ -49,7 +48,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster
         bool ShowWarpNeedleBar { get; set; }
         bool ShowCollapsedState { get; set; }
 
-        event EventHandler<System.EventArgs<ExpandedViewOptionProperties>> Changed;
+        event EventHandler<EventArgs<ExpandedViewOptionProperties>> Changed;
     }
 
     /// <summary>
@@ -60,19 +59,19 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster
 
         bool ShowWarpNeedleBar { get; set; }
 
-        event EventHandler<System.EventArgs<CaViewOptionProperties>> Changed;
+        event EventHandler<EventArgs<CaViewOptionProperties>> Changed;
     }
 
     public interface IVmfArgyleViewOptionsViewModel : IVmfRasterViewBaseOptionsViewModel
     {
 
-        event EventHandler<System.EventArgs<ArgyleViewOptionsProperties>> Changed;
+        event EventHandler<EventArgs<ArgyleViewOptionsProperties>> Changed;
     }
 
     public interface IVmfJacquardViewOptionsViewModel : IVmfRasterViewBaseOptionsViewModel
     {
 
-        event EventHandler<System.EventArgs<JacquardViewOptionProperties>> Changed;
+        event EventHandler<EventArgs<JacquardViewOptionProperties>> Changed;
     }
 
 }

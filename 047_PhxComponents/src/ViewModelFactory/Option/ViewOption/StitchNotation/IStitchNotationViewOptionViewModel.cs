@@ -1,6 +1,5 @@
 using System;
 
-using Phx.Components.Data.PatternData.Common;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Symbol.Common;
 
 

@@ -85,5 +85,5 @@ public interface IOrderDataViewModel : IRepositoryItem, IRepositoryBindingBase, 
     [CanBeNull]
     IRecolorSlimStateViewModel RecolorSlimStateViewModel { get; }
 
-    event EventHandler<System.EventArgs<OrderDataProperties>>? Changed;
+    event EventHandler<EventArgs<OrderDataProperties>>? Changed;
 }

@@ -14,7 +14,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
 /// </summary>
 public interface IRecolorSlimStateViewModel : IRepositoryItem, IRepositoryBindingBase, INotifyPropertyChanged
 {
-    event EventHandler<System.EventArgs<bool>>? OutOfDateChanged;
+    event EventHandler<EventArgs<bool>>? OutOfDateChanged;
     /// <summary>
     /// Tells listeners to read the state again from scratch.
     /// </summary>

@@ -1,5 +1,4 @@
 using Phx.Components.Data;
-using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection.ColorArrangement;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 

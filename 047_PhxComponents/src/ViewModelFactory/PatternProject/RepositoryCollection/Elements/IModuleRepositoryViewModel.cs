@@ -1,6 +1,5 @@
 using Phx.Components.Business;
 using Phx.Components.Data;
-using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection.Module;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 

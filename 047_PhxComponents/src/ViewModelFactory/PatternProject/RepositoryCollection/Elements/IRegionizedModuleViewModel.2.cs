@@ -12,7 +12,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
 /// One region of a module; raises PropertyChanged so bound views follow edits to color and sort
 /// index.
 /// </summary>
-public interface IRegionizedModuleViewModel: IRepositoryBindingBase, INotifyPropertyChanged
+public partial interface IRegionizedModuleViewModel: IRepositoryBindingBase, INotifyPropertyChanged
 {
     Key16 Key { get; }
 

@@ -1,14 +1,12 @@
 using System.Collections.ObjectModel;
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.ModifiersAndSymbols;
-using Phx.Components.ViewModelFactory.StaticRepositories.ModifierRegion;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 
 /// <summary>
 /// Provides an abstraction for a region module repository item (pre 4.0 edition).
 /// </summary>
-public interface IRegionizedModuleViewModel
+public partial interface IRegionizedModuleViewModel
 {
     /// <summary>
     /// Gets <see cref="IPatternElementUnionKeyOrIdViewModel"/> object.

@@ -6,7 +6,6 @@ using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.UI.BasicControls.Validation;
 using JetBrains.Annotations;
 using Phx.Components.ViewModelFactory.Base.Table;
-using Phx.Components.ViewModelFactory.Base.VmForSelection;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.CarriageSpeedRef
 {

@@ -1,6 +1,5 @@
 using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Base;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.LineColorRef;
 using System.ComponentModel;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.CarriageSpeedRef

@@ -15,8 +15,6 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Gra
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TransformationRule;
-using Phx.Components.ViewModelFactory.StaticRepositories.ShapeType;
 
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece

@@ -7,7 +7,6 @@ using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLength;
 using Phx.Components.ViewModelFactory.StaticRepositories.DirectionType;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormBorderColorRef

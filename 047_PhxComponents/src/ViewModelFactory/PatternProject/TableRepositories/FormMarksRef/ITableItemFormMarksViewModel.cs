@@ -13,7 +13,6 @@ using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.Sin
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLength;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeMarkAlignment;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormMarksRef

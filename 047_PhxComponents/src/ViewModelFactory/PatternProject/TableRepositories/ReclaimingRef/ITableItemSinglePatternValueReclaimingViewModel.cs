@@ -1,5 +1,4 @@
 using Phx.Components.Infrastructure;
-using Phx.Components.ViewModelFactory.StaticRepositories.ReclaimingMode;
 using System.ComponentModel;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ReclaimingRef

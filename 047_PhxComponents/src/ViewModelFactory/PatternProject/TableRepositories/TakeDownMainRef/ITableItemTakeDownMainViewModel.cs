@@ -3,7 +3,6 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeD
 using System;
 
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.Visualization;
 using Phx.Components.UI.BasicControls.Validation;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;

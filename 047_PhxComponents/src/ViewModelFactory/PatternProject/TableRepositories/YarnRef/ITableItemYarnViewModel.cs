@@ -7,7 +7,6 @@ using JetBrains.Annotations;
 
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.Visualization;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
 

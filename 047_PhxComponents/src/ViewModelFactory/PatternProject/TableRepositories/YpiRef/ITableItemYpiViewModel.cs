@@ -1,6 +1,5 @@
 using System;
 using JetBrains.Annotations;
-using Phx.Components.Data.PatternData.Layout;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.UI.BasicControls.Validation;
 using Phx.Components.ViewModelFactory.Base;
@@ -19,7 +18,7 @@ public interface ITableItemYpiViewModel
 	/// Raised with the set of changed entry properties, so listeners can react only to the
 	/// properties they care about.
 	/// </summary>
-	event EventHandler<System.EventArgs<TableItemRefYpiProperties>> ItemChanged;
+	event EventHandler<EventArgs<TableItemRefYpiProperties>> ItemChanged;
 
 	/// <summary>
 	/// Returns the view model for this entry's value within the given single pattern.

@@ -1,6 +1,5 @@
 using System;
 using JetBrains.Annotations;
-using Phx.Components.Data.PatternData.Layout;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;

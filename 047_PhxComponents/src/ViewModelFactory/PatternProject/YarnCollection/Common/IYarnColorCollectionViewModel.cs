@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using Phx.Components.Data.PatternData.Yarn.Common;
 using Phx.Components.Data.PatternData.Yarn.Elements;
-using Phx.Components.Data.PatternData.Yarn.HardwareReferences.Tension;
 using Phx.Components.ViewModelFactory.Base;
 using System;
 using System.Windows.Media.Imaging;

@@ -1,5 +1,4 @@
 using Phx.Components.Data.PatternData.Yarn.Elements.PlieModels;
-using Phx.Components.Data.PatternData.Yarn.Elements.PlieModels.Rope;
 using Phx.Components.ViewModelFactory.Base;
 using System;
 using System.ComponentModel;

@@ -1,17 +1,8 @@
 using System.Windows;
-using Lanvemex.Cps.Mediator.Messages;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.ViewModelFactory.Base;
-using Phx.Components.ViewModelFactory.data;
-using Phx.Components.ViewModelFactory.InteractionMessages;
-using Phx.Components.ViewModelFactory.Managers;
-using Lanvemex.Cps.UserRightsManager;
-using Lanvemex.Cps.UserRightsManager.ValueObjects;
-using Lanvemex.Cps.UserRightsManager.ViewControlConcepts;
-using Lanvemex.Cps.UserRightsManager.ViewControlConcepts.Base;
-using Phx.Components.UI.Mediator.Messages;
 
 namespace Phx.Components.ViewModelFactory.StaticRepositories.NeedleAction
 {

@@ -6,8 +6,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using Phx.Components.Data;
-using Phx.Components.Data.DataBasics;
-using Phx.Components.Data.Internal.DataBasics;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
@@ -22,8 +20,7 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.S
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeCurveType;
-using Phx.Components.ViewModelFactory.Structural;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Translation;
 using PhxDataItems;
 

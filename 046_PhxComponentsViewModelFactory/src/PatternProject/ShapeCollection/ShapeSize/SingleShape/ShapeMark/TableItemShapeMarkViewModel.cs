@@ -15,7 +15,7 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.S
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeMarkAlignment;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeMarkLinePos;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeSide;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -375,11 +375,11 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             }
         }
 
-        public IShapeMarkLinePosViewModel ShapeMarkLinePosViewModel => Factory.GetShapeMarkLinePosViewModel();
+        public IShapeMarkLinePosViewModel ShapeMarkLinePosViewModel => ViewModel.Factory.GetShapeMarkLinePosViewModel();
 
-        public IShapeMarkAlignmentViewModel ShapeMarkAlignmentViewModel => Factory.GetShapeMarkAlignmentViewModel();
+        public IShapeMarkAlignmentViewModel ShapeMarkAlignmentViewModel => ViewModel.Factory.GetShapeMarkAlignmentViewModel();
 
-        public IShapeSideViewModel ShapeSideViewModel => Factory.GetShapeSideViewModel();
+        public IShapeSideViewModel ShapeSideViewModel => ViewModel.Factory.GetShapeSideViewModel();
 
         /// <inheritdoc />
         public override ISingleShapeDataViewModel SingleShapeDataViewModel => ParentViewModel.ParentViewModel;

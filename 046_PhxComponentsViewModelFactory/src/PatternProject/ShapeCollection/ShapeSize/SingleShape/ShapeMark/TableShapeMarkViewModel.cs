@@ -1,6 +1,5 @@
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory.Base.Table;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeLines.ShapeMark;
 using System.Linq;
 using static Phx.Components.ViewModelFactory.Factory;
 

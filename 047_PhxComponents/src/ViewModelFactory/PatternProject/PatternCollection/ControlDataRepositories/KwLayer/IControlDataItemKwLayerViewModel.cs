@@ -6,7 +6,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
     /// <summary>
     /// Repository item interface to be used for <see cref="IControlDataItemKwLayerViewModel"/>.
     /// </summary>
-    public interface IControlDataItemKwLayerViewModel : IControlDataRepositoryItem<IControlDataKwLayerRw>
+    public partial interface IControlDataItemKwLayerViewModel : IControlDataRepositoryItem<IControlDataKwLayerRw>
     {
         /// <summary>
         /// Gets or sets the knitting layer.

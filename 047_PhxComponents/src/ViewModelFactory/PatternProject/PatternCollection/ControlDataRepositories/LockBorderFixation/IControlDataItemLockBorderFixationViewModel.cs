@@ -7,7 +7,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
     /// <summary>
     /// Repository item interface to be used for <see cref="IControlDataItemLockBorderFixationViewModel"/>.
     /// </summary>
-    public interface IControlDataItemLockBorderFixationViewModel : IControlDataRepositoryItem<IControlDataLockBorderFixationRw>
+    public partial interface IControlDataItemLockBorderFixationViewModel : IControlDataRepositoryItem<IControlDataLockBorderFixationRw>
     {
         /// <summary>
         /// Gets or sets the lock.

@@ -7,7 +7,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
     /// <summary>
     /// Repository item interface to be used for <see cref="IControlDataItemLockRearrangeRowViewModel"/>.
     /// </summary>
-    public interface IControlDataItemLockRearrangeRowViewModel : IControlDataRepositoryItem<IControlDataLockRearrangeRowRw>
+    public partial interface IControlDataItemLockRearrangeRowViewModel : IControlDataRepositoryItem<IControlDataLockRearrangeRowRw>
     {
         /// <summary>
         /// Gets or sets the lock instruction of this row. The value is nullable, so null stands for

@@ -6,7 +6,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
     /// <summary>
     /// Repository item interface to be used for <see cref="IControlDataItemMachineSlowViewModel"/>.
     /// </summary>
-    public interface IControlDataItemMachineSlowViewModel : IControlDataRepositoryItem<IControlDataMachineSlowRw>
+    public partial interface IControlDataItemMachineSlowViewModel : IControlDataRepositoryItem<IControlDataMachineSlowRw>
     {
         /// <summary>
         /// Gets or sets whether the machine runs slow for this row. Null means no slow setting is

@@ -8,7 +8,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
     /// <summary>
     /// Repository item interface to be used for <see cref="IControlDataItemMachineStopViewModel"/>.
     /// </summary>
-    public interface IControlDataItemMachineStopViewModel : IControlDataRepositoryItem<IControlDataMachineStopRw>
+    public partial interface IControlDataItemMachineStopViewModel : IControlDataRepositoryItem<IControlDataMachineStopRw>
     {
         /// <summary>
         /// Gets or sets the machine stop value in deci seconds.

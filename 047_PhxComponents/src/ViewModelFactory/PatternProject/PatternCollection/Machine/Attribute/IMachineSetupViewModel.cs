@@ -17,5 +17,5 @@ public interface IMachineSetupViewModel : IRepositoryBindingBase, INotifyPropert
     /// <summary>
     /// Raised with the setup property that changed, so listeners can react to one field.
     /// </summary>
-    event EventHandler<System.EventArgs<SetupProperties>>? AttributeChanged;
+    event EventHandler<EventArgs<SetupProperties>>? AttributeChanged;
 }

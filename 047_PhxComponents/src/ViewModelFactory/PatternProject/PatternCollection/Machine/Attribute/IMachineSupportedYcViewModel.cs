@@ -29,5 +29,5 @@ public interface IMachineSupportedYcViewModel : IRepositoryBindingBase, INotifyP
     /// <summary>
     /// Carries the supported-yc property that changed.
     /// </summary>
-    event EventHandler<System.EventArgs<SupportedYcProperties>>? AttributeChanged;
+    event EventHandler<EventArgs<SupportedYcProperties>>? AttributeChanged;
 }

@@ -25,5 +25,5 @@ public interface IMachineTandemViewModel : IRepositoryBindingBase, INotifyProper
     IEnumerable<int> PossibleCouplingWidthList { get; }
     double SysDistance { get; }
 
-    event EventHandler<System.EventArgs<TandemProperties>>? AttributeChanged;
+    event EventHandler<EventArgs<TandemProperties>>? AttributeChanged;
 }

@@ -9,7 +9,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Machi
 /// </summary>
 public interface IMachineTrackYcConfigViewModel : IRepositoryBindingBase, INotifyPropertyChanged
 {
-    event EventHandler<System.EventArgs<TrackYcConfigProperties>>? AttributeChanged;
+    event EventHandler<EventArgs<TrackYcConfigProperties>>? AttributeChanged;
     int TrackCount { get; }
     int YcCountPerTrack { get; }
     int YcCountPerTrackKaW { get; }

@@ -9,7 +9,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Machi
 /// </summary>
 public interface IMachineYarnMeasuringViewModel : IRepositoryBindingBase, INotifyPropertyChanged
 {
-    event EventHandler<System.EventArgs<YarnMeasuringProperties>>? AttributeChanged;
+    event EventHandler<EventArgs<YarnMeasuringProperties>>? AttributeChanged;
     bool StixxOption { get; set; }
     StixxExtensionType StixxTypeId { get; set; }
     FournisseurType FournisseurTypeId { get; set; }

@@ -22,5 +22,5 @@ public interface IMachineYcStaggerViewModel : IRepositoryBindingBase, INotifyPro
 
     void GetStaggerKaw(int track, out int left, out int right);
 
-    event EventHandler<System.EventArgs<YcStaggerProperties>>? AttributeChanged;
+    event EventHandler<EventArgs<YcStaggerProperties>>? AttributeChanged;
 }

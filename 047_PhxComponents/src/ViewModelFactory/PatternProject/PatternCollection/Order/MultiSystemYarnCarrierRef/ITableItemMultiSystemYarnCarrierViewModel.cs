@@ -67,6 +67,6 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
         /// <summary>
         /// Raised with the changed item property for this row only.
         /// </summary>
-        event EventHandler<System.EventArgs<TableItemRefMultiSystemYarnCarrierProperties>>? ItemChanged;
+        event EventHandler<EventArgs<TableItemRefMultiSystemYarnCarrierProperties>>? ItemChanged;
     }
 }

@@ -14,7 +14,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
         /// Passes both the row and the changed property, so table listeners need not subscribe to
         /// every row.
         /// </summary>
-        event EventHandler<System.EventArgs<ITableItemMultiSystemYarnCarrierViewModel,
+        event EventHandler<EventArgs<ITableItemMultiSystemYarnCarrierViewModel,
             TableItemRefMultiSystemYarnCarrierProperties>>? ItemChanged;
 
         IOrderDataViewModel OrderDataViewModel { get; }

@@ -78,6 +78,6 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
         /// <summary>
         /// Raised with the changed item property for this row only.
         /// </summary>
-        event EventHandler<System.EventArgs<TableItemRefPlatingYarnCarrierProperties>>? ItemChanged;
+        event EventHandler<EventArgs<TableItemRefPlatingYarnCarrierProperties>>? ItemChanged;
     }
 }

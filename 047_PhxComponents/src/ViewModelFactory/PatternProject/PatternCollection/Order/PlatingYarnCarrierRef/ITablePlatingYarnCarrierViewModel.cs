@@ -13,7 +13,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
         /// Passes both the row and the changed property, so table listeners need not subscribe to
         /// every row.
         /// </summary>
-        event EventHandler<System.EventArgs<ITableItemPlatingYarnCarrierViewModel,
+        event EventHandler<EventArgs<ITableItemPlatingYarnCarrierViewModel,
             TableItemRefPlatingYarnCarrierProperties>>? ItemChanged;
 
         IOrderDataViewModel OrderDataViewModel { get; }

@@ -8,7 +8,7 @@ using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
-using Phx.Components.ViewModelFactory.Base.ValidationHelper;
+using static Phx.Components.ViewModelFactory.Base.ValidationHelper;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YcliRef;
 

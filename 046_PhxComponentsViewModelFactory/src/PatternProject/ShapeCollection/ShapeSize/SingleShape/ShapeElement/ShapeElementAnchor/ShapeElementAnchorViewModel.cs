@@ -5,15 +5,8 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Infrastructure;
-using Phx.Components.ResourceHelper;
-using Phx.Components.ResourceHelper.Helper;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.BasicControls.Commands;
 using Phx.Components.ViewModelFactory.Base;
-using Phx.Components.ViewModelFactory.Base.Data;
-using Phx.Components.ViewModelFactory.Base.FunctionModule;
-using Phx.Components.ViewModelFactory.Base.Menu;
-using Phx.Components.ViewModelFactory.Base.Supplier;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement.ShapeElementAnchor

@@ -4,10 +4,8 @@ using Phx.Components.UI.BasicControls.BaseClasses;
 using System;
 using System.Linq.Expressions;
 using JetBrains.Annotations;
-using Phx.Common.Log;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeCurve.Node;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine.Node
 {

@@ -1,4 +1,3 @@
-using Phx.Common.Log;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Tables;
@@ -15,7 +14,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
     /// Bind-off node of a shape line. Its filling action and pattern element are either set on the
     /// line or inherited.
     /// </summary>
-    public interface IBindOffRefViewModel: IFillingKnittingElement
+    public partial interface IBindOffRefViewModel: IFillingKnittingElement
     {
         UnionKeyOrId DefaultPatternElementKeyOrId { get; }
         UnionKeyOrId? FillingPatternElementKeyOrId { get; set; }

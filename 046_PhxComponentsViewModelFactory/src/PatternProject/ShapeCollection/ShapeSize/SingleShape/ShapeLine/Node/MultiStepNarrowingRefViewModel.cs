@@ -1,6 +1,5 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.PatternElement;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Start;
 using Phx.Components.Data.PatternData.Tables;

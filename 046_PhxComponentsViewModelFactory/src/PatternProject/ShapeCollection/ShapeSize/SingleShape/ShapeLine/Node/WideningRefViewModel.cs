@@ -8,9 +8,7 @@ using Data.PatternData.Shape;
 using Data.PatternData.Tables;
 using Infrastructure;
 using PatternProject.RepositoryCollection;
-using Phx.Components.Data.PatternData.PatternElement;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
-using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.PatternElements;
 
 /// <summary>
 /// ViewModel for WideningRef

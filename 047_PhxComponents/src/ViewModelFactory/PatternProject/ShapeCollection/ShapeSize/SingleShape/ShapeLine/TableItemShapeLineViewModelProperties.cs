@@ -2,24 +2,12 @@ using System.Windows.Input;
 using JetBrains.Annotations;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.GradingPointRef;
-using Phx.Components.Data.PatternData.Tables.GradingPointRef.VariablePoint;
 using Phx.Components.ViewModelFactory.Base;
-using Phx.Components.ViewModelFactory.PatternProject.ControlElements;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine.Node;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.GradingPointRef.VariablePoint;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchMoveRef.Node;
 using Phx.Components.ViewModelFactory.StaticRepositories;
-using Phx.Components.ViewModelFactory.StaticRepositories.CaAll;
-using Phx.Components.ViewModelFactory.StaticRepositories.ColorRepository;
-using Phx.Components.ViewModelFactory.StaticRepositories.ColorRepository.PhxDesign.ArgDesign;
-using Phx.Components.ViewModelFactory.StaticRepositories.ColorRepository.PhxDesign.ArgDesign.ForLine;
-using Phx.Components.ViewModelFactory.StaticRepositories.ColorRepository.PhxDesign.ArgDesign.ForLine.BasicColors;
-using Phx.Components.ViewModelFactory.StaticRepositories.Direction;
-using Phx.Components.ViewModelFactory.StaticRepositories.DisplayCurveLineWithArrows;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine
 {

@@ -10,7 +10,6 @@ using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
-using Phx.Components.ViewModelFactory.PatternProject.StatisticPage;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeMarkAlignment;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeMarkLinePos;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories;

@@ -1,7 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Infrastructure.ApplicationSettings;
-using Phx.Components.Infrastructure.TranslationServer;
+using static Phx.Components.Infrastructure.ApplicationSettings;
 using Phx.Components.ViewModelFactory.Base;
 
 

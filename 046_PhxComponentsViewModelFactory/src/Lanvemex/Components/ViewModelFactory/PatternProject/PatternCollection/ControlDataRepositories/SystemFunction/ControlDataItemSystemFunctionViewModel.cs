@@ -1,6 +1,5 @@
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Infrastructure.ApplicationSettings;
-using Phx.Components.Infrastructure.TranslationServer;
+using static Phx.Components.Infrastructure.ApplicationSettings;
 using Phx.Components.ViewModelFactory.Base;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Media;

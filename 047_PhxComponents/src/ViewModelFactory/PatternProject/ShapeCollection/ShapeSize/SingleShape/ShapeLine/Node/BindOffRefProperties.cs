@@ -2,10 +2,6 @@ using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
-using Phx.Components.ViewModelFactory.PatternProject.StatisticPage;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FadeOutRef;
-using Phx.Components.ViewModelFactory.StaticRepositories.CaAll;
-using Phx.Components.ViewModelFactory.StaticRepositories.Direction;
 using System;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine.Node
@@ -24,11 +20,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
     /// <summary>
     /// View model of the <see cref="IBindOffRef"/>
     /// </summary>
-    public interface IBindOffRefViewModel : IFillingKnittingElement, IRepositoryBindingBase
+    public partial interface IBindOffRefViewModel : IFillingKnittingElement, IRepositoryBindingBase
     {
-        /// <summary>
-        /// Will be raised if something inside of the <see cref="IBindOffRef"/> changed.
-        /// </summary>
-        event EventHandler<EventArgs<BindOffRefProperties>> ItemChanged;
+        // ItemChanged stands in the piece beside the class (046 BindOffRefViewModel.cs).
     }
 }

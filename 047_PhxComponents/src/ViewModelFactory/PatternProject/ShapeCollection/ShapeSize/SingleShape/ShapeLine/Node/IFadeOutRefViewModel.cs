@@ -3,14 +3,9 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory.Base;
-using Phx.Components.ViewModelFactory.PatternProject.ControlElements;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine.Node.TableRepositories.FadeOutRef;
-using Phx.Components.ViewModelFactory.PatternProject.StatisticPage;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FadeOutRef;
-using Phx.Components.ViewModelFactory.StaticRepositories.InjectionInterface;
 using System;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine.Node

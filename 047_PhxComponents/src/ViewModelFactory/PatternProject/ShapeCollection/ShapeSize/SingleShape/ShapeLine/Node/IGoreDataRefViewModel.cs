@@ -2,7 +2,6 @@ using System;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Base;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine.Node.TableRepositories.GoreDataRef;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine.Node
 {

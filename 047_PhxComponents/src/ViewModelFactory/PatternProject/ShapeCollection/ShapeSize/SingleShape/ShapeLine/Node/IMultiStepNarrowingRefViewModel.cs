@@ -5,11 +5,7 @@ using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
-using Phx.Components.ViewModelFactory.PatternProject.ControlElements;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine.Node.TableRepositories.MultiStepNarrowingItemRef;
-using Phx.Components.ViewModelFactory.PatternProject.StatisticPage;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.MultiStepNarrowingRef;
 using System;
 using System.Collections.ObjectModel;
 

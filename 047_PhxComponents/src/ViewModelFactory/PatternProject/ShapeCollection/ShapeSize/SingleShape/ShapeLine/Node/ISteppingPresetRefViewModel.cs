@@ -1,6 +1,5 @@
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory.Base;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine.Node.TableRepositories.SteppingPresetRef;
 using System;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine.Node

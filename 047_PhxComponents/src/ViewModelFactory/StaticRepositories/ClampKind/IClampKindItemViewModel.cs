@@ -1,0 +1,12 @@
+using Phx.Components.Data.PatternData.Tables;
+using Phx.Components.ViewModelFactory.Base;
+using System;
+
+namespace Phx.Components.ViewModelFactory.StaticRepositories.ClampKind;
+
+/// <summary>
+/// One entry of the fixed list that ClampKindViewModel holds.
+/// </summary>
+public interface IClampKindItemViewModel : IStaticRepositoryItem<Clamp>
+{
+}
