@@ -1,0 +1,14 @@
+using Phx.Components.Data.PatternData.KnittingElements.PredefinedDistortion;
+
+namespace Phx.Components.ViewModelFactory.Option.OpenViewParameter;
+
+/// <summary>
+/// Opens the fabric view to edit a predefined distortion.
+/// </summary>
+public class OpenFabricViewPredefinedDistortionModeParameter : OpenFabricViewParameterBase
+{
+    /// <summary>
+    /// The predefined distortion the view edits.
+    /// </summary>
+    public IPredefinedDistortionData PredefinedDistortionData { get; set; }
+}

@@ -1,0 +1,24 @@
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.ViewModelFactory.PatternProject.PatternElementCollection;
+
+namespace Phx.Components.ViewModelFactory.Option.OpenViewParameter;
+
+/// <summary>
+/// Opens the raster view of a pattern element made from a rasterform.
+/// </summary>
+public class OpenRasterViewPatternElementRasterformParameter : OpenStateDataViewParameterBase
+{
+    /// <summary>
+    /// The state the view shows.
+    /// </summary>
+    public new IPatternElementStateData StateData
+    {
+        get => (IPatternElementStateData)base.StateData;
+        set => base.StateData = value;
+    }
+
+    /// <summary>
+    /// The pattern element whose state the view shows.
+    /// </summary>
+    public IPatternElementLocalViewModel PatternElementLocalViewModel { get; set; }
+}
