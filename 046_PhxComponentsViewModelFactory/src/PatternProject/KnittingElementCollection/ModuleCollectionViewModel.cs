@@ -1,3 +1,4 @@
+using JetBrains.Annotations;
 using PhoenixObjectPorts;
 using PhoenixObjectPorts.Business;
 using Phx.Components.Business;

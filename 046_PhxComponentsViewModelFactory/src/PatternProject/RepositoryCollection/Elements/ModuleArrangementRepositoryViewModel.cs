@@ -6,7 +6,6 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
     using System.ComponentModel;
     using System.Windows.Threading;
     using Base;
-    using Base.Bases;
     using Data;
     using Data.PatternData;
     using Data.PatternData.KnittingElements;
@@ -15,7 +14,6 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
     using PatternCollection.Order.SinglePattern.Thumbnail;
     using PatternProject;
     using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Folder;
-    using StaticRepositories.RepositoryFolders;
     using Translation;
     using ViewModel;
 

@@ -10,7 +10,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
     using System.Windows.Input;
     using System.Xml.Linq;
     using System.Xml.Serialization;
-    using Annotations;
+    using JetBrains.Annotations;
     using Business;
     using Business.Importers;
     using Data;
@@ -21,8 +21,6 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
     using Data.PatternData.Start;
     using Data.PatternData.State;
     using Data.PatternData.Tables;
-    using Data.PatternData.Tables.StitchDensity;
-    using DependencyInjection;
     using Extensions;
     using Framework;
     using global::Microsoft.WindowsAPICodePack.Dialogs;
@@ -57,7 +55,6 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
     using UI.ApplicationService.Services;
     using UI.Dialogs.Pattern.TechnicProcess;
     using UI.Dialogs.Pattern.SinglePatternProperties;
-    using UI.BasicExtensions;
     using ViewModelFactory;
     using Base.State;
     using Base.Thumbnail;

@@ -3,7 +3,6 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
     using System.Collections.Generic;
 
     using Data.PatternData.State;
-    using Data.PatternData.State.ControlDataArgs;
 
     using Phx.Components.ViewModelFactory.Base;
 

@@ -1,7 +1,6 @@
 namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.YcPreset
 {
     using Data.PatternData.State;
-    using Data.PatternData.State.ControlDataArgs;
 
     using Base;
 

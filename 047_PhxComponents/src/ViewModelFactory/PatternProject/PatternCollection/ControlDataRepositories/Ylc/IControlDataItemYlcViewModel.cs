@@ -1,7 +1,6 @@
 namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.Ylc
 {
     using Data.PatternData.State;
-    using Data.PatternData.State.ControlDataArgs;
 
     using Base;
 
