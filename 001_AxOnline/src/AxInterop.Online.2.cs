@@ -4,7 +4,6 @@ using System.ComponentModel.Design;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using AxHost = System.Windows.Forms.AxHost;
-using Online=Online;
 
 namespace AxOnline
 {

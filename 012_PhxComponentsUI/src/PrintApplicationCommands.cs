@@ -3,7 +3,7 @@ using System.Windows.Input;
 using ActiproSoftware.Windows.Controls.Ribbon;
 using ActiproSoftware.Windows.Controls.Ribbon.Input;
 using Phx.Translation;
-using ImageLibrary = Dalranix.Cps.ImageLibrary.ImageLibrary;
+using ImageLibrary = Phx.ImageLibrary;
 
 namespace Phx.Components.UI
 {

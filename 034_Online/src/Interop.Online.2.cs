@@ -3314,7 +3314,7 @@ namespace Online {
         /// collection.
         /// </summary>
         public void Dispose() {
-            this.Finalize();
+            this.ReleaseConnections();
             // This stops the runtime from running the finalizer again later, after Dispose has
             // already run it.
             global::System.GC.SuppressFinalize(this);

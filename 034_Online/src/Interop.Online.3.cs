@@ -17,7 +17,7 @@ namespace Online
     [Guid("D02E5B89-0BCF-472E-9CE4-E41EB808F3A3")]
     [TypeLibType(TypeLibTypeFlags.FDispatchable)]
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
-    public interface _DOnlineCtrl
+    public partial interface _DOnlineCtrl
     {
         
         /// <summary>

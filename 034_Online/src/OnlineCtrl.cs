@@ -169,7 +169,7 @@ namespace Online
 	[ClassInterface(ClassInterfaceType.None)]
 	[ComSourceInterfaces("Online._DOnlineEvents\0\0")]
 	[TypeLibType(TypeLibTypeFlags.FCanCreate | TypeLibTypeFlags.FControl)]
-	public class OnlineCtrlClass : _DOnlineCtrl, OnlineCtrl, _DOnlineEvents_Event
+	public partial class OnlineCtrlClass : _DOnlineCtrl, OnlineCtrl, _DOnlineEvents_Event
 	{
 		/// <summary>
 		/// -552 is the standard COM dispatch id reserved for a control's About box. The id must

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
 using Phx.Translation;
-using Win32Helper;
+using Phx.Components.Infrastructure.Win32Helper;
 
 namespace Phx.Components.Infrastructure;
 

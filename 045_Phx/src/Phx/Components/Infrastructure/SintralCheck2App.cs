@@ -14,8 +14,8 @@ namespace Phx.Components.Infrastructure;
 
 public sealed class SintralCheck2App : SintralCheckAppBase
 {
-    public override event EventHandler<System.EventArgs<SintralCheckPosition, string>> PositionNavigationOrError;
-    public override event EventHandler<System.EventArgs<SintralCheckInfo>> Info;
+    public override event EventHandler<EventArgs<SintralCheckPosition, string>> PositionNavigationOrError;
+    public override event EventHandler<EventArgs<SintralCheckInfo>> Info;
 
     private Process win32Process;
 
@@ -126,7 +126,7 @@ public sealed class SintralCheck2App : SintralCheckAppBase
                             {
                                 IsStarted = true,
                             };
-                            Info?.Invoke(this, new System.EventArgs<SintralCheckInfo>(infoIsStarted));
+                            Info?.Invoke(this, new EventArgs<SintralCheckInfo>(infoIsStarted));
                             break;
                         case PipeCommunicationCommand.CloseApplication:
                             result.ResultCode2 = result.ResultCode2 != default(SintralCheck2ResultCode) ? SintralCheck2ResultCode.Success : result.ResultCode2;
@@ -137,7 +137,7 @@ public sealed class SintralCheck2App : SintralCheckAppBase
                                 SintralLineNumber = commObject.LineNumber,
                                 IsError = false,
                             };
-                            PositionNavigationOrError?.Invoke(this, new System.EventArgs<SintralCheckPosition, string>(positionSintralLine, string.Empty));
+                            PositionNavigationOrError?.Invoke(this, new EventArgs<SintralCheckPosition, string>(positionSintralLine, string.Empty));
                             break;
 
                         case PipeCommunicationCommand.SelectJacquardLine:
@@ -146,7 +146,7 @@ public sealed class SintralCheck2App : SintralCheckAppBase
                                 JacquardLineNumber = commObject.LineNumber,
                                 IsError = false,
                             };
-                            PositionNavigationOrError?.Invoke(this, new System.EventArgs<SintralCheckPosition, string>(positionJacquardLine, string.Empty));
+                            PositionNavigationOrError?.Invoke(this, new EventArgs<SintralCheckPosition, string>(positionJacquardLine, string.Empty));
                             break;
                         case PipeCommunicationCommand.ErrorInSintralLine:
                             SintralCheckPosition positionError = new()
@@ -154,7 +154,7 @@ public sealed class SintralCheck2App : SintralCheckAppBase
                                 SintralLineNumber = commObject.LineNumber,
                                 IsError = true,
                             };
-                            PositionNavigationOrError?.Invoke(this, new System.EventArgs<SintralCheckPosition, string>(positionError, commObject.SiErrorMessage));
+                            PositionNavigationOrError?.Invoke(this, new EventArgs<SintralCheckPosition, string>(positionError, commObject.SiErrorMessage));
                             result.ResultCode2 = SintralCheck2ResultCode.Success; // actually with errors but finished
                             break;
                         case PipeCommunicationCommand.ErrorInJacquardLine:
@@ -163,7 +163,7 @@ public sealed class SintralCheck2App : SintralCheckAppBase
                                 JacquardLineNumber = commObject.LineNumber,
                                 IsError = true,
                             };
-                            PositionNavigationOrError?.Invoke(this, new System.EventArgs<SintralCheckPosition, string>(positionErrorJacquard, commObject.SiErrorMessage));
+                            PositionNavigationOrError?.Invoke(this, new EventArgs<SintralCheckPosition, string>(positionErrorJacquard, commObject.SiErrorMessage));
                             result.ResultCode2 = SintralCheck2ResultCode.Success; // actually with errors but finished
                             break;
 
@@ -172,7 +172,7 @@ public sealed class SintralCheck2App : SintralCheckAppBase
                             {
                                 KnittingTimeInSeconds = commObject.KnittingTimeSeconds,
                             };
-                            Info?.Invoke(this, new System.EventArgs<SintralCheckInfo>(infoKnittingTime));
+                            Info?.Invoke(this, new EventArgs<SintralCheckInfo>(infoKnittingTime));
                             break;
 
                         case PipeCommunicationCommand.EndTP:

@@ -38,12 +38,12 @@ public sealed class SintralCheckApp : SintralCheckAppBase
     /// <summary>
     /// Occurs when requested to set a position.
     /// </summary>
-    public override event EventHandler<System.EventArgs<SintralCheckPosition, string>>? PositionNavigationOrError;
+    public override event EventHandler<EventArgs<SintralCheckPosition, string>>? PositionNavigationOrError;
 
     /// <summary>
     /// Occurs when information is received from the sintral check.
     /// </summary>
-    public override event EventHandler<System.EventArgs<SintralCheckInfo>>? Info;
+    public override event EventHandler<EventArgs<SintralCheckInfo>>? Info;
 
     /// <summary>
     /// Shows the window.
@@ -164,7 +164,7 @@ public sealed class SintralCheckApp : SintralCheckAppBase
                         IsStarted = true,
                     };
 
-                    this.Info?.Invoke(this, new System.EventArgs<SintralCheckInfo>(info));
+                    this.Info?.Invoke(this, new EventArgs<SintralCheckInfo>(info));
                     continue;
                 }
 
@@ -191,7 +191,7 @@ public sealed class SintralCheckApp : SintralCheckAppBase
                     else
                     {
                         leadingEvent.SintralLineNumber = int.Parse(message.Substring(message.IndexOf('=') + 1));
-                        this.PositionNavigationOrError?.Invoke(this, new System.EventArgs<SintralCheckPosition, string>(leadingEvent, string.Empty));
+                        this.PositionNavigationOrError?.Invoke(this, new EventArgs<SintralCheckPosition, string>(leadingEvent, string.Empty));
                         leadingEvent = null;
                     }
                 }
@@ -209,7 +209,7 @@ public sealed class SintralCheckApp : SintralCheckAppBase
                     else
                     {
                         leadingEvent.JacquardLineNumber = int.Parse(message.Substring(message.IndexOf('=') + 1));
-                        this.PositionNavigationOrError?.Invoke(this, new System.EventArgs<SintralCheckPosition, string>(leadingEvent, string.Empty));
+                        this.PositionNavigationOrError?.Invoke(this, new EventArgs<SintralCheckPosition, string>(leadingEvent, string.Empty));
                         leadingEvent = null;
                     }
                 }
@@ -229,7 +229,7 @@ public sealed class SintralCheckApp : SintralCheckAppBase
                     else
                     {
                         leadingEvent.SintralLineNumber = int.Parse(message.Substring(message.IndexOf('=') + 1));
-                        this.PositionNavigationOrError?.Invoke(this, new System.EventArgs<SintralCheckPosition, string>(leadingEvent, string.Empty));
+                        this.PositionNavigationOrError?.Invoke(this, new EventArgs<SintralCheckPosition, string>(leadingEvent, string.Empty));
                         leadingEvent = null;
                     }
                 }
@@ -247,7 +247,7 @@ public sealed class SintralCheckApp : SintralCheckAppBase
                     else
                     {
                         leadingEvent.JacquardLineNumber = int.Parse(message.Substring(message.IndexOf('=') + 1));
-                        this.PositionNavigationOrError?.Invoke(this, new System.EventArgs<SintralCheckPosition, string>(leadingEvent, string.Empty));
+                        this.PositionNavigationOrError?.Invoke(this, new EventArgs<SintralCheckPosition, string>(leadingEvent, string.Empty));
                         leadingEvent = null;
                     }
                 }
@@ -259,7 +259,7 @@ public sealed class SintralCheckApp : SintralCheckAppBase
                         KnittingTimeInSeconds = int.Parse(message.Substring(message.IndexOf('=') + 1)),
                     };
 
-                    this.Info?.Invoke(this, new System.EventArgs<SintralCheckInfo>(info));
+                    this.Info?.Invoke(this, new EventArgs<SintralCheckInfo>(info));
                 }
 
                 if (message.IndexOf("YARNCONSUMTION", StringComparison.OrdinalIgnoreCase) >= 0)
@@ -269,7 +269,7 @@ public sealed class SintralCheckApp : SintralCheckAppBase
                         YarnConsumption = message.Substring(message.IndexOf('=') + 1),
                     };
 
-                    this.Info?.Invoke(this, new System.EventArgs<SintralCheckInfo>(info));
+                    this.Info?.Invoke(this, new EventArgs<SintralCheckInfo>(info));
                 }
             }
         }

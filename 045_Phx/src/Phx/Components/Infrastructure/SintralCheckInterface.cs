@@ -101,12 +101,12 @@ public abstract class SintralCheckAppBase
     /// <summary>
     /// Occurs when requested to set a position.
     /// </summary>
-    public abstract event EventHandler<System.EventArgs<SintralCheckPosition, string>> PositionNavigationOrError;
+    public abstract event EventHandler<EventArgs<SintralCheckPosition, string>> PositionNavigationOrError;
 
     /// <summary>
     /// Occurs when information is received from the sintral check.
     /// </summary>
-    public abstract event EventHandler<System.EventArgs<SintralCheckInfo>> Info;
+    public abstract event EventHandler<EventArgs<SintralCheckInfo>> Info;
 
     /// <summary>
     /// Shows the window.

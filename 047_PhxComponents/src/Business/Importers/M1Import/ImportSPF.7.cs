@@ -17,8 +17,6 @@ using Newtonsoft.Json;
 using Dalranix.Cps.DataBasics;
 using Dalranix.Cps.DataBasics.Action.Basics;
 using Dalranix.Cps.Framework;
-using SystemTools = Dalranix.Cps.System.Tools;
-using SystemLog = Dalranix.Cps.System.Log;
 using Dalranix.Cps.Version;
 
 namespace Phx.Components.Business.Importers.M1Import

@@ -1,6 +1,6 @@
 using System.Windows.Media.Imaging;
 using JetBrains.Annotations;
-using Lanvemex;
+using Phx;
 using Phx.Components.Infrastructure;
 using System.Diagnostics;
 

@@ -5,7 +5,7 @@ using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData;
 using Key16 = Phx.Components.Data.Key16;
-using DataColor = Dalranix.Cps.DataBasics.DataColor;
+using DataColor = Phx.Components.Data.DataColor;
 using System.Runtime.InteropServices;
 
 namespace Phx.Components.Data.Templates

@@ -8,7 +8,7 @@ using System.Runtime.InteropServices;
 
 using Microsoft.WindowsAPICodePack.ShellExtensions;
 
-using Phx.Components.Data.PatternData.FileMetaBlock;
+using static Phx.Components.Data.PatternData.FileMetaBlock;
 
 namespace Phx.Components.Tools.ExplorerExtensions
 {

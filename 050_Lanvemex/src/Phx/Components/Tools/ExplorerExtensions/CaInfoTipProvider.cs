@@ -6,7 +6,7 @@ using Microsoft.Win32;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
-using Phx.Components.Data.PatternData.FileMetaBlock;
+using static Phx.Components.Data.PatternData.FileMetaBlock;
 
 namespace Phx.Components.Tools.ExplorerExtensions
 {

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.IO;
 using System.IO.Compression;
-using Phx.Components.Data.PatternData.FileMetaBlock;
+using static Phx.Components.Data.PatternData.FileMetaBlock;
 
 namespace Phx.Components.Tools.ExplorerExtensions
 {

@@ -6,8 +6,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Runtime.InteropServices;
 using Microsoft.WindowsAPICodePack.ShellExtensions;
-using Phx.Components.Data.PatternData.FileMetaBlock;
-using Phx.Components.PatternExplorerExtensions;
+using static Phx.Components.Data.PatternData.FileMetaBlock;
 
 namespace Phx.Components.Tools.ExplorerExtensions
 {

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using JetBrains.Annotations;
 using Microsoft.WindowsAPICodePack.ShellExtensions;
-using Phx.Components.Data.PatternData.FileMetaBlock;
+using static Phx.Components.Data.PatternData.FileMetaBlock;
 using ThumbnailAdornment=Microsoft.WindowsAPICodePack.ShellExtensions.ThumbnailAdornment;
 
 namespace Phx.Components.Tools.ExplorerExtensions

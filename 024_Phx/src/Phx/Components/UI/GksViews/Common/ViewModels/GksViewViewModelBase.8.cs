@@ -30,7 +30,6 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.S
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement.SewLine;
 using Phx.Components.ViewModelFactory.Shared.Services;
 using Dalranix.Cps.System.Desktop.Infrastructure;
-using Unit = Dalranix.Cps.DataBasics.Units.Unit;
 
 namespace Phx.Components.UI.GksViews.Common.ViewModels;
 
