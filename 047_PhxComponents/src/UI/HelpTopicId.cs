@@ -1622,6 +1622,914 @@ namespace Phx.Components.UI
         /// <summary>
         /// Window_LiteKnittingElementExplorer.
         /// </summary>
-        Window_LiteKnittingElementExplorer = 0x5003
+        Window_LiteKnittingElementExplorer = 0x5003,
+
+        // TOPICS NAMED BY THE DIALOGS AND VIEWS OF OTHER VERSIONS (0x6000 ... 0x7000 - 1); each
+        // gets a topic of its own.
+
+        /// <summary>
+        /// AT_SetupEd_Win_Desc_Table_Pnp_Adjustment.
+        /// </summary>
+        AT_SetupEd_Win_Desc_Table_Pnp_Adjustment = 0x6000,
+
+        /// <summary>
+        /// AT_SetupEd_Win_Desc_Table_Sfoinit.
+        /// </summary>
+        AT_SetupEd_Win_Desc_Table_Sfoinit = 0x6001,
+
+        /// <summary>
+        /// ActivePattern_Measures_Shape.
+        /// </summary>
+        ActivePattern_Measures_Shape = 0x6002,
+
+        /// <summary>
+        /// Advanced_Sintral_Settings.
+        /// </summary>
+        Advanced_Sintral_Settings = 0x6003,
+
+        /// <summary>
+        /// ApplicationCommands_Tables_TableSFOI.
+        /// </summary>
+        ApplicationCommands_Tables_TableSFOI = 0x6004,
+
+        /// <summary>
+        /// ApplicationCommands_Tables_TableSFYGA.
+        /// </summary>
+        ApplicationCommands_Tables_TableSFYGA = 0x6005,
+
+        /// <summary>
+        /// Beh_Setup_Table_Fournisseur_SFO_INIT.
+        /// </summary>
+        Beh_Setup_Table_Fournisseur_SFO_INIT = 0x6006,
+
+        /// <summary>
+        /// CaEditor.
+        /// </summary>
+        CaEditor = 0x6007,
+
+        /// <summary>
+        /// CadKnittingElementSymbol.
+        /// </summary>
+        CadKnittingElementSymbol = 0x6008,
+
+        /// <summary>
+        /// Calculating_ShapeKW__ShapeEditor__ShapeMarkPointProperties.
+        /// </summary>
+        Calculating_ShapeKW__ShapeEditor__ShapeMarkPointProperties = 0x6009,
+
+        /// <summary>
+        /// CircularTableTakeDown.
+        /// </summary>
+        CircularTableTakeDown = 0x600a,
+
+        /// <summary>
+        /// ColorParameterTableWindow.
+        /// </summary>
+        ColorParameterTableWindow = 0x600b,
+
+        /// <summary>
+        /// CombClampPage.
+        /// </summary>
+        CombClampPage = 0x600c,
+
+        /// <summary>
+        /// CommonSyntaxTextEditor.
+        /// </summary>
+        CommonSyntaxTextEditor = 0x600d,
+
+        /// <summary>
+        /// ConfigurationFormPage.
+        /// </summary>
+        ConfigurationFormPage = 0x600e,
+
+        /// <summary>
+        /// ConfigurationKnittingArea.
+        /// </summary>
+        ConfigurationKnittingArea = 0x600f,
+
+        /// <summary>
+        /// ConfigurationSection.
+        /// </summary>
+        ConfigurationSection = 0x6010,
+
+        /// <summary>
+        /// ConfigurationYarnCarrierDia.
+        /// </summary>
+        ConfigurationYarnCarrierDia = 0x6011,
+
+        /// <summary>
+        /// Configuration_Jacquard.
+        /// </summary>
+        Configuration_Jacquard = 0x6012,
+
+        /// <summary>
+        /// CorrectionTableYCLI.
+        /// </summary>
+        CorrectionTableYCLI = 0x6013,
+
+        /// <summary>
+        /// DC_Common_SendToMachine.
+        /// </summary>
+        DC_Common_SendToMachine = 0x6014,
+
+        /// <summary>
+        /// DeleteSelectionLibraryDialog.
+        /// </summary>
+        DeleteSelectionLibraryDialog = 0x6015,
+
+        /// <summary>
+        /// DesignToPatternDialogViewModel.
+        /// </summary>
+        DesignToPatternDialogViewModel = 0x6016,
+
+        /// <summary>
+        /// DesignerFreeformElements.
+        /// </summary>
+        DesignerFreeformElements = 0x6017,
+
+        /// <summary>
+        /// DesignerFreeformElementsHomecollection.
+        /// </summary>
+        DesignerFreeformElementsHomecollection = 0x6018,
+
+        /// <summary>
+        /// Designer_PatternReportPreviewDialog.
+        /// </summary>
+        Designer_PatternReportPreviewDialog = 0x6019,
+
+        /// <summary>
+        /// DiaLgDesConfigMoreCont.
+        /// </summary>
+        DiaLgDesConfigMoreCont = 0x601a,
+
+        /// <summary>
+        /// DialogGridOptionsControl.
+        /// </summary>
+        DialogGridOptionsControl = 0x601b,
+
+        /// <summary>
+        /// DialogPrintDefaultLayout.
+        /// </summary>
+        DialogPrintDefaultLayout = 0x601c,
+
+        /// <summary>
+        /// DialogPrintPreview.
+        /// </summary>
+        DialogPrintPreview = 0x601d,
+
+        /// <summary>
+        /// DialogRegradingOfASize.
+        /// </summary>
+        DialogRegradingOfASize = 0x601e,
+
+        /// <summary>
+        /// DialogResizeShape.
+        /// </summary>
+        DialogResizeShape = 0x601f,
+
+        /// <summary>
+        /// DialogTablesRSCycleSwitch.
+        /// </summary>
+        DialogTablesRSCycleSwitch = 0x6020,
+
+        /// <summary>
+        /// Dialog_Insert_Selection.
+        /// </summary>
+        Dialog_Insert_Selection = 0x6021,
+
+        /// <summary>
+        /// DownloadDesign_ColorCombination.
+        /// </summary>
+        DownloadDesign_ColorCombination = 0x6022,
+
+        /// <summary>
+        /// DuplicateSinglePatternDialogViewModel.
+        /// </summary>
+        DuplicateSinglePatternDialogViewModel = 0x6023,
+
+        /// <summary>
+        /// DxfImportDialog.
+        /// </summary>
+        DxfImportDialog = 0x6024,
+
+        /// <summary>
+        /// DxfImport_Help.
+        /// </summary>
+        DxfImport_Help = 0x6025,
+
+        /// <summary>
+        /// EditingInstructionsInsertion.
+        /// </summary>
+        EditingInstructionsInsertion = 0x6026,
+
+        /// <summary>
+        /// EditingInstructionsPlating.
+        /// </summary>
+        EditingInstructionsPlating = 0x6027,
+
+        /// <summary>
+        /// ErrorMessageTableMultiSystemColor.
+        /// </summary>
+        ErrorMessageTableMultiSystemColor = 0x6028,
+
+        /// <summary>
+        /// FabricView.
+        /// </summary>
+        FabricView = 0x6029,
+
+        /// <summary>
+        /// FlatTableTakeDown.
+        /// </summary>
+        FlatTableTakeDown = 0x602a,
+
+        /// <summary>
+        /// GarmentData_ShapeDialog_PropertiesTab.
+        /// </summary>
+        GarmentData_ShapeDialog_PropertiesTab = 0x602b,
+
+        /// <summary>
+        /// GeschwindigkeitenTabelleHilfethemaF1.
+        /// </summary>
+        GeschwindigkeitenTabelleHilfethemaF1 = 0x602c,
+
+        /// <summary>
+        /// GksKnittingRangeType.
+        /// </summary>
+        GksKnittingRangeType = 0x602d,
+
+        /// <summary>
+        /// GlobalStatusMonitor.
+        /// </summary>
+        GlobalStatusMonitor = 0x602e,
+
+        /// <summary>
+        /// GoToLine.
+        /// </summary>
+        GoToLine = 0x602f,
+
+        /// <summary>
+        /// GradingView.
+        /// </summary>
+        GradingView = 0x6030,
+
+        /// <summary>
+        /// HLP_tables.
+        /// </summary>
+        HLP_tables = 0x6031,
+
+        /// <summary>
+        /// HLP_tables_stitch_density.
+        /// </summary>
+        HLP_tables_stitch_density = 0x6032,
+
+        /// <summary>
+        /// HLP_tables_stitch_density_allinone.
+        /// </summary>
+        HLP_tables_stitch_density_allinone = 0x6033,
+
+        /// <summary>
+        /// HT12288.
+        /// </summary>
+        HT12288 = 0x6034,
+
+        /// <summary>
+        /// HelpFileStartpage.
+        /// </summary>
+        HelpFileStartpage = 0x6035,
+
+        /// <summary>
+        /// HelpKeToolwin.
+        /// </summary>
+        HelpKeToolwin = 0x6036,
+
+        /// <summary>
+        /// HelpStartPage.
+        /// </summary>
+        HelpStartPage = 0x6037,
+
+        /// <summary>
+        /// HowTo_CreateEditCounterAndRSTables.
+        /// </summary>
+        HowTo_CreateEditCounterAndRSTables = 0x6038,
+
+        /// <summary>
+        /// IDH_INFOPOINT_EA_TABLE_EDITOR_RACKING_CORRECTION.
+        /// </summary>
+        IDH_INFOPOINT_EA_TABLE_EDITOR_RACKING_CORRECTION = 0x6039,
+
+        /// <summary>
+        /// ImageCuttingColorAllocation.
+        /// </summary>
+        ImageCuttingColorAllocation = 0x603a,
+
+        /// <summary>
+        /// ImportReport.
+        /// </summary>
+        ImportReport = 0x603b,
+
+        /// <summary>
+        /// Index.
+        /// </summary>
+        Index = 0x603c,
+
+        /// <summary>
+        /// JacquardDialogFromSelection.
+        /// </summary>
+        JacquardDialogFromSelection = 0x603d,
+
+        /// <summary>
+        /// KExDesigner.
+        /// </summary>
+        KExDesigner = 0x603e,
+
+        /// <summary>
+        /// KExLite.
+        /// </summary>
+        KExLite = 0x603f,
+
+        /// <summary>
+        /// KExXf.
+        /// </summary>
+        KExXf = 0x6040,
+
+        /// <summary>
+        /// KaFenster.
+        /// </summary>
+        KaFenster = 0x6041,
+
+        /// <summary>
+        /// KeYarnExplorer.
+        /// </summary>
+        KeYarnExplorer = 0x6042,
+
+        /// <summary>
+        /// KnittingElementExplorer.
+        /// </summary>
+        KnittingElementExplorer = 0x6043,
+
+        /// <summary>
+        /// KnittingElementNeedleAction_BasicSymbols.
+        /// </summary>
+        KnittingElementNeedleAction_BasicSymbols = 0x6044,
+
+        /// <summary>
+        /// KnittingElementsListView.
+        /// </summary>
+        KnittingElementsListView = 0x6045,
+
+        /// <summary>
+        /// KwShapeGradingDefaults.
+        /// </summary>
+        KwShapeGradingDefaults = 0x6046,
+
+        /// <summary>
+        /// KwShapesToKwPattern.
+        /// </summary>
+        KwShapesToKwPattern = 0x6047,
+
+        /// <summary>
+        /// LayoutManagementDialog.
+        /// </summary>
+        LayoutManagementDialog = 0x6048,
+
+        /// <summary>
+        /// LbPresserFootCorrection.
+        /// </summary>
+        LbPresserFootCorrection = 0x6049,
+
+        /// <summary>
+        /// MachineConfiguration.
+        /// </summary>
+        MachineConfiguration = 0x604a,
+
+        /// <summary>
+        /// MachineSettingsDialog.
+        /// </summary>
+        MachineSettingsDialog = 0x604b,
+
+        /// <summary>
+        /// Macro_Functions_Tools_Parameter_Setup_Carriage_Speed.
+        /// </summary>
+        Macro_Functions_Tools_Parameter_Setup_Carriage_Speed = 0x604c,
+
+        /// <summary>
+        /// Main.
+        /// </summary>
+        Main = 0x604d,
+
+        /// <summary>
+        /// MainView_Table_CyclesAndCounters.
+        /// </summary>
+        MainView_Table_CyclesAndCounters = 0x604e,
+
+        /// <summary>
+        /// MainWindow_Knittingelement_Toolwindow.
+        /// </summary>
+        MainWindow_Knittingelement_Toolwindow = 0x604f,
+
+        /// <summary>
+        /// MainWindow_Table_Fournisseur.
+        /// </summary>
+        MainWindow_Table_Fournisseur = 0x6050,
+
+        /// <summary>
+        /// ManageStitchLengths.
+        /// </summary>
+        ManageStitchLengths = 0x6051,
+
+        /// <summary>
+        /// ModelLine__SelectionInformation__ShapeMarkPointProperties.
+        /// </summary>
+        ModelLine__SelectionInformation__ShapeMarkPointProperties = 0x6052,
+
+        /// <summary>
+        /// ModificationHistoryControl.
+        /// </summary>
+        ModificationHistoryControl = 0x6053,
+
+        /// <summary>
+        /// ModuleEdit.
+        /// </summary>
+        ModuleEdit = 0x6054,
+
+        /// <summary>
+        /// Module_TakeDown.
+        /// </summary>
+        Module_TakeDown = 0x6055,
+
+        /// <summary>
+        /// MultiStepNarrowingDistancesDialog.
+        /// </summary>
+        MultiStepNarrowingDistancesDialog = 0x6056,
+
+        /// <summary>
+        /// NewPattern.
+        /// </summary>
+        NewPattern = 0x6057,
+
+        /// <summary>
+        /// NewPatternDialog.
+        /// </summary>
+        NewPatternDialog = 0x6058,
+
+        /// <summary>
+        /// NoTopic.
+        /// </summary>
+        NoTopic = 0x6059,
+
+        /// <summary>
+        /// Order00085Tab02St.
+        /// </summary>
+        Order00085Tab02St = 0x605a,
+
+        /// <summary>
+        /// OutputToolWinDef.
+        /// </summary>
+        OutputToolWinDef = 0x605b,
+
+        /// <summary>
+        /// OverviewTableControls.
+        /// </summary>
+        OverviewTableControls = 0x605c,
+
+        /// <summary>
+        /// PHXCKD_ReplaceStart.
+        /// </summary>
+        PHXCKD_ReplaceStart = 0x605d,
+
+        /// <summary>
+        /// PatStomaExtpatNewSinglepattern.
+        /// </summary>
+        PatStomaExtpatNewSinglepattern = 0x605e,
+
+        /// <summary>
+        /// PatternData_TableJacquardControlViewModel.
+        /// </summary>
+        PatternData_TableJacquardControlViewModel = 0x605f,
+
+        /// <summary>
+        /// PatternManagement.
+        /// </summary>
+        PatternManagement = 0x6060,
+
+        /// <summary>
+        /// PatternRangeTableView.
+        /// </summary>
+        PatternRangeTableView = 0x6061,
+
+        /// <summary>
+        /// Pattern_ColorPaletteProvider.
+        /// </summary>
+        Pattern_ColorPaletteProvider = 0x6062,
+
+        /// <summary>
+        /// Pattern_Control_Message.
+        /// </summary>
+        Pattern_Control_Message = 0x6063,
+
+        /// <summary>
+        /// Pattern_Toolwindow_SinglePatternManagement.
+        /// </summary>
+        Pattern_Toolwindow_SinglePatternManagement = 0x6064,
+
+        /// <summary>
+        /// PluginTables2.
+        /// </summary>
+        PluginTables2 = 0x6065,
+
+        /// <summary>
+        /// PopupWindows_Do_general_settings_for_Yarn.
+        /// </summary>
+        PopupWindows_Do_general_settings_for_Yarn = 0x6066,
+
+        /// <summary>
+        /// PreviewDocumentDialog.
+        /// </summary>
+        PreviewDocumentDialog = 0x6067,
+
+        /// <summary>
+        /// PrintingDialogForCustomerLayout.
+        /// </summary>
+        PrintingDialogForCustomerLayout = 0x6068,
+
+        /// <summary>
+        /// PrintingPatternProperties.
+        /// </summary>
+        PrintingPatternProperties = 0x6069,
+
+        /// <summary>
+        /// PropertiesPattern.
+        /// </summary>
+        PropertiesPattern = 0x606a,
+
+        /// <summary>
+        /// ReportDesignerDialog.
+        /// </summary>
+        ReportDesignerDialog = 0x606b,
+
+        /// <summary>
+        /// RequestFeatureDialog.
+        /// </summary>
+        RequestFeatureDialog = 0x606c,
+
+        /// <summary>
+        /// RequestLicenseDialog.
+        /// </summary>
+        RequestLicenseDialog = 0x606d,
+
+        /// <summary>
+        /// Ribbon_Shape_McJarq_New.
+        /// </summary>
+        Ribbon_Shape_McJarq_New = 0x606e,
+
+        /// <summary>
+        /// ST1_Table_Stitch_Length.
+        /// </summary>
+        ST1_Table_Stitch_Length = 0x606f,
+
+        /// <summary>
+        /// ST1_Table_Stitch_Length_Second.
+        /// </summary>
+        ST1_Table_Stitch_Length_Second = 0x6070,
+
+        /// <summary>
+        /// Scope_Pattern_Shape.
+        /// </summary>
+        Scope_Pattern_Shape = 0x6071,
+
+        /// <summary>
+        /// SearchAndReplaceDialog.
+        /// </summary>
+        SearchAndReplaceDialog = 0x6072,
+
+        /// <summary>
+        /// SearchAndReplaceListControl.
+        /// </summary>
+        SearchAndReplaceListControl = 0x6073,
+
+        /// <summary>
+        /// SetupCycleTable.
+        /// </summary>
+        SetupCycleTable = 0x6074,
+
+        /// <summary>
+        /// SetupOtherTable.
+        /// </summary>
+        SetupOtherTable = 0x6075,
+
+        /// <summary>
+        /// SetupPresserFootCorrectionTable.
+        /// </summary>
+        SetupPresserFootCorrectionTable = 0x6076,
+
+        /// <summary>
+        /// SetupTableYarnMeasureNp.
+        /// </summary>
+        SetupTableYarnMeasureNp = 0x6077,
+
+        /// <summary>
+        /// SetupTakedown_AuxiliaryWindLines.
+        /// </summary>
+        SetupTakedown_AuxiliaryWindLines = 0x6078,
+
+        /// <summary>
+        /// SetupTakedown_Belt.
+        /// </summary>
+        SetupTakedown_Belt = 0x6079,
+
+        /// <summary>
+        /// Setup_Table_YarnMeasureWheel.
+        /// </summary>
+        Setup_Table_YarnMeasureWheel = 0x607a,
+
+        /// <summary>
+        /// ShapeAttributeSymbols.
+        /// </summary>
+        ShapeAttributeSymbols = 0x607b,
+
+        /// <summary>
+        /// ShapeEdit.
+        /// </summary>
+        ShapeEdit = 0x607c,
+
+        /// <summary>
+        /// ShapeEditorDialogNewShape.
+        /// </summary>
+        ShapeEditorDialogNewShape = 0x607d,
+
+        /// <summary>
+        /// ShapeGradingDefaults.
+        /// </summary>
+        ShapeGradingDefaults = 0x607e,
+
+        /// <summary>
+        /// ShapeInformationPane.
+        /// </summary>
+        ShapeInformationPane = 0x607f,
+
+        /// <summary>
+        /// ShapeLineAttribute.
+        /// </summary>
+        ShapeLineAttribute = 0x6080,
+
+        /// <summary>
+        /// ShapeProperties.
+        /// </summary>
+        ShapeProperties = 0x6081,
+
+        /// <summary>
+        /// ShapeToPattern.
+        /// </summary>
+        ShapeToPattern = 0x6082,
+
+        /// <summary>
+        /// ShapesGradingFormulaEditor.
+        /// </summary>
+        ShapesGradingFormulaEditor = 0x6083,
+
+        /// <summary>
+        /// ShapingDialogForInsertSize.
+        /// </summary>
+        ShapingDialogForInsertSize = 0x6084,
+
+        /// <summary>
+        /// SingleShapeProperty.
+        /// </summary>
+        SingleShapeProperty = 0x6085,
+
+        /// <summary>
+        /// Start.
+        /// </summary>
+        Start = 0x6086,
+
+        /// <summary>
+        /// StartNew.
+        /// </summary>
+        StartNew = 0x6087,
+
+        /// <summary>
+        /// Startpage.
+        /// </summary>
+        Startpage = 0x6088,
+
+        /// <summary>
+        /// StitchDensity.
+        /// </summary>
+        StitchDensity = 0x6089,
+
+        /// <summary>
+        /// Symbol2Pattern.
+        /// </summary>
+        Symbol2Pattern = 0x608a,
+
+        /// <summary>
+        /// SymbolView_Dialog_CreateSetupModule_Step2_Step2Page3.
+        /// </summary>
+        SymbolView_Dialog_CreateSetupModule_Step2_Step2Page3 = 0x608b,
+
+        /// <summary>
+        /// T4108UsingDesignMachine.
+        /// </summary>
+        T4108UsingDesignMachine = 0x608c,
+
+        /// <summary>
+        /// TabShape.
+        /// </summary>
+        TabShape = 0x608d,
+
+        /// <summary>
+        /// Table.
+        /// </summary>
+        Table = 0x608e,
+
+        /// <summary>
+        /// TableColor.
+        /// </summary>
+        TableColor = 0x608f,
+
+        /// <summary>
+        /// TableFormMarks.
+        /// </summary>
+        TableFormMarks = 0x6090,
+
+        /// <summary>
+        /// TableGlobalSintralFunctionCall.
+        /// </summary>
+        TableGlobalSintralFunctionCall = 0x6091,
+
+        /// <summary>
+        /// TableGroupRelation.
+        /// </summary>
+        TableGroupRelation = 0x6092,
+
+        /// <summary>
+        /// TableRackingCorrection.
+        /// </summary>
+        TableRackingCorrection = 0x6093,
+
+        /// <summary>
+        /// TableRowRangeMark.
+        /// </summary>
+        TableRowRangeMark = 0x6094,
+
+        /// <summary>
+        /// TableStitchLengthGroup.
+        /// </summary>
+        TableStitchLengthGroup = 0x6095,
+
+        /// <summary>
+        /// TableStitchLengthTemplateEditor_Window.
+        /// </summary>
+        TableStitchLengthTemplateEditor_Window = 0x6096,
+
+        /// <summary>
+        /// TableStitchLengthUsedShape_Window.
+        /// </summary>
+        TableStitchLengthUsedShape_Window = 0x6097,
+
+        /// <summary>
+        /// TableStitchLength_Window.
+        /// </summary>
+        TableStitchLength_Window = 0x6098,
+
+        /// <summary>
+        /// TableTakeDownAuxiliaryControl.
+        /// </summary>
+        TableTakeDownAuxiliaryControl = 0x6099,
+
+        /// <summary>
+        /// TableTakeDownMainDesigner.
+        /// </summary>
+        TableTakeDownMainDesigner = 0x609a,
+
+        /// <summary>
+        /// TableYarnFeedingReport.
+        /// </summary>
+        TableYarnFeedingReport = 0x609b,
+
+        /// <summary>
+        /// Table_StitchLengthSecond.
+        /// </summary>
+        Table_StitchLengthSecond = 0x609c,
+
+        /// <summary>
+        /// Table_YarnToColorAssignment_Garment.
+        /// </summary>
+        Table_YarnToColorAssignment_Garment = 0x609d,
+
+        /// <summary>
+        /// Table_YarnToColorAssignment_Pattern.
+        /// </summary>
+        Table_YarnToColorAssignment_Pattern = 0x609e,
+
+        /// <summary>
+        /// TablesYarnCarrierWidth.
+        /// </summary>
+        TablesYarnCarrierWidth = 0x609f,
+
+        /// <summary>
+        /// TablesYarnToThreadMeasureWheelGrid.
+        /// </summary>
+        TablesYarnToThreadMeasureWheelGrid = 0x60a0,
+
+        /// <summary>
+        /// TheRibbonPlatingColorsPalette.
+        /// </summary>
+        TheRibbonPlatingColorsPalette = 0x60a1,
+
+        /// <summary>
+        /// ToolShapeList.
+        /// </summary>
+        ToolShapeList = 0x60a2,
+
+        /// <summary>
+        /// ToolWindowAddYarns_F_014_R_002_01.
+        /// </summary>
+        ToolWindowAddYarns_F_014_R_002_01 = 0x60a3,
+
+        /// <summary>
+        /// ToolWindowYarns.
+        /// </summary>
+        ToolWindowYarns = 0x60a4,
+
+        /// <summary>
+        /// ToolsV2TablesVMRow.
+        /// </summary>
+        ToolsV2TablesVMRow = 0x60a5,
+
+        /// <summary>
+        /// Top.
+        /// </summary>
+        Top = 0x60a6,
+
+        /// <summary>
+        /// TopPage.
+        /// </summary>
+        TopPage = 0x60a7,
+
+        /// <summary>
+        /// UserControlTools_TableParameterEditor_CarriageSpeed.
+        /// </summary>
+        UserControlTools_TableParameterEditor_CarriageSpeed = 0x60a8,
+
+        /// <summary>
+        /// UserControlTools_TableParameterEditor_SetupCarriageSpeed.
+        /// </summary>
+        UserControlTools_TableParameterEditor_SetupCarriageSpeed = 0x60a9,
+
+        /// <summary>
+        /// V3_Table_YarnTable.
+        /// </summary>
+        V3_Table_YarnTable = 0x60aa,
+
+        /// <summary>
+        /// View2dShapeModificationShapeModification.
+        /// </summary>
+        View2dShapeModificationShapeModification = 0x60ab,
+
+        /// <summary>
+        /// Vmctrl_0008_Yarnconsumption.
+        /// </summary>
+        Vmctrl_0008_Yarnconsumption = 0x60ac,
+
+        /// <summary>
+        /// YPITable.
+        /// </summary>
+        YPITable = 0x60ad,
+
+        /// <summary>
+        /// YarnCarrierTable.
+        /// </summary>
+        YarnCarrierTable = 0x60ae,
+
+        /// <summary>
+        /// YarnCarriersDataViewModel.
+        /// </summary>
+        YarnCarriersDataViewModel = 0x60af,
+
+        /// <summary>
+        /// YarnFeederPositionsTableDI.
+        /// </summary>
+        YarnFeederPositionsTableDI = 0x60b0,
+
+        /// <summary>
+        /// YarnFeederPositionsTableYPI.
+        /// </summary>
+        YarnFeederPositionsTableYPI = 0x60b1,
+
+        /// <summary>
+        /// YarnMeasureWheelTable.
+        /// </summary>
+        YarnMeasureWheelTable = 0x60b2,
+
+        /// <summary>
+        /// Yarncarrier.
+        /// </summary>
+        Yarncarrier = 0x60b3,
+
+        /// <summary>
+        /// Yci_Table__e00a4cc5_71e3_47e5_aa94_acc66bdef188.
+        /// </summary>
+        Yci_Table__e00a4cc5_71e3_47e5_aa94_acc66bdef188 = 0x60b4
     }
 }

@@ -349,8 +349,9 @@ namespace Phx.Infrastructure.Numbers
                     {
                         unchecked
                         {
-                            // Only magnitudes remain, since the signs already matched; the 128-bit
-                            // products compare |r1.num| * r2.den against |r2.num| * r1.den.
+                            // The signs already matched, so the 128-bit products compare the
+                            // magnitudes |r1.num| * r2.den against |r2.num| * r1.den; for two
+                            // negative values the larger magnitude is the smaller value.
                             long lhsDen = Math.Abs(r1.num);
                             ulong lhsNum = (ulong)Math.Abs(r2.num);
                             ulong rhsDen = (ulong)r1.den;
@@ -361,7 +362,7 @@ namespace Phx.Infrastructure.Numbers
                             uint[] lhsProduct = UMult128((ulong)lhsDen, rhsNum);
                             uint[] rhsProduct = UMult128(lhsNum, rhsDen);
 
-                            return Cmp128(lhsProduct, rhsProduct);
+                            return sign1 * Cmp128(lhsProduct, rhsProduct);
                         }
                     }
                 }
