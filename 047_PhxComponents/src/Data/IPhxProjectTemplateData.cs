@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Dalranix.Cps.Version;
 using System.Collections.Generic;
 using JetBrains.Annotations;
 using Phx.Components.Infrastructure;

@@ -1,5 +1,4 @@
 using System.Xml.Linq;
-using Dalranix.Cps.Data.Basics;
 
 namespace Phx.Components.Data
 {

@@ -1,5 +1,4 @@
 using System.Xml.Linq;
-using Dalranix.Cps.DataBasics;
 using System;
 
 namespace Phx.Components.Data;

@@ -1,8 +1,6 @@
 using System;
 using System.Xml.Linq;
 using Phx.Components.Infrastructure;
-using Dalranix.Cps.IScripting;
-using Dalranix.Cps.System;
 
 namespace Phx.Components.Data
 {

@@ -1,6 +1,5 @@
 using System;
 using Phx.Components.Infrastructure;
-using Dalranix.Autotronics.DciMsg;
 
 namespace Phx.Components.Data
 {

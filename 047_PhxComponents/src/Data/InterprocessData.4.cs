@@ -3,7 +3,6 @@ namespace Phx.Components.Data;
 using System;
 using System.Xml.Linq;
 
-using Dalranix.Cps.Framework;
 
 /// <summary>
 /// Implementation of Vision interprocess data.

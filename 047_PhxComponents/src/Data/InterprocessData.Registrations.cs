@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Linq;
-using Dalranix.Cps.DataBasics;
 
 namespace Phx.Components.Data;
 

@@ -3,8 +3,6 @@ namespace Phx.Components.Data.Templates;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using Dalranix.Cps.System;
-using Dalranix.Cps.DataBasics;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;

@@ -6,7 +6,6 @@ using System.Runtime.InteropServices;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Dalranix.Cps.DataBasics;
 
 /// <summary>
 /// Template setter that adds dimensioning, mirrored grading points and shape lines for the fabric pieces 51 and 52.

@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using Dalranix.Cps.DataBasics;
-using Dalranix.Cps.IScripting;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;

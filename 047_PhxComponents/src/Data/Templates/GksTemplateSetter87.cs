@@ -1,6 +1,5 @@
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
-using Dalranix.Cps.KeyManagement;
 using System;
 using System.Runtime.InteropServices;
 

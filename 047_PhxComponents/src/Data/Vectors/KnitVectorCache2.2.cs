@@ -6,7 +6,6 @@ using System.Windows.Media;
 
 using Phx.Components.Data.PatternData.State;
 
-using Dalranix.Cps.Framework;
 using Phx.Components.UI.BasicControls.Helpers;
 
 namespace Phx.Components.Data.Vectors

@@ -2,11 +2,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows.Media;
 using Microsoft.Extensions.DependencyInjection;
 using Phx.Components.Data.PatternData.State;
-using Dalranix.Cps.Framework.Helper.Ui;
-using Dalranix.Cps.Framework.Helper.Ui.GlassWindow;
-using Dalranix.Cps.Framework.IO;
-using Dalranix.Cps.Vision.Common.Macro;
-using Dalranix.Cps.Vision.PluginAPI.Pattern;
 
 namespace Phx.Components.Data.Vectors;
 

@@ -1,5 +1,3 @@
-using Dalranix.Cps.Framework;
-using Dalranix.Cps.Framework.Logic;
 using System.Windows;
 using System.Windows.Media;
 

@@ -1,5 +1,4 @@
 using System;
-using Dalranix.Cps.Machines;
 using static Phx.Components.Data.PatternData.Machine.McAttribBase;
 
 namespace Phx.Components.Data.PatternData.Machine

@@ -1,7 +1,6 @@
 using Phx.Components.Data.PatternData.Messages;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
-using Dalranix.Cps.Common.Data.NodeData;
 using System;
 using System.Data;
 using System.Diagnostics;

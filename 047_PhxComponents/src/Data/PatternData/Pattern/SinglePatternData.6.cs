@@ -4,7 +4,6 @@ using System.Xml.Linq;
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Dalranix.Cps.Framework.Misc;
 using Phx.Components.Infrastructure;
 using Phx.Components.Data.PatternData.Start;
 

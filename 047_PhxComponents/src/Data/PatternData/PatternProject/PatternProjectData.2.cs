@@ -8,7 +8,6 @@ using Phx.Components.Data.PatternData.Yarn;
 using Phx.Components.Infrastructure;
 using System.Linq;
 using Phx.Components.Data;
-using Dalranix.Utility;
 
 namespace Phx.Components.Data.PatternData.PatternProject {
     /// <summary>

@@ -1,5 +1,3 @@
-using Dalranix.Cps.DataBasics;
-using Dalranix.Cps.DataBasics.Contracts;
 using System;
 using System.Data;
 

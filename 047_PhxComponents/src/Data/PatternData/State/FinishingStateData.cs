@@ -4,8 +4,6 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
-using Dalranix.Cps.Algorithms;
-using Dalranix.Cps.System;
 
 namespace Phx.Components.Data.PatternData.State
 {

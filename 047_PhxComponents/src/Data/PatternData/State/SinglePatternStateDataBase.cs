@@ -1,6 +1,5 @@
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
-using Dalranix.Cps.Algorithms;
 
 namespace Phx.Components.Data.PatternData.State
 {

@@ -1,6 +1,4 @@
 using Phx.Components.Infrastructure;
-using Dalranix.Cps.DataBasics;
-using Dalranix.Cps.Version;
 using System;
 using System.Data;
 using System.Diagnostics;

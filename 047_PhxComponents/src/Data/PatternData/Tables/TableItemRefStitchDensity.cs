@@ -9,7 +9,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Infrastructure;
 using Dalranix;
-using Dalranix.IO.XML;
 using System.Xml.Linq;
 using static Phx.Components.Data.PatternData.FileReport;
 using static Phx.Components.Data.PatternData.FileReportWriter;

@@ -6,7 +6,6 @@ using Phx.Components.Infrastructure;
 using static Phx.Components.Data.PatternData.FileReport;
 using static Phx.Components.Data.PatternData.FileReportWriter;
 using System.Xml.Linq;
-using Dalranix.IO.XML;
 
 namespace Phx.Components.Data.PatternData.Tables
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Annotations;
-using Dalranix.Cps.DataBasics;
 using ELoadResultType = Phx.Components.Data.PatternData.FileReport.ErrorType;
 namespace Phx.Components.Data.PatternData.Tables
 {

@@ -1,6 +1,5 @@
 using System.Linq;
 using JetBrains.Annotations;
-using Dalranix.Cps.DataBasics;
 using Phx.Components.Data.PatternData.PatternProject;
 using ELoadResultType = Phx.Components.Data.PatternData.FileReport.ErrorType;
 namespace Phx.Components.Data.PatternData.Tables

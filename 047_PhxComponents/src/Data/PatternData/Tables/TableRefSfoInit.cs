@@ -1,5 +1,4 @@
 using JetBrains.Annotations;
-using Dalranix.Cps.DataBasics;
 using Phx.Components.Data.PatternData.PatternProject;
 
 namespace Phx.Components.Data.PatternData.Tables

@@ -340,7 +340,7 @@ namespace Phx.Components.Data.PatternData.Yarn
                 case YarnElementKind.YarnCarrier:
                     return this.RemoveElement(this.yarnCarriers, key.Key);
 
-                case YarnElementKind.YarnPlating:
+                case YarnElementKind.Plating:
                     return this.RemoveElement(this.yarnPlatings, key.Key);
 
                 case YarnElementKind.YarnTexture:
@@ -372,7 +372,7 @@ namespace Phx.Components.Data.PatternData.Yarn
                 case YarnElementKind.YarnCarrier:
                     nextFreeKey = this.GetNextFreeKey(this.yarnCarriers);
                     break;
-                case YarnElementKind.YarnPlating:
+                case YarnElementKind.Plating:
                     nextFreeKey = this.GetNextFreeKey(this.yarnPlatings);
                     break;
                 case YarnElementKind.YarnTexture:
@@ -416,13 +416,13 @@ namespace Phx.Components.Data.PatternData.Yarn
                     // Lookup by GUID scans the dictionary, and if there is no match the Value of
                     // the default pair is null.
                     return this.yarnCarriers.Where(itm => itm.Value.Id == yarnId.Guid).FirstOrDefault().Value;
-                case YarnElementKind.YarnPlating:
+                case YarnElementKind.Plating:
                     return this.yarnPlatings.Where(itm => itm.Value.Id == yarnId.Guid).FirstOrDefault().Value;
                 case YarnElementKind.YarnTexture:
                     return this.yarnTextures.Where(itm => itm.Value.Id == yarnId.Guid).FirstOrDefault().Value;
                 case YarnElementKind.YarnType:
                     return this.yarnTypes.Where(itm => itm.Value.Id == yarnId.Guid).FirstOrDefault().Value;
-                case YarnElementKind.None:
+                case YarnElementKind.Empty:
                 default:
                     return null;
             }
@@ -443,7 +443,7 @@ namespace Phx.Components.Data.PatternData.Yarn
                         return carrierData;
                     }
                     break;
-                case YarnElementKind.YarnPlating:
+                case YarnElementKind.Plating:
                     if (this.yarnPlatings.TryGetValue(yarnKey.Key, out var platingData))
                     {
                         return platingData;
@@ -797,7 +797,7 @@ namespace Phx.Components.Data.PatternData.Yarn
                 case YarnElementKind.YarnCarrier:
                     type = YarnCarrierCollectionChangeType.Removed;
                     break;
-                case YarnElementKind.YarnPlating:
+                case YarnElementKind.Plating:
                     type = YarnPlatingCollectionChangeType.Removed;
                     break;
                 case YarnElementKind.YarnTexture:
@@ -822,7 +822,7 @@ namespace Phx.Components.Data.PatternData.Yarn
                     case YarnElementKind.YarnCarrier:
                         FireCollectionChangedEvent(YarnCarrierCollectionChangeType.Removed, element as IYarnCarrierData);
                         break;
-                    case YarnElementKind.YarnPlating:
+                    case YarnElementKind.Plating:
                         FireCollectionChangedEvent(YarnPlatingCollectionChangeType.Removed, element as IYarnPlatingData);
                         break;
                     case YarnElementKind.YarnTexture:
@@ -897,7 +897,7 @@ namespace Phx.Components.Data.PatternData.Yarn
                 case YarnElementKind.YarnCarrier:
                     type = YarnCarrierCollectionChangeType.Added;
                     break;
-                case YarnElementKind.YarnPlating:
+                case YarnElementKind.Plating:
                     type = YarnPlatingCollectionChangeType.Added;
                     break;
                 case YarnElementKind.YarnTexture:
@@ -924,7 +924,7 @@ namespace Phx.Components.Data.PatternData.Yarn
                     case YarnElementKind.YarnCarrier:
                         FireCollectionChangedEvent(YarnCarrierCollectionChangeType.Added, element as IYarnCarrierData);
                         break;
-                    case YarnElementKind.YarnPlating:
+                    case YarnElementKind.Plating:
                         FireCollectionChangedEvent(YarnPlatingCollectionChangeType.Added, element as IYarnPlatingData);
                         break;
                     case YarnElementKind.YarnTexture:
@@ -1131,7 +1131,7 @@ namespace Phx.Components.Data.PatternData.Yarn
             {
                 case YarnElementKind.YarnType:
                 case YarnElementKind.YarnCarrier:
-                case YarnElementKind.YarnPlating:
+                case YarnElementKind.Plating:
                 case YarnElementKind.YarnTexture:
                     if (!element.Load(subNode))
                     {

@@ -1,6 +1,4 @@
 using System;
-using Dalranix.Cps.System.ComponentModel;
-using Dalranix.Cps.System.Xml.Serialization;
 
 namespace Phx.Components.Data.PatternData.Yarn
 {
@@ -28,7 +26,7 @@ namespace Phx.Components.Data.PatternData.Yarn
 
         public static YarnId Empty()
         {
-            return new YarnId(Guid.Empty, YarnElementKind.YarnEntry, -1);
+            return new YarnId(Guid.Empty, YarnElementKind.Empty, -1);
         }
 
         public YarnId(Guid guid, YarnElementKind kind, int colorVariant)

@@ -1,7 +1,5 @@
 using System;
 using Phx.Components.Data;
-using Dalranix.Cps.System.ComponentModel;
-using Dalranix.Cps.System.Xml.Serialization;
 
 namespace Phx.Components.Data.PatternData.Yarn
 {
@@ -24,7 +22,7 @@ namespace Phx.Components.Data.PatternData.Yarn
         /// Built once and handed out by value, so callers get a copy and cannot change the shared
         /// instance.
         /// </summary>
-        private static readonly YarnKey empty = new YarnKey(Key16.Empty, YarnElementKind.YarnEntry, -1);
+        private static readonly YarnKey empty = new YarnKey(Key16.Empty, YarnElementKind.Empty, -1);
         public static YarnKey Empty => empty;
 
         public YarnKey(Key16 key, YarnElementKind kind, int colorVariant)

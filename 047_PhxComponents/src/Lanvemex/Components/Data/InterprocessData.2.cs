@@ -4,15 +4,9 @@ using System.Diagnostics;
 using System.Linq;
 using Phx.Components.Data;
 using System.Windows;
-using Dalranix.Cps.Version;
-using Dalranix.Cps.System.Extensions;
-using Dalranix.Cps.FileMgmt;
 using System.Reactive.Linq;
-using Dalranix.Cps.System.Base;
 using System.Runtime.CompilerServices;
 using System.Xml.Linq;
-using Dalranix.Cps.Messages;
-using Dalranix.Cps.Shell.PopupMessage;
 
 namespace Phx.Components.Data
 {

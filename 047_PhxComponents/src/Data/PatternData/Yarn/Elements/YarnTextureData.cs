@@ -725,7 +725,7 @@ namespace Phx.Components.Data.PatternData.Yarn.Elements
         /// <summary>
         /// Identifies this element as a texture to code that handles yarn elements in general.
         /// </summary>
-        public override YarnElementKind ElementKind { get { return YarnElementKind.Texture; } }
+        public override YarnElementKind ElementKind { get { return YarnElementKind.YarnTexture; } }
 
         private void FireChangedEvent(YarnTextureDataProperties property)
         {

@@ -3,41 +3,9 @@ using System.Data;
 using System.Xml.Linq;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Infrastructure;
-using Dalranix.Cps.TranslationMemory;
 
 namespace Phx.Components.Data.PatternData.Yarn.Elements.PlieModels
 {
-	/// <summary>
-	/// Property keys for undo entries and Changed notifications. Process maps each key back to its
-	/// setter, so a new member needs both a key here and a case there.
-	/// </summary>
-	public enum PlieStartParameterDataProperties
-	{
-		[ResourceDescription("Frei")]
-		Index,
-
-		[ResourceDescription("Frei")]
-		StartAngle,
-
-		[ResourceDescription("Frei")]
-		CenterDistance,
-	}
-
-	public interface IPlieStartParameterData
-		: IDataContractRef,
-			IPhxCloneable<IPlieStartParameterData>
-	{
-		event EventHandler<EventArgs<PlieStartParameterDataProperties>> Changed;
-
-		void CopyTo(IPlieStartParameterData target);
-
-		int Index { get; set; }
-
-		float StartAngle { get; set; }
-
-		float CenterDistance { get; set; }
-	}
-
 	/// <summary>
 	/// Start values for one strand. Setters record undo steps, mark the owning plie modified and
 	/// raise Changed. Load writes the fields directly and does none of these.

@@ -4,58 +4,9 @@ using System.Globalization;
 using System.Xml.Linq;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Infrastructure;
-using Dalranix.Cps.TranslationMemory;
 
 namespace Phx.Components.Data.PatternData.Yarn.Elements.PlieModels
 {
-	/// <summary>
-	/// Keys for undo entries and Changed notifications. Each needs a matching case in Process with
-	/// the same value type.
-	/// </summary>
-	public enum YarnPlieModelRopeDataProperties
-	{
-		[ResourceDescription("Frei")]
-		FibreThickness,
-
-		[ResourceDescription("Frei")]
-		CenterDistance,
-
-		[ResourceDescription("Frei")]
-		Radius,
-
-		[ResourceDescription("Frei")]
-		FibreRotationPerTotalTexture,
-
-		[ResourceDescription("Frei")]
-		NumberOfLines,
-
-		[ResourceDescription("Frei")]
-		InvertRotationDirection,
-	}
-
-	public interface IYarnPlieModelRopeData
-		: IDataContractRef,
-			IPhxCloneable<IYarnPlieModelRopeData>
-	{
-		event EventHandler<EventArgs<YarnPlieModelRopeDataProperties>> Changed;
-
-		void InitDefaults();
-
-		void CopyTo(IYarnPlieModelRopeData target);
-
-		float FibreThickness { get; set; }
-
-		float CenterDistance { get; set; }
-
-		float Radius { get; set; }
-
-		int FibreRotationPerTotalTexture { get; set; }
-
-		ushort NumberOfLines { get; set; }
-
-		bool InvertRotationDirection { get; set; }
-	}
-
 	/// <summary>
 	/// Rope-style fibre settings for one plie. Every setter records undo, marks the parent
 	/// modified, raises Changed and refreshes the preview.
