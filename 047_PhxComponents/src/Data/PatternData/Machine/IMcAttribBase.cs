@@ -1,5 +1,4 @@
 using System;
-using static Phx.Components.Data.PatternData.Machine.McAttribBase;
 
 namespace Phx.Components.Data.PatternData.Machine
 {
