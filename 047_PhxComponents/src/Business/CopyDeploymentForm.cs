@@ -11,7 +11,7 @@ namespace Phx.Components.Business
     /// A borderless, topmost progress window. Callers set each step's mark and the message one at a
     /// time.
     /// </summary>
-    public class CopyDeploymentForm : Form
+    public class CopyDeploymentForm : System.Windows.Forms.Form
     {
         readonly ResourceManager rm;
 

@@ -12,17 +12,17 @@ namespace Phx.Components.Business;
 [Guid("47452EF2-CC6C-4065-976C-C2A4B6B6890B")]
 public interface ICalculateMultiSteppings
 {
-    (bool success, ICalculatedMultiStepItem[] resultList) CalculateLeftSide(
+    (bool Success, ICalculatedMultiStepItem[] StepItems) CalculateLeftSide(
         int needlePosMiddle, int firstInsidePos, int countSteps, JagCalculationInfo jagInfo,
         ushort currentRowStepIndex, int coverWidth);
 
-    (bool success, ICalculatedMultiStepItem[] resultList) CalculateRightSide(
+    (bool Success, ICalculatedMultiStepItem[] StepItems) CalculateRightSide(
         int needlePosMiddle, int lastInsidePos, int countSteps, JagCalculationInfo jagInfo,
         ushort currentRowStepIndex, int coverWidth);
 
-    (CalculateMultiSteppingsResult result, ICalculatedMultiStepItem[] resultList) CalculateDoublingLeftSide(
+    (CalculateMultiSteppingsResult result, ICalculatedMultiStepItem[] stepItems) CalculateDoublingLeftSide(
         int needlePosMiddle, int firstInsidePos, int doublingWidth, int coverWidth, int distanceToMiddle, int distanceToEachOther);
 
-    (CalculateMultiSteppingsResult result, ICalculatedMultiStepItem[] resultList) CalculateDoublingRightSide(
+    (CalculateMultiSteppingsResult result, ICalculatedMultiStepItem[] stepItems) CalculateDoublingRightSide(
         int needlePosMiddle, int lastInsidePos, int doublingWidth, int coverWidth, int distanceToMiddle, int distanceToEachOther);
 }

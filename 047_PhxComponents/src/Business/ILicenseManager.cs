@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Threading;
-using System.Xml.Linq.ScFramework;
+using static System.Xml.Linq.ScFramework;
 using Phx.Components.Infrastructure;
 
 namespace Phx.Components.Business
@@ -18,7 +18,7 @@ namespace Phx.Components.Business
 		/// succeed.
 		/// </summary>
 		bool ApplicationStartup();
-		(EvpType evpType, string evpVersion) CurrentLicense { get; }
+		(EvpType evpType, string evpText) CurrentLicense { get; }
 
 		/// <summary>
 		/// Shows a modal license dialog owned by the given WPF window.

@@ -1,0 +1,11 @@
+namespace Phx.Components.Business
+{
+    public enum RepeatDirection
+    {
+        Undefined,
+
+        LeftToRight,
+
+        RightToLeft
+    }
+}
