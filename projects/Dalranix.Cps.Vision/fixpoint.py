@@ -4,6 +4,12 @@ error (with its first error as the reason) and builds again, until the build is 
 
   python3 projects/Dalranix.Cps.Vision/fixpoint.py           start from all files (full run)
   python3 projects/Dalranix.Cps.Vision/fixpoint.py --quick   start from the current list
+  python3 projects/Dalranix.Cps.Vision/fixpoint.py --from A.props B.props
+                                      start from the files that every given list leaves out
+  python3 projects/Dalranix.Cps.Vision/fixpoint.py --grow [FILE...]
+                                      start from the current list and try again the given files and
+                                      every listed file whose reason names a type or namespace that some built file declares,
+                                      repeated while files come in (much faster than a full run)
 """
 import os, re, subprocess, sys, html
 
@@ -12,10 +18,10 @@ root = os.path.normpath(os.path.join(here, '..', '..'))
 props = os.path.join(here, 'LeftOut.props')
 err = re.compile(r'^(.*?)\((\d+),\d+\): error (\w+): (.*?)(?: \[[^\]]*\])?$')
 
-def read_list():
+def read_list(path=props):
     out = {}
-    if os.path.exists(props):
-        for m in re.finditer(r'<Compile Remove="\$\(RepoRoot\)([^"]+)" Reason="([^"]*)"', open(props, encoding='utf-8').read()):
+    if os.path.exists(path):
+        for m in re.finditer(r'<Compile Remove="\$\(RepoRoot\)([^"]+)" Reason="([^"]*)"', open(path, encoding='utf-8').read()):
             out[m.group(1)] = html.unescape(m.group(2))
     return out
 
@@ -26,9 +32,14 @@ def write_list(left):
     lines += ['  </ItemGroup>', '</Project>', '']
     open(props, 'w', encoding='utf-8', newline='\n').write('\n'.join(lines))
 
+built = []
+
 def build():
-    p = subprocess.run(['dotnet', 'build', here, '-nologo', '-clp:ErrorsOnly', '-clp:NoSummary', '-p:SkipFixpointCheck=true'],
+    # The first build restores and builds the stand-ins it references; the later ones build the core alone.
+    more = ['--no-restore', '--no-dependencies'] if built else []
+    p = subprocess.run(['dotnet', 'build', here, '-nologo', '-clp:ErrorsOnly', '-clp:NoSummary', '-p:SkipFixpointCheck=true'] + more,
                        capture_output=True, text=True)
+    built.append(p.returncode)
     errors = {}
     other = []
     for line in p.stdout.splitlines():
@@ -43,8 +54,53 @@ def build():
             other.append(line.strip())
     return p.returncode, errors, other
 
+decl = re.compile(r'\b(?:class|struct|interface|enum|record|delegate\s+[\w<>\[\],.? ]+?)\s+(\w+)|^\s*namespace\s+([\w.]+)', re.M)
+
+def declared(files):
+    names = set()
+    for f in files:
+        try: text = open(os.path.join(root, f), encoding='utf-8-sig', errors='replace').read()
+        except OSError: continue
+        for m in decl.finditer(text):
+            if m.group(1): names.add(m.group(1))
+            else: names.update(m.group(2).split('.'))
+    return names
+
+def quoted_names(reason):
+    return set(re.findall(r"'([A-Za-z_]\w*)", reason))
+
+def grow(left, extra):
+    import glob
+    every = set(os.path.relpath(f, root).replace(os.sep, '/') for f in glob.glob(os.path.join(root, '[0-9][0-9][0-9]_*', 'src', '**', '*.cs'), recursive=True))
+    tried = {}
+    names = declared(every - set(left))
+    todo = set(f for f in extra if f in left)
+    n = 0
+    while True:
+        todo |= set(f for f, r in left.items() if quoted_names(r) & names and tried.get(f) != r)
+        if not todo: break
+        for f in todo: tried[f] = left.pop(f)
+        write_list(left)
+        n += 1
+        rc, errors, other = build()
+        left.update(errors)
+        while errors:
+            write_list(left)
+            rc, errors, other = build()
+            left.update(errors)
+        print('grow %d: tried %d, %d came in, %d left out' % (n, len(todo), len(todo - set(left)), len(left)), flush=True)
+        names = declared(todo - set(left))
+        todo = set()
+    write_list(left)
+    return left
+
 def main():
     left = read_list() if '--quick' in sys.argv else {}
+    if '--from' in sys.argv:
+        lists = [read_list(a) for a in sys.argv[sys.argv.index('--from') + 1:]]
+        left = {f: r for f, r in lists[0].items() if all(f in l for l in lists[1:])}
+    if '--grow' in sys.argv:
+        left = grow(read_list(), [a for a in sys.argv[sys.argv.index('--grow') + 1:]])
     write_list(left)
     n = 0
     while True:

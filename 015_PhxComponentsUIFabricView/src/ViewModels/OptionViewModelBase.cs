@@ -5,7 +5,7 @@ using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.FabricView.ViewModels.Options;
 using Phx.Components.UI.RasterViews.ViewModels.ToolTips;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Components.ViewModelFactory.Option;
 using Phx.Components.ViewModelFactory.Option.SymbolViewToolTip;
 namespace Phx.Components.UI.FabricView.ViewModels;

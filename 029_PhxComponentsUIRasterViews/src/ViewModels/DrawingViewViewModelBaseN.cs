@@ -14,7 +14,7 @@ using Phx.Components.Native.Drawing;
 using Phx.Translation;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.UI.RasterViews.ViewModels.Options;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Dalranix.Cps.ShapeShared;
 using Phx.Components.Data;
 using Phx.Components.UI.BasicControls.Common;

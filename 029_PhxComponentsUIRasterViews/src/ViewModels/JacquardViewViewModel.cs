@@ -16,7 +16,7 @@ using Phx.Components.UI.RasterViews;
 using Phx.Components.UI.RasterViews.ViewModels.Options;
 using Phx.Components.UI.RasterViews.Views;
 using Phx.Components.UI.RasterViews.ViewModels;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.UI.RasterViews.ViewModels
 {

@@ -32,7 +32,7 @@ using Phx.Components.ViewModelFactory.Drawing;
 using Phx.Components.ViewModelFactory.DrawingTool;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Raster.Common;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 /// <summary>
 /// viewModel of the pattern to manufacturing arrangement view

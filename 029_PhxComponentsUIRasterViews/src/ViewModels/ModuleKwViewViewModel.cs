@@ -14,7 +14,7 @@ using Phx.Components.UI.RasterViews.ViewModels.KwProperties;
 using Phx.Components.ViewModelFactory.Base.State;
 using Phx.Components.ViewModelFactory.Drawing;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 /// <summary>
 /// ViewModel of the RasterView

@@ -23,7 +23,7 @@ using Phx.Components.ViewModelFactory.Base.State;
 using Phx.Components.ViewModelFactory.Option.ViewOption;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Raster.Common;
 using Phx.Components.ViewModelFactory.PatternProject;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

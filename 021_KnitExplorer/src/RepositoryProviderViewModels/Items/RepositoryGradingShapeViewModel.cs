@@ -14,7 +14,7 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using Phx.Components.UI;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.UI.Dialogs.Shape.ShapeGradingDescription;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 
 namespace KnitExplorer.RepositoryProviderViewModels.Items

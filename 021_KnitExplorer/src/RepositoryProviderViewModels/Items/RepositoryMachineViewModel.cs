@@ -22,7 +22,7 @@ using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.UI.Dialogs.Pattern.MachineProperties;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.PatternProject;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 using KnitExplorer.RepositoryProviderViewModels.Helpers;
 

@@ -20,7 +20,7 @@ using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.UI.Dialogs.YarnElement.YarnTextureProperties;
 using Phx.Components.ViewModel;
 using Phx.Components.ViewModelFactory.PatternProject.YarnCollection;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.WIF.WPF.ViewModels.DataContexts;
 
 namespace KnitExplorer.RepositoryProviderViewModels.Items

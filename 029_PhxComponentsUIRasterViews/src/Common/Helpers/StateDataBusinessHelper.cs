@@ -19,7 +19,7 @@ using Phx.Components.UI.RasterViews.ViewModels;
 using Phx.Components.UI.Resources.Measurement;
 using Phx.Components.ViewModelFactory.Drawing;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Extensions;
 using Phx.Interfaces;
 using Phx.Translation;

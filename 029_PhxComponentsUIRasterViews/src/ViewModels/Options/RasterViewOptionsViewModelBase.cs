@@ -26,7 +26,7 @@ using Phx.Components.UI.ShapeControl.Sketches.Properties;
 using Phx.Components.UI.ShapeControl.Sketches.Shapes;
 using Phx.Components.UI.BasicControls.ActionCommands.Base;
 using Phx.Components.Utils.Infrastructure;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Raster.Common;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;
 using Phx.Components.ViewModelFactory.Option.SymbolViewToolTip;

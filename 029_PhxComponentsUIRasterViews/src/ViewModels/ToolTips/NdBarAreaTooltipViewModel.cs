@@ -15,7 +15,7 @@ using Phx.Components.ViewModelFactory.Option;
 using Phx.Components.ViewModelFactory.Option.SymbolViewToolTip;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.Ycs;
 using Phx.Components.ViewModelFactory.Repositories;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Translation;
 using ActiproSoftware.Windows.Controls;
 using ActiproSoftware.Windows.Controls.Docking;

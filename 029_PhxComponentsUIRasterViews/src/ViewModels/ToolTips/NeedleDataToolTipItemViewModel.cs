@@ -50,7 +50,7 @@ using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YpiRef;
 using Phx.Components.ViewModelFactory.StaticRepositories.KnittingTechnology;
 using Phx.Components.ViewModelFactory.StaticRepositories.MirrorKind;
 using Phx.Components.ViewModelFactory.StaticRepositories.Symbol;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 {

@@ -90,7 +90,7 @@ using Phx.Components.ViewModelFactory.StaticRepositories.DirectionType;
 using Phx.Components.ViewModelFactory.StaticRepositories.NeedleAction;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeMarkAlignment;
 using Phx.Components.ViewModelFactory.StaticRepositories.Symbol;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Resources;
 using System.Collections.Generic;
 using System.Linq;

@@ -9,7 +9,7 @@ using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elemen
 using Phx.Components.ViewModelFactory.StaticRepositories.RasterImageControlDataKind;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeFlag;
 using Phx.Components.ViewModelFactory.StaticRepositories.SystemModification;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

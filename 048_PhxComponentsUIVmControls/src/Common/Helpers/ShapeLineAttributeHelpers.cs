@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeMainLineType;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using ActiproSoftware.Windows.Extensions;
 
 

@@ -44,7 +44,7 @@ using Phx.Components.ViewModelFactory.StaticRepositories.MirrorKind;
 using Phx.Components.ViewModelFactory.StaticRepositories.NeedleAction;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeFlag;
 using Phx.Components.ViewModelFactory.StaticRepositories.Symbol;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using static Phx.DependencyInjectionFactory;
 using static Phx.Components.Infrastructure.AccessSecurity;
 

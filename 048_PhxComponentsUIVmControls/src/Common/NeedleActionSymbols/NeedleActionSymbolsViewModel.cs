@@ -16,7 +16,7 @@ using Phx.Components.ViewModelFactory.StaticRepositories.NeedleAction;
 using Phx.Components.UI;
 using Phx.Extensions;
 using System;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.UI.VmControls.Common.NeedleActionSymbols;
 

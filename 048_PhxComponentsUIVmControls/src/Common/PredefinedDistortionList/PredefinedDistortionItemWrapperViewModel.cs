@@ -23,7 +23,7 @@ using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
 using Phx.Components.ViewModelFactory.PatternProject.PredefinedDistortion;
 using Phx.Components.ViewModelFactory.StaticRepositories.KnittingElementRegionKind;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Position = Phx.Components.Data.Position<int>;
 
 namespace Phx.Components.UI.VmControls.Common.PredefinedDistortionList

@@ -14,7 +14,7 @@ using Phx.Components.UI.Dialogs.Common.SetupEditor;
 using Phx.Components.UI.VmControls.Common.SetupEditor.MainContainer;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.Status;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.UI.VmControls.Common.SetupEditor
 {

@@ -23,7 +23,7 @@ using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeNarrowingLook;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeOverlapWidthNarrowing;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.UI.VmControls.Common.StartConfig
 {

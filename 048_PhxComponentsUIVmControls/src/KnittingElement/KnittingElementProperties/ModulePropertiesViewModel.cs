@@ -7,7 +7,7 @@ using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 using Phx.Components.ViewModelFactory.StaticRepositories.KnittingElementSubTypes;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Components.UI.BasicControls.BaseClasses;
 
 namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties;

@@ -6,7 +6,7 @@ using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Controls;
 using Phx.Components.ViewModelFactory;
 using Phx.Components.ViewModelFactory.PatternProject;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.UI.VmControls.Pattern.Configuration
 {

@@ -31,7 +31,7 @@ using Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModelTechP
 using Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.YarnCarrierPropertiesTechPreset;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.YcRef;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Framework;
 
 namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration

@@ -9,7 +9,7 @@ using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.StaticRepositories.YcType;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Framework;
 using Phx.Framework.Authentication.UserRights;
 

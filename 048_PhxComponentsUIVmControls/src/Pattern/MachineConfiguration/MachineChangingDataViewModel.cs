@@ -6,7 +6,7 @@ using Phx.Components.UI.VmControls.Pattern.MachineConfiguration.PresserFootContr
 using Phx.Components.UI.VmControls.Pattern.MachineConfiguration.FeedWheelControl;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.StaticRepositories.YcType;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Framework;
 using System;
 using System.Collections.Generic;

@@ -21,7 +21,7 @@ using Phx.Components.UI.VmControls.Pattern.MachineConfiguration.IMcViewModels;
 using Phx.Components.UI.VmControls.Pattern.MachineConfiguration.PresserFootControl;
 using Phx.Components.ViewModelFactory;
 using Phx.Components.ViewModelFactory.StaticRepositories.YcType;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Framework;
 
 namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration

@@ -9,7 +9,7 @@ using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.ViewModelFactory.StaticRepositories.YcType;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration;
 

@@ -30,7 +30,7 @@ using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDen
 using Phx.Components.ViewModelFactory.StaticRepositories.LinkingRowPositionKind;
 using Phx.Components.ViewModelFactory.StaticRepositories.SingleShapeKind;
 using Phx.Components.ViewModelFactory.StaticRepositories.SingleShapePositionAtBody;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -54,7 +54,7 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.S
 using Phx.Components.ViewModelFactory.PatternProject.ShapeSizeCategory.ShapeElement;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLengthRef;
 using Phx.Components.ViewModelFactory.StaticRepositories.KnittingActions;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Extensions;
 
 namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute

@@ -18,7 +18,7 @@ using Phx.Components.Data.Repository;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.RasterViews.ViewModels;
 using Phx.Components.ViewModelFactory.PatternProject;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
 {

@@ -9,7 +9,7 @@ using Phx.Components.Native;
 using Phx.Components.Native.Drawing;
 using Phx.Components.Data;
 using Phx.Components.UI.RasterViews.Common.DataViewHelper;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;
 using Phx.Components.ViewModelFactory.Drawing;
 

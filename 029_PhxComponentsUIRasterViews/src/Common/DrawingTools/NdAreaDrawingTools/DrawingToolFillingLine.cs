@@ -1,6 +1,6 @@
 using System;
 using Phx.Components.UI.RasterViews.ViewModels;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using System.Windows.Input;
 using Phx.Components.UI.RasterViews.Common.Resources.Cursors;
 using Phx.Components.UI.RasterViews.Common.VisualHosts;

@@ -4,7 +4,7 @@ using Phx.Components.ViewModelFactory.Drawing;
 using System.Windows.Input;
 using Phx.Components.UI.RasterViews.Common.Resources.Cursors;
 using Phx.Components.UI.RasterViews.Common.VisualHosts;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Components.UI.RasterViews.Common.Helpers;
 using Phx.Translation;
 using Phx.Components.Native;

@@ -8,7 +8,7 @@ using Phx.Components.UI.RasterViews.Common.VisualHosts;
 using Phx.Components.UI.RasterViews.ViewModels;
 using Phx.Components.ViewModelFactory.Drawing;
 using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;

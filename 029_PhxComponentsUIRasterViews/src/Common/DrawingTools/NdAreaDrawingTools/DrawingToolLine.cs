@@ -5,7 +5,7 @@ using Phx.Components.Native.Drawing;
 using Phx.Components.UI.RasterViews.Common.DrawingTools.Interface;
 using Phx.Components.UI.RasterViews.Common.VisualHosts;
 using Phx.Components.UI.RasterViews.ViewModels;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using System.Windows.Input;
 
 namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools

@@ -12,7 +12,7 @@ using Phx.Components.UI.RasterViews.Common.Resources.Cursors;
 using Phx.Components.UI.RasterViews.Common.VisualHosts;
 using Phx.Components.UI.RasterViews.ViewModels;
 using Phx.Components.ViewModelFactory;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Components.ViewModelFactory.Drawing;
 using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;
 using Phx.Components.ViewModelFactory.Option.ViewOption;

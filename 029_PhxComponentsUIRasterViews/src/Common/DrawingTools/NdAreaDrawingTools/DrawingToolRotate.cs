@@ -3,7 +3,7 @@ using Phx.Components.Native.Drawing;
 using Phx.Components.UI.RasterViews.Common.Helpers;
 using Phx.Components.UI.RasterViews.Common.VisualHosts;
 using Phx.Components.ViewModelFactory.Drawing;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.DependencyInjection;
 using Phx.Extensions.UI;
 using Phx.Observer;

@@ -5,7 +5,7 @@ using Phx.Components.UI.RasterViews.Common.Drawing.Methods.GenericHotKeyCommands
 using Phx.Components.UI.RasterViews.Common.Helpers;
 using Phx.Components.UI.RasterViews.Common.VisualHosts;
 using Phx.Components.ViewModelFactory.Drawing;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Configuration;
 using Phx.Configuration.Options;
 using Phx.DependencyInjection;

@@ -9,7 +9,7 @@ using Phx.Components.UI.RasterViews.Common.Helpers;
 using Phx.Components.UI.RasterViews.Common.VisualHosts;
 using Phx.Components.UI.RasterViews.ViewModels;
 using Phx.Components.ViewModelFactory.Drawing;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Translation;
 
 namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools

@@ -19,7 +19,7 @@ using Phx.Components.UI.RasterViews.Common.VisualHosts;
 using Phx.Components.UI.RasterViews.ViewModels;
 using Phx.Components.UI.RasterViews.ViewModels.Models.RasterShapeModels;
 using Phx.Components.UI.RasterViews.ViewModels.RasterShape;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Extensions;
 using Phx.Extensions.UI;
 

@@ -22,7 +22,7 @@ using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection.R
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ReclaimingRef;
 using Phx.Components.ViewModelFactory.Repository.Items;
 using Phx.Components.ViewModelFactory.Repository.Libraries;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Extensions;
 using Phx.Translation;
 using System.Collections.Generic;

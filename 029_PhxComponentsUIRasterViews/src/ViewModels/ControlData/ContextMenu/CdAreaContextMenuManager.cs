@@ -21,7 +21,7 @@ using Phx.Components.UI.RasterViews.Common.Helpers;
 using Phx.Components.UI.RasterViews.Common.Resources.ControlData.ControlDataGroupSelector;
 using Phx.Components.ViewModelFactory.Drawing;
 using Phx.Components.ViewModelFactory.Materials;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Dalranix.Cps.Resources;
 
 #endregion

@@ -20,7 +20,7 @@ using Phx.Components.ViewModelFactory.Base.State;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.StaticRepositories.ControlDataGroup;
 using Phx.Components.ViewModelFactory.StaticRepositories.RasterImageControlDataKind;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Extensions;
 
 namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.Header

@@ -21,7 +21,7 @@ using Phx.Components.ViewModelFactory.StaticRepositories.RasterImageBackgroundMo
 using Phx.Components.ViewModelFactory.StaticRepositories.RasterImageControlDataKind;
 using IRasterImageBackgroundModeItemViewModel =
 	Phx.Components.ViewModelFactory.StaticRepositories.RasterImageBackgroundMode.IRasterImageBackgroundModeItemViewModel;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Components.Data.PatternData.Device;
 using Phx.Components.ViewModelFactory.Installation.MachineData;
 using Phx.Components.ViewModelFactory.StaticRepositories.RasterImageForegroundMode;

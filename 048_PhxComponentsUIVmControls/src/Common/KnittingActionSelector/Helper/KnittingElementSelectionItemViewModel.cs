@@ -16,7 +16,7 @@ using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elemen
 using Phx.Components.ViewModelFactory.StaticRepositories.KnittingTechnology;
 using Phx.Components.ViewModelFactory.StaticRepositories.KwLayer;
 using Phx.Components.ViewModelFactory.StaticRepositories.MirrorKind;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Components.ViewModelGateways;
 using Binding = Phx.Components.ViewModelGateways.Binding;
 

@@ -10,7 +10,7 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.ViewModelFactory;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;
 using Phx.Components.ViewModelFactory.PatternProject;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.VmControls.Common.ActiveDocumentWindowTitleControl;

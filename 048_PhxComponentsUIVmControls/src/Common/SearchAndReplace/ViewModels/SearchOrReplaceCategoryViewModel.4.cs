@@ -17,7 +17,7 @@ using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDa
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeFlag;
 using Phx.Components.ViewModelFactory.StaticRepositories.SystemModification;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;

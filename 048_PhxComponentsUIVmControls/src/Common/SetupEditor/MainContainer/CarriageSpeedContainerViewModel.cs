@@ -9,7 +9,7 @@ using System.ComponentModel;
 using System.Windows.Data;
 using System.Windows.Input;
 using Phx.Components.UI.VmControls.Common.Ribbon;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Extensions;
 
 namespace Phx.Components.UI.VmControls.Common.SetupEditor.MainContainer

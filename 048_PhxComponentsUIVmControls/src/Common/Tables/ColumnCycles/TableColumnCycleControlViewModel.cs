@@ -17,7 +17,7 @@ using Phx.Components.UI.VmControls.Views.Tables;
 using Phx.Components.ViewModelFactory.Base.Undo;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColumnCycleRef;
 using Phx.Components.ViewModelFactory.StaticRepositories.ColumnCycleBehaviorType;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Framework;
 using Phx.Framework.ServiceRegistry.HelpTopicRegistry;
 

@@ -22,7 +22,7 @@ using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem.Container;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.CycleRef;
 using Phx.Components.ViewModelFactory.StaticRepositories.CycleBehaviorType;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Extensions;
 using Phx.Framework;
 

@@ -53,7 +53,7 @@ using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLen
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeDownAuxiliaryRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeDownMainRef;
 using Phx.Components.ViewModelFactory.StaticRepositories.KnittingRangeEnd;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Extensions;
 using Phx.Translation;
 

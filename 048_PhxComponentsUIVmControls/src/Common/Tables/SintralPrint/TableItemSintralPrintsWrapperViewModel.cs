@@ -6,7 +6,7 @@ using Phx.Components.UI.BasicControls.Contracts;
 using Phx.Components.UI.VmControls.Common.Tables.Base;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.SintralPrintRef;
 using Phx.Components.ViewModelFactory.StaticRepositories.SintralExecutionDefinitionType;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.UI.VmControls.Common.Tables.SintralPrint;
 

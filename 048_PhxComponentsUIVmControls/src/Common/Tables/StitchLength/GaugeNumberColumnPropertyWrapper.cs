@@ -4,7 +4,7 @@ using Phx.Components.UI.BasicControls.Controls.DataGrid;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLengthRef;
 using Phx.Components.ViewModelFactory.StaticRepositories.PowerTensionSettingsMode;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using System;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.UI.BasicControls.Enums;

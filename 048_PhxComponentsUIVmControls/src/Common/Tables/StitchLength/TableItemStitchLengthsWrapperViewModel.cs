@@ -14,7 +14,7 @@ using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLengthGroup;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLengthRef;
 using Phx.Components.ViewModelFactory.StaticRepositories.PowerTensionSettingsMode;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using System;
 using System.Collections.Specialized;
 using System.Windows;

@@ -8,7 +8,7 @@ using Phx.Components.UI.Bindings.Factory;
 using Phx.Components.UI.VmControls.Common.Tables.Base;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.YarnFeeding;
 using Phx.Components.ViewModelFactory.StaticRepositories.YarnFeedingDirection;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.UI.VmControls.Common.Tables.YarnFeeding
 {

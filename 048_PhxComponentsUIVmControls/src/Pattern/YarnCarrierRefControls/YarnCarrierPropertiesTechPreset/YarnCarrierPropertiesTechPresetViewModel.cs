@@ -22,7 +22,7 @@ using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.YcR
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
 using Phx.Components.ViewModelFactory.StaticRepositories.KnitInSetting;
 using Phx.Components.ViewModelFactory.StaticRepositories.YcType;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.YarnCarrierPropertiesTechPreset
 {

@@ -30,7 +30,7 @@ using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YciRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YcliRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YdiRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YpiRef;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Base
 {

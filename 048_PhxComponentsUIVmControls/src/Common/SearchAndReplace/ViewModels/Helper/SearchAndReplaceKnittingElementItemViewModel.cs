@@ -6,7 +6,7 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Components.ViewModelFactory.StaticRepositories.KnittingTechnology;
 using Phx.Components.ViewModelFactory.StaticRepositories.MirrorKind;
 

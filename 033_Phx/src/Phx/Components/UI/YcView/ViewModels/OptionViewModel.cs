@@ -8,7 +8,7 @@ using Phx.Components.UI.YcView.ViewModels.Options;
 using Phx.Components.ViewModelFactory.Option;
 using Phx.Components.ViewModelFactory.Option.ViewOption;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.UI.YcView.ViewModels {
     /// <summary>

@@ -41,7 +41,7 @@ using Phx.Components.ViewModelFactory.PatternProject.ColorArrangeElementCollecti
 using Phx.Components.ViewModelFactory.PatternProject.KnittingArrangeElementCollection;
 using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection;
 using Phx.Components.ViewModelFactory.PatternProject.PatternElementCollection;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.DesignView.Service.MainWindow.DesignView;
 using Phx.Extensions;
 using Phx.Logging;

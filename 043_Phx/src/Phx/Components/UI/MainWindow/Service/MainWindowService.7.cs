@@ -114,7 +114,7 @@ using Phx.Components.Updating.Updates.PatternElementUpdate;
 using Phx.Components.Viewer;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Components.YarnColorComputation;
 using Phx.Components.YarnView;
 using Phx.DependencyInjection;

@@ -27,7 +27,7 @@ using Phx.Components.UI.MccDlg.Controls;
 using Phx.Components.UI.Shapes.ViewInterfaces;
 using Phx.Components.Vision.Controller;
 using Phx.Components.ViewModelFactory;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;

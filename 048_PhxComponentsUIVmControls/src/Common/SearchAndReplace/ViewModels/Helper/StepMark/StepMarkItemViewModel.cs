@@ -18,7 +18,7 @@ using Phx.Components.ViewModelFactory.StaticRepositories.ShapeNarrowingLook;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeOverlapWidthNarrowing;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeOverlapWidthWidening;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeSteppingDirection;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper.StepMark;
 
 /// <summary>

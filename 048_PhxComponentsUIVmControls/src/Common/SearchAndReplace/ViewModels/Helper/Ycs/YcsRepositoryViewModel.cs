@@ -10,7 +10,7 @@ using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
 using Phx.Components.ViewModelFactory.StaticRepositories.RasterImageControlDataKind;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper.Ycs;
 

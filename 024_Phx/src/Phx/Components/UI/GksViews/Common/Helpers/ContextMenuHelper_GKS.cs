@@ -9,7 +9,7 @@ using Phx.Components.UI.UserControls.ShapeShared.Helpers;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.KnittingRange;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeElementType;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Translation;
 using System.Linq;
 

@@ -5,7 +5,7 @@ using System.Windows.Input;
 using Phx.Components.Native;
 using Phx.Components.UI.RasterViews.ViewModels;
 using Phx.Components.UI.RasterViews.ViewModels.RasterImage;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using MouseEventArgs = System.Windows.Input.MouseEventArgs;
 using Microsoft.Xaml.Behaviors;
 

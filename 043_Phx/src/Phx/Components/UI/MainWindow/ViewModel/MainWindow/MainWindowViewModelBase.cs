@@ -33,7 +33,7 @@ using Phx.Components.ViewModelFactory.Option;
 using Phx.Components.ViewModelFactory.Option.FileOption;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.Simulate;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Context;
 using Phx.Translation;
 using Phx.Components.Data.PatternData.Columns.Tables;

@@ -98,7 +98,7 @@ using Phx.Components.UI.VmControls.Common.GlobalDeleteDefault;
 using Phx.Components.ViewModelFactory.Option;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
 using Phx.Components.ViewModelFactory.PatternProject.PatternElementCollection;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -7,7 +7,7 @@ using System.Windows;
 using Phx.Components.UI.RasterViews.Common.Helpers;
 using Phx.Components.Native.Drawing;
 using Phx.Components.Native;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdBarAreaDrawingTools
 {

@@ -2,7 +2,7 @@ using System.Windows;
 using Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.PatternElementList;
 using Phx.Components.UI.RasterViews.ViewModels;
 using Phx.Components.UI.RasterViews.Views.RasterViews;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.UI.MainWindow.View.ToolWindowContent.PatternElementList;
 

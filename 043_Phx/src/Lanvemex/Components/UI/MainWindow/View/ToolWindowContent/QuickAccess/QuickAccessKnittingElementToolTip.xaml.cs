@@ -5,7 +5,7 @@ using Phx.Components.UI.RasterViews.ViewModels;
 using Phx.Components.UI.RasterViews.Views.RasterViews;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.UI.MainWindow.View.ToolWindowContent.QuickAccess;
 

@@ -19,7 +19,7 @@ using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;
 using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Constants;
 namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
 {

@@ -26,7 +26,7 @@ using Phx.Components.ViewModelFactory.Option;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Folder;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Extensions;
 
 namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.QuickAccess;

@@ -1,7 +1,7 @@
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.ViewModelFactory.PatternProject;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using System.Windows.Controls;
 
 namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer

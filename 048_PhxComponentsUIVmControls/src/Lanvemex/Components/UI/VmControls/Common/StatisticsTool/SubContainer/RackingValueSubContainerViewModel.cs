@@ -11,7 +11,7 @@ using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.RackingRearValue;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.RackingCorrectionRef;
 using Phx.Components.ViewModelFactory.StaticRepositories.Machine.MachineModels;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Translation;
 using System;
 using System.Collections.Generic;

@@ -14,7 +14,7 @@ using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ThreadPat
 using Phx.Components.ViewModelFactory.StaticRepositories.Machine.MachineModels;
 using Phx.Components.ViewModelFactory.StaticRepositories.NeedleAction;
 using Phx.Components.ViewModelFactory.PatternProject;
-using Phx.Components.ViewModelFactory.ViewModel;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Translation;
 using System;
 using System.Collections.Generic;

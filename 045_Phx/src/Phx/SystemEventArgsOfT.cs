@@ -1,6 +1,4 @@
-using System;
-
-namespace Phx;
+namespace System;
 
 /// <summary>
 /// Event arguments carrying one value, fixed at construction.
