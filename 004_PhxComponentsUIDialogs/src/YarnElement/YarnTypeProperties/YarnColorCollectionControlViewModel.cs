@@ -3,6 +3,7 @@ using Phx.Components.Data.PatternData.Yarn;
 using Phx.Components.UI.BasicControls;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
+using BindingBase = Phx.Components.UI.BasicControls.BaseClasses.BindingBase;
 using Phx.Components.UI.BasicControls.Extensions;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.ViewModelFactory.PatternProject.YarnCollection.Common;

@@ -8,6 +8,7 @@ using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
+using BindingBase = Phx.Components.UI.BasicControls.BaseClasses.BindingBase;
 using Phx.Components.UI.BasicControls.Contracts;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.UI.VmControls.Common.NewColorSelection;

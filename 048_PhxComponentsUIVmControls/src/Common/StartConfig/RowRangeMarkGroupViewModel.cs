@@ -8,6 +8,7 @@ using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.BaseClasses;
+using BindingBase = Phx.Components.UI.BasicControls.BaseClasses.BindingBase;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.ViewModelFactory.DefaultItems;
 using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection.RowRangeMarkRef;

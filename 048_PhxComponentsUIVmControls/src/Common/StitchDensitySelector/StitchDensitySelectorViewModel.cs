@@ -12,6 +12,7 @@ using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.BaseClasses;
+using BindingBase = Phx.Components.UI.BasicControls.BaseClasses.BindingBase;
 using Phx.Components.UI.BasicControls.Extensions;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
 using Phx.Translation;

@@ -8,6 +8,7 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.BaseClasses;
+using BindingBase = Phx.Components.UI.BasicControls.BaseClasses.BindingBase;
 using Phx.Components.UI.BasicControls.Extensions;
 using static Phx.Components.UI.BasicControls.Helpers.Property;
 using Phx.Components.UI.VmControls.Common.Tables.ShapeLine;

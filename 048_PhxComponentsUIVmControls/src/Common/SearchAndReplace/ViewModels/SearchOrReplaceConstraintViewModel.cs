@@ -12,6 +12,7 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.BaseClasses;
+using BindingBase = Phx.Components.UI.BasicControls.BaseClasses.BindingBase;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.VmControls.Common.NewColorSelection;
 using Phx.Components.UI.VmControls.Common.SearchAndReplace.Common.Enums;

@@ -12,6 +12,7 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamFunctionC
     using Phx.Components.Data.PatternData.State;
     using Phx.Components.Infrastructure;
     using Phx.Components.UI.BasicControls.BaseClasses;
+    using BindingBase = Phx.Components.UI.BasicControls.BaseClasses.BindingBase;
     using Phx.Components.UI.BasicControls.Helpers;
     using Phx.Extensions;
     using static Phx.Components.Data.PatternData.State.IControlDataEnums;

@@ -8,6 +8,7 @@ using Microsoft.WindowsAPICodePack.Dialogs;
 using Phx.Components.Native.Types;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
+using BindingBase = Phx.Components.UI.BasicControls.BaseClasses.BindingBase;
 using Phx.Components.UI.BasicControls.Helpers;
 
 namespace Phx.Components.UI.FabricView.ViewModels;

@@ -1,5 +1,6 @@
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
+using BindingBase = Phx.Components.UI.BasicControls.BaseClasses.BindingBase;
 using Phx.Extensions;
 using System.Windows.Controls;
 using System.Windows.Data;
