@@ -7,7 +7,7 @@ namespace Phx.Components.UI.VmControls.Common.SetupEditor.MainContainer {
    using Phx.Components.UI.BasicControls.Helpers;
    using Phx.Components.ViewModelFactory.PatternProject;
    using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Machine;
-   using Phx.Components.ViewModelFactory.ViewModel;
+   using static Phx.Components.ViewModelFactory.ViewModel;
    using Phx.Extensions;
    using SubContainer;
 

@@ -10,7 +10,7 @@ namespace Phx.Components.UI.VmControls.Common.SetupEditor.MainContainer {
    using Phx.Extensions;
    using Phx.Framework;
    using SubContainer;
-   using ViewModelFactory.ViewModel;
+   using static ViewModelFactory.ViewModel;
 
    /// <summary>
    /// Groups the yarn carrier sub-tabs. In the template editor only Ydi is built and listed; the

@@ -8,7 +8,7 @@ namespace Phx.Components.UI.VmControls.Common.SetupEditor.MainContainer {
    using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Machine;
    using Phx.Extensions;
    using SubContainer;
-   using ViewModelFactory.ViewModel;
+   using static ViewModelFactory.ViewModel;
 
    /// <summary>
    /// Groups the yarn measuring wheel sub-tabs. All three are built only when a pattern collection

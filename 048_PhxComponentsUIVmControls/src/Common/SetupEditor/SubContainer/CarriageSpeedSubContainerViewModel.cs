@@ -60,7 +60,7 @@ public class CarriageSpeedSubContainerViewModel : ContainerViewModelBase<Carriag
         base.Name = base.Translation["SetupData_CarriageSpeedContainer"].ToString();
         // Builds the tooltip as the translated command text followed by the hotkey in parentheses,
         // for example "Show table (F5)".
-        base.Tooltip = base.Translation["ShowTableCarriageSpeedRibbonCommand"].ToString() + " (" + base.HotkeyConfiguration.GetHotKeyForCommand(HotkeyActions.ShowTableCarriageSpeed, typeof(IHotkeyConfigurationMainWindowViewModel)).TranslatedText + ")";
+        base.Tooltip = base.Translation["ShowTableCarriageSpeedRibbonCommand"].ToString() + " (" + HotkeyConfiguration.GetHotKeyForCommand(HotkeyActions.ShowTableCarriageSpeed, typeof(IHotkeyConfigurationMainWindowViewModel)).TranslatedText + ")";
     }
 
     public override bool HandleHotKey(KeyEventArgs e)
