@@ -14,7 +14,7 @@ using Phx.Components.UI.VmControls.KnittingElement.KnittingElementSymbols.Tabs;
 using Phx.Components.ViewModelFactory;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.StaticRepositories.Symbol;
-using Phx.DependencyInjectionFactory;
+using static Phx.DependencyInjectionFactory;
 using Dalranix.Phx.HelpManagement.Model;
 
 namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementSymbols

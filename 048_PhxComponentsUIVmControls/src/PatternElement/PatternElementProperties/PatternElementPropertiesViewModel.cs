@@ -17,7 +17,7 @@ using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.PatternProject.PatternElementCollection;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Common.Base.Extensions;
-using Phx.Components.Infrastructure.Log;
+using static Phx.Components.Infrastructure.Log;
 using Phx.Components.UI.Dialogs.Common.ColorSelection;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using Phx.Extensions.Graphics;

@@ -14,7 +14,7 @@ using Phx.Components.Business;
 using Phx.Components.Business.DataObject.ExtensionMethods;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using Phx.Components.Data.PatternData.FileReport;
+using static Phx.Components.Data.PatternData.FileReport;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Infrastructure;
 using Phx.Components.Log;

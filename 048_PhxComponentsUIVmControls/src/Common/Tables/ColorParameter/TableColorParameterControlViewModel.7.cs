@@ -9,7 +9,7 @@ using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using Phx.Components.UI.BasicControls.Enums;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.BasicControls.Validation;
-using Phx.Components.UI.BasicControls.Validation.ValidationRules;
+using static Phx.Components.UI.BasicControls.Validation.ValidationRules;
 using Phx.Components.UI.VmControls.Common.KnittingActionSelector.Helper;
 using Phx.Components.UI.VmControls.Common.Tables.Base;
 using Phx.Components.UI.VmControls.CpsConnectedDevices.Base;

@@ -54,7 +54,7 @@ using Phx.Components.UI.VmControls.Common.NewColorSelection;
 using Phx.Components.UI.VmControls.Common.KnittingActionSelector.Helper;
 using Phx.Components.UI.VmControls.Common.JacquardColorSequence;
 using Phx.Components.UI.VmControls.Common.Helpers;
-using Phx.Components.UI.VmControls.Pattern.Configuration.Sections.SectionViewModelBase;
+using static Phx.Components.UI.VmControls.Pattern.Configuration.Sections.SectionViewModelBase;
 using Phx.Components.UI.VmControls.Resources;
 using Phx.Components.UI.VmControls.Common.Controls.RepositoryCollection.Elements.ColorCollection.Dialog.GroupOfVariationsSections;
 using Phx.Components.ViewModelFactory.Base.Table;

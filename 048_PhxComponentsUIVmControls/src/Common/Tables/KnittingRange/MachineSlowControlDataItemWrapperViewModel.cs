@@ -1,5 +1,5 @@
 using System.Windows.Media;
-using Phx.Components.Infrastructure.ApplicationSettings;
+using static Phx.Components.Infrastructure.ApplicationSettings;
 using Phx.Components.UI.BasicControls.BaseClasses;
 
 namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange

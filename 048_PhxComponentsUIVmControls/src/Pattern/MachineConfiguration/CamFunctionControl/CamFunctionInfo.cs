@@ -1,6 +1,6 @@
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.IControlDataEnums;
+using static Phx.Components.Data.PatternData.State.IControlDataEnums;
 
 namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamFunctionControl
 {

@@ -1,5 +1,5 @@
 using Phx.Components.Data.PatternData.Machine;
-using Phx.Components.Data.PatternData.State.IControlDataEnums;
+using static Phx.Components.Data.PatternData.State.IControlDataEnums;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using System;
 

@@ -1,6 +1,6 @@
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.IControlDataEnums;
+using static Phx.Components.Data.PatternData.State.IControlDataEnums;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.Core.Modules.Translation.Helpers;
 using Phx.Components.UI.Core.Utility.HelperClasses;

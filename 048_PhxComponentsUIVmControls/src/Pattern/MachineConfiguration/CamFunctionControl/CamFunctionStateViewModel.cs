@@ -1,7 +1,7 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.IControlDataEnums;
+using static Phx.Components.Data.PatternData.State.IControlDataEnums;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using System;
 

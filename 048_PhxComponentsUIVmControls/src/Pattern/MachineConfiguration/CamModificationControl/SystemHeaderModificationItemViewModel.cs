@@ -1,5 +1,5 @@
 using System.Windows;
-using Phx.Components.Data.PatternData.State.IControlDataEnums;
+using static Phx.Components.Data.PatternData.State.IControlDataEnums;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.Core.Modules.Translation.Helpers;
 using Phx.Components.UI.Core.Utility.HelperClasses;

@@ -7,7 +7,7 @@ using JetBrains.Annotations;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.ColorRanges;
+using static Phx.Components.Data.PatternData.Tables.ColorRanges;
 using Phx.Components.Data.PatternData.Tables.MultiSystemYarnCarrier;
 using Phx.Components.Data.PlatingYarnCarrier;
 using Phx.Components.UI.BasicControls.BaseClasses;

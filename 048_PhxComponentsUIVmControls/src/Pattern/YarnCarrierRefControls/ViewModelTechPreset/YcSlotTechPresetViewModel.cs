@@ -1,7 +1,7 @@
 using JetBrains.Annotations;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.ColorRanges;
+using static Phx.Components.Data.PatternData.Tables.ColorRanges;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.Helper;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;

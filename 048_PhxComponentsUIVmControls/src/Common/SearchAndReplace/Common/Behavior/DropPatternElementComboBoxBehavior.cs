@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using Microsoft.Xaml.Behaviors;
 using Phx.Components.Business;
 using Phx.Components.Business.DataObject.ExtensionMethods;
-using Phx.Components.Data.PatternData.FileReport;
+using static Phx.Components.Data.PatternData.FileReport;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.ApplicationService;

@@ -1,6 +1,6 @@
 using System.Windows;
 using Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel;
-using Phx.Components.Data.PatternData.Tables.ColorRanges;
+using static Phx.Components.Data.PatternData.Tables.ColorRanges;
 using Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.Helper;
 using System.Windows.Controls;
 using System.Windows.Media;

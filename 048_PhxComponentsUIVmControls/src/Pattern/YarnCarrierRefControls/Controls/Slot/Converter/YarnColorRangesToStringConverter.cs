@@ -2,7 +2,7 @@ using Phx.Components.Data.PatternData.Tables;
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using Phx.Components.Data.PatternData.Tables.ColorRanges;
+using static Phx.Components.Data.PatternData.Tables.ColorRanges;
 
 namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.Controls.Slot.Converter;
 

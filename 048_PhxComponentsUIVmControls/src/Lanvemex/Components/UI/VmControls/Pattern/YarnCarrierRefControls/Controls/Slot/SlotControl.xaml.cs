@@ -10,7 +10,7 @@ using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.Tables.ColorRanges;
+using static Phx.Components.Data.PatternData.Tables.ColorRanges;
 using Phx.Components.UI.BasicControls.Helpers.DragDrop;
 using Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.Helper;
 using Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel;
