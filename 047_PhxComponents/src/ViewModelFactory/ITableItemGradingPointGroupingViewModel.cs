@@ -1,3 +1,7 @@
+using Phx.Components.Data.PatternData.Tables;
+using Phx.Components.ViewModelFactory.Base.Table.TableItem;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.GradingPoint;
+using System.Collections.ObjectModel;
 namespace Phx.Components.ViewModelFactory;
 
 public interface ITableItemGradingPointGroupingViewModel : ITableItemRefBaseViewModel<ITableItemRefGradingPointGrouping>

@@ -10,7 +10,6 @@ using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.Status;
 using Phx.Extensions;
-using Action = Phx.Components.Data.Action;
 
 namespace Phx.Components.ViewModelFactory.Base.Table
 {
@@ -24,6 +23,31 @@ namespace Phx.Components.ViewModelFactory.Base.Table
         where TDataTableItem : ITableItemRefBase
         where TItemViewModel : ITableItemRefBaseViewModel<TDataTableItem>
     {
+        private readonly UiWeakEvent isUsedChangedUiWeakEvent = new UiWeakEvent();
+        private readonly UiWeakEvent isReferencedChangedUiWeakEvent = new UiWeakEvent();
+
+        /// <summary>
+        /// From here on the item view models follow the rows that the table adds and removes; the
+        /// tables wrap the rows that are already there in their own constructors.
+        /// </summary>
+        protected TableRefBaseViewModel(TDataTable table)
+        {
+            DataTable = table;
+            InternalItems = new AsyncObservableCollection<TItemViewModel>();
+            DataTable.TableCollectionChanged += OnTableCollectionChanged;
+        }
+
+        /// <summary>
+        /// Unhooks the data table, cleans up the item view models and drops the listeners.
+        /// </summary>
+        public override void Cleanup()
+        {
+            DataTable.TableCollectionChanged -= OnTableCollectionChanged;
+            MyItems.OfType<TableItemRefBaseViewModel>().ForEach(itm => itm.Cleanup());
+            isUsedChangedUiWeakEvent.Clear();
+            isReferencedChangedUiWeakEvent.Clear();
+        }
+
         /// <summary>
         /// The event that is fired if the IsUsed flag of <see cref="ITableItemRefBaseViewModel{TDataTableItem}"/>
         /// </summary>
@@ -136,6 +160,11 @@ namespace Phx.Components.ViewModelFactory.Base.Table
         public TDataTable DataTable { get; }
 
         /// <summary>
+        /// The kind of the data table.
+        /// </summary>
+        public override TableKind TableKind => DataTable.Kind;
+
+        /// <summary>
         /// Creates an item of the items list
         /// </summary>
         public virtual TDataTableItem CreateItem()
@@ -160,7 +189,7 @@ namespace Phx.Components.ViewModelFactory.Base.Table
         public TItemViewModel AddItem(TDataTableItem newItem)
         {
             // The add runs inside an undoable transaction, and the item view model is created by
-            // the table change handler during PreAdd, not here.
+            // the table change handler during the add, not here.
             TransactionManagerHelper.UseTransaction((TransactionId)60072, () => DataTable.Add(newItem));
 
             // The view model is looked up after the add; the result is null if the table did not
@@ -177,6 +206,14 @@ namespace Phx.Components.ViewModelFactory.Base.Table
             // The check comes first and short-circuits, so no transaction is opened when the row
             // cannot be removed.
             return CanRemoveItem(itemToRemove) && TransactionManagerHelper.UseTransaction((TransactionId)60075, () => DataTable.Remove(itemToRemove.DataItem));
+        }
+
+        /// <summary>
+        /// An item can be removed while nothing references it; the tables add their own rules.
+        /// </summary>
+        public virtual bool CanRemoveItem(TItemViewModel item)
+        {
+            return !item.IsReferenced;
         }
 
         /// <inheritdoc />
@@ -298,21 +335,21 @@ namespace Phx.Components.ViewModelFactory.Base.Table
         private void OnTableCollectionChanged(object sender,
             EventArgs<Enum, ITableItemRefBase> e)
         {
-            // The first argument is the change kind and the second is the row; only PreAdd and
-            // PostRemove are handled and every other change type is ignored.
+            // The first argument is the change kind and the second is the row; only Added and
+            // Removed are handled and every other change type is ignored.
             var tableChange = (TableChangeType)e.FirstArgument;
             var item = (TDataTableItem)e.SecondArgument;
 
             switch (tableChange)
             {
-                // View models are created before the row is added, so they exist by the time the
-                // add completes and AddItem can find them.
-                case TableChangeType.PreAdd:
+                // View models are created while the table adds the row, so they exist by the time
+                // the add completes and AddItem can find them.
+                case TableChangeType.Added:
                     OnItemAdded(item);
                     break;
                 // Removal is handled after the data row is gone, so a removal that does not
                 // complete leaves the view model in place.
-                case TableChangeType.PostRemove:
+                case TableChangeType.Removed:
                     OnItemRemoved(item);
                     break;
             }

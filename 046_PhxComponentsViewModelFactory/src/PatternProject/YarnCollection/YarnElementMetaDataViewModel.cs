@@ -1,3 +1,4 @@
+using Phx.Components.ViewModelFactory.PatternProject.YarnCollection.Common;
 namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
 {
     using System.Collections.Generic;

@@ -14,6 +14,7 @@ using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormBorde
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormMarksRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormPieceRef;
 using System;
+using Phx.Components.Data.PatternData;
 
 namespace Phx.Components.ViewModelFactory.DefaultItems;
 

@@ -5,6 +5,8 @@ using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Framework;
 using System;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.ViewModelFactory.Base.Table;
 
 namespace Phx.Components.ViewModelFactory.DefaultItems
 {

@@ -7,6 +7,7 @@ using Phx.Framework;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 
 namespace Phx.Components.ViewModelFactory.DefaultItems
 {

@@ -5,6 +5,7 @@ using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Extensions;
 using System;
 using JetBrains.Annotations;
+using Phx.Components.Data;
 
 namespace Phx.Components.ViewModelFactory.Base.Table.Node;
 

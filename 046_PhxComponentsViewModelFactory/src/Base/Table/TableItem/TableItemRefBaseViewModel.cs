@@ -81,6 +81,15 @@ public abstract partial class TableItemRefBaseViewModel : RepositoryItem, ITable
   public TableKind Kind => DataItem.Kind;
 
   /// <summary>
+  /// Items sort by their numeric key; the item types override this for their own order and fall back
+  /// to it for other objects.
+  /// </summary>
+  public virtual int CompareTo(object obj)
+  {
+    return obj is ITableItemRefBaseViewModel other ? KeyAsUshort.CompareTo(other.KeyAsUshort) : 0;
+  }
+
+  /// <summary>
   /// Delegates to the data item. withKey controls whether the key is copied too.
   /// </summary>
   public void CopyTo(ITableItemRefBase copyToItem, bool withKey)

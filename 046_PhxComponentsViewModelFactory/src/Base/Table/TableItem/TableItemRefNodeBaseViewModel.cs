@@ -3,10 +3,12 @@ namespace Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Phx.Components.Data;
+using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.ViewModelFactory.Base.Table.Node;
+using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using Phx.Extensions;
 
@@ -95,6 +97,21 @@ public abstract class
     public void RemoveNode(TNodeViewModel node)
     {
         this.DataItem.RemoveNode(node.NodeItem);
+    }
+
+    public void RemoveNode(ISinglePatternData singlePattern)
+    {
+        this.DataItem.RemoveNode(singlePattern);
+    }
+
+    public void RemoveNode(ISinglePatternDataViewModel singlePatternDataViewModel)
+    {
+        this.DataItem.RemoveNode(singlePatternDataViewModel.SinglePattern);
+    }
+
+    public void RemoveNode(Key16 designRegionKey)
+    {
+        this.DataItem.RemoveNode(designRegionKey);
     }
 
     /// <summary>

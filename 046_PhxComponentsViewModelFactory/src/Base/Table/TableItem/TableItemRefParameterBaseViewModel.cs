@@ -1,11 +1,14 @@
 namespace Phx.Components.ViewModelFactory.Base.Table.TableItem;
 
 using System;
+using System.Linq;
 using System.Windows.Media;
 using System.Xml.Serialization;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.Validation;
+using Phx.Components.UI.BasicControls.Validation.Rules;
 using Phx.Components.ViewModelFactory.Base.Table.Node;
 
 /// <summary>
@@ -53,6 +56,28 @@ public abstract class
             {
                 TransactionManagerHelper.UseTransaction(TransactionId.MatchingValueName, () => this.DataItem.MatchingName = value);
             }
+        }
+    }
+
+    public bool IsFirmware => this.DataItem.IsFirmware;
+
+    /// <summary>
+    /// Built anew on each read from the items of the data table: the matching names of the other
+    /// items are denied, empty names are not checked.
+    /// </summary>
+    public Validator MatchingNameValidation
+    {
+        get
+        {
+            var itemNames = this.DataItem.Table.OfType<ITableItemRefParameterBase>()
+                                .Select(itm => itm.MatchingName)
+                                .Where(name => name != String.Empty)
+                                .ToList();
+            itemNames.Remove(this.MatchingName);
+
+            var validation = new Validator();
+            validation.AddRule(new DenyValuesRule() { DeniedValues = itemNames });
+            return validation;
         }
     }
 

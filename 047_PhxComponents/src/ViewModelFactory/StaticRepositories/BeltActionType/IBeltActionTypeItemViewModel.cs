@@ -1,6 +1,7 @@
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory.Base;
 using System;
+using BeltActionTypeEnum = Phx.Components.Data.PatternData.Tables.BeltActionType;
 
 namespace Phx.Components.ViewModelFactory.StaticRepositories.BeltActionType;
 

@@ -1,6 +1,7 @@
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory.Base;
 using System;
+using Clamp = Phx.Components.Data.PatternData.Tables.ClampKind;
 
 namespace Phx.Components.ViewModelFactory.StaticRepositories.ClampKind;
 

@@ -1,5 +1,6 @@
 using Phx.Components.Data.PatternData.Yarn;
 using Phx.Components.ViewModelFactory.Base;
+using PlieModelKindData = Phx.Components.Data.PatternData.Yarn;
 
 namespace Phx.Components.ViewModelFactory.StaticRepositories.PlieModelKind;
 

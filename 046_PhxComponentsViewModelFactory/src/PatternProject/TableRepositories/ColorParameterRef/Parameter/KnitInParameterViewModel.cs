@@ -1,3 +1,7 @@
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.Tables;
+using Phx.Components.Infrastructure;
+using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorParameterRef.Parameter;
 
 /// <summary>

@@ -15,6 +15,8 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Gra
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
+using Phx.Components.Data.PatternData;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece

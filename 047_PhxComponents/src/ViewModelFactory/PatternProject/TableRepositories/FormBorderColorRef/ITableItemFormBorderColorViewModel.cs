@@ -8,6 +8,7 @@ using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
 using Phx.Components.ViewModelFactory.StaticRepositories.DirectionType;
+using Phx.Components.Data.PatternData;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormBorderColorRef
 {

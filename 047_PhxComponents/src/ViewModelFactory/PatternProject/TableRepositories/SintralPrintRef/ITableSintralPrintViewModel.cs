@@ -1,6 +1,7 @@
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory.Base;
 using System;
+using Phx.Components.ViewModelFactory.Base.Table;
 
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.SintralPrintRef

@@ -7,6 +7,7 @@ using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLengthGroup;
 using System;
+using Phx.Components.ViewModelFactory.Base;
 
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLengthRef

@@ -6,6 +6,7 @@ using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Extensions.UI;
 using JetBrains.Annotations;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine.Node;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine
 {

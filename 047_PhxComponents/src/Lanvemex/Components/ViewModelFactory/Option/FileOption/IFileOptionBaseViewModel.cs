@@ -3,6 +3,7 @@ using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Shape;
 using Phx.Components.ViewModelFactory.Option.ViewOption.StitchNotation;
 using System.Xml.Linq;
+using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 
 namespace Phx.Components.ViewModelFactory.Option.FileOption;
 

@@ -10,6 +10,7 @@ using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
 using Phx.Components.ViewModelFactory.StaticRepositories.YcType;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FournisseurGroupRef;
+using Phx.Components.Data.PatternData;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.YcRef;
 
