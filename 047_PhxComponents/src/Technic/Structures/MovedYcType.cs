@@ -15,16 +15,16 @@ public struct MovedYcType
     /// These four one-byte bools fill bytes 0 to 3 in front of the first int at 4.
     /// </summary>
     [global::System.Runtime.InteropServices.FieldOffset(0)]
-    [global::System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+    [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool Swiveled;
     [global::System.Runtime.InteropServices.FieldOffset(1)]
-    [global::System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+    [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool InClamp;
     [global::System.Runtime.InteropServices.FieldOffset(2)]
-    [global::System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+    [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool WaitPos;              // only for Clamps: start-Cilinder at racking
     [global::System.Runtime.InteropServices.FieldOffset(3)]
-    [global::System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+    [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool SEN_Flag;
 
     /// <summary>
@@ -66,23 +66,23 @@ public struct MovedYcType
     /// offset 66.
     /// </summary>
     [global::System.Runtime.InteropServices.FieldOffset(60)]
-    [global::System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+    [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool LeftToRight;
 
     [global::System.Runtime.InteropServices.FieldOffset(61)]
-    [global::System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+    [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool IsPlatingAutarkic;
     [global::System.Runtime.InteropServices.FieldOffset(62)]
-    [global::System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+    [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool IsWeavePresserFootActive;
     [global::System.Runtime.InteropServices.FieldOffset(63)]
-    [global::System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+    [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool IsKnitInPresserFootActive;
     [global::System.Runtime.InteropServices.FieldOffset(64)]
-    [global::System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+    [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool IsInlayThread;
     [global::System.Runtime.InteropServices.FieldOffset(65)]
-    [global::System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+    [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool IsOverCollectionClampBed;
 
     /// <summary>
@@ -91,7 +91,7 @@ public struct MovedYcType
     [global::System.Runtime.InteropServices.FieldOffset(66)]
     public int FabricPieceNumber;  // from Parker compiler
     [global::System.Runtime.InteropServices.FieldOffset(70)]
-    [global::System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+    [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool OutsideKnitBorder;
 
     /// <summary>
@@ -124,10 +124,10 @@ public struct MovedYcType
     /// Two one-byte bools at 111 and 112, so LeftPresserFootPosNic32 starts at 113.
     /// </summary>
     [global::System.Runtime.InteropServices.FieldOffset(111)]
-    [global::System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+    [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool LeftPresserFootRangeValid;
     [global::System.Runtime.InteropServices.FieldOffset(112)]
-    [global::System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
+    [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool RightPresserFootRangeValid;
     [global::System.Runtime.InteropServices.FieldOffset(113)]
     public int LeftPresserFootPosNic32;
