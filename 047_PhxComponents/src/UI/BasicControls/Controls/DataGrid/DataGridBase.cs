@@ -17,6 +17,7 @@ using Newtonsoft.Json;
 using Phx.Components.Data;
 using Phx.Components.UI.BasicControls.Behavior;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.Columns;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using Phx.Components.UI.BasicControls.Converter;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.BasicControls.Validation;

@@ -12,6 +12,7 @@ using Phx.Components.UI.BasicControls.Behavior;
 using Phx.Components.UI.BasicControls.Converter;
 using Phx.Components.UI.BasicControls.Enums;
 using JetBrains.Annotations;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 
 namespace Phx.Components.UI.BasicControls.Controls.DataGrid
 {

@@ -10,6 +10,7 @@ using System.Windows.Input;
 using Phx.Components.UI.BasicControls.Behavior;
 using Phx.Components.UI.BasicControls.Contracts;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.Columns;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.Controls;
 using Phx.Components.UI.BasicControls.Enums;
 using Phx.Components.UI.BasicControls.Helpers;

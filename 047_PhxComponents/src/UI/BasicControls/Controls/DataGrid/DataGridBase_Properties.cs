@@ -8,6 +8,7 @@ using System.Windows.Data;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.Behavior;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.Columns;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using Phx.Components.UI.BasicControls.Helpers;
 
 namespace Phx.Components.UI.BasicControls.Controls.DataGrid

@@ -9,6 +9,7 @@ using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
+using BindingBase = Phx.Components.UI.BasicControls.BaseClasses.BindingBase;
 
 namespace Phx.Components.SetupEditor.ViewModel.Table
 {

@@ -1,6 +1,7 @@
 using System.Windows.Media;
 
 using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 
 namespace Phx.Components.UI.BasicControls.Controls.DataGrid;
 

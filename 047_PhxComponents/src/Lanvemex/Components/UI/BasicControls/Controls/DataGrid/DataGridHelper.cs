@@ -14,6 +14,7 @@ using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using System.Reflection;
 using Phx.Components.UI.BasicControls.Validation;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 
 namespace Phx.Components.UI.BasicControls.Controls.DataGrid
 {

@@ -1,0 +1,50 @@
+using System;
+using System.Windows.Data;
+
+namespace Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition
+{
+    /// <summary>
+    /// Definition of one data grid column, from which the grid builds the column. Each kind of cell
+    /// has its own subclass; DataGridCellTemplate tells which one.
+    /// </summary>
+    public abstract class ColumnPropertyWrapper
+    {
+        protected ColumnPropertyWrapper(Enum columnIdentification)
+        {
+            ColumnIdentification = columnIdentification;
+        }
+
+        /// <summary>
+        /// The value of the table's columns enum that names this column.
+        /// </summary>
+        public Enum ColumnIdentification { get; }
+
+        public abstract DataGridCellTemplate DataGridCellTemplate { get; }
+
+        /// <summary>
+        /// Path of the row item's property that the cell shows.
+        /// </summary>
+        public string Binding { get; set; }
+
+        /// <summary>
+        /// Source of the header name binding (ColumnProperties.NameHeaderBindingPath).
+        /// </summary>
+        public object BindingObject { get; set; }
+
+        public ColumnProperties ColumnProperties { get; } = new ColumnProperties();
+
+        public CellProperties CellProperties { get; } = new CellProperties();
+
+        /// <summary>
+        /// Path of the property that the delete command clears instead of the cell binding.
+        /// </summary>
+        public string DeleteCommandPropertyBinding { get; set; }
+
+        public bool CanBeNull { get; set; } = true;
+
+        /// <summary>
+        /// When set, it replaces CanBeNull.
+        /// </summary>
+        public BindingBase CanBeNullBinding { get; set; }
+    }
+}
