@@ -19,7 +19,7 @@ namespace Phx.Components.UI.ApplicationService.Shape
 	using Data.PatternData.PatternProject;
 	using Data.PatternData.Shape;
 	using Data.PatternData.Tables;
-	using Infrastructure.ApplicationSettings;
+	using static Infrastructure.ApplicationSettings;
 	using Microsoft.WindowsAPICodePack.Dialogs;
 	using Microsoft.WindowsAPICodePack.Dialogs.Controls;
 	using Microsoft.WindowsAPICodePack.Shell;

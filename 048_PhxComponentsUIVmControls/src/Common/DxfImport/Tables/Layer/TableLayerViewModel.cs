@@ -1,3 +1,10 @@
+using System.Collections.ObjectModel;
+using devDept;
+using devDept.Eyeshot;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.VmControls.Common.Tables.Base;
+
 namespace Phx.Components.UI.VmControls.Common.DxfImport.Tables.Layer;
 
 /// <summary>

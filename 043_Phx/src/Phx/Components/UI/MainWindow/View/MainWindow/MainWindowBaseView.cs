@@ -1,3 +1,34 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Interop;
+using System.Windows.Media;
+using ActiproSoftware.Windows.Controls.Docking;
+using ActiproSoftware.Windows.Controls.Ribbon;
+using ActiproSoftware.Windows.Controls.Ribbon.UI;
+using ActiproSoftware.Windows.Media;
+using ActiproSoftware.Windows.Themes;
+using Phx.Components.Business;
+using Phx.Components.Data;
+using Phx.Components.UI.ApplicationService.Services;
+using Phx.Components.UI.BasicControls.Contracts;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.MainWindow.View.Ribbon;
+using Phx.Components.UI.MainWindow.ViewModel;
+using Phx.Components.UI.MainWindow.ViewModel.DocumentWindow;
+using Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.FabricView2;
+using Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.LineShapeView;
+using Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView;
+using Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView.Interfaces;
+using Phx.Components.UI.MainWindow.ViewModel.MainWindow;
+using Phx.Components.UI.MainWindow.ViewModel.ToolWindow;
+using Phx.Components.UI.VmControls.Common.Tables.Base;
+using Phx.Components.ViewModelFactory.Option.ViewOption;
+
 namespace Phx.Components.UI.MainWindow.View.MainWindow;
 
 public abstract class MainWindowBaseView : RibbonWindow, IHotKeyReceiver {

@@ -15,7 +15,7 @@ namespace Phx.Components.UI.VmControls.Common.DxfImport
     /// Eyeshot design control that draws two rulers with a red mouse crosshair over the scene and,
     /// in move mode, moves the selected entities to the clicked point.
     /// </summary>
-    public class DxfModel : Design
+    public class DxfModel : devDept.Eyeshot.Control.Design
     {
         /// <summary>
         /// Handlers are held weakly, so a subscriber that forgets to unsubscribe does not keep this
