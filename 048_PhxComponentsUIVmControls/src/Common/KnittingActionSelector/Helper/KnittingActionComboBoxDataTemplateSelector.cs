@@ -99,7 +99,7 @@ namespace Phx.Components.UI.VmControls.Common.KnittingActionSelector.Helper
 				// When UseOnlyDropDownTemplates is null, the container decides: a container with a
 				// ComboBox ancestor is the selected box and gets the selected-item template;
 				// otherwise it is a drop-down entry and gets the drop-down template.
-				return FindAncestor<ComboBox>(container) == null ? dropDownItemDataTemplate : selectedItemDataTemplate;
+				return FindAncestor<System.Windows.Controls.ComboBox>(container) == null ? dropDownItemDataTemplate : selectedItemDataTemplate;
 			}
 		}
 
