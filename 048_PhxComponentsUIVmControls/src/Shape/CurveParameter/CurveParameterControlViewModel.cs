@@ -2039,7 +2039,7 @@ public class CurveParameterControlViewModel : ViewModelBase
         }
     }
 
-    private void OnTableItemShapeElementChanged(object sender, EventArgs<ShapeElementProperties> e)
+    private void OnTableItemShapeElementChanged(object sender, EventArgs<Data.PatternData.Shape.ShapeElementProperties> e)
     {
         switch (e.Argument)
         {

@@ -152,7 +152,7 @@ public class SingleShapeWrapperViewModel : BindingBase, ICleanup
         }
     }
 
-    private void OnSingleShapeDataViewModelItemChanged(object sender, EventArgs<SingleShapeProperties> e)
+    private void OnSingleShapeDataViewModelItemChanged(object sender, EventArgs<Data.PatternData.Shape.SingleShapeProperties> e)
     {
         var propertyChanged = e.Argument;
 
