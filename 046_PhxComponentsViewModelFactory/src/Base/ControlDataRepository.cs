@@ -36,6 +36,23 @@ namespace Phx.Components.ViewModelFactory.Base
         public abstract IEnumerable<TItem> CreateNewEditableItems();
 
         /// <summary>
+        ///     Gets the control data kind of the repository's data type, taken once from a new data
+        ///     instance of the container.
+        /// </summary>
+        public ControlDataKind ControlDataKind
+        {
+            get
+            {
+                if (controlDataKind == null)
+                {
+                    controlDataKind = ((TControlData)DependencyInjectionFactory.GetInstance(typeof(TControlData))).Kind;
+                }
+
+                return controlDataKind.Value;
+            }
+        }
+
+        /// <summary>
         ///     Gets the raster image control data kind.
         /// </summary>
         /// <value>

@@ -76,6 +76,7 @@ using Phx.Components.ViewModelFactory.StaticRepositories.YarnFeedingDirection;
 using Phx.Components.ViewModelFactory.StaticRepositories.YarnQualityUnit;
 using Phx.Components.ViewModelFactory.StaticRepositories.YarnRotationModel;
 using Phx.Components.ViewModelFactory.StaticRepositories.YcType;
+using Phx.Components.ViewModelFactory.StaticRepositories.RasterImageForegroundMode;
 
 namespace Phx.Components.ViewModelFactory;
 

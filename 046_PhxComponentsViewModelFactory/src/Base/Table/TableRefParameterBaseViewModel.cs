@@ -360,6 +360,30 @@ public abstract partial class TableRefParameterBaseViewModel<TDataTable, TDataTa
         }
 
         #endregion
+
+        /// <summary>
+        /// The empty item sorts before all others; the other items sort as
+        /// <see cref="ListCollectionViewTableCustomSort{TItemViewModel}"/> orders them.
+        /// </summary>
+        public int Compare(object? x, object? y)
+        {
+            if (ReferenceEquals(x, y))
+            {
+                return 0;
+            }
+
+            if (ReferenceEquals(x, this.emptyItem))
+            {
+                return LeftItemToLower;
+            }
+
+            if (ReferenceEquals(y, this.emptyItem))
+            {
+                return LeftItemToUpper;
+            }
+
+            return new ListCollectionViewTableCustomSort<TSortItem>().Compare(x, y);
+        }
     }
     #endregion
 

@@ -2,7 +2,6 @@ using Phx.Components.UI.BasicControls.Enums;
 using Phx.Components.ViewModelFactory.Option.ViewOption;
 using Phx.Components.ViewModelFactory.PatternProject;
 using System.Xml.Linq;
-using WPFToolbox.MVVM;
 
 namespace Phx.Components.ViewModelFactory.Option.FileOption;
 

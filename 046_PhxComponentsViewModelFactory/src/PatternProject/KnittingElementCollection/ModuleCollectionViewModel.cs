@@ -1,6 +1,4 @@
 using JetBrains.Annotations;
-using PhoenixObjectPorts;
-using PhoenixObjectPorts.Business;
 using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;

@@ -12,7 +12,6 @@ using Phx.Components.ViewModelFactory.PatternProject.TableRepositories;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows.Media.Imaging;
-using Comment = Phx.Components.Data.PatternData.State.Comment;
 
 namespace Phx.Components.ViewModelFactory.DefaultItems;
 

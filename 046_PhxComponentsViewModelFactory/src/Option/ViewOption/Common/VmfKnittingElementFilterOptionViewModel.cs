@@ -4,6 +4,7 @@ using System.Linq;
 using System.Xml.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.BaseClasses;
 
@@ -150,6 +151,15 @@ public class VmfKnittingElementFilterOptionViewModel : BindingBase, IVmfKnitting
     /// <value>
     /// The RowRangeMarks.
     /// </value>
+    /// <summary>
+    /// The region kinds that the filter offers are those of the regions the module state has, each
+    /// once, in the order of the regions.
+    /// </summary>
+    public void InitSupportedKnittingElementTypes(IModuleStateData moduleState)
+    {
+        this.SupportedKnittingElementRegionKinds = moduleState.Regions.Select(region => region.RegionKind).Distinct().ToArray();
+    }
+
     public Key16[] RowRangeMarks
     {
         get => this.rowRangeMarks;

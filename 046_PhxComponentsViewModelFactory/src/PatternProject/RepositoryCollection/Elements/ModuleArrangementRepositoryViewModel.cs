@@ -15,7 +15,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
     using PatternProject;
     using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Folder;
     using Translation;
-    using ViewModel;
+    using static Phx.Components.ViewModelFactory.ViewModel;
 
     /// <summary>
     /// View model for a module arrangement held in a repository folder. Data, metadata and

@@ -99,7 +99,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YpiRe
 
         private readonly Infrastructure.UiWeakEvent itemChangedUiWeakEvent = new Infrastructure.UiWeakEvent();
 
-        public ITableItemSinglePatternValueYpiViewModel GetSinglePatternValueYpi(Order.SinglePattern.ISinglePatternDataViewModel singlePatternDataViewModel)
+        public ITableItemSinglePatternValueYpiViewModel GetSinglePatternValueYpi(PatternCollection.Order.SinglePattern.ISinglePatternDataViewModel singlePatternDataViewModel)
         {
             return new TableItemSinglePatternYpiValuesViewModel(this, singlePatternDataViewModel);
         }

@@ -1,5 +1,4 @@
 using JetBrains.Annotations;
-using Mvvm.Commands;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Machine;

@@ -7,7 +7,7 @@ namespace Phx.Components.ViewModelFactory.Option.SymbolViewToolTip.Category
     /// </summary>
     public interface IToolTipConfigurationCategoryItemViewModel :
         IRepositoryBindingBase,
-        IStaticRepositoryItem
+        IStaticRepositoryItem<ToolTipConfigurationCategory>
     {
     }
 }

@@ -7,7 +7,6 @@ using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLengthGroup;
 using System;
-using Phx.Components.ViewModelFactory.Base;
 
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLengthRef
@@ -15,7 +14,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Stitc
    /// <summary>
    /// Stitch length entry. NpIndex applies only when ItemType is the Npgk index type.
    /// </summary>
-   public interface ITableItemStitchLengthViewModel : ITableItemRefParameterBaseViewModel<ITableItemRefStitchLength, ITableItemNodeStitchLengthViewModel, ITableItemRefNodeStitchLength>, IUsedKnittingElementInformation
+   public interface ITableItemStitchLengthViewModel : ITableItemRefParameterBaseViewModel<ITableItemRefStitchLength, ITableItemNodeStitchLengthViewModel, ITableItemRefNodeStitchLength>
    {
       /// <summary>
       /// Sobald ein Eintrag innerhalb des DataItems verändert wird, feuert der Event

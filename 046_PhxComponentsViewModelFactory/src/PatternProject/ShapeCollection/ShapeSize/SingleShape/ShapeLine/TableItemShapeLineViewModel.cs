@@ -22,7 +22,6 @@ using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDen
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeCurveType;
 using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Translation;
-using PhxDataItems;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine
 {

@@ -73,7 +73,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
         /// Never null; pairs each colour key with a carrier key, for walking both at once.
         /// </summary>
         [NotNull]
-        IEnumerable<(Key16 ColorKey, Key16 YarnCarrierKey)> ColorAndYpiKeys { get; }
+        IEnumerable<(Key16 colorKey, Key16 ypiKey)> ColorAndYpiKeys { get; }
 
         /// <summary>
         /// Raised with the changed item property for this row only.

@@ -3,6 +3,7 @@ using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
 using System;
+using BindingDirection = Phx.Components.Data.PatternData.Tables.BindingDirection;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorParameterRef.Parameter
 {
