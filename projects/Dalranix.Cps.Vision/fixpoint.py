@@ -90,10 +90,14 @@ def generated_page(path):
     x = os.path.normpath(os.path.join(os.path.dirname(path), m.group(1).replace('\\', '/')))
     return os.path.relpath(x, root).replace(os.sep, '/')
 
-def build():
+def build(quick=True):
     start = time.time()
     # The first build restores and builds the stand-ins it references; the later ones build the core alone.
     more = ['--no-restore', '--no-dependencies'] if built else []
+    # A quick build compiles the code once, without the pages that name the core's own types
+    # (FixpointQuick in the project file); a full one compiles it twice, as every build of the
+    # project does: once to read those pages against, once with them.
+    if quick: more.append('-p:FixpointQuick=true')
     p = subprocess.run(['dotnet', 'build', here, '-nologo', '-clp:ErrorsOnly', '-clp:NoSummary', '-p:SkipFixpointCheck=true'] + more,
                        capture_output=True, text=True)
     built.append(p.returncode)
@@ -122,6 +126,12 @@ def declared(files):
     for f in files:
         try: text = open(os.path.join(root, f), encoding='utf-8-sig', errors='replace').read()
         except OSError: continue
+        if f.endswith('.xaml'):
+            # A page declares its class, InitializeComponent and a field for each named element.
+            names.update(m.group(1).rsplit('.', 1)[-1] for m in re.finditer(r'\bx:Class="([\w.]+)"', text))
+            names.update(re.findall(r'\s(?:x:)?Name="(\w+)"', text))
+            if 'x:Class=' in text: names.add('InitializeComponent')
+            continue
         for m in decl.finditer(text):
             if m.group(1): names.add(m.group(1))
             else: names.update(m.group(2).split('.'))
@@ -132,7 +142,7 @@ def quoted_names(reason):
 
 def grow(left, extra):
     import glob
-    every = set(os.path.relpath(f, root).replace(os.sep, '/') for f in glob.glob(os.path.join(root, '[0-9][0-9][0-9]_*', 'src', '**', '*.cs'), recursive=True))
+    every = set(os.path.relpath(f, root).replace(os.sep, '/') for f in glob.glob(os.path.join(root, '[0-9][0-9][0-9]_*', 'src', '**', '*.cs'), recursive=True)) | set(pages)
     tried = {}
     names = declared(every - set(left))
     # The pages changed on this branch are tried again too (land.sh names only the changed .cs files).
@@ -171,6 +181,7 @@ def main():
     while True:
         n += 1
         rc, errors, other = build()
+        if not errors: rc, errors, other = build(quick=False)
         print('round %d: %d files with errors, %d left out' % (n, len(errors), len(left)), flush=True)
         if not errors:
             if rc != 0:
