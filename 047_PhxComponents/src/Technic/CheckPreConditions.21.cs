@@ -8,7 +8,6 @@ using Phx.Components.Data.PatternData.State;
 using static Phx.Components.Infrastructure.Data.WpfMessageHandlingResult;
 using Phx.Components.Data;
 using static Phx.Components.Data.PatternData.State.IRowDataEnums;
-using PhxColor = Phx.Components.Data.PhxColor.PhxColor;
 
 namespace Phx.Components.Technic
 {

@@ -16,7 +16,6 @@ namespace Phx.Components.Technic
   using Phx.Components.Technic;
 
 
-  using IYarn = Phx.Basics.PatternData.Yarn.Model.IYarn;
 
   public partial class KACreateUtil : IKACreateUtil
   {

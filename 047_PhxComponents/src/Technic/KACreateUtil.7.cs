@@ -8,8 +8,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Technic;
 using Phx.Extensions;
-using ChangeItem = Phx.Components.Documents.Dialogs.MACreatorControls.ChangeItem;
-using CheckKAResult = Phx.Components.Main.ZkSpDoc.Helpers.ArrangeKAData.ResultCheckKACreate;
 using static System.Linq.Enumerable;
 using static Phx.NullableHelper;
 

@@ -4,7 +4,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using KeRegionizedModule = Phx.Components.Data.PatternData.KnittingElements.KeRegionizedModule;
 
 namespace Phx.Components.Technic;
 

@@ -10,7 +10,6 @@ using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
 using IStateGetSet = Phx.Components.Data.PatternData.State.IStateGetSet;
-using Rectangle = Phx.Components.Data.PatternData.Rectangle;
 
 namespace Phx.Components.Technic
 {

@@ -10,7 +10,6 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
-using CrossPoint = Phx.Components.Data.PatternData.KnittingElements.CrossPoint;
 using Position = Phx.Components.Data.Position<int>;
 
 namespace Phx.Components.Technic

@@ -3,7 +3,6 @@ namespace Phx.Components.Technic
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using P = Phx.Components.Resources.PhxResources;
     using Phx.Components.Data;
     using Phx.Components.Data.PatternData.KnittingElements;
     using Phx.Components.Data.PatternData;

@@ -9,7 +9,6 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Infrastructure;
 using Phx.Components.Tools;
 
-using PhxDevice2 = Phx.Components.Data.PatternData.State.PhxDevice;
 
 using KeKey16 = Phx.Components.Data.KeKey16;
 using Phx.Components.Technic.Messages;

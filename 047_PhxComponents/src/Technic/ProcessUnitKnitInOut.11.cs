@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using static Phx.Components.Data.PatternData.State.KeTile;
-using ExpressionKind = NCalc.ExpressionKind;
 
 namespace Phx.Components.Technic
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using OperationTypes = Phx.Components.Data.PatternData.KnittingElements.OperationTypes;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Machine;

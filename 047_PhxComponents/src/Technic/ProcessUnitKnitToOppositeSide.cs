@@ -6,7 +6,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.KnittingElements;
-using TableColors = Phx.Components.Data.PatternData.Tables.TableColors;
 using Phx.Components.Business;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Tables;

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Reflection.Metadata;
 
 using static Phx.Components.Technic.YarnAreaCalculator.YarnAreaRestrictions;
-using static Phx.Components.Technic.YarnCarrierTrackAssignmentM1.LinkedYarnSegmentSpan;
+using static Phx.Components.Technic.LinkedYarnSegmentSpan;
 namespace Phx.Components.Technic.YarnCarrierTrackAssignmentM1
 {
     /// <summary>
