@@ -138,6 +138,32 @@ public enum NeedleDataKind : long
 	SelectionSearchHit = (long)1 << 49,
 	
 	DeleteFlags = (long)1 << 50,
+
+	// The singular names the callers use for the members above.
+	NeedleActionFront = NeedleActionsFront,
+	NeedleActionRear = NeedleActionsRear,
+	ColorIndexFront = ColorIndexesFront,
+	ColorIndexRear = ColorIndexesRear,
+	KeKey = KeKeys,
+	KeOffsetX = KeOffsetsX,
+	KeOffsetY = KeOffsetsY,
+	StitchLengthIndexFront = StitchLengthIndexesFront,
+	StitchLengthIndexRear = StitchLengthIndexesRear,
+	NeedleAllocationFront = NeedleAllocationsFront,
+	NeedleAllocationRear = NeedleAllocationsRear,
+	NeedleAllocationAuxFront = NeedleAllocationsAuxFront,
+	NeedleAllocationAuxRear = NeedleAllocationsAuxRear,
+	CaOffsetX = CaOffsetsX,
+	CaOffsetY = CaOffsetsY,
+	ProtectionFlag = ProtectionFlags,
+	ChangedFlag = ChangedFlags,
+	ExpandFlag = ExpandFlags,
+	FormFadeoutKey = FormFadeoutKeys,
+	FormReferenceKey = FormReferenceKeys,
+	WarpYcColorKey = WarpYcColor,
+	RangeMarks = NeedleRangeMarks,
+	RangeMark = NeedleRangeMarks,
+
 	
 	SystemModificationFront = (long)1 << 51,
 	

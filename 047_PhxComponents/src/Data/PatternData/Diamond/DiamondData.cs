@@ -1383,373 +1383,373 @@ namespace Phx.Components.Data.PatternData.Diamond {
             if (property is DiamondDataProperties) {
                 switch ((DiamondDataProperties)property) {
                     case DiamondDataProperties.DiamondColorValue:
-                        this.DiamondColorValue = processType == ProcessType.UNDOING
+                        this.DiamondColorValue = processType == ProcessType.Undo
                             ? ((IDataTaskRef<DiamondColorKind>)dataTaskRef).OldValue
                             : ((IDataTaskRef<DiamondColorKind>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.YarnCarrierColorsCaFancyStitchSelectedDirectoryIdGuid:
-                        this.YarnCarrierColorsCaFancyStitchSelectedDirectoryIdGuid = processType == ProcessType.UNDOING
+                        this.YarnCarrierColorsCaFancyStitchSelectedDirectoryIdGuid = processType == ProcessType.Undo
                             ? ((IDataTaskRef<Guid>)dataTaskRef).OldValue
                             : ((IDataTaskRef<Guid>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.RepeatWidthInStitches:
-                        this.RepeatWidthInStitches = processType == ProcessType.UNDOING
+                        this.RepeatWidthInStitches = processType == ProcessType.Undo
                             ? ((IDataTaskRef<ushort>)dataTaskRef).OldValue
                             : ((IDataTaskRef<ushort>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.RepeatWidthInInch:
-                        this.RepeatWidthInInch = processType == ProcessType.UNDOING
+                        this.RepeatWidthInInch = processType == ProcessType.Undo
                             ? ((IDataTaskRef<double>)dataTaskRef).OldValue
                             : ((IDataTaskRef<double>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.RepeatCountHorizontal:
-                        this.RepeatCountHorizontal = processType == ProcessType.UNDOING
+                        this.RepeatCountHorizontal = processType == ProcessType.Undo
                             ? ((IDataTaskRef<ushort>)dataTaskRef).OldValue
                             : ((IDataTaskRef<ushort>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.RepeatCountVertical:
-                        this.RepeatCountVertical = processType == ProcessType.UNDOING
+                        this.RepeatCountVertical = processType == ProcessType.Undo
                             ? ((IDataTaskRef<ushort>)dataTaskRef).OldValue
                             : ((IDataTaskRef<ushort>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.DistanceHorizontal:
-                        this.DistanceHorizontal = processType == ProcessType.UNDOING
+                        this.DistanceHorizontal = processType == ProcessType.Undo
                             ? ((IDataTaskRef<short>)dataTaskRef).OldValue
                             : ((IDataTaskRef<short>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.DistanceVertical:
-                        this.DistanceVertical = processType == ProcessType.UNDOING
+                        this.DistanceVertical = processType == ProcessType.Undo
                             ? ((IDataTaskRef<short>)dataTaskRef).OldValue
                             : ((IDataTaskRef<short>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.DiamondContourValue:
-                        this.DiamondContourValue = processType == ProcessType.UNDOING
+                        this.DiamondContourValue = processType == ProcessType.Undo
                             ? ((IDataTaskRef<DiamondContourKind>)dataTaskRef).OldValue
                             : ((IDataTaskRef<DiamondContourKind>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.DiamondSteppingValue:
-                        this.DiamondSteppingValue = processType == ProcessType.UNDOING
+                        this.DiamondSteppingValue = processType == ProcessType.Undo
                             ? ((IDataTaskRef<DiamondSteppingKind>)dataTaskRef).OldValue
                             : ((IDataTaskRef<DiamondSteppingKind>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.UserDefinedSteppingHorizontal:
-                        this.UserDefinedSteppingHorizontal = processType == ProcessType.UNDOING
+                        this.UserDefinedSteppingHorizontal = processType == ProcessType.Undo
                             ? ((IDataTaskRef<ushort>)dataTaskRef).OldValue
                             : ((IDataTaskRef<ushort>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.UserDefinedSteppingVertical:
-                        this.UserDefinedSteppingVertical = processType == ProcessType.UNDOING
+                        this.UserDefinedSteppingVertical = processType == ProcessType.Undo
                             ? ((IDataTaskRef<ushort>)dataTaskRef).OldValue
                             : ((IDataTaskRef<ushort>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.UseFancyStitch:
-                        this.UseFancyStitch = processType == ProcessType.UNDOING
+                        this.UseFancyStitch = processType == ProcessType.Undo
                             ? ((IDataTaskRef<bool>)dataTaskRef).OldValue
                             : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.UseRightSideFancyStitchesColor:
-                        this.UseRightSideFancyStitchesColor = processType == ProcessType.UNDOING
+                        this.UseRightSideFancyStitchesColor = processType == ProcessType.Undo
                             ? ((IDataTaskRef<bool>)dataTaskRef).OldValue
                             : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.OffsetFancyStitchHorizontal:
-                        this.OffsetFancyStitchHorizontal = processType == ProcessType.UNDOING
+                        this.OffsetFancyStitchHorizontal = processType == ProcessType.Undo
                             ? ((IDataTaskRef<short>)dataTaskRef).OldValue
                             : ((IDataTaskRef<short>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.OffsetFancyStitchVertical:
-                        this.OffsetFancyStitchVertical = processType == ProcessType.UNDOING
+                        this.OffsetFancyStitchVertical = processType == ProcessType.Undo
                             ? ((IDataTaskRef<short>)dataTaskRef).OldValue
                             : ((IDataTaskRef<short>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.LeftUpFillingColorKey:
-                        this.LeftUpFillingColorKey = processType == ProcessType.UNDOING
+                        this.LeftUpFillingColorKey = processType == ProcessType.Undo
                             ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue
                             : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.LeftDownFillingColorKey:
-                        this.LeftDownFillingColorKey = processType == ProcessType.UNDOING
+                        this.LeftDownFillingColorKey = processType == ProcessType.Undo
                             ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue
                             : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.RightUpFillingColorKey:
-                        this.RightUpFillingColorKey = processType == ProcessType.UNDOING
+                        this.RightUpFillingColorKey = processType == ProcessType.Undo
                             ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue
                             : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.RightDownFillingColorKey:
-                        this.RightDownFillingColorKey = processType == ProcessType.UNDOING
+                        this.RightDownFillingColorKey = processType == ProcessType.Undo
                             ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue
                             : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.CenterFillingColorKey:
-                        this.CenterFillingColorKey = processType == ProcessType.UNDOING
+                        this.CenterFillingColorKey = processType == ProcessType.Undo
                             ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue
                             : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.LeftUpFillingElementKeyOrId:
-                        this.LeftUpFillingElementKeyOrId = processType == ProcessType.UNDOING
+                        this.LeftUpFillingElementKeyOrId = processType == ProcessType.Undo
                             ? ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).OldValue
                             : ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.LeftDownFillingElementKeyOrId:
-                        this.LeftDownFillingElementKeyOrId = processType == ProcessType.UNDOING
+                        this.LeftDownFillingElementKeyOrId = processType == ProcessType.Undo
                             ? ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).OldValue
                             : ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.RightUpFillingElementKeyOrId:
-                        this.RightUpFillingElementKeyOrId = processType == ProcessType.UNDOING
+                        this.RightUpFillingElementKeyOrId = processType == ProcessType.Undo
                             ? ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).OldValue
                             : ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.RightDownFillingElementKeyOrId:
-                        this.RightDownFillingElementKeyOrId = processType == ProcessType.UNDOING
+                        this.RightDownFillingElementKeyOrId = processType == ProcessType.Undo
                             ? ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).OldValue
                             : ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.CenterFillingElementKeyOrId:
-                        this.CenterFillingElementKeyOrId = processType == ProcessType.UNDOING
+                        this.CenterFillingElementKeyOrId = processType == ProcessType.Undo
                             ? ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).OldValue
                             : ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.LeftUpFancyStitchFirstColorKey:
-                        this.LeftUpFancyStitchFirstColorKey = processType == ProcessType.UNDOING
+                        this.LeftUpFancyStitchFirstColorKey = processType == ProcessType.Undo
                             ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue
                             : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.LeftUpFancyStitchSecondColorKey:
-                        this.LeftUpFancyStitchSecondColorKey = processType == ProcessType.UNDOING
+                        this.LeftUpFancyStitchSecondColorKey = processType == ProcessType.Undo
                             ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue
                             : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.LeftDownFancyStitchFirstColorKey:
-                        this.LeftDownFancyStitchFirstColorKey = processType == ProcessType.UNDOING
+                        this.LeftDownFancyStitchFirstColorKey = processType == ProcessType.Undo
                             ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue
                             : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.LeftDownFancyStitchSecondColorKey:
-                        this.LeftDownFancyStitchSecondColorKey = processType == ProcessType.UNDOING
+                        this.LeftDownFancyStitchSecondColorKey = processType == ProcessType.Undo
                             ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue
                             : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.RightUpFancyStitchFirstColorKey:
-                        this.RightUpFancyStitchFirstColorKey = processType == ProcessType.UNDOING
+                        this.RightUpFancyStitchFirstColorKey = processType == ProcessType.Undo
                             ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue
                             : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.RightUpFancyStitchSecondColorKey:
-                        this.RightUpFancyStitchSecondColorKey = processType == ProcessType.UNDOING
+                        this.RightUpFancyStitchSecondColorKey = processType == ProcessType.Undo
                             ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue
                             : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.RightDownFancyStitchFirstColorKey:
-                        this.RightDownFancyStitchFirstColorKey = processType == ProcessType.UNDOING
+                        this.RightDownFancyStitchFirstColorKey = processType == ProcessType.Undo
                             ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue
                             : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.RightDownFancyStitchSecondColorKey:
-                        this.RightDownFancyStitchSecondColorKey = processType == ProcessType.UNDOING
+                        this.RightDownFancyStitchSecondColorKey = processType == ProcessType.Undo
                             ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue
                             : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.CenterFancyStitchFirstColorKey:
-                        this.CenterFancyStitchFirstColorKey = processType == ProcessType.UNDOING
+                        this.CenterFancyStitchFirstColorKey = processType == ProcessType.Undo
                             ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue
                             : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.CenterFancyStitchSecondColorKey:
-                        this.CenterFancyStitchSecondColorKey = processType == ProcessType.UNDOING
+                        this.CenterFancyStitchSecondColorKey = processType == ProcessType.Undo
                             ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue
                             : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.LeftUpFancyStitchFirstElementKeyOrId:
-                        this.LeftUpFancyStitchFirstElementKeyOrId = processType == ProcessType.UNDOING
+                        this.LeftUpFancyStitchFirstElementKeyOrId = processType == ProcessType.Undo
                             ? ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).OldValue
                             : ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.LeftUpFancyStitchSecondElementKeyOrId:
-                        this.LeftUpFancyStitchSecondElementKeyOrId = processType == ProcessType.UNDOING
+                        this.LeftUpFancyStitchSecondElementKeyOrId = processType == ProcessType.Undo
                             ? ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).OldValue
                             : ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.LeftDownFancyStitchFirstElementKeyOrId:
-                        this.LeftDownFancyStitchFirstElementKeyOrId = processType == ProcessType.UNDOING
+                        this.LeftDownFancyStitchFirstElementKeyOrId = processType == ProcessType.Undo
                             ? ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).OldValue
                             : ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.LeftDownFancyStitchSecondElementKeyOrId:
-                        this.LeftDownFancyStitchSecondElementKeyOrId = processType == ProcessType.UNDOING
+                        this.LeftDownFancyStitchSecondElementKeyOrId = processType == ProcessType.Undo
                             ? ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).OldValue
                             : ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.RightUpFancyStitchFirstElementKeyOrId:
-                        this.RightUpFancyStitchFirstElementKeyOrId = processType == ProcessType.UNDOING
+                        this.RightUpFancyStitchFirstElementKeyOrId = processType == ProcessType.Undo
                             ? ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).OldValue
                             : ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.RightUpFancyStitchSecondElementKeyOrId:
-                        this.RightUpFancyStitchSecondElementKeyOrId = processType == ProcessType.UNDOING
+                        this.RightUpFancyStitchSecondElementKeyOrId = processType == ProcessType.Undo
                             ? ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).OldValue
                             : ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.RightDownFancyStitchFirstElementKeyOrId:
-                        this.RightDownFancyStitchFirstElementKeyOrId = processType == ProcessType.UNDOING
+                        this.RightDownFancyStitchFirstElementKeyOrId = processType == ProcessType.Undo
                             ? ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).OldValue
                             : ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.RightDownFancyStitchSecondElementKeyOrId:
-                        this.RightDownFancyStitchSecondElementKeyOrId = processType == ProcessType.UNDOING
+                        this.RightDownFancyStitchSecondElementKeyOrId = processType == ProcessType.Undo
                             ? ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).OldValue
                             : ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.CenterFancyStitchFirstElementKeyOrId:
-                        this.CenterFancyStitchFirstElementKeyOrId = processType == ProcessType.UNDOING
+                        this.CenterFancyStitchFirstElementKeyOrId = processType == ProcessType.Undo
                             ? ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).OldValue
                             : ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.CenterFancyStitchSecondElementKeyOrId:
-                        this.CenterFancyStitchSecondElementKeyOrId = processType == ProcessType.UNDOING
+                        this.CenterFancyStitchSecondElementKeyOrId = processType == ProcessType.Undo
                             ? ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).OldValue
                             : ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.FancyStitchBreakElementKeyOrId:
-                        this.FancyStitchBreakElementKeyOrId = processType == ProcessType.UNDOING
+                        this.FancyStitchBreakElementKeyOrId = processType == ProcessType.Undo
                             ? ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).OldValue
                             : ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.LeftUpNeedleActions:
-                        this.LeftUpNeedleActions = processType == ProcessType.UNDOING
+                        this.LeftUpNeedleActions = processType == ProcessType.Undo
                             ? ((IDataTaskRef<NeedleActionIds>)dataTaskRef).OldValue
                             : ((IDataTaskRef<NeedleActionIds>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.LeftDownNeedleActions:
-                        this.LeftDownNeedleActions = processType == ProcessType.UNDOING
+                        this.LeftDownNeedleActions = processType == ProcessType.Undo
                             ? ((IDataTaskRef<NeedleActionIds>)dataTaskRef).OldValue
                             : ((IDataTaskRef<NeedleActionIds>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.RightUpNeedleActions:
-                        this.RightUpNeedleActions = processType == ProcessType.UNDOING
+                        this.RightUpNeedleActions = processType == ProcessType.Undo
                             ? ((IDataTaskRef<NeedleActionIds>)dataTaskRef).OldValue
                             : ((IDataTaskRef<NeedleActionIds>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.RightDownNeedleActions:
-                        this.RightDownNeedleActions = processType == ProcessType.UNDOING
+                        this.RightDownNeedleActions = processType == ProcessType.Undo
                             ? ((IDataTaskRef<NeedleActionIds>)dataTaskRef).OldValue
                             : ((IDataTaskRef<NeedleActionIds>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.CenterNeedleActions:
-                        this.CenterNeedleActions = processType == ProcessType.UNDOING
+                        this.CenterNeedleActions = processType == ProcessType.Undo
                             ? ((IDataTaskRef<NeedleActionIds>)dataTaskRef).OldValue
                             : ((IDataTaskRef<NeedleActionIds>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.LeftUpFancyStitchFirstNeedleActions:
-                        this.LeftUpFancyStitchFirstNeedleActions = processType == ProcessType.UNDOING
+                        this.LeftUpFancyStitchFirstNeedleActions = processType == ProcessType.Undo
                             ? ((IDataTaskRef<NeedleActionIds>)dataTaskRef).OldValue
                             : ((IDataTaskRef<NeedleActionIds>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.LeftUpFancyStitchSecondNeedleActions:
-                        this.LeftUpFancyStitchSecondNeedleActions = processType == ProcessType.UNDOING
+                        this.LeftUpFancyStitchSecondNeedleActions = processType == ProcessType.Undo
                             ? ((IDataTaskRef<NeedleActionIds>)dataTaskRef).OldValue
                             : ((IDataTaskRef<NeedleActionIds>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.LeftDownFancyStitchFirstNeedleActions:
-                        this.LeftDownFancyStitchFirstNeedleActions = processType == ProcessType.UNDOING
+                        this.LeftDownFancyStitchFirstNeedleActions = processType == ProcessType.Undo
                             ? ((IDataTaskRef<NeedleActionIds>)dataTaskRef).OldValue
                             : ((IDataTaskRef<NeedleActionIds>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.LeftDownFancyStitchSecondNeedleActions:
-                        this.LeftDownFancyStitchSecondNeedleActions = processType == ProcessType.UNDOING
+                        this.LeftDownFancyStitchSecondNeedleActions = processType == ProcessType.Undo
                             ? ((IDataTaskRef<NeedleActionIds>)dataTaskRef).OldValue
                             : ((IDataTaskRef<NeedleActionIds>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.RightUpFancyStitchFirstNeedleActions:
-                        this.RightUpFancyStitchFirstNeedleActions = processType == ProcessType.UNDOING
+                        this.RightUpFancyStitchFirstNeedleActions = processType == ProcessType.Undo
                             ? ((IDataTaskRef<NeedleActionIds>)dataTaskRef).OldValue
                             : ((IDataTaskRef<NeedleActionIds>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.RightUpFancyStitchSecondNeedleActions:
-                        this.RightUpFancyStitchSecondNeedleActions = processType == ProcessType.UNDOING
+                        this.RightUpFancyStitchSecondNeedleActions = processType == ProcessType.Undo
                             ? ((IDataTaskRef<NeedleActionIds>)dataTaskRef).OldValue
                             : ((IDataTaskRef<NeedleActionIds>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.RightDownFancyStitchFirstNeedleActions:
-                        this.RightDownFancyStitchFirstNeedleActions = processType == ProcessType.UNDOING
+                        this.RightDownFancyStitchFirstNeedleActions = processType == ProcessType.Undo
                             ? ((IDataTaskRef<NeedleActionIds>)dataTaskRef).OldValue
                             : ((IDataTaskRef<NeedleActionIds>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.RightDownFancyStitchSecondNeedleActions:
-                        this.RightDownFancyStitchSecondNeedleActions = processType == ProcessType.UNDOING
+                        this.RightDownFancyStitchSecondNeedleActions = processType == ProcessType.Undo
                             ? ((IDataTaskRef<NeedleActionIds>)dataTaskRef).OldValue
                             : ((IDataTaskRef<NeedleActionIds>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.CenterFancyStitchFirstNeedleActions:
-                        this.CenterFancyStitchFirstNeedleActions = processType == ProcessType.UNDOING
+                        this.CenterFancyStitchFirstNeedleActions = processType == ProcessType.Undo
                             ? ((IDataTaskRef<NeedleActionIds>)dataTaskRef).OldValue
                             : ((IDataTaskRef<NeedleActionIds>)dataTaskRef).NewValue;
                         break;
 
                     case DiamondDataProperties.CenterFancyStitchSecondNeedleActions:
-                        this.CenterFancyStitchSecondNeedleActions = processType == ProcessType.UNDOING
+                        this.CenterFancyStitchSecondNeedleActions = processType == ProcessType.Undo
                             ? ((IDataTaskRef<NeedleActionIds>)dataTaskRef).OldValue
                             : ((IDataTaskRef<NeedleActionIds>)dataTaskRef).NewValue;
                         break;

@@ -189,12 +189,12 @@ internal class GradingConfiguration : IGradingConfiguration
                     case GradingConfigurationProperties.FabricType:
                         // Replaying goes through the public setters, so a replay inside an open
                         // transaction is itself recorded and raises Changed.
-                        FabricType = processType == ProcessType.UnDo
+                        FabricType = processType == ProcessType.Undo
                             ? ((IDataTaskRef<FabricType>)dataTaskRef).OldValue
                             : ((IDataTaskRef<FabricType>)dataTaskRef).NewValue;
                         break;
                     case GradingConfigurationProperties.ShapeId:
-                        ShapeId = processType == ProcessType.UnDo
+                        ShapeId = processType == ProcessType.Undo
                             ? ((IDataTaskRef<Guid>)dataTaskRef).OldValue
                             : ((IDataTaskRef<Guid>)dataTaskRef).NewValue;
                         break;
@@ -210,7 +210,7 @@ internal class GradingConfiguration : IGradingConfiguration
                         // because FirstOrDefault then returns a default pair with an empty key.
                         if (oldId != Guid.Empty || newId != Guid.Empty)
                         {
-                            if (processType == ProcessType.UnDo)
+                            if (processType == ProcessType.Undo)
                             {
                                 if (oldId != Guid.Empty)
                                 {

@@ -449,28 +449,28 @@ namespace Phx.Components.Data.PatternData.Grading
                         // DoUndo restores the old value; any other process type applies the new
                         // value. The setter records a fresh transaction task only if a transaction
                         // is open.
-                        this.UserInputUnit = processType == ProcessType.DoUndo ? ((IDataTaskRef<ShapeInputUnit>)dataTaskRef).OldValue : ((IDataTaskRef<ShapeInputUnit>)dataTaskRef).NewValue;
+                        this.UserInputUnit = processType == ProcessType.Undo ? ((IDataTaskRef<ShapeInputUnit>)dataTaskRef).OldValue : ((IDataTaskRef<ShapeInputUnit>)dataTaskRef).NewValue;
                         break;
                     case GradingPropertiesDataProperties.StitchDensityTo:
-                        this.StitchDensityTo = processType == ProcessType.DoUndo ? ((IDataTaskRef<double>)dataTaskRef).OldValue : ((IDataTaskRef<double>)dataTaskRef).NewValue;
+                        this.StitchDensityTo = processType == ProcessType.Undo ? ((IDataTaskRef<double>)dataTaskRef).OldValue : ((IDataTaskRef<double>)dataTaskRef).NewValue;
                         break;
                     case GradingPropertiesDataProperties.IsHandKnittingMethod:
-                        this.IsHandKnittingMethod = processType == ProcessType.DoUndo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+                        this.IsHandKnittingMethod = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
                         break;
                     case GradingPropertiesDataProperties.FirstWideningAfterStartSteppingLogic:
-                        this.FirstWideningAfterStartSteppingLogic = processType == ProcessType.DoUndo ? ((IDataTaskRef<FirstWideningAfterStartSteppingLogic>)dataTaskRef).OldValue : ((IDataTaskRef<FirstWideningAfterStartSteppingLogic>)dataTaskRef).NewValue;
+                        this.FirstWideningAfterStartSteppingLogic = processType == ProcessType.Undo ? ((IDataTaskRef<FirstWideningAfterStartSteppingLogic>)dataTaskRef).OldValue : ((IDataTaskRef<FirstWideningAfterStartSteppingLogic>)dataTaskRef).NewValue;
                         break;
                     case GradingPropertiesDataProperties.DeviationMeasuringUnitMonitoring:
-                        this.DeviationMeasuringUnitMonitoring = processType == ProcessType.DoUndo ? ((IDataTaskRef<DeviationMeasuringUnitMonitoring>)dataTaskRef).OldValue : ((IDataTaskRef<DeviationMeasuringUnitMonitoring>)dataTaskRef).NewValue;
+                        this.DeviationMeasuringUnitMonitoring = processType == ProcessType.Undo ? ((IDataTaskRef<DeviationMeasuringUnitMonitoring>)dataTaskRef).OldValue : ((IDataTaskRef<DeviationMeasuringUnitMonitoring>)dataTaskRef).NewValue;
                         break;
                     case GradingPropertiesDataProperties.MaximumDeviationLength:
-                        this.MaximumDeviationLength = processType == ProcessType.DoUndo ? ((IDataTaskRef<double>)dataTaskRef).OldValue : ((IDataTaskRef<double>)dataTaskRef).NewValue;
+                        this.MaximumDeviationLength = processType == ProcessType.Undo ? ((IDataTaskRef<double>)dataTaskRef).OldValue : ((IDataTaskRef<double>)dataTaskRef).NewValue;
                         break;
                     case GradingPropertiesDataProperties.MaximumDeviationWidth:
-                        this.MaximumDeviationWidth = processType == ProcessType.DoUndo ? ((IDataTaskRef<double>)dataTaskRef).OldValue : ((IDataTaskRef<double>)dataTaskRef).NewValue;
+                        this.MaximumDeviationWidth = processType == ProcessType.Undo ? ((IDataTaskRef<double>)dataTaskRef).OldValue : ((IDataTaskRef<double>)dataTaskRef).NewValue;
                         break;
                     case GradingPropertiesDataProperties.SizeType:
-                        this.SizeType = processType == ProcessType.DoUndo ? ((IDataTaskRef<ShapeSizeType>)dataTaskRef).OldValue : ((IDataTaskRef<ShapeSizeType>)dataTaskRef).NewValue;
+                        this.SizeType = processType == ProcessType.Undo ? ((IDataTaskRef<ShapeSizeType>)dataTaskRef).OldValue : ((IDataTaskRef<ShapeSizeType>)dataTaskRef).NewValue;
                         break;
 
                     // A property of this enum with no case here throws, so every new grading

@@ -3,6 +3,7 @@
 using Phx.Components.Data.PatternData.KnittingElements;
 
 using System;
+using XmlFile = System.Xml.Linq;
 using System.Collections.Generic;
 using System.Linq;
 

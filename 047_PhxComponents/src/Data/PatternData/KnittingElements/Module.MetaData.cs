@@ -850,79 +850,79 @@ namespace Phx.Components.Data.PatternData.KnittingElements
             switch (property)
             {
                 case ModuleMetaDataProperties.Name:
-                    Name = processType == ProcessType.Revert ? ((IDataTaskRef<string>)dataTaskRef).OldValue : ((IDataTaskRef<string>)dataTaskRef).NewValue;
+                    Name = processType == ProcessType.Undo ? ((IDataTaskRef<string>)dataTaskRef).OldValue : ((IDataTaskRef<string>)dataTaskRef).NewValue;
                     break;
                 case ModuleMetaDataProperties.FilePath:
-                    FilePath = processType == ProcessType.Revert ? ((IDataTaskRef<string>)dataTaskRef).OldValue : ((IDataTaskRef<string>)dataTaskRef).NewValue;
+                    FilePath = processType == ProcessType.Undo ? ((IDataTaskRef<string>)dataTaskRef).OldValue : ((IDataTaskRef<string>)dataTaskRef).NewValue;
                     break;
                 case ModuleMetaDataProperties.FabricType:
-                    FabricType = processType == ProcessType.Revert ? ((IDataTaskRef<FabricType>)dataTaskRef).OldValue : ((IDataTaskRef<FabricType>)dataTaskRef).NewValue;
+                    FabricType = processType == ProcessType.Undo ? ((IDataTaskRef<FabricType>)dataTaskRef).OldValue : ((IDataTaskRef<FabricType>)dataTaskRef).NewValue;
                     break;
                 case ModuleMetaDataProperties.Description:
-                    Description = processType == ProcessType.Revert ? ((IDataTaskRef<string>)dataTaskRef).OldValue : ((IDataTaskRef<string>)dataTaskRef).NewValue;
+                    Description = processType == ProcessType.Undo ? ((IDataTaskRef<string>)dataTaskRef).OldValue : ((IDataTaskRef<string>)dataTaskRef).NewValue;
                     break;
                 case ModuleMetaDataProperties.IsOutOfDate:
-                    IsOutOfDate = processType == ProcessType.Revert ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+                    IsOutOfDate = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
                     break;
                 case ModuleMetaDataProperties.Variant:
-                    Variant = processType == ProcessType.Revert ? ((IDataTaskRef<long>)dataTaskRef).OldValue : ((IDataTaskRef<long>)dataTaskRef).NewValue;
+                    Variant = processType == ProcessType.Undo ? ((IDataTaskRef<long>)dataTaskRef).OldValue : ((IDataTaskRef<long>)dataTaskRef).NewValue;
                     break;
                 case ModuleMetaDataProperties.ActiveRegionKind:
-                    ActiveRegionKind = processType == ProcessType.Revert ? ((IDataTaskRef<ModuleRegionKind>)dataTaskRef).OldValue : ((IDataTaskRef<ModuleRegionKind>)dataTaskRef).NewValue;
+                    ActiveRegionKind = processType == ProcessType.Undo ? ((IDataTaskRef<ModuleRegionKind>)dataTaskRef).OldValue : ((IDataTaskRef<ModuleRegionKind>)dataTaskRef).NewValue;
                     break;
                 case ModuleMetaDataProperties.ActiveFormFlags:
-                    ActiveFormFlags = processType == ProcessType.Revert ? ((IDataTaskRef<FormFlags>)dataTaskRef).OldValue : ((IDataTaskRef<FormFlags>)dataTaskRef).NewValue;
+                    ActiveFormFlags = processType == ProcessType.Undo ? ((IDataTaskRef<FormFlags>)dataTaskRef).OldValue : ((IDataTaskRef<FormFlags>)dataTaskRef).NewValue;
                     break;
                 case ModuleMetaDataProperties.Color:
-                    Color = processType == ProcessType.Revert ? ((IDataTaskRef<DataColor>)dataTaskRef).OldValue : ((IDataTaskRef<DataColor>)dataTaskRef).NewValue;
+                    Color = processType == ProcessType.Undo ? ((IDataTaskRef<DataColor>)dataTaskRef).OldValue : ((IDataTaskRef<DataColor>)dataTaskRef).NewValue;
                     break;
                 case ModuleMetaDataProperties.IsFirmware:
-                    IsFirmware = processType == ProcessType.Revert ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+                    IsFirmware = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
                     break;
                 case ModuleMetaDataProperties.IsFromDb:
-                    IsFromDb = processType == ProcessType.Revert ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+                    IsFromDb = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
                     break;
                 case ModuleMetaDataProperties.IsRepetition:
-                    IsRepetition = processType == ProcessType.Revert ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+                    IsRepetition = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
                     break;
                 case ModuleMetaDataProperties.IsHiddenCps:
-                    IsHiddenCps = processType == ProcessType.Revert ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+                    IsHiddenCps = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
                     break;
                 case ModuleMetaDataProperties.IsHiddenCpsLite:
-                    IsHiddenCpsLite = processType == ProcessType.Revert ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+                    IsHiddenCpsLite = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
                     break;
                 case ModuleMetaDataProperties.IsHiddenCpsDesign:
-                    IsHiddenCpsDesign = processType == ProcessType.Revert ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+                    IsHiddenCpsDesign = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
                     break;
                 case ModuleMetaDataProperties.IsCheckLayers:
-                    IsCheckLayers = processType == ProcessType.Revert ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+                    IsCheckLayers = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
                     break;
                 case ModuleMetaDataProperties.ValidOfVersion:
-                    ValidOfVersion = processType == ProcessType.Revert ? ((IDataTaskRef<int>)dataTaskRef).OldValue : ((IDataTaskRef<int>)dataTaskRef).NewValue;
+                    ValidOfVersion = processType == ProcessType.Undo ? ((IDataTaskRef<int>)dataTaskRef).OldValue : ((IDataTaskRef<int>)dataTaskRef).NewValue;
                     break;
                 case ModuleMetaDataProperties.HasConnections:
-                    HasConnections = processType == ProcessType.Revert ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+                    HasConnections = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
                     break;
                 case ModuleMetaDataProperties.IsAttribTransfer1x1:
-                    IsAttribTransfer1x1 = processType == ProcessType.Revert ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+                    IsAttribTransfer1x1 = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
                     break;
                 case ModuleMetaDataProperties.IsAttribTransferSurrounding:
-                    IsAttribTransferSurrounding = processType == ProcessType.Revert ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+                    IsAttribTransferSurrounding = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
                     break;
                 case ModuleMetaDataProperties.IsAttribCombineCastOffAndTransfer:
-                    IsAttribCombineCastOffAndTransfer = processType == ProcessType.Revert ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+                    IsAttribCombineCastOffAndTransfer = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
                     break;
                 case ModuleMetaDataProperties.IsAttribKwTransferLayerSeparation:
-                    IsAttribKwTransferLayerSeparation = processType == ProcessType.Revert ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+                    IsAttribKwTransferLayerSeparation = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
                     break;
                 case ModuleMetaDataProperties.IsAttribKwNoMoveOverLayers:
-                    IsAttribKwNoMoveOverLayers = processType == ProcessType.Revert ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+                    IsAttribKwNoMoveOverLayers = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
                     break;
                 case ModuleMetaDataProperties.SortIndexForToolWindowsInProject:
-                    SortIndexForToolWindowsInProject = processType == ProcessType.Revert ? ((IDataTaskRef<ushort>)dataTaskRef).OldValue : ((IDataTaskRef<ushort>)dataTaskRef).NewValue;
+                    SortIndexForToolWindowsInProject = processType == ProcessType.Undo ? ((IDataTaskRef<ushort>)dataTaskRef).OldValue : ((IDataTaskRef<ushort>)dataTaskRef).NewValue;
                     break;
                 case ModuleMetaDataProperties.IsConnectionPointsHandledTogether:
-                    IsConnectionPointsHandledTogether = processType == ProcessType.Revert ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+                    IsConnectionPointsHandledTogether = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
                     break;
                 // Every ModuleMetaDataProperties value carried by a record must have a case here,
                 // otherwise replaying it throws.

@@ -488,10 +488,10 @@ internal class ModuleArrangementData : IModuleArrangementData, ICleanup
         switch (property)
         {
             case ModuleArrangementDataProperties.Id:
-                this.Id = processType == ProcessType.Rollback ? ((IDataTaskRef<Guid>)dataTaskRef).OldValue : ((IDataTaskRef<Guid>)dataTaskRef).NewValue;
+                this.Id = processType == ProcessType.Undo ? ((IDataTaskRef<Guid>)dataTaskRef).OldValue : ((IDataTaskRef<Guid>)dataTaskRef).NewValue;
                 break;
             case ModuleArrangementDataProperties.Key:
-                this.Key = processType == ProcessType.Rollback ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
+                this.Key = processType == ProcessType.Undo ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
                 break;
 
             default:

@@ -914,32 +914,32 @@ namespace Phx.Components.Data.PatternData.KnittingElements
         switch ((ModuleDataProperties) property)
         {
           case ModuleDataProperties.Id:
-            Id = processType == ProcessType.AtUndo
+            Id = processType == ProcessType.Undo
               ? ((IDataTaskRef<Guid>) dataTaskRef).OldValue
               : ((IDataTaskRef<Guid>) dataTaskRef).NewValue;
             break;
           case ModuleDataProperties.Key:
-            Key = processType == ProcessType.AtUndo
+            Key = processType == ProcessType.Undo
               ? ((IDataTaskRef<KeKey16>) dataTaskRef).OldValue
               : ((IDataTaskRef<KeKey16>) dataTaskRef).NewValue;
             break;
           case ModuleDataProperties.ModuleSubType:
-            ModuleSubType = processType == ProcessType.AtUndo
+            ModuleSubType = processType == ProcessType.Undo
               ? ((IDataTaskRef<ModuleSubTypes>) dataTaskRef).OldValue
               : ((IDataTaskRef<ModuleSubTypes>) dataTaskRef).NewValue;
             break;
           case ModuleDataProperties.ModuleType:
-            ModuleType = processType == ProcessType.AtUndo
+            ModuleType = processType == ProcessType.Undo
               ? ((IDataTaskRef<ModuleTypes>) dataTaskRef).OldValue
               : ((IDataTaskRef<ModuleTypes>) dataTaskRef).NewValue;
             break;
           case ModuleDataProperties.IsCastOffDelayedForBindOffModules:
-            IsCastOffDelayedForBindOffModules = processType == ProcessType.AtUndo
+            IsCastOffDelayedForBindOffModules = processType == ProcessType.Undo
               ? ((IDataTaskRef<bool>) dataTaskRef).OldValue
               : ((IDataTaskRef<bool>) dataTaskRef).NewValue;
             break;
           case ModuleDataProperties.CastOffDelayedPatternRows:
-            CastOffDelayedPatternRows = processType == ProcessType.AtUndo
+            CastOffDelayedPatternRows = processType == ProcessType.Undo
               ? ((IDataTaskRef<byte>) dataTaskRef).OldValue
               : ((IDataTaskRef<byte>) dataTaskRef).NewValue;
             break;

@@ -91,5 +91,15 @@ namespace Phx.Components.Data.PatternData.Machine
             }
             PossibleDalranixMachines = new ReadOnlyCollection<IMcListItem>(list);
         }
+
+        /// <summary>
+        /// The list is read from the machine database, not from a pattern file: nothing is saved.
+        /// </summary>
+        public YElement Save(IStorageSchema schema, YElement targetNode) => null;
+
+        /// <summary>
+        /// The list is read from the machine database only, so a node is never loaded into it.
+        /// </summary>
+        public bool Load(YElement node) => false;
     }
 }

@@ -457,6 +457,20 @@ namespace Phx.Components.Data.PatternData.Pattern {
         }
 
         /// <inheritdoc />
+        public bool CreateRecolorSlimState(bool tryToKeepTables) {
+            // A new slim state replaces the old one; with tryToKeepTables it takes over the old
+            // state's yarn carrier and technic color tables.
+            var previous = tryToKeepTables ? recolorSlimStateData : null;
+            if (recolorSlimStateData != null)
+                usedInformation.RemoveChild(recolorSlimStateData.UsedInformation);
+            RemoveRecolorDesignState();
+            recolorSlimStateData = new RecolorSlimStateData(this, previous);
+            usedInformation.AddChild(recolorSlimStateData.UsedInformation);
+            FireRecolorSlimStateChangedEvent();
+            return true;
+        }
+
+        /// <inheritdoc />
         [Obsolete("Wird abgelöst durch RecolorState")]
         IRecolorSlimStateData IOrderData.RecolorSlimState => recolorSlimStateData;
 

@@ -385,27 +385,27 @@ namespace Phx.Components.Data.PatternData.Tables
                         // The value is applied through the property setter, so undo and redo also
                         // mark the item modified and fire Changed. The equality check in the
                         // setter makes a step that changes nothing do no work.
-                        Kind = (processType == ProcessType.Old) ? ((IDataTaskRef<ClampKind?>)dataTaskRef).OldValue : ((IDataTaskRef<ClampKind?>)dataTaskRef).NewValue;
+                        Kind = (processType == ProcessType.Undo) ? ((IDataTaskRef<ClampKind?>)dataTaskRef).OldValue : ((IDataTaskRef<ClampKind?>)dataTaskRef).NewValue;
                         break;
 
                     case ClampParameterRefProperties.Offset:
-                        Offset = (processType == ProcessType.Old) ? ((IDataTaskRef<ushort?>)dataTaskRef).OldValue : ((IDataTaskRef<ushort?>)dataTaskRef).NewValue;
+                        Offset = (processType == ProcessType.Undo) ? ((IDataTaskRef<ushort?>)dataTaskRef).OldValue : ((IDataTaskRef<ushort?>)dataTaskRef).NewValue;
                         break;
 
                     case ClampParameterRefProperties.Open:
-                        Open = (processType == ProcessType.Old) ? ((IDataTaskRef<ClampOpen?>)dataTaskRef).OldValue : ((IDataTaskRef<ClampOpen?>)dataTaskRef).NewValue;
+                        Open = (processType == ProcessType.Undo) ? ((IDataTaskRef<ClampOpen?>)dataTaskRef).OldValue : ((IDataTaskRef<ClampOpen?>)dataTaskRef).NewValue;
                         break;
 
                     case ClampParameterRefProperties.OpenRowOffset:
-                        OpenRowOffset = (processType == ProcessType.Old) ? ((IDataTaskRef<ushort?>)dataTaskRef).OldValue : ((IDataTaskRef<ushort?>)dataTaskRef).NewValue;
+                        OpenRowOffset = (processType == ProcessType.Undo) ? ((IDataTaskRef<ushort?>)dataTaskRef).OldValue : ((IDataTaskRef<ushort?>)dataTaskRef).NewValue;
                         break;
 
                     case ClampParameterRefProperties.RowKind:
-                        RowKind = (processType == ProcessType.Old) ? ((IDataTaskRef<ClampRowKind?>)dataTaskRef).OldValue : ((IDataTaskRef<ClampRowKind?>)dataTaskRef).NewValue;
+                        RowKind = (processType == ProcessType.Undo) ? ((IDataTaskRef<ClampRowKind?>)dataTaskRef).OldValue : ((IDataTaskRef<ClampRowKind?>)dataTaskRef).NewValue;
                         break;
 
                     case ClampParameterRefProperties.RowOffset:
-                        RowOffset = (processType == ProcessType.Old) ? ((IDataTaskRef<ushort?>)dataTaskRef).OldValue : ((IDataTaskRef<ushort?>)dataTaskRef).NewValue;
+                        RowOffset = (processType == ProcessType.Undo) ? ((IDataTaskRef<ushort?>)dataTaskRef).OldValue : ((IDataTaskRef<ushort?>)dataTaskRef).NewValue;
                         break;
 
                     default:

@@ -160,19 +160,19 @@ namespace Phx.Components.Data.PatternData.Tables
                         // Undo and redo go through the public setters, so a replayed change also
                         // notifies listeners. A replay into an open transaction records another
                         // task.
-                        KnittingRangeTableItemKeys = processType == ProcessType.UndoOperation ? ((IDataTaskRef<Data.Key16[]>)dataTaskRef).OldValue : ((IDataTaskRef<Data.Key16[]>)dataTaskRef).NewValue;
+                        KnittingRangeTableItemKeys = processType == ProcessType.Undo ? ((IDataTaskRef<Data.Key16[]>)dataTaskRef).OldValue : ((IDataTaskRef<Data.Key16[]>)dataTaskRef).NewValue;
                         break;
                     case KnittingRangePlacementRasterDataProperties.SteppingsInCm:
-                        YSteppingsInCm = processType == ProcessType.UndoOperation ? ((IDataTaskRef<double[]>)dataTaskRef).OldValue : ((IDataTaskRef<double[]>)dataTaskRef).NewValue;
+                        YSteppingsInCm = processType == ProcessType.Undo ? ((IDataTaskRef<double[]>)dataTaskRef).OldValue : ((IDataTaskRef<double[]>)dataTaskRef).NewValue;
                         break;
                     case KnittingRangePlacementRasterDataProperties.SteppingsInStitches:
-                        YSteppingsInStitches = processType == ProcessType.UndoOperation ? ((IDataTaskRef<int[]>)dataTaskRef).OldValue : ((IDataTaskRef<int[]>)dataTaskRef).NewValue;
+                        YSteppingsInStitches = processType == ProcessType.Undo ? ((IDataTaskRef<int[]>)dataTaskRef).OldValue : ((IDataTaskRef<int[]>)dataTaskRef).NewValue;
                         break;
                     case KnittingRangePlacementRasterDataProperties.YPositionInCm:
-                        YPositionInCm = processType == ProcessType.UndoOperation ? ((IDataTaskRef<double>)dataTaskRef).OldValue : ((IDataTaskRef<double>)dataTaskRef).NewValue;
+                        YPositionInCm = processType == ProcessType.Undo ? ((IDataTaskRef<double>)dataTaskRef).OldValue : ((IDataTaskRef<double>)dataTaskRef).NewValue;
                         break;
                     case KnittingRangePlacementRasterDataProperties.YPositionInStitches:
-                        YPositionInStitches = processType == ProcessType.UndoOperation ? ((IDataTaskRef<int>)dataTaskRef).OldValue : ((IDataTaskRef<int>)dataTaskRef).NewValue;
+                        YPositionInStitches = processType == ProcessType.Undo ? ((IDataTaskRef<int>)dataTaskRef).OldValue : ((IDataTaskRef<int>)dataTaskRef).NewValue;
                         break;
                     default:
                         throw new ArgumentOutOfRangeException();

@@ -180,19 +180,19 @@ namespace Phx.Components.Data.PatternData.Tables
             switch ((Enum)dataTaskRef.Property)
             {
                 case MultiStepWideningItemRefProperties.Distance:
-                    this.Distance = processType == ProcessType.OldValue ? ((IDataTaskRef<short>)dataTaskRef).OldValue : ((IDataTaskRef<short>)dataTaskRef).NewValue;
+                    this.Distance = processType == ProcessType.Undo ? ((IDataTaskRef<short>)dataTaskRef).OldValue : ((IDataTaskRef<short>)dataTaskRef).NewValue;
                     break;
                 case MultiStepWideningItemRefProperties.ShapeOverlapWidthWidening:
-                    this.ShapeOverlapWidthWidening = processType == ProcessType.OldValue ? ((IDataTaskRef<ShapeOverlapWidthWidening>)dataTaskRef).OldValue : ((IDataTaskRef<ShapeOverlapWidthWidening>)dataTaskRef).NewValue;
+                    this.ShapeOverlapWidthWidening = processType == ProcessType.Undo ? ((IDataTaskRef<ShapeOverlapWidthWidening>)dataTaskRef).OldValue : ((IDataTaskRef<ShapeOverlapWidthWidening>)dataTaskRef).NewValue;
                     break;
                 case MultiStepWideningItemRefProperties.Index:
-                    this.Index = processType == ProcessType.OldValue ? ((IDataTaskRef<UInt16>)dataTaskRef).OldValue : ((IDataTaskRef<UInt16>)dataTaskRef).NewValue;
+                    this.Index = processType == ProcessType.Undo ? ((IDataTaskRef<UInt16>)dataTaskRef).OldValue : ((IDataTaskRef<UInt16>)dataTaskRef).NewValue;
                     break;
                 case MultiStepWideningItemRefProperties.SteppingRowIndex:
-                    this.SteppingRowIndex = processType == ProcessType.OldValue ? ((IDataTaskRef<UInt16>)dataTaskRef).OldValue : ((IDataTaskRef<UInt16>)dataTaskRef).NewValue;
+                    this.SteppingRowIndex = processType == ProcessType.Undo ? ((IDataTaskRef<UInt16>)dataTaskRef).OldValue : ((IDataTaskRef<UInt16>)dataTaskRef).NewValue;
                     break;
                 case MultiStepWideningItemRefProperties.Side:
-                    this.Side = processType == ProcessType.OldValue ? ((IDataTaskRef<MultiStepSide>)dataTaskRef).OldValue : ((IDataTaskRef<MultiStepSide>)dataTaskRef).NewValue;
+                    this.Side = processType == ProcessType.Undo ? ((IDataTaskRef<MultiStepSide>)dataTaskRef).OldValue : ((IDataTaskRef<MultiStepSide>)dataTaskRef).NewValue;
                     break;
                 default:
                     throw new ArgumentOutOfRangeException();

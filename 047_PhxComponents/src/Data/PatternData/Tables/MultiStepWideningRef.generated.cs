@@ -281,10 +281,10 @@ namespace Phx.Components.Data.PatternData.Tables
                 switch ((Enum)dataTaskRef.Property)
                 {
                     case MultiStepWideningRefProperties.FillingUnionKeyOrId:
-                        this.FillingUnionKeyOrId = processType == ProcessType.OldValue ? ((IDataTaskRef<UnionKeKeyOrId?>)dataTaskRef).OldValue : ((IDataTaskRef<UnionKeKeyOrId?>)dataTaskRef).NewValue;
+                        this.FillingUnionKeyOrId = processType == ProcessType.Undo ? ((IDataTaskRef<UnionKeKeyOrId?>)dataTaskRef).OldValue : ((IDataTaskRef<UnionKeKeyOrId?>)dataTaskRef).NewValue;
                         break;
                     case MultiStepWideningRefProperties.IsAutomatic:
-                        this.IsAutomatic = processType == ProcessType.OldValue ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+                        this.IsAutomatic = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
                         break;
                     default:
                         throw new ArgumentOutOfRangeException();
@@ -300,7 +300,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         if (((IDataTaskRef<MultiStepWideningItemRef>)dataTaskRef).NewValue != null)
                         {
                             // ▼▼ ===== REGION GENERATED PropertyProcessor DataTask Processing List ADD Child ===== ▼▼ >>
-                            if (processType == ProcessType.OldValue) { this.DeleteMultiStepWideningItem(((IDataTaskRef<MultiStepWideningItemRef>)dataTaskRef).NewValue); }
+                            if (processType == ProcessType.Undo) { this.DeleteMultiStepWideningItem(((IDataTaskRef<MultiStepWideningItemRef>)dataTaskRef).NewValue); }
                             else this.AddMultiStepWideningItem(((IDataTaskRef<MultiStepWideningItemRef>)dataTaskRef).NewValue);
                             // +<<  ▲▲ ===== REGION END GENERATED PropertyProcessor DataTask Processing List ADD Child =====
                         }
@@ -309,7 +309,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         if (((IDataTaskRef<MultiStepWideningItemRef>)dataTaskRef).OldValue != null)
                         {
                             // ▼▼ ===== REGION GENERATED PropertyProcessor DataTask Processing List Remove / Delete Child ===== ▼▼ >>
-                            if (processType == ProcessType.OldValue) { this.AddMultiStepWideningItem(((IDataTaskRef<MultiStepWideningItemRef>)dataTaskRef).OldValue); }
+                            if (processType == ProcessType.Undo) { this.AddMultiStepWideningItem(((IDataTaskRef<MultiStepWideningItemRef>)dataTaskRef).OldValue); }
                             else this.DeleteMultiStepWideningItem(((IDataTaskRef<MultiStepWideningItemRef>)dataTaskRef).OldValue);
                             // +<<  ▲▲ ===== REGION END GENERATED PropertyProcessor DataTask Processing List Remove / Delete Child =====
                         }

@@ -146,16 +146,16 @@ internal class NarrowingRef : INarrowingRef, IDataContractRef, IDataContract
                 switch (narrowingRefProperties)
                 {
                     case NarrowingRefProperties.ShapeNarrowingLook:
-                        this.ShapeNarrowingLook = (processType == ProcessType.undo) ? ((IDataTaskRef<ShapeNarrowingLook?>)dataTaskRef).OldValue : ((IDataTaskRef<ShapeNarrowingLook?>)dataTaskRef).NewValue;
+                        this.ShapeNarrowingLook = (processType == ProcessType.Undo) ? ((IDataTaskRef<ShapeNarrowingLook?>)dataTaskRef).OldValue : ((IDataTaskRef<ShapeNarrowingLook?>)dataTaskRef).NewValue;
                         break;
                     case NarrowingRefProperties.Width:
-                        this.Width = (processType == ProcessType.undo) ? ((IDataTaskRef<ushort?>)dataTaskRef).OldValue : ((IDataTaskRef<ushort?>)dataTaskRef).NewValue;
+                        this.Width = (processType == ProcessType.Undo) ? ((IDataTaskRef<ushort?>)dataTaskRef).OldValue : ((IDataTaskRef<ushort?>)dataTaskRef).NewValue;
                         break;
                     case NarrowingRefProperties.Increase:
-                        this.Increase = (processType == ProcessType.undo) ? ((IDataTaskRef<int?>)dataTaskRef).OldValue : ((IDataTaskRef<int?>)dataTaskRef).NewValue;
+                        this.Increase = (processType == ProcessType.Undo) ? ((IDataTaskRef<int?>)dataTaskRef).OldValue : ((IDataTaskRef<int?>)dataTaskRef).NewValue;
                         break;
                     case NarrowingRefProperties.FillingUnionKeyOrId:
-                        this.FillingUnionKeyOrId = (processType == ProcessType.undo) ? ((IDataTaskRef<UnionKeKeyOrId?>)dataTaskRef).OldValue : ((IDataTaskRef<UnionKeKeyOrId?>)dataTaskRef).NewValue;
+                        this.FillingUnionKeyOrId = (processType == ProcessType.Undo) ? ((IDataTaskRef<UnionKeKeyOrId?>)dataTaskRef).OldValue : ((IDataTaskRef<UnionKeKeyOrId?>)dataTaskRef).NewValue;
                         break;
                     
                     default: throw new ArgumentOutOfRangeException();

@@ -114,7 +114,7 @@ namespace Phx.Components.Data.PatternData.Tables{
 							// through the property records a new task only if a transaction is
 							// open.
 							WithCombKnittingElementOrNeedleAction = processType ==
-								ProcessType.undo
+								ProcessType.Undo
 									? ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef)
 									.OldValue
 									: ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef)
@@ -122,7 +122,7 @@ namespace Phx.Components.Data.PatternData.Tables{
 								break;
 						case ProtectionRowsRefProperties.WithoutCombKnittingElementOrNeedleAction:
 							WithoutCombKnittingElementOrNeedleAction = processType ==
-								ProcessType.undo
+								ProcessType.Undo
 									? ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef)
 									.OldValue
 									: ((IDataTaskRef<UnionKeKeyOrId>)dataTaskRef)

@@ -122,18 +122,18 @@ internal class RasterizeInformation : IRasterizeInformation, IDataContractRef, I
                     case RasterizeInformationProperties.SteppingsInStitches:
                         // The cast must match the type recorded in AddTransactionTask, otherwise
                         // it throws InvalidCastException.
-                        this.SteppingsInStitches = (processType == ProcessType.undo) ? ((IDataTaskRef<Phx.Components.Data.Position<int>[]>)dataTaskRef).OldValue : ((IDataTaskRef<Phx.Components.Data.Position<int>[]>)dataTaskRef).NewValue;
+                        this.SteppingsInStitches = (processType == ProcessType.Undo) ? ((IDataTaskRef<Phx.Components.Data.Position<int>[]>)dataTaskRef).OldValue : ((IDataTaskRef<Phx.Components.Data.Position<int>[]>)dataTaskRef).NewValue;
                         break;
                     case RasterizeInformationProperties.EndPosInStitches:
-                        this.EndPosInStitches = (processType == ProcessType.undo) ? ((IDataTaskRef<Position>)dataTaskRef).OldValue : ((IDataTaskRef<Position>)dataTaskRef).NewValue;
+                        this.EndPosInStitches = (processType == ProcessType.Undo) ? ((IDataTaskRef<Position>)dataTaskRef).OldValue : ((IDataTaskRef<Position>)dataTaskRef).NewValue;
                         break;
                     
                     case RasterizeInformationProperties.SteppingsInCm:
-                        this.SteppingsInCm = (processType == ProcessType.undo) ? ((IDataTaskRef<Phx.Components.Data.Position<double>[]>)dataTaskRef).OldValue : ((IDataTaskRef<Phx.Components.Data.Position<double>[]>)dataTaskRef).NewValue;
+                        this.SteppingsInCm = (processType == ProcessType.Undo) ? ((IDataTaskRef<Phx.Components.Data.Position<double>[]>)dataTaskRef).OldValue : ((IDataTaskRef<Phx.Components.Data.Position<double>[]>)dataTaskRef).NewValue;
                         break;
                     
                     case RasterizeInformationProperties.ShapeLineKeys:
-                        this.ShapeLineKeys = (processType == ProcessType.undo) ? ((IDataTaskRef<Key16[]>)dataTaskRef).OldValue : ((IDataTaskRef<Key16[]>)dataTaskRef).NewValue;
+                        this.ShapeLineKeys = (processType == ProcessType.Undo) ? ((IDataTaskRef<Key16[]>)dataTaskRef).OldValue : ((IDataTaskRef<Key16[]>)dataTaskRef).NewValue;
                         break;
                     default:
                         throw new ArgumentOutOfRangeException();

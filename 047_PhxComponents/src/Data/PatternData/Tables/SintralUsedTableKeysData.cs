@@ -161,7 +161,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     {
                         KeyValuePair<TableKind, Key16> tableKeyPair = ((IDataTaskRef<KeyValuePair<TableKind, Key16>>)dataTaskRef).NewValue;
 
-                        if (processType == ProcessType.ProcessUndo)
+                        if (processType == ProcessType.Undo)
                         {
                             if (tableKeyPair.Key != 0)
                             {
@@ -188,7 +188,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         // Both sides 0 means nothing was recorded, so the task is skipped.
                         if (tableKeyPairOld.Key != 0 || tableKeyPairNew.Key != 0)
                         {
-                            if (processType == ProcessType.ProcessUndo)
+                            if (processType == ProcessType.Undo)
                             {
                                 if (tableKeyPairOld.Key != 0)
                                 {
@@ -222,7 +222,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                         if (tableKeyPair.Key != 0)
                         {
-                            if (processType == ProcessType.ProcessUndo)
+                            if (processType == ProcessType.Undo)
                             {
                                 // Undoing a Clear restores the set that was captured at the moment
                                 // it was cleared.

@@ -303,47 +303,47 @@ internal class TableItemRefBackgroundImage : TableItemRefBase, ITableItemRefBack
                 // Old restores the value from before the change (undo); any other process type
                 // applies the new value (redo). The cast must match the type that was recorded for
                 // this property.
-                ImageKey = processType == ProcessType.Old
+                ImageKey = processType == ProcessType.Undo
                     ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue
                     : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
                 break;
             case TableItemRefBackgroundImageProperties.Position:
-                Position = processType == ProcessType.Old
+                Position = processType == ProcessType.Undo
                     ? ((IDataTaskRef<Position<double>>)dataTaskRef).OldValue
                     : ((IDataTaskRef<Position<double>>)dataTaskRef).NewValue;
                 break;
             case TableItemRefBackgroundImageProperties.ScaleX:
-                ScaleX = processType == ProcessType.Old
+                ScaleX = processType == ProcessType.Undo
                     ? ((IDataTaskRef<double>)dataTaskRef).OldValue
                     : ((IDataTaskRef<double>)dataTaskRef).NewValue;
                 break;
             case TableItemRefBackgroundImageProperties.ScaleY:
-                ScaleY = processType == ProcessType.Old
+                ScaleY = processType == ProcessType.Undo
                     ? ((IDataTaskRef<double>)dataTaskRef).OldValue
                     : ((IDataTaskRef<double>)dataTaskRef).NewValue;
                 break;
             case TableItemRefBackgroundImageProperties.RotationAngle:
-                RotationAngle = processType == ProcessType.Old
+                RotationAngle = processType == ProcessType.Undo
                     ? ((IDataTaskRef<int>)dataTaskRef).OldValue
                     : ((IDataTaskRef<int>)dataTaskRef).NewValue;
                 break;
             case TableItemRefBackgroundImageProperties.Opacity:
-                Opacity = processType == ProcessType.Old
+                Opacity = processType == ProcessType.Undo
                     ? ((IDataTaskRef<double>)dataTaskRef).OldValue
                     : ((IDataTaskRef<double>)dataTaskRef).NewValue;
                 break;
             case TableItemRefBackgroundImageProperties.SingleShapeKey:
-                SingleShapeKey = processType == ProcessType.Old
+                SingleShapeKey = processType == ProcessType.Undo
                     ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue
                     : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
                 break;
             case TableItemRefBackgroundImageProperties.StitchDensityKey:
-                StitchDensityKey = processType == ProcessType.Old
+                StitchDensityKey = processType == ProcessType.Undo
                     ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue
                     : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
                 break;
             case TableItemRefBackgroundImageProperties.MidBottomOffsetToSingleShapeOriginPoint:
-                MidBottomOffsetToSingleShapeOriginPoint = processType == ProcessType.Old
+                MidBottomOffsetToSingleShapeOriginPoint = processType == ProcessType.Undo
                     ? ((IDataTaskRef<Position<double>>)dataTaskRef).OldValue
                     : ((IDataTaskRef<Position<double>>)dataTaskRef).NewValue;
                 break;

@@ -679,22 +679,22 @@ namespace Phx.Components.Data.PatternData.Tables
 						// Backward applies the old value and forward the new one, both through the
 						// setters. Replaying therefore raises the same events and modified flags
 						// as an edit.
-						this.ItemType = processType == ProcessType.Backward ? ((IDataTaskRef<TableItemColumnCycleType>)dataTaskRef).OldValue : ((IDataTaskRef<TableItemColumnCycleType>)dataTaskRef).NewValue;
+						this.ItemType = processType == ProcessType.Undo ? ((IDataTaskRef<TableItemColumnCycleType>)dataTaskRef).OldValue : ((IDataTaskRef<TableItemColumnCycleType>)dataTaskRef).NewValue;
 						break;
 					case TableItemRefColumnCycleProperties.RSIndex:
-						this.RSIndex = processType == ProcessType.Backward ? ((IDataTaskRef<ushort?>)dataTaskRef).OldValue : ((IDataTaskRef<ushort?>)dataTaskRef).NewValue;
+						this.RSIndex = processType == ProcessType.Undo ? ((IDataTaskRef<ushort?>)dataTaskRef).OldValue : ((IDataTaskRef<ushort?>)dataTaskRef).NewValue;
 						break;
 					case TableItemRefColumnCycleProperties.CounterName:
-						this.CounterName = processType == ProcessType.Backward ? ((IDataTaskRef<string>)dataTaskRef).OldValue : ((IDataTaskRef<string>)dataTaskRef).NewValue;
+						this.CounterName = processType == ProcessType.Undo ? ((IDataTaskRef<string>)dataTaskRef).OldValue : ((IDataTaskRef<string>)dataTaskRef).NewValue;
 						break;
 					case TableItemRefColumnCycleProperties.MinValue:
-						this.MinValue = processType == ProcessType.Backward ? ((IDataTaskRef<ushort>)dataTaskRef).OldValue : ((IDataTaskRef<ushort>)dataTaskRef).NewValue;
+						this.MinValue = processType == ProcessType.Undo ? ((IDataTaskRef<ushort>)dataTaskRef).OldValue : ((IDataTaskRef<ushort>)dataTaskRef).NewValue;
 						break;
 					case TableItemRefColumnCycleProperties.MaxValue:
-						this.MaxValue = processType == ProcessType.Backward ? ((IDataTaskRef<ushort>)dataTaskRef).OldValue : ((IDataTaskRef<ushort>)dataTaskRef).NewValue;
+						this.MaxValue = processType == ProcessType.Undo ? ((IDataTaskRef<ushort>)dataTaskRef).OldValue : ((IDataTaskRef<ushort>)dataTaskRef).NewValue;
 						break;
 					case TableItemRefColumnCycleProperties.CycleBehavior:
-						this.CycleBehavior = processType == ProcessType.Backward ? ((IDataTaskRef<ColumnCycleBehaviorType>)dataTaskRef).OldValue : ((IDataTaskRef<ColumnCycleBehaviorType>)dataTaskRef).NewValue;
+						this.CycleBehavior = processType == ProcessType.Undo ? ((IDataTaskRef<ColumnCycleBehaviorType>)dataTaskRef).OldValue : ((IDataTaskRef<ColumnCycleBehaviorType>)dataTaskRef).NewValue;
 						break;
 					default:
 						throw new ArgumentOutOfRangeException();
@@ -709,7 +709,7 @@ namespace Phx.Components.Data.PatternData.Tables
 					case TableItemRefNodesChangeType.Added:
 						if (((IDataTaskRef<TableItemRefNodeColumnCycle>)dataTaskRef).NewValue != null)
 						{
-							if (processType == ProcessType.Backward)
+							if (processType == ProcessType.Undo)
 							{
 								this.RemoveNode(((IDataTaskRef<TableItemRefNodeColumnCycle>)dataTaskRef).NewValue);
 							}
@@ -723,7 +723,7 @@ namespace Phx.Components.Data.PatternData.Tables
 					case TableItemRefNodesChangeType.Removed:
 						if (((IDataTaskRef<TableItemRefNodeColumnCycle>)dataTaskRef).OldValue != null)
 						{
-							if (processType == ProcessType.Backward)
+							if (processType == ProcessType.Undo)
 							{
 								this.AddNode(((IDataTaskRef<TableItemRefNodeColumnCycle>)dataTaskRef).OldValue);
 							}

@@ -201,7 +201,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         }
                     }
 
-                    for (YElement element = node.ElementIteratorXmlKindFirst(out System.Xml.Linq.XmlKind kind); kind != System.Xml.Linq.XmlKind.Unknown; kind = node.ElementIteratorXmlKindNext(element))
+                    for (System.Xml.Linq.XmlKind kind = node.ElementIteratorXmlKindFirst(out YElement element); kind != System.Xml.Linq.XmlKind.Unknown; kind = node.ElementIteratorXmlKindNext(element))
                     {
                         switch (kind)
                         {

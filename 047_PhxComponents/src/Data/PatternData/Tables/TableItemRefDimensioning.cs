@@ -364,19 +364,19 @@ namespace Phx.Components.Data.PatternData.Tables
                     case TableItemRefDimensioningProperties.FabricPieceKey:
                         // The cast must match the type used when the task was recorded: Key16
                         // here, Key16? for the two optional keys.
-                        FabricPieceKey = processType == ProcessType.undo ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
+                        FabricPieceKey = processType == ProcessType.Undo ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
                         break;
                     case TableItemRefDimensioningProperties.MeasurementKey:
-                        MeasurementKey = processType == ProcessType.undo ? ((IDataTaskRef<Key16?>)dataTaskRef).OldValue : ((IDataTaskRef<Key16?>)dataTaskRef).NewValue;
+                        MeasurementKey = processType == ProcessType.Undo ? ((IDataTaskRef<Key16?>)dataTaskRef).OldValue : ((IDataTaskRef<Key16?>)dataTaskRef).NewValue;
                         break;
                     case TableItemRefDimensioningProperties.FormulaKey:
-                        FormulaKey = processType == ProcessType.undo ? ((IDataTaskRef<Key16?>)dataTaskRef).OldValue : ((IDataTaskRef<Key16?>)dataTaskRef).NewValue;
+                        FormulaKey = processType == ProcessType.Undo ? ((IDataTaskRef<Key16?>)dataTaskRef).OldValue : ((IDataTaskRef<Key16?>)dataTaskRef).NewValue;
                         break;
                     case TableItemRefDimensioningProperties.IsHorizontal:
-                        IsHorizontal = processType == ProcessType.undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+                        IsHorizontal = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
                         break;
                     case TableItemRefDimensioningProperties.ShapeTypeControlId:
-                        ShapeTypeControlId = processType == ProcessType.undo ? ((IDataTaskRef<Guid>)dataTaskRef).OldValue : ((IDataTaskRef<Guid>)dataTaskRef).NewValue;
+                        ShapeTypeControlId = processType == ProcessType.Undo ? ((IDataTaskRef<Guid>)dataTaskRef).OldValue : ((IDataTaskRef<Guid>)dataTaskRef).NewValue;
                         break;
                     default:
                         throw new ArgumentOutOfRangeException();
@@ -391,7 +391,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         // removing null.
                         if (((IDataTaskRef<SizeSpecificDimensioningData>)dataTaskRef).NewValue != null)
                         {
-                            if (processType == ProcessType.undo)
+                            if (processType == ProcessType.Undo)
                             {
                                 RemoveSizeSpecificDimensioningData(((IDataTaskRef<SizeSpecificDimensioningData>)dataTaskRef).NewValue);
                             }
@@ -404,7 +404,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     case (SizeSpecificDimensioningDataChangeType.Removed):
                         if (((IDataTaskRef<SizeSpecificDimensioningData>)dataTaskRef).OldValue != null)
                         {
-                            if (processType == ProcessType.undo)
+                            if (processType == ProcessType.Undo)
                             {
                                 AddSizeSpecificDimensioningData(((IDataTaskRef<SizeSpecificDimensioningData>)dataTaskRef).OldValue);
                             }
@@ -426,7 +426,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     case ConcreteDimensioningDataChangeType.Added:
                         if (((IDataTaskRef<ConcreteDimensioningData>)dataTaskRef).NewValue != null)
                         {
-                            if (processType == ProcessType.undo)
+                            if (processType == ProcessType.Undo)
                             {
                                 RemoveConcreteDimensioningData(((IDataTaskRef<ConcreteDimensioningData>)dataTaskRef).NewValue);
                             }
@@ -439,7 +439,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     case ConcreteDimensioningDataChangeType.Removed:
                         if (((IDataTaskRef<ConcreteDimensioningData>)dataTaskRef).OldValue != null)
                         {
-                            if (processType == ProcessType.undo)
+                            if (processType == ProcessType.Undo)
                             {
                                 AddConcreteDimensioningData(((IDataTaskRef<ConcreteDimensioningData>)dataTaskRef).OldValue);
                             }

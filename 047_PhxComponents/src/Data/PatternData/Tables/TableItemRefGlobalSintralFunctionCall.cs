@@ -299,22 +299,22 @@ namespace Phx.Components.Data.PatternData.Tables
                     case TableItemRefGlobalSintralFunctionCallProperties.IsFirmware:
                         // Replay goes through the setters, so undo and redo fire the same events
                         // and modified flags as an edit.
-                        IsFirmware = (processType == ProcessType.ProcessUndo) ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+                        IsFirmware = (processType == ProcessType.Undo) ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
                         break;
                     case TableItemRefGlobalSintralFunctionCallProperties.Description:
-                        Description = (processType == ProcessType.ProcessUndo) ? ((IDataTaskRef<string>)dataTaskRef).OldValue : ((IDataTaskRef<string>)dataTaskRef).NewValue;
+                        Description = (processType == ProcessType.Undo) ? ((IDataTaskRef<string>)dataTaskRef).OldValue : ((IDataTaskRef<string>)dataTaskRef).NewValue;
                         break;
                     case TableItemRefGlobalSintralFunctionCallProperties.Name:
-                        Name = (processType == ProcessType.ProcessUndo) ? ((IDataTaskRef<string>)dataTaskRef).OldValue : ((IDataTaskRef<string>)dataTaskRef).NewValue;
+                        Name = (processType == ProcessType.Undo) ? ((IDataTaskRef<string>)dataTaskRef).OldValue : ((IDataTaskRef<string>)dataTaskRef).NewValue;
                         break;
                     case TableItemRefGlobalSintralFunctionCallProperties.InstructionCode:
-                        InstructionCode = (processType == ProcessType.ProcessUndo) ? ((IDataTaskRef<string>)dataTaskRef).OldValue : ((IDataTaskRef<string>)dataTaskRef).NewValue;
+                        InstructionCode = (processType == ProcessType.Undo) ? ((IDataTaskRef<string>)dataTaskRef).OldValue : ((IDataTaskRef<string>)dataTaskRef).NewValue;
                         break;
                     case TableItemRefGlobalSintralFunctionCallProperties.Position:
-                        this.Position = (processType == ProcessType.ProcessUndo) ? ((IDataTaskRef<SintralInstructionPosition?>)dataTaskRef).OldValue : ((IDataTaskRef<SintralInstructionPosition?>)dataTaskRef).NewValue;
+                        this.Position = (processType == ProcessType.Undo) ? ((IDataTaskRef<SintralInstructionPosition?>)dataTaskRef).OldValue : ((IDataTaskRef<SintralInstructionPosition?>)dataTaskRef).NewValue;
                         break;
                     case TableItemRefGlobalSintralFunctionCallProperties.IsActive:
-                        IsActive = (processType == ProcessType.ProcessUndo) ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+                        IsActive = (processType == ProcessType.Undo) ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
                         break;
                     default:
                         throw new ArgumentOutOfRangeException();

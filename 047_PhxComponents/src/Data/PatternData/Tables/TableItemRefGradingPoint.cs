@@ -265,16 +265,16 @@ internal class TableItemRefGradingPoint : TableItemRefBase, ITableItemRefGrading
             switch (tableItemGradingPointProperties)
             {
                 case TableItemRefGradingPointProperties.ShapeTypeControlId:
-                    this.ShapeTypeControlId = (processType == ProcessType.Backward) ? ((IDataTaskRef<Guid>)dataTaskRef).OldValue : ((IDataTaskRef<Guid>)dataTaskRef).NewValue;
+                    this.ShapeTypeControlId = (processType == ProcessType.Undo) ? ((IDataTaskRef<Guid>)dataTaskRef).OldValue : ((IDataTaskRef<Guid>)dataTaskRef).NewValue;
                     break;
                 case TableItemRefGradingPointProperties.IsOnSymmetryAxis:
-                    this.IsOnSymmetryAxis = (processType == ProcessType.Backward) ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+                    this.IsOnSymmetryAxis = (processType == ProcessType.Undo) ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
                     break;
                 case TableItemRefGradingPointProperties.FabricPieceKey:
-                    this.FabricPieceKey = (processType == ProcessType.Backward) ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
+                    this.FabricPieceKey = (processType == ProcessType.Undo) ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
                     break;
                 case TableItemRefGradingPointProperties.OriginKind:
-                    this.OriginKind = (processType == ProcessType.Backward) ? ((IDataTaskRef<OriginKind>)dataTaskRef).OldValue : ((IDataTaskRef<OriginKind>)dataTaskRef).NewValue;
+                    this.OriginKind = (processType == ProcessType.Undo) ? ((IDataTaskRef<OriginKind>)dataTaskRef).OldValue : ((IDataTaskRef<OriginKind>)dataTaskRef).NewValue;
                     break;
                 default:
                     // Each branch in this method casts the task to the value type its setter
@@ -292,7 +292,7 @@ internal class TableItemRefGradingPoint : TableItemRefBase, ITableItemRefGrading
                     // without a value are skipped.
                     if (((IDataTaskRef<GradingPointDependencyRef>)dataTaskRef).NewValue != null)
                     {
-                        if (processType == ProcessType.Backward)
+                        if (processType == ProcessType.Undo)
                         {
                             this.RemoveDependency(((IDataTaskRef<GradingPointDependencyRef>)dataTaskRef).NewValue);
                         }
@@ -308,7 +308,7 @@ internal class TableItemRefGradingPoint : TableItemRefBase, ITableItemRefGrading
                     // again.
                     if (((IDataTaskRef<GradingPointDependencyRef>)dataTaskRef).OldValue != null)
                     {
-                        if (processType == ProcessType.Backward)
+                        if (processType == ProcessType.Undo)
                         {
                             this.AddDependency(((IDataTaskRef<GradingPointDependencyRef>)dataTaskRef).OldValue);
                         }

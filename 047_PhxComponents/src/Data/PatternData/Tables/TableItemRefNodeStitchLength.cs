@@ -427,19 +427,19 @@ namespace Phx.Components.Data.PatternData.Tables
                 switch ((TableItemRefNodeStitchLengthProperties) dataTaskRef.Property)
                 {
                     case TableItemRefNodeStitchLengthProperties.Description:
-                        this.Description = processType == ProcessType.UNDO ?
+                        this.Description = processType == ProcessType.Undo ?
                             ((IDataTaskRef<string>) dataTaskRef).OldValue : ((IDataTaskRef<string>) dataTaskRef).NewValue;
                         return;
                     case TableItemRefNodeStitchLengthProperties.CorrectionRightCarriage:
-                        this.CorrectionRightCarriage = processType == ProcessType.UNDO ?
+                        this.CorrectionRightCarriage = processType == ProcessType.Undo ?
                             ((IDataTaskRef<short?>) dataTaskRef).OldValue : ((IDataTaskRef<short?>) dataTaskRef).NewValue;
                         return;
                     case TableItemRefNodeStitchLengthProperties.PowerTensionSettings:
-                        this.PowerTensionSettings = processType == ProcessType.UNDO ?
+                        this.PowerTensionSettings = processType == ProcessType.Undo ?
                             ((IDataTaskRef<PowerTensionSettingsMode?>) dataTaskRef).OldValue : ((IDataTaskRef<PowerTensionSettingsMode?>) dataTaskRef).NewValue;
                         return;
                     case TableItemRefNodeStitchLengthProperties.IsProtect:
-                        this.IsProtect = processType == ProcessType.UNDO ?
+                        this.IsProtect = processType == ProcessType.Undo ?
                             ((IDataTaskRef<bool?>) dataTaskRef).OldValue : ((IDataTaskRef<bool?>) dataTaskRef).NewValue;
                         return;
                     default:
@@ -457,7 +457,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     case TableItemRefNodeStitchLengthValuesChangeType.Added:
                         if (((IDataTaskRef<StitchLengthGaugeNpMmValue>) dataTaskRef).NewValue != null)
                         {
-                            if (processType == ProcessType.UNDO)
+                            if (processType == ProcessType.Undo)
                             {
                                 this.DeleteGaugeNpMmValue(((IDataTaskRef<StitchLengthGaugeNpMmValue>) dataTaskRef).NewValue);
                             }
@@ -471,7 +471,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     case TableItemRefNodeStitchLengthValuesChangeType.Removed:
                         if (((IDataTaskRef<StitchLengthGaugeNpMmValue>) dataTaskRef).OldValue != null)
                         {
-                            if (processType == ProcessType.UNDO)
+                            if (processType == ProcessType.Undo)
                             {
                                 this.AddGaugeNpMmValue(((IDataTaskRef<StitchLengthGaugeNpMmValue>) dataTaskRef).OldValue);
                             }

@@ -256,13 +256,13 @@ namespace Phx.Components.Data.PatternData.Tables
 			switch (property)
 			{
 				case TableItemRefNodeYcProperties.Description:
-					Description = processType == ProcessType.ExecuteReverse ? ((IDataTaskRef<string>)dataTaskRef).OldValue : ((IDataTaskRef<string>)dataTaskRef).NewValue;
+					Description = processType == ProcessType.Undo ? ((IDataTaskRef<string>)dataTaskRef).OldValue : ((IDataTaskRef<string>)dataTaskRef).NewValue;
 					break;
 				case TableItemRefNodeYcProperties.LeftHomePosition:
-					LeftHomePosition = processType == ProcessType.ExecuteReverse ? ((IDataTaskRef<byte?>)dataTaskRef).OldValue : ((IDataTaskRef<byte?>)dataTaskRef).NewValue;
+					LeftHomePosition = processType == ProcessType.Undo ? ((IDataTaskRef<byte?>)dataTaskRef).OldValue : ((IDataTaskRef<byte?>)dataTaskRef).NewValue;
 					break;
 				case TableItemRefNodeYcProperties.RightHomePosition:
-					RightHomePosition = processType == ProcessType.ExecuteReverse ? ((IDataTaskRef<byte?>)dataTaskRef).OldValue : ((IDataTaskRef<byte?>)dataTaskRef).NewValue;
+					RightHomePosition = processType == ProcessType.Undo ? ((IDataTaskRef<byte?>)dataTaskRef).OldValue : ((IDataTaskRef<byte?>)dataTaskRef).NewValue;
 					break;
 				// Properties of this enum that the switch does not handle throw, so any new
 				// property needs a case here.

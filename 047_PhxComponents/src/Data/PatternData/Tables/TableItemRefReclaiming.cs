@@ -457,12 +457,12 @@ internal class TableItemRefReclaiming : TableItemRefParameterBase, ITableItemRef
 			switch (refReclaimingProperties)
 			{
 				case TableItemRefReclaimingProperties.ItemType:
-					ItemType = processType == ProcessType.OldValue
+					ItemType = processType == ProcessType.Undo
 						? ((IDataTaskRef<TableItemReclaimingType>)dataTaskRef).OldValue
 						: ((IDataTaskRef<TableItemReclaimingType>)dataTaskRef).NewValue;
 					break;
 				case TableItemRefReclaimingProperties.PnpIndex:
-					PnpIndex = processType == ProcessType.OldValue
+					PnpIndex = processType == ProcessType.Undo
 						? ((IDataTaskRef<ushort?>)dataTaskRef).OldValue
 						: ((IDataTaskRef<ushort?>)dataTaskRef).NewValue;
 					break;
@@ -477,7 +477,7 @@ internal class TableItemRefReclaiming : TableItemRefParameterBase, ITableItemRef
 				case TableItemRefNodesChangeType.Added:
 					if (((IDataTaskRef<TableItemRefNodeReclaiming>)dataTaskRef).NewValue != null)
 					{
-						if (processType == ProcessType.OldValue)
+						if (processType == ProcessType.Undo)
 						{
 							RemoveNode(((IDataTaskRef<TableItemRefNodeReclaiming>)dataTaskRef).NewValue);
 						}
@@ -490,7 +490,7 @@ internal class TableItemRefReclaiming : TableItemRefParameterBase, ITableItemRef
 				case TableItemRefNodesChangeType.Removed:
 					if (((IDataTaskRef<TableItemRefNodeReclaiming>)dataTaskRef).OldValue != null)
 					{
-						if (processType == ProcessType.OldValue)
+						if (processType == ProcessType.Undo)
 						{
 							AddNode(((IDataTaskRef<TableItemRefNodeReclaiming>)dataTaskRef).OldValue);
 						}

@@ -398,7 +398,7 @@ internal class TableItemRefYarn : TableItemRefBase, ITableItemRefYarn
 	#region DataContract members
 
 	/// <summary>
-	/// ProcessType.First restores OldValue (undo) and any other type applies NewValue (redo). Going
+	/// ProcessType.Undo restores OldValue (undo) and any other type applies NewValue (redo). Going
 	/// through the setters means the replay itself records transaction tasks and raises events like
 	/// a user edit.
 	/// </summary>
@@ -415,72 +415,72 @@ internal class TableItemRefYarn : TableItemRefBase, ITableItemRefYarn
 			switch ( (TableItemRefYarnProperties)property )
 			{
 				case TableItemRefYarnProperties.ItemColor:
-					this.ItemColor = processType == ProcessType.First
+					this.ItemColor = processType == ProcessType.Undo
 						? ( (IDataTaskRef<DataColor>)dataTaskRef ).OldValue
 						: ( (IDataTaskRef<DataColor>)dataTaskRef ).NewValue;
 					break;
 
 				case TableItemRefYarnProperties.Description:
-					this.Description = processType == ProcessType.First
+					this.Description = processType == ProcessType.Undo
 						? ( (IDataTaskRef<string>)dataTaskRef ).OldValue
 						: ( (IDataTaskRef<string>)dataTaskRef ).NewValue;
 					break;
 
 				case TableItemRefYarnProperties.YarnNumber:
-					this.YarnNumber = processType == ProcessType.First
+					this.YarnNumber = processType == ProcessType.Undo
 						? ( (IDataTaskRef<string>)dataTaskRef ).OldValue
 						: ( (IDataTaskRef<string>)dataTaskRef ).NewValue;
 					break;
 
 				case TableItemRefYarnProperties.QualityUnit:
-					this.QualityUnit = processType == ProcessType.First
+					this.QualityUnit = processType == ProcessType.Undo
 						? ( (IDataTaskRef<YarnQualityUnit>)dataTaskRef ).OldValue
 						: ( (IDataTaskRef<YarnQualityUnit>)dataTaskRef ).NewValue;
 					break;
 
 				case TableItemRefYarnProperties.Quality:
-					this.Quality = processType == ProcessType.First
+					this.Quality = processType == ProcessType.Undo
 						? ( (IDataTaskRef<double>)dataTaskRef ).OldValue
 						: ( (IDataTaskRef<double>)dataTaskRef ).NewValue;
 					break;
 
 				case TableItemRefYarnProperties.ThreadsInYarn:
-					this.ThreadsInYarn = processType == ProcessType.First
+					this.ThreadsInYarn = processType == ProcessType.Undo
 						? ( (IDataTaskRef<int>)dataTaskRef ).OldValue
 						: ( (IDataTaskRef<int>)dataTaskRef ).NewValue;
 					break;
 
 				case TableItemRefYarnProperties.ImageKey:
-					this.ImageKey = processType == ProcessType.First
+					this.ImageKey = processType == ProcessType.Undo
 						? ( (IDataTaskRef<Key16>)dataTaskRef ).OldValue
 						: ( (IDataTaskRef<Key16>)dataTaskRef ).NewValue;
 					break;
 
 				case TableItemRefYarnProperties.Vendor:
-					this.Vendor = processType == ProcessType.First
+					this.Vendor = processType == ProcessType.Undo
 						? ( (IDataTaskRef<string>)dataTaskRef ).OldValue
 						: ( (IDataTaskRef<string>)dataTaskRef ).NewValue;
 					break;
 				case TableItemRefYarnProperties.Producer:
-					this.Producer = processType == ProcessType.First
+					this.Producer = processType == ProcessType.Undo
 						? ( (IDataTaskRef<string>)dataTaskRef ).OldValue
 						: ( (IDataTaskRef<string>)dataTaskRef ).NewValue;
 					break;
 
 				case TableItemRefYarnProperties.Composition:
-					this.Composition = processType == ProcessType.First
+					this.Composition = processType == ProcessType.Undo
 						? ( (IDataTaskRef<string>)dataTaskRef ).OldValue
 						: ( (IDataTaskRef<string>)dataTaskRef ).NewValue;
 					break;
 
 				case TableItemRefYarnProperties.YarnMeasureWheelForSetup:
-					this.YarnMeasureWheelForSetup = processType == ProcessType.First
+					this.YarnMeasureWheelForSetup = processType == ProcessType.Undo
 						? ( (IDataTaskRef<byte>)dataTaskRef ).OldValue
 						: ( (IDataTaskRef<byte>)dataTaskRef ).NewValue;
 					break;
 
 				case TableItemRefYarnProperties.ThreadCountForSetup:
-					this.ThreadCountForSetup = processType == ProcessType.First
+					this.ThreadCountForSetup = processType == ProcessType.Undo
 						? ( (IDataTaskRef<byte>)dataTaskRef ).OldValue
 						: ( (IDataTaskRef<byte>)dataTaskRef ).NewValue;
 					break;

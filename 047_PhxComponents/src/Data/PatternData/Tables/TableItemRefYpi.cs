@@ -639,7 +639,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         // Freeze restores the old value (undo); any other process type applies the
                         // new value. Both go through the setter, so they add a task and raise
                         // events again.
-                        this.YpiIndex = (processType == ProcessType.Freeze) ? 
+                        this.YpiIndex = (processType == ProcessType.Undo) ? 
                             ((IDataTaskRef<ushort?>)dataTaskRef).OldValue : ((IDataTaskRef<ushort?>)dataTaskRef).NewValue;
                         break;
                     default:
@@ -656,7 +656,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         // instance again.
                         if (((IDataTaskRef<TableItemRefNodeYpi>)dataTaskRef).NewValue != null)
                         {
-                            if (processType == ProcessType.Freeze)
+                            if (processType == ProcessType.Undo)
                             {
                                 this.RemoveNode(((IDataTaskRef<TableItemRefNodeYpi>)dataTaskRef).NewValue);
                             }
@@ -671,7 +671,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         // by removing it.
                         if (((IDataTaskRef<TableItemRefNodeYpi>)dataTaskRef).OldValue != null)
                         {
-                            if (processType == ProcessType.Freeze)
+                            if (processType == ProcessType.Undo)
                             {
                                 this.AddNode(((IDataTaskRef<TableItemRefNodeYpi>)dataTaskRef).OldValue);
                             }

@@ -15,7 +15,7 @@ namespace Phx.Components.Data.PatternData.Tables.TableExtensions
     /// Two nulls are equal and one null is unequal; otherwise the texts looked up by GID are
     /// compared ordinally, so different GIDs with the same translated text count as equal.
     /// </summary>
-    public static bool CompareDescriptions(String descriptionOne, String descriptionTwo)
+    public static bool CompareDescriptions(this String descriptionOne, String descriptionTwo)
     {
       if (descriptionOne == null && descriptionTwo == null)
         return true;

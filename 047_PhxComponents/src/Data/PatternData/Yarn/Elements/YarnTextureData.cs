@@ -11,6 +11,7 @@ using Phx;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.ModificationHistory;
+using Phx.Components.Infrastructure;
 
 namespace Phx.Components.Data.PatternData.Yarn.Elements
 {
@@ -915,7 +916,7 @@ namespace Phx.Components.Data.PatternData.Yarn.Elements
             }
 
             coreRadius = 1;
-            weightUnit = YarnQualityUnit.Ne_english;
+            weightUnit = YarnQualityUnit.NEC;
             weight = 20;
             textureScaleX = 1f;
             textureScaleY = 1f;

@@ -443,7 +443,7 @@ namespace Phx.Components.Data.PatternData.Grading
             // Revoke restores the old value and any other process type applies the new one.
             // Because this goes through the property setter, undo and redo also notify listeners
             // and mark the data as modified.
-            SelectedShapeSizeId= (processType == ProcessType.Revoke) ? ((IDataTaskRef<Guid>)dataTaskRef).OldValue : ((IDataTaskRef<Guid>)dataTaskRef).NewValue;
+            SelectedShapeSizeId= (processType == ProcessType.Undo) ? ((IDataTaskRef<Guid>)dataTaskRef).OldValue : ((IDataTaskRef<Guid>)dataTaskRef).NewValue;
             break;
           }
           default:

@@ -214,19 +214,19 @@ namespace Phx.Components.Data.PatternData.Tables
                     case ConcreteDimensioningDataProperties.Factor:
                         // The cast type must match the property type used in AddTransactionTask,
                         // or the cast throws InvalidCastException.
-                        Factor = processType == ProcessType.Back ? ((IDataTaskRef<double>)dataTaskRef).OldValue : ((IDataTaskRef<double>)dataTaskRef).NewValue;
+                        Factor = processType == ProcessType.Undo ? ((IDataTaskRef<double>)dataTaskRef).OldValue : ((IDataTaskRef<double>)dataTaskRef).NewValue;
                         break;
                     case ConcreteDimensioningDataProperties.StartGradingPointKey:
-                        StartGradingPointKey = processType == ProcessType.Back ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
+                        StartGradingPointKey = processType == ProcessType.Undo ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
                         break;
                     case ConcreteDimensioningDataProperties.EndGradingPointKey:
-                        EndGradingPointKey = processType == ProcessType.Back ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
+                        EndGradingPointKey = processType == ProcessType.Undo ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
                         break;
                     case ConcreteDimensioningDataProperties.Offset:
-                        Offset = processType == ProcessType.Back ? ((IDataTaskRef<double>)dataTaskRef).OldValue : ((IDataTaskRef<double>)dataTaskRef).NewValue;
+                        Offset = processType == ProcessType.Undo ? ((IDataTaskRef<double>)dataTaskRef).OldValue : ((IDataTaskRef<double>)dataTaskRef).NewValue;
                         break;
                     case ConcreteDimensioningDataProperties.IsMasterDimension:
-                        IsMasterDimension = processType == ProcessType.Back ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+                        IsMasterDimension = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
                         break;
                     default:
                         // Reached only for an enum value that has no case here.

@@ -155,15 +155,15 @@ namespace Phx.Components.Data.PatternData.Tables
                 switch (specificDataProperty)
                 {
                     case SizeSpecificDimensioningDataProperties.ShapeSizeId:
-                        ShapeSizeId = processType == ProcessType.Back ? ((IDataTaskRef<Guid>)dataTaskRef).OldValue : ((IDataTaskRef<Guid>)dataTaskRef).NewValue;
+                        ShapeSizeId = processType == ProcessType.Undo ? ((IDataTaskRef<Guid>)dataTaskRef).OldValue : ((IDataTaskRef<Guid>)dataTaskRef).NewValue;
                         break;
                     case SizeSpecificDimensioningDataProperties.CorrectionInCm:
-                        CorrectionInCm = processType == ProcessType.Back ? ((IDataTaskRef<double>)dataTaskRef).OldValue : ((IDataTaskRef<double>)dataTaskRef).NewValue;
+                        CorrectionInCm = processType == ProcessType.Undo ? ((IDataTaskRef<double>)dataTaskRef).OldValue : ((IDataTaskRef<double>)dataTaskRef).NewValue;
                         break;
                     case SizeSpecificDimensioningDataProperties.CorrectionInStitches:
                         // The short cast must match the type recorded by the setter; an int task
                         // here would throw InvalidCastException.
-                        CorrectionInStitches = processType == ProcessType.Back ? ((IDataTaskRef<short>)dataTaskRef).OldValue : ((IDataTaskRef<short>)dataTaskRef).NewValue;
+                        CorrectionInStitches = processType == ProcessType.Undo ? ((IDataTaskRef<short>)dataTaskRef).OldValue : ((IDataTaskRef<short>)dataTaskRef).NewValue;
                         break;
                     default:
                         throw new ArgumentOutOfRangeException();

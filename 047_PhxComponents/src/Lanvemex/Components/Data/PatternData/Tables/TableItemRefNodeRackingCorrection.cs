@@ -1366,197 +1366,197 @@ namespace Phx.Components.Data.PatternData.Tables
 				{
 					// The cast to IDataTaskRef of T has to match the type that was recorded by
 					// AddTransactionTask for this property, or it throws InvalidCastException.
-					this.Description = processType == ProcessType.OldValue ? ((IDataTaskRef<string>)dataTaskRef).OldValue : ((IDataTaskRef<string>)dataTaskRef).NewValue;
+					this.Description = processType == ProcessType.Undo ? ((IDataTaskRef<string>)dataTaskRef).OldValue : ((IDataTaskRef<string>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.CorrectionNeedleBedRear:
 				{
-					this.CorrectionNeedleBedRear = processType == ProcessType.OldValue ? ((IDataTaskRef<sbyte?>)dataTaskRef).OldValue : ((IDataTaskRef<sbyte?>)dataTaskRef).NewValue;
+					this.CorrectionNeedleBedRear = processType == ProcessType.Undo ? ((IDataTaskRef<sbyte?>)dataTaskRef).OldValue : ((IDataTaskRef<sbyte?>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.IsCorrectionNeedleBedRearEmpty:
 				{
-					this.IsCorrectionNeedleBedRearEmpty = processType == ProcessType.OldValue ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+					this.IsCorrectionNeedleBedRearEmpty = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.CorrectionAdditionalBedRear:
 				{
-					this.CorrectionAdditionalBedRear = processType == ProcessType.OldValue ? ((IDataTaskRef<sbyte?>)dataTaskRef).OldValue : ((IDataTaskRef<sbyte?>)dataTaskRef).NewValue;
+					this.CorrectionAdditionalBedRear = processType == ProcessType.Undo ? ((IDataTaskRef<sbyte?>)dataTaskRef).OldValue : ((IDataTaskRef<sbyte?>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.IsCorrectionAdditionalBedRearEmpty:
 				{
-					this.IsCorrectionAdditionalBedRearEmpty = processType == ProcessType.OldValue ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+					this.IsCorrectionAdditionalBedRearEmpty = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.CorrectionAdditionalBedFront:
 				{
-					this.CorrectionAdditionalBedFront = processType == ProcessType.OldValue ? ((IDataTaskRef<sbyte?>)dataTaskRef).OldValue : ((IDataTaskRef<sbyte?>)dataTaskRef).NewValue;
+					this.CorrectionAdditionalBedFront = processType == ProcessType.Undo ? ((IDataTaskRef<sbyte?>)dataTaskRef).OldValue : ((IDataTaskRef<sbyte?>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.IsCorrectionAdditionalBedFrontEmpty:
 				{
-					this.IsCorrectionAdditionalBedFrontEmpty = processType == ProcessType.OldValue ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+					this.IsCorrectionAdditionalBedFrontEmpty = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.CorrectionAdditionalBedLeft:
 				{
-					this.CorrectionAdditionalBedLeft = processType == ProcessType.OldValue ? ((IDataTaskRef<sbyte?>)dataTaskRef).OldValue : ((IDataTaskRef<sbyte?>)dataTaskRef).NewValue;
+					this.CorrectionAdditionalBedLeft = processType == ProcessType.Undo ? ((IDataTaskRef<sbyte?>)dataTaskRef).OldValue : ((IDataTaskRef<sbyte?>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.IsCorrectionAdditionalBedLeftEmpty:
 				{
-					this.IsCorrectionAdditionalBedLeftEmpty = processType == ProcessType.OldValue ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+					this.IsCorrectionAdditionalBedLeftEmpty = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.CorrectionAdditionalBedRight:
 				{
-					this.CorrectionAdditionalBedRight = processType == ProcessType.OldValue ? ((IDataTaskRef<sbyte?>)dataTaskRef).OldValue : ((IDataTaskRef<sbyte?>)dataTaskRef).NewValue;
+					this.CorrectionAdditionalBedRight = processType == ProcessType.Undo ? ((IDataTaskRef<sbyte?>)dataTaskRef).OldValue : ((IDataTaskRef<sbyte?>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.IsCorrectionAdditionalBedRightEmpty:
 				{
-					this.IsCorrectionAdditionalBedRightEmpty = processType == ProcessType.OldValue ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+					this.IsCorrectionAdditionalBedRightEmpty = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.DirectionNeedleBedRear:
 				{
-					this.DirectionNeedleBedRear = processType == ProcessType.OldValue ? ((IDataTaskRef<DirectionType?>)dataTaskRef).OldValue : ((IDataTaskRef<DirectionType?>)dataTaskRef).NewValue;
+					this.DirectionNeedleBedRear = processType == ProcessType.Undo ? ((IDataTaskRef<DirectionType?>)dataTaskRef).OldValue : ((IDataTaskRef<DirectionType?>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.IsDirectionNeedleBedRearEmpty:
 				{
-					this.IsDirectionNeedleBedRearEmpty = processType == ProcessType.OldValue ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+					this.IsDirectionNeedleBedRearEmpty = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.DirectionAdditionalBedRear:
 				{
-					this.DirectionAdditionalBedRear = processType == ProcessType.OldValue ? ((IDataTaskRef<DirectionType?>)dataTaskRef).OldValue : ((IDataTaskRef<DirectionType?>)dataTaskRef).NewValue;
+					this.DirectionAdditionalBedRear = processType == ProcessType.Undo ? ((IDataTaskRef<DirectionType?>)dataTaskRef).OldValue : ((IDataTaskRef<DirectionType?>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.IsDirectionAdditionalBedRearEmpty:
 				{
-					this.IsDirectionAdditionalBedRearEmpty = processType == ProcessType.OldValue ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+					this.IsDirectionAdditionalBedRearEmpty = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.DirectionAdditionalBedFront:
 				{
-					this.DirectionAdditionalBedFront = processType == ProcessType.OldValue ? ((IDataTaskRef<DirectionType?>)dataTaskRef).OldValue : ((IDataTaskRef<DirectionType?>)dataTaskRef).NewValue;
+					this.DirectionAdditionalBedFront = processType == ProcessType.Undo ? ((IDataTaskRef<DirectionType?>)dataTaskRef).OldValue : ((IDataTaskRef<DirectionType?>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.IsDirectionAdditionalBedFrontEmpty:
 				{
-					this.IsDirectionAdditionalBedFrontEmpty = processType == ProcessType.OldValue ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+					this.IsDirectionAdditionalBedFrontEmpty = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.DirectionAdditionalBedLeft:
 				{
-					this.DirectionAdditionalBedLeft = processType == ProcessType.OldValue ? ((IDataTaskRef<DirectionType?>)dataTaskRef).OldValue : ((IDataTaskRef<DirectionType?>)dataTaskRef).NewValue;
+					this.DirectionAdditionalBedLeft = processType == ProcessType.Undo ? ((IDataTaskRef<DirectionType?>)dataTaskRef).OldValue : ((IDataTaskRef<DirectionType?>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.IsDirectionAdditionalBedLeftEmpty:
 				{
-					this.IsDirectionAdditionalBedLeftEmpty = processType == ProcessType.OldValue ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+					this.IsDirectionAdditionalBedLeftEmpty = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.DirectionAdditionalBedRight:
 				{
-					this.DirectionAdditionalBedRight = processType == ProcessType.OldValue ? ((IDataTaskRef<DirectionType?>)dataTaskRef).OldValue : ((IDataTaskRef<DirectionType?>)dataTaskRef).NewValue;
+					this.DirectionAdditionalBedRight = processType == ProcessType.Undo ? ((IDataTaskRef<DirectionType?>)dataTaskRef).OldValue : ((IDataTaskRef<DirectionType?>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.IsDirectionAdditionalBedRightEmpty:
 				{
-					this.IsDirectionAdditionalBedRightEmpty = processType == ProcessType.OldValue ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+					this.IsDirectionAdditionalBedRightEmpty = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.SpeedNeedleBedRear:
 				{
-					this.SpeedNeedleBedRear = processType == ProcessType.OldValue ? ((IDataTaskRef<byte?>)dataTaskRef).OldValue : ((IDataTaskRef<byte?>)dataTaskRef).NewValue;
+					this.SpeedNeedleBedRear = processType == ProcessType.Undo ? ((IDataTaskRef<byte?>)dataTaskRef).OldValue : ((IDataTaskRef<byte?>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.IsSpeedNeedleBedRearEmpty:
 				{
-					this.IsSpeedNeedleBedRearEmpty = processType == ProcessType.OldValue ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+					this.IsSpeedNeedleBedRearEmpty = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.SpeedAdditionalBedRear:
 				{
-					this.SpeedAdditionalBedRear = processType == ProcessType.OldValue ? ((IDataTaskRef<byte?>)dataTaskRef).OldValue : ((IDataTaskRef<byte?>)dataTaskRef).NewValue;
+					this.SpeedAdditionalBedRear = processType == ProcessType.Undo ? ((IDataTaskRef<byte?>)dataTaskRef).OldValue : ((IDataTaskRef<byte?>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.IsSpeedAdditionalBedRearEmpty:
 				{
-					this.IsSpeedAdditionalBedRearEmpty = processType == ProcessType.OldValue ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+					this.IsSpeedAdditionalBedRearEmpty = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.SpeedAdditionalBedFront:
 				{
-					this.SpeedAdditionalBedFront = processType == ProcessType.OldValue ? ((IDataTaskRef<byte?>)dataTaskRef).OldValue : ((IDataTaskRef<byte?>)dataTaskRef).NewValue;
+					this.SpeedAdditionalBedFront = processType == ProcessType.Undo ? ((IDataTaskRef<byte?>)dataTaskRef).OldValue : ((IDataTaskRef<byte?>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.IsSpeedAdditionalBedFrontEmpty:
 				{
-					this.IsSpeedAdditionalBedFrontEmpty = processType == ProcessType.OldValue ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+					this.IsSpeedAdditionalBedFrontEmpty = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.SpeedAdditionalBedDivided:
 				{
-					this.SpeedAdditionalBedDivided = processType == ProcessType.OldValue ? ((IDataTaskRef<byte?>)dataTaskRef).OldValue : ((IDataTaskRef<byte?>)dataTaskRef).NewValue;
+					this.SpeedAdditionalBedDivided = processType == ProcessType.Undo ? ((IDataTaskRef<byte?>)dataTaskRef).OldValue : ((IDataTaskRef<byte?>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.IsSpeedAdditionalBedDividedEmpty:
 				{
-					this.IsSpeedAdditionalBedDividedEmpty = processType == ProcessType.OldValue ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+					this.IsSpeedAdditionalBedDividedEmpty = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.OverrackingNeedleBedRear:
 				{
-					this.OverrackingNeedleBedRear = processType == ProcessType.OldValue ? ((IDataTaskRef<sbyte?>)dataTaskRef).OldValue : ((IDataTaskRef<sbyte?>)dataTaskRef).NewValue;
+					this.OverrackingNeedleBedRear = processType == ProcessType.Undo ? ((IDataTaskRef<sbyte?>)dataTaskRef).OldValue : ((IDataTaskRef<sbyte?>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.IsOverrackingNeedleBedRearEmpty:
 				{
-					this.IsOverrackingNeedleBedRearEmpty = processType == ProcessType.OldValue ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+					this.IsOverrackingNeedleBedRearEmpty = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.OverrackingAdditionalBedRear:
 				{
-					this.OverrackingAdditionalBedRear = processType == ProcessType.OldValue ? ((IDataTaskRef<sbyte?>)dataTaskRef).OldValue : ((IDataTaskRef<sbyte?>)dataTaskRef).NewValue;
+					this.OverrackingAdditionalBedRear = processType == ProcessType.Undo ? ((IDataTaskRef<sbyte?>)dataTaskRef).OldValue : ((IDataTaskRef<sbyte?>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.IsOverrackingAdditionalBedRearEmpty:
 				{
-					this.IsOverrackingAdditionalBedRearEmpty = processType == ProcessType.OldValue ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+					this.IsOverrackingAdditionalBedRearEmpty = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.OverrackingAdditionalBedFront:
 				{
-					this.OverrackingAdditionalBedFront = processType == ProcessType.OldValue ? ((IDataTaskRef<sbyte?>)dataTaskRef).OldValue : ((IDataTaskRef<sbyte?>)dataTaskRef).NewValue;
+					this.OverrackingAdditionalBedFront = processType == ProcessType.Undo ? ((IDataTaskRef<sbyte?>)dataTaskRef).OldValue : ((IDataTaskRef<sbyte?>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.IsOverrackingAdditionalBedFrontEmpty:
 				{
-					this.IsOverrackingAdditionalBedFrontEmpty = processType == ProcessType.OldValue ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+					this.IsOverrackingAdditionalBedFrontEmpty = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.OverrackingAdditionalBedLeft:
 				{
-					this.OverrackingAdditionalBedLeft = processType == ProcessType.OldValue ? ((IDataTaskRef<sbyte?>)dataTaskRef).OldValue : ((IDataTaskRef<sbyte?>)dataTaskRef).NewValue;
+					this.OverrackingAdditionalBedLeft = processType == ProcessType.Undo ? ((IDataTaskRef<sbyte?>)dataTaskRef).OldValue : ((IDataTaskRef<sbyte?>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.IsOverrackingAdditionalBedLeftEmpty:
 				{
-					this.IsOverrackingAdditionalBedLeftEmpty = processType == ProcessType.OldValue ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+					this.IsOverrackingAdditionalBedLeftEmpty = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.OverrackingAdditionalBedRight:
 				{
-					this.OverrackingAdditionalBedRight = processType == ProcessType.OldValue ? ((IDataTaskRef<sbyte?>)dataTaskRef).OldValue : ((IDataTaskRef<sbyte?>)dataTaskRef).NewValue;
+					this.OverrackingAdditionalBedRight = processType == ProcessType.Undo ? ((IDataTaskRef<sbyte?>)dataTaskRef).OldValue : ((IDataTaskRef<sbyte?>)dataTaskRef).NewValue;
 					break;
 				}
 				case TableItemRefNodeRackingCorrectionProperties.IsOverrackingAdditionalBedRightEmpty:
 				{
-					this.IsOverrackingAdditionalBedRightEmpty = processType == ProcessType.OldValue ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+					this.IsOverrackingAdditionalBedRightEmpty = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
 					break;
 				}
 				default:

@@ -243,7 +243,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     case TableItemRefNodeYdiProperties.Description:
                         // Undo takes the old value and redo the new value. Going through the
                         // setter raises the usual change events.
-                        Description = processType == ProcessType.undo ? ((IDataTaskRef<string>)dataTaskRef).OldValue : ((IDataTaskRef<string>)dataTaskRef).NewValue;
+                        Description = processType == ProcessType.Undo ? ((IDataTaskRef<string>)dataTaskRef).OldValue : ((IDataTaskRef<string>)dataTaskRef).NewValue;
                         break;
                     default:
                         throw new ArgumentOutOfRangeException();
@@ -471,10 +471,10 @@ namespace Phx.Components.Data.PatternData.Tables
                 switch (property.Value)
                 {
                     case YdiTrackValueProperties.PositionLeft:
-                        PositionLeft = processType == ProcessType.undo ? ((IDataTaskRef<ushort?>)dataTaskRef).OldValue : ((IDataTaskRef<ushort?>)dataTaskRef).NewValue;
+                        PositionLeft = processType == ProcessType.Undo ? ((IDataTaskRef<ushort?>)dataTaskRef).OldValue : ((IDataTaskRef<ushort?>)dataTaskRef).NewValue;
                         break;
                     case YdiTrackValueProperties.PositionRight:
-                        PositionRight = processType == ProcessType.undo ? ((IDataTaskRef<ushort?>)dataTaskRef).OldValue : ((IDataTaskRef<ushort?>)dataTaskRef).NewValue;
+                        PositionRight = processType == ProcessType.Undo ? ((IDataTaskRef<ushort?>)dataTaskRef).OldValue : ((IDataTaskRef<ushort?>)dataTaskRef).NewValue;
                         break;
                     default:
                         throw new ArgumentOutOfRangeException();
