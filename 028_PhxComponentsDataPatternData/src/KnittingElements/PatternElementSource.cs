@@ -19,4 +19,8 @@ public enum PatternElementSource
     EmulatedBurnInShape,
     RasterFormPreview,
     Diamond,
+    /// <summary>
+    /// The source of pattern elements whose file names none of the sources above (FileMetaBlock).
+    /// </summary>
+    UserGenerated,
 }
