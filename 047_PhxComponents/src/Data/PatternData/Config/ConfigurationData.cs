@@ -916,7 +916,7 @@ namespace Phx.Components.Data.PatternData.Config
                   case "t0":
                     if (!item.AttribIteratorValue(out typeName))
                     {
-                      FileReportWriter.AddError(node.Name.LocalName, item.AttribIteratorName, FileReport.ErrorType.InvalidValue, recoverable: false);
+                      FileReportWriter.AddError(node.Name.LocalName, item.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false);
                       break;
                     }
                     break;
@@ -926,7 +926,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Boolean):
                         if (!item.AttribIteratorValue(out bool value_Boolean))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -935,7 +935,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Byte):
                         if (!item.AttribIteratorValue(out byte value_Byte))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -944,7 +944,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(SByte):
                         if (!item.AttribIteratorValue(out sbyte value_SByte))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -953,7 +953,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(UInt16):
                         if (!item.AttribIteratorValue(out ushort value_UInt16))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -962,7 +962,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Int16):
                         if (!item.AttribIteratorValue(out short value_short))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -971,7 +971,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(UInt32):
                         if (!item.AttribIteratorValue(out uint value_UInt32))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -980,7 +980,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Double):
                         if (!item.AttribIteratorValue(out double value_double))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -991,7 +991,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case "UnionKeKeyOrId":
                         if (!item.AttribIteratorValue(out string value_String) || !UnionKeKeyOrId.TryParse(value_String, out UnionKeKeyOrId value_Union))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1000,7 +1000,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(String):
                         if (!item.AttribIteratorValue(out value_String))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1009,7 +1009,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case "Key16":
                         if (!item.AttribIteratorValue(out value_String) || !Data.Key16.TryParse(value_String, out Data.Key16 value_Key16))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1018,7 +1018,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case "Key16[]":
                         if (!item.AttribIteratorValue(out value_String))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1029,14 +1029,14 @@ namespace Phx.Components.Data.PatternData.Config
 
                         if (!value_String.TryParse(',', out Data.Key16[] value_Key16Array))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
                         ownValues[propertyKey] = value_Key16Array;
                         break;
                       default:
-                        FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName, FileReport.ErrorType.NotImplemented, recoverable: false);
+                        FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName, FileReport.ErrorType.NotImplemented, isFatal: false);
                         break;
                     }
 
@@ -1066,7 +1066,7 @@ namespace Phx.Components.Data.PatternData.Config
                 }
 
                 default:
-                  FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName, FileReport.ErrorType.NotImplemented, recoverable: false);
+                  FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName, FileReport.ErrorType.NotImplemented, isFatal: false);
                   break;
               }
             }
@@ -1197,7 +1197,7 @@ namespace Phx.Components.Data.PatternData.Config
                   case "t0":
                     if (!item.AttribIteratorValue(out typeName))
                     {
-                      FileReportWriter.AddError(node.Name.LocalName, item.AttribIteratorName, FileReport.ErrorType.InvalidValue, recoverable: false);
+                      FileReportWriter.AddError(node.Name.LocalName, item.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false);
                       break;
                     }
                     break;
@@ -1207,7 +1207,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Boolean):
                         if (!item.AttribIteratorValue(out bool value_Boolean))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1216,7 +1216,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Byte):
                         if (!item.AttribIteratorValue(out byte value_Byte))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1225,7 +1225,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(SByte):
                         if (!item.AttribIteratorValue(out sbyte value_SByte))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1234,7 +1234,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(UInt16):
                         if (!item.AttribIteratorValue(out ushort value_UInt16))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1243,7 +1243,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Int16):
                         if (!item.AttribIteratorValue(out short value_short))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1252,7 +1252,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(UInt32):
                         if (!item.AttribIteratorValue(out uint value_UInt32))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1261,7 +1261,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Double):
                         if (!item.AttribIteratorValue(out double value_double))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1272,7 +1272,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case "UnionKeKeyOrId":
                         if (!item.AttribIteratorValue(out string value_String) || !UnionKeKeyOrId.TryParse(value_String, out UnionKeKeyOrId value_Union))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1281,7 +1281,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(String):
                         if (!item.AttribIteratorValue(out value_String))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1290,7 +1290,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case "Key16":
                         if (!item.AttribIteratorValue(out value_String) || !Data.Key16.TryParse(value_String, out Data.Key16 value_Key16))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1299,7 +1299,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case "Key16[]":
                         if (!item.AttribIteratorValue(out value_String))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1310,14 +1310,14 @@ namespace Phx.Components.Data.PatternData.Config
 
                         if (!value_String.TryParse(',', out Data.Key16[] value_Key16Array))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
                         ownValues[propertyKey] = value_Key16Array;
                         break;
                       default:
-                        FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName, FileReport.ErrorType.NotImplemented, recoverable: false);
+                        FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName, FileReport.ErrorType.NotImplemented, isFatal: false);
                         break;
                     }
 
@@ -1426,7 +1426,7 @@ namespace Phx.Components.Data.PatternData.Config
                   case "t0":
                     if (!item.AttribIteratorValue(out typeName))
                     {
-                      FileReportWriter.AddError(node.Name.LocalName, item.AttribIteratorName, FileReport.ErrorType.InvalidValue, recoverable: false);
+                      FileReportWriter.AddError(node.Name.LocalName, item.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false);
                       break;
                     }
                     break;
@@ -1436,7 +1436,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Boolean):
                         if (!item.AttribIteratorValue(out bool value_Boolean))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1445,7 +1445,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Byte):
                         if (!item.AttribIteratorValue(out byte value_Byte))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1454,7 +1454,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(SByte):
                         if (!item.AttribIteratorValue(out sbyte value_SByte))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1463,7 +1463,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(UInt16):
                         if (!item.AttribIteratorValue(out ushort value_UInt16))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1472,7 +1472,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Int16):
                         if (!item.AttribIteratorValue(out short value_short))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1481,7 +1481,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(UInt32):
                         if (!item.AttribIteratorValue(out uint value_UInt32))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1490,7 +1490,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Double):
                         if (!item.AttribIteratorValue(out double value_double))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1501,7 +1501,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case "UnionKeKeyOrId":
                         if (!item.AttribIteratorValue(out string value_String) || !UnionKeKeyOrId.TryParse(value_String, out UnionKeKeyOrId value_Union))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1510,7 +1510,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(String):
                         if (!item.AttribIteratorValue(out value_String))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1519,7 +1519,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case "Key16":
                         if (!item.AttribIteratorValue(out value_String) || !Data.Key16.TryParse(value_String, out Data.Key16 value_Key16))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1528,7 +1528,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case "Key16[]":
                         if (!item.AttribIteratorValue(out value_String))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1539,14 +1539,14 @@ namespace Phx.Components.Data.PatternData.Config
 
                         if (!value_String.TryParse(',', out Data.Key16[] value_Key16Array))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
                         ownValues[propertyKey] = value_Key16Array;
                         break;
                       default:
-                        FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName, FileReport.ErrorType.NotImplemented, recoverable: false);
+                        FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName, FileReport.ErrorType.NotImplemented, isFatal: false);
                         break;
                     }
 
@@ -1640,7 +1640,7 @@ namespace Phx.Components.Data.PatternData.Config
                   case "t0":
                     if (!item.AttribIteratorValue(out typeName))
                     {
-                      FileReportWriter.AddError(node.Name.LocalName, item.AttribIteratorName, FileReport.ErrorType.InvalidValue, recoverable: false);
+                      FileReportWriter.AddError(node.Name.LocalName, item.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false);
                       break;
                     }
                     break;
@@ -1650,7 +1650,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Boolean):
                         if (!item.AttribIteratorValue(out bool value_Boolean))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1659,7 +1659,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Byte):
                         if (!item.AttribIteratorValue(out byte value_Byte))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1668,7 +1668,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(SByte):
                         if (!item.AttribIteratorValue(out sbyte value_SByte))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1677,7 +1677,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(UInt16):
                         if (!item.AttribIteratorValue(out ushort value_UInt16))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1686,7 +1686,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Int16):
                         if (!item.AttribIteratorValue(out short value_short))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1695,7 +1695,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(UInt32):
                         if (!item.AttribIteratorValue(out uint value_UInt32))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1704,7 +1704,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Double):
                         if (!item.AttribIteratorValue(out double value_double))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1715,7 +1715,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case "UnionKeKeyOrId":
                         if (!item.AttribIteratorValue(out string value_String) || !UnionKeKeyOrId.TryParse(value_String, out UnionKeKeyOrId value_Union))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1724,7 +1724,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(String):
                         if (!item.AttribIteratorValue(out value_String))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1733,7 +1733,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case "Key16":
                         if (!item.AttribIteratorValue(out value_String) || !Data.Key16.TryParse(value_String, out Data.Key16 value_Key16))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1742,7 +1742,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case "Key16[]":
                         if (!item.AttribIteratorValue(out value_String))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1753,14 +1753,14 @@ namespace Phx.Components.Data.PatternData.Config
 
                         if (!value_String.TryParse(',', out Data.Key16[] value_Key16Array))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
                         ownValues[propertyKey] = value_Key16Array;
                         break;
                       default:
-                        FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName, FileReport.ErrorType.NotImplemented, recoverable: false);
+                        FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName, FileReport.ErrorType.NotImplemented, isFatal: false);
                         break;
                     }
 
@@ -1778,7 +1778,7 @@ namespace Phx.Components.Data.PatternData.Config
                 {
                   if (!item.AttribIteratorValue(out string value) || !UnionKeKeyOrId.TryParse(value, out UnionKeKeyOrId union))
                   {
-                    FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                    FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                   }
                   else
                   {
@@ -1839,7 +1839,7 @@ namespace Phx.Components.Data.PatternData.Config
                   case "t0":
                     if (!item.AttribIteratorValue(out typeName))
                     {
-                      FileReportWriter.AddError(node.Name.LocalName, item.AttribIteratorName, FileReport.ErrorType.InvalidValue, recoverable: false);
+                      FileReportWriter.AddError(node.Name.LocalName, item.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false);
                       break;
                     }
                     break;
@@ -1849,7 +1849,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Boolean):
                         if (!item.AttribIteratorValue(out bool value_Boolean))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1858,7 +1858,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Byte):
                         if (!item.AttribIteratorValue(out byte value_Byte))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1867,7 +1867,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(SByte):
                         if (!item.AttribIteratorValue(out sbyte value_SByte))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1876,7 +1876,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(UInt16):
                         if (!item.AttribIteratorValue(out ushort value_UInt16))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1885,7 +1885,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Int16):
                         if (!item.AttribIteratorValue(out short value_short))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1894,7 +1894,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(UInt32):
                         if (!item.AttribIteratorValue(out uint value_UInt32))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1903,7 +1903,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Double):
                         if (!item.AttribIteratorValue(out double value_double))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1914,7 +1914,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case "UnionKeKeyOrId":
                         if (!item.AttribIteratorValue(out string value_String) || !UnionKeKeyOrId.TryParse(value_String, out UnionKeKeyOrId value_Union))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1923,7 +1923,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(String):
                         if (!item.AttribIteratorValue(out value_String))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1932,7 +1932,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case "Key16":
                         if (!item.AttribIteratorValue(out value_String) || !Data.Key16.TryParse(value_String, out Data.Key16 value_Key16))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1941,7 +1941,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case "Key16[]":
                         if (!item.AttribIteratorValue(out value_String))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -1952,14 +1952,14 @@ namespace Phx.Components.Data.PatternData.Config
 
                         if (!value_String.TryParse(',', out Data.Key16[] value_Key16Array))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
                         ownValues[propertyKey] = value_Key16Array;
                         break;
                       default:
-                        FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName, FileReport.ErrorType.NotImplemented, recoverable: false);
+                        FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName, FileReport.ErrorType.NotImplemented, isFatal: false);
                         break;
                     }
 
@@ -2021,7 +2021,7 @@ namespace Phx.Components.Data.PatternData.Config
                   case "t0":
                     if (!item.AttribIteratorValue(out typeName))
                     {
-                      FileReportWriter.AddError(node.Name.LocalName, item.AttribIteratorName, FileReport.ErrorType.InvalidValue, recoverable: false);
+                      FileReportWriter.AddError(node.Name.LocalName, item.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false);
                       break;
                     }
                     break;
@@ -2031,7 +2031,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Boolean):
                         if (!item.AttribIteratorValue(out bool value_Boolean))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2040,7 +2040,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Byte):
                         if (!item.AttribIteratorValue(out byte value_Byte))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2049,7 +2049,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(SByte):
                         if (!item.AttribIteratorValue(out sbyte value_SByte))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2058,7 +2058,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(UInt16):
                         if (!item.AttribIteratorValue(out ushort value_UInt16))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2067,7 +2067,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Int16):
                         if (!item.AttribIteratorValue(out short value_short))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2076,7 +2076,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(UInt32):
                         if (!item.AttribIteratorValue(out uint value_UInt32))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2085,7 +2085,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Double):
                         if (!item.AttribIteratorValue(out double value_double))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2096,7 +2096,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case "UnionKeKeyOrId":
                         if (!item.AttribIteratorValue(out string value_String) || !UnionKeKeyOrId.TryParse(value_String, out UnionKeKeyOrId value_Union))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2105,7 +2105,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(String):
                         if (!item.AttribIteratorValue(out value_String))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2114,7 +2114,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case "Key16":
                         if (!item.AttribIteratorValue(out value_String) || !Data.Key16.TryParse(value_String, out Data.Key16 value_Key16))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2123,7 +2123,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case "Key16[]":
                         if (!item.AttribIteratorValue(out value_String))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2134,14 +2134,14 @@ namespace Phx.Components.Data.PatternData.Config
 
                         if (!value_String.TryParse(',', out Data.Key16[] value_Key16Array))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
                         ownValues[propertyKey] = value_Key16Array;
                         break;
                       default:
-                        FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName, FileReport.ErrorType.NotImplemented, recoverable: false);
+                        FileReportWriter.AddError(node.Name.LocalName, item.Name.LocalName, FileReport.ErrorType.NotImplemented, isFatal: false);
                         break;
                     }
 
@@ -2182,7 +2182,7 @@ namespace Phx.Components.Data.PatternData.Config
                   case "t0":
                     if (!current.AttribIteratorValue(out typeName))
                     {
-                      FileReportWriter.AddError(node.Name.LocalName, current.AttribIteratorName, FileReport.ErrorType.InvalidValue, recoverable: false);
+                      FileReportWriter.AddError(node.Name.LocalName, current.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false);
                       break;
                     }
                     break;
@@ -2192,7 +2192,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Boolean):
                         if (!current.AttribIteratorValue(out bool value_Boolean))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2201,7 +2201,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Byte):
                         if (!current.AttribIteratorValue(out byte value_Byte))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2210,7 +2210,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(SByte):
                         if (!current.AttribIteratorValue(out sbyte value_SByte))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2219,7 +2219,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(UInt16):
                         if (!current.AttribIteratorValue(out ushort value_UInt16))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2228,7 +2228,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Int16):
                         if (!current.AttribIteratorValue(out short value_short))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2237,7 +2237,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(UInt32):
                         if (!current.AttribIteratorValue(out uint value_UInt32))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2246,7 +2246,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Double):
                         if (!current.AttribIteratorValue(out double value_double))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2257,7 +2257,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case "UnionKeKeyOrId":
                         if (!current.AttribIteratorValue(out string value_String) || !UnionKeKeyOrId.TryParse(value_String, out UnionKeKeyOrId value_Union))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2266,7 +2266,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(String):
                         if (!current.AttribIteratorValue(out value_String))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2275,7 +2275,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case "Key16":
                         if (!current.AttribIteratorValue(out value_String) || !Data.Key16.TryParse(value_String, out Data.Key16 value_Key16))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2284,7 +2284,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case "Key16[]":
                         if (!current.AttribIteratorValue(out value_String))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2295,14 +2295,14 @@ namespace Phx.Components.Data.PatternData.Config
 
                         if (!value_String.TryParse(',', out Data.Key16[] value_Key16Array))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
                         ownValues[propertyKey] = value_Key16Array;
                         break;
                       default:
-                        FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName, FileReport.ErrorType.NotImplemented, recoverable: false);
+                        FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName, FileReport.ErrorType.NotImplemented, isFatal: false);
                         break;
                     }
 
@@ -2341,7 +2341,7 @@ namespace Phx.Components.Data.PatternData.Config
                   case "t0":
                     if (!current.AttribIteratorValue(out typeName))
                     {
-                      FileReportWriter.AddError(node.Name.LocalName, current.AttribIteratorName, FileReport.ErrorType.InvalidValue, recoverable: false);
+                      FileReportWriter.AddError(node.Name.LocalName, current.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false);
                       break;
                     }
                     break;
@@ -2351,7 +2351,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Boolean):
                         if (!current.AttribIteratorValue(out bool value_Boolean))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2360,7 +2360,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Byte):
                         if (!current.AttribIteratorValue(out byte value_Byte))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2369,7 +2369,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(SByte):
                         if (!current.AttribIteratorValue(out sbyte value_SByte))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2378,7 +2378,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(UInt16):
                         if (!current.AttribIteratorValue(out ushort value_UInt16))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2387,7 +2387,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Int16):
                         if (!current.AttribIteratorValue(out short value_short))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2396,7 +2396,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(UInt32):
                         if (!current.AttribIteratorValue(out uint value_UInt32))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2405,7 +2405,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(Double):
                         if (!current.AttribIteratorValue(out double value_double))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2416,7 +2416,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case "UnionKeKeyOrId":
                         if (!current.AttribIteratorValue(out string value_String) || !UnionKeKeyOrId.TryParse(value_String, out UnionKeKeyOrId value_Union))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2425,7 +2425,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case nameof(String):
                         if (!current.AttribIteratorValue(out value_String))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2434,7 +2434,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case "Key16":
                         if (!current.AttribIteratorValue(out value_String) || !Data.Key16.TryParse(value_String, out Data.Key16 value_Key16))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2443,7 +2443,7 @@ namespace Phx.Components.Data.PatternData.Config
                       case "Key16[]":
                         if (!current.AttribIteratorValue(out value_String))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
@@ -2454,14 +2454,14 @@ namespace Phx.Components.Data.PatternData.Config
 
                         if (!value_String.TryParse(',', out Data.Key16[] value_Key16Array))
                         {
-                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, recoverable: false);
+                          FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName + "Key", FileReport.ErrorType.InvalidValue, isFatal: false);
                           break;
                         }
 
                         ownValues[propertyKey] = value_Key16Array;
                         break;
                       default:
-                        FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName, FileReport.ErrorType.NotImplemented, recoverable: false);
+                        FileReportWriter.AddError(node.Name.LocalName, current.Name.LocalName, FileReport.ErrorType.NotImplemented, isFatal: false);
                         break;
                     }
 
@@ -2479,7 +2479,7 @@ namespace Phx.Components.Data.PatternData.Config
         }
 
         default:
-          FileReportWriter.AddError(node.Name.LocalName, "VersionAttribute", FileReport.ErrorType.VersionUnsupported, recoverable: false);
+          FileReportWriter.AddError(node.Name.LocalName, "VersionAttribute", FileReport.ErrorType.VersionUnsupported, isFatal: false);
           break;
       }
 

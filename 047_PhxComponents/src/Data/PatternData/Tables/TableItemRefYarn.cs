@@ -572,7 +572,7 @@ internal class TableItemRefYarn : TableItemRefBase, ITableItemRefYarn
 		switch ( version )
 		{
 			case -1:
-				FileReportWriter.AddError( node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, mustAbort: true );
+				FileReportWriter.AddError( node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, isFatal: true );
 				return false;
 
 			case 4:
@@ -588,7 +588,7 @@ internal class TableItemRefYarn : TableItemRefBase, ITableItemRefYarn
 					{
 						case XmlKind.t0:
 							if ( !node.AttribIteratorValue( out this.yarnNumber ) )
-								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, mustAbort: false );
+								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false );
 							break;
 
 						case XmlKind.t1:
@@ -611,22 +611,22 @@ internal class TableItemRefYarn : TableItemRefBase, ITableItemRefYarn
 
 						case XmlKind.t4:
 							if ( !node.AttribIteratorValue( out this.imageKey ) )
-								FileReportWriter.AddError( node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue, mustAbort: false );
+								FileReportWriter.AddError( node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue, isFatal: false );
 							break;
 
 						case XmlKind.t5:
 							if ( !node.AttribIteratorValue( out this.vendor ) )
-								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, mustAbort: false );
+								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false );
 							break;
 
 						case XmlKind.t6:
 							if ( !node.AttribIteratorValue( out this.description ) )
-								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, mustAbort: false );
+								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false );
 							break;
 
 						case XmlKind.t7:
 							if ( !node.AttribIteratorValue( out string temp ) )
-								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, mustAbort: false );
+								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false );
 							else
 							{
 								try
@@ -638,7 +638,7 @@ internal class TableItemRefYarn : TableItemRefBase, ITableItemRefYarn
 								}
 								catch ( Exception )
 								{
-									FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, mustAbort: false );
+									FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false );
 								}
 							}
 							break;
@@ -675,7 +675,7 @@ internal class TableItemRefYarn : TableItemRefBase, ITableItemRefYarn
 
 						case XmlKind.t0:
 							if ( !node.AttribIteratorValue( out this.yarnNumber ) )
-								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, mustAbort: false );
+								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false );
 							break;
 
 						case XmlKind.t1:
@@ -695,22 +695,22 @@ internal class TableItemRefYarn : TableItemRefBase, ITableItemRefYarn
 
 						case XmlKind.t4:
 							if ( !node.AttribIteratorValue( out this.imageKey ) )
-								FileReportWriter.AddError( node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue, mustAbort: false );
+								FileReportWriter.AddError( node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue, isFatal: false );
 							break;
 
 						case XmlKind.t5:
 							if ( !node.AttribIteratorValue( out this.vendor ) )
-								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, mustAbort: false );
+								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false );
 							break;
 
 						case XmlKind.t6:
 							if ( !node.AttribIteratorValue( out this.description ) )
-								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, mustAbort: false );
+								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false );
 							break;
 
 						case XmlKind.t7:
 							if ( !node.AttribIteratorValue( out string temp1a ) )
-								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, mustAbort: false );
+								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false );
 							else
 							{
 								try
@@ -719,7 +719,7 @@ internal class TableItemRefYarn : TableItemRefBase, ITableItemRefYarn
 								}
 								catch ( Exception )
 								{
-									FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, mustAbort: false );
+									FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false );
 								}
 							}
 							break;
@@ -755,7 +755,7 @@ internal class TableItemRefYarn : TableItemRefBase, ITableItemRefYarn
 
 						case XmlKind.t0:
 							if ( !node.AttribIteratorValue( out this.yarnNumber ) )
-								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, mustAbort: false );
+								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false );
 							break;
 
 						case XmlKind.t1:
@@ -775,22 +775,22 @@ internal class TableItemRefYarn : TableItemRefBase, ITableItemRefYarn
 
 						case XmlKind.t4:
 							if ( !node.AttribIteratorValue( out this.imageKey ) )
-								FileReportWriter.AddError( node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue, mustAbort: false );
+								FileReportWriter.AddError( node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue, isFatal: false );
 							break;
 
 						case XmlKind.t5:
 							if ( !node.AttribIteratorValue( out this.vendor ) )
-								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, mustAbort: false );
+								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false );
 							break;
 
 						case XmlKind.t6:
 							if ( !node.AttribIteratorValue( out this.description ) )
-								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, mustAbort: false );
+								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false );
 							break;
 
 						case XmlKind.t7:
 							if ( !node.AttribIteratorValue( out string temp2a ) )
-								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, mustAbort: false );
+								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false );
 							else
 							{
 								try
@@ -799,19 +799,19 @@ internal class TableItemRefYarn : TableItemRefBase, ITableItemRefYarn
 								}
 								catch ( Exception )
 								{
-									FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, mustAbort: false );
+									FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false );
 								}
 							}
 							break;
 
 						case XmlKind.t8:
 							if ( !node.AttribIteratorValue( out this.producer ) )
-								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, mustAbort: false );
+								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false );
 							break;
 
 						case XmlKind.t9:
 							if ( !node.AttribIteratorValue( out this.composition ) )
-								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, mustAbort: false );
+								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false );
 							break;
 
 						default: // Ignore unknown attributes
@@ -845,7 +845,7 @@ internal class TableItemRefYarn : TableItemRefBase, ITableItemRefYarn
 
 						case XmlKind.t0:
 							if ( !node.AttribIteratorValue( out this.yarnNumber ) )
-								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, mustAbort: false );
+								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false );
 							break;
 
 						case XmlKind.t1:
@@ -865,22 +865,22 @@ internal class TableItemRefYarn : TableItemRefBase, ITableItemRefYarn
 
 						case XmlKind.t4:
 							if ( !node.AttribIteratorValue( out this.imageKey ) )
-								FileReportWriter.AddError( node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue, mustAbort: false );
+								FileReportWriter.AddError( node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue, isFatal: false );
 							break;
 
 						case XmlKind.t5:
 							if ( !node.AttribIteratorValue( out this.vendor ) )
-								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, mustAbort: false );
+								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false );
 							break;
 
 						case XmlKind.t6:
 							if ( !node.AttribIteratorValue( out this.description ) )
-								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, mustAbort: false );
+								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false );
 							break;
 
 						case XmlKind.t7:
 							if ( !node.AttribIteratorValue( out string temp3a ) )
-								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, mustAbort: false );
+								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false );
 							else
 							{
 								try
@@ -889,19 +889,19 @@ internal class TableItemRefYarn : TableItemRefBase, ITableItemRefYarn
 								}
 								catch ( Exception )
 								{
-									FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, mustAbort: false );
+									FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false );
 								}
 							}
 							break;
 
 						case XmlKind.t8:
 							if ( !node.AttribIteratorValue( out this.producer ) )
-								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, mustAbort: false );
+								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false );
 							break;
 
 						case XmlKind.t9:
 							if ( !node.AttribIteratorValue( out this.composition ) )
-								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, mustAbort: false );
+								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false );
 							break;
 
 						case XmlKind.q1:
@@ -909,12 +909,12 @@ internal class TableItemRefYarn : TableItemRefBase, ITableItemRefYarn
 							// expected to fail the read here and be reported rather than
 							// truncated.
 							if ( !node.AttribIteratorValue( out this.yarnMeasureWheelForSetup ) )
-								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, mustAbort: false );
+								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false );
 							break;
 
 						case XmlKind.q2:
 							if ( !node.AttribIteratorValue( out this.threadCountForSetup ) )
-								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, mustAbort: false );
+								FileReportWriter.AddError( node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, isFatal: false );
 							break;
 
 						default: // Ignore unknown attributes
@@ -941,7 +941,7 @@ internal class TableItemRefYarn : TableItemRefBase, ITableItemRefYarn
 			default:
 				// An unknown version is only reported, not aborted. The method still returns true
 				// with all fields left at their defaults.
-				FileReportWriter.AddError( node.Name.LocalName, "VersionAttribute", FileReport.ErrorType.VersionUnsupported, mustAbort: false );
+				FileReportWriter.AddError( node.Name.LocalName, "VersionAttribute", FileReport.ErrorType.VersionUnsupported, isFatal: false );
 				break;
 		}
 
