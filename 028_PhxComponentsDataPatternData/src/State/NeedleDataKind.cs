@@ -38,29 +38,29 @@ public enum NeedleDataKind : long
 {
     SymbolId = 1 << 0,
 
-    ColorIndexesFront = 1 << 1,
+    ColorIndexFront = 1 << 1,
 
-    ColorIndexesRear =  1 << 2,
+    ColorIndexRear =  1 << 2,
 
-    NeedleActionsFront = 1 << 3,
+    NeedleActionFront = 1 << 3,
 
-    NeedleActionsRear = 1 << 4,
+    NeedleActionRear = 1 << 4,
 
-    KeKeys = 1 << 5,
+    KeKey = 1 << 5,
 
-    StitchLengthIndexesFront = 1 << 6,
+    StitchLengthIndexFront = 1 << 6,
 
-    StitchLengthIndexesRear = 1 << 7,
+    StitchLengthIndexRear = 1 << 7,
 
     StitchLengthSecondFront = 1 << 8,
 
     StitchLengthSecondRear = 1 << 9,
 
-    KeOffsetsX = 1 << 10,
+    KeOffsetX = 1 << 10,
 
-    KeOffsetsY = 1 << 11,
+    KeOffsetY = 1 << 11,
 
-    NeedleAllocationsFront = 1 << 12,
+    NeedleAllocationFront = 1 << 12,
 
     FormModuleKey = 1 << 13,
 
@@ -82,11 +82,11 @@ public enum NeedleDataKind : long
 
     Selection = 1 << 22,
 
-    NeedleAllocationsRear = 1 << 23,
+    NeedleAllocationRear = 1 << 23,
 
-    NeedleAllocationsAuxFront = 1 << 24,
+    NeedleAllocationAuxFront = 1 << 24,
 
-    NeedleAllocationsAuxRear = 1 << 25,
+    NeedleAllocationAuxRear = 1 << 25,
 
     SourceRow = 1 << 26,
 
@@ -108,14 +108,14 @@ public enum NeedleDataKind : long
     
     NeedleRangeMarks = (long)1 << 35,
     
-    CaOffsetsX = (long)1 << 36,
+    CaOffsetX = (long)1 << 36,
     
-    FormFadeoutKeys = (long)1 << 37,
+    FormFadeoutKey = (long)1 << 37,
     
     
-	ProtectionFlags = (long)1 << 38,
+	ProtectionFlag = (long)1 << 38,
 	
-	ChangedFlags = (long)1 << 39,
+	ChangedFlag = (long)1 << 39,
     
     JacquardKey = (long)1 << 40,
     
@@ -125,11 +125,11 @@ public enum NeedleDataKind : long
     
     YcDefinitionColorKeyRear = (long)1 << 43,
     
-    CaOffsetsY = (long)1 << 44,
+    CaOffsetY = (long)1 << 44,
     
-    FormReferenceKeys = (long)1 << 45,
+    FormReferenceKey = (long)1 << 45,
     
-    WarpYcColor = (long)1 << 46,
+    WarpYcColorKey = (long)1 << 46,
     
     WarpRotation = (long)1 << 47,
     
@@ -138,32 +138,6 @@ public enum NeedleDataKind : long
 	SelectionSearchHit = (long)1 << 49,
 	
 	DeleteFlags = (long)1 << 50,
-
-	// The singular names the callers use for the members above.
-	NeedleActionFront = NeedleActionsFront,
-	NeedleActionRear = NeedleActionsRear,
-	ColorIndexFront = ColorIndexesFront,
-	ColorIndexRear = ColorIndexesRear,
-	KeKey = KeKeys,
-	KeOffsetX = KeOffsetsX,
-	KeOffsetY = KeOffsetsY,
-	StitchLengthIndexFront = StitchLengthIndexesFront,
-	StitchLengthIndexRear = StitchLengthIndexesRear,
-	NeedleAllocationFront = NeedleAllocationsFront,
-	NeedleAllocationRear = NeedleAllocationsRear,
-	NeedleAllocationAuxFront = NeedleAllocationsAuxFront,
-	NeedleAllocationAuxRear = NeedleAllocationsAuxRear,
-	CaOffsetX = CaOffsetsX,
-	CaOffsetY = CaOffsetsY,
-	ProtectionFlag = ProtectionFlags,
-	ChangedFlag = ChangedFlags,
-	ExpandFlag = ExpandFlags,
-	FormFadeoutKey = FormFadeoutKeys,
-	FormReferenceKey = FormReferenceKeys,
-	WarpYcColorKey = WarpYcColor,
-	RangeMarks = NeedleRangeMarks,
-	RangeMark = NeedleRangeMarks,
-
 	
 	SystemModificationFront = (long)1 << 51,
 	
