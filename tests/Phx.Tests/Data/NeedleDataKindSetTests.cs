@@ -16,18 +16,18 @@ namespace Phx.Tests.Data
     {
       var set = new NeedleDataKindSet();
 
-      Assert.True(set.Add(NeedleDataKind.KeKeys));
+      Assert.True(set.Add(NeedleDataKind.KeKey));
       Assert.True(set.Add(NeedleDataKind.SymbolId));
-      Assert.True(set.Add(NeedleDataKind.NeedleActionsRear));
+      Assert.True(set.Add(NeedleDataKind.NeedleActionRear));
       Assert.False(set.Add(NeedleDataKind.SymbolId));
       Assert.False(set.Add(0));
-      Assert.Equal(new[] { NeedleDataKind.KeKeys, NeedleDataKind.SymbolId, NeedleDataKind.NeedleActionsRear }, set.ToArray());
+      Assert.Equal(new[] { NeedleDataKind.KeKey, NeedleDataKind.SymbolId, NeedleDataKind.NeedleActionRear }, set.ToArray());
       Assert.True(set.Contains(NeedleDataKind.SymbolId));
-      Assert.False(set.Contains(NeedleDataKind.ColorIndexesFront));
+      Assert.False(set.Contains(NeedleDataKind.ColorIndexFront));
 
       Assert.True(set.Remove(NeedleDataKind.SymbolId));
       Assert.False(set.Remove(NeedleDataKind.SymbolId));
-      Assert.Equal(new[] { NeedleDataKind.KeKeys, NeedleDataKind.NeedleActionsRear }, set.ToArray());
+      Assert.Equal(new[] { NeedleDataKind.KeKey, NeedleDataKind.NeedleActionRear }, set.ToArray());
       Assert.Equal(2, set.Count);
 
       set.Clear();
