@@ -133,7 +133,7 @@ namespace Phx.Components.SetupEditor.SetupProject
                                 case 0:
                                     {
                                         // Stop motion; Wb value
-                                        tableItem.BeltAction = BeltActionType.StopMotion;
+                                        tableItem.BeltAction = BeltActionType.Wb;
                                         // Action 0 reads the second field and ignores the third.
                                         if (double.TryParse(
                                                 numbers[1],
@@ -147,7 +147,7 @@ namespace Phx.Components.SetupEditor.SetupProject
                                 case 1:
                                     {
                                         // Relieve speed
-                                        tableItem.BeltAction = BeltActionType.RelieveSpeed;
+                                        tableItem.BeltAction = BeltActionType.WbRelieve;
                                         // Action 1 reads the third field and ignores the second.
                                         if (double.TryParse(
                                                 numbers[2],
@@ -163,7 +163,7 @@ namespace Phx.Components.SetupEditor.SetupProject
                                 case 2:
                                     {
                                         // no action
-                                        tableItem.BeltAction = BeltActionType.NoAction;
+                                        tableItem.BeltAction = BeltActionType.WbOpen;
                                     }
                                     break;
                             }
@@ -872,7 +872,7 @@ namespace Phx.Components.SetupEditor.SetupProject
                     }
                     else
                     {
-                        tableItem.DirectionNeedleBedRear = DirectionType.NoDirection;
+                        tableItem.DirectionNeedleBedRear = DirectionType.Undefined;
                     }
 
                     if (byte.TryParse(numbers[2], out var speedRear))
@@ -933,7 +933,7 @@ namespace Phx.Components.SetupEditor.SetupProject
                     }
                     else
                     {
-                        tableItem.DirectionAdditionalBedRight = DirectionType.NoDirection;
+                        tableItem.DirectionAdditionalBedRight = DirectionType.Undefined;
                     }
 
                     if (sbyte.TryParse(numbers[9], out var overrackingRight))
@@ -969,7 +969,7 @@ namespace Phx.Components.SetupEditor.SetupProject
                     }
                     else
                     {
-                        tableItem.DirectionAdditionalBedFront = DirectionType.NoDirection;
+                        tableItem.DirectionAdditionalBedFront = DirectionType.Undefined;
                     }
 
                     if (sbyte.TryParse(numbers[13], out var overrackingFront))
@@ -1007,7 +1007,7 @@ namespace Phx.Components.SetupEditor.SetupProject
                     }
                     else
                     {
-                        tableItem.DirectionAdditionalBedRear = DirectionType.NoDirection;
+                        tableItem.DirectionAdditionalBedRear = DirectionType.Undefined;
                     }
 
                     if (sbyte.TryParse(numbers[17], out var overrackingDivided))

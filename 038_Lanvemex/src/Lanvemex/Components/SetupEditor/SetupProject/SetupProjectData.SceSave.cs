@@ -155,7 +155,7 @@ namespace Phx.Components.SetupEditor.SetupProject
                         value += ",1";
                         break;
 
-                    case BeltActionType.Wf:
+                    case BeltActionType.WbRelieve:
                         value += "1";
                         value += ",0.0";
                         // The relieve value is divided by 10 and rounded to a whole number, e.g.
@@ -163,7 +163,7 @@ namespace Phx.Components.SetupEditor.SetupProject
                         value += "," + (item.BeltRelieveValue / 10.0).ToString("0", CultureInfoForSave);
                         break;
 
-                    case BeltActionType.None:
+                    case BeltActionType.WbOpen:
                         // With no action, fixed placeholder values are written so the field count
                         // matches the other cases.
                         value += "2,0.0,1";

@@ -6,6 +6,7 @@ using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.DefaultItems;
 using Phx.Components.ViewModelFactory.StaticRepositories.TakeDownAuxiliaryOpenInstruction;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.SetupEditor.SetupProject.Tables
 {

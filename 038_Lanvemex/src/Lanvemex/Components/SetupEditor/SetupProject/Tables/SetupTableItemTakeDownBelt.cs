@@ -6,6 +6,7 @@ using Phx.Components.UI.BasicControls.Validation;
 using Phx.Components.UI.BasicControls.Validation.Rules;
 using Phx.Components.ViewModelFactory.StaticRepositories.BeltActionType;
 using Phx.Framework;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.SetupEditor.SetupProject.Tables
 {
@@ -145,8 +146,8 @@ namespace Phx.Components.SetupEditor.SetupProject.Tables
                 return this.BeltAction switch
                 {
                     BeltActionType.Wb => this.BeltWbValue,
-                    BeltActionType.Relieve => (double)this.BeltRelieveValue,
-                    BeltActionType.Off => null,
+                    BeltActionType.WbRelieve => (double)this.BeltRelieveValue,
+                    BeltActionType.WbOpen => null,
                     _ => null
                 };
             }
@@ -161,7 +162,7 @@ namespace Phx.Components.SetupEditor.SetupProject.Tables
                         case BeltActionType.Wb:
                             BeltWbValue = value.Value;
                             break;
-                        case BeltActionType.Relieve:
+                        case BeltActionType.WbRelieve:
                             // The cast truncates toward zero, so 12.7 is stored as 12. Values
                             // outside 0 to 255 must be kept out by the Relieve range rule.
                             this.BeltRelieveValue = (byte)value.Value;
@@ -171,7 +172,7 @@ namespace Phx.Components.SetupEditor.SetupProject.Tables
             }
         }
 
-        public bool IsBeltValueEnable => this.BeltAction != BeltActionType.Off;
+        public bool IsBeltValueEnable => this.BeltAction != BeltActionType.WbOpen;
 
 
         public IEnumerable<IBeltActionTypeItemViewModel> BeltTypes => Factory.GetBeltActionTypeViewModel().Items;
@@ -199,7 +200,7 @@ namespace Phx.Components.SetupEditor.SetupProject.Tables
                         var decimalPlaces = new DecimalPlacesRule { DecimalPlaces = 1 };
                         validator.AddRule(decimalPlaces);
                         break;
-                    case BeltActionType.Relieve:
+                    case BeltActionType.WbRelieve:
                         rangeRule.Minimum = (decimal)SetupRanges.Table_MainTakeDown_BeltValueRelieve_MinValue;
                         rangeRule.Maximum = (decimal)SetupRanges.Table_MainTakeDown_BeltValueRelieve_MaxValue;
                         break;

@@ -5,6 +5,7 @@ using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.Validation;
 using Phx.Components.UI.BasicControls.Validation.Rules;
 using Phx.Framework;
+using Range = Phx.Components.UI.BasicControls.Validation.Range;
 
 namespace Phx.Components.SetupEditor.SetupProject.Tables
 {

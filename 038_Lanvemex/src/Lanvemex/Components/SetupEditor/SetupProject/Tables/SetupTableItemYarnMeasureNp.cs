@@ -107,7 +107,7 @@ public class SetupTableItemYarnMeasureNp : SetupTableItemBase
     private void FireChangedEvent(SetupTableItemYarnMeasureNpProperties property)
     {
         // The sender is this item, and the argument names which property changed.
-        this.changedEvent.FireEvent(new object[] {this, new EventArgs<SetupTableItemYarnMeasureNpProperties>(property) });
+        this.changedEvent.FireEvent(this, new EventArgs<SetupTableItemYarnMeasureNpProperties>(property));
     }
 
     protected override void FireChangedEvent(SetupTableItemBaseProperties property)

@@ -35,6 +35,22 @@ namespace Phx.Components.SetupEditor.SetupProject.Tables
 
         Ydi,
 
-        Ypi
+        Ypi,
+
+        Other,
+
+        PresserFootCorrection,
+
+        Sfo,
+
+        SfoInit,
+
+        SFYGA,
+
+        Ycli,
+
+        YarnCarrierLeftWidth,
+
+        YarnCarrierWidth
     }
 }

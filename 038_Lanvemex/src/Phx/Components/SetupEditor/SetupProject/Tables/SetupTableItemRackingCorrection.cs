@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.ViewModelFactory.StaticRepositories.DirectionType;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.SetupEditor.SetupProject.Tables
 {

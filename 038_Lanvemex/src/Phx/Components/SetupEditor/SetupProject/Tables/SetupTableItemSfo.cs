@@ -3,6 +3,7 @@ using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using System.Collections.Generic;
 using Phx.Components.ViewModelFactory.StaticRepositories.OperationMode;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.SetupEditor.SetupProject.Tables
 {
