@@ -35,7 +35,7 @@ internal class BackupAndRestore : IBackupAndRestore
                 _ = Directory.CreateDirectory(backupPath);
             }
 
-            _ = DependencyInjectionFactory.GetInstance<IInterProcessData>().SetBackupAndRestoreAutomaticBackupPath(backupPath);
+            DependencyInjectionFactory.GetInstance<IInterProcessData>().SetBackupAndRestoreAutomaticBackupPath(backupPath);
         }
 
         var version = VersionInfo.ReleaseVersion;
