@@ -1,5 +1,4 @@
 using Phx.Components.ViewModelFactory.Base;
-using PropertyChanged;
 using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
@@ -10,7 +9,6 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 /// Setters never raise PropertyChanged themselves; the view is notified only after the data object
 /// reports a change through OnShapeMetaDataChanged.
 /// </summary>
-[ImplementPropertyChanged]
 public class ShapeCollectionMetaDataViewModel : RepositoryBase, IShapeCollectionMetaDataViewModel
 {
     /// <summary>

@@ -10,7 +10,6 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 using Phx.Extensions;
-using PropertyChanged;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -25,7 +24,6 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 /// Mirrors the shape sizes of the data collection as child view models and passes single-shape
 /// changes on to listeners.
 /// </summary>
-[ImplementPropertyChanged]
 public class ShapeCollectionViewModel : RepositoryBindingBase, IShapeCollectionViewModel
 {
     private readonly Infrastructure.UiWeakEvent singleShapeCollectionChangeWeakEvent = new("SingleShapeCollection Change Event");

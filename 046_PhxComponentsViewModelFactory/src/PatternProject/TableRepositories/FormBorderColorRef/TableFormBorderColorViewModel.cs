@@ -1,5 +1,3 @@
-extern alias systempackages;
-
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,7 +14,6 @@ using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.Sin
 using Phx.Components.ViewModelFactory.PatternProject.PatternElementCollection;
 using Phx.Components.ViewModelFactory.PatternProject.Status;
 
-using PropertyChanged;
 
 using FactoryAlias = Phx.Components.ViewModelFactory.Factory;
 

@@ -1,5 +1,3 @@
-extern alias systempackages;
-
 using System;
 using System.Diagnostics;
 using System.Linq;
@@ -17,7 +15,6 @@ using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLengthRef;
 using Phx.Components.ViewModelFactory.StaticRepositories.DirectionType;
 
-using PropertyChanged;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormBorderColorRef
 {

@@ -13,7 +13,7 @@ using System.Diagnostics;
 using System.Windows.Media;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeMarkAlignment;
 using Phx.Components.ViewModelFactory.StaticRepositories.Symbol;
-using static Phx.Components.ViewModelFactory.ViewModel.Factory;
+using static Phx.Components.ViewModelFactory.Factory;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormMarksRef;
 

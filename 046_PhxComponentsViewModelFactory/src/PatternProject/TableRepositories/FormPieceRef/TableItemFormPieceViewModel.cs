@@ -15,7 +15,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Windows.Media;
 using System.Windows.Threading;
-using static Phx.Components.ViewModelFactory.ViewModel.Factory;
+using static Phx.Components.ViewModelFactory.Factory;
 
 namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormPieceRef;
 
