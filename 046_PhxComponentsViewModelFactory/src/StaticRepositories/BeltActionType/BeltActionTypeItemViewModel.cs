@@ -29,13 +29,13 @@ public class BeltActionTypeItemViewModel
 
         switch (Value)
         {
-            case BeltActionTypeEnum.Close:
+            case BeltActionTypeEnum.Wb:
                 langField = "TakeDownMain_BeltActionType_Wb";
                 break;
-            case BeltActionTypeEnum.CloseAtRelativeRelieve:
+            case BeltActionTypeEnum.WbRelieve:
                 langField = "TakeDownMain_BeltActionType_WbRelieve";
                 break;
-            case BeltActionTypeEnum.SwitchOff:
+            case BeltActionTypeEnum.WbOpen:
                 langField = "TakeDownMain_BeltActionType_WbOpen";
                 break;
         }
