@@ -23,7 +23,6 @@ using Phx.Translation;
 
 namespace Phx.Components.Technic
 {
-    [ServiceDescription(typeof(ICreateSintral), RegistrationType.Function)]
     internal partial class CreateSintral : ICreateSintral
     {
         private ITechnicStateData state;

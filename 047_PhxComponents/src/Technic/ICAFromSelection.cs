@@ -20,12 +20,12 @@ namespace Phx.Components.Technic
 		/// Creates a ColorArrangement from the passed design range
 		/// </summary>
 		/// <returns>ColorArrangement data and indizes used for find needle actions to row data</returns>
-		(IColorArrangementData, int[])[] Create(IDesignStateData sourceState);
+		(IColorArrangementData colorArrangement, int[] usedRowIndices)[] Create(IDesignStateData sourceState);
 
 		/// <summary>
 		/// Creates a ColorArrangement from the passed patternrange
 		/// </summary>
 		/// <returns>ColorArrangement data</returns>
-		(IColorArrangementData, int[])[] Create(IPatternElementStateData sourceState);
+		(IColorArrangementData colorArrangement, int[] usedRowIndices)[] Create(IPatternElementStateData sourceState);
 	}
 }

@@ -12,7 +12,7 @@ namespace Phx.Components.Technic.Messages
     /// </summary>
     public sealed class CAC_JacquardsNotAllowedOutsideSearchRowMessage : EvidenceMessage
     {
-        public CAC_JacquardsNotAllowedOutsideSearchRowMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.CAC,EvidenceMessageKind.CAC_JacquardsNotAllowedOutsideSearchRow, CACheckMessageKind.CAC_JacquardsNotAllowedOutsideSearchRow, true)
+        public CAC_JacquardsNotAllowedOutsideSearchRowMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.CAC,CACheckMessageKind.CAC_JacquardsNotAllowedOutsideSearchRow, true)
         {
             // Without a pin position, only the selection query is recorded as a back-reference.
             if(pinPosition is Position<uint> pinPositionValue)
@@ -25,14 +25,14 @@ namespace Phx.Components.Technic.Messages
             BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
 
-        public CAC_JacquardsNotAllowedOutsideSearchRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.CAC,EvidenceMessageKind.CAC_JacquardsNotAllowedOutsideSearchRow, CACheckMessageKind.CAC_JacquardsNotAllowedOutsideSearchRow, true)
+        public CAC_JacquardsNotAllowedOutsideSearchRowMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.CAC,CACheckMessageKind.CAC_JacquardsNotAllowedOutsideSearchRow, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Jacquard only allowed in search row!";
             Context = new WeakReference<object>(context);
             selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);
         }
-        public CAC_JacquardsNotAllowedOutsideSearchRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions) : base(EvidenceMessageKind.CAC,EvidenceMessageKind.CAC_JacquardsNotAllowedOutsideSearchRow, CACheckMessageKind.CAC_JacquardsNotAllowedOutsideSearchRow, true)
+        public CAC_JacquardsNotAllowedOutsideSearchRowMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions) : base(EvidenceMessageKind.CAC,CACheckMessageKind.CAC_JacquardsNotAllowedOutsideSearchRow, true)
         {
             DevelopmentMessage = "Jacquard only allowed in search row!";
             Context = new WeakReference<object>(context);

@@ -1,3 +1,5 @@
+using Phx.Extensions;
+using Phx.Components.Infrastructure;
 using System.Collections.Generic;
 namespace Phx.Components.Technic.Messages;
 

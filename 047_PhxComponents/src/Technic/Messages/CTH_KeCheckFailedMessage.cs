@@ -29,7 +29,7 @@ namespace Phx.Components.Technic.Messages
             String keName,
             Position<UInt32> pinPosition
         ) : base (
-                EvidenceMessageKind.ProcessUnitCombThread,
+                EvidenceMessageKind.CTH,
                 ProcessUnitCombThreadMessageKind.CTH_KeCheckFailed,
                 true
             )
@@ -59,7 +59,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<(UInt32? x, UInt32 y, ControlDataKind? controlDataKind)>? pinPositions
         )
             : base (
-                EvidenceMessageKind.ProcessUnitCombThread,
+                EvidenceMessageKind.CTH,
                 ProcessUnitCombThreadMessageKind.CTH_KeCheckFailed,
                 true
             )

@@ -12,8 +12,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class CTH_NeedleBedCenterMessage : EvidenceMessage
     {
         public CTH_NeedleBedCenterMessage(string YarnCarrier, Position<uint> pinPosition) : base(EvidenceMessageKind.CTH,
-              EvidenceMessageKind.CTH_NeedleBedCenter,
-              ProcessUnitCombThreadMessageKind.CTH_NeedleBedCenter, // Both kinds of this message are the same!
+              ProcessUnitCombThreadMessageKind.CTH_NeedleBedCenter,
               true)
         {
             // YarnCarrier.ToString() throws on a null carrier, so callers must pass a non-null
@@ -28,8 +27,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public CTH_NeedleBedCenterMessage(string YarnCarrier, IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.CTH,
-              EvidenceMessageKind.CTH_NeedleBedCenter,
-              ProcessUnitCombThreadMessageKind.CTH_NeedleBedCenter, // Both kinds of this message are the same!
+              ProcessUnitCombThreadMessageKind.CTH_NeedleBedCenter,
               true)
         {
             AddParameter("YarnCarrier", YarnCarrier.ToString());

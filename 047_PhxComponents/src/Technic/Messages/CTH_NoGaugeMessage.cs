@@ -32,7 +32,7 @@ namespace Phx.Components.Technic.Messages
             String keName,
             Position<UInt32> pinPosition
         ) : base (
-                EvidenceMessageKind.ProcessUnitCombThread,
+                EvidenceMessageKind.CTH,
                 ProcessUnitCombThreadMessageKind.CTH_NoGauge,
                 true
             )
@@ -69,7 +69,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<(UInt32? x, UInt32 y, ControlDataKind? controlDataKind)>? pinPositions
         )
             : base (
-                EvidenceMessageKind.ProcessUnitCombThread,
+                EvidenceMessageKind.CTH,
                 ProcessUnitCombThreadMessageKind.CTH_NoGauge,
                 true
             )

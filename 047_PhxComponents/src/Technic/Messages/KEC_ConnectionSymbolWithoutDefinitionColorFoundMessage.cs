@@ -34,7 +34,7 @@ public sealed class KEC_ConnectionSymbolWithoutDefinitionColorFoundMessage : Evi
         if (pinPosition.HasValue)
         {
             // Kind is left null because Position provides only X and Y.
-            _ = BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
+            BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
         }
 
         DevelopmentMessage = "Es wurde ein Anschluss-Attribut ohne Definitionsfarbe gefunden.";
@@ -57,7 +57,7 @@ public sealed class KEC_ConnectionSymbolWithoutDefinitionColorFoundMessage : Evi
         true)
     {
         // This overload requires a position, so one pin is always added.
-        _ = BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
+        BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         DevelopmentMessage = "Es wurde ein Anschluss-Attribut ohne Definitionsfarbe gefunden.";
         Context = new(context);
         // Queries are appended in the order the list yields them. An empty list adds none.

@@ -34,7 +34,7 @@ public sealed class KEC_InvalidDataEntriesMessage : EvidenceMessage
         if (pinPosition.HasValue)
         {
             // Kind is null because a single Position carries only X and Y.
-            _ = BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
+            BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
         }
 
         DevelopmentMessage = "Symbol und Nadelaktion ist an derselben Position nicht zulässig.";
@@ -57,7 +57,7 @@ public sealed class KEC_InvalidDataEntriesMessage : EvidenceMessage
         true)
     {
         // The non-nullable position guarantees one pin in this overload.
-        _ = BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
+        BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         DevelopmentMessage = "Symbol und Nadelaktion ist an derselben Position nicht zulässig.";
         Context = new(context);
         selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);

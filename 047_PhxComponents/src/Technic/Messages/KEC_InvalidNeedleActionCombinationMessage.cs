@@ -32,7 +32,7 @@ public sealed class KEC_InvalidNeedleActionCombinationMessage : EvidenceMessage
         if (pinPosition.HasValue)
         {
             // Kind is null because Position<uint> supplies only X and Y.
-            _ = BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
+            BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
         }
 
         DevelopmentMessage = "Fehlerhafte Nadelaktion verhindert die Strickbarkeit.";
@@ -55,7 +55,7 @@ public sealed class KEC_InvalidNeedleActionCombinationMessage : EvidenceMessage
         true)
     {
         // Because the parameter is non-nullable, exactly one pin is added in every case.
-        _ = BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
+        BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         DevelopmentMessage = "Fehlerhafte Nadelaktion verhindert die Strickbarkeit.";
         Context = new(context);
         selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);

@@ -33,7 +33,7 @@ public sealed class KEC_InvalidWidthOfFillSegmentsMessage : EvidenceMessage
         if (pinPosition.HasValue)
         {
             // Position has no control data kind, so Kind is null.
-            _ = BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
+            BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
         }
 
         DevelopmentMessage = "Fill-Segmente derselben Gruppe dürfen nicht dieselbe Breite haben";
@@ -56,7 +56,7 @@ public sealed class KEC_InvalidWidthOfFillSegmentsMessage : EvidenceMessage
         true)
     {
         // The position here is non-nullable, so exactly one pin is added every time.
-        _ = BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
+        BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         DevelopmentMessage = "Fill-Segmente derselben Gruppe dürfen nicht dieselbe Breite haben";
         Context = new(context);
         // The queries are added in list order. With an empty list the message has no selection.

@@ -34,7 +34,7 @@ public sealed class KEC_MultipleUseOfColorInVisRowMessage : EvidenceMessage
         if (pinPosition.HasValue)
         {
             // Kind stays null because a single Position carries only X and Y.
-            _ = BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
+            BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
         }
 
         DevelopmentMessage = "Pro Musterreihe im Muster darf jede Farbe nur einmal verwendet werden.";
@@ -57,7 +57,7 @@ public sealed class KEC_MultipleUseOfColorInVisRowMessage : EvidenceMessage
         true)
     {
         // This overload takes a non-nullable position, so it always adds exactly one pin.
-        _ = BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
+        BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         DevelopmentMessage = "Pro Musterreihe im Muster darf jede Farbe nur einmal verwendet werden.";
         Context = new(context);
         selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);

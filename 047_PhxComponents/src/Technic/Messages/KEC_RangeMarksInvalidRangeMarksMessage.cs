@@ -1,3 +1,6 @@
+using Phx.Extensions;
+using Phx.Components.Infrastructure;
+using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data;
 using System.Collections.Generic;
 namespace Phx.Components.Technic.Messages;

@@ -33,7 +33,7 @@ public sealed class KEC_RegionWithWrongUseOfRowLayerMessage : EvidenceMessage
         if (pinPosition.HasValue)
         {
             // Kind is null since a plain Position has no control data kind.
-            _ = BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
+            BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
         }
 
         DevelopmentMessage = "In Region sind Reihen mit falscher Reihenlage vorhanden.";
@@ -56,7 +56,7 @@ public sealed class KEC_RegionWithWrongUseOfRowLayerMessage : EvidenceMessage
         true)
     {
         // A non-nullable position means this overload always records exactly one pin.
-        _ = BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
+        BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         DevelopmentMessage = "In Region sind Reihen mit falscher Reihenlage vorhanden.";
         Context = new(context);
         selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);

@@ -32,7 +32,7 @@ public sealed class KEC_UnknownRegionMessage : EvidenceMessage
         if (pinPosition.HasValue)
         {
             // Kind is null since Position offers only X and Y.
-            _ = BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
+            BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
         }
 
         DevelopmentMessage = "Strickelement enthält unbekannte Region.";
@@ -55,7 +55,7 @@ public sealed class KEC_UnknownRegionMessage : EvidenceMessage
         true)
     {
         // A position is required here, so one pin is always added.
-        _ = BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
+        BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         DevelopmentMessage = "Strickelement enthält unbekannte Region.";
         Context = new(context);
         selectionQueryList.ForEach(BackReferenceStateSelections.SelectionQueries.Add);

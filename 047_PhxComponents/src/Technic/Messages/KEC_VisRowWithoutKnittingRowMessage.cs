@@ -33,7 +33,7 @@ public sealed class KEC_VisRowWithoutKnittingRowMessage : EvidenceMessage
         if (pinPosition.HasValue)
         {
             // A single Position has no control data kind, so Kind is null.
-            _ = BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
+            BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
         }
 
         DevelopmentMessage = "Musterreihe mit Designreihe ist ohne strickende Technikreihe nicht zulässig.";
@@ -56,7 +56,7 @@ public sealed class KEC_VisRowWithoutKnittingRowMessage : EvidenceMessage
         true)
     {
         // The position is not optional here, so one pin is always recorded.
-        _ = BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
+        BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
         DevelopmentMessage = "Musterreihe mit Designreihe ist ohne strickende Technikreihe nicht zulässig.";
         Context = new(context);
         // Queries are added in list order. An empty list adds no selection.

@@ -14,8 +14,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_InitialYCPosWrongForCarriageDirectionMessage : EvidenceMessage
     {
         public PRE_InitialYCPosWrongForCarriageDirectionMessage(int RowNumber, ushort YarnCarrier, object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
-                   CheckPreConditionsMessageKind.PRE_InitialYCPosWrongForCarriageDirection, true)
+            : base(EvidenceMessageKind.PRE,CheckPreConditionsMessageKind.PRE_InitialYCPosWrongForCarriageDirection, true)
         {
             // The row is added first and the carrier second, the same order as the {0} and {1}
             // placeholders in the development text.
@@ -33,8 +32,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_InitialYCPosWrongForCarriageDirectionMessage(int RowNumber, ushort YarnCarrier, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
-                   CheckPreConditionsMessageKind.PRE_InitialYCPosWrongForCarriageDirection, true)
+            : base(EvidenceMessageKind.PRE,CheckPreConditionsMessageKind.PRE_InitialYCPosWrongForCarriageDirection, true)
         {
             AddParameter(nameof(RowNumber), RowNumber.ToString());
             AddParameter(nameof(YarnCarrier), YarnCarrier.ToString());
@@ -49,8 +47,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_InitialYCPosWrongForCarriageDirectionMessage(int RowNumber, ushort YarnCarrier, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PinX, uint PinY, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
-                   CheckPreConditionsMessageKind.PRE_InitialYCPosWrongForCarriageDirection, true)
+            : base(EvidenceMessageKind.PRE,CheckPreConditionsMessageKind.PRE_InitialYCPosWrongForCarriageDirection, true)
         {
             AddParameter(nameof(RowNumber), RowNumber.ToString());
             AddParameter(nameof(YarnCarrier), YarnCarrier.ToString());

@@ -14,8 +14,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_HalfRackingConflictsWithNeedleActionsMessage : EvidenceMessage
     {
         public PRE_HalfRackingConflictsWithNeedleActionsMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
-                   CheckPreConditionsMessageKind.PRE_HalfRackingConflictsWithNeedleActions, true)
+            : base(EvidenceMessageKind.PRE,CheckPreConditionsMessageKind.PRE_HalfRackingConflictsWithNeedleActions, true)
         {
             // A null position adds no pin, so the selection query alone locates the conflict.
             if(pinPosition is not null) BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -26,8 +25,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_HalfRackingConflictsWithNeedleActionsMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
-                   CheckPreConditionsMessageKind.PRE_HalfRackingConflictsWithNeedleActions, true)
+            : base(EvidenceMessageKind.PRE,CheckPreConditionsMessageKind.PRE_HalfRackingConflictsWithNeedleActions, true)
         {
             // This overload always adds exactly one pin, with no control-data kind.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -37,8 +35,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_HalfRackingConflictsWithNeedleActionsMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PinX, uint PinY, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
-                   CheckPreConditionsMessageKind.PRE_HalfRackingConflictsWithNeedleActions, true)
+            : base(EvidenceMessageKind.PRE,CheckPreConditionsMessageKind.PRE_HalfRackingConflictsWithNeedleActions, true)
         {
             DevelopmentMessage = "Needleaction conflicts with halfracking";
             Context = new WeakReference<object>(context);
@@ -64,8 +61,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_TransferRackingConflictsWithNeedleActionsMessage : EvidenceMessage
     {
         public PRE_TransferRackingConflictsWithNeedleActionsMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
-                   CheckPreConditionsMessageKind.PRE_TransferRackingConflictsWithNeedleActions, true)
+            : base(EvidenceMessageKind.PRE,CheckPreConditionsMessageKind.PRE_TransferRackingConflictsWithNeedleActions, true)
         {
             // A null position adds no pin.
             if(pinPosition is not null) BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -75,8 +71,7 @@ namespace Phx.Components.Technic.Messages
         }
         
         public PRE_TransferRackingConflictsWithNeedleActionsMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
-                   CheckPreConditionsMessageKind.PRE_TransferRackingConflictsWithNeedleActions, true)
+            : base(EvidenceMessageKind.PRE,CheckPreConditionsMessageKind.PRE_TransferRackingConflictsWithNeedleActions, true)
         {
             // Exactly one pin, with its kind left null.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -86,8 +81,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_TransferRackingConflictsWithNeedleActionsMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PinX, uint PinY, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
-                   CheckPreConditionsMessageKind.PRE_TransferRackingConflictsWithNeedleActions, true)
+            : base(EvidenceMessageKind.PRE,CheckPreConditionsMessageKind.PRE_TransferRackingConflictsWithNeedleActions, true)
         {
             DevelopmentMessage = "Needleaction conflicts with transfer racking";
             Context = new WeakReference<object>(context);
@@ -112,8 +106,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_TransferRackingConflictsWithSplitMessage : EvidenceMessage
     {
         public PRE_TransferRackingConflictsWithSplitMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
-                   CheckPreConditionsMessageKind.PRE_TransferRackingConflictsWithSplit, true)
+            : base(EvidenceMessageKind.PRE,CheckPreConditionsMessageKind.PRE_TransferRackingConflictsWithSplit, true)
         {
             // A null position adds no pin.
             if(pinPosition is not null) BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -124,8 +117,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_TransferRackingConflictsWithSplitMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
-                   CheckPreConditionsMessageKind.PRE_TransferRackingConflictsWithSplit, true)
+            : base(EvidenceMessageKind.PRE,CheckPreConditionsMessageKind.PRE_TransferRackingConflictsWithSplit, true)
         {
             // Exactly one pin, with its kind left null.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -136,8 +128,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_TransferRackingConflictsWithSplitMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PinX, uint PinY, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
-                   CheckPreConditionsMessageKind.PRE_TransferRackingConflictsWithSplit, true)
+            : base(EvidenceMessageKind.PRE,CheckPreConditionsMessageKind.PRE_TransferRackingConflictsWithSplit, true)
         {
             DevelopmentMessage = "Needleaction conflicts with Split in the same row";
             Context = new WeakReference<object>(context);

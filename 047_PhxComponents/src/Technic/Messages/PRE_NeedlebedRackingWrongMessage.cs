@@ -16,8 +16,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_WrongNBRearRackingValueMessage : EvidenceMessage
     {
         public PRE_WrongNBRearRackingValueMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
-                   CheckPreConditionsMessageKind.PRE_WrongNBRearRackingValue, true)
+            : base(EvidenceMessageKind.PRE,CheckPreConditionsMessageKind.PRE_WrongNBRearRackingValue, true)
         {
             // Without a position, the selection query alone points at the fault.
             if(pinPosition is not null) BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -29,8 +28,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WrongNBRearRackingValueMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
-                   CheckPreConditionsMessageKind.PRE_WrongNBRearRackingValue, true)
+            : base(EvidenceMessageKind.PRE,CheckPreConditionsMessageKind.PRE_WrongNBRearRackingValue, true)
         {
             // Always exactly one pin here, with no control-data kind.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -40,8 +38,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WrongNBRearRackingValueMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PinX, uint PinY, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
-                   CheckPreConditionsMessageKind.PRE_WrongNBRearRackingValue, true)
+            : base(EvidenceMessageKind.PRE,CheckPreConditionsMessageKind.PRE_WrongNBRearRackingValue, true)
         {
             DevelopmentMessage = "The value of racking of rear needlebed is too big";
             Context = new WeakReference<object>(context);
@@ -68,8 +65,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_WrongAdditionalNBFrontRackingValueMessage : EvidenceMessage
     {
         public PRE_WrongAdditionalNBFrontRackingValueMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
-                   CheckPreConditionsMessageKind.PRE_WrongAdditionalNBFrontRackingValue, true)
+            : base(EvidenceMessageKind.PRE,CheckPreConditionsMessageKind.PRE_WrongAdditionalNBFrontRackingValue, true)
         {
             // A null position adds no pin.
             if(pinPosition is not null) BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -79,8 +75,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WrongAdditionalNBFrontRackingValueMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
-                   CheckPreConditionsMessageKind.PRE_WrongAdditionalNBFrontRackingValue, true)
+            : base(EvidenceMessageKind.PRE,CheckPreConditionsMessageKind.PRE_WrongAdditionalNBFrontRackingValue, true)
         {
             // Exactly one pin, with its kind left null.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -90,8 +85,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WrongAdditionalNBFrontRackingValueMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PinX, uint PinY, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
-                   CheckPreConditionsMessageKind.PRE_WrongAdditionalNBFrontRackingValue, true)
+            : base(EvidenceMessageKind.PRE,CheckPreConditionsMessageKind.PRE_WrongAdditionalNBFrontRackingValue, true)
         {
             DevelopmentMessage = "The value of racking of aditional front needlebed is too big";
             Context = new WeakReference<object>(context);
@@ -116,8 +110,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_WrongAdditionalNBRearRackingValueMessage : EvidenceMessage
     {
         public PRE_WrongAdditionalNBRearRackingValueMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
-                   CheckPreConditionsMessageKind.PRE_WrongAdditionalNBRearRackingValue, true)
+            : base(EvidenceMessageKind.PRE,CheckPreConditionsMessageKind.PRE_WrongAdditionalNBRearRackingValue, true)
         {
             // A null position adds no pin.
             if(pinPosition is not null) BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -127,8 +120,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WrongAdditionalNBRearRackingValueMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
-                   CheckPreConditionsMessageKind.PRE_WrongAdditionalNBRearRackingValue, true)
+            : base(EvidenceMessageKind.PRE,CheckPreConditionsMessageKind.PRE_WrongAdditionalNBRearRackingValue, true)
         {
             // Exactly one pin, with its kind left null.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -138,8 +130,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WrongAdditionalNBRearRackingValueMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PinX, uint PinY, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
-                   CheckPreConditionsMessageKind.PRE_WrongAdditionalNBRearRackingValue, true)
+            : base(EvidenceMessageKind.PRE,CheckPreConditionsMessageKind.PRE_WrongAdditionalNBRearRackingValue, true)
         {
             DevelopmentMessage = "The value of racking of aditional rear needlebed is too big";
             Context = new WeakReference<object>(context);

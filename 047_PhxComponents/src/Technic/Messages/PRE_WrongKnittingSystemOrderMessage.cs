@@ -14,8 +14,7 @@ namespace Phx.Components.Technic.Messages
     public sealed class PRE_WrongKnittingSystemOrderMessage : EvidenceMessage
     {
         public PRE_WrongKnittingSystemOrderMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
-                   CheckPreConditionsMessageKind.PRE_WrongKnittingSystemOrder, true)
+            : base(EvidenceMessageKind.PRE,CheckPreConditionsMessageKind.PRE_WrongKnittingSystemOrder, true)
         {
             // A null position adds no pin, so only the selection query identifies the fault.
             if(pinPosition is not null) BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -27,8 +26,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WrongKnittingSystemOrderMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
-                   CheckPreConditionsMessageKind.PRE_WrongKnittingSystemOrder, true)
+            : base(EvidenceMessageKind.PRE,CheckPreConditionsMessageKind.PRE_WrongKnittingSystemOrder, true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Knitting-System's are not in order";
@@ -37,8 +35,7 @@ namespace Phx.Components.Technic.Messages
         }
 
         public PRE_WrongKnittingSystemOrderMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? PinX, uint PinY, ControlDataKind? Kind)>? pinPositions)
-            : base(EvidenceMessageKind.PRE,EvidenceMessageKind.PRE_StateError,
-                   CheckPreConditionsMessageKind.PRE_WrongKnittingSystemOrder, true)
+            : base(EvidenceMessageKind.PRE,CheckPreConditionsMessageKind.PRE_WrongKnittingSystemOrder, true)
         {
             DevelopmentMessage = "Knitting-System's are not in order";
             Context = new WeakReference<object>(context);

@@ -1,3 +1,4 @@
+using Phx.Components.Infrastructure;
 using System;
 using System.Collections.Generic;
 using Phx.Components.Data;

@@ -1,3 +1,4 @@
+using Phx.Components.Infrastructure;
 using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;

@@ -1,3 +1,4 @@
+using Phx.Components.Infrastructure;
 using System;
 using System.Collections.Generic;
 using Phx.Components.Data;
@@ -23,7 +24,7 @@ namespace Phx.Components.Technic.Messages
         )
             : base
             (
-                Infrastructure.EvidenceMessageKind.Error,
+                EvidenceMessageKind.STG,
                 ProcessUnitStrokeGenerationMessageKind.STG_PreProcNoCarriageDirectionInKnitRow,
                 true
             )
@@ -54,7 +55,7 @@ namespace Phx.Components.Technic.Messages
         )
             : base
             (
-                Infrastructure.EvidenceMessageKind.Error,
+                EvidenceMessageKind.STG,
                 ProcessUnitStrokeGenerationMessageKind.STG_PreProcNoCarriageDirectionInKnitRow,
                 true
             )
@@ -77,7 +78,7 @@ namespace Phx.Components.Technic.Messages
         )
             : base
             (
-                Infrastructure.EvidenceMessageKind.Error,
+                EvidenceMessageKind.STG,
                 ProcessUnitStrokeGenerationMessageKind.STG_PreProcNoCarriageDirectionInKnitRow,
                 true
             )

@@ -1,3 +1,4 @@
+using Phx.Components.Infrastructure;
 using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
@@ -20,7 +21,7 @@ namespace Phx.Components.Technic.Messages
         )
             : base
             (
-                Infrastructure.EvidenceMessageKind.Error,
+                EvidenceMessageKind.STG,
                 ProcessUnitStrokeGenerationMessageKind.STG_RowProcClampConfNotValidForPlatingYarnCarrier,
                 false
             )
@@ -42,7 +43,7 @@ namespace Phx.Components.Technic.Messages
         )
             : base
             (
-                Infrastructure.EvidenceMessageKind.Error,
+                EvidenceMessageKind.STG,
                 ProcessUnitStrokeGenerationMessageKind.STG_RowProcClampConfNotValidForPlatingYarnCarrier,
                 false
             )

@@ -1,3 +1,4 @@
+using Phx.Components.Infrastructure;
 using System;
 using System.Collections.Generic;
 using Phx.Components.Data;
@@ -23,7 +24,7 @@ namespace Phx.Components.Technic.Messages
         )
             : base
             (
-                Infrastructure.EvidenceMessageKind.Error,
+                EvidenceMessageKind.STG,
                 ProcessUnitStrokeGenerationMessageKind.STG_RowProcInvalidCombinatioOfNeedleactions,
                 true
             )
@@ -52,7 +53,7 @@ namespace Phx.Components.Technic.Messages
         )
             : base
             (
-                Infrastructure.EvidenceMessageKind.Error,
+                EvidenceMessageKind.STG,
                 ProcessUnitStrokeGenerationMessageKind.STG_RowProcInvalidCombinatioOfNeedleactions,
                 true
             )
@@ -75,7 +76,7 @@ namespace Phx.Components.Technic.Messages
         )
             : base
             (
-                Infrastructure.EvidenceMessageKind.Error,
+                EvidenceMessageKind.STG,
                 ProcessUnitStrokeGenerationMessageKind.STG_RowProcInvalidCombinatioOfNeedleactions,
                 true
             )

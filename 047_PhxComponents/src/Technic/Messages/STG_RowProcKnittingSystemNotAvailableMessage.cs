@@ -1,3 +1,4 @@
+using Phx.Components.Infrastructure;
 using System;
 using System.Collections.Generic;
 using Phx.Components.Data;
@@ -24,7 +25,7 @@ namespace Phx.Components.Technic.Messages
         )
             : base
             (
-                Infrastructure.EvidenceMessageKind.Error,
+                EvidenceMessageKind.STG,
                 ProcessUnitStrokeGenerationMessageKind.STG_RowProcKnittingSystemNotAvailable,
                 true
             )
@@ -61,7 +62,7 @@ namespace Phx.Components.Technic.Messages
         )
             : base
             (
-                Infrastructure.EvidenceMessageKind.Error,
+                EvidenceMessageKind.STG,
                 ProcessUnitStrokeGenerationMessageKind.STG_RowProcKnittingSystemNotAvailable,
                 true
             )
@@ -87,7 +88,7 @@ namespace Phx.Components.Technic.Messages
         )
             : base
             (
-                Infrastructure.EvidenceMessageKind.Error,
+                EvidenceMessageKind.STG,
                 ProcessUnitStrokeGenerationMessageKind.STG_RowProcKnittingSystemNotAvailable,
                 true
             )

@@ -1,3 +1,4 @@
+using Phx.Components.Infrastructure;
 using System;
 using System.Collections.Generic;
 using Phx.Components.Data;
@@ -24,7 +25,7 @@ namespace Phx.Components.Technic.Messages
         )
             : base
             (
-                Infrastructure.EvidenceMessageKind.Error,
+                EvidenceMessageKind.STG,
                 ProcessUnitStrokeGenerationMessageKind.STG_RowProcYarnCarrierNotAccessible,
                 true
             )
@@ -58,7 +59,7 @@ namespace Phx.Components.Technic.Messages
         )
             : base
             (
-                Infrastructure.EvidenceMessageKind.Error,
+                EvidenceMessageKind.STG,
                 ProcessUnitStrokeGenerationMessageKind.STG_RowProcYarnCarrierNotAccessible,
                 true
             )
@@ -84,7 +85,7 @@ namespace Phx.Components.Technic.Messages
         )
             : base
             (
-                Infrastructure.EvidenceMessageKind.Error,
+                EvidenceMessageKind.STG,
                 ProcessUnitStrokeGenerationMessageKind.STG_RowProcYarnCarrierNotAccessible,
                 true
             )

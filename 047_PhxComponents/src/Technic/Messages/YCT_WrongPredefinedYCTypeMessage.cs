@@ -28,7 +28,7 @@ namespace Phx.Components.Technic.Messages
             UInt16 YarnCarrier,
             Position<UInt32> pinPosition
         ) : base (
-                EvidenceMessageKind.ProcessUnitEvaluateYcType,
+                EvidenceMessageKind.YCT,
                 ProcessUnitEvaluateYcTypeMessageKind.YCT_WrongPredefinedYCType,
                 true
             )
@@ -56,7 +56,7 @@ namespace Phx.Components.Technic.Messages
             IEnumerable<(UInt32? x, UInt32 y, ControlDataKind? controlDataKind)>? pinPositions
         )
             : base (
-                EvidenceMessageKind.ProcessUnitEvaluateYcType,
+                EvidenceMessageKind.YCT,
                 ProcessUnitEvaluateYcTypeMessageKind.YCT_WrongPredefinedYCType,
                 true
             )
