@@ -2,6 +2,7 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.BaseClasses;
+using BindingBase = Phx.Components.UI.BasicControls.BaseClasses.BindingBase;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.UI.VmControls.Common.ColorSelection.Common;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;

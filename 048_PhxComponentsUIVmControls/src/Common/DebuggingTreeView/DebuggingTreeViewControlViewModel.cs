@@ -1,3 +1,6 @@
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.ViewModelFactory.Option;
+using Phx.Components.ViewModelFactory.PatternProject;
 namespace Phx.Components.UI.VmControls.Common.DebuggingTreeView;
 
 /// <summary>

@@ -1,3 +1,7 @@
+using System.Globalization;
+using System.Reflection;
+using System.Windows.Data;
+using System.Windows.Markup;
 namespace Phx.Components.UI.VmControls.Common.DebuggingTreeView;
 
 /// <summary>

@@ -1,3 +1,5 @@
+using System.Reflection;
+using Phx.Components.UI.BasicControls.BaseClasses;
 namespace Phx.Components.UI.VmControls.Common.DebuggingTreeView;
 
 /// <summary>

@@ -1,3 +1,6 @@
+using System.Globalization;
+using System.Windows.Data;
+using System.Windows.Markup;
 namespace Phx.Components.UI.VmControls.Common.DebuggingTreeView;
 
 /// <summary>

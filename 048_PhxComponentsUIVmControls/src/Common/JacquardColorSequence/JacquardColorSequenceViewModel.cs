@@ -19,6 +19,7 @@ using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
+using BindingBase = Phx.Components.UI.BasicControls.BaseClasses.BindingBase;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.BasicControls.Helpers.DragDrop;
 using Phx.Components.UI.Dialogs.Common;

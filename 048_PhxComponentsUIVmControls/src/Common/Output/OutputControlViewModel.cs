@@ -10,6 +10,7 @@ using Phx.Components.Data;
 using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
+using BindingBase = Phx.Components.UI.BasicControls.BaseClasses.BindingBase;
 using Phx.Components.UI.BasicControls.Contracts;
 using Phx.Components.UI.BasicControls.HelpEnumTypes;
 using Phx.Components.ViewModelFactory.PatternProject;

@@ -11,6 +11,7 @@ using Phx.Components.Infrastructure;
 using Phx.Components.Infrastructure.Selectable;
 using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.BasicControls.BaseClasses;
+using BindingBase = Phx.Components.UI.BasicControls.BaseClasses.BindingBase;
 using Phx.Components.UI.BasicControls.Extensions;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.BasicControls.Validation;

@@ -17,6 +17,7 @@ using Phx.Components.Infrastructure;
 using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
+using BindingBase = Phx.Components.UI.BasicControls.BaseClasses.BindingBase;
 using Phx.Components.UI.BasicControls.Contracts;
 using Phx.Components.UI.BasicControls.Extensions;
 using Phx.Components.UI.Dialogs.Pattern.ReplaceStart;

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Data;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.BaseClasses;
+using BindingBase = Phx.Components.UI.BasicControls.BaseClasses.BindingBase;
 using Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper;
 using Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper.Symbol;
 using Phx.Components.ViewModelFactory.Base;

@@ -9,6 +9,7 @@ using Phx.Components.Data.ProjectSettingsHelper;
 using Phx.Components.Data.Validators;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.BaseClasses;
+using BindingBase = Phx.Components.UI.BasicControls.BaseClasses.BindingBase;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.VmControls.Common.SearchAndReplace.Common.Comparer;
 using Phx.Components.UI.VmControls.Common.SearchAndReplace.Ribbon;

@@ -19,6 +19,7 @@ using Phx.Components.UI.VmControls.Common.StitchLengthSelector;
 using Phx.Components.UI.VmControls.Shape;
 using Phx.Components.UI.VmControls.Shape.ShapeLineAttribute;
 using Phx.Components.Business;
+using CoordinateType = Phx.Components.Business.CoordinateType;
 using Phx.Components.Business.Base;
 using Phx.Components.Business.Helper;
 using Phx.Components.ViewModelFactory;

@@ -4,6 +4,7 @@ using System.Windows.Data;
 using static Phx.Components.Data.PatternData.State.IControlDataEnums;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.BaseClasses;
+using BindingBase = Phx.Components.UI.BasicControls.BaseClasses.BindingBase;
 using Phx.Components.UI.BasicControls.Helpers;
 
 namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificationControl
