@@ -131,6 +131,7 @@ public abstract partial class TableItemBaseWrapperViewModel<TDataTableItem, TIte
   /// </summary>
   public decimal SortIndexForWorkWithOrder
   {
+    get => SortIndex;
     set
     {
       int newValue = (int)value;
@@ -146,6 +147,7 @@ public abstract partial class TableItemBaseWrapperViewModel<TDataTableItem, TIte
   /// </summary>
   public decimal SortIndexForWorkWithGroup
   {
+    get => SortIndex;
     set
     {
       int newValue = (int)value;
@@ -161,6 +163,7 @@ public abstract partial class TableItemBaseWrapperViewModel<TDataTableItem, TIte
   /// </summary>
   public decimal SortIndex
   {
+    get => ItemViewModel.SortIndex;
     set
     {
       int newValue = (int)value;
