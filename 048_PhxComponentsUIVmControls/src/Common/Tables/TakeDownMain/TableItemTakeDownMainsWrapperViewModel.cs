@@ -67,10 +67,8 @@ public class TableItemTakeDownMainsWrapperViewModel :
                 return false;
             }
 
-            // Under the Program filters, firmware entries stay fixed.
-            if ((ParentViewModel.ActiveTableFilter == TableFilter.Program ||
-                 ParentViewModel.ActiveTableFilter == TableFilter.ProgramExtended) &&
-                ItemViewModel.IsFirmware)
+            // In the firmware values view, firmware entries stay fixed.
+            if (ParentViewModel.ActiveTableFilter == TableFilter.FirmwareValues && ItemViewModel.IsFirmware)
             {
                 return false;
             }
