@@ -1,4 +1,6 @@
 using System;
+using System.Numerics;
+using Matrix = System.Numerics.Matrix4x4;
 using Phx.Components.Infrastructure.XNAMath;
 
 namespace Phx.Infrastructure.Graphics

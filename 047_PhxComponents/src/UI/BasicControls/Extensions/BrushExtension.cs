@@ -103,7 +103,7 @@ public class WpfCursorFromBitmap : SafeHandle
     /// The target bitmap is 3 pixels wider and taller than the source size; for example, 16×16
     /// becomes 19×19.
     /// </summary>
-    public static Cursor CreateCursor(BitmapSource cursorBitmap) => CreateCursor(cursorBitmap.GetBitmap((int)cursorBitmap.Width + 3, (int)cursorBitmap.Height + 3));
+    public static Cursor CreateCursor(BitmapSource cursorBitmap) => CreateCursor(cursorBitmap.GetBitmap(0, 0, 3, 3));
 
     protected override bool ReleaseHandle()
     {
