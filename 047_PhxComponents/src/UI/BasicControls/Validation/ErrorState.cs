@@ -17,5 +17,12 @@ public enum ErrorState
 
     ValueInvalid,
 
-    ValueBetweenSteppingRange
+    ValueBetweenSteppingRange,
+
+    // The names other callers give the same states.
+    None = NoError,
+    OK = NoError,
+    AllClear = NoError,
+    Valid = NoError,
+    InvalidValue = ValueInvalid
 }
