@@ -21,7 +21,6 @@ using System.Globalization;
 using System.Net.NetworkInformation;
 using System.Windows;
 using System.Windows.Controls;
-using AciCultureInfo = ActiproSoftware.Windows.Globalization.CultureInfo;
 
 namespace Phx.Components.UI.Dialogs.Common.PatternReportDesigner
 {
