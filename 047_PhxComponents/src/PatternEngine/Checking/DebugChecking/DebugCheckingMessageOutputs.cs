@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using Phx.Components.Data;
-using Phx.Components.Data.Patterns;
 using Phx.Components.Data.PatternData.PanelGeometry;
 using Phx.Components.Infrastructure;
 using Phx.Components.PatternEngine.Common;

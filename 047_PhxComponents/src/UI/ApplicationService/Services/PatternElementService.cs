@@ -9,7 +9,6 @@ using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.ViewModelFactory;
 using Phx.Components.ViewModelFactory.PatternProject.PatternElementCollection;
 using Phx.Translation;
-using WriteableBitmapEx;
 using Point = System.Windows.Point;
 using ApplicationService = Phx.Components.UI.ApplicationService.ApplicationService;
 using Size = System.Windows.Size;
