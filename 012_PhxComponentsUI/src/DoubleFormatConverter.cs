@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using Property = Phx.Components.UI.BasicControls.Helpers.Property;
 using TableView;
-using Translation;
 using devDept.Geometry;
 
 namespace Phx.Components.UI

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.ViewModelFactory.PatternProject;
-using Printing;
 using Property = Phx.Components.UI.BasicControls.Helpers.Property;
 using TableView;
 using Phx.Components.UI;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Phx.Components.Data;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
-using Printing;
 using Property = Phx.Components.UI.BasicControls.Helpers.Property;
 using TableView;
 using Phx.Components.UI;

@@ -1,6 +1,7 @@
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.Helpers;
 using System.Windows;
+using System.Windows.Controls;
 
 namespace Phx.Components.UI.UserControls;
 

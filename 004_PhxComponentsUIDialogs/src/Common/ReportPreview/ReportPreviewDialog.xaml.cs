@@ -9,7 +9,6 @@ using DevExpress.Mvvm;
 using DevExpress.XtraPrinting.Preview;
 using System.Windows.Controls;
 using System.Windows;
-using Translation.Core;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using devDept.Geometry;
 

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.PanelGeometry;
 using Phx.Components.Infrastructure;
-using Phx.Components.PatternEngine.Common;
 
 namespace Phx.Components.PatternEngine.Checking.DebugChecking
 {
