@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Media;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 

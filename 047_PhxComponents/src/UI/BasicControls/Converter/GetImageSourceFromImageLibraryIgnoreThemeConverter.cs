@@ -5,6 +5,7 @@ using System.Windows.Data;
 using System.Windows.Markup;
 using ActiproSoftware.Windows.Media;
 using Phx.Components.UI.BasicControls.Extensions;
+using static Phx.Components.UI.BasicControls.Helpers.ImageProviders;
 
 namespace Phx.Components.UI.BasicControls.Converter
 {

@@ -6,6 +6,7 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using Phx.Components.Business;
+using Phx.Components.Infrastructure.Win32Helper;
 namespace Phx.Components.UI.BasicControls.Helpers.DragDrop
 {
     /// <summary>
