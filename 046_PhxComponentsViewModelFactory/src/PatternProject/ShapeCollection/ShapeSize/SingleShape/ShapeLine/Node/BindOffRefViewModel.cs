@@ -32,8 +32,6 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
          /// <summary>
         /// Gets the default filling union key or identifier.
         /// </summary>
-        [Shadowable(true, ShadowableAttribute.WriteOrRead.Read)]
-        [TransactionId(TransactionId.ShapeShadowableModified)]
         UnionKeKeyOrId DefaultFillingUnionKeyOrId { get; }
 
         /// <summary>
@@ -44,8 +42,6 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
         /// <summary>
         /// Gets or sets the filling union key or identifier.
         /// </summary>
-        [Shadowable(true, ShadowableAttribute.WriteOrRead.Write)]
-        [TransactionId(TransactionId.ShapeShadowableModified)]
         UnionKeKeyOrId? FillingUnionKeyOrId { get; set; }
 
         /// <summary>

@@ -59,7 +59,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
 
       public INarrowingRef NarrowingRef { get; set; }
 
-      public UnionKeyOrId DefaultFillingUnionKeyOrId
+      public UnionKeKeyOrId DefaultFillingUnionKeyOrId
       {
          get
          {
@@ -130,7 +130,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
          }
       }
 
-      public UnionKeyOrId? FillingUnionKeyOrId
+      public UnionKeKeyOrId? FillingUnionKeyOrId
       {
          get => NarrowingRef.FillingUnionKeyOrId;
          set
