@@ -30,19 +30,19 @@ public class ClampKindItemViewModel
 
         switch (Value)
         {
-            case Clamp.AutomaticFromMdd:
+            case Clamp.Automatic:
                 langField = "YarnCarrierDialog_FPM_ClampAfterUse";
                 break;
-            case Clamp.None:
+            case Clamp.NotClamp:
                 langField = "YarnCarrierDialog_FPM_DoNotClamp";
                 break;
-            case Clamp.AfterPatternEnd:
+            case Clamp.ClampEndPattern:
                 langField = "YarnCarrierDialog_FPM_ClampAtPatternEnd";
                 break;
-            case Clamp.AfterOuterCourseStart:
+            case Clamp.ClampOnStartEnd:
                 langField = "YarnCarrierDialog_FPM_ClampOnStartEnd";
                 break;
-            case Clamp.Immediate:
+            case Clamp.ClampImmediately:
                 langField = "YarnCarrierDialog_FPM_ClampImmediately";
                 break;
         }
@@ -54,19 +54,19 @@ public class ClampKindItemViewModel
     {
         switch (Value)
         {
-            case Clamp.AutomaticFromMdd:
+            case Clamp.Automatic:
                 IndicatorIconResource = "AutomaticValue16";
                 break;
-            case Clamp.None:
+            case Clamp.NotClamp:
                 IndicatorIconResource = "CdDoNotClamp16";
                 break;
-            case Clamp.AfterPatternEnd:
+            case Clamp.ClampEndPattern:
                 IndicatorIconResource = "ClampAtPatternEnd16";
                 break;
-            case Clamp.AfterOuterCourseStart:
+            case Clamp.ClampOnStartEnd:
                 IndicatorIconResource = "CdClampAfterPatternStart16";
                 break;
-            case Clamp.Immediate:
+            case Clamp.ClampImmediately:
                 IndicatorIconResource = "ClampImmediate16";
                 break;
             default:

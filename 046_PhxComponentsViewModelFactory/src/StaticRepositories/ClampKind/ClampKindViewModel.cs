@@ -17,11 +17,11 @@ public class ClampKindViewModel : StaticRepository<IClampKindItemViewModel, Data
         // only if added here.
         InternalItems = new AsyncObservableCollection<IClampKindItemViewModel>()
         {
-            CreateNewItem(Data.PatternData.Tables.ClampKind.AutomaticFromMdd),
-            CreateNewItem(Data.PatternData.Tables.ClampKind.Immediate),
-            CreateNewItem(Data.PatternData.Tables.ClampKind.AfterPatternEnd),
-            CreateNewItem(Data.PatternData.Tables.ClampKind.AfterOuterCourseStart),
-            CreateNewItem(Data.PatternData.Tables.ClampKind.None)
+            CreateNewItem(Data.PatternData.Tables.ClampKind.Automatic),
+            CreateNewItem(Data.PatternData.Tables.ClampKind.ClampImmediately),
+            CreateNewItem(Data.PatternData.Tables.ClampKind.ClampEndPattern),
+            CreateNewItem(Data.PatternData.Tables.ClampKind.ClampOnStartEnd),
+            CreateNewItem(Data.PatternData.Tables.ClampKind.NotClamp)
         };
     }
 

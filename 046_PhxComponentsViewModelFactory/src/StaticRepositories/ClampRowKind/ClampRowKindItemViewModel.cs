@@ -31,14 +31,14 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.ClampRowKind
             string toolTipResource = string.Empty;
             switch (this.Value)
             {
-                case Phx.Components.Data.PatternData.Tables.ClampRowKind.None:
+                case Phx.Components.Data.PatternData.Tables.ClampRowKind.NoAction:
                     toolTipResource = "YarnCarrierDialog_FPM_ClampRowKind_NoAction";
                     break;
-                case Phx.Components.Data.PatternData.Tables.ClampRowKind.PatternClampAfterNAppPictRows:
+                case Phx.Components.Data.PatternData.Tables.ClampRowKind.ClampAfterDesignRows:
                     toolTipResource = "YarnCarrierDialog_FPM_ClampInXRows";
                     break;
 
-                case Phx.Components.Data.PatternData.Tables.ClampRowKind.PatternClampAfterNTechnicRows:
+                case Phx.Components.Data.PatternData.Tables.ClampRowKind.ClampAfterTechnicRows:
                     toolTipResource = "YarnCarrierDialog_FPM_ClampInXTechnicRows";
                     break;
             }
@@ -50,7 +50,7 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.ClampRowKind
         {
             switch (Value)
             {
-                case Data.PatternData.Tables.ClampRowKind.None:
+                case Data.PatternData.Tables.ClampRowKind.NoAction:
                     // None takes no row count, so NumericValue stays at 0.
                     HasAdditionalValue = false;
                     IndicatorIconResource = "DoNothing16";
@@ -58,14 +58,14 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.ClampRowKind
                     // example "DoNothing16_White".
                     IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                     break;
-                case Data.PatternData.Tables.ClampRowKind.PatternClampAfterNAppPictRows:
+                case Data.PatternData.Tables.ClampRowKind.ClampAfterDesignRows:
                     IndicatorIconResource = "CdClampAfterNPatternRows16";
                     IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                     // Kinds that clamp after N rows expose an extra value and start at 1 row.
                     HasAdditionalValue = true;
                     NumericValue = 1;
                     break;
-                case Data.PatternData.Tables.ClampRowKind.PatternClampAfterNTechnicRows:
+                case Data.PatternData.Tables.ClampRowKind.ClampAfterTechnicRows:
                     {
                         IndicatorIconResource = "CdClampAfterNTechnikRows16";
                         IndicatorWhiteIconResource = IndicatorIconResource + "_White";

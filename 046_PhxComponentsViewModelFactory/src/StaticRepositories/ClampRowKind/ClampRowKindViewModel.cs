@@ -13,8 +13,8 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.ClampRowKind
         {
             var items = new AsyncObservableCollection<IClampRowKindItemViewModel>()
             {
-                this.CreateNewItem(Phx.Components.Data.PatternData.Tables.ClampRowKind.None),
-                this.CreateNewItem(Phx.Components.Data.PatternData.Tables.ClampRowKind.PatternClampAfterNAppPictRows)
+                this.CreateNewItem(Phx.Components.Data.PatternData.Tables.ClampRowKind.NoAction),
+                this.CreateNewItem(Phx.Components.Data.PatternData.Tables.ClampRowKind.ClampAfterDesignRows)
             };
 
             this.InternalItems = items;

@@ -26,7 +26,7 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.CycleBehaviorType
             string toolTipResource = string.Empty;
             switch (this.Value)
             {
-                case Phx.Components.Data.PatternData.Tables.CycleBehaviorType.Undefined:
+                case Phx.Components.Data.PatternData.Tables.CycleBehaviorType.Empty:
                     toolTipResource = "UndefinedCycleBehaviorType";
                     break;
 

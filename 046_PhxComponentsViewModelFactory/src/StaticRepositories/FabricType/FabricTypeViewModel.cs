@@ -35,7 +35,7 @@ public class FabricTypeItemViewModel :
         // Only the two listed members set DisplayText, and any other value leaves it unset.
         switch (Value)
         {    
-            case Data.PatternData.FabricType.FullyFashioned:
+            case Data.PatternData.FabricType.FullyFashion:
 
                 DisplayText = Translation["FabricTypeFullyFashion"].ToString();
                 break;
@@ -67,7 +67,7 @@ public class FabricTypeViewModel : StaticRepository<IFabricTypeItemViewModel, Da
     {
         // FullyFashioned is always present and always comes first.
         var items = new AsyncObservableCollection<IFabricTypeItemViewModel>();
-        items.Add(CreateNewItem(Data.PatternData.FabricType.FullyFashioned));
+        items.Add(CreateNewItem(Data.PatternData.FabricType.FullyFashion));
         InternalItems = items;
 
         // The Kw entry is added only while this feature flag is on, and the flag is read once at

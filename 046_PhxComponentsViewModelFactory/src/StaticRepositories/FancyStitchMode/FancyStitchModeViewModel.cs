@@ -34,13 +34,13 @@ public class FancyStitchModeItemViewModel :
         // of the other two keys.
         switch (Value)
         {
-            case Data.PatternData.PatternProject.FancyStitchMode.FancyInFront:
+            case Data.PatternData.PatternProject.FancyStitchMode.InFrontOfBasicColor:
                 key = "FancyInFrontTextBoxDropItem";
                 break;
-            case Data.PatternData.PatternProject.FancyStitchMode.FancyBehind:
+            case Data.PatternData.PatternProject.FancyStitchMode.BehindBasicColor:
                 key = "FancyBehindTextBoxDropItem";
                 break;
-            case Data.PatternData.PatternProject.FancyStitchMode.Mixed:
+            case Data.PatternData.PatternProject.FancyStitchMode.NotDistinguish:
                 key = "FancyTextBoxDropItem";
                 break;
         }
@@ -74,9 +74,9 @@ public class FancyStitchModeViewModel : StaticRepository<IFancyStitchModeItemVie
         // list shows them in this order, and a new enum member appears only once it is added here.
         InternalItems = new AsyncObservableCollection<IFancyStitchModeItemViewModel>
         {
-            CreateNewItem(Data.PatternData.PatternProject.FancyStitchMode.FancyInFront),
-            CreateNewItem(Data.PatternData.PatternProject.FancyStitchMode.FancyBehind),
-            CreateNewItem(Data.PatternData.PatternProject.FancyStitchMode.Mixed)
+            CreateNewItem(Data.PatternData.PatternProject.FancyStitchMode.InFrontOfBasicColor),
+            CreateNewItem(Data.PatternData.PatternProject.FancyStitchMode.BehindBasicColor),
+            CreateNewItem(Data.PatternData.PatternProject.FancyStitchMode.NotDistinguish)
         };
     }
 

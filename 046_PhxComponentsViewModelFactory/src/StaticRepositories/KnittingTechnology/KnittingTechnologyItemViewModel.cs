@@ -31,7 +31,7 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.KnittingTechnology
             switch (Value)
             {
                 case Data.PatternData.KnittingTechnology.AllNeedles: displayText = "KnittingElementVariant_AllNeedlesLeftSide"; break;
-                case Data.PatternData.KnittingTechnology.OneByOne: displayText = "KnittingElementVariant_1x1LeftSide"; break;
+                case Data.PatternData.KnittingTechnology.OneXOne: displayText = "KnittingElementVariant_1x1LeftSide"; break;
                 default: break;
             }
 
@@ -50,7 +50,7 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.KnittingTechnology
                     // "AllNeedleKe24x16_White".
                     IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                     break;
-                case Data.PatternData.KnittingTechnology.OneByOne:
+                case Data.PatternData.KnittingTechnology.OneXOne:
                     IndicatorIconResource = "OneByOneLeftKe24x16";
                     IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                     break;

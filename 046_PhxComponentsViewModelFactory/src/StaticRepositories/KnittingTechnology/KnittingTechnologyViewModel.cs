@@ -17,7 +17,7 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.KnittingTechnology
             var knittingTechnologies = new AsyncObservableCollection<IKnittingTechnologyItemViewModel>
             {
                 CreateNewItem(Data.PatternData.KnittingTechnology.AllNeedles),
-                CreateNewItem(Data.PatternData.KnittingTechnology.OneByOne)
+                CreateNewItem(Data.PatternData.KnittingTechnology.OneXOne)
             };
 
             InternalItems = knittingTechnologies;

@@ -33,28 +33,28 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.RibType
         {
             switch (Value)
             {
-                case Data.PatternData.Shape.RibType.X2_1:
+                case Data.PatternData.Shape.RibType.Rib2x1:
                     DisplayText = "2x1";
                     break;
-                case Data.PatternData.Shape.RibType.X1_2:
+                case Data.PatternData.Shape.RibType.Rib1x2:
                     DisplayText = "1x2";
                     break;
-                case Data.PatternData.Shape.RibType.X2_2:
+                case Data.PatternData.Shape.RibType.Rib2x2:
                     DisplayText = "2x2";
                     break;
-                case Data.PatternData.Shape.RibType.X3_1:
+                case Data.PatternData.Shape.RibType.Rib3x1:
                     DisplayText = "3x1";
                     break;
-                case Data.PatternData.Shape.RibType.X1_3:
+                case Data.PatternData.Shape.RibType.Rib1x3:
                     DisplayText = "1x3";
                     break;
-                case Data.PatternData.Shape.RibType.X3_2:
+                case Data.PatternData.Shape.RibType.Rib3x2:
                     DisplayText = "3x2";
                     break;
-                case Data.PatternData.Shape.RibType.X2_3:
+                case Data.PatternData.Shape.RibType.Rib2x3:
                     DisplayText = "2x3";
                     break;
-                case Data.PatternData.Shape.RibType.X3_3:
+                case Data.PatternData.Shape.RibType.Rib3x3:
                     DisplayText = "3x3";
                     break;
             }

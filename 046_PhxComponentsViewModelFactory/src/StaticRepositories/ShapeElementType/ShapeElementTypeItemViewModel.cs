@@ -42,7 +42,7 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.ShapeElementType
                 case Data.PatternData.Shape.ShapeElementType.Neck:
                     resourceKey = "ShapeElementType_Neck";
                     break;
-                case Data.PatternData.Shape.ShapeElementType.NeckImitated:
+                case Data.PatternData.Shape.ShapeElementType.ImitatedNeck:
                     resourceKey = "ShapeElementType_ImitatedNeck";
                     break;
                 case Data.PatternData.Shape.ShapeElementType.Gore:
@@ -86,7 +86,7 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.ShapeElementType
                     IndicatorIconResource = Icons.VNeck16;
                     this.IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                     break;
-                case Data.PatternData.Shape.ShapeElementType.NeckImitated:
+                case Data.PatternData.Shape.ShapeElementType.ImitatedNeck:
                     IndicatorIconResource = Icons.VNeckImitated16;
                     this.IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                     break;

@@ -100,7 +100,7 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.ShapeElementType
         {
             // This property is named GoreInvers but looks up the enum member GoreIverse; the two
             // names must be kept paired when either is renamed.
-            get { return InternalItems.FirstOrDefault(m => m.Value.Equals(Data.PatternData.Shape.ShapeElementType.GoreIverse)); }
+            get { return InternalItems.FirstOrDefault(m => m.Value.Equals(Data.PatternData.Shape.ShapeElementType.GoreInvers)); }
         }
 
         #endregion Public Properties

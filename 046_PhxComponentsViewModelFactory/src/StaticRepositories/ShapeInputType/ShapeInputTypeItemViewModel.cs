@@ -37,16 +37,16 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.ShapeInputType
             // editing.
             switch (Value)
             {
-                case Data.PatternData.Shape.ShapeInputType.Stitch:
+                case Data.PatternData.Shape.ShapeInputType.Steps:
                     resourceKey = "InputFormatStepDiaNewBoxItem";
                     break;
-                case Data.PatternData.Shape.ShapeInputType.Linear:
+                case Data.PatternData.Shape.ShapeInputType.Stitches:
                     resourceKey = "InputFormatStitchDiaNewBoxItem";
                     break;
-                case Data.PatternData.Shape.ShapeInputType.CM:
+                case Data.PatternData.Shape.ShapeInputType.Grading:
                     resourceKey = "InputFormatLineDiaNewBoxItem";
                     break;
-                case Data.PatternData.Shape.ShapeInputType.HandKnit:
+                case Data.PatternData.Shape.ShapeInputType.HandKnitting:
                     resourceKey = "InputFormatHandknittingDiaNewBoxItem";
                     break;
             }

@@ -22,10 +22,10 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.ShapeInputType
             // here.
             AsyncObservableCollection<IShapeInputTypeItemViewModel> items = new AsyncObservableCollection<IShapeInputTypeItemViewModel>
                                                                             {
-                                                                                CreateNewItem(Data.PatternData.Shape.ShapeInputType.CM),
-                                                                                CreateNewItem(Data.PatternData.Shape.ShapeInputType.Linear),
-                                                                                CreateNewItem(Data.PatternData.Shape.ShapeInputType.Stitch),
-                                                                                CreateNewItem(Data.PatternData.Shape.ShapeInputType.HandKnit)
+                                                                                CreateNewItem(Data.PatternData.Shape.ShapeInputType.Grading),
+                                                                                CreateNewItem(Data.PatternData.Shape.ShapeInputType.Stitches),
+                                                                                CreateNewItem(Data.PatternData.Shape.ShapeInputType.Steps),
+                                                                                CreateNewItem(Data.PatternData.Shape.ShapeInputType.HandKnitting)
                                                                             };
             // The collection is fully built before being assigned, so the repository never holds a
             // partial list.

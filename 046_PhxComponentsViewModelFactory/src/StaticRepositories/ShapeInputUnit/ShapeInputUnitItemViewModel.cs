@@ -36,10 +36,10 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.ShapeInputUnit
             // empty key.
             switch (Value)
             {
-                case Data.PatternData.Shape.ShapeInputUnit.CM:
+                case Data.PatternData.Shape.ShapeInputUnit.cm:
                     resourceKey = "InputFormatCMDiaNewBoxItem";
                     break;
-                case Data.PatternData.Shape.ShapeInputUnit.Inch:
+                case Data.PatternData.Shape.ShapeInputUnit.inch:
                     resourceKey = "InputFormatInchDiaNewBoxItem";
                     break;
             }

@@ -36,22 +36,22 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.ShapeMainLineType
             // gets no proper label.
             switch (Value)
             {
-                case ShapeLineFunctionType.Normal:
+                case ShapeLineFunctionType.WithoutFunction:
                     resourceKey = "ShapeLineViewModel_Label_WithoutFunction";
                     break;
                 case ShapeLineFunctionType.Gore:
                     resourceKey = "GoreLineEditGroup";
                     break;
-                case ShapeLineFunctionType.Narrow:
+                case ShapeLineFunctionType.Narrowing:
                     resourceKey = "NarrowGroupLineEdit";
                     break;
-                case ShapeLineFunctionType.MultiNarrow:
+                case ShapeLineFunctionType.MultiStepNarrowing:
                     resourceKey = "MultiNarrowGroupLineEdit";
                     break;
-                case ShapeLineFunctionType.Widen:
+                case ShapeLineFunctionType.Widening:
                     resourceKey = "WidenLineEditGroup";
                     break;
-                case ShapeLineFunctionType.MultiWiden:
+                case ShapeLineFunctionType.MultiStepWidening:
                     resourceKey = "MultiWidenLineEditGroup";
                     break;
                 case ShapeLineFunctionType.BindOff:

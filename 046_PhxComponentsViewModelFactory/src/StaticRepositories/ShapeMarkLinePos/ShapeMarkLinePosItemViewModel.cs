@@ -40,11 +40,11 @@ public class ShapeMarkLinePosItemViewModel : StaticRepositoryItem<Data.PatternDa
 		switch (Value)
 		{
 			// The display text and tooltip use the same key, so the tooltip repeats the item text.
-			case Data.PatternData.Shape.ShapeMarkLinePos.StartOnly:
+			case Data.PatternData.Shape.ShapeMarkLinePos.AtStartPosition:
 				itemKey = "StartOnly_ReferenceItem";
 				itemToolTipKey = "StartOnly_ReferenceItem";
 				break;
-			case Data.PatternData.Shape.ShapeMarkLinePos.EndOnly:
+			case Data.PatternData.Shape.ShapeMarkLinePos.AtEndPosition:
 				itemKey = "EndOnly_ReferenceItem";
 				itemToolTipKey = "EndOnly_ReferenceItem";
 				break;

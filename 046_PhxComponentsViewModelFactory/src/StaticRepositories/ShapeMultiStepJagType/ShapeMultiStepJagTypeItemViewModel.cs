@@ -24,7 +24,7 @@ public class ShapeMultiStepJagTypeItemViewModel : StaticRepositoryItem<Data.Patt
 		switch (Value)
 		{
 			// Standard maps to a key ending in "_Default", not "_Standard".
-			case Data.PatternData.Shape.ShapeMultiStepJagType.Standard:
+			case Data.PatternData.Shape.ShapeMultiStepJagType.Default:
 				itemKey = "ShapeMultiStepJagType_ComboBoxItem_Default";
 				break;
 			case Data.PatternData.Shape.ShapeMultiStepJagType.Trapeze:

@@ -25,16 +25,16 @@ public class ShapeNarrowingLookItemViewModel : StaticRepositoryItem<Data.Pattern
 		// labels.
 		switch (Value)
 		{
-			case Data.PatternData.Shape.ShapeNarrowingLook.NarrowedFromBelow:
+			case Data.PatternData.Shape.ShapeNarrowingLook.Underlying:
 				itemKey = "NarrowLookBelowWidthLineEditLabel";
 				break;
-			case Data.PatternData.Shape.ShapeNarrowingLook.NarrowedFromAbove:
+			case Data.PatternData.Shape.ShapeNarrowingLook.Overlying:
 				itemKey = "NarrowLookAboveWidthLineEditLabel";
 				break;
-			case Data.PatternData.Shape.ShapeNarrowingLook.NarrowedCyclicBelowAlternatingSectionLength:
+			case Data.PatternData.Shape.ShapeNarrowingLook.UnderlyingAlternating:
 				itemKey = "NarrowLookUnderlyingAlternatingLineEditLabel";
 				break;
-			case Data.PatternData.Shape.ShapeNarrowingLook.NarrowedCyclicAboveAlternatingSectionLength:
+			case Data.PatternData.Shape.ShapeNarrowingLook.OverlyingAlternating:
 				itemKey = "NarrowLookOverlyingAlternatingLineEditLabel";
 				break;
 		}
@@ -48,20 +48,20 @@ public class ShapeNarrowingLookItemViewModel : StaticRepositoryItem<Data.Pattern
 		// gives "NarrowLookBelow16_White", so both resources must exist.
 		switch (Value)
 		{
-			case Data.PatternData.Shape.ShapeNarrowingLook.NarrowedFromBelow:
+			case Data.PatternData.Shape.ShapeNarrowingLook.Underlying:
 				IndicatorIconResource = "NarrowLookBelow16";
 				IndicatorWhiteIconResource = IndicatorIconResource + "_White";
 				break;
-			case Data.PatternData.Shape.ShapeNarrowingLook.NarrowedFromAbove:
+			case Data.PatternData.Shape.ShapeNarrowingLook.Overlying:
 				IndicatorIconResource = "NarrowLookAbove16";
 				IndicatorWhiteIconResource = IndicatorIconResource + "_White";
 				break;
 			// Both cyclic looks share the "Dummy16" icon, so only their text tells them apart.
-			case Data.PatternData.Shape.ShapeNarrowingLook.NarrowedCyclicBelowAlternatingSectionLength:
+			case Data.PatternData.Shape.ShapeNarrowingLook.UnderlyingAlternating:
 				IndicatorIconResource = "Dummy16";
 				IndicatorWhiteIconResource = IndicatorIconResource + "_White";
 				break;
-			case Data.PatternData.Shape.ShapeNarrowingLook.NarrowedCyclicAboveAlternatingSectionLength:
+			case Data.PatternData.Shape.ShapeNarrowingLook.OverlyingAlternating:
 				IndicatorIconResource = "Dummy16";
 				IndicatorWhiteIconResource = IndicatorIconResource + "_White";
 				break;

@@ -25,10 +25,10 @@ public class ShapeSteppingDirectionItemViewModel : StaticRepositoryItem<Data.Pat
 			case Data.PatternData.Shape.ShapeSteppingDirection.Automatic:
 				itemKey = "ShapeSteppingDirection_Automatic";
 				break;
-			case Data.PatternData.Shape.ShapeSteppingDirection.Left:
+			case Data.PatternData.Shape.ShapeSteppingDirection.ToLeft:
 				itemKey = "ShapeSteppingDirection_ToLeft";
 				break;
-			case Data.PatternData.Shape.ShapeSteppingDirection.Right:
+			case Data.PatternData.Shape.ShapeSteppingDirection.ToRight:
 				itemKey = "ShapeSteppingDirection_ToRight";
 				break;
 		}
@@ -47,10 +47,10 @@ public class ShapeSteppingDirectionItemViewModel : StaticRepositoryItem<Data.Pat
 			case Data.PatternData.Shape.ShapeSteppingDirection.Automatic:
 				IndicatorText = "<>";
 				break;
-			case Data.PatternData.Shape.ShapeSteppingDirection.Left:
+			case Data.PatternData.Shape.ShapeSteppingDirection.ToLeft:
 				IndicatorText = "<";
 				break;
-			case Data.PatternData.Shape.ShapeSteppingDirection.Right:
+			case Data.PatternData.Shape.ShapeSteppingDirection.ToRight:
 				IndicatorText = ">";
 				break;
 		}

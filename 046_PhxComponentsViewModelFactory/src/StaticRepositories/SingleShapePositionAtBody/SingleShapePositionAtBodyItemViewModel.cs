@@ -24,15 +24,15 @@ public class SingleShapePositionAtBodyItemViewModel : StaticRepositoryItem<Data.
         var resourceKey = string.Empty;
         switch (this.Value)
         {
-            case Data.PatternData.Tables.SingleShapePositionAtBody.PositionFront:
+            case Data.PatternData.Tables.SingleShapePositionAtBody.Front:
                 resourceKey = nameof(Framework.Resources.StringResources.SingleShapePositionAtBodyViewModel_Item_PositionFront);
                 break;
 
-            case Data.PatternData.Tables.SingleShapePositionAtBody.PositionRear:
+            case Data.PatternData.Tables.SingleShapePositionAtBody.Rear:
                 resourceKey = nameof(Framework.Resources.StringResources.SingleShapePositionAtBodyViewModel_Item_PositionRear);
                 break;
 
-            case Data.PatternData.Tables.SingleShapePositionAtBody.PositionFrontAndRear:
+            case Data.PatternData.Tables.SingleShapePositionAtBody.FrontAndRear:
                 resourceKey = nameof(Framework.Resources.StringResources.SingleShapePositionAtBodyViewModel_Item_PositionFrontAndRear);
                 break;
         }

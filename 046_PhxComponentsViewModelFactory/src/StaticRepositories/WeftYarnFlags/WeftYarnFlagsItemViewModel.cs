@@ -20,7 +20,7 @@ public class WeftYarnFlagsItemViewModel : StaticRepositoryItem<Data.PatternData.
     {
         switch (Value)
         {
-            case Data.PatternData.Tables.WeftYarnFlags.None:
+            case Data.PatternData.Tables.WeftYarnFlags.Empty:
                 DisplayText = Translation["WeftYarnFlagsItemVM_Empty"].ToString();
                 IndicatorIconResource = Application.PhxBaseResourceProvider.DeleteFlag8;
                 break;
