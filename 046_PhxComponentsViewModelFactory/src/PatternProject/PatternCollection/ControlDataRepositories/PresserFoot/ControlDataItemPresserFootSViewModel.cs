@@ -45,17 +45,17 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 			// null, shows "-" in the default presser-foot colour.
 			switch (ControlData.PresserFootInstruction)
 			{
-				case PresserFootS.On:
+				case PresserFootS.TypeSOn:
 					IndicatorText = "1";
 					IndicatorColor = ApplicationSettings.DefaultColors.ColorPresserFootTypeSOn;
 					break;
 
-				case PresserFootS.OnWithKnitting:
+				case PresserFootS.TypeSOnInKnittingRow:
 					IndicatorText = "S";
 					IndicatorColor = ApplicationSettings.DefaultColors.ColorPresserFootTypeSOnWhenKnittingRow;
 					break;
 
-				case PresserFootS.OnWithTransfer:
+				case PresserFootS.TypeSOnInTransferRow:
 					IndicatorText = "U";
 					IndicatorColor = ApplicationSettings.DefaultColors.ColorPresserFootTypeSOnWhenTransferRow;
 					break;
@@ -75,15 +75,15 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 			// Instructions that are not listed leave the translation id empty.
 			switch (ControlData.PresserFootInstruction)
 			{
-				case PresserFootS.On:
+				case PresserFootS.TypeSOn:
 					presserFootSTranslationId = "SymbolView_MenuItem_CdPresserFootOn";
 					break;
 
-				case PresserFootS.OnWithKnitting:
+				case PresserFootS.TypeSOnInKnittingRow:
 					presserFootSTranslationId = "SymbolView_MenuItem_CdPresserFootOnWithKnitting";
 					break;
 
-				case PresserFootS.OnWithTransfer:
+				case PresserFootS.TypeSOnInTransferRow:
 					presserFootSTranslationId = "SymbolView_MenuItem_CdPresserFootOnWithTransfer";
 					break;
 			}

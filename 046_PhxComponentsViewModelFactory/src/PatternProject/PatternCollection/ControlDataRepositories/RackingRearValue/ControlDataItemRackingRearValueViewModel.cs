@@ -140,7 +140,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 			// instead of keeping an earlier colour.
 			IndicatorColor = Colors.Transparent;
 
-			if (RackingMaxInstruction == RackingMax.NoInstruction)
+			if (RackingMaxInstruction == RackingMax.Off)
 			{
 				if (Value != null)
 				{
@@ -175,7 +175,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 			IndicatorText = string.Empty;
 
 			// Look for instructions for rack
-			if (RackingMaxInstruction == RackingMax.NoInstruction)
+			if (RackingMaxInstruction == RackingMax.Off)
 			{
 				// Display instruction
 				if (Value != null)
@@ -212,8 +212,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 					{
 						// Any instruction other than RAddMost, LAddMost included, falls into the
 						// left variant.
-						this.IndicatorText = (RackingMaxInstruction == RackingMax.RAddMost ? ">>R" : "L<<");
-						this.DisplayText = (RackingMaxInstruction == RackingMax.RAddMost ? "R max" : "L max");
+						this.IndicatorText = (RackingMaxInstruction == RackingMax.RMax ? ">>R" : "L<<");
+						this.DisplayText = (RackingMaxInstruction == RackingMax.RMax ? "R max" : "L max");
 					}
 				}
 			}
@@ -229,7 +229,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 			DisplayTextWithValue = string.Empty;
 
 			// Look for instructions for rack
-			if (RackingMaxInstruction == RackingMax.NoInstruction)
+			if (RackingMaxInstruction == RackingMax.Off)
 			{
 				// Display instruction
 				if (Value != null)
@@ -258,7 +258,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 				// Seek instruction to max
 				if (RackingMaxInstruction != null)
 				{
-					DisplayTextWithValue = (RackingMaxInstruction == RackingMax.RAddMost ? "R max" : "L max");
+					DisplayTextWithValue = (RackingMaxInstruction == RackingMax.RMax ? "R max" : "L max");
 				}
 			}
 		}

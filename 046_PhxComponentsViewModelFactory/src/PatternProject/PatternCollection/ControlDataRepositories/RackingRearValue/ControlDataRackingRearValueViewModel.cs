@@ -61,12 +61,12 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 			// default value and relation, so only their instruction or unknown flag sets them
 			// apart.
 			var lRackingRelativeMaxInstruction = DependencyInjectionFactory.GetInstance<IControlDataRackingRearValueRw>();
-			lRackingRelativeMaxInstruction.SetRackingMaxInstruction(RackingMax.LAddMost);
+			lRackingRelativeMaxInstruction.SetRackingMaxInstruction(RackingMax.LMax);
 
 			yield return CreateNewItem(lRackingRelativeMaxInstruction);
 
 			var rRackingRelativeMaxInstruction = DependencyInjectionFactory.GetInstance<IControlDataRackingRearValueRw>();
-			rRackingRelativeMaxInstruction.SetRackingMaxInstruction(RackingMax.RAddMost);
+			rRackingRelativeMaxInstruction.SetRackingMaxInstruction(RackingMax.RMax);
 
 			yield return CreateNewItem(rRackingRelativeMaxInstruction);
 

@@ -99,13 +99,13 @@ public class ControlDataItemTakeDownMainOpenViewModel : ControlDataRepositoryIte
         {
             switch (TakeDownMainOpenInstruction)
             {
-                case IControlDataEnums.TakeDownMainOpen.TakeDownMainClose:
+                case IControlDataEnums.TakeDownMainOpen.Close:
                     usedString = "SymbolView_MenuItem_CdTakeDownMaiTakeDownMainClosen";
                     break;
-                case IControlDataEnums.TakeDownMainOpen.TakeDownMainOpen:
+                case IControlDataEnums.TakeDownMainOpen.Open:
                     usedString = "SymbolView_MenuItem_CdTakeDownMainTakeDownMainOpen";
                     break;
-                case IControlDataEnums.TakeDownMainOpen.TakeDownMainOpenAndCloseSec:
+                case IControlDataEnums.TakeDownMainOpen.OpenCloseDelayed:
                     usedString = "SymbolView_MenuItem_CdTakeDownMainTakeDownMainOpenAndCloseSec";
                     break;
             }
@@ -126,11 +126,11 @@ public class ControlDataItemTakeDownMainOpenViewModel : ControlDataRepositoryIte
         {
             switch (TakeDownMainOpenInstruction)
             {
-                case IControlDataEnums.TakeDownMainOpen.TakeDownMainClose:
+                case IControlDataEnums.TakeDownMainOpen.Close:
                     IndicatorText = "=C=";
                     IndicatorColor = ApplicationSettings.DefaultColors.ColorCdTakeDownMainClose;
                     break;
-                case IControlDataEnums.TakeDownMainOpen.TakeDownMainOpen:
+                case IControlDataEnums.TakeDownMainOpen.Open:
                     IndicatorText = "=W=";
                     IndicatorColor = ApplicationSettings.DefaultColors.ColorCdTakeDownMainOpen;
                     break;
@@ -156,7 +156,7 @@ public class ControlDataItemTakeDownMainOpenViewModel : ControlDataRepositoryIte
     private void SetDisplayTextWithValue()
     {
         // For close and open the value label is left as the base class sets it.
-        if (TakeDownMainOpenInstruction == IControlDataEnums.TakeDownMainOpen.TakeDownMainOpenAndCloseSec)
+        if (TakeDownMainOpenInstruction == IControlDataEnums.TakeDownMainOpen.OpenCloseDelayed)
         {
             DisplayTextWithValue = $"{Translation["SymbolView_MenuItem_CdTakeDownMainTakeDownMainOpenAndCloseSec"]} {ClosingDelayTime}";
         }
