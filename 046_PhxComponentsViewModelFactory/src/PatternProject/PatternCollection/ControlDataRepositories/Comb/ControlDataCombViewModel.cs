@@ -36,13 +36,13 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
             var currentPositionCd = DependencyInjectionFactory.GetInstance<IControlDataCombRw>();
             // The position template gets no top position here, so its indicator shows "=^=" with
             // no value.
-            currentPositionCd.SetCombInstruction(CombInstruction.Position);
+            currentPositionCd.SetCombInstruction(CombInstruction.WaitPosition);
 
             var topCd = DependencyInjectionFactory.GetInstance<IControlDataCombRw>();
             topCd.SetCombInstruction(CombInstruction.Top);
 
             var openPositionCd = DependencyInjectionFactory.GetInstance<IControlDataCombRw>();
-            openPositionCd.SetCombInstruction(CombInstruction.OpenPosition);
+            openPositionCd.SetCombInstruction(CombInstruction.Open);
             // A list is returned instead of yield, so each call builds the three items at once.
             return new List<IControlDataItemCombViewModel>()
             {

@@ -85,7 +85,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                     IndicatorValue = string.Empty;
                     return;
 
-                case Phx.Components.Data.PatternData.State.CombInstruction.Position:
+                case Phx.Components.Data.PatternData.State.CombInstruction.WaitPosition:
                     IndicatorText = "=^=";
                     // The symbol shows the sign of the top position. A null or zero position keeps
                     // "=^=".
@@ -98,7 +98,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                     IndicatorValue = TopPosition.ToString();
                     return;
 
-                case Phx.Components.Data.PatternData.State.CombInstruction.OpenPosition:
+                case Phx.Components.Data.PatternData.State.CombInstruction.Open:
                     IndicatorText = "=O=";
                     IndicatorColor = Color.FromRgb(0xFF, 0x96, 0x96);
                     IndicatorValue = string.Empty;
@@ -118,10 +118,10 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                     // The Top instruction uses the text key named PositionWait.
                     text = nameof(Translation.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextPositionWait);
                     break;
-                case Phx.Components.Data.PatternData.State.CombInstruction.Position:
+                case Phx.Components.Data.PatternData.State.CombInstruction.WaitPosition:
                     text = nameof(Translation.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextPositionTop0);
                     break;
-                case Phx.Components.Data.PatternData.State.CombInstruction.OpenPosition:
+                case Phx.Components.Data.PatternData.State.CombInstruction.Open:
                     text = nameof(Translation.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextPositionOpen);
                     break;
             }
@@ -134,7 +134,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
         {
             var text = string.Empty;
 
-            if (CombInstruction == Phx.Components.Data.PatternData.State.CombInstruction.Position)
+            if (CombInstruction == Phx.Components.Data.PatternData.State.CombInstruction.WaitPosition)
             {
                 // Position entries with a top position of zero, or none, get no value text; the
                 // other instructions never get one.

@@ -74,19 +74,19 @@ public class ControlDataItemLockBorderFixationViewModel : ControlDataRepositoryI
         {
             switch (ControlData.Lock)
             {
-                case LockBorderFixationKind.DontLock:
+                case LockBorderFixationKind.NotLocked:
                     DisplayText = Translation[LanguageStrings.SymbolView_MenuItem_CdLockBorderFixationUnlocked].ToString();
                     break;
 
-                case LockBorderFixationKind.Lock:
+                case LockBorderFixationKind.Locked:
                     DisplayText = Translation[LanguageStrings.SymbolView_MenuItem_CdLockBorderFixationLocked].ToString();
                     break;
 
-                case LockBorderFixationKind.LockLeft:
+                case LockBorderFixationKind.LockedLeft:
                     DisplayText = Translation[LanguageStrings.SymbolView_MenuItem_CdLockBorderFixationLeftLocked].ToString();
                     break;
 
-                case LockBorderFixationKind.LockRight:
+                case LockBorderFixationKind.LockedRight:
                     DisplayText = Translation[LanguageStrings.SymbolView_MenuItem_CdLockBorderFixationRightLocked].ToString();
                     break;
             }
@@ -107,26 +107,26 @@ public class ControlDataItemLockBorderFixationViewModel : ControlDataRepositoryI
         {
             switch (ControlData.Lock)
             {
-                case LockBorderFixationKind.DontLock:
+                case LockBorderFixationKind.NotLocked:
                     // Unlocked shows a dash with no colour, so it stands apart from the three lock
                     // labels.
                     IndicatorText = "-";
                     IndicatorColor = Colors.Transparent;
                     break;
 
-                case LockBorderFixationKind.Lock:
+                case LockBorderFixationKind.Locked:
                     // F0, FL and FR each take their own border fixation colour from the
                     // application settings.
                     IndicatorText = "F0";
                     IndicatorColor = ApplicationSettings.DefaultColors.BorderFixation.ColorBorderFixationLocked;
                     break;
 
-                case LockBorderFixationKind.LockLeft:
+                case LockBorderFixationKind.LockedLeft:
                     IndicatorText = "FL";
                     IndicatorColor = ApplicationSettings.DefaultColors.BorderFixation.ColorBorderFixationLockedLeft;
                     break;
 
-                case LockBorderFixationKind.LockRight:
+                case LockBorderFixationKind.LockedRight:
                     IndicatorText = "FR";
                     IndicatorColor = ApplicationSettings.DefaultColors.BorderFixation.ColorBorderFixationLockedRight;
                     break;

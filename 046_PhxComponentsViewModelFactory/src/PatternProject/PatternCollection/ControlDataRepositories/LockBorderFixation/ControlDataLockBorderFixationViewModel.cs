@@ -47,7 +47,7 @@ public class ControlDataLockBorderFixationViewModel : ControlDataRepository<ICon
         {
             // DontLock is left out, so the editor offers only the kinds that actually lock. Each
             // entry gets its own fresh control data instance.
-            if (lockKind != LockBorderFixationKind.DontLock)
+            if (lockKind != LockBorderFixationKind.NotLocked)
             {
                 IControlDataLockBorderFixationRw controlDataLockBorderFixation = DependencyInjectionFactory.GetInstance<IControlDataLockBorderFixationRw>();
                 controlDataLockBorderFixation.SetLock(lockKind);

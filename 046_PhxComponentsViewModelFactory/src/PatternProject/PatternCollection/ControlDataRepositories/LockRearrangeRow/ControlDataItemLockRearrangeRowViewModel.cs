@@ -77,9 +77,9 @@ public class ControlDataItemLockRearrangeRowViewModel : ControlDataRepositoryIte
             // constructor.
             languageString = LockInstruction switch
             {
-                LockInstructionKind.LockRearrangeRow => LanguageStrings.SymbolView_MenuItem_CdLockRearrangeRowDontSort,
-                LockInstructionKind.LockRearrangeRowInlay => LanguageStrings.ControlDataEnumDescription_CdLockRearrangeRowInlayRow,
-                LockInstructionKind.LockRearrangeRowEnclosing => LanguageStrings.ControlDataEnumDescription_CdLockRearrangeRowEnclosingRow,
+                LockInstructionKind.KeepSequence => LanguageStrings.SymbolView_MenuItem_CdLockRearrangeRowDontSort,
+                LockInstructionKind.InlayRow => LanguageStrings.ControlDataEnumDescription_CdLockRearrangeRowInlayRow,
+                LockInstructionKind.EnclosingRow => LanguageStrings.ControlDataEnumDescription_CdLockRearrangeRowEnclosingRow,
                 _ => throw new ArgumentOutOfRangeException(),
             };
         }
@@ -97,7 +97,7 @@ public class ControlDataItemLockRearrangeRowViewModel : ControlDataRepositoryIte
 
         switch (LockInstruction)
         {
-            case LockInstructionKind.LockRearrangeRow:
+            case LockInstructionKind.KeepSequence:
                 IndicatorIconResource = "ReArrangeNoTransferCdSubContextRowBar16";
                 // The white icon name is derived by appending "_White", e.g.
                 // "InlayRowWeftYarnCd16_White", so a resource with that name must exist alongside.
@@ -105,13 +105,13 @@ public class ControlDataItemLockRearrangeRowViewModel : ControlDataRepositoryIte
                 IndicatorColor = Colors.White;
                 break;
 
-            case LockInstructionKind.LockRearrangeRowInlay:
+            case LockInstructionKind.InlayRow:
                 IndicatorIconResource = "InlayRowWeftYarnCd16";
                 IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                 IndicatorColor = Colors.White;
                 break;
 
-            case LockInstructionKind.LockRearrangeRowEnclosing:
+            case LockInstructionKind.EnclosingRow:
                 IndicatorIconResource = "EnclosingRowWeftYarnCd16";
                 IndicatorWhiteIconResource = IndicatorIconResource + "_White";
                 IndicatorColor = Colors.White;

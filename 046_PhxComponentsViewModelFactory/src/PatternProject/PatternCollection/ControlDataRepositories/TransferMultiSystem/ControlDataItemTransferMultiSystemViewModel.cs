@@ -233,27 +233,27 @@ public class ControlDataItemTransferMultiSystemViewModel
                 DisplayText = Translation["SymbolView_MenuItem_CdTransferMultiSystemOff"].ToString();
                 break;
 
-            case IControlDataEnums.TransferMultiSystem.FromLeftFirst:
+            case IControlDataEnums.TransferMultiSystem.FirstFromLeftToFirstRow:
                 DisplayText =
                     $"{Translation["SymbolView_MenuItem_CdTransferMultiSystemTextPartFromLeft"]}: {Translation["SymbolView_MenuItem_CdTransferMultiSystemTextPartFirstNeedleFirstRow"]}";
                 break;
 
-            case IControlDataEnums.TransferMultiSystem.FromLeftSecond:
+            case IControlDataEnums.TransferMultiSystem.FirstFromLeftToSecondRow:
                 DisplayText =
                     $"{Translation["SymbolView_MenuItem_CdTransferMultiSystemTextPartFromLeft"]}: {Translation["SymbolView_MenuItem_CdTransferMultiSystemTextPartFirstNeedleSecondRow"]}";
                 break;
 
-            case IControlDataEnums.TransferMultiSystem.FromLeftRightFirst:
+            case IControlDataEnums.TransferMultiSystem.FirstFromLeftOrRightToFirstRow:
                 DisplayText =
                     $"{Translation["SymbolView_MenuItem_CdTransferMultiSystemTextPartFromLeftOrRight"]}: {Translation["SymbolView_MenuItem_CdTransferMultiSystemTextPartFirstNeedleFirstRow"]}";
                 break;
 
-            case IControlDataEnums.TransferMultiSystem.FromLeftRightSecond:
+            case IControlDataEnums.TransferMultiSystem.FirstFromLeftOrRightToSecondRow:
                 DisplayText =
                     $"{Translation["SymbolView_MenuItem_CdTransferMultiSystemTextPartFromLeftOrRight"]}: {Translation["SymbolView_MenuItem_CdTransferMultiSystemTextPartFirstNeedleSecondRow"]}";
                 break;
 
-            case IControlDataEnums.TransferMultiSystem.FreelyDefinable:
+            case IControlDataEnums.TransferMultiSystem.FreeDefinedOrder:
                 DisplayText = Translation["TransferFreelyDefinableMax_CDMultiTransfer"].ToString();
                 break;
         }
@@ -284,7 +284,7 @@ public class ControlDataItemTransferMultiSystemViewModel
                 break;
             }
 
-            case IControlDataEnums.TransferMultiSystem.FromLeftFirst:
+            case IControlDataEnums.TransferMultiSystem.FirstFromLeftToFirstRow:
             {
                 IndicatorIconResource = "TransferOrderLeft1Before2Cd16";
                 IndicatorWhiteIconResource = $"{IndicatorIconResource}_White";
@@ -293,7 +293,7 @@ public class ControlDataItemTransferMultiSystemViewModel
                 break;
             }
 
-            case IControlDataEnums.TransferMultiSystem.FromLeftSecond:
+            case IControlDataEnums.TransferMultiSystem.FirstFromLeftToSecondRow:
             {
                 IndicatorIconResource = "TransferOrderLeft2Before1Cd16";
                 IndicatorWhiteIconResource = $"{IndicatorIconResource}_White";
@@ -302,7 +302,7 @@ public class ControlDataItemTransferMultiSystemViewModel
                 break;
             }
 
-            case IControlDataEnums.TransferMultiSystem.FromLeftRightFirst:
+            case IControlDataEnums.TransferMultiSystem.FirstFromLeftOrRightToFirstRow:
             {
                 IndicatorIconResource = "TransferOrder1Before2Cd16";
                 IndicatorWhiteIconResource = $"{IndicatorIconResource}_White";
@@ -311,7 +311,7 @@ public class ControlDataItemTransferMultiSystemViewModel
                 break;
             }
 
-            case IControlDataEnums.TransferMultiSystem.FromLeftRightSecond:
+            case IControlDataEnums.TransferMultiSystem.FirstFromLeftOrRightToSecondRow:
             {
                 IndicatorIconResource = "TransferOrder2Before1Cd16";
                 IndicatorWhiteIconResource = $"{IndicatorIconResource}_White";
@@ -320,7 +320,7 @@ public class ControlDataItemTransferMultiSystemViewModel
                 break;
             }
 
-            case IControlDataEnums.TransferMultiSystem.FreelyDefinable:
+            case IControlDataEnums.TransferMultiSystem.FreeDefinedOrder:
             {
                 IndicatorIconResource = "TransferOrderUserDefinedCd16";
                 IndicatorWhiteIconResource = $"{IndicatorIconResource}_White";
@@ -345,27 +345,27 @@ public class ControlDataItemTransferMultiSystemViewModel
 
         switch (TransferMultiSystemInstruction)
         {
-            case IControlDataEnums.TransferMultiSystem.FromLeftFirst:
+            case IControlDataEnums.TransferMultiSystem.FirstFromLeftToFirstRow:
                 displayText = "TransferFromLeftFirst_CDMultiTransfer";
                 break;
-            case IControlDataEnums.TransferMultiSystem.FromLeftSecond:
+            case IControlDataEnums.TransferMultiSystem.FirstFromLeftToSecondRow:
                 displayText = "TransferFromLeftSecond_CDMultiTransfer";
                 break;
-            case IControlDataEnums.TransferMultiSystem.FromLeftRightFirst:
+            case IControlDataEnums.TransferMultiSystem.FirstFromLeftOrRightToFirstRow:
                 displayText = "TransferFromLeftRightFirst_CDMultiTransfer";
                 break;
-            case IControlDataEnums.TransferMultiSystem.FromLeftRightSecond:
+            case IControlDataEnums.TransferMultiSystem.FirstFromLeftOrRightToSecondRow:
                 displayText = "TransferFromLeftRightSecond_CDMultiTransfer";
                 break;
-            case IControlDataEnums.TransferMultiSystem.FreelyDefinable:
+            case IControlDataEnums.TransferMultiSystem.FreeDefinedOrder:
                 displayText = "ViewModelFactory_ControlDataTransferMultiSystem_RepositoryItemDisplayTextFreeDefinedOrder";
                 break;
         }
 
         DisplayTextWithValue = !string.IsNullOrEmpty(displayText) switch
         {
-            true when TransferMultiSystemInstruction != IControlDataEnums.TransferMultiSystem.FreelyDefinable => $"{Translation[displayText]} {DistanceFromRacking}",
-            true when TransferMultiSystemInstruction == IControlDataEnums.TransferMultiSystem.FreelyDefinable =>
+            true when TransferMultiSystemInstruction != IControlDataEnums.TransferMultiSystem.FreeDefinedOrder => $"{Translation[displayText]} {DistanceFromRacking}",
+            true when TransferMultiSystemInstruction == IControlDataEnums.TransferMultiSystem.FreeDefinedOrder =>
                 string.Format(Translation[displayText].ToString(), FreeDefinedOrderValueLeft, FreeDefinedOrderValueRight, DistanceFromRacking),
             _ => displayText
         };

@@ -39,10 +39,10 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 
             switch (Instruction)
             {
-                case WarpCamElementInstruction.SwitchOff:
+                case WarpCamElementInstruction.Off:
                     displayTextKey = "SymbolView_MenuItem_ControlDataWarpCamElementInstructionOff";
                     break;
-                case WarpCamElementInstruction.SwitchOn:
+                case WarpCamElementInstruction.On:
                     displayTextKey = "SymbolView_MenuItem_ControlDataWarpCamElementInstructionOn";
                     break;
             }
@@ -60,11 +60,11 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
         {
             switch (Instruction)
             {
-                case WarpCamElementInstruction.SwitchOff:
+                case WarpCamElementInstruction.Off:
                     IndicatorText = "F0";
                     IndicatorColor = Color.FromRgb(250, 150, 150);
                     break;
-                case WarpCamElementInstruction.SwitchOn:
+                case WarpCamElementInstruction.On:
                     IndicatorText = "F1";
                     IndicatorColor = Color.FromRgb(150, 250, 150);
                     break;
@@ -105,10 +105,10 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 
             switch (Instruction)
             {
-                case WarpCamElementInstruction.SwitchOff:
+                case WarpCamElementInstruction.Off:
                     displayTextKey = "SymbolView_MenuItem_ControlDataWarpCamElementInstructionOff";
                     break;
-                case WarpCamElementInstruction.SwitchOn:
+                case WarpCamElementInstruction.On:
                     displayTextKey = "SymbolView_MenuItem_ControlDataWarpCamElementInstructionOn";
                     break;
             }
@@ -121,11 +121,11 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
             // R0 red-ish, R1 green-ish; no instruction leaves the indicator unset.
             switch (Instruction)
             {
-                case WarpCamElementInstruction.SwitchOff:
+                case WarpCamElementInstruction.Off:
                     IndicatorText = "R0";
                     IndicatorColor = Color.FromRgb(250, 150, 150);
                     break;
-                case WarpCamElementInstruction.SwitchOn:
+                case WarpCamElementInstruction.On:
                     IndicatorText = "R1";
                     IndicatorColor = Color.FromRgb(150, 250, 150);
                     break;

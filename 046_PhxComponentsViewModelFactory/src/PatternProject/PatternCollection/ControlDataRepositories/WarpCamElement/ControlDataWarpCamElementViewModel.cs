@@ -23,7 +23,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 
             // The instruction must be set before the item view model is built, because that
             // constructor reads it to fill text and indicator.
-            controlData.SetInstruction(WarpCamElementInstruction.SwitchOn);
+            controlData.SetInstruction(WarpCamElementInstruction.On);
 
             return new List<IControlDataItemWarpCamElementFrontViewModel>()
             {
@@ -47,7 +47,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 
             // As with the front palette, set before CreateNewItem, whose constructor reads it
             // once.
-            controlData.SetInstruction(WarpCamElementInstruction.SwitchOn);
+            controlData.SetInstruction(WarpCamElementInstruction.On);
 
             return new List<IControlDataItemWarpCamElementRearViewModel>()
             {

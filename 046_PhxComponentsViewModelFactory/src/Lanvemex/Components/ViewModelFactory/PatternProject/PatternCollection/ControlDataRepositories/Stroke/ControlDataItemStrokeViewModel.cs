@@ -92,10 +92,10 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 			// up with an empty key.
 			switch(this.StrokeInstruction)
 			{
-				case IControlDataEnums.Stroke.StrokeState_End:
+				case IControlDataEnums.Stroke.End:
 					entry = Translation.Entry.StrokeEndControlDataStrokeContext;
 					break;
-				case IControlDataEnums.Stroke.StrokeState_Start:
+				case IControlDataEnums.Stroke.Start:
 					entry = Translation.Entry.StrokeStartControlDataStrokeContext;
 					break;
 			}
@@ -112,13 +112,13 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 			// text indicator on white.
 			switch (StrokeInstruction)
 			{
-				case IControlDataEnums.Stroke.StrokeState_End:
+				case IControlDataEnums.Stroke.End:
 					IndicatorIconResource = "StrokeEndCd16";
 					// The white icon is the base name plus "_White", e.g. "StrokeEndCd16_White".
 					IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
 					IndicatorColor = ApplicationSettings.DefaultColors.ColorCdStrokeEnd;
 					break;
-				case IControlDataEnums.Stroke.StrokeState_Start:
+				case IControlDataEnums.Stroke.Start:
 					IndicatorIconResource = "StrokeBeginCd16";
 					IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
 					IndicatorColor = ApplicationSettings.DefaultColors.ColorCdStrokeBegin;
