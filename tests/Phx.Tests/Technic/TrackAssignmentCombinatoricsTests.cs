@@ -41,5 +41,31 @@ namespace Phx.Tests.Technic
             Assert.Equal(64, NumberOfBitsSet.OnesCount(ulong.MaxValue));
             Assert.Equal(4, NumberOfBitsSet.OnesCount(0x8000_0001_0001_0001UL));
         }
+    
+
+        [Theory]
+        [InlineData(4)]
+        [InlineData(8)]
+        public void Sets_of_k_tracks_out_of_32_are_numbered_one_to_one(int chosen)
+        {
+            // The track assignment stores a set of carriers by its number and reads the number of
+            // a set from the two half-word tables.
+            var index = new IndexOfCombination(32, chosen);
+            NumberOfBitsSet.DoInit();
+
+            Assert.Equal((1u << chosen) - 1, index.CombinationFromIndex(0));
+            Assert.Equal(0xFFFFFFFFu << (32 - chosen), index.CombinationFromIndex((long)index.MaxIndex() - 1));
+
+            var seen = new HashSet<uint>();
+            // Every set for 4 tracks (35,960), a sample of those for 8.
+            long count = (long)index.MaxIndex();
+            for (long i = 0; i < count; i += chosen == 4 ? 1 : 9973)
+            {
+                uint set = index.CombinationFromIndex(i);
+                Assert.Equal(chosen, NumberOfBitsSet.OnesCount(set));
+                Assert.Equal((uint)i, index.HighWordTable[set >> 16] + index.LowWordTable[set & 0xFFFF]);
+                Assert.True(seen.Add(set));
+            }
+        }
     }
 }
