@@ -1,6 +1,7 @@
 using JetBrains.Annotations;
 
 using Phx.Components.Data;
+using Phx.Components.Infrastructure;
 
 namespace Phx.Components.Data.PatternData
 {

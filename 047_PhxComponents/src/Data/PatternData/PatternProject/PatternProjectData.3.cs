@@ -5,6 +5,7 @@ using System.Linq;
 using Phx.Components.Data.PatternData.Pattern;
 using static Phx.Components.Data.PatternData.Shape.SingleShapeData;
 using Phx.Components.UI;
+using Phx.Components.Infrastructure;
 
 namespace Phx.Components.Data.PatternData.PatternProject;
 
@@ -1381,9 +1382,9 @@ internal partial class PatternProjectData : IPatternProjectData {
                                     } else if (projtectTypeString == "ModuleArrangeElement") {
                                         // The two arrangement names are mapped explicitly for the
                                         // case where TryParse does not accept them.
-                                        projecKindBuffer = PatternProjectKind.ModuleArrangeElement;
+                                        projecKindBuffer = PatternProjectKind.ModuleArrangement;
                                     } else if (projtectTypeString == "ColorArrangeElement") {
-                                        projecKindBuffer = PatternProjectKind.ColorArrangeElement;
+                                        projecKindBuffer = PatternProjectKind.ColorArrangement;
                                     } else {
                                         // From version 8 on, an unreadable project type is an
                                         // error that ends the load, unlike in versions 6 and 7.
@@ -1736,9 +1737,9 @@ internal partial class PatternProjectData : IPatternProjectData {
                                     PatternProjectKind projecKindBuffer;
                                     if (node.AttribIteratorValue ( out string projtectTypeString) && Enum.TryParse ( projtectTypeString, out projecKindBuffer)) {
                                     } else if (projtectTypeString == "ModuleArrangeElement") {
-                                        projecKindBuffer = PatternProjectKind.ModuleArrangeElement;
+                                        projecKindBuffer = PatternProjectKind.ModuleArrangement;
                                     } else if (projtectTypeString == "ColorArrangeElement") {
-                                        projecKindBuffer = PatternProjectKind.ColorArrangeElement;
+                                        projecKindBuffer = PatternProjectKind.ColorArrangement;
                                     } else {
                                         // An unreadable project type ends the load.
                                         FileReportWriter.AddError (node.Name.LocalName, attribute, FileReport.ErrorType.InvalidValue, false);
@@ -2102,9 +2103,9 @@ internal partial class PatternProjectData : IPatternProjectData {
                                     PatternProjectKind projecKindBuffer;
                                     if (node.AttribIteratorValue ( out string projtectTypeString) && Enum.TryParse ( projtectTypeString, out projecKindBuffer)) {
                                     } else if (projtectTypeString == "ModuleArrangeElement") {
-                                        projecKindBuffer = PatternProjectKind.ModuleArrangeElement;
+                                        projecKindBuffer = PatternProjectKind.ModuleArrangement;
                                     } else if (projtectTypeString == "ColorArrangeElement") {
-                                        projecKindBuffer = PatternProjectKind.ColorArrangeElement;
+                                        projecKindBuffer = PatternProjectKind.ColorArrangement;
                                     } else {
                                         // An unreadable project type ends the load.
                                         FileReportWriter.AddError (node.Name.LocalName, attribute, FileReport.ErrorType.InvalidValue, false);
@@ -2482,9 +2483,9 @@ internal partial class PatternProjectData : IPatternProjectData {
                                     PatternProjectKind projecKindBuffer;
                                     if (node.AttribIteratorValue ( out string projtectTypeString) && Enum.TryParse ( projtectTypeString, out projecKindBuffer)) {
                                     } else if (projtectTypeString == "ModuleArrangeElement") {
-                                        projecKindBuffer = PatternProjectKind.ModuleArrangeElement;
+                                        projecKindBuffer = PatternProjectKind.ModuleArrangement;
                                     } else if (projtectTypeString == "ColorArrangeElement") {
-                                        projecKindBuffer = PatternProjectKind.ColorArrangeElement;
+                                        projecKindBuffer = PatternProjectKind.ColorArrangement;
                                     } else {
                                         // An unreadable project type ends the load.
                                         FileReportWriter.AddError (node.Name.LocalName, attribute, FileReport.ErrorType.InvalidValue, false);
@@ -2868,9 +2869,9 @@ internal partial class PatternProjectData : IPatternProjectData {
                                     PatternProjectKind projecKindBuffer;
                                     if (node.AttribIteratorValue ( out string projtectTypeString) && Enum.TryParse ( projtectTypeString, out projecKindBuffer)) {
                                     } else if (projtectTypeString == "ModuleArrangeElement") {
-                                        projecKindBuffer = PatternProjectKind.ModuleArrangeElement;
+                                        projecKindBuffer = PatternProjectKind.ModuleArrangement;
                                     } else if (projtectTypeString == "ColorArrangeElement") {
-                                        projecKindBuffer = PatternProjectKind.ColorArrangeElement;
+                                        projecKindBuffer = PatternProjectKind.ColorArrangement;
                                     } else {
                                         // An unreadable project type ends the load.
                                         FileReportWriter.AddError (node.Name.LocalName, attribute, FileReport.ErrorType.InvalidValue, false);
@@ -3254,9 +3255,9 @@ internal partial class PatternProjectData : IPatternProjectData {
                                     PatternProjectKind projecKindBuffer;
                                     if (node.AttribIteratorValue ( out string projtectTypeString) && Enum.TryParse ( projtectTypeString, out projecKindBuffer)) {
                                     } else if (projtectTypeString == "ModuleArrangeElement") {
-                                        projecKindBuffer = PatternProjectKind.ModuleArrangeElement;
+                                        projecKindBuffer = PatternProjectKind.ModuleArrangement;
                                     } else if (projtectTypeString == "ColorArrangeElement") {
-                                        projecKindBuffer = PatternProjectKind.ColorArrangeElement;
+                                        projecKindBuffer = PatternProjectKind.ColorArrangement;
                                     } else {
                                         // An unreadable project type ends the load.
                                         FileReportWriter.AddError (node.Name.LocalName, attribute, FileReport.ErrorType.InvalidValue, false);

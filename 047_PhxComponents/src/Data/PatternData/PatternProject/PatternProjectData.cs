@@ -223,15 +223,15 @@ internal partial class PatternProjectData : IPatternProjectData, IModifyEnqueue,
         // falls back to PatternCollection.
         if (patternCollection is PatternCollectionDesign)
         {
-            this.projectKind = PatternProjectKind.Dessin;
+            this.projectKind = PatternProjectKind.Design;
         }
         else if (patternCollection is PatternCollectionKw)
         {
-            this.projectKind = PatternProjectKind.KnitwearCollection;
+            this.projectKind = PatternProjectKind.PatternKw;
         }
         else
         {
-            this.projectKind = PatternProjectKind.PatternCollection;
+            this.projectKind = PatternProjectKind.Pattern;
         }
 
         this.patternCollection = patternCollection;
@@ -249,7 +249,7 @@ internal partial class PatternProjectData : IPatternProjectData, IModifyEnqueue,
         // wins, and unknown types become ShapeCollection.
         if (shapeCollection is ShapeCollectionGrading)
         {
-            this.projectKind = PatternProjectKind.Grading;
+            this.projectKind = PatternProjectKind.GradingShapes;
         }
         else if (shapeCollection is ShapeCollectionRasterForms)
         {
@@ -257,11 +257,11 @@ internal partial class PatternProjectData : IPatternProjectData, IModifyEnqueue,
         }
         else if (shapeCollection is ShapeCollectionKw)
         {
-            this.projectKind = PatternProjectKind.ShapeCollectionKw;
+            this.projectKind = PatternProjectKind.LineShapesKw;
         }
         else
         {
-            this.projectKind = PatternProjectKind.ShapeCollection;
+            this.projectKind = PatternProjectKind.LineShapes;
         }
 
         this.shapeCollection = shapeCollection;
@@ -274,7 +274,7 @@ internal partial class PatternProjectData : IPatternProjectData, IModifyEnqueue,
     {
         // Editor-hosted projects own neither a shape nor a pattern collection; the passed element
         // is not stored here.
-        this.projectKind = PatternProjectKind.Module;
+        this.projectKind = PatternProjectKind.KnittingElement;
         this.shapeCollection = null;
         this.patternCollection = null;
     }
@@ -284,7 +284,7 @@ internal partial class PatternProjectData : IPatternProjectData, IModifyEnqueue,
     {
         if (isJacquardOnly)
         {
-            this.projectKind = PatternProjectKind.JacquardPattern;
+            this.projectKind = PatternProjectKind.McJacquard;
         }
         else
         {
@@ -368,7 +368,7 @@ internal partial class PatternProjectData : IPatternProjectData, IModifyEnqueue,
         this.savedFlags = [];
         // Only collection projects hold single patterns with out-of-date flags; for other kinds
         // the dictionary stays empty but non-null.
-        if (this.projectKind == PatternProjectKind.PatternCollection || this.projectKind == PatternProjectKind.KnitwearCollection)
+        if (this.projectKind == PatternProjectKind.Pattern || this.projectKind == PatternProjectKind.PatternKw)
         {
             if (this.patternCollection != null)
             {
@@ -393,7 +393,7 @@ internal partial class PatternProjectData : IPatternProjectData, IModifyEnqueue,
         // Without a prior SaveStatusFlags this is a no-op, so restore never invents flag values.
         if (this.savedFlags is not null)
         {
-            if (this.projectKind == PatternProjectKind.PatternCollection || this.projectKind == PatternProjectKind.KnitwearCollection)
+            if (this.projectKind == PatternProjectKind.Pattern || this.projectKind == PatternProjectKind.PatternKw)
             {
                 if (this.patternCollection != null)
                 {
@@ -521,7 +521,7 @@ internal partial class PatternProjectData : IPatternProjectData, IModifyEnqueue,
         get
         {
             // Kw kinds are fixed to Kw whatever their contents hold.
-            if (this.projectKind == PatternProjectKind.KnitwearCollection || this.projectKind == PatternProjectKind.ShapeCollectionKw)
+            if (this.projectKind == PatternProjectKind.PatternKw || this.projectKind == PatternProjectKind.LineShapesKw)
             {
                 return FabricType.Kw;
             }
@@ -543,7 +543,7 @@ internal partial class PatternProjectData : IPatternProjectData, IModifyEnqueue,
                 return this.PatternElementCollection.PatternElements[0].MetaData.FabricType;
             }
             
-            if (this.projectKind == PatternProjectKind.Module)
+            if (this.projectKind == PatternProjectKind.KnittingElement)
             {
                 return this.ModuleCollection.ModuleRegionHosts[0].Module.MetaData.FabricType;
             }
@@ -559,17 +559,17 @@ internal partial class PatternProjectData : IPatternProjectData, IModifyEnqueue,
         // collection to exist.
         if (this.shapeCollection is not null)
         {
-            if (this.projectKind == PatternProjectKind.ShapeCollection && newProjectKind == PatternProjectKind.Grading)
+            if (this.projectKind == PatternProjectKind.LineShapes && newProjectKind == PatternProjectKind.GradingShapes)
             {
-                this.projectKind = PatternProjectKind.Grading;
+                this.projectKind = PatternProjectKind.GradingShapes;
                 // Replace acts on every occurrence of ".slsf" in the path, not only the extension.
                 this.shapeCollection.MetaData.FilePath = this.shapeCollection.MetaData.FilePath.Replace(".slsf", ".sgsf");
                 SetModified();
                 return true;
             }
-            if (this.projectKind == PatternProjectKind.ShapeCollection && newProjectKind == PatternProjectKind.ShapeCollectionKw)
+            if (this.projectKind == PatternProjectKind.LineShapes && newProjectKind == PatternProjectKind.LineShapesKw)
             {
-                this.projectKind = PatternProjectKind.ShapeCollectionKw;
+                this.projectKind = PatternProjectKind.LineShapesKw;
                 // Replacing ".slsf" yields ".slsfkw" for a file ending in ".slsf".
                 this.shapeCollection.MetaData.FilePath = this.shapeCollection.MetaData.FilePath.Replace(".slsf", ".slsfkw");
                 SetModified();
@@ -577,18 +577,18 @@ internal partial class PatternProjectData : IPatternProjectData, IModifyEnqueue,
             }
             // Both PatternCollection and KnitwearCollection may become Dessin; the path is renamed
             // from ".spf" to ".sdpf".
-            if (this.projectKind == PatternProjectKind.PatternCollection || ProjectKind == PatternProjectKind.KnitwearCollection)
+            if (this.projectKind == PatternProjectKind.Pattern || ProjectKind == PatternProjectKind.PatternKw)
             {
-                if (newProjectKind == PatternProjectKind.Dessin)
+                if (newProjectKind == PatternProjectKind.Design)
                 {
-                    this.projectKind = PatternProjectKind.Dessin;
+                    this.projectKind = PatternProjectKind.Design;
                     this.shapeCollection.MetaData.FilePath = this.shapeCollection.MetaData.FilePath.Replace(".spf", ".sdpf");
                     SetModified();
                     return true;
                 }
             }
         }
-        if (this.projectKind == PatternProjectKind.Module && newProjectKind == PatternProjectKind.ColorArrangement)
+        if (this.projectKind == PatternProjectKind.KnittingElement && newProjectKind == PatternProjectKind.ColorArrangement)
         {
             this.projectKind = newProjectKind;
             // Module projects lose their base modules when turned into an arrangement project,
@@ -597,7 +597,7 @@ internal partial class PatternProjectData : IPatternProjectData, IModifyEnqueue,
             SetModified();
             return true;
         }
-        if (this.projectKind == PatternProjectKind.Module && newProjectKind == PatternProjectKind.ModuleArrangement)
+        if (this.projectKind == PatternProjectKind.KnittingElement && newProjectKind == PatternProjectKind.ModuleArrangement)
         {
             this.projectKind = newProjectKind;
             this.moduleCollection.RemoveModule(Key16.Empty); // Entweder eine Farbfolge, eine Modul-Folge oder Basis-Module! Beides zusammen geht nicht.

@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Xml.Linq;
+using Phx.Components.Infrastructure;
 namespace Phx.Components.Data.PatternData.Tables
 {
     internal class OldTableDataEmulator

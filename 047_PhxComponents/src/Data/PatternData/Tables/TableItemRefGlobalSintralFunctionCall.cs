@@ -10,6 +10,7 @@ using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Tables.TableExtensions;
 using WeakEvent = Phx.Components.Infrastructure.WeakEvent;
 using Phx.Components.Data.PatternData;
+using Phx.Components.Infrastructure;
 using MultiPublish = Phx.Components.Infrastructure.EventAggregator;
 
 namespace Phx.Components.Data.PatternData.Tables

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Annotations;
+using Phx.Components.Infrastructure;
 using ELoadResultType = Phx.Components.Data.PatternData.FileReport.ErrorType;
 namespace Phx.Components.Data.PatternData.Tables
 {

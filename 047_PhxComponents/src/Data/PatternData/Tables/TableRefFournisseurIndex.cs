@@ -1,6 +1,7 @@
 using System.Linq;
 using JetBrains.Annotations;
 using Phx.Components.Data.PatternData.PatternProject;
+using Phx.Components.Infrastructure;
 
 namespace Phx.Components.Data.PatternData.Tables
 {

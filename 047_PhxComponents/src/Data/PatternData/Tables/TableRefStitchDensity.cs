@@ -7,6 +7,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
     using Phx.Components.Data.PatternData.Grading;
     using Phx.Extensions;
+    using Phx.Components.Infrastructure;
 
     /// <summary>
     /// Table: stitch density

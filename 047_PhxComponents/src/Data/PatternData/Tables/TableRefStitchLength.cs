@@ -2,6 +2,7 @@ using Phx.Components.Data.PatternData.PatternProject;
 using System.Collections.ObjectModel;
 
 using JetBrains.Annotations;
+using Phx.Components.Infrastructure;
 
 namespace Phx.Components.Data.PatternData.Tables;
 

@@ -101,7 +101,7 @@ internal class TableRefTakeDownMain(
             // Don't save Wirdfands data for modules and patterns, the firmware doesn't know anything about it
             switch (PatternProject.ProjectKind)
             {
-                case PatternProjectKind.Module:
+                case PatternProjectKind.KnittingElement:
                     // Returns null, so nothing is saved for a firmware module. The first module
                     // region host decides.
                     if (PatternProject.ModuleCollection.ModuleRegionHosts[0].Module.MetaData.IsFirmware)

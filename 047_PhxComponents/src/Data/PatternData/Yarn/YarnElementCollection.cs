@@ -1,4 +1,5 @@
 using Phx.Components.Data.PatternData.Yarn.Elements;
+using Phx.Components.Infrastructure;
 
 namespace Phx.Components.Data.PatternData.Yarn
 {

@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using Phx.Components.Business;
 using Phx.Components.Data.PatternData.PatternProject;
+using Phx.Components.Infrastructure;
 using static Phx.Components.Infrastructure.ApplicationSettings;
 
 namespace Phx.Components.Data.PatternData.KnittingElements.MCJacquard
