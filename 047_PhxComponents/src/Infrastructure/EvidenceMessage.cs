@@ -300,7 +300,7 @@ namespace Phx.Components.Infrastructure
             // Exception messages always use code 0 and are always errors. The stack trace is
             // appended directly after the message text.
             IEvidenceMessageDataCreator msgCtor = Phx.DependencyInjectionFactory.GetInstance<IEvidenceMessageDataCreator>();
-            msgCtor.Init(EvidenceMessageKind.Exception, 0, SpecialMesssageKind.Exception.ToString(), true);
+            msgCtor.Init(EvidenceMessageKind.EXE, 0, SpecialMesssageKind.Exception.ToString(), true);
             msgCtor.DevelopmentMessage = e.Message + e.StackTrace;
 
             return new EvidenceMessage(msgCtor);
@@ -313,7 +313,7 @@ namespace Phx.Components.Infrastructure
         {
             IEvidenceMessageDataCreator msgCtor = Phx.DependencyInjectionFactory.GetInstance<IEvidenceMessageDataCreator>();
 
-            msgCtor.Init(EvidenceMessageKind.Fileio, 0, SpecialMesssageKind.Fileio.ToString(), true);
+            msgCtor.Init(EvidenceMessageKind.FIO, 0, SpecialMesssageKind.Fileio.ToString(), true);
             msgCtor.DevelopmentMessage = message;
 
             return new EvidenceMessage(msgCtor);

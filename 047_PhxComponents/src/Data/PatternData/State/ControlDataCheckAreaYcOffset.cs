@@ -496,6 +496,11 @@ namespace Phx.Components.Data.PatternData.State
 
 		#region internal
 
+		/// <summary>
+		/// The offsets per kind have no one-line text form, so nothing can be parsed into them.
+		/// </summary>
+		public override bool Parse(string text) => false;
+
 		internal override bool IsEqual(ControlDataBase other)
 		{
 			CompareResult result = ControlDataBase.BaseIsEqual(this, other);

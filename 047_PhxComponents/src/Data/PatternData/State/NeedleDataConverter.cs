@@ -21,6 +21,52 @@ namespace Phx.Components.Data.PatternData.State
     }
 
     /// <summary>
+    /// Fills the table for every pair of needle actions. The symbol and the description carry the
+    /// names of the two actions: one action alone is "StitchFront" / "StitchRear", the same action
+    /// on both beds "StitchFrontAndRear", two actions "StitchFrontTuckRear" or
+    /// "StitchRearTuckFront"; the description is "StitchTuck". A pair without such a symbol gets
+    /// Undefined, without such a description Invalid.
+    /// </summary>
+    static void Init()
+    {
+      var actions = (NeedleActionId[])Enum.GetValues(typeof(NeedleActionId));
+      foreach (NeedleActionId front in actions)
+      {
+        foreach (NeedleActionId rear in actions)
+        {
+          string f = front.ToString();
+          string r = rear.ToString();
+          bool frontEmpty = front == NeedleActionId.Undefined || front == NeedleActionId.Not;
+          bool rearEmpty = rear == NeedleActionId.Undefined || rear == NeedleActionId.Not;
+          string[] names = frontEmpty && rearEmpty ? new string[0]
+            : rearEmpty ? new[] { f + "Front" }
+            : frontEmpty ? new[] { r + "Rear" }
+            : front == rear ? new[] { f + "FrontAndRear", f }
+            : new[] { f + "Front" + r + "Rear", r + "Rear" + f + "Front" };
+
+          SymbolId symbolId = SymbolId.Undefined;
+          foreach (string name in names)
+          {
+            if (Enum.TryParse(name, out symbolId) && Enum.IsDefined(typeof(SymbolId), symbolId))
+            {
+              break;
+            }
+            symbolId = SymbolId.Undefined;
+          }
+
+          if (!Enum.TryParse(f + r, out AlternateNeedleActionDescriptionId descriptionId)
+              || !Enum.IsDefined(typeof(AlternateNeedleActionDescriptionId), descriptionId))
+          {
+            descriptionId = AlternateNeedleActionDescriptionId.Invalid;
+          }
+
+          ushort index = (ushort)(((byte)front << 8) | (byte)rear);
+          symbolIdConverterArray[index] = new SymbolDefinition { AuxiliaryId = symbolId, DescriptionId = descriptionId };
+        }
+      }
+    }
+
+    /// <summary>
     /// Creates a <see cref="AlternateNeedleActionDescriptionId"/> from the given values.
     /// </summary>
     /// <param name="front">Front Needle Bar Action</param>

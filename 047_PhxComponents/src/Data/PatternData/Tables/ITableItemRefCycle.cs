@@ -17,6 +17,11 @@ namespace Phx.Components.Data.PatternData.Tables
 		public new event EventHandler<EventArgs<TableItemRefCycleProperties>> TableItemChanged;
 
 		/// <summary>
+		/// Event fired when a node is added to or removed from the item.
+		/// </summary>
+		event EventHandler<EventArgs<TableItemRefNodesChangeType, ITableItemRefNodeCycle>> NodesCollectionChanged;
+
+		/// <summary>
 		/// PhxClone interface method implementation. Creates a copy of the object.
 		/// </summary>
 		/// <returns> Returns a copy of the object.</returns>
@@ -89,6 +94,11 @@ namespace Phx.Components.Data.PatternData.Tables
 		///  GET the effective value of cycle counter as it is programmed.
 		/// </summary>
 		ushort GetValue([NotNull] ISinglePatternData singlePattern);
+
+		/// <summary>
+		/// Removes the nodes of single patterns that no longer exist.
+		/// </summary>
+		void RemoveInvalidNodes([NotNull] ISinglePatternData[] existingSinglePatterns);
 
 		/// <summary>
 		/// GET the text of EM field Beschreibung.

@@ -13,37 +13,6 @@ using YElement = System.Xml.Linq.YElement;
 
 namespace Phx.Components.Data.PatternData.Tables
 {
-    /// <summary>
-    /// Cycle entry of a parameter table: a main node holds the default value and description, and
-    /// at most one extra node per single pattern overrides them.
-    /// </summary>
-    [PublicAPI]
-    // ReSharper disable once InconsistentNaming
-    public interface ITableItemRefCycle : ITableItemRefParameterBase<ITableItemRefNodeCycle>
-    {
-        event EventHandler<EventArgs<TableItemRefCycleProperties>> TableItemChanged;
-        event EventHandler<EventArgs<TableItemRefNodesChangeType, ITableItemRefNodeCycle>> NodesCollectionChanged;
-
-        TableItemCycleType ItemType { get; set; }
-        ushort? RSIndex { get; set; }
-        string CounterName { get; set; }
-        ushort Counter { get; }
-        ushort MinValue { get; set; }
-        ushort MaxValue { get; set; }
-        CycleBehaviorType CycleBehavior { get; set; }
-
-        ushort GetValue([NotNull] ISinglePatternData singlePattern);
-        void RemoveInvalidNodes([NotNull] ISinglePatternData[] existingSinglePatterns);
-        string GetDescription([NotNull] ISinglePatternData singlePattern);
-
-        bool IsEqualWithNodesWithoutDescription([NotNull] ITableItemRefBase other, [NotNull] ISinglePatternData singlePatternData);
-        bool IsEqualWithNodes([NotNull] ITableItemRefBase other, [NotNull] ISinglePatternData singlePatternData);
-
-        new ITableItemRefCycle PhxClone();
-
-        ITableItemRefNodeCycle MainNode { get; }
-    }
-
     internal partial class TableItemRefCycle : TableItemRefParameterBase, ITableItemRefCycle
     {
         #region Events

@@ -10,7 +10,7 @@ namespace Phx.Components.Data.PatternData.State
     /// <summary>
     /// Contains a 'YC' subsystem activation set.
     /// </summary>
-    internal class ControlDataYcs : ControlDataBase, IControlDataYcs
+    internal class ControlDataYcs : ControlDataBase, IControlDataYcs, IControlDataYcsRw
     {
         /// <summary>List of activated subsystem settings.</summary>
         private List<ControlDataYc> movedYcs = new List<ControlDataYc>();
@@ -337,6 +337,11 @@ namespace Phx.Components.Data.PatternData.State
 
             return true;
         }
+
+        /// <summary>
+        /// A carrier set has no one-line text form, so nothing can be parsed into it.
+        /// </summary>
+        public override bool Parse(string text) => false;
 
         internal override bool IsEqual(ControlDataBase other)
         {
