@@ -214,3 +214,4 @@ namespace Phx.Components.Business
         void SetColorToIDiamondData(IDiamondData diamondData);
     }
 }
+

@@ -146,3 +146,4 @@ public interface IEvidenceMessageDataBackReferenceTable
     [NotNull]
     Key16[] Keys { get; set; }
 }
+

@@ -21,3 +21,4 @@ internal interface IEvidenceMessageDataCreator : IEvidenceMessageData, IDataCont
 
     string DevelopmentMessage { get; set; }
 }
+

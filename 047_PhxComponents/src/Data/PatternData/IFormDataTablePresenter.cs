@@ -21,3 +21,4 @@ public interface IFormDataTablePresenter
     [NotNull]
     ITableRefFormMarks TableFormMarks { get; }
 }
+

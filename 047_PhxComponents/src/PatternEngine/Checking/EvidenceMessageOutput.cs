@@ -45,3 +45,4 @@ namespace Phx.Components.PatternEngine.Checking
 		public EvidenceMessage? EvidenceMessage { get; }
 	}
 }
+

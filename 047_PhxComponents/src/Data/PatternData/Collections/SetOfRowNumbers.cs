@@ -261,3 +261,4 @@ namespace Phx.Components.Data.PatternData.Collections
         #endregion
     }
 }
+

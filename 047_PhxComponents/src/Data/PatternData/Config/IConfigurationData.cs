@@ -384,3 +384,4 @@ public interface IConfigurationData : IDataContract
 
     ushort IkatNeedleCountForSystemSplit { get; set; }
 }
+

@@ -134,3 +134,4 @@ public enum MultiFabricPieceDistanceMode
     FromMiddleToMiddle = 1,
     BetweenBorders = 2,
 }
+

@@ -15,3 +15,4 @@ public interface ITableYcAndTechnicPresenter
     [NotNull]
     ITableRefTechnicColor TableTechnicColor { get; }
 }
+

@@ -309,3 +309,4 @@ namespace Phx.Components.Data.PatternData.Diamond
         FancyRightUpperSecond = 19,
     }
 }
+

@@ -313,3 +313,4 @@ public interface ISingleDiamondData : IDataContractRef
     void UpdateDiamondDataYarnCarrierColors(ISingleDiamondData srcSingleDiamondData);
     void SetColorToIDiamondData(IDiamondData targetDiamondData);
 }
+

@@ -79,3 +79,4 @@ public interface ISingleDiamondDataList : IDataContractRef
     IReadOnlyList<ISingleDiamondData> RemoveRow(int rowIndex);
     void SetSize(int newWidth, int newHeight);
 }
+

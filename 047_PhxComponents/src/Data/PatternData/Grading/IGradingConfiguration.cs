@@ -54,3 +54,4 @@ public interface IGradingConfiguration : IDataContractRef
     /// </summary>
     void CopyTo(IGradingConfiguration targetGradingConfiguration);
 }
+

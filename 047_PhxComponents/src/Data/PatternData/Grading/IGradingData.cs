@@ -95,3 +95,4 @@ public interface IGradingData : IDataContractRef
     [NotNull]
     ITableRefDimensioning TableDimensioning { get; }
 }
+

@@ -76,3 +76,4 @@ public interface IGradingPropertiesData : IDataContractRef
     /// </summary>
     void CopyTo([NotNull] IGradingPropertiesData targetGradingProperties);
 }
+

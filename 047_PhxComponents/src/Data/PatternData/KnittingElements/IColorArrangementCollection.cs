@@ -98,3 +98,4 @@ public interface IColorArrangementCollection : IDataContractRef
     [Pure, ThreadSafe]
     Key16 GetNextFreeKey();
 }
+

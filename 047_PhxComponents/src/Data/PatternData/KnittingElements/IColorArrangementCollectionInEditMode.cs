@@ -81,3 +81,4 @@ public interface IColorArrangementCollectionInEditMode : IDataContractRef
      * =====================================================*/
     IStateCompareResult CompareStateInEditMode(Key16 key);
 }
+

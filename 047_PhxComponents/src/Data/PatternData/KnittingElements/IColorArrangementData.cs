@@ -94,3 +94,4 @@ public interface IColorArrangementData : IKnittingElementBaseData, IPhxCloneable
     /// </summary>
     void ConvertCaCleanupSymbolIdAndNeedleActions();
 }
+

@@ -54,3 +54,4 @@ public interface IColorArrangementMetaData : IKnittingElementMetaBaseData, ICust
 
 }
 #endregion
+

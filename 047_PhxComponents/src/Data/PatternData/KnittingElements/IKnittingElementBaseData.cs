@@ -88,3 +88,4 @@ public interface IKnittingElementBaseData : IDataContractRef, IUsedInformationPr
     /// </summary>
     string SaveTopLevelDataOnFailure();
 }
+

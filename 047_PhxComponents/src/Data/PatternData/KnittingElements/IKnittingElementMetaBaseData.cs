@@ -100,3 +100,4 @@ public interface IKnittingElementMetaBaseData : ICustomMetaDataBase
 
     bool IsHiddenCpsLite { get; }
 }
+

@@ -65,3 +65,4 @@ public interface IModuleArrangementCollection : IDataContractRef
     [Pure]
     Key16 GetNextFreeKey();
 }
+

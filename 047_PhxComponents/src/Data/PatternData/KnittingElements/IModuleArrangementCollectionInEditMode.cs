@@ -36,3 +36,4 @@ public interface IModuleArrangementCollectionInEditMode : IDataContractRef
     /// </summary>
     IStateCompareResult CompareStateInEditMode(Key16 key);
 }
+

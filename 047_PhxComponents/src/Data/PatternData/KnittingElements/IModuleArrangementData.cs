@@ -58,3 +58,4 @@ public interface IModuleArrangementData : IKnittingElementBaseData, IPhxCloneabl
     /// </summary>
     void CopyTo([NotNull] IModuleArrangementData targetModuleArrangement);
 }
+

@@ -19,3 +19,4 @@ public interface IModuleArrangementMetaData : IKnittingElementMetaBaseData
     [NotNull]
     IModuleArrangementData ModuleArrangement { get; }
 }
+

@@ -84,3 +84,4 @@ public interface IModuleCollectionForLargeBackup : IDataContractRef
 
     void RemoveModule([NotNull] IModuleData module);
 }
+

@@ -34,3 +34,4 @@ public interface IModuleCollectionInEditMode : IDataContractRef
     /// </summary>
     IModuleCompareResult CompareModuleInEditMode(Key16 key);
 }
+

@@ -90,3 +90,4 @@ public interface IModuleData : IRegionizedModuleData, IPhxCloneable<IModuleData>
     /// </summary>
     byte CastOffDelayedPatternRows { get; set; }
 }
+

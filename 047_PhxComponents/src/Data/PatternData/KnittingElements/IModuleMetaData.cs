@@ -82,3 +82,4 @@ public interface IModuleMetaData : IKnittingElementMetaBaseData
     /// </summary>
     bool IsCheckLayers { get; set; }
 }
+

@@ -62,3 +62,4 @@ public interface IModuleRegionHost : ICleanup
     /// </summary>
     void CheckAndSetActiveRegion();
 }
+

@@ -92,3 +92,4 @@ public interface IPatternElementCollection : IDataContractRef
     [Pure]
     Key16 GetNextFreeKey();
 }
+

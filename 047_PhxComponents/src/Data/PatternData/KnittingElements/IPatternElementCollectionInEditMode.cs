@@ -58,3 +58,4 @@ public interface IPatternElementCollectionInEditMode : IDataContractRef
     /// </summary>
     IStateCompareResult CompareStateInEditMode(Key16 key); 
 }
+

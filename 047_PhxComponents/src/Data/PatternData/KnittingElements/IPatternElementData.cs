@@ -93,3 +93,4 @@ public interface IPatternElementData : IKnittingElementBaseData, IFormDataTableP
 
     IPredefinedDistortionCollection PredefinedDistortionCollection { get; }
 }
+

@@ -51,3 +51,4 @@ public interface IPatternElementMetaData : IKnittingElementMetaBaseData
 
     Guid SourcePatternProjectId { get; set; }
 }
+

@@ -48,3 +48,4 @@ public interface IRegionizedModuleData : IKnittingElementBaseData, IPhxCloneable
 
     ModuleSubTypes ModuleSubType { get; set; }
 }
+

@@ -108,3 +108,4 @@ public interface IMachineData : IDataContractRef, IModifyEnqueue
   /// </summary>
   bool CompareClientDalranix();
 }
+

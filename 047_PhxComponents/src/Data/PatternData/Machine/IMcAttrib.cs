@@ -54,3 +54,4 @@ public interface IMcAttrib : IDataContract
   void CopyTo(IMcAttrib destination);
   bool CompareClientDalranix();
 }
+

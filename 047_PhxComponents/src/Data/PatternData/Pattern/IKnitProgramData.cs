@@ -160,3 +160,4 @@ namespace Phx.Components.Data.PatternData.Pattern {
         void DeleteKnitProgram();
     }
 }
+

@@ -151,3 +151,4 @@ namespace Phx.Components.Data.PatternData.Pattern {
         ReaderWriterLockSlim LockForExpandedStates { get; }
     }
 }
+

@@ -52,3 +52,4 @@ namespace Phx.Components.Data.PatternData.Pattern
     public readonly HashSet<int> ChangedNeedles = new HashSet<int>();
   }
 }
+

@@ -58,3 +58,4 @@ namespace Phx.Components.Data.PatternData.PrintData
         void Create(string id);
     }
 }
+

@@ -37,3 +37,4 @@ namespace Phx.Components.Data.PatternData.PrintData
         void CopyTo(IShapeSizeLayout targetLayout);
     }
 }
+

@@ -291,3 +291,4 @@ namespace Phx.Components.Data.PatternData.Shape
         #endregion
     }
 }
+

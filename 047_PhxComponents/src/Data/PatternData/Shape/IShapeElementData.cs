@@ -427,3 +427,4 @@ namespace Phx.Components.Data.PatternData.Shape
         #endregion
     }
 }
+

@@ -107,3 +107,4 @@ namespace Phx.Components.Data.PatternData.Shape
         ITableRefBackgroundImage TableBackgroundImage { get; }
     }
 }
+

@@ -12,3 +12,4 @@ public interface IColorArrangementStateData : IStateDataBase, IUsedInformationPr
   /// </summary>
   IColorArrangementData ColorArrangement { get; }
 }
+

@@ -92,3 +92,4 @@ public interface IColumnData : IDataContractRef, IDataContract
   /// <param name="targetColumn">Target column</param>
   public void CopyTo([NotNull] IColumnData targetColumn);
 }
+

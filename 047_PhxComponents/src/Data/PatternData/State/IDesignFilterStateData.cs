@@ -29,3 +29,4 @@ public interface IDesignFilterStateData : ISinglePatternStateDataBase
     }
     #endregion non-static Properties
 }
+

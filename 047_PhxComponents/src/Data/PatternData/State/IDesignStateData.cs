@@ -58,3 +58,4 @@ public interface IDesignStateData : ISinglePatternStateDataBase, IModifyEnqueue
 
     #endregion non-static Properties
 }
+

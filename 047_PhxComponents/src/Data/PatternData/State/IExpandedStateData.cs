@@ -46,3 +46,4 @@ namespace Phx.Components.Data.PatternData.State
         void UnloadCompactCopyOfPatternRows();
     }
 }
+

@@ -29,3 +29,4 @@ public interface IFinishingStateData : IStateDataBase
 
     #endregion non-static Properties
 }
+

@@ -25,3 +25,4 @@ namespace Phx.Components.Data.PatternData.State
         #endregion non-static Properties
     }
 }
+

@@ -98,3 +98,4 @@ public interface IModuleRegionData : IDataContractRef
 
     #endregion non-static Properties
 }
+

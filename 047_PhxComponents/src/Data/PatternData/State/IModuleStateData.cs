@@ -119,3 +119,4 @@ public interface IModuleStateData : IStateDataBase
 
     #endregion non-static Properties
 }
+

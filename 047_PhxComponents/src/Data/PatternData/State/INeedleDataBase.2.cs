@@ -157,3 +157,4 @@ public interface INeedleDataBase<T> : IEnumerable<T>, INeedleDataBase, IDangerou
 	INeedleDataBaseRw<T> GetWriteable();
 	#endregion
 }
+

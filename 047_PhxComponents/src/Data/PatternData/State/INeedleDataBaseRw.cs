@@ -175,3 +175,4 @@ public interface INeedleDataBaseRw<T> : IEnumerable<T>, INeedleDataBaseRw, IEnum
 	IReadOnlyList<RowRange<T>> GetRanges();
 	#endregion
 }
+

@@ -10,3 +10,4 @@ public interface IPatternElementStateData : IStateDataBase
     /// </summary>
     IStateCompareResult CompareTo(IPatternElementStateData otherState);
 }
+

@@ -12,3 +12,4 @@ public interface IRecolorDesignStateData : IStateDataBase
     [NotNull]
     IOrderData Order { get; }
 }
+

@@ -147,3 +147,4 @@ public interface IRecolorSlimStateData : IStateDataBase
     [Obsolete("Not supported")]
     new void GroupRows(int startIndex, int endIndex);
 }
+

@@ -244,3 +244,4 @@ public interface IRowData : IDataContractRef
     /// </summary>
     bool IsDefaultWithBufferCheck(NeedleDataKind kind);
 }
+

@@ -13,3 +13,4 @@ public interface ISinglePatternStateDataBase : IStateDataBase
     /// </summary>
     ISinglePatternData SinglePattern { get; }
 }
+

@@ -378,3 +378,4 @@ public interface IStateDataBase : IDataContractRef, IUsedInformationPresenter, I
     void ResetChanges();
 
 }
+

@@ -57,3 +57,4 @@ public interface ITechnicStateData :
     ITechnicStateData CreateCompactCopyOfPatternRows();
     void UnloadCompactCopyOfPatternRows();
 }
+

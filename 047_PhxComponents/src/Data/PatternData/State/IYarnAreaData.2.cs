@@ -90,3 +90,4 @@ public interface IYarnAreaData :
     [Obsolete("Not supported")]
     bool Load([NotNull] YElement node);
 }
+

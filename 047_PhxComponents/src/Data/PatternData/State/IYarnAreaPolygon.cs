@@ -15,3 +15,4 @@ public interface IYarnAreaPolygon
     [NotNull]
     IYarnAreaData YarnAreaData { get; }
 }
+

@@ -19,3 +19,4 @@ public interface IYcStateData :
     void LoadContent();
     void UnloadContent();
 }
+

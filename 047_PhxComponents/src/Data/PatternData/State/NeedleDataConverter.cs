@@ -24,8 +24,9 @@ namespace Phx.Components.Data.PatternData.State
     /// Fills the table for every pair of needle actions. The symbol and the description carry the
     /// names of the two actions: one action alone is "StitchFront" / "StitchRear", the same action
     /// on both beds "StitchFrontAndRear", two actions "StitchFrontTuckRear" or
-    /// "StitchRearTuckFront"; the description is "StitchTuck". A pair without such a symbol gets
-    /// Undefined, without such a description Invalid.
+    /// "StitchRearTuckFront"; the description is "StitchTuck". "Not" is no action on that bed. A
+    /// pair without such a symbol (or with an undefined action) gets Undefined, without such a
+    /// description Invalid.
     /// </summary>
     static void Init()
     {
@@ -36,9 +37,9 @@ namespace Phx.Components.Data.PatternData.State
         {
           string f = front.ToString();
           string r = rear.ToString();
-          bool frontEmpty = front == NeedleActionId.Undefined || front == NeedleActionId.Not;
-          bool rearEmpty = rear == NeedleActionId.Undefined || rear == NeedleActionId.Not;
-          string[] names = frontEmpty && rearEmpty ? new string[0]
+          bool frontEmpty = front == NeedleActionId.Not;
+          bool rearEmpty = rear == NeedleActionId.Not;
+          string[] names = (frontEmpty && rearEmpty) || front == NeedleActionId.Undefined || rear == NeedleActionId.Undefined ? new string[0]
             : rearEmpty ? new[] { f + "Front" }
             : frontEmpty ? new[] { r + "Rear" }
             : front == rear ? new[] { f + "FrontAndRear", f }

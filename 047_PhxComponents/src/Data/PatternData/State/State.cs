@@ -294,3 +294,4 @@ namespace Phx.Components.Data.PatternData.State
         #endregion ////
     }
 }
+

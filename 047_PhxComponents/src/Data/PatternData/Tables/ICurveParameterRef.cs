@@ -80,3 +80,4 @@ public interface ICurveParameterRef :
 
     SteppingHeight SteppingHeightOption { get; set; }
 }
+

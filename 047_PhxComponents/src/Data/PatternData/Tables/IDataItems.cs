@@ -1233,3 +1233,4 @@ public enum TableItemRefNodeYarnMeasureWheelProperties
     YCUNumber,
     Correction
 }
+

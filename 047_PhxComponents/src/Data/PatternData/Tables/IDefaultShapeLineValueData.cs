@@ -87,3 +87,4 @@ public interface IDefaultShapeLineValueData :
 
     short SteppingWidthWidening { get; set; }
 }
+

@@ -37,3 +37,4 @@ public interface IFadeOutRef :
 
     UnionKeyOrId? FillingPatternElementKeyOrId { get; set; }
 }
+

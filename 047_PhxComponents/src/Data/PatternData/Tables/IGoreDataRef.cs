@@ -48,3 +48,4 @@ public interface IGoreDataRef : IDataContractRef
     /// </summary>
     short NumberOfRowsAdditional { get; set; }
 }
+

@@ -60,3 +60,4 @@ public interface IIntarsiaBindingParameterRef : IDataContractRef
     UnionKeKeyOrId GetRightBindingKnittingElement();
     #endregion
 }
+

@@ -26,3 +26,4 @@ public interface IJacquardColorItemRef : IDataContractRef
 
     int SortIndexSequence2 { get; set; }
 }
+

@@ -136,3 +136,4 @@ public interface IKnitOutParameterRef : IDataContractRef
     /// </summary>
     ushort GetCountRowsNotUsed();
 }
+

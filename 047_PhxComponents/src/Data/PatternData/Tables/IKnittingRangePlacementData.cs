@@ -76,3 +76,4 @@ public interface IKnittingRangePlacementData : IDataContractRef, IPhxCloneable<I
     /// </summary>
     void CopyTo([NotNull] IKnittingRangePlacementData item);
 }
+

@@ -31,3 +31,4 @@ public interface IKnittingRangePlacementRasterData : IDataContractRef
     /// </summary>
     void Clear();
 }
+

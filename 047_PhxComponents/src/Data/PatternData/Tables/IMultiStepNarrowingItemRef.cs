@@ -44,3 +44,4 @@ public interface IMultiStepNarrowingItemRef : IDataContractRef
     /// </summary>
     bool IsEqual(IMultiStepNarrowingItemRef other);
 }
+

@@ -100,3 +100,4 @@ public interface IMultiStepNarrowingRef : IDataContractRef
     /// </summary>
     void DeleteMultiStepNarrowingItem([NotNull] IMultiStepNarrowingItemRef item, bool isModifiedbyUser);
 }
+

@@ -39,3 +39,4 @@ public interface IMultiStepWideningItemRef : IDataContractRef
     /// </summary>
     bool IsEqual(IMultiStepWideningItemRef other);
 }
+

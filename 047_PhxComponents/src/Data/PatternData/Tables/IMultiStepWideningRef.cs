@@ -61,3 +61,4 @@ public interface IMultiStepWideningRef : IDataContractRef
     /// </summary>
     void DeleteMultiStepWideningItem([NotNull] IMultiStepWideningItemRef item);
 }
+

@@ -34,3 +34,4 @@ public interface INarrowingRef : IDataContractRef
     UnionKeKeyOrId? FillingUnionKeyOrId { get; set; }
     #endregion
 }
+

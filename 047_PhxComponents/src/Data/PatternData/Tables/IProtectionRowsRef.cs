@@ -32,3 +32,4 @@ public interface IProtectionRowsRef : IDataContractRef
     UnionKeKeyOrId WithoutCombKnittingElementOrNeedleAction { get; set; }
     #endregion
 }
+

@@ -32,3 +32,4 @@ public interface IRasterizeInformation : IDataContractRef
     /// </summary>
     void Clear();
 }
+

@@ -20,3 +20,4 @@ public interface ISizeSpecificControlDimensioningData : IDataContractRef
 
     double LengthInCm { get; set; }
 }
+

@@ -19,3 +19,4 @@ public interface ISizeSpecificDimensioningData : IDataContractRef
 
     short CorrectionInStitches { get; set; }
 }
+

@@ -21,3 +21,4 @@ public interface ISizeSpecificMeasurementOrFormulaData : IDataContractRef
     /// </summary>
     double LengthInCm { get; set; }
 }
+

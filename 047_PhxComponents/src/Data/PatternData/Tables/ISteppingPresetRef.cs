@@ -22,3 +22,4 @@ public interface ISteppingPresetRef : IDataContractRef
 
     int StepHeightWidening { get; set; }
 }
+

@@ -25,3 +25,4 @@ public interface IStitchLengthGaugeNpMmValue : IDataContractRef
 
     ushort? MmValue { get; set; }
 }
+

@@ -61,3 +61,4 @@ public interface ITableItemRefBackgroundImage : ITableItemRefBase
     Position<double> MidBottomOffsetToSingleShapeOriginPoint { get; set; }
     #endregion
 }
+

@@ -46,3 +46,4 @@ public interface ITableItemRefCarriageSpeed : ITableItemRefParameterBase<ITableI
     /// </summary>
     ushort GetSpeed([NotNull] ISinglePatternData singlePattern);
 }
+

@@ -48,3 +48,4 @@ public interface ITableItemRefColor : ITableItemRefBase
     string Description { get; set; }
     #endregion
 }
+

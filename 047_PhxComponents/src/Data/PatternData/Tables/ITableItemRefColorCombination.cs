@@ -81,3 +81,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		IReadOnlyList<YarnColorCombinationItem> Items { get; }
 	}
 }
+

@@ -96,3 +96,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		IClampParameterRef Clamp { get; }
 	}
 }
+

@@ -57,3 +57,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		Key16[] SchemaItemKeysNotCombinable { get; set; }
 	}
 }
+

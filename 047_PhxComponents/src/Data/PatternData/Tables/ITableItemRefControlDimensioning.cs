@@ -89,3 +89,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		void ClearAllSizeSpecificControlDimensioningData();
 	}
 }
+

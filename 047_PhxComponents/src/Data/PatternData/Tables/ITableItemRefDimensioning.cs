@@ -132,3 +132,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		void ClearAllConcreteDimensioningData();
 	}
 }
+

@@ -173,3 +173,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		int RotationAngle { get; set; }
 	}
 }
+

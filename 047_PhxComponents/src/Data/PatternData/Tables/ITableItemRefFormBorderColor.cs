@@ -82,3 +82,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		Key16 FormPieceKey { get; set; }
 	}
 }
+

@@ -70,3 +70,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		ushort ZIndex { get; set; }
 	}
 }
+

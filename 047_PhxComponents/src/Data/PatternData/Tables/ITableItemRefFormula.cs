@@ -40,3 +40,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		UsedMeasurementOrFormulaReference[] UsedMeasurementOrFormula { get; set; }
 	}
 }
+

@@ -38,3 +38,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		bool IsUsed { get; set; }
 	}
 }
+

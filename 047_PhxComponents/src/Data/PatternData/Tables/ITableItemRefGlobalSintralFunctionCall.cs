@@ -89,3 +89,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		bool IsActive { get; set; }
 	}
 }
+

@@ -39,3 +39,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		bool IsAbsolutePositionYFixedForMove { get; set; }
 	}
 }
+

@@ -216,3 +216,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		void UpdateRefliefColor(IJacquardColorItemRef reliefJacColorItem);
 	}
 }
+

@@ -176,3 +176,4 @@ namespace Phx.Components.Data.PatternData.Tables
         void ClearAllControlData();
     }
 }
+

@@ -26,3 +26,4 @@ namespace Phx.Components.Data.PatternData.Tables
         double DifferenceToNextSizeInCm { get; set; }
     }
 }
+

@@ -73,3 +73,4 @@ public partial interface ITableItemRefMeasurementOrFormulaBase : ITableItemRefBa
     /// </summary>
     void ClearAllSizeSpecificMeasurementOrFormulaData();
 }
+

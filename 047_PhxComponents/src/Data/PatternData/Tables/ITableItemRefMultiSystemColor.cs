@@ -94,3 +94,4 @@ public partial interface ITableItemRefMultiSystemColor : ITableItemRefBase
     /// <param name="index">The one based index.</param>
 	void Reset(int index);
 }
+

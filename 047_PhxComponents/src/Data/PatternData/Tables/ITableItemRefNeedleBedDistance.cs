@@ -60,3 +60,4 @@ public partial interface ITableItemRefNeedleBedDistance : ITableItemRefBase
     /// </summary>
     ushort DistanceRear { get; set; }
 }
+

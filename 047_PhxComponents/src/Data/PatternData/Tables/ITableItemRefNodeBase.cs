@@ -42,3 +42,4 @@ public partial interface ITableItemRefNodeBase : IDataContractRef
     /// <returns>True, if the instances are equal.</returns>
     bool IsEqual(ITableItemRefNodeBase other);
 }
+

@@ -40,3 +40,4 @@ public partial interface ITableItemRefNodeColumnCycle : ITableItemRefNodeBase
     /// </summary>
     string? SizeModificationText { get; set; }
 }
+

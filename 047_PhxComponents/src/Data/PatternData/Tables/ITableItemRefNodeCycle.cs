@@ -33,3 +33,4 @@ public partial interface ITableItemRefNodeCycle : ITableItemRefNodeBase
 	/// </summary>
 	ushort? Value { get; set; }
 }
+

@@ -50,3 +50,4 @@ public partial interface ITableItemRefNodePresserFootCorrection : ITableItemRefN
     /// </summary>
     short? EPresserFootUpCorrectionNic32 { get; set; }
 }
+

@@ -286,3 +286,4 @@ public partial interface ITableItemRefNodeRackingCorrection : ITableItemRefNodeB
 	/// </value>
 	bool IsOverrackingAdditionalBedRightEmpty { get; set; }
 }
+

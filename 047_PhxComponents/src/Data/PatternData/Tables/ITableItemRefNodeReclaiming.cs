@@ -29,3 +29,4 @@ public partial interface ITableItemRefNodeReclaiming : ITableItemRefNodeBase
 	/// </summary>
 	short? Value { get; set; }
 }
+

@@ -86,3 +86,4 @@ public partial interface ITableItemRefNodeSfo : ITableItemRefNodeBase
     /// </summary>
     bool IsPRECEmpty { get; set; }
 }
+

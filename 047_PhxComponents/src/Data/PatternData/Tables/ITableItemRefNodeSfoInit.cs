@@ -96,3 +96,4 @@ public partial interface ITableItemRefNodeSfoInit : ITableItemRefNodeBase
 	/// </summary>
 	bool IsPRECEmpty { get; set; }
 }
+

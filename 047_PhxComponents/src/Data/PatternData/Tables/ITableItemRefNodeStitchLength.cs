@@ -66,3 +66,4 @@ public partial interface ITableItemRefNodeStitchLength : ITableItemRefNodeBase
     /// </summary>
     void DeleteGaugeNpMmValue(IStitchLengthGaugeNpMmValue value);
 }
+

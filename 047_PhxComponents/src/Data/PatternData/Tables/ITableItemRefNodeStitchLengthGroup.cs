@@ -34,3 +34,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		short? MmCorrectionValue { get; set; }
 	}
 }
+

@@ -60,3 +60,4 @@ public partial interface ITableItemRefNodeTakeDownAuxiliary : ITableItemRefNodeB
     /// </summary>
     bool IsSystemNumberEmpty { get; set; }
 }
+

@@ -188,3 +188,4 @@ public partial interface ITableItemRefNodeTakeDownMain : ITableItemRefNodeBase
     /// </summary>
     bool IsBeltRelieveValueEmpty { get; set; }
 }
+

@@ -36,3 +36,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		short Correction { get; set; }
 	}
 }
+

@@ -34,3 +34,4 @@ public partial interface ITableItemRefNodeYc : ITableItemRefNodeBase
     /// </summary>
     byte? RightHomePosition { get; set; }
 }
+

@@ -67,3 +67,4 @@ public partial interface ITableItemRefNodeYci : ITableItemRefNodeBase
     /// <param name="yarnCarrierNumber">The yarn carrier number.</param>
     void RemoveValue(byte yarnCarrierNumber);
 }
+

@@ -66,3 +66,4 @@ public partial interface ITableItemRefNodeYcli : ITableItemRefNodeBase
     /// <param name="yarnCarrierNumber">The yarn carrier number.</param>
     void RemoveValue(byte yarnCarrierNumber);
 }
+

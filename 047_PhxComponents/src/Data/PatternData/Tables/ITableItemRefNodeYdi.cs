@@ -39,3 +39,4 @@ public partial interface ITableItemRefNodeYdi : ITableItemRefNodeBase
 	/// </summary>
 	IYdiTrackValue this[byte track] { get; }
 }
+

@@ -30,3 +30,4 @@ public interface ITableItemRefNodeYpi : ITableItemRefNodeBase {
   sbyte? HeightOffsetToLeft { get; set; }
   sbyte? HeightOffsetToRight { get; set; }
 }
+

@@ -36,3 +36,4 @@ public interface ITableItemRefNodesProviderBase<TItem> : ITableItemRefNodesProvi
   [ThreadSafe]
   void RemoveNode(TItem node);
 }
+

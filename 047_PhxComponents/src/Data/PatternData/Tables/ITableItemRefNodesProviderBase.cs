@@ -23,3 +23,4 @@ public interface ITableItemRefNodesProviderBase : ITableItemRefBase {
   [ThreadSafe]
   void RemoveInvalidNodes(ISinglePatternData[] existingSinglePatterns);
 }
+

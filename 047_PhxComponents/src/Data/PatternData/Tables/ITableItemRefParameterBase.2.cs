@@ -9,3 +9,4 @@ namespace Phx.Components.Data.PatternData.Tables;
 public interface ITableItemRefParameterBase<TNode> : ITableItemRefParameterBase, ITableItemRefNodesProviderBase<TNode>
   where TNode : ITableItemRefNodeBase {
 }
+

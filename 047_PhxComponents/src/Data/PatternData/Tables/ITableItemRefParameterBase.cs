@@ -33,3 +33,4 @@ public interface ITableItemRefParameterBase : ITableItemRefBase {
   /// </summary>
   void CopyToWithoutSinglePatternNodes(ITableItemRefBase item, bool withKey);
 }
+

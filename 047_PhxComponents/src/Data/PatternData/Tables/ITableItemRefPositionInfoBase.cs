@@ -61,3 +61,4 @@ public interface ITableItemRefPositionInfoBase : ITableItemRefBase {
 
   void ClearAllKnittingRangePlacementData();
 }
+

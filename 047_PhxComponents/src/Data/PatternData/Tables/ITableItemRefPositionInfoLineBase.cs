@@ -19,3 +19,4 @@ public interface ITableItemRefPositionInfoLineBase : ITableItemRefPositionInfoBa
 
   Position<int> TargetPositionInStitches { get; set; }
 }
+

@@ -10,3 +10,4 @@ public interface ITableItemRefPositionInfoMarkBase : ITableItemRefPositionInfoBa
   OriginKind OriginPointAllSizes { get; set; }
   bool IsPatternElementJacquardForYarnCalculation { get; set; }
 }
+

@@ -40,3 +40,4 @@ public interface ITableItemRefPresserFootCorrection : ITableItemRefParameterBase
   short GetEPresserFootDownCorrectionNic32([DisallowNull] ISinglePatternData singlePattern);
   short GetEPresserFootUpCorrectionNic32([DisallowNull] ISinglePatternData singlePattern);
 }
+

@@ -57,3 +57,4 @@ public interface ITableItemRefRackingCorrection : ITableItemRefParameterBase<ITa
   sbyte? GetOverrackingAdditionalBedLeft([DisallowNull] ISinglePatternData singlePattern);
   sbyte? GetOverrackingAdditionalBedRight([DisallowNull] ISinglePatternData singlePattern);
 }
+

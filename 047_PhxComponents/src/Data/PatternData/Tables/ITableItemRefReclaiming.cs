@@ -32,3 +32,4 @@ public interface ITableItemRefReclaiming : ITableItemRefParameterBase<ITableItem
   string GetDescription([DisallowNull] ISinglePatternData singlePattern);
   short GetValue([DisallowNull] ISinglePatternData singlePattern);
 }
+

@@ -47,3 +47,4 @@ public interface ITableItemRefRowSintralFunctionCall : ITableItemRefBase {
 
   ushort SortIndex { get; set; }
 }
+

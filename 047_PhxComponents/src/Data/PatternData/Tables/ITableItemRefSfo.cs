@@ -42,3 +42,4 @@ public interface ITableItemRefSfo : ITableItemRefParameterBase<ITableItemRefNode
   /// </summary>
   byte? GetPREC([DisallowNull] ISinglePatternData singlePattern);
 }
+

@@ -123,3 +123,4 @@ namespace Phx.Components.Data.PatternData.Tables
         byte? GetPREC([NotNull] ISinglePatternData singlePattern);
     }
 }
+

@@ -507,3 +507,4 @@ namespace Phx.Components.Data.PatternData.Tables
         #endregion
     }
 }
+

@@ -88,3 +88,4 @@ namespace Phx.Components.Data.PatternData.Tables
         int ZIndex { get; set; }
     }
 }
+

@@ -41,3 +41,4 @@ namespace Phx.Components.Data.PatternData.Tables
         int SortIndex { get; set; }
     }
 }
+

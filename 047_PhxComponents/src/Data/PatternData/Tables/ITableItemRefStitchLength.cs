@@ -153,3 +153,4 @@ namespace Phx.Components.Data.PatternData.Tables
         bool GetIsProtect([NotNull] ISinglePatternData singlePattern);
     }
 }
+

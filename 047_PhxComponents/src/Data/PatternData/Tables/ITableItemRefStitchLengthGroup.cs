@@ -79,3 +79,4 @@ namespace Phx.Components.Data.PatternData.Tables
         short GetMmCorrectionValue([NotNull] ISinglePatternData singlePattern);
     }
 }
+

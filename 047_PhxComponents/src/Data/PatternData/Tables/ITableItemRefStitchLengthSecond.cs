@@ -76,3 +76,4 @@ namespace Phx.Components.Data.PatternData.Tables
         short GetValue([NotNull] ISinglePatternData singlePattern);
     }
 }
+

@@ -104,3 +104,4 @@ namespace Phx.Components.Data.PatternData.Tables
         byte? GetSystemNumber([NotNull] ISinglePatternData singlePattern);
     }
 }
+

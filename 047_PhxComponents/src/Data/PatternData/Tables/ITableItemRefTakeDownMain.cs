@@ -197,3 +197,4 @@ namespace Phx.Components.Data.PatternData.Tables
         byte? GetBeltRelieveValue([NotNull] ISinglePatternData singlePattern);
     }
 }
+

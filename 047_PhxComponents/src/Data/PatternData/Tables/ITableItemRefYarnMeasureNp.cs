@@ -58,3 +58,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		bool GetIsActive([NotNull] ISinglePatternData singlePattern);
 	}
 }
+

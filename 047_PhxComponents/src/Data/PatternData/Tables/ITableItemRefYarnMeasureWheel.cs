@@ -63,3 +63,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		short GetCorrection([NotNull] ISinglePatternData singlePattern);
 	}
 }
+

@@ -281,3 +281,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		bool IsKnitToInterspace { get; set; }
 	}
 }
+

@@ -163,3 +163,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		sbyte? GetCorrectionValueLowered(ISinglePatternData singlePattern, byte yarnCarrierNumber);
 	}
 }
+

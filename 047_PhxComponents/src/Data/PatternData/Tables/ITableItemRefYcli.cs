@@ -122,3 +122,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		ushort? GetAutarcicSpeed(ISinglePatternData singlePattern, byte yarnCarrierNumber);
 	}
 }
+

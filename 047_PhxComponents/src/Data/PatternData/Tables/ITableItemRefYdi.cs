@@ -69,3 +69,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		ushort? GetPositionRight([NotNull] ISinglePatternData singlePattern, byte track);
 	}
 }
+

@@ -64,3 +64,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		sbyte GetHeightOffsetToRight([NotNull] ISinglePatternData singlePattern);
 	}
 }
+

@@ -22,3 +22,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		Key16 GetNextFreeKey();
 	}
 }
+

@@ -44,3 +44,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		bool RemoveEmpty([NotNull] ITableItemRefColorParameter item);
 	}
 }
+

@@ -37,3 +37,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		bool ImportColorSchema(string filename);
 	}
 }
+

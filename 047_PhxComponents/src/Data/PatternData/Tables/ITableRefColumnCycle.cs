@@ -24,3 +24,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 	}
 }
+

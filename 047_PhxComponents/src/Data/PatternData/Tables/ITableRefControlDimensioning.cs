@@ -24,3 +24,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		Key16 GetNextFreeMainKey();
 	}
 }
+

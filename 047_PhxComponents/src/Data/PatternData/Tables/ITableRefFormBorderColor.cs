@@ -15,3 +15,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		Key16 GetNextFreeKey();
 	}
 }
+

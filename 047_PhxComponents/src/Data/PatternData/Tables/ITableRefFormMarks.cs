@@ -12,3 +12,4 @@ namespace Phx.Components.Data.PatternData.Tables
 		Key16 GetNextFreeKey();
 	}
 }
+

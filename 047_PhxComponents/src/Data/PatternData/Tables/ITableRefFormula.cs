@@ -21,3 +21,4 @@ public interface ITableRefFormula :
     /// <returns>The next available main key.</returns>
     Key16 GetNextFreeMainKey();
 }
+

@@ -20,3 +20,4 @@ public interface ITableRefFournisseurGroup :
     /// </summary>
     Key16 GetNextFreeKey();
 }
+

@@ -44,3 +44,4 @@ public interface ITableRefGlobalSintralFunctionCall : ITableRefBase<ITableItemRe
     /// <returns>Successful or not.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
+

@@ -21,3 +21,4 @@ public interface ITableRefGradingPointGrouping :
     /// <returns>The next free main key.</returns>
     Key16 GetNextFreeMainKey();
 }
+

@@ -25,3 +25,4 @@ public interface ITableRefJacquard :
     /// <returns>The next sort index.</returns>
     ushort GetNextSortIndex();
 }
+

@@ -43,3 +43,4 @@ public interface ITableRefKnittingRange :
     /// <returns>Successful or not.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
+

@@ -15,3 +15,4 @@ public interface ITableRefMultiSystemColor :
     [NotNull]
     IPatternProjectData PatternProject { get; }
 }
+

@@ -15,3 +15,4 @@ public interface ITableRefMultiSystemYarnCarrier :
     [NotNull]
     IOrderData Order { get; }
 }
+

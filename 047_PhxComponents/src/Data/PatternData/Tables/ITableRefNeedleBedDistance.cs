@@ -22,3 +22,4 @@ public interface ITableRefNeedleBedDistance :
     /// <returns>True if loading was successful, otherwise false.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
+

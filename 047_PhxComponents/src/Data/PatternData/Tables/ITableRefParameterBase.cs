@@ -29,3 +29,4 @@ public interface ITableRefParameterBase<T> : ITableRefParameterBase, ITableRefBa
     where T : ITableItemRefBase
 {
 }
+

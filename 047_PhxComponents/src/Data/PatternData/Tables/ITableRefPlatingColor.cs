@@ -23,3 +23,4 @@ public interface ITableRefPlatingColor :
     /// <returns>True if loading was successful, otherwise false.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
+

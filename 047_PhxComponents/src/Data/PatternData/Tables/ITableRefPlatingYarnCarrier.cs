@@ -15,3 +15,4 @@ public interface ITableRefPlatingYarnCarrier :
     [NotNull]
     IOrderData Order { get; }
 }
+

@@ -23,3 +23,4 @@ public interface ITableRefRackingCorrection :
     /// <returns>Successful or not.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
+

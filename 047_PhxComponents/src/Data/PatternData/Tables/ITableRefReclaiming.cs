@@ -22,3 +22,4 @@ public interface ITableRefReclaiming :
     /// <returns>Successful or not.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
+

@@ -53,3 +53,4 @@ public interface ITableRefRowRangeMark : ITableRefBase<ITableItemRefRowRangeMark
     /// <returns>True if successful, otherwise false.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
+

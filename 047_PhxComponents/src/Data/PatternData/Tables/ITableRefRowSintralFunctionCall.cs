@@ -29,3 +29,4 @@ public interface ITableRefRowSintralFunctionCall :
     /// <returns>Successful or not.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
+

@@ -16,3 +16,4 @@ public interface ITableRefSfoInit :
     /// <returns>Successful or not.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
+

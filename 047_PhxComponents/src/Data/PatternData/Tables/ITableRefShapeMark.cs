@@ -15,3 +15,4 @@ public interface ITableRefShapeMark :
     [NotNull]
     ISingleShapeData SingleShape { get; }
 }
+

@@ -21,3 +21,4 @@ public interface ITableRefSinglePatternGroup :
     /// <returns>The next free key.</returns>
     Key16 GetNextFreeKey();
 }
+

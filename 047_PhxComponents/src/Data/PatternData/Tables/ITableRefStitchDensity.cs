@@ -30,3 +30,4 @@ public interface ITableRefStitchDensity :
     /// <returns>Successful or not.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
+

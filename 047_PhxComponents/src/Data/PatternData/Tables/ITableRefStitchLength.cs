@@ -31,3 +31,4 @@ public interface ITableRefStitchLength :
     /// <returns>Successful or not.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
+

@@ -12,3 +12,4 @@ public interface ITableRefStitchLengthGroup :
     /// <returns>The next free NPGK index.</returns>
     ushort? GetNextFreeNpgkIndex();
 }
+

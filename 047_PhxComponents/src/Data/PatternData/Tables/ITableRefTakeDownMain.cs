@@ -39,3 +39,4 @@ public interface ITableRefTakeDownMain :
     /// </summary>
     bool IsShowWBFData { get; set; }
 }
+

@@ -30,3 +30,4 @@ public interface ITableRefTechnicColor :
     [Pure]
     bool IsYarnCarrierUsedByUsedTechnicColor(Key16 yarnCarrierKey);
 }
+

@@ -29,3 +29,4 @@ public interface ITableRefYarn :
     /// <returns>Successful or not.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
+

@@ -21,3 +21,4 @@ public interface ITableRefYarnFeeding :
     /// <returns>The next free key.</returns>
     Key16 GetNextFreeKey();
 }
+

@@ -7,3 +7,4 @@ public interface ITableRefYarnMeasureNp :
     ITableRefParameterBase<ITableItemRefYarnMeasureNp>
 {
 }
+

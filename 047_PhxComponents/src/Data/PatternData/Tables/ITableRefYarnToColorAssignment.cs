@@ -36,3 +36,4 @@ public interface ITableRefYarnToColorAssignment :
     /// <returns>Successful or not.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
+

@@ -30,3 +30,4 @@ public interface ITableRefYc :
     [CanBeNull]
     IMachineData Machine { get; }
 }
+

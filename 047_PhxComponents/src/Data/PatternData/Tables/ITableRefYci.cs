@@ -27,3 +27,4 @@ public interface ITableRefYci :
     /// <returns>Successful or not.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
+

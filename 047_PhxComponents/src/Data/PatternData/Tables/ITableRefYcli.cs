@@ -27,3 +27,4 @@ public interface ITableRefYcli :
     /// <returns>Successful or not.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
+

@@ -46,3 +46,4 @@ public interface IWideningRef : IDataContractRef
     /// </summary>
     UnionKeKeyOrId? FillingUnionKeyOrId { get; set; }
 }
+

@@ -30,3 +30,4 @@ public interface IYarnCarrierParameterRef :
     /// </summary>
     SwingYc GetSwing();
 }
+

@@ -190,3 +190,4 @@ namespace Phx.Components.Data.PatternData.Yarn
         Exchanged
     }
 }
+

@@ -21,3 +21,4 @@ public interface IMcJacquardPatternElementData : IPatternElementData, IPhxClonea
 
     ushort JacquardStepWidth { get; set; }
 }
+

@@ -63,3 +63,4 @@ namespace Phx.Components.Data.PatternData.KnittingElements.PredefinedDistortion
     Removed
   }
 }
+

@@ -131,3 +131,4 @@ namespace Phx.Components.Data.PatternData.KnittingElements.PredefinedDistortion
     Thumbnail
   }
 }
+

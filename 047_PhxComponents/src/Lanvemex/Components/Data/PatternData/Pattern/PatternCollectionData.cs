@@ -765,3 +765,4 @@ public struct YarnConsumptionValue
 }
 #endregion
 }
+

@@ -430,3 +430,4 @@ public interface IPatternProjectData : IDataContract, IUsedInformationPresenter
    void ClearOutputMessagesFromLoad();
 }
 }
+

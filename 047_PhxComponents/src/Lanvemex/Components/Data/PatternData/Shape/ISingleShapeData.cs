@@ -290,3 +290,4 @@ public interface ISingleShapeData : IDataContractRef, IPhxCloneable<ISingleShape
 
     #endregion
 }
+

@@ -186,3 +186,4 @@ public interface IKwStartTubeData : IDataContractRef, IPhxCloneable<IKwStartTube
 
     #endregion
 }
+

@@ -201,3 +201,4 @@ public interface IStartData : IDataContractRef, IPhxCloneable<IStartData>
 
     #endregion
 }
+
