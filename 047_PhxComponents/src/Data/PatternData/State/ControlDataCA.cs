@@ -18,7 +18,7 @@ namespace Phx.Components.Data.PatternData.State
         private Boolean isStart;
         #endregion
         #region Properties
-        public override ControlDataKind Kind { get { return ControlDataKind.Ca; } }
+        public override ControlDataKind Kind { get { return ControlDataKind.CA; } }
         #endregion
         #region Constructors
         public ControlDataCA() { }

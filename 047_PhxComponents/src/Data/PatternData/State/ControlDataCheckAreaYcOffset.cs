@@ -13,7 +13,7 @@ namespace Phx.Components.Data.PatternData.State
 	/// <summary>
 	/// State.
 	/// </summary>
-	internal class ControlDataCheckAreaYcOffset : ControlDataBase, IControlDataCheckAreaYcOffset
+	internal class ControlDataCheckAreaYcOffset : ControlDataBase, IControlDataCheckAreaYcOffset, IControlDataCheckAreaYcOffsetRw
 	{
 		/// <summary>
 		/// Copy this.

@@ -7,7 +7,7 @@ namespace Phx.Components.Data.PatternData.State
 	/// <summary>
 	/// Data for collection chamber monitoring.
 	/// </summary>
-	internal class ControlDataCollectionChamberMonitoring : ControlDataBase, IControlDataCollectionChamberMonitoring
+	internal class ControlDataCollectionChamberMonitoring : ControlDataBase, IControlDataCollectionChamberMonitoring, IControlDataCollectionChamberMonitoringRw
 	{
 		/// <summary>Collection chamber monitoring instruction.</summary>
 		private CollectionChamberMonitoring collectionChamberMonitoringInstruction;

@@ -51,7 +51,7 @@ internal class ControlDataColumnKwLayer: ControlDataBase, IControlDataColumnKwLa
     /// Gets the type of this value controlData.
     /// </summary>
     /// <value>The kind.</value>
-    public override ControlDataKind Kind => ControlDataKind.KnittingLayerColumn;
+    public override ControlDataKind Kind => ControlDataKind.ColumnKwLayer;
 
     /// <summary>
     /// Resets this instance.

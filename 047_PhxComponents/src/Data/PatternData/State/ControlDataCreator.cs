@@ -18,209 +18,209 @@ namespace Phx.Components.Data.PatternData.State
             // throws NotImplementedException, so adding an enum member requires a matching case.
             switch (kind)
             {
-                case ControlDataKind.CAKind:
+                case ControlDataKind.CA:
                     // Each instance comes from its parameterless constructor, so it starts in that
                     // class's default state until Load or a setter fills it.
                     return new ControlDataCA();
 
-                case ControlDataKind.CarriageDirectionKind:
+                case ControlDataKind.CarriageDirection:
                     return new ControlDataCarriageDirection();
 
-                case ControlDataKind.CarriageSpeedKind:
+                case ControlDataKind.CarriageSpeed:
                     return new ControlDataCarriageSpeed();
 
-                case ControlDataKind.CollectionChamberMonitoringKind:
+                case ControlDataKind.CollectionChamberMonitoring:
                     return new ControlDataCollectionChamberMonitoring();
 
-                case ControlDataKind.CollectionClampKind:
+                case ControlDataKind.CollectionClamp:
                     return new ControlDataCollectionClamp();
 
-                case ControlDataKind.CombKind:
+                case ControlDataKind.Comb:
                     return new ControlDataComb();
 
-                case ControlDataKind.CyclesKind:
+                case ControlDataKind.Cycles:
                     return new ControlDataCycles();
 
-                case ControlDataKind.HoldDownFrontKind:
+                case ControlDataKind.HoldDownFront:
                     return new ControlDataHoldDownFront();
 
-                case ControlDataKind.HoldDownRearKind:
+                case ControlDataKind.HoldDownRear:
                     return new ControlDataHoldDownRear();
 
-                case ControlDataKind.IntarsiaBindingKind:
+                case ControlDataKind.IntarsiaBinding:
                     return new ControlDataIntarsiaBinding();
 
-                case ControlDataKind.JacquardNumberKind:
+                case ControlDataKind.JacquardNumber:
                     return new ControlDataJacquardNumber();
 
-                case ControlDataKind.KnittingInRackingKind:
+                case ControlDataKind.KnittingInRacking:
                     return new ControlDataKnittingInRacking();
 
-                case ControlDataKind.KnittingOutKind:
+                case ControlDataKind.KnittingOut:
                     return new ControlDataKnittingOut();
 
-                case ControlDataKind.KnittingSystemKind:
+                case ControlDataKind.KnittingSystem:
                     return new ControlDataKnittingSystem();
 
-                case ControlDataKind.KwLayerKind:
+                case ControlDataKind.KwLayer:
                     return new ControlDataKwLayer();
 
-                case ControlDataKind.KwNarrowingSequenceKind:
+                case ControlDataKind.KwNarrowingSequence:
                     return new ControlDataKwNarrowingSequence();
 
-                case ControlDataKind.KwStructureTransferSequenceKind:
+                case ControlDataKind.KwStructureTransferSequence:
                     return new ControlDataKwStructureTransferSequence();
 
-                case ControlDataKind.LockRearrangeRowKind:
+                case ControlDataKind.LockRearrangeRow:
                     return new ControlDataLockRearrangeRow();
 
-                case ControlDataKind.MaKind:
+                case ControlDataKind.MA:
                     return new ControlDataMa();
 
-                case ControlDataKind.MachineSlowKind:
+                case ControlDataKind.MachineSlow:
                     return new ControlDataMachineSlow();
 
-                case ControlDataKind.MachineStopKind:
+                case ControlDataKind.MachineStop:
                     return new ControlDataMachineStop();
 
-                case ControlDataKind.PresserFootWKind:
+                case ControlDataKind.PresserFootW:
                     return new ControlDataPresserFootW();
 
-                case ControlDataKind.PresserFootEKind:
+                case ControlDataKind.PresserFootE:
                     return new ControlDataPresserFootE();
 
-                case ControlDataKind.PresserFootSKind:
+                case ControlDataKind.PresserFootS:
                     return new ControlDataPresserFootS();
 
-                case ControlDataKind.PresserFootCorrectionKind:
+                case ControlDataKind.PresserFootCorrection:
                     return new ControlDataPresserFootCorrection();
 
-                case ControlDataKind.RackingAdditionalFrontValueKind:
+                case ControlDataKind.RackingAdditionalFrontValue:
                     return new ControlDataRackingAdditionalFrontValue();
 
-                case ControlDataKind.RackingAdditionalRearValueKind:
+                case ControlDataKind.RackingAdditionalRearValue:
                     return new ControlDataRackingAdditionalRearValue();
 
-                case ControlDataKind.RackingCorrectionKind:
+                case ControlDataKind.RackingCorrection:
                     return new ControlDataRackingCorrection();
 
-                case ControlDataKind.RackingRearTypeKind:
+                case ControlDataKind.RackingRearType:
                     return new ControlDataRackingRearType();
 
-                case ControlDataKind.RackingRearValueKind:
+                case ControlDataKind.RackingRearValue:
                     return new ControlDataRackingRearValue();
 
-                case ControlDataKind.ReclaimingFrontKind:
+                case ControlDataKind.ReclaimingFront:
                     return new ControlDataReclaimingFront();
 
-                case ControlDataKind.ReclaimingRearKind:
+                case ControlDataKind.ReclaimingRear:
                     return new ControlDataReclaimingRear();
 
-                case ControlDataKind.RowRangeMarksKind:
+                case ControlDataKind.RowRangeMarks:
                     return new ControlDataRowRangeMarks();
 
-                case ControlDataKind.SintralFunctionKind:
+                case ControlDataKind.SintralFunction:
                     return new ControlDataSintralFunction();
 
-                case ControlDataKind.SintralPrintKind:
+                case ControlDataKind.SintralPrint:
                     return new ControlDataSintralPrint();
 
-                case ControlDataKind.SintralRowNoKind:
+                case ControlDataKind.SintralRowNo:
                     return new ControlDataSintralRowNo();
 
-                case ControlDataKind.StitchLengthFrontKind:
+                case ControlDataKind.StitchLengthFront:
                     return new ControlDataStitchLengthFront();
 
-                case ControlDataKind.StitchLengthRearKind:
+                case ControlDataKind.StitchLengthRear:
                     return new ControlDataStitchLengthRear();
 
-                case ControlDataKind.StitchLengthSecondFrontKind:
+                case ControlDataKind.StitchLengthSecondFront:
                     return new ControlDataStitchLengthSecondFront();
 
-                case ControlDataKind.StitchLengthSecondRearKind:
+                case ControlDataKind.StitchLengthSecondRear:
                     return new ControlDataStitchLengthSecondRear();
 
-                case ControlDataKind.StrokeKind:
+                case ControlDataKind.Stroke:
                     return new ControlDataStroke();
 
-                case ControlDataKind.StrokeNumberKind:
+                case ControlDataKind.StrokeNumber:
                     return new ControlDataStrokeNumber();
 
-                case ControlDataKind.TakeDownAuxiliaryKind:
+                case ControlDataKind.TakeDownAuxiliary:
                     return new ControlDataTakeDownAuxiliary();
 
-                case ControlDataKind.TakeDownFabricSensorKind:
+                case ControlDataKind.TakeDownFabricSensor:
                     return new ControlDataTakeDownFabricSensor();
 
-                case ControlDataKind.TakeDownMainKind:
+                case ControlDataKind.TakeDownMain:
                     return new ControlDataTakeDownMain();
 
-                case ControlDataKind.TakeDownMainOpenKind:
+                case ControlDataKind.TakeDownMainOpen:
                     return new ControlDataTakeDownMainOpen();
 
-                case ControlDataKind.TransferCastingOffCombineKind:
+                case ControlDataKind.TransferCastingOffCombine:
                     return new ControlDataTransferCastingOffCombine();
 
-                case ControlDataKind.TransferMultiSystemKind:
+                case ControlDataKind.TransferMultiSystem:
                     return new ControlDataTransferMultiSystem();
 
-                case ControlDataKind.TransferSeparateKwKind:
+                case ControlDataKind.TransferSeparateKw:
                     return new ControlDataTransferSeparateKw();
 
-                case ControlDataKind.TransferSurroundingKind:
+                case ControlDataKind.TransferSurrounding:
                     return new ControlDataTransferSurrounding();
 
-                case ControlDataKind.YcPresetKind:
+                case ControlDataKind.YcPreset:
                     return new ControlDataYcPreset();
 
-                case ControlDataKind.YciKind:
+                case ControlDataKind.Yci:
                     return new ControlDataYci();
 
-                case ControlDataKind.YcliKind:
+                case ControlDataKind.Ycli:
                     return new ControlDataYcli();
 
-                case ControlDataKind.YcsKind:
+                case ControlDataKind.Ycs:
                     return new ControlDataYcs();
 
-                case ControlDataKind.YdiKind:
+                case ControlDataKind.Ydi:
                     return new ControlDataYdi();
 
                 // The YPI field is created empty here; its key and instruction kind are set later
                 // by Load or Parse.
-                case ControlDataKind.YpiKind:
+                case ControlDataKind.Ypi:
                     return new ControlDataYpi();
 
-                case ControlDataKind.CheckAreaYcOffsetKind:
+                case ControlDataKind.CheckAreaYcOffset:
                     return new ControlDataCheckAreaYcOffset();
 
-                case ControlDataKind.SystemFunctionKind:
+                case ControlDataKind.SystemFunction:
                     return new ControlDataSystemFunction();
 
-                case ControlDataKind.LockBorderFixationKind:
+                case ControlDataKind.LockBorderFixation:
                     return new ControlDataLockBorderFixation();
 
-                case ControlDataKind.WarpCamElementFrontKind:
+                case ControlDataKind.WarpCamElementFront:
                     return new ControlDataWarpCamElementFront();
 
-                case ControlDataKind.WarpCamElementRearKind:
+                case ControlDataKind.WarpCamElementRear:
                     return new ControlDataWarpCamElementRear();
 
-                case ControlDataKind.YlcKind:
+                case ControlDataKind.Ylc:
                     return new ControlDataYlc();
 
-                case ControlDataKind.SeparateKnitAndTransferKind:
+                case ControlDataKind.SeparateKnitAndTransfer:
                     return new ControlDataSeparateKnitAndTransfer();
 
-                case ControlDataKind.FournisseurKind:
+                case ControlDataKind.Fournisseur:
                     return new ControlDataFournisseur();
 
-                case ControlDataKind.NeedleBedDistanceKind:
+                case ControlDataKind.NeedleBedDistance:
                     return new ControlDataNeedleBedDistance();
 
-                case ControlDataKind.ColumnCyclesKind:
+                case ControlDataKind.ColumnCycles:
                     return new ControlDataColumnCycles();
 
-                case ControlDataKind.ColumnKwLayerKind:
+                case ControlDataKind.ColumnKwLayer:
                     return new ControlDataColumnKwLayer();
 
                 default:

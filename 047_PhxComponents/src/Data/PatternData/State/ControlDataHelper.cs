@@ -165,7 +165,7 @@ namespace Phx.Components.Data.PatternData.State
 			}
 			if (typeof(T) == typeof(IControlDataMa))
 			{
-				return ControlDataKind.Ma;
+				return ControlDataKind.MA;
 			}
 			if (typeof(T) == typeof(IControlDataCA))
 			{

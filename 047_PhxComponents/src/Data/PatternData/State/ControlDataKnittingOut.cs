@@ -37,7 +37,7 @@ namespace Phx.Components.Data.PatternData.State {
 
         #region Properties
 
-        public override ControlDataKind Kind => ControlDataKind.ControlDataKnittingOut;
+        public override ControlDataKind Kind => ControlDataKind.KnittingOut;
 
         #endregion
 

@@ -36,14 +36,14 @@ namespace Phx.Components.Data.PatternData.State {
 
         #region Properties
 
-        public override ControlDataKind Kind => ControlDataKind.ControlDataKnittingSystem;
+        public override ControlDataKind Kind => ControlDataKind.KnittingSystem;
 
         #endregion
 
         #region Access methods
 
         public override void Reset() {
-            knittingSystemInstruction = IControlDataEnums.KnittingSystem.Unknown;
+            knittingSystemInstruction = IControlDataEnums.KnittingSystem.None;
         }
 
         /// <summary>

@@ -43,7 +43,7 @@ namespace Phx.Components.Data.PatternData.State {
 
         #region Properties
 
-        public override ControlDataKind Kind => ControlDataKind.ControlDataKwLayer;
+        public override ControlDataKind Kind => ControlDataKind.KwLayer;
 
         #endregion
 

@@ -39,7 +39,7 @@ namespace Phx.Components.Data.PatternData.State {
 
         #region Properties
 
-        public override ControlDataKind Kind => ControlDataKind.ControlDataKwNarrowingSequence;
+        public override ControlDataKind Kind => ControlDataKind.KwNarrowingSequence;
 
         #endregion
 

@@ -38,7 +38,7 @@ namespace Phx.Components.Data.PatternData.State {
 
         #region Properties
 
-        public override ControlDataKind Kind => ControlDataKind.ControlDataKwStructureTransferSequence;
+        public override ControlDataKind Kind => ControlDataKind.KwStructureTransferSequence;
 
         #endregion
 

@@ -39,7 +39,7 @@ namespace Phx.Components.Data.PatternData.State
 
         public override ControlDataKind Kind
         {
-            get { return ControlDataKind.LockAboveFixation; }
+            get { return ControlDataKind.LockBorderFixation; }
         }
 
         /// <summary>
@@ -47,7 +47,7 @@ namespace Phx.Components.Data.PatternData.State
         /// </summary>
         public override void Reset()
         {
-            lockKind = LockBorderFixationKind.UnLockedAboveFixation;
+            lockKind = LockBorderFixationKind.NotLocked;
         }
 
         #region IControlDataLockBorderFixation Members
@@ -63,7 +63,7 @@ namespace Phx.Components.Data.PatternData.State
             {
                 if (!isAuto && !isTransparent)
                 {
-                    return lockKind != LockBorderFixationKind.UnLockedAboveFixation;
+                    return lockKind != LockBorderFixationKind.NotLocked;
                 }
 
                 return null;
@@ -79,9 +79,9 @@ namespace Phx.Components.Data.PatternData.State
         {
             // The state changes only when unlocked or inherited, so an already locked kind is
             // never overwritten.
-            if (lockKind == LockBorderFixationKind.UnLockedAboveFixation || isAuto || isTransparent)
+            if (lockKind == LockBorderFixationKind.NotLocked || isAuto || isTransparent)
             {
-                lockKind = LockBorderFixationKind.LockedAboveFixation;
+                lockKind = LockBorderFixationKind.Locked;
                 isAuto = false;
                 isTransparent = false;
             }
@@ -131,7 +131,7 @@ namespace Phx.Components.Data.PatternData.State
                     // above fixation is reduced to true.
                     if (!isAuto && !isTransparent)
                     {
-                        targetNode.SetAttributeValue("c0", lockKind != LockBorderFixationKind.UnLockedAboveFixation);
+                        targetNode.SetAttributeValue("c0", lockKind != LockBorderFixationKind.NotLocked);
                     }
                     break;
                 case 2:
@@ -215,7 +215,7 @@ namespace Phx.Components.Data.PatternData.State
                                         // lockKind as it was.
                                         if (node.AttribIteratorValue(out bool b))
                                         {
-                                            lockKind = b ? LockBorderFixationKind.LockedAboveFixation : LockBorderFixationKind.UnLockedAboveFixation;
+                                            lockKind = b ? LockBorderFixationKind.Locked : LockBorderFixationKind.NotLocked;
                                         }
                                         else
                                         {

@@ -35,7 +35,7 @@ namespace Phx.Components.Data.PatternData.State
 
         public override ControlDataKind Kind
         {
-            get { return ControlDataKind.LockForReArrangeOrder; }
+            get { return ControlDataKind.LockRearrangeRow; }
         }
 
         /// <summary>

@@ -28,7 +28,7 @@ namespace Phx.Components.Data.PatternData.State
 
         public override ControlDataKind Kind
         {
-            get { return ControlDataKind.MachineStopTime; }
+            get { return ControlDataKind.MachineStop; }
         }
 
         public override void Reset()

@@ -29,7 +29,7 @@ namespace Phx.Components.Data.PatternData.State
 
         public override ControlDataKind Kind
         {
-            get { return ControlDataKind.NeedleBedDistanceKey; }
+            get { return ControlDataKind.NeedleBedDistance; }
         }
 
         public override void Reset()

@@ -44,7 +44,7 @@ namespace Phx.Components.Data.PatternData.State {
 
       public override ControlDataKind Kind {
          get {
-            return ControlDataKind.PresserFootInstructionS;
+            return ControlDataKind.PresserFootS;
          }
       }
 

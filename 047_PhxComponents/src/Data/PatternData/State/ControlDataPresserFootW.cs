@@ -36,7 +36,7 @@ namespace Phx.Components.Data.PatternData.State {
 
       public override ControlDataKind Kind {
          get {
-            return ControlDataKind.PresserFootInstructionW;
+            return ControlDataKind.PresserFootW;
          }
       }
 

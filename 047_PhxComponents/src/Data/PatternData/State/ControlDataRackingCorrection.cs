@@ -10,7 +10,7 @@ namespace Phx.Components.Data.PatternData.State {
   /// Control setting holding one Key16; while auto or transparent is set, the stored key is kept
   /// but not exposed or saved.
   /// </summary>
-  internal class ControlDataRackingCorrection : ControlDataBase
+  internal class ControlDataRackingCorrection : ControlDataBase, IControlDataRackingCorrectionRw
     , IControlDataRackingCorrection {
     private Key16 key;
 
@@ -150,7 +150,7 @@ namespace Phx.Components.Data.PatternData.State {
       // The base comparison settles the result unless it returns neither equal nor not equal; only
       // then is the key compared.
       switch(BaseIsEqual(this, other)) {
-        case CompareResult.IsNotEqual: return false;
+        case CompareResult.Unequal: return false;
         case CompareResult.Equal: return true;
       }
       var otherControlDataRackingCorrection = (ControlDataRackingCorrection)other;

@@ -8,7 +8,7 @@ namespace Phx.Components.Data.PatternData.State {
   /// <summary>
   /// Control setting holding a RackingTypeKind, hidden while auto or transparent is set.
   /// </summary>
-  internal class ControlDataRackingRearType : ControlDataBase
+  internal class ControlDataRackingRearType : ControlDataBase, IControlDataRackingRearTypeRw
     , IControlDataRackingRearType {
 
     private RackingTypeKind rackingType;
@@ -130,7 +130,7 @@ namespace Phx.Components.Data.PatternData.State {
 
     internal override bool IsEqual(ControlDataBase other) {
       switch(BaseIsEqual(this, other)) {
-        case CompareResult.IsNotEqual: return false;
+        case CompareResult.Unequal: return false;
         case CompareResult.Equal: return true;
       }
       var otherControlDataRackingRearType = (ControlDataRackingRearType)other;

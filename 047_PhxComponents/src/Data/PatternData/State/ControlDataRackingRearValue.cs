@@ -9,7 +9,7 @@ namespace Phx.Components.Data.PatternData.State {
   /// Rear racking value with max and relation instructions. Besides auto and transparent, an
   /// unknown state also hides all values.
   /// </summary>
-  internal class ControlDataRackingRearValue : ControlDataBase
+  internal class ControlDataRackingRearValue : ControlDataBase, IControlDataRackingRearValueRw
     , IControlDataRackingRearValue {
 
     /// <summary>
@@ -305,7 +305,7 @@ namespace Phx.Components.Data.PatternData.State {
 
     internal override bool IsEqual(ControlDataBase other) {
       switch(BaseIsEqual(this, other)) {
-        case CompareResult.IsNotEqual: return false;
+        case CompareResult.Unequal: return false;
         case CompareResult.Equal: return true;
       }
       var otherControlDataRackingRearValue = (ControlDataRackingRearValue)other;

@@ -9,7 +9,7 @@ namespace Phx.Components.Data.PatternData.State {
   /// Front reclaiming setting holding one Key16; it is hidden and not saved while auto or
   /// transparent is set.
   /// </summary>
-  internal class ControlDataReclaimingFront : ControlDataBase
+  internal class ControlDataReclaimingFront : ControlDataBase, IControlDataReclaimingFrontRw
     , IControlDataReclaimingFront {
     private Key16 key;
 
@@ -142,7 +142,7 @@ namespace Phx.Components.Data.PatternData.State {
     internal override bool IsEqual(ControlDataBase other) {
       // The key is compared only when the base comparison is undecided.
       switch(BaseIsEqual(this, other)) {
-        case CompareResult.IsNotEqual: return false;
+        case CompareResult.Unequal: return false;
         case CompareResult.Equal: return true;
       }
       var otherControlDataReclaimingFront = (ControlDataReclaimingFront)other;

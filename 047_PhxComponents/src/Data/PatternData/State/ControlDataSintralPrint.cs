@@ -16,7 +16,7 @@ namespace Phx.Components.Data.PatternData.State
     /// Holds the print keys as a list that Add keeps sorted and free of duplicates, so equality and
     /// the saved "c0" text depend on that order.
     /// </summary>
-    internal class ControlDataSintralPrint : ControlDataBase, IControlDataSintralPrint
+    internal class ControlDataSintralPrint : ControlDataBase, IControlDataSintralPrint, IControlDataSintralPrintRw
     {
         private List<Key16> keys = new List<Key16>();
 
@@ -51,7 +51,7 @@ namespace Phx.Components.Data.PatternData.State
 
         public override ControlDataKind Kind
         {
-            get { return ControlDataKind.SintralPrintKeys; }
+            get { return ControlDataKind.SintralPrint; }
         }
 
         /// <summary>

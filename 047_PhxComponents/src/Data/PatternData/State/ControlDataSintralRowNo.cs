@@ -15,7 +15,7 @@ namespace Phx.Components.Data.PatternData.State
     /// Holds a single row number that is valid only while the setting is neither automatic nor
     /// transparent.
     /// </summary>
-    internal class ControlDataSintralRowNo : ControlDataBase, IControlDataSintralRowNo
+    internal class ControlDataSintralRowNo : ControlDataBase, IControlDataSintralRowNo, IControlDataSintralRowNoRw
     {
         #region Fields
 

@@ -14,7 +14,7 @@ namespace Phx.Components.Data.PatternData.State
     /// Holds the front stitch length as a Key16, which is valid only while the setting is neither
     /// automatic nor transparent.
     /// </summary>
-    internal class ControlDataStitchLengthFront : ControlDataBase, IControlDataStitchLengthFront
+    internal class ControlDataStitchLengthFront : ControlDataBase, IControlDataStitchLengthFront, IControlDataStitchLengthFrontRw
     {
         #region Fields
         #endregion

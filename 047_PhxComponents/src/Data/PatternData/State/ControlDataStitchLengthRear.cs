@@ -13,7 +13,7 @@ namespace Phx.Components.Data.PatternData.State
     /// <summary>
     /// Holds the rear stitch length, with the same rules as the front stitch length.
     /// </summary>
-    internal class ControlDataStitchLengthRear : ControlDataBase, IControlDataStitchLengthRear
+    internal class ControlDataStitchLengthRear : ControlDataBase, IControlDataStitchLengthRear, IControlDataStitchLengthRearRw
     {
         #region Fields
 

@@ -13,7 +13,7 @@ namespace Phx.Components.Data.PatternData.State
     /// Holds the second-front stitch length and also implements the front-stitch-length interface,
     /// so it can be used wherever a front stitch length is expected.
     /// </summary>
-    internal class ControlDataStitchLengthSecondFront : ControlDataBase, IControlDataStitchLengthSecondFront
+    internal class ControlDataStitchLengthSecondFront : ControlDataBase, IControlDataStitchLengthSecondFront, IControlDataStitchLengthSecondFrontRw
     {
         #region Fields
 

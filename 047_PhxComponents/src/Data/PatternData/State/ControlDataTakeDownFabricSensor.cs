@@ -185,8 +185,8 @@ namespace Phx.Components.Data.PatternData.State
             // when the base asks for details, and at that point other is known to be the same
             // type.
             CompareResult baseResult = ControlDataBase.BaseIsEqual(this, other);
-            if (baseResult != ControlDataBase.CompareResult.CheckForDetails)
-                return baseResult == ControlDataBase.CompareResult.Equal;
+            if (baseResult != CompareResult.CheckForDetails)
+                return baseResult == CompareResult.Equal;
 
             return this.takeDownFabricSensorInstruction == ((ControlDataTakeDownFabricSensor)other).takeDownFabricSensorInstruction;
         }

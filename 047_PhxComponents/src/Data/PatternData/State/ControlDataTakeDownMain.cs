@@ -217,8 +217,8 @@ namespace Phx.Components.Data.PatternData.State
         internal override bool IsEqual(ControlDataBase other)
         {
             CompareResult baseResult = BaseIsEqual(this, other);
-            if (baseResult != ControlDataBase.CompareResult.CheckForDetails)
-                return baseResult == ControlDataBase.CompareResult.Equal;
+            if (baseResult != CompareResult.CheckForDetails)
+                return baseResult == CompareResult.Equal;
 
             // The raw shared field is compared, so a key and a value with equal bits count as
             // equal.

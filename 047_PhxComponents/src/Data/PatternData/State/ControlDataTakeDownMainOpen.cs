@@ -205,8 +205,8 @@ namespace Phx.Components.Data.PatternData.State
         internal override bool IsEqual(ControlDataBase other)
         {
             CompareResult baseResult = ControlDataBase.BaseIsEqual(this, other);
-            if (baseResult != ControlDataBase.CompareResult.CheckForDetails)
-                return baseResult == ControlDataBase.CompareResult.Equal;
+            if (baseResult != CompareResult.CheckForDetails)
+                return baseResult == CompareResult.Equal;
 
             // Both fields must match, even for an instruction where the delay may not matter.
             return

@@ -166,8 +166,8 @@ namespace Phx.Components.Data.PatternData.State
         internal override bool IsEqual(ControlDataBase other)
         {
             CompareResult baseResult = ControlDataBase.BaseIsEqual(this, other);
-            if (baseResult != ControlDataBase.CompareResult.CheckForDetails)
-                return baseResult == ControlDataBase.CompareResult.Equal;
+            if (baseResult != CompareResult.CheckForDetails)
+                return baseResult == CompareResult.Equal;
 
             // This is reached only after the base comparison has checked the flags and the
             // concrete type.

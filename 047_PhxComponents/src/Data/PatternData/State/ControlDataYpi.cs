@@ -8,7 +8,7 @@ namespace Phx.Components.Data.PatternData.State
     /// This class contains all information to present, edit and generate a field in SINTRAL of a pattern the user can
     /// edit.
     ///</summary>
-    internal class ControlDataYpi : ControlDataBase, IControlDataYpi
+    internal class ControlDataYpi : ControlDataBase, IControlDataYpi, IControlDataYpiRw
     {
         /// <summary>
         /// The key is only meaningful while the instruction kind is UseKey and neither auto nor
@@ -35,7 +35,7 @@ namespace Phx.Components.Data.PatternData.State
             // A field built from a key starts in explicit UseKey mode, so both the key and the
             // instruction kind are visible through the accessors immediately.
             key = value;
-            ypiInstruction = YpiInstructionKind.UseKey;
+            ypiInstruction = YpiInstructionKind.Key;
             isAuto = false;
             isTransparent = false;
         }
@@ -59,7 +59,7 @@ namespace Phx.Components.Data.PatternData.State
         /// <summary>
         /// Data kind accessor
         /// </summary>
-        public override ControlDataKind Kind => ControlDataKind.YpiKind;
+        public override ControlDataKind Kind => ControlDataKind.Ypi;
 
         /// <summary>
         /// Reset of content
@@ -69,7 +69,7 @@ namespace Phx.Components.Data.PatternData.State
             // Auto and transparent flags are left as they are; only the key and instruction kind
             // go back to their defaults.
             key = Key16.Empty;
-            ypiInstruction = YpiInstructionKind.UseKey;
+            ypiInstruction = YpiInstructionKind.Key;
         }
 
         ///<summary>
@@ -101,7 +101,7 @@ namespace Phx.Components.Data.PatternData.State
         /// Accessor of key to call
         /// </summary>
         public Key16? Key =>
-            ((!isAuto) && (!isTransparent) && (ypiInstruction == YpiInstructionKind.UseKey))
+            ((!isAuto) && (!isTransparent) && (ypiInstruction == YpiInstructionKind.Key))
                     ? key
                     : null;
 
@@ -210,7 +210,7 @@ namespace Phx.Components.Data.PatternData.State
                                 // and the error is reported with the attribute kind.
                                 if (node.AttribIteratorValue(out key))
                                 {
-                                    ypiInstruction = YpiInstructionKind.UseKey;
+                                    ypiInstruction = YpiInstructionKind.Key;
                                 }
                                 else
                                 {

@@ -6,7 +6,7 @@ namespace Phx.Components.Data.PatternData.State
     /// <summary>
     /// Represents control data for transfer multi system.
     /// </summary>
-    internal class ControlDataTransferMultiSystem : ControlDataBase, IControlDataTransferMultiSystem
+    internal class ControlDataTransferMultiSystem : ControlDataBase, IControlDataTransferMultiSystem, IControlDataTransferMultiSystemRw
     {
         /// <summary>
         /// Backing fields keep their last explicit values even while isAuto or isTransparent is
@@ -58,8 +58,8 @@ namespace Phx.Components.Data.PatternData.State
         /// </summary>
         public override void Reset()
         {
-            transferMultiSystemInstruction = IControlDataEnums.TransferMultiSystem.NotAssigned;
-            transferDirectionInstruction = IControlDataEnums.TransferDirectionInstruction.NotAssigned;
+            transferMultiSystemInstruction = IControlDataEnums.TransferMultiSystem.Off;
+            transferDirectionInstruction = IControlDataEnums.TransferDirectionInstruction.ToFrontAndToRear;
             freeDefinedOrderValueLeft = String.Empty;
             freeDefinedOrderValueRight = String.Empty;
             maxDistance = 0;
@@ -215,14 +215,14 @@ namespace Phx.Components.Data.PatternData.State
                         // from the constructor or Reset defaults.
                         if (!isAuto && !isTransparent)
                         {
-                            // Default values (NotAssigned, empty strings, zero distances) are left
+                            // Default values (Off, empty strings, zero distances) are left
                             // out to keep the file small; a load keeps the defaults for absent
                             // attributes.
-                            if (transferMultiSystemInstruction != IControlDataEnums.TransferMultiSystem.NotAssigned)
+                            if (transferMultiSystemInstruction != IControlDataEnums.TransferMultiSystem.Off)
                             {
                                 targetNode.SetAttributeValue("c0", transferMultiSystemInstruction);
                             }
-                            if (transferDirectionInstruction != IControlDataEnums.TransferDirectionInstruction.NotAssigned)
+                            if (transferDirectionInstruction != IControlDataEnums.TransferDirectionInstruction.ToFrontAndToRear)
                             {
                                 targetNode.SetAttributeValue("c1", transferDirectionInstruction);
                             }

@@ -6,7 +6,7 @@ namespace Phx.Components.Data.PatternData.State
     /// <summary>
     /// Represents control data for instruction for the kind of transfer for an in-between flat board when being placed into a pile.
     /// </summary>
-    internal class ControlDataTransferSeparateKw : ControlDataBase, IControlDataTransferSeparateKw
+    internal class ControlDataTransferSeparateKw : ControlDataBase, IControlDataTransferSeparateKw, IControlDataTransferSeparateKwRw
     {
         private IControlDataEnums.TransferSeparateKw transferSeparateKwInstruction;
 
@@ -41,7 +41,7 @@ namespace Phx.Components.Data.PatternData.State
         /// </summary>
         public override void Reset()
         {
-            transferSeparateKwInstruction = IControlDataEnums.TransferSeparateKw.NotAssigned;
+            transferSeparateKwInstruction = IControlDataEnums.TransferSeparateKw.Off;
         }
         #endregion
 
@@ -93,7 +93,7 @@ namespace Phx.Components.Data.PatternData.State
                         if (!isAuto && !isTransparent)
                         {
                             // Unlike the multi-system entry, the instruction is written even when
-                            // NotAssigned, so any explicit entry saves c0.
+                            // Off, so any explicit entry saves c0.
                             targetNode.SetAttributeValue("c0", transferSeparateKwInstruction);
                         }
                         #endregion

@@ -6,7 +6,7 @@ namespace Phx.Components.Data.PatternData.State
     /// <summary>
     /// Represents control data for the transfer control surrounding of a sorting machine.
     /// </summary>
-    internal class ControlDataTransferSurrounding : ControlDataBase, IControlDataTransferSurrounding
+    internal class ControlDataTransferSurrounding : ControlDataBase, IControlDataTransferSurrounding, IControlDataTransferSurroundingRw
     {
         /// <summary>
         /// value has the same name as the public Value property; Load and Parse write this field
@@ -16,11 +16,11 @@ namespace Phx.Components.Data.PatternData.State
         private byte value;
 
         /// <summary>
-        /// The parameterless constructor sets NotAssigned explicitly, and value stays 0.
+        /// The parameterless constructor sets Off explicitly, and value stays 0.
         /// </summary>
         public ControlDataTransferSurrounding()
         {
-            transferSurroundingInstruction = TransferSurrounding.NotAssigned;
+            transferSurroundingInstruction = TransferSurrounding.Off;
         }
 
         /// <summary>
@@ -30,7 +30,7 @@ namespace Phx.Components.Data.PatternData.State
         public ControlDataTransferSurrounding(byte value) :
             base(false)
         {
-            transferSurroundingInstruction = TransferSurrounding.NotAssigned;
+            transferSurroundingInstruction = TransferSurrounding.Off;
             this.value = value;
         }
 
@@ -63,7 +63,7 @@ namespace Phx.Components.Data.PatternData.State
         /// </summary>
         public override void Reset()
         {
-            transferSurroundingInstruction = TransferSurrounding.NotAssigned;
+            transferSurroundingInstruction = TransferSurrounding.Off;
             value = 0;
         }
         #endregion
@@ -134,7 +134,7 @@ namespace Phx.Components.Data.PatternData.State
                         if (!isAuto && !isTransparent)
                         {
                             // Both attributes are always written for explicit entries, including
-                            // NotAssigned and a value of 0.
+                            // Off and a value of 0.
                             targetNode.SetAttributeValue("c0", transferSurroundingInstruction);
                             targetNode.SetAttributeValue("c1", (int)value);
                         }

@@ -6,7 +6,7 @@ namespace Phx.Components.Data.PatternData.State
     /// <summary>
     /// Represents control data for the instruction for the Warp-Cam modules.
     /// </summary>
-    internal class ControlDataWarpCamElementFront : ControlDataBase, IControlDataWarpCamElementFront
+    internal class ControlDataWarpCamElementFront : ControlDataBase, IControlDataWarpCamElementFront, IControlDataWarpCamElementFrontRw
     {
         private WarpCamElementInstruction instruction;
 
@@ -40,8 +40,8 @@ namespace Phx.Components.Data.PatternData.State
         /// </summary>
         public override void Reset()
         {
-            // The reset state is Close, not a NotAssigned value as in the transfer entries.
-            instruction = WarpCamElementInstruction.Close;
+            // The reset state is Off, as in the transfer entries.
+            instruction = WarpCamElementInstruction.Off;
         }
         #endregion
 
@@ -90,7 +90,7 @@ namespace Phx.Components.Data.PatternData.State
                         if (!isAuto && !isTransparent)
                         {
                             // Always written for explicit entries, so a saved node holds c0 even
-                            // when it is the reset value Close.
+                            // when it is the reset value Off.
                             targetNode.SetAttributeValue("c0", instruction);
                         }
                         #endregion

@@ -119,7 +119,7 @@ namespace Phx.Components.Data.PatternData.State
             return this;
         }
 
-        public override ControlDataKind Kind => ControlDataKind.ctYcs;
+        public override ControlDataKind Kind => ControlDataKind.Ycs;
 
         public IControlDataYcRw CreateYc()
         {
@@ -208,7 +208,7 @@ namespace Phx.Components.Data.PatternData.State
         public override YElement? Save(IStorageSchema schema, YElement targetNode)
         {
             var version = schema[StorageDataIdentifier.dataset156];
-            if (version != Const.VERSION_INVALID)
+            if (version != -1)
             {
                 switch (version)
                 {

@@ -6,7 +6,7 @@ namespace Phx.Components.Data.PatternData.State
     /// <summary>
     /// Contains a 'YDI' specific value.
     /// </summary>
-    internal class ControlDataYdi : ControlDataBase, IControlDataYdi
+    internal class ControlDataYdi : ControlDataBase, IControlDataYdi, IControlDataYdiRw
     {
         /// <summary>The yellow illumination value.</summary>
         private Key16 key;
@@ -43,7 +43,7 @@ namespace Phx.Components.Data.PatternData.State
             return this;
         }
 
-        public override ControlDataKind Kind => ControlDataKind.ctYdi;
+        public override ControlDataKind Kind => ControlDataKind.Ydi;
 
         public override void Reset()
         {
@@ -84,7 +84,7 @@ namespace Phx.Components.Data.PatternData.State
         public override YElement? Save(IStorageSchema schema, YElement targetNode)
         {
             var version = schema[StorageDataIdentifier.dataset157];
-            if (version != Const.VERSION_INVALID)
+            if (version != -1)
             {
                 switch (version)
                 {

@@ -6,7 +6,7 @@ namespace Phx.Components.Data.PatternData.State
     /// <summary>
     /// Represents the YLC command.
     /// </summary>
-    internal class ControlDataYlc : ControlDataBase, IControlDataYlc
+    internal class ControlDataYlc : ControlDataBase, IControlDataYlc, IControlDataYlcRw
     {
         /// <summary>YLC = YL off?</summary>
         private bool isOff;
@@ -26,7 +26,7 @@ namespace Phx.Components.Data.PatternData.State
             return this;
         }
 
-        public override ControlDataKind Kind => ControlDataKind.ctYlc;
+        public override ControlDataKind Kind => ControlDataKind.Ylc;
 
         public override void Reset()
         {
@@ -69,7 +69,7 @@ namespace Phx.Components.Data.PatternData.State
         public override YElement? Save(IStorageSchema schema, YElement targetNode)
         {
             var version = schema[StorageDataIdentifier.dataset308];
-            if (version != Const.VERSION_INVALID)
+            if (version != -1)
             {
                 switch (version)
                 {
