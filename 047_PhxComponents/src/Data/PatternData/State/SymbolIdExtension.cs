@@ -166,7 +166,7 @@ namespace Phx.Components.Data.PatternData.State
         public static ImageSource GetImageSource(this SymbolId symbolId)
         {
             var imageSize = new Size(24, 24);
-            var vectorVariants = new VectorCacheDefinition(VectorVariants.Standard);
+            var vectorVariants = new VectorCacheDefinition(VectorVariants.Design);
             var symbolVector = DependencyInjectionFactory.GetInstance<IKnitVectorCache2>().GetSymbolBrush(symbolId, Colors.Black, vectorVariants);
 
             // Caps each side at 100 pixels; with the 24 by 24 size both stay 24. CopyPixels throws
