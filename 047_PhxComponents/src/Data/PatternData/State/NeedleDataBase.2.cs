@@ -758,6 +758,30 @@ namespace Phx.Components.Data.PatternData.State
             IsModifiedNeedleData = true;
         }
 
+        /// <summary>
+        /// Reads back what ToStream wrote: the bytes are uncompressed the way the kind says (Gzip
+        /// with Uncompress1, every other kind but None with Uncompress2) and taken element by
+        /// element, in the element sizes ToStream wrote them.
+        /// </summary>
+        protected static T[] FromStream(byte[] dataBuffer, CompressionKind compressKind)
+        {
+            return FromStream<T>(dataBuffer, compressKind);
+        }
+
+        /// <summary>
+        /// The same for an element type named by the caller.
+        /// </summary>
+        protected static TElement[] FromStream<TElement>(byte[] dataBuffer, CompressionKind compressKind) where TElement : struct
+        {
+            byte[] bytes = compressKind switch
+            {
+                CompressionKind.None => dataBuffer,
+                CompressionKind.Gzip => NeedleDataBase.Uncompress1(dataBuffer),
+                _ => NeedleDataBase.Uncompress2(dataBuffer),
+            };
+            return MemoryMarshal.Cast<byte, TElement>(bytes).ToArray();
+        }
+
         /// <inheritdoc />
         public override unsafe byte[] ToStream(CompressionKind compressKind)
         {

@@ -96,18 +96,28 @@ namespace Phx.Components.Data.PatternData.State
         }
 
         /// <summary>
-        /// Delegates to the shared NeedleDataBooster on StateDataBase; data compressed here must be
-        /// read back with Uncompress2.
+        /// The booster the needle data compress and unflag with, the same one the states share
+        /// (StateDataBase.NeedleDataBooster): resolved from the dependency injection factory on
+        /// first use.
+        /// </summary>
+        protected static Native.NativeExtensions.INeedleDataBooster NeedleDataBooster =>
+            needleDataBooster ??= DependencyInjectionFactory.GetInstance<Native.NativeExtensions.INeedleDataBooster>();
+
+        private static Native.NativeExtensions.INeedleDataBooster needleDataBooster;
+
+        /// <summary>
+        /// Delegates to the shared NeedleDataBooster; data compressed here must be read back with
+        /// Uncompress2.
         /// </summary>
         public static byte[] Compress2(byte[] source)
         {
-            return StateDataBase.NeedleDataBooster.Compress(source);
+            return NeedleDataBooster.Compress(source);
         }
 
 
         public static byte[] Uncompress2(byte[] source)
         {
-            return StateDataBase.NeedleDataBooster.Uncompress(source);
+            return NeedleDataBooster.Uncompress(source);
         }
 
 

@@ -122,7 +122,7 @@ namespace Phx.Components.Data.PatternData.State
             var comp = value.Key;
             // A new array is built on every call, so calling this in a loop costs a full pass over
             // the buffer each time.
-            var compr = StateDataBase.NeedleDataBooster.CreateUnflaggedDataAsUshort(this.data);
+            var compr = NeedleDataBooster.CreateUnflaggedDataAsUshort(this.data);
             for (int i = startPos; i < this.dataLength; i++)
             {
                 if (compr[i] == comp)
@@ -185,7 +185,7 @@ namespace Phx.Components.Data.PatternData.State
             int pos = -1, cnt = 1;
             var comp = new HashSet<ushort>(value.Select(a => a.Key));
 
-            var compr = StateDataBase.NeedleDataBooster.CreateUnflaggedDataAsUshort(this.data);
+            var compr = NeedleDataBooster.CreateUnflaggedDataAsUshort(this.data);
             for (int i = startPos; i < this.dataLength; i++)
             {
                 if (comp.Contains(compr[i]))
@@ -213,7 +213,7 @@ namespace Phx.Components.Data.PatternData.State
         /// </summary>
         public Phx.Components.Data.Key16[] GetUnflaggedData()
         {
-            return StateDataBase.NeedleDataBooster.CreateUnflaggedDataAsKey16(this.data);
+            return NeedleDataBooster.CreateUnflaggedDataAsKey16(this.data);
         }
     }
 }
