@@ -14,7 +14,7 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
     {
         switch (requestNeedleDataKind)
         {
-            case NeedleDataKind.ExpandFlag: return DefaultExpandFlagValue;
+            case NeedleDataKind.ExpandFlags: return DefaultExpandFlagValue;
             case NeedleDataKind.FormPieceSeparation: return DefaultFormPieceSeparationValue;
             case NeedleDataKind.ColorIndexFront: return DefaultColorIndexFrontValue;
             case NeedleDataKind.ColorIndexRear: return DefaultColorIndexRearValue;
@@ -90,7 +90,7 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
     {
         switch (requestNeedleDataKind)
         {
-            case NeedleDataKind.ExpandFlag: return EmptyExpandFlagValue;
+            case NeedleDataKind.ExpandFlags: return EmptyExpandFlagValue;
             case NeedleDataKind.FormPieceSeparation: return EmptyFormPieceSeparationValue;
             case NeedleDataKind.ColorIndexFront: return EmptyColorIndexFrontValue;
             case NeedleDataKind.ColorIndexRear: return EmptyColorIndexRearValue;

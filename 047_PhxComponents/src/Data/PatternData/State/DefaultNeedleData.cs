@@ -187,7 +187,7 @@ namespace Phx.Components.Data.PatternData.State
 			defaultNeedleData[NeedleDataKind.TechnicInsertion] =
 				new NeedleDataTechnicInsertion(needles, DefaultTechnicInsertionValue, DefaultTechnicInsertionValue);
 
-			defaultNeedleData[NeedleDataKind.ExpandFlag] =
+			defaultNeedleData[NeedleDataKind.ExpandFlags] =
 				new NeedleDataExpandFlag(needles, DefaultExpandFlagValue, DefaultExpandFlagValue);
 
 			defaultNeedleData[NeedleDataKind.FormPieceSeparation] =
@@ -229,7 +229,7 @@ namespace Phx.Components.Data.PatternData.State
 			defaultNeedleData[NeedleDataKind.DesignVisualRow] =
 				new NeedleDataDesignVisualRow(needles, DefaultDesignVisualRowValue, DefaultDesignVisualRowValue);
 
-			defaultNeedleData[NeedleDataKind.RangeMarks] =
+			defaultNeedleData[NeedleDataKind.NeedleRangeMarks] =
 				new NeedleDataRangeMarks(needles, DefaultRangeMarkValue, DefaultRangeMarkValue);
 
 			defaultNeedleData[NeedleDataKind.RasterFadeoutKey] =

@@ -36,11 +36,11 @@ namespace Phx.Components.Data.PatternData.State
             // match the kind. A wrong array type just becomes null through as.
             switch (kind)
             {
-                case NeedleDataKind.ExpandFlag: return new NeedleDataExpandFlag(data as ExpandFlags[], (ExpandFlags)(object)defaultValue) as NeedleDataBase<T>;
+                case NeedleDataKind.ExpandFlags: return new NeedleDataExpandFlag(data as ExpandFlags[], (ExpandFlags)(object)defaultValue) as NeedleDataBase<T>;
                 case NeedleDataKind.FormPieceSeparation: return new NeedleDataFormPieceSeparation(data as FormPieceSeparationFlags[], (FormPieceSeparationFlags)(object)defaultValue) as NeedleDataBase<T>;
                 case NeedleDataKind.ColorIndexFront: return new NeedleDataColorIndexFront(data as Key16[], (Key16)(object)defaultValue, null) as NeedleDataBase<T>;
                 case NeedleDataKind.ColorIndexRear: return new NeedleDataColorIndexRear(data as Key16[], (Key16)(object)defaultValue, null) as NeedleDataBase<T>;
-                case NeedleDataKind.FormFormBorderColorKey: return new NeedleDataFormFormBorderColorKey(data as Key16[], (Key16)(object)defaultValue, null) as NeedleDataBase<T>;
+                case NeedleDataKind.FormBorderColorKey: return new NeedleDataFormFormBorderColorKey(data as Key16[], (Key16)(object)defaultValue, null) as NeedleDataBase<T>;
                 case NeedleDataKind.FormMarkKey: return new NeedleDataFormMarkKey(data as Key16[], (Key16)(object)defaultValue, null) as NeedleDataBase<T>;
                 case NeedleDataKind.KeKey: return new NeedleDataKeKey(data as KeKey16[], (KeKey16)(object)defaultValue, null) as NeedleDataBase<T>;
                 case NeedleDataKind.KeOffsetX: return new NeedleDataKeOffsetX(data as ushort[], (ushort)(object)defaultValue) as NeedleDataBase<T>;
@@ -77,14 +77,14 @@ namespace Phx.Components.Data.PatternData.State
                 case NeedleDataKind.ShapeLineKeyBottom: return new NeedleDataShapeLineKeyBottom(data as Key16[], (Key16)(object)defaultValue) as NeedleDataBase<T>;
                 case NeedleDataKind.YarnArea: return new NeedleDataYarnArea(data as UInt32[], (UInt32)(object)defaultValue) as NeedleDataBase<T>;
                 case NeedleDataKind.DesignVisualRow: return new NeedleDataDesignVisualRow(data as Int32[], (Int32)(object)defaultValue) as NeedleDataBase<T>;
-                case NeedleDataKind.RangeMarks: return new NeedleDataRangeMarks(data as NeedleRangeMark[], (NeedleRangeMark)(object)defaultValue, null) as NeedleDataBase<T>;
+                case NeedleDataKind.NeedleRangeMarks: return new NeedleDataRangeMarks(data as NeedleRangeMark[], (NeedleRangeMark)(object)defaultValue, null) as NeedleDataBase<T>;
                 case NeedleDataKind.FormFadeoutKey: return new NeedleDataFormFadeoutKey(data as Key16[], (Key16)(object)defaultValue) as NeedleDataBase<T>;
                 case NeedleDataKind.ProtectionFlag: return new NeedleDataProtectionFlag(data as byte[], (byte)(object)defaultValue) as NeedleDataBase<T>;
                 case NeedleDataKind.ChangedFlag: return new NeedleDataChangedFlag(data as byte[], (byte)(object)defaultValue) as NeedleDataBase<T>;
                 case NeedleDataKind.JacquardKey: return new NeedleDataJacquardKey(data as JKey16[], (JKey16)(object)defaultValue, null) as NeedleDataBase<T>;
                 case NeedleDataKind.YcDefinitionColorKeyFront: return new NeedleDataYcDefinitionColorKeyFront(data as Key16[], (Key16)(object)defaultValue, null) as NeedleDataBase<T>;
                 case NeedleDataKind.YcDefinitionColorKeyRear: return new NeedleDataYcDefinitionColorKeyRear(data as Key16[], (Key16)(object)defaultValue, null) as NeedleDataBase<T>;
-                case NeedleDataKind.FormReferenceReferenceKey: return new NeedleDataFormReferenceReferenceKey(data as FKey32[], (FKey32)(object)defaultValue) as NeedleDataBase<T>;
+                case NeedleDataKind.FormReferenceKey: return new NeedleDataFormReferenceReferenceKey(data as FKey32[], (FKey32)(object)defaultValue) as NeedleDataBase<T>;
                 case NeedleDataKind.WarpYcColorKey: return new NeedleDataWarpYcColorKey(data as Key16[], (Key16)(object)defaultValue, null) as NeedleDataBase<T>;
                 case NeedleDataKind.WarpRotation: return new NeedleDataWarpRotation(data as WarpRotationKind[], (WarpRotationKind)(object)defaultValue) as NeedleDataBase<T>;
                 case NeedleDataKind.DeleteFlags: return new NeedleDataDeleteFlags(data as DeleteFlags[], (DeleteFlags)(object)defaultValue) as NeedleDataBase<T>;
@@ -952,10 +952,10 @@ namespace Phx.Components.Data.PatternData.State
             actSpan.Start = 0;
             T defaultValueExtern = defaultValue;
 
-            // Needle action data always uses NeedleActionId.NAN as the empty value.
+            // Needle action data always uses NeedleActionId.Undefined as the empty value.
             if (defaultValueExtern is NeedleActionId)
             {
-                defaultValueExtern = (T)(object)NeedleActionId.NAN;
+                defaultValueExtern = (T)(object)NeedleActionId.Undefined;
             }
 
             // Skips leading empty needles. If every needle is empty the loop never breaks,

@@ -17,7 +17,7 @@ namespace Phx.Components.Data.PatternData.State {
         public static NeedleDataExpandFlag Create(byte[] dataBuffer, CompressionKind compress, ExpandFlags defaultValue) {
             return new NeedleDataExpandFlag(FromStream(dataBuffer, compress),defaultValue);
         }
-        internal override NeedleDataKind Kind => NeedleDataKind.ExpandFlag;
+        internal override NeedleDataKind Kind => NeedleDataKind.ExpandFlags;
 
         /// <summary>
         /// Builds the occurrence set if missing; only a single distinct value equal to the default

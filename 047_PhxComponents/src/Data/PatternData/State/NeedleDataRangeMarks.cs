@@ -36,7 +36,7 @@ namespace Phx.Components.Data.PatternData.State
             return new NeedleDataRangeMarks(FromStream(dataBuffer, compress), defaultValue);
         }
 
-        internal override NeedleDataKind Kind => NeedleDataKind.RangeMarks;
+        internal override NeedleDataKind Kind => NeedleDataKind.NeedleRangeMarks;
 
         /// <summary>
         /// The occurrence set is built lazily. The result is true only when exactly one distinct

@@ -528,7 +528,7 @@ namespace Phx.Components.Data.PatternData.State
                                 targetRow.Set(kind, dest);
                                 break;
                             }
-                        case NeedleDataKind.ExpandFlag:
+                        case NeedleDataKind.ExpandFlags:
                             {
                                 INeedleDataExpandFlagRw dest = targetRow.GetOrDefault<INeedleDataExpandFlag>(kind).GetWriteable();
                                 ExpandFlags[] source;
@@ -548,7 +548,7 @@ namespace Phx.Components.Data.PatternData.State
                                 targetRow.Set(kind, dest);
                                 break;
                             }
-                        case NeedleDataKind.RangeMarks:
+                        case NeedleDataKind.NeedleRangeMarks:
                             {
                                 INeedleDataRangeMarksRw dest = targetRow.GetOrDefault<INeedleDataRangeMarks>(kind).GetWriteable();
                                 NeedleRangeMark[] source;

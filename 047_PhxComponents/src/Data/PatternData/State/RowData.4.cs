@@ -280,7 +280,7 @@ internal partial class RowData : IRowData, IDataContractRef, IDataContract
 						((NeedleDataBase<byte>)tensorWrapper).Insert(insertStart, count, emptyValue);
 						break;
 					}
-					case NeedleDataKind.ExpandFlag:
+					case NeedleDataKind.ExpandFlags:
 					{
 						ExpandFlags emptyValue = copyNeedleData ? ((NeedleDataBase<ExpandFlags>)tensorWrapper).GetAt(start) : defaultData.EmptyExpandFlagValue;
 						((NeedleDataBase<ExpandFlags>)tensorWrapper).Insert(insertStart, count, emptyValue);

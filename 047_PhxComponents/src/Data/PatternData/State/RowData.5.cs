@@ -366,7 +366,7 @@ namespace Phx.Components.Data.PatternData.State
                                     // The direct casts in this and the following cases throw,
                                     // rather than yield null, when the stored element type does
                                     // not match.
-                                    case NeedleDataKind.ExpandFlag:
+                                    case NeedleDataKind.ExpandFlags:
                                     {
                                         var expandFlagData = (NeedleDataBase<ExpandFlags>)w;
                                         var data = copyNeedleData ? expandFlagData.GetAt(srcRealIndex) : defaultData.EmptyExpandFlagValue;

@@ -176,7 +176,7 @@ namespace Phx.Components.Data.PatternData.State {
                         case NeedleDataKind.TechnicInsertion:
                             ((NeedleDataBase<byte>)data).Insert(position, count, defaults.DefaultTechnicInsertionValue);
                             break;
-                        case NeedleDataKind.ExpandFlag:
+                        case NeedleDataKind.ExpandFlags:
                             ((NeedleDataBase<ExpandFlags>)data).Insert(position, count, defaults.DefaultExpandFlagValue);
                             break;
                         case NeedleDataKind.FormPieceSeparationFlags:

@@ -170,7 +170,7 @@ namespace Phx.Components.Data.PatternData.State
 						var n36 = (NeedleDataTechnicInsertion)writeable;
 						n36.Insert(insertSpans, def.DefaultTechnicInsertionValue);
 						break;
-					case NeedleDataKind.ExpandFlag:
+					case NeedleDataKind.ExpandFlags:
 						var n37 = (NeedleDataExpandFlag)writeable;
 						n37.Insert(insertSpans, def.DefaultExpandFlagValue);
 						break;
