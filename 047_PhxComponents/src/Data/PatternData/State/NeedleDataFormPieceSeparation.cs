@@ -32,7 +32,7 @@ internal sealed class NeedleDataFormPieceSeparation : NeedleDataBase<FormPieceSe
 
     #region - - Kind - -
 
-    internal override NeedleDataKind Kind => NeedleDataKind.PieceSeparationFlags;
+    internal override NeedleDataKind Kind => NeedleDataKind.FormPieceSeparation;
 
     #endregion - - Kind - -
 

@@ -5,7 +5,7 @@ using System.Linq;
 namespace Phx.Components.Data.PatternData.State
 {
     /// <summary>
-    /// Front-bed needle actions. Reads outside the buffer yield MoeFlakeCasette rather than the
+    /// Front-bed needle actions. Reads outside the buffer yield OutsideForm rather than the
     /// default.
     /// </summary>
     internal sealed class NeedleDataNeedleActionFront : NeedleDataBase<NeedleActionId>, INeedleDataNeedleActionFront, INeedleDataNeedleActionFrontRw
@@ -15,7 +15,7 @@ namespace Phx.Components.Data.PatternData.State
         {
             // Both constructors set the same out-of-range value. A new constructor must do so too,
             // or out-of-range reads change.
-            outOfRangeValue = NeedleActionId.MoeFlakeCasette;
+            outOfRangeValue = NeedleActionId.OutsideForm;
         }
 
         /// <summary>
@@ -24,7 +24,7 @@ namespace Phx.Components.Data.PatternData.State
         public NeedleDataNeedleActionFront(NeedleActionId[] data, NeedleActionId defaultValue, HashSet<NeedleActionId>? newOccurances = null)
             : base(data, defaultValue, newOccurances)
         {
-            outOfRangeValue = NeedleActionId.MoeFlakeCasette;
+            outOfRangeValue = NeedleActionId.OutsideForm;
         }
 
         public static NeedleDataNeedleActionFront Create(byte[] dataBuffer, CompressionKind compress, NeedleActionId defaultValue)

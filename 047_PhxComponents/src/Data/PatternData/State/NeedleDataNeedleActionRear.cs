@@ -5,7 +5,7 @@ using System.Linq;
 namespace Phx.Components.Data.PatternData.State
 {
     /// <summary>
-    /// Rear-bed needle actions. They are flagged as rear bed and read MoeFlakeCasette outside the
+    /// Rear-bed needle actions. They are flagged as rear bed and read OutsideForm outside the
     /// buffer.
     /// </summary>
     internal sealed class NeedleDataNeedleActionRear : NeedleDataBase<NeedleActionId>, INeedleDataNeedleActionRear, INeedleDataNeedleActionRearRw
@@ -16,14 +16,14 @@ namespace Phx.Components.Data.PatternData.State
             // IsNeedleBedRear must be set in every constructor, because it separates this buffer
             // from the front-bed one of the same element type.
             this.IsNeedleBedRear = true;
-            outOfRangeValue = NeedleActionId.MoeFlakeCasette;
+            outOfRangeValue = NeedleActionId.OutsideForm;
         }
 
         public NeedleDataNeedleActionRear(NeedleActionId[] data, NeedleActionId defaultValue, HashSet<NeedleActionId>? newOccurances = null)
             : base(data, defaultValue, newOccurances)
         {
             this.IsNeedleBedRear = true;
-            outOfRangeValue = NeedleActionId.MoeFlakeCasette;
+            outOfRangeValue = NeedleActionId.OutsideForm;
         }
 
         /// <summary>

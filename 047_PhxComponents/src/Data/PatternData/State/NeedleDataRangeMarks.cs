@@ -16,8 +16,8 @@ namespace Phx.Components.Data.PatternData.State
         public NeedleDataRangeMarks(int count, NeedleRangeMark value, NeedleRangeMark defaultValue)
             : base(count, value, defaultValue)
         {
-            this.defaultValue = NeedleRangeMark.None;
-            this.outOfRangeValue = NeedleRangeMark.None;
+            this.defaultValue = NeedleRangeMark.Empty;
+            this.outOfRangeValue = NeedleRangeMark.Empty;
         }
 
         /// <summary>

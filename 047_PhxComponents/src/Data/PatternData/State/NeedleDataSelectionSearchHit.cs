@@ -40,7 +40,7 @@ namespace Phx.Components.Data.PatternData.State
 
         #region INeedleData
 
-        internal override NeedleDataKind Kind => NeedleDataKind.SearchSelection;
+        internal override NeedleDataKind Kind => NeedleDataKind.SelectionSearchHit;
 
         /// <summary>
         /// True only when exactly one distinct value occurs and it equals the default. The

@@ -40,7 +40,7 @@ namespace Phx.Components.Data.PatternData.State
 
         #region INeedleData
 
-        internal override NeedleDataKind Kind => NeedleDataKind.SearchResultSelection;
+        internal override NeedleDataKind Kind => NeedleDataKind.SelectionSearchResult;
 
         /// <summary>
         /// True only when exactly one distinct value occurs and it equals the default. The
