@@ -61,3 +61,4 @@ namespace Phx.Components.Data.PatternData.State {
         }
     }
 }
+

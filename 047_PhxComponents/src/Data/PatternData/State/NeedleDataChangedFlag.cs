@@ -54,3 +54,4 @@ namespace Phx.Components.Data.PatternData.State {
         }
     }
 }
+

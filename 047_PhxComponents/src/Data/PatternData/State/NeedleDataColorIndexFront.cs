@@ -55,3 +55,4 @@ namespace Phx.Components.Data.PatternData.State {
         }
     }
 }
+

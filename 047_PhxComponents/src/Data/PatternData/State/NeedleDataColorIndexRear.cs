@@ -59,3 +59,4 @@ namespace Phx.Components.Data.PatternData.State {
         }
     }
 }
+

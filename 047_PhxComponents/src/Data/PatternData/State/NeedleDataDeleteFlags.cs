@@ -53,3 +53,4 @@ namespace Phx.Components.Data.PatternData.State {
         }
     }
 }
+

@@ -47,3 +47,4 @@ namespace Phx.Components.Data.PatternData.State {
         }
     }
 }
+

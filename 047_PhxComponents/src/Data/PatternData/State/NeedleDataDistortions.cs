@@ -52,3 +52,4 @@ namespace Phx.Components.Data.PatternData.State {
         }
     }
 }
+

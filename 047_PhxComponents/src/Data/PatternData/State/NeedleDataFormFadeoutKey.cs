@@ -49,3 +49,4 @@ namespace Phx.Components.Data.PatternData.State {
         }
     }
 }
+

@@ -228,3 +228,4 @@ namespace Phx.Components.Data.PatternData.State {
         }
     }
 }
+

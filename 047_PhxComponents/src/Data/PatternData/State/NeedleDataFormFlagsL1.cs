@@ -292,3 +292,4 @@ internal sealed class NeedleDataFormFlagsL1 : NeedleDataBase<FormFlags>, INeedle
 
     #endregion - - - - - - Method(s) - - - - - -
 }
+

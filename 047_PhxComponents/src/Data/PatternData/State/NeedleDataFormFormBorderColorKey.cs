@@ -51,3 +51,4 @@ namespace Phx.Components.Data.PatternData.State {
         }
     }
 }
+

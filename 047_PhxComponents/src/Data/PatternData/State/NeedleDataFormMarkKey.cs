@@ -108,3 +108,4 @@ internal sealed class NeedleDataFormMarkKey : NeedleDataBase<Key16>, INeedleData
 
     #endregion - - - - - - Method(s) - - - - - -
 }
+

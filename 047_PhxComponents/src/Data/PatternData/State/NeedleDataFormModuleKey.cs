@@ -246,3 +246,4 @@ internal sealed class NeedleDataFormModuleKey : NeedleDataBase<KeKey16>, INeedle
 
     #endregion - - - - - - Method(s) - - - - - -
 }
+

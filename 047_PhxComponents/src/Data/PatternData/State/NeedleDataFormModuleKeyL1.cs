@@ -242,3 +242,4 @@ internal sealed class NeedleDataFormModuleKeyL1 : NeedleDataBase<KeKey16>, INeed
 
     #endregion - - - - - - Method(s) - - - - - -
 }
+

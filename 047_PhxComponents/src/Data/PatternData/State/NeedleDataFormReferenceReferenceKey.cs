@@ -107,3 +107,4 @@ internal sealed class NeedleDataFormReferenceReferenceKey : NeedleDataBase<FKey3
 
     #endregion - - - - - - Method(s) - - - - - -
 }
+

@@ -184,3 +184,4 @@ internal sealed class NeedleDataJacquardKey : NeedleDataBase<JKey16>, INeedleDat
 
     #endregion - - - - - - Method(s) - - - - - -
 }
+

@@ -86,3 +86,4 @@ namespace Phx.Components.Data.PatternData.State
         }
     }
 }
+

@@ -82,3 +82,4 @@ namespace Phx.Components.Data.PatternData.State
         }
     }
 }
+

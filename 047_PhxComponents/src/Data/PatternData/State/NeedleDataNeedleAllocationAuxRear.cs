@@ -81,3 +81,4 @@ namespace Phx.Components.Data.PatternData.State
         }
     }
 }
+

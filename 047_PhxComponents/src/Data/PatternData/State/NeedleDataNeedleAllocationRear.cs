@@ -79,3 +79,4 @@ namespace Phx.Components.Data.PatternData.State
         }
     }
 }
+

@@ -80,3 +80,4 @@ namespace Phx.Components.Data.PatternData.State
         }
     }
 }
+

@@ -77,3 +77,4 @@ namespace Phx.Components.Data.PatternData.State
         }
     }
 }
+

@@ -99,3 +99,4 @@ namespace Phx.Components.Data.PatternData.State
         #endregion
     }
 }
+

@@ -101,3 +101,4 @@ namespace Phx.Components.Data.PatternData.State
         #endregion
     }
 }
+

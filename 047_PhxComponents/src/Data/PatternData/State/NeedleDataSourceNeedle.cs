@@ -100,3 +100,4 @@ namespace Phx.Components.Data.PatternData.State
         #endregion
     }
 }
+

@@ -102,3 +102,4 @@ namespace Phx.Components.Data.PatternData.State
         #endregion
     }
 }
+

@@ -104,3 +104,4 @@ namespace Phx.Components.Data.PatternData.State
         #endregion
     }
 }
+

@@ -119,3 +119,4 @@ namespace Phx.Components.Data.PatternData.State
         #endregion
     }
 }
+

@@ -98,3 +98,4 @@ namespace Phx.Components.Data.PatternData.State
         #endregion
     }
 }
+

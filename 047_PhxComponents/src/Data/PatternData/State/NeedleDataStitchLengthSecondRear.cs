@@ -114,3 +114,4 @@ namespace Phx.Components.Data.PatternData.State
         #endregion
     }
 }
+

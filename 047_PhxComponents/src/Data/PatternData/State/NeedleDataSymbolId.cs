@@ -61,3 +61,4 @@ internal sealed class NeedleDataSymbolId : NeedleDataBase<SymbolId>, INeedleData
             : this;
     }
 }
+

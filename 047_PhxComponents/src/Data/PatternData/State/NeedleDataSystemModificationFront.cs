@@ -65,3 +65,4 @@ internal sealed class NeedleDataSystemModificationFront : NeedleDataBase<SystemM
             : this;
     }
 }
+

@@ -66,3 +66,4 @@ internal sealed class NeedleDataSystemModificationRear : NeedleDataBase<SystemMo
             : this;
     }
 }
+

@@ -60,3 +60,4 @@ internal sealed class NeedleDataTechnicInsertion : NeedleDataBase<byte>, INeedle
             : this;
     }
 }
+

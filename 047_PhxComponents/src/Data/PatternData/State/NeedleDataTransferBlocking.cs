@@ -60,3 +60,4 @@ internal sealed class NeedleDataTransferBlocking : NeedleDataBase<byte>, INeedle
             : this;
     }
 }
+

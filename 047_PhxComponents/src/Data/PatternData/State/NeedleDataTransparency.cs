@@ -63,3 +63,4 @@ internal sealed class NeedleDataTransparency : NeedleDataBase<NeedleTransparency
             : this;
     }
 }
+

@@ -106,3 +106,4 @@ internal sealed class NeedleDataVisualSymbol :
         return null;
     }
 }
+

@@ -64,3 +64,4 @@ internal sealed class NeedleDataWarpRotation : NeedleDataBase<WarpRotationKind>,
             : this;
     }
 }
+

@@ -66,3 +66,4 @@ internal sealed class NeedleDataWarpYcColorKey : NeedleDataBase<Key16>, INeedleD
             : this;
     }
 }
+

@@ -65,3 +65,4 @@ internal sealed class NeedleDataYarnArea : NeedleDataBase<uint>, INeedleDataYarn
             : this;
     }
 }
+

@@ -66,3 +66,4 @@ internal sealed class NeedleDataYcDefinitionColorKeyFront : NeedleDataBase<Key16
             : this;
     }
 }
+

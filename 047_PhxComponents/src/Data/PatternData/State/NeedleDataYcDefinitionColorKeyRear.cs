@@ -80,3 +80,4 @@ internal sealed class NeedleDataYcDefinitionColorKeyRear : NeedleDataBase<Key16>
             : this;
     }
 }
+
