@@ -10,3 +10,4 @@ public interface INeedleDataColorIndexFront : INeedleDataColorIndex {
 	/// </summary>
 	INeedleDataColorIndexFrontRw GetWriteable();
 }
+

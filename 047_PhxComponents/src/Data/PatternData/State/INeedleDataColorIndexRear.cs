@@ -10,3 +10,4 @@ public interface INeedleDataColorIndexRear : INeedleDataColorIndex {
 	/// </summary>
 	INeedleDataColorIndexRearRw GetWriteable();
 }
+

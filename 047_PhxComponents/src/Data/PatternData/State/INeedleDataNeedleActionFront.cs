@@ -10,3 +10,4 @@ public interface INeedleDataNeedleActionFront : INeedleDataNeedleAction {
 	/// </summary>
 	INeedleDataNeedleActionFrontRw GetWriteable();
 }
+

@@ -10,3 +10,4 @@ public interface INeedleDataNeedleActionRear : INeedleDataNeedleAction {
 	/// </summary>
 	INeedleDataNeedleActionRearRw GetWriteable();
 }
+

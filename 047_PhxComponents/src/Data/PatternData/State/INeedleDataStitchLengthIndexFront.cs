@@ -10,3 +10,4 @@ public interface INeedleDataStitchLengthIndexFront : INeedleDataStitchLengthInde
 	/// </summary>
 	INeedleDataStitchLengthIndexFrontRw GetWriteable();
 }
+

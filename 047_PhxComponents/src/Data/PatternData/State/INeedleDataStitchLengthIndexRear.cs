@@ -10,3 +10,4 @@ public interface INeedleDataStitchLengthIndexRear : INeedleDataStitchLengthIndex
 	/// </summary>
 	INeedleDataStitchLengthIndexRearRw GetWriteable();
 }
+

@@ -10,3 +10,4 @@ public interface INeedleDataStitchLengthSecondFront : INeedleDataStitchLengthSec
 	/// </summary>
 	INeedleDataStitchLengthSecondFrontRw GetWriteable();
 }
+

@@ -10,3 +10,4 @@ public interface INeedleDataStitchLengthSecondRear : INeedleDataStitchLengthSeco
 	/// </summary>
 	INeedleDataStitchLengthSecondRearRw GetWriteable();
 }
+

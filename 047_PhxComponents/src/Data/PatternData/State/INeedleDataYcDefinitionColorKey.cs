@@ -13,3 +13,4 @@ public interface INeedleDataYcDefinitionColorKeyRear: INeedleDataYcDefinitionCol
 {
     INeedleDataYcDefinitionColorKeyRearRw GetWriteable();
 }
+
