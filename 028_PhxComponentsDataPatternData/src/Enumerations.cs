@@ -17,6 +17,7 @@ public enum FormFlags
     /// Empty - no flag.
     /// </summary>
     Empty = 0,
+    None = Empty,
 
     /// <summary>
     /// Set point / piece separation / limit.

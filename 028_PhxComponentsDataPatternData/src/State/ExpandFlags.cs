@@ -7,6 +7,7 @@ namespace Phx.Components.Data.PatternData.State;
 public enum ExpandFlags : ushort
 {
     Undefined = 0x0000,
+    None = Undefined,
     Protected = 0x0001,
     AdditionalKnitRow = 0x0002,
     ShapeTransferL0 = 0x0004,

@@ -20,6 +20,7 @@ namespace Phx.Components.Data.PatternData.State;
 public enum NeedleRangeMark : byte
 {
 	Empty = 0,
+	None = Empty,
 	StartRange = 1,
 	RepeatRange1 = 2,
 	RepeatRange2 = 3,

@@ -17,5 +17,10 @@ namespace Phx.Components.Business
         Stitch = StitchX | StitchY,
         Step = 16,
         HandKnitting = 32,
+        Geometry = Step,
+        LinearMeasureXInCm = LineX,
+        LinearMeasureYInCm = LineY,
+        LinearMeasureXInStitches = StitchX,
+        LinearMeasureYInStitches = StitchY,
     }
 }

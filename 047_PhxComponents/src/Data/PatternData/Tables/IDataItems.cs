@@ -548,6 +548,7 @@ public enum TableItemCarriageSpeedType
     Index = 2,
     MSEC0 = 3,
     MSEC1 = 4,
+    DirectValue = Direct,
 }
 
 /// <summary>
@@ -558,6 +559,7 @@ public enum TableItemColumnCycleType
     Direct = 1,
     CycleSwitch = 2,
     Counter = 3,
+    DirectValue = Direct,
 }
 
 /// <summary>
@@ -569,6 +571,7 @@ public enum TableItemCycleType
     Direct = 1,
     CycleSwitch = 2,
     Counter = 3,
+    DirectValue = Direct,
 }
 
 /// <summary>
@@ -579,6 +582,7 @@ public enum TableItemPresserFootCorrectionType
 {
     Direct = 1,
     Index = 2,
+    DirectValue = Direct,
 }
 
 public enum TableItemRackingCorrectionType
@@ -591,6 +595,8 @@ public enum TableItemReclaimingType
 {
     Direct = 1,
     Index = 2,
+    DirectValue = Direct,
+    IndexValue = Index,
 }
 
 public enum TableItemRefBackgroundImageProperties
@@ -1157,7 +1163,9 @@ public enum TableItemRefNodeStitchLengthSecondProperties
 public enum TableItemRefNodeStitchLengthValuesChangeType
 {
     Added,
-    Removed
+    Removed,
+    Add = Added,
+    Remove = Removed,
 }
 
 public enum TableItemRefNodeTakeDownAuxiliaryProperties

@@ -9,5 +9,7 @@ namespace Phx.Components.Data.PatternData.Tables
     Index = 2,
     // ItemType = 3 would lead to wrong IntermediateText sign index in TableRowSintralCommandText if first SL is index!
     TuckNotReclaim = 3,
+    DirectValue = Direct,
+    IndexValue = Index,
   }
 }

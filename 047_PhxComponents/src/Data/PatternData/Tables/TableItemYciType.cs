@@ -7,5 +7,7 @@ namespace Phx.Components.Data.PatternData.Tables
   {
     Direct = 1,
     Index = 2,
+    DirectValue = Direct,
+    IndexValue = Index,
   }
 }
