@@ -4,7 +4,7 @@ error (with its first error as the reason) and builds again, until the build is 
 (.xaml) and its code-behind (X.xaml.cs, else the .cs files beside it that declare its x:Class) go
 out together:
 an error in either, or in the page's generated code, leaves out both, the other one with the reason
-"with <file>: <error>".
+"with <file>: <error>". Of pages that share a file name only one builds (see same_names).
 
   python3 projects/Dalranix.Cps.Vision/fixpoint.py           start from all files (full run)
   python3 projects/Dalranix.Cps.Vision/fixpoint.py --quick   start from the current list
@@ -62,6 +62,19 @@ def find_pages():
                     cbs.append(c)
         pages[page] = cbs
         for c in cbs: behind[c] = page
+
+def same_names(left):
+    """Leaves out every page but the first of those that share a file name: the markup compiler
+    writes the generated code of a page outside the project folder under its file name alone, so
+    the later one would overwrite the first one's. LeftOut.Fixed.props picks the one to build."""
+    fixed = read_list(os.path.join(here, 'LeftOut.Fixed.props'))
+    seen = {}
+    for page in sorted(pages):
+        if page in left or page in fixed: continue
+        name = page.rsplit('/', 1)[-1].lower()
+        if name in seen: left[page] = 'shares its file name with %s' % seen[name]
+        else: seen[name] = page
+    return left
 
 def pair(left):
     """Leaves out the partner of every page or code-behind left out (page with its code-behind)."""
@@ -154,6 +167,7 @@ def grow(left, extra):
         todo = partners(todo) & set(left)
         if not todo: break
         for f in todo: tried[f] = left.pop(f)
+        pair(same_names(left))
         write_list(left)
         n += 1
         rc, errors, other = build()
@@ -176,7 +190,7 @@ def main():
         left = {f: r for f, r in lists[0].items() if all(f in l for l in lists[1:])}
     if '--grow' in sys.argv:
         left = grow(pair(read_list()), [a for a in sys.argv[sys.argv.index('--grow') + 1:]])
-    write_list(pair(left))
+    write_list(pair(same_names(left)))
     n = 0
     while True:
         n += 1
