@@ -63,13 +63,14 @@ def find_pages():
         pages[page] = cbs
         for c in cbs: behind[c] = page
 
-def same_names(left):
+def same_names(left, tried=()):
     """Leaves out every page but the first of those that share a file name: the markup compiler
     writes the generated code of a page outside the project folder under its file name alone, so
-    the later one would overwrite the first one's. LeftOut.Fixed.props picks the one to build."""
+    the later one would overwrite the first one's. A page that built before comes before one that is
+    tried again; LeftOut.Fixed.props picks the one to build for good."""
     fixed = read_list(os.path.join(here, 'LeftOut.Fixed.props'))
     seen = {}
-    for page in sorted(pages):
+    for page in sorted(pages, key=lambda p: (p in tried, p)):
         if page in left or page in fixed: continue
         name = page.rsplit('/', 1)[-1].lower()
         if name in seen: left[page] = 'shares its file name with %s' % seen[name]
@@ -167,7 +168,7 @@ def grow(left, extra):
         todo = partners(todo) & set(left)
         if not todo: break
         for f in todo: tried[f] = left.pop(f)
-        pair(same_names(left))
+        pair(same_names(left, todo))
         write_list(left)
         n += 1
         rc, errors, other = build()
