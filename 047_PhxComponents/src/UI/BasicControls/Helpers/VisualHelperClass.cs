@@ -50,6 +50,21 @@ namespace Phx.Components.UI.BasicControls.Helpers
 		}
 
 		/// <summary>
+		/// The nearest ancestor (the element itself included) of type T with the given name, or null.
+		/// </summary>
+		public static T FindVisualParent<T>(this DependencyObject element, string name) where T : FrameworkElement
+		{
+			for (var current = element; current != null; current = GetParent(current))
+			{
+				if (current is T found && found.Name == name)
+				{
+					return found;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
 		/// The nearest ancestor of type T (the element itself included), or null.
 		/// </summary>
 		public static T FindAncestor<T>(DependencyObject element) where T : DependencyObject
@@ -117,9 +132,10 @@ namespace Phx.Components.UI.BasicControls.Helpers
 		}
 
 		/// <summary>
-		/// The descendant of type T closest to the parent (breadth first), or null.
+		/// The descendant of type T (named childName, if given) closest to the parent (breadth first),
+		/// or null.
 		/// </summary>
-		public static T FindNearestChild<T>(DependencyObject parent) where T : DependencyObject
+		public static T FindNearestChild<T>(this DependencyObject parent, string childName = null) where T : DependencyObject
 		{
 			var queue = new Queue<DependencyObject>();
 			if (parent != null)
@@ -132,7 +148,7 @@ namespace Phx.Components.UI.BasicControls.Helpers
 				for (int index = 0; index < VisualTreeHelper.GetChildrenCount(current); index++)
 				{
 					var child = VisualTreeHelper.GetChild(current, index);
-					if (child is T found)
+					if (child is T found && (string.IsNullOrEmpty(childName) || (child as FrameworkElement)?.Name == childName))
 					{
 						return found;
 					}
