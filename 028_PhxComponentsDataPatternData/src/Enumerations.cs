@@ -218,4 +218,7 @@ public enum MirrorKind
     /// Mirrored.
     /// </summary>
     Mirrored,
+    None = NotMirrored,
+    NoMirror = NotMirrored,
+    Original = NotMirrored,
 }

@@ -8,5 +8,10 @@ public enum RackingMax
 {
 	Off = 0,
 	LMax = 1,
-	RMax = 2
+	RMax = 2,
+	NoInstruction = Off,
+	Left = LMax,
+	Right = RMax,
+	VlMax = LMax,
+	VrMax = RMax,
 }

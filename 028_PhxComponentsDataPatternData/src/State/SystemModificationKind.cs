@@ -23,5 +23,8 @@ namespace Phx.Components.Data.PatternData.State
 
         // Delete
         Delete = 0xFF,
+        None = Empty,
+        NotSet = Empty,
+        NoSysMod = Empty,
     }
 }

@@ -31,5 +31,10 @@ namespace Phx.Components.Data.PatternData.State
         /// Depends next row.
         /// </summary>
         DependsNextRow,
+        NotAssigned = Off,
+        TransferSurroundingOff = Off,
+        TransferSurroundToFront = ToFront,
+        TransferSurroundToRear = ToRear,
+        TransferSurroundSeparateLayers = SeparateLayers,
     }
 }

@@ -7,6 +7,8 @@ namespace Phx.Components.Data.PatternData.State
     public enum WarpCamElementInstruction
     {
         Off = 0x00,
-        On = 0x01
+        On = 0x01,
+        SwitchOff = Off,
+        SwitchOn = On,
     }
 }

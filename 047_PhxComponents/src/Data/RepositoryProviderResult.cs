@@ -33,5 +33,26 @@ namespace Phx.Components.Data
     /// them explicit values.
     /// </summary>
     Offline_OutOfSync = 20,
+    None = Ok,
+    OK = Ok,
+    Success = Ok,
+    AllOk = Ok,
+    ErrorUndefined = Error,
+    ErrorAccessDenied = AccessDenied,
+    ErrorDirectoryNotFound = DirectoryNotFound,
+    ErrorDuplicateName = DuplicateName,
+    ErrorFolderNotEmpty = FolderNotEmpty,
+    ErrorInvalidName = InvalidName,
+    ErrorNoColorArrangement = NoColorArrangement,
+    ErrorNoMachine = NoMachine,
+    ErrorNoModuleArrangement = NoModuleArrangement,
+    ErrorNoPatternElement = NoPatternElement,
+    ErrorNoYarnTexture = NoYarnTexture,
+    ErrorNoYarnType = NoYarnType,
+    ErrorNoYarnWithColor = NoYarnWithColor,
+    ErrorNotSupported = NotSupported,
+    ErrorIdentifierAlreadyExists = GuidAlreadyExists,
+    ErrorNoKnittingElement = NoModule,
+    ErrorProviderOutOfSyncWhileOffline = Offline_OutOfSync,
   }
 }

@@ -35,5 +35,6 @@ namespace Phx.Components.Native
     NoDirectXGraphicCard,
     CrashOnTestInit,
     Success,
+    Failed = Fail,
   }
 }

@@ -160,7 +160,8 @@ namespace Phx.Components.Data.PatternData.Machine {
         Type_AbweiserRechts,        // FB_ABWEISER_RECHTS       do not change the order !
         Type_Ketteln,               // FB_KETTELN               do not change the order !
         Type_S,                     // FB_S                     do not change the order !
-        Type10                      // FB_TYP10                 do not change the order !
+        Type10,                      // FB_TYP10                 do not change the order !
+        None = NoPresserFoot,
     }
 
     /// <summary>Usage mask of presser foot definition.</summary>
@@ -224,7 +225,8 @@ namespace Phx.Components.Data.PatternData.Machine {
     public enum SetupType {
         Undefined,
         Setup1,
-        Setup2
+        Setup2,
+        None = Undefined,
     }
 
     /// <summary>Defines which source system shall be taken to transfer needles to next system.</summary>

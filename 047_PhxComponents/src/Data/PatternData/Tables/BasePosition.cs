@@ -17,4 +17,7 @@ public enum BasePosition
 	RR = 8,
 	RRR = 9,
 	RRRR = 10,
+    NOT_SET = Undefined,
+    None = Undefined,
+    NotSet = Undefined,
 }

@@ -8,4 +8,7 @@ public enum ClampRowKind
     NoAction = 0,
     ClampAfterDesignRows = 6,
     ClampAfterTechnicRows = 7,
+    None = NoAction,
+    PatternClampAfterNAppPictRows = ClampAfterDesignRows,
+    PatternClampAfterNTechnicRows = ClampAfterTechnicRows,
 }

@@ -7,5 +7,9 @@ namespace Phx.Components.UI.BasicControls.Enums
     {
         OK,
         Cancel,
+        Ok = OK,
+        Success = OK,
+        Positive = OK,
+        Canceled = Cancel,
     }
 }

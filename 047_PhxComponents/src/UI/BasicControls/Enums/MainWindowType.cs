@@ -17,5 +17,10 @@ namespace Phx.Components.UI.BasicControls.Enums
         KnittingArrangeElement,
         McJacquard,
         LineShapeKw,
+        Module = KnittingElement,
+        PatternRasterElement = PatternElement,
+        ElementRepetition = ColorArrangeElement,
+        ModuleRepetition = KnittingArrangeElement,
+        KwLineShape = LineShapeKw,
     }
 }
