@@ -23,7 +23,7 @@ namespace Phx.Components.Business.Messages
             string JacquardSortIndexString,
             object context, string selectionQuery, Position<uint>? pinPosition)
             : base(
-                EvidenceMessageKind.CreateDesignJacquard,
+                EvidenceMessageKind.CJA,
                 CreateDesignJacquardMessageKind.CJA_AddColorToSurroundingJacquard_CorrectSurroundedJacquard, false)
         {
             // Parameter names must match the placeholders' order in the text: StateTitle fills {0}
@@ -56,7 +56,7 @@ namespace Phx.Components.Business.Messages
             string JacquardSortIndexString,
             object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
             : base(
-                EvidenceMessageKind.CreateDesignJacquard,
+                EvidenceMessageKind.CJA,
                 CreateDesignJacquardMessageKind.CJA_AddColorToSurroundingJacquard_CorrectSurroundedJacquard, false)
         {
             this.AddParameter("StateTitle", StateTitle.ToString());
@@ -81,7 +81,7 @@ namespace Phx.Components.Business.Messages
             string JacquardSortIndexString,
             object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
             : base(
-                EvidenceMessageKind.CreateDesignJacquard,
+                EvidenceMessageKind.CJA,
                 CreateDesignJacquardMessageKind.CJA_AddColorToSurroundingJacquard_CorrectSurroundedJacquard, false)
         {
             this.AddParameter("StateTitle", StateTitle.ToString());

@@ -20,7 +20,7 @@ namespace Phx.Components.Business.Messages
         public CJA_NeedleActionsInOverlayMessage(
             object context, string selectionQuery, Position<uint>? pinPosition)
             : base(
-                EvidenceMessageKind.CreateDesignJacquard,
+                EvidenceMessageKind.CJA,
                 CreateDesignJacquardMessageKind.CJA_NeedleActionsInOverlay, false)
         {
             if (pinPosition != null)
@@ -37,7 +37,7 @@ namespace Phx.Components.Business.Messages
         public CJA_NeedleActionsInOverlayMessage(
             object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
             : base(
-                EvidenceMessageKind.CreateDesignJacquard,
+                EvidenceMessageKind.CJA,
                 CreateDesignJacquardMessageKind.CJA_NeedleActionsInOverlay, false)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -55,7 +55,7 @@ namespace Phx.Components.Business.Messages
         public CJA_NeedleActionsInOverlayMessage(
             object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
             : base(
-                EvidenceMessageKind.CreateDesignJacquard,
+                EvidenceMessageKind.CJA,
                 CreateDesignJacquardMessageKind.CJA_NeedleActionsInOverlay, false)
         {
             this.DevelopmentMessage = "Needle actions from shape over jacquard";

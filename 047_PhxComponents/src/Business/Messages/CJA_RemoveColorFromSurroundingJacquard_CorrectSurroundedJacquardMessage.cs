@@ -21,7 +21,7 @@ namespace Phx.Components.Business.Messages
             string JacquardSortIndexString,
             object context, string selectionQuery, Position<uint>? pinPosition)
             : base(
-                EvidenceMessageKind.CreateDesignJacquard,
+                EvidenceMessageKind.CJA,
                 CreateDesignJacquardMessageKind.CJA_RemoveColorFromSurroundingJacquard_CorrectSurroundedJacquard, false)
         {
             // StateTitle fills {0} and JacquardSortIndexString fills {1} in the text below, so
@@ -51,7 +51,7 @@ namespace Phx.Components.Business.Messages
             string JacquardSortIndexString,
             object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
             : base(
-                EvidenceMessageKind.CreateDesignJacquard,
+                EvidenceMessageKind.CJA,
                 CreateDesignJacquardMessageKind.CJA_RemoveColorFromSurroundingJacquard_CorrectSurroundedJacquard, false)
         {
             this.AddParameter("StateTitle", StateTitle.ToString());
@@ -76,7 +76,7 @@ namespace Phx.Components.Business.Messages
             string JacquardSortIndexString,
             object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
             : base(
-                EvidenceMessageKind.CreateDesignJacquard,
+                EvidenceMessageKind.CJA,
                 CreateDesignJacquardMessageKind.CJA_RemoveColorFromSurroundingJacquard_CorrectSurroundedJacquard, false)
         {
             this.AddParameter("StateTitle", StateTitle.ToString());

@@ -17,7 +17,7 @@ namespace Phx.Components.Business.Messages
 		EvidenceMessage
 	{
 		public FAD_FadeOutWithConnectionKeMessage(string Module, Position<uint> pinPosition)
-			: base(EvidenceMessageKind.Warning | EvidenceMessageKind.DropContextWidthDocument, RasterFormFadeoutMessageKind.FAD_FadeOutWithConnectionKe,false)
+			: base(EvidenceMessageKind.FAD, RasterFormFadeoutMessageKind.FAD_FadeOutWithConnectionKe,false)
 		{
            // Module must not be null, because calling ToString on null throws before the warning
            // is built.
@@ -28,7 +28,7 @@ namespace Phx.Components.Business.Messages
 		}
 		
         public FAD_FadeOutWithConnectionKeMessage(string Module, IEnumerable<(uint? x, uint y, ControlDataKind? controlKind)> pinPositions)
-			: base(EvidenceMessageKind.Warning | EvidenceMessageKind.DropContextWidthDocument, RasterFormFadeoutMessageKind.FAD_FadeOutWithConnectionKe,false)
+			: base(EvidenceMessageKind.FAD, RasterFormFadeoutMessageKind.FAD_FadeOutWithConnectionKe,false)
 		{
             AddParameter( "Module", Module.ToString());
             this.Module = Module;

@@ -17,14 +17,14 @@ namespace Phx.Components.Business.Messages
 		EvidenceMessage
 	{
 		public FAD_FadeoutForCuttedKnittingElementsWrongMessage(Position<uint> pinPosition)
-			: base(EvidenceMessageKind.Warning | EvidenceMessageKind.DropContextWidthDocument, RasterFormFadeoutMessageKind.FAD_FadeoutForCuttedKnittingElementsWrong,false)
+			: base(EvidenceMessageKind.FAD, RasterFormFadeoutMessageKind.FAD_FadeoutForCuttedKnittingElementsWrong,false)
 		{
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 			DevelopmentMessage = "An invalid fadeout for truncated modules is specified in the configuration!";
 		}
 		
         public FAD_FadeoutForCuttedKnittingElementsWrongMessage(IEnumerable<(uint? x, uint y, ControlDataKind? controlKind)> pinPositions)
-			: base(EvidenceMessageKind.Warning | EvidenceMessageKind.DropContextWidthDocument, RasterFormFadeoutMessageKind.FAD_FadeoutForCuttedKnittingElementsWrong,false)
+			: base(EvidenceMessageKind.FAD, RasterFormFadeoutMessageKind.FAD_FadeoutForCuttedKnittingElementsWrong,false)
 		{
 		    // A null sequence clears the pin list instead of filling it, so the warning then
 		    // points at no position in the pattern.

@@ -17,14 +17,14 @@ namespace Phx.Components.Business.Messages
 		EvidenceMessage
 	{
 		public FAD_FadeoutMissingKnittingElementMessage(Position<uint> pinPosition)
-			: base(EvidenceMessageKind.Warning | EvidenceMessageKind.DropContextWidthDocument, RasterFormFadeoutMessageKind.FAD_FadeoutMissingKnittingElement,false)
+			: base(EvidenceMessageKind.FAD, RasterFormFadeoutMessageKind.FAD_FadeoutMissingKnittingElement,false)
 		{
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 			DevelopmentMessage = "The module to be used for removing cutted modules was not found!";
 		}
 		
         public FAD_FadeoutMissingKnittingElementMessage(IEnumerable<(uint? x, uint y, ControlDataKind? controlKind)> pinPositions)
-			: base(EvidenceMessageKind.Warning | EvidenceMessageKind.DropContextWidthDocument, RasterFormFadeoutMessageKind.FAD_FadeoutMissingKnittingElement,false)
+			: base(EvidenceMessageKind.FAD, RasterFormFadeoutMessageKind.FAD_FadeoutMissingKnittingElement,false)
 		{
 		    // A null sequence clears the pin list instead of filling it, so the warning then
 		    // points at no position in the pattern.

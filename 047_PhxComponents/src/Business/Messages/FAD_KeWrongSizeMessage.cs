@@ -11,7 +11,7 @@ namespace Phx.Components.Business.Messages {
         /// Takes one position, which is stored with a null Kind. A null Module throws here, at
         /// ToString, before anything is recorded.
         /// </summary>
-        public FAD_KeWrongSizeMessage(string Module, Data.Position<uint> pinPosition) : base(EvidenceMessageKind.RasterFormFadeout, RasterFormFadeoutMessageKind.FAD_KeWrongSize, false) {
+        public FAD_KeWrongSizeMessage(string Module, Data.Position<uint> pinPosition) : base(EvidenceMessageKind.FAD, RasterFormFadeoutMessageKind.FAD_KeWrongSize, false) {
             AddParameter("Module", Module.ToString());
             this.Module = Module;
             BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
@@ -22,7 +22,7 @@ namespace Phx.Components.Business.Messages {
         /// Entries from pinPositions are added in order. A null sequence empties the pin list
         /// instead of throwing.
         /// </summary>
-        public FAD_KeWrongSizeMessage(string Module, IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.RasterFormFadeout, RasterFormFadeoutMessageKind.FAD_KeWrongSize, false) {
+        public FAD_KeWrongSizeMessage(string Module, IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.FAD, RasterFormFadeoutMessageKind.FAD_KeWrongSize, false) {
             AddParameter("Module", Module.ToString());
             this.Module = Module;
             if (pinPositions is not null) {

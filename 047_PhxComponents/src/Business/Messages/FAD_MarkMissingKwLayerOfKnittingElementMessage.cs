@@ -17,7 +17,7 @@ namespace Phx.Components.Business.Messages
 		EvidenceMessage
 	{
 		public FAD_MarkMissingKwLayerOfKnittingElementMessage(string Module, string KwLayer, Position<uint> pinPosition)
-			: base(EvidenceMessageKind.Warning | EvidenceMessageKind.DropContextWidthDocument, RasterFormFadeoutMessageKind.FAD_MarkMissingKwLayerOfKnittingElement,false)
+			: base(EvidenceMessageKind.FAD, RasterFormFadeoutMessageKind.FAD_MarkMissingKwLayerOfKnittingElement,false)
 		{
            // Neither Module nor KwLayer may be null, because calling ToString on null throws
            // before the warning is built. The parameter keys must match the names the formatter
@@ -29,7 +29,7 @@ namespace Phx.Components.Business.Messages
 		}
 		
         public FAD_MarkMissingKwLayerOfKnittingElementMessage(string Module, string KwLayer, IEnumerable<(uint? x, uint y, ControlDataKind? controlKind)> pinPositions)
-			: base(EvidenceMessageKind.Warning | EvidenceMessageKind.DropContextWidthDocument, RasterFormFadeoutMessageKind.FAD_MarkMissingKwLayerOfKnittingElement,false)
+			: base(EvidenceMessageKind.FAD, RasterFormFadeoutMessageKind.FAD_MarkMissingKwLayerOfKnittingElement,false)
 		{
             AddParameter( "Module", Module.ToString());AddParameter( "KwLayer", KwLayer.ToString());
             this.Module = Module;this.KwLayer = KwLayer;

@@ -17,14 +17,14 @@ namespace Phx.Components.Business.Messages
 		EvidenceMessage
 	{
 		public FAD_MarkPositionOutOfRangeMessage(Position<uint> pinPosition)
-			: base(EvidenceMessageKind.Warning | EvidenceMessageKind.DropContextWidthDocument, RasterFormFadeoutMessageKind.FAD_MarkPositionOutOfRange,false)
+			: base(EvidenceMessageKind.FAD, RasterFormFadeoutMessageKind.FAD_MarkPositionOutOfRange,false)
 		{
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 			DevelopmentMessage = "FormMark: Vertical position of form mark is in outside form area";
 		}
 		
         public FAD_MarkPositionOutOfRangeMessage(IEnumerable<(uint? x, uint y, ControlDataKind? controlKind)> pinPositions)
-			: base(EvidenceMessageKind.Warning | EvidenceMessageKind.DropContextWidthDocument, RasterFormFadeoutMessageKind.FAD_MarkPositionOutOfRange,false)
+			: base(EvidenceMessageKind.FAD, RasterFormFadeoutMessageKind.FAD_MarkPositionOutOfRange,false)
 		{
 		    // A null sequence clears the pin list instead of filling it, so the warning then
 		    // points at no position.

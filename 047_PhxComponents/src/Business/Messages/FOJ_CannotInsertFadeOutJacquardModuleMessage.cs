@@ -19,7 +19,7 @@ namespace Phx.Components.Business.Messages
         public FOJ_CannotInsertFadeOutJacquardModuleMessage(
             object context, string selectionQuery, Position<uint>? pinPosition)
             : base(
-                EvidenceMessageKind.FadeOutJacquard,
+                EvidenceMessageKind.FOJ,
                 FadeOutJacquardMessageKind.FOJ_CannotInsertFadeOutJacquardModule, false)
         {
             if (pinPosition != null)
@@ -36,7 +36,7 @@ namespace Phx.Components.Business.Messages
         public FOJ_CannotInsertFadeOutJacquardModuleMessage(
             object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
             : base(
-                EvidenceMessageKind.FadeOutJacquard,
+                EvidenceMessageKind.FOJ,
                 FadeOutJacquardMessageKind.FOJ_CannotInsertFadeOutJacquardModule, false)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -53,7 +53,7 @@ namespace Phx.Components.Business.Messages
         public FOJ_CannotInsertFadeOutJacquardModuleMessage(
             object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
             : base(
-                EvidenceMessageKind.FadeOutJacquard,
+                EvidenceMessageKind.FOJ,
                 FadeOutJacquardMessageKind.FOJ_CannotInsertFadeOutJacquardModule, false)
         {
             this.DevelopmentMessage = "Fade out jacuqard knittingelement could not be inserted. There not enough space for the desired fade out width.";

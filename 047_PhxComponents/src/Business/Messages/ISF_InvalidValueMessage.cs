@@ -14,7 +14,7 @@ namespace Phx.Components.Business.Messages
     {
         public ISF_InvalidValueMessage(string Kind, string Value, Position<uint> pinPosition)
             : base(
-                EvidenceMessageKind.ImportSetup,
+                EvidenceMessageKind.ISF,
                 ImportSetupMessageKind.ISF_InvalidValue, false)
         {
             // Both arguments are dereferenced here, so a null Kind or Value throws before any pin
@@ -36,7 +36,7 @@ namespace Phx.Components.Business.Messages
         /// </summary>
         public ISF_InvalidValueMessage(string Kind, string Value, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
             : base(
-                EvidenceMessageKind.ImportSetup,
+                EvidenceMessageKind.ISF,
                 ImportSetupMessageKind.ISF_InvalidValue, false)
         {
             this.AddParameter("Kind", Kind.ToString());

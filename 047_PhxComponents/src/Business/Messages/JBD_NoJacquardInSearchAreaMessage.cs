@@ -14,7 +14,7 @@ namespace Phx.Components.Business.Messages
     {
         public JBD_NoJacquardInSearchAreaMessage(Position<uint> pinPosition)
             : base(
-                EvidenceMessageKind.JacquardBorderDesign,
+                EvidenceMessageKind.JBD,
                 JacquardBorderDesignMessageKind.JBD_NoJacquardInSearchArea, false)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -26,7 +26,7 @@ namespace Phx.Components.Business.Messages
         /// </summary>
         public JBD_NoJacquardInSearchAreaMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
             : base(
-                EvidenceMessageKind.JacquardBorderDesign,
+                EvidenceMessageKind.JBD,
                 JacquardBorderDesignMessageKind.JBD_NoJacquardInSearchArea, false)
         {
             if (pinPositions != null)

@@ -13,7 +13,7 @@ namespace Phx.Components.Business.Messages
     {
         public JBD_NoJacquardRangeFoundToExtendMessage(Position<uint> pinPosition)
             : base(
-                EvidenceMessageKind.JacquardBorderDesign,
+                EvidenceMessageKind.JBD,
                 JacquardBorderDesignMessageKind.JBD_NoJacquardRangeFoundToExtend, false)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -25,7 +25,7 @@ namespace Phx.Components.Business.Messages
         /// </summary>
         public JBD_NoJacquardRangeFoundToExtendMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
             : base(
-                EvidenceMessageKind.JacquardBorderDesign,
+                EvidenceMessageKind.JBD,
                 JacquardBorderDesignMessageKind.JBD_NoJacquardRangeFoundToExtend, false)
         {
             if (pinPositions != null)

@@ -19,7 +19,7 @@ namespace Phx.Components.Business.Messages
         /// </summary>
         /// <param name="pinPosition">The position of the pin.</param>
         public JTD_KeNoTileFoundMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.JacquardTransitionDesign, JacquardTransitionDesignMessageKind.JTD_KeNoTileFound, true)
+            : base(EvidenceMessageKind.JTD, JacquardTransitionDesignMessageKind.JTD_KeNoTileFound, true)
         {
             // Exactly one pin with no kind is recorded. The text has no placeholders.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -31,7 +31,7 @@ namespace Phx.Components.Business.Messages
         /// </summary>
         /// <param name="pinPositions">The positions of the pins.</param>
         public JTD_KeNoTileFoundMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions)
-            : base(EvidenceMessageKind.JacquardTransitionDesign, JacquardTransitionDesignMessageKind.JTD_KeNoTileFound, true)
+            : base(EvidenceMessageKind.JTD, JacquardTransitionDesignMessageKind.JTD_KeNoTileFound, true)
         {
             // An empty sequence passes this check and adds no pins. Only null reaches the else
             // branch.

@@ -20,7 +20,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="Id">The Id.</param>
         /// <param name="pinPosition">The position of the pin.</param>
         public JTD_KeNotInDbMessage(Guid Id, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.JacquardTransitionDesign, JacquardTransitionDesignMessageKind.JTD_KeNotInDb, false)
+            : base(EvidenceMessageKind.JTD, JacquardTransitionDesignMessageKind.JTD_KeNotInDb, false)
         {
             // Guid is a value type, so this call cannot throw on null. It uses the default "D"
             // format, for example 00000000-0000-0000-0000-000000000000 for an empty Guid.
@@ -41,7 +41,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="Id">The Id.</param>
         /// <param name="pinPositions">The positions of the pins.</param>
         public JTD_KeNotInDbMessage(Guid Id, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions)
-            : base(EvidenceMessageKind.JacquardTransitionDesign, JacquardTransitionDesignMessageKind.JTD_KeNotInDb, false)
+            : base(EvidenceMessageKind.JTD, JacquardTransitionDesignMessageKind.JTD_KeNotInDb, false)
         {
             // The parameter is added the same way as in the single-pin overload, so both overloads
             // produce identical text.

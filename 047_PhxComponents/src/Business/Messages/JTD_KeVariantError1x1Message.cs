@@ -19,7 +19,7 @@ namespace Phx.Components.Business.Messages
         /// </summary>
         /// <param name="pinPosition">The position of the pin.</param>
         public JTD_KeVariantError1x1Message(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.JacquardTransitionDesign, JacquardTransitionDesignMessageKind.JTD_KeVariantError1x1, true)
+            : base(EvidenceMessageKind.JTD, JacquardTransitionDesignMessageKind.JTD_KeVariantError1x1, true)
         {
             // Exactly one pin with no kind is recorded. This message has no parameters.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -31,7 +31,7 @@ namespace Phx.Components.Business.Messages
         /// </summary>
         /// <param name="pinPositions">The positions of the pins.</param>
         public JTD_KeVariantError1x1Message(IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions)
-            : base(EvidenceMessageKind.JacquardTransitionDesign, JacquardTransitionDesignMessageKind.JTD_KeVariantError1x1, true)
+            : base(EvidenceMessageKind.JTD, JacquardTransitionDesignMessageKind.JTD_KeVariantError1x1, true)
         {
             // An empty sequence passes this check and adds nothing. Only null takes the else
             // branch.

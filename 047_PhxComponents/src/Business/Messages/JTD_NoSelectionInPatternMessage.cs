@@ -19,7 +19,7 @@ namespace Phx.Components.Business.Messages
         /// </summary>
         /// <param name="pinPosition">The position of the pin.</param>
         public JTD_NoSelectionInPatternMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.JacquardTransitionDesign, JacquardTransitionDesignMessageKind.JTD_NoSelectionInPattern, false)
+            : base(EvidenceMessageKind.JTD, JacquardTransitionDesignMessageKind.JTD_NoSelectionInPattern, false)
         {
             // Exactly one pin with no kind is recorded, even though the message reports that
             // nothing is selected.
@@ -32,7 +32,7 @@ namespace Phx.Components.Business.Messages
         /// </summary>
         /// <param name="pinPositions">The positions of the pins.</param>
         public JTD_NoSelectionInPatternMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions)
-            : base(EvidenceMessageKind.JacquardTransitionDesign, JacquardTransitionDesignMessageKind.JTD_NoSelectionInPattern, false)
+            : base(EvidenceMessageKind.JTD, JacquardTransitionDesignMessageKind.JTD_NoSelectionInPattern, false)
         {
             // An empty sequence passes this check and adds no pins. Only null takes the else
             // branch.

@@ -19,7 +19,7 @@ namespace Phx.Components.Business.Messages
         /// </summary>
         /// <param name="pinPosition">The position of the pin.</param>
         public JTD_NoTransitionModuleMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.JacquardTransitionDesign, JacquardTransitionDesignMessageKind.JTD_NoTransitionModule, false)
+            : base(EvidenceMessageKind.JTD, JacquardTransitionDesignMessageKind.JTD_NoTransitionModule, false)
         {
             // Exactly one pin with no kind is recorded. No parameters are added.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -31,7 +31,7 @@ namespace Phx.Components.Business.Messages
         /// </summary>
         /// <param name="pinPositions">The positions of the pins.</param>
         public JTD_NoTransitionModuleMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions)
-            : base(EvidenceMessageKind.JacquardTransitionDesign, JacquardTransitionDesignMessageKind.JTD_NoTransitionModule, false)
+            : base(EvidenceMessageKind.JTD, JacquardTransitionDesignMessageKind.JTD_NoTransitionModule, false)
         {
             // An empty sequence passes this check and adds no pins. Only null reaches the else
             // branch.

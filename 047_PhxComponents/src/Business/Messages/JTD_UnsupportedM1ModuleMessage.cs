@@ -20,7 +20,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="Substitude">The Substitude.</param>
         /// <param name="pinPosition">The position of the pin.</param>
         public JTD_UnsupportedM1ModuleMessage(Guid Substitude, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.JacquardTransitionDesign, JacquardTransitionDesignMessageKind.JTD_UnsupportedM1Module, false)
+            : base(EvidenceMessageKind.JTD, JacquardTransitionDesignMessageKind.JTD_UnsupportedM1Module, false)
         {
             // The parameter key is spelled "Substitude" and must match the name that readers of
             // the parameters use.
@@ -41,7 +41,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="Substitude">The Substitude.</param>
         /// <param name="pinPositions">The positions of the pins.</param>
         public JTD_UnsupportedM1ModuleMessage(Guid Substitude, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions)
-            : base(EvidenceMessageKind.JacquardTransitionDesign, JacquardTransitionDesignMessageKind.JTD_UnsupportedM1Module, false)
+            : base(EvidenceMessageKind.JTD, JacquardTransitionDesignMessageKind.JTD_UnsupportedM1Module, false)
         {
             // Uses the same key and format as the single-pin overload, so the rendered text
             // matches.

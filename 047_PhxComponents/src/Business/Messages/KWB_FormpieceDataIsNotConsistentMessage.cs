@@ -23,7 +23,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="selectionQuery">The selection query.</param>
         /// <param name="pinPosition">The position of the pin.</param>
         public KWB_FormpieceDataIsNotConsistentMessage(string FormPieceName, object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.KwShapeToRasterform, KwShapeToRasterformMessageKind.KWB_FormpieceDataIsNotConsistent, true)
+            : base(EvidenceMessageKind.KWB, KwShapeToRasterformMessageKind.KWB_FormpieceDataIsNotConsistent, true)
         {
             // FormPieceName must not be null, because calling ToString on it throws before the
             // message is built. The parameter is stored under the key "FormPieceName" and fills
@@ -60,7 +60,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="selectionQueryList">The selection queries.</param>
         /// <param name="pinPosition">The position of the pin.</param>
         public KWB_FormpieceDataIsNotConsistentMessage(string FormPieceName, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.KwShapeToRasterform, KwShapeToRasterformMessageKind.KWB_FormpieceDataIsNotConsistent, true)
+            : base(EvidenceMessageKind.KWB, KwShapeToRasterformMessageKind.KWB_FormpieceDataIsNotConsistent, true)
         {
             // FormPieceName must not be null here either. It is the only parameter, matching the
             // single {0} placeholder.
@@ -88,7 +88,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="selectionQueryList">The selection queries.</param>
         /// <param name="pinPositions">The positions of the pin.</param>
         public KWB_FormpieceDataIsNotConsistentMessage(string FormPieceName, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions)
-            : base(EvidenceMessageKind.KwShapeToRasterform, KwShapeToRasterformMessageKind.KWB_FormpieceDataIsNotConsistent, true)
+            : base(EvidenceMessageKind.KWB, KwShapeToRasterformMessageKind.KWB_FormpieceDataIsNotConsistent, true)
         {
             // FormPieceName must not be null. This overload takes many pins with their kinds
             // instead of one position.

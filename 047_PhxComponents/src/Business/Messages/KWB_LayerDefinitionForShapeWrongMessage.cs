@@ -20,7 +20,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="ColumnNumber">The column number.</param>
         /// <param name="pinPosition">The position of the pin.</param>
         public KWB_LayerDefinitionForShapeWrongMessage(int RowNumber, int ColumnNumber, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.KwShapeToRasterform, KwShapeToRasterformMessageKind.KWB_LayerDefinitionForShapeWrong, false)
+            : base(EvidenceMessageKind.KWB, KwShapeToRasterformMessageKind.KWB_LayerDefinitionForShapeWrong, false)
         {
             // Row and column are stored as text in the order {0} and then {1}, so the two
             // AddParameter calls must stay in this order to match the placeholders.
@@ -43,7 +43,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="ColumnNumber">The column number.</param>
         /// <param name="pinPositions">The positions of the pins.</param>
         public KWB_LayerDefinitionForShapeWrongMessage(int RowNumber, int ColumnNumber, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions)
-            : base(EvidenceMessageKind.KwShapeToRasterform, KwShapeToRasterformMessageKind.KWB_LayerDefinitionForShapeWrong, false)
+            : base(EvidenceMessageKind.KWB, KwShapeToRasterformMessageKind.KWB_LayerDefinitionForShapeWrong, false)
         {
             // The parameter order must match the {0}/{1} placeholders in the development text.
             AddParameter("RowNumber", RowNumber.ToString());

@@ -18,7 +18,7 @@ namespace Phx.Components.Business.Messages
         /// </summary>
         /// <param name="pinPosition">The position of the pin.</param>
         public KWB_NotSupportedShapeTypeMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.KwShapeToRasterform, KwShapeToRasterformMessageKind.KWB_NotSupportedShapeType, false)
+            : base(EvidenceMessageKind.KWB, KwShapeToRasterformMessageKind.KWB_NotSupportedShapeType, false)
         {
             // Exactly one pin with no kind is recorded. This message carries no parameters, so the
             // text has no placeholders.
@@ -31,7 +31,7 @@ namespace Phx.Components.Business.Messages
         /// </summary>
         /// <param name="pinPositions">The positions of the pins.</param>
         public KWB_NotSupportedShapeTypeMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions)
-            : base(EvidenceMessageKind.KwShapeToRasterform, KwShapeToRasterformMessageKind.KWB_NotSupportedShapeType, false)
+            : base(EvidenceMessageKind.KWB, KwShapeToRasterformMessageKind.KWB_NotSupportedShapeType, false)
         {
             // An empty sequence passes this check and adds no pins. Only null takes the else
             // branch.

@@ -18,7 +18,7 @@ namespace Phx.Components.Business.Messages
         /// </summary>
         /// <param name="pinPosition">The position of the pin.</param>
         public KWB_OutOfFormpieceDataIsNotConsistentMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.KwShapeToRasterform, KwShapeToRasterformMessageKind.KWB_OutOfFormpieceDataIsNotConsistent, false)
+            : base(EvidenceMessageKind.KWB, KwShapeToRasterformMessageKind.KWB_OutOfFormpieceDataIsNotConsistent, false)
         {
             // Exactly one pin with no kind is recorded. The text has no placeholders.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -30,7 +30,7 @@ namespace Phx.Components.Business.Messages
         /// </summary>
         /// <param name="pinPositions">The positions of the pins.</param>
         public KWB_OutOfFormpieceDataIsNotConsistentMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions)
-            : base(EvidenceMessageKind.KwShapeToRasterform, KwShapeToRasterformMessageKind.KWB_OutOfFormpieceDataIsNotConsistent, false)
+            : base(EvidenceMessageKind.KWB, KwShapeToRasterformMessageKind.KWB_OutOfFormpieceDataIsNotConsistent, false)
         {
             // An empty sequence passes this check and yields no pins. Only null takes the else
             // branch.

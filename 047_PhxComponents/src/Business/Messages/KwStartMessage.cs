@@ -19,7 +19,7 @@ public sealed class KWS_KwStartNoCompatibleEndSegmentForShortTubeMessage : Evide
     /// <param name="selectionQuery">A selection query, mostly for navigation purposes, used to identify relevant parts of the program.</param>
     /// <param name="pinPosition">A position marker, offering navigation to its location.</param>
     public KWS_KwStartNoCompatibleEndSegmentForShortTubeMessage(int Width, object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.KWS_KwStart, KwStartMessageKind.KWS_KwStartNoCompatibleEndSegmentForShortTube, false)
+        : base(EvidenceMessageKind.KWS, KwStartMessageKind.KWS_KwStartNoCompatibleEndSegmentForShortTube, false)
     {
         // Parameters are added in the order of the placeholders in DevelopmentMessage, so Width
         // fills {0}.
@@ -47,7 +47,7 @@ public sealed class KWS_KwStartNoCompatibleEndSegmentForShortTubeMessage : Evide
         object context,
         IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.KWS_KwStart, KwStartMessageKind.KWS_KwStartNoCompatibleEndSegmentForShortTube, false)
+        : base(EvidenceMessageKind.KWS, KwStartMessageKind.KWS_KwStartNoCompatibleEndSegmentForShortTube, false)
     {
         // Same formatting rule as the single-query overload: Width is the only parameter and fills
         // {0}.
@@ -69,7 +69,7 @@ public sealed class KWS_KwStartNoCompatibleEndSegmentForShortTubeMessage : Evide
         object context,
         IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-        : base(EvidenceMessageKind.KWS_KwStart, KwStartMessageKind.KWS_KwStartNoCompatibleEndSegmentForShortTube, false)
+        : base(EvidenceMessageKind.KWS, KwStartMessageKind.KWS_KwStartNoCompatibleEndSegmentForShortTube, false)
     {
         // Width is added as the only parameter so that it fills {0} in the template below.
         AddParameter(nameof(Width), Width.ToString());
@@ -111,7 +111,7 @@ public sealed class KWS_KwStartTooSmallRowDifferenceBetweenFirstRowOfTubularAndB
     /// <param name="selectionQuery">A selection query, mostly for navigation purposes, used to identify relevant parts of the program.</param>
     /// <param name="pinPosition">A position marker, offering navigation to its location.</param>
     public KWS_KwStartTooSmallRowDifferenceBetweenFirstRowOfTubularAndBaselineMessage(string StartModuleName, string TubularName, object context, string selectionQuery, Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.KWS_KwStart, KwStartMessageKind.KWS_KwStartTooSmallRowDifferenceBetweenFirstRowOfTubularAndBaseline, false)
+        : base(EvidenceMessageKind.KWS, KwStartMessageKind.KWS_KwStartTooSmallRowDifferenceBetweenFirstRowOfTubularAndBaseline, false)
     {
         // Parameter order must match the template: the start module name fills {0} and the tube
         // name fills {1}. Swapping these two calls swaps the names in the text.
@@ -139,7 +139,7 @@ public sealed class KWS_KwStartTooSmallRowDifferenceBetweenFirstRowOfTubularAndB
         object context,
         IEnumerable<string> selectionQueryList,
         Position<uint> pinPosition)
-        : base(EvidenceMessageKind.KWS_KwStart, KwStartMessageKind.KWS_KwStartTooSmallRowDifferenceBetweenFirstRowOfTubularAndBaseline, false)
+        : base(EvidenceMessageKind.KWS, KwStartMessageKind.KWS_KwStartTooSmallRowDifferenceBetweenFirstRowOfTubularAndBaseline, false)
     {
         // The start module name is added first, for {0}, and the tube name second, for {1}.
         AddParameter(nameof(StartModuleName), StartModuleName.ToString());
@@ -163,7 +163,7 @@ public sealed class KWS_KwStartTooSmallRowDifferenceBetweenFirstRowOfTubularAndB
     object context,
     IEnumerable<string> selectionQueryList,
     IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-    : base(EvidenceMessageKind.KWS_KwStart, KwStartMessageKind.KWS_KwStartTooSmallRowDifferenceBetweenFirstRowOfTubularAndBaseline, false)
+    : base(EvidenceMessageKind.KWS, KwStartMessageKind.KWS_KwStartTooSmallRowDifferenceBetweenFirstRowOfTubularAndBaseline, false)
     {
         // The order of these calls decides which name fills {0} and which fills {1} in the
         // template.

@@ -16,7 +16,7 @@ namespace Phx.Components.Business.Messages
         /// <inheritdoc cref="MDD_CombAndClampDataChangedMessage"/>
         /// <param name="pinPosition">Rod,X,Y,Jack Koordinate (0, 0, 0, 0) für Modul</param>
         public MDD_CombAndClampDataChangedMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.MachineDataDependencies, MachineDataDependenciesMessageKind.MDD_CombAndClampDataChanged, false)
+            : base(EvidenceMessageKind.MDD, MachineDataDependenciesMessageKind.MDD_CombAndClampDataChanged, false)
         {
             // Only X and Y of the position are kept, and the control data kind stays null.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -26,7 +26,7 @@ namespace Phx.Components.Business.Messages
         /// <inheritdoc cref="MDD_CombAndClampDataChangedMessage"/>
         /// <param name="pinPositions">Tupel (X, Y, ControlDataKind)</param>
         public MDD_CombAndClampDataChangedMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.MachineDataDependencies, MachineDataDependenciesMessageKind.MDD_CombAndClampDataChanged, false)
+            : base(EvidenceMessageKind.MDD, MachineDataDependenciesMessageKind.MDD_CombAndClampDataChanged, false)
         {
             // A non-null sequence is appended unchanged. An empty one leaves the list as it was.
             if (pinPositions != null)
@@ -57,7 +57,7 @@ namespace Phx.Components.Business.Messages
         /// <inheritdoc cref="MDD_SintralFunctionsReloadedMessage"/>
         /// <param name="pinPosition">Rod,X,Y,Jack Koordinate (0, 0, 0, 0) für Modul</param>
         public MDD_SintralFunctionsReloadedMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.MachineDataDependencies, MachineDataDependenciesMessageKind.MDD_SintralFunctionsReloaded, false)
+            : base(EvidenceMessageKind.MDD, MachineDataDependenciesMessageKind.MDD_SintralFunctionsReloaded, false)
         {
             // One pin is added from X and Y of the position, with no control data kind.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -67,7 +67,7 @@ namespace Phx.Components.Business.Messages
         /// <inheritdoc cref="MDD_SintralFunctionsReloadedMessage"/>
         /// <param name="pinPositions">Tupel (X, Y, ControlDataKind)</param>
         public MDD_SintralFunctionsReloadedMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.MachineDataDependencies, MachineDataDependenciesMessageKind.MDD_SintralFunctionsReloaded, false)
+            : base(EvidenceMessageKind.MDD, MachineDataDependenciesMessageKind.MDD_SintralFunctionsReloaded, false)
         {
             // Pins are appended in sequence order, with their control data kinds kept.
             if (pinPositions != null)
@@ -97,7 +97,7 @@ namespace Phx.Components.Business.Messages
         /// <inheritdoc cref="MDD_YarnCarrierTypeChangedMessage"/>
         /// <param name="pinPosition">Rod,X,Y,Jack Koordinate (0, 0, 0, 0) für Modul</param>
         public MDD_YarnCarrierTypeChangedMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.MachineDataDependencies, MachineDataDependenciesMessageKind.MDD_YarnCarrierTypeChanged, false)
+            : base(EvidenceMessageKind.MDD, MachineDataDependenciesMessageKind.MDD_YarnCarrierTypeChanged, false)
         {
             // The single position becomes one pin whose control data kind is null.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -107,7 +107,7 @@ namespace Phx.Components.Business.Messages
         /// <inheritdoc cref="MDD_YarnCarrierTypeChangedMessage"/>
         /// <param name="pinPositions">Tupel (X, Y, ControlDataKind)</param>
         public MDD_YarnCarrierTypeChangedMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.MachineDataDependencies, MachineDataDependenciesMessageKind.MDD_YarnCarrierTypeChanged, false)
+            : base(EvidenceMessageKind.MDD, MachineDataDependenciesMessageKind.MDD_YarnCarrierTypeChanged, false)
         {
             // Appending keeps the caller's order and any duplicates.
             if (pinPositions != null)
@@ -137,7 +137,7 @@ namespace Phx.Components.Business.Messages
         /// <inheritdoc cref="MDD_TechnicColorMovedMessage"/>
         /// <param name="pinPosition">Rod,X,Y,Jack Koordinate (0, 0, 0, 0) für Modul</param>
         public MDD_TechnicColorMovedMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.MachineDataDependencies, MachineDataDependenciesMessageKind.MDD_TechnicColorMoved, false)
+            : base(EvidenceMessageKind.MDD, MachineDataDependenciesMessageKind.MDD_TechnicColorMoved, false)
         {
             // Only X and Y of the position are stored, as a pin with no control data kind.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -147,7 +147,7 @@ namespace Phx.Components.Business.Messages
         /// <inheritdoc cref="MDD_TechnicColorMovedMessage"/>
         /// <param name="pinPositions">Tupel (X, Y, ControlDataKind)</param>
         public MDD_TechnicColorMovedMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.MachineDataDependencies, MachineDataDependenciesMessageKind.MDD_TechnicColorMoved, false)
+            : base(EvidenceMessageKind.MDD, MachineDataDependenciesMessageKind.MDD_TechnicColorMoved, false)
         {
             // Each tuple is added as given. An empty sequence adds none.
             if (pinPositions != null)
@@ -178,7 +178,7 @@ namespace Phx.Components.Business.Messages
         /// <inheritdoc cref="MDD_TakeDownTypeChangedMessage"/>
         /// <param name="pinPosition">Rod,X,Y,Jack Koordinate (0, 0, 0, 0) für Modul</param>
         public MDD_TakeDownTypeChangedMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.MachineDataDependencies, MachineDataDependenciesMessageKind.MDD_TakeDownTypeChanged, false)
+            : base(EvidenceMessageKind.MDD, MachineDataDependenciesMessageKind.MDD_TakeDownTypeChanged, false)
         {
             // The single position becomes one pin with a null control data kind.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -188,7 +188,7 @@ namespace Phx.Components.Business.Messages
         /// <inheritdoc cref="MDD_TakeDownTypeChangedMessage"/>
         /// <param name="pinPositions">Tupel (X, Y, ControlDataKind)</param>
         public MDD_TakeDownTypeChangedMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.MachineDataDependencies, MachineDataDependenciesMessageKind.MDD_TakeDownTypeChanged, false)
+            : base(EvidenceMessageKind.MDD, MachineDataDependenciesMessageKind.MDD_TakeDownTypeChanged, false)
         {
             // Pins from a non-null sequence are added in order, with their control data kinds.
             if (pinPositions != null)
@@ -218,7 +218,7 @@ namespace Phx.Components.Business.Messages
         /// <inheritdoc cref="MDD_PlatingYarnCarrierTypeChangedForPlatingColorMessage"/>
         /// <param name="pinPosition">Rod,X,Y,Jack Koordinate (0, 0, 0, 0) für Modul</param>
         public MDD_PlatingYarnCarrierTypeChangedForPlatingColorMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.MachineDataDependencies, MachineDataDependenciesMessageKind.MDD_PlatingYarnCarrierTypeChangedForPlatingColor, false)
+            : base(EvidenceMessageKind.MDD, MachineDataDependenciesMessageKind.MDD_PlatingYarnCarrierTypeChangedForPlatingColor, false)
         {
             // One pin is added from X and Y, and the control data kind stays null.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -228,7 +228,7 @@ namespace Phx.Components.Business.Messages
         /// <inheritdoc cref="MDD_PlatingYarnCarrierTypeChangedForPlatingColorMessage"/>
         /// <param name="pinPositions">Tupel (X, Y, ControlDataKind)</param>
         public MDD_PlatingYarnCarrierTypeChangedForPlatingColorMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.MachineDataDependencies, MachineDataDependenciesMessageKind.MDD_PlatingYarnCarrierTypeChangedForPlatingColor, false)
+            : base(EvidenceMessageKind.MDD, MachineDataDependenciesMessageKind.MDD_PlatingYarnCarrierTypeChangedForPlatingColor, false)
         {
             // The tuples are appended in order, and duplicates are kept.
             if (pinPositions != null)
@@ -258,7 +258,7 @@ namespace Phx.Components.Business.Messages
         /// <inheritdoc cref="MDD_McChangeFromCMStoBMSInfoMessage"/>
         /// <param name="pinPosition">Rod,X,Y,Jack Koordinate (0, 0, 0, 0) für Modul</param>
         public MDD_McChangeFromCMStoBMSInfoMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.MachineDataDependencies, MachineDataDependenciesMessageKind.MDD_McChangeFromCMStoBMSInfo, false)
+            : base(EvidenceMessageKind.MDD, MachineDataDependenciesMessageKind.MDD_McChangeFromCMStoBMSInfo, false)
         {
             // The position is stored as one pin with no control data kind.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -268,7 +268,7 @@ namespace Phx.Components.Business.Messages
         /// <inheritdoc cref="MDD_McChangeFromCMStoBMSInfoMessage"/>
         /// <param name="pinPositions">Tupel (X, Y, ControlDataKind)</param>
         public MDD_McChangeFromCMStoBMSInfoMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.MachineDataDependencies, MachineDataDependenciesMessageKind.MDD_McChangeFromCMStoBMSInfo, false)
+            : base(EvidenceMessageKind.MDD, MachineDataDependenciesMessageKind.MDD_McChangeFromCMStoBMSInfo, false)
         {
             // A non-null sequence is appended as given.
             if (pinPositions != null)
@@ -298,7 +298,7 @@ namespace Phx.Components.Business.Messages
         /// <inheritdoc cref="MDD_McChangeWhileMstIsActiveTOMcWithoutCombMessage"/>
         /// <param name="pinPosition">Rod,X,Y,Jack Koordinate (0, 0, 0, 0) für Modul</param>
         public MDD_McChangeWhileMstIsActiveTOMcWithoutCombMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.MachineDataDependencies, MachineDataDependenciesMessageKind.MDD_McChangeWhileMstIsActiveTOMcWithoutComb, true)
+            : base(EvidenceMessageKind.MDD, MachineDataDependenciesMessageKind.MDD_McChangeWhileMstIsActiveTOMcWithoutComb, true)
         {
             // The single position becomes one pin whose control data kind is null.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -308,7 +308,7 @@ namespace Phx.Components.Business.Messages
         /// <inheritdoc cref="MDD_McChangeWhileMstIsActiveTOMcWithoutCombMessage"/>
         /// <param name="pinPositions">Tupel (X, Y, ControlDataKind)</param>
         public MDD_McChangeWhileMstIsActiveTOMcWithoutCombMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.MachineDataDependencies, MachineDataDependenciesMessageKind.MDD_McChangeWhileMstIsActiveTOMcWithoutComb, true)
+            : base(EvidenceMessageKind.MDD, MachineDataDependenciesMessageKind.MDD_McChangeWhileMstIsActiveTOMcWithoutComb, true)
         {
             // Pins are appended in sequence order, with their control data kinds kept.
             if (pinPositions != null)

@@ -1,4 +1,5 @@
 using Phx.Extensions;
+using Phx.Components.Infrastructure;
 using System;
 using System.Collections.Generic;
 
@@ -14,7 +15,7 @@ namespace Phx.Components.Business.Messages
     /// The single position becomes a pin with no control-data kind.
     /// </summary>
     public RST_MoreAreasAsSupportedMessage(int noAreas, in Data.Position<uint> pinPosition)
-      : base(EvidenceMessageKind.INFO_ERROR, ReplaceStartMessageKind.RST_MoreAreasAsSupported, true)
+      : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_MoreAreasAsSupported, true)
     {
       AddParameter(nameof(noAreas), noAreas.ToString());
 
@@ -26,7 +27,7 @@ namespace Phx.Components.Business.Messages
     }
 
     public RST_MoreAreasAsSupportedMessage(int noAreas, in IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? Kind)> pinPositions)
-    : base(EvidenceMessageKind.INFO_ERROR, ReplaceStartMessageKind.RST_MoreAreasAsSupported, true)
+    : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_MoreAreasAsSupported, true)
     {
       AddParameter(nameof(noAreas), noAreas.ToString());
 
@@ -47,14 +48,14 @@ namespace Phx.Components.Business.Messages
   public sealed class RST_MixedAreasNotSupportedMessage : EvidenceMessage
   {
     public RST_MixedAreasNotSupportedMessage(in Data.Position<uint> pinPosition )
-      : base( EvidenceMessageKind.INFO_ERROR, ReplaceStartMessageKind.RST_MixedAreasNotSupported, true )
+      : base( EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_MixedAreasNotSupported, true )
     {
       BackReferencePins.PinPositions.Add( ( pinPosition.X, pinPosition.Y, null) );
       DevelopmentMessage = $"There are invalid combinations of separations and outside shape areas found in start.";
     }
 
     public RST_MixedAreasNotSupportedMessage(in IEnumerable< (uint? X, uint Y, Data.PatternData.State.ControlDataKind? Kind) > pinPositions)
-    : base(EvidenceMessageKind.INFO_ERROR, ReplaceStartMessageKind.RST_MixedAreasNotSupported, true)
+    : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_MixedAreasNotSupported, true)
     {
       if (pinPositions != null) { pinPositions.ForEach(a => { BackReferencePins.PinPositions.Add(a); }); }
       else { BackReferencePins.PinPositions.Clear(); }
@@ -68,14 +69,14 @@ namespace Phx.Components.Business.Messages
   public sealed class RST_StartWithWrongFabricTypeMessage : EvidenceMessage
   {
     public RST_StartWithWrongFabricTypeMessage(in Data.Position<uint> pinPosition)
-      : base(EvidenceMessageKind.INFO_ERROR, ReplaceStartMessageKind.RST_StartWithWrongFabricType, true)
+      : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_StartWithWrongFabricType, true)
     {
       BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
       DevelopmentMessage = $"The start module has the wrong knitting technique.";
     }
 
     public RST_StartWithWrongFabricTypeMessage(in IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? Kind)> pinPositions)
-    : base(EvidenceMessageKind.INFO_ERROR, ReplaceStartMessageKind.RST_StartWithWrongFabricType, true)
+    : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_StartWithWrongFabricType, true)
     {
       if (pinPositions != null) { pinPositions.ForEach(a => { BackReferencePins.PinPositions.Add(a); }); }
       else { BackReferencePins.PinPositions.Clear(); }
@@ -89,14 +90,14 @@ namespace Phx.Components.Business.Messages
   public sealed class RST_KwStartModulDoesNotMatchToPatternMessage : EvidenceMessage
   {
     public RST_KwStartModulDoesNotMatchToPatternMessage(in Data.Position<uint> pinPosition)
-      : base(EvidenceMessageKind.INFO_ERROR, ReplaceStartMessageKind.RST_KwStartModulDoesNotMatchToPattern, false)
+      : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KwStartModulDoesNotMatchToPattern, false)
     {
       BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
       DevelopmentMessage = $"The kw start module does not match to the pattern.";
     }
 
     public RST_KwStartModulDoesNotMatchToPatternMessage(in IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? Kind)> pinPositions)
-    : base(EvidenceMessageKind.INFO_ERROR, ReplaceStartMessageKind.RST_KwStartModulDoesNotMatchToPattern, false)
+    : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KwStartModulDoesNotMatchToPattern, false)
 
     {
       if (pinPositions != null) { pinPositions.ForEach(a => { BackReferencePins.PinPositions.Add(a); }); }
@@ -112,7 +113,7 @@ namespace Phx.Components.Business.Messages
   public sealed class RST_KwStartNoCompatibleEndSegmentMessage : EvidenceMessage
   {
     public RST_KwStartNoCompatibleEndSegmentMessage(int Width, object? context, string selectionQuery, in Data.Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.INFO_ERROR, ReplaceStartMessageKind.RST_KwStartNoCompatibleEndSegment, false)
+        : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KwStartNoCompatibleEndSegment, false)
     {
       AddParameter(nameof(Width), Width.ToString());
 
@@ -128,7 +129,7 @@ namespace Phx.Components.Business.Messages
     }
 
     public RST_KwStartNoCompatibleEndSegmentMessage(int Width, object? context, IEnumerable<string> selectionQueryList, in Data.Position<uint> pinPosition)
-    : base(EvidenceMessageKind.INFO_ERROR, ReplaceStartMessageKind.RST_KwStartNoCompatibleEndSegment, false)
+    : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KwStartNoCompatibleEndSegment, false)
     {
       AddParameter(nameof(Width), Width.ToString());
 
@@ -140,7 +141,7 @@ namespace Phx.Components.Business.Messages
     }
 
     public RST_KwStartNoCompatibleEndSegmentMessage(int Width, object? context, IEnumerable<string> selectionQueryList, in IEnumerable<(uint? X, uint Y, Data.PatternData.State.ControlDataKind? Kind)> pinPositions)
-    : base(EvidenceMessageKind.INFO_ERROR, ReplaceStartMessageKind.RST_KwStartNoCompatibleEndSegment, false)
+    : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KwStartNoCompatibleEndSegment, false)
     {
       AddParameter(nameof(Width), Width.ToString());
 

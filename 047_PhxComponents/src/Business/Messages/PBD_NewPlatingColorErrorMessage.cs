@@ -17,14 +17,14 @@ namespace Phx.Components.Business.Messages
 		EvidenceMessage
 	{
 		public PBD_NewPlatingColorErrorMessage(Position<uint> pinPosition)
-			: base(EvidenceMessageKind.Notification | EvidenceMessageKind.DropContextWidthDocument, PlatingBorderDesignMessageKind.PBD_NewPlatingColorError,false)
+			: base(EvidenceMessageKind.PBD, PlatingBorderDesignMessageKind.PBD_NewPlatingColorError,false)
 		{
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 			DevelopmentMessage = "Es konnte keine Plattierfarbe angelegt werden";
 		}
 		
         public PBD_NewPlatingColorErrorMessage(IEnumerable<(uint? x, uint y, ControlDataKind? controlKind)> pinPositions)
-			: base(EvidenceMessageKind.Notification | EvidenceMessageKind.DropContextWidthDocument, PlatingBorderDesignMessageKind.PBD_NewPlatingColorError,false)
+			: base(EvidenceMessageKind.PBD, PlatingBorderDesignMessageKind.PBD_NewPlatingColorError,false)
 		{
 		    // A null sequence clears the pin list instead of filling it, so the notice then points
 		    // at no position in the pattern.

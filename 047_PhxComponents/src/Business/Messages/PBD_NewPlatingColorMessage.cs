@@ -19,7 +19,7 @@ namespace Phx.Components.Business.Messages
         EvidenceMessage
     {
         public PBD_NewPlatingColorMessage(string PlatingColor, object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Notification | EvidenceMessageKind.DropContextWidthDocument, PlatingBorderDesignMessageKind.PBD_NewPlatingColor,false)
+            : base(EvidenceMessageKind.PBD, PlatingBorderDesignMessageKind.PBD_NewPlatingColor,false)
         {
            // PlatingColor must not be null, because calling ToString on null throws before the
            // notice is built. The parameter key must stay in step with the name used by whatever
@@ -40,7 +40,7 @@ namespace Phx.Components.Business.Messages
         /// This overload requires a pin and adds every given selection query in sequence order.
         /// </summary>
         public PBD_NewPlatingColorMessage(string PlatingColor, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Notification | EvidenceMessageKind.DropContextWidthDocument, PlatingBorderDesignMessageKind.PBD_NewPlatingColor,false)
+            : base(EvidenceMessageKind.PBD, PlatingBorderDesignMessageKind.PBD_NewPlatingColor,false)
         {
            AddParameter( "PlatingColor", PlatingColor.ToString());
             this.PlatingColor = PlatingColor;
@@ -51,7 +51,7 @@ namespace Phx.Components.Business.Messages
         }
 
         public PBD_NewPlatingColorMessage(string PlatingColor, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlKind)> pinPositions)
-            : base(EvidenceMessageKind.Notification | EvidenceMessageKind.DropContextWidthDocument, PlatingBorderDesignMessageKind.PBD_NewPlatingColor,false)
+            : base(EvidenceMessageKind.PBD, PlatingBorderDesignMessageKind.PBD_NewPlatingColor,false)
         {
             AddParameter( "PlatingColor", PlatingColor.ToString());
             this.PlatingColor = PlatingColor;

@@ -17,14 +17,14 @@ namespace Phx.Components.Business.Messages
 		EvidenceMessage
 	{
 		public PBD_NoPlatingInSearchAreaMessage(Position<uint> pinPosition)
-			: base(EvidenceMessageKind.Notification | EvidenceMessageKind.DropContextWidthDocument, PlatingBorderDesignMessageKind.PBD_NoPlatingInSearchArea,false)
+			: base(EvidenceMessageKind.PBD, PlatingBorderDesignMessageKind.PBD_NoPlatingInSearchArea,false)
 		{
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 			DevelopmentMessage = "Im Suchbereich ist kein Plattieren vorhanden";
 		}
 		
         public PBD_NoPlatingInSearchAreaMessage(IEnumerable<(uint? x, uint y, ControlDataKind? controlKind)> pinPositions)
-			: base(EvidenceMessageKind.Notification | EvidenceMessageKind.DropContextWidthDocument, PlatingBorderDesignMessageKind.PBD_NoPlatingInSearchArea,false)
+			: base(EvidenceMessageKind.PBD, PlatingBorderDesignMessageKind.PBD_NoPlatingInSearchArea,false)
 		{
 		    // A null sequence clears the pin list instead of filling it, so the notice then points
 		    // at no position in the pattern.

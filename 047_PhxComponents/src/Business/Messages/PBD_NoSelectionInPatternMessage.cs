@@ -17,14 +17,14 @@ namespace Phx.Components.Business.Messages
 		EvidenceMessage
 	{
 		public PBD_NoSelectionInPatternMessage(Position<uint> pinPosition)
-			: base(EvidenceMessageKind.Notification | EvidenceMessageKind.DropContextWidthDocument, PlatingBorderDesignMessageKind.PBD_NoSelectionInPattern,false)
+			: base(EvidenceMessageKind.PBD, PlatingBorderDesignMessageKind.PBD_NoSelectionInPattern,false)
 		{
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 			DevelopmentMessage = "Keine Selektion im Muster";
 		}
 		
         public PBD_NoSelectionInPatternMessage(IEnumerable<(uint? x, uint y, ControlDataKind? controlKind)> pinPositions)
-			: base(EvidenceMessageKind.Notification | EvidenceMessageKind.DropContextWidthDocument, PlatingBorderDesignMessageKind.PBD_NoSelectionInPattern,false)
+			: base(EvidenceMessageKind.PBD, PlatingBorderDesignMessageKind.PBD_NoSelectionInPattern,false)
 		{
 		    // A null sequence clears the pin list instead of filling it, so the notice then points
 		    // at no position in the pattern.

@@ -36,7 +36,7 @@ public sealed class PER_Demo15_PinPositionsInNeedleAreaWithSelectionIndexBasedMe
 		// EvidenceMessage:
 		Position<uint>?		pinPosition
 	) : base(
-		EvidenceMessageKind.Informational,
+		EvidenceMessageKind.PER,
 		PatternElementRepetitionMessageKind.PER_Demo15_PinPositionsInNeedleAreaWithSelectionIndexBased,
 		false
 	)
@@ -81,7 +81,7 @@ public sealed class PER_Demo15_PinPositionsInNeedleAreaWithSelectionIndexBasedMe
 		// EvidenceMessage:
 		Position<uint>				pinPosition
 	) : base(
-		EvidenceMessageKind.Informational,
+		EvidenceMessageKind.PER,
 		PatternElementRepetitionMessageKind.PER_Demo15_PinPositionsInNeedleAreaWithSelectionIndexBased,
 		false
 	)
@@ -119,7 +119,7 @@ public sealed class PER_Demo15_PinPositionsInNeedleAreaWithSelectionIndexBasedMe
 		// EvidenceMessage:
 		IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>?	pinPositions
 	) : base(
-		EvidenceMessageKind.Informational,
+		EvidenceMessageKind.PER,
 		PatternElementRepetitionMessageKind.PER_Demo15_PinPositionsInNeedleAreaWithSelectionIndexBased,
 		false
 	)

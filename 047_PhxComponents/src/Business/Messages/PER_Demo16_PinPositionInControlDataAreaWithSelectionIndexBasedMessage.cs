@@ -36,7 +36,7 @@ public sealed class PER_Demo16_PinPositionInControlDataAreaWithSelectionIndexBas
 		// EvidenceMessage:
 		Position<uint>?		pinPosition
 	) : base(
-		EvidenceMessageKind.Informational,
+		EvidenceMessageKind.PER,
 		PatternElementRepetitionMessageKind.PER_Demo16_PinPositionInControlDataAreaWithSelectionIndexBased,
 		false
 	)
@@ -82,7 +82,7 @@ public sealed class PER_Demo16_PinPositionInControlDataAreaWithSelectionIndexBas
 		// EvidenceMessage:
 		Position<uint>				pinPosition
 	) : base(
-		EvidenceMessageKind.Informational,
+		EvidenceMessageKind.PER,
 		PatternElementRepetitionMessageKind.PER_Demo16_PinPositionInControlDataAreaWithSelectionIndexBased,
 		false
 	)
@@ -120,7 +120,7 @@ public sealed class PER_Demo16_PinPositionInControlDataAreaWithSelectionIndexBas
 		// EvidenceMessage:
 		IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>?	pinPositions
 	) : base(
-		EvidenceMessageKind.Informational,
+		EvidenceMessageKind.PER,
 		PatternElementRepetitionMessageKind.PER_Demo16_PinPositionInControlDataAreaWithSelectionIndexBased,
 		false
 	)

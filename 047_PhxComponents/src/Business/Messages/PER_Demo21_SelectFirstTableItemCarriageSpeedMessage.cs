@@ -33,7 +33,7 @@ public sealed class PER_Demo21_SelectFirstTableItemCarriageSpeedMessage : Eviden
 		// EvidenceMessage:
 		Position<uint>				pinPosition
 	) : base(
-		EvidenceMessageKind.Informational,
+		EvidenceMessageKind.PER,
 		PatternElementRepetitionMessageKind.PER_Demo21_SelectFirstTableItemCarriageSpeed,
 		false
 	)
@@ -70,7 +70,7 @@ public sealed class PER_Demo21_SelectFirstTableItemCarriageSpeedMessage : Eviden
 		// EvidenceMessage:
 		IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>?	pinPositions
 	) : base(
-		EvidenceMessageKind.Informational,
+		EvidenceMessageKind.PER,
 		PatternElementRepetitionMessageKind.PER_Demo21_SelectFirstTableItemCarriageSpeed,
 		false
 	)

@@ -37,7 +37,7 @@ public sealed class PER_Demo22_SelectFirstTableItemCarriageSpeedAndPinInNeedleAr
 		// EvidenceMessage:
 		Position<uint>				pinPosition
 	) : base(
-		EvidenceMessageKind.Informational,
+		EvidenceMessageKind.PER,
 		PatternElementRepetitionMessageKind.PER_Demo22_SelectFirstTableItemCarriageSpeedAndPinInNeedleArea,
 		false
 	)
@@ -76,7 +76,7 @@ public sealed class PER_Demo22_SelectFirstTableItemCarriageSpeedAndPinInNeedleAr
 		// EvidenceMessage:
 		IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>?	pinPositions
 	) : base(
-		EvidenceMessageKind.Informational,
+		EvidenceMessageKind.PER,
 		PatternElementRepetitionMessageKind.PER_Demo22_SelectFirstTableItemCarriageSpeedAndPinInNeedleArea,
 		false
 	)

@@ -43,7 +43,7 @@ public sealed class PER_Demo23_SelectFirstTableItemCarriageSpeedAndPinAndSelecti
 		// EvidenceMessage:
 		Position<uint>?				pinPosition
 	) : base(
-		EvidenceMessageKind.Informational,
+		EvidenceMessageKind.PER,
 		PatternElementRepetitionMessageKind.PER_Demo23_SelectFirstTableItemCarriageSpeedAndPinAndSelectionInNeedleArea,
 		false
 	)
@@ -96,7 +96,7 @@ public sealed class PER_Demo23_SelectFirstTableItemCarriageSpeedAndPinAndSelecti
 		// EvidenceMessage:
 		Position<uint>				pinPosition
 	) : base(
-		EvidenceMessageKind.Informational,
+		EvidenceMessageKind.PER,
 		PatternElementRepetitionMessageKind.PER_Demo23_SelectFirstTableItemCarriageSpeedAndPinAndSelectionInNeedleArea,
 		false
 	)
@@ -141,7 +141,7 @@ public sealed class PER_Demo23_SelectFirstTableItemCarriageSpeedAndPinAndSelecti
 		// EvidenceMessage:
 		IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>?	pinPositions
 	) : base(
-		EvidenceMessageKind.Informational,
+		EvidenceMessageKind.PER,
 		PatternElementRepetitionMessageKind.PER_Demo23_SelectFirstTableItemCarriageSpeedAndPinAndSelectionInNeedleArea,
 		false
 	)

@@ -16,7 +16,7 @@ namespace Phx.Components.Business.Messages
         /// Takes one selection query and an optional pin; when pinPosition is null the message
         /// carries no pin, only the query.
         /// </summary>
-        public PER_MissingStartOrEndRangeInDesignRowsOfRegionMessage(string NeedleRangeMark, string RegionKind, object context, string selectionQuery, Position<uint>? pinPosition) : base(                                   EvidenceMessageKind.Error, PatternElementRepetitionMessageKind.PER_MissingStartOrEndRangeInDesignRowsOfRegion, true)
+        public PER_MissingStartOrEndRangeInDesignRowsOfRegionMessage(string NeedleRangeMark, string RegionKind, object context, string selectionQuery, Position<uint>? pinPosition) : base(                                   EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_MissingStartOrEndRangeInDesignRowsOfRegion, true)
         {
             // Parameters are added in the order NeedleRangeMark then RegionKind, matching {0} and
             // {1} in the development text below.
@@ -42,7 +42,7 @@ namespace Phx.Components.Business.Messages
         /// <summary>
         /// The pin here is not nullable, so this overload always adds exactly one pin.
         /// </summary>
-        public PER_MissingStartOrEndRangeInDesignRowsOfRegionMessage(string NeedleRangeMark, string RegionKind, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(                                   EvidenceMessageKind.Error, PatternElementRepetitionMessageKind.PER_MissingStartOrEndRangeInDesignRowsOfRegion, true)
+        public PER_MissingStartOrEndRangeInDesignRowsOfRegionMessage(string NeedleRangeMark, string RegionKind, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(                                   EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_MissingStartOrEndRangeInDesignRowsOfRegion, true)
         {
             this.AddParameter(nameof(this.NeedleRangeMark), NeedleRangeMark.ToString());
             this.AddParameter(nameof(this.RegionKind), RegionKind.ToString());
@@ -60,7 +60,7 @@ namespace Phx.Components.Business.Messages
         /// <summary>
         /// Takes any number of pins with their own marker kinds; X may be null in each tuple.
         /// </summary>
-        public PER_MissingStartOrEndRangeInDesignRowsOfRegionMessage(string NeedleRangeMark, string RegionKind, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? MarkerKind)>? pinPositions) : base(                                   EvidenceMessageKind.Error, PatternElementRepetitionMessageKind.PER_MissingStartOrEndRangeInDesignRowsOfRegion, true)
+        public PER_MissingStartOrEndRangeInDesignRowsOfRegionMessage(string NeedleRangeMark, string RegionKind, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? MarkerKind)>? pinPositions) : base(                                   EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_MissingStartOrEndRangeInDesignRowsOfRegion, true)
         {
             this.AddParameter(nameof(this.NeedleRangeMark), NeedleRangeMark.ToString());
             this.AddParameter(nameof(this.RegionKind), RegionKind.ToString());

@@ -15,7 +15,7 @@ namespace Phx.Components.Business.Messages
         /// <summary>
         /// Single query with an optional pin; a null pin adds nothing to the pin list.
         /// </summary>
-        public PER_NoTransparencyFoundAboveOrBelowOfRepeatRangeMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(                                   EvidenceMessageKind.Error, PatternElementRepetitionMessageKind.PER_NoTransparencyFoundAboveOrBelowOfRepeatRange, true)
+        public PER_NoTransparencyFoundAboveOrBelowOfRepeatRangeMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(                                   EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_NoTransparencyFoundAboveOrBelowOfRepeatRange, true)
         {
             if (pinPosition is not null)
             {
@@ -31,7 +31,7 @@ namespace Phx.Components.Business.Messages
         /// <summary>
         /// Always adds one pin with a null marker kind; the queries follow in enumeration order.
         /// </summary>
-        public PER_NoTransparencyFoundAboveOrBelowOfRepeatRangeMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(                                   EvidenceMessageKind.Error, PatternElementRepetitionMessageKind.PER_NoTransparencyFoundAboveOrBelowOfRepeatRange, true)
+        public PER_NoTransparencyFoundAboveOrBelowOfRepeatRangeMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(                                   EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_NoTransparencyFoundAboveOrBelowOfRepeatRange, true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = "In a repetition module that can only be repeated in width, data is set below or above the repetition area. That is not allowed. Transparent only..";
@@ -44,7 +44,7 @@ namespace Phx.Components.Business.Messages
         /// Pins keep their own marker kinds and possibly null X; null means clear, empty means
         /// leave as is.
         /// </summary>
-        public PER_NoTransparencyFoundAboveOrBelowOfRepeatRangeMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? MarkerKind)>? pinPositions) : base(                                   EvidenceMessageKind.Error, PatternElementRepetitionMessageKind.PER_NoTransparencyFoundAboveOrBelowOfRepeatRange, true)
+        public PER_NoTransparencyFoundAboveOrBelowOfRepeatRangeMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? MarkerKind)>? pinPositions) : base(                                   EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_NoTransparencyFoundAboveOrBelowOfRepeatRange, true)
         {
             this.DevelopmentMessage = "In a repetition module that can only be repeated in width, data is set below or above the repetition area. That is not allowed. Transparent only..";
             this.Context = new WeakReference<object>(context);

@@ -16,7 +16,7 @@ namespace Phx.Components.Business.Messages
         /// Single query with an optional pin; when the pin is null the message points back only
         /// through the query.
         /// </summary>
-        public PER_NoTransparencyFoundLefthandsOrRighthandsOfRepeatRangeMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(                                   EvidenceMessageKind.Error, PatternElementRepetitionMessageKind.PER_NoTransparencyFoundLefthandsOrRighthandsOfRepeatRange, true)
+        public PER_NoTransparencyFoundLefthandsOrRighthandsOfRepeatRangeMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(                                   EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_NoTransparencyFoundLefthandsOrRighthandsOfRepeatRange, true)
         {
             if (pinPosition is not null)
             {
@@ -33,7 +33,7 @@ namespace Phx.Components.Business.Messages
         /// <summary>
         /// Always adds exactly one pin with a null marker kind, then appends every query in order.
         /// </summary>
-        public PER_NoTransparencyFoundLefthandsOrRighthandsOfRepeatRangeMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(                                   EvidenceMessageKind.Error, PatternElementRepetitionMessageKind.PER_NoTransparencyFoundLefthandsOrRighthandsOfRepeatRange, true)
+        public PER_NoTransparencyFoundLefthandsOrRighthandsOfRepeatRangeMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(                                   EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_NoTransparencyFoundLefthandsOrRighthandsOfRepeatRange, true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = "In a repetition module that can only be repeated vertically, data are set to the left or right of the repetition area. That is not allowed. Transparent only.";
@@ -45,7 +45,7 @@ namespace Phx.Components.Business.Messages
         /// <summary>
         /// Accepts several pins, each with its own marker kind and an X that may be null.
         /// </summary>
-        public PER_NoTransparencyFoundLefthandsOrRighthandsOfRepeatRangeMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? MarkerKind)>? pinPositions) : base(                                   EvidenceMessageKind.Error, PatternElementRepetitionMessageKind.PER_NoTransparencyFoundLefthandsOrRighthandsOfRepeatRange, true)
+        public PER_NoTransparencyFoundLefthandsOrRighthandsOfRepeatRangeMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? MarkerKind)>? pinPositions) : base(                                   EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_NoTransparencyFoundLefthandsOrRighthandsOfRepeatRange, true)
         {
             this.DevelopmentMessage = "In a repetition module that can only be repeated vertically, data are set to the left or right of the repetition area. That is not allowed. Transparent only.";
             this.Context = new WeakReference<object>(context);

@@ -15,7 +15,7 @@ namespace Phx.Components.Business.Messages
         /// <summary>
         /// Single query with an optional pin; a null pin leaves the message without pins.
         /// </summary>
-        public PER_NoTransparencyFoundOutsideOfRepeatRangeMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(                                   EvidenceMessageKind.Error, PatternElementRepetitionMessageKind.PER_NoTransparencyFoundOutsideOfRepeatRange, true)
+        public PER_NoTransparencyFoundOutsideOfRepeatRangeMessage(object context, string selectionQuery, Position<uint>? pinPosition) : base(                                   EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_NoTransparencyFoundOutsideOfRepeatRange, true)
         {
             if (pinPosition is not null)
             {
@@ -32,7 +32,7 @@ namespace Phx.Components.Business.Messages
         /// <summary>
         /// Always adds one pin with a null marker kind, then all queries in order.
         /// </summary>
-        public PER_NoTransparencyFoundOutsideOfRepeatRangeMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(                                   EvidenceMessageKind.Error, PatternElementRepetitionMessageKind.PER_NoTransparencyFoundOutsideOfRepeatRange, true)
+        public PER_NoTransparencyFoundOutsideOfRepeatRangeMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(                                   EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_NoTransparencyFoundOutsideOfRepeatRange, true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = "In a repetition module, which can be repeated in height and width, data are set outside the repetition range. That is not allowed. Transparent only.";
@@ -44,7 +44,7 @@ namespace Phx.Components.Business.Messages
         /// <summary>
         /// Each tuple is added as given, including its X, which may be null, and its marker kind.
         /// </summary>
-        public PER_NoTransparencyFoundOutsideOfRepeatRangeMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? MarkerKind)>? pinPositions) : base(                                   EvidenceMessageKind.Error, PatternElementRepetitionMessageKind.PER_NoTransparencyFoundOutsideOfRepeatRange, true)
+        public PER_NoTransparencyFoundOutsideOfRepeatRangeMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? MarkerKind)>? pinPositions) : base(                                   EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_NoTransparencyFoundOutsideOfRepeatRange, true)
         {
             this.DevelopmentMessage = "In a repetition module, which can be repeated in height and width, data are set outside the repetition range. That is not allowed. Transparent only.";
             this.Context = new WeakReference<object>(context);

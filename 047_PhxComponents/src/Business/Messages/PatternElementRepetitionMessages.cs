@@ -19,7 +19,7 @@ public sealed class PER_MissingRepeatRange2InComplexMessage : EvidenceMessage
     /// </summary>
     public PER_MissingRepeatRange2InComplexMessage(object context, string selectionQuery,
             Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Definite_Error_Related_Complex,
+        : base(EvidenceMessageKind.PER,
                PatternElementRepetitionMessageKind.PER_MissingRepeatRange2InComplex, true)
     {
         // A null pin position is allowed and adds no pin. Only the selection query is recorded
@@ -42,7 +42,7 @@ public sealed class PER_MissingRepeatRange2InComplexMessage : EvidenceMessage
     /// Several selections with one required pin.
     /// </summary>
     public PER_MissingRepeatRange2InComplexMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Definite_Error_Related_Complex,
+        : base(EvidenceMessageKind.PER,
                PatternElementRepetitionMessageKind.PER_MissingRepeatRange2InComplex, true)
     {
         // This pin is not optional, unlike the single-query overload, so this constructor always
@@ -58,7 +58,7 @@ public sealed class PER_MissingRepeatRange2InComplexMessage : EvidenceMessage
     /// Several selections with a prepared sequence of pin tuples.
     /// </summary>
     public PER_MissingRepeatRange2InComplexMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-        : base(EvidenceMessageKind.Definite_Error_Related_Complex,
+        : base(EvidenceMessageKind.PER,
                PatternElementRepetitionMessageKind.PER_MissingRepeatRange2InComplex, true)
     {
         this.DevelopmentMessage = "In Repetition modul with start/end range: none RepeatRange2 found!";
@@ -88,7 +88,7 @@ public sealed class PER_MissingStartRangeInComplexMessage : EvidenceMessage
 {
     public PER_MissingStartRangeInComplexMessage(object context, string selectionQuery,
             Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Definite_Error_Related_Complex,
+        : base(EvidenceMessageKind.PER,
                PatternElementRepetitionMessageKind.PER_MissingStartRangeInComplex, true)
     {
         // A null pin position adds no pin.
@@ -103,7 +103,7 @@ public sealed class PER_MissingStartRangeInComplexMessage : EvidenceMessage
     }
 
     public PER_MissingStartRangeInComplexMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Definite_Error_Related_Complex,
+        : base(EvidenceMessageKind.PER,
                PatternElementRepetitionMessageKind.PER_MissingStartRangeInComplex, true)
     {
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -114,7 +114,7 @@ public sealed class PER_MissingStartRangeInComplexMessage : EvidenceMessage
     }
 
     public PER_MissingStartRangeInComplexMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-        : base(EvidenceMessageKind.Definite_Error_Related_Complex,
+        : base(EvidenceMessageKind.PER,
                PatternElementRepetitionMessageKind.PER_MissingStartRangeInComplex, true)
     {
         this.DevelopmentMessage = "In Repetition modul with start/end range: none StartRange found!";
@@ -141,7 +141,7 @@ public sealed class PER_MissingEndRangeInComplexMessage : EvidenceMessage
 {
     public PER_MissingEndRangeInComplexMessage(object context, string selectionQuery,
             Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Definite_Error_Related_Complex,
+        : base(EvidenceMessageKind.PER,
                PatternElementRepetitionMessageKind.PER_MissingEndRangeInComplex, true)
     {
         // A null pin position adds no pin.
@@ -156,7 +156,7 @@ public sealed class PER_MissingEndRangeInComplexMessage : EvidenceMessage
     }
 
     public PER_MissingEndRangeInComplexMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Definite_Error_Related_Complex,
+        : base(EvidenceMessageKind.PER,
                PatternElementRepetitionMessageKind.PER_MissingEndRangeInComplex, true)
     {
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -167,7 +167,7 @@ public sealed class PER_MissingEndRangeInComplexMessage : EvidenceMessage
     }
 
     public PER_MissingEndRangeInComplexMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-        : base(EvidenceMessageKind.Definite_Error_Related_Complex,
+        : base(EvidenceMessageKind.PER,
                PatternElementRepetitionMessageKind.PER_MissingEndRangeInComplex, true)
     {
         this.DevelopmentMessage = "In Repetition modul with start/end range: none EndRange found!";
@@ -195,7 +195,7 @@ public sealed class PER_DifferentCountOfRepeatRanges1AndRepeatRanges2InComplexMe
 {
     public PER_DifferentCountOfRepeatRanges1AndRepeatRanges2InComplexMessage(object context, string selectionQuery,
             Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Definite_Error_Related_Complex,
+        : base(EvidenceMessageKind.PER,
                PatternElementRepetitionMessageKind.PER_DifferentCountOfRepeatRanges1AndRepeatRanges2InComplex, true)
     {
         // A null pin position adds no pin.
@@ -210,7 +210,7 @@ public sealed class PER_DifferentCountOfRepeatRanges1AndRepeatRanges2InComplexMe
     }
 
     public PER_DifferentCountOfRepeatRanges1AndRepeatRanges2InComplexMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Definite_Error_Related_Complex,
+        : base(EvidenceMessageKind.PER,
                PatternElementRepetitionMessageKind.PER_DifferentCountOfRepeatRanges1AndRepeatRanges2InComplex, true)
     {
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -221,7 +221,7 @@ public sealed class PER_DifferentCountOfRepeatRanges1AndRepeatRanges2InComplexMe
     }
 
     public PER_DifferentCountOfRepeatRanges1AndRepeatRanges2InComplexMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-        : base(EvidenceMessageKind.Definite_Error_Related_Complex,
+        : base(EvidenceMessageKind.PER,
                PatternElementRepetitionMessageKind.PER_DifferentCountOfRepeatRanges1AndRepeatRanges2InComplex, true)
     {
         this.DevelopmentMessage = "In Repetition modul with start/end range: different count of repeat ranges 1 and 2!";
@@ -248,7 +248,7 @@ public sealed class PER_RepeatRange1WithMultipleAdjacentStartRangesInComplexMess
 {
     public PER_RepeatRange1WithMultipleAdjacentStartRangesInComplexMessage(object context, string selectionQuery,
             Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Definite_Error_Related_Complex,
+        : base(EvidenceMessageKind.PER,
                PatternElementRepetitionMessageKind.PER_RepeatRange1WithMultipleAdjacentStartRangesInComplex, true)
     {
         // A null pin position adds no pin.
@@ -263,7 +263,7 @@ public sealed class PER_RepeatRange1WithMultipleAdjacentStartRangesInComplexMess
     }
 
     public PER_RepeatRange1WithMultipleAdjacentStartRangesInComplexMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Definite_Error_Related_Complex,
+        : base(EvidenceMessageKind.PER,
                PatternElementRepetitionMessageKind.PER_RepeatRange1WithMultipleAdjacentStartRangesInComplex, true)
     {
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -274,7 +274,7 @@ public sealed class PER_RepeatRange1WithMultipleAdjacentStartRangesInComplexMess
     }
 
     public PER_RepeatRange1WithMultipleAdjacentStartRangesInComplexMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-        : base(EvidenceMessageKind.Definite_Error_Related_Complex,
+        : base(EvidenceMessageKind.PER,
                PatternElementRepetitionMessageKind.PER_RepeatRange1WithMultipleAdjacentStartRangesInComplex, true)
     {
         this.DevelopmentMessage = "In Repetition modul with start/end range:  RepeatRange1 has multiple adjacent StartRanges!";
@@ -301,7 +301,7 @@ public sealed class PER_RepeatRange1WithMultipleAdjacentRepeatRanges2InComplexMe
 {
     public PER_RepeatRange1WithMultipleAdjacentRepeatRanges2InComplexMessage(object context, string selectionQuery,
             Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Definite_Error_Related_Complex,
+        : base(EvidenceMessageKind.PER,
                PatternElementRepetitionMessageKind.PER_RepeatRange1WithMultipleAdjacentRepeatRanges2InComplex, true)
     {
         // A null pin position adds no pin.
@@ -316,7 +316,7 @@ public sealed class PER_RepeatRange1WithMultipleAdjacentRepeatRanges2InComplexMe
     }
 
     public PER_RepeatRange1WithMultipleAdjacentRepeatRanges2InComplexMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Definite_Error_Related_Complex,
+        : base(EvidenceMessageKind.PER,
                PatternElementRepetitionMessageKind.PER_RepeatRange1WithMultipleAdjacentRepeatRanges2InComplex, true)
     {
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -327,7 +327,7 @@ public sealed class PER_RepeatRange1WithMultipleAdjacentRepeatRanges2InComplexMe
     }
 
     public PER_RepeatRange1WithMultipleAdjacentRepeatRanges2InComplexMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-        : base(EvidenceMessageKind.Definite_Error_Related_Complex,
+        : base(EvidenceMessageKind.PER,
                PatternElementRepetitionMessageKind.PER_RepeatRange1WithMultipleAdjacentRepeatRanges2InComplex, true)
     {
         this.DevelopmentMessage = "In Repetition modul with start/end range:  RepeatRange1 has multiple adjacent RepeatRange2!";
@@ -354,7 +354,7 @@ public sealed class PER_RepeatRange2WithMultipleAdjacentEndRangesInComplexMessag
 {
     public PER_RepeatRange2WithMultipleAdjacentEndRangesInComplexMessage(object context, string selectionQuery,
             Position<uint>? pinPosition)
-        : base(EvidenceMessageKind.Definite_Error_Related_Complex,
+        : base(EvidenceMessageKind.PER,
                PatternElementRepetitionMessageKind.PER_RepeatRange2WithMultipleAdjacentEndRangesInComplex, true)
     {
         // A null pin position adds no pin.
@@ -369,7 +369,7 @@ public sealed class PER_RepeatRange2WithMultipleAdjacentEndRangesInComplexMessag
     }
 
     public PER_RepeatRange2WithMultipleAdjacentEndRangesInComplexMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-        : base(EvidenceMessageKind.Definite_Error_Related_Complex,
+        : base(EvidenceMessageKind.PER,
                PatternElementRepetitionMessageKind.PER_RepeatRange2WithMultipleAdjacentEndRangesInComplex, true)
     {
         this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -380,7 +380,7 @@ public sealed class PER_RepeatRange2WithMultipleAdjacentEndRangesInComplexMessag
     }
 
     public PER_RepeatRange2WithMultipleAdjacentEndRangesInComplexMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-        : base(EvidenceMessageKind.Definite_Error_Related_Complex,
+        : base(EvidenceMessageKind.PER,
                PatternElementRepetitionMessageKind.PER_RepeatRange2WithMultipleAdjacentEndRangesInComplex, true)
     {
         this.DevelopmentMessage = "In Repetition modul with start/end range:  RepeatRange2 has multiple adjacent EndRanges!";

@@ -10,7 +10,7 @@ namespace Phx.Components.Business.Messages
   public sealed class RAZ_BaseSteppingInvalidMessage : EvidenceMessage
   {
     public RAZ_BaseSteppingInvalidMessage(Data.Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Application_Error, ShapeToFormMessageKind.RAZ_BaseSteppingInvalid, false)
+      : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_BaseSteppingInvalid, false)
     {
       // X is used as the color position and Y as the course number, and the control kind is null.
       BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -19,7 +19,7 @@ namespace Phx.Components.Business.Messages
     }
 
     public RAZ_BaseSteppingInvalidMessage(IEnumerable<(uint? colorPosition, uint courseNumber, Data.PatternData.State.ControlDataKind? controlPngKind)> pinPositions)
-      : base(EvidenceMessageKind.Application_Error, ShapeToFormMessageKind.RAZ_BaseSteppingInvalid, false)
+      : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_BaseSteppingInvalid, false)
     {
       // Null clears the pins; otherwise each tuple is appended unchanged.
       if (pinPositions is not null)

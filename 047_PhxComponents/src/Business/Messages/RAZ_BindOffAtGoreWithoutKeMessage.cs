@@ -10,7 +10,7 @@ namespace Phx.Components.Business.Messages
   public sealed class RAZ_BindOffAtGoreWithoutKeMessage : EvidenceMessage
   {
     public RAZ_BindOffAtGoreWithoutKeMessage(Data.Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Application_Error, ShapeToFormMessageKind.RAZ_BindOffAtGoreWithoutKe, false)
+      : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_BindOffAtGoreWithoutKe, false)
     {
       // The single-position form stores X and Y with a null control kind.
       BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -19,7 +19,7 @@ namespace Phx.Components.Business.Messages
     }
 
     public RAZ_BindOffAtGoreWithoutKeMessage(IEnumerable<(uint? colorPosition, uint courseNumber, Data.PatternData.State.ControlDataKind? controlPngKind)> pinPositions)
-      : base(EvidenceMessageKind.Application_Error, ShapeToFormMessageKind.RAZ_BindOffAtGoreWithoutKe, false)
+      : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_BindOffAtGoreWithoutKe, false)
     {
       // Null input leaves the message without pins rather than throwing.
       if (pinPositions is not null)

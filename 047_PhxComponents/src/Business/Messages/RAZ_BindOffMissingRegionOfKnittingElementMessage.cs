@@ -11,7 +11,7 @@ namespace Phx.Components.Business.Messages
   public sealed class RAZ_BindOffMissingRegionOfKnittingElementMessage : EvidenceMessage
   {
     public RAZ_BindOffMissingRegionOfKnittingElementMessage(string KnittingElement, string Region, Data.Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Application_Error, ShapeToFormMessageKind.RAZ_BindOffMissingRegionOfKnittingElement, false)
+      : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_BindOffMissingRegionOfKnittingElement, false)
     {
       // Both strings must be non-null, since ToString on a null string throws before any property
       // is set. The element is keyed "Module", not by its own name.
@@ -26,7 +26,7 @@ namespace Phx.Components.Business.Messages
     }
 
     public RAZ_BindOffMissingRegionOfKnittingElementMessage(string KnittingElement, string Region, IEnumerable<(uint? colorPosition, uint courseNumber, Data.PatternData.State.ControlDataKind? controlPngKind)> pinPositions)
-      : base(EvidenceMessageKind.Application_Error, ShapeToFormMessageKind.RAZ_BindOffMissingRegionOfKnittingElement, false)
+      : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_BindOffMissingRegionOfKnittingElement, false)
     {
       AddParameter("Module", KnittingElement.ToString());
       AddParameter(nameof(Region), Region.ToString());

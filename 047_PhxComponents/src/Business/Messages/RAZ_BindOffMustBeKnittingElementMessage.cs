@@ -15,7 +15,7 @@ namespace Phx.Components.Business.Messages
     /// </summary>
     public sealed class RAZ_BindOffMustBeKnittingElementMessage : EvidenceMessage
     {
-        public RAZ_BindOffMustBeKnittingElementMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_BindOffMustBeKnittingElement, false)
+        public RAZ_BindOffMustBeKnittingElementMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_BindOffMustBeKnittingElement, false)
         {
             // The control data kind stays null here. X always has a value because it comes from a
             // uint position.
@@ -23,7 +23,7 @@ namespace Phx.Components.Business.Messages
             DevelopmentMessage = "Bind off requires a knitting element";
         }
 
-        public RAZ_BindOffMustBeKnittingElementMessage(IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions) : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_BindOffMustBeKnittingElement, false)
+        public RAZ_BindOffMustBeKnittingElementMessage(IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_BindOffMustBeKnittingElement, false)
         {
             // A null sequence leaves the message with no back-reference pins.
             if (pinPositions is not null)

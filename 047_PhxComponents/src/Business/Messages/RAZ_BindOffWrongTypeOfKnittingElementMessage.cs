@@ -15,7 +15,7 @@ namespace Phx.Components.Business.Messages
     /// </summary>
     public sealed class RAZ_BindOffWrongTypeOfKnittingElementMessage : EvidenceMessage
     {
-        public RAZ_BindOffWrongTypeOfKnittingElementMessage(string KnittingElement, Position<uint> pinPosition) : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_BindOffWrongTypeOfKnittingElement, false)
+        public RAZ_BindOffWrongTypeOfKnittingElementMessage(string KnittingElement, Position<uint> pinPosition) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_BindOffWrongTypeOfKnittingElement, false)
         {
             // KnittingElement must not be null, since ToString on it would throw. Its key "Module"
             // differs from the property name.
@@ -25,7 +25,7 @@ namespace Phx.Components.Business.Messages
             DevelopmentMessage = "Wrong type of knitting element for bind off: KE/NA {1}";
         }
 
-        public RAZ_BindOffWrongTypeOfKnittingElementMessage(string KnittingElement, IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions) : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_BindOffWrongTypeOfKnittingElement, false)
+        public RAZ_BindOffWrongTypeOfKnittingElementMessage(string KnittingElement, IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_BindOffWrongTypeOfKnittingElement, false)
         {
             AddParameter("Module", KnittingElement.ToString());
             this.KnittingElement = KnittingElement;

@@ -11,7 +11,7 @@ namespace Phx.Components.Business.Messages
   public sealed class RAZ_FadeOutWithConnectionKeMessage : EvidenceMessage
   {
     public RAZ_FadeOutWithConnectionKeMessage(string KnittingElement, Data.Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Application_Error, ShapeToFormMessageKind.RAZ_FadeOutWithConnectionKe, false)
+      : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_FadeOutWithConnectionKe, false)
     {
       // Stored under the literal key "Module". KnittingElement must not be null, or ToString
       // throws here.
@@ -24,7 +24,7 @@ namespace Phx.Components.Business.Messages
     }
 
     public RAZ_FadeOutWithConnectionKeMessage(string KnittingElement, IEnumerable<(uint? colorPosition, uint courseNumber, Data.PatternData.State.ControlDataKind? controlPngKind)> pinPositions)
-      : base(EvidenceMessageKind.Application_Error, ShapeToFormMessageKind.RAZ_FadeOutWithConnectionKe, false)
+      : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_FadeOutWithConnectionKe, false)
     {
       AddParameter("Module", KnittingElement.ToString());
       this.KnittingElement = KnittingElement;

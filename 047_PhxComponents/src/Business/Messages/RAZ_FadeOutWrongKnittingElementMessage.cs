@@ -18,7 +18,7 @@ public sealed class RAZ_FadeOutWrongKnittingElementMessage : EvidenceMessage
     /// <param name="KnittingElement">KE reference of error</param>
     /// <param name="pinPosition">Back reference position</param>
     public RAZ_FadeOutWrongKnittingElementMessage(string KnittingElement, Position<uint> pinPosition) :
-        base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_FadeOutWrongKnittingElement)
+        base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_FadeOutWrongKnittingElement, false)
     {
         // The argument must not be null, because ToString is called on it before anything is
         // stored.
@@ -31,7 +31,7 @@ public sealed class RAZ_FadeOutWrongKnittingElementMessage : EvidenceMessage
     }
 
     public RAZ_FadeOutWrongKnittingElementMessage(string KnittingElement, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) :
-        base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_FadeOutWrongKnittingElement)
+        base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_FadeOutWrongKnittingElement, false)
     {
         AddParameter("Module", KnittingElement.ToString());
 

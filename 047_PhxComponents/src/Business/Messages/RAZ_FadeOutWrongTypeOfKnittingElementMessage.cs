@@ -15,7 +15,7 @@ namespace Phx.Components.Business.Messages
     /// </summary>
     public sealed class RAZ_FadeOutWrongTypeOfKnittingElementMessage : EvidenceMessage
     {
-        public RAZ_FadeOutWrongTypeOfKnittingElementMessage(string KnittingElement, Position<uint> pinPosition) : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_FadeOutWrongTypeOfKnittingElement, false)
+        public RAZ_FadeOutWrongTypeOfKnittingElementMessage(string KnittingElement, Position<uint> pinPosition) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_FadeOutWrongTypeOfKnittingElement, false)
         {
             // A null element name throws at ToString, so callers must pass a string.
             AddParameter("Module", KnittingElement.ToString());
@@ -24,7 +24,7 @@ namespace Phx.Components.Business.Messages
             DevelopmentMessage = "Wrong type of knitting element for fade out: ShapeLine {0} => KE/NA {1}";
         }
 
-        public RAZ_FadeOutWrongTypeOfKnittingElementMessage(string KnittingElement, IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions) : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_FadeOutWrongTypeOfKnittingElement, false)
+        public RAZ_FadeOutWrongTypeOfKnittingElementMessage(string KnittingElement, IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_FadeOutWrongTypeOfKnittingElement, false)
         {
             AddParameter("Module", KnittingElement.ToString());
             this.KnittingElement = KnittingElement;

@@ -18,7 +18,7 @@ public sealed class RAZ_InvalidBorderElementSizeMessage : EvidenceMessage
     /// <param name="KnittingElement">KE reference of error</param>
     /// <param name="pinPosition">Back reference position</param>
     public RAZ_InvalidBorderElementSizeMessage(string KnittingElement, Position<uint> pinPosition) :
-        base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_InvalidBorderElementSize)
+        base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_InvalidBorderElementSize, false)
     {
         // The key is the literal "Module", not nameof, and a null argument throws at this ToString
         // call.
@@ -31,7 +31,7 @@ public sealed class RAZ_InvalidBorderElementSizeMessage : EvidenceMessage
     }
 
     public RAZ_InvalidBorderElementSizeMessage(string KnittingElement, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) :
-        base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_InvalidBorderElementSize)
+        base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_InvalidBorderElementSize, false)
     {
         AddParameter("Module", KnittingElement.ToString());
 

@@ -18,7 +18,7 @@ public sealed class RAZ_InvalidBorderElementVerifiedMessage : EvidenceMessage
     /// <param name="KnittingElement">KE reference of error</param>
     /// <param name="pinPosition">Back reference position</param>
     public RAZ_InvalidBorderElementVerifiedMessage(string KnittingElement, Position<uint> pinPosition) :
-        base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_InvalidBorderElementVerified)
+        base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_InvalidBorderElementVerified, false)
     {
         // The key is the literal "Module", not nameof, and a null argument throws at this ToString
         // call.
@@ -31,7 +31,7 @@ public sealed class RAZ_InvalidBorderElementVerifiedMessage : EvidenceMessage
     }
 
     public RAZ_InvalidBorderElementVerifiedMessage(string KnittingElement, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) :
-        base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_InvalidBorderElementVerified)
+        base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_InvalidBorderElementVerified, false)
     {
         AddParameter("Module", KnittingElement.ToString());
 

@@ -15,7 +15,7 @@ namespace Phx.Components.Business.Messages
         public string KnittingElement { get; private set; }
 
         public RAZ_InvalidFabricTypeAtNarrowingMessage(string KnittingElement, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_InvalidFabricTypeAtNarrowing, false)
+            : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_InvalidFabricTypeAtNarrowing, false)
         {
             // KnittingElement must not be null, because calling ToString on a null string throws
             // NullReferenceException.
@@ -28,7 +28,7 @@ namespace Phx.Components.Business.Messages
         }
 
         public RAZ_InvalidFabricTypeAtNarrowingMessage(string KnittingElement, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_InvalidFabricTypeAtNarrowing, false)
+            : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_InvalidFabricTypeAtNarrowing, false)
         {
             this.AddParameter("Module", KnittingElement.ToString());
             this.KnittingElement = KnittingElement;

@@ -15,7 +15,7 @@ namespace Phx.Components.Business.Messages
         public string KnittingElement { get; private set; }
 
         public RAZ_InvalidFabricTypeAtWideningMessage(string KnittingElement, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_InvalidFabricTypeAtWidening, false)
+            : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_InvalidFabricTypeAtWidening, false)
         {
             // KnittingElement must not be null, because ToString on a null string throws.
             this.AddParameter("Module", KnittingElement.ToString());
@@ -26,7 +26,7 @@ namespace Phx.Components.Business.Messages
         }
 
         public RAZ_InvalidFabricTypeAtWideningMessage(string KnittingElement, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_InvalidFabricTypeAtWidening, false)
+            : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_InvalidFabricTypeAtWidening, false)
         {
             this.AddParameter("Module", KnittingElement.ToString());
             this.KnittingElement = KnittingElement;

@@ -11,7 +11,7 @@ namespace Phx.Components.Business.Messages
   public sealed class RAZ_InvalidFabricTypeFillingMessage : EvidenceMessage
   {
     public RAZ_InvalidFabricTypeFillingMessage(string KnittingElement, Data.Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Application_Error, ShapeToFormMessageKind.RAZ_InvalidFabricTypeFilling, false)
+      : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_InvalidFabricTypeFilling, false)
     {
       // Keyed "Module" rather than by property name. A null KnittingElement throws on ToString.
       AddParameter("Module", KnittingElement.ToString());
@@ -23,7 +23,7 @@ namespace Phx.Components.Business.Messages
     }
 
     public RAZ_InvalidFabricTypeFillingMessage(string KnittingElement, IEnumerable<(uint? colorPosition, uint courseNumber, Data.PatternData.State.ControlDataKind? controlPngKind)> pinPositions)
-      : base(EvidenceMessageKind.Application_Error, ShapeToFormMessageKind.RAZ_InvalidFabricTypeFilling, false)
+      : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_InvalidFabricTypeFilling, false)
     {
       AddParameter("Module", KnittingElement.ToString());
       this.KnittingElement = KnittingElement;

@@ -15,7 +15,7 @@ namespace Phx.Components.Business.Messages
     /// </summary>
     public sealed class RAZ_KnittingElementorNeedleActionMissingRangeMessage : EvidenceMessage
     {
-        public RAZ_KnittingElementorNeedleActionMissingRangeMessage(string KnittingRangeDescription, Position<uint> pinPosition) : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_KnittingElementorNeedleActionMissingRange, false)
+        public RAZ_KnittingElementorNeedleActionMissingRangeMessage(string KnittingRangeDescription, Position<uint> pinPosition) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_KnittingElementorNeedleActionMissingRange, false)
         {
             // Here the parameter key matches the property name, unlike the "Module" key of the
             // other messages. A null description throws at ToString.
@@ -25,7 +25,7 @@ namespace Phx.Components.Business.Messages
             DevelopmentMessage = "Knitting element or needle action not found in KnittingRangeType";
         }
 
-        public RAZ_KnittingElementorNeedleActionMissingRangeMessage(string KnittingRangeDescription, IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions) : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_KnittingElementorNeedleActionMissingRange, false)
+        public RAZ_KnittingElementorNeedleActionMissingRangeMessage(string KnittingRangeDescription, IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_KnittingElementorNeedleActionMissingRange, false)
         {
             AddParameter("KnittingRangeDescription", KnittingRangeDescription.ToString());
             this.KnittingRangeDescription = KnittingRangeDescription;

@@ -15,7 +15,7 @@ namespace Phx.Components.Business.Messages
     /// stays null.
     /// </summary>
     public RAZ_MarkInvalidKnittingElementMessage(string ShapeMark, string KnittingElement, Data.Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Application_Error, ShapeToFormMessageKind.RAZ_MarkInvalidKnittingElement, false)
+      : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MarkInvalidKnittingElement, false)
     {
       // Neither string may be null, because ToString on a null string throws before anything is
       // stored.
@@ -34,7 +34,7 @@ namespace Phx.Components.Business.Messages
     }
 
     public RAZ_MarkInvalidKnittingElementMessage(string ShapeMark, string KnittingElement, IEnumerable<(uint? colorPosition, uint courseNumber, Data.PatternData.State.ControlDataKind? controlPngKind)> pinPositions)
-      : base(EvidenceMessageKind.Application_Error, ShapeToFormMessageKind.RAZ_MarkInvalidKnittingElement, false)
+      : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MarkInvalidKnittingElement, false)
     {
       AddParameter(nameof(ShapeMark), ShapeMark.ToString());
       AddParameter("Module", KnittingElement.ToString());

@@ -18,7 +18,7 @@ public sealed class RAZ_MarkPositionOutsideFormMessage : EvidenceMessage
     /// <param name="ShapeMark">KE reference of error</param>
     /// <param name="pinPosition">Back reference position</param>
     public RAZ_MarkPositionOutsideFormMessage(string ShapeMark, Position<uint> pinPosition) :
-        base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_MarkPositionOutsideForm)
+        base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MarkPositionOutsideForm, false)
     {
         // This key comes from nameof, so it reads "ShapeMark" and follows any rename. A null
         // argument throws here.
@@ -31,7 +31,7 @@ public sealed class RAZ_MarkPositionOutsideFormMessage : EvidenceMessage
     }
 
     public RAZ_MarkPositionOutsideFormMessage(string ShapeMark, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) :
-        base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_MarkPositionOutsideForm)
+        base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MarkPositionOutsideForm, false)
     {
         AddParameter(nameof(ShapeMark), ShapeMark.ToString());
 

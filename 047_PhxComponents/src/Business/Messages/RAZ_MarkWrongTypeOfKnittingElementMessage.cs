@@ -15,7 +15,7 @@ namespace Phx.Components.Business.Messages
     /// </summary>
     public sealed class RAZ_MarkWrongTypeOfKnittingElementMessage : EvidenceMessage
     {
-        public RAZ_MarkWrongTypeOfKnittingElementMessage(string ShapeMark, string KnittingElement, Position<uint> pinPosition) : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_MarkWrongTypeOfKnittingElement, false)
+        public RAZ_MarkWrongTypeOfKnittingElementMessage(string ShapeMark, string KnittingElement, Position<uint> pinPosition) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MarkWrongTypeOfKnittingElement, false)
         {
             // Neither argument may be null, because calling ToString on a null string throws
             // before the message is built.
@@ -29,7 +29,7 @@ namespace Phx.Components.Business.Messages
             DevelopmentMessage = "Wrong type of knitting element for mark: Element {0}, ShapeLine {1}, ShapeMark {2} => KE/NA {3}";
         }
 
-        public RAZ_MarkWrongTypeOfKnittingElementMessage(string ShapeMark, string KnittingElement, IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions) : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_MarkWrongTypeOfKnittingElement, false)
+        public RAZ_MarkWrongTypeOfKnittingElementMessage(string ShapeMark, string KnittingElement, IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MarkWrongTypeOfKnittingElement, false)
         {
             AddParameter("ShapeMark", ShapeMark.ToString());
             AddParameter("Module", KnittingElement.ToString());

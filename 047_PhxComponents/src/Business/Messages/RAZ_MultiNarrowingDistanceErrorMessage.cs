@@ -15,13 +15,13 @@ namespace Phx.Components.Business.Messages
     /// </summary>
     public sealed class RAZ_MultiNarrowingDistanceErrorMessage : EvidenceMessage
     {
-        public RAZ_MultiNarrowingDistanceErrorMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_MultiNarrowingDistanceError, false)
+        public RAZ_MultiNarrowingDistanceErrorMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MultiNarrowingDistanceError, false)
         {
             BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, ControlDataKind?>(pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Cannot insert multinarrowing, the range is to small";
         }
 
-        public RAZ_MultiNarrowingDistanceErrorMessage(IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions) : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_MultiNarrowingDistanceError, false)
+        public RAZ_MultiNarrowingDistanceErrorMessage(IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MultiNarrowingDistanceError, false)
         {
             // With null pins the list is cleared, so the message points to no needle.
             if (pinPositions is not null)

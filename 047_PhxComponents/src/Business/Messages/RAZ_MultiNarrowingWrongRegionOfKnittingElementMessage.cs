@@ -15,7 +15,7 @@ namespace Phx.Components.Business.Messages
     /// </summary>
     public sealed class RAZ_MultiNarrowingWrongRegionOfKnittingElementMessage : EvidenceMessage
     {
-        public RAZ_MultiNarrowingWrongRegionOfKnittingElementMessage(string KnittingElement, string Region, Position<uint> pinPosition) : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_MultiNarrowingWrongRegionOfKnittingElement, false)
+        public RAZ_MultiNarrowingWrongRegionOfKnittingElementMessage(string KnittingElement, string Region, Position<uint> pinPosition) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MultiNarrowingWrongRegionOfKnittingElement, false)
         {
             // KnittingElement and Region must not be null, because ToString on either would throw.
             AddParameter("Module", KnittingElement.ToString());
@@ -27,7 +27,7 @@ namespace Phx.Components.Business.Messages
             DevelopmentMessage = "Wrong region of knitting element for multi narrowing";
         }
 
-        public RAZ_MultiNarrowingWrongRegionOfKnittingElementMessage(string KnittingElement, string Region, IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions) : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_MultiNarrowingWrongRegionOfKnittingElement, false)
+        public RAZ_MultiNarrowingWrongRegionOfKnittingElementMessage(string KnittingElement, string Region, IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MultiNarrowingWrongRegionOfKnittingElement, false)
         {
             AddParameter("Module", KnittingElement.ToString());
             AddParameter("Region", Region.ToString());

@@ -15,7 +15,7 @@ namespace Phx.Components.Business.Messages
     /// </summary>
     public sealed class RAZ_MultiNarrowingWrongTypeOfKnittingElementMessage : EvidenceMessage
     {
-        public RAZ_MultiNarrowingWrongTypeOfKnittingElementMessage(string KnittingElement, Position<uint> pinPosition) : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_MultiNarrowingWrongTypeOfKnittingElement, false)
+        public RAZ_MultiNarrowingWrongTypeOfKnittingElementMessage(string KnittingElement, Position<uint> pinPosition) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MultiNarrowingWrongTypeOfKnittingElement, false)
         {
             // KnittingElement must not be null, because calling ToString on it would throw.
             AddParameter("Module", KnittingElement.ToString());
@@ -24,7 +24,7 @@ namespace Phx.Components.Business.Messages
             DevelopmentMessage = "Wrong type of knitting element for multi narrowing: ShapeLine {0} => KE/NA {1} ";
         }
 
-        public RAZ_MultiNarrowingWrongTypeOfKnittingElementMessage(string KnittingElement, IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions) : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_MultiNarrowingWrongTypeOfKnittingElement, false)
+        public RAZ_MultiNarrowingWrongTypeOfKnittingElementMessage(string KnittingElement, IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MultiNarrowingWrongTypeOfKnittingElement, false)
         {
             AddParameter("Module", KnittingElement.ToString());
             this.KnittingElement = KnittingElement;

@@ -11,7 +11,7 @@ namespace Phx.Components.Business.Messages
   public sealed class RAZ_MultiStepNarrowingJagDataInconsistentMessage : EvidenceMessage
   {
     public RAZ_MultiStepNarrowingJagDataInconsistentMessage(Data.Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Application_Error, ShapeToFormMessageKind.RAZ_MultiStepNarrowingJagDataInconsistent, false)
+      : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MultiStepNarrowingJagDataInconsistent, false)
     {
       // X and Y become the color position and course number, and the control kind stays null.
       BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -20,7 +20,7 @@ namespace Phx.Components.Business.Messages
     }
 
     public RAZ_MultiStepNarrowingJagDataInconsistentMessage(IEnumerable<(uint? colorPosition, uint courseNumber, Data.PatternData.State.ControlDataKind? controlPngKind)> pinPositions)
-      : base(EvidenceMessageKind.Application_Error, ShapeToFormMessageKind.RAZ_MultiStepNarrowingJagDataInconsistent, false)
+      : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MultiStepNarrowingJagDataInconsistent, false)
     {
       // Null clears the pins instead of throwing, and an empty sequence adds none.
       if (pinPositions is not null)

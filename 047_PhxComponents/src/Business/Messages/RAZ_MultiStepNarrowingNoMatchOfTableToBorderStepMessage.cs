@@ -11,7 +11,7 @@ namespace Phx.Components.Business.Messages
   public sealed class RAZ_MultiStepNarrowingNoMatchOfTableToBorderStepMessage : EvidenceMessage
   {
     public RAZ_MultiStepNarrowingNoMatchOfTableToBorderStepMessage(Data.Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Application_Error, ShapeToFormMessageKind.RAZ_MultiStepNarrowingNoMatchOfTableToBorderStep, false)
+      : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MultiStepNarrowingNoMatchOfTableToBorderStep, false)
     {
       // X and Y become the color position and course number, and the control kind stays null.
       BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -20,7 +20,7 @@ namespace Phx.Components.Business.Messages
     }
 
     public RAZ_MultiStepNarrowingNoMatchOfTableToBorderStepMessage(IEnumerable<(uint? colorPosition, uint courseNumber, Data.PatternData.State.ControlDataKind? controlPngKind)> pinPositions)
-      : base(EvidenceMessageKind.Application_Error, ShapeToFormMessageKind.RAZ_MultiStepNarrowingNoMatchOfTableToBorderStep, false)
+      : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MultiStepNarrowingNoMatchOfTableToBorderStep, false)
     {
       // Null clears the pins instead of throwing.
       if (pinPositions is not null)

@@ -17,7 +17,7 @@ public sealed class RAZ_MultiStepNarrowingPosErrorMessage : EvidenceMessage
     /// </summary>
     /// <param name="pinPosition">Back reference position</param>
     public RAZ_MultiStepNarrowingPosErrorMessage(Position<uint> pinPosition) :
-        base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_MultiStepNarrowingPosError)
+        base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MultiStepNarrowingPosError, false)
     {
         // The kind stays null for a single position.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -25,7 +25,7 @@ public sealed class RAZ_MultiStepNarrowingPosErrorMessage : EvidenceMessage
     }
 
     public RAZ_MultiStepNarrowingPosErrorMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) :
-        base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_MultiStepNarrowingPosError)
+        base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MultiStepNarrowingPosError, false)
     {
         if (pinPositions != null)
         {

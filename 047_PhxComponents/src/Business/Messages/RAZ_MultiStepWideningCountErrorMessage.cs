@@ -19,7 +19,7 @@ public sealed class RAZ_MultiStepWideningCountErrorMessage : EvidenceMessage
     /// <param name="RequiredCount">Required ovelaps</param>
     /// <param name="pinPosition">Back reference position</param>
     public RAZ_MultiStepWideningCountErrorMessage(int PresetCount, int RequiredCount, Position<uint> pinPosition):
-        base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_MultiStepWideningCountError)
+        base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MultiStepWideningCountError, false)
     {
         // PresetCount is added first and RequiredCount second, the same order as {0} and {1} in
         // the text. Both keys come from nameof.
@@ -35,7 +35,7 @@ public sealed class RAZ_MultiStepWideningCountErrorMessage : EvidenceMessage
     }
 
     public RAZ_MultiStepWideningCountErrorMessage(int PresetCount, int RequiredCount, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions):
-        base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_MultiStepWideningCountError)
+        base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MultiStepWideningCountError, false)
     {
         AddParameter(nameof(PresetCount), PresetCount.ToString());
         AddParameter(nameof(RequiredCount), RequiredCount.ToString());

@@ -15,7 +15,7 @@ namespace Phx.Components.Business.Messages
     public sealed class RAZ_MultiStepWideningPosErrorMessage : EvidenceMessage
     {
         public RAZ_MultiStepWideningPosErrorMessage( Data.Position<uint> pinPosition ) :
-            base( EvidenceMessageKind.BackReferencePins, ShapeToFormMessageKind.RAZ_MultiStepWideningPosError )
+            base( EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MultiStepWideningPosError, false )
         {
             // X goes into the Sheet slot and Y into the Pin slot; no control data is attached.
             BackReferencePins.PinPositions.Add( (pinPosition.X, pinPosition.Y, null) );
@@ -23,7 +23,7 @@ namespace Phx.Components.Business.Messages
         }
 
         public RAZ_MultiStepWideningPosErrorMessage( IEnumerable<(uint? Sheet, uint Pin, ControlDataKind? ControlData)>? pinPositions) :
-            base( EvidenceMessageKind.BackReferencePins, ShapeToFormMessageKind.RAZ_MultiStepWideningPosError )
+            base( EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MultiStepWideningPosError, false )
         {
             if( pinPositions is not null ) {
                 pinPositions.ForEach( a => BackReferencePins.PinPositions.Add( a ) );

@@ -10,7 +10,7 @@ namespace Phx.Components.Business.Messages
   public sealed class RAZ_MultiStepWideningTileMissingMessage : EvidenceMessage
   {
     public RAZ_MultiStepWideningTileMissingMessage(int StepSize, Data.Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Application_Error, ShapeToFormMessageKind.RAZ_MultiStepWideningTileMissing, false)
+      : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MultiStepWideningTileMissing, false)
     {
       // StepSize is signed and not range-checked here, so zero or negative values are reported
       // exactly as given.
@@ -23,7 +23,7 @@ namespace Phx.Components.Business.Messages
     }
 
     public RAZ_MultiStepWideningTileMissingMessage(int StepSize, IEnumerable<(uint? colorPosition, uint courseNumber, Data.PatternData.State.ControlDataKind? controlPngKind)> pinPositions)
-      : base(EvidenceMessageKind.Application_Error, ShapeToFormMessageKind.RAZ_MultiStepWideningTileMissing, false)
+      : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MultiStepWideningTileMissing, false)
     {
       AddParameter(nameof(StepSize), StepSize.ToString());
       this.StepSize = StepSize;

@@ -17,7 +17,7 @@ public sealed class RAZ_MultiWideningDistanceErrorMessage : EvidenceMessage
     /// </summary>
     /// <param name="pinPosition">Back reference position</param>
     public RAZ_MultiWideningDistanceErrorMessage(Position<uint> pinPosition) :
-        base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_MultiWideningDistanceError)
+        base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MultiWideningDistanceError, false)
     {
         // The kind stays null for a single position.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -25,7 +25,7 @@ public sealed class RAZ_MultiWideningDistanceErrorMessage : EvidenceMessage
     }
 
     public RAZ_MultiWideningDistanceErrorMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) :
-        base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_MultiWideningDistanceError)
+        base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MultiWideningDistanceError, false)
     {
         if (pinPositions != null)
         {

@@ -14,7 +14,7 @@ namespace Phx.Components.Business.Messages
         public string KnittingElement { get; private set; }
 
         public RAZ_MultiWideningWrongTypeOfKnittingElementMessage(string KnittingElement, Position<uint> pinPosition) :
-            base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_MultiWideningWrongTypeOfKnittingElement, false)
+            base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MultiWideningWrongTypeOfKnittingElement, false)
         {
 
             // A null KnittingElement throws here, before any pin is stored.
@@ -26,7 +26,7 @@ namespace Phx.Components.Business.Messages
         }
 
         public RAZ_MultiWideningWrongTypeOfKnittingElementMessage(string KnittingElement, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions) :
-            base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_MultiWideningWrongTypeOfKnittingElement, false)
+            base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MultiWideningWrongTypeOfKnittingElement, false)
         {
             this.AddParameter("Module", KnittingElement.ToString());
             this.KnittingElement = KnittingElement;

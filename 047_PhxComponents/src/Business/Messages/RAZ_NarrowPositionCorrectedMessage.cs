@@ -11,7 +11,7 @@ namespace Phx.Components.Business.Messages
   public sealed class RAZ_NarrowPositionCorrectedMessage : EvidenceMessage
   {
     public RAZ_NarrowPositionCorrectedMessage(Data.Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Application_Error, ShapeToFormMessageKind.RAZ_NarrowPositionCorrected, false)
+      : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_NarrowPositionCorrected, false)
     {
       // For a single position the third tuple item, the control kind, is left null.
       BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -20,7 +20,7 @@ namespace Phx.Components.Business.Messages
     }
 
     public RAZ_NarrowPositionCorrectedMessage(IEnumerable<(uint? colorPosition, uint courseNumber, Data.PatternData.State.ControlDataKind? controlPngKind)> pinPositions)
-      : base(EvidenceMessageKind.Application_Error, ShapeToFormMessageKind.RAZ_NarrowPositionCorrected, false)
+      : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_NarrowPositionCorrected, false)
     {
       // Null clears the pin list instead of throwing. Each given tuple is appended as it is,
       // including its control kind.

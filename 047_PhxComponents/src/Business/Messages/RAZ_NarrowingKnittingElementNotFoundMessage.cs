@@ -17,7 +17,7 @@ public sealed class RAZ_NarrowingKnittingElementNotFoundMessage : EvidenceMessag
     /// </summary>
     /// <param name="pinPosition">Back reference position</param>
     public RAZ_NarrowingKnittingElementNotFoundMessage(Position<uint> pinPosition) :
-        base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_NarrowingKnittingElementNotFound)
+        base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_NarrowingKnittingElementNotFound, false)
     {
         // The single-position form stores the pin with a null kind.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -25,7 +25,7 @@ public sealed class RAZ_NarrowingKnittingElementNotFoundMessage : EvidenceMessag
     }
 
     public RAZ_NarrowingKnittingElementNotFoundMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) :
-        base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_NarrowingKnittingElementNotFound)
+        base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_NarrowingKnittingElementNotFound, false)
     {
         if (pinPositions != null)
         {

@@ -15,7 +15,7 @@ namespace Phx.Components.Business.Messages
     /// </summary>
     public sealed class RAZ_NarrowingWrongRegionOfKnittingElementMessage : EvidenceMessage
     {
-        public RAZ_NarrowingWrongRegionOfKnittingElementMessage(string KnittingElement, string Region, Position<uint> pinPosition) : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_NarrowingWrongRegionOfKnittingElement, false)
+        public RAZ_NarrowingWrongRegionOfKnittingElementMessage(string KnittingElement, string Region, Position<uint> pinPosition) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_NarrowingWrongRegionOfKnittingElement, false)
         {
             // Both strings must not be null, since ToString on null throws before any pin is
             // added.
@@ -28,7 +28,7 @@ namespace Phx.Components.Business.Messages
             DevelopmentMessage = "Wrong region of knitting element for narrowing";
         }
 
-        public RAZ_NarrowingWrongRegionOfKnittingElementMessage(string KnittingElement, string Region, IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions) : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_NarrowingWrongRegionOfKnittingElement, false)
+        public RAZ_NarrowingWrongRegionOfKnittingElementMessage(string KnittingElement, string Region, IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_NarrowingWrongRegionOfKnittingElement, false)
         {
             AddParameter("Module", KnittingElement.ToString());
             AddParameter("Region", Region.ToString());

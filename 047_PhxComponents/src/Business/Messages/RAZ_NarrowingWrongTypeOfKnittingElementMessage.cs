@@ -15,7 +15,7 @@ namespace Phx.Components.Business.Messages
     /// </summary>
     public sealed class RAZ_NarrowingWrongTypeOfKnittingElementMessage : EvidenceMessage
     {
-        public RAZ_NarrowingWrongTypeOfKnittingElementMessage(string KnittingElement, Position<uint> pinPosition) : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_NarrowingWrongTypeOfKnittingElement, false)
+        public RAZ_NarrowingWrongTypeOfKnittingElementMessage(string KnittingElement, Position<uint> pinPosition) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_NarrowingWrongTypeOfKnittingElement, false)
         {
             // ToString on a null name throws, so a null element never reaches the message.
             AddParameter("Module", KnittingElement.ToString());
@@ -25,7 +25,7 @@ namespace Phx.Components.Business.Messages
             DevelopmentMessage = "Wrong type of knitting element for narrowing: ShapeLine {0} => KE/NA {1}";
         }
 
-        public RAZ_NarrowingWrongTypeOfKnittingElementMessage(string KnittingElement, IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions) : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_NarrowingWrongTypeOfKnittingElement, false)
+        public RAZ_NarrowingWrongTypeOfKnittingElementMessage(string KnittingElement, IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_NarrowingWrongTypeOfKnittingElement, false)
         {
             AddParameter("Module", KnittingElement.ToString());
             this.KnittingElement = KnittingElement;

@@ -10,7 +10,7 @@ namespace Phx.Components.Business.Messages
   public sealed class RAZ_PeMissingMessage : EvidenceMessage
   {
     public RAZ_PeMissingMessage(System.Guid Id, Data.Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Application_Error, ShapeToFormMessageKind.RAZ_PeMissing, false)
+      : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_PeMissing, false)
     {
       // Guid.ToString with no format gives the hyphenated 36-character form.
       AddParameter(nameof(Id), Id.ToString());
@@ -22,7 +22,7 @@ namespace Phx.Components.Business.Messages
     }
 
     public RAZ_PeMissingMessage(System.Guid Id, IEnumerable<(uint? colorPosition, uint courseNumber, Data.PatternData.State.ControlDataKind? controlPngKind)> pinPositions)
-      : base(EvidenceMessageKind.Application_Error, ShapeToFormMessageKind.RAZ_PeMissing, false)
+      : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_PeMissing, false)
     {
       AddParameter(nameof(Id), Id.ToString());
       this.Id = Id;

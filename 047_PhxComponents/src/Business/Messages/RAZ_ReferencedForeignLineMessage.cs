@@ -17,7 +17,7 @@ public sealed class RAZ_ReferencedForeignLineMessage : EvidenceMessage
     /// </summary>
     /// <param name="pinPosition">Back reference position</param>
     public RAZ_ReferencedForeignLineMessage(Position<uint> pinPosition) :
-        base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_ReferencedForeignLine)
+        base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_ReferencedForeignLine, false)
     {
         // A single position is pinned with a null kind.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -25,7 +25,7 @@ public sealed class RAZ_ReferencedForeignLineMessage : EvidenceMessage
     }
 
     public RAZ_ReferencedForeignLineMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) :
-        base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_ReferencedForeignLine)
+        base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_ReferencedForeignLine, false)
     {
         if (pinPositions != null)
         {

@@ -15,7 +15,7 @@ namespace Phx.Components.Business.Messages
     /// </summary>
     public sealed class RAZ_StartWrongTypeOfKnittingElementMessage : EvidenceMessage
     {
-        public RAZ_StartWrongTypeOfKnittingElementMessage(string KnittingElement, Position<uint> pinPosition) : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_StartWrongTypeOfKnittingElement, false)
+        public RAZ_StartWrongTypeOfKnittingElementMessage(string KnittingElement, Position<uint> pinPosition) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_StartWrongTypeOfKnittingElement, false)
         {
             // Passing null throws here, because ToString is called on the string.
             AddParameter("Module", KnittingElement.ToString());
@@ -25,7 +25,7 @@ namespace Phx.Components.Business.Messages
             DevelopmentMessage = "Wrong type of knitting element for start: KE/NA {0} ";
         }
 
-        public RAZ_StartWrongTypeOfKnittingElementMessage(string KnittingElement, IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions) : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_StartWrongTypeOfKnittingElement, false)
+        public RAZ_StartWrongTypeOfKnittingElementMessage(string KnittingElement, IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_StartWrongTypeOfKnittingElement, false)
         {
             AddParameter("Module", KnittingElement.ToString());
             this.KnittingElement = KnittingElement;

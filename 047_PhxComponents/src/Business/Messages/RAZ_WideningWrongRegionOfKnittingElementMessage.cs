@@ -19,7 +19,7 @@ public sealed class RAZ_WideningWrongRegionOfKnittingElementMessage : EvidenceMe
     /// <param name="Region">Region name of error</param>
     /// <param name="pinPosition">Back reference position</param>
     public RAZ_WideningWrongRegionOfKnittingElementMessage(string KnittingElement, string Region, Position<uint> pinPosition) :
-        base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_WideningWrongRegionOfKnittingElement)
+        base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_WideningWrongRegionOfKnittingElement, false)
     {
         // The key is the literal "Module", not the property name, so renaming KnittingElement
         // leaves it unchanged. A null argument throws here, because ToString is called on it.
@@ -35,7 +35,7 @@ public sealed class RAZ_WideningWrongRegionOfKnittingElementMessage : EvidenceMe
     }
 
     public RAZ_WideningWrongRegionOfKnittingElementMessage(string KnittingElement, string Region, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) :
-        base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_WideningWrongRegionOfKnittingElement)
+        base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_WideningWrongRegionOfKnittingElement, false)
     {
         AddParameter("Module", KnittingElement.ToString());
         AddParameter(nameof(Region), Region.ToString());

@@ -15,7 +15,7 @@ namespace Phx.Components.Business.Messages
     /// </summary>
     public sealed class RAZ_WideningWrongTypeOfKnittingElementMessage : EvidenceMessage
     {
-        public RAZ_WideningWrongTypeOfKnittingElementMessage(string KnittingElement, Position<uint> pinPosition) : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_WideningWrongTypeOfKnittingElement, false)
+        public RAZ_WideningWrongTypeOfKnittingElementMessage(string KnittingElement, Position<uint> pinPosition) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_WideningWrongTypeOfKnittingElement, false)
         {
             // The name must not be null, since ToString on null throws a NullReferenceException.
             AddParameter("Module", KnittingElement.ToString());
@@ -25,7 +25,7 @@ namespace Phx.Components.Business.Messages
 
         }
 
-        public RAZ_WideningWrongTypeOfKnittingElementMessage(string KnittingElement, IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions) : base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_WideningWrongTypeOfKnittingElement, false)
+        public RAZ_WideningWrongTypeOfKnittingElementMessage(string KnittingElement, IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_WideningWrongTypeOfKnittingElement, false)
         {
             AddParameter("Module", KnittingElement.ToString());
             this.KnittingElement = KnittingElement;

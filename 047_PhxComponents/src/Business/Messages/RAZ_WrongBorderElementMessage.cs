@@ -17,7 +17,7 @@ public sealed class RAZ_WrongBorderElementMessage : EvidenceMessage
     /// </summary>
     /// <param name="pinPosition">Back reference position</param>
     public RAZ_WrongBorderElementMessage(Position<uint> pinPosition) :
-        base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_WrongBorderElement)
+        base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_WrongBorderElement, false)
     {
         // The single-position form stores a null kind.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -25,7 +25,7 @@ public sealed class RAZ_WrongBorderElementMessage : EvidenceMessage
     }
 
     public RAZ_WrongBorderElementMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions) :
-        base(EvidenceMessageKind.Error, ShapeToFormMessageKind.RAZ_WrongBorderElement)
+        base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_WrongBorderElement, false)
     {
         if (pinPositions != null)
         {

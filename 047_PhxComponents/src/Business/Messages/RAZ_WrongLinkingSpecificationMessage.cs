@@ -11,7 +11,7 @@ namespace Phx.Components.Business.Messages
   public sealed class RAZ_WrongLinkingSpecificationMessage : EvidenceMessage
   {
     public RAZ_WrongLinkingSpecificationMessage(Data.Position<uint> pinPosition)
-      : base(EvidenceMessageKind.Application_Error, ShapeToFormMessageKind.RAZ_WrongLinkingSpecification, false)
+      : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_WrongLinkingSpecification, false)
     {
       // X maps to the color position and Y to the course number, and the control kind is null.
       BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -20,7 +20,7 @@ namespace Phx.Components.Business.Messages
     }
 
     public RAZ_WrongLinkingSpecificationMessage(IEnumerable<(uint? colorPosition, uint courseNumber, Data.PatternData.State.ControlDataKind? controlPngKind)> pinPositions)
-      : base(EvidenceMessageKind.Application_Error, ShapeToFormMessageKind.RAZ_WrongLinkingSpecification, false)
+      : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_WrongLinkingSpecification, false)
     {
       // A null sequence empties the pin list; otherwise every given pin is added.
       if (pinPositions is not null)

@@ -19,7 +19,7 @@ namespace Phx.Components.Business.Messages
         EvidenceMessage
     {
         public REZ_CannotMoveAllFairIsleFormModulesMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Info | EvidenceMessageKind.DropContextWidthDocument, PendingFormUpdaterMessageKind.REZ_CannotMoveAllFairIsleFormModules,false)
+            : base(EvidenceMessageKind.REZ, PendingFormUpdaterMessageKind.REZ_CannotMoveAllFairIsleFormModules,false)
         {
             // A null pin position adds no pin, so the notice can carry a selection without
             // pointing at a pattern location.
@@ -36,7 +36,7 @@ namespace Phx.Components.Business.Messages
         /// Unlike the first overload, the pin position is required here and is always added.
         /// </summary>
         public REZ_CannotMoveAllFairIsleFormModulesMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Info | EvidenceMessageKind.DropContextWidthDocument, PendingFormUpdaterMessageKind.REZ_CannotMoveAllFairIsleFormModules,false)
+            : base(EvidenceMessageKind.REZ, PendingFormUpdaterMessageKind.REZ_CannotMoveAllFairIsleFormModules,false)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Not all fair isle marks could be moved according the move adjustment";
@@ -45,7 +45,7 @@ namespace Phx.Components.Business.Messages
         }
 
         public REZ_CannotMoveAllFairIsleFormModulesMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? x, uint y, ControlDataKind? controlKind)> pinPositions)
-            : base(EvidenceMessageKind.Info | EvidenceMessageKind.DropContextWidthDocument, PendingFormUpdaterMessageKind.REZ_CannotMoveAllFairIsleFormModules,false)
+            : base(EvidenceMessageKind.REZ, PendingFormUpdaterMessageKind.REZ_CannotMoveAllFairIsleFormModules,false)
         {
             DevelopmentMessage = "Not all fair isle marks could be moved according the move adjustment";
             Context = new WeakReference<object>(context);

@@ -30,7 +30,7 @@ public sealed class REZ_KeMissingMessage : EvidenceMessage
 		// EvidenceMessage:
 		Position<uint>			pinPosition
 	) : base(
-		EvidenceMessageKind.ModelError,
+		EvidenceMessageKind.REZ,
 		PendingFormUpdaterMessageKind.REZ_KeMissing,
 		false
 	)
@@ -64,7 +64,7 @@ public sealed class REZ_KeMissingMessage : EvidenceMessage
 		// EvidenceMessage:
 		IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>?	pinPositions
 	) : base(
-		EvidenceMessageKind.ModelError,
+		EvidenceMessageKind.REZ,
 		PendingFormUpdaterMessageKind.REZ_KeMissing,
 		false
 	)

@@ -29,7 +29,7 @@ public sealed class REZ_KeWrongSizeMessage : EvidenceMessage
 		// EvidenceMessage:
 		Position<uint>			pinPosition
 	) : base(
-		EvidenceMessageKind.ModelError,
+		EvidenceMessageKind.REZ,
 		PendingFormUpdaterMessageKind.REZ_KeWrongSize,
 		false
 	)
@@ -64,7 +64,7 @@ public sealed class REZ_KeWrongSizeMessage : EvidenceMessage
 		// EvidenceMessage:
 		IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>?	pinPositions
 	) : base(
-		EvidenceMessageKind.ModelError,
+		EvidenceMessageKind.REZ,
 		PendingFormUpdaterMessageKind.REZ_KeWrongSize,
 		false
 	)

@@ -29,7 +29,7 @@ public sealed class REZ_KeWrongTypeMessage : EvidenceMessage
 		// EvidenceMessage:
 		Position<uint>			pinPosition
 	) : base(
-		EvidenceMessageKind.ModelError,
+		EvidenceMessageKind.REZ,
 		PendingFormUpdaterMessageKind.REZ_KeWrongType,
 		false
 	)
@@ -63,7 +63,7 @@ public sealed class REZ_KeWrongTypeMessage : EvidenceMessage
 		// EvidenceMessage:
 		IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>?	pinPositions
 	) : base(
-		EvidenceMessageKind.ModelError,
+		EvidenceMessageKind.REZ,
 		PendingFormUpdaterMessageKind.REZ_KeWrongType,
 		false
 	)

@@ -14,7 +14,7 @@ namespace Phx.Components.Business.Messages
         public ushort Line { get; private set; }
 
         public RSF_ColonMessage(ushort Line, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.FatalError, SintralFunctionsMessageKind.RSF_Colon, true)
+            : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_Colon, true)
         {
             // The line number is stored as both a parameter and a property.
             this.AddParameter("Line", Line.ToString());
@@ -24,7 +24,7 @@ namespace Phx.Components.Business.Messages
         }
 
         public RSF_ColonMessage(ushort Line, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.FatalError, SintralFunctionsMessageKind.RSF_Colon, true)
+            : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_Colon, true)
         {
             this.AddParameter("Line", Line.ToString());
             this.Line = Line;

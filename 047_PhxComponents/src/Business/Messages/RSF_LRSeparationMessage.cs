@@ -14,7 +14,7 @@ namespace Phx.Components.Business.Messages
 		/// null.
 		/// </summary>
 		public RSF_LRSeparationMessage(ushort Line, Phx.Components.Data.Position<uint> pinPosition) :
-			base(EvidenceMessageKind.Error, SintralFunctionsMessageKind.RSF_LRSeparation, true)
+			base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_LRSeparation, true)
 		{
 			AddParameter("Line", Line.ToString());
 			this.Line = Line;
@@ -27,7 +27,7 @@ namespace Phx.Components.Business.Messages
 		/// Each tuple is added as given, so a null X or control-data kind passes through unchanged.
 		/// </summary>
 		public RSF_LRSeparationMessage(ushort Line, IEnumerable<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions) :
-			base(EvidenceMessageKind.Error, SintralFunctionsMessageKind.RSF_LRSeparation, true)
+			base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_LRSeparation, true)
 		{
 			AddParameter("Line", Line.ToString());
 			this.Line = Line;

@@ -14,7 +14,7 @@ namespace Phx.Components.Business.Messages
         public ushort Line { get; private set; }
 
         public RSF_MSECIndexMessage(ushort Line, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.FatalError, SintralFunctionsMessageKind.RSF_MSECIndex, true)
+            : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_MSECIndex, true)
         {
             // The ushort line number is stored as text under "Line" and also as the property.
             this.AddParameter("Line", Line.ToString());
@@ -24,7 +24,7 @@ namespace Phx.Components.Business.Messages
         }
 
         public RSF_MSECIndexMessage(ushort Line, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.FatalError, SintralFunctionsMessageKind.RSF_MSECIndex, true)
+            : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_MSECIndex, true)
         {
             this.AddParameter("Line", Line.ToString());
             this.Line = Line;

@@ -15,7 +15,7 @@ namespace Phx.Components.Business.Messages
         public ushort Line { get; private set; }
 
         public RSF_MSECValueMessage(ushort Line, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.FatalError, SintralFunctionsMessageKind.RSF_MSECValue, true)
+            : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_MSECValue, true)
         {
             // The line number is kept both as the "Line" parameter and as the property.
             this.AddParameter("Line", Line.ToString());
@@ -25,7 +25,7 @@ namespace Phx.Components.Business.Messages
         }
 
         public RSF_MSECValueMessage(ushort Line, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.FatalError, SintralFunctionsMessageKind.RSF_MSECValue, true)
+            : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_MSECValue, true)
         {
             this.AddParameter("Line", Line.ToString());
             this.Line = Line;

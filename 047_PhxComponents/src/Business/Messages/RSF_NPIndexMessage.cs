@@ -15,7 +15,7 @@ namespace Phx.Components.Business.Messages
         public ushort Line { get; private set; }
 
         public RSF_NPIndexMessage(ushort Line, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.FatalError, SintralFunctionsMessageKind.RSF_NPIndex, true)
+            : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_NPIndex, true)
         {
             // The line number is stored both as the "Line" text parameter and as the ushort
             // property, so it stays within 0 to 65535.
@@ -27,7 +27,7 @@ namespace Phx.Components.Business.Messages
         }
 
         public RSF_NPIndexMessage(ushort Line, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.FatalError, SintralFunctionsMessageKind.RSF_NPIndex, true)
+            : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_NPIndex, true)
         {
             this.AddParameter("Line", Line.ToString());
             this.Line = Line;

@@ -10,7 +10,7 @@ namespace Phx.Components.Business.Messages
 	public sealed class RSF_NPKeyNotFoundMessage : EvidenceMessage
 	{
 		public RSF_NPKeyNotFoundMessage(ushort Line, Phx.Components.Data.Position<uint> pinPosition) :
-			base(EvidenceMessageKind.Error, SintralFunctionsMessageKind.RSF_NPKeyNotFound, true)
+			base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_NPKeyNotFound, true)
 		{
 			AddParameter("Line", Line.ToString());
 			this.Line = Line;
@@ -22,7 +22,7 @@ namespace Phx.Components.Business.Messages
 		/// Tuples are copied in order, duplicates included.
 		/// </summary>
 		public RSF_NPKeyNotFoundMessage(ushort Line, IEnumerable<(uint?, uint, Phx.Components.Data.PatternData.State.ControlDataKind?)> pinPositions) :
-			base(EvidenceMessageKind.Error, SintralFunctionsMessageKind.RSF_NPKeyNotFound, true)
+			base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_NPKeyNotFound, true)
 		{
 			AddParameter("Line", Line.ToString());
 			this.Line = Line;

@@ -15,7 +15,7 @@ namespace Phx.Components.Business.Messages
         public ushort Line { get; private set; }
 
         public RSF_NPValueMessage(ushort Line, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.FatalError, SintralFunctionsMessageKind.RSF_NPValue, true)
+            : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_NPValue, true)
         {
             // The "Line" parameter holds the decimal text of the number. For example, line 42 is
             // stored as "42".
@@ -26,7 +26,7 @@ namespace Phx.Components.Business.Messages
         }
 
         public RSF_NPValueMessage(ushort Line, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.FatalError, SintralFunctionsMessageKind.RSF_NPValue, true)
+            : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_NPValue, true)
         {
             this.AddParameter("Line", Line.ToString());
             this.Line = Line;

@@ -14,7 +14,7 @@ namespace Phx.Components.Business.Messages
         public ushort Line { get; private set; }
 
         public RSF_ParenthesisMessage(ushort Line, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.FatalError, SintralFunctionsMessageKind.RSF_Parenthesis, true)
+            : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_Parenthesis, true)
         {
             // The line number is kept as both the "Line" parameter and the property.
             this.AddParameter("Line", Line.ToString());
@@ -24,7 +24,7 @@ namespace Phx.Components.Business.Messages
         }
 
         public RSF_ParenthesisMessage(ushort Line, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.FatalError, SintralFunctionsMessageKind.RSF_Parenthesis, true)
+            : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_Parenthesis, true)
         {
             this.AddParameter("Line", Line.ToString());
             this.Line = Line;

@@ -14,7 +14,7 @@ namespace Phx.Components.Business.Messages
         public ushort Line { get; private set; }
 
         public RSF_WMFIndexMessage(ushort Line, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.FatalError, SintralFunctionsMessageKind.RSF_WMFIndex, true)
+            : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_WMFIndex, true)
         {
             // The line number is kept both as a parameter and as a property.
             this.AddParameter("Line", Line.ToString());
@@ -25,7 +25,7 @@ namespace Phx.Components.Business.Messages
         }
 
         public RSF_WMFIndexMessage(ushort Line, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.FatalError, SintralFunctionsMessageKind.RSF_WMFIndex, true)
+            : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_WMFIndex, true)
         {
             this.AddParameter("Line", Line.ToString());
             this.Line = Line;

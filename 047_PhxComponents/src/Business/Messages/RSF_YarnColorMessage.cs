@@ -14,7 +14,7 @@ namespace Phx.Components.Business.Messages
         public ushort Line { get; private set; }
 
         public RSF_YarnColorMessage(ushort Line, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.FatalError, SintralFunctionsMessageKind.RSF_YarnColor, true)
+            : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_YarnColor, true)
         {
             // The "Line" parameter is filled from the ushort value before any pins are stored.
             this.AddParameter("Line", Line.ToString());
@@ -24,7 +24,7 @@ namespace Phx.Components.Business.Messages
         }
 
         public RSF_YarnColorMessage(ushort Line, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.FatalError, SintralFunctionsMessageKind.RSF_YarnColor, true)
+            : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_YarnColor, true)
         {
             this.AddParameter("Line", Line.ToString());
             this.Line = Line;

@@ -14,7 +14,7 @@ namespace Phx.Components.Business.Messages
         public ushort Line { get; private set; }
 
         public RSF_YcTypeMessage(ushort Line, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.FatalError, SintralFunctionsMessageKind.RSF_YcType, true)
+            : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_YcType, true)
         {
             // The ushort line number is stored as text under "Line".
             this.AddParameter("Line", Line.ToString());
@@ -24,7 +24,7 @@ namespace Phx.Components.Business.Messages
         }
 
         public RSF_YcTypeMessage(ushort Line, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.FatalError, SintralFunctionsMessageKind.RSF_YcType, true)
+            : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_YcType, true)
         {
             this.AddParameter("Line", Line.ToString());
             this.Line = Line;

@@ -23,7 +23,7 @@ namespace Phx.Components.Business.Messages
         /// consumers cannot tell from the kind alone which overload built it.
         /// </summary>
         public RST_KeInversDoublingWrongKnittingTechnologyMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Red, ReplaceStartMessageKind.RST_KeDoublingWrongKnittingTechnology, false)
+            : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KeDoublingWrongKnittingTechnology, false)
         {
             // A single position becomes a tuple whose X is widened to a nullable uint and whose
             // control data kind is null. For example, (3, 7) is stored as (3, 7, null).
@@ -33,7 +33,7 @@ namespace Phx.Components.Business.Messages
         }
 
         public RST_KeInversDoublingWrongKnittingTechnologyMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.Red, ReplaceStartMessageKind.RST_KeDoublingWrongKnittingTechnology, false)
+            : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KeDoublingWrongKnittingTechnology, false)
         {
             // A null sequence is accepted and leaves the pin list empty. Duplicate positions in
             // the sequence are added as given, with no filtering.
@@ -60,7 +60,7 @@ namespace Phx.Components.Business.Messages
         #region EvidenceMessageConstructor Begin
 
         public RST_DoublingNotCheckedOrInvalidMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Red, ReplaceStartMessageKind.RST_DoublingNotCheckedOrInvalid, false)
+            : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_DoublingNotCheckedOrInvalid, false)
         {
             // The position is stored with a null control data kind, matching the tuple shape used
             // by the list overload.
@@ -69,7 +69,7 @@ namespace Phx.Components.Business.Messages
             this.DevelopmentMessage = "Das ausgewählte Strickelement für das Doubling ist nicht geprüft oder fehlerhaft!";
         }
         public RST_DoublingNotCheckedOrInvalidMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.Red, ReplaceStartMessageKind.RST_DoublingNotCheckedOrInvalid, false)
+            : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_DoublingNotCheckedOrInvalid, false)
         {
             // A null sequence is accepted and leaves the pin list empty. Duplicate positions are
             // added as given.
@@ -96,7 +96,7 @@ namespace Phx.Components.Business.Messages
         #region EvidenceMessageConstructor Begin
 
         public RST_InversDoublingNotCheckedOrInvalidMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Red, ReplaceStartMessageKind.RST_InversDoublingNotCheckedOrInvalid, false)
+            : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_InversDoublingNotCheckedOrInvalid, false)
         {
             // The position is stored with a null control data kind, matching the tuple shape used
             // by the list overload.
@@ -106,7 +106,7 @@ namespace Phx.Components.Business.Messages
         }
 
         public RST_InversDoublingNotCheckedOrInvalidMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.Red, ReplaceStartMessageKind.RST_InversDoublingNotCheckedOrInvalid, false)
+            : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_InversDoublingNotCheckedOrInvalid, false)
         {
             // A null sequence is accepted and leaves the pin list empty. Duplicate positions are
             // added as given.
@@ -133,7 +133,7 @@ namespace Phx.Components.Business.Messages
         #region EvidenceMessageConstructor Begin
 
         public RST_KeWithRepeatSegmentsHasNotEnoughShapePartsMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Red, ReplaceStartMessageKind.RST_KeWithRepeatSegmentsHasNotEnoughShapeParts, false)
+            : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KeWithRepeatSegmentsHasNotEnoughShapeParts, false)
         {
             // The position is stored with a null control data kind, matching the tuple shape used
             // by the list overload.
@@ -145,7 +145,7 @@ namespace Phx.Components.Business.Messages
         }
 
         public RST_KeWithRepeatSegmentsHasNotEnoughShapePartsMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.Red, ReplaceStartMessageKind.RST_KeWithRepeatSegmentsHasNotEnoughShapeParts, false)
+            : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KeWithRepeatSegmentsHasNotEnoughShapeParts, false)
         {
             // A null sequence is accepted and leaves the pin list empty. Duplicate positions are
             // added as given.
@@ -172,7 +172,7 @@ namespace Phx.Components.Business.Messages
         #region EvidenceMessageConstructor Begin
 
         public RST_DoublingSteppingCalculationFailedMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Red, ReplaceStartMessageKind.RST_DoublingSteppingCalculationFailed, false)
+            : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_DoublingSteppingCalculationFailed, false)
         {
             // The position is stored with a null control data kind, matching the tuple shape used
             // by the list overload.
@@ -184,7 +184,7 @@ namespace Phx.Components.Business.Messages
         }
 
         public RST_DoublingSteppingCalculationFailedMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.Red, ReplaceStartMessageKind.RST_DoublingSteppingCalculationFailed, false)
+            : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_DoublingSteppingCalculationFailed, false)
         {
             // A null sequence is accepted and leaves the pin list empty. Duplicate positions are
             // added as given.
@@ -214,7 +214,7 @@ namespace Phx.Components.Business.Messages
         /// This overload takes a single selection query, and the pin position may be absent.
         /// </summary>
         public RST_CannotMoveAllMultiStepNarrowingFormModulesMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Red, ReplaceStartMessageKind.RST_CannotMoveAllMultiStepNarrowingFormModules, false)
+            : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_CannotMoveAllMultiStepNarrowingFormModules, false)
         {
             // The pin position is optional in this overload. When it is absent, the message
             // carries only the selection query and no pin back-reference.
@@ -233,7 +233,7 @@ namespace Phx.Components.Business.Messages
             this.BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public RST_CannotMoveAllMultiStepNarrowingFormModulesMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Red, ReplaceStartMessageKind.RST_CannotMoveAllMultiStepNarrowingFormModules, false)
+            : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_CannotMoveAllMultiStepNarrowingFormModules, false)
         {
             // In this overload the pin position is required, and it is always added with a null
             // control data kind.
@@ -252,7 +252,7 @@ namespace Phx.Components.Business.Messages
         /// selection queries.
         /// </summary>
         public RST_CannotMoveAllMultiStepNarrowingFormModulesMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.Red, ReplaceStartMessageKind.RST_CannotMoveAllMultiStepNarrowingFormModules, false)
+            : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_CannotMoveAllMultiStepNarrowingFormModules, false)
         {
             // DevelopmentMessage must always be given in English since it is only logged.
             this.DevelopmentMessage = "Not all doubling marks could be moved according the move adjustment";
@@ -292,7 +292,7 @@ namespace Phx.Components.Business.Messages
         /// This overload takes a single selection query, and the pin position may be absent.
         /// </summary>
         public RST_CannotMoveAllMultiStepWideningFormModulesMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(EvidenceMessageKind.Red, ReplaceStartMessageKind.RST_CannotMoveAllMultiStepWideningFormModules, false)
+            : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_CannotMoveAllMultiStepWideningFormModules, false)
         {
             // The pin position is optional in this overload. When it is absent, the message
             // carries only the selection query and no pin back-reference.
@@ -310,7 +310,7 @@ namespace Phx.Components.Business.Messages
             this.BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public RST_CannotMoveAllMultiStepWideningFormModulesMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Red, ReplaceStartMessageKind.RST_CannotMoveAllMultiStepWideningFormModules, false)
+            : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_CannotMoveAllMultiStepWideningFormModules, false)
         {
             // In this overload the pin position is required, and it is always added with a null
             // control data kind.
@@ -329,7 +329,7 @@ namespace Phx.Components.Business.Messages
         /// selection queries.
         /// </summary>
         public RST_CannotMoveAllMultiStepWideningFormModulesMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.Red, ReplaceStartMessageKind.RST_CannotMoveAllMultiStepWideningFormModules, false)
+            : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_CannotMoveAllMultiStepWideningFormModules, false)
         {
             // DevelopmentMessage must always be given in English since it is only logged.
             this.DevelopmentMessage = "Not all widening marks could be moved according the move adjustment";

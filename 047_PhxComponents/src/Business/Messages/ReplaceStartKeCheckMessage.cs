@@ -11,7 +11,7 @@ namespace Phx.Components.Business.Messages {
         /// Single-position form. The point is stored with a null Kind. The third base argument is
         /// true for both variant errors, but false for every other message here.
         /// </summary>
-        public RST_KeVariantError1x1Message(Data.Position<uint> pinPosition) : base(EvidenceMessageKind.ReplaceStart, ReplaceStartMessageKind.RST_KeVariantError1x1, true) {
+        public RST_KeVariantError1x1Message(Data.Position<uint> pinPosition) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KeVariantError1x1, true) {
             BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Das ausgewählte Strickelement für den Anfang enthält keine Variante für die Stricktechnik '1x1'!";
             }
@@ -20,7 +20,7 @@ namespace Phx.Components.Business.Messages {
         /// Each tuple is appended as given, Kind included. A null sequence clears the pin list, so
         /// the message carries no positions rather than failing.
         /// </summary>
-        public RST_KeVariantError1x1Message(IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.ReplaceStart, ReplaceStartMessageKind.RST_KeVariantError1x1, true) {
+        public RST_KeVariantError1x1Message(IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KeVariantError1x1, true) {
             if (pinPositions is not null) {
                 pinPositions.ForEach(a => BackReferencePins.PinPositions.Add(a));
             }
@@ -40,7 +40,7 @@ namespace Phx.Components.Business.Messages {
         /// Same shape as the 1x1 variant error. Only the message kind and the technique named in
         /// the text differ.
         /// </summary>
-        public RST_KeVariantErrorAllNeedlesMessage(Data.Position<uint> pinPosition) : base(EvidenceMessageKind.ReplaceStart, ReplaceStartMessageKind.RST_KeVariantErrorAllNeedles, true) {
+        public RST_KeVariantErrorAllNeedlesMessage(Data.Position<uint> pinPosition) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KeVariantErrorAllNeedles, true) {
             BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Das ausgewählte Strickelement für den Anfang enthält keine Variante für die Stricktechnik 'alle Nadeln'!";
             }
@@ -49,7 +49,7 @@ namespace Phx.Components.Business.Messages {
         /// A null sequence clears the pin list. Otherwise the tuples are appended in enumeration
         /// order, duplicates included.
         /// </summary>
-        public RST_KeVariantErrorAllNeedlesMessage(IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.ReplaceStart, ReplaceStartMessageKind.RST_KeVariantErrorAllNeedles, true) {
+        public RST_KeVariantErrorAllNeedlesMessage(IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KeVariantErrorAllNeedles, true) {
             if (pinPositions is not null) {
                 pinPositions.ForEach(a => BackReferencePins.PinPositions.Add(a));
             }
@@ -68,7 +68,7 @@ namespace Phx.Components.Business.Messages {
         /// Both counts are kept as parameters and as properties. The text refers to them by index,
         /// {0} then {1}, so the AddParameter order below must stay PresetCount, RequiredCount.
         /// </summary>
-        public RST_MultiStepNarrowCountErrorMessage(int PresetCount, int RequiredCount, Data.Position<uint> pinPosition) : base(EvidenceMessageKind.ReplaceStart, ReplaceStartMessageKind.RST_MultiStepNarrowCountError, false) {
+        public RST_MultiStepNarrowCountErrorMessage(int PresetCount, int RequiredCount, Data.Position<uint> pinPosition) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_MultiStepNarrowCountError, false) {
             AddParameter("PresetCount", PresetCount.ToString());
             AddParameter("RequiredCount", RequiredCount.ToString());
             this.PresetCount = PresetCount;
@@ -83,7 +83,7 @@ namespace Phx.Components.Business.Messages {
         /// Same as the single-position form, but the positions come from a sequence. A null
         /// sequence leaves no pins, not an exception.
         /// </summary>
-        public RST_MultiStepNarrowCountErrorMessage(int PresetCount, int RequiredCount, IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.ReplaceStart, ReplaceStartMessageKind.RST_MultiStepNarrowCountError, false) {
+        public RST_MultiStepNarrowCountErrorMessage(int PresetCount, int RequiredCount, IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_MultiStepNarrowCountError, false) {
             AddParameter("PresetCount", PresetCount.ToString());
             AddParameter("RequiredCount", RequiredCount.ToString());
             this.PresetCount = PresetCount;
@@ -110,7 +110,7 @@ namespace Phx.Components.Business.Messages {
         /// Position is recorded as a parameter and a property. The text has no placeholder for it,
         /// so it does not appear in DevelopmentMessage itself.
         /// </summary>
-        public RST_MultiStepNarrowPosErrorMessage(int Position, Data.Position<uint> pinPosition) : base(EvidenceMessageKind.ReplaceStart, ReplaceStartMessageKind.RST_MultiStepNarrowPosError, false) {
+        public RST_MultiStepNarrowPosErrorMessage(int Position, Data.Position<uint> pinPosition) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_MultiStepNarrowPosError, false) {
             AddParameter("Position", Position.ToString());
             this.Position = Position;
             BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
@@ -120,7 +120,7 @@ namespace Phx.Components.Business.Messages {
         /// <summary>
         /// A null sequence clears the pin list. Otherwise each tuple is appended unchanged.
         /// </summary>
-        public RST_MultiStepNarrowPosErrorMessage(int Position, IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.ReplaceStart, ReplaceStartMessageKind.RST_MultiStepNarrowPosError, false) {
+        public RST_MultiStepNarrowPosErrorMessage(int Position, IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_MultiStepNarrowPosError, false) {
             AddParameter("Position", Position.ToString());
             this.Position = Position;
             if (pinPositions is not null) {
@@ -143,7 +143,7 @@ namespace Phx.Components.Business.Messages {
         /// Mirror of the narrow count error under a separate message kind. Parameter order again
         /// fixes what {0} and {1} show.
         /// </summary>
-        public RST_MultiStepWidenCountErrorMessage(int PresetCount, int RequiredCount, Data.Position<uint> pinPosition) : base(EvidenceMessageKind.ReplaceStart, ReplaceStartMessageKind.RST_MultiStepWidenCountError, false) {
+        public RST_MultiStepWidenCountErrorMessage(int PresetCount, int RequiredCount, Data.Position<uint> pinPosition) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_MultiStepWidenCountError, false) {
             AddParameter("PresetCount", PresetCount.ToString());
             AddParameter("RequiredCount", RequiredCount.ToString());
             this.PresetCount = PresetCount;
@@ -156,7 +156,7 @@ namespace Phx.Components.Business.Messages {
         /// <summary>
         /// A null pinPositions clears the list instead of throwing.
         /// </summary>
-        public RST_MultiStepWidenCountErrorMessage(int PresetCount, int RequiredCount, IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.ReplaceStart, ReplaceStartMessageKind.RST_MultiStepWidenCountError, false) {
+        public RST_MultiStepWidenCountErrorMessage(int PresetCount, int RequiredCount, IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_MultiStepWidenCountError, false) {
             AddParameter("PresetCount", PresetCount.ToString());
             AddParameter("RequiredCount", RequiredCount.ToString());
             this.PresetCount = PresetCount;
@@ -183,7 +183,7 @@ namespace Phx.Components.Business.Messages {
         /// Mirror of the narrow position error. The text is identical, so only the message kind
         /// tells narrow and widen apart.
         /// </summary>
-        public RST_MultiStepWidenPosErrorMessage(int Position, Data.Position<uint> pinPosition) : base(EvidenceMessageKind.ReplaceStart, ReplaceStartMessageKind.RST_MultiStepWidenPosError, false) {
+        public RST_MultiStepWidenPosErrorMessage(int Position, Data.Position<uint> pinPosition) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_MultiStepWidenPosError, false) {
             AddParameter("Position", Position.ToString());
             this.Position = Position;
             BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
@@ -193,7 +193,7 @@ namespace Phx.Components.Business.Messages {
         /// <summary>
         /// A null sequence clears the pin list. Otherwise the tuples are appended in order.
         /// </summary>
-        public RST_MultiStepWidenPosErrorMessage(int Position, IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.ReplaceStart, ReplaceStartMessageKind.RST_MultiStepWidenPosError, false) {
+        public RST_MultiStepWidenPosErrorMessage(int Position, IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_MultiStepWidenPosError, false) {
             AddParameter("Position", Position.ToString());
             this.Position = Position;
             if (pinPositions is not null) {
@@ -217,7 +217,7 @@ namespace Phx.Components.Business.Messages {
         /// only {2}, the third one, so reordering the AddParameter calls would show an index
         /// instead of the needle position.
         /// </summary>
-        public RST_MultiStepNarrowOverlapErrorMessage(int Index1, int Index2, int Needlepos, Data.Position<uint> pinPosition) : base(EvidenceMessageKind.ReplaceStart, ReplaceStartMessageKind.RST_MultiStepNarrowOverlapError, false) {
+        public RST_MultiStepNarrowOverlapErrorMessage(int Index1, int Index2, int Needlepos, Data.Position<uint> pinPosition) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_MultiStepNarrowOverlapError, false) {
             AddParameter("Index1", Index1.ToString());
             AddParameter("Index2", Index2.ToString());
             AddParameter("Needlepos", Needlepos.ToString());
@@ -233,7 +233,7 @@ namespace Phx.Components.Business.Messages {
         /// <summary>
         /// Same parameter order rule as the single-position form. A null sequence clears the pins.
         /// </summary>
-        public RST_MultiStepNarrowOverlapErrorMessage(int Index1, int Index2, int Needlepos, IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.ReplaceStart, ReplaceStartMessageKind.RST_MultiStepNarrowOverlapError, false) {
+        public RST_MultiStepNarrowOverlapErrorMessage(int Index1, int Index2, int Needlepos, IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_MultiStepNarrowOverlapError, false) {
             AddParameter("Index1", Index1.ToString());
             AddParameter("Index2", Index2.ToString());
             AddParameter("Needlepos", Needlepos.ToString());
@@ -264,7 +264,7 @@ namespace Phx.Components.Business.Messages {
         /// Widen counterpart of the narrow overlap error. {2} again depends on Needlepos being the
         /// third parameter added.
         /// </summary>
-        public RST_MultiStepWidenOverlapErrorMessage(int Index1, int Index2, int Needlepos, Data.Position<uint> pinPosition) : base(EvidenceMessageKind.ReplaceStart, ReplaceStartMessageKind.RST_MultiStepWidenOverlapError, false) {
+        public RST_MultiStepWidenOverlapErrorMessage(int Index1, int Index2, int Needlepos, Data.Position<uint> pinPosition) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_MultiStepWidenOverlapError, false) {
             AddParameter("Index1", Index1.ToString());
             AddParameter("Index2", Index2.ToString());
             AddParameter("Needlepos", Needlepos.ToString());
@@ -279,7 +279,7 @@ namespace Phx.Components.Business.Messages {
         /// A null pinPositions empties the pin list. Parameters are still added in the order
         /// Index1, Index2, Needlepos.
         /// </summary>
-        public RST_MultiStepWidenOverlapErrorMessage(int Index1, int Index2, int Needlepos, IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.ReplaceStart, ReplaceStartMessageKind.RST_MultiStepWidenOverlapError, false) {
+        public RST_MultiStepWidenOverlapErrorMessage(int Index1, int Index2, int Needlepos, IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_MultiStepWidenOverlapError, false) {
             AddParameter("Index1", Index1.ToString());
             AddParameter("Index2", Index2.ToString());
             AddParameter("Needlepos", Needlepos.ToString());
@@ -310,7 +310,7 @@ namespace Phx.Components.Business.Messages {
         /// No parameters, since the text has no placeholders. Only the pin position is recorded,
         /// with a null Kind.
         /// </summary>
-        public RST_MultiStepOverlapLeftRightErrorMessage(Data.Position<uint> pinPosition) : base(EvidenceMessageKind.ReplaceStart, ReplaceStartMessageKind.RST_MultiStepOverlapLeftRightError, false) {
+        public RST_MultiStepOverlapLeftRightErrorMessage(Data.Position<uint> pinPosition) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_MultiStepOverlapLeftRightError, false) {
             BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = "Die vorgebenen Stufenmarkierungen links und rechts überschneiden sich";
             }
@@ -318,7 +318,7 @@ namespace Phx.Components.Business.Messages {
         /// <summary>
         /// A null sequence clears the pin list. Otherwise every tuple is appended as given.
         /// </summary>
-        public RST_MultiStepOverlapLeftRightErrorMessage(IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.ReplaceStart, ReplaceStartMessageKind.RST_MultiStepOverlapLeftRightError, false) {
+        public RST_MultiStepOverlapLeftRightErrorMessage(IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_MultiStepOverlapLeftRightError, false) {
             if (pinPositions is not null) {
                 pinPositions.ForEach(a => BackReferencePins.PinPositions.Add(a));
             }
@@ -336,7 +336,7 @@ namespace Phx.Components.Business.Messages {
         /// <summary>
         /// No parameters. One pin with a null Kind is recorded.
         /// </summary>
-        public RST_KeNotCheckedOrInvalidMessage(Data.Position<uint> pinPosition) : base(EvidenceMessageKind.ReplaceStart, ReplaceStartMessageKind.RST_KeNotCheckedOrInvalid, false) {
+        public RST_KeNotCheckedOrInvalidMessage(Data.Position<uint> pinPosition) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KeNotCheckedOrInvalid, false) {
             BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Das ausgewählte Strickelement für den Anfang ist nicht geprüft oder fehlerhaft!";
             }
@@ -345,7 +345,7 @@ namespace Phx.Components.Business.Messages {
         /// A null sequence clears the pins rather than throwing. The tuples keep their own Kind
         /// values.
         /// </summary>
-        public RST_KeNotCheckedOrInvalidMessage(IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.ReplaceStart, ReplaceStartMessageKind.RST_KeNotCheckedOrInvalid, false) {
+        public RST_KeNotCheckedOrInvalidMessage(IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KeNotCheckedOrInvalid, false) {
             if (pinPositions is not null) {
                 pinPositions.ForEach(a => BackReferencePins.PinPositions.Add(a));
             }
@@ -363,7 +363,7 @@ namespace Phx.Components.Business.Messages {
         /// <summary>
         /// Same form as the previous message. Only the message kind and the text differ.
         /// </summary>
-        public RST_KePickingUpNotCheckedOrInvalidMessage(Data.Position<uint> pinPosition) : base(EvidenceMessageKind.ReplaceStart, ReplaceStartMessageKind.RST_KePickingUpNotCheckedOrInvalid, false) {
+        public RST_KePickingUpNotCheckedOrInvalidMessage(Data.Position<uint> pinPosition) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KePickingUpNotCheckedOrInvalid, false) {
             BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Das ausgewählte Strickelement für Sauberstricken ist nicht geprüft oder fehlerhaft!";
             }
@@ -372,7 +372,7 @@ namespace Phx.Components.Business.Messages {
         /// A null pinPositions clears the list. Otherwise the tuples are appended in enumeration
         /// order.
         /// </summary>
-        public RST_KePickingUpNotCheckedOrInvalidMessage(IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.ReplaceStart, ReplaceStartMessageKind.RST_KePickingUpNotCheckedOrInvalid, false) {
+        public RST_KePickingUpNotCheckedOrInvalidMessage(IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KePickingUpNotCheckedOrInvalid, false) {
             if (pinPositions is not null) {
                 pinPositions.ForEach(a => BackReferencePins.PinPositions.Add(a));
             }
@@ -390,7 +390,7 @@ namespace Phx.Components.Business.Messages {
         /// <summary>
         /// No parameters. A single pin with a null Kind is recorded.
         /// </summary>
-        public RST_KeDoublingWrongKnittingTechnologyMessage(Data.Position<uint> pinPosition) : base(EvidenceMessageKind.ReplaceStart, ReplaceStartMessageKind.RST_KeDoublingWrongKnittingTechnology, false) {
+        public RST_KeDoublingWrongKnittingTechnologyMessage(Data.Position<uint> pinPosition) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KeDoublingWrongKnittingTechnology, false) {
             BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, null));
             DevelopmentMessage = "Strickelement für Doubling hat falsche Stricktechnik!";
             }
@@ -398,7 +398,7 @@ namespace Phx.Components.Business.Messages {
         /// <summary>
         /// A null sequence clears the pin list. Otherwise each tuple is appended unchanged.
         /// </summary>
-        public RST_KeDoublingWrongKnittingTechnologyMessage(IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.ReplaceStart, ReplaceStartMessageKind.RST_KeDoublingWrongKnittingTechnology, false) {
+        public RST_KeDoublingWrongKnittingTechnologyMessage(IEnumerable<(uint? X, uint Y, Phx.Components.Data.PatternData.State.ControlDataKind? Kind)> pinPositions) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KeDoublingWrongKnittingTechnology, false) {
             if (pinPositions is not null) {
                 pinPositions.ForEach(a => BackReferencePins.PinPositions.Add(a));
             }

@@ -32,7 +32,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="context">The weak reference.</param>
         /// <param name="selectionQuery">A selection query.</param>
         /// <param name="pinPosition">A pin position.</param>
-        public RST_KwStartNoCompatibleFillSegmentMessage(int Width, object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.Error, ReplaceStartMessageKind.RST_KwStartNoCompatibleFillSegment)
+        public RST_KwStartNoCompatibleFillSegmentMessage(int Width, object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KwStartNoCompatibleFillSegment, false)
         {
             // The parameter holds the text form of Width from int.ToString under the current
             // culture. The property keeps the number for code that compares or calculates with it.
@@ -66,7 +66,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="context">The weak reference.</param>
         /// <param name="selectionQueryList">A list of selection queries.</param>
         /// <param name="pinPosition">A pin position.</param>
-        public RST_KwStartNoCompatibleFillSegmentMessage(int Width, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.Error, ReplaceStartMessageKind.RST_KwStartNoCompatibleFillSegment)
+        public RST_KwStartNoCompatibleFillSegmentMessage(int Width, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KwStartNoCompatibleFillSegment, false)
         {
             this.AddParameter("Width", Width.ToString());
             this.Width = Width;
@@ -87,7 +87,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="context">The weak reference.</param>
         /// <param name="selectionQueryList">A list of selection queries.</param>
         /// <param name="pinPositions">A list of pin positions.</param>
-        public RST_KwStartNoCompatibleFillSegmentMessage(int Width, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? pinNo, uint pinRow, ControlDataKind? terminalControl)> pinPositions) : base(EvidenceMessageKind.Error, ReplaceStartMessageKind.RST_KwStartNoCompatibleFillSegment)
+        public RST_KwStartNoCompatibleFillSegmentMessage(int Width, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? pinNo, uint pinRow, ControlDataKind? terminalControl)> pinPositions) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KwStartNoCompatibleFillSegment, false)
         {
             this.AddParameter("Width", Width.ToString());
             this.Width = Width;
@@ -151,7 +151,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="context">The weak reference.</param>
         /// <param name="selectionQuery">A selection query.</param>
         /// <param name="pinPosition">A pin position.</param>
-        public RST_KwStartCannotInsertSegmentOutsidePatternMessage(string SegmentType, int FirstInsertPos, int LastInsertPos, object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.Error, ReplaceStartMessageKind.RST_KwStartCannotInsertSegmentOutsidePattern)
+        public RST_KwStartCannotInsertSegmentOutsidePatternMessage(string SegmentType, int FirstInsertPos, int LastInsertPos, object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KwStartCannotInsertSegmentOutsidePattern, false)
         {
             // SegmentType must not be null, since ToString is called on it and a null reference
             // throws here.
@@ -187,7 +187,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="context">The weak reference.</param>
         /// <param name="selectionQueryList">A list of selection queries.</param>
         /// <param name="pinPosition">A pin position.</param>
-        public RST_KwStartCannotInsertSegmentOutsidePatternMessage(string SegmentType, int FirstInsertPos, int LastInsertPos, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.Error, ReplaceStartMessageKind.RST_KwStartCannotInsertSegmentOutsidePattern)
+        public RST_KwStartCannotInsertSegmentOutsidePatternMessage(string SegmentType, int FirstInsertPos, int LastInsertPos, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KwStartCannotInsertSegmentOutsidePattern, false)
         {
             this.AddParameter("SegmentType", SegmentType.ToString());
             this.AddParameter("FirstInsertPos", FirstInsertPos.ToString());
@@ -211,7 +211,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="context">The weak reference.</param>
         /// <param name="selectionQueryList">A list of selection queries.</param>
         /// <param name="pinPositions">A list of pin positions.</param>
-        public RST_KwStartCannotInsertSegmentOutsidePatternMessage(string SegmentType, int FirstInsertPos, int LastInsertPos, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? pinNo, uint pinRow, ControlDataKind? terminalControl)> pinPositions) : base(EvidenceMessageKind.Error, ReplaceStartMessageKind.RST_KwStartCannotInsertSegmentOutsidePattern)
+        public RST_KwStartCannotInsertSegmentOutsidePatternMessage(string SegmentType, int FirstInsertPos, int LastInsertPos, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? pinNo, uint pinRow, ControlDataKind? terminalControl)> pinPositions) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KwStartCannotInsertSegmentOutsidePattern, false)
         {
             this.AddParameter("SegmentType", SegmentType.ToString());
             this.AddParameter("FirstInsertPos", FirstInsertPos.ToString());
@@ -293,7 +293,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="context">The weak reference.</param>
         /// <param name="selectionQuery">A selection query.</param>
         /// <param name="pinPosition">A pin position.</param>
-        public RST_KwStartTooSmallDistanceBetweenTubesMessage(string StartModuleName, string LeftTubularName, string RightTubularName, int FirstNeedle, int LastNeedle, object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.Error, ReplaceStartMessageKind.RST_KwStartTooSmallDistanceBetweenTubes)
+        public RST_KwStartTooSmallDistanceBetweenTubesMessage(string StartModuleName, string LeftTubularName, string RightTubularName, int FirstNeedle, int LastNeedle, object context, string selectionQuery, Position<uint>? pinPosition) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KwStartTooSmallDistanceBetweenTubes, false)
         {
             // StartModuleName, LeftTubularName and RightTubularName must all be non-null, since
             // ToString is called on each.
@@ -335,7 +335,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="context">The weak reference.</param>
         /// <param name="selectionQueryList">A list of selection queries.</param>
         /// <param name="pinPosition">A pin position.</param>
-        public RST_KwStartTooSmallDistanceBetweenTubesMessage(string StartModuleName, string LeftTubularName, string RightTubularName, int FirstNeedle, int LastNeedle, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.Error, ReplaceStartMessageKind.RST_KwStartTooSmallDistanceBetweenTubes)
+        public RST_KwStartTooSmallDistanceBetweenTubesMessage(string StartModuleName, string LeftTubularName, string RightTubularName, int FirstNeedle, int LastNeedle, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KwStartTooSmallDistanceBetweenTubes, false)
         {
             this.AddParameter("StartModuleName", StartModuleName.ToString());
             this.AddParameter("LeftTubularName", LeftTubularName.ToString());
@@ -365,7 +365,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="context">The weak reference.</param>
         /// <param name="selectionQueryList">A list of selection queries.</param>
         /// <param name="pinPositions">A list of pin positions.</param>
-        public RST_KwStartTooSmallDistanceBetweenTubesMessage(string StartModuleName, string LeftTubularName, string RightTubularName, int FirstNeedle, int LastNeedle, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? pinNo, uint pinRow, ControlDataKind? terminalControl)> pinPositions) : base(EvidenceMessageKind.Error, ReplaceStartMessageKind.RST_KwStartTooSmallDistanceBetweenTubes)
+        public RST_KwStartTooSmallDistanceBetweenTubesMessage(string StartModuleName, string LeftTubularName, string RightTubularName, int FirstNeedle, int LastNeedle, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? pinNo, uint pinRow, ControlDataKind? terminalControl)> pinPositions) : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KwStartTooSmallDistanceBetweenTubes, false)
         {
             this.AddParameter("StartModuleName", StartModuleName.ToString());
             this.AddParameter("LeftTubularName", LeftTubularName.ToString());

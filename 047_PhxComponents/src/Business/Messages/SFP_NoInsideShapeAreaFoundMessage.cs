@@ -14,7 +14,7 @@ namespace Phx.Components.Business.Messages
     {
         public SFP_NoInsideShapeAreaFoundMessage(Position<uint> pinPosition)
             : base(
-                EvidenceMessageKind.CreateShapeFromPattern,
+                EvidenceMessageKind.SFP,
                 CreateShapeFromPatternMessageKind.SFP_NoInsideShapeAreaFound, false)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -27,7 +27,7 @@ namespace Phx.Components.Business.Messages
         /// </summary>
         public SFP_NoInsideShapeAreaFoundMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
             : base(
-                EvidenceMessageKind.CreateShapeFromPattern,
+                EvidenceMessageKind.SFP,
                 CreateShapeFromPatternMessageKind.SFP_NoInsideShapeAreaFound, false)
         {
             if (pinPositions != null)

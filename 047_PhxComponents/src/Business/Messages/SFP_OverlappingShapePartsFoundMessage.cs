@@ -14,7 +14,7 @@ namespace Phx.Components.Business.Messages
     {
         public SFP_OverlappingShapePartsFoundMessage(Position<uint> pinPosition)
             : base(
-                EvidenceMessageKind.CreateShapeFromPattern,
+                EvidenceMessageKind.SFP,
                 CreateShapeFromPatternMessageKind.SFP_OverlappingShapePartsFound, false)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -27,7 +27,7 @@ namespace Phx.Components.Business.Messages
         /// </summary>
         public SFP_OverlappingShapePartsFoundMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
             : base(
-                EvidenceMessageKind.CreateShapeFromPattern,
+                EvidenceMessageKind.SFP,
                 CreateShapeFromPatternMessageKind.SFP_OverlappingShapePartsFound, false)
         {
             if (pinPositions != null)

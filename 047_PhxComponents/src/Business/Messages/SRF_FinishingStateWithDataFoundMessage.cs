@@ -13,7 +13,7 @@ namespace Phx.Components.Business.Messages
     public sealed class SRF_FinishingStateWithDataFoundMessage : EvidenceMessage
     {
         public SRF_FinishingStateWithDataFoundMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Catastrophic, ShapeToRasterformMessageKind.SRF_FinishingStateWithDataFound, false)
+            : base(EvidenceMessageKind.SRF, ShapeToRasterformMessageKind.SRF_FinishingStateWithDataFound, false)
         {
             // A single position is stored as one pin with a null ControlDataKind.
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -21,7 +21,7 @@ namespace Phx.Components.Business.Messages
         }
 
         public SRF_FinishingStateWithDataFoundMessage(IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions )
-            : base(EvidenceMessageKind.Catastrophic, ShapeToRasterformMessageKind.SRF_FinishingStateWithDataFound, false)
+            : base(EvidenceMessageKind.SRF, ShapeToRasterformMessageKind.SRF_FinishingStateWithDataFound, false)
         {
             // A null sequence yields an empty pin list rather than an exception.
             if (pinPositions != null)

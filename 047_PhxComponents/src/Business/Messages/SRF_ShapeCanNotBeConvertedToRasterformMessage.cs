@@ -13,7 +13,7 @@ namespace Phx.Components.Business.Messages
     public sealed class SRF_ShapeCanNotBeConvertedToRasterformMessage : EvidenceMessage
     {
         public SRF_ShapeCanNotBeConvertedToRasterformMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.Catastrophic, ShapeToRasterformMessageKind.SRF_ShapeCanNotBeConvertedToRasterform, false)
+            : base(EvidenceMessageKind.SRF, ShapeToRasterformMessageKind.SRF_ShapeCanNotBeConvertedToRasterform, false)
         {
             // A single position becomes one pin with no ControlDataKind.
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -21,7 +21,7 @@ namespace Phx.Components.Business.Messages
         }
 
         public SRF_ShapeCanNotBeConvertedToRasterformMessage(IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base(EvidenceMessageKind.Catastrophic, ShapeToRasterformMessageKind.SRF_ShapeCanNotBeConvertedToRasterform, false)
+            : base(EvidenceMessageKind.SRF, ShapeToRasterformMessageKind.SRF_ShapeCanNotBeConvertedToRasterform, false)
         {
             // Null is accepted. The pin list is then emptied so that no stale entries remain.
             if (pinPositions != null)

@@ -29,7 +29,7 @@ namespace Phx.Components.Business.Messages
         /// </summary>
         /// <param name="Id">The operation id. This is required to find all associated ids.</param>
         /// <param name="pinPosition">A pin position.</param>
-        public RAZ_KeMissingMessage(System.Guid Id, Position<uint> pinPosition) : base(EvidenceMessageKind.Development, ShapeToFormMessageKind.RAZ_KeMissing)
+        public RAZ_KeMissingMessage(System.Guid Id, Position<uint> pinPosition) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_KeMissing, false)
         {
             
             // The Guid is formatted by Guid.ToString in its default form: 32 hex digits in
@@ -49,7 +49,7 @@ namespace Phx.Components.Business.Messages
         /// </summary>
         /// <param name="Id">The operation id. This is required to find all associated ids.</param>
         /// <param name="pinPositions">A list of pin positions.</param>
-        public RAZ_KeMissingMessage(System.Guid Id, IEnumerable<(uint? pinNo, uint pinRow, ControlDataKind? terminalControl)> pinPositions) : base(EvidenceMessageKind.Development, ShapeToFormMessageKind.RAZ_KeMissing)
+        public RAZ_KeMissingMessage(System.Guid Id, IEnumerable<(uint? pinNo, uint pinRow, ControlDataKind? terminalControl)> pinPositions) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_KeMissing, false)
         {
             this.AddParameter("Id", Id.ToString());
             this.Id = Id;
@@ -86,7 +86,7 @@ namespace Phx.Components.Business.Messages
         /// </summary>
         /// <param name="Id">The operation id. This is required to find all associated ids.</param>
         /// <param name="pinPosition">A pin position.</param>
-        public RAZ_NaMissingMessage(System.Guid Id, Position<uint> pinPosition) : base(EvidenceMessageKind.Development, ShapeToFormMessageKind.RAZ_NaMissing)
+        public RAZ_NaMissingMessage(System.Guid Id, Position<uint> pinPosition) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_NaMissing, false)
         {
             this.AddParameter("Id", Id.ToString());
             this.Id = Id;
@@ -100,7 +100,7 @@ namespace Phx.Components.Business.Messages
         /// </summary>
         /// <param name="Id">The operation id. This is required to find all associated ids.</param>
         /// <param name="pinPositions">A list of pin positions.</param>
-        public RAZ_NaMissingMessage(System.Guid Id, IEnumerable<(uint? pinNo, uint pinRow, ControlDataKind? terminalControl)> pinPositions) : base(EvidenceMessageKind.Development, ShapeToFormMessageKind.RAZ_NaMissing)
+        public RAZ_NaMissingMessage(System.Guid Id, IEnumerable<(uint? pinNo, uint pinRow, ControlDataKind? terminalControl)> pinPositions) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_NaMissing, false)
         {
             this.AddParameter("Id", Id.ToString());
             this.Id = Id;
@@ -127,7 +127,7 @@ namespace Phx.Components.Business.Messages
         /// Constructs the message
         /// </summary>
         /// <param name="pinPosition">A pin position.</param>
-        public RAZ_NoBaseElementMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.Development, ShapeToFormMessageKind.RAZ_NoBaseElement, true)
+        public RAZ_NoBaseElementMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_NoBaseElement, true)
         {
             // Only this message passes the third argument true to the base constructor, and it
             // does so in both overloads. Keep them matching.
@@ -140,7 +140,7 @@ namespace Phx.Components.Business.Messages
         /// Constructs the message
         /// </summary>
         /// <param name="pinPositions">A list of pin positions.</param>
-        public RAZ_NoBaseElementMessage(IEnumerable<(uint? pinNo, uint pinRow, ControlDataKind? terminalControl)> pinPositions) : base(EvidenceMessageKind.Development, ShapeToFormMessageKind.RAZ_NoBaseElement, true)
+        public RAZ_NoBaseElementMessage(IEnumerable<(uint? pinNo, uint pinRow, ControlDataKind? terminalControl)> pinPositions) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_NoBaseElement, true)
         {
             // A null sequence is accepted and leaves the message with no pin references.
             if (pinPositions != null)
@@ -174,7 +174,7 @@ namespace Phx.Components.Business.Messages
         /// </summary>
         /// <param name="ShapeMark">shapemark information identifying form Start or End shape</param>
         /// <param name="pinPosition">A pin position.</param>
-        public RAZ_MarkYPositionOutOfRangeMessage(string ShapeMark, Position<uint> pinPosition) : base(EvidenceMessageKind.Development, ShapeToFormMessageKind.RAZ_MarkYPositionOutOfRange)
+        public RAZ_MarkYPositionOutOfRangeMessage(string ShapeMark, Position<uint> pinPosition) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MarkYPositionOutOfRange, false)
         {
             
             // ShapeMark must not be null, since ToString is called on it.
@@ -191,7 +191,7 @@ namespace Phx.Components.Business.Messages
         /// </summary>
         /// <param name="ShapeMark">shapemark information identifying form Start or End shape</param>
         /// <param name="pinPositions">A list of pin positions.</param>
-        public RAZ_MarkYPositionOutOfRangeMessage(string ShapeMark, IEnumerable<(uint? pinNo, uint pinRow, ControlDataKind? terminalControl)> pinPositions) : base(EvidenceMessageKind.Development, ShapeToFormMessageKind.RAZ_MarkYPositionOutOfRange)
+        public RAZ_MarkYPositionOutOfRangeMessage(string ShapeMark, IEnumerable<(uint? pinNo, uint pinRow, ControlDataKind? terminalControl)> pinPositions) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MarkYPositionOutOfRange, false)
         {
             this.AddParameter("ShapeMark", ShapeMark.ToString());
             this.ShapeMark = ShapeMark;
@@ -228,7 +228,7 @@ namespace Phx.Components.Business.Messages
         /// </summary>
         /// <param name="ShapeMark">shapemark information identifying form Start or End shape</param>
         /// <param name="pinPosition">A pin position.</param>
-        public RAZ_MarkXPositionOutOfRangeMessage(string ShapeMark, Position<uint> pinPosition) : base(EvidenceMessageKind.Development, ShapeToFormMessageKind.RAZ_MarkXPositionOutOfRange)
+        public RAZ_MarkXPositionOutOfRangeMessage(string ShapeMark, Position<uint> pinPosition) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MarkXPositionOutOfRange, false)
         {
             
             // ShapeMark must not be null, since ToString is called on it.
@@ -246,7 +246,7 @@ namespace Phx.Components.Business.Messages
         /// </summary>
         /// <param name="ShapeMark">shapemark information identifying form Start or End shape</param>
         /// <param name="pinPositions">A list of pin positions.</param>
-        public RAZ_MarkXPositionOutOfRangeMessage(string ShapeMark, IEnumerable<(uint? pinNo, uint pinRow, ControlDataKind? terminalControl)> pinPositions) : base(EvidenceMessageKind.Development, ShapeToFormMessageKind.RAZ_MarkXPositionOutOfRange)
+        public RAZ_MarkXPositionOutOfRangeMessage(string ShapeMark, IEnumerable<(uint? pinNo, uint pinRow, ControlDataKind? terminalControl)> pinPositions) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_MarkXPositionOutOfRange, false)
         {
             this.AddParameter("ShapeMark", ShapeMark.ToString());
             this.ShapeMark = ShapeMark;
@@ -272,7 +272,7 @@ namespace Phx.Components.Business.Messages
         /// Constructs the message
         /// </summary>
         /// <param name="pinPosition">A pin position.</param>
-        public RAZ_InvalidNarrowPositionMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.Development, ShapeToFormMessageKind.RAZ_InvalidNarrowPosition)
+        public RAZ_InvalidNarrowPositionMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_InvalidNarrowPosition, false)
         {
             // This overload always adds exactly one pin, with a null terminal control.
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -284,7 +284,7 @@ namespace Phx.Components.Business.Messages
         /// Constructs the message
         /// </summary>
         /// <param name="pinPositions">A list of pin positions.</param>
-        public RAZ_InvalidNarrowPositionMessage(IEnumerable<(uint? pinNo, uint pinRow, ControlDataKind? terminalControl)> pinPositions) : base(EvidenceMessageKind.Development, ShapeToFormMessageKind.RAZ_InvalidNarrowPosition)
+        public RAZ_InvalidNarrowPositionMessage(IEnumerable<(uint? pinNo, uint pinRow, ControlDataKind? terminalControl)> pinPositions) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_InvalidNarrowPosition, false)
         {
             // A null sequence is accepted and leaves the message with no pin references.
             if (pinPositions != null)
@@ -318,7 +318,7 @@ namespace Phx.Components.Business.Messages
         /// </summary>
         /// <param name="ShapeMark">shapemark information identifying form Start or End shape</param>
         /// <param name="pinPosition">A pin position.</param>
-        public RAZ_KnittingElementorNeedleActionMissingMessage(string ShapeMark, Position<uint> pinPosition) : base(EvidenceMessageKind.Development, ShapeToFormMessageKind.RAZ_KnittingElementorNeedleActionMissing)
+        public RAZ_KnittingElementorNeedleActionMissingMessage(string ShapeMark, Position<uint> pinPosition) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_KnittingElementorNeedleActionMissing, false)
         {
             
             // ShapeMark must not be null, since ToString is called on it.
@@ -333,7 +333,7 @@ namespace Phx.Components.Business.Messages
         /// </summary>
         /// <param name="ShapeMark">shapemark information identifying form Start or End shape</param>
         /// <param name="pinPositions">A list of pin positions.</param>
-        public RAZ_KnittingElementorNeedleActionMissingMessage(string ShapeMark, IEnumerable<(uint? pinNo, uint pinRow, ControlDataKind? terminalControl)> pinPositions) : base(EvidenceMessageKind.Development, ShapeToFormMessageKind.RAZ_KnittingElementorNeedleActionMissing)
+        public RAZ_KnittingElementorNeedleActionMissingMessage(string ShapeMark, IEnumerable<(uint? pinNo, uint pinRow, ControlDataKind? terminalControl)> pinPositions) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_KnittingElementorNeedleActionMissing, false)
         {
             this.AddParameter("ShapeMark", ShapeMark.ToString());
             this.ShapeMark = ShapeMark;

@@ -12,7 +12,7 @@ namespace Phx.Components.Business.Messages
     /// </summary>
     public sealed class RSF_MSECKeyNotFoundMessage : Phx.Components.Infrastructure.EvidenceMessage
     {
-        public RSF_MSECKeyNotFoundMessage(ushort Line, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.Error, SintralFunctionsMessageKind.RSF_MSECKeyNotFound, true)
+        public RSF_MSECKeyNotFoundMessage(ushort Line, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_MSECKeyNotFound, true)
         {
             // The parameter name "Line" matches the {Line} placeholder in the enum's user text.
             // For example, a Line of 1234 is stored as the string "1234".
@@ -26,7 +26,7 @@ namespace Phx.Components.Business.Messages
             this.DevelopmentMessage = "Line {0}: Key not found in MSEC table";
         }
 
-        public RSF_MSECKeyNotFoundMessage(ushort Line, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.Error, SintralFunctionsMessageKind.RSF_MSECKeyNotFound, true)
+        public RSF_MSECKeyNotFoundMessage(ushort Line, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_MSECKeyNotFound, true)
         {
             this.AddParameter("Line", Line.ToString());
             this.Line = Line;                                                                                                                // provides the named parameters for string format (ran into too many formater issues here)
@@ -63,7 +63,7 @@ namespace Phx.Components.Business.Messages
     /// </summary>
     public sealed class RSF_WMFKeyNotFoundMessage : Phx.Components.Infrastructure.EvidenceMessage
     {
-        public RSF_WMFKeyNotFoundMessage(ushort Line, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.Error, SintralFunctionsMessageKind.RSF_WMFKeyNotFound, true)
+        public RSF_WMFKeyNotFoundMessage(ushort Line, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_WMFKeyNotFound, true)
         {
             this.AddParameter("Line", Line.ToString());
             this.Line = Line;                                                                                                   // provides the named parameers for string format (ran into too many formater issues here)
@@ -71,7 +71,7 @@ namespace Phx.Components.Business.Messages
             this.DevelopmentMessage = "Line {0}: Key not found in WMF table";
         }
 
-        public RSF_WMFKeyNotFoundMessage(ushort Line, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.Error, SintralFunctionsMessageKind.RSF_WMFKeyNotFound, true)
+        public RSF_WMFKeyNotFoundMessage(ushort Line, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_WMFKeyNotFound, true)
         {
             this.AddParameter("Line", Line.ToString());
             this.Line = Line;                                                                                                                // provides the named parameters for string format (ran into too many formater issues here)
@@ -104,7 +104,7 @@ namespace Phx.Components.Business.Messages
     /// </summary>
     public sealed class RSF_CycleKeyNotFoundMessage : Phx.Components.Infrastructure.EvidenceMessage
     {
-        public RSF_CycleKeyNotFoundMessage(ushort Line, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.Error, SintralFunctionsMessageKind.RSF_CycleKeyNotFound, true)
+        public RSF_CycleKeyNotFoundMessage(ushort Line, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_CycleKeyNotFound, true)
         {
             this.AddParameter("Line", Line.ToString());
             this.Line = Line;                                                                                                   // provides the named parameers for string format (ran into too many formater issues here)
@@ -112,7 +112,7 @@ namespace Phx.Components.Business.Messages
             this.DevelopmentMessage = "Line {0}: Key not found in cycle table";
         }
 
-        public RSF_CycleKeyNotFoundMessage(ushort Line, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.Error, SintralFunctionsMessageKind.RSF_CycleKeyNotFound, true)
+        public RSF_CycleKeyNotFoundMessage(ushort Line, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_CycleKeyNotFound, true)
         {
             this.AddParameter("Line", Line.ToString());
             this.Line = Line;                                                                                                                    // provides the named parameters for string format (ran into too many formater issues here)
@@ -144,7 +144,7 @@ namespace Phx.Components.Business.Messages
     /// </summary>
     public sealed class RSF_EqualSignRequiredMessage : Phx.Components.Infrastructure.EvidenceMessage
     {
-        public RSF_EqualSignRequiredMessage(ushort Line, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.Error, SintralFunctionsMessageKind.RSF_EqualSignRequired, true)
+        public RSF_EqualSignRequiredMessage(ushort Line, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_EqualSignRequired, true)
         {
             this.AddParameter("Line", Line.ToString());
             this.Line = Line;                                                                                                    // provides the named parameers for string format (ran into too many formater issues here)
@@ -152,7 +152,7 @@ namespace Phx.Components.Business.Messages
             this.DevelopmentMessage = "Line {0}: Equal sign required";
         }
 
-        public RSF_EqualSignRequiredMessage(ushort Line, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.Error, SintralFunctionsMessageKind.RSF_EqualSignRequired, true)
+        public RSF_EqualSignRequiredMessage(ushort Line, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_EqualSignRequired, true)
         {
             this.AddParameter("Line", Line.ToString());
             this.Line = Line;                                                                                                                       // provides the named parameters for string format (ran into too many formater issues here)
@@ -184,7 +184,7 @@ namespace Phx.Components.Business.Messages
     /// </summary>
     public sealed class RSF_OnlyOneKeyDefinitionMessage : Phx.Components.Infrastructure.EvidenceMessage
     {
-        public RSF_OnlyOneKeyDefinitionMessage(ushort Line, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.Error, SintralFunctionsMessageKind.RSF_OnlyOneKeyDefinition, true)
+        public RSF_OnlyOneKeyDefinitionMessage(ushort Line, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_OnlyOneKeyDefinition, true)
         {
             this.AddParameter("Line", Line.ToString());
             this.Line = Line;                                                                                                   // provides the named parameers for string format (ran into too many formater issues here)
@@ -192,7 +192,7 @@ namespace Phx.Components.Business.Messages
             this.DevelopmentMessage = "Line {0}: Only one key definintion in line allowed";
         }
 
-        public RSF_OnlyOneKeyDefinitionMessage(ushort Line, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.Error, SintralFunctionsMessageKind.RSF_OnlyOneKeyDefinition, true)
+        public RSF_OnlyOneKeyDefinitionMessage(ushort Line, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_OnlyOneKeyDefinition, true)
         {
             this.AddParameter("Line", Line.ToString());
             this.Line = Line;                                                                                                             // provides the named parameters for string format (ran into too many formater issues here)
@@ -224,7 +224,7 @@ namespace Phx.Components.Business.Messages
     /// </summary>
     public sealed class RSF_YcTrackNumberMessage : Phx.Components.Infrastructure.EvidenceMessage
     {
-        public RSF_YcTrackNumberMessage(ushort Line, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.Error, SintralFunctionsMessageKind.RSF_YcTrackNumber, true)
+        public RSF_YcTrackNumberMessage(ushort Line, Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_YcTrackNumber, true)
         {
             this.AddParameter("Line", Line.ToString());
             this.Line = Line;                                                                                                   // provides the named parameers for string format (ran into too many formater issues here)
@@ -232,7 +232,7 @@ namespace Phx.Components.Business.Messages
             this.DevelopmentMessage = "Line {0}: Invalid tracknumber";
         }
 
-        public RSF_YcTrackNumberMessage(ushort Line, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.Error, SintralFunctionsMessageKind.RSF_YcTrackNumber, true)
+        public RSF_YcTrackNumberMessage(ushort Line, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_YcTrackNumber, true)
         {
             this.AddParameter("Line", Line.ToString());
             this.Line = Line;                                                                                                                     // provides the named parameters for string format (ran into too many formater issues here)
@@ -263,13 +263,13 @@ namespace Phx.Components.Business.Messages
     /// </summary>
     public sealed class RSF_NoFunctionFoundMessage : Phx.Components.Infrastructure.EvidenceMessage
     {
-        public RSF_NoFunctionFoundMessage(Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.Error, SintralFunctionsMessageKind.RSF_NoFunctionFound, true)
+        public RSF_NoFunctionFoundMessage(Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_NoFunctionFound, true)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = "No sintral function found";
         }
 
-        public RSF_NoFunctionFoundMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.Error, SintralFunctionsMessageKind.RSF_NoFunctionFound, true)
+        public RSF_NoFunctionFoundMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.RSF, SintralFunctionsMessageKind.RSF_NoFunctionFound, true)
         {
             // As in the other list constructors, a null sequence gives an empty pin list rather
             // than an exception.

@@ -17,7 +17,7 @@ public sealed class SSE_HorizontalMultipleSelectionMessage : EvidenceMessage
     /// Horizontale Mehrfachselektion vorhanden: Selektion kann nicht eingefügt werden.
     /// </summary>
     public SSE_HorizontalMultipleSelectionMessage(Position<uint> pinPosition) :
-        base(EvidenceMessageKind.Action_Blocking, StateSelectionMessageKind.SSE_HorizontalMultipleSelection, false)
+        base(EvidenceMessageKind.SSE, StateSelectionMessageKind.SSE_HorizontalMultipleSelection, false)
     {
         // A single position always has a column and no control data kind. Tuples in the list
         // overload can carry a null X or a kind.
@@ -30,7 +30,7 @@ public sealed class SSE_HorizontalMultipleSelectionMessage : EvidenceMessage
     /// Horizontale Mehrfachselektion vorhanden: Selektion kann nicht eingefügt werden.
     /// </summary>
     public SSE_HorizontalMultipleSelectionMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ckd)>? pinPositions) : 
-        base(EvidenceMessageKind.Action_Blocking, StateSelectionMessageKind.SSE_HorizontalMultipleSelection, false)
+        base(EvidenceMessageKind.SSE, StateSelectionMessageKind.SSE_HorizontalMultipleSelection, false)
     {
         // A null list leaves the message without pin positions, and so does an empty one. Entries
         // are added as given, duplicates included.
@@ -56,7 +56,7 @@ public sealed class SSE_VerticalMultipleSelectionMessage : EvidenceMessage
     /// Vertikale Mehrfachselektion vorhanden: Selektion kann nicht eingefügt werden.
     /// </summary>
     public SSE_VerticalMultipleSelectionMessage(Position<uint> pinPosition) :
-        base(EvidenceMessageKind.Action_Blocking, StateSelectionMessageKind.SSE_VerticalMultipleSelection, false)
+        base(EvidenceMessageKind.SSE, StateSelectionMessageKind.SSE_VerticalMultipleSelection, false)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default(ControlDataKind?)));
 
@@ -67,7 +67,7 @@ public sealed class SSE_VerticalMultipleSelectionMessage : EvidenceMessage
     /// Vertikale Mehrfachselektion vorhanden: Selektion kann nicht eingefügt werden.
     /// </summary>
     public SSE_VerticalMultipleSelectionMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ckd)>? pinPositions) : 
-        base(EvidenceMessageKind.Action_Blocking, StateSelectionMessageKind.SSE_VerticalMultipleSelection, false)
+        base(EvidenceMessageKind.SSE, StateSelectionMessageKind.SSE_VerticalMultipleSelection, false)
     {
         if (pinPositions is not null) 
         {
@@ -91,7 +91,7 @@ public sealed class SSE_PatternMaxNeedlesMessage : EvidenceMessage
     /// Einfügen nicht möglich! Maximal 2500 Nadeln im Muster erlaubt!
     /// </summary>
     public SSE_PatternMaxNeedlesMessage(Position<uint> pinPosition) :
-        base(EvidenceMessageKind.Action_Blocking, StateSelectionMessageKind.SSE_PatternMaxNeedles, false)
+        base(EvidenceMessageKind.SSE, StateSelectionMessageKind.SSE_PatternMaxNeedles, false)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default(ControlDataKind?)));
 
@@ -102,7 +102,7 @@ public sealed class SSE_PatternMaxNeedlesMessage : EvidenceMessage
     /// Einfügen nicht möglich! Maximal 2500 Nadeln im Muster erlaubt!
     /// </summary>
     public SSE_PatternMaxNeedlesMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ckd)>? pinPositions) : 
-        base(EvidenceMessageKind.Action_Blocking, StateSelectionMessageKind.SSE_PatternMaxNeedles, false)
+        base(EvidenceMessageKind.SSE, StateSelectionMessageKind.SSE_PatternMaxNeedles, false)
     {
         if (pinPositions is not null) 
         {
@@ -127,7 +127,7 @@ public sealed class SSE_InsertJacquardModuleNotSupportedMessage : EvidenceMessag
     /// Spalten/Reihen einfügen mit Jacquardmodulen wird nicht unterstützt.
     /// </summary>
     public SSE_InsertJacquardModuleNotSupportedMessage(Position<uint> pinPosition) :
-        base(EvidenceMessageKind.Action_Blocking, StateSelectionMessageKind.SSE_InsertJacquardModuleNotSupported, false)
+        base(EvidenceMessageKind.SSE, StateSelectionMessageKind.SSE_InsertJacquardModuleNotSupported, false)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default(ControlDataKind?)));
 
@@ -138,7 +138,7 @@ public sealed class SSE_InsertJacquardModuleNotSupportedMessage : EvidenceMessag
     /// Spalten/Reihen einfügen mit Jacquardmodulen wird nicht unterstützt.
     /// </summary>
     public SSE_InsertJacquardModuleNotSupportedMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ckd)>? pinPositions) : 
-        base(EvidenceMessageKind.Action_Blocking, StateSelectionMessageKind.SSE_InsertJacquardModuleNotSupported, false)
+        base(EvidenceMessageKind.SSE, StateSelectionMessageKind.SSE_InsertJacquardModuleNotSupported, false)
     {
         if (pinPositions is not null) 
         {

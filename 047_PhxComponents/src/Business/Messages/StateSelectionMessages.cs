@@ -12,7 +12,7 @@ namespace Phx.Components.Business.Messages
     /// </summary>
     public sealed class SSE_InsertUpBelowInKnittingElementMessage : Phx.Components.Infrastructure.EvidenceMessage
     {
-        public SSE_InsertUpBelowInKnittingElementMessage(Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.FatalError, StateSelectionMessageKind.SSE_InsertUpBelowInKnittingElement, false)
+        public SSE_InsertUpBelowInKnittingElementMessage(Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.SSE, StateSelectionMessageKind.SSE_InsertUpBelowInKnittingElement, false)
         {
             // A single Position carries no control data, so the third tuple element is null.
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -21,7 +21,7 @@ namespace Phx.Components.Business.Messages
             this.DevelopmentMessage = "Im Moduleditor ist Selektion einfügen nach oben oder unten nicht möglich.";
         }
 
-        public SSE_InsertUpBelowInKnittingElementMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.FatalError, StateSelectionMessageKind.SSE_InsertUpBelowInKnittingElement, false)
+        public SSE_InsertUpBelowInKnittingElementMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.SSE, StateSelectionMessageKind.SSE_InsertUpBelowInKnittingElement, false)
         {
             // A null sequence gives a message with an empty pin list instead of an exception.
             if (pinPositions != null)
@@ -42,13 +42,13 @@ namespace Phx.Components.Business.Messages
     /// </summary>
     public sealed class SSE_DeleteAboveBelowInKnittingElementMessage : Phx.Components.Infrastructure.EvidenceMessage
     {
-        public SSE_DeleteAboveBelowInKnittingElementMessage(Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.FatalError, StateSelectionMessageKind.SSE_DeleteAboveBelowInKnittingElement, false)
+        public SSE_DeleteAboveBelowInKnittingElementMessage(Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.SSE, StateSelectionMessageKind.SSE_DeleteAboveBelowInKnittingElement, false)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = "Selektion löschen und von oben / unten auffüllen ist in Strickelementen nicht möglich!";
         }
 
-        public SSE_DeleteAboveBelowInKnittingElementMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.FatalError, StateSelectionMessageKind.SSE_DeleteAboveBelowInKnittingElement, false)
+        public SSE_DeleteAboveBelowInKnittingElementMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.SSE, StateSelectionMessageKind.SSE_DeleteAboveBelowInKnittingElement, false)
         {
             if (pinPositions != null)
             {
@@ -68,13 +68,13 @@ namespace Phx.Components.Business.Messages
     /// </summary>
     public sealed class SSE_NoSelectionMessage : Phx.Components.Infrastructure.EvidenceMessage
     {
-        public SSE_NoSelectionMessage(Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.FatalError, StateSelectionMessageKind.SSE_NoSelection, false)
+        public SSE_NoSelectionMessage(Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.SSE, StateSelectionMessageKind.SSE_NoSelection, false)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = "Keine Selektion vorhanden: Selektion kann nicht eingefügt werden.";
         }
 
-        public SSE_NoSelectionMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.FatalError, StateSelectionMessageKind.SSE_NoSelection, false)
+        public SSE_NoSelectionMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.SSE, StateSelectionMessageKind.SSE_NoSelection, false)
         {
             if (pinPositions != null)
             {
@@ -94,13 +94,13 @@ namespace Phx.Components.Business.Messages
     /// </summary>
     public sealed class SSE_SelectionHeighAsPatternMessage : Phx.Components.Infrastructure.EvidenceMessage
     {
-        public SSE_SelectionHeighAsPatternMessage(Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.FatalError, StateSelectionMessageKind.SSE_SelectionHeighAsPattern, false)
+        public SSE_SelectionHeighAsPatternMessage(Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.SSE, StateSelectionMessageKind.SSE_SelectionHeighAsPattern, false)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = "Selektion so hoch wie das Muster: Selektion kann nicht eingefügt werden.";
         }
 
-        public SSE_SelectionHeighAsPatternMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.FatalError, StateSelectionMessageKind.SSE_SelectionHeighAsPattern, false)
+        public SSE_SelectionHeighAsPatternMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.SSE, StateSelectionMessageKind.SSE_SelectionHeighAsPattern, false)
         {
             if (pinPositions != null)
             {
@@ -120,13 +120,13 @@ namespace Phx.Components.Business.Messages
     /// </summary>
     public sealed class SSE_SelectionWideAsPatternMessage : Phx.Components.Infrastructure.EvidenceMessage
     {
-        public SSE_SelectionWideAsPatternMessage(Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.FatalError, StateSelectionMessageKind.SSE_SelectionWideAsPattern, false)
+        public SSE_SelectionWideAsPatternMessage(Phx.Components.Data.Position<uint> pinPosition) : base(EvidenceMessageKind.SSE, StateSelectionMessageKind.SSE_SelectionWideAsPattern, false)
         {
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = "Selektion so breit wie das Muster: Selektion kann nicht eingefügt werden.";
         }
 
-        public SSE_SelectionWideAsPatternMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.FatalError, StateSelectionMessageKind.SSE_SelectionWideAsPattern, false)
+        public SSE_SelectionWideAsPatternMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlData)> pinPositions) : base(EvidenceMessageKind.SSE, StateSelectionMessageKind.SSE_SelectionWideAsPattern, false)
         {
             if (pinPositions != null)
             {

@@ -21,7 +21,7 @@ public sealed class OXO_NoKeRegion1x1Message : EvidenceMessage
     /// alone.
     /// </summary>
     public OXO_NoKeRegion1x1Message(string KeName, object context, string selectionQuery, Position<uint>? pinPosition) :
-        base(EvidenceMessageKind.OperationAbort, Technic1x1MessageKind.OXO_NoKeRegion1x1, false)
+        base(EvidenceMessageKind.OXO, Technic1x1MessageKind.OXO_NoKeRegion1x1, false)
     {
         // Calling ToString on a null KeName throws NullReferenceException, so callers must pass a
         // name.
@@ -42,7 +42,7 @@ public sealed class OXO_NoKeRegion1x1Message : EvidenceMessage
     /// The position is not nullable here, so exactly one pin is always recorded.
     /// </summary>
     public OXO_NoKeRegion1x1Message(string KeName, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) :
-        base(EvidenceMessageKind.OperationAbort, Technic1x1MessageKind.OXO_NoKeRegion1x1, false)
+        base(EvidenceMessageKind.OXO, Technic1x1MessageKind.OXO_NoKeRegion1x1, false)
     {
         AddParameter("KeName", KeName.ToString());
         this.KeName = KeName;
@@ -60,7 +60,7 @@ public sealed class OXO_NoKeRegion1x1Message : EvidenceMessage
     /// but keeps the queries.
     /// </summary>
     public OXO_NoKeRegion1x1Message(string KeName, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ckd)>? pinPositions) :
-        base(EvidenceMessageKind.OperationAbort, Technic1x1MessageKind.OXO_NoKeRegion1x1, false)
+        base(EvidenceMessageKind.OXO, Technic1x1MessageKind.OXO_NoKeRegion1x1, false)
     {
         AddParameter("KeName", KeName.ToString());
         this.KeName = KeName;
@@ -98,7 +98,7 @@ public sealed class OXO_NoKeRegion1x1Message : EvidenceMessage
 public sealed class OXO_NoKeRegionAllNeedlesMessage : EvidenceMessage
 {
     public OXO_NoKeRegionAllNeedlesMessage(string KeName, object context, string selectionQuery, Position<uint>? pinPosition) :
-        base(EvidenceMessageKind.OperationAbort, Technic1x1MessageKind.OXO_NoKeRegionAllNeedles, true)
+        base(EvidenceMessageKind.OXO, Technic1x1MessageKind.OXO_NoKeRegionAllNeedles, true)
     {
         AddParameter("KeName", KeName.ToString());
         this.KeName = KeName;
@@ -113,7 +113,7 @@ public sealed class OXO_NoKeRegionAllNeedlesMessage : EvidenceMessage
     }
 
     public OXO_NoKeRegionAllNeedlesMessage(string KeName, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) :
-        base(EvidenceMessageKind.OperationAbort, Technic1x1MessageKind.OXO_NoKeRegionAllNeedles, true)
+        base(EvidenceMessageKind.OXO, Technic1x1MessageKind.OXO_NoKeRegionAllNeedles, true)
     {
         AddParameter("KeName", KeName.ToString());
         this.KeName = KeName;
@@ -125,7 +125,7 @@ public sealed class OXO_NoKeRegionAllNeedlesMessage : EvidenceMessage
     }
 
     public OXO_NoKeRegionAllNeedlesMessage(string KeName, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ckd)>? pinPositions) :
-        base(EvidenceMessageKind.OperationAbort, Technic1x1MessageKind.OXO_NoKeRegionAllNeedles, true)
+        base(EvidenceMessageKind.OXO, Technic1x1MessageKind.OXO_NoKeRegionAllNeedles, true)
     {
         AddParameter("KeName", KeName.ToString());
         this.KeName = KeName;
@@ -154,7 +154,7 @@ public sealed class OXO_NoKeRegionAllNeedlesMessage : EvidenceMessage
 public sealed class OXO_KeRegionInvalidNrOfDesignRowsMessage : EvidenceMessage
 {
     public OXO_KeRegionInvalidNrOfDesignRowsMessage(string KeName, object context, string selectionQuery, Position<uint>? pinPosition) :
-        base(EvidenceMessageKind.OperationAbort, Technic1x1MessageKind.OXO_KeRegionInvalidNrOfDesignRows, true)
+        base(EvidenceMessageKind.OXO, Technic1x1MessageKind.OXO_KeRegionInvalidNrOfDesignRows, true)
     {
         AddParameter("KeName", KeName.ToString());
         this.KeName = KeName;
@@ -169,7 +169,7 @@ public sealed class OXO_KeRegionInvalidNrOfDesignRowsMessage : EvidenceMessage
     }
 
     public OXO_KeRegionInvalidNrOfDesignRowsMessage(string KeName, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) :
-        base(EvidenceMessageKind.OperationAbort, Technic1x1MessageKind.OXO_KeRegionInvalidNrOfDesignRows, true)
+        base(EvidenceMessageKind.OXO, Technic1x1MessageKind.OXO_KeRegionInvalidNrOfDesignRows, true)
     {
         AddParameter("KeName", KeName.ToString());
         this.KeName = KeName;
@@ -182,7 +182,7 @@ public sealed class OXO_KeRegionInvalidNrOfDesignRowsMessage : EvidenceMessage
     }
 
     public OXO_KeRegionInvalidNrOfDesignRowsMessage(string KeName, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ckd)>? pinPositions) :
-        base(EvidenceMessageKind.OperationAbort, Technic1x1MessageKind.OXO_KeRegionInvalidNrOfDesignRows, true)
+        base(EvidenceMessageKind.OXO, Technic1x1MessageKind.OXO_KeRegionInvalidNrOfDesignRows, true)
     {
         AddParameter("KeName", KeName.ToString());
         this.KeName = KeName;
@@ -211,7 +211,7 @@ public sealed class OXO_KeRegionInvalidNrOfDesignRowsMessage : EvidenceMessage
 public sealed class OXO_KeCreateRegion1x1FailedMessage : EvidenceMessage
 {
     public OXO_KeCreateRegion1x1FailedMessage(string KeName, object context, string selectionQuery, Position<uint>? pinPosition) :
-        base(EvidenceMessageKind.OperationAbort, Technic1x1MessageKind.OXO_KeCreateRegion1x1Failed, true)
+        base(EvidenceMessageKind.OXO, Technic1x1MessageKind.OXO_KeCreateRegion1x1Failed, true)
     {
         AddParameter("KeName", KeName.ToString());
         this.KeName = KeName;
@@ -226,7 +226,7 @@ public sealed class OXO_KeCreateRegion1x1FailedMessage : EvidenceMessage
     }
 
     public OXO_KeCreateRegion1x1FailedMessage(string KeName, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) :
-        base(EvidenceMessageKind.OperationAbort, Technic1x1MessageKind.OXO_KeCreateRegion1x1Failed, true)
+        base(EvidenceMessageKind.OXO, Technic1x1MessageKind.OXO_KeCreateRegion1x1Failed, true)
     {
         AddParameter("KeName", KeName.ToString());
         this.KeName = KeName;
@@ -239,7 +239,7 @@ public sealed class OXO_KeCreateRegion1x1FailedMessage : EvidenceMessage
     }
 
     public OXO_KeCreateRegion1x1FailedMessage(string KeName, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ckd)>? pinPositions) :
-        base(EvidenceMessageKind.OperationAbort, Technic1x1MessageKind.OXO_KeCreateRegion1x1Failed, true)
+        base(EvidenceMessageKind.OXO, Technic1x1MessageKind.OXO_KeCreateRegion1x1Failed, true)
     {
         AddParameter("KeName", KeName.ToString());
         this.KeName = KeName;
@@ -270,7 +270,7 @@ public sealed class OXO_KeCreateRegion1x1FailedMessage : EvidenceMessage
 public sealed class OXO_Check1x1ToAllNeedlesMessage : EvidenceMessage
 {
     public OXO_Check1x1ToAllNeedlesMessage(object context, string selectionQuery, Position<uint>? pinPosition) :
-        base(EvidenceMessageKind.OperationAbort, Technic1x1MessageKind.OXO_Check1x1ToAllNeedles, false)
+        base(EvidenceMessageKind.OXO, Technic1x1MessageKind.OXO_Check1x1ToAllNeedles, false)
     {
         if (pinPosition is not null)
         {
@@ -283,7 +283,7 @@ public sealed class OXO_Check1x1ToAllNeedlesMessage : EvidenceMessage
     }
 
     public OXO_Check1x1ToAllNeedlesMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) :
-        base(EvidenceMessageKind.OperationAbort, Technic1x1MessageKind.OXO_Check1x1ToAllNeedles, false)
+        base(EvidenceMessageKind.OXO, Technic1x1MessageKind.OXO_Check1x1ToAllNeedles, false)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default(ControlDataKind?)));
         
@@ -296,7 +296,7 @@ public sealed class OXO_Check1x1ToAllNeedlesMessage : EvidenceMessage
     /// A null pinPositions leaves the pin list empty while the queries are still recorded.
     /// </summary>
     public OXO_Check1x1ToAllNeedlesMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ckd)>? pinPositions) :
-        base(EvidenceMessageKind.OperationAbort, Technic1x1MessageKind.OXO_Check1x1ToAllNeedles, false)
+        base(EvidenceMessageKind.OXO, Technic1x1MessageKind.OXO_Check1x1ToAllNeedles, false)
     {
         DevelopmentMessage = "Es wurden Nadelaktionen auf den geraden Spalten gefunden. Diese gehen beim Wandeln der Technik verloren. Die Umwandlung durchführen?";
         Context = new(context);

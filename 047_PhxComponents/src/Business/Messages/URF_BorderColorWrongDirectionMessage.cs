@@ -19,7 +19,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="pinPosition">      Position of the pin what can also be null.   </param>
         public URF_BorderColorWrongDirectionMessage(object context, string selectionQuery,
             Position<uint>? pinPosition) :
-            base(EvidenceMessageKind.UpdateRasterformBorderData,
+            base(EvidenceMessageKind.URF,
                 UpdateRasterformBorderDataMessageKind.URF_BorderColorWrongDirection, false)
         {
             // With no pin position, only the selection query locates the faulty edge and nothing
@@ -43,7 +43,7 @@ namespace Phx.Components.Business.Messages
         public URF_BorderColorWrongDirectionMessage(object context,
             IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition) :
-            base(EvidenceMessageKind.UpdateRasterformBorderData,
+            base(EvidenceMessageKind.URF,
                 UpdateRasterformBorderDataMessageKind.URF_BorderColorWrongDirection, false)
         {
             // The position here is not nullable, so this overload always records one pin.
@@ -61,7 +61,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="pinPositions">       List of positions of the pins what can also be null.   </param>
         public URF_BorderColorWrongDirectionMessage(object context, IEnumerable<string> selectionQueryList,
             IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions) :
-            base(EvidenceMessageKind.UpdateRasterformBorderData,
+            base(EvidenceMessageKind.URF,
                 UpdateRasterformBorderDataMessageKind.URF_BorderColorWrongDirection, false)
         {
             DevelopmentMessage = "Direction of Edge color is not matching to form border.";

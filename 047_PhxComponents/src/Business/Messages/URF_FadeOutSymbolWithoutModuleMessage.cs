@@ -18,7 +18,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="selectionQuery">   Selection of the segment from the item SL Index. </param>
         /// <param name="pinPosition">      Position of the pin what can also be null.   </param>
         public URF_FadeOutSymbolWithoutModuleMessage(object context, string selectionQuery, Position<uint>? pinPosition) :
-            base(EvidenceMessageKind.UpdateRasterformBorderData,
+            base(EvidenceMessageKind.URF,
                 UpdateRasterformBorderDataMessageKind.URF_FadeOutSymbolWithoutModule, false)
         {
             // Null means the fade-out symbol has no known pin, and the message then relies on the
@@ -41,7 +41,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="pinPosition">        Position of the pin.   </param>
         public URF_FadeOutSymbolWithoutModuleMessage(object context, IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition) :
-            base(EvidenceMessageKind.UpdateRasterformBorderData,
+            base(EvidenceMessageKind.URF,
                 UpdateRasterformBorderDataMessageKind.URF_FadeOutSymbolWithoutModule, false)
         {
             // Always exactly one pin, since this position cannot be null.
@@ -58,7 +58,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="pinPositions">       List of positions of the pins what can also be null.   </param>
         public URF_FadeOutSymbolWithoutModuleMessage(object context, IEnumerable<string> selectionQueryList,
             IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions) :
-            base(EvidenceMessageKind.UpdateRasterformBorderData,
+            base(EvidenceMessageKind.URF,
                 UpdateRasterformBorderDataMessageKind.URF_FadeOutSymbolWithoutModule, false)
         {
             DevelopmentMessage = "Missing Fade-out Module in shape edge.";

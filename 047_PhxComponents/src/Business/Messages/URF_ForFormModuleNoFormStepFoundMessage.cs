@@ -17,7 +17,7 @@ public sealed class URF_ForFormModuleNoFormStepFoundMessage : EvidenceMessage
     /// A null pinPosition adds no pin, but the single query is still recorded.
     /// </summary>
     public URF_ForFormModuleNoFormStepFoundMessage(object context, string selectionQuery, Position<uint>? pinPosition) :
-        base(EvidenceMessageKind.Exception_MessageBox, UpdateRasterformBorderDataMessageKind.URF_ForFormModuleNoFormStepFound, false)
+        base(EvidenceMessageKind.URF, UpdateRasterformBorderDataMessageKind.URF_ForFormModuleNoFormStepFound, false)
     {
         if (pinPosition is not null)
         {
@@ -30,7 +30,7 @@ public sealed class URF_ForFormModuleNoFormStepFoundMessage : EvidenceMessage
     }
     
     public URF_ForFormModuleNoFormStepFoundMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) :
-        base(EvidenceMessageKind.Exception_MessageBox, UpdateRasterformBorderDataMessageKind.URF_ForFormModuleNoFormStepFound, false)
+        base(EvidenceMessageKind.URF, UpdateRasterformBorderDataMessageKind.URF_ForFormModuleNoFormStepFound, false)
     {
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default(ControlDataKind?)));
 
@@ -43,7 +43,7 @@ public sealed class URF_ForFormModuleNoFormStepFoundMessage : EvidenceMessage
     /// A null pinPositions leaves no pins. Tuples are kept as given, including a null X.
     /// </summary>
     public URF_ForFormModuleNoFormStepFoundMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? ckd)>? pinPositions) :
-        base(EvidenceMessageKind.Exception_MessageBox, UpdateRasterformBorderDataMessageKind.URF_ForFormModuleNoFormStepFound, false)
+        base(EvidenceMessageKind.URF, UpdateRasterformBorderDataMessageKind.URF_ForFormModuleNoFormStepFound, false)
     {
         DevelopmentMessage = "The form module couldn't be assigned to a form step.";
         Context = new(context);

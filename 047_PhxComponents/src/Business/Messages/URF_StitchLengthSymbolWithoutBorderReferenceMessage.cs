@@ -19,7 +19,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="pinPosition">      Position of the pin what can also be null.   </param>
         public URF_StitchLengthSymbolWithoutBorderReferenceMessage(object context, string selectionQuery,
             Position<uint>? pinPosition) :
-            base(EvidenceMessageKind.UpdateRasterformBorderData,
+            base(EvidenceMessageKind.URF,
                 UpdateRasterformBorderDataMessageKind.URF_StitchLengthSymbolWithoutBorderReference, false)
         {
             // The pin is optional here. When it is null, no pin position is recorded and the
@@ -44,7 +44,7 @@ namespace Phx.Components.Business.Messages
         public URF_StitchLengthSymbolWithoutBorderReferenceMessage(object context,
             IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition) :
-            base(EvidenceMessageKind.UpdateRasterformBorderData,
+            base(EvidenceMessageKind.URF,
                 UpdateRasterformBorderDataMessageKind.URF_StitchLengthSymbolWithoutBorderReference, false)
         {
             // This overload takes a non-nullable position, so exactly one pin is always recorded.
@@ -61,7 +61,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="pinPositions">       List of positions of the pins what can also be null.   </param>
         public URF_StitchLengthSymbolWithoutBorderReferenceMessage(object context, IEnumerable<string> selectionQueryList,
             IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions) :
-            base(EvidenceMessageKind.UpdateRasterformBorderData,
+            base(EvidenceMessageKind.URF,
                 UpdateRasterformBorderDataMessageKind.URF_StitchLengthSymbolWithoutBorderReference, false)
         {
             DevelopmentMessage = "Stitch length at the shape edge without any reference to a shape edge found.";

@@ -20,7 +20,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="pinPosition">      Position of the pin what can also be null.   </param>
         public URF_StitchLengthSymbolWithoutSlIndexMessage(object context, string selectionQuery,
             Position<uint>? pinPosition) :
-            base(EvidenceMessageKind.UpdateRasterformBorderData,
+            base(EvidenceMessageKind.URF,
                 UpdateRasterformBorderDataMessageKind.URF_StitchLengthSymbolWithoutSlIndex, false)
         {
             // Only a present position yields a pin. Otherwise the selection query is the sole back
@@ -44,7 +44,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="pinPosition">        Position of the pin.   </param>
         public URF_StitchLengthSymbolWithoutSlIndexMessage(object context, IEnumerable<string> selectionQueryList,
             Position<uint> pinPosition) :
-            base(EvidenceMessageKind.UpdateRasterformBorderData,
+            base(EvidenceMessageKind.URF,
                 UpdateRasterformBorderDataMessageKind.URF_StitchLengthSymbolWithoutSlIndex, false)
         {
             // The position is non-nullable, so one pin is always added before the selections.
@@ -60,7 +60,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="pinPositions">       List of positions of the pins what can also be null.   </param>
         public URF_StitchLengthSymbolWithoutSlIndexMessage(object context, IEnumerable<string> selectionQueryList,
             IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions) :
-            base(EvidenceMessageKind.UpdateRasterformBorderData,
+            base(EvidenceMessageKind.URF,
                 UpdateRasterformBorderDataMessageKind.URF_StitchLengthSymbolWithoutSlIndex, false)
         {
             DevelopmentMessage = "Missing stitch length in shape edge.";

@@ -17,7 +17,7 @@ namespace Phx.Components.Business.Messages {
         /// with an empty pin list.
         /// </summary>
         public URF_FormStepWithoutFormModuleMessage(object context, string selectionQuery, Position <uint>? pinPosition)
-            : base((EvidenceMessageKind.RelatingParentComponent | EvidenceMessageKind.StateSelection | EvidenceMessageKind.Pin), UpdateRasterformBorderDataMessageKind.URF_FormStepWithoutFormModule, false) {
+            : base(EvidenceMessageKind.URF, UpdateRasterformBorderDataMessageKind.URF_FormStepWithoutFormModule, false) {
             if (pinPosition != null) {
                 // The position is widened into the pin tuple with its third element left at its
                 // default. For example, X = 3 and Y = 7 are stored as (3, 7, default).
@@ -37,7 +37,7 @@ namespace Phx.Components.Business.Messages {
         /// Position&lt;uint&gt; is a struct.
         /// </summary>
         public URF_FormStepWithoutFormModuleMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base((EvidenceMessageKind.RelatingParentComponent | EvidenceMessageKind.StateSelection | EvidenceMessageKind.Pin), UpdateRasterformBorderDataMessageKind.URF_FormStepWithoutFormModule, false) {
+            : base(EvidenceMessageKind.URF, UpdateRasterformBorderDataMessageKind.URF_FormStepWithoutFormModule, false) {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
 
             this.DevelopmentMessage = "For form step couldn't be assigned a form module.";
@@ -51,7 +51,7 @@ namespace Phx.Components.Business.Messages {
         /// null X and a control-data kind.
         /// </summary>
         public URF_FormStepWithoutFormModuleMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base((EvidenceMessageKind.RelatingParentComponent | EvidenceMessageKind.StateSelection | EvidenceMessageKind.Pin), UpdateRasterformBorderDataMessageKind.URF_FormStepWithoutFormModule, false) {
+            : base(EvidenceMessageKind.URF, UpdateRasterformBorderDataMessageKind.URF_FormStepWithoutFormModule, false) {
             this.DevelopmentMessage = "For form step couldn't be assigned a form module.";
             this.Context = new WeakReference<object>(context);
             selectionQueryList.ForEach(this.BackReferenceStateSelections.SelectionQueries.Add);
@@ -77,7 +77,7 @@ namespace Phx.Components.Business.Messages {
         /// null pin adds no position here either.
         /// </summary>
         public URF_BorderColorWithoutFormFlagMessage(object context, string selectionQuery, Position <uint>? pinPosition)
-            : base((EvidenceMessageKind.RelatingParentComponent | EvidenceMessageKind.StateSelection | EvidenceMessageKind.Pin), UpdateRasterformBorderDataMessageKind.URF_BorderColorWithoutFormFlag, false) {
+            : base(EvidenceMessageKind.URF, UpdateRasterformBorderDataMessageKind.URF_BorderColorWithoutFormFlag, false) {
             if (pinPosition != null) {
                 this.BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, default));
             }
@@ -88,7 +88,7 @@ namespace Phx.Components.Business.Messages {
             this.BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public URF_BorderColorWithoutFormFlagMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base((EvidenceMessageKind.RelatingParentComponent | EvidenceMessageKind.StateSelection | EvidenceMessageKind.Pin), UpdateRasterformBorderDataMessageKind.URF_BorderColorWithoutFormFlag, false) {
+            : base(EvidenceMessageKind.URF, UpdateRasterformBorderDataMessageKind.URF_BorderColorWithoutFormFlag, false) {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
 
             this.DevelopmentMessage = "Border color without shape symbol.";
@@ -100,7 +100,7 @@ namespace Phx.Components.Business.Messages {
         /// Pin tuples pass through unchanged, including any null X or set control-data kind.
         /// </summary>
         public URF_BorderColorWithoutFormFlagMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base((EvidenceMessageKind.RelatingParentComponent | EvidenceMessageKind.StateSelection | EvidenceMessageKind.Pin), UpdateRasterformBorderDataMessageKind.URF_BorderColorWithoutFormFlag, false) {
+            : base(EvidenceMessageKind.URF, UpdateRasterformBorderDataMessageKind.URF_BorderColorWithoutFormFlag, false) {
             this.DevelopmentMessage = "Border color without shape symbol.";
             this.Context = new WeakReference<object>(context);
             selectionQueryList.ForEach(this.BackReferenceStateSelections.SelectionQueries.Add);
@@ -124,7 +124,7 @@ namespace Phx.Components.Business.Messages {
         /// URF_FormFlagWithoutBorderColor. A null pin records nothing.
         /// </summary>
         public URF_FormFlagWithoutBorderColorMessage(object context, string selectionQuery, Position <uint>? pinPosition)
-            : base((EvidenceMessageKind.RelatingParentComponent | EvidenceMessageKind.StateSelection | EvidenceMessageKind.Pin), UpdateRasterformBorderDataMessageKind.URF_FormFlagWithoutBorderColor, false) {
+            : base(EvidenceMessageKind.URF, UpdateRasterformBorderDataMessageKind.URF_FormFlagWithoutBorderColor, false) {
             if (pinPosition != null) {
                 this.BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, default));
             }
@@ -138,7 +138,7 @@ namespace Phx.Components.Business.Messages {
         /// null.
         /// </summary>
         public URF_FormFlagWithoutBorderColorMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base((EvidenceMessageKind.RelatingParentComponent | EvidenceMessageKind.StateSelection | EvidenceMessageKind.Pin), UpdateRasterformBorderDataMessageKind.URF_FormFlagWithoutBorderColor, false) {
+            : base(EvidenceMessageKind.URF, UpdateRasterformBorderDataMessageKind.URF_FormFlagWithoutBorderColor, false) {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
 
             this.DevelopmentMessage = "Shape symbol without border color.";
@@ -147,7 +147,7 @@ namespace Phx.Components.Business.Messages {
         }
 
         public URF_FormFlagWithoutBorderColorMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base((EvidenceMessageKind.RelatingParentComponent | EvidenceMessageKind.StateSelection | EvidenceMessageKind.Pin), UpdateRasterformBorderDataMessageKind.URF_FormFlagWithoutBorderColor, false) {
+            : base(EvidenceMessageKind.URF, UpdateRasterformBorderDataMessageKind.URF_FormFlagWithoutBorderColor, false) {
             this.DevelopmentMessage = "Shape symbol without border color.";
             this.Context = new WeakReference<object>(context);
             selectionQueryList.ForEach(this.BackReferenceStateSelections.SelectionQueries.Add);
@@ -171,7 +171,7 @@ namespace Phx.Components.Business.Messages {
         /// the kind URF_BorderColorWithoutBorderReference and the text differ.
         /// </summary>
         public URF_BorderColorWithoutBorderReferenceMessage(object context, string selectionQuery, Position <uint>? pinPosition)
-            : base((EvidenceMessageKind.RelatingParentComponent | EvidenceMessageKind.StateSelection | EvidenceMessageKind.Pin), UpdateRasterformBorderDataMessageKind.URF_BorderColorWithoutBorderReference, false) {
+            : base(EvidenceMessageKind.URF, UpdateRasterformBorderDataMessageKind.URF_BorderColorWithoutBorderReference, false) {
             if (pinPosition != null) {
                 this.BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, default));
             }
@@ -185,7 +185,7 @@ namespace Phx.Components.Business.Messages {
         /// element.
         /// </summary>
         public URF_BorderColorWithoutBorderReferenceMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base((EvidenceMessageKind.RelatingParentComponent | EvidenceMessageKind.StateSelection | EvidenceMessageKind.Pin), UpdateRasterformBorderDataMessageKind.URF_BorderColorWithoutBorderReference, false) {
+            : base(EvidenceMessageKind.URF, UpdateRasterformBorderDataMessageKind.URF_BorderColorWithoutBorderReference, false) {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
 
             this.DevelopmentMessage = "Border color without any reference to a form border.";
@@ -194,7 +194,7 @@ namespace Phx.Components.Business.Messages {
         }
 
         public URF_BorderColorWithoutBorderReferenceMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base((EvidenceMessageKind.RelatingParentComponent | EvidenceMessageKind.StateSelection | EvidenceMessageKind.Pin), UpdateRasterformBorderDataMessageKind.URF_BorderColorWithoutBorderReference, false) {
+            : base(EvidenceMessageKind.URF, UpdateRasterformBorderDataMessageKind.URF_BorderColorWithoutBorderReference, false) {
             this.DevelopmentMessage = "Border color without any reference to a form border.";
             this.Context = new WeakReference<object>(context);
             selectionQueryList.ForEach(this.BackReferenceStateSelections.SelectionQueries.Add);
@@ -218,7 +218,7 @@ namespace Phx.Components.Business.Messages {
         /// URF_HoleInShapeElement. A null pin records no position, but the Pin flag stays set.
         /// </summary>
         public URF_HoleInShapeElementMessage(object context, string selectionQuery, Position <uint>? pinPosition)
-            : base((EvidenceMessageKind.RelatingParentComponent | EvidenceMessageKind.StateSelection | EvidenceMessageKind.Pin), UpdateRasterformBorderDataMessageKind.URF_HoleInShapeElement, false) {
+            : base(EvidenceMessageKind.URF, UpdateRasterformBorderDataMessageKind.URF_HoleInShapeElement, false) {
             if (pinPosition != null) {
                 this.BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, default));
             }
@@ -230,7 +230,7 @@ namespace Phx.Components.Business.Messages {
             this.BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public URF_HoleInShapeElementMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base((EvidenceMessageKind.RelatingParentComponent | EvidenceMessageKind.StateSelection | EvidenceMessageKind.Pin), UpdateRasterformBorderDataMessageKind.URF_HoleInShapeElement, false) {
+            : base(EvidenceMessageKind.URF, UpdateRasterformBorderDataMessageKind.URF_HoleInShapeElement, false) {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
 
             this.DevelopmentMessage = "Not connected areas.";
@@ -242,7 +242,7 @@ namespace Phx.Components.Business.Messages {
         /// Several pins can be passed here, one for each location the user should be pointed to.
         /// </summary>
         public URF_HoleInShapeElementMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base((EvidenceMessageKind.RelatingParentComponent | EvidenceMessageKind.StateSelection | EvidenceMessageKind.Pin), UpdateRasterformBorderDataMessageKind.URF_HoleInShapeElement, false) {
+            : base(EvidenceMessageKind.URF, UpdateRasterformBorderDataMessageKind.URF_HoleInShapeElement, false) {
             this.DevelopmentMessage = "Not connected areas.";
             this.Context = new WeakReference<object>(context);
             selectionQueryList.ForEach(this.BackReferenceStateSelections.SelectionQueries.Add);
@@ -266,7 +266,7 @@ namespace Phx.Components.Business.Messages {
         /// reported under URF_NecklineSymbolsNotPairwise.
         /// </summary>
         public URF_NecklineSymbolsNotPairwiseMessage(object context, string selectionQuery, Position <uint>? pinPosition)
-            : base((EvidenceMessageKind.RelatingParentComponent | EvidenceMessageKind.StateSelection | EvidenceMessageKind.Pin), UpdateRasterformBorderDataMessageKind.URF_NecklineSymbolsNotPairwise, false) {
+            : base(EvidenceMessageKind.URF, UpdateRasterformBorderDataMessageKind.URF_NecklineSymbolsNotPairwise, false) {
             if (pinPosition != null) {
                 this.BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, default));
             }
@@ -276,7 +276,7 @@ namespace Phx.Components.Business.Messages {
             this.BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public URF_NecklineSymbolsNotPairwiseMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base((EvidenceMessageKind.RelatingParentComponent | EvidenceMessageKind.StateSelection | EvidenceMessageKind.Pin), UpdateRasterformBorderDataMessageKind.URF_NecklineSymbolsNotPairwise, false) {
+            : base(EvidenceMessageKind.URF, UpdateRasterformBorderDataMessageKind.URF_NecklineSymbolsNotPairwise, false) {
             // The pin is required; its X and Y become the first two tuple elements.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
 
@@ -286,7 +286,7 @@ namespace Phx.Components.Business.Messages {
         }
 
         public URF_NecklineSymbolsNotPairwiseMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base((EvidenceMessageKind.RelatingParentComponent | EvidenceMessageKind.StateSelection | EvidenceMessageKind.Pin), UpdateRasterformBorderDataMessageKind.URF_NecklineSymbolsNotPairwise, false) {
+            : base(EvidenceMessageKind.URF, UpdateRasterformBorderDataMessageKind.URF_NecklineSymbolsNotPairwise, false) {
             this.DevelopmentMessage = "Fill Neckline symbols not pairwise or interchanged.";
             this.Context = new WeakReference<object>(context);
             selectionQueryList.ForEach(this.BackReferenceStateSelections.SelectionQueries.Add);
@@ -311,7 +311,7 @@ namespace Phx.Components.Business.Messages {
         /// URF_WrongDirectionOfAlignSymbol. A null pin records no position.
         /// </summary>
         public URF_WrongDirectionOfAlignSymbolMessage(object context, string selectionQuery, Position <uint>? pinPosition)
-            : base((EvidenceMessageKind.RelatingParentComponent | EvidenceMessageKind.StateSelection | EvidenceMessageKind.Pin), UpdateRasterformBorderDataMessageKind.URF_WrongDirectionOfAlignSymbol, false) {
+            : base(EvidenceMessageKind.URF, UpdateRasterformBorderDataMessageKind.URF_WrongDirectionOfAlignSymbol, false) {
             if (pinPosition != null) {
                 this.BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, default));
             }
@@ -321,7 +321,7 @@ namespace Phx.Components.Business.Messages {
             this.BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public URF_WrongDirectionOfAlignSymbolMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base((EvidenceMessageKind.RelatingParentComponent | EvidenceMessageKind.StateSelection | EvidenceMessageKind.Pin), UpdateRasterformBorderDataMessageKind.URF_WrongDirectionOfAlignSymbol, false) {
+            : base(EvidenceMessageKind.URF, UpdateRasterformBorderDataMessageKind.URF_WrongDirectionOfAlignSymbol, false) {
             // This overload always adds one pin, with the third tuple element left at its default.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
 
@@ -331,7 +331,7 @@ namespace Phx.Components.Business.Messages {
         }
 
         public URF_WrongDirectionOfAlignSymbolMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base((EvidenceMessageKind.RelatingParentComponent | EvidenceMessageKind.StateSelection | EvidenceMessageKind.Pin), UpdateRasterformBorderDataMessageKind.URF_WrongDirectionOfAlignSymbol, false) {
+            : base(EvidenceMessageKind.URF, UpdateRasterformBorderDataMessageKind.URF_WrongDirectionOfAlignSymbol, false) {
             this.DevelopmentMessage = "Wrong direction of Align symbols.";
             this.Context = new WeakReference<object>(context);
             selectionQueryList.ForEach(this.BackReferenceStateSelections.SelectionQueries.Add);
@@ -356,7 +356,7 @@ namespace Phx.Components.Business.Messages {
         /// reported under URF_FadeOutSymbolWithoutBorderReference.
         /// </summary>
         public URF_FadeOutSymbolWithoutBorderReferenceMessage(object context, string selectionQuery, Position <uint>? pinPosition)
-            : base((EvidenceMessageKind.RelatingParentComponent | EvidenceMessageKind.StateSelection | EvidenceMessageKind.Pin), UpdateRasterformBorderDataMessageKind.URF_FadeOutSymbolWithoutBorderReference, false) {
+            : base(EvidenceMessageKind.URF, UpdateRasterformBorderDataMessageKind.URF_FadeOutSymbolWithoutBorderReference, false) {
             if (pinPosition != null) {
                 this.BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, default));
             }
@@ -367,7 +367,7 @@ namespace Phx.Components.Business.Messages {
             this.BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public URF_FadeOutSymbolWithoutBorderReferenceMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base((EvidenceMessageKind.RelatingParentComponent | EvidenceMessageKind.StateSelection | EvidenceMessageKind.Pin), UpdateRasterformBorderDataMessageKind.URF_FadeOutSymbolWithoutBorderReference, false) {
+            : base(EvidenceMessageKind.URF, UpdateRasterformBorderDataMessageKind.URF_FadeOutSymbolWithoutBorderReference, false) {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
 
             this.DevelopmentMessage = "Fade out without any reference to a form border found.";
@@ -379,7 +379,7 @@ namespace Phx.Components.Business.Messages {
         /// Pin tuples are copied into the pin list exactly as given.
         /// </summary>
         public URF_FadeOutSymbolWithoutBorderReferenceMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base((EvidenceMessageKind.RelatingParentComponent | EvidenceMessageKind.StateSelection | EvidenceMessageKind.Pin), UpdateRasterformBorderDataMessageKind.URF_FadeOutSymbolWithoutBorderReference, false) {
+            : base(EvidenceMessageKind.URF, UpdateRasterformBorderDataMessageKind.URF_FadeOutSymbolWithoutBorderReference, false) {
             this.DevelopmentMessage = "Fade out without any reference to a form border found.";
             this.Context = new WeakReference<object>(context);
             selectionQueryList.ForEach(this.BackReferenceStateSelections.SelectionQueries.Add);

@@ -9,7 +9,7 @@ namespace Phx.Components.Business.Messages
 {
     public sealed class USS_UpdateDesignStateStartFailMessage : EvidenceMessage
     {
-        public USS_UpdateDesignStateStartFailMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.UpdateStartService, UpdateStartServiceMessageKind.USS_UpdateDesignStateStartFail, true)
+        public USS_UpdateDesignStateStartFailMessage(Position<uint> pinPosition) : base(EvidenceMessageKind.USS, UpdateStartServiceMessageKind.USS_UpdateDesignStateStartFail, true)
         {
             // The single pin is stored without a control data kind, in the same tuple shape the
             // list constructor takes.
@@ -18,7 +18,7 @@ namespace Phx.Components.Business.Messages
 
         }
 
-        public USS_UpdateDesignStateStartFailMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions) : base(EvidenceMessageKind.UpdateStartService, UpdateStartServiceMessageKind.USS_UpdateDesignStateStartFail, true)
+        public USS_UpdateDesignStateStartFailMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions) : base(EvidenceMessageKind.USS, UpdateStartServiceMessageKind.USS_UpdateDesignStateStartFail, true)
         {
             // A null sequence clears any pins already held, while a non-null one is appended entry
             // by entry.

@@ -16,7 +16,7 @@ namespace Phx.Components.Business.Messages
         /// <inheritdoc cref="YCD_YarnCarrierMovedToMagazineMessage"/>
         /// <param name="pinPosition">Rod,X,Y,Jack Koordinate (0, 0, 0, 0) für Modul</param>
         public YCD_YarnCarrierMovedToMagazineMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.YarnCarrierDependencies, YarnCarrierDependenciesMessageKind.YCD_YarnCarrierMovedToMagazine, false)
+            : base(EvidenceMessageKind.YCD, YarnCarrierDependenciesMessageKind.YCD_YarnCarrierMovedToMagazine, false)
         {
             // Only X and Y are kept, as one pin with no control data kind.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -26,7 +26,7 @@ namespace Phx.Components.Business.Messages
         /// <inheritdoc cref="YCD_YarnCarrierMovedToMagazineMessage"/>
         /// <param name="pinPositions">Tupel (X, Y, ControlDataKind)</param>
         public YCD_YarnCarrierMovedToMagazineMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.YarnCarrierDependencies, YarnCarrierDependenciesMessageKind.YCD_YarnCarrierMovedToMagazine, false)
+            : base(EvidenceMessageKind.YCD, YarnCarrierDependenciesMessageKind.YCD_YarnCarrierMovedToMagazine, false)
         {
             // A non-null sequence is appended as given. An empty one adds no pins.
             if (pinPositions != null)
@@ -58,7 +58,7 @@ namespace Phx.Components.Business.Messages
         /// <param name="Machine">Maschine für die der FF ungültig ist.</param>
         /// <param name="pinPosition">Rod,X,Y,Jack Koordinate (0, 0, 0, 0) für Modul</param>
         public YCD_ChangeMcYarnCarrierCheckMessage(string YarnCarrier, string Machine, Position<uint> pinPosition)
-            : base(EvidenceMessageKind.YarnCarrierDependencies, YarnCarrierDependenciesMessageKind.YCD_ChangeMcYarnCarrierCheck, false)
+            : base(EvidenceMessageKind.YCD, YarnCarrierDependenciesMessageKind.YCD_ChangeMcYarnCarrierCheck, false)
         {
             // The carrier name is added first, for {0}, and the machine second, for {1}.
             // Reordering these calls swaps the names in the text.
@@ -74,7 +74,7 @@ namespace Phx.Components.Business.Messages
         /// <inheritdoc cref="YCD_ChangeMcYarnCarrierCheckMessage.YCD_ChangeMcYarnCarrierCheckMessage(string, string, Position{uint})"/>
         /// <param name="pinPositions">Tupel (X, Y, ControlDataKind)</param>
         public YCD_ChangeMcYarnCarrierCheckMessage(string YarnCarrier, string Machine, IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)>? pinPositions)
-            : base(EvidenceMessageKind.YarnCarrierDependencies, YarnCarrierDependenciesMessageKind.YCD_ChangeMcYarnCarrierCheck, false)
+            : base(EvidenceMessageKind.YCD, YarnCarrierDependenciesMessageKind.YCD_ChangeMcYarnCarrierCheck, false)
         {
             // The call order must follow the template placeholders: the carrier fills {0} and the
             // machine fills {1}.
