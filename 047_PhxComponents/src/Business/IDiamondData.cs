@@ -214,4 +214,3 @@ namespace Phx.Components.Business
         void SetColorToIDiamondData(IDiamondData diamondData);
     }
 }
-

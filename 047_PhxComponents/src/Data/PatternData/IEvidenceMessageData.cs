@@ -146,4 +146,3 @@ public interface IEvidenceMessageDataBackReferenceTable
     [NotNull]
     Key16[] Keys { get; set; }
 }
-

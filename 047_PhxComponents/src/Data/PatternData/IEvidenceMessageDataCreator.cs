@@ -21,4 +21,3 @@ internal interface IEvidenceMessageDataCreator : IEvidenceMessageData, IDataCont
 
     string DevelopmentMessage { get; set; }
 }
-

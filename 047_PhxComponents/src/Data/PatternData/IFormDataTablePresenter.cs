@@ -21,4 +21,3 @@ public interface IFormDataTablePresenter
     [NotNull]
     ITableRefFormMarks TableFormMarks { get; }
 }
-

@@ -45,4 +45,3 @@ namespace Phx.Components.PatternEngine.Checking
 		public EvidenceMessage? EvidenceMessage { get; }
 	}
 }
-

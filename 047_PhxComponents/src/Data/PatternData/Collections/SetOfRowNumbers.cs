@@ -261,4 +261,3 @@ namespace Phx.Components.Data.PatternData.Collections
         #endregion
     }
 }
-

@@ -384,4 +384,3 @@ public interface IConfigurationData : IDataContract
 
     ushort IkatNeedleCountForSystemSplit { get; set; }
 }
-

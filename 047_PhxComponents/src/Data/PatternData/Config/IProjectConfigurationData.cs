@@ -134,4 +134,3 @@ public enum MultiFabricPieceDistanceMode
     FromMiddleToMiddle = 1,
     BetweenBorders = 2,
 }
-

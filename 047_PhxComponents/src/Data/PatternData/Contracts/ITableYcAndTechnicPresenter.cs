@@ -15,4 +15,3 @@ public interface ITableYcAndTechnicPresenter
     [NotNull]
     ITableRefTechnicColor TableTechnicColor { get; }
 }
-

@@ -309,4 +309,3 @@ namespace Phx.Components.Data.PatternData.Diamond
         FancyRightUpperSecond = 19,
     }
 }
-

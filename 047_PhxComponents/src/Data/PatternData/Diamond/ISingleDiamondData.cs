@@ -313,4 +313,3 @@ public interface ISingleDiamondData : IDataContractRef
     void UpdateDiamondDataYarnCarrierColors(ISingleDiamondData srcSingleDiamondData);
     void SetColorToIDiamondData(IDiamondData targetDiamondData);
 }
-

@@ -79,4 +79,3 @@ public interface ISingleDiamondDataList : IDataContractRef
     IReadOnlyList<ISingleDiamondData> RemoveRow(int rowIndex);
     void SetSize(int newWidth, int newHeight);
 }
-

@@ -54,4 +54,3 @@ public interface IGradingConfiguration : IDataContractRef
     /// </summary>
     void CopyTo(IGradingConfiguration targetGradingConfiguration);
 }
-

@@ -95,4 +95,3 @@ public interface IGradingData : IDataContractRef
     [NotNull]
     ITableRefDimensioning TableDimensioning { get; }
 }
-

@@ -76,4 +76,3 @@ public interface IGradingPropertiesData : IDataContractRef
     /// </summary>
     void CopyTo([NotNull] IGradingPropertiesData targetGradingProperties);
 }
-

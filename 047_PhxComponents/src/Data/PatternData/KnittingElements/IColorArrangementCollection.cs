@@ -98,4 +98,3 @@ public interface IColorArrangementCollection : IDataContractRef
     [Pure, ThreadSafe]
     Key16 GetNextFreeKey();
 }
-

@@ -81,4 +81,3 @@ public interface IColorArrangementCollectionInEditMode : IDataContractRef
      * =====================================================*/
     IStateCompareResult CompareStateInEditMode(Key16 key);
 }
-

@@ -94,4 +94,3 @@ public interface IColorArrangementData : IKnittingElementBaseData, IPhxCloneable
     /// </summary>
     void ConvertCaCleanupSymbolIdAndNeedleActions();
 }
-

@@ -54,4 +54,3 @@ public interface IColorArrangementMetaData : IKnittingElementMetaBaseData, ICust
 
 }
 #endregion
-

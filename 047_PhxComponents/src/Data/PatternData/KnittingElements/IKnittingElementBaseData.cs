@@ -88,4 +88,3 @@ public interface IKnittingElementBaseData : IDataContractRef, IUsedInformationPr
     /// </summary>
     string SaveTopLevelDataOnFailure();
 }
-

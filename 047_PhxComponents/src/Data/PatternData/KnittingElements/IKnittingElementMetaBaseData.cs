@@ -100,4 +100,3 @@ public interface IKnittingElementMetaBaseData : ICustomMetaDataBase
 
     bool IsHiddenCpsLite { get; }
 }
-

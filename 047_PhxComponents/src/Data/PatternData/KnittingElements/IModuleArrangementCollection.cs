@@ -65,4 +65,3 @@ public interface IModuleArrangementCollection : IDataContractRef
     [Pure]
     Key16 GetNextFreeKey();
 }
-

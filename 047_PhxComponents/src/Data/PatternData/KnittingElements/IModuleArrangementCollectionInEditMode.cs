@@ -36,4 +36,3 @@ public interface IModuleArrangementCollectionInEditMode : IDataContractRef
     /// </summary>
     IStateCompareResult CompareStateInEditMode(Key16 key);
 }
-

@@ -58,4 +58,3 @@ public interface IModuleArrangementData : IKnittingElementBaseData, IPhxCloneabl
     /// </summary>
     void CopyTo([NotNull] IModuleArrangementData targetModuleArrangement);
 }
-

@@ -19,4 +19,3 @@ public interface IModuleArrangementMetaData : IKnittingElementMetaBaseData
     [NotNull]
     IModuleArrangementData ModuleArrangement { get; }
 }
-

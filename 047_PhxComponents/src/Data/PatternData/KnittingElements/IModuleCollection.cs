@@ -84,4 +84,3 @@ public interface IModuleCollectionForLargeBackup : IDataContractRef
 
     void RemoveModule([NotNull] IModuleData module);
 }
-

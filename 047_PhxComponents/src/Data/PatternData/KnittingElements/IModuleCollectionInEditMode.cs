@@ -34,4 +34,3 @@ public interface IModuleCollectionInEditMode : IDataContractRef
     /// </summary>
     IModuleCompareResult CompareModuleInEditMode(Key16 key);
 }
-

@@ -90,4 +90,3 @@ public interface IModuleData : IRegionizedModuleData, IPhxCloneable<IModuleData>
     /// </summary>
     byte CastOffDelayedPatternRows { get; set; }
 }
-

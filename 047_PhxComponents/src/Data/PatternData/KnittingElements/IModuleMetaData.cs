@@ -82,4 +82,3 @@ public interface IModuleMetaData : IKnittingElementMetaBaseData
     /// </summary>
     bool IsCheckLayers { get; set; }
 }
-

@@ -62,4 +62,3 @@ public interface IModuleRegionHost : ICleanup
     /// </summary>
     void CheckAndSetActiveRegion();
 }
-

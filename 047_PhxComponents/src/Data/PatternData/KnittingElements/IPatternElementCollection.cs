@@ -92,4 +92,3 @@ public interface IPatternElementCollection : IDataContractRef
     [Pure]
     Key16 GetNextFreeKey();
 }
-

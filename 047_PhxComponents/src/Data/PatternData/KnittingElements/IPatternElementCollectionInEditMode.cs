@@ -58,4 +58,3 @@ public interface IPatternElementCollectionInEditMode : IDataContractRef
     /// </summary>
     IStateCompareResult CompareStateInEditMode(Key16 key); 
 }
-

@@ -93,4 +93,3 @@ public interface IPatternElementData : IKnittingElementBaseData, IFormDataTableP
 
     IPredefinedDistortionCollection PredefinedDistortionCollection { get; }
 }
-

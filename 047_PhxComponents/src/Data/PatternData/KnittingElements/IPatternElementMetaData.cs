@@ -51,4 +51,3 @@ public interface IPatternElementMetaData : IKnittingElementMetaBaseData
 
     Guid SourcePatternProjectId { get; set; }
 }
-

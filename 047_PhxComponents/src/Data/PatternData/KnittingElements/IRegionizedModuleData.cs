@@ -48,4 +48,3 @@ public interface IRegionizedModuleData : IKnittingElementBaseData, IPhxCloneable
 
     ModuleSubTypes ModuleSubType { get; set; }
 }
-

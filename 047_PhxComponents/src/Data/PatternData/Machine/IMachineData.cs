@@ -108,4 +108,3 @@ public interface IMachineData : IDataContractRef, IModifyEnqueue
   /// </summary>
   bool CompareClientDalranix();
 }
-

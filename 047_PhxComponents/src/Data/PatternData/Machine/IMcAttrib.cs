@@ -54,4 +54,3 @@ public interface IMcAttrib : IDataContract
   void CopyTo(IMcAttrib destination);
   bool CompareClientDalranix();
 }
-

@@ -160,4 +160,3 @@ namespace Phx.Components.Data.PatternData.Pattern {
         void DeleteKnitProgram();
     }
 }
-

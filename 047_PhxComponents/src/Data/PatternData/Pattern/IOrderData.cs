@@ -151,4 +151,3 @@ namespace Phx.Components.Data.PatternData.Pattern {
         ReaderWriterLockSlim LockForExpandedStates { get; }
     }
 }
-

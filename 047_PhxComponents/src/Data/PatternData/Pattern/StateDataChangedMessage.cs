@@ -52,4 +52,3 @@ namespace Phx.Components.Data.PatternData.Pattern
     public readonly HashSet<int> ChangedNeedles = new HashSet<int>();
   }
 }
-

@@ -58,4 +58,3 @@ namespace Phx.Components.Data.PatternData.PrintData
         void Create(string id);
     }
 }
-

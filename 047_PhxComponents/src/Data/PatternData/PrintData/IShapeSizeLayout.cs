@@ -37,4 +37,3 @@ namespace Phx.Components.Data.PatternData.PrintData
         void CopyTo(IShapeSizeLayout targetLayout);
     }
 }
-

@@ -291,4 +291,3 @@ namespace Phx.Components.Data.PatternData.Shape
         #endregion
     }
 }
-

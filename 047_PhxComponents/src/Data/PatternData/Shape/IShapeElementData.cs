@@ -427,4 +427,3 @@ namespace Phx.Components.Data.PatternData.Shape
         #endregion
     }
 }
-

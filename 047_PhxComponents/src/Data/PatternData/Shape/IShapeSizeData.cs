@@ -107,4 +107,3 @@ namespace Phx.Components.Data.PatternData.Shape
         ITableRefBackgroundImage TableBackgroundImage { get; }
     }
 }
-

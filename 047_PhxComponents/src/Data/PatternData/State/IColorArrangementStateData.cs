@@ -12,4 +12,3 @@ public interface IColorArrangementStateData : IStateDataBase, IUsedInformationPr
   /// </summary>
   IColorArrangementData ColorArrangement { get; }
 }
-

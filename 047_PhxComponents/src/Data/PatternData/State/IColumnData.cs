@@ -92,4 +92,3 @@ public interface IColumnData : IDataContractRef, IDataContract
   /// <param name="targetColumn">Target column</param>
   public void CopyTo([NotNull] IColumnData targetColumn);
 }
-

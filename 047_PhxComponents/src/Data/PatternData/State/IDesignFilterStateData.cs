@@ -29,4 +29,3 @@ public interface IDesignFilterStateData : ISinglePatternStateDataBase
     }
     #endregion non-static Properties
 }
-

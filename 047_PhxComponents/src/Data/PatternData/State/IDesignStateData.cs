@@ -58,4 +58,3 @@ public interface IDesignStateData : ISinglePatternStateDataBase, IModifyEnqueue
 
     #endregion non-static Properties
 }
-

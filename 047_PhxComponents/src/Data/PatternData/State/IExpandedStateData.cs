@@ -46,4 +46,3 @@ namespace Phx.Components.Data.PatternData.State
         void UnloadCompactCopyOfPatternRows();
     }
 }
-

@@ -29,4 +29,3 @@ public interface IFinishingStateData : IStateDataBase
 
     #endregion non-static Properties
 }
-

@@ -25,4 +25,3 @@ namespace Phx.Components.Data.PatternData.State
         #endregion non-static Properties
     }
 }
-

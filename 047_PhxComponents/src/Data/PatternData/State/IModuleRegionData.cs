@@ -98,4 +98,3 @@ public interface IModuleRegionData : IDataContractRef
 
     #endregion non-static Properties
 }
-

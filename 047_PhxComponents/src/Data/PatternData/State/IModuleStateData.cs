@@ -119,4 +119,3 @@ public interface IModuleStateData : IStateDataBase
 
     #endregion non-static Properties
 }
-

@@ -157,4 +157,3 @@ public interface INeedleDataBase<T> : IEnumerable<T>, INeedleDataBase, IDangerou
 	INeedleDataBaseRw<T> GetWriteable();
 	#endregion
 }
-

@@ -175,4 +175,3 @@ public interface INeedleDataBaseRw<T> : IEnumerable<T>, INeedleDataBaseRw, IEnum
 	IReadOnlyList<RowRange<T>> GetRanges();
 	#endregion
 }
-

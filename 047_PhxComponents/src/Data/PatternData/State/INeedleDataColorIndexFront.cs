@@ -10,4 +10,3 @@ public interface INeedleDataColorIndexFront : INeedleDataColorIndex {
 	/// </summary>
 	INeedleDataColorIndexFrontRw GetWriteable();
 }
-

@@ -10,4 +10,3 @@ public interface INeedleDataColorIndexRear : INeedleDataColorIndex {
 	/// </summary>
 	INeedleDataColorIndexRearRw GetWriteable();
 }
-

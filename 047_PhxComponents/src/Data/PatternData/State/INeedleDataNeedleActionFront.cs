@@ -10,4 +10,3 @@ public interface INeedleDataNeedleActionFront : INeedleDataNeedleAction {
 	/// </summary>
 	INeedleDataNeedleActionFrontRw GetWriteable();
 }
-

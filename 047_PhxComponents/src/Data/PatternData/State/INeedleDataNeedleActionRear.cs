@@ -10,4 +10,3 @@ public interface INeedleDataNeedleActionRear : INeedleDataNeedleAction {
 	/// </summary>
 	INeedleDataNeedleActionRearRw GetWriteable();
 }
-

@@ -10,4 +10,3 @@ public interface INeedleDataStitchLengthIndexFront : INeedleDataStitchLengthInde
 	/// </summary>
 	INeedleDataStitchLengthIndexFrontRw GetWriteable();
 }
-

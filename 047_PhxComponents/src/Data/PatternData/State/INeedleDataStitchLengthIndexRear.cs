@@ -10,4 +10,3 @@ public interface INeedleDataStitchLengthIndexRear : INeedleDataStitchLengthIndex
 	/// </summary>
 	INeedleDataStitchLengthIndexRearRw GetWriteable();
 }
-

@@ -10,4 +10,3 @@ public interface INeedleDataStitchLengthSecondFront : INeedleDataStitchLengthSec
 	/// </summary>
 	INeedleDataStitchLengthSecondFrontRw GetWriteable();
 }
-

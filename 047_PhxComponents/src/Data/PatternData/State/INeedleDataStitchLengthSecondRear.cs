@@ -10,4 +10,3 @@ public interface INeedleDataStitchLengthSecondRear : INeedleDataStitchLengthSeco
 	/// </summary>
 	INeedleDataStitchLengthSecondRearRw GetWriteable();
 }
-

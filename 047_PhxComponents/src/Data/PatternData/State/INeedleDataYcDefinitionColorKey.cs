@@ -13,4 +13,3 @@ public interface INeedleDataYcDefinitionColorKeyRear: INeedleDataYcDefinitionCol
 {
     INeedleDataYcDefinitionColorKeyRearRw GetWriteable();
 }
-

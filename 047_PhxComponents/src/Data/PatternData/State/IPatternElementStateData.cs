@@ -10,4 +10,3 @@ public interface IPatternElementStateData : IStateDataBase
     /// </summary>
     IStateCompareResult CompareTo(IPatternElementStateData otherState);
 }
-

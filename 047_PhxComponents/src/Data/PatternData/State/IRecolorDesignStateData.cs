@@ -12,4 +12,3 @@ public interface IRecolorDesignStateData : IStateDataBase
     [NotNull]
     IOrderData Order { get; }
 }
-

@@ -147,4 +147,3 @@ public interface IRecolorSlimStateData : IStateDataBase
     [Obsolete("Not supported")]
     new void GroupRows(int startIndex, int endIndex);
 }
-

@@ -244,4 +244,3 @@ public interface IRowData : IDataContractRef
     /// </summary>
     bool IsDefaultWithBufferCheck(NeedleDataKind kind);
 }
-

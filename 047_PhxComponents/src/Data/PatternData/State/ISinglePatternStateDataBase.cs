@@ -13,4 +13,3 @@ public interface ISinglePatternStateDataBase : IStateDataBase
     /// </summary>
     ISinglePatternData SinglePattern { get; }
 }
-

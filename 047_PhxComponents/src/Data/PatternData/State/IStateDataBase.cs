@@ -378,4 +378,3 @@ public interface IStateDataBase : IDataContractRef, IUsedInformationPresenter, I
     void ResetChanges();
 
 }
-

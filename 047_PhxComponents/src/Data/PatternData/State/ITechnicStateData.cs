@@ -57,4 +57,3 @@ public interface ITechnicStateData :
     ITechnicStateData CreateCompactCopyOfPatternRows();
     void UnloadCompactCopyOfPatternRows();
 }
-

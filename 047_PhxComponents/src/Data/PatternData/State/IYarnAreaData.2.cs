@@ -90,4 +90,3 @@ public interface IYarnAreaData :
     [Obsolete("Not supported")]
     bool Load([NotNull] YElement node);
 }
-

@@ -15,4 +15,3 @@ public interface IYarnAreaPolygon
     [NotNull]
     IYarnAreaData YarnAreaData { get; }
 }
-

@@ -19,4 +19,3 @@ public interface IYcStateData :
     void LoadContent();
     void UnloadContent();
 }
-

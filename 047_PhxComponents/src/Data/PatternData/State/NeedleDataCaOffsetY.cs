@@ -61,4 +61,3 @@ namespace Phx.Components.Data.PatternData.State {
         }
     }
 }
-

@@ -54,4 +54,3 @@ namespace Phx.Components.Data.PatternData.State {
         }
     }
 }
-

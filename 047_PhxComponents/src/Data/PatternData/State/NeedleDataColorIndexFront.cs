@@ -55,4 +55,3 @@ namespace Phx.Components.Data.PatternData.State {
         }
     }
 }
-

@@ -59,4 +59,3 @@ namespace Phx.Components.Data.PatternData.State {
         }
     }
 }
-

@@ -53,4 +53,3 @@ namespace Phx.Components.Data.PatternData.State {
         }
     }
 }
-

@@ -47,4 +47,3 @@ namespace Phx.Components.Data.PatternData.State {
         }
     }
 }
-

@@ -52,4 +52,3 @@ namespace Phx.Components.Data.PatternData.State {
         }
     }
 }
-

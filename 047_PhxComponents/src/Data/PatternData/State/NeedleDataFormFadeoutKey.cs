@@ -49,4 +49,3 @@ namespace Phx.Components.Data.PatternData.State {
         }
     }
 }
-

@@ -228,4 +228,3 @@ namespace Phx.Components.Data.PatternData.State {
         }
     }
 }
-

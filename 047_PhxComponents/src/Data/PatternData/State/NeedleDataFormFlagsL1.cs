@@ -292,4 +292,3 @@ internal sealed class NeedleDataFormFlagsL1 : NeedleDataBase<FormFlags>, INeedle
 
     #endregion - - - - - - Method(s) - - - - - -
 }
-

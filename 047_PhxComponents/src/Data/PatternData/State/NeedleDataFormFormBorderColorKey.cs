@@ -51,4 +51,3 @@ namespace Phx.Components.Data.PatternData.State {
         }
     }
 }
-

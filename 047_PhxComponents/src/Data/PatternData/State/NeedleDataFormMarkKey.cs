@@ -108,4 +108,3 @@ internal sealed class NeedleDataFormMarkKey : NeedleDataBase<Key16>, INeedleData
 
     #endregion - - - - - - Method(s) - - - - - -
 }
-

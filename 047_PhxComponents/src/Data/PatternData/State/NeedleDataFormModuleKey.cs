@@ -246,4 +246,3 @@ internal sealed class NeedleDataFormModuleKey : NeedleDataBase<KeKey16>, INeedle
 
     #endregion - - - - - - Method(s) - - - - - -
 }
-

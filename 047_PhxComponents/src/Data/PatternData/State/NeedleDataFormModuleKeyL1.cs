@@ -242,4 +242,3 @@ internal sealed class NeedleDataFormModuleKeyL1 : NeedleDataBase<KeKey16>, INeed
 
     #endregion - - - - - - Method(s) - - - - - -
 }
-

@@ -107,4 +107,3 @@ internal sealed class NeedleDataFormReferenceReferenceKey : NeedleDataBase<FKey3
 
     #endregion - - - - - - Method(s) - - - - - -
 }
-

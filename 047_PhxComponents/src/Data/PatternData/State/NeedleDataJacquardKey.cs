@@ -184,4 +184,3 @@ internal sealed class NeedleDataJacquardKey : NeedleDataBase<JKey16>, INeedleDat
 
     #endregion - - - - - - Method(s) - - - - - -
 }
-

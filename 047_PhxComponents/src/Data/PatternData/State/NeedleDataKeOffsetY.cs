@@ -86,4 +86,3 @@ namespace Phx.Components.Data.PatternData.State
         }
     }
 }
-

@@ -82,4 +82,3 @@ namespace Phx.Components.Data.PatternData.State
         }
     }
 }
-

@@ -77,4 +77,3 @@ namespace Phx.Components.Data.PatternData.State
         }
     }
 }
-

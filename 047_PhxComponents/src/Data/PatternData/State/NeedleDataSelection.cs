@@ -99,4 +99,3 @@ namespace Phx.Components.Data.PatternData.State
         #endregion
     }
 }
-

@@ -101,4 +101,3 @@ namespace Phx.Components.Data.PatternData.State
         #endregion
     }
 }
-

@@ -100,4 +100,3 @@ namespace Phx.Components.Data.PatternData.State
         #endregion
     }
 }
-

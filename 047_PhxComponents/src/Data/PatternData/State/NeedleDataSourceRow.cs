@@ -102,4 +102,3 @@ namespace Phx.Components.Data.PatternData.State
         #endregion
     }
 }
-

@@ -104,4 +104,3 @@ namespace Phx.Components.Data.PatternData.State
         #endregion
     }
 }
-

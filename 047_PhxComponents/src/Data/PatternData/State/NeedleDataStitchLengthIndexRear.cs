@@ -119,4 +119,3 @@ namespace Phx.Components.Data.PatternData.State
         #endregion
     }
 }
-

@@ -98,4 +98,3 @@ namespace Phx.Components.Data.PatternData.State
         #endregion
     }
 }
-

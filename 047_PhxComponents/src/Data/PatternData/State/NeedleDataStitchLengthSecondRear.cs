@@ -114,4 +114,3 @@ namespace Phx.Components.Data.PatternData.State
         #endregion
     }
 }
-

@@ -61,4 +61,3 @@ internal sealed class NeedleDataSymbolId : NeedleDataBase<SymbolId>, INeedleData
             : this;
     }
 }
-

@@ -65,4 +65,3 @@ internal sealed class NeedleDataSystemModificationFront : NeedleDataBase<SystemM
             : this;
     }
 }
-

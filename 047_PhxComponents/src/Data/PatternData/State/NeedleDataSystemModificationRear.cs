@@ -66,4 +66,3 @@ internal sealed class NeedleDataSystemModificationRear : NeedleDataBase<SystemMo
             : this;
     }
 }
-

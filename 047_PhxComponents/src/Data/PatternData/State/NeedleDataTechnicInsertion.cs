@@ -60,4 +60,3 @@ internal sealed class NeedleDataTechnicInsertion : NeedleDataBase<byte>, INeedle
             : this;
     }
 }
-

@@ -60,4 +60,3 @@ internal sealed class NeedleDataTransferBlocking : NeedleDataBase<byte>, INeedle
             : this;
     }
 }
-

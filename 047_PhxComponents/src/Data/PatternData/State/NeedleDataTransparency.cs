@@ -63,4 +63,3 @@ internal sealed class NeedleDataTransparency : NeedleDataBase<NeedleTransparency
             : this;
     }
 }
-

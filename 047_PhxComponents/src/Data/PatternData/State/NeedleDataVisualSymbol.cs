@@ -106,4 +106,3 @@ internal sealed class NeedleDataVisualSymbol :
         return null;
     }
 }
-

@@ -64,4 +64,3 @@ internal sealed class NeedleDataWarpRotation : NeedleDataBase<WarpRotationKind>,
             : this;
     }
 }
-

@@ -66,4 +66,3 @@ internal sealed class NeedleDataWarpYcColorKey : NeedleDataBase<Key16>, INeedleD
             : this;
     }
 }
-

@@ -65,4 +65,3 @@ internal sealed class NeedleDataYarnArea : NeedleDataBase<uint>, INeedleDataYarn
             : this;
     }
 }
-

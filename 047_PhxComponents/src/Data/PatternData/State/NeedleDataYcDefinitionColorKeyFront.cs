@@ -66,4 +66,3 @@ internal sealed class NeedleDataYcDefinitionColorKeyFront : NeedleDataBase<Key16
             : this;
     }
 }
-

@@ -80,4 +80,3 @@ internal sealed class NeedleDataYcDefinitionColorKeyRear : NeedleDataBase<Key16>
             : this;
     }
 }
-

@@ -294,4 +294,3 @@ namespace Phx.Components.Data.PatternData.State
         #endregion ////
     }
 }
-

@@ -80,4 +80,3 @@ public interface ICurveParameterRef :
 
     SteppingHeight SteppingHeightOption { get; set; }
 }
-

@@ -1241,4 +1241,3 @@ public enum TableItemRefNodeYarnMeasureWheelProperties
     YCUNumber,
     Correction
 }
-

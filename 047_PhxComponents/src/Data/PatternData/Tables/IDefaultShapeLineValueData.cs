@@ -87,4 +87,3 @@ public interface IDefaultShapeLineValueData :
 
     short SteppingWidthWidening { get; set; }
 }
-

@@ -37,4 +37,3 @@ public interface IFadeOutRef :
 
     UnionKeyOrId? FillingPatternElementKeyOrId { get; set; }
 }
-

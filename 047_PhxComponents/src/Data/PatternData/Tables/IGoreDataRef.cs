@@ -48,4 +48,3 @@ public interface IGoreDataRef : IDataContractRef
     /// </summary>
     short NumberOfRowsAdditional { get; set; }
 }
-

@@ -60,4 +60,3 @@ public interface IIntarsiaBindingParameterRef : IDataContractRef
     UnionKeKeyOrId GetRightBindingKnittingElement();
     #endregion
 }
-

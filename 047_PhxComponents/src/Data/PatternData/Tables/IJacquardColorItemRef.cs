@@ -26,4 +26,3 @@ public interface IJacquardColorItemRef : IDataContractRef
 
     int SortIndexSequence2 { get; set; }
 }
-

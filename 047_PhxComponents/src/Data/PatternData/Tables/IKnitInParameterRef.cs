@@ -136,4 +136,3 @@ public interface IKnitInParameterRef : IDataContractRef
     /// <summary> Flag,wenn true,dann wurde der Datensatz von einer file geladen,die eine geringere Version Hat als die aktuelle (z.B FileSchema 15)</summary>
     bool IsLoadedOlderVersionThanFileSchema15 { get; }
 }
-

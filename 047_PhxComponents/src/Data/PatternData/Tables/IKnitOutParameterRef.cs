@@ -136,4 +136,3 @@ public interface IKnitOutParameterRef : IDataContractRef
     /// </summary>
     ushort GetCountRowsNotUsed();
 }
-

@@ -76,4 +76,3 @@ public interface IKnittingRangePlacementData : IDataContractRef, IPhxCloneable<I
     /// </summary>
     void CopyTo([NotNull] IKnittingRangePlacementData item);
 }
-

@@ -31,4 +31,3 @@ public interface IKnittingRangePlacementRasterData : IDataContractRef
     /// </summary>
     void Clear();
 }
-

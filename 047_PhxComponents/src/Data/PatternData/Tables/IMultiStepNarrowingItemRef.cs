@@ -44,4 +44,3 @@ public interface IMultiStepNarrowingItemRef : IDataContractRef
     /// </summary>
     bool IsEqual(IMultiStepNarrowingItemRef other);
 }
-

@@ -100,4 +100,3 @@ public interface IMultiStepNarrowingRef : IDataContractRef
     /// </summary>
     void DeleteMultiStepNarrowingItem([NotNull] IMultiStepNarrowingItemRef item, bool isModifiedbyUser);
 }
-

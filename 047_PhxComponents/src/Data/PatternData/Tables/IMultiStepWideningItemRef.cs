@@ -39,4 +39,3 @@ public interface IMultiStepWideningItemRef : IDataContractRef
     /// </summary>
     bool IsEqual(IMultiStepWideningItemRef other);
 }
-

@@ -61,4 +61,3 @@ public interface IMultiStepWideningRef : IDataContractRef
     /// </summary>
     void DeleteMultiStepWideningItem([NotNull] IMultiStepWideningItemRef item);
 }
-

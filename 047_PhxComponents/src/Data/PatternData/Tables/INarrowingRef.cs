@@ -34,4 +34,3 @@ public interface INarrowingRef : IDataContractRef
     UnionKeKeyOrId? FillingUnionKeyOrId { get; set; }
     #endregion
 }
-

@@ -32,4 +32,3 @@ public interface IProtectionRowsRef : IDataContractRef
     UnionKeKeyOrId WithoutCombKnittingElementOrNeedleAction { get; set; }
     #endregion
 }
-

@@ -32,4 +32,3 @@ public interface IRasterizeInformation : IDataContractRef
     /// </summary>
     void Clear();
 }
-

@@ -20,4 +20,3 @@ public interface ISizeSpecificControlDimensioningData : IDataContractRef
 
     double LengthInCm { get; set; }
 }
-

@@ -19,4 +19,3 @@ public interface ISizeSpecificDimensioningData : IDataContractRef
 
     short CorrectionInStitches { get; set; }
 }
-

@@ -21,4 +21,3 @@ public interface ISizeSpecificMeasurementOrFormulaData : IDataContractRef
     /// </summary>
     double LengthInCm { get; set; }
 }
-

@@ -22,4 +22,3 @@ public interface ISteppingPresetRef : IDataContractRef
 
     int StepHeightWidening { get; set; }
 }
-

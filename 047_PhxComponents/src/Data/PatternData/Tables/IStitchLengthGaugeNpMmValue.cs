@@ -25,4 +25,3 @@ public interface IStitchLengthGaugeNpMmValue : IDataContractRef
 
     ushort? MmValue { get; set; }
 }
-

@@ -61,4 +61,3 @@ public interface ITableItemRefBackgroundImage : ITableItemRefBase
     Position<double> MidBottomOffsetToSingleShapeOriginPoint { get; set; }
     #endregion
 }
-

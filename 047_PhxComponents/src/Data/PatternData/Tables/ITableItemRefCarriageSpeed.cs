@@ -46,4 +46,3 @@ public interface ITableItemRefCarriageSpeed : ITableItemRefParameterBase<ITableI
     /// </summary>
     ushort GetSpeed([NotNull] ISinglePatternData singlePattern);
 }
-

@@ -48,4 +48,3 @@ public interface ITableItemRefColor : ITableItemRefBase
     string Description { get; set; }
     #endregion
 }
-

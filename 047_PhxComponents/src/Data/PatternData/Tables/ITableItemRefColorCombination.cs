@@ -81,4 +81,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		IReadOnlyList<YarnColorCombinationItem> Items { get; }
 	}
 }
-

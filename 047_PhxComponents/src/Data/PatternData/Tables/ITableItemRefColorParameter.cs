@@ -96,4 +96,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		IClampParameterRef Clamp { get; }
 	}
 }
-

@@ -57,4 +57,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		Key16[] SchemaItemKeysNotCombinable { get; set; }
 	}
 }
-

@@ -132,4 +132,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		void ClearAllConcreteDimensioningData();
 	}
 }
-

@@ -173,4 +173,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		int RotationAngle { get; set; }
 	}
 }
-

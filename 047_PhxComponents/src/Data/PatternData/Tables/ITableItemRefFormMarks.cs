@@ -70,4 +70,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		ushort ZIndex { get; set; }
 	}
 }
-

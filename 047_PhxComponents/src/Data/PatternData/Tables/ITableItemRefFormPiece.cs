@@ -44,4 +44,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		byte CaFormPiece { get; set; }
 	}
 }
-

@@ -40,4 +40,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		UsedMeasurementOrFormulaReference[] UsedMeasurementOrFormula { get; set; }
 	}
 }
-

@@ -38,4 +38,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		bool IsUsed { get; set; }
 	}
 }
-

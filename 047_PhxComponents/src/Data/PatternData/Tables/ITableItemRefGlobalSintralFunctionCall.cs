@@ -89,4 +89,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		bool IsActive { get; set; }
 	}
 }
-

@@ -80,4 +80,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		void RemoveAllDependencies();
 	}
 }
-

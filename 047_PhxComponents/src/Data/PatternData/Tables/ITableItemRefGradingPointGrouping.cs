@@ -39,4 +39,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		bool IsAbsolutePositionYFixedForMove { get; set; }
 	}
 }
-

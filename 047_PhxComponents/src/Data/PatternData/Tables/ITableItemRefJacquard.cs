@@ -216,4 +216,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		void UpdateRefliefColor(IJacquardColorItemRef reliefJacColorItem);
 	}
 }
-

@@ -176,4 +176,3 @@ namespace Phx.Components.Data.PatternData.Tables
         void ClearAllControlData();
     }
 }
-

@@ -73,4 +73,3 @@ public partial interface ITableItemRefMeasurementOrFormulaBase : ITableItemRefBa
     /// </summary>
     void ClearAllSizeSpecificMeasurementOrFormulaData();
 }
-

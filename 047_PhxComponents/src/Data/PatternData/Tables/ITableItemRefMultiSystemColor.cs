@@ -94,4 +94,3 @@ public partial interface ITableItemRefMultiSystemColor : ITableItemRefBase
     /// <param name="index">The one based index.</param>
 	void Reset(int index);
 }
-

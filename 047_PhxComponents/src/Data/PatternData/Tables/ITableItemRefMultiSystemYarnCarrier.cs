@@ -157,4 +157,3 @@ public partial interface ITableItemRefMultiSystemYarnCarrier : ITableItemRefBase
     /// <returns>The color key at the specified one based index.</returns>
     Key16 GetColor(int index);
 }
-

@@ -60,4 +60,3 @@ public partial interface ITableItemRefNeedleBedDistance : ITableItemRefBase
     /// </summary>
     ushort DistanceRear { get; set; }
 }
-

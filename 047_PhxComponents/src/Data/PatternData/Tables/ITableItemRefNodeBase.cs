@@ -42,4 +42,3 @@ public partial interface ITableItemRefNodeBase : IDataContractRef
     /// <returns>True, if the instances are equal.</returns>
     bool IsEqual(ITableItemRefNodeBase other);
 }
-

@@ -36,4 +36,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		ushort? Speed { get; set; }
 	}
 }
-

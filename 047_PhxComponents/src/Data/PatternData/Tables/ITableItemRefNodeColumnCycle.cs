@@ -40,4 +40,3 @@ public partial interface ITableItemRefNodeColumnCycle : ITableItemRefNodeBase
     /// </summary>
     string? SizeModificationText { get; set; }
 }
-

@@ -33,4 +33,3 @@ public partial interface ITableItemRefNodeCycle : ITableItemRefNodeBase
 	/// </summary>
 	ushort? Value { get; set; }
 }
-

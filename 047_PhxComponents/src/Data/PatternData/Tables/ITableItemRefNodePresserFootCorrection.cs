@@ -50,4 +50,3 @@ public partial interface ITableItemRefNodePresserFootCorrection : ITableItemRefN
     /// </summary>
     short? EPresserFootUpCorrectionNic32 { get; set; }
 }
-

@@ -286,4 +286,3 @@ public partial interface ITableItemRefNodeRackingCorrection : ITableItemRefNodeB
 	/// </value>
 	bool IsOverrackingAdditionalBedRightEmpty { get; set; }
 }
-

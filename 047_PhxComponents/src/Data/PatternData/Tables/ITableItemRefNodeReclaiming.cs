@@ -29,4 +29,3 @@ public partial interface ITableItemRefNodeReclaiming : ITableItemRefNodeBase
 	/// </summary>
 	short? Value { get; set; }
 }
-

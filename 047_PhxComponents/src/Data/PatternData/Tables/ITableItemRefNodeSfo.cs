@@ -86,4 +86,3 @@ public partial interface ITableItemRefNodeSfo : ITableItemRefNodeBase
     /// </summary>
     bool IsPRECEmpty { get; set; }
 }
-

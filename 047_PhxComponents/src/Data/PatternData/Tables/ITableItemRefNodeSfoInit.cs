@@ -96,4 +96,3 @@ public partial interface ITableItemRefNodeSfoInit : ITableItemRefNodeBase
 	/// </summary>
 	bool IsPRECEmpty { get; set; }
 }
-

@@ -66,4 +66,3 @@ public partial interface ITableItemRefNodeStitchLength : ITableItemRefNodeBase
     /// </summary>
     void DeleteGaugeNpMmValue(IStitchLengthGaugeNpMmValue value);
 }
-

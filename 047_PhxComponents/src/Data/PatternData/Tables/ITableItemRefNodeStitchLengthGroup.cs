@@ -34,4 +34,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		short? MmCorrectionValue { get; set; }
 	}
 }
-

@@ -26,4 +26,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		short? Value { get; set; }
 	}
 }
-

@@ -60,4 +60,3 @@ public partial interface ITableItemRefNodeTakeDownAuxiliary : ITableItemRefNodeB
     /// </summary>
     bool IsSystemNumberEmpty { get; set; }
 }
-

@@ -188,4 +188,3 @@ public partial interface ITableItemRefNodeTakeDownMain : ITableItemRefNodeBase
     /// </summary>
     bool IsBeltRelieveValueEmpty { get; set; }
 }
-

@@ -47,4 +47,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		bool IsActive { get; set; }
 	}
 }
-

@@ -34,4 +34,3 @@ public partial interface ITableItemRefNodeYc : ITableItemRefNodeBase
     /// </summary>
     byte? RightHomePosition { get; set; }
 }
-

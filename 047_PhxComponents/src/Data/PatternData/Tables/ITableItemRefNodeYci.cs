@@ -67,4 +67,3 @@ public partial interface ITableItemRefNodeYci : ITableItemRefNodeBase
     /// <param name="yarnCarrierNumber">The yarn carrier number.</param>
     void RemoveValue(byte yarnCarrierNumber);
 }
-

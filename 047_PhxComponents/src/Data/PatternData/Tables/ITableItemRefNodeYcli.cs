@@ -66,4 +66,3 @@ public partial interface ITableItemRefNodeYcli : ITableItemRefNodeBase
     /// <param name="yarnCarrierNumber">The yarn carrier number.</param>
     void RemoveValue(byte yarnCarrierNumber);
 }
-

@@ -39,4 +39,3 @@ public partial interface ITableItemRefNodeYdi : ITableItemRefNodeBase
 	/// </summary>
 	IYdiTrackValue this[byte track] { get; }
 }
-

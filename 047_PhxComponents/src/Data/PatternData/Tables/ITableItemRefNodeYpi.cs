@@ -30,4 +30,3 @@ public interface ITableItemRefNodeYpi : ITableItemRefNodeBase {
   sbyte? HeightOffsetToLeft { get; set; }
   sbyte? HeightOffsetToRight { get; set; }
 }
-

@@ -36,4 +36,3 @@ public interface ITableItemRefNodesProviderBase<TItem> : ITableItemRefNodesProvi
   [ThreadSafe]
   void RemoveNode(TItem node);
 }
-

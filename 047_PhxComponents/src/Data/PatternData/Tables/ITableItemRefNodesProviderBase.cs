@@ -23,4 +23,3 @@ public interface ITableItemRefNodesProviderBase : ITableItemRefBase {
   [ThreadSafe]
   void RemoveInvalidNodes(ISinglePatternData[] existingSinglePatterns);
 }
-

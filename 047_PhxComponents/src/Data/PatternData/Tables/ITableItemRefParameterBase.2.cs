@@ -9,4 +9,3 @@ namespace Phx.Components.Data.PatternData.Tables;
 public interface ITableItemRefParameterBase<TNode> : ITableItemRefParameterBase, ITableItemRefNodesProviderBase<TNode>
   where TNode : ITableItemRefNodeBase {
 }
-

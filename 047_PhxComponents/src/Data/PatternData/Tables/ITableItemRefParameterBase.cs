@@ -33,4 +33,3 @@ public interface ITableItemRefParameterBase : ITableItemRefBase {
   /// </summary>
   void CopyToWithoutSinglePatternNodes(ITableItemRefBase item, bool withKey);
 }
-

@@ -61,4 +61,3 @@ public interface ITableItemRefPositionInfoBase : ITableItemRefBase {
 
   void ClearAllKnittingRangePlacementData();
 }
-

@@ -19,4 +19,3 @@ public interface ITableItemRefPositionInfoLineBase : ITableItemRefPositionInfoBa
 
   Position<int> TargetPositionInStitches { get; set; }
 }
-

@@ -10,4 +10,3 @@ public interface ITableItemRefPositionInfoMarkBase : ITableItemRefPositionInfoBa
   OriginKind OriginPointAllSizes { get; set; }
   bool IsPatternElementJacquardForYarnCalculation { get; set; }
 }
-

@@ -40,4 +40,3 @@ public interface ITableItemRefPresserFootCorrection : ITableItemRefParameterBase
   short GetEPresserFootDownCorrectionNic32([DisallowNull] ISinglePatternData singlePattern);
   short GetEPresserFootUpCorrectionNic32([DisallowNull] ISinglePatternData singlePattern);
 }
-

@@ -57,4 +57,3 @@ public interface ITableItemRefRackingCorrection : ITableItemRefParameterBase<ITa
   sbyte? GetOverrackingAdditionalBedLeft([DisallowNull] ISinglePatternData singlePattern);
   sbyte? GetOverrackingAdditionalBedRight([DisallowNull] ISinglePatternData singlePattern);
 }
-

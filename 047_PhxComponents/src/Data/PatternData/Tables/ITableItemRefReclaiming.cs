@@ -32,4 +32,3 @@ public interface ITableItemRefReclaiming : ITableItemRefParameterBase<ITableItem
   string GetDescription([DisallowNull] ISinglePatternData singlePattern);
   short GetValue([DisallowNull] ISinglePatternData singlePattern);
 }
-

@@ -47,4 +47,3 @@ public interface ITableItemRefRowSintralFunctionCall : ITableItemRefBase {
 
   ushort SortIndex { get; set; }
 }
-

@@ -42,4 +42,3 @@ public interface ITableItemRefSfo : ITableItemRefParameterBase<ITableItemRefNode
   /// </summary>
   byte? GetPREC([DisallowNull] ISinglePatternData singlePattern);
 }
-

@@ -123,4 +123,3 @@ namespace Phx.Components.Data.PatternData.Tables
         byte? GetPREC([NotNull] ISinglePatternData singlePattern);
     }
 }
-

@@ -507,4 +507,3 @@ namespace Phx.Components.Data.PatternData.Tables
         #endregion
     }
 }
-

@@ -88,4 +88,3 @@ namespace Phx.Components.Data.PatternData.Tables
         int ZIndex { get; set; }
     }
 }
-

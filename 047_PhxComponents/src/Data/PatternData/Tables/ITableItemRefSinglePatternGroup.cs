@@ -41,4 +41,3 @@ namespace Phx.Components.Data.PatternData.Tables
         int SortIndex { get; set; }
     }
 }
-

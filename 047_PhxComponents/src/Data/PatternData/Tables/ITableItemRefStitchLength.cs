@@ -153,4 +153,3 @@ namespace Phx.Components.Data.PatternData.Tables
         bool GetIsProtect([NotNull] ISinglePatternData singlePattern);
     }
 }
-

@@ -79,4 +79,3 @@ namespace Phx.Components.Data.PatternData.Tables
         short GetMmCorrectionValue([NotNull] ISinglePatternData singlePattern);
     }
 }
-

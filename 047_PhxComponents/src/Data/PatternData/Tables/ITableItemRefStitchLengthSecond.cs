@@ -76,4 +76,3 @@ namespace Phx.Components.Data.PatternData.Tables
         short GetValue([NotNull] ISinglePatternData singlePattern);
     }
 }
-

@@ -104,4 +104,3 @@ namespace Phx.Components.Data.PatternData.Tables
         byte? GetSystemNumber([NotNull] ISinglePatternData singlePattern);
     }
 }
-

@@ -197,4 +197,3 @@ namespace Phx.Components.Data.PatternData.Tables
         byte? GetBeltRelieveValue([NotNull] ISinglePatternData singlePattern);
     }
 }
-

@@ -58,4 +58,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		bool GetIsActive([NotNull] ISinglePatternData singlePattern);
 	}
 }
-

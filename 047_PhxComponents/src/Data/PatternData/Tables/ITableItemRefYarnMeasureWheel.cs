@@ -63,4 +63,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		short GetCorrection([NotNull] ISinglePatternData singlePattern);
 	}
 }
-

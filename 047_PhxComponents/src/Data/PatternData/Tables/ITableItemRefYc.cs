@@ -281,4 +281,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		bool IsKnitToInterspace { get; set; }
 	}
 }
-

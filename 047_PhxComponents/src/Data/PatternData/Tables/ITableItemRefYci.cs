@@ -163,4 +163,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		sbyte? GetCorrectionValueLowered(ISinglePatternData singlePattern, byte yarnCarrierNumber);
 	}
 }
-

@@ -122,4 +122,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		ushort? GetAutarcicSpeed(ISinglePatternData singlePattern, byte yarnCarrierNumber);
 	}
 }
-

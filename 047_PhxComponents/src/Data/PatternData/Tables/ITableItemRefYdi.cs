@@ -69,4 +69,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		ushort? GetPositionRight([NotNull] ISinglePatternData singlePattern, byte track);
 	}
 }
-

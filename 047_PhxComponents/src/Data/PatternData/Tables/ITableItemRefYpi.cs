@@ -64,4 +64,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		sbyte GetHeightOffsetToRight([NotNull] ISinglePatternData singlePattern);
 	}
 }
-

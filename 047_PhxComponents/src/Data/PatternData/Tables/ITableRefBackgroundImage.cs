@@ -22,4 +22,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		Key16 GetNextFreeMainKey();
 	}
 }
-

@@ -44,4 +44,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		bool RemoveEmpty([NotNull] ITableItemRefColorParameter item);
 	}
 }
-

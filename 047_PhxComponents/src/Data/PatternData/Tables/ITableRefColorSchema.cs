@@ -37,4 +37,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		bool ImportColorSchema(string filename);
 	}
 }
-

@@ -24,4 +24,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		bool LoadTemplate([NotNull]YElement node, bool doOverwriteExisting = false);
 	}
 }
-

@@ -24,4 +24,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		Key16 GetNextFreeMainKey();
 	}
 }
-

@@ -15,4 +15,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		Key16 GetNextFreeKey();
 	}
 }
-

@@ -12,4 +12,3 @@ namespace Phx.Components.Data.PatternData.Tables
 		Key16 GetNextFreeKey();
 	}
 }
-

@@ -11,4 +11,3 @@ public interface ITableRefFormPiece : ITableRefBase<ITableItemRefFormPiece>
     /// <returns>The next free key as Key16.</returns>
     Key16 GetNextFreeKey();
 }
-

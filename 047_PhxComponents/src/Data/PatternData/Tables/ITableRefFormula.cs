@@ -21,4 +21,3 @@ public interface ITableRefFormula :
     /// <returns>The next available main key.</returns>
     Key16 GetNextFreeMainKey();
 }
-

@@ -20,4 +20,3 @@ public interface ITableRefFournisseurGroup :
     /// </summary>
     Key16 GetNextFreeKey();
 }
-

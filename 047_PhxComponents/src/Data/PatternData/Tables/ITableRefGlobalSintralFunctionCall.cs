@@ -44,4 +44,3 @@ public interface ITableRefGlobalSintralFunctionCall : ITableRefBase<ITableItemRe
     /// <returns>Successful or not.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
-

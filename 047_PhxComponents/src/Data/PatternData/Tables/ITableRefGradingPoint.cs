@@ -21,4 +21,3 @@ public interface ITableRefGradingPoint :
     /// <returns>The next free main key.</returns>
     Key16 GetNextFreeMainKey();
 }
-

@@ -21,4 +21,3 @@ public interface ITableRefGradingPointGrouping :
     /// <returns>The next free main key.</returns>
     Key16 GetNextFreeMainKey();
 }
-

@@ -25,4 +25,3 @@ public interface ITableRefJacquard :
     /// <returns>The next sort index.</returns>
     ushort GetNextSortIndex();
 }
-

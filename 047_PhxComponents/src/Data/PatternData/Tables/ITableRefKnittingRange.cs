@@ -43,4 +43,3 @@ public interface ITableRefKnittingRange :
     /// <returns>Successful or not.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
-

@@ -31,4 +31,3 @@ public interface ITableRefMeasurement :
     /// <returns>The assigned table item.</returns>
     ITableItemRefMeasurement CreateItem(Key16 key, string description, bool isPrintOut);
 }
-

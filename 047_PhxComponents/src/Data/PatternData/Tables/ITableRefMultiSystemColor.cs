@@ -15,4 +15,3 @@ public interface ITableRefMultiSystemColor :
     [NotNull]
     IPatternProjectData PatternProject { get; }
 }
-

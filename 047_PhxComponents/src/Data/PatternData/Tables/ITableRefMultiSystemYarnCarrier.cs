@@ -15,4 +15,3 @@ public interface ITableRefMultiSystemYarnCarrier :
     [NotNull]
     IOrderData Order { get; }
 }
-

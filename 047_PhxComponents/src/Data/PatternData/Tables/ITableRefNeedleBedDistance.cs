@@ -22,4 +22,3 @@ public interface ITableRefNeedleBedDistance :
     /// <returns>True if loading was successful, otherwise false.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
-

@@ -29,4 +29,3 @@ public interface ITableRefParameterBase<T> : ITableRefParameterBase, ITableRefBa
     where T : ITableItemRefBase
 {
 }
-

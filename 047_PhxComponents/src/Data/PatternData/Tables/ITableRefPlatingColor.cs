@@ -23,4 +23,3 @@ public interface ITableRefPlatingColor :
     /// <returns>True if loading was successful, otherwise false.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
-

@@ -15,4 +15,3 @@ public interface ITableRefPlatingYarnCarrier :
     [NotNull]
     IOrderData Order { get; }
 }
-

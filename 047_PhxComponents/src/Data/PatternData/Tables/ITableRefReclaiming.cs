@@ -22,4 +22,3 @@ public interface ITableRefReclaiming :
     /// <returns>Successful or not.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
-

@@ -53,4 +53,3 @@ public interface ITableRefRowRangeMark : ITableRefBase<ITableItemRefRowRangeMark
     /// <returns>True if successful, otherwise false.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
-

@@ -16,4 +16,3 @@ public interface ITableRefSfo :
     /// <returns>Successful or not.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
-

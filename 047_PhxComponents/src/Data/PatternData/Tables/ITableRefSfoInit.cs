@@ -16,4 +16,3 @@ public interface ITableRefSfoInit :
     /// <returns>Successful or not.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
-

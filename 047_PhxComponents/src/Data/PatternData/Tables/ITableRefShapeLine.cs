@@ -93,4 +93,3 @@ public interface ITableRefShapeLine :
     [Pure]
     bool FindWideningInformation(Key16 shapeLineKey, KnittingTechnology targetKnittingTechnology, ref KeKey16 wideningKey, ref FormFlags formFlags, ref ushort wideningWidth, ref bool isMultiStepWidening, out ITableItemRefShapeLine subShapeLine);
 }
-

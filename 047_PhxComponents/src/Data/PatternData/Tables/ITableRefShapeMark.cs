@@ -15,4 +15,3 @@ public interface ITableRefShapeMark :
     [NotNull]
     ISingleShapeData SingleShape { get; }
 }
-

@@ -30,4 +30,3 @@ public interface ITableRefStitchDensity :
     /// <returns>Successful or not.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
-

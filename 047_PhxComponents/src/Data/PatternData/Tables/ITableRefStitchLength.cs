@@ -31,4 +31,3 @@ public interface ITableRefStitchLength :
     /// <returns>Successful or not.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
-

@@ -12,4 +12,3 @@ public interface ITableRefStitchLengthGroup :
     /// <returns>The next free NPGK index.</returns>
     ushort? GetNextFreeNpgkIndex();
 }
-

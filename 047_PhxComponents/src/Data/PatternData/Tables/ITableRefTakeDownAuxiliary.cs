@@ -23,4 +23,3 @@ public interface ITableRefTakeDownAuxiliary :
     /// <returns>Successful or not.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
-

@@ -39,4 +39,3 @@ public interface ITableRefTakeDownMain :
     /// </summary>
     bool IsShowWBFData { get; set; }
 }
-

@@ -30,4 +30,3 @@ public interface ITableRefTechnicColor :
     [Pure]
     bool IsYarnCarrierUsedByUsedTechnicColor(Key16 yarnCarrierKey);
 }
-

@@ -29,4 +29,3 @@ public interface ITableRefYarn :
     /// <returns>Successful or not.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
-

@@ -7,4 +7,3 @@ public interface ITableRefYarnMeasureNp :
     ITableRefParameterBase<ITableItemRefYarnMeasureNp>
 {
 }
-

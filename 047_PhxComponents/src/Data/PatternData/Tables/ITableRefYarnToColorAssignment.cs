@@ -36,4 +36,3 @@ public interface ITableRefYarnToColorAssignment :
     /// <returns>Successful or not.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
-

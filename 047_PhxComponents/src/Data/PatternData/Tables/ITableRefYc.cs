@@ -30,4 +30,3 @@ public interface ITableRefYc :
     [CanBeNull]
     IMachineData Machine { get; }
 }
-

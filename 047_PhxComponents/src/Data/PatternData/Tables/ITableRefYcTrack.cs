@@ -21,4 +21,3 @@ public interface ITableRefYcTrack :
     /// <returns>The next free key.</returns>
     Key16 GetNextFreeKey();
 }
-

@@ -27,4 +27,3 @@ public interface ITableRefYci :
     /// <returns>Successful or not.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
-

@@ -22,4 +22,3 @@ public interface ITableRefYpi :
     /// <returns>Successful or not.</returns>
     bool LoadTemplate([NotNull] YElement node, bool doOverwriteExisting = false);
 }
-

@@ -46,4 +46,3 @@ public interface IWideningRef : IDataContractRef
     /// </summary>
     UnionKeKeyOrId? FillingUnionKeyOrId { get; set; }
 }
-

@@ -30,4 +30,3 @@ public interface IYarnCarrierParameterRef :
     /// </summary>
     SwingYc GetSwing();
 }
-

@@ -190,4 +190,3 @@ namespace Phx.Components.Data.PatternData.Yarn
         Exchanged
     }
 }
-

@@ -21,4 +21,3 @@ public interface IMcJacquardPatternElementData : IPatternElementData, IPhxClonea
 
     ushort JacquardStepWidth { get; set; }
 }
-

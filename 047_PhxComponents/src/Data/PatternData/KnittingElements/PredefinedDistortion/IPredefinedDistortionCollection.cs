@@ -63,4 +63,3 @@ namespace Phx.Components.Data.PatternData.KnittingElements.PredefinedDistortion
     Removed
   }
 }
-

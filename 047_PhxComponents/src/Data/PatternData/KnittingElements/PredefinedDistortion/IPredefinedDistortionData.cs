@@ -131,4 +131,3 @@ namespace Phx.Components.Data.PatternData.KnittingElements.PredefinedDistortion
     Thumbnail
   }
 }
-

@@ -765,4 +765,3 @@ public struct YarnConsumptionValue
 }
 #endregion
 }
-

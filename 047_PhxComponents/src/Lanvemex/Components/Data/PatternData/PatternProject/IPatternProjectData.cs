@@ -430,4 +430,3 @@ public interface IPatternProjectData : IDataContract, IUsedInformationPresenter
    void ClearOutputMessagesFromLoad();
 }
 }
-

@@ -290,4 +290,3 @@ public interface ISingleShapeData : IDataContractRef, IPhxCloneable<ISingleShape
 
     #endregion
 }
-

@@ -186,4 +186,3 @@ public interface IKwStartTubeData : IDataContractRef, IPhxCloneable<IKwStartTube
 
     #endregion
 }
-

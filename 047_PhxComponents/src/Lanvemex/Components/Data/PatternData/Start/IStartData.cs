@@ -201,4 +201,3 @@ public interface IStartData : IDataContractRef, IPhxCloneable<IStartData>
 
     #endregion
 }
-
