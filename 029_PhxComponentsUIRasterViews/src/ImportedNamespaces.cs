@@ -73,7 +73,6 @@ namespace Phx.Components.UI.BasicControls.PropertiesViews { }
 namespace Phx.Components.UI.BasicControls.ResourceManagement { }
 namespace Phx.Components.UI.BasicControls.RibbonResources { }
 namespace Phx.Components.UI.BasicControls.ValueTypeConverter { }
-namespace Phx.Components.UI.BasicControls.Views { }
 namespace Phx.Components.UI.BasicControls.ZoomCanvas { }
 namespace Phx.Components.UI.DialogWindowManager { }
 namespace Phx.Components.UI.Dialogs.CutPattern { }
