@@ -15,7 +15,7 @@ an error in either, or in the page's generated code, leaves out both, the other 
                                       every listed file whose reason names a type or namespace that some built file declares,
                                       repeated while files come in (much faster than a full run)
 """
-import os, re, subprocess, sys, html, time
+import glob, os, re, subprocess, sys, html, time
 
 here = os.path.dirname(os.path.abspath(__file__))
 root = os.path.normpath(os.path.join(here, '..', '..'))
@@ -45,7 +45,6 @@ pages = {}      # page -> its code-behind files
 behind = {}     # code-behind file -> its page
 
 def find_pages():
-    import glob
     klass = re.compile(r'x:Class="([\w.]+)"')
     for x in sorted(glob.glob(os.path.join(root, '[0-9][0-9][0-9]_*', 'src', '**', '*.xaml'), recursive=True)):
         page = os.path.relpath(x, root).replace(os.sep, '/')
@@ -155,7 +154,6 @@ def quoted_names(reason):
     return set(re.findall(r"'([A-Za-z_]\w*)", reason))
 
 def grow(left, extra):
-    import glob
     every = set(os.path.relpath(f, root).replace(os.sep, '/') for f in glob.glob(os.path.join(root, '[0-9][0-9][0-9]_*', 'src', '**', '*.cs'), recursive=True)) | set(pages)
     tried = {}
     names = declared(every - set(left))
