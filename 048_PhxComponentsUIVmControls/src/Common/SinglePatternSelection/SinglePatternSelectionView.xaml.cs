@@ -12,6 +12,7 @@ using Phx.Components.UI.BasicControls.DataGrid;
 using Phx.Components.UI.VmControls.Common.PatternCollectionNavigator;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
+using BindingBase = Phx.Components.UI.BasicControls.BaseClasses.BindingBase;
 
 namespace Phx.Components.UI.VmControls.Common.SinglePatternSelection
 {

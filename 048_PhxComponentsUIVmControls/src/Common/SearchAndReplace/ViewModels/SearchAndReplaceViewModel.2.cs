@@ -30,6 +30,7 @@ using Phx.Components.ViewModelFactory.ViewModelInterfaces;
 using Phx.Components.ViewModelFactory.ViewModels;
 using Phx.Extensions;
 using Phx.Methods;
+using ActionCommand = Phx.Components.UI.BasicControls.ActionCommands.ActionCommand;
 
 #nullable disable
 namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels

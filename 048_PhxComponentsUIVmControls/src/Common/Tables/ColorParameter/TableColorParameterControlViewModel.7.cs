@@ -44,12 +44,6 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
     public partial class TableColorParameterControlViewModel : TableBaseControlViewModel<ITableRefColorParameter, ITableItemRefColorParameter, ITableItemColorParameterViewModel, TableItemColorParameterWrapperViewModel>
     {
         /// <summary>
-        /// Every knit-in column uses this one brush as its background, so the group reads as one
-        /// block in the grid.
-        /// </summary>
-        private readonly SolidColorBrush columnGroupKnitInBrush;
-
-        /// <summary>
         /// Columns are added in display order: direction, minimum columns, knitting element, repeat
         /// width, row offset, row placement, binding or knot element, knot offset. Reordering the
         /// Add calls reorders the grid. Every column allows definition by the default row, and all

@@ -6,22 +6,6 @@ using System;
 namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
 {
     /// <summary>
-    /// Marks column wrappers that can be flagged as attribute columns, letting callers set the flag
-    /// regardless of column kind.
-    /// </summary>
-    public interface IIsAttributeColumn
-    {
-        #region properties
-
-        bool IsAttribute
-        {
-            get; set;
-        }
-
-        #endregion properties
-    }
-
-    /// <summary>
     /// Number column that adds the shape input type and unit alongside the attribute flag and
     /// visibility.
     /// </summary>

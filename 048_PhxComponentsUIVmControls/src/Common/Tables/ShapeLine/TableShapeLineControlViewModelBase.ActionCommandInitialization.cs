@@ -26,11 +26,6 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
     public abstract partial class TableShapeLineControlViewModelBase
     {
         /// <summary>
-        /// Updates the view through binding to update columns.
-        /// </summary>
-        protected abstract void UpdateColumnsVisibility();
-
-        /// <summary>
         /// Gets the copy paste format string.
         /// </summary>
         /// <value>The copy paste format string.</value>

@@ -59,7 +59,7 @@ public partial class RegionizedConfigurations : ICleanup
     /// <summary>
     /// This is the same key under which the collection-level entry is stored in the constructor.
     /// </summary>
-    private readonly Key16 singlePatternKey = Key16.Empty;
+    private Key16 singlePatternKey = Key16.Empty;
     /// <summary>
     /// This is the fixed layout of the editor screen: section, then group, then the settings it
     /// holds. A setting may be listed more than once. For example, 119 is in both group 33 and
@@ -316,7 +316,6 @@ public partial class RegionizedConfigurations : ICleanup
     /// table. Otherwise a later section's group would meet an existing key.
     /// </summary>
     private readonly Dictionary<ConfigurationGroup, ConfigurationGroupInfoViewModel> configurationGroups = new();
-    private readonly IPatternProjectDataViewModel patternProjectData;
     
     /// <summary>
     /// The order of steps matters. The collection's region info comes first, then the orders, then

@@ -15,30 +15,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
 {
     public partial class RegionizedConfigurations : ICleanup
     {
-        /// <summary>
-        /// Properties for which inheritance from other regions is not shown.
-        /// </summary>
-        private readonly HashSet<ConfigurationProperties> dontShowInheritanceForList;
-
         IPatternProjectData patternProjectData;
-
-        /// <summary>
-        /// Per region key, records for each configuration property whether it is set regionally.
-        /// </summary>
-        private readonly Dictionary<Key16, Dictionary<ConfigurationProperties, bool>> regionizedInfoOfConfigurations;
-        /// <summary>
-        /// Key of the region that is currently edited. All getters and setters resolve their
-        /// configuration through it, and region entries are marked active by comparing against its
-        /// Key.
-        /// </summary>
-        Key16 singlePatternKey;
-
-        /// <summary>
-        /// Lists the configuration properties belonging to each section and group.
-        /// </summary>
-        private readonly Dictionary<ConfigurationSection, Dictionary<ConfigurationGroup, List<ConfigurationProperties>>> propertiesBySectionAndGroup;
-        private readonly Dictionary<ConfigurationSection, ConfigurationSectionInfoViewModel> configurationSections;
-        private readonly Dictionary<ConfigurationGroup, ConfigurationGroupInfoViewModel> configurationGroups;
 
         /// <summary>
         /// Gets the comb thread ke properties view-model.
