@@ -66,8 +66,9 @@ public class TableItemRackingCorrectionsWrapperViewModel :
                 return false;
             }
 
-            // In the firmware values view, firmware entries stay fixed.
-            if (ParentViewModel.ActiveTableFilter == TableFilter.FirmwareValues && ItemViewModel.IsFirmware)
+            // Where firmware and own entries are shown together or only own ones, firmware entries
+            // stay fixed (as in the other tables); the firmware view sorts them among themselves.
+            if (ParentViewModel.ActiveTableFilter is TableFilter.Used or TableFilter.Own && ItemViewModel.IsFirmware)
             {
                 return false;
             }

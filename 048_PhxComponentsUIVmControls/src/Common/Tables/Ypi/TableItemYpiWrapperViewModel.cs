@@ -53,11 +53,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Ypi
     {
       get
       {
-        // Sub rows never drag; main rows always do, except firmware items while a firmware filter
-        // is active.
+        // Sub rows never drag; main rows always do, except firmware items in the used and own
+        // views (the firmware view sorts them among themselves).
         if (this.IsMainItem)
         {
-          if (this.ParentViewModel.ActiveTableFilter == TableFilter.FirmwareFactoryFilter || this.ParentViewModel.ActiveTableFilter == TableFilter.FirmwareFilter)
+          if (this.ParentViewModel.ActiveTableFilter == TableFilter.Compare || this.ParentViewModel.ActiveTableFilter == TableFilter.Own)
           {
             if (this.ItemViewModel.IsFirmware)
             {
