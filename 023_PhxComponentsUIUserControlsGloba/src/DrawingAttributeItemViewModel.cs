@@ -4,7 +4,7 @@ using System.Windows.Media;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.Business;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Infrastructure.ApplicationSettings;
+using static Phx.Components.Infrastructure.ApplicationSettings;
 using Phx.Components.UI.BasicControls.BaseClasses;
 
 namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer;

@@ -5,7 +5,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Infrastructure.ApplicationSettings;
+using static Phx.Components.Infrastructure.ApplicationSettings;
 using Phx.Components.Native;
 using Phx.Components.Native.Types;
 using Phx.Components.UI.BasicControls.ActionCommands;

@@ -25,7 +25,7 @@ using Phx.Components.Data.PatternData.Tables.TechnologyData.Api;
 using Phx.Components.Data.PatternData.Version;
 using Phx.Components.Data.Provider;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.ApplicationSettings;
+using static Phx.Components.Infrastructure.ApplicationSettings;
 using Phx.Components.Infrastructure.DependencyInjection;
 using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.MainWindow.ApplicationSettings;

@@ -10,7 +10,7 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.ApplicationSettings;
+using static Phx.Components.Infrastructure.ApplicationSettings;
 using Phx.Components.UI.BasicControls.Contracts;
 using Phx.Components.UI.Contracts.Correspondents;
 using Phx.Components.UI.Dialogs.Correspondents.ImageImport;

@@ -9,7 +9,7 @@ using Phx.Components.Data.PatternData.Dxf;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.ApplicationSettings;
+using static Phx.Components.Infrastructure.ApplicationSettings;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.UI.KnittingFontchartElement;
 using Phx.Components.UI.MainWindow.DockManager;

@@ -13,7 +13,7 @@ using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.Tracing;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.ApplicationSettings;
+using static Phx.Components.Infrastructure.ApplicationSettings;
 using Phx.Components.Infrastructure.ErrorHandling;
 using Phx.Components.Model.ModelBaseClasses.ModelBase;
 using Phx.Components.UI.ApplicationService;

@@ -24,7 +24,7 @@ using Data.PatternData.Tables;
 using Data.PatternData.Winding;
 using Extensions;
 using Infrastructure;
-using Infrastructure.ApplicationSettings;
+using static Infrastructure.ApplicationSettings;
 using LogService;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using Phx;

@@ -16,7 +16,7 @@ using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.Row;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
-using Phx.Components.Infrastructure.ApplicationSettings;
+using static Phx.Components.Infrastructure.ApplicationSettings;
 using Phx.Components.UI.Base.Events;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.UI.Dialogs.MachineParameters.Group;
