@@ -55,7 +55,7 @@ namespace Phx.Components.Infrastructure
         /// <param name="shortSign">A character representing the general kind of message.</param>
         /// <param name="messageId">A unique id identifying the message.</param>
         /// <param name="isError">A boolean indicating whether this is an error or not..</param>
-        protected EvidenceMessage(EvidenceMessageKind shortSign, Enum messageId, bool isError)
+        protected EvidenceMessage(EvidenceMessageKind shortSign, Enum messageId, bool isError = false)
         {
             // A fresh data instance is taken from the DI container for each message.
             this.data = Phx.DependencyInjectionFactory.GetInstance<IEvidenceMessageDataCreator>();

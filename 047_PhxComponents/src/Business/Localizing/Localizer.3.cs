@@ -19,8 +19,6 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Start;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
-using Phx.Components.UI.Controls;
-using Phx.Components.UI.Controls.Forms;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.UI.Dialogs.Pattern;
 using Phx.Components.UI.Dialogs.Recolor;

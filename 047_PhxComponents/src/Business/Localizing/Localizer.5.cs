@@ -11,7 +11,6 @@ using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Extensions;
 using Phx.Translation;
-using TransferElementFactory = Phx.Components.Business.Features.TransferElementFactory;
 
 #endregion
 

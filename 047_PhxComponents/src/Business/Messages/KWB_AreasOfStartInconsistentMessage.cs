@@ -14,7 +14,7 @@ namespace Phx.Components.Business.Messages;
 public sealed class KWB_AreasOfStartInconsistentMessage : EvidenceMessage
     {
         public KWB_AreasOfStartInconsistentMessage(Object context, String selectionQuery, Position<uint>? pinPosition)
-            : base(Evidence.BusinessTechnologyForm, KwShapeToRasterformMessageKind.KWB_AreasOfStartInconsistent, true)
+            : base(EvidenceMessageKind.KWB, KwShapeToRasterformMessageKind.KWB_AreasOfStartInconsistent, true)
         {
             // The pin is optional here, so a message may carry only the selection query.
             if (pinPosition.HasValue)
@@ -28,7 +28,7 @@ public sealed class KWB_AreasOfStartInconsistentMessage : EvidenceMessage
         }
 
         public KWB_AreasOfStartInconsistentMessage(Object context, IEnumerable<String> selectionQueryList, Position<uint> pinPosition)
-            : base(Evidence.BusinessTechnologyForm, KwShapeToRasterformMessageKind.KWB_AreasOfStartInconsistent, true)
+            : base(EvidenceMessageKind.KWB, KwShapeToRasterformMessageKind.KWB_AreasOfStartInconsistent, true)
         {
             // This overload requires a position and always records exactly one pin.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -39,7 +39,7 @@ public sealed class KWB_AreasOfStartInconsistentMessage : EvidenceMessage
         }
 
         public KWB_AreasOfStartInconsistentMessage(Object context, IEnumerable<String> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base(Evidence.BusinessTechnologyForm, KwShapeToRasterformMessageKind.KWB_AreasOfStartInconsistent, true)
+            : base(EvidenceMessageKind.KWB, KwShapeToRasterformMessageKind.KWB_AreasOfStartInconsistent, true)
         {
             DevelopmentMessage = "Die Bereiche des Anfanges können nicht ermittelt werden.";
             Context = new(context);

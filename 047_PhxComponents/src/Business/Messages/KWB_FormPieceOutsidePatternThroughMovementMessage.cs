@@ -13,7 +13,7 @@ namespace Phx.Components.Business.Messages;
 public sealed class KWB_FormPieceOutsidePatternThroughMovementMessage : EvidenceMessage
     {
         public KWB_FormPieceOutsidePatternThroughMovementMessage(Position<uint> pinPosition)
-            : base(Evidence.BusinessTechnologyForm, KwShapeToRasterformMessageKind.KWB_FormPieceOutsidePatternThroughMovement)
+            : base(EvidenceMessageKind.KWB, KwShapeToRasterformMessageKind.KWB_FormPieceOutsidePatternThroughMovement)
         {
             // The single-position form records exactly one pin without a control data kind.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -21,7 +21,7 @@ public sealed class KWB_FormPieceOutsidePatternThroughMovementMessage : Evidence
         }
 
         public KWB_FormPieceOutsidePatternThroughMovementMessage(IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base(Evidence.BusinessTechnologyForm, KwShapeToRasterformMessageKind.KWB_FormPieceOutsidePatternThroughMovement)
+            : base(EvidenceMessageKind.KWB, KwShapeToRasterformMessageKind.KWB_FormPieceOutsidePatternThroughMovement)
         {
             // A null sequence yields a pin-less message rather than an exception.
             if (pinPositions != null)

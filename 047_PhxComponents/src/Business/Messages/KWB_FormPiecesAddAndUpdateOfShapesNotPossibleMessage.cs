@@ -13,7 +13,7 @@ namespace Phx.Components.Business.Messages;
 public sealed class KWB_FormPiecesAddAndUpdateOfShapesNotPossibleMessage : EvidenceMessage
     {
         public KWB_FormPiecesAddAndUpdateOfShapesNotPossibleMessage(Position<uint> pinPosition)
-            : base(Evidence.BusinessTechnologyForm, KwShapeToRasterformMessageKind.KWB_FormPiecesAddAndUpdateOfShapesNotPossible)
+            : base(EvidenceMessageKind.KWB, KwShapeToRasterformMessageKind.KWB_FormPiecesAddAndUpdateOfShapesNotPossible)
         {
             // Exactly one pin is recorded, with no control data kind.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -21,7 +21,7 @@ public sealed class KWB_FormPiecesAddAndUpdateOfShapesNotPossibleMessage : Evide
         }
 
         public KWB_FormPiecesAddAndUpdateOfShapesNotPossibleMessage(IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base(Evidence.BusinessTechnologyForm, KwShapeToRasterformMessageKind.KWB_FormPiecesAddAndUpdateOfShapesNotPossible)
+            : base(EvidenceMessageKind.KWB, KwShapeToRasterformMessageKind.KWB_FormPiecesAddAndUpdateOfShapesNotPossible)
         {
             // Null input gives a pin-less message instead of an exception.
             if (pinPositions != null)

@@ -13,7 +13,7 @@ namespace Phx.Components.Business.Messages;
 public sealed class KWB_FormPiecesAreOverlappingThroughMovementMessage : EvidenceMessage
     {
         public KWB_FormPiecesAreOverlappingThroughMovementMessage(Position<uint> pinPosition)
-            : base(Evidence.BusinessTechnologyForm, KwShapeToRasterformMessageKind.KWB_FormPiecesAreOverlappingThroughMovement)
+            : base(EvidenceMessageKind.KWB, KwShapeToRasterformMessageKind.KWB_FormPiecesAreOverlappingThroughMovement)
         {
             // The single-pin form always records one pin with no control data kind attached.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -22,7 +22,7 @@ public sealed class KWB_FormPiecesAreOverlappingThroughMovementMessage : Evidenc
         }
 
         public KWB_FormPiecesAreOverlappingThroughMovementMessage(IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base(Evidence.BusinessTechnologyForm, KwShapeToRasterformMessageKind.KWB_FormPiecesAreOverlappingThroughMovement)
+            : base(EvidenceMessageKind.KWB, KwShapeToRasterformMessageKind.KWB_FormPiecesAreOverlappingThroughMovement)
         {
             // A null sequence leaves the pin list empty instead of throwing; the Clear runs on a
             // list this constructor has not yet added to.

@@ -13,7 +13,7 @@ namespace Phx.Components.Business.Messages;
 public sealed class KWB_FormPiecesPositioningProposalNotPossibleMessage : EvidenceMessage
     {
         public KWB_FormPiecesPositioningProposalNotPossibleMessage(Position<uint> pinPosition)
-            : base(Evidence.BusinessTechnologyForm, KwShapeToRasterformMessageKind.KWB_FormPiecesPositioningProposalNotPossible)
+            : base(EvidenceMessageKind.KWB, KwShapeToRasterformMessageKind.KWB_FormPiecesPositioningProposalNotPossible)
         {
             // One pin, with the control data kind left null.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -22,7 +22,7 @@ public sealed class KWB_FormPiecesPositioningProposalNotPossibleMessage : Eviden
         }
 
         public KWB_FormPiecesPositioningProposalNotPossibleMessage(IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base(Evidence.BusinessTechnologyForm, KwShapeToRasterformMessageKind.KWB_FormPiecesPositioningProposalNotPossible)
+            : base(EvidenceMessageKind.KWB, KwShapeToRasterformMessageKind.KWB_FormPiecesPositioningProposalNotPossible)
         {
             // Null input yields a message with no pins rather than an exception.
             if (pinPositions != null)

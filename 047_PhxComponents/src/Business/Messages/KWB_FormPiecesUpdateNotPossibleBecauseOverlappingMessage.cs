@@ -13,7 +13,7 @@ namespace Phx.Components.Business.Messages;
 public sealed class KWB_FormPiecesUpdateNotPossibleBecauseOverlappingMessage : EvidenceMessage
     {
         public KWB_FormPiecesUpdateNotPossibleBecauseOverlappingMessage(Position<uint> pinPosition)
-            : base(Evidence.BusinessTechnologyForm, KwShapeToRasterformMessageKind.KWB_FormPiecesUpdateNotPossibleBecauseOverlapping)
+            : base(EvidenceMessageKind.KWB, KwShapeToRasterformMessageKind.KWB_FormPiecesUpdateNotPossibleBecauseOverlapping)
         {
             // The single-position form records exactly one pin without a control data kind.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -22,7 +22,7 @@ public sealed class KWB_FormPiecesUpdateNotPossibleBecauseOverlappingMessage : E
         }
 
         public KWB_FormPiecesUpdateNotPossibleBecauseOverlappingMessage(IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base(Evidence.BusinessTechnologyForm, KwShapeToRasterformMessageKind.KWB_FormPiecesUpdateNotPossibleBecauseOverlapping)
+            : base(EvidenceMessageKind.KWB, KwShapeToRasterformMessageKind.KWB_FormPiecesUpdateNotPossibleBecauseOverlapping)
         {
             // A null sequence is accepted and ends with an empty pin list.
             if (pinPositions != null)

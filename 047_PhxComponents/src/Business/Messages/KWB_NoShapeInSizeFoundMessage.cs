@@ -12,7 +12,7 @@ namespace Phx.Components.Business.Messages;
 public sealed class KWB_NoShapeInSizeFoundMessage : EvidenceMessage
     {
         public KWB_NoShapeInSizeFoundMessage(Position<uint> pinPosition)
-            : base(Evidence.BusinessTechnologyForm, KwShapeToRasterformMessageKind.KWB_NoShapeInSizeFound)
+            : base(EvidenceMessageKind.KWB, KwShapeToRasterformMessageKind.KWB_NoShapeInSizeFound)
         {
             // One pin with a null control data kind.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -20,7 +20,7 @@ public sealed class KWB_NoShapeInSizeFoundMessage : EvidenceMessage
         }
 
         public KWB_NoShapeInSizeFoundMessage(IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base(Evidence.BusinessTechnologyForm, KwShapeToRasterformMessageKind.KWB_NoShapeInSizeFound)
+            : base(EvidenceMessageKind.KWB, KwShapeToRasterformMessageKind.KWB_NoShapeInSizeFound)
         {
             // A null sequence is tolerated and leaves no pins.
             if (pinPositions != null)

@@ -14,7 +14,7 @@ namespace Phx.Components.Business.Messages;
 public sealed class KWB_RowLayerMissingMessage : EvidenceMessage
     {
         public KWB_RowLayerMissingMessage(Object context, String selectionQuery, Position<uint>? pinPosition)
-            : base(Evidence.BusinessTechnologyForm, KwShapeToRasterformMessageKind.KWB_RowLayerMissing, true)
+            : base(EvidenceMessageKind.KWB, KwShapeToRasterformMessageKind.KWB_RowLayerMissing, true)
         {
             // Without a position the message carries no pin, only context and the query.
             if (pinPosition.HasValue)
@@ -28,7 +28,7 @@ public sealed class KWB_RowLayerMissingMessage : EvidenceMessage
         }
 
         public KWB_RowLayerMissingMessage(Object context, IEnumerable<String> selectionQueryList, Position<uint> pinPosition)
-            : base(Evidence.BusinessTechnologyForm, KwShapeToRasterformMessageKind.KWB_RowLayerMissing, true)
+            : base(EvidenceMessageKind.KWB, KwShapeToRasterformMessageKind.KWB_RowLayerMissing, true)
         {
             // A position is required here, so exactly one pin is recorded.
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -39,7 +39,7 @@ public sealed class KWB_RowLayerMissingMessage : EvidenceMessage
         }
 
         public KWB_RowLayerMissingMessage(Object context, IEnumerable<String> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base(Evidence.BusinessTechnologyForm, KwShapeToRasterformMessageKind.KWB_RowLayerMissing, true)
+            : base(EvidenceMessageKind.KWB, KwShapeToRasterformMessageKind.KWB_RowLayerMissing, true)
         {
             DevelopmentMessage = "In der Steuerspalte fehlt die Lageninformation der Reihe.";
             Context = new(context);

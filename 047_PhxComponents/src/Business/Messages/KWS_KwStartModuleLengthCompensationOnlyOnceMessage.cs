@@ -13,7 +13,7 @@ namespace Phx.Components.Business.Messages;
  public sealed class KWS_KwStartModuleLengthCompensationOnlyOnceMessage : EvidenceMessage
     {
         public KWS_KwStartModuleLengthCompensationOnlyOnceMessage(string ModuleName, Position<uint> pinPosition)
-            : base(Evidence.KwStartHt60Form, KwStartMessageKind.KWS_KwStartModuleLengthCompensationOnlyOnce)
+            : base(EvidenceMessageKind.KWS, KwStartMessageKind.KWS_KwStartModuleLengthCompensationOnlyOnce)
         {
             // A null module name is rejected by ToString before anything else is recorded.
             AddParameter(nameof(ModuleName), ModuleName.ToString());
@@ -24,7 +24,7 @@ namespace Phx.Components.Business.Messages;
         }
 
         public KWS_KwStartModuleLengthCompensationOnlyOnceMessage(string ModuleName, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base(Evidence.KwStartHt60Form, KwStartMessageKind.KWS_KwStartModuleLengthCompensationOnlyOnce)
+            : base(EvidenceMessageKind.KWS, KwStartMessageKind.KWS_KwStartModuleLengthCompensationOnlyOnce)
         {
             AddParameter(nameof(ModuleName), ModuleName.ToString());
             this.ModuleName = ModuleName;

@@ -13,7 +13,7 @@ namespace Phx.Components.Business.Messages;
   public sealed class KWS_KwStartModuleNotFitForShortTubeMessage : EvidenceMessage
     {
         public KWS_KwStartModuleNotFitForShortTubeMessage(string ModuleName, string TubularName, object context, string selectionQuery, Position<uint>? pinPosition)
-            : base(Evidence.KwStartHt60Form, KwStartMessageKind.KWS_KwStartModuleNotFitForShortTube)
+            : base(EvidenceMessageKind.KWS, KwStartMessageKind.KWS_KwStartModuleNotFitForShortTube)
         {
             // ToString on the names means null names are rejected here before anything else is
             // recorded.
@@ -36,7 +36,7 @@ namespace Phx.Components.Business.Messages;
         }
 
         public KWS_KwStartModuleNotFitForShortTubeMessage(string ModuleName, string TubularName, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-            : base(Evidence.KwStartHt60Form, KwStartMessageKind.KWS_KwStartModuleNotFitForShortTube)
+            : base(EvidenceMessageKind.KWS, KwStartMessageKind.KWS_KwStartModuleNotFitForShortTube)
         {
             AddParameter(nameof(ModuleName), ModuleName.ToString());
             AddParameter(nameof(TubularName), TubularName.ToString());
@@ -51,7 +51,7 @@ namespace Phx.Components.Business.Messages;
         }
 
         public KWS_KwStartModuleNotFitForShortTubeMessage(string ModuleName, string TubularName, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base(Evidence.KwStartHt60Form, KwStartMessageKind.KWS_KwStartModuleNotFitForShortTube)
+            : base(EvidenceMessageKind.KWS, KwStartMessageKind.KWS_KwStartModuleNotFitForShortTube)
         {
             AddParameter(nameof(ModuleName), ModuleName.ToString());
             AddParameter(nameof(TubularName), TubularName.ToString());

@@ -13,7 +13,7 @@ namespace Phx.Components.Business.Messages;
   public sealed class KWS_KwStartModuleStartsNotWithLengthCompensationMessage : EvidenceMessage
     {
         public KWS_KwStartModuleStartsNotWithLengthCompensationMessage(string ModuleName, Position<uint> pinPosition)
-            :base(Evidence.KwStartHt60Form , KwStartMessageKind.KWS_KwStartModuleStartsNotWithLengthCompensation)
+            :base(EvidenceMessageKind.KWS , KwStartMessageKind.KWS_KwStartModuleStartsNotWithLengthCompensation)
         {
             // ToString means a null module name is rejected before anything else is recorded.
             AddParameter(nameof(ModuleName), ModuleName.ToString());
@@ -24,7 +24,7 @@ namespace Phx.Components.Business.Messages;
         }
 
         public KWS_KwStartModuleStartsNotWithLengthCompensationMessage(string ModuleName, IEnumerable<(uint?, uint, ControlDataKind?)> pinPositions)
-            : base(Evidence.KwStartHt60Form, KwStartMessageKind.KWS_KwStartModuleStartsNotWithLengthCompensation)
+            : base(EvidenceMessageKind.KWS, KwStartMessageKind.KWS_KwStartModuleStartsNotWithLengthCompensation)
         {
             AddParameter(nameof(ModuleName), ModuleName.ToString());
             this.ModuleName = ModuleName;           

@@ -19,7 +19,7 @@ public sealed class RAZ_FadeOutKnittingElementNotFoundMessage : EvidenceMessage
     /// </summary>
     /// <param name="pinPosition">The position of the error.</param>
     public RAZ_FadeOutKnittingElementNotFoundMessage(Position<uint> pinPosition)
-        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+        : base(EvidenceMessageKind.RAZ,
             ShapeToFormMessageKind.RAZ_FadeOutKnittingElementNotFound, false)
     {
         // The pin is the only detail stored, since no parameters are added. Its control data kind
@@ -33,7 +33,7 @@ public sealed class RAZ_FadeOutKnittingElementNotFoundMessage : EvidenceMessage
     /// Initializes a new instance for several pin positions.
     /// </summary>
     public RAZ_FadeOutKnittingElementNotFoundMessage(IEnumerable<(uint? x, uint y, ControlDataKind? cdx)> pinPositions)
-        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+        : base(EvidenceMessageKind.RAZ,
             ShapeToFormMessageKind.RAZ_FadeOutKnittingElementNotFound, false)
     {
         // A null sequence yields no marked positions. Otherwise the tuples are added as given.

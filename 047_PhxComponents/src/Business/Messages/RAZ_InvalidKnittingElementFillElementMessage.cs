@@ -21,7 +21,7 @@ public sealed class RAZ_InvalidKnittingElementFillElementMessage : EvidenceMessa
     /// <param name="KnittingElement">The KE/NA of the invalid knitting element.</param>
     /// <param name="pinPosition">The position of the error, indicating the specific knitting element.</param>
     public RAZ_InvalidKnittingElementFillElementMessage(string KnittingElement, Position<uint> pinPosition)
-        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+        : base(EvidenceMessageKind.RAZ,
             ShapeToFormMessageKind.RAZ_InvalidKnittingElementFillElement, false)
     {
         // The KE/NA is published under "Module". A null argument throws a NullReferenceException
@@ -40,7 +40,7 @@ public sealed class RAZ_InvalidKnittingElementFillElementMessage : EvidenceMessa
     /// Initializes a new instance for several pin positions.
     /// </summary>
     public RAZ_InvalidKnittingElementFillElementMessage(string KnittingElement, IEnumerable<(uint? x, uint y, ControlDataKind? cdx)> pinPositions)
-        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+        : base(EvidenceMessageKind.RAZ,
             ShapeToFormMessageKind.RAZ_InvalidKnittingElementFillElement, false)
     {
         // The argument must be non-null, because ToString is called on it. The key matches the

@@ -20,7 +20,7 @@ public sealed class RAZ_InvalidKnittingElementGoreMessage : EvidenceMessage
     /// <param name="KnittingElement">The KE/NA of the invalid knitting element.</param>
     /// <param name="pinPosition">The position of the error, indicating the specific knitting element.</param>
     public RAZ_InvalidKnittingElementGoreMessage(string KnittingElement, Position<uint> pinPosition)
-        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+        : base(EvidenceMessageKind.RAZ,
             ShapeToFormMessageKind.RAZ_InvalidKnittingElementGore, false)
     {
         // The KE/NA is published under "Module", as in the other KE/NA messages. A null argument
@@ -38,7 +38,7 @@ public sealed class RAZ_InvalidKnittingElementGoreMessage : EvidenceMessage
     /// Initializes a new instance for several pin positions.
     /// </summary>
     public RAZ_InvalidKnittingElementGoreMessage(string KnittingElement, IEnumerable<(uint? x, uint y, ControlDataKind? cdx)> pinPositions)
-        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+        : base(EvidenceMessageKind.RAZ,
             ShapeToFormMessageKind.RAZ_InvalidKnittingElementGore, false)
     {
         // The argument must be non-null. The parameter key matches the single-pin constructor.

@@ -23,7 +23,7 @@ public sealed class RAZ_InvalidKnittingElementRangeMessage : EvidenceMessage
     /// <param name="KnittingElement">The KE/NA of the invalid knitting element.</param>
     /// <param name="pinPosition">The position of the error, indicating the specific knitting element.</param>
     public RAZ_InvalidKnittingElementRangeMessage(string KnittingRangeDescription, string KnittingElement, Position<uint> pinPosition)
-        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+        : base(EvidenceMessageKind.RAZ,
             ShapeToFormMessageKind.RAZ_InvalidKnittingElementRange, false)
     {
         // Calling ToString on a null string throws a NullReferenceException, so neither text
@@ -45,7 +45,7 @@ public sealed class RAZ_InvalidKnittingElementRangeMessage : EvidenceMessage
     /// Initializes a new instance for several pin positions.
     /// </summary>
     public RAZ_InvalidKnittingElementRangeMessage(string KnittingRangeDescription, string KnittingElement, IEnumerable<(uint? x, uint y, ControlDataKind? cdx)> pinPositions)
-        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+        : base(EvidenceMessageKind.RAZ,
             ShapeToFormMessageKind.RAZ_InvalidKnittingElementRange, false)
     {
         // Both strings must be non-null here too, because ToString is called on each of them.

@@ -19,7 +19,7 @@ public sealed class RAZ_InvalidWideningPositionMessage : EvidenceMessage
     /// </summary>
     /// <param name="pinPosition">The position of the error.</param>
     public RAZ_InvalidWideningPositionMessage(Position<uint> pinPosition)
-        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+        : base(EvidenceMessageKind.RAZ,
             ShapeToFormMessageKind.RAZ_InvalidWideningPosition, false)
     {
         // The pin is the only detail carried, since no parameters are added. Its control data kind
@@ -33,7 +33,7 @@ public sealed class RAZ_InvalidWideningPositionMessage : EvidenceMessage
     /// Initializes a new instance for several pin positions.
     /// </summary>
     public RAZ_InvalidWideningPositionMessage(IEnumerable<(uint? x, uint y, ControlDataKind? cdx)> pinPositions)
-        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+        : base(EvidenceMessageKind.RAZ,
             ShapeToFormMessageKind.RAZ_InvalidWideningPosition, false)
     {
         // A null sequence leaves no position marked. Otherwise each tuple is added as passed.

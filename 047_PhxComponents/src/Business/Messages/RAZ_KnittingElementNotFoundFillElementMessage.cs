@@ -19,7 +19,7 @@ public sealed class RAZ_KnittingElementNotFoundFillElementMessage : EvidenceMess
     /// </summary>
     /// <param name="pinPosition">The position of the error.</param>
     public RAZ_KnittingElementNotFoundFillElementMessage(Position<uint> pinPosition)
-        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+        : base(EvidenceMessageKind.RAZ,
             ShapeToFormMessageKind.RAZ_KnittingElementNotFoundFillElement, false)
     {
         // No display parameters are added, so the pin position is the only detail this message
@@ -33,7 +33,7 @@ public sealed class RAZ_KnittingElementNotFoundFillElementMessage : EvidenceMess
     /// Initializes a new instance for several pin positions.
     /// </summary>
     public RAZ_KnittingElementNotFoundFillElementMessage(IEnumerable<(uint? x, uint y, ControlDataKind? cdx)> pinPositions)
-        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+        : base(EvidenceMessageKind.RAZ,
             ShapeToFormMessageKind.RAZ_KnittingElementNotFoundFillElement, false)
     {
         // A null sequence produces a message that marks no position. Otherwise every given tuple

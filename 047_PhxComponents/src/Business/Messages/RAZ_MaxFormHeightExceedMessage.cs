@@ -23,7 +23,7 @@ public sealed class RAZ_MaxFormHeightExceedMessage : EvidenceMessage
     /// <param name="MaxHeight">The maximum allowed height, in units, for the form.</param>
     /// <param name="pinPosition">The position of the pin within the form where the height violation was detected.</param>
     public RAZ_MaxFormHeightExceedMessage(int RequiredHeight, int MaxHeight, Position<uint> pinPosition)
-        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+        : base(EvidenceMessageKind.RAZ,
             ShapeToFormMessageKind.RAZ_MaxFormHeightExceed, true)
     {
         // Both values are stored as display parameters. int.ToString() uses the current culture,
@@ -46,7 +46,7 @@ public sealed class RAZ_MaxFormHeightExceedMessage : EvidenceMessage
     /// Initializes a new instance for several pin positions.
     /// </summary>
     public RAZ_MaxFormHeightExceedMessage(int RequiredHeight, int MaxHeight, IEnumerable<(uint? x, uint y, ControlDataKind? cdx)> pinPositions)
-        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+        : base(EvidenceMessageKind.RAZ,
             ShapeToFormMessageKind.RAZ_MaxFormHeightExceed, true)
     {
         // The parameter keys must stay identical to those of the single-pin constructor so that

@@ -23,7 +23,7 @@ public sealed class RAZ_MaxFormWidthExceedMessage : EvidenceMessage
     /// <param name="MaxWidth">The maximum allowed width, in units, for the form.</param>
     /// <param name="pinPosition">The position of the pin within the form where the width violation was detected.</param>
     public RAZ_MaxFormWidthExceedMessage(int RequiredWidth, int MaxWidth, Position<uint> pinPosition)
-        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+        : base(EvidenceMessageKind.RAZ,
             ShapeToFormMessageKind.RAZ_MaxFormWidthExceed, true)
     {
         // Both values are stored as display parameters. int.ToString() uses the current culture,
@@ -46,7 +46,7 @@ public sealed class RAZ_MaxFormWidthExceedMessage : EvidenceMessage
     /// Initializes a new instance for several pin positions.
     /// </summary>
     public RAZ_MaxFormWidthExceedMessage(int RequiredWidth, int MaxWidth, IEnumerable<(uint? x, uint y, ControlDataKind? cdx)> pinPositions)
-        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+        : base(EvidenceMessageKind.RAZ,
             ShapeToFormMessageKind.RAZ_MaxFormWidthExceed, true)
     {
         // The parameter names must match those of the single-pin constructor, so both constructors

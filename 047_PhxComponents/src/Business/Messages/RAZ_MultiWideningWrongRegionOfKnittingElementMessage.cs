@@ -21,7 +21,7 @@ public sealed class RAZ_MultiWideningWrongRegionOfKnittingElementMessage : Evide
     /// <param name="Region">The region of the knitting element.</param>
     /// <param name="pinPosition">The position of the error, indicating the specific knitting element.</param>
     public RAZ_MultiWideningWrongRegionOfKnittingElementMessage(string KnittingElement, string Region, Position<uint> pinPosition)
-        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+        : base(EvidenceMessageKind.RAZ,
             ShapeToFormMessageKind.RAZ_MultiWideningWrongRegionOfKnittingElement, false)
     {
         // The KE/NA goes under "Module" and the region under "Region". Both strings must be
@@ -42,7 +42,7 @@ public sealed class RAZ_MultiWideningWrongRegionOfKnittingElementMessage : Evide
     /// Initializes a new instance for several pin positions.
     /// </summary>
     public RAZ_MultiWideningWrongRegionOfKnittingElementMessage(string KnittingElement, string Region, IEnumerable<(uint? x, uint y, ControlDataKind? cdx)> pinPositions)
-        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+        : base(EvidenceMessageKind.RAZ,
             ShapeToFormMessageKind.RAZ_MultiWideningWrongRegionOfKnittingElement, false)
     {
         // Both arguments must be non-null. The keys are the same as in the single-pin constructor.

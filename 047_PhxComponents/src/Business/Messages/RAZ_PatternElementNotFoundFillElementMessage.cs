@@ -19,7 +19,7 @@ public sealed class RAZ_PatternElementNotFoundFillElementMessage : EvidenceMessa
     /// </summary>
     /// <param name="pinPosition">The position of the error.</param>
     public RAZ_PatternElementNotFoundFillElementMessage(Position<uint> pinPosition)
-        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+        : base(EvidenceMessageKind.RAZ,
             ShapeToFormMessageKind.RAZ_PatternElementNotFoundFillElement, false)
     {
         // The pin is the only stored detail, because no parameters are added. Its control data
@@ -33,7 +33,7 @@ public sealed class RAZ_PatternElementNotFoundFillElementMessage : EvidenceMessa
     /// Initializes a new instance for several pin positions.
     /// </summary>
     public RAZ_PatternElementNotFoundFillElementMessage(IEnumerable<(uint? x, uint y, ControlDataKind? cdx)> pinPositions)
-        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+        : base(EvidenceMessageKind.RAZ,
             ShapeToFormMessageKind.RAZ_PatternElementNotFoundFillElement, false)
     {
         // A null sequence leaves the pin list empty. Otherwise each tuple is added unchanged.

@@ -20,7 +20,7 @@ public sealed class RAZ_PatternElementNotFoundRangeMessage : EvidenceMessage
     /// <param name="KnittingRangeDescription">The description of the knitting range whose pattern element was not found.</param>
     /// <param name="pinPosition">The position of the error.</param>
     public RAZ_PatternElementNotFoundRangeMessage(string KnittingRangeDescription, Position<uint> pinPosition)
-        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+        : base(EvidenceMessageKind.RAZ,
             ShapeToFormMessageKind.RAZ_PatternElementNotFoundRange, false)
     {
         // The description is the only display parameter. A null description throws a
@@ -38,7 +38,7 @@ public sealed class RAZ_PatternElementNotFoundRangeMessage : EvidenceMessage
     /// Initializes a new instance for several pin positions.
     /// </summary>
     public RAZ_PatternElementNotFoundRangeMessage(string KnittingRangeDescription, IEnumerable<(uint? x, uint y, ControlDataKind? cdx)> pinPositions)
-        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+        : base(EvidenceMessageKind.RAZ,
             ShapeToFormMessageKind.RAZ_PatternElementNotFoundRange, false)
     {
         // The description must be non-null here as well. The key matches the single-pin

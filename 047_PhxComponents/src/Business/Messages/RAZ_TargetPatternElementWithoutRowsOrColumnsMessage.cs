@@ -20,7 +20,7 @@ public sealed class RAZ_TargetPatternElementWithoutRowsOrColumnsMessage : Eviden
     /// </summary>
     /// <param name="pinPosition">The position of the error.</param>
     public RAZ_TargetPatternElementWithoutRowsOrColumnsMessage(Position<uint> pinPosition)
-        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+        : base(EvidenceMessageKind.RAZ,
             ShapeToFormMessageKind.RAZ_TargetPatternElementWithoutRowsOrColumns, true)
     {
         // No parameters are added, so only the marked position tells where the empty result arose.
@@ -34,7 +34,7 @@ public sealed class RAZ_TargetPatternElementWithoutRowsOrColumnsMessage : Eviden
     /// Initializes a new instance for several pin positions.
     /// </summary>
     public RAZ_TargetPatternElementWithoutRowsOrColumnsMessage(IEnumerable<(uint? x, uint y, ControlDataKind? cdx)> pinPositions)
-        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+        : base(EvidenceMessageKind.RAZ,
             ShapeToFormMessageKind.RAZ_TargetPatternElementWithoutRowsOrColumns, true)
     {
         // A null sequence leaves no position marked. Otherwise every tuple is kept unchanged.

@@ -19,7 +19,7 @@ public sealed class RAZ_WideningKnittingElementNotFoundMessage : EvidenceMessage
     /// </summary>
     /// <param name="pinPosition">The position of the error.</param>
     public RAZ_WideningKnittingElementNotFoundMessage(Position<uint> pinPosition)
-        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+        : base(EvidenceMessageKind.RAZ,
             ShapeToFormMessageKind.RAZ_WideningKnittingElementNotFound, false)
     {
         // The pin is the only information stored, since no parameters are added. Its control data
@@ -33,7 +33,7 @@ public sealed class RAZ_WideningKnittingElementNotFoundMessage : EvidenceMessage
     /// Initializes a new instance for several pin positions.
     /// </summary>
     public RAZ_WideningKnittingElementNotFoundMessage(IEnumerable<(uint? x, uint y, ControlDataKind? cdx)> pinPositions)
-        : base((EvidenceMessageKind)(EvidenceMessageKindCategory.Error | EvidenceMessageKindPart.Vision),
+        : base(EvidenceMessageKind.RAZ,
             ShapeToFormMessageKind.RAZ_WideningKnittingElementNotFound, false)
     {
         // A null sequence gives a message without marked positions. Otherwise every tuple is kept.
