@@ -12,10 +12,10 @@ namespace Phx.Components.Business;
 public interface IRepeatSegments
 {
     /// <summary>
-    /// When no region is given, region falls back to ModuleRegionKind.None. Call Init with the
+    /// When no region is given, region falls back to the default (0) region kind, as the implementation declares it. Call Init with the
     /// module before reading Segments.
     /// </summary>
-    void Init([NotNull] IModuleData ke, ModuleRegionKind region = ModuleRegionKind.None);
+    void Init([NotNull] IModuleData ke, ModuleRegionKind region = default);
     /// <summary>
     /// Segments is declared non-null, so an empty list rather than null stands for a module without
     /// repeat segments.
@@ -43,5 +43,13 @@ public enum RepeatSegmentKind
     AlternativeKeShapeStartSegment,     // Alternative shape-start segment
     AlternativeKeShapeStartEndSegment,  // Alternative end of shape-start
     AlternativeKeShapeEndStartSegment,  // Alternative shape-end start
-    AlternativeKeShapeEndSegment     // Alternative shape-end segment
+    AlternativeKeShapeEndSegment,    // Alternative shape-end segment
+
+    // The kinds RepeatSegments gives its segments and ReplaceStart/KwStart read:
+    Undefined,
+    StartSegment,
+    RepetitionSegment,
+    FillSegment,
+    EndSegment,
+    InvalidSegment
 }
