@@ -63,6 +63,11 @@ namespace ActiproSoftware.Windows.Controls.Ribbon.Controls
     {
     }
 
+    /// <summary>A small tool bar of ribbon controls (the rich text box's formatting bar), holding them as items.</summary>
+    public class MiniToolBar : ItemsControl
+    {
+    }
+
     /// <summary>A button that opens a popup holding its PopupContent (often a Menu).</summary>
     public class PopupButton : ButtonBase
     {
