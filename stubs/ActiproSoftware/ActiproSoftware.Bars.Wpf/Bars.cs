@@ -1,5 +1,5 @@
 // Stand-in for ActiproSoftware.Windows.Controls.Bars: the ribbon (tabs, groups, quick access
-// toolbar items and its context menu event), the ribbon window (a WPF window), buttons that carry a
+// toolbar items, its backstage and its context menu event), the ribbon window (a WPF window), buttons that carry a
 // key and label, and menu items.
 using System;
 using System.Collections.ObjectModel;
@@ -59,6 +59,9 @@ namespace ActiproSoftware.Windows.Controls.Bars
         public static readonly DependencyProperty IsMinimizedProperty =
             DependencyProperty.Register(nameof(IsMinimized), typeof(bool), typeof(Ribbon), new PropertyMetadata(false));
 
+        public static readonly DependencyProperty BackstageProperty =
+            DependencyProperty.Register(nameof(Backstage), typeof(RibbonBackstage), typeof(Ribbon), new PropertyMetadata(null));
+
         public RibbonTabItem SelectedTab
         {
             get => (RibbonTabItem)GetValue(SelectedTabProperty);
@@ -69,6 +72,13 @@ namespace ActiproSoftware.Windows.Controls.Bars
         {
             get => (bool)GetValue(IsMinimizedProperty);
             set => SetValue(IsMinimizedProperty, value);
+        }
+
+        /// <summary>The backstage (the file menu's full-window tabs) of the ribbon.</summary>
+        public RibbonBackstage Backstage
+        {
+            get => (RibbonBackstage)GetValue(BackstageProperty);
+            set => SetValue(BackstageProperty, value);
         }
 
         /// <summary>The controls shown on the quick access toolbar.</summary>
@@ -119,6 +129,16 @@ namespace ActiproSoftware.Windows.Controls.Bars
     public class RibbonGroup : HeaderedItemsControl
     {
         public string Label { get; set; }
+    }
+
+    /// <summary>The ribbon's backstage: a tab control of backstage tabs.</summary>
+    public class RibbonBackstage : TabControl
+    {
+    }
+
+    /// <summary>A tab of the backstage; its content is the page shown when it is selected.</summary>
+    public class RibbonBackstageTabItem : TabItem
+    {
     }
 
     /// <summary>A panel holding ribbon controls outside a ribbon.</summary>

@@ -1,7 +1,10 @@
 // Stand-in for ActiproSoftware.Windows.Controls.Docking.DockSite: the control that hosts the tool
-// and document windows, shows the active one, and raises the window events (opened, closed,
-// activated, default location, menu opening).
+// and document windows, shows the active one (in its workspace's MDI host if it has one), makes a
+// tool window for each item of ToolItemsSource, and raises the window events (opening, opened,
+// closing, closed, activated, default location, menu opening). It shows every window inside
+// itself, so no floating window ever opens.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
@@ -37,6 +40,18 @@ namespace ActiproSoftware.Windows.Controls.Docking
         public static readonly RoutedEvent WindowsClosingEvent =
             EventManager.RegisterRoutedEvent("WindowsClosing", RoutingStrategy.Bubble, typeof(EventHandler<DockingWindowsEventArgs>), typeof(DockSite));
 
+        public static readonly RoutedEvent WindowsOpeningEvent =
+            EventManager.RegisterRoutedEvent("WindowsOpening", RoutingStrategy.Bubble, typeof(EventHandler<DockingWindowsEventArgs>), typeof(DockSite));
+
+        public static readonly RoutedEvent WindowsOpenedEvent =
+            EventManager.RegisterRoutedEvent("WindowsOpened", RoutingStrategy.Bubble, typeof(EventHandler<DockingWindowsEventArgs>), typeof(DockSite));
+
+        public static readonly RoutedEvent FloatingWindowOpeningEvent =
+            EventManager.RegisterRoutedEvent("FloatingWindowOpening", RoutingStrategy.Bubble, typeof(EventHandler<FloatingWindowOpeningEventArgs>), typeof(DockSite));
+
+        public static readonly DependencyProperty ToolItemsSourceProperty =
+            DependencyProperty.Register(nameof(ToolItemsSource), typeof(IEnumerable), typeof(DockSite), new PropertyMetadata(null, OnToolItemsSourceChanged));
+
         private DockingWindow activeWindow;
 
         public DockSite()
@@ -56,6 +71,13 @@ namespace ActiproSoftware.Windows.Controls.Docking
         public DocumentWindow PrimaryDocument => Documents.OrderByDescending(w => w.LastActiveDateTime).FirstOrDefault();
 
         public DockingWindow ActiveWindow => activeWindow;
+
+        /// <summary>Items each shown in a tool window of its own (the item is its content and data context).</summary>
+        public IEnumerable ToolItemsSource
+        {
+            get => (IEnumerable)GetValue(ToolItemsSourceProperty);
+            set => SetValue(ToolItemsSourceProperty, value);
+        }
 
         /// <summary>Floating windows; the stand-in shows every window inside the dock site, so there are none.</summary>
         public IEnumerable<Window> FloatingDockHosts => Enumerable.Empty<Window>();
@@ -109,6 +131,25 @@ namespace ActiproSoftware.Windows.Controls.Docking
             remove => RemoveHandler(WindowsClosingEvent, value);
         }
 
+        public event EventHandler<DockingWindowsEventArgs> WindowsOpening
+        {
+            add => AddHandler(WindowsOpeningEvent, value);
+            remove => RemoveHandler(WindowsOpeningEvent, value);
+        }
+
+        public event EventHandler<DockingWindowsEventArgs> WindowsOpened
+        {
+            add => AddHandler(WindowsOpenedEvent, value);
+            remove => RemoveHandler(WindowsOpenedEvent, value);
+        }
+
+        /// <summary>Raised before a floating window opens; the stand-in opens none.</summary>
+        public event EventHandler<FloatingWindowOpeningEventArgs> FloatingWindowOpening
+        {
+            add => AddHandler(FloatingWindowOpeningEvent, value);
+            remove => RemoveHandler(FloatingWindowOpeningEvent, value);
+        }
+
         public void CloseAllDocuments()
         {
             foreach (var window in Documents.ToList()) window.Close();
@@ -120,15 +161,55 @@ namespace ActiproSoftware.Windows.Controls.Docking
                 foreach (DockingWindow window in e.NewItems) window.DockSite = this;
         }
 
+        private static void OnToolItemsSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var dockSite = (DockSite)d;
+            if (e.OldValue is INotifyCollectionChanged oldItems) oldItems.CollectionChanged -= dockSite.OnToolItemsChanged;
+            foreach (var window in dockSite.ToolWindows.Where(w => w.IsContainerForItem).ToList()) dockSite.ToolWindows.Remove(window);
+            if (e.NewValue is IEnumerable items) dockSite.AddToolItems(items);
+            if (e.NewValue is INotifyCollectionChanged newItems) newItems.CollectionChanged += dockSite.OnToolItemsChanged;
+        }
+
+        private void OnToolItemsChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                foreach (var window in ToolWindows.Where(w => w.IsContainerForItem).ToList()) ToolWindows.Remove(window);
+                AddToolItems(ToolItemsSource);
+                return;
+            }
+            if (e.OldItems != null)
+                foreach (var item in e.OldItems)
+                    foreach (var window in ToolWindows.Where(w => w.IsContainerForItem && Equals(w.Content, item)).ToList()) ToolWindows.Remove(window);
+            if (e.NewItems != null) AddToolItems(e.NewItems);
+        }
+
+        private void AddToolItems(IEnumerable items)
+        {
+            if (items == null) return;
+            foreach (var item in items)
+            {
+                var window = item as ToolWindow ?? new ToolWindow(this) { Content = item, DataContext = item, IsContainerForItem = true };
+                if (!ToolWindows.Contains(window)) ToolWindows.Add(window);
+                window.Open();
+            }
+        }
+
         internal void OpenWindow(DockingWindow window)
         {
+            var windows = new[] { window };
+            RaiseEvent(new DockingWindowsEventArgs(WindowsOpeningEvent, windows));
             if (window is ToolWindow tool && !ToolWindows.Contains(tool)) ToolWindows.Add(tool);
             if (window is DocumentWindow document && !DocumentWindows.Contains(document)) DocumentWindows.Add(document);
             var location = new DockingWindowDefaultLocationEventArgs(WindowDefaultLocationRequestedEvent, window);
             RaiseEvent(location);
             if (location.ShouldFloat) window.Float();
             RaiseEvent(new DockingWindowEventArgs(WindowOpenedEvent, window));
+            RaiseEvent(new DockingWindowsEventArgs(WindowsOpenedEvent, windows));
         }
+
+        /// <summary>Where a document is shown: the MDI host of the workspace, else the dock site itself.</summary>
+        private ContentControl DocumentHost => (Content as Workspace)?.Content as TabbedMdiHost ?? (ContentControl)this;
 
         /// <summary>Asks the WindowsClosing handlers; true if none cancelled.</summary>
         internal bool CanCloseWindow(DockingWindow window)
@@ -143,7 +224,7 @@ namespace ActiproSoftware.Windows.Controls.Docking
             if (activeWindow == window)
             {
                 activeWindow = null;
-                Content = null;
+                if (window is DocumentWindow) DocumentHost.Content = null;
             }
             RaiseEvent(new DockingWindowEventArgs(WindowClosedEvent, window));
         }
@@ -156,7 +237,7 @@ namespace ActiproSoftware.Windows.Controls.Docking
             window.SetActive(true);
             if (window is DocumentWindow)
             {
-                Content = window;
+                DocumentHost.Content = window;
                 RaiseEvent(new DockingWindowEventArgs(PrimaryDocumentChangedEvent, window));
             }
             RaiseEvent(new DockingWindowEventArgs(WindowActivatedEvent, window));
@@ -207,6 +288,27 @@ namespace ActiproSoftware.Windows.Controls.Docking
         public FrameworkElement Target { get; set; }
 
         public Side? Side { get; set; }
+    }
+
+    /// <summary>Tells the handlers which dock host a floating window is opened for.</summary>
+    public class FloatingWindowOpeningEventArgs : RoutedEventArgs
+    {
+        public FloatingWindowOpeningEventArgs(RoutedEvent routedEvent, FrameworkElement dockHost) : base(routedEvent)
+        {
+            DockHost = dockHost;
+        }
+
+        public FrameworkElement DockHost { get; }
+    }
+
+    /// <summary>The area of a dock site around which tool windows dock; it holds the MDI host.</summary>
+    public class Workspace : ContentControl
+    {
+    }
+
+    /// <summary>The host in a workspace that shows the active document window.</summary>
+    public class TabbedMdiHost : ContentControl
+    {
     }
 
     public class DockingMenuEventArgs : RoutedEventArgs

@@ -104,6 +104,9 @@ namespace ActiproSoftware.Windows.Controls.Docking
         /// <summary>The dock site that hosts this window.</summary>
         public DockSite DockSite { get; internal set; }
 
+        /// <summary>Whether the dock site made this window for an item of its ToolItemsSource.</summary>
+        internal bool IsContainerForItem { get; set; }
+
         /// <summary>The element the window is shown in (its dock site, or the floating window's content).</summary>
         public FrameworkElement DockHost => DockSite;
 

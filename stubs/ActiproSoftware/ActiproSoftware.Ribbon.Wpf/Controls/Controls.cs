@@ -1,5 +1,5 @@
 // Stand-in for ActiproSoftware.Windows.Controls.Ribbon.Controls: the ribbon's buttons, popup button,
-// menus, separator, group and screen tip, built on the WPF controls. A button runs its command with
+// menus, separator, group, stack panel, mini tool bar and screen tip, built on the WPF controls. A button runs its command with
 // its parameter and raises Click.
 using System;
 using System.Windows;
@@ -60,6 +60,11 @@ namespace ActiproSoftware.Windows.Controls.Ribbon.Controls
     }
 
     public class Separator : ControlBase
+    {
+    }
+
+    /// <summary>A panel laying out ribbon controls one after the other.</summary>
+    public class StackPanel : System.Windows.Controls.StackPanel
     {
     }
 
