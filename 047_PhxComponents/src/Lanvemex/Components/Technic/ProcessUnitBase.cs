@@ -105,9 +105,9 @@ public abstract class ProcessUnitBase : IProcessUnitBase
    public virtual string Name => TranslationManager.Translation[GetType().Name].ToString();
 
    /// <summary>
-   /// Lists the row data kinds to copy for a split or inserted row. Cycle is left out of every
+   /// Lists the row data kinds to copy for a split or inserted row. Cycles is left out of every
    /// group and is added only when withCycles is true. A group not handled here gives an empty
-   /// result, or only Cycle. Each call returns a new array.
+   /// result, or only Cycles. Each call returns a new array.
    /// </summary>
    public static ControlDataKind[] GetControlDataCopyKinds(CopyControlDataKindGroup copyControlDataKindGroup, bool withCycles = false)
    {
@@ -116,8 +116,8 @@ public abstract class ProcessUnitBase : IProcessUnitBase
 
       switch (copyControlDataKindGroup)
       {
-         // SplitRow copies every kind except Content, OrderNumber, OutdatedMessageTimestamp and
-         // Cycle, so kinds added to the enum later are copied on split by default.
+         // SplitRow copies every kind except Cycles, so kinds added to the enum later are copied on
+         // split by default.
          case CopyControlDataKindGroup.SplitRow:
             controlKind = controlKindAll
                .ToList()
@@ -125,71 +125,47 @@ public abstract class ProcessUnitBase : IProcessUnitBase
                {
                   return entry switch
                   {
-                     ControlDataKind.Content or ControlDataKind.OrderNumber or ControlDataKind.OutdatedMessageTimestamp => false,
-                     _ => entry is not ControlDataKind.Cycle,
+                     _ => entry is not ControlDataKind.Cycles,
                   };
                });
             break;
 
+         // An inserted row takes over the carriage speed, the needle bed distance and the stitch
+         // lengths of its base row; carriers (Ycs, Ypi), direction and the other kinds are set by
+         // the caller.
          case CopyControlDataKindGroup.InsertRow:
             controlKind =
             [
-               ControlDataKind.NettInfo,
-               ControlDataKind.Note,
-               ControlDataKind.Functions,
-               ControlDataKind.NumberPrefix,
-               ControlDataKind.Color,
-               ControlDataKind.ColorCode,
-               ControlDataKind.Paragraph,
-               ControlDataKind.Yarn,
-               ControlDataKind.YarnTension,
-               ControlDataKind.Speed,
-               ControlDataKind.GateDistance,
-               ControlDataKind.Quality,
-               ControlDataKind.StitchLength,
-               ControlDataKind.Weight,
-               ControlDataKind.Locking,
+               ControlDataKind.CarriageSpeed,
+               ControlDataKind.NeedleBedDistance,
+               ControlDataKind.StitchLengthFront,
+               ControlDataKind.StitchLengthRear,
             ];
             break;
 
-         // Unlike InsertRow this also copies Self, Wales, WalesHorizontal, Course and
-         // CourseVertical, and leaves out NumberPrefix.
+         // The kinds that only a knit row took over besides those of InsertRow have no counterpart
+         // in ControlDataKind, so both groups copy the same kinds.
          case CopyControlDataKindGroup.InsertKnitRow:
             controlKind =
             [
-               ControlDataKind.NettInfo,
-               ControlDataKind.Note,
-               ControlDataKind.Functions,
-               ControlDataKind.Color,
-               ControlDataKind.ColorCode,
-               ControlDataKind.Paragraph,
-               ControlDataKind.Yarn,
-               ControlDataKind.YarnTension,
-               ControlDataKind.Speed,
-               ControlDataKind.GateDistance,
-               ControlDataKind.Quality,
-               ControlDataKind.StitchLength,
-               ControlDataKind.Weight,
-               ControlDataKind.Self,
-               ControlDataKind.Wales,
-               ControlDataKind.WalesHorizontal,
-               ControlDataKind.Course,
-               ControlDataKind.CourseVertical,
-               ControlDataKind.Locking,
+               ControlDataKind.CarriageSpeed,
+               ControlDataKind.NeedleBedDistance,
+               ControlDataKind.StitchLengthFront,
+               ControlDataKind.StitchLengthRear,
             ];
             break;
       }
 
       if (withCycles)
-         controlKind.Add(ControlDataKind.Cycle);
+         controlKind.Add(ControlDataKind.Cycles);
 
       return [.. controlKind];
    }
 
    /// <summary>
-   /// Resolves a knitting element by id or by key into one region of its module. A Revokg element
-   /// is accepted only in a project that is not Knitting, and any other fabric type only in a
-   /// Knitting project; otherwise WrongFabricType is returned. Failure results still carry the
+   /// Resolves a knitting element by id or by key into one region of its module. A FullyFashion
+   /// element is accepted only in a project that is not PatternKw, and any other fabric type only in
+   /// a PatternKw project; otherwise WrongFabricType is returned. Failure results still carry the
    /// translated name and, where a host exists, the module's first region for messages; only
    /// NotFound and LocalizeFailed return a null module.
    /// </summary>
@@ -206,9 +182,9 @@ public abstract class ProcessUnitBase : IProcessUnitBase
          {
             if (moduleRegionHost.Id == keKeyOrId.Id)
             {
-               if (moduleRegionHost.Module.MetaData.FabricType == FabricType.Revokg)
+               if (moduleRegionHost.Module.MetaData.FabricType == FabricType.FullyFashion)
                {
-                  if (patternProject.ProjectKind == PatternProjectKind.Knitting)
+                  if (patternProject.ProjectKind == PatternProjectKind.PatternKw)
                   {
                      returnValue.result = GetKnittingElementResult.WrongFabricType;
                      returnValue.name = TranslationManager.GetTextByGID(moduleRegionHost.Module.MetaData.Name);
@@ -217,24 +193,24 @@ public abstract class ProcessUnitBase : IProcessUnitBase
                   }
 
                   // Without an explicit technology the pattern's own technology picks the region:
-                  // FlatPlainTrick maps to KnittingLayerKnit, every other value to
-                  // KnittingLayerDouble.
-                  var moduleRegionKind = singlePattern.KnittingTechnology == KnittingTechnology.FlatPlainTrick
-                     ? ModuleRegionKind.KnittingLayerKnit
-                     : ModuleRegionKind.KnittingLayerDouble;
+                  // AllNeedles maps to RegionStandardLeft, every other value to
+                  // Region1x1L1Left.
+                  var moduleRegionKind = singlePattern.KnittingTechnology == KnittingTechnology.AllNeedles
+                     ? ModuleRegionKind.RegionStandardLeft
+                     : ModuleRegionKind.Region1x1L1Left;
 
                   if (keKeyOrId.KnittingTechnology is not null)
                   {
-                     moduleRegionKind = keKeyOrId.KnittingTechnology == KnittingTechnology.FlatPlainTrick
-                        ? ModuleRegionKind.KnittingLayerKnit
-                        : ModuleRegionKind.KnittingLayerDouble;
+                     moduleRegionKind = keKeyOrId.KnittingTechnology == KnittingTechnology.AllNeedles
+                        ? ModuleRegionKind.RegionStandardLeft
+                        : ModuleRegionKind.Region1x1L1Left;
                   }
 
                   var regionizedModule = moduleRegionHost.GetRegionizedModule(moduleRegionKind);
 
                   // When the caller named a technology, a missing region is an error. Only when
                   // the region was derived from the pattern is the other layer tried as a
-                  // fallback, e.g. Knit missing but Double present still succeeds.
+                  // fallback, e.g. Standard missing but 1x1 present still succeeds.
                   if (regionizedModule is null)
                   {
                      if (keKeyOrId.KnittingTechnology is not null)
@@ -245,9 +221,9 @@ public abstract class ProcessUnitBase : IProcessUnitBase
                         return returnValue;
                      }
 
-                     if (moduleRegionKind is ModuleRegionKind.KnittingLayerKnit)
+                     if (moduleRegionKind is ModuleRegionKind.RegionStandardLeft)
                      {
-                        regionizedModule = moduleRegionHost.GetRegionizedModule(ModuleRegionKind.KnittingLayerDouble);
+                        regionizedModule = moduleRegionHost.GetRegionizedModule(ModuleRegionKind.Region1x1L1Left);
                         if (regionizedModule is null)
                         {
                            returnValue.result = GetKnittingElementResult.RegionNotFound;
@@ -258,7 +234,7 @@ public abstract class ProcessUnitBase : IProcessUnitBase
                      }
                      else
                      {
-                        regionizedModule = moduleRegionHost.GetRegionizedModule(ModuleRegionKind.KnittingLayerKnit);
+                        regionizedModule = moduleRegionHost.GetRegionizedModule(ModuleRegionKind.RegionStandardLeft);
                         if (regionizedModule is null)
                         {
                            returnValue.result = GetKnittingElementResult.RegionNotFound;
@@ -276,7 +252,7 @@ public abstract class ProcessUnitBase : IProcessUnitBase
                }
                else
                {
-                  if (patternProject.ProjectKind != PatternProjectKind.Knitting)
+                  if (patternProject.ProjectKind != PatternProjectKind.PatternKw)
                   {
                      returnValue.result = GetKnittingElementResult.WrongFabricType;
                      returnValue.name = TranslationManager.GetTextByGID(moduleRegionHost.Module.MetaData.Name);
@@ -284,20 +260,20 @@ public abstract class ProcessUnitBase : IProcessUnitBase
                      return returnValue;
                   }
 
-                  var moduleRegionKind = ModuleRegionKind.KnittingLayerFace;
-                  // Without an explicit layer the face layer is used; any layer value other than
-                  // Face maps to KnittingLayerBack.
+                  var moduleRegionKind = ModuleRegionKind.RegionKwL0Left;
+                  // Without an explicit layer the L0 layer is used; any layer value other than
+                  // L0 maps to RegionKwL1Left.
                   if (keKeyOrId.KnittingLayer.HasValue)
                   {
-                     moduleRegionKind = keKeyOrId.KnittingLayer.Value == KnittingLayerKind.Face 
-                        ? ModuleRegionKind.KnittingLayerFace
-                        : ModuleRegionKind.KnittingLayerBack;
+                     moduleRegionKind = keKeyOrId.KnittingLayer.Value == KwLayer.L0 
+                        ? ModuleRegionKind.RegionKwL0Left
+                        : ModuleRegionKind.RegionKwL1Left;
                   }
 
                   var regionizedModule = moduleRegionHost.GetRegionizedModule(moduleRegionKind);
 
-                  // Same rule as for Revokg: an explicit layer gets no fallback, a default Face
-                  // falls back to Back.
+                  // Same rule as for FullyFashion: an explicit layer gets no fallback, a default
+                  // L0 falls back to L1.
                   if (regionizedModule is null)
                   {
                      if (keKeyOrId.KnittingLayer.HasValue)
@@ -308,9 +284,9 @@ public abstract class ProcessUnitBase : IProcessUnitBase
                         return returnValue;
                      }
 
-                     if (moduleRegionKind is ModuleRegionKind.KnittingLayerFace)
+                     if (moduleRegionKind is ModuleRegionKind.RegionKwL0Left)
                      {
-                        regionizedModule = moduleRegionHost.GetRegionizedModule(ModuleRegionKind.KnittingLayerBack);
+                        regionizedModule = moduleRegionHost.GetRegionizedModule(ModuleRegionKind.RegionKwL1Left);
                         if (regionizedModule is null)
                         {
                            returnValue.result = GetKnittingElementResult.RegionNotFound;
@@ -321,7 +297,7 @@ public abstract class ProcessUnitBase : IProcessUnitBase
                      }
                      else
                      {
-                        regionizedModule = moduleRegionHost.GetRegionizedModule(ModuleRegionKind.KnittingLayerFace);
+                        regionizedModule = moduleRegionHost.GetRegionizedModule(ModuleRegionKind.RegionKwL0Left);
                         if (regionizedModule is null)
                         {
                            returnValue.result = GetKnittingElementResult.RegionNotFound;
@@ -374,7 +350,7 @@ public abstract class ProcessUnitBase : IProcessUnitBase
          // The id is replaced by the localized module's unflagged key, keeping the caller's
          // technology or layer, so the key branch below resolves the region on the localized copy.
          // After this the IsKey branch runs on the same call.
-         keKeyOrId = module.MetaData.FabricType == FabricType.Revokg
+         keKeyOrId = module.MetaData.FabricType == FabricType.FullyFashion
             ? new UnionKeKeyOrId(localizedModule.Module.Key.UnFlaggedKey, keKeyOrId.KnittingTechnology, MirrorKind.Original)
             : new UnionKeKeyOrId(localizedModule.Module.Key.UnFlaggedKey, keKeyOrId.KnittingLayer, MirrorKind.Original);
 
@@ -409,9 +385,9 @@ public abstract class ProcessUnitBase : IProcessUnitBase
             return returnValue;
          }
 
-         if (moduleRegionHost.Module.MetaData.FabricType == FabricType.Revokg)
+         if (moduleRegionHost.Module.MetaData.FabricType == FabricType.FullyFashion)
          {
-            if (patternProject.ProjectKind == PatternProjectKind.Knitting)
+            if (patternProject.ProjectKind == PatternProjectKind.PatternKw)
             {
                returnValue.result = GetKnittingElementResult.WrongFabricType;
                returnValue.name = TranslationManager.GetTextByGID(moduleRegionHost.Module.MetaData.Name);
@@ -419,14 +395,14 @@ public abstract class ProcessUnitBase : IProcessUnitBase
                return returnValue;
             }
 
-            var moduleRegionKind = singlePattern.KnittingTechnology == KnittingTechnology.FlatPlainTrick
-               ? ModuleRegionKind.KnittingLayerKnit
-               : ModuleRegionKind.KnittingLayerDouble;
+            var moduleRegionKind = singlePattern.KnittingTechnology == KnittingTechnology.AllNeedles
+               ? ModuleRegionKind.RegionStandardLeft
+               : ModuleRegionKind.Region1x1L1Left;
             if (keKeyOrId.KnittingTechnology is not null)
             {
-               moduleRegionKind = keKeyOrId.KnittingTechnology == KnittingTechnology.FlatPlainTrick
-                  ? ModuleRegionKind.KnittingLayerKnit
-                  : ModuleRegionKind.KnittingLayerDouble;
+               moduleRegionKind = keKeyOrId.KnittingTechnology == KnittingTechnology.AllNeedles
+                  ? ModuleRegionKind.RegionStandardLeft
+                  : ModuleRegionKind.Region1x1L1Left;
             }
 
             var regionizedModule = moduleRegionHost.GetRegionizedModule(moduleRegionKind);
@@ -441,9 +417,9 @@ public abstract class ProcessUnitBase : IProcessUnitBase
                   return returnValue;
                }
 
-               if (moduleRegionKind is ModuleRegionKind.KnittingLayerKnit)
+               if (moduleRegionKind is ModuleRegionKind.RegionStandardLeft)
                {
-                  regionizedModule = moduleRegionHost.GetRegionizedModule(ModuleRegionKind.KnittingLayerDouble);
+                  regionizedModule = moduleRegionHost.GetRegionizedModule(ModuleRegionKind.Region1x1L1Left);
                   if (regionizedModule is null)
                   {
                      returnValue.result = GetKnittingElementResult.RegionNotFound;
@@ -454,7 +430,7 @@ public abstract class ProcessUnitBase : IProcessUnitBase
                }
                else
                {
-                  regionizedModule = moduleRegionHost.GetRegionizedModule(ModuleRegionKind.KnittingLayerKnit);
+                  regionizedModule = moduleRegionHost.GetRegionizedModule(ModuleRegionKind.RegionStandardLeft);
                   if (regionizedModule is null)
                   {
                      returnValue.result = GetKnittingElementResult.RegionNotFound;
@@ -484,7 +460,7 @@ public abstract class ProcessUnitBase : IProcessUnitBase
          }
          else
          {
-            if (patternProject.ProjectKind != PatternProjectKind.Knitting)
+            if (patternProject.ProjectKind != PatternProjectKind.PatternKw)
             {
                returnValue.result = GetKnittingElementResult.WrongFabricType;
                returnValue.name = TranslationManager.GetTextByGID(moduleRegionHost.Module.MetaData.Name);
@@ -492,12 +468,12 @@ public abstract class ProcessUnitBase : IProcessUnitBase
                return returnValue;
             }
 
-            var moduleRegionKind = ModuleRegionKind.KnittingLayerFace;
+            var moduleRegionKind = ModuleRegionKind.RegionKwL0Left;
             if (keKeyOrId.KnittingLayer.HasValue)
             {
-               moduleRegionKind = keKeyOrId.KnittingLayer.Value == KnittingLayerKind.Face 
-                  ? ModuleRegionKind.KnittingLayerFace
-                  : ModuleRegionKind.KnittingLayerBack;
+               moduleRegionKind = keKeyOrId.KnittingLayer.Value == KwLayer.L0 
+                  ? ModuleRegionKind.RegionKwL0Left
+                  : ModuleRegionKind.RegionKwL1Left;
             }
 
             var regionizedModule = moduleRegionHost.GetRegionizedModule(moduleRegionKind);
@@ -512,9 +488,9 @@ public abstract class ProcessUnitBase : IProcessUnitBase
                   return returnValue;
                }
 
-               if (moduleRegionKind is ModuleRegionKind.KnittingLayerFace)
+               if (moduleRegionKind is ModuleRegionKind.RegionKwL0Left)
                {
-                  regionizedModule = moduleRegionHost.GetRegionizedModule(ModuleRegionKind.KnittingLayerBack);
+                  regionizedModule = moduleRegionHost.GetRegionizedModule(ModuleRegionKind.RegionKwL1Left);
                   if (regionizedModule is null)
                   {
                      returnValue.result = GetKnittingElementResult.RegionNotFound;
@@ -525,7 +501,7 @@ public abstract class ProcessUnitBase : IProcessUnitBase
                }
                else
                {
-                  regionizedModule = moduleRegionHost.GetRegionizedModule(ModuleRegionKind.KnittingLayerFace);
+                  regionizedModule = moduleRegionHost.GetRegionizedModule(ModuleRegionKind.RegionKwL0Left);
                   if (regionizedModule is null)
                   {
                      returnValue.result = GetKnittingElementResult.RegionNotFound;
@@ -560,8 +536,8 @@ public abstract class ProcessUnitBase : IProcessUnitBase
    }
 
    /// <summary>
-   /// Resolves a colour arrangement by id or key. Revokg is rejected in Knitting projects and Kw in
-   /// all others. Name and arrangement are set before the checks, so WrongFabricType and
+   /// Resolves a colour arrangement by id or key. FullyFashion is rejected in PatternKw projects and
+   /// Kw in all others. Name and arrangement are set before the checks, so WrongFabricType and
    /// CaCheckFailed still return them; the fabric check comes before the version check.
    /// </summary>
    protected (GetColorArrangementResult result, string name, IColorArrangementData colorArrangement) GetColorArrangement(UnionKeyOrId keyOrId)  
@@ -580,8 +556,8 @@ public abstract class ProcessUnitBase : IProcessUnitBase
                returnValue.colorArrangement = colorArrangement;
 
                var fabricType = colorArrangement.MetaData.FabricType;
-               if ((patternProject.ProjectKind == PatternProjectKind.Knitting && fabricType == FabricType.Revokg)
-                  || (patternProject.ProjectKind != PatternProjectKind.Knitting && fabricType is FabricType.Kw))
+               if ((patternProject.ProjectKind == PatternProjectKind.PatternKw && fabricType == FabricType.FullyFashion)
+                  || (patternProject.ProjectKind != PatternProjectKind.PatternKw && fabricType is FabricType.Kw))
                {
                   returnValue.result = GetColorArrangementResult.WrongFabricType;
                   return returnValue;
@@ -613,8 +589,8 @@ public abstract class ProcessUnitBase : IProcessUnitBase
          returnValue.colorArrangement = colorArrangement;
 
          var fabricType = colorArrangement.MetaData.FabricType;
-         if ((patternProject.ProjectKind == PatternProjectKind.Knitting && fabricType == FabricType.Revokg)
-            || (patternProject.ProjectKind != PatternProjectKind.Knitting && fabricType is FabricType.Kw))
+         if ((patternProject.ProjectKind == PatternProjectKind.PatternKw && fabricType == FabricType.FullyFashion)
+            || (patternProject.ProjectKind != PatternProjectKind.PatternKw && fabricType is FabricType.Kw))
          {
             returnValue.result = GetColorArrangementResult.WrongFabricType;
             return returnValue;
