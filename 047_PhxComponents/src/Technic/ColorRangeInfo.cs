@@ -320,15 +320,15 @@ public class YcRangeInfo
         dstYcRangeInfo.IsValid = this.IsValid;
         dstYcRangeInfo.IsConnectionPoint = this.IsConnectionPoint;
         dstYcRangeInfo.IsKnitOutProhibited = this.IsKnitOutProhibited;
-        // Knit-out data moves only with the end that performs the knit-out. For the Inside
-        // directions, both ranges must end at toPos. For the Outside directions, both must start
+        // Knit-out data moves only with the end that performs the knit-out. For the left-to-right
+        // directions, both ranges must end at toPos. For the right-to-left ones, both must start
         // at fromPos. Because && binds tighter than ||, the two direction cases are alternatives.
         // If DoKnitOut is false, the destination keeps its own knit-out fields.
         if (this.DoKnitOut &&
-            ((this.Direction is CarriageDirection.InsideLeft or CarriageDirection.InsideRight) &&
+            ((this.Direction is CarriageDirection.LeftToRight or CarriageDirection.LeftToRightYCA) &&
              (this.Span.Start + this.Span.Count - 1 == toPos &&
               dstYcRangeInfo.Span.Start + dstYcRangeInfo.Span.Count - 1 == toPos) ||
-             (this.Direction is CarriageDirection.OutsideLeft or CarriageDirection.OutsideRight) &&
+             (this.Direction is CarriageDirection.RightToLeft or CarriageDirection.RightToLeftYCA) &&
              (this.Span.Start == fromPos && dstYcRangeInfo.Span.Start == fromPos)))
         {
             dstYcRangeInfo.DoKnitOut = this.DoKnitOut;
@@ -552,11 +552,11 @@ public class YcRangeInfo
         // end.
         var endPos = this.Span.Start + this.Span.Count - 1;
         // Knit-out data is dropped only when the removed part includes the end where the knit-out
-        // happens: the right end for the Inside directions, the left start for the Outside
-        // directions. Removing the other side keeps it.
-        if (this.DoKnitOut && (((this.Direction is CarriageDirection.InsideLeft or CarriageDirection.InsideRight) &&
+        // happens: the right end for the left-to-right directions, the left start for the
+        // right-to-left ones. Removing the other side keeps it.
+        if (this.DoKnitOut && (((this.Direction is CarriageDirection.LeftToRight or CarriageDirection.LeftToRightYCA) &&
                                 toPos >= endPos) ||
-                               ((this.Direction is CarriageDirection.OutsideLeft or CarriageDirection.OutsideRight) &&
+                               ((this.Direction is CarriageDirection.RightToLeft or CarriageDirection.RightToLeftYCA) &&
                                 fromPos <= this.Span.Start)))
         {
             // Current knit-out information is not valid anymore
