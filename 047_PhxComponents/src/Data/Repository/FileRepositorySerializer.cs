@@ -1,3 +1,4 @@
+using System.IO;
 using System.Security.AccessControl;
 using System.Security.Principal;
 using System.Xml.Linq;

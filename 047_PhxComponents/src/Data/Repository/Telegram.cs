@@ -1,4 +1,5 @@
 using JetBrains.Annotations;
+using System.Text;
 using System.Xml.Linq;
 using Phx.Extensions;
 
