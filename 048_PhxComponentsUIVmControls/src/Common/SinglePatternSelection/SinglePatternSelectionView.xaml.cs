@@ -8,7 +8,7 @@ using Phx.Components.UI.BasicControls.Converter;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.BasicControls.DataGrid;
+using Phx.Components.UI.BasicControls.Controls.DataGrid;
 using Phx.Components.UI.VmControls.Common.PatternCollectionNavigator;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;

@@ -31,14 +31,14 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Xml.Linq;
-using ViewModelFactory = Phx.Components.ViewModelFactory.ViewModel.Factory;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.UI.VmControls.Shape.MultiStepNarrowingDistance
 {
     public class MultiStepNarrowingDistanceViewModel : ViewModelBase, IHotkeyConfigurationTableControlBase, IMultiStepDistanceBaseViewModel
     {
         #region Properties
-        public IShapeOverlapWidthNarrowingViewModel ShapeOverlapWidthNarrowingViewModel { get; } = ViewModelFactory.GetShapeOverlapWidthNarrowingViewModel();
+        public IShapeOverlapWidthNarrowingViewModel ShapeOverlapWidthNarrowingViewModel { get; } = Factory.GetShapeOverlapWidthNarrowingViewModel();
         public IShapeNarrowingLookViewModel ShapeNarrowingLookViewModel { get; } = ViewModelFactory.GetShapeNarrowingLookViewModel();
         [NotNull]
         public IList<DataGridCellInfo> SelectedDataGridCells { get; private set; } = Enumerable.Empty<DataGridCellInfo>().ToList();

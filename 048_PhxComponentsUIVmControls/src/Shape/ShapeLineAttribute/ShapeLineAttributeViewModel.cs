@@ -29,7 +29,7 @@ using Phx.Components.UI.Context;
 using Phx.Components.UI.Dialogs.Shape.GoreKnittingOptions;
 using Phx.Components.UI.Dialogs.Shape.MultiStepNarrowingDistances;
 using Phx.Components.UI.Dialogs.Shape.MultiStepWideningDistances;
-using Phx.Components.UI.Phx.Components;
+using Phx.Components;
 using Phx.Components.UI.Properties;
 using Phx.Components.UI.VmControls.Common.KnittingActionSelector.ComboBox;
 using Phx.Components.UI.VmControls.Common.Helpers;

@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
-using Phx.Components.Translation;
+using Phx.Translation;
 using Phx.Components.UI.VmControls.Common.Tables.Base;
 
 namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter;

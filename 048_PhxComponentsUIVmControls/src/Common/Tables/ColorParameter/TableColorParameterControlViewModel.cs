@@ -23,7 +23,7 @@ using Phx.Components.UI.VmControls.Common.GlobalStatusTableControl;
 using Phx.Components.UI.VmControls.Common.KnittingActionSelector.Constants;
 using Phx.Components.UI.VmControls.Common.KnittingActionSelector.Helper;
 using Phx.Components.UI.VmControls.Common.Tables.Base;
-using Phx.Components.View.Common.Tables;
+using Phx.Components.UI.VmControls.Common.Tables;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Configuration;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorParameterRef;

@@ -13,7 +13,7 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Business;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Framework;
+using Phx.Framework;
 using Phx.Components.Infrastructure;
 using Phx.Components.System.Helpers;
 using Phx.Components.UI.HelpHandling;

@@ -1,5 +1,5 @@
 using Lanvemex.Basics.DataStructures;
-using Phx.Components.Framework;
+using Phx.Framework;
 using Phx.Components.UI.VmControls.Common.StatisticsTool.MainContainer;
 using Phx.Components.UI.VmControls.Common.StatisticsTool.Helper;
 using Phx.Components.Business;

@@ -2,7 +2,7 @@ using System.Linq;
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
-using Phx.Components.Framework;
+using Phx.Framework;
 using Phx.Components.ViewModelFactory;
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data;
