@@ -30,7 +30,9 @@ namespace Phx.Components.Business.BlockJCops { }
 namespace Phx.Components.Business.BlockJCops.XSupports { }
 namespace Phx.Components.Business.BlockJCops.YSupports { }
 namespace Phx.Components.Business.CarriageSpeed { }
+namespace Phx.Components.Business.CollectionChamberMonitoring { }
 namespace Phx.Components.Business.ColorPosition { }
+namespace Phx.Components.Business.Comb { }
 namespace Phx.Components.Business.CommonCops { }
 namespace Phx.Components.Business.CommonCops.XSupport { }
 namespace Phx.Components.Business.Communication.Provide { }
@@ -50,6 +52,8 @@ namespace Phx.Components.Business.Inputs { }
 namespace Phx.Components.Business.IntarsiaBinding { }
 namespace Phx.Components.Business.Interfaces.Repositories { }
 namespace Phx.Components.Business.KnittingElementCollection.Shapes { }
+namespace Phx.Components.Business.KnittingInRacking { }
+namespace Phx.Components.Business.KnittingInRacking.RackingAdditionalValue { }
 namespace Phx.Components.Business.KnittingOut { }
 namespace Phx.Components.Business.KnittingSystemArrangement { }
 namespace Phx.Components.Business.Memento.Common { }
@@ -102,6 +106,7 @@ namespace Phx.Components.Data.Contracts { }
 namespace Phx.Components.Data.DataBasics { }
 namespace Phx.Components.Data.Entities.Drawing.Categories { }
 namespace Phx.Components.Data.Entities.Helper { }
+namespace Phx.Components.Data.Enums { }
 namespace Phx.Components.Data.Extensions { }
 namespace Phx.Components.Data.Global.SystemSettings { }
 namespace Phx.Components.Data.HardwareData { }
@@ -122,6 +127,7 @@ namespace Phx.Components.Data.PatternData.Config.Interfaces { }
 namespace Phx.Components.Data.PatternData.Constructions { }
 namespace Phx.Components.Data.PatternData.Entities { }
 namespace Phx.Components.Data.PatternData.FirmwareVersions { }
+namespace Phx.Components.Data.PatternData.Functions { }
 namespace Phx.Components.Data.PatternData.Help { }
 namespace Phx.Components.Data.PatternData.HelpPictures { }
 namespace Phx.Components.Data.PatternData.HotKeys { }
@@ -314,6 +320,7 @@ namespace Phx.Components.UI.BasicControls.Converters { }
 namespace Phx.Components.UI.BasicControls.CovValueConverters { }
 namespace Phx.Components.UI.BasicControls.CpsHelp.Id { }
 namespace Phx.Components.UI.BasicControls.CustomControls { }
+namespace Phx.Components.UI.BasicControls.Data { }
 namespace Phx.Components.UI.BasicControls.DataModel { }
 namespace Phx.Components.UI.BasicControls.DataTransferObjects { }
 namespace Phx.Components.UI.BasicControls.DataTypes { }
@@ -504,6 +511,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter.TableCommand
 namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter.TableFunctions { }
 namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter.TableSwatchCoordination { }
 namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter.TableToolTip { }
+namespace Phx.Components.UI.VmControls.Common.Tables.Filter { }
 namespace Phx.Components.UI.VmControls.Common.Tables.Interfaces { }
 namespace Phx.Components.UI.VmControls.Common.Tables.MarkerNumber { }
 namespace Phx.Components.UI.VmControls.Common.Tables.Resourcen.Helper { }
