@@ -23,7 +23,6 @@ using Phx.Components.UI.BasicControls.Validation.Rules;
 using Phx.Components.UI.Dialogs.Common.ColorCombinationCompare;
 using Phx.Components.UI.VmControls.Common.ColorCombination.Helper;
 using Phx.Components.UI.VmControls.Common.Tables.ColorCombination;
-using Phx.Components.UI.VmControls.Common.Tables.Common.Base;
 using Phx.Components.UI.Views;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order;

@@ -91,7 +91,6 @@ using Phx.Components.ViewModelFactory.StaticRepositories.NeedleAction;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeMarkAlignment;
 using Phx.Components.ViewModelFactory.StaticRepositories.Symbol;
 using static Phx.Components.ViewModelFactory.ViewModel;
-using Phx.Resources;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media;

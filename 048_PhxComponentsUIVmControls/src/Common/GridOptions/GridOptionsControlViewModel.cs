@@ -1,7 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.Infrastructure;
-using Phx.Components.UI.VmControls.Action.Help;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Symbol.Common;
 
 namespace Phx.Components.UI.VmControls.Common.GridOptions

@@ -25,7 +25,6 @@ using Phx.Components.UI.BasicControls.Helpers.DragDrop;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.UI.VmControls.Common.NewColorSelection;
 using Phx.Components.UI.VmControls.Common.Tables.Jacquard;
-using Phx.Components.UI.VmControls.Yarn.Style2;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.ColorArrangeElementCollection;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;

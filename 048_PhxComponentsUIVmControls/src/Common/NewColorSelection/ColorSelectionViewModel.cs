@@ -19,8 +19,6 @@ using Phx.Components.UI.BasicControls.Enums;
 using Phx.Components.UI.BasicControls.Extensions;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.UI.Dialogs.Common.ColorSelection;
-using Phx.Components.UI.Settings;
-using Phx.Components.UI.Settings.LocalUserSettings;
 using Phx.Components.UI.VmControls.Common.ColorSelection;
 using Phx.Components.UI.VmControls.Common.ColorSelection.ColorSelectionParts.Placeholder;
 using Phx.Components.UI.VmControls.Common.ColorSelection.MultiSystem;

@@ -36,7 +36,6 @@ using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection;
 using Phx.Components.ViewModelFactory.PatternProject.KnittingParameter;
 using Phx.Components.ViewModelFactory.PatternProject.Layout;
 using Phx.Components.ViewModelFactory.PatternProject.Object3D;
-using Phx.Components.ViewModelFactory.PatternProject.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.PkDevices;
 using Phx.Components.ViewModelFactory.PatternProject.PredefinedDistortion;
 using Phx.Components.ViewModelFactory.PatternProject.PredefinedYarnRoutes;

@@ -18,7 +18,6 @@ using Phx.Components.Utilities;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 using Phx.Extensions;
-using Phx.Properties;
 using CommandCode = Phx.HelpRepository<Phx.Properties.Resources>.StoHelpTopicCode_148_KnittingSymbol;
 
 // ReSharper disable once CheckNamespace

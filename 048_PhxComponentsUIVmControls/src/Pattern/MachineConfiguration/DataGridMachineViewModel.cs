@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 
-using Phx.Components.Data.PatternData.Basic;
 using Phx.Components.Data.PatternData.Constructions;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.UI.BasicControls.BaseClasses;

@@ -3,7 +3,6 @@ using System.Windows.Input;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Readonly;
-using Phx.Components.Data.TakeDown;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.ViewModelFactory.PatternProject;

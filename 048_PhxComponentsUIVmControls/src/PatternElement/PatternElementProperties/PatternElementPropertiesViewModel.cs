@@ -23,7 +23,6 @@ using Microsoft.WindowsAPICodePack.Dialogs;
 using Phx.Extensions.Graphics;
 using Phx.Extensions.UI;
 using Phx.Extensions.Utility;
-using Phx.Environment;
 using System.Windows.Media.Imaging;
 using Phx.Components.ViewModelFactory;
 using System.IO;

@@ -27,7 +27,6 @@ namespace Phx.Components.UI.VmControls.Shape.NewGradingShape
     using Phx.Components.ViewModelFactory;
     using Phx.Components.ViewModelFactory.PatternProject;
     using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
-    using Phx.Help;
     using Phx.Translation;
 
     public class NewGradingShapeControlViewModel : ViewModelBase

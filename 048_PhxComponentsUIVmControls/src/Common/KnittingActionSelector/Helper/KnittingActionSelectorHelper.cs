@@ -17,8 +17,6 @@ using Phx.Components.Data.PatternData;
 using static Phx.Components.Data.PatternData.FileReport;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Infrastructure;
-using Phx.Components.Log;
-using Phx.Components.Log.Base;
 using Phx.Components.UI;
 using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.BasicControls;

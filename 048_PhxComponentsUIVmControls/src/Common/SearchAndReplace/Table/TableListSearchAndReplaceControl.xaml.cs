@@ -12,7 +12,6 @@ using Phx.Components.UI.VmControls.Common.ElasticSearchViews.MachineDesignView;
 using Phx.Components.UI.VmControls.Common.SearchAndReplace.Common.Enums;
 using Phx.Components.UI.VmControls.Common.SearchAndReplace.Common.Structs;
 using Phx.Components.UI.VmControls.Common.SearchAndReplace.Controls;
-using Phx.Components.UI.VmControls.Common.SearchAndReplace.Helper;
 using Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper.Blyss;
 using Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper.DrawingAttribute;
 using Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper.DrawingPositionOption;

@@ -14,7 +14,6 @@ using Phx.Components.Data.Vision;
 using Phx.Components.Infrastructure;
 using Phx.Components.Infrastructure.Input;
 using Phx.Components.Language.Reader;
-using Phx.Components.Machine.JobData;
 using Phx.Components.Model;
 using Phx.Components.Presentation.ControlsWithView.ExchangeProvider;
 using Phx.Components.Presentation.ControlsWithView.ExchangeProvider.ExchangedArgs.SearchAndExchange;

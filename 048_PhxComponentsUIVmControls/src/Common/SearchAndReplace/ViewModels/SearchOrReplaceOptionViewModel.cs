@@ -1,6 +1,5 @@
 using Phx.Components.Business;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Framework.Extensions;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;

@@ -33,7 +33,6 @@ using Phx.Components.UI.VmControls.PatternConstruction.Additional.InsideEdges;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
-using Phx.Data.PatternData.Additional.Colors.ColorParameter;
 using Phx.Extensions;
 using Phx.Model.Table.PatternData.Additional.InsideEdges;
 

@@ -18,7 +18,6 @@ using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.Events;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.VmControls.Common.Controls;
-using Phx.Components.UI.VmControls.Common.Dialogs;
 using Phx.Components.UI.VmControls.Common.ProjectSettingsManager;
 using Phx.Components.UI.VmControls.Common.Tables.Base;
 using Phx.Components.UI.VmControls.Common.Tools;

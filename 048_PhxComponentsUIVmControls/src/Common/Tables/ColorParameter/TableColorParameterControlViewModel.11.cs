@@ -25,7 +25,6 @@ using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorPara
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.DesignColorRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.MultiSystemColorRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.PlatingColorRef;
-using Phx.Data;
 using Phx.Exceptions;
 using Phx.Extensions;
 using Phx.WpfHelpers.Commands;

@@ -17,7 +17,6 @@ using Phx.Components.UI.VmControls.Common.KnittingActionSelector.Helper;
 using Phx.Components.UI.VmControls.Common.LoopProcessingSelector.Helper;
 using Phx.Components.UI.VmControls.Common.Tables.Base;
 using Phx.Components.UI.VmControls.Common.Tables.Resourcen.Helper;
-using Phx.Components.UI.VmControls.Common.Tables.Resources;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorParameterRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
 using static Phx.Components.UI.BasicControls.Helpers.Property;

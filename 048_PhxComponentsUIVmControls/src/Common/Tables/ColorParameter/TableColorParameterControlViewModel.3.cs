@@ -7,14 +7,12 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ProgramDefinition.ProjectExchange.ExchangeInstructions;
-using Phx.Components.System.TechnicalKeys.TechnicalKeyItems.Helpers;
 using Phx.Components.UI.BasicControls.Controls.ActionableDataTemplateSelector;
 using Phx.Components.UI.BasicControls.Controls.AutoSuggestControl;
 using Phx.Components.UI.BasicControls.Controls.DataGrid;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using Phx.Components.UI.BasicControls.Enums;
 using Phx.Components.UI.BasicControls.Helpers;
-using Phx.Components.UI.BasicControls.ViewModel.ComboBox;
 using Phx.Components.UI.VmControls.Common.AutoSuggestBox;
 using Phx.Components.UI.VmControls.Common.KnittingActionSelector;
 using Phx.Components.UI.VmControls.Common.KnittingActionSelector.FilterBehavior;
@@ -38,7 +36,6 @@ using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.ColorP
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.ColorParameter.ItemsViewModels;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorParameterRef;
-using Phx.Components.ViewModelFactory.System.TechnicalKeyItems;
 using Validation = Phx.Components.UI.BasicControls.Validation;
 
 #endregion

@@ -26,7 +26,6 @@ using Phx.Components.Services.Command.RepositoryCommand;
 using Phx.Components.UI.VmControls.DialogBox.YarnCarrierDialog.Model;
 using System.Xaml;
 using Phx.Components.UI.VmControls.Utilities.Converter;
-using Phx.Components.ViewModelFactory.PatternProject.Base.Header;
 using Dalranix.Cps.Data.Translations.Language.Common.ColorParameterDataGrid.Keys;
 using Phx.Components.Data.PatternData.Tables.Presentation;
 using Phx.Components.QueryFactory.PatternProject.KeLibrary.NodeIds;

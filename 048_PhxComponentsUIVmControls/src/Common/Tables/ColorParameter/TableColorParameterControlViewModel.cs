@@ -10,7 +10,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using Phx.Components.Business;
-using Phx.Components.Data.PatternData.Constants.Column.TableColorParameter;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Global;
 using Phx.Components.UI.BasicControls.ActionCommands;

@@ -1,8 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.UI.BasicControls.Views;
 using Phx.Components.UI.VmControls.Common.Tables.Base;
-using Phx.Components.UI.VmControls.Dialogs;
-using Phx.Components.UI.VmControls.Dialogs.Modal;
 using Phx.Components.UI.VmControls.ExcelPasteService;
 using Phx.Components.ViewModelFactory.Base.Table;
 using System.Windows;

@@ -37,8 +37,6 @@ using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.MultiSystemColorRef;
-using Phx.Components.ViewModelFactory.UI;
-using Phx.Components.ViewModelFactory.UI.OverviewSelector;
 using Phx.Extensions;
 
 namespace Phx.Components.UI.VmControls.Common.Tables.MultiSystemColor;

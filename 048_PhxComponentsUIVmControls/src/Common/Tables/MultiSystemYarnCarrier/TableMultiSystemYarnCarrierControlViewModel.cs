@@ -11,7 +11,6 @@ using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.VmControls.Common.Helpers;
 using Phx.Components.UI.VmControls.Common.NewColorSelection;
 using Phx.Components.UI.VmControls.Common.Tables.Base;
-using Phx.Components.UI.VmControls.Common.Tables.Color;
 using Phx.Components.UI.VmControls.Resources;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order;

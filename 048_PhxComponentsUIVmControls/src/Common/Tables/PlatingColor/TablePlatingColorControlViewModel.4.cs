@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data.PatternData.Machine;
-using Phx.Components.Data.Properties;
 using Phx.Components.ServiceContracts.IO;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.Contracts;
@@ -9,7 +8,6 @@ using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using Phx.Components.UI.BasicControls.Enums;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.BasicControls.Helpers.Profile;
-using Phx.Components.UI.Popup;
 using Phx.Components.UI.VmControls.Common.Tables.Base;
 using Phx.Components.UI.VmControls.Common.Tables.Base.Dialog;
 using Phx.Components.UI.VmControls.Resources;

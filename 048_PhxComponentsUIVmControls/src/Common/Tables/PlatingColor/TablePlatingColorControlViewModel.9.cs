@@ -1,7 +1,6 @@
 using Phx.Components.Infrastructure;
 using Phx.Components.Infrastructure.DependencyInjection;
 using Phx.Components.Data;
-using Phx.Components.Data.Colors;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.UI.VmControls.Common.Tables.Base;

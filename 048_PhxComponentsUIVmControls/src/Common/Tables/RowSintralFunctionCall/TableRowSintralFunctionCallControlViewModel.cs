@@ -8,7 +8,6 @@ using System.Windows.Data;
 using JetBrains.Annotations;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using Phx.Components.Business;
-using Phx.Components.Clipboard;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.TableShare;

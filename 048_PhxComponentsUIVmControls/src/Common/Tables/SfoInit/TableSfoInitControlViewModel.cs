@@ -15,7 +15,6 @@ using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Framework;
 using Phx.Components.Infrastructure;
-using Phx.Components.System.Helpers;
 using Phx.Components.UI.HelpHandling;
 using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.ViewModelFactory.PatternProject.Fournisseur;

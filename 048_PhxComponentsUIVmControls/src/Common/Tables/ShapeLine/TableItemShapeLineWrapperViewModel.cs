@@ -21,7 +21,6 @@ using Phx.Components.UI.VmControls.Shape.ShapeLineAttribute;
 using Phx.Components.Business;
 using CoordinateType = Phx.Components.Business.CoordinateType;
 using Phx.Components.Business.Base;
-using Phx.Components.Business.Helper;
 using Phx.Components.ViewModelFactory;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.DefaultItems;

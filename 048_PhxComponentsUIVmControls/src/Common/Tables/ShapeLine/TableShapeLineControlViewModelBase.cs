@@ -11,7 +11,6 @@ using Phx.Components.Accessibility.Attributes;
 using Phx.Components.Accessibility.Interfaces;
 using Phx.Components.Accessibility.Objects.TranslatableTexts;
 using Phx.Components.ActionResults;
-using Phx.Components.Colors;
 using Phx.Components.Database.WritterObjects.KnittingSequence.KnittingElements;
 using Phx.Components.Database.WritterObjects.KnittingSequence.KnittingElements.FadeOuts;
 using Phx.Components.Database.WritterObjects.KnittingSequence.KnittingElements.LengthOptimisations.LengthOptimisationForTableShapeLine;

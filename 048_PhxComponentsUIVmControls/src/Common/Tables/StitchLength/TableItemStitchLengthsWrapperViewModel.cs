@@ -4,7 +4,6 @@ using System.Windows.Input;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Resources.Resources.Common;
 using Phx.Components.UI.BasicControls.Commands;
 using Phx.Components.UI.BasicControls.Contracts;
 using Phx.Components.UI.BasicControls.Enums;
@@ -22,7 +21,6 @@ using Phx.Components.UI.BasicControls.Controls.DataGrid;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using Phx.Components.UI.VmControls.Common.Tables.Interfaces;
 using WrapperType = Phx.Components.UI.VmControls.Common.Tables.Base.WrapperType;
-using Phx.Components.Enums;
 using SelectionMode = Phx.Components.UI.BasicControls.Controls.DataGrid.SelectionMode;
 
 namespace Phx.Components.UI.VmControls.Common.Tables.StitchLength

@@ -20,7 +20,6 @@ using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.Columns;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.VmControls.Common.Tables.Base;
-using Phx.Components.UI.VmControls.Events.Event_Arguments;
 using Phx.Components.UI.VmControls.Resources;
 using Phx.Components.UI.VmControls.UserControls.Dialog;
 using Phx.Components.Utilities.Localization;

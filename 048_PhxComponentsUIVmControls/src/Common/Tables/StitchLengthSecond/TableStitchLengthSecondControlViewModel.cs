@@ -13,7 +13,6 @@ using Phx.Components.Controls.DataGrid.HeaderInformation;
 using Phx.Components.Controls.DataGrid.RowDetailsDefinition;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.Visitor;
-using Phx.Components.Enums;
 using Phx.Components.Infrastructure;
 using Phx.Components.Modules.PatternProject.EventPublishers;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
@@ -22,12 +21,10 @@ using Phx.Components.UI.BasicControls.Enums;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.BasicControls.Services.DialogService;
 using Phx.Components.UI.BasicControls.Validation;
-using Phx.Components.UI.Resources.Localization;
 using Phx.Components.UI.VmControls.Common.Tables.Base;
 using Phx.Components.UI.VmControls.Common.Tables.CarriageSpeed;
 using Phx.Components.ViewModelFactory;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLengthSecondRef;
-using Phx.Microsoft.NavigationService;
 #endregion
 
 namespace Phx.Components.UI.VmControls.Common.Tables.StitchLengthSecond

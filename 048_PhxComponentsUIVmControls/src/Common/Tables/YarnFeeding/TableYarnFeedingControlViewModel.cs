@@ -23,7 +23,6 @@ using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.YarnFeeding;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YarnRef;
 using Phx.Components.ViewModelFactory.StaticRepositories.YarnFeedingDirection;
-using Phx.Help;
 
 namespace Phx.Components.UI.VmControls.Common.Tables.YarnFeeding;
 

@@ -10,7 +10,6 @@ using Phx.Components.Business.DO;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnitProg;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternProjectData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.ActionCommands;

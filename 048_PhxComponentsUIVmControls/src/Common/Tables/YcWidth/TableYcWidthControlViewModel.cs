@@ -4,7 +4,6 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Windows.Data;
 using Phx.Components.Data;
-using Phx.Components.Data.Key;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Documentation.Contracts;

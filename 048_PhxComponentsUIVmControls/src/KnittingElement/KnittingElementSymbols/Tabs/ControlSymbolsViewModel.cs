@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using Phx.Columns;
 using Phx.Components.UI.VmControls.ColorSelection;
 using Phx.Components.UI.VmControls.Common.ColorSelection.Pattern;
 using Phx.Translation;

@@ -1,4 +1,3 @@
-using Phx.Components.Data.PatternData.Configuration;
 using Phx.Components.ViewModelFactory.PatternProject;
     
 namespace Phx.Components.UI.VmControls.Pattern.Configuration.Interfaces;

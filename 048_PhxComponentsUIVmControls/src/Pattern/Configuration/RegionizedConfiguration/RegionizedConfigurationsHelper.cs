@@ -4,7 +4,6 @@ using System.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.UI.Custom;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YdiRef;
 using Phx.Extensions;

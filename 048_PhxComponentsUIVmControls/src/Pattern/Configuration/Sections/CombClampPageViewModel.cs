@@ -15,7 +15,6 @@ using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Data.PatternData.YarnCarrier;
 using Phx.Components.Technic;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.UI.VmControls.Common.KnittingActionSelector;

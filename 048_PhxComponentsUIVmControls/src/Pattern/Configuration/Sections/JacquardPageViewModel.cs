@@ -5,7 +5,6 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.UI.VmControls.Common.KnittingActionSelector;
-using Phx.Components.UI.VmControls.Helper;
 using Phx.Components.UI.VmControls.Pattern.Configuration.Interfaces;
 using Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfiguration;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Configuration;

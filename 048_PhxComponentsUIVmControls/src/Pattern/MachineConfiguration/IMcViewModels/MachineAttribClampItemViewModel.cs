@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using Phx.Components.Data.PatternData.Machine;
-using Phx.Components.Data.Properties;
 using Phx.Components.UI.BasicControls.BaseClasses;
 
 namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.IMcViewModels

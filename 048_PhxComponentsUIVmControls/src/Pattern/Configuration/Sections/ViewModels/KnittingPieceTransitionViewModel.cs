@@ -19,7 +19,6 @@ using Phx.Components.Infrastructure;
 using Phx.Components.UI.VmControls.Common.KnittingActionSelector;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.GlobalSintralFunctionCallRef;
-using Phx.Components.Resources.Ressources;
 using Phx.Extensions;
 
 namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections.ViewModels

@@ -1,4 +1,3 @@
-using Phx.Components.Business.Shape;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.UI.BasicControls.BaseClasses;

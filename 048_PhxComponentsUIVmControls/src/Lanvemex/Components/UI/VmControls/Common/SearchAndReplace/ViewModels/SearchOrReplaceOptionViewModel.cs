@@ -2,7 +2,6 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper.StepMark;
 using System.Linq;
-using Phx.Components.Control.NamedPosition;
 using Phx.Components.Data.PatternProject.PatternCollection;
 using Phx.Components.Data.PatternProject.PatternCollection.ControlDataClamps.Base;
 using Phx.Components.Data.PatternProject.PatternCollection.ControlDataRepositories.CollectionClamp;

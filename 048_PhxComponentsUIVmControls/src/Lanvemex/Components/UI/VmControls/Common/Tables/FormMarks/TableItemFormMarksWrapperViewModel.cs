@@ -11,7 +11,6 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements.Base;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory;
-using Phx.Components.ViewModelFactory.PatternProject.Base;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormMarksRef;
 using IKnittingElement = Phx.Components.Data.PatternData.KnittingElements.Base.IKnittingElement;
 using Phx.Components.ViewModelFactory.PatternProject.KnittingElements.Base;

@@ -4,7 +4,6 @@ using System.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.BasicData.Tables;
 using Phx.Components.Data.PatternData.Tables;
-using Phx.Components.Localization.MultiBindingConverter;
 using Phx.Components.UI.BasicControls.Contracts;
 using Phx.Components.UI.BasicControls.Enums;
 using Phx.Components.UI.VmControls.Common.Tables.Base;

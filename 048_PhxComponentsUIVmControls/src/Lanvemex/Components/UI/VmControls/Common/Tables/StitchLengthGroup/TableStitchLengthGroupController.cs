@@ -1,5 +1,4 @@
 using System.Windows;
-using Phx.Components.Localization.Helpers;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLengthGroup;
 
 namespace Phx.Components.UI.VmControls.Common.Tables.StitchLengthGroup
