@@ -22,7 +22,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using static Phx.Components.Business.IDrawingAttribute;
+using Phx.Components.Business.IDrawingAttribute;
 using Phx.Components.UI.VmControls.Common.KnittingActionSelector.Helper;
 using Phx.Components.UI.VmControls.Common.FloatSelector.Helper;
 using Phx.Components.UI.VmControls.Common.DesignSelector.Helper;

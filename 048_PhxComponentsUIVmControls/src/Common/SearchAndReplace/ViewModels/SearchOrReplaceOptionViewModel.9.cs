@@ -5,7 +5,6 @@ using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper;
 using Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper.StepMark;
-using Phx.Components.ViewModelFactory.Base.Repository;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.CarriageDirection;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.CollectionChamberMonitoring;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.Comb;

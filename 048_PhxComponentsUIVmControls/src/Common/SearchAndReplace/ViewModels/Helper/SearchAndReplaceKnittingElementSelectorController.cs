@@ -2,7 +2,6 @@ using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.VmControls.Common.KnittingActionSelector;
 using Phx.Components.UI.VmControls.Common.KnittingActionSelector.Helper;
 using Phx.Components.ViewModelFactory.Base;
-using Phx.Components.ViewModelFactory.Base.Repository;
 using Phx.Components.ViewModelFactory.PatternProject;
 using System.Windows;
 using System.Windows.Media;
