@@ -14,7 +14,7 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.Native;
-using Phx.Components.Native.Direct3dInterfaceTypes;
+using static Phx.Components.Native.Direct3dInterfaceTypes;
 using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.Views;
 using Phx.Infrastructure.Graphics;

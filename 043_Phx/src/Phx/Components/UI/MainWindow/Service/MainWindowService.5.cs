@@ -13,7 +13,7 @@ using CommonMark;
 using CommonServiceLocator;
 using Data;
 using Data.PatternData;
-using Data.PatternData.FileReport;
+using static Data.PatternData.FileReport;
 using Data.PatternData.KnittingElements;
 using Data.PatternData.LogicalView;
 using Data.PatternData.Pattern;

@@ -10,7 +10,7 @@ namespace Phx.Components.UI.MainWindow.Service
     using Phx.Components.Data.PatternData.PatternProject;
     using Phx.Components.Data.PatternData.Shape;
     using Phx.Components.Infrastructure;
-    using Phx.Components.Infrastructure.ApplicationSettings;
+    using static Phx.Components.Infrastructure.ApplicationSettings;
     using Phx.Components.UI;
     using Phx.Components.UI.Dialogs.Common;
     using Phx.Components.UI.Theme;

@@ -73,7 +73,7 @@ using Phx.Components.Business.ManualKnitting;
 using Phx.Components.Infrastructure.ViewModel;
 using Phx.Components.UI.Import;
 using YarnMachineIDMapperInfo = Phx.Components.UI.Import.YarnMachineIDMapperInfo;
-using Phx.Components.Data.PatternData.FileReport;
+using static Phx.Components.Data.PatternData.FileReport;
 
 namespace Phx.Components.UI.MainWindow.Service
 {

@@ -18,7 +18,7 @@ namespace Phx.Components.UI.MainWindow.Service
     using Phx.Components.Business.Localizing;
     using Phx.Components.Data;
     using Phx.Components.Data.PatternData;
-    using Phx.Components.Data.PatternData.FileReport;
+    using static Phx.Components.Data.PatternData.FileReport;
     using Phx.Components.Data.PatternData.KnittingElements;
     using Phx.Components.Data.PatternData.KnittingElements.MCJacquard;
     using Phx.Components.Data.PatternData.PatternProject;

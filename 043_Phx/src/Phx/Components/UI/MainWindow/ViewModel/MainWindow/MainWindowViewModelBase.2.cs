@@ -24,7 +24,7 @@ using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.UI.MainWindow.Service;
 using Phx.Components.UI.MainWindow.ViewModel.Ribbon;
 using Phx.Components.UI.MainWindow.ViewModel.ToolWindow;
-using Phx.Components.UI.Printing;
+using static Phx.Components.UI.Printing;
 using Phx.Components.UI.VmControls.Common.Tables.Base;
 using Phx.Components.UI.VmControls.Common.Tables.SintralPrint;
 using Phx.Components.UI.VmControls.OTI.DocumentWindow.KnittingSequence;

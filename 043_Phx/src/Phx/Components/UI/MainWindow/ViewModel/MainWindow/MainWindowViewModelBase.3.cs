@@ -18,7 +18,7 @@ using ControlHandling.Services.PhxLog;
 using Data;
 using Data.DataTransferObjects.IpcData.ServerToMainWindow.MessageToTranslate;
 using Data.OutputMessageConsole;
-using Data.PatternData.FileReport;
+using static Data.PatternData.FileReport;
 using Data.PatternData.KnittingMachine;
 using Data.PatternData.LineShape;
 using Data.PatternData.PatternElement;

@@ -9,7 +9,7 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.MainWindow.ViewModel.MainWindow;
-using Phx.Components.UI.MainWindow.Service.ViewManagerService;
+using static Phx.Components.UI.MainWindow.Service.ViewManagerService;
 using Phx.Components.UI.RasterViews.ViewModels;
 using Phx.Components.UI.RasterViews.ViewModels.EvidenceMessages;
 

@@ -3,7 +3,7 @@ using System.Linq;
 using JetBrains.Annotations;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.UI.MainWindow.Service.ViewManagerService;
+using static Phx.Components.UI.MainWindow.Service.ViewManagerService;
 using Phx.Components.UI.RasterViews.ViewModels;
 using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;

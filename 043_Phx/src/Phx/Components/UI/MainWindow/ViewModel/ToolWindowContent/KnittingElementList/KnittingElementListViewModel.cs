@@ -46,7 +46,7 @@ using Phx.Components.UI.Dialogs.KnittingElement.JackardBatch;
 using Phx.Components.UI.Dialogs.KnittingElement.KnittingElementProperties;
 using Phx.Components.UI.Dialogs.KnittingElement.NewJacquardModule;
 using Phx.Components.UI.Dialogs.KnittingElement.NewKnittingElement;
-using Phx.Components.UI.HelpSystem;
+using static Phx.Components.UI.HelpSystem;
 using Phx.Components.UI.KeCreationLock;
 using Phx.Components.UI.MainWindow.ViewModel.KnittingElementDesigns.InOutInfos;
 using Phx.Components.UI.MainWindow.ViewModel.KnittingElementDesigns.Models;
