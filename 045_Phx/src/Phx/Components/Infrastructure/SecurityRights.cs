@@ -77,5 +77,109 @@ namespace Phx.Components.Infrastructure
         CheckKeCaMaForValidDataAfterHitPointApply,
 
         ShowRowLayerAsStructureShading,
+
+        AdminRights,
+
+        AssistantOrHigher,
+
+        AuthoringRights,
+
+        BackendManagerMachinesMask,
+
+        BanalStitchReductionBedAccessTrxStitchRedDistFromMiddleNeedlesRule,
+
+        Builder,
+
+        CanChangeYarnCarrierStartPosition,
+
+        CanEditFirmwareFlag,
+
+        CanShowPatternElementUid,
+
+        CheckMessageCode,
+
+        ClaimFirmware,
+
+        CreatePattern,
+
+        DebugHelp,
+
+        DebugInfoEvidenceMessage,
+
+        DemoVisible,
+
+        DeveloperTransferShapeModule,
+
+        EditFirmware,
+
+        Entw,
+
+        Expert,
+
+        ExpertGroup,
+
+        Export,
+
+        FirmwareCrm,
+
+        Flag18,
+
+        FunctionToolProgram,
+
+        ImpersonateOtherUser,
+
+        IndependentOfFeatures,
+
+        IsFirmwareCheckBoxEnabled,
+
+        ItemIsFirmware,
+
+        KeyUnique,
+
+        LayoutChange,
+
+        NavigateCPSOnlyModulesOnLocalPattern,
+
+        OemModifier,
+
+        PatternChangeable,
+
+        PatternExpand,
+
+        ProfiDesigner,
+
+        ReadOnlyAllowed,
+
+        ReadTechnicTranslation,
+
+        RefreshId,
+
+        Revision,
+
+        RmodpaProjectDeveloper,
+
+        RowId,
+
+        SDV_TABLE_SHOW_GEOMETRY_ITEM_KEY,
+
+        ScientificMethod,
+
+        ShowKeysInTable,
+
+        ShowPatterElementGuid,
+
+        ShowTechnicalInformation,
+
+        Sintral_Analysis_Patch,
+
+        StaffShu,
+
+        TableKeys,
+
+        TechnicStateDeepInfo,
+
+        Write,
+
+        ZcaExport,
     }
 }
