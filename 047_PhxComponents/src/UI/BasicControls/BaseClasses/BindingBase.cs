@@ -53,6 +53,14 @@ namespace Phx.Components.UI.BasicControls.BaseClasses
 		}
 
 		/// <summary>
+		/// Raises PropertyChanged for all properties (an empty name), so bindings re-read every value.
+		/// </summary>
+		protected virtual void OnAllPropertiesChanged()
+		{
+			this.OnPropertyChanged(string.Empty);
+		}
+
+		/// <summary>
 		/// Raises PropertyChanged for the calling property (or the one named).
 		/// </summary>
 		/// <param name="propertyName">Name of the changed property, by default the caller's</param>
