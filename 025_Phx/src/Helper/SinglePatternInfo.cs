@@ -1,3 +1,4 @@
+using Phx.Components.Data;
 using Phx.Components.UI.BasicControls.BaseClasses;
 
 namespace Phx.Helper
@@ -28,6 +29,8 @@ namespace Phx.Helper
 
             SinglePatternNumber = singlePatternNumber;
         }
+
+        internal IInterProcessData InterProcessData => DependencyInjectionFactory.GetInstance<IInterProcessData>();
 
         /// <summary>
         ///     Gets/sets the single pattern name.
