@@ -1,5 +1,5 @@
-// Stand-in for DevExpress.Xpf.Reports.UserDesigner: the designer document (its report and source)
-// and the event telling that a document was opened in the designer.
+// Stand-in for DevExpress.Xpf.Reports.UserDesigner: the designer control, the designer document (its
+// report and source) and the event telling that a document was opened in the designer.
 using System;
 using DevExpress.XtraReports.UI;
 
@@ -27,5 +27,14 @@ namespace DevExpress.Xpf.Reports.UserDesigner
         }
 
         public ReportDesignerDocument Document { get; }
+    }
+
+    /// <summary>
+    /// The report designer control. The stand-in has no designer surface: it shows nothing and opens
+    /// no document, so DocumentOpened is never raised.
+    /// </summary>
+    public class ReportDesigner : System.Windows.Controls.Control
+    {
+        public event EventHandler<ReportDesignerDocumentEventArgs> DocumentOpened;
     }
 }
