@@ -16,7 +16,7 @@ namespace Phx.Components.Business.Messages;
 public sealed class MCJ_LastJacLineNumberTooGreatMessage : EvidenceMessage
 {
     public MCJ_LastJacLineNumberTooGreatMessage(object context, string selectionQuery, Position? pinPosition)
-        : base(ComponentMessageKind.Jacquard, McJacquardMessageKind.MCJ_LastJacLineNumberTooGreat)
+        : base(EvidenceMessageKind.MCJ, McJacquardMessageKind.MCJ_LastJacLineNumberTooGreat)
     {
         // A pin is added only when a position is given; the control data kind is left null because
         // a single position has no type.
@@ -28,7 +28,7 @@ public sealed class MCJ_LastJacLineNumberTooGreatMessage : EvidenceMessage
     }
 
     public MCJ_LastJacLineNumberTooGreatMessage(object context, IEnumerable<string> selectionQueryList, Position pinPosition)
-    : base(ComponentMessageKind.Jacquard, McJacquardMessageKind.MCJ_LastJacLineNumberTooGreat)
+    : base(EvidenceMessageKind.MCJ, McJacquardMessageKind.MCJ_LastJacLineNumberTooGreat)
     {
         // Here the position is required, so exactly one untyped pin is always added.
         BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
@@ -40,7 +40,7 @@ public sealed class MCJ_LastJacLineNumberTooGreatMessage : EvidenceMessage
 
     public MCJ_LastJacLineNumberTooGreatMessage(object context, IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, ControlDataKind? Type)>? pinPositions)
-    : base(ComponentMessageKind.Jacquard, McJacquardMessageKind.MCJ_LastJacLineNumberTooGreat)
+    : base(EvidenceMessageKind.MCJ, McJacquardMessageKind.MCJ_LastJacLineNumberTooGreat)
     {
         DevelopmentMessage = "Die höchste Jacquard-Zeilennummber ist größer als die Vorgabe.";
         Context = new(context);

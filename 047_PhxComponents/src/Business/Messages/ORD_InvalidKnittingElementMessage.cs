@@ -16,7 +16,7 @@ public sealed class ORD_InvalidKnittingElementMessage : EvidenceMessage
     /// a null name throws before anything else is set.
     /// </summary>
     public ORD_InvalidKnittingElementMessage(string KnittingElementName, object context, string selectionQuery, Position? pinPosition)
-        : base(ComponentMessageKind.OrderManagement, OrderManagementMessageKind.ORD_InvalidKnittingElement)
+        : base(EvidenceMessageKind.ORD, OrderManagementMessageKind.ORD_InvalidKnittingElement)
     {
         AddParameter("KnittingElementName", KnittingElementName.ToString());
         this.KnittingElementName = KnittingElementName;
@@ -31,7 +31,7 @@ public sealed class ORD_InvalidKnittingElementMessage : EvidenceMessage
     }
 
     public ORD_InvalidKnittingElementMessage(string KnittingElementName, object context, IEnumerable<string> selectionQueryList, Position pinPosition)
-    : base(ComponentMessageKind.OrderManagement, OrderManagementMessageKind.ORD_InvalidKnittingElement)
+    : base(EvidenceMessageKind.ORD, OrderManagementMessageKind.ORD_InvalidKnittingElement)
     {
         AddParameter("KnittingElementName", KnittingElementName.ToString());
         this.KnittingElementName = KnittingElementName;
@@ -46,7 +46,7 @@ public sealed class ORD_InvalidKnittingElementMessage : EvidenceMessage
 
     public ORD_InvalidKnittingElementMessage(string KnittingElementName, object context, IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, ControlDataKind? Type)>? pinPositions)
-    : base(ComponentMessageKind.OrderManagement, OrderManagementMessageKind.ORD_InvalidKnittingElement)
+    : base(EvidenceMessageKind.ORD, OrderManagementMessageKind.ORD_InvalidKnittingElement)
     {
         AddParameter("KnittingElementName", KnittingElementName.ToString());
         this.KnittingElementName = KnittingElementName;

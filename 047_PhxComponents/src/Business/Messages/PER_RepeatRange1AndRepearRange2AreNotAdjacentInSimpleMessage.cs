@@ -16,7 +16,7 @@ namespace Phx.Components.Business.Messages;
 public sealed class PER_RepeatRange1AndRepearRange2AreNotAdjacentInSimpleMessage : EvidenceMessage
 {
     public PER_RepeatRange1AndRepearRange2AreNotAdjacentInSimpleMessage(object context, string selectionQuery, Position? pinPosition)
-        : base(ComponentMessageKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_RepeatRange1AndRepearRange2AreNotAdjacentInSimple, true)
+        : base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_RepeatRange1AndRepearRange2AreNotAdjacentInSimple, true)
     {
         // Only a present position becomes a pin; a null position leaves the pin list as the base
         // type created it.
@@ -28,7 +28,7 @@ public sealed class PER_RepeatRange1AndRepearRange2AreNotAdjacentInSimpleMessage
     }
 
     public PER_RepeatRange1AndRepearRange2AreNotAdjacentInSimpleMessage(object context, IEnumerable<string> selectionQueryList, Position pinPosition)
-        : base(ComponentMessageKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_RepeatRange1AndRepearRange2AreNotAdjacentInSimple, true)
+        : base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_RepeatRange1AndRepearRange2AreNotAdjacentInSimple, true)
     {
         // The position is mandatory here, so one untyped pin is always added before the text and
         // selections.
@@ -41,7 +41,7 @@ public sealed class PER_RepeatRange1AndRepearRange2AreNotAdjacentInSimpleMessage
 
     public PER_RepeatRange1AndRepearRange2AreNotAdjacentInSimpleMessage(object context, IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, ControlDataKind? Type)>? pinPositions)
-    : base(ComponentMessageKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_RepeatRange1AndRepearRange2AreNotAdjacentInSimple, true)
+    : base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_RepeatRange1AndRepearRange2AreNotAdjacentInSimple, true)
     {
 
         DevelopmentMessage = "RepeatRange1 and RepeatRange2 are not adjacent, but they have to be!";

@@ -17,7 +17,7 @@ public sealed class PER_RepeatRange1AndRepearRange2WithDifferentSizesInSimpleMes
     /// </summary>
     public PER_RepeatRange1AndRepearRange2WithDifferentSizesInSimpleMessage(int WidthOfRepeatRange1, int HeightOfRepeatRange1,
         int WidthOfRepeatRange2, int HeightOfRepeatRange2, object context, string selectionQuery, Position? pinPosition)
-    : base(ComponentMessageKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_RepeatRange1AndRepearRange2WithDifferentSizesInSimple, true)
+    : base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_RepeatRange1AndRepearRange2WithDifferentSizesInSimple, true)
     {
         // Parameters are added in the order of the placeholders below: rr1 width and height become
         // {0} and {1}, rr2 width and height become {2} and {3}. For example 8, 4, 6, 4 renders as
@@ -45,7 +45,7 @@ public sealed class PER_RepeatRange1AndRepearRange2WithDifferentSizesInSimpleMes
 
     public PER_RepeatRange1AndRepearRange2WithDifferentSizesInSimpleMessage(int WidthOfRepeatRange1, int HeightOfRepeatRange1,
         int WidthOfRepeatRange2, int HeightOfRepeatRange2, object context, IEnumerable<string> selectionQueryList, Position pinPosition)
-    : base(ComponentMessageKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_RepeatRange1AndRepearRange2WithDifferentSizesInSimple, true)
+    : base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_RepeatRange1AndRepearRange2WithDifferentSizesInSimple, true)
     {
         AddParameter("WidthOfRepeatRange1", WidthOfRepeatRange1.ToString());
         AddParameter("HeightOfRepeatRange1", HeightOfRepeatRange1.ToString());
@@ -67,7 +67,7 @@ public sealed class PER_RepeatRange1AndRepearRange2WithDifferentSizesInSimpleMes
     public PER_RepeatRange1AndRepearRange2WithDifferentSizesInSimpleMessage(int WidthOfRepeatRange1, int HeightOfRepeatRange1,
         int WidthOfRepeatRange2, int HeightOfRepeatRange2, object context, IEnumerable<string> selectionQueryList,
         IEnumerable<(uint? X, uint Y, ControlDataKind? Type)>? pinPositions)
-    : base(ComponentMessageKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_RepeatRange1AndRepearRange2WithDifferentSizesInSimple, true)
+    : base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_RepeatRange1AndRepearRange2WithDifferentSizesInSimple, true)
     {
         AddParameter("WidthOfRepeatRange1", WidthOfRepeatRange1.ToString());
         AddParameter("HeightOfRepeatRange1", HeightOfRepeatRange1.ToString());

@@ -16,7 +16,7 @@ namespace Phx.Components.Business.Messages
 			: base(
 				(EvidenceMessageKind)335872,
 				PatternElementRepetitionMessageKind.PER_VerticalNeighboursOfRepetitionUnitsHasNotSameWidthOfRepeatRangeInComplex,
-				isModal: true )
+				isError: true )
 		{
 			if( pinPosition.HasValue )
 			{
@@ -35,7 +35,7 @@ namespace Phx.Components.Business.Messages
 			: base(
 				(EvidenceMessageKind)335872,
 				PatternElementRepetitionMessageKind.PER_VerticalNeighboursOfRepetitionUnitsHasNotSameWidthOfRepeatRangeInComplex,
-				isModal: true )
+				isError: true )
 		{
 			BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, default));
 			DevelopmentMessage = "In Repetition modul with start/end range: vertical repetition units neighbours has different width of repeatrange!";
@@ -51,7 +51,7 @@ namespace Phx.Components.Business.Messages
 			: base(
 				(EvidenceMessageKind)335872,
 				PatternElementRepetitionMessageKind.PER_VerticalNeighboursOfRepetitionUnitsHasNotSameWidthOfRepeatRangeInComplex,
-				isModal: true )
+				isError: true )
 		{
 			DevelopmentMessage = "In Repetition modul with start/end range: vertical repetition units neighbours has different width of repeatrange!";
 			Context = new WeakReference<object>(context);

@@ -18,7 +18,7 @@ namespace Phx.Components.Business.Messages
     /// Takes one selection query and at most one pin.
     /// </summary>
     public PER_MissingRepeatRange1InSimpleMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-      : base(BpraMessageKind.PatternElementPattern, PatternElementRepetitionMessageKind.PER_MissingRepeatRange1InSimple, true)
+      : base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_MissingRepeatRange1InSimple, true)
     {
       // Without a position no pin is added, and only the state selection is highlighted.
       if(pinPosition.HasValue)
@@ -34,7 +34,7 @@ namespace Phx.Components.Business.Messages
     /// Takes several selection queries and always adds exactly one pin, with a null Kind.
     /// </summary>
     public PER_MissingRepeatRange1InSimpleMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-      : base(BpraMessageKind.PatternElementPattern, PatternElementRepetitionMessageKind.PER_MissingRepeatRange1InSimple, true)
+      : base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_MissingRepeatRange1InSimple, true)
     {
       BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
       DevelopmentMessage = "In Repetition modul without start/end range: none RepeatRange1 found!";
@@ -47,7 +47,7 @@ namespace Phx.Components.Business.Messages
     /// always store a null Kind.
     /// </summary>
     public PER_MissingRepeatRange1InSimpleMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions)
-      : base(BpraMessageKind.PatternElementPattern, PatternElementRepetitionMessageKind.PER_MissingRepeatRange1InSimple, true)
+      : base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_MissingRepeatRange1InSimple, true)
     {
       DevelopmentMessage = "In Repetition modul without start/end range: none RepeatRange1 found!";
       Context = new WeakReference<object>(context);
@@ -73,7 +73,7 @@ namespace Phx.Components.Business.Messages
   public sealed class PER_MissingRepeatRange2InSimpleMessage : EvidenceMessage
   {
     public PER_MissingRepeatRange2InSimpleMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-      : base(BpraMessageKind.PatternElementPattern, PatternElementRepetitionMessageKind.PER_MissingRepeatRange2InSimple, true)
+      : base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_MissingRepeatRange2InSimple, true)
     {
       if(pinPosition.HasValue)
         BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -83,7 +83,7 @@ namespace Phx.Components.Business.Messages
     }
 
     public PER_MissingRepeatRange2InSimpleMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-      : base(BpraMessageKind.PatternElementPattern, PatternElementRepetitionMessageKind.PER_MissingRepeatRange2InSimple, true)
+      : base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_MissingRepeatRange2InSimple, true)
     {
       BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
       DevelopmentMessage = "In Repetition modul without start/end rang:e none RepeatRange2 found!";
@@ -92,7 +92,7 @@ namespace Phx.Components.Business.Messages
     }
 
     public PER_MissingRepeatRange2InSimpleMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions)
-      : base(BpraMessageKind.PatternElementPattern, PatternElementRepetitionMessageKind.PER_MissingRepeatRange2InSimple, true)
+      : base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_MissingRepeatRange2InSimple, true)
     {
       DevelopmentMessage = "In Repetition modul without start/end rang:e none RepeatRange2 found!";
       // Context is held weakly, so this message never keeps the pattern element alive.
@@ -116,7 +116,7 @@ namespace Phx.Components.Business.Messages
   public sealed class PER_MissingRepeatRange1InComplexMessage : EvidenceMessage
   {
     public PER_MissingRepeatRange1InComplexMessage(object context, string selectionQuery, Position<uint>? pinPosition)
-      : base(BpraMessageKind.PatternElementPattern, PatternElementRepetitionMessageKind.PER_MissingRepeatRange1InComplex, true)
+      : base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_MissingRepeatRange1InComplex, true)
     {
       if(pinPosition.HasValue)
         BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -126,7 +126,7 @@ namespace Phx.Components.Business.Messages
     }
 
     public PER_MissingRepeatRange1InComplexMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition)
-      : base(BpraMessageKind.PatternElementPattern, PatternElementRepetitionMessageKind.PER_MissingRepeatRange1InComplex, true)
+      : base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_MissingRepeatRange1InComplex, true)
     {
       BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
       DevelopmentMessage = "In Repetition modul with start/end range: none RepeatRange1 found!";
@@ -135,7 +135,7 @@ namespace Phx.Components.Business.Messages
     }
 
     public PER_MissingRepeatRange1InComplexMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? X, uint Y, ControlDataKind? Kind)> pinPositions)
-      : base(BpraMessageKind.PatternElementPattern, PatternElementRepetitionMessageKind.PER_MissingRepeatRange1InComplex, true)
+      : base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_MissingRepeatRange1InComplex, true)
     {
       DevelopmentMessage = "In Repetition modul with start/end range: none RepeatRange1 found!";
       Context = new WeakReference<object>(context);

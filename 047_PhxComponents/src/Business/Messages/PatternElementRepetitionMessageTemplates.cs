@@ -17,7 +17,7 @@ namespace Phx.Components.Business.Messages
 		/// Evidence for: In Repetition modul with start/end range: vertical repetition units neighbours has different horizontal offset!
 		/// </summary>
 		public PER_VerticalNeighboursOfRepetitionUnitsHasNotSameOffsetXInComplexMessage(object context, string selectionQuery, Position<uint>? pinPosition):
-			base( LogSubsystemKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_VerticalNeighboursOfRepetitionUnitsHasNotSameOffsetXInComplex, isCritical: true )
+			base( EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_VerticalNeighboursOfRepetitionUnitsHasNotSameOffsetXInComplex, isError: true )
 		{
 			// A null pin is skipped, so a message built this way can carry a selection but no pin.
 			// Each pin is added with the X of the position in the pageId slot and no critical
@@ -35,7 +35,7 @@ namespace Phx.Components.Business.Messages
 		}
 
         public PER_VerticalNeighboursOfRepetitionUnitsHasNotSameOffsetXInComplexMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) :
-            base(LogSubsystemKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_VerticalNeighboursOfRepetitionUnitsHasNotSameOffsetXInComplex, isCritical: true)
+            base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_VerticalNeighboursOfRepetitionUnitsHasNotSameOffsetXInComplex, isError: true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = "In Repetition modul with start/end range: vertical repetition units neighbours has different horizontal offset!";
@@ -48,7 +48,7 @@ namespace Phx.Components.Business.Messages
         }
 
         public PER_VerticalNeighboursOfRepetitionUnitsHasNotSameOffsetXInComplexMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? pageId, uint y, ControlDataKind? critical)> pinPositions) :
-            base(LogSubsystemKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_VerticalNeighboursOfRepetitionUnitsHasNotSameOffsetXInComplex, isCritical: true)
+            base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_VerticalNeighboursOfRepetitionUnitsHasNotSameOffsetXInComplex, isError: true)
         {
             this.DevelopmentMessage = "In Repetition modul with start/end range: vertical repetition units neighbours has different horizontal offset!";
             this.Context = new System.WeakReference<object>(context);
@@ -79,7 +79,7 @@ namespace Phx.Components.Business.Messages
 		/// Evidence for: In Repetition modul with start/end range: horizontal repetition units neighbours has different height of repeatrange!
 		/// </summary>
 		public PER_HorizontalNeighboursOfRepetitionUnitsHasNotSameHeightOfRepeatRangeInComplexMessage(object context, string selectionQuery, Position<uint>? pinPosition):
-			base( LogSubsystemKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_HorizontalNeighboursOfRepetitionUnitsHasNotSameHeightOfRepeatRangeInComplex, isCritical: true )
+			base( EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_HorizontalNeighboursOfRepetitionUnitsHasNotSameHeightOfRepeatRangeInComplex, isError: true )
 		{
 			if (pinPosition != null)
 				BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -89,7 +89,7 @@ namespace Phx.Components.Business.Messages
 		}
 
         public PER_HorizontalNeighboursOfRepetitionUnitsHasNotSameHeightOfRepeatRangeInComplexMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) :
-            base(LogSubsystemKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_HorizontalNeighboursOfRepetitionUnitsHasNotSameHeightOfRepeatRangeInComplex, isCritical: true)
+            base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_HorizontalNeighboursOfRepetitionUnitsHasNotSameHeightOfRepeatRangeInComplex, isError: true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = "In Repetition modul with start/end range: horizontal repetition units neighbours has different height of repeatrange!";
@@ -99,7 +99,7 @@ namespace Phx.Components.Business.Messages
         }
 
         public PER_HorizontalNeighboursOfRepetitionUnitsHasNotSameHeightOfRepeatRangeInComplexMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? pageId, uint y, ControlDataKind? critical)> pinPositions) :
-            base(LogSubsystemKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_HorizontalNeighboursOfRepetitionUnitsHasNotSameHeightOfRepeatRangeInComplex, isCritical: true)
+            base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_HorizontalNeighboursOfRepetitionUnitsHasNotSameHeightOfRepeatRangeInComplex, isError: true)
         {
             this.DevelopmentMessage = "In Repetition modul with start/end range: horizontal repetition units neighbours has different height of repeatrange!";
             this.Context = new System.WeakReference<object>(context);
@@ -123,7 +123,7 @@ namespace Phx.Components.Business.Messages
 		/// Evidence for: In Repetition modul with start/end range: horizontal repetition units neighbours has different vertical offset!
 		/// </summary>
 		public PER_HorizontalNeighboursOfRepetitionUnitsHasNotSameOffsetYInComplexMessage(object context, string selectionQuery, Position<uint>? pinPosition):
-			base( LogSubsystemKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_HorizontalNeighboursOfRepetitionUnitsHasNotSameOffsetYInComplex, isCritical: true )
+			base( EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_HorizontalNeighboursOfRepetitionUnitsHasNotSameOffsetYInComplex, isError: true )
 		{
 			if (pinPosition != null)
 				BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -133,7 +133,7 @@ namespace Phx.Components.Business.Messages
 		}
 
         public PER_HorizontalNeighboursOfRepetitionUnitsHasNotSameOffsetYInComplexMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) :
-            base(LogSubsystemKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_HorizontalNeighboursOfRepetitionUnitsHasNotSameOffsetYInComplex, isCritical: true)
+            base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_HorizontalNeighboursOfRepetitionUnitsHasNotSameOffsetYInComplex, isError: true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = "In Repetition modul with start/end range: horizontal repetition units neighbours has different vertical offset!";
@@ -143,7 +143,7 @@ namespace Phx.Components.Business.Messages
         }
 
         public PER_HorizontalNeighboursOfRepetitionUnitsHasNotSameOffsetYInComplexMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? pageId, uint y, ControlDataKind? critical)> pinPositions) :
-            base(LogSubsystemKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_HorizontalNeighboursOfRepetitionUnitsHasNotSameOffsetYInComplex, isCritical: true)
+            base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_HorizontalNeighboursOfRepetitionUnitsHasNotSameOffsetYInComplex, isError: true)
         {
             this.DevelopmentMessage = "In Repetition modul with start/end range: horizontal repetition units neighbours has different vertical offset!";
             this.Context = new System.WeakReference<object>(context);
@@ -165,7 +165,7 @@ namespace Phx.Components.Business.Messages
 		/// Evidence for: In Repetition modul no repeat range was defined
 		/// </summary>
 		public PER_NoRepeatRangeFoundMessage(object context, string selectionQuery, Position<uint>? pinPosition):
-			base( LogSubsystemKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_NoRepeatRangeFound, isCritical: true )
+			base( EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_NoRepeatRangeFound, isError: true )
 		{
 			if (pinPosition != null)
 				BackReferencePins.PinPositions.Add((pinPosition.Value.X, pinPosition.Value.Y, null));
@@ -174,7 +174,7 @@ namespace Phx.Components.Business.Messages
             this.BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
 		}
         public PER_NoRepeatRangeFoundMessage(object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) :
-            base(LogSubsystemKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_NoRepeatRangeFound, isCritical: true)
+            base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_NoRepeatRangeFound, isError: true)
         {
             BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
             this.DevelopmentMessage = "In Repetition modul no repeat range was defined";
@@ -184,7 +184,7 @@ namespace Phx.Components.Business.Messages
             selectionQueryList.ForEach((string query) => this.BackReferenceStateSelections.SelectionQueries.Add(query));
         }
         public PER_NoRepeatRangeFoundMessage(object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? pageId, uint y, ControlDataKind? critical)> pinPositions) :
-            base(LogSubsystemKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_NoRepeatRangeFound, isCritical: true)
+            base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_NoRepeatRangeFound, isError: true)
         {
             this.DevelopmentMessage = "In Repetition modul no repeat range was defined";
             this.Context = new System.WeakReference<object>(context);
@@ -208,7 +208,7 @@ namespace Phx.Components.Business.Messages
 		/// Evidence for: In Repetition modul, start or end ranges is missing: {0}
 		/// </summary>
 		public PER_MissingStartOrEndRangeMessage(string NeedleRangeMark, object context, string selectionQuery, Position<uint>? pinPosition):
-			base( LogSubsystemKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_MissingStartOrEndRange, isCritical: true )
+			base( EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_MissingStartOrEndRange, isError: true )
 		{
 			// NeedleRangeMark fills the {0} placeholder of the development text. Calling ToString
 			// on a null mark throws before anything else is set, so a null mark is not allowed in
@@ -223,7 +223,7 @@ namespace Phx.Components.Business.Messages
 		}
 
         public PER_MissingStartOrEndRangeMessage(string NeedleRangeMark, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) :
-            base(LogSubsystemKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_MissingStartOrEndRange, isCritical: true)
+            base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_MissingStartOrEndRange, isError: true)
         {
             AddParameter("NeedleRangeMark", NeedleRangeMark.ToString());
             this.NeedleRangeMark = NeedleRangeMark;
@@ -236,7 +236,7 @@ namespace Phx.Components.Business.Messages
         }
 
         public PER_MissingStartOrEndRangeMessage(string NeedleRangeMark, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? pageId, uint y, ControlDataKind? critical)> pinPositions) :
-            base(LogSubsystemKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_MissingStartOrEndRange, isCritical: true)
+            base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_MissingStartOrEndRange, isError: true)
         {
             AddParameter("NeedleRangeMark", NeedleRangeMark.ToString());
             this.NeedleRangeMark = NeedleRangeMark;
@@ -267,14 +267,14 @@ namespace Phx.Components.Business.Messages
 		/// Evidence for: In design rows of repetition modul, no repeat range was defined.
 		/// </summary>
 		public PER_NoRepeatRangeFoundInDesignRowsMessage(Position<uint> pinPosition):
-			base( LogSubsystemKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_NoRepeatRangeFoundInDesignRows, isCritical: true )
+			base( EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_NoRepeatRangeFoundInDesignRows, isError: true )
 		{
 			BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 			this.DevelopmentMessage = "In design rows of repetition modul, no repeat range was defined.";
 		}
 
         public PER_NoRepeatRangeFoundInDesignRowsMessage(IEnumerable<(uint? pageId, uint y, ControlDataKind? critical)> pinPositions) :
-            base(LogSubsystemKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_NoRepeatRangeFoundInDesignRows, isCritical: true)
+            base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_NoRepeatRangeFoundInDesignRows, isError: true)
         {
             // A null enumerable yields a message with no pins. Each tuple is added unchanged,
             // including its critical kind.
@@ -296,7 +296,7 @@ namespace Phx.Components.Business.Messages
 		/// Evidence for: In design rows of repetition modul, start or end range is missing: {0}
 		/// </summary>
 		public PER_MissingStartOrEndRangeInDesignRowsMessage(string NeedleRangeMark, Position<uint> pinPosition):
-			base( LogSubsystemKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_MissingStartOrEndRangeInDesignRows, isCritical: true )
+			base( EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_MissingStartOrEndRangeInDesignRows, isError: true )
 		{
 			// A null NeedleRangeMark throws here, through ToString.
 			AddParameter("NeedleRangeMark", NeedleRangeMark.ToString());
@@ -306,7 +306,7 @@ namespace Phx.Components.Business.Messages
 		}
 
         public PER_MissingStartOrEndRangeInDesignRowsMessage(string NeedleRangeMark, IEnumerable<(uint? pageId, uint y, ControlDataKind? critical)> pinPositions) :
-            base(LogSubsystemKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_MissingStartOrEndRangeInDesignRows, isCritical: true)
+            base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_MissingStartOrEndRangeInDesignRows, isError: true)
         {
             AddParameter("NeedleRangeMark", NeedleRangeMark.ToString());
             this.NeedleRangeMark = NeedleRangeMark;
@@ -331,7 +331,7 @@ namespace Phx.Components.Business.Messages
         /// Evidence for: In design rows of repetition modul (region: {0}), no repeat range was defined.
         /// </summary>
         public PER_NoRepeatRangeFoundInDesignRowsOfRegionMessage(string RegionKind, object context, string selectionQuery, Position<uint>? pinPosition) :
-            base(LogSubsystemKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_NoRepeatRangeFoundInDesignRowsOfRegion, isCritical: true)
+            base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_NoRepeatRangeFoundInDesignRowsOfRegion, isError: true)
         {
             // A null RegionKind throws on ToString before any other state is set.
             AddParameter("RegionKind", RegionKind.ToString());
@@ -343,7 +343,7 @@ namespace Phx.Components.Business.Messages
             this.BackReferenceStateSelections.SelectionQueries.Add(selectionQuery);
         }
         public PER_NoRepeatRangeFoundInDesignRowsOfRegionMessage(string RegionKind, object context, IEnumerable<string> selectionQueryList, Position<uint> pinPosition) :
-            base(LogSubsystemKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_NoRepeatRangeFoundInDesignRowsOfRegion, isCritical: true)
+            base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_NoRepeatRangeFoundInDesignRowsOfRegion, isError: true)
         {
             AddParameter("RegionKind", RegionKind.ToString());
             this.RegionKind = RegionKind;
@@ -355,7 +355,7 @@ namespace Phx.Components.Business.Messages
         }
 
         public PER_NoRepeatRangeFoundInDesignRowsOfRegionMessage(string RegionKind, object context, IEnumerable<string> selectionQueryList, IEnumerable<(uint? pageId, uint y, ControlDataKind? critical)> pinPositions) :
-            base(LogSubsystemKind.PatternElementRepetition, PatternElementRepetitionMessageKind.PER_NoRepeatRangeFoundInDesignRowsOfRegion, isCritical: true)
+            base(EvidenceMessageKind.PER, PatternElementRepetitionMessageKind.PER_NoRepeatRangeFoundInDesignRowsOfRegion, isError: true)
         {
             AddParameter("RegionKind", RegionKind.ToString());
             this.RegionKind = RegionKind;

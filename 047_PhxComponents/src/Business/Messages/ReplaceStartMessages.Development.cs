@@ -2,7 +2,7 @@ namespace Phx.Components.Business.Messages
 {
     using System.Collections.Generic;
 
-    using Extensions;
+    using Phx.Extensions;
 
     using Infrastructure;
 

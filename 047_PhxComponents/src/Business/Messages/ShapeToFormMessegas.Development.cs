@@ -1,6 +1,6 @@
 namespace Phx.Components.Business.Messages
 {
-    using Extensions;
+    using Phx.Extensions;
     using Infrastructure;
 
     using Phx.Components.Data;
