@@ -7,6 +7,8 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using System.Diagnostics;
+using System.Threading;
+using Phx.Components.Data;
 
 namespace Phx.Components.Business;
 

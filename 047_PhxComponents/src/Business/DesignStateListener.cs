@@ -55,7 +55,7 @@ internal class DesignStateListener
                 // The picking-up element goes before the start element; if either removal fails,
                 // nothing is inserted and only the failure message is recorded.
                 DesignStateData.EvidenceMessages
-                    = [new Messages.USS_UpdateDesignStateStartFailMessage().Data];
+                    = [new Messages.USS_UpdateDesignStateStartFailMessage(null).Data];
 
                 return;
             }
@@ -67,7 +67,7 @@ internal class DesignStateListener
                 && !replaceUseCase.RemoveStart(DesignStateData, start.StartElementKeyOrId))
             {
                 DesignStateData.EvidenceMessages
-                    = [new Messages.USS_UpdateDesignStateStartFailMessage().Data];
+                    = [new Messages.USS_UpdateDesignStateStartFailMessage(null).Data];
 
                 return;
             }

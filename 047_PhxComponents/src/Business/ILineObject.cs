@@ -41,7 +41,7 @@ namespace Phx.Components.Business
 		/// <summary>
 		/// Returns null when no curve type fits the given step list.
 		/// </summary>
-		ShapeCurveType? GetShapeCurveType(List<(int width, int minStepHeight, int steps)> stepList, int stepWidth, int minStepHeightEnd, bool leftSide,
+		ShapeCurveType? GetShapeCurveType(List<(int X, int Y, int Count)> stepList, int stepWidth, int minStepHeightEnd, bool leftSide,
 			SteppingHeight steppingHeight, bool isStartingOnOddNumberedLine, bool isIncreasing);
 
 

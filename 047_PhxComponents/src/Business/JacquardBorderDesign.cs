@@ -37,7 +37,7 @@ namespace Phx.Components.Business
       this.messages.Clear();
       if (UseSelection && !StateData.IsSelected)
       {
-        this.messages.Add(new JBD_NoSelectionInPatternMessage());
+        this.messages.Add(new JBD_NoSelectionInPatternMessage(null));
         PublishMessages();
         return false;
       }

@@ -101,7 +101,7 @@ namespace Phx.Components.Business
 			if (this.UseSelection && !this.StateData.IsSelected)
 			{
 				// Cancel process if no selection selection found
-				this.messages.Add(new PBD_NoSelectionInPatternMessage());
+				this.messages.Add(new PBD_NoSelectionInPatternMessage(null));
 
 				PublishMessages();
 

@@ -1163,7 +1163,7 @@ namespace Phx.Components.Business.DrawingAttribute
         /// Works only in knitting projects. It returns module size, per-row layers and the layer
         /// pair of the first row, and ok is true only if there are design rows.
         /// </summary>
-        public (Dimension<int> sizeChildModule, List<KwLayer?> kwLayers, Position<KwLayer> currentKwLayerWithMouse, bool ok) GetKwInfosOfComplexElement(KwLayerFilterType kwLayerFilterType)
+        public (Dimension<int> Dimension, List<KwLayer?> KwLayersWithoutMin, Position<KwLayer> MinValueKwLayer, bool IsInterpretedOnComplexElementLength) GetKwInfosOfComplexElement(KwLayerFilterType kwLayerFilterType)
         {
             var globalStatus = DependencyInjectionFactory.GetInstance<IGlobalStatus>();
 

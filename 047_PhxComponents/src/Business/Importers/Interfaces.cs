@@ -66,7 +66,7 @@ public interface IImportSetupFile
     [NotNull]
     TableKind[] ExistingTableKinds { get; }
 
-    (string, string) Gauge { get; }
+    (string beforeNumberString, string afterNumberString) Gauge { get; }
 
     /// <summary>
     /// Both arrays are marked not null; an empty array is still a valid argument.
