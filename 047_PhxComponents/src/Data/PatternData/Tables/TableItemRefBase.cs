@@ -295,9 +295,9 @@ namespace Phx.Components.Data.PatternData.Tables
             // dataset.
             switch(schema[StorageDataIdentifier.dataset012]) // ReSharper disable once ConvertSwitchStatementToSwitchExpression
             {
-                case (int) StorageDataIdentifier.notFound:
+                case -1:
                     return null;
-                case (int) StorageDataIdentifier.version1:
+                case 1:
                 {
                     // A zero key is not written and nothing sets it on load, so it stays at the
                     // default.
@@ -315,13 +315,13 @@ namespace Phx.Components.Data.PatternData.Tables
                     // all-default item saves nothing.
                     if(targetNode.HasAttributes)
                     {
-                        targetNode.SetAttributeValue("v", (int) StorageDataIdentifier.version1);
+                        targetNode.SetAttributeValue("v", 1);
                     }
 
                     break;
                 }
                 // Version 2 adds the template flag as "t3"; version 1 drops it.
-                case (int) StorageDataIdentifier.version2:
+                case 2:
                 {
                     if (key.Key != 0)
                     {
@@ -340,7 +340,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                     if (targetNode.HasAttributes)
                     {
-                        targetNode.SetAttributeValue("v", (int)StorageDataIdentifier.version2);
+                        targetNode.SetAttributeValue("v", 2);
                     }
 
                     break;
@@ -368,11 +368,11 @@ namespace Phx.Components.Data.PatternData.Tables
         {
             switch(node.VersionAttribute())
             {
-                case (int) StorageDataIdentifier.notFound: // ReSharper disable once ConvertSwitchStatementToSwitchExpression
+                case -1: // ReSharper disable once ConvertSwitchStatementToSwitchExpression
                     // A missing version attribute is reported and stops loading with false.
                     FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, true);
                     return false;
-                case (int) StorageDataIdentifier.version1:
+                case 1:
                     // Version 1 accepts both version attribute spellings and has no template flag.
                     for(XmlKind name = node.AttribIteratorXmlKindFirst(); name != XmlKind.notFound; name = node.AttribIteratorXmlKindNext())
                     {
@@ -418,7 +418,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     }
 
                     break;
-                case (int) StorageDataIdentifier.version2:
+                case 2:
                     for (XmlKind name = node.AttribIteratorXmlKindFirst(); name != XmlKind.notFound; name = node.AttribIteratorXmlKindNext())
                     {
                         switch (name)

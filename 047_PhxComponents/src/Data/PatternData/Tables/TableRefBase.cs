@@ -82,7 +82,7 @@ namespace Phx.Components.Data.PatternData.Tables
             {
                 if (items.TryGetValue(key,out var tableItemBase))
                 {
-                    item = (T)tableItemBase;
+                    item = (T)(ITableItemRefBase)tableItemBase;
                     return true;
                 }
             }
@@ -154,7 +154,7 @@ namespace Phx.Components.Data.PatternData.Tables
                 {
                     return false;
                 }
-                if (items.Values.Any(_value => _value == item))
+                if (items.Values.Any(_value => _value == (ITableItemRefBase)item))
                 {
                     return false;
                 }
@@ -193,7 +193,7 @@ namespace Phx.Components.Data.PatternData.Tables
         {
             lock (items)
             {
-                return items.Values.Any(_value => _value == item);
+                return items.Values.Any(_value => _value == (ITableItemRefBase)item);
             }
         }
 
@@ -273,7 +273,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     FileReportWriter.AddError(node.Name.LocalName,node.Name.ToString(),ELoadResultType.WrongNode);
                     return false;
                 default:
-                    FileReportWriter.AddError(node.Name.LocalName,nameof(YContainer.VersionAttribute),ELoadResultType.VersionUnsupported,false);
+                    FileReportWriter.AddError(node.Name.LocalName,nameof(node.VersionAttribute),ELoadResultType.VersionUnsupported,false);
                     break;
             }
             return true;

@@ -471,7 +471,7 @@ namespace Phx.Components.Data.PatternData.Yarn.Common
         /// </summary>
         public void InitDefaults()
         {
-            stitchGeometryModel = StitchGeometryType.Muenzinger_Muenzinger;
+            stitchGeometryModel = StitchGeometryType.Standard;
         }
 
         /// <summary>

@@ -213,7 +213,7 @@ namespace Phx.Components.Data.PatternData.Yarn.Common
 
         private void FireChangedEvent(YarnColorDataProperties property)
         {
-            changedEvent.FireEvent(new object[] { this, new EventArgs<YarnColorDataProperties>(property) });
+            changedEvent.FireEvent(this, new EventArgs<YarnColorDataProperties>(property));
         }
 
         // --------------- transaction (start) -----------------------

@@ -247,12 +247,12 @@ namespace Phx.Components.Data.PatternData.Yarn.Common
 
         private void FireChangedEvent(YarnTextureColorReferenceDataProperties property)
         {
-            changedEvent.FireEvent(new object[] { this, new EventArgs<YarnTextureColorReferenceDataProperties>(property) });
+            changedEvent.FireEvent(this, new EventArgs<YarnTextureColorReferenceDataProperties>(property));
         }
 
         private void FireReferencePointsCollectionChangedEvent(YarnTextureColorReferenceDataReferencePointsCollectionChangeType changeType, YarnTextureColorReferencePointData item)
         {
-            referencePointsCollectionChangedEvent.FireEvent(new object[]{this, new EventArgs<YarnTextureColorReferenceDataReferencePointsCollectionChangeType, IYarnTextureColorReferencePointData>(changeType, item)});
+            referencePointsCollectionChangedEvent.FireEvent(this, new EventArgs<YarnTextureColorReferenceDataReferencePointsCollectionChangeType, IYarnTextureColorReferencePointData>(changeType, item));
         }
 
         // --------------- transaction (start) -----------------------

@@ -355,7 +355,7 @@ namespace Phx.Components.Data.PatternData.Yarn.Elements
             }
 
             var doc = new YDocument();
-            XmlExtensions.WriteHeader(doc);
+            doc.WriteHeader();
             doc.Root.Add(Save(schema, new YElement("YarnPlating")));
             doc.Save(stream);
             return true;

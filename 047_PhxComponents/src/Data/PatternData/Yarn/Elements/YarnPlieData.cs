@@ -400,7 +400,7 @@ namespace Phx.Components.Data.PatternData.Yarn.Elements
                 }
             }
 
-            model = PlieModelKind.standard;
+            model = PlieModelKind.Standard;
             standardModelData.InitDefaults();
             ropeModelData.InitDefaults();
         }

@@ -270,7 +270,7 @@ namespace Phx.Components.Data.PatternData.Yarn.Elements
       {
       }
 
-      public override YarnElementKind ElementKind => YarnElementKind.n3;
+      public override YarnElementKind ElementKind => YarnElementKind.YarnCarrier;
 
       /// <summary>
       /// This cast assumes that the base and carrier property enums share numeric values for Key

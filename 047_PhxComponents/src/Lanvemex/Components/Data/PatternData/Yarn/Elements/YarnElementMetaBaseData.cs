@@ -969,7 +969,7 @@ public class YarnElementMetaBaseData : IYarnElementMetaBaseData, IDataContractRe
         {
             // An unsupported version is reported but still returns true, leaving the instance
             // unchanged by this load.
-            FileReportWriter.AddError(node.Name.LocalName, nameof(NodeExtensions.VersionAttribute), FileReport.ErrorType.VersionUnsupported);
+            FileReportWriter.AddError(node.Name.LocalName, nameof(node.VersionAttribute), FileReport.ErrorType.VersionUnsupported);
         }
 
         return true;
