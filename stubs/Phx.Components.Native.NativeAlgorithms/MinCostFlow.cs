@@ -1,0 +1,118 @@
+// Stand-in for the native min cost flow solver (Phx.Components.Native.NativeAlgorithms.MinCostFlow,
+// part of the program's C++/CLI native library, which is not here). Only what the yarn area
+// calculation (047 KnittingResolutionGraph.SolveMinCostFlowCPP) calls: the edge list, the solve and
+// the flow per edge. It solves the same problem as the C# solver beside it: flow is pushed from the
+// start node to the end node along the cheapest path (Bellman-Ford on the residual graph, as the
+// costs of knitting edges are negative) while that path costs less than nothing.
+namespace Phx.Components.Native.NativeAlgorithms
+{
+    public class MinCostFlow
+    {
+        /// <summary>
+        /// One directed edge; its index in the array given to the constructor is its index in
+        /// <see cref="FlowValues"/>.
+        /// </summary>
+        public struct Edge
+        {
+            public int StartNode;
+            public int EndNode;
+            public int Capacity;
+            public long Cost;
+        }
+
+        private readonly int numNodes;
+        private readonly int startNode;
+        private readonly int endNode;
+        private readonly Edge[] edges;
+
+        public MinCostFlow(int maxNumNodes, int startNodeIndex, int endNodeIndex, Edge[] edges)
+        {
+            this.numNodes = maxNumNodes;
+            this.startNode = startNodeIndex;
+            this.endNode = endNodeIndex;
+            this.edges = edges;
+            this.FlowValues = new int[edges.Length];
+        }
+
+        /// <summary>
+        /// The flow on each edge after <see cref="SolveMinCostFlow"/>.
+        /// </summary>
+        public int[] FlowValues { get; }
+
+        /// <summary>
+        /// Augments along cheapest paths while they have negative cost and returns how many paths
+        /// were used.
+        /// </summary>
+        public int SolveMinCostFlow()
+        {
+            int increments = 0;
+            var dist = new long[numNodes];
+            // the residual edge that reaches each node: edge index, + for forward, - (index + 1) for backward
+            var via = new int[numNodes];
+            while (true)
+            {
+                for (int n = 0; n < numNodes; n++)
+                    dist[n] = long.MaxValue;
+                dist[startNode] = 0;
+                for (int round = 0; round < numNodes; round++)
+                {
+                    bool changed = false;
+                    for (int i = 0; i < edges.Length; i++)
+                    {
+                        Edge e = edges[i];
+                        if (FlowValues[i] < e.Capacity && dist[e.StartNode] != long.MaxValue && dist[e.StartNode] + e.Cost < dist[e.EndNode])
+                        {
+                            dist[e.EndNode] = dist[e.StartNode] + e.Cost;
+                            via[e.EndNode] = i;
+                            changed = true;
+                        }
+                        if (FlowValues[i] > 0 && dist[e.EndNode] != long.MaxValue && dist[e.EndNode] - e.Cost < dist[e.StartNode])
+                        {
+                            dist[e.StartNode] = dist[e.EndNode] - e.Cost;
+                            via[e.StartNode] = -(i + 1);
+                            changed = true;
+                        }
+                    }
+                    if (!changed)
+                        break;
+                }
+
+                // no path, or one that would raise the total cost
+                if (dist[endNode] == long.MaxValue || dist[endNode] >= 0)
+                    break;
+
+                int amount = int.MaxValue;
+                for (int n = endNode; n != startNode;)
+                {
+                    int v = via[n];
+                    if (v >= 0)
+                    {
+                        amount = System.Math.Min(amount, edges[v].Capacity - FlowValues[v]);
+                        n = edges[v].StartNode;
+                    }
+                    else
+                    {
+                        amount = System.Math.Min(amount, FlowValues[-v - 1]);
+                        n = edges[-v - 1].EndNode;
+                    }
+                }
+                for (int n = endNode; n != startNode;)
+                {
+                    int v = via[n];
+                    if (v >= 0)
+                    {
+                        FlowValues[v] += amount;
+                        n = edges[v].StartNode;
+                    }
+                    else
+                    {
+                        FlowValues[-v - 1] -= amount;
+                        n = edges[-v - 1].EndNode;
+                    }
+                }
+                ++increments;
+            }
+            return increments;
+        }
+    }
+}
