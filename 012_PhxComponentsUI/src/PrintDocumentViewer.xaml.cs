@@ -1,3 +1,6 @@
+using System.Windows.Controls;
+using System.Windows.Input;
+
 namespace Phx.Components.UI;
 
 internal class PrintDocumentViewer : DocumentViewer

@@ -1,3 +1,10 @@
+using Phx.Components.Business;
+using Phx.Components.UI.BasicControls.Controls;
+using Phx.Components.UI.GksViews.Common.Interfaces;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
+using System.Windows;
+using System.Windows.Media;
+
 namespace Phx.Components.UI.GksViews.Common.DrawingVisuals;
 
 /// <summary>

@@ -1,3 +1,6 @@
+using System.Windows;
+using System.Windows.Media;
+
 namespace Phx.Components.UI.GksViews.Common.DrawingVisuals;
 
 /// <summary>

@@ -1,3 +1,8 @@
+using Phx.Components.UI.BasicControls.Controls;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
+using System.Windows;
+using System.Windows.Media;
+
 namespace Phx.Components.UI.GksViews.Common.DrawingVisuals;
 
 internal abstract class ContourGeometriesBase : DrawingVisualBase

@@ -1,3 +1,7 @@
+using Phx.Components.UI.BasicControls.Controls;
+using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
+using System.Windows;
+
 namespace Phx.Components.UI.GksViews.Common.DrawingVisuals;
 
 /// <summary>

@@ -1,3 +1,16 @@
+using System.Windows.Data;
+using JetBrains.Annotations;
+using Phx.Components.Business;
+using Phx.Components.Data.PatternData.Pattern;
+using Phx.Components.UI.ApplicationService;
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.UI.BasicControls.BaseClasses;
+using Phx.Components.UI.VmControls.Pattern.GroupSelection;
+using Phx.Components.UI.VmControls.Pattern.SinglePatternFilterSelection;
+using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.ViewModelFactory.Option;
+using Phx.Components.ViewModelFactory.PatternProject;
+
 namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent;
 
 /// <summary>

@@ -1,3 +1,7 @@
+using Phx.Components.UI.MainWindow.ViewModel.MainWindow.Pattern;
+using Phx.Components.UI.MainWindow.ViewModel.Ribbon.KwPattern;
+using Phx.Components.ViewModelFactory.PatternProject;
+
 namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow.KwPattern;
 
 /// <summary>

@@ -1,3 +1,7 @@
+using Phx.Components.UI.MainWindow.ViewModel.Ribbon.LineShape;
+using Phx.Components.ViewModelFactory.Option.FileOption;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
+
 namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow.LineShape;
 
 /// <summary>

@@ -1,3 +1,8 @@
+using Phx.Components.UI.BasicControls.Enums;
+using Phx.Components.UI.MainWindow.ViewModel.Ribbon.LineShape;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
+using System.Windows.Input;
+
 namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow.LineShape;
 
 /// <summary>

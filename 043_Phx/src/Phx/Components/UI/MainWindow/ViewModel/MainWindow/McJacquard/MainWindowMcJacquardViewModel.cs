@@ -1,3 +1,9 @@
+using Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView;
+using Phx.Components.UI.MainWindow.ViewModel.Ribbon.McJacquard;
+using Phx.Components.ViewModelFactory.Option.FileOption;
+using Phx.Components.ViewModelFactory.PatternProject.PatternElementCollection;
+using System.Windows.Input;
+
 namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow.McJacquard;
 
 /// <summary>
