@@ -214,7 +214,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 			}
 		}
 
-		public override (IPatternElementData? Pattern, Position<int> StartPosition) CreatePatternElementFromSelection(bool usePatternElementForRotateSelection = false)
+		public override (IPatternElementData? PatternElement, Position<int> originalKeRelativePosition) CreatePatternElementFromSelection(bool usePatternElementForRotateSelection = false)
 		{
 			if (RasterImage == null)
 			{

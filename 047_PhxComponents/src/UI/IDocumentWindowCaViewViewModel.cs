@@ -214,13 +214,13 @@ namespace Phx.Components.UI
         /// Copies the drawing echo to clipboard.
         /// </summary>
         /// <returns>A value indicating whether to cancel clipboard operation and found ref start position for paste operations.</returns>
-        (bool, Data.Position<int>) CopyDrawingEchoToClipboard();
+        (bool Success, Data.Position<int> Offset) CopyDrawingEchoToClipboard();
 
         /// <summary>
         /// Copies the selection to clipboard.
         /// </summary>
         /// <returns>A value indicating whether to cancel clipboard operation and found ref start position for paste operations.</returns>
-        (bool, Data.Position<int>) CopySelectionToClipboard();
+        (bool Success, Data.Position<int> Offset) CopySelectionToClipboard();
 
         /// <summary>
         /// Creates the pattern element from the selection.
@@ -229,7 +229,7 @@ namespace Phx.Components.UI
         ///     if set to <c>true</c> [use pattern element for rotate selection].
         /// </param>
         /// <returns>The pattern element data and found ref start position for create pattern operation.</returns>
-        (IPatternElementData, Data.Position<int>) CreatePatternElementFromSelection(bool usePatternElementForRotateSelection);
+        (IPatternElementData PatternElementData, Data.Position<int> Offset) CreatePatternElementFromSelection(bool usePatternElementForRotateSelection);
 
         /// <summary>
         /// Determines whether [is needle position in view port] [the specified needle position].

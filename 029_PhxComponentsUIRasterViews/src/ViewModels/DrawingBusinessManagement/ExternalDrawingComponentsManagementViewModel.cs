@@ -22,7 +22,7 @@ using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Drawing;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 using Phx.Extensions.UI;
-using static Phx.Components.Business.IDrawingAttribute;
+using Phx.Components.Business.IDrawingAttribute;
 using DrawingAreaScopeKind = Phx.Components.UI.VmControls.Common.MouseOverStateData.DrawingAreaScopeKind;
 
 namespace Phx.Components.UI.RasterViews.ViewModels.DrawingBusinessManagement;

@@ -1,4 +1,5 @@
 using Phx.Components.UI.BasicControls.BaseClasses;
+using BindingBase = Phx.Components.UI.BasicControls.BaseClasses.BindingBase;
 using Phx.Components.UI.UserControls.HueSlider;
 using System;
 using System.Linq;

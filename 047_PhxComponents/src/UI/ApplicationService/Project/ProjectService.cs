@@ -30,12 +30,12 @@ namespace Phx.Components.UI.ApplicationService.Project
   /// </summary>
   internal class ProjectService : Phx.Components.UI.ApplicationService.Services.IProjectService
   {
-    public ProjectService(ApplicationService.ApplicationService applicationService)
+    public ProjectService(ApplicationService applicationService)
     {
       ApplicationService = applicationService;
     }
 
-    public ApplicationService.ApplicationService ApplicationService { get; }
+    public ApplicationService ApplicationService { get; }
 
     public void SaveFileAs(IPatternProjectDataViewModel patternProjectDataViewModel)
     {

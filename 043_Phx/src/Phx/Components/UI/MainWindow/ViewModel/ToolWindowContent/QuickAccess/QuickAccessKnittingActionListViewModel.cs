@@ -18,6 +18,7 @@ using Phx.Components.Data.Repository;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
+using BindingBase = Phx.Components.UI.BasicControls.BaseClasses.BindingBase;
 using Phx.Components.UI.BasicControls.Extensions;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingElementList;
