@@ -27,7 +27,7 @@ namespace Phx.Components.UI.VmControls.KnittingArrangeElement.KnittingArrangeEle
     /// <summary>
     /// The view model for a knitting element.
     /// </summary>
-    [HelpTopic(HelpTopicsIndex.Properties_GeneralModuleArrangementProperties_Properties)]
+    [HelpTopic(HelpTopicId.Dialog_KnittingArrangeElementProperties)]
     public class KnittingArrangeElementPropertiesViewModel : ViewModelBase, ICleanup
     {
         /// <summary>

@@ -29,7 +29,7 @@ using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
 {
-    [HelpTopic(HelpTopicCategories.MidLevelDialogs.KnittingElementProperties)]
+    [HelpTopic(HelpTopicId.Control_KnittingElementProperties)]
     public class KnittingElementPropertiesViewModel : ViewModelBase
     {
         #region Fields

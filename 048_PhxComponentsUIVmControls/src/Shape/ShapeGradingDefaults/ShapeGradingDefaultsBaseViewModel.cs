@@ -30,7 +30,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeGradingDefaults;
 /// and base of <see cref="VmControls.Shape.ShapeDefaults"/>.
 /// </summary>
 /// <seealso cref="BaseClasses.ViewModelBase" />
-[HelpTopic(VmControlsHelpTopics.ShapeGradingDefaultsBaseViewModel)]
+[HelpTopic(HelpTopicId.Control_ShapeGradingDefaults)]
 public abstract class ShapeGradingDefaultsBaseViewModel : ViewModelBase
 {
     public ReadOnlyObservableCollection<IRibTypeItemViewModel> RibTypeItems { get; } =

@@ -56,7 +56,7 @@ using KeyOrId = Phx.Components.Data.PatternData.UnionKeKeyOrId;
 /// <summary>
 /// Implements the logic for table shape lines.
 /// </summary>
-[HelpTopic(8228)]
+[HelpTopic(HelpTopicId.TableControl_ShapeLine)]
 public abstract partial class TableShapeLineControlViewModelBase : TableBaseControlViewModel,
     IHotkeyConfigurationTableShapeLine
 {

@@ -25,7 +25,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.YarnData;
 /// Table of yarn data per measuring wheel, rebuilt from the business layer on refresh rather than
 /// edited in place.
 /// </summary>
-[HelpTopic(relevantTopicId: HelpTopicId.TablesYarnToThreadMeasureWheelGrid)]
+[HelpTopic(HelpTopicId.TableControl_YarnMeasureYarnData)]
 public class TableYarnDataViewModel : ViewModelBase
 {
     private TableDataGridBase? dataGridControl;
