@@ -1,3 +1,5 @@
+using Phx.Components.UI.BasicControls.BaseClasses;
+
 namespace Phx.Components.UI.VmControls.Common.Credit;
 
 /// <summary>
