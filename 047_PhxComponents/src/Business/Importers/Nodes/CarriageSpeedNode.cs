@@ -131,7 +131,7 @@ internal sealed class CarriageSpeedNode : NodeBase
             // Every item gets a fresh key, so setup entries are appended and existing ones are
             // never replaced.
             tableItemOfSetup.Key = targetTable.GetNextFreeKey();
-            item.CopyTo(tableItemOfSetup);
+            item.CopyTo(tableItemOfSetup, false);
             // Checked after CopyTo, because the copy brings over the source type; Undefined
             // becomes Index.
             if (tableItemOfSetup.ItemType == TableItemCarriageSpeedType.Undefined)

@@ -123,7 +123,7 @@ internal sealed class ReclaimingNode : NodeBase {
 		foreach (var sourceItem in this.items) {
 			var targetItem = targetTable.CreateItem();
 			targetItem.Key = targetTable.GetNextFreeKey();
-			sourceItem.CopyTo(targetItem);
+			sourceItem.CopyTo(targetItem, false);
 			// These are set after CopyTo so the result is always an Index item in the setup. The
 			// lookups in the collection overload require Index and accept IsInSetup even when no
 			// pattern uses the key.

@@ -120,7 +120,7 @@ internal sealed class StitchLengthSecondNode : NodeBase
             {
                 ITableItemRefStitchLengthSecond stitchLengthSecond = targetTable.CreateItem();
                 stitchLengthSecond.Key = targetTable.GetNextFreeKey();
-                sourceItem.CopyTo(stitchLengthSecond);
+                sourceItem.CopyTo(stitchLengthSecond, false);
                 // These are set after CopyTo so that nothing copied from the source can change the
                 // item type or setup flag.
                 stitchLengthSecond.ItemType = TableItemStitchLengthSecondType.Index;

@@ -118,7 +118,7 @@ internal sealed class TakeDownAuxiliaryNode : NodeBase
             {
                 ITableItemRefTakeDownAuxiliary takeDownAuxiliary = targetTable.CreateItem();
                 takeDownAuxiliary.Key = targetTable.GetNextFreeKey();
-                sourceItem.CopyTo(takeDownAuxiliary);
+                sourceItem.CopyTo(takeDownAuxiliary, false);
                 // These are set after CopyTo so that copied values cannot change the item type or
                 // setup flag.
                 takeDownAuxiliary.ItemType = TableItemTakeDownAuxiliaryType.Index;

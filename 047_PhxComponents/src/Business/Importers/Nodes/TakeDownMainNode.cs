@@ -135,7 +135,7 @@ namespace Phx.Components.Business.Importers.Nodes
                 // twice adds duplicates instead of replacing.
                 Phx.Components.Data.PatternData.Tables.ITableItemRefTakeDownMain newItem = targetTable.CreateItem();
                 newItem.Key = targetTable.GetNextFreeKey();
-                item.Item.CopyTo(newItem);
+                item.Item.CopyTo(newItem, false);
                 // Set after CopyTo so that the copied values cannot override the Index type or the
                 // setup flag.
                 newItem.ItemType = Phx.Components.Data.PatternData.Tables.TableItemTakeDownMainType.Index;

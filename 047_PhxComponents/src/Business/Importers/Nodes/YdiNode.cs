@@ -116,7 +116,7 @@ namespace Phx.Components.Business.Importers.Nodes
                 ITableItemRefYdi targetItem = targetTable.CreateItem();
                 // Each entry is added before the next key is requested.
                 targetItem.Key = targetTable.GetNextFreeKey();
-                sourceItem.CopyTo(targetItem);
+                sourceItem.CopyTo(targetItem, false);
                 // Set after CopyTo so the entry ends up in the setup whatever was copied.
                 targetItem.IsInSetup = true;
 
