@@ -12,8 +12,11 @@ an error in either, or in the page's generated code, leaves out both, the other 
                                       start from the files that every given list leaves out
   python3 projects/Dalranix.Cps.Vision/fixpoint.py --grow [FILE...]
                                       start from the current list and try again the given files and
-                                      every listed file whose reason names a type or namespace that some built file declares,
-                                      repeated while files come in (much faster than a full run)
+                                      every listed file whose reason names a type or namespace that a
+                                      file changed on this branch (against main) declares, then one that
+                                      a file brought in declares, repeated while files come in (much
+                                      faster than a full run; a file that waits on something else, such
+                                      as an enum member, is tried again only when named)
 """
 import glob, os, re, subprocess, sys, html, time
 
@@ -154,12 +157,13 @@ def quoted_names(reason):
     return set(re.findall(r"'([A-Za-z_]\w*)", reason))
 
 def grow(left, extra):
-    every = set(os.path.relpath(f, root).replace(os.sep, '/') for f in glob.glob(os.path.join(root, '[0-9][0-9][0-9]_*', 'src', '**', '*.cs'), recursive=True)) | set(pages)
     tried = {}
-    names = declared(every - set(left))
-    # The pages changed on this branch are tried again too (land.sh names only the changed .cs files).
-    p = subprocess.run(['git', 'diff', '--name-only', 'main', '--', '[0-9][0-9][0-9]_*.xaml'], cwd=root, capture_output=True, text=True)
-    todo = set(f for f in list(extra) + p.stdout.split() if f in left)
+    # The files changed on this branch (the parts' files and the stand-ins): the names they declare
+    # start the search, and the changed pages are tried again too (land.sh names only the .cs files).
+    p = subprocess.run(['git', 'diff', '--name-only', 'main', '--', '[0-9][0-9][0-9]_*', 'stubs'], cwd=root, capture_output=True, text=True)
+    changed = set(p.stdout.split())
+    names = declared(changed - set(left))
+    todo = set(f for f in list(extra) + [f for f in changed if f.endswith('.xaml')] if f in left)
     n = 0
     while True:
         todo |= set(f for f, r in left.items() if quoted_names(r) & names and tried.get(f) != r)
