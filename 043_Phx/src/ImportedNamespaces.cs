@@ -238,6 +238,7 @@ namespace Phx.Components.UI.BasicControls.ProgressDialog { }
 namespace Phx.Components.UI.BasicControls.ResourceBrowser { }
 namespace Phx.Components.UI.BasicControls.Services.Infrastructure { }
 namespace Phx.Components.UI.BasicControls.Services.ToolWindowManager { }
+namespace Phx.Components.UI.BasicControls.SkinManager { }
 namespace Phx.Components.UI.BasicControls.Theme { }
 namespace Phx.Components.UI.BasicControls.Threading { }
 namespace Phx.Components.UI.BasicControls.ToolTips { }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Ink;
 using System.Windows;
+using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 
 namespace Phx.Components.UI
 {

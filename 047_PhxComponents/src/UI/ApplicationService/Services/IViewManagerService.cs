@@ -8,6 +8,7 @@ using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.UI.BasicControls.Enums;
+using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 
 /// <summary>
 /// Opens, finds, reactivates and closes document views, and reports window layouts.
