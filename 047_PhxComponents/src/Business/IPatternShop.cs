@@ -46,9 +46,10 @@ namespace Phx.Components.Business
         /// </summary>
         string RunQuery(string query, string data = null, string method = "GET", string imageType = "");
         /// <summary>
-        /// GetToken and GetMediaFolderId fetch values that later shop requests depend on.
+        /// GetToken and GetMediaFolderId fetch values that later shop requests depend on;
+        /// GetMediaFolderId also returns the media folder id it found (empty when there is none).
         /// </summary>
         void GetToken();
-        void GetMediaFolderId();
+        string GetMediaFolderId();
     }
 }

@@ -500,7 +500,7 @@ namespace Phx.Components.Business
         /// <summary>
         /// Get the media folder Id
         /// </summary>
-        public void GetMediaFolderId()
+        public string GetMediaFolderId()
         {
             var mediaFolder = JsonConvert.DeserializeObject<MediaFolderRoot>(RunQuery(PatternShopBaseUri + "/media-folder"));
 
@@ -509,7 +509,7 @@ namespace Phx.Components.Business
             if (mediaFolderId != null)
             {
                 this.mediaFolderId = mediaFolderId.UniqueIdentifier;
-                return;
+                return this.mediaFolderId;
             }
 
             // otherwise return first one. 
@@ -518,6 +518,7 @@ namespace Phx.Components.Business
             {
                 this.mediaFolderId = firstMediaFolderId.UniqueIdentifier;
             }
+            return this.mediaFolderId;
         }
 
         /// <summary>

@@ -73,6 +73,8 @@ namespace Phx.Components.Data
     void SetReportPreviewDialogPosition(string value);
     string GetUploadToPatternShopUsername();
     string GetUploadToPatternShopPassword();
+    void SetUploadToPatternShopUsername(string value);
+    void SetUploadToPatternShopPassword(string value);
     string GetLastDirectoryForTemplates();
     void SetLastDirectoryForTemplates(string value);
     string GetLastDirectoryForKwTemplates();

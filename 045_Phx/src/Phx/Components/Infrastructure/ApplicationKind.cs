@@ -29,5 +29,7 @@ namespace Phx.Components.Infrastructure
         UserTemplateEditor,
 
         SintralCheck,
+
+        UploadToPatternShop,
     }
 }

@@ -2,6 +2,7 @@ namespace Phx.Components.UI.BasicControls.BaseClasses
 {
 	using System;
 	using System.Windows;
+	using Phx.Components.Data;
 	using Phx.Components.Infrastructure;
 	using Phx.Components.UI.BasicControls.ActionCommands;
 
@@ -41,6 +42,12 @@ namespace Phx.Components.UI.BasicControls.BaseClasses
 		/// model, null before and after.
 		/// </summary>
 		public Window Dialog { get; set; }
+
+		/// <summary>
+		/// The data shared between the program's processes, from the DI factory (as the main window
+		/// services take it).
+		/// </summary>
+		protected IInterProcessData InterProcessData => DependencyInjectionFactory.GetInstance<IInterProcessData>();
 
 		/// <summary>
 		/// Gets or sets the dialog title.
