@@ -121,30 +121,14 @@ public abstract class ProcessUnitBase : IProcessUnitBase
          case CopyControlDataKindGroup.SplitRow:
             controlKind = controlKindAll
                .ToList()
-               .FindAll(entry =>
-               {
-                  return entry switch
-                  {
-                     _ => entry is not ControlDataKind.Cycles,
-                  };
-               });
+               .FindAll(entry => entry is not ControlDataKind.Cycles);
             break;
 
          // An inserted row takes over the carriage speed, the needle bed distance and the stitch
          // lengths of its base row; carriers (Ycs, Ypi), direction and the other kinds are set by
-         // the caller.
-         case CopyControlDataKindGroup.InsertRow:
-            controlKind =
-            [
-               ControlDataKind.CarriageSpeed,
-               ControlDataKind.NeedleBedDistance,
-               ControlDataKind.StitchLengthFront,
-               ControlDataKind.StitchLengthRear,
-            ];
-            break;
-
-         // The kinds that only a knit row took over besides those of InsertRow have no counterpart
+         // the caller. The kinds that only a knit row took over besides these have no counterpart
          // in ControlDataKind, so both groups copy the same kinds.
+         case CopyControlDataKindGroup.InsertRow:
          case CopyControlDataKindGroup.InsertKnitRow:
             controlKind =
             [
