@@ -223,7 +223,7 @@ public class DrawingVisualBase : DrawingVisual, IDrawingVisualBase
     }
   }
 
-  public virtual void InitScreenTip(Controls.ScreenTipWithErrorState screenTip)
+  public virtual void InitScreenTip(BasicControls.Controls.ScreenTipWithErrorState screenTip)
   {
     screenTip.Header = null;
     screenTip.Description = null;
