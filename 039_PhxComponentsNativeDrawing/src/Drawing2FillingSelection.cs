@@ -106,7 +106,7 @@ public class Drawing2FillingSelection : Drawing2, IDrawing2FillingSelection
 	static SearchParameter CreateSearchParameter()
 	{
 		SearchParameter searchParameter = new SearchParameter();
-		searchParameter.NeedleDataSearchCriteria.Add(NeedleDataKind.IsSelected, SelectionKind.Selected);
+		searchParameter.NeedleDataSearchCriteria.Add(NeedleDataKind.Selection, SelectionKind.Selected);
 
 		return searchParameter;
 	}

@@ -172,8 +172,8 @@ namespace Phx.Components.UI.FabricView.ViewModels
             for (int s = 0; s < this.PredefinedDistortionData.MatrixSize.Height; s++)
             {
                 IRowData rowData = this.SinglePatternData.DesignState.Rows[s];
-                INeedleDataNeedleAction frontNeedleActions = rowData.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.FrontNeedleAction);
-                INeedleDataNeedleAction backNeedleActions = rowData.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.BackNeedleAction);
+                INeedleDataNeedleAction frontNeedleActions = rowData.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionFront);
+                INeedleDataNeedleAction backNeedleActions = rowData.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionRear);
                 for (int i = 0; i < this.PredefinedDistortionData.MatrixSize.Width; i++)
                 {
                     this.PredefinedDistortionData.NeedleActions[s][i] = new NeedleActionIds(

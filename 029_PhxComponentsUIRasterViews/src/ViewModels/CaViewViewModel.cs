@@ -444,7 +444,7 @@ public class CaViewViewModel : CaMaViewViewModel
         var rowData = StateData.GetRowByIndex(positionInStateCoordinates.Y);
         if (rowData != null)
         {
-            var jacquardNumberRowData = rowData.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.Jacquard);
+            var jacquardNumberRowData = rowData.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey);
             Key16 jacquardKey = jacquardNumberRowData[positionInStateCoordinates.X].UnFlaggedKey;
             // An empty key at the cursor is not final: when the cursor lies in a colour segment,
             // the segment's first non-zero key in the search row is used instead. If the segment
@@ -463,7 +463,7 @@ public class CaViewViewModel : CaMaViewViewModel
                     var searchRow = StateData.Rows.FirstOrDefault(rowData => rowData.IsSearchRow());
                     if (searchRow != null)
                     {
-                        var searchRowJacquardRowData = searchRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.Jacquard);
+                        var searchRowJacquardRowData = searchRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey);
                         // The scan stops at the first non-zero key. If the loop runs to the end,
                         // jacquardKey holds the last needle's key, which is then zero.
                         for (int needleIndex = segment.StartPosition; needleIndex < segment.StartPosition + segment.Count; needleIndex++)
@@ -506,7 +506,7 @@ public class CaViewViewModel : CaMaViewViewModel
             var newRow = stateData.CreateUnattachedRow();
             // The new row starts as hexagons. Needle 0 is always a square. Every needle from 1 up
             // that GetCompleteColorColumnInfos marks gets FirstSymbol.
-            var symbolIdRowData = newRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Symbol).GetWriteable();
+            var symbolIdRowData = newRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
             symbolIdRowData.Fill(0,symbolIdRowData.Length,SymbolId.Hexagon);
             symbolIdRowData[0] = SymbolId.Square;  
 
@@ -518,7 +518,7 @@ public class CaViewViewModel : CaMaViewViewModel
                     symbolIdRowData[needleIndex] = SymbolId.FirstSymbol;
                 }
             }
-            newRow.Set(NeedleDataKind.Symbol,symbolIdRowData);
+            newRow.Set(NeedleDataKind.SymbolId,symbolIdRowData);
                 
                   
             // Front and rear needle actions are filled with not-working values so that the

@@ -483,7 +483,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                     {
                         foreach (var row in VisualWorkingState.Rows)
                         {
-                            var keKeys = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.Ke).Occurrences.ToArray();
+                            var keKeys = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).Occurrences.ToArray();
                             // One matching key is enough to mark the row, so the loop stops at the
                             // first hit.
                             for (int i = 0; i < keKeys.Length; i++)

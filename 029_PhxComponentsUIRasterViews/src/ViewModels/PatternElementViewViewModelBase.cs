@@ -107,14 +107,14 @@ public class PatternElementViewViewModelBase : PatternElementViewViewModelBasest
         foreach (IRowData rowData in this.VisibleRowsInExecutionArea)
         {
             // not do anything with no needle selected rows
-            if (rowData.IsRowSelected || !rowData.IsDefault(NeedleDataKind.NsNeedleSelection))
+            if (rowData.IsRowSelected || !rowData.IsDefault(NeedleDataKind.Selection))
             {
                 // With racking shown, the needle index is shifted by the rear racking value before
                 // it is written; a missing racking value counts as 0. Example: racking 2 makes
                 // needle 5 write transparency slot 7.
                 int rackingOffset = this.IsShowRacking ? rowData.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.Racking).Value.GetValueOrDefault() : 0;
 
-                INeedleDataTransparencyRw transparencyData = rowData.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.NsTransparency).GetWriteable();
+                INeedleDataTransparencyRw transparencyData = rowData.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
                 // select complete row
                 if (rowData.IsRowSelected)
                 {
@@ -131,7 +131,7 @@ public class PatternElementViewViewModelBase : PatternElementViewViewModelBasest
                 }
                 else
                 {
-                    INeedleDataSelection selectionData = rowData.GetOrDefault<INeedleDataSelection>(NeedleDataKind.NsNeedleSelection);
+                    INeedleDataSelection selectionData = rowData.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection);
                     // select only selected needles
                     for (ushort i = 0; i < transparencyData.Length; i++)
                     {
@@ -146,7 +146,7 @@ public class PatternElementViewViewModelBase : PatternElementViewViewModelBasest
                 }
                 // The writeable copy is stored back explicitly; the edits above take effect only
                 // through this call.
-                rowData.Set(NeedleDataKind.NsTransparency, transparencyData);
+                rowData.Set(NeedleDataKind.Transparency, transparencyData);
             }
         }
     }

@@ -499,8 +499,8 @@ namespace Phx.Components.Business {
 			// Fetch all the NeedleData kinds once.
 			var colorFront = targetRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
 			var colorRear = targetRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
-			var slFront = targetRow.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthFront).GetWriteable();
-			var slRear = targetRow.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthRear).GetWriteable();
+			var slFront = targetRow.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront).GetWriteable();
+			var slRear = targetRow.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear).GetWriteable();
 			var needleActionFront = targetRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
 			var needleActionRear = targetRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
 			var notSunkenFront = targetRow.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront).GetWriteable();
@@ -515,7 +515,7 @@ namespace Phx.Components.Business {
 			var formFlagsL1 = targetRow.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1).GetWriteable();
 			var jacquardKey = targetRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetWriteable();
 			var transparency = targetRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
-			var expandFlags = targetRow.GetOrDefault<INeedleDataExpandFlag>(NeedleDataKind.ExpandFlag).GetWriteable();
+			var expandFlags = targetRow.GetOrDefault<INeedleDataExpandFlag>(NeedleDataKind.ExpandFlags).GetWriteable();
 
 			//
 			// Helper funcs
@@ -549,8 +549,8 @@ namespace Phx.Components.Business {
 
 			var pcolorFront = sourceRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
 			var pcolorRear = sourceRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear);
-			var pFrontSLIndex = sourceRow.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthFront);
-			var pRearSLIndex = sourceRow.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthRear);
+			var pFrontSLIndex = sourceRow.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront);
+			var pRearSLIndex = sourceRow.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear);
 			var pFrontAction = sourceRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
 			var pRearAction = sourceRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
 			var pNotSunkenFront = sourceRow.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront);
@@ -565,7 +565,7 @@ namespace Phx.Components.Business {
 			var pFormFlagsL1 = sourceRow.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1);
 			var pJacquardKeys = sourceRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey);
 			var pTransparency = sourceRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency);
-			var pExpandFlags = sourceRow.GetOrDefault<INeedleDataExpandFlag>(NeedleDataKind.ExpandFlag);
+			var pExpandFlags = sourceRow.GetOrDefault<INeedleDataExpandFlag>(NeedleDataKind.ExpandFlags);
 
 			//
 			// For each needle
@@ -689,11 +689,11 @@ namespace Phx.Components.Business {
 			}
 
 			if(slFront.IsModified) {
-				targetRow.Set(NeedleDataKind.StitchLengthFront, slFront);
+				targetRow.Set(NeedleDataKind.StitchLengthIndexFront, slFront);
 			}
 
 			if(slRear.IsModified) {
-				targetRow.Set(NeedleDataKind.StitchLengthRear, slRear);
+				targetRow.Set(NeedleDataKind.StitchLengthIndexRear, slRear);
 			}
 
 			if(shape.IsModified) {
@@ -721,7 +721,7 @@ namespace Phx.Components.Business {
 			}
 
 			if(expandFlags.IsModified) {
-				targetRow.Set(NeedleDataKind.ExpandFlag, expandFlags);
+				targetRow.Set(NeedleDataKind.ExpandFlags, expandFlags);
 			}
 		}
 

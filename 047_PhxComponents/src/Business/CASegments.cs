@@ -15,11 +15,11 @@ namespace Phx.Components.Business
         private IColorArrangementStateData caState;
         private readonly NeedleDataKind[] copyKinds = new[]
         {
-            NeedleDataKind.NeedleSymbolId,
+            NeedleDataKind.SymbolId,
             NeedleDataKind.NeedleActionFront,
             NeedleDataKind.NeedleActionRear,
-            NeedleDataKind.NeedleColorIndexFront,
-            NeedleDataKind.NeedleColorIndexRear,
+            NeedleDataKind.ColorIndexFront,
+            NeedleDataKind.ColorIndexRear,
             NeedleDataKind.NeedleCyclicState,
             NeedleDataKind.NeedleShiftCam,
             NeedleDataKind.NeedleUserLabel
@@ -63,7 +63,7 @@ namespace Phx.Components.Business
             //Parse repeat data for segments
 
             var symbolRw = repeatDataSource
-                .GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NeedleSymbolId);
+                .GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
             // The buffer is read in place and never written here, so it needs no close.
             symbolRw.TryGetInternalBuffer(out var symbols);
 
@@ -109,7 +109,7 @@ namespace Phx.Components.Business
             {
                 symbolsPerRow[iRow] = new SymbolId[nrOfNeedles];
                 var needleDataSymbolId = row
-                    .GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NeedleSymbolId).GetWriteable();
+                    .GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
                 Array.Copy(needleDataSymbolId.OpenDirectData(), 0, symbolsPerRow[iRow], 0,
                     needleDataSymbolId.OpenDirectData().Length);
                 // Every OpenDirectData is paired with CloseDirectData before the next buffer is
@@ -118,7 +118,7 @@ namespace Phx.Components.Business
 
                 colorIndexesPerRow[iRow] = new Key16[nrOfNeedles];
                 var needleDataColorIndexFront = row
-                    .GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.NeedleColorIndexFront)
+                    .GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront)
                     .GetWriteable();
                 Array.Copy(needleDataColorIndexFront.OpenDirectData(), 0, colorIndexesPerRow[iRow], 0,
                     needleDataColorIndexFront.OpenDirectData().Length);
@@ -586,7 +586,7 @@ namespace Phx.Components.Business
                 return CASegmentsInsertStatus.Failed;
             }
 
-            var repeatData = rowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NeedleSymbolId)
+            var repeatData = rowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId)
                 .GetWriteable();
             var repeatSymbols = repeatData.OpenDirectData();
             switch (segmentKind)
@@ -605,7 +605,7 @@ namespace Phx.Components.Business
                     // The repeat row buffer is closed and stored before the row loop opens the
                     // same row's data again.
                     repeatData.CloseDirectData(true);
-                    rowData.Set(NeedleDataKind.NeedleSymbolId, repeatData);
+                    rowData.Set(NeedleDataKind.SymbolId, repeatData);
 
                     foreach (var row in caState.Rows)
                     {
@@ -614,7 +614,7 @@ namespace Phx.Components.Business
                         var actionsRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear)
                             .GetWriteable();
 
-                        var symbolsRow = row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NeedleSymbolId)
+                        var symbolsRow = row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId)
                             .GetWriteable();
                         // Repeat row: reference column then empty columns. Search and excess width
                         // rows: excess width marker then empty columns. Design rows: empty
@@ -672,7 +672,7 @@ namespace Phx.Components.Business
 
                         if (symbolsRow.IsModified)
                         {
-                            row.Set(NeedleDataKind.NeedleSymbolId, symbolsRow);
+                            row.Set(NeedleDataKind.SymbolId, symbolsRow);
                         }
                     }
 
@@ -851,7 +851,7 @@ namespace Phx.Components.Business
                 if (repeatDataSource != null)
                 {
                     var symbolRw = repeatDataSource
-                        .GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NeedleSymbolId);
+                        .GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
                     symbolRw.TryGetInternalBuffer(out var symbols);
 
                     var innerArea = false;

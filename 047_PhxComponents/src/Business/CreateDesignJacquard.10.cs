@@ -172,7 +172,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
         {
             IRowData rowData = State.GetRowByIndex(rowIndex);
 
-            INeedleDataColorIndex colorIndex = rowData.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorFront);
+            INeedleDataColorIndex colorIndex = rowData.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexFront);
             int spanStart = (int)boundingRect.X;
             bool isInSpan = false;
             ColorSpanInfo? currentColorSpanInfo = null;
@@ -429,7 +429,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
             IRowData[] rowDatas = sourceState.Rows.ToArray();
             for (int rowIndex = 0; rowIndex < sourceState.NrOfRows; rowIndex++)
             {
-                rowDatas[rowIndex].GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorFront)
+                rowDatas[rowIndex].GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexFront)
                                   .TryGetInternalBuffer(out Key16[]? colorFront);
                 rowDatas[rowIndex].GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey)
                                   .TryGetInternalBuffer(out KeKey16[]? _);
@@ -515,9 +515,9 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
 
                 rowDataInState.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection)
                               .TryGetInternalBuffer(out SelectionKind[]? selectionKind);
-                rowData.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorFront)
+                rowData.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexFront)
                        .TryGetInternalBuffer(out Key16[]? colorIndFront);
-                rowData.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorRear)
+                rowData.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexRear)
                        .TryGetInternalBuffer(out Key16[]? colorIndRear);
                 rowData.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency)
                        .TryGetInternalBuffer(out NeedleTransparency[]? needleTransparency);

@@ -164,8 +164,8 @@ namespace Phx.Components.Business
 
 				// Colours come from the working source state, not from the rows being written, so
 				// earlier writes in this pass cannot change which section a needle picks.
-				var actColorFront = originalRow.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorFront);
-				var actColorRear = originalRow.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorRear);
+				var actColorFront = originalRow.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexFront);
+				var actColorRear = originalRow.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexRear);
 
 				var kekeyFromViewModel = rowFromViewModel.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
 				var keOffsetXFromViewModel = rowFromViewModel.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
@@ -329,8 +329,8 @@ namespace Phx.Components.Business
 				var rowFromViewModel = State.GetRowByIndex(row);
 				int tileRowNr = (rowFromViewModel.RowIndex + actOffset.Y) % designRows.Count;
 
-				rowFromViewModel.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorFront).TryGetInternalBuffer(out Key16[] actColorFront);
-				rowFromViewModel.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorRear).TryGetInternalBuffer(out Key16[] actColorRear);
+				rowFromViewModel.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] actColorFront);
+				rowFromViewModel.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexRear).TryGetInternalBuffer(out Key16[] actColorRear);
 
 				var kekeyFromViewModel = rowFromViewModel.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
 				var keOffsetXFromViewModel = rowFromViewModel.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();

@@ -156,8 +156,8 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
 		{
 			IRowData r = state_rows[row];
 
-			Key16[] jacKeys = r.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.NDJacardKey).GetUnflaggedData();
-			Key16[] keKeys = r.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.NDKeKey).GetUnflaggedData();
+			Key16[] jacKeys = r.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetUnflaggedData();
+			Key16[] keKeys = r.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetUnflaggedData();
 
 			jacQuardArea[row] = new BitArray(stateData.NrOfNeedles, false);
 			for (int needle = 0; needle < stateData.NrOfNeedles; needle++)
@@ -184,9 +184,9 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
 		// The Rib side looks for the left exceeding symbol, and any other side looks for the right
 		// one.
 		SymbolId exceedingSymbol = pictureSide == JacquardPictureSide.Rib ? SymbolId.JacqNetExceedRibLeft : SymbolId.JacqNetExceedRibRight;
-		INeedleDataSymbolId symbolIds = row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NDSymbolId);
+		INeedleDataSymbolId symbolIds = row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
 
-		var jacquardKeysRW = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.NDJacardKey).GetWriteable();
+		var jacquardKeysRW = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetWriteable();
 		for (int needle = fromPos; needle <= toPos; needle++)
 		{
 			if (symbolIds[needle] == exceedingSymbol)
@@ -199,7 +199,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
 		}
 
 		if (jacquardKeysRW.IsModified)
-			row.Set(NeedleDataKind.NDJacardKey, jacquardKeysRW);
+			row.Set(NeedleDataKind.JacquardKey, jacquardKeysRW);
 	}
 
 	private void WriteJacquardDataToRange(Key16 jacTableKey, IRowData row, PhxSpan<int> span, JacquardUseOfStitchLength useOfStitchLength)
@@ -212,18 +212,18 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
 		// offset.
 		int rowIndex = (row.RowIndex + actOffset.Y) % allRows.Count;
 		INeedleDataColorIndex colorIndex = row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.NDColorIndex);
-		INeedleDataKeKeyRw keKeyRW = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.NDKeKey).GetWriteable();
-		INeedleDataKeOffsetXRw keOffsetRW = row.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.NDKeOffsetX).GetWriteable();
-		INeedleDataKeOffsetYRw keOffsetYRW = row.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.NDKeOffsetY).GetWriteable();
-		INeedleDataSymbolIdRw cellIdRW = row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NDSymbolId).GetWriteable();
-		INeedleDataJacquardKeyRw jacquardKeyRW = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.NDJacardKey).GetWriteable();
-		INeedleDataStitchLengthIndexFrontRw stitchLengthRW = row.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.NDStitchLengthIndexFront).GetWriteable();
-		INeedleDataStitchLengthIndexRearRw stitchLengthRearRW = row.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.NDStitchLengthIndexRear).GetWriteable();
-		INeedleDataNeedleActionFrontRw actionFrontRW = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NDNeedleActionFront).GetWriteable();
-		INeedleDataNeedleActionRearRw actionRearRW = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NDNeedleActionRear).GetWriteable();
+		INeedleDataKeKeyRw keKeyRW = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
+		INeedleDataKeOffsetXRw keOffsetRW = row.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
+		INeedleDataKeOffsetYRw keOffsetYRW = row.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
+		INeedleDataSymbolIdRw cellIdRW = row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
+		INeedleDataJacquardKeyRw jacquardKeyRW = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetWriteable();
+		INeedleDataStitchLengthIndexFrontRw stitchLengthRW = row.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront).GetWriteable();
+		INeedleDataStitchLengthIndexRearRw stitchLengthRearRW = row.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear).GetWriteable();
+		INeedleDataNeedleActionFrontRw actionFrontRW = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+		INeedleDataNeedleActionRearRw actionRearRW = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
 
 		IRowData areaRow = allRows[rowIndex];
-		INeedleDataSymbolId areaRowCellIds = areaRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NDSymbolId);
+		INeedleDataSymbolId areaRowCellIds = areaRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
 
 		var r = actJacTile.SearchRowRanges.ToList();
 
@@ -257,13 +257,13 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
 		}
 
 		// Only buffers that changed are written back to the row.
-		if (keKeyRW.IsModified) row.Set(NeedleDataKind.NDKeKey, keKeyRW);
-		if (keOffsetRW.IsModified) row.Set(NeedleDataKind.NDKeOffsetX, keOffsetRW);
-		if (keOffsetYRW.IsModified) row.Set(NeedleDataKind.NDKeOffsetY, keOffsetYRW);
-		if (cellIdRW.IsModified) row.Set(NeedleDataKind.NDSymbolId, cellIdRW);
-		if (jacquardKeyRW.IsModified) row.Set(NeedleDataKind.NDJacardKey, jacquardKeyRW);
-		if (actionFrontRW.IsModified) row.Set(NeedleDataKind.NDNeedleActionFront, actionFrontRW);
-		if (actionRearRW.IsModified) row.Set(NeedleDataKind.NDNeedleActionRear, actionRearRW);
+		if (keKeyRW.IsModified) row.Set(NeedleDataKind.KeKey, keKeyRW);
+		if (keOffsetRW.IsModified) row.Set(NeedleDataKind.KeOffsetX, keOffsetRW);
+		if (keOffsetYRW.IsModified) row.Set(NeedleDataKind.KeOffsetY, keOffsetYRW);
+		if (cellIdRW.IsModified) row.Set(NeedleDataKind.SymbolId, cellIdRW);
+		if (jacquardKeyRW.IsModified) row.Set(NeedleDataKind.JacquardKey, jacquardKeyRW);
+		if (actionFrontRW.IsModified) row.Set(NeedleDataKind.NeedleActionFront, actionFrontRW);
+		if (actionRearRW.IsModified) row.Set(NeedleDataKind.NeedleActionRear, actionRearRW);
 
 		// This must run after the jacquard keys are written back above, because SetNetNeedleInfo
 		// reads them from the row again.
@@ -273,8 +273,8 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
 		// Handling Stitchlengthpattern:
 		if (useOfStitchLength == JacquardUseOfStitchLength.OnlyWithStitchLengthPattern)
 		{
-			if (stitchLengthRW.IsModified) row.Set(NeedleDataKind.NDStitchLengthIndexFront, stitchLengthRW);
-			if (stitchLengthRearRW.IsModified) row.Set(NeedleDataKind.NDStitchLengthIndexRear, stitchLengthRearRW);
+			if (stitchLengthRW.IsModified) row.Set(NeedleDataKind.StitchLengthIndexFront, stitchLengthRW);
+			if (stitchLengthRearRW.IsModified) row.Set(NeedleDataKind.StitchLengthIndexRear, stitchLengthRearRW);
 
 			// Stitch-length control data is copied from the tile row only when it carries a key.
 			// Otherwise the target row keeps its own.

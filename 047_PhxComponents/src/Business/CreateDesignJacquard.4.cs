@@ -148,10 +148,10 @@ namespace Phx.Components.Business
         {
           var lenFront =
             rowSource.GetOrDefault<INeedleDataStitchLengthIndexFront>(
-              NeedleDataKind.StitchLengthFront)[0];
+              NeedleDataKind.StitchLengthIndexFront)[0];
           var lenRear =
             rowSource.GetOrDefault<INeedleDataStitchLengthIndexRear>(
-              NeedleDataKind.StitchLengthRear)[0];
+              NeedleDataKind.StitchLengthIndexRear)[0];
           // Key 0 on needle 0 is treated as unset, and the row's control data stitch length is
           // used instead when it has one.
           if (lenFront.Key == 0)

@@ -511,7 +511,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
             // The internal buffer is read directly; the loop length comes from this buffer rather
             // than from the needle count.
             row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).TryGetInternalBuffer(out var jacKeysInWs);
-            var selectionData = row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.IsSelected).GetWriteable();
+            var selectionData = row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).GetWriteable();
             for (var i = 0; i < jacKeysInWs.Length; i++)
             {
                 if (jacKeys.Contains(jacKeysInWs[i].UnFlaggedKey.Key))
@@ -520,7 +520,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
                     result = true;
                 }
             }
-            if (selectionData.IsModified) row.Set(NeedleDataKind.IsSelected, selectionData);
+            if (selectionData.IsModified) row.Set(NeedleDataKind.Selection, selectionData);
         }
         return result;
     }

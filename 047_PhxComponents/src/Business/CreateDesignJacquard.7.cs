@@ -58,8 +58,8 @@ namespace Phx.Components.Business
                     .Where(row => row.IsRowSelected).Select(row => row.RowIndex).ToList();
                 selectedJacEntries =
                     State.Rows
-                    .Where(row => row.UsedNeedleData.Contains(NeedleDataKind.Jacquard))
-                    .Select(row2 => (row2.RowIndex, row2.GetOrDefault(NeedleDataKind.Jacquard).GetWriteable())).ToList();
+                    .Where(row => row.UsedNeedleData.Contains(NeedleDataKind.JacquardKey))
+                    .Select(row2 => (row2.RowIndex, row2.GetOrDefault(NeedleDataKind.JacquardKey).GetWriteable())).ToList();
             }
 
             var newKeys = new HashSet<Key16>();
@@ -96,9 +96,9 @@ namespace Phx.Components.Business
                     .Select(row => row.RowIndex)
                     .Except(selectedJacEntries.Select(row => row.row)).ToList();
                 restRows.ForEach(
-                    rowIndex => State.GetRowByIndex(rowIndex).ClearNeedles(0, nrOfNeedles, false, NeedleDataKind.Jacquard));
+                    rowIndex => State.GetRowByIndex(rowIndex).ClearNeedles(0, nrOfNeedles, false, NeedleDataKind.JacquardKey));
 
-                selectedJacEntries.ForEach(tuple => State.GetRowByIndex(tuple.row).Set(NeedleDataKind.Jacquard, tuple.jac));
+                selectedJacEntries.ForEach(tuple => State.GetRowByIndex(tuple.row).Set(NeedleDataKind.JacquardKey, tuple.jac));
             }
             else
             {

@@ -84,7 +84,7 @@ namespace Phx.Components.Business
                 {
                     workingArea[row.RowIndex] = new(State.NrOfNeedles, false);
                 }
-                INeedleDataColorIndexFront rowData = jacInfoTuple.Row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.FrontColorIndexMainNumbersPattern);
+                INeedleDataColorIndexFront rowData = jacInfoTuple.Row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
                 HashSet<Key16> colorIndices = [];
                 jacInfoTuple.IsProcessed = true;
 
@@ -114,7 +114,7 @@ namespace Phx.Components.Business
                         colorKeysListNext.Add(colorRank.ColorIndex);
                     }
 
-                    INeedleDataColorIndexFront rowDataNext = jacInfo.Row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.FrontColorIndexMainNumbersPattern);
+                    INeedleDataColorIndexFront rowDataNext = jacInfo.Row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
                     // SequenceEqual depends on order, so the same colours in a different rank
                     // order give a separate table entry.
                     if (colorKeysList.SequenceEqual(colorKeysListNext) && jacInfo.IsProcessed == false)
@@ -441,8 +441,8 @@ namespace Phx.Components.Business
                 for (int iRow = (int)boundingRect.Y; iRow < (int)boundingRect.Y + (int)boundingRect.Height; iRow++)
                 {
                     IRowData row = State.GetRowByIndex(iRow);
-                    INeedleDataColorIndexFrontRw frontColorsNf = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.FrontColorIndexMainNumbersPattern).GetWriteable();
-                    INeedleDataColorIndexRearRw rearColorsNf = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.RearColorIndexMainNumbersPattern).GetWriteable();
+                    INeedleDataColorIndexFrontRw frontColorsNf = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
+                    INeedleDataColorIndexRearRw rearColorsNf = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
                     bool changedFront = false;
                     bool changedRear = false;
                     for (int iNeedle = (int)boundingRect.X; iNeedle < (int)boundingRect.X + (int)boundingRect.Width; iNeedle++)
@@ -480,12 +480,12 @@ namespace Phx.Components.Business
                     // Only sides that changed are written back to the row.
                     if (changedFront)
                     {
-                        row.Set(NeedleDataKind.FrontColorIndexMainNumbersPattern, frontColorsNf);
+                        row.Set(NeedleDataKind.ColorIndexFront, frontColorsNf);
                     }
 
                     if (changedRear)
                     {
-                        row.Set(NeedleDataKind.RearColorIndexMainNumbersPattern, rearColorsNf);
+                        row.Set(NeedleDataKind.ColorIndexRear, rearColorsNf);
                     }
                 }
             }

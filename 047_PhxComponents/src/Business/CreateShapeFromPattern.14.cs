@@ -154,7 +154,7 @@ namespace Phx.Components.Business
 						rowDataTransparency.TryGetInternalBuffer(out NeedleTransparency[] sourceTransparency);
 						var rowDataActionId = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionId);
 						rowDataActionId.TryGetInternalBuffer(out NeedleActionId[] sourceNeedleAction);
-						var rowDataFormBorderColor = rowData.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColor);
+						var rowDataFormBorderColor = rowData.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey);
 						rowDataFormBorderColor.TryGetInternalBuffer(out Key16[] sourceBorderColorKey);
 
 						var targetRowDataTransparency = targetRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency);
@@ -163,9 +163,9 @@ namespace Phx.Components.Business
 						// if its modified flag was set. Transparency and selection are only read.
 						var targetRowDataFormModuleKey = targetRow.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).GetWriteable();
 						var targetRowDataFormFlags = targetRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
-						var targetRowDataFormBorderColor = targetRow.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColor).GetWriteable();
-						var targetRowDataStitchLengthFront = targetRow.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthFront).GetWriteable();
-						var targetRowDataStitchLengthRear = targetRow.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthRear).GetWriteable();
+						var targetRowDataFormBorderColor = targetRow.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).GetWriteable();
+						var targetRowDataStitchLengthFront = targetRow.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront).GetWriteable();
+						var targetRowDataStitchLengthRear = targetRow.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear).GetWriteable();
 
 						var formModuleKeyRowModified = false;
 						var formFlagsRowModified = false;
@@ -389,17 +389,17 @@ namespace Phx.Components.Business
 
 						if (stitchLengthFrontRowModified)
 						{
-							targetRow.Set(NeedleDataKind.StitchLengthFront, targetRowDataStitchLengthFront);
+							targetRow.Set(NeedleDataKind.StitchLengthIndexFront, targetRowDataStitchLengthFront);
 						}
 
 						if (stitchLengthRearRowModified)
 						{
-							targetRow.Set(NeedleDataKind.StitchLengthRear, targetRowDataStitchLengthRear);
+							targetRow.Set(NeedleDataKind.StitchLengthIndexRear, targetRowDataStitchLengthRear);
 						}
 
 						if (formBorderColorRowModified)
 						{
-							targetRow.Set(NeedleDataKind.FormBorderColor, targetRowDataFormBorderColor);
+							targetRow.Set(NeedleDataKind.FormBorderColorKey, targetRowDataFormBorderColor);
 						}
 					}
 

@@ -77,7 +77,7 @@ namespace Phx.Components.Business
                     sourcePos = new(fancyModule.keTile.ToNeedle, designRowIndex);
                 Position<int> destPos = new(needle, row.RowIndex);
                 ik.InsertTo(fancyModule.regionizedModule.StateData, row.State, sourcePos, destPos, 1, 1,
-                    NeedleDataKind.YarnCarrierColorsOrIndex | NeedleDataKind.YarnCarrierColorsOrIndexRear | NeedleDataKind.NeedleActionFront | NeedleDataKind.NeedleActionRear | (NeedleDataKind)3105,
+                    NeedleDataKind.ColorIndexFront | NeedleDataKind.ColorIndexRear | NeedleDataKind.NeedleActionFront | NeedleDataKind.NeedleActionRear | (NeedleDataKind)3105,
                     false, true, EdgingType.Exact, false);
             }
             else
@@ -85,10 +85,10 @@ namespace Phx.Components.Business
                 // Plain path: all four needle arrays (front and rear colour, front and rear
                 // action) are opened for direct writing and must each be closed and set back on
                 // the row below, or the edits are not stored.
-                var rwColorFront = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.YarnCarrierColorsOrIndex).GetWriteable();
+                var rwColorFront = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
                 Key16[] colorsOrIndexFront = rwColorFront.OpenDirectData();
 
-                var rwColorRear = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.YarnCarrierColorsOrIndexRear).GetWriteable();
+                var rwColorRear = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
                 Key16[] colorsOrIndexRear = rwColorRear.OpenDirectData();
 
                 var rwActionFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
@@ -125,8 +125,8 @@ namespace Phx.Components.Business
                 rwActionFront.CloseDirectData(true);
                 rwActionRear.CloseDirectData(true);
 
-                row.Set(NeedleDataKind.YarnCarrierColorsOrIndex, rwColorFront);
-                row.Set(NeedleDataKind.YarnCarrierColorsOrIndexRear, rwColorRear);
+                row.Set(NeedleDataKind.ColorIndexFront, rwColorFront);
+                row.Set(NeedleDataKind.ColorIndexRear, rwColorRear);
                 row.Set(NeedleDataKind.NeedleActionFront, rwActionFront);
                 row.Set(NeedleDataKind.NeedleActionRear, rwActionRear);
             }

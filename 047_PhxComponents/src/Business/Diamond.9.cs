@@ -48,18 +48,18 @@ namespace Phx.Components.Business
             foreach (var row in colorArrangement.StateData.Rows)
             {
                 // Check if the row is a diamond row and initialize components if necessary
-                if (row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolIdPerNeedle).GetWriteable()[0] == SymbolId.DiamondRow && rowData == null)
+                if (row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable()[0] == SymbolId.DiamondRow && rowData == null)
                 {
                     rowData = row;
-                    needleDataSymbolIdRw = row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolIdPerNeedle).GetWriteable();
-                    needleDataColorIndexFrontRw = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFrontPerNeedle).GetWriteable();
-                    needleDataColorIndexRearRw = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRearPerNeedle).GetWriteable();
-                    needleDataJacquardKeyRw = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKeyPerNeedle).GetWriteable();
+                    needleDataSymbolIdRw = row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
+                    needleDataColorIndexFrontRw = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
+                    needleDataColorIndexRearRw = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
+                    needleDataJacquardKeyRw = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetWriteable();
                 }
                 else if(rowData != null)
                 {
                     // Collect color data for each needle in the row
-                    row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFrontPerNeedle).TryGetInternalBuffer(out Key16[] referenceArray);
+                    row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] referenceArray);
 
                     for (var needleIdx = 0; needleIdx < colorArrangement.StateData.NrOfNeedles; needleIdx++)
                     {
@@ -122,10 +122,10 @@ namespace Phx.Components.Business
             }
 
             // Update the row data with the writeable components
-            rowData.Set(NeedleDataKind.SymbolIdPerNeedle, needleDataSymbolIdRw);
-            rowData.Set(NeedleDataKind.ColorIndexFrontPerNeedle, needleDataColorIndexFrontRw);
-            rowData.Set(NeedleDataKind.ColorIndexRearPerNeedle, needleDataColorIndexRearRw);
-            rowData.Set(NeedleDataKind.JacquardKeyPerNeedle, needleDataJacquardKeyRw);
+            rowData.Set(NeedleDataKind.SymbolId, needleDataSymbolIdRw);
+            rowData.Set(NeedleDataKind.ColorIndexFront, needleDataColorIndexFrontRw);
+            rowData.Set(NeedleDataKind.ColorIndexRear, needleDataColorIndexRearRw);
+            rowData.Set(NeedleDataKind.JacquardKey, needleDataJacquardKeyRw);
 
             // Handle unused colors
             if (listUnusedColor.Count > 0)
@@ -146,10 +146,10 @@ namespace Phx.Components.Business
                     // writable buffers are fetched again below; writing to the old buffers would
                     // miss the new width.
                     colorArrangement.StateData.DuplicateNeedles(tuple.Item2 - 1, 2, tuple.Item2 + 1, 1, true, false);
-                    needleDataSymbolIdRw = rowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolIdPerNeedle).GetWriteable();
-                    needleDataColorIndexFrontRw = rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFrontPerNeedle).GetWriteable();
-                    needleDataColorIndexRearRw = rowData.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRearPerNeedle).GetWriteable();
-                    needleDataJacquardKeyRw = rowData.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKeyPerNeedle).GetWriteable();
+                    needleDataSymbolIdRw = rowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
+                    needleDataColorIndexFrontRw = rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
+                    needleDataColorIndexRearRw = rowData.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
+                    needleDataJacquardKeyRw = rowData.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetWriteable();
 
                     // Assign the symbol ID for a row
                     needleDataSymbolIdRw[tuple.Item2 + 2] = SymbolId.BuntRowPlatin4Fi1;
@@ -157,10 +157,10 @@ namespace Phx.Components.Business
                     needleDataColorIndexFrontRw[tuple.Item2 + 2] = tuple.Item1.jacColor;
                     needleDataColorIndexRearRw[tuple.Item2 + 2] = tuple.Item1.jacColor;
 
-                    rowData.Set(NeedleDataKind.SymbolIdPerNeedle, needleDataSymbolIdRw);
-                    rowData.Set(NeedleDataKind.ColorIndexFrontPerNeedle, needleDataColorIndexFrontRw);
-                    rowData.Set(NeedleDataKind.ColorIndexRearPerNeedle, needleDataColorIndexRearRw);
-                    rowData.Set(NeedleDataKind.JacquardKeyPerNeedle, needleDataJacquardKeyRw);
+                    rowData.Set(NeedleDataKind.SymbolId, needleDataSymbolIdRw);
+                    rowData.Set(NeedleDataKind.ColorIndexFront, needleDataColorIndexFrontRw);
+                    rowData.Set(NeedleDataKind.ColorIndexRear, needleDataColorIndexRearRw);
+                    rowData.Set(NeedleDataKind.JacquardKey, needleDataJacquardKeyRw);
 
                     // Modify the item and update it
                     for (int j = 0; j < listUnusedColor.Count; j++)

@@ -131,7 +131,7 @@ public class DrawingJacquardApply : IDrawingJacquardApply, Phx.Components.Infras
 			{
 				var rowByIndex = this.State.GetRowByIndex(i);
 				var bitArray = jacquardArea[i];
-				var writeable = rowByIndex.GetOrDefault<Phx.Components.Data.PatternData.State.INeedleDataSelection>(Phx.Components.Data.PatternData.State.NeedleDataKind.NdSelection).GetWriteable();
+				var writeable = rowByIndex.GetOrDefault<Phx.Components.Data.PatternData.State.INeedleDataSelection>(Phx.Components.Data.PatternData.State.NeedleDataKind.Selection).GetWriteable();
 				var selectionKindArray = writeable.OpenDirectData();
 				bool hasChanged = false;
 				for (int j = 0; j < bitArray.Length; j++)
@@ -147,7 +147,7 @@ public class DrawingJacquardApply : IDrawingJacquardApply, Phx.Components.Infras
 				writeable.CloseDirectData(hasChanged);
 				if (hasChanged)
 				{
-					rowByIndex.Set(Phx.Components.Data.PatternData.State.NeedleDataKind.NdSelection, writeable);
+					rowByIndex.Set(Phx.Components.Data.PatternData.State.NeedleDataKind.Selection, writeable);
 				}
 			}
 			return;
@@ -768,11 +768,11 @@ public class DrawingJacquardApply : IDrawingJacquardApply, Phx.Components.Infras
 		{
 			// Position of the first row containing the jacquard, at its first needle; Empty if no
 			// row holds it.
-			var rowData = this.state.Rows.FirstOrDefault((Phx.Components.Data.PatternData.State.IRowData row) => row.GetOrDefault<Phx.Components.Data.PatternData.State.INeedleDataJacquardKey>(Phx.Components.Data.PatternData.State.NeedleDataKind.NdJacquardKey).Occurrences.Select((Phx.Components.Data.JKey16 jacKey) => jacKey.UnFlaggedKey).Contains(jacquardItem.Key));
+			var rowData = this.state.Rows.FirstOrDefault((Phx.Components.Data.PatternData.State.IRowData row) => row.GetOrDefault<Phx.Components.Data.PatternData.State.INeedleDataJacquardKey>(Phx.Components.Data.PatternData.State.NeedleDataKind.JacquardKey).Occurrences.Select((Phx.Components.Data.JKey16 jacKey) => jacKey.UnFlaggedKey).Contains(jacquardItem.Key));
 			var result = Phx.Components.Data.Position<uint>.Empty;
 			if (rowData != null)
 			{
-				int num = rowData.GetOrDefault<Phx.Components.Data.PatternData.State.INeedleDataJacquardKey>(Phx.Components.Data.PatternData.State.NeedleDataKind.NdJacquardKey).GetUnflaggedData().IndexOf(jacquardItem.Key);
+				int num = rowData.GetOrDefault<Phx.Components.Data.PatternData.State.INeedleDataJacquardKey>(Phx.Components.Data.PatternData.State.NeedleDataKind.JacquardKey).GetUnflaggedData().IndexOf(jacquardItem.Key);
 				if (num >= 0)
 				{
 					result = new Phx.Components.Data.Position<uint>(this.state.GetColumnByIndex(num).ColumnId, rowData.RowId);
@@ -1011,7 +1011,7 @@ public class DrawingJacquardApply : IDrawingJacquardApply, Phx.Components.Infras
 	{
 		var jacKeys = new System.Collections.Generic.HashSet<Phx.Components.Data.Key16>();
 		rows.Select((Phx.Components.Data.PatternData.State.IRowData row) => {
-			return row.GetOrDefault<Phx.Components.Data.PatternData.State.INeedleDataJacquardKey>(Phx.Components.Data.PatternData.State.NeedleDataKind.NdJacquardKey);
+			return row.GetOrDefault<Phx.Components.Data.PatternData.State.INeedleDataJacquardKey>(Phx.Components.Data.PatternData.State.NeedleDataKind.JacquardKey);
 		}).ForEach<Phx.Components.Data.PatternData.State.INeedleDataJacquardKey>((Phx.Components.Data.PatternData.State.INeedleDataJacquardKey ndJacquard) => {
 			ndJacquard.Occurrences.ForEach<Phx.Components.Data.JKey16>((Phx.Components.Data.JKey16 _jacKey) => {
 				jacKeys.Add(_jacKey.UnFlaggedKey);

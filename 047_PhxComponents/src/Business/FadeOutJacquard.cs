@@ -176,7 +176,7 @@ namespace Phx.Components.Business
 
 			foreach (var row in this.singlePatternState.Rows)
 			{
-				var jacquardKeBuffer = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKeKey).GetWriteable();
+				var jacquardKeBuffer = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetWriteable();
 
 				row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).TryGetInternalBuffer(out var keKeyBuffer);
 				for (int i = 0; i < designStateData.NrOfNeedles; i++)
@@ -191,7 +191,7 @@ namespace Phx.Components.Business
 
 				if (jacquardKeBuffer.IsModified)
 				{
-					row.Set(NeedleDataKind.JacquardKeKey, (INeedleDataBaseRw)jacquardKeBuffer);
+					row.Set(NeedleDataKind.JacquardKey, (INeedleDataBaseRw)jacquardKeBuffer);
 				}
 			}
 		}
@@ -209,7 +209,7 @@ namespace Phx.Components.Business
 
 			// The key set is collected first, so rewriting rows inside the loop does not change
 			// which jacquards are visited.
-			foreach (var key in rowsOfDesignState.SelectMany(row => row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKeKey).Occurrences.Where(a => a.Key != 0).Select(a => a.UnFlaggedKey)).ToHashSet())
+			foreach (var key in rowsOfDesignState.SelectMany(row => row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).Occurrences.Where(a => a.Key != 0).Select(a => a.UnFlaggedKey)).ToHashSet())
 			{
 				var jacTableItem = tableJacquard[key];
 
@@ -219,7 +219,7 @@ namespace Phx.Components.Business
 					// Abarbeitung der FadeOut-KeKeys im Musterdesign
 					foreach (var row in rowsOfDesignState)
 					{
-						if (!row.IsDefault(NeedleDataKind.JacquardKeKey))
+						if (!row.IsDefault(NeedleDataKind.JacquardKey))
 						{
 							this.UpdateFadeOutJaquardInRow(row, jacTableItem, jacInfo, newTechnology);
 						}
@@ -274,10 +274,10 @@ namespace Phx.Components.Business
 				var keKeyBuffer = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
 				var keOffsetXBuffer = row.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
 				var keOffsetYBuffer = row.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
-				var jacquardKeBuffer = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKeKey).GetWriteable();
+				var jacquardKeBuffer = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetWriteable();
 
-				var actionFrontRowBuffer = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.ActionIdFront).GetWriteable();
-				var actionRearRowBuffer = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.ActionIdRear).GetWriteable();
+				var actionFrontRowBuffer = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+				var actionRearRowBuffer = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
 
 				for (int pos = 0; pos < nrOfNeedles; pos++)
 				{
@@ -313,9 +313,9 @@ namespace Phx.Components.Business
 					row.Set(NeedleDataKind.KeOffsetX, (INeedleDataBaseRw)keOffsetXBuffer);
 					row.Set(NeedleDataKind.KeOffsetY, (INeedleDataBaseRw)keOffsetYBuffer);
 					row.Set(NeedleDataKind.SymbolId, (INeedleDataBaseRw)symbolIdBuffer);
-					row.Set(NeedleDataKind.JacquardKeKey, (INeedleDataBaseRw)jacquardKeBuffer);
-					row.Set(NeedleDataKind.ActionIdFront, (INeedleDataBaseRw)actionFrontRowBuffer);
-					row.Set(NeedleDataKind.ActionIdRear, (INeedleDataBaseRw)actionRearRowBuffer);
+					row.Set(NeedleDataKind.JacquardKey, (INeedleDataBaseRw)jacquardKeBuffer);
+					row.Set(NeedleDataKind.NeedleActionFront, (INeedleDataBaseRw)actionFrontRowBuffer);
+					row.Set(NeedleDataKind.NeedleActionRear, (INeedleDataBaseRw)actionRearRowBuffer);
 				}
 			}
 		}
@@ -343,7 +343,7 @@ namespace Phx.Components.Business
 			var nrOfNeedles = this.singlePatternState.NrOfNeedles;
 			foreach (var row in this.singlePatternState.Rows)
 			{
-				var jacquardKeBuffer = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKeKey).GetUnflaggedData();
+				var jacquardKeBuffer = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetUnflaggedData();
 				var keKeBuffer = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetUnflaggedData();
 
 				var containsFadeOutJacquard = false;
@@ -374,7 +374,7 @@ namespace Phx.Components.Business
 		private bool GetAbsolutFirstRowOfJacquardInfo(Key16 jacquardKey, out JacInfo jacInfo)
 		{
 			// Now get row with jacquard in it
-			var rowsWithJackquard = this.singlePatternState.Rows.Where(a => !a.IsDefault(NeedleDataKind.JacquardKeKey)).Select(row => (row: row, row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKeKey).Occurrences)).Where(a => a.Occurrences.Select(jkey => jkey.UnFlaggedKey).Contains(jacquardKey)).ToList();
+			var rowsWithJackquard = this.singlePatternState.Rows.Where(a => !a.IsDefault(NeedleDataKind.JacquardKey)).Select(row => (row: row, row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).Occurrences)).Where(a => a.Occurrences.Select(jkey => jkey.UnFlaggedKey).Contains(jacquardKey)).ToList();
 			if (!rowsWithJackquard.Any())
 			{
 				jacInfo = null;
@@ -384,7 +384,7 @@ namespace Phx.Components.Business
 			// Get the first row with jacquard
 			var absolutFirstJacquardRowIndex = rowsWithJackquard.Min(a => a.row.RowIndex);
 			var absolutFirstJacquardRow = this.singlePatternState.GetRowByIndex(absolutFirstJacquardRowIndex);
-			var jacquardKeBuffer = absolutFirstJacquardRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKeKey).GetUnflaggedData();
+			var jacquardKeBuffer = absolutFirstJacquardRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetUnflaggedData();
 			var keKeyBuffer = absolutFirstJacquardRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetUnflaggedData();
 			ushort keOffsetYOfAbsolutFirstJacquardRow = 0;
 			for (var pos = 0; pos < jacquardKeBuffer.Length; pos++)
@@ -549,14 +549,14 @@ namespace Phx.Components.Business
 
 			// A row is handled when either the design row or the source row carries jacquard. In
 			// pending-form mode the source is the overlay state, not the design.
-			if (!processingRowOfDesignState.IsDefault(NeedleDataKind.JacquardKeKey) || !pendingFormRow.IsDefault(NeedleDataKind.JacquardKeKey))
+			if (!processingRowOfDesignState.IsDefault(NeedleDataKind.JacquardKey) || !pendingFormRow.IsDefault(NeedleDataKind.JacquardKey))
 			{
 
 				// Source row does contain jacquard...
-				var jacquardKeyOfProcessingRowOfDesignState = processingRowOfDesignState.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKeKey);
+				var jacquardKeyOfProcessingRowOfDesignState = processingRowOfDesignState.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey);
 				jacquardKeyOfProcessingRowOfDesignState.TryGetInternalBuffer(out var jacquardKeReadOnlyDesignRowBuffer);
 
-				var jacquardKeyOfPendingFormRow = pendingFormRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKeKey);
+				var jacquardKeyOfPendingFormRow = pendingFormRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey);
 				jacquardKeyOfPendingFormRow.TryGetInternalBuffer(out var jacquardKeReadOnlyPendingRowBuffer);
 
 				// In design mode, bands left by an earlier pass are first turned back into plain
@@ -728,11 +728,11 @@ namespace Phx.Components.Business
 										IEnumerable<(IRowData row, IReadOnlyCollection<JKey16> occurrences)> rowsWithJackquard;
 										if (useJacquardFromDesignData)
 										{
-											rowsWithJackquard = this.sourceState.Rows.Where(a => !a.IsDefault(NeedleDataKind.JacquardKeKey)).Select(a => (row: a, a.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKeKey).Occurrences));
+											rowsWithJackquard = this.sourceState.Rows.Where(a => !a.IsDefault(NeedleDataKind.JacquardKey)).Select(a => (row: a, a.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).Occurrences));
 										}
 										else
 										{
-											rowsWithJackquard = this.singlePatternState.Rows.Where(a => !a.IsDefault(NeedleDataKind.JacquardKeKey)).Select(a => (row: a, a.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKeKey).Occurrences));
+											rowsWithJackquard = this.singlePatternState.Rows.Where(a => !a.IsDefault(NeedleDataKind.JacquardKey)).Select(a => (row: a, a.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).Occurrences));
 										}
 
 										List<(IRowData row, IReadOnlyCollection<JKey16> occurrences)> validRowsWithJackquard = rowsWithJackquard.Where(a => a.occurrences.Select(jkey => jkey.UnFlaggedKey).Contains(jacquardKey)).ToList();
@@ -752,7 +752,7 @@ namespace Phx.Components.Business
 												absolutFirstJacquardRow = this.singlePatternState.GetRowByIndex(jacRowIndex);
 											}
 
-											var jacquardKeBuffer0 = absolutFirstJacquardRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKeKey).GetUnflaggedData();
+											var jacquardKeBuffer0 = absolutFirstJacquardRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetUnflaggedData();
 											ushort keOffsetYOfAbsolutFirstJacquardRow = 0;
 											for (var pos = 0; pos < jacquardKeBuffer0.Length; pos++)
 											{
@@ -811,8 +811,8 @@ namespace Phx.Components.Business
 									var indexTileRow = lastCalculatedYOffsetInMatchedTile % validCalculationRowsOfMatchingTile1.Length;
 									var rowOfMatchingTile = validCalculationRowsOfMatchingTile1[indexTileRow];
 
-									rowOfMatchingTile.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.ActionIdFront).TryGetInternalBuffer(out var actionFrontRowBufferOfTile);
-									rowOfMatchingTile.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.ActionIdRear).TryGetInternalBuffer(out var actionRearRowBufferOfTile);
+									rowOfMatchingTile.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out var actionFrontRowBufferOfTile);
+									rowOfMatchingTile.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out var actionRearRowBufferOfTile);
 									rowOfMatchingTile.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out var colorIndexFrontRowBufferOfTile);
 									rowOfMatchingTile.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).TryGetInternalBuffer(out var colorIndexRearRowBufferOfTile);
 									rowOfMatchingTile.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out var symbolIdRowBufferOfTile);
@@ -824,12 +824,12 @@ namespace Phx.Components.Business
 									// write-back below, because those buffers stay null.
 									if (actionFrontRowBuffer == null)
 									{
-										actionFrontRowBuffer = targetRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.ActionIdFront).GetWriteable();
-										actionRearRowBuffer = targetRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.ActionIdRear).GetWriteable();
+										actionFrontRowBuffer = targetRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+										actionRearRowBuffer = targetRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
 										colorFrontIndexBuffer = targetRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
 										colorRearIndexBuffer = targetRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
 										symbolIdIndexBuffer = targetRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
-										jacquardKeBuffer = targetRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKeKey).GetWriteable();
+										jacquardKeBuffer = targetRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetWriteable();
 										keKeyBuffer = targetRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
 										keOffsetXBuffer = targetRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
 										keOffsetYBuffer = targetRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
@@ -1021,12 +1021,12 @@ namespace Phx.Components.Business
 
 			if (actionFrontRowBuffer != null && actionFrontRowBuffer.IsModified)
 			{
-				targetRow.Set(NeedleDataKind.ActionIdFront, (INeedleDataBaseRw)actionFrontRowBuffer);
+				targetRow.Set(NeedleDataKind.NeedleActionFront, (INeedleDataBaseRw)actionFrontRowBuffer);
 			}
 
 			if (actionRearRowBuffer != null && actionRearRowBuffer.IsModified)
 			{
-				targetRow.Set(NeedleDataKind.ActionIdRear, (INeedleDataBaseRw)actionRearRowBuffer);
+				targetRow.Set(NeedleDataKind.NeedleActionRear, (INeedleDataBaseRw)actionRearRowBuffer);
 			}
 
 			if (colorFrontIndexBuffer != null && colorFrontIndexBuffer.IsModified)
@@ -1046,7 +1046,7 @@ namespace Phx.Components.Business
 
 			if (jacquardKeBuffer != null && jacquardKeBuffer.IsModified)
 			{
-				targetRow.Set(NeedleDataKind.JacquardKeKey, (INeedleDataBaseRw)jacquardKeBuffer);
+				targetRow.Set(NeedleDataKind.JacquardKey, (INeedleDataBaseRw)jacquardKeBuffer);
 			}
 
 			if (keKeyBuffer != null && keKeyBuffer.IsModified)
@@ -1151,10 +1151,10 @@ namespace Phx.Components.Business
 			var keKeyBufferOfTargetRow = rowData.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
 			var keOffsetXBufferOfTargetRow = rowData.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
 			var keOffsetYBufferOfTargetRow = rowData.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
-			var jacquardKeBufferOfTargetRow = rowData.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKeKey).GetWriteable();
+			var jacquardKeBufferOfTargetRow = rowData.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetWriteable();
 
-			var actionFrontRowBuffer = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.ActionIdFront).GetWriteable();
-			var actionRearRowBuffer = rowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.ActionIdRear).GetWriteable();
+			var actionFrontRowBuffer = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+			var actionRearRowBuffer = rowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
 			for (var pos = info.FromPos; pos <= info.ToPos; pos++)
 			{
 				jacquardKeBufferOfTargetRow[pos] = JKey16.Empty;
@@ -1175,9 +1175,9 @@ namespace Phx.Components.Business
 				rowData.Set(NeedleDataKind.KeOffsetX, (INeedleDataBaseRw)keOffsetXBufferOfTargetRow);
 				rowData.Set(NeedleDataKind.KeOffsetY, (INeedleDataBaseRw)keOffsetYBufferOfTargetRow);
 				rowData.Set(NeedleDataKind.SymbolId, (INeedleDataBaseRw)symbolIdBufferOfTargetRow);
-				rowData.Set(NeedleDataKind.JacquardKeKey, (INeedleDataBaseRw)jacquardKeBufferOfTargetRow);
-				rowData.Set(NeedleDataKind.ActionIdFront, (INeedleDataBaseRw)actionFrontRowBuffer);
-				rowData.Set(NeedleDataKind.ActionIdRear, (INeedleDataBaseRw)actionRearRowBuffer);
+				rowData.Set(NeedleDataKind.JacquardKey, (INeedleDataBaseRw)jacquardKeBufferOfTargetRow);
+				rowData.Set(NeedleDataKind.NeedleActionFront, (INeedleDataBaseRw)actionFrontRowBuffer);
+				rowData.Set(NeedleDataKind.NeedleActionRear, (INeedleDataBaseRw)actionRearRowBuffer);
 			}
 		}
 
@@ -1193,12 +1193,12 @@ namespace Phx.Components.Business
 			var colorSequence2 = jacTableItem.ColorSequence2Items.Select(a => a.ColorKey).ToArray();
 			var useSecondColorSequence = jacTableItem.UseSecondColorSequence;
 
-			var actionFrontRowBufferOfDesignUpdatingRow = updatingRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.ActionIdFront).GetWriteable();
-			var actionRearRowBufferOfDesignUpdatingRow = updatingRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.ActionIdRear).GetWriteable();
+			var actionFrontRowBufferOfDesignUpdatingRow = updatingRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+			var actionRearRowBufferOfDesignUpdatingRow = updatingRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
 			var colorFrontIndexBufferOfDesignUpdatingRow = updatingRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
 			var colorRearIndexBufferOfDesignUpdatingRow = updatingRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
 			var symbolIdIndexBufferOfDesignUpdatingRow = updatingRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
-			var jacquardKeBufferOfDesignUpdatingRow = updatingRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKeKey).GetWriteable();
+			var jacquardKeBufferOfDesignUpdatingRow = updatingRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetWriteable();
 			var keKeyBufferOfDesignUpdatingRow = updatingRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
 			var keOffsetXBufferOfDesignUpdatingRow = updatingRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
 			var keOffsetYBufferOfDesignUpdatingRow = updatingRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
@@ -1290,8 +1290,8 @@ namespace Phx.Components.Business
 				var indexOfProccessingRowInMatchingTile = lastCalculatedYOffsetInMatchedTile % allDesignRowIndicesOfMatchingFadeOutJacquardTile.Length;
 				var proccesingRowOfMatchingFadeOutJacquardTile = allDesignRowIndicesOfMatchingFadeOutJacquardTile[indexOfProccessingRowInMatchingTile];
 
-				proccesingRowOfMatchingFadeOutJacquardTile.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.ActionIdFront).TryGetInternalBuffer(out var actionFrontRowBufferOfMatchingFadeOutJacquardTile);
-				proccesingRowOfMatchingFadeOutJacquardTile.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.ActionIdRear).TryGetInternalBuffer(out var actionRearRowBufferOfMatchingFadeOutJacquardTile);
+				proccesingRowOfMatchingFadeOutJacquardTile.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out var actionFrontRowBufferOfMatchingFadeOutJacquardTile);
+				proccesingRowOfMatchingFadeOutJacquardTile.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out var actionRearRowBufferOfMatchingFadeOutJacquardTile);
 				proccesingRowOfMatchingFadeOutJacquardTile.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out var colorFrontIndexBufferOfMatchingFadeOutJacquardTile);
 				proccesingRowOfMatchingFadeOutJacquardTile.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).TryGetInternalBuffer(out var colorRearIndexBufferOfMatchingFadeOutJacquardTile);
 				proccesingRowOfMatchingFadeOutJacquardTile.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out var symbolIdBufferOfMatchingFadeOutJacquardTile);
@@ -1438,12 +1438,12 @@ namespace Phx.Components.Business
 
 			if (actionFrontRowBufferOfDesignUpdatingRow.IsModified)
 			{
-				updatingRow.Set(NeedleDataKind.ActionIdFront, (INeedleDataBaseRw)actionFrontRowBufferOfDesignUpdatingRow);
+				updatingRow.Set(NeedleDataKind.NeedleActionFront, (INeedleDataBaseRw)actionFrontRowBufferOfDesignUpdatingRow);
 			}
 
 			if (actionRearRowBufferOfDesignUpdatingRow.IsModified)
 			{
-				updatingRow.Set(NeedleDataKind.ActionIdRear, (INeedleDataBaseRw)actionRearRowBufferOfDesignUpdatingRow);
+				updatingRow.Set(NeedleDataKind.NeedleActionRear, (INeedleDataBaseRw)actionRearRowBufferOfDesignUpdatingRow);
 			}
 
 			if (colorFrontIndexBufferOfDesignUpdatingRow.IsModified)
@@ -1463,7 +1463,7 @@ namespace Phx.Components.Business
 
 			if (jacquardKeBufferOfDesignUpdatingRow.IsModified)
 			{
-				updatingRow.Set(NeedleDataKind.JacquardKeKey, (INeedleDataBaseRw)jacquardKeBufferOfDesignUpdatingRow);
+				updatingRow.Set(NeedleDataKind.JacquardKey, (INeedleDataBaseRw)jacquardKeBufferOfDesignUpdatingRow);
 			}
 
 			if (keKeyBufferOfDesignUpdatingRow.IsModified)
@@ -1708,7 +1708,7 @@ namespace Phx.Components.Business
 		{
 			var rasterRanges = new List<BorderInfo>();
 
-			row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.ActionIdFront).TryGetInternalBuffer(out var needleActionFrontBufferReadOnly);
+			row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out var needleActionFrontBufferReadOnly);
 			row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).TryGetInternalBuffer(out var transparencyBufferReadOnly);
 
 			// A needle counts as outside the shape if it is marked transparent outside the form or
@@ -1841,7 +1841,7 @@ namespace Phx.Components.Business
 		{
 			var fadeOutRanges = new List<FadeOutJacquardRangeInfo>();
 
-			row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKeKey).TryGetInternalBuffer(out var jacquardKeReadOnlyBuffer);
+			row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).TryGetInternalBuffer(out var jacquardKeReadOnlyBuffer);
 			row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).TryGetInternalBuffer(out var keKeyReadOnlyBuffer);
 			row.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).TryGetInternalBuffer(out var keOffsetXReadOnlyBuffer);
 			row.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).TryGetInternalBuffer(out var keOffsetYReadOnlyBuffer);
@@ -2018,9 +2018,9 @@ namespace Phx.Components.Business
 				var selectionRow = rowOfTargetState.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection);
 				if (rowOfTargetState.IsRowSelected || !isUseSelection)
 				{
-					if (!rowOfTargetState.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKeKey).Occurrences.Any(e => e.Key > 0))
+					if (!rowOfTargetState.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).Occurrences.Any(e => e.Key > 0))
 					{
-						if (!sourceRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKeKey).Occurrences.Any(e => e.Key > 0))
+						if (!sourceRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).Occurrences.Any(e => e.Key > 0))
 						{
 							continue;
 						}
@@ -2057,11 +2057,11 @@ namespace Phx.Components.Business
 					// Take(max - min) leaves out the needle at max itself. With min 2 and max 5,
 					// needles 2, 3 and 4 are checked.
 					var length = max - min;
-					if (rowOfTargetState.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKeKey).Skip(min).Take(length).Any(a => a.UnFlaggedKey.Key > Key16.Empty.Key))
+					if (rowOfTargetState.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).Skip(min).Take(length).Any(a => a.UnFlaggedKey.Key > Key16.Empty.Key))
 					{
 						validRows.Add(rowOfTargetState);
 					}
-					else if (sourceRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKeKey).Skip(min).Take(length).Any(a => a.UnFlaggedKey.Key > Key16.Empty.Key))
+					else if (sourceRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).Skip(min).Take(length).Any(a => a.UnFlaggedKey.Key > Key16.Empty.Key))
 					{
 						validRows.Add(rowOfTargetState);
 					}

@@ -132,8 +132,8 @@ namespace Phx.Components.Business
                         KwLayer knittingLayer = state.GetRowByIndex(insertRowInState).GetOrDefault<IControlDataKwLayer>(ControlDataKind.KnittingLayer).KnittingLayer.GetValueOrDefault(KwLayer.None);
                         INeedleDataFormBorderColorKeyRw formBorderColorRw = rowData.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).GetWriteable();
                         INeedleDataTransparencyRw transparencyRw = rowData.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
-                        INeedleDataNeedleActionFrontRw actionFrontRw = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleactionFront).GetWriteable();
-                        INeedleDataNeedleActionRearRw actionRearRw = rowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleactionRear).GetWriteable();
+                        INeedleDataNeedleActionFrontRw actionFrontRw = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+                        INeedleDataNeedleActionRearRw actionRearRw = rowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
                         // Kw0 first
                         if (knittingLayer == KwLayer.Kw0 && borderColorKw0.IsValid)
                         {
@@ -279,8 +279,8 @@ namespace Phx.Components.Business
                         // Functions set to state data
                         rowData.Set(NeedleDataKind.FormBorderColorKey, formBorderColorRw);
                         rowData.Set(NeedleDataKind.Transparency, transparencyRw);
-                        rowData.Set(NeedleDataKind.NeedleactionFront, actionFrontRw);
-                        rowData.Set(NeedleDataKind.NeedleactionRear, actionRearRw);
+                        rowData.Set(NeedleDataKind.NeedleActionFront, actionFrontRw);
+                        rowData.Set(NeedleDataKind.NeedleActionRear, actionRearRw);
                     }
                 }
                 additionalRowCount -= rowCountSuspend;
@@ -365,8 +365,8 @@ namespace Phx.Components.Business
                         KwLayer knittingLayer = state.GetRowByIndex(insertRowInState).GetOrDefault<IControlDataKwLayer>(ControlDataKind.KnittingLayer).KnittingLayer.GetValueOrDefault(KwLayer.None);
                         INeedleDataFormBorderColorKeyRw formBorderColorRw = rowData.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).GetWriteable();
                         INeedleDataTransparencyRw transparencyRw = rowData.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
-                        INeedleDataNeedleActionFrontRw actionFrontRw = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleactionFront).GetWriteable();
-                        INeedleDataNeedleActionRearRw actionRearRw = rowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleactionRear).GetWriteable();
+                        INeedleDataNeedleActionFrontRw actionFrontRw = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+                        INeedleDataNeedleActionRearRw actionRearRw = rowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
                         // Kw0 first
                         if (knittingLayer == KwLayer.Kw0 && borderColorKw0.IsValid)
                         {
@@ -498,8 +498,8 @@ namespace Phx.Components.Business
                         // Set functions into state data
                         rowData.Set(NeedleDataKind.FormBorderColorKey, formBorderColorRw);
                         rowData.Set(NeedleDataKind.Transparency, transparencyRw);
-                        rowData.Set(NeedleDataKind.NeedleactionFront, actionFrontRw);
-                        rowData.Set(NeedleDataKind.NeedleactionRear, actionRearRw);
+                        rowData.Set(NeedleDataKind.NeedleActionFront, actionFrontRw);
+                        rowData.Set(NeedleDataKind.NeedleActionRear, actionRearRw);
                     }
                 }
                 additionalRowCount -= rowCountSuspend;
@@ -576,7 +576,7 @@ namespace Phx.Components.Business
             {
                 for (int row = 0; row < nrOfRows; row++)
                 {
-                    INeedleDataSelection selection = state.GetRowByIndex(row).GetOrDefault<INeedleDataSelection>(NeedleDataKind.NeedleSelection);
+                    INeedleDataSelection selection = state.GetRowByIndex(row).GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection);
                     // Only the first selected row fixes the column range. Later rows only extend
                     // lastRow.
                     if (selection.Any(e => (e & SelectionKind.DesignElement) == SelectionKind.DesignElement))

@@ -642,8 +642,8 @@ namespace Phx.Components.Business
             HashSet<NeedleDataKind> hashSetForDataUsed = srcState.Rows.SelectMany(a => a.UsedNeedleData).ToHashSet();
             hashSetForDataUsed.Add(NeedleDataKind.ColorIndexFront);
             hashSetForDataUsed.Add(NeedleDataKind.ColorIndexRear);
-            hashSetForDataUsed.Add(NeedleDataKind.NeedleactionFront);
-            hashSetForDataUsed.Add(NeedleDataKind.NeedleactionRear);
+            hashSetForDataUsed.Add(NeedleDataKind.NeedleActionFront);
+            hashSetForDataUsed.Add(NeedleDataKind.NeedleActionRear);
             hashSetForDataUsed.Remove(NeedleDataKind.KnittCode);
             hashSetForDataUsed.Remove(NeedleDataKind.Knitlength); // Not used
             hashSetForDataUsed.Remove(NeedleDataKind.KnittingWidth); // Not used
@@ -721,8 +721,8 @@ namespace Phx.Components.Business
                                             // ignore
                                             break;
                                         }
-                                    case NeedleDataKind.NeedleactionFront:
-                                    case NeedleDataKind.NeedleactionRear:
+                                    case NeedleDataKind.NeedleActionFront:
+                                    case NeedleDataKind.NeedleActionRear:
                                         {
                                             if (dataRw is INeedleDataBaseRw<NeedleActionId> data)
                                             {

@@ -127,7 +127,7 @@ namespace Phx.Components.Business
 
                 INeedleDataColorIndexFrontRw kfront = targetRowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
                 INeedleDataColorIndexRearRw krear = targetRowData.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
-                var j = targetRowData.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JqrKey);
+                var j = targetRowData.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey);
                 // The jacquard key buffer is read only to detect which jacquard areas the new
                 // colors overlap.
                 if (j.TryGetInternalBuffer(out JKey16[] json)){ };

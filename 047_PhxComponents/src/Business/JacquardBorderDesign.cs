@@ -338,7 +338,7 @@ namespace Phx.Components.Business
     private void ComputeJacquardRangesOfRow(int rowIndex)
     {
       var row = StateData.GetRowByIndex(rowIndex);
-      var jacKeys = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKeyNr);
+      var jacKeys = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey);
       var list = new List<int>();
       Key16 lastKey = jacKeys[0].UnFlaggedKey;
       if (lastKey.Key != 0)
@@ -419,7 +419,7 @@ namespace Phx.Components.Business
         if (rowData1.IsRowSelected || !useSelection)
         {
           // only search for jacquard
-          var isJacFound = rowData1.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKeyNr).Occurrences.Any(e => e.Key > 0);
+          var isJacFound = rowData1.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).Occurrences.Any(e => e.Key > 0);
           if (isJacFound)
           {
             lstSelectedRows.Add(rowData1);
@@ -443,7 +443,7 @@ namespace Phx.Components.Business
           }
           int num3 = num2 - num1;
           // only search for jacquard
-          var isJacFound = rowData1.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKeyNr).Skip(num1).Take(num3).Any(a=>a.UnFlaggedKey.Key > Key16.Empty.Key);
+          var isJacFound = rowData1.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).Skip(num1).Take(num3).Any(a=>a.UnFlaggedKey.Key > Key16.Empty.Key);
           if (isJacFound)
           {
             lstSelectedRows.Add(rowData1);
@@ -935,7 +935,7 @@ namespace Phx.Components.Business
       }
 
       var list = new List<JacquardInsertRangeInfo>();
-      var jacKeyRow = rangeInfo.Row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKeyNr);
+      var jacKeyRow = rangeInfo.Row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey);
       var colorsOfRow = rangeInfo.Row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
       int index = rangeInfo.InsertPositionTo - rangeInfo.InsertPositionFrom + 1;
       int[] joint = new int[index];
@@ -1052,7 +1052,7 @@ namespace Phx.Components.Business
       var row = StateData.GetRowByIndex(rowIndex);
       var page5DataCollection = StateData.PatternProject.TableJacquard;
       var orderedColorsOfRow = new List<Key16>();
-      var jacKeys = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKeyNr).Occurrences.Select(a => a.UnFlaggedKey).ToHashSet();
+      var jacKeys = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).Occurrences.Select(a => a.UnFlaggedKey).ToHashSet();
       if (doDump)
       {
         string dump = $"RowIndex {row.RowIndex,2}: JacKeys=";

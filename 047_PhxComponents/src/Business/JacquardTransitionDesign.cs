@@ -358,7 +358,7 @@ internal class JacquardTransitionDesign : IJacquardTransitionDesign
             // The jacquard key is read from the row below the old module. The range is recorded on
             // that row, and the new module is inserted above it. Keys not in the jacquard table
             // produce no range.
-            var key = previousRow?.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.Jacquard)[from] ?? JKey16.Empty;
+            var key = previousRow?.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey)[from] ?? JKey16.Empty;
             if (tableJacquards.ContainsKey(key.UnFlaggedKey))
             {
               var jac = tableJacquards[key.UnFlaggedKey];
@@ -387,7 +387,7 @@ internal class JacquardTransitionDesign : IJacquardTransitionDesign
       if (isInJacquardRange)
       {
         var to = designState.NrOfNeedles - 1;
-        var key = previousRow?.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.Jacquard)[from] ?? JKey16.Empty;
+        var key = previousRow?.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey)[from] ?? JKey16.Empty;
         if (tableJacquards.ContainsKey(key.UnFlaggedKey))
         {
           var jac = tableJacquards[key.UnFlaggedKey];
@@ -456,9 +456,9 @@ internal class JacquardTransitionDesign : IJacquardTransitionDesign
       var keKeyRw = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
       var dataKeXRw = row.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
       var dataKeYRw = row.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
-      var symbolsIdRw = row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Symbol).GetWriteable();
-      var needleActionFrontAllRw = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionsFront).GetWriteable();
-      var needleActionRearAllRw = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionsRear).GetWriteable();
+      var symbolsIdRw = row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
+      var needleActionFrontAllRw = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+      var needleActionRearAllRw = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
 
       // remove any kind of transition data and setup net-knit needle actions for knit
       keKeyRw.Fill(rangeInfo.PositionFrom, rangeInfo.PositionTo - rangeInfo.PositionFrom + 1, KeKey16.Empty);
@@ -513,9 +513,9 @@ internal class JacquardTransitionDesign : IJacquardTransitionDesign
       row.Set(NeedleDataKind.KeKey, keKeyRw);
       row.Set(NeedleDataKind.KeOffsetX, dataKeXRw);
       row.Set(NeedleDataKind.KeOffsetY, dataKeYRw);
-      row.Set(NeedleDataKind.Symbol, symbolsIdRw);
-      row.Set(NeedleDataKind.NeedleActionsFront, needleActionFrontAllRw);
-      row.Set(NeedleDataKind.NeedleActionsRear, needleActionRearAllRw);
+      row.Set(NeedleDataKind.SymbolId, symbolsIdRw);
+      row.Set(NeedleDataKind.NeedleActionFront, needleActionFrontAllRw);
+      row.Set(NeedleDataKind.NeedleActionRear, needleActionRearAllRw);
     }
     return true;
   }
@@ -695,7 +695,7 @@ internal class JacquardTransitionDesign : IJacquardTransitionDesign
             !anySelectedColumns)
           continue;
 
-        if (row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.Jacquard).Occurrences.Any(e => e.Key > 0))
+        if (row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).Occurrences.Any(e => e.Key > 0))
           rows.Add(row);
       }
 
@@ -869,7 +869,7 @@ internal class JacquardTransitionDesign : IJacquardTransitionDesign
   /// <param name="jrInfo">The jacquard range info.</param>
   private void DecreaseRangeToNetNeedles(JacquardRangeInfo jrInfo)
   {
-    var symbolsIdRo = jrInfo.RowInPattern.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Symbol);
+    var symbolsIdRo = jrInfo.RowInPattern.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
 
     // is diagonal knitting
     if (SinglePattern.KnittingTechnology == KnittingTechnology.Diagonal)
@@ -949,7 +949,7 @@ internal class JacquardTransitionDesign : IJacquardTransitionDesign
   private int GetCountOfNetNeedlesInRange(JacquardRangeInfo jrInfo)
   {
     var netNeedles = 0;
-    var symbolsIdRo = jrInfo.RowInPattern.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Symbol);
+    var symbolsIdRo = jrInfo.RowInPattern.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
     
     // is diagonal knitting
     if (SinglePattern.KnittingTechnology == KnittingTechnology.Diagonal)
@@ -1024,13 +1024,13 @@ internal class JacquardTransitionDesign : IJacquardTransitionDesign
       {
         if (SinglePattern != null)
         {
-          if (row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.Jacquard).Occurrences.Any(e => e.Key > 0))
+          if (row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).Occurrences.Any(e => e.Key > 0))
           {
             var intersectionJacquardKeys = new Key16[StateData.NrOfNeedles];
             var intersectionKe = new KeKey16[StateData.NrOfNeedles];
             var single = Enumerable.Repeat(ModuleSubTypes.None, StateData.NrOfNeedles).ToArray();
 
-            var jacquardN = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.Jacquard);
+            var jacquardN = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey);
             var kekeyN = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey);
             var selectionD = row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection);
 
@@ -1193,7 +1193,7 @@ internal class JacquardTransitionDesign : IJacquardTransitionDesign
   private List<int> GetPositionsOfNetNeedles(IRowData row, JacquardPictureSide pictureSide, int fromPos, int toPos)
   {
     var posNetNeedles = new List<int>();
-    var symbolsIdRO = row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Symbol);
+    var symbolsIdRO = row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
 
     // is diagonal knitting
     if (SinglePattern.KnittingTechnology == KnittingTechnology.Diagonal)
@@ -1263,7 +1263,7 @@ internal class JacquardTransitionDesign : IJacquardTransitionDesign
     {
       // Only the columns of the current range are compared. Jacquard outside
       // PositionFrom..PositionTo does not stop the upward search.
-      var jacquardKeys = nextRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.Jacquard).Skip(jrInfo.PositionFrom).
+      var jacquardKeys = nextRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).Skip(jrInfo.PositionFrom).
                                  Take(jrInfo.PositionTo - jrInfo.PositionFrom + 1).
                                  Select(a => a.UnFlaggedKey).ToList();
 
@@ -1368,7 +1368,7 @@ internal class JacquardTransitionDesign : IJacquardTransitionDesign
             continue;
 
           // get symbols
-          var symbols = keTransitionLocal.StateData.GetRowByIndex(s.RowIndex).GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Symbol);
+          var symbols = keTransitionLocal.StateData.GetRowByIndex(s.RowIndex).GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
 
           // Each module type needs its own note symbol in the tile's NetNoteEndBelow row.
           if (jacType == ModuleSubTypes.FwaJacquardModuleType1 && symbols.ToList().Contains(SymbolId.FwaNoteNetKnitToFront))
@@ -1429,15 +1429,15 @@ internal class JacquardTransitionDesign : IJacquardTransitionDesign
       return true;
 
     // colors must be equal
-    var colorsDistinct = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorFront)
+    var colorsDistinct = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront)
                             .Skip(fromPos).Take(toPos - fromPos + 1).ToList()
                             .FindAll(e => e.Key > 0).ToHashSet().Count;
     if (colorsDistinct > 1)
       return false;
 
-    var l1 = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionsFront)
+    var l1 = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront)
                 .Skip(fromPos).Take(toPos - fromPos + 1).ToHashSet();
-    var l2 = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionsRear)
+    var l2 = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear)
                 .Skip(fromPos).Take(toPos - fromPos + 1).ToHashSet();
 
     // all needles on the picture side should be Knit, otherwise all needles on the other side should be FloatBelow

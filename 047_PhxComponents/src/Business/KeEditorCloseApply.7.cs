@@ -48,7 +48,7 @@ namespace Phx.Components.Business
 								// Replace is called only for states whose technical rows actually
 								// reference the old regionized module's key, so states that are
 								// not affected are left untouched.
-								if (singlePattern.DesignState.Rows.Any(row => !row.IsDefault(NeedleDataKind.TechNeedleDataKeKey) && row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.TechNeedleDataKeKey).Occurrences.Contains(oldRegionizedModuleData.Key)))
+								if (singlePattern.DesignState.Rows.Any(row => !row.IsDefault(NeedleDataKind.KeKey) && row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).Occurrences.Contains(oldRegionizedModuleData.Key)))
 								{
 									ikeRepl.Replace(singlePattern.DesignState, oldRegionizedModuleData, newRegionizedModuleData, 0, singlePattern.DesignState.NrOfRows - 1, ignoreMAs);
 								}
@@ -58,7 +58,7 @@ namespace Phx.Components.Business
 								{
 									if (pendingForm.RasteredForm != null)
 									{
-										if (pendingForm.RasteredForm.StateData.Rows.Any(row => !row.IsDefault(NeedleDataKind.TechNeedleDataKeKey) && row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.TechNeedleDataKeKey).Occurrences.Contains(oldRegionizedModuleData.Key)))
+										if (pendingForm.RasteredForm.StateData.Rows.Any(row => !row.IsDefault(NeedleDataKind.KeKey) && row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).Occurrences.Contains(oldRegionizedModuleData.Key)))
 										{
 											ikeRepl.Replace(pendingForm.RasteredForm.StateData, oldRegionizedModuleData, newRegionizedModuleData, 0, pendingForm.RasteredForm.StateData.NrOfRows - 1, ignoreMAs);
 										}
@@ -69,7 +69,7 @@ namespace Phx.Components.Business
 							// replace information in pattern elements
 							foreach (IPatternElementData element in patternProjectData.PatternElementCollection.PatternElements)
 							{
-								if (element.StateData.Rows.Any(row => !row.IsDefault(NeedleDataKind.TechNeedleDataKeKey) && row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.TechNeedleDataKeKey).Occurrences.Contains(oldRegionizedModuleData.Key)))
+								if (element.StateData.Rows.Any(row => !row.IsDefault(NeedleDataKind.KeKey) && row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).Occurrences.Contains(oldRegionizedModuleData.Key)))
 								{
 									ikeRepl.Replace(element.StateData, oldRegionizedModuleData, newRegionizedModuleData, 0, element.StateData.NrOfRows - 1, ignoreMAs); 
 								}
@@ -82,7 +82,7 @@ namespace Phx.Components.Business
 								// same set is passed to Replace for the other states.
 								if (ignoreMAs == null || !ignoreMAs.Contains(new Key16?(ma.Key)))
 								{
-									if (ma.StateData.Rows.Any(row => !row.IsDefault(NeedleDataKind.TechNeedleDataKeKey) && row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.TechNeedleDataKeKey).Occurrences.Contains(oldRegionizedModuleData.Key)))
+									if (ma.StateData.Rows.Any(row => !row.IsDefault(NeedleDataKind.KeKey) && row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).Occurrences.Contains(oldRegionizedModuleData.Key)))
 									{
 										ikeRepl.Replace(ma.StateData, oldRegionizedModuleData, newRegionizedModuleData, 0, ma.StateData.NrOfRows - 1);
 									}

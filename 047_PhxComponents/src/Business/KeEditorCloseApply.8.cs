@@ -58,7 +58,7 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
 
             // Only rows whose occurrence data is not default are inspected; the first row with a
             // matching key is enough to keep the arrangement.
-            IRowData row = maObject.StateData.Rows.Where(row => row.IsDefault(NeedleDataKind.KeKeyOccurences) == false).FirstOrDefault(row => row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKeyOccurences).Occurrences is { } occurs && occurs.Any(k => regionizedKeKeysOfDrawingModule.Any(regionizedKeKeyOfDrawingModule => regionizedKeKeyOfDrawingModule != null &&
+            IRowData row = maObject.StateData.Rows.Where(row => row.IsDefault(NeedleDataKind.KeKey) == false).FirstOrDefault(row => row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).Occurrences is { } occurs && occurs.Any(k => regionizedKeKeysOfDrawingModule.Any(regionizedKeKeyOfDrawingModule => regionizedKeKeyOfDrawingModule != null &&
                                                                                        k.Key == regionizedKeKeyOfDrawingModule.Value.Key)));
             if (row != null)
             {
@@ -76,7 +76,7 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
             if (maObject?.StateData == null)
                 continue;
 
-            IRowData row = maObject.StateData.Rows.Where(row => row.IsDefault(NeedleDataKind.KeKeyOccurences) == false).FirstOrDefault(row => row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKeyOccurences).Occurrences is { } occurs && occurs.Any(k => regionizedKeKeysOfDrawingModule.Any(regionizedKeKeyOfDrawingModule => regionizedKeKeyOfDrawingModule != null &&
+            IRowData row = maObject.StateData.Rows.Where(row => row.IsDefault(NeedleDataKind.KeKey) == false).FirstOrDefault(row => row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).Occurrences is { } occurs && occurs.Any(k => regionizedKeKeysOfDrawingModule.Any(regionizedKeKeyOfDrawingModule => regionizedKeKeyOfDrawingModule != null &&
                 k.Key == regionizedKeKeyOfDrawingModule.Value.Key)));
             if (row != null)
             {
@@ -361,8 +361,8 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
                 {
                     foreach (IRowData row in singlePattern.DesignState.Rows)
                     {
-                        if (row.IsDefault(NeedleDataKind.KeKeyOccurences) == false &&
-                            row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKeyOccurences).Occurrences.Contains(regionKey))
+                        if (row.IsDefault(NeedleDataKind.KeKey) == false &&
+                            row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).Occurrences.Contains(regionKey))
                         {
                             isUnused = false;
                             // Leaves only the row loop; later patterns are still scanned, although

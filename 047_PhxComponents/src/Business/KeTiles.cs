@@ -52,7 +52,7 @@ internal class KeTiles : IKeTiles
             {
                 var inRepeat = false;
                 var endOfRepeat = false;
-                ((IRowData)currentRow).GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolData).TryGetInternalBuffer(out SymbolId[] symbolIdsInCurrentRow);
+                ((IRowData)currentRow).GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out SymbolId[] symbolIdsInCurrentRow);
                 var repeatIsDefinedForPattern = currentRow.RegionOrSinglePatternKey.Key;
                 // A repeat still open at the last needle is closed there, so a marker with no end
                 // symbol spans to the row's end.
@@ -116,7 +116,7 @@ internal class KeTiles : IKeTiles
                         // not part of the tile. The downward walk below starts just after it.
                         while ((firstRow = ((IStateDataBase)module.StateData).GetPreviousRow(firstRow)) != null)
                         {
-                            if (firstRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolData)[columnIndex] <= SymbolId.EmptyNeedleNotKnitted || firstRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolData)[columnIndex] == SymbolId.CylinderNoNeedle || firstRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolData)[columnIndex] == SymbolId.KePattern_Marker || repeatIsDefinedForPattern != firstRow.RegionOrSinglePatternKey.Key)
+                            if (firstRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId)[columnIndex] <= SymbolId.EmptyNeedleNotKnitted || firstRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId)[columnIndex] == SymbolId.CylinderNoNeedle || firstRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId)[columnIndex] == SymbolId.KePattern_Marker || repeatIsDefinedForPattern != firstRow.RegionOrSinglePatternKey.Key)
                             {
                                 break;
                             }
@@ -129,7 +129,7 @@ internal class KeTiles : IKeTiles
                             // column, because the downward walk starts after it and would
                             // otherwise never record it.
                             firstRow = regionRows.First();
-                            firstRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolData).TryGetInternalBuffer(out SymbolId[] repeatSymbolIds);
+                            firstRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out SymbolId[] repeatSymbolIds);
                             if (repeatSymbolIds[columnIndex] > SymbolId.EmptyNeedleNotKnitted && repeatSymbolIds[columnIndex] != SymbolId.CylinderNoNeedle)
                             {
                                 tileKeRowIndexes.Add(firstRow.RowIndex);
@@ -146,7 +146,7 @@ internal class KeTiles : IKeTiles
                                 break;
                             }
 
-                            firstRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolData).TryGetInternalBuffer(out SymbolId[] repeatSymbolIds);
+                            firstRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out SymbolId[] repeatSymbolIds);
                             // Rows holding Undefined, a marker or KePattern_Undefined in the
                             // marker column skip the emptiness check and are always added as tile
                             // rows.
@@ -154,7 +154,7 @@ internal class KeTiles : IKeTiles
                             {
                                 if (repeatSymbolIds[columnIndex] <= SymbolId.EmptyNeedleNotKnitted || repeatSymbolIds[columnIndex] == SymbolId.CylinderNoNeedle)
                                 {
-                                    firstRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleAction_Front).TryGetInternalBuffer(out NeedleActionId[] needleActions);
+                                    firstRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out NeedleActionId[] needleActions);
                                     var doSkipRow = true;
                                     for (var i = columnIndex; i <= endNeedleIndex; i++)
                                     {

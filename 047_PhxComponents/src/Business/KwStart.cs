@@ -1100,7 +1100,7 @@ internal class KwStart : IKwStart
 					var needleData6 = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
 					var needleData8 = row.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
 					var needleData9 = row.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
-					var needleData11 = row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.NeedleTransparency).GetWriteable();
+					var needleData11 = row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
 					var needleData30 = row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
 					// Needles outside the form on each side are blanked to plain knitting. They
 					// keep the suspend flag only if the row was already suspended.
@@ -1152,7 +1152,7 @@ internal class KwStart : IKwStart
 					row.Set(NeedleDataKind.KeKey, needleData6);
 					row.Set(NeedleDataKind.KeOffsetX, needleData8);
 					row.Set(NeedleDataKind.KeOffsetY, needleData9);
-					row.Set(NeedleDataKind.NeedleTransparency, needleData11);
+					row.Set(NeedleDataKind.Transparency, needleData11);
 					row.Set(NeedleDataKind.FormFlags, needleData30);
 				}
 
@@ -1255,7 +1255,7 @@ internal class KwStart : IKwStart
 			var needleData6 = cloned.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
 			var needleData8 = cloned.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
 			var needleData9 = cloned.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
-			var needleData11 = cloned.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.NeedleTransparency).GetWriteable();
+			var needleData11 = cloned.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
 			var needleData30 = cloned.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
 			var colorIndicesFrontOut = needleData0.OpenDirectData();
 			var colorIndicesRearOut = needleData1.OpenDirectData();
@@ -1407,7 +1407,7 @@ internal class KwStart : IKwStart
 			cloned.Set(NeedleDataKind.KeKey, needleData6);
 			cloned.Set(NeedleDataKind.KeOffsetX, needleData8);
 			cloned.Set(NeedleDataKind.KeOffsetY, needleData9);
-			cloned.Set(NeedleDataKind.NeedleTransparency, needleData11);
+			cloned.Set(NeedleDataKind.Transparency, needleData11);
 
 			cloned.Set(NeedleDataKind.FormFlags, needleData30);
 		}
@@ -1514,9 +1514,9 @@ internal class KwStart : IKwStart
 				{
 					// The inserted row copies transparency and form border colours from the
 					// reference row, so forms stay continuous across it.
-					var btblackInversion = referenceRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.NeedleTransparency).GetWriteable();
+					var btblackInversion = referenceRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
 					var colorFormBordersKey = referenceRow.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).GetWriteable();
-					newRow.Set(NeedleDataKind.NeedleTransparency, btblackInversion);
+					newRow.Set(NeedleDataKind.Transparency, btblackInversion);
 					newRow.Set(NeedleDataKind.FormBorderColorKey, colorFormBordersKey);
 				}
 

@@ -961,8 +961,8 @@ namespace Phx.Components.Business
                 needleActionRear = tempRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
                 symbolId = tempRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
                 keKey = tempRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
-                keOffsetX = tempRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.OffsetX).GetWriteable();
-                keOffsetY = tempRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.OffsetY).GetWriteable();
+                keOffsetX = tempRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
+                keOffsetY = tempRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
                 jacquardKey = tempRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetWriteable();
             }
 
@@ -1056,9 +1056,9 @@ namespace Phx.Components.Business
             if (keKey != null)
                 tempRow.Set(NeedleDataKind.KeKey, keKey);
             if (keOffsetX != null)
-                tempRow.Set(NeedleDataKind.OffsetX, keOffsetX);
+                tempRow.Set(NeedleDataKind.KeOffsetX, keOffsetX);
             if (keOffsetY != null)
-                tempRow.Set(NeedleDataKind.OffsetY, keOffsetY);
+                tempRow.Set(NeedleDataKind.KeOffsetY, keOffsetY);
             if (jacquardKey != null)
                 tempRow.Set(NeedleDataKind.JacquardKey, jacquardKey);
 
@@ -1180,8 +1180,8 @@ namespace Phx.Components.Business
                 destRowNeedleActionRear = destRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
                 destRowSymbolId = destRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
                 destRowKeKey = destRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
-                destRowKeOffsetX = destRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.OffsetX).GetWriteable();
-                destRowKeOffsetY = destRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.OffsetY).GetWriteable();
+                destRowKeOffsetX = destRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
+                destRowKeOffsetY = destRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
                 destRowJacquardKey = destRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetWriteable();
             }
             else
@@ -1215,8 +1215,8 @@ namespace Phx.Components.Business
                 sourceRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out sourceNeedleActionRear);
                 sourceRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out sourceSymbolId);
                 sourceRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).TryGetInternalBuffer(out sourceKeKey);
-                sourceRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.OffsetX).TryGetInternalBuffer(out sourceKeOffsetX);
-                sourceRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.OffsetY).TryGetInternalBuffer(out sourceKeOffsetY);
+                sourceRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).TryGetInternalBuffer(out sourceKeOffsetX);
+                sourceRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).TryGetInternalBuffer(out sourceKeOffsetY);
                 sourceRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).TryGetInternalBuffer(out sourceJacquardKey);
             }
             else
@@ -1276,8 +1276,8 @@ namespace Phx.Components.Business
                 destRow.Set(NeedleDataKind.NeedleActionRear, destRowNeedleActionRear);
                 destRow.Set(NeedleDataKind.SymbolId, destRowSymbolId);
                 destRow.Set(NeedleDataKind.KeKey, destRowKeKey);
-                destRow.Set(NeedleDataKind.OffsetX, destRowKeOffsetX);
-                destRow.Set(NeedleDataKind.OffsetY, destRowKeOffsetY);
+                destRow.Set(NeedleDataKind.KeOffsetX, destRowKeOffsetX);
+                destRow.Set(NeedleDataKind.KeOffsetY, destRowKeOffsetY);
                 destRow.Set(NeedleDataKind.JacquardKey, destRowJacquardKey);
             }
             else

@@ -377,11 +377,11 @@ namespace Phx.Components.Business
                 e.Argument.Kind.HasFlag(StateDataChangedMessage.ChangeKind.SizeChanged) ||
                 e.Argument.ChangedColumnDataProperty.Any(property => (property & ColumnDataProperty.IsColumnSelected) == 0) ||
                 e.Argument.ChangedRowDataProperty.Any(property => (property & RowDataProperty.IsRowSelected) == 0) ||
-                e.Argument.ChangedNeedleData.Any(property => ((long)property & (long)NeedleDataKind.IsNeedleSelected) == 0))
+                e.Argument.ChangedNeedleData.Any(property => ((long)property & (long)NeedleDataKind.Selection) == 0))
             {
                 this.Clear();
             }
-            else if (e.Argument.ChangedNeedleData.Any(ndk => ((long)ndk & (long)NeedleDataKind.IsNeedleSelected) == (long)NeedleDataKind.IsNeedleSelected) ||
+            else if (e.Argument.ChangedNeedleData.Any(ndk => ((long)ndk & (long)NeedleDataKind.Selection) == (long)NeedleDataKind.Selection) ||
                      e.Argument.ChangedColumnDataProperty.Any(property => (property & ColumnDataProperty.IsColumnSelected) == ColumnDataProperty.IsColumnSelected) ||
                      e.Argument.ChangedRowDataProperty.Any(property => (property & RowDataProperty.IsRowSelected) == RowDataProperty.IsRowSelected))
             {
@@ -401,8 +401,8 @@ namespace Phx.Components.Business
                             // The needle selection is copied through GetWriteable rather than by
                             // handing over the design state's own selection object.
                             cacheRwState.Set(
-                                NeedleDataKind.IsNeedleSelected,
-                                rowState.GetOrDefault<INeedleDataSelection>(NeedleDataKind.IsNeedleSelected).GetWriteable());
+                                NeedleDataKind.Selection,
+                                rowState.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).GetWriteable());
                             cacheRwState.IsRowSelected = rowState.IsRowSelected;
                         }
 

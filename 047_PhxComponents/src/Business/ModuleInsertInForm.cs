@@ -36,16 +36,16 @@ namespace Phx.Components.Business;
             JKey16[] jarcardKeys = form.JacquardKey(rowIndexOfForm);
 
             // The source buffers are fetched without null checks; the loop indexes them directly.
-            sourceRowOfKe.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Symbol).TryGetInternalBuffer(out SymbolId[]? symbolIdsOfKe);
+            sourceRowOfKe.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out SymbolId[]? symbolIdsOfKe);
 
-            sourceRowOfKe.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorFront).TryGetInternalBuffer(out Key16[]? colorIndexFronts);
-            sourceRowOfKe.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorRear).TryGetInternalBuffer(out Key16[]? colorIndexRears);
+            sourceRowOfKe.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[]? colorIndexFronts);
+            sourceRowOfKe.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).TryGetInternalBuffer(out Key16[]? colorIndexRears);
 
-            sourceRowOfKe.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthFront).TryGetInternalBuffer(out Key16[]? stitchLengthIndexFronts);
-            sourceRowOfKe.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthRear).TryGetInternalBuffer(out Key16[]? stitchLengthIndexRears);
+            sourceRowOfKe.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront).TryGetInternalBuffer(out Key16[]? stitchLengthIndexFronts);
+            sourceRowOfKe.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear).TryGetInternalBuffer(out Key16[]? stitchLengthIndexRears);
 
-            sourceRowOfKe.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SeSystemModificationFront).TryGetInternalBuffer(out SystemModificationKind[]? systemModificationfrontsData);
-            sourceRowOfKe.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SeSystemModificationRear).TryGetInternalBuffer(out SystemModificationKind[]? systemModificationRearsData);
+            sourceRowOfKe.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront).TryGetInternalBuffer(out SystemModificationKind[]? systemModificationfrontsData);
+            sourceRowOfKe.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear).TryGetInternalBuffer(out SystemModificationKind[]? systemModificationRearsData);
 
             int nrOfNeedlesOfKe = sourceRowOfKe.State.NrOfNeedles;
 
@@ -83,7 +83,7 @@ namespace Phx.Components.Business;
 
                 if (colorZIndex[j] < zIndex)
                 {
-                    if (!sourceRowOfKe.IsDefault(NeedleDataKind.ColorFront))
+                    if (!sourceRowOfKe.IsDefault(NeedleDataKind.ColorIndexFront))
                     {
                         // A colour key of 0 leaves the existing colour in place, so empty source
                         // colours never overwrite a lower layer.
@@ -94,7 +94,7 @@ namespace Phx.Components.Business;
                         }
                     }
 
-                    if (!sourceRowOfKe.IsDefault(NeedleDataKind.ColorRear))
+                    if (!sourceRowOfKe.IsDefault(NeedleDataKind.ColorIndexRear))
                     {
                         if (colorIndexRears[i].Key > 0)
                         {
@@ -106,7 +106,7 @@ namespace Phx.Components.Business;
 
                 // Stitch lengths are skipped when the source row holds only default data for that
                 // side, and a default key never overwrites.
-                if (!sourceRowOfKe.IsDefault(NeedleDataKind.StitchLengthFront))
+                if (!sourceRowOfKe.IsDefault(NeedleDataKind.StitchLengthIndexFront))
                     if (stitchLengthFrontZIndex[j] <= zIndex)
                         if (stitchLengthIndexFronts[i].Key != default)
                         {
@@ -114,7 +114,7 @@ namespace Phx.Components.Business;
                             stitchLengthFrontZIndex[j] = zIndex;
                         }
 
-                if (!sourceRowOfKe.IsDefault(NeedleDataKind.StitchLengthRear))
+                if (!sourceRowOfKe.IsDefault(NeedleDataKind.StitchLengthIndexRear))
                     if (stitchLengthRearZIndex[j] <= zIndex)
                         if (stitchLengthIndexRears[i].Key != default)
                         {

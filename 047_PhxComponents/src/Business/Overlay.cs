@@ -104,19 +104,19 @@ internal sealed class Overlay
             if (this.needleKeKey[i] != null)
             {
                 this.needleKeKey[i].CloseDirectData(true);
-                row.Set(NeedleDataKind.NeedleKeKey, this.needleKeKey[i]);
+                row.Set(NeedleDataKind.KeKey, this.needleKeKey[i]);
             }
 
             if (this.needleKeOffsetX[i] != null)
             {
                 this.needleKeOffsetX[i].CloseDirectData(true);
-                row.Set(NeedleDataKind.NeedleKeOffsetX, this.needleKeOffsetX[i]);
+                row.Set(NeedleDataKind.KeOffsetX, this.needleKeOffsetX[i]);
             }
 
             if (this.needleKeOffsetY[i] != null)
             {
                 this.needleKeOffsetY[i].CloseDirectData(true);
-                row.Set(NeedleDataKind.NeedleKeOffsetY, this.needleKeOffsetY[i]);
+                row.Set(NeedleDataKind.KeOffsetY, this.needleKeOffsetY[i]);
             }
         }
     }
@@ -185,7 +185,7 @@ internal sealed class Overlay
         if (this.needleKeKey[rowIndex] == null)
         {
             this.needleKeKey[rowIndex] =
-                this.targetRows[rowIndex].GetOrDefault<INeedleDataKeKey>(NeedleDataKind.NeedleKeKey).GetWriteable();
+                this.targetRows[rowIndex].GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
         }
 
         return this.needleKeKey[rowIndex].OpenDirectData();
@@ -196,7 +196,7 @@ internal sealed class Overlay
         if (this.needleKeOffsetX[rowIndex] == null)
         {
             this.needleKeOffsetX[rowIndex] =
-                this.targetRows[rowIndex].GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.NeedleKeOffsetX)
+                this.targetRows[rowIndex].GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX)
                     .GetWriteable();
         }
 
@@ -208,7 +208,7 @@ internal sealed class Overlay
         if (this.needleKeOffsetY[rowIndex] == null)
         {
             this.needleKeOffsetY[rowIndex] =
-                this.targetRows[rowIndex].GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.NeedleKeOffsetY)
+                this.targetRows[rowIndex].GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY)
                     .GetWriteable();
         }
 
@@ -227,7 +227,7 @@ internal sealed class Overlay
         {
             this.rasterFadeoutKey[rowIndex] =
                 this.targetRows[rowIndex]
-                    .GetOrDefault<INeedleDataFormFadeoutKey>(NeedleDataKind.NeedleFormFadeoutKey);
+                    .GetOrDefault<INeedleDataFormFadeoutKey>(NeedleDataKind.FormFadeoutKey);
         }
 
         this.rasterFadeoutKey[rowIndex].TryGetInternalBuffer(out Key16[] rasterReferenceKey);
@@ -244,7 +244,7 @@ internal sealed class Overlay
         {
             this.transparency[rowIndex] =
                 this.targetRows[rowIndex]
-                    .GetOrDefault<INeedleDataTransparency>(NeedleDataKind.NeedleTransparency);
+                    .GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency);
         }
 
         this.transparency[rowIndex].TryGetInternalBuffer(out NeedleTransparency[] rasterReferenceKey);

@@ -231,7 +231,7 @@ namespace Phx.Components.Business
                 .DesignRows.ToList();
 
             // Remove abt and tube start rows
-            var tubeStartRow = designRows.LastOrDefault(rowData => rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexF).Occurrences.Any(keycf => keycf.Key == 207 || keycf.Key == 210));
+            var tubeStartRow = designRows.LastOrDefault(rowData => rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).Occurrences.Any(keycf => keycf.Key == 207 || keycf.Key == 210));
             if (tubeStartRow != null)
             {
                 var index = designRows.IndexOf(tubeStartRow);

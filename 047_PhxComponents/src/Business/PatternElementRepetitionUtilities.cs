@@ -12,20 +12,20 @@ class PatternElementRepetitionUtilities
     /// </summary>
     internal static CartesianRectangle GetArea(IStateDataBase stateData, NeedleRangeMark needleRangeMark)
     {
-        IRowData? start = stateData.Rows.FirstOrDefault(a => a.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMarks).Occurrences.Contains(needleRangeMark));
-        IRowData? end = stateData.Rows.LastOrDefault(a => a.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMarks).Occurrences.Contains(needleRangeMark));
+        IRowData? start = stateData.Rows.FirstOrDefault(a => a.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).Occurrences.Contains(needleRangeMark));
+        IRowData? end = stateData.Rows.LastOrDefault(a => a.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).Occurrences.Contains(needleRangeMark));
 
         if (start is null || end is null)
         {
             return CartesianRectangle.Empty;
         }
 
-        int indexStart = start.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMarks).IndexOf(a => a == needleRangeMark);
-        int indexEnd = start.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMarks).LastIndexOf(a => a == needleRangeMark);
+        int indexStart = start.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).IndexOf(a => a == needleRangeMark);
+        int indexEnd = start.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).LastIndexOf(a => a == needleRangeMark);
 
         for (int i = start.RowIndex; i <= end.RowIndex; i++)
         {
-            List<NeedleRangeMark> marks = stateData.GetRowByIndex(i).GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMarks).ToList();
+            List<NeedleRangeMark> marks = stateData.GetRowByIndex(i).GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).ToList();
 
             int index = marks.IndexOf(needleRangeMark);
             int indexLast = marks.LastIndexOf(needleRangeMark);
@@ -60,7 +60,7 @@ class PatternElementRepetitionUtilities
 
         for (int i = 0; i < stateData.NrOfRows; i++)
         {
-            foreach (var range in stateData.GetRowByIndex(i).GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMarks).GetRanges().ToArray())
+            foreach (var range in stateData.GetRowByIndex(i).GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).GetRanges().ToArray())
             {
                 if (!areas.ContainsKey(range.Value))
                 {

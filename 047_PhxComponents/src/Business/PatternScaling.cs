@@ -522,7 +522,7 @@ namespace Phx.Components.Business
 				INeedleDataKeOffsetXRw targetKeOffsetXData = targetRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
 				INeedleDataKeOffsetY sourceKeOffsetYData = sourceRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY);
 				INeedleDataKeOffsetYRw targetKeOffsetYData = targetRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
-				INeedleDataSymbolIdRw targetSymbolIdData = targetRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolIndex).GetWriteable();
+				INeedleDataSymbolIdRw targetSymbolIdData = targetRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
 
 				// Special handling for scaling to ensure that jacquard knitting works as expected.
 				bool isToClearJacquardDataNeeded = false;
@@ -583,7 +583,7 @@ namespace Phx.Components.Business
 					targetRow.Set(NeedleDataKind.KeOffsetY, targetKeOffsetYData);
 					targetRow.Set(NeedleDataKind.NeedleActionFront, targetNeedleActionFrontData);
 					targetRow.Set(NeedleDataKind.NeedleActionRear, targetNeedleActionRearData);
-					targetRow.Set(NeedleDataKind.SymbolIndex, targetSymbolIdData);
+					targetRow.Set(NeedleDataKind.SymbolId, targetSymbolIdData);
 				}
 
 				// Write to target rows.

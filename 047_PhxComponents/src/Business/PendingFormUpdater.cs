@@ -609,7 +609,7 @@ namespace Phx.Components.Business
                     formRowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out NeedleActionId[] currentNeedleActionRear);
                     formRowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out SymbolId[] currentNeedleSymbol);
                     baseRowData.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).TryGetInternalBuffer(out KeKey16[] baseFormModuleKey);
-                    baseRowData.GetOrDefault<INeedleDataFormReferenceKey>(NeedleDataKind.FormReferenceKeys).TryGetInternalBuffer(out FKey32[] baseFormReferenceKeys);
+                    baseRowData.GetOrDefault<INeedleDataFormReferenceKey>(NeedleDataKind.FormReferenceKey).TryGetInternalBuffer(out FKey32[] baseFormReferenceKeys);
 
                     if (!targetState.GetRowByIndex(rowInTargetState).IsDefault(NeedleDataKind.KeKey))
                     {
@@ -1323,7 +1323,7 @@ namespace Phx.Components.Business
                 IRowData currentFormDataRow = this.mergedOverlayState.GetRowByIndex(row);
                 if (!currentFormDataBaseRow.IsDefault(NeedleDataKind.FormModuleKey))
                 {
-                    currentFormDataBaseRow.GetOrDefault<INeedleDataFormReferenceKey>(NeedleDataKind.FormReferenceKeys)
+                    currentFormDataBaseRow.GetOrDefault<INeedleDataFormReferenceKey>(NeedleDataKind.FormReferenceKey)
                         .TryGetInternalBuffer(out this.formReferenceKeys);
                     targetStateRows[targetStateRowIndex].GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey)
                         .TryGetInternalBuffer(out this.patternStateKeKey);

@@ -3108,7 +3108,7 @@ namespace Phx.Components.Business
 
                 if (expandFlagRow.IsModified)
                 {
-                    row.Set(NeedleDataKind.ExpandFlag, expandFlagRow);
+                    row.Set(NeedleDataKind.ExpandFlags, expandFlagRow);
                 }
             }
         }

@@ -308,7 +308,7 @@ public abstract class RepetitionCalculatorBase
             usedNeedleData.Add(NeedleDataKind.NeedleActionFront);
             usedNeedleData.Add(NeedleDataKind.NeedleActionRear);
 
-            var rangeMarks = sourceRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleDataRangeMarks)!;
+            var rangeMarks = sourceRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks)!;
             var symbolIds = sourceRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId)!;
 
             for (var i = 0; i < repetition.Height; i++)
@@ -329,7 +329,7 @@ public abstract class RepetitionCalculatorBase
                     targetRow.Set(ControlDataKind.KwLayer, sourceRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer)!.GetWriteable());
                 }
 
-                var transparencyRangeRw = (INeedleDataTransparencyRw)targetRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.NeedleTransparency)!.GetWriteable();
+                var transparencyRangeRw = (INeedleDataTransparencyRw)targetRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency)!.GetWriteable();
 
                 for (var j = 0; j < sourceRect.Width * repetition.Width; j++)
                 {
@@ -359,12 +359,12 @@ public abstract class RepetitionCalculatorBase
                     }
                 }
 
-                targetRow.Set(NeedleDataKind.NeedleTransparency, transparencyRangeRw);
+                targetRow.Set(NeedleDataKind.Transparency, transparencyRangeRw);
 
                 foreach (var kind in usedNeedleData)
                 {
                     // NeedleTransparency, NeedleRangeMark and ActionEditRange shouldn't be copied
-                    if (kind is not NeedleDataKind.NeedleDataRangeMarks and not NeedleDataKind.ActionEditRange and not NeedleDataKind.NeedleTransparency)
+                    if (kind is not NeedleDataKind.NeedleRangeMarks and not NeedleDataKind.ActionEditRange and not NeedleDataKind.Transparency)
                     {
                         var needleData = sourceRow.GetOrDefault<INeedleDataBase>(kind)!;
                         var setReadableRangeData = targetRow.GetOrDefault<INeedleDataBase>(kind)!.GetWriteable();
@@ -398,9 +398,9 @@ public abstract class RepetitionCalculatorBase
             for (var rowIndex = 0; rowIndex < pes.NrOfRows; rowIndex++)
             {
                 var targetRow = pes.GetRowByIndex(rowIndex);
-                var transparencyRangeRw = (INeedleDataTransparencyRw)targetRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.NeedleTransparency)!.GetWriteable();
+                var transparencyRangeRw = (INeedleDataTransparencyRw)targetRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency)!.GetWriteable();
                 transparencyRangeRw.Fill(0, transparencyRangeRw.Length, NeedleTransparency.FullyTransparent);
-                targetRow.Set(NeedleDataKind.NeedleTransparency, transparencyRangeRw);
+                targetRow.Set(NeedleDataKind.Transparency, transparencyRangeRw);
             }
         }
 
@@ -409,7 +409,7 @@ public abstract class RepetitionCalculatorBase
             for (var rowIndex = 0; rowIndex < ms.NrOfRows; rowIndex++)
             {
                 var targetRow = ms.GetRowByIndex(rowIndex);
-                var transparencyRangeRw = (INeedleDataTransparencyRw)targetRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.NeedleTransparency)!.GetWriteable();
+                var transparencyRangeRw = (INeedleDataTransparencyRw)targetRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency)!.GetWriteable();
                 var frontActionRangeRw = (INeedleDataNeedleActionFrontRw)targetRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront)!.GetWriteable();
                 var rearActionRangeRw = (INeedleDataNeedleActionRearRw)targetRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear)!.GetWriteable();
 
@@ -425,7 +425,7 @@ public abstract class RepetitionCalculatorBase
                 colorIndexRearRangeRw.Fill(0, colorIndexRearRangeRw.Length, Key16.Empty);
                 symbolIdRangeRw.Fill(0, symbolIdRangeRw.Length, SymbolId.Undefined);
 
-                targetRow.Set(NeedleDataKind.NeedleTransparency, transparencyRangeRw);
+                targetRow.Set(NeedleDataKind.Transparency, transparencyRangeRw);
                 targetRow.Set(NeedleDataKind.NeedleActionFront, frontActionRangeRw);
                 targetRow.Set(NeedleDataKind.NeedleActionRear, rearActionRangeRw);
 
@@ -450,7 +450,7 @@ public abstract class RepetitionCalculatorBase
         {
             var row = stateData.GetRowByIndex(rowIndex);
 
-            row.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleDataRangeMarks)!.TryGetInternalBuffer(out NeedleRangeMark[] rangeMarks);
+            row.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks)!.TryGetInternalBuffer(out NeedleRangeMark[] rangeMarks);
             row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexFront)!.TryGetInternalBuffer(out Key16[] colorIndexFront);
             row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexRear)!.TryGetInternalBuffer(out Key16[] colorIndexRear);
             row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId)!.TryGetInternalBuffer(out SymbolId[] symbolId);

@@ -38,8 +38,8 @@ namespace Phx.Components.Business
             const int byteToRealProcessMultiplier = 2;
             const int byteToRealPositionMultiplier = 1;
 
-            var needleFormModuleKeys = (INeedleDataFormModuleKeyRw)row.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.NeedleFormModuleKey).GetWriteable();
-            var needleFormFlags = (INeedleDataFormFlagsRw)row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.NeedleFormFlags).GetWriteable();
+            var needleFormModuleKeys = (INeedleDataFormModuleKeyRw)row.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).GetWriteable();
+            var needleFormFlags = (INeedleDataFormFlagsRw)row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
             var calculator = DependencyInjectionFactory.GetInstance<ICalculateMultiSteppings>();
             var layer = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KnittingLayer).KnittingLayer;
             for (var insideShapeIndex = 0; insideShapeIndex < insideShapeRangesOfTube.Count; insideShapeIndex++)
@@ -441,8 +441,8 @@ namespace Phx.Components.Business
 
             // The writeable copies are stored back in the row so that the flags and module keys
             // set above take effect.
-            row.Set(NeedleDataKind.NeedleFormModuleKey, needleFormModuleKeys);
-            row.Set(NeedleDataKind.NeedleFormFlags, needleFormFlags);
+            row.Set(NeedleDataKind.FormModuleKey, needleFormModuleKeys);
+            row.Set(NeedleDataKind.FormFlags, needleFormFlags);
         }
     }
 }

@@ -271,11 +271,11 @@ namespace Phx.Components.Business
             // needle. For example, 200 needles gives Start 1, Count 198.
             PhxSpan<int> parameterInSpan = expectedNeedleSpans.Count > 0 ? expectedNeedleSpans[0] : new PhxSpan<int>(1, patternElementStateData.NrOfNeedles - 2); // Das erste Segment überhaupt wird blind genommen
 
-            if (!stateRowList.IsDefault(NeedleDataKind.NeedleData_ShapeLineKeyBottom))
+            if (!stateRowList.IsDefault(NeedleDataKind.ShapeLineKeyBottom))
             {
                 // Exactly calculate the space occupied by the start.
                 // Sometimes expectedNeedleSpans[0] can be wrong, if the start data is incomplete.
-                var needleShapeLinesBottom = stateRowList.GetOrDefault<INeedleDataShapeLineKeyBottom>(NeedleDataKind.NeedleData_ShapeLineKeyBottom);
+                var needleShapeLinesBottom = stateRowList.GetOrDefault<INeedleDataShapeLineKeyBottom>(NeedleDataKind.ShapeLineKeyBottom);
                 var startPosition = 0;
                 var endPosition = 0;
                 for (int i = 0; i < needleShapeLinesBottom.Length; i++)
@@ -470,7 +470,7 @@ namespace Phx.Components.Business
                     // In a KS project, every row up to and including the last row that holds
                     // BlackKs or GrayKs on the front is dropped. If that row is the first one,
                     // position is 0 and nothing is removed.
-                    var lastRowOfBorder = designRows.LastOrDefault(rowData => rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.NeedleData_ColorIndexFront).Occurrences.Any(k => k.Key == (ushort)ColorCode.BlackKs || k.Key == (ushort)ColorCode.GrayKs));
+                    var lastRowOfBorder = designRows.LastOrDefault(rowData => rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).Occurrences.Any(k => k.Key == (ushort)ColorCode.BlackKs || k.Key == (ushort)ColorCode.GrayKs));
                     if (lastRowOfBorder != null)
                     {
                         var position = designRows.IndexOf(lastRowOfBorder);

@@ -125,9 +125,9 @@ namespace Phx.Components.Business
                 // Outside needles keep whatever SetToOutside and SetToDefaultColor set.
                 foreach (var insideSpan in insideNeedlesSpans)
                 {
-                    var transp = row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.TransparencyFlag).GetWriteable();
+                    var transp = row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
                     transp.Fill(insideSpan.Start, insideSpan.Count, NeedleTransparency.Visible);
-                    row.Set(NeedleDataKind.TransparencyFlag, transp);
+                    row.Set(NeedleDataKind.Transparency, transp);
                 }
             }
 
@@ -212,9 +212,9 @@ namespace Phx.Components.Business
             {
                 foreach (var insideSpan in insideNeedlesSpans)
                 {
-                    var transp = row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.TransparencyFlag).GetWriteable();
+                    var transp = row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
                     transp.Fill(insideSpan.Start, insideSpan.Count, NeedleTransparency.Visible);
-                    row.Set(NeedleDataKind.TransparencyFlag, transp);
+                    row.Set(NeedleDataKind.Transparency, transp);
                 }
             }
 
@@ -574,7 +574,7 @@ namespace Phx.Components.Business
                 return false;
 
             var symbolIdsStartRow = firstRowOfRawRegion.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
-            var offsetXStartRow = firstRowOfStart.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.OffsetX);
+            var offsetXStartRow = firstRowOfStart.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX);
 
             // Each needle of the first start row maps through its OffsetX into the first repeat
             // row of the raw region. A needle counts as excess when that symbol is GreySpace.

@@ -370,7 +370,7 @@ namespace Phx.Components.Business
                     return;
                 }
 
-                INeedleDataShapeLineKeyBottom shapeLineKeyBottom = secondRow.GetOrDefault(NeedleDataKind.ShapelineKeyBottom);
+                INeedleDataShapeLineKeyBottom shapeLineKeyBottom = secondRow.GetOrDefault(NeedleDataKind.ShapeLineKeyBottom);
                 if (leftDiff > 0)
                 {
                     KeKey16 keKeyAdditional = KeKey16.Empty;

@@ -481,13 +481,13 @@ namespace Phx.Components.Business
             {
                 if (stateData is IDesignStateData)
                 {
-                    var transparency = rowData.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.NeedleTransparency).GetWriteable();
+                    var transparency = rowData.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
                     if (count > 0)
                     {
                         transparency.Fill(fromNeedle, count, NeedleTransparency.Transparent);
                     }
 
-                    rowData.Set(NeedleDataKind.NeedleTransparency, transparency);
+                    rowData.Set(NeedleDataKind.Transparency, transparency);
                 }
                 else
                 {
@@ -598,7 +598,7 @@ namespace Phx.Components.Business
             {
                 var row = data.Rows[i];
                 var actionData = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
-                var transparencyData = row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.NeedleTransparency);
+                var transparencyData = row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency);
                 foreach (var colData in columnsToCheck)
                 {
                     if (actionData[colData.ColumnIndex] != NeedleActionId.MiddleNeedle &&

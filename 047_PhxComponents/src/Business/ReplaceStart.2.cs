@@ -650,10 +650,10 @@ namespace Phx.Components.Business
                     {
                         foreach (PhxSpan<int> insideFormSpan in insideFormSpans)
                         {
-                            INeedleDataTransparencyRw transparencyRw = rwDef.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.TransparencyLayer).GetWriteable();
+                            INeedleDataTransparencyRw transparencyRw = rwDef.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
                             // Inside the shape spans the inserted rows get transparency T0.
                             transparencyRw.Fill(insideFormSpan.Start, insideFormSpan.Count, NeedleTransparency.T0);
-                            rwDef.Set(NeedleDataKind.TransparencyLayer, transparencyRw);
+                            rwDef.Set(NeedleDataKind.Transparency, transparencyRw);
                         }
                     }
                 }

@@ -53,10 +53,10 @@ namespace Phx.Components.Business
             // Keys are compared unflagged, so flagged occurrences of the start module count as
             // well.
             var rowStart = pattern.DesignState.Rows.FirstOrDefault(
-                row => row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.Ke7KeKey).Occurrences.Select(keKey16 => keKey16.UnFlaggedKey).Contains(startModuleKey));
+                row => row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).Occurrences.Select(keKey16 => keKey16.UnFlaggedKey).Contains(startModuleKey));
 
             var rowEnd = pattern.DesignState.Rows.LastOrDefault(
-                row => row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.Ke7KeKey).Occurrences.Select(keKey16 => keKey16.UnFlaggedKey).Contains(startModuleKey));
+                row => row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).Occurrences.Select(keKey16 => keKey16.UnFlaggedKey).Contains(startModuleKey));
 
             // The form piece and border colours created above stay in the tables even when no row
             // holds the start module.
@@ -72,9 +72,9 @@ namespace Phx.Components.Business
                 var row = pattern.DesignState.GetRowByIndex(rowIndex);
                 // Skip/Take clamp to the row, so a checkRange past the row end gives a shorter
                 // slice.
-                var checkRangeData = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.Ke7KeKey).GetUnflaggedData().Skip(checkRange.Start).Take(checkRange.Count).ToArray();
+                var checkRangeData = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetUnflaggedData().Skip(checkRange.Start).Take(checkRange.Count).ToArray();
 
-                var formBorderColors = row.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColor).GetWriteable();
+                var formBorderColors = row.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).GetWriteable();
                 if (checkRangeData.Contains(startModuleKey))
                 {
                     bool isCounting = false;
@@ -134,7 +134,7 @@ namespace Phx.Components.Business
                 }
                 // Every row from the first to the last start-module row is written back, even when
                 // no colour changed.
-                row.Set(NeedleDataKind.FormBorderColor, formBorderColors);
+                row.Set(NeedleDataKind.FormBorderColorKey, formBorderColors);
             }
         }
 

@@ -183,8 +183,8 @@ partial class ReplaceStart : IReplaceStart
         // in the span makes the row count as knitting.
         foreach (var designChkRow in startRegionizedModule.StateData.TechnicalRows.Where(a => a.VisualRowNumber == visualRowNumber).ToArray())
         {
-            designChkRow.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NaFront).TryGetInternalBuffer(out var naFrontBuffer);
-            designChkRow.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NaRear).TryGetInternalBuffer(out var naRearBuffer);
+            designChkRow.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out var naFrontBuffer);
+            designChkRow.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out var naRearBuffer);
 
             if (posOfYsByColumn.Any(xPos => (naFrontBuffer[xPos] != 0) || (naRearBuffer[xPos] != 0)))
             {

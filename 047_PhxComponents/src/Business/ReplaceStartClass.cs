@@ -243,7 +243,7 @@ namespace Phx.Components.Business
                 FormFlags formFlags;
                 // Both needle data sets are read again for each inside span, so each span builds
                 // on what the previous span stored on the row.
-                var formModuleKeyRw = lastRowOfStart.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKeys).GetWriteable();
+                var formModuleKeyRw = lastRowOfStart.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).GetWriteable();
                 var formFlagsRw = lastRowOfStart.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.KnitElementFormFlags).GetWriteable();
 
                 #region Check if multiple steps are required...
@@ -486,7 +486,7 @@ namespace Phx.Components.Business
                 }
 
                 // write back ROF values...
-                lastRowOfStart.Set(NeedleDataKind.FormModuleKeys, formModuleKeyRw);
+                lastRowOfStart.Set(NeedleDataKind.FormModuleKey, formModuleKeyRw);
                 lastRowOfStart.Set(NeedleDataKind.KnitElementFormFlags, formFlagsRw);
                 #endregion
             }

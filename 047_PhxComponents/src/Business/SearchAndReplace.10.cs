@@ -200,7 +200,7 @@ namespace Phx.Components.Business
             {
                 var rowIndex = row.RowIndex;
 
-                var rowSelection = row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.SearchResultsSelection).GetWriteable();
+                var rowSelection = row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.SelectionSearchResult).GetWriteable();
 
                 // Rows beyond the result array keep their marks untouched by the per-cell pass.
                 if (searchResults.Length > rowIndex && searchResults[rowIndex].Cast<bool>().Contains(true))
@@ -244,7 +244,7 @@ namespace Phx.Components.Business
                 }
 
                 // The writeable copy must be set back on the row for the change to take effect.
-                row.Set(NeedleDataKind.SearchResultsSelection, rowSelection);
+                row.Set(NeedleDataKind.SelectionSearchResult, rowSelection);
             }
         }
 
@@ -544,13 +544,13 @@ namespace Phx.Components.Business
                 if (this.CurrentStatus.SearchInSelection)
                 {
                     // filter selected rows and fields
-                    string selectionSearchCommand = this.BuildSearchCommand(NeedleDataKind.SearchResultsSelection, (ushort)GiElements.SelectionKind.SelectedElement);
+                    string selectionSearchCommand = this.BuildSearchCommand(NeedleDataKind.SelectionSearchResult, (ushort)GiElements.SelectionKind.SelectedElement);
 
                     var selStateData = this.SearchTargetStateData;
                     searchQueryParser.SourceRows = selStateData.Rows.ToArray();
                     var selectedResult = searchQueryParser.SearchNd(selectionSearchCommand);
 
-                    selectionSearchCommand = this.BuildSearchCommand(NeedleDataKind.SearchResultsSelection, (ushort)GiElements.SelectionKind.SearchResult);
+                    selectionSearchCommand = this.BuildSearchCommand(NeedleDataKind.SelectionSearchResult, (ushort)GiElements.SelectionKind.SearchResult);
                     searchQueryParser.SourceRows = selStateData.Rows.ToArray();
                     var searchResult = searchQueryParser.SearchNd(selectionSearchCommand);
 
@@ -562,7 +562,7 @@ namespace Phx.Components.Business
                         }
                     }
 
-                    selectionSearchCommand = this.BuildSearchCommand(NeedleDataKind.SearchResultsSelection, (ushort)GiElements.SelectionKind.SelectedHover);
+                    selectionSearchCommand = this.BuildSearchCommand(NeedleDataKind.SelectionSearchResult, (ushort)GiElements.SelectionKind.SelectedHover);
                     searchQueryParser.SourceRows = selStateData.Rows.ToArray();
                     var selectedHoverResult = searchQueryParser.SearchNd(selectionSearchCommand);
 
@@ -574,7 +574,7 @@ namespace Phx.Components.Business
                         }
                     }
 
-                    selectionSearchCommand = this.BuildSearchCommand(NeedleDataKind.SearchResultsSelection, (ushort)GiElements.SelectionKind.SearchResultSelectedHover);
+                    selectionSearchCommand = this.BuildSearchCommand(NeedleDataKind.SelectionSearchResult, (ushort)GiElements.SelectionKind.SearchResultSelectedHover);
                     searchQueryParser.SourceRows = selStateData.Rows.ToArray();
                     var searchResultSelectedHover = searchQueryParser.SearchNd(selectionSearchCommand);
 

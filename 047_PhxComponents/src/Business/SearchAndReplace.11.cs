@@ -52,7 +52,7 @@ namespace Phx.Components.Business
                 // knitting elements, stitch lengths, form flags and system modifications.
                 var tmpCommand = this.BuildSearchCommand(kind, exchangeNeedleData.ValueFront);
 
-                if (kind == NeedleDataKind.KnittingElement)
+                if (kind == NeedleDataKind.KeKey)
                 {
                     var ke = exchangeNeedleData.RegionizedModule.Key;
                     // For knitting elements the search value is the numeric key of the searched
@@ -66,7 +66,7 @@ namespace Phx.Components.Business
                 
                 // Knitting elements are matched cell by cell here only in plain pattern states.
                 // Expanded and technic states go through the query parser like every other kind.
-                if (kind == NeedleDataKind.KnittingElement &&
+                if (kind == NeedleDataKind.KeKey &&
                     !isExpanded && !isTechnic)
                 {
                     resultPositions = this.CreateInitialBitArray();
@@ -122,7 +122,7 @@ namespace Phx.Components.Business
                         rowIndex++)
                     {
                         var row = state.GetRowByIndex(rowIndex);
-                        var keyNeedleData = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KnittingElement);
+                        var keyNeedleData = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey);
 
                         for (var needleIndex = 0; needleIndex < state.NrOfNeedles; needleIndex++)
                         {
@@ -131,8 +131,8 @@ namespace Phx.Components.Business
                             // cell.
                             if (keyNeedleData[needleIndex].Key == searchedKe.Key)
                             {
-                                var offsetYNeedleData = row.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KnittingElementOffsetY);
-                                var offsetXNeedleData = row.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KnittingElementOffsetX);
+                                var offsetYNeedleData = row.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY);
+                                var offsetXNeedleData = row.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX);
                                 var isMatching = false;
 
                                 if (offsetYNeedleData[needleIndex] == yPos && offsetXNeedleData[needleIndex] == xPos)
@@ -151,8 +151,8 @@ namespace Phx.Components.Business
                                             var repRow = state.GetRowByIndex(rowIndex + y);
                                             if (repRow != null)
                                             {
-                                                var repKey = repRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KnittingElementOffsetY);
-                                                var repKex = repRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KnittingElementOffsetX);
+                                                var repKey = repRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY);
+                                                var repKex = repRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX);
                                                 for (var x = xPos; x < size.Width; x++)
                                                 {
                                                     if (repKey[needleIndex + y] != y ||
@@ -184,8 +184,8 @@ namespace Phx.Components.Business
                                             var repRow = state.GetRowByIndex(rowIndex + y);
                                             if (repRow != null)
                                             {
-                                                var repKey = repRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KnittingElementOffsetY);
-                                                var repKex = repRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KnittingElementOffsetX);
+                                                var repKey = repRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY);
+                                                var repKex = repRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX);
                                                 for (var x = 0; x < size.Width; x++)
                                                 {
                                                     if (repKey[needleIndex + x] != y ||
@@ -463,9 +463,9 @@ namespace Phx.Components.Business
             // Only the first knitting element constraint and the first front color constraint are
             // used.
             var hitsKE = this.CurrentStatus.SearchConstraintsNeedleData.FirstOrDefault(itm =>
-                itm.Kind == NeedleDataKind.KnittingElement);
+                itm.Kind == NeedleDataKind.KeKey);
             var hitsColor = this.CurrentStatus.SearchConstraintsNeedleData.FirstOrDefault(itm =>
-                itm.Kind == NeedleDataKind.ColorFront);
+                itm.Kind == NeedleDataKind.ColorIndexFront);
             // Without a knitting element constraint the result is empty.
             if (hitsKE != null)
             {
@@ -476,11 +476,11 @@ namespace Phx.Components.Business
                     {
                         var rowData = this.SearchSourceStateData.GetRowByIndex(row);
                         var offY = rowData.GetOrDefault<INeedleDataKeOffsetY>(
-                            NeedleDataKind.KnittingElementOffsetY);
+                            NeedleDataKind.KeOffsetY);
                         var offX = rowData.GetOrDefault<INeedleDataKeOffsetX>(
-                            NeedleDataKind.KnittingElementOffsetX);
+                            NeedleDataKind.KeOffsetX);
                         var colors = rowData.GetOrDefault<INeedleDataColorIndexFront>(
-                            NeedleDataKind.ColorFront);
+                            NeedleDataKind.ColorIndexFront);
 
                         for (var needle = 0; needle < this.SearchSourceStateData.NrOfNeedles; needle++)
                         {
@@ -523,7 +523,7 @@ namespace Phx.Components.Business
             var result = new List<Position<int>>();
 
             var hitsKE = this.CurrentStatus.ExchangeListNeedleData.FirstOrDefault(itm =>
-                itm.Kind == NeedleDataKind.KnittingElement);
+                itm.Kind == NeedleDataKind.KeKey);
             if (hitsKE != null)
             {
                 // Rows and needles are read from the search source state, the same state the
@@ -534,9 +534,9 @@ namespace Phx.Components.Business
                     {
                         var rowData = this.SearchSourceStateData.GetRowByIndex(row);
                         var offY = rowData.GetOrDefault<INeedleDataKeOffsetY>(
-                            NeedleDataKind.KnittingElementOffsetY);
+                            NeedleDataKind.KeOffsetY);
                         var offX = rowData.GetOrDefault<INeedleDataKeOffsetX>(
-                            NeedleDataKind.KnittingElementOffsetX);
+                            NeedleDataKind.KeOffsetX);
 
                         for (var needle = 0; needle < this.SearchSourceStateData.NrOfNeedles; needle++)
                         {

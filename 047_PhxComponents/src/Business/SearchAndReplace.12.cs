@@ -65,8 +65,8 @@ namespace Phx.Components.Business
                     // The out buffers are added even when TryGetInternalBuffer fails. In that case
                     // a null entry keeps the row count aligned with the other lists, and Equals
                     // would fail when it reads it.
-                    rowForCaching.GetOrDefault(NeedleDataKind.ColorFront).TryGetInternalBuffer(out Key16[] frontColorbuffer);
-                    rowForCaching.GetOrDefault(NeedleDataKind.ColorRear).TryGetInternalBuffer(out Key16[] rearColorbuffer);
+                    rowForCaching.GetOrDefault(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] frontColorbuffer);
+                    rowForCaching.GetOrDefault(NeedleDataKind.ColorIndexRear).TryGetInternalBuffer(out Key16[] rearColorbuffer);
 
                     ColorFront.Add(frontColorbuffer);
                     ColorRear.Add(rearColorbuffer);
@@ -83,12 +83,12 @@ namespace Phx.Components.Business
                     // Jacquard and knitting element data are cached only under the needle action
                     // option. Equals compares them only in that block too, so the two blocks must
                     // stay paired.
-                    rowForCaching.GetOrDefault(NeedleDataKind.Jacquard).TryGetInternalBuffer(out JKey16[] jacquardbuffer);
+                    rowForCaching.GetOrDefault(NeedleDataKind.JacquardKey).TryGetInternalBuffer(out JKey16[] jacquardbuffer);
                     Jacquards.Add(jacquardbuffer);
 
-                    rowForCaching.GetOrDefault(NeedleDataKind.KnittingElement).TryGetInternalBuffer(out KeKey16[] knittingElementbuffer);
-                    rowForCaching.GetOrDefault(NeedleDataKind.KnittingElementOffsetX).TryGetInternalBuffer(out ushort[] knittingElementOffsetXCache);
-                    rowForCaching.GetOrDefault(NeedleDataKind.KnittingElementOffsetY).TryGetInternalBuffer(out ushort[] knittingElementOffsetYCache);
+                    rowForCaching.GetOrDefault(NeedleDataKind.KeKey).TryGetInternalBuffer(out KeKey16[] knittingElementbuffer);
+                    rowForCaching.GetOrDefault(NeedleDataKind.KeOffsetX).TryGetInternalBuffer(out ushort[] knittingElementOffsetXCache);
+                    rowForCaching.GetOrDefault(NeedleDataKind.KeOffsetY).TryGetInternalBuffer(out ushort[] knittingElementOffsetYCache);
 
                     KnittingElements.Add(knittingElementbuffer);
 
@@ -98,8 +98,8 @@ namespace Phx.Components.Business
 
                 if(PatternElementOptions.IsOptionStitchLength)
                 {
-                    rowForCaching.GetOrDefault(NeedleDataKind.StitchLengthFront).TryGetInternalBuffer(out Key16[] frontStitchLengthbuffer);
-                    rowForCaching.GetOrDefault(NeedleDataKind.StitchLengthRear).TryGetInternalBuffer(out Key16[] rearStitchLengthbuffer);
+                    rowForCaching.GetOrDefault(NeedleDataKind.StitchLengthIndexFront).TryGetInternalBuffer(out Key16[] frontStitchLengthbuffer);
+                    rowForCaching.GetOrDefault(NeedleDataKind.StitchLengthIndexRear).TryGetInternalBuffer(out Key16[] rearStitchLengthbuffer);
 
                     StitchLengthFront.Add(frontStitchLengthbuffer);
                     StitchLengthRear.Add(rearStitchLengthbuffer);

@@ -191,7 +191,7 @@ namespace Phx.Components.Business
                                 if (targ is INeedleDataFormMarkKeyRw targMarkstr)
                                     targMarkstr[i] = new Key16((ushort)(nData.ValueFront));
                                 break;
-                            case NeedleDataKind.RangeMarks:
+                            case NeedleDataKind.NeedleRangeMarks:
                                 if (targ is INeedleDataRangeMarksRw targColorRange)
                                     targColorRange[i] = (NeedleRangeMark)(nData.ValueFront);
                                 break;

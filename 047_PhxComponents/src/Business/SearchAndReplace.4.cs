@@ -42,7 +42,7 @@ namespace Phx.Components.Business
 
             // A KE-key entry means the new element is sized and filled from that entry's module.
             // Without one, only a 1x1 element is created.
-            var exchangeKe = CurrentStatus.ExchangeListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.NeedleDataKeKey);
+            var exchangeKe = CurrentStatus.ExchangeListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.KeKey);
             if (exchangeKe != null)
             {
                 var regModuleData = exchangeKe.RegionizedModule;
@@ -150,11 +150,11 @@ namespace Phx.Components.Business
                     // Only row 0 is touched, yet this runs once per row, so it repeats the same
                     // write NrOfRows times.
                     var rowByIndex = newKe.StateData.GetRowByIndex(0);
-                    var transPath = rowByIndex.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.NeedleDataTransparency).GetWriteable();
+                    var transPath = rowByIndex.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
                     // Index 0 is the first needle. Full transparency here leaves the start
                     // position 0/0 free, as the comment above requires.
                     transPath[0] = NeedleTransparency.Full;
-                    rowByIndex.Set(NeedleDataKind.NeedleDataTransparency, transPath);
+                    rowByIndex.Set(NeedleDataKind.Transparency, transPath);
                 }
 
                 // Each needle entry is written to every needle of the row with one value. Nothing
@@ -192,13 +192,13 @@ namespace Phx.Components.Business
 
                             // Both colour kinds are handled by one case. The front value is
                             // written to front and rear alike, and ValueRear is ignored.
-                            case NeedleDataKind.NeedleDataColorIndex_Front:
-                            case NeedleDataKind.NeedleDataColorIndex_Rear:
+                            case NeedleDataKind.ColorIndexFront:
+                            case NeedleDataKind.ColorIndexRear:
                                 {
                                     var colourIndexFrontRw = writeData as INeedleDataColorIndexFrontRw;
                                     // Rear is read and set on every needle even when the front
                                     // cast fails. In that case it is stored back unchanged.
-                                    var data2 = currentRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.NeedleDataColorIndex_Rear).GetWriteable();
+                                    var data2 = currentRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
                                     if (colourIndexFrontRw != null)
                                     {
                                         colourIndexFrontRw[j] = new Key16((ushort)dat.ValueFront);
@@ -207,7 +207,7 @@ namespace Phx.Components.Business
 
                                     // Rear is written through its own kind. The front copy goes
                                     // back through the generic Set after the loop.
-                                    currentRow.Set(NeedleDataKind.NeedleDataColorIndex_Rear, data2);
+                                    currentRow.Set(NeedleDataKind.ColorIndexRear, data2);
                                     break;
                                 }
 
@@ -216,7 +216,7 @@ namespace Phx.Components.Business
                                     var data3 = writeData as INeedleDataNeedleActionFrontRw;
                                     // Front takes ValueFront and rear takes ValueRear, each
                                     // narrowed to byte.
-                                    var data4 = currentRow.GetOrDefault(NeedleDataKind.NeedleDataNeedleActionRear).GetWriteable() as INeedleDataNeedleActionRearRw;
+                                    var data4 = currentRow.GetOrDefault(NeedleDataKind.NeedleActionRear).GetWriteable() as INeedleDataNeedleActionRearRw;
                                     if (data3 != null)
                                     {
                                         data3[j] = (NeedleActionId) (byte) dat.ValueFront;
@@ -237,9 +237,9 @@ namespace Phx.Components.Business
                                         // Without a KE key, the KE key, both offsets and the
                                         // symbol are reset to the target's defaults on this
                                         // needle. Each is fetched and set back on every needle.
-                                        var data5 = currentRow.GetOrDefault(NeedleDataKind.NeedleDataKeKey).GetWriteable() as INeedleDataKeKeyRw;
-                                        var data6 = currentRow.GetOrDefault(NeedleDataKind.NeedleDataKeOffsetX).GetWriteable() as INeedleDataKeOffsetXRw;
-                                        var data7 = currentRow.GetOrDefault(NeedleDataKind.NeedleDataKeOffsetY).GetWriteable() as INeedleDataKeOffsetYRw;
+                                        var data5 = currentRow.GetOrDefault(NeedleDataKind.KeKey).GetWriteable() as INeedleDataKeKeyRw;
+                                        var data6 = currentRow.GetOrDefault(NeedleDataKind.KeOffsetX).GetWriteable() as INeedleDataKeOffsetXRw;
+                                        var data7 = currentRow.GetOrDefault(NeedleDataKind.KeOffsetY).GetWriteable() as INeedleDataKeOffsetYRw;
                                         var data8 = currentRow.GetOrDefault(NeedleDataKind.NeedleDataSymbolIdKey).GetWriteable() as INeedleDataSymbolIdRw;
                                         // The as-casts yield null on a type mismatch, and these
                                         // indexer writes then throw.
@@ -249,20 +249,20 @@ namespace Phx.Components.Business
                                         // This can overwrite a symbol written by an earlier
                                         // SymbolId entry, depending on list order.
                                         data8[j] = stateData.DefaultNeedleData.DefaultSymbolIdValue;
-                                        currentRow.Set(NeedleDataKind.NeedleDataKeKey, data5);
-                                        currentRow.Set(NeedleDataKind.NeedleDataKeOffsetX, data6);
-                                        currentRow.Set(NeedleDataKind.NeedleDataKeOffsetY, data7);
+                                        currentRow.Set(NeedleDataKind.KeKey, data5);
+                                        currentRow.Set(NeedleDataKind.KeOffsetX, data6);
+                                        currentRow.Set(NeedleDataKind.KeOffsetY, data7);
                                         currentRow.Set(NeedleDataKind.NeedleDataSymbolIdKey, data8);
                                     }
 
-                                    currentRow.Set(NeedleDataKind.NeedleDataNeedleActionRear, data4);
+                                    currentRow.Set(NeedleDataKind.NeedleActionRear, data4);
                                     break;
                                 }
 
                             case NeedleDataKind.NeedleDataSystemModification:
                                 {
                                     var data9 = writeData as INeedleDataSystemModificationFrontRw;
-                                    var data10 = currentRow.GetOrDefault(NeedleDataKind.NeedleDataSystemModificationRear).GetWriteable() as INeedleDataSystemModificationRearRw;
+                                    var data10 = currentRow.GetOrDefault(NeedleDataKind.SystemModificationRear).GetWriteable() as INeedleDataSystemModificationRearRw;
                                     if (data9 != null)
                                     {
                                         data9[j] = (SystemModificationKind) (byte) dat.ValueFront;
@@ -279,23 +279,23 @@ namespace Phx.Components.Business
                                     }
                                     else
                                     {
-                                        var data11 = currentRow.GetOrDefault(NeedleDataKind.NeedleDataKeKey).GetWriteable() as INeedleDataKeKeyRw;
-                                        var data12 = currentRow.GetOrDefault(NeedleDataKind.NeedleDataKeOffsetX).GetWriteable() as INeedleDataKeOffsetXRw;
-                                        var data13 = currentRow.GetOrDefault(NeedleDataKind.NeedleDataKeOffsetY).GetWriteable() as INeedleDataKeOffsetYRw;
+                                        var data11 = currentRow.GetOrDefault(NeedleDataKind.KeKey).GetWriteable() as INeedleDataKeKeyRw;
+                                        var data12 = currentRow.GetOrDefault(NeedleDataKind.KeOffsetX).GetWriteable() as INeedleDataKeOffsetXRw;
+                                        var data13 = currentRow.GetOrDefault(NeedleDataKind.KeOffsetY).GetWriteable() as INeedleDataKeOffsetYRw;
                                         var data14 = currentRow.GetOrDefault(NeedleDataKind.NeedleDataSymbolIdKey).GetWriteable() as INeedleDataSymbolIdRw;
                                         data11[j] = stateData.DefaultNeedleData.DefaultKeKeyValue;
                                         data12[j] = stateData.DefaultNeedleData.DefaultKeOffsetXValue;
                                         data13[j] = stateData.DefaultNeedleData.DefaultKeOffsetYValue;
                                         data14[j] = stateData.DefaultNeedleData.DefaultSymbolIdValue;
-                                        currentRow.Set(NeedleDataKind.NeedleDataKeKey, data11);
-                                        currentRow.Set(NeedleDataKind.NeedleDataKeOffsetX, data12);
-                                        currentRow.Set(NeedleDataKind.NeedleDataKeOffsetY, data13);
+                                        currentRow.Set(NeedleDataKind.KeKey, data11);
+                                        currentRow.Set(NeedleDataKind.KeOffsetX, data12);
+                                        currentRow.Set(NeedleDataKind.KeOffsetY, data13);
                                         currentRow.Set(NeedleDataKind.NeedleDataSymbolIdKey, data14);
                                     }
 
                                     // Only the rear part is set here. The front part goes back
                                     // after the loop as writeData.
-                                    currentRow.Set(NeedleDataKind.NeedleDataSystemModificationRear, data10);
+                                    currentRow.Set(NeedleDataKind.SystemModificationRear, data10);
                                     break;
                                 }
 
@@ -347,7 +347,7 @@ namespace Phx.Components.Business
                                 }
 
                             // Modul-Key nur übernehmen, wenn die Daten überhaupt ein RegionizedModule haben
-                            case NeedleDataKind.NeedleDataFormFlags:
+                            case NeedleDataKind.FormFlags:
                                 {
                                     var data15 = writeData as INeedleDataFormFlagsRw;
                                     if (data15 == null) continue;
@@ -380,13 +380,13 @@ namespace Phx.Components.Business
 
                                     // The form module key is written per needle, next to the
                                     // flags, under a different kind.
-                                    var data16 = currentRow.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.NeedleDataFormModulationKey).GetWriteable();
+                                    var data16 = currentRow.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).GetWriteable();
                                     data16[j] = patternElementData.Key;
-                                    currentRow.Set(NeedleDataKind.NeedleDataFormModulationKey, data16);
+                                    currentRow.Set(NeedleDataKind.FormModuleKey, data16);
                                     break;
                                 }
 
-                            case NeedleDataKind.NeedleDataFormBorderColorKey:
+                            case NeedleDataKind.FormBorderColorKey:
                                 {
                                     var data17 = writeData as INeedleDataFormBorderColorKeyRw;
                                     if (data17 == null) continue;
@@ -395,7 +395,7 @@ namespace Phx.Components.Business
                                     break;
                                 }
 
-                            case NeedleDataKind.NeedleDataFormMarkKey:
+                            case NeedleDataKind.FormMarkKey:
                                 {
                                     var data18 = writeData as INeedleDataFormMarkKeyRw;
                                     if (data18 == null) continue;

@@ -142,10 +142,10 @@ namespace Phx.Components.Business
                 if (!CurrentStatus.SearchConstraintsNeedleData.Any())
                 {
                     var searchRow1 = searchPattern.StateData.GetRowByIndex(0);
-                    var transparency = searchRow1.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.RowTransparency)
+                    var transparency = searchRow1.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency)
                         .GetWriteable();
                     transparency[0] = NeedleTransparency.OnlyRow;
-                    searchRow1.Set(NeedleDataKind.RowTransparency, transparency);
+                    searchRow1.Set(NeedleDataKind.Transparency, transparency);
                 }
 
                 // copy the constraints to search now!
@@ -164,7 +164,7 @@ namespace Phx.Components.Business
                                     symbolIdD[n] = (SymbolId)(ushort)nd.ValueFront;
                                 }
                                 break;
-                            case NeedleDataKind.RangeMark:
+                            case NeedleDataKind.NeedleRangeMarks:
                                 if (needleData is INeedleDataRangeMarksRw rangeMark)
                                 {
                                     rangeMark[n] = (NeedleRangeMark)(byte)nd.ValueFront;

@@ -176,7 +176,7 @@ namespace Phx.Components.Business
             break;
           }
 
-          if (stateDataChangedMessage.ChangedNeedleData.Any(itm => itm != NeedleDataKind.Selected))
+          if (stateDataChangedMessage.ChangedNeedleData.Any(itm => itm != NeedleDataKind.Selection))
           {
             doUpdateSearch = true;
             break;
@@ -186,7 +186,7 @@ namespace Phx.Components.Business
           // selection changes, including those made by this class, do not start a new search.
           if (CurrentStatus.SearchInSelection)
           {
-            if (stateDataChangedMessage.ChangedNeedleData.Any(itm => itm == NeedleDataKind.Selected))
+            if (stateDataChangedMessage.ChangedNeedleData.Any(itm => itm == NeedleDataKind.Selection))
             {
               doUpdateSearch = true;
               break;
@@ -306,7 +306,7 @@ namespace Phx.Components.Business
       {
         IRowData rowData = seachState.GetRowByIndex(iRow);
 
-        INeedleDataSelectionRw needleDataSelection = rowData.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selected).GetWriteable();
+        INeedleDataSelectionRw needleDataSelection = rowData.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).GetWriteable();
 
         for (int iNeedle = 0; iNeedle < seachState.NrOfNeedles; iNeedle++)
         {
@@ -322,7 +322,7 @@ namespace Phx.Components.Business
         rowData.ClearSelectedCds(SelectionKind.Selected);
 
         // The writeable copy must be stored back into the row, or the cleared bits have no effect.
-        rowData.Set(NeedleDataKind.Selected, needleDataSelection);
+        rowData.Set(NeedleDataKind.Selection, needleDataSelection);
       }
 
       // Both caches are reset so the next count is computed again and not taken from the old
@@ -583,7 +583,7 @@ namespace Phx.Components.Business
         // Rows are addressed by the result's index, so the result must not have more rows than the
         // target state, nor a row longer than its needle selection.
         IRowData rowData = SearchTargetStateData.GetRowByIndex(iy);
-        INeedleDataSelectionRw needleDataSelection = rowData.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selected).GetWriteable();
+        INeedleDataSelectionRw needleDataSelection = rowData.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).GetWriteable();
 
         for (int ix = 0; ix < needleDataResult[iy].Length; ix++)
         {
@@ -599,7 +599,7 @@ namespace Phx.Components.Business
         }
 
         // The row must be given the writeable copy back for the Pointer changes to take effect.
-        rowData.Set(NeedleDataKind.Selected, needleDataSelection);
+        rowData.Set(NeedleDataKind.Selection, needleDataSelection);
       }
     }
 
@@ -635,7 +635,7 @@ namespace Phx.Components.Business
       for (int iy = 0; iy < needleDataResult.Length; iy++)
       {
         var rowData = SearchTargetStateData.GetRowByIndex(iy);
-        var needleDataSelection = rowData.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selected).GetWriteable();
+        var needleDataSelection = rowData.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).GetWriteable();
 
         for (int ix = 0; ix < needleDataResult[iy].Length; ix++)
         {
@@ -649,7 +649,7 @@ namespace Phx.Components.Business
           }
         }
 
-        rowData.Set(NeedleDataKind.Selected, needleDataSelection);
+        rowData.Set(NeedleDataKind.Selection, needleDataSelection);
       }
     }
 
@@ -705,7 +705,7 @@ namespace Phx.Components.Business
     private int GetKnittingElementResult()
     {
       int result = 0;
-      SearchConstraintNeedleData? setting = CurrentStatus.SearchConstraintsNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.KnittingElement);
+      SearchConstraintNeedleData? setting = CurrentStatus.SearchConstraintsNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.KeKey);
 
       // With no knitting element constraint the count is zero, whatever else matches.
       if (setting != null)
@@ -777,7 +777,7 @@ namespace Phx.Components.Business
     private int GetKnittingElementExchangeResult()
     {
       int result = 0;
-      ExchangeNeedleData? exSetting = CurrentStatus.ExchangeListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.KnittingElement);
+      ExchangeNeedleData? exSetting = CurrentStatus.ExchangeListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.KeKey);
 
       if (exSetting != null)
       {
@@ -907,7 +907,7 @@ namespace Phx.Components.Business
 
         // When searching in the selection, a selection change alters the searched area, so
         // everything is rebuilt.
-        if (CurrentStatus.SearchInSelection && needleDataKinds.Contains(NeedleDataKind.Selected))
+        if (CurrentStatus.SearchInSelection && needleDataKinds.Contains(NeedleDataKind.Selection))
         {
           doUpdateControlData = true;
           doUpdateNeedleData = true;

@@ -367,7 +367,7 @@ namespace Phx.Components.Business
         {
             ExchangeNeedleData knitElementItem = new ExchangeNeedleData
             {
-                Kind = NeedleDataKind.KnittingElement,
+                Kind = NeedleDataKind.KeKey,
                 RegionizedModule = regionizedModule,
                 CanReplaceKnittingElementMultiple = replaceMultiple,
                 KnittingElementOffsetY = offsetY,
@@ -863,7 +863,7 @@ namespace Phx.Components.Business
         {
             ReplaceNeedleData knitElementItem = new ReplaceNeedleData
             {
-                Kind = NeedleDataKind.KnittingElement,
+                Kind = NeedleDataKind.KeKey,
                 RegionizedModule = regionizedModule,
                 CanReplaceKnittingElementMultiple = replaceMultiple,
                 KnittingElementOffsetY = offsetY,

@@ -71,7 +71,7 @@ namespace Phx.Components.Business
         {
             get
             {
-                var rData = this.ReplaceListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.KnittingElement);
+                var rData = this.ReplaceListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.KeKey);
                 return rData == null || rData.CanReplaceKnittingElementMultiple;
             }
         }
@@ -84,7 +84,7 @@ namespace Phx.Components.Business
         {
             get
             {
-                var rData = this.ExchangeListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.KnittingElement);
+                var rData = this.ExchangeListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.KeKey);
                 return rData == null || rData.CanReplaceKnittingElementMultiple;
             }
         }
@@ -108,7 +108,7 @@ namespace Phx.Components.Business
         {
             get
             {
-                var rData = this.ReplaceListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.KnittingElement);
+                var rData = this.ReplaceListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.KeKey);
                 // True when either axis is nonzero, e.g. offsets (0, 2) count as racked.
                 return rData != null && (rData.KnittingElementOffsetX != 0 || rData.KnittingElementOffsetY != 0);
             }
@@ -118,7 +118,7 @@ namespace Phx.Components.Business
         {
             get
             {
-                var rData = this.ExchangeListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.KnittingElement);
+                var rData = this.ExchangeListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.KeKey);
                 return rData != null && (rData.KnittingElementOffsetX != 0 || rData.KnittingElementOffsetY != 0);
             }
         }
@@ -130,7 +130,7 @@ namespace Phx.Components.Business
         {
             get
             {
-                var rData = this.ReplaceListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.KnittingElement);
+                var rData = this.ReplaceListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.KeKey);
                 if (rData != null)
                 {
                     return rData.KnittingElementOffsetX;
@@ -143,7 +143,7 @@ namespace Phx.Components.Business
         {
             get
             {
-                var rData = this.ExchangeListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.KnittingElement);
+                var rData = this.ExchangeListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.KeKey);
                 if (rData != null)
                 {
                     return rData.KnittingElementOffsetX;
@@ -156,7 +156,7 @@ namespace Phx.Components.Business
         {
             get
             {
-                var rData = this.ReplaceListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.KnittingElement);
+                var rData = this.ReplaceListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.KeKey);
                 if (rData != null)
                 {
                     return rData.KnittingElementOffsetY;
@@ -169,7 +169,7 @@ namespace Phx.Components.Business
         {
             get
             {
-                var rData = this.ExchangeListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.KnittingElement);
+                var rData = this.ExchangeListNeedleData.FirstOrDefault(itm => itm.Kind == NeedleDataKind.KeKey);
                 if (rData != null)
                 {
                     return rData.KnittingElementOffsetY;

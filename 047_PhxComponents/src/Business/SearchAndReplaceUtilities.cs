@@ -20,8 +20,8 @@ namespace Phx.Components.Business
             { NeedleDataKind.SymbolId, DrawingAttributeKind.SymbolId },
             { NeedleDataKind.ShapeAttribute, DrawingAttributeKind.ShapeAttribute },
             { NeedleDataKind.SystemModification, DrawingAttributeKind.SystemModification },
-            { NeedleDataKind.StitchLengthFront, DrawingAttributeKind.StitchLengthFront },
-            { NeedleDataKind.StitchLengthRear, DrawingAttributeKind.StitchLengthRear },
+            { NeedleDataKind.StitchLengthIndexFront, DrawingAttributeKind.StitchLengthFront },
+            { NeedleDataKind.StitchLengthIndexRear, DrawingAttributeKind.StitchLengthRear },
             { NeedleDataKind.KnittingElementValue, DrawingAttributeKind.KnittingElement }
         };
 
@@ -386,11 +386,11 @@ namespace Phx.Components.Business
             }
             if (drawingAttribute == DrawingAttributeKind.StitchLengthFront)
             {
-                return NeedleDataKind.StitchLengthFront;
+                return NeedleDataKind.StitchLengthIndexFront;
             }
             if (drawingAttribute == DrawingAttributeKind.StitchLengthRear)
             {
-                return NeedleDataKind.StitchLengthRear;
+                return NeedleDataKind.StitchLengthIndexRear;
             }
             if (drawingAttribute == DrawingAttributeKind.StitchLengthSecondFront)
             {
@@ -410,7 +410,7 @@ namespace Phx.Components.Business
             }
             if (drawingAttribute == DrawingAttributeKind.KnittingElement)
             {
-                return NeedleDataKind.KnittingElement;
+                return NeedleDataKind.KeKey;
             }
             if (drawingAttribute == DrawingAttributeKind.NeedleRangeMarks)
             {
@@ -426,7 +426,7 @@ namespace Phx.Components.Business
             }
             if (drawingAttribute == DrawingAttributeKind.FormBorderColor)
             {
-                return NeedleDataKind.FormBorderColor;
+                return NeedleDataKind.FormBorderColorKey;
             }
             if (drawingAttribute == DrawingAttributeKind.FormMark)
             {

@@ -217,7 +217,7 @@ internal class ShapeToRasterform : IShapeToRasterform
             {
                 // All three lists are reset for every needle. Cells with NeedleTransparency.Both
                 // mark an empty form area.
-                var transparency = row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.FormIsTransparent).GetWriteable();
+                var transparency = row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
                 var formBorderColor = row.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).GetWriteable();
                 var formMarks = row.GetOrDefault<INeedleDataFormMarkKey>(NeedleDataKind.FormMarkKey).GetWriteable();
                 for (int index = 0; index < numNeedles; index++)
@@ -228,7 +228,7 @@ internal class ShapeToRasterform : IShapeToRasterform
                 }
 
                 // set transparency before set color or mark, because set transparency overwrites form border color or form marks
-                row.Set(NeedleDataKind.FormIsTransparent, transparency);
+                row.Set(NeedleDataKind.Transparency, transparency);
                 row.Set(NeedleDataKind.FormBorderColorKey, formBorderColor);
                 row.Set(NeedleDataKind.FormMarkKey, formMarks);
             }
@@ -411,7 +411,7 @@ internal class ShapeToRasterform : IShapeToRasterform
                 var targetRow = targetState.GetRowByIndex(rIndexTarget);
                 if (targetRow != null)
                 {
-                    var targetTransparency = targetRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.FormIsTransparent).GetWriteable();
+                    var targetTransparency = targetRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
                     var targetModules = targetRow.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).GetWriteable();
                     var targetFlags = targetRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
                     var targetFormBorderColor = targetRow.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).GetWriteable();
@@ -426,7 +426,7 @@ internal class ShapeToRasterform : IShapeToRasterform
                     var targetModuleOffsetY = targetRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
                     var targetJacModule = targetRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetWriteable();
 
-                    var sourceTransparency = sourceRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.FormIsTransparent).GetWriteable();
+                    var sourceTransparency = sourceRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
                     var sourceModules = sourceRow.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).GetWriteable();
                     var sourceFlags = sourceRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
                     var sourceFormBorderColor = sourceRow.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).GetWriteable();
@@ -579,7 +579,7 @@ internal class ShapeToRasterform : IShapeToRasterform
                     {
                         // In init mode the target transparency is never changed, so it is not
                         // written back.
-                        targetRow.Set(NeedleDataKind.FormIsTransparent, targetTransparency);
+                        targetRow.Set(NeedleDataKind.Transparency, targetTransparency);
                     }
                     targetRow.Set(NeedleDataKind.FormModuleKey, targetModules);
                     targetRow.Set(NeedleDataKind.FormFlags, targetFlags);
@@ -588,7 +588,7 @@ internal class ShapeToRasterform : IShapeToRasterform
 
                     if (doInitSourceStateInsideformPiece)
                     {
-                        sourceRow.Set(NeedleDataKind.FormIsTransparent, sourceTransparency);
+                        sourceRow.Set(NeedleDataKind.Transparency, sourceTransparency);
                         sourceRow.Set(NeedleDataKind.FormModuleKey, sourceModules);
                         sourceRow.Set(NeedleDataKind.FormFlags, sourceFlags);
                         sourceRow.Set(NeedleDataKind.FormBorderColorKey, sourceFormBorderColor);

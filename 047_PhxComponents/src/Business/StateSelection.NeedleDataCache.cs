@@ -209,7 +209,7 @@ internal partial class StateSelection
           var inst212 = (INeedleDataBaseRw<SelectionKind>)ndInstCurrent;
           CopyAreaHelper(inst211, inst212, iNeedle, iNeedle, 1, rackedValue);
           break;
-        case NeedleDataKind.NeedleTransparency:
+        case NeedleDataKind.Transparency:
           var inst311 = (INeedleDataBase<NeedleTransparency>)ndInstOld;
           var inst312 = (INeedleDataBaseRw<NeedleTransparency>)ndInstCurrent;
           CopyAreaHelper(inst311, inst312, iNeedle, iNeedle, 1, rackedValue);

@@ -336,7 +336,7 @@ namespace Phx.Components.Business
 
                         // Each row holds one jacquard key per needle, so every entry here is a
                         // full needle array for one row.
-                        var activeJacquardPerColumn = stateData.Rows.Select(a => a.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.Jacquard)).ToArray();
+                        var activeJacquardPerColumn = stateData.Rows.Select(a => a.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey)).ToArray();
 
                         // Keys with net needles
                         var jacKeysWithNetNeedles = new HashSet<JKey16>();
@@ -360,7 +360,7 @@ namespace Phx.Components.Business
                 }
                 
                 // Assure that there are no long knots left
-                jacKeysToCheck = stateData.Rows.SelectMany(row => row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.Jacquard).Occurrences.Select(jacKey => jacKey.UnFlaggedKey)).ToHashSet();
+                jacKeysToCheck = stateData.Rows.SelectMany(row => row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).Occurrences.Select(jacKey => jacKey.UnFlaggedKey)).ToHashSet();
             }
 
             if (removeKind.HasFlag(RemoveSelectionRangeKind.Cells))
@@ -372,7 +372,7 @@ namespace Phx.Components.Business
                     stateData
                         .Rows
                         .Where(a => a.IsRowSelected || a.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Occurrences.Contains(SelectionKind.Area))
-                        .Select(a => a.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.Jacquard))
+                        .Select(a => a.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey))
                         .ToArray()
                         .ForEach(a => a.Occurrences.ForEach(jacKey => jacKeysToCheck.Add(jacKey.UnFlaggedKey)));
 

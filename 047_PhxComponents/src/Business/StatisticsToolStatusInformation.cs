@@ -133,9 +133,9 @@ namespace Phx.Components.Business
                     maxRow = i;
                     minRow = Math.Min(i, minRow);
                 }
-                else if (stateData.Rows[i].UsedNeedleData.Contains(NeedleDataKind.SelectionStateInformation))
+                else if (stateData.Rows[i].UsedNeedleData.Contains(NeedleDataKind.Selection))
                 {
-                    var temp = stateData.Rows[i].GetOrDefault<INeedleDataSelection>(NeedleDataKind.SelectionStateInformation)
+                    var temp = stateData.Rows[i].GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection)
                                         .Select(a => (((int)a) & 0x1) != 0).ToArray();
                     selectionInformation[i] = new BitArray(temp);
                     if (temp.Contains(true))

@@ -134,7 +134,7 @@ namespace Phx.Components.Business
                                 rowData.Set(needleDataKind, stLenghtSecondRw);
                                 break;
 
-                            case NeedleDataKind.RangeMarks:
+                            case NeedleDataKind.NeedleRangeMarks:
                                 INeedleDataRangeMarksRw needleRangeMarkRw = rowData.GetOrDefault<INeedleDataRangeMarks>(needleDataKind).GetWriteable();
                                 for (int needleIndex = newToOldIndexMap.Length - 1; needleIndex >= 0; needleIndex--)
                                     needleRangeMarkRw[needleIndex] = needleRangeMarkRw[newToOldIndexMap[needleIndex]];
@@ -299,7 +299,7 @@ namespace Phx.Components.Business
                                 rowData.Set(needleDataKind, stLengthSecondRw);
                                 break;
                             
-                            case NeedleDataKind.RangeMarks:
+                            case NeedleDataKind.NeedleRangeMarks:
                                 INeedleDataRangeMarksRw rangeMarkRw = rowData.GetOrDefault<INeedleDataRangeMarks>(needleDataKind).GetWriteable();
                                 for (int needleIndex = 0; needleIndex < newToOldIndexMap.Length; needleIndex++)
                                 {
@@ -510,7 +510,7 @@ namespace Phx.Components.Business
                 rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out NeedleActionId[] frontNeedleAcion);
                 rowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out NeedleActionId[] rearNeedleAcion);
                 rowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out SymbolId[] symbols);
-                rowData.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMarks).TryGetInternalBuffer(out NeedleRangeMark[] rangeMarks);
+                rowData.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).TryGetInternalBuffer(out NeedleRangeMark[] rangeMarks);
 
                 for (int iSeg = 0; iSeg < segments.Count; iSeg++)
                 {

@@ -753,8 +753,8 @@ namespace Phx.Components.Business
                 //used when Recolor-State is YC-File, Yci-File etc: Changes YC-color in YCDEF-NDLs:
                 if (changeYcColor)
                 {
-                    var currentYcDefinitionFrontColors = stateRow.GetOrDefault(NeedleDataKind.YcDefinitionFront).GetWriteable();
-                    var currentYcDefinitionRearColors = stateRow.GetOrDefault(NeedleDataKind.YcDefinitionRear).GetWriteable();
+                    var currentYcDefinitionFrontColors = stateRow.GetOrDefault(NeedleDataKind.YcDefinitionColorKeyFront).GetWriteable();
+                    var currentYcDefinitionRearColors = stateRow.GetOrDefault(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
                     var wasChangedInFrontYcDef = ChangeColorInArray(currentYcDefinitionFrontColors, firstNeedlePos,
                         lastNeedlePos,
                         colorTable, sourceYcColorByte, targetYcColorByte, sourceYcColor, targetYcColor, exchangeColors);
@@ -762,8 +762,8 @@ namespace Phx.Components.Business
 
                     if (wasChangedInFrontYcDef | wasChangedInRearYcDef)
                     {
-                        stateRow.Set(NeedleDataKind.YcDefinitionFront, currentYcDefinitionFrontColors);
-                        stateRow.Set(NeedleDataKind.YcDefinitionRear, currentYcDefinitionRearColors);
+                        stateRow.Set(NeedleDataKind.YcDefinitionColorKeyFront, currentYcDefinitionFrontColors);
+                        stateRow.Set(NeedleDataKind.YcDefinitionColorKeyRear, currentYcDefinitionRearColors);
                     }
                 }
             }
@@ -1598,8 +1598,8 @@ namespace Phx.Components.Business
                 for (uint currentRow = yarnArea.FirstRowIndex; currentRow <= yarnArea.LastRowIndex; currentRow++)
                 {
                     var rowData = recolorSlimState.GetRowByIndex((int)currentRow);
-                    var currentFrontDefinitionColors = rowData.GetOrDefault(NeedleDataKind.YcDefinitionFront);
-                    var currentRearDefinitionColors = rowData.GetOrDefault(NeedleDataKind.YcDefinitionRear);
+                    var currentFrontDefinitionColors = rowData.GetOrDefault(NeedleDataKind.YcDefinitionColorKeyFront);
+                    var currentRearDefinitionColors = rowData.GetOrDefault(NeedleDataKind.YcDefinitionColorKeyRear);
                     bool? isOldKey = null;
                     // The scan moves rightwards from the area's start needle. The first non-empty
                     // definition decides: if it is the container color the keys are replaced, and
@@ -2997,43 +2997,43 @@ namespace Phx.Components.Business
                 foreach (var stateRow in listOfRows)
                 {
                     //switching YCDEF-NDL:
-                    if (stateRow.UsedNeedleData.Contains(NeedleDataKind.YcDefinitionFront))
+                    if (stateRow.UsedNeedleData.Contains(NeedleDataKind.YcDefinitionColorKeyFront))
                     {
-                        var ycDefiF = stateRow.GetOrDefault(NeedleDataKind.YcDefinitionFront).GetWriteable();
+                        var ycDefiF = stateRow.GetOrDefault(NeedleDataKind.YcDefinitionColorKeyFront).GetWriteable();
                         for (int i = 0; i < recolorNeedleCount; i++)
                         {
                             if (lColActive[ycDefiF[i].Key])
                                 ycDefiF[i] = ycOrMagazinMainNumbersToChange[ycDefiF[i]];
                         }
 
-                        stateRow.Set(NeedleDataKind.YcDefinitionFront, ycDefiF);
+                        stateRow.Set(NeedleDataKind.YcDefinitionColorKeyFront, ycDefiF);
                     }
                     else if (hasPilotChanged)
                     {
-                        var ycDefFront = stateRow.Create<INeedleDataYcDefinitionColorKeyFrontRw>(NeedleDataKind.YcDefinitionFront);
+                        var ycDefFront = stateRow.Create<INeedleDataYcDefinitionColorKeyFrontRw>(NeedleDataKind.YcDefinitionColorKeyFront);
                         for (int i = 0; i < recolorNeedleCount; i++)
                             ycDefFront[i] = newPilotValue;
-                        stateRow.Set(NeedleDataKind.YcDefinitionFront, ycDefFront);
+                        stateRow.Set(NeedleDataKind.YcDefinitionColorKeyFront, ycDefFront);
                     }
 
                     //switching YCDEFREAR-NDL:
-                    if (stateRow.UsedNeedleData.Contains(NeedleDataKind.YcDefinitionRear))
+                    if (stateRow.UsedNeedleData.Contains(NeedleDataKind.YcDefinitionColorKeyRear))
                     {
-                        var ycDefiR = stateRow.GetOrDefault(NeedleDataKind.YcDefinitionRear).GetWriteable();
+                        var ycDefiR = stateRow.GetOrDefault(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
                         for (int i = 0; i < recolorNeedleCount; i++)
                         {
                             if (lColActive[ycDefiR[i].Key])
                                 ycDefiR[i] = ycOrMagazinMainNumbersToChange[ycDefiR[i]];
                         }
 
-                        stateRow.Set(NeedleDataKind.YcDefinitionRear, ycDefiR);
+                        stateRow.Set(NeedleDataKind.YcDefinitionColorKeyRear, ycDefiR);
                     }
                     else if (hasPilotChanged)
                     {
-                        var ycDefRear = stateRow.Create<INeedleDataYcDefinitionColorKeyRearRw>(NeedleDataKind.YcDefinitionRear);
+                        var ycDefRear = stateRow.Create<INeedleDataYcDefinitionColorKeyRearRw>(NeedleDataKind.YcDefinitionColorKeyRear);
                         for (int i = 0; i < recolorNeedleCount; i++)
                             ycDefRear[i] = newPilotValue;
-                        stateRow.Set(NeedleDataKind.YcDefinitionRear, ycDefRear);
+                        stateRow.Set(NeedleDataKind.YcDefinitionColorKeyRear, ycDefRear);
                     }
 
                     #region YC-Table-ControlData
@@ -3197,8 +3197,8 @@ namespace Phx.Components.Business
                     {
                         var yarnAreaIds = currentRow.GetOrDefault(NeedleDataKind.YarnAreaId);
                         var currentFrontColor = Key16.Empty;
-                        var currentFrontDefinitionColors = currentRow.GetOrDefault(NeedleDataKind.YcDefinitionFront).GetWriteable();
-                        var currentRearDefinitionColors = currentRow.GetOrDefault(NeedleDataKind.YcDefinitionRear).GetWriteable();
+                        var currentFrontDefinitionColors = currentRow.GetOrDefault(NeedleDataKind.YcDefinitionColorKeyFront).GetWriteable();
+                        var currentRearDefinitionColors = currentRow.GetOrDefault(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
 
                         var lControlData = currentRow.GetOrDefault(ControlDataKind.RackingRear);
 
@@ -3235,8 +3235,8 @@ namespace Phx.Components.Business
                                 }
                             }
                         }
-                        currentRow.Set(NeedleDataKind.YcDefinitionFront, currentFrontDefinitionColors);
-                        currentRow.Set(NeedleDataKind.YcDefinitionRear, currentRearDefinitionColors);
+                        currentRow.Set(NeedleDataKind.YcDefinitionColorKeyFront, currentFrontDefinitionColors);
+                        currentRow.Set(NeedleDataKind.YcDefinitionColorKeyRear, currentRearDefinitionColors);
                     }
                 }
             }

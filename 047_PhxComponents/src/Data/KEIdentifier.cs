@@ -68,7 +68,7 @@ public class KEIdentifier : IKEIdentifier
         returnValue[rowNo - 1][needleNo] = true;
 
         IRowData row = state.GetRowByIndex(rowNo - 1);
-        KeKey16 keyInRow = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKeyData).GetAt(needleNo);
+        KeKey16 keyInRow = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetAt(needleNo);
         // An empty or zero key means no element is here, so only the selected cell is returned and
         // the rectangle is that cell.
         if (keyInRow.Key == 0 || Key16.Empty.Key == keyInRow.Key)
@@ -94,7 +94,7 @@ public class KEIdentifier : IKEIdentifier
         for (int rowIndex = minSearchedRow; rowIndex < maxSearchedRowPlus; rowIndex++)
         {
             IRowData searchedRow = state.GetRowByIndex(rowIndex);
-            INeedleDataKeKey keys = searchedRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKeyData);
+            INeedleDataKeKey keys = searchedRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey);
             INeedleDataKeOffsetX offsetsX = searchedRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX);
             INeedleDataKeOffsetY offsetsY = searchedRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY);
             for (int needleIndex = minSearchedNeedle; needleIndex < maxSearchedNeedlePlus; needleIndex++)

@@ -1527,7 +1527,7 @@ namespace Phx.Components.Technic
                 // Range marks whose start equals their end are dropped. Only the remaining ranges
                 // reach the range-mark checks. Rows up to the search row get empty lists, so later
                 // Any calls see no nulls there.
-                var rowRangeMarks = lrow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMark);
+                var rowRangeMarks = lrow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks);
                 var rackingRear = lrow.GetOrDefault<IControlDataRackingRearType>(ControlDataKind.RackingRearType);
                 sbyte rackingRearValue = lrow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value ?? 0;
                 bool isVjaV = lrow.GetOrDefault<IControlDataKnittingInRacking>(ControlDataKind.KnittingInRacking)?.IsVjaV ?? false;

@@ -263,23 +263,23 @@ namespace Phx.Components.Technic
       caRow1DefaultSymbols.Fill(0, newCaWidth, SymbolId.ReturnLeftCode);
 
       //fill need actions on both rows with no actions
-      INeedleDataNeedleActionFrontRw caRow1DefaultNa = caRow1.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionInFront).GetWriteable();
+      INeedleDataNeedleActionFrontRw caRow1DefaultNa = caRow1.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
       caRow1DefaultNa.Fill(0, newCaWidth, NeedleActionId.None);
 
-      INeedleDataNeedleActionRearRw caRow1DefaultNaRear = caRow1.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionInRear).GetWriteable();
+      INeedleDataNeedleActionRearRw caRow1DefaultNaRear = caRow1.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
       caRow1DefaultNaRear.Fill(0, newCaWidth, NeedleActionId.None);
 
       INeedleDataSymbolIdRw caRow2DefaultSymbols = caRow2.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
       caRow2DefaultSymbols.Fill(0, newCaWidth, SymbolId.ReturnLeftCode);
 
-      INeedleDataNeedleActionFrontRw caRow2DefaultNa = caRow2.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionInFront).GetWriteable();
+      INeedleDataNeedleActionFrontRw caRow2DefaultNa = caRow2.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
       caRow2DefaultNa.Fill(0, newCaWidth, NeedleActionId.None);
 
-      INeedleDataNeedleActionRearRw caRow2DefaultNaRear = caRow2.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionInRear).GetWriteable();
+      INeedleDataNeedleActionRearRw caRow2DefaultNaRear = caRow2.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
       caRow2DefaultNaRear.Fill(0, newCaWidth, NeedleActionId.None);
 
-      INeedleDataColorIndexFrontRw caRow2Colors = caRow2.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexInFront).GetWriteable();
-      INeedleDataColorIndexRearRw caRow2CfrColors = caRow2.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexInRear).GetWriteable();
+      INeedleDataColorIndexFrontRw caRow2Colors = caRow2.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
+      INeedleDataColorIndexRearRw caRow2CfrColors = caRow2.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
       INeedleDataJacquardKeyRw caRow2Jac = caRow2.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetWriteable();
       INeedleDataKeKeyRw caRow2KeKey = caRow2.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
       caRow2KeKey.Fill(0, newCaWidth, KeKey16.Empty);
@@ -420,13 +420,13 @@ namespace Phx.Components.Technic
 
       //set back the modified symbols
       caRow1.Set(NeedleDataKind.SymbolId, caRow1DefaultSymbols);
-      caRow1.Set(NeedleDataKind.NeedleActionInFront, caRow1DefaultNa);
-      caRow1.Set(NeedleDataKind.NeedleActionInRear, caRow1DefaultNaRear);
+      caRow1.Set(NeedleDataKind.NeedleActionFront, caRow1DefaultNa);
+      caRow1.Set(NeedleDataKind.NeedleActionRear, caRow1DefaultNaRear);
       caRow2.Set(NeedleDataKind.SymbolId, caRow2DefaultSymbols);
-      caRow2.Set(NeedleDataKind.NeedleActionInFront, caRow2DefaultNa);
-      caRow2.Set(NeedleDataKind.NeedleActionInRear, caRow2DefaultNaRear);
-      caRow2.Set(NeedleDataKind.ColorIndexInFront, caRow2Colors);
-      caRow2.Set(NeedleDataKind.ColorIndexInRear, caRow2CfrColors);
+      caRow2.Set(NeedleDataKind.NeedleActionFront, caRow2DefaultNa);
+      caRow2.Set(NeedleDataKind.NeedleActionRear, caRow2DefaultNaRear);
+      caRow2.Set(NeedleDataKind.ColorIndexFront, caRow2Colors);
+      caRow2.Set(NeedleDataKind.ColorIndexRear, caRow2CfrColors);
       caRow2.Set(NeedleDataKind.JacquardKey, caRow2Jac);
       // KeKey data is written only when at least one module color was placed, so plain CAs carry
       // no key columns.
@@ -761,9 +761,9 @@ namespace Phx.Components.Technic
     /// </summary>
     private void GetColorsInCurrentRow(IRowData row, KwLayer currentLayer, ushort rowCounter)
     {
-      INeedleDataNeedleActionFront rowNa = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionInFront);
+      INeedleDataNeedleActionFront rowNa = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
       INeedleDataKeKey needleKeKeys = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey);
-      INeedleDataColorIndexFront needleColors = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexInFront);
+      INeedleDataColorIndexFront needleColors = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
       INeedleDataSymbolId needleSymbols = row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
       INeedleDataKeOffsetY needleKeOffsetY = row.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY);
       INeedleDataJacquardKey needleJacs = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey);
@@ -986,16 +986,16 @@ namespace Phx.Components.Technic
             // Colors are stored under the design row's own visual row number, which may not start
             // at 1.
             actualVisualRowNo = keRow.VisualRowNumber; //the first row is not always visualRow nr 1
-            needleColors = keRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexInFront);
+            needleColors = keRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
             keInfo.AddColorsOfVisualRow(actualVisualRowNo, new List<Key16>());
           }
           else if (needleColors != null)
           {
             HashSet<Key16> colorsOfAllUsedNeedles = new HashSet<Key16>();
-            INeedleDataColorIndexFront needleColorInFront = keRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexInFront);
-            INeedleDataColorIndexRear needleColorInRear = keRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexInRear);
-            INeedleDataNeedleActionFront needleNeedleActionFront = keRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionInFront);
-            INeedleDataNeedleActionRear needleNeedleActionRear = keRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionInRear);
+            INeedleDataColorIndexFront needleColorInFront = keRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
+            INeedleDataColorIndexRear needleColorInRear = keRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear);
+            INeedleDataNeedleActionFront needleNeedleActionFront = keRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
+            INeedleDataNeedleActionRear needleNeedleActionRear = keRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
             for (int i = 0; i < nrOfModuleNeedles; i++)
             {
               if (!NeedleActionIdExtensionInData.IsEmptyOrNANot(needleNeedleActionFront[i]))
@@ -1302,11 +1302,11 @@ namespace Phx.Components.Technic
         IControlDataCarriageDirectionRw direction = DependencyInjectionFactory.GetInstance<IControlDataCarriageDirectionRw>();
         direction.SetCarriageDirectionInstruction(order[i].trDirection);
         caRow.Set(ControlDataKind.CarriageDirection, direction);
-        INeedleDataColorIndexFrontRw colorInFront = caRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexInFront).GetWriteable();
-        INeedleDataColorIndexRearRw colorInRear = caRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexInRear).GetWriteable();
+        INeedleDataColorIndexFrontRw colorInFront = caRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
+        INeedleDataColorIndexRearRw colorInRear = caRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
         INeedleDataSymbolIdRw symbols = caRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
-        INeedleDataNeedleActionFrontRw nasInFront = caRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionInFront).GetWriteable();
-        INeedleDataNeedleActionRearRw nasInRear = caRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionInRear).GetWriteable();
+        INeedleDataNeedleActionFrontRw nasInFront = caRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+        INeedleDataNeedleActionRearRw nasInRear = caRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
 
         SymbolId[] symbolsOfCaRow = (SymbolId[]) defaultSymbols.Clone();
         NeedleActionId[] nasInFrontOfCaRow = (NeedleActionId[]) defaultNas.Clone();
@@ -1404,12 +1404,12 @@ namespace Phx.Components.Technic
             symbolsOfCaRow[actCaPos] = SymbolId.UninitializedUnused;
           }
 
-          caRow.Set(NeedleDataKind.ColorIndexInFront, colorInFront);
-          caRow.Set(NeedleDataKind.ColorIndexInRear, colorInRear);
+          caRow.Set(NeedleDataKind.ColorIndexFront, colorInFront);
+          caRow.Set(NeedleDataKind.ColorIndexRear, colorInRear);
           Array.Copy(nasInFrontOfCaRow, 0, nasInFront.OpenDirectData(), 0, nasInFrontOfCaRow.Length);
-          caRow.Set(NeedleDataKind.NeedleActionInFront, nasInFront);
+          caRow.Set(NeedleDataKind.NeedleActionFront, nasInFront);
           Array.Copy(nasInRearOfCaRow, 0, nasInRear.OpenDirectData(), 0, nasInRearOfCaRow.Length);
-          caRow.Set(NeedleDataKind.NeedleActionInRear, nasInRear);
+          caRow.Set(NeedleDataKind.NeedleActionRear, nasInRear);
           Array.Copy(symbolsOfCaRow, 0, symbols.OpenDirectData(), 0, symbolsOfCaRow.Length);
           caRow.Set(NeedleDataKind.SymbolId, symbols);
 

@@ -207,7 +207,7 @@ namespace Phx.Components.Technic
                             // key needs it.
                             if (writeableStLenFront == null)
                             {
-                                writeableStLenFront = rowDataWriteable.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthFront)
+                                writeableStLenFront = rowDataWriteable.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront)
                                                                       .GetWriteable();
                             }
 
@@ -238,7 +238,7 @@ namespace Phx.Components.Technic
                             if (writeableStLenRear == null)
                             {
                                 writeableStLenRear = rowDataWriteable
-                                                    .GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthRear).GetWriteable();
+                                                    .GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear).GetWriteable();
                             }
 
                             for (int col = startCol; col < endCol + 1; ++col)
@@ -253,12 +253,12 @@ namespace Phx.Components.Technic
                 // Written back only when per needle keys were touched in this row.
                 if (writeableStLenFront != null)
                 {
-                    rowDataWriteable.Set(NeedleDataKind.StitchLengthFront, writeableStLenFront);
+                    rowDataWriteable.Set(NeedleDataKind.StitchLengthIndexFront, writeableStLenFront);
                 }
 
                 if (writeableStLenRear != null)
                 {
-                    rowDataWriteable.Set(NeedleDataKind.StitchLengthRear, writeableStLenRear);
+                    rowDataWriteable.Set(NeedleDataKind.StitchLengthIndexRear, writeableStLenRear);
                 }
 
                 ++rearrangedRowIndex;

@@ -372,7 +372,7 @@ namespace Phx.Components.Technic
                                 SourceNeedleCache[i] = ushort.MaxValue;
                         }
                         break;
-                    case NeedleDataKind.RangeMarks:
+                    case NeedleDataKind.NeedleRangeMarks:
                         if (NeedleRangeMarksCache == null)
                         { NeedleRangeMarksCache = new NeedleRangeMark[CurrentNeedleCnt]; isNeedleRangeMarksCacheChanged = false; }
                         break;
@@ -820,7 +820,7 @@ namespace Phx.Components.Technic
                             Array.Copy(sourceNeedle, 0, SourceNeedleCache, shiftDataNeedleCnt, sourceNeedle.Length);
                         }
                         break;
-                    case NeedleDataKind.RangeMarks:
+                    case NeedleDataKind.NeedleRangeMarks:
                         if (NeedleRangeMarksCache == null)
                         {
                             OriginalRow.GetOrDefault<INeedleDataRangeMarks>(kind).TryGetInternalBuffer(out NeedleRangeMark[] rangeMarks);
@@ -1624,7 +1624,7 @@ namespace Phx.Components.Technic
                         Array.Copy(srcCacheData.SourceNeedleCache, srcPos, SourceNeedleCache, destPos, cntPos);
                         isSourceNeedleCacheChanged = true;
                         break;
-                    case NeedleDataKind.RangeMarks:
+                    case NeedleDataKind.NeedleRangeMarks:
                         if (srcCacheData.NeedleRangeMarksCache == null)
                             break;
 
@@ -2238,7 +2238,7 @@ namespace Phx.Components.Technic
                             SourceNeedleCache[destPos + i] = srcCacheData.SourceNeedleCache[srcPos];
                             isSourceNeedleCacheChanged = true;
                             break;
-                        case NeedleDataKind.RangeMarks:
+                        case NeedleDataKind.NeedleRangeMarks:
                             if (srcCacheData.NeedleRangeMarksCache == null || doSetOnlyDefinedData && (byte)srcCacheData.NeedleRangeMarksCache[srcPos] == 0 ||
                                 (NeedleRangeMarksCache != null && srcCacheData.NeedleRangeMarksCache[srcPos] == NeedleRangeMarksCache[destPos + i])) // copy only meaningful range marks and no default
                                 break;
@@ -2784,7 +2784,7 @@ namespace Phx.Components.Technic
                         }
                         destRow.Set(kind, sourceNeedleRw);
                         break;
-                    case NeedleDataKind.RangeMarks:
+                    case NeedleDataKind.NeedleRangeMarks:
                         if (doSetOnlyModifiedData && !isNeedleRangeMarksCacheChanged)
                             break;
                         destRow.GetOrDefault<INeedleDataRangeMarks>(kind).GetWriteable(out INeedleDataRangeMarksRw rangeMarksRw);

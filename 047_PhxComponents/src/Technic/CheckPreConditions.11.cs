@@ -152,9 +152,9 @@ namespace Phx.Components.Technic
                 }
 
                 INeedleDataNeedleActionFront needleActionsFront =
-                    row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionsFront);
+                    row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
                 INeedleDataNeedleActionRear needleActionsRear =
-                    row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionsRear);
+                    row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
                 bool rowHasNlstFront = needleActionsFront.Occurrences.Any(
                     e => e == NeedleActionId.NonLoopSunkenTuckWithLooping
                     || e == NeedleActionId.NonLoopSunkenTuckWithoutLooping);

@@ -341,9 +341,9 @@ namespace Phx.Components.Technic
 
 
                     FormFlags[] flags;
-                    curRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormControlFlags).TryGetInternalBuffer(out flags);
+                    curRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).TryGetInternalBuffer(out flags);
                     // ReleaseKnit clears tracking on both beds at that needle.
-                    if (curRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormControlFlags).Occurrences.ToList().Any(
+                    if (curRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).Occurrences.ToList().Any(
                         (FormFlags i) => (((int)i & ((int)FormFlags.ReleaseKnit)) != 0)))
                     {
                         foreach (PhxSpan<int> span in shapeSpans)

@@ -65,7 +65,7 @@ namespace Phx.Components.Technic
 
                     if (frontRear == 1)
                     {
-                        needleActions = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.FrontNeedleAction);
+                        needleActions = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
                         stitchLengthSecondFormer =
                             row.GetOrDefault<INeedleDataStitchLengthSecondFront>(NeedleDataKind.StitchLengthSecondFront).
                                 GetWriteable();
@@ -74,7 +74,7 @@ namespace Phx.Components.Technic
                     }
                     else
                     {
-                        needleActions = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.RearNeedleAction);
+                        needleActions = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
                         stitchLengthSecondFormer =
                             row.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.StitchLengthSecondRear).
                                 GetWriteable();
@@ -303,8 +303,8 @@ namespace Phx.Components.Technic
                     continue;
                 }
 
-                var needleActionsFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.FrontNeedleAction);
-                var needleActionsRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.RearNeedleAction);
+                var needleActionsFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
+                var needleActionsRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
                 var rackingRearValue = rackingValue.Value.GetValueOrDefault();
 
                 for (int na_index_front = 0; na_index_front < state.NrOfNeedles; na_index_front++)

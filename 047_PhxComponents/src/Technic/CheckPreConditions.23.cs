@@ -325,8 +325,8 @@ namespace Phx.Components.Technic
 				bool rowModifiedRear = false;
 				var colorIndexFrontRW = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
 				var colorIndexRearRW = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
-				var ycKeyColorDefFrontRW = row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcKeyColorDefinitionFront).GetWriteable();
-				var ycKeyColorDefRearRW = row.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcKeyColorDefinitionRear).GetWriteable();
+				var ycKeyColorDefFrontRW = row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).GetWriteable();
+				var ycKeyColorDefRearRW = row.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
 
 				for (int n = 0; n < state.NrOfNeedles; n++)
 				{
@@ -345,12 +345,12 @@ namespace Phx.Components.Technic
 				if (rowModifiedFront)
 				{
 					row.Set(NeedleDataKind.ColorIndexFront, colorIndexFrontRW);
-					row.Set(NeedleDataKind.YcKeyColorDefinitionFront, ycKeyColorDefFrontRW);
+					row.Set(NeedleDataKind.YcDefinitionColorKeyFront, ycKeyColorDefFrontRW);
 				}
 				if (rowModifiedRear)
 				{
 					row.Set(NeedleDataKind.ColorIndexRear, colorIndexRearRW);
-					row.Set(NeedleDataKind.YcKeyColorDefinitionRear, ycKeyColorDefRearRW);
+					row.Set(NeedleDataKind.YcDefinitionColorKeyRear, ycKeyColorDefRearRW);
 				}
 			});
 		}

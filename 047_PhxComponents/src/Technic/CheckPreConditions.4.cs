@@ -96,13 +96,13 @@ namespace Phx.Components.Technic
                 var specialError = row.GetOrDefault<IControlDataSystemFunction>(ControlDataKind.IControlDataSystemFunctionKey).SystemFunction;
                 var is2x4Function = specialError is SystemFunctionKind.Peletry2x4;
 
-                var pinNeedleActionFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFrontKey);
-                var pinNeedleActionRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRearKey);
+                var pinNeedleActionFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
+                var pinNeedleActionRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
 
                 // The writable copies are edited pin by pin below. They are stored back with
                 // row.Set only when a change flag is set.
-                var pinSystemModificationFront = row.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFrontKey).GetWriteable();
-                var pinSystemModificationRear = row.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRearKey).GetWriteable();
+                var pinSystemModificationFront = row.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront).GetWriteable();
+                var pinSystemModificationRear = row.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear).GetWriteable();
 
                 bool hasFrontPinWithSystemModification = pinSystemModificationFront.Any((e) => e == SystemModificationKind.Float);
                 bool hasRearPinWithSystemModification = pinSystemModificationRear.Any((e) => e == SystemModificationKind.Float);
@@ -230,13 +230,13 @@ namespace Phx.Components.Technic
                 if (hasChangesInSystemModificationFront)
                 {
                     // Rows with no cleared modification keep their stored front data untouched.
-                    row.Set(NeedleDataKind.SystemModificationFrontKey, pinSystemModificationFront);
+                    row.Set(NeedleDataKind.SystemModificationFront, pinSystemModificationFront);
                 }
 
                 // Entferne RearNedelmodifikation FLOAT in Befehlen die ungültig sind
                 if (hasChangesInSystemModificationRear)
                 {
-                    row.Set(NeedleDataKind.SystemModificationRearKey, pinSystemModificationRear);
+                    row.Set(NeedleDataKind.SystemModificationRear, pinSystemModificationRear);
                 }
             }
 

@@ -83,7 +83,7 @@ namespace Phx.Components.Technic
                     // The reference row is read after the insertion. Its index i - 1 lies above
                     // the insertion point, so the insertion does not move it.
                     IRowData referenceRow = stateData.GetRowByIndex(i - 1);
-                    INeedleDataFormFlagsRw refFlags = referenceRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.NdFormFlags).GetWriteable();
+                    INeedleDataFormFlagsRw refFlags = referenceRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
 
                     // An entry keeps its whole value only if it has the FormFlagForForm bit. Every
                     // other entry is set to 0. For example, an entry with only unrelated bits
@@ -93,7 +93,7 @@ namespace Phx.Components.Technic
                         if ((refFlags[j] & FormFlags.FormFlagForForm) == 0) refFlags[j] = 0;
                     }
 
-                    INeedleDataNeedleActionFront refTransFront = referenceRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NdNeedleActionFront);
+                    INeedleDataNeedleActionFront refTransFront = referenceRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
                     INeedleDataNeedleActionFrontRw transFront = refTransFront.GetWriteable();
 
                     // Transfers are the only needle actions carried into the new rows. Every other
@@ -104,7 +104,7 @@ namespace Phx.Components.Technic
                         if (transFront[j] != NeedleActionId.Transfer) transFront[j] = NeedleActionId.NoTuck;
                     }
 
-                    INeedleDataNeedleActionRear refTransRear = referenceRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NdNeedleActionRear);
+                    INeedleDataNeedleActionRear refTransRear = referenceRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
                     INeedleDataNeedleActionRearRw transRear = refTransRear.GetWriteable();
 
                     for (int j = 0; j < refTransRear.Length; j++)
@@ -118,9 +118,9 @@ namespace Phx.Components.Technic
                     {
                         IRowData newRow = stateData.GetRowByIndex(i + j);
 
-                        newRow.Set(NeedleDataKind.NdNeedleActionFront, transFront);
-                        newRow.Set(NeedleDataKind.NdNeedleActionRear, transRear);
-                        newRow.Set(NeedleDataKind.NdFormFlags, refFlags);
+                        newRow.Set(NeedleDataKind.NeedleActionFront, transFront);
+                        newRow.Set(NeedleDataKind.NeedleActionRear, transRear);
+                        newRow.Set(NeedleDataKind.FormFlags, refFlags);
                     }
 
                     // Skips over the rows just inserted so that they are not counted again as the
@@ -394,7 +394,7 @@ namespace Phx.Components.Technic
                     }
 
                     IRowData referenceRow = stateData.GetRowByIndex(expRowIdx - 1);
-                    INeedleDataFormFlagsRw refFlags = referenceRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.NdFormFlags).GetWriteable();
+                    INeedleDataFormFlagsRw refFlags = referenceRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
                     // This flag becomes true only if at least one entry keeps the form bit. If
                     // none does, the filtered flags would all be 0 and the new rows are left
                     // untouched.
@@ -412,7 +412,7 @@ namespace Phx.Components.Technic
                         }
                     }
 
-                    INeedleDataNeedleActionFront refTransFront = referenceRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NdNeedleActionFront);
+                    INeedleDataNeedleActionFront refTransFront = referenceRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
                     INeedleDataNeedleActionFrontRw transFront = refTransFront.GetWriteable();
                     // This flag becomes true only if some front needle is a Transfer. If none is,
                     // every entry would be NoTuck and the write is skipped.
@@ -430,7 +430,7 @@ namespace Phx.Components.Technic
                         }
                     }
 
-                    INeedleDataNeedleActionRear refTransRear = referenceRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NdNeedleActionRear);
+                    INeedleDataNeedleActionRear refTransRear = referenceRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
                     INeedleDataNeedleActionRearRw transRear = refTransRear.GetWriteable();
                     // This flag becomes true only if some rear needle is a Transfer, by the same
                     // rule as the front.
@@ -454,9 +454,9 @@ namespace Phx.Components.Technic
                     {
                         IRowData newRow = stateData.GetRowByIndex(expRowIdx + j);
 
-                        if (transFrontHasChanged) newRow.Set(NeedleDataKind.NdNeedleActionFront, transFront);
-                        if (transRearHasChanged) newRow.Set(NeedleDataKind.NdNeedleActionRear, transRear);
-                        if (formFlagsHaveChanged) newRow.Set(NeedleDataKind.NdFormFlags, refFlags);
+                        if (transFrontHasChanged) newRow.Set(NeedleDataKind.NeedleActionFront, transFront);
+                        if (transRearHasChanged) newRow.Set(NeedleDataKind.NeedleActionRear, transRear);
+                        if (formFlagsHaveChanged) newRow.Set(NeedleDataKind.FormFlags, refFlags);
                     }
 
                     // Skips over the run just inserted so that the inserted rows are not treated
@@ -595,180 +595,180 @@ namespace Phx.Components.Technic
                 VisualRowNumber = destRow.VisualRowNumber;
 
                 // Each needle kind is loaded as a writable copy only when its bit is in the mask.
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleAllocationFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleAllocationFront) != 0)
                 {
                     bufINeedleDataNeedleAllocationFront =
-                        destRow.GetOrDefault<INeedleDataNeedleAllocationFront>(NeedleDataKind.NdNeedleAllocationFront).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataNeedleAllocationFront>(NeedleDataKind.NeedleAllocationFront).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleAllocationRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleAllocationRear) != 0)
                 {
                     bufINeedleDataNeedleAllocationRear =
-                        destRow.GetOrDefault<INeedleDataNeedleAllocationRear>(NeedleDataKind.NdNeedleAllocationRear).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataNeedleAllocationRear>(NeedleDataKind.NeedleAllocationRear).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleActionFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleActionFront) != 0)
                 {
                     bufINeedleDataNeedleActionFront =
-                        destRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NdNeedleActionFront).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleActionRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleActionRear) != 0)
                 {
                     bufINeedleDataNeedleActionRear = 
-                        destRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NdNeedleActionRear).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdColorIndexFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ColorIndexFront) != 0)
                 {
                     bufINeedleDataColorIndexFront =
-                        destRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.NdColorIndexFront).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdColorIndexRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ColorIndexRear) != 0)
                 {
                     bufINeedleDataColorIndexRear =
-                        destRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.NdColorIndexRear).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdKeKey) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.KeKey) != 0)
                 {
                     bufINeedleDataKeKey =
-                        destRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.NdKeKey).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdStitchLengthIndexFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.StitchLengthIndexFront) != 0)
                 {
                     bufINeedleDataStitchLengthIndexFront =
-                        destRow.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.NdStitchLengthIndexFront).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdStitchLengthIndexRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.StitchLengthIndexRear) != 0)
                 {
                     bufINeedleDataStitchLengthIndexRear =
-                        destRow.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.NdStitchLengthIndexRear).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdStitchLengthSecondFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.StitchLengthSecondFront) != 0)
                 {
                     bufINeedleDataStitchLengthSecondFront =
-                        destRow.GetOrDefault<INeedleDataStitchLengthSecondFront>(NeedleDataKind.NdStitchLengthSecondFront).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataStitchLengthSecondFront>(NeedleDataKind.StitchLengthSecondFront).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdStitchLengthSecondRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.StitchLengthSecondRear) != 0)
                 {
                     bufINeedleDataStitchLengthSecondRear =
-                       destRow.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.NdStitchLengthSecondRear).GetWriteable();
+                       destRow.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.StitchLengthSecondRear).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdKeOffsetX) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.KeOffsetX) != 0)
                 {
                     bufINeedleDataKeOffsetX =
-                        destRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.NdKeOffsetX).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdKeOffsetY) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.KeOffsetY) != 0)
                 {
                     bufINeedleDataKeOffsetY =
-                        destRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.NdKeOffsetY).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdFormModuleKey) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.FormModuleKey) != 0)
                 {
                     bufINeedleDataFormModuleKey =
-                        destRow.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.NdFormModuleKey).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdFormModuleKeyL1) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.FormModuleKeyL1) != 0)
                 {
                     bufINeedleDataFormModuleKeyL1 =
-                        destRow.GetOrDefault<INeedleDataFormModuleKeyL1>(NeedleDataKind.NdFormModuleKeyL1).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataFormModuleKeyL1>(NeedleDataKind.FormModuleKeyL1).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdFormFlags) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.FormFlags) != 0)
                 {
                     bufINeedleDataFormFlags =
-                        destRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.NdFormFlags).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdFormFlagsL1) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.FormFlagsL1) != 0)
                 {
                     bufINeedleDataFormFlagsL1 = 
-                        destRow.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.NdFormFlagsL1).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdShapeLineKeyLeft) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ShapeLineKeyLeft) != 0)
                 {
                     bufINeedleDataShapeLineKeyLeft = 
-                        destRow.GetOrDefault<INeedleDataShapeLineKeyLeft>(NeedleDataKind.NdShapeLineKeyLeft).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataShapeLineKeyLeft>(NeedleDataKind.ShapeLineKeyLeft).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdShapeLineKeyRight) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ShapeLineKeyRight) != 0)
                 {
                     bufINeedleDataShapeLineKeyRight =
-                        destRow.GetOrDefault<INeedleDataShapeLineKeyRight>(NeedleDataKind.NdShapeLineKeyRight).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataShapeLineKeyRight>(NeedleDataKind.ShapeLineKeyRight).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdShapeLineKeyTop) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ShapeLineKeyTop) != 0)
                 {
                     bufINeedleDataShapeLineKeyTop =
-                        destRow.GetOrDefault<INeedleDataShapeLineKeyTop>(NeedleDataKind.NdShapeLineKeyTop).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataShapeLineKeyTop>(NeedleDataKind.ShapeLineKeyTop).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdShapeLineKeyBottom) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ShapeLineKeyBottom) != 0)
                 {
                     bufINeedleDataShapeLineKeyBottom =
-                        destRow.GetOrDefault<INeedleDataShapeLineKeyBottom>(NeedleDataKind.NdShapeLineKeyBottom).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataShapeLineKeyBottom>(NeedleDataKind.ShapeLineKeyBottom).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdYarnArea) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.YarnArea) != 0)
                 {
                     bufINeedleDataYarnArea =
-                        destRow.GetOrDefault<INeedleDataYarnArea>(NeedleDataKind.NdYarnArea).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataYarnArea>(NeedleDataKind.YarnArea).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdDesignVisualRow) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.DesignVisualRow) != 0)
                 {
                     bufINeedleDataDesignVisualRow = 
-                        destRow.GetOrDefault<INeedleDataDesignVisualRow>(NeedleDataKind.NdDesignVisualRow).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataDesignVisualRow>(NeedleDataKind.DesignVisualRow).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdTransparency) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.Transparency) != 0)
                 {
                     bufINeedleDataTransparency =
-                        destRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.NdTransparency).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdTransferBlocking) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.TransferBlocking) != 0)
                 {
                     bufINeedleDataTransferBlocking = 
-                        destRow.GetOrDefault<INeedleDataTransferBlocking>(NeedleDataKind.NdTransferBlocking).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataTransferBlocking>(NeedleDataKind.TransferBlocking).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdTechnicInsertion) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.TechnicInsertion) != 0)
                 {
                     bufINeedleDataTechnicInsertion =
-                        destRow.GetOrDefault<INeedleDataTechnicInsertion>(NeedleDataKind.NdTechnicInsertion).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataTechnicInsertion>(NeedleDataKind.TechnicInsertion).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdSymbolId) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.SymbolId) != 0)
                 {
                     bufINeedleDataSymbolId =
-                        destRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NdSymbolId).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdSourceRow) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.SourceRow) != 0)
                 {
                     bufINeedleDataSourceRow =
-                        destRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.NdSourceRow).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdSourceNeedle) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.SourceNeedle) != 0)
                 {
                     bufINeedleDataSourceNeedle =
-                        destRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.NdSourceNeedle).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdSelection) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.Selection) != 0)
                 {
                     bufINeedleDataSelection =
-                        destRow.GetOrDefault<INeedleDataSelection>(NeedleDataKind.NdSelection).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleAllocationAuxFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleAllocationAuxFront) != 0)
                 {
                     bufINeedleDataNeedleAllocationAuxFront =
-                        destRow.GetOrDefault<INeedleDataNeedleAllocationAuxFront>(NeedleDataKind.NdNeedleAllocationAuxFront).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataNeedleAllocationAuxFront>(NeedleDataKind.NeedleAllocationAuxFront).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleAllocationAuxRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleAllocationAuxRear) != 0)
                 {
                     bufINeedleDataNeedleAllocationAuxRear =
-                        destRow.GetOrDefault<INeedleDataNeedleAllocationAuxRear>(NeedleDataKind.NdNeedleAllocationAuxRear).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataNeedleAllocationAuxRear>(NeedleDataKind.NeedleAllocationAuxRear).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdExpandFlags) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ExpandFlags) != 0)
                 {
                     bufINeedleDataExpandFlag =
-                        destRow.GetOrDefault<INeedleDataExpandFlag>(NeedleDataKind.NdExpandFlags).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataExpandFlag>(NeedleDataKind.ExpandFlags).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdRangeMark) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleRangeMarks) != 0)
                 {
                     bufINeedleDataRangeMarks =
-                        destRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NdRangeMark).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).GetWriteable();
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdJacquardKey) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.JacquardKey) != 0)
                 {
                     bufINeedleDataJacquardKey =
-                        destRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.NdJacquardKey).GetWriteable();
+                        destRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetWriteable();
                 }
             }
 
@@ -793,145 +793,145 @@ namespace Phx.Components.Technic
                 destRow.VisualRowNumber = VisualRowNumber;
                 // The needle kinds whose bit is set are written back in full, across every column
                 // of the row.
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleAllocationFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleAllocationFront) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdNeedleAllocationFront, bufINeedleDataNeedleAllocationFront);
+                    destRow.Set(NeedleDataKind.NeedleAllocationFront, bufINeedleDataNeedleAllocationFront);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleAllocationRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleAllocationRear) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdNeedleAllocationRear, bufINeedleDataNeedleAllocationRear);
+                    destRow.Set(NeedleDataKind.NeedleAllocationRear, bufINeedleDataNeedleAllocationRear);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleActionFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleActionFront) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdNeedleActionFront, bufINeedleDataNeedleActionFront);
+                    destRow.Set(NeedleDataKind.NeedleActionFront, bufINeedleDataNeedleActionFront);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleActionRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleActionRear) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdNeedleActionRear, bufINeedleDataNeedleActionRear);
+                    destRow.Set(NeedleDataKind.NeedleActionRear, bufINeedleDataNeedleActionRear);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdColorIndexFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ColorIndexFront) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdColorIndexFront, bufINeedleDataColorIndexFront);
+                    destRow.Set(NeedleDataKind.ColorIndexFront, bufINeedleDataColorIndexFront);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdColorIndexRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ColorIndexRear) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdColorIndexRear, bufINeedleDataColorIndexRear);
+                    destRow.Set(NeedleDataKind.ColorIndexRear, bufINeedleDataColorIndexRear);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdKeKey) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.KeKey) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdKeKey, bufINeedleDataKeKey);
+                    destRow.Set(NeedleDataKind.KeKey, bufINeedleDataKeKey);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdStitchLengthIndexFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.StitchLengthIndexFront) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdStitchLengthIndexFront, bufINeedleDataStitchLengthIndexFront);
+                    destRow.Set(NeedleDataKind.StitchLengthIndexFront, bufINeedleDataStitchLengthIndexFront);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdStitchLengthIndexRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.StitchLengthIndexRear) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdStitchLengthIndexRear, bufINeedleDataStitchLengthIndexRear);
+                    destRow.Set(NeedleDataKind.StitchLengthIndexRear, bufINeedleDataStitchLengthIndexRear);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdStitchLengthSecondFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.StitchLengthSecondFront) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdStitchLengthSecondFront, bufINeedleDataStitchLengthSecondFront);
+                    destRow.Set(NeedleDataKind.StitchLengthSecondFront, bufINeedleDataStitchLengthSecondFront);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdStitchLengthSecondRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.StitchLengthSecondRear) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdStitchLengthSecondRear, bufINeedleDataStitchLengthSecondRear);
+                    destRow.Set(NeedleDataKind.StitchLengthSecondRear, bufINeedleDataStitchLengthSecondRear);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdKeOffsetX) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.KeOffsetX) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdKeOffsetX, bufINeedleDataKeOffsetX);
+                    destRow.Set(NeedleDataKind.KeOffsetX, bufINeedleDataKeOffsetX);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdKeOffsetY) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.KeOffsetY) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdKeOffsetY, bufINeedleDataKeOffsetY);
+                    destRow.Set(NeedleDataKind.KeOffsetY, bufINeedleDataKeOffsetY);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdFormModuleKey) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.FormModuleKey) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdFormModuleKey, bufINeedleDataFormModuleKey);
+                    destRow.Set(NeedleDataKind.FormModuleKey, bufINeedleDataFormModuleKey);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdFormModuleKeyL1) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.FormModuleKeyL1) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdFormModuleKeyL1, bufINeedleDataFormModuleKeyL1);
+                    destRow.Set(NeedleDataKind.FormModuleKeyL1, bufINeedleDataFormModuleKeyL1);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdFormFlags) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.FormFlags) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdFormFlags, bufINeedleDataFormFlags);
+                    destRow.Set(NeedleDataKind.FormFlags, bufINeedleDataFormFlags);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdFormFlagsL1) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.FormFlagsL1) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdFormFlagsL1, bufINeedleDataFormFlagsL1);
+                    destRow.Set(NeedleDataKind.FormFlagsL1, bufINeedleDataFormFlagsL1);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdShapeLineKeyLeft) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ShapeLineKeyLeft) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdShapeLineKeyLeft, bufINeedleDataShapeLineKeyLeft);
+                    destRow.Set(NeedleDataKind.ShapeLineKeyLeft, bufINeedleDataShapeLineKeyLeft);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdShapeLineKeyRight) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ShapeLineKeyRight) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdShapeLineKeyRight, bufINeedleDataShapeLineKeyRight);
+                    destRow.Set(NeedleDataKind.ShapeLineKeyRight, bufINeedleDataShapeLineKeyRight);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdShapeLineKeyTop) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ShapeLineKeyTop) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdShapeLineKeyTop, bufINeedleDataShapeLineKeyTop);
+                    destRow.Set(NeedleDataKind.ShapeLineKeyTop, bufINeedleDataShapeLineKeyTop);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdShapeLineKeyBottom) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ShapeLineKeyBottom) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdShapeLineKeyBottom, bufINeedleDataShapeLineKeyBottom);
+                    destRow.Set(NeedleDataKind.ShapeLineKeyBottom, bufINeedleDataShapeLineKeyBottom);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdYarnArea) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.YarnArea) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdYarnArea, bufINeedleDataYarnArea);
+                    destRow.Set(NeedleDataKind.YarnArea, bufINeedleDataYarnArea);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdDesignVisualRow) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.DesignVisualRow) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdDesignVisualRow, bufINeedleDataDesignVisualRow);
+                    destRow.Set(NeedleDataKind.DesignVisualRow, bufINeedleDataDesignVisualRow);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdTransparency) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.Transparency) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdTransparency, bufINeedleDataTransparency);
+                    destRow.Set(NeedleDataKind.Transparency, bufINeedleDataTransparency);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdTransferBlocking) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.TransferBlocking) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdTransferBlocking, bufINeedleDataTransferBlocking);
+                    destRow.Set(NeedleDataKind.TransferBlocking, bufINeedleDataTransferBlocking);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdTechnicInsertion) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.TechnicInsertion) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdTechnicInsertion, bufINeedleDataTechnicInsertion);
+                    destRow.Set(NeedleDataKind.TechnicInsertion, bufINeedleDataTechnicInsertion);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdSymbolId) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.SymbolId) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdSymbolId, bufINeedleDataSymbolId);
+                    destRow.Set(NeedleDataKind.SymbolId, bufINeedleDataSymbolId);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdSourceRow) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.SourceRow) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdSourceRow, bufINeedleDataSourceRow);
+                    destRow.Set(NeedleDataKind.SourceRow, bufINeedleDataSourceRow);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdSourceNeedle) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.SourceNeedle) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdSourceNeedle, bufINeedleDataSourceNeedle);
+                    destRow.Set(NeedleDataKind.SourceNeedle, bufINeedleDataSourceNeedle);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdSelection) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.Selection) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdSelection, bufINeedleDataSelection);
+                    destRow.Set(NeedleDataKind.Selection, bufINeedleDataSelection);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleAllocationAuxFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleAllocationAuxFront) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdNeedleAllocationAuxFront, bufINeedleDataNeedleAllocationAuxFront);
+                    destRow.Set(NeedleDataKind.NeedleAllocationAuxFront, bufINeedleDataNeedleAllocationAuxFront);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleAllocationAuxRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleAllocationAuxRear) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdNeedleAllocationAuxRear, bufINeedleDataNeedleAllocationAuxRear);
+                    destRow.Set(NeedleDataKind.NeedleAllocationAuxRear, bufINeedleDataNeedleAllocationAuxRear);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdExpandFlags) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ExpandFlags) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdExpandFlags, bufINeedleDataExpandFlag);
+                    destRow.Set(NeedleDataKind.ExpandFlags, bufINeedleDataExpandFlag);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdRangeMark) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleRangeMarks) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdRangeMark, bufINeedleDataRangeMarks);
+                    destRow.Set(NeedleDataKind.NeedleRangeMarks, bufINeedleDataRangeMarks);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdJacquardKey) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.JacquardKey) != 0)
                 {
-                    destRow.Set(NeedleDataKind.NdJacquardKey, bufINeedleDataJacquardKey);
+                    destRow.Set(NeedleDataKind.JacquardKey, bufINeedleDataJacquardKey);
                 }
             }
 
@@ -944,245 +944,245 @@ namespace Phx.Components.Technic
                 // Copies the inclusive columns leftCol to rightCol for each masked kind. Both
                 // buffers must cover those columns. For example, leftCol 2 and rightCol 4 copy
                 // three entries per kind.
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleAllocationFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleAllocationFront) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataNeedleAllocationFront[i] = sourceRow.bufINeedleDataNeedleAllocationFront[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleAllocationRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleAllocationRear) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataNeedleAllocationRear[i] = sourceRow.bufINeedleDataNeedleAllocationRear[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleActionFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleActionFront) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataNeedleActionFront[i] = sourceRow.bufINeedleDataNeedleActionFront[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleActionRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleActionRear) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataNeedleActionRear[i] = sourceRow.bufINeedleDataNeedleActionRear[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdColorIndexFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ColorIndexFront) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataColorIndexFront[i] = sourceRow.bufINeedleDataColorIndexFront[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdColorIndexRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ColorIndexRear) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataColorIndexRear[i] = sourceRow.bufINeedleDataColorIndexRear[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdKeKey) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.KeKey) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataKeKey[i] = sourceRow.bufINeedleDataKeKey[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdStitchLengthIndexFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.StitchLengthIndexFront) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataStitchLengthIndexFront[i] = sourceRow.bufINeedleDataStitchLengthIndexFront[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdStitchLengthIndexRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.StitchLengthIndexRear) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataStitchLengthIndexRear[i] = sourceRow.bufINeedleDataStitchLengthIndexRear[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdStitchLengthSecondFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.StitchLengthSecondFront) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataStitchLengthSecondFront[i] = sourceRow.bufINeedleDataStitchLengthSecondFront[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdStitchLengthSecondRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.StitchLengthSecondRear) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataStitchLengthSecondRear[i] = sourceRow.bufINeedleDataStitchLengthSecondRear[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdKeOffsetX) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.KeOffsetX) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataKeOffsetX[i] = sourceRow.bufINeedleDataKeOffsetX[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdKeOffsetY) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.KeOffsetY) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataKeOffsetY[i] = sourceRow.bufINeedleDataKeOffsetY[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdFormModuleKey) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.FormModuleKey) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataFormModuleKey[i] = sourceRow.bufINeedleDataFormModuleKey[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdFormModuleKeyL1) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.FormModuleKeyL1) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataFormModuleKeyL1[i] = sourceRow.bufINeedleDataFormModuleKeyL1[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdFormFlags) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.FormFlags) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataFormFlags[i] = sourceRow.bufINeedleDataFormFlags[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdFormFlagsL1) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.FormFlagsL1) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataFormFlagsL1[i] = sourceRow.bufINeedleDataFormFlagsL1[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdShapeLineKeyLeft) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ShapeLineKeyLeft) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataShapeLineKeyLeft[i] = sourceRow.bufINeedleDataShapeLineKeyLeft[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdShapeLineKeyRight) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ShapeLineKeyRight) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataShapeLineKeyRight[i] = sourceRow.bufINeedleDataShapeLineKeyRight[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdShapeLineKeyTop) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ShapeLineKeyTop) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataShapeLineKeyTop[i] = sourceRow.bufINeedleDataShapeLineKeyTop[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdShapeLineKeyBottom) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ShapeLineKeyBottom) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataShapeLineKeyBottom[i] = sourceRow.bufINeedleDataShapeLineKeyBottom[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdYarnArea) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.YarnArea) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataYarnArea[i] = sourceRow.bufINeedleDataYarnArea[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdDesignVisualRow) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.DesignVisualRow) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataDesignVisualRow[i] = sourceRow.bufINeedleDataDesignVisualRow[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdTransparency) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.Transparency) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataTransparency[i] = sourceRow.bufINeedleDataTransparency[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdTransferBlocking) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.TransferBlocking) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataTransferBlocking[i] = sourceRow.bufINeedleDataTransferBlocking[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdTechnicInsertion) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.TechnicInsertion) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataTechnicInsertion[i] = sourceRow.bufINeedleDataTechnicInsertion[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdSymbolId) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.SymbolId) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataSymbolId[i] = sourceRow.bufINeedleDataSymbolId[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdSourceRow) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.SourceRow) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataSourceRow[i] = sourceRow.bufINeedleDataSourceRow[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdSourceNeedle) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.SourceNeedle) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataSourceNeedle[i] = sourceRow.bufINeedleDataSourceNeedle[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdSelection) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.Selection) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataSelection[i] = sourceRow.bufINeedleDataSelection[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleAllocationAuxFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleAllocationAuxFront) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataNeedleAllocationAuxFront[i] = sourceRow.bufINeedleDataNeedleAllocationAuxFront[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleAllocationAuxRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleAllocationAuxRear) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataNeedleAllocationAuxRear[i] = sourceRow.bufINeedleDataNeedleAllocationAuxRear[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdExpandFlags) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ExpandFlags) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataExpandFlag[i] = sourceRow.bufINeedleDataExpandFlag[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdRangeMark) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleRangeMarks) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataRangeMarks[i] = sourceRow.bufINeedleDataRangeMarks[i];
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdJacquardKey) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.JacquardKey) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
@@ -1248,109 +1248,109 @@ namespace Phx.Components.Technic
                 // ignored, and the target buffer must already have been loaded by ReadRow.
                 switch (ndKind)
                 {
-                    case NeedleDataKind.NdNeedleAllocationFront:
+                    case NeedleDataKind.NeedleAllocationFront:
                         bufINeedleDataNeedleAllocationFront.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdNeedleAllocationRear:
+                    case NeedleDataKind.NeedleAllocationRear:
                         bufINeedleDataNeedleAllocationRear.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdNeedleActionFront:
+                    case NeedleDataKind.NeedleActionFront:
                         bufINeedleDataNeedleActionFront.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdNeedleActionRear:
+                    case NeedleDataKind.NeedleActionRear:
                         bufINeedleDataNeedleActionRear.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdColorIndexFront:
+                    case NeedleDataKind.ColorIndexFront:
                         bufINeedleDataColorIndexFront.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdColorIndexRear:
+                    case NeedleDataKind.ColorIndexRear:
                         bufINeedleDataColorIndexRear.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdKeKey:
+                    case NeedleDataKind.KeKey:
                         bufINeedleDataKeKey.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdStitchLengthIndexFront:
+                    case NeedleDataKind.StitchLengthIndexFront:
                         bufINeedleDataStitchLengthIndexFront.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdStitchLengthIndexRear:
+                    case NeedleDataKind.StitchLengthIndexRear:
                         bufINeedleDataStitchLengthIndexRear.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdStitchLengthSecondFront:
+                    case NeedleDataKind.StitchLengthSecondFront:
                         bufINeedleDataStitchLengthSecondFront.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdStitchLengthSecondRear:
+                    case NeedleDataKind.StitchLengthSecondRear:
                         bufINeedleDataStitchLengthSecondRear.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdKeOffsetX:
+                    case NeedleDataKind.KeOffsetX:
                         bufINeedleDataKeOffsetX.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdKeOffsetY:
+                    case NeedleDataKind.KeOffsetY:
                         bufINeedleDataKeOffsetY.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdFormModuleKey:
+                    case NeedleDataKind.FormModuleKey:
                         bufINeedleDataFormModuleKey.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdFormModuleKeyL1:
+                    case NeedleDataKind.FormModuleKeyL1:
                         bufINeedleDataFormModuleKeyL1.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdFormFlags:
+                    case NeedleDataKind.FormFlags:
                         bufINeedleDataFormFlags.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdFormFlagsL1:
+                    case NeedleDataKind.FormFlagsL1:
                         bufINeedleDataFormFlagsL1.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdShapeLineKeyLeft:
+                    case NeedleDataKind.ShapeLineKeyLeft:
                         bufINeedleDataShapeLineKeyLeft.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdShapeLineKeyRight:
+                    case NeedleDataKind.ShapeLineKeyRight:
                         bufINeedleDataShapeLineKeyRight.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdShapeLineKeyTop:
+                    case NeedleDataKind.ShapeLineKeyTop:
                         bufINeedleDataShapeLineKeyTop.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdShapeLineKeyBottom:
+                    case NeedleDataKind.ShapeLineKeyBottom:
                         bufINeedleDataShapeLineKeyBottom.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdYarnArea:
+                    case NeedleDataKind.YarnArea:
                         bufINeedleDataYarnArea.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdDesignVisualRow:
+                    case NeedleDataKind.DesignVisualRow:
                         bufINeedleDataDesignVisualRow.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdTransparency:
+                    case NeedleDataKind.Transparency:
                         bufINeedleDataTransparency.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdTransferBlocking:
+                    case NeedleDataKind.TransferBlocking:
                         bufINeedleDataTransferBlocking.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdTechnicInsertion:
+                    case NeedleDataKind.TechnicInsertion:
                         bufINeedleDataTechnicInsertion.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdSymbolId:
+                    case NeedleDataKind.SymbolId:
                         bufINeedleDataSymbolId.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdSourceRow:
+                    case NeedleDataKind.SourceRow:
                         bufINeedleDataSourceRow.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdSourceNeedle:
+                    case NeedleDataKind.SourceNeedle:
                         bufINeedleDataSourceNeedle.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdSelection:
+                    case NeedleDataKind.Selection:
                         bufINeedleDataSelection.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdNeedleAllocationAuxFront:
+                    case NeedleDataKind.NeedleAllocationAuxFront:
                         bufINeedleDataNeedleAllocationAuxFront.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdNeedleAllocationAuxRear:
+                    case NeedleDataKind.NeedleAllocationAuxRear:
                         bufINeedleDataNeedleAllocationAuxRear.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdExpandFlags:
+                    case NeedleDataKind.ExpandFlags:
                         bufINeedleDataExpandFlag.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdRangeMark:
+                    case NeedleDataKind.NeedleRangeMarks:
                         bufINeedleDataRangeMarks.CopyFrom(0, data);
                         break;
-                    case NeedleDataKind.NdJacquardKey:
+                    case NeedleDataKind.JacquardKey:
                         bufINeedleDataJacquardKey.CopyFrom(0, data);
                         break;
                 }
@@ -1363,245 +1363,245 @@ namespace Phx.Components.Technic
             {
                 // Clears the inclusive columns leftCol to rightCol for each masked kind. Key-typed
                 // kinds are set to their Empty value, and the others use SetEmptyAt.
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleAllocationFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleAllocationFront) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataNeedleAllocationFront.SetEmptyAt(i);
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleAllocationRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleAllocationRear) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataNeedleAllocationRear.SetEmptyAt(i);
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleActionFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleActionFront) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataNeedleActionFront.SetEmptyAt(i);
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleActionRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleActionRear) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataNeedleActionRear.SetEmptyAt(i);
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdColorIndexFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ColorIndexFront) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataColorIndexFront[i] = Key16.Empty;
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdColorIndexRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ColorIndexRear) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataColorIndexRear[i] = Key16.Empty;
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdKeKey) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.KeKey) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataKeKey[i] = KeKey16.Empty;
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdStitchLengthIndexFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.StitchLengthIndexFront) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataStitchLengthIndexFront[i] = Key16.Empty;
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdStitchLengthIndexRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.StitchLengthIndexRear) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataStitchLengthIndexRear[i] = Key16.Empty;
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdStitchLengthSecondFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.StitchLengthSecondFront) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataStitchLengthSecondFront.SetEmptyAt(i);
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdStitchLengthSecondRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.StitchLengthSecondRear) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataStitchLengthSecondRear.SetEmptyAt(i);
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdKeOffsetX) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.KeOffsetX) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataKeOffsetX.SetEmptyAt(i);
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdKeOffsetY) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.KeOffsetY) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataKeOffsetY.SetEmptyAt(i);
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdFormModuleKey) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.FormModuleKey) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataFormModuleKey[i] = KeKey16.Empty;
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdFormModuleKeyL1) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.FormModuleKeyL1) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataFormModuleKeyL1[i] = KeKey16.Empty;
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdFormFlags) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.FormFlags) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataFormFlags.SetEmptyAt(i);
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdFormFlagsL1) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.FormFlagsL1) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataFormFlagsL1.SetEmptyAt(i);
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdShapeLineKeyLeft) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ShapeLineKeyLeft) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataShapeLineKeyLeft.SetEmptyAt(i);
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdShapeLineKeyRight) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ShapeLineKeyRight) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataShapeLineKeyRight.SetEmptyAt(i);
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdShapeLineKeyTop) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ShapeLineKeyTop) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataShapeLineKeyTop.SetEmptyAt(i);
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdShapeLineKeyBottom) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ShapeLineKeyBottom) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataShapeLineKeyBottom.SetEmptyAt(i);
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdYarnArea) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.YarnArea) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataYarnArea.SetEmptyAt(i);
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdDesignVisualRow) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.DesignVisualRow) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataDesignVisualRow.SetEmptyAt(i);
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdTransparency) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.Transparency) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataTransparency.SetEmptyAt(i);
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdTransferBlocking) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.TransferBlocking) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataTransferBlocking.SetEmptyAt(i);
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdTechnicInsertion) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.TechnicInsertion) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataTechnicInsertion.SetEmptyAt(i);
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdSymbolId) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.SymbolId) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataSymbolId.SetEmptyAt(i);
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdSourceRow) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.SourceRow) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataSourceRow.SetEmptyAt(i);
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdSourceNeedle) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.SourceNeedle) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataSourceNeedle.SetEmptyAt(i);
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdSelection) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.Selection) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataSelection.SetEmptyAt(i);
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleAllocationAuxFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleAllocationAuxFront) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataNeedleAllocationAuxFront.SetEmptyAt(i);
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleAllocationAuxRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleAllocationAuxRear) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataNeedleAllocationAuxRear.SetEmptyAt(i);
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdExpandFlags) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ExpandFlags) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataExpandFlag.SetEmptyAt(i);
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdRangeMark) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleRangeMarks) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
                         bufINeedleDataRangeMarks.SetEmptyAt(i);
                     }
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdJacquardKey) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.JacquardKey) != 0)
                 {
                     for (int i = leftCol; i <= rightCol; i++)
                     {
@@ -1701,180 +1701,180 @@ namespace Phx.Components.Technic
 
                 // Each needle kind is loaded only when its bit is in the mask, and it must use the
                 // same mask as the destination read for CopyNeedleData to find both buffers.
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleAllocationFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleAllocationFront) != 0)
                 {
                     bufINeedleDataNeedleAllocationFront =
-                        sourceRow.GetOrDefault<INeedleDataNeedleAllocationFront>(NeedleDataKind.NdNeedleAllocationFront);
+                        sourceRow.GetOrDefault<INeedleDataNeedleAllocationFront>(NeedleDataKind.NeedleAllocationFront);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleAllocationRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleAllocationRear) != 0)
                 {
                     bufINeedleDataNeedleAllocationRear =
-                        sourceRow.GetOrDefault<INeedleDataNeedleAllocationRear>(NeedleDataKind.NdNeedleAllocationRear);
+                        sourceRow.GetOrDefault<INeedleDataNeedleAllocationRear>(NeedleDataKind.NeedleAllocationRear);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleActionFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleActionFront) != 0)
                 {
                     bufINeedleDataNeedleActionFront = 
-                        sourceRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NdNeedleActionFront);
+                        sourceRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleActionRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleActionRear) != 0)
                 {
                     bufINeedleDataNeedleActionRear =
-                        sourceRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NdNeedleActionRear);
+                        sourceRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdColorIndexFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ColorIndexFront) != 0)
                 {
                     bufINeedleDataColorIndexFront =
-                        sourceRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.NdColorIndexFront);
+                        sourceRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdColorIndexRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ColorIndexRear) != 0)
                 {
                     bufINeedleDataColorIndexRear =
-                        sourceRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.NdColorIndexRear);
+                        sourceRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdKeKey) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.KeKey) != 0)
                 {
                     bufINeedleDataKeKey =
-                        sourceRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.NdKeKey);
+                        sourceRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdStitchLengthIndexFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.StitchLengthIndexFront) != 0)
                 {
                     bufINeedleDataStitchLengthIndexFront =
-                        sourceRow.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.NdStitchLengthIndexFront);
+                        sourceRow.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdStitchLengthIndexRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.StitchLengthIndexRear) != 0)
                 {
                     bufINeedleDataStitchLengthIndexRear =
-                        sourceRow.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.NdStitchLengthIndexRear);
+                        sourceRow.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdStitchLengthSecondFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.StitchLengthSecondFront) != 0)
                 {
                     bufINeedleDataStitchLengthSecondFront =
-                        sourceRow.GetOrDefault<INeedleDataStitchLengthSecondFront>(NeedleDataKind.NdStitchLengthSecondFront);
+                        sourceRow.GetOrDefault<INeedleDataStitchLengthSecondFront>(NeedleDataKind.StitchLengthSecondFront);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdStitchLengthSecondRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.StitchLengthSecondRear) != 0)
                 {
                     bufINeedleDataStitchLengthSecondRear =
-                       sourceRow.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.NdStitchLengthSecondRear);
+                       sourceRow.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.StitchLengthSecondRear);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdKeOffsetX) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.KeOffsetX) != 0)
                 {
                     bufINeedleDataKeOffsetX =
-                        sourceRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.NdKeOffsetX);
+                        sourceRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdKeOffsetY) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.KeOffsetY) != 0)
                 {
                     bufINeedleDataKeOffsetY =
-                        sourceRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.NdKeOffsetY);
+                        sourceRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdFormModuleKey) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.FormModuleKey) != 0)
                 {
                     bufINeedleDataFormModuleKey =
-                        sourceRow.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.NdFormModuleKey);
+                        sourceRow.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdFormModuleKeyL1) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.FormModuleKeyL1) != 0)
                 {
                     bufINeedleDataFormModuleKeyL1 =
-                        sourceRow.GetOrDefault<INeedleDataFormModuleKeyL1>(NeedleDataKind.NdFormModuleKeyL1);
+                        sourceRow.GetOrDefault<INeedleDataFormModuleKeyL1>(NeedleDataKind.FormModuleKeyL1);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdFormFlags) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.FormFlags) != 0)
                 {
                     bufINeedleDataFormFlags =
-                        sourceRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.NdFormFlags);
+                        sourceRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdFormFlagsL1) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.FormFlagsL1) != 0)
                 {
                     bufINeedleDataFormFlagsL1 =
-                        sourceRow.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.NdFormFlagsL1);
+                        sourceRow.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdShapeLineKeyLeft) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ShapeLineKeyLeft) != 0)
                 {
                     bufINeedleDataShapeLineKeyLeft =
-                        sourceRow.GetOrDefault<INeedleDataShapeLineKeyLeft>(NeedleDataKind.NdShapeLineKeyLeft);
+                        sourceRow.GetOrDefault<INeedleDataShapeLineKeyLeft>(NeedleDataKind.ShapeLineKeyLeft);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdShapeLineKeyRight) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ShapeLineKeyRight) != 0)
                 {
                     bufINeedleDataShapeLineKeyRight =
-                        sourceRow.GetOrDefault<INeedleDataShapeLineKeyRight>(NeedleDataKind.NdShapeLineKeyRight);
+                        sourceRow.GetOrDefault<INeedleDataShapeLineKeyRight>(NeedleDataKind.ShapeLineKeyRight);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdShapeLineKeyTop) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ShapeLineKeyTop) != 0)
                 {
                     bufINeedleDataShapeLineKeyTop =
-                        sourceRow.GetOrDefault<INeedleDataShapeLineKeyTop>(NeedleDataKind.NdShapeLineKeyTop);
+                        sourceRow.GetOrDefault<INeedleDataShapeLineKeyTop>(NeedleDataKind.ShapeLineKeyTop);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdShapeLineKeyBottom) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ShapeLineKeyBottom) != 0)
                 {
                     bufINeedleDataShapeLineKeyBottom =
-                        sourceRow.GetOrDefault<INeedleDataShapeLineKeyBottom>(NeedleDataKind.NdShapeLineKeyBottom);
+                        sourceRow.GetOrDefault<INeedleDataShapeLineKeyBottom>(NeedleDataKind.ShapeLineKeyBottom);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdYarnArea) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.YarnArea) != 0)
                 {
                     bufINeedleDataYarnArea =
-                        sourceRow.GetOrDefault<INeedleDataYarnArea>(NeedleDataKind.NdYarnArea);
+                        sourceRow.GetOrDefault<INeedleDataYarnArea>(NeedleDataKind.YarnArea);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdDesignVisualRow) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.DesignVisualRow) != 0)
                 {
                     bufINeedleDataDesignVisualRow = 
-                        sourceRow.GetOrDefault<INeedleDataDesignVisualRow>(NeedleDataKind.NdDesignVisualRow);
+                        sourceRow.GetOrDefault<INeedleDataDesignVisualRow>(NeedleDataKind.DesignVisualRow);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdTransparency) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.Transparency) != 0)
                 {
                     bufINeedleDataTransparency =
-                        sourceRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.NdTransparency);
+                        sourceRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdTransferBlocking) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.TransferBlocking) != 0)
                 {
                     bufINeedleDataTransferBlocking = 
-                        sourceRow.GetOrDefault<INeedleDataTransferBlocking>(NeedleDataKind.NdTransferBlocking);
+                        sourceRow.GetOrDefault<INeedleDataTransferBlocking>(NeedleDataKind.TransferBlocking);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdTechnicInsertion) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.TechnicInsertion) != 0)
                 {
                     bufINeedleDataTechnicInsertion =
-                        sourceRow.GetOrDefault<INeedleDataTechnicInsertion>(NeedleDataKind.NdTechnicInsertion);
+                        sourceRow.GetOrDefault<INeedleDataTechnicInsertion>(NeedleDataKind.TechnicInsertion);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdSymbolId) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.SymbolId) != 0)
                 {
                     bufINeedleDataSymbolId =
-                        sourceRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NdSymbolId);
+                        sourceRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdSourceRow) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.SourceRow) != 0)
                 {
                     bufINeedleDataSourceRow =
-                        sourceRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.NdSourceRow);
+                        sourceRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdSourceNeedle) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.SourceNeedle) != 0)
                 {
                     bufINeedleDataSourceNeedle =
-                        sourceRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.NdSourceNeedle);
+                        sourceRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdSelection) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.Selection) != 0)
                 {
                     bufINeedleDataSelection =
-                        sourceRow.GetOrDefault<INeedleDataSelection>(NeedleDataKind.NdSelection);
+                        sourceRow.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleAllocationAuxFront) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleAllocationAuxFront) != 0)
                 {
                     bufINeedleDataNeedleAllocationAuxFront =
-                        sourceRow.GetOrDefault<INeedleDataNeedleAllocationAuxFront>(NeedleDataKind.NdNeedleAllocationAuxFront);
+                        sourceRow.GetOrDefault<INeedleDataNeedleAllocationAuxFront>(NeedleDataKind.NeedleAllocationAuxFront);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdNeedleAllocationAuxRear) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleAllocationAuxRear) != 0)
                 {
                     bufINeedleDataNeedleAllocationAuxRear =
-                        sourceRow.GetOrDefault<INeedleDataNeedleAllocationAuxRear>(NeedleDataKind.NdNeedleAllocationAuxRear);
+                        sourceRow.GetOrDefault<INeedleDataNeedleAllocationAuxRear>(NeedleDataKind.NeedleAllocationAuxRear);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdExpandFlags) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.ExpandFlags) != 0)
                 {
                     bufINeedleDataExpandFlag =
-                        sourceRow.GetOrDefault<INeedleDataExpandFlag>(NeedleDataKind.NdExpandFlags);
+                        sourceRow.GetOrDefault<INeedleDataExpandFlag>(NeedleDataKind.ExpandFlags);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdRangeMark) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.NeedleRangeMarks) != 0)
                 {
                     bufINeedleDataRangeMarks =
-                        sourceRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NdRangeMark);
+                        sourceRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks);
                 }
-                if ((needleDataMask & (long)NeedleDataKind.NdJacquardKey) != 0)
+                if ((needleDataMask & (long)NeedleDataKind.JacquardKey) != 0)
                 {
                     bufINeedleDataJacquardKey =
-                        sourceRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.NdJacquardKey);
+                        sourceRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey);
                 }
             }
 

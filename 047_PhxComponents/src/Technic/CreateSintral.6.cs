@@ -366,7 +366,7 @@ namespace Phx.Components.Technic
                 return;
             }
 
-            INeedleDataStitchLengthSecondFront StitchLengthSecond = row.GetOrDefault<INeedleDataStitchLengthSecondFront>(NeedleDataKind.NeedleDataKindStitchLengthSecondFront);
+            INeedleDataStitchLengthSecondFront StitchLengthSecond = row.GetOrDefault<INeedleDataStitchLengthSecondFront>(NeedleDataKind.StitchLengthSecondFront);
 
             // Only the span from the first to the last needle that uses the second stitch length
             // is written.
@@ -434,7 +434,7 @@ namespace Phx.Components.Technic
                 return;
             }
 
-            INeedleDataStitchLengthSecondRear StitchLengthSecond = row.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.NeedleDataKindStitchLengthSecondRear);
+            INeedleDataStitchLengthSecondRear StitchLengthSecond = row.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.StitchLengthSecondRear);
 
             // Returns with no element when no rear needle uses the second stitch length.
             int index = StitchLengthSecond.IndexOf(x => x == StitchLengthSecondKind.UseSecondStitchLength);

@@ -51,8 +51,8 @@ namespace Phx.Components.Technic
 			IControlDataWarpCamElementRear   rearCamming  = row.GetOrDefault< IControlDataWarpCamElementRear> (ControlDataKind.WarpCammingRearSpecial);
 			bool useFrontCammingInstruction = frontCamming.Instruction != null;
 			bool useRearCammingInstruction = rearCamming.Instruction != null;
-			INeedleDataWarpRotation  warpRotation  = row.GetOrDefault<INeedleDataWarpRotation>(NeedleDataKind.WarpRotationStandard);
-			INeedleDataWarpYcColorKey warpYcColorKey = row.GetOrDefault<INeedleDataWarpYcColorKey>(NeedleDataKind.WarpYcColorKeyStandard);
+			INeedleDataWarpRotation  warpRotation  = row.GetOrDefault<INeedleDataWarpRotation>(NeedleDataKind.WarpRotation);
+			INeedleDataWarpYcColorKey warpYcColorKey = row.GetOrDefault<INeedleDataWarpYcColorKey>(NeedleDataKind.WarpYcColorKey);
 			// Needles with an empty colour key are left out, so they never produce a warp element.
 			Key16[] occurrencesWithoutError  = warpYcColorKey.Occurrences.Where(e => e.Key != Key16.Empty.Key).ToArray();
 
@@ -95,8 +95,8 @@ namespace Phx.Components.Technic
 				case IControlDataEnums.KnittingSystem.SequenceMoving:
 					// Get last row of stroke
 					IRowData lastRow          = rowsInStroke[stroke].Last();
-					warpRotation              = lastRow.GetOrDefault<INeedleDataWarpRotation>(NeedleDataKind.WarpRotationStandard);
-					warpYcColorKey            = lastRow.GetOrDefault<INeedleDataWarpYcColorKey>(NeedleDataKind.WarpYcColorKeyStandard);
+					warpRotation              = lastRow.GetOrDefault<INeedleDataWarpRotation>(NeedleDataKind.WarpRotation);
+					warpYcColorKey            = lastRow.GetOrDefault<INeedleDataWarpYcColorKey>(NeedleDataKind.WarpYcColorKey);
 					occurrencesWithoutError   = warpYcColorKey.Occurrences.Where(e => e.Key != Key16.Empty.Key).ToArray();
 					checkWarpRotationInNextRows = true;
 					break;

@@ -3071,8 +3071,8 @@ namespace Phx.Components.Technic
                         INeedleDataYcDefinitionColorKeyFrontRw ischussFrontRw = row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).GetWriteable();
                         INeedleDataYcDefinitionColorKeyRearRw ischussRearRw =row.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
 
-                        INeedleDataNeedleAction frontAction = row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionStateFront);
-                        INeedleDataNeedleAction rearAction = row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionStateRear);
+                        INeedleDataNeedleAction frontAction = row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionFront);
+                        INeedleDataNeedleAction rearAction = row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionRear);
 
 
                         foreach (LinkedYarnSegmentSpan span in spansOfOrder.SpansOfSinglePattern[p].LinkedColorRow(y))

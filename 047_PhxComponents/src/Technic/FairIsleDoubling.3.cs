@@ -77,7 +77,7 @@ namespace Phx.Components.Technic
             {
                 return;
             }
-            INeedleDataNeedleActionRearRw patternActionRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.ActionRear).GetWriteable();
+            INeedleDataNeedleActionRearRw patternActionRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
             NeedleActionId[] patternActionRearData = patternActionRear.OpenDirectData();
 
             RangeInfoOfPatternL0AndL1LeftAndRight[] rangeInfoOfPatternL0AndL1LeftAndRights = listRangeInfoOfPatternL0AndL1LeftAndRight.ToArray();
@@ -113,7 +113,7 @@ namespace Phx.Components.Technic
             // The direct data buffer must be closed before the rear action is stored back on the
             // row. Otherwise the writes to patternActionRearData are not committed.
             patternActionRear.CloseDirectData(true);
-            row.Set(NeedleDataKind.ActionRear, patternActionRear);
+            row.Set(NeedleDataKind.NeedleActionRear, patternActionRear);
 
         }
         #endregion
@@ -258,7 +258,7 @@ namespace Phx.Components.Technic
 
 
                     ik.InsertTo(deleteInserted.rowInPattern.State, insertedRow.State, sourcePosition, tragetPosition, countNeedles, 1, kind, false, false, EdgingType.Exact, false);
-                    ik.InsertTo(deleteInserted.rowInPattern.State, insertedRow.State, sourcePosition, tragetPosition, countNeedles, 1, NeedleDataKind.ActionFront, false, true, EdgingType.Exact, false);
+                    ik.InsertTo(deleteInserted.rowInPattern.State, insertedRow.State, sourcePosition, tragetPosition, countNeedles, 1, NeedleDataKind.NeedleActionFront, false, true, EdgingType.Exact, false);
 
                     InsertRowInfo newInfo = new InsertRowInfo()
                     {
@@ -295,7 +295,7 @@ namespace Phx.Components.Technic
                         int countNeedles = Math.Min(inserted.State.NrOfNeedles, deleteInserted.rowInPattern.State.NrOfNeedles);
 
                         ik.InsertTo(deleteInserted.rowInPattern.State, inserted.State, sourcePosition, tragetPosition, countNeedles, 1, kind, false, false, EdgingType.Exact, false);
-                        ik.InsertTo(deleteInserted.rowInPattern.State, inserted.State, sourcePosition, tragetPosition, countNeedles, 1, NeedleDataKind.ActionFront, false, true, EdgingType.Exact, false);
+                        ik.InsertTo(deleteInserted.rowInPattern.State, inserted.State, sourcePosition, tragetPosition, countNeedles, 1, NeedleDataKind.NeedleActionFront, false, true, EdgingType.Exact, false);
 
                         // rowBeforeInPattern is set again because rows inserted earlier in this
                         // loop can change which row now comes before this one.
@@ -321,7 +321,7 @@ namespace Phx.Components.Technic
                             int countNeedles = Math.Min(insertedRow.State.NrOfNeedles, deleteInserted.rowInPattern.State.NrOfNeedles);
 
                             ik.InsertTo(deleteInserted.rowInPattern.State, insertedRow.State, sourcePosition, tragetPosition, countNeedles, 1, kind, false, false, EdgingType.Exact, false);
-                            ik.InsertTo(deleteInserted.rowInPattern.State, insertedRow.State, sourcePosition, tragetPosition, countNeedles, 1, NeedleDataKind.ActionFront, false, true, EdgingType.Exact, false);
+                            ik.InsertTo(deleteInserted.rowInPattern.State, insertedRow.State, sourcePosition, tragetPosition, countNeedles, 1, NeedleDataKind.NeedleActionFront, false, true, EdgingType.Exact, false);
 
                             InsertRowInfo newInfo = new InsertRowInfo()
                             {
@@ -380,7 +380,7 @@ namespace Phx.Components.Technic
                             int countNeedles = Math.Min(inserted.State.NrOfNeedles, deleteInserted.rowInPattern.State.NrOfNeedles);
 
                             ik.InsertTo(deleteInserted.rowInPattern.State, inserted.State, sourcePosition, tragetPosition, countNeedles, 1, kind, false, false, EdgingType.Exact, false);
-                            ik.InsertTo(deleteInserted.rowInPattern.State, inserted.State, sourcePosition, tragetPosition, countNeedles, 1, NeedleDataKind.ActionFront, false, true, EdgingType.Exact, false);
+                            ik.InsertTo(deleteInserted.rowInPattern.State, inserted.State, sourcePosition, tragetPosition, countNeedles, 1, NeedleDataKind.NeedleActionFront, false, true, EdgingType.Exact, false);
 
                             InsertRowInfo newInfo = new InsertRowInfo()
                             {

@@ -350,7 +350,7 @@ namespace Phx.Components.Technic
             if (rowOfKe != null)
             {
                 INeedleDataRangeMarks needleDataRangeMarksOfKeRow =
-                    rowOfKe.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMarks)!;
+                    rowOfKe.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks)!;
                 int startInner = tileTileRange.Start;
                 int countInner = tileTileRange.Count;
                 for (int index = startInner; index < startInner + countInner; index++)

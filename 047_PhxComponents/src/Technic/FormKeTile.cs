@@ -639,7 +639,7 @@ namespace Phx.Components.Technic
             this.XPositionSymbolCoverWidth2 = -1;
             this.XPositionSymbolCoverWidth2L1 = -1;
 
-            INeedleDataSymbolId needleSymbolData = fmAttrRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolData)!;
+            INeedleDataSymbolId needleSymbolData = fmAttrRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId)!;
 
             // Daten für Abdecken ermitteln
             if (false == this.IsKw())
@@ -1204,7 +1204,7 @@ namespace Phx.Components.Technic
                 {
                     IRowData row = this.KeData.KeElemData.StateData.GetRowByIndex(idMatchingRow);
 
-                    INeedleDataSymbolId naDataRow = row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolData)!;
+                    INeedleDataSymbolId naDataRow = row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId)!;
 
                     // Erste Nadelern finden
                     int nd = this.KeTile.FromNeedle;
@@ -1228,7 +1228,7 @@ namespace Phx.Components.Technic
 
                     vri.VisualRowTileWidth = tileWidth;
 
-                    INeedleDataSymbolId symIdRow1 = row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolData)!;
+                    INeedleDataSymbolId symIdRow1 = row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId)!;
                     vri.NaSymbolId = symIdRow1.Where((i, n) => n >= vri.VisualRowFromNeedle && n < vri.VisualRowFromNeedle + vri.VisualRowTileWidth).ToArray();
 
                     row = KeData.KeElemData.StateData.GetRowByIndex(vri.VisualRowIndex);
@@ -1263,7 +1263,7 @@ namespace Phx.Components.Technic
                                 isFirstRow = false;
                             }
 
-                            INeedleDataSymbolId symIdRowNd = ird.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolData)!;
+                            INeedleDataSymbolId symIdRowNd = ird.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId)!;
                             for (int nd1 = this.keTile.FromNeedle; nd1 < this.keTile.ToNeedle + 1; nd1++)
                             {
                                 if ((SymbolId.MnInvisible == symIdRowNd[nd1]) && nd1 < minIndex)

@@ -129,7 +129,7 @@ namespace Phx.Components.Technic
             INeedleDataSymbolIdRw symbolIdRw = kaSearchAttributs.KaAttributRowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.AllocationSymbol).GetWriteable();
             INeedleDataFormFlags formFlags = kaSearchAttributs.KaSearchRowData.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlagsL2);
             INeedleDataFormFlagsL1 altFormFlags = kaSearchAttributs.KaSearchRowData.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1);
-            INeedleDataRangeMarks rangeMarks = kaSearchAttributs.KaSearchRowData.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMarks);
+            INeedleDataRangeMarks rangeMarks = kaSearchAttributs.KaSearchRowData.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks);
             INeedleDataColorIndexFrontRw colorIndexRw = kaSearchAttributs.AColorFrontRw;
             INeedleDataFormFadeoutKey fadeoutKey = kaSearchAttributs.KaSearchRowData.GetOrDefault<INeedleDataFormFadeoutKey>(NeedleDataKind.FormFadeoutKey);
             INeedleDataShapeLineKeyRightRw lineKeyRw = kaSearchAttributs.KaSearchRowData.GetOrDefault<INeedleDataShapeLineKeyRight>(NeedleDataKind.ShapeLineKeyRight).GetWriteable();

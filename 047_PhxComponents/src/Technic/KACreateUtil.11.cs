@@ -50,11 +50,11 @@ namespace Phx.Components.Technic
 
             // Symbols are written to the attribute row, while every other needle data kind goes to
             // the search row.
-            var symbols = kaAttributRowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Symbols).GetWriteable();
+            var symbols = kaAttributRowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
             var shapeLine = kaSearchRowData.GetOrDefault<INeedleDataShapeLineKeyBottom>(NeedleDataKind.ShapeLineKey).GetWriteable();
             var formFlags = kaSearchRowData.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
             var formFlagsL1 = kaSearchRowData.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1).GetWriteable();
-            var repeatRowRanges = kaSearchRowData.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMarks).GetWriteable();
+            var repeatRowRanges = kaSearchRowData.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).GetWriteable();
 
             var colorIndexFront = kaSearchRowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
             var colorIndexRear = kaSearchRowData.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
@@ -136,7 +136,7 @@ namespace Phx.Components.Technic
                         symbols[iIndex] = SymbolIds.KAGroup2;
                     }
                 }
-                kaAttributRowData.Set(NeedleDataKind.Symbols, symbols);
+                kaAttributRowData.Set(NeedleDataKind.SymbolId, symbols);
             }
 
             if (null != formFlags)
@@ -303,7 +303,7 @@ namespace Phx.Components.Technic
                         }
                     }
                 }
-                kaSearchRowData.Set(NeedleDataKind.RangeMarks, repeatRowRanges);
+                kaSearchRowData.Set(NeedleDataKind.NeedleRangeMarks, repeatRowRanges);
             }
 
             // search Row-Colors

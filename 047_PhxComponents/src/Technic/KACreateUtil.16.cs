@@ -209,7 +209,7 @@ public partial class KACreateUtil : IKACreateUtil
             foreach (var rowData in tileRowDatas)
             {
                 var iRows   = inFKeTile.KeData.KeElemData.StateData.GetRowByIndex(rowData.RowIndex);
-                iRows.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMarks).TryGetInternalBuffer(out var r);
+                iRows.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).TryGetInternalBuffer(out var r);
                 var srcOffsetXRanges = r.Where((ro, n) => inFKeTile.FromNeedleFm <= n && n <= inFKeTile.ToNeedleFm).ToArray();
 
                 if (srcOffsetXRanges.Any(ro => ro == NeedleRangeMark.RepeatNeedle1 || ro == NeedleRangeMark.RepeatNeedle2 ||
@@ -260,7 +260,7 @@ public partial class KACreateUtil : IKACreateUtil
                 for (var i = module.StateData.Rows.Count() - 1; i >= 0; i--)
                 {
                     var nRow   = module.StateData.GetRowByIndex(i);
-                    var series = nRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMarks);
+                    var series = nRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks);
                     if (series.Select(s => s).Any(s => s == NeedleRangeMark.RepeatNeedle1 || s == NeedleRangeMark.RepeatNeedle2 || s == NeedleRangeMark.SearchNeedle))
                     {
                         module.StateData.RemoveRow(nRow);
@@ -542,7 +542,7 @@ public partial class KACreateUtil : IKACreateUtil
                             }
                         }
 
-                        var series = modulRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMarks);
+                        var series = modulRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks);
                         if (!modulRow.IsRepeatRow() && !modulRow.IsSearchRow())
                         {
                             if (!patternEnd)
@@ -734,7 +734,7 @@ public partial class KACreateUtil : IKACreateUtil
                             }
                         }
 
-                        var series = modulRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMarks);
+                        var series = modulRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks);
                         if (!modulRow.IsRepeatRow() && !modulRow.IsSearchRow())
                         {
                             if (!patternEnd)
@@ -975,7 +975,7 @@ public partial class KACreateUtil : IKACreateUtil
                             if (modulRow.IsAttributeRow())
                                 continue;
 
-                            var series = modulRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMarks);
+                            var series = modulRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks);
                             if (!patternEnd)
                             {
                                 if (series.Any(r => r == NeedleRangeMark.PatternNeedle)) break;
@@ -1096,7 +1096,7 @@ public partial class KACreateUtil : IKACreateUtil
                         else
                         {
                             var iRow = module.StateData.GetRowByIndex(i);
-                            var sie  = iRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMarks);
+                            var sie  = iRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks);
                             if (sie.Any(r => r == NeedleRangeMark.SearchNeedle))
                             {
                                 break;

@@ -261,7 +261,7 @@ namespace Phx.Components.Technic
           for (var u = colKe; u < (colKe + length2); u++)
           {
             // PlaceKE -> don't check background color
-            if (!NeedleActionIdExtensionInData.IsEmptyOrNANot(rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NActionFront)[u]) || !NeedleActionIdExtensionInData.IsEmptyOrNANot(rowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NActionRear)[u]))
+            if (!NeedleActionIdExtensionInData.IsEmptyOrNANot(rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront)[u]) || !NeedleActionIdExtensionInData.IsEmptyOrNANot(rowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear)[u]))
             {
               bInsertRow = false;
               break;
@@ -513,8 +513,8 @@ namespace Phx.Components.Technic
         if (-1 != rowIndex)
         {
           var rowForSl = insts.DestStateData.GetRowByIndex(rowIndex);
-          var sl_f = rowForSl?.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.SLIndexFront).GetWriteable();
-          var sl_r = rowForSl?.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.SLIndexRear).GetWriteable();
+          var sl_f = rowForSl?.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront).GetWriteable();
+          var sl_r = rowForSl?.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear).GetWriteable();
           if (sl_f != null)
           {
             // Stitch length indices and second stitch lengths are cleared across the inserted span
@@ -525,8 +525,8 @@ namespace Phx.Components.Technic
           {
             sl_r.Fill(posTo.X, spanlen, Key16.Empty);
           }
-          var sl_sf = rowForSl.GetOrDefault<INeedleDataStitchLengthSecondFront>(NeedleDataKind.SLSecondFront).GetWriteable();
-          var sl_sr = rowForSl.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.SLSecondRear).GetWriteable();
+          var sl_sf = rowForSl.GetOrDefault<INeedleDataStitchLengthSecondFront>(NeedleDataKind.StitchLengthSecondFront).GetWriteable();
+          var sl_sr = rowForSl.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.StitchLengthSecondRear).GetWriteable();
           if (sl_sf != null)
           {
             sl_sf.Fill(posTo.X, spanlen, StitchLengthSecondKind.None);
@@ -535,10 +535,10 @@ namespace Phx.Components.Technic
           {
             sl_sr.Fill(posTo.X, spanlen, StitchLengthSecondKind.None);
           }
-          rowForSl?.Set(NeedleDataKind.SLIndexFront, sl_f);
-          rowForSl?.Set(NeedleDataKind.SLIndexRear, sl_r);
-          rowForSl?.Set(NeedleDataKind.SLSecondFront, sl_sf);
-          rowForSl?.Set(NeedleDataKind.SLSecondRear, sl_sr);
+          rowForSl?.Set(NeedleDataKind.StitchLengthIndexFront, sl_f);
+          rowForSl?.Set(NeedleDataKind.StitchLengthIndexRear, sl_r);
+          rowForSl?.Set(NeedleDataKind.StitchLengthSecondFront, sl_sf);
+          rowForSl?.Set(NeedleDataKind.StitchLengthSecondRear, sl_sr);
         }
       }
       // The module is recorded as assigned to this arrangement even when no group insert took

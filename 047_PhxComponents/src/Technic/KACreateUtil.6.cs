@@ -137,31 +137,31 @@ namespace Phx.Components.Technic
 
             // Every store opened for writing here is closed and set back into the destination row
             // at the end, except on the snapshot-only return.
-            INeedleDataColorIndexFrontRw storeColorFront = iDestRowDat.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFrontKey).GetWriteable();
-            INeedleDataColorIndexRearRw storeColorRear = iDestRowDat.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRearKey).GetWriteable();
+            INeedleDataColorIndexFrontRw storeColorFront = iDestRowDat.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
+            INeedleDataColorIndexRearRw storeColorRear = iDestRowDat.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
             Key16[] aubColorRowStoreFront = storeColorFront.OpenDirectData();
             Key16[] aubColorRowStoreRear = storeColorRear.OpenDirectData();
 
             Key16[] arstichLengthLamelleIndexFront;
             // Source buffers are read at the source position m, while destination buffers are
             // written at the shifted destination indices.
-            iSrcRowDat.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthFrontKey).TryGetInternalBuffer(out arstichLengthLamelleIndexFront);
-            INeedleDataStitchLengthIndexFrontRw storeSttichlengthIndexFront = iDestRowDat.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthFrontKey).GetWriteable();
+            iSrcRowDat.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront).TryGetInternalBuffer(out arstichLengthLamelleIndexFront);
+            INeedleDataStitchLengthIndexFrontRw storeSttichlengthIndexFront = iDestRowDat.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront).GetWriteable();
             Key16[] arstitchLengthLamelleIndexFront = storeSttichlengthIndexFront.OpenDirectData();
 
             Key16[] arstichLengthLamelleIndexRear;
-            iSrcRowDat.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthRearKey).TryGetInternalBuffer(out arstichLengthLamelleIndexRear);
-            INeedleDataStitchLengthIndexRearRw storeSttichlengthIndexRear = iDestRowDat.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthRearKey).GetWriteable();
+            iSrcRowDat.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear).TryGetInternalBuffer(out arstichLengthLamelleIndexRear);
+            INeedleDataStitchLengthIndexRearRw storeSttichlengthIndexRear = iDestRowDat.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear).GetWriteable();
             Key16[] arstitchLengthLamelleIndexRear = storeSttichlengthIndexRear.OpenDirectData();
 
             SystemModificationKind[] asySysModFront;
-            iSrcRowDat.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFrontKey).TryGetInternalBuffer(out asySysModFront);
-            INeedleDataSystemModificationFrontRw storeSysModFront = iDestRowDat.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFrontKey).GetWriteable();
+            iSrcRowDat.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront).TryGetInternalBuffer(out asySysModFront);
+            INeedleDataSystemModificationFrontRw storeSysModFront = iDestRowDat.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront).GetWriteable();
             SystemModificationKind[] arsystemModificationFront = storeSysModFront.OpenDirectData();
 
             SystemModificationKind[] asysModificationRear;
-            iSrcRowDat.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRearKey).TryGetInternalBuffer(out asysModificationRear);
-            INeedleDataSystemModificationRearRw storeSysModRear = iDestRowDat.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRearKey).GetWriteable();
+            iSrcRowDat.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear).TryGetInternalBuffer(out asysModificationRear);
+            INeedleDataSystemModificationRearRw storeSysModRear = iDestRowDat.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear).GetWriteable();
             SystemModificationKind[] arsystemModificationRear = storeSysModRear.OpenDirectData();
 
             // Slot 0 of every saved array holds front data and slot 1 holds rear data.
@@ -243,35 +243,35 @@ namespace Phx.Components.Technic
             bool isAll;
             bool isAll1 = isAll = false;
 
-            INeedleDataSourceNeedleRw storeSourceNe = iDestRowDat.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedleKey).GetWriteable();
-            INeedleDataSourceRowRw storeSourceRow = iDestRowDat.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRowKey).GetWriteable();
+            INeedleDataSourceNeedleRw storeSourceNe = iDestRowDat.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).GetWriteable();
+            INeedleDataSourceRowRw storeSourceRow = iDestRowDat.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).GetWriteable();
             ushort[] wstrsrcneedle = storeSourceNe.OpenDirectData();
             UInt32[] wstrsrcrow = storeSourceRow.OpenDirectData();
 
             NeedleActionId[] anainFront;
-            iSrcRowDat.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionIdFrontKey).TryGetInternalBuffer(out anainFront);
-            INeedleDataNeedleActionFrontRw storeNAFront = iDestRowDat.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionIdFrontKey).GetWriteable();
+            iSrcRowDat.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out anainFront);
+            INeedleDataNeedleActionFrontRw storeNAFront = iDestRowDat.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
             NeedleActionId[] ainFront = storeNAFront.OpenDirectData();
 
             NeedleActionId[] anainRear;
-            iSrcRowDat.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionIdRearKey).TryGetInternalBuffer(out anainRear);
-            INeedleDataNeedleActionRearRw storeNARear = iDestRowDat.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionIdRearKey).GetWriteable();
+            iSrcRowDat.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out anainRear);
+            INeedleDataNeedleActionRearRw storeNARear = iDestRowDat.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
             NeedleActionId[] ainRear = storeNARear.OpenDirectData();
 
             StitchLengthSecondKind[] anstitch2Front;
-            iSrcRowDat.GetOrDefault<INeedleDataStitchLengthSecondFront>(NeedleDataKind.StitchLengthSecondFrontKey).TryGetInternalBuffer(out anstitch2Front);
+            iSrcRowDat.GetOrDefault<INeedleDataStitchLengthSecondFront>(NeedleDataKind.StitchLengthSecondFront).TryGetInternalBuffer(out anstitch2Front);
 
-            INeedleDataStitchLengthSecondFrontRw storeStitchLSecFront = iDestRowDat.GetOrDefault<INeedleDataStitchLengthSecondFront>(NeedleDataKind.StitchLengthSecondFrontKey).GetWriteable();
+            INeedleDataStitchLengthSecondFrontRw storeStitchLSecFront = iDestRowDat.GetOrDefault<INeedleDataStitchLengthSecondFront>(NeedleDataKind.StitchLengthSecondFront).GetWriteable();
             StitchLengthSecondKind[] istitch2Front = storeStitchLSecFront.OpenDirectData();
 
             StitchLengthSecondKind[] anstitch2Rear;
-            iSrcRowDat.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.StitchLengthSecondRearKey).TryGetInternalBuffer(out anstitch2Rear);
+            iSrcRowDat.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.StitchLengthSecondRear).TryGetInternalBuffer(out anstitch2Rear);
 
-            INeedleDataStitchLengthSecondRearRw storeStitchLSecRear = iDestRowDat.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.StitchLengthSecondRearKey).GetWriteable();
+            INeedleDataStitchLengthSecondRearRw storeStitchLSecRear = iDestRowDat.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.StitchLengthSecondRear).GetWriteable();
             StitchLengthSecondKind[] istitch2Rear = storeStitchLSecRear.OpenDirectData();
 
             KeKey16[] aubKeKeyFront;
-            iSrcRowDat.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKeyKey).TryGetInternalBuffer(out aubKeKeyFront);
+            iSrcRowDat.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).TryGetInternalBuffer(out aubKeKeyFront);
             // ToArray makes a private copy, so overwriting key entries below never touches the
             // source row's internal buffer.
             KeKey16[] ubKeKeyFront = aubKeKeyFront.ToArray();
@@ -290,17 +290,17 @@ namespace Phx.Components.Technic
                     ubKeKeyFront[ike] = ikeKeyWord;
             }
 
-            INeedleDataKeKeyRw storeKeKey = iDestRowDat.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKeyKey).GetWriteable();
+            INeedleDataKeKeyRw storeKeKey = iDestRowDat.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
             KeKey16[] ubKeKey = storeKeKey.OpenDirectData();
 
             ushort[] aubKeOffsetXFront;
-            iSrcRowDat.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffSetXKey).TryGetInternalBuffer(out aubKeOffsetXFront);
-            INeedleDataKeOffsetXRw storeKeOffsetX = iDestRowDat.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffSetXKey).GetWriteable();
+            iSrcRowDat.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).TryGetInternalBuffer(out aubKeOffsetXFront);
+            INeedleDataKeOffsetXRw storeKeOffsetX = iDestRowDat.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
             ushort[] awXOffset = storeKeOffsetX.OpenDirectData();
 
             ushort[] aubKeOffsetYFront;
-            iSrcRowDat.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffSetYKey).TryGetInternalBuffer(out aubKeOffsetYFront);
-            INeedleDataKeOffsetYRw storeKeOffsetY = iDestRowDat.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffSetYKey).GetWriteable();
+            iSrcRowDat.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).TryGetInternalBuffer(out aubKeOffsetYFront);
+            INeedleDataKeOffsetYRw storeKeOffsetY = iDestRowDat.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
             ushort[] awYOffset = storeKeOffsetY.OpenDirectData();
 
             int aubKeKeyFrontIndex = iFrom;
@@ -833,14 +833,14 @@ namespace Phx.Components.Technic
             storeStitchLSecFront.CloseDirectData(isChanged & isStitch2);
 
             // The closed stores are set back into the destination row.
-            iDestRowDat.Set(NeedleDataKind.KeKeyKey, storeKeKey);
-            iDestRowDat.Set(NeedleDataKind.KeOffSetXKey, storeKeOffsetX);
-            iDestRowDat.Set(NeedleDataKind.KeOffSetYKey, storeKeOffsetY);
-            iDestRowDat.Set(NeedleDataKind.NeedleActionIdFrontKey, storeNAFront);
-            iDestRowDat.Set(NeedleDataKind.SystemModificationFrontKey, storeSysModFront);
-            iDestRowDat.Set(NeedleDataKind.ColorIndexFrontKey, storeColorFront);
-            iDestRowDat.Set(NeedleDataKind.StitchLengthFrontKey, storeSttichlengthIndexFront);
-            iDestRowDat.Set(NeedleDataKind.StitchLengthSecondFrontKey, storeStitchLSecFront);
+            iDestRowDat.Set(NeedleDataKind.KeKey, storeKeKey);
+            iDestRowDat.Set(NeedleDataKind.KeOffsetX, storeKeOffsetX);
+            iDestRowDat.Set(NeedleDataKind.KeOffsetY, storeKeOffsetY);
+            iDestRowDat.Set(NeedleDataKind.NeedleActionFront, storeNAFront);
+            iDestRowDat.Set(NeedleDataKind.SystemModificationFront, storeSysModFront);
+            iDestRowDat.Set(NeedleDataKind.ColorIndexFront, storeColorFront);
+            iDestRowDat.Set(NeedleDataKind.StitchLengthIndexFront, storeSttichlengthIndexFront);
+            iDestRowDat.Set(NeedleDataKind.StitchLengthSecondFront, storeStitchLSecFront);
 
             storeNARear.CloseDirectData(isRearChanged & isRearModification);
             storeSysModRear.CloseDirectData(isRearChanged & isSystemModRear);
@@ -848,11 +848,11 @@ namespace Phx.Components.Technic
             storeSttichlengthIndexRear.CloseDirectData(isRearChanged & isStichLengthRear);
             storeStitchLSecRear.CloseDirectData(isRearChanged & isStitch2Rear);
 
-            iDestRowDat.Set(NeedleDataKind.NeedleActionIdRearKey, storeNARear);
-            iDestRowDat.Set(NeedleDataKind.SystemModificationRearKey, storeSysModRear);
-            iDestRowDat.Set(NeedleDataKind.ColorIndexRearKey, storeColorRear);
-            iDestRowDat.Set(NeedleDataKind.StitchLengthRearKey, storeSttichlengthIndexRear);
-            iDestRowDat.Set(NeedleDataKind.StitchLengthSecondRearKey, storeStitchLSecRear);
+            iDestRowDat.Set(NeedleDataKind.NeedleActionRear, storeNARear);
+            iDestRowDat.Set(NeedleDataKind.SystemModificationRear, storeSysModRear);
+            iDestRowDat.Set(NeedleDataKind.ColorIndexRear, storeColorRear);
+            iDestRowDat.Set(NeedleDataKind.StitchLengthIndexRear, storeSttichlengthIndexRear);
+            iDestRowDat.Set(NeedleDataKind.StitchLengthSecondRear, storeStitchLSecRear);
 
             // The result reflects needle action changes only, including the transfer repairs.
             if (isChanged)
@@ -866,8 +866,8 @@ namespace Phx.Components.Technic
 
             storeSourceRow.CloseDirectData((isChanged | isRearChanged) & isAll);
 
-            iDestRowDat.Set(NeedleDataKind.SourceNeedleKey, storeSourceNe);
-            iDestRowDat.Set(NeedleDataKind.SourceRowKey, storeSourceRow);
+            iDestRowDat.Set(NeedleDataKind.SourceNeedle, storeSourceNe);
+            iDestRowDat.Set(NeedleDataKind.SourceRow, storeSourceRow);
 
             return isNeedleDataUsed | isRearNeedleDataUsed;
         }

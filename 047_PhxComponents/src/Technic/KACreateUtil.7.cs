@@ -110,8 +110,8 @@ namespace Phx.Components.Technic
             Array.Clear(aColor[iFront], 0, nBufferSizex);
             Array.Clear(aColor[iRear], 0, nBufferSizex);
 
-            iRD.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorFront).TryGetInternalBuffer(out Key16[] col);
-            iRD.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorRear).TryGetInternalBuffer(out Key16[] colRear);
+            iRD.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] col);
+            iRD.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).TryGetInternalBuffer(out Key16[] colRear);
             if (col != null && colRear != null)
             {
                 // Work on copies, so that blanking YC_blank positions does not change the row's
@@ -154,8 +154,8 @@ namespace Phx.Components.Technic
             int iFront = 0;
             int iRear = 1;
 
-            iRD.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorFront).TryGetInternalBuffer(out Key16[] col);
-            iRD.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorRear).TryGetInternalBuffer(out Key16[] colRear);
+            iRD.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] col);
+            iRD.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).TryGetInternalBuffer(out Key16[] colRear);
             if (col != null && colRear != null)
             {
                 var arrCol = col.ToArray();
@@ -203,8 +203,8 @@ namespace Phx.Components.Technic
             nSize = Math.Min(nSize, iRD.State.NrOfNeedles - nx);
             if (nSize <= 0) return false;
 
-            iRD.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorFront).TryGetInternalBuffer(out Key16[] col);
-            iRD.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorRear).TryGetInternalBuffer(out Key16[] colRear);
+            iRD.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] col);
+            iRD.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).TryGetInternalBuffer(out Key16[] colRear);
 
             // Both colour buffers are read without a null check. The loop is also limited by the
             // shorter buffer.

@@ -721,15 +721,15 @@ namespace Phx.Components.Technic
             attributs.KeKey =  rwSearch?.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.Key16SearchModuleElementOrColorAnimation);
             attributs.SrcRow =  rwSearch?.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.UInt32SearchSourceRow);
             attributs.LineKeyBottomLength =  rwSearch?.GetOrDefault<INeedleDataShapeLineKeyBottom>(NeedleDataKind.UInt32SearchShapeBottom).GetWriteable();
-            attributs.AFrontRw =  rwSearch?.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.Action8NeedleActionFront)
+            attributs.AFrontRw =  rwSearch?.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront)
                 .GetWriteable();
-            attributs.ARearRw =  rwSearch?.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.Action8NeedleActionRear)
+            attributs.ARearRw =  rwSearch?.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear)
                 .GetWriteable();
-            attributs.AColorFrontRw =  rwSearch?.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.Key16ColorIndexFront)
+            attributs.AColorFrontRw =  rwSearch?.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront)
                 .GetWriteable();
-            attributs.AColorRearRw =  rwSearch?.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.Key16ColorIndexRear)
+            attributs.AColorRearRw =  rwSearch?.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear)
                 .GetWriteable();
-            attributs.ARowLayerRw =  rwSearch?.GetOrDefault<INeedleDataRowLayer>(NeedleDataKind.KwLayer)
+            attributs.ARowLayerRw =  rwSearch?.GetOrDefault<INeedleDataRowLayer>(NeedleDataKind.RowLayer)
                 .GetWriteable();
             attributs.ModKey = keKeyNr;
             attributs.VisualRow = nVisualRow;

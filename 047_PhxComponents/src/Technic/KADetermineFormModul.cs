@@ -120,7 +120,7 @@ namespace Phx.Components.Technic
             if (expandedState != null)
             {
                 singlePattern = expandedState!.SinglePattern.DesignState.SinglePattern;
-                var srcDataSourceRowsWrw = iRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.DataSourceRow).GetWriteable();
+                var srcDataSourceRowsWrw = iRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).GetWriteable();
                 IRowData? rowDataSourceDataRef = null;
                 if (SrcState.DefaultNeedleData.DefaultSourceRowValue != srcDataSourceRowsWrw[column])
                 {
@@ -134,7 +134,7 @@ namespace Phx.Components.Technic
                         var kLayer = rowDataSourceDataRef.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer)?.KnittingLayer ?? default;
                         if (kLayer == kwLayer)
                         {
-                            srcDataSourceRowsWrw = rowDataSourceDataRef.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.DataSourceRow).GetWriteable();
+                            srcDataSourceRowsWrw = rowDataSourceDataRef.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).GetWriteable();
                             if (SrcState.DefaultNeedleData.DefaultSourceRowValue != srcDataSourceRowsWrw[column])
                             {
                                 rowDataSourceDataRef = SrcState.GetRowByUid(srcDataSourceRowsWrw[column]);

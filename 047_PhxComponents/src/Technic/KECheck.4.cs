@@ -49,8 +49,8 @@ namespace Phx.Components.Technic
                 if (!row.IsKnitRow)
                     continue;
 
-                var dataFront = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.COLOR_FRONT);
-                var dataRear = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.COLOR_REAR);
+                var dataFront = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
+                var dataRear = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear);
 
                 // The needle range is inclusive. For FromNeedle 10 and ToNeedle 14,
                 // Skip(10).Take(5) yields needles 10 to 14.
@@ -182,7 +182,7 @@ namespace Phx.Components.Technic
                     if (searchRow == null)
                         continue;
 
-                    INeedleDataSymbolId row = searchRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SYMBOL_ID);
+                    INeedleDataSymbolId row = searchRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
                     for (int needle = tileCopy.FromNeedle; needle <= tileCopy.ToNeedle; needle++)
                     {
                         // Only 0 and SEARCH_MULTI_WIDENING may appear in the search row. Every

@@ -113,11 +113,11 @@ namespace Phx.Components.Technic
                     {
                         // These buffers are indexed up to moduleNrOfNeedles - 1 below, so every
                         // row must supply at least that many entries.
-                        row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolIDs).TryGetInternalBuffer(out SymbolId[] symbolIds);
-                        row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.FrontNeedleActions).TryGetInternalBuffer(out NeedleActionId[] frontNeedleActionIds);
-                        row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.RearNeedleActions).TryGetInternalBuffer(out NeedleActionId[] rearNeedleActionIds);
-                        row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.FrontColorIndexes).TryGetInternalBuffer(out Key16[] frontColorIndexes);
-                        row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.RearColorIndexes).TryGetInternalBuffer(out Key16[] rearColorIndexes);
+                        row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out SymbolId[] symbolIds);
+                        row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out NeedleActionId[] frontNeedleActionIds);
+                        row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out NeedleActionId[] rearNeedleActionIds);
+                        row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] frontColorIndexes);
+                        row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).TryGetInternalBuffer(out Key16[] rearColorIndexes);
 
                         for (int needleCnt = 0; needleCnt < moduleNrOfNeedles; needleCnt++)
                         {

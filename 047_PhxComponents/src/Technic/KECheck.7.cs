@@ -212,7 +212,7 @@ namespace Phx.Components.Technic
 
                                         lastRowIdOfBindOffRows = rowData.RowId;
 
-                                        INeedleDataRangeMarks needleDataRangeMarks = rowData.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMark);
+                                        INeedleDataRangeMarks needleDataRangeMarks = rowData.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks);
                                         rowRangeList[rowIndex] = needleDataRangeMarks.GetRanges()
                                             .Where(
                                                 a => a.Value == NeedleRangeMark.InlayMarkerFullyOverlapped4 ||
@@ -231,7 +231,7 @@ namespace Phx.Components.Technic
                                 }
 
                                 // Get the information about the points and the needle actions.
-                                ((IDangerousTryGetInternalNeedleDataBuffer<SymbolId>)rowData.GetOrDefault(NeedleDataKind.Symbol)).TryGetInternalBuffer(out SymbolId[] symbolIdCache);
+                                ((IDangerousTryGetInternalNeedleDataBuffer<SymbolId>)rowData.GetOrDefault(NeedleDataKind.SymbolId)).TryGetInternalBuffer(out SymbolId[] symbolIdCache);
                                 if (!tileCopy.IsFunctionColumnAvailable && (ushort)symbolIdCache[tileCopy.FromNeedle] != 0 && !rowData.IsDesignRow)
                                 {
                                     uint columnId = Module.StateData.GetColumnByIndex(tileCopy.FromNeedle).ColumnId;
@@ -282,7 +282,7 @@ namespace Phx.Components.Technic
                                 ((IDangerousTryGetInternalNeedleDataBuffer<NeedleActionId>)rowData.GetOrDefault(NeedleDataKind.RightAction)).TryGetInternalBuffer(out NeedleActionId[] rightNeedleActionIdCache);
                                 ((IDangerousTryGetInternalNeedleDataBuffer<Key16>)rowData.GetOrDefault(NeedleDataKind.LeftColor)).TryGetInternalBuffer(out Key16[] leftColorKeyCache);
                                 ((IDangerousTryGetInternalNeedleDataBuffer<Key16>)rowData.GetOrDefault(NeedleDataKind.RightColor)).TryGetInternalBuffer(out Key16[] rightColorKeyCache);
-                                ((IDangerousTryGetInternalNeedleDataBuffer<NeedleRangeMark>)rowData.GetOrDefault(NeedleDataKind.NeedleRangeMark)).TryGetInternalBuffer(out NeedleRangeMark[] needleRangeMarkCache);
+                                ((IDangerousTryGetInternalNeedleDataBuffer<NeedleRangeMark>)rowData.GetOrDefault(NeedleDataKind.NeedleRangeMarks)).TryGetInternalBuffer(out NeedleRangeMark[] needleRangeMarkCache);
 
                                 if (tileCopy.IsFunctionColumnAvailable)
                                 {

@@ -281,9 +281,9 @@ public partial class KECheck : IKECheck
                 // check for valid data entries
                 foreach (IRowData row in Module.StateData.Rows)
                 {
-                    row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.XSymbolId).TryGetInternalBuffer(out SymbolId[] symbolIdsOnFront);
-                    row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.YNeedleActionFront).TryGetInternalBuffer(out NeedleActionId[] needleActionOnFront);
-                    row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.ZNeedleActionRear).TryGetInternalBuffer(out NeedleActionId[] needleActionOnRear);
+                    row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out SymbolId[] symbolIdsOnFront);
+                    row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out NeedleActionId[] needleActionOnFront);
+                    row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out NeedleActionId[] needleActionOnRear);
                     row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.IColor).TryGetInternalBuffer(out Key16[] needleColorOnFront);
                     row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.RColor).TryGetInternalBuffer(out Key16[] needleColorOnRear);
 
@@ -645,8 +645,8 @@ public partial class KECheck : IKECheck
         {
             if (row.IsDesignRow && !row.IsEmptyOrNANotRow)
             {
-                row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.YNeedleActionFront).TryGetInternalBuffer(out NeedleActionId[] needleActionOnFront);
-                row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.ZNeedleActionRear).TryGetInternalBuffer(out NeedleActionId[] needleActionOnRear);
+                row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out NeedleActionId[] needleActionOnFront);
+                row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out NeedleActionId[] needleActionOnRear);
 
                 PhxSpan<int> needleActionSelectionSpan = PhxSpan<int>.Empty;
 

@@ -46,7 +46,7 @@ namespace Phx.Components.Technic
                         // first technical row is reached. If the design row comes later in Rows
                         // order, the comparison is skipped. With several design rows, the last one
                         // seen wins.
-                        rowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Symbol).TryGetInternalBuffer(out designRowValues);
+                        rowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out designRowValues);
                         // A design row whose entries are all zero or Transparent has no valid
                         // symbol. An empty buffer also satisfies All and is reported the same way.
                         if (designRowValues.All(a => (ushort)a == 0 || a == SymbolId.Transparent))
@@ -80,7 +80,7 @@ namespace Phx.Components.Technic
                             knitRowCount++;
                         }
 
-                        rowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Symbol).TryGetInternalBuffer(out SymbolId[]? technicalRowValues);
+                        rowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out SymbolId[]? technicalRowValues);
                         // Only the first technical row of a visual row is compared with the design
                         // row. Later technical rows get only the symbol check below.
                         if (technicalRowsCount == 1 && designRowValues != null)
@@ -259,7 +259,7 @@ namespace Phx.Components.Technic
                         if (doCheckDefinitionColorWithUseOfConnectionSymbol && !rowData.IsSearchRow() && !rowData.IsRepeatRow() && !rowData.IsAttributeRow())
                         {
                             rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[]? colorValues);
-                            rowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Symbol).TryGetInternalBuffer(out SymbolId[]? symbolValues);
+                            rowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out SymbolId[]? symbolValues);
                             var selecetionSpan = PhxSpan<int>.Empty;
                             // There is a second span because both message kinds can occur in the
                             // same row, and each needs its own open run.
@@ -336,7 +336,7 @@ namespace Phx.Components.Technic
         {
             var retvalue = true;
 
-            var occuringNeedleRangeMarks = rowsToCheck.Where(a => a.UsedNeedleData.Contains(NeedleDataKind.RangeMarks)).Select(a => a.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMarks)).SelectMany(a => a.Occurrences).ToHashSet();
+            var occuringNeedleRangeMarks = rowsToCheck.Where(a => a.UsedNeedleData.Contains(NeedleDataKind.NeedleRangeMarks)).Select(a => a.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks)).SelectMany(a => a.Occurrences).ToHashSet();
             // Range mark 0 means "no mark". It is removed so that rows without marks do not switch
             // IsRepetition on.
             occuringNeedleRangeMarks.Remove(0);
@@ -356,7 +356,7 @@ namespace Phx.Components.Technic
                     var rangeMarksCoordinates = new List<Position<int>>(); // x,y
                     foreach (var rowData in rowsToCheck)
                     {
-                        rowData.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMarks).TryGetInternalBuffer(out NeedleRangeMark[]? needleRangeMarks);
+                        rowData.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).TryGetInternalBuffer(out NeedleRangeMark[]? needleRangeMarks);
 
                         if (rowData.IsDesignRow)
                         {
@@ -424,7 +424,7 @@ namespace Phx.Components.Technic
                         //// Repetition element has to be in design row
                         if (repeatDesignRow != null)
                         {
-                            repeatDesignRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Symbol).TryGetInternalBuffer(out SymbolId[] symbolIdValues);
+                            repeatDesignRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out SymbolId[] symbolIdValues);
                             var selecetionSpan = PhxSpan<int>.Empty;
                             for (var i = minRepetitionElementXcoordinate; i <= maxRepetitionElementXcoordinate; i++)
                             {
@@ -475,7 +475,7 @@ namespace Phx.Components.Technic
         {
             foreach (var rowData in Module.StateData.Rows)
             {
-                var occurrences = rowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Symbol).Occurrences.ToList();
+                var occurrences = rowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).Occurrences.ToList();
 
                 bool Predicate(SymbolId entry) => entry == SymbolId.TransparentConnection || entry == SymbolId.TransparentConnectionDummy || entry == SymbolId.VerticalConnection;
 

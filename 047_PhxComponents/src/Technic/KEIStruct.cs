@@ -64,7 +64,7 @@ namespace Phx.Components.Technic
             if (iRow == null)
                 return;
 
-            INeedleDataTransparencyRw iTranspRw = iRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.NeedleTransparency)
+            INeedleDataTransparencyRw iTranspRw = iRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency)
                 .GetWriteable();
             if (iTranspRw == null)
                 return;
@@ -85,7 +85,7 @@ namespace Phx.Components.Technic
             // The row is written back only when a needle actually changed, which avoids needless
             // row updates.
             if (isModified)
-                iRow.Set(NeedleDataKind.NeedleTransparency, iTranspRw);
+                iRow.Set(NeedleDataKind.Transparency, iTranspRw);
         }
 
 
@@ -130,7 +130,7 @@ namespace Phx.Components.Technic
                 // equals &&.
                 if (designRows[pat].IsDesignRow & bDesignRows)
                 {
-                    INeedleDataTransparencyRw iTranspRw = designRows[pat].GetOrDefault<INeedleDataTransparency>(NeedleDataKind.NeedleTransparency)
+                    INeedleDataTransparencyRw iTranspRw = designRows[pat].GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency)
                         .GetWriteable();
                     if (iTranspRw != null)
                     {
@@ -149,7 +149,7 @@ namespace Phx.Components.Technic
                         }
 
                         if (isModified)
-                            designRows[pat].Set(NeedleDataKind.NeedleTransparency, iTranspRw);
+                            designRows[pat].Set(NeedleDataKind.Transparency, iTranspRw);
                     }
                     // Advances to the next mask row only after a matching row, whether or not its
                     // buffer could be written.
@@ -158,7 +158,7 @@ namespace Phx.Components.Technic
                 else if (designRows[pat].IsTechnicalRow && !bDesignRows)
                 {
                     INeedleDataTransparencyRw iTranspRw =
-                        designRows[pat].GetOrDefault<INeedleDataTransparency>(NeedleDataKind.NeedleTransparency).GetWriteable();
+                        designRows[pat].GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
                     if (iTranspRw != null)
                     {
                         bool isModified = false;
@@ -172,7 +172,7 @@ namespace Phx.Components.Technic
                         }
 
                         if (isModified)
-                            designRows[pat].Set(NeedleDataKind.NeedleTransparency, iTranspRw);
+                            designRows[pat].Set(NeedleDataKind.Transparency, iTranspRw);
                     }
                     i++;
                 }
@@ -205,7 +205,7 @@ namespace Phx.Components.Technic
                     ike = KEStateData.GetRowByIndex(ikei.XYFrom.Y);
                     if (ike != null)
                     {
-                        ike.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.NeedleTransparency).TryGetInternalBuffer(out NeedleTransparency[] transparencys);
+                        ike.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).TryGetInternalBuffer(out NeedleTransparency[] transparencys);
                         
                         bool bAct = false;
                         // A source row counts as inserted if at least one needle in its span is

@@ -59,26 +59,26 @@ internal partial class KEInsert : IKEInsert {
         }
         int tagMemAdrs = xTo;// KE挿入幅書き込み位置を保存。
 
-        bool bKEColor = (dataKindMask & NeedleDataKind.Colors) > 0;
-        bool bKEColorRear = (dataKindMask & NeedleDataKind.ColorsRear) > 0;
-        bool bKENeedleAction = (dataKindMask & NeedleDataKind.NeedleActionsFront) > 0;
-        bool bKENeedleActionRear = (dataKindMask & NeedleDataKind.NeedleActionsRear) > 0;
+        bool bKEColor = (dataKindMask & NeedleDataKind.ColorIndexFront) > 0;
+        bool bKEColorRear = (dataKindMask & NeedleDataKind.ColorIndexRear) > 0;
+        bool bKENeedleAction = (dataKindMask & NeedleDataKind.NeedleActionFront) > 0;
+        bool bKENeedleActionRear = (dataKindMask & NeedleDataKind.NeedleActionRear) > 0;
         bool bKeNotSunkenFrontMask = (dataKindMask & NeedleDataKind.NotSunkenFronts) > 0;
         bool bKeNotSunkenRearMask = (dataKindMask & NeedleDataKind.NotSunkenRears) > 0;
-        bool bKeKey = (dataKindMask & NeedleDataKind.KeKeys) > 0;
-        bool bKeStichLF = ((dataKindMask & NeedleDataKind.StitchLengthIndexFronts) > 0) || StitchLengthFront.HasValue;
-        bool bKeStichLR = ((dataKindMask & NeedleDataKind.StitchLengthIndexRears) > 0) || StitchLengthRear.HasValue;
-        bool bKeStichLSF = ((dataKindMask & NeedleDataKind.StitchLengthSecondFronts) > 0) || StitchLengthSecondFront.HasValue;
-        bool bKeStichLSR = ((dataKindMask & NeedleDataKind.StitchLengthSecondRears) > 0) || StitchLengthSecondRear.HasValue;
-        bool bKeOffsetX = (dataKindMask & NeedleDataKind.KeOffsetXs) > 0;
-        bool bKeOffsetY = (dataKindMask & NeedleDataKind.KeOffsetYs) > 0;
-        bool bKeRangeMarks = (dataKindMask & NeedleDataKind.RangeMarks) > 0;
+        bool bKeKey = (dataKindMask & NeedleDataKind.KeKey) > 0;
+        bool bKeStichLF = ((dataKindMask & NeedleDataKind.StitchLengthIndexFront) > 0) || StitchLengthFront.HasValue;
+        bool bKeStichLR = ((dataKindMask & NeedleDataKind.StitchLengthIndexRear) > 0) || StitchLengthRear.HasValue;
+        bool bKeStichLSF = ((dataKindMask & NeedleDataKind.StitchLengthSecondFront) > 0) || StitchLengthSecondFront.HasValue;
+        bool bKeStichLSR = ((dataKindMask & NeedleDataKind.StitchLengthSecondRear) > 0) || StitchLengthSecondRear.HasValue;
+        bool bKeOffsetX = (dataKindMask & NeedleDataKind.KeOffsetX) > 0;
+        bool bKeOffsetY = (dataKindMask & NeedleDataKind.KeOffsetY) > 0;
+        bool bKeRangeMarks = (dataKindMask & NeedleDataKind.NeedleRangeMarks) > 0;
 
-        bool bSymbolId = (dataKindMask & NeedleDataKind.SymbolIds) > 0;
+        bool bSymbolId = (dataKindMask & NeedleDataKind.SymbolId) > 0;
         bool bJK = (dataKindMask & NeedleDataKind.JacquardKey) > 0;
         bool hasJKSource = false;
-        bool bKeColorYc = (dataKindMask & NeedleDataKind.YCColors) > 0;
-        bool bKeColorYcRear = (dataKindMask & NeedleDataKind.YCColorsRear) > 0;
+        bool bKeColorYc = (dataKindMask & NeedleDataKind.YcDefinitionColorKeyFront) > 0;
+        bool bKeColorYcRear = (dataKindMask & NeedleDataKind.YcDefinitionColorKeyRear) > 0;
         bool bShapeId = (dataKindMask & NeedleDataKind.ShapeId) > 0;
         bool bShapeIdL1 = (dataKindMask & NeedleDataKind.ShapeIdL1) > 0;
         bool stitchLengthFrontExists = StitchLengthFront.HasValue;
@@ -205,7 +205,7 @@ internal partial class KEInsert : IKEInsert {
         var needleActionFrontExists = bKENeedleAction;
         bKENeedleAction = false;
 
-        rowPackA.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionsFront).TryGetInternalBuffer(
+        rowPackA.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(
             out NeedleActionId[]? naFrontSrcA_ptr_out);
         if (naFrontSrcA_ptr_out != null) {
             naFrontSrcA = naFrontSrcA_ptr_out.ToArray();
@@ -213,7 +213,7 @@ internal partial class KEInsert : IKEInsert {
             if (needleActionFrontExists)
                 bKENeedleAction = true;
 
-            ndNeedleActionFrontWrite = rowPackB.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionsFront).GetWriteable();
+            ndNeedleActionFrontWrite = rowPackB.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
             outNeedleActionFront = ndNeedleActionFrontWrite.OpenDirectData();
         }
 
@@ -224,7 +224,7 @@ internal partial class KEInsert : IKEInsert {
         var needleActionRearExists = bKENeedleActionRear;
         bKENeedleActionRear = false;
 
-        rowPackA.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionsRear).TryGetInternalBuffer(
+        rowPackA.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(
             out NeedleActionId[]? naRearSrcA_ptr_out);
         if (naRearSrcA_ptr_out != null) {
             naRearSrcA = naRearSrcA_ptr_out.ToArray();
@@ -232,7 +232,7 @@ internal partial class KEInsert : IKEInsert {
             if (needleActionRearExists)
                 bKENeedleActionRear = true;
 
-            ndNeedleActionRearWrite = rowPackB.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionsRear).GetWriteable();
+            ndNeedleActionRearWrite = rowPackB.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
             outNeedleActionRear = ndNeedleActionRearWrite.OpenDirectData();
         }
 
@@ -283,17 +283,17 @@ internal partial class KEInsert : IKEInsert {
 
         if (bSymbolId) {
             bSymbolId = false;
-            rowPackA.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolIds).TryGetInternalBuffer(out symbolIdDataSrc);
+            rowPackA.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out symbolIdDataSrc);
             if (symbolIdDataSrc != null) {
                 bSymbolId = true;
-                ndSymbolIdWrite = rowPackB.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolIds).GetWriteable();
+                ndSymbolIdWrite = rowPackB.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
                 outSymbolId = ndSymbolIdWrite.OpenDirectData();
             }
         }
 
 
         if (!bSymbolId) {
-            rowPackA.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolIds).TryGetInternalBuffer(out symbolIdDataSrc);
+            rowPackA.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out symbolIdDataSrc);
             if (symbolIdDataSrc != null) {
 
                 for (int wi = 0; wi < symbolIdDataSrc.Length; ++wi) {
@@ -333,10 +333,10 @@ internal partial class KEInsert : IKEInsert {
             if (Color.HasValue) {
                 key16.Key = Color.Value.Key;
             }
-            rowPackA.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.Colors).TryGetInternalBuffer(out itSrc);
+            rowPackA.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out itSrc);
             if (itSrc != null) {
                 bKEColor = true;
-                iIndFrWkWrite = rowPackB.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.Colors).GetWriteable();
+                iIndFrWkWrite = rowPackB.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
                 itWk = iIndFrWkWrite.OpenDirectData();
             }
         }
@@ -349,10 +349,10 @@ internal partial class KEInsert : IKEInsert {
             if (Color.HasValue) {
                 key16R.Key = Color.Value.Key;
             }
-            rowPackA.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorsRear).TryGetInternalBuffer(out jrSrc);
+            rowPackA.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).TryGetInternalBuffer(out jrSrc);
             if (jrSrc != null) {
                 bKEColorRear = true;
-                iIndRrWkWrite = rowPackB.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorsRear).GetWriteable();
+                iIndRrWkWrite = rowPackB.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
                 jrWk = iIndRrWkWrite.OpenDirectData();
             }
         }
@@ -371,7 +371,7 @@ internal partial class KEInsert : IKEInsert {
                 keyYcColor = YCColor.Value;
             }
 
-            rowPackA.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YCColors).TryGetInternalBuffer(out Key16[]? ikYcWkSrc_out);
+            rowPackA.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).TryGetInternalBuffer(out Key16[]? ikYcWkSrc_out);
             if (ikYcWkSrc_out != null) {
                 ikYcWkSrc2 = ikYcWkSrc_out.ToArray();
 
@@ -384,7 +384,7 @@ internal partial class KEInsert : IKEInsert {
                 }
 
                 bKeColorYc = true;
-                ikYcIndFrWkWrite = rowPackB.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YCColors).GetWriteable();
+                ikYcIndFrWkWrite = rowPackB.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).GetWriteable();
                 ikYcIndFrWkWk = ikYcIndFrWkWrite.OpenDirectData();
             }
         }
@@ -400,7 +400,7 @@ internal partial class KEInsert : IKEInsert {
                 keyYcColorR = YCColor.Value;
             }
 
-            rowPackA.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YCColorsRear).TryGetInternalBuffer(out Key16[]? ikYcIndRrSrc_out);
+            rowPackA.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear).TryGetInternalBuffer(out Key16[]? ikYcIndRrSrc_out);
             if (ikYcIndRrSrc_out != null) {
                 ikYcIndRrSrc2 = ikYcIndRrSrc_out.ToArray();
 
@@ -414,7 +414,7 @@ internal partial class KEInsert : IKEInsert {
                 }
 
                 bKeColorYcRear = true;
-                ikYcIndRrWkWrite = rowPackB.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YCColorsRear).GetWriteable();
+                ikYcIndRrWkWrite = rowPackB.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
                 ikYcIndRrWk = ikYcIndRrWkWrite.OpenDirectData();
             }
         }
@@ -433,11 +433,11 @@ internal partial class KEInsert : IKEInsert {
             }
 
             rowPackA.GetOrDefault<INeedleDataStitchLengthIndexFront>(
-                NeedleDataKind.StitchLengthIndexFronts).TryGetInternalBuffer(
+                NeedleDataKind.StitchLengthIndexFront).TryGetInternalBuffer(
                 out ilWkSrc);
             if (ilWkSrc != null) {
                 bKeStichLF = true;
-                ilWkWrite = rowPackB.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFronts).GetWriteable();
+                ilWkWrite = rowPackB.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront).GetWriteable();
                 ilWk = ilWkWrite.OpenDirectData();
             }
         }
@@ -452,11 +452,11 @@ internal partial class KEInsert : IKEInsert {
                 stitchLengthRearExists = true;
             }
             rowPackA.GetOrDefault<INeedleDataStitchLengthIndexRear>(
-                NeedleDataKind.StitchLengthIndexRears).TryGetInternalBuffer(
+                NeedleDataKind.StitchLengthIndexRear).TryGetInternalBuffer(
                 out ilWkSrcR);
             if (ilWkSrcR != null) {
                 bKeStichLR = true;
-                ilWkWriteR = rowPackB.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRears).GetWriteable();
+                ilWkWriteR = rowPackB.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear).GetWriteable();
                 ilWkR = ilWkWriteR.OpenDirectData();
             }
         }
@@ -472,11 +472,11 @@ internal partial class KEInsert : IKEInsert {
                 itKeyStLF = StitchLengthSecondFront.Value.Key == Key16.Empty.Key ? 0 : StitchLengthSecondKind.Overlap;
                 stitchLengthSecondFrontExists = true;
             }
-            rowPackA.GetOrDefault<INeedleDataStitchLengthSecondFront>(NeedleDataKind.StitchLengthSecondFronts).TryGetInternalBuffer(
+            rowPackA.GetOrDefault<INeedleDataStitchLengthSecondFront>(NeedleDataKind.StitchLengthSecondFront).TryGetInternalBuffer(
                 out ikWkSrc);
             if (ikWkSrc != null) {
                 bKeStichLSF = true;
-                ikWkWrite = rowPackB.GetOrDefault<INeedleDataStitchLengthSecondFront>(NeedleDataKind.StitchLengthSecondFronts).GetWriteable();
+                ikWkWrite = rowPackB.GetOrDefault<INeedleDataStitchLengthSecondFront>(NeedleDataKind.StitchLengthSecondFront).GetWriteable();
                 ikWk = ikWkWrite.OpenDirectData();
             }
         }
@@ -489,11 +489,11 @@ internal partial class KEInsert : IKEInsert {
                 itKeyStLR = StitchLengthSecondRear.Value.Key == Key16.Empty.Key ? 0 : StitchLengthSecondKind.Overlap;
                 stitchLengthSecondRearExists = true;
             }
-            rowPackA.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.StitchLengthSecondRears).TryGetInternalBuffer(
+            rowPackA.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.StitchLengthSecondRear).TryGetInternalBuffer(
                 out ikWkSrcR);
             if (ikWkSrcR != null) {
                 bKeStichLSR = true;
-                ikWkWriteR = rowPackB.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.StitchLengthSecondRears).GetWriteable();
+                ikWkWriteR = rowPackB.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.StitchLengthSecondRear).GetWriteable();
                 ikWkR = ikWkWriteR.OpenDirectData();
             }
         }
@@ -502,7 +502,7 @@ internal partial class KEInsert : IKEInsert {
         KeKey16[]? iik = null;
         if (bKeKey) {
             bKeKey = false;
-            rowPackA.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKeys).TryGetInternalBuffer(
+            rowPackA.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).TryGetInternalBuffer(
                 out KeKey16[]? ikSrc_out);
             if (ikSrc_out != null) {
                 ikSrc = ikSrc_out.ToArray();
@@ -513,7 +513,7 @@ internal partial class KEInsert : IKEInsert {
                         ikSrc[h] = keyForModule;
                     }
                 }
-                ikWkWrite0 = rowPackB.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKeys).GetWriteable();
+                ikWkWrite0 = rowPackB.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
                 iik = ikWkWrite0.OpenDirectData();
             }
         }
@@ -523,7 +523,7 @@ internal partial class KEInsert : IKEInsert {
         if (bKeOffsetX) {
             bKeOffsetX = false;
             rowPackA.GetOrDefault<INeedleDataKeOffsetX>(
-                NeedleDataKind.KeOffsetXs).TryGetInternalBuffer(
+                NeedleDataKind.KeOffsetX).TryGetInternalBuffer(
                 out ushort[]? ikOfsX_ptr_out);
             if (ikOfsX_ptr_out != null) {
                 ikOfsX = ikOfsX_ptr_out.ToArray();
@@ -535,7 +535,7 @@ internal partial class KEInsert : IKEInsert {
                         ikOfsX[idx] = (ushort)idx;
                     }
                 }
-                ikOfsOutX = rowPackB.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetXs).GetWriteable();
+                ikOfsOutX = rowPackB.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
                 itOfsOutX = ikOfsOutX.OpenDirectData();
             }
         }
@@ -545,7 +545,7 @@ internal partial class KEInsert : IKEInsert {
         if (bKeOffsetY) {
             bKeOffsetY = false;
             rowPackA.GetOrDefault<INeedleDataKeOffsetY>(
-                NeedleDataKind.KeOffsetYs).TryGetInternalBuffer(
+                NeedleDataKind.KeOffsetY).TryGetInternalBuffer(
                 out ushort[]? JkOfsY_ptr_out);
             if (JkOfsY_ptr_out != null) {
                 JkOfsY = JkOfsY_ptr_out.ToArray();
@@ -564,7 +564,7 @@ internal partial class KEInsert : IKEInsert {
                         }
                     }
                 }
-                ikOfsOutY = rowPackB.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetYs).GetWriteable();
+                ikOfsOutY = rowPackB.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
                 itOfsOutY = ikOfsOutY.OpenDirectData();
             }
         }
@@ -573,11 +573,11 @@ internal partial class KEInsert : IKEInsert {
         NeedleRangeMark[]? iikRM = null;
         if (bKeRangeMarks) {
             bKeRangeMarks = false;
-            rowPackA.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMarks).TryGetInternalBuffer(
+            rowPackA.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).TryGetInternalBuffer(
                 out ikRMSrc);
             if (ikRMSrc != null) {
                 bKeRangeMarks = true;
-                ikRMWkWrite = rowPackB.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMarks).GetWriteable();
+                ikRMWkWrite = rowPackB.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).GetWriteable();
                 iikRM = ikRMWkWrite.OpenDirectData();
             }
         }
@@ -1150,7 +1150,7 @@ internal partial class KEInsert : IKEInsert {
         }
         if (outNeedleActionFront != null) {
             ndNeedleActionFrontWrite!.CloseDirectData(needleInfoChanged1Once && (needleInfoChanged | bShapeId));
-            rowPackB.Set(NeedleDataKind.NeedleActionsFront, ndNeedleActionFrontWrite);
+            rowPackB.Set(NeedleDataKind.NeedleActionFront, ndNeedleActionFrontWrite);
         }
 
         if (outNotSunkenFront != null) {
@@ -1160,12 +1160,12 @@ internal partial class KEInsert : IKEInsert {
 
         if (ilWk != null) {
             ilWkWrite!.CloseDirectData(needleInfoChanged1Once && stitchLengthFrontInfoChanged);
-            rowPackB.Set(NeedleDataKind.StitchLengthIndexFronts, ilWkWrite);
+            rowPackB.Set(NeedleDataKind.StitchLengthIndexFront, ilWkWrite);
         }
 
         if (ikWk != null) {
             ikWkWrite!.CloseDirectData(needleInfoChanged1Once && stitchLengthSecondFrontInfoChanged);
-            rowPackB.Set(NeedleDataKind.StitchLengthSecondFronts, ikWkWrite);
+            rowPackB.Set(NeedleDataKind.StitchLengthSecondFront, ikWkWrite);
             if (stitchLengthSecondFrontExists) {
                 if (StitchLengthSecondFront.HasValue) {
                     if (StitchLengthSecondFront.Value.Key != Key16.Empty.Key) {
@@ -1180,16 +1180,16 @@ internal partial class KEInsert : IKEInsert {
 
         if (itWk != null) {
             iIndFrWkWrite!.CloseDirectData(needleInfoChanged1Once && colorInfoChanged);
-            rowPackB.Set(NeedleDataKind.Colors, iIndFrWkWrite);
+            rowPackB.Set(NeedleDataKind.ColorIndexFront, iIndFrWkWrite);
         }
         if (ikYcIndFrWkWk != null) {
             ikYcIndFrWkWrite!.CloseDirectData(needleInfoChanged1Once && ycColorFrontInfoChanged);
-            rowPackB.Set(NeedleDataKind.YCColors, ikYcIndFrWkWrite);
+            rowPackB.Set(NeedleDataKind.YcDefinitionColorKeyFront, ikYcIndFrWkWrite);
         }
 
         if (outNeedleActionRear != null) {
             ndNeedleActionRearWrite!.CloseDirectData(needleInfoChanged1Once && (needleInfoChangedRear | bShapeIdL1));
-            rowPackB.Set(NeedleDataKind.NeedleActionsRear, ndNeedleActionRearWrite);
+            rowPackB.Set(NeedleDataKind.NeedleActionRear, ndNeedleActionRearWrite);
         }
         if (outNotSunkenRear != null) {
             ndnotSunkenRearWriteWk!.CloseDirectData(needleInfoChanged1Once && notSunkenFrontchangedRear);
@@ -1198,7 +1198,7 @@ internal partial class KEInsert : IKEInsert {
 
         if (ikWkR != null) {
             ikWkWriteR!.CloseDirectData(needleInfoChanged1Once && stitchLengthSecondRearInfoChanged);
-            rowPackB.Set(NeedleDataKind.StitchLengthSecondRears, ikWkWriteR);
+            rowPackB.Set(NeedleDataKind.StitchLengthSecondRear, ikWkWriteR);
             if (stitchLengthSecondRearExists) {
                 if (StitchLengthSecondRear!.Value.Key != Key16.Empty.Key) {
                     // 第２糸長値が無い場合は、第２糸長はオフのままとする
@@ -1211,38 +1211,38 @@ internal partial class KEInsert : IKEInsert {
 
         if (ilWkR != null) {
             ilWkWriteR!.CloseDirectData(needleInfoChanged1Once && stitchLengthRearInfoChanged);
-            rowPackB.Set(NeedleDataKind.StitchLengthIndexRears, ilWkWriteR);
+            rowPackB.Set(NeedleDataKind.StitchLengthIndexRear, ilWkWriteR);
         }
 
         if (jrWk != null) {
             iIndRrWkWrite!.CloseDirectData(needleInfoChanged1Once && colorInfoChangedRear);
-            rowPackB.Set(NeedleDataKind.ColorsRear, iIndRrWkWrite);
+            rowPackB.Set(NeedleDataKind.ColorIndexRear, iIndRrWkWrite);
         }
         if (ikYcIndRrWk != null) {
             ikYcIndRrWkWrite!.CloseDirectData(needleInfoChanged1Once && ycColorRearInfoChanged);
-            rowPackB.Set(NeedleDataKind.YCColorsRear, ikYcIndRrWkWrite);
+            rowPackB.Set(NeedleDataKind.YcDefinitionColorKeyRear, ikYcIndRrWkWrite);
         }
 
         if (iik != null) {
             ikWkWrite0!.CloseDirectData(needleInfoChanged1Once && keKeyInfoChanged);
-            rowPackB.Set(NeedleDataKind.KeKeys, ikWkWrite0);
+            rowPackB.Set(NeedleDataKind.KeKey, ikWkWrite0);
         }
         if (itOfsOutX != null) {
             ikOfsOutX!.CloseDirectData(needleInfoChanged1Once && kEOffsetXInfoChanged);
-            rowPackB.Set(NeedleDataKind.KeOffsetXs, ikOfsOutX);
+            rowPackB.Set(NeedleDataKind.KeOffsetX, ikOfsOutX);
         }
         if (itOfsOutY != null) {
             ikOfsOutY!.CloseDirectData(needleInfoChanged1Once && kEOffsetYInfoChanged);
-            rowPackB.Set(NeedleDataKind.KeOffsetYs, ikOfsOutY);
+            rowPackB.Set(NeedleDataKind.KeOffsetY, ikOfsOutY);
         }
         if (iikRM != null) {
             ikRMWkWrite!.CloseDirectData(needleInfoChanged1Once && rangeMarksInfoChanged);
-            rowPackB.Set(NeedleDataKind.RangeMarks, ikRMWkWrite);
+            rowPackB.Set(NeedleDataKind.NeedleRangeMarks, ikRMWkWrite);
         }
 
         if (outSymbolId != null) {
             ndSymbolIdWrite!.CloseDirectData(needleInfoChanged1Once && symbolInfoChanged);
-            rowPackB.Set(NeedleDataKind.SymbolIds, ndSymbolIdWrite);
+            rowPackB.Set(NeedleDataKind.SymbolId, ndSymbolIdWrite);
         }
 
 

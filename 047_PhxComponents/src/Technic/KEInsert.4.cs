@@ -56,7 +56,7 @@ namespace Phx.Components.Technic
 							}
 							break;
 						}
-					case NeedleDataKind.Symbols:
+					case NeedleDataKind.SymbolId:
 						{
 							if (bAll && !bEmpty)
 							{
@@ -76,7 +76,7 @@ namespace Phx.Components.Technic
 							}
 							break;
 						}
-					case NeedleDataKind.Colors:
+					case NeedleDataKind.ColorIndexFront:
 					case NeedleDataKind.ColorsFront:
 					case NeedleDataKind.ColorsBack:
 						{

@@ -93,7 +93,7 @@ namespace Phx.Components.Technic
                     IList<IRowData> visRows = GetVisRowRange(ikeisData.KEStateData, rowId, findRowType, out int visRowEnd);
                     // With transparency on, a visual row is skipped (null) when none of its rows
                     // has a NotKnit needle.
-                    if (UseTransparency && !visRows.Any((row) => row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.NeedleTransparency).GetWriteable().Contains(NeedleTransparency.NotKnit)))
+                    if (UseTransparency && !visRows.Any((row) => row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable().Contains(NeedleTransparency.NotKnit)))
                     {
                         keRowInfoData.Add(null);
                     }
@@ -164,7 +164,7 @@ namespace Phx.Components.Technic
                                         if (KnittingElementDataExtensions.IsAttributeRow(tileRows[tileRowIndex].SymbolId) 
                                             || KnittingElementDataExtensions.IsRepeatRow(tileRows[tileRowIndex].SymbolId) 
                                             || KnittingElementDataExtensions.IsSearchRow(tileRows[tileRowIndex].SymbolId)
-                                            || (UseTransparency && !visRows.Any((r) => r.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.NeedleTransparency).GetWriteable().Contains(NeedleTransparency.NotKnit))))
+                                            || (UseTransparency && !visRows.Any((r) => r.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable().Contains(NeedleTransparency.NotKnit))))
                                         {
                                             keRowInfoData.Add(null);
                                             nrOfRows++;
@@ -184,7 +184,7 @@ namespace Phx.Components.Technic
                                                 foreach (IRowData row_i in visRows)
                                                 {
                                                     NeedleTransparency[] needleTransparencyArray;
-                                                    row_i.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.NeedleTransparency).TryGetInternalBuffer(out needleTransparencyArray);
+                                                    row_i.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).TryGetInternalBuffer(out needleTransparencyArray);
                                                     bool isEmpty = false;
                                                     foreach (var pos in ikeisData.KEIPosInsert)
                                                     {

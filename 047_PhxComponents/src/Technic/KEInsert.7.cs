@@ -356,7 +356,7 @@ namespace Phx.Components.Technic
             visTechRows.ForEach(r =>
             {
                 // used colors
-                var colorFrontSrc = r.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorFront);
+                var colorFrontSrc = r.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
                 if (null != colorFrontSrc)
                 {
                     foreach (var color in colorFrontSrc)
@@ -377,7 +377,7 @@ namespace Phx.Components.Technic
                     }
                 }
 
-                var colorRearSrc = r.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorRear);
+                var colorRearSrc = r.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear);
                 if (null != colorRearSrc)
                 {
                     foreach (var color in colorRearSrc)

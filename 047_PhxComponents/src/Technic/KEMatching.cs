@@ -669,7 +669,7 @@ namespace Phx.Components.Technic
         {
             List<PhxSpan<int>> ret = new List<PhxSpan<int>>();
             INeedleDataSymbolId symbolId = matchingRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
-            INeedleDataRangeMarks rangeMarks = matchingRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMarks);
+            INeedleDataRangeMarks rangeMarks = matchingRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks);
             for (int i = rangeToCompute.Start; i < rangeToCompute.Start + rangeToCompute.Count; ++i)
             {
                 // Needles whose symbol id is 0 form no group and therefore can never be matched.

@@ -871,7 +871,7 @@ namespace Phx.Components.Technic
 
                         var colorFrontSrc = technicElementRows[i - firstDesignTilePlaceInTile].GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
                         var colorRearDest = technicElementRows[i - firstDesignTilePlaceInTile].GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
-                        var symbolId = technicElementRows[i - firstDesignTilePlaceInTile].GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Symbol);
+                        var symbolId = technicElementRows[i - firstDesignTilePlaceInTile].GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
                         int ii = 0;
                         // Needles outside the tile lose their colours, so they neither show nor
                         // enter the colour table.
@@ -943,11 +943,11 @@ namespace Phx.Components.Technic
                         {
                             // For modules treated as drawings the symbols come from the row before
                             // the technical row, which must not be the first row.
-                            symbolIdx = technicElementRows[this._visualRowTechnicRowId[firstDesignTileTileNumber][visRow] - 1 - firstDesignTilePlaceInTile].GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Symbol);
+                            symbolIdx = technicElementRows[this._visualRowTechnicRowId[firstDesignTileTileNumber][visRow] - 1 - firstDesignTilePlaceInTile].GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
                         }
                         if (null != naFrontSrc && null != naRearSrc)
                         {
-                            var symbols = technicElementRows[this._visualRowTechnicRowId[firstDesignTileTileNumber][visRow] - firstDesignTilePlaceInTile].GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Symbol);
+                            var symbols = technicElementRows[this._visualRowTechnicRowId[firstDesignTileTileNumber][visRow] - firstDesignTilePlaceInTile].GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
                             if (null != symbols)
                             {
                                 int jj = 0;

@@ -263,10 +263,10 @@ namespace Phx.Components.Technic
 					firstColumn = 0;
 					lastColumn = sourceState.NrOfNeedles - 1;
 				}
-				else if (!sourceState.Rows[row].IsDefault(NeedleDataKind.NeedleSelection))
+				else if (!sourceState.Rows[row].IsDefault(NeedleDataKind.Selection))
 				{
-					sourceState.Rows[row].GetOrDefault<INeedleDataSelection>(NeedleDataKind.NeedleSelection).TryGetInternalBuffer(out var selections);
-					sourceState.Rows[row].GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Symbol).TryGetInternalBuffer(out var symbols);
+					sourceState.Rows[row].GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).TryGetInternalBuffer(out var selections);
+					sourceState.Rows[row].GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out var symbols);
 					var haveSelectedNeedle = false;
 
 					// The rectangle is the bounding box of every selected needle over all rows.
@@ -338,7 +338,7 @@ namespace Phx.Components.Technic
 
 		private void CopyNeedleDataFromSelection(int fromSourceNeedleIndex, IRowData sourceRow, IRowData targetRow, bool copyKeData = false)
 		{
-			sourceRow.GetOrDefault<INeedleDataSelection>(NeedleDataKind.NeedleSelection).TryGetInternalBuffer(out var srcSelArr);
+			sourceRow.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).TryGetInternalBuffer(out var srcSelArr);
 			sourceRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out var srcNeedleActionFrontArr);
 			sourceRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out var srcNeedleActionRearArr);
 			sourceRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out var srcColorIndexFrontArr);
@@ -358,7 +358,7 @@ namespace Phx.Components.Technic
 				sourceRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).TryGetInternalBuffer(out srcKeKeyArr);
 				sourceRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).TryGetInternalBuffer(out srcKeOffsetXArr);
 				sourceRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).TryGetInternalBuffer(out srcKeOffsetYArr);
-				sourceRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Symbol).TryGetInternalBuffer(out srcSymbolIdArr);
+				sourceRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out srcSymbolIdArr);
 			}
 
 			var targetNeedleActionFrontData = targetRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
@@ -395,7 +395,7 @@ namespace Phx.Components.Technic
 				targetKeOffsetXArr = targetKeOffsetXData.OpenDirectData();
 				targetKeOffsetYData = targetRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
 				targetKeOffsetYArr = targetKeOffsetYData.OpenDirectData();
-				targetSymbolIdData = targetRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Symbol).GetWriteable();
+				targetSymbolIdData = targetRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
 				targetSymbolIdArr = targetSymbolIdData.OpenDirectData();
 			}
 
@@ -468,7 +468,7 @@ namespace Phx.Components.Technic
 				targetKeOffsetYData.CloseDirectData(true);
 				targetRow.Set(NeedleDataKind.KeOffsetY, targetKeOffsetYData);
 				targetSymbolIdData.CloseDirectData(true);
-				targetRow.Set(NeedleDataKind.Symbol, targetSymbolIdData);
+				targetRow.Set(NeedleDataKind.SymbolId, targetSymbolIdData);
 			}
 		}
 

@@ -96,7 +96,7 @@ namespace Phx.Components.Technic
             if (args.IsInsertModeShapeBorderOption)
             {
                 dataKindMask |=
-                    NeedleDataKind.FormFlag |
+                    NeedleDataKind.FormFlags |
                     NeedleDataKind.ShapeBorderOption;
                 dataKindMask |=
                     NeedleDataKind.FormFlagL1 |
@@ -147,7 +147,7 @@ namespace Phx.Components.Technic
             // Any set shape flag, including FormFlags.None from a delete request, forces the flag
             // kind into the mask even when shape-border mode is off.
             if (insert.ShapeFlag.HasValue)
-                dataKindMask |= NeedleDataKind.FormFlag;
+                dataKindMask |= NeedleDataKind.FormFlags;
 
             if (insert.ShapeFlagL1.HasValue)
                 dataKindMask |= NeedleDataKind.FormFlagL1;

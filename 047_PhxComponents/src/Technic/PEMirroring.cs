@@ -135,7 +135,7 @@ namespace Phx.Components.Technic
             foreach (IRowData orgRow in orgPe.StateData.Rows)
             {
                                
-                INeedleDataKeKey reducedModuleKeys = orgRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.FormKeKeyNumber);
+                INeedleDataKeKey reducedModuleKeys = orgRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey);
 
                 for (int needle = 0; needle < nrOfNeedles; needle++)
                 {
@@ -355,15 +355,15 @@ namespace Phx.Components.Technic
                     {
                         continue;
                     }
-                    else if (nd == NeedleDataKind.FormFlag)
+                    else if (nd == NeedleDataKind.FormFlags)
                     {
                         // A writable copy of the form flags is taken. It is written to the new row
                         // even when unchanged, so flags are copied in every case.
-                        INeedleDataFormFlagsRw formFlags = orgRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlag).GetWriteable();
+                        INeedleDataFormFlagsRw formFlags = orgRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
 
                         // Default (uniform) rows are not reversed, since every needle holds the
                         // same value.
-                        if (!orgRow.IsDefault(NeedleDataKind.FormFlag) && mirrorAtVerticalAxis)
+                        if (!orgRow.IsDefault(NeedleDataKind.FormFlags) && mirrorAtVerticalAxis)
                         {
 
                             // After reversing, a narrowing-on bit moves one needle to the left,
@@ -430,7 +430,7 @@ namespace Phx.Components.Technic
                 row.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormKeReservedExtraDim).TryGetInternalBuffer(out KeKey16[] keKeys);
                 
                 
-                INeedleDataFormFlagsRw formFlagsBuffer = row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlag).GetWriteable();
+                INeedleDataFormFlagsRw formFlagsBuffer = row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
 
                 #region KE Module Special Intraction Regions Out Of Instance
                 // The row's form flags are written back only if at least one stepping direction
@@ -479,7 +479,7 @@ namespace Phx.Components.Technic
 
                 if(couldRts)
                 {
-                    row.Set(NeedleDataKind.FormFlag, formFlagsBuffer);
+                    row.Set(NeedleDataKind.FormFlags, formFlagsBuffer);
                 }
                 #endregion
 
@@ -553,14 +553,14 @@ namespace Phx.Components.Technic
                     }
 
                     // die KE-Offsets neu einstellen (nur im Falle einer Spiegelung)
-                    if (mirrorAtVerticalAxis && mirrorKEs && srcRow.UsedNeedleData.Contains(NeedleDataKind.FormKeKeyNumber))
+                    if (mirrorAtVerticalAxis && mirrorKEs && srcRow.UsedNeedleData.Contains(NeedleDataKind.KeKey))
                     {
 
-                        INeedleDataKeOffsetX destOffsetX = destRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KEOffsetX);
-                        INeedleDataKeOffsetY destOffsetY = destRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KEOffsetY);
+                        INeedleDataKeOffsetX destOffsetX = destRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX);
+                        INeedleDataKeOffsetY destOffsetY = destRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY);
   
                         //jetzt nutzung von kekey für auslesen des Tile
-                        INeedleDataKeKey newModuleKeys = destRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.FormKeKeyNumber);
+                        INeedleDataKeKey newModuleKeys = destRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey);
 
                         for (int n = recNeedlesToCopy; n < recNeedlesToCopy + copyNrOfNeedles; n++)
                         {
@@ -590,7 +590,7 @@ namespace Phx.Components.Technic
                                     // marks the left edge. If there is none, the module's needle
                                     // count is kept.
                                     int mostLeft = module.StateData.NrOfNeedles;
-                                    INeedleDataSymbolId symbol = modRegDat.FirstRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolData);
+                                    INeedleDataSymbolId symbol = modRegDat.FirstRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
                                     for (int q = 0; q < module.StateData.NrOfNeedles; q++)
                                     {
                                         if (symbol[q] == 0)
@@ -617,7 +617,7 @@ namespace Phx.Components.Technic
 
                                         IKEInsert insert = DependencyInjectionFactory.GetInstance<IKEInsert>();
                                         insert.IsTechnicMode = false;
-                                        NeedleDataKind dataToCopy = NeedleDataKind.SymbolData | NeedleDataKind.FormKeKeyNumber | NeedleDataKind.KEOffsetX;
+                                        NeedleDataKind dataToCopy = NeedleDataKind.SymbolId | NeedleDataKind.KeKey | NeedleDataKind.KeOffsetX;
 
                                         // Copies a single cell (1 by 1) of symbol, key and X
                                         // offset from the module into the mirrored position.
@@ -628,10 +628,10 @@ namespace Phx.Components.Technic
                             }
                         }
 
-                        INeedleDataKeKeyRw actualBuffer = destRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.FormKeKeyNumber).GetWriteable();
+                        INeedleDataKeKeyRw actualBuffer = destRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
                         // The whole source row is reversed so that index n lines up with the
                         // mirrored needle n in the target row, given a full-width flip.
-                        List<KeKey16> oldModuleKeys = srcRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.FormKeKeyNumber).Reverse().ToList();
+                        List<KeKey16> oldModuleKeys = srcRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).Reverse().ToList();
 
                         for (int n = recNeedlesToCopy; n < recNeedlesToCopy + copyNrOfNeedles; n++)
                         {
@@ -644,7 +644,7 @@ namespace Phx.Components.Technic
                         // it.
                         if(actualBuffer.IsModified)
                         {
-                            destRow.Set(NeedleDataKind.FormKeKeyNumber, actualBuffer);
+                            destRow.Set(NeedleDataKind.KeKey, actualBuffer);
                         }
                     }
                 }

@@ -121,8 +121,8 @@ internal static class PostProcessingStrokeGeneration
                     var ycKey = ycItem.YcColorKey; 
                     var designColorIndicesF = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
                     var designColorIndicesR = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear);
-                    var ycDefColorIndiciesF = row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YC_DefinitionColorKeyFront).GetWriteable();
-                    var ycDefColorIndiciesR = row.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YC_DefinitionColorKeyRear).GetWriteable();
+                    var ycDefColorIndiciesF = row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).GetWriteable();
+                    var ycDefColorIndiciesR = row.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
 
                     for (var i = 0; i < numberOfNeedles; i++)
                     {
@@ -137,8 +137,8 @@ internal static class PostProcessingStrokeGeneration
                         }
                     }
 
-                    row.Set(NeedleDataKind.YC_DefinitionColorKeyFront, ycDefColorIndiciesF);
-                    row.Set(NeedleDataKind.YC_DefinitionColorKeyRear, ycDefColorIndiciesR);
+                    row.Set(NeedleDataKind.YcDefinitionColorKeyFront, ycDefColorIndiciesF);
+                    row.Set(NeedleDataKind.YcDefinitionColorKeyRear, ycDefColorIndiciesR);
                 }
             }
 

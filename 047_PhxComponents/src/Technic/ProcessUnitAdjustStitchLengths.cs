@@ -79,8 +79,8 @@ namespace Phx.Components.Technic
             var controlDataStitchLengthFront = row.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.StitchLengthFront);
             var controlDataStitchLengthRear = row.GetOrDefault<IControlDataStitchLengthRear>(ControlDataKind.StitchLengthRear);
 
-            var needleDataStitchLengthIndexFront = row.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.ValStitchLengthIndexFront);
-            var needleDataStitchLengthIndexRear = row.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.ValStitchLengthIndexRear);
+            var needleDataStitchLengthIndexFront = row.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront);
+            var needleDataStitchLengthIndexRear = row.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear);
 
             var conflictFront = false;
             var conflictRear = false;
@@ -142,14 +142,14 @@ namespace Phx.Components.Technic
                 return;
             }
 
-            var needleDataNeedleActionFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.ValNeedleActionFront);
+            var needleDataNeedleActionFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
             _ = needleDataNeedleActionFront.TryGetInternalBuffer(out var needleActionFront);
 
-            var needleDataNeedleActionRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.ValNeedleActionRear);
+            var needleDataNeedleActionRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
             _ = needleDataNeedleActionRear.TryGetInternalBuffer(out var needleActionRear);
 
-            var needleDataStitchLengthIndexFront = row.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.ValStitchLengthIndexFront).GetWriteable();
-            var needleDataStitchLengthIndexRear = row.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.ValStitchLengthIndexRear).GetWriteable();
+            var needleDataStitchLengthIndexFront = row.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront).GetWriteable();
+            var needleDataStitchLengthIndexRear = row.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear).GetWriteable();
 
             var stitchLengthCastOffDataFront = new HashSet<Key16>();
             var stitchLengthCastOffDataRear = new HashSet<Key16>();
@@ -183,12 +183,12 @@ namespace Phx.Components.Technic
             // Needle data is written back only when a value was actually cleared.
             if (needleDataStitchLengthIndexFront.IsModified)
             {
-                row.Set(NeedleDataKind.ValStitchLengthIndexFront, needleDataStitchLengthIndexFront);
+                row.Set(NeedleDataKind.StitchLengthIndexFront, needleDataStitchLengthIndexFront);
             }
 
             if (needleDataStitchLengthIndexRear.IsModified)
             {
-                row.Set(NeedleDataKind.ValStitchLengthIndexRear, needleDataStitchLengthIndexRear);
+                row.Set(NeedleDataKind.StitchLengthIndexRear, needleDataStitchLengthIndexRear);
             }
 
             // set control Data 
@@ -288,7 +288,7 @@ namespace Phx.Components.Technic
 
                 if (hasKniteDataNeedleSink21 || hasKniteDataNeedleSink62)
                 {
-                    var formFlags = row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.ValFormFlags)
+                    var formFlags = row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags)
                         .GetWriteable();
                     for (var i = 0; i < state.NrOfNeedles; i++)
                     {
@@ -312,7 +312,7 @@ namespace Phx.Components.Technic
                     }
 
                     // Only rows with at least one marked needle are written.
-                    row.Set(NeedleDataKind.ValFormFlags, formFlags);
+                    row.Set(NeedleDataKind.FormFlags, formFlags);
                 }
             }
         }

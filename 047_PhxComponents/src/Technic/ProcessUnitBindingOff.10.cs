@@ -25,10 +25,10 @@ namespace Phx.Components.Technic
             var naRearData = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
             var nar = naRearData.GetWriteable();
 
-            var smfData = row.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SysModFront);
+            var smfData = row.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront);
             var smf = smfData.GetWriteable();
 
-            var smrData = row.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SysModRear);
+            var smrData = row.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear);
             var smr = smrData.GetWriteable();
 
             var srRowData = row.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow);
@@ -84,8 +84,8 @@ namespace Phx.Components.Technic
             {
                 row.Set(NeedleDataKind.NeedleActionFront, naf);
                 row.Set(NeedleDataKind.NeedleActionRear, nar);
-                row.Set(NeedleDataKind.SysModFront, smf);
-                row.Set(NeedleDataKind.SysModRear, smr);
+                row.Set(NeedleDataKind.SystemModificationFront, smf);
+                row.Set(NeedleDataKind.SystemModificationRear, smr);
                 row.Set(NeedleDataKind.SourceRow, sr);
                 row.Set(NeedleDataKind.SourceNeedle, sn);
             }

@@ -21,10 +21,10 @@ namespace Phx.Components.Technic
 		/// </summary>
 		private static void ShiftNeedleData(IRowData row, int fromNeedle, int toNeedle, sbyte value)
 		{
-			INeedleDataNeedleActionRearRw needleActions = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NEEDLE_ACTION_REAR).GetWriteable();
-			INeedleDataColorIndexRearRw colorIndices = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.COLOR_INDEX_REAR).GetWriteable();
-			INeedleDataYcDefinitionColorKeyRearRw ycColorKeys = row.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YC_DEFINITION_COLOR_KEY_REAR).GetWriteable();
-			INeedleDataSystemModificationRearRw systemModifications = row.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SYSTEM_MODIFICATION_REAR).GetWriteable();
+			INeedleDataNeedleActionRearRw needleActions = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
+			INeedleDataColorIndexRearRw colorIndices = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
+			INeedleDataYcDefinitionColorKeyRearRw ycColorKeys = row.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
+			INeedleDataSystemModificationRearRw systemModifications = row.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear).GetWriteable();
 			// Shifting right walks from the right end downwards. This way each target is read and
 			// emptied before anything is written onto it. Walking upwards would copy one value
 			// along the whole run.
@@ -80,10 +80,10 @@ namespace Phx.Components.Technic
 			}
 			// The writeable copies are stored back into the row for all four kinds, even when
 			// nothing moved.
-			row.Set(NeedleDataKind.NEEDLE_ACTION_REAR, needleActions);
-			row.Set(NeedleDataKind.SYSTEM_MODIFICATION_REAR, systemModifications);
-			row.Set(NeedleDataKind.COLOR_INDEX_REAR, colorIndices);
-			row.Set(NeedleDataKind.YC_DEFINITION_COLOR_KEY_REAR, ycColorKeys);
+			row.Set(NeedleDataKind.NeedleActionRear, needleActions);
+			row.Set(NeedleDataKind.SystemModificationRear, systemModifications);
+			row.Set(NeedleDataKind.ColorIndexRear, colorIndices);
+			row.Set(NeedleDataKind.YcDefinitionColorKeyRear, ycColorKeys);
 		}
 
 		/// <summary>
@@ -100,7 +100,7 @@ namespace Phx.Components.Technic
 				all.AddRange(rowDatas);
 				foreach (IRowData rowData in all)
 				{
-					INeedleDataFormPieceSeparationRw separations = rowData.GetOrDefault<INeedleDataFormPieceSeparation>(NeedleDataKind.FORM_PIECE_SEPARATION).GetWriteable();
+					INeedleDataFormPieceSeparationRw separations = rowData.GetOrDefault<INeedleDataFormPieceSeparation>(NeedleDataKind.FormPieceSeparation).GetWriteable();
 					INeedleDataNeedleAction needleActions = rowData.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NEEDLE_ACTION);
 					FormPieceSeparationFlags[] flags = separations.OpenDirectData();
 					NeedleActionId[] actions;
@@ -131,7 +131,7 @@ namespace Phx.Components.Technic
 					// changed tells the direct-data buffer whether it must take over the edited
 					// array.
 					separations.CloseDirectData(changed);
-					rowData.Set(NeedleDataKind.FORM_PIECE_SEPARATION, separations);
+					rowData.Set(NeedleDataKind.FormPieceSeparation, separations);
 				}
 			}
 		}
@@ -152,8 +152,8 @@ namespace Phx.Components.Technic
 			{
 				if (row.IsKnitRow)
 				{
-					INeedleDataColorIndexFrontRw colorsFront = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.COLOR_INDEX_FRONT).GetWriteable();
-					INeedleDataColorIndexRearRw colorsRear = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.COLOR_INDEX_REAR).GetWriteable();
+					INeedleDataColorIndexFrontRw colorsFront = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
+					INeedleDataColorIndexRearRw colorsRear = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
 					if (colorsFront == null || colorsRear == null)
 					{
 						continue;
@@ -181,9 +181,9 @@ namespace Phx.Components.Technic
 						}
 					}
 					colorsFront.CloseDirectData(frontChanged);
-					row.Set(NeedleDataKind.COLOR_INDEX_FRONT, colorsFront);
+					row.Set(NeedleDataKind.ColorIndexFront, colorsFront);
 					colorsRear.CloseDirectData(rearChanged);
-					row.Set(NeedleDataKind.COLOR_INDEX_REAR, colorsRear);
+					row.Set(NeedleDataKind.ColorIndexRear, colorsRear);
 				}
 			}
 		}

@@ -276,7 +276,7 @@ namespace Phx.Components.Technic
             int xMax = int.MinValue;
             keRegionizedBindingOff?.StateData?.Rows?.ForEach(i =>
             {
-                var nd = i?.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NeedleSymbolId0);
+                var nd = i?.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
                 if (nd != null)
                 {
                     int fintMin = Array.FindIndex(nd.ToArray(), s => SymbolId.NULLNEEDLE == s);

@@ -131,7 +131,7 @@ public partial class ProcessUnitBindingOff : ProcessUnitTechnicBase, IProcessUni
                                 insertInfo.isInserted = false;
                                 insertInfo.hasCp = false;
                                 insertInfo.symbol = row.SymbolId;
-                                var cpDataPart = insertInfo.rowInKe.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolIds);
+                                var cpDataPart = insertInfo.rowInKe.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
                                 if (cpDataPart.Contains(SymbolId.Cp))
                                 {
                                     // xPosCp is the index of the first Cp symbol in the row's
@@ -162,7 +162,7 @@ public partial class ProcessUnitBindingOff : ProcessUnitTechnicBase, IProcessUni
                                 insertInfo.isInserted = false;
                                 insertInfo.hasCp = false;
                                 insertInfo.symbol = row.SymbolId;
-                                var cpDataPart = insertInfo.rowInKe.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolIds);
+                                var cpDataPart = insertInfo.rowInKe.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
                                 if (cpDataPart.Contains(SymbolId.Cp))
                                 {
                                     insertInfo.xPosCp = cpDataPart.ToList().FindIndex(e => e == SymbolId.Cp);
@@ -180,7 +180,7 @@ public partial class ProcessUnitBindingOff : ProcessUnitTechnicBase, IProcessUni
                             {
                                 insertInfo.rowInKe = keRegionizedBindingOff.StateData.GetRowByIndex(row.RowIndex);
                                 insertInfo.hasCp = false;
-                                var cpDataPart = insertInfo.rowInKe.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolIds);
+                                var cpDataPart = insertInfo.rowInKe.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
                                 if (cpDataPart.Contains(SymbolId.Cp))
                                 {
                                     insertInfo.xPosCp = cpDataPart.ToList().FindIndex(e => e == SymbolId.Cp);
@@ -210,7 +210,7 @@ public partial class ProcessUnitBindingOff : ProcessUnitTechnicBase, IProcessUni
                             {
                                 insertInfo.rowInKe = keRegionizedBindingOff.StateData.GetRowByIndex(row.RowIndex);
                                 insertInfo.hasCp = false;
-                                var cpDataPart = insertInfo.rowInKe.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolIds);
+                                var cpDataPart = insertInfo.rowInKe.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
                                 if (cpDataPart.Contains(SymbolId.Cp))
                                 {
                                     insertInfo.xPosCp = cpDataPart.ToList().FindIndex(e => e == SymbolId.Cp);
@@ -300,7 +300,7 @@ public partial class ProcessUnitBindingOff : ProcessUnitTechnicBase, IProcessUni
                       if (needPlaceForRacks)
                       {
                           insertInfo.rowInKe = krd;
-                          var cpDataPart = insertInfo.rowInKe.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolIds);
+                          var cpDataPart = insertInfo.rowInKe.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
                           if (cpDataPart.Contains(SymbolId.Cp))
                           {
                               insertInfo.xPosCp = cpDataPart.ToList().FindIndex(e => e == SymbolId.Cp);

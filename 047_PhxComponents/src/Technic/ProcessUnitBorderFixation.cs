@@ -1554,13 +1554,13 @@ namespace Phx.Components.Technic
 
                     copiedKeRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out var tmpActionsF);
                     copiedKeRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out var tmpActionsR);
-                    copiedKeRow.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.NeedleSystemModFront).TryGetInternalBuffer(out var tmpSysModF);
-                    copiedKeRow.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.NeedleSystemModRear).TryGetInternalBuffer(out var tmpSysModR);
+                    copiedKeRow.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront).TryGetInternalBuffer(out var tmpSysModF);
+                    copiedKeRow.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear).TryGetInternalBuffer(out var tmpSysModR);
 
                     var actionF = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
                     var actionR = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
-                    var sysModF = row.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.NeedleSystemModFront).GetWriteable();
-                    var sysModR = row.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.NeedleSystemModRear).GetWriteable();
+                    var sysModF = row.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront).GetWriteable();
+                    var sysModR = row.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear).GetWriteable();
 
                     for (var px = 0; px < matchInfo.length; px++, pinPos++, tilePos++)
                     {
@@ -1577,28 +1577,28 @@ namespace Phx.Components.Technic
 
                         row.Set(NeedleDataKind.NeedleActionFront, actionF);
                         row.Set(NeedleDataKind.NeedleActionRear, actionR);
-                        row.Set(NeedleDataKind.NeedleSystemModFront, sysModF);
-                        row.Set(NeedleDataKind.NeedleSystemModRear, sysModR);
+                        row.Set(NeedleDataKind.SystemModificationFront, sysModF);
+                        row.Set(NeedleDataKind.SystemModificationRear, sysModR);
 
                         // Colour and carrier data are written only where the module actually
                         // knits. Needles with no action keep the base row's colours.
                         if ((tmpActionsF[tilePos] != NeedleActionId.NoAction) ||
                             (tmpActionsR[tilePos] != NeedleActionId.NoAction))
                         {
-                            var desColorIndF = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.NeedleColorIndexFront).GetWriteable();
-                            var desColorIndR = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.NeedleColorIndexRear).GetWriteable();
-                            var ycColorF = row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.NeedleYcFront).GetWriteable();
-                            var ycColorR = row.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.NeedleYcRear).GetWriteable();
+                            var desColorIndF = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
+                            var desColorIndR = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
+                            var ycColorF = row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).GetWriteable();
+                            var ycColorR = row.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
 
                             desColorIndF[pinPos] = currentYc.bi.controlData.UsedDesignColorKey;
                             desColorIndR[pinPos] = currentYc.bi.controlData.UsedDesignColorKey;
                             ycColorF[pinPos] = currentYc.bi.controlData.UsedYcDefinitionColorKey;
                             ycColorR[pinPos] = currentYc.bi.controlData.UsedYcDefinitionColorKey;
 
-                            row.Set(NeedleDataKind.NeedleColorIndexFront, desColorIndF);
-                            row.Set(NeedleDataKind.NeedleColorIndexRear, desColorIndR);
-                            row.Set(NeedleDataKind.NeedleYcFront, ycColorF);
-                            row.Set(NeedleDataKind.NeedleYcRear, ycColorR);
+                            row.Set(NeedleDataKind.ColorIndexFront, desColorIndF);
+                            row.Set(NeedleDataKind.ColorIndexRear, desColorIndR);
+                            row.Set(NeedleDataKind.YcDefinitionColorKeyFront, ycColorF);
+                            row.Set(NeedleDataKind.YcDefinitionColorKeyRear, ycColorR);
 
                             var ycs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Yc).GetWriteable();
 
@@ -1679,16 +1679,16 @@ namespace Phx.Components.Technic
                             }
                         }
 
-                        var keKey16 = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.NeedleKeKey).GetWriteable();
+                        var keKey16 = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
                         keKey16[pinPos] = keKey;
-                        row.Set(NeedleDataKind.NeedleKeKey, keKey16);
+                        row.Set(NeedleDataKind.KeKey, keKey16);
 
-                        var originColumn = row.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.NeedleKeOffsetX).GetWriteable();
-                        var originRow = row.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.NeedleKeOffsetY).GetWriteable();
+                        var originColumn = row.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
+                        var originRow = row.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
                         originColumn[pinPos] = (ushort)tilePos;
                         originRow[pinPos] = (ushort)copiedKeRow.RowIndex;
-                        row.Set(NeedleDataKind.NeedleKeOffsetX, originColumn);
-                        row.Set(NeedleDataKind.NeedleKeOffsetY, originRow);
+                        row.Set(NeedleDataKind.KeOffsetX, originColumn);
+                        row.Set(NeedleDataKind.KeOffsetY, originRow);
 
                         var ycsForSort = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Yc).GetWriteable();
 
@@ -1800,8 +1800,8 @@ namespace Phx.Components.Technic
                     {
                         var actionF21 = fixationRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
                         var actionR21 = fixationRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
-                        var sysModF21 = fixationRow.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.NeedleSystemModFront).GetWriteable();
-                        var sysModR21 = fixationRow.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.NeedleSystemModRear).GetWriteable();
+                        var sysModF21 = fixationRow.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront).GetWriteable();
+                        var sysModR21 = fixationRow.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear).GetWriteable();
 
                         actionF21[currentNeedle] = NeedleActionId.FeedRight10;
                         actionR21[currentNeedle] = NeedleActionId.FeedRight10;
@@ -1810,27 +1810,27 @@ namespace Phx.Components.Technic
 
                         fixationRow.Set(NeedleDataKind.NeedleActionFront, actionF21);
                         fixationRow.Set(NeedleDataKind.NeedleActionRear, actionR21);
-                        fixationRow.Set(NeedleDataKind.NeedleSystemModFront, sysModF21);
-                        fixationRow.Set(NeedleDataKind.NeedleSystemModRear, sysModR21);
+                        fixationRow.Set(NeedleDataKind.SystemModificationFront, sysModF21);
+                        fixationRow.Set(NeedleDataKind.SystemModificationRear, sysModR21);
 
                         var desColorIndF21 =
-                            fixationRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.NeedleColorIndexFront).GetWriteable();
+                            fixationRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
                         var desColorIndR21 =
-                            fixationRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.NeedleColorIndexRear).GetWriteable();
+                            fixationRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
                         var ycColorF21 =
-                            fixationRow.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.NeedleYcFront).GetWriteable();
+                            fixationRow.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).GetWriteable();
                         var ycColorR21 =
-                            fixationRow.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.NeedleYcRear).GetWriteable();
+                            fixationRow.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
 
                         desColorIndF21[currentNeedle] = currentYc.bi.controlData.UsedDesignColorKey;
                         desColorIndR21[currentNeedle] = currentYc.bi.controlData.UsedDesignColorKey;
                         ycColorF21[currentNeedle] = currentYc.bi.controlData.UsedYcDefinitionColorKey;
                         ycColorR21[currentNeedle] = currentYc.bi.controlData.UsedYcDefinitionColorKey;
 
-                        fixationRow.Set(NeedleDataKind.NeedleColorIndexFront, desColorIndF21);
-                        fixationRow.Set(NeedleDataKind.NeedleColorIndexRear, desColorIndR21);
-                        fixationRow.Set(NeedleDataKind.NeedleYcFront, ycColorF21);
-                        fixationRow.Set(NeedleDataKind.NeedleYcRear, ycColorR21);
+                        fixationRow.Set(NeedleDataKind.ColorIndexFront, desColorIndF21);
+                        fixationRow.Set(NeedleDataKind.ColorIndexRear, desColorIndR21);
+                        fixationRow.Set(NeedleDataKind.YcDefinitionColorKeyFront, ycColorF21);
+                        fixationRow.Set(NeedleDataKind.YcDefinitionColorKeyRear, ycColorR21);
 
                         var ycs21 = fixationRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Yc).GetWriteable();
 
@@ -1964,8 +1964,8 @@ namespace Phx.Components.Technic
         private int FindFirstOccupiedNeedle(IRowData row, int startNeedle, bool leftToRight, out bool is1x1)
         {
             var rackingValue = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value ?? 0;
-            var needleAllocationFrontF = row.GetOrDefault<INeedleDataNeedleAllocationFront>(NeedleDataKind.NeedleAlloc);
-            var needleAllocationRearF = row.GetOrDefault<INeedleDataNeedleAllocationRear>(NeedleDataKind.NeedleAllocRear);
+            var needleAllocationFrontF = row.GetOrDefault<INeedleDataNeedleAllocationFront>(NeedleDataKind.NeedleAllocationFront);
+            var needleAllocationRearF = row.GetOrDefault<INeedleDataNeedleAllocationRear>(NeedleDataKind.NeedleAllocationRear);
 
             is1x1 = true;
             var lastOccupied = -1;
@@ -2109,7 +2109,7 @@ namespace Phx.Components.Technic
 
                             for (var j = 0; j < State.NrOfRows; j++)
                             {
-                                if (State.GetRowByIndex(j).GetOrDefault<INeedleDataKeKey>(NeedleDataKind.NeedleKeKey).Occurrences.Any(entry => entry.Key == keKey.Key))
+                                if (State.GetRowByIndex(j).GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).Occurrences.Any(entry => entry.Key == keKey.Key))
                                     lastFloatAndLockRowIndex = j;
                             }
                         }

@@ -252,8 +252,8 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
             // Im Muster einbauen
             // die Teilstücke wurden von unten nach oben geholt - zum Einbau diese in umgekehrter Reihenfolge füllen
             IRowData rowData = State.GetRowByIndex(0);
-            INeedleDataSourceRow actDataSourceRow = rowData.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.DataSourceRow);
-            INeedleDataSourceNeedle actDataSourceNeedle = rowData.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.DataSourceNeedle);
+            INeedleDataSourceRow actDataSourceRow = rowData.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow);
+            INeedleDataSourceNeedle actDataSourceNeedle = rowData.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle);
 
             // New rows go in above row 0. Afterwards, rowData still refers to the former first
             // row, whose source and looping length values are copied to each new row.
@@ -263,8 +263,8 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
             for (int i = 0; i < added.Length; i++)
             {
                 // OriginalLineNumber setzen
-                added[i].Set(NeedleDataKind.DataSourceRow, actDataSourceRow.PhxClone());
-                added[i].Set(NeedleDataKind.DataSourceNeedle, actDataSourceNeedle.PhxClone());
+                added[i].Set(NeedleDataKind.SourceRow, actDataSourceRow.PhxClone());
+                added[i].Set(NeedleDataKind.SourceNeedle, actDataSourceNeedle.PhxClone());
                 if (hasLoopingLengthValue)
                 {
                     added[i].Set(NeedleDataKind.InstructionLoopingLength, rowData.GetOrDefault<INeedleDataFormPieceSeparation>(NeedleDataKind.InstructionLoopingLength).PhxClone());
@@ -306,8 +306,8 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
                 if (colorIndexL.Occurrences.Any(ci => ci.Key != Key16.Empty.Key && ci.GetTableColorType() == TableColorTypes.TechnicColor)
                     || colorIndexR.Occurrences.Any(ci => ci.Key != Key16.Empty.Key && ci.GetTableColorType() == TableColorTypes.TechnicColor))
                 {
-                    INeedleDataYcDefinitionColorKeyFrontRw colorYcL = dstRow.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YaYcDefinitionColorKeyFront).GetWriteable();
-                    INeedleDataYcDefinitionColorKeyRearRw colorYcR = dstRow.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YaYcDefinitionColorKeyRear).GetWriteable();
+                    INeedleDataYcDefinitionColorKeyFrontRw colorYcL = dstRow.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).GetWriteable();
+                    INeedleDataYcDefinitionColorKeyRearRw colorYcR = dstRow.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
                     bool hasColorYcL = false;
                     bool hasColorYcR = false;
                     for (int col = 0; col < State.NrOfNeedles; col++)
@@ -325,11 +325,11 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
                     }
                     if (hasColorYcL)
                     {
-                        dstRow.Set(NeedleDataKind.YaYcDefinitionColorKeyFront, colorYcL);
+                        dstRow.Set(NeedleDataKind.YcDefinitionColorKeyFront, colorYcL);
                     }
                     if (hasColorYcR)
                     {
-                        dstRow.Set(NeedleDataKind.YaYcDefinitionColorKeyRear, colorYcR);
+                        dstRow.Set(NeedleDataKind.YcDefinitionColorKeyRear, colorYcR);
                     }
                 }
 
@@ -833,7 +833,7 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
                 continue;
 
             IList<RowRange<Key16>> ranges =
-                row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YaYcDefinitionColorKeyFront).GetRanges().ToList();
+                row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).GetRanges().ToList();
             if (ctInfo.combThreadColorIndexL.Key != 0)
             {
                 foreach (var range in ranges.Where(entry => entry.Value.Key == ctInfo.combThreadColorIndexL.Key))
@@ -859,8 +859,8 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
             INeedleDataNeedleAction needleAction = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
             INeedleDataColorIndexRw colorL = row .GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
             INeedleDataColorIndexRw colorR = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
-            INeedleDataYcDefinitionColorKeyFrontRw ychColorL = row .GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YaYcDefinitionColorKeyFront).GetWriteable();
-            INeedleDataYcDefinitionColorKeyRearRw ychColorR = row.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YaYcDefinitionColorKeyRear).GetWriteable();
+            INeedleDataYcDefinitionColorKeyFrontRw ychColorL = row .GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).GetWriteable();
+            INeedleDataYcDefinitionColorKeyRearRw ychColorR = row.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
 
             bool areTextileColors = false;
             // An empty span (start 0, count 0) skips both the check and the fill.
@@ -894,8 +894,8 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
                 }
                 row.Set(NeedleDataKind.ColorIndexFront, colorL);
                 row.Set(NeedleDataKind.ColorIndexRear, colorR);
-                row.Set(NeedleDataKind.YaYcDefinitionColorKeyFront, ychColorL);
-                row.Set(NeedleDataKind.YaYcDefinitionColorKeyRear, ychColorR);
+                row.Set(NeedleDataKind.YcDefinitionColorKeyFront, ychColorL);
+                row.Set(NeedleDataKind.YcDefinitionColorKeyRear, ychColorR);
             }
 
             areTextileColors = false;
@@ -930,8 +930,8 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
                 }
                 row.Set(NeedleDataKind.ColorIndexFront, colorL);
                 row.Set(NeedleDataKind.ColorIndexRear, colorR);
-                row.Set(NeedleDataKind.YaYcDefinitionColorKeyFront, ychColorL);
-                row.Set(NeedleDataKind.YaYcDefinitionColorKeyRear, ychColorR);
+                row.Set(NeedleDataKind.YcDefinitionColorKeyFront, ychColorL);
+                row.Set(NeedleDataKind.YcDefinitionColorKeyRear, ychColorR);
             }
         }
     }

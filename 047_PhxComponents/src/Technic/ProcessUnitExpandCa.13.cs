@@ -43,8 +43,8 @@ namespace Phx.Components.Technic
                         continue;
                     }
 
-                    var naFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFrontRw).GetWriteable();
-                    var naRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRearRw).GetWriteable();
+                    var naFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+                    var naRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
 
                     bool setData = false;
                     var rackingValue = controlData.Value.Value;
@@ -116,8 +116,8 @@ namespace Phx.Components.Technic
                     if (setData)
                     {
                         //Write back data:
-                        row.Set(NeedleDataKind.NeedleActionFrontRw, naFront);
-                        row.Set(NeedleDataKind.NeedleActionRearRw, naRear);
+                        row.Set(NeedleDataKind.NeedleActionFront, naFront);
+                        row.Set(NeedleDataKind.NeedleActionRear, naRear);
                     }
                 }
             }
@@ -144,7 +144,7 @@ namespace Phx.Components.Technic
 
             if (layer == ExpandCaData.LayerInfo.Rear)
             {
-                var formFlagsL1 = ((IRowData)originalSrcRow.Value).GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1Rw);
+                var formFlagsL1 = ((IRowData)originalSrcRow.Value).GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1);
                 if ((formFlagsL1[pos] & (FormFlags.DockingLeft)) != 0)
                 {
                     return ExpandCaData.DockingSymbols.DockingRightToLeft;
@@ -156,7 +156,7 @@ namespace Phx.Components.Technic
             }
             else
             {
-                var formFlags = ((IRowData)originalSrcRow.Value).GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlagsRw);
+                var formFlags = ((IRowData)originalSrcRow.Value).GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags);
                 if ((formFlags[pos] & (FormFlags.DockingLeft)) != 0)
                 {
                     return ExpandCaData.DockingSymbols.DockingRightToLeft;
@@ -203,7 +203,7 @@ namespace Phx.Components.Technic
                         // marks it for write-back.
                         if (cacheDestRow.NeedleDataCache.ShapeFlagsL1Cache == null)
                         {
-                            cacheDestRow.NeedleDataCache.OriginalRow.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1Rw).TryGetInternalBuffer(out FormFlags[] formFalgs);
+                            cacheDestRow.NeedleDataCache.OriginalRow.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1).TryGetInternalBuffer(out FormFlags[] formFalgs);
                             cacheDestRow.NeedleDataCache.ShapeFlagsL1Cache = (FormFlags[])formFalgs.Clone();
                         }
                         // The checks form an else-if chain in order docking left, docking right,
@@ -235,7 +235,7 @@ namespace Phx.Components.Technic
                     {
                         if (cacheDestRow.NeedleDataCache.ShapeFlagsCache == null)
                         {
-                            cacheDestRow.NeedleDataCache.OriginalRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlagsRw).TryGetInternalBuffer(out FormFlags[] formFalgs);
+                            cacheDestRow.NeedleDataCache.OriginalRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).TryGetInternalBuffer(out FormFlags[] formFalgs);
                             cacheDestRow.NeedleDataCache.ShapeFlagsCache = (FormFlags[])formFalgs.Clone();
                         }
                         if ((((formFlagsSrc[curPos]) & FormFlags.DockingLeft) != 0))
@@ -342,8 +342,8 @@ namespace Phx.Components.Technic
                 NeedleDataKind.ControlFlagsL1Rw,
                 NeedleDataKind.DrawingStatusL1Rw,
                 NeedleDataKind.DrawingStatusL2Rw,
-                NeedleDataKind.FormFlagsRw,
-                NeedleDataKind.FormFlagsL1Rw,
+                NeedleDataKind.FormFlags,
+                NeedleDataKind.FormFlagsL1,
                 NeedleDataKind.TimingRw,
                 NeedleDataKind.TimingL1Rw,
                 NeedleDataKind.Aux0FlagsRw,
@@ -352,8 +352,8 @@ namespace Phx.Components.Technic
             };
             copyNeedleDataKindForAdditionalRowsAndJac = new HashSet<NeedleDataKind>
             {
-                NeedleDataKind.FormFlagsRw,
-                NeedleDataKind.FormFlagsL1Rw,
+                NeedleDataKind.FormFlags,
+                NeedleDataKind.FormFlagsL1,
                 NeedleDataKind.TimingRw,
                 NeedleDataKind.TimingL1Rw,
                 NeedleDataKind.Aux0FlagsRw,

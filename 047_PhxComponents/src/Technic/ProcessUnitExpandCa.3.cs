@@ -297,7 +297,7 @@ namespace Phx.Components.Technic
                                     {
                                         actKnittingRepeatColorIndexFront = copyRefRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
                                         actKnittingRepeatColorIndexFront.TryGetInternalBuffer(out actKnittingRepeatColorIndexFrontBuffer);
-                                        copyRefRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey1).TryGetInternalBuffer(out actJackquardBuffer);
+                                        copyRefRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).TryGetInternalBuffer(out actJackquardBuffer);
                                         copyRefRow.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront).TryGetInternalBuffer(out Key16[] _);
                                         copyRefRow.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear).TryGetInternalBuffer(out Key16[] _);
                                         actKnittingRepeatNeedleActionRowIdFront = copyRefRow.RowId;
@@ -373,7 +373,7 @@ namespace Phx.Components.Technic
                                             // filled.
                                             controlDataCacheFilled = false;
                                             needleDataCacheFilled = false;
-                                            needDatas = new NeedleDataKind[] { NeedleDataKind.SourceRowRear, NeedleDataKind.SourceRowFront };
+                                            needDatas = new NeedleDataKind[] { NeedleDataKind.SourceRowRear, NeedleDataKind.SourceRow };
                                             copyRefRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).TryGetInternalBuffer(out formFlags);
                                             foreach (PhxSpan<int> foundColumn in FindSpansInPattern(colorSearchSegment.JacKey, replacementColors, actJackquardBuffer, actKnittingRepeatColorIndexFrontBuffer, formFlags, tmpAreaPosInReferencedRowLeft, tmpAreaPosInReferencedRowRight, colorSearchSegment.IsOutsideForm))
                                             {
@@ -663,7 +663,7 @@ namespace Phx.Components.Technic
                                                                 }
 
                                                                 INeedleDataColorIndex tmpColorIndex = tmpActKnitRow.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexFront);
-                                                                INeedleDataJacquardKey tmpJacKey = tmpActKnitRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey1);
+                                                                INeedleDataJacquardKey tmpJacKey = tmpActKnitRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey);
                                                                 int foundSearchPos = -1;
 
                                                                 if (colorSearchSegment.JacKey.Key > 0)
@@ -758,7 +758,7 @@ namespace Phx.Components.Technic
                                                                 }
 
                                                                 INeedleDataColorIndex tmpColorIndex = tmpActKnitRow.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexFront);
-                                                                INeedleDataJacquardKey tmpJacKey = tmpActKnitRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey1);
+                                                                INeedleDataJacquardKey tmpJacKey = tmpActKnitRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey);
                                                                 int foundSearchPos = -1;
 
                                                                 if (colorSearchSegment.JacKey.Key > 0)
@@ -1037,7 +1037,7 @@ namespace Phx.Components.Technic
                                                                 }
 
                                                                 INeedleDataColorIndex tmpColorIndex = tmpActKnitRow.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexFront);
-                                                                INeedleDataJacquardKey tmpJacKey = tmpActKnitRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey1);
+                                                                INeedleDataJacquardKey tmpJacKey = tmpActKnitRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey);
                                                                 int foundSearchPos = -1;
                                                                 int foundSearchNr = 0;
 
@@ -1125,7 +1125,7 @@ namespace Phx.Components.Technic
                                                                 }
 
                                                                 INeedleDataColorIndex tmpColorIndex = tmpActKnitRow.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexFront);
-                                                                INeedleDataJacquardKey tmpJacKey = tmpActKnitRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey1);
+                                                                INeedleDataJacquardKey tmpJacKey = tmpActKnitRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey);
                                                                 int foundSearchPos = -1;
                                                                 int foundSearchNr = 0;
 
@@ -1492,8 +1492,8 @@ namespace Phx.Components.Technic
                 uint[] srcFront1stBufferRowJkey;
                 uint[] srcFront1stLastRowJkey;
 
-                srcRowDataList[0].CopyRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRowFront).TryGetInternalBuffer(out srcFront1stBufferRowJkey);
-                srcRowDataList.Last().CopyRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRowFront).TryGetInternalBuffer(out srcFront1stLastRowJkey);
+                srcRowDataList[0].CopyRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).TryGetInternalBuffer(out srcFront1stBufferRowJkey);
+                srcRowDataList.Last().CopyRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).TryGetInternalBuffer(out srcFront1stLastRowJkey);
 
                 // uint.MaxValue marks columns without a source row. If every column has that
                 // value, the result is 0.

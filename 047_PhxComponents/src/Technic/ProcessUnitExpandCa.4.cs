@@ -33,14 +33,14 @@ namespace Phx.Components.Technic
                 {
                     // Only one row is inserted, so the first entry of the result is the new row.
                     destRow = State.InsertRows(actRow.RowIndex, 1, true)[0];
-                    INeedleDataNeedleActionRw needleFront = destRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NADL_NEEDLE_ACTION_FRONT).GetWriteable();
-                    INeedleDataNeedleActionRw needleRear = destRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NADL_NEEDLE_ACTION_REAR).GetWriteable();
+                    INeedleDataNeedleActionRw needleFront = destRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+                    INeedleDataNeedleActionRw needleRear = destRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
                     // A fresh row starts as "no knitting" on both beds before the other row data
                     // is copied in.
                     needleFront.Fill(0, needleFront.Length, NeedleActionId.NEEDLE_ACTION_NON_KNIT);
                     needleRear.Fill(0, needleFront.Length, NeedleActionId.NEEDLE_ACTION_NON_KNIT);
-                    destRow.Set(NeedleDataKind.NADL_NEEDLE_ACTION_FRONT, needleFront);
-                    destRow.Set(NeedleDataKind.NADL_NEEDLE_ACTION_REAR, needleRear);
+                    destRow.Set(NeedleDataKind.NeedleActionFront, needleFront);
+                    destRow.Set(NeedleDataKind.NeedleActionRear, needleRear);
                     ControlDataKind[] exceptKind = { ControlDataKind.CADL_INSERTED_ROW_CONSUMPTION, ControlDataKind.CADL_INSERTED_ROW_INFO };
                     NeedleDataKind[] exceptNeedleKind = { NeedleDataKind.NADL_SECTION_PROGRAM_FRONT, NeedleDataKind.NADL_SECTION_PROGRAM_REAR };
                     // Insertion info and section programs are left out of the copy, so the new row
@@ -97,12 +97,12 @@ namespace Phx.Components.Technic
                         colorIdxRear.Fill(0, colorIdxRear.Length);
                         row.Set(dataKind, colorIdxRear);
                         break;
-                    case NeedleDataKind.NADL_NEEDLE_ACTION_FRONT:
+                    case NeedleDataKind.NeedleActionFront:
                         INeedleDataNeedleActionFrontRw needleFront = (INeedleDataNeedleActionFrontRw)row.GetOrDefault(dataKind).GetWriteable();
                         needleFront.Fill(0, needleFront.Length, NeedleActionId.NEEDLE_ACTION_NON_KNIT);
                         row.Set(dataKind, needleFront);
                         break;
-                    case NeedleDataKind.NADL_NEEDLE_ACTION_REAR:
+                    case NeedleDataKind.NeedleActionRear:
                         INeedleDataNeedleActionRearRw needleRear = (INeedleDataNeedleActionRearRw)row.GetOrDefault(dataKind).GetWriteable();
                         needleRear.Fill(0, needleRear.Length, NeedleActionId.NEEDLE_ACTION_NON_KNIT);
                         row.Set(dataKind, needleRear);

@@ -188,11 +188,11 @@ namespace Phx.Components.Technic
       {
         // ColorFront is always loaded because the search-colour test in the loop reads the source
         // ColorFrontCache.
-        var hashSetNeedleDataKindsSrc = new HashSet<NeedleDataKind>() { NeedleDataKind.ColorFront };
+        var hashSetNeedleDataKindsSrc = new HashSet<NeedleDataKind>() { NeedleDataKind.ColorIndexFront };
         if (copyNeedleDataKind != null && copyNeedleDataKind.Count > 0)
         {
           hashSetNeedleDataKindsSrc = new HashSet<NeedleDataKind>(copyNeedleDataKind);
-          hashSetNeedleDataKindsSrc.Add(NeedleDataKind.ColorFront);
+          hashSetNeedleDataKindsSrc.Add(NeedleDataKind.ColorIndexFront);
         }
         // The derived path reads source columns unshifted; every other path offsets them by
         // InsertColumnCntLeft.
@@ -290,20 +290,20 @@ namespace Phx.Components.Technic
                      actSrcNeedleData.StitchLengthFrontCache[startPatternPosition].Key != actCaNeedleData.StitchLengthFrontCache[caPosCurr].Key)
                   {
                     isProtectedStitchLengthFound = true;
-                    hashSetNeedleDataKindsCa.Remove(NeedleDataKind.StitchLengthFront);
+                    hashSetNeedleDataKindsCa.Remove(NeedleDataKind.StitchLengthIndexFront);
                   }
                   //else keep value, prevent direct setting
-                  hashSetNeedleDataKindsCopy.Remove(NeedleDataKind.StitchLengthFront);
+                  hashSetNeedleDataKindsCopy.Remove(NeedleDataKind.StitchLengthIndexFront);
                 }
                 if (actCaNeedleData.StitchLengthRearCache[caPosCurr].Key != 0) {
                   if (actSrcNeedleData != null &&  (actSrcNeedleData.StitchLengthRearCache[startPatternPosition].Key != 0) && ((ushort)(actSrcNeedleData.ExpandFlagsCache[startPatternPosition] & ExpandFlags.StitchLengthRearUserDefined) > 0) && 
                      actSrcNeedleData.StitchLengthRearCache[startPatternPosition].Key != actCaNeedleData.StitchLengthRearCache[caPosCurr].Key)
                   {
                     isProtectedStitchLengthFound = true;
-                    hashSetNeedleDataKindsCa.Remove(NeedleDataKind.StitchLengthRear);
+                    hashSetNeedleDataKindsCa.Remove(NeedleDataKind.StitchLengthIndexRear);
                   }
                   //else keep value, prevent direct setting
-                  hashSetNeedleDataKindsCopy.Remove(NeedleDataKind.StitchLengthRear);
+                  hashSetNeedleDataKindsCopy.Remove(NeedleDataKind.StitchLengthIndexRear);
                 }
               }
               else
@@ -312,8 +312,8 @@ namespace Phx.Components.Technic
                 // (or jacquard) and the needle is not Out.
                 if ((!isJac && caSingleSearchColor.Key != colorFrontCa.Key) || actCaNeedleData.NaFrontCache[caPosCurr] == NeedleActionId.Out || actCaNeedleData.NaRearCache[caPosCurr] == NeedleActionId.Out)
                 {
-                  hashSetNeedleDataKindsCopy.Remove(NeedleDataKind.ColorFront);
-                  hashSetNeedleDataKindsCopy.Remove(NeedleDataKind.ColorRear);
+                  hashSetNeedleDataKindsCopy.Remove(NeedleDataKind.ColorIndexFront);
+                  hashSetNeedleDataKindsCopy.Remove(NeedleDataKind.ColorIndexRear);
                 }
                 // CA is only data source
                 if (actCaNeedleData.NaFrontCache[caPosCurr] != NeedleActionId.NA || actCaNeedleData.NaRearCache[caPosCurr] != NeedleActionId.NA ||
@@ -340,7 +340,7 @@ namespace Phx.Components.Technic
                   }
                   else
                   { 
-                    hashSetNeedleDataKindsCopy.Remove(NeedleDataKind.StitchLengthFront);
+                    hashSetNeedleDataKindsCopy.Remove(NeedleDataKind.StitchLengthIndexFront);
                   }
                 }
                 if (actCaNeedleData.StitchLengthRearCache[caPosCurr].Key != 0)
@@ -351,7 +351,7 @@ namespace Phx.Components.Technic
                     isProtectedStitchLengthFound = true;
                   } else
                   {
-                    hashSetNeedleDataKindsCopy.Remove(NeedleDataKind.StitchLengthRear);
+                    hashSetNeedleDataKindsCopy.Remove(NeedleDataKind.StitchLengthIndexRear);
                   }
                 }
                 if (actCaNeedleData.StitchLengthSecondFrontCache[caPosCurr] != 0 || actCaNeedleData.StitchLengthSecondRearCache[caPosCurr] != 0)
@@ -406,12 +406,12 @@ namespace Phx.Components.Technic
                         {
                           if (actCaNeedleData.NaFrontCache[caPosCurr] == NeedleActionId.NA && actCaNeedleData.NaRearCache[caPosCurr] == NeedleActionId.NA)
                           {
-                            hashSetNeedleDataKindsCopy.Remove(NeedleDataKind.ColorFront);
-                            hashSetNeedleDataKindsCopy.Remove(NeedleDataKind.ColorRear);
+                            hashSetNeedleDataKindsCopy.Remove(NeedleDataKind.ColorIndexFront);
+                            hashSetNeedleDataKindsCopy.Remove(NeedleDataKind.ColorIndexRear);
                             if (colorFrontCa.Key == 0 && actCaNeedleData.ColorRearCache[caPosCurr].Key == 0 || !isAdditionalRow)
                             {
-                              hashSetNeedleDataKindsCa.Remove(NeedleDataKind.ColorFront);
-                              hashSetNeedleDataKindsCa.Remove(NeedleDataKind.ColorRear);
+                              hashSetNeedleDataKindsCa.Remove(NeedleDataKind.ColorIndexFront);
+                              hashSetNeedleDataKindsCa.Remove(NeedleDataKind.ColorIndexRear);
                             }
                           }
                         }

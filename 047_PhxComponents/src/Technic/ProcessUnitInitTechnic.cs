@@ -646,7 +646,7 @@ namespace Phx.Components.Technic
               technicRow.Set(needleDataKind, tempJacquardKeyCopy);
               break;
 
-            case NeedleDataKind.ExpandFlag:
+            case NeedleDataKind.ExpandFlags:
               INeedleDataExpandFlagRw tempExpandFlagCopy = technicRow.GetOrDefault<INeedleDataExpandFlag>(needleDataKind).GetWriteable();
               ExpandFlags[] arrExpandFlag;
               ((IDangerousTryGetInternalNeedleDataBuffer<ExpandFlags>)expandRow.GetOrDefault(needleDataKind)).TryGetInternalBuffer(out arrExpandFlag);

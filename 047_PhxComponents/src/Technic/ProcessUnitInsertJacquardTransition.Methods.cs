@@ -22,7 +22,7 @@ namespace Phx.Components.Technic
         /// <param name="toPos">Parameter To position of transition</param>
         private void DecreaseRangeToNetNeedles(IRowData row, ref int fromPos, ref int toPos)
         {
-            INeedleDataJacquardKey jacquardNeedles = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.NeedleDataJacquard);
+            INeedleDataJacquardKey jacquardNeedles = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey);
 
             // Leading non-net needles are trimmed from the left end. If none is net, fromPos ends
             // at toPos + 1 and the second loop does not run.
@@ -73,7 +73,7 @@ namespace Phx.Components.Technic
             // counts as net if it is net in any of them.
             INeedleDataJacquardKey[] jacquardNeedles = firstRow.State.Rows
                 .Where(rowData => (rowData.RowNumber >= firstRow.RowNumber) && (rowData.RowNumber <= lastRow.RowNumber))
-                .Select(rowData => rowData.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.NeedleDataJacquard)).ToArray();
+                .Select(rowData => rowData.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey)).ToArray();
 
             for (int xx = fromPos; xx <= toPos; xx++)
             {
@@ -116,7 +116,7 @@ namespace Phx.Components.Technic
         {
             // Defaults come from the given row itself: the first needle with a non-zero key, or a
             // default Key16 when there is none.
-            Key16 yarnKey = row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YCDefinitionColorFront).ToList().Find(e => e.Key > 0);
+            Key16 yarnKey = row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).ToList().Find(e => e.Key > 0);
             Key16 colorKey = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).ToList().Find(e => e.Key > 0);
 
             if (isNext)
@@ -143,7 +143,7 @@ namespace Phx.Components.Technic
             // own keys are returned.
             if (row != null)
             {
-                yarnKey = row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YCDefinitionColorFront).ToList().Find(e => e.Key > 0);
+                yarnKey = row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).ToList().Find(e => e.Key > 0);
                 colorKey = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).ToList().Find(e => e.Key > 0);
             }
 
@@ -162,7 +162,7 @@ namespace Phx.Components.Technic
             // Inclusive range, so for PosFrom 10 and PosTo 14 the count is 5.
             var count = (jacquardRange.PosTo - jacquardRange.PosFrom) + 1;
             var colorKeys = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).Skip(jacquardRange.PosFrom).Take(count).ToList();
-            var yarnKeys = row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YCDefinitionColorFront).Skip(jacquardRange.PosFrom).Take(count).ToList();
+            var yarnKeys = row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).Skip(jacquardRange.PosFrom).Take(count).ToList();
             Key16 yarnKey = yarnKeys.Find(e => e.Key > 0);
             Key16 colorKey = colorKeys.Find(e => e.Key > 0);
 
@@ -192,7 +192,7 @@ namespace Phx.Components.Technic
             // are kept.
             if (row != null)
             {
-                yarnKeys = row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YCDefinitionColorFront).Skip(jacquardRange.PosFrom).Take(count).ToList();
+                yarnKeys = row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).Skip(jacquardRange.PosFrom).Take(count).ToList();
                 colorKeys = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).Skip(jacquardRange.PosFrom).Take(count).ToList();
                 yarnKey = yarnKeys.Find(e => e.Key > 0);
                 colorKey = colorKeys.Find(e => e.Key > 0);
@@ -237,7 +237,7 @@ namespace Phx.Components.Technic
                     // Internal buffers are used as needle-indexed arrays, so a needle index in the
                     // colour buffer addresses the same needle in the carrier buffer.
                     row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] dataColor);
-                    row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YCDefinitionColorFront).TryGetInternalBuffer(out Key16[] yarnColor);
+                    row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).TryGetInternalBuffer(out Key16[] yarnColor);
 
                     for (int xx = 0; xx < dataColor.Length; xx++)
                     {
@@ -288,7 +288,7 @@ namespace Phx.Components.Technic
                 if (found)
                 {
                     row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] dataColor);
-                    row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YCDefinitionColorFront).TryGetInternalBuffer(out Key16[] yarnColor);
+                    row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).TryGetInternalBuffer(out Key16[] yarnColor);
 
                     foreach (var platingColorItem in platingColorItems)
                     {
@@ -387,7 +387,7 @@ namespace Phx.Components.Technic
                 if (found)
                 {
                     row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] dataColor);
-                    row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YCDefinitionColorFront).TryGetInternalBuffer(out Key16[] yarnColor);
+                    row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).TryGetInternalBuffer(out Key16[] yarnColor);
 
                     for (int xx = 0; xx < dataColor.Length; xx++)
                     {
@@ -460,7 +460,7 @@ namespace Phx.Components.Technic
                 if (found)
                 {
                     row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] dataColor);
-                    row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YCDefinitionColorFront).TryGetInternalBuffer(out Key16[] yarnColor);
+                    row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).TryGetInternalBuffer(out Key16[] yarnColor);
 
                     foreach (var platingColorItem in platingColorItems)
                     {

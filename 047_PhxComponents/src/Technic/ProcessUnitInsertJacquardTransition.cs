@@ -126,7 +126,7 @@ namespace Phx.Components.Technic {
             // knitting row is enough to go on.
             foreach(var row in State.Rows.Where(e => e.IsKnitRow))
             {
-                if (row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.Jacquard).Occurrences.Any(e => e.Key > 0))
+                if (row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).Occurrences.Any(e => e.Key > 0))
                 {
                     containsJacquardElements = true;
                     break;

@@ -366,8 +366,8 @@ namespace Phx.Components.Technic
             INeedleDataColorIndexFront databackcolor = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.Occurrences);
             INeedleDataColorIndexRear databackRearcolor = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.OccurrencesRear);
 
-            INeedleDataYcDefinitionColorKeyFront YCdesignColor = row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.OccurrencesYcDefinitionKey);
-            INeedleDataYcDefinitionColorKeyRear YCdesignColorRear = row.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.OccurrencesYcDefinitionKeyRear);
+            INeedleDataYcDefinitionColorKeyFront YCdesignColor = row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront);
+            INeedleDataYcDefinitionColorKeyRear YCdesignColorRear = row.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear);
 
             if (databackcolor.Occurrences.Any(tmpColor => tmpColor.Key == color.Key) ||
                 databackRearcolor.Occurrences.Any(tmpColor => tmpColor.Key == color.Key) ||
@@ -379,7 +379,7 @@ namespace Phx.Components.Technic
 
             #region color used in KE rows
 
-            INeedleDataKeKey kes = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.Ke);
+            INeedleDataKeKey kes = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey);
             INeedleDataSymbolId symbols = row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
             for (int i = 0; i < row.State.NrOfNeedles; i++)
             {

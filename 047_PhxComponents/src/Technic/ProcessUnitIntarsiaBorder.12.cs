@@ -153,10 +153,10 @@ namespace Phx.Components.Technic
 								if (tmpRowKe.IsKnitRow)
 								{
 									Key16[] colorToCheck;
-									tmpRowInPattern.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.DesignColorFront).TryGetInternalBuffer(out colorToCheck);
+									tmpRowInPattern.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out colorToCheck);
 
 									Key16[] ycDefinitionColors;
-									tmpRowInPattern.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YCDefinitionColorKeyFront).TryGetInternalBuffer(out ycDefinitionColors);
+									tmpRowInPattern.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).TryGetInternalBuffer(out ycDefinitionColors);
 
 									for (int j = spanInPattern.Start; j < spanInPattern.Start + spanInPattern.Count; j++)
 									{
@@ -361,10 +361,10 @@ namespace Phx.Components.Technic
 							if (tmpRowKe.IsKnitRow)
 							{
 								Key16[] colorToCheck;
-								tmpRowInPattern.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.DesignColorFront).TryGetInternalBuffer(out colorToCheck);
+								tmpRowInPattern.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out colorToCheck);
 
 								Key16[] ycDefinitionColors;
-								tmpRowInPattern.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YCDefinitionColorKeyFront).TryGetInternalBuffer(out ycDefinitionColors);
+								tmpRowInPattern.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).TryGetInternalBuffer(out ycDefinitionColors);
 
 								for (int j = spanInPattern.Start; j < spanInPattern.Start + spanInPattern.Count; j++)
 								{

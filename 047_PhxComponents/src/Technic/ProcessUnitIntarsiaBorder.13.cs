@@ -25,7 +25,7 @@ namespace Phx.Components.Technic
             return;
          }
 
-         const NeedleDataKind insertData = NeedleDataKind.KnittingElement;
+         const NeedleDataKind insertData = NeedleDataKind.KeKey;
          ControlDataKind[] controlDataKinds = (ControlDataKind[])Enum.GetValues(typeof(ControlDataKind));
          ControlDataKind[] controlDataKindsToInsert = controlDataKinds.ToArray();
          // The filter keeps every kind except the four WriteCPSwRk counter and subset kinds. Rows

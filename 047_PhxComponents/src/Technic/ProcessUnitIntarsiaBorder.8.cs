@@ -526,8 +526,8 @@ namespace Phx.Components.Technic
 			INeedleDataColorIndexFrontRw colorIndexFrontPattern = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
 			INeedleDataColorIndexRearRw colorIndexRearPattern = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
             
-			INeedleDataYcDefinitionColorKeyFrontRw ycindexFrontPattern = row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.FrontYcDefinitionColorKey).GetWriteable();
-			INeedleDataYcDefinitionColorKeyRearRw ycindexRearPattern = row.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.RearYcDefinitionColorKey).GetWriteable();
+			INeedleDataYcDefinitionColorKeyFrontRw ycindexFrontPattern = row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).GetWriteable();
+			INeedleDataYcDefinitionColorKeyRearRw ycindexRearPattern = row.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
             
 			sbyte rackingRear = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRear).Value ?? 0;
               
@@ -575,8 +575,8 @@ namespace Phx.Components.Technic
 			row.Set(NeedleDataKind.ColorIndexFront, colorIndexFrontPattern);
 			row.Set(NeedleDataKind.ColorIndexRear, colorIndexRearPattern);
 			
-			row.Set(NeedleDataKind.FrontYcDefinitionColorKey, ycindexFrontPattern);
-			row.Set(NeedleDataKind.RearYcDefinitionColorKey, ycindexRearPattern);
+			row.Set(NeedleDataKind.YcDefinitionColorKeyFront, ycindexFrontPattern);
+			row.Set(NeedleDataKind.YcDefinitionColorKeyRear, ycindexRearPattern);
 		}
 
 		#endregion

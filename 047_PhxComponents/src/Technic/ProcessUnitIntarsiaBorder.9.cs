@@ -19,8 +19,8 @@ namespace Phx.Components.Technic
 		{
 			var needleActionFrontList = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
 			var needleActionBackList = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
-			var designFrontList = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.DesignColorFront).GetWriteable();
-			var designBackList = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.DesignColorRear).GetWriteable();
+			var designFrontList = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
+			var designBackList = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
 			var ycFrontList = row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).GetWriteable();
 			var ycBackList = row.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
 
@@ -93,8 +93,8 @@ namespace Phx.Components.Technic
 			
 			// The colour lists are writeable copies, so they must be written back for the row to
 			// change.
-			row.Set( NeedleDataKind.DesignColorFront, designFrontList );
-			row.Set( NeedleDataKind.DesignColorRear, designBackList );
+			row.Set( NeedleDataKind.ColorIndexFront, designFrontList );
+			row.Set( NeedleDataKind.ColorIndexRear, designBackList );
 			row.Set( NeedleDataKind.YcDefinitionColorKeyFront, ycFrontList );
 			row.Set( NeedleDataKind.YcDefinitionColorKeyRear, ycBackList );
 		}

@@ -64,8 +64,8 @@ namespace Phx.Components.Technic
 
             // Nadelfarbe
             IRowData ke_rowData = this.ke.StateData.GetRowByIndex(from.Y);
-            ke_rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.NeedleDataColorIndexFront).TryGetInternalBuffer(out Key16[] colorIndexFront);
-            ke_rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleDataNeedleActionFront).TryGetInternalBuffer(out NeedleActionId[] needleActionFront);
+            ke_rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] colorIndexFront);
+            ke_rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out NeedleActionId[] needleActionFront);
 
             // For group inserts the carrier reference is looked up again from the original key, so
             // IsYRall below reflects that key rather than the main-number lookup.
@@ -300,17 +300,17 @@ namespace Phx.Components.Technic
             int width = length * countInsert;
 
             IRowData rowDataKe = this.ke.StateData.GetRowByIndex(from.Y);
-            var needleActionFront1 = rowDataKe.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleDataNeedleActionFront);
-            var needleActionRear1 = rowDataKe.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleDataNeedleActionRear);
+            var needleActionFront1 = rowDataKe.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
+            var needleActionRear1 = rowDataKe.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
 
             // Original State
-            var needleActionFront2 = rowState.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleDataNeedleActionFront).GetWriteable();
-            var needleActionRear2 = rowState.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleDataNeedleActionRear).GetWriteable();
+            var needleActionFront2 = rowState.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+            var needleActionRear2 = rowState.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
 
-            var needleDataColorIndexFront = rowState.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.NeedleDataColorIndexFront).GetWriteable();
-            var needleDataColorIndexRear = rowState.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.NeedleDataColorIndexRear).GetWriteable();
-            var needleDataColorKeyFront = rowState.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.NeedleDataYcDefinitionColorKeyFront).GetWriteable();
-            var needleDataColorKeyRear = rowState.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.NeedleDataYcDefinitionColorKeyRear).GetWriteable();
+            var needleDataColorIndexFront = rowState.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
+            var needleDataColorIndexRear = rowState.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
+            var needleDataColorKeyFront = rowState.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).GetWriteable();
+            var needleDataColorKeyRear = rowState.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
 
             bool hasColorChanged = false;
             bool hasNeedleActionChanged = false;
@@ -373,16 +373,16 @@ namespace Phx.Components.Technic
             // Buffers are written back only when changed, to leave untouched rows as they were.
             if (hasColorChanged)
             {
-                rowState.Set(NeedleDataKind.NeedleDataColorIndexFront, needleDataColorIndexFront);
-                rowState.Set(NeedleDataKind.NeedleDataColorIndexRear, needleDataColorIndexRear);
-                rowState.Set(NeedleDataKind.NeedleDataYcDefinitionColorKeyFront, needleDataColorKeyFront);
-                rowState.Set(NeedleDataKind.NeedleDataYcDefinitionColorKeyRear, needleDataColorKeyRear);
+                rowState.Set(NeedleDataKind.ColorIndexFront, needleDataColorIndexFront);
+                rowState.Set(NeedleDataKind.ColorIndexRear, needleDataColorIndexRear);
+                rowState.Set(NeedleDataKind.YcDefinitionColorKeyFront, needleDataColorKeyFront);
+                rowState.Set(NeedleDataKind.YcDefinitionColorKeyRear, needleDataColorKeyRear);
             }
 
             if (hasNeedleActionChanged)
             {
-                rowState.Set(NeedleDataKind.NeedleDataNeedleActionFront, needleActionFront2);
-                rowState.Set(NeedleDataKind.NeedleDataNeedleActionRear, needleActionRear2);
+                rowState.Set(NeedleDataKind.NeedleActionFront, needleActionFront2);
+                rowState.Set(NeedleDataKind.NeedleActionRear, needleActionRear2);
             }
         }
 
@@ -393,8 +393,8 @@ namespace Phx.Components.Technic
         private void SetOutsideFormToRow(int rowIndex)
         {
             IRowData rowState = this.State.GetRowByIndex(rowIndex);
-            var needleActionFront = rowState.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleDataNeedleActionFront).GetWriteable();
-            var needleActionRear = rowState.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleDataNeedleActionRear).GetWriteable();
+            var needleActionFront = rowState.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+            var needleActionRear = rowState.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
 
             foreach (ShapeRangeInfo entry in this.shapeRangeList.Where(entry => entry.outside))
             {
@@ -402,8 +402,8 @@ namespace Phx.Components.Technic
                 needleActionRear.Fill(entry.span.Start, entry.span.Count, NeedleActionId.Leer);
             }
 
-            rowState.Set(NeedleDataKind.NeedleDataNeedleActionFront, needleActionFront);
-            rowState.Set(NeedleDataKind.NeedleDataNeedleActionRear, needleActionRear);
+            rowState.Set(NeedleDataKind.NeedleActionFront, needleActionFront);
+            rowState.Set(NeedleDataKind.NeedleActionRear, needleActionRear);
         }
 
         /// <summary>
@@ -515,7 +515,7 @@ namespace Phx.Components.Technic
                 }
                 else if (rowKe.SymbolId == SymbolId.IndexmarkierungAsymmetrischZweitesNadelbett || rowKe.SymbolId == SymbolId.IndexmarkierungAsymetrischErstesNadelbett || rowKe.SymbolId == SymbolId.IndexmarkierungSymmetrischDoppelt)
                 {
-                    this.ke.StateData.GetRowByIndex(rowKe.RowIndex).GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NeedleDataSymbolId).TryGetInternalBuffer(out SymbolId[] symbolRow);
+                    this.ke.StateData.GetRowByIndex(rowKe.RowIndex).GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out SymbolId[] symbolRow);
                     // Index rows use the needles inside the tile edges; the sub-symbol comes from
                     // the last column, which holds the row's marker.
                     RowRangeInfo rowInfo = new RowRangeInfo { rowIndexKe = rowKe.RowIndex, fromNeedle = fromNeedle + 1, toNeedle = toNeedle - 1, symbol = rowKe.SymbolId, subSymbol = symbolRow[toNeedle] };

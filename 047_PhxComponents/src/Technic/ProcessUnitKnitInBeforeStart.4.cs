@@ -95,12 +95,12 @@ namespace Phx.Components.Technic
 				{
 					// Only the first SearchMove row and the first RepeatMove row count. Later rows
 					// with those symbols are ignored.
-					ke.StateData.GetRowByIndex(entry.rowIndexKe).GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Symbol).TryGetInternalBuffer(out symbolList);
+					ke.StateData.GetRowByIndex(entry.rowIndexKe).GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out symbolList);
 					found = true;
 				}
 				if (!isOutside && entry.symbol == SymbolId.RepeatMove)
 				{
-					ke.StateData.GetRowByIndex(entry.rowIndexKe).GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Symbol).TryGetInternalBuffer(out outsideList);
+					ke.StateData.GetRowByIndex(entry.rowIndexKe).GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out outsideList);
 					ke.StateData.GetRowByIndex(entry.rowIndexKe).GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndex).TryGetInternalBuffer(out colorIndexList);
 					isOutside = true;
 				}

@@ -359,7 +359,7 @@ namespace Phx.Components.Technic
                     if ((actF))
                     {
                         INeedleDataColorIndexFront indexF = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
-                        INeedleDataYcDefinitionColorKeyFront ycFront = row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YCDefColorFront);
+                        INeedleDataYcDefinitionColorKeyFront ycFront = row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront);
                         INeedleDataColorIndexFrontRw _indexF  = null;
                         INeedleDataYcDefinitionColorKeyFrontRw _ycFront = null;
                         for (int i = 0; i < needleActionF.Length; i++)
@@ -385,14 +385,14 @@ namespace Phx.Components.Technic
                         if(_indexF != null)
                         { 
                         row.Set(NeedleDataKind.ColorIndexFront, _indexF);
-                        row.Set(NeedleDataKind.YCDefColorFront, _ycFront);
+                        row.Set(NeedleDataKind.YcDefinitionColorKeyFront, _ycFront);
                         }
                     }
 
                     if (actR)
                     {
                         INeedleDataColorIndexRear indexR = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear);
-                        INeedleDataYcDefinitionColorKeyRear ycRear = row.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YCDefColorRear);
+                        INeedleDataYcDefinitionColorKeyRear ycRear = row.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear);
                         INeedleDataColorIndexRearRw _indexR = null;
                         INeedleDataYcDefinitionColorKeyRearRw _ycRear = null;
                         for (int i = 0; i < needleActionR.Length; i++)
@@ -413,7 +413,7 @@ namespace Phx.Components.Technic
                         if(_indexR != null)
                         { 
                         row.Set(NeedleDataKind.ColorIndexRear, _indexR);
-                        row.Set(NeedleDataKind.YCDefColorRear, _ycRear);
+                        row.Set(NeedleDataKind.YcDefinitionColorKeyRear, _ycRear);
                         }
                     }
                 }

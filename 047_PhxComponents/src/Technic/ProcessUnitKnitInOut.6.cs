@@ -314,8 +314,8 @@ public partial class ProcessUnitKnitInOut : ProcessUnitTechnicBase, IProcessUnit
 
         // A speed setup in either needle bed of the reference row forces an extra row, so the
         // inserted knitting does not share a row with the speed setup.
-        var speedSetupActEnums = insertInfo.refRow.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NdNeedleActionFront).Occurrences
-            .Union(insertInfo.refRow.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NdNeedleActionRear).Occurrences).ToList();
+        var speedSetupActEnums = insertInfo.refRow.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionFront).Occurrences
+            .Union(insertInfo.refRow.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionRear).Occurrences).ToList();
 
         if (speedSetupActEnums.Contains(NeedleActionId.SpeedSetup) ||
             speedSetupActEnums.Contains(NeedleActionId.SpeedSetupNoMyF))
@@ -658,10 +658,10 @@ public partial class ProcessUnitKnitInOut : ProcessUnitTechnicBase, IProcessUnit
 
                             if (row.IsKnitRow)
                             {
-                                row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NdNeedleActionFront)
+                                row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront)
                                     .TryGetInternalBuffer(out var fnBuf);
 
-                                row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NdNeedleActionRear)
+                                row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear)
                                     .TryGetInternalBuffer(out var rnBuf);
 
                                 for (int needle = tile.FromNeedle; needle <= tile.ToNeedle; needle++)

@@ -180,8 +180,8 @@ namespace Phx.Components.Technic
                             end = rangeToCheck.Start + rangeToCheck.Count - 1;
                         }
 
-                        var frontNAF = rowInPattern.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFrontSystemValue);
-                        var rearNAF = rowInPattern.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRearSystemValue);
+                        var frontNAF = rowInPattern.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
+                        var rearNAF = rowInPattern.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
                         var valueRackedRear = rowInPattern.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value.Value;
 
                         for (var inOffset = start; inOffset <= end; inOffset++)

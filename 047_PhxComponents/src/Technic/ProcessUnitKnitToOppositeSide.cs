@@ -1204,8 +1204,8 @@ namespace Phx.Components.Technic
             // Select the correct fabric part
             byte currentPartNumber = ycInfo.left ? shapeRangePieces.First() : shapeRangePieces.Last();
 
-            INeedleDataNeedleActionFrontRw rw9 = rowInPattern.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.ActionFront).GetWriteable();
-            INeedleDataNeedleActionRearRw rw10 = rowInPattern.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.ActionRear).GetWriteable();
+            INeedleDataNeedleActionFrontRw rw9 = rowInPattern.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+            INeedleDataNeedleActionRearRw rw10 = rowInPattern.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
             rw9.Fill(0, State.NrOfNeedles, NeedleActionId.Miss);
             rw10.Fill(0, State.NrOfNeedles, NeedleActionId.Miss);
 
@@ -1215,8 +1215,8 @@ namespace Phx.Components.Technic
                 rw10.Fill(range.Start, range.Count, NeedleActionId.Knit);
             }
 
-            rowInPattern.Set(NeedleDataKind.ActionFront, rw9);
-            rowInPattern.Set(NeedleDataKind.ActionRear, rw10);
+            rowInPattern.Set(NeedleDataKind.NeedleActionFront, rw9);
+            rowInPattern.Set(NeedleDataKind.NeedleActionRear, rw10);
 
             Position<int> fromPos = new Position<int>(0, 0);
             Position<int> toPos = new Position<int>(0, 0);
@@ -1625,7 +1625,7 @@ namespace Phx.Components.Technic
         {
             // This mask is shared by both insert paths. The extra numeric flags are combined in as
             // given.
-            return NeedleDataKind.ColorIndexFront | NeedleDataKind.ColorIndexRear | NeedleDataKind.ActionFront | NeedleDataKind.ActionRear |
+            return NeedleDataKind.ColorIndexFront | NeedleDataKind.ColorIndexRear | NeedleDataKind.NeedleActionFront | NeedleDataKind.NeedleActionRear |
                    NeedleDataKind.KeKey | NeedleDataKind.KeOffsetY | (NeedleDataKind)0x180000000007C1L;
         }
 

@@ -142,7 +142,7 @@ namespace Phx.Components.Technic
 						}
 					}
 
-					INeedleDataKeKey keKeys = lastPatternRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKeys);
+					INeedleDataKeKey keKeys = lastPatternRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey);
 
 					// Create a new KEInsert- Object to insert the new rows into the pattern.
 					var keInsert = DependencyInjectionFactory.GetInstance<IKEInsert>();
@@ -165,7 +165,7 @@ namespace Phx.Components.Technic
 							for (int rowIndex = lastPatternRow.RowIndex; rowIndex > 0; rowIndex--)
 							{
 								IRowData row = State.GetRowByIndex(rowIndex);
-								INeedleDataKeKey keKeyData = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKeys);
+								INeedleDataKeKey keKeyData = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey);
 
 								if (row.IsKnitRow)
 								{
@@ -582,9 +582,9 @@ namespace Phx.Components.Technic
 			colorIndex.Fill(patternSpan.Start, patternSpan.Count, color16);
 			patternRow.Set(NeedleDataKind.ColorIndex, colorIndex);
 
-			INeedleDataColorIndexRearRw colorIndexBack = patternRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexBack).GetWriteable();
+			INeedleDataColorIndexRearRw colorIndexBack = patternRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
 			colorIndexBack.Fill(patternSpan.Start, patternSpan.Count, color16);
-			patternRow.Set(NeedleDataKind.ColorIndexBack, colorIndexBack);
+			patternRow.Set(NeedleDataKind.ColorIndexRear, colorIndexBack);
 		}
 
 		/// <summary>
@@ -599,7 +599,7 @@ namespace Phx.Components.Technic
 			patternRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out NeedleActionId[] naf);
 			patternRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out NeedleActionId[] nar);
 			INeedleDataColorIndexFrontRw colorIndex = patternRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndex).GetWriteable();
-			INeedleDataColorIndexRearRw colorIndexBack = patternRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexBack).GetWriteable();
+			INeedleDataColorIndexRearRw colorIndexBack = patternRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
 
 			for (int j = startNeedle; j < firstOutsideNeedle; j++)
 			{
@@ -611,7 +611,7 @@ namespace Phx.Components.Technic
 			}
 			
 			patternRow.Set(NeedleDataKind.ColorIndex, colorIndex);
-			patternRow.Set(NeedleDataKind.ColorIndexBack, colorIndexBack);
+			patternRow.Set(NeedleDataKind.ColorIndexRear, colorIndexBack);
 		}
 
 		/// <summary>
@@ -641,7 +641,7 @@ namespace Phx.Components.Technic
 					for (int rowIndex = State.NrOfRows - 1; rowIndex >= 0; rowIndex--)
 					{
 						IRowData previousRow = State.GetRowByIndex(rowIndex);
-						if (!previousRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKeys).Contains(_regionizedKe.Key))
+						if (!previousRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).Contains(_regionizedKe.Key))
 						{
 							INeedleDataColorIndex colorIndex = previousRow.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndex);
 							List<Key16> spanColors = colorIndex.Skip(knitAreaSpan.Start).Take(knitAreaSpan.Count).ToList();
@@ -704,12 +704,12 @@ namespace Phx.Components.Technic
 
 		private NeedleDataKind GetMaskForNeedleData()
 		{
-			return NeedleDataKind.Symbols
+			return NeedleDataKind.SymbolId
 				| NeedleDataKind.ColorIndex
-				| NeedleDataKind.ColorIndexBack
+				| NeedleDataKind.ColorIndexRear
 				| NeedleDataKind.NeedleActionFront
 				| NeedleDataKind.NeedleActionRear
-				| NeedleDataKind.KeKeys
+				| NeedleDataKind.KeKey
 				| NeedleDataKind.StitchLengthIndexFront
 				| NeedleDataKind.StitchLengthIndexRear
 				| NeedleDataKind.StitchLengthSecondFront
@@ -747,8 +747,8 @@ namespace Phx.Components.Technic
 			// points back at tile.FromNeedle.
 			PhxSpan<int> span = new PhxSpan<int> { Start = tile.FromNeedle - 1, Count = tile.ToNeedle - tile.FromNeedle + 3 };
 			INeedleDataColorIndex colorIndex = searchRow.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndex);
-			INeedleDataSymbolId searchRowSymbols = searchRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Symbols);
-			INeedleDataSymbolId repeatRowSymbols = repeatRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Symbols);
+			INeedleDataSymbolId searchRowSymbols = searchRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
+			INeedleDataSymbolId repeatRowSymbols = repeatRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
 			int startNeedle = span.Start + 1;
 			SymbolId repeatColumnSymbol = repeatRowSymbols[startNeedle];
 			SymbolId searchColumnSymbol = searchRowSymbols[startNeedle];
@@ -1078,7 +1078,7 @@ namespace Phx.Components.Technic
 				return;
 			}
 
-			INeedleDataKeKey keKeys = State.LastRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKeys);
+			INeedleDataKeKey keKeys = State.LastRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey);
 			KeKey16 protectionRowKeKey = KeKey16.Empty;
 
 			foreach (PhxSpan<int> span in spans)
@@ -1151,7 +1151,7 @@ namespace Phx.Components.Technic
 			for (int i = 0; i < State.NrOfRows; i++)
 			{
 				IRowData currentRow = State.GetRowByIndex(i);
-				currentRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKeys).TryGetInternalBuffer(out KeKey16[] keKeys);
+				currentRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).TryGetInternalBuffer(out KeKey16[] keKeys);
 				if (keKeys[protectionRowsIndex].Key == protectionRowKeKey.Key)
 				{
 					// the pack around part starts here, find out how many needles are used for the pack around.
@@ -1241,17 +1241,17 @@ namespace Phx.Components.Technic
 					.GetWriteable();
 				INeedleDataColorIndexFrontRw colorindex = currentRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndex)
 					.GetWriteable();
-				INeedleDataColorIndexRearRw colorindexBack = currentRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexBack)
+				INeedleDataColorIndexRearRw colorindexBack = currentRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear)
 					.GetWriteable();
-				INeedleDataKeKeyRw keKey = currentRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKeys)
+				INeedleDataKeKeyRw keKey = currentRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey)
 					.GetWriteable();
 				INeedleDataKeOffsetXRw keOffsetX = currentRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX)
 					.GetWriteable();
 				INeedleDataKeOffsetYRw keOffsetY = currentRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY)
 					.GetWriteable();
-				INeedleDataYcDefinitionColorKeyFrontRw ycDefinitionColorKey = currentRow.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeysFront)
+				INeedleDataYcDefinitionColorKeyFrontRw ycDefinitionColorKey = currentRow.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront)
 					.GetWriteable();
-				INeedleDataYcDefinitionColorKeyRearRw ycDefinitionColorKeyBack = currentRow.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeysRear)
+				INeedleDataYcDefinitionColorKeyRearRw ycDefinitionColorKeyBack = currentRow.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear)
 					.GetWriteable();
 				INeedleDataStitchLengthIndexFrontRw stitchLengthF = currentRow.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront)
 					.GetWriteable();
@@ -1282,12 +1282,12 @@ namespace Phx.Components.Technic
 				currentRow.Set(NeedleDataKind.NeedleActionFront, naFront);
 				currentRow.Set(NeedleDataKind.NeedleActionRear, naRear);
 				currentRow.Set(NeedleDataKind.ColorIndex, colorindex);
-				currentRow.Set(NeedleDataKind.ColorIndexBack, colorindexBack);
-				currentRow.Set(NeedleDataKind.KeKeys, keKey);
+				currentRow.Set(NeedleDataKind.ColorIndexRear, colorindexBack);
+				currentRow.Set(NeedleDataKind.KeKey, keKey);
 				currentRow.Set(NeedleDataKind.KeOffsetX, keOffsetX);
 				currentRow.Set(NeedleDataKind.KeOffsetY, keOffsetY);
-				currentRow.Set(NeedleDataKind.YcDefinitionColorKeysFront, ycDefinitionColorKey);
-				currentRow.Set(NeedleDataKind.YcDefinitionColorKeysRear, ycDefinitionColorKeyBack);
+				currentRow.Set(NeedleDataKind.YcDefinitionColorKeyFront, ycDefinitionColorKey);
+				currentRow.Set(NeedleDataKind.YcDefinitionColorKeyRear, ycDefinitionColorKeyBack);
 				currentRow.Set(NeedleDataKind.StitchLengthIndexFront, stitchLengthF);
 				currentRow.Set(NeedleDataKind.StitchLengthIndexRear, stitchLengthRear);
 				currentRow.Set(NeedleDataKind.StitchLengthSecondFront, stitchLengthFrontSecond);

@@ -348,8 +348,8 @@ namespace Phx.Components.Technic
                             // by the edge handling below, and the colours are cleared explicitly
                             // right after.
                             var dataToClear = row.UsedNeedleData.ToList();
-                            dataToClear.Remove(FSA.NeedleDataKind.Allocation);
-                            dataToClear.Remove(FSA.NeedleDataKind.AllocationBack);
+                            dataToClear.Remove(FSA.NeedleDataKind.NeedleAllocationFront);
+                            dataToClear.Remove(FSA.NeedleDataKind.NeedleAllocationRear);
                             dataToClear.Remove(FSA.NeedleDataKind.ColorIndexFront);
                             dataToClear.Remove(FSA.NeedleDataKind.ColorIndex);
                             row.ClearNeedles(pressOffSpan.Start, pressOffSpan.Count, false, dataToClear.ToArray());
@@ -363,8 +363,8 @@ namespace Phx.Components.Technic
 
                         if (indexFormOnLeftEdge.Any())
                         {
-                            row.GetOrDefault<FSA.INeedleDataNeedleAllocationFront>(FSA.NeedleDataKind.Allocation).TryGetInternalBuffer(out FSA.NeedleAllocationId[] allocationFront);
-                            row.GetOrDefault<FSA.INeedleDataNeedleAllocationRear>(FSA.NeedleDataKind.AllocationBack).TryGetInternalBuffer(out FSA.NeedleAllocationId[] allocationBack);
+                            row.GetOrDefault<FSA.INeedleDataNeedleAllocationFront>(FSA.NeedleDataKind.NeedleAllocationFront).TryGetInternalBuffer(out FSA.NeedleAllocationId[] allocationFront);
+                            row.GetOrDefault<FSA.INeedleDataNeedleAllocationRear>(FSA.NeedleDataKind.NeedleAllocationRear).TryGetInternalBuffer(out FSA.NeedleAllocationId[] allocationBack);
                             var movingActionFront = row.GetOrDefault<FSA.INeedleDataNeedleActionFront>(FSA.NeedleDataKind.NeedleActionFront).GetWriteable();
                             var movingActionBack = row.GetOrDefault<FSA.INeedleDataNeedleActionRear>(FSA.NeedleDataKind.NeedleActionRear).GetWriteable();
                             var extraYarnFlags = row.GetOrDefault<FSA.INeedleDataExpandFlag>(FSA.NeedleDataKind.ExtraYarnFlag).GetWriteable();
@@ -475,8 +475,8 @@ namespace Phx.Components.Technic
                             var colorBack82 = row82.GetOrDefault<FSA.INeedleDataColorIndexRear>(FSA.NeedleDataKind.ColorIndex).GetWriteable();
                             var formFlags = row82.GetOrDefault<FSA.INeedleDataFormFlags>(FSA.NeedleDataKind.DataFlag).GetWriteable();
                             var extraYarnFlags = row82.GetOrDefault<FSA.INeedleDataExpandFlag>(FSA.NeedleDataKind.ExtraYarnFlag).GetWriteable();
-                            row.GetOrDefault<FSA.INeedleDataNeedleAllocationFront>(FSA.NeedleDataKind.Allocation).TryGetInternalBuffer(out FSA.NeedleAllocationId[] allocationFront);
-                            row.GetOrDefault<FSA.INeedleDataNeedleAllocationRear>(FSA.NeedleDataKind.AllocationBack).TryGetInternalBuffer(out FSA.NeedleAllocationId[] allocationBack);
+                            row.GetOrDefault<FSA.INeedleDataNeedleAllocationFront>(FSA.NeedleDataKind.NeedleAllocationFront).TryGetInternalBuffer(out FSA.NeedleAllocationId[] allocationFront);
+                            row.GetOrDefault<FSA.INeedleDataNeedleAllocationRear>(FSA.NeedleDataKind.NeedleAllocationRear).TryGetInternalBuffer(out FSA.NeedleAllocationId[] allocationBack);
                             foreach (var needleIndex in indexFormOnRightEdge)
                             {
                                 // The colour comes from the filler row, because the spans in this
@@ -578,8 +578,8 @@ namespace Phx.Components.Technic
                     // Allocation stays on the bound-off needles; all other used data and both
                     // colours are reset. The bound-off stitches have moved to the inserted rows.
                     var dataToClear2 = row.UsedNeedleData.ToList();
-                    dataToClear2.Remove(FSA.NeedleDataKind.Allocation);
-                    dataToClear2.Remove(FSA.NeedleDataKind.AllocationBack);
+                    dataToClear2.Remove(FSA.NeedleDataKind.NeedleAllocationFront);
+                    dataToClear2.Remove(FSA.NeedleDataKind.NeedleAllocationRear);
 
 
                     if (bindOffs.Any())

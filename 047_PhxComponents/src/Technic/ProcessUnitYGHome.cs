@@ -1253,8 +1253,8 @@ namespace Phx.Components.Technic
            
             sourceRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).TryGetInternalBuffer(out var flags);
             //copy piecenumber for old patures.
-            newRow.Set(NeedleDataKind.NdSourceRow, sourceRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.NdSourceRow).PhxClone());
-            newRow.Set(NeedleDataKind.NdSourceNeedle, sourceRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.NdSourceNeedle).PhxClone());
+            newRow.Set(NeedleDataKind.SourceRow, sourceRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).PhxClone());
+            newRow.Set(NeedleDataKind.SourceNeedle, sourceRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).PhxClone());
             newRow.Set(NeedleDataKind.NdRowSeparation, sourceRow.GetOrDefault<INeedleDataFormPieceSeparation>(NeedleDataKind.NdRowSeparation).PhxClone());
 
 
@@ -1521,7 +1521,7 @@ namespace Phx.Components.Technic
                     KeRowRangeInfo rangeInfo = new KeRowRangeInfo();
                     var rowData = modData.StateData.GetRowByIndex(entry.RowIndex);
                     //it must be a knit row for default marks
-                    var nadaSymbolListRow = rowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NdSymbolId);
+                    var nadaSymbolListRow = rowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
                     // The needle just right of the tile holds the round-KE marker. Each change of
                     // colour there starts a new range index, which starts at 1.
                     if (nadaSymbolListRow[tile.ToNeedle + 1] == SymbolId.SymbolRoundKeRange)
@@ -1678,8 +1678,8 @@ namespace Phx.Components.Technic
 
 
                 var srList = srRow.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexFront);
-                var srListSymbol = srRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NdSymbolId);
-                var repListSymbol = repRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NdSymbolId);
+                var srListSymbol = srRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
+                var repListSymbol = repRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
 
                 int start = searchSpan.Start + 1;
                 SymbolId curRepSymbol = repListSymbol[start];
@@ -1870,11 +1870,11 @@ namespace Phx.Components.Technic
                     for (var i = 0; i < State.NrOfRows; i++)
                     {
                         var curRow = State.GetRowByIndex(i);
-                        if (curRow.IsDefault(NeedleDataKind.NdKeKey))
+                        if (curRow.IsDefault(NeedleDataKind.KeKey))
                         {
                             continue;
                         }
-                        var listKey = curRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.NdKeKey)
+                        var listKey = curRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey)
                             .GetUnflaggedData();
                         var matchKey = false;
                         for (var j = range.Start; j < maxIndex; j++)
@@ -2060,8 +2060,8 @@ namespace Phx.Components.Technic
 
         private NeedleDataKind GetMaskForNeedleData()
         {
-            return NeedleDataKind.NdSymbolId | NeedleDataKind.ColorIndexFront | NeedleDataKind.ColorIndexRear | NeedleDataKind.NeedleActionFront | NeedleDataKind.NeedleActionRear |
-                   NeedleDataKind.NdKeKey |
+            return NeedleDataKind.SymbolId | NeedleDataKind.ColorIndexFront | NeedleDataKind.ColorIndexRear | NeedleDataKind.NeedleActionFront | NeedleDataKind.NeedleActionRear |
+                   NeedleDataKind.KeKey |
                    NeedleDataKind.ColorDitheringOverWaterfallRuleFront | NeedleDataKind.ColorDitheringOverWaterfallRuleRear |
                    NeedleDataKind.ColorDitheringRepetitionFront | NeedleDataKind.ColorDitheringRepetitionRear |
                    NeedleDataKind.NdMachineCarriageNo | NeedleDataKind.YcIndexV0Front | NeedleDataKind.YcIndexV0Rear | NeedleDataKind.KeuStitchLength |

@@ -2679,9 +2679,9 @@ namespace Phx.Components.Technic
                         if (null != preRow)
                         {
                             var ke = row.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).GetWriteable();
-                            var keL1 = row.GetOrDefault<INeedleDataFormModuleKeyL1>(NeedleDataKind.FormModuleKeyLeft1).GetWriteable();
+                            var keL1 = row.GetOrDefault<INeedleDataFormModuleKeyL1>(NeedleDataKind.FormModuleKeyL1).GetWriteable();
                             var shape = row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
-                            var shapeL1 = row.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsLeft1).GetWriteable();
+                            var shapeL1 = row.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1).GetWriteable();
 
                             if (null != ke && null != shape)
                             {
@@ -2710,17 +2710,17 @@ namespace Phx.Components.Technic
                                 if (keL1.Any(a => ke16Empty != a.Key))
                                 {
                                     var preKeTmp = preRow.GetOrDefault<INeedleDataFormModuleKeyL1>(
-                                        NeedleDataKind.FormModuleKeyLeft1).GetWriteable();
+                                        NeedleDataKind.FormModuleKeyL1).GetWriteable();
                                     var preShapeBorderTmp =
-                                        preRow.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsLeft1).GetWriteable();
+                                        preRow.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1).GetWriteable();
                                     for (var c = 0; c < preKeTmp.Length; c++)
                                     {
                                         preKeTmp[c] = keL1[c];
                                         preShapeBorderTmp[c] = shapeL1[c];
                                     }
 
-                                    preRow.Set(NeedleDataKind.FormModuleKeyLeft1, preKeTmp);
-                                    preRow.Set(NeedleDataKind.FormFlagsLeft1, preShapeBorderTmp);
+                                    preRow.Set(NeedleDataKind.FormModuleKeyL1, preKeTmp);
+                                    preRow.Set(NeedleDataKind.FormFlagsL1, preShapeBorderTmp);
                                 }
                             }
                         }
@@ -3896,7 +3896,7 @@ namespace Phx.Components.Technic
                     .TryGetInternalBuffer(out var anShape);
                 Array.Copy(anShape, 0, aShape[ny], 0, nNeedleCount);
 
-                iRowData.GetOrDefault<INeedleDataFormModuleKeyL1>(NeedleDataKind.FormModuleKeyLeft1)
+                iRowData.GetOrDefault<INeedleDataFormModuleKeyL1>(NeedleDataKind.FormModuleKeyL1)
                     .TryGetInternalBuffer(out var anShapeL1);
                 Array.Copy(anShapeL1, 0, aShapeL1[ny], 0, nNeedleCount);
 

@@ -351,8 +351,8 @@ namespace Phx.Components.Technic
             hasNotSunkenStitchFront = false;
             hasNotSunkenStitchRear = false;
 
-            INeedleDataSystemModificationFront systemModificationFront = Row.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.NSystemModificationFront);
-            INeedleDataSystemModificationRear systemModificationRear = Row.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.NSystemModificationRear);
+            INeedleDataSystemModificationFront systemModificationFront = Row.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront);
+            INeedleDataSystemModificationRear systemModificationRear = Row.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear);
             for (int cN = 0; cN < NeedleActionsFront.Length; cN++)
             {
 
@@ -730,8 +730,8 @@ namespace Phx.Components.Technic
             InitStaticArrays();
 
             Row = row;
-            NeedleActionsFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NNeedleActionFront);
-            NeedleActionsRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NNeedleActionRear);
+            NeedleActionsFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
+            NeedleActionsRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
             IControlDataCarriageDirection carriageDataInRow = (IControlDataCarriageDirection)row.GetOrDefault(ControlDataKind.CCarriageDirection);
             CarriageDirectionInRow = carriageDataInRow.IsAuto ? null : carriageDataInRow.CarriageDirectionInstruction;
             IControlDataKnittingSystem kss = (IControlDataKnittingSystem)row.GetOrDefault(ControlDataKind.CKnittingSystem);
@@ -790,8 +790,8 @@ namespace Phx.Components.Technic
             if (rowBefore != null)
             {
 
-                row.GetOrDefault<INeedleDataNeedleAllocationFront>(NeedleDataKind.NNeedleAllocationFront).TryGetInternalBuffer(out NeedleAllocationId[] needleAllocFront);
-                row.GetOrDefault<INeedleDataNeedleAllocationRear>(NeedleDataKind.NNeedleAllocationRear).TryGetInternalBuffer(out NeedleAllocationId[] needleAllocRear);
+                row.GetOrDefault<INeedleDataNeedleAllocationFront>(NeedleDataKind.NeedleAllocationFront).TryGetInternalBuffer(out NeedleAllocationId[] needleAllocFront);
+                row.GetOrDefault<INeedleDataNeedleAllocationRear>(NeedleDataKind.NeedleAllocationRear).TryGetInternalBuffer(out NeedleAllocationId[] needleAllocRear);
 
                 foreach (NeedleAllocationId naId in needleAllocFront)
                 {
@@ -941,7 +941,7 @@ namespace Phx.Components.Technic
                                                 !HasFrontSplitStitch && !HasRearSplitStitch
                                             );
 
-            var warpRotation = row.GetOrDefault<INeedleDataWarpRotation>(NeedleDataKind.NWarpRotation);
+            var warpRotation = row.GetOrDefault<INeedleDataWarpRotation>(NeedleDataKind.WarpRotation);
             var wrUniqueOcc = warpRotation.Occurrences.Where(a => (ushort)a != 0).ToHashSet();
             if (wrUniqueOcc.Any())
             {
@@ -961,8 +961,8 @@ namespace Phx.Components.Technic
                     GetUsageOfAdditionalNeedleBeds(out IsLeftAdditionalNeedleBedUsed, out IsRightAdditionalNeedleBedUsed, out IsTransferToLeftAdditionalNeedleBed, out IsTransferToRightAdditionalNeedleBed, out IsTransferFromLeftAdditionalNeedleBed, out IsTransferFromRightAdditionalNeedleBed, columnDataNeedleBedWidth);
                 }
             }
-            this.DesignColorsOfRow = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.NColorIndexFront).Occurrences.ToList();
-            this.DesignColorsOfRow.AddRange(row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.NColorIndexRear).Occurrences.ToList());
+            this.DesignColorsOfRow = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).Occurrences.ToList();
+            this.DesignColorsOfRow.AddRange(row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).Occurrences.ToList());
             this.IsRowContainingPlatingColorWithQs = false;
             if (platingColorsWithQs != null && platingColorsWithQs.Any())
             {
@@ -1312,7 +1312,7 @@ namespace Phx.Components.Technic
                 {
                     stitchLengthKeyAboveSideC = ctrlDataStLenFront.Key;
                 }
-                stitchLengthKeysAboveSideA = row.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.NStitchLengthIndexFront).Occurrences.ToList();
+                stitchLengthKeysAboveSideA = row.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront).Occurrences.ToList();
             }
             else
             {
@@ -1321,7 +1321,7 @@ namespace Phx.Components.Technic
                 {
                     stitchLengthKeyAboveSideC = ctrlDataStLenRear.Key;
                 }
-                stitchLengthKeysAboveSideA = row.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.NStitchLengthIndexRear).Occurrences.ToList();
+                stitchLengthKeysAboveSideA = row.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear).Occurrences.ToList();
             }
             foreach (Key16 key in stitchLengthKeysAboveSideA)
             {

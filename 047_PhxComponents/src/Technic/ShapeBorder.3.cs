@@ -298,7 +298,7 @@ namespace Phx.Components.Technic
                     // Rows with an empty carriage key are skipped.
                     if (KeKey16.Empty.Key != key.Key)
                     {
-                        var expandFlag = aWorkRowbase.GetOrDefault<INeedleDataExpandFlag>(NeedleDataKind.NarrowingWideningExpandFlags).GetWriteable();
+                        var expandFlag = aWorkRowbase.GetOrDefault<INeedleDataExpandFlag>(NeedleDataKind.ExpandFlags).GetWriteable();
                         bool rightTurnDown = false, rightTurnUp = false, leftTurnDown = false, leftTurnUp = false;
                         foreach (ExpandFlags exp in expandFlag.Occurrences)
                         {
@@ -412,7 +412,7 @@ namespace Phx.Components.Technic
                                             var nagSrcNeedleBufferWrt = aWorkRowbase.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).GetWriteable();
                                             ushort[] nagSrcNeedleBuffer = nagSrcNeedleBufferWrt.OpenDirectData();
 
-                                            var nagLayerBufferWrt = aWorkRowbase.GetOrDefault<INeedleDataRowLayer>(NeedleDataKind.KnittingLayer).GetWriteable();
+                                            var nagLayerBufferWrt = aWorkRowbase.GetOrDefault<INeedleDataRowLayer>(NeedleDataKind.RowLayer).GetWriteable();
                                             KwLayer[] nagLayerBuffer = nagLayerBufferWrt.OpenDirectData();
 
                                             var nagFormPieceSeparationFlagsWrt = aWorkRowbase.GetOrDefault<INeedleDataFormPieceSeparation>(NeedleDataKind.FormPieceSeparation).GetWriteable();
@@ -509,7 +509,7 @@ namespace Phx.Components.Technic
 
                                             if (isChngLayer)
                                             {
-                                                aWorkRowbase.Set(NeedleDataKind.KnittingLayer, nagLayerBufferWrt);
+                                                aWorkRowbase.Set(NeedleDataKind.RowLayer, nagLayerBufferWrt);
                                             }
 
                                             if (isPieceChanged)

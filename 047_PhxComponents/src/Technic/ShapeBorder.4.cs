@@ -45,10 +45,10 @@ namespace Phx.Components.Technic
                         {
                             // The writable copies are only written back through Set further down,
                             // so edits here stay local until the row is updated.
-                            myKe = nextRow.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKeyLayer0).GetWriteable();
-                            myKeL1 = nextRow.GetOrDefault<INeedleDataFormModuleKeyL1>(NeedleDataKind.FormModuleKeyLayer1).GetWriteable();
-                            myKeFlags = nextRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlagsLayer0).GetWriteable();
-                            myKeL1Flags = nextRow.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsLayer1).GetWriteable();
+                            myKe = nextRow.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).GetWriteable();
+                            myKeL1 = nextRow.GetOrDefault<INeedleDataFormModuleKeyL1>(NeedleDataKind.FormModuleKeyL1).GetWriteable();
+                            myKeFlags = nextRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
+                            myKeL1Flags = nextRow.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1).GetWriteable();
                         }
                     }
                     // Only myKe is tested, yet the loop below also indexes myKeFlags. Both are
@@ -215,19 +215,19 @@ namespace Phx.Components.Technic
                 {
                     if (hasChangeKeRowCopy)
                     {
-                        nextRow.Set(NeedleDataKind.FormModuleKeyLayer0, myKe);
+                        nextRow.Set(NeedleDataKind.FormModuleKey, myKe);
                     }
                     if (hasChangeKeL1RowCopy)
                     {
-                        nextRow.Set(NeedleDataKind.FormModuleKeyLayer1, myKeL1);
+                        nextRow.Set(NeedleDataKind.FormModuleKeyL1, myKeL1);
                     }
                     if (hasChangeKeFlagRowCopy)
                     {
-                        nextRow.Set(NeedleDataKind.FormFlagsLayer0, myKeFlags);
+                        nextRow.Set(NeedleDataKind.FormFlags, myKeFlags);
                     }
                     if (hasChangeKeFlagL1RowCopy)
                     {
-                        nextRow.Set(NeedleDataKind.FormFlagsLayer1, myKeL1Flags);
+                        nextRow.Set(NeedleDataKind.FormFlagsL1, myKeL1Flags);
                     }
                 }
             }
@@ -261,8 +261,8 @@ namespace Phx.Components.Technic
                             // The row's needle count caps every range, so a ToNeedle past the
                             // row's end is clipped rather than indexing out of the array.
                             nrOfNeedles = nextRow.State.NrOfNeedles;
-                            myKe = nextRow.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKeyLayer0).GetWriteable();
-                            myKeL1 = nextRow.GetOrDefault<INeedleDataFormModuleKeyL1>(NeedleDataKind.FormModuleKeyLayer1).GetWriteable();
+                            myKe = nextRow.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).GetWriteable();
+                            myKeL1 = nextRow.GetOrDefault<INeedleDataFormModuleKeyL1>(NeedleDataKind.FormModuleKeyL1).GetWriteable();
                         }
                     }
 
@@ -311,11 +311,11 @@ namespace Phx.Components.Technic
                 {
                     if (hasChangeKeRowCopy)
                     {
-                        nextRow.Set(NeedleDataKind.FormModuleKeyLayer0, myKe);
+                        nextRow.Set(NeedleDataKind.FormModuleKey, myKe);
                     }
                     if (hasChangeKeL1RowCopy)
                     {
-                        nextRow.Set(NeedleDataKind.FormModuleKeyLayer1, myKeL1);
+                        nextRow.Set(NeedleDataKind.FormModuleKeyL1, myKeL1);
                     }
                 }
             }

@@ -72,7 +72,7 @@ namespace Phx.Components.Technic
 
             var iNeedZM = iRd.GetOrDefault<INeedleDataBase<KeKey16>>(needleDataKindForPanel1).GetWriteable();
             var iNeedZF = iRd.GetOrDefault<INeedleDataBase<FormFlags>>(needleDataKindForPanel2);
-            iRd.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.Ke);
+            iRd.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey);
             var iJacquardKey = iRd.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetWriteable();
 
             var pieceLayer = KwLayer.LayerB;

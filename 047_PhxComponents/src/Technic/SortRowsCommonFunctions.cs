@@ -185,25 +185,25 @@ namespace Phx.Components.Technic
             // The stitch-length kinds are not copied directly. SetDataToDestination gathers them
             // through SetStitchLength and EvaluateStitchLength instead.
             var needleDataExpanded = ((NeedleDataKind[])Enum.GetValues(typeof(NeedleDataKind))).ToList();
-            needleDataExpanded.Remove(NeedleDataKind.NeedleDataStitchLengthIndexFront);
-            needleDataExpanded.Remove(NeedleDataKind.NeedleDataStitchLengthIndexRear);
+            needleDataExpanded.Remove(NeedleDataKind.StitchLengthIndexFront);
+            needleDataExpanded.Remove(NeedleDataKind.StitchLengthIndexRear);
             var copyNeedleData = needleDataExpanded.ToArray();
 
             var clearNeedleData = new List<NeedleDataKind> {
-                NeedleDataKind.NeedleDataNeedleActionFront,
-                NeedleDataKind.NeedleDataNeedleActionRear,
-                NeedleDataKind.NeedleDataColorIndexFront,
-                NeedleDataKind.NeedleDataColorIndexRear,
-                NeedleDataKind.NeedleDataYcDefinitionColorKeyFront,
-                NeedleDataKind.NeedleDataYcDefinitionColorKeyRear,
-                NeedleDataKind.NeedleDataStitchLengthIndexFront,
-                NeedleDataKind.NeedleDataStitchLengthIndexRear,
-                NeedleDataKind.NeedleDataKeKey,
-                NeedleDataKind.NeedleDataKeOffsetX,
-                NeedleDataKind.NeedleDataKeOffsetY,
-                NeedleDataKind.NeedleDataJacquardKey,
-                NeedleDataKind.NeedleDataCaOffsetX,
-                NeedleDataKind.NeedleDataCaOffsetY,
+                NeedleDataKind.NeedleActionFront,
+                NeedleDataKind.NeedleActionRear,
+                NeedleDataKind.ColorIndexFront,
+                NeedleDataKind.ColorIndexRear,
+                NeedleDataKind.YcDefinitionColorKeyFront,
+                NeedleDataKind.YcDefinitionColorKeyRear,
+                NeedleDataKind.StitchLengthIndexFront,
+                NeedleDataKind.StitchLengthIndexRear,
+                NeedleDataKind.KeKey,
+                NeedleDataKind.KeOffsetX,
+                NeedleDataKind.KeOffsetY,
+                NeedleDataKind.JacquardKey,
+                NeedleDataKind.CaOffsetX,
+                NeedleDataKind.CaOffsetY,
                 NeedleDataKind.NeedleDataSinglebedActionFrontFlipped,
                 NeedleDataKind.NeedleDataSinglebedActionRearFlipped,
                 NeedleDataKind.NeedleDataCYCircleFlagsSymbols,
@@ -245,9 +245,9 @@ namespace Phx.Components.Technic
                     // and source needle are copied from that row into each filled row.
                     this.StateData.InsertRows(tmpDstRowIndex, countInsertedVirtualRow, true, false, false);
                     var clonedDstRow = this.StateData.GetRowByIndex(tmpDstRowIndex);
-                    var fm = clonedDstRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.NeedleDataFormFlags);
-                    var sourceRow = clonedDstRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.NeedleDataSourceRow);
-                    var sourceNeedle = clonedDstRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.NeedleDataSourceNeedle);
+                    var fm = clonedDstRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags);
+                    var sourceRow = clonedDstRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow);
+                    var sourceNeedle = clonedDstRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle);
 
                     while (i > tmpPos) {
                         if (srcDataRows[i].DoRemoveRow) {
@@ -258,9 +258,9 @@ namespace Phx.Components.Technic
                         // countInsertedVirtualRow counts down alongside i, so source row i lands
                         // in the matching slot above tmpDstRowIndex.
                         var newFilledRow = this.StateData.GetRowByIndex(tmpDstRowIndex + countInsertedVirtualRow);
-                        newFilledRow.Set(NeedleDataKind.NeedleDataFormFlags, fm.IsDefault ? null : fm.PhxClone());
-                        newFilledRow.Set(NeedleDataKind.NeedleDataSourceRow, sourceRow.PhxClone());
-                        newFilledRow.Set(NeedleDataKind.NeedleDataSourceNeedle, sourceNeedle.PhxClone());
+                        newFilledRow.Set(NeedleDataKind.FormFlags, fm.IsDefault ? null : fm.PhxClone());
+                        newFilledRow.Set(NeedleDataKind.SourceRow, sourceRow.PhxClone());
+                        newFilledRow.Set(NeedleDataKind.SourceNeedle, sourceNeedle.PhxClone());
 
                         this.SetDataToDestination(srcDataRows[i], newFilledRow, copyNeedleData, clearNeedleData, true);
 
@@ -272,7 +272,7 @@ namespace Phx.Components.Technic
                             var ycRangesWithNeighborSpikes =
                                 srcDataRows[i].YcRangesOfRow.Where(ycr => ycr.LeftNeighbor.isSpickel || ycr.RightNeighbor.isSpickel);
                             var shapeSpanList = newFilledRow.GetInsideShapeSpans().ToArray();
-                            ((IDangerousTryGetInternalNeedleDataBuffer<FormFlags>)newFilledRow.GetOrDefault(NeedleDataKind.NeedleDataFormFlags))
+                            ((IDangerousTryGetInternalNeedleDataBuffer<FormFlags>)newFilledRow.GetOrDefault(NeedleDataKind.FormFlags))
                                 .TryGetInternalBuffer(out FormFlags[] formFlags);
                             var isGoreFlagsChanged = false;
                             foreach (var ycRange in ycRangesWithNeighborSpikes) {
@@ -307,10 +307,10 @@ namespace Phx.Components.Technic
                                 // formFlags is the row's internal buffer, edited in place. The
                                 // change is committed through a cloned writeable copy so that the
                                 // row stores it.
-                                var tmpWriteableFlags = (INeedleDataFormFlagsRw)newFilledRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.NeedleDataFormFlags).PhxClone();
+                                var tmpWriteableFlags = (INeedleDataFormFlagsRw)newFilledRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).PhxClone();
                                 Array.Copy(formFlags, 0, tmpWriteableFlags.OpenDirectData(), 0, this.StateData.NrOfNeedles);
                                 tmpWriteableFlags.CloseDirectData(true);
-                                newFilledRow.Set(NeedleDataKind.NeedleDataFormFlags, tmpWriteableFlags);
+                                newFilledRow.Set(NeedleDataKind.FormFlags, tmpWriteableFlags);
                             }
                         }
 
@@ -468,47 +468,47 @@ namespace Phx.Components.Technic
                                                                           .PhxClone()
                     },
                     ndCiFront = (INeedleDataColorIndexFront)
-                        actRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.NeedleDataColorIndexFront).PhxClone(),
+                        actRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).PhxClone(),
                     ndCiRear =
-                        (INeedleDataColorIndexRear)actRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.NeedleDataColorIndexRear).PhxClone(),
+                        (INeedleDataColorIndexRear)actRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).PhxClone(),
                     ndYcFront = (INeedleDataYcDefinitionColorKeyFront)
-                        actRow.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.NeedleDataYcDefinitionColorKeyFront).PhxClone(),
+                        actRow.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).PhxClone(),
                     ndYcRear = (INeedleDataYcDefinitionColorKeyRear)
-                        actRow.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.NeedleDataYcDefinitionColorKeyRear).PhxClone(),
+                        actRow.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear).PhxClone(),
                     ndNaFront =
-                        (INeedleDataNeedleActionFront)actRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleDataNeedleActionFront)
+                        (INeedleDataNeedleActionFront)actRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront)
                                                             .PhxClone(),
                     ndNaRear = (INeedleDataNeedleActionRear)
-                        actRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleDataNeedleActionRear).PhxClone(),
+                        actRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).PhxClone(),
                     ndFormFlags =
-                        (INeedleDataFormFlags)actRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.NeedleDataFormFlags).PhxClone(),
+                        (INeedleDataFormFlags)actRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).PhxClone(),
                     ndExpandFlags = (INeedleDataExpandFlag)
-                        actRow.GetOrDefault<INeedleDataExpandFlag>(NeedleDataKind.NeedleDataExpandFlag).PhxClone(),
+                        actRow.GetOrDefault<INeedleDataExpandFlag>(NeedleDataKind.ExpandFlags).PhxClone(),
                     ndKeKey = (INeedleDataKeKey)
-                        actRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.NeedleDataKeKey).PhxClone(),
+                        actRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).PhxClone(),
                     ndKeOffsetX =
-                        (INeedleDataKeOffsetX)actRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.NeedleDataKeOffsetX).PhxClone(),
+                        (INeedleDataKeOffsetX)actRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).PhxClone(),
                     ndKeOffsetY =
-                        (INeedleDataKeOffsetY)actRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.NeedleDataKeOffsetY).PhxClone(),
+                        (INeedleDataKeOffsetY)actRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).PhxClone(),
                     ndCaOffsetX = (INeedleDataCaOffsetX)
-                        actRow.GetOrDefault<INeedleDataCaOffsetX>(NeedleDataKind.NeedleDataCaOffsetX).PhxClone(),
+                        actRow.GetOrDefault<INeedleDataCaOffsetX>(NeedleDataKind.CaOffsetX).PhxClone(),
                     ndCaOffsetY = (INeedleDataCaOffsetY)
-                        actRow.GetOrDefault<INeedleDataCaOffsetY>(NeedleDataKind.NeedleDataCaOffsetY).PhxClone(),
+                        actRow.GetOrDefault<INeedleDataCaOffsetY>(NeedleDataKind.CaOffsetY).PhxClone(),
                     ndFormModuleKey = (INeedleDataFormModuleKey)
-                        actRow.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.NeedleDataFormModuleKey).PhxClone(),
+                        actRow.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).PhxClone(),
 
                     ndStitchLengthFront = (INeedleDataStitchLengthIndexFront)actRow
                                                                              .GetOrDefault<INeedleDataStitchLengthIndexFront>(
-                                                                                  NeedleDataKind.NeedleDataStitchLengthIndexFront).PhxClone(),
+                                                                                  NeedleDataKind.StitchLengthIndexFront).PhxClone(),
                     ndStitchLengthRear = (INeedleDataStitchLengthIndexRear)actRow
                                                                            .GetOrDefault<INeedleDataStitchLengthIndexRear>(
-                                                                                NeedleDataKind.NeedleDataStitchLengthIndexRear).PhxClone(),
+                                                                                NeedleDataKind.StitchLengthIndexRear).PhxClone(),
                     ndJacKey = (INeedleDataJacquardKey)
-                        actRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.NeedleDataJacquardKey).PhxClone(),
+                        actRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).PhxClone(),
                     ndSourceRow = (INeedleDataSourceRow)
-                        actRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.NeedleDataSourceRow).PhxClone(),
+                        actRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).PhxClone(),
                     ndSourceNeedle = (INeedleDataSourceNeedle)
-                        actRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.NeedleDataSourceNeedle).PhxClone(),
+                        actRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).PhxClone(),
                     shapeSpans = actRow.GetInsideShapeSpansWithPieceNumbers(),
                     isBindOffInserted = actRow.MetaData.GetCustomMetaData("IsBindOffInserted") != null
                 };
@@ -1686,7 +1686,7 @@ namespace Phx.Components.Technic
 
             /*We always have to do this to get the collected stl*/
             if (sourceData.BindedPatternSpanList.Any(psd => psd.SrcRowIndex != dstRow.RowIndex) || this.changedRows.Contains(dstRow.RowId)) {
-                var isSlStListFrontSet = dstRow.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.NeedleDataStitchLengthIndexFront)
+                var isSlStListFrontSet = dstRow.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront)
                                                  .GetWriteable();
                 // The arrays are copied out of the writeable buffers. SetStitchLength can then
                 // change them through ref without touching the row until EvaluateStitchLength
@@ -1697,7 +1697,7 @@ namespace Phx.Components.Technic
                            isSlStListFrontSet.OpenDirectData().Length);
                 isSlStListFrontSet.CloseDirectData(true);
 
-                var isSlStListRearSet = dstRow.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.NeedleDataStitchLengthIndexRear)
+                var isSlStListRearSet = dstRow.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear)
                                                   .GetWriteable();
                 var stitchLengthListRear = new Key16[isSlStListRearSet.OpenDirectData().Length];
                 Array.Copy(isSlStListRearSet.OpenDirectData(), 0,
@@ -1725,13 +1725,13 @@ namespace Phx.Components.Technic
                     var actCdStitchLengthRear = (IControlDataStitchLengthRear)this.patternDataByRowIndex[patternData.RowIndex]
                         .CdControlData[(int)ControlDataKind.ControlDataStitchLengthRear];
 
-                    ((IDangerousTryGetInternalNeedleDataBuffer<KeKey16>)patternData.GetOrDefault(NeedleDataKind.NeedleDataFormModuleKey))
+                    ((IDangerousTryGetInternalNeedleDataBuffer<KeKey16>)patternData.GetOrDefault(NeedleDataKind.FormModuleKey))
                         .TryGetInternalBuffer(out KeKey16[] actNdFormModuleKey);
-                    ((IDangerousTryGetInternalNeedleDataBuffer<FormFlags>)patternData.GetOrDefault(NeedleDataKind.NeedleDataFormFlags))
+                    ((IDangerousTryGetInternalNeedleDataBuffer<FormFlags>)patternData.GetOrDefault(NeedleDataKind.FormFlags))
                         .TryGetInternalBuffer(out FormFlags[] actNdFormFlags);
-                    ((IDangerousTryGetInternalNeedleDataBuffer<Key16>)patternData.GetOrDefault(NeedleDataKind.NeedleDataStitchLengthIndexFront))
+                    ((IDangerousTryGetInternalNeedleDataBuffer<Key16>)patternData.GetOrDefault(NeedleDataKind.StitchLengthIndexFront))
                         .TryGetInternalBuffer(out Key16[] actNdStitchLengthFront);
-                    ((IDangerousTryGetInternalNeedleDataBuffer<Key16>)patternData.GetOrDefault(NeedleDataKind.NeedleDataStitchLengthIndexRear))
+                    ((IDangerousTryGetInternalNeedleDataBuffer<Key16>)patternData.GetOrDefault(NeedleDataKind.StitchLengthIndexRear))
                         .TryGetInternalBuffer(out Key16[] actNdStitchLengthRear);
                     var realRackingRear =
                         ((IControlDataRackingRearValue)patternData.GetOrDefault(ControlDataKind.ControlDataRackingRearValue)).Value
@@ -1796,7 +1796,7 @@ namespace Phx.Components.Technic
                                 var tmpNdSpanEnd = tmpNdSpanStart + tmpNdSpanCount - 1;
 
                                 if (!isVjaV) {
-                                    ((IDangerousTryGetInternalNeedleDataBuffer<Key16>)patternData.GetOrDefault(NeedleDataKind.NeedleDataColorIndexRear))
+                                    ((IDangerousTryGetInternalNeedleDataBuffer<Key16>)patternData.GetOrDefault(NeedleDataKind.ColorIndexRear))
                                         .TryGetInternalBuffer(out Key16[] srcNdCiRear);
                                     if (realRackingRear > 0) {
                                         for (var tmpPos = dstSpanStart - 1; tmpPos >= dstSpanStart - realRackingRear; tmpPos--) {
@@ -1853,36 +1853,36 @@ namespace Phx.Components.Technic
                                 // racking-adjusted range. Each list drops the kinds that belong to
                                 // the other bed.
                                 var copyNeedleDataFront = copyNeedleData.ToList();
-                                copyNeedleDataFront.Remove(NeedleDataKind.NeedleDataColorIndexRear);
-                                copyNeedleDataFront.Remove(NeedleDataKind.NeedleDataNeedleActionRear);
+                                copyNeedleDataFront.Remove(NeedleDataKind.ColorIndexRear);
+                                copyNeedleDataFront.Remove(NeedleDataKind.NeedleActionRear);
                                 copyNeedleDataFront.Remove(NeedleDataKind.NeedleDataSinglebedActionRearFlipped);
-                                copyNeedleDataFront.Remove(NeedleDataKind.NeedleDataStitchLengthIndexRear);
+                                copyNeedleDataFront.Remove(NeedleDataKind.StitchLengthIndexRear);
                                 copyNeedleDataFront.Remove(NeedleDataKind.NeedleDataSinglebedActionRear);
-                                copyNeedleDataFront.Remove(NeedleDataKind.NeedleDataYcDefinitionColorKeyRear);
+                                copyNeedleDataFront.Remove(NeedleDataKind.YcDefinitionColorKeyRear);
 
                                 var copyNeedleDataRear = copyNeedleData.ToList();
-                                copyNeedleDataRear.Remove(NeedleDataKind.NeedleDataColorIndexFront);
-                                copyNeedleDataRear.Remove(NeedleDataKind.NeedleDataNeedleActionFront);
+                                copyNeedleDataRear.Remove(NeedleDataKind.ColorIndexFront);
+                                copyNeedleDataRear.Remove(NeedleDataKind.NeedleActionFront);
                                 copyNeedleDataRear.Remove(NeedleDataKind.NeedleDataSinglebedActionFrontFlipped);
-                                copyNeedleDataRear.Remove(NeedleDataKind.NeedleDataStitchLengthIndexFront);
+                                copyNeedleDataRear.Remove(NeedleDataKind.StitchLengthIndexFront);
                                 copyNeedleDataRear.Remove(NeedleDataKind.NeedleDataSinglebedActionFront);
-                                copyNeedleDataRear.Remove(NeedleDataKind.NeedleDataYcDefinitionColorKeyFront);
+                                copyNeedleDataRear.Remove(NeedleDataKind.YcDefinitionColorKeyFront);
 
                                 var clearNeedleDataFront = clearNeedleData.ToList();
-                                clearNeedleDataFront.Remove(NeedleDataKind.NeedleDataColorIndexRear);
-                                clearNeedleDataFront.Remove(NeedleDataKind.NeedleDataNeedleActionRear);
+                                clearNeedleDataFront.Remove(NeedleDataKind.ColorIndexRear);
+                                clearNeedleDataFront.Remove(NeedleDataKind.NeedleActionRear);
                                 clearNeedleDataFront.Remove(NeedleDataKind.NeedleDataSinglebedActionRearFlipped);
-                                clearNeedleDataFront.Remove(NeedleDataKind.NeedleDataStitchLengthIndexRear);
+                                clearNeedleDataFront.Remove(NeedleDataKind.StitchLengthIndexRear);
                                 clearNeedleDataFront.Remove(NeedleDataKind.NeedleDataSinglebedActionRear);
-                                clearNeedleDataFront.Remove(NeedleDataKind.NeedleDataYcDefinitionColorKeyRear);
+                                clearNeedleDataFront.Remove(NeedleDataKind.YcDefinitionColorKeyRear);
 
                                 var clearNeedleDataRear = clearNeedleData.ToList();
-                                clearNeedleDataRear.Remove(NeedleDataKind.NeedleDataColorIndexFront);
-                                clearNeedleDataRear.Remove(NeedleDataKind.NeedleDataNeedleActionFront);
+                                clearNeedleDataRear.Remove(NeedleDataKind.ColorIndexFront);
+                                clearNeedleDataRear.Remove(NeedleDataKind.NeedleActionFront);
                                 clearNeedleDataRear.Remove(NeedleDataKind.NeedleDataSinglebedActionFrontFlipped);
-                                clearNeedleDataRear.Remove(NeedleDataKind.NeedleDataStitchLengthIndexFront);
+                                clearNeedleDataRear.Remove(NeedleDataKind.StitchLengthIndexFront);
                                 clearNeedleDataRear.Remove(NeedleDataKind.NeedleDataSinglebedActionFront);
-                                clearNeedleDataRear.Remove(NeedleDataKind.NeedleDataYcDefinitionColorKeyFront);
+                                clearNeedleDataRear.Remove(NeedleDataKind.YcDefinitionColorKeyFront);
 
                                 // Copy comes before clear for each bed, and both read from
                                 // patternData. Clearing first would copy empty needles into
@@ -2009,15 +2009,15 @@ namespace Phx.Components.Technic
                         // row's internal arrays. They are written back through writeable copies so
                         // that the row registers the change.
                         if (hasChangedFormModuleKey) {
-                            var tmpNdFormModuleKey = patternData.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.NeedleDataFormModuleKey).GetWriteable();
+                            var tmpNdFormModuleKey = patternData.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).GetWriteable();
                             Array.Copy(actNdFormModuleKey, 0, tmpNdFormModuleKey.OpenDirectData(), 0, this.StateData.NrOfNeedles);
                             tmpNdFormModuleKey.CloseDirectData(true);
-                            patternData.Set(NeedleDataKind.NeedleDataFormModuleKey, tmpNdFormModuleKey);
+                            patternData.Set(NeedleDataKind.FormModuleKey, tmpNdFormModuleKey);
 
-                            var tmpNdFormFlags = patternData.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.NeedleDataFormFlags).GetWriteable();
+                            var tmpNdFormFlags = patternData.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
                             Array.Copy(actNdFormFlags, 0, tmpNdFormFlags.OpenDirectData(), 0, this.StateData.NrOfNeedles);
                             tmpNdFormFlags.CloseDirectData(true);
-                            patternData.Set(NeedleDataKind.NeedleDataFormFlags, tmpNdFormFlags);
+                            patternData.Set(NeedleDataKind.FormFlags, tmpNdFormFlags);
                         }
                     }
                 }
@@ -2116,15 +2116,15 @@ namespace Phx.Components.Technic
                 }
             }
 
-            ((IDangerousTryGetInternalNeedleDataBuffer<NeedleActionId>)dstRow.GetOrDefault(NeedleDataKind.NeedleDataNeedleActionFront)).TryGetInternalBuffer(out NeedleActionId[] actNdNaFront);
-            ((IDangerousTryGetInternalNeedleDataBuffer<NeedleActionId>)dstRow.GetOrDefault(NeedleDataKind.NeedleDataNeedleActionRear)).TryGetInternalBuffer(out NeedleActionId[] actNdNaRear);
-            ((IDangerousTryGetInternalNeedleDataBuffer<Key16>)dstRow.GetOrDefault(NeedleDataKind.NeedleDataColorIndexFront)).TryGetInternalBuffer(out Key16[] actNdCiFront);
-            ((IDangerousTryGetInternalNeedleDataBuffer<Key16>)dstRow.GetOrDefault(NeedleDataKind.NeedleDataColorIndexRear)).TryGetInternalBuffer(out Key16[] actNdCiRear);
-            ((IDangerousTryGetInternalNeedleDataBuffer<Key16>)dstRow.GetOrDefault(NeedleDataKind.NeedleDataYcDefinitionColorKeyFront)).TryGetInternalBuffer(out Key16[] actNdYcFront);
-            ((IDangerousTryGetInternalNeedleDataBuffer<Key16>)dstRow.GetOrDefault(NeedleDataKind.NeedleDataYcDefinitionColorKeyRear)).TryGetInternalBuffer(out Key16[] actNdYcRear);
-            ((IDangerousTryGetInternalNeedleDataBuffer<FormPieceSeparationFlags>)dstRow.GetOrDefault(NeedleDataKind.NeedleDataFormPieceSeparation)).TryGetInternalBuffer(out FormPieceSeparationFlags[] actNdPieceSeparation);
-            ((IDangerousTryGetInternalNeedleDataBuffer<uint>)dstRow.GetOrDefault(NeedleDataKind.NeedleDataSourceRow)).TryGetInternalBuffer(out uint[] actNdSourceRow);
-            ((IDangerousTryGetInternalNeedleDataBuffer<ushort>)dstRow.GetOrDefault(NeedleDataKind.NeedleDataSourceNeedle)).TryGetInternalBuffer(out ushort[] actNdSourceNeedle);
+            ((IDangerousTryGetInternalNeedleDataBuffer<NeedleActionId>)dstRow.GetOrDefault(NeedleDataKind.NeedleActionFront)).TryGetInternalBuffer(out NeedleActionId[] actNdNaFront);
+            ((IDangerousTryGetInternalNeedleDataBuffer<NeedleActionId>)dstRow.GetOrDefault(NeedleDataKind.NeedleActionRear)).TryGetInternalBuffer(out NeedleActionId[] actNdNaRear);
+            ((IDangerousTryGetInternalNeedleDataBuffer<Key16>)dstRow.GetOrDefault(NeedleDataKind.ColorIndexFront)).TryGetInternalBuffer(out Key16[] actNdCiFront);
+            ((IDangerousTryGetInternalNeedleDataBuffer<Key16>)dstRow.GetOrDefault(NeedleDataKind.ColorIndexRear)).TryGetInternalBuffer(out Key16[] actNdCiRear);
+            ((IDangerousTryGetInternalNeedleDataBuffer<Key16>)dstRow.GetOrDefault(NeedleDataKind.YcDefinitionColorKeyFront)).TryGetInternalBuffer(out Key16[] actNdYcFront);
+            ((IDangerousTryGetInternalNeedleDataBuffer<Key16>)dstRow.GetOrDefault(NeedleDataKind.YcDefinitionColorKeyRear)).TryGetInternalBuffer(out Key16[] actNdYcRear);
+            ((IDangerousTryGetInternalNeedleDataBuffer<FormPieceSeparationFlags>)dstRow.GetOrDefault(NeedleDataKind.FormPieceSeparation)).TryGetInternalBuffer(out FormPieceSeparationFlags[] actNdPieceSeparation);
+            ((IDangerousTryGetInternalNeedleDataBuffer<uint>)dstRow.GetOrDefault(NeedleDataKind.SourceRow)).TryGetInternalBuffer(out uint[] actNdSourceRow);
+            ((IDangerousTryGetInternalNeedleDataBuffer<ushort>)dstRow.GetOrDefault(NeedleDataKind.SourceNeedle)).TryGetInternalBuffer(out ushort[] actNdSourceNeedle);
             var dirtyNa = false;
             var dirtyNaRear = false;
             var dirtyCiYc = false;
@@ -2247,62 +2247,62 @@ namespace Phx.Components.Technic
             // The buffers were changed in place. Each changed kind is written back through a
             // writeable copy so that the row records the change.
             if (dirtyNa) {
-                var tmpActDiFriFlags = dstRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleDataNeedleActionFront).GetWriteable();
+                var tmpActDiFriFlags = dstRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
                 Array.Copy(actNdNaFront, 0, tmpActDiFriFlags.OpenDirectData(), 0, this.StateData.NrOfNeedles);
                 tmpActDiFriFlags.CloseDirectData(true);
-                dstRow.Set(NeedleDataKind.NeedleDataNeedleActionFront, tmpActDiFriFlags);
+                dstRow.Set(NeedleDataKind.NeedleActionFront, tmpActDiFriFlags);
             }
 
             if (dirtyNaRear) {
-                var tmpActDiRearFlags = dstRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleDataNeedleActionRear).GetWriteable();
+                var tmpActDiRearFlags = dstRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
                 Array.Copy(actNdNaRear, 0, tmpActDiRearFlags.OpenDirectData(), 0, this.StateData.NrOfNeedles);
                 tmpActDiRearFlags.CloseDirectData(true);
-                dstRow.Set(NeedleDataKind.NeedleDataNeedleActionRear, tmpActDiRearFlags);
+                dstRow.Set(NeedleDataKind.NeedleActionRear, tmpActDiRearFlags);
             }
 
             if (dirtyCiYc) {
-                var tmpActDiCi = dstRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.NeedleDataColorIndexFront).GetWriteable();
+                var tmpActDiCi = dstRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
                 Array.Copy(actNdCiFront, 0, tmpActDiCi.OpenDirectData(), 0, this.StateData.NrOfNeedles);
                 tmpActDiCi.CloseDirectData(true);
-                dstRow.Set(NeedleDataKind.NeedleDataColorIndexFront, tmpActDiCi);
+                dstRow.Set(NeedleDataKind.ColorIndexFront, tmpActDiCi);
 
-                var tmpNdDiYc = dstRow.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.NeedleDataYcDefinitionColorKeyFront).GetWriteable();
+                var tmpNdDiYc = dstRow.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).GetWriteable();
                 Array.Copy(actNdYcFront, 0, tmpNdDiYc.OpenDirectData(), 0, this.StateData.NrOfNeedles);
                 tmpNdDiYc.CloseDirectData(true);
-                dstRow.Set(NeedleDataKind.NeedleDataYcDefinitionColorKeyFront, tmpNdDiYc);
+                dstRow.Set(NeedleDataKind.YcDefinitionColorKeyFront, tmpNdDiYc);
             }
 
             if (dirtyCiYcRear) {
-                var tmpActDiCiRear = dstRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.NeedleDataColorIndexRear).GetWriteable();
+                var tmpActDiCiRear = dstRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
                 Array.Copy(actNdCiRear, 0, tmpActDiCiRear.OpenDirectData(), 0, this.StateData.NrOfNeedles);
                 tmpActDiCiRear.CloseDirectData(true);
-                dstRow.Set(NeedleDataKind.NeedleDataColorIndexRear, tmpActDiCiRear);
+                dstRow.Set(NeedleDataKind.ColorIndexRear, tmpActDiCiRear);
 
-                var tmpNdDiYcRear = dstRow.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.NeedleDataYcDefinitionColorKeyRear).GetWriteable();
+                var tmpNdDiYcRear = dstRow.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
                 Array.Copy(actNdYcRear, 0, tmpNdDiYcRear.OpenDirectData(), 0, this.StateData.NrOfNeedles);
                 tmpNdDiYcRear.CloseDirectData(true);
-                dstRow.Set(NeedleDataKind.NeedleDataYcDefinitionColorKeyRear, tmpNdDiYcRear);
+                dstRow.Set(NeedleDataKind.YcDefinitionColorKeyRear, tmpNdDiYcRear);
             }
 
             if (dirtyPieceSeparation) {
-                var tmpNdPieceSeparation = dstRow.GetOrDefault<INeedleDataFormPieceSeparation>(NeedleDataKind.NeedleDataFormPieceSeparation).GetWriteable();
+                var tmpNdPieceSeparation = dstRow.GetOrDefault<INeedleDataFormPieceSeparation>(NeedleDataKind.FormPieceSeparation).GetWriteable();
                 Array.Copy(actNdPieceSeparation, 0, tmpNdPieceSeparation.OpenDirectData(), 0, this.StateData.NrOfNeedles);
                 tmpNdPieceSeparation.CloseDirectData(true);
-                dstRow.Set(NeedleDataKind.NeedleDataFormPieceSeparation, tmpNdPieceSeparation);
+                dstRow.Set(NeedleDataKind.FormPieceSeparation, tmpNdPieceSeparation);
             }
 
             if (dirtySourceRow) {
-                var sourceInfo = dstRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.NeedleDataSourceRow).GetWriteable();
+                var sourceInfo = dstRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).GetWriteable();
                 Array.Copy(actNdSourceRow, 0, sourceInfo.OpenDirectData(), 0, this.StateData.NrOfNeedles);
                 sourceInfo.CloseDirectData(true);
-                dstRow.Set(NeedleDataKind.NeedleDataSourceRow, sourceInfo);
+                dstRow.Set(NeedleDataKind.SourceRow, sourceInfo);
             }
 
             if (dirtySourceNeedle) {
-                var sourceNeedle = dstRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.NeedleDataSourceNeedle).GetWriteable();
+                var sourceNeedle = dstRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).GetWriteable();
                 Array.Copy(actNdSourceNeedle, 0, sourceNeedle.OpenDirectData(), 0, this.StateData.NrOfNeedles);
                 sourceNeedle.CloseDirectData(true);
-                dstRow.Set(NeedleDataKind.NeedleDataSourceNeedle, sourceNeedle);
+                dstRow.Set(NeedleDataKind.SourceNeedle, sourceNeedle);
             }
         }
 

@@ -519,13 +519,13 @@ internal partial class StateAlignment : IStateAlignment
                     rowData.Set(NeedleDataKind.SymbolId, rowCache1);
                 }
 
-                if (setNeedleDataKinds.Contains(NeedleDataKind.NeedleProtectionFlags))
+                if (setNeedleDataKinds.Contains(NeedleDataKind.ProtectionFlag))
                 {
                     INeedleDataProtectionFlagRw rowCache1 =
-                        rowData.GetOrDefault<INeedleDataProtectionFlag>(NeedleDataKind.NeedleProtectionFlags).GetWriteable();
+                        rowData.GetOrDefault<INeedleDataProtectionFlag>(NeedleDataKind.ProtectionFlag).GetWriteable();
                     rowCache1.Fill(startPosOfRangesRight, sumOfRangesToLeft,  1);
                     rowCache1.Fill(startPosOfRangesLeft,  sumOfRangesToRight, 1);
-                    rowData.Set(NeedleDataKind.NeedleProtectionFlags, rowCache1);
+                    rowData.Set(NeedleDataKind.ProtectionFlag, rowCache1);
                 }
 
                 if (setNeedleDataKinds.Contains(NeedleDataKind.SourceNeedle))

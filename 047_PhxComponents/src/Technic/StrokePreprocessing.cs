@@ -195,8 +195,8 @@ namespace Phx.Components.Technic
 
                             // if system function is usefull with the current direction => ConvertSystemRowToAutarcicRow
                             // build list of needle actions
-                            List<NeedleActionId> needleActions = currentRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.RowNeedleActionFront).Occurrences.ToList();
-                            needleActions.AddRange(currentRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.RowNeedleActionRear).Occurrences.ToList());
+                            List<NeedleActionId> needleActions = currentRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).Occurrences.ToList();
+                            needleActions.AddRange(currentRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).Occurrences.ToList());
                             bool useAdfFunction = false;
                             bool useStandardFunction = false;
                             foreach (NeedleActionId needleAction in needleActions)
@@ -633,7 +633,7 @@ namespace Phx.Components.Technic
         /// </summary>
         private static bool IsKnitingInSpan(IRowData row, int start, int count)
         {
-            INeedleDataNeedleActionFront needleFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.RowNeedleActionFront);
+            INeedleDataNeedleActionFront needleFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
             for (int i = start; i < start + count; i++)
             {
                 NeedleActionId na = needleFront[i];
@@ -668,7 +668,7 @@ namespace Phx.Components.Technic
                 }
             }
 
-            INeedleDataNeedleActionRear needleRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.RowNeedleActionRear);
+            INeedleDataNeedleActionRear needleRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
             // The rear racking defaults to 0 when the value is unknown or unset, so the rear bed
             // is then read without any shift.
             sbyte rackingRear = 0;
@@ -1286,8 +1286,8 @@ namespace Phx.Components.Technic
             for (int rowIndex = fromRowIndex; rowIndex < toRowIndex; rowIndex++)
             {
                 IRowData row = state.GetRowByIndex(rowIndex);
-                INeedleDataStitchLengthIndexFront stitchLengthIndexFront = row.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.RowStitchLengthIndexFront);
-                INeedleDataStitchLengthIndexRear stitchLengthIndexRear = row.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.RowStitchLengthIndexRear);
+                INeedleDataStitchLengthIndexFront stitchLengthIndexFront = row.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront);
+                INeedleDataStitchLengthIndexRear stitchLengthIndexRear = row.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear);
                 IControlDataStitchLengthRear stitchLengthRear = row.GetOrDefault<IControlDataStitchLengthRear>(ControlDataKind.StitchLengthRear);
                 IControlDataStitchLengthFront stitchLengthFront = row.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.StitchLengthFront);
 
@@ -1604,8 +1604,8 @@ namespace Phx.Components.Technic
                 bool hasAdfNeedleAction = false;
                 if (!hasOtherContent)
                 {
-                    List<NeedleActionId> needleActions = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.RowNeedleActionFront).Occurrences.ToList();
-                    needleActions.AddRange(row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.RowNeedleActionRear).Occurrences.ToList());
+                    List<NeedleActionId> needleActions = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).Occurrences.ToList();
+                    needleActions.AddRange(row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).Occurrences.ToList());
                     foreach (NeedleActionId needleAction in needleActions)
                     {
                         switch (needleAction)
@@ -1640,7 +1640,7 @@ namespace Phx.Components.Technic
                     if (!hasOtherContent && hasAdfNeedleAction)
                     {
                         bool usesModule = false;
-                        foreach (KeKey16 keKey in row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.RowKeKey).Occurrences)
+                        foreach (KeKey16 keKey in row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).Occurrences)
                         {
                             if (keKey.Key == moduleKey.Key)
                             {
@@ -2154,7 +2154,7 @@ namespace Phx.Components.Technic
                         if (systemFunction.SystemFunction.HasValue &&
                             systemFunction.SystemFunction.Value == SystemFunctionKind.Plush)
                         {
-                            INeedleDataNeedleActionRearRw needleActionsRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.RowNeedleActionRear).GetWriteable();
+                            INeedleDataNeedleActionRearRw needleActionsRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
                             INeedleDataBaseRw<NeedleActionId> needleActionsRearW = needleActionsRear;
                             bool needleActionsChanged = false;
 
@@ -2214,7 +2214,7 @@ namespace Phx.Components.Technic
 
                             if (needleActionsChanged)
                             {
-                                row.Set(NeedleDataKind.RowNeedleActionRear, needleActionsRear);
+                                row.Set(NeedleDataKind.NeedleActionRear, needleActionsRear);
                             }
                         }
                     }
@@ -2821,11 +2821,11 @@ namespace Phx.Components.Technic
                     List<NeedleActionId> needleActionsToCheck;
                     if (i == 0)
                     {
-                        needleActionsToCheck = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.RowNeedleActionFront).Occurrences.ToList();
+                        needleActionsToCheck = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).Occurrences.ToList();
                     }
                     else
                     {
-                        needleActionsToCheck = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.RowNeedleActionRear).Occurrences.ToList();
+                        needleActionsToCheck = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).Occurrences.ToList();
                     }
 
                     foreach (NeedleActionId needleAction in needleActionsToCheck)
@@ -3148,14 +3148,14 @@ namespace Phx.Components.Technic
             }
 
             // needle actions and y.assignments
-            INeedleDataNeedleActionRear needleDataNeedleActionRearRowFirst = rowFirst.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.RowNeedleActionRear);
-            INeedleDataYcDefinitionColorKeyRear needleDataYcDefinitionRearRowFirst = rowFirst.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.RowYcDefinitionColorKeyRear);
-            INeedleDataNeedleActionFront needleDataNeedleActionFrontRowFirst = rowFirst.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.RowNeedleActionFront);
-            INeedleDataYcDefinitionColorKeyFront needleDataYcDefinitionFrontRowFirst = rowFirst.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.RowYcDefinitionColorKeyFront);
-            INeedleDataNeedleActionRear needleDataNeedleActionRearRowSecond = rowSecond.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.RowNeedleActionRear);
-            INeedleDataYcDefinitionColorKeyRear needleDataYcDefinitionRearRowSecond = rowSecond.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.RowYcDefinitionColorKeyRear);
-            INeedleDataNeedleActionFront needleDataNeedleActionFrontRowSecond = rowSecond.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.RowNeedleActionFront);
-            INeedleDataYcDefinitionColorKeyFront needleDataYcDefinitionFrontRowSecond = rowSecond.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.RowYcDefinitionColorKeyFront);
+            INeedleDataNeedleActionRear needleDataNeedleActionRearRowFirst = rowFirst.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
+            INeedleDataYcDefinitionColorKeyRear needleDataYcDefinitionRearRowFirst = rowFirst.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear);
+            INeedleDataNeedleActionFront needleDataNeedleActionFrontRowFirst = rowFirst.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
+            INeedleDataYcDefinitionColorKeyFront needleDataYcDefinitionFrontRowFirst = rowFirst.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront);
+            INeedleDataNeedleActionRear needleDataNeedleActionRearRowSecond = rowSecond.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
+            INeedleDataYcDefinitionColorKeyRear needleDataYcDefinitionRearRowSecond = rowSecond.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear);
+            INeedleDataNeedleActionFront needleDataNeedleActionFrontRowSecond = rowSecond.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
+            INeedleDataYcDefinitionColorKeyFront needleDataYcDefinitionFrontRowSecond = rowSecond.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront);
 
             for (int i = 0; i < needleDataNeedleActionRearRowFirst.Length; i++)
             {

@@ -1455,8 +1455,8 @@ namespace Phx.Components.Technic
             INeedleDataYcDefinitionColorKeyFrontRw cyf = rowData.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).GetWriteable();
             INeedleDataYcDefinitionColorKeyRearRw cyr = rowData.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
             INeedleDataYarnAreaRw ya = rowData.GetOrDefault<INeedleDataYarnArea>(NeedleDataKind.YarnArea).GetWriteable(); // gets yarn area id writeable
-            INeedleDataNeedleAction na = rowData.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionIndexFront); // front-needle-action, gets action as saved in the pattern 
-            INeedleDataNeedleAction na2 = rowData.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionIndexRear); // rear-needle-action, gets action as saved in the pattern 
+            INeedleDataNeedleAction na = rowData.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionFront); // front-needle-action, gets action as saved in the pattern 
+            INeedleDataNeedleAction na2 = rowData.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionRear); // rear-needle-action, gets action as saved in the pattern 
 
             foreach (LinkedYarnSegmentSpan linkedSpan in LinkedYarnSegmentSpans)
             {

@@ -111,7 +111,7 @@ namespace Phx.Components.Technic
         if (recolorRowState != null)
         {
           KeKey16[] keKeys;
-          recolorRowState.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey16).TryGetInternalBuffer(out keKeys);
+          recolorRowState.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).TryGetInternalBuffer(out keKeys);
 
           ushort[] keOffsetX;
           recolorRowState.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).TryGetInternalBuffer(out keOffsetX);
@@ -337,7 +337,7 @@ namespace Phx.Components.Technic
 
           int recolorRowNumber = recolorRowState.VisualRowNumber;
 
-          recolorRowState.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey16).TryGetInternalBuffer(out KeKey16[] keKeys);
+          recolorRowState.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).TryGetInternalBuffer(out KeKey16[] keKeys);
           recolorRowState.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).TryGetInternalBuffer(out ushort[] keOffsetsX);
           recolorRowState.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).TryGetInternalBuffer(out ushort[] keOffsetsY);
 

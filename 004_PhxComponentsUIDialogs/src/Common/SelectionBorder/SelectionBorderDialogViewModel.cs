@@ -353,7 +353,7 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionBorder
         {
             if (e.Argument.ChangedRowDataProperty.Contains(RowDataProperty.IsRowSelected)
                 || e.Argument.ChangedColumnDataProperty.Contains(ColumnDataProperty.IsColumnSelected)
-                || e.Argument.ChangedNeedleData.Contains(NeedleDataKind.NeedleDataNeedleSelection))
+                || e.Argument.ChangedNeedleData.Contains(NeedleDataKind.Selection))
             {
                 UpdateOnSelectionOrStateChanged();
             }
@@ -626,7 +626,7 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionBorder
             {
                 // The mask test is true when the IsSelected bit is set, whatever other flags are
                 // combined with it.
-                isSelectionInNeedleArea = CurrentActiveState.Rows.Any(row => row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.NeedleDataNeedleSelection)
+                isSelectionInNeedleArea = CurrentActiveState.Rows.Any(row => row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection)
                                                                                  .Occurrences.Any(selection => (selection & SelectionKind.IsSelected) == SelectionKind.IsSelected));
 
                 isSelectionInNeedles = CurrentActiveState.Columns.Any(d => d.IsColumnSelected);
@@ -635,7 +635,7 @@ namespace Phx.Components.UI.Dialogs.Common.SelectionBorder
             }
             else if (CurrentActiveFilter != null)
             {
-                isSelectionInNeedleArea = CurrentActiveFilter.GetFilteredRows().Any(row => row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.NeedleDataNeedleSelection)
+                isSelectionInNeedleArea = CurrentActiveFilter.GetFilteredRows().Any(row => row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection)
                                                                                                .Occurrences.Any(selection => (selection & SelectionKind.IsSelected) == SelectionKind.IsSelected));
 
                 isSelectionInNeedles = CurrentActiveFilter.GetFilteredColumns().Any(d => d.IsColumnSelected);

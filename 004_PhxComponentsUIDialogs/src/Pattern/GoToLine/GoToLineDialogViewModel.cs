@@ -876,7 +876,7 @@ namespace Phx.Components.UI.Dialogs.Pattern.GoToLine
                 var row = bitRow.RowId;
                 var col = columData.ColumnIndex;
 
-                var needleSelection = bitRow.GetOrDefault<INeedleDataSelection>(NeedleDataKind.NeedleSelection).GetWriteable();
+                var needleSelection = bitRow.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).GetWriteable();
                 // The needle bit is OR-ed into the writeable copy, so existing selection flags for
                 // that needle are kept.
                 needleSelection[this.SelectedColumnNumber - 1] |= SelectionKind.NeedleSelected;
@@ -884,7 +884,7 @@ namespace Phx.Components.UI.Dialogs.Pattern.GoToLine
                 this.ActiveView!.CenterView(col, row);
                 using (TransactionUnit? selectTransactionUnit = new TransactionUnit(TransactionId.Select, true))
                 {
-                    bitRow.Set(NeedleDataKind.NeedleSelection, needleSelection);
+                    bitRow.Set(NeedleDataKind.Selection, needleSelection);
                 }
             }
 
@@ -897,7 +897,7 @@ namespace Phx.Components.UI.Dialogs.Pattern.GoToLine
                 List<INeedleDataSelectionRw> needleSelections = new List<INeedleDataSelectionRw>();
                 foreach (var rows in rowData)
                 {
-                    var needleSelection = rows.GetOrDefault<INeedleDataSelection>(NeedleDataKind.NeedleSelection).GetWriteable();
+                    var needleSelection = rows.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).GetWriteable();
                     needleSelection[this.SelectedColumnNumber - 1] |= SelectionKind.NeedleSelected;
                     needleSelections.Add(needleSelection);
                 }
@@ -911,7 +911,7 @@ namespace Phx.Components.UI.Dialogs.Pattern.GoToLine
                     {
                         for (int i = 0; i < rowData.Count; i++)
                         {
-                            rowData[i].Set(NeedleDataKind.NeedleSelection, needleSelections[i]);
+                            rowData[i].Set(NeedleDataKind.Selection, needleSelections[i]);
                         }
                     }
                 }

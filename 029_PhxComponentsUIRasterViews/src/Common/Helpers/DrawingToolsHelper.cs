@@ -85,9 +85,9 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
                     continue;
                 }
 
-                if (!row.IsDefault(NeedleDataKind.NeedleSelection))
+                if (!row.IsDefault(NeedleDataKind.Selection))
                 {
-                    var selections = row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.NeedleSelection);
+                    var selections = row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection);
 
                     for (var needleIndex = 0; needleIndex < selections.Length; needleIndex++)
                     {
@@ -133,15 +133,15 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
             var rowSelections = state.Rows.Where(d => d.IsRowSelected).ToArray();
 
             var entireRowSelections = state.Rows.Where(row =>
-                row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.NeedleSelection).Occurrences
+                row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Occurrences
                     .All(selection => ((int)selection & (int)SelectionKind.Marked) == (int)SelectionKind.Marked
                 )).ToArray();
 
             // These are rows that carry a needle selection with at least one unmarked needle,
             // meaning partial rows.
-            var markSelections = state.Rows.Where(row => !row.IsDefault(NeedleDataKind.NeedleSelection) &&
-                                                       row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.NeedleSelection).Occurrences.Contains(SelectionKind.None) &&
-            row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.NeedleSelection).Occurrences.Any(selection =>
+            var markSelections = state.Rows.Where(row => !row.IsDefault(NeedleDataKind.Selection) &&
+                                                       row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Occurrences.Contains(SelectionKind.None) &&
+            row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Occurrences.Any(selection =>
                 ((int)selection & (int)SelectionKind.Marked) != (int)SelectionKind.Marked)).ToArray();
 
             // A row counts here if any of its control data kinds has any selected entry, and such
@@ -165,7 +165,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
 
             foreach (var row in state.Rows)
             {
-                row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.NeedleSelection).TryGetInternalBuffer(
+                row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).TryGetInternalBuffer(
                     out var selections);
 
                 for (var columnSelectedIndex = 0; columnSelectedIndex < columnSelectedInfo.Length; columnSelectedIndex++)
@@ -211,7 +211,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
 
             foreach (var row in state.Rows)
             {
-                row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.NeedleSelection).TryGetInternalBuffer(
+                row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).TryGetInternalBuffer(
                     out var selections);
 
                 for (var columnSelectedIndex = 0; columnSelectedIndex < columnSelectedInfo.Length; columnSelectedIndex++)

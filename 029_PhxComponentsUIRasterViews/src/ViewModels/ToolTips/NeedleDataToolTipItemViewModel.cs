@@ -717,7 +717,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
           {
             // The key comes from the row's KeKeys needle data at the cursor X. The text is shown
             // only in Technic states when that key is non-zero, using the mouse-over offsets.
-            KeKey16 backKeKeys = CurrentRowData.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKeys)[StateCoordinate.X];
+            KeKey16 backKeKeys = CurrentRowData.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey)[StateCoordinate.X];
             if (CurrentRowData.State.StateKind == StateKind.Technic)
             {
               if (backKeKeys.Key != 0)

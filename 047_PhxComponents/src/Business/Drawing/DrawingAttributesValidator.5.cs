@@ -140,7 +140,7 @@ internal partial class DrawingAttributesValidator : IDrawingAttributesValidator
                 case DrawingAttributeKind.FormBorderColor:
                 case DrawingAttributeKind.FormMark:
                 case DrawingAttributeKind.InsideOutsideForm:
-                    // 7. NeedleDataKind.FormBorderColor, NeedleDataKind.IsFormMark, NeedleDataKind.InsideOutsideForm
+                    // 7. NeedleDataKind.FormBorderColorKey, NeedleDataKind.IsFormMark, NeedleDataKind.InsideOutsideForm
                     foundInvalidDrawingAttrs.Add((valuePair.Key, TranslationManager.Translation["DrawingAttributeValidator_NotPossibleHere"].ToString()));
                     continue;
                 case DrawingAttributeKind.ShapeAttribute:

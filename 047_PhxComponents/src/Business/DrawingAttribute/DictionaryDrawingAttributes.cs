@@ -1301,19 +1301,19 @@ namespace Phx.Components.Business.DrawingAttribute
                 case DrawingAttributeKind.NeedleActions:
                     return NeedleDataKind.KnittingProcess;
                 case DrawingAttributeKind.StitchLengthFront:
-                    return NeedleDataKind.StitchLengthFront;
+                    return NeedleDataKind.StitchLengthIndexFront;
                 case DrawingAttributeKind.StitchLengthRear:
-                    return NeedleDataKind.StitchLengthRear;
+                    return NeedleDataKind.StitchLengthIndexRear;
                 case DrawingAttributeKind.StitchLengthSecondFront:
                     return NeedleDataKind.StitchLengthSecondFront;
                 case DrawingAttributeKind.StitchLengthSecondRear:
                     return NeedleDataKind.StitchLengthSecondRear;
                 case DrawingAttributeKind.SymbolId:
-                    return NeedleDataKind.Symbol;
+                    return NeedleDataKind.SymbolId;
                 case DrawingAttributeKind.ShapeAttribute:
                     return NeedleDataKind.Form;
                 case DrawingAttributeKind.KnittingElement:
-                    return NeedleDataKind.KnittingElement;
+                    return NeedleDataKind.KeKey;
                 case DrawingAttributeKind.NeedleRangeMarks:
                     return NeedleDataKind.NeedleMark;
                 case DrawingAttributeKind.WarpRotation:

@@ -1048,9 +1048,9 @@ namespace Phx.Components.Business.DrawingAttribute
                 case IDrawingAttribute.DrawingAttributeKind.NeedleActions:
                     return NeedleDataKind.NeedleActions;
                 case IDrawingAttribute.DrawingAttributeKind.StitchLengthFront:
-                    return NeedleDataKind.StitchLengthFront;
+                    return NeedleDataKind.StitchLengthIndexFront;
                 case IDrawingAttribute.DrawingAttributeKind.StitchLengthRear:
-                    return NeedleDataKind.StitchLengthRear;
+                    return NeedleDataKind.StitchLengthIndexRear;
                 case IDrawingAttribute.DrawingAttributeKind.StitchLengthSecondFront:
                     return NeedleDataKind.StitchLengthSecondFront;
                 case IDrawingAttribute.DrawingAttributeKind.StitchLengthSecondRear:
@@ -1070,7 +1070,7 @@ namespace Phx.Components.Business.DrawingAttribute
                 case IDrawingAttribute.DrawingAttributeKind.SystemModification:
                     return NeedleDataKind.SystemModification;
                 case IDrawingAttribute.DrawingAttributeKind.FormBorderColor:
-                    return NeedleDataKind.FormBorderColor;
+                    return NeedleDataKind.FormBorderColorKey;
                 case IDrawingAttribute.DrawingAttributeKind.FormMark:
                     return NeedleDataKind.FormMark;
                 default:

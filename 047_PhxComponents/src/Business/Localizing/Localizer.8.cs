@@ -595,12 +595,12 @@ namespace Phx.Components.Business.Localizing
                 #endregion
 
                 #region ---- needle data color front
-                if (!rowData.IsDefault(NeedleDataKind.ColorFront))
+                if (!rowData.IsDefault(NeedleDataKind.ColorIndexFront))
                 {
                     // ToArray takes a snapshot of the occurrences before the same data is fetched
                     // again as writeable below.
                     foreach (var key in rowData
-                                        .GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorFront)
+                                        .GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront)
                                         .Occurrences
                                         .ToArray())
                     {
@@ -619,7 +619,7 @@ namespace Phx.Components.Business.Localizing
                     }
 
                     var designHandleBuf = rowData
-                                         .GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorFront)
+                                         .GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront)
                                          .GetWriteable();
 
                     var keysArray3 = designHandleBuf.OpenDirectData();
@@ -638,15 +638,15 @@ namespace Phx.Components.Business.Localizing
                     // buffer in the row. Both steps run even when no cell changed.
                     designHandleBuf.CloseDirectData(true);
 
-                    rowData.Set(NeedleDataKind.ColorFront, designHandleBuf);
+                    rowData.Set(NeedleDataKind.ColorIndexFront, designHandleBuf);
                 }
                 #endregion
 
                 #region ---- needle data color rear
-                if (!rowData.IsDefault(NeedleDataKind.ColorRear))
+                if (!rowData.IsDefault(NeedleDataKind.ColorIndexRear))
                 {
                     foreach (var key in rowData
-                                        .GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorRear)
+                                        .GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear)
                                         .Occurrences
                                         .ToArray())
                     {
@@ -662,7 +662,7 @@ namespace Phx.Components.Business.Localizing
                     }
 
                     var designHandleBuf = rowData
-                                         .GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorRear)
+                                         .GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear)
                                          .GetWriteable();
 
                     var keysArray3 = designHandleBuf.OpenDirectData();
@@ -676,17 +676,17 @@ namespace Phx.Components.Business.Localizing
 
                     designHandleBuf.CloseDirectData(true);
 
-                    rowData.Set(NeedleDataKind.ColorRear, designHandleBuf);
+                    rowData.Set(NeedleDataKind.ColorIndexRear, designHandleBuf);
                 }
                 #endregion
 
 
                 #region ---- needle data stitch length front
-                if (!rowData.IsDefault(NeedleDataKind.StitchLengthFront))
+                if (!rowData.IsDefault(NeedleDataKind.StitchLengthIndexFront))
                 {
                     foreach (var key in rowData
                                         .GetOrDefault<INeedleDataStitchLengthIndexFront>(
-                                            NeedleDataKind.StitchLengthFront)
+                                            NeedleDataKind.StitchLengthIndexFront)
                                         .Occurrences
                                         .ToArray())
                     {
@@ -706,7 +706,7 @@ namespace Phx.Components.Business.Localizing
 
                     var designHandleBuf = rowData
                                          .GetOrDefault<INeedleDataStitchLengthIndexFront>(
-                                             NeedleDataKind.StitchLengthFront)
+                                             NeedleDataKind.StitchLengthIndexFront)
                                          .GetWriteable();
 
                     var keysArray3 = designHandleBuf.OpenDirectData();
@@ -720,16 +720,16 @@ namespace Phx.Components.Business.Localizing
 
                     designHandleBuf.CloseDirectData(true);
 
-                    rowData.Set(NeedleDataKind.StitchLengthFront, designHandleBuf);
+                    rowData.Set(NeedleDataKind.StitchLengthIndexFront, designHandleBuf);
                 }
                 #endregion
 
                 #region ---- needle data stitch length rear
-                if (!rowData.IsDefault(NeedleDataKind.StitchLengthRear))
+                if (!rowData.IsDefault(NeedleDataKind.StitchLengthIndexRear))
                 {
                     foreach (var key in rowData
                                         .GetOrDefault<INeedleDataStitchLengthIndexRear>(
-                                            NeedleDataKind.StitchLengthRear)
+                                            NeedleDataKind.StitchLengthIndexRear)
                                         .Occurrences
                                         .ToArray())
                     {
@@ -746,7 +746,7 @@ namespace Phx.Components.Business.Localizing
 
                     var designHandleBuf = rowData
                                          .GetOrDefault<INeedleDataStitchLengthIndexRear>(
-                                             NeedleDataKind.StitchLengthRear)
+                                             NeedleDataKind.StitchLengthIndexRear)
                                          .GetWriteable();
 
                     var keysArray3 = designHandleBuf.OpenDirectData();
@@ -760,7 +760,7 @@ namespace Phx.Components.Business.Localizing
 
                     designHandleBuf.CloseDirectData(true);
 
-                    rowData.Set(NeedleDataKind.StitchLengthRear, designHandleBuf);
+                    rowData.Set(NeedleDataKind.StitchLengthIndexRear, designHandleBuf);
                 }
                 #endregion
 
@@ -770,10 +770,10 @@ namespace Phx.Components.Business.Localizing
                 if (state.StateKind is StateKind.Garment or StateKind.Jacquard or StateKind.FreePreview)
                 {
                     #region ---- needle data jacquard front
-                    if (!rowData.IsDefault(NeedleDataKind.JacquardFront))
+                    if (!rowData.IsDefault(NeedleDataKind.JacquardKey))
                     {
                         foreach (var key in rowData
-                                            .GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardFront)
+                                            .GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey)
                                             .Occurrences
                                             .ToArray())
                         {
@@ -787,7 +787,7 @@ namespace Phx.Components.Business.Localizing
                         }
 
                         var designHandleBuf = rowData
-                                             .GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardFront)
+                                             .GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey)
                                              .GetWriteable();
 
                         var keysArray3 = designHandleBuf.OpenDirectData();
@@ -810,7 +810,7 @@ namespace Phx.Components.Business.Localizing
 
                         designHandleBuf.CloseDirectData(true);
 
-                        rowData.Set(NeedleDataKind.JacquardFront, designHandleBuf);
+                        rowData.Set(NeedleDataKind.JacquardKey, designHandleBuf);
                     }
                     #endregion
                 }
@@ -929,11 +929,11 @@ namespace Phx.Components.Business.Localizing
                     #endregion
 
                     #region ---- needle data form module front
-                    if (!rowData.IsDefault(NeedleDataKind.FormModuleFront))
+                    if (!rowData.IsDefault(NeedleDataKind.FormModuleKey))
                     {
                         foreach (var key in rowData
                                             .GetOrDefault<INeedleDataFormModuleKey>(
-                                                NeedleDataKind.FormModuleFront)
+                                                NeedleDataKind.FormModuleKey)
                                             .Occurrences
                                             .ToArray())
                         {
@@ -952,7 +952,7 @@ namespace Phx.Components.Business.Localizing
                         }
 
                         var designHandleBuf = rowData
-                                             .GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleFront)
+                                             .GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey)
                                              .GetWriteable();
 
                         var keysArray3 = designHandleBuf.OpenDirectData();
@@ -967,7 +967,7 @@ namespace Phx.Components.Business.Localizing
 
                         designHandleBuf.CloseDirectData(true);
 
-                        rowData.Set(NeedleDataKind.FormModuleFront, designHandleBuf);
+                        rowData.Set(NeedleDataKind.FormModuleKey, designHandleBuf);
                     }
                     #endregion
 

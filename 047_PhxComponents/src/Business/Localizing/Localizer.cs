@@ -239,12 +239,12 @@ namespace Phx.Components.Business.Localizing
 
             foreach (var row in state.Rows)
             {
-                if (!row.IsDefault(NeedleDataKind.RowTableFormBorderColor))
+                if (!row.IsDefault(NeedleDataKind.FormBorderColorKey))
                 {
                     // Each distinct key in the row is localized once before the row is rewritten,
                     // so _mappingFormBorderColorKey is complete when the cell values are replaced
                     // below.
-                    var formBorderColorKeys = row.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.RowTableFormBorderColor).Occurrences.ToArray();
+                    var formBorderColorKeys = row.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).Occurrences.ToArray();
                     
                     foreach (var key in formBorderColorKeys)
                     {
@@ -255,7 +255,7 @@ namespace Phx.Components.Business.Localizing
                         LocalizeFormBorderColorTableItem(formBorderColorTableSource, formBorderColorTableTarget, key);
                     }
 
-                    var formBorderColorKeysRw = row.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.RowTableFormBorderColor).GetWriteable();
+                    var formBorderColorKeysRw = row.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).GetWriteable();
                     // OpenDirectData gives the raw key array of a writable copy;
                     // CloseDirectData(true) and row.Set must both follow, or the row keeps its old
                     // keys.
@@ -268,14 +268,14 @@ namespace Phx.Components.Business.Localizing
                     }
 
                     formBorderColorKeysRw.CloseDirectData(true);
-                    row.Set(NeedleDataKind.RowTableFormBorderColor, formBorderColorKeysRw);
+                    row.Set(NeedleDataKind.FormBorderColorKey, formBorderColorKeysRw);
                 }
 
-                if (!row.IsDefault(NeedleDataKind.RowTableFormMarks))
+                if (!row.IsDefault(NeedleDataKind.FormMarkKey))
                 {
                     // Same two passes as for border colours: localize every distinct non-zero key
                     // first, then rewrite each cell through _mappingFormMarksKey.
-                    var formMarkKeys = row.GetOrDefault<INeedleDataFormMarkKey>(NeedleDataKind.RowTableFormMarks).Occurrences.ToArray();
+                    var formMarkKeys = row.GetOrDefault<INeedleDataFormMarkKey>(NeedleDataKind.FormMarkKey).Occurrences.ToArray();
 
                     foreach (var key in formMarkKeys)
                     {
@@ -284,7 +284,7 @@ namespace Phx.Components.Business.Localizing
                         LocalizeFormMarksTableItem(formMarkTableSource, formMarkTableTarget, key);
                     }
 
-                    var formMarkKeysRw = row.GetOrDefault<INeedleDataFormMarkKey>(NeedleDataKind.RowTableFormMarks).GetWriteable();
+                    var formMarkKeysRw = row.GetOrDefault<INeedleDataFormMarkKey>(NeedleDataKind.FormMarkKey).GetWriteable();
                     var editKeys = formMarkKeysRw.OpenDirectData();
 
                     for (var i = 0; i < editKeys.Length; i++)
@@ -294,7 +294,7 @@ namespace Phx.Components.Business.Localizing
                     }
 
                     formMarkKeysRw.CloseDirectData(true);
-                    row.Set(NeedleDataKind.RowTableFormMarks, formMarkKeysRw);
+                    row.Set(NeedleDataKind.FormMarkKey, formMarkKeysRw);
                 }
             }
 

@@ -244,10 +244,10 @@ namespace Cps.Scripting
                         var destRow = patterns.Orders.First().SinglePatterns.First().DesignState.GetRowByIndex(srcRow.RowIndex);
                         // Only the front and rear color index data are copied. Every other needle
                         // kind keeps the filling defaults set in creatingInfo.
-                        destRow.Set(NeedleDataKind.COLOR_INDEX_FRONT,
-                            (INeedleDataBaseRw)srcRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.COLOR_INDEX_FRONT).GetWriteable());
-                        destRow.Set(NeedleDataKind.COLOR_INDEX_REAR, 
-                            (INeedleDataBaseRw)srcRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.COLOR_INDEX_REAR).GetWriteable());
+                        destRow.Set(NeedleDataKind.ColorIndexFront,
+                            (INeedleDataBaseRw)srcRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable());
+                        destRow.Set(NeedleDataKind.ColorIndexRear, 
+                            (INeedleDataBaseRw)srcRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable());
                     }
 
                     var id = Guid.NewGuid();

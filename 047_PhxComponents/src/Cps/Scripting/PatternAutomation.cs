@@ -307,7 +307,7 @@ namespace Cps.Scripting
                     // A writable copy of the visibility data is taken; it only takes effect
                     // through the Set call below.
                     var colVisibilityData = rowData.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Visibility).GetWriteable();
-                    var colData = rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorFront);
+                    var colData = rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
                     bool needsChange = false;
                     for (int n = 0; n < state.NrOfNeedles; n++)
                     {

@@ -536,8 +536,8 @@ public class JacquardColorSequenceContainerItemViewModel : BindingBase, ICleanup
         JacquardRowInfo jacquardRowInfo = keTile.GetTechnicRowsOfDesignRowFromKe(rowDataItem, regionizedModule).FirstOrDefault(a => a.index == this.SortIndexSequence1);
         if (jacquardRowInfo == null)
             return;
-        INeedleDataStitchLengthIndex stitchLengthFront = jacquardRowInfo.row.GetOrDefault<INeedleDataStitchLengthIndex>(NeedleDataKind.StitchLengthFrontNeedle);
-        INeedleDataStitchLengthIndex stitchLengthRear = jacquardRowInfo.row.GetOrDefault<INeedleDataStitchLengthIndex>(NeedleDataKind.StitchLengthRearNeedle);
+        INeedleDataStitchLengthIndex stitchLengthFront = jacquardRowInfo.row.GetOrDefault<INeedleDataStitchLengthIndex>(NeedleDataKind.StitchLengthIndexFront);
+        INeedleDataStitchLengthIndex stitchLengthRear = jacquardRowInfo.row.GetOrDefault<INeedleDataStitchLengthIndex>(NeedleDataKind.StitchLengthIndexRear);
         // Scans only the tile's needle range, from FromNeedle up to but excluding ToNeedle, and
         // takes the first non-empty key. For example, FromNeedle 10 and ToNeedle 14 read needles
         // 10 to 13. With no match, FirstOrDefault yields the default Key16.

@@ -1403,7 +1403,7 @@ namespace Phx.Components.Native
                     nadelAction1 = null;
                     nadelAction2 = null;
 
-                    selectionData = row.GetOrDefault<PatternState.INeedleDataSelection>(PatternState.NeedleDataKind.NeedleSelection).GetWriteable();
+                    selectionData = row.GetOrDefault<PatternState.INeedleDataSelection>(PatternState.NeedleDataKind.Selection).GetWriteable();
                     PatternState.SelectionKind[] selectionKind = selectionData.OpenDirectData();
 
                     isEntryFinished = false;
@@ -1442,7 +1442,7 @@ namespace Phx.Components.Native
 
                     if (isEntryFinished == true)
                     {
-                        row.Set(PatternState.NeedleDataKind.NeedleSelection, selectionData);
+                        row.Set(PatternState.NeedleDataKind.Selection, selectionData);
                     }
                 } // for (currRow =0; currRow...
             }
@@ -1535,14 +1535,14 @@ namespace Phx.Components.Native
             jacquardKeyInfo.Fill(0, jacquardKeyInfo.Length, targetState.DefaultNeedleData.EmptyJacquardKeyValue);
             row.Set(PatternState.NeedleDataKind.JacquardKey, jacquardKeyInfo);
 
-            formFlags = row.GetOrDefault<PatternState.INeedleDataFormFlags>(PatternState.NeedleDataKind.ShapFlags).GetWriteable();
+            formFlags = row.GetOrDefault<PatternState.INeedleDataFormFlags>(PatternState.NeedleDataKind.FormFlags).GetWriteable();
             length = formFlags.Length;
             formFlags.Fill(0, length, targetState.DefaultNeedleData.EmptyFormFlagsValue);
-            row.Set(PatternState.NeedleDataKind.ShapFlags, formFlags);
+            row.Set(PatternState.NeedleDataKind.FormFlags, formFlags);
 
-            formKeyInfo = row.GetOrDefault<PatternState.INeedleDataFormModuleKey>(PatternState.NeedleDataKind.ShapModuleKey).GetWriteable();
+            formKeyInfo = row.GetOrDefault<PatternState.INeedleDataFormModuleKey>(PatternState.NeedleDataKind.FormModuleKey).GetWriteable();
             formKeyInfo.Fill(0, formKeyInfo.Length, targetState.DefaultNeedleData.EmptyFormModuleKey);
-            row.Set(PatternState.NeedleDataKind.ShapModuleKey, formKeyInfo);
+            row.Set(PatternState.NeedleDataKind.FormModuleKey, formKeyInfo);
 
             stitchFrontInfo = row.GetOrDefault<PatternState.INeedleDataStitchLengthIndexFront>(PatternState.NeedleDataKind.StitchLengthIndexFront).GetWriteable();
             stitchFrontInfo.Fill(0, stitchFrontInfo.Length, targetState.DefaultNeedleData.EmptyStitchLengthIndexFrontValue);
@@ -1575,30 +1575,30 @@ namespace Phx.Components.Native
             if (targetState.StateKind == PatternState.StateKind.DrawingOrEcho
                 || targetState.StateKind == PatternState.StateKind.Design)
             {
-                needleDataBorderColorStateInfo = row.GetOrDefault<PatternState.INeedleDataFormBorderColorKey>(PatternState.NeedleDataKind.BorderColorKey).GetWriteable();
+                needleDataBorderColorStateInfo = row.GetOrDefault<PatternState.INeedleDataFormBorderColorKey>(PatternState.NeedleDataKind.FormBorderColorKey).GetWriteable();
                 tempValue = targetState.DefaultNeedleData.EmptyBorderColorKeyValue;
                 needleDataBorderColorStateInfo.Fill(0, needleDataBorderColorStateInfo.Length, tempValue);
-                row.Set(PatternState.NeedleDataKind.BorderColorKey, needleDataBorderColorStateInfo);
+                row.Set(PatternState.NeedleDataKind.FormBorderColorKey, needleDataBorderColorStateInfo);
 
-                needleDataShapeMarkStateInfo = row.GetOrDefault<PatternState.INeedleDataFormMarkKey>(PatternState.NeedleDataKind.ShapeMarkKey).GetWriteable();
+                needleDataShapeMarkStateInfo = row.GetOrDefault<PatternState.INeedleDataFormMarkKey>(PatternState.NeedleDataKind.FormMarkKey).GetWriteable();
                 tempValue = targetState.DefaultNeedleData.EmptyShapeMarkKeyValue;
                 needleDataShapeMarkStateInfo.Fill(0, needleDataShapeMarkStateInfo.Length, tempValue);
-                row.Set(PatternState.NeedleDataKind.ShapeMarkKey, needleDataShapeMarkStateInfo);
+                row.Set(PatternState.NeedleDataKind.FormMarkKey, needleDataShapeMarkStateInfo);
                                 
-                needleDataTransparencyInfo = row.GetOrDefault<PatternState.INeedleDataTransparency>(PatternState.NeedleDataKind.TransparencyValue).GetWriteable();
+                needleDataTransparencyInfo = row.GetOrDefault<PatternState.INeedleDataTransparency>(PatternState.NeedleDataKind.Transparency).GetWriteable();
                 tempValue7 = targetState.DefaultNeedleData.EmptyTransparencyValue;
                 length = needleDataTransparencyInfo.Length;
                 needleDataTransparencyInfo.Fill(0, length, tempValue7);
-                row.Set(PatternState.NeedleDataKind.TransparencyValue, needleDataTransparencyInfo);
+                row.Set(PatternState.NeedleDataKind.Transparency, needleDataTransparencyInfo);
             }
 
             if (targetState.StateKind == PatternState.StateKind.DrawingOrEcho)
             {
-                needleDataRangeMarkInfo = row.GetOrDefault<PatternState.INeedleDataRangeMarks>(PatternState.NeedleDataKind.RangeMark).GetWriteable();
+                needleDataRangeMarkInfo = row.GetOrDefault<PatternState.INeedleDataRangeMarks>(PatternState.NeedleDataKind.NeedleRangeMarks).GetWriteable();
                 tempValue3 = targetState.DefaultNeedleData.EmptyRangeMarkValue;
                 length = needleDataRangeMarkInfo.Length;
                 needleDataRangeMarkInfo.Fill(0, length, tempValue3);
-                row.Set(PatternState.NeedleDataKind.RangeMark, needleDataRangeMarkInfo);
+                row.Set(PatternState.NeedleDataKind.NeedleRangeMarks, needleDataRangeMarkInfo);
             }
         }
 
@@ -1695,16 +1695,16 @@ namespace Phx.Components.Native
                     jacquardKeyInfo.Fill(0, jacquardKeyInfo.Length, tempValue10);
                     row.Set(PatternState.NeedleDataKind.JacquardKey, jacquardKeyInfo);
 
-                    formFlags = row.GetOrDefault<PatternState.INeedleDataFormFlags>(PatternState.NeedleDataKind.ShapFlags).GetWriteable();
+                    formFlags = row.GetOrDefault<PatternState.INeedleDataFormFlags>(PatternState.NeedleDataKind.FormFlags).GetWriteable();
                     tempValue8 = targetState.DefaultNeedleData.EmptyFormFlagsValue;
                     length = formFlags.Length;
                     formFlags.Fill(0, length, tempValue8);
-                    row.Set(PatternState.NeedleDataKind.ShapFlags, formFlags);
+                    row.Set(PatternState.NeedleDataKind.FormFlags, formFlags);
 
-                    formKeyInfo = row.GetOrDefault<PatternState.INeedleDataFormModuleKey>(PatternState.NeedleDataKind.ShapModuleKey).GetWriteable();
+                    formKeyInfo = row.GetOrDefault<PatternState.INeedleDataFormModuleKey>(PatternState.NeedleDataKind.FormModuleKey).GetWriteable();
                     tempValue9 = targetState.DefaultNeedleData.EmptyFormModuleKey;
                     formKeyInfo.Fill(0, formKeyInfo.Length, tempValue9);
-                    row.Set(PatternState.NeedleDataKind.ShapModuleKey, formKeyInfo);
+                    row.Set(PatternState.NeedleDataKind.FormModuleKey, formKeyInfo);
 
                     stitchFrontInfo = row.GetOrDefault<PatternState.INeedleDataStitchLengthIndexFront>(PatternState.NeedleDataKind.StitchLengthIndexFront).GetWriteable();
                     tempValue7 = targetState.DefaultNeedleData.EmptyStitchLengthIndexFrontValue;
@@ -1740,11 +1740,11 @@ namespace Phx.Components.Native
                     systemRearInfo.Fill(0, length, tempValue1);
                     row.Set(PatternState.NeedleDataKind.SystemModificationRear, systemRearInfo);
 
-                    needleDataRangeMarkInfo = row.GetOrDefault<PatternState.INeedleDataRangeMarks>(PatternState.NeedleDataKind.RangeMark).GetWriteable();
+                    needleDataRangeMarkInfo = row.GetOrDefault<PatternState.INeedleDataRangeMarks>(PatternState.NeedleDataKind.NeedleRangeMarks).GetWriteable();
                     tempValue = targetState.DefaultNeedleData.EmptyRangeMarkValue;
                     length = needleDataRangeMarkInfo.Length;
                     needleDataRangeMarkInfo.Fill(0, length, tempValue);
-                    row.Set(PatternState.NeedleDataKind.RangeMark, needleDataRangeMarkInfo);
+                    row.Set(PatternState.NeedleDataKind.NeedleRangeMarks, needleDataRangeMarkInfo);
                 }
             }
         }
@@ -1833,16 +1833,16 @@ namespace Phx.Components.Native
                 jacquardKeyInfo.Fill(0, jacquardKeyInfo.Length, tempValue10);
                 row.Set(PatternState.NeedleDataKind.JacquardKey, jacquardKeyInfo);
 
-                formFlags = row.GetOrDefault<PatternState.INeedleDataFormFlags>(PatternState.NeedleDataKind.ShapFlags).GetWriteable();
+                formFlags = row.GetOrDefault<PatternState.INeedleDataFormFlags>(PatternState.NeedleDataKind.FormFlags).GetWriteable();
                 tempValue9 = targetState.DefaultNeedleData.EmptyFormFlagsValue;
                 length = formFlags.Length;
                 formFlags.Fill(0, length, tempValue9);
-                row.Set(PatternState.NeedleDataKind.ShapFlags, formFlags);
+                row.Set(PatternState.NeedleDataKind.FormFlags, formFlags);
 
-                formKeyInfo = row.GetOrDefault<PatternState.INeedleDataFormModuleKey>(PatternState.NeedleDataKind.ShapModuleKey).GetWriteable();
+                formKeyInfo = row.GetOrDefault<PatternState.INeedleDataFormModuleKey>(PatternState.NeedleDataKind.FormModuleKey).GetWriteable();
                 tempValue = targetState.DefaultNeedleData.EmptyFormModuleKey;
                 formKeyInfo.Fill(0, formKeyInfo.Length, tempValue);
-                row.Set(PatternState.NeedleDataKind.ShapModuleKey, formKeyInfo);
+                row.Set(PatternState.NeedleDataKind.FormModuleKey, formKeyInfo);
 
                 stitchFrontInfo = row.GetOrDefault<PatternState.INeedleDataStitchLengthIndexFront>(PatternState.NeedleDataKind.StitchLengthIndexFront).GetWriteable();
                 tempValue7 = targetState.DefaultNeedleData.EmptyStitchLengthIndexFrontValue;
@@ -1878,11 +1878,11 @@ namespace Phx.Components.Native
                 systemRearInfo.Fill(0, length, tempValue4);
                 row.Set(PatternState.NeedleDataKind.SystemModificationRear, systemRearInfo);
 
-                needleDataRangeMarkInfo = row.GetOrDefault<PatternState.INeedleDataRangeMarks>(PatternState.NeedleDataKind.RangeMark).GetWriteable();
+                needleDataRangeMarkInfo = row.GetOrDefault<PatternState.INeedleDataRangeMarks>(PatternState.NeedleDataKind.NeedleRangeMarks).GetWriteable();
                 tempValue3 = targetState.DefaultNeedleData.EmptyRangeMarkValue;
                 length = needleDataRangeMarkInfo.Length;
                 needleDataRangeMarkInfo.Fill(0, length, tempValue3);
-                row.Set(PatternState.NeedleDataKind.RangeMark, needleDataRangeMarkInfo);
+                row.Set(PatternState.NeedleDataKind.NeedleRangeMarks, needleDataRangeMarkInfo);
             }
         }
 
@@ -1902,8 +1902,8 @@ namespace Phx.Components.Native
             row.Set(PatternState.NeedleDataKind.KeOffsetX, null);
             row.Set(PatternState.NeedleDataKind.KeOffsetY, null);
             row.Set(PatternState.NeedleDataKind.JacquardKey, null);
-            row.Set(PatternState.NeedleDataKind.ShapFlags, null);
-            row.Set(PatternState.NeedleDataKind.ShapModuleKey, null);
+            row.Set(PatternState.NeedleDataKind.FormFlags, null);
+            row.Set(PatternState.NeedleDataKind.FormModuleKey, null);
 
             row.Set(PatternState.NeedleDataKind.StitchLengthIndexFront, null);
             row.Set(PatternState.NeedleDataKind.StitchLengthIndexRear, null);

@@ -154,7 +154,7 @@ namespace Phx.Components.Native
     {
       // The lazy open means only rows that were actually touched get written back by Save.
       if (selection[rowIndex] == null)
-        selection[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataSelection>(NeedleDataKind.SelectionFront)
+        selection[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection)
                                                   .GetWriteable();
       // Changes to this array reach the design only when Save closes the handle and sets it on the
       // row.
@@ -173,7 +173,7 @@ namespace Phx.Components.Native
       // return data from the same handle.
       int rowIndex = rowIndexesById[rowId];
       if (selection[rowIndex] == null)
-        selection[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataSelection>(NeedleDataKind.SelectionFront)
+        selection[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection)
                                                   .GetWriteable();
       SelectionKind[] res = selection[rowIndex].OpenDirectData();
       GC.KeepAlive(this);
@@ -326,7 +326,7 @@ namespace Phx.Components.Native
     public SymbolId[] GetNeedleSymbolId(int rowIndex)
     {
       if (needleSymbolId[rowIndex] == null)
-        needleSymbolId[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NeedleSymbolId)
+        needleSymbolId[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId)
                                                   .GetWriteable();
       SymbolId[] res = needleSymbolId[rowIndex].OpenDirectData();
       GC.KeepAlive(this);
@@ -337,7 +337,7 @@ namespace Phx.Components.Native
     {
       int rowIndex = rowIndexesById[rowId];
       if (needleSymbolId[rowIndex] == null)
-        needleSymbolId[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NeedleSymbolId)
+        needleSymbolId[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId)
                                                   .GetWriteable();
       SymbolId[] res = needleSymbolId[rowIndex].OpenDirectData();
       GC.KeepAlive(this);
@@ -351,7 +351,7 @@ namespace Phx.Components.Native
     public KeKey16[] GetNeedleKeKey(int rowIndex)
     {
       if (needleKeKey[rowIndex] == null)
-        needleKeKey[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataKeKey>(NeedleDataKind.NeedleKeKey)
+        needleKeKey[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey)
                                                   .GetWriteable();
       KeKey16[] res = needleKeKey[rowIndex].OpenDirectData();
       GC.KeepAlive(this);
@@ -362,7 +362,7 @@ namespace Phx.Components.Native
     {
       int rowIndex = rowIndexesById[rowId];
       if (needleKeKey[rowIndex] == null)
-        needleKeKey[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataKeKey>(NeedleDataKind.NeedleKeKey)
+        needleKeKey[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey)
                                                   .GetWriteable();
       KeKey16[] res = needleKeKey[rowIndex].OpenDirectData();
       GC.KeepAlive(this);
@@ -375,7 +375,7 @@ namespace Phx.Components.Native
     public UInt16[] GetNeedleKeOffsetX(int rowIndex)
     {
       if (needleKeOffsetX[rowIndex] == null)
-        needleKeOffsetX[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.NeedleKeOffsetX)
+        needleKeOffsetX[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX)
                                                   .GetWriteable();
       UInt16[] res = needleKeOffsetX[rowIndex].OpenDirectData();
       GC.KeepAlive(this);
@@ -386,7 +386,7 @@ namespace Phx.Components.Native
     {
       int rowIndex = rowIndexesById[rowId];
       if (needleKeOffsetX[rowIndex] == null)
-        needleKeOffsetX[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.NeedleKeOffsetX)
+        needleKeOffsetX[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX)
                                                   .GetWriteable();
       UInt16[] res = needleKeOffsetX[rowIndex].OpenDirectData();
       GC.KeepAlive(this);
@@ -396,7 +396,7 @@ namespace Phx.Components.Native
     public UInt16[] GetNeedleKeOffsetY(int rowIndex)
     {
       if (needleKeOffsetY[rowIndex] == null)
-        needleKeOffsetY[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.NeedleKeOffsetY)
+        needleKeOffsetY[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY)
                                                   .GetWriteable();
       UInt16[] res = needleKeOffsetY[rowIndex].OpenDirectData();
       GC.KeepAlive(this);
@@ -407,7 +407,7 @@ namespace Phx.Components.Native
     {
       int rowIndex = rowIndexesById[rowId];
       if (needleKeOffsetY[rowIndex] == null)
-        needleKeOffsetY[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.NeedleKeOffsetY)
+        needleKeOffsetY[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY)
                                                   .GetWriteable();
       UInt16[] res = needleKeOffsetY[rowIndex].OpenDirectData();
       GC.KeepAlive(this);
@@ -710,7 +710,7 @@ namespace Phx.Components.Native
           selection[i].CloseDirectData(true);
           // The slots are not cleared, so after a Save a getter reuses the same handle and opens
           // its data again, and a second Save writes it back again.
-          row.Set(NeedleDataKind.SelectionFront, selection[i]);
+          row.Set(NeedleDataKind.Selection, selection[i]);
         }
         if (colorFront[i] != null)
         { 
@@ -745,22 +745,22 @@ namespace Phx.Components.Native
         if (needleSymbolId[i] != null)
         { 
           needleSymbolId[i].CloseDirectData(true);
-          row.Set(NeedleDataKind.NeedleSymbolId, needleSymbolId[i]);
+          row.Set(NeedleDataKind.SymbolId, needleSymbolId[i]);
         }
         if (needleKeKey[i] != null)
         { 
           needleKeKey[i].CloseDirectData(true);
-          row.Set(NeedleDataKind.NeedleKeKey, needleKeKey[i]);
+          row.Set(NeedleDataKind.KeKey, needleKeKey[i]);
         }
         if (needleKeOffsetX[i] != null)
         { 
           needleKeOffsetX[i].CloseDirectData(true);
-          row.Set(NeedleDataKind.NeedleKeOffsetX, needleKeOffsetX[i]);
+          row.Set(NeedleDataKind.KeOffsetX, needleKeOffsetX[i]);
         }
         if (needleKeOffsetY[i] != null)
         { 
           needleKeOffsetY[i].CloseDirectData(true);
-          row.Set(NeedleDataKind.NeedleKeOffsetY, needleKeOffsetY[i]);
+          row.Set(NeedleDataKind.KeOffsetY, needleKeOffsetY[i]);
         }
         if (stitchLengthFront[i] != null)
         { 

@@ -166,7 +166,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                 // If the start cell lies outside the state data, the previous scope is kept.
                 if (rowData != null && columnData != null)
                 {
-                    if (columnData.IsColumnSelected || rowData.IsRowSelected || (rowData.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selections).TryGetInternalBuffer(out SelectionKind[] selectionKindBuffer)
+                    if (columnData.IsColumnSelected || rowData.IsRowSelected || (rowData.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).TryGetInternalBuffer(out SelectionKind[] selectionKindBuffer)
                         && selectionKindBuffer[columnData.ColumnIndex].HasFlag(SelectionKind.InCell)))
                     {
                         DrawingNdAreaSprayCanViewModel.ConsiderSelectionKindForCalculation = SprayCanConsiderSelectionKind.Selection;

@@ -1719,7 +1719,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                 {
                     // This reads from StateData, whereas the other picks read from
                     // VisualWorkingState.
-                    NeedleRangeMark needleRangeMark = drawingViewViewModelBase.StateData.GetRowByIndex(point.Y).GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMarks).GetAt(point.X);
+                    NeedleRangeMark needleRangeMark = drawingViewViewModelBase.StateData.GetRowByIndex(point.Y).GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).GetAt(point.X);
 
                     // With pickEmptyNeedleRange set, None is also picked, so drawing clears range
                     // marks.

@@ -114,20 +114,20 @@ namespace Phx.Components.Business.Importers.M1Import
 							for (int r = 0; r < 3; r++)
 							{
 								var rowData = designState.GetRowByIndex(r);
-								var nda = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleDataNeedleActionFront).GetWriteable();
-								var ndr = rowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleDataNeedleActionRear).GetWriteable();
-								var cidFront = rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.NeedleDataColorIndexFront).GetWriteable();
-								var cidRear = rowData.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.NeedleDataColorIndexRear).GetWriteable();
+								var nda = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+								var ndr = rowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
+								var cidFront = rowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
+								var cidRear = rowData.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
 								nda.Fill(0, 3, NeedleActionId.JG);
 								ndr.Fill(0, 3, NeedleActionId.JG);
 								cidFront.Fill(0, 3, new Key16(31));
 								cidRear.Fill(0, 3, new Key16(31));
 								// set row number again - after create, some countings happend again.
 								rowData.VisualRowNumber = r;
-								rowData.Set(NeedleDataKind.NeedleDataColorIndexFront, cidFront);
-								rowData.Set(NeedleDataKind.NeedleDataColorIndexRear, cidRear);
-								rowData.Set(NeedleDataKind.NeedleDataNeedleActionFront, nda);
-								rowData.Set(NeedleDataKind.NeedleDataNeedleActionRear, ndr);
+								rowData.Set(NeedleDataKind.ColorIndexFront, cidFront);
+								rowData.Set(NeedleDataKind.ColorIndexRear, cidRear);
+								rowData.Set(NeedleDataKind.NeedleActionFront, nda);
+								rowData.Set(NeedleDataKind.NeedleActionRear, ndr);
 
 							}
 							this.patternCollection.Orders.First().SinglePatterns[0].DesignState.MultiFabricPieceCount = (byte)(tmpTwoParts ? 2 : 1);

@@ -56,7 +56,7 @@ namespace Phx.Components.Business.Importers.M1Import
 
  // Devore flags are added to the existing rear system modification data, so values already present
  // on other needles are kept.
- INeedleDataSystemModificationRearRw needleSystemModificationRear = currentRow.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.NeedleSystemModificationRear).GetWriteable();
+ INeedleDataSystemModificationRearRw needleSystemModificationRear = currentRow.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear).GetWriteable();
  NeedleActionId[] needleActionRearArray = ArrayBase64.FromBase64<NeedleActionId>(currentNode.Value);
  for (int i=0; i < needleActionRearArray.Length; i++)
  {
@@ -74,7 +74,7 @@ namespace Phx.Components.Business.Importers.M1Import
  }
  needleActionRearDevore1Sys.Set(needleActionRearArray);
  currentRow.Set(NeedleDataKind.NeedleActionRear, needleActionRearDevore1Sys);
- currentRow.Set(NeedleDataKind.NeedleSystemModificationRear, needleSystemModificationRear);
+ currentRow.Set(NeedleDataKind.SystemModificationRear, needleSystemModificationRear);
  break;
 
  case "needlecolorfront":
@@ -193,7 +193,7 @@ namespace Phx.Components.Business.Importers.M1Import
  if (currentStateData.StateKind == StateKind.EmptyKnitting && (needleRowContentKind.Contains((SymbolId)0x0801) || needleRowContentKind.Contains((SymbolId)0x04e1)))
  {
  //Set all needels transparent if device has no layer 4 and this is the default empty row above the last row of the module, or this is the precondition module
- INeedleDataTransparencyRw transparency = currentRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.NeedleTransparency).GetWriteable();
+ INeedleDataTransparencyRw transparency = currentRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
  for (int i = 0; i < needleRowContentKind.Length; i++)
  {
  // Any needle that is not 0x04e1 becomes Transparent, so only 0x04e1 needles can become White, and
@@ -207,7 +207,7 @@ namespace Phx.Components.Business.Importers.M1Import
  }
  }
  importedSymbolsShortMeansWhite = true;
- currentRow.Set(NeedleDataKind.NeedleTransparency, transparency);
+ currentRow.Set(NeedleDataKind.Transparency, transparency);
  }
 
  // Design rows in knitting states are rebuilt from the symbols: the two holding symbols give
@@ -288,7 +288,7 @@ namespace Phx.Components.Business.Importers.M1Import
 
  case "formbordercolorkey":
 
- INeedleDataTransparencyRw needleTransparency = currentRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.NeedleTransparency).GetWriteable();
+ INeedleDataTransparencyRw needleTransparency = currentRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
  INeedleDataFormBorderColorKeyRw needleLayer4BorderKeys = currentRow.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).GetWriteable();
 
  Key16[] keys = ArrayBase64.FromBase64<Key16>(currentNode.Value);
@@ -314,7 +314,7 @@ namespace Phx.Components.Business.Importers.M1Import
  if (somethingChanged)
  {
  needleTransparency.Set(transparencies);
- currentRow.Set(NeedleDataKind.NeedleTransparency, needleTransparency);
+ currentRow.Set(NeedleDataKind.Transparency, needleTransparency);
  importedSymbolsShortMeansWhite = true;
  }
  break;

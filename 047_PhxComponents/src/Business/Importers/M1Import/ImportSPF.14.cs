@@ -376,8 +376,8 @@ namespace Phx.Components.Business.Importers.M1Import
                 {
                     foreach (IRowData row in currentStateData.Rows)
                     {
-                        INeedleDataNeedleActionFront actionFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionIdFront);
-                        INeedleDataNeedleActionRear actionRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionIdRear);
+                        INeedleDataNeedleActionFront actionFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
+                        INeedleDataNeedleActionRear actionRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
 
                         int min = -1;
                         int max = -1;

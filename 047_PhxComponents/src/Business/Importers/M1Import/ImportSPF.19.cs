@@ -53,9 +53,9 @@ namespace Phx.Components.Business.Importers.M1Import
 
             var row = state.InsertRows(insertRowPos, 1, isTempFillingRow, false, false).FirstOrDefault();
 
-            var npliSymbolId = row.GetOrDefault<Data.PatternData.State.INeedleDataSymbolId>(Data.PatternData.State.NeedleDataKind.NeedleDataSymbolId).GetWriteable();
-            var npliNeedleActionFront = row.GetOrDefault<Data.PatternData.State.INeedleDataNeedleActionFront>(Data.PatternData.State.NeedleDataKind.NeedleDataNeedleActionFront).GetWriteable();
-            var npliNeedleActionRear = row.GetOrDefault<Data.PatternData.State.INeedleDataNeedleActionRear>(Data.PatternData.State.NeedleDataKind.NeedleDataNeedleActionRear).GetWriteable();
+            var npliSymbolId = row.GetOrDefault<Data.PatternData.State.INeedleDataSymbolId>(Data.PatternData.State.NeedleDataKind.SymbolId).GetWriteable();
+            var npliNeedleActionFront = row.GetOrDefault<Data.PatternData.State.INeedleDataNeedleActionFront>(Data.PatternData.State.NeedleDataKind.NeedleActionFront).GetWriteable();
+            var npliNeedleActionRear = row.GetOrDefault<Data.PatternData.State.INeedleDataNeedleActionRear>(Data.PatternData.State.NeedleDataKind.NeedleActionRear).GetWriteable();
 
             var i = 0;
             foreach (var item in symbolesLeftSide) {
@@ -108,10 +108,10 @@ namespace Phx.Components.Business.Importers.M1Import
                 }
             }
 
-            row.SetEx(Data.PatternData.State.NeedleDataKind.NeedleDataSymbolId, npliSymbolId, true);
+            row.SetEx(Data.PatternData.State.NeedleDataKind.SymbolId, npliSymbolId, true);
             if (singleLine) {
-                row.Set(Data.PatternData.State.NeedleDataKind.NeedleDataNeedleActionFront, npliNeedleActionFront);
-                row.Set(Data.PatternData.State.NeedleDataKind.NeedleDataNeedleActionRear, npliNeedleActionRear);
+                row.Set(Data.PatternData.State.NeedleDataKind.NeedleActionFront, npliNeedleActionFront);
+                row.Set(Data.PatternData.State.NeedleDataKind.NeedleActionRear, npliNeedleActionRear);
             }
 
             if (visualRowNumber >= 0) {
@@ -137,7 +137,7 @@ namespace Phx.Components.Business.Importers.M1Import
             var insertRowPos = ke.StateData.NrOfRows - 1;
             var irows = ((Data.PatternData.State.IStateDataBase)ke.StateData).InsertRows(insertRowPos, 1, true, false, false).FirstOrDefault();
 
-            var npliMain = irows.GetOrDefault<Data.PatternData.State.INeedleDataSymbolId>(Data.PatternData.State.NeedleDataKind.NeedleDataSymbolId).GetWriteable();
+            var npliMain = irows.GetOrDefault<Data.PatternData.State.INeedleDataSymbolId>(Data.PatternData.State.NeedleDataKind.SymbolId).GetWriteable();
 
             for (var i = 0; i < l; i++) {
                 var el = s[i];
@@ -154,13 +154,13 @@ namespace Phx.Components.Business.Importers.M1Import
                 // Any other character gets one fixed placeholder symbol.
                 npliMain[i] = (Data.PatternData.State.SymbolId)0x69c;
             }
-            irows.SetEx(Data.PatternData.State.NeedleDataKind.NeedleDataSymbolId, npliMain, true);
+            irows.SetEx(Data.PatternData.State.NeedleDataKind.SymbolId, npliMain, true);
         }
 
         private void SetRowColor(Data.PatternData.State.IRowData row, Data.Key16 color, int startCol, int count)
         {
-            var npliFront = row.GetOrDefault<Data.PatternData.State.INeedleDataColorIndexFront>(Data.PatternData.State.NeedleDataKind.NeedleDataColorIndexFront).GetWriteable();
-            var npliRear = row.GetOrDefault<Data.PatternData.State.INeedleDataColorIndexRear>(Data.PatternData.State.NeedleDataKind.NeedleDataColorIndexRear).GetWriteable();
+            var npliFront = row.GetOrDefault<Data.PatternData.State.INeedleDataColorIndexFront>(Data.PatternData.State.NeedleDataKind.ColorIndexFront).GetWriteable();
+            var npliRear = row.GetOrDefault<Data.PatternData.State.INeedleDataColorIndexRear>(Data.PatternData.State.NeedleDataKind.ColorIndexRear).GetWriteable();
             // Columns outside the row are skipped, so a negative start or an oversized count only
             // writes the overlap. Front and rear always get the same colour.
             for (var col = startCol; col < (startCol + count); col++) {
@@ -169,14 +169,14 @@ namespace Phx.Components.Business.Importers.M1Import
                     npliRear[col] = color;
                 }
             }
-            row.Set(Data.PatternData.State.NeedleDataKind.NeedleDataColorIndexFront, npliFront);
-            row.Set(Data.PatternData.State.NeedleDataKind.NeedleDataColorIndexRear, npliRear);
+            row.Set(Data.PatternData.State.NeedleDataKind.ColorIndexFront, npliFront);
+            row.Set(Data.PatternData.State.NeedleDataKind.ColorIndexRear, npliRear);
         }
 
         internal void SetNeedleAction(Data.PatternData.State.IRowData row, Data.PatternData.State.NeedleActionId naFront, Data.PatternData.State.NeedleActionId naRear, int startCol, int count)
         {
-            var npliNeedleActionFront = (Data.PatternData.State.INeedleDataNeedleActionRw)row.GetOrDefault<Data.PatternData.State.INeedleDataNeedleAction>(Data.PatternData.State.NeedleDataKind.NeedleDataNeedleActionFront).GetWriteable();
-            var npliNeedleActionRear = (Data.PatternData.State.INeedleDataNeedleActionRw)row.GetOrDefault<Data.PatternData.State.INeedleDataNeedleAction>(Data.PatternData.State.NeedleDataKind.NeedleDataNeedleActionRear).GetWriteable();
+            var npliNeedleActionFront = (Data.PatternData.State.INeedleDataNeedleActionRw)row.GetOrDefault<Data.PatternData.State.INeedleDataNeedleAction>(Data.PatternData.State.NeedleDataKind.NeedleActionFront).GetWriteable();
+            var npliNeedleActionRear = (Data.PatternData.State.INeedleDataNeedleActionRw)row.GetOrDefault<Data.PatternData.State.INeedleDataNeedleAction>(Data.PatternData.State.NeedleDataKind.NeedleActionRear).GetWriteable();
             // Out-of-range columns are skipped rather than failing, and both beds are written at
             // the same columns.
             for (var col = startCol; col < startCol + count; col++) {
@@ -185,13 +185,13 @@ namespace Phx.Components.Business.Importers.M1Import
                     npliNeedleActionRear[col] = naRear;
                 }
             }
-            row.Set(Data.PatternData.State.NeedleDataKind.NeedleDataNeedleActionFront, npliNeedleActionFront);
-            row.Set(Data.PatternData.State.NeedleDataKind.NeedleDataNeedleActionRear, npliNeedleActionRear);
+            row.Set(Data.PatternData.State.NeedleDataKind.NeedleActionFront, npliNeedleActionFront);
+            row.Set(Data.PatternData.State.NeedleDataKind.NeedleActionRear, npliNeedleActionRear);
         }
 
         private void SetSymbolId(Data.PatternData.State.IRowData row, Data.PatternData.State.SymbolId symbolId, int startCol, int count)
         {
-            var npliSymbolId = row.GetOrDefault<Data.PatternData.State.INeedleDataSymbolId>(Data.PatternData.State.NeedleDataKind.NeedleDataSymbolId).GetWriteable();
+            var npliSymbolId = row.GetOrDefault<Data.PatternData.State.INeedleDataSymbolId>(Data.PatternData.State.NeedleDataKind.SymbolId).GetWriteable();
             // Out-of-range columns are skipped, and the symbols are stored with SetEx like the
             // other symbol writes.
             for (var col = startCol; col < startCol + count; col++) {
@@ -199,7 +199,7 @@ namespace Phx.Components.Business.Importers.M1Import
                     npliSymbolId[col] = symbolId ;
                 }
             }
-            row.SetEx(Data.PatternData.State.NeedleDataKind.NeedleDataSymbolId, npliSymbolId, true);
+            row.SetEx(Data.PatternData.State.NeedleDataKind.SymbolId, npliSymbolId, true);
         }
 
         #endregion

@@ -96,7 +96,7 @@ namespace Phx.Components.Business.Importers.M1Import
             var absoluteRowIndex = iRowData.RowIndex;
             // These are the needle data kinds copied on insert. Colour indexes are copied only
             // when ignoreModuleColor is false, so by default the host keeps its own colours.
-            var colorKeyFront = NeedleDataKind.Symbolid | NeedleDataKind.ColorSequenceNumber | NeedleDataKind.Modifier | NeedleDataKind.YarnCarrier | NeedleDataKind.Structure | NeedleDataKind.Transfer | NeedleDataKind.Racking | NeedleDataKind.TechnicMark;
+            var colorKeyFront = NeedleDataKind.SymbolId | NeedleDataKind.ColorSequenceNumber | NeedleDataKind.Modifier | NeedleDataKind.YarnCarrier | NeedleDataKind.Structure | NeedleDataKind.Transfer | NeedleDataKind.Racking | NeedleDataKind.TechnicMark;
             if (ignoreModuleColor == false)
             {
                 colorKeyFront = colorKeyFront | NeedleDataKind.ColorIndexFront | NeedleDataKind.ColorIndexRear;
@@ -157,7 +157,7 @@ namespace Phx.Components.Business.Importers.M1Import
             {
                 var moduleDataToInsert = pData.GetModuleRegionHost(keukeyDist).Module;
                 var count = moduleDataToInsert.StateData.GetNrOfVisualRows();
-                var lastRec = moduleDataToInsert.StateData.GetRowByIndex(moduleDataToInsert.StateData.NrOfRows - 1).GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Symbolid);
+                var lastRec = moduleDataToInsert.StateData.GetRowByIndex(moduleDataToInsert.StateData.NrOfRows - 1).GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
 
                 // ist die letze Zeile eine Kanal zeile, dann abziehen beim Rowcount
                 if (lastRec.Contains(SymbolId.Pv3Impulse01) ||
@@ -308,7 +308,7 @@ namespace Phx.Components.Business.Importers.M1Import
                         if (needleRangeMark != NeedleRangeMark.None && debugParamStr.Contains("-DbgInsertPositions "))
                         {
                             var dr = this.currentModuleData.StateData.GetRowByIndex(keISourceStruct.XYTo.Y);
-                            var rangeRw = dr.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMark).GetWriteable();
+                            var rangeRw = dr.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).GetWriteable();
                             var colRw = dr.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
                             var colMRw = dr.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
 
@@ -386,7 +386,7 @@ namespace Phx.Components.Business.Importers.M1Import
                                 if (to.Y >= 0)
                                 {
                                     var dr = this.currentModuleData.StateData.GetRowByIndex(to.Y); // hosts
-                                    var range = dr.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMark).GetWriteable();
+                                    var range = dr.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).GetWriteable();
 
                                     // The range mark spans from the first used slot to the last
                                     // used slot of the whole key array, not only this run. The +1
@@ -413,7 +413,7 @@ namespace Phx.Components.Business.Importers.M1Import
                                     // der connectpoint muss den Wert weitergeben.: um die anzahl offset nadeln kannal umsymbol nach links verschieben:
                                     if (connectPAtLeftSide != null || connectPAtRightSide != null)
                                     {
-                                        var symbol = dr.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.Symbolid).GetWriteable();
+                                        var symbol = dr.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
                                         var colFRw = dr.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
                                         var colRRw = dr.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
 
@@ -502,12 +502,12 @@ namespace Phx.Components.Business.Importers.M1Import
 
                                         // The symbols are written last, after both colour layers
                                         // are set.
-                                        dr.SetEx(NeedleDataKind.Symbolid, symbol, true);
+                                        dr.SetEx(NeedleDataKind.SymbolId, symbol, true);
                                     }
 
                                     // The range mark is written even when the row has no connect
                                     // points.
-                                    dr.Set(NeedleDataKind.RangeMark, range);
+                                    dr.Set(NeedleDataKind.NeedleRangeMarks, range);
                                 }
                             }
                         }

@@ -56,8 +56,8 @@ namespace Phx.Components.Business.Importers.M1Import
                 {
                     var naFrontRw = r.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.ST_FRONT).GetWriteable();
                     var naRearRw = r.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.ST_REAR).GetWriteable();
-                    var slFrontRw = r.GetOrDefault<INeedleDataStitchLengthIndex>(NeedleDataKind.SL_FRONT).GetWriteable();
-                    var slRearRw = r.GetOrDefault<INeedleDataStitchLengthIndex>(NeedleDataKind.SL_REAR).GetWriteable();
+                    var slFrontRw = r.GetOrDefault<INeedleDataStitchLengthIndex>(NeedleDataKind.StitchLengthIndexFront).GetWriteable();
+                    var slRearRw = r.GetOrDefault<INeedleDataStitchLengthIndex>(NeedleDataKind.StitchLengthIndexRear).GetWriteable();
 
                     if (!r.IsDesignRow)
                     {
@@ -126,8 +126,8 @@ namespace Phx.Components.Business.Importers.M1Import
 
                         r.Set(NeedleDataKind.ST_FRONT, naFrontRw);
                         r.Set(NeedleDataKind.ST_REAR, naRearRw);
-                        r.Set(NeedleDataKind.SL_FRONT, slFrontRw);
-                        r.Set(NeedleDataKind.SL_REAR, slRearRw);
+                        r.Set(NeedleDataKind.StitchLengthIndexFront, slFrontRw);
+                        r.Set(NeedleDataKind.StitchLengthIndexRear, slRearRw);
 
                         // The control stitch-length keys, auto and transparent flags are swapped
                         // on every non-design row, even when neither mirroring nor 1x1 is
@@ -159,7 +159,7 @@ namespace Phx.Components.Business.Importers.M1Import
                     }
                     else // design row
                     {
-                        var symbolIdRw = r.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SYMBOLID).GetWriteable();
+                        var symbolIdRw = r.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
 
                         // do 1x2
                         if (bTranslateTo1x1)
@@ -186,7 +186,7 @@ namespace Phx.Components.Business.Importers.M1Import
                                 }
                             }
                         }
-                        r.SetEx(NeedleDataKind.SYMBOLID, symbolIdRw, true);
+                        r.SetEx(NeedleDataKind.SymbolId, symbolIdRw, true);
                     }
                 }
             }
@@ -341,7 +341,7 @@ namespace Phx.Components.Business.Importers.M1Import
                 {
                     INeedleDataKeKeyRw rowKeRw;
 
-                    var keKeRwRowIdx = P.currentStateData.GetRowByIndex(krowIdx).GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KE_KEY_16).GetWriteable();
+                    var keKeRwRowIdx = P.currentStateData.GetRowByIndex(krowIdx).GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
                     rowKeRw = keKeRwRowIdx;
 
                     listKeToProcess.Add(rowKeRw);
@@ -365,14 +365,14 @@ namespace Phx.Components.Business.Importers.M1Import
                             searchJaquardModule.Key = jaquardMetaData.m1JaquardModuleId.Key;
 
                             var curRowData = P.currentStateData.GetRowByIndex(krowIdx);
-                            var rky = curRowData.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KE_KEY_16);
+                            var rky = curRowData.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey);
 
                             if (rky.Contains(searchJaquardModule))
                             {
-                                var rOffX = curRowData.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KE_OFFSET_X).GetWriteable();
-                                var rOffY = curRowData.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KE_OFFSET_Y).GetWriteable();
-                                var rSmbId = curRowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SYMBOLID).GetWriteable();
-                                var rKeKe = (INeedleDataKeKeyRw)curRowData.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KE_KEY_16).GetWriteable();
+                                var rOffX = curRowData.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
+                                var rOffY = curRowData.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
+                                var rSmbId = curRowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
+                                var rKeKe = (INeedleDataKeKeyRw)curRowData.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
 
                                 var rKyRw = listKeToProcess[krowIdx];
 
@@ -390,10 +390,10 @@ namespace Phx.Components.Business.Importers.M1Import
                                     }
                                 }
 
-                                curRowData.Set(NeedleDataKind.KE_KEY_16, rKeKe);
-                                curRowData.Set(NeedleDataKind.KE_OFFSET_X, rOffX);
-                                curRowData.Set(NeedleDataKind.KE_OFFSET_Y, rOffY);
-                                curRowData.SetEx(NeedleDataKind.SYMBOLID, rSmbId, true);
+                                curRowData.Set(NeedleDataKind.KeKey, rKeKe);
+                                curRowData.Set(NeedleDataKind.KeOffsetX, rOffX);
+                                curRowData.Set(NeedleDataKind.KeOffsetY, rOffY);
+                                curRowData.SetEx(NeedleDataKind.SymbolId, rSmbId, true);
 
                                 var caRw = curRowData.GetOrDefault<IControlDataCA>(ControlDataKind.CA);
 
@@ -509,7 +509,7 @@ namespace Phx.Components.Business.Importers.M1Import
                         // Each design row resets the color cycle, so the knit rows after it take
                         // colors 201, 202, ... in order.
                         colorIdIterator = 0;
-                        currentCopyRowData = NeedleDataKind.SYMBOLID;
+                        currentCopyRowData = NeedleDataKind.SymbolId;
                         symbolId = SymbolId.DESIGN;
                     }
                     else

@@ -51,7 +51,7 @@ namespace Phx.Components.Business.Importers.M1Import
                 if (moduleData.StateData.NrOfRows == 4 && m.sizeY == 4 && m.ModuleType == ModuleTypes.Pattern)
                 {
                     INeedleDataSymbolId lastRow = moduleData.StateData.GetRowByIndex(
-                        moduleData.StateData.NrOfRows - 1).GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.BasicSymbol);
+                        moduleData.StateData.NrOfRows - 1).GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
                     if (lastRow.Contains(SymbolIds.BAS_Round) || lastRow.Contains(SymbolIds.BAS_LeftShort) ||
                         lastRow.Contains(SymbolIds.BAS_RightShort) || lastRow.Contains(SymbolIds.BAS_LeftDashed) ||
                         lastRow.Contains(SymbolIds.BAS_Dash) || lastRow.Contains(SymbolIds.BAS_RightDashed) ||
@@ -88,11 +88,11 @@ namespace Phx.Components.Business.Importers.M1Import
                     for (int j = 0; j < moduleData.StateData.NrOfRows; j++)
                     {
                         IRowData rd = moduleData.StateData.GetRowByIndex(j);
-                        INeedleDataSymbolIdRw keIconsRw = rd.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.BasicSymbol).GetWriteable();
+                        INeedleDataSymbolIdRw keIconsRw = rd.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
                         INeedleDataNeedleActionRw naFrontRw = rd.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
                         INeedleDataNeedleActionRw naRearRw = rd.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
-                        INeedleDataColorIndexFrontRw ciFrontRw = rd.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorFront).GetWriteable();
-                        INeedleDataColorIndexRearRw ciRearRw = rd.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorRear).GetWriteable();
+                        INeedleDataColorIndexFrontRw ciFrontRw = rd.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
+                        INeedleDataColorIndexRearRw ciRearRw = rd.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
                         // Both border columns start with no action; only rows that carry
                         // connection point metadata get a symbol, colour and NoDesignSymbol action
                         // below.
@@ -178,11 +178,11 @@ namespace Phx.Components.Business.Importers.M1Import
                         }
                         // The writable copies are always written back, even for rows without
                         // connection points, so the cleared border actions are kept.
-                        rd.Set(NeedleDataKind.ColorFront, ciFrontRw);
-                        rd.Set(NeedleDataKind.ColorRear, ciRearRw);
+                        rd.Set(NeedleDataKind.ColorIndexFront, ciFrontRw);
+                        rd.Set(NeedleDataKind.ColorIndexRear, ciRearRw);
                         rd.Set(NeedleDataKind.NeedleActionFront, naFrontRw);
                         rd.Set(NeedleDataKind.NeedleActionRear, naRearRw);
-                        rd.SetEx(NeedleDataKind.BasicSymbol, keIconsRw, true);
+                        rd.SetEx(NeedleDataKind.SymbolId, keIconsRw, true);
                     }
 
                     // Every place that can reference this module is collected: the current state
@@ -252,8 +252,8 @@ namespace Phx.Components.Business.Importers.M1Import
                         {
                             INeedleDataNeedleActionRw naFrontFlagRw = rd.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
                             INeedleDataNeedleActionRw naBackFlagRw = rd.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
-                            INeedleDataColorIndexFrontRw ciFrontRw = rd.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorFront).GetWriteable();
-                            INeedleDataColorIndexRearRw ciRearRw = rd.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorRear).GetWriteable();
+                            INeedleDataColorIndexFrontRw ciFrontRw = rd.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
+                            INeedleDataColorIndexRearRw ciRearRw = rd.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
 
                             for (int needleCount = 0; needleCount < moduleData.StateData.NrOfNeedles; needleCount++)
                             {
@@ -274,8 +274,8 @@ namespace Phx.Components.Business.Importers.M1Import
                                     }
                                 }
                             }
-                            rd.Set(NeedleDataKind.ColorFront, ciFrontRw);
-                            rd.Set(NeedleDataKind.ColorRear, ciRearRw);
+                            rd.Set(NeedleDataKind.ColorIndexFront, ciFrontRw);
+                            rd.Set(NeedleDataKind.ColorIndexRear, ciRearRw);
                             rd.Set(NeedleDataKind.NeedleActionFront, naFrontFlagRw);
                             rd.Set(NeedleDataKind.NeedleActionRear, naBackFlagRw);
                         }
@@ -293,8 +293,8 @@ namespace Phx.Components.Business.Importers.M1Import
                         INeedleDataNeedleAction naFrontFlag = rd.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
                         if (naBackFlag.Contains(NeedleActionId.PatternCount) || naFrontFlag.Contains(NeedleActionId.PatternCount))
                         {
-                            INeedleDataColorIndexFrontRw ciFrontRw = rd.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorFront).GetWriteable();
-                            INeedleDataColorIndexRearRw ciRearRw = rd.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorRear).GetWriteable();
+                            INeedleDataColorIndexFrontRw ciFrontRw = rd.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
+                            INeedleDataColorIndexRearRw ciRearRw = rd.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
                             for (int needleCount = 0; needleCount < moduleData.StateData.NrOfNeedles; needleCount++)
                             {
                                 // do only change dimension if there is a connection and NOT a course
@@ -312,8 +312,8 @@ namespace Phx.Components.Business.Importers.M1Import
                                     }
                                 }
                             }
-                            rd.Set(NeedleDataKind.ColorFront, ciFrontRw);
-                            rd.Set(NeedleDataKind.ColorRear, ciRearRw);
+                            rd.Set(NeedleDataKind.ColorIndexFront, ciFrontRw);
+                            rd.Set(NeedleDataKind.ColorIndexRear, ciRearRw);
                         }
                     }
                 }
@@ -345,8 +345,8 @@ namespace Phx.Components.Business.Importers.M1Import
                             for (int rows = 0; rows < moduleData.StateData.NrOfRows; rows++)
                             {
                                 IRowData rd = moduleData.StateData.GetRowByIndex(rows);
-                                INeedleDataColorIndexFrontRw ciFrontRw = rd.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorFront).GetWriteable();
-                                INeedleDataColorIndexRearRw ciRearRw = rd.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorRear).GetWriteable();
+                                INeedleDataColorIndexFrontRw ciFrontRw = rd.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
+                                INeedleDataColorIndexRearRw ciRearRw = rd.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
                                 for (int needleCount = 0; needleCount < moduleData.StateData.NrOfNeedles; needleCount++)
                                 {
                                     if (ciFrontRw[needleCount].IsKnittingColor())
@@ -360,8 +360,8 @@ namespace Phx.Components.Business.Importers.M1Import
                                     }
                                 }
 
-                                rd.Set(NeedleDataKind.ColorFront, ciFrontRw);
-                                rd.Set(NeedleDataKind.ColorRear, ciRearRw);
+                                rd.Set(NeedleDataKind.ColorIndexFront, ciFrontRw);
+                                rd.Set(NeedleDataKind.ColorIndexRear, ciRearRw);
                             }
                         }
                     }

@@ -89,7 +89,7 @@ namespace Phx.Components.Business.Importers.M1Import
 
                     // shape
                     var shapeRow = AddTechnicRow(currentModuleData, nrNdsAll + col1CntNds + col2CntNds + 3, new SymbolId[] { SymbolId.stEmitterChoice, SymbolId.stBind }, SymbolId.stBind, new SymbolId[] { SymbolId.stFillChoice, SymbolId.stBind }, -1);
-                    var ndsShapeRow = shapeRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NeedleSymbolId).GetWriteable();
+                    var ndsShapeRow = shapeRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
 
                     // The blocks fill consecutive 1-based ranges in slot order. With 4, 10 and 4
                     // needles these are 1–4, 5–14 and 15–18. A zero-width block fills no needles.
@@ -98,7 +98,7 @@ namespace Phx.Components.Business.Importers.M1Import
                     ndsShapeRow.Fill(ele1NrAll + ele2NrAll + 1, ele3NrAll, (SymbolId)((conv.modulePos3IsRepeat ? SymbolId.stRapport : 0)));
                     ndsShapeRow.Fill(ele1NrAll + ele2NrAll + ele3NrAll + 1, ele4NrAll, (SymbolId)((conv.modulePos4IsRepeat ? SymbolId.stRapport : 0)));
 
-                    shapeRow.SetEx(NeedleDataKind.NeedleSymbolId, ndsShapeRow, true);
+                    shapeRow.SetEx(NeedleDataKind.SymbolId, ndsShapeRow, true);
 
 
 

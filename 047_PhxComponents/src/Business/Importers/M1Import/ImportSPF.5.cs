@@ -406,13 +406,13 @@ namespace Phx.Components.Business.Importers.M1Import
             foreach (var row in currentStateData.Rows)
             {
                 KeKey16 key16;
-                var keys = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKeys);
+                var keys = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey);
                 key16 = keys.FirstOrDefault(a =>
                     (a.UnFlaggedKey.Key == keyBeginning.UnFlaggedKey.Key && keyBeginning.UnFlaggedKey.Key != 0) ||
                     (a.UnFlaggedKey.Key == keyTransition.UnFlaggedKey.Key && keyTransition.UnFlaggedKey.Key != 0));
                 if (key16.UnFlaggedKey.Key != 0)
                 {
-                    var keysWriteable = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKeys).GetWriteable();
+                    var keysWriteable = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
                     // Moves only the transition references. Beginning rows keep their Y offset,
                     // while transition rows now sit after the beginning rows and the technical
                     // rows.
@@ -449,7 +449,7 @@ namespace Phx.Components.Business.Importers.M1Import
                         }
                     }
 
-                    row.Set(NeedleDataKind.KeKeys, keysWriteable);
+                    row.Set(NeedleDataKind.KeKey, keysWriteable);
                 }
             }
             // Non-Kw fabric only: in rows that have rear racking, blank colour indices at the two
@@ -595,7 +595,7 @@ namespace Phx.Components.Business.Importers.M1Import
                 {
                     if (row.IsDesignRow)
                     {
-                        var keyse = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKeys).GetWriteable();
+                        var keyse = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
                         KeKey16 key16 = keyse.FirstOrDefault(a => a.UnFlaggedKey.Key == c.keyUnflaggedInPattern.Key);
                         if (key16.UnFlaggedKey.Key == c.keyUnflaggedInPattern.Key)
                         {

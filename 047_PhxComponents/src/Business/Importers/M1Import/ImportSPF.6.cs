@@ -190,10 +190,10 @@ public partial class ImportSPF : IImportSPF
                 SetRowColor(attributesRowData, searchRowColorKey, 1, moduleData.StateData.NrOfNeedles + nrOfAddedSymbols + attributesRowOffset);
 
                 /*-- reset his attributes column symbols --*/
-                var attributeColumn = attributesRowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NeedleSymbolId).GetWriteable();
+                var attributeColumn = attributesRowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
                 // Only the segment offset column of the search header row gets the 2532 symbol.
                 attributeColumn[attributesSegmtOffset] = (SymbolId)2532;
-                attributesRowData.SetEx(NeedleDataKind.NeedleSymbolId, attributeColumn, true);
+                attributesRowData.SetEx(NeedleDataKind.SymbolId, attributeColumn, true);
 
                 if (!keMetaData.isPreconditionModule)
                 {
@@ -207,7 +207,7 @@ public partial class ImportSPF : IImportSPF
                     {
                         var colorIndices1 = rowData.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.NeedleColorIndex);
                         var colorIndices2 = rowData.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.BorderColor);
-                        var symbolIds = rowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NeedleSymbolId).ToArray();
+                        var symbolIds = rowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).ToArray();
                         /*- Add PreconditionModuleSearchRow -*/
                         AddPreconditionModuleSearchRow(ref AttributeRowId, colorIndices1.ToArray(), colorIndices2.ToArray(), nrOfAddedSymbols, attributesRowOffset, symbolIds);
 
@@ -451,7 +451,7 @@ public partial class ImportSPF : IImportSPF
                                         ( SymbolId )2521, (SymbolId)1
                                     }, -1);
 
-                                    var attributeColumn = rowData4.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NeedleSymbolId).GetWriteable();
+                                    var attributeColumn = rowData4.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
                                     // Mark the float stitch columns with 2500. On the right side
                                     // they follow the edge stitches, so they are shifted by
                                     // prereqRowColumns.
@@ -460,14 +460,14 @@ public partial class ImportSPF : IImportSPF
                                         attributeColumn[i + nrOfAddedSymbols + 1 + (t3.insertFloatStichAtLeftSide ? 0 : prereqRowColumns)] = (SymbolId)2500;
                                     }
 
-                                    rowData4.SetEx(NeedleDataKind.NeedleSymbolId, attributeColumn, true);
+                                    rowData4.SetEx(NeedleDataKind.SymbolId, attributeColumn, true);
                                     attributesRowData = AddTechnicRow(currentModuleData, rowColors1.Count() + nrOfAddedSymbols + attributesRowOffset + 3,
                                         new[] { (SymbolId)2522 }, (SymbolId)1, null, -1);
                                     SetRowColor(attributesRowData, searchRowColorKey, 1, rowColors1.Count() + nrOfAddedSymbols + attributesRowOffset);
 
-                                    attributeColumn = attributesRowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NeedleSymbolId).GetWriteable();
+                                    attributeColumn = attributesRowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
                                     attributeColumn[attributesSegmtOffset] = (SymbolId)2532;
-                                    attributesRowData.SetEx(NeedleDataKind.NeedleSymbolId, attributeColumn, true);
+                                    attributesRowData.SetEx(NeedleDataKind.SymbolId, attributeColumn, true);
                                     // The width is fixed here, so later rows in the same block are
                                     // padded to at least this width.
                                     iPreTextilModuleSearchRequiredWidth = rowColors1.Count();

@@ -56,7 +56,7 @@ namespace Phx.Components.Business.Importers.M1Import
 				cachedParentRow = currentRow;
 				currentRow = this.currentModuleData.StateData.GetRowByIndex(rowCounter);
 				cachedRowSymbolData = currentRowSymbolData;
-				currentRowSymbolData = currentRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolIds);
+				currentRowSymbolData = currentRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
 
 				// Rows with fewer than three symbols are skipped in every state. cachedParentRow
 				// and cachedRowSymbolData are still updated first, so the "previous row" below can
@@ -180,7 +180,7 @@ namespace Phx.Components.Business.Importers.M1Import
 										writeableRowData[0] = SymbolId.CharTableVorsteher;
 									}
 
-									currentRow.SetEx(NeedleDataKind.SymbolIds, writeableRowData, true);
+									currentRow.SetEx(NeedleDataKind.SymbolId, writeableRowData, true);
 								}
 								else
 								{
@@ -188,7 +188,7 @@ namespace Phx.Components.Business.Importers.M1Import
 
 									writeableRowData[0] = SymbolId.CharTableVorsteher;
 
-									currentRow.SetEx(NeedleDataKind.SymbolIds, writeableRowData, true);
+									currentRow.SetEx(NeedleDataKind.SymbolId, writeableRowData, true);
 
 									if ((analysedVisualRowData2Process.lastTechnicalRowId == currentRow.RowId) && tempRefOrOverwriteRowHasInserted == false)
 									{
@@ -270,7 +270,7 @@ namespace Phx.Components.Business.Importers.M1Import
 								}
 							}
 
-							currentRow.SetEx(NeedleDataKind.SymbolIds, writeableRowData2, true);
+							currentRow.SetEx(NeedleDataKind.SymbolId, writeableRowData2, true);
 						}
 						break;
 					default:
@@ -308,7 +308,7 @@ namespace Phx.Components.Business.Importers.M1Import
 			for (int rowCounter = 0; rowCounter < this.currentModuleData.StateData.Rows.Count(); rowCounter++)
 			{
 				currentRow = this.currentModuleData.StateData.GetRowByIndex(rowCounter);
-				currentRowSymbolData = currentRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolIds);
+				currentRowSymbolData = currentRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
 
 				if (currentRowSymbolData.Count() < 3)
 				{
@@ -390,7 +390,7 @@ namespace Phx.Components.Business.Importers.M1Import
 							temporaryStopOrReturnOfInputRowHasInserted = true;
 							analysedVisualRowData2Process.tempRefOrOverwriteRowInserted = true;
 
-							currentRow.SetEx(NeedleDataKind.SymbolIds, writeableRowData, true);
+							currentRow.SetEx(NeedleDataKind.SymbolId, writeableRowData, true);
 						}
 						else if (isQualitativeAttribRow && analysedVisualRowData2Process.firstKnittingRowId == currentRow.RowId && temporaryStopOrReturnOfInputRowHasInserted == false)
 						{
@@ -399,7 +399,7 @@ namespace Phx.Components.Business.Importers.M1Import
 							temporaryStopOrReturnOfInputRowHasInserted = true;
 							analysedVisualRowData2Process.tempRefOrOverwriteRowInserted = true;
 
-							currentRow.SetEx(NeedleDataKind.SymbolIds, writeableRowData, true);
+							currentRow.SetEx(NeedleDataKind.SymbolId, writeableRowData, true);
 						}
 						else if (!isQualitativeAttribRow && analysedVisualRowData2Process.firstTechnicalRowId == currentRow.RowId && temporaryStopOrReturnOfInputRowHasInserted == false)
 						{
@@ -445,7 +445,7 @@ namespace Phx.Components.Business.Importers.M1Import
 									writeableRowData[0] = SymbolId.CharTableVorsteher;
 								}									
 
-								currentRow.SetEx(NeedleDataKind.SymbolIds, writeableRowData, true);
+								currentRow.SetEx(NeedleDataKind.SymbolId, writeableRowData, true);
 							}
 						}
 						break;

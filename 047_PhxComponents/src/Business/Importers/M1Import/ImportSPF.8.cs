@@ -44,8 +44,8 @@ namespace Phx.Components.Business.Importers.M1Import
 				INeedleDataFormFlags formflags = rw.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags);
 				if (formflags.Occurrences.Count() > 0)
 				{
-					INeedleDataFormBorderColorKey borderColors = rw.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColor);
-					INeedleDataFormBorderColorKeyRw borderColorsRw = rw.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColor).GetWriteable();
+					INeedleDataFormBorderColorKey borderColors = rw.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey);
+					INeedleDataFormBorderColorKeyRw borderColorsRw = rw.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).GetWriteable();
 					int iLeftIndex = -1;
 					int iRightIndex = -1;
 					int iStandByLeftIndex = -1;
@@ -127,7 +127,7 @@ namespace Phx.Components.Business.Importers.M1Import
 									if (formflags[j] == 0)
 									{
 										if (borderColorsRw == null)
-											borderColorsRw = rw.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColor).GetWriteable();
+											borderColorsRw = rw.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).GetWriteable();
 										borderColorsRw[j] = new Key16();
 									}
 									else
@@ -145,7 +145,7 @@ namespace Phx.Components.Business.Importers.M1Import
 									if (formflags[j] == 0)
 									{
 										if (borderColorsRw == null)
-											borderColorsRw = rw.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColor).GetWriteable();
+											borderColorsRw = rw.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).GetWriteable();
 										borderColorsRw[j] = new Key16();
 									}
 									else
@@ -161,7 +161,7 @@ namespace Phx.Components.Business.Importers.M1Import
 							// scanning.
 							if (borderColorsRw != null)
 							{
-								rw.Set(NeedleDataKind.FormBorderColor, borderColorsRw);
+								rw.Set(NeedleDataKind.FormBorderColorKey, borderColorsRw);
 							}
 
 							// Both ends are reset so the next form can be detected; a pending
@@ -182,7 +182,7 @@ namespace Phx.Components.Business.Importers.M1Import
 				foreach (IRowData rw in currentStateData.Rows)
 				{
 					INeedleDataFormBorderColorKeyRw borderColorRw = null;
-					INeedleDataFormBorderColorKey borderColor = rw.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColor);
+					INeedleDataFormBorderColorKey borderColor = rw.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey);
 
 					// Starts at 2 because each test looks at needles i-2, i-1 and i.
 					for (int i = 2; i < borderColor.Length; i++)
@@ -218,7 +218,7 @@ namespace Phx.Components.Business.Importers.M1Import
 
 					if (borderColorRw != null)
 					{
-						rw.Set(NeedleDataKind.FormBorderColor, borderColorRw);
+						rw.Set(NeedleDataKind.FormBorderColorKey, borderColorRw);
 					}
 
 				}	// foreach (IRowData rw in currentStateData.Rows)
@@ -388,7 +388,7 @@ namespace Phx.Components.Business.Importers.M1Import
 
 					if (formFlags.Contains(FormFlags.BlockLayerRight) || formFlags.Contains(FormFlags.BlockLayerLeft))
 					{
-						INeedleDataFormBorderColorKeyRw borderColorRw = rw.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColor).GetWriteable();
+						INeedleDataFormBorderColorKeyRw borderColorRw = rw.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).GetWriteable();
 						INeedleDataFormBorderColorKey borderColor = null;
 						INeedleDataFormBorderColorKey nextBorderColor = null;
 						IRowData rowWithFlags;
@@ -403,7 +403,7 @@ namespace Phx.Components.Business.Importers.M1Import
 							// Valid previous row found on the same knitting layer
 							if (kwLayerWithFlags != null && kwLayerWithFlags.KnittingLayer == kwLayer.KnittingLayer)
 							{
-								borderColor = rowWithFlags.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColor);
+								borderColor = rowWithFlags.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey);
 							}
 						}
 						// The bound is inclusive, so it may reach NrOfRows; GetRowByIndex is
@@ -416,7 +416,7 @@ namespace Phx.Components.Business.Importers.M1Import
 							// Valid next row found on the same knitting layer
 							if (kwLayerWithFlags != null && kwLayerWithFlags.KnittingLayer == kwLayer.KnittingLayer)
 							{
-								nextBorderColor = rowWithFlags.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColor);
+								nextBorderColor = rowWithFlags.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey);
 							}
 						}
 
@@ -435,7 +435,7 @@ namespace Phx.Components.Business.Importers.M1Import
 							}
 
 						}
-						rw.Set(NeedleDataKind.FormBorderColor, borderColorRw);
+						rw.Set(NeedleDataKind.FormBorderColorKey, borderColorRw);
 					}
 				}
 			}

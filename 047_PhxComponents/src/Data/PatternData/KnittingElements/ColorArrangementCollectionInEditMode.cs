@@ -78,7 +78,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
                 if (!res.IsAnyNeedleRangeChanged)
                 {
-                    if (!gdv<NeedleRangeMark>(originalRow, editingRow, NeedleDataKind.NeedleRangeMark))
+                    if (!gdv<NeedleRangeMark>(originalRow, editingRow, NeedleDataKind.NeedleRangeMarks))
                         res.IsAnyNeedleRangeChanged = true;
                 }
 

@@ -223,7 +223,7 @@ internal class ModuleCollectionInEditMode : IModuleCollectionInEditMode
 
 			if (!result.IsAnyNeedleRangeChanged)
 			{
-				if (!CompareArrays<State.NeedleRangeMark>(firstRow, secondRow, State.NeedleDataKind.NeedleRangeMark))
+				if (!CompareArrays<State.NeedleRangeMark>(firstRow, secondRow, State.NeedleDataKind.NeedleRangeMarks))
 					result.IsAnyNeedleRangeChanged = true;
 			}
 
@@ -231,7 +231,7 @@ internal class ModuleCollectionInEditMode : IModuleCollectionInEditMode
 			// separately; the row type is taken from the edited copy.
 			if (!result.IsAnyNeedleRangeChangedInTechnicRow && secondRow.IsTechnicalRow)
 			{
-				if (!CompareArrays<State.NeedleRangeMark>(firstRow, secondRow, State.NeedleDataKind.NeedleRangeMark))
+				if (!CompareArrays<State.NeedleRangeMark>(firstRow, secondRow, State.NeedleDataKind.NeedleRangeMarks))
 					result.IsAnyNeedleRangeChangedInTechnicRow = true;
 			}
 

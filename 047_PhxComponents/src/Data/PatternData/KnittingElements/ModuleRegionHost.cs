@@ -198,7 +198,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                         // needle index and Y the visual row index. For example, needle 4 in row 2
                         // gets X = 4 and Y = 2. This runs before needles are removed, so the
                         // offsets keep the positions the needles had before trimming.
-                        if (resultDesignKe.StateData.Rows.SelectMany(row => row.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetXNdk).Occurrences.Union(row.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetYNdk).Occurrences)).All(e => e == ushort.MaxValue))
+                        if (resultDesignKe.StateData.Rows.SelectMany(row => row.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).Occurrences.Union(row.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).Occurrences)).All(e => e == ushort.MaxValue))
                         {
                             var stateData = resultDesignKe.StateData;
 
@@ -206,16 +206,16 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             {
                                 var row = stateData.GetRowByIndex(visualRowIndex);
 
-                                var keOffsetX = row.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetXNdk).GetWriteable();
-                                var keOffsetY = row.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetYNdk).GetWriteable();
+                                var keOffsetX = row.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
+                                var keOffsetY = row.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
                                 for (ushort i = 0; i < stateData.NrOfNeedles; i++)
                                 {
                                     ((INeedleDataBaseRw<ushort>)keOffsetX)[i] = i;
                                     ((INeedleDataBaseRw<ushort>)keOffsetY)[i] = visualRowIndex;
                                 }
 
-                                row.Set(NeedleDataKind.KeOffsetXNdk, keOffsetX);
-                                row.Set(NeedleDataKind.KeOffsetYNdk, keOffsetY);
+                                row.Set(NeedleDataKind.KeOffsetX, keOffsetX);
+                                row.Set(NeedleDataKind.KeOffsetY, keOffsetY);
                             }
                         }
 
@@ -231,7 +231,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             var rowEnd = 0;
 
                             SymbolId[] symbols;
-                            designRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolIdEnum).TryGetInternalBuffer(out symbols);
+                            designRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out symbols);
 
                             for (var needleIndex = 0; needleIndex < resultDesignKe.StateData.NrOfNeedles; needleIndex++)
                             {
@@ -280,7 +280,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
                         // Needles holding a Mark symbol in any design row are also added to the
                         // removal set, even inside the kept block.
-                        foreach (var rowSymbols in resultDesignKe.StateData.DesignRows.Where(row => row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolIdEnum).Occurrences.Contains(SymbolId.Mark)).Select(row => row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolIdEnum)))
+                        foreach (var rowSymbols in resultDesignKe.StateData.DesignRows.Where(row => row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).Occurrences.Contains(SymbolId.Mark)).Select(row => row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId)))
                         {
                             for (var i = 0; i < rowSymbols.Length; i++)
                             {

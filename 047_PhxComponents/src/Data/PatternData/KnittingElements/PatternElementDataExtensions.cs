@@ -47,8 +47,8 @@ namespace Phx.Components.Data.PatternData.KnittingElements
         public static HashSet<NeedleRangeMark> GetOccurancesOfNeedleRangeMarks (this IPatternElementData pe)
         {
             return pe.StateData.Rows
-                .Where(a => a.UsedNeedleData.Contains(NeedleDataKind.NeedleRangeMark))
-                .Select(a => a.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMark))
+                .Where(a => a.UsedNeedleData.Contains(NeedleDataKind.NeedleRangeMarks))
+                .Select(a => a.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks))
                 .ToList()
                 .SelectMany(a => a.Occurrences)
                 .ToHashSet();

@@ -517,15 +517,15 @@ namespace Phx.Components.Data.PatternData.Pattern
 										var keyColorsOut = keyColors.OpenDirectData();
 
 										ushort[] offsetXIn;
-										fRd.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.OffsetX)
+										fRd.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX)
 										   .TryGetInternalBuffer(out offsetXIn);
-										var offsetX = rRd.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.OffsetX).GetWriteable();
+										var offsetX = rRd.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
 										var offsetXOut = offsetX.OpenDirectData();
 
 										ushort[] offsetYIn;
-										fRd.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.OffsetY)
+										fRd.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY)
 										   .TryGetInternalBuffer(out offsetYIn);
-										var offsetY = rRd.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.OffsetY).GetWriteable();
+										var offsetY = rRd.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
 										var offsetYOut = offsetY.OpenDirectData();
 
 										NeedleActionId[] needleActionFront;
@@ -566,9 +566,9 @@ namespace Phx.Components.Data.PatternData.Pattern
 										keyColors.CloseDirectData(true);
 										rRd.Set(NeedleDataKind.KeKey, keyColors);
 										offsetX.CloseDirectData(true);
-										rRd.Set(NeedleDataKind.OffsetX, offsetX);
+										rRd.Set(NeedleDataKind.KeOffsetX, offsetX);
 										offsetY.CloseDirectData(true);
-										rRd.Set(NeedleDataKind.OffsetY, offsetY);
+										rRd.Set(NeedleDataKind.KeOffsetY, offsetY);
 									}
 
 									// FormFlags
@@ -900,13 +900,13 @@ namespace Phx.Components.Data.PatternData.Pattern
 									}
 
 									// ExpandFlag
-									if (!fRd.IsDefault(NeedleDataKind.ExpandFlag))
+									if (!fRd.IsDefault(NeedleDataKind.ExpandFlags))
 									{
 										ExpandFlags[] colsIn;
-										fRd.GetOrDefault<INeedleDataExpandFlag>(NeedleDataKind.ExpandFlag)
+										fRd.GetOrDefault<INeedleDataExpandFlag>(NeedleDataKind.ExpandFlags)
 										   .TryGetInternalBuffer(out colsIn);
 
-										var ff = rRd.GetOrDefault<INeedleDataExpandFlag>(NeedleDataKind.ExpandFlag).GetWriteable();
+										var ff = rRd.GetOrDefault<INeedleDataExpandFlag>(NeedleDataKind.ExpandFlags).GetWriteable();
 										var ffDirect = ff.OpenDirectData();
 
 										var hasData = false;
@@ -925,7 +925,7 @@ namespace Phx.Components.Data.PatternData.Pattern
 											}
 										}
 										ff.CloseDirectData(hasData);
-										rRd.Set(NeedleDataKind.ExpandFlag, ff);
+										rRd.Set(NeedleDataKind.ExpandFlags, ff);
 									}
 
 									// Control data

@@ -242,7 +242,7 @@ namespace Phx.Components.Data.PatternData.Pattern
                 bool hasFbLoopData = !iRow.IsDefaultWithBufferCheck(NeedleDataKind.ActivateFBLoop);
                 bool hasSBKFlagData = !iRow.IsDefaultWithBufferCheck(NeedleDataKind.FlagSBK);
                 bool hasModuleData = !iRow.IsDefaultWithBufferCheck(NeedleDataKind.ModuleKey);
-                bool hasModuleDataL1 = !iRow.IsDefaultWithBufferCheck(NeedleDataKind.ModuleKeyL1);
+                bool hasModuleDataL1 = !iRow.IsDefaultWithBufferCheck(NeedleDataKind.FormModuleKeyL1);
 
                 if (!iRow.IsDefault(NeedleDataKind.Transparency))
                 {
@@ -282,7 +282,7 @@ namespace Phx.Components.Data.PatternData.Pattern
 
                 if (hasModuleDataL1)
                 {
-                    var moduleKeyBufferDataL1 = iRow.GetOrDefault<INeedleDataFormModuleKeyL1>(NeedleDataKind.ModuleKeyL1).Occurrences;
+                    var moduleKeyBufferDataL1 = iRow.GetOrDefault<INeedleDataFormModuleKeyL1>(NeedleDataKind.FormModuleKeyL1).Occurrences;
                     foreach (var key in moduleKeyBufferDataL1)
                     {
                         if (key.Key != 0 && this.PatternProject.ModuleCollection.GetModuleType(key) != ModuleTypes.WideStitchModule) // ModuleWideStitch

@@ -33,7 +33,7 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             case NeedleDataKind.NeedleAllocationRear:
             case NeedleDataKind.NeedleAllocationAuxFront:
             case NeedleDataKind.NeedleAllocationAuxRear: return DefaultNeedleAllocationValue;
-            case NeedleDataKind.RangeMark: return DefaultRangeMarkValue;
+            case NeedleDataKind.NeedleRangeMarks: return DefaultRangeMarkValue;
             case NeedleDataKind.Reserved3:
             case NeedleDataKind.Reserved1:
             // The reserved kinds have no backing default property. They return a boxed int zero,
@@ -63,7 +63,7 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             case NeedleDataKind.UserDefined: return null;
             case NeedleDataKind.YarnArea: return DefaultYarnAreaValue;
             case NeedleDataKind.DesignVisualRow: return DefaultDesignVisualRowValue;
-            case NeedleDataKind.RasterFadeoutKey: return DefaultRasterFadeoutKeyValue;
+            case NeedleDataKind.FormFadeoutKey: return DefaultRasterFadeoutKeyValue;
             case NeedleDataKind.RasterFormKey: return DefaultRasterFormKeyValue;
             case NeedleDataKind.ProtectionFlag: return DefaultProtectionFlagValue;
             case NeedleDataKind.ChangedFlag: return DefaultChangedFlagValue;
@@ -109,7 +109,7 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             case NeedleDataKind.NeedleAllocationRear:
             case NeedleDataKind.NeedleAllocationAuxFront:
             case NeedleDataKind.NeedleAllocationAuxRear: return EmptyNeedleAllocationValue;
-            case NeedleDataKind.RangeMark: return EmptyRangeMarkValue;
+            case NeedleDataKind.NeedleRangeMarks: return EmptyRangeMarkValue;
             case NeedleDataKind.Reserved3:
             case NeedleDataKind.Reserved1:
             // The reserved kinds clear to a boxed int zero, matching their default.
@@ -137,7 +137,7 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             case NeedleDataKind.UserDefined: return null;
             case NeedleDataKind.YarnArea: return EmptyYarnAreaValue;
             case NeedleDataKind.DesignVisualRow: return EmptyDesignVisualRowValue;
-            case NeedleDataKind.RasterFadeoutKey: return EmptyRasterFadeoutKeyValue;
+            case NeedleDataKind.FormFadeoutKey: return EmptyRasterFadeoutKeyValue;
             case NeedleDataKind.RasterFormKey: return EmptyRasterFormKeyValue;
             case NeedleDataKind.ProtectionFlag: return EmptyProtectionFlagValue;
             case NeedleDataKind.ChangedFlag: return EmptyChangedFlagValue;

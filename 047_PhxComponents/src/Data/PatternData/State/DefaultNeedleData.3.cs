@@ -135,12 +135,12 @@ namespace Phx.Components.Data.PatternData.State
                this.defaultFormFlagsL1Value = value;
                // A block is rebuilt only for a kind already held. If the kind is not in the
                // dictionary, only the field changes and no block is created here.
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._FormFlagsL1))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.FormFlagsL1))
                {
                   // The same value is passed for both constructor arguments, and the block is
                   // sized by the current needle count. The dictionary entry is replaced with a new
                   // object, so code still holding the old block keeps seeing the old value.
-                  this.defaultNeedleData[NeedleDataKind._FormFlagsL1] = new NeedleDataFormFlagsL1(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.FormFlagsL1] = new NeedleDataFormFlagsL1(this.needles, value, value);
                }
             }
          }
@@ -164,10 +164,10 @@ namespace Phx.Components.Data.PatternData.State
             if (this.defaultTransferBlockingValue != value)
             {
                this.defaultTransferBlockingValue = value;
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._TransferBlocking))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.TransferBlocking))
                {
                   // A new block filled with the start value replaces the held one.
-                  this.defaultNeedleData[NeedleDataKind._TransferBlocking] = new NeedleDataTransferBlocking(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.TransferBlocking] = new NeedleDataTransferBlocking(this.needles, value, value);
                }
             }
          }
@@ -191,9 +191,9 @@ namespace Phx.Components.Data.PatternData.State
             if (this.defaultTechnicInsertionValue != value)
             {
                this.defaultTechnicInsertionValue = value;
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._TechnicInsertion))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.TechnicInsertion))
                {
-                  this.defaultNeedleData[NeedleDataKind._TechnicInsertion] = new NeedleDataTechnicInsertion(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.TechnicInsertion] = new NeedleDataTechnicInsertion(this.needles, value, value);
                }
             }
          }
@@ -217,9 +217,9 @@ namespace Phx.Components.Data.PatternData.State
             if (this.defaultExpandFlagValue != value)
             {
                this.defaultExpandFlagValue = value;
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._ExpandFlag))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.ExpandFlags))
                {
-                  this.defaultNeedleData[NeedleDataKind._ExpandFlag] = new NeedleDataExpandFlag(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.ExpandFlags] = new NeedleDataExpandFlag(this.needles, value, value);
                }
             }
          }
@@ -243,9 +243,9 @@ namespace Phx.Components.Data.PatternData.State
             if (this.defaultFormPieceSeparationValue != value)
             {
                this.defaultFormPieceSeparationValue = value;
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._FormPieceSeparation))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.FormPieceSeparation))
                {
-                  this.defaultNeedleData[NeedleDataKind._FormPieceSeparation] = new NeedleDataFormPieceSeparation(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.FormPieceSeparation] = new NeedleDataFormPieceSeparation(this.needles, value, value);
                }
             }
          }
@@ -270,9 +270,9 @@ namespace Phx.Components.Data.PatternData.State
             if (this.defaultSourceRowValue != value)
             {
                this.defaultSourceRowValue = value;
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._SourceRow))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.SourceRow))
                {
-                  this.defaultNeedleData[NeedleDataKind._SourceRow] = new NeedleDataSourceRow(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.SourceRow] = new NeedleDataSourceRow(this.needles, value, value);
                }
             }
          }
@@ -293,9 +293,9 @@ namespace Phx.Components.Data.PatternData.State
             if (this.defaultSourceNeedleValue != value)
             {
                this.defaultSourceNeedleValue = value;
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._SourceNeedle))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.SourceNeedle))
                {
-                  this.defaultNeedleData[NeedleDataKind._SourceNeedle] = new NeedleDataSourceNeedle(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.SourceNeedle] = new NeedleDataSourceNeedle(this.needles, value, value);
                }
             }
          }
@@ -319,9 +319,9 @@ namespace Phx.Components.Data.PatternData.State
             if (this.defaultTransparencyValue != value)
             {
                this.defaultTransparencyValue = value;
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._Transparency))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.Transparency))
                {
-                  this.defaultNeedleData[NeedleDataKind._Transparency] = new NeedleDataTransparency(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.Transparency] = new NeedleDataTransparency(this.needles, value, value);
                }
             }
          }
@@ -344,9 +344,9 @@ namespace Phx.Components.Data.PatternData.State
             if (this.defaultShapeLineKeyLeftValue.Key != value.Key)
             {
                this.defaultShapeLineKeyLeftValue = value;
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._ShapeLineKeyLeft))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.ShapeLineKeyLeft))
                {
-                  this.defaultNeedleData[NeedleDataKind._ShapeLineKeyLeft] = new NeedleDataShapeLineKeyLeft(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.ShapeLineKeyLeft] = new NeedleDataShapeLineKeyLeft(this.needles, value, value);
                }
             }
          }
@@ -369,9 +369,9 @@ namespace Phx.Components.Data.PatternData.State
             if (this.defaultShapeLineKeyTopValue.Key != value.Key)
             {
                this.defaultShapeLineKeyTopValue = value;
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._ShapeLineKeyTop))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.ShapeLineKeyTop))
                {
-                  this.defaultNeedleData[NeedleDataKind._ShapeLineKeyTop] = new NeedleDataShapeLineKeyTop(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.ShapeLineKeyTop] = new NeedleDataShapeLineKeyTop(this.needles, value, value);
                }
             }
          }
@@ -394,9 +394,9 @@ namespace Phx.Components.Data.PatternData.State
             if (this.defaultShapeLineKeyRightValue.Key != value.Key)
             {
                this.defaultShapeLineKeyRightValue = value;
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._ShapeLineKeyRight))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.ShapeLineKeyRight))
                {
-                  this.defaultNeedleData[NeedleDataKind._ShapeLineKeyRight] = new NeedleDataShapeLineKeyRight(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.ShapeLineKeyRight] = new NeedleDataShapeLineKeyRight(this.needles, value, value);
                }
             }
          }
@@ -419,9 +419,9 @@ namespace Phx.Components.Data.PatternData.State
             if (this.defaultShapeLineKeyBottomValue.Key != value.Key)
             {
                this.defaultShapeLineKeyBottomValue = value;
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._ShapeLineKeyBottom))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.ShapeLineKeyBottom))
                {
-                  this.defaultNeedleData[NeedleDataKind._ShapeLineKeyBottom] = new NeedleDataShapeLineKeyBottom(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.ShapeLineKeyBottom] = new NeedleDataShapeLineKeyBottom(this.needles, value, value);
                }
             }
          }
@@ -445,9 +445,9 @@ namespace Phx.Components.Data.PatternData.State
             if (this.defaultYarnAreaValue != value)
             {
                this.defaultYarnAreaValue = value;
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._YarnArea))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.YarnArea))
                {
-                  this.defaultNeedleData[NeedleDataKind._YarnArea] = new NeedleDataYarnArea(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.YarnArea] = new NeedleDataYarnArea(this.needles, value, value);
                }
             }
          }
@@ -471,9 +471,9 @@ namespace Phx.Components.Data.PatternData.State
             if (this.defaultDistortionsValue != value)
             {
                this.defaultDistortionsValue = value;
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._Distortions))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.Distortions))
                {
-                  this.defaultNeedleData[NeedleDataKind._Distortions] = new NeedleDataDistortions(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.Distortions] = new NeedleDataDistortions(this.needles, value, value);
                }
             }
          }
@@ -498,9 +498,9 @@ namespace Phx.Components.Data.PatternData.State
             if (this.defaultDesignVisualRowValue != value)
             {
                this.defaultDesignVisualRowValue = value;
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._DesignVisualRow))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.DesignVisualRow))
                {
-                  this.defaultNeedleData[NeedleDataKind._DesignVisualRow] = new NeedleDataDesignVisualRow(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.DesignVisualRow] = new NeedleDataDesignVisualRow(this.needles, value, value);
                }
             }
          }
@@ -521,10 +521,10 @@ namespace Phx.Components.Data.PatternData.State
             if (this.defaultRangeMarkValue != value)
             {
                this.defaultRangeMarkValue = value;
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._RangeMark))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.NeedleRangeMarks))
                {
                   // The RangeMark kind is rebuilt with a NeedleDataRangeMarks block.
-                  this.defaultNeedleData[NeedleDataKind._RangeMark] = new NeedleDataRangeMarks(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.NeedleRangeMarks] = new NeedleDataRangeMarks(this.needles, value, value);
                }
             }
          }
@@ -557,9 +557,9 @@ namespace Phx.Components.Data.PatternData.State
             if (this.defaultRasterReferenceKeyValue.Key != value.Key)
             {
                this.defaultRasterReferenceKeyValue = value;
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._FormFadeoutKey))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.FormFadeoutKey))
                {
-                  this.defaultNeedleData[NeedleDataKind._FormFadeoutKey] = new NeedleDataFormFadeoutKey(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.FormFadeoutKey] = new NeedleDataFormFadeoutKey(this.needles, value, value);
                }
             }
          }
@@ -608,9 +608,9 @@ namespace Phx.Components.Data.PatternData.State
             if (this.defaultProtectionFlagValue != value)
             {
                this.defaultProtectionFlagValue = value;
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._ProtectionFlag))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.ProtectionFlag))
                {
-                  this.defaultNeedleData[NeedleDataKind._ProtectionFlag] = new NeedleDataProtectionFlag(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.ProtectionFlag] = new NeedleDataProtectionFlag(this.needles, value, value);
                }
             }
          }
@@ -634,9 +634,9 @@ namespace Phx.Components.Data.PatternData.State
             if (this.defaultChangedFlagValue != value)
             {
                this.defaultChangedFlagValue = value;
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._ChangedFlag))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.ChangedFlag))
                {
-                  this.defaultNeedleData[NeedleDataKind._ChangedFlag] = new NeedleDataChangedFlag(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.ChangedFlag] = new NeedleDataChangedFlag(this.needles, value, value);
                }
             }
          }
@@ -659,9 +659,9 @@ namespace Phx.Components.Data.PatternData.State
             if (this.defaultJacquardKeyValue.Key != value.Key)
             {
                this.defaultJacquardKeyValue = value;
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._JacquardKey))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.JacquardKey))
                {
-                  this.defaultNeedleData[NeedleDataKind._JacquardKey] = new NeedleDataJacquardKey(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.JacquardKey] = new NeedleDataJacquardKey(this.needles, value, value);
                }
             }
          }
@@ -684,9 +684,9 @@ namespace Phx.Components.Data.PatternData.State
             if (this.defaultYcDefinitionColorKeyFrontValue.Key != value.Key)
             {
                this.defaultYcDefinitionColorKeyFrontValue = value;
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._YcDefinitionColorKeyFront))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.YcDefinitionColorKeyFront))
                {
-                  this.defaultNeedleData[NeedleDataKind._YcDefinitionColorKeyFront] = new NeedleDataYcDefinitionColorKeyFront(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.YcDefinitionColorKeyFront] = new NeedleDataYcDefinitionColorKeyFront(this.needles, value, value);
                }
             }
          }
@@ -709,9 +709,9 @@ namespace Phx.Components.Data.PatternData.State
             if (this.defaultYcDefinitionColorKeyRearValue.Key != value.Key)
             {
                this.defaultYcDefinitionColorKeyRearValue = value;
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._YcDefinitionColorKeyRear))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.YcDefinitionColorKeyRear))
                {
-                  this.defaultNeedleData[NeedleDataKind._YcDefinitionColorKeyRear] = new NeedleDataYcDefinitionColorKeyRear(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.YcDefinitionColorKeyRear] = new NeedleDataYcDefinitionColorKeyRear(this.needles, value, value);
                }
             }
          }
@@ -734,9 +734,9 @@ namespace Phx.Components.Data.PatternData.State
             if (this.defaultWarpYcColorKeyValue.Key != value.Key)
             {
                this.defaultWarpYcColorKeyValue = value;
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._WarpYcColorKey))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.WarpYcColorKey))
                {
-                  this.defaultNeedleData[NeedleDataKind._WarpYcColorKey] = new NeedleDataWarpYcColorKey(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.WarpYcColorKey] = new NeedleDataWarpYcColorKey(this.needles, value, value);
                }
             }
          }
@@ -760,9 +760,9 @@ namespace Phx.Components.Data.PatternData.State
             if (this.defaultWarpRotationValue != value)
             {
                this.defaultWarpRotationValue = value;
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._WarpRotation))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.WarpRotation))
                {
-                  this.defaultNeedleData[NeedleDataKind._WarpRotation] = new NeedleDataWarpRotation(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.WarpRotation] = new NeedleDataWarpRotation(this.needles, value, value);
                }
             }
          }
@@ -786,9 +786,9 @@ namespace Phx.Components.Data.PatternData.State
             if (this.defaultSystemModificationFrontValue != value)
             {
                this.defaultSystemModificationFrontValue = value;
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._SystemModificationFront))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.SystemModificationFront))
                {
-                  this.defaultNeedleData[NeedleDataKind._SystemModificationFront] = new NeedleDataSystemModificationFront(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.SystemModificationFront] = new NeedleDataSystemModificationFront(this.needles, value, value);
                }
             }
          }
@@ -809,9 +809,9 @@ namespace Phx.Components.Data.PatternData.State
             if (this.defaultSystemModificationRearValue != value)
             {
                this.defaultSystemModificationRearValue = value;
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._SystemModificationRear))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.SystemModificationRear))
                {
-                  this.defaultNeedleData[NeedleDataKind._SystemModificationRear] = new NeedleDataSystemModificationRear(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.SystemModificationRear] = new NeedleDataSystemModificationRear(this.needles, value, value);
                }
             }
          }
@@ -835,9 +835,9 @@ namespace Phx.Components.Data.PatternData.State
             if (this.defaultRowLayerValue != value)
             {
                this.defaultRowLayerValue = value;
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._RowLayer))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.RowLayer))
                {
-                  this.defaultNeedleData[NeedleDataKind._RowLayer] = new NeedleDataRowLayer(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.RowLayer] = new NeedleDataRowLayer(this.needles, value, value);
                }
             }
          }

@@ -110,7 +110,7 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                         // This only runs after a successful parse, so a value that failed to parse
                         // never replaces an earlier front action.
                         DefaultNeedleActionFrontValue = needleActionFront;
-                        defaultNeedleData[NeedleDataKind.FrontNeedleAction] =
+                        defaultNeedleData[NeedleDataKind.NeedleActionFront] =
                             new NeedleDataNeedleActionFront(needles, needleActionFront, needleActionFront);
                     }
 
@@ -134,7 +134,7 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                         // Only a successfully parsed value reaches the property and the
                         // RearNeedleAction entry.
                         DefaultNeedleActionRearValue = needleActionRear;
-                        defaultNeedleData[NeedleDataKind.RearNeedleAction] =
+                        defaultNeedleData[NeedleDataKind.NeedleActionRear] =
                             new NeedleDataNeedleActionRear(needles, needleActionRear, needleActionRear);
                     }
 

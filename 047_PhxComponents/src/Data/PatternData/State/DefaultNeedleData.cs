@@ -232,7 +232,7 @@ namespace Phx.Components.Data.PatternData.State
 			defaultNeedleData[NeedleDataKind.NeedleRangeMarks] =
 				new NeedleDataRangeMarks(needles, DefaultRangeMarkValue, DefaultRangeMarkValue);
 
-			defaultNeedleData[NeedleDataKind.RasterFadeoutKey] =
+			defaultNeedleData[NeedleDataKind.FormFadeoutKey] =
 				new NeedleDataFormFadeoutKey(needles, DefaultRasterFadeoutKeyValue, DefaultRasterFadeoutKeyValue);
 
 			defaultNeedleData[NeedleDataKind.RasterFormKey] =

@@ -162,9 +162,9 @@ namespace Phx.Components.Data.PatternData.State
                     xMax = NrOfNeedles - 1;
                     somethingSelected = true;
                 }
-                else if(!rowDesignFilterState.IsDefault(NeedleDataKind.NeedleSelection))
+                else if(!rowDesignFilterState.IsDefault(NeedleDataKind.Selection))
                 {
-                    var selection = rowDesignFilterState.GetOrDefault<INeedleDataSelection>(NeedleDataKind.NeedleSelection);
+                    var selection = rowDesignFilterState.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection);
                     if(selection.Occurrences.Any(o => o.HasFlag(SelectionKind.Selection)))
                     {
                         if(yMin == -1)
@@ -311,7 +311,7 @@ namespace Phx.Components.Data.PatternData.State
                     // A fully selected row is treated as if every needle were locally selected.
                     var clearOldSelection = rowDesignFilterState.IsRowSelected;
 
-                    if(!rowDesignFilterState.IsDefault(NeedleDataKind.NeedleSelection) || columnsSelected || clearOldSelection)
+                    if(!rowDesignFilterState.IsDefault(NeedleDataKind.Selection) || columnsSelected || clearOldSelection)
                     {
                         INeedleDataSelection newSelection;
 
@@ -319,7 +319,7 @@ namespace Phx.Components.Data.PatternData.State
                         {
                             // A writable copy is used so the added Local flags do not change the
                             // source row's selection.
-                            var tempSelection = rowDesignFilterState.GetOrDefault<INeedleDataSelection>(NeedleDataKind.NeedleSelection).GetWriteable();
+                            var tempSelection = rowDesignFilterState.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).GetWriteable();
                             for(int x = 0; x < columns.Count; x++)
                             {
                                 if(columns[x].IsColumnSelected || clearOldSelection)
@@ -331,7 +331,7 @@ namespace Phx.Components.Data.PatternData.State
                         }
                         else
                         {
-                            newSelection = rowDesignFilterState.GetOrDefault<INeedleDataSelection>(NeedleDataKind.NeedleSelection);
+                            newSelection = rowDesignFilterState.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection);
                         }
 
                         // Rear-side kinds go through the racking helper; front and neutral kinds
@@ -348,7 +348,7 @@ namespace Phx.Components.Data.PatternData.State
                                     newRow.Set(needleDataKind, (INeedleDataBaseRw)NeedleDataBase<byte>.Create(needleDataKind, byteValues, (byte)defaultNeedleData.GetDefaultValue(needleDataKind)));
                                     break;
 
-                                case NeedleDataKind.KwLayer:
+                                case NeedleDataKind.RowLayer:
                                     var kwLayerPre = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<KwLayer>);
                                     var kwLayerValues = CopySelectionAreaHelper_DesignFilterState(newSelection, kwLayerPre, xMin, xMax, rowDesignFilterState);
                                     newRow.Set(needleDataKind, (INeedleDataBaseRw)NeedleDataBase<KwLayer>.Create(needleDataKind, kwLayerValues, (KwLayer)defaultNeedleData.GetDefaultValue(needleDataKind)));
@@ -498,19 +498,19 @@ namespace Phx.Components.Data.PatternData.State
                                     newRow.Set(needleDataKind, (NeedleDataBase)NeedleDataBase<uint>.Create(needleDataKind, values17, (uint)defaultNeedleData.GetDefaultValue(needleDataKind)));
                                     break;
                                 
-                                case NeedleDataKind.RangeMark:
+                                case NeedleDataKind.NeedleRangeMarks:
                                     var tmp18 = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<NeedleRangeMark>);
                                     var values18 = CopySelectionAreaHelper_DesignFilterState(newSelection, tmp18, xMin, xMax, rowDesignFilterState);
                                     newRow.Set(needleDataKind, (NeedleDataBase)NeedleDataBase<NeedleRangeMark>.Create(needleDataKind, values18, (NeedleRangeMark)defaultNeedleData.GetDefaultValue(needleDataKind)));
                                     break;
                                 
-                                case NeedleDataKind.NeedleActionIdFront:
+                                case NeedleDataKind.NeedleActionFront:
                                     var tmp19 = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<NeedleActionId>);
                                     var values19 = CopySelectionAreaHelper_DesignFilterState(newSelection, tmp19, xMin, xMax, rowDesignFilterState);
                                     newRow.Set(needleDataKind, (NeedleDataBase)NeedleDataBase<NeedleActionId>.Create(needleDataKind, values19, (NeedleActionId)defaultNeedleData.GetDefaultValue(needleDataKind)));
                                     break;
 
-                                case NeedleDataKind.NeedleActionIdRear:
+                                case NeedleDataKind.NeedleActionRear:
                                     var tmp20 = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<NeedleActionId>);
                                     var values20 = CopySelectionAreaHelperWithRacking_DesignFilterState(newSelection, tmp20, xMin, xMax, racking, rowDesignFilterState);
                                     newRow.Set(needleDataKind, (NeedleDataBase)NeedleDataBase<NeedleActionId>.Create(needleDataKind, values20, (NeedleActionId)defaultNeedleData.GetDefaultValue(needleDataKind)));
@@ -562,7 +562,7 @@ namespace Phx.Components.Data.PatternData.State
 
                     var usedCdKinds = allSelectedControlDataKinds.ToHashSet();
 
-                    var somethingSelectedLocal = rowDesignFilterState.GetOrDefault<INeedleDataSelection>(NeedleDataKind.NeedleSelection).Occurrences.Any(_Value => ((_Value & SelectionKind.Selection) != 0));
+                    var somethingSelectedLocal = rowDesignFilterState.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Occurrences.Any(_Value => ((_Value & SelectionKind.Selection) != 0));
 
                     // Racking kinds are always copied for rows with a selection, since pasted
                     // needle data depends on them.

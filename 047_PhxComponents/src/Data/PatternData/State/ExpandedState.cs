@@ -176,7 +176,7 @@ namespace Phx.Components.Data.PatternData.State
                                             CopyNeedleData<StitchLengthSecondKind>();
                                             break;
                                         case NeedleDataKind.StitchLength:
-                                        case NeedleDataKind.StitchLengthRear:
+                                        case NeedleDataKind.StitchLengthIndexRear:
                                         case NeedleDataKind.StitchLengthExtra1:
                                         case NeedleDataKind.StitchLengthExtra2:
                                         case NeedleDataKind.StitchLengthExtra3:

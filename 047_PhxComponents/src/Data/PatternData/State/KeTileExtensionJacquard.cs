@@ -46,7 +46,7 @@ namespace Phx.Components.Data.PatternData.State
             // the search needles are the reference for the matching below.
             var basicRowIndex = keJacTile.RowList.First(e => e.SymbolId == SymbolId.NativeJacquardDoubleSearchFrontPointActive).RowIndex;
 
-            var basicRowColorKeys = regionizedModule.StateData.GetRowByIndex(basicRowIndex).GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.TechnicColorIndexFront);
+            var basicRowColorKeys = regionizedModule.StateData.GetRowByIndex(basicRowIndex).GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
 
             // Only the start needle of the first search range is read from each colour row.
             var searchNeedle = keJacTile.SearchRowRanges.ElementAt(0).Span.Start;
@@ -76,7 +76,7 @@ namespace Phx.Components.Data.PatternData.State
                 if (rowList[i].SymbolId == SymbolId.ActiveJacquardFrontColorRowAfterNeedlePoint ||
                     rowList[i].SymbolId == SymbolId.ActiveJacquardBackColorRowAfterNeedlePoint)
                 {
-                    var action = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.TechnicColorIndexFront)[searchNeedle];
+                    var action = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront)[searchNeedle];
                     // A row with key 0 on the search needle is still listed, with index -1. A row
                     // with a non-zero key that matches no search needle's reference colour is left
                     // out, and index2 counts only matched rows.

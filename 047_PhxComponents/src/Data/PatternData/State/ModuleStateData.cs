@@ -561,15 +561,15 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 		int num = 0;
 		foreach (IRowData iRowData in sourceRows)
 		{
-			INeedleDataNeedleAction orDefault = iRowData.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NdActFront);
+			INeedleDataNeedleAction orDefault = iRowData.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionFront);
 			num = Math.Max(num, orDefault.LastIndexOf((NeedleActionId a) => a != NeedleActionId.kActNone));
-			INeedleDataNeedleAction orDefault2 = iRowData.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NdActRear);
+			INeedleDataNeedleAction orDefault2 = iRowData.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionRear);
 			num = Math.Max(num, orDefault2.LastIndexOf((NeedleActionId a) => a != NeedleActionId.kActNone));
 			INeedleDataSymbolId orDefault3 = iRowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NdStuSymbol);
 			num = Math.Max(num, orDefault3.LastIndexOf((SymbolId a) => a == SymbolId.kSymboDivideHalfDark || a == SymbolId.kSymboDivideHalfLight));
-			INeedleDataColorIndexFront orDefault4 = iRowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.NdColFront);
+			INeedleDataColorIndexFront orDefault4 = iRowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
 			num = Math.Max(num, orDefault4.LastIndexOf((Key16 a) => a.Key != Key16.Empty.Key));
-			INeedleDataColorIndexRear orDefault5 = iRowData.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.NdColRear);
+			INeedleDataColorIndexRear orDefault5 = iRowData.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear);
 			num = Math.Max(num, orDefault5.LastIndexOf((Key16 a) => a.Key != Key16.Empty.Key));
 		}
 		return num + 1;

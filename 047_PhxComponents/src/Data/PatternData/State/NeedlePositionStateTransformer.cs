@@ -66,12 +66,12 @@ namespace Phx.Components.Data.PatternData.State
                                 // if the design needles are 10, 11, 12 and the source needle is
                                 // 11, the target needle is 1.
                                 var resultDesignRow = rows.FirstOrDefault(row =>
-                                    row.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.DesignRowRow).Occurrences.Contains(sourceKey) &&
-                                    row.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.DesignNeedleNeedle).Occurrences.Contains(sourceNeedleIndex));
+                                    row.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).Occurrences.Contains(sourceKey) &&
+                                    row.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).Occurrences.Contains(sourceNeedleIndex));
                                 if (resultDesignRow != null)
                                 {
                                     targetRowIndex = resultDesignRow.RowIndex;
-                                    targetNeedleIndex = resultDesignRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.DesignNeedleNeedle).IndexOf(sourceNeedleIndex);
+                                    targetNeedleIndex = resultDesignRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).IndexOf(sourceNeedleIndex);
                                     return true;
                                 }
                             }
@@ -84,16 +84,16 @@ namespace Phx.Components.Data.PatternData.State
                                 var transitionRow = sourceState.GetRowByUid(sourceKey);
                                 if (transitionRow != null)
                                 {
-                                    var mappedDesignRowId = transitionRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.DesignRowRow).GetAt(sourceNeedleIndex);
-                                    var mappedDesignNeedleIndex = transitionRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.DesignNeedleNeedle).GetAt(sourceNeedleIndex);
+                                    var mappedDesignRowId = transitionRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).GetAt(sourceNeedleIndex);
+                                    var mappedDesignNeedleIndex = transitionRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).GetAt(sourceNeedleIndex);
                                     var resultDesignRow = rows.FirstOrDefault(row =>
-                                        row.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.DesignRowRow).Occurrences.Contains(mappedDesignRowId) &&
-                                        row.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.DesignNeedleNeedle).Occurrences.Contains(mappedDesignNeedleIndex));
+                                        row.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).Occurrences.Contains(mappedDesignRowId) &&
+                                        row.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).Occurrences.Contains(mappedDesignNeedleIndex));
                                     if (resultDesignRow != null)
                                     {
                                         targetRowIndex = resultDesignRow.RowIndex;
                                         targetNeedleIndex =
-                                            resultDesignRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.DesignNeedleNeedle).IndexOf(mappedDesignNeedleIndex);
+                                            resultDesignRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).IndexOf(mappedDesignNeedleIndex);
                                         return true;
                                     }
                                 }
@@ -113,8 +113,8 @@ namespace Phx.Components.Data.PatternData.State
                     if (technicState.SinglePattern.DesignState == sourceState)
                     {
                         var directTechnicRows = rows.Where(row =>
-                                row.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.DesignRowRow).Occurrences.Contains(sourceKey) &&
-                                row.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.DesignNeedleNeedle).Occurrences.Contains(sourceNeedleIndex))
+                                row.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).Occurrences.Contains(sourceKey) &&
+                                row.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).Occurrences.Contains(sourceNeedleIndex))
                             .ToArray();
 
                         // Here the source is the design state, so its TechnicColorIndexFront
@@ -122,7 +122,7 @@ namespace Phx.Components.Data.PatternData.State
                         var sourceDirectTechnicRow = sourceState.GetRowByUid(sourceKey);
                         if (sourceDirectTechnicRow != null && directTechnicRows.Any())
                         {
-                            var colorKeys = sourceDirectTechnicRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.TechnicColorIndexFront);
+                            var colorKeys = sourceDirectTechnicRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
                             // Guards the colour lookup. A shorter colour array skips this branch.
                             if (colorKeys.Length > sourceNeedleIndex)
                             {
@@ -131,8 +131,8 @@ namespace Phx.Components.Data.PatternData.State
 
                                 foreach (var row in directTechnicRows)
                                 {
-                                    targetNeedleIndex = row.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.DesignNeedleNeedle).IndexOf(sourceNeedleIndex);
-                                    var trgColor = row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.TechnicColorIndexFront)[targetNeedleIndex].Key;
+                                    targetNeedleIndex = row.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).IndexOf(sourceNeedleIndex);
+                                    var trgColor = row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexFront)[targetNeedleIndex].Key;
 
                                     directTechnicRowAndColorsAndIndices.Add((row, targetNeedleIndex, trgColor));
                                 }
@@ -172,15 +172,15 @@ namespace Phx.Components.Data.PatternData.State
                             var transitionRow = sourceState.GetRowByUid(sourceKey);
                             if (transitionRow != null)
                             {
-                                var mappedDesignRowId = transitionRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.DesignRowRow).GetAt(sourceNeedleIndex);
-                                var mappedDesignNeedleIndex = transitionRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.DesignNeedleNeedle).GetAt(sourceNeedleIndex);
+                                var mappedDesignRowId = transitionRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).GetAt(sourceNeedleIndex);
+                                var mappedDesignNeedleIndex = transitionRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).GetAt(sourceNeedleIndex);
                                 var resultTechnicRow = rows.FirstOrDefault(row =>
-                                    row.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.DesignRowRow).Occurrences.Contains(mappedDesignRowId) &&
-                                    row.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.DesignNeedleNeedle).Occurrences.Contains(mappedDesignNeedleIndex));
+                                    row.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).Occurrences.Contains(mappedDesignRowId) &&
+                                    row.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).Occurrences.Contains(mappedDesignNeedleIndex));
                                 if (resultTechnicRow != null)
                                 {
                                     targetRowIndex = resultTechnicRow.RowIndex;
-                                    targetNeedleIndex = resultTechnicRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.DesignNeedleNeedle).IndexOf(mappedDesignNeedleIndex);
+                                    targetNeedleIndex = resultTechnicRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).IndexOf(mappedDesignNeedleIndex);
                                     return true;
                                 }
                             }
@@ -199,11 +199,11 @@ namespace Phx.Components.Data.PatternData.State
                     {
                         if (sourceState.GetRowByUid(sourceKey) is { } sourceDesignRow)
                         {
-                            var mappedDesignRowId = sourceDesignRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.DesignRowRow).GetAt(sourceNeedleIndex);
+                            var mappedDesignRowId = sourceDesignRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).GetAt(sourceNeedleIndex);
                             if (designState.GetRowByUid(mappedDesignRowId) is { } resultDesignRow)
                             {
                                 targetRowIndex = resultDesignRow.RowIndex;
-                                targetNeedleIndex = sourceDesignRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.DesignNeedleNeedle).GetAt(sourceNeedleIndex);
+                                targetNeedleIndex = sourceDesignRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).GetAt(sourceNeedleIndex);
                                 return true;
                             }
                         }
@@ -223,20 +223,20 @@ namespace Phx.Components.Data.PatternData.State
                         // is translated through its per-needle design references first.
                         if (singlePatternState.StateKind != StateKind.Design) // Note: Technic states contains only technic indices like color, needle model, ...
                         {
-                            designRowId = sourceSinglePatternRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.DesignRowRow).GetAt(sourceNeedleIndex);
-                            designNeedleIndex = sourceSinglePatternRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.DesignNeedleNeedle).GetAt(sourceNeedleIndex);
+                            designRowId = sourceSinglePatternRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).GetAt(sourceNeedleIndex);
+                            designNeedleIndex = sourceSinglePatternRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).GetAt(sourceNeedleIndex);
                         }
 
                         // The match is restricted to rows of the same single pattern, so design
                         // coordinates shared by another region cannot match.
                         var mappedRowWithSameColor = rows.FirstOrDefault(row =>
                             singlePatternState.SinglePattern.Key.Equals(row.RegionOrSinglePatternKey) && // in case the incoming data is containing multiple regions from this source pattern
-                            row.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.DesignRowRow).Occurrences.Contains(designRowId) &&
-                            row.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.DesignNeedleNeedle).Occurrences.Contains(designNeedleIndex));
+                            row.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).Occurrences.Contains(designRowId) &&
+                            row.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).Occurrences.Contains(designNeedleIndex));
                         if (mappedRowWithSameColor != null)
                         {
                             targetRowIndex = mappedRowWithSameColor.RowIndex;
-                            targetNeedleIndex = mappedRowWithSameColor.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.DesignNeedleNeedle).IndexOf(designNeedleIndex);
+                            targetNeedleIndex = mappedRowWithSameColor.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).IndexOf(designNeedleIndex);
                             return true;
                         }
                     }

@@ -73,7 +73,7 @@ namespace Phx.Components.Data.PatternData.State
 
                 if (!result.IsAnyKeKeyInfoChanged)
                 {
-                    if (!CompareNeedleData<KeKey16>(rowData, rowDataOther, NeedleDataKind.KeKey16))
+                    if (!CompareNeedleData<KeKey16>(rowData, rowDataOther, NeedleDataKind.KeKey))
                         result.IsAnyKeKeyInfoChanged = true;
                 }
 
@@ -98,7 +98,7 @@ namespace Phx.Components.Data.PatternData.State
 
                 if (!result.IsAnyTransparencyInfoChanged)
                 {
-                    if (!CompareNeedleData<NeedleTransparency>(rowData, rowDataOther, NeedleDataKind.NeedleTransparency))
+                    if (!CompareNeedleData<NeedleTransparency>(rowData, rowDataOther, NeedleDataKind.Transparency))
                         result.IsAnyTransparencyInfoChanged = true;
                 }
 

@@ -27,10 +27,10 @@ namespace Phx.Components.Data.PatternData.State
                 return searchRowSegments;
             }
 
-            NeedleDataSymbolId needleDataSymbol = GetOrDefault<NeedleDataSymbolId>(NeedleDataKind.Symbolid);
-            NeedleDataColorIndexFront needleDataColorIndexFront = GetOrDefault<NeedleDataColorIndexFront>(NeedleDataKind.ColorindexFront);
-            NeedleDataColorIndexRear needleDataColorIndexRear = GetOrDefault<NeedleDataColorIndexRear>(NeedleDataKind.ColorindexRear);
-            NeedleDataNeedleActionFront needleDataNeedleActionFront = GetOrDefault<NeedleDataNeedleActionFront>(NeedleDataKind.NeedleactionFront);
+            NeedleDataSymbolId needleDataSymbol = GetOrDefault<NeedleDataSymbolId>(NeedleDataKind.SymbolId);
+            NeedleDataColorIndexFront needleDataColorIndexFront = GetOrDefault<NeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
+            NeedleDataColorIndexRear needleDataColorIndexRear = GetOrDefault<NeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear);
+            NeedleDataNeedleActionFront needleDataNeedleActionFront = GetOrDefault<NeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
 
             if ((spanSegment.Start + spanSegment.Count) > needleDataSymbol.Length)
             {
@@ -157,8 +157,8 @@ namespace Phx.Components.Data.PatternData.State
                 return repeatRowSegments;
             }
 
-            NeedleDataSymbolId needleDataSymbol = GetOrDefault<NeedleDataSymbolId>(NeedleDataKind.Symbolid);
-            NeedleDataNeedleActionFront needleDataNeedleActionFront = GetOrDefault<NeedleDataNeedleActionFront>(NeedleDataKind.NeedleactionFront);
+            NeedleDataSymbolId needleDataSymbol = GetOrDefault<NeedleDataSymbolId>(NeedleDataKind.SymbolId);
+            NeedleDataNeedleActionFront needleDataNeedleActionFront = GetOrDefault<NeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
 
             if ((spanSegment.Start + spanSegment.Count) > needleDataSymbol.Length)
             {
@@ -221,7 +221,7 @@ namespace Phx.Components.Data.PatternData.State
         public IReadOnlyList<PhxSpan<int>> GetInsideShapeSpans()
         {
             List<PhxSpan<int>> ranges = new List<PhxSpan<int>>();
-            NeedleDataNeedleActionFront needleDataNeedleActionFront = GetOrDefault<NeedleDataNeedleActionFront>(NeedleDataKind.NeedleactionFront);
+            NeedleDataNeedleActionFront needleDataNeedleActionFront = GetOrDefault<NeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
             // The sets of distinct values are checked first, so the per-needle scan runs only when
             // inside-shape or transparent markers are present.
             var insideShape = needleDataNeedleActionFront.Occurrences;
@@ -334,7 +334,7 @@ namespace Phx.Components.Data.PatternData.State
         public IReadOnlyList<(PhxSpan<int> span, byte partNumber)> GetInsideShapeSpansWithShapePartNumber()
         {
             List<(PhxSpan<int> span, byte partNumber)> ranges = new List<(PhxSpan<int> span, byte partNumber)>();
-            NeedleDataNeedleActionFront needleDataNeedleActionFront = GetOrDefault<NeedleDataNeedleActionFront>(NeedleDataKind.NeedleactionFront);
+            NeedleDataNeedleActionFront needleDataNeedleActionFront = GetOrDefault<NeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
             var insideShape = needleDataNeedleActionFront.Occurrences;
             NeedleDataTransparency needleDataTransparency = GetOrDefault<NeedleDataTransparency>(NeedleDataKind.Transparency);
             var occurrences = needleDataTransparency.Occurrences;
@@ -461,7 +461,7 @@ namespace Phx.Components.Data.PatternData.State
         public IReadOnlyList<(PhxSpan<int> span, byte partNumber, byte kwPrimaryPatternPartNumber)> GetInsideShapeSpansWithPieceNumbers()
         {
             List<(PhxSpan<int> span, byte partNumber, byte kwPieceNumber)> ranges = new List<(PhxSpan<int> span, byte partNumber, byte kwPieceNumber)>();
-            NeedleDataNeedleActionFront needleDataNeedleActionFront = GetOrDefault<NeedleDataNeedleActionFront>(NeedleDataKind.NeedleactionFront);
+            NeedleDataNeedleActionFront needleDataNeedleActionFront = GetOrDefault<NeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
             var insideShape = needleDataNeedleActionFront.Occurrences;
             NeedleDataTransparency needleDataTransparency = GetOrDefault<NeedleDataTransparency>(NeedleDataKind.Transparency);
             var occurrences = needleDataTransparency.Occurrences;
@@ -620,7 +620,7 @@ namespace Phx.Components.Data.PatternData.State
         public IReadOnlyList<PhxSpan<int>> GetShapePartSpans()
         {
             List<PhxSpan<int>> ranges = new List<PhxSpan<int>>();
-            INeedleDataNeedleActionFront needleDataNeedleActionFront = GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleactionFront);
+            INeedleDataNeedleActionFront needleDataNeedleActionFront = GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
             if (needleDataNeedleActionFront.Occurrences.All(value => value == NeedleActionId.InsideShape))
             {
                 return ranges;

@@ -197,7 +197,7 @@ namespace Phx.Components.Data.PatternData.State
             }
 
             break;
-          case NeedleDataKind.KwLayer:
+          case NeedleDataKind.RowLayer:
             {
               NeedleDataBase<KwLayer> item = (NeedleDataBase<KwLayer>)GetOrDefault(key).GetWriteable();
               item.Fill(fromPosition, count, (KwLayer)defaultNeedleData.GetDefaultValue(key));
@@ -258,7 +258,7 @@ namespace Phx.Components.Data.PatternData.State
             }
 
             break;
-          case NeedleDataKind.NeedleTransparency:
+          case NeedleDataKind.Transparency:
             {
               NeedleDataBase<SystemModificationKind> item = (NeedleDataBase<SystemModificationKind>)GetOrDefault(key).GetWriteable();
               // This kind uses the shifted rear range.

@@ -92,13 +92,13 @@ internal partial class RowData : IRowData, IDataContractRef, IDataContract
 						((NeedleDataBase<Key16>)tensorWrapper).Insert(insertStartRacked, count, emptyValue);
 						break;
 					}
-					case NeedleDataKind.BorderColorKey:
+					case NeedleDataKind.FormBorderColorKey:
 					{
 						Key16 emptyValue = copyNeedleData ? ((NeedleDataBase<Key16>)tensorWrapper).GetAt(start) : defaultData.EmptyBorderColorKeyValue;
 						((NeedleDataBase<Key16>)tensorWrapper).Insert(insertStart, count, emptyValue);
 						break;
 					}
-					case NeedleDataKind.ShapeMarkKey:
+					case NeedleDataKind.FormMarkKey:
 					{
 						Key16 emptyValue = copyNeedleData ? ((NeedleDataBase<Key16>)tensorWrapper).GetAt(start) : defaultData.EmptyShapeMarkKeyValue;
 						((NeedleDataBase<Key16>)tensorWrapper).Insert(insertStart, count, emptyValue);
@@ -110,7 +110,7 @@ internal partial class RowData : IRowData, IDataContractRef, IDataContract
 						((NeedleDataBase<KeKey16>)tensorWrapper).Insert(insertStart, count, emptyValue);
 						break;
 					}
-					case NeedleDataKind.RasterFadeoutKey:
+					case NeedleDataKind.FormFadeoutKey:
 					{
 						Key16 emptyValue = copyNeedleData ? ((NeedleDataBase<Key16>)tensorWrapper).GetAt(start) : defaultData.EmptyRasterFadeoutKeyValue;
 						((NeedleDataBase<Key16>)tensorWrapper).Insert(insertStart, count, emptyValue);
@@ -320,7 +320,7 @@ internal partial class RowData : IRowData, IDataContractRef, IDataContract
 						((NeedleDataBase<NeedleTransparency>)tensorWrapper).Insert(insertStart, count, emptyValue);
 						break;
 					}
-					case NeedleDataKind.RangeMark:
+					case NeedleDataKind.NeedleRangeMarks:
 					{
 						NeedleRangeMark emptyValue = copyNeedleData ? ((NeedleDataBase<NeedleRangeMark>)tensorWrapper).GetAt(start) : defaultData.EmptyRangeMarkValue;
 						((NeedleDataBase<NeedleRangeMark>)tensorWrapper).Insert(insertStart, count, emptyValue);

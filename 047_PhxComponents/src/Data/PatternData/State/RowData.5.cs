@@ -156,7 +156,7 @@ namespace Phx.Components.Data.PatternData.State
                                         break;
                                     }
 
-                                    case NeedleDataKind.RasterFadeoutKey:
+                                    case NeedleDataKind.FormFadeoutKey:
                                     {
                                         var data = copyNeedleData ? typedData.GetAt(srcRealIndex) : defaultData.EmptyRasterFadeoutKeyValue;
                                         typedData.Insert(tgtRealIndex, count, data);
@@ -186,7 +186,7 @@ namespace Phx.Components.Data.PatternData.State
                                         break;
                                     }
 
-                                    case NeedleDataKind.NeedleActionIdFront:
+                                    case NeedleDataKind.NeedleActionFront:
                                     {
                                         var data = copyNeedleData ? needleActionData.GetAt(srcRealIndex) : defaultData.EmptyNeedleActionFrontValue;
                                         needleActionData.Insert(tgtRealIndex, count, data);
@@ -195,7 +195,7 @@ namespace Phx.Components.Data.PatternData.State
 
                                     // Rear needle actions are shifted by the rear racking, like
                                     // the other rear-bed kinds.
-                                    case NeedleDataKind.NeedleActionIdRear:
+                                    case NeedleDataKind.NeedleActionRear:
                                     {
                                         var data = copyNeedleData ? needleActionData.GetAt(srcVirtIndex) : defaultData.EmptyNeedleActionRearValue;
                                         needleActionData.Insert(tgtVirtIndex, count, data);
@@ -419,7 +419,7 @@ namespace Phx.Components.Data.PatternData.State
                                         break;
                                     }
 
-                                    case NeedleDataKind.RangeMark:
+                                    case NeedleDataKind.NeedleRangeMarks:
                                         {
                                             var rangeMarkData = (NeedleDataBase<NeedleRangeMark>)w;
                                             var data = copyNeedleData ? rangeMarkData.GetAt(srcRealIndex) : defaultData.EmptyRangeMarkValue;
@@ -500,14 +500,14 @@ namespace Phx.Components.Data.PatternData.State
                                         break;
                                     }
 
-                                    case NeedleDataKind.BorderColorKey:
+                                    case NeedleDataKind.FormBorderColorKey:
                                         {
                                             var data = copyNeedleData ? typedData.GetAt(srcRealIndex) : defaultData.EmptyBorderColorKeyValue;
                                             typedData.Insert(tgtRealIndex, count, data);
                                             break;
                                         }
 
-                                    case NeedleDataKind.ShapeMarkKey:
+                                    case NeedleDataKind.FormMarkKey:
                                         {
                                             var data = copyNeedleData ? typedData.GetAt(srcRealIndex) : defaultData.EmptyShapeMarkKeyValue;
                                             typedData.Insert(tgtRealIndex, count, data);
@@ -544,11 +544,11 @@ namespace Phx.Components.Data.PatternData.State
             if (!copyNeedleData)
             {
                 // just ensure that the default values are present!
-                if (!availableNeedleKinds.Contains(NeedleDataKind.NeedleActionIdFront))
+                if (!availableNeedleKinds.Contains(NeedleDataKind.NeedleActionFront))
                 {
                     // The new data is filled only over the inserted range. For example, with
                     // target 5, count 2 and srcNeedleCount 3, indices 5 through 10 are set.
-                    var ndNew = this.Create<INeedleDataNeedleActionFrontRw>(NeedleDataKind.NeedleActionIdFront);
+                    var ndNew = this.Create<INeedleDataNeedleActionFrontRw>(NeedleDataKind.NeedleActionFront);
                     // These loops use real indices even for the rear kinds, with no racking
                     // offset.
                     for (var i = tgtRealNeedleIndex; i < tgtRealNeedleIndex + (count * srcNeedleCount); i++)
@@ -558,18 +558,18 @@ namespace Phx.Components.Data.PatternData.State
 
                     // Add is safe here because the kind was absent from the snapshot and nothing
                     // earlier in this method adds it. A duplicate key would make Add throw.
-                    this.usedNeedleData.Add(NeedleDataKind.NeedleActionIdFront, (NeedleDataBase)ndNew);
+                    this.usedNeedleData.Add(NeedleDataKind.NeedleActionFront, (NeedleDataBase)ndNew);
                 }
 
-                if (!availableNeedleKinds.Contains(NeedleDataKind.NeedleActionIdRear))
+                if (!availableNeedleKinds.Contains(NeedleDataKind.NeedleActionRear))
                 {
-                    var ndNew = this.Create<INeedleDataNeedleActionRearRw>(NeedleDataKind.NeedleActionIdRear);
+                    var ndNew = this.Create<INeedleDataNeedleActionRearRw>(NeedleDataKind.NeedleActionRear);
                     for (var i = tgtRealNeedleIndex; i < tgtRealNeedleIndex + (count * srcNeedleCount); i++)
                     {
                         ndNew[i] = defaultData.EmptyNeedleActionRearValue;
                     }
 
-                    this.usedNeedleData.Add(NeedleDataKind.NeedleActionIdRear, (NeedleDataBase)ndNew);
+                    this.usedNeedleData.Add(NeedleDataKind.NeedleActionRear, (NeedleDataBase)ndNew);
                 }
 
                 // Front yarn colour defaults are created the same way, over the same real-index

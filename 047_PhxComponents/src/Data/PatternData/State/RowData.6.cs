@@ -103,7 +103,7 @@ namespace Phx.Components.Data.PatternData.State
                     case NeedleDataKind.AdditionalFlags2: ((NeedleDataBase<byte>)needleData).Move(srcNeedle, destNeedle, count); break;
                     case NeedleDataKind.KnowledgeLayer: ((NeedleDataBase<KwLayer>)needleData).Move(srcNeedle, destNeedle, count); break;
                     case NeedleDataKind.Transparency: ((NeedleDataBase<NeedleTransparency>)needleData).Move(srcNeedle, destNeedle, count); break;
-                    case NeedleDataKind.RangeMark: ((NeedleDataBase<NeedleRangeMark>)needleData).Move(srcNeedle, destNeedle, count); break;
+                    case NeedleDataKind.NeedleRangeMarks: ((NeedleDataBase<NeedleRangeMark>)needleData).Move(srcNeedle, destNeedle, count); break;
                     case NeedleDataKind.StitchLengthSecond:
                     case NeedleDataKind.StitchLengthSecondRear: ((NeedleDataBase<StitchLengthSecondKind>)needleData).Move(srcNeedle, destNeedle, count); break;
                     case NeedleDataKind.ExpandFlags: ((NeedleDataBase<ExpandFlags>)needleData).Move(srcNeedle, destNeedle, count); break;
@@ -112,7 +112,7 @@ namespace Phx.Components.Data.PatternData.State
                     case NeedleDataKind.NeedleAllocationRear:
                     case NeedleDataKind.NeedleAllocationSecond:
                     case NeedleDataKind.NeedleAllocationThird: ((NeedleDataBase<NeedleAllocationId>)needleData).Move(srcNeedle, destNeedle, count); break;
-                    case NeedleDataKind.Selected:
+                    case NeedleDataKind.Selection:
                     case NeedleDataKind.SelectedSecond:
                     case NeedleDataKind.SelectedThird: ((NeedleDataBase<SelectionKind>)needleData).Move(srcNeedle, destNeedle, count); break;
                     case NeedleDataKind.WarpRotation: ((NeedleDataBase<WarpRotationKind>)needleData).Move(srcNeedle, destNeedle, count); break;
@@ -231,13 +231,13 @@ namespace Phx.Components.Data.PatternData.State
                     case NeedleDataKind.JKnotAndOptions: ((NeedleDataBase<JKey16>)needleData).Insert(x, count, (JKey16)defaultData.GetDefaultValue(needleKind)); break;
                     case NeedleDataKind.ExpandFlags: ((NeedleDataBase<ExpandFlags>)needleData).Insert(x, count, (ExpandFlags)defaultData.GetDefaultValue(needleKind)); break;
                     case NeedleDataKind.FormPieceSeparationFlags: ((NeedleDataBase<FormPieceSeparationFlags>)needleData).Insert(x, count, (FormPieceSeparationFlags)defaultData.GetDefaultValue(needleKind)); break;
-                    case NeedleDataKind.Selected:
+                    case NeedleDataKind.Selection:
                     case NeedleDataKind.SelectedSecond:
                     // Restored needles take the default of SelectionKind itself, not the value
                     // from the defaults table.
                     case NeedleDataKind.SelectedThird: ((NeedleDataBase<SelectionKind>)needleData).Insert(x, count, default(SelectionKind)); break;
                     case NeedleDataKind.Transparency: ((NeedleDataBase<NeedleTransparency>)needleData).Insert(x, count, (NeedleTransparency)defaultData.GetDefaultValue(needleKind)); break;
-                    case NeedleDataKind.RangeMark: ((NeedleDataBase<NeedleRangeMark>)needleData).Insert(x, count, (NeedleRangeMark)defaultData.GetDefaultValue(needleKind)); break;
+                    case NeedleDataKind.NeedleRangeMarks: ((NeedleDataBase<NeedleRangeMark>)needleData).Insert(x, count, (NeedleRangeMark)defaultData.GetDefaultValue(needleKind)); break;
                     case NeedleDataKind.LastFullRow:
                     case NeedleDataKind.AdditionalRowIndex1:
                     case NeedleDataKind.AdditionalRowIndex2: ((NeedleDataBase<uint>)needleData).Insert(x, count, (uint)defaultData.GetDefaultValue(needleKind)); break;

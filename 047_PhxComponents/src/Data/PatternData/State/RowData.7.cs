@@ -86,7 +86,7 @@ namespace Phx.Components.Data.PatternData.State {
                         case NeedleDataKind.KeKey:
                             ((NeedleDataBase<KeKey16>)data).Insert(position, count, defaults.DefaultKeKeyValue);
                             break;
-                        case NeedleDataKind.RasterFadeoutKey:
+                        case NeedleDataKind.FormFadeoutKey:
                             ((NeedleDataBase<Key16>)data).Insert(position, count, defaults.DefaultRasterFadeoutKeyValue);
                             break;
                         case NeedleDataKind.RasterFormKey:
@@ -198,7 +198,7 @@ namespace Phx.Components.Data.PatternData.State {
                         case NeedleDataKind.Transparency:
                             ((NeedleDataBase<NeedleTransparency>)data).Insert(position, count, defaults.DefaultTransparencyValue);
                             break;
-                        case NeedleDataKind.RangeMark:
+                        case NeedleDataKind.NeedleRangeMarks:
                             ((NeedleDataBase<NeedleRangeMark>)data).Insert(position, count, defaults.DefaultRangeMarkValue);
                             break;
                         case NeedleDataKind.ShapeLineKeyLeft:

@@ -209,11 +209,11 @@ internal partial class RowData : IRowData, IDataContractRef, IDataContract
                     ((NeedleDataBase<byte>)array).Insert(spans, defaultNeedleData.DefaultTransferBlockingValue);
                     break;
 
-                case NeedleDataKind.ProtectionFlags:
+                case NeedleDataKind.ProtectionFlag:
                     ((NeedleDataBase<byte>)array).Insert(spans, defaultNeedleData.DefaultProtectionFlagValue);
                     break;
 
-                case NeedleDataKind.ChangedFlags:
+                case NeedleDataKind.ChangedFlag:
                     ((NeedleDataBase<byte>)array).Insert(spans, defaultNeedleData.DefaultChangedFlagValue);
                     break;
 
@@ -257,7 +257,7 @@ internal partial class RowData : IRowData, IDataContractRef, IDataContract
                     ((NeedleDataBase<ushort>)array).Insert(spans, defaultNeedleData.DefaultSourceNeedleValue);
                     break;
 
-                case NeedleDataKind.TransparencyValue:
+                case NeedleDataKind.Transparency:
                     ((NeedleDataBase<NeedleTransparency>)array).Insert(spans, defaultNeedleData.DefaultTransparencyValue);
                     break;
 

@@ -50,7 +50,7 @@ namespace Phx.Components.Data.PatternData.State
 						var n6 = (NeedleDataKeKey)writeable;
 						n6.Insert(insertSpans, def.DefaultKeKeyValue);
 						break;
-					case NeedleDataKind.RasterFadeoutKey:
+					case NeedleDataKind.FormFadeoutKey:
 						var n7 = (NeedleDataRasterFadeoutKey)writeable;
 						n7.Insert(insertSpans, def.DefaultRasterFadeoutKeyValue);
 						break;
@@ -201,7 +201,7 @@ namespace Phx.Components.Data.PatternData.State
 						var n42 = (NeedleDataTransparency)writeable;
 						n42.Insert(insertSpans, def.DefaultTransparencyValue);
 						break;
-					case NeedleDataKind.RangeMark:
+					case NeedleDataKind.NeedleRangeMarks:
 						var n43 = (NeedleDataRangeMark)writeable;
 						n43.Insert(insertSpans, def.DefaultRangeMarkValue);
 						break;
@@ -241,7 +241,7 @@ namespace Phx.Components.Data.PatternData.State
 						var n51 = (NeedleDataRowLayer)writeable;
 						n51.Insert(insertSpans, def.DefaultRowLayerValue);
 						break;
-					case NeedleDataKind.Distortion:
+					case NeedleDataKind.Distortions:
 						var n52 = (NeedleDataDistortion)writeable;
 						n52.Insert(insertSpans, def.DefaultDistortionsValue);
 						break;

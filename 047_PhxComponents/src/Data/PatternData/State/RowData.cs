@@ -386,16 +386,16 @@ namespace Phx.Components.Data.PatternData.State
     /// </summary>
     public void UpdateNeedleDataRacking(sbyte racking)
     {
-      if (usedNeedleData.ContainsKey(NeedleDataKind.ColorRear))
+      if (usedNeedleData.ContainsKey(NeedleDataKind.ColorIndexRear))
       {
-        var colorRear = GetOrDefault<NeedleDataColorIndexRear>(NeedleDataKind.ColorRear);
+        var colorRear = GetOrDefault<NeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear);
         colorRear.RackingValue = racking;
       }
       else
       {
-        var colorRear = Create<NeedleDataColorIndexRear>(NeedleDataKind.ColorRear);
+        var colorRear = Create<NeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear);
         colorRear.RackingValue = racking;
-        Set(NeedleDataKind.ColorRear, colorRear);
+        Set(NeedleDataKind.ColorIndexRear, colorRear);
       }
 
       if (usedNeedleData.ContainsKey(NeedleDataKind.NeedleActionRear))
@@ -808,7 +808,7 @@ namespace Phx.Components.Data.PatternData.State
         {
           case NeedleDataKind.TransferWay:
             break;
-          case NeedleDataKind.Symbol:
+          case NeedleDataKind.SymbolId:
             CopyFrontNeedleData<SymbolId>();
             break;
           case NeedleDataKind.Color:
@@ -849,7 +849,7 @@ namespace Phx.Components.Data.PatternData.State
           case NeedleDataKind.FormFlagsRear:
             CopyFrontNeedleData<FormFlags>();
             break;
-          case NeedleDataKind.NeedleSelection:
+          case NeedleDataKind.Selection:
           case NeedleDataKind.NeedleSelectionNavigator:
           case NeedleDataKind.NeedleSelectionWorkflowDiagram:
             CopyFrontNeedleData<SelectionKind>();
@@ -871,7 +871,7 @@ namespace Phx.Components.Data.PatternData.State
           case NeedleDataKind.SpecialTreatmentRear:
             CopyFrontNeedleData<byte>();
             break;
-          case NeedleDataKind.KwLayer:
+          case NeedleDataKind.RowLayer:
             CopyFrontNeedleData<KwLayer>();
             break;
           case NeedleDataKind.ExpandFlags:
@@ -893,13 +893,13 @@ namespace Phx.Components.Data.PatternData.State
           case NeedleDataKind.DeleteFlags:
             CopyFrontNeedleData<DeleteFlags>();
             break;
-          case NeedleDataKind.NeedleTransparency:
+          case NeedleDataKind.Transparency:
             CopyFrontNeedleData<NeedleTransparency>();
             break;
           case NeedleDataKind.WarpRotation:
             CopyFrontNeedleData<WarpRotationKind>();
             break;
-          case NeedleDataKind.ColorRear:
+          case NeedleDataKind.ColorIndexRear:
           case NeedleDataKind.StitchLengthIndexRear:
           case NeedleDataKind.YcDefinitionColorKeyRear:
             CopyRearNeedleData<Key16>();

@@ -95,7 +95,7 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
 
         foreach (var t in rows)
         {
-            var needleData = t.GetOrDefault<INeedleDataSelection>(NeedleDataKind.SelectNeedle).GetWriteable();
+            var needleData = t.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).GetWriteable();
             if (t.IsRowSelected)
             {
                 for (var j = 0; j < needleData.Length; j++)
@@ -125,7 +125,7 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
                 // Selected0.
                 t.IsRowSelected = needleData.All(s => (s & SelectionKind.Selected0) == SelectionKind.Selected0);
             }
-            t.Set(NeedleDataKind.SelectNeedle, needleData);
+            t.Set(NeedleDataKind.Selection, needleData);
         }
         Columns.ForEach(column =>
         {
@@ -151,7 +151,7 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
                     }
 
                     // A row with default selection data is skipped without reading its needles.
-                    if (!row.IsDefault(NeedleDataKind.SelectNeedle) && row.GetOrDefault<NeedleDataSelection>(NeedleDataKind.SelectNeedle)
+                    if (!row.IsDefault(NeedleDataKind.Selection) && row.GetOrDefault<NeedleDataSelection>(NeedleDataKind.Selection)
                         .Occurrences.Any(s => s.HasFlag(SelectionKind.Selected0)))
                     {
                         return true;
@@ -352,9 +352,9 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
             }
 
             // NeedleProperties.IsMbxCircular, IsContinous, IsCollectionPosition                
-            if (!row.IsDefault(NeedleDataKind.DataFormFlags))
+            if (!row.IsDefault(NeedleDataKind.FormFlags))
             {
-                if (row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.DataFormFlags).Occurrences.Any(flags => flags.IncludesBit(FormFlags.Circular) ||
+                if (row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).Occurrences.Any(flags => flags.IncludesBit(FormFlags.Circular) ||
                                                                                      flags.IncludesBit(FormFlags.Continuous) ||
                                                                                      flags.IncludesBit(FormFlags.CollectionPositionForced)))
                 {

@@ -481,7 +481,7 @@ namespace Phx.Components.Data.PatternData.State {
             var area = new Dictionary<int, List<PhxSpan<int>>>();
             foreach (var rowData in rows) {
                 var rowIdx = rowData.RowIndex;
-                var resting = (NeedleDataBase<SelectionKind>)rowData.GetOrDefault(NeedleDataKind.IsSelected);
+                var resting = (NeedleDataBase<SelectionKind>)rowData.GetOrDefault(NeedleDataKind.Selection);
                 // Reads index 0 before the loop, so every row needs at least one needle.
                 var previousWasSelectedResting = resting[0].HasFlag(SelectionKind.Rest);
                 var selectStartNeedle = 0;
@@ -585,7 +585,7 @@ namespace Phx.Components.Data.PatternData.State {
                 }
                 if ((changeReport.Kind & ChangeKind.NeedleDataChanged) == ChangeKind.NeedleDataChanged) {
                     foreach (var CDK in changeReport.ChangedNeedleData) {
-                        if ((CDK != NeedleDataKind.IsSelected)
+                        if ((CDK != NeedleDataKind.Selection)
                             && (CDK != NeedleDataKind.SelectionPullswitch)
                             && (CDK != NeedleDataKind.PullswitchControl)
                             && (CDK != NeedleDataKind.FadeMode___SystemMC1__)
@@ -626,7 +626,7 @@ namespace Phx.Components.Data.PatternData.State {
                     || changeReport.Kind.HasFlag(ChangeKind.ControlDataSelectionChanged)
                     || (changeReport.Kind.HasFlag(ChangeKind.ColumnChanged) && changeReport.ChangedColumnDataProperty.Contains(ColumnDataProperty.IsColumnSelected))
                     || (changeReport.Kind.HasFlag(ChangeKind.RowChanged) && changeReport.ChangedRowDataProperty.Contains(RowDataProperty.IsRowSelected))
-                    || (changeReport.Kind.HasFlag(ChangeKind.NeedleDataChanged) && changeReport.ChangedNeedleData.Contains(NeedleDataKind.IsSelected))
+                    || (changeReport.Kind.HasFlag(ChangeKind.NeedleDataChanged) && changeReport.ChangedNeedleData.Contains(NeedleDataKind.Selection))
                     ) {
                     // Any size or selection change clears the selection flag.
                     ResetIsSelectedFlag();

@@ -149,7 +149,7 @@ internal partial class TechnicStateData : SinglePatternStateDataBase, ITechnicSt
                         {
                             switch (needleDataKind)
                             {
-                                case NeedleDataKind.SymbolID:
+                                case NeedleDataKind.SymbolId:
                                     this.CopyNeedleData<SymbolId>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
                                     break;
                                 case NeedleDataKind.KnitWithYarncarrierFront:
@@ -159,7 +159,7 @@ internal partial class TechnicStateData : SinglePatternStateDataBase, ITechnicSt
                                 case NeedleDataKind.StitchlengthSecondKind:
                                     this.CopyNeedleData<StitchLengthSecondKind>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
                                     break;
-                                case NeedleDataKind.NeedleactionFront:
+                                case NeedleDataKind.NeedleActionFront:
                                     this.CopyNeedleData<NeedleActionId>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
                                     break;
                                 case NeedleDataKind.HookingId:
@@ -177,7 +177,7 @@ internal partial class TechnicStateData : SinglePatternStateDataBase, ITechnicSt
                                 case NeedleDataKind.RackingRoundNo:
                                     this.CopyNeedleData<ushort>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
                                     break;
-                                case NeedleDataKind.Formflags:
+                                case NeedleDataKind.FormFlags:
                                 case NeedleDataKind.FormflagsRear:
                                     this.CopyNeedleData<FormFlags>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
                                     break;
@@ -230,7 +230,7 @@ internal partial class TechnicStateData : SinglePatternStateDataBase, ITechnicSt
                                     case NeedleDataKind.StitchlengthThirdKindRear:
                                         this.CopyNeedleData<StitchLengthSecondKind>(columnIndexRear, spanWidth, sourceRow, targetRow, needleDataKind);
                                         break;
-                                    case NeedleDataKind.NeedleactionRear:
+                                    case NeedleDataKind.NeedleActionRear:
                                         this.CopyNeedleData<NeedleActionId>(columnIndexRear, spanWidth, sourceRow, targetRow, needleDataKind);
                                         break;
                                     case NeedleDataKind.CarriagelockFront:
@@ -310,8 +310,8 @@ internal partial class TechnicStateData : SinglePatternStateDataBase, ITechnicSt
             copyInstructionContainer.Add(targetRowIndex, prioList);
         }
 
-        sourceRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleactionFront).TryGetInternalBuffer(out var needleActionsFront);
-        sourceRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleactionRear).TryGetInternalBuffer(out var needleActionsRear);
+        sourceRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out var needleActionsFront);
+        sourceRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out var needleActionsRear);
         var rearShift = sourceRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.GaugeshiftValueYarncarriercontrol);
         var reducedCombHookShift = 0;
         if (rearShift.Value.HasValue && rearShift.Value.Value != 0)

@@ -47,7 +47,7 @@ namespace Phx.Components.Business
             IRowData firstRowAfterStartStuk = firstRowAfterStart;
 
             IReadOnlyList<LanvemexSpan<int>> insideShapeSpans = firstRowAfterStartStuk.GetInsideShapeSpans();
-            INeedleDataFormFlags formFlags = firstRowAfterStartStuk.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.NeedleDataFormFlagsB);
+            INeedleDataFormFlags formFlags = firstRowAfterStartStuk.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags);
             // The form flags of the first row after the start piece decide later whether
             // separations are marked (start form present) or the gap is filled (no start form).
             bool isContainsForm = formFlags.Occurrences.Any(a => (a & FormFlags.StartFormA) != 0);
@@ -64,7 +64,7 @@ namespace Phx.Components.Business
             IRowData lastStartStukRowIndex = stateData.Rows.First();
             IReadOnlyList<LanvemexSpan<int>> startStukInsideShapeSpans = lastStartStukRowIndex.GetInsideShapeSpans();
             bool isEndFormContained =
-                lastStartStukRowIndex.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.NeedleDataFormFlagsB)
+                lastStartStukRowIndex.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags)
                     .Occurrences.Any(a => (a & FormFlags.StartFormA) != 0);
             // Nodig om te bepalen of het startstuk alleen uit eind vorm bestaat
             bool existContour = startStukInsideShapeSpans.Count > 1 | isEndFormContained;
@@ -82,7 +82,7 @@ namespace Phx.Components.Business
                 {
                     IRowData rowAnker = stateData.GetRowByIndex(i);
                     Key16[] colorIndexFrontKeys =
-                        rowAnker.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.NeedleDataColorIndexFrontB)
+                        rowAnker.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexFront)
                             .Occurrences.ToArray();
                     if (colorIndexFrontKeys.Any(entry => entry.Key == 207 || entry.Key == 210))
                     {
@@ -108,7 +108,7 @@ namespace Phx.Components.Business
                     {
                         IRowData rowYorenada = stateData.GetRowByIndex(i);
                         INeedleDataFormFlagsRw wri =
-                            rowYorenada.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.NeedleDataFormFlagsB)
+                            rowYorenada.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags)
                                 .GetWriteable();
                         // The needles are chosen by the flags of the first row after the start
                         // piece, not by the row being written. Every row in the range therefore
@@ -120,7 +120,7 @@ namespace Phx.Components.Business
                                 wri.AddSeparation(j);
                             }
                         }
-                        rowYorenada.Set(NeedleDataKind.NeedleDataFormFlagsB, wri);
+                        rowYorenada.Set(NeedleDataKind.FormFlags, wri);
                     }
                 }
                 else
@@ -146,12 +146,12 @@ namespace Phx.Components.Business
                         if (stateData is IDesignStateData designState && designState.SinglePattern.PendingForms.Count == 0)
                         {
                             INeedleDataTransparencyRw transWri =
-                                rowYorenada.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.NeedleDataTransparencyR)
+                                rowYorenada.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency)
                                     .GetWriteable();
 
                             transWri.Fill(fillSpan.Start, fillSpan.Count, NeedleTransparency.All);
 
-                            rowYorenada.Set(NeedleDataKind.NeedleDataTransparencyR, transWri);
+                            rowYorenada.Set(NeedleDataKind.Transparency, transWri);
                         }
                         else
                         {
@@ -163,15 +163,15 @@ namespace Phx.Components.Business
                                     NeedleDataKind.NeedleDataNeedleActionRearB).GetWriteable();
                             INeedleDataColorIndexFrontRw wcf =
                                 rowYorenada.GetOrDefault<INeedleDataColorIndexFront>(
-                                    NeedleDataKind.NeedleDataColorIndexFrontB).GetWriteable();
+                                    NeedleDataKind.ColorIndexFront).GetWriteable();
                             INeedleDataColorIndexRearRw wcr =
                                 rowYorenada.GetOrDefault<INeedleDataColorIndexRear>(
-                                    NeedleDataKind.NeedleDataColorIndexRearB).GetWriteable();
+                                    NeedleDataKind.ColorIndexRear).GetWriteable();
                             INeedleDataSymbolIdRw wsi =
-                                rowYorenada.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NeedleDataSymbolIdB)
+                                rowYorenada.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId)
                                     .GetWriteable();
                             INeedleDataKeKeyRw wkk =
-                                rowYorenada.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.NeedleDataKeKeyB).GetWriteable();
+                                rowYorenada.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
 
                             wrnaf.Fill(fillSpan.Start, fillSpan.Count, NeedleActionId.Tuck);
                             wrnar.Fill(fillSpan.Start, fillSpan.Count, NeedleActionId.Tuck);
@@ -184,10 +184,10 @@ namespace Phx.Components.Business
                             // row, so all six must be stored.
                             rowYorenada.Set(NeedleDataKind.NeedleDataNeedleActionFrontB, wrnaf);
                             rowYorenada.Set(NeedleDataKind.NeedleDataNeedleActionRearB, wrnar);
-                            rowYorenada.Set(NeedleDataKind.NeedleDataColorIndexFrontB, wcf);
-                            rowYorenada.Set(NeedleDataKind.NeedleDataColorIndexRearB, wcr);
-                            rowYorenada.Set(NeedleDataKind.NeedleDataSymbolIdB, wsi);
-                            rowYorenada.Set(NeedleDataKind.NeedleDataKeKeyB, wkk);
+                            rowYorenada.Set(NeedleDataKind.ColorIndexFront, wcf);
+                            rowYorenada.Set(NeedleDataKind.ColorIndexRear, wcr);
+                            rowYorenada.Set(NeedleDataKind.SymbolId, wsi);
+                            rowYorenada.Set(NeedleDataKind.KeKey, wkk);
                         }
                     }
                     // nieuwe rijen worden gemaakt
@@ -206,7 +206,7 @@ namespace Phx.Components.Business
                         if (stateData is IDesignStateData stateData1 && stateData1.SinglePattern.PendingForms.Count == 0)
                         {
                             INeedleDataTransparencyRw transWri =
-                                createRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.NeedleDataTransparencyR)
+                                createRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency)
                                     .GetWriteable();
 
                             // A first span that starts at needle 0 leaves no left margin, so the
@@ -227,7 +227,7 @@ namespace Phx.Components.Business
                                 transWri.Fill(emptystart, emptycount, NeedleTransparency.All);
                             }
 
-                            createRow.Set(NeedleDataKind.NeedleDataTransparencyR, transWri);
+                            createRow.Set(NeedleDataKind.Transparency, transWri);
                         }
                         else
                         {
@@ -270,9 +270,9 @@ namespace Phx.Components.Business
                 {
                     IRowData rowToBeChanged = stateData.GetRowByIndex(i);
                     INeedleDataColorIndexFront wrfront =
-                        rowToBeChanged.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.NeedleDataColorIndexFrontB);
+                        rowToBeChanged.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
                     INeedleDataColorIndexRear wrrear =
-                        rowToBeChanged.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.NeedleDataColorIndexRearB);
+                        rowToBeChanged.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear);
                     List<Key16> FrontRowAllColors = wrfront.Occurrences.Where(a => a.Key != 0).ToList();
                     List<Key16> RearRowAllColors = wrrear.Occurrences.Where(a => a.Key != 0).ToList();
                     // Only rows with exactly one nonzero colour on the front bed and one on the
@@ -304,7 +304,7 @@ namespace Phx.Components.Business
                                     wcfr[j] = frontcolormapping;
                                 }
                             }
-                            rowToBeChanged.Set(NeedleDataKind.NeedleDataColorIndexFrontB, wcfr);
+                            rowToBeChanged.Set(NeedleDataKind.ColorIndexFront, wcfr);
                         }
                         if (rearcolor.GetTableColorType() == TableColorTypes.TechnicColor)
                         {
@@ -319,7 +319,7 @@ namespace Phx.Components.Business
                                     wcrr[j] = rearcolormapping;
                                 }
                             }
-                            rowToBeChanged.Set(NeedleDataKind.NeedleDataColorIndexRearB, wcrr);
+                            rowToBeChanged.Set(NeedleDataKind.ColorIndexRear, wcrr);
                         }
 
                     }
@@ -379,9 +379,9 @@ namespace Phx.Components.Business
                 {
                     IRowData rowToBeChanged = stateData.GetRowByIndex(i);
                     INeedleDataColorIndexFront wrfront =
-                        rowToBeChanged.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.NeedleDataColorIndexFrontB);
+                        rowToBeChanged.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
                     INeedleDataColorIndexRear wrrear =
-                        rowToBeChanged.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.NeedleDataColorIndexRearB);
+                        rowToBeChanged.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear);
                     List<Key16> FrontRowAllColors = wrfront.Occurrences.Where(a => a.Key != 0).ToList();
                     List<Key16> RearRowAllColors = wrrear.Occurrences.Where(a => a.Key != 0).ToList();
                     if (FrontRowAllColors.Count == 1 && RearRowAllColors.Count == 1)
@@ -440,7 +440,7 @@ namespace Phx.Components.Business
                                     }
                                 }
                             }
-                            rowToBeChanged.Set(NeedleDataKind.NeedleDataColorIndexFrontB, wcfr);
+                            rowToBeChanged.Set(NeedleDataKind.ColorIndexFront, wcfr);
                         }
                         // Plating and technical colour are checked separately, so a front colour
                         // can match at most one branch.
@@ -546,7 +546,7 @@ namespace Phx.Components.Business
                                     }
                                 }
                             }
-                            rowToBeChanged.Set(NeedleDataKind.NeedleDataColorIndexFrontB, wri);
+                            rowToBeChanged.Set(NeedleDataKind.ColorIndexFront, wri);
 #endregion
                         }
                         if (rearcolor.GetTableColorType() == TableColorTypes.TechnicColor)
@@ -592,7 +592,7 @@ namespace Phx.Components.Business
                                     }
                                 }
                             }
-                            rowToBeChanged.Set(NeedleDataKind.NeedleDataColorIndexRearB, wcrr);
+                            rowToBeChanged.Set(NeedleDataKind.ColorIndexRear, wcrr);
                         }
                         if (rearcolor.GetTableColorType() == TableColorTypes.PlatingColor)
                         {
@@ -675,7 +675,7 @@ namespace Phx.Components.Business
                                     }
                                 }
                             }
-                            rowToBeChanged.Set(NeedleDataKind.NeedleDataColorIndexRearB, wri);
+                            rowToBeChanged.Set(NeedleDataKind.ColorIndexRear, wri);
 #endregion
                         }
                     }

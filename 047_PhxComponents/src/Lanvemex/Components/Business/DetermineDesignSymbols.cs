@@ -516,8 +516,8 @@ namespace Phx.Components.Business
             var knittingNeedleActionRearReadOnly = determineRowData.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionRear);
             var knittingColorIndexFrontReadOnly = determineRowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
             var knittingColorIndexRearReadOnly = determineRowData.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear);
-            var knittingStitchLengthIndexFrontReadOnly = determineRowData.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.LengthIndexFront);
-            var knittingStitchLengthIndexRearReadOnly = determineRowData.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.LengthIndexRear);
+            var knittingStitchLengthIndexFrontReadOnly = determineRowData.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront);
+            var knittingStitchLengthIndexRearReadOnly = determineRowData.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear);
             var knittingFormFlagsReadOnly = determineRowData.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags);
             var knittingFormFlagsL1ReadOnly = determineRowData.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1);
             var knittingRangeMarksReadOnly = determineRowData.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.CustomMark8);
@@ -526,8 +526,8 @@ namespace Phx.Components.Business
 
             var designRowColorIndexFrontWriteable = designRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
             var designRowColorIndexRearWriteable = designRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
-            var designRowStitchLengthIndexFrontWriteable = designRow.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.LengthIndexFront).GetWriteable();
-            var designRowStitchLengthIndexRearWriteable = designRow.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.LengthIndexRear).GetWriteable();
+            var designRowStitchLengthIndexFrontWriteable = designRow.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront).GetWriteable();
+            var designRowStitchLengthIndexRearWriteable = designRow.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear).GetWriteable();
             var designRowFormFlagsWriteable = designRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
             var designRowFormFlagsL1Writeable = designRow.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1).GetWriteable();
             var designRowRangeMarksWriteable = designRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.CustomMark8).GetWriteable();
@@ -577,12 +577,12 @@ namespace Phx.Components.Business
 
             if (designRowStitchLengthIndexFrontWriteable.IsModified)
             {
-                designRow.Set(NeedleDataKind.LengthIndexFront, designRowStitchLengthIndexFrontWriteable);
+                designRow.Set(NeedleDataKind.StitchLengthIndexFront, designRowStitchLengthIndexFrontWriteable);
             }
 
             if (designRowStitchLengthIndexRearWriteable.IsModified)
             {
-                designRow.Set(NeedleDataKind.LengthIndexRear, designRowStitchLengthIndexRearWriteable);
+                designRow.Set(NeedleDataKind.StitchLengthIndexRear, designRowStitchLengthIndexRearWriteable);
             }
 
             if (designRowFormFlagsWriteable.IsModified)
@@ -798,8 +798,8 @@ namespace Phx.Components.Business
             var needleWriteStatus = new bool[designRow.State.NrOfNeedles];
             var designRowColorIndexFrontWriteable = designRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
             var designRowColorIndexRearWriteable = designRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
-            var designRowStitchLengthIndexFrontWriteable = designRow.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.LengthIndexFront).GetWriteable();
-            var designRowStitchLengthIndexRearWriteable = designRow.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.LengthIndexRear).GetWriteable();
+            var designRowStitchLengthIndexFrontWriteable = designRow.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront).GetWriteable();
+            var designRowStitchLengthIndexRearWriteable = designRow.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear).GetWriteable();
             var designRowFormFlagsWriteable = designRow.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
             var designRowFormFlagsL1Writeable = designRow.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1).GetWriteable();
             var designRowRangeMarksWriteableNext = designRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.CustomMark8).GetWriteable();
@@ -813,8 +813,8 @@ namespace Phx.Components.Business
                 var knittingNeedleActionRearReadOnly = knittingRowData.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionRear);
                 var knittingColorIndexFrontReadOnly = knittingRowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
                 var knittingColorIndexRearReadOnly = knittingRowData.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear);
-                var knittingStitchLengthIndexFrontReadOnly = knittingRowData.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.LengthIndexFront);
-                var knittingStitchLengthIndexRearReadOnly = knittingRowData.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.LengthIndexRear);
+                var knittingStitchLengthIndexFrontReadOnly = knittingRowData.GetOrDefault<INeedleDataStitchLengthIndexFront>(NeedleDataKind.StitchLengthIndexFront);
+                var knittingStitchLengthIndexRearReadOnly = knittingRowData.GetOrDefault<INeedleDataStitchLengthIndexRear>(NeedleDataKind.StitchLengthIndexRear);
                 var knittingFormFlagsReadOnly = knittingRowData.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags);
                 var knittingFormFlagsL1ReadOnly = knittingRowData.GetOrDefault<INeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1);
                 var knittingSystemModificationFrontReadOnly = knittingRowData.GetOrDefault<INeedleDataSystemModificationFront>(NeedleDataKind.SystemModificationFront);
@@ -885,12 +885,12 @@ namespace Phx.Components.Business
 
             if (designRowStitchLengthIndexFrontWriteable.IsModified)
             {
-                designRow.Set(NeedleDataKind.LengthIndexFront, designRowStitchLengthIndexFrontWriteable);
+                designRow.Set(NeedleDataKind.StitchLengthIndexFront, designRowStitchLengthIndexFrontWriteable);
             }
 
             if (designRowStitchLengthIndexRearWriteable.IsModified)
             {
-                designRow.Set(NeedleDataKind.LengthIndexRear, designRowStitchLengthIndexRearWriteable);
+                designRow.Set(NeedleDataKind.StitchLengthIndexRear, designRowStitchLengthIndexRearWriteable);
             }
 
             if (designRowFormFlagsWriteable.IsModified)

@@ -396,7 +396,7 @@ namespace Phx.Components.Business
                 {
                     needleSymbolId[rowIndex].CloseDirectData(true);
 
-                    rowData.Set(NeedleDataKind.NeedleSymbolId, needleSymbolId[rowIndex]);
+                    rowData.Set(NeedleDataKind.SymbolId, needleSymbolId[rowIndex]);
                 }
 
                 // Needle data set KeKey
@@ -404,7 +404,7 @@ namespace Phx.Components.Business
                 {
                     needleKeKey[rowIndex].CloseDirectData(true);
 
-                    rowData.Set(NeedleDataKind.NeedleKeKey, needleKeKey[rowIndex]);
+                    rowData.Set(NeedleDataKind.KeKey, needleKeKey[rowIndex]);
                 }
 
                 // Needle data set KeOffsetX
@@ -412,7 +412,7 @@ namespace Phx.Components.Business
                 {
                     needleKeOffsetX[rowIndex].CloseDirectData(true);
 
-                    rowData.Set(NeedleDataKind.NeedleKeOffsetX, needleKeOffsetX[rowIndex]);
+                    rowData.Set(NeedleDataKind.KeOffsetX, needleKeOffsetX[rowIndex]);
                 }
 
                 // Needle data set KeOffsetY
@@ -420,7 +420,7 @@ namespace Phx.Components.Business
                 {
                     needleKeOffsetY[rowIndex].CloseDirectData(true);
 
-                    rowData.Set(NeedleDataKind.NeedleKeOffsetY, needleKeOffsetY[rowIndex]);
+                    rowData.Set(NeedleDataKind.KeOffsetY, needleKeOffsetY[rowIndex]);
                 }
 
                 // Needle data set FormFlags
@@ -516,7 +516,7 @@ namespace Phx.Components.Business
                 {
                     rasterFadeoutKey[rowIndex].CloseDirectData(true);
 
-                    rowData.Set(NeedleDataKind.RasterFadeoutKey, rasterFadeoutKey[rowIndex]);
+                    rowData.Set(NeedleDataKind.FormFadeoutKey, rasterFadeoutKey[rowIndex]);
                 }
 
                 // Needle data set RasterFormKey
@@ -524,7 +524,7 @@ namespace Phx.Components.Business
                 {
                     rasterFormReferenceKey[rowIndex].CloseDirectData(true);
 
-                    rowData.Set(NeedleDataKind.RasterFormReferenceKey, rasterFormReferenceKey[rowIndex]);
+                    rowData.Set(NeedleDataKind.FormReferenceKey, rasterFormReferenceKey[rowIndex]);
                 }
 
                 // Needle data set JacquardKey
@@ -601,7 +601,7 @@ namespace Phx.Components.Business
         {
             if (needleSymbolId[rowIndex] == null)
             {
-                needleSymbolId[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NeedleSymbolId).GetWriteable();
+                needleSymbolId[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
             }
             return needleSymbolId[rowIndex].OpenDirectData();
         }
@@ -639,7 +639,7 @@ namespace Phx.Components.Business
         {
             if (needleKeKey[rowIndex] == null)
             {
-                needleKeKey[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataKeKey>(NeedleDataKind.NeedleKeKey).GetWriteable();
+                needleKeKey[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
             }
             return needleKeKey[rowIndex].OpenDirectData();
         }
@@ -648,7 +648,7 @@ namespace Phx.Components.Business
         {
             if (needleKeOffsetX[rowIndex] == null)
             {
-                needleKeOffsetX[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.NeedleKeOffsetX).GetWriteable();
+                needleKeOffsetX[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
             }
             return needleKeOffsetX[rowIndex].OpenDirectData();
         }
@@ -657,7 +657,7 @@ namespace Phx.Components.Business
         {
             if (needleKeOffsetY[rowIndex] == null)
             {
-                needleKeOffsetY[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.NeedleKeOffsetY).GetWriteable();
+                needleKeOffsetY[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
             }
             return needleKeOffsetY[rowIndex].OpenDirectData();
         }
@@ -757,7 +757,7 @@ namespace Phx.Components.Business
         {
             if (rasterFadeoutKey[rowIndex] == null)
             {
-                rasterFadeoutKey[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataFormFadeoutKey>(NeedleDataKind.RasterFadeoutKey).GetWriteable();
+                rasterFadeoutKey[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataFormFadeoutKey>(NeedleDataKind.FormFadeoutKey).GetWriteable();
             }
             return rasterFadeoutKey[rowIndex].OpenDirectData();
         }
@@ -770,7 +770,7 @@ namespace Phx.Components.Business
         {
             if (rasterFormReferenceKey[rowIndex] == null)
             {
-                rasterFormReferenceKey[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataFormReferenceKey>(NeedleDataKind.RasterFormReferenceKey).GetWriteable();
+                rasterFormReferenceKey[rowIndex] = targetRows[rowIndex].GetOrDefault<INeedleDataFormReferenceKey>(NeedleDataKind.FormReferenceKey).GetWriteable();
             }
             return rasterFormReferenceKey[rowIndex].OpenDirectData();
         }

@@ -226,8 +226,8 @@ namespace Phx.Components.Technic
 				return;
 			}
 
-			var colorF = row.GetOrDefault<INeedleDataColorIndexFront>((NeedleDataKind)NeedleDataKind.ColorFront);
-			var colorR = row.GetOrDefault<INeedleDataColorIndexRear>((NeedleDataKind)NeedleDataKind.ColorRear);
+			var colorF = row.GetOrDefault<INeedleDataColorIndexFront>((NeedleDataKind)NeedleDataKind.ColorIndexFront);
+			var colorR = row.GetOrDefault<INeedleDataColorIndexRear>((NeedleDataKind)NeedleDataKind.ColorIndexRear);
 
 			// 行内にプレーティング色があるかをチェック
 			bool existPlatingF = colorF.Distinct().Select(e => e.Key).Intersect(usedPlatingKeys).Any();

@@ -189,7 +189,7 @@ namespace Phx.Components.Technic
                                 while (nextRow != null)
                                 {
                                     // Sets formModuleKeys
-                                    bool hasTransferInFormModules = nextRow.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKeys)
+                                    bool hasTransferInFormModules = nextRow.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey)
                                         .GetWriteable()
                                         .Skip(info.FromNeedleOrg)
                                         .Take(rangeLength)

@@ -311,13 +311,13 @@ namespace Phx.Components.UI.ApplicationService.Services
 
         foreach (var row in patternElementData.StateData.Rows)
         {
-          var transparencyData = row.GetOrDefault<Components.Data.PatternData.State.INeedleDataTransparency>(Components.Data.PatternData.State.NeedleDataKind.NeedleTransparency);
+          var transparencyData = row.GetOrDefault<Components.Data.PatternData.State.INeedleDataTransparency>(Components.Data.PatternData.State.NeedleDataKind.Transparency);
           if(transparencyData.Occurrences.Any(needleTransparency => needleTransparency == Components.Data.PatternData.State.NeedleTransparency.PartialTransparent))
           {
             var transparencyDataWriteable = transparencyData.GetWriteable();
             // Partial transparency is replaced by opaque for every needle in the row.
             transparencyDataWriteable.Replace(Components.Data.PatternData.State.NeedleTransparency.PartialTransparent, Components.Data.PatternData.State.NeedleTransparency.Opaque);
-            row.Set(Components.Data.PatternData.State.NeedleDataKind.NeedleTransparency, transparencyDataWriteable);
+            row.Set(Components.Data.PatternData.State.NeedleDataKind.Transparency, transparencyDataWriteable);
           }
 
           foreach (var kind in row.UsedControlData)

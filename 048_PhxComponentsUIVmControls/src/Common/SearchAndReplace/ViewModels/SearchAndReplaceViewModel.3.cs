@@ -214,7 +214,7 @@ public partial class SearchAndReplaceViewModel : ViewModelBase, IHotkeyConfigura
 
         // Stepwise replacing is allowed only when the replacement knitting element has no offset.
         // Any other active replacement keeps it allowed.
-        if (responseElements.Any(itm => itm.SelectedCategoryViewModel!.NeedleDataKind == NeedleDataKind.KnittingElement))
+        if (responseElements.Any(itm => itm.SelectedCategoryViewModel!.NeedleDataKind == NeedleDataKind.KeKey))
         {
             var firstOrDefault = responseElements.FirstOrDefault(itm => itm.SelectedCategoryViewModel.IsKnittingElement);
             // If no active constraint is marked IsKnittingElement, the null-conditional
@@ -260,8 +260,8 @@ public partial class SearchAndReplaceViewModel : ViewModelBase, IHotkeyConfigura
         // The size rules apply only when both sides have a knitting element and no control data
         // constraint is set on either side. Otherwise the mode is off, and any replacement
         // knitting element may be placed multiple times.
-        if (searchConstraints.Any(itm => itm.SelectedCategoryViewModel!.NeedleDataKind == NeedleDataKind.KnittingElement)
-            && replaceConstraints.Any(itm => itm.SelectedCategoryViewModel!.NeedleDataKind == NeedleDataKind.KnittingElement)
+        if (searchConstraints.Any(itm => itm.SelectedCategoryViewModel!.NeedleDataKind == NeedleDataKind.KeKey)
+            && replaceConstraints.Any(itm => itm.SelectedCategoryViewModel!.NeedleDataKind == NeedleDataKind.KeKey)
             && this.SearchOptionViewModel.ControlDataConstraints.All(itm => itm.SelectedItem == null)
             && this.ResultOptionViewModel.ControlDataConstraints.All(itm => itm.SelectedItem == null))
         {
@@ -310,7 +310,7 @@ public partial class SearchAndReplaceViewModel : ViewModelBase, IHotkeyConfigura
         else
         {
             this.SearchAndReplaceKnittingElementMode = false;
-            var found = replaceConstraints.FirstOrDefault(itm => itm.SelectedCategoryViewModel!.NeedleDataKind == NeedleDataKind.KnittingElement);
+            var found = replaceConstraints.FirstOrDefault(itm => itm.SelectedCategoryViewModel!.NeedleDataKind == NeedleDataKind.KeKey);
 
             if (found != null)
             {
@@ -335,8 +335,8 @@ public partial class SearchAndReplaceViewModel : ViewModelBase, IHotkeyConfigura
         var searchConstraints = this.SearchOptionViewModel.NeedleDataConstraints.Where(itm => itm.SelectedCategoryViewModel != null && itm.SelectedItem != null).ToList();
         var exchangeConstraints = this.ExchangeOptionViewModel.NeedleDataConstraints.Where(itm => itm.SelectedCategoryViewModel != null && itm.SelectedItem != null).ToList();
 
-        if (searchConstraints.Any(itm => itm.SelectedCategoryViewModel!.NeedleDataKind == NeedleDataKind.KnittingElement)
-            && exchangeConstraints.Any(itm => itm.SelectedCategoryViewModel!.NeedleDataKind == NeedleDataKind.KnittingElement)
+        if (searchConstraints.Any(itm => itm.SelectedCategoryViewModel!.NeedleDataKind == NeedleDataKind.KeKey)
+            && exchangeConstraints.Any(itm => itm.SelectedCategoryViewModel!.NeedleDataKind == NeedleDataKind.KeKey)
             && this.SearchOptionViewModel.ControlDataConstraints.All(itm => itm.SelectedItem == null)
             && this.ExchangeOptionViewModel.ControlDataConstraints.All(itm => itm.SelectedItem == null))
         {
@@ -385,7 +385,7 @@ public partial class SearchAndReplaceViewModel : ViewModelBase, IHotkeyConfigura
             // Without the full set of conditions the mode is off, and any exchange knitting
             // element may be placed multiple times.
             this.SearchAndReplaceKnittingElementMode = false;
-            var found = exchangeConstraints.FirstOrDefault(itm => itm.SelectedCategoryViewModel!.NeedleDataKind == NeedleDataKind.KnittingElement);
+            var found = exchangeConstraints.FirstOrDefault(itm => itm.SelectedCategoryViewModel!.NeedleDataKind == NeedleDataKind.KeKey);
 
             if (found != null)
             {

@@ -23,19 +23,19 @@ public partial class
     {
         void UpdateSymbolUsedFlag()
         {
-            if (message is not null && !message.ChangedNeedleData.Contains(NeedleDataKind.Symbol))
+            if (message is not null && !message.ChangedNeedleData.Contains(NeedleDataKind.SymbolId))
                 return;
 
             // When the category is missing, or its repository is not a SymbolRepositoryViewModel,
             // this side is skipped silently.
-            SearchOrReplaceCategoryViewModel? searchSymbolCategory = SearchOptionViewModel.AllCategories.FirstOrDefault(itm => itm.NeedleDataKind is not null && itm.NeedleDataKind.Value == NeedleDataKind.Symbol);
+            SearchOrReplaceCategoryViewModel? searchSymbolCategory = SearchOptionViewModel.AllCategories.FirstOrDefault(itm => itm.NeedleDataKind is not null && itm.NeedleDataKind.Value == NeedleDataKind.SymbolId);
             if (searchSymbolCategory is not null)
                 if (searchSymbolCategory.Repository is SymbolRepositoryViewModel searchSymbolRepository)
                     searchSymbolRepository.UpdateUsedItems( /*Source*/ SearchTargetStateData);
 
             // The replacement list is also checked against the pattern being searched, so it marks
             // what the search target uses, not what a replacement would produce.
-            SearchOrReplaceCategoryViewModel? exchangeSymbolCategory = ExchangeOptionViewModel.AllCategories.FirstOrDefault(itm => itm.NeedleDataKind is not null && itm.NeedleDataKind.Value == NeedleDataKind.Symbol);
+            SearchOrReplaceCategoryViewModel? exchangeSymbolCategory = ExchangeOptionViewModel.AllCategories.FirstOrDefault(itm => itm.NeedleDataKind is not null && itm.NeedleDataKind.Value == NeedleDataKind.SymbolId);
             if (exchangeSymbolCategory is not null)
                 if (exchangeSymbolCategory.Repository is SymbolRepositoryViewModel exchangeSymbolRepository)
                     exchangeSymbolRepository.UpdateUsedItems( /*Source*/ SearchTargetStateData);
@@ -43,17 +43,17 @@ public partial class
 
         void UpdateNeedleRangeMarkUsedFlag()
         {
-            if (message is not null && !message.ChangedNeedleData.Contains(NeedleDataKind.NeedleRangeMark))
+            if (message is not null && !message.ChangedNeedleData.Contains(NeedleDataKind.NeedleRangeMarks))
                 return;
 
             // When the category is missing, or its repository has a different type, this side is
             // skipped silently.
-            var searchNeedleRangeMarkCategory = SearchOptionViewModel.AllCategories.FirstOrDefault(itm => itm.NeedleDataKind is not null && itm.NeedleDataKind.Value == NeedleDataKind.NeedleRangeMark);
+            var searchNeedleRangeMarkCategory = SearchOptionViewModel.AllCategories.FirstOrDefault(itm => itm.NeedleDataKind is not null && itm.NeedleDataKind.Value == NeedleDataKind.NeedleRangeMarks);
             if (searchNeedleRangeMarkCategory is not null)
                 if (searchNeedleRangeMarkCategory.Repository is NeedleRangeMarkRepositoryViewModel searchNeedleRangeMarkRepository)
                     searchNeedleRangeMarkRepository.UpdateUsedItems( /*Source*/ SearchTargetStateData);
 
-            var exchangeNeedleRangeMarkCategory = ExchangeOptionViewModel.AllCategories.FirstOrDefault(itm => itm.NeedleDataKind is not null && itm.NeedleDataKind.Value == NeedleDataKind.NeedleRangeMark);
+            var exchangeNeedleRangeMarkCategory = ExchangeOptionViewModel.AllCategories.FirstOrDefault(itm => itm.NeedleDataKind is not null && itm.NeedleDataKind.Value == NeedleDataKind.NeedleRangeMarks);
             if (exchangeNeedleRangeMarkCategory is not null)
                 if (exchangeNeedleRangeMarkCategory.Repository is NeedleRangeMarkRepositoryViewModel exchangeNeedleRangeMarkRepository)
                     exchangeNeedleRangeMarkRepository.UpdateUsedItems( /*Source*/ SearchTargetStateData);

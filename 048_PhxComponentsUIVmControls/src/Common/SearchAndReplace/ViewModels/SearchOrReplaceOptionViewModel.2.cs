@@ -109,15 +109,15 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
             // kept.
             if (IsSearchOption)
             {
-              ParentViewModel.SearchAndReplaceBusiness.RemoveSearchConstraintNeedleDataItem(NeedleDataKind.FormBorderColor);
+              ParentViewModel.SearchAndReplaceBusiness.RemoveSearchConstraintNeedleDataItem(NeedleDataKind.FormBorderColorKey);
             }
             else if (IsExchange)
             {
-              ParentViewModel.SearchAndReplaceBusiness.RemoveExchangeConstraintNeedleDataItem(NeedleDataKind.FormBorderColor);
+              ParentViewModel.SearchAndReplaceBusiness.RemoveExchangeConstraintNeedleDataItem(NeedleDataKind.FormBorderColorKey);
             }
             else
             {
-              ParentViewModel.SearchAndReplaceBusiness.RemoveReplaceConstraintNeedleDataItem(NeedleDataKind.FormBorderColor);
+              ParentViewModel.SearchAndReplaceBusiness.RemoveReplaceConstraintNeedleDataItem(NeedleDataKind.FormBorderColorKey);
             }
             if (item is ITableItemFormBorderColorViewModel tableItemFormBorderColorViewModel)
             {

@@ -131,7 +131,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
                     if (row != null)
                     {
                         // it is a relief start tile
-                        var colTile = regionizedModule.StateData.GetRowByIndex(row.RowIndex).GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolIds);
+                        var colTile = regionizedModule.StateData.GetRowByIndex(row.RowIndex).GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
                         // Counts search row ranges in order, so the stored index is the position
                         // of the first range whose start column carries the relief symbol, e.g. 2
                         // when the third range is the first match.

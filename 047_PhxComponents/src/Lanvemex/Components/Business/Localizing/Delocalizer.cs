@@ -578,7 +578,7 @@ namespace Phx.Components.Business.Localizing
                     }
                 }
 
-                foreach (var keKey in row.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleIndex).Occurrences)
+                foreach (var keKey in row.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).Occurrences)
                 {
                     if (keKey.Key != 0 && targetKeCollection.GetModuleRegionHost(keKey.UnFlaggedKey) == null)
                     {
@@ -591,7 +591,7 @@ namespace Phx.Components.Business.Localizing
                         }
                     }
                 }
-                foreach (var keKey in row.GetOrDefault<INeedleDataFormModuleKeyL1>(NeedleDataKind.FormModuleIndexL1).Occurrences)
+                foreach (var keKey in row.GetOrDefault<INeedleDataFormModuleKeyL1>(NeedleDataKind.FormModuleKeyL1).Occurrences)
                 {
                     if (keKey.Key != 0 && targetKeCollection.GetModuleRegionHost(keKey.UnFlaggedKey) == null)
                     {

@@ -156,7 +156,7 @@ public class ViewPositionSynchronizationService
                         // Each needle in a recolor slim row carries the uid of the design row it
                         // came from. The design row is looked up by that uid rather than by index.
                         uint recolorSlimDataCaDataSourceRowId = recolorSlimStateRowData
-                            .GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.NeedleDataSourceRow)
+                            .GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow)
                             .GetAt(needlePosition);
 
                         IRowData? rowData =
@@ -168,7 +168,7 @@ public class ViewPositionSynchronizationService
                             // is only replaced when the design row was found, so rowId and
                             // needlePosition always stay a matching pair.
                             needlePosition = recolorSlimStateRowData
-                                .GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.NeedleDataSourceNeedle)
+                                .GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle)
                                 .GetAt(needlePosition);
                         }
 
@@ -581,7 +581,7 @@ public class ViewPositionSynchronizationService
             if (stateRowData != null)
             {
                 INeedleDataKeKey? keKeyData =
-                    stateRowData.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.NeedleDataKeKey);
+                    stateRowData.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey);
                 // The key array may be shorter than the row, and needles past its end carry no
                 // knitting element.
                 if (keKeyData.Length > needlePosition)
@@ -594,10 +594,10 @@ public class ViewPositionSynchronizationService
                         if (openModuleView.KnittingActionViewModelBase.KeyOrId.Key.Equals(keKey.UnFlaggedKey))
                         {
                             ushort targetNeedlePosition =
-                                stateRowData.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.NeedleDataKeOffsetX)[
+                                stateRowData.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX)[
                                     needlePosition];
                             ushort targetOffsetY =
-                                stateRowData.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.NeedleDataKeOffsetY)[
+                                stateRowData.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY)[
                                     needlePosition];
 
                             IRowData? moduleRowData = null;

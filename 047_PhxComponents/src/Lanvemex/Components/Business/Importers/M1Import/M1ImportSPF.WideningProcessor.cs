@@ -467,12 +467,12 @@ namespace Phx.Components.Business.Importers.M1Import {
                 // Either row being null makes this a no-op. Only indexes present in both rows are
                 // copied, and index 0 is never copied.
                 if(srcRow != null && destRow != null) {
-                    INeedleDataRangeMarksRw destRangeMarks = destRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMarks).GetWriteable();
-                    INeedleDataRangeMarks srcRangeMarks = srcRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMarks);
+                    INeedleDataRangeMarksRw destRangeMarks = destRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).GetWriteable();
+                    INeedleDataRangeMarks srcRangeMarks = srcRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks);
                     for(int i = 1; i < srcRangeMarks.Length && i < destRangeMarks.Length; i++)
                         destRangeMarks[i] = srcRangeMarks[i];
                     // The writable copy has to be written back for the change to take effect.
-                    destRow.Set(NeedleDataKind.RangeMarks, destRangeMarks);
+                    destRow.Set(NeedleDataKind.NeedleRangeMarks, destRangeMarks);
                 }
             }
 
@@ -480,7 +480,7 @@ namespace Phx.Components.Business.Importers.M1Import {
                 INeedleDataNeedleAction na = row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionInCloth);
                 INeedleDataNeedleAction na2 = row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionOffCloth);
                 INeedleDataSymbolIdRw symbolId = row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
-                INeedleDataRangeMarksRw rangeMarks = row.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMarks).GetWriteable();
+                INeedleDataRangeMarksRw rangeMarks = row.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).GetWriteable();
                 // Index 0 is skipped, as in CopyRangeMarks. na2 and the symbol array are assumed
                 // to be at least as long as na.
                 for(int i = 1; i < na.Length; ++i) {
@@ -520,7 +520,7 @@ namespace Phx.Components.Business.Importers.M1Import {
                 }
                 // Symbol ids and range marks are both written back, even if no entry changed.
                 ImportExtensionFuctions.SetEx(row, NeedleDataKind.SymbolId, symbolId, true);
-                row.Set(NeedleDataKind.RangeMarks, rangeMarks);
+                row.Set(NeedleDataKind.NeedleRangeMarks, rangeMarks);
             }
         }
     }

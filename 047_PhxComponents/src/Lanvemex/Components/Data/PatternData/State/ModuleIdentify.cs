@@ -113,7 +113,7 @@ namespace Phx.Components.Data.PatternData.State
             var rows = State!.Rows.ToArray();
             var currentRow = rows[row];
 
-            var keKeySeq = currentRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KE_Key);
+            var keKeySeq = currentRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey);
             var keKey = keKeySeq[needle];
             // Results from an earlier call are dropped before anything is checked, so a failed
             // identification leaves no rows marked.
@@ -124,8 +124,8 @@ namespace Phx.Components.Data.PatternData.State
                 var knittingElementModule = State.PatternProject.ModuleCollection.GetRegionizedModule(keKeySeq[needle]);
                 if (knittingElementModule != null)
                 {
-                    var keKeyOffsetXSeq = currentRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KE_OffsetX);
-                    var keKeyOffsetYSeq = currentRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KE_OffsetY);
+                    var keKeyOffsetXSeq = currentRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX);
+                    var keKeyOffsetYSeq = currentRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY);
 
                     var designRows = knittingElementModule.StateData!.DesignRows;
                     int keOffsetX = keKeyOffsetXSeq[needle];
@@ -149,7 +149,7 @@ namespace Phx.Components.Data.PatternData.State
 
                     if (knittingElementModule.MetaData!.HasConnections == false)
                     {
-                        var kndRangeMarks = knittingElementModule.StateData.DesignRows[0].GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMark);
+                        var kndRangeMarks = knittingElementModule.StateData.DesignRows[0].GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks);
 
                         var rangeMarks = kndRangeMarks.Occurrences;
 
@@ -192,9 +192,9 @@ namespace Phx.Components.Data.PatternData.State
                             for (int j = 0; j < maxRows - toRow; j++)
                             {
                                 var currentRow0 = rows[toRow + j];
-                                var keKeySeq0 = currentRow0.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KE_Key);
-                                var keKeyOffsetXSeq0 = currentRow0.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KE_OffsetX);
-                                var keKeyOffsetYSeq0 = currentRow0.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KE_OffsetY);
+                                var keKeySeq0 = currentRow0.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey);
+                                var keKeyOffsetXSeq0 = currentRow0.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX);
+                                var keKeyOffsetYSeq0 = currentRow0.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY);
 
                                 var designRow = designRows[j];
 
@@ -254,9 +254,9 @@ namespace Phx.Components.Data.PatternData.State
                             for (int j = 0; j < maxRows - toRow; j++)
                             {
                                 var currentRow0 = rows[toRow + j];
-                                var keKeySeq0 = currentRow0.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KE_Key);
-                                var keKeyOffsetXSeq0 = currentRow0.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KE_OffsetX);
-                                var keKeyOffsetYSeq0 = currentRow0.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KE_OffsetY);
+                                var keKeySeq0 = currentRow0.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey);
+                                var keKeyOffsetXSeq0 = currentRow0.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX);
+                                var keKeyOffsetYSeq0 = currentRow0.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY);
 
                                 var bits = new BitArray(State.NrOfNeedles);
                                 int i = needle;
@@ -379,9 +379,9 @@ namespace Phx.Components.Data.PatternData.State
                         for (int j = 0; j < maxRows - toRow; j++)
                         {
                             var currentRow0 = rows[toRow + j];
-                            var keKeySeq0 = currentRow0.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KE_Key);
-                            var keKeyOffsetXSeq0 = currentRow0.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KE_OffsetX);
-                            var keKeyOffsetYSeq0 = currentRow0.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KE_OffsetY);
+                            var keKeySeq0 = currentRow0.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey);
+                            var keKeyOffsetXSeq0 = currentRow0.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX);
+                            var keKeyOffsetYSeq0 = currentRow0.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY);
 
                             var bits = new BitArray(State.NrOfNeedles);
                             for (int i = 0; i < maxNeedles - fromNeedle; i++)

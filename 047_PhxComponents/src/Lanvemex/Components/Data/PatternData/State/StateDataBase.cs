@@ -611,9 +611,9 @@ namespace Phx.Components.Data.PatternData.State
                     switch (usedNeedleData)
                     {
                         // если обрабатывается комбинация решеток
-                        case NeedleDataKind.DATA_KIND_FORM_MODULE_KEY:
+                        case NeedleDataKind.FormModuleKey:
                             // обрабатываем комбинацию решеток строки
-                            var me = row.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.DATA_KIND_FORM_MODULE_KEY);
+                            var me = row.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey);
                             // блокируем доступ к комбинации решетки
                             lock (keKeys)
                                 // проходим все возможные варианты комбинаций
@@ -625,9 +625,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается комбинация решеток С ПРИНЯТИЕМ В РАСЧЕТ ПЕРВОГО УРОВНЯ
-                        case NeedleDataKind.DATA_KIND_FORM_MODULE_KEY_L1:
+                        case NeedleDataKind.FormModuleKeyL1:
                             // обрабатываем комбинацию решеток строки
-                            var l1 = row.GetOrDefault<INeedleDataFormModuleKeyL1>(NeedleDataKind.DATA_KIND_FORM_MODULE_KEY_L1);
+                            var l1 = row.GetOrDefault<INeedleDataFormModuleKeyL1>(NeedleDataKind.FormModuleKeyL1);
                             // блокируем доступ к комбинации решетки
                             lock (keKeys)
                                 // проходим все возможные варианты комбинаций
@@ -639,9 +639,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается метка комбинации решеток
-                        case NeedleDataKind.DATA_KIND_FORM_MARK_KEY:
+                        case NeedleDataKind.FormMarkKey:
                             // обрабатываем метку комбинации решеток строки
-                            var mt = row.GetOrDefault<INeedleDataFormMarkKey>(NeedleDataKind.DATA_KIND_FORM_MARK_KEY);
+                            var mt = row.GetOrDefault<INeedleDataFormMarkKey>(NeedleDataKind.FormMarkKey);
                             // блокируем доступ к таблице меток
                             lock (tableKeys[(int)TableKind.TableFormMarker])
                                 // проходим все возможные варианты комбинаций
@@ -653,9 +653,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается таблица выбора переднего цвета
-                        case NeedleDataKind.DATA_KIND_FORE_BORDER_COLOR_KEY:
+                        case NeedleDataKind.FormBorderColorKey:
                             // обрабатываем таблицу выбора переднего цвета строки
-                            var mu = row.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.DATA_KIND_FORE_BORDER_COLOR_KEY);
+                            var mu = row.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey);
                             // блокируем доступ к таблице цветов
                             lock (tableKeys[(int)TableKind.TableBorderColor])
                                 // проходим все возможные варианты комбинаций
@@ -667,9 +667,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается комбинация нитеводителей
-                        case NeedleDataKind.DATA_KIND_KE_KEY:
+                        case NeedleDataKind.KeKey:
                             // обрабатываем комбинацию нитеводителей строки
-                            var md = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.DATA_KIND_KE_KEY);
+                            var md = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey);
                             // блокируем доступ к комбинации нитеводителей
                             lock (keKeys)
                                 // проходим все возможные варианты комбинаций
@@ -799,7 +799,7 @@ namespace Phx.Components.Data.PatternData.State
                         // jacquard and module keys, these keys are stored as they are, not through
                         // UnFlaggedKey, which matches how the state's default stitch-length
                         // indices are added above.
-                        case NeedleDataKind.DATA_KIND_STITCH_LENGTH_INDEX_REAR:
+                        case NeedleDataKind.StitchLengthIndexRear:
                             // обрабатываем индексы длины стежков строки
                             var nj = row.GetOrDefault<INeedleDataStitchLengthIndex>(usedNeedleData);
                             // блокируем доступ к таблице длин стежков
@@ -813,9 +813,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается таблица выбора индексов жаккарда
-                        case NeedleDataKind.DATA_KIND_JACQUARD_KEY:
+                        case NeedleDataKind.JacquardKey:
                             // обрабатываем индексы жаккарда строки
-                            var nd = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.DATA_KIND_JACQUARD_KEY);
+                            var nd = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey);
                             // блокируем доступ к таблице жаккардов
                             lock (tableKeys[(int)TableKind.TableJacquard])
                                 // проходим все возможные варианты комбинаций
@@ -827,9 +827,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается таблица выбора цвета ЯЦ
-                        case NeedleDataKind.DATA_KIND_WARP_YC_COLOR_KEY:
+                        case NeedleDataKind.WarpYcColorKey:
                             // обрабатываем индексы цвета ЯЦ строки
-                            var ys = row.GetOrDefault<INeedleDataWarpYcColorKey>(NeedleDataKind.DATA_KIND_WARP_YC_COLOR_KEY);
+                            var ys = row.GetOrDefault<INeedleDataWarpYcColorKey>(NeedleDataKind.WarpYcColorKey);
                             // блокируем доступ к таблице цветов
                             lock (tableKeys[(int)TableKind.TableArrangementColor])
                             {

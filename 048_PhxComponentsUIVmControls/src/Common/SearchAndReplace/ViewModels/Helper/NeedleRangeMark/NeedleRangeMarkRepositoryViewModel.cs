@@ -56,7 +56,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper
                 // The null-forgiving operator only quiets the compiler; a row without range mark
                 // data fails on the indexer below.
                 var needleDatumRangeMarks = 
-                    row.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleDataRangeMarks)!;
+                    row.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks)!;
                 
                 // Every needle index from zero to NrOfNeedles minus one is read, so each row's
                 // data needs at least that many entries.

@@ -448,7 +448,7 @@ public class DrawingToolMove : DrawingToolEndActionWithLeftButtonUpBase
 		{
 			return;
 		}
-		bool isCellSelected = ((INeedleDataBase<SelectionKind>)visualWorkingState.Rows[base.DrawingViewViewModelBase.CurrentMousePositionInStateRowIndex_Validated].GetOrDefault<INeedleDataSelection>(NeedleDataKind.SelectedNeedles))[currentMousePositionInStateColumnIndex_NotValidated].HasFlag(SelectionKind.Selection);
+		bool isCellSelected = ((INeedleDataBase<SelectionKind>)visualWorkingState.Rows[base.DrawingViewViewModelBase.CurrentMousePositionInStateRowIndex_Validated].GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection))[currentMousePositionInStateColumnIndex_NotValidated].HasFlag(SelectionKind.Selection);
 		bool isRowSelected = visualWorkingState.Rows[base.DrawingViewViewModelBase.CurrentMousePositionInStateRowIndex_Validated].IsRowSelected;
 		bool isColumnSelected = visualWorkingState.GetColumnByIndex(mousePositionX)?.IsColumnSelected ?? false;
 		// The order of priority is: cell selection, then row selection, then column selection or
@@ -757,22 +757,22 @@ public class DrawingToolMove : DrawingToolEndActionWithLeftButtonUpBase
 			// X is bounded here, but Y is taken as is. The row index is assumed to be within range
 			// because vertical neighbours are checked before they are pushed.
 			Position<int> neighbor = new Position<int>(position.X + 1, position.Y);
-			if (neighbor.X < nrOfNeedles && ((INeedleDataBase<SelectionKind>)rows[neighbor.Y].GetOrDefault<INeedleDataSelection>(NeedleDataKind.SelectedNeedles))[neighbor.X].HasFlag(SelectionKind.Selection) && !visitedPositions.Contains(neighbor))
+			if (neighbor.X < nrOfNeedles && ((INeedleDataBase<SelectionKind>)rows[neighbor.Y].GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection))[neighbor.X].HasFlag(SelectionKind.Selection) && !visitedPositions.Contains(neighbor))
 			{
 				stack.Push(neighbor);
 			}
 			neighbor = new Position<int>(position.X - 1, position.Y);
-			if (neighbor.X >= 0 && ((INeedleDataBase<SelectionKind>)rows[neighbor.Y].GetOrDefault<INeedleDataSelection>(NeedleDataKind.SelectedNeedles))[neighbor.X].HasFlag(SelectionKind.Selection) && !visitedPositions.Contains(neighbor))
+			if (neighbor.X >= 0 && ((INeedleDataBase<SelectionKind>)rows[neighbor.Y].GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection))[neighbor.X].HasFlag(SelectionKind.Selection) && !visitedPositions.Contains(neighbor))
 			{
 				stack.Push(neighbor);
 			}
 			neighbor = new Position<int>(position.X, position.Y + 1);
-			if (neighbor.Y < nrOfRows && ((INeedleDataBase<SelectionKind>)rows[neighbor.Y].GetOrDefault<INeedleDataSelection>(NeedleDataKind.SelectedNeedles))[neighbor.X].HasFlag(SelectionKind.Selection) && !visitedPositions.Contains(neighbor))
+			if (neighbor.Y < nrOfRows && ((INeedleDataBase<SelectionKind>)rows[neighbor.Y].GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection))[neighbor.X].HasFlag(SelectionKind.Selection) && !visitedPositions.Contains(neighbor))
 			{
 				stack.Push(neighbor);
 			}
 			neighbor = new Position<int>(position.X, position.Y - 1);
-			if (neighbor.Y >= 0 && ((INeedleDataBase<SelectionKind>)rows[neighbor.Y].GetOrDefault<INeedleDataSelection>(NeedleDataKind.SelectedNeedles))[neighbor.X].HasFlag(SelectionKind.Selection) && !visitedPositions.Contains(neighbor))
+			if (neighbor.Y >= 0 && ((INeedleDataBase<SelectionKind>)rows[neighbor.Y].GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection))[neighbor.X].HasFlag(SelectionKind.Selection) && !visitedPositions.Contains(neighbor))
 			{
 				stack.Push(neighbor);
 			}

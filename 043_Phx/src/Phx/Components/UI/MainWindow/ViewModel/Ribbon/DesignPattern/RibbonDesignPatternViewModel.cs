@@ -798,7 +798,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.DesignPattern
       // the knitting data itself.
       needleDataKinds &= ~NeedleDataKind.Knitting;
       needleDataKinds |= NeedleDataKind.YarnCarrier;
-      needleDataKinds |= NeedleDataKind.KnittingElement;
+      needleDataKinds |= NeedleDataKind.KeKey;
       int selectedNeedle = 3;
       int selectedRow = 3;
 
