@@ -183,7 +183,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                 var posFront = posX;
                 var posRear = posX;
                 var naFront = curRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetAt(posFront);
-                if (naFront == NeedleActionId.AMiss || naFront == NeedleActionId.Nop)
+                if (naFront == NeedleActionId.AMiss || naFront == NeedleActionId.Not)
                 {
                     //move on with racking only if the front needleaction is a miss
                     var curRackingRearVal = curRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value;
@@ -198,7 +198,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                     // posRear can become negative or reach past the row after the shift; GetAt
                     // receives it as is.
                     var naRear = curRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetAt(posRear);
-                    if (naRear != NeedleActionId.AMiss && naRear != NeedleActionId.Nop)
+                    if (naRear != NeedleActionId.AMiss && naRear != NeedleActionId.Not)
                     {
                         posX = posRear;
                     }

@@ -601,7 +601,7 @@ namespace Phx.Components.Business {
 						notSunkenFront[nn] = pNotSunkenFront[nnworld];
 						notSunkenRear[nn] = pNotSunkenRear[nnworld];
 						jacquardKey[nn] = pJacquardKeys[nnworld];
-					} else if(pFrontAction[nnworld] != NeedleActionId.Knit || pRearAction[nnworld] != NeedleActionId.Knit) {
+					} else if(pFrontAction[nnworld] != NeedleActionId.Stitch || pRearAction[nnworld] != NeedleActionId.Stitch) {
 						// Nur ersetzen wenn die Nadel nicht direkt gestrickt werden soll.
 						needleActionFront[nn] = pFrontAction[nnworld];
 						needleActionRear[nn] = pRearAction[nnworld];

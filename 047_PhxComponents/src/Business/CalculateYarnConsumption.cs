@@ -924,19 +924,19 @@ namespace Phx.Components.Business
             {
                 switch (needleSelectionFront[selPos])
                 {
-                    case NeedleActionId.Knit:
+                    case NeedleActionId.Stitch:
                     case NeedleActionId.BoardDown:
                     case NeedleActionId.BoardEmptyDown:
                     case NeedleActionId.StitchBufferIncrement:
                     case NeedleActionId.StitchBufferDecrement:
-                        needleSelectionArray[buildIndex] = NeedleActionId.Knit;
+                        needleSelectionArray[buildIndex] = NeedleActionId.Stitch;
                         break;
                     case NeedleActionId.Tuck:
                     case NeedleActionId.KnitWoolLate:
                         needleSelectionArray[buildIndex] = NeedleActionId.Tuck;
                         break;
                     default:
-                        needleSelectionArray[buildIndex] = NeedleActionId.Missed;
+                        needleSelectionArray[buildIndex] = NeedleActionId.Float;
                         break;
                 }
                 // On TCS machines the rear bed is shifted by the racking value, so rear needle i -
@@ -946,19 +946,19 @@ namespace Phx.Components.Business
                 {
                     switch (needleSelectionRear[acutalSelPosRear])
                     {
-                        case NeedleActionId.Knit:
+                        case NeedleActionId.Stitch:
                         case NeedleActionId.BoardDown:
                         case NeedleActionId.BoardEmptyDown:
                         case NeedleActionId.StitchBufferIncrement:
                         case NeedleActionId.StitchBufferDecrement:
-                            needleSelectionArray[buildIndex + 1] = NeedleActionId.Knit;
+                            needleSelectionArray[buildIndex + 1] = NeedleActionId.Stitch;
                             break;
                         case NeedleActionId.Tuck:
                         case NeedleActionId.KnitWoolLate:
                             needleSelectionArray[buildIndex + 1] = NeedleActionId.Tuck;
                             break;
                         default:
-                            needleSelectionArray[buildIndex + 1] = NeedleActionId.Missed;
+                            needleSelectionArray[buildIndex + 1] = NeedleActionId.Float;
                             break;
                     }
                 }
@@ -988,7 +988,7 @@ namespace Phx.Components.Business
             // durch den Nadelauswahl-Vektor: Startpunkt der zu untersuchenenden Spalte ist ein gesetztes Element im Vektor
             for (int acPosInArray = leftPosOfArray; acPosInArray <= rightPosOfArray; acPosInArray++)
             {
-                if (needleSelectionNotStitchTuck[acPosInArray] != NeedleActionId.Missed)
+                if (needleSelectionNotStitchTuck[acPosInArray] != NeedleActionId.Float)
                 {
                     firstStitchPosOfNadelauswahlArray = acPosInArray;
                     break;
@@ -1004,11 +1004,11 @@ namespace Phx.Components.Business
                 // Wenn zwischen den Maschen ein 0 Element rein kommt, müssen wie hier die neuen Positionen herausfinden
                 if (leftPosOfArray != rightPosOfArray)
                 {
-                    while ((++toStitchPos <= rightPosOfArray) && needleSelectionNotStitchTuck[toStitchPos] == NeedleActionId.Missed) ;
+                    while ((++toStitchPos <= rightPosOfArray) && needleSelectionNotStitchTuck[toStitchPos] == NeedleActionId.Float) ;
                 }
                 if (toStitchPos > rightPosOfArray) //Bei kleinen Knirsen -> schneller finde
                     break;
-                if (needleSelectionNotStitchTuck[toStitchPos] != NeedleActionId.Missed)
+                if (needleSelectionNotStitchTuck[toStitchPos] != NeedleActionId.Float)
                 {
                     // Even positions are the front bed and take the front head length; odd
                     // positions are the rear bed.
@@ -1042,12 +1042,12 @@ namespace Phx.Components.Business
                 // The head length is added only for the first point of a run; every later point is
                 // added as the "to" end, so no stitch head is counted twice. Tuck points (Punkt)
                 // use the head length scaled by 0.9876.
-                stitchLength += fromNeedleAction == NeedleActionId.Knit ? fromStitchHeadLength : fromStitchHeadLength * 0.9876; //Punkt
+                stitchLength += fromNeedleAction == NeedleActionId.Stitch ? fromStitchHeadLength : fromStitchHeadLength * 0.9876; //Punkt
             }
             //second fixation -> Needle Knit/Punkt  -> Adding stitch head length
             if (toNeedleIndex > fromNeedleIndex)
             {
-                stitchLength += toNeedleAction == NeedleActionId.Knit ? toStitchHeadLength : toStitchHeadLength * 0.9876; //Punkt
+                stitchLength += toNeedleAction == NeedleActionId.Stitch ? toStitchHeadLength : toStitchHeadLength * 0.9876; //Punkt
             }
             int sewingCam = toNeedleIndex - fromNeedleIndex;
             // Even index means front bed and odd index means rear bed, matching the layout that

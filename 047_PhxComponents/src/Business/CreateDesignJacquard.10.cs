@@ -711,7 +711,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
         {
             if (formFadeOutOverlay![xx].Key == 0)
             {
-                if (naFrontOverlay![xx] != NeedleActionId.None || naRearOverlay![xx] != NeedleActionId.None)
+                if (naFrontOverlay![xx] != NeedleActionId.Not || naRearOverlay![xx] != NeedleActionId.Not)
                 {
                     if (currentSpanWithNeedleActionInOverlay == PhxSpan<int>.Empty)
                     {

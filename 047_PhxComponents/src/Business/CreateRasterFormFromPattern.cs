@@ -273,8 +273,8 @@ internal class CreateRasterFormFromPattern : ICreateRasterFormFromPattern
       IPatternElementData newForm = designState.PatternProject.PatternElementCollection.CreatePatternElement();
       // Front and rear actions default to Knit, so needles that get no copied action data still
       // carry a defined action.
-      newForm.StateData.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.Knit;
-      newForm.StateData.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.Knit;
+      newForm.StateData.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.Stitch;
+      newForm.StateData.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.Stitch;
       // Inside this method, the "bottom" parameter holds the upper row and the "top" parameter
       // holds the lower row. Rows 5 to 9 therefore give a height of 9 - 5 + 1 = 5.
       newForm.CreatePatternElement(rightColumnIndex - leftColumnIndex + 1, topRowIndex - bottomRowIndex + 1);

@@ -182,7 +182,7 @@ namespace Phx.Components.Business
 						{
 							// Missed or disabled source needles leave the target untouched, even
 							// when delete-in-range is on.
-							if (sourceNeedleAction[needle] == NeedleActionId.Miss || sourceTransparency[needle] == NeedleTransparency.Disabled)
+							if (sourceNeedleAction[needle] == NeedleActionId.Float || sourceTransparency[needle] == NeedleTransparency.Disabled)
 							{
 								continue;
 							}

@@ -297,7 +297,7 @@ internal partial class FormShapeElement
                 for (int index = floorFrontStart; index < floorFrontEnd; index++) {
                     // Only needles with an action are marked, and only where no element with a
                     // higher z-index has already claimed the stitch; equal z-index overwrites.
-                    if (needleActionFront[index] != NeedleActionId.None && stitchLengthFrontZIndex[index] <= shapeElement.ZIndex) {
+                    if (needleActionFront[index] != NeedleActionId.Not && stitchLengthFrontZIndex[index] <= shapeElement.ZIndex) {
                         stitchLengthIndexFront[index] = value.FrontStitchLengthConfigKey;
                         stitchLengthFrontZIndex[index] = shapeElement.ZIndex;
                         expandFlags[index] |= ExpandFlags.Laufmasche_Front_Ist_Bestandteil_Einer_Umrandung;
@@ -320,7 +320,7 @@ internal partial class FormShapeElement
                 for (int index = floorBehindStart; index < floorBehindEnd; index++) {
                     // The rear pass also tests the front needle actions, so rear stitches are
                     // marked only where the front row has an action.
-                    if (needleActionFront[index] != NeedleActionId.None && stitchLengthBehindZIndex[index] <= shapeElement.ZIndex) {
+                    if (needleActionFront[index] != NeedleActionId.Not && stitchLengthBehindZIndex[index] <= shapeElement.ZIndex) {
                         stitchLengthIndexBehind[index] = value.RearStitchLengthConfigKey;
                         stitchLengthBehindZIndex[index] = shapeElement.ZIndex;
                         expandFlags[index] |= ExpandFlags.Laufmasche_Rear_Ist_Bestandteil_Einer_Umrandung;
@@ -357,7 +357,7 @@ internal partial class FormShapeElement
                 }
 
                 for (int index = floorFrontStart; index<floorFrontEnd; index++) {
-                    if (needleActionFront[index] != NeedleActionId.None && formBorderColorZIndex[index] <= zIndexFadeOut) {
+                    if (needleActionFront[index] != NeedleActionId.Not && formBorderColorZIndex[index] <= zIndexFadeOut) {
                         shapeFlags[index] |= FormFlags.IsFadeOutFormBorder;
                         formBorderColorKey[index] = key;
                         formBorderColorZIndex[index] = zIndexFadeOut;
@@ -381,7 +381,7 @@ internal partial class FormShapeElement
                 }
 
                 for (int index = floorFrontStart; index < floorFrontEnd; index++) {
-                    if (needleActionFront[index] != NeedleActionId.None && formBorderColorZIndex[index] <= zIndexFadeOut) {
+                    if (needleActionFront[index] != NeedleActionId.Not && formBorderColorZIndex[index] <= zIndexFadeOut) {
                         shapeFlags[index] |= FormFlags.IsFadeOutFormBorderRear;
                         formBorderColorKey[index] = key;
                         formBorderColorZIndex[index] = zIndexFadeOut;

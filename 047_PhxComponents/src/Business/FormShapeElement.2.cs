@@ -356,7 +356,7 @@ internal partial class FormShapeElement
             {
                 if (zIndex >= needleActionZIndex[colIndex])
                 {
-                    needleActionFront[colIndex] = needleActionRear[colIndex] = NeedleActionId.None;
+                    needleActionFront[colIndex] = needleActionRear[colIndex] = NeedleActionId.Not;
                     // A knitting element cell carries the module key and no needle action of its
                     // own.
                     needleKeKey[colIndex] = fillModule!.Key;

@@ -805,8 +805,8 @@ internal partial class FormShapeElement
                         if (zIndex >= naZIndex[c])
                         {
                             symbolId[c] = workSymbolIds[workX];
-                            naFront[c] = NeedleActionId.Knit;
-                            naRear[c] = NeedleActionId.Knit;
+                            naFront[c] = NeedleActionId.Stitch;
+                            naRear[c] = NeedleActionId.Stitch;
 
                             // The rear system modification of the element goes to the front of the
                             // form, and the front one to the rear.

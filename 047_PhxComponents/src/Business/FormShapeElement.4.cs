@@ -46,7 +46,7 @@ namespace Phx.Components.Business
                     var rowFrontActions = form.NeedleActionFront(y);
                     for (int i = 0; i < dataReferences.TargetWidth; ++i)
                     {
-                        if (rowFrontActions[i] != NeedleActionId.None)
+                        if (rowFrontActions[i] != NeedleActionId.Not)
                         {
                             needleFactorY = y;
                             needleFactorX = i;
@@ -240,7 +240,7 @@ namespace Phx.Components.Business
                 {
                     // Only positions that already have a front needle action in the form receive
                     // fill. Empty needles stay empty unless the last-resort colour branch applies.
-                    if (actionsFront[x] != NeedleActionId.None)
+                    if (actionsFront[x] != NeedleActionId.Not)
                     {
                         // A cell is filled only if it belongs to a tile (index above 0) that was
                         // not dropped as edging.
@@ -393,8 +393,8 @@ namespace Phx.Components.Business
                                 needleZValues[x] <= zindex)
                             {
                                 symbolIds[x] = SymbolId.Undefined;
-                                actionsFront[x] = NeedleActionId.None;
-                                actionsRear[x] = NeedleActionId.None;
+                                actionsFront[x] = NeedleActionId.Not;
+                                actionsRear[x] = NeedleActionId.Not;
                                 systemFront[x] = SystemModificationKind.Undefined;
                                 systemRear[x] = SystemModificationKind.Undefined;
                                 needleZValues[x] = zindex;
@@ -652,7 +652,7 @@ namespace Phx.Components.Business
                     // The border key is only written on needles that have a front action, and only
                     // where this element's z-index is not lower than the border z-index already
                     // stored.
-                    if (actionsFront[segment.firstColumnIndex] != NeedleActionId.None &&
+                    if (actionsFront[segment.firstColumnIndex] != NeedleActionId.Not &&
                         zIndex >= stitchLengthFrontZValues[segment.firstColumnIndex])
                     {
                         Key16 lineKey = lineKeyToBorderKeyMapping[segment.lineKey];

@@ -216,8 +216,8 @@ namespace Phx.Components.Business
 				{
 					for (var i = goreOnRow.From; i <= goreOnRow.To; i++)
 					{
-						rowActionFront[i] = NeedleActionId.NoAction;
-						rowActionRear[i] = NeedleActionId.NoAction;
+						rowActionFront[i] = NeedleActionId.Not;
+						rowActionRear[i] = NeedleActionId.Not;
 						rowForeColor[i] = ColorKeys.ReservedForDelete;
 						rowBackColor[i] = ColorKeys.ReservedForDelete;
 

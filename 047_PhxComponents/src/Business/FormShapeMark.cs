@@ -188,7 +188,7 @@ internal class FormShapeMark
 
 		// A cell whose front needle action is None counts as outside the garment shape and is
 		// reported instead of written.
-		if (this.dataReferences.CurrentForm.NeedleActionFront(y)[x] == NeedleActionId.None)
+		if (this.dataReferences.CurrentForm.NeedleActionFront(y)[x] == NeedleActionId.Not)
         {
             Phx.Components.Data.Position<uint> pattPos = dataReferences.CurrentTargetPatternElement.StateData.GetPositionIdsAtIndex(x, y);
             dataReferences.ErrorMessages.Add(new RAZ_MarkPositionOutsideFormMessage(this.ShapeMark.Name, pattPos));
@@ -436,8 +436,8 @@ internal class FormShapeMark
 							if (needleZIndexBufferLayer[c] <= zIndex)
 							{
 								needleSymbolIdBufferLayer[c] = SymbolId.None;
-								needleActionBufferLayer[c] = NeedleActionId.None;
-								needleActionBufferLayerRear[c] = NeedleActionId.None;
+								needleActionBufferLayer[c] = NeedleActionId.Not;
+								needleActionBufferLayerRear[c] = NeedleActionId.Not;
 								systemModificationBufferLayer[c] = SystemModificationKind.None;
 								systemModificationBufferLayerRear[c] = SystemModificationKind.None;
 								needleZIndexBufferLayer[c] = zIndex;
@@ -710,7 +710,7 @@ internal class FormShapeMark
 
 			// The module key is written only on a cell inside the shape, after the same 1x1 column
 			// shift as needle actions.
-			if (this.dataReferences.CurrentForm.NeedleActionFront(targetY)[targetX] == NeedleActionId.None)
+			if (this.dataReferences.CurrentForm.NeedleActionFront(targetY)[targetX] == NeedleActionId.Not)
 			{
 				Phx.Components.Data.Position<uint> pattPos = this.dataReferences.CurrentTargetPatternElement.StateData.GetPositionIdsAtIndex(targetX, targetY);
 				this.dataReferences.ErrorMessages.Add(new RAZ_MarkPositionOutsideFormMessage(this.ShapeMark.Name, pattPos));
@@ -817,7 +817,7 @@ internal class FormShapeMark
             }
         }
 
-        if (dataReferences.CurrentForm.NeedleActionFront(y)[x] == NeedleActionId.None)
+        if (dataReferences.CurrentForm.NeedleActionFront(y)[x] == NeedleActionId.Not)
         {
             Phx.Components.Data.Position<uint> pattPos = dataReferences.CurrentTargetPatternElement.StateData.GetPositionIdsAtIndex(x, y);
             dataReferences.ErrorMessages.Add(new RAZ_MarkPositionOutsideFormMessage(ShapeMark.Name, pattPos));

@@ -118,8 +118,8 @@ namespace Phx.Components.Business
 			var imagePatternElement = DependencyInjectionFactory.GetInstance<IPatternElementData>();
 			// Both needle beds default to knitting. Only colour and transparency come from the
 			// image.
-			imagePatternElement.StateData.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.Knit;
-			imagePatternElement.StateData.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.Knit;
+			imagePatternElement.StateData.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.Stitch;
+			imagePatternElement.StateData.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.Stitch;
 
 			imagePatternElement.MetaData.KnittingTechnology = is1X1Checked ? KnittingTechnology._1x1 : KnittingTechnology._2x2;
 			// Breite 2x bei 1x1-Technik, damit jedes Bild-Pixel auf zwei Nadeln abgebildet wird

@@ -477,7 +477,7 @@ internal class JacquardTransitionDesign : IJacquardTransitionDesign
           // Writes index i + 1, so the range is expected to span whole pairs.
           for (var i = rangeInfo.PositionFrom; i <= rangeInfo.PositionTo; i += 2)
           {
-            needleActionFrontAllRw[i] = NeedleActionId.Knit;
+            needleActionFrontAllRw[i] = NeedleActionId.Stitch;
             needleActionFrontAllRw[i + 1] = NeedleActionId.FloatBelow;
             needleActionRearAllRw[i] = NeedleActionId.HoldingDown;
             needleActionRearAllRw[i + 1] = NeedleActionId.FloatBelow;
@@ -489,7 +489,7 @@ internal class JacquardTransitionDesign : IJacquardTransitionDesign
           {
             needleActionFrontAllRw[i] = NeedleActionId.HoldingDown;
             needleActionFrontAllRw[i + 1] = NeedleActionId.FloatBelow;
-            needleActionRearAllRw[i] = NeedleActionId.Knit;
+            needleActionRearAllRw[i] = NeedleActionId.Stitch;
             needleActionRearAllRw[i + 1] = NeedleActionId.FloatBelow;
           }
         }
@@ -499,13 +499,13 @@ internal class JacquardTransitionDesign : IJacquardTransitionDesign
         // The picture side knits and the other side holds down. FrontAndRear is treated as front.
         if (rangeInfo.PictureSide is JacquardPictureSide.Front or JacquardPictureSide.FrontAndRear)
         {
-          needleActionFrontAllRw.Fill(rangeInfo.PositionFrom, rangeInfo.PositionTo - rangeInfo.PositionFrom + 1, NeedleActionId.Knit);
+          needleActionFrontAllRw.Fill(rangeInfo.PositionFrom, rangeInfo.PositionTo - rangeInfo.PositionFrom + 1, NeedleActionId.Stitch);
           needleActionRearAllRw.Fill(rangeInfo.PositionFrom, rangeInfo.PositionTo - rangeInfo.PositionFrom + 1, NeedleActionId.HoldingDown);
         }
         else
         {
           needleActionFrontAllRw.Fill(rangeInfo.PositionFrom, rangeInfo.PositionTo - rangeInfo.PositionFrom + 1, NeedleActionId.HoldingDown);
-          needleActionRearAllRw.Fill(rangeInfo.PositionFrom, rangeInfo.PositionTo - rangeInfo.PositionFrom + 1, NeedleActionId.Knit);
+          needleActionRearAllRw.Fill(rangeInfo.PositionFrom, rangeInfo.PositionTo - rangeInfo.PositionFrom + 1, NeedleActionId.Stitch);
         }
       }
 
@@ -1444,7 +1444,7 @@ internal class JacquardTransitionDesign : IJacquardTransitionDesign
     if (pictureSide == JacquardPictureSide.Front || pictureSide == JacquardPictureSide.FrontAndRear)
     {
       // Valid when the picture side is all Knit, or else the other side is all FloatBelow.
-      if (l1.Any(e => e != NeedleActionId.Knit))
+      if (l1.Any(e => e != NeedleActionId.Stitch))
       {
         if (l2.Any(e => e != NeedleActionId.FloatBelow))
           return false;
@@ -1452,7 +1452,7 @@ internal class JacquardTransitionDesign : IJacquardTransitionDesign
     }
     else
     {
-      if (l2.Any(e => e != NeedleActionId.Knit))
+      if (l2.Any(e => e != NeedleActionId.Stitch))
       {
         if (l1.Any(e => e != NeedleActionId.FloatBelow))
           return false;

@@ -572,8 +572,8 @@ namespace Phx.Components.Business
                         sourceRow[i] = uint.MaxValue;
                         sourceNeedle[i] = ushort.MaxValue;
                         transparencyDataLeft[i] = NeedleTransparency.Needle; //Transparent
-                        frontData[i] = NeedleActionId.NoAction;
-                        rearData[i] = NeedleActionId.NoAction;
+                        frontData[i] = NeedleActionId.Not;
+                        rearData[i] = NeedleActionId.Not;
                     }
                     actRowLeft.Set(NeedleDataKind.SourceRow, sourceRow);
                     actRowLeft.Set(NeedleDataKind.SourceNeedle, sourceNeedle);
@@ -618,8 +618,8 @@ namespace Phx.Components.Business
                         sourceRow[i] = uint.MaxValue;
                         sourceNeedle[i] = ushort.MaxValue;
                         transparencyDataRight[i] = NeedleTransparency.Needle; //Transparent
-                        frontData[i] = NeedleActionId.NoAction;
-                        rearData[i] = NeedleActionId.NoAction;
+                        frontData[i] = NeedleActionId.Not;
+                        rearData[i] = NeedleActionId.Not;
                     }
                     actRowRight.Set(NeedleDataKind.SourceRow, sourceRow);
                     actRowRight.Set(NeedleDataKind.SourceNeedle, sourceNeedle);

@@ -1471,7 +1471,7 @@ namespace Phx.Components.Business
                         }
                         else
                         {
-                            return new Tuple<NeedleActionId, NeedleActionId>(NeedleActionId.Miss, NeedleActionId.Left);
+                            return new Tuple<NeedleActionId, NeedleActionId>(NeedleActionId.Float, NeedleActionId.Left);
                         }
                     }
                     else

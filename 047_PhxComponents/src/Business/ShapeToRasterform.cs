@@ -518,7 +518,7 @@ internal class ShapeToRasterform : IShapeToRasterform
                                     }
 
                                     // transfer front non std needle action
-                                    if ((sourceNeedleActionFront[indexSource] != NeedleActionId.Knit) && (sourceNeedleActionFront[indexSource] != NeedleActionId.EmptyNeedle) && (sourceNeedleActionFront[indexSource] != NeedleActionId.Jacquard) && ((sourceFlags[indexSource] & FormFlags.IsFullforestForm) == 0) && ((sourceFlags[indexSource] & FormFlags.IsRfbBorderForm) == 0))
+                                    if ((sourceNeedleActionFront[indexSource] != NeedleActionId.Stitch) && (sourceNeedleActionFront[indexSource] != NeedleActionId.EmptyNeedle) && (sourceNeedleActionFront[indexSource] != NeedleActionId.Jacquard) && ((sourceFlags[indexSource] & FormFlags.IsFullforestForm) == 0) && ((sourceFlags[indexSource] & FormFlags.IsRfbBorderForm) == 0))
                                     {
                                         targetNeedleActionFront[indexTarget] = sourceNeedleActionFront[indexSource];
 
@@ -533,7 +533,7 @@ internal class ShapeToRasterform : IShapeToRasterform
                                     }
 
                                     // transfer rear non std needle action
-                                    if ((sourceNeedleActionRear[indexSource] != NeedleActionId.Knit) && (sourceNeedleActionRear[indexSource] != NeedleActionId.EmptyNeedle) && (sourceNeedleActionRear[indexSource] != NeedleActionId.Jacquard) && ((sourceFlags[indexSource] & FormFlags.IsFullforestForm) == 0) && ((sourceFlags[indexSource] & FormFlags.IsRfbBorderForm) == 0))
+                                    if ((sourceNeedleActionRear[indexSource] != NeedleActionId.Stitch) && (sourceNeedleActionRear[indexSource] != NeedleActionId.EmptyNeedle) && (sourceNeedleActionRear[indexSource] != NeedleActionId.Jacquard) && ((sourceFlags[indexSource] & FormFlags.IsFullforestForm) == 0) && ((sourceFlags[indexSource] & FormFlags.IsRfbBorderForm) == 0))
                                     {
                                         targetNeedleActionRear[indexTarget] = sourceNeedleActionRear[indexSource];
 

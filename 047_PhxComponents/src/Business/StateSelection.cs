@@ -462,8 +462,8 @@ namespace Phx.Components.Business
                             // rule win over the transfer rule below when both apply.
                             if (completeColorColumninfo && freePosition && lastReferenceColumnIsTransfer)
                             {
-                                needleActionFront[c] = NeedleActionId.Miss;
-                                needleActionRear[c] = NeedleActionId.Miss;
+                                needleActionFront[c] = NeedleActionId.Float;
+                                needleActionRear[c] = NeedleActionId.Float;
                                 symbolId[c] = SymbolId.RYNotWork;
                                 adapted = true;
                                 continue;
@@ -473,8 +473,8 @@ namespace Phx.Components.Business
                             // its right in later iterations can then see it as a transfer.
                             if (completeReferenceColumninfo && freePosition)
                             {
-                                needleActionFront[c] = NeedleActionId.Miss;
-                                needleActionRear[c] = NeedleActionId.Miss;
+                                needleActionFront[c] = NeedleActionId.Float;
+                                needleActionRear[c] = NeedleActionId.Float;
                                 symbolId[c] = SymbolId.Transfer;
                                 adapted = true;
                             }

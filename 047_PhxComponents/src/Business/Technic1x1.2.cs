@@ -233,8 +233,8 @@ namespace Phx.Components.Business
                     var actSysModRear = rowData.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear)
                         .GetWriteable();
                     
-                    actNeedleActionFront.Fill(toPos + count, fromPos - toPos, NeedleActionId.Miss);
-                    actNeedleActionRear.Fill(toPos + count, fromPos - toPos, NeedleActionId.Miss);
+                    actNeedleActionFront.Fill(toPos + count, fromPos - toPos, NeedleActionId.Float);
+                    actNeedleActionRear.Fill(toPos + count, fromPos - toPos, NeedleActionId.Float);
                     actColorIndexFront.Fill(toPos + count, fromPos - toPos, Key16.Empty);
                     actColorIndexRear.Fill(toPos + count, fromPos - toPos, Key16.Empty);
                     actSysModFront.Fill(toPos + count, fromPos - toPos, SystemModificationKind.NoSysMod);
@@ -264,8 +264,8 @@ namespace Phx.Components.Business
                     
                     // Moving right fills fromPos up to toPos-1. For example, from 4 to 10, needles
                     // 4..9 are filled.
-                    actNeedleActionFront.Fill(fromPos, toPos - fromPos, NeedleActionId.Miss);
-                    actNeedleActionRear.Fill(fromPos, toPos - fromPos, NeedleActionId.Miss);
+                    actNeedleActionFront.Fill(fromPos, toPos - fromPos, NeedleActionId.Float);
+                    actNeedleActionRear.Fill(fromPos, toPos - fromPos, NeedleActionId.Float);
                     actColorIndexFront.Fill(fromPos, toPos - fromPos, Key16.Empty);
                     actColorIndexRear.Fill(fromPos, toPos - fromPos, Key16.Empty);
                     actSysModFront.Fill(fromPos, toPos - fromPos, SystemModificationKind.NoSysMod);
@@ -290,7 +290,7 @@ namespace Phx.Components.Business
         {
             var firstPosSource = this.firstColumnInside;
             var insertedCntBefore = 0;
-            var needleAction = NeedleActionId.Miss;
+            var needleAction = NeedleActionId.Float;
             if (state is IModuleStateData)
             {
                 needleAction = NeedleActionId.Tuck;

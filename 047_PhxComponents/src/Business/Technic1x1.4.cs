@@ -376,15 +376,15 @@ namespace Phx.Components.Business
                         if (symbolId[itemIndex] == SymbolId.SehKante || symbolId[itemIndex] == SymbolId.SehKanteVar)
                         {
                             symbolId[itemIndex + 1] = symbolId[itemIndex];
-                            needleActionFront[itemIndex + 1] = NeedleActionId.None;
-                            needleActionRear[itemIndex + 1] = NeedleActionId.None;
+                            needleActionFront[itemIndex + 1] = NeedleActionId.Not;
+                            needleActionRear[itemIndex + 1] = NeedleActionId.Not;
                             systemModificationFront[itemIndex + 1] = SystemModificationKind.None;
                             systemModificationRear[itemIndex + 1] = SystemModificationKind.None;
                             if (stretchFactor == 2)
                             {
                                 symbolId[itemIndex + 2] = symbolId[itemIndex];
-                                needleActionFront[itemIndex + 2] = NeedleActionId.None;
-                                needleActionRear[itemIndex + 2] = NeedleActionId.None;
+                                needleActionFront[itemIndex + 2] = NeedleActionId.Not;
+                                needleActionRear[itemIndex + 2] = NeedleActionId.Not;
                                 systemModificationFront[itemIndex + 2] = SystemModificationKind.None;
                                 systemModificationRear[itemIndex + 2] = SystemModificationKind.None;
                             }
@@ -394,15 +394,15 @@ namespace Phx.Components.Business
                             // Same rule for KuebelwagenRow: the copies repeat the symbol with no
                             // action.
                             symbolId[itemIndex + 1] = SymbolId.KuebelwagenRow;
-                            needleActionFront[itemIndex + 1] = NeedleActionId.None;
-                            needleActionRear[itemIndex + 1] = NeedleActionId.None;
+                            needleActionFront[itemIndex + 1] = NeedleActionId.Not;
+                            needleActionRear[itemIndex + 1] = NeedleActionId.Not;
                             systemModificationFront[itemIndex + 1] = SystemModificationKind.None;
                             systemModificationRear[itemIndex + 1] = SystemModificationKind.None;
                             if (stretchFactor == 2)
                             {
                                 symbolId[itemIndex + 2] = SymbolId.KuebelwagenRow;
-                                needleActionFront[itemIndex + 2] = NeedleActionId.None;
-                                needleActionRear[itemIndex + 2] = NeedleActionId.None;
+                                needleActionFront[itemIndex + 2] = NeedleActionId.Not;
+                                needleActionRear[itemIndex + 2] = NeedleActionId.Not;
                                 systemModificationFront[itemIndex + 2] = SystemModificationKind.None;
                                 systemModificationRear[itemIndex + 2] = SystemModificationKind.None;
                             }
@@ -471,14 +471,14 @@ namespace Phx.Components.Business
                             {
                                 // A cell that carries a keKey but no knit, one-side or tuck action
                                 // gives copies with no needle action.
-                                needleActionFront[itemIndex + 1] = NeedleActionId.None;
-                                needleActionRear[itemIndex + 1] = NeedleActionId.None;
+                                needleActionFront[itemIndex + 1] = NeedleActionId.Not;
+                                needleActionRear[itemIndex + 1] = NeedleActionId.Not;
                                 systemModificationFront[itemIndex + 1] = SystemModificationKind.None;
                                 systemModificationRear[itemIndex + 1] = SystemModificationKind.None;
                                 if (stretchFactor == 2)
                                 {
-                                    needleActionFront[itemIndex + 2] = NeedleActionId.None;
-                                    needleActionRear[itemIndex + 2] = NeedleActionId.None;
+                                    needleActionFront[itemIndex + 2] = NeedleActionId.Not;
+                                    needleActionRear[itemIndex + 2] = NeedleActionId.Not;
                                     systemModificationFront[itemIndex + 2] = SystemModificationKind.None;
                                     systemModificationRear[itemIndex + 2] = SystemModificationKind.None;
                                 }
@@ -487,14 +487,14 @@ namespace Phx.Components.Business
                             {
                                 // Everything else, including a cell with no action at all, gives
                                 // knitting copies.
-                                needleActionFront[itemIndex + 1] = NeedleActionId.Knit;
-                                needleActionRear[itemIndex + 1] = NeedleActionId.Knit;
+                                needleActionFront[itemIndex + 1] = NeedleActionId.Stitch;
+                                needleActionRear[itemIndex + 1] = NeedleActionId.Stitch;
                                 systemModificationFront[itemIndex + 1] = SystemModificationKind.None;
                                 systemModificationRear[itemIndex + 1] = SystemModificationKind.None;
                                 if (stretchFactor == 2)
                                 {
-                                    needleActionFront[itemIndex + 2] = NeedleActionId.Knit;
-                                    needleActionRear[itemIndex + 2] = NeedleActionId.Knit;
+                                    needleActionFront[itemIndex + 2] = NeedleActionId.Stitch;
+                                    needleActionRear[itemIndex + 2] = NeedleActionId.Stitch;
                                     systemModificationFront[itemIndex + 2] = SystemModificationKind.None;
                                     systemModificationRear[itemIndex + 2] = SystemModificationKind.None;
                                 }
@@ -583,16 +583,16 @@ namespace Phx.Components.Business
                             keKeyModule[itemIndex + 1] = KeKey16.Empty;
                             keKey[itemIndex + 1] = KeKey16.Empty;
                             offsetX[itemIndex + 1] = 0;
-                            needleActionFront[itemIndex + 1] = NeedleActionId.Knit;
-                            needleActionRear[itemIndex + 1] = NeedleActionId.Knit;
+                            needleActionFront[itemIndex + 1] = NeedleActionId.Stitch;
+                            needleActionRear[itemIndex + 1] = NeedleActionId.Stitch;
                             transparency[itemIndex + 1] = NeedleTransparency.Transparent;
                             if (stretchFactor == 2)
                             {
                                 keKeyModule[itemIndex + 2] = KeKey16.Empty;
                                 keKey[itemIndex + 2] = KeKey16.Empty;
                                 offsetX[itemIndex + 2] = 0;
-                                needleActionFront[itemIndex + 2] = NeedleActionId.Knit;
-                                needleActionRear[itemIndex + 2] = NeedleActionId.Knit;
+                                needleActionFront[itemIndex + 2] = NeedleActionId.Stitch;
+                                needleActionRear[itemIndex + 2] = NeedleActionId.Stitch;
                                 transparency[itemIndex + 2] = NeedleTransparency.Transparent;
                             }
                         }

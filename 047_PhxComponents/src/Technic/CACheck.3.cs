@@ -541,7 +541,7 @@ namespace Phx.Components.Technic
 
                 // Miss on either bed marks a column outside the form, which must stay without
                 // colour. Other actions must be empty or NA.
-                if (needleActionFrontSearchRow[column] == NeedleActionId.Miss || needleActionRearSearchRow[column] == NeedleActionId.Miss)
+                if (needleActionFrontSearchRow[column] == NeedleActionId.Float || needleActionRearSearchRow[column] == NeedleActionId.Float)
                 {
                     if (colorFronts[column].Key != 0)
                     {
@@ -1944,8 +1944,8 @@ namespace Phx.Components.Technic
 
                             // A colour on one bed with Nop on that bed needs a knit action on the
                             // other bed.
-                            if ((colorFrontCache[i].Key != 0 && actionFrontCache[i] == NeedleActionId.Nop && !IsKnitAction(actionRearCache[i])) ||
-                                (colorRearCache[i].Key != 0 && actionRearCache[i] == NeedleActionId.Nop && !IsKnitAction(actionFrontCache[i])))
+                            if ((colorFrontCache[i].Key != 0 && actionFrontCache[i] == NeedleActionId.Not && !IsKnitAction(actionRearCache[i])) ||
+                                (colorRearCache[i].Key != 0 && actionRearCache[i] == NeedleActionId.Not && !IsKnitAction(actionFrontCache[i])))
                             {
                                 uint columnId = ColorArrangement.StateData.GetColumnByIndex(i).ColumnId;
                                 string searchPoint = this.searchSyntaxGenerator.SearchPointById(columnId, lrow.RowId);

@@ -264,19 +264,19 @@ namespace Phx.Components.Technic
 
       //fill need actions on both rows with no actions
       INeedleDataNeedleActionFrontRw caRow1DefaultNa = caRow1.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
-      caRow1DefaultNa.Fill(0, newCaWidth, NeedleActionId.None);
+      caRow1DefaultNa.Fill(0, newCaWidth, NeedleActionId.Not);
 
       INeedleDataNeedleActionRearRw caRow1DefaultNaRear = caRow1.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
-      caRow1DefaultNaRear.Fill(0, newCaWidth, NeedleActionId.None);
+      caRow1DefaultNaRear.Fill(0, newCaWidth, NeedleActionId.Not);
 
       INeedleDataSymbolIdRw caRow2DefaultSymbols = caRow2.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
       caRow2DefaultSymbols.Fill(0, newCaWidth, SymbolId.ReturnLeftCode);
 
       INeedleDataNeedleActionFrontRw caRow2DefaultNa = caRow2.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
-      caRow2DefaultNa.Fill(0, newCaWidth, NeedleActionId.None);
+      caRow2DefaultNa.Fill(0, newCaWidth, NeedleActionId.Not);
 
       INeedleDataNeedleActionRearRw caRow2DefaultNaRear = caRow2.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
-      caRow2DefaultNaRear.Fill(0, newCaWidth, NeedleActionId.None);
+      caRow2DefaultNaRear.Fill(0, newCaWidth, NeedleActionId.Not);
 
       INeedleDataColorIndexFrontRw caRow2Colors = caRow2.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
       INeedleDataColorIndexRearRw caRow2CfrColors = caRow2.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
@@ -288,7 +288,7 @@ namespace Phx.Components.Technic
       bool foundMcJac = false;
 
       defaultDefaultSymbols[caPos] = SymbolId.ReturnLeftCode;
-      defaultNeedleActions[caPos] = NeedleActionId.None;
+      defaultNeedleActions[caPos] = NeedleActionId.Not;
       caRow1DefaultSymbols[caPos] = SymbolId.ReturnCodeManualStart;
       caRow2DefaultSymbols[caPos++] = SymbolId.ReturnCodeManualEnd;
 
@@ -329,7 +329,7 @@ namespace Phx.Components.Technic
           for (int i = 0; i < nrOfCaKwRows; i++)
           {
             defaultDefaultSymbols[caPos] = SymbolId.ReturnCodeDesign;
-            defaultNeedleActions[caPos] = NeedleActionId.None;
+            defaultNeedleActions[caPos] = NeedleActionId.Not;
             caRow1DefaultSymbols[caPos] = (SymbolId) (i == 0 ? 1341 : 1348);
             //select symbol
             SymbolId actNeedleSymbol = SymbolId.ReturnLeftCode;
@@ -358,7 +358,7 @@ namespace Phx.Components.Technic
             for (int m = 0; m < caColorInfoInRow.Count; m++)
             {
               defaultDefaultSymbols[caPos] = SymbolId.ReturnCodeDesign;
-              defaultNeedleActions[caPos] = NeedleActionId.None;
+              defaultNeedleActions[caPos] = NeedleActionId.Not;
               caRow1DefaultSymbols[caPos++] = SymbolId.CaEmptyNeedle;
 
               CaSearchColorInfo caColor = caColorInfoInRow[m];
@@ -368,7 +368,7 @@ namespace Phx.Components.Technic
               for (int n = 0; n < actualNrOfCaRows; n++)
               {
                 defaultDefaultSymbols[caPos] = SymbolId.ReturnLeftCode;
-                defaultNeedleActions[caPos] = NeedleActionId.None;
+                defaultNeedleActions[caPos] = NeedleActionId.Not;
                 caRow1DefaultSymbols[caPos] = SymbolId.CaColorSelection;
                 caRow2Colors[caPos] = caColor.SearchColor;
                 caRow2CfrColors[caPos] = caColor.SearchColor;
@@ -392,7 +392,7 @@ namespace Phx.Components.Technic
               }
             }
             defaultDefaultSymbols[caPos] = SymbolId.ReturnCodeDesign;
-            defaultNeedleActions[caPos] = NeedleActionId.None;
+            defaultNeedleActions[caPos] = NeedleActionId.Not;
             caRow1DefaultSymbols[caPos] = (SymbolId) (i == nrOfCaKwRows - 1 ? 1342 : 1349);
             //select symbol
             actNeedleSymbol = SymbolId.ReturnLeftCode;
@@ -415,7 +415,7 @@ namespace Phx.Components.Technic
       }
 
       defaultDefaultSymbols[caPos] = SymbolId.ReturnCodeDesign;
-      defaultNeedleActions[caPos] = NeedleActionId.None;
+      defaultNeedleActions[caPos] = NeedleActionId.Not;
       caRow1DefaultSymbols[caPos] = SymbolId.ReturnRightCode;
 
       //set back the modified symbols
@@ -1388,8 +1388,8 @@ namespace Phx.Components.Technic
             }
           }
 
-          nasInFrontOfCaRow[actCaPos - 1] = NeedleActionId.None; //unnecessary, use by resetting from last use
-          nasInRearOfCaRow[actCaPos - 1] = NeedleActionId.None; //unnecessary, use by resetting from last use
+          nasInFrontOfCaRow[actCaPos - 1] = NeedleActionId.Not; //unnecessary, use by resetting from last use
+          nasInRearOfCaRow[actCaPos - 1] = NeedleActionId.Not; //unnecessary, use by resetting from last use
           // Module colors (those with a KeKey) get a different front/rear needle action pair than
           // plain and jacquard colors.
           NeedleActionId action = (NeedleActionId) (caColor.McJacKeKey.HasValue ? 132 : 2);

@@ -360,7 +360,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
                                        // Only needle actions other than Knit and Miss are moved.
                                        // Knit is also the value written into the vacated source,
                                        // so Knit and Miss stay in place.
-                                       if (na[i] != NeedleActionId.Knit && na[i] != NeedleActionId.Miss)
+                                       if (na[i] != NeedleActionId.Stitch && na[i] != NeedleActionId.Float)
                                        {
                                           // A value whose target falls past the right border is
                                           // dropped. Its source needle is still reset below, so
@@ -372,7 +372,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
 
                                           // The source is always reset to Knit, whether or not the
                                           // value could be moved.
-                                          na[i] = NeedleActionId.Knit;
+                                          na[i] = NeedleActionId.Stitch;
                                           wasDirtyNa = true;
                                        }
 
@@ -398,7 +398,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
                                     // therefore runs left to right.
                                     for (int i = iBorderLeft; i <= iBorderRight; i++)
                                     {
-                                       if (na[i] != NeedleActionId.Knit && na[i] != NeedleActionId.Miss)
+                                       if (na[i] != NeedleActionId.Stitch && na[i] != NeedleActionId.Float)
                                        {
                                           // A value whose target falls before the left border is
                                           // dropped. Its source is still cleared.
@@ -407,7 +407,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
                                              na[i - rackingValue] = na[i];
                                           }
 
-                                          na[i] = NeedleActionId.Knit;
+                                          na[i] = NeedleActionId.Stitch;
                                           wasDirtyNa = true;
                                        }
 

@@ -271,7 +271,7 @@ namespace Phx.Components.Technic
                             // a needle nobody writes to reads as "no action".
                             NaFrontCache = new NeedleActionId[CurrentNeedleCnt]; isNaFrontCacheChanged = false;
                             for (int i = 0; i < CurrentNeedleCnt; i++)
-                                NaFrontCache[i] = NeedleActionId.NoNeedleAction;
+                                NaFrontCache[i] = NeedleActionId.Not;
                         }
                         break;
                     case NeedleDataKind.NeedleActionRear:
@@ -279,7 +279,7 @@ namespace Phx.Components.Technic
                         {
                             NaRearCache = new NeedleActionId[CurrentNeedleCnt]; isNaRearCacheChanged = false;
                             for (int i = 0; i < CurrentNeedleCnt; i++)
-                                NaRearCache[i] = NeedleActionId.NoNeedleAction;
+                                NaRearCache[i] = NeedleActionId.Not;
                         }
                         break;
                     case NeedleDataKind.KeKey:
@@ -1109,7 +1109,7 @@ namespace Phx.Components.Technic
                             // outside the range read as "no action" and not as the enum default.
                             NaFrontCache = new NeedleActionId[OriginalNeedleCnt];
                             for (var i = 0; i < OriginalNeedleCnt; i++)
-                                NaFrontCache[i] = NeedleActionId.NoNeedleAction;
+                                NaFrontCache[i] = NeedleActionId.Not;
                         }
 
                         Array.Copy(srcCacheData.NaFrontCache, srcPos, NaFrontCache, destPos, cntPos);
@@ -1153,7 +1153,7 @@ namespace Phx.Components.Technic
                         {
                             NaRearCache = new NeedleActionId[OriginalNeedleCnt];
                             for (var i = 0; i < OriginalNeedleCnt; i++)
-                                NaRearCache[i] = NeedleActionId.NoNeedleAction;
+                                NaRearCache[i] = NeedleActionId.Not;
                         }
 
                         Array.Copy(srcCacheData.NaRearCache, srcPos, NaRearCache, destPos, cntPos);
@@ -1942,7 +1942,7 @@ namespace Phx.Components.Technic
                                 // The per-needle path also fills a new action array with
                                 // NoNeedleAction, matching the range overload.
                                 for (var k = 0; k < OriginalNeedleCnt; k++)
-                                    NaFrontCache[k] = NeedleActionId.NoNeedleAction;
+                                    NaFrontCache[k] = NeedleActionId.Not;
                             }
                             NaFrontCache[destPos + i] = srcCacheData.NaFrontCache[srcPos];
                             isNaFrontCacheChanged = true;
@@ -1975,7 +1975,7 @@ namespace Phx.Components.Technic
                             {
                                 NaRearCache = new NeedleActionId[OriginalNeedleCnt];
                                 for (var k = 0; k < OriginalNeedleCnt; k++)
-                                    NaRearCache[k] = NeedleActionId.NoNeedleAction;
+                                    NaRearCache[k] = NeedleActionId.Not;
                             }
                             NaRearCache[destPos + i] = srcCacheData.NaRearCache[srcPos];
                             isNaRearCacheChanged = true;
@@ -2562,7 +2562,7 @@ namespace Phx.Components.Technic
                         // not to zero. This matches the default used for new action arrays.
                         if (NaFrontCache == null)
                             for (int i = 0; i < naFrontRw.OpenDirectData().Length; i++)
-                                naFrontRw[i] = NeedleActionId.NoNeedleAction;
+                                naFrontRw[i] = NeedleActionId.Not;
                         else
                             Array.Copy(NaFrontCache, 0, naFrontRw.OpenDirectData(), 0, NaFrontCache.Length);
                         naFrontRw.CloseDirectData(true);
@@ -2574,7 +2574,7 @@ namespace Phx.Components.Technic
                         destRow.GetOrDefault<INeedleDataNeedleActionRear>(kind).GetWriteable(out INeedleDataNeedleActionRearRw naRearRw);
                         if (NaRearCache == null)
                             for (int i = 0; i < naRearRw.OpenDirectData().Length; i++)
-                                naRearRw[i] = NeedleActionId.NoNeedleAction;
+                                naRearRw[i] = NeedleActionId.Not;
                         else
                             Array.Copy(NaRearCache, 0, naRearRw.OpenDirectData(), 0, NaRearCache.Length);
                         naRearRw.CloseDirectData(true);

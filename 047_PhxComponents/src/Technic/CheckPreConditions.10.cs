@@ -60,7 +60,7 @@ public partial class CheckPreConditions : ICheckPreConditions
 					// action on either bed records the needle.
 					switch (rowFront[ind])
 					{
-						case NeedleActionId.None:
+						case NeedleActionId.Not:
 						case NeedleActionId.NotKnit:
 						case NeedleActionId.Tuck:
 						case NeedleActionId.Transfer:
@@ -81,7 +81,7 @@ public partial class CheckPreConditions : ICheckPreConditions
 				{
 					switch (rowBack[ind])
 					{
-						case NeedleActionId.None:
+						case NeedleActionId.Not:
 						case NeedleActionId.NotKnit:
 						case NeedleActionId.Tuck:
 						case NeedleActionId.Transfer:

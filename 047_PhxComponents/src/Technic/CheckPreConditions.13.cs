@@ -47,14 +47,14 @@ namespace Phx.Components.Technic
                         var nid = nafr[i];
                         // Any action ordered above None counts except Rack, so racking alone in an
                         // S0 row is not reported.
-                        if (nid > NeedleActionId.None && nid != NeedleActionId.Rack)
+                        if (nid > NeedleActionId.Not && nid != NeedleActionId.Rack)
                         {
                             stitchLongTimeRows.Add(row);
                             found = true;
                         }
 
                         nid = narr[i];
-                        if (nid > NeedleActionId.None && nid != NeedleActionId.Rack)
+                        if (nid > NeedleActionId.Not && nid != NeedleActionId.Rack)
                         {
                             stitchLongTimeRows.Add(row);
                             found = true;

@@ -413,8 +413,8 @@ namespace Phx.Components.Technic
                 // same n.
                 for (var n = 0u; n < needleActionFrontBuffer.Length; n++)
                 {
-                    var needleActionFront = needleActionFrontBuffer[n] == NeedleActionId.Tuck || needleActionFrontBuffer[n] == NeedleActionId.Knit || needleActionFrontBuffer[n] == NeedleActionId.NonKnit;
-                    var needleActionRear = needleActionRearBuffer[n] == NeedleActionId.Tuck || needleActionRearBuffer[n] == NeedleActionId.Knit || needleActionRearBuffer[n] == NeedleActionId.NonKnit;
+                    var needleActionFront = needleActionFrontBuffer[n] == NeedleActionId.Tuck || needleActionFrontBuffer[n] == NeedleActionId.Stitch || needleActionFrontBuffer[n] == NeedleActionId.NonKnit;
+                    var needleActionRear = needleActionRearBuffer[n] == NeedleActionId.Tuck || needleActionRearBuffer[n] == NeedleActionId.Stitch || needleActionRearBuffer[n] == NeedleActionId.NonKnit;
 
                     var foundInWarpravbe = false;
                     foreach (var warpRange in warpRanges)

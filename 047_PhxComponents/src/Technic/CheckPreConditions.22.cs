@@ -421,9 +421,9 @@ namespace Phx.Components.Technic
             {
                 switch (naID)
                 {
-                    case NeedleActionId.None:
+                    case NeedleActionId.Not:
                     case NeedleActionId.Empty:
-                    case NeedleActionId.Miss:
+                    case NeedleActionId.Float:
                     case NeedleActionId.Ignore:
                     case NeedleActionId.FrontDelivery:
                         return false;

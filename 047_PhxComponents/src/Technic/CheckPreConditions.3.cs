@@ -26,8 +26,8 @@ namespace Phx.Components.Technic
             // FloatOrStitch, so TransferSourceCleared and the transfer buildup actions count as
             // floats.
             bool NeedleActionStitch(NeedleActionId na) => na == NeedleActionId.KnitStitchApply || na == NeedleActionId.KnitStitchCurl || na == NeedleActionId.KnitStitch;
-            bool NeedleActionFloatOrStitch(NeedleActionId na) => na == NeedleActionId.KnitStitchApply || na == NeedleActionId.KnitStitchCurl || na == NeedleActionId.KnitStitch || na == NeedleActionId.Nothing || na == NeedleActionId.Hold || na == NeedleActionId.TransferTargetBuildupNeedle || na == NeedleActionId.TransferTargetBuildupMiss || na == NeedleActionId.TransferSourceCleared;
-            bool NeedleActionFloat(NeedleActionId na) => na == NeedleActionId.Nothing || na == NeedleActionId.Hold || na == NeedleActionId.TransferTargetBuildupMiss || na == NeedleActionId.TransferSourceCleared || na == NeedleActionId.TransferTargetBuildupNeedle;
+            bool NeedleActionFloatOrStitch(NeedleActionId na) => na == NeedleActionId.KnitStitchApply || na == NeedleActionId.KnitStitchCurl || na == NeedleActionId.KnitStitch || na == NeedleActionId.Not || na == NeedleActionId.Hold || na == NeedleActionId.TransferTargetBuildupNeedle || na == NeedleActionId.TransferTargetBuildupMiss || na == NeedleActionId.TransferSourceCleared;
+            bool NeedleActionFloat(NeedleActionId na) => na == NeedleActionId.Not || na == NeedleActionId.Hold || na == NeedleActionId.TransferTargetBuildupMiss || na == NeedleActionId.TransferSourceCleared || na == NeedleActionId.TransferTargetBuildupNeedle;
 
             var machine = state.FindMachineData();
 

@@ -353,12 +353,12 @@ namespace Phx.Components.Technic
                     var firstFrontActions = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
                     var firstRearActions = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
 
-                    int startFront = firstFrontActions.IndexOf(e => e != NeedleActionId.Nop);
+                    int startFront = firstFrontActions.IndexOf(e => e != NeedleActionId.Not);
                     // LastIndexOf is only evaluated when IndexOf found a match, so a bed with no
                     // actions keeps both ends at -1 and is ignored in the width below.
-                    int endFront = startFront == -1 ? -1 : firstFrontActions.LastIndexOf(e => e != NeedleActionId.Nop);
-                    int startRear = firstRearActions.IndexOf(e => e != NeedleActionId.Nop);
-                    int endRear = startRear == -1 ? -1 : firstRearActions.LastIndexOf(e => e != NeedleActionId.Nop);
+                    int endFront = startFront == -1 ? -1 : firstFrontActions.LastIndexOf(e => e != NeedleActionId.Not);
+                    int startRear = firstRearActions.IndexOf(e => e != NeedleActionId.Not);
+                    int endRear = startRear == -1 ? -1 : firstRearActions.LastIndexOf(e => e != NeedleActionId.Not);
 
                     if (startFront != -1 || startRear != -1)
                     {
@@ -392,10 +392,10 @@ namespace Phx.Components.Technic
                 var lastFrontActions = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
                 var lastRearActions = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
 
-                int startFront = lastFrontActions.IndexOf(e => e != NeedleActionId.Nop);
-                int endFront = startFront == -1 ? -1 : lastFrontActions.LastIndexOf(e => e != NeedleActionId.Nop);
-                int startRear = lastRearActions.IndexOf(e => e != NeedleActionId.Nop);
-                int endRear = startRear == -1 ? -1 : lastRearActions.LastIndexOf(e => e != NeedleActionId.Nop);
+                int startFront = lastFrontActions.IndexOf(e => e != NeedleActionId.Not);
+                int endFront = startFront == -1 ? -1 : lastFrontActions.LastIndexOf(e => e != NeedleActionId.Not);
+                int startRear = lastRearActions.IndexOf(e => e != NeedleActionId.Not);
+                int endRear = startRear == -1 ? -1 : lastRearActions.LastIndexOf(e => e != NeedleActionId.Not);
 
                 if (startFront != -1 || startRear != -1)
                 {

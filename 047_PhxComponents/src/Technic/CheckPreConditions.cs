@@ -84,12 +84,12 @@ namespace Phx.Components.Technic
 
                     // Miss, K_shallMiss and K_shallMissPreloop count as not knitting. Any other
                     // action on any needle makes the row invalid.
-                    var indexF = naF.IndexOf(e => (e != NeedleActionId.Miss) && (e != NeedleActionId.K_shallMiss) && (e != NeedleActionId.K_shallMissPreloop));
+                    var indexF = naF.IndexOf(e => (e != NeedleActionId.Float) && (e != NeedleActionId.K_shallMiss) && (e != NeedleActionId.K_shallMissPreloop));
                     // The rear bed is searched only when the front has no knitting needle, so the
                     // recorded index comes from the front whenever both beds knit.
                     if (indexF == -1)
                     {
-                        indexF = naB.IndexOf(e => (e != NeedleActionId.Miss) && (e != NeedleActionId.K_shallMiss) && (e != NeedleActionId.K_shallMissPreloop));
+                        indexF = naB.IndexOf(e => (e != NeedleActionId.Float) && (e != NeedleActionId.K_shallMiss) && (e != NeedleActionId.K_shallMissPreloop));
                     }
                     // check that some single array in naF is not miss and <> k1.
 

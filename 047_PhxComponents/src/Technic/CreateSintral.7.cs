@@ -483,7 +483,7 @@ internal partial class CreateSintral : ICreateSintral
             }
             else
             {
-                actionArr[i] = (byte)NeedleActionId.NoAction;
+                actionArr[i] = (byte)NeedleActionId.Not;
             }
         }
 
@@ -531,7 +531,7 @@ internal partial class CreateSintral : ICreateSintral
             }
             else
             {
-                actionArr[i] = (byte)NeedleActionId.NoAction;
+                actionArr[i] = (byte)NeedleActionId.Not;
             }
         }
 

@@ -221,7 +221,7 @@ namespace Phx.Components.Technic
 				{
 					case NeedleActionId.NoActionEmpty: //  0  Dot in schedule, no action
 					case NeedleActionId.OutsideRa:     //  1  (, only NS by Dobby)
-					case NeedleActionId.NoNeedleAction: //  4 (dotted x, NA in inactive needle, only NS by Dobby)
+					case NeedleActionId.Not: //  4 (dotted x, NA in inactive needle, only NS by Dobby)
 						smdDesignerEnumNeedleAction[i] = 1; // EMPTY
 						break;
 					case NeedleActionId.E_O_E:		//  131 
@@ -234,7 +234,7 @@ namespace Phx.Components.Technic
 					case NeedleActionId.ExtendedLioaMiss: //  139  = same as Floating in LIOA
 						smdDesignerEnumNeedleAction[i] = 3; // FNH (NO_MOVE)						
 						break;
-					case NeedleActionId.Knit:         //  129  (S)
+					case NeedleActionId.Stitch:         //  129  (S)
 					case NeedleActionId.Hold:         //  133  (H) = same as KnitHold in LIOA
 						smdDesignerEnumNeedleAction[i] = 4; // (JACQUARD)
 						break;
@@ -258,7 +258,7 @@ namespace Phx.Components.Technic
 					case NeedleActionId.LoadHeelTuckOpen: //  68 Load/Loop/Heel (same as ExtendedLioaHeelLoadRaiseClearAssePrePosDeclareWithSlidingTuck), missing in WLE3-2, but added in Synthesizer 2013-09-24)
 						smdDesignerEnumNeedleAction[i] = 16; // (LOADHEEL)
 						break;
-					case NeedleActionId.Miss:		//  136  +  (OFF) Miss is missing ! ("2 x FFF" instead?)
+					case NeedleActionId.Float:		//  136  +  (OFF) Miss is missing ! ("2 x FFF" instead?)
 					case NeedleActionId.D2:			//  140 ?    Still exists ?
 						smdDesignerEnumNeedleAction[i] = 9; // (MS)
 						break;
@@ -283,7 +283,7 @@ namespace Phx.Components.Technic
 			return na != NeedleActionId.NoActionEmpty &&
 			       na != NeedleActionId.OutsideRa &&
 			       na != NeedleActionId.OutsideKnittingWidth &&
-			       na != NeedleActionId.NoNeedleAction;
+			       na != NeedleActionId.Not;
 		}
 
 		internal static bool eoe(NeedleActionId na)
@@ -291,7 +291,7 @@ namespace Phx.Components.Technic
 			return na != NeedleActionId.NoActionEmpty &&
 			       na != NeedleActionId.OutsideRa &&
 			       na != NeedleActionId.OutsideKnittingWidth &&
-			       na != NeedleActionId.NoNeedleAction;
+			       na != NeedleActionId.Not;
 		}
 		#endregion
 
@@ -410,11 +410,11 @@ namespace Phx.Components.Technic
 
 			foreach(IRowData row in sourceState.Rows)
 			{
-				if(row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).Occurrences.Any(na => na == NeedleActionId.NoNeedleAction))
+				if(row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).Occurrences.Any(na => na == NeedleActionId.Not))
 				{
 					return true;
 				}
-				if(row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).Occurrences.Any(na => na == NeedleActionId.NoNeedleAction))
+				if(row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).Occurrences.Any(na => na == NeedleActionId.Not))
 				{
 					return true;
 				}

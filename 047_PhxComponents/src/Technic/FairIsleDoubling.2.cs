@@ -163,7 +163,7 @@ namespace Phx.Components.Technic
                     {
                         // Outside the range a needle stays working only when its front action is
                         // Knit, so knitting of present yarns goes on across the masked area.
-                        if (NeedleActionId.Knit == needleActionFronts[n])   //Workaround because of "continue present yarns"
+                        if (NeedleActionId.Stitch == needleActionFronts[n])   //Workaround because of "continue present yarns"
                         {
                             needleTransparencies[n] = NeedleTransparency.Work;
                         }

@@ -465,7 +465,7 @@ public partial class KACreateUtil : IKACreateUtil
                         {
                             if (writeable1 != null && NeedleActionId.IgnoreSegmentedRows == writeable1[i])
                             {
-                                writeable1[i] = NeedleActionId.NoAction;
+                                writeable1[i] = NeedleActionId.Not;
                                 if (ushort.MaxValue != oldNnb && uint.MaxValue != oldTbf1)
                                 {
                                     writeable3[i] = oldNnb;
@@ -479,7 +479,7 @@ public partial class KACreateUtil : IKACreateUtil
                             }
                             if (writeable2 != null && NeedleActionId.IgnoreSegmentedRows == writeable2[i])
                             {
-                                writeable2[i] = NeedleActionId.NoAction;
+                                writeable2[i] = NeedleActionId.Not;
                                 if (ushort.MaxValue != oldNnb && uint.MaxValue != oldTbf1)
                                 {
                                     writeable3[i] = oldNnb;

@@ -136,8 +136,8 @@ namespace Phx.Components.Technic
 
             // With isHandleDefaultKnit both actions are replaced by Knit, so every key built this
             // way differs only by colour.
-            NeedleActionId naFr = isHandleDefaultKnit ? NeedleActionId.Knit : naFront;
-            NeedleActionId naRe = isHandleDefaultKnit ? NeedleActionId.Knit : naRear;
+            NeedleActionId naFr = isHandleDefaultKnit ? NeedleActionId.Stitch : naFront;
+            NeedleActionId naRe = isHandleDefaultKnit ? NeedleActionId.Stitch : naRear;
             // One colour slot only: the front colour wins unless it is empty, and then the rear
             // colour is used, so keys from different rear colours collide whenever a front colour
             // is set.

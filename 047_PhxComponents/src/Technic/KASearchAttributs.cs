@@ -20,8 +20,8 @@ public class KASearchAttributs : IKASearchAttributs {
 	/// them.
 	/// </summary>
 	private KeKey16 modKey = KeKey16.Empty;
-	private NeedleActionId naFront = NeedleActionId.Knit;
-	private NeedleActionId naRear = NeedleActionId.Knit;
+	private NeedleActionId naFront = NeedleActionId.Stitch;
+	private NeedleActionId naRear = NeedleActionId.Stitch;
 	private Key16 colorFront = Key16.Empty;
 	private Key16 colorRear = Key16.Empty;
 	/// <summary>

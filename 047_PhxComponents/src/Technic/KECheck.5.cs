@@ -130,9 +130,9 @@ namespace Phx.Components.Technic
                             {
                                 // An action only counts when its byte value is nonzero and it is
                                 // not None. A zero color key counts as no data.
-                                if (((byte)frontNeedleActionIds[needleCnt] != 0 && frontNeedleActionIds[needleCnt] != NeedleActionId.None) ||  //#NeedleActions2022_Phase3_0342
+                                if (((byte)frontNeedleActionIds[needleCnt] != 0 && frontNeedleActionIds[needleCnt] != NeedleActionId.Not) ||  //#NeedleActions2022_Phase3_0342
                                     (frontColorIndexes[needleCnt].Key != 0)                                               ||
-                                    ((byte)rearNeedleActionIds[needleCnt] != 0 && rearNeedleActionIds[needleCnt] != NeedleActionId.None)   ||  //#NeedleActions2022_Phase3_0342
+                                    ((byte)rearNeedleActionIds[needleCnt] != 0 && rearNeedleActionIds[needleCnt] != NeedleActionId.Not)   ||  //#NeedleActions2022_Phase3_0342
                                     (rearColorIndexes[needleCnt].Key != 0))
                                 {
                                     regionSizeInfos[regionIndex].UsedNeedles[needleCnt] = true;

@@ -656,7 +656,7 @@ public partial class KECheck : IKECheck
                 {
                     bool isInvalid = false;
 
-                    if (needleActionOnFront[needle] != NeedleActionId.None || needleActionOnRear[needle] != NeedleActionId.None)
+                    if (needleActionOnFront[needle] != NeedleActionId.Not || needleActionOnRear[needle] != NeedleActionId.Not)
                     {
                         isInvalid = true;
                         result = false;

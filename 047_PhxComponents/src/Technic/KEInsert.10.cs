@@ -13,7 +13,7 @@ namespace Phx.Components.Technic
     internal partial class KEInsert : IKEInsert
     {
         /// <summary>
-        /// Ersetzt Transferzeile die außerhalb des Strickbereiches transferiert. (NeedleActionId = Transfer zum Knotenring -> NeedleActionId.Transfer..10, Transfer vom Knotkegel NeedleActionId.Transfer..01, Überstrickfußzug "stricken" oder "nicht stricken" = NeedleActionId.Knit,  NeedleActionId.NotKnit
+        /// Ersetzt Transferzeile die außerhalb des Strickbereiches transferiert. (NeedleActionId = Transfer zum Knotenring -> NeedleActionId.Transfer..10, Transfer vom Knotkegel NeedleActionId.Transfer..01, Überstrickfußzug "stricken" oder "nicht stricken" = NeedleActionId.Stitch,  NeedleActionId.NotKnit
         /// </summary>
         /// <param name="iRowData">Zeile, die Betrachtet wird</param>
         /// <param name="replaceNeedleActionId">Aktion, die Übertragung ersetzen soll</param>
@@ -24,7 +24,7 @@ namespace Phx.Components.Technic
             // Only these four actions are accepted as replacements; any other value leaves the row
             // untouched and returns false.
             if (replaceNeedleActionId != NeedleActionId.Transfer
-                && replaceNeedleActionId != NeedleActionId.Knit
+                && replaceNeedleActionId != NeedleActionId.Stitch
                 && replaceNeedleActionId != NeedleActionId.NotKnit
                 && replaceNeedleActionId != NeedleActionId.Drop) return false;
 

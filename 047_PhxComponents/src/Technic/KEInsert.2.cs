@@ -298,8 +298,8 @@ internal partial class KEInsert : IKEInsert {
 
                 for (int wi = 0; wi < symbolIdDataSrc.Length; ++wi) {
                     if (SymbolId.CircularKnitted == symbolIdDataSrc[wi] || SymbolId.CircularAtRaise == symbolIdDataSrc[wi]) {
-                        naFrontSrcA![wi] = NeedleActionId.KnittingMiss;
-                        naRearSrcA![wi] = NeedleActionId.KnittingMiss;
+                        naFrontSrcA![wi] = NeedleActionId.Float;
+                        naRearSrcA![wi] = NeedleActionId.Float;
                     }
                 }
             }
@@ -311,8 +311,8 @@ internal partial class KEInsert : IKEInsert {
                     if (!bSymbolId || (bSymbolId && (ushort)symbolIdDataSrc![idx] == 0)) {
                         if (i == naFrontSrcA[idx] && i == naRearSrcA[idx]) {
                             // 表裏が同じ場合は、対象外(KM)にする
-                            naFrontSrcA[idx] = NeedleActionId.KnittingMiss;
-                            naRearSrcA[idx] = NeedleActionId.KnittingMiss;
+                            naFrontSrcA[idx] = NeedleActionId.Float;
+                            naRearSrcA[idx] = NeedleActionId.Float;
                             notSunkenFrontSrcA![idx] = 0;
                             notSunkenRearSrcA![idx] = 0;
                         }
@@ -614,9 +614,9 @@ internal partial class KEInsert : IKEInsert {
 
                 if (skipthispixel == false) {
                     bool bNaFrontNotSameInsertIgnoreSymbol = bKENeedleAction && naFrontSrcA != null && (0 != naFrontSrcA[xFrom + x] 
-                        && NeedleActionId.KnittingMiss != naFrontSrcA[xFrom + x] || (bIdIgnoreNaNotSymbolNot && NeedleActionId.KnittingMiss == naFrontSrcA[xFrom + x]));
+                        && NeedleActionId.Float != naFrontSrcA[xFrom + x] || (bIdIgnoreNaNotSymbolNot && NeedleActionId.Float == naFrontSrcA[xFrom + x]));
                     bool bNaRearNotSameInsertIgnoreSymbol = bKENeedleActionRear && naRearSrcA != null && (0 != naRearSrcA[xFrom + x]
-                        && NeedleActionId.KnittingMiss != naRearSrcA[xFrom + x] || (bIdIgnoreNaNotSymbolNot && NeedleActionId.KnittingMiss == naRearSrcA[xFrom + x]));
+                        && NeedleActionId.Float != naRearSrcA[xFrom + x] || (bIdIgnoreNaNotSymbolNot && NeedleActionId.Float == naRearSrcA[xFrom + x]));
                     if (bNaFrontNotSameInsertIgnoreSymbol
                         || bNaRearNotSameInsertIgnoreSymbol
                         || (!bKENeedleAction || !bKENeedleActionRear || (bSymbolId && symbolIdDataSrc != null && (ushort)symbolIdDataSrc[xFrom + x] != 0))) {
@@ -629,7 +629,7 @@ internal partial class KEInsert : IKEInsert {
                             }
                         }
 
-                        if (!bIdIgnoreNaNotSymbolNot && NeedleActionId.KnittingMiss ==  naFrontSrcA![xFrom + x] && NeedleActionId.KnittingMiss == naRearSrcA![xFrom + x]) {//Front/Rear双方がKMの場合は、KMの更新を行わない
+                        if (!bIdIgnoreNaNotSymbolNot && NeedleActionId.Float ==  naFrontSrcA![xFrom + x] && NeedleActionId.Float == naRearSrcA![xFrom + x]) {//Front/Rear双方がKMの場合は、KMの更新を行わない
                             mTgtSrc++;
                             continue;
                         }
@@ -638,7 +638,7 @@ internal partial class KEInsert : IKEInsert {
                         if (bKENeedleAction) {
                             if (0 != naFrontSrcA![xFrom + x]
                                    || NeedleActionId.KnittingNop == outNeedleActionFront![xTo + mTgtSrc]) {
-                                if (NeedleActionId.KnittingMiss != naFrontSrcA[xFrom + x] &&
+                                if (NeedleActionId.Float != naFrontSrcA[xFrom + x] &&
                                     outNeedleActionFront![xTo + mTgtSrc] != naFrontSrcA[xFrom + x]){
                                     outNeedleActionFront[xTo + mTgtSrc] = naFrontSrcA[xFrom + x];
                                     needleInfoChanged = true;
@@ -722,7 +722,7 @@ internal partial class KEInsert : IKEInsert {
                             {
                                 if (0 != naRearSrcA![xFrom + x]
                                     || NeedleActionId.KnittingNop == outNeedleActionRear![tagMemAdrs + mTgtSrc]) {
-                                    if (NeedleActionId.KnittingMiss != naRearSrcA[xFrom + x] &&
+                                    if (NeedleActionId.Float != naRearSrcA[xFrom + x] &&
                                         outNeedleActionRear![tagMemAdrs + mTgtSrc] != naRearSrcA[xFrom + x]) {
                                         outNeedleActionRear[tagMemAdrs + mTgtSrc] = naRearSrcA[xFrom + x];
                                         needleInfoChangedRear = true;
@@ -1472,7 +1472,7 @@ internal partial class KEInsert : IKEInsert {
     private static bool IsColorClearingNeedleAction(NeedleActionId needleAction) {
         byte value = (byte)needleAction;
         return 0 == value
-            || NeedleActionId.KnittingMiss == needleAction
+            || NeedleActionId.Float == needleAction
             || NeedleActionId.KnittingNop == needleAction
             || (32 <= value && value <= 34)
             || (64 <= value && value <= 70);

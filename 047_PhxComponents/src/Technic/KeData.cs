@@ -957,8 +957,8 @@ namespace Phx.Components.Technic
                                 {
                                     if (firstNeedle <= jj && jj <= lastNeedle && SymbolId.ConnectWithPreviousRow == i)
                                     {
-                                        naFrontSrc[jj] = NeedleActionId.Miss;
-                                        naRearSrc[jj] = NeedleActionId.Miss;
+                                        naFrontSrc[jj] = NeedleActionId.Float;
+                                        naRearSrc[jj] = NeedleActionId.Float;
                                     }
                                     jj++;
                                 });

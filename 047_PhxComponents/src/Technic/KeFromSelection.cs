@@ -411,8 +411,8 @@ namespace Phx.Components.Technic
 						sourceRow.State.Columns[fromSourceNeedleIndex + trgNeedle].IsColumnSelected == false
 					)
 				{
-					targetNeedleActionFrontArr[trgNeedle] = NeedleActionId.Nothing;
-					targetNeedleActionRearArr[trgNeedle] = NeedleActionId.Nothing;
+					targetNeedleActionFrontArr[trgNeedle] = NeedleActionId.Not;
+					targetNeedleActionRearArr[trgNeedle] = NeedleActionId.Not;
 					continue;
 				}
 

@@ -32,7 +32,7 @@ namespace Phx.Components.Technic
 			{
 				for (int needle = toNeedle; needle >= fromNeedle; needle--)
 				{
-					if (needleActions[needle] != NeedleActionId.Empty && needleActions[needle] != NeedleActionId.None)
+					if (needleActions[needle] != NeedleActionId.Empty && needleActions[needle] != NeedleActionId.Not)
 					{
 						// The system modification travels with its needle action and is reset to
 						// NONE at the source, so the two never separate.
@@ -59,7 +59,7 @@ namespace Phx.Components.Technic
 				// shift walks downwards.
 				for (int needle = fromNeedle; needle <= toNeedle; needle++)
 				{
-					if (needleActions[needle] != NeedleActionId.Empty && needleActions[needle] != NeedleActionId.None)
+					if (needleActions[needle] != NeedleActionId.Empty && needleActions[needle] != NeedleActionId.Not)
 					{
 						needleActions[needle - value] = needleActions[needle];
 						needleActions[needle] = NeedleActionId.Empty;
@@ -110,13 +110,13 @@ namespace Phx.Components.Technic
 					{
 						// The mark at needle 0 is never moved. A mark is only moved when the
 						// needle to its left carries an action.
-						if ((flags[i] & (FormPieceSeparationFlags)255) != 0 && 0 < i && NeedleActionId.None != actions[i - 1])
+						if ((flags[i] & (FormPieceSeparationFlags)255) != 0 && 0 < i && NeedleActionId.Not != actions[i - 1])
 						{
 							changed = true;
 							int start = i - 1;
 							// Walks left while needles are not None. Stopping at -1 or on a None
 							// needle, then adding one, gives the first needle of the run.
-							while (0 <= start && NeedleActionId.None != actions[start])
+							while (0 <= start && NeedleActionId.Not != actions[start])
 							{
 								start--;
 							}

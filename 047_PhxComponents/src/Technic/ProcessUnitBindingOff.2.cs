@@ -304,7 +304,7 @@ namespace Phx.Components.Technic
                 int idx = 0;
                 naFrontSrc?.ForEach(a =>
                 {
-                    if (NeedleActionId.Miss == a && xMin < idx && idx < xMax)
+                    if (NeedleActionId.Float == a && xMin < idx && idx < xMax)
                     {
                         naFrontSrc[idx] = NeedleActionId.No;
                         notFront[idx] = SystemModificationKind.ND;
@@ -317,7 +317,7 @@ namespace Phx.Components.Technic
                 idx = 0;
                 naRearSrc?.ForEach(a =>
                 {
-                    if (NeedleActionId.Miss == a && xMin < idx && idx < xMax)
+                    if (NeedleActionId.Float == a && xMin < idx && idx < xMax)
                     {
                         naRearSrc[idx] = NeedleActionId.No;
                         notRear[idx] = SystemModificationKind.ND;

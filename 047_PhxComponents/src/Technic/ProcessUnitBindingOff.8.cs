@@ -209,8 +209,8 @@ namespace Phx.Components.Technic
                 // inserting and restored afterwards, so the added needles stay without action.
                 var backupEmptyNeedleActionFront = State.DefaultNeedleData.EmptyNeedleActionFrontValue;
                 var backupEmptyNeedleActionRear = State.DefaultNeedleData.EmptyNeedleActionRearValue;
-                State.DefaultNeedleData.EmptyNeedleActionFrontValue = Data.PatternData.State.NeedleActionId.None;
-                State.DefaultNeedleData.EmptyNeedleActionRearValue = Data.PatternData.State.NeedleActionId.None;
+                State.DefaultNeedleData.EmptyNeedleActionFrontValue = Data.PatternData.State.NeedleActionId.Not;
+                State.DefaultNeedleData.EmptyNeedleActionRearValue = Data.PatternData.State.NeedleActionId.Not;
                 State.InsertNeedles(0, Math.Abs(minXState), false);
                 insertList.ForEach(i => i.xPoxInState += Math.Abs(minXState));
 
@@ -238,8 +238,8 @@ namespace Phx.Components.Technic
                 var insertWidth = maxXState - State.NrOfNeedles;
                 var backupEmptyNeedleActionFront = State.DefaultNeedleData.EmptyNeedleActionFrontValue;
                 var backupEmptyNeedleActionRear = State.DefaultNeedleData.EmptyNeedleActionRearValue;
-                State.DefaultNeedleData.EmptyNeedleActionFrontValue = Data.PatternData.State.NeedleActionId.None;
-                State.DefaultNeedleData.EmptyNeedleActionRearValue = Data.PatternData.State.NeedleActionId.None;
+                State.DefaultNeedleData.EmptyNeedleActionFrontValue = Data.PatternData.State.NeedleActionId.Not;
+                State.DefaultNeedleData.EmptyNeedleActionRearValue = Data.PatternData.State.NeedleActionId.Not;
                 State.InsertNeedles(State.NrOfNeedles - 1, insertWidth, true);
                 State.DefaultNeedleData.EmptyNeedleActionFrontValue = backupEmptyNeedleActionFront;
                 State.DefaultNeedleData.EmptyNeedleActionRearValue = backupEmptyNeedleActionRear;

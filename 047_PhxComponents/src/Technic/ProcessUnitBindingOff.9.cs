@@ -411,7 +411,7 @@ namespace Phx.Components.Technic
 				}
 				// Needles with no action on both beds, or inactive on the front bed, are reset to
 				// 0 in all four arrays, whatever was written above.
-				if ((naFront[j] == NeedleActionId.NoAction && naRear[j] == NeedleActionId.NoAction) || naFront[j] == NeedleActionId.Inactive)
+				if ((naFront[j] == NeedleActionId.Not && naRear[j] == NeedleActionId.Not) || naFront[j] == NeedleActionId.Inactive)
 				{
 					colorFront[j] = (Key16)0;
 					colorRear[j] = (Key16)0;

@@ -1582,8 +1582,8 @@ namespace Phx.Components.Technic
 
                         // Colour and carrier data are written only where the module actually
                         // knits. Needles with no action keep the base row's colours.
-                        if ((tmpActionsF[tilePos] != NeedleActionId.NoAction) ||
-                            (tmpActionsR[tilePos] != NeedleActionId.NoAction))
+                        if ((tmpActionsF[tilePos] != NeedleActionId.Not) ||
+                            (tmpActionsR[tilePos] != NeedleActionId.Not))
                         {
                             var desColorIndF = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
                             var desColorIndR = row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();

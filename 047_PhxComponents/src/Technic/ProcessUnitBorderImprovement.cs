@@ -100,14 +100,14 @@ namespace Phx.Components.Technic
                               // needleIndex 3, nextPosIndex 7 clears needles 6, 5, 4 and 3.
                               for (int ix = nextPosIndex - 1; 0 <= ix && needleIndex <= ix; ix--)
                               {
-                                neSetFront[ix] = NeedleActionId.None;
+                                neSetFront[ix] = NeedleActionId.Not;
                               }
                             }
                             else
                             {
                               for (int ix = nextPosIndex + 1; ix < State.NrOfNeedles && ix <= needleIndex; ix++)
                               {
-                                neSetFront[ix] = NeedleActionId.None;
+                                neSetFront[ix] = NeedleActionId.Not;
                               }
                             }
                             // The row is written back only when a needle action actually changed.
@@ -190,14 +190,14 @@ namespace Phx.Components.Technic
                             {
                               for (int ix = nextPosIndex - 1; 0 <= ix && needleIndex <= ix; ix--)
                               {
-                                neSetRear[ix] = NeedleActionId.None;
+                                neSetRear[ix] = NeedleActionId.Not;
                               }
                             }
                             else
                             {
                               for (int ix = nextPosIndex + 1; ix < State.NrOfNeedles && ix <= needleIndex; ix++)
                               {
-                                neSetRear[ix] = NeedleActionId.None;
+                                neSetRear[ix] = NeedleActionId.Not;
                               }
                             }
                             if (neSetRear.IsModified) nextRow.Set(NeedleDataKind.NeedleActionRear, neSetRear);

@@ -3087,7 +3087,7 @@ namespace Phx.Components.Technic
                     if (leftXferFrontFixRearPos > 0)
                     {
                         var dependendPosStatePref = leftXferFrontFixRearPos + rack_r2;
-                        if ((na_f2[dependendPosStatePref] == NeedleActionId.ClearanceCam || na_f2[dependendPosStatePref] == NeedleActionId.Miss)
+                        if ((na_f2[dependendPosStatePref] == NeedleActionId.ClearanceCam || na_f2[dependendPosStatePref] == NeedleActionId.Float)
                             && (leftXferFrontFix < refPosFront && dependendPosStatePref > refPosFront))
                             return true;
                     }
@@ -3095,7 +3095,7 @@ namespace Phx.Components.Technic
                 else if (rightXferFrontFixRearPos > 0)
                 {
                     var dependendPosStatePref = rightXferFrontFixRearPos + rack_r2;
-                    if (na_f2[dependendPosStatePref] == NeedleActionId.ClearanceCam || na_f2[dependendPosStatePref] == NeedleActionId.Miss)
+                    if (na_f2[dependendPosStatePref] == NeedleActionId.ClearanceCam || na_f2[dependendPosStatePref] == NeedleActionId.Float)
                     {
                         if (rightXferFrontFix > refPosFront && dependendPosStatePref < refPosFront)
                             return true;
@@ -3110,7 +3110,7 @@ namespace Phx.Components.Technic
                     if (leftXferRearFrontPos > 0)
                     {
                         var posRear2 = leftXferRearFrontPos + rack_f2 - rack2;
-                        if (na_r2[posRear2] == NeedleActionId.ClearanceCam || na_r2[posRear2] == NeedleActionId.Miss)
+                        if (na_r2[posRear2] == NeedleActionId.ClearanceCam || na_r2[posRear2] == NeedleActionId.Float)
                         {
                             var dependendPosStatePref = posRear2 + rack2;
                             if (leftXferRear < refPosFront && dependendPosStatePref > refPosFront)
@@ -3120,7 +3120,7 @@ namespace Phx.Components.Technic
                     else
                     {
                         var posRear2 = rightXferRearFrontPos + rack_f2 - rack2;
-                        if (na_r2[posRear2] == NeedleActionId.ClearanceCam || na_r2[posRear2] == NeedleActionId.Miss)
+                        if (na_r2[posRear2] == NeedleActionId.ClearanceCam || na_r2[posRear2] == NeedleActionId.Float)
                         {
                             var dependendPosStatePref = posRear2 + rack2;
                             if (rightXferRear > refPosFront && dependendPosStatePref < refPosFront)

@@ -106,14 +106,14 @@ namespace Phx.Components.Technic
 						// Only needles that act in the next row are copied. Needles with no action
 						// there keep this row's values, so the merge fills gaps instead of
 						// overwriting.
-						if (needleActionFrontBuffer[i] != NeedleActionId.NoNeedleAction)
+						if (needleActionFrontBuffer[i] != NeedleActionId.Not)
 						{
 							needleActionFront[i] = needleActionFrontBuffer[i];
 							keKey[i] = keKeyBuffer[i];
 							keOffsetX[i] = keOffsetXBuffer[i];
 							keOffsetY[i] = keOffsetYBuffer[i];
 						}
-						if (needleActionOnRearExists && needleActionRearBuffer[sourceRearIndex] != NeedleActionId.NoNeedleAction)
+						if (needleActionOnRearExists && needleActionRearBuffer[sourceRearIndex] != NeedleActionId.Not)
 						{
 							needleActionRear[sourceRearIndex] = needleActionRearBuffer[sourceRearIndex];
 							// The KE values are indexed by the front position i even for rear
@@ -447,7 +447,7 @@ namespace Phx.Components.Technic
 					}
 					if (needleActionFrontBufferNext[i] == NeedleActionId.A || needleActionFrontBufferNext[i] == NeedleActionId.B) // A,B
 					{
-						if (needleActionFrontBuffer[i] != NeedleActionId.NoNeedleAction)
+						if (needleActionFrontBuffer[i] != NeedleActionId.Not)
 						{
 							// needle has action in both rows
 							return false;
@@ -463,14 +463,14 @@ namespace Phx.Components.Technic
 					}
 					else if (needleActionFrontBufferNext[i] == NeedleActionId.PlaceNeedleInB || needleActionFrontBufferNext[i] == NeedleActionId.KeepNeedle || needleActionFrontBufferNext[i] == NeedleActionId.TakeOver) // P, C, S
 					{
-						if (needleActionFrontBuffer[i] != NeedleActionId.NoNeedleAction)
+						if (needleActionFrontBuffer[i] != NeedleActionId.Not)
 						{
 							// needle has action in both rows
 							return false;
 						}
 						// For a front P, C or S, the facing rear needle must be idle in the next
 						// row.
-						if (needleActionOnRearExists && needleActionRearBufferNext[sourceRearIndex] != NeedleActionId.NoNeedleAction)
+						if (needleActionOnRearExists && needleActionRearBufferNext[sourceRearIndex] != NeedleActionId.Not)
 						{
 							// needle has action in both rows
 							return false;
@@ -486,7 +486,7 @@ namespace Phx.Components.Technic
 					{
 						if (needleActionRearBufferNext[sourceRearIndex] == NeedleActionId.A || needleActionRearBufferNext[sourceRearIndex] == NeedleActionId.B) // A,B
 						{
-							if (needleActionRearBuffer[sourceRearIndex] != NeedleActionId.NoNeedleAction)
+							if (needleActionRearBuffer[sourceRearIndex] != NeedleActionId.Not)
 							{
 								// needle has action in both rows
 								return false;
@@ -499,14 +499,14 @@ namespace Phx.Components.Technic
 						}
 						else if (needleActionRearBufferNext[sourceRearIndex] == NeedleActionId.PlaceNeedleInB || needleActionRearBufferNext[sourceRearIndex] == NeedleActionId.KeepNeedle || needleActionRearBufferNext[sourceRearIndex] == NeedleActionId.TakeOver) // P, C, S
 						{
-							if (needleActionRearBuffer[sourceRearIndex] != NeedleActionId.NoNeedleAction)
+							if (needleActionRearBuffer[sourceRearIndex] != NeedleActionId.Not)
 							{
 								// needle has action in both rows
 								return false;
 							}
 							// For a rear P, C or S, the facing front needle must be idle in the
 							// current row.
-							if (needleActionFrontBuffer[i] != NeedleActionId.NoNeedleAction)
+							if (needleActionFrontBuffer[i] != NeedleActionId.Not)
 							{
 								// needle has action in both rows
 								return false;

@@ -597,12 +597,12 @@ namespace Phx.Components.Technic
                             switch (needleAction)
                             {
                                 // Split also counts as knitting for the compatibility check.
-                                case NeedleActionId.Split or NeedleActionId.SplitOffset:
+                                case NeedleActionId.SplitStitch or NeedleActionId.SplitOffset:
                                     rowInformationForPressfoot.presserFootInputDataOfTechnicRow.isSplitCurrentRow = true;
                                     rowInformationForPressfoot.presserFootInputDataOfTechnicRow.isKnitCurrentRow = true;
                                     break;
 
-                                case NeedleActionId.Knit or NeedleActionId.KnitOffset or NeedleActionId.Tuck or NeedleActionId.TuckOffset
+                                case NeedleActionId.Stitch or NeedleActionId.KnitOffset or NeedleActionId.Tuck or NeedleActionId.TuckOffset
                                     or NeedleActionId.KnitMiss:
                                     rowInformationForPressfoot.presserFootInputDataOfTechnicRow.isKnitCurrentRow = true;
                                     break;

@@ -891,8 +891,8 @@ public class ProcessUnitEvaluateYcType : ProcessUnitTechnicBase, IProcessUnitEva
             row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out var narBuffer);
             var rackingPosR = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRear).Value ?? 0;
 
-            var naFront = NeedleActionId.None;
-            var naRear = NeedleActionId.None;
+            var naFront = NeedleActionId.Not;
+            var naRear = NeedleActionId.Not;
 
             switch (carDir.CarriageDirectionInstruction)
             {

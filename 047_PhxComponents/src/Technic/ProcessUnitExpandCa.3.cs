@@ -904,7 +904,7 @@ namespace Phx.Components.Technic
                                                         // not change while this happens.
                                                         if (currentRepCache.NaFrontCache[a] == NeedleActionId.NoKnitting || currentRepCache.NaFrontCache[a] != NeedleActionId.Knitting || currentRepCache.NaRearCache[a] != NeedleActionId.Knitting || (ushort)currentRepCache.SymbolIdCache[a] != 0)
                                                         {
-                                                            if (currentRepCache.NaFrontCache[a] != NeedleActionId.Tucking || currentRepCache.NaRearCache[a] != NeedleActionId.Tucking)
+                                                            if (currentRepCache.NaFrontCache[a] != NeedleActionId.Tuck || currentRepCache.NaRearCache[a] != NeedleActionId.Tuck)
                                                             {
                                                                 searchPos2 = f2 + t2 - a;
                                                                 break;
@@ -1265,7 +1265,7 @@ namespace Phx.Components.Technic
                                                     {
                                                         if (currentRepCache.NaFrontCache[a] == NeedleActionId.NoKnitting || currentRepCache.NaFrontCache[a] != NeedleActionId.Knitting || currentRepCache.NaRearCache[a] != NeedleActionId.Knitting || (ushort)currentRepCache.SymbolIdCache[a] != 0)
                                                         {
-                                                            if (currentRepCache.NaFrontCache[a] != NeedleActionId.Tucking || currentRepCache.NaRearCache[a] != NeedleActionId.Tucking)
+                                                            if (currentRepCache.NaFrontCache[a] != NeedleActionId.Tuck || currentRepCache.NaRearCache[a] != NeedleActionId.Tuck)
                                                             {
                                                                 searchPos3 = a - f3 + 1;
                                                                 break;

@@ -348,7 +348,7 @@ namespace Phx.Components.Technic
                 }
                 else
                 {
-                    needleActionChartFront[i] = NeedleActionId.None;
+                    needleActionChartFront[i] = NeedleActionId.Not;
                 }
                 needleColorIndexFront[i] = Key16.Empty;
                 needleYcColorPreFront[i] = Key16.Empty;
@@ -359,7 +359,7 @@ namespace Phx.Components.Technic
                 }
                 else
                 {
-                    needleActionChartRear[i - rackingRearValue] = NeedleActionId.None;
+                    needleActionChartRear[i - rackingRearValue] = NeedleActionId.Not;
                 }
                 needleColorIndexRear[i - rackingRearValue] = Key16.Empty;
                 needleYcColorPreRear[i - rackingRearValue] = Key16.Empty;

@@ -325,11 +325,11 @@ namespace Phx.Components.Technic
         if (patternIsOnMachineWidth)
         {
           INeedleDataNeedleActionRw tempKf = technicRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
-          tempKf.Fill(0, State.NrOfNeedles, NeedleActionId.NoAction);
+          tempKf.Fill(0, State.NrOfNeedles, NeedleActionId.Not);
           technicRow.Set(NeedleDataKind.NeedleActionFront, tempKf);
 
           tempKf = technicRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
-          tempKf.Fill(0, State.NrOfNeedles, NeedleActionId.NoAction);
+          tempKf.Fill(0, State.NrOfNeedles, NeedleActionId.Not);
           technicRow.Set(NeedleDataKind.NeedleActionRear, tempKf);
         }
 
@@ -925,7 +925,7 @@ namespace Phx.Components.Technic
             INeedleDataNeedleAction action = firstRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
             for (int i = 0; i < expandedState.NrOfNeedles; i++)
             {
-              if (action[i] != NeedleActionId.NoAction)
+              if (action[i] != NeedleActionId.Not)
               {
                 // The start is shifted by the first front needle that acts in row 0, counted from
                 // the inside-shape start, so hook alignment follows the first knitted needle and

@@ -73,11 +73,11 @@ namespace Phx.Components.Technic
                 var firstNeedleRear = rowsOfOverwrite[0].GetOrDefault(NeedleDataKind.ANeedleRear).PhxClone() as INeedleDataNeedleActionRearRw;
                 for (int i = 0; i < firstNeedleFront.Length; i++)
                 {
-                    if (firstNeedleFront[i] != (byte)NeedleActionId.NoAction)
+                    if (firstNeedleFront[i] != (byte)NeedleActionId.Not)
                     {
                         firstNeedleFront[i] = State.DefaultNeedleData.EmptyNeedleActionFrontValue;
                     }
-                    if (firstNeedleRear[i] != (byte)NeedleActionId.NoAction)
+                    if (firstNeedleRear[i] != (byte)NeedleActionId.Not)
                     {
                         firstNeedleRear[i] = State.DefaultNeedleData.EmptyNeedleActionRearValue;
                     }

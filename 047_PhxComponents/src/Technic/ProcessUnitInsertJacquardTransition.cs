@@ -236,7 +236,7 @@ namespace Phx.Components.Technic {
             for (int i = pos; i < (pos + count); i++) {
                 // Only needles that act in the destination row take the source colours. A needle
                 // that misses on both beds keeps its own colour data.
-                if (destNeedleActionFront[i] != NeedleActionId.Miss || destNeedleActionRear[i] != NeedleActionId.Miss) {
+                if (destNeedleActionFront[i] != NeedleActionId.Float || destNeedleActionRear[i] != NeedleActionId.Float) {
                     destColorIndexFront[i] = srcColorIndexFront[i];
                     destColorIndexRear[i] = srcColorIndexRear[i];
                     destYcDefinitionColorKeyFront[i] = srcYcDefinitionColorKeyFront[i];

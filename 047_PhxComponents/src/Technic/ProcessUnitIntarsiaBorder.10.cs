@@ -177,7 +177,7 @@ namespace Phx.Components.Technic
 
             if (pictureSide == JacquardPictureSide.Front)
             {
-                if (actRow.ndNaFront[position] == NeedleActionId.Knit || actRow.ndNaFront[position] == NeedleActionId.CloseFromFront || actRow.ndNaFront[position] == NeedleActionId.ClosePulled)
+                if (actRow.ndNaFront[position] == NeedleActionId.Stitch || actRow.ndNaFront[position] == NeedleActionId.CloseFromFront || actRow.ndNaFront[position] == NeedleActionId.ClosePulled)
                 {
                     // IMG-10033: Stitch in front picture side
                     return true;
@@ -186,7 +186,7 @@ namespace Phx.Components.Technic
 
             if (pictureSide == JacquardPictureSide.Rear)
             {
-                if (actRow.ndNaRear[position] == NeedleActionId.Knit || actRow.ndNaRear[position] == NeedleActionId.CloseFromFront || actRow.ndNaRear[position] == NeedleActionId.ClosePulled)
+                if (actRow.ndNaRear[position] == NeedleActionId.Stitch || actRow.ndNaRear[position] == NeedleActionId.CloseFromFront || actRow.ndNaRear[position] == NeedleActionId.ClosePulled)
                 {
                     // IMG-10033: Stitch in rear picture side
                     return true;
@@ -405,8 +405,8 @@ namespace Phx.Components.Technic
             // written back.
             for (var ne = actBorderRange.FeedSpan.Start; ne < (actBorderRange.FeedSpan.Start + actBorderRange.FeedSpan.Count); ne++)
             {
-                ndNaFront[ne] = NeedleActionId.None;
-                ndNaRear[ne] = NeedleActionId.None;
+                ndNaFront[ne] = NeedleActionId.Not;
+                ndNaRear[ne] = NeedleActionId.Not;
                 ndCiFront[ne] = Key16.Empty;
                 ndCiRear[ne] = Key16.Empty;
                 ndYcDefinitionColorKeyFront[ne] = Key16.Empty;

@@ -73,21 +73,21 @@ public partial class ProcessUnitIntarsiaBorder : ProcessUnitTechnicBase, IProces
 						if (Phx.Components.Data.PatternData.State.ExtensionClassNeedleActionId.IsDeliver(this.patternDataByRowIndex[num].ndNaFront[i]))
 						{
 							flag2 = true;
-							needleDataNeedleActionFrontRw[i] = Phx.Components.Data.PatternData.State.NeedleActionId.Knit;
+							needleDataNeedleActionFrontRw[i] = Phx.Components.Data.PatternData.State.NeedleActionId.Stitch;
 							// The racked partner may fall outside the bed near either edge; then
 							// only the front needle is reset.
 							if (i - value >= 0 && i - value < base.State.NrOfNeedles)
 							{
-								needleDataNeedleActionRearRw[i - value] = Phx.Components.Data.PatternData.State.NeedleActionId.Knit;
+								needleDataNeedleActionRearRw[i - value] = Phx.Components.Data.PatternData.State.NeedleActionId.Stitch;
 							}
 						}
 						else if (Phx.Components.Data.PatternData.State.ExtensionClassNeedleActionId.IsDeliver(this.patternDataByRowIndex[num].ndNaRear[i]))
 						{
 							flag2 = true;
-							needleDataNeedleActionRearRw[i] = Phx.Components.Data.PatternData.State.NeedleActionId.Knit;
+							needleDataNeedleActionRearRw[i] = Phx.Components.Data.PatternData.State.NeedleActionId.Stitch;
 							if (i + value >= 0 && i + value < base.State.NrOfNeedles)
 							{
-								needleDataNeedleActionFrontRw[i + value] = Phx.Components.Data.PatternData.State.NeedleActionId.Knit;
+								needleDataNeedleActionFrontRw[i + value] = Phx.Components.Data.PatternData.State.NeedleActionId.Stitch;
 							}
 						}
 						// The key is cleared even when neither bed held a deliver, so the position

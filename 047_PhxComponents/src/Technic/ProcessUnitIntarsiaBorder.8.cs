@@ -540,7 +540,7 @@ namespace Phx.Components.Technic
 				NeedleActionId naFront = needleActionFront[pos];
 				NeedleActionId naRear = needleActionRear[posRear];
                 
-				if ((naFront == NeedleActionId.Miss) && (naRear != NeedleActionId.Knit) && (naRear != NeedleActionId.UnKnitTuck))
+				if ((naFront == NeedleActionId.Float) && (naRear != NeedleActionId.Stitch) && (naRear != NeedleActionId.UnKnitTuck))
 				{
 					colorIndexFrontPattern[pos] = Key16.Empty;
 					ycindexFrontPattern[pos] = Key16.Empty;
@@ -556,7 +556,7 @@ namespace Phx.Components.Technic
 					ycindexFrontPattern[pos] = ycColorIndex;
 				}
                 
-				if ((naRear == NeedleActionId.Miss) && (naFront != NeedleActionId.Knit) && (naFront != NeedleActionId.UnKnitTuck))
+				if ((naRear == NeedleActionId.Float) && (naFront != NeedleActionId.Stitch) && (naFront != NeedleActionId.UnKnitTuck))
 				{
 					colorIndexRearPattern[posRear] = Key16.Empty;
 					ycindexRearPattern[posRear] = Key16.Empty;

@@ -111,7 +111,7 @@ namespace Phx.Components.Technic
                 // The element colour wins only when the needle is knitted, the colour is set, and
                 // it differs from the piece's reference-row colour, which stands for the base
                 // colour.
-                if (needleActionFront[from.X] != NeedleActionId.Nicht && baseColorIndexKe.Key != Key16.Empty.Key && baseColorIndexKe.Key != this.dataByFabricPieces[entry.multiPieceNumber].refRowKeColorIndex.Key)
+                if (needleActionFront[from.X] != NeedleActionId.Not && baseColorIndexKe.Key != Key16.Empty.Key && baseColorIndexKe.Key != this.dataByFabricPieces[entry.multiPieceNumber].refRowKeColorIndex.Key)
                 {
                     useColorIndex = baseColorIndexKe;
                     var ycColorKey = new Key16 { Key = baseColorIndexKe.GetColorKeyMainNumber() };
@@ -324,7 +324,7 @@ namespace Phx.Components.Technic
 
                 if (clearColor)
                 {
-                    if (needleActionFront1[colorIndexKe] != NeedleActionId.Nicht)
+                    if (needleActionFront1[colorIndexKe] != NeedleActionId.Not)
                     {
                         needleDataColorIndexFront[k] = (Key16)0;
                         needleDataColorIndexRear[k] = (Key16)0;
@@ -337,13 +337,13 @@ namespace Phx.Components.Technic
                 // Colour is set only where the pattern needle is not already plain stitch on both
                 // beds and is set and not empty, and the element needle is likewise not plain on
                 // both beds and really knits.
-                if (needleActionFront2[k] != NeedleActionId.Masche || needleActionRear2[k] != NeedleActionId.Masche)
+                if (needleActionFront2[k] != NeedleActionId.Stitch || needleActionRear2[k] != NeedleActionId.Stitch)
                 {
                     if (needleActionFront2[k] != NeedleActionId.NichtGesetzt && needleActionFront2[k] != NeedleActionId.Leer)
                     {
-                        if (needleActionFront1[colorIndexKe] != NeedleActionId.Masche || needleActionRear1[colorIndexKe] != NeedleActionId.Masche)
+                        if (needleActionFront1[colorIndexKe] != NeedleActionId.Stitch || needleActionRear1[colorIndexKe] != NeedleActionId.Stitch)
                         {
-                            if (needleActionFront1[colorIndexKe] != NeedleActionId.NichtGesetzt && needleActionFront1[colorIndexKe] != NeedleActionId.Leer && needleActionFront1[colorIndexKe] != NeedleActionId.Nicht)
+                            if (needleActionFront1[colorIndexKe] != NeedleActionId.NichtGesetzt && needleActionFront1[colorIndexKe] != NeedleActionId.Leer && needleActionFront1[colorIndexKe] != NeedleActionId.Not)
                             {
                                 needleDataColorIndexFront[k] = colorIndex;
                                 needleDataColorIndexRear[k] = colorIndex;

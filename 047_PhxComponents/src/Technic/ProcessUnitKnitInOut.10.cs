@@ -553,16 +553,16 @@ namespace Phx.Components.Technic
                 {
                     rearDesignColor = Key16.Empty;
                     rearYcColor = Key16.Empty;
-                    rearAction = NeedleActionId.None;
+                    rearAction = NeedleActionId.Not;
                     isRearDataInArea = false;
                 }
 
                 // A needle counts as idle only when both front and rear are Kickup or None. Its
                 // colours are then cleared, not set.
-                var isKick = frontAction is NeedleActionId.Kickup or NeedleActionId.None;
+                var isKick = frontAction is NeedleActionId.Kickup or NeedleActionId.Not;
                 if (isKick)
                 {
-                    isKick = rearAction is NeedleActionId.Kickup or NeedleActionId.None;
+                    isKick = rearAction is NeedleActionId.Kickup or NeedleActionId.Not;
                 }
 
                 if (isKick)

@@ -171,13 +171,13 @@ namespace Phx.Components.Technic
 					{
 						// Miss and Knot entries stay in place; only real actions are moved and
 						// their old needle is cleared to Miss.
-						if (needleActionRear[i] != NeedleActionId.Miss && needleActionRear[i] != NeedleActionId.Knot)
+						if (needleActionRear[i] != NeedleActionId.Float && needleActionRear[i] != NeedleActionId.Knot)
 						{
 							// For a negative shift the target i - shiftValue lies right of i, so
 							// walking right to left moves each entry before anything lands on it;
 							// a forward walk would carry one entry repeatedly.
 							needleActionRear[i - shiftValue] = needleActionRear[i];
-							needleActionRear[i] = NeedleActionId.Miss;
+							needleActionRear[i] = NeedleActionId.Float;
 						}
 						// Colour indexes are moved separately from actions, so a colour on a Miss
 						// needle still moves.
@@ -192,13 +192,13 @@ namespace Phx.Components.Technic
 				{
 					for (int i = span.Start; i <= span.Start + span.Count - 1; i++)
 					{
-						if (needleActionRear[i] != NeedleActionId.Miss && needleActionRear[i] != NeedleActionId.Knot)
+						if (needleActionRear[i] != NeedleActionId.Float && needleActionRear[i] != NeedleActionId.Knot)
 						{
 							// For a positive shift the target lies left of i, so walking left to
 							// right keeps already moved entries from being overwritten. Example:
 							// shiftValue 2 moves needle 10 to needle 8.
 							needleActionRear[i - shiftValue] = needleActionRear[i];
-							needleActionRear[i] = NeedleActionId.Miss;
+							needleActionRear[i] = NeedleActionId.Float;
 						}
 						if (colorIndexRear[i].Key != 0)
 						{

@@ -234,7 +234,7 @@ namespace Phx.Components.Technic
                     // Only real cast-off style actions are carried over; Knit, Tuck and Empty are
                     // skipped. The Ke key and both offsets go with the action so they stay
                     // consistent with it on the first row.
-                    if ((needleActionFrontRowToRemove[j] != NeedleActionId.Knit) &&
+                    if ((needleActionFrontRowToRemove[j] != NeedleActionId.Stitch) &&
                         (needleActionFrontRowToRemove[j] != NeedleActionId.Tuck) &&
                         (needleActionFrontRowToRemove[j] != NeedleActionId.Empty))
                     {
@@ -244,7 +244,7 @@ namespace Phx.Components.Technic
                         offsetYFirstRow[j] = offsetYRowToRemove[j];
                     }
 
-                    if ((needleActionRearRowToRemove[j] != NeedleActionId.Knit) &&
+                    if ((needleActionRearRowToRemove[j] != NeedleActionId.Stitch) &&
                         (needleActionRearRowToRemove[j] != NeedleActionId.Tuck) &&
                         (needleActionRearRowToRemove[j] != NeedleActionId.Empty))
                     {

@@ -203,7 +203,7 @@ namespace Phx.Components.Technic
                 int rearPos = pos - rearRacking;
                 if (frontBed)
                 {
-                    needleActionFront[pos] = NeedleActionId.Knit;
+                    needleActionFront[pos] = NeedleActionId.Stitch;
                     colorIndexFront[pos] = designColor;
                     ycDefinitionColorKeyFront[pos] = ycDefinfitionColor;
                 }
@@ -213,7 +213,7 @@ namespace Phx.Components.Technic
                     // range-checked here.
                     if ((rearPos < 0) || (rearPos >= State.NrOfNeedles))
                         continue;
-                    needleActionRear[rearPos] = NeedleActionId.Knit;
+                    needleActionRear[rearPos] = NeedleActionId.Stitch;
                     colorIndexRear[rearPos] = designColor;
                     ycDefinitionColorKeyRear[rearPos] = ycDefinfitionColor;
                 }

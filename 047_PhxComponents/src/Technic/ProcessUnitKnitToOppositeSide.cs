@@ -1206,13 +1206,13 @@ namespace Phx.Components.Technic
 
             INeedleDataNeedleActionFrontRw rw9 = rowInPattern.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
             INeedleDataNeedleActionRearRw rw10 = rowInPattern.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
-            rw9.Fill(0, State.NrOfNeedles, NeedleActionId.Miss);
-            rw10.Fill(0, State.NrOfNeedles, NeedleActionId.Miss);
+            rw9.Fill(0, State.NrOfNeedles, NeedleActionId.Float);
+            rw10.Fill(0, State.NrOfNeedles, NeedleActionId.Float);
 
             foreach (var range in shapeRanges.Where(a => a.Piece != currentPartNumber).Select(a => a.Span))
             {
-                rw9.Fill(range.Start, range.Count, NeedleActionId.Knit);
-                rw10.Fill(range.Start, range.Count, NeedleActionId.Knit);
+                rw9.Fill(range.Start, range.Count, NeedleActionId.Stitch);
+                rw10.Fill(range.Start, range.Count, NeedleActionId.Stitch);
             }
 
             rowInPattern.Set(NeedleDataKind.NeedleActionFront, rw9);

@@ -326,7 +326,7 @@ namespace Phx.Components.Technic
 				}
 				// A missing rack value counts as 0, so the beds are aligned needle for needle.
 				sbyte rackOffset = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value ?? 0;
-				if (occurrencesFront.Intersect(needleActions).Any() && occurrencesRear.Contains(NeedleActionId.Knit))
+				if (occurrencesFront.Intersect(needleActions).Any() && occurrencesRear.Contains(NeedleActionId.Stitch))
 				{
 					for (int l = 0; l < actionsFront.Length; l++)
 					{
@@ -334,7 +334,7 @@ namespace Phx.Components.Technic
 						// this tests the opposite needle for Knit. Indices are not range-checked
 						// here; a non-zero offset near either end can reach outside the rear
 						// array.
-						if (actionsRear[l - rackOffset] != NeedleActionId.Knit)
+						if (actionsRear[l - rackOffset] != NeedleActionId.Stitch)
 						{
 							continue;
 						}
@@ -369,14 +369,14 @@ namespace Phx.Components.Technic
 						}
 					}
 				}
-				if (occurrencesRear.Intersect(needleActions).Any() && occurrencesFront.Contains(NeedleActionId.Knit))
+				if (occurrencesRear.Intersect(needleActions).Any() && occurrencesFront.Contains(NeedleActionId.Stitch))
 				{
 					for (int m = 0; m < actionsRear.Length; m++)
 					{
 						// The mirror of the front pass: rear needle m faces front needle m +
 						// rackOffset. Any change to the offset sign must be made in both passes
 						// together.
-						if (actionsFront[m + rackOffset] != NeedleActionId.Knit)
+						if (actionsFront[m + rackOffset] != NeedleActionId.Stitch)
 						{
 							continue;
 						}

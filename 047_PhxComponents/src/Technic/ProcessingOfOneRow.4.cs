@@ -138,11 +138,11 @@ namespace Phx.Components.Technic
                 }
             }
 
-            if (searchNa == NeedleActionId.NoAction)
+            if (searchNa == NeedleActionId.Not)
             {
                 for (int i = 0; i < needleCount; i++)
                 {
-                    if (searchArea[i] == NeedleActionId.NoAction)
+                    if (searchArea[i] == NeedleActionId.Not)
                     {
                         firstIndex = i;
                     }
@@ -335,7 +335,7 @@ namespace Phx.Components.Technic
             {
                 switch (searchAreaFront[i])
                 {
-                    case NeedleActionId.NoAction:
+                    case NeedleActionId.Not:
                     case NeedleActionId.Kick:
                     case NeedleActionId.KickXfer:
                     case NeedleActionId.Fwd:
@@ -356,7 +356,7 @@ namespace Phx.Components.Technic
                 {
                     switch (searchAreaRear[i])
                     {
-                        case NeedleActionId.NoAction:
+                        case NeedleActionId.Not:
                         case NeedleActionId.Kick:
                         case NeedleActionId.KickXfer:
                         case NeedleActionId.Fwd:

@@ -687,13 +687,13 @@ namespace Phx.Components.Technic
                     }
 
                     if ((!NeedleActionIdExtensionInData.IsEmptyOrNANot(this.patternDataByRowIndex[rowIndex].ndNaFront[actPosFront])
-                         && this.patternDataByRowIndex[rowIndex].ndNaFront[actPosFront] != NeedleActionId.None) ||
+                         && this.patternDataByRowIndex[rowIndex].ndNaFront[actPosFront] != NeedleActionId.Not) ||
                         (!NeedleActionIdExtensionInData.IsEmptyOrNANot(this.patternDataByRowIndex[rowIndex].ndNaRear[actPosFront]) &&
-                         this.patternDataByRowIndex[rowIndex].ndNaRear[actPosFront] != NeedleActionId.None ||
+                         this.patternDataByRowIndex[rowIndex].ndNaRear[actPosFront] != NeedleActionId.Not ||
                          validSecondPosForCompare && 
                          (!NeedleActionIdExtensionInData.IsEmptyOrNANot(this.patternDataByRowIndex[rowIndex].ndNaRear[usedPosInCaseOfMove]) &&
                          this.patternDataByRowIndex[rowIndex].ndNaRear[usedPosInCaseOfMove] !=
-                         NeedleActionId.None))) {
+                         NeedleActionId.Not))) {
                         var hasFoundPrevSpan = false;
                         var actShapeSpan = this
                                            .patternDataByRowIndex[rowIndex].shapeSpans
@@ -2143,8 +2143,8 @@ namespace Phx.Components.Technic
                 // None, their colors reset to zero, and their piece number and source row and
                 // needle reset to MaxValue.
                 for (; countNeedlePos < shapeSpan.Item1.Start; countNeedlePos++) {
-                    if (actNdNaFront[countNeedlePos] != NeedleActionId.None) {
-                        actNdNaFront[countNeedlePos] = NeedleActionId.None;
+                    if (actNdNaFront[countNeedlePos] != NeedleActionId.Not) {
+                        actNdNaFront[countNeedlePos] = NeedleActionId.Not;
                         dirtyNa = true;
 
                         actNdCiFront[countNeedlePos] = (Key16)0;
@@ -2152,8 +2152,8 @@ namespace Phx.Components.Technic
                         dirtyCiYc = true;
                     }
 
-                    if (actNdNaRear[countNeedlePos] != NeedleActionId.None) {
-                        actNdNaRear[countNeedlePos] = NeedleActionId.None;
+                    if (actNdNaRear[countNeedlePos] != NeedleActionId.Not) {
+                        actNdNaRear[countNeedlePos] = NeedleActionId.Not;
                         dirtyNaRear = true;
 
                         actNdCiRear[countNeedlePos] = (Key16)0;
@@ -2189,14 +2189,14 @@ namespace Phx.Components.Technic
                 // piece number is kept only on the first needle of the span.
                 for (; countNeedlePos < shapeSpan.Item1.Start + shapeSpan.Item1.Count; countNeedlePos++) {
                     if (NeedleActionIdExtensionInData.IsEmpty(actNdNaFront[countNeedlePos]) ||
-                        actNdNaFront[countNeedlePos] == NeedleActionId.None) {
-                        actNdNaFront[countNeedlePos] = NeedleActionId.Knit;
+                        actNdNaFront[countNeedlePos] == NeedleActionId.Not) {
+                        actNdNaFront[countNeedlePos] = NeedleActionId.Stitch;
                         dirtyNa = true;
                     }
 
                     if (NeedleActionIdExtensionInData.IsEmpty(actNdNaRear[countNeedlePos]) ||
-                        actNdNaRear[countNeedlePos] == NeedleActionId.None) {
-                        actNdNaRear[countNeedlePos] = NeedleActionId.Knit;
+                        actNdNaRear[countNeedlePos] == NeedleActionId.Not) {
+                        actNdNaRear[countNeedlePos] = NeedleActionId.Stitch;
                         dirtyNaRear = true;
                     }
 
@@ -2215,8 +2215,8 @@ namespace Phx.Components.Technic
             // The tail after the last shape span is cleared like the gaps between spans. Piece
             // separation is left alone here.
             for (; countNeedlePos < this.StateData.NrOfNeedles; countNeedlePos++) {
-                if (actNdNaFront[countNeedlePos] != NeedleActionId.None) {
-                    actNdNaFront[countNeedlePos] = NeedleActionId.None;
+                if (actNdNaFront[countNeedlePos] != NeedleActionId.Not) {
+                    actNdNaFront[countNeedlePos] = NeedleActionId.Not;
                     dirtyNa = true;
 
                     actNdCiFront[countNeedlePos] = (Key16)0;
@@ -2224,8 +2224,8 @@ namespace Phx.Components.Technic
                     dirtyCiYc = true;
                 }
 
-                if (actNdNaRear[countNeedlePos] != NeedleActionId.None) {
-                    actNdNaRear[countNeedlePos] = NeedleActionId.None;
+                if (actNdNaRear[countNeedlePos] != NeedleActionId.Not) {
+                    actNdNaRear[countNeedlePos] = NeedleActionId.Not;
                     dirtyNaRear = true;
 
                     actNdCiRear[countNeedlePos] = (Key16)0;

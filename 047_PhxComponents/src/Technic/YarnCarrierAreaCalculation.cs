@@ -1489,7 +1489,7 @@ namespace Phx.Components.Technic
                     {
                         key16.Key = _colorIndex;
                         // Needles that miss or have no color keep their old values.
-                        if (na[c] != NeedleActionId.Miss && cif[c].Key != 0)
+                        if (na[c] != NeedleActionId.Float && cif[c].Key != 0)
                         {
                             cyf[c] = key16;
                             ya[c] = _yarnAreaIndex;
@@ -1506,7 +1506,7 @@ namespace Phx.Components.Technic
                     for (int c = leftOppositeColumn; c <= rightOppositeColumn; c++)
                     {
                         key16.Key = _colorIndex;
-                        if (na2[c] != NeedleActionId.Miss && cir[c].Key != 0)
+                        if (na2[c] != NeedleActionId.Float && cir[c].Key != 0)
                         {
                             cyr[c] = key16;
                             if (tableColorType == TableColorTypes.TechnicColor && cir[c].Key != key16.Key)

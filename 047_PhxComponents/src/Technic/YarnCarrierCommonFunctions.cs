@@ -1107,12 +1107,12 @@ namespace Phx.Components.Technic
                                                                 int iRear = i - rearRackingOffset;
                                                                 if (needleFront[i] == NeedleActionId.HiddenKnitting)
                                                                 {
-                                                                    needleFront[i] = NeedleActionId.NoActionOnNeedle;
+                                                                    needleFront[i] = NeedleActionId.Not;
                                                                 }
                                                                 
                                                                 if (iRear >= 0 && iRear < StateData.NrOfNeedles && needleRear[iRear] == NeedleActionId.HiddenKnitting)
                                                                 {
-                                                                    needleRear[iRear] = NeedleActionId.NoActionOnNeedle;
+                                                                    needleRear[iRear] = NeedleActionId.Not;
                                                                 }
 
                                                             }
@@ -1132,12 +1132,12 @@ namespace Phx.Components.Technic
                                                                 int iRear = i - rearRackingOffset;
                                                                 if (needleFront[i] == NeedleActionId.HiddenKnitting)
                                                                 {
-                                                                    needleFront[i] = NeedleActionId.NoActionOnNeedle;
+                                                                    needleFront[i] = NeedleActionId.Not;
                                                                 }
 
                                                                 if (iRear >= 0 && iRear < StateData.NrOfNeedles && needleRear[iRear] == NeedleActionId.HiddenKnitting)
                                                                 {
-                                                                    needleRear[iRear] = NeedleActionId.NoActionOnNeedle;
+                                                                    needleRear[iRear] = NeedleActionId.Not;
                                                                 }
 
                                                             }

@@ -143,7 +143,7 @@ namespace Phx.Components.Business.Drawing
 
                             // Local function. It is declared after its use, which C# allows, and
                             // it reads only the source element's default needle data.
-                            bool SourceIsRasterCompatible(IDefaultNeedleData DefaultNeedleData) => DefaultNeedleData.DefaultColorIndexFrontValue.Key == Key16.Empty.Key && DefaultNeedleData.DefaultColorIndexRearValue.Key == Key16.Empty.Key && DefaultNeedleData.DefaultNeedleActionFrontValue == NeedleActionId.Miss && DefaultNeedleData.DefaultNeedleActionRearValue == NeedleActionId.Miss;
+                            bool SourceIsRasterCompatible(IDefaultNeedleData DefaultNeedleData) => DefaultNeedleData.DefaultColorIndexFrontValue.Key == Key16.Empty.Key && DefaultNeedleData.DefaultColorIndexRearValue.Key == Key16.Empty.Key && DefaultNeedleData.DefaultNeedleActionFrontValue == NeedleActionId.Float && DefaultNeedleData.DefaultNeedleActionRearValue == NeedleActionId.Float;
                             // This reports its own entry immediately rather than joining the
                             // accumulated raster form list, so a raster form may get this message
                             // twice.

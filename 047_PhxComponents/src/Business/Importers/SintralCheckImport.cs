@@ -81,7 +81,7 @@ namespace Phx.Components.Business.Importers
                     {
                         case 'A':
                             if (bFdfWeg[index1])
-                                data1[index1] = NeedleActionId.Knit;
+                                data1[index1] = NeedleActionId.Stitch;
                             else
                                 data1[index1] = NeedleActionId.KnitWithoutYarn;
                             data2[index1 - RackDataRear.sbAmount + num] = needleActionId2;
@@ -89,15 +89,15 @@ namespace Phx.Components.Business.Importers
                         case 'Y':
                             data1[index1] = needleActionId1;
                             if (bFdfWeg[index1])
-                                data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.Knit;
+                                data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.Stitch;
                             else
                                 data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
                             break;
                         case 'H':
                             if (bFdfWeg[index1])
                             {
-                                data1[index1] = NeedleActionId.Knit;
-                                data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.Knit;
+                                data1[index1] = NeedleActionId.Stitch;
+                                data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.Stitch;
                             }
                             else
                             {
@@ -134,7 +134,7 @@ namespace Phx.Components.Business.Importers
                         case 'I':
                             if (bFdfWeg[index1])
                             {
-                                data1[index1] = NeedleActionId.Knit;
+                                data1[index1] = NeedleActionId.Stitch;
                                 data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.Tuck;
                             }
                             else
@@ -147,7 +147,7 @@ namespace Phx.Components.Business.Importers
                             if (bFdfWeg[index1])
                             {
                                 data1[index1] = NeedleActionId.Tuck;
-                                data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.Knit;
+                                data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.Stitch;
                             }
                             else
                             {
@@ -183,10 +183,10 @@ namespace Phx.Components.Business.Importers
                             data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackRight;
                             break;
                         case 'e':
-                            data1[index1] = NeedleActionId.Split;
+                            data1[index1] = NeedleActionId.SplitStitch;
                             break;
                         case 'k':
-                            data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.Split;
+                            data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.SplitStitch;
                             break;
                         case 'o':
                             data1[index1] = NeedleActionId.Tuck;
@@ -248,10 +248,10 @@ namespace Phx.Components.Business.Importers
                             data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
                             break;
                         case 'e':
-                            data1[index1] = NeedleActionId.Split;
+                            data1[index1] = NeedleActionId.SplitStitch;
                             break;
                         case 'k':
-                            data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.Split;
+                            data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.SplitStitch;
                             break;
                         case '/':
                             // Every branch of the rack cases assigns the same action. The aux-bed
@@ -1436,8 +1436,8 @@ namespace Phx.Components.Business.Importers
                             // Add empty needle actions in front of oneYc
                             for (i = oneYc; i > 0; i--)
                             {
-                                frontNeedleActions[i] = NeedleActionId.None;
-                                rearNeedleActions[i] = NeedleActionId.None;
+                                frontNeedleActions[i] = NeedleActionId.Not;
+                                rearNeedleActions[i] = NeedleActionId.Not;
                             }
                             // Create new List with added empty needle actions
                             needlePositions.Clear();
@@ -1458,11 +1458,11 @@ namespace Phx.Components.Business.Importers
                                     for (int k = withMoreThan5.Span.Start; k < (withMoreThan5.Span.Start + withMoreThan5.Span.Count); k++)
                                     {
                                         var hello = rearNeedleActions[k];
-                                        if (hello == NeedleActionId.None || hello == NeedleActionId.DoNotKnit || hello == NeedleActionId.Transfer || hello == NeedleActionId.DoNotKnitActive)
+                                        if (hello == NeedleActionId.Not || hello == NeedleActionId.DoNotKnit || hello == NeedleActionId.Transfer || hello == NeedleActionId.DoNotKnitActive)
                                         {
-                                            frontNeedleActions[k] = NeedleActionId.None;
+                                            frontNeedleActions[k] = NeedleActionId.Not;
                                             doNotKnitYarnValuesToDelete[k] = Key16.Empty;
-                                            rearNeedleActions[k] = NeedleActionId.None;
+                                            rearNeedleActions[k] = NeedleActionId.Not;
                                             doNotKnitYarnValuesToDeleteRear[k] = Key16.Empty;
                                         }
                                     }
@@ -1477,11 +1477,11 @@ namespace Phx.Components.Business.Importers
                                     for (int k = withMoreThan5.Span.Start; k < (withMoreThan5.Span.Start + withMoreThan5.Span.Count); k++)
                                     {
                                         var hello = frontNeedleActions[k];
-                                        if (hello == NeedleActionId.None || hello == NeedleActionId.DoNotKnit || hello == NeedleActionId.Transfer || hello == NeedleActionId.DoNotKnitActive)
+                                        if (hello == NeedleActionId.Not || hello == NeedleActionId.DoNotKnit || hello == NeedleActionId.Transfer || hello == NeedleActionId.DoNotKnitActive)
                                         {
-                                            frontNeedleActions[k] = NeedleActionId.None;
+                                            frontNeedleActions[k] = NeedleActionId.Not;
                                             doNotKnitYarnValuesToDelete[k] = Key16.Empty;
-                                            rearNeedleActions[k] = NeedleActionId.None;
+                                            rearNeedleActions[k] = NeedleActionId.Not;
                                             doNotKnitYarnValuesToDeleteRear[k] = Key16.Empty;
                                         }
                                     }
@@ -1526,7 +1526,7 @@ namespace Phx.Components.Business.Importers
                             var unknownRacking = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).GetWriteable();
                             var currentNumberOfNeedles = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
                             var currentNumberOfNeedlesRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
-                            if (!currentNumberOfNeedles.All(x => x == NeedleActionId.None || x == NeedleActionId.DoNotKnit) || !currentNumberOfNeedlesRear.All(x => x == NeedleActionId.None || x == NeedleActionId.DoNotKnit))
+                            if (!currentNumberOfNeedles.All(x => x == NeedleActionId.Not || x == NeedleActionId.DoNotKnit) || !currentNumberOfNeedlesRear.All(x => x == NeedleActionId.Not || x == NeedleActionId.DoNotKnit))
                             {
                                 if (unknownRacking.Value != 0)
                                     break;

@@ -1674,12 +1674,12 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
 
                     // An undefined bed is shown as a miss stitch, so the front/rear pair can match
                     // a combined entry in the needle action table.
-                    if (NeedleActions.Front == NeedleActionId.None)
+                    if (NeedleActions.Front == NeedleActionId.Not)
                     {
                         NeedleActions.Front = NeedleActionId.MissStitchFront;
                     }
 
-                    if (NeedleActions.Rear == NeedleActionId.None)
+                    if (NeedleActions.Rear == NeedleActionId.Not)
                     {
                         NeedleActions.Rear = NeedleActionId.MissStitchRear;
                     }
@@ -1735,15 +1735,15 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
 
                     // Miss stitch is filled in only when at least one bed acts. A needle with no
                     // action on either bed stays None/None.
-                    if (NeedleActions.Front != NeedleActionId.None ||
-                        NeedleActions.Rear != NeedleActionId.None)
+                    if (NeedleActions.Front != NeedleActionId.Not ||
+                        NeedleActions.Rear != NeedleActionId.Not)
                     {
-                        if (NeedleActions.Front == NeedleActionId.None)
+                        if (NeedleActions.Front == NeedleActionId.Not)
                         {
                             NeedleActions.Front = NeedleActionId.MissStitchFront;
                         }
 
-                        if (NeedleActions.Rear == NeedleActionId.None)
+                        if (NeedleActions.Rear == NeedleActionId.Not)
                         {
                             NeedleActions.Rear = NeedleActionId.MissStitchRear;
                         }

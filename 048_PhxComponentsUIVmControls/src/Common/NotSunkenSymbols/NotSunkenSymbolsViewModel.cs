@@ -305,8 +305,8 @@ namespace Phx.Components.UI.VmControls.Common.NotSunkenSymbols
                 {
                     // Delete is "available" only when the needle-action attribute also has a real
                     // front or rear action besides the delete flag.
-                    isDoDeleteAvailable = daNeedleAction.DoDelete && (daNeedleAction.NeedleActionFront != NeedleActionId.NoAction ||
-                                                                      daNeedleAction.NeedleActionRear != NeedleActionId.NoAction);
+                    isDoDeleteAvailable = daNeedleAction.DoDelete && (daNeedleAction.NeedleActionFront != NeedleActionId.Not ||
+                                                                      daNeedleAction.NeedleActionRear != NeedleActionId.Not);
                 }
 
                 // No side is set, so only the delete flag decides what remains.
@@ -326,7 +326,7 @@ namespace Phx.Components.UI.VmControls.Common.NotSunkenSymbols
                             // This makes a delete-only needle-action attribute with no actions, so
                             // delete stays active alongside this mode.
                             IDrawingAttributeNeedleActions da = DependencyInjectionFactory.GetInstance<IDrawingAttributeNeedleActions>();
-                            da.SetNeedleActionIds(new NeedleActionIds(NeedleActionId.NoAction, NeedleActionId.NoAction));
+                            da.SetNeedleActionIds(new NeedleActionIds(NeedleActionId.Not, NeedleActionId.Not));
                             da.DoDelete = true;
                             globalStatus.DrawingAttributes.Toggle(DrawingAttributeKind.NeedleActions, da);
                             daSystemModification.DoDelete = true;

@@ -1303,8 +1303,8 @@ namespace Phx.Components.Native
                     //solid fill
                     for (i = startIndex; i < startIndex+ count; i++)
                     {
-                        needleActionFrontInfo[i] = NeedleActionId.None;
-                        needleActionRearInfo[i] = NeedleActionId.None;
+                        needleActionFrontInfo[i] = NeedleActionId.Not;
+                        needleActionRearInfo[i] = NeedleActionId.Not;
                         symbolIdInfo[i] = SymbolId.SolidFillSpace;
                     }
                 }
@@ -1313,8 +1313,8 @@ namespace Phx.Components.Native
             {
                 for (index = startIndex, indexEnd = startIndex + count; index < indexEnd; index++)
                 {
-                    needleActionFrontInfo[index] = NeedleActionId.None;
-                    needleActionRearInfo[index] =  NeedleActionId.None;
+                    needleActionFrontInfo[index] = NeedleActionId.Not;
+                    needleActionRearInfo[index] =  NeedleActionId.Not;
                     symbolIdInfo[index] =  SymbolId.MaskeGroup;
                 }
             }
@@ -1800,11 +1800,11 @@ namespace Phx.Components.Native
                 row.Set(PatternState.NeedleDataKind.ColorIndexRear, colorIndexRearInfo);
 
                 needleActionFrontInfo = row.GetOrDefault<PatternState.INeedleDataNeedleActionFront>(PatternState.NeedleDataKind.NeedleActionFront).GetWriteable();
-                needleActionFrontInfo.Fill(0, needleActionFrontInfo.Length, PatternState.NeedleActionId.None);
+                needleActionFrontInfo.Fill(0, needleActionFrontInfo.Length, PatternState.NeedleActionId.Not);
                 row.Set(PatternState.NeedleDataKind.NeedleActionFront, needleActionFrontInfo);
 
                 needleActionRearInfo = row.GetOrDefault<PatternState.INeedleDataNeedleActionRear>(PatternState.NeedleDataKind.NeedleActionRear).GetWriteable();
-                needleActionRearInfo.Fill(0, needleActionRearInfo.Length, PatternState.NeedleActionId.None);
+                needleActionRearInfo.Fill(0, needleActionRearInfo.Length, PatternState.NeedleActionId.Not);
                 row.Set(PatternState.NeedleDataKind.NeedleActionRear, needleActionRearInfo);
 
                 symbolIdInfo = row.GetOrDefault<PatternState.INeedleDataSymbolId>(PatternState.NeedleDataKind.SymbolId).GetWriteable();

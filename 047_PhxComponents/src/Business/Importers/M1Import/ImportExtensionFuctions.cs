@@ -83,18 +83,18 @@ internal static class ImportExtensionFuctions
                 }
                 else if (((INeedleDataSymbolIdRw)dataArray)[i] != default(SymbolId))
                 {
-                    if (needleActionFront[i] != NeedleActionId.Knit)
+                    if (needleActionFront[i] != NeedleActionId.Stitch)
                     {
                         needleActionFrontNew ??= needleActionFront.GetWriteable();
 
-                        needleActionFrontNew[i] = NeedleActionId.Knit;
+                        needleActionFrontNew[i] = NeedleActionId.Stitch;
                     }
 
-                    if (needleActionRear[i] != NeedleActionId.Knit)
+                    if (needleActionRear[i] != NeedleActionId.Stitch)
                     {
                         needleActionRearNew ??= needleActionRear.GetWriteable();
 
-                        needleActionRearNew[i] = NeedleActionId.Knit;
+                        needleActionRearNew[i] = NeedleActionId.Stitch;
                     }
                 }
             }

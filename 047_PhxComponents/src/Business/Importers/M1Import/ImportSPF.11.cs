@@ -145,8 +145,8 @@ namespace Phx.Components.Business.Importers.M1Import
 							}
 						}
 						this.patternCollection.Orders.First().SinglePatterns[0].Name = this.patternCollection.MetaData.Name;
-						this.currentStateData.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.Knit;
-						this.currentStateData.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.Miss;
+						this.currentStateData.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.Stitch;
+						this.currentStateData.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.Float;
 						iResult = ReadConfigurationData(child);
 						break;
 					case "onexonemode":

@@ -222,8 +222,8 @@ namespace Phx.Components.Business.Importers.M1Import
  {
  if (needleRowContentKind[i] != (SymbolId)0x0801 && needleRowContentKind[i] != (SymbolId)0x04e1)
  {
- designRowActionFront[i] = NeedleActionId.Nop;
- designRowActionRear[i] = NeedleActionId.Nop;
+ designRowActionFront[i] = NeedleActionId.Not;
+ designRowActionRear[i] = NeedleActionId.Not;
  }
  else
  {

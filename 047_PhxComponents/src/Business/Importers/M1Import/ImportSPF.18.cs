@@ -627,7 +627,7 @@ namespace Phx.Components.Business.Importers.M1Import
       INeedleDataNeedleAction naPas = row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleAction2);
       for (int n = chkStart; (n <= chkEnd) && (n < naAct.Count()) && result; n++)
       {
-        if (naAct[n] != NeedleActionId.NoNeedleAction || naPas[n] != NeedleActionId.NoNeedleAction)
+        if (naAct[n] != NeedleActionId.Not || naPas[n] != NeedleActionId.Not)
         {
           result = false;
         }

@@ -104,13 +104,13 @@ namespace Phx.Components.Business.Importers.M1Import
 							// The end needle is excluded here and set on its own below.
 							for( int n = lastTeachInRowNeedle; n < lastTextAbbrechNeedle; n++)
 							{
-								o_naFrontData[ n] = NeedleActionId.Nop;
-								o_naRearData[ n] = NeedleActionId.Nop;
+								o_naFrontData[ n] = NeedleActionId.Not;
+								o_naRearData[ n] = NeedleActionId.Not;
 								sIdData[ n] = SymbolId.NoLine;
 							}
 
-							o_naFrontData[ lastTextAbbrechNeedle] = NeedleActionId.Knit;
-							o_naRearData[ lastTextAbbrechNeedle] = NeedleActionId.Knit;
+							o_naFrontData[ lastTextAbbrechNeedle] = NeedleActionId.Stitch;
+							o_naRearData[ lastTextAbbrechNeedle] = NeedleActionId.Stitch;
 							sIdData[ lastTextAbbrechNeedle] = SymbolId.Zeigen;
 
 							// The writeable copies take effect only once they are set back on the
@@ -133,8 +133,8 @@ namespace Phx.Components.Business.Importers.M1Import
 						if( (byte)o_naFrontData[ n] == (byte)0 && (byte)o_naRearData[ n] == (byte)0)
 						{
 							sIdData[ n] = SymbolId.NoLine;
-							o_naFrontData[ n] = NeedleActionId.Nop;
-							o_naRearData[ n] = NeedleActionId.Nop;
+							o_naFrontData[ n] = NeedleActionId.Not;
+							o_naRearData[ n] = NeedleActionId.Not;
 						}
 					}
 
@@ -150,8 +150,8 @@ namespace Phx.Components.Business.Importers.M1Import
 
 					for( int n = 0; n <= o_module.StateData.NrOfNeedles; n++)
 					{
-						o_naFrontData[ n] = NeedleActionId.Nop;
-						o_naRearData[ n] = NeedleActionId.Nop;
+						o_naFrontData[ n] = NeedleActionId.Not;
+						o_naRearData[ n] = NeedleActionId.Not;
 					}
 
 					o_row.Set( NeedleDataKind.NeedleActionFront, o_naFrontData);

@@ -96,10 +96,10 @@ namespace Phx.Components.Business.Importers.M1Import
                         // Both border columns start with no action; only rows that carry
                         // connection point metadata get a symbol, colour and NoDesignSymbol action
                         // below.
-                        naFrontRw[0] = NeedleActionId.NoAction;
-                        naRearRw[0] = NeedleActionId.NoAction;
-                        naFrontRw[moduleData.StateData.NrOfNeedles - 1] = NeedleActionId.NoAction;
-                        naRearRw[moduleData.StateData.NrOfNeedles - 1] = NeedleActionId.NoAction;
+                        naFrontRw[0] = NeedleActionId.Not;
+                        naRearRw[0] = NeedleActionId.Not;
+                        naFrontRw[moduleData.StateData.NrOfNeedles - 1] = NeedleActionId.Not;
+                        naRearRw[moduleData.StateData.NrOfNeedles - 1] = NeedleActionId.Not;
                         string leftNp = null;
                         string rightNp = null;
                         if (rd.MetaData.GetCustomMetaData("ConnectionPointAtLeftSide") != null)

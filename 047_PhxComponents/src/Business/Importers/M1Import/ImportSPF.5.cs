@@ -221,7 +221,7 @@ namespace Phx.Components.Business.Importers.M1Import
                 {
                     var row = combinedModule.StateData.GetRowByIndex(r);
                     SetSymbolId(row, (SymbolId)2536, 0, 1);
-                    SetNeedleAction(row, NeedleActionId.Knit, NeedleActionId.Knit, 0, 1);
+                    SetNeedleAction(row, NeedleActionId.Stitch, NeedleActionId.Stitch, 0, 1);
                 }
 
                 // The three new rows push every merged row down. Transition element references in

@@ -1481,8 +1481,8 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                     {
                                         if (colorIndexFrontBuffer[column].Key != Key16.Empty.Key && colorIndexRearBuffer[column].Key != Key16.Empty.Key)
                                         {
-                                            needleActionIdFront[column] = NeedleActionId.Knit;
-                                            needleActionIdRear[column] = NeedleActionId.Knit;
+                                            needleActionIdFront[column] = NeedleActionId.Stitch;
+                                            needleActionIdRear[column] = NeedleActionId.Stitch;
                                             frontNeedleActionChanged = true;
                                             rearNeedleActionChanged = true;
                                         }
@@ -1490,15 +1490,15 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                         {
                                             if (!stateData.IsStateKw && !rowHasNoTransferNeedleActions && hasMulticolorSymbolIdExceptSymbol3000)
                                             {
-                                                needleActionIdFront[column] = NeedleActionId.Knit;
-                                                needleActionIdRear[column] = NeedleActionId.Knit;
+                                                needleActionIdFront[column] = NeedleActionId.Stitch;
+                                                needleActionIdRear[column] = NeedleActionId.Stitch;
                                                 frontNeedleActionChanged = true;
                                                 rearNeedleActionChanged = true;
                                             }
                                             else if (hasMulticolorSymbolIdExceptSymbol3000 || multicolorSymbolCounter.Any(counter => counter.Value > 1))
                                             {
-                                                needleActionIdFront[column] = NeedleActionId.Knit;
-                                                needleActionIdRear[column] = NeedleActionId.Knit;
+                                                needleActionIdFront[column] = NeedleActionId.Stitch;
+                                                needleActionIdRear[column] = NeedleActionId.Stitch;
                                                 frontNeedleActionChanged = true;
                                                 rearNeedleActionChanged = true;
                                             }
@@ -1524,14 +1524,14 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                 }
 
                                 // only one side knits -> set it back
-                                if (needleActionIdFront[column] == NeedleActionId.Knit ^ needleActionIdRear[column] == NeedleActionId.Knit)
+                                if (needleActionIdFront[column] == NeedleActionId.Stitch ^ needleActionIdRear[column] == NeedleActionId.Stitch)
                                 {
-                                    if (needleActionIdFront[column] == NeedleActionId.Knit)
+                                    if (needleActionIdFront[column] == NeedleActionId.Stitch)
                                     {
                                         needleActionIdFront[column] = NeedleActionId.Transfer;
                                         frontNeedleActionChanged = true;
                                     }
-                                    else if (needleActionIdRear[column] == NeedleActionId.Knit)
+                                    else if (needleActionIdRear[column] == NeedleActionId.Stitch)
                                     {
                                         needleActionIdRear[column] = NeedleActionId.Transfer;
                                         rearNeedleActionChanged = true;
@@ -1542,21 +1542,21 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             {
                                 if (needleActionIdFront[column] == NeedleActionId.Transfer && needleActionIdRear[column] == NeedleActionId.Transfer)
                                 {
-                                    needleActionIdFront[column] = NeedleActionId.Knit;
-                                    needleActionIdRear[column] = NeedleActionId.Knit;
+                                    needleActionIdFront[column] = NeedleActionId.Stitch;
+                                    needleActionIdRear[column] = NeedleActionId.Stitch;
                                     frontNeedleActionChanged = true;
                                     rearNeedleActionChanged = true;
                                 }
 
                                 // only one side knits -> set it back
-                                if (needleActionIdFront[column] == NeedleActionId.Knit ^ needleActionIdRear[column] == NeedleActionId.Knit)
+                                if (needleActionIdFront[column] == NeedleActionId.Stitch ^ needleActionIdRear[column] == NeedleActionId.Stitch)
                                 {
-                                    if (needleActionIdFront[column] == NeedleActionId.Knit)
+                                    if (needleActionIdFront[column] == NeedleActionId.Stitch)
                                     {
                                         needleActionIdFront[column] = NeedleActionId.Transfer;
                                         frontNeedleActionChanged = true;
                                     }
-                                    else if (needleActionIdRear[column] == NeedleActionId.Knit)
+                                    else if (needleActionIdRear[column] == NeedleActionId.Stitch)
                                     {
                                         needleActionIdRear[column] = NeedleActionId.Transfer;
                                         rearNeedleActionChanged = true;

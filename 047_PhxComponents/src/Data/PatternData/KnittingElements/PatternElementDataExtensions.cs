@@ -34,7 +34,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     var phase1List = pe.StateData.Rows.First().GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionPhase1);
                     // Math.Max keeps the larger of the two positions. For example, transparency at
                     // 3 and the first action at 5 give 5.
-                    offsetX = Math.Max(offsetX, phase1List.IndexOf(a => a != NeedleActionId.None));
+                    offsetX = Math.Max(offsetX, phase1List.IndexOf(a => a != NeedleActionId.Not));
                 }
             }
             return offsetX;

@@ -187,8 +187,8 @@ namespace Phx.Components.Data.PatternData.Pattern
             // Defaults come from the design state, which must be loaded, then front and rear
             // actions are forced to Miss and the key to empty, so unset cells do nothing.
             newExpandedState.DefaultNeedleData.InitFrom(designState.DefaultNeedleData, false);
-            newExpandedState.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.Miss;
-            newExpandedState.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.Miss;
+            newExpandedState.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.Float;
+            newExpandedState.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.Float;
             newExpandedState.DefaultNeedleData.DefaultKeKeyValue = KeKey16.Empty;
             // The needle count always follows the design state; only the number of rows comes from
             // the caller.
@@ -208,8 +208,8 @@ namespace Phx.Components.Data.PatternData.Pattern
         {
             var partialExpandedState = new PartialExpandedStateData(this);
             partialExpandedState.DefaultNeedleData.InitFrom(designState.DefaultNeedleData, false);
-            partialExpandedState.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.Miss;
-            partialExpandedState.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.Miss;
+            partialExpandedState.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.Float;
+            partialExpandedState.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.Float;
             partialExpandedState.DefaultNeedleData.DefaultKeKeyValue = KeKey16.Empty;
             partialExpandedState.CreateStateData(designState.NrOfNeedles, rowCount);
             return partialExpandedState;

@@ -548,7 +548,7 @@ namespace Phx.Components.Data.PatternData.Pattern
 												// A symbol goes only onto an empty symbol position
 												// whose front action is Nothing or Stitch and that
 												// is not deleted.
-												if (naf == NeedleActionId.Nothing
+												if (naf == NeedleActionId.Not
 												    || naf == NeedleActionId.Stitch)
 												{
 													if (deleteFlags[retValNeedle] != DeleteFlags.ColorIndex)

@@ -419,7 +419,7 @@ namespace Phx.Components.Data.PatternData.State
         {
           switch (na)
           {
-            case NeedleActionId.Split:
+            case NeedleActionId.SplitStitch:
             case NeedleActionId.SplitLow:
               return true;
           }
@@ -528,13 +528,13 @@ namespace Phx.Components.Data.PatternData.State
             case NeedleActionId.TransferAuxToFront:
             case NeedleActionId.TransferAuxRearToAuxFront:
             case NeedleActionId.TransferAuxFrontToAuxRear:
-            case NeedleActionId.Knit:
+            case NeedleActionId.Stitch:
             case NeedleActionId.KnitLow:
             case NeedleActionId.Hold:
             case NeedleActionId.HoldLow:
             case NeedleActionId.CastOffFloat:
-            case NeedleActionId.Miss:
-            case NeedleActionId.Split:
+            case NeedleActionId.Float:
+            case NeedleActionId.SplitStitch:
             case NeedleActionId.SplitLow:
             case NeedleActionId.DeliveredHigh:
             case NeedleActionId.DeliveredLow:

@@ -854,7 +854,7 @@ namespace Phx.Components.Data.PatternData.State
                             //var default action is 'NOP', not '0', so set 'NOP'
                             if (this.GetOrDefault(item).GetWriteable() is INeedleDataNeedleActionRw writableAction)
                             {
-                                writableAction[needleIndex] = NeedleActionId.Nop;
+                                writableAction[needleIndex] = NeedleActionId.Not;
                                 this.Set(item, writableAction);
                             }
                             break;
@@ -864,7 +864,7 @@ namespace Phx.Components.Data.PatternData.State
                             //var default action is 'NOP', not '0', so set 'NOP' (shifted by racking)
                             if (this.GetOrDefault(item).GetWriteable() is INeedleDataNeedleActionRw writableAction)
                             {
-                                writableAction[effectiveNeedleIndex] = NeedleActionId.Nop;
+                                writableAction[effectiveNeedleIndex] = NeedleActionId.Not;
                                 this.Set(item, writableAction);
                             }
                             break;
@@ -1005,7 +1005,7 @@ namespace Phx.Components.Data.PatternData.State
                             if (this.GetOrDefault(item).GetWriteable() is INeedleDataNeedleActionRw writableAction)
                             {
                                 for (var k = needleIndex; k < needleIndex + count; ++k)
-                                    writableAction[k] = NeedleActionId.Nop;
+                                    writableAction[k] = NeedleActionId.Not;
                                 this.Set(item, writableAction);
                             }
                             break;
@@ -1018,7 +1018,7 @@ namespace Phx.Components.Data.PatternData.State
                             if (this.GetOrDefault(item).GetWriteable() is INeedleDataNeedleActionRw writableAction)
                             {
                                 for (var k = effectiveNeedleIndex; k < effectiveNeedleIndex + effectiveCount; ++k)
-                                    writableAction[k] = NeedleActionId.Nop;
+                                    writableAction[k] = NeedleActionId.Not;
                                 this.Set(item, writableAction);
                             }
                             break;

@@ -120,27 +120,27 @@ internal abstract partial class StateDataBase:
 						// if user choose to reset this property to default value
 						case NeedleDataKind.NeedleActionFrontValue:
 							// no reset to default required
-							if(defaultNeedleData.DefaultNeedleActionFrontValue == NeedleActionId.Knit)
+							if(defaultNeedleData.DefaultNeedleActionFrontValue == NeedleActionId.Stitch)
 								break;
 
 							if(row.GetOrDefault(kind).GetWriteable() is not INeedleDataNeedleActionRw writeableAction)
 								continue;
 
 							for(int i = 0; i < writeableAction.Length; i++)
-								writeableAction[i] = NeedleActionId.Knit;
+								writeableAction[i] = NeedleActionId.Stitch;
 							row.Set(kind, writeableAction);
 							continue;
 
 						// if user choose to reset this property to default value
 						case NeedleDataKind.NeedleActionRearValue:
 							// no reset to default required
-							if(defaultNeedleData.DefaultNeedleActionRearValue != NeedleActionId.Knit)
+							if(defaultNeedleData.DefaultNeedleActionRearValue != NeedleActionId.Stitch)
 							{
 								if(row.GetOrDefault(kind).GetWriteable() is not INeedleDataNeedleActionRw writeableRearAction)
 									continue;
 
 								for(int i = 0; i < writeableRearAction.Length; i++)
-									writeableRearAction[i] = NeedleActionId.Knit;
+									writeableRearAction[i] = NeedleActionId.Stitch;
 								row.Set(kind, writeableRearAction);
 								continue;
 							}
@@ -199,7 +199,7 @@ internal abstract partial class StateDataBase:
                                 for (int i = 0; i < selection.Length; i++)
                                 {
                                     if (!selection[i].HasFlag(SelectionKind.Selection)) continue;
-                                    writeable[i] = NeedleActionId.Knit;
+                                    writeable[i] = NeedleActionId.Stitch;
                                 }
                                 row.Set(kind, writeable);
                                 break;
@@ -219,10 +219,10 @@ internal abstract partial class StateDataBase:
                                         // the array are skipped rather than wrapped.
                                         var newIndex = i - rackingRear;
                                         if (newIndex >= 0 && newIndex < writeable.Length)
-                                            writeable[newIndex] = NeedleActionId.Knit;
+                                            writeable[newIndex] = NeedleActionId.Stitch;
                                     }
                                     else
-                                        writeable[i] = NeedleActionId.Knit;
+                                        writeable[i] = NeedleActionId.Stitch;
                                     
                                 }
                                 row.Set(kind, writeable);
@@ -398,7 +398,7 @@ internal abstract partial class StateDataBase:
 							if(row.GetOrDefault(kind).GetWriteable() is not INeedleDataNeedleActionRw writeable)
 								break;
 							foreach (var index in selectedIndices)
-								writeable[index] = NeedleActionId.Knit;
+								writeable[index] = NeedleActionId.Stitch;
 							
 							row.Set(kind, writeable);
 

@@ -293,8 +293,8 @@ namespace Phx.Components.Business
                     {
                         if (symbolIdArray[nri] != SymbolId.None)
                         {
-                            designRowsNeedleActionFront[nri] = NeedleActionId.None;
-                            designRowsNeedleActionRear[nri] = NeedleActionId.None;
+                            designRowsNeedleActionFront[nri] = NeedleActionId.Not;
+                            designRowsNeedleActionRear[nri] = NeedleActionId.Not;
                         }
                     }
 
@@ -402,8 +402,8 @@ namespace Phx.Components.Business
                 {
                     // Without overwriteManual, a cell holding a symbol other than 0, 133 or one in
                     // 1800..2299 keeps that symbol and only loses its needle actions.
-                    designRowNeedleActionFrontWriteable[needleIndex] = NeedleActionId.None;
-                    designRowNeedleActionRearWriteable[needleIndex] = NeedleActionId.None;
+                    designRowNeedleActionFrontWriteable[needleIndex] = NeedleActionId.Not;
+                    designRowNeedleActionRearWriteable[needleIndex] = NeedleActionId.Not;
                     continue;
                 }
 
@@ -416,8 +416,8 @@ namespace Phx.Components.Business
                     if (rowDetermineSymbolIdReadOnly[needleIndex] == (SymbolId)2420
                         || rowDetermineSymbolIdReadOnly[needleIndex] == (SymbolId)2422)
                     {
-                        designRowNeedleActionFrontWriteable[needleIndex] = NeedleActionId.Knit;
-                        designRowNeedleActionRearWriteable[needleIndex] = NeedleActionId.Knit;
+                        designRowNeedleActionFrontWriteable[needleIndex] = NeedleActionId.Stitch;
+                        designRowNeedleActionRearWriteable[needleIndex] = NeedleActionId.Stitch;
                         // The table entry for 0b00000010_00000010 is 0, so this cell ends with no
                         // symbol and with Knit on both beds.
                         designRowSymbolIdWriteable[needleIndex] = DictionaryActionSymbol[0b00000010_00000010];
@@ -432,14 +432,14 @@ namespace Phx.Components.Business
                 // 2. Prüfung 
                 else
                 {
-                    if (knittingNeedleActionFrontReadOnly[needleIndex] == NeedleActionId.Knit)
+                    if (knittingNeedleActionFrontReadOnly[needleIndex] == NeedleActionId.Stitch)
                     {
-                        designRowNeedleActionFrontWriteable[needleIndex] = NeedleActionId.Knit;
+                        designRowNeedleActionFrontWriteable[needleIndex] = NeedleActionId.Stitch;
                     }
 
-                    if (knittingNeedleActionRearReadOnly[needleIndex] == NeedleActionId.Knit)
+                    if (knittingNeedleActionRearReadOnly[needleIndex] == NeedleActionId.Stitch)
                     {
-                        designRowNeedleActionRearWriteable[needleIndex] = NeedleActionId.Knit;
+                        designRowNeedleActionRearWriteable[needleIndex] = NeedleActionId.Stitch;
                     }
 
                     // The front action byte goes into the high byte and the rear action byte into
@@ -489,8 +489,8 @@ namespace Phx.Components.Business
                     // ends with either a symbol or Knit actions.
                     if (designRowSymbolIdWriteable[needleIndex] != 0)
                     {
-                        designRowNeedleActionFrontWriteable[needleIndex] = NeedleActionId.None;
-                        designRowNeedleActionRearWriteable[needleIndex] = NeedleActionId.None;
+                        designRowNeedleActionFrontWriteable[needleIndex] = NeedleActionId.Not;
+                        designRowNeedleActionRearWriteable[needleIndex] = NeedleActionId.Not;
                     }
                 }
             }
@@ -540,8 +540,8 @@ namespace Phx.Components.Business
                 // A needle with any action other than Miss on either bed takes over colours,
                 // lengths, flags, range marks and system modifications. A needle that misses on
                 // both beds keeps its design row values.
-                if (knittingNeedleActionFrontReadOnly[needleIndex] != NeedleActionId.Miss
-                    || knittingNeedleActionRearReadOnly[needleIndex] != NeedleActionId.Miss)
+                if (knittingNeedleActionFrontReadOnly[needleIndex] != NeedleActionId.Float
+                    || knittingNeedleActionRearReadOnly[needleIndex] != NeedleActionId.Float)
                 {
                     // WI 8797
                     if (knittingColorIndexFrontReadOnly[needleIndex].GetTableColorType() != TableColorTypes.DefinitionColor)
@@ -671,8 +671,8 @@ namespace Phx.Components.Business
                     else if (designRowSymbolIdWriteableNext[needleIndex] != 0 && designRowSymbolIdWriteableNext[needleIndex] != (SymbolId)133 &&
                              (designRowSymbolIdWriteableNext[needleIndex] < (SymbolId)1800 || designRowSymbolIdWriteableNext[needleIndex] > (SymbolId)2299))
                     {
-                        designRowNeedleActionFrontWriteable[needleIndex] = NeedleActionId.None;
-                        designRowNeedleActionRearWriteable[needleIndex] = NeedleActionId.None;
+                        designRowNeedleActionFrontWriteable[needleIndex] = NeedleActionId.Not;
+                        designRowNeedleActionRearWriteable[needleIndex] = NeedleActionId.Not;
                         continue;
                     }
 
@@ -682,8 +682,8 @@ namespace Phx.Components.Business
                         if (rowDetermineSymbolIdReadOnly[needleIndex] == (SymbolId)2420
                             || rowDetermineSymbolIdReadOnly[needleIndex] == (SymbolId)2422)
                         {
-                            designRowNeedleActionFrontWriteable[needleIndex] = NeedleActionId.Knit;
-                            designRowNeedleActionRearWriteable[needleIndex] = NeedleActionId.Knit;
+                            designRowNeedleActionFrontWriteable[needleIndex] = NeedleActionId.Stitch;
+                            designRowNeedleActionRearWriteable[needleIndex] = NeedleActionId.Stitch;
                             designRowSymbolIdWriteableNext[needleIndex] = DictionaryActionSymbol[0b00000010_00000010];
 
                             // The table entry written here is 0, which is not 2000, so the needle
@@ -707,14 +707,14 @@ namespace Phx.Components.Business
                     }
                     else
                     {
-                        if (knittingNeedleActionFrontReadOnly[needleIndex] == NeedleActionId.Knit)
+                        if (knittingNeedleActionFrontReadOnly[needleIndex] == NeedleActionId.Stitch)
                         {
-                            designRowNeedleActionFrontWriteable[needleIndex] = NeedleActionId.Knit;
+                            designRowNeedleActionFrontWriteable[needleIndex] = NeedleActionId.Stitch;
                         }
 
-                        if (knittingNeedleActionRearReadOnly[needleIndex] == NeedleActionId.Knit)
+                        if (knittingNeedleActionRearReadOnly[needleIndex] == NeedleActionId.Stitch)
                         {
-                            designRowNeedleActionRearWriteable[needleIndex] = NeedleActionId.Knit;
+                            designRowNeedleActionRearWriteable[needleIndex] = NeedleActionId.Stitch;
                         }
 
                         var combinationOfActions = (ushort)((byte)knittingNeedleActionFrontReadOnly[needleIndex] << 8
@@ -766,8 +766,8 @@ namespace Phx.Components.Business
 
                         if (designRowSymbolIdWriteableNext[needleIndex] != 0)
                         {
-                            designRowNeedleActionFrontWriteable[needleIndex] = NeedleActionId.None;
-                            designRowNeedleActionRearWriteable[needleIndex] = NeedleActionId.None;
+                            designRowNeedleActionFrontWriteable[needleIndex] = NeedleActionId.Not;
+                            designRowNeedleActionRearWriteable[needleIndex] = NeedleActionId.Not;
                         }
 
                         // Any symbol other than 2000, including no symbol at all, fixes the needle
@@ -961,12 +961,12 @@ namespace Phx.Components.Business
                     var transferTypeRowNeedleActionRearReadOnly = rowDataOfTransferType.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
                     // A Knit on either bed at the source needle ends the trace, so only rows
                     // before that knit contribute.
-                    if (transferTypeRowNeedleActionFrontReadOnly[sourceNeedle] == NeedleActionId.Knit)
+                    if (transferTypeRowNeedleActionFrontReadOnly[sourceNeedle] == NeedleActionId.Stitch)
                     {
                         break;
                     }
 
-                    if (transferTypeRowNeedleActionRearReadOnly[sourceNeedle] == NeedleActionId.Knit)
+                    if (transferTypeRowNeedleActionRearReadOnly[sourceNeedle] == NeedleActionId.Stitch)
                     {
                         break;
                     }
@@ -1221,14 +1221,14 @@ namespace Phx.Components.Business
             {
                 // Knit actions stay and every other action is reset to None, only for needles
                 // below nrOfNeedles.
-                if (designRowNeedleActionFrontReadOnly[needleIndex] != NeedleActionId.Knit)
+                if (designRowNeedleActionFrontReadOnly[needleIndex] != NeedleActionId.Stitch)
                 {
-                    designRowNeedleActionFrontWriteable[needleIndex] = NeedleActionId.None;
+                    designRowNeedleActionFrontWriteable[needleIndex] = NeedleActionId.Not;
                 }
 
-                if (designRowNeedleActionRearReadOnly[needleIndex] != NeedleActionId.Knit)
+                if (designRowNeedleActionRearReadOnly[needleIndex] != NeedleActionId.Stitch)
                 {
-                    designRowNeedleActionRearWriteable[needleIndex] = NeedleActionId.None;
+                    designRowNeedleActionRearWriteable[needleIndex] = NeedleActionId.Not;
                 }
             }
 

@@ -336,8 +336,8 @@ namespace Phx.Components.Business
                                         // Needle actions are set to None here. The cell is
                                         // described by the symbol and by the module key and
                                         // offsets, which point back to the source module cell.
-                                        fronts[k] = NeedleActionId.None;
-                                        rears[k] = NeedleActionId.None;
+                                        fronts[k] = NeedleActionId.Not;
+                                        rears[k] = NeedleActionId.Not;
                                         systemModFronts[k] = sysModFrontsSource[needle];
                                         systemModRears[k] = sysModRearsSource[needle];
                                         zIndexArray[k] = index;

@@ -209,7 +209,7 @@ namespace Phx.Components.Data.PatternData.State
                                     // Only design cells carrying a symbol or a front needle action
                                     // are checked, so blank cells inside the block neither set a
                                     // bit nor break completeness.
-                                    if (symbolSequence[i] != 0 || needleActionsSequence[i] != NeedleActionId.NoAction)
+                                    if (symbolSequence[i] != 0 || needleActionsSequence[i] != NeedleActionId.Not)
                                     {
                                         if (keKeySeq0[i + fromNeedle].Key == keKey.Key)
                                         {
