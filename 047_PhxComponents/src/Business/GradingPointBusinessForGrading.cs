@@ -319,7 +319,7 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 				continue;
 			}
 			ITableItemShapeLineViewModel tableItemShapeLineViewModel = refPositionInfoBaseVm.SingleShapeDataViewModel.TableShapeLineViewModel.Items.FirstOrDefault((ITableItemShapeLineViewModel a) => a.GradingPointKey.Key == gp.Key.Key);
-			if ((gp.OriginKind != OriginKind.User || tableItemShapeLineViewModel == null || tableItemShapeLineViewModel.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.SingleShape) && gp.OriginKind != OriginKind.Additional && !IsOriginFromAdditionalShapeElementWithOnlyOneSide(gp))
+			if ((gp.OriginKind != OriginKind.User || tableItemShapeLineViewModel == null || tableItemShapeLineViewModel.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.SingleShape) && gp.OriginKind != OriginKind.AdditionlShapeElement && !IsOriginFromAdditionalShapeElementWithOnlyOneSide(gp))
 			{
 				yield return gp;
 			}

@@ -617,7 +617,7 @@ namespace Phx.Components.Data.Templates
             var gradingGradingPointItem = gradingGradingPoint.CreateItem();
             gradingGradingPointItem.FabricPieceKey = Key16.Parse("51");
             gradingGradingPointItem.ShapeTypeControlId = Guid.Parse("25e03650-be72-4869-9e6b-df72e084e60c");
-            gradingGradingPointItem.OriginKind = OriginKind.NotAssigned;
+            gradingGradingPointItem.OriginKind = OriginKind.None;
             var dependency = gradingGradingPointItem.CreateDependency(GradingPointDependendyKind.Position);
             dependency.KindPositionGradingPoint = Key16.Parse("1301");
             gradingGradingPointItem.AddDependency(dependency);
@@ -629,7 +629,7 @@ namespace Phx.Components.Data.Templates
             gradingGradingPointItem = gradingGradingPoint.CreateItem();
             gradingGradingPointItem.FabricPieceKey = Key16.Parse("52");
             gradingGradingPointItem.ShapeTypeControlId = Guid.Parse("25e03650-be72-4869-9e6b-df72e084e60c");
-            gradingGradingPointItem.OriginKind = OriginKind.NotAssigned;
+            gradingGradingPointItem.OriginKind = OriginKind.None;
             dependency = gradingGradingPointItem.CreateDependency(GradingPointDependendyKind.Position);
             dependency.KindPositionGradingPoint = Key16.Parse("2301");
             gradingGradingPointItem.AddDependency(dependency);
@@ -639,7 +639,7 @@ namespace Phx.Components.Data.Templates
             gradingGradingPointItem = gradingGradingPoint.CreateItem();
             gradingGradingPointItem.FabricPieceKey = Key16.Parse("53");
             gradingGradingPointItem.ShapeTypeControlId = Guid.Parse("25e03650-be72-4869-9e6b-df72e084e60c");
-            gradingGradingPointItem.OriginKind = OriginKind.NotAssigned;
+            gradingGradingPointItem.OriginKind = OriginKind.None;
             dependency = gradingGradingPointItem.CreateDependency(GradingPointDependendyKind.Position);
             dependency.KindPositionGradingPoint = Key16.Parse("3301");
             gradingGradingPointItem.AddDependency(dependency);
@@ -1022,7 +1022,7 @@ namespace Phx.Components.Data.Templates
             // 1301 depends on. Marks on the other pieces use 65483 and 65482 in the same way.
             shapeMarkItem.GradingPointKey = Key16.Parse("65484");
             shapeMarkItem.MarkContentKind = MarkContentKind.KnittingElement;
-            shapeMarkItem.OriginPointAllSizes = OriginKind.NotAssigned;
+            shapeMarkItem.OriginPointAllSizes = OriginKind.None;
             shapeMarkItem.Key = Key16.Parse("1");
             shapeMark.AddOrSet(shapeMarkItem);
 
@@ -1109,7 +1109,7 @@ namespace Phx.Components.Data.Templates
             shapeMarkItem = shapeMark.CreateItem();
             shapeMarkItem.GradingPointKey = Key16.Parse("65483");
             shapeMarkItem.MarkContentKind = MarkContentKind.KnittingElement;
-            shapeMarkItem.OriginPointAllSizes = OriginKind.NotAssigned;
+            shapeMarkItem.OriginPointAllSizes = OriginKind.None;
             shapeMarkItem.Key = Key16.Parse("1");
             shapeMark.AddOrSet(shapeMarkItem);
 
@@ -1284,7 +1284,7 @@ namespace Phx.Components.Data.Templates
             // The mark key "1" repeats in each shape's own mark table.
             shapeMark1.GradingPointKey = Key16.Parse("65482");
             shapeMark1.MarkContentKind = MarkContentKind.KnittingElement;
-            shapeMark1.OriginPointAllSizes = OriginKind.NotAssigned;
+            shapeMark1.OriginPointAllSizes = OriginKind.None;
             shapeMark1.Key = Key16.Parse("1");
             shapeMarkin.AddOrSet(shapeMark1);
         }

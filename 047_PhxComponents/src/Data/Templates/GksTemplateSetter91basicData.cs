@@ -474,7 +474,7 @@ namespace Phx.Components.Data.Templates
     var item_ec80f000_a4b2_428c_9cd7_6c43c36e4e33 = table_d46b1449_a358_494f_8473_6bc9b0f79c72.CreateItem();
     item_ec80f000_a4b2_428c_9cd7_6c43c36e4e33.FabricPieceKey = Key16.Parse("51");
     item_ec80f000_a4b2_428c_9cd7_6c43c36e4e33.ShapeTypeControlId = Guid.Parse("fab3e5c5-d239-47f2-90cf-18e681800a56");
-    item_ec80f000_a4b2_428c_9cd7_6c43c36e4e33.OriginKind = OriginKind.Base;
+    item_ec80f000_a4b2_428c_9cd7_6c43c36e4e33.OriginKind = OriginKind.BaseElement;
     // The position dependency names 1301, which is only added to the table further down; the
     // reference is by key, so insertion order does not matter here as long as the key exists.
     var dependency_6a99dbc1_6637_44d0_a1e9_8910f520b228 = item_ec80f000_a4b2_428c_9cd7_6c43c36e4e33.CreateDependency(GradingPointDependendyKind.Position);
@@ -485,7 +485,7 @@ namespace Phx.Components.Data.Templates
     var item_bfdab679_b18e_44e0_9856_b81408cd4f56 = table_d46b1449_a358_494f_8473_6bc9b0f79c72.CreateItem();
     item_bfdab679_b18e_44e0_9856_b81408cd4f56.FabricPieceKey = Key16.Parse("52");
     item_bfdab679_b18e_44e0_9856_b81408cd4f56.ShapeTypeControlId = Guid.Parse("fab3e5c5-d239-47f2-90cf-18e681800a56");
-    item_bfdab679_b18e_44e0_9856_b81408cd4f56.OriginKind = OriginKind.Base;
+    item_bfdab679_b18e_44e0_9856_b81408cd4f56.OriginKind = OriginKind.BaseElement;
     var dependency_e70842cf_fa6e_43d0_95db_6765595774fd = item_bfdab679_b18e_44e0_9856_b81408cd4f56.CreateDependency(GradingPointDependendyKind.Position);
     dependency_e70842cf_fa6e_43d0_95db_6765595774fd.KindPositionGradingPoint = Key16.Parse("2301");
     item_bfdab679_b18e_44e0_9856_b81408cd4f56.AddDependency(dependency_e70842cf_fa6e_43d0_95db_6765595774fd);
@@ -494,7 +494,7 @@ namespace Phx.Components.Data.Templates
     var item_2c15c4aa_badd_4ddd_bdae_076845eea658 = table_d46b1449_a358_494f_8473_6bc9b0f79c72.CreateItem();
     item_2c15c4aa_badd_4ddd_bdae_076845eea658.FabricPieceKey = Key16.Parse("53");
     item_2c15c4aa_badd_4ddd_bdae_076845eea658.ShapeTypeControlId = Guid.Parse("fab3e5c5-d239-47f2-90cf-18e681800a56");
-    item_2c15c4aa_badd_4ddd_bdae_076845eea658.OriginKind = OriginKind.Base;
+    item_2c15c4aa_badd_4ddd_bdae_076845eea658.OriginKind = OriginKind.BaseElement;
     var dependency_ec6b4e49_1427_4898_8cbd_b194dbd8015b = item_2c15c4aa_badd_4ddd_bdae_076845eea658.CreateDependency(GradingPointDependendyKind.Position);
     dependency_ec6b4e49_1427_4898_8cbd_b194dbd8015b.KindPositionGradingPoint = Key16.Parse("3301");
     item_2c15c4aa_badd_4ddd_bdae_076845eea658.AddDependency(dependency_ec6b4e49_1427_4898_8cbd_b194dbd8015b);
@@ -990,7 +990,7 @@ namespace Phx.Components.Data.Templates
     var item_1a4389dd_28e2_3af8_bc12_31af3cfc9221 = tableShapeMark.CreateItem();
     item_1a4389dd_28e2_3af8_bc12_31af3cfc9221.GradingPointKey = Key16.Parse("65484");
     item_1a4389dd_28e2_3af8_bc12_31af3cfc9221.MarkContentKind = MarkContentKind.KnittingElement;
-    item_1a4389dd_28e2_3af8_bc12_31af3cfc9221.OriginPointAllSizes = OriginKind.Base;
+    item_1a4389dd_28e2_3af8_bc12_31af3cfc9221.OriginPointAllSizes = OriginKind.BaseElement;
     item_1a4389dd_28e2_3af8_bc12_31af3cfc9221.Key = Key16.Parse("1");
     tableShapeMark.AddOrSet(item_1a4389dd_28e2_3af8_bc12_31af3cfc9221);
 
@@ -1138,7 +1138,7 @@ namespace Phx.Components.Data.Templates
     // The mark on piece 52 uses its own base point 65483.
     item_5d29bf7e_5c2c_3eff_a87e_1d3e0134eb44.GradingPointKey = Key16.Parse("65483");
     item_5d29bf7e_5c2c_3eff_a87e_1d3e0134eb44.MarkContentKind = MarkContentKind.KnittingElement;
-    item_5d29bf7e_5c2c_3eff_a87e_1d3e0134eb44.OriginPointAllSizes = OriginKind.Base;
+    item_5d29bf7e_5c2c_3eff_a87e_1d3e0134eb44.OriginPointAllSizes = OriginKind.BaseElement;
     item_5d29bf7e_5c2c_3eff_a87e_1d3e0134eb44.Key = Key16.Parse("1");
     tableShapeMark2.AddOrSet(item_5d29bf7e_5c2c_3eff_a87e_1d3e0134eb44);
 
@@ -1290,7 +1290,7 @@ namespace Phx.Components.Data.Templates
     // The mark on piece 53 uses its base point 65482.
     item_9e976900_5b70_3691_8522_8fe3bd8aa308.GradingPointKey = Key16.Parse("65482");
     item_9e976900_5b70_3691_8522_8fe3bd8aa308.MarkContentKind = MarkContentKind.KnittingElement;
-    item_9e976900_5b70_3691_8522_8fe3bd8aa308.OriginPointAllSizes = OriginKind.Base;
+    item_9e976900_5b70_3691_8522_8fe3bd8aa308.OriginPointAllSizes = OriginKind.BaseElement;
     item_9e976900_5b70_3691_8522_8fe3bd8aa308.Key = Key16.Parse("1");
     tableShapeMark3.AddOrSet(item_9e976900_5b70_3691_8522_8fe3bd8aa308);
 }

@@ -355,7 +355,7 @@ internal class TableItemRefGradingPoint : TableItemRefBase, ITableItemRefGrading
                         targetNode.SetAttributeValue("t2", (int)this.fabricPieceKey.Key);
                     }
 
-                    if (this.originKind != OriginKind.Default)
+                    if (this.originKind != OriginKind.None)
                     {
                         targetNode.SetAttributeValue("t3", this.originKind);
                     }
@@ -435,9 +435,9 @@ internal class TableItemRefGradingPoint : TableItemRefBase, ITableItemRefGrading
                             else
                             {
                                 // Version 2 stored the origin as a bool: true reads as
-                                // OriginKind.Left and false as OriginKind.Default. Version 3
+                                // OriginKind.Left and false as OriginKind.None. Version 3
                                 // stores the enum name instead.
-                                this.originKind = tmp ? OriginKind.Left : OriginKind.Default;
+                                this.originKind = tmp ? OriginKind.Left : OriginKind.None;
                             }
 
                             break;
