@@ -30,7 +30,7 @@ namespace Phx.Components.Business
             // default geometry.
             if (!insertMirrored && shapeElement.GeometryMirrorType == MirrorKind.Mirrored)
             {
-                shapeElement.GeometryMirrorType = MirrorKind.Default;
+                shapeElement.GeometryMirrorType = MirrorKind.NotMirrored;
             }
 
             if (insertMirrored)
@@ -57,7 +57,7 @@ namespace Phx.Components.Business
 
             if (!insertMirrored && shapeElement.GeometryMirrorType == MirrorKind.Mirrored)
             {
-                shapeElement.GeometryMirrorType = MirrorKind.Default;
+                shapeElement.GeometryMirrorType = MirrorKind.NotMirrored;
             }
 
             currentLine.GetShapeLineMainAndSubNumber(out var main, out var sub);

@@ -302,7 +302,7 @@ namespace Phx.Components.Business {
 			// technology of the pattern.
 			KnittingTechnology knittingTechnology = this.singlePattern.StartData.StartElementKeyOrId.KnittingTechnology ?? this.singlePattern.KnittingTechnology;
 
-			KeKey16 keKey = this.singlePattern.StartData.StartElementKeyOrId.GetKeKey(knittingTechnology, MirrorKind.Normal);
+			KeKey16 keKey = this.singlePattern.StartData.StartElementKeyOrId.GetKeKey(knittingTechnology, MirrorKind.NotMirrored);
 			// Protect against the case the start data is on NullPointer:
 			// See PBI T4Y18D-1670 for a sample data set.
 			// The start data is NullPointer
@@ -313,7 +313,7 @@ namespace Phx.Components.Business {
 				// only if it holds a key rather than an id.
 				UnionKeKeyOrId pickupKeyOrId = this.singlePattern.PickingUpElementKeyOrId;
 				if(pickupKeyOrId.IsKey) {
-					keKey = this.singlePattern.PickingUpElementKeyOrId.GetKeKey(this.singlePattern.KnittingTechnology, MirrorKind.Normal);
+					keKey = this.singlePattern.PickingUpElementKeyOrId.GetKeKey(this.singlePattern.KnittingTechnology, MirrorKind.NotMirrored);
 				}
 			}
 			if(keKey.Key == 0) {

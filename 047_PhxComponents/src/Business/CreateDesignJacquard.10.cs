@@ -128,7 +128,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
         {
             if (singlePattern.PickingUpElementKeyOrId.IsKey)
             {
-                keKeyStart = new KeKey16(singlePattern.PickingUpElementKeyOrId.Key.Key, singlePattern.KnittingTechnology, MirrorKind.Default);
+                keKeyStart = new KeKey16(singlePattern.PickingUpElementKeyOrId.Key.Key, singlePattern.KnittingTechnology, MirrorKind.NotMirrored);
             }
         }
 

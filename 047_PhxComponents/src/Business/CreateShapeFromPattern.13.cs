@@ -257,7 +257,7 @@ namespace Phx.Components.Business
                         }
                     }
 
-                    singleShapeViewModel.BaseShapeElementDataViewModel.GeometryMirrorType = Data.PatternData.MirrorKind.Normal;
+                    singleShapeViewModel.BaseShapeElementDataViewModel.GeometryMirrorType = Data.PatternData.MirrorKind.NotMirrored;
                     singleShapeViewModel.BaseShapeElementDataViewModel.IsClockwiseTurningForLeftLines = true;
                     singleShapeViewModel.BaseShapeElementDataViewModel.IsClockwiseTurningForRightLines = false;
 
@@ -281,7 +281,7 @@ namespace Phx.Components.Business
                                 break;
                             }
 
-                            sublineBaseShapeElementModel.GeometryMirrorType = Data.PatternData.MirrorKind.Normal;
+                            sublineBaseShapeElementModel.GeometryMirrorType = Data.PatternData.MirrorKind.NotMirrored;
                             // Layer1 pieces are anchored at their own Layer1 Y origin, so the
                             // offset of a sub-element has to be taken from the matching layer's
                             // anchor.

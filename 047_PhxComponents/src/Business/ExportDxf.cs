@@ -1228,7 +1228,7 @@ namespace Phx.Components.Business
         /// </summary>
         private static bool IsShapeMirroredForLineShape(ISingleShapeDataViewModel singleShapeViewModel)
         {
-            if (singleShapeViewModel.ShapeElementCollection.Any(se => se.GeometryMirrorType == MirrorKind.Unmirrored))
+            if (singleShapeViewModel.ShapeElementCollection.Any(se => se.GeometryMirrorType == MirrorKind.NotMirrored))
             {
                 return false;
             }

@@ -529,7 +529,7 @@ internal class FormShapeMark
         // only record the module key at one cell.
         if (((IRegionizedModuleData)formModule.Module).ModuleType == ModuleTypes.Repeat)
 		{
-			bool isMirror = this.ShapeMark.MirrorKind == MirrorKind.Mirror;
+			bool isMirror = this.ShapeMark.MirrorKind == MirrorKind.Mirrored;
 			IRegionizedModuleData regModuleData = formModule.GetRegionizedModuleDataByRule(uik, this.dataReferences.Is1x1Technic, isMirror, out ModuleRegionKind _);
 			if (regModuleData == null)
 			{
@@ -717,7 +717,7 @@ internal class FormShapeMark
 				return;
 			}
 
-			bool isMirror = this.ShapeMark.MirrorKind == MirrorKind.Mirror;
+			bool isMirror = this.ShapeMark.MirrorKind == MirrorKind.Mirrored;
 			IRegionizedModuleData regModuleData = formModule.GetRegionizedModuleDataByRule(uik, this.dataReferences.Is1x1Technic, isMirror, out ModuleRegionKind _);
 
 			if (regModuleData == null)

@@ -761,7 +761,7 @@ internal class JacquardTransitionDesign : IJacquardTransitionDesign
         var rowsData = StateData.Rows.ToList();
 
         // convert to KeKey
-        var startKey = singlePattern.StartData.StartElementKeyOrId.GetKeKey(singlePattern.KnittingTechnology, MirrorKind.No).Key;
+        var startKey = singlePattern.StartData.StartElementKeyOrId.GetKeKey(singlePattern.KnittingTechnology, MirrorKind.NotMirrored).Key;
 
         // search for startKey in KeKeys and setup in_start variable
         var inStart = rowsData[0].GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).Occurrences.Any(a => startKey == a.Key);

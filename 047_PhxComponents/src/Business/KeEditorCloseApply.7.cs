@@ -250,7 +250,7 @@ namespace Phx.Components.Business
 								// technology uses HalfGaugeRegion2.
 								ModuleRegionKind moduleRegionKind = singlePattern.KnittingTechnology == KnittingTechnology.Main ? ModuleRegionKind.HalfGaugeRegion1  : ModuleRegionKind.HalfGaugeRegion2;
 								IRegionizedModuleData oldRegionizedModuleData = oldModuleRegionHost.GetRegionizedModule(moduleRegionKind);
-								KeKey16 oldKeKey = new KeKey16(oldModule.Key.UnFlaggedKey, singlePattern.KnittingTechnology, MirrorKind.Off);
+								KeKey16 oldKeKey = new KeKey16(oldModule.Key.UnFlaggedKey, singlePattern.KnittingTechnology, MirrorKind.NotMirrored);
 								// The old and new keys are the same, because the module key itself
 								// does not change here. Only the region content behind the key is
 								// replaced.

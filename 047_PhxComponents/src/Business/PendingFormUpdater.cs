@@ -1053,7 +1053,7 @@ namespace Phx.Components.Business
                             case null:
                             case MirrorKind.None:
                                 return ModuleRegionKind.RibNoMirror;
-                            case MirrorKind.Mirror:
+                            case MirrorKind.Mirrored:
                                 return ModuleRegionKind.RibMirrorX;
                         }
                         break;
@@ -1063,7 +1063,7 @@ namespace Phx.Components.Business
                             case null:
                             case MirrorKind.None:
                                 return ModuleRegionKind.FlatNoMirror;
-                            case MirrorKind.Mirror:
+                            case MirrorKind.Mirrored:
                                 return ModuleRegionKind.FlatMirrorX;
                         }
                         break;
@@ -1076,7 +1076,7 @@ namespace Phx.Components.Business
                     case null:
                     case MirrorKind.None:
                         return ModuleRegionKind.RibNoMirror;
-                    case MirrorKind.Mirror:
+                    case MirrorKind.Mirrored:
                         return ModuleRegionKind.RibMirrorX;
                 }
             }
@@ -1087,7 +1087,7 @@ namespace Phx.Components.Business
                     case null:
                     case MirrorKind.None:
                         return ModuleRegionKind.FlatNoMirror;
-                    case MirrorKind.Mirror:
+                    case MirrorKind.Mirrored:
                         return ModuleRegionKind.FlatMirrorX;
                 }
             }

@@ -334,7 +334,7 @@ namespace Phx.Components.Business
                                     else
                                     {
                                         var targFormModule = (INeedleDataFormModuleKeyRw)newRow.GetOrDefault(NeedleDataKind.FormModuleKey).GetWriteable();
-                                        (targFormModule)[i] = new KeKey16(0, KnittingTechnology.Fully, MirrorKind.Normal);
+                                        (targFormModule)[i] = new KeKey16(0, KnittingTechnology.Fully, MirrorKind.NotMirrored);
                                         newRow.Set(NeedleDataKind.FormModuleKey, (INeedleDataBaseRw)targFormModule);
                                     }
                                     // Form selection elements carry no border colour or mark of

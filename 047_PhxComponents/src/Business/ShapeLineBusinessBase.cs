@@ -126,7 +126,7 @@ namespace Phx.Components.Business
             {
                 return;
             }
-            if (shapeElementDataViewModel.GeometryMirrorType == Data.PatternData.MirrorKind.No)
+            if (shapeElementDataViewModel.GeometryMirrorType == Data.PatternData.MirrorKind.NotMirrored)
             {
                 return;
             }

@@ -384,7 +384,7 @@ namespace Phx.Components.Technic
             {
               // The old start is removed by its unflagged key with no mirroring before the new one
               // is inserted.
-              replaceManager.RemoveStart(singlePattern.DesignState, new KeKey16(oldStartModule.Module.Key.UnFlaggedKey, singlePattern.KnittingTechnology, MirrorKind.NONE));
+              replaceManager.RemoveStart(singlePattern.DesignState, new KeKey16(oldStartModule.Module.Key.UnFlaggedKey, singlePattern.KnittingTechnology, MirrorKind.NotMirrored));
             }
 
             startData.StartElementKeyOrId = new UnionKeKeyOrId(newKe.Key.UnFlaggedKey, startData.StartElementKeyOrId.KnittingTechnology, startData.StartElementKeyOrId.MirrorKind);
@@ -394,9 +394,9 @@ namespace Phx.Components.Technic
           else if (singlePattern.PickingUpElementKeyOrId.Key.Key == oldKe.Key.Key)
           {
             var pickManager = DependencyInjectionFactory.GetInstance<IReplaceStart>();
-            pickManager.RemovePickingUp(singlePattern.DesignState, new KeKey16(oldKe.Key.UnFlaggedKey, singlePattern.KnittingTechnology, MirrorKind.NONE));
+            pickManager.RemovePickingUp(singlePattern.DesignState, new KeKey16(oldKe.Key.UnFlaggedKey, singlePattern.KnittingTechnology, MirrorKind.NotMirrored));
             pickManager.InsertPickingUp(singlePattern.DesignState,
-                                        new UnionKeKeyOrId(newKe.Key.UnFlaggedKey, singlePattern.KnittingTechnology, MirrorKind.NONE));
+                                        new UnionKeKeyOrId(newKe.Key.UnFlaggedKey, singlePattern.KnittingTechnology, MirrorKind.NotMirrored));
             matchedInSliceParts = true;
           }
         }

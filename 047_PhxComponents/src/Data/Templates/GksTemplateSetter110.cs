@@ -719,8 +719,8 @@ namespace Phx.Components.Data.Templates
             // to 38600) must match the Key values of the shape lines created below, not their
             // variable names.
             var shp52SplitLeftRecto = shp52.CreateAdditionalShapeElement(ShapeElementType.Left);
-            shp52SplitLeftRecto.GeometryMirrorType = MirrorKind.Off;
-            shp52SplitLeftRecto.AttributesMirrorType = MirrorKind.Off;
+            shp52SplitLeftRecto.GeometryMirrorType = MirrorKind.NotMirrored;
+            shp52SplitLeftRecto.AttributesMirrorType = MirrorKind.NotMirrored;
             shp52SplitLeftRecto.OriginGradingPointKey = Key16.Parse("2380");
             // The element uses the same z-index for normal and fade-out drawing.
             shp52SplitLeftRecto.ZIndex = 2023000000;
@@ -950,7 +950,7 @@ namespace Phx.Components.Data.Templates
 
             // Shape 52_S02
             var shp61BaseElement = shp61.BaseShapeElement;
-            shp61BaseElement.GeometryMirrorType = MirrorKind.Off;
+            shp61BaseElement.GeometryMirrorType = MirrorKind.NotMirrored;
 
             // Left-side lines are listed first (30100 to 30900), then the right-half lines (30200
             // to 30800), then 31000 and 31200.

@@ -943,8 +943,8 @@ namespace Phx.Components.Data.Templates
       // has its right-half partner.
       IShapeElementData rightHalfBack = backShape.
           CreateAdditionalShapeElement(ShapeElementType.DisplaType);
-      rightHalfBack.GeometryMirrorType = MirrorKind.Noop;
-      rightHalfBack.AttributesMirrorType = MirrorKind.Noop;
+      rightHalfBack.GeometryMirrorType = MirrorKind.NotMirrored;
+      rightHalfBack.AttributesMirrorType = MirrorKind.NotMirrored;
       rightHalfBack.OriginGradingPointKey = Key16.Parse("2380");
       // ZIndex and ZIndexFadeOut are given the same value, so the element keeps its stacking
       // position when fading out.
@@ -1192,7 +1192,7 @@ namespace Phx.Components.Data.Templates
       rightShape.ShapeInputType = ShapeInputType.Grading;
       rightShape.FabricPieceKey = Key16.Parse("65");
       IShapeElementData rightShapeBaseElement = rightShape.BaseShapeElement;
-      rightShapeBaseElement.GeometryMirrorType = MirrorKind.Noop;
+      rightShapeBaseElement.GeometryMirrorType = MirrorKind.NotMirrored;
       // All main lines are added first and all right-half lines after them. The line table below
       // defines every key listed here, so an entry added here needs a matching definition.
       rightShapeBaseElement.AddShapeLineKey(new Key16(30100));
@@ -1537,7 +1537,7 @@ namespace Phx.Components.Data.Templates
       backRightShape.FabricPieceKey = Key16.Parse("67");
       IShapeElementData backRightShapeBaseElement =
           backRightShape.BaseShapeElement;
-      backRightShapeBaseElement.GeometryMirrorType = MirrorKind.Noop;
+      backRightShapeBaseElement.GeometryMirrorType = MirrorKind.NotMirrored;
       backRightShapeBaseElement.AddShapeLineKey(new Key16(30100));
       backRightShapeBaseElement.AddShapeLineKey(new Key16(30300));
       backRightShapeBaseElement.AddShapeLineKey(new Key16(30500));

@@ -195,7 +195,7 @@ namespace Phx.Components.Data.Templates
                 var ee = singleShape.BaseShapeElement;
                 // The shape is not mirrored geometrically. Symmetry comes instead from the
                 // mirrored grading point pairs and from the second line drawn on the right half.
-                ee.GeometryMirrorType = MirrorKind.noMirrow;
+                ee.GeometryMirrorType = MirrorKind.NotMirrored;
                 // The order of the keys sets the order of the contour: 32100 first, then 32200.
                 // Each key must match a line added to TableShapeLine below.
                 ee.AddShapeLineKey(new Key16(32100));
@@ -302,7 +302,7 @@ namespace Phx.Components.Data.Templates
                 singleShape.ShapeInputType = ShapeInputType.Grading;
                 singleShape.FabricPieceKey = Key16.Parse("52");
                 var ee = singleShape.BaseShapeElement;
-                ee.GeometryMirrorType = MirrorKind.noMirrow;
+                ee.GeometryMirrorType = MirrorKind.NotMirrored;
                 ee.AddShapeLineKey(new Key16(32100));
                 ee.AddShapeLineKey(new Key16(32200));
                 var tsl = singleShape.TableShapeLine;

@@ -866,7 +866,7 @@ namespace Phx.Components.Data.Templates
 			#region ShapeElements
 			// With NoMirroring, both halves come from the explicit left and right line lists
 			// below.
-			shapeElement3.GeometryMirrorType = MirrorKind.NoMirroring;
+			shapeElement3.GeometryMirrorType = MirrorKind.NotMirrored;
 			// The left lines are listed first, then the right lines. Keys divisible by 200 are the
 			// RightHalf rows.
 			shapeElement3.AddShapeLineKey(Key16.Parse("30100"));

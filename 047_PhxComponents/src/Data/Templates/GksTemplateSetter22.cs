@@ -826,7 +826,7 @@ namespace Phx.Components.Data.Templates
                 {
                     var element = currentSiSh_68.BaseShapeElement;
 
-                    element.GeometryMirrorType = MirrorKind.Default;
+                    element.GeometryMirrorType = MirrorKind.NotMirrored;
 
                     // Left-half lines are added first, then their right-half mirrors. 30600, added
                     // last, carries mark 10001.

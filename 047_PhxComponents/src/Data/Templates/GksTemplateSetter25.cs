@@ -1027,7 +1027,7 @@ namespace Phx.Components.Data.Templates
                 var shapeElementData = fp61_shape.BaseShapeElement;
                 // Piece 61 is not mirrored geometrically. Its left and right halves are listed
                 // explicitly as separate line pairs.
-                shapeElementData.GeometryMirrorType = MirrorKind.NoMirroring;
+                shapeElementData.GeometryMirrorType = MirrorKind.NotMirrored;
                 // Left-half keys come first, then right-half keys, then 31000. Each line's key
                 // must have a matching entry in TableShapeLine below.
                 shapeElementData.AddShapeLineKey(new Key16(30100));

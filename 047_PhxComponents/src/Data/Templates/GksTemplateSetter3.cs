@@ -345,7 +345,7 @@ namespace Phx.Components.Data.Templates
                 // DontMirror is set because the right-hand lines (32400, 32200) are written out
                 // explicitly with LineLocation.RightHalf, instead of being produced by mirroring
                 // geometry.
-                shapeElement.GeometryMirrorType = MirrorKind.DontMirror;
+                shapeElement.GeometryMirrorType = MirrorKind.NotMirrored;
                 // These keys give the order of the lines in the outline. Each one has to match the
                 // Key of a line added to this piece's TableShapeLine below.
                 shapeElement.AddShapeLineKey(new Key16(32300));
@@ -542,7 +542,7 @@ namespace Phx.Components.Data.Templates
 
                 var shapeElement = singleShape52.BaseShapeElement;
 
-                shapeElement.GeometryMirrorType = MirrorKind.DontMirror;
+                shapeElement.GeometryMirrorType = MirrorKind.NotMirrored;
                 shapeElement.AddShapeLineKey(new Key16(32300));
                 shapeElement.AddShapeLineKey(new Key16(32100));
                 shapeElement.AddShapeLineKey(new Key16(32400));

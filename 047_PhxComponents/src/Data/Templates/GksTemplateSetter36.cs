@@ -399,7 +399,7 @@ namespace Phx.Components.Data.Templates
                 siSh.FabricPieceKey = Key16.Parse("51");
 
                 var eG = siSh.BaseShapeElement;
-                eG.GeometryMirrorType = MirrorKind.NoMirroring;
+                eG.GeometryMirrorType = MirrorKind.NotMirrored;
                 // Left-half lines use odd hundreds (35100, 36100) and right-half lines use even
                 // hundreds (35200, 36200). The else branch relies on this split when it inserts
                 // keys.
@@ -584,7 +584,7 @@ namespace Phx.Components.Data.Templates
                 siSh.FabricPieceKey = Key16.Parse("52");
 
                 var eG = siSh.BaseShapeElement;
-                eG.GeometryMirrorType = MirrorKind.NoMirroring;
+                eG.GeometryMirrorType = MirrorKind.NotMirrored;
                 // Left-half keys come first, then right-half keys, with odd hundreds on the left
                 // and even hundreds on the right.
                 eG.AddShapeLineKey(new Key16(35300));

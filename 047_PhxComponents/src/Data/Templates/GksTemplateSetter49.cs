@@ -756,7 +756,7 @@ namespace Phx.Components.Data.Templates
                 singleShape.ShapeInputType = ShapeInputType.Grading;
                 singleShape.FabricPieceKey = Key16.Parse("61");
                 var shapeElement = singleShape.BaseShapeElement;
-                shapeElement.GeometryMirrorType = MirrorKind.Normal;
+                shapeElement.GeometryMirrorType = MirrorKind.NotMirrored;
                 // Left-half line keys are listed first and then the right-half ones, with 31000
                 // last. Each right key is the left key plus 100, except 31000.
                 shapeElement.AddShapeLineKey(new Key16(30100));

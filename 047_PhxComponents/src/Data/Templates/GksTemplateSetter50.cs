@@ -790,7 +790,7 @@ namespace Phx.Components.Data.Templates
                 singleShape.ShapeInputType = ShapeInputType.Grading;
                 singleShape.FabricPieceKey = Key16.Parse("61");
                 IShapeElementData shapeElement = singleShape.BaseShapeElement;
-                shapeElement.GeometryMirrorType = MirrorKind.Unmirrored;
+                shapeElement.GeometryMirrorType = MirrorKind.NotMirrored;
                 // The keys are added as the left chain (odd hundreds, 30100 to 30700), then the
                 // right chain (even hundreds, 30200 to 30800), then 31000. Each odd key pairs with
                 // the next even key on the mirrored grading point.

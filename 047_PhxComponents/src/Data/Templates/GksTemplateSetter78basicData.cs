@@ -854,7 +854,7 @@ public sealed class GksTemplateSetter78basicData : IGksTemplateSetter
 		shape.ShapeInputType = ShapeInputType.Grading;
 		shape.FabricPieceKey = Key16.Parse("51");
 		var shapeElemente = shape.BaseShapeElement;
-		shapeElemente.GeometryMirrorType = MirrorKind.WithoutMirroring;
+		shapeElemente.GeometryMirrorType = MirrorKind.NotMirrored;
 		// The contour runs in the order the keys are added, not in key order: 30100, 30300, 30200,
 		// 30400.
 		shapeElemente.AddShapeLineKey(new(30100));
@@ -958,7 +958,7 @@ public sealed class GksTemplateSetter78basicData : IGksTemplateSetter
 		shape.ShapeInputType = ShapeInputType.Grading;
 		shape.FabricPieceKey = Key16.Parse("52");
 		shapeElemente = shape.BaseShapeElement;
-		shapeElemente.GeometryMirrorType = MirrorKind.WithoutMirroring;
+		shapeElemente.GeometryMirrorType = MirrorKind.NotMirrored;
 		shapeElemente.AddShapeLineKey(new(30100));
 		shapeElemente.AddShapeLineKey(new(30300));
 		shapeElemente.AddShapeLineKey(new(30200));
@@ -1052,7 +1052,7 @@ public sealed class GksTemplateSetter78basicData : IGksTemplateSetter
 		shape.ShapeInputType = ShapeInputType.Grading;
 		shape.FabricPieceKey = Key16.Parse("61");
 		shapeElemente = shape.BaseShapeElement;
-		shapeElemente.GeometryMirrorType = MirrorKind.WithoutMirroring;
+		shapeElemente.GeometryMirrorType = MirrorKind.NotMirrored;
 		// The main pieces use six lines. Each left line is followed later by its right-half
 		// partner: 30500 and 30600, then 30700 and 30800.
 		shapeElemente.AddShapeLineKey(new(30100));
@@ -1212,7 +1212,7 @@ public sealed class GksTemplateSetter78basicData : IGksTemplateSetter
 		shape.ShapeInputType = ShapeInputType.Grading;
 		shape.FabricPieceKey = Key16.Parse("62");
 		shapeElemente = shape.BaseShapeElement;
-		shapeElemente.GeometryMirrorType = MirrorKind.WithoutMirroring;
+		shapeElemente.GeometryMirrorType = MirrorKind.NotMirrored;
 		shapeElemente.AddShapeLineKey(new(30100));
 		shapeElemente.AddShapeLineKey(new(30500));
 		shapeElemente.AddShapeLineKey(new(30700));

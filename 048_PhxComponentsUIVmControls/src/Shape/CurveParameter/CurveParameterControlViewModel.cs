@@ -2274,7 +2274,7 @@ public class CurveParameterControlViewModel : ViewModelBase
         // Outside grading, on lines whose geometry is not mirrored, the straight path difference
         // and variable stepping heights are removed. Remove ignores a null entry when either
         // option is missing.
-        if (!IsGks && TableItemShapeLineViewModel.ShapeElementDataViewModel.GeometryMirrorType == MirrorKind.Normal)
+        if (!IsGks && TableItemShapeLineViewModel.ShapeElementDataViewModel.GeometryMirrorType == MirrorKind.NotMirrored)
         {
             ISteppingHeightItemViewModel item = list.FirstOrDefault((ISteppingHeightItemViewModel itm) => itm.Value == SteppingHeight.StraightPathDifference);
             ISteppingHeightItemViewModel item2 = list.FirstOrDefault((ISteppingHeightItemViewModel itm) => itm.Value == SteppingHeight.Variable);

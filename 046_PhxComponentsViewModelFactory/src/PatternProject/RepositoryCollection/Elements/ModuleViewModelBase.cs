@@ -57,12 +57,12 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
             }
             if (contains0)
             {
-                mirrorKinds.Add(MirrorKind.Normal);
+                mirrorKinds.Add(MirrorKind.NotMirrored);
             }
 
             if (contains1)
             {
-                mirrorKinds.Add(MirrorKind.Mirror);
+                mirrorKinds.Add(MirrorKind.Mirrored);
             }
 
             return mirrorKinds;
@@ -95,11 +95,11 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
 
             if (contains0)
             {
-                mirrorKinds.Add(MirrorKind.Normal);
+                mirrorKinds.Add(MirrorKind.NotMirrored);
             }
             if (contains1)
             {
-                mirrorKinds.Add(MirrorKind.Mirror);
+                mirrorKinds.Add(MirrorKind.Mirrored);
             }
 
             return mirrorKinds;
@@ -316,11 +316,11 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
 
             if (contains0)
             {
-                mirrorKinds.Add(MirrorKind.Normal);
+                mirrorKinds.Add(MirrorKind.NotMirrored);
             }
             if (contains1)
             {
-                mirrorKinds.Add(MirrorKind.Mirror);
+                mirrorKinds.Add(MirrorKind.Mirrored);
             }
 
             return mirrorKinds;

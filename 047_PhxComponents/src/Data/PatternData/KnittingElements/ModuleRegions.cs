@@ -60,7 +60,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                 case ModuleRegionKind.Forward:
                 case ModuleRegionKind.Tuck2:
                 case ModuleRegionKind.Forward2:
-                    return MirrorKind.Default;
+                    return MirrorKind.NotMirrored;
 
                 // mirrored
                 case ModuleRegionKind.TuckMirrored:

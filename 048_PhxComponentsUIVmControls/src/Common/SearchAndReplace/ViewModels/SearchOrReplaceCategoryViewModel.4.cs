@@ -146,7 +146,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
 
                 currentViewController.ViewModel.SetDefaultVariant = true;
                 currentViewController.ViewModel.DefaultKnittingTechnology = defaultKnittingTechnology;
-                currentViewController.ViewModel.DefaultMirrorKind = MirrorKind.NORMAL;
+                currentViewController.ViewModel.DefaultMirrorKind = MirrorKind.NotMirrored;
 
                 currentViewController.ViewModel.SetFolderId(ConstantId.LocalRootId, true, false);
                 currentViewController.ViewModel.IsBreadcrumbVisible = false;
@@ -167,7 +167,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
 
                 currentViewController.ViewModel.SetDefaultVariant = true;
                 currentViewController.ViewModel.DefaultKnittingTechnology = defaultKnittingTechnology;
-                currentViewController.ViewModel.DefaultMirrorKind = MirrorKind.NORMAL;
+                currentViewController.ViewModel.DefaultMirrorKind = MirrorKind.NotMirrored;
 
                 currentViewController.ViewModel.SetFolderId(ConstantId.DefaultDrawingBasicKnittingItemsFolderId, true, false);
             }

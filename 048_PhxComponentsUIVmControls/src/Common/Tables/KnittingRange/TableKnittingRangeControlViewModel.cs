@@ -1044,7 +1044,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
                     // A colour arrangement key is rebuilt as a hand-knitting, unmirrored key
                     // around the stored key value.
                     targetItem.ColorArrangementKey = new KeKey16(colorArrangement.Key.Value,
-                        KnittingTechnology.HandKnitting, MirrorKind.Normal);
+                        KnittingTechnology.HandKnitting, MirrorKind.NotMirrored);
                 }
                 else
                 {

@@ -709,8 +709,8 @@ ISingleShapeData singleShape = shapeSize.SingleShapes.FirstOrDefault((ISingleSha
 // The overfed element holds the four narrowing lines. It has no mirroring and takes 2380 as its
 // origin, so its lines are placed relative to that point.
 IShapeElementData overfedElement = singleShape.CreateAdditionalShapeElement(ShapeElementType.Overfed);
-overfedElement.GeometryMirrorType = MirrorKind.NoMirroring;
-overfedElement.AttributesMirrorType = MirrorKind.NoMirroring;
+overfedElement.GeometryMirrorType = MirrorKind.NotMirrored;
+overfedElement.AttributesMirrorType = MirrorKind.NotMirrored;
 overfedElement.OriginGradingPointKey = Key16.Parse("2380");
 // The same very high value is used for ZIndex and ZIndexFadeOut, so this element and its fade-out
 // sort together.
@@ -895,7 +895,7 @@ singleShape63.SetDimension(150, 190);
 singleShape63.ShapeInputType = ShapeInputType.Grading;
 singleShape63.FabricPieceKey = Key16.Parse("63");
 IShapeElementData baseElement63 = singleShape63.BaseShapeElement;
-baseElement63.GeometryMirrorType = MirrorKind.NoMirroring;
+baseElement63.GeometryMirrorType = MirrorKind.NotMirrored;
 // The outline order runs left lines 30100, 30300, 30500, 30700 first, then their right-half
 // partners 30200, 30400, 30600, 30800. Piece 64 uses the same order.
 ShapeElementExtensions.AddShapeLineKey(baseElement63, new Key16(30100));
@@ -1103,7 +1103,7 @@ singleShape64.SetDimension(150, 190);
 singleShape64.ShapeInputType = ShapeInputType.Grading;
 singleShape64.FabricPieceKey = Key16.Parse("64");
 IShapeElementData baseElement64 = singleShape64.BaseShapeElement;
-baseElement64.GeometryMirrorType = MirrorKind.NoMirroring;
+baseElement64.GeometryMirrorType = MirrorKind.NotMirrored;
 ShapeElementExtensions.AddShapeLineKey(baseElement64, new Key16(30100));
 ShapeElementExtensions.AddShapeLineKey(baseElement64, new Key16(30300));
 ShapeElementExtensions.AddShapeLineKey(baseElement64, new Key16(30500));

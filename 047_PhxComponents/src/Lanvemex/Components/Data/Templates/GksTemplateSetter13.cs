@@ -205,7 +205,7 @@ namespace Phx.Components.Data.Templates
                 var burstShapeElement = singleShape.BaseShapeElement;
                 // Mirroring is switched off for the geometry. The right half is instead described
                 // by explicit lines marked RightHalf.
-                burstShapeElement.GeometryMirrorType = MirrorKind.No;
+                burstShapeElement.GeometryMirrorType = MirrorKind.NotMirrored;
                 burstShapeElement.AddShapeLineKey(new Key16(34100));
                 burstShapeElement.AddShapeLineKey(new Key16(34101));
                 burstShapeElement.AddShapeLineKey(new Key16(34300));
