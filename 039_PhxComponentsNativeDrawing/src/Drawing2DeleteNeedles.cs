@@ -177,11 +177,11 @@ public class Drawing2DeleteNeedles : Drawing2, IDrawing2DeleteNeedles
 				KwLayer? knittingLayer = CurrentActiveState.Columns[x].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.Incremented1).KnittingLayer;
 				if (knittingLayer.HasValue)
 				{
-					if (knittingLayer == KwLayer.Layer0 && x > 0)
+					if (knittingLayer == KwLayer.L0 && x > 0)
 					{
 						position2.X = x - 1;
 					}
-					if (knittingLayer == KwLayer.Layer1 && position2.X < CurrentActiveState.NrOfNeedles - 1)
+					if (knittingLayer == KwLayer.L1 && position2.X < CurrentActiveState.NrOfNeedles - 1)
 					{
 						position2.X = position2.X + 1;
 					}
@@ -195,7 +195,7 @@ public class Drawing2DeleteNeedles : Drawing2, IDrawing2DeleteNeedles
 					KwLayer? knittingLayer2 = CurrentActiveState.Columns[x].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.Incremented1).KnittingLayer;
 					if (knittingLayer2.HasValue)
 					{
-						if (knittingLayer2 == KwLayer.Layer0)
+						if (knittingLayer2 == KwLayer.L0)
 						{
 							// The left step has no x > 0 guard here. At needle 0 it yields -1.
 							position2.X = x - 1;
@@ -207,7 +207,7 @@ public class Drawing2DeleteNeedles : Drawing2, IDrawing2DeleteNeedles
 				{
 					int x3 = position3.X;
 					KwLayer? knittingLayer3 = CurrentActiveState.Columns[x3].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.Incremented1).KnittingLayer;
-					if (knittingLayer3.HasValue && knittingLayer3 == KwLayer.Layer1)
+					if (knittingLayer3.HasValue && knittingLayer3 == KwLayer.L1)
 					{
 						int num = CurrentActiveState.NrOfNeedles - 1;
 						if (position3.X < num)
@@ -224,7 +224,7 @@ public class Drawing2DeleteNeedles : Drawing2, IDrawing2DeleteNeedles
 					KwLayer? knittingLayer4 = CurrentActiveState.Columns[x].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.Incremented1).KnittingLayer;
 					if (knittingLayer4.HasValue)
 					{
-						if (knittingLayer4 == KwLayer.Layer1 && x < CurrentActiveState.NrOfNeedles - 1)
+						if (knittingLayer4 == KwLayer.L1 && x < CurrentActiveState.NrOfNeedles - 1)
 						{
 							position2.X = x + 1;
 						}
@@ -235,7 +235,7 @@ public class Drawing2DeleteNeedles : Drawing2, IDrawing2DeleteNeedles
 				{
 					int x4 = position3.X;
 					KwLayer? knittingLayer5 = CurrentActiveState.Columns[x4].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.Incremented1).KnittingLayer;
-					if (knittingLayer5.HasValue && knittingLayer5 == KwLayer.Layer0)
+					if (knittingLayer5.HasValue && knittingLayer5 == KwLayer.L0)
 					{
 						if (position3.X > 0)
 						{
@@ -282,11 +282,11 @@ public class Drawing2DeleteNeedles : Drawing2, IDrawing2DeleteNeedles
 				KwLayer? knittingLayer = CurrentActiveState.Columns[x].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.Incremented1).KnittingLayer;
 				if (knittingLayer.HasValue)
 				{
-					if (knittingLayer == KwLayer.Layer0 && x > 0)
+					if (knittingLayer == KwLayer.L0 && x > 0)
 					{
 						position2.X = x - 1;
 					}
-					if (knittingLayer == KwLayer.Layer1 && position2.X < CurrentActiveState.NrOfNeedles - 1)
+					if (knittingLayer == KwLayer.L1 && position2.X < CurrentActiveState.NrOfNeedles - 1)
 					{
 						position2.X = position2.X + 1;
 					}
@@ -300,7 +300,7 @@ public class Drawing2DeleteNeedles : Drawing2, IDrawing2DeleteNeedles
 					KwLayer? knittingLayer2 = CurrentActiveState.Columns[x].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.Incremented1).KnittingLayer;
 					if (knittingLayer2.HasValue)
 					{
-						if (knittingLayer2 == KwLayer.Layer0)
+						if (knittingLayer2 == KwLayer.L0)
 						{
 							position2.X = x - 1;
 						}
@@ -311,7 +311,7 @@ public class Drawing2DeleteNeedles : Drawing2, IDrawing2DeleteNeedles
 				{
 					int x3 = position3.X;
 					KwLayer? knittingLayer3 = CurrentActiveState.Columns[x3].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.Incremented1).KnittingLayer;
-					if (knittingLayer3.HasValue && knittingLayer3 == KwLayer.Layer1)
+					if (knittingLayer3.HasValue && knittingLayer3 == KwLayer.L1)
 					{
 						int num = CurrentActiveState.NrOfNeedles - 1;
 						if (position3.X < num)
@@ -328,7 +328,7 @@ public class Drawing2DeleteNeedles : Drawing2, IDrawing2DeleteNeedles
 					KwLayer? knittingLayer4 = CurrentActiveState.Columns[x].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.Incremented1).KnittingLayer;
 					if (knittingLayer4.HasValue)
 					{
-						if (knittingLayer4 == KwLayer.Layer1 && x < CurrentActiveState.NrOfNeedles - 1)
+						if (knittingLayer4 == KwLayer.L1 && x < CurrentActiveState.NrOfNeedles - 1)
 						{
 							position2.X = x + 1;
 						}
@@ -339,7 +339,7 @@ public class Drawing2DeleteNeedles : Drawing2, IDrawing2DeleteNeedles
 				{
 					int x4 = position3.X;
 					KwLayer? knittingLayer5 = CurrentActiveState.Columns[x4].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.Incremented1).KnittingLayer;
-					if (knittingLayer5.HasValue && knittingLayer5 == KwLayer.Layer0)
+					if (knittingLayer5.HasValue && knittingLayer5 == KwLayer.L0)
 					{
 						if (position3.X > 0)
 						{

@@ -78,7 +78,7 @@ namespace Phx.Components.Business {
 						column.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.KW_Layer).GetWriteable();
 					if (layerControlData != null) {
 						layerControlData.SetKnittingLayer(
-							(KwLayer)(byte)(column.ColumnIndex % 2 == 0 ? KwLayer.Front : KwLayer.Rear));
+							(KwLayer)(byte)(column.ColumnIndex % 2 == 0 ? KwLayer.L0 : KwLayer.L1));
 						column.Set(ControlDataKind.KW_Layer, layerControlData);
 					}
 				}
@@ -123,7 +123,7 @@ namespace Phx.Components.Business {
 
 					if (layerControlData != null) {
 						layerControlData.SetKnittingLayer(
-							(KwLayer)(byte)(column.ColumnIndex % 2 == 0 ? KwLayer.Front : KwLayer.Rear));
+							(KwLayer)(byte)(column.ColumnIndex % 2 == 0 ? KwLayer.L0 : KwLayer.L1));
 						column.Set(ControlDataKind.KW_Layer, layerControlData);
 					}
 				}

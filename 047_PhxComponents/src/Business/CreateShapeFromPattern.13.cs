@@ -285,7 +285,7 @@ namespace Phx.Components.Business
                             // Layer1 pieces are anchored at their own Layer1 Y origin, so the
                             // offset of a sub-element has to be taken from the matching layer's
                             // anchor.
-                            var positionKeZero = fpStep.KwLayer == KwLayer.Layer1 ? fpStep.AnchorPositionYL1 : fpStep.AnchorPositionY;
+                            var positionKeZero = fpStep.KwLayer == KwLayer.L1 ? fpStep.AnchorPositionYL1 : fpStep.AnchorPositionY;
 
                             // Sub-elements are moved relative to the piece anchor. For example,
                             // anchor x 10 with element anchor x 14 moves the element by 4
@@ -431,7 +431,7 @@ namespace Phx.Components.Business
                                 // Single-layer pieces use F1 for Layer0 and F2 for Layer1.
                                 // Double-layer folded sleeves take the combined L0L1 or L1L0 mode,
                                 // matching their fold side.
-                                rasterFormMode = fpStep.KwLayer == KwLayer.Layer0 ? RasterFormMode.F1 : RasterFormMode.F2;
+                                rasterFormMode = fpStep.KwLayer == KwLayer.L0 ? RasterFormMode.F1 : RasterFormMode.F2;
                                 break;
 
                             case KwFormPieceType.FoldedLeft:
@@ -482,10 +482,10 @@ namespace Phx.Components.Business
             }
 
             //Perform steps twice for each part of a KW-Model (Layer0 and Layer1).
-            GetCommonKwData(KwLayer.Layer0);
+            GetCommonKwData(KwLayer.L0);
             // Both layers add to the same stepping list and the same counters, so Layer1 results
             // follow Layer0 results.
-            GetCommonKwData(KwLayer.Layer1);
+            GetCommonKwData(KwLayer.L1);
 
             // The counter is raised once per layer with no inside area, so 2 means neither layer
             // had one. The message is placed at row 0, middle needle.
@@ -517,7 +517,7 @@ namespace Phx.Components.Business
                 return;
             }
 
-            _rasterFormMode = kwLayer == KwLayer.Layer0 ? RasterFormMode.F1 : RasterFormMode.F2;
+            _rasterFormMode = kwLayer == KwLayer.L0 ? RasterFormMode.F1 : RasterFormMode.F2;
 
             //Create a clone of the current model and show the selected layer on it.
             var kwFoldSleeve = DependencyInjectionFactory.GetInstance<IKwFoldSleeve>();
@@ -528,7 +528,7 @@ namespace Phx.Components.Business
             clone.IsUndoAbility = false;
             kwFoldSleeve.SetStateData(clone);
 
-            if (kwLayer == KwLayer.Layer1)
+            if (kwLayer == KwLayer.L1)
             {
                 kwFoldSleeve.ShowColumnLayerL1();
                 if (_creationType == CreationType.SubmitOnlyShapeGeometry)
@@ -583,7 +583,7 @@ namespace Phx.Components.Business
             _shapeInfoArray = new ShapeInfoType[_enlargedWidth * _enlargedHeight];
 
             shapeInfoTypeHashSet = GetShapeInfoArray(false);
-            if (kwLayer == KwLayer.Layer1)
+            if (kwLayer == KwLayer.L1)
             {
                 // Layer1 needs extra separations before the fill, to mark where it splits from
                 // Layer0.

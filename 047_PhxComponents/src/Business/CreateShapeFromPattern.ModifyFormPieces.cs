@@ -279,7 +279,7 @@ partial class CreateShapeFromPattern
         for (var row = 0; row < designState.NrOfRows; row++)
         {
             var rowData = designState.Rows[row];
-            if (rowData.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayerTD).KnittingLayer != KwLayer.Layer1)
+            if (rowData.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayerTD).KnittingLayer != KwLayer.L1)
             {
                 rowIndex++;
                 if (rowData.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).Occurrences.Any(fFlag => (fFlag & FormFlags.Separation) != 0))

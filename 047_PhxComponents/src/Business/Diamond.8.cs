@@ -343,7 +343,7 @@ namespace Phx.Components.Business
 
 						jac.AddJacquardColorItem(colorItem1);
 						jac.AddJacquardColorItem(colorItem2);
-						jac.KnittingLayer = KwLayer.Front;
+						jac.KnittingLayer = KwLayer.L0;
 						var jacDatasSameAttrs = design.FindTableItemsWithSameAttributes(jac, null).ToArray();
 						// A match counts only when exactly one existing item has the same
 						// attributes; none or several make a new jacquard.

@@ -313,9 +313,9 @@ namespace Phx.Components.Business
                             // offsets and the z-index.
                             if (layerOfRow.ToString() == dataReferences.RasterFormMode.ToString())
                             {
-                                if (layerOfRow == KwLayer.Rear)
+                                if (layerOfRow == KwLayer.L1)
                                 {
-                                    if (form.GetColumnKwLayer(colIndex) != KwLayer.Rear)
+                                    if (form.GetColumnKwLayer(colIndex) != KwLayer.L1)
                                     {
                                         needleActionFront[colIndex] = (NeedleActionId.NonKnitting);
                                         needleActionRear[colIndex] = (NeedleActionId.KwHookedOut);
@@ -415,7 +415,7 @@ namespace Phx.Components.Business
                             }
                             else
                             {
-                                if (syid.KnittingLayer == KwLayer.Rear)
+                                if (syid.KnittingLayer == KwLayer.L1)
                                 {
                                     needleSymbolId[colIndex] = needbuffer[0];
                                     needleOffsetX[colIndex] = needleOffsetY[colIndex] = 1;

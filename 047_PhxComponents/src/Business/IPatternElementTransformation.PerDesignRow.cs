@@ -98,8 +98,8 @@ namespace Phx.Components.Business
                     break;  // Safety restriction
                 }
                 // read border colors
-                BorderColor borderColorKw0 = SearchBorderColorForKwLayer(true, suspendRow, newPatternElement.StateData, firstSelectionRow, KwLayer.Kw0);
-                BorderColor borderColorKw1 = SearchBorderColorForKwLayer(true, suspendRow, newPatternElement.StateData, firstSelectionRow, KwLayer.Kw1);
+                BorderColor borderColorKw0 = SearchBorderColorForKwLayer(true, suspendRow, newPatternElement.StateData, firstSelectionRow, KwLayer.L0);
+                BorderColor borderColorKw1 = SearchBorderColorForKwLayer(true, suspendRow, newPatternElement.StateData, firstSelectionRow, KwLayer.L1);
                 // Border colours are only written when both layers have a valid border. Otherwise
                 // the suspend rows keep only flags and empty colours.
                 bool isFormBorderColorTarget = borderColorKw0.IsValid && borderColorKw1.IsValid;
@@ -135,7 +135,7 @@ namespace Phx.Components.Business
                         INeedleDataNeedleActionFrontRw actionFrontRw = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
                         INeedleDataNeedleActionRearRw actionRearRw = rowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
                         // Kw0 first
-                        if (knittingLayer == KwLayer.Kw0 && borderColorKw0.IsValid)
+                        if (knittingLayer == KwLayer.L0 && borderColorKw0.IsValid)
                         {
                             // When both border ends use the same colour key, the table entry's
                             // Direction decides which side is the form. Only that side keeps
@@ -213,7 +213,7 @@ namespace Phx.Components.Business
                             }
                         }
                         // Kw1 second
-                        if (knittingLayer == KwLayer.Kw1 && borderColorKw1.IsValid)
+                        if (knittingLayer == KwLayer.L1 && borderColorKw1.IsValid)
                         {
                             if (borderColorKw1.firstColor.Key == borderColorKw1.lastColor.Key)
                             {
@@ -332,8 +332,8 @@ namespace Phx.Components.Business
                     break; // Safety restriction
                 }
                 // read border colors
-                BorderColor borderColorKw0 = SearchBorderColorForKwLayer(false, suspendRow, newPatternElement.StateData, firstSelectionRow, KwLayer.Kw0);
-                BorderColor borderColorKw1 = SearchBorderColorForKwLayer(false, suspendRow, newPatternElement.StateData, firstSelectionRow, KwLayer.Kw1);
+                BorderColor borderColorKw0 = SearchBorderColorForKwLayer(false, suspendRow, newPatternElement.StateData, firstSelectionRow, KwLayer.L0);
+                BorderColor borderColorKw1 = SearchBorderColorForKwLayer(false, suspendRow, newPatternElement.StateData, firstSelectionRow, KwLayer.L1);
                 bool isFormBorderColorTarget = borderColorKw0.IsValid && borderColorKw1.IsValid;
 
                 // Here the third argument is true, unlike the upward variant. The returned rows
@@ -368,7 +368,7 @@ namespace Phx.Components.Business
                         INeedleDataNeedleActionFrontRw actionFrontRw = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
                         INeedleDataNeedleActionRearRw actionRearRw = rowData.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
                         // Kw0 first
-                        if (knittingLayer == KwLayer.Kw0 && borderColorKw0.IsValid)
+                        if (knittingLayer == KwLayer.L0 && borderColorKw0.IsValid)
                         {
                             if (borderColorKw0.firstColor.Key == borderColorKw0.lastColor.Key)
                             {
@@ -432,7 +432,7 @@ namespace Phx.Components.Business
                             }
                         }
                         // Kw1 second
-                        if (knittingLayer == KwLayer.Kw1 && borderColorKw1.IsValid)
+                        if (knittingLayer == KwLayer.L1 && borderColorKw1.IsValid)
                         {
                             if (borderColorKw1.firstColor.Key == borderColorKw1.lastColor.Key)
                             {

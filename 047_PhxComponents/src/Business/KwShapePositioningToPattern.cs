@@ -95,7 +95,7 @@ namespace Phx.Components.Business
                                     }
 
                                     // Layer 0
-                                    if (info.LayerToPlaceSingleShape == KwLayer.Layer0)
+                                    if (info.LayerToPlaceSingleShape == KwLayer.L0)
                                     {
                                         if (itemL0Used)
                                         {
@@ -111,7 +111,7 @@ namespace Phx.Components.Business
                                     }
 
                                     // Layer 1
-                                    if (info.LayerToPlaceSingleShape == KwLayer.Layer1)
+                                    if (info.LayerToPlaceSingleShape == KwLayer.L1)
                                     {
                                         if (itemL1Used)
                                         {
@@ -957,13 +957,13 @@ namespace Phx.Components.Business
                     {
                         case FormPiecePlacementBase.LayerInfos.L0:
                             {
-                                shapesToPosition[placement.GridRow, placement.GridColumn].AllShapeInfoElementaryCell[i].LayerToPlaceSingleShape = KwLayer.Layer0;
+                                shapesToPosition[placement.GridRow, placement.GridColumn].AllShapeInfoElementaryCell[i].LayerToPlaceSingleShape = KwLayer.L0;
                                 break;
                             }
 
                         case FormPiecePlacementBase.LayerInfos.L1:
                             {
-                                shapesToPosition[placement.GridRow, placement.GridColumn].AllShapeInfoElementaryCell[i].LayerToPlaceSingleShape = KwLayer.Layer1;
+                                shapesToPosition[placement.GridRow, placement.GridColumn].AllShapeInfoElementaryCell[i].LayerToPlaceSingleShape = KwLayer.L1;
                                 break;
                             }
 
@@ -1037,11 +1037,11 @@ namespace Phx.Components.Business
                                 // placements, one for L0 and one for L1, both with the same shape.
                                 if (info.FoldForLeftSideSingleShape == null)
                                 {
-                                    if (info.LayerToPlaceSingleShape == KwLayer.Layer0)
+                                    if (info.LayerToPlaceSingleShape == KwLayer.L0)
                                     {
                                         placement.LayerInfo = FormPiecePlacementBase.LayerInfos.L0;
                                     }
-                                    else if (info.LayerToPlaceSingleShape == KwLayer.Layer1)
+                                    else if (info.LayerToPlaceSingleShape == KwLayer.L1)
                                     {
                                         placement.LayerInfo = FormPiecePlacementBase.LayerInfos.L1;
                                     }
@@ -1247,13 +1247,13 @@ namespace Phx.Components.Business
                 if (bodyKey1.Key != Key16.Empty.Key)
                 {
                     shapePositioning.AllShapeInfoElementaryCell[0].SingleShape = shapes[bodyKey1];
-                    shapePositioning.AllShapeInfoElementaryCell[0].LayerToPlaceSingleShape = KwLayer.Layer0;
+                    shapePositioning.AllShapeInfoElementaryCell[0].LayerToPlaceSingleShape = KwLayer.L0;
                 }
 
                 if (bodyKey2.Key != Key16.Empty.Key)
                 {
                     shapePositioning.AllShapeInfoElementaryCell[1].SingleShape = shapes[bodyKey2];
-                    shapePositioning.AllShapeInfoElementaryCell[1].LayerToPlaceSingleShape = KwLayer.Layer1;
+                    shapePositioning.AllShapeInfoElementaryCell[1].LayerToPlaceSingleShape = KwLayer.L1;
                 }
 
                 // A body with no side replaces the left and right body pieces in the same cell and
@@ -1297,13 +1297,13 @@ namespace Phx.Components.Business
                 if (patchesKey1.Key != Key16.Empty.Key)
                 {
                     shapePositioning.AllShapeInfoElementaryCell[0].SingleShape = shapes[patchesKey1];
-                    shapePositioning.AllShapeInfoElementaryCell[0].LayerToPlaceSingleShape = KwLayer.Layer0;
+                    shapePositioning.AllShapeInfoElementaryCell[0].LayerToPlaceSingleShape = KwLayer.L0;
                 }
 
                 if (patchesKey2.Key != Key16.Empty.Key)
                 {
                     shapePositioning.AllShapeInfoElementaryCell[1].SingleShape = shapes[patchesKey2];
-                    shapePositioning.AllShapeInfoElementaryCell[1].LayerToPlaceSingleShape = KwLayer.Layer1;
+                    shapePositioning.AllShapeInfoElementaryCell[1].LayerToPlaceSingleShape = KwLayer.L1;
                 }
 
                 if (patchesKey3.Key != Key16.Empty.Key)

@@ -176,7 +176,7 @@ namespace Phx.Components.Business
                         shapeToForm.CreateRasterform(singleShape!, newPatternElement, patternProject, singlePattern.TableFormBorderColor, singlePattern.TableFormMarks, keyOfFormPiece, true, RasterFormMode.L1);
                     }
 
-                    if (layerToPlaceSingleShape == KwLayer.Pl0L1)
+                    if (layerToPlaceSingleShape == KwLayer.L0L1)
                     {
                         // When no fold side is given, an L0/L1 form is built in the L1L0 row
                         // order.
@@ -214,7 +214,7 @@ namespace Phx.Components.Business
                         {
                             FoldShape(newPatternElement.StateData, foldForLeftSideSingleShape.Value, lastPositionLeftHalf, keyOfFormPiece, singlePattern.TableFormBorderColor, singlePattern.TableFormMarks);
                         }
-                        else if (layerToPlaceSingleShape == KwLayer.Pl0L1)
+                        else if (layerToPlaceSingleShape == KwLayer.L0L1)
                         {
                             // Only duplicates when providing an L0/L1 form because in that single-row form, each kh becomes part of both row pairs of the output pattern
                             DuplicateHeightOfPatternPart(newPatternElement.StateData);
@@ -257,7 +257,7 @@ namespace Phx.Components.Business
                         else 
                         {
                             // Insert the foldedPattern
-                            if (!CheckSizeOfPatternForPlacingShapeAndEnlargePattern(targetState, newPatternElement.StateData, positionleftBottom, layerToPlaceSingleShape != KwLayer.Pl0L1))
+                            if (!CheckSizeOfPatternForPlacingShapeAndEnlargePattern(targetState, newPatternElement.StateData, positionleftBottom, layerToPlaceSingleShape != KwLayer.L0L1))
                             {
                                 // Stops placing when the user declines enlarging the pattern.
                                 // Forms already placed for earlier cells stay in the pattern.
@@ -549,7 +549,7 @@ namespace Phx.Components.Business
                     originalRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency, DataAccessAccuracy.UpToDate).TryGetInternalBuffer(out rowTransparency);
 
                     // check if rows have to be searched
-                    if (layersToSearch != KwLayer.Pl0L1)
+                    if (layersToSearch != KwLayer.L0L1)
                     {
                         // Rows with no layer set are searched for every layer. Only rows marked
                         // with a different layer are skipped.
@@ -604,7 +604,7 @@ namespace Phx.Components.Business
                     originalRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency, DataAccessAccuracy.UpToDate).TryGetInternalBuffer(out rowTransparency);
 
                     // check if rows have to be searched
-                    if (layersToSearch != KwLayer.Pl0L1)
+                    if (layersToSearch != KwLayer.L0L1)
                     {
                         IControlDataKwLayer kwControl = originalRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer);
                         if (kwControl.KnittingLayer != null)
@@ -660,7 +660,7 @@ namespace Phx.Components.Business
                     originalRow.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency, DataAccessAccuracy.UpToDate).TryGetInternalBuffer(out rowTransparency);
 
                     // check if rows have to be searched
-                    if (layersToSearch != KwLayer.Pl0L1)
+                    if (layersToSearch != KwLayer.L0L1)
                     {
                         IControlDataKwLayer kwControl = originalRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer);
                         if (kwControl.KnittingLayer != null)
@@ -848,7 +848,7 @@ namespace Phx.Components.Business
                 {
                     layerInfo = KwLayer.L1;
                 }
-                else if (layerInfoForState == KwLayer.Pl0L1)
+                else if (layerInfoForState == KwLayer.L0L1)
                 {
                     // With L0/L1, even rows get L1 and odd rows get L0, which matches the L1L0 row
                     // pairs.

@@ -394,11 +394,11 @@ internal class KwStart : IKwStart
 			// bis zu: (wenn in dieser Reihe KwLayer == 1) || (wenn in dieser Reihe KwLayer == 0)
 			var fromRow = DesignState.Rows.FirstOrDefault(_row =>
 				_row.RowIndex >= checkRow.RowIndex
-				&& _row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer == KwLayer.Layer1);
+				&& _row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer == KwLayer.L1);
 
 			var toRow = DesignState.Rows.FirstOrDefault(_row =>
 				_row.RowIndex >= checkRow.RowIndex
-				&& _row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer == KwLayer.Layer0);
+				&& _row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer == KwLayer.L0);
 
 			var tubeInfos = replaceStart.CreateTubeInfos(DesignState, fromRow, toRow, singleTubeData.TubeSpan);
 

@@ -170,7 +170,7 @@ internal class KwStartDataAnalysis : IKwStartDataAnalysis
 		{
 			IRowData rowByIndex = formPiece.PatternElementData.StateData.GetRowByIndex(i);
 			KwLayer? knittingLayer = rowByIndex.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer;
-			KwLayer kwLayer = KwLayer.Layer0;
+			KwLayer kwLayer = KwLayer.L0;
 			if (knittingLayer.GetValueOrDefault() == kwLayer && knittingLayer.HasValue)
 			{
 				if (list.Any())

@@ -2290,20 +2290,20 @@ namespace Phx.Components.Business
             {
                 if (rowNr % 2 == 0)
                 {
-                    kwLayer = KwLayer.Layer1;
+                    kwLayer = KwLayer.L1;
                 }
                 else
                 {
-                    kwLayer = KwLayer.Layer0;
+                    kwLayer = KwLayer.L0;
                 }
             }
 
             // Layer1 rows use stitch length keys 750/850 and the fillingData "L1" needle actions;
             // Layer0 rows use 550/650 and the "L0" actions.
-            if (kwLayer == KwLayer.Layer1)
+            if (kwLayer == KwLayer.L1)
             {
                 if (cdkl != null)
-                    cdkl.SetKnittingLayer(KwLayer.Layer1);
+                    cdkl.SetKnittingLayer(KwLayer.L1);
                 if (cdksl1 != null)
                     cdksl1.SetKey(new Key16(750));
                 if (cdksl2 != null)
@@ -2319,7 +2319,7 @@ namespace Phx.Components.Business
             else
             {
                 if (cdkl != null)
-                    cdkl.SetKnittingLayer(KwLayer.Layer0);
+                    cdkl.SetKnittingLayer(KwLayer.L0);
                 if (cdksl1 != null)
                     cdksl1.SetKey(new Key16(550));
                 if (cdksl2 != null)
@@ -2356,11 +2356,11 @@ namespace Phx.Components.Business
                 var colData = state.GetColumnByIndex(j).GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).GetWriteable();
                 if (j % 2 == 0)
                 {
-                    colData.SetKnittingLayer(KwLayer.Layer1);
+                    colData.SetKnittingLayer(KwLayer.L1);
                 }
                 else
                 {
-                    colData.SetKnittingLayer(KwLayer.Layer0);
+                    colData.SetKnittingLayer(KwLayer.L0);
                 }
                 state.GetColumnByIndex(j).Set(ControlDataKind.ColumnKwLayer, colData);
 
@@ -2459,11 +2459,11 @@ namespace Phx.Components.Business
                 {
                     if (i % 2 == 0)
                     {
-                        designKwLayer.SetKnittingLayer(KwLayer.Layer1);
+                        designKwLayer.SetKnittingLayer(KwLayer.L1);
                     }
                     else
                     {
-                        designKwLayer.SetKnittingLayer(KwLayer.Layer0);
+                        designKwLayer.SetKnittingLayer(KwLayer.L0);
                     }
                     row.Set(ControlDataKind.KwLayer, designKwLayer);
 

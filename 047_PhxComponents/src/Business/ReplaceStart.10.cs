@@ -215,7 +215,7 @@ namespace Phx.Components.Business
                                         multiStepPosition++;
                                     }
                                 }
-                                else if (layer.Value == KwLayer.Layer1) // layer1
+                                else if (layer.Value == KwLayer.L1) // layer1
                                 {
                                     if (multiStepPosition % 2 == 1)
                                     {
@@ -375,7 +375,7 @@ namespace Phx.Components.Business
                                             position++;
                                         }
                                     }
-                                    else if (layer.Value == KwLayer.Layer1) // layer1
+                                    else if (layer.Value == KwLayer.L1) // layer1
                                     {
                                         if (position % 2 == 1)
                                         {

@@ -92,7 +92,7 @@ partial class ReplaceStart : IReplaceStart
             var knittingLayer = checkRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.SpecialControl4).KnittingLayer;
 
             if (rowOfStartDef == null)
-                if (knittingLayer == KwLayer.Layer1)
+                if (knittingLayer == KwLayer.L1)
                 {
                     rowOfStartDef = checkRow;
                 }
@@ -132,7 +132,7 @@ partial class ReplaceStart : IReplaceStart
             var knittingLayer = checkRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.SpecialControl4).KnittingLayer;
 
             if (rowOfStartDef == null)
-                if (knittingLayer == KwLayer.Layer1)
+                if (knittingLayer == KwLayer.L1)
                     if (HasKnittingActionInModule(checkRow, checkRange, startRegionizedModule))
                     {
                         rowOfStartDef = checkRow;

@@ -42,7 +42,7 @@ namespace Phx.Components.Business
                 bool isFront = stepMode == StepAutoMoveMode.MoveToFrontLoop;
                 // On a back-layer row the front and back beds swap roles, so the wanted loop bed
                 // is inverted.
-                if (layerOfRow == KwLayer.Back)
+                if (layerOfRow == KwLayer.L1)
                 {
                     isFront = !isFront;
                 }

@@ -235,7 +235,7 @@ namespace Phx.Components.Business {
 
                 List<IRowData> insertStateRows = new List<IRowData>();
                 KwLayer? kwColumnLayerLeft = designState.LastRow.GetOrDefault(ControlDataKind.KwLayerModuleKeKey).KnittingLayer;
-                bool isKwColumnLayerLeftBack = kwColumnLayerLeft == KwLayer.Back;
+                bool isKwColumnLayerLeftBack = kwColumnLayerLeft == KwLayer.L1;
                 ushort maxNeedles = ValueRanges.Pattern_MaxNeedles;
                 var isStateUsingPlatingAndPlatedBinding2 = designState.SinglePattern.KnittingTechnology == KnittingTechnology._1x1;
                 var holdingMaxNeedles = maxNeedles;
@@ -461,7 +461,7 @@ namespace Phx.Components.Business {
                     // Inserted rows alternate layers, starting with the opposite of the last row's
                     // layer from before the insert.
                     if(isKw)
-                        kwColumnLayerLeft = isKwColumnLayerLeftBack ? KwLayer.Front : KwLayer.Back;
+                        kwColumnLayerLeft = isKwColumnLayerLeftBack ? KwLayer.L0 : KwLayer.L1;
 
                     foreach(var row in insertStateRows)
                     {
@@ -480,7 +480,7 @@ namespace Phx.Components.Business {
 
                         // The layer toggles after each inserted row so consecutive rows alternate.
                         if(isKw)
-                            kwColumnLayerLeft = kwColumnLayerLeft == KwLayer.Back ? KwLayer.Front : KwLayer.Back;
+                            kwColumnLayerLeft = kwColumnLayerLeft == KwLayer.L1 ? KwLayer.L0 : KwLayer.L1;
                     }
                 }
 

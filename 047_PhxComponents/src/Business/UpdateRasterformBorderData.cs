@@ -110,7 +110,7 @@ namespace Phx.Components.Business
                         var stateData = patternElement.RasterElement.StateData;
                         // Mode L0 addresses design rows directly. Any other mode addresses only
                         // the rows that belong to knitting layer 1, through sourceIndices.
-                        var knittingLayer = patternElement.Mode == RasterFormMode.L0 ? KwLayer.Layer0 : KwLayer.Layer1;
+                        var knittingLayer = patternElement.Mode == RasterFormMode.L0 ? KwLayer.L0 : KwLayer.L1;
 
                         // Indices of the design rows on this element's knitting layer, in row
                         // order. In L1 mode a local row number n maps to sourceIndices[n]. For
@@ -679,7 +679,7 @@ namespace Phx.Components.Business
                 RasterformUpdateParameter updateParameter,
                 bool updateSuccessful)
         {
-            var knittingLayer = sourcePeUpdateData.Mode == RasterFormMode.L0 ? KwLayer.Layer0 : KwLayer.Layer1;
+            var knittingLayer = sourcePeUpdateData.Mode == RasterFormMode.L0 ? KwLayer.L0 : KwLayer.L1;
             int[] indices = singlePatternDataViewModel.DesignState.Rows.Where(row => row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer == knittingLayer).Select(row => row.RowIndex).ToArray();
             // Each range has a border position in design coordinates. Adding the element offset
             // gives the position in the raster element. With border (10, 4) and offset (3, 1), the
@@ -1345,7 +1345,7 @@ namespace Phx.Components.Business
                                     // mirroring. Other rows take the module's key as it is.
                                     if (targetRow.State.IsStateKw)
                                     {
-                                        targetKe[idx] = new KeKey16(updateParameter.ModuleData.Key.Key, KwLayer.Layer0, MirrorKind.None);
+                                        targetKe[idx] = new KeKey16(updateParameter.ModuleData.Key.Key, KwLayer.L0, MirrorKind.None);
                                     }
                                     else
                                     {
@@ -1372,7 +1372,7 @@ namespace Phx.Components.Business
                             {
                                 if (targetRow.State.IsStateKw)
                                 {
-                                    targetKe[idx] = new KeKey16(updateParameter.ModuleData.Key.Key, KwLayer.Layer0, MirrorKind.None);
+                                    targetKe[idx] = new KeKey16(updateParameter.ModuleData.Key.Key, KwLayer.L0, MirrorKind.None);
                                 }
                                 else
                                 {

@@ -148,7 +148,7 @@ namespace Phx.Components.Technic
         #endregion
 
         IRowData row = srcState.GetRowByIndex(rowId);
-        KwLayer currentLayer = srcState.IsStateKw && row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer == KwLayer.BackLayer ? KwLayer.BackLayer : KwLayer.FrontLayer;
+        KwLayer currentLayer = srcState.IsStateKw && row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer == KwLayer.L1 ? KwLayer.L1 : KwLayer.FrontLayer;
         if (startKwLayer == KwLayer.Undefined)
         {
           startKwLayer = currentLayer;
@@ -1355,7 +1355,7 @@ namespace Phx.Components.Technic
               {
                 symbolsOfCaRow[actCaPos - 1] = (SymbolId) (visRowNumber % 2 == 0 ? 6000 + visRowNumber - 2 : 5000 + visRowNumber - 2);
               }
-              else if (startKwLayer == KwLayer.BackLayer)
+              else if (startKwLayer == KwLayer.L1)
               {
                 symbolsOfCaRow[actCaPos - 1] = (SymbolId) (visRowNumber % 2 == 0 ? 5000 + visRowNumber - 2 : 6000 + visRowNumber - 2);
               }
@@ -1381,7 +1381,7 @@ namespace Phx.Components.Technic
               {
                 symbolsOfCaRow[actCaPos - 1] = (SymbolId) (visRowNumber % 2 == 0 ? 10000 : 9000);
               }
-              else if (startKwLayer == KwLayer.BackLayer)
+              else if (startKwLayer == KwLayer.L1)
               {
                 symbolsOfCaRow[actCaPos - 1] = (SymbolId) (visRowNumber % 2 == 0 ? 9000 : 10000);
               }

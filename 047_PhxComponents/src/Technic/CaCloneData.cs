@@ -251,7 +251,7 @@ namespace Phx.Components.Technic
 
     #region Methoden
     
-      public CaCloneData(Key16 caKey, IColorArrangementData originalCa, IMachineData machineData, ITableRefJacquard tableRefJac, bool isKw, int caIndexInternal, KwLayer firstRowLayer = KwLayer.Front)
+      public CaCloneData(Key16 caKey, IColorArrangementData originalCa, IMachineData machineData, ITableRefJacquard tableRefJac, bool isKw, int caIndexInternal, KwLayer firstRowLayer = KwLayer.L0)
       {
           // The first clone builds its caches from the arrangement itself; derived clones copy
           // them by plan.
@@ -1253,7 +1253,7 @@ namespace Phx.Components.Technic
                                                   // number of a column in the layer the pattern starts
                                                   // with, otherwise 2.
                                                   diffNumber = refPreviousRowNrFront[segment.CaReferenceColumn] == 0 
-                                                                   ? (this.FirstRowLayerInPattern == KwLayer.Front ? 1 : 2) : 2;
+                                                                   ? (this.FirstRowLayerInPattern == KwLayer.L0 ? 1 : 2) : 2;
                                                   // The new number is the previous number plus the
                                                   // step times the conditional multiplier, clamped to
                                                   // at least 1. For example, previous 5, step 2 and
@@ -1276,7 +1276,7 @@ namespace Phx.Components.Technic
                                               else
                                               {
                                                   diffNumber = refPreviousRowNrRear[segment.CaReferenceColumn] == 0 
-                                                                   ? (this.FirstRowLayerInPattern == KwLayer.Rear ? 1 : 2) : 2;
+                                                                   ? (this.FirstRowLayerInPattern == KwLayer.L1 ? 1 : 2) : 2;
                                                   newRowNumber = Math.Max(refPreviousRowNrRear[segment.CaReferenceColumn] + (diffNumber * incrementToInt), 1); 
                                                   short segmentId = isAdditionalRow ? (short)SymbolId.AdditionalRowLayer1Min : (short)SymbolId.SecondNumberStitchesMin;
                                                   refRowNrRear[segment.CaReferenceColumn] = newRowNumber;
@@ -1640,7 +1640,7 @@ namespace Phx.Components.Technic
                           if (isLayerIncrement)
                           {
                               bool[] isLayerStarted = layer == ExpandCaData.LayerInfo.Front ? isLayerStartedL0 : isLayerStartedL1;
-                              KwLayer startLayer = layer == ExpandCaData.LayerInfo.Front ? KwLayer.Front : KwLayer.Rear;
+                              KwLayer startLayer = layer == ExpandCaData.LayerInfo.Front ? KwLayer.L0 : KwLayer.L1;
                               // A layer increment counts 1 only for the first row of the layer the
                               // pattern starts in, otherwise 2. For example, with the pattern
                               // starting in front, the first front increment gives 1 and the first

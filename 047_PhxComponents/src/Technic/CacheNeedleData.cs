@@ -2305,16 +2305,16 @@ namespace Phx.Components.Technic
                                     RowLayerCache[k] = KwLayer.FrontAndRear;
                             }
 
-                            // Exactly Front gives KwLayer.Front and exactly Rear gives
-                            // KwLayer.Rear. Any value that has both bits set, possibly with other
-                            // bits, gives KwLayer.All. Any other value leaves the needle
+                            // Exactly Front gives KwLayer.L0 and exactly Rear gives
+                            // KwLayer.L1. Any value that has both bits set, possibly with other
+                            // bits, gives KwLayer.L0L1. Any other value leaves the needle
                             // unchanged, but the cache is still marked as changed.
                             if (layer == ExpandCaData.LayerInfo.Front)
-                                RowLayerCache[destPos + i] = KwLayer.Front;
+                                RowLayerCache[destPos + i] = KwLayer.L0;
                             else if (layer == ExpandCaData.LayerInfo.Rear)
-                                RowLayerCache[destPos + i] = KwLayer.Rear;
+                                RowLayerCache[destPos + i] = KwLayer.L1;
                             else if ((layer & ExpandCaData.LayerInfo.Front) > 0 && (layer & ExpandCaData.LayerInfo.Rear) > 0)
-                                RowLayerCache[destPos + i] = KwLayer.All;
+                                RowLayerCache[destPos + i] = KwLayer.L0L1;
 
                             isRowLayerCacheChanged = true;
                             break;

@@ -61,12 +61,12 @@ namespace Phx.Components.Technic
 				switch (side)
 				{
 					case AttribSide.LeftSide:
-						if ((layer == KwLayer.Layer0 && rackValueKe < 0) || (layer == KwLayer.Layer1 && rackValueKe > 0)) 
+						if ((layer == KwLayer.L0 && rackValueKe < 0) || (layer == KwLayer.L1 && rackValueKe > 0)) 
 							return true;
 						break;
 
 					case AttribSide.RightSide:
-						if ((layer == KwLayer.Layer1 && rackValueKe < 0) || (layer == KwLayer.Layer0 && rackValueKe > 0))
+						if ((layer == KwLayer.L1 && rackValueKe < 0) || (layer == KwLayer.L0 && rackValueKe > 0))
 							return true;
 						break;
 				}
@@ -441,10 +441,10 @@ namespace Phx.Components.Technic
 				foreach (var row in module.StateData.Rows)
 				{
 					var layerData = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).GetWriteable();
-					if (KwLayer.Layer1 == layer)
-						layerData.SetKnittingLayer(KwLayer.Layer1);
+					if (KwLayer.L1 == layer)
+						layerData.SetKnittingLayer(KwLayer.L1);
 					else
-						layerData.SetKnittingLayer(KwLayer.Layer0);
+						layerData.SetKnittingLayer(KwLayer.L0);
 					row.Set(ControlDataKind.KwLayer, layerData);
 				}
 			}
@@ -531,7 +531,7 @@ namespace Phx.Components.Technic
 
 						//left up and narrow, works only for fair isle
 						//in KW works only with modules of first kind (binding of, not binding off)
-						if (KwLayer.Layer1 != ri0.kwLayer)
+						if (KwLayer.L1 != ri0.kwLayer)
 							return null;
 						return ri0;
 					}
@@ -543,7 +543,7 @@ namespace Phx.Components.Technic
 
 					//right up and narrow, works only for fair isle
 					//in KW works only with modules of first kind (binding of, not binding off)
-					if (KwLayer.Layer0 != ri0.kwLayer)
+					if (KwLayer.L0 != ri0.kwLayer)
 						return null;
 					return ri0;
 				}
@@ -561,7 +561,7 @@ namespace Phx.Components.Technic
 
 					//left down and narrow, works only for fair isle
 					//in KW works only with modules of first kind (binding of, not binding off)
-					if (KwLayer.Layer0 != ri0.kwLayer)
+					if (KwLayer.L0 != ri0.kwLayer)
 						return null;
 					return ri0;
 				}
@@ -571,7 +571,7 @@ namespace Phx.Components.Technic
 
 				//right down and narrow, works only for fair isle
 				//in KW works only with modules of first kind (binding of, not binding off)
-				if (KwLayer.Layer1 != ri0.kwLayer)
+				if (KwLayer.L1 != ri0.kwLayer)
 					return null;
 				return ri0;
 			}
@@ -587,7 +587,7 @@ namespace Phx.Components.Technic
 
 				// With two narrowing ranges, Layer1 on the first entry keeps it for the upper end;
 				// any other layer gives the last entry.
-				if (KwLayer.Layer1 != ri0.kwLayer)
+				if (KwLayer.L1 != ri0.kwLayer)
 					return ri1;
 				else return ri0;
 			}
@@ -597,7 +597,7 @@ namespace Phx.Components.Technic
 
 			// For the lower end of narrowing ranges the first entry is kept only when its layer is
 			// Layer0.
-			if (KwLayer.Layer0 != ri0.kwLayer)
+			if (KwLayer.L0 != ri0.kwLayer)
 				return ri1;
 
 			return ri0;
@@ -664,7 +664,7 @@ namespace Phx.Components.Technic
 				info.GetInsertRow(info.rangeInfoLeft, false, out var inseertRow, out var borderRowDown, out var borderRowUp);
 				if (inseertRow != null)
 				{
-					InsertKnittingElement(info.rangeInfoLeft?.destinationStateKnitL0, info.rangeInfoLeft?.rangeInfoOfPatternL0?.insertedRowInfosKnit, this.GetPatternState(), inseertRow, borderRowDown, borderRowUp, 0, KwLayer.Layer0);
+					InsertKnittingElement(info.rangeInfoLeft?.destinationStateKnitL0, info.rangeInfoLeft?.rangeInfoOfPatternL0?.insertedRowInfosKnit, this.GetPatternState(), inseertRow, borderRowDown, borderRowUp, 0, KwLayer.L0);
 				}
 			}
 			if (info.rangeInfoLeft?.destinationStateKnitL1 != null)
@@ -678,7 +678,7 @@ namespace Phx.Components.Technic
 				info.GetInsertRow(info.rangeInfoLeft, true, out var inseertRow, out var borderRowDown, out var borderRowUp);
 				if (inseertRow != null)
 				{
-					InsertKnittingElement(info.rangeInfoLeft?.destinationStateKnitL1, info.rangeInfoLeft?.rangeInfoOfPatternL1?.insertedRowInfosKnit, this.GetPatternState(), inseertRow, borderRowDown, borderRowUp, 0, KwLayer.Layer1);
+					InsertKnittingElement(info.rangeInfoLeft?.destinationStateKnitL1, info.rangeInfoLeft?.rangeInfoOfPatternL1?.insertedRowInfosKnit, this.GetPatternState(), inseertRow, borderRowDown, borderRowUp, 0, KwLayer.L1);
 				}
 			}
 
@@ -697,7 +697,7 @@ namespace Phx.Components.Technic
 				info.GetInsertRow(info.rangeInfoRight, false, out var inseertRow, out var borderRowDown, out var borderRowUp);
 				if (inseertRow != null)
 				{
-					InsertKnittingElement(info.rangeInfoRight?.destinationStateKnitL0, info.rangeInfoRight?.rangeInfoOfPatternL0?.insertedRowInfosKnit, this.GetPatternState(), inseertRow, borderRowDown, borderRowUp, 0, KwLayer.Layer0);
+					InsertKnittingElement(info.rangeInfoRight?.destinationStateKnitL0, info.rangeInfoRight?.rangeInfoOfPatternL0?.insertedRowInfosKnit, this.GetPatternState(), inseertRow, borderRowDown, borderRowUp, 0, KwLayer.L0);
 				}
 			}
 
@@ -713,7 +713,7 @@ namespace Phx.Components.Technic
 				info.GetInsertRow(info.rangeInfoRight, true, out var inseertRow, out var borderRowDown, out var borderRowUp);
 				if (inseertRow != null)
 				{
-					InsertKnittingElement(info.rangeInfoRight?.destinationStateKnitL1, info.rangeInfoRight?.rangeInfoOfPatternL1?.insertedRowInfosKnit, this.GetPatternState(), inseertRow, borderRowDown, borderRowUp, 0, KwLayer.Layer1);
+					InsertKnittingElement(info.rangeInfoRight?.destinationStateKnitL1, info.rangeInfoRight?.rangeInfoOfPatternL1?.insertedRowInfosKnit, this.GetPatternState(), inseertRow, borderRowDown, borderRowUp, 0, KwLayer.L1);
 				}
 			}
 		}

@@ -98,7 +98,7 @@ public interface IRowColDataCache
     /// <param name="sFlags">(Optional) Shape flags to search for</param>
     /// <param name="presettingFlags">(Optional) Knit-presetting flags to search for</param>
     /// <param name="layer">(Optional) Knit-Width layer</param>
-    IRowData GetNextRowUidFromPos(uint rowUid, int nx, bool bUp, bool isInside, bool isLeftToRight, int length, out bool hasOutsideFormFound, FormFlags sFlags = 0, ExpandFlags presettingFlags = 0, KwLayer layer = KwLayer.All);
+    IRowData GetNextRowUidFromPos(uint rowUid, int nx, bool bUp, bool isInside, bool isLeftToRight, int length, out bool hasOutsideFormFound, FormFlags sFlags = 0, ExpandFlags presettingFlags = 0, KwLayer layer = KwLayer.L0L1);
 
     /// <summary>
     /// Jump search from Uid to next row with used color index in direction which has front or rear action (only rows which are set).

@@ -552,19 +552,19 @@ namespace Phx.Components.Technic
                                     }
                                 }
 
-                                if (KwLayer.Layer0 == layerFairIsleDoublingInfo1.kwLayer)
+                                if (KwLayer.L0 == layerFairIsleDoublingInfo1.kwLayer)
                                 {
                                     fairIsleDoublingRowInfo.layerFairIsleDoublingInfoL0 = layerFairIsleDoublingInfo1;
                                 }
-                                if (layerFairIsleDoublingInfo3 != null && layerFairIsleDoublingInfo3.kwLayer == KwLayer.Layer0)
+                                if (layerFairIsleDoublingInfo3 != null && layerFairIsleDoublingInfo3.kwLayer == KwLayer.L0)
                                 {
                                     fairIsleDoublingRowInfo.layerFairIsleDoublingInfoL0 = layerFairIsleDoublingInfo3;
                                 }
-                                if (KwLayer.Layer1 == layerFairIsleDoublingInfo1.kwLayer)
+                                if (KwLayer.L1 == layerFairIsleDoublingInfo1.kwLayer)
                                 {
                                     fairIsleDoublingRowInfo.layerFairIsleDoublingInfoL1 = layerFairIsleDoublingInfo1;
                                 }
-                                if (layerFairIsleDoublingInfo3 != null && layerFairIsleDoublingInfo3.kwLayer == KwLayer.Layer1)
+                                if (layerFairIsleDoublingInfo3 != null && layerFairIsleDoublingInfo3.kwLayer == KwLayer.L1)
                                 {
                                     fairIsleDoublingRowInfo.layerFairIsleDoublingInfoL1 = layerFairIsleDoublingInfo3;
                                 }

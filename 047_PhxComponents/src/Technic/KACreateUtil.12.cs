@@ -346,7 +346,7 @@ namespace Phx.Components.Technic
 															{
 																if (ffmSub.IsWideningKwStandard())
 																{
-																	irDataRefInsert = this.rowColDataCache.GetNextRowUidSameLayer(irDataRefInsert, SetLoopAndKnittingMargin, 1, KwLayer.All, bExtNarrow, true, noRegard, true, KeKey16.Empty.Key == iCa && curKeTileVRow.IsVisualRowSearch());
+																	irDataRefInsert = this.rowColDataCache.GetNextRowUidSameLayer(irDataRefInsert, SetLoopAndKnittingMargin, 1, KwLayer.L0L1, bExtNarrow, true, noRegard, true, KeKey16.Empty.Key == iCa && curKeTileVRow.IsVisualRowSearch());
 																	if (kwLayerCheckMatchingSequence == null)
 																	{
 																		this.GetLayerSequenceKnitRows(irDataRefInsert, SetLoopAndKnittingMargin, maxCountVRows, out kwLayerCheckMatchingSequence);
@@ -366,7 +366,7 @@ namespace Phx.Components.Technic
 															{
 																if (ffmSub.IsWideningKwStandard() && curKeTileVRow.ValidRow(curKeTileVRow.VisualRowMatchRow) && !curKeTileVRow.FirstVisualRowOfMatchGroup)
 																{
-																	irDataRefInsert = this.rowColDataCache.GetNextRowUidSameLayer(irDataRefInsert, SetLoopAndKnittingMargin, 1, KwLayer.All, bExtNarrow, true, noRegard, true, KeKey16.Empty.Key == iCa && curKeTileVRow.IsVisualRowSearch());
+																	irDataRefInsert = this.rowColDataCache.GetNextRowUidSameLayer(irDataRefInsert, SetLoopAndKnittingMargin, 1, KwLayer.L0L1, bExtNarrow, true, noRegard, true, KeKey16.Empty.Key == iCa && curKeTileVRow.IsVisualRowSearch());
 																}
 																if (!ffmSub.IsWideningKwStandard() && keepOriginalIrData)
 																{

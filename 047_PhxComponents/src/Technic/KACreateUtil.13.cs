@@ -124,12 +124,12 @@ namespace Phx.Components.Technic
             if (AttribGroup.None == group && AttribGroup.None == groupLayer)
             {
               if (ShapeEntryDirection.ToRight == kaFMS.EntryDirection && ShapeEntryDirection.ToRight == kaFMSLayer.EntryDirection &&
-                  KwLayer.First == kaFMS.Layer && KwLayer.Second == kaFMSLayer.Layer)
+                  KwLayer.L0 == kaFMS.Layer && KwLayer.L1 == kaFMSLayer.Layer)
               {
                 (first, second) = (second, first);
               }
               if (ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && ShapeEntryDirection.ToLeft == kaFMSLayer.EntryDirection &&
-                  KwLayer.Second == kaFMS.Layer && KwLayer.First == kaFMSLayer.Layer)
+                  KwLayer.L1 == kaFMS.Layer && KwLayer.L0 == kaFMSLayer.Layer)
               {
                 (first, second) = (second, first);
               }

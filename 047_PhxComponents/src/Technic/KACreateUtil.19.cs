@@ -173,7 +173,7 @@ namespace Phx.Components.Technic
 				if (kaFirstExcRowIndex <= lastRow)
 				{
 					bool calcWithMAListAfterCaSeg = Key16.Empty.Key != iCalcRows.CANumber.Key;
-					CalculateInsertRowRange(iCalcRows, kaFirstExcRowIndex, lastRow, kaRows, KwLayer.All, calcWithMAListAfterCaSeg);
+					CalculateInsertRowRange(iCalcRows, kaFirstExcRowIndex, lastRow, kaRows, KwLayer.L0L1, calcWithMAListAfterCaSeg);
 				}
 			}
 			else
@@ -431,7 +431,7 @@ namespace Phx.Components.Technic
 							// position.
 							visualRowNumber = (uint)(srcState.GetRowByUid(previousUidRow)?.VisualRowNumber).Value;
 							bool outFirst = false;
-							IRowData nextRowFromPos = rowColDataCache.GetNextRowUidFromPos(previousUidRow, iCalcRows.NX, isUp, outFirst, true, 1, out _, FormFlags.None, ExpandFlags.All, KwLayer.All);
+							IRowData nextRowFromPos = rowColDataCache.GetNextRowUidFromPos(previousUidRow, iCalcRows.NX, isUp, outFirst, true, 1, out _, FormFlags.None, ExpandFlags.All, KwLayer.L0L1);
 							if (nextRowFromPos != null && uint.MaxValue != nextRowFromPos.RowId && nextRowFromPos.RowIndex < endRowIndex)
 							{
 								endRowIndex = nextRowFromPos.RowIndex;
@@ -525,7 +525,7 @@ namespace Phx.Components.Technic
 					{
 						if (IsKwMode)
 						{
-							layer = KwLayer.All;
+							layer = KwLayer.L0L1;
 							uint lowRangeBorder = (uint)pKAArrangementData.GetKaFirstExcRowIndex();
 							uint upRangeBorder = (uint)(knitRowReferenceInKASegment - 1);
 							// In KW mode the rows from the first exception row up to the row
@@ -714,7 +714,7 @@ namespace Phx.Components.Technic
 							{
 								visualRowNumber = (uint)(srcState.GetRowByUid(previousUidRow)?.VisualRowNumber).Value;
 								bool outFirst = false;
-								IRowData nextRowFromPos = rowColDataCache.GetNextRowUidFromPos(previousUidRow, iCalcRows.NX, false, outFirst, true, 1, out _, FormFlags.None, ExpandFlags.None, KwLayer.All);
+								IRowData nextRowFromPos = rowColDataCache.GetNextRowUidFromPos(previousUidRow, iCalcRows.NX, false, outFirst, true, 1, out _, FormFlags.None, ExpandFlags.None, KwLayer.L0L1);
 								if (uint.MaxValue != nextRowFromPos.RowId && nextRowFromPos.RowIndex < endRowIndex)
 								{
 									endRowIndex = nextRowFromPos.RowIndex;
@@ -901,11 +901,11 @@ namespace Phx.Components.Technic
 							if (referenceVisualRow < searchVisualRow || uint.MaxValue == searchVisualRow || hasLastVisualRowTransferKey)
 							{
 								searchRow = GetLastVisualRowTransferKey(referenceVisualRow, upIsFirst: true);
-								layer = KwLayer.All;
+								layer = KwLayer.L0L1;
 							}
 							else
 							{
-								layer = KwLayer.All;
+								layer = KwLayer.L0L1;
 								upIsFirst = false;
 								isFirstRecoveryMAStep = true;
 							}
@@ -978,7 +978,7 @@ namespace Phx.Components.Technic
 									addDownRange = true;
 								}
 							}
-							layer = KwLayer.All;
+							layer = KwLayer.L0L1;
 							SearchInDictForKeyAndAssignRows(assignRowData, iCalcRows, pKAArrangementData, kaRows, isUp: true, layer, (int)startRow.RowId, upIsFirst, 3u, (uint)(pKAArrangementData.KA.StateData.NrOfRows - 1), dictTransferRange, iCalcRows.PostTransferNr, assignTransfer, addDownRange, uint.MaxValue, isFirstRecoveryMAStep: false);
 						}
 						else
@@ -991,7 +991,7 @@ namespace Phx.Components.Technic
 				{
 					assignRowData = iSearchSettingsT.PresetUidRows.FirstOrDefault().Item1;
 					assignTransfer = !isFormTransfer;
-					layer = KwLayer.All;
+					layer = KwLayer.L0L1;
 					SearchInDictForKeyAndAssignRows(assignRowData, iCalcRows, pKAArrangementData, kaRows, isUp: true, layer, (int)startRow.RowId, upIsFirst, 3u, (uint)(pKAArrangementData.KA.StateData.NrOfRows - 1), dictTransferRanges, iCalcRows.PostTransferNr, assignTransfer, addDownRangeForTransfer: true, uint.MaxValue, isFirstRecoveryMAStep: false);
 				}
 				// A form transfer without a reference row reports the row the assignment started

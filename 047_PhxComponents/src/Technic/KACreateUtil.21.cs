@@ -193,8 +193,8 @@ namespace Phx.Components.Technic
                     // takes every row.
                     while (iRow.RowIndex <= lastRowAbove.RowIndex)
                     {
-                        var layerRow = iRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer ?? KwLayer.Both;
-                        if (KwLayer.Both == layer || layerRow == layer) { rowDatas.Add(iRow); }
+                        var layerRow = iRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer ?? KwLayer.L0L1;
+                        if (KwLayer.L0L1 == layer || layerRow == layer) { rowDatas.Add(iRow); }
                         iRow = srcState.GetNextRow(iRow);
                         if (iRow == null) { break; }
                     }

@@ -291,7 +291,7 @@ namespace Phx.Components.Technic
 		{
 			// The layer opposite to this region, used to find the region on the other layer in the
 			// same slot.
-			KwLayer kwLayer = ModuleRegions.GetKwLayerInfo(regionKind) == KwLayer.Back ? KwLayer.Front : KwLayer.Back;
+			KwLayer kwLayer = ModuleRegions.GetKwLayerInfo(regionKind) == KwLayer.L1 ? KwLayer.L0 : KwLayer.L1;
 			ModuleRegionKind mirroredRegionKind = ModuleRegions.GetMirroredRegionInfo(regionKind);
 			ModuleRegionKind otherLayerRegion = ModuleRegions.GetRegionKind(regionKind, kwLayer);
 			ModuleRegionKind mirroredOtherLayerRegion = ModuleRegions.GetMirroredRegionInfo(otherLayerRegion);
@@ -746,14 +746,14 @@ namespace Phx.Components.Technic
 
 						// Only Back and Front are exchanged. A null or other layer value is left
 						// unchanged.
-						if (item.KnittingLayer != null && item.KnittingLayer == KwLayer.Back)
+						if (item.KnittingLayer != null && item.KnittingLayer == KwLayer.L1)
 						{
-							item.SetKnittingLayer(KwLayer.Front);
+							item.SetKnittingLayer(KwLayer.L0);
 							row.Set(controlDataKind, item);
 						}
-						else if (item.KnittingLayer != null && item.KnittingLayer == KwLayer.Front)
+						else if (item.KnittingLayer != null && item.KnittingLayer == KwLayer.L0)
 						{
-							item.SetKnittingLayer(KwLayer.Back);
+							item.SetKnittingLayer(KwLayer.L1);
 							row.Set(controlDataKind, item);
 						}
 

@@ -117,7 +117,7 @@ namespace Phx.Components.Technic
 					{
 						// Kw1 is chosen only when the selected rows use layer 1 and never layer 0.
 						// Every other case, including rows with no layer at all, yields Kw0.
-						KwLayer lKwLayerToSet = (selectedArea.Value.hasKwLayer1 && !selectedArea.Value.hasKwLayer0) ? KwLayer.Kw1 : KwLayer.Kw0;
+						KwLayer lKwLayerToSet = (selectedArea.Value.hasKwLayer1 && !selectedArea.Value.hasKwLayer0) ? KwLayer.L1 : KwLayer.L0;
 						moduleData.Create(Guid.NewGuid(), nrOfRows, nrOfNeedles, lKwLayerToSet);
 					}
 					else
@@ -323,9 +323,9 @@ namespace Phx.Components.Technic
 				{
 					var kwLayer = sourceState.Rows[row].GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLageKw).KnittingLayer.GetValueOrDefault();
 
-					if (kwLayer == KwLayer.Kw0) hasKwLayer0 = true;
-					else if (kwLayer == KwLayer.Kw1) hasKwLayer1 = true;
-					else if (kwLayer == KwLayer.Both) { hasKwLayer0 = true; hasKwLayer1 = true; }
+					if (kwLayer == KwLayer.L0) hasKwLayer0 = true;
+					else if (kwLayer == KwLayer.L1) hasKwLayer1 = true;
+					else if (kwLayer == KwLayer.L0L1) { hasKwLayer0 = true; hasKwLayer1 = true; }
 
 					if (hasKwLayer0 && hasKwLayer1) { break; }
 				}
@@ -557,10 +557,10 @@ namespace Phx.Components.Technic
 					if (data is IControlDataKwLayerRw kwLayer)
 					{
 						var rowLayer = targetRow.GetOrDefault<INeedleDataRowLayer>(NeedleDataKind.RowObject).GetWriteable();
-						if (rowLayer.Occurrences.Contains(KwLayer.Kw0)
-						 && rowLayer.Occurrences.Contains(KwLayer.Kw1))
+						if (rowLayer.Occurrences.Contains(KwLayer.L0)
+						 && rowLayer.Occurrences.Contains(KwLayer.L1))
 						{
-							kwLayer.SetKnittingLayer(KwLayer.Both);
+							kwLayer.SetKnittingLayer(KwLayer.L0L1);
 							targetRow.Set(cdKinds2Checked[i], kwLayer);
 							continue;
 						}
@@ -599,7 +599,7 @@ namespace Phx.Components.Technic
 				{
 					// Columns without a source layer alternate by target index: 0→Kw1, 1→Kw0,
 					// 2→Kw1, and so on.
-					cdLageTarget.SetKnittingLayer(newControlDataColumn % 2 == 0 ? KwLayer.Kw1 : KwLayer.Kw0);
+					cdLageTarget.SetKnittingLayer(newControlDataColumn % 2 == 0 ? KwLayer.L1 : KwLayer.L0);
 				}
 				targetColumnData.Set(ControlDataKind.KwLayerKw, cdLageTarget);
 				newControlDataColumn++;

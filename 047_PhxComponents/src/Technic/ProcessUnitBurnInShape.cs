@@ -499,7 +499,7 @@ namespace Phx.Components.Technic
             foreach (var row in State.Rows)
             {
                 var knittingLayer = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer;
-                if (knittingLayer == KwLayer.Layer1)
+                if (knittingLayer == KwLayer.L1)
                 {
                     if (!row.IsDefault(NeedleDataKind.FormFlags) || !row.IsDefault(NeedleDataKind.FormModuleKey))
                     {

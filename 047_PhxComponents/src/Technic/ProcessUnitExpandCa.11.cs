@@ -88,7 +88,7 @@ namespace Phx.Components.Technic
                 // the order of srcRowDataList matters.
                 if (IsKw && srcRowData.CopyRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer != null)
                 {
-                    layerInfo = srcRowData.CopyRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer == KwLayer.Rear
+                    layerInfo = srcRowData.CopyRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer == KwLayer.L1
                         ? ExpandCaData.LayerInfo.Rear
                         : ExpandCaData.LayerInfo.Front;
                 }

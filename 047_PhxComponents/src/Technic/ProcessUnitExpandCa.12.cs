@@ -36,8 +36,8 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
         {
             ((IControlDataKwLayerRw)this.CacheDestRowData.ControlDataCache.ControlDataBaseRws[(int)ControlDataKind.KnittingLayer]).SetKnittingLayer(
                 caFormInfo.CaKnitPosData.Any(knitPosData => knitPosData.Layer == LayerInfo.Front)
-                    ? KwLayer.Front
-                    : KwLayer.Rear);
+                    ? KwLayer.L0
+                    : KwLayer.L1);
         }
         else
         {
@@ -218,12 +218,12 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
 
             // get part knitting layer
             var kwLayer = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KnittingLayer);
-            if (layerInfo == LayerInfo.Front && kwLayer.KnittingLayer == KwLayer.Rear)
+            if (layerInfo == LayerInfo.Front && kwLayer.KnittingLayer == KwLayer.L1)
             {
                 continue;
             }
 
-            if (layerInfo == LayerInfo.Rear && kwLayer.KnittingLayer == KwLayer.Front)
+            if (layerInfo == LayerInfo.Rear && kwLayer.KnittingLayer == KwLayer.L0)
             {
                 continue;
             }
@@ -461,12 +461,12 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
 
             // get knitting layer
             var kwLayer = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KnittingLayer);
-            if (layerInfo == LayerInfo.Front && kwLayer.KnittingLayer == KwLayer.Rear)
+            if (layerInfo == LayerInfo.Front && kwLayer.KnittingLayer == KwLayer.L1)
             {
                 continue;
             }
 
-            if (layerInfo == LayerInfo.Rear && kwLayer.KnittingLayer == KwLayer.Front)
+            if (layerInfo == LayerInfo.Rear && kwLayer.KnittingLayer == KwLayer.L0)
             {
                 continue;
             }

@@ -98,7 +98,7 @@ namespace Phx.Components.Technic
                             var origRow = (Phx.Components.Data.PatternData.State.IRowData)originalRowData.Value;
                             // The original row's KW layer setting decides which layer that row
                             // belongs to. Anything other than Rear counts as front.
-                            if ((origRow.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataKwLayer>(Phx.Components.Data.PatternData.State.ControlDataKind.KwLayer).KnittingLayer == Phx.Components.Data.PatternData.State.KwLayer.Rear
+                            if ((origRow.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataKwLayer>(Phx.Components.Data.PatternData.State.ControlDataKind.KwLayer).KnittingLayer == Phx.Components.Data.PatternData.State.KwLayer.L1
                                     ? ExpandCaData.LayerInfo.Rear
                                     : ExpandCaData.LayerInfo.Front) == currentLayer)
                             {
@@ -163,7 +163,7 @@ namespace Phx.Components.Technic
                             }
 
                             var origRow = (Phx.Components.Data.PatternData.State.IRowData)originalRowData.Value;
-                            if ((origRow.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataKwLayer>(Phx.Components.Data.PatternData.State.ControlDataKind.KwLayer).KnittingLayer == Phx.Components.Data.PatternData.State.KwLayer.Rear
+                            if ((origRow.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataKwLayer>(Phx.Components.Data.PatternData.State.ControlDataKind.KwLayer).KnittingLayer == Phx.Components.Data.PatternData.State.KwLayer.L1
                                     ? ExpandCaData.LayerInfo.Rear
                                     : ExpandCaData.LayerInfo.Front) == currentLayer)
                             {

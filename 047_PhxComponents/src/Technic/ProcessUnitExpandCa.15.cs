@@ -174,7 +174,7 @@ namespace Phx.Components.Technic
 
                 var kwRowData = currentRow.GetOrDefault<IControlDataKwLayer>(
                     ControlDataKind.CN_ColorFront | ControlDataKind.CN_ColorRear | ControlDataKind.KnittingLayer);
-                var currentLayer = kwRowData.KnittingLayer == KwLayer.Rear ? ExpandCaData.LayerInfo.Rear : ExpandCaData.LayerInfo.Front;
+                var currentLayer = kwRowData.KnittingLayer == KwLayer.L1 ? ExpandCaData.LayerInfo.Rear : ExpandCaData.LayerInfo.Front;
 
                 byte? tmpMultiPieceNumber = null;
                 byte? tmpKwPieceNumber = null;

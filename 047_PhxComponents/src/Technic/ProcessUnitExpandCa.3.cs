@@ -219,11 +219,11 @@ namespace Phx.Components.Technic
                             controlDataKwLayer = copyRefRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer);
                             // In KW mode, front-layer rows are skipped for the rear layer.
                             // Rear-layer rows are skipped for the front layer in every mode.
-                            if (IsKw && (controlDataKwLayer != null && (controlDataKwLayer.KnittingLayer == KwLayer.Front && layer == ExpandCaData.LayerInfo.Rear)))
+                            if (IsKw && (controlDataKwLayer != null && (controlDataKwLayer.KnittingLayer == KwLayer.L0 && layer == ExpandCaData.LayerInfo.Rear)))
                             {
                                 continue;
                             }
-                            else if ((controlDataKwLayer != null && (controlDataKwLayer.KnittingLayer == KwLayer.Rear && layer == ExpandCaData.LayerInfo.Front)))
+                            else if ((controlDataKwLayer != null && (controlDataKwLayer.KnittingLayer == KwLayer.L1 && layer == ExpandCaData.LayerInfo.Front)))
                             {
                                 continue;
                             }

@@ -147,7 +147,7 @@ namespace Phx.Components.Technic
                         for (int index = 0; index < cacheRow.NeedleDataCache.OriginalNeedleCnt; ++index)
                           cacheRow.NeedleDataCache.RowLayerCache[index] = KwLayer.Unknown;
                       }
-                      cacheRow.NeedleDataCache.RowLayerCache[shapePos] = KwLayer.Front;
+                      cacheRow.NeedleDataCache.RowLayerCache[shapePos] = KwLayer.L0;
                       cacheRow.NeedleDataCache.isRowLayerCacheChanged = true;
                     }
                   }
@@ -216,10 +216,10 @@ namespace Phx.Components.Technic
                         // The front pass runs before this rear pass. A needle it already set to
                         // Front therefore becomes the combined front-and-rear layer rather than
                         // being overwritten.
-                        if (cacheRow.NeedleDataCache.RowLayerCache[shapePos] == KwLayer.Front)
+                        if (cacheRow.NeedleDataCache.RowLayerCache[shapePos] == KwLayer.L0)
                           cacheRow.NeedleDataCache.RowLayerCache[shapePos] = KwLayer.FrontAndRear_RearWinsRaised_FrontWinsDepressed;
                         else
-                          cacheRow.NeedleDataCache.RowLayerCache[shapePos] = KwLayer.Rear;
+                          cacheRow.NeedleDataCache.RowLayerCache[shapePos] = KwLayer.L1;
                         cacheRow.NeedleDataCache.isRowLayerCacheChanged = true;
                       }
                     }
@@ -378,7 +378,7 @@ namespace Phx.Components.Technic
         }
         if (this.IsKw)
         {
-          KwLayer layer = KwLayer.Front;
+          KwLayer layer = KwLayer.L0;
           IControlDataKwLayerRw writeable = metaDataPerRow.Row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KnittingLayer).GetWriteable();
           bool hasUnknownLayer = false;
           if (cacheRow.NeedleDataCache.RowLayerCache != null)

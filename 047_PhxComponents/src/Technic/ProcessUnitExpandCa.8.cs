@@ -229,10 +229,10 @@ namespace Phx.Components.Technic
                             var knittingLayer = sourceRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.CaYarnFeederAssignment_KwLayer);
                             // The layer check for rear rows applies only when IsKw is set, while
                             // the check for front rows applies in every case.
-                            if (IsKw && knittingLayer != null && knittingLayer.KnittingLayer == KwLayer.Rear && layerInfo == ExpandCaData.LayerInfo.Rear)
+                            if (IsKw && knittingLayer != null && knittingLayer.KnittingLayer == KwLayer.L1 && layerInfo == ExpandCaData.LayerInfo.Rear)
                                 continue;
 
-                            if ((knittingLayer?.KnittingLayer) == KwLayer.Front && layerInfo == ExpandCaData.LayerInfo.Front)
+                            if ((knittingLayer?.KnittingLayer) == KwLayer.L0 && layerInfo == ExpandCaData.LayerInfo.Front)
                                 continue;
 
                             sourceRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.CaColorIndex_Front).TryGetInternalBuffer(out var colorIndexBuffer);

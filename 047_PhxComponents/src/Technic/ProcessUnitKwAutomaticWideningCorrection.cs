@@ -539,7 +539,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
     {
         // Two passes: Layer1 writes into the plain knitting flags and keys, Layer2 into the Base1
         // variants. Each pass writes only the entries of its own layer.
-        KwLayer layerSet = KwLayer.Layer1;
+        KwLayer layerSet = KwLayer.L1;
         for (int index = 0; index < 2; index++)
         {
             NeedleDataKind flag = layerSet == KwLayer.Layer2 ? NeedleDataKind.FormFlagsKnittingBase1 : NeedleDataKind.FormFlagsKnitting;
@@ -610,7 +610,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         public int BorderPos = 0, ActBorderPos = 0, CompleteWidth = 0;
         public AttribSide Side;
         public ModuleSubTypes Type = new ModuleSubTypes();
-        public KwLayer Layer = KwLayer.Layer1;
+        public KwLayer Layer = KwLayer.L1;
         public byte Nr = 0;
 
         /// <summary>Prüft einzelne Bedingungen.</summary>
@@ -854,7 +854,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         // Folgeregel Gruppe 1
         wideningRules[1].type = ModuleSubTypes.KwWideningStandard;
         wideningRules[1].dirRowGreater = CarriageDirection.Dir1;
-        wideningRules[1].layerRowGreater = KwLayer.Layer1;
+        wideningRules[1].layerRowGreater = KwLayer.L1;
         wideningRules[1].layerRowSmaller = null;
         wideningRules[1].side = AttribSide.RightSide;
         wideningRules[1].minLayerChanged = null;
@@ -877,7 +877,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         // - außer Okante
         wideningRules[2].type = ModuleSubTypes.KwWideningStandard;
         wideningRules[2].dirRowGreater = CarriageDirection.Dir2;
-        wideningRules[2].layerRowGreater = KwLayer.Layer1;
+        wideningRules[2].layerRowGreater = KwLayer.L1;
         wideningRules[2].layerRowSmaller = null;     // unabhängig gleiches Layer gilt auch NULL als Layer1
         wideningRules[2].side = AttribSide.LeftSide;
         wideningRules[2].minLayerChanged = null;
@@ -946,7 +946,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         // Folgeregel Gruppe 3
         wideningRules[5].type = ModuleSubTypes.KwWideningStandard;
         wideningRules[5].dirRowGreater = CarriageDirection.Dir1;
-        wideningRules[5].layerRowGreater = KwLayer.Layer1;
+        wideningRules[5].layerRowGreater = KwLayer.L1;
         wideningRules[5].layerRowSmaller = null;
         wideningRules[5].side = AttribSide.RightSide;
         wideningRules[5].minLayerChanged = 2;
@@ -970,7 +970,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         // - außer Okante
         wideningRules[6].type = ModuleSubTypes.KwWideningStandard;
         wideningRules[6].dirRowGreater = CarriageDirection.Dir1;
-        wideningRules[6].layerRowGreater = KwLayer.Layer1;
+        wideningRules[6].layerRowGreater = KwLayer.L1;
         wideningRules[6].layerRowSmaller = null;     // unabhängig gleiches Layer gilt auch NULL als Layer1
         wideningRules[6].side = AttribSide.LeftSide;
         wideningRules[6].minLayerChanged = 2;
@@ -1038,7 +1038,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         // Folgeregel Gruppe 5
         wideningRules[9].type = ModuleSubTypes.KwWideningStandard;
         wideningRules[9].dirRowGreater = null;
-        wideningRules[9].layerRowGreater = KwLayer.Layer1;
+        wideningRules[9].layerRowGreater = KwLayer.L1;
         wideningRules[9].layerRowSmaller = null;
         wideningRules[9].side = AttribSide.RightSide;
         wideningRules[9].minLayerChanged = 2;
@@ -1062,7 +1062,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         // - außer Okante
         wideningRules[10].type = ModuleSubTypes.KwWideningStandard;
         wideningRules[10].dirRowGreater = CarriageDirection.Dir2;
-        wideningRules[10].layerRowGreater = KwLayer.Layer1;
+        wideningRules[10].layerRowGreater = KwLayer.L1;
         wideningRules[10].layerRowSmaller = null;     // unabhängig gleiches Layer gilt auch NULL als Layer1
         wideningRules[10].side = AttribSide.LeftSide;
         wideningRules[10].minLayerChanged = 2;
@@ -1131,7 +1131,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         // Splitzunahmen
         wideningRules[13].type = ModuleSubTypes.KwWideningSplit;
         wideningRules[13].dirRowGreater = CarriageDirection.Dir2;
-        wideningRules[13].layerRowGreater = KwLayer.Layer1;
+        wideningRules[13].layerRowGreater = KwLayer.L1;
         wideningRules[13].layerRowSmaller = null;     // unabhängig gleiches Layer gilt auch NULL als Layer1
         wideningRules[13].side = AttribSide.RightSide;
         wideningRules[13].minLayerChanged = null;
@@ -1175,7 +1175,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         // Splitzunahmen
         wideningRules[15].type = ModuleSubTypes.KwWideningSplit;
         wideningRules[15].dirRowGreater = CarriageDirection.Dir1;
-        wideningRules[15].layerRowGreater = KwLayer.Layer1;
+        wideningRules[15].layerRowGreater = KwLayer.L1;
         wideningRules[15].layerRowSmaller = null;
         wideningRules[15].side = AttribSide.LeftSide;
         wideningRules[15].minLayerChanged = null;
@@ -1402,7 +1402,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         wideningRules[25].type = ModuleSubTypes.KwWideningStandardOpenEdge;
         wideningRules[25].dirRowGreater = null;
         wideningRules[25].layerRowGreater = null;
-        wideningRules[25].layerRowSmaller = KwLayer.Layer1;
+        wideningRules[25].layerRowSmaller = KwLayer.L1;
         wideningRules[25].side = AttribSide.RightSide;
         wideningRules[25].minLayerChanged = null;
         wideningRules[25].isBorderOpen = false;
@@ -1444,7 +1444,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         wideningRules[27].type = ModuleSubTypes.KwWideningStandardOpenEdge;
         wideningRules[27].dirRowGreater = null;
         wideningRules[27].layerRowGreater = null;
-        wideningRules[27].layerRowSmaller = KwLayer.Layer1;
+        wideningRules[27].layerRowSmaller = KwLayer.L1;
         wideningRules[27].side = AttribSide.RightSide;
         wideningRules[27].minLayerChanged = null;
         wideningRules[27].isBorderOpen = false;
@@ -1486,7 +1486,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         wideningRules[29].type = ModuleSubTypes.KwWideningStandardOpenEdge;
         wideningRules[29].dirRowGreater = null;
         wideningRules[29].layerRowGreater = null;
-        wideningRules[29].layerRowSmaller = KwLayer.Layer1;
+        wideningRules[29].layerRowSmaller = KwLayer.L1;
         wideningRules[29].side = AttribSide.RightSide;
         wideningRules[29].minLayerChanged = null;
         wideningRules[29].isBorderOpen = true;

@@ -1645,10 +1645,10 @@ namespace Phx.Components.Technic
             IRowData iRowDataToFill = null;
 
             var layerFront = (searchSetting.Presetting & ExpandFlags.PresetLayerFront) != 0
-                ? KwLayer.Front
+                ? KwLayer.L0
                 : KwLayer.Undefined;
             var layerRear = (searchSetting.Presetting & ExpandFlags.PresetLayerRear) != 0
-                ? KwLayer.Rear
+                ? KwLayer.L1
                 : KwLayer.Undefined;
 
             // ExpandDown is tested against the Odd bit of the row flags and ExpandUp against the
@@ -2870,7 +2870,7 @@ namespace Phx.Components.Technic
         {
             if (needle < 0 || needle >= nNeedleCount)
             {
-                return KwLayer.Front;
+                return KwLayer.L0;
             }
 
             return aKwCoLayers[needle];
@@ -3985,10 +3985,10 @@ namespace Phx.Components.Technic
             {
                 var layerCurCol = column?.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer)
                     ?.KnittingLayer;
-                if (layerCurCol == KwLayer.Rear)
+                if (layerCurCol == KwLayer.L1)
                 {
                     // ColumnIndex is used unchecked as an index, so it must be below nNeedleCount.
-                    aKwCoLayers[column.ColumnIndex] = KwLayer.Rear;
+                    aKwCoLayers[column.ColumnIndex] = KwLayer.L1;
                 }
             }
         }

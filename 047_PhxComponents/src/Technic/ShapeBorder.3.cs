@@ -354,7 +354,7 @@ namespace Phx.Components.Technic
                                 IRowData scanRwPrevLrtr = aWorkRowbase;
                                 KwLayer layerPrev1 = KwLayer.Undefined;
                                 // This is a second, separate walk back, to the nearest earlier row
-                                // in KwLayer.Second.
+                                // in KwLayer.L1.
                                 while (scanRwPrevLrtr != null)
                                 {
                                     scanRwPrevLrtr = _srcState.GetPreviousRow(scanRwPrevLrtr);
@@ -363,7 +363,7 @@ namespace Phx.Components.Technic
                                         layerPrev1 = _rowColDataCache.GetRowLayer(scanRwPrevLrtr);
                                     }
 
-                                    if (KwLayer.Second == layerPrev1)
+                                    if (KwLayer.L1 == layerPrev1)
                                     {
                                         break;
                                     }
@@ -371,12 +371,12 @@ namespace Phx.Components.Technic
 
                                 if (scanRwPrevKnitp != null || scanRwPrevLrtr != null)
                                 {
-                                    if (0 == (byte)layerPrev || KwLayer.Second == layerPrev1)
+                                    if (0 == (byte)layerPrev || KwLayer.L1 == layerPrev1)
                                     {
                                         // The copy is done only when both walks found a row. When
                                         // only one layer exists before this row, nothing is
                                         // changed.
-                                        if ((0 == (byte)layerPrev && scanRwPrevKnitp != null && KwLayer.Second == layerPrev1 && scanRwPrevLrtr != null))
+                                        if ((0 == (byte)layerPrev && scanRwPrevKnitp != null && KwLayer.L1 == layerPrev1 && scanRwPrevLrtr != null))
                                         {
                                             KwLayer layer;
                                             IRowData rw;
@@ -386,7 +386,7 @@ namespace Phx.Components.Technic
                                             if (scanRwPrevKnitp.RowIndex < scanRwPrevLrtr.RowIndex)
                                             {
                                                 rw = scanRwPrevLrtr;
-                                                layer = KwLayer.Second;
+                                                layer = KwLayer.L1;
                                             }
                                             else
                                             {

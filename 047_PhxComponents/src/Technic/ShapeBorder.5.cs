@@ -44,7 +44,7 @@ namespace Phx.Components.Technic
             // The row's layer must agree with the group: an L1 group needs Layer1, and any other
             // group needs a layer other than Layer1. A row without layer control data counts as
             // LayerB, so it only passes for a group that is not L1.
-            if (hasDoL1 && KwLayer.Layer1 != doublePanelLayer || !hasDoL1 && KwLayer.Layer1 == doublePanelLayer)
+            if (hasDoL1 && KwLayer.L1 != doublePanelLayer || !hasDoL1 && KwLayer.L1 == doublePanelLayer)
             {
                 return false;
             }
@@ -78,7 +78,7 @@ namespace Phx.Components.Technic
             var pieceLayer = KwLayer.LayerB;
             if (_srcState.IsStateKw)
             {
-                pieceLayer = hasDoL1 ? KwLayer.Layer1 : KwLayer.Layer2;
+                pieceLayer = hasDoL1 ? KwLayer.L1 : KwLayer.Layer2;
             }
 
             var ma = iRd.GetOrDefault<IControlDataMa>(ControlDataKind.Ma)?.Key ?? Key16.Empty;

@@ -112,7 +112,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
                 DuplicateNeedle(drawingViewViewModelBase);
                 return;
             }
-            if (kwLayer.KnittingLayer is KwLayer.Rear)
+            if (kwLayer.KnittingLayer is KwLayer.L1)
             {
                 // On a Rear column the index steps back one, so the pair is addressed by its Front
                 // member.
@@ -271,7 +271,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
             {
                 // When inserting to the left, the anchor moves to the pair's Front member, so the
                 // new pair lands before the whole pair.
-                if (knittingLayer is KwLayer.Rear)
+                if (knittingLayer is KwLayer.L1)
                 {
                     insertNeedle--;
                 }
@@ -280,7 +280,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
             {
                 // When inserting to the right, the anchor moves to the pair's Rear member, so the
                 // new pair lands after the whole pair instead of splitting it.
-                if (knittingLayer is KwLayer.Front)
+                if (knittingLayer is KwLayer.L0)
                 {
                     insertNeedle++;
                 }
@@ -753,8 +753,8 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
                     // the code above recognizes.
                     var kwLayerColumn1 = state.Columns[leftIndex].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.KwLayer).GetWriteable();
                     var kwLayerColumn2 = state.Columns[rightIndex].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.KwLayer).GetWriteable();
-                    kwLayerColumn1.SetKnittingLayer(KwLayer.Front);
-                    kwLayerColumn2.SetKnittingLayer(KwLayer.Rear);
+                    kwLayerColumn1.SetKnittingLayer(KwLayer.L0);
+                    kwLayerColumn2.SetKnittingLayer(KwLayer.L1);
                     state.Columns[leftIndex].Set(ControlDataKind.KwLayer, kwLayerColumn1);
                     state.Columns[rightIndex].Set(ControlDataKind.KwLayer, kwLayerColumn2);
                 }

@@ -281,7 +281,7 @@ public class DrawingKwPropertiesViewModel(DrawingViewViewModelBase drawingViewVi
                 // With a Front start layer the index is forced to an odd value. C# keeps the sign
                 // in %, so -1 % 2 is -1 and counts as odd. Walking left, i = -1 returns -1, and i
                 // = -2 steps on to -3.
-                if (kwLayerInfoOfFirstRowColumnOfDrawingElement.X == KwLayer.Front)
+                if (kwLayerInfoOfFirstRowColumnOfDrawingElement.X == KwLayer.L0)
                 {
                     if (i % 2 != 0)
                     {
@@ -294,7 +294,7 @@ public class DrawingKwPropertiesViewModel(DrawingViewViewModelBase drawingViewVi
 
                 // With a Back start layer the index is forced to an even value. Walking left, i =
                 // -1 becomes -2, and i = -2 is kept.
-                if (kwLayerInfoOfFirstRowColumnOfDrawingElement.X == KwLayer.Back && i % 2 != 0)
+                if (kwLayerInfoOfFirstRowColumnOfDrawingElement.X == KwLayer.L1 && i % 2 != 0)
                 {
                     stateColumnIndex = i + leftDelta;
                     break;

@@ -482,13 +482,13 @@ namespace Phx.Components.Data.PatternData.State
             bool needleFormPieceSeparationContainPieceSeparationValue = false;
             bool needleFormPieceSeparationContainKwFormPieceSeparationValue = false;
             
-            KwLayer layer = KwLayer.Layer0;
+            KwLayer layer = KwLayer.L0;
             // In the KW state, Layer1 reads the FormFlagsL1 data. Otherwise the layer stays
             // Layer0, and so does a layer that is null.
             if (State.IsStateKw)
             {
-                layer = GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer ?? KwLayer.Layer0;
-                if ((layer == KwLayer.Layer1) && usedNeedleData.ContainsKey(NeedleDataKind.FormFlagsL1))
+                layer = GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer ?? KwLayer.L0;
+                if ((layer == KwLayer.L1) && usedNeedleData.ContainsKey(NeedleDataKind.FormFlagsL1))
                 {
                     needleFormFlagsL1 = GetOrDefault<NeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1);
                     needleFormFlagsL1ContainInsideShapeValue = needleFormFlagsL1.Occurrences.Any(value => (value & FormFlags.InsideShape) != 0);
@@ -497,7 +497,7 @@ namespace Phx.Components.Data.PatternData.State
             
             // Layer0 form flags are used only when the layer is Layer0, so just one of the two
             // flag sets is ever active.
-            if ((layer == KwLayer.Layer0) && usedNeedleData.ContainsKey(NeedleDataKind.FormFlags))
+            if ((layer == KwLayer.L0) && usedNeedleData.ContainsKey(NeedleDataKind.FormFlags))
             {
                 needleFormFlags = GetOrDefault<NeedleDataFormFlags>(NeedleDataKind.FormFlags);
                 needleFormFlagsContainInsideShapeValue = needleFormFlags.Occurrences.Any(value => (value & FormFlags.InsideShape) != 0);
@@ -534,7 +534,7 @@ namespace Phx.Components.Data.PatternData.State
             FormFlags[] form = new FormFlags[State.NrOfNeedles];
             if (needleFormFlagsContainInsideShapeValue || needleFormFlagsL1ContainInsideShapeValue)
             {
-                if (layer == KwLayer.Layer1)
+                if (layer == KwLayer.L1)
                 {
                     // KW Layer 1
                     needleFormFlagsL1?.TryGetInternalBuffer(out form);

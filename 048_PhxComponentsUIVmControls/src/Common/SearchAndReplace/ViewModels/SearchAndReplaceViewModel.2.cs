@@ -735,13 +735,13 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
             // result.
             if (knittingActionSelectionItemViewModel.KwLayer.HasValue)
             {
-                if (knittingActionSelectionItemViewModel.KwLayer == KwLayer.Front)
+                if (knittingActionSelectionItemViewModel.KwLayer == KwLayer.L0)
                 {
                     currentKnittingElementRegion = ModuleRegionKind.KwFront;
                     if (knittingActionSelectionItemViewModel.MirrorKind == MirrorKind.Mirrored)
                         currentKnittingElementRegion = ModuleRegionKind.KwFrontMirrored;
                 }
-                else if (knittingActionSelectionItemViewModel.KwLayer == KwLayer.Back)
+                else if (knittingActionSelectionItemViewModel.KwLayer == KwLayer.L1)
                 {
                     currentKnittingElementRegion = ModuleRegionKind.KwBack;
                     if (knittingActionSelectionItemViewModel.MirrorKind == MirrorKind.Mirrored)

@@ -306,14 +306,14 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                       if (knittingLayer.HasValue)
                       {
                         knittingLayer = stepMarkItemViewModel.UnionKeyOrId.KnittingLayer;
-                        var kwLayer = KwLayer.Front;
+                        var kwLayer = KwLayer.L0;
                         if (knittingLayer.GetValueOrDefault() == kwLayer && knittingLayer.HasValue)
                         {
                           stepMarkKey = new Key16((ushort)(stepMarkItemViewModel.UnionKeyOrId.Key.Key | 0x8000)).Key;
                         }
 
                         knittingLayer = stepMarkItemViewModel.UnionKeyOrId.KnittingLayer;
-                        kwLayer = KwLayer.Rear;
+                        kwLayer = KwLayer.L1;
                         if (knittingLayer.GetValueOrDefault() == kwLayer && knittingLayer.HasValue)
                         {
                           stepMarkKey = new Key16((ushort)(stepMarkItemViewModel.UnionKeyOrId.Key.Key | 0xC000)).Key;

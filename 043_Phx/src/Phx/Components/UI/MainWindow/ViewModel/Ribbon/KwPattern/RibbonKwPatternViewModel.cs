@@ -431,7 +431,7 @@ public class RibbonKwPatternViewModel : RibbonPatternViewModelBase
         if (keStateData != null && keStateData.IsStateKw)
         {
             using var unit = new TransactionUnit(TransactionIdInternalAndNestedImpl.UndefinedTransaction);
-            KwLayer keLayerFirst = KwLayer.Front;
+            KwLayer keLayerFirst = KwLayer.L0;
             for (int needle = 0; needle < keStateData.NrOfNeedles; needle++)
             {
                 IColumnData columnData = keStateData.Columns[needle];
@@ -452,7 +452,7 @@ public class RibbonKwPatternViewModel : RibbonPatternViewModelBase
                     // The layer flips only for columns that exist, so a null column does not break
                     // the front/back alternation. Needles 0, 1, 2 with column 1 missing become
                     // Front, skip, Back.
-                    keLayerFirst = keLayerFirst == KwLayer.Front ? KwLayer.Back : KwLayer.Front;
+                    keLayerFirst = keLayerFirst == KwLayer.L0 ? KwLayer.L1 : KwLayer.L0;
                 }
             }
         }
