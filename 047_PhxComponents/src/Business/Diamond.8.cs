@@ -180,7 +180,7 @@ namespace Phx.Components.Business
 				}
 
 				var carriageDirection = rowDT.GetOrDefault(ControlDataKind.CarriageDirection).GetWriteable();
-				carriageDirection.SetCarriageDirectionInstruction(CarriageDirection.Right);
+				carriageDirection.SetCarriageDirectionInstruction(CarriageDirection.LeftToRight);
 				rowDT.Set(ControlDataKind.CarriageDirection, carriageDirection);
 			}
 

@@ -274,13 +274,13 @@ namespace Phx.Components.Business
           }
 
           // prepare carriagedirection for next row
-          if (carriageDirection == CarriageDirection.Right)
+          if (carriageDirection == CarriageDirection.LeftToRight)
           {
-            carriageDirection = CarriageDirection.Left;
+            carriageDirection = CarriageDirection.RightToLeft;
           }
-          else if (carriageDirection == CarriageDirection.Left)
+          else if (carriageDirection == CarriageDirection.RightToLeft)
           {
-            carriageDirection = CarriageDirection.Right;
+            carriageDirection = CarriageDirection.LeftToRight;
           }
         }
       }
@@ -561,7 +561,7 @@ namespace Phx.Components.Business
             // restore steppy direction
             actCarriage = this.StartCarriageDirection;
           }
-          if (actCarriage == CarriageDirection.Right)
+          if (actCarriage == CarriageDirection.LeftToRight)
           {
             if (jacRangeInfo.PositionTo > rangeInfo.PositionTo && jacRangeInfo.PositionFrom <= rangeInfo.PositionTo)
             {
@@ -590,7 +590,7 @@ namespace Phx.Components.Business
                 this.insertRanges.AddRange(MakeInsertRanges(insertRangeInfo));
             }
           }
-          else if (actCarriage == CarriageDirection.Left)
+          else if (actCarriage == CarriageDirection.RightToLeft)
           {
             if (jacRangeInfo.PositionFrom < rangeInfo.PositionFrom && jacRangeInfo.PositionTo >= rangeInfo.PositionFrom)
             {
@@ -640,11 +640,11 @@ namespace Phx.Components.Business
       {
         int idx = this.combinedJacquardRanges.IndexOf(actRangeInfo);
         string direction = "direction: ";
-        if (actCarriage == CarriageDirection.Right)
+        if (actCarriage == CarriageDirection.LeftToRight)
         {
           direction += ">>";
         }
-        else if (actCarriage == CarriageDirection.Left)
+        else if (actCarriage == CarriageDirection.RightToLeft)
         {
           direction += "<<";
         }
@@ -677,17 +677,17 @@ namespace Phx.Components.Business
             int index2 = this.combinedJacquardRanges.IndexOf(jacRangeInfo);
 
             string direction = "direction: ";
-            if (actCarriage == CarriageDirection.Right)
+            if (actCarriage == CarriageDirection.LeftToRight)
             {
               direction += ">>";
             }
-            else if (actCarriage == CarriageDirection.Left)
+            else if (actCarriage == CarriageDirection.RightToLeft)
             {
               direction += "<<";
             }
             Debug.IndentLevel++;
           }
-          if (actCarriage == CarriageDirection.Right)
+          if (actCarriage == CarriageDirection.LeftToRight)
           {
             // left is part of colors, right is not
             if (jacRangeInfo.PositionTo > actRangeInfo.PositionTo && jacRangeInfo.PositionFrom <= (actRangeInfo.PositionTo + distance))
@@ -722,7 +722,7 @@ namespace Phx.Components.Business
               }
             }
           }
-          else if (actCarriage == CarriageDirection.Left)
+          else if (actCarriage == CarriageDirection.RightToLeft)
           {
             // right is part of colors, left is not
             if (jacRangeInfo.PositionFrom < actRangeInfo.PositionFrom && jacRangeInfo.PositionTo >= (actRangeInfo.PositionFrom - distance))

@@ -15,10 +15,10 @@ namespace Phx.Components.Technic
             if (carDir.IsAuto)
                 return CarriageDirectionForExpand.unknown;
 
-            if (carDir.CarriageDirectionInstruction == CarriageDirection.FixedToTheRight || carDir.CarriageDirectionInstruction == CarriageDirection.YCAToTheRight)
+            if (carDir.CarriageDirectionInstruction == CarriageDirection.FixedToTheRight || carDir.CarriageDirectionInstruction == CarriageDirection.LeftToRightYCA)
                 return CarriageDirectionForExpand.toTheRight;
 
-            if (carDir.CarriageDirectionInstruction == CarriageDirection.FixedToTheLeft || carDir.CarriageDirectionInstruction == CarriageDirection.YCAToTheLeft)
+            if (carDir.CarriageDirectionInstruction == CarriageDirection.FixedToTheLeft || carDir.CarriageDirectionInstruction == CarriageDirection.RightToLeftYCA)
                 return CarriageDirectionForExpand.toTheLeft;
 
             return CarriageDirectionForExpand.unknown;
@@ -45,8 +45,8 @@ namespace Phx.Components.Technic
                 case CarriageDirection.FixedToTheRight:
                     return false;
 
-                case CarriageDirection.YCAToTheLeft:
-                case CarriageDirection.YCAToTheRight:
+                case CarriageDirection.RightToLeftYCA:
+                case CarriageDirection.LeftToRightYCA:
                 case CarriageDirection.YCAToTheLeftWithPause:
                 case CarriageDirection.YCAToTheRightWithPause:
                     return true;
@@ -79,7 +79,7 @@ namespace Phx.Components.Technic
                 case CarriageDirectionForExpand.toTheLeft:
                     if (isYCA)
                     {
-                        return CarriageDirection.YCAToTheLeft;
+                        return CarriageDirection.RightToLeftYCA;
                     }
                     else
                     {
@@ -89,7 +89,7 @@ namespace Phx.Components.Technic
                 case CarriageDirectionForExpand.toTheRight:
                     if (isYCA)
                     {
-                        return CarriageDirection.YCAToTheRight;
+                        return CarriageDirection.LeftToRightYCA;
                     }
                     else
                     {
@@ -101,10 +101,10 @@ namespace Phx.Components.Technic
 
         internal static CarriageDirectionForExpand ToCarriageDirection(this CarriageDirection carDir)
         {
-            if (carDir == CarriageDirection.FixedToTheRight || carDir == CarriageDirection.YCAToTheRight)
+            if (carDir == CarriageDirection.FixedToTheRight || carDir == CarriageDirection.LeftToRightYCA)
                 return CarriageDirectionForExpand.toTheRight;
 
-            if (carDir == CarriageDirection.FixedToTheLeft || carDir == CarriageDirection.YCAToTheLeft)
+            if (carDir == CarriageDirection.FixedToTheLeft || carDir == CarriageDirection.RightToLeftYCA)
                 return CarriageDirectionForExpand.toTheLeft;
 
             return CarriageDirectionForExpand.unknown;
@@ -139,8 +139,8 @@ namespace Phx.Components.Technic
                 case CarriageDirection.FixedToTheLeft:
                 case CarriageDirection.FixedToTheRight:
                     return false;
-                case CarriageDirection.YCAToTheLeft:
-                case CarriageDirection.YCAToTheRight:
+                case CarriageDirection.RightToLeftYCA:
+                case CarriageDirection.LeftToRightYCA:
                 case CarriageDirection.YCAToTheRightWithPause:
                     return true;
 

@@ -62,14 +62,14 @@ namespace Phx.Components.Technic
                         CarriageDirection? direction = rowData.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction;
                         // Only rows with a Left or Right carriage direction can be checked,
                         // because the cam functions are looked up per direction.
-                        if (direction is CarriageDirection.Left or CarriageDirection.Right)
+                        if (direction is CarriageDirection.RightToLeft or CarriageDirection.LeftToRight)
                         {
                             int systemNumber = rowData.GetSystemNumber();
                             // A Left pass uses the reversed system list, so for SysCount 3 system
                             // number 1 maps to System3 going left and to System1 going right.
                             // GetSystemNumber must return a value from 1 to SysCount or the index
                             // is out of range.
-                            IControlDataEnums.KnittingSystem knittingSystemIndex = ((direction is CarriageDirection.Left) ? knittingSystemIndexBack[systemNumber - 1] : knittingSystemIndexFront[systemNumber - 1]);
+                            IControlDataEnums.KnittingSystem knittingSystemIndex = ((direction is CarriageDirection.RightToLeft) ? knittingSystemIndexBack[systemNumber - 1] : knittingSystemIndexFront[systemNumber - 1]);
 
                             List<SysFunction> sysFunctionFront = machineData.Attrib.CamFunction.PossibleCamFunctions(knittingSystemIndex, IControlDataEnums.NeedleBed.Front, (CarriageDirection)direction).ToList();
                             List<SysFunction> sysFunctionBack = machineData.Attrib.CamFunction.PossibleCamFunctions(knittingSystemIndex, IControlDataEnums.NeedleBed.Back, (CarriageDirection)direction).ToList();

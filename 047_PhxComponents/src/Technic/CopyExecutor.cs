@@ -201,11 +201,11 @@ namespace Phx.Components.Technic
                 // ToRight, and segments counted as moving right set ToLeft.
                 if (carriageDirToLeftCounter > 0 && carriageDirToRightCounter == 0)
                 {
-                    carriageDir.SetCarriageDirectionInstruction(CarriageDirection.ToRight);
+                    carriageDir.SetCarriageDirectionInstruction(CarriageDirection.LeftToRight);
                 }
                 else if (carriageDirToRightCounter > 0 && carriageDirToLeftCounter == 0)
                 {
-                    carriageDir.SetCarriageDirectionInstruction(CarriageDirection.ToLeft);
+                    carriageDir.SetCarriageDirectionInstruction(CarriageDirection.RightToLeft);
                 }
                 destinationRow.Set(ControlDataKind.CarriageDirection, carriageDir);
             } // for all newly created rows
@@ -312,11 +312,11 @@ namespace Phx.Components.Technic
                 // keeps the existing value.
                 if (carriageDirToLeftCounter > 0 && carriageDirToRightCounter == 0)
                 {
-                    carriageDir.SetCarriageDirectionInstruction(CarriageDirection.ToRight);
+                    carriageDir.SetCarriageDirectionInstruction(CarriageDirection.LeftToRight);
                 }
                 else if (carriageDirToRightCounter > 0 && carriageDirToLeftCounter == 0)
                 {
-                    carriageDir.SetCarriageDirectionInstruction(CarriageDirection.ToLeft);
+                    carriageDir.SetCarriageDirectionInstruction(CarriageDirection.RightToLeft);
                 }
                 // The direction goes into the buffer rather than straight into the row, so
                 // WriteRow stores it along with the other control data.

@@ -49,8 +49,8 @@ namespace Phx.Components.Technic
 
             Dictionary<CarriageDirection, string> carriageDirections = new Dictionary<CarriageDirection, string>
             {
-                { CarriageDirection.Left, "left" },
-                { CarriageDirection.Right, "right" },
+                { CarriageDirection.RightToLeft, "left" },
+                { CarriageDirection.LeftToRight, "right" },
             };
 
             Dictionary<SysFunction, string> sysFunctions = new Dictionary<SysFunction, string>()
@@ -140,8 +140,8 @@ namespace Phx.Components.Technic
             // This map is filled but not read in this method, because both directions are queried
             // by name below.
             Dictionary<CarriageDirection, string> carriageDirections = new Dictionary<CarriageDirection, string>();
-            carriageDirections.Add(CarriageDirection.Left, "left");
-            carriageDirections.Add(CarriageDirection.Right, "right");
+            carriageDirections.Add(CarriageDirection.RightToLeft, "left");
+            carriageDirections.Add(CarriageDirection.LeftToRight, "right");
 
             System.Xml.Linq.XElement eleCMs = new System.Xml.Linq.XElement("CamModificationList");
             bool hasAtLeastOneCM = false;
@@ -150,8 +150,8 @@ namespace Phx.Components.Technic
             {
                 foreach (var nb in needleBeds)
                 {
-                    var CmsRight = machineData.Attrib.CamModification.UsedCamModifications(system.Key, nb.Key, CarriageDirection.Right);
-                    var CmsLeft = machineData.Attrib.CamModification.UsedCamModifications(system.Key, nb.Key, CarriageDirection.Left);
+                    var CmsRight = machineData.Attrib.CamModification.UsedCamModifications(system.Key, nb.Key, CarriageDirection.LeftToRight);
+                    var CmsLeft = machineData.Attrib.CamModification.UsedCamModifications(system.Key, nb.Key, CarriageDirection.RightToLeft);
 
                     // A null result from UsedCamModifications counts as no modifications for that
                     // direction.

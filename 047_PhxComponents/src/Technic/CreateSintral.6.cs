@@ -82,7 +82,7 @@ namespace Phx.Components.Technic
                 // The remaining carriers follow in list order for a leftward or absent carriage
                 // direction and in reverse list order otherwise, so a rightward pass writes them
                 // last to first.
-                if (carriageDirection == CarriageDirection.None || carriageDirection == CarriageDirection.Left)
+                if (carriageDirection == CarriageDirection.None || carriageDirection == CarriageDirection.RightToLeft)
                 {
                     for (int idx = 0; idx < yarnCarriers.Count; idx++)
                     {
@@ -181,11 +181,11 @@ namespace Phx.Components.Technic
                     {
                         xYcLayout.Add(new XAttribute("AdfDir", "Reverse"));
                     }
-                    else if (carriageDirection == CarriageDirection.Right)
+                    else if (carriageDirection == CarriageDirection.LeftToRight)
                     {
                         xYcLayout.Add(new XAttribute("AdfDir", "Left"));
                     }
-                    else if (carriageDirection == CarriageDirection.Left)
+                    else if (carriageDirection == CarriageDirection.RightToLeft)
                     {
                         xYcLayout.Add(new XAttribute("AdfDir", "Right"));
                     }

@@ -521,7 +521,7 @@ namespace Phx.Components.Technic
 			// share a direction, and each new stroke must reverse it. Rows with no direction count
 			// as moving to the right, and only rows moving right or left are tested.
 			lastStrokeNum = 0;
-			CarriageDirection lastCarriageDirection = CarriageDirection.ToRight;
+			CarriageDirection lastCarriageDirection = CarriageDirection.LeftToRight;
 			firstRow = true;
 
 			foreach(IRowData row in state.Rows)
@@ -529,8 +529,8 @@ namespace Phx.Components.Technic
 				ushort strokeNum = row.GetOrDefault<IControlDataStrokeNumber>(ControlDataKind.StrokeNumber).Number.GetValueOrDefault();
 
 				IControlDataCarriageDirection ctrlDir = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
-				CarriageDirection dir = ctrlDir.CarriageDirectionInstruction!=null ? (CarriageDirection)ctrlDir.CarriageDirectionInstruction :  (CarriageDirection.ToRight);
-				if((dir == CarriageDirection.ToRight) || (dir == CarriageDirection.ToLeft))
+				CarriageDirection dir = ctrlDir.CarriageDirectionInstruction!=null ? (CarriageDirection)ctrlDir.CarriageDirectionInstruction :  (CarriageDirection.LeftToRight);
+				if((dir == CarriageDirection.LeftToRight) || (dir == CarriageDirection.RightToLeft))
 				{
 					if(firstRow)
 					{
@@ -651,7 +651,7 @@ namespace Phx.Components.Technic
 
 				// Is start of a new stroke?
 				bool firstRow = row.RowNumber == 1;
-				bool notMoving = (actualCarriageDirection != CarriageDirection.ToRight && actualCarriageDirection != CarriageDirection.ToLeft);
+				bool notMoving = (actualCarriageDirection != CarriageDirection.LeftToRight && actualCarriageDirection != CarriageDirection.RightToLeft);
 				// Rows that neither start nor end an extended cycle and whose carriage does not
 				// move to the right or left stay in the current stroke. Row 1 also always joins it
 				// without starting a new stroke.
@@ -675,8 +675,8 @@ namespace Phx.Components.Technic
 					// A new stroke begins only where the carriage reverses between right and left.
 					// Two moving rows in the same direction stay in one stroke unless a cycle
 					// boundary splits them.
-					if(actualCarriageDirection == CarriageDirection.ToRight && lastCarriageDirection == CarriageDirection.ToLeft ||
-					   actualCarriageDirection == CarriageDirection.ToLeft && lastCarriageDirection == CarriageDirection.ToRight)
+					if(actualCarriageDirection == CarriageDirection.LeftToRight && lastCarriageDirection == CarriageDirection.RightToLeft ||
+					   actualCarriageDirection == CarriageDirection.RightToLeft && lastCarriageDirection == CarriageDirection.LeftToRight)
 					{
 						newStroke = true;
 					}

@@ -100,7 +100,7 @@ internal struct RequestedParameters
     /// </summary>
     internal bool IsCarriageDirectionReal()
     {
-        if (this.CarriageDir == CarriageDirection.Left || this.CarriageDir == CarriageDirection.Right)
+        if (this.CarriageDir == CarriageDirection.RightToLeft || this.CarriageDir == CarriageDirection.LeftToRight)
             return true;
         return false;
     }

@@ -103,7 +103,7 @@ public partial class ProcessUnitBindingOff
             actKeTileMinWidth = Math.Max(bottomMarkWidth, Math.Abs(firstOffset) + topMarkWidth);
 
         }
-        else if (actKeTile.AttribValues.Directions.Contains(CarriageDirection.LeftRight))
+        else if (actKeTile.AttribValues.Directions.Contains(CarriageDirection.LeftToRight))
         {
             int firstNeedle = topMarkEnds.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => i.RangeMark == NeedleRangeMark.RangeRight)?.ToNeedle).Max() ?? 0;
             int startNeedle = topMarkStarts.Select(s => s?.RangeMarkRanges?.FirstOrDefault(i => i.RangeMark == NeedleRangeMark.RangeLeft)?.FromNeedle).Min() ?? 0;

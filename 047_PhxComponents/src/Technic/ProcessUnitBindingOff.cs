@@ -390,11 +390,11 @@ namespace Phx.Components.Technic
           }
           else if (range.IsLeftSideAtShapeBorder)
           {
-            range.BindOffDirection = CarriageDirection.Left;
+            range.BindOffDirection = CarriageDirection.RightToLeft;
           }
           else if (range.IsRightSideAtShapeBorder)
           {
-            range.BindOffDirection = CarriageDirection.Right;
+            range.BindOffDirection = CarriageDirection.LeftToRight;
           }
         }
       }

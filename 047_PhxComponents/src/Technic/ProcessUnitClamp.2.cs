@@ -269,7 +269,7 @@ namespace Phx.Components.Technic
                                 if (ycUsage.isHomePositionLeft)
                                 {
                                     CarriageDirection? carriageDirectionInstruction = controlDataCarriageDirection.CarriageDirectionInstruction;
-                                    CarriageDirection carriageDirection = CarriageDirection.ToLeft;
+                                    CarriageDirection carriageDirection = CarriageDirection.RightToLeft;
                                     // This is a lifted comparison on the nullable direction. Only
                                     // an explicit ToLeft matches; a missing instruction falls
                                     // through to the ToRight check, and that check fails as well.
@@ -280,7 +280,7 @@ namespace Phx.Components.Technic
                                     else
                                     {
                                         carriageDirectionInstruction = controlDataCarriageDirection.CarriageDirectionInstruction;
-                                        if (carriageDirectionInstruction.GetValueOrDefault() == CarriageDirection.ToRight)
+                                        if (carriageDirectionInstruction.GetValueOrDefault() == CarriageDirection.LeftToRight)
                                         {
                                             ycUsage.endRowSecondUsage = rowByIndex2;
                                         }
@@ -289,7 +289,7 @@ namespace Phx.Components.Technic
                                 else
                                 {
                                     CarriageDirection? carriageDirectionInstruction = controlDataCarriageDirection.CarriageDirectionInstruction;
-                                    CarriageDirection carriageDirection = CarriageDirection.ToLeft;
+                                    CarriageDirection carriageDirection = CarriageDirection.RightToLeft;
                                     if (carriageDirectionInstruction.GetValueOrDefault() == carriageDirection && carriageDirectionInstruction != null)
                                     {
                                         ycUsage.endRowSecondUsage = rowByIndex2;
@@ -297,7 +297,7 @@ namespace Phx.Components.Technic
                                     else
                                     {
                                         carriageDirectionInstruction = controlDataCarriageDirection.CarriageDirectionInstruction;
-                                        if (carriageDirectionInstruction.GetValueOrDefault() == CarriageDirection.ToRight)
+                                        if (carriageDirectionInstruction.GetValueOrDefault() == CarriageDirection.LeftToRight)
                                         {
                                             ycUsage.endRowSecondUsage = null;
                                         }
@@ -315,7 +315,7 @@ namespace Phx.Components.Technic
                             if (ycUsage.isHomePositionLeft)
                             {
                                 CarriageDirection? carriageDirectionInstruction = controlDataCarriageDirection.CarriageDirectionInstruction;
-                                CarriageDirection carriageDirection = CarriageDirection.ToLeft;
+                                CarriageDirection carriageDirection = CarriageDirection.RightToLeft;
                                 if (carriageDirectionInstruction.GetValueOrDefault() == carriageDirection && carriageDirectionInstruction != null)
                                 {
                                     ycUsage.endRowFirstUsage = null;
@@ -323,7 +323,7 @@ namespace Phx.Components.Technic
                                 else
                                 {
                                     carriageDirectionInstruction = controlDataCarriageDirection.CarriageDirectionInstruction;
-                                    if (carriageDirectionInstruction.GetValueOrDefault() == CarriageDirection.ToRight)
+                                    if (carriageDirectionInstruction.GetValueOrDefault() == CarriageDirection.LeftToRight)
                                     {
                                         ycUsage.endRowFirstUsage = rowByIndex2;
                                     }
@@ -332,7 +332,7 @@ namespace Phx.Components.Technic
                             else
                             {
                                 CarriageDirection? carriageDirectionInstruction = controlDataCarriageDirection.CarriageDirectionInstruction;
-                                CarriageDirection carriageDirection = CarriageDirection.ToLeft;
+                                CarriageDirection carriageDirection = CarriageDirection.RightToLeft;
                                 if (carriageDirectionInstruction.GetValueOrDefault() == carriageDirection && carriageDirectionInstruction != null)
                                 {
                                     ycUsage.endRowFirstUsage = rowByIndex2;
@@ -340,7 +340,7 @@ namespace Phx.Components.Technic
                                 else
                                 {
                                     carriageDirectionInstruction = controlDataCarriageDirection.CarriageDirectionInstruction;
-                                    if (carriageDirectionInstruction.GetValueOrDefault() == CarriageDirection.ToRight)
+                                    if (carriageDirectionInstruction.GetValueOrDefault() == CarriageDirection.LeftToRight)
                                     {
                                         ycUsage.endRowFirstUsage = null;
                                     }

@@ -94,7 +94,7 @@ namespace Phx.Components.Technic
         }
         else
         {
-          currUsageRow = InsertCollectionClampYcMoveRow(currUsageRow, rightUsage.Key, rightUsage.Value.designColor, rightUsage.Value.definitionColorKey, true, CarriageDirection.Right, true);
+          currUsageRow = InsertCollectionClampYcMoveRow(currUsageRow, rightUsage.Key, rightUsage.Value.designColor, rightUsage.Value.definitionColorKey, true, CarriageDirection.LeftToRight, true);
         }
       }
 
@@ -108,7 +108,7 @@ namespace Phx.Components.Technic
         }
         else
         {
-          currUsageRow = InsertCollectionClampYcMoveRow(currUsageRow, leftUsage.Key, leftUsage.Value.designColor, leftUsage.Value.definitionColorKey, true, CarriageDirection.Left, true);
+          currUsageRow = InsertCollectionClampYcMoveRow(currUsageRow, leftUsage.Key, leftUsage.Value.designColor, leftUsage.Value.definitionColorKey, true, CarriageDirection.RightToLeft, true);
         }
 
       }
@@ -121,7 +121,7 @@ namespace Phx.Components.Technic
         isHomePositionLeftFound |= usage.isHomePositionLeft;
         isHomePositionRightFound |= usage.isHomePositionLeft == false;
         currUsageRow = InsertCollectionClampYcMoveRow(currUsageRow, key, usage.designColor, usage.definitionColorKey, true,
-          usage.isHomePositionLeft ? CarriageDirection.Left : CarriageDirection.Right, true);
+          usage.isHomePositionLeft ? CarriageDirection.RightToLeft : CarriageDirection.LeftToRight, true);
         previousUsages.Remove(key);
       }
 
@@ -151,7 +151,7 @@ namespace Phx.Components.Technic
 
         // Only the left insert moves currUsageRow forward. The right sequence below is planned
         // from the row this call returns.
-        currUsageRow = InsertCollectionClampRow(currUsageRow, leftCollectionClampEndingItems, true, CarriageDirection.Left, true);
+        currUsageRow = InsertCollectionClampRow(currUsageRow, leftCollectionClampEndingItems, true, CarriageDirection.RightToLeft, true);
       }
       // This instructions needs to insert at TR instruction row.
       if (isHomePositionRightFound)
@@ -163,7 +163,7 @@ namespace Phx.Components.Technic
         rightCollectionClampEndingItems.Add(collectionClampItem);
         collectionClampItem.Instruction = CollectionClampInstruction.ClampActionRightOut; //F-1801
         rightCollectionClampEndingItems.Add(collectionClampItem);
-        InsertCollectionClampRow(currUsageRow, rightCollectionClampEndingItems, true, CarriageDirection.Right, true);
+        InsertCollectionClampRow(currUsageRow, rightCollectionClampEndingItems, true, CarriageDirection.LeftToRight, true);
       }
 
       IRowData lastLeftKnitRow = null;
@@ -172,12 +172,12 @@ namespace Phx.Components.Technic
       // The side visited first follows the carriage direction of the last knit row. When the
       // carriage moves right, the left-home carriers are moved first.
       if ((lastKnitRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection)
-         .CarriageDirectionInstruction == CarriageDirection.Right))
+         .CarriageDirectionInstruction == CarriageDirection.LeftToRight))
       {
         foreach (var leftUsage in previousUsages.Where(a => a.Value.isHomePositionLeft))
         {
           var endRow = leftUsage.Value.endRowSecondUsage != null ? leftUsage.Value.endRowSecondUsage.RowIndex : leftUsage.Value.endRowFirstUsage.RowIndex;
-          InsertCollectionClampYcMoveRow(lastKnitRow, leftUsage.Key, leftUsage.Value.designColor, leftUsage.Value.definitionColorKey, true, CarriageDirection.Left, true);
+          InsertCollectionClampYcMoveRow(lastKnitRow, leftUsage.Key, leftUsage.Value.designColor, leftUsage.Value.definitionColorKey, true, CarriageDirection.RightToLeft, true);
 
           // The stop row is the row right after the last knit row. It is only set when at least
           // one carrier on that side is left.
@@ -189,7 +189,7 @@ namespace Phx.Components.Technic
         {
           var endRow = rightUsage.Value.endRowSecondUsage != null ? rightUsage.Value.endRowSecondUsage.RowIndex : rightUsage.Value.endRowFirstUsage.RowIndex;
 
-          InsertCollectionClampYcMoveRow(lastKnitRow, rightUsage.Key, rightUsage.Value.designColor, rightUsage.Value.definitionColorKey, true, CarriageDirection.Right, true);
+          InsertCollectionClampYcMoveRow(lastKnitRow, rightUsage.Key, rightUsage.Value.designColor, rightUsage.Value.definitionColorKey, true, CarriageDirection.LeftToRight, true);
 
           if (lastRightKnitRow == null)
             lastRightKnitRow = State.GetRowByIndex(lastKnitRow.RowIndex + 1);
@@ -202,7 +202,7 @@ namespace Phx.Components.Technic
         {
           var endRow = rightUsage.Value.endRowSecondUsage != null ? rightUsage.Value.endRowSecondUsage.RowIndex : rightUsage.Value.endRowFirstUsage.RowIndex;
 
-          InsertCollectionClampYcMoveRow(lastKnitRow, rightUsage.Key, rightUsage.Value.designColor, rightUsage.Value.definitionColorKey, true, CarriageDirection.Right, true);
+          InsertCollectionClampYcMoveRow(lastKnitRow, rightUsage.Key, rightUsage.Value.designColor, rightUsage.Value.definitionColorKey, true, CarriageDirection.LeftToRight, true);
 
           if (lastRightKnitRow == null)
             lastRightKnitRow = State.GetRowByIndex(lastKnitRow.RowIndex + 1);
@@ -212,7 +212,7 @@ namespace Phx.Components.Technic
         {
           var endRow = leftUsage.Value.endRowSecondUsage != null ? leftUsage.Value.endRowSecondUsage.RowIndex : leftUsage.Value.endRowFirstUsage.RowIndex;
 
-          InsertCollectionClampYcMoveRow(lastKnitRow, leftUsage.Key, leftUsage.Value.designColor, leftUsage.Value.definitionColorKey, true, CarriageDirection.Left, true);
+          InsertCollectionClampYcMoveRow(lastKnitRow, leftUsage.Key, leftUsage.Value.designColor, leftUsage.Value.definitionColorKey, true, CarriageDirection.RightToLeft, true);
 
           if (lastLeftKnitRow == null)
             lastLeftKnitRow = State.GetRowByIndex(lastKnitRow.RowIndex + 1);

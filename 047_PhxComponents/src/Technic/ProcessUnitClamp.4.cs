@@ -37,7 +37,7 @@ namespace Phx.Components.Technic {
               
               if(forLeftSide) {
                 CarriageDirection? nullable = orDefault1.CarriageDirectionInstruction;
-                CarriageDirection carriageDirection = CarriageDirection.Left;
+                CarriageDirection carriageDirection = CarriageDirection.RightToLeft;
                 num2 = nullable.GetValueOrDefault() == carriageDirection & nullable.HasValue ? 1 : 0;
               }
               else
@@ -47,7 +47,7 @@ namespace Phx.Components.Technic {
               
               if(!forLeftSide) {
                 CarriageDirection? nullable = orDefault1.CarriageDirectionInstruction;
-                CarriageDirection carriageDirection = CarriageDirection.Right;
+                CarriageDirection carriageDirection = CarriageDirection.LeftToRight;
                 num3 = nullable.GetValueOrDefault() == carriageDirection & nullable.HasValue ? 1 : 0;
               }
               else
@@ -85,7 +85,7 @@ namespace Phx.Components.Technic {
                 continue;
               if (row == null)
                 row = State.GetRowByIndex(State.NrOfRows - 1);
-              CarriageDirection carriageInstruction = forLeftSide ? CarriageDirection.Left : CarriageDirection.Right;
+              CarriageDirection carriageInstruction = forLeftSide ? CarriageDirection.RightToLeft : CarriageDirection.LeftToRight;
               // The inserted move row becomes the new start for the next carrier. Carriers are
               // handled in ascending order of maxEndRow, so their rows follow each other downward
               // in the pattern.
@@ -149,7 +149,7 @@ namespace Phx.Components.Technic {
 
             if(forLeftSide) {
               CarriageDirection? nullable = orDefault2.CarriageDirectionInstruction;
-              CarriageDirection carriageDirection = CarriageDirection.Left;
+              CarriageDirection carriageDirection = CarriageDirection.RightToLeft;
               num2 = nullable.GetValueOrDefault() == carriageDirection & nullable.HasValue ? 1 : 0;
             }
             else
@@ -159,7 +159,7 @@ namespace Phx.Components.Technic {
             
             if(!forLeftSide) {
               CarriageDirection? nullable = orDefault2.CarriageDirectionInstruction;
-              CarriageDirection carriageDirection = CarriageDirection.Right;
+              CarriageDirection carriageDirection = CarriageDirection.LeftToRight;
               num3 = nullable.GetValueOrDefault() == carriageDirection & nullable.HasValue ? 1 : 0;
             }
             else
@@ -214,7 +214,7 @@ namespace Phx.Components.Technic {
                 if(rowByIndex1.RowIndex == num && controlDataYcRw != null) {
                   IControlDataCarriageDirection orDefault2 = rowByIndex1.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
                   CarriageDirection? nullable = orDefault2.CarriageDirectionInstruction;
-                  CarriageDirection carriageDirection = forLeftSide ? CarriageDirection.Left : CarriageDirection.Right;
+                  CarriageDirection carriageDirection = forLeftSide ? CarriageDirection.RightToLeft : CarriageDirection.LeftToRight;
                   if(nullable.GetValueOrDefault() == carriageDirection & nullable.HasValue) {
                     controlDataYcRw.Clamp = ClampInstruction.ClampOffRight;
                     break;
@@ -225,7 +225,7 @@ namespace Phx.Components.Technic {
                 continue;
               if (row == null)
                 row = State.GetRowByIndex(State.NrOfRows - 1);
-              CarriageDirection carriageInstruction = forLeftSide ? CarriageDirection.Left : CarriageDirection.Right;
+              CarriageDirection carriageInstruction = forLeftSide ? CarriageDirection.RightToLeft : CarriageDirection.LeftToRight;
               IRowData newRowByIndex = InsertCollectionClampYcMoveRow(row, keyValuePair.Key, caches.designColor, keyValuePair.Key, true, carriageInstruction);
 
               // The cut row only moves down. An inserted row at or above the current one leaves
@@ -332,11 +332,11 @@ namespace Phx.Components.Technic {
         
         if(instruction.HasValue) {
           CarriageDirection? nullable = instruction;
-          CarriageDirection carriageDirection = CarriageDirection.Right;
+          CarriageDirection carriageDirection = CarriageDirection.LeftToRight;
           
           // The inserted row runs against the found row's direction. A Neutral direction is
           // treated like Right, so it gives Left.
-          CarriageDirection newCarriageDirection = nullable.GetValueOrDefault() == carriageDirection & nullable.HasValue || instruction.GetValueOrDefault() == CarriageDirection.Neutral ? CarriageDirection.Left : CarriageDirection.Right;
+          CarriageDirection newCarriageDirection = nullable.GetValueOrDefault() == carriageDirection & nullable.HasValue || instruction.GetValueOrDefault() == CarriageDirection.Neutral ? CarriageDirection.RightToLeft : CarriageDirection.LeftToRight;
           
           // When the found row has no direction, no row is inserted and the clamps are not opened
           // at cast-off.

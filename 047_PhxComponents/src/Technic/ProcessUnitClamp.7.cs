@@ -95,7 +95,7 @@ namespace Phx.Components.Technic
 			// The carriage moves left only when the carrier's base position is left; otherwise the
 			// direction is left to Auto.
 			if (IsBasePosYcLeft(clampData.ycColor))
-				cd = CarriageDirection.Left;
+				cd = CarriageDirection.RightToLeft;
 			IControlDataCarriageDirectionRw cDir = (IControlDataCarriageDirectionRw)clampRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).GetWriteable();
 			cDir.SetCarriageDirectionInstruction(cd);
 			clampRow.Set(ControlDataKind.CarriageDirection, cDir);
@@ -222,13 +222,13 @@ namespace Phx.Components.Technic
 						switch (row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction)
 						{
 							case CarriageDirection.Auto:
-							case CarriageDirection.Right:
+							case CarriageDirection.LeftToRight:
 								{
 									columnId = State.GetColumnByIndex(yc.ColorPosRightNeedle).ColumnId;
 									rowMoved = row;
 									return !IsBasePosYcLeft(ycColor);
 								}
-							case CarriageDirection.Left:
+							case CarriageDirection.RightToLeft:
 							case CarriageDirection.UntilStitchNeededge:
 								{
 									columnId = State.GetColumnByIndex(yc.ColorPosLeftNeedle).ColumnId;

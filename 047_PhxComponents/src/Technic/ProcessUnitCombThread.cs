@@ -159,7 +159,7 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
 
             // Right is the default tile direction. It becomes Left only when the left comb
             // colour's yarn carrier is used and stands on a left base position.
-            CarriageDirection carriageDirectionOfKe = CarriageDirection.Right;
+            CarriageDirection carriageDirectionOfKe = CarriageDirection.LeftToRight;
 
             // joints
             ctInfo.combThreadColorIndexL = Key16.Empty;
@@ -176,7 +176,7 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
                         ITableItemRefYc ycUsed = tableYc[colRefKeyYarn];
                         if (IsYcLeft(ycUsed))
                         {
-                            carriageDirectionOfKe = CarriageDirection.Left;
+                            carriageDirectionOfKe = CarriageDirection.RightToLeft;
                         }
                     }
                 }
@@ -1042,12 +1042,12 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
                     continue;
                 }
 
-                if (carriageDirectionOfKe == CarriageDirection.Left)
+                if (carriageDirectionOfKe == CarriageDirection.RightToLeft)
                 {
                     ctInfo.combThreadColorIndexL = keyCol;
                 }
 
-                if (carriageDirectionOfKe == CarriageDirection.Right)
+                if (carriageDirectionOfKe == CarriageDirection.LeftToRight)
                 {
                     ctInfo.combThreadColorIndexR = keyCol;
                 }

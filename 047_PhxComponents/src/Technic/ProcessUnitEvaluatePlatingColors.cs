@@ -258,8 +258,8 @@ namespace Phx.Components.Technic
                     // Instructions outside System1..System6 are treated as having no system, and
                     // such rows fall through to the most-used fallbacks.
                     bool isSystemInstructionAvailable = knittingSystem != null && knittingSystem >= IControlDataEnums.KnittingSystem.System1 && knittingSystem <= IControlDataEnums.KnittingSystem.System6;
-                    bool isDirectionRight = direction != null && direction == CarriageDirection.Right; // yarn feeder is right in front
-                    bool isDirectionLeft = direction != null && direction == CarriageDirection.Left; // yarn feeder is left in front
+                    bool isDirectionRight = direction != null && direction == CarriageDirection.LeftToRight; // yarn feeder is right in front
+                    bool isDirectionLeft = direction != null && direction == CarriageDirection.RightToLeft; // yarn feeder is left in front
 
                     bool isPresserFootWtypeAvailable = pressfootControlDataW.PresserFootType != null && pressfootControlDataW.PresserFootType != PresserFootTypeKind.Undef;
                     bool isPresserFootEtypeAvailable = pressfootControlDataE.PresserFootType != null && pressfootControlDataE.PresserFootType != PresserFootTypeKind.Undef;

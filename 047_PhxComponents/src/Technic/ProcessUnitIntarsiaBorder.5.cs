@@ -64,7 +64,7 @@ public partial class ProcessUnitIntarsiaBorder : ProcessUnitTechnicBase, IProces
         // 5 give 15, while a reference range at 10 with Count 11 gives a last position of 20.
         int actRangeMaxPosition = ycRangeAct.Span.Start + ycRangeAct.Span.Count;
 
-        if (ycRangeAct.Direction == CarriageDirection.Left)
+        if (ycRangeAct.Direction == CarriageDirection.RightToLeft)
         {
             if (
                 FindPrevRowWithColor(
@@ -143,7 +143,7 @@ public partial class ProcessUnitIntarsiaBorder : ProcessUnitTechnicBase, IProces
                 addExtensionInFirstPossibleRow = false;
             }
         }
-        else if (ycRangeAct.Direction == CarriageDirection.Right)
+        else if (ycRangeAct.Direction == CarriageDirection.LeftToRight)
         {
             // Multigauge ranges going right never look for a following reference row. They only
             // get an entry with no extension and an empty feedRange.
@@ -507,8 +507,8 @@ public partial class ProcessUnitIntarsiaBorder : ProcessUnitTechnicBase, IProces
             {
                 if (actYcRangeInfo.Direction == actYcRangeInfo.DirectionForKnitOut
                     && (
-                        (direction == CarriageDirection.Left && actBorderRange.isLeft) ||
-                        (direction == CarriageDirection.Right && !actBorderRange.isLeft)
+                        (direction == CarriageDirection.RightToLeft && actBorderRange.isLeft) ||
+                        (direction == CarriageDirection.LeftToRight && !actBorderRange.isLeft)
                     )
                    )
                 {

@@ -225,7 +225,7 @@ namespace Phx.Components.Technic
                    
                     if (row.IsKnitRow)
                     {
-                        if (row.GetOrDefault(ControlData.CarriageDirection).CarriageDirectionInstruction != CarriageDirection.Left) break;
+                        if (row.GetOrDefault(ControlData.CarriageDirection).CarriageDirectionInstruction != CarriageDirection.RightToLeft) break;
                         combThreadFromLeft = true;
                         break;
                     }
@@ -499,9 +499,9 @@ namespace Phx.Components.Technic
                     // A carrier is reported only when its row runs toward its base position. That
                     // means a left carrier on a row running right, or any other carrier on a row
                     // running left.
-                    if (ycBasePositionIsLeft && keRow.GetOrDefault(ControlData.CarriageDirection).CarriageDirectionInstruction != CarriageDirection.Right) continue;
+                    if (ycBasePositionIsLeft && keRow.GetOrDefault(ControlData.CarriageDirection).CarriageDirectionInstruction != CarriageDirection.LeftToRight) continue;
 
-                    if (!ycBasePositionIsLeft && keRow.GetOrDefault(ControlData.CarriageDirection).CarriageDirectionInstruction != CarriageDirection.Left) continue;
+                    if (!ycBasePositionIsLeft && keRow.GetOrDefault(ControlData.CarriageDirection).CarriageDirectionInstruction != CarriageDirection.RightToLeft) continue;
 
 
                     // The jump position is the first reported row.

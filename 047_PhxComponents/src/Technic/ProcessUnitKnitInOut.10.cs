@@ -119,8 +119,8 @@ namespace Phx.Components.Technic
                     // Knit-in with a left carriage direction, or knit-out with a right one, widens
                     // the insert at its end. Otherwise it grows at its start, so the start moves
                     // left and the count grows by the same amount.
-                    if ((currTile.AttribValues.Directions.Contains(CarriageDirection.Left) && insertInfo.isKnitIn) ||
-                        (currTile.AttribValues.Directions.Contains(CarriageDirection.Right) && !insertInfo.isKnitIn))
+                    if ((currTile.AttribValues.Directions.Contains(CarriageDirection.RightToLeft) && insertInfo.isKnitIn) ||
+                        (currTile.AttribValues.Directions.Contains(CarriageDirection.LeftToRight) && !insertInfo.isKnitIn))
                     {
                         distance = searchRowRange.Start + searchRowRange.Count - markingLine - 1;
                         insertInfo.span.Count += distance;

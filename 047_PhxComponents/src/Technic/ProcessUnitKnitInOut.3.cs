@@ -76,20 +76,20 @@ namespace Phx.Components.Technic
                         // whole range counts as unbound.
                         if ((ccBind != null) && currentRowDirection != null)
                         {
-                            CarriageDirection right = currentRowDirection ?? CarriageDirection.Right;
+                            CarriageDirection right = currentRowDirection ?? CarriageDirection.LeftToRight;
 
                             switch (right)
                             {
                                 // Moving right, the left binding counts only if it follows the
                                 // current module direction, and the right binding only if it is a
                                 // knit-out binding. The Left case mirrors this.
-                                case CarriageDirection.Right:
+                                case CarriageDirection.LeftToRight:
                                     if (ccBind.IntarsiaBinding.GetLeftBindingDirection() == BindingDirection.CurrentModuleDirection)
                                         bindingLeft = ccBind.IntarsiaBinding.GetLeftBindingKnittingElement();
                                     if (ccBind.IntarsiaBinding.GetRightBindingDirection() == BindingDirection.KnitOut)
                                         bindingRight = ccBind.IntarsiaBinding.GetRightBindingKnittingElement();
                                     break;
-                                case CarriageDirection.Left:
+                                case CarriageDirection.RightToLeft:
                                     if (ccBind.IntarsiaBinding.GetRightBindingDirection() == BindingDirection.CurrentModuleDirection)
                                         bindingRight = ccBind.IntarsiaBinding.GetRightBindingKnittingElement();
                                     if (ccBind.IntarsiaBinding.GetLeftBindingDirection() == BindingDirection.KnitOut)
@@ -279,8 +279,8 @@ namespace Phx.Components.Technic
                                 {
                                     info.directionToMove = ycRange.DirectionForKnitOut.Value;
 
-                                    var visualMirroring = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction.GetValueOrDefault() is CarriageDirection.Right or CarriageDirection.Indifferent;
-                                    var dirKnitOut = ycRange.DirectionForKnitOut is CarriageDirection.Right or CarriageDirection.Indifferent;
+                                    var visualMirroring = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction.GetValueOrDefault() is CarriageDirection.LeftToRight or CarriageDirection.Indifferent;
+                                    var dirKnitOut = ycRange.DirectionForKnitOut is CarriageDirection.LeftToRight or CarriageDirection.Indifferent;
 
                                     // In the Kw state, on the last row of this carrier's Yc field,
                                     // the outermost shape span in the knit-out direction is used
@@ -324,7 +324,7 @@ namespace Phx.Components.Technic
                                 // gives 49 and moving left gives 20.
                                 if (info.position == -1)
                                 {
-                                    info.position = (info.directionToMove == CarriageDirection.Right) ? ((shapeSpan.Start + shapeSpan.Count) - 1) : shapeSpan.Start;
+                                    info.position = (info.directionToMove == CarriageDirection.LeftToRight) ? ((shapeSpan.Start + shapeSpan.Count) - 1) : shapeSpan.Start;
                                 }
                                 // Without yarn protection, the single design and Yc definition
                                 // colours replace the combined ones.

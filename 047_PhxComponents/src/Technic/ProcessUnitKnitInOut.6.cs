@@ -286,13 +286,13 @@ public partial class ProcessUnitKnitInOut : ProcessUnitTechnicBase, IProcessUnit
         // for the right side. Knit-out mirrors this. Such edges get an extra row.
         if (insertInfo.isKnitIn)
         {
-            isExtraRow |= (insertInfo.side == AttribSide.LeftSide && insertInfo.direction == CarriageDirection.Right);
-            isExtraRow |= (insertInfo.side == AttribSide.RightSide && insertInfo.direction == CarriageDirection.Left);
+            isExtraRow |= (insertInfo.side == AttribSide.LeftSide && insertInfo.direction == CarriageDirection.LeftToRight);
+            isExtraRow |= (insertInfo.side == AttribSide.RightSide && insertInfo.direction == CarriageDirection.RightToLeft);
         }
         else
         {
-            isExtraRow |= (insertInfo.side == AttribSide.LeftSide && insertInfo.direction == CarriageDirection.Left);
-            isExtraRow |= (insertInfo.side == AttribSide.RightSide && insertInfo.direction == CarriageDirection.Right);
+            isExtraRow |= (insertInfo.side == AttribSide.LeftSide && insertInfo.direction == CarriageDirection.RightToLeft);
+            isExtraRow |= (insertInfo.side == AttribSide.RightSide && insertInfo.direction == CarriageDirection.LeftToRight);
         }
 
         isExtraRow |= rowPlacement == KnittingRowPlacement.ExtraRow;
@@ -466,7 +466,7 @@ public partial class ProcessUnitKnitInOut : ProcessUnitTechnicBase, IProcessUnit
         // mirrors this.
         if (insertInfo.isKnitIn)
         {
-            if (insertInfo.direction == CarriageDirection.Right)
+            if (insertInfo.direction == CarriageDirection.LeftToRight)
             {
                 newColumnId = State.GetColumnByIndex(outsideSpanStart).ColumnId;
             }
@@ -477,7 +477,7 @@ public partial class ProcessUnitKnitInOut : ProcessUnitTechnicBase, IProcessUnit
         }
         else
         {
-            if (insertInfo.direction == CarriageDirection.Right)
+            if (insertInfo.direction == CarriageDirection.LeftToRight)
             {
                 newColumnId = State.GetColumnByIndex(insertInfo.span.Start).ColumnId;
             }
@@ -766,7 +766,7 @@ public partial class ProcessUnitKnitInOut : ProcessUnitTechnicBase, IProcessUnit
 
             if (newIndex >= 0 && refIndex >= 0)
             {
-                if (insertInfo.direction == CarriageDirection.Right)
+                if (insertInfo.direction == CarriageDirection.LeftToRight)
                 {
                     int shift = newSpans[newIndex].Start - refSpans[refIndex].Start;
                     insertInfo.span.Start = insertInfo.span.Start - shift;
@@ -1132,7 +1132,7 @@ public partial class ProcessUnitKnitInOut : ProcessUnitTechnicBase, IProcessUnit
 
             if (cntKnitRows > 0 && isWasteRow)
             {
-                direction = direction != CarriageDirection.Left ? CarriageDirection.Left : CarriageDirection.Right;
+                direction = direction != CarriageDirection.RightToLeft ? CarriageDirection.RightToLeft : CarriageDirection.LeftToRight;
             }
 
             debugCount = 0;
@@ -1161,7 +1161,7 @@ public partial class ProcessUnitKnitInOut : ProcessUnitTechnicBase, IProcessUnit
             // starting direction. Directions alternate from there.
             if (knitRowsAfterReferenceRow > 0 && knitRowsAfterReferenceRow % 2 == 0)
             {
-                direction = direction != CarriageDirection.Left ? CarriageDirection.Left : CarriageDirection.Right;
+                direction = direction != CarriageDirection.RightToLeft ? CarriageDirection.RightToLeft : CarriageDirection.LeftToRight;
             }
 
             debugCount = 0;
@@ -1310,7 +1310,7 @@ public partial class ProcessUnitKnitInOut : ProcessUnitTechnicBase, IProcessUnit
 
                         setRow.Set(ControlDataKind.CarriageDirection, carriageDirection);
 
-                        direction = direction != CarriageDirection.Left ? CarriageDirection.Left : CarriageDirection.Right;
+                        direction = direction != CarriageDirection.RightToLeft ? CarriageDirection.RightToLeft : CarriageDirection.LeftToRight;
                     }
                     else
                     {

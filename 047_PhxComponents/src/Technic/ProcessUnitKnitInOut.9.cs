@@ -258,14 +258,14 @@ namespace Phx.Components.Technic
 			if (insertInfo.isKnitIn)
 			{
 				// Append Extra Knit-Row before in, if first knitin row of the partition
-				isExtraRow |= insertInfo.side == AttribSide.LeftSide && insertInfo.direction == CarriageDirection.Right;
-				isExtraRow |= insertInfo.side == AttribSide.RightSide && insertInfo.direction == CarriageDirection.Left;
+				isExtraRow |= insertInfo.side == AttribSide.LeftSide && insertInfo.direction == CarriageDirection.LeftToRight;
+				isExtraRow |= insertInfo.side == AttribSide.RightSide && insertInfo.direction == CarriageDirection.RightToLeft;
 			}
 			else
 			{
 				// Append Extra Knit-Row after in, if first knitin row of the partition
-				isExtraRow |= insertInfo.side == AttribSide.LeftSide && insertInfo.direction == CarriageDirection.Left;
-				isExtraRow |= insertInfo.side == AttribSide.RightSide && insertInfo.direction == CarriageDirection.Right;
+				isExtraRow |= insertInfo.side == AttribSide.LeftSide && insertInfo.direction == CarriageDirection.RightToLeft;
+				isExtraRow |= insertInfo.side == AttribSide.RightSide && insertInfo.direction == CarriageDirection.LeftToRight;
 			}
 
 			isExtraRow |= knittingRowPlacement == KnittingRowPlacement.ExtraRow;
@@ -346,7 +346,7 @@ namespace Phx.Components.Technic
 
 				if (outsideInsert >= 0 && outsideRef >= 0)
 				{
-					if (insertInfo.direction == CarriageDirection.Right)
+					if (insertInfo.direction == CarriageDirection.LeftToRight)
 					{
 						int dif = insertShapeList[outsideInsert].Start - refShapeList[outsideRef].Start;
 						insertInfo.span.Start -= dif;
@@ -458,13 +458,13 @@ namespace Phx.Components.Technic
 			{
 				// The start column is where the carriage begins. It is used only for the pin
 				// positions in the no-tile logs.
-				startColumnId = insertInfo.direction == CarriageDirection.Right
+				startColumnId = insertInfo.direction == CarriageDirection.LeftToRight
 					? State.GetColumnByIndex(shapeEnd).ColumnId
 					: State.GetColumnByIndex(insertInfo.span.Start).ColumnId;
 			}
 			else
 			{
-				startColumnId = insertInfo.direction == CarriageDirection.Right
+				startColumnId = insertInfo.direction == CarriageDirection.LeftToRight
 					? State.GetColumnByIndex(insertInfo.span.Start).ColumnId
 					: State.GetColumnByIndex(shapeEnd).ColumnId;
 			}
@@ -1159,9 +1159,9 @@ namespace Phx.Components.Technic
 				if (idx > 0 && direction)
 				{
 					// alternating, but direction from row above, also for modified part
-					currDirection = currDirection == CarriageDirection.Left
-						? CarriageDirection.Right
-						: CarriageDirection.Left;
+					currDirection = currDirection == CarriageDirection.RightToLeft
+						? CarriageDirection.LeftToRight
+						: CarriageDirection.RightToLeft;
 				}
 
 				rowsWithSymbolIdCounter = 0;
@@ -1198,9 +1198,9 @@ namespace Phx.Components.Technic
 				if (castOffCounter > 0 && castOffCounter % 2 == 0)
 				{
 					// equal amount of knitting and kicking rows. Times two due to the bookkeeping.
-					currDirection = currDirection == CarriageDirection.Left
-						? CarriageDirection.Right
-						: CarriageDirection.Left;
+					currDirection = currDirection == CarriageDirection.RightToLeft
+						? CarriageDirection.LeftToRight
+						: CarriageDirection.RightToLeft;
 				}
 
 				rowsWithSymbolIdCounter = 0;
@@ -1345,9 +1345,9 @@ namespace Phx.Components.Technic
 
 							// The direction alternates for each knit row, starting from the
 							// direction worked out above.
-							currDirection = currDirection == CarriageDirection.Left
-								? CarriageDirection.Right
-								: CarriageDirection.Left;
+							currDirection = currDirection == CarriageDirection.RightToLeft
+								? CarriageDirection.LeftToRight
+								: CarriageDirection.RightToLeft;
 						}
 
 						// Set kw from rowsWithSymbolId into pattern

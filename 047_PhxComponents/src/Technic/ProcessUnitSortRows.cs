@@ -548,14 +548,14 @@ namespace Phx.Components.Technic {
     {
       this.srcDataRowList.Clear();
       this.usedCarriageDirections = [ ];
-      this.carriageDirectionsToCheck = [ CarriageDirection.Left, CarriageDirection.Right, null ];
+      this.carriageDirectionsToCheck = [ CarriageDirection.RightToLeft, CarriageDirection.LeftToRight, null ];
       this.srcDataRowList = this.CreateSrcDataRowListForIntarsia();
 
 
       List<SrcAndDestDataRow> finalDataRowList = [ ];
      
       // The first visual row's main direction is derived as if the row before it ran to the right.
-      CarriageDirection? lastMainCarDir = CarriageDirection.Right;
+      CarriageDirection? lastMainCarDir = CarriageDirection.LeftToRight;
       Int32 firstVisRow                 = this.srcDataRowList.First().OriginalVisRowNumber;
       Int32 lastVisRow                  = this.srcDataRowList.Last().OriginalVisRowNumber;
       for (Int32 visNr = firstVisRow; visNr <= lastVisRow; visNr++)
@@ -952,9 +952,9 @@ namespace Phx.Components.Technic {
       }
 
       if (this.sharedMethods.IsDirectionLeftToRight(lastMainCarDir))
-        return CarriageDirection.Left;
+        return CarriageDirection.RightToLeft;
       if (this.sharedMethods.IsDirectionRightToLeft(lastMainCarDir))
-        return CarriageDirection.Right;
+        return CarriageDirection.LeftToRight;
       if (carDirInVisRow.Any())
         return carDirInVisRow.First();
 
@@ -972,13 +972,13 @@ namespace Phx.Components.Technic {
     {
       CarriageDirection? addedCarDir = null;
       if (this.sharedMethods.IsDirectionLeftToRight(actCarDir))
-        addedCarDir = CarriageDirection.Right;
+        addedCarDir = CarriageDirection.LeftToRight;
       else if (this.sharedMethods.IsDirectionRightToLeft(actCarDir))
-        addedCarDir = CarriageDirection.Left;
+        addedCarDir = CarriageDirection.RightToLeft;
 
       this.usedCarriageDirections.Add(addedCarDir);
 
-      if (addedCarDir == CarriageDirection.Right || addedCarDir == CarriageDirection.Left)
+      if (addedCarDir == CarriageDirection.LeftToRight || addedCarDir == CarriageDirection.RightToLeft)
       {
         CarriageDirection? contrareDir = this.sharedMethods.GetContrareDirection(addedCarDir);
         if (!this.usedCarriageDirections.Contains(contrareDir))

@@ -38,7 +38,7 @@ namespace Phx.Components.Technic {
             };
 
             // only rows knitting to the left or to the right have to be checked
-            if (presserFootRowInformation.RequestedDirection == null || (presserFootRowInformation.RequestedDirection != CarriageDirection.Right && presserFootRowInformation.RequestedDirection != CarriageDirection.Left) )
+            if (presserFootRowInformation.RequestedDirection == null || (presserFootRowInformation.RequestedDirection != CarriageDirection.LeftToRight && presserFootRowInformation.RequestedDirection != CarriageDirection.RightToLeft) )
             {
                 return retVal;
             }
@@ -242,7 +242,7 @@ namespace Phx.Components.Technic {
                 }
 
                 // we have a weft type presserfoot input. 
-                if (presserFootRowInformation.RequestedDirection == CarriageDirection.Left)
+                if (presserFootRowInformation.RequestedDirection == CarriageDirection.RightToLeft)
                 {
 
                     // we check the left side test functions if we have a left side weave input
@@ -543,7 +543,7 @@ namespace Phx.Components.Technic {
                     return retVal;
                 }
 
-                if (presserFootRowInformation.RequestedDirection == CarriageDirection.Left)
+                if (presserFootRowInformation.RequestedDirection == CarriageDirection.RightToLeft)
                 {
 
                     if (presserFootSideTocheck == PresserFootSystemSide.Rear)
@@ -2475,7 +2475,7 @@ namespace Phx.Components.Technic {
                                         {
                                             if (ccd.Items.Any())
                                             {
-                                                var isCarriageDirectionRight = stroke.CarrDirection == CarriageDirection.Right;
+                                                var isCarriageDirectionRight = stroke.CarrDirection == CarriageDirection.LeftToRight;
 
                                                 var newUsedItemsOfRefRow = tmp.GetOrDefault<IControlDataCollectionClamp>(ControlDataKind.CollectionClamp).GetWriteable();
                                                 
@@ -2842,7 +2842,7 @@ namespace Phx.Components.Technic {
 
             // if the last stroke does not end to the right, add a row that brings the carriage back to the right
             var lastStroke = strokes[strokes.Count - 1];
-                if (lastStroke.CarrDirection.HasValue && lastStroke.CarrDirection.Value != CarriageDirection.Right)
+                if (lastStroke.CarrDirection.HasValue && lastStroke.CarrDirection.Value != CarriageDirection.LeftToRight)
                 {
                     var currentTopRow = globAccessor.State.Rows.Last();
 
@@ -2858,7 +2858,7 @@ namespace Phx.Components.Technic {
 
                     // carriagedirection
                     var cdcd = newbackupRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarrDirection).GetWriteable();
-                    cdcd.SetCarriageDirectionInstruction(CarriageDirection.Right);
+                    cdcd.SetCarriageDirectionInstruction(CarriageDirection.LeftToRight);
                     newbackupRow.Set(ControlDataKind.CarrDirection, cdcd);
 
                     // stroke number
@@ -2889,7 +2889,7 @@ namespace Phx.Components.Technic {
                         if (row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).KnittingSystemInstruction != null
                             && row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).KnittingSystemInstruction == KnittingSystem.S7_NoKnitting
                             && row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarrDirection).CarriageDirectionInstruction != null
-                            && row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarrDirection).CarriageDirectionInstruction == CarriageDirection.Left)
+                            && row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarrDirection).CarriageDirectionInstruction == CarriageDirection.RightToLeft)
                         {
                             var cycleData = row.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles).GetWriteable();
                             cycleData.Add(scoIDToSwitch);

@@ -275,7 +275,7 @@ namespace Phx.Components.Technic
                         // For rightward travel, a carrier ends at the border when its right needle
                         // equals the last needle of the last inside span, or when its border
                         // preset says so. The leftward case mirrors this with the first needle.
-                        if (ycInfo.direction == CarriageDirection.Right)
+                        if (ycInfo.direction == CarriageDirection.LeftToRight)
                         {
                             if (insideShapeSpans.Last().Start + insideShapeSpans.Last().Count - 1 ==
                                 yarnCarrier.ColorPosRightNeedle)
@@ -458,7 +458,7 @@ namespace Phx.Components.Technic
                 // A carrier clamped on pass-over that is already moving toward its home side needs
                 // no knit-out row.
                 if (clampInstruction == ClampInstruction.ClampOnPassOver &&
-                    (!IsYcLeft(info.basePosition) && info.direction == CarriageDirection.Right || IsYcLeft(info.basePosition) && info.direction == CarriageDirection.Left))
+                    (!IsYcLeft(info.basePosition) && info.direction == CarriageDirection.LeftToRight || IsYcLeft(info.basePosition) && info.direction == CarriageDirection.RightToLeft))
                 {
                     continue;
                 }
@@ -470,7 +470,7 @@ namespace Phx.Components.Technic
                         // A left-home carrier that ended moving right travels left across every
                         // span left of its right needle. An outside span at the end is dropped so
                         // the knit-out ends on knitted needles.
-                        if (info.direction == CarriageDirection.Right)
+                        if (info.direction == CarriageDirection.LeftToRight)
                         {
                             //ride to left 
                             //Shape ranges outside of color ranges would be knitted out also -> remove these ranges
@@ -504,7 +504,7 @@ namespace Phx.Components.Technic
                                     ycInfoList = new List<YcInfo> { info },
                                     knitOutSpans = knitOutSpans
                                 };
-                                actInsertInfo.ycInfoList.First().direction = CarriageDirection.Left;
+                                actInsertInfo.ycInfoList.First().direction = CarriageDirection.RightToLeft;
                                 actInsertInfo.knit = true;
                                 // More than one span means the knit-out crosses an open neck, so
                                 // the V-neck KE is used.
@@ -550,7 +550,7 @@ namespace Phx.Components.Technic
                                     ycInfoList = new List<YcInfo> { info },
                                     knitOutSpans = knitOutSpans,
                                 };
-                                actInsertInfo.ycInfoList.First().direction = CarriageDirection.Left;
+                                actInsertInfo.ycInfoList.First().direction = CarriageDirection.RightToLeft;
                                 actInsertInfo.knit = true;
                                 actInsertInfo.vNeck = knitOutSpans.Count > 1;
                                 // The float is placed where the carrier stopped inside the span.
@@ -563,7 +563,7 @@ namespace Phx.Components.Technic
                     }
                     else
                     {
-                        if (info.direction == CarriageDirection.Left)
+                        if (info.direction == CarriageDirection.RightToLeft)
                         {
                             //ride to right 
                             //Shape ranges outside of color ranges would be knitted out also -> remove these ranges
@@ -594,7 +594,7 @@ namespace Phx.Components.Technic
                                     ycInfoList = new List<YcInfo> { info },
                                     knitOutSpans = knitOutSpans
                                 };
-                                actInsertInfo.ycInfoList.First().direction = CarriageDirection.Right;
+                                actInsertInfo.ycInfoList.First().direction = CarriageDirection.LeftToRight;
                                 actInsertInfo.knit = true;
                                 actInsertInfo.vNeck = knitOutSpans.Count > 1;
                                 actInsertInfo.setFloat = false;
@@ -635,7 +635,7 @@ namespace Phx.Components.Technic
                                     ycInfoList = new List<YcInfo> { info },
                                     knitOutSpans = knitOutSpans,
                                 };
-                                actInsertInfo.ycInfoList.First().direction = CarriageDirection.Right;
+                                actInsertInfo.ycInfoList.First().direction = CarriageDirection.LeftToRight;
                                 actInsertInfo.knit = true;
                                 actInsertInfo.vNeck = knitOutSpans.Count > 1;
                                 actInsertInfo.setFloat = breakRange;
@@ -942,7 +942,7 @@ namespace Phx.Components.Technic
 
             foreach (var entry in insertList)
             {
-                ComputeKeInsertList(entry.ycInfoList.First().direction == CarriageDirection.Right, entry);
+                ComputeKeInsertList(entry.ycInfoList.First().direction == CarriageDirection.LeftToRight, entry);
             }
             //sort insert entries
             SortInsertInfoList();
@@ -974,7 +974,7 @@ namespace Phx.Components.Technic
             //insert rows to the left part of rows
             List<InsertInfo> vNeckKnitsLeft = insertList.Where(a =>
                 a.vNeck && a.ycInfoList.First().regular == regular &&
-                a.ycInfoList.First().direction == CarriageDirection.Right).ToList();
+                a.ycInfoList.First().direction == CarriageDirection.LeftToRight).ToList();
             if (vNeckKnitsLeft.Any())
             {
                 int insertRowIndex = vNeckKnitsLeft.First().insertRow.RowIndex;
@@ -992,7 +992,7 @@ namespace Phx.Components.Technic
                     {
                         foreach (var entry in insertList.Where(entry =>
                                      entry.knit && entry.vNeck && entry.ycInfoList.First().direction ==
-                                     CarriageDirection.Right))
+                                     CarriageDirection.LeftToRight))
                         {
                             if (entry.ycInfoList.First().regular == regular)
                             {
@@ -1024,7 +1024,7 @@ namespace Phx.Components.Technic
             //insert rows to right part of rows
             var vNeckKnitsRight = insertList.Where(a =>
                 a.vNeck && a.ycInfoList.First().regular == regular &&
-                a.ycInfoList.First().direction == CarriageDirection.Left).ToList();
+                a.ycInfoList.First().direction == CarriageDirection.RightToLeft).ToList();
             if (vNeckKnitsRight.Any())
             {
                 int insertRowIndex = vNeckKnitsRight.First().insertRow.RowIndex;
@@ -1042,7 +1042,7 @@ namespace Phx.Components.Technic
                     {
                         foreach (var entry in insertList.Where(entry =>
                                      entry.knit && entry.vNeck && entry.ycInfoList.First().direction ==
-                                     CarriageDirection.Left))
+                                     CarriageDirection.RightToLeft))
                         {
                             if (entry.ycInfoList.First().regular == regular)
                             {
@@ -1080,7 +1080,7 @@ namespace Phx.Components.Technic
             int insertRowIndex = insertInfo.insertRow.RowIndex;
             if (insertRowIndex == int.MaxValue) return;
             actInsertInfo = insertInfo;
-            if (insertInfo.ycInfoList.First().direction == CarriageDirection.Right)
+            if (insertInfo.ycInfoList.First().direction == CarriageDirection.LeftToRight)
             {
                 foreach (var rowRangeInfo in keRowRangeListNormal.Where(entry =>
                              entry.attributeDirection == AttributeDir.dirToRight ||
@@ -1196,7 +1196,7 @@ namespace Phx.Components.Technic
             // already inserted for this side. A carrier on the same track with a base position
             // further out than this one was knitted out earlier, so the new row goes before that
             // row (after = false) to keep the carriers in border order.
-            if (fromLeft && actDir == CarriageDirection.Left && ycInfoList != null)
+            if (fromLeft && actDir == CarriageDirection.RightToLeft && ycInfoList != null)
             {
                 //use ledt insert
                 YcInfo ycInfoForInsert = ycInfoList[0];
@@ -1222,7 +1222,7 @@ namespace Phx.Components.Technic
                     }
                 }
             }
-            else if (!fromLeft && actDir == CarriageDirection.Right && ycInfoList != null)
+            else if (!fromLeft && actDir == CarriageDirection.LeftToRight && ycInfoList != null)
             {
                 //use right insert
                 YcInfo ycInfoForInsert = ycInfoList[0];
@@ -1393,7 +1393,7 @@ namespace Phx.Components.Technic
                 }
             }
 
-            CarriageDirection cardir = fromLeft ? CarriageDirection.Right : CarriageDirection.Left;
+            CarriageDirection cardir = fromLeft ? CarriageDirection.LeftToRight : CarriageDirection.RightToLeft;
             var ctData = newRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.ControlDataCarriageDirection).GetWriteable();
             ctData.SetCarriageDirectionInstruction(cardir);
             newRow.Set(ControlDataKind.ControlDataCarriageDirection, ctData);
@@ -1488,12 +1488,12 @@ namespace Phx.Components.Technic
             AttributeDir attribDir = AttributeDir.dirUndef;
             if (tile.AttribValues != null && tile.AttribValues.Directions.Any())
             {
-                if (tile.AttribValues.Directions.Contains(CarriageDirection.Left))
+                if (tile.AttribValues.Directions.Contains(CarriageDirection.RightToLeft))
                 {
                     actTileRight = tile;
                     attribDir = AttributeDir.dirToLeft;
                 }
-                else if (tile.AttribValues.Directions.Contains(CarriageDirection.Right))
+                else if (tile.AttribValues.Directions.Contains(CarriageDirection.LeftToRight))
                 {
                     actTileLeft = tile;
                     attribDir = AttributeDir.dirToRight;
@@ -2113,8 +2113,8 @@ namespace Phx.Components.Technic
         /// </summary>
         private bool IsClampingImmediatelyFromFPM(Key16 ycColor, Key16 usedDesignColorKey, CarriageDirection carriageDirection, bool isBasePosLeft)
         {
-            if (isBasePosLeft && carriageDirection == CarriageDirection.Right ||
-                !isBasePosLeft && carriageDirection == CarriageDirection.Left)
+            if (isBasePosLeft && carriageDirection == CarriageDirection.LeftToRight ||
+                !isBasePosLeft && carriageDirection == CarriageDirection.RightToLeft)
             {
                 return false;
             }

@@ -516,8 +516,8 @@ namespace Phx.Components.Technic
                 builder.PresserFootInstruction != PresserFootS.RequestRight)
                 return true;
 
-            if (request.CarriageDir != CarriageDirection.Left &&
-                request.CarriageDir != CarriageDirection.Right)
+            if (request.CarriageDir != CarriageDirection.RightToLeft &&
+                request.CarriageDir != CarriageDirection.LeftToRight)
                 return true;
 
             if (request.KnitSys < KnittingSystem.FirstKnittingSystem ||
@@ -745,8 +745,8 @@ namespace Phx.Components.Technic
 
                     // An autarkic right move followed by a left knit, or the reverse, is the case
                     // that can collide.
-                    if ((strokeRow.CarrDirection == CarriageDirection.AutarcRight && request.CarriageDir == CarriageDirection.Left)
-                        || (strokeRow.CarrDirection == CarriageDirection.AutarcLeft && request.CarriageDir == CarriageDirection.Right))
+                    if ((strokeRow.CarrDirection == CarriageDirection.AutarcRight && request.CarriageDir == CarriageDirection.RightToLeft)
+                        || (strokeRow.CarrDirection == CarriageDirection.AutarcLeft && request.CarriageDir == CarriageDirection.LeftToRight))
                     {
                         var row = globAccessor.PatternCache.Get((uint)strokeRow.RowIndex!);
 

@@ -1224,7 +1224,7 @@ namespace Phx.Components.Technic
         private IControlDataEnums.KnittingSystem? GetLogicalSystemForCarriagedirection(CarriageDirection? carriageDirectionInRow, int physSystem, int systemCount)
         {
             int kService = physSystem;
-            if (carriageDirectionInRow == CarriageDirection.Right)
+            if (carriageDirectionInRow == CarriageDirection.LeftToRight)
             {
                 kService = Math.Abs(physSystem - systemCount) + 1;
             }
@@ -1353,8 +1353,8 @@ namespace Phx.Components.Technic
             RangesOfNeedleSelection = new RowDataCache.RowRangeDeciNic[2, Enum.GetValues(typeof(ProcessRowArea)).Length];
             // When no carriage direction is set, both directions are computed. Multi-system
             // optimised rows always get both full-row ranges, even when a direction is set.
-            bool toRight = !CarriageDirectionInRow.HasValue || CarriageDirectionInRow.Value != CarriageDirection.Left;
-            bool toLeft = !CarriageDirectionInRow.HasValue || CarriageDirectionInRow.Value != CarriageDirection.Right;
+            bool toRight = !CarriageDirectionInRow.HasValue || CarriageDirectionInRow.Value != CarriageDirection.RightToLeft;
+            bool toLeft = !CarriageDirectionInRow.HasValue || CarriageDirectionInRow.Value != CarriageDirection.LeftToRight;
             if (toRight || IsMultiSystemOptimized)
             {
                 RangesOfNeedleSelection[0, (int)ProcessRowArea.LeftAndRightArear] = CalculateRowRange(gA, false, ProcessRowArea.LeftAndRightArear, rowBeforeFromTop);
@@ -1699,7 +1699,7 @@ namespace Phx.Components.Technic
                         // Each bound moves outward one needle at a time and stops at an inactive
                         // neighbour or the bed edge. Moving right, the W/E down zone extends to
                         // the left and the up zone to the right; moving left, this is reversed.
-                        if (carriageDirectionInRow == CarriageDirection.Right)
+                        if (carriageDirectionInRow == CarriageDirection.LeftToRight)
                         {
                             for (int pos = 1; pos <= downPresserFootWGauge; pos++)
                             {
@@ -1752,7 +1752,7 @@ namespace Phx.Components.Technic
                                 standingThreads.EndNeedlePresserFootE++;
                             }
                         }
-                        if (carriageDirectionInRow == CarriageDirection.Left)
+                        if (carriageDirectionInRow == CarriageDirection.RightToLeft)
                         {
                             for (int pos = 1; pos <= downPresserFootWGauge; pos++)
                             {

@@ -421,7 +421,7 @@ namespace Phx.Components.Technic
             }
             set
             {
-                if ((value == CarriageDirection.Right) || (value == CarriageDirection.Left))
+                if ((value == CarriageDirection.LeftToRight) || (value == CarriageDirection.RightToLeft))
                 {
                     this.carrDirection = value;
                 }
@@ -444,11 +444,11 @@ namespace Phx.Components.Technic
         {
             string retStr;
             string carrDirStr;
-            if (carrDirection == CarriageDirection.Right)
+            if (carrDirection == CarriageDirection.LeftToRight)
             {
                 carrDirStr = ">> ";
             }
-            else if (carrDirection == CarriageDirection.Left)
+            else if (carrDirection == CarriageDirection.RightToLeft)
             {
                 carrDirStr = "<< ";
             }
@@ -530,8 +530,8 @@ namespace Phx.Components.Technic
             string rightOverallStr;
 
             // Start or end equal to the unset extreme for the direction prints as "inv".
-            if ((carrDirection == CarriageDirection.Right && this.CorrectStartPosition == int.MaxValue ||
-                carrDirection != CarriageDirection.Right && this.CorrectStartPosition == int.MinValue))
+            if ((carrDirection == CarriageDirection.LeftToRight && this.CorrectStartPosition == int.MaxValue ||
+                carrDirection != CarriageDirection.LeftToRight && this.CorrectStartPosition == int.MinValue))
             {
                 startPositionStr = "inv";
             } else { 
@@ -539,8 +539,8 @@ namespace Phx.Components.Technic
             }
 
 
-            if (carrDirection != CarriageDirection.Right && this.CorrectEndPosition == int.MaxValue ||
-                carrDirection == CarriageDirection.Right && this.CorrectEndPosition == int.MinValue)
+            if (carrDirection != CarriageDirection.LeftToRight && this.CorrectEndPosition == int.MaxValue ||
+                carrDirection == CarriageDirection.LeftToRight && this.CorrectEndPosition == int.MinValue)
             {
                 endPositionStr = "inv";
             }
@@ -568,7 +568,7 @@ namespace Phx.Components.Technic
             }
           
 
-            if (this.carrDirection == CarriageDirection.Right)
+            if (this.carrDirection == CarriageDirection.LeftToRight)
             {
                 retStr += String.Concat("UsedPath(", startPositionStr, "->", endPositionStr, ") ");
             }
@@ -594,14 +594,14 @@ namespace Phx.Components.Technic
         {
             string retStr;
             string carrDirStr;
-            if (carrDirection == CarriageDirection.Right)
+            if (carrDirection == CarriageDirection.LeftToRight)
             {
                 carrDirStr = ">> ";
                 // Positions are divided by 5 for display.
                 retStr = carrDirStr + (CorrectStartPosition / 5).ToString() + "-"
                      + (CorrectEndPosition / 5).ToString();
             }
-            else if (carrDirection == CarriageDirection.Left)
+            else if (carrDirection == CarriageDirection.RightToLeft)
             {
                 carrDirStr = "<< ";
                 retStr = carrDirStr + (CorrectEndPosition / 5).ToString() + "-"
@@ -769,7 +769,7 @@ namespace Phx.Components.Technic
         /// </summary>
         internal void InitOpt()
         {
-            this.CarrDirectionToLeft = this.CarrDirection == CarriageDirection.Left;
+            this.CarrDirectionToLeft = this.CarrDirection == CarriageDirection.RightToLeft;
             this.Opti_isEmpty = true;
             this.StrokeLengthValid = false;
             this.Opti_LeftOverall = int.MaxValue;
@@ -1096,7 +1096,7 @@ namespace Phx.Components.Technic
                     // by a fixed 670 past the start instead of travelling to the next start.
                     if (CarrDirection.HasValue && IsS0Stroke() && Opti_BackLink != null)
                     {
-                        if (CarrDirection.Value == CarriageDirection.Left)
+                        if (CarrDirection.Value == CarriageDirection.RightToLeft)
                         {
                             if (CorrectStartPosition < StartPositionOfNextStroke)
                             {
@@ -1280,7 +1280,7 @@ namespace Phx.Components.Technic
                 if (system > 0)
                 {
                     int systemIndex;
-                    if (carrDirection == CarriageDirection.Right)
+                    if (carrDirection == CarriageDirection.LeftToRight)
                     {
                         systemIndex = gA.McConfigData.MaxUsableKnitSys - system;
                     }

@@ -58,7 +58,7 @@ namespace Phx.Components.Technic
         /// </summary>
         internal bool IsCarriageDirectionReal()
         {
-            if (this.carrDirection == null || CarriageDirection.Left != this.carrDirection && CarriageDirection.Right != this.carrDirection)
+            if (this.carrDirection == null || CarriageDirection.RightToLeft != this.carrDirection && CarriageDirection.LeftToRight != this.carrDirection)
             {
                 return false;
             }

@@ -344,8 +344,8 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration
           };
           CarriageDirection[] carriageDirectionArray = new CarriageDirection[2]
           {
-            CarriageDirection.Left,
-            CarriageDirection.Right
+            CarriageDirection.RightToLeft,
+            CarriageDirection.LeftToRight
           };
           foreach (IControlDataEnums.KnittingSystem system in knittingSystemArray)
           {

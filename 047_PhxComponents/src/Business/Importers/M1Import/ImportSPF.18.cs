@@ -239,7 +239,7 @@ namespace Phx.Components.Business.Importers.M1Import
         {
           for (IControlDataEnums.NeedleBed needleBed = IControlDataEnums.NeedleBed.FirstBed; (int)needleBed <= machine.Attrib.NeedleBed.Count; ++needleBed)
           {
-            foreach (CarriageDirection carriageDirection in new CarriageDirection[2] { CarriageDirection.Right, CarriageDirection.Left })
+            foreach (CarriageDirection carriageDirection in new CarriageDirection[2] { CarriageDirection.LeftToRight, CarriageDirection.RightToLeft })
             {
               List<SysFunction> tmpCamFunctionList = new List<SysFunction>();
               if ((systemFunctions[savePos] & 2 /*Tuck*/) == 2)
@@ -297,7 +297,7 @@ namespace Phx.Components.Business.Importers.M1Import
         // and a one-sided entry moves to the other bed. The additional beds are not touched.
         for (IControlDataEnums.KnittingSystem knittingSystem = IControlDataEnums.KnittingSystem.FirstSystem; (int)knittingSystem <= machine.Attrib.System.SysCount; ++knittingSystem)
         {
-          foreach (CarriageDirection carriageDirection in new CarriageDirection[2] { CarriageDirection.Right, CarriageDirection.Left })
+          foreach (CarriageDirection carriageDirection in new CarriageDirection[2] { CarriageDirection.LeftToRight, CarriageDirection.RightToLeft })
           {
             List<SysFunction> frontAvailableCamFunctions = machine.Attrib.CamFunction.PossibleCamFunctions(knittingSystem, IControlDataEnums.NeedleBed.Front, carriageDirection).ToList();
             List<SysFunction> backAvailableCamFunctions = machine.Attrib.CamFunction.PossibleCamFunctions(knittingSystem, IControlDataEnums.NeedleBed.Back, carriageDirection).ToList();

@@ -115,8 +115,8 @@ namespace Phx.Components.Data.PatternData.Machine
             {
                 switch (value)
                 {
-                    case CarriageDirection.Left:
-                    case CarriageDirection.Right:
+                    case CarriageDirection.RightToLeft:
+                    case CarriageDirection.LeftToRight:
                         break;
                     default:
                         throw new ArgumentException($"CarriageDirection {value} out of range.");
@@ -251,8 +251,8 @@ namespace Phx.Components.Data.PatternData.Machine
             {
                 return -1;
             }
-            if (carriageDirection != CarriageDirection.Left &&
-                carriageDirection != CarriageDirection.Right)
+            if (carriageDirection != CarriageDirection.RightToLeft &&
+                carriageDirection != CarriageDirection.LeftToRight)
             {
                 return -1;
             }

@@ -82,10 +82,10 @@ namespace Phx.Components.Technic {
                         // Each ADF direction maps to its plain counterpart, so LeftAdf becomes
                         // Left and RightAdf becomes Right.
                         if (currentInstruction.Value == CarriageDirection.LeftAdf) {
-                            cr = CarriageDirection.Left;
+                            cr = CarriageDirection.RightToLeft;
                         }
                         else if (currentInstruction.Value == CarriageDirection.RightAdf) {
-                            cr = CarriageDirection.Right;
+                            cr = CarriageDirection.LeftToRight;
                         }
 
                         if (cr.HasValue) {

@@ -123,13 +123,13 @@ namespace Phx.Components.Technic
                                 // A left-border range is only moved if some tile of the module
                                 // carries a left carriage direction; the right side below follows
                                 // the same rule.
-                                if (tiles.Any(i => i.AttribValues.Directions.Contains(CarriageDirection.Left)) == false)
+                                if (tiles.Any(i => i.AttribValues.Directions.Contains(CarriageDirection.RightToLeft)) == false)
                                     continue;
                             }
 
                             if (info.IsRightSideAtShapeBorder)
                             {
-                                if (tiles.Any(i => i.AttribValues.Directions.Contains(CarriageDirection.Right)) == false)
+                                if (tiles.Any(i => i.AttribValues.Directions.Contains(CarriageDirection.LeftToRight)) == false)
                                     continue;
                             }
 

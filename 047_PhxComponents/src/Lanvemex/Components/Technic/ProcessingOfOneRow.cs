@@ -131,7 +131,7 @@ namespace Phx.Components.Technic
             {
                 if (presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW == PresserFootSystemSide.PresserSideFree)
                 {
-                    if (presserFootRowInformation.RequestedDirection == CarriageDirection.ToLeft)
+                    if (presserFootRowInformation.RequestedDirection == CarriageDirection.RightToLeft)
                     {
                         presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW = PresserFootSystemSide.PresserSideRear;
                     }
@@ -204,7 +204,7 @@ namespace Phx.Components.Technic
                             // ...) name the type and side shown in the message.
                             if (systemSideDeflector == ProcessingOfOneRow.SystemSideForPresserfootTypeDeflector.SystemSideDeflectorFront)
                             {
-                                if (presserFootRowInformation.RequestedDirection == CarriageDirection.ToLeft)
+                                if (presserFootRowInformation.RequestedDirection == CarriageDirection.RightToLeft)
                                 {
                                     if (!globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableFront[(int)PresserFootVisualKind.DeflectorB])
                                     {
@@ -229,7 +229,7 @@ namespace Phx.Components.Technic
                             }
                             else if (systemSideDeflector == ProcessingOfOneRow.SystemSideForPresserfootTypeDeflector.SystemSideDeflectorRear)
                             {
-                                if (presserFootRowInformation.RequestedDirection == CarriageDirection.ToLeft)
+                                if (presserFootRowInformation.RequestedDirection == CarriageDirection.RightToLeft)
                                 {
                                     if (!globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableRear[(int)PresserFootVisualKind.DeflectorA])
                                     {
@@ -279,7 +279,7 @@ namespace Phx.Components.Technic
                         // delayed so it can be retried.
                         if (systemSideDeflector == ProcessingOfOneRow.SystemSideForPresserfootTypeDeflector.SystemSideDeflectorBothSidePossible)
                         {
-                            if (presserFootRowInformation.RequestedDirection == CarriageDirection.ToLeft)
+                            if (presserFootRowInformation.RequestedDirection == CarriageDirection.RightToLeft)
                             {
                                 // Moving left, the valid pairs are A rear or B front. A rear is
                                 // checked first and wins when both are mounted.
@@ -369,7 +369,7 @@ namespace Phx.Components.Technic
                         presserFootModInfoW.presserFootSideW = PresserFootSystemSide.PresserSideFront;
                         presserFootRowInformation.presserFootInputDataOfTechnicRow.systemSideOfRowW = (PresserFootSystemSide)presserFootModInfoW.presserFootSideW;
 
-                        if (presserFootRowInformation.RequestedDirection == CarriageDirection.ToLeft)
+                        if (presserFootRowInformation.RequestedDirection == CarriageDirection.RightToLeft)
                         {
                             // Cancel when the configuration has no such type at all. Delay when
                             // the type exists but isn't the one mounted front on this system. The
@@ -433,7 +433,7 @@ namespace Phx.Components.Technic
                         StrokeRowModificationInfo.PresserFootModInfoW presserFootModInfoW = new StrokeRowModificationInfo.PresserFootModInfoW();
                         presserFootModInfoW.presserFootSideW = PresserFootSystemSide.PresserSideRear;
 
-                        if (presserFootRowInformation.RequestedDirection == CarriageDirection.ToLeft)
+                        if (presserFootRowInformation.RequestedDirection == CarriageDirection.RightToLeft)
                         {
                             if (!globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableRear[(int)PresserFootVisualKind.DeflectorA])
                             {
@@ -500,7 +500,7 @@ namespace Phx.Components.Technic
                         presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow == PresserFootTypeKind.PresserFootFastfeeding
                        )
                     {
-                        if (presserFootRowInformation.RequestedDirection == CarriageDirection.ToLeft)
+                        if (presserFootRowInformation.RequestedDirection == CarriageDirection.RightToLeft)
                         {
                             presserFootModInfoW.presserFootSideW = PresserFootSystemSide.PresserSideRear;
                         }
@@ -512,7 +512,7 @@ namespace Phx.Components.Technic
                     }
                     else if (presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow == PresserFootTypeKind.DeflectorB)
                     {
-                        if (presserFootRowInformation.RequestedDirection == CarriageDirection.ToLeft)
+                        if (presserFootRowInformation.RequestedDirection == CarriageDirection.RightToLeft)
                         {
                             presserFootModInfoW.presserFootSideW = PresserFootSystemSide.PresserSideFront;
                         }
@@ -526,7 +526,7 @@ namespace Phx.Components.Technic
                              presserFootRowInformation.presserFootInputDataOfTechnicRow.wTypeOfRow == PresserFootTypeKind.IntarsiaPresserFoot
                             )
                     {
-                        if (presserFootRowInformation.RequestedDirection == CarriageDirection.ToLeft)
+                        if (presserFootRowInformation.RequestedDirection == CarriageDirection.RightToLeft)
                         {
                             presserFootModInfoW.presserFootSideW = PresserFootSystemSide.PresserSideRear;
                         }

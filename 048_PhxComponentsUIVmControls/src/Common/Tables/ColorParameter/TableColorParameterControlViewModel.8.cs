@@ -252,14 +252,14 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                                           // for each entry.
                                           Color =
                                               ApplicationSettings.DefaultColors.CarriageDirection[
-                                                  Phx.Components.Data.PatternData.State.CarriageDirection.ToLeft],
+                                                  Phx.Components.Data.PatternData.State.CarriageDirection.RightToLeft],
                                           TranslationKey = "YarnCarrierDialog_FPM_KnitInToLeft",
                                           IconResource = "StartDirectionToLeft16"
                                       },
                                       new ComboBoxHelperItemViewModel(Phx.Components.Data.PatternData.Tables.FirstKnittingDirection.ToLeft){
                                           Color =
                                               ApplicationSettings.DefaultColors.CarriageDirection[
-                                                  Phx.Components.Data.PatternData.State.CarriageDirection.ToRight],
+                                                  Phx.Components.Data.PatternData.State.CarriageDirection.LeftToRight],
                                           TranslationKey = "YarnCarrierDialog_FPM_KnitInToRight",
                                           IconResource = "StartDirectionToRight16"
                                       },

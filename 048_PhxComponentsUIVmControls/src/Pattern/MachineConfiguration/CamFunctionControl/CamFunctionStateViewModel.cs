@@ -19,8 +19,8 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamFunctionC
       ParentViewModel = parentViewModel;
       SystemFunction = systemFunction;
       NeedleBed = needleBed;
-      ToLeftState = new CamFunctionStateItemViewModel(this, SystemFunction, NeedleBed, CarriageDirection.ToLeft);
-      ToRightState = new CamFunctionStateItemViewModel(this, SystemFunction, NeedleBed, CarriageDirection.ToRight);
+      ToLeftState = new CamFunctionStateItemViewModel(this, SystemFunction, NeedleBed, CarriageDirection.RightToLeft);
+      ToRightState = new CamFunctionStateItemViewModel(this, SystemFunction, NeedleBed, CarriageDirection.LeftToRight);
     }
 
     public CamFunctionItemViewModel ParentViewModel { get; }
@@ -89,8 +89,8 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamFunctionC
     {
       return carriageDirection switch
       {
-        CarriageDirection.ToLeft => ToLeftState,
-        CarriageDirection.ToRight => ToRightState,
+        CarriageDirection.RightToLeft => ToLeftState,
+        CarriageDirection.LeftToRight => ToRightState,
         _ => throw new ArgumentOutOfRangeException(nameof(carriageDirection), carriageDirection, null)
       };
     }

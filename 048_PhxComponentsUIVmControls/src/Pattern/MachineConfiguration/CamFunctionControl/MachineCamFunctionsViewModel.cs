@@ -442,7 +442,7 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamFunctionC
                             // present to needle bed on the front needle bed is a special case, as 'Present to needle bed' and 'present to needle bed double bed' cam functions are mutually exclusive options
                             SysFunction sysFunction = GetCorrespondSysFunction(cfItem.SystemFunction, needleBed);
 
-                            foreach (var direction in new[] { CarriageDirection.ToLeft, CarriageDirection.ToRight })
+                            foreach (var direction in new[] { CarriageDirection.RightToLeft, CarriageDirection.LeftToRight })
                             {
                                 var validFunctions = MachineData.Attrib.CamFunction.ValidCamFunctions(systemItem.KnittingSystem, needleBed, direction);
                                 var camFunctionState = cfItem.GetCamFunctionState(needleBed).GetDirectionState(direction);
@@ -929,16 +929,16 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamFunctionC
                         case NeedleBed.FrontNeedleBed:
                             switch (camFunctionInfo.CarriageDirection)
                             {
-                                case CarriageDirection.ToLeft: return camFunction.FrontState.ToLeftState.IsActive;
-                                case CarriageDirection.ToRight: return camFunction.FrontState.ToRightState.IsActive;
+                                case CarriageDirection.RightToLeft: return camFunction.FrontState.ToLeftState.IsActive;
+                                case CarriageDirection.LeftToRight: return camFunction.FrontState.ToRightState.IsActive;
                             }
 
                             break;
                         case NeedleBed.RearNeedleBed:
                             switch (camFunctionInfo.CarriageDirection)
                             {
-                                case CarriageDirection.ToLeft: return camFunction.RearState.ToLeftState.IsActive;
-                                case CarriageDirection.ToRight: return camFunction.RearState.ToRightState.IsActive;
+                                case CarriageDirection.RightToLeft: return camFunction.RearState.ToLeftState.IsActive;
+                                case CarriageDirection.LeftToRight: return camFunction.RearState.ToRightState.IsActive;
                             }
 
                             break;

@@ -26,8 +26,8 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificat
       this.NeedleBed = needleBed;
       // Both direction items are created once and never replaced, so bindings to ToLeftState and
       // ToRightState stay valid.
-      this.ToLeftState = new CamModificationStateItemViewModel(this, this.CamModification, this.NeedleBed, CarriageDirection.Left);
-      this.ToRightState = new CamModificationStateItemViewModel(this, this.CamModification, this.NeedleBed, CarriageDirection.Right);
+      this.ToLeftState = new CamModificationStateItemViewModel(this, this.CamModification, this.NeedleBed, CarriageDirection.RightToLeft);
+      this.ToRightState = new CamModificationStateItemViewModel(this, this.CamModification, this.NeedleBed, CarriageDirection.LeftToRight);
     }
 
     /// <summary> Gets the parent view model. </summary>
@@ -200,9 +200,9 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamModificat
     {
       switch (carriageDirection)
       {
-        case CarriageDirection.Right:
+        case CarriageDirection.LeftToRight:
           return this.ToRightState;
-        case CarriageDirection.Left:
+        case CarriageDirection.RightToLeft:
           return this.ToLeftState;
         default:
           // Only Left and Right have an item; any other value is rejected.
