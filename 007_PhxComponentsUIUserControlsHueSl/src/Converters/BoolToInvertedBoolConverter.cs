@@ -5,7 +5,7 @@ using System.Windows.Data;
 namespace Phx.Components.UI.UserControls.HueSlider.Converters
 {
     [ValueConversion(typeof(bool), typeof(bool))]
-    class BoolToInvertedBoolConverter : IValueConverter
+    public class BoolToInvertedBoolConverter : IValueConverter
     {
         #region IValueConverter Members
 

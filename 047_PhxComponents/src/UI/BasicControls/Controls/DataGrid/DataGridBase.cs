@@ -22,6 +22,7 @@ using Phx.Components.UI.BasicControls.Converter;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.BasicControls.Validation;
 using Phx.Translation;
+using BooleanInvertConverter = Phx.Components.UI.UserControls.HueSlider.Converters.BoolToInvertedBoolConverter;
 using DataGridCheckBoxColumn = Phx.Components.UI.BasicControls.Controls.DataGrid.Columns.DataGridCheckBoxColumn;
 using DataGridComboBoxColumn = Phx.Components.UI.BasicControls.Controls.DataGrid.Columns.DataGridComboBoxColumn;
 using DataGridTemplateColumn = Phx.Components.UI.BasicControls.Controls.DataGrid.Columns.DataGridTemplateColumn;

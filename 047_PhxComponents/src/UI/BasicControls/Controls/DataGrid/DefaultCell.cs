@@ -138,7 +138,7 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid
                 // When the number control holds a converter error, the source is updated once more
                 // before the editor is thrown away so the error goes through the binding's own
                 // validation path.
-                if (numberControl?.ErrorState == NumberControl.NumberControlError.FromConverter)
+                if (numberControl?.ErrorState == Phx.Components.UI.BasicControls.Validation.ErrorState.ValueInvalid)
                 {
                     var bindingExpression = numberControl.GetBindingExpression(NumberControl.ValueProperty);
                     bindingExpression?.UpdateSource();

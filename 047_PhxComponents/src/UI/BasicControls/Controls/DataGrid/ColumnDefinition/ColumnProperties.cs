@@ -89,6 +89,8 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition
 
         public bool CanCopyContent { get; set; } = true;
 
+        public bool CanPasteContent { get; set; } = true;
+
         public bool CanUserPasteContentOnAllColumns { get; set; }
 
         /// <summary>

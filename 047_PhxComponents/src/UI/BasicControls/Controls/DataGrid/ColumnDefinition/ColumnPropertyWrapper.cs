@@ -46,5 +46,12 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition
         /// When set, it replaces CanBeNull.
         /// </summary>
         public BindingBase CanBeNullBinding { get; set; }
+
+        /// <summary>
+        /// Value that a reset writes into the cell; ResetValueBinding, when set, reads it from the item instead.
+        /// </summary>
+        public object ResetValue { get; set; }
+
+        public Binding ResetValueBinding { get; set; }
     }
 }

@@ -93,9 +93,9 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid.Columns
         BindingOperations.ClearBinding(target, property);
     }
 
-    public void ApplyStyle(bool isEditing, bool defaultToElementStyle, FrameworkElement element)
+    public void ApplyStyle(bool isEditing, bool isDefaultStyleApplied, FrameworkElement element)
     {
-      var s = PickStyle(isEditing, defaultToElementStyle);
+      var s = PickStyle(isEditing, isDefaultStyleApplied);
       if (s != null)
         element.Style = s;
     }

@@ -89,7 +89,7 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid
       if (parent.IsNewItemPlaceholder(cellInfo.Item))
         return false;
       if (property.CanBeNullBinding != null)
-        condition = (bool) ReflectionHelper.GetProperty(cellInfo.Item, property.CanBeNullBinding.Path.Path);
+        condition = (bool) ReflectionHelper.GetProperty(cellInfo.Item, ((Binding)property.CanBeNullBinding).Path.Path);
       // A nullable cell still counts as not nullable when its validator rejects empty text.
       if (condition)
       {
