@@ -10,6 +10,7 @@ using Phx.View;
 using System.Linq;
 using System.Runtime;
 using System.Windows.Controls;
+using Phx;
 
 namespace Lanvemex
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using Lanvemex;
 using ActiproSoftware.Windows.Controls.Ribbon;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.ViewModel;

@@ -3,6 +3,7 @@ using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.Dialogs.Common;
+using LanvemexMessageBox = Phx.Components.UI.Dialogs.Common.PhxMessageBox;
 using Phx.Helper;
 using Phx.Translation;
 using System;

@@ -31,5 +31,7 @@ namespace Phx.Components.Infrastructure
         SintralCheck,
 
         UploadToPatternShop,
+
+        SequenceEditor,
     }
 }
