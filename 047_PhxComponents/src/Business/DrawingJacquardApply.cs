@@ -457,7 +457,7 @@ public class DrawingJacquardApply : IDrawingJacquardApply, Phx.Components.Infras
 					// Colors were removed when the table sequence is longer than the set of
 					// colours still present after drawing.
 					bool colorsRemoved = System.Linq.Enumerable.Count(tableItemRefJacquard.ColorSequence1Items) > colorsInJacquard.Count;
-					var stateDataBases = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(statesToCheck, (Phx.Components.Data.PatternData.State.IStateDataBase stateData) => stateData.UsedInformation.IsTableKeyUsed(Phx.Components.Data.PatternData.Tables.TableKind.TbJacquard, jacKey)));
+					var stateDataBases = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(statesToCheck, (Phx.Components.Data.PatternData.State.IStateDataBase stateData) => stateData.UsedInformation.IsTableKeyUsed(Phx.Components.Data.PatternData.Tables.TableKind.Jacquard, jacKey)));
 					// A jacquard used in more than one state, or also present in untouched clouds,
 					// is not edited in place; a new item with the next free main key is made for
 					// the drawn area instead.
@@ -602,7 +602,7 @@ public class DrawingJacquardApply : IDrawingJacquardApply, Phx.Components.Infras
 					var jacquardErrorState2 = CanUpdateJacquard(jacKey2, out var drawingColors2, out var colorsInJacquard2);
 					Phx.Components.Data.Key16[] array3 = tableItemRefJacquard3.ColorSequence1Items.Select((Phx.Components.Data.PatternData.Tables.IJacquardColorItemRef _1) => _1.ColorKey).Except(colorsInJacquard2).ToArray<Phx.Components.Data.Key16>();
 					Phx.Components.Data.Key16[] array4 = colorsInJacquard2.Except(tableItemRefJacquard3.ColorSequence1Items.Select((Phx.Components.Data.PatternData.Tables.IJacquardColorItemRef _1) => _1.ColorKey)).ToArray<Phx.Components.Data.Key16>();
-					var stateDataBases2 = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(statesToCheck, (Phx.Components.Data.PatternData.State.IStateDataBase stateData) => stateData.UsedInformation.IsTableKeyUsed(Phx.Components.Data.PatternData.Tables.TableKind.TbJacquard, jacKey2)));
+					var stateDataBases2 = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(statesToCheck, (Phx.Components.Data.PatternData.State.IStateDataBase stateData) => stateData.UsedInformation.IsTableKeyUsed(Phx.Components.Data.PatternData.Tables.TableKind.Jacquard, jacKey2)));
 					bool flag4 = jacquardErrorState2 != JacquardErrorState.MinimumColors;
 					bool colorsChanged = array3.Any<Phx.Components.Data.Key16>() || array4.Any<Phx.Components.Data.Key16>();
 					bool usedElsewhere = stateDataBases2.Length > 1 || changedColors;

@@ -357,13 +357,13 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
         }
         foreach(var usedFormMarkKey in usedFormMarkkeys)
         {
-            if (!singlePattern.DesignState.UsedInformation.IsTableKeyUsed(TableKind.TableFormMarks, usedFormMarkKey))
+            if (!singlePattern.DesignState.UsedInformation.IsTableKeyUsed(TableKind.FormMarks, usedFormMarkKey))
             {
                 singlePattern.TableFormMarks.Remove(usedFormMarkKey);
             }
         }
         // The form piece entry is removed only if no needle still refers to it.
-        if(singlePattern.TableFormPiece.ContainsKey(formPiecesPositionInfo.FormPieceKey) && !singlePattern.DesignState.UsedInformation.IsTableKeyUsed(TableKind.TableFormPiece, formPiecesPositionInfo.FormPieceKey))
+        if(singlePattern.TableFormPiece.ContainsKey(formPiecesPositionInfo.FormPieceKey) && !singlePattern.DesignState.UsedInformation.IsTableKeyUsed(TableKind.FormPiece, formPiecesPositionInfo.FormPieceKey))
         {
             singlePattern.TableFormPiece.Remove(formPiecesPositionInfo.FormPieceKey);
         }

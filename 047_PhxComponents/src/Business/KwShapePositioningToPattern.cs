@@ -1758,7 +1758,7 @@ namespace Phx.Components.Business
             // The table is copied to an array because entries are removed while iterating.
             foreach (ITableItemRefFormMarks markElement in singlePattern.TableFormMarks.ToArray())
             {
-                if (FormMarksToCheckToRemove.Contains(markElement.Key) && !singlePattern.DesignState.UsedInformation.IsTableKeyUsed(TableKind.TableFormMarks, markElement.Key))
+                if (FormMarksToCheckToRemove.Contains(markElement.Key) && !singlePattern.DesignState.UsedInformation.IsTableKeyUsed(TableKind.FormMarks, markElement.Key))
                 {
                     singlePattern.TableFormMarks.Remove(markElement.Key);
                 }

@@ -518,7 +518,7 @@ internal class PartialExpanderService : IPartialExpanderService, IDisposable, IE
         // triggers a rebuild.
         if (sender is ITableItemRefJacquard refJacquard && e.Argument == TableItemRefJacquardProperties.StitchLengthUsage)
         {
-            if (this.expandedState.SinglePattern.DesignState.UsedInformation.GetUsedTableKeys(TableKind.TableJac).Contains(refJacquard.Key))
+            if (this.expandedState.SinglePattern.DesignState.UsedInformation.GetUsedTableKeys(TableKind.Jacquard).Contains(refJacquard.Key))
             {
                 this.Trigger();
             }
@@ -555,7 +555,7 @@ internal class PartialExpanderService : IPartialExpanderService, IDisposable, IE
         if (sender is IJacquardColorItemRef jacquardColorItemRef)
         {
             var singlePatternData = this.expandedState.SinglePattern;
-            var usedJacquardKeys = singlePatternData.DesignState.UsedInformation.GetUsedTableKeys(TableKind.TableJac);
+            var usedJacquardKeys = singlePatternData.DesignState.UsedInformation.GetUsedTableKeys(TableKind.Jacquard);
             // A colour item change matters only if it belongs to the first colour sequence of a
             // jacquard table used by the design state.
             if (singlePatternData.PatternProject.TableJacquard.Where(itemRefJacquard => usedJacquardKeys.Contains(itemRefJacquard.Key))

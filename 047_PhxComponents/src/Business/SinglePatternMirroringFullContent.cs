@@ -119,7 +119,7 @@ namespace Phx.Components.Business
                 {
                     var caStateData = colorArrangement.StateData;
 
-                    if (caStateData.UsedInformation.GetUsedTableKeys(TableKind.Colors).Any(color => color.GetTableColorType() == TableColorTypes.YarnCarrierColor))
+                    if (caStateData.UsedInformation.GetUsedTableKeys(TableKind.Color).Any(color => color.GetTableColorType() == TableColorTypes.YarnCarrierColor))
                     {
                         foreach (var caRow in caStateData.Rows)
                         {
@@ -241,7 +241,7 @@ namespace Phx.Components.Business
                 return KeKey16.Empty;
             }
 
-            if (drawing.StateData.UsedInformation.GetUsedTableKeys(TableKind.Colors).Any(color => color.GetTableColorType() == TableColorTypes.YarnCarrierColor))
+            if (drawing.StateData.UsedInformation.GetUsedTableKeys(TableKind.Color).Any(color => color.GetTableColorType() == TableColorTypes.YarnCarrierColor))
             {
                 var newDrawing = drawing.PhxClone();
                 newDrawing.ChangeIdentity();
@@ -392,7 +392,7 @@ namespace Phx.Components.Business
                 // present when the rows are scanned.
                 MirrorMa();
 
-                if (maStateData.UsedInformation.GetUsedTableKeys(TableKind.Colors).Any(color => color.GetTableColorType() == TableColorTypes.YarnCarrierColor))
+                if (maStateData.UsedInformation.GetUsedTableKeys(TableKind.Color).Any(color => color.GetTableColorType() == TableColorTypes.YarnCarrierColor))
                 {
                     foreach (var maRow in maStateData.Rows)
                     {

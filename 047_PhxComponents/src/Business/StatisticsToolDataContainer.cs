@@ -55,11 +55,11 @@ public class StatisticsToolDataContainer
             }
         }
 
-        foreach (Key16 itK3 in stateDataBase.UsedInformation.GetUsedTableKeys(Phx.Components.Data.PatternData.Tables.TableKind.TakeDownAux))
+        foreach (Key16 itK3 in stateDataBase.UsedInformation.GetUsedTableKeys(Phx.Components.Data.PatternData.Tables.TableKind.TakeDownAuxiliary))
         {
             if (!Storage.TakeDownAuxiliaries.ContainsKey(itK3))
             {
-                Storage.TakeDownAuxiliaries.Add(itK3, new StatisticTableBaseItem(itK3, Phx.Components.Data.PatternData.Tables.TableKind.TakeDownAux));
+                Storage.TakeDownAuxiliaries.Add(itK3, new StatisticTableBaseItem(itK3, Phx.Components.Data.PatternData.Tables.TableKind.TakeDownAuxiliary));
             }
         }
 
@@ -87,11 +87,11 @@ public class StatisticsToolDataContainer
             }
         }
 
-        foreach (Key16 itK7 in stateDataBase.UsedInformation.GetUsedTableKeys(Phx.Components.Data.PatternData.Tables.TableKind.Fournisseur))
+        foreach (Key16 itK7 in stateDataBase.UsedInformation.GetUsedTableKeys(Phx.Components.Data.PatternData.Tables.TableKind.FournisseurIndex))
         {
             if (!Storage.Fournisseurs.ContainsKey(itK7))
             {
-                Storage.Fournisseurs.Add(itK7, new StatisticTableBaseItem(itK7, Phx.Components.Data.PatternData.Tables.TableKind.Fournisseur));
+                Storage.Fournisseurs.Add(itK7, new StatisticTableBaseItem(itK7, Phx.Components.Data.PatternData.Tables.TableKind.FournisseurIndex));
             }
         }
     }

@@ -652,7 +652,7 @@ namespace Phx.Components.Business
                     return usedKeys;
                 }
 
-                var array = module?.UsedInformation.GetUsedTableKeys(TableKind.TableTechnicColor);
+                var array = module?.UsedInformation.GetUsedTableKeys(TableKind.TechnicColor);
                 foreach (Key16 color in array)
                 {
                     if (color.GetTableColorType() == TableColorTypes.TechnicColor && !usedKeys.Contains(color))

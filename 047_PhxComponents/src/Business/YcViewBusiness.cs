@@ -265,7 +265,7 @@ namespace Phx.Components.Business
                     var colorType = false;
                     foreach (var lSiPaData in order.SinglePatterns)
                     {
-                        if (lSiPaData.DesignState.UsedInformation.IsTableKeyUsed(TableKind.ColorTable,
+                        if (lSiPaData.DesignState.UsedInformation.IsTableKeyUsed(TableKind.Color,
                             lColorItem.Key))
                             colorType = true;
                     }
@@ -973,7 +973,7 @@ namespace Phx.Components.Business
                     var colKey = (Key16)colorItem.Key.GetColorKeyMainNumber();
                     if (!usedYcColorsDict.ContainsKey(colKey))
                         usedYcColorsDict.Add(colorItem.Key, false);
-                    if (patternProject.UsedInformation.IsTableKeyUsed(TableKind.ColorTable, colorItem.Key))
+                    if (patternProject.UsedInformation.IsTableKeyUsed(TableKind.Color, colorItem.Key))
                         usedYcColorsDict[colKey] = true;
                 }
             }
@@ -1263,8 +1263,8 @@ namespace Phx.Components.Business
             //according to track+side of the target Slot
             //if one is not used in UDR, the move can be done previous to check fixation because no data are affected
 
-            if (order.RecolorSlimState.UsedInformation.IsTableKeyUsed(TableKind.ColorTable, sourceItem.Key) &&
-                order.RecolorSlimState.UsedInformation.IsTableKeyUsed(TableKind.ColorTable, targetItem.Key))
+            if (order.RecolorSlimState.UsedInformation.IsTableKeyUsed(TableKind.Color, sourceItem.Key) &&
+                order.RecolorSlimState.UsedInformation.IsTableKeyUsed(TableKind.Color, targetItem.Key))
                 return false;
 
             if (!IsTrackFixationCompatibleForYcData(sourceItem, targetItem.BasePosition))
@@ -1306,7 +1306,7 @@ namespace Phx.Components.Business
             // 168 is free.
             for (int i = 168; i >= 129; i--)
             {
-                if (order.RecolorSlimState.UsedInformation.IsTableKeyUsed(TableKind.ColorTable, (ushort)i) == false)
+                if (order.RecolorSlimState.UsedInformation.IsTableKeyUsed(TableKind.Color, (ushort)i) == false)
                 {
                     magazinColors = (Key16)i;
                     break;
@@ -1327,7 +1327,7 @@ namespace Phx.Components.Business
             var magazinColors = new Key16();
             for (int i = 168; i >= 129; i--)
             {
-                if (order.RecolorSlimState.UsedInformation.IsTableKeyUsed(TableKind.ColorTable, (ushort)i) == false)
+                if (order.RecolorSlimState.UsedInformation.IsTableKeyUsed(TableKind.Color, (ushort)i) == false)
                 {
                     magazinColors = (Key16)i;
                     break;
@@ -2829,7 +2829,7 @@ namespace Phx.Components.Business
             {
                 if (lyc.GetTableColorType() == TableColorTypes.MagazinColor || lyc.GetTableColorType() == TableColorTypes.YarnCarrierColor)
                 {
-                    if (!lCurrentUsed.IsTableKeyUsed(TableKind.ColorTable, lyc))
+                    if (!lCurrentUsed.IsTableKeyUsed(TableKind.Color, lyc))
                     {
                         recolorSlimState.TableYcRecolor[lyc].YcData.IsUsedByDesignColor = false;
                     }

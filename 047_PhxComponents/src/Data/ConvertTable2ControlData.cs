@@ -32,31 +32,31 @@ public static class ConvertTable2ControlData
         {
             // Cycles hold a list of keys, so the reference is appended rather than set; any keys
             // already in the new instance are kept.
-            case TableKind.TableCycle:
+            case TableKind.Cycle:
             {
                 ((IControlDataCyclesRw)returnValue).Add(tableItem.Key);
                 return returnValue;
             }
 
-            case TableKind.TableRackingCorrection:
+            case TableKind.RackingCorrection:
             {
                 ((IControlDataRackingCorrectionRw)returnValue).SetKey(tableItem.Key);
                 return returnValue;
             }
 
-            case TableKind.TableCarriageSpeed:
+            case TableKind.CarriageSpeed:
             {
                 ((IControlDataCarriageSpeedRw)returnValue).SetKey(tableItem.Key);
                 return returnValue;
             }
 
-            case TableKind.TablePresserFootCorrection:
+            case TableKind.PresserFootCorrection:
             {
                 ((IControlDataPresserFootCorrectionRw)returnValue).SetKey(tableItem.Key);
                 return returnValue;
             }
 
-            case TableKind.TableNeedleBedDistance:
+            case TableKind.NeedleBedDistance:
             {
                 ((IControlDataNeedleBedDistanceRw)returnValue).SetKey(tableItem.Key);
                 return returnValue;
@@ -64,7 +64,7 @@ public static class ConvertTable2ControlData
 
             // One reclaiming table serves both beds; the side is chosen by which interface T
             // implements. If T implements neither, the instance is returned without a key.
-            case TableKind.TableReclaiming:
+            case TableKind.Reclaiming:
             {
                 if (returnValue is IControlDataReclaimingFrontRw reclaimingFront)
                 {
@@ -80,7 +80,7 @@ public static class ConvertTable2ControlData
 
             // Front and rear stitch length share one table; the interface of T picks the side, and
             // a T of neither kind comes back unset.
-            case TableKind.TableStitchLength:
+            case TableKind.StitchLength:
             {
                 if (returnValue is IControlDataStitchLengthFrontRw stitchLengthFront)
                 {
@@ -94,7 +94,7 @@ public static class ConvertTable2ControlData
                 return returnValue;
             }
 
-            case TableKind.TableStitchLengthSecond:
+            case TableKind.StitchLengthSecond:
             {
                 // The second stitch length interfaces set their key through the plain front or
                 // rear interface, so the key ends up in the same slot the reverse lookup reads.
@@ -110,13 +110,13 @@ public static class ConvertTable2ControlData
                 return returnValue;
             }
 
-            case TableKind.TableTakeDownAuxiliary:
+            case TableKind.TakeDownAuxiliary:
             {
                 ((IControlDataTakeDownAuxiliaryRw)returnValue).SetKey(tableItem.Key);
                 return returnValue;
             }
 
-            case TableKind.TableTakeDownMain:
+            case TableKind.TakeDownMain:
             {
                 // The instruction must be switched to Key, because the reverse lookup only
                 // resolves an item when the instruction is Key; a key set without it would never
@@ -129,25 +129,25 @@ public static class ConvertTable2ControlData
                 return returnValue;
             }
 
-            case TableKind.TableYci:
+            case TableKind.Yci:
             {
                 ((IControlDataYciRw)returnValue).SetKey(tableItem.Key);
                 return returnValue;
             }
 
-            case TableKind.TableYcli:
+            case TableKind.Ycli:
             {
                 ((IControlDataYcliRw)returnValue).SetKey(tableItem.Key);
                 return returnValue;
             }
 
-            case TableKind.TableYdi:
+            case TableKind.Ydi:
             {
                 ((IControlDataYdiRw)returnValue).SetKey(tableItem.Key);
                 return returnValue;
             }
 
-            case TableKind.TableYpi:
+            case TableKind.Ypi:
             {
                 // As with take-down main, the Key instruction is set first so the reverse lookup
                 // recognises the stored key.
@@ -157,26 +157,26 @@ public static class ConvertTable2ControlData
                 return returnValue;
             }
 
-            case TableKind.TableRowSintralFunctionCall:
+            case TableKind.RowSintralFunctionCall:
             {
                 ((IControlDataSintralFunctionRw)returnValue).SetKey(tableItem.Key);
                 return returnValue;
             }
 
             // Sintral print and row range marks are lists too, so the key is appended.
-            case TableKind.TableSintralPrint:
+            case TableKind.SintralPrint:
             {
                 ((IControlDataSintralPrintRw)returnValue).Add(tableItem.Key);
                 return returnValue;
             }
 
-            case TableKind.TableRowRangeMarks:
+            case TableKind.RowRangeMark:
             {
                 ((IControlDataRowRangeMarksRw)returnValue).Add(tableItem.Key);
                 return returnValue;
             }
 
-            case TableKind.TableFournisseurIndex:
+            case TableKind.FournisseurIndex:
             {
                 ((IControlDataFournisseurRw)returnValue).SetKey(tableItem.Key);
                 return returnValue;

@@ -1595,7 +1595,7 @@ namespace Phx.Components.Data
           var usedInformation = ma.UsedInformation;
           foreach (var key16 in ma.PatternProject.TableColor.Keys.ToArray())
           {
-            if (!usedInformation.IsTableKeyUsed( TableKind.ColorTable, key16))
+            if (!usedInformation.IsTableKeyUsed( TableKind.Color, key16))
             {
               ma.PatternProject.TableColor.Remove(key16);
             }

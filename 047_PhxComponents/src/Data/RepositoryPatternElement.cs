@@ -2106,7 +2106,7 @@ namespace Phx.Components.Data
                 // The keys are copied first because the table is changed inside the loop.
                 foreach (var colorKey in patternElementData.PatternProject.TableColor.Keys.ToArray())
                 {
-                    if (!usedInformation.IsTableKeyUsed(TableKind.TableColor, colorKey))
+                    if (!usedInformation.IsTableKeyUsed(TableKind.Color, colorKey))
                     {
                         patternElementData.PatternProject.TableColor.Remove(colorKey);
                     }

@@ -268,9 +268,9 @@ namespace Phx.Components.Technic
                             // null key counts as Key16.Empty and is then tested against 0.
                             if ((yciControlData.Key ?? Key16.Empty).Key != 0)
                             {
-                                if (!controlDataKindsNeedToBeChecked.TryGetValue(TableKind.YCI, out var idsFromYciControlData))
+                                if (!controlDataKindsNeedToBeChecked.TryGetValue(TableKind.Yci, out var idsFromYciControlData))
                                 {
-                                    controlDataKindsNeedToBeChecked[TableKind.YCI] = idsFromYciControlData = new HashSet<Key16>();
+                                    controlDataKindsNeedToBeChecked[TableKind.Yci] = idsFromYciControlData = new HashSet<Key16>();
                                 }
                                 idsFromYciControlData.Add((Key16)yciControlData.Key);
                             }
@@ -279,9 +279,9 @@ namespace Phx.Components.Technic
                             var ydiControlData = rowData.GetOrDefault<IControlDataYdi>(ControlDataKind.YDI);
                             if ((ydiControlData.Key ?? Key16.Empty).Key != 0)
                             {
-                                if (!controlDataKindsNeedToBeChecked.TryGetValue(TableKind.YDI, out var idsFromYdiControlData))
+                                if (!controlDataKindsNeedToBeChecked.TryGetValue(TableKind.Ydi, out var idsFromYdiControlData))
                                 {
-                                    controlDataKindsNeedToBeChecked[TableKind.YDI] = idsFromYdiControlData = new HashSet<Key16>();
+                                    controlDataKindsNeedToBeChecked[TableKind.Ydi] = idsFromYdiControlData = new HashSet<Key16>();
                                 }
                                 idsFromYdiControlData.Add((Key16)ydiControlData.Key);
                             }
@@ -290,9 +290,9 @@ namespace Phx.Components.Technic
                             var ypiControlData = rowData.GetOrDefault<IControlDataYpi>(ControlDataKind.YPI);
                             if ((ypiControlData.Key ?? Key16.Empty).Key != 0)
                             {
-                                if (!controlDataKindsNeedToBeChecked.TryGetValue(TableKind.YPI, out var idsFromYpiControlData))
+                                if (!controlDataKindsNeedToBeChecked.TryGetValue(TableKind.Ypi, out var idsFromYpiControlData))
                                 {
-                                    controlDataKindsNeedToBeChecked[TableKind.YPI] = idsFromYpiControlData = new HashSet<Key16>();
+                                    controlDataKindsNeedToBeChecked[TableKind.Ypi] = idsFromYpiControlData = new HashSet<Key16>();
                                 }
                                 idsFromYpiControlData.Add((Key16)ypiControlData.Key);
                             }
@@ -977,7 +977,7 @@ namespace Phx.Components.Technic
                             }
                         }
                         break;
-                    case TableKind.YCI:
+                    case TableKind.Yci:
                         var usedYciItems = technicState.PatternProject.TableYci.Where(a => entry.Value.Contains(a.Key)).ToArray();
                         var allYCIIndexDict = new Dictionary<ushort, ITableItemRefYci>();
                         foreach (var key in entry.Value)
@@ -1031,7 +1031,7 @@ namespace Phx.Components.Technic
                             }
                         }
                         break;
-                    case TableKind.YDI:
+                    case TableKind.Ydi:
                         var usedYdiItems = technicState.PatternProject.TableYdi.Where(a => entry.Value.Contains(a.Key)).ToArray();
                         var allYDIIndexDict = new Dictionary<ushort, ITableItemRefYdi>();
                         foreach (var key in entry.Value)
@@ -1122,7 +1122,7 @@ namespace Phx.Components.Technic
                             }
                         }
                         break;
-                    case TableKind.YPI:
+                    case TableKind.Ypi:
                         var usedYpiItems = technicState.PatternProject.TableYpi.Where(a => entry.Value.Contains(a.Key)).ToArray();
                         var allYPIIndexDict = new Dictionary<ushort, ITableItemRefYpi>();
                         foreach (var key in entry.Value)

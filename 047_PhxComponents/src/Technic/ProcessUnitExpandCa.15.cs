@@ -512,7 +512,7 @@ namespace Phx.Components.Technic
                 {
                     foreach (var item in order.SinglePatterns)
                     {
-                        if (item.DesignState.UsedInformation.IsTableKeyUsed(TableKind.ColorTable, colorItem.Key))
+                        if (item.DesignState.UsedInformation.IsTableKeyUsed(TableKind.Color, colorItem.Key))
                         {
                             tmpColorNeedsToBeCloned = true;
                             break;
@@ -520,7 +520,7 @@ namespace Phx.Components.Technic
 
                         // ExpandedState can be null, and a null state is treated as not using the
                         // colour.
-                        if (item.ExpandedState != null && item.ExpandedState.UsedInformation.IsTableKeyUsed(TableKind.ColorTable, colorItem.Key))
+                        if (item.ExpandedState != null && item.ExpandedState.UsedInformation.IsTableKeyUsed(TableKind.Color, colorItem.Key))
                         {
                             tmpColorNeedsToBeCloned = true;
                             break;
@@ -555,7 +555,7 @@ namespace Phx.Components.Technic
 
                             // Leaves only the arrangement loop; the check below then ends the
                             // pattern loop too.
-                            if (colorArrangement.UsedInformation.IsTableKeyUsed(TableKind.ColorTable, colorItem.Key))
+                            if (colorArrangement.UsedInformation.IsTableKeyUsed(TableKind.Color, colorItem.Key))
                             {
                                 tmpColorNeedsToBeCloned = true;
                                 break;

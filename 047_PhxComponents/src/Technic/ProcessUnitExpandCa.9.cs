@@ -498,7 +498,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
 
         // A substitute table is built only from magazine colours used in the pattern. Entries
         // already in substitutionColorsForMts are kept and never overwritten.
-        List<Key16> colorKeys = SinglePattern.DesignState.UsedInformation.GetUsedTableKeys(TableKind.Colors)
+        List<Key16> colorKeys = SinglePattern.DesignState.UsedInformation.GetUsedTableKeys(TableKind.Color)
             .Where(colorKey => colorKey.GetTableColorType() == TableColorTypes.MagazinColor).ToList();
 
         if (colorKeys.Count > 0)
@@ -611,7 +611,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
             if (test)
             {
                 var colors
-                    = casCa.UsedInformation.GetUsedTableKeys(TableKind.Colors)
+                    = casCa.UsedInformation.GetUsedTableKeys(TableKind.Color)
                         .Where(color =>
                                    color.GetTableColorType() ==
                                    TableColorTypes.MagazinColor).ToArray();

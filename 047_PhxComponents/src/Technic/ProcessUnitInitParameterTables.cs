@@ -231,7 +231,7 @@ namespace Phx.Components.Technic
 			foreach (ITableItemRefCycle item in tableCycle)
 				if (item.ItemType == TableItemCycleType.CycleSwitch)
 					if (!item.RSIndex.HasValue)
-						if (item.IsInSetup || usedInformation.IsTableKeyUsed(TableKind.CycleRef, item.Key))
+						if (item.IsInSetup || usedInformation.IsTableKeyUsed(TableKind.Cycle, item.Key))
 						{
 							ushort? indexCandidate = FindNextFreeRSIndex();
 							if (!indexCandidate.HasValue)
@@ -253,7 +253,7 @@ namespace Phx.Components.Technic
 			foreach (ITableItemRefTakeDownMain item in tableTakeDownMain)
 				if (item.ItemType == TableItemTakeDownMainType.Index)
 					if (!item.WMFIndex.HasValue)
-						if (item.IsInSetup || usedInformation.IsTableKeyUsed(TableKind.TakeDownMainRef, item.Key))
+						if (item.IsInSetup || usedInformation.IsTableKeyUsed(TableKind.TakeDownMain, item.Key))
 						{
 							ushort? buffer = tableTakeDownMain.GetNextFreeWMFIndex();
 							if (!buffer.HasValue)
@@ -273,7 +273,7 @@ namespace Phx.Components.Technic
 			foreach (ITableItemRefTakeDownAuxiliary item in tableTakeDownAuxiliary)
 				if (item.ItemType == TableItemTakeDownAuxiliaryType.Index)
 					if (!item.WPFIndex.HasValue)
-						if (item.IsInSetup || usedInformation.IsTableKeyUsed(TableKind.TakeDownAuxiliaryRef, item.Key))
+						if (item.IsInSetup || usedInformation.IsTableKeyUsed(TableKind.TakeDownAuxiliary, item.Key))
 						{
 							ushort? buffer = tableTakeDownAuxiliary.GetNextFreeWPFIndex();
 							if (!buffer.HasValue)
@@ -294,7 +294,7 @@ namespace Phx.Components.Technic
 			{
 				if (item.ItemType == TableItemCarriageSpeedType.Index)
 					if (!item.MsecIndex.HasValue)
-						if (item.IsInSetup || usedInformation.IsTableKeyUsed(TableKind.CarriageSpeedRef, item.Key))
+						if (item.IsInSetup || usedInformation.IsTableKeyUsed(TableKind.CarriageSpeed, item.Key))
 						{
 							ushort? buffer = tableCarriageSpeed.GetNextFreeMSECIndex();
 							if (!buffer.HasValue)
@@ -321,7 +321,7 @@ namespace Phx.Components.Technic
 			foreach (ITableItemRefStitchLength item in tableStitchLength)
 				if (item.ItemType == TableItemStitchLengthType.Index)
 					if (!item.NpIndex.HasValue)
-						if (item.IsInSetup || usedInformation.IsTableKeyUsed(TableKind.StitchLengthRef, item.Key))
+						if (item.IsInSetup || usedInformation.IsTableKeyUsed(TableKind.StitchLength, item.Key))
 						{
 							ushort? buffer = tableStitchLength.GetNextFreeNPIndex();
 							if (!buffer.HasValue)
@@ -341,7 +341,7 @@ namespace Phx.Components.Technic
 			foreach (ITableItemRefRackingCorrection item in tableRackingCorrection)
 				if (item.ItemType == TableItemRackingCorrectionType.Index)
 					if (!item.VciIndex.HasValue)
-						if (item.IsInSetup || usedInformation.IsTableKeyUsed(TableKind.RackingCorrectionRef, item.Key))
+						if (item.IsInSetup || usedInformation.IsTableKeyUsed(TableKind.RackingCorrection, item.Key))
 						{
 							ushort? buffer = tableRackingCorrection.GetNextFreeVCIIndex();
 							if (!buffer.HasValue)

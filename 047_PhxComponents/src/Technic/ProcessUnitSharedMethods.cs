@@ -286,25 +286,25 @@ namespace Phx.Components.Technic
             Dictionary<TableKind, HashSet<Key16>> dict = new Dictionary<TableKind, HashSet<Key16>>();
             var tablesWithStateDependency = new[]
             {
-                TableKind.TableColor,
-                TableKind.TableCarriageSpeed,
-                TableKind.TableCycle,
-                TableKind.TableColumnCycle,
-                TableKind.TableRackingCorrection,
-                TableKind.TablePresserFootCorrection,
+                TableKind.Color,
+                TableKind.CarriageSpeed,
+                TableKind.Cycle,
+                TableKind.ColumnCycle,
+                TableKind.RackingCorrection,
+                TableKind.PresserFootCorrection,
                 TableKind.TableReversingFeeder,
                 TableKind.TableSintralFunction,
-                TableKind.TableSintralPrint,
-                TableKind.TableStitchLength,
-                TableKind.TableStitchLengthGroup,
+                TableKind.SintralPrint,
+                TableKind.StitchLength,
+                TableKind.StitchLengthGroup,
                 TableKind.TableStitchLengthAdjustment,
-                TableKind.TableTakeDownAuxiliary,
-                TableKind.TableTakeDownMain,
+                TableKind.TakeDownAuxiliary,
+                TableKind.TakeDownMain,
                 TableKind.TableYarnCarrierIn,
                 TableKind.TableYarnFinnishingIn,
                 TableKind.TableYarnCarier,
                 TableKind.TableYarnDistributorMesh,
-                TableKind.TableFournisseur,
+                TableKind.FournisseurIndex,
             };
 
             var ptjClone = State.PatternProject;
@@ -317,15 +317,15 @@ namespace Phx.Components.Technic
                 {
                     // Entries in these tables that are used by a Sintral function are exported
                     // whatever rows they appear in, because they do not depend on the rows.
-                    case TableKind.TableCarriageSpeed:
-                    case TableKind.TableCycle:
-                    case TableKind.TableRackingCorrection:
+                    case TableKind.CarriageSpeed:
+                    case TableKind.Cycle:
+                    case TableKind.RackingCorrection:
                     case TableKind.TableReversingFeeder:
-                    case TableKind.TableStitchLengthGroup:
-                    case TableKind.TableStitchLength:
+                    case TableKind.StitchLengthGroup:
+                    case TableKind.StitchLength:
                     case TableKind.TableStitchLengthAdjustment:
-                    case TableKind.TableTakeDownAuxiliary:
-                    case TableKind.TableTakeDownMain:
+                    case TableKind.TakeDownAuxiliary:
+                    case TableKind.TakeDownMain:
                     case TableKind.TableYarnFinnishingIn:
                     case TableKind.TableYarnCarier:
                         ITableRefParameterBase table = (ITableRefParameterBase)ptjClone.GetTable(tableKind);
@@ -354,7 +354,7 @@ namespace Phx.Components.Technic
                 IRowData rowData = State.GetRowByIndex(rowIndex);
                 // Sets are fetched once per row; HashSet ignores keys already added by earlier
                 // rows.
-                var hsTableColor = dict[TableKind.TableColor];
+                var hsTableColor = dict[TableKind.Color];
                 var hsTableYarnCarrier = dict[TableKind.TableYarnCarier];
 
                 var needleFeedStateColors = rowData.GetOrDefault<INeedleDataBase<Key16>>(NeedleDataKind.ColorFeedingState).Occurrences;
@@ -427,7 +427,7 @@ namespace Phx.Components.Technic
                 }
 
                 // Both needle stitch length layers are collected into the same stitch length set.
-                HashSet<Key16> hsTableStitchLength0 = dict[TableKind.TableStitchLength];
+                HashSet<Key16> hsTableStitchLength0 = dict[TableKind.StitchLength];
                 IReadOnlyCollection<Key16> needleStitchLength0 = rowData.GetOrDefault<INeedleDataBase<Key16>>(NeedleDataKind.StitchLength0).Occurrences;
                 IReadOnlyCollection<Key16> needleStitchLength1 = rowData.GetOrDefault<INeedleDataBase<Key16>>(NeedleDataKind.StitchLength1).Occurrences;
 
@@ -452,12 +452,12 @@ namespace Phx.Components.Technic
                 Key16? tableElementKey = rowData.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.StitchLengthFront).Key;
                 if (tableElementKey != null)
                 {
-                    dict[TableKind.TableStitchLength].Add(tableElementKey.Value);
+                    dict[TableKind.StitchLength].Add(tableElementKey.Value);
                 }
                 tableElementKey = rowData.GetOrDefault<IControlDataStitchLengthRear>(ControlDataKind.StitchLengthRear).Key;
                 if (tableElementKey != null)
                 {
-                    dict[TableKind.TableStitchLength].Add(tableElementKey.Value);
+                    dict[TableKind.StitchLength].Add(tableElementKey.Value);
                 }
 
                 tableElementKey = rowData.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.StitchLengthAdjustmentFront).Key;
@@ -475,19 +475,19 @@ namespace Phx.Components.Technic
 
                 if (tableElementKey != null)
                 {
-                    dict[TableKind.TableCarriageSpeed].Add(tableElementKey.Value);
+                    dict[TableKind.CarriageSpeed].Add(tableElementKey.Value);
                 }
 
                 tableElementKey = rowData.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.TakeDownMain).Key;
                 if (tableElementKey != null)
                 {
-                    dict[TableKind.TableTakeDownMain].Add(tableElementKey.Value);
+                    dict[TableKind.TakeDownMain].Add(tableElementKey.Value);
                 }
 
                 tableElementKey = rowData.GetOrDefault<IControlDataTakeDownAuxiliary>(ControlDataKind.TakeDownAuxiliary).Key;
                 if (tableElementKey != null)
                 {
-                    dict[TableKind.TableTakeDownAuxiliary].Add(tableElementKey.Value);
+                    dict[TableKind.TakeDownAuxiliary].Add(tableElementKey.Value);
                 }
 
                 tableElementKey = rowData.GetOrDefault<IControlDataYci>(ControlDataKind.Yci).Key;
@@ -536,7 +536,7 @@ namespace Phx.Components.Technic
                 {
                     if (printKey.Key != 0)
                     {
-                        dict[TableKind.TableSintralPrint].Add(printKey);
+                        dict[TableKind.SintralPrint].Add(printKey);
                     }
                 }
 
@@ -544,20 +544,20 @@ namespace Phx.Components.Technic
                 {
                     if (cycleKey.Key != 0)
                     {
-                        dict[TableKind.TableCycle].Add(cycleKey);
+                        dict[TableKind.Cycle].Add(cycleKey);
                     }
                 }
 
                 tableElementKey = rowData.GetOrDefault<IControlDataRackingCorrection>(ControlDataKind.RackingCorrection).Key;
                 if (tableElementKey != null)
                 {
-                    dict[TableKind.TableRackingCorrection].Add(tableElementKey.Value);
+                    dict[TableKind.RackingCorrection].Add(tableElementKey.Value);
                 }
 
                 tableElementKey = rowData.GetOrDefault<IControlDataPresserFootCorrection>(ControlDataKind.PresserFootCorrection).Key;
                 if (tableElementKey != null)
                 {
-                    dict[TableKind.TablePresserFootCorrection].Add(tableElementKey.Value);
+                    dict[TableKind.PresserFootCorrection].Add(tableElementKey.Value);
                 }
 
                 IControlDataFournisseur controlData = rowData.GetOrDefault<IControlDataFournisseur>(ControlDataKind.Fournisseur);
@@ -566,7 +566,7 @@ namespace Phx.Components.Technic
                 {
                     if (controlData.Key != null)
                     {
-                        dict[TableKind.TableFournisseur].Add(controlData.Key.Value);
+                        dict[TableKind.FournisseurIndex].Add(controlData.Key.Value);
                     }
                 }
             }
@@ -580,20 +580,20 @@ namespace Phx.Components.Technic
                 {
                     if (tableElementKey.Key != 0)
                     {
-                        dict[TableKind.TableColumnCycle].Add(tableElementKey);
+                        dict[TableKind.ColumnCycle].Add(tableElementKey);
                     }
                 }
             }
 
             // Get all stitch length groups
-            foreach (Key16 tableElementKey in dict[TableKind.TableStitchLength])
+            foreach (Key16 tableElementKey in dict[TableKind.StitchLength])
             {
                 if (tableElementKey.Key != 0)
                 {
                     Key16 itemStitchLengthGroupKey = ptjClone.TableStitchLength[tableElementKey].TableItemStitchLengthGroupKey;
                     if (itemStitchLengthGroupKey.Key != 0)
                     {
-                        dict[TableKind.TableStitchLengthGroup].Add(itemStitchLengthGroupKey);
+                        dict[TableKind.StitchLengthGroup].Add(itemStitchLengthGroupKey);
                     }
                 }
             }

@@ -290,7 +290,7 @@ namespace Phx.Components.ViewModelFactory.Base.Table
                 case TableKind.Jacquard:
                     result = ((ITableRefJacquard)DataTable).GetNextFreeMainKey();
                     break;
-                case TableKind.Measurement:
+                case TableKind.Measurement2:
                     result = ((ITableRefMeasurement)DataTable).GetNextFreeMainKey();
                     break;
                 case TableKind.Formula:
@@ -311,7 +311,7 @@ namespace Phx.Components.ViewModelFactory.Base.Table
                 case TableKind.YarnFeeding:
                     result = ((ITableRefYarnFeeding)DataTable).GetNextFreeKey();
                     break;
-                case TableKind.FournisseurGroup:
+                case TableKind.FournisseurGroups:
                     result = ((ITableRefFournisseurGroup)DataTable).GetNextFreeKey();
                     break;
                 case TableKind.FormBorderColor:
@@ -320,7 +320,7 @@ namespace Phx.Components.ViewModelFactory.Base.Table
                 case TableKind.FormMarks:
                     result = ((ITableRefFormMarks)DataTable).GetNextFreeKey();
                     break;
-                case TableKind.FormPieces:
+                case TableKind.FormPiece:
                     result = ((ITableRefFormPiece)DataTable).GetNextFreeKey();
                     break;
                 case TableKind.NeedleBedDistance:

@@ -482,7 +482,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.Status
                     UpdateReferencedTable(ParentViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableStitchDensityViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
 
-                case TableKind.KnittingRange:
+                case TableKind.KnittingRangeType:
                     UpdateReferencedTable(ParentViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableKnittingRangeViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
 
@@ -494,7 +494,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.Status
                     UpdateReferencedTable(ParentViewModel.TableYarnMeasureWheelViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
 
-                case TableKind.Measurement:
+                case TableKind.Measurement2:
                     UpdateReferencedTable(ParentViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableMeasurementViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
 

@@ -319,15 +319,15 @@ namespace Phx.Components.ViewModelFactory.PatternProject.Status
             switch (tableKind)
             {
                 // Carriage Speed
-                case TableKind.TableCarriageSpeed:
+                case TableKind.CarriageSpeed:
                     return ParentViewModel.TableCarriageSpeedViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // Presser Foot Correction
-                case TableKind.TablePresserFootCorrection:
+                case TableKind.PresserFootCorrection:
                     return ParentViewModel.TablePresserFootCorrectionViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // Color
-                case TableKind.TableColor:
+                case TableKind.Color:
                     return ParentViewModel.TableColorViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // ColorParameter
@@ -335,118 +335,118 @@ namespace Phx.Components.ViewModelFactory.PatternProject.Status
                     return ParentViewModel.TableColorParameterViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // Cycle
-                case TableKind.TableCycle:
+                case TableKind.Cycle:
                     return ParentViewModel.TableCycleViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // Column Cycle
-                case TableKind.TableColumnCycle:
+                case TableKind.ColumnCycle:
                     return ParentViewModel.TableColumnCycleViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // Platingcolor
-                case TableKind.TablePlatingColor:
+                case TableKind.PlatingColor:
                     return ParentViewModel.TablePlatingColorViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // RackingCorrection
-                case TableKind.TableRackingCorrection:
+                case TableKind.RackingCorrection:
                     return ParentViewModel.TableRackingCorrectionViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // Reclaiming
-                case TableKind.TableReclaiming:
+                case TableKind.Reclaiming:
                     return ParentViewModel.TableReclaimingViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // StitchLength
-                case TableKind.pTableStitchLength:
+                case TableKind.StitchLength:
                     return ParentViewModel.TableStitchLengthViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // StitchLengthSecond
-                case TableKind.pTableStitchLengthSecond:
+                case TableKind.StitchLengthSecond:
                     return ParentViewModel.TableStitchLengthSecondViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // TakeDownAuxiliary
-                case TableKind.TableTakeDownAuxiliary:
+                case TableKind.TakeDownAuxiliary:
                     return ParentViewModel.TableTakeDownAuxiliaryViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // TakeDownMain
-                case TableKind.TableTakeDownMain:
+                case TableKind.TakeDownMain:
                     return ParentViewModel.TableTakeDownMainViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // Yci
-                case TableKind.TableYci:
+                case TableKind.Yci:
                     return ParentViewModel.TableYciViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // StitchLengthGroup
-                case TableKind.TableStitchLengthGroup:
+                case TableKind.StitchLengthGroup:
                     return ParentViewModel.TableStitchLengthGroupViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // Ydi
-                case TableKind.TableYdi:
+                case TableKind.Ydi:
                     return ParentViewModel.TableYdiViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // Ypi
-                case TableKind.TableYpi:
+                case TableKind.Ypi:
                     return ParentViewModel.TableYpiViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // SintralPrint
-                case TableKind.TableSintralPrint:
+                case TableKind.SintralPrint:
                     return ParentViewModel.TableSintralPrintViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // MultiSystemColor
-                case TableKind.TableMultiSystemColor:
+                case TableKind.MultiSystemColor:
                     return ParentViewModel.TableMultiSystemColorViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // RowSintralFunctionCall
-                case TableKind.TableRowSintralFunctionCall:
+                case TableKind.RowSintralFunctionCall:
                     return ParentViewModel.TableRowSintralFunctionCallViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // GlobalSintralFunctionCall
-                case TableKind.TableGlobalSintralFunctionCall:
+                case TableKind.GlobalSintralFunctionCall:
                     return ParentViewModel.TableGlobalSintralFunctionCallViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // StitchDensity
-                case TableKind.TableStitchDensity:
+                case TableKind.StitchDensity:
                     // Stitch density is a grading table, so it is looked up under the shape
                     // collection rather than on the parent.
                     return ParentViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableStitchDensityViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // KnittingRange
-                case TableKind.TableKnittingRange:
+                case TableKind.KnittingRangeType:
                     return ParentViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableKnittingRangeViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // Jacquard
-                case TableKind.TableJacquard:
+                case TableKind.Jacquard:
                     return ParentViewModel.TableJacquardViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // YarnMeasureWheel
-                case TableKind.TableYarnMeasureWheel:
+                case TableKind.YarnMeasureWheel:
                     return ParentViewModel.TableYarnMeasureWheelViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // ShapeMarkPosition 
-                case TableKind.TableShapeMark:
+                case TableKind.ShapeMark:
                     // Shape marks do not resolve to the row view model. They resolve to the single
                     // shape view model whose mark table contains the item.
                     return ParentViewModel.ShapeCollectionViewModel.GetAllSingleShapeViewModels()
                         .FirstOrDefault(itm => itm.TableShapeMarkViewModel.Items.FirstOrDefault(itm => itm.DataItem == tableItemRefBase) != null);
                 // ShapeLinePosition 
-                case TableKind.TableShapeLine:
+                case TableKind.ShapeLine:
                     // Shape lines also resolve to the owning single shape. Here the match is by
                     // Key.Key rather than by object identity, so an equal key in any shape's line
                     // table is enough to match.
                     return ParentViewModel.ShapeCollectionViewModel.GetAllSingleShapeViewModels()                          
                         .FirstOrDefault(itm => itm.TableShapeLineViewModel.Items.FirstOrDefault(itm => itm.DataItem.Key.Key == tableItemRefBase.Key.Key) != null);
                 // Measurement
-                case TableKind.TableMeasurement:
+                case TableKind.Measurement2:
                     return ParentViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableMeasurementViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // Formula
-                case TableKind.TableFormula:
+                case TableKind.Formula:
                     return ParentViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableFormulaViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // Dimensioning
-                case TableKind.TableDimensioning:
+                case TableKind.Dimensioning:
                     return ParentViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableDimensioningViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // FabricPiece
-                case TableKind.TableFabricPiece:
+                case TableKind.FabricPiece:
                     // A fabric piece resolves to the first single shape that uses it, not to the
                     // fabric piece row. The result is null if the row is missing or the piece has
                     // no shapes.
@@ -455,15 +455,15 @@ namespace Phx.Components.ViewModelFactory.PatternProject.Status
                     return fabricPieceViewModel?.GetSingleShapeViewModels()
                         .FirstOrDefault();
                 // GradingPoint
-                case TableKind.TableGradingPoint:
+                case TableKind.GradingPoint:
                     return ParentViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableGradingPointViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // ControlDimensioning
-                case TableKind.TableControlDimensioning:
+                case TableKind.ControlDimensioning:
                     return ParentViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableControlDimensioningViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // TableFormBorderColor
-                case TableKind.TableFormBorderColor:
+                case TableKind.FormBorderColor:
                     // Form tables belong to the current single pattern. Without one, only a Form
                     // project falls back to its single pattern element. In any other case the
                     // method falls through and returns null.
@@ -480,7 +480,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.Status
                     }
                     break;
                 // TableFormMarks
-                case TableKind.TableFormMarks:
+                case TableKind.FormMarks:
                     if (null != ParentViewModel.PatternCollectionViewModel && null != ParentViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel)
                     {
                         return ParentViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel.TableFormMarksViewModel.Items
@@ -494,7 +494,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.Status
                     }
                     break;
                 // FormPiece
-                case TableKind.TableFormPiece:
+                case TableKind.FormPiece:
                     // Form pieces have no fallback for Form projects, so they return null when
                     // there is no current single pattern.
                     if (null != ParentViewModel.PatternCollectionViewModel && null != ParentViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel)
@@ -504,7 +504,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.Status
                     }
                     break;
                 // TableSfo
-                case TableKind.TableSfo:
+                case TableKind.Sfo:
                     return ParentViewModel.TableSfoViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // TableSfoInit
@@ -512,11 +512,11 @@ namespace Phx.Components.ViewModelFactory.PatternProject.Status
                     return ParentViewModel.TableSfoInitViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // YarnToColorAssignment
-                case TableKind.TableYarnToColorAssignment:
+                case TableKind.YarnToColorAssignment:
                     return ParentViewModel.TableYarnToColorAssignmentViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // TableNeedleBedDistance
-                case TableKind.TableNeedleBedDistance:
+                case TableKind.NeedleBedDistance:
                     return ParentViewModel.TableNeedleBedDistanceViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // Unknown kinds fall through to null, which the caller skips.
@@ -892,94 +892,94 @@ namespace Phx.Components.ViewModelFactory.PatternProject.Status
             // Kinds that are not listed here are ignored without any message.
             switch (e.FirstArgument)
             {
-                case TableKind.TableCarriageSpeed:
+                case TableKind.CarriageSpeed:
                     UpdateUsedTable(ParentViewModel.TableCarriageSpeedViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
-                case TableKind.TablePresserFootCorrection:
+                case TableKind.PresserFootCorrection:
                     UpdateUsedTable(ParentViewModel.TablePresserFootCorrectionViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
-                case TableKind.TableColor:
+                case TableKind.Color:
                     UpdateUsedTable(ParentViewModel.TableColorViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
                 case TableKind.TableColorParameter:
                     UpdateUsedTable(ParentViewModel.TableColorParameterViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
-                case TableKind.TableCycle:
+                case TableKind.Cycle:
                     UpdateUsedTable(ParentViewModel.TableCycleViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
-                case TableKind.TableColumnCycle:
+                case TableKind.ColumnCycle:
                     UpdateUsedTable(ParentViewModel.TableColumnCycleViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
-                case TableKind.TablePlatingColor:
+                case TableKind.PlatingColor:
                     UpdateUsedTable(ParentViewModel.TablePlatingColorViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
-                case TableKind.TableRackingCorrection:
+                case TableKind.RackingCorrection:
                     UpdateUsedTable(ParentViewModel.TableRackingCorrectionViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
-                case TableKind.TableReclaiming:
+                case TableKind.Reclaiming:
                     UpdateUsedTable(ParentViewModel.TableReclaimingViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
-                case TableKind.pTableStitchLength:
+                case TableKind.StitchLength:
                     UpdateUsedTable(ParentViewModel.TableStitchLengthViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
-                case TableKind.pTableStitchLengthSecond:
+                case TableKind.StitchLengthSecond:
                     UpdateUsedTable(ParentViewModel.TableStitchLengthSecondViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
-                case TableKind.TableTakeDownAuxiliary:
+                case TableKind.TakeDownAuxiliary:
                     UpdateUsedTable(ParentViewModel.TableTakeDownAuxiliaryViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
-                case TableKind.TableTakeDownMain:
+                case TableKind.TakeDownMain:
                     UpdateUsedTable(ParentViewModel.TableTakeDownMainViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
-                case TableKind.TableYci:
+                case TableKind.Yci:
                     UpdateUsedTable(ParentViewModel.TableYciViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
-                case TableKind.TableStitchLengthGroup:
+                case TableKind.StitchLengthGroup:
                     UpdateUsedTable(ParentViewModel.TableStitchLengthGroupViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
-                case TableKind.pTableYdi:
+                case TableKind.Ydi:
                     UpdateUsedTable(ParentViewModel.TableYdiViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
-                case TableKind.TableYpi:
+                case TableKind.Ypi:
                     UpdateUsedTable(ParentViewModel.TableYpiViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
-                case TableKind.TableSintralPrint:
+                case TableKind.SintralPrint:
                     UpdateUsedTable(ParentViewModel.TableSintralPrintViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
-                case TableKind.TableMultiSystemColor:
+                case TableKind.MultiSystemColor:
                     UpdateUsedTable(ParentViewModel.TableMultiSystemColorViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
-                case TableKind.TableRowSintralFunctionCall:
+                case TableKind.RowSintralFunctionCall:
                     UpdateUsedTable(ParentViewModel.TableRowSintralFunctionCallViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
-                case TableKind.TableGlobalSintralFunctionCall:
+                case TableKind.GlobalSintralFunctionCall:
                     UpdateUsedTable(ParentViewModel.TableGlobalSintralFunctionCallViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
-                case TableKind.TableStitchDensity:
+                case TableKind.StitchDensity:
                     // Grading tables are reached through the shape collection's grading view
                     // model.
                     UpdateUsedTable(ParentViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableStitchDensityViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
-                case TableKind.TableKnittingRange:
+                case TableKind.KnittingRangeType:
                     UpdateUsedTable(ParentViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableKnittingRangeViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
-                case TableKind.TableJacquard:
+                case TableKind.Jacquard:
                     UpdateUsedTable(ParentViewModel.TableJacquardViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
-                case TableKind.TableYarnMeasureWheel:
+                case TableKind.YarnMeasureWheel:
                     UpdateUsedTable(ParentViewModel.TableYarnMeasureWheelViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
-                case TableKind.TableMeasurement:
+                case TableKind.Measurement2:
                     UpdateUsedTable(ParentViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableMeasurementViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
-                case TableKind.TableFormula:
+                case TableKind.Formula:
                     UpdateUsedTable(ParentViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableFormulaViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
                 // The sender's Presenter decides which table view model gets the update. If the
                 // source is not a pattern element, the current single pattern's table is updated.
                 // In a Form project the first pattern element's table is used. Otherwise the
                 // pattern element currently in edit mode receives it, if one exists.
-                case TableKind.TableFormBorderColor:
+                case TableKind.FormBorderColor:
                     // Vorsicht   wenn Konturfarbe benutzt wird, noch prüfen, ob das within FormEditor (wird an die PatternElements gebunden, also auch ein TableFormBorderColorViewModel bei PatternElements vorhanden ist!!!!)
                     if (!(((IUsedInformation) sender).Presenter is IPatternElementData) && null != ParentViewModel.PatternCollectionViewModel && null != ParentViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel)
                     {
@@ -1001,7 +1001,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.Status
                         }
                     }
                     break;
-                case TableKind.TableFormMarks:
+                case TableKind.FormMarks:
                     // Uses the same sender-based routing as the form border colour case above.
                     if (!(((IUsedInformation) sender).Presenter is IPatternElementData) && null != ParentViewModel.PatternCollectionViewModel && null != ParentViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel)
                     {
@@ -1024,7 +1024,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.Status
                     break;
                 // Form pieces are only tracked through the current single pattern. Without one,
                 // the event is ignored.
-                case TableKind.TableFormPiece:
+                case TableKind.FormPiece:
                     // Form pieces are only updated on the current single pattern. Without one, the
                     // event is ignored.
                     if (null != ParentViewModel.PatternCollectionViewModel && null != ParentViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel)
@@ -1033,7 +1033,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.Status
                     }
 
                     break;
-                case TableKind.TableSfo:
+                case TableKind.Sfo:
                     UpdateUsedTable(ParentViewModel.TableSfoViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
                 case TableKind.TableSfoInit:
@@ -1041,7 +1041,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.Status
                     break;
                 // This case must stay in step with the matching case in GetTableItemViewModel so
                 // that both lookups resolve the same table.
-                case TableKind.TableNeedleBedDistance:
+                case TableKind.NeedleBedDistance:
                     UpdateUsedTable(ParentViewModel.TableNeedleBedDistanceViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
             }

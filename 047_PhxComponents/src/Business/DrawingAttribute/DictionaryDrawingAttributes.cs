@@ -564,77 +564,77 @@ namespace Phx.Components.Business.DrawingAttribute
                 case ControlDataKind.CarriageSpeed:
                     if (value is ITableItemRefBase carriageSpeed)
                     {
-                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataCarriageSpeedRw>(TableKind.TmSchlittenGeschw, (ITableItemRefCarriageSpeed)carriageSpeed);
+                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataCarriageSpeedRw>(TableKind.CarriageSpeed, (ITableItemRefCarriageSpeed)carriageSpeed);
                     }
 
                     break;
                 case ControlDataKind.StitchLengthFront:
                     if (value is ITableItemRefBase stitchLengthFront)
                     {
-                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataStitchLengthFrontRw>(TableKind.TmStrichlaenge, (ITableItemRefStitchLength)stitchLengthFront);
+                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataStitchLengthFrontRw>(TableKind.StitchLength, (ITableItemRefStitchLength)stitchLengthFront);
                     }
 
                     break;
                 case ControlDataKind.StitchLengthRear:
                     if (value is ITableItemRefBase stitchLengthRear)
                     {
-                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataStitchLengthRearRw>(TableKind.TmStrichlaenge, (ITableItemRefStitchLength)stitchLengthRear);
+                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataStitchLengthRearRw>(TableKind.StitchLength, (ITableItemRefStitchLength)stitchLengthRear);
                     }
 
                     break;
                 case ControlDataKind.StitchLengthSecondFront:
                     if (value is ITableItemRefBase stitchLengthSecondFront)
                     {
-                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataStitchLengthSecondFrontRw>(TableKind.TmStrichlaenge2, (ITableItemRefStitchLengthSecond)stitchLengthSecondFront);
+                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataStitchLengthSecondFrontRw>(TableKind.StitchLengthSecond, (ITableItemRefStitchLengthSecond)stitchLengthSecondFront);
                     }
 
                     break;
                 case ControlDataKind.StitchLengthSecondRear:
                     if (value is ITableItemRefBase stitchLengthSecondRear)
                     {
-                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataStitchLengthSecondRearRw>(TableKind.TmStrichlaenge2, (ITableItemRefStitchLengthSecond)stitchLengthSecondRear);
+                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataStitchLengthSecondRearRw>(TableKind.StitchLengthSecond, (ITableItemRefStitchLengthSecond)stitchLengthSecondRear);
                     }
 
                     break;
                 case ControlDataKind.TakeDownAuxiliary:
                     if (value is ITableItemRefBase takeDownAuxiliary)
                     {
-                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataTakeDownAuxiliaryRw>(TableKind.TmAbzugHilfs, (ITableItemRefTakeDownAuxiliary)takeDownAuxiliary);
+                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataTakeDownAuxiliaryRw>(TableKind.TakeDownAuxiliary, (ITableItemRefTakeDownAuxiliary)takeDownAuxiliary);
                     }
 
                     break;
                 case ControlDataKind.TakeDownMain:
                     if (value is ITableItemRefBase takeDownMain)
                     {
-                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataTakeDownMainRw>(TableKind.TmAbzugWd, (ITableItemRefTakeDownMain)takeDownMain);
+                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataTakeDownMainRw>(TableKind.TakeDownMain, (ITableItemRefTakeDownMain)takeDownMain);
                     }
 
                     break;
                 case ControlDataKind.Yci:
                     if (value is ITableItemRefBase yci)
                     {
-                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataYciRw>(TableKind.TmYci, (ITableItemRefYci)yci);
+                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataYciRw>(TableKind.Yci, (ITableItemRefYci)yci);
                     }
 
                     break;
                 case ControlDataKind.Ydi:
                     if (value is ITableItemRefBase ydi)
                     {
-                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataYdiRw>(TableKind.TmYdi, (ITableItemRefYdi)ydi);
+                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataYdiRw>(TableKind.Ydi, (ITableItemRefYdi)ydi);
                     }
 
                     break;
                 case ControlDataKind.Ypi:
                     if (value is ITableItemRefBase ypi)
                     {
-                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataYpiRw>(TableKind.TmYpi, (ITableItemRefYpi)ypi);
+                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataYpiRw>(TableKind.Ypi, (ITableItemRefYpi)ypi);
                     }
 
                     break;
                 case ControlDataKind.RackingCorrection:
                     if (value is ITableItemRefBase rackingCorrection)
                     {
-                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataRackingCorrectionRw>(TableKind.TmRackingKorr, (ITableItemRefRackingCorrection)rackingCorrection);
+                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataRackingCorrectionRw>(TableKind.RackingCorrection, (ITableItemRefRackingCorrection)rackingCorrection);
                     }
 
                     break;
@@ -648,7 +648,7 @@ namespace Phx.Components.Business.DrawingAttribute
                 case ControlDataKind.NeedleBedDistance:
                     if (value is ITableItemRefBase needleBedDistance)
                     {
-                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataNeedleBedDistanceRw>(TableKind.TmNbtDistanz, (ITableItemRefNeedleBedDistance)needleBedDistance);
+                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataNeedleBedDistanceRw>(TableKind.NeedleBedDistance, (ITableItemRefNeedleBedDistance)needleBedDistance);
                     }
 
                     break;
@@ -669,7 +669,7 @@ namespace Phx.Components.Business.DrawingAttribute
                 case ControlDataKind.SintralFunction:
                     if (value is ITableItemRefBase sintralFunction)
                     {
-                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataSintralFunctionRw>(TableKind.TmRowSintral, (ITableItemRefRowSintralFunctionCall)sintralFunction);
+                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataSintralFunctionRw>(TableKind.RowSintralFunctionCall, (ITableItemRefRowSintralFunctionCall)sintralFunction);
                     }
 
                     break;
@@ -681,7 +681,7 @@ namespace Phx.Components.Business.DrawingAttribute
                         {
                             if (first)
                             {
-                                value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataSintralPrintRw>(TableKind.TmSintralText, print);
+                                value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataSintralPrintRw>(TableKind.SintralPrint, print);
                                 first = false;
                             }
                             else
@@ -694,7 +694,7 @@ namespace Phx.Components.Business.DrawingAttribute
                     {
                         if (value is ITableItemRefSintralPrint print)
                         {
-                            value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataSintralPrintRw>(TableKind.TmSintralText, print);
+                            value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataSintralPrintRw>(TableKind.SintralPrint, print);
                         }
                     }
 
@@ -707,7 +707,7 @@ namespace Phx.Components.Business.DrawingAttribute
                         {
                             if (first)
                             {
-                                value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataRowRangeMarksRw>(TableKind.TmRowRangeMark, mark);
+                                value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataRowRangeMarksRw>(TableKind.RowRangeMark, mark);
                                 first = false;
                             }
                             else
@@ -720,7 +720,7 @@ namespace Phx.Components.Business.DrawingAttribute
                     {
                         if (value is ITableItemRefRowRangeMark rowRangeMark)
                         {
-                            value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataRowRangeMarksRw>(TableKind.TmRowRangeMark, rowRangeMark);
+                            value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataRowRangeMarksRw>(TableKind.RowRangeMark, rowRangeMark);
                         }
                     }
 
@@ -967,15 +967,15 @@ namespace Phx.Components.Business.DrawingAttribute
         {
             switch (tableKind)
             {
-                case TableKind.TmSchlittenGeschw:
+                case TableKind.CarriageSpeed:
                     return DrawingAttributeKind.CarriageSpeed;
-                case TableKind.TmColor:
+                case TableKind.Color:
                     return DrawingAttributeKind.Color;
                 case TableKind.TmPool:
                     return DrawingAttributeKind.Cycle;
-                case TableKind.TmColumnCycle:
+                case TableKind.ColumnCycle:
                     return DrawingAttributeKind.ColumnCycle;
-                case TableKind.TmRackingKorr:
+                case TableKind.RackingCorrection:
                     return DrawingAttributeKind.RackingCorrection;
                 case TableKind.TmHaltDKorr:
                     return DrawingAttributeKind.PresserFootCorrection;
@@ -983,37 +983,37 @@ namespace Phx.Components.Business.DrawingAttribute
                     // Both reclaiming attributes share this table, and removal by table maps back
                     // only to the front one. The same holds for the stitch length tables.
                     return DrawingAttributeKind.ReclaimingFront;
-                case TableKind.TmRowSintral:
+                case TableKind.RowSintralFunctionCall:
                     return DrawingAttributeKind.SintralFunction;
-                case TableKind.TmSintralText:
+                case TableKind.SintralPrint:
                     return DrawingAttributeKind.SintralPrint;
-                case TableKind.TmRowRangeMark:
+                case TableKind.RowRangeMark:
                     return DrawingAttributeKind.RowRangeMark;
-                case TableKind.TmStrichlaenge:
+                case TableKind.StitchLength:
                     return DrawingAttributeKind.StitchLengthFront;
-                case TableKind.TmStrichlaenge2:
+                case TableKind.StitchLengthSecond:
                     return DrawingAttributeKind.StitchLengthSecondFront;
-                case TableKind.TmAbzugHilfs:
+                case TableKind.TakeDownAuxiliary:
                     return DrawingAttributeKind.TakeDownAuxiliary;
-                case TableKind.TmAbzugWd:
+                case TableKind.TakeDownMain:
                     return DrawingAttributeKind.TakeDownMain;
-                case TableKind.TmYci:
+                case TableKind.Yci:
                     return DrawingAttributeKind.Yci;
                 case TableKind.TmYciLs:
                     return DrawingAttributeKind.Ycli;
-                case TableKind.TmYdi:
+                case TableKind.Ydi:
                     return DrawingAttributeKind.Ydi;
-                case TableKind.TmYpi:
+                case TableKind.Ypi:
                     return DrawingAttributeKind.Ypi;
                 case TableKind.TmJaJacquardSchablone:
                     return DrawingAttributeKind.JacquardTableItem;
-                case TableKind.TmFournisseur:
+                case TableKind.FournisseurIndex:
                     return DrawingAttributeKind.Fournisseur;
-                case TableKind.TmFormGrenzfarbe:
+                case TableKind.FormBorderColor:
                     return DrawingAttributeKind.FormBorderColor;
                 case TableKind.Mask:
                     return DrawingAttributeKind.FormMark;
-                case TableKind.TmNbtDistanz:
+                case TableKind.NeedleBedDistance:
                     return DrawingAttributeKind.NeedleBedDistance;
             }
 
@@ -1338,57 +1338,57 @@ namespace Phx.Components.Business.DrawingAttribute
             switch (drawingAttribute)
             {
                 case DrawingAttributeKind.CarriageSpeed:
-                    return TableKind.TmSchlittenGeschw;
+                    return TableKind.CarriageSpeed;
                 case DrawingAttributeKind.Color:
-                    return TableKind.TmColor;
+                    return TableKind.Color;
                 case DrawingAttributeKind.Cycle:
                     return TableKind.TmPool;
                 case DrawingAttributeKind.RackingCorrection:
-                    return TableKind.TmRackingKorr;
+                    return TableKind.RackingCorrection;
                 case DrawingAttributeKind.ReclaimingFront:
                     return TableKind.TmAuslegen;
                 case DrawingAttributeKind.ReclaimingRear:
                     return TableKind.TmAuslegen;
                 case DrawingAttributeKind.SintralFunction:
-                    return TableKind.TmRowSintral;
+                    return TableKind.RowSintralFunctionCall;
                 case DrawingAttributeKind.SintralPrint:
-                    return TableKind.TmSintralText;
+                    return TableKind.SintralPrint;
                 case DrawingAttributeKind.RowRangeMark:
-                    return TableKind.TmRowRangeMark;
+                    return TableKind.RowRangeMark;
                 case DrawingAttributeKind.StitchLengthFront:
-                    return TableKind.TmStrichlaenge;
+                    return TableKind.StitchLength;
                 case DrawingAttributeKind.StitchLengthRear:
-                    return TableKind.TmStrichlaenge;
+                    return TableKind.StitchLength;
                 case DrawingAttributeKind.StitchLengthSecondFront:
-                    return TableKind.TmStrichlaenge2;
+                    return TableKind.StitchLengthSecond;
                 case DrawingAttributeKind.StitchLengthSecondRear:
-                    return TableKind.TmStrichlaenge2;
+                    return TableKind.StitchLengthSecond;
                 case DrawingAttributeKind.TakeDownAuxiliary:
-                    return TableKind.TmAbzugHilfs;
+                    return TableKind.TakeDownAuxiliary;
                 case DrawingAttributeKind.TakeDownMain:
-                    return TableKind.TmAbzugWd;
+                    return TableKind.TakeDownMain;
                 case DrawingAttributeKind.Yci:
-                    return TableKind.TmYci;
+                    return TableKind.Yci;
                 case DrawingAttributeKind.Ycli:
                     return TableKind.TmYciLs;
                 case DrawingAttributeKind.Ycs:
                     return TableKind.TmYds;
                 case DrawingAttributeKind.Ydi:
-                    return TableKind.TmYdi;
+                    return TableKind.Ydi;
                 case DrawingAttributeKind.Ypi:
-                    return TableKind.TmYpi;
+                    return TableKind.Ypi;
                 case DrawingAttributeKind.JacquardTableItem:
                     return TableKind.TmJaJacquardSchablone;
                 case DrawingAttributeKind.Fournisseur:
-                    return TableKind.TmFournisseur;
+                    return TableKind.FournisseurIndex;
                 case DrawingAttributeKind.FormBorderColor:
-                    return TableKind.TmFormGrenzfarbe;
+                    return TableKind.FormBorderColor;
                 case DrawingAttributeKind.FormMark:
                     return TableKind.Mask;
                 case DrawingAttributeKind.NeedleBedDistance:
-                    return TableKind.TmNbtDistanz;
+                    return TableKind.NeedleBedDistance;
                 case DrawingAttributeKind.ColumnCycle:
-                    return TableKind.TmColumnCycle;
+                    return TableKind.ColumnCycle;
             }
 
             return TableKind.TmNone;

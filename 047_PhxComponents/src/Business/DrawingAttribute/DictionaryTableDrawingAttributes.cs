@@ -538,7 +538,7 @@ namespace Phx.Components.Business.DrawingAttribute
                 case ControlDataKind.SintralFunction:
                     if (value is ITableItemRefBase)
                     {
-                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataSintralFunctionRw>(TableKind.SintralRowFunction,
+                        value = ConvertTable2ControlData.ConvertTableItem2ControlData<IControlDataSintralFunctionRw>(TableKind.RowSintralFunctionCall,
                                                                                                                      (ITableItemRefRowSintralFunctionCall)
                                                                                                                      value);
                     }
@@ -855,7 +855,7 @@ namespace Phx.Components.Business.DrawingAttribute
                     return DrawingAttributeKind.PresserFootCorrection;
                 case TableKind.ReclaimingFront:
                     return DrawingAttributeKind.ReclaimingFront;
-                case TableKind.SintralRowFunction:
+                case TableKind.RowSintralFunctionCall:
                     return DrawingAttributeKind.SintralFunction;
                 case TableKind.SintralPrint:
                     return DrawingAttributeKind.SintralPrint;
@@ -879,11 +879,11 @@ namespace Phx.Components.Business.DrawingAttribute
                     return DrawingAttributeKind.Ypi;
                 case TableKind.JacquardPattern:
                     return DrawingAttributeKind.JacquardTableItem;
-                case TableKind.Fournisseur:
+                case TableKind.FournisseurIndex:
                     return DrawingAttributeKind.Fournisseur;
                 case TableKind.FormBorderColor:
                     return DrawingAttributeKind.FormBorderColor;
-                case TableKind.FormMark:
+                case TableKind.FormMarks:
                     return DrawingAttributeKind.FormMark;
                 case TableKind.NeedleBedDistance:
                     return DrawingAttributeKind.NeedleBedDistance;
@@ -1101,7 +1101,7 @@ namespace Phx.Components.Business.DrawingAttribute
                 case IDrawingAttribute.DrawingAttributeKind.ReclaimingRear:
                     return TableKind.ReclaimingFront;
                 case IDrawingAttribute.DrawingAttributeKind.SintralFunction:
-                    return TableKind.SintralRowFunction;
+                    return TableKind.RowSintralFunctionCall;
                 case IDrawingAttribute.DrawingAttributeKind.SintralPrint:
                     return TableKind.SintralPrint;
                 case IDrawingAttribute.DrawingAttributeKind.RowRangeMark:
@@ -1131,11 +1131,11 @@ namespace Phx.Components.Business.DrawingAttribute
                 case IDrawingAttribute.DrawingAttributeKind.JacquardTableItem:
                     return TableKind.JacquardPattern;
                 case IDrawingAttribute.DrawingAttributeKind.Fournisseur:
-                    return TableKind.Fournisseur;
+                    return TableKind.FournisseurIndex;
                 case IDrawingAttribute.DrawingAttributeKind.FormBorderColor:
                     return TableKind.FormBorderColor;
                 case IDrawingAttribute.DrawingAttributeKind.FormMark:
-                    return TableKind.FormMark;
+                    return TableKind.FormMarks;
                 case IDrawingAttribute.DrawingAttributeKind.NeedleBedDistance:
                     return TableKind.NeedleBedDistance;
                 default:

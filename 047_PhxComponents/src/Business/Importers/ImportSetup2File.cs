@@ -2770,7 +2770,7 @@ namespace Phx.Components.Business.Importers
 				}
 			}
 
-			setupNodes[TableKind.TakeDown] = wmfNode;
+			setupNodes[TableKind.TakeDownMain] = wmfNode;
 
 			return ImportSetupResult.Success;
 		}
@@ -2781,7 +2781,7 @@ namespace Phx.Components.Business.Importers
 		/// </summary>
 		private ImportSetupResult LoadWbf(XElement xNode)
 		{
-			var wmfNode = setupNodes.TryGetValue(TableKind.TakeDown, out NodeBase? n) ? (TakeDownMainNode)n : null;
+			var wmfNode = setupNodes.TryGetValue(TableKind.TakeDownMain, out NodeBase? n) ? (TakeDownMainNode)n : null;
 			if (wmfNode == null)
 			{
 				wmfNode = new TakeDownMainNode();
@@ -2863,7 +2863,7 @@ namespace Phx.Components.Business.Importers
 				}
 			}
 
-			setupNodes[TableKind.TakeDown] = wmfNode;
+			setupNodes[TableKind.TakeDownMain] = wmfNode;
 
 			return ImportSetupResult.Success;
 		}

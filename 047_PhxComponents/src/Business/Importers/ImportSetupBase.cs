@@ -82,7 +82,7 @@ internal abstract class ImportSetupBase
                         return false;
                     break;
 
-                case TableKind.YarnMeasureWheels:
+                case TableKind.YarnMeasureWheel:
                     if (!setupNodes[tableKind].WriteData(patternCollection, singlePatterns))
                         return false;
 
@@ -145,7 +145,7 @@ internal abstract class ImportSetupBase
                     }
                     break;
                 
-                case TableKind.YarnMeasureWheels:
+                case TableKind.YarnMeasureWheel:
                     if (!node.Value.WriteData(patternProjectData))
                     {
                         return false;

@@ -224,7 +224,7 @@ namespace Phx.Components.Business.Localizing
 
                 // key is not used for any other item in target table
                 if (!(targetTableKnittingRange.GradingData.ShapeCollection.PatternProject.UsedInformation
-                    .IsTableKeyUsed(TableKind.KnittingRange, key)))
+                    .IsTableKeyUsed(TableKind.KnittingRangeType, key)))
                 {
                     // save mapping
                     _mappingKnittingRangeKey[key] = localizedKnittingRange.Key;

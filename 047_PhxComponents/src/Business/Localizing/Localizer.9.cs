@@ -29,7 +29,7 @@ namespace Phx.Components.Business.Localizing
                 {
                     if (!targetProject.TableCarriageSpeed.ContainsKey(key))
                     {
-                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.TableCarriageSpeed, key, isKw);
+                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.CarriageSpeed, key, isKw);
                     }
                 }
                 key = rowData.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataRackingCorrection>(Phx.Components.Data.PatternData.State.ControlDataKind.RackingCorrection).Key ?? Phx.Components.Data.Key16.Empty;
@@ -37,7 +37,7 @@ namespace Phx.Components.Business.Localizing
                 {
                     if (!targetProject.TableRackingCorrection.ContainsKey(key))
                     {
-                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.TableRackingCorrection, key, isKw);
+                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.RackingCorrection, key, isKw);
                     }
                 }
                 key = rowData.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataPresserFootCorrection>(Phx.Components.Data.PatternData.State.ControlDataKind.PresserFootCorrection).Key ?? Phx.Components.Data.Key16.Empty;
@@ -45,7 +45,7 @@ namespace Phx.Components.Business.Localizing
                 {
                     if (!targetProject.TablePresserFootCorrection.ContainsKey(key))
                     {
-                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.TablePresserFootCorrection, key, isKw);
+                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.PresserFootCorrection, key, isKw);
                     }
                 }
                 key = rowData.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataReclaimingFront>(Phx.Components.Data.PatternData.State.ControlDataKind.ReclaimingFront).Key ?? Phx.Components.Data.Key16.Empty;
@@ -53,7 +53,7 @@ namespace Phx.Components.Business.Localizing
                 {
                     if (!targetProject.TableReclaiming.ContainsKey(key))
                     {
-                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.TableReclaiming, key, isKw);
+                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.Reclaiming, key, isKw);
                     }
                 }
                 // Front and rear reclaiming share TableReclaiming, so both sides are checked
@@ -63,7 +63,7 @@ namespace Phx.Components.Business.Localizing
                 {
                     if (!targetProject.TableReclaiming.ContainsKey(key))
                     {
-                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.TableReclaiming, key, isKw);
+                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.Reclaiming, key, isKw);
                     }
                 }
                 key = rowData.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataStitchLengthFront>(Phx.Components.Data.PatternData.State.ControlDataKind.StitchLengthFront).Key ?? Phx.Components.Data.Key16.Empty;
@@ -71,7 +71,7 @@ namespace Phx.Components.Business.Localizing
                 {
                     if (!targetProject.TableStitchLength.ContainsKey(key))
                     {
-                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.TableStitchLength, key, isKw);
+                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.StitchLength, key, isKw);
                     }
                 }
                 // Front and rear stitch length share TableStitchLength, as the needle-data
@@ -81,7 +81,7 @@ namespace Phx.Components.Business.Localizing
                 {
                     if (!targetProject.TableStitchLength.ContainsKey(key))
                     {
-                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.TableStitchLength, key, isKw);
+                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.StitchLength, key, isKw);
                     }
                 }
                 key = rowData.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataStitchLengthSecondFront>(Phx.Components.Data.PatternData.State.ControlDataKind.StitchLengthSecondFront).Key ?? Phx.Components.Data.Key16.Empty;
@@ -89,7 +89,7 @@ namespace Phx.Components.Business.Localizing
                 {
                     if (!targetProject.TableStitchLengthSecond.ContainsKey(key))
                     {
-                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.TableStitchLengthSecond, key, isKw);
+                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.StitchLengthSecond, key, isKw);
                     }
                 }
                 key = rowData.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataStitchLengthSecondRear>(Phx.Components.Data.PatternData.State.ControlDataKind.StitchLengthSecondRear).Key ?? Phx.Components.Data.Key16.Empty;
@@ -97,7 +97,7 @@ namespace Phx.Components.Business.Localizing
                 {
                     if (!targetProject.TableStitchLengthSecond.ContainsKey(key))
                     {
-                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.TableStitchLengthSecond, key, isKw);
+                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.StitchLengthSecond, key, isKw);
                     }
                 }
                 // Cycle control data can carry several keys. Each one is checked separately, and
@@ -109,7 +109,7 @@ namespace Phx.Components.Business.Localizing
                     {
                         if (!targetProject.TableCycle.ContainsKey(key2))
                         {
-                            instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.TableCycle, key2, isKw);
+                            instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.Cycle, key2, isKw);
                         }
                     }
                 }
@@ -118,7 +118,7 @@ namespace Phx.Components.Business.Localizing
                 {
                     if (!targetProject.TableTakeDownAuxiliary.ContainsKey(key))
                     {
-                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.TableTakeDownAuxiliary, key, isKw);
+                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.TakeDownAuxiliary, key, isKw);
                     }
                 }
                 key = rowData.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataTakeDownMain>(Phx.Components.Data.PatternData.State.ControlDataKind.TakeDownMain).Key ?? Phx.Components.Data.Key16.Empty;
@@ -126,7 +126,7 @@ namespace Phx.Components.Business.Localizing
                 {
                     if (!targetProject.TableTakeDownMain.ContainsKey(key))
                     {
-                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.TableTakeDownMain, key, isKw);
+                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.TakeDownMain, key, isKw);
                     }
                 }
                 // SintralPrint also carries a list of keys, handled the same way as the cycle
@@ -138,7 +138,7 @@ namespace Phx.Components.Business.Localizing
                     {
                         if (!targetProject.TableSintralPrint.ContainsKey(key3))
                         {
-                            instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.TableSintralPrint, key3, isKw);
+                            instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.SintralPrint, key3, isKw);
                         }
                     }
                 }
@@ -147,7 +147,7 @@ namespace Phx.Components.Business.Localizing
                 {
                     if (!targetProject.TableRowSintralFunctionCall.ContainsKey(key))
                     {
-                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.TableRowSintralFunctionCall, key, isKw);
+                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.RowSintralFunctionCall, key, isKw);
                     }
                 }
                 key = rowData.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataYci>(Phx.Components.Data.PatternData.State.ControlDataKind.YarnIntarsiaControl).Key ?? Phx.Components.Data.Key16.Empty;
@@ -155,7 +155,7 @@ namespace Phx.Components.Business.Localizing
                 {
                     if (!targetProject.TableYci.ContainsKey(key))
                     {
-                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.TableYci, key, isKw);
+                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.Yci, key, isKw);
                     }
                 }
                 key = rowData.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataYdi>(Phx.Components.Data.PatternData.State.ControlDataKind.YarnDropInsertionsH).Key ?? Phx.Components.Data.Key16.Empty;
@@ -163,7 +163,7 @@ namespace Phx.Components.Business.Localizing
                 {
                     if (!targetProject.TableYdi.ContainsKey(key))
                     {
-                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.TableYdi, key, isKw);
+                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.Ydi, key, isKw);
                     }
                 }
                 key = rowData.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataYpi>(Phx.Components.Data.PatternData.State.ControlDataKind.YarnPatternControl).Key ?? Phx.Components.Data.Key16.Empty;
@@ -171,7 +171,7 @@ namespace Phx.Components.Business.Localizing
                 {
                     if (!targetProject.TableYpi.ContainsKey(key))
                     {
-                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.TableYpi, key, isKw);
+                        instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.Ypi, key, isKw);
                     }
                 }
                 // Needle stitch-length data is only read when the row holds non-default data for
@@ -187,7 +187,7 @@ namespace Phx.Components.Business.Localizing
                         {
                             if (!targetProject.TableStitchLength.ContainsKey(key4))
                             {
-                                instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.TableStitchLength, key4, isKw);
+                                instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.StitchLength, key4, isKw);
                             }
                         }
                     }
@@ -201,7 +201,7 @@ namespace Phx.Components.Business.Localizing
                         {
                             if (!targetProject.TableStitchLength.ContainsKey(key5))
                             {
-                                instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.TableStitchLength, key5, isKw);
+                                instance.SearchAndLoadMissingTableItem(targetProject, ref collection, Phx.Components.Data.PatternData.Tables.TableKind.StitchLength, key5, isKw);
                             }
                         }
                     }

@@ -77,7 +77,7 @@ public class StichlengthTable : IStichlengthTable, IEnumerable<IStichlengthItem>
         // Direct values are excluded. Entries count if they are either in the setup or referenced
         // by a row.
         var stitchLengths = patternCollection.PatternProject.TableStitchLength
-            .Where(e => !e.IsDirectValue && (e.IsInSetup || usedTableData[TableKind.StichLengh].Contains(e.Key)))
+            .Where(e => !e.IsDirectValue && (e.IsInSetup || usedTableData[TableKind.StitchLength].Contains(e.Key)))
             .OrderBy(e => e.NpIndex);
 
         // This cast truncates: a ValueNpk of 7.9 becomes 7.

@@ -194,7 +194,7 @@ namespace Phx.Components.ViewModelFactory.Base
                     return ControlDataKind.SintralFunction;
                 case TableKind.SintralPrint:
                     return ControlDataKind.SintralPrint;
-                case TableKind.RowRangeMarks:
+                case TableKind.RowRangeMark:
                     return ControlDataKind.RowRangeMarks;
                 default:
                     return 0;
@@ -323,7 +323,7 @@ namespace Phx.Components.ViewModelFactory.Base
                 case ControlDataKind.SintralPrint:
                     return TableKind.SintralPrint;
                 case ControlDataKind.RowRangeMarks:
-                    return TableKind.RowRangeMarks;
+                    return TableKind.RowRangeMark;
                 default:
                     return 0;
             }

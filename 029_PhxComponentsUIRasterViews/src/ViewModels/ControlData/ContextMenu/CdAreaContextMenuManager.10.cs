@@ -162,7 +162,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
       // an empty header.
       if (tableRowRangeMarkViewModel.Items.Any(d => d.IsStartElementValue))
       {
-        items.Add(new ContextMenuTableHeaderItemViewModel(TableKind.RowRangeMarks, false) { HeaderText = TranslationManager.Translation["SymbolView_MenuItem_Start"].ToString() });
+        items.Add(new ContextMenuTableHeaderItemViewModel(TableKind.RowRangeMark, false) { HeaderText = TranslationManager.Translation["SymbolView_MenuItem_Start"].ToString() });
 
         // Sorting by Key decides where the group-head sub-headers land. A group head has to sort
         // before its members to act as their heading.
@@ -171,7 +171,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
           {
             if (d.IsGroupHeadValue)
             {
-              items.Add(new ContextMenuTableHeaderItemViewModel(TableKind.RowRangeMarks, true)
+              items.Add(new ContextMenuTableHeaderItemViewModel(TableKind.RowRangeMark, true)
               {
                 HeaderText = d.Description
               });

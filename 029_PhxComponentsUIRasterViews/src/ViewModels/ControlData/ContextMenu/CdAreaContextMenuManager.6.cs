@@ -72,7 +72,7 @@ public partial class CdAreaContextMenuManager : ICleanup
                                                                                     SetRefGlobalStatusControlData(table.Kind,
                                                                                                                   tableItemsColumnRangeMark);
                                                                                     break;
-                                                                                case TableKind.RowRangeMarks: //< Implicit cast hack
+                                                                                case TableKind.RowRangeMark: //< Implicit cast hack
                                                                                     var tableItemsRowRange =
                                                                                         new List<ITableItemRefRowRangeMark>
                                                                                         {
@@ -266,7 +266,7 @@ public partial class CdAreaContextMenuManager : ICleanup
             tableRowRangeMarkViewModel.Items.Where(d => d.Key.Key >= fromRange && d.Key.Key <= toRange).ToArray();
         if (items.Any(d => d.IsGroupItemValue))
         {
-            menuItems.Add(new ContextMenuTableHeaderItemViewModel(TableKind.RowRangeMarks, false) {HeaderText = headerText});
+            menuItems.Add(new ContextMenuTableHeaderItemViewModel(TableKind.RowRangeMark, false) {HeaderText = headerText});
             // Items are sorted by key so each group head lands before its members; group heads
             // become nested headers showing their description and are not selectable, and the rest
             // become selectable entries.
@@ -274,7 +274,7 @@ public partial class CdAreaContextMenuManager : ICleanup
                                               {
                                                   if (d.IsGroupHeadValue)
                                                   {
-                                                      menuItems.Add(new ContextMenuTableHeaderItemViewModel(TableKind.RowRangeMarks,
+                                                      menuItems.Add(new ContextMenuTableHeaderItemViewModel(TableKind.RowRangeMark,
                                                                         true)
                                                                     {HeaderText = d.Description});
                                                   }

@@ -22,7 +22,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
             // transparent, default and delete entries.
             if (tableNbDistanceViewModel != null)
             {
-                items.Add(new ContextMenuTableHeaderItemViewModel(TableKind.NeedleBedDistances, false));
+                items.Add(new ContextMenuTableHeaderItemViewModel(TableKind.NeedleBedDistance, false));
 
                 // Entries are shown in SortIndex order, not in table order.
                 var nbDistances = tableNbDistanceViewModel.Items.OrderBy(d => d.SortIndex);

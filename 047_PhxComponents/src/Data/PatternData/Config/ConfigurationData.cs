@@ -331,7 +331,7 @@ namespace Phx.Components.Data.PatternData.Config
             {
               var newKey16 = (Data.Key16)value;
               var oldKey16 = ownValues.ContainsKey(key) ? (Data.Key16)ownValues[key] : Data.Key16.Empty;
-              UpdateTableUsed(oldKey16, newKey16, Tables.TableKind.ColorTable, this);
+              UpdateTableUsed(oldKey16, newKey16, Tables.TableKind.Color, this);
             }
 
             break;
@@ -490,12 +490,12 @@ namespace Phx.Components.Data.PatternData.Config
 
       if (ownValues.ContainsKey(ConfigurationProperties.ProtectionRowColorKey))
       {
-        UpdateTableUsed(Data.Key16.Empty, ProtectionRowColorKey, Tables.TableKind.ColorTable, this);
+        UpdateTableUsed(Data.Key16.Empty, ProtectionRowColorKey, Tables.TableKind.Color, this);
       }
 
       if (ownValues.ContainsKey(ConfigurationProperties.ProtectionRowColor2Key))
       {
-        UpdateTableUsed(Data.Key16.Empty, ProtectionRowColor2Key, Tables.TableKind.ColorTable, this);
+        UpdateTableUsed(Data.Key16.Empty, ProtectionRowColor2Key, Tables.TableKind.Color, this);
       }
 
       if (ownValues.ContainsKey(ConfigurationProperties.ProtectionRowKnotKe))

@@ -1132,7 +1132,7 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
               oldTables.TableOfRef<ITableRefYarn>(TableKind.Yarn).ForEach(item => patternProject.TableYarn.AddOrCopyTo(item));
               oldTables.TableOfRef<ITableRefYarnToColorAssignment>(TableKind.YarnToColorAssignment).ForEach(item => patternProject.TableYarnToColorAssignment.AddOrCopyTo(item));
               oldTables.TableOfRef<ITableRefYarnMeasureWheel>(TableKind.YarnMeasureWheel).ForEach(item => patternProject.TableYarnMeasureWheel.AddOrCopyTo(item));
-              oldTables.TableOfRef<ITableRefJacquard>(TableKind.TableJacquard).ForEach(item => patternProject.TableJacquard.AddOrCopyTo(item));
+              oldTables.TableOfRef<ITableRefJacquard>(TableKind.Jacquard).ForEach(item => patternProject.TableJacquard.AddOrCopyTo(item));
 
               break;
             case "n4":

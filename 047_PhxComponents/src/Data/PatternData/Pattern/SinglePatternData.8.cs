@@ -134,7 +134,7 @@ internal partial class SinglePatternData : ISinglePatternData, IDataContractRef,
         {
             // The usage lookup runs on the old usage information; the refresh right after it is
             // needed so later lookups see the changed color entry.
-            if (DesignState?.UsedInformation.IsTableKeyUsed(TableKind.TableItemRefGroup, item.Key) ?? false)
+            if (DesignState?.UsedInformation.IsTableKeyUsed(TableKind.SinglePatternGroups, item.Key) ?? false)
             {
                 DesignState?.UpdateUsedInformation();
 
@@ -151,7 +151,7 @@ internal partial class SinglePatternData : ISinglePatternData, IDataContractRef,
         // information, then both flags set.
         if (message.TableItem is ITableItemRefPlatingColor item2)
         {
-            if (DesignState?.UsedInformation.IsTableKeyUsed(TableKind.TableItemRefGroup, item2.Key) ?? false)
+            if (DesignState?.UsedInformation.IsTableKeyUsed(TableKind.SinglePatternGroups, item2.Key) ?? false)
             {
                 DesignState?.UpdateUsedInformation();
 
@@ -200,7 +200,7 @@ internal partial class SinglePatternData : ISinglePatternData, IDataContractRef,
         // The check is against this pattern's own usage information, not the technical layout's,
         // so it still applies when no technical layout is loaded.
         if (message.TableItem is ITableItemRefSintralPrint tableItemSintralPrint &&
-            this.usedInformation.IsTableKeyUsed(TableKind.TableItemRefSintralPrint, tableItemSintralPrint.Key))
+            this.usedInformation.IsTableKeyUsed(TableKind.SintralPrint, tableItemSintralPrint.Key))
         {
             knitProgram.IsKnitProgramOutOfDate = true;
         }

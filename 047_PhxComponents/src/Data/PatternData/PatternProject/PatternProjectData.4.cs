@@ -429,7 +429,7 @@ internal partial class PatternProjectData : IPatternProjectData
             TableKind.Ydi => this.tableYdi,
             TableKind.Ypi => this.tableYpi,
             TableKind.PresserFootCorrection => this.TablePresserFootCorrection,
-            TableKind.SinglePatternGroup => this.TableSinglePatternGroup,
+            TableKind.SinglePatternGroups => this.TableSinglePatternGroup,
             TableKind.ColorSchema => this.TableColorSchema,
             TableKind.NeedleBedDistance => this.TableNeedleBedDistance,
             _ => null,

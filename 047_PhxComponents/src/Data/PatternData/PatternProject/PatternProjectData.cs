@@ -696,14 +696,14 @@ internal partial class PatternProjectData : IPatternProjectData, IModifyEnqueue,
         // refreshed; the rest keep their current images.
         foreach (var moduleRegionHost in this.moduleCollection.ModuleRegionHosts)
         {
-            if (moduleRegionHost.Module.UsedInformation.IsTableKeyUsed(TableKind.TableColor, changedColorKey))
+            if (moduleRegionHost.Module.UsedInformation.IsTableKeyUsed(TableKind.Color, changedColorKey))
             {
                 moduleRegionHost.UpdateThumbnails(); // trotzdem alle Miniaturansichten im Modul updaten
             }
         }
         foreach (var pe in this.patternElementCollection.PatternElements)
         {
-            if (pe.UsedInformation.IsTableKeyUsed(TableKind.TableColor, changedColorKey))
+            if (pe.UsedInformation.IsTableKeyUsed(TableKind.Color, changedColorKey))
             {
                 pe.UpdateThumbnail(); // trotzdem Miniaturansicht in Musterbaustein updaten
             }
@@ -715,14 +715,14 @@ internal partial class PatternProjectData : IPatternProjectData, IModifyEnqueue,
             {
                 foreach (var sp in order.SinglePatterns)
                 {
-                    if (sp.DesignState.UsedInformation.IsTableKeyUsed(TableKind.TableColor, changedColorKey))
+                    if (sp.DesignState.UsedInformation.IsTableKeyUsed(TableKind.Color, changedColorKey))
                     {
                         // Single-pattern thumbnails are only marked dirty here, not redrawn right
                         // away.
                         sp.DesignStateThumbnail.SetDirty();
                     }
                     // Patterns without a technic state have no technic thumbnail to invalidate.
-                    if (sp.TechnicState is not null && sp.TechnicState.UsedInformation.IsTableKeyUsed(TableKind.TableColor, changedColorKey))
+                    if (sp.TechnicState is not null && sp.TechnicState.UsedInformation.IsTableKeyUsed(TableKind.Color, changedColorKey))
                     {
                         sp.TechnicStateThumbnail.SetDirty();
                     }

@@ -969,7 +969,7 @@ internal class ShapeSizeData : IShapeSizeData, IDataContractRef, IDataContract, 
                             // Format 18 stores background images in a generic table, so an
                             // emulator reads it and only the background image entries are merged
                             // into this size's table.
-                            tableDataEmulator.TableOfRef<ITableRefBackgroundImage>(TableKind.BackgroundImage).ForEach(item => this.tableBackgroundImage.AddOrCopyTo(item));
+                            tableDataEmulator.TableOfRef<ITableRefBackgroundImage>(TableKind.BackgroundImages).ForEach(item => this.tableBackgroundImage.AddOrCopyTo(item));
                             break;
 
                         // print layouts

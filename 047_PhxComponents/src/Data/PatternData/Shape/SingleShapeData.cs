@@ -112,7 +112,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
         // flag is active.
         foreach (var item in destination.RangeAttributeItems)
         {
-            UpdateTableUsed(item.ColorKey, Key16.Empty, TableKind.COLOR, destination);
+            UpdateTableUsed(item.ColorKey, Key16.Empty, TableKind.Color, destination);
             UpdateModuleUsed(item.FillElement, KeKey16.Empty, destination);
             UpdatePatternElementUsed(item.FillPatternElement, Key16.Empty, destination);
         }
@@ -339,11 +339,11 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                 // as a reference to entry 0.
                 if (shapeElement.FillOptionsRef.BorderColorKey.Key != 0)
                 {
-                    _ = fabricPieceItem.UpdateTableUsed(Key16.Empty, shapeElement.FillOptionsRef.BorderColorKey, TableKind.COLOR, shapeElement.FillOptionsRef);
+                    _ = fabricPieceItem.UpdateTableUsed(Key16.Empty, shapeElement.FillOptionsRef.BorderColorKey, TableKind.Color, shapeElement.FillOptionsRef);
                 }
                 if (shapeElement.FillOptionsRef.FillColorKey.Key != 0)
                 {
-                    _ = fabricPieceItem.UpdateTableUsed(Key16.Empty, shapeElement.FillOptionsRef.FillColorKey, TableKind.COLOR, shapeElement.FillOptionsRef);
+                    _ = fabricPieceItem.UpdateTableUsed(Key16.Empty, shapeElement.FillOptionsRef.FillColorKey, TableKind.Color, shapeElement.FillOptionsRef);
                 }
                 // Only key-based references are tables entries; Id-based elements are not
                 // registered here.
@@ -365,7 +365,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
             if (FillColorKey.Key != 0)
             {
-                _ = fabricPieceItem.UpdateTableUsed(Key16.Empty, FillColorKey, TableKind.COLOR, this);
+                _ = fabricPieceItem.UpdateTableUsed(Key16.Empty, FillColorKey, TableKind.Color, this);
             }
             if (FillKnittingElementOrNeedleAction.IsKey)
             {
@@ -986,7 +986,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
         rangeAttributeItem.SingleShape = this;
         // Usage is registered before the item enters the list, with an empty old key so each call
         // is a pure addition.
-        UpdateTableUsed(Key16.Empty, rangeAttributeItem.ColorKey, TableKind.COLOR, this);
+        UpdateTableUsed(Key16.Empty, rangeAttributeItem.ColorKey, TableKind.Color, this);
         UpdateModuleUsed(KeKey16.Empty, rangeAttributeItem.FillElement, this);
         UpdatePatternElementUsed(Key16.Empty, rangeAttributeItem.FillPatternElement, this);
 
@@ -1010,7 +1010,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
             // Usage is released after removal with the item's current keys as old values. This
             // only cancels the earlier registration if the keys were not changed in between
             // without updating usage.
-            UpdateTableUsed(rangeAttributeItem.ColorKey, Key16.Empty, TableKind.COLOR, this);
+            UpdateTableUsed(rangeAttributeItem.ColorKey, Key16.Empty, TableKind.Color, this);
             UpdateModuleUsed(rangeAttributeItem.FillElement, KeKey16.Empty, this);
             UpdatePatternElementUsed(rangeAttributeItem.FillPatternElement, Key16.Empty, this);
 
@@ -1277,7 +1277,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                                 // The fill color is registered in the collection's usage table
                                 // directly, not through UpdateTableUsed, so this happens even when
                                 // the used flags are off.
-                                shapeCollection.UsedInformation.AddTableReference(TableKind.COLOR, fillColorKey, this);
+                                shapeCollection.UsedInformation.AddTableReference(TableKind.Color, fillColorKey, this);
                             }
 
                             break;
@@ -1338,8 +1338,8 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             {
                                 return false;
                             }
-                            oldTableData.TableOfRef<ITableRefShapeLine>(TableKind.SHAPELINE).ForEach(line => tableShapeLine.AddOrCopyTo(line));
-                            oldTableData.TableOfRef<ITableRefShapeMark>(TableKind.SHAPEMARK).ForEach(mark => tableShapeMark.AddOrCopyTo(mark));
+                            oldTableData.TableOfRef<ITableRefShapeLine>(TableKind.ShapeLine).ForEach(line => tableShapeLine.AddOrCopyTo(line));
+                            oldTableData.TableOfRef<ITableRefShapeMark>(TableKind.ShapeMark).ForEach(mark => tableShapeMark.AddOrCopyTo(mark));
 
                             break;
 
@@ -1580,7 +1580,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             }
                             else
                             {
-                                shapeCollection.UsedInformation.AddTableReference(TableKind.COLOR, fillColorKey, this);
+                                shapeCollection.UsedInformation.AddTableReference(TableKind.Color, fillColorKey, this);
                             }
 
                             break;
@@ -1880,7 +1880,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             }
                             else
                             {
-                                shapeCollection.UsedInformation.AddTableReference(TableKind.COLOR, fillColorKey, this);
+                                shapeCollection.UsedInformation.AddTableReference(TableKind.Color, fillColorKey, this);
                             }
 
                             break;
@@ -2175,7 +2175,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             }
                             else
                             {
-                                shapeCollection.UsedInformation.AddTableReference(TableKind.COLOR, fillColorKey, this);
+                                shapeCollection.UsedInformation.AddTableReference(TableKind.Color, fillColorKey, this);
                             }
 
                             break;
@@ -2464,7 +2464,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             }
                             else
                             {
-                                shapeCollection.UsedInformation.AddTableReference(TableKind.COLOR, fillColorKey, this);
+                                shapeCollection.UsedInformation.AddTableReference(TableKind.Color, fillColorKey, this);
                             }
 
                             break;
@@ -2755,7 +2755,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             }
                             else
                             {
-                                shapeCollection.UsedInformation.AddTableReference(TableKind.COLOR, fillColorKey, this);
+                                shapeCollection.UsedInformation.AddTableReference(TableKind.Color, fillColorKey, this);
                             }
 
                             break;

@@ -725,11 +725,11 @@ namespace Phx.Components.Data.PatternData.Tables
                                        value,
                                        DefaultShapeLineValueProperties.StitchLengthBorderKeyFront);
                     // The front and rear borders both register against
-                    // TableKind.StitchLengthBorder with this instance as the source. Removal is
+                    // TableKind.StitchLength with this instance as the source. Removal is
                     // keyed by the old key, so each setter releases only its own former reference.
                     UpdateTableUsed(this.stitchLengthBorderKeyFront,
                                     value,
-                                    TableKind.StitchLengthBorder,
+                                    TableKind.StitchLength,
                                     this);
 
                     this.stitchLengthBorderKeyFront = value;
@@ -755,7 +755,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                        DefaultShapeLineValueProperties.StitchLengthBorderKeyRear);
                     UpdateTableUsed(this.stitchLengthBorderKeyRear,
                                     value,
-                                    TableKind.StitchLengthBorder,
+                                    TableKind.StitchLength,
                                     this);
 
                     this.stitchLengthBorderKeyRear = value;
@@ -1459,7 +1459,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                         }
                                         else
                                         {
-                                            this.UpdateTableUsed(Key16.Empty, this.stitchLengthBorderKeyFront, TableKind.StitchLengthBorder, this);
+                                            this.UpdateTableUsed(Key16.Empty, this.stitchLengthBorderKeyFront, TableKind.StitchLength, this);
                                         }
                                         break;
                                     }
@@ -1592,7 +1592,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                             // through this instance's UpdateTableUsed.
                                             this.gradingProperties.UpdateTableUsed(Key16.Empty,
                                                                                    this.stitchLengthBorderKeyRear,
-                                                                                   TableKind.StitchLengthBorder, this);
+                                                                                   TableKind.StitchLength, this);
                                         }
                                         break;
                                     }
@@ -1729,7 +1729,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                         }
                                         else
                                         {
-                                            this.UpdateTableUsed(Key16.Empty, this.stitchLengthBorderKeyFront, TableKind.StitchLengthBorder, this);
+                                            this.UpdateTableUsed(Key16.Empty, this.stitchLengthBorderKeyFront, TableKind.StitchLength, this);
                                         }
                                         break;
                                     }
@@ -1859,7 +1859,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                         {
                                             this.gradingProperties.UpdateTableUsed(Key16.Empty,
                                                                                    this.stitchLengthBorderKeyRear,
-                                                                                   TableKind.StitchLengthBorder, this);
+                                                                                   TableKind.StitchLength, this);
                                         }
                                         break;
                                     }
@@ -2018,7 +2018,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                         }
                                         else
                                         {
-                                            this.UpdateTableUsed(Key16.Empty, this.stitchLengthBorderKeyFront, TableKind.StitchLengthBorder, this);
+                                            this.UpdateTableUsed(Key16.Empty, this.stitchLengthBorderKeyFront, TableKind.StitchLength, this);
                                         }
                                         break;
                                     }
@@ -2148,7 +2148,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                         {
                                             this.gradingProperties.UpdateTableUsed(Key16.Empty,
                                                                                    this.stitchLengthBorderKeyRear,
-                                                                                   TableKind.StitchLengthBorder, this);
+                                                                                   TableKind.StitchLength, this);
                                         }
                                         break;
                                     }

@@ -50,7 +50,7 @@ namespace Phx.Components.Data.PatternData.Tables
 			// Main number 0 is accepted as well; only values above 100 throw.
 			if (mainNumber > MaxMainNumber)
 			{
-				throw new ArgumentOutOfRangeException($"Key main number for {TableKind.GlobalSintralFunctionCallTable} must be in range from 1 to {MaxMainNumber}.");
+				throw new ArgumentOutOfRangeException($"Key main number for {TableKind.GlobalSintralFunctionCall} must be in range from 1 to {MaxMainNumber}.");
 			}
 
 			if (subNumber > MaxSubNumber)

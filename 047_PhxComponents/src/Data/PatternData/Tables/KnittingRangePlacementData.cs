@@ -138,7 +138,7 @@ internal class KnittingRangePlacementData(TableItemRefPositionInfoBase parent) :
                 // The table-usage update runs before the field changes, so the parent sees the old
                 // and the new key while this item still holds the old one.
                 this.AddTransactionTask(this.knittingRangeTableItemKey, value, KnittingRangePlacementDataProperties.KnittingRangeTableItemKey);
-                this.UpdateTableUsed(this.knittingRangeTableItemKey, value, TableKind.KnittingType, this.modifyParent);
+                this.UpdateTableUsed(this.knittingRangeTableItemKey, value, TableKind.KnittingRangeType, this.modifyParent);
                 this.knittingRangeTableItemKey = value;
                 this.modifyParent?.SetModified();
                 this.FireChangedEvent(KnittingRangePlacementDataProperties.KnittingRangeTableItemKey);

@@ -60,17 +60,17 @@ namespace Phx.Components.Data.PatternData.Tables
                     var firstShapeLine = patternProject.ShapeCollection.GetSingleShapesOfAllGroups().First();
                     tableRef = firstShapeLine.TableShapeLine;
                     break;
-                case TableKind.Picture:
+                case TableKind.BackgroundImages:
                     var firstPicture = patternProject.ShapeCollection.ShapeSizes.First();
                     tableRef = firstPicture.TableBackgroundImage;
                     break;
-                case TableKind.Main:
+                case TableKind.StitchDensity:
                     tableRef = patternProject.ShapeCollection.Grading.TableStitchDensity;
                     break;
-                case TableKind.FabricPieces:
+                case TableKind.FabricPiece:
                     tableRef = patternProject.ShapeCollection.Grading.TableFabricPiece;
                     break;
-                case TableKind.Measurement:
+                case TableKind.Measurement2:
                     tableRef = patternProject.ShapeCollection.Grading.TableMeasurement;
                     break;
                 case TableKind.Formula:
@@ -82,22 +82,22 @@ namespace Phx.Components.Data.PatternData.Tables
                 case TableKind.ControlDimensioning:
                     tableRef = patternProject.ShapeCollection.Grading.TableControlDimensioning;
                     break;
-                case TableKind.KnittingRanges:
+                case TableKind.KnittingRangeType:
                     tableRef = patternProject.ShapeCollection.Grading.TableKnittingRange;
                     break;
-                case TableKind.GradingPoints:
+                case TableKind.GradingPoint:
                     tableRef = patternProject.ShapeCollection.Grading.TableGradingPoint;
                     break;
-                case TableKind.GradingPointGroups:
+                case TableKind.GradingPointGrouping:
                     tableRef = patternProject.ShapeCollection.Grading.TableGradingPointGrouping;
                     break;
                 case TableKind.Cycle:
                     tableRef = patternProject.TableCycle;
                     break;
-                case TableKind.RowMotif:
+                case TableKind.TakeDownMain:
                     tableRef = patternProject.TableTakeDownMain;
                     break;
-                case TableKind.BindOff:
+                case TableKind.TakeDownAuxiliary:
                     tableRef = patternProject.TableTakeDownAuxiliary;
                     break;
                 case TableKind.CarriageSpeed:
@@ -115,13 +115,13 @@ namespace Phx.Components.Data.PatternData.Tables
                 case TableKind.RowSintralFunctionCall:
                     tableRef = patternProject.TableRowSintralFunctionCall;
                     break;
-                case TableKind.Ramming:
+                case TableKind.RackingCorrection:
                     tableRef = patternProject.TableRackingCorrection;
                     break;
-                case TableKind.StitchLengthStep:
+                case TableKind.StitchLengthSecond:
                     tableRef = patternProject.TableStitchLengthSecond;
                     break;
-                case TableKind.KnitOpti:
+                case TableKind.Reclaiming:
                     tableRef = patternProject.TableReclaiming;
                     break;
                 case TableKind.Ypi:
@@ -133,13 +133,13 @@ namespace Phx.Components.Data.PatternData.Tables
                 case TableKind.Yci:
                     tableRef = patternProject.TableYci;
                     break;
-                case TableKind.RangeMark:
+                case TableKind.RowRangeMark:
                     tableRef = patternProject.ModuleCollection.ModuleRegionHosts.First().Module.TableRowRangeMark;
                     break;
                 case TableKind.Yarn:
                     tableRef = patternProject.TableYarn;
                     break;
-                case TableKind.MeasureWheel:
+                case TableKind.YarnMeasureWheel:
                     tableRef = patternProject.TableYarnMeasureWheel;
                     break;
                 case TableKind.PlatingYarnCarrier:
@@ -148,25 +148,25 @@ namespace Phx.Components.Data.PatternData.Tables
                 case TableKind.MultiSystemYarnCarrier:
                     tableRef = patternProject.PatternCollection.Orders.First().TableMultiSystemYarnCarrier;
                     break;
-                case TableKind.YarnCarrierColor:
+                case TableKind.Yc:
                     tableRef = patternProject.PatternCollection.Orders.First().TableYc;
                     break;
                 case TableKind.Jacquard:
                     tableRef = patternProject.TableJacquard;
                     break;
-                case TableKind.YarnColor:
+                case TableKind.YarnToColorAssignment:
                     tableRef = patternProject.TableYarnToColorAssignment;
                     break;
-                case TableKind.YarnCarrierColorTrack:
+                case TableKind.YcTrack:
                     tableRef = patternProject.PatternCollection.Orders.First().TableYcTrack;
                     break;
-                case TableKind.ColorPalette:
+                case TableKind.Color:
                     tableRef = patternProject.TableColor;
                     break;
-                case TableKind.PlatingColorPalette:
+                case TableKind.PlatingColor:
                     tableRef = patternProject.TablePlatingColor;
                     break;
-                case TableKind.ColorPalette2:
+                case TableKind.MultiSystemColor:
                     tableRef = patternProject.TableMultiSystemColor;
                     break;
                 case TableKind.ColorParameter:
@@ -300,7 +300,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         }
                         else if (attrTable.Value == "Yc2")
                         {
-                            if (!tablesRef.ContainsKey(TableKind.YarnCarrierColor)) CreateRefTable(TableKind.YarnCarrierColor);
+                            if (!tablesRef.ContainsKey(TableKind.Yc)) CreateRefTable(TableKind.Yc);
                             continue;
                         }
                         if (attrTable.Value != "RangeAttribute" && attrTable.Value != "Order") FileReportWriter.AddError(node.Name.LocalName, attrTable.Value, FileReport.ErrorType.InvalidTable);
@@ -396,7 +396,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         // that parsed as that kind.
                         if (attrTable.Value == "Yc2")
                         {
-                            var tableRef = (TableRefBase)tablesRef[TableKind.YarnCarrierColor];
+                            var tableRef = (TableRefBase)tablesRef[TableKind.Yc];
                             if (tableRef?.Load(element, overwriteExisting) == false) return false;
                         }
                         else

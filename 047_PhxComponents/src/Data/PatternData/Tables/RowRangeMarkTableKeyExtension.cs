@@ -62,7 +62,7 @@ namespace Phx.Components.Data.PatternData.Tables
 			// Main number 0 is accepted; only values above 399 throw.
 			if (mainNumber > MaxMainNumber)
 			{
-				throw new ArgumentOutOfRangeException($"Key main number for {TableKind.RowRangeMarkTable} must be in range from 1 to {MaxMainNumber}.\nGreater main numbers are reserved.");
+				throw new ArgumentOutOfRangeException($"Key main number for {TableKind.RowRangeMark} must be in range from 1 to {MaxMainNumber}.\nGreater main numbers are reserved.");
 			}
 
 			if (subNumber > MaxSubNumber)

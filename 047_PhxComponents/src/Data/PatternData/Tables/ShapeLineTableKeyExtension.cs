@@ -60,7 +60,7 @@ namespace Phx.Components.Data.PatternData.Tables
 			// Main numbers 0 to 654 are accepted; anything above 654 throws here.
 			if (mainNumber > MaxMainNumber)
 			{
-				throw new ArgumentOutOfRangeException($"Key main number for {TableKind.ShapeLineTable} must be in range from 1 to {MaxMainNumber}.");
+				throw new ArgumentOutOfRangeException($"Key main number for {TableKind.ShapeLine} must be in range from 1 to {MaxMainNumber}.");
 			}
 
 			if (subNumber > MaxSubNumber)

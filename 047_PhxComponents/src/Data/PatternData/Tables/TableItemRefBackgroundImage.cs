@@ -102,7 +102,7 @@ internal class TableItemRefBackgroundImage : TableItemRefBase, ITableItemRefBack
     /// <summary>
     /// Returns the type of the table that is represented by this item.
     /// </summary>
-    public override TableKind Kind => TableKind.BackgroundImage;
+    public override TableKind Kind => TableKind.BackgroundImages;
 
     /// <summary>Key 'Image'.</summary>
     public Key16 ImageKey

@@ -16,7 +16,7 @@ namespace Phx.Components.Data.PatternData.Tables;
 
 internal class TableItemRefCarriageSpeed : TableItemRefParameterBase, ITableItemRefCarriageSpeed
 {
-    public override TableKind Kind => TableKind.TableItemRefCarriageSpeed;
+    public override TableKind Kind => TableKind.CarriageSpeed;
 
     [CanBeNull]
     internal TableRefCarriageSpeed Table => (TableRefCarriageSpeed)this.modifyParent;

@@ -71,7 +71,7 @@ namespace Phx.Components.Data.PatternData.Tables
             remove { tableItemChangedEvent.Remove(value); }
         }
 
-        public override TableKind Kind => TableKind.TableColor;
+        public override TableKind Kind => TableKind.Color;
 
         ITableRefColor ITableItemRefColor.Table => (TableRefColor)modifyParent;
         internal TableRefColor Table => (TableRefColor)modifyParent;

@@ -78,7 +78,7 @@ namespace Phx.Components.Data.PatternData.Tables
         /// <summary>
         /// Part of the API - Documented in interface  
         /// </summary>
-        public override TableKind Kind => TableKind.ColorCombinations;
+        public override TableKind Kind => TableKind.ColorCombination;
 
         /// <summary>
         /// Part of the API - Documented in interface  (ITableItemRefColorCombination)

@@ -88,7 +88,7 @@ namespace Phx.Components.Data.PatternData.Tables
 		{
 			get
 			{
-				return TableKind.TableRefColorParameter;
+				return TableKind.ColorParameter;
 			}
 		}
 		#endregion

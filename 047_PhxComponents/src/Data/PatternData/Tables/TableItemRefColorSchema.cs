@@ -55,7 +55,7 @@ namespace Phx.Components.Data.PatternData.Tables
             remove { tableItemChangedEvent.Remove(value); }
         }
 
-        public override TableKind Kind => TableKind.TableColorSchema;
+        public override TableKind Kind => TableKind.ColorSchema;
 
         /// <summary>
         /// Both Table properties throw InvalidCastException if the parent is not a

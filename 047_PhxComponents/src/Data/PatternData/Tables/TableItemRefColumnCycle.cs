@@ -84,7 +84,7 @@ namespace Phx.Components.Data.PatternData.Tables
 		/// <summary>
 		/// Kind of table item (see <see cref="TableKind"/>)
 		/// </summary>
-		public override TableKind Kind => TableKind.ColumnParameter;
+		public override TableKind Kind => TableKind.ColumnCycle;
 
 		/// <summary>
 		/// Provides the <see cref="ITableRefParameter"/> table, the table item belongs to.

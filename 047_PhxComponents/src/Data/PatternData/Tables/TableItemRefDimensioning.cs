@@ -66,7 +66,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
         public override TableKind Kind
         {
-            get { return TableKind.DimensioningData; }
+            get { return TableKind.Dimensioning; }
         }
 
         /// <summary>
@@ -135,7 +135,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     // The usage bookkeeping for the measurement table moves from the old key to
                     // the new one; null is passed on as Key16.Empty, so clearing the key releases
                     // the old usage without adding a new one.
-                    UpdateTableUsed(measurementKey ?? Key16.Empty, value ?? Key16.Empty, TableKind.Measurements, this);
+                    UpdateTableUsed(measurementKey ?? Key16.Empty, value ?? Key16.Empty, TableKind.Measurement2, this);
                     measurementKey = value;
                     modifyParent?.SetModified();
                     FireTableItemChangedEvent(TableItemRefDimensioningProperties.MeasurementKey);

@@ -49,7 +49,7 @@ internal class TableItemRefFormula : TableItemRefMeasurementOrFormulaBase, ITabl
         remove => tableItemChangedEvent.Remove(value);
     }
 
-    public override TableKind Kind => TableKind.FormulaData;
+    public override TableKind Kind => TableKind.Formula;
 
     public string FormulaExpression
     {
@@ -103,7 +103,7 @@ internal class TableItemRefFormula : TableItemRefMeasurementOrFormulaBase, ITabl
                     {
                         // Moving from a key to Key16.Empty releases this entry as a user of that
                         // measurement or formula.
-                        UpdateTableUsed(item.TableItemKey, Key16.Empty, item.IsMeasurement ? TableKind.Measurement : TableKind.FormulaData, this);
+                        UpdateTableUsed(item.TableItemKey, Key16.Empty, item.IsMeasurement ? TableKind.Measurement2 : TableKind.Formula, this);
                     }
                 }
 
@@ -113,7 +113,7 @@ internal class TableItemRefFormula : TableItemRefMeasurementOrFormulaBase, ITabl
                     {
                         // Moving from Key16.Empty to the key registers this entry as a user;
                         // IsMeasurement picks the table to update.
-                        UpdateTableUsed(Key16.Empty, item.TableItemKey, item.IsMeasurement ? TableKind.Measurement : TableKind.FormulaData, this);
+                        UpdateTableUsed(Key16.Empty, item.TableItemKey, item.IsMeasurement ? TableKind.Measurement2 : TableKind.Formula, this);
                     }
                 }
 

@@ -42,7 +42,7 @@ internal class TableItemRefFournisseurGroup : TableItemRefBase, ITableItemRefFou
         remove => tableItemChangedEvent.Remove(value);
     }
 
-    public override TableKind Kind => TableKind.FournisseurGroup;
+    public override TableKind Kind => TableKind.FournisseurGroups;
 
     /// <summary>
     /// Both Table views assume a parent; on a clone, whose parent is null, the explicit one returns

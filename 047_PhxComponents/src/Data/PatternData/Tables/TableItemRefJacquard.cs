@@ -732,8 +732,8 @@ namespace Phx.Components.Data.PatternData.Tables
             // the item joins the list. RemoveJacquardColorItem releases the same three keys back
             // to Key16.Empty.
             this.UpdateTableUsed(Key16.Empty, item.ColorKey, TableKind.Color, item);
-            this.UpdateTableUsed(Key16.Empty, item.StitchLengthFrontKey, TableKind.KnittingStitchLength, item);
-            this.UpdateTableUsed(Key16.Empty, item.StitchLengthRearKey, TableKind.KnittingStitchLength, item);
+            this.UpdateTableUsed(Key16.Empty, item.StitchLengthFrontKey, TableKind.StitchLength, item);
+            this.UpdateTableUsed(Key16.Empty, item.StitchLengthRearKey, TableKind.StitchLength, item);
             // Relocation to this item happens before the transaction and the add, so listeners of
             // the collection event see the item already attached.
             jacquardColorItemRef.Relocate(this);
@@ -778,8 +778,8 @@ namespace Phx.Components.Data.PatternData.Tables
             // AddJacquardColorItem, which does not restore the neighbours' shifted indices.
             this.AddTransactionTask(jacquardColorItemRef, null, JacquardColorItemsCollectionChangeType.Removed);
             this.UpdateTableUsed(jacquardColorItemRef.ColorKey, Key16.Empty, TableKind.Color, item);
-            this.UpdateTableUsed(jacquardColorItemRef.StitchLengthFrontKey, Key16.Empty, TableKind.KnittingStitchLength, item);
-            this.UpdateTableUsed(jacquardColorItemRef.StitchLengthRearKey, Key16.Empty, TableKind.KnittingStitchLength, item);
+            this.UpdateTableUsed(jacquardColorItemRef.StitchLengthFrontKey, Key16.Empty, TableKind.StitchLength, item);
+            this.UpdateTableUsed(jacquardColorItemRef.StitchLengthRearKey, Key16.Empty, TableKind.StitchLength, item);
             // The item is detached after its usage entries are released, so it can be accepted
             // again by AddJacquardColorItem, which requires a bare item.
             jacquardColorItemRef.Relocate(null);

@@ -198,7 +198,7 @@ namespace Phx.Components.Data.PatternData.Tables
         /// <summary>
         /// Kind of the table row.
         /// </summary>
-        public override TableKind Kind => TableKind.KnittingRange;
+        public override TableKind Kind => TableKind.KnittingRangeType;
 
         /// <summary>
         /// Gets main index.
@@ -293,7 +293,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     this.AddTransactionTask(yarnColorKey, value, TableItemRefKnittingRangeProperties.YarnColorKey);
                     // Table usage is moved from the old key to the new key before the field is
                     // overwritten, because the old key is needed to release its reference.
-                    UpdateTableUsed(yarnColorKey, value, TableKind.Colors, this);
+                    UpdateTableUsed(yarnColorKey, value, TableKind.Color, this);
                     yarnColorKey = value;
                     modifyParent?.SetModified();
                     FireTableItemChangedEvent(TableItemRefKnittingRangeProperties.YarnColorKey);
@@ -470,7 +470,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     this.AddTransactionTask(heightByMeasurementKey, value, TableItemRefKnittingRangeProperties.HeightByMeasurementKey);
                     // A null key is passed on as Key16.Empty, so clearing the reference releases
                     // the old table's usage and registers nothing new.
-                    UpdateTableUsed(heightByMeasurementKey ?? Key16.Empty, value ?? Key16.Empty, TableKind.HeightByMeasurement, this);
+                    UpdateTableUsed(heightByMeasurementKey ?? Key16.Empty, value ?? Key16.Empty, TableKind.Measurement2, this);
                     heightByMeasurementKey = value;
                     modifyParent?.SetModified();
                     FireTableItemChangedEvent(TableItemRefKnittingRangeProperties.HeightByMeasurementKey);
@@ -491,7 +491,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     (heightByFormulaKey.HasValue && value.HasValue && heightByFormulaKey.Value.Key != value.Value.Key))
                 {
                     this.AddTransactionTask(heightByFormulaKey, value, TableItemRefKnittingRangeProperties.HeightByFormulaKey);
-                    UpdateTableUsed(heightByFormulaKey ?? Key16.Empty, value ?? Key16.Empty, TableKind.HeightByFormula, this);
+                    UpdateTableUsed(heightByFormulaKey ?? Key16.Empty, value ?? Key16.Empty, TableKind.Formula, this);
                     heightByFormulaKey = value;
                     modifyParent?.SetModified();
                     FireTableItemChangedEvent(TableItemRefKnittingRangeProperties.HeightByFormulaKey);
@@ -573,7 +573,7 @@ namespace Phx.Components.Data.PatternData.Tables
                 if (additionalYarnColor1Key.Key != value.Key)
                 {
                     this.AddTransactionTask(additionalYarnColor1Key, value, TableItemRefKnittingRangeProperties.AdditionalYarnColor1Key);
-                    UpdateTableUsed(additionalYarnColor1Key, value, TableKind.Colors, this);
+                    UpdateTableUsed(additionalYarnColor1Key, value, TableKind.Color, this);
                     additionalYarnColor1Key = value;
                     modifyParent?.SetModified();
                     FireTableItemChangedEvent(TableItemRefKnittingRangeProperties.AdditionalYarnColor1Key);
@@ -593,7 +593,7 @@ namespace Phx.Components.Data.PatternData.Tables
                 if (additionalYarnColor2Key.Key != value.Key)
                 {
                     this.AddTransactionTask(additionalYarnColor2Key, value, TableItemRefKnittingRangeProperties.AdditionalYarnColor2Key);
-                    UpdateTableUsed(additionalYarnColor2Key, value, TableKind.Colors, this);
+                    UpdateTableUsed(additionalYarnColor2Key, value, TableKind.Color, this);
                     additionalYarnColor2Key = value;
                     modifyParent?.SetModified();
                     FireTableItemChangedEvent(TableItemRefKnittingRangeProperties.AdditionalYarnColor2Key);
@@ -613,7 +613,7 @@ namespace Phx.Components.Data.PatternData.Tables
                 if (additionalYarnColor3Key.Key != value.Key)
                 {
                     this.AddTransactionTask(additionalYarnColor3Key, value, TableItemRefKnittingRangeProperties.AdditionalYarnColor3Key);
-                    UpdateTableUsed(additionalYarnColor3Key, value, TableKind.Colors, this);
+                    UpdateTableUsed(additionalYarnColor3Key, value, TableKind.Color, this);
                     additionalYarnColor3Key = value;
                     modifyParent?.SetModified();
                     FireTableItemChangedEvent(TableItemRefKnittingRangeProperties.AdditionalYarnColor3Key);
@@ -662,7 +662,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                     case ControlDataKind.TakeDownMain:
                         var takeDown = (IControlDataTakeDownMain)value;
-                        UpdateTableUsed(Key16.Empty, takeDown.Key ?? Key16.Empty, TableKind.TakeDown, this);
+                        UpdateTableUsed(Key16.Empty, takeDown.Key ?? Key16.Empty, TableKind.TakeDownMain, this);
                         break;
 
                     case ControlDataKind.TakeDownAuxiliary:
@@ -716,7 +716,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                     case ControlDataKind.TakeDownMain:
                         var takeDown = (IControlDataTakeDownMain)controlData[value.Kind];
-                        UpdateTableUsed(takeDown.Key ?? Key16.Empty, Key16.Empty, TableKind.TakeDown, this);
+                        UpdateTableUsed(takeDown.Key ?? Key16.Empty, Key16.Empty, TableKind.TakeDownMain, this);
                         break;
 
                     case ControlDataKind.TakeDownAuxiliary:

@@ -40,7 +40,7 @@ internal class TableItemRefMeasurement : TableItemRefMeasurementOrFormulaBase, I
     remove => tableItemChangedEvent.Remove(value);
   }
 
-  public override TableKind Kind => TableKind.Measurement;
+  public override TableKind Kind => TableKind.Measurement2;
 
   public double DifferenceToNextSizeInCm
   {

@@ -120,7 +120,7 @@ namespace Phx.Components.Data.PatternData.Tables
 					// key while color1Key still holds it, and the field is overwritten only after
 					// that. The same order applies to every colour setter.
 					this.AddTransactionTask(color1Key, value, TableItemRefMultiSystemColorProperties.Color1Key);
-					UpdateTableUsed(color1Key, value, TableKind.KnitColor, this);
+					UpdateTableUsed(color1Key, value, TableKind.Color, this);
 					// Runs before the field changes and before listeners are notified. It marks
 					// hand knitting design states that use this entry's own Key as a knit colour.
 					TriggerDesignStatesWatermarks();
@@ -141,7 +141,7 @@ namespace Phx.Components.Data.PatternData.Tables
 				if (color2Key.Key != value.Key)
 				{
 					this.AddTransactionTask(color2Key, value, TableItemRefMultiSystemColorProperties.Color2Key);
-					UpdateTableUsed(color2Key, value, TableKind.KnitColor, this);
+					UpdateTableUsed(color2Key, value, TableKind.Color, this);
 					TriggerDesignStatesWatermarks();
 					color2Key = value;
 
@@ -160,7 +160,7 @@ namespace Phx.Components.Data.PatternData.Tables
 				if (color3Key.Key != value.Key)
 				{
 					this.AddTransactionTask(color3Key, value, TableItemRefMultiSystemColorProperties.Color3Key);
-					UpdateTableUsed(color3Key, value, TableKind.KnitColor, this);
+					UpdateTableUsed(color3Key, value, TableKind.Color, this);
 					TriggerDesignStatesWatermarks();
 					color3Key = value;
 
@@ -179,7 +179,7 @@ namespace Phx.Components.Data.PatternData.Tables
 				if (color4Key.Key != value.Key)
 				{
 					this.AddTransactionTask(color4Key, value, TableItemRefMultiSystemColorProperties.Color4Key);
-					UpdateTableUsed(color4Key, value, TableKind.KnitColor, this);
+					UpdateTableUsed(color4Key, value, TableKind.Color, this);
 					TriggerDesignStatesWatermarks();
 					color4Key = value;
 
@@ -198,7 +198,7 @@ namespace Phx.Components.Data.PatternData.Tables
 				if (color5Key.Key != value.Key)
 				{
 					this.AddTransactionTask(color5Key, value, TableItemRefMultiSystemColorProperties.Color5Key);
-					UpdateTableUsed(color5Key, value, TableKind.KnitColor, this);
+					UpdateTableUsed(color5Key, value, TableKind.Color, this);
 					TriggerDesignStatesWatermarks();
 					color5Key = value;
 
@@ -217,7 +217,7 @@ namespace Phx.Components.Data.PatternData.Tables
 				if (color6Key.Key != value.Key)
 				{
 					this.AddTransactionTask(color6Key, value, TableItemRefMultiSystemColorProperties.Color6Key);
-					UpdateTableUsed(color6Key, value, TableKind.KnitColor, this);
+					UpdateTableUsed(color6Key, value, TableKind.Color, this);
 					TriggerDesignStatesWatermarks();
 					color6Key = value;
 
@@ -431,7 +431,7 @@ namespace Phx.Components.Data.PatternData.Tables
 							{
 								foreach (var single in order.SinglePatterns)
 								{
-									if (single.DesignState.UsedInformation.IsTableKeyUsed(TableKind.KnitColor, Key))
+									if (single.DesignState.UsedInformation.IsTableKeyUsed(TableKind.Color, Key))
 									{
 										single.DesignState.SetModified();
 									}

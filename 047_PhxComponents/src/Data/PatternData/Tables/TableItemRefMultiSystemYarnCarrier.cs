@@ -102,8 +102,8 @@ namespace Phx.Components.Data.PatternData.Tables
 		/// <summary>
 		/// Gets the specific table kind.
 		/// </summary>
-		/// <returns>TableKind.MultiSystemYarnCarriers</returns>
-		public override TableKind Kind => TableKind.MultiSystemYarnCarriers;
+		/// <returns>TableKind.MultiSystemYarnCarrier</returns>
+		public override TableKind Kind => TableKind.MultiSystemYarnCarrier;
 
 		/// <summary>Gets the number of colors this table has.</summary>
 		/// <returns>The number of colors of this table.</returns>

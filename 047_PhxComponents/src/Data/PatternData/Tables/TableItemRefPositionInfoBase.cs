@@ -276,7 +276,7 @@ internal abstract class TableItemRefPositionInfoBase : TableItemRefBase, ITableI
 		// this item as its parent while the add is logged and after.
 		knittingRangePlacementData.Relocate(this);
 		AddTransactionTask(null, knittingRangePlacementData, KnittingRangePlacementCollectionChangeType.Added);
-		UpdateTableUsed(Key16.Empty, knittingRangePlacementData.KnittingRangeTableItemKey, TableKind.TableKnittingRange, this);
+		UpdateTableUsed(Key16.Empty, knittingRangePlacementData.KnittingRangeTableItemKey, TableKind.KnittingRangeType, this);
 
 		// The list grows only after the undo task and the table-usage update. Listeners of the
 		// event below therefore see a state that is already complete.
@@ -304,7 +304,7 @@ internal abstract class TableItemRefPositionInfoBase : TableItemRefBase, ITableI
 		if (knittingRangePlacementDatas.Remove(knittingRangePlacementData))
 		{
 			AddTransactionTask(knittingRangePlacementData, null, KnittingRangePlacementCollectionChangeType.Removed);
-			UpdateTableUsed(knittingRangePlacementData.KnittingRangeTableItemKey, Key16.Empty, TableKind.TableKnittingRange, this);
+			UpdateTableUsed(knittingRangePlacementData.KnittingRangeTableItemKey, Key16.Empty, TableKind.KnittingRangeType, this);
 			// Detach only after the task and the usage update have read the placement's key.
 			knittingRangePlacementData.Relocate(null);
 			modifyParent?.SetModified();

@@ -84,7 +84,7 @@ namespace Phx.Components.Data.PatternData.Tables
         }
 
         /// <inheritdoc/>
-        public override TableKind Kind => TableKind.sfoInit;
+        public override TableKind Kind => TableKind.SfoInit;
 
         /// <summary>
         /// Gets the parent tableSfoInit.

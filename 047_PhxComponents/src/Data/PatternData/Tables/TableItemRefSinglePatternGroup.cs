@@ -48,7 +48,7 @@ internal class TableItemRefSinglePatternGroup : TableItemRefBase, ITableItemRefS
         }
     }
 
-    public override TableKind Kind => TableKind.SinglePatternGroup;
+    public override TableKind Kind => TableKind.SinglePatternGroups;
 
     ITableRefSinglePatternGroup ITableItemRefSinglePatternGroup.Table => (ITableRefSinglePatternGroup)modifyParent;
 

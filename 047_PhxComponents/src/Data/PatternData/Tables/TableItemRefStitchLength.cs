@@ -76,7 +76,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
         #region Base overriding properties
 
-        public override TableKind Kind => TableKind.TableStitchLength;
+        public override TableKind Kind => TableKind.StitchLength;
 
         [CanBeNull]
         internal TableRefStitchLength Table { get { return (TableRefStitchLength)this.modifyParent; } }
@@ -159,7 +159,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     this.AddTransactionTask(tableItemStitchLengthGroupKey, value, TableItemRefStitchLengthProperties.TableItemStitchLengthGroupKey);
                     // The usage count of the group table is moved from the old key to the new one
                     // before the field is overwritten, because the old key is needed for that.
-                    UpdateTableUsed(tableItemStitchLengthGroupKey, value, TableKind.TableItemStitchGroup, this);
+                    UpdateTableUsed(tableItemStitchLengthGroupKey, value, TableKind.StitchLengthGroup, this);
                     tableItemStitchLengthGroupKey = value;
                     modifyParent?.SetModified();
                     FireTableItemChangedEvent(TableItemRefStitchLengthProperties.TableItemStitchLengthGroupKey);

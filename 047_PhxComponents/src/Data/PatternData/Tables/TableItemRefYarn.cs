@@ -73,7 +73,7 @@ internal class TableItemRefYarn : TableItemRefBase, ITableItemRefYarn
 
 	#endregion
 
-	public override TableKind Kind { get { return TableKind.TableItemRefYarn; } }
+	public override TableKind Kind { get { return TableKind.Yarn; } }
 
 	#region Color
 

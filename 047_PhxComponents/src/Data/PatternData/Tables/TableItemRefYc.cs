@@ -381,7 +381,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     AddTransactionTask(this.yarnMeasureWheelNumber, value, TableItemRefYcProperties.YarnMeasureWheelNumber);
                     // The usage tables are updated before the field changes, because the previous
                     // wheel number is needed to release its entry.
-                    UpdateTableUsed(new Key16(this.yarnMeasureWheelNumber), new Key16(value), TableKind.MainTableYarnMesurWheelNumber, this);
+                    UpdateTableUsed(new Key16(this.yarnMeasureWheelNumber), new Key16(value), TableKind.YarnMeasureWheel, this);
                     this.yarnMeasureWheelNumber = value;
                     this.modifyParent?.SetModified();
                     FireTableItemChangedEvent(TableItemRefYcProperties.YarnMeasureWheelNumber);

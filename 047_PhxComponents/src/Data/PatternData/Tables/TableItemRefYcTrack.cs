@@ -60,7 +60,7 @@ public event EventHandler<EventArgs<TableItemRefYcTrackProperties>> TableItemCha
 #region Item properties
 
 /// <inheritdoc/> 
-public override TableKind Kind => TableKind.Ycadj;
+public override TableKind Kind => TableKind.YcTrack;
 /// <inheritdoc/>
 public byte Track
 {

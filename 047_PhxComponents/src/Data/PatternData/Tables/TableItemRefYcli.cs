@@ -96,7 +96,7 @@ namespace Phx.Components.Data.PatternData.Tables
 		{
 			get
 			{
-				return TableKind.ParameterYcli;
+				return TableKind.Ycli;
 			}
 		}
 

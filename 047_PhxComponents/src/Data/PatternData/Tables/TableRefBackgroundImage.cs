@@ -44,7 +44,7 @@ internal class TableRefBackgroundImage : TableRefBase<ITableItemRefBackgroundIma
     {
         return new TableItemRefBackgroundImage(null);
     }
-    public override TableKind Kind => TableKind.BackgroundImage;
+    public override TableKind Kind => TableKind.BackgroundImages;
 
     /// <summary>
     /// get next free mainkey

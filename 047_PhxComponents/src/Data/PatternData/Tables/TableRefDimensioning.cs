@@ -50,7 +50,7 @@ namespace Phx.Components.Data.PatternData.Tables
 			// Each of the two links counts as in use only when it is set and its key is not 0.
 			if (item.MeasurementKey.HasValue && item.MeasurementKey.Value.Key != 0)
 			{
-				UpdateTableUsed(Key16.Empty, item.MeasurementKey.Value, TableKind.Measurement, item);
+				UpdateTableUsed(Key16.Empty, item.MeasurementKey.Value, TableKind.Measurement2, item);
 			}
 			if (item.FormulaKey.HasValue && item.FormulaKey.Value.Key != 0)
 			{
@@ -68,7 +68,7 @@ namespace Phx.Components.Data.PatternData.Tables
 				ITableItemRefDimensioning tableItemRefDimensioning = this[key];
 				if (tableItemRefDimensioning.MeasurementKey.HasValue && tableItemRefDimensioning.MeasurementKey.Value.Key != 0)
 				{
-					UpdateTableUsed(tableItemRefDimensioning.MeasurementKey.Value, Key16.Empty, TableKind.Measurement, tableItemRefDimensioning);
+					UpdateTableUsed(tableItemRefDimensioning.MeasurementKey.Value, Key16.Empty, TableKind.Measurement2, tableItemRefDimensioning);
 				}
 				if (tableItemRefDimensioning.FormulaKey.HasValue && tableItemRefDimensioning.FormulaKey.Value.Key != 0)
 				{

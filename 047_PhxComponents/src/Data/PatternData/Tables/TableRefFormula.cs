@@ -56,7 +56,7 @@ namespace Phx.Components.Data.PatternData.Tables
 				for (int i = 0; i < usedMeasurementOrFormula.Length; i++)
 				{
 					UsedMeasurementOrFormulaReference reference = usedMeasurementOrFormula[i];
-					UpdateTableUsed(Key16.Empty, reference.TableItemKey, (!reference.IsMeasurement) ? TableKind.Formula : TableKind.Measurement, item);
+					UpdateTableUsed(Key16.Empty, reference.TableItemKey, (!reference.IsMeasurement) ? TableKind.Formula : TableKind.Measurement2, item);
 				}
 			}
 			return base.Add(item);
@@ -76,7 +76,7 @@ namespace Phx.Components.Data.PatternData.Tables
 					for (int i = 0; i < usedMeasurementOrFormula.Length; i++)
 					{
 						UsedMeasurementOrFormulaReference reference = usedMeasurementOrFormula[i];
-						UpdateTableUsed(reference.TableItemKey, Key16.Empty, (!reference.IsMeasurement) ? TableKind.Formula : TableKind.Measurement, tableItemRefFormula);
+						UpdateTableUsed(reference.TableItemKey, Key16.Empty, (!reference.IsMeasurement) ? TableKind.Formula : TableKind.Measurement2, tableItemRefFormula);
 					}
 				}
 			}

@@ -26,7 +26,7 @@ namespace Phx.Components.Data.PatternData.Tables
 			return new TableItemRefFournisseurGroup();
 		}
 
-		public override TableKind Kind => TableKind.FournisseurGroup;
+		public override TableKind Kind => TableKind.FournisseurGroups;
 
 		public Key16 GetNextFreeKey()
 		{

@@ -37,7 +37,7 @@ namespace Phx.Components.Data.PatternData.Tables
         /// <summary>
         ///     Gets the type of the table.
         /// </summary>
-        public override TableKind Kind => TableKind.Fournisseurs;
+        public override TableKind Kind => TableKind.FournisseurIndex;
 
         /// <summary>
         ///     Initializes this table with default entries.

@@ -23,7 +23,7 @@ namespace Phx.Components.Data.PatternData.Tables
             return new TableItemRefGradingPoint(null);
         }
 
-        public override TableKind Kind => TableKind.DivCut;
+        public override TableKind Kind => TableKind.GradingPoint;
 
         /// <summary>
         /// Tries point numbers 1 to 65534 and returns the first whose key is unused; 65535 is never

@@ -23,7 +23,7 @@ namespace Phx.Components.Data.PatternData.Tables
             return new TableItemRefGradingPointGrouping(null);
         }
 
-        public override TableKind Kind => TableKind.DivGrouping;
+        public override TableKind Kind => TableKind.GradingPointGrouping;
 
         /// <summary>
         /// Group keys are the plain number in a Key16, not built through a key factory as in the

@@ -36,7 +36,7 @@ namespace Phx.Components.Data.PatternData.Tables
             set => jacquardColorCounter = value;
         }
 
-        public override TableKind Kind => TableKind.JaquardKnitting;
+        public override TableKind Kind => TableKind.Jacquard;
 
         /// <summary>
         /// Returns the first unused main key with sub number 0, or Key16.Empty when all 10000 are
@@ -115,7 +115,7 @@ namespace Phx.Components.Data.PatternData.Tables
                 UpdateModuleUsed((UnionKeKeyOrId)KeKey16.Empty, item.NetBackNarrowerKnittingElement, item);
 
             if (item.ColorTableColorKey.Key != 0)
-                UpdateTableUsed(Key16.Empty, item.ColorTableColorKey, TableKind.ColorDisplay, item);
+                UpdateTableUsed(Key16.Empty, item.ColorTableColorKey, TableKind.Color, item);
 
             if (item.NetPickupIntarsiaKnittingElement.HasValue)
                 if (item.NetPickupIntarsiaKnittingElement.Value.Key.Key != 0)
@@ -134,13 +134,13 @@ namespace Phx.Components.Data.PatternData.Tables
             foreach (IJacquardColorItemRef colItem in item.ColorSequence1Items)
             {
                 if (colItem.ColorKey.Key != 0)
-                    UpdateTableUsed(Key16.Empty, colItem.ColorKey, TableKind.ColorDisplay, item);
+                    UpdateTableUsed(Key16.Empty, colItem.ColorKey, TableKind.Color, item);
                 
                 if (colItem.StitchLengthFrontKey.Key != 0)
-                    UpdateTableUsed(Key16.Empty, colItem.StitchLengthFrontKey, TableKind.KatManager, item);
+                    UpdateTableUsed(Key16.Empty, colItem.StitchLengthFrontKey, TableKind.StitchLength, item);
 
                 if (colItem.StitchLengthRearKey.Key != 0)
-                    UpdateTableUsed(Key16.Empty, colItem.StitchLengthRearKey, TableKind.KatManager, item);
+                    UpdateTableUsed(Key16.Empty, colItem.StitchLengthRearKey, TableKind.StitchLength, item);
             }
 
             // The usage updates above run even if the base add then refuses the item.
@@ -169,7 +169,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     UpdateModuleUsed(item.NetBackNarrowerKnittingElement, (UnionKeKeyOrId)KeKey16.Empty, item);
 
                 if (item.ColorTableColorKey.Key != 0)
-                    UpdateTableUsed(item.ColorTableColorKey, Key16.Empty, TableKind.ColorDisplay, item);
+                    UpdateTableUsed(item.ColorTableColorKey, Key16.Empty, TableKind.Color, item);
 
                 if (item.NetPickupIntarsiaKnittingElement.HasValue)
                     if (item.NetPickupIntarsiaKnittingElement.Value.Key.Key != 0)
@@ -186,13 +186,13 @@ namespace Phx.Components.Data.PatternData.Tables
                 foreach (IJacquardColorItemRef colItem in item.ColorSequence1Items)
                 {
                     if (colItem.ColorKey.Key != 0)
-                        UpdateTableUsed(colItem.ColorKey, Key16.Empty, TableKind.ColorDisplay, item);
+                        UpdateTableUsed(colItem.ColorKey, Key16.Empty, TableKind.Color, item);
 
                     if (colItem.StitchLengthFrontKey.Key != 0)
-                        UpdateTableUsed(colItem.StitchLengthFrontKey, Key16.Empty, TableKind.KatManager, item);
+                        UpdateTableUsed(colItem.StitchLengthFrontKey, Key16.Empty, TableKind.StitchLength, item);
 
                     if (colItem.StitchLengthRearKey.Key != 0)
-                        UpdateTableUsed(colItem.StitchLengthRearKey, Key16.Empty, TableKind.KatManager, item);
+                        UpdateTableUsed(colItem.StitchLengthRearKey, Key16.Empty, TableKind.StitchLength, item);
                 }
             }
 

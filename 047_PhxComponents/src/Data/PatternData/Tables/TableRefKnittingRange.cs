@@ -35,7 +35,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
 		#endregion
 
-		public override TableKind Kind => TableKind.KnittingRange;
+		public override TableKind Kind => TableKind.KnittingRangeType;
 
 		#region Key allocation
 
@@ -112,7 +112,7 @@ namespace Phx.Components.Data.PatternData.Tables
 		{
 			// depending table stuff
 			if (item.YarnColorKey.Key != 0)
-				this.UpdateTableUsed(Key16.Empty, item.YarnColorKey, TableKind.YarnColor, item);
+				this.UpdateTableUsed(Key16.Empty, item.YarnColorKey, TableKind.Color, item);
 			if (item.FillId.Key.Key != 0)
 				this.UpdateModuleUsed(KeKey16.Empty, item.FillId, item);
 			if (item.FillPatternElementKeyOrId.Key.Key != 0)
@@ -124,13 +124,13 @@ namespace Phx.Components.Data.PatternData.Tables
 			if (item.StitchLengthRearKey.Key != 0)
 				this.UpdateTableUsed(Key16.Empty, item.StitchLengthRearKey, TableKind.StitchLength, item);
 			if (item.AdditionalYarnColor1Key.Key != 0)
-				this.UpdateTableUsed(Key16.Empty, item.AdditionalYarnColor1Key, TableKind.YarnColor, item);
+				this.UpdateTableUsed(Key16.Empty, item.AdditionalYarnColor1Key, TableKind.Color, item);
 			if (item.AdditionalYarnColor2Key.Key != 0)
-				this.UpdateTableUsed(Key16.Empty, item.AdditionalYarnColor2Key, TableKind.YarnColor, item);
+				this.UpdateTableUsed(Key16.Empty, item.AdditionalYarnColor2Key, TableKind.Color, item);
 			if (item.AdditionalYarnColor3Key.Key != 0)
-				this.UpdateTableUsed(Key16.Empty, item.AdditionalYarnColor3Key, TableKind.YarnColor, item);
+				this.UpdateTableUsed(Key16.Empty, item.AdditionalYarnColor3Key, TableKind.Color, item);
 			if (item.HeightByMeasurementKey != null && item.HeightByMeasurementKey.Value.Key != 0)
-				this.UpdateTableUsed(Key16.Empty, item.HeightByMeasurementKey.Value, TableKind.Measurement, item);
+				this.UpdateTableUsed(Key16.Empty, item.HeightByMeasurementKey.Value, TableKind.Measurement2, item);
 			if (item.HeightByFormulaKey != null && item.HeightByFormulaKey.Value.Key != 0)
 				this.UpdateTableUsed(Key16.Empty, item.HeightByFormulaKey.Value, TableKind.Formula, item);
 			// Control data entries register their key with the matching table. A missing key is
@@ -150,11 +150,11 @@ namespace Phx.Components.Data.PatternData.Tables
 						break;
 					case ControlDataKind.TakeDownMain:
 						var cds5 = (IControlDataTakeDownMain)cds;
-						this.UpdateTableUsed(Key16.Empty, cds5.Key ?? Key16.Empty, TableKind.TakedownSetting, this);
+						this.UpdateTableUsed(Key16.Empty, cds5.Key ?? Key16.Empty, TableKind.TakeDownMain, this);
 						break;
 					case ControlDataKind.TakeDownAuxiliary:
 						var cds7 = (IControlDataTakeDownAuxiliary)cds;
-						this.UpdateTableUsed(Key16.Empty, cds7.Key ?? Key16.Empty, TableKind.TakedownAuxiliary, this);
+						this.UpdateTableUsed(Key16.Empty, cds7.Key ?? Key16.Empty, TableKind.TakeDownAuxiliary, this);
 						break;
 				}
 			}
@@ -173,7 +173,7 @@ namespace Phx.Components.Data.PatternData.Tables
 				var item = this[key];
 				// depending table stuff
 				if (item.YarnColorKey.Key != 0)
-					this.UpdateTableUsed(item.YarnColorKey, Key16.Empty, TableKind.YarnColor, item);
+					this.UpdateTableUsed(item.YarnColorKey, Key16.Empty, TableKind.Color, item);
 				if (item.FillId.Key.Key != 0)
 					this.UpdateModuleUsed(item.FillId, KeKey16.Empty, item);
 				if (item.FillPatternElementKeyOrId.Key.Key != 0)
@@ -185,13 +185,13 @@ namespace Phx.Components.Data.PatternData.Tables
 				if (item.StitchLengthRearKey.Key != 0)
 					this.UpdateTableUsed(item.StitchLengthRearKey, Key16.Empty, TableKind.StitchLength, item);
 				if (item.AdditionalYarnColor1Key.Key != 0)
-					this.UpdateTableUsed(item.AdditionalYarnColor1Key, Key16.Empty, TableKind.YarnColor, item);
+					this.UpdateTableUsed(item.AdditionalYarnColor1Key, Key16.Empty, TableKind.Color, item);
 				if (item.AdditionalYarnColor2Key.Key != 0)
-					this.UpdateTableUsed(item.AdditionalYarnColor2Key, Key16.Empty, TableKind.YarnColor, item);
+					this.UpdateTableUsed(item.AdditionalYarnColor2Key, Key16.Empty, TableKind.Color, item);
 				if (item.AdditionalYarnColor3Key.Key != 0)
-					this.UpdateTableUsed(item.AdditionalYarnColor3Key, Key16.Empty, TableKind.YarnColor, item);
+					this.UpdateTableUsed(item.AdditionalYarnColor3Key, Key16.Empty, TableKind.Color, item);
 				if (item.HeightByMeasurementKey != null && item.HeightByMeasurementKey.Value.Key != 0)
-					this.UpdateTableUsed(item.HeightByMeasurementKey.Value, Key16.Empty, TableKind.Measurement, item);
+					this.UpdateTableUsed(item.HeightByMeasurementKey.Value, Key16.Empty, TableKind.Measurement2, item);
 				if (item.HeightByFormulaKey != null && item.HeightByFormulaKey.Value.Key != 0)
 					this.UpdateTableUsed(item.HeightByFormulaKey.Value, Key16.Empty, TableKind.Formula, item);
 				foreach (var cds in item.ControlDataValues)
@@ -209,11 +209,11 @@ namespace Phx.Components.Data.PatternData.Tables
 							break;
 						case ControlDataKind.TakeDownMain:
 							var cds5 = (IControlDataTakeDownMain)cds;
-							this.UpdateTableUsed(cds5.Key ?? Key16.Empty, Key16.Empty, TableKind.TakedownSetting, this);
+							this.UpdateTableUsed(cds5.Key ?? Key16.Empty, Key16.Empty, TableKind.TakeDownMain, this);
 							break;
 						case ControlDataKind.TakeDownAuxiliary:
 							var cds7 = (IControlDataTakeDownAuxiliary)cds;
-							this.UpdateTableUsed(cds7.Key ?? Key16.Empty, Key16.Empty, TableKind.TakedownAuxiliary, this);
+							this.UpdateTableUsed(cds7.Key ?? Key16.Empty, Key16.Empty, TableKind.TakeDownAuxiliary, this);
 							break;
 					}
 				}

@@ -32,7 +32,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
 		#endregion
 
-		public override TableKind Kind => TableKind.Measurement;
+		public override TableKind Kind => TableKind.Measurement2;
 
 		#region Key allocation
 

@@ -59,14 +59,14 @@ namespace Phx.Components.Data.PatternData.Tables
 
       // Ypi keys count against the weft yarn table, not the colour table, so both tables stay
       // current for one plating entry.
-      if (item.Ypi1Key.Key != Key16.Empty.Key) UpdateTableUsed(Key16.Empty, item.Ypi1Key, TableKind.WeftYarn, item);
-      if (item.Ypi2Key.Key != Key16.Empty.Key) UpdateTableUsed(Key16.Empty, item.Ypi2Key, TableKind.WeftYarn, item);
-      if (item.Ypi3Key.Key != Key16.Empty.Key) UpdateTableUsed(Key16.Empty, item.Ypi3Key, TableKind.WeftYarn, item);
-      if (item.Ypi4Key.Key != Key16.Empty.Key) UpdateTableUsed(Key16.Empty, item.Ypi4Key, TableKind.WeftYarn, item);
-      if (item.Ypi5Key.Key != Key16.Empty.Key) UpdateTableUsed(Key16.Empty, item.Ypi5Key, TableKind.WeftYarn, item);
-      if (item.Ypi6Key.Key != Key16.Empty.Key) UpdateTableUsed(Key16.Empty, item.Ypi6Key, TableKind.WeftYarn, item);
-      if (item.Ypi7Key.Key != Key16.Empty.Key) UpdateTableUsed(Key16.Empty, item.Ypi7Key, TableKind.WeftYarn, item);
-      if (item.Ypi8Key.Key != Key16.Empty.Key) UpdateTableUsed(Key16.Empty, item.Ypi8Key, TableKind.WeftYarn, item);
+      if (item.Ypi1Key.Key != Key16.Empty.Key) UpdateTableUsed(Key16.Empty, item.Ypi1Key, TableKind.Ypi, item);
+      if (item.Ypi2Key.Key != Key16.Empty.Key) UpdateTableUsed(Key16.Empty, item.Ypi2Key, TableKind.Ypi, item);
+      if (item.Ypi3Key.Key != Key16.Empty.Key) UpdateTableUsed(Key16.Empty, item.Ypi3Key, TableKind.Ypi, item);
+      if (item.Ypi4Key.Key != Key16.Empty.Key) UpdateTableUsed(Key16.Empty, item.Ypi4Key, TableKind.Ypi, item);
+      if (item.Ypi5Key.Key != Key16.Empty.Key) UpdateTableUsed(Key16.Empty, item.Ypi5Key, TableKind.Ypi, item);
+      if (item.Ypi6Key.Key != Key16.Empty.Key) UpdateTableUsed(Key16.Empty, item.Ypi6Key, TableKind.Ypi, item);
+      if (item.Ypi7Key.Key != Key16.Empty.Key) UpdateTableUsed(Key16.Empty, item.Ypi7Key, TableKind.Ypi, item);
+      if (item.Ypi8Key.Key != Key16.Empty.Key) UpdateTableUsed(Key16.Empty, item.Ypi8Key, TableKind.Ypi, item);
 
       return base.Add(item);
     }
@@ -93,14 +93,14 @@ namespace Phx.Components.Data.PatternData.Tables
         if (item.Color7Key.Key != Key16.Empty.Key) UpdateTableUsed(item.Color7Key, Key16.Empty, TableKind.Color, item);
         if (item.Color8Key.Key != Key16.Empty.Key) UpdateTableUsed(item.Color8Key, Key16.Empty, TableKind.Color, item);
 
-        if (item.Ypi1Key.Key != Key16.Empty.Key) UpdateTableUsed(item.Ypi1Key, Key16.Empty, TableKind.WeftYarn, item);
-        if (item.Ypi2Key.Key != Key16.Empty.Key) UpdateTableUsed(item.Ypi2Key, Key16.Empty, TableKind.WeftYarn, item);
-        if (item.Ypi3Key.Key != Key16.Empty.Key) UpdateTableUsed(item.Ypi3Key, Key16.Empty, TableKind.WeftYarn, item);
-        if (item.Ypi4Key.Key != Key16.Empty.Key) UpdateTableUsed(item.Ypi4Key, Key16.Empty, TableKind.WeftYarn, item);
-        if (item.Ypi5Key.Key != Key16.Empty.Key) UpdateTableUsed(item.Ypi5Key, Key16.Empty, TableKind.WeftYarn, item);
-        if (item.Ypi6Key.Key != Key16.Empty.Key) UpdateTableUsed(item.Ypi6Key, Key16.Empty, TableKind.WeftYarn, item);
-        if (item.Ypi7Key.Key != Key16.Empty.Key) UpdateTableUsed(item.Ypi7Key, Key16.Empty, TableKind.WeftYarn, item);
-        if (item.Ypi8Key.Key != Key16.Empty.Key) UpdateTableUsed(item.Ypi8Key, Key16.Empty, TableKind.WeftYarn, item);
+        if (item.Ypi1Key.Key != Key16.Empty.Key) UpdateTableUsed(item.Ypi1Key, Key16.Empty, TableKind.Ypi, item);
+        if (item.Ypi2Key.Key != Key16.Empty.Key) UpdateTableUsed(item.Ypi2Key, Key16.Empty, TableKind.Ypi, item);
+        if (item.Ypi3Key.Key != Key16.Empty.Key) UpdateTableUsed(item.Ypi3Key, Key16.Empty, TableKind.Ypi, item);
+        if (item.Ypi4Key.Key != Key16.Empty.Key) UpdateTableUsed(item.Ypi4Key, Key16.Empty, TableKind.Ypi, item);
+        if (item.Ypi5Key.Key != Key16.Empty.Key) UpdateTableUsed(item.Ypi5Key, Key16.Empty, TableKind.Ypi, item);
+        if (item.Ypi6Key.Key != Key16.Empty.Key) UpdateTableUsed(item.Ypi6Key, Key16.Empty, TableKind.Ypi, item);
+        if (item.Ypi7Key.Key != Key16.Empty.Key) UpdateTableUsed(item.Ypi7Key, Key16.Empty, TableKind.Ypi, item);
+        if (item.Ypi8Key.Key != Key16.Empty.Key) UpdateTableUsed(item.Ypi8Key, Key16.Empty, TableKind.Ypi, item);
       }
 
       return base.Remove(key, setModified);

@@ -42,7 +42,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
     public override TableKind Kind
     {
-      get { return TableKind.RowSignalSintralFunctionCall; }
+      get { return TableKind.RowSintralFunctionCall; }
     }
 
     /// <summary>

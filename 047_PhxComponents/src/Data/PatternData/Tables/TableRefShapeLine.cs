@@ -461,12 +461,12 @@ namespace Phx.Components.Data.PatternData.Tables
 
             if ((item.StitchLengthBorderKeyFront != null) && (item.StitchLengthBorderKeyFront.Value.Key > 0))
             {
-                this.UpdateTableUsed(Key16.Empty, item.StitchLengthBorderKeyFront.Value, TableKind.StitchLengthBorder, item);
+                this.UpdateTableUsed(Key16.Empty, item.StitchLengthBorderKeyFront.Value, TableKind.StitchLength, item);
             }
 
             if ((item.StitchLengthBorderKeyRear != null) && (item.StitchLengthBorderKeyRear.Value.Key > 0))
             {
-                this.UpdateTableUsed(Key16.Empty, item.StitchLengthBorderKeyRear.Value, TableKind.StitchLengthBorder, item);
+                this.UpdateTableUsed(Key16.Empty, item.StitchLengthBorderKeyRear.Value, TableKind.StitchLength, item);
             }
 
             if (item.FadeOut.FillingKnittingElementKeyOrId.HasValue)
@@ -529,7 +529,7 @@ namespace Phx.Components.Data.PatternData.Tables
             {
                 if (a.KnittingRangeTableItemKey.Key != 0)
                 {
-                    UpdateTableUsed(Key16.Empty, a.KnittingRangeTableItemKey, TableKind.KnittingRange, item);
+                    UpdateTableUsed(Key16.Empty, a.KnittingRangeTableItemKey, TableKind.KnittingRangeType, item);
                 }
             }
         }
@@ -623,7 +623,7 @@ namespace Phx.Components.Data.PatternData.Tables
             {
                 if (a.KnittingRangeTableItemKey.Key != 0)
                 {
-                    UpdateTableUsed(a.KnittingRangeTableItemKey, Key16.Empty, TableKind.KnittingRange, item);
+                    UpdateTableUsed(a.KnittingRangeTableItemKey, Key16.Empty, TableKind.KnittingRangeType, item);
                 }
             }
         }

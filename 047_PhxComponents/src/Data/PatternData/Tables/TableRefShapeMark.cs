@@ -94,7 +94,7 @@ namespace Phx.Components.Data.PatternData.Tables
             {
                 if (kre.KnittingRangeTableItemKey.Key != 0)
                 {
-                    UpdateTableUsed(Key16.Empty, kre.KnittingRangeTableItemKey, TableKind.KnittingRange, item);
+                    UpdateTableUsed(Key16.Empty, kre.KnittingRangeTableItemKey, TableKind.KnittingRangeType, item);
                 }
             }
         }
@@ -134,7 +134,7 @@ namespace Phx.Components.Data.PatternData.Tables
             {
                 if (kre.KnittingRangeTableItemKey.Key != 0)
                 {
-                    UpdateTableUsed(kre.KnittingRangeTableItemKey, Key16.Empty, TableKind.KnittingRange, item);
+                    UpdateTableUsed(kre.KnittingRangeTableItemKey, Key16.Empty, TableKind.KnittingRangeType, item);
                 }
             }
         }

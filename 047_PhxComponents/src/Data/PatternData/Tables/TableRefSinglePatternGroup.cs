@@ -22,7 +22,7 @@ namespace Phx.Components.Data.PatternData.Tables
             return new TableItemRefSinglePatternGroup(null);
         }
 
-        public override TableKind Kind => TableKind.PatternGroup;
+        public override TableKind Kind => TableKind.SinglePatternGroups;
 
         /// <summary>Return the next unused key for this table</summary>
         /// <returns>Key16</returns>

@@ -47,7 +47,7 @@ namespace Phx.Components.Data.PatternData.Tables
         /// <summary>
         ///     Gets table kind
         /// </summary>
-        public override TableKind Kind => TableKind.TableSintralPrint;
+        public override TableKind Kind => TableKind.SintralPrint;
 
         /// <summary>
         ///     Gets next free Sintral-Print user key.

@@ -72,7 +72,7 @@ namespace Phx.Components.Data.PatternData.Tables
         /// <summary>
         ///     Gets Table kind
         /// </summary>
-        public override TableKind Kind => TableKind.TableStitchDensity;
+        public override TableKind Kind => TableKind.StitchDensity;
 
         /// <summary>
         /// Method to notify the <see cref="Presenter"/> that this instance was modified

@@ -139,7 +139,7 @@ namespace Phx.Components.Data.PatternData.Tables
         /// <summary>
         ///     Gets Table kind
         /// </summary>
-        public override TableKind Kind => TableKind.TableTechnicColour;
+        public override TableKind Kind => TableKind.TechnicColor;
 
         private void OnTableCollectionChanged(object sender, EventArgs<Enum, ITableItemRefBase> e)
         {

@@ -38,7 +38,7 @@ namespace Phx.Components.Data.PatternData.Tables
         /// <summary>
         ///     Gets Table kind
         /// </summary>
-        public override TableKind Kind => TableKind.YarnTable;
+        public override TableKind Kind => TableKind.Yarn;
 
         /// <summary>
         ///     Gets next free key.

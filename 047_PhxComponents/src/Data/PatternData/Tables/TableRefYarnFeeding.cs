@@ -44,7 +44,7 @@ namespace Phx.Components.Data.PatternData.Tables
         /// <summary>
         ///     Gets Table kind
         /// </summary>
-        public override TableKind Kind => TableKind.TableYarnFeeding;
+        public override TableKind Kind => TableKind.YarnFeeding;
 
         /// <summary>
         ///     Gets the next free key.

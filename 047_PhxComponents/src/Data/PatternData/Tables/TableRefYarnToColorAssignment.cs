@@ -49,7 +49,7 @@ namespace Phx.Components.Data.PatternData.Tables
         /// <summary>
         ///     Gets Table kind
         /// </summary>
-        public override TableKind Kind => TableKind.TableYarnToColourAssignment;
+        public override TableKind Kind => TableKind.YarnToColorAssignment;
 
         /// <summary>
         ///     Gets next free sub key.

@@ -126,7 +126,7 @@ namespace Phx.Components.Data.PatternData.Tables
         /// <summary>
         ///     Gets Table kind
         /// </summary>
-        public override TableKind Kind => TableKind.TableYarnCorrection;
+        public override TableKind Kind => TableKind.Yc;
 
         /// <summary>
         /// Adds a new powerTable data item
@@ -151,7 +151,7 @@ namespace Phx.Components.Data.PatternData.Tables
             // measuring wheel table.
             if (item.YarnMeasureWheelNumber > 0)
             {
-                this.UpdateTableUsed(Key16.Empty, new Key16((ushort)item.YarnMeasureWheelNumber), TableKind.TableYarnMeasuringWhhel, item);
+                this.UpdateTableUsed(Key16.Empty, new Key16((ushort)item.YarnMeasureWheelNumber), TableKind.YarnMeasureWheel, item);
             }
 
             return base.Add(item);
@@ -183,7 +183,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                 if (item.YarnMeasureWheelNumber > 0)
                 {
-                    this.UpdateTableUsed(new Key16((ushort)item.YarnMeasureWheelNumber), Key16.Empty, TableKind.TableYarnMeasuringWhhel, item);
+                    this.UpdateTableUsed(new Key16((ushort)item.YarnMeasureWheelNumber), Key16.Empty, TableKind.YarnMeasureWheel, item);
                 }
             }
 

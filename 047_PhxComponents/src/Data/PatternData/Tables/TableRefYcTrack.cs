@@ -53,7 +53,7 @@ namespace Phx.Components.Data.PatternData.Tables
         /// <summary>
         /// Gets Table kind
         /// </summary>
-        public override TableKind Kind => TableKind.TableYarnTrackTransition;
+        public override TableKind Kind => TableKind.YcTrack;
 
         /// <summary>
         /// Gets next free key.

@@ -20,7 +20,7 @@ internal class ProjectUsedInformation : UsedInformation
 
         // These kinds are added to lockedChildTableKinds for every project; their handling lies in
         // the base class.
-        lockedChildTableKinds.Add( TableKind.TableFabricPiece );
+        lockedChildTableKinds.Add( TableKind.FabricPiece );
         lockedChildTableKinds.Add( TableKind.TableReferencedFabricColor );
         lockedChildTableKinds.Add( TableKind.TableOutlineEffect );
         lockedChildTableKinds.Add( TableKind.TableCreatedEffect );
@@ -34,7 +34,7 @@ internal class ProjectUsedInformation : UsedInformation
     {
         base.AddTableReference( kind, keyValue, item );
 
-        if ( kind == TableKind.TableColor )
+        if ( kind == TableKind.Color )
         {
             AddColorTableDependendedReferences( keyValue );
         }
@@ -48,7 +48,7 @@ internal class ProjectUsedInformation : UsedInformation
     {
         base.RemoveTableReference( kind, keyValue, item );
 
-        if ( kind == TableKind.TableColor )
+        if ( kind == TableKind.Color )
         {
             RemoveColorTableDependendedReferences( keyValue );
         }
@@ -600,7 +600,7 @@ internal class ProjectUsedInformation : UsedInformation
         var keyValue = eventArgs.SecondArgument;
         var increaseRef = eventArgs.ThirdArgument;
 
-        if ( tableKind == TableKind.TableColor )
+        if ( tableKind == TableKind.Color )
         {
             if ( increaseRef )
             {
@@ -632,7 +632,7 @@ internal class ProjectUsedInformation : UsedInformation
                 // Goes to base on purpose: the override would treat a TableColor kind again and
                 // recurse. Here the kind is TablePlatingColor, but the pattern is kept the same
                 // throughout both helpers.
-                base.AddTableReference( TableKind.TablePlatingColor, platingColorKey, instance );
+                base.AddTableReference( TableKind.PlatingColor, platingColorKey, instance );
 
                 foreach ( var plateColorKey in platingColorItem.ColorKeys )
                 {
@@ -643,7 +643,7 @@ internal class ProjectUsedInformation : UsedInformation
                         // Calls base directly, not this.AddTableReference, so the component
                         // colour's own dependents are not expanded again from here; a plating
                         // colour is expanded one level only.
-                        base.AddTableReference( TableKind.TableColor, plateColorKey, platingColorItem );
+                        base.AddTableReference( TableKind.Color, plateColorKey, platingColorItem );
                     }
                 }
             }
@@ -669,7 +669,7 @@ internal class ProjectUsedInformation : UsedInformation
                     var colorItemMulti = _tableMultiSystemColor[colorKey];
                     // The multi-system entry is recorded with the colour item as holder, while its
                     // components further down use colorItemMulti as holder.
-                    base.AddTableReference( TableKind.TableMultiSystemColor, colorKey, colorItem );
+                    base.AddTableReference( TableKind.MultiSystemColor, colorKey, colorItem );
 
                     foreach ( var plateColorKey in colorItemMulti.ColorKeys )
                     {
@@ -688,7 +688,7 @@ internal class ProjectUsedInformation : UsedInformation
                                 // Ordinary components are referenced directly, with the
                                 // multi-system item as holder. This lets the report list which
                                 // item keeps the entry.
-                                base.AddTableReference( TableKind.TableColor, plateColorKey, colorItemMulti );
+                                base.AddTableReference( TableKind.Color, plateColorKey, colorItemMulti );
                             }
                         }
                     }
@@ -712,7 +712,7 @@ internal class ProjectUsedInformation : UsedInformation
             {
                 var platingColorItem = tablePalingColor[platingColorKey];
 
-                base.RemoveTableReference( TableKind.TablePlatingColor, platingColorKey, instance );
+                base.RemoveTableReference( TableKind.PlatingColor, platingColorKey, instance );
 
                 foreach ( var plateColorKey in platingColorItem.ColorKeys )
                 {
@@ -721,7 +721,7 @@ internal class ProjectUsedInformation : UsedInformation
                         // Mirrors the add path exactly: every reference added in
                         // AddColorTableDependendedReferences has to be removed here with the same
                         // kind, key and holder, or the counts drift apart.
-                        base.RemoveTableReference( TableKind.TableColor, plateColorKey, platingColorItem );
+                        base.RemoveTableReference( TableKind.Color, plateColorKey, platingColorItem );
                     }
                 }
             }
@@ -748,7 +748,7 @@ internal class ProjectUsedInformation : UsedInformation
             if ( tableMultiSystemColor.ContainsKey( colorKey ) )
             {
                 var colorItemMulti = tableMultiSystemColor[colorKey];
-                base.RemoveTableReference( TableKind.TableMultiSystemColor, colorKey, colorItem );
+                base.RemoveTableReference( TableKind.MultiSystemColor, colorKey, colorItem );
 
                 foreach ( var plateColorKey in colorItemMulti.ColorKeys )
                 {
@@ -761,7 +761,7 @@ internal class ProjectUsedInformation : UsedInformation
                         }
                         else
                         {
-                            base.RemoveTableReference( TableKind.TableColor, plateColorKey, colorItemMulti );
+                            base.RemoveTableReference( TableKind.Color, plateColorKey, colorItemMulti );
                         }
                     }
                 }

@@ -135,7 +135,7 @@ namespace Phx.Components.Data.PatternData.UsedFlags
       // Colors table is not added a second time. Any other repeat is stored again and needs a
       // matching remove for each add.
       if (tableKeyReferences.Contains(item) &&
-          kind == TableKind.Colors &&
+          kind == TableKind.Color &&
           (item is TableItemRefPlatingColor ||
           item is TableItemRefMultiSystemColor))
       {

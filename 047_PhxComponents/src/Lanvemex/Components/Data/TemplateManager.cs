@@ -50,7 +50,7 @@ namespace Phx.Components.Data
         private static readonly TableKind[] ParameterTableKinds =
         {
             // Color
-            TableKind.ColorDefinitions,
+            TableKind.Color,
             TableKind.ColorParameter,
 
             // Cycle
@@ -90,7 +90,7 @@ namespace Phx.Components.Data
         private static readonly TableKind[] GradingTableKinds =
         {
             TableKind.StitchDensity,
-            TableKind.KnittingRange
+            TableKind.KnittingRangeType
         };
 
         /// <summary>
@@ -679,13 +679,13 @@ namespace Phx.Components.Data
                 // These kinds keep their current entries when the machine changes.
                 // RowMarkerStatement is not in ParameterTableKinds, so it never reaches this
                 // check.
-                if (tableKind == TableKind.ColorDefinitions 
+                if (tableKind == TableKind.Color 
                     || tableKind == TableKind.ColorParameter 
                     || tableKind == TableKind.PlatingColor 
                     || tableKind == TableKind.StitchLengthGauge
                     || tableKind == TableKind.StitchLength
                     || tableKind == TableKind.Yci
-                    || tableKind == TableKind.RowMarkerStatement
+                    || tableKind == TableKind.RowRangeMark
                     || tableKind == TableKind.Yarn
                     || tableKind == TableKind.YarnToColorAssignment
                     || tableKind == TableKind.YarnMeasureWheel)
@@ -1589,7 +1589,7 @@ namespace Phx.Components.Data
             {
                 case TableKind.CarriageSpeed:
                     return ".cstpl";
-                case TableKind.ColorDefinitions:
+                case TableKind.Color:
                     return ".cttpl";
                 case TableKind.ColorParameter:
                     return ".cptpl";
@@ -1597,7 +1597,7 @@ namespace Phx.Components.Data
                     return ".cytpl";
                 case TableKind.GlobalSintralFunctionCall:
                     return ".gstpl";
-                case TableKind.KnittingRange:
+                case TableKind.KnittingRangeType:
                     return ".prtpl";
                 case TableKind.PlatingColor:
                     return ".pctpl";
@@ -1607,7 +1607,7 @@ namespace Phx.Components.Data
                     return ".esctpl";
                 case TableKind.Reclaiming:
                     return ".retpl";
-                case TableKind.RowMarkerStatement:
+                case TableKind.RowRangeMark:
                     return ".rmtpl";
                 case TableKind.RowSintralFunctionCall:
                     return ".rstpl";
@@ -1797,7 +1797,7 @@ namespace Phx.Components.Data
 
                                 break;
 
-                            case TableKind.KnittingRange:
+                            case TableKind.KnittingRangeType:
                                 if (grading.TableKnittingRange.LoadTemplate(xmlDoc.Root, false) == false)
                                 {
                                     lRet = false;
@@ -1894,7 +1894,7 @@ namespace Phx.Components.Data
                                 case TableKind.Yarn:
                                     bRet = patternProjectData.TableYarn.LoadTemplate(xmlDoc.Root, false);
                                     break;
-                                case TableKind.ColorDefinitions:
+                                case TableKind.Color:
                                     bRet = patternProjectData.TableColor.LoadTemplate(xmlDoc.Root, false);
                                     break;
                                 case TableKind.ColorParameter:

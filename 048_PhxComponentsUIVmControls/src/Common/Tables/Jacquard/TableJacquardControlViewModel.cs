@@ -870,7 +870,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
                 {
                     if (this.selectedItem?.ItemViewModel != null)
                     {
-                        var statesWithJacquard = states.Where(state => state.UsedInformation.IsTableKeyUsed(TableKind.TableItemJacquard, this.selectedItem.ItemViewModel.Key)).ToArray();
+                        var statesWithJacquard = states.Where(state => state.UsedInformation.IsTableKeyUsed(TableKind.Jacquard, this.selectedItem.ItemViewModel.Key)).ToArray();
                         cachedPatternElementDataViewModel = this.PatternProjectDataViewModel.PatternElementCollectionViewModel.Collection
                             .Where(vm => statesWithJacquard.Contains(vm.State)).ToArray();
                         OnPropertyChanged(() => this.HasPatternElementDataViewModels);
@@ -896,7 +896,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
                     {
                         if (this.selectedItem?.ItemViewModel != null)
                         {
-                            var statesWithJacquard = states.Where(state => state.UsedInformation.IsTableKeyUsed(TableKind.TableItemJacquard, this.selectedItem.ItemViewModel.Key)).ToArray();
+                            var statesWithJacquard = states.Where(state => state.UsedInformation.IsTableKeyUsed(TableKind.Jacquard, this.selectedItem.ItemViewModel.Key)).ToArray();
                             var tempCacheOfSinglePatternDataViewModel = new List<SinglePatternDataWrapperViewModel>();
                             if (this.PatternProjectDataViewModel.PatternCollectionViewModel != null)
                             {
@@ -2014,7 +2014,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
 
         private void UsedInformationOnTableChanged(object sender, EventArgs<TableKind, Key16, bool> e)
         {
-            if (e.FirstArgument == TableKind.TableItemJacquard)
+            if (e.FirstArgument == TableKind.Jacquard)
             {
                 // Any change to jacquard usage drops both caches, and the next read rebuilds them.
                 if (this.cachedSinglePatternDataViewModel != null)

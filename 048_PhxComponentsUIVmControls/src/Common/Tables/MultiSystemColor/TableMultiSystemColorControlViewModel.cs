@@ -441,7 +441,7 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
     /// <returns></returns>
     internal override Data.PatternData.Tables.TableKind GetTableKind()
     {
-        return Data.PatternData.Tables.TableKind.ColorTable;
+        return Data.PatternData.Tables.TableKind.Color;
     }
 
     /// <summary>

@@ -515,7 +515,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLengthGroup
 
                     foreach (var singlePattern in allSinglePatterns)
                     {
-                        if (singlePattern.SinglePattern.UsedInformation.IsTableKeyUsed(TableKind.StichLength, tableItemStitchLength.Key))
+                        if (singlePattern.SinglePattern.UsedInformation.IsTableKeyUsed(TableKind.StitchLength, tableItemStitchLength.Key))
                         {
                             stitchLengthUsedInPatternsCounter++;
                             singlePatternDataList.Add(singlePattern);

@@ -80,7 +80,7 @@ public class TableYarnFeedingControlViewModel : TableBaseControlViewModel<ITable
 
 	internal override TableKind GetTableKind()
 	{
-		return TableKind.TableYarnFeeding;
+		return TableKind.YarnFeeding;
 	}
 
 	/// <summary>

@@ -800,7 +800,7 @@ namespace Phx.Components.Business.Localizing
                 {
                     // Knitting ranges are checked after the shapes are removed, so ranges used
                     // only by removed shapes are dropped too.
-                    if (!patternProject.UsedInformation.IsTableKeyUsed(TableKind.KnittingRange, knittingRange.Key))
+                    if (!patternProject.UsedInformation.IsTableKeyUsed(TableKind.KnittingRangeType, knittingRange.Key))
                     {
                         patternProject.ShapeCollection.Grading.TableKnittingRange.Remove(knittingRange);
                     }
@@ -2668,7 +2668,7 @@ namespace Phx.Components.Business.Localizing
                 case TableKind.Cycle:
                 case TableKind.SintralPrint:
                 case TableKind.TextCondition:
-                case TableKind.KnittingRange:
+                case TableKind.KnittingRangeType:
                     break;
 
                 default:

@@ -381,7 +381,7 @@ namespace Phx.Components.UI.ApplicationService.Services.TransactionManager
 			{
 				case TableKind.MaximumSurface:
 					return ("CarriageSpeed16", "MSECTableTitle");
-				case TableKind.Colour:
+				case TableKind.Color:
 					return ("ColorParameter16", "ColorParameterToolWindowTitle");
 				case TableKind.CycleSpeed:
 					return ("Cycle16", "RSTableTitle");
@@ -395,11 +395,11 @@ namespace Phx.Components.UI.ApplicationService.Services.TransactionManager
 					return ("Reclaiming16", "PnpTableTitle");
 				case TableKind.StitchLength:
 					return ("StitchLength16", "NPTableTitle");
-				case TableKind.StitchLength2:
+				case TableKind.StitchLengthSecond:
 					return ("StitchLengthSecond16", "NpsTableTitle");
-				case TableKind.TakedownAuxiliary:
+				case TableKind.TakeDownAuxiliary:
 					return ("AuxTakeDown16", "WPlusTableTitle");
-				case TableKind.TakeDown:
+				case TableKind.TakeDownMain:
 					return ("MainTakeDown16", "SymbolView_Tooltip_TitleWazTypeUndefined");
 				case TableKind.YarnCorrection:
 					return ("YarnCarrierCorrectionYCI16", "YcYciTableTitle");
@@ -415,7 +415,7 @@ namespace Phx.Components.UI.ApplicationService.Services.TransactionManager
 					return ("MultiSystemColorBase16", "ShowTableMultiSystemColorRibbonCommandTooltipHeader");
 				case TableKind.SintralMacroCall:
 					return ("SintralFunction16", "SintralFunctionsCall");
-				case TableKind.SintralFunctionCall:
+				case TableKind.RowSintralFunctionCall:
 					return ("SintralFunction16", "ShowGlobalSintralFunctionCallTableToolwindow");
 				case TableKind.JC200:
 					return ("Jacquard16", "JacquardTable_ToolWindow_Title");

@@ -352,7 +352,7 @@ public class TransactionManagerServiceViewModel : BindingBase, ITransactionManag
     {
         switch (tableKind)
         {
-            case TableKind.CarraigeSpeed:
+            case TableKind.CarriageSpeed:
                 return ("CarriageSpeed16", "MSECTableTitle");
             case TableKind.ColorParameter:
                 return ("ColorParameter16", "ColorParameterToolWindowTitle");
@@ -370,9 +370,9 @@ public class TransactionManagerServiceViewModel : BindingBase, ITransactionManag
                 return ("StitchLength16", "NPTableTitle");
             case TableKind.StitchLengthSecond:
                 return ("StitchLengthSecond16", "NpsTableTitle");
-            case TableKind.TakedownAux:
+            case TableKind.TakeDownAuxiliary:
                 return ("AuxTakeDown16", "WPlusTableTitle");
-            case TableKind.TakedownMain:
+            case TableKind.TakeDownMain:
                 return ("MainTakeDown16", "SymbolView_Tooltip_TitleWazTypeUndefined");
             case TableKind.YarnCarrierCorrectionYci:
                 return ("YarnCarrierCorrectionYCI16", "YcYciTableTitle");

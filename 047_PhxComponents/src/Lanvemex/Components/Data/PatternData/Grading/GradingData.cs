@@ -625,13 +625,13 @@ namespace Phx.Components.Data.PatternData.Grading
                   return false;
                 }
 
-                oldTableData.TableOfRef<ITableRefMeasurement>(TableKind.Measurement).ForEach(a => tableMeasurement.AddOrCopyTo(a));
+                oldTableData.TableOfRef<ITableRefMeasurement>(TableKind.Measurement2).ForEach(a => tableMeasurement.AddOrCopyTo(a));
                 oldTableData.TableOfRef<ITableRefStitchDensity>(TableKind.StitchDensity).ForEach(a => tableStitchDensity.AddOrCopyTo(a));
                 oldTableData.TableOfRef<ITableRefGradingPoint>(TableKind.GradingPoint).ForEach(a => tableGradingPoint.AddOrCopyTo(a));
                 oldTableData.TableOfRef<ITableRefGradingPointGrouping>(TableKind.GradingPointGrouping).ForEach(a => tableGradingPointGrouping.AddOrCopyTo(a));
                 oldTableData.TableOfRef<ITableRefFabricPiece>(TableKind.FabricPiece).ForEach(a => tableFabricPiece.AddOrCopyTo(a));
                 oldTableData.TableOfRef<ITableRefControlDimensioning>(TableKind.ControlDimensioning).ForEach(a => tableControlDimensioning.AddOrCopyTo(a));
-                oldTableData.TableOfRef<ITableRefKnittingRange>(TableKind.KnittingRange).ForEach(a => tableKnittingRange.AddOrCopyTo(a));
+                oldTableData.TableOfRef<ITableRefKnittingRange>(TableKind.KnittingRangeType).ForEach(a => tableKnittingRange.AddOrCopyTo(a));
                 oldTableData.TableOfRef<ITableRefFormula>(TableKind.Formula).ForEach(a => tableFormula.AddOrCopyTo(a));
                 oldTableData.TableOfRef<ITableRefDimensioning>(TableKind.Dimensioning).ForEach(a => tableDimensioning.AddOrCopyTo(a));
 

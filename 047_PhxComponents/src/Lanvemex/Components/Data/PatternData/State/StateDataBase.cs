@@ -65,21 +65,21 @@ namespace Phx.Components.Data.PatternData.State
             // если в таблице используется опускание главной системы вязания
             if (takeDownMain.Key.HasValue && takeDownMain.Key.Value.Key != 0)
                 // добавляем ключ в таблицу опускания главной системы вязания
-                tableKeys[(int)TableKind.TableTakeDown].Add(takeDownMain.Key.Value);
+                tableKeys[(int)TableKind.TakeDownMain].Add(takeDownMain.Key.Value);
 
             // обрабатываем таблицу опускания вспомогательной системы вязания
             var takeDownAuxiliary = defaultControlDataOfState.Get<IControlDataTakeDownAuxiliary>(ControlDataKind.DATA_KIND_TAKE_DOWN_AUXILIARY);
             // если в таблице используется опускание вспомогательной системы вязания
             if (takeDownAuxiliary.Key.HasValue && takeDownAuxiliary.Key.Value.Key != 0)
                 // добавляем ключ в таблицу опускания вспомогательной системы вязания
-                tableKeys[(int)TableKind.TableTakeDownAx].Add(takeDownAuxiliary.Key.Value);
+                tableKeys[(int)TableKind.TakeDownAuxiliary].Add(takeDownAuxiliary.Key.Value);
 
             // обрабатываем таблицу скорости каретки
             var carriageSpeed = defaultControlDataOfState.Get<IControlDataCarriageSpeed>(ControlDataKind.DATA_KIND_CARRIAGE_SPEED);
             // если в таблице используется скорость каретки
             if (carriageSpeed.Key.HasValue && carriageSpeed.Key.Value.Key != 0)
                 // добавляем ключ в таблицу скорости каретки
-                tableKeys[(int)TableKind.TableCarriageSpeedKind].Add(carriageSpeed.Key.Value);
+                tableKeys[(int)TableKind.CarriageSpeed].Add(carriageSpeed.Key.Value);
 
 
             // обрабатываем таблицу поставщиков
@@ -87,7 +87,7 @@ namespace Phx.Components.Data.PatternData.State
             // если в таблице используется поставщик
             if (provider.Key.HasValue && provider.Key.Value.Key != 0)
                 // добавляем ключ в таблицу поставщиков
-                tableKeys[(int)TableKind.TableFournisseur].Add(provider.Key.Value);
+                tableKeys[(int)TableKind.FournisseurIndex].Add(provider.Key.Value);
 
 
             // обрабатываем перечень таблиц печати
@@ -95,14 +95,14 @@ namespace Phx.Components.Data.PatternData.State
             // проходим все ключи таблиц
             foreach (var key in sintralPrint.Keys)
                 // добавляем найденный ключ
-                tableKeys[(int)TableKind.Sintral].Add(key);
+                tableKeys[(int)TableKind.SintralPrint].Add(key);
 
             // обрабатываем таблицы циклов
             var cycles = defaultControlDataOfState.Get<IControlDataCycles>(ControlDataKind.DATA_KIND_CYCLES);
             // проходим все ключи таблиц
             foreach (var key in cycles.Keys)
                 // добавляем найденный ключ
-                tableKeys[(int)TableKind.Table].Add(key);
+                tableKeys[(int)TableKind.Cycle].Add(key);
 
             // обрабатываем таблицу функции выбора
             var selectionFunction = defaultControlDataOfState.Get<IControlDataSintralFunction>(ControlDataKind.DATA_KIND_SINTRAL_FUNCTION);
@@ -116,105 +116,105 @@ namespace Phx.Components.Data.PatternData.State
             // если в таблице используется длина стежка
             if (stitchLengthFront.Key.HasValue && stitchLengthFront.Key.Value.Key != 0)
                 // добавляем ключ в таблицу длины стежка
-                tableKeys[(int)TableKind.TableStitchLength].Add(stitchLengthFront.Key.Value);
+                tableKeys[(int)TableKind.StitchLength].Add(stitchLengthFront.Key.Value);
 
             // обрабатываем таблицу длины стежка
             var stitchLengthRear = defaultControlDataOfState.Get<IControlDataStitchLengthRear>(ControlDataKind.DATA_KIND_STITCH_LENGTH_REAR);
             // если в таблице используется длина стежка
             if (stitchLengthRear.Key.HasValue && stitchLengthRear.Key.Value.Key != 0)
                 // добавляем ключ в таблицу длины стежка
-                tableKeys[(int)TableKind.TableStitchLength].Add(stitchLengthRear.Key.Value);
+                tableKeys[(int)TableKind.StitchLength].Add(stitchLengthRear.Key.Value);
 
             // обрабатываем таблицу длины второго яруса стежка
             var stitchLengthSecondFront = defaultControlDataOfState.Get<IControlDataStitchLengthSecondFront>(ControlDataKind.DATA_KIND_STITCH_LENGTH_SECOND_FRONT);
             // если в таблице используется длина стежка
             if (stitchLengthSecondFront.Key.HasValue && stitchLengthSecondFront.Key.Value.Key != 0)
                 // добавляем ключ в таблицу длины стежка
-                tableKeys[(int)TableKind.TableSecondStitchLength].Add(stitchLengthSecondFront.Key.Value);
+                tableKeys[(int)TableKind.StitchLengthSecond].Add(stitchLengthSecondFront.Key.Value);
 
             // обрабатываем таблицу длины второго яруса стежка
             var stitchLengthSecondRear = defaultControlDataOfState.Get<IControlDataStitchLengthSecondRear>(ControlDataKind.DATA_KIND_STITCH_LENGTH_SECOND_REAR);
             // если в таблице используется длина стежка
             if (stitchLengthSecondRear.Key.HasValue && stitchLengthSecondRear.Key.Value.Key != 0)
                 // добавляем ключ в таблицу длины стежка
-                tableKeys[(int)TableKind.TableSecondStitchLength].Add(stitchLengthSecondRear.Key.Value);
+                tableKeys[(int)TableKind.StitchLengthSecond].Add(stitchLengthSecondRear.Key.Value);
 
             // обрабатываем таблицу величины возврата
             var reclaimingFront = defaultControlDataOfState.Get<IControlDataReclaimingFront>(ControlDataKind.DATA_KIND_RECLAIMING_FRONT);
             // если в таблице используется величина возврата
             if (reclaimingFront.Key.HasValue && reclaimingFront.Key.Value.Key != 0)
                 // добавляем ключ в таблицу величины возврата
-                tableKeys[(int)TableKind.TableReclaiming].Add(reclaimingFront.Key.Value);
+                tableKeys[(int)TableKind.Reclaiming].Add(reclaimingFront.Key.Value);
 
             // обрабатываем таблицу величины возврата
             var reclaimingRear = defaultControlDataOfState.Get<IControlDataReclaimingRear>(ControlDataKind.DATA_KIND_RECLAIMING_REAR);
             // если в таблице используется величина возврата
             if (reclaimingRear.Key.HasValue && reclaimingRear.Key.Value.Key != 0)
                 // добавляем ключ в таблицу величины возврата
-                tableKeys[(int)TableKind.TableReclaiming].Add(reclaimingRear.Key.Value);
+                tableKeys[(int)TableKind.Reclaiming].Add(reclaimingRear.Key.Value);
 
             // обрабатываем таблицу ydi
             var ydi = defaultControlDataOfState.Get<IControlDataYdi>(ControlDataKind.DATA_KIND_YDI);
             // если в таблице используется ydi
             if (ydi.Key.HasValue && ydi.Key.Value.Key != 0)
                 // добавляем ключ в таблицу ydi
-                tableKeys[(int)TableKind.TableYdi].Add(ydi.Key.Value);
+                tableKeys[(int)TableKind.Ydi].Add(ydi.Key.Value);
 
             // обрабатываем таблицу коррекции диаметра пружины платины
             var presserFootCorrection = defaultControlDataOfState.Get<IControlDataPresserFootCorrection>(ControlDataKind.DATA_KIND_PRESSER_FOOT_CORRECTION);
             // если в таблице используется коррекция диаметра пружины платины
             if (presserFootCorrection.Key.HasValue && presserFootCorrection.Key.Value.Key != 0)
                 // добавляем ключ в таблицу коррекции диаметра пружины платины
-                tableKeys[(int)TableKind.TablePresserFootCorrection].Add(presserFootCorrection.Key.Value);
+                tableKeys[(int)TableKind.PresserFootCorrection].Add(presserFootCorrection.Key.Value);
 
             // обрабатываем таблицу YPI
             var ypi = defaultControlDataOfState.Get<IControlDataYpi>(ControlDataKind.DATA_KIND_YPI);
             // если в таблице используется YPI
             if (ypi.Key.HasValue && ypi.Key.Value.Key != 0)
                 // добавляем ключ в таблицу YPI
-                tableKeys[(int)TableKind.TableYpi].Add(ypi.Key.Value);
+                tableKeys[(int)TableKind.Ypi].Add(ypi.Key.Value);
 
             // обрабатываем таблицу YCI
             var yci = defaultControlDataOfState.Get<IControlDataYci>(ControlDataKind.DATA_KIND_YCI);
             // если в таблице используется YCI
             if (yci.Key.HasValue && yci.Key.Value.Key != 0)
                 // добавляем ключ в таблицу YCI
-                tableKeys[(int)TableKind.TableYci].Add(yci.Key.Value);
+                tableKeys[(int)TableKind.Yci].Add(yci.Key.Value);
 
             // обрабатываем таблицу YCLI
             var ycli = defaultControlDataOfState.Get<IControlDataYcli>(ControlDataKind.DATA_KIND_YCLI);
             // если в таблице используется YCLI
             if (ycli.Key.HasValue && ycli.Key.Value.Key != 0)
                 // добавляем ключ в таблицу YCLI
-                tableKeys[(int)TableKind.TableYcli].Add(ycli.Key.Value);
+                tableKeys[(int)TableKind.Ycli].Add(ycli.Key.Value);
 
             // обрабатываем таблицу коррекции задвижки
             var rackingCorrection = defaultControlDataOfState.Get<IControlDataRackingCorrection>(ControlDataKind.DATA_KIND_RACKING_CORRECTION);
             // если в таблице используется UVTO
             if (rackingCorrection.Key.HasValue && rackingCorrection.Key.Value.Key != 0)
                 // добавляем ключ в таблицу UVTO
-                tableKeys[(int)TableKind.TableRackingCorrection].Add(rackingCorrection.Key.Value);
+                tableKeys[(int)TableKind.RackingCorrection].Add(rackingCorrection.Key.Value);
 
             // обрабатываем таблицу коррекции диаметра пружины платины
             presserFootCorrection = defaultControlDataOfState.Get<IControlDataPresserFootCorrection>(ControlDataKind.DATA_KIND_PRESSER_FOOT_CORRECTION);
             // если в таблице используется коррекция диаметра пружины платины
             if (presserFootCorrection.Key.HasValue && presserFootCorrection.Key.Value.Key != 0)
                 // добавляем ключ в таблицу коррекции диаметра пружины платины
-                tableKeys[(int)TableKind.TablePresserFootCorrection].Add(presserFootCorrection.Key.Value);
+                tableKeys[(int)TableKind.PresserFootCorrection].Add(presserFootCorrection.Key.Value);
 
             // обрабатываем таблицу поставщика данных
             provider = defaultControlDataOfState.Get<IControlDataFournisseur>(ControlDataKind.DATA_KIND_FOURNISSEUR);
             // если в таблице используется поставщик данных
             if (provider.Key.HasValue && provider.Key.Value.Key != 0)
                 // добавляем ключ в таблицу поставщика данных
-                tableKeys[(int)TableKind.TableFournisseur].Add(provider.Key.Value);
+                tableKeys[(int)TableKind.FournisseurIndex].Add(provider.Key.Value);
 
             // обрабатываем таблицу коррекции расстояния между игольницами
             var distance = defaultControlDataOfState.Get<IControlDataNeedleBedDistance>(ControlDataKind.DATA_KIND_NEEDLE_BED_DISTANCE);
             // если в таблице используется коррекции расстояния между игольницами
             if (distance.Key.HasValue && distance.Key.Value.Key != 0)
                 // добавляем ключ в таблицу коррекции расстояния между игольницами
-                tableKeys[(int)TableKind.TableNeedleBedDistance].Add(distance.Key.Value);
+                tableKeys[(int)TableKind.NeedleBedDistance].Add(distance.Key.Value);
             #endregion
 
             #region обрабатываем используемые ключи данных второй картинки
@@ -231,7 +231,7 @@ namespace Phx.Components.Data.PatternData.State
             // если используется ключ жаккарда по умолчанию
             if (defaultNeedleData.DefaultJacquardKeyValue.Key != 0)
                 // добавляем ключ таблицы к коллекции жаккардов
-                tableKeys[(int)TableKind.TableJacquard].Add(defaultNeedleData.DefaultJacquardKeyValue.UnFlaggedKey);
+                tableKeys[(int)TableKind.Jacquard].Add(defaultNeedleData.DefaultJacquardKeyValue.UnFlaggedKey);
 
             // если используется ключ комбинации нитеводителей по умолчанию
             if (defaultNeedleData.DefaultKeKeyValue.Key != 0)
@@ -241,12 +241,12 @@ namespace Phx.Components.Data.PatternData.State
             // если индекс длины стежка ЯВНО определен для переднего переплетающего яруса
             if (defaultNeedleData.DefaultStitchLengthIndexFrontValue.Key != 0)
                 // добавляем ключ таблицы к коллекции длин стежков
-                tableKeys[(int)TableKind.TableStitchLength].Add(defaultNeedleData.DefaultStitchLengthIndexFrontValue);
+                tableKeys[(int)TableKind.StitchLength].Add(defaultNeedleData.DefaultStitchLengthIndexFrontValue);
 
             // если индекс длины стежка ЯВНО определен для заднего переплетающего яруса
             if (defaultNeedleData.DefaultStitchLengthIndexRearValue.Key != 0)
                 // добавляем ключ таблицы к коллекции длин стежков
-                tableKeys[(int)TableKind.TableStitchLength].Add(defaultNeedleData.DefaultStitchLengthIndexRearValue);
+                tableKeys[(int)TableKind.StitchLength].Add(defaultNeedleData.DefaultStitchLengthIndexRearValue);
             #endregion
 
             #region обрабатываем используемые ссылки на таблицы для каждой строки
@@ -312,9 +312,9 @@ namespace Phx.Components.Data.PatternData.State
                             // если в таблице используется опускание главной системы вязания
                             if (takeDownMain.Key.HasValue && takeDownMain.Key.Value.Key != 0)
                                 // блокируем доступ к таблице комбинаций опусканий главной вязальной системы
-                                lock (tableKeys[(int)TableKind.TableTakeDown])
+                                lock (tableKeys[(int)TableKind.TakeDownMain])
                                     // добавляем ключ таблицы к комбинаций опусканий главной вязальной системы
-                                    tableKeys[(int)TableKind.TableTakeDown].Add(takeDownMain.Key.Value);
+                                    tableKeys[(int)TableKind.TakeDownMain].Add(takeDownMain.Key.Value);
 
                             // выходим из обработки
                             break;
@@ -326,9 +326,9 @@ namespace Phx.Components.Data.PatternData.State
                             // если в таблице используется опускание вспомогательной системы вязания
                             if (takeDownAuxiliary.Key.HasValue && takeDownAuxiliary.Key.Value.Key != 0)
                                 // блокируем доступ к таблице комбинаций опусканий вспомогательной вязальной системы
-                                lock (tableKeys[(int)TableKind.TableTakeDownAx])
+                                lock (tableKeys[(int)TableKind.TakeDownAuxiliary])
                                     // добавляем ключ таблицы к комбинаций опусканий вспомогательной вязальной системы
-                                    tableKeys[(int)TableKind.TableTakeDownAx].Add(takeDownAuxiliary.Key.Value);
+                                    tableKeys[(int)TableKind.TakeDownAuxiliary].Add(takeDownAuxiliary.Key.Value);
                             // выходим из обработки
                             break;
 
@@ -339,9 +339,9 @@ namespace Phx.Components.Data.PatternData.State
                             // если в таблице используется скорость каретки
                             if (carriageSpeed.Key.HasValue && carriageSpeed.Key.Value.Key != 0)
                                 // блокируем доступ к таблице скорости каретки
-                                lock (tableKeys[(int)TableKind.TableCarriageSpeedKind])
+                                lock (tableKeys[(int)TableKind.CarriageSpeed])
                                     // добавляем ключ таблицы в коллекцию скоростей каретки
-                                    tableKeys[(int)TableKind.TableCarriageSpeedKind].Add(carriageSpeed.Key.Value);
+                                    tableKeys[(int)TableKind.CarriageSpeed].Add(carriageSpeed.Key.Value);
                             // выходим из обработки
                             break;
                         // если обрабатывается таблица печати
@@ -353,9 +353,9 @@ namespace Phx.Components.Data.PatternData.State
                             foreach (var key in sintralPrint.Keys)
                             {
                                 // блокируем доступ к таблице
-                                lock (tableKeys[(int)TableKind.Sintral])
+                                lock (tableKeys[(int)TableKind.SintralPrint])
                                     // добавляем ключ таблицы
-                                    tableKeys[(int)TableKind.Sintral].Add(key);
+                                    tableKeys[(int)TableKind.SintralPrint].Add(key);
                             }
 
                             // выходим из обработки
@@ -370,9 +370,9 @@ namespace Phx.Components.Data.PatternData.State
                             foreach (var key in cycles.Keys)
                             {
                                 // блокируем доступ к таблице
-                                lock (tableKeys[(int)TableKind.Table])
+                                lock (tableKeys[(int)TableKind.Cycle])
                                     // добавляем ключ таблицы
-                                    tableKeys[(int)TableKind.Table].Add(key);
+                                    tableKeys[(int)TableKind.Cycle].Add(key);
                             }
 
                             // выходим из обработки
@@ -399,9 +399,9 @@ namespace Phx.Components.Data.PatternData.State
                             // если в таблице используется длина стежка
                             if (stitchLengthFront.Key.HasValue && stitchLengthFront.Key.Value.Key != 0)
                                 // блокируем доступ к таблице длин стежков
-                                lock (tableKeys[(int)TableKind.TableStitchLength])
+                                lock (tableKeys[(int)TableKind.StitchLength])
                                     // добавляем ключ таблицы к коллекции длин стежков
-                                    tableKeys[(int)TableKind.TableStitchLength].Add(stitchLengthFront.Key.Value);
+                                    tableKeys[(int)TableKind.StitchLength].Add(stitchLengthFront.Key.Value);
 
                             // выходим из обработки
                             break;
@@ -413,9 +413,9 @@ namespace Phx.Components.Data.PatternData.State
                             // если в таблице используется длина стежка
                             if (stitchLengthRear.Key.HasValue && stitchLengthRear.Key.Value.Key != 0)
                                 // блокируем доступ к таблице длин стежков
-                                lock (tableKeys[(int)TableKind.TableStitchLength])
+                                lock (tableKeys[(int)TableKind.StitchLength])
                                     // добавляем ключ таблицы к коллекции длин стежков
-                                    tableKeys[(int)TableKind.TableStitchLength].Add(stitchLengthRear.Key.Value);
+                                    tableKeys[(int)TableKind.StitchLength].Add(stitchLengthRear.Key.Value);
                             // выходим из обработки
                             break;
 
@@ -426,9 +426,9 @@ namespace Phx.Components.Data.PatternData.State
                             // если в таблице используется длина стежка
                             if (stitchLengthSecondFront.Key.HasValue && stitchLengthSecondFront.Key.Value.Key != 0)
                                 // блокируем доступ к таблице длин стежков
-                                lock (tableKeys[(int)TableKind.TableSecondStitchLength])
+                                lock (tableKeys[(int)TableKind.StitchLengthSecond])
                                     // добавляем ключ таблицы к коллекции длин стежков
-                                    tableKeys[(int)TableKind.TableSecondStitchLength].Add(stitchLengthSecondFront.Key.Value);
+                                    tableKeys[(int)TableKind.StitchLengthSecond].Add(stitchLengthSecondFront.Key.Value);
 
                             // выходим из обработки
                             break;
@@ -440,9 +440,9 @@ namespace Phx.Components.Data.PatternData.State
                             // если в таблице используется длина стежка
                             if (stitchLengthSecondRear.Key.HasValue && stitchLengthSecondRear.Key.Value.Key != 0)
                                 // блокируем доступ к таблице длин стежков
-                                lock (tableKeys[(int)TableKind.TableSecondStitchLength])
+                                lock (tableKeys[(int)TableKind.StitchLengthSecond])
                                     // добавляем ключ таблицы к коллекции длин стежков
-                                    tableKeys[(int)TableKind.TableSecondStitchLength].Add(stitchLengthSecondRear.Key.Value);
+                                    tableKeys[(int)TableKind.StitchLengthSecond].Add(stitchLengthSecondRear.Key.Value);
                             // выходим из обработки
                             break;
 
@@ -453,9 +453,9 @@ namespace Phx.Components.Data.PatternData.State
                             // если в таблице используется величина возврата
                             if (reclaimingFront.Key.HasValue && reclaimingFront.Key.Value.Key != 0)
                                 // блокируем доступ к таблице таблице переднего яруса
-                                lock (tableKeys[(int)TableKind.TableReclaiming])
+                                lock (tableKeys[(int)TableKind.Reclaiming])
                                     // добавляем ключ таблицы к таблице переднего яруса
-                                    tableKeys[(int)TableKind.TableReclaiming].Add(reclaimingFront.Key.Value);
+                                    tableKeys[(int)TableKind.Reclaiming].Add(reclaimingFront.Key.Value);
 
                             // выходим из обработки
                             break;
@@ -467,9 +467,9 @@ namespace Phx.Components.Data.PatternData.State
                             // если в таблице используется величина возврата
                             if (reclaimingRear.Key.HasValue && reclaimingRear.Key.Value.Key != 0)
                                 // блокируем доступ к таблице таблице заднего яруса
-                                lock (tableKeys[(int)TableKind.TableReclaiming])
+                                lock (tableKeys[(int)TableKind.Reclaiming])
                                     // добавляем ключ таблицы к таблице заднего яруса
-                                    tableKeys[(int)TableKind.TableReclaiming].Add(reclaimingRear.Key.Value);
+                                    tableKeys[(int)TableKind.Reclaiming].Add(reclaimingRear.Key.Value);
 
                             // выходим из обработки
                             break;
@@ -481,9 +481,9 @@ namespace Phx.Components.Data.PatternData.State
                             // если в таблице используется
                             if (ydi.Key.HasValue && ydi.Key.Value.Key != 0)
                                 // блокируем доступ к таблице
-                                lock (tableKeys[(int)TableKind.TableYdi])
+                                lock (tableKeys[(int)TableKind.Ydi])
                                     // добавляем ключ таблицы
-                                    tableKeys[(int)TableKind.TableYdi].Add(ydi.Key.Value);
+                                    tableKeys[(int)TableKind.Ydi].Add(ydi.Key.Value);
 
                             // выходим из обработки
                             break;
@@ -495,9 +495,9 @@ namespace Phx.Components.Data.PatternData.State
                             // если в таблице используется коррекция диаметра пружины платины
                             if (presserFootCorrection.Key.HasValue && presserFootCorrection.Key.Value.Key != 0)
                                 // блокируем доступ к таблице
-                                lock (tableKeys[(int)TableKind.TablePresserFootCorrection])
+                                lock (tableKeys[(int)TableKind.PresserFootCorrection])
                                     // добавляем ключ таблицы
-                                    tableKeys[(int)TableKind.TablePresserFootCorrection].Add(presserFootCorrection.Key.Value);
+                                    tableKeys[(int)TableKind.PresserFootCorrection].Add(presserFootCorrection.Key.Value);
 
                             // выходим из обработки
                             break;
@@ -509,9 +509,9 @@ namespace Phx.Components.Data.PatternData.State
                             // если в таблице используется коррекции расстояния между игольницами
                             if (distance.Key.HasValue && distance.Key.Value.Key != 0)
                                 // блокируем доступ к таблице
-                                lock (tableKeys[(int)TableKind.TableNeedleBedDistance])
+                                lock (tableKeys[(int)TableKind.NeedleBedDistance])
                                     // добавляем ключ таблицы
-                                    tableKeys[(int)TableKind.TableNeedleBedDistance].Add(distance.Key.Value);
+                                    tableKeys[(int)TableKind.NeedleBedDistance].Add(distance.Key.Value);
 
                             // выходим из обработки
                             break;
@@ -523,9 +523,9 @@ namespace Phx.Components.Data.PatternData.State
                             // если в таблице используется YPI
                             if (ypi.Key.HasValue && ypi.Key.Value.Key != 0)
                                 // блокируем доступ к таблице
-                                lock (tableKeys[(int)TableKind.TableYpi])
+                                lock (tableKeys[(int)TableKind.Ypi])
                                     // добавляем ключ таблицы
-                                    tableKeys[(int)TableKind.TableYpi].Add(ypi.Key.Value);
+                                    tableKeys[(int)TableKind.Ypi].Add(ypi.Key.Value);
 
                             // выходим из обработки
                             break;
@@ -537,9 +537,9 @@ namespace Phx.Components.Data.PatternData.State
                             // если в таблице используется YCI
                             if (yci.Key.HasValue && yci.Key.Value.Key != 0)
                                 // блокируем доступ к таблице
-                                lock (tableKeys[(int)TableKind.TableYci])
+                                lock (tableKeys[(int)TableKind.Yci])
                                     // добавляем ключ таблицы
-                                    tableKeys[(int)TableKind.TableYci].Add(yci.Key.Value);
+                                    tableKeys[(int)TableKind.Yci].Add(yci.Key.Value);
 
                             // выходим из обработки
                             break;
@@ -551,9 +551,9 @@ namespace Phx.Components.Data.PatternData.State
                             // если в таблице используется YCLI
                             if (ycli.Key.HasValue && ycli.Key.Value.Key != 0)
                                 // блокируем доступ к таблице
-                                lock (tableKeys[(int)TableKind.TableYcli])
+                                lock (tableKeys[(int)TableKind.Ycli])
                                     // добавляем ключ таблицы
-                                    tableKeys[(int)TableKind.TableYcli].Add(ycli.Key.Value);
+                                    tableKeys[(int)TableKind.Ycli].Add(ycli.Key.Value);
 
                             // выходим из обработки
                             break;
@@ -579,9 +579,9 @@ namespace Phx.Components.Data.PatternData.State
                             // если в таблице используется UVTO
                             if (rackingCorrection.Key.HasValue && rackingCorrection.Key.Value.Key != 0)
                                 // блокируем доступ к таблице
-                                lock (tableKeys[(int)TableKind.TableRackingCorrection])
+                                lock (tableKeys[(int)TableKind.RackingCorrection])
                                     // добавляем ключ таблицы
-                                    tableKeys[(int)TableKind.TableRackingCorrection].Add(rackingCorrection.Key.Value);
+                                    tableKeys[(int)TableKind.RackingCorrection].Add(rackingCorrection.Key.Value);
 
                             // выходим из обработки
                             break;
@@ -593,9 +593,9 @@ namespace Phx.Components.Data.PatternData.State
                             // если в таблице используется поставщик данных
                             if (provider.Key.HasValue && provider.Key.Value.Key != 0)
                                 // блокируем доступ к таблице
-                                lock (tableKeys[(int)TableKind.TableFournisseur])
+                                lock (tableKeys[(int)TableKind.FournisseurIndex])
                                     // добавляем ключ таблицы
-                                    tableKeys[(int)TableKind.TableFournisseur].Add(provider.Key.Value);
+                                    tableKeys[(int)TableKind.FournisseurIndex].Add(provider.Key.Value);
 
                             // выходим из обработки
                             break;
@@ -643,11 +643,11 @@ namespace Phx.Components.Data.PatternData.State
                             // обрабатываем метку комбинации решеток строки
                             var mt = row.GetOrDefault<INeedleDataFormMarkKey>(NeedleDataKind.FormMarkKey);
                             // блокируем доступ к таблице меток
-                            lock (tableKeys[(int)TableKind.TableFormMarker])
+                            lock (tableKeys[(int)TableKind.FormMarks])
                                 // проходим все возможные варианты комбинаций
                                 foreach (var key in mt.Occurrences)
                                     // если ключ используется)
-                                    if (key.Key != 0) tableKeys[(int)TableKind.TableFormMarker].Add(key);
+                                    if (key.Key != 0) tableKeys[(int)TableKind.FormMarks].Add(key);
 
                             // выходим из обработки
                             break;
@@ -657,11 +657,11 @@ namespace Phx.Components.Data.PatternData.State
                             // обрабатываем таблицу выбора переднего цвета строки
                             var mu = row.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey);
                             // блокируем доступ к таблице цветов
-                            lock (tableKeys[(int)TableKind.TableBorderColor])
+                            lock (tableKeys[(int)TableKind.FormBorderColor])
                                 // проходим все возможные варианты комбинаций
                                 foreach (var key in mu.Occurrences)
                                     // если ключ используется)
-                                    if (key.Key != 0) tableKeys[(int)TableKind.TableBorderColor].Add(key);
+                                    if (key.Key != 0) tableKeys[(int)TableKind.FormBorderColor].Add(key);
 
                             // выходим из обработки
                             break;
@@ -720,11 +720,11 @@ namespace Phx.Components.Data.PatternData.State
                                                     // добавляем ключ цвета к коллекции использования
                                                     tableKeys[(int)TableKind.TableArrangementColor].Add(k);
                                                 // блокируем доступ к таблице Ypi
-                                                lock (tableKeys[(int)TableKind.TableYpi])
+                                                lock (tableKeys[(int)TableKind.Ypi])
                                                     // проходим все возможные Ypi
                                                     foreach (var k in t.YpiKeys)
                                                         // добавляем ключ Ypi к коллекции использования
-                                                        tableKeys[(int)TableKind.TableYpi].Add(k);
+                                                        tableKeys[(int)TableKind.Ypi].Add(k);
                                             }
                                     }
                                 }
@@ -774,11 +774,11 @@ namespace Phx.Components.Data.PatternData.State
                                                     // добавляем ключ цвета к коллекции использования
                                                     tableKeys[(int)TableKind.TableArrangementColor].Add(k);
                                                 // блокируем доступ к таблице Ypi
-                                                lock (tableKeys[(int)TableKind.TableYpi])
+                                                lock (tableKeys[(int)TableKind.Ypi])
                                                     // проходим все возможные Ypi
                                                     foreach (var k in t.YpiKeys)
                                                         // добавляем ключ Ypi к коллекции использования
-                                                        tableKeys[(int)TableKind.TableYpi].Add(k);
+                                                        tableKeys[(int)TableKind.Ypi].Add(k);
                                             }
                                     }
                                 }
@@ -803,11 +803,11 @@ namespace Phx.Components.Data.PatternData.State
                             // обрабатываем индексы длины стежков строки
                             var nj = row.GetOrDefault<INeedleDataStitchLengthIndex>(usedNeedleData);
                             // блокируем доступ к таблице длин стежков
-                            lock (tableKeys[(int)TableKind.TableStitchLength])
+                            lock (tableKeys[(int)TableKind.StitchLength])
                                 // проходим все возможные варианты комбинаций
                                 foreach (var key in nj.Occurrences)
                                     // если ключ используется)
-                                    if (key.Key != 0) tableKeys[(int)TableKind.TableStitchLength].Add(key);
+                                    if (key.Key != 0) tableKeys[(int)TableKind.StitchLength].Add(key);
 
                             // выходим из обработки
                             break;
@@ -817,11 +817,11 @@ namespace Phx.Components.Data.PatternData.State
                             // обрабатываем индексы жаккарда строки
                             var nd = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey);
                             // блокируем доступ к таблице жаккардов
-                            lock (tableKeys[(int)TableKind.TableJacquard])
+                            lock (tableKeys[(int)TableKind.Jacquard])
                                 // проходим все возможные варианты комбинаций
                                 foreach (var key in nd.Occurrences)
                                    // если ключ используется
-                                   if (key.Key != 0) tableKeys[(int)TableKind.TableJacquard].Add(key.UnFlaggedKey);
+                                   if (key.Key != 0) tableKeys[(int)TableKind.Jacquard].Add(key.UnFlaggedKey);
 
                             // выходим из обработки
                             break;
@@ -884,9 +884,9 @@ namespace Phx.Components.Data.PatternData.State
                             foreach (var key in columnCounts.Keys)
                             {
                                 // блокируем доступ к таблице
-                                lock (tableKeys[(int)TableKind.TableColumnCycles])
+                                lock (tableKeys[(int)TableKind.ColumnCycle])
                                     // добавляем ключ таблицы
-                                    tableKeys[(int)TableKind.TableColumnCycles].Add(key);
+                                    tableKeys[(int)TableKind.ColumnCycle].Add(key);
                             }
 
                             // выходим из обработки
@@ -900,7 +900,7 @@ namespace Phx.Components.Data.PatternData.State
             // берем таблицу жаккардов
             var TableJacquard = PatternProject.TableJacquard;
             // проходим все ссылки на жаккарды
-            foreach (var jacquard in tableKeys[(int)TableKind.TableJacquard])
+            foreach (var jacquard in tableKeys[(int)TableKind.Jacquard])
                 // если таблица определена
                 if (TableJacquard.TryGetValue(jacquard, out var table))
                     // проходим все ссылки на музыкальные ссылки

@@ -368,7 +368,7 @@ namespace Phx.Components.Data.PatternData.State
                             case NeedleDataKind.YcDefinitionColorKey:
                             case NeedleDataKind.YcDefinitionColorKeyDisplaySelectionYc3X15:
                                 INeedleDataYcDefinitionColorKey data = row.GetOrDefault<INeedleDataYcDefinitionColorKey>(needleData);
-                                lock (tableKeys[(int)TableKind.YcDefinitions])
+                                lock (tableKeys[(int)TableKind.Yc])
                                 {
                                     foreach (Key16 key in data.Occurrences)
                                     {
@@ -376,7 +376,7 @@ namespace Phx.Components.Data.PatternData.State
                                         // yarn-carrier definition.
                                         if (key.Key != 0)
                                         {
-                                            tableKeys[(int)TableKind.YcDefinitions].Add(key);
+                                            tableKeys[(int)TableKind.Yc].Add(key);
                                         }
                                     }
                                 }

@@ -106,7 +106,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
     #region Property
 
-    public override TableKind         Kind               => TableKind.TableRefFormMarks;
+    public override TableKind         Kind               => TableKind.FormMarks;
 
     ITableRefFormMarks ITableItemRefFormMarks.Table => (TableRefFormMarks) this.modifyParent!;
     internal TableRefFormMarks? Table                        => (TableRefFormMarks) this.modifyParent;

@@ -91,7 +91,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
     #region Property
 
-    public override TableKind          Kind               => TableKind.TableRefFormPiece;
+    public override TableKind          Kind               => TableKind.FormPiece;
     ITableRefFormPiece ITableItemRefFormPiece.Table => (TableRefFormPiece) this.modifyParent!;
     internal TableRefFormPiece? Table                        => (TableRefFormPiece) this.modifyParent;
 

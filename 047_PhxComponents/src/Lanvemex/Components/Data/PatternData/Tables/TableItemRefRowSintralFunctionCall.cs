@@ -59,7 +59,7 @@ namespace Phx.Components.Data.PatternData.Tables
         #endregion Events
 
         #region Properties
-        public override TableKind Kind => TableKind.SintralFunctionCall;
+        public override TableKind Kind => TableKind.RowSintralFunctionCall;
         /// <summary>
         /// Null when the parent is not a function-call table, for example for a clone made with a
         /// null parent.
