@@ -174,7 +174,7 @@ public class Drawing2DeleteNeedles : Drawing2, IDrawing2DeleteNeedles
 			{
 				// This branch indexes Columns without a range check, so x must already lie inside
 				// the state.
-				KwLayer? knittingLayer = CurrentActiveState.Columns[x].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.Incremented1).KnittingLayer;
+				KwLayer? knittingLayer = CurrentActiveState.Columns[x].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
 				if (knittingLayer.HasValue)
 				{
 					if (knittingLayer == KwLayer.L0 && x > 0)
@@ -192,7 +192,7 @@ public class Drawing2DeleteNeedles : Drawing2, IDrawing2DeleteNeedles
 			{
 				if (x >= 0 && x < CurrentActiveState.NrOfNeedles)
 				{
-					KwLayer? knittingLayer2 = CurrentActiveState.Columns[x].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.Incremented1).KnittingLayer;
+					KwLayer? knittingLayer2 = CurrentActiveState.Columns[x].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
 					if (knittingLayer2.HasValue)
 					{
 						if (knittingLayer2 == KwLayer.L0)
@@ -206,7 +206,7 @@ public class Drawing2DeleteNeedles : Drawing2, IDrawing2DeleteNeedles
 				if (position3.X >= 0 && position3.X < CurrentActiveState.NrOfNeedles)
 				{
 					int x3 = position3.X;
-					KwLayer? knittingLayer3 = CurrentActiveState.Columns[x3].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.Incremented1).KnittingLayer;
+					KwLayer? knittingLayer3 = CurrentActiveState.Columns[x3].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
 					if (knittingLayer3.HasValue && knittingLayer3 == KwLayer.L1)
 					{
 						int num = CurrentActiveState.NrOfNeedles - 1;
@@ -221,7 +221,7 @@ public class Drawing2DeleteNeedles : Drawing2, IDrawing2DeleteNeedles
 			{
 				if (x >= 0 && x < CurrentActiveState.NrOfNeedles)
 				{
-					KwLayer? knittingLayer4 = CurrentActiveState.Columns[x].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.Incremented1).KnittingLayer;
+					KwLayer? knittingLayer4 = CurrentActiveState.Columns[x].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
 					if (knittingLayer4.HasValue)
 					{
 						if (knittingLayer4 == KwLayer.L1 && x < CurrentActiveState.NrOfNeedles - 1)
@@ -234,7 +234,7 @@ public class Drawing2DeleteNeedles : Drawing2, IDrawing2DeleteNeedles
 				if (position3.X >= 0 && position3.X < CurrentActiveState.NrOfNeedles)
 				{
 					int x4 = position3.X;
-					KwLayer? knittingLayer5 = CurrentActiveState.Columns[x4].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.Incremented1).KnittingLayer;
+					KwLayer? knittingLayer5 = CurrentActiveState.Columns[x4].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
 					if (knittingLayer5.HasValue && knittingLayer5 == KwLayer.L0)
 					{
 						if (position3.X > 0)
@@ -279,7 +279,7 @@ public class Drawing2DeleteNeedles : Drawing2, IDrawing2DeleteNeedles
 			int x2;
 			if ((x = position2.X) == (x2 = position3.X))
 			{
-				KwLayer? knittingLayer = CurrentActiveState.Columns[x].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.Incremented1).KnittingLayer;
+				KwLayer? knittingLayer = CurrentActiveState.Columns[x].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
 				if (knittingLayer.HasValue)
 				{
 					if (knittingLayer == KwLayer.L0 && x > 0)
@@ -297,7 +297,7 @@ public class Drawing2DeleteNeedles : Drawing2, IDrawing2DeleteNeedles
 			{
 				if (x >= 0 && x < CurrentActiveState.NrOfNeedles)
 				{
-					KwLayer? knittingLayer2 = CurrentActiveState.Columns[x].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.Incremented1).KnittingLayer;
+					KwLayer? knittingLayer2 = CurrentActiveState.Columns[x].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
 					if (knittingLayer2.HasValue)
 					{
 						if (knittingLayer2 == KwLayer.L0)
@@ -310,7 +310,7 @@ public class Drawing2DeleteNeedles : Drawing2, IDrawing2DeleteNeedles
 				if (position3.X >= 0 && position3.X < CurrentActiveState.NrOfNeedles)
 				{
 					int x3 = position3.X;
-					KwLayer? knittingLayer3 = CurrentActiveState.Columns[x3].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.Incremented1).KnittingLayer;
+					KwLayer? knittingLayer3 = CurrentActiveState.Columns[x3].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
 					if (knittingLayer3.HasValue && knittingLayer3 == KwLayer.L1)
 					{
 						int num = CurrentActiveState.NrOfNeedles - 1;
@@ -325,7 +325,7 @@ public class Drawing2DeleteNeedles : Drawing2, IDrawing2DeleteNeedles
 			{
 				if (x >= 0 && x < CurrentActiveState.NrOfNeedles)
 				{
-					KwLayer? knittingLayer4 = CurrentActiveState.Columns[x].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.Incremented1).KnittingLayer;
+					KwLayer? knittingLayer4 = CurrentActiveState.Columns[x].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
 					if (knittingLayer4.HasValue)
 					{
 						if (knittingLayer4 == KwLayer.L1 && x < CurrentActiveState.NrOfNeedles - 1)
@@ -338,7 +338,7 @@ public class Drawing2DeleteNeedles : Drawing2, IDrawing2DeleteNeedles
 				if (position3.X >= 0 && position3.X < CurrentActiveState.NrOfNeedles)
 				{
 					int x4 = position3.X;
-					KwLayer? knittingLayer5 = CurrentActiveState.Columns[x4].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.Incremented1).KnittingLayer;
+					KwLayer? knittingLayer5 = CurrentActiveState.Columns[x4].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
 					if (knittingLayer5.HasValue && knittingLayer5 == KwLayer.L0)
 					{
 						if (position3.X > 0)

@@ -432,7 +432,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                 // data is read, so every GetAt below uses the remapped column and not the one
                 // passed in.
                 pos.X = GetRearPositionAccordingRackingAndNeedleAction(pos.X, row);
-                colorArrangementKey = row.GetOrDefault<IControlDataCA>(ControlDataKind.ColorArrangement).Key ?? Key16.Empty;
+                colorArrangementKey = row.GetOrDefault<IControlDataCA>(ControlDataKind.CA).Key ?? Key16.Empty;
                 // Offsets, color and shape are read only when the row has a color arrangement;
                 // otherwise they stay null and -1 even for a position inside the state.
                 if (colorArrangementKey.Key != KeKey16.Empty.Key) {

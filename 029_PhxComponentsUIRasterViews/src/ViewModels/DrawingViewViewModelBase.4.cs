@@ -128,7 +128,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                 // GetKnittingElementNeedleDataAtPosition, which applies the racking correction a
                 // second time on that already shifted position.
                 pos.X = GetRearPositionAccordingRackingAndNeedleAction(pos.X, row);
-                m_AKey = row.GetOrDefault<IControlDataMa>(ControlDataKind.Ma).Key ?? Key16.Empty;
+                m_AKey = row.GetOrDefault<IControlDataMa>(ControlDataKind.MA).Key ?? Key16.Empty;
 
                 // An empty arrangement key is compared through the KeKey16 empty key value; only
                 // non-empty keys go on to the segment lookup.
@@ -578,7 +578,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
             if (questionDialog.ExitState == DialogExitState.Ok)
             {
                 var validationOptions = new HashSet<ControlDataKind>();
-                validationOptions.Add(ControlDataKind.Ma);
+                validationOptions.Add(ControlDataKind.MA);
                 RasterImage?.VisibleControlData.ForEach(x =>
                 {
                     var cControlDataKind = x.ToControlDataKind();

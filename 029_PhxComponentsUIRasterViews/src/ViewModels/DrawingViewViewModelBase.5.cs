@@ -445,7 +445,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                 return false;
             }
 
-            var maDataAtPosition = row.GetOrDefault<IControlDataMa>(ControlDataKind.Ma);
+            var maDataAtPosition = row.GetOrDefault<IControlDataMa>(ControlDataKind.MA);
             // A row without an Ma key has no module arrangement to open.
             if (!maDataAtPosition.Key.HasValue)
             {

@@ -83,7 +83,7 @@ public abstract partial class DrawingViewViewModelBase :
                 // window to show and select that key.
                 case RasterImageControlDataKind.MainTakedown:
 
-                    Key16? mainTakedown = stateRowAtMousePosition.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.MainTakedown).Key;
+                    Key16? mainTakedown = stateRowAtMousePosition.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.TakeDownMain).Key;
                     // Key16.Empty is still passed on, so the tool window opens even when the row
                     // holds no value for this control.
                     Key16 mainTakedownKey = mainTakedown.HasValue ? mainTakedown.Value : Key16.Empty;
@@ -98,7 +98,7 @@ public abstract partial class DrawingViewViewModelBase :
 
                 case RasterImageControlDataKind.AuxiliaryTakedown:
 
-                    Key16? auxiliaryTakedown = stateRowAtMousePosition.GetOrDefault<IControlDataTakeDownAuxiliary>(ControlDataKind.AuxiliaryTakedown).Key;
+                    Key16? auxiliaryTakedown = stateRowAtMousePosition.GetOrDefault<IControlDataTakeDownAuxiliary>(ControlDataKind.TakeDownAuxiliary).Key;
                     Key16 auxiliaryTakedownKey = auxiliaryTakedown.HasValue ? auxiliaryTakedown.Value : Key16.Empty;
 
                     if (toolWindowManagerService != null)
@@ -138,7 +138,7 @@ public abstract partial class DrawingViewViewModelBase :
 
                 case RasterImageControlDataKind.SintralFunctionCall:
 
-                    Key16? sintralFunctionCall = stateRowAtMousePosition.GetOrDefault<IControlDataSintralFunction>(ControlDataKind.RowSintralFunctionCall).Key;
+                    Key16? sintralFunctionCall = stateRowAtMousePosition.GetOrDefault<IControlDataSintralFunction>(ControlDataKind.SintralFunction).Key;
                     Key16 sintralFunctionCallKey = sintralFunctionCall.HasValue ? sintralFunctionCall.Value : Key16.Empty;
 
                     if (toolWindowManagerService != null)
@@ -194,7 +194,7 @@ public abstract partial class DrawingViewViewModelBase :
                 // like the first stitch length.
                 case RasterImageControlDataKind.SecondStitchLengthFront:
 
-                    Key16? additionalStitchLengthFront = stateRowAtMousePosition.GetOrDefault<IControlDataStitchLengthSecondFront>(ControlDataKind.SecondStitchLengthFront).Key;
+                    Key16? additionalStitchLengthFront = stateRowAtMousePosition.GetOrDefault<IControlDataStitchLengthSecondFront>(ControlDataKind.StitchLengthSecondFront).Key;
                     Key16 additionalStitchLengthFrontKey = additionalStitchLengthFront.HasValue ? additionalStitchLengthFront.Value : Key16.Empty;
 
                     if (toolWindowManagerService != null)
@@ -207,7 +207,7 @@ public abstract partial class DrawingViewViewModelBase :
 
                 case RasterImageControlDataKind.SecondStitchLengthRear:
 
-                    Key16? additionalStitchLengthRear = stateRowAtMousePosition.GetOrDefault<IControlDataStitchLengthSecondRear>(ControlDataKind.SecondStitchLengthRear).Key;
+                    Key16? additionalStitchLengthRear = stateRowAtMousePosition.GetOrDefault<IControlDataStitchLengthSecondRear>(ControlDataKind.StitchLengthSecondRear).Key;
                     Key16 additionalStitchLengthRearKey = additionalStitchLengthRear.HasValue ? additionalStitchLengthRear.Value : Key16.Empty;
 
                     if (toolWindowManagerService != null)
@@ -247,7 +247,7 @@ public abstract partial class DrawingViewViewModelBase :
 
                 case RasterImageControlDataKind.YDI:
 
-                    Key16? ydi = stateRowAtMousePosition.GetOrDefault<IControlDataYdi>(ControlDataKind.YDI).Key;
+                    Key16? ydi = stateRowAtMousePosition.GetOrDefault<IControlDataYdi>(ControlDataKind.Ydi).Key;
                     Key16 ydiKey = ydi.HasValue ? ydi.Value : Key16.Empty;
 
                     if (toolWindowManagerService != null)
@@ -281,7 +281,7 @@ public abstract partial class DrawingViewViewModelBase :
 
                     // The keys read here are not passed on. The tool window opens for the whole
                     // module rather than for the item at the mouse.
-                    Key16[] rowRangeMarkKeys = stateRowAtMousePosition.GetOrDefault<IControlDataRowRangeMarks>(ControlDataKind.RowRangeMark).Keys;
+                    Key16[] rowRangeMarkKeys = stateRowAtMousePosition.GetOrDefault<IControlDataRowRangeMarks>(ControlDataKind.RowRangeMarks).Keys;
 
                     if (toolWindowManagerService != null)
                     {
@@ -295,7 +295,7 @@ public abstract partial class DrawingViewViewModelBase :
 
                     // The module arrangement opens in an editor, not a tool window, so an empty
                     // key is skipped instead of opening an empty editor.
-                    Key16? maKey = stateRowAtMousePosition.GetOrDefault<IControlDataMa>(ControlDataKind.Ma).Key;
+                    Key16? maKey = stateRowAtMousePosition.GetOrDefault<IControlDataMa>(ControlDataKind.MA).Key;
                     Key16 ma = maKey.HasValue ? maKey.Value : Key16.Empty;
 
                     // Compares the raw key values, not the Key16 structs.
@@ -337,7 +337,7 @@ public abstract partial class DrawingViewViewModelBase :
 
                 case RasterImageControlDataKind.YPI:
 
-                    Key16? ypi = stateRowAtMousePosition.GetOrDefault<IControlDataYpi>(ControlDataKind.YPI).Key;
+                    Key16? ypi = stateRowAtMousePosition.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).Key;
                     Key16 ypiKey = ypi.HasValue ? ypi.Value : Key16.Empty;
 
                     if (toolWindowManagerService != null)
@@ -350,7 +350,7 @@ public abstract partial class DrawingViewViewModelBase :
 
                 case RasterImageControlDataKind.YCI:
 
-                    Key16? yci = stateRowAtMousePosition.GetOrDefault<IControlDataYci>(ControlDataKind.YCI).Key;
+                    Key16? yci = stateRowAtMousePosition.GetOrDefault<IControlDataYci>(ControlDataKind.Yci).Key;
                     Key16 yciKey = yci.HasValue ? yci.Value : Key16.Empty;
 
                     if (toolWindowManagerService != null)
@@ -363,7 +363,7 @@ public abstract partial class DrawingViewViewModelBase :
 
                 case RasterImageControlDataKind.YCLI:
 
-                    Key16? ycli = stateRowAtMousePosition.GetOrDefault<IControlDataYcli>(ControlDataKind.YCLI).Key;
+                    Key16? ycli = stateRowAtMousePosition.GetOrDefault<IControlDataYcli>(ControlDataKind.Ycli).Key;
                     Key16 yckiKey = ycli.HasValue ? ycli.Value : Key16.Empty;
 
                     if (toolWindowManagerService != null)

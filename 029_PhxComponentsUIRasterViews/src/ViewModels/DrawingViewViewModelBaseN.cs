@@ -484,7 +484,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
          pdDrawing.AddGrasper(ref firstGrasperPoint);
 
          // Default delete KW needle pair: Choosing a partner which could be deleted this way...
-         var controlDataColumnKwLayer = columnData.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.HeelPointPosition);
+         var controlDataColumnKwLayer = columnData.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer);
 
          // ...XOR or needle not to be deleted.
          if (controlDataColumnKwLayer.KnittingLayer == null || controlDataColumnKwLayer.KnittingLayer == KwLayer.XOR)

@@ -112,7 +112,7 @@ public class PatternElementViewViewModelBase : PatternElementViewViewModelBasest
                 // With racking shown, the needle index is shifted by the rear racking value before
                 // it is written; a missing racking value counts as 0. Example: racking 2 makes
                 // needle 5 write transparency slot 7.
-                int rackingOffset = this.IsShowRacking ? rowData.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.Racking).Value.GetValueOrDefault() : 0;
+                int rackingOffset = this.IsShowRacking ? rowData.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value.GetValueOrDefault() : 0;
 
                 INeedleDataTransparencyRw transparencyData = rowData.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
                 // select complete row

@@ -309,7 +309,7 @@ public class PatternProjectDataViewModel : RepositoryBindingBase, IPatternProjec
                 case PatternProjectKind.Pattern:
                     this.FileOptionViewModel = option.LoadPatternFileOption(this, id);
                     break;
-                case PatternProjectKind.KwPattern:
+                case PatternProjectKind.PatternKw:
                     this.FileOptionViewModel = option.LoadKwPatternFileOption(this, id);
                     break;
                 case PatternProjectKind.McJacquard:
@@ -318,13 +318,13 @@ public class PatternProjectDataViewModel : RepositoryBindingBase, IPatternProjec
                 case PatternProjectKind.DesignPattern:
                     this.FileOptionViewModel = option.LoadDesignPatternFileOption(this, id);
                     break;
-                case PatternProjectKind.GradingShape:
+                case PatternProjectKind.GradingShapes:
                     this.FileOptionViewModel = option.LoadGradingShapeOptionViewModel(this, id);
                     break;
-                case PatternProjectKind.LineShape:
+                case PatternProjectKind.LineShapes:
                     this.FileOptionViewModel = option.LoadLineShapeOptionViewModel(this, id);
                     break;
-                case PatternProjectKind.LineShapeKw:
+                case PatternProjectKind.LineShapesKw:
                     this.FileOptionViewModel = option.LoadLineShapeKwOptionViewModel(this, id);
                     break;
                 // For element and arrangement kinds the first item of the matching collection
@@ -347,7 +347,7 @@ public class PatternProjectDataViewModel : RepositoryBindingBase, IPatternProjec
                         option.LoadColorArrangementRepositoryOption(this, id) :
                         option.LoadColorArrangementFileOption(this, id);
                     break;
-                case PatternProjectKind.KnittingArrangement:
+                case PatternProjectKind.ModuleArrangement:
                     var moduleArrangement = this.ModuleArrangementCollectionViewModel.Collection.First();
                     this.FileOptionViewModel = moduleArrangement.MetaDataViewModel.IsFromDb ?
                         option.LoadKnittingArrangementRepositoryOption(this, id) :

@@ -86,9 +86,9 @@ namespace Phx.Components.Business {
 						continue;
 					}
 
-					Key16? keyId = rowData.GetOrDefault<IControlDataCA>(ControlDataKind.CaKaKey).GetWriteable().Key;
+					Key16? keyId = rowData.GetOrDefault<IControlDataCA>(ControlDataKind.CA).GetWriteable().Key;
 					if (keyId != null) {
-						rowData.Set(ControlDataKind.CaKaKey, null);
+						rowData.Set(ControlDataKind.CA, null);
 					}
 				}
 			}
@@ -107,7 +107,7 @@ namespace Phx.Components.Business {
 				foreach (List<uint> rowIdBlock in _rowBlocksWithoutCaAssignment) {
 					// Each block is reported once by its first row id, while every row id is
 					// listed by name.
-					rowIds.Add((null, rowIdBlock.First(), ControlDataKind.CaKaKey));
+					rowIds.Add((null, rowIdBlock.First(), ControlDataKind.CA));
 
 					foreach (uint rowId in rowIdBlock) {
 						rowBlocksNames.Add(searchQueryBuilder.SearchRowById(rowId));
@@ -148,9 +148,9 @@ namespace Phx.Components.Business {
 			foreach (Assignment assignment in summarizedAssignments) {
 				for (int row = assignment.FromRowIndex; row <= assignment.ToRowIndex; row++) {
 					IRowData rowData = state.GetRowByIndex(row);
-					IControlDataCARw caKa = rowData.GetOrDefault<IControlDataCA>(ControlDataKind.CaKaKey).GetWriteable();
+					IControlDataCARw caKa = rowData.GetOrDefault<IControlDataCA>(ControlDataKind.CA).GetWriteable();
 					caKa.SetKey(assignment.CaKeKey);
-					rowData.Set(ControlDataKind.CaKaKey, caKa);
+					rowData.Set(ControlDataKind.CA, caKa);
 				}
 			}
 
@@ -356,7 +356,7 @@ namespace Phx.Components.Business {
 
 					continue;
 				}
-				Key16? rowCa = rowData.GetOrDefault<IControlDataCA>(ControlDataKind.CaKaKey).Key;
+				Key16? rowCa = rowData.GetOrDefault<IControlDataCA>(ControlDataKind.CA).Key;
 
 				// CA assigned manually
 				if (rowCa != null) {
@@ -420,7 +420,7 @@ namespace Phx.Components.Business {
 						}
 
 						// A manually assigned row ends the run so it is never overwritten.
-						if (rowForCompare.GetOrDefault<IControlDataCA>(ControlDataKind.CaKaKey).Key != null) {
+						if (rowForCompare.GetOrDefault<IControlDataCA>(ControlDataKind.CA).Key != null) {
 							break;
 						}
 

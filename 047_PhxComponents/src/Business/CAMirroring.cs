@@ -217,8 +217,8 @@ namespace Phx.Components.Business
                     }
                 }
 
-                var controlDataRackingFrontValueRw = currentRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingFrontValue).GetWriteable();
-                var controlDataRackingRearValue2Rw = currentRow.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingRearValue2).GetWriteable();
+                var controlDataRackingFrontValueRw = currentRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue).GetWriteable();
+                var controlDataRackingRearValue2Rw = currentRow.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRearValue).GetWriteable();
 
                 // These two additional racking values trade places between the beds. An absent
                 // value is read as the sentinel 127. An absent value on one side clears the other
@@ -231,20 +231,20 @@ namespace Phx.Components.Business
                     if (controlDataRackingRearValue2 != 127)
                     {
                         controlDataRackingFrontValueRw.SetValue(controlDataRackingRearValue2);
-                        currentRow.Set(ControlDataKind.RackingFrontValue, controlDataRackingFrontValueRw);
+                        currentRow.Set(ControlDataKind.RackingAdditionalFrontValue, controlDataRackingFrontValueRw);
                     }
                     else
                     {
-                        currentRow.Set(ControlDataKind.RackingFrontValue, null);
+                        currentRow.Set(ControlDataKind.RackingAdditionalFrontValue, null);
                     }
                     if (controlDataRackingFrontValue != 127)
                     {
                         controlDataRackingRearValue2Rw.SetValue(controlDataRackingFrontValue);
-                        currentRow.Set(ControlDataKind.RackingRearValue2, controlDataRackingRearValue2Rw);
+                        currentRow.Set(ControlDataKind.RackingAdditionalRearValue, controlDataRackingRearValue2Rw);
                     }
                     else
                     {
-                        currentRow.Set(ControlDataKind.RackingRearValue2, null);
+                        currentRow.Set(ControlDataKind.RackingAdditionalRearValue, null);
                     }
                 }
 
@@ -549,25 +549,25 @@ namespace Phx.Components.Business
                     }
                 }
 
-                var controlDataRackingFrontValueRw = currentRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingFrontValue).GetWriteable();
+                var controlDataRackingFrontValueRw = currentRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue).GetWriteable();
                 if (controlDataRackingFrontValueRw.Value != null)
                 {
                     if (((int?)controlDataRackingFrontValueRw.Value ?? 0) != 0)
                     {
                         var currentValue = (int?)controlDataRackingFrontValueRw.Value * -1;
                         controlDataRackingFrontValueRw.SetValue((sbyte)currentValue.Value);
-                        currentRow.Set(ControlDataKind.RackingFrontValue, controlDataRackingFrontValueRw);
+                        currentRow.Set(ControlDataKind.RackingAdditionalFrontValue, controlDataRackingFrontValueRw);
                     }
                 }
 
-                var controlDataRackingRearValue2Rw = currentRow.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingRearValue2).GetWriteable();
+                var controlDataRackingRearValue2Rw = currentRow.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRearValue).GetWriteable();
                 if (controlDataRackingRearValue2Rw.Value != null)
                 {
                     if (((int?)controlDataRackingRearValue2Rw.Value ?? 0) != 0)
                     {
                         var currentValue = (int?)controlDataRackingRearValue2Rw.Value * -1;
                         controlDataRackingRearValue2Rw.SetValue((sbyte)currentValue.Value);
-                        currentRow.Set(ControlDataKind.RackingRearValue2, controlDataRackingRearValue2Rw);
+                        currentRow.Set(ControlDataKind.RackingAdditionalRearValue, controlDataRackingRearValue2Rw);
                     }
                 }
 

@@ -520,8 +520,8 @@ namespace Phx.Components.Business
                         }
                     }
                     NeedleActionId[] needleSelectionNotStitchTuck = CalcNeedleSelection(currentRow);
-                    IControlDataYcs tableYcValues = currentRow.GetOrDefault<IControlDataYcs>(ControlDataKind.YcMain);
-                    IControlDataCycles cyclesData = currentRow.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles2);
+                    IControlDataYcs tableYcValues = currentRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
+                    IControlDataCycles cyclesData = currentRow.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles);
                     int pociCycleRepeatInRow = 1;
                     if (!cyclesData.IsAuto)
                     {
@@ -906,7 +906,7 @@ namespace Phx.Components.Business
         {
             sbyte actDirection = 0;
             // needle position change for TCS machines only
-            if ((row.GetOrDefault(ControlDataKind.RackingRear) is IControlDataRackingRearValue isTcsPositionCtrl) && !isTcsPositionCtrl.IsUnknown)
+            if ((row.GetOrDefault(ControlDataKind.RackingRearValue) is IControlDataRackingRearValue isTcsPositionCtrl) && !isTcsPositionCtrl.IsUnknown)
             {
                 if (isTcsPositionCtrl.Value.HasValue)
                     actDirection = isTcsPositionCtrl.Value.Value;

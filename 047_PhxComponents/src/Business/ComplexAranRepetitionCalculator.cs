@@ -75,11 +75,11 @@ namespace Phx.Components.Business {
 			if (SourceModuleStateData.IsStateKw) {
 				foreach (IColumnData column in targetState.Columns) {
 					IControlDataColumnKwLayerRw layerControlData =
-						column.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.KW_Layer).GetWriteable();
+						column.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).GetWriteable();
 					if (layerControlData != null) {
 						layerControlData.SetKnittingLayer(
 							(KwLayer)(byte)(column.ColumnIndex % 2 == 0 ? KwLayer.L0 : KwLayer.L1));
-						column.Set(ControlDataKind.KW_Layer, layerControlData);
+						column.Set(ControlDataKind.ColumnKwLayer, layerControlData);
 					}
 				}
 			}
@@ -119,12 +119,12 @@ namespace Phx.Components.Business {
 			if (sourceState.IsStateKw) {
 				foreach (IColumnData column in targetState.Columns) {
 					IControlDataColumnKwLayerRw layerControlData =
-						column.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.KW_Layer).GetWriteable();
+						column.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).GetWriteable();
 
 					if (layerControlData != null) {
 						layerControlData.SetKnittingLayer(
 							(KwLayer)(byte)(column.ColumnIndex % 2 == 0 ? KwLayer.L0 : KwLayer.L1));
-						column.Set(ControlDataKind.KW_Layer, layerControlData);
+						column.Set(ControlDataKind.ColumnKwLayer, layerControlData);
 					}
 				}
 			}

@@ -278,15 +278,15 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
 
 			// Stitch-length control data is copied from the tile row only when it carries a key.
 			// Otherwise the target row keeps its own.
-			IControlDataStitchLengthFront controlSLF = areaRow.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.ControlDataStitchLengthFront);
+			IControlDataStitchLengthFront controlSLF = areaRow.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.StitchLengthFront);
 			if (controlSLF.Key != null)
 			{
-				row.Set(ControlDataKind.ControlDataStitchLengthFront, controlSLF.GetWriteable());
+				row.Set(ControlDataKind.StitchLengthFront, controlSLF.GetWriteable());
 			}
-			IControlDataStitchLengthRear controlSLR = areaRow.GetOrDefault<IControlDataStitchLengthRear>(ControlDataKind.ControlDataStitchLengthRear);
+			IControlDataStitchLengthRear controlSLR = areaRow.GetOrDefault<IControlDataStitchLengthRear>(ControlDataKind.StitchLengthRear);
 			if (controlSLR.Key != null)
 			{
-				row.Set(ControlDataKind.ControlDataStitchLengthRear, controlSLR.GetWriteable());
+				row.Set(ControlDataKind.StitchLengthRear, controlSLR.GetWriteable());
 			}
 		}
 	}

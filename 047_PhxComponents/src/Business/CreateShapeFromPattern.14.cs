@@ -29,10 +29,10 @@ namespace Phx.Components.Business
 			// rows 0, 2 and 4, filteredBodyRows is [0, 2, 4], and shape row 1 at PositionY 1 lands
 			// on design row 4.
 			int[] filteredBodyRows = (from row in SinglePatternDataViewModel.DesignState.Rows
-			                          where row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KnittingLayer).KnittingLayer == KwLayer.L0
+			                          where row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer == KwLayer.L0
 			                          select row.RowIndex).ToArray();
 			int[] filteredSleeveRows = (from row in SinglePatternDataViewModel.DesignState.Rows
-			                            where row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KnittingLayer).KnittingLayer == KwLayer.L1
+			                            where row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer == KwLayer.L1
 			                            select row.RowIndex).ToArray();
 			for (int i = 0; i < _singleShapeList.Count; i++)
 			{

@@ -31,10 +31,10 @@ namespace Phx.Components.Business
             // The L0 and Up row index lists are built once and shared by all shapes, because each
             // shape picks one list by its RasterFormMode.
             var rowIndicesL0 = SinglePatternDataViewModel.DesignState.Rows
-                .Where(layer => layer.GetOrDefault<IControlDataKwLayer>(ControlDataKind.Kw_KnittingLayer).KnittingLayer == KwLayer.L0)
+                .Where(layer => layer.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer == KwLayer.L0)
                 .Select(index => index.RowIndex).ToArray();
             var rowIndicesUp = SinglePatternDataViewModel.DesignState.Rows
-                .Where(row => row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.Kw_KnittingLayer).KnittingLayer == KwLayer.Up)
+                .Where(row => row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer == KwLayer.Up)
                 .Select(index => index.RowIndex).ToArray();
             foreach (var singleShape in _singleShapeList)
             {

@@ -279,7 +279,7 @@ partial class CreateShapeFromPattern
         for (var row = 0; row < designState.NrOfRows; row++)
         {
             var rowData = designState.Rows[row];
-            if (rowData.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayerTD).KnittingLayer != KwLayer.L1)
+            if (rowData.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer != KwLayer.L1)
             {
                 rowIndex++;
                 if (rowData.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).Occurrences.Any(fFlag => (fFlag & FormFlags.Separation) != 0))
@@ -294,7 +294,7 @@ partial class CreateShapeFromPattern
                     for (var col = 0; col < formFlags.Length; col++)
                     {
                         var columnData = designState.GetColumnByIndex(col);
-                        if (columnData.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.KwLayerLD).KnittingLayer == KwLayer.Layer2)
+                        if (columnData.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer == KwLayer.Layer2)
                         {
                             colIndex++;
                         }

@@ -1106,7 +1106,7 @@ namespace Phx.Components.Business
 
         public static void CollectYarnCarrierStaggering(IRowData rowData, Dictionary<Key16, IStatisticTableBaseItem> yarnCarrierStaggeringItems)
         {
-            var yarnCarrierStaggering = rowData.GetOrDefault<IControlDataYdi>(ControlDataKind.YarnCarrierStaggering);
+            var yarnCarrierStaggering = rowData.GetOrDefault<IControlDataYdi>(ControlDataKind.Ydi);
 
             if (yarnCarrierStaggering.Key.HasValue)
             {
@@ -1137,7 +1137,7 @@ namespace Phx.Components.Business
         /// </summary>
         public static void CollectYarnCarrierCorrection(IRowData rowData, Dictionary<Key16, IStatisticTableBaseItem> yarnCarrierStaggeringItems)
         {
-            var yarnCarrierSlot = rowData.GetOrDefault<IControlDataYci>(ControlDataKind.YarnCarrierSlot);
+            var yarnCarrierSlot = rowData.GetOrDefault<IControlDataYci>(ControlDataKind.Yci);
 
             if (yarnCarrierSlot.Key.HasValue)
             {
@@ -1162,7 +1162,7 @@ namespace Phx.Components.Business
 
         public static void CollectPlatingOffset(IRowData rowData, Dictionary<Key16, IStatisticTableBaseItem> platingOffsetItems)
         {
-            var yarnCarrierPlatingOffset = rowData.GetOrDefault<IControlDataYpi>(ControlDataKind.YarnCarrierPlatingOffset);
+            var yarnCarrierPlatingOffset = rowData.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi);
 
             if (yarnCarrierPlatingOffset.Key.HasValue)
             {
@@ -1211,7 +1211,7 @@ namespace Phx.Components.Business
 
         public static void CollectYarnCarriers(IRowData rowData, Dictionary<Key16, IStatisticYarnCarrierItem> yarnCarrierItems)
         {
-            var yarnCarriers = rowData.GetOrDefault<IControlDataYcs>(ControlDataKind.YarnCarriers);
+            var yarnCarriers = rowData.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
             // Each carrier in the row is counted separately. A colour key used by two carriers in
             // one row raises Count and SumCount by two, and sets To twice.
             foreach (var yarnCarrier in yarnCarriers)
@@ -1239,7 +1239,7 @@ namespace Phx.Components.Business
 
         public static void CollectCycleCounters(IRowData rowData, Dictionary<Key16, IStatisticTableBaseItem> cycleCounterItems)
         {
-            var cycleCounter = rowData.GetOrDefault<IControlDataCycles>(ControlDataKind.CycleCounterLength);
+            var cycleCounter = rowData.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles);
 
 
             // Each cycle-counter key in the row is counted through the shared counter, so
@@ -1252,7 +1252,7 @@ namespace Phx.Components.Business
 
         public static void CollectColorArrangements(IRowData rowData, Dictionary<Key16, IStatisticColorArrangementItem> colorArrangementItems)
         {
-            var colorArrangement = rowData.GetOrDefault<IControlDataCA>(ControlDataKind.ColorArrangementInstruction);
+            var colorArrangement = rowData.GetOrDefault<IControlDataCA>(ControlDataKind.CA);
 
             if (colorArrangement.Key.HasValue)
             {
@@ -1284,7 +1284,7 @@ namespace Phx.Components.Business
 
         public static void CollectModuleArrangements(IRowData rowData, Dictionary<Key16, IStatisticModuleArrangementItem> moduleArrangementItems)
         {
-            var moduleArrangement = rowData.GetOrDefault<IControlDataMa>(ControlDataKind.ModuleArrangement);
+            var moduleArrangement = rowData.GetOrDefault<IControlDataMa>(ControlDataKind.MA);
 
             if (moduleArrangement.Key.HasValue)
             {
@@ -1462,7 +1462,7 @@ namespace Phx.Components.Business
 
         public static void CollectFournisseurs(IRowData rowData, Dictionary<Key16, IStatisticTableBaseItem> fournisseursItems)
         {
-            var fournisseur = rowData.GetOrDefault<IControlDataFournisseur>(ControlDataKind.FournisseurControl);
+            var fournisseur = rowData.GetOrDefault<IControlDataFournisseur>(ControlDataKind.Fournisseur);
 
 
             if (fournisseur.Key.HasValue)

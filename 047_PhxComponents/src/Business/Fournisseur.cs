@@ -426,7 +426,7 @@ namespace Phx.Components.Business
                             foreach (IRowData rowData in singlePatternData.TechnicState.Rows)
                             {
                                 IControlDataFournisseur fournisseur =
-                                    rowData.GetOrDefault<IControlDataFournisseur>(ControlDataKind.FournisseurKinds);
+                                    rowData.GetOrDefault<IControlDataFournisseur>(ControlDataKind.Fournisseur);
                                 if (fournisseur.Instruction.HasValue)
                                 {
                                     if (fournisseur.Instruction == FournisseurInstructionKind.ChangeFournisseurModel)
@@ -439,7 +439,7 @@ namespace Phx.Components.Business
                                         // The read value is treated as immutable. Changes take
                                         // effect only through the writeable copy passed back to
                                         // Set.
-                                        rowData.Set(ControlDataKind.FournisseurKinds, fournisseurData);
+                                        rowData.Set(ControlDataKind.Fournisseur, fournisseurData);
                                     }
                                 }
                             }
@@ -456,7 +456,7 @@ namespace Phx.Components.Business
                             foreach (IRowData rowData in singlePatternData.DesignState.Rows)
                             {
                                 IControlDataFournisseur fournisseur =
-                                    rowData.GetOrDefault<IControlDataFournisseur>(ControlDataKind.FournisseurKinds);
+                                    rowData.GetOrDefault<IControlDataFournisseur>(ControlDataKind.Fournisseur);
                                 if (fournisseur.Instruction.HasValue)
                                 {
                                     if (fournisseur.Instruction == FournisseurInstructionKind.ChangeFournisseurModel)
@@ -466,7 +466,7 @@ namespace Phx.Components.Business
                                                 .FournisseurKinds)
                                                 .GetWriteable();
                                         fournisseurData.IsTransparent = true;
-                                        rowData.Set(ControlDataKind.FournisseurKinds, fournisseurData);
+                                        rowData.Set(ControlDataKind.Fournisseur, fournisseurData);
                                     }
                                 }
                             }
@@ -483,7 +483,7 @@ namespace Phx.Components.Business
                             foreach (IRowData rowData in singlePatternData.DesignState.Rows)
                             {
                                 IControlDataFournisseur fournisseur =
-                                    rowData.GetOrDefault<IControlDataFournisseur>(ControlDataKind.FournisseurKinds);
+                                    rowData.GetOrDefault<IControlDataFournisseur>(ControlDataKind.Fournisseur);
                                 if (fournisseur.Instruction.HasValue)
                                 {
                                     if (fournisseur.Instruction == FournisseurInstructionKind.ChangeFournisseurModel)
@@ -504,7 +504,7 @@ namespace Phx.Components.Business
                                                 // a check, so such a row is expected to carry a type
                                                 // whenever it carries a group.
                                                 fournisseurData.SetCal(fournisseur.CalFournisseurType.Value, 0);
-                                                rowData.Set(ControlDataKind.FournisseurKinds, fournisseurData);
+                                                rowData.Set(ControlDataKind.Fournisseur, fournisseurData);
                                             }
                                         }
                                     }
@@ -524,7 +524,7 @@ namespace Phx.Components.Business
                             foreach (IRowData rowData in singlePatternData.TechnicState.Rows)
                             {
                                 IControlDataFournisseur fournisseur =
-                                    rowData.GetOrDefault<IControlDataFournisseur>(ControlDataKind.FournisseurKinds);
+                                    rowData.GetOrDefault<IControlDataFournisseur>(ControlDataKind.Fournisseur);
                                 if (fournisseur.Instruction.HasValue)
                                 {
                                     if (fournisseur.Instruction == FournisseurInstructionKind.ChangeFournisseurModel)
@@ -539,7 +539,7 @@ namespace Phx.Components.Business
                                                         .FournisseurKinds)
                                                         .GetWriteable();
                                                 fournisseurData.SetCal(fournisseur.CalFournisseurType.Value, 0);
-                                                rowData.Set(ControlDataKind.FournisseurKinds, fournisseurData);
+                                                rowData.Set(ControlDataKind.Fournisseur, fournisseurData);
                                             }
                                         }
                                     }
@@ -829,7 +829,7 @@ namespace Phx.Components.Business
                         foreach (IRowData rowData in singlePatternData.TechnicState.Rows)
                         {
                             IControlDataFournisseur fournisseur =
-                                rowData.GetOrDefault<IControlDataFournisseur>(ControlDataKind.FournisseurKinds);
+                                rowData.GetOrDefault<IControlDataFournisseur>(ControlDataKind.Fournisseur);
                             if (fournisseur.Instruction.HasValue)
                             {
                                 if (fournisseur.Instruction == FournisseurInstructionKind.SfoisSwitch)
@@ -1908,7 +1908,7 @@ namespace Phx.Components.Business
                 foreach (IRowData rowData in singlePattern.TechnicState.Rows)
                 {
                     IControlDataFournisseur fournisseur =
-                        rowData.GetOrDefault<IControlDataFournisseur>(ControlDataKind.FournisseurKinds);
+                        rowData.GetOrDefault<IControlDataFournisseur>(ControlDataKind.Fournisseur);
                     if (fournisseur.Instruction.HasValue)
                     {
                         // Only switch instructions that carry a key count. A switch without a key

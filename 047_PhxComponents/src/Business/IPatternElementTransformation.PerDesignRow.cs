@@ -129,7 +129,7 @@ namespace Phx.Components.Business
                     if (isFormBorderColorTarget)
                     {
                         // FormBorderColorKey
-                        KwLayer knittingLayer = state.GetRowByIndex(insertRowInState).GetOrDefault<IControlDataKwLayer>(ControlDataKind.KnittingLayer).KnittingLayer.GetValueOrDefault(KwLayer.None);
+                        KwLayer knittingLayer = state.GetRowByIndex(insertRowInState).GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer.GetValueOrDefault(KwLayer.None);
                         INeedleDataFormBorderColorKeyRw formBorderColorRw = rowData.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).GetWriteable();
                         INeedleDataTransparencyRw transparencyRw = rowData.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
                         INeedleDataNeedleActionFrontRw actionFrontRw = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
@@ -362,7 +362,7 @@ namespace Phx.Components.Business
                     if (isFormBorderColorTarget)
                     {
                         // FormBorderColorKey
-                        KwLayer knittingLayer = state.GetRowByIndex(insertRowInState).GetOrDefault<IControlDataKwLayer>(ControlDataKind.KnittingLayer).KnittingLayer.GetValueOrDefault(KwLayer.None);
+                        KwLayer knittingLayer = state.GetRowByIndex(insertRowInState).GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer.GetValueOrDefault(KwLayer.None);
                         INeedleDataFormBorderColorKeyRw formBorderColorRw = rowData.GetOrDefault<INeedleDataFormBorderColorKey>(NeedleDataKind.FormBorderColorKey).GetWriteable();
                         INeedleDataTransparencyRw transparencyRw = rowData.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
                         INeedleDataNeedleActionFrontRw actionFrontRw = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
@@ -671,7 +671,7 @@ namespace Phx.Components.Business
                 // state row RowIndex+n.
                 for (; suspendRow < patternElementState.NrOfRows; suspendRow++)
                 {
-                    KwLayer rowKwLayer = firstSelectionRow.State.GetRowByIndex(firstSelectionRow.RowIndex + suspendRow).GetOrDefault<IControlDataKwLayer>(ControlDataKind.KnittingLayer).KnittingLayer.GetValueOrDefault(KwLayer.None);
+                    KwLayer rowKwLayer = firstSelectionRow.State.GetRowByIndex(firstSelectionRow.RowIndex + suspendRow).GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer.GetValueOrDefault(KwLayer.None);
                     if (rowKwLayer == kwLayer)
                     {
                         borderColorRow = suspendRow;
@@ -683,7 +683,7 @@ namespace Phx.Components.Business
             {
                 for (; suspendRow >= 0; suspendRow--)
                 {
-                    KwLayer rowKwLayer = firstSelectionRow.State.GetRowByIndex(firstSelectionRow.RowIndex + suspendRow).GetOrDefault<IControlDataKwLayer>(ControlDataKind.KnittingLayer).KnittingLayer.GetValueOrDefault(KwLayer.None);
+                    KwLayer rowKwLayer = firstSelectionRow.State.GetRowByIndex(firstSelectionRow.RowIndex + suspendRow).GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer.GetValueOrDefault(KwLayer.None);
                     if (rowKwLayer == kwLayer)
                     {
                         borderColorRow = suspendRow;

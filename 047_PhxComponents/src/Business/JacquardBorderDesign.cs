@@ -261,7 +261,7 @@ namespace Phx.Components.Business
         for (int rowIndex = actRange.FromRowIndex; rowIndex <= actRange.ToRowIndex; rowIndex++)
         {
           var row = StateData.GetRowByIndex(rowIndex);
-          var ctrlCDir = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirectionInstruction);
+          var ctrlCDir = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
           this.carriageDirections[rowIndex] = ctrlCDir;
 
           if (ctrlCDir.IsAuto)
@@ -270,7 +270,7 @@ namespace Phx.Components.Business
             newCtrlCDir.SetCarriageDirectionInstruction(carriageDirection);
             this.carriageDirections[rowIndex] = newCtrlCDir as IControlDataCarriageDirection;
             if (doSetDataToRows)
-              row.Set(ControlDataKind.CarriageDirectionInstruction, newCtrlCDir);
+              row.Set(ControlDataKind.CarriageDirection, newCtrlCDir);
           }
 
           // prepare carriagedirection for next row

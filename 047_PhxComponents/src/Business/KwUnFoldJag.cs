@@ -138,7 +138,7 @@ namespace Phx.Components.Business
 
                 // A row without a layer setting counts as L0.
                 KwLayer layerOfRow = KwLayer.L0;
-                IControlDataKwLayer kwRowControl = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.Kw);
+                IControlDataKwLayer kwRowControl = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer);
                 if (kwRowControl.KnittingLayer != null)
                 {
                     if (kwRowControl.KnittingLayer == KwLayer.L1)
@@ -421,7 +421,7 @@ namespace Phx.Components.Business
                 if (isKw)
                 {
                     KwLayer layerOfRow = KwLayer.L0;
-                    IControlDataKwLayer kwRowControl = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.Kw);
+                    IControlDataKwLayer kwRowControl = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer);
                     if (kwRowControl.KnittingLayer != null)
                     {
                         if (kwRowControl.KnittingLayer == KwLayer.L1)
@@ -476,7 +476,7 @@ namespace Phx.Components.Business
                             KwLayer layerOfRow = KwLayer.L0;
                             if (isKw)
                             {
-                                IControlDataKwLayer kwRowControl = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.Kw);
+                                IControlDataKwLayer kwRowControl = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer);
                                 if (kwRowControl.KnittingLayer != null)
                                 {
                                     if (kwRowControl.KnittingLayer == KwLayer.L1)
@@ -1129,7 +1129,7 @@ namespace Phx.Components.Business
                 IRowData nextRow = state.GetRowByIndex(i);
                 KwLayer layerOfRow = KwLayer.L0;
 
-                IControlDataKwLayer kwRowControl = nextRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.Kw);
+                IControlDataKwLayer kwRowControl = nextRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer);
                 if (kwRowControl.KnittingLayer != null)
                 {
                     if (kwRowControl.KnittingLayer == KwLayer.L1)
@@ -1403,7 +1403,7 @@ namespace Phx.Components.Business
                 KwLayer layerOfRow = KwLayer.L0;
                 if (isKw)
                 {
-                    IControlDataKwLayer kwRowControl = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.Kw);
+                    IControlDataKwLayer kwRowControl = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer);
                     if (kwRowControl.KnittingLayer != null)
                     {
                         if (kwRowControl.KnittingLayer == KwLayer.L1)

@@ -412,13 +412,13 @@ namespace Phx.Components.Business
           .SelectMany( s => s.SinglePatterns )
           .Where( i =>
                   i.DesignState.Rows.Any( a =>
-                      a?.GetOrDefault<IControlDataMa>( ControlDataKind.Structure )
+                      a?.GetOrDefault<IControlDataMa>( ControlDataKind.MA )
                        .Key is { } key
                       && new KeKey16(
                               key,
                               knittingTechnology: default,
                               mirrorKind: default ) is var keKey
-                      && !a.IsDefault( ControlDataKind.Structure )
+                      && !a.IsDefault( ControlDataKind.MA )
                       && ma.Key.Key == keKey.Key ) )
           .ToList();
 

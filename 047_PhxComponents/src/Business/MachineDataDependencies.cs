@@ -679,10 +679,10 @@ namespace Phx.Components.Business
                     {
                         foreach (var row in singlePatternData.DesignState.Rows)
                         {
-                            var presserFootPresserFootE = row.GetOrDefault<IControlDataPresserFootE>(ControlDataKind.PresserFootPresserFootE).GetWriteable();
+                            var presserFootPresserFootE = row.GetOrDefault<IControlDataPresserFootE>(ControlDataKind.PresserFootE).GetWriteable();
                             if (!presserFootPresserFootE.IsAuto)
                             {
-                                row.Set(ControlDataKind.PresserFootPresserFootE, (IControlDataBaseRw?)null);
+                                row.Set(ControlDataKind.PresserFootE, (IControlDataBaseRw?)null);
                             }
                         }
                     }
@@ -699,7 +699,7 @@ namespace Phx.Components.Business
                     {
                         foreach (var rowData in singlePatternData.DesignState.Rows)
                         {
-                            var presserFootPresserFootW = rowData.GetOrDefault<IControlDataPresserFootW>(ControlDataKind.PresserFootPresserFootW).GetWriteable();
+                            var presserFootPresserFootW = rowData.GetOrDefault<IControlDataPresserFootW>(ControlDataKind.PresserFootW).GetWriteable();
                             var isModified = false;
                             if (presserFootPresserFootW.SystemSide is not null and not PresserFootSystemSide.NotDefined)
                             {
@@ -715,10 +715,10 @@ namespace Phx.Components.Business
 
                             if (isModified)
                             {
-                                rowData.Set(ControlDataKind.PresserFootPresserFootW, presserFootPresserFootW);
+                                rowData.Set(ControlDataKind.PresserFootW, presserFootPresserFootW);
                             }
 
-                            var presserFootPresserFootE = rowData.GetOrDefault<IControlDataPresserFootE>(ControlDataKind.PresserFootPresserFootE).GetWriteable();
+                            var presserFootPresserFootE = rowData.GetOrDefault<IControlDataPresserFootE>(ControlDataKind.PresserFootE).GetWriteable();
                             isModified = false;
                             if (presserFootPresserFootE.SystemSide is not null and not PresserFootSystemSide.NotDefined)
                             {
@@ -734,7 +734,7 @@ namespace Phx.Components.Business
 
                             if (isModified)
                             {
-                                rowData.Set(ControlDataKind.PresserFootPresserFootE, presserFootPresserFootE);
+                                rowData.Set(ControlDataKind.PresserFootE, presserFootPresserFootE);
                             }
                         }
                     }

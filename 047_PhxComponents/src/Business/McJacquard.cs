@@ -69,7 +69,7 @@ namespace Phx.Components.Business
             for (var i = state.NrOfRows - 1; i >= 0; i--)
             {
                 var row = state.Rows[i];
-                var jacquardLineNumberCtrl = row.GetOrDefault<IControlDataJacquardNumber>(ControlDataKind.JacquardLineNumber).GetWriteable();
+                var jacquardLineNumberCtrl = row.GetOrDefault<IControlDataJacquardNumber>(ControlDataKind.JacquardNumber).GetWriteable();
                 if (useEndline)
                 {
                     // Past endLine the number is clamped to endLine and stays there for every
@@ -80,7 +80,7 @@ namespace Phx.Components.Business
                         // Only the first row that overflows is recorded, so the repair query
                         // targets a single row id.
                         if (!needsEvidenceMessageData.Any())
-                            needsEvidenceMessageData.Add((null, row.RowId, ControlDataKind.JacquardLineNumber));
+                            needsEvidenceMessageData.Add((null, row.RowId, ControlDataKind.JacquardNumber));
                     }
                     else
                     {
@@ -92,7 +92,7 @@ namespace Phx.Components.Business
                 }
                 
                 jacquardLineNumberCtrl.SetNumber(lineNumber);
-                row.Set(ControlDataKind.JacquardLineNumber, jacquardLineNumberCtrl);
+                row.Set(ControlDataKind.JacquardNumber, jacquardLineNumberCtrl);
                 lineNumber += stepSize;
             }
             
@@ -115,7 +115,7 @@ namespace Phx.Components.Business
                 var needsRepairParameters = new List<string>();
                 var messages = new List<IEvidenceMessageData>();
                 var rowIds = needsEvidenceMessageData.Select(e=>e.rowId).ToArray();
-                needsRepairParameters.Add(searchBuilder.SearchControlDataToSetByRowId(rowIds, ControlDataKind.JacquardLineNumber));
+                needsRepairParameters.Add(searchBuilder.SearchControlDataToSetByRowId(rowIds, ControlDataKind.JacquardNumber));
                 
                 messages.Add(new MCJ_LastJacLineNumberTooGreatMessage(state, needsRepairParameters,
                     needsEvidenceMessageData).Data);

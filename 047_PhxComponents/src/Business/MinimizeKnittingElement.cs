@@ -309,7 +309,7 @@ class MinimizeKnittingElement : IMinimizeKnittingElement
             var resultRow = resultRowsHelper[resultRowIndex++];
             row.CopyTo(resultRow, true);
             // Control actions are cleared on the copies.
-            resultRow.Set(ControlDataKind.ControlAction, null);
+            resultRow.Set(ControlDataKind.CA, null);
         }
         if (appendRegion)
         {

@@ -1461,7 +1461,7 @@ namespace Phx.Components.Business
                 if (symbolId == SymbolId.Knit)
                 {
                     // set rear control data to manual racking
-                    IControlDataRackingRearTypeRw controlData = singlePattern.DesignState.DefaultControlData.Get<IControlDataRackingRearType>(ControlDataKind.RackingTypeRear).GetWriteable();
+                    IControlDataRackingRearTypeRw controlData = singlePattern.DesignState.DefaultControlData.Get<IControlDataRackingRearType>(ControlDataKind.RackingRearType).GetWriteable();
                     controlData.SetRackingType(RackingTypeKind.Manual);
                     singlePattern.DesignState.DefaultControlData.Set(controlData);
                 }

@@ -112,13 +112,13 @@ namespace Phx.Components.Business
                     {
                         // Only rows with a keyed Dashed entry are rewritten. Each of these rows
                         // raises the warning flag.
-                        if (rowData.GetOrDefault<IControlDataMa>(ControlDataKind.Dashed).Key != null)
+                        if (rowData.GetOrDefault<IControlDataMa>(ControlDataKind.MA).Key != null)
                         {
-                            IControlDataMaRw controlDataUsedRw = rowData.GetOrDefault<IControlDataMa>(ControlDataKind.Dashed).GetWriteable();
+                            IControlDataMaRw controlDataUsedRw = rowData.GetOrDefault<IControlDataMa>(ControlDataKind.MA).GetWriteable();
                             controlDataUsedRw.IsAuto = true;
                             // GetWriteable returns a separate writable copy, so the change only
                             // takes effect once it is written back with Set.
-                            rowData.Set(ControlDataKind.Dashed, controlDataUsedRw);
+                            rowData.Set(ControlDataKind.MA, controlDataUsedRw);
                             hasMasChanges = true;
                         }
                     }
@@ -250,7 +250,7 @@ namespace Phx.Components.Business
             Key16 cycle134um = Key16.Empty;
             foreach (var rowData in designRows)
             {
-                var cycleKeys = rowData.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycle).Keys;
+                var cycleKeys = rowData.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles).Keys;
                 foreach (var cycleKey in cycleKeys)
                 {
                     // Keys that are missing from the cycle table are skipped, so the indexer

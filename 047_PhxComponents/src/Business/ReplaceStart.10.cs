@@ -41,7 +41,7 @@ namespace Phx.Components.Business
             var needleFormModuleKeys = (INeedleDataFormModuleKeyRw)row.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).GetWriteable();
             var needleFormFlags = (INeedleDataFormFlagsRw)row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).GetWriteable();
             var calculator = DependencyInjectionFactory.GetInstance<ICalculateMultiSteppings>();
-            var layer = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KnittingLayer).KnittingLayer;
+            var layer = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer;
             for (var insideShapeIndex = 0; insideShapeIndex < insideShapeRangesOfTube.Count; insideShapeIndex++)
             {
                 var shapeRange = insideShapeRangesOfTube[insideShapeIndex];

@@ -494,7 +494,7 @@ namespace Phx.Components.Business
 
                         for (var rowIndex = 0; rowIndex < designRows.Count; rowIndex++)
                         {
-                            var cycleKeys = designRows[rowIndex].GetOrDefault<IControlDataCycles>(ControlDataKind.ControlData_CycleKeys16).Keys;
+                            var cycleKeys = designRows[rowIndex].GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles).Keys;
                             foreach (var cycleKey in cycleKeys)
                             {
                                 // Check of the type of the cycle (RSIndex or RSSIndex)

@@ -109,13 +109,13 @@ namespace Phx.Components.Business
         {
             if (moduleData != null && moduleData.ModuleType == ModuleTypes.Start)
             {
-                IRowData[] rowsWithRangeMarks = moduleData.StateData.Rows.Where(rowData => rowData.UsedControlData.Contains(ControlDataKind.RangeMarks)).ToArray();
+                IRowData[] rowsWithRangeMarks = moduleData.StateData.Rows.Where(rowData => rowData.UsedControlData.Contains(ControlDataKind.RowRangeMarks)).ToArray();
                 if (rowsWithRangeMarks.Length > 0)
                 {
                     ITableRefRowRangeMark tableRowsRangeMark = moduleData.TableRowRangeMark;
                     foreach (IRowData rowData in rowsWithRangeMarks)
                     {
-                        IControlDataRowRangeMarks controlDataRowRangeMarks = rowData.GetOrDefault<IControlDataRowRangeMarks>(ControlDataKind.RangeMarks);
+                        IControlDataRowRangeMarks controlDataRowRangeMarks = rowData.GetOrDefault<IControlDataRowRangeMarks>(ControlDataKind.RowRangeMarks);
                         // One start-element value among a row's range-mark keys is enough to
                         // return true.
                         if (controlDataRowRangeMarks.Keys.Any(key => tableRowsRangeMark[key].IsStartElementValue))

@@ -89,7 +89,7 @@ partial class ReplaceStart : IReplaceStart
 
         while (checkRow != null)
         {
-            var knittingLayer = checkRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.SpecialControl4).KnittingLayer;
+            var knittingLayer = checkRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer;
 
             if (rowOfStartDef == null)
                 if (knittingLayer == KwLayer.L1)
@@ -129,7 +129,7 @@ partial class ReplaceStart : IReplaceStart
 
         while (checkRow != null)
         {
-            var knittingLayer = checkRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.SpecialControl4).KnittingLayer;
+            var knittingLayer = checkRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer;
 
             if (rowOfStartDef == null)
                 if (knittingLayer == KwLayer.L1)

@@ -23,7 +23,7 @@ namespace Phx.Components.Business
         {
             int position = posPattern;
 
-            KwLayer? layerOfRow = rowOfPattern.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KnittingLayer).KnittingLayer;
+            KwLayer? layerOfRow = rowOfPattern.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer;
 
             StepAutoMoveMode stepMode = startData.DoublingStepAutoMoveMode;
             int shapeOverlapWidthInNeedles = 1;
@@ -151,7 +151,7 @@ namespace Phx.Components.Business
             // the layer restricts which technical rows are eligible.
             ushort keOffsetY = lastRowOfStartInPattern.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY)[posPattern];
             ushort keOffsetX = lastRowOfStartInPattern.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX)[posPattern];
-            KwLayer? kwLayer = lastRowOfStartInPattern.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KnittingLayer).KnittingLayer;
+            KwLayer? kwLayer = lastRowOfStartInPattern.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer;
             IRowData[] allRowOfStart = startRegionizedModule.StateData.DesignRows.ToArray();
             // Walks design rows backwards from the element's Y offset to row 0. An offset beyond
             // the row count skips the loop entirely, giving null.
@@ -159,7 +159,7 @@ namespace Phx.Components.Business
             {
                 int visualRowNr = allRowOfStart[rowIndex].VisualRowNumber;
                 IRowData[] technicRows = startRegionizedModule.StateData.TechnicalRows
-                .Where(row => row.VisualRowNumber == visualRowNr && row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KnittingLayer).KnittingLayer
+                .Where(row => row.VisualRowNumber == visualRowNr && row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer
                 == kwLayer).ToArray();
                 if (technicRows.Any())
                 {

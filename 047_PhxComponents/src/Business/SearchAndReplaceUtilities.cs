@@ -286,7 +286,7 @@ namespace Phx.Components.Business
                 return cd;
             }
 
-            //ControlDataKind.Yc (not possible because keys must be in order)
+            //ControlDataKind.Ycs (not possible because keys must be in order)
             if (controlDataKind == ControlDataKind.Yci)
             {
                 var cd = DependencyInjectionFactory.GetInstance<IControlDataYciRw>();
@@ -355,7 +355,7 @@ namespace Phx.Components.Business
                 cd.Add((Key16)value);
                 return cd;
             }
-            if (controlDataKind == ControlDataKind.RowRangeMark)
+            if (controlDataKind == ControlDataKind.RowRangeMarks)
             {
                 var cd = DependencyInjectionFactory.GetInstance<IControlDataRowRangeMarksRw>();
                 cd.Add((Key16)value);

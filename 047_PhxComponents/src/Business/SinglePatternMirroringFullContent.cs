@@ -74,12 +74,12 @@ namespace Phx.Components.Business
             var tableColor = patternProject.TableColor;
             foreach (var row in targetDesignState.Rows)
             {
-                if (row.IsDefault(ControlDataKind.Ca))
+                if (row.IsDefault(ControlDataKind.CA))
                 {
                     continue;
                 }
 
-                var caData = row.GetOrDefault<IControlDataCA>(ControlDataKind.Ca).GetWriteable();
+                var caData = row.GetOrDefault<IControlDataCA>(ControlDataKind.CA).GetWriteable();
 
                 if (caData.Key == null)
                 {
@@ -93,7 +93,7 @@ namespace Phx.Components.Business
                 if (caChangedKeys.TryGetValue(key, out var handledKey))
                 {
                     caData.SetKey(handledKey);
-                    row.Set(ControlDataKind.Ca, caData);
+                    row.Set(ControlDataKind.CA, caData);
                     continue;
                 }
 
@@ -197,7 +197,7 @@ namespace Phx.Components.Business
                 }
 
                 caData.SetKey(colorArrangement.Key);
-                row.Set(ControlDataKind.Ca, caData);
+                row.Set(ControlDataKind.CA, caData);
 
                 caChangedKeys.Add(key, colorArrangement.Key);
                 // The clone is added after GetNextFreeKey was called. A clone added earlier in
@@ -354,12 +354,12 @@ namespace Phx.Components.Business
             var tableColor = patternProject.TableColor;
             foreach (var row in targetDesignState.Rows)
             {
-                if (row.IsDefault(ControlDataKind.Ma))
+                if (row.IsDefault(ControlDataKind.MA))
                 {
                     continue;
                 }
 
-                IControlDataMaRw maData = row.GetOrDefault<IControlDataMa>(ControlDataKind.Ma).GetWriteable();
+                IControlDataMaRw maData = row.GetOrDefault<IControlDataMa>(ControlDataKind.MA).GetWriteable();
 
                 if (maData.Key == null)
                 {
@@ -371,7 +371,7 @@ namespace Phx.Components.Business
                 if (handledKeys.TryGetValue(key, out var handledKey))
                 {
                     maData.SetKey(handledKey);
-                    row.Set(ControlDataKind.Ma, maData);
+                    row.Set(ControlDataKind.MA, maData);
                     continue;
                 }
 
@@ -467,7 +467,7 @@ namespace Phx.Components.Business
                 }
 
                 maData.SetKey(moduleArrangement.Key);
-                row.Set(ControlDataKind.Ma, maData);
+                row.Set(ControlDataKind.MA, maData);
 
                 handledKeys.Add(key, moduleArrangement.Key);
                 sourceMaCollection.AddModuleArrangement(moduleArrangement);

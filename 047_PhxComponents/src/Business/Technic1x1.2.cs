@@ -198,15 +198,15 @@ namespace Phx.Components.Business
                 if (actColumnData != null)
                 {
                     var programOutputConditions = actColumnData
-                        .GetOrDefault<IControlDataColumnCycles>(ControlDataKind.ProgramOutputConditions);
+                        .GetOrDefault<IControlDataColumnCycles>(ControlDataKind.ColumnCycles);
                     
                     // Only columns that carry conditions are moved. The source is cleared so the
                     // conditions exist only at the destination.
                     if (programOutputConditions.Keys.Length > 0)
                     {
                         state.GetColumnByIndex(destColumnNr)
-                            .Set(ControlDataKind.ProgramOutputConditions, programOutputConditions.GetWriteable());
-                        actColumnData.Set(ControlDataKind.ProgramOutputConditions, null);
+                            .Set(ControlDataKind.ColumnCycles, programOutputConditions.GetWriteable());
+                        actColumnData.Set(ControlDataKind.ColumnCycles, null);
                     }
                 }
             }
@@ -425,7 +425,7 @@ namespace Phx.Components.Business
                             var columnData = state.GetColumnByIndex(columnNr);
                             if (columnData != null)
                             {
-                                columnData.Set(ControlDataKind.ProgramOutputConditions, null);
+                                columnData.Set(ControlDataKind.ColumnCycles, null);
                             }
                         }
                         for (var columnNr = 0; columnNr < insertedCntAfter; columnNr++)
@@ -433,7 +433,7 @@ namespace Phx.Components.Business
                             var columnData = state.GetColumnByIndex(destLastPos + insertedCntBefore + 1 + columnNr);
                             if (columnData != null)
                             {
-                                columnData.Set(ControlDataKind.ProgramOutputConditions, null);
+                                columnData.Set(ControlDataKind.ColumnCycles, null);
                             }
                         }
                     }

@@ -316,7 +316,7 @@ namespace Phx.Components.Business
                 // Only rows whose arrangement was remapped are written back.
                 if (replaced)
                 {
-                    entry.Set(ControlDataKind.ColorArrangement, caColorRowControlData);
+                    entry.Set(ControlDataKind.CA, caColorRowControlData);
                 }
             }
         }

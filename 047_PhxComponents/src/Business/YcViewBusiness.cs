@@ -3200,7 +3200,7 @@ namespace Phx.Components.Business
                         var currentFrontDefinitionColors = currentRow.GetOrDefault(NeedleDataKind.YcDefinitionColorKeyFront).GetWriteable();
                         var currentRearDefinitionColors = currentRow.GetOrDefault(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
 
-                        var lControlData = currentRow.GetOrDefault(ControlDataKind.RackingRear);
+                        var lControlData = currentRow.GetOrDefault(ControlDataKind.RackingRearValue);
 
                         //find color
                         for (int j = 0; j < needleCount; j++)

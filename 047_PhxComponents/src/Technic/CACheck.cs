@@ -86,7 +86,7 @@ namespace Phx.Components.Technic
 
                     // A row whose MarkerLock instruction is Lock must hold no range marks. The row
                     // is still checked further below, so one row can give several findings.
-                    if (rangeMarkRangesOfKe[i].Any() && rowData.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.MarkerLock).LockInstruction == LockInstructionKind.Lock)
+                    if (rangeMarkRangesOfKe[i].Any() && rowData.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction == LockInstructionKind.Lock)
                     {
                         var searchStr = searchSyntaxGenerator.SearchRowById(rowData.RowId);
                         if (!this.cacErrorMessages.ContainsKey(CACheckMessageKind.CAC_RangeMarksInInlayRow))

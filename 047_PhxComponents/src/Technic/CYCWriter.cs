@@ -84,7 +84,7 @@ namespace Phx.Components.Technic
                     foreach (int fdfIndex in cycSpan.FdfIndex)
                     {
                         Phx.Components.Data.Key16 yc         = (Key16)fdfIndex;
-                        IControlDataYcsRw         ycs        = rowDataReadOnly.GetOrDefault<IControlDataYcs>(ControlDataKind.YCS).GetWriteable();
+                        IControlDataYcsRw         ycs        = rowDataReadOnly.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                         IControlDataYcRw          ycIndexObj = ycs.GetYC(yc).GetWriteable();
 
                         // Removed from the source row so the carrier entry never sits in two rows.
@@ -96,7 +96,7 @@ namespace Phx.Components.Technic
                     }
                 }
 
-                IControlDataYcsRw controlDataYcsRw = rowDataWriteable.GetOrDefault<IControlDataYcs>(ControlDataKind.YCS).GetWriteable();
+                IControlDataYcsRw controlDataYcsRw = rowDataWriteable.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
 
                 // Carrier entries are added in ascending position order, e.g. positions 40, 12, 25
                 // are added as 12, 25, 40.

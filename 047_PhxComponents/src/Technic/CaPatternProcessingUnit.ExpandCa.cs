@@ -303,7 +303,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
          if (((ExpandCaData.CaFormInfo)caMetaData.Data.Value).IsVjaV)
          {
             var row = caMetaData.Row;
-            var rackingRear = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRear);
+            var rackingRear = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
             if (!rackingRear.IsUnknown)
             {
                // fehlendes InverseRacking hinzufuegen

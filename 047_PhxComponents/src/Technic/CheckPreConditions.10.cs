@@ -140,7 +140,7 @@ public partial class CheckPreConditions : ICheckPreConditions
 			{
 				freeSpans.Add(new PhxSpan<int>(currentStart, state.NrOfNeedles - currentStart));
 			}
-			var ydata = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Yc);
+			var ydata = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
 			foreach (var span in freeSpans)
 			{
 				var spanStart = span.Start;

@@ -111,7 +111,7 @@ namespace Phx.Components.Technic
                     continue;
 
                 IControlDataEnums.KnittingSystem? systemInstruction = row.GetOrDefault<IControlDataKnittingSystem>(
-                    ControlDataKind.KnittingSystemInstruction).KnittingSystemInstruction;
+                    ControlDataKind.KnittingSystem).KnittingSystemInstruction;
                 bool useSystemInstruction = false;
                 if (systemInstruction.HasValue)
                 {

@@ -67,7 +67,7 @@ namespace Phx.Components.Technic
                 {
                     // When the row has no front system function, both flags stay false, as taken
                     // from the configuration.
-                    var systemFunction = row.GetOrDefault<IControlDataSystemFunction>(ControlDataKind.SystemFunctionFront).SystemFunction;
+                    var systemFunction = row.GetOrDefault<IControlDataSystemFunction>(ControlDataKind.SystemFunction).SystemFunction;
                     if (systemFunction != null)
                     {
                         // Both beds are derived from the front system-function entry. Front allows

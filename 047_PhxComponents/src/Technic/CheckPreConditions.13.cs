@@ -228,7 +228,7 @@ namespace Phx.Components.Technic
                     if (curRow.IsTransferRow) //update lookback when transfer row 
                     {
                         //check card shift
-                        var cr = curRow.GetOrDefault(ControlDataKind.RackingRear) as IControlDataRackingRearValue;
+                        var cr = curRow.GetOrDefault(ControlDataKind.RackingRearValue) as IControlDataRackingRearValue;
                         var shift = 0;
                         if (cr != null && cr.IsUnknown == false)
                         {
@@ -504,7 +504,7 @@ namespace Phx.Components.Technic
                 //suche den YCP der links vom ersten YarnFeeder liegt und rechts vom letzten YarnFeeder
                 if (firstPosYF != NoFoundId)
                 {
-                    var ycsRow = row.GetOrDefault<IControlDataYcs>(ControlDataKind.YarnCarrierStates);
+                    var ycsRow = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
                     if (ycsRow.Count == 0)
                     {
                         return false;

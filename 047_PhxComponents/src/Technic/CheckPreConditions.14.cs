@@ -57,7 +57,7 @@ namespace Phx.Components.Technic
                 if (first != -1)
                 {
                     // have weave in
-                    var colorChange = rowData.GetOrDefault<IControlDataYcs>(ControlDataKind.YCS);
+                    var colorChange = rowData.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
                     if (colorChange.Count != 0)
                     {
                         for (var index = 0; index < colorChange.Count; index++)

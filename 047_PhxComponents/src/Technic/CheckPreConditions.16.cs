@@ -356,8 +356,8 @@ namespace Phx.Components.Technic
                     continue;
                 }
 
-                var warpCamElementFront = row.GetOrDefault<IControlDataWarpCamElementFront>(ControlDataKind.WarpCamElementDataFront);
-                var warpCamElementRear = row.GetOrDefault<IControlDataWarpCamElementRear>(ControlDataKind.WarpCamElementDataRear);
+                var warpCamElementFront = row.GetOrDefault<IControlDataWarpCamElementFront>(ControlDataKind.WarpCamElementFront);
+                var warpCamElementRear = row.GetOrDefault<IControlDataWarpCamElementRear>(ControlDataKind.WarpCamElementRear);
 
                 // Both front and rear cam elements must be at KMAutPlattineOben to skip the row;
                 // one side alone is not enough.

@@ -39,8 +39,8 @@ namespace Phx.Components.Technic
                     continue;
                 }
 
-                IControlDataWarpCamElementFront warpCamFront = row.GetOrDefault<IControlDataWarpCamElementFront>(ControlDataKind.WarpCamFront);
-                IControlDataWarpCamElementRear warpCamRear = row.GetOrDefault<IControlDataWarpCamElementRear>(ControlDataKind.WarpCamRear);
+                IControlDataWarpCamElementFront warpCamFront = row.GetOrDefault<IControlDataWarpCamElementFront>(ControlDataKind.WarpCamElementFront);
+                IControlDataWarpCamElementRear warpCamRear = row.GetOrDefault<IControlDataWarpCamElementRear>(ControlDataKind.WarpCamElementRear);
                 // An unset instruction counts as not knitting, so only an explicit Knit on either
                 // cam makes the knitting system matter.
                 var isWarpCamFront = warpCamFront.Instruction.HasValue && warpCamFront.Instruction == WarpCamElementInstruction.Knit;
@@ -216,8 +216,8 @@ namespace Phx.Components.Technic
                         continue;
                     }
 
-                    IControlDataWarpCamElementFront warpCamFront = row.GetOrDefault<IControlDataWarpCamElementFront>(ControlDataKind.WarpCamFront);
-                    IControlDataWarpCamElementRear warpCamRear = row.GetOrDefault<IControlDataWarpCamElementRear>(ControlDataKind.WarpCamRear);
+                    IControlDataWarpCamElementFront warpCamFront = row.GetOrDefault<IControlDataWarpCamElementFront>(ControlDataKind.WarpCamElementFront);
+                    IControlDataWarpCamElementRear warpCamRear = row.GetOrDefault<IControlDataWarpCamElementRear>(ControlDataKind.WarpCamElementRear);
                     var isWarpCamFront = warpCamFront.Instruction.HasValue && warpCamFront.Instruction == WarpCamElementInstruction.Knit;
                     var isWarpCamRear = warpCamRear.Instruction.HasValue && warpCamRear.Instruction == WarpCamElementInstruction.Knit;
                     // A Gw row without a knitting warp cam keeps the Gwr row pending, because the

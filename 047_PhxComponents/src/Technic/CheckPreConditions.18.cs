@@ -239,7 +239,7 @@ namespace Phx.Components.Technic
             var hwBitIsSet = false;
             foreach (IRowData row in state.GetRowRange(fromRowIndex, toRowIndex))
             {
-                IControlDataYcs ycs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.YarnCarriers);
+                IControlDataYcs ycs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
                 INeedleDataNeedleAction needleActions = row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActions);
                 foreach (IControlDataYc yc in ycs)
                 {
@@ -301,7 +301,7 @@ namespace Phx.Components.Technic
             foreach (var row in state.GetRowRange(fromRowIndex, toRowIndex).Where(r => r.IsKnitRow))
             {
                 // A knit row with zero carriers is collected.
-                if ((row.GetOrDefault<IControlDataYcs>(ControlDataKind.YarnCarriers).Count) == 0)
+                if ((row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).Count) == 0)
                     rowListWithMissengYCs.Add(row);
             }
             var foundError = rowListWithMissengYCs.Any();

@@ -48,8 +48,8 @@ public partial class CheckPreConditions : ICheckPreConditions
 
         foreach (var row in state.GetRowRange(fromRowIndex, toRowIndex))
         {
-            var cdControlData = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.RowCarriageDirection);
-            var ksControlData = row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.RowKnittingSystem);
+            var cdControlData = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
+            var ksControlData = row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem);
 
             bool cdMissing = false;
 
@@ -128,7 +128,7 @@ public partial class CheckPreConditions : ICheckPreConditions
             foreach (var row in rowsWithMissingCarriageDirection)
             {
                 allForCondition.Add(searchSyntaxGenerator.SearchRowById(row.RowId));
-                allParameters.Add((NotationPosition: null, RowId: row.RowId, ControlDataKind: ControlDataKind.RowCarriageDirection));
+                allParameters.Add((NotationPosition: null, RowId: row.RowId, ControlDataKind: ControlDataKind.CarriageDirection));
             }
 
             errorList.Add(new PRE_CarriageDirectionIsMissingMessage(state, allForCondition, allParameters));
@@ -144,7 +144,7 @@ public partial class CheckPreConditions : ICheckPreConditions
             foreach (var row in rowsWithMissingKnittingSystem)
             {
                 allForCondition.Add(searchSyntaxGenerator.SearchRowById(row.RowId));
-                allParameters.Add((NotationPosition: null, RowId: row.RowId, ControlDataKind: ControlDataKind.RowKnittingSystem));
+                allParameters.Add((NotationPosition: null, RowId: row.RowId, ControlDataKind: ControlDataKind.KnittingSystem));
             }
 
             errorList.Add(new PRE_KnittingSystemIsMissingMessage(state, allForCondition, allParameters));
@@ -160,7 +160,7 @@ public partial class CheckPreConditions : ICheckPreConditions
             foreach (var row in rowsWithWrongKnittingSystemOrder)
             {
                 allForCondition.Add(searchSyntaxGenerator.SearchRowById(row.RowId));
-                allParameters.Add((NotationPosition: null, RowId: row.RowId, ControlDataKind: ControlDataKind.RowKnittingSystem));
+                allParameters.Add((NotationPosition: null, RowId: row.RowId, ControlDataKind: ControlDataKind.KnittingSystem));
             }
 
             errorList.Add(new PRE_WrongKnittingSystemOrderMessage(state, allForCondition, allParameters));
@@ -213,7 +213,7 @@ public partial class CheckPreConditions : ICheckPreConditions
 
         foreach (IRowData currentRow in state.GetRowRange(fromRowIndex, toRowIndex))
         {
-            foreach (IControlDataYc yarnCarrier in currentRow.GetOrDefault<IControlDataYcs>(ControlDataKind.YarnCarriers))
+            foreach (IControlDataYc yarnCarrier in currentRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs))
             {
                 ITableItemRefYc? yarnCarrierTableItem = tableYcItmsUsed.FirstOrDefault(tYc => tYc.Key.Key == yarnCarrier.YcColorKey.Key);
 
@@ -224,7 +224,7 @@ public partial class CheckPreConditions : ICheckPreConditions
                     // the carrier is not checked in later rows.
                     tableYcItmsUsed.Remove(yarnCarrierTableItem);
 
-                    var row = currentRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.RowCarriageDirection);
+                    var row = currentRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
 
                     if (row.IsAuto == false
                         && yarnCarrier.Clamp != ClampInstruction.Close

@@ -75,7 +75,7 @@ namespace Phx.Components.Technic
             foreach (IRowData row in state.GetRowRange(fromRowIndex, toRowIndex))
             {
                 // A missing racking value counts as 0, so such rows stay within any limit.
-                sbyte rackingNB = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingNBRear).Value ?? 0;
+                sbyte rackingNB = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value ?? 0;
                 // The main bed is checked in both directions, so -8 and 8 both exceed a limit of
                 // 7.
                 if (Math.Abs(rackingNB) > minimumMaximumRackValueNeedleBed)
@@ -85,19 +85,19 @@ namespace Phx.Components.Technic
 
                 if (machine.Attrib.NeedleBed.Count > 2) /*Maschine hat mindestens 4 Nadelbetten also auch ein zweites Nadelbett*/
                 {
-                    if ((row.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalNBFront).Value ?? 0) > minimumMaximumRackValueAdditionalNeedleBedFront)
+                    if ((row.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue).Value ?? 0) > minimumMaximumRackValueAdditionalNeedleBedFront)
                     {
                         wrongRackingsAdditionalNeedleBedFront.Add(row);
                     }
 
-                    if ((row.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalNBRear).Value ?? 0) > minimumMaximumRackValueAdditionalNeedleBedRear)
+                    if ((row.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRearValue).Value ?? 0) > minimumMaximumRackValueAdditionalNeedleBedRear)
                     {
                         wrongRackingsAdditionalNeedleBedRear.Add(row);
                     }
                 }
 
                 // Rows without a racking type are treated as full racking.
-                RackingTypeKind rackingType = row.GetOrDefault<IControlDataRackingRearType>(ControlDataKind.RackingTypeRearNB).RackingType ?? RackingTypeKind.StandardRackingFull;
+                RackingTypeKind rackingType = row.GetOrDefault<IControlDataRackingRearType>(ControlDataKind.RackingRearType).RackingType ?? RackingTypeKind.StandardRackingFull;
                 INeedleDataNeedleActionFront needleActionFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
                 INeedleDataNeedleAction needleActionRear = row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionRear);
 
@@ -213,7 +213,7 @@ namespace Phx.Components.Technic
                 foreach (IRowData rowData in wrongRackingsNeedleBed)
                 {
                     searchQueries.Add(this.searchSyntaxGenerator.SearchRowById(rowData.RowId));
-                    rowDataList.Add((null, rowData.RowId, ControlDataKind.RackingNBRear));
+                    rowDataList.Add((null, rowData.RowId, ControlDataKind.RackingRearValue));
                 }
 
                 errorList.Add(new PRE_WrongNBRearRackingValueMessage(state, searchQueries, rowDataList));
@@ -227,7 +227,7 @@ namespace Phx.Components.Technic
                 foreach (IRowData rowData in wrongRackingsAdditionalNeedleBedFront)
                 {
                     searchQueries.Add(this.searchSyntaxGenerator.SearchRowById(rowData.RowId));
-                    rowDataList.Add((null, rowData.RowId, ControlDataKind.RackingAdditionalNBFront));
+                    rowDataList.Add((null, rowData.RowId, ControlDataKind.RackingAdditionalFrontValue));
                 }
                 errorList.Add(new PRE_WrongAdditionalNBFrontRackingValueMessage(state, searchQueries, rowDataList));
                 isConflictHappend = true;
@@ -240,7 +240,7 @@ namespace Phx.Components.Technic
                 foreach (IRowData rowData in wrongRackingsAdditionalNeedleBedRear)
                 {
                     searchQueries.Add(this.searchSyntaxGenerator.SearchRowById(rowData.RowId));
-                    rowDataList.Add((null, rowData.RowId, ControlDataKind.RackingAdditionalNBRear));
+                    rowDataList.Add((null, rowData.RowId, ControlDataKind.RackingAdditionalRearValue));
                 }
                 errorList.Add(new PRE_WrongAdditionalNBRearRackingValueMessage(state, searchQueries, rowDataList));
                 isConflictHappend = true;
@@ -370,7 +370,7 @@ namespace Phx.Components.Technic
                     row.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out NeedleActionId[]? needleActionRear);
                     row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[]? colorFront);
                     row.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).TryGetInternalBuffer(out Key16[]? colorRear);
-                    sbyte rackingRearValue = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingNBRear).Value ?? 0;
+                    sbyte rackingRearValue = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value ?? 0;
 
                     // The loop runs to NrOfNeedles, so each buffer must hold at least that many
                     // entries.

@@ -58,7 +58,7 @@ namespace Phx.Components.Technic
 
             foreach (var row in state.GetRowRange(fromRowIndex, toRowIndex))
             {
-                var knittingSystemInstruction = row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.IControlDataKnittingSystemKey).KnittingSystemInstruction;
+                var knittingSystemInstruction = row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).KnittingSystemInstruction;
                 var isNormalFlexPlyInstruction = false;
 
                 if (knittingSystemInstruction.HasValue)
@@ -93,7 +93,7 @@ namespace Phx.Components.Technic
                     }
                 }
 
-                var specialError = row.GetOrDefault<IControlDataSystemFunction>(ControlDataKind.IControlDataSystemFunctionKey).SystemFunction;
+                var specialError = row.GetOrDefault<IControlDataSystemFunction>(ControlDataKind.SystemFunction).SystemFunction;
                 var is2x4Function = specialError is SystemFunctionKind.Peletry2x4;
 
                 var pinNeedleActionFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
@@ -160,9 +160,9 @@ namespace Phx.Components.Technic
                 // Prüfen ob Float aus der Tabelle entfernt werden muss, um Meldung in der Code-generierung zu vermeiden
                 if (((hasFrontPinWithSystemModification || hasRearPinWithSystemModification) && !is2x4Function) && isRowForValidate)
                 {
-                    var writableControlDataSystemFunction = row.GetOrDefault<IControlDataSystemFunction>(ControlDataKind.IControlDataSystemFunctionKey).GetWriteable();
+                    var writableControlDataSystemFunction = row.GetOrDefault<IControlDataSystemFunction>(ControlDataKind.SystemFunction).GetWriteable();
                     writableControlDataSystemFunction.SetSystemFunction(SystemFunctionKind.Peletry2x4);
-                    row.Set(ControlDataKind.IControlDataSystemFunctionKey, writableControlDataSystemFunction);
+                    row.Set(ControlDataKind.SystemFunction, writableControlDataSystemFunction);
 
                     // The front array is indexed with the rear length, so both sides must hold the
                     // same number of pins. A pin is listed once even when both sides carry Float.
@@ -308,7 +308,7 @@ namespace Phx.Components.Technic
             foreach (var row in state.GetRowRange(fromRowIndex, toRowIndex))
             {
                 // Prüfen ob FlexPLy als SystemFunktion aktiv ist
-                var knittingSystemFunctionInstruction = row.GetOrDefault<IControlDataSystemFunction>(ControlDataKind.IControlDataSystemFunctionKey).SystemFunction;
+                var knittingSystemFunctionInstruction = row.GetOrDefault<IControlDataSystemFunction>(ControlDataKind.SystemFunction).SystemFunction;
 
                 // Peletry2x4 is included, so rows switched by CheckFlexPlyNeedleAction are caught
                 // when that check runs first on the same state.
@@ -329,7 +329,7 @@ namespace Phx.Components.Technic
                 // Wenn FlexPly => Kopfzeilenteil = 1 dann prüfen ob YPI in der Steuerspalte ist
                 if (DevorePlyFlexPlySystemKonst)
                 {
-                    var ypiInstruction = row.GetOrDefault<IControlDataYpi>(ControlDataKind.IControlDataYpiKey).YpiInstruction;
+                    var ypiInstruction = row.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).YpiInstruction;
                     if (ypiInstruction.HasValue)
                     {
                         // The first element is always null and the kind is always YpiGroup1, so
@@ -346,7 +346,7 @@ namespace Phx.Components.Technic
 
                 // A single query covers every reported row, and a single message is added for the
                 // whole range.
-                queries.Add(searchSyntaxGenerator.SearchControlDataToSetByRowId(errors.Select(e => e.rowId).ToArray(), ControlDataKind.IControlDataYpiKey));
+                queries.Add(searchSyntaxGenerator.SearchControlDataToSetByRowId(errors.Select(e => e.rowId).ToArray(), ControlDataKind.Ypi));
 
                 errorList.Add(machineHasDevore
                     ? new PRE_Devore1SysYpiInControlColumnNotAllowedMessage(state, queries, errors)

@@ -93,17 +93,17 @@ namespace Phx.Components.Technic
             {
                 machineControlDataKinds.Add(ControlDataKind.PresserFootCorrection);
             }
-            if (machineData.IsControlDataAvailable(ControlDataKind.YCI))
+            if (machineData.IsControlDataAvailable(ControlDataKind.Yci))
             {
-                machineControlDataKinds.Add(ControlDataKind.YCI);
+                machineControlDataKinds.Add(ControlDataKind.Yci);
             }
-            if (machineData.IsControlDataAvailable(ControlDataKind.YDI))
+            if (machineData.IsControlDataAvailable(ControlDataKind.Ydi))
             {
-                machineControlDataKinds.Add(ControlDataKind.YDI);
+                machineControlDataKinds.Add(ControlDataKind.Ydi);
             }
-            if (machineData.IsControlDataAvailable(ControlDataKind.YPI))
+            if (machineData.IsControlDataAvailable(ControlDataKind.Ypi))
             {
-                machineControlDataKinds.Add(ControlDataKind.YPI);
+                machineControlDataKinds.Add(ControlDataKind.Ypi);
             }
             if (machineData.IsControlDataAvailable(ControlDataKind.RackingCorrection))
             {
@@ -262,8 +262,8 @@ namespace Phx.Components.Technic
                                 idsFromReclaimingRearControlData.Add((Key16)reclaimingRearControlData.Key);
                             }
                             break;
-                        case ControlDataKind.YCI:
-                            var yciControlData = rowData.GetOrDefault<IControlDataYci>(ControlDataKind.YCI);
+                        case ControlDataKind.Yci:
+                            var yciControlData = rowData.GetOrDefault<IControlDataYci>(ControlDataKind.Yci);
                             // This is the same skip rule as above, written as a null-coalesce: a
                             // null key counts as Key16.Empty and is then tested against 0.
                             if ((yciControlData.Key ?? Key16.Empty).Key != 0)
@@ -275,8 +275,8 @@ namespace Phx.Components.Technic
                                 idsFromYciControlData.Add((Key16)yciControlData.Key);
                             }
                             break;
-                        case ControlDataKind.YDI:
-                            var ydiControlData = rowData.GetOrDefault<IControlDataYdi>(ControlDataKind.YDI);
+                        case ControlDataKind.Ydi:
+                            var ydiControlData = rowData.GetOrDefault<IControlDataYdi>(ControlDataKind.Ydi);
                             if ((ydiControlData.Key ?? Key16.Empty).Key != 0)
                             {
                                 if (!controlDataKindsNeedToBeChecked.TryGetValue(TableKind.Ydi, out var idsFromYdiControlData))
@@ -286,8 +286,8 @@ namespace Phx.Components.Technic
                                 idsFromYdiControlData.Add((Key16)ydiControlData.Key);
                             }
                             break;
-                        case ControlDataKind.YPI:
-                            var ypiControlData = rowData.GetOrDefault<IControlDataYpi>(ControlDataKind.YPI);
+                        case ControlDataKind.Ypi:
+                            var ypiControlData = rowData.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi);
                             if ((ypiControlData.Key ?? Key16.Empty).Key != 0)
                             {
                                 if (!controlDataKindsNeedToBeChecked.TryGetValue(TableKind.Ypi, out var idsFromYpiControlData))
@@ -991,7 +991,7 @@ namespace Phx.Components.Technic
                             {
                                 errorFound = true;
                                 // Same handling, with the YCI key.
-                                var row = technicState.Rows.FirstOrDefault(a => a.GetOrDefault<IControlDataYci>(ControlDataKind.YCI).Key is { } rowKey0 && key.Key == rowKey0.Key);
+                                var row = technicState.Rows.FirstOrDefault(a => a.GetOrDefault<IControlDataYci>(ControlDataKind.Yci).Key is { } rowKey0 && key.Key == rowKey0.Key);
                                 Data.Position<uint>? position = row == null ? new Data.Position<uint>() : technicState.GetPositionIdsAtIndex(0, row.RowIndex);
                                 if (row != null && position is { } notNullablePosition)
                                 {
@@ -1045,7 +1045,7 @@ namespace Phx.Components.Technic
                             {
                                 errorFound = true;
                                 // Same handling, with the YDI key.
-                                var row = technicState.Rows.FirstOrDefault(a => a.GetOrDefault<IControlDataYdi>(ControlDataKind.YDI).Key is { } rowKey0 && key.Key == rowKey0.Key);
+                                var row = technicState.Rows.FirstOrDefault(a => a.GetOrDefault<IControlDataYdi>(ControlDataKind.Ydi).Key is { } rowKey0 && key.Key == rowKey0.Key);
                                 Data.Position<uint>? position = row == null ? new Data.Position<uint>() : technicState.GetPositionIdsAtIndex(0, row.RowIndex);
                                 if (row != null && position is { } notNullablePosition)
                                 {
@@ -1134,7 +1134,7 @@ namespace Phx.Components.Technic
                             if (!technicState.PatternProject.TableYpi.ContainsKey(key))
                             {
                                 errorFound = true;
-                                var row = technicState.Rows.FirstOrDefault(a => a.GetOrDefault<IControlDataYpi>(ControlDataKind.YPI).Key is { } rowKey0 && key.Key == rowKey0.Key);
+                                var row = technicState.Rows.FirstOrDefault(a => a.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).Key is { } rowKey0 && key.Key == rowKey0.Key);
                                 Data.Position<uint>? position = row == null ? new Data.Position<uint>() : technicState.GetPositionIdsAtIndex(0, row.RowIndex);
                                 if (row != null && position is { } notNullablePosition)
                                 {

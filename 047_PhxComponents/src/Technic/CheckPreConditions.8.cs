@@ -77,9 +77,9 @@ namespace Phx.Components.Technic
                 datakinds.Add(ControlDataKind.ReclaimingFront);
                 datakinds.Add(ControlDataKind.ReclaimingRear);
             }
-            if (_machineData.IsControlDataAvailable(ControlDataKind.YMCI)) datakinds.Add(ControlDataKind.YMCI);
-            if (_machineData.IsControlDataAvailable(ControlDataKind.YMDI)) datakinds.Add(ControlDataKind.YMDI);
-            if (_machineData.IsControlDataAvailable(ControlDataKind.YMPI)) datakinds.Add(ControlDataKind.YMPI);
+            if (_machineData.IsControlDataAvailable(ControlDataKind.Yci)) datakinds.Add(ControlDataKind.Yci);
+            if (_machineData.IsControlDataAvailable(ControlDataKind.Ydi)) datakinds.Add(ControlDataKind.Ydi);
+            if (_machineData.IsControlDataAvailable(ControlDataKind.Ypi)) datakinds.Add(ControlDataKind.Ypi);
             if (_machineData.IsControlDataAvailable(ControlDataKind.PresserFootCorrection)) datakinds.Add(ControlDataKind.PresserFootCorrection);
 
             // Problems are grouped by the translated table name, so every row with the same table
@@ -439,9 +439,9 @@ namespace Phx.Components.Technic
                             }
                             break;
 
-                        case ControlDataKind.YMCI:
+                        case ControlDataKind.Yci:
                             {
-                                var YciKey = row.GetOrDefault<IControlDataYci>(ControlDataKind.YMCI);
+                                var YciKey = row.GetOrDefault<IControlDataYci>(ControlDataKind.Yci);
                                 //for itemTypes LevelIndex parsing, the defId=0 can never get a valid key (column type is unassigned)
                                 if ((YciKey.Key ?? Key16.Empty).Key != 0)
                                 {
@@ -465,9 +465,9 @@ namespace Phx.Components.Technic
                             }
                             break;
 
-                        case ControlDataKind.YMDI:
+                        case ControlDataKind.Ydi:
                             {
-                                var YdiKey = row.GetOrDefault<IControlDataYdi>(ControlDataKind.YMDI);
+                                var YdiKey = row.GetOrDefault<IControlDataYdi>(ControlDataKind.Ydi);
                                 //for itemTypes LevelIndex parsing, the defId=0 can never get a valid key (column type is unassigned)
                                 if ((YdiKey.Key ?? Key16.Empty).Key != 0)
                                 {
@@ -491,9 +491,9 @@ namespace Phx.Components.Technic
                             }
                             break;
 
-                        case ControlDataKind.YMPI:
+                        case ControlDataKind.Ypi:
                             {
-                                var YpiKey = row.GetOrDefault<IControlDataYpi>(ControlDataKind.YMPI);
+                                var YpiKey = row.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi);
                                 //for itemTypes LevelIndex parsing, the defId=0 can never get a valid key (column type is unassigned)
                                 if ((YpiKey.Key ?? Key16.Empty).Key != 0)
                                 {
@@ -765,7 +765,7 @@ namespace Phx.Components.Technic
             }
             // The YMCI, YMDI and YMPI setup checks follow, in this order. Only the first missing
             // index among them is reported.
-            if (_machineData.IsControlDataAvailable(ControlDataKind.YMCI))
+            if (_machineData.IsControlDataAvailable(ControlDataKind.Yci))
             {
                 foreach (var item in YmciTable.Where(a => a.IsDirectValue == false))
                 {
@@ -783,7 +783,7 @@ namespace Phx.Components.Technic
                     }
                 }
             }
-            if (_machineData.IsControlDataAvailable(ControlDataKind.YMDI))
+            if (_machineData.IsControlDataAvailable(ControlDataKind.Ydi))
             {
                 foreach (var item in YmdiTable.Where(a => a.IsDirectValue == false))
                 {
@@ -801,7 +801,7 @@ namespace Phx.Components.Technic
                     }
                 }
             }
-            if (_machineData.IsControlDataAvailable(ControlDataKind.YMPI))
+            if (_machineData.IsControlDataAvailable(ControlDataKind.Ypi))
             {
                 foreach (var item in YmpiTable.Where(a => a.IsDirectValue == false))
                 {

@@ -272,7 +272,7 @@ namespace Phx.Components.Technic
             foreach (IRowData row in rows)
             {
                 // A row with no stop time counts as 0 and can never exceed the limit.
-                byte stopTime = row.GetOrDefault<IControlDataMachineStop>(ControlDataKind.MCStop).McStopDeziSec ?? 0;
+                byte stopTime = row.GetOrDefault<IControlDataMachineStop>(ControlDataKind.MachineStop).McStopDeziSec ?? 0;
                 if (stopTime > limit)
                 {
                     // Min and max cover only rows over the limit. For example, stop times 95 and

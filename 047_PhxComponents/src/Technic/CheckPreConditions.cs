@@ -276,7 +276,7 @@ namespace Phx.Components.Technic
             // and as the column of the comb message.
             for (int i = 0; i < state.NrOfNeedles; i++)
             {
-                if (state.GetColumnByIndex(i).GetOrDefault<IControlDataColumnCycles>(ControlDataKind.ColumnCycle).Keys.Length > 0)
+                if (state.GetColumnByIndex(i).GetOrDefault<IControlDataColumnCycles>(ControlDataKind.ColumnCycles).Keys.Length > 0)
                 {
                     columnId = state.GetColumnByIndex(i).ColumnId;
                     hasColumnCyclesAtColumns = true;
@@ -403,7 +403,7 @@ namespace Phx.Components.Technic
 
             for (int i = 0; i < state.NrOfNeedles; i++)
             {
-                List<ushort> columnCycleKeys = state.GetColumnByIndex(i).GetOrDefault<IControlDataColumnCycles>(ControlDataKind.ColumnCycle).Keys.Select(k => k.Key).ToList();
+                List<ushort> columnCycleKeys = state.GetColumnByIndex(i).GetOrDefault<IControlDataColumnCycles>(ControlDataKind.ColumnCycles).Keys.Select(k => k.Key).ToList();
 
                 // For each column cycle index check the column cycles of the previous indices. If
                 // a column cycle of the previous indices does not exist at the current index, then

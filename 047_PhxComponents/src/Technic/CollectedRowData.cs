@@ -148,8 +148,8 @@ public class CollectedRowData : ICollectedRowData
     /// </summary>
     public void Update(IRowData rowData)
     {
-        var ydiData = rowData.GetOrDefault<IControlDataYdi>(ControlDataKind.ControlDataBaseYd);
-        var yciData = rowData.GetOrDefault<IControlDataYci>(ControlDataKind.ControlDataBaseYc);
+        var ydiData = rowData.GetOrDefault<IControlDataYdi>(ControlDataKind.Ydi);
+        var yciData = rowData.GetOrDefault<IControlDataYci>(ControlDataKind.Yci);
 
         if (ydiData.Key != null)
         {

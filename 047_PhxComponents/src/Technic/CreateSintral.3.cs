@@ -50,7 +50,7 @@ namespace Phx.Components.Technic
 
                     foreach (IRowData row in this.sourceState.Rows)
                     {
-                        IControlDataCycles cycles = row.GetOrDefault<IControlDataCycles>(ControlDataKind.CycleField);
+                        IControlDataCycles cycles = row.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles);
                         // A row belongs to the region only if its cycle field has this cycle's
                         // key. A row with an empty cycle field always ends an open region.
                         bool regionStart = cycles.Count() != 0 && Array.Exists(cycles.Keys, x => x.Key == itemCycle.Key.Key);
@@ -131,8 +131,8 @@ namespace Phx.Components.Technic
                 element.Add(new XAttribute("ToKnitRow", item.Item3.RowNumber));
 
                 // Both boundary rows must have a stroke number. Number.Value throws if it is null.
-                ushort startStroke = item.Item2.GetOrDefault<IControlDataStrokeNumber>(ControlDataKind.StichNumber).Number.Value;
-                ushort endStroke = item.Item3.GetOrDefault<IControlDataStrokeNumber>(ControlDataKind.StichNumber).Number.Value;
+                ushort startStroke = item.Item2.GetOrDefault<IControlDataStrokeNumber>(ControlDataKind.StrokeNumber).Number.Value;
+                ushort endStroke = item.Item3.GetOrDefault<IControlDataStrokeNumber>(ControlDataKind.StrokeNumber).Number.Value;
 
                 element.Add(new XAttribute("FromStroke", startStroke));
                 element.Add(new XAttribute("ToStroke", endStroke));
@@ -233,7 +233,7 @@ namespace Phx.Components.Technic
 
                 foreach (IColumnData column in this.sourceState.Columns)
                 {
-                    IControlDataColumnCycles cycles = column.GetOrDefault<IControlDataColumnCycles>(ControlDataKind.ColumnCycleField);
+                    IControlDataColumnCycles cycles = column.GetOrDefault<IControlDataColumnCycles>(ControlDataKind.ColumnCycles);
                     if (cycles.Keys.Length == 0)
                     {
                         continue;

@@ -25,13 +25,13 @@ namespace Phx.Components.Technic
         /// </summary>
         private void SystemYarnCarrier(IRowData row, XElement xmlSystem)
         {
-            IControlDataYcs yarnCarriers = row.GetOrDefault<IControlDataYcs>(ControlDataKind.ControlDataKindYCs);
+            IControlDataYcs yarnCarriers = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
             if (yarnCarriers.Count == 0)
             {
                 return;
             }
 
-            var cd = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.ControlDataKindCarriageDirection);
+            var cd = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
             CarriageDirection carriageDirection = cd.CarriageDirectionInstruction.Value;
 
             var tableYc = singlePattern.Order.TableYc;
@@ -199,7 +199,7 @@ namespace Phx.Components.Technic
                     // carrier is not weft.
                     xYcLayout.Add(new XAttribute("NoQ", !li.IsWeft));
 
-                    IControlDataKnittingSystem rowKS = row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.ControlDataKindKnittingSystem);
+                    IControlDataKnittingSystem rowKS = row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem);
                     if (rowKS.KnittingSystemInstruction.Value == KnittingSystem.RubberBand)
                     {
                         xYcLayout.Add(new XAttribute("AdfCorr", true));
@@ -248,8 +248,8 @@ namespace Phx.Components.Technic
             // A machine with four needle beds has auxiliary front and rear beds.
             bool hasAdditionalBeds = patternProject.PatternCollection.MachineData.Attrib.NeedleBed.Count == 4;
 
-            IControlDataRackingRearType rackingTypeRowRear = row.GetOrDefault<IControlDataRackingRearType>(ControlDataKind.ControlDataKindRackingRearType);
-            IControlDataRackingRearValue rackingValueRowRear = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.ControlDataKindRackingRearValue);
+            IControlDataRackingRearType rackingTypeRowRear = row.GetOrDefault<IControlDataRackingRearType>(ControlDataKind.RackingRearType);
+            IControlDataRackingRearValue rackingValueRowRear = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
 
             // The rear rack is omitted only when both type and value are automatic or unknown; if
             // either is set, the element is written.
@@ -287,7 +287,7 @@ namespace Phx.Components.Technic
                 xmlSystem.Add(xRackValueRear);
             }
 
-            IControlDataRackingAdditionalFrontValue rackingValueRowAddFront = row.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.ControlDataKindRackingAdditionalFrontValue);
+            IControlDataRackingAdditionalFrontValue rackingValueRowAddFront = row.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue);
             // Auxiliary racking is always written as an absolute, normal type rack, and only when
             // the value is not automatic.
             if (hasAdditionalBeds && !(rackingValueRowAddFront.IsAuto))
@@ -299,7 +299,7 @@ namespace Phx.Components.Technic
                         new XAttribute("Relativ", false)));
             }
 
-            IControlDataRackingAdditionalRearValue rackingValueRowAddRear = row.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.ControlDataKindRackingAdditionalRearValue);
+            IControlDataRackingAdditionalRearValue rackingValueRowAddRear = row.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRearValue);
             if (hasAdditionalBeds && !(rackingValueRowAddRear.IsAuto))
             {
                 xmlSystem.Add(new XElement("Rack",
@@ -318,8 +318,8 @@ namespace Phx.Components.Technic
                 return;
             }
 
-            IControlDataHoldDownFront holdDownFront = row.GetOrDefault<IControlDataHoldDownFront>(ControlDataKind.ControlDataKindHoldDownFront);
-            IControlDataHoldDownRear holdDownRear = row.GetOrDefault<IControlDataHoldDownRear>(ControlDataKind.ControlDataKindHoldDownRear);
+            IControlDataHoldDownFront holdDownFront = row.GetOrDefault<IControlDataHoldDownFront>(ControlDataKind.HoldDownFront);
+            IControlDataHoldDownRear holdDownRear = row.GetOrDefault<IControlDataHoldDownRear>(ControlDataKind.HoldDownRear);
 
             // Automatic or missing values are written as 0, so both beds always get a HoldDown
             // element.
@@ -358,7 +358,7 @@ namespace Phx.Components.Technic
         {
             ITableRefStitchLengthSecond table = patternProject.TableStitchLengthSecond;
 
-            IControlDataStitchLengthFront stitchInstruction = row.GetOrDefault<IControlDataStitchLengthSecondFront>(ControlDataKind.ControlDataKindStitchLengthSecondFront);
+            IControlDataStitchLengthFront stitchInstruction = row.GetOrDefault<IControlDataStitchLengthSecondFront>(ControlDataKind.StitchLengthSecondFront);
             // The row must reference an existing table entry; otherwise nothing is written for
             // this bed.
             if (stitchInstruction.Key is null || !table.ContainsKey(stitchInstruction.Key.Value))
@@ -426,7 +426,7 @@ namespace Phx.Components.Technic
         {
             ITableRefStitchLengthSecond table = patternProject.TableStitchLengthSecond;
 
-            IControlDataStitchLengthRear stitchInstruction = row.GetOrDefault<IControlDataStitchLengthSecondRear>(ControlDataKind.ControlDataKindStitchLengthSecondRear);
+            IControlDataStitchLengthRear stitchInstruction = row.GetOrDefault<IControlDataStitchLengthSecondRear>(ControlDataKind.StitchLengthSecondRear);
             // The rear bed follows the same rules as the front bed, using the rear instruction and
             // needle data.
             if (stitchInstruction.Key is null || !table.ContainsKey(stitchInstruction.Key.Value))

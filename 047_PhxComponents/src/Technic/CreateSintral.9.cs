@@ -183,7 +183,7 @@ namespace Phx.Components.Technic
 				return;
 			}
 
-			IControlDataYlc ylcInstruction = row.GetOrDefault<IControlDataYlc>(ControlDataKind.CarriageSystemInstruction);
+			IControlDataYlc ylcInstruction = row.GetOrDefault<IControlDataYlc>(ControlDataKind.Ylc);
 
 			// YARN NEEDS OFFSET: Here only 'Off', End of movement is taken at instruction 'Off' in next carriage key line
 

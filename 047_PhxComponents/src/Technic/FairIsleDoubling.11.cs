@@ -519,7 +519,7 @@ namespace Phx.Components.Technic
 					// Only a knit row on the requested layer qualifies. A row without layer
 					// control data maps to (KwLayer)255, so it never matches layer 0 or 1 and the
 					// search keeps walking back past it.
-					if (markRow.IsKnitRow && (markRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.ControlKwLayer)?.KnittingLayer ?? (KwLayer)255) == layer)
+					if (markRow.IsKnitRow && (markRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer)?.KnittingLayer ?? (KwLayer)255) == layer)
 					{
 						break;
 					}
@@ -534,7 +534,7 @@ namespace Phx.Components.Technic
 
 				// Same border search as the single-layer version, but a row on the other layer
 				// ends the run, so the borders never span rows of the other layer.
-				while (searchRow != null && prevRow != null && searchRow.VisualRowNumber == prevRow.VisualRowNumber && ((prevRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.ControlKwLayer)?.KnittingLayer ?? (KwLayer)255) == layer))
+				while (searchRow != null && prevRow != null && searchRow.VisualRowNumber == prevRow.VisualRowNumber && ((prevRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer)?.KnittingLayer ?? (KwLayer)255) == layer))
 				{
 					lowerBorderRow = prevRow;
 					prevRow = prevRow?.State.GetPreviousRow(prevRow);
@@ -546,7 +546,7 @@ namespace Phx.Components.Technic
 
 				// The stepping row here is the lowest one across all layers and both sides, so the
 				// upper border stops before the first shaping step of any of them.
-				while (searchRow != null && nextRow != null && searchRow.VisualRowNumber == nextRow.VisualRowNumber && ((nextRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.ControlKwLayer)?.KnittingLayer ?? (KwLayer)255) == layer) && nextRow.RowIndex < steppingRow.RowIndex)
+				while (searchRow != null && nextRow != null && searchRow.VisualRowNumber == nextRow.VisualRowNumber && ((nextRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer)?.KnittingLayer ?? (KwLayer)255) == layer) && nextRow.RowIndex < steppingRow.RowIndex)
 				{
 					if (nextRow.IsTransferRow)
 					{

@@ -280,8 +280,8 @@ namespace Phx.Components.Technic
                 else
                 {
                     IRowData inserted = destinationMergedState.StateData.GetRowByUid(actInserted.rowInPattern.RowId);
-                    IControlDataRackingRearValueRw insertedRackingValue = inserted.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingValue).GetWriteable();
-                    IControlDataRackingRearValueRw deleteInsertedRackingValue = deleteInserted.rowInPattern.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingValue).GetWriteable();
+                    IControlDataRackingRearValueRw insertedRackingValue = inserted.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).GetWriteable();
+                    IControlDataRackingRearValueRw deleteInsertedRackingValue = deleteInserted.rowInPattern.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).GetWriteable();
                     int? insertedRacking = insertedRackingValue.Value == null ? (int?)null : (int)insertedRackingValue.Value;
                     int? deleteInsertedRacking = deleteInsertedRackingValue.Value == null ? (int?)null : (int)deleteInsertedRackingValue.Value;
 
@@ -357,7 +357,7 @@ namespace Phx.Components.Technic
                             }
                             actInserted = insertedMergedRowInfos.ElementAt(k);
                             inserted = destinationMergedState.StateData.GetRowByUid(actInserted.rowInPattern.RowId);
-                            insertedRackingValue = inserted.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingValue).GetWriteable();
+                            insertedRackingValue = inserted.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).GetWriteable();
                             insertedRacking = insertedRackingValue.Value == null ? (int?)null : (int)insertedRackingValue.Value;
 
                             bool insertRacking = false;

@@ -63,9 +63,9 @@ namespace Phx.Components.Technic
 					}
 					else
 					{
-						var rackingValueKe = rowInKe.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.Racking).Value ?? 0;
-						var rackingMaxKe = rowInKe.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.Racking).RackingMaxInstruction ?? 0;
-						var rackingRelationKe = rowInKe.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.Racking).RackingRelationInstruction ?? 0;
+						var rackingValueKe = rowInKe.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value ?? 0;
+						var rackingMaxKe = rowInKe.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).RackingMaxInstruction ?? 0;
+						var rackingRelationKe = rowInKe.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).RackingRelationInstruction ?? 0;
 
 						IRowData iRowInPattern = null;
 						if (indexOfInsertingNewRow < insertedRows.Count)
@@ -223,7 +223,7 @@ namespace Phx.Components.Technic
 				if (normalKnitSelect.Skip(fromIndex).Take(toIndex).All(n => NeedleActionId.Alternative == n) && normalTransfSelect.Skip(fromIndex).Take(toIndex).All(n => NeedleActionId.Alternative == n))
 					continue;
 
-				var cdRackingValue = rowInKe.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.Racking);
+				var cdRackingValue = rowInKe.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
 				var rackingValueKe = cdRackingValue.Value ?? 0;
 				var rackingMaxKe = cdRackingValue.RackingMaxInstruction.GetValueOrDefault();
 				var rackingRelationKe = cdRackingValue.RackingRelationInstruction.GetValueOrDefault();

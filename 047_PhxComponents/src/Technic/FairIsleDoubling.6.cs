@@ -133,7 +133,7 @@ namespace Phx.Components.Technic
                         SetOutsideFormSrcRowAndNeedleToInsertedRow(rowOfPattern, rowBeforeInPattern, isWidening,
                             infoPattern.shapeRangesMarkRow, infoPattern.shapeRangesSteppingRow);
                         IControlDataRackingRearValue rpruleInKe = ruleInKeRow.GetOrDefault<IControlDataRackingRearValue>(
-                            ControlDataKind.RackingRear)!;
+                            ControlDataKind.RackingRearValue)!;
                         sbyte rackValueKe = rpruleInKe.Value.GetValueOrDefault();
                         RackingMax rackMaxKe = rpruleInKe.RackingMaxInstruction.GetValueOrDefault();
                         RackingRelation rackRelationKe = rpruleInKe.RackingRelationInstruction.GetValueOrDefault();
@@ -475,7 +475,7 @@ namespace Phx.Components.Technic
                     if (keRowAfter != null)
                     {
                         sbyte keValueAfter = info.tileEx.tile.StateData.GetRowByIndex(keRowAfter.RowIndex).GetOrDefault<IControlDataRackingRearValue>(
-                            ControlDataKind.RackingRear)!.Value!.GetValueOrDefault();
+                            ControlDataKind.RackingRearValue)!.Value!.GetValueOrDefault();
                         if (infoBefore.rackValueKe != keValueAfter)
                         {
                             KeTile.RowData? keRowBefore = infoBefore.tileEx.tile.RowList.FirstOrDefault(
@@ -488,7 +488,7 @@ namespace Phx.Components.Technic
                                     keRowBefore.RangeMarkRanges.Any())
                                 {
                                     sbyte valueKeBefore = keRowInKeTileBefore.GetOrDefault<IControlDataRackingRearValue>(
-                                        ControlDataKind.RackingRear)!.Value!.GetValueOrDefault();
+                                        ControlDataKind.RackingRearValue)!.Value!.GetValueOrDefault();
                                     sbyte keAfter = 0;
                                     if ((info.rackValueKe < 0 && keValueAfter > 0) ||
                                         (info.rackValueKe > 0 && keValueAfter < 0))
@@ -519,10 +519,10 @@ namespace Phx.Components.Technic
                 {
                     sbyte patternRackingValue =
                         info.rowInPattern.GetOrDefault<IControlDataRackingRearValue>(
-                        ControlDataKind.RackingRear)!.Value!.GetValueOrDefault();
+                        ControlDataKind.RackingRearValue)!.Value!.GetValueOrDefault();
                     sbyte patternRackingValueBefore =
                         info.rowBeforeInPattern.GetOrDefault<IControlDataRackingRearValue>(
-                        ControlDataKind.RackingRear)!.Value!.GetValueOrDefault();
+                        ControlDataKind.RackingRearValue)!.Value!.GetValueOrDefault();
                     // In a fold, when narrowing, the limit is lowered to one less than the current
                     // racking magnitude if the racking keeps its sign, grows, and would exceed the
                     // limit together with the following fold rows. For example, a value of 3 gives

@@ -1011,7 +1011,7 @@ namespace Phx.Components.Technic
                     if (rows[i].IsKnittingInRow && !keVRow.VisualRowKnitDirection.HasValue)
                     {
                         IRowData knittingInRow = keTile.StateData.GetRowByIndex(rows[i].RowIndex);
-                        keVRow.VisualRowKnitDirection = knittingInRow?.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirectionKind)?.CarriageDirectionInstruction;
+                        keVRow.VisualRowKnitDirection = knittingInRow?.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection)?.CarriageDirectionInstruction;
                     }
                 }
 
@@ -1061,7 +1061,7 @@ namespace Phx.Components.Technic
                                 if (!keVRow.VisualRowKnitDirection.HasValue)
                                 {
                                     IRowData knittingInRow = keTile.StateData.GetRowByIndex(rows[n].RowIndex);
-                                    keVRow.VisualRowKnitDirection = knittingInRow?.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirectionKind)?.CarriageDirectionInstruction;
+                                    keVRow.VisualRowKnitDirection = knittingInRow?.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection)?.CarriageDirectionInstruction;
                                     // A row without its own direction takes the direction of the
                                     // preceding needle-allocation row.
                                     if (!keVRow.VisualRowKnitDirection.HasValue && previewCarriageDirection.HasValue)
@@ -1098,7 +1098,7 @@ namespace Phx.Components.Technic
                 // row. It is cleared once a visual row is added.
                 if (visualIndex != firstVisRowIndexDataRows && rows[ind].SymbolId.IsSearchRowNeedleAllocation())
                 {
-                    previewCarriageDirection = keTile.StateData.GetRowByIndex(rows[ind].RowIndex)?.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirectionKind)?.CarriageDirectionInstruction;
+                    previewCarriageDirection = keTile.StateData.GetRowByIndex(rows[ind].RowIndex)?.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection)?.CarriageDirectionInstruction;
                 }
 
                 // Rechteck-Markierungsbereiche ermitteln
@@ -1232,7 +1232,7 @@ namespace Phx.Components.Technic
                     vri.NaSymbolId = symIdRow1.Where((i, n) => n >= vri.VisualRowFromNeedle && n < vri.VisualRowFromNeedle + vri.VisualRowTileWidth).ToArray();
 
                     row = KeData.KeElemData.StateData.GetRowByIndex(vri.VisualRowIndex);
-                    vri.VisualRowLayer = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayerKind)!.KnittingLayer ?? KwLayer.NotSet;
+                    vri.VisualRowLayer = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer)!.KnittingLayer ?? KwLayer.NotSet;
                 }
                 else if (!isFirst)
                 {
@@ -1259,7 +1259,7 @@ namespace Phx.Components.Technic
                         {
                             if (isFirstRow)
                             {
-                                vri.VisualRowLayer = ird.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayerKind)!.KnittingLayer ?? KwLayer.NotSet;
+                                vri.VisualRowLayer = ird.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer)!.KnittingLayer ?? KwLayer.NotSet;
                                 isFirstRow = false;
                             }
 
@@ -1337,7 +1337,7 @@ namespace Phx.Components.Technic
             FirstVisualRowStartWidht = -1;
             
             KwLayer? firstLayer = null;
-            IControlDataColumnKwLayer nPatrowwithkwlayer = this.KeData.KeElemData.StateData.GetColumnByIndex(FromNeedleFm)?.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayerKind);
+            IControlDataColumnKwLayer nPatrowwithkwlayer = this.KeData.KeElemData.StateData.GetColumnByIndex(FromNeedleFm)?.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer);
             if (nPatrowwithkwlayer?.KnittingLayer.HasValue == true)
             {
                 firstLayer = nPatrowwithkwlayer.KnittingLayer;

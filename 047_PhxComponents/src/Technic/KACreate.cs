@@ -666,11 +666,11 @@ namespace Phx.Components.Technic
                 {
                     // Rows count only when their Ma control value is set and matches this
                     // arrangement's key. Their front colours are collected over all patterns.
-                    var ke = i?.GetOrDefault<IControlDataMa>(ControlDataKind.Ma).Key;
+                    var ke = i?.GetOrDefault<IControlDataMa>(ControlDataKind.MA).Key;
                     if (ke != null)
                     {
                         KeKey16 searchMa = new KeKey16(ke.Value, KnittingTechnology.Undefined, MirrorKind.None);
-                        if (!i.IsDefault(ControlDataKind.Ma)
+                        if (!i.IsDefault(ControlDataKind.MA)
                              && (moduleArrangementElementData.Key.Key == searchMa.Key))
                         {
                             return true;

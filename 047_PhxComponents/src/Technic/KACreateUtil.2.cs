@@ -355,7 +355,7 @@ namespace Phx.Components.Technic
           else if (1 == aRowRangeAll.Count)
           {
             var rowDataAll = aRowRangeAll.FirstOrDefault();
-            var tmpRack = (IControlDataRackingRearValue)rowDataAll.GetOrDefault(ControlDataKind.Racking);
+            var tmpRack = (IControlDataRackingRearValue)rowDataAll.GetOrDefault(ControlDataKind.RackingRearValue);
             // A missing racking value counts as zero.
             if (tmpRack.IsUnknown || tmpRack.IsTransparent || (0 == (tmpRack.Value ?? 0)))
             {

@@ -188,7 +188,7 @@ namespace Phx.Components.Technic
             IRowData keRow = performInsertData.KeData.KeElemData.StateData.GetRowByIndex(nKeId);
             if (null != keRow)
             {
-              var rangeKeys = keRow.GetOrDefault<IControlDataRowRangeMarks>(ControlDataKind.TechnicKnittingIgnoreColorRange);
+              var rangeKeys = keRow.GetOrDefault<IControlDataRowRangeMarks>(ControlDataKind.RowRangeMarks);
               if (rangeKeys.Keys.Any())
               {
                 bMultiColor = true;

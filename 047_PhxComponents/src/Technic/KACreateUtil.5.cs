@@ -41,7 +41,7 @@ namespace Phx.Components.Technic
                 // A row qualifies only when its Ma key differs from Key16.Empty and its knitting
                 // system instruction is not FIX. A row with no knitting system entry gives null,
                 // which counts as not FIX.
-                if (rowData != null && (rowData.GetOrDefault<IControlDataMa>(ControlDataKind.ControlDataKindMa)?.Key ?? Key16.Empty).Key != Key16.Empty.Key && rowData.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.ControlDataKindKnittingSystem)?.KnittingSystemInstruction != IControlDataEnums.KnittingSystem.FIX)
+                if (rowData != null && (rowData.GetOrDefault<IControlDataMa>(ControlDataKind.MA)?.Key ?? Key16.Empty).Key != Key16.Empty.Key && rowData.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem)?.KnittingSystemInstruction != IControlDataEnums.KnittingSystem.FIX)
                 {
                   if (rowData.IsEmptyOrNANotRow)
                   {
@@ -59,7 +59,7 @@ namespace Phx.Components.Technic
               if (uint.MaxValue != tStruct.RowUid)
               {
                 IRowData rowData = this.SrcState.GetRowByUid(tStruct.RowUid);
-                if (rowData != null && (rowData.GetOrDefault<IControlDataMa>(ControlDataKind.ControlDataKindMa)?.Key ?? Key16.Empty).Key != Key16.Empty.Key && rowData.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.ControlDataKindKnittingSystem)?.KnittingSystemInstruction != IControlDataEnums.KnittingSystem.FIX)
+                if (rowData != null && (rowData.GetOrDefault<IControlDataMa>(ControlDataKind.MA)?.Key ?? Key16.Empty).Key != Key16.Empty.Key && rowData.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem)?.KnittingSystemInstruction != IControlDataEnums.KnittingSystem.FIX)
                 {
                   if (rowData.IsEmptyOrNANotRow)
                   {

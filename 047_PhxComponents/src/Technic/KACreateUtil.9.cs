@@ -76,13 +76,13 @@ namespace Phx.Components.Technic
             // get the matching sinker racking type with a zero rear racking value.
             if (row1.IsCastOffLoopSinkRow || row1.IsTransferRow)
             {
-                var backType = row1.GetOrDefault<IControlDataRackingRearType>(ControlDataKind.BackType).GetWriteable();
+                var backType = row1.GetOrDefault<IControlDataRackingRearType>(ControlDataKind.RackingRearType).GetWriteable();
                 RackingTypeKind type = row1.IsCastOffLoopSinkRow ? RackingTypeKind.CASTOFF_SINKER : RackingTypeKind.TRANSFER_SINKER;
                 backType.SetRackingType(type);
-                row1.Set(ControlDataKind.BackType, backType);
-                var value = row1.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.BackValue).GetWriteable();
+                row1.Set(ControlDataKind.RackingRearType, backType);
+                var value = row1.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).GetWriteable();
                 value.SetValue(0);
-                row1.Set(ControlDataKind.BackValue, value);
+                row1.Set(ControlDataKind.RackingRearValue, value);
             }
             var copyKe = new KeData(patternModul, ik, null)
             {
@@ -205,7 +205,7 @@ namespace Phx.Components.Technic
 
             if (shadowKe.StateData.Rows.All(i =>
             {
-                var ctlRacking = i.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.BackValue);
+                var ctlRacking = i.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
                 if (ctlRacking == null || RackingRelation.Relative != ctlRacking.RackingRelationInstruction)
                     return true;
                 return false;
@@ -218,7 +218,7 @@ namespace Phx.Components.Technic
             // without a racking value or without a value resets the sum to zero.
             foreach (var roww in copyKe.StateData.Rows.Where(i => i.IsTechnicalRow))
             {
-                var ctlRac = roww.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.BackValue).GetWriteable();
+                var ctlRac = roww.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).GetWriteable();
                 if (ctlRac != null)
                 {
                     if (RackingRelation.Relative == ctlRac.RackingRelationInstruction)
@@ -234,7 +234,7 @@ namespace Phx.Components.Technic
                         {
                             passiveSum = 0;
                         }
-                        roww.Set(ControlDataKind.BackValue, ctlRac);
+                        roww.Set(ControlDataKind.RackingRearValue, ctlRac);
                         continue;
                     }
                     passiveSum = (sbyte)(ctlRac.Value ?? 0);

@@ -76,21 +76,21 @@ namespace Phx.Components.Technic
                             case ModuleRegionKind.KW_InfoOptional:
                                 // A warning is only raised when this returns false, so front-layer
                                 // rows are required in KW_Main and KW_InfoOptional regions.
-                                if (row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KW_KnittingLayer).KnittingLayer != KwLayer.L0) //required for KEC_FrontPatternRowFound
+                                if (row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer != KwLayer.L0) //required for KEC_FrontPatternRowFound
                                     warn = false;
                                 break;
                             case ModuleRegionKind.KW_InfoRowColorItem:
                             case ModuleRegionKind.KW_InfoRowColorItemDrk:
                                 // Likewise, rows in row-color-item regions must be on the rear
                                 // layer. Other region kinds skip the layer check.
-                                if (row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KW_KnittingLayer).KnittingLayer != KwLayer.L1) //required for KEC_RearRepeatRowFound
+                                if (row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer != KwLayer.L1) //required for KEC_RearRepeatRowFound
                                     warn = false;
                                 break;
                         }
 
                         if (!warn)
                         {
-                            (uint? ColumnId, uint RowId, ControlDataKind? dataKind) kecErrorPinPos = (null, row.RowId, ControlDataKind.KW_KnittingLayer);
+                            (uint? ColumnId, uint RowId, ControlDataKind? dataKind) kecErrorPinPos = (null, row.RowId, ControlDataKind.KwLayer);
                             string searchQuery = this.searchSyntaxGenerator.SearchRowById(row.RowId);
                             // One message object per kind collects every offending location. Later
                             // hits append their pin and query in the same order.

@@ -129,8 +129,8 @@ namespace Phx.Components.Technic
                         // only when a design row was met before it in the group.
                         if (rowData.IsKnitRow && knitRowCount == 1 && designRow != null)
                         { //Check if racking of design and technic row is equal
-                            var designRackingValue = designRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRear);
-                            var technicRackingValue = rowData.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRear);
+                            var designRackingValue = designRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
+                            var technicRackingValue = rowData.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
                             
                             if (designRackingValue.Value != null)
                             {
@@ -142,7 +142,7 @@ namespace Phx.Components.Technic
                                     // There is no column. The pin points at the rear racking
                                     // control field of the technical row, while the selection
                                     // covers both the design and the technical row.
-                                    var pinPos = (columnId: default(uint?), rowId: rowData.RowId, controlDataKind: new ControlDataKind?(ControlDataKind.RackingRear));
+                                    var pinPos = (columnId: default(uint?), rowId: rowData.RowId, controlDataKind: new ControlDataKind?(ControlDataKind.RackingRearValue));
                                     var selectionQuery = searchSyntaxGenerator.SearchRowsById(designRow.RowId, rowData.RowId);
 
                                     if (!kecErrorMessages.ContainsKey(KECheckMessageKind.KEC_DifferentRacking))

@@ -124,14 +124,14 @@ internal partial class KEInsert : IKEInsert {
 
 
         IDefaultNeedleData defaultData = srcStateData.DefaultNeedleData ?? throw new NullReferenceException(nameof(defaultData));
-        var rackingRearSrc = (IControlDataRackingRearValue)rowPackA.GetOrDefault(ControlDataKind.RackingRear);
-        var rackingRearWriteDest = (IControlDataRackingRearValueRw)rowPackB.GetOrDefault(ControlDataKind.RackingRear);
-        var rackingAdditionalFrontSrc = (IControlDataRackingAdditionalFrontValue)rowPackA.GetOrDefault(ControlDataKind.RackingAdditionalFront);
+        var rackingRearSrc = (IControlDataRackingRearValue)rowPackA.GetOrDefault(ControlDataKind.RackingRearValue);
+        var rackingRearWriteDest = (IControlDataRackingRearValueRw)rowPackB.GetOrDefault(ControlDataKind.RackingRearValue);
+        var rackingAdditionalFrontSrc = (IControlDataRackingAdditionalFrontValue)rowPackA.GetOrDefault(ControlDataKind.RackingAdditionalFrontValue);
         var rackingAdditionalFrontWriteDest =
-                   (IControlDataRackingAdditionalFrontValueRw)rowPackB.GetOrDefault(ControlDataKind.RackingAdditionalFront);
-        var rackingAdditionalRearSrc = (IControlDataRackingAdditionalRearValue)rowPackA.GetOrDefault(ControlDataKind.RackingAdditionalRear);
+                   (IControlDataRackingAdditionalFrontValueRw)rowPackB.GetOrDefault(ControlDataKind.RackingAdditionalFrontValue);
+        var rackingAdditionalRearSrc = (IControlDataRackingAdditionalRearValue)rowPackA.GetOrDefault(ControlDataKind.RackingAdditionalRearValue);
         var rackingAdditionalRearWriteDest =
-            (IControlDataRackingAdditionalRearValueRw)rowPackB.GetOrDefault(ControlDataKind.RackingAdditionalRear);
+            (IControlDataRackingAdditionalRearValueRw)rowPackB.GetOrDefault(ControlDataKind.RackingAdditionalRearValue);
         var sourceRowWrite = rowPackB.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.Source).GetWriteable();
         var valuesSource = sourceRowWrite.OpenDirectData();
         var sourceRowWriteRow = rowPackB.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).GetWriteable();
@@ -145,17 +145,17 @@ internal partial class KEInsert : IKEInsert {
         if (IsKeRacking) {
             if (rackingRearSrc.Value != null) {
                 rackingRearWriteDest.SetValue((sbyte)rackingRearSrc.Value);
-                rowPackB.Set(ControlDataKind.RackingRear, rackingRearWriteDest);
+                rowPackB.Set(ControlDataKind.RackingRearValue, rackingRearWriteDest);
             }
 
             if (rackingAdditionalFrontSrc.Value != null) {
                 rackingAdditionalFrontWriteDest.SetValue((sbyte)rackingAdditionalFrontSrc.Value);
-                rowPackB.Set(ControlDataKind.RackingAdditionalFront, rackingAdditionalFrontWriteDest);
+                rowPackB.Set(ControlDataKind.RackingAdditionalFrontValue, rackingAdditionalFrontWriteDest);
             }
 
             if (rackingAdditionalRearSrc.Value != null) {
                 rackingAdditionalRearWriteDest.SetValue((sbyte)rackingAdditionalRearSrc.Value);
-                rowPackB.Set(ControlDataKind.RackingAdditionalRear, rackingAdditionalRearWriteDest);
+                rowPackB.Set(ControlDataKind.RackingAdditionalRearValue, rackingAdditionalRearWriteDest);
             }
         }
 

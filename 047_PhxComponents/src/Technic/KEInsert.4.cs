@@ -299,12 +299,12 @@ namespace Phx.Components.Technic
 				case ControlDataKind.TechnicYPlat: return Component.KeYPlat;
 				case ControlDataKind.DesignRacking: return Component.KeRacking;
 				case ControlDataKind.TechnicRacking: return Component.KeRacking;
-				case ControlDataKind.YarnCarrier: return Component.YarnCarrier;
+				case ControlDataKind.Ycs: return Component.YarnCarrier;
 				case ControlDataKind.StitchLength: return Component.StitchLength;
 				case ControlDataKind.XFixPlatinesColor: return Component.FixPlatines;
 				case ControlDataKind.DesignRapport: return Component.KeRapport;
 				case ControlDataKind.RemoteControl: return Component.RemoteControl;
-				case ControlDataKind.TakeDown: return Component.TakeDown;
+				case ControlDataKind.TakeDownMain: return Component.TakeDown;
 				case ControlDataKind.Fabric: return Component.Fabric;
 				case ControlDataKind.DesignSinker: return Component.KeSinker;
 				case ControlDataKind.ColorAlignment: return Component.StructureJacquardProperties;

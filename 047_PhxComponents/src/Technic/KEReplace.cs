@@ -112,7 +112,7 @@ namespace Phx.Components.Technic
         {
           // Rows that belong to an ignored module arrangement are left untouched. Rows without an
           // arrangement key are never skipped.
-          var moduleArrangementKey = row.GetOrDefault<IControlDataMa>(ControlDataKind.MaKey).Key;
+          var moduleArrangementKey = row.GetOrDefault<IControlDataMa>(ControlDataKind.MA).Key;
           var uMaKey = moduleArrangementKey.HasValue ? new Key16(moduleArrangementKey.Value.Key) : Key16.Empty;
           if (Key16.Empty.Key != uMaKey.Key)
           {

@@ -37,7 +37,7 @@ namespace Phx.Components.Technic
 		/// </summary>
 		private readonly ControlDataKind[] alwaysCopiedControlData = new ControlDataKind[]
 		{
-				ControlDataKind.Racking,
+				ControlDataKind.RackingRearValue,
 				ControlDataKind.ConversionOut,
 				ControlDataKind.ConversionIn,
 				ControlDataKind.SpeedColor,
@@ -54,8 +54,8 @@ namespace Phx.Components.Technic
 		/// </summary>
 		private readonly ControlDataKind[] alwaysCopiedControlDataKw = new ControlDataKind[]
 		{
-				ControlDataKind.Racking,
-				ControlDataKind.KwLageKw,
+				ControlDataKind.RackingRearValue,
+				ControlDataKind.KwLayer,
 				ControlDataKind.SensingKwLayerKw,
 				ControlDataKind.Message,
 				ControlDataKind.MessageKw
@@ -225,19 +225,19 @@ namespace Phx.Components.Technic
 
 					if (knitRow != null && designRowForCopy != null)
 					{
-						var dataKwLageTarget = designRowForCopy.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLageKw).GetWriteable();
-						var dataKwLageSource = knitRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLageKw);
+						var dataKwLageTarget = designRowForCopy.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).GetWriteable();
+						var dataKwLageSource = knitRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer);
 
 						// An unset or default layer on the knit row removes the design row's layer
 						// entry, rather than writing an empty value.
-						if (!dataKwLageSource.KnittingLayer.HasValue || knitRow.IsDefault(ControlDataKind.KwLageKw))
+						if (!dataKwLageSource.KnittingLayer.HasValue || knitRow.IsDefault(ControlDataKind.KwLayer))
 						{
-							designRowForCopy.Remove(ControlDataKind.KwLageKw);
+							designRowForCopy.Remove(ControlDataKind.KwLayer);
 							continue;
 						}
 
 						dataKwLageTarget.SetKnittingLayer(dataKwLageSource.KnittingLayer.Value);
-						designRowForCopy.Set(ControlDataKind.KwLageKw, dataKwLageTarget);
+						designRowForCopy.Set(ControlDataKind.KwLayer, dataKwLageTarget);
 					}
 				}
 			}
@@ -321,7 +321,7 @@ namespace Phx.Components.Technic
 				// default.
 				for (var row = firstRow; row <= lastRow; row++)
 				{
-					var kwLayer = sourceState.Rows[row].GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLageKw).KnittingLayer.GetValueOrDefault();
+					var kwLayer = sourceState.Rows[row].GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer.GetValueOrDefault();
 
 					if (kwLayer == KwLayer.L0) hasKwLayer0 = true;
 					else if (kwLayer == KwLayer.L1) hasKwLayer1 = true;
@@ -576,14 +576,14 @@ namespace Phx.Components.Technic
 			var newControlDataColumn = 0;
 			for (var srcKwKeColumn = firstSelectedNeedle; srcKwKeColumn <= lastSelectedNeedle; srcKwKeColumn++)
 			{
-				var cdLageSource = sourceState.GetColumnByIndex(srcKwKeColumn).GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.KwLayerKw);
+				var cdLageSource = sourceState.GetColumnByIndex(srcKwKeColumn).GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer);
 
 				// Source columns beyond the module width are skipped, so no target column is
 				// written twice.
 				if (newControlDataColumn >= newModule.StateData.NrOfNeedles) { continue; }
 
 				var targetColumnData = newModule.StateData.GetColumnByIndex(newControlDataColumn);
-				var cdLageTarget = targetColumnData.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.KwLayerKw).GetWriteable();
+				var cdLageTarget = targetColumnData.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).GetWriteable();
 				var applyDefault = true;
 
 				if (cdLageSource.GetWriteable() is IControlDataColumnKwLayerRw targetValue)
@@ -601,7 +601,7 @@ namespace Phx.Components.Technic
 					// 2→Kw1, and so on.
 					cdLageTarget.SetKnittingLayer(newControlDataColumn % 2 == 0 ? KwLayer.L1 : KwLayer.L0);
 				}
-				targetColumnData.Set(ControlDataKind.KwLayerKw, cdLageTarget);
+				targetColumnData.Set(ControlDataKind.ColumnKwLayer, cdLageTarget);
 				newControlDataColumn++;
 			}
 		}

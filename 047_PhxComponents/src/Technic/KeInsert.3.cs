@@ -84,7 +84,7 @@ internal partial class KEInsert : IKEInsert
             // rows. A KePattern tile also takes SewingLine because its rows are mixed.
             cDK = new[]
             {
-                ControlDataKind.KeID, ControlDataKind.KeRack, ControlDataKind.KeRotationAxisJump, ControlDataKind.KeEdge, ControlDataKind.KeDistr
+                ControlDataKind.KeID, ControlDataKind.RackingRearValue, ControlDataKind.KeRotationAxisJump, ControlDataKind.KeEdge, ControlDataKind.KeDistr
             }; // reine KE-Zeilen
             if (ikeisData.KETile != null && ModuleTypes.KePattern == ikeisData.KETile.ModuleType)
             {
@@ -407,12 +407,12 @@ internal partial class KEInsert : IKEInsert
                                     destRowData.Set(cdk, destCdkus);
                                 }
                             }
-                            else if ((ControlDataKind.KeRack != cdk && destCdkData.IsAuto)
+                            else if ((ControlDataKind.RackingRearValue != cdk && destCdkData.IsAuto)
                                      || (t3 != null && t3.IsUnknown) || isForceWriting || destRowData.IsDefault(sourceCdk))
                             {
                                 // Is CKD auto or are we forced to override
                                 destCdkData = writeControlDataKind;
-                                if (destPattern && ControlDataKind.KeRack == cdk)
+                                if (destPattern && ControlDataKind.RackingRearValue == cdk)
                                 {
                                     //Pattern
                                     if (destCdkData is IControlDataRackingRearValueRw destr)
@@ -437,7 +437,7 @@ internal partial class KEInsert : IKEInsert
                         // insert default values if kce and isAuto = false
                         if (isSetNotCopiedCdKtoEmpty)
                         {
-                            if (ControlDataKind.KeRack == cdk)
+                            if (ControlDataKind.RackingRearValue == cdk)
                             {
                                 if (destCdkData is IControlDataRackingRearValueRw t3)
                                 {
@@ -491,12 +491,12 @@ internal partial class KEInsert : IKEInsert
     /// <returns>true a ?-value is encountered  false all other cases</returns>
     public bool IsRackingQuestionMark(ControlDataKind cdk, IRowData rowData)
     {
-        if (ControlDataKind.KeRack == cdk)
+        if (ControlDataKind.RackingRearValue == cdk)
         {
             if (rowData != null)
             {
                 // t4 is the same reference as t3, so the null test on t3 also covers t4.
-                var t3 = rowData.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.KeRack);
+                var t3 = rowData.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
                 var t4 = t3 as IControlDataRackingRearValue;
                 if (t3 != null && t4.IsUnknown)
                 {
@@ -516,11 +516,11 @@ internal partial class KEInsert : IKEInsert
     {
         // The writable copy gets the unknown flag and is written back, so the marker ends up
         // stored in the row. A row whose racking entry is not writable is left unchanged.
-        if (rowData.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.KeRack)
+        if (rowData.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue)
                 .GetWriteable() is IControlDataRackingRearValueRw t3)
         {
             t3.IsUnknown = true;
-            rowData.Set(ControlDataKind.KeRack, t3);
+            rowData.Set(ControlDataKind.RackingRearValue, t3);
         }
     }
 }

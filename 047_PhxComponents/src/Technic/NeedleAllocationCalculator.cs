@@ -234,12 +234,12 @@ namespace Phx.Components.Technic {
             IRowData row = state.GetRowByIndex(rowIndex);
             // Rear racking: front needle i faces rear needle i - racking. Example: with racking 2,
             // front 5 faces rear 3.
-            int distanceFrontToRear = (row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RearRacking).Value ?? (sbyte)0);
+            int distanceFrontToRear = (row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value ?? (sbyte)0);
             SystemFunctionKind? systemFunction = row.GetOrDefault<IControlDataSystemFunction>(ControlDataKind.SystemFunction).SystemFunction;
             bool deliveringAsRearFallers = systemFunction == SystemFunctionKind.DeliveringAsRearFallers || systemFunction == SystemFunctionKind.DeliveringAsAllRearFallers;
             bool deliveringAsAdditionalRearFallers = systemFunction == SystemFunctionKind.DeliveringAsAdditionalRearFallers || systemFunction == SystemFunctionKind.DeliveringAsAllRearFallers;
-            int distanceFrontRearToBothAdditionalBed = (row.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.AdditionalFrontRacking).Value ?? (sbyte)0);
-            int distanceRearToWorkingNeedleAndAdditionalRearNeedle = (row.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.AdditionalRearRacking).Value ?? (sbyte)0);
+            int distanceFrontRearToBothAdditionalBed = (row.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue).Value ?? (sbyte)0);
+            int distanceRearToWorkingNeedleAndAdditionalRearNeedle = (row.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRearValue).Value ?? (sbyte)0);
             INeedleDataNeedleAllocationFrontRw fromActionNeedleAllocationFrontRW = row.GetOrDefault<INeedleDataNeedleAllocationFront>(NeedleDataKind.NeedleAllocationFront).GetWriteable();
             INeedleDataNeedleAllocationRearRw toStateNeedleAllocationRearRW = row.GetOrDefault<INeedleDataNeedleAllocationRear>(NeedleDataKind.NeedleAllocationRear).GetWriteable();
             NeedleActionId[] toActionNeedleActionFront;

@@ -24,11 +24,11 @@ internal static class PostProcessingStrokeGeneration
             if (kms != null
                 && kms.Value == KnittingSystem.UPD)
             {
-                var takeDown = row.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.TD_Main);
+                var takeDown = row.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.TakeDownMain);
 
                 // UPD rows with auto or default take-down get TD with value 0, but only on
                 // needle-bar/needle/sinker machines configured with take-down in empty strokes W0.
-                if (takeDown.IsAuto || row.IsDefault(ControlDataKind.TD_Main))
+                if (takeDown.IsAuto || row.IsDefault(ControlDataKind.TakeDownMain))
                 {
                     if (globAccessor.McConfigData.MachineData.Attrib.BaseData.NeedleSelection ==
                         NeedleSelection.NeedleBar_Needle_Sinker)
@@ -38,7 +38,7 @@ internal static class PostProcessingStrokeGeneration
                             var tdWritable = takeDown.GetWriteable();
                             tdWritable.SetTakeDownMainInstruction(TakeDownMain.TD);
                             tdWritable.SetKeyOrValue(0);
-                            row.Set(ControlDataKind.TD_Main, tdWritable);
+                            row.Set(ControlDataKind.TakeDownMain, tdWritable);
                         }
                     }
                 }
@@ -104,7 +104,7 @@ internal static class PostProcessingStrokeGeneration
             // The last YC item with Clamp decides which definition color is checked for autark
             // yarn carrier movement.
             var ycDefinitionColorKeyToAutarkClamp = Key16.Empty;
-            foreach (var ycItem in row.GetOrDefault<IControlDataYcs>(ControlDataKind.YC))
+            foreach (var ycItem in row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs))
             {
                 if (ycItem.Clamp == ClampInstruction.Clamp)
                 {
@@ -180,8 +180,8 @@ internal static class PostProcessingStrokeGeneration
 
         var rrpossibleTransfer = false;
         var rrpossibleTD = false;
-        var tdRrrowBefore = firstRow.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.TD_Main);
-        var strokeRow = firstRow.GetOrDefault<IControlDataStrokeNumber>(ControlDataKind.StrokeNr);
+        var tdRrrowBefore = firstRow.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.TakeDownMain);
+        var strokeRow = firstRow.GetOrDefault<IControlDataStrokeNumber>(ControlDataKind.StrokeNumber);
         var isRRHaveTransfer = false;
         var problemRowIds = new System.Collections.Generic.List<uint>();
 
@@ -189,7 +189,7 @@ internal static class PostProcessingStrokeGeneration
         {
             // A new stroke group starts when the stroke number rises above the group's first row,
             // or at the last row. Rows with no stroke number never start a group.
-            var strokenr = row.GetOrDefault<IControlDataStrokeNumber>(ControlDataKind.StrokeNr).Number;
+            var strokenr = row.GetOrDefault<IControlDataStrokeNumber>(ControlDataKind.StrokeNumber).Number;
 
             // nr is taken from the current row and nrr from the group's first row. Both become
             // null when no stroke number is set.
@@ -205,7 +205,7 @@ internal static class PostProcessingStrokeGeneration
                 // starts a group counts toward the next group, not the one being applied.
                 FixRackingApply(rackingFromRow, rackingToRow, globAccessor, problemRowIds, rrpossibleTD, rrpossibleTransfer, isRRHaveTransfer, nadel, racking, nadelWithRacking, autoRow1, tdRrrowBefore);
 
-                strokeRow = row.GetOrDefault<IControlDataStrokeNumber>(ControlDataKind.StrokeNr);
+                strokeRow = row.GetOrDefault<IControlDataStrokeNumber>(ControlDataKind.StrokeNumber);
                 // This row is the first row of the next group. rackingToRow still points at the
                 // previous row until it is updated at the end of the loop.
                 rackingFromRow = row.RowIndex;
@@ -253,7 +253,7 @@ internal static class PostProcessingStrokeGeneration
                     isRRHaveTransfer = true;
             }
 
-            var td = row.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.TD_Main);
+            var td = row.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.TakeDownMain);
             if (!td.IsAuto)
             {
                 if (td.TakeDownMainInstruction == TakeDownMain.TD)
@@ -383,7 +383,7 @@ internal static class PostProcessingStrokeGeneration
             // non-TD take-down copied to all of its rows.
             if (rrpossibleTransfer == true && rrpossibleTD == true)
             {
-                var tdWritable = lastRow.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.TD_Main)
+                var tdWritable = lastRow.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.TakeDownMain)
                     .GetWriteable();
                 if (tdRrRowBefore.IsAuto)
                 {
@@ -399,7 +399,7 @@ internal static class PostProcessingStrokeGeneration
                         : tdRrRowBefore.Key!.Value.Key));
                 }
 
-                lastRow.Set(ControlDataKind.TD_Main, tdWritable);
+                lastRow.Set(ControlDataKind.TakeDownMain, tdWritable);
             }
 
 
@@ -434,7 +434,7 @@ internal static class PostProcessingStrokeGeneration
                     direction.CarriageDirectionInstruction.Value == CarriageDirection.UnknownSpecial3)
                 {
                     bool containsYcTclamp = false;
-                    foreach (var ycItem in row.GetOrDefault<IControlDataYcs>(ControlDataKind.YC))
+                    foreach (var ycItem in row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs))
                     {
                         if (ycToClamp.Key == ycItem.UsedYcDefinitionColorKey.Key)
                         {

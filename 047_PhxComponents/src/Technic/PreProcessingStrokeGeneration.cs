@@ -83,7 +83,7 @@ namespace Phx.Components.Technic
                 bool rowHasWeftOperation = false;
 
                 // Yarn carriages
-                IControlDataYcs controlDataYcs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.YarnCarriagePositionsInactive);
+                IControlDataYcs controlDataYcs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
                 // The count is read once up front; the loop only overwrites existing entries, so
                 // the count stays valid.
                 for (int ycControlDataIndex = 0, count = controlDataYcs.Count; ycControlDataIndex < count; ycControlDataIndex++)
@@ -125,7 +125,7 @@ namespace Phx.Components.Technic
                         // The writeable copy is fetched fresh for each matching carriage and
                         // stored back right after, so several overwritten carriages in one row
                         // each keep their own change.
-                        IControlDataYcsRw writeableControlDataYcs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.YarnCarriagePositionsInactive).GetWriteable();
+                        IControlDataYcsRw writeableControlDataYcs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                         IControlDataYcRw writeableControlDataYc = writeableControlDataYcs[ycControlDataIndex];
                         // Narrowed to short to fit the NIC32 position fields; a parking position
                         // beyond the short range would wrap.
@@ -134,7 +134,7 @@ namespace Phx.Components.Technic
 
                         // The changed positions only reach the row through this Set call; editing
                         // the writeable copy alone leaves the row unchanged.
-                        row.Set(ControlDataKind.YarnCarriagePositionsInactive, writeableControlDataYcs);
+                        row.Set(ControlDataKind.Ycs, writeableControlDataYcs);
                     }
                 }
 

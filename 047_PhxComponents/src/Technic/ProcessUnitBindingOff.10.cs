@@ -279,8 +279,8 @@ namespace Phx.Components.Technic
         {
             // Yarn carrier related stuff
             ControlDataKind[] list = {
-                                         ControlDataKind.YarnCarrierSlot,
-                                         ControlDataKind.YarnCarrier
+                                         ControlDataKind.Yci,
+                                         ControlDataKind.Ycs
                                      };
 
             // Only yarn carrier slot and yarn carrier data are transferred, and only for modified
@@ -294,11 +294,11 @@ namespace Phx.Components.Technic
             // kinds. This keeps the carrier and racking settings that the inserted row needs.
             foreach (ControlDataKind key in controlDataKindsAll.ToList().FindAll(
                 entry => entry != ControlDataKind.Ycpm && entry !=  ControlDataKind.YcLift &&
-                         entry != ControlDataKind.SerialProSubClass && entry != ControlDataKind.YarnCarrier &&
-                         entry != ControlDataKind.YarnCarrierSlot && entry != ControlDataKind.Ycp2RegisterValue && entry != ControlDataKind.RelativeKnitSpeedSlot &&
+                         entry != ControlDataKind.SerialProSubClass && entry != ControlDataKind.Ycs &&
+                         entry != ControlDataKind.Yci && entry != ControlDataKind.Ycp2RegisterValue && entry != ControlDataKind.RelativeKnitSpeedSlot &&
                          entry != ControlDataKind.RelativeSpeed && entry != ControlDataKind.CarriageSpeed &&
                          entry != ControlDataKind.YcFlags && entry != ControlDataKind.KnittingInRacking &&
-                         entry != ControlDataKind.RackingRear).ToArray())
+                         entry != ControlDataKind.RackingRearValue).ToArray())
             {
                 var cd = row.GetOrDefault<IControlDataBase>(key).GetWriteable();
                 cd.IsAuto = true;
@@ -317,7 +317,7 @@ namespace Phx.Components.Technic
                 {
                     IRowData row = keRegionizedBindingOff.StateData.GetRowByIndex(logRow.RowIndex);
 
-                    var rackingGroup = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRear);
+                    var rackingGroup = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
                     sbyte value = rackingGroup.Value ?? 0;
                     var max = rackingGroup.RackingMaxInstruction ?? RackingMax.Off;
                     var rel = rackingGroup.RackingRelationInstruction ?? RackingRelation.FullPitchReRacking;
@@ -353,7 +353,7 @@ namespace Phx.Components.Technic
                         // row value 2 and first update row value -1 give 1.
                         if (actRangeInfo.IsVjavV)
                         {
-                            var rowVjaVInfo = actRangeInfo.FirstUpdateRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRear);
+                            var rowVjaVInfo = actRangeInfo.FirstUpdateRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
                             kehelper.value += rowVjaVInfo.Value ?? 0;
                         }
                     }
@@ -390,8 +390,8 @@ namespace Phx.Components.Technic
             {
                 IRowData row = keRegionizedBindingOff.StateData.GetRowByIndex(logRow.RowIndex);
 
-                IControlDataRackingAdditionalFrontValue rackingAdditionalFront = row.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFront);
-                IControlDataRackingAdditionalRearValue rackingAdditionalRear = row.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRear);
+                IControlDataRackingAdditionalFrontValue rackingAdditionalFront = row.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue);
+                IControlDataRackingAdditionalRearValue rackingAdditionalRear = row.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRearValue);
 
                 // A row counts as using additional needle beds when either of its additional
                 // racking values is not transparent.
@@ -406,26 +406,26 @@ namespace Phx.Components.Technic
 
         private void SetRackingToPatternRow(RangeInsertInfo insertInfo)
         {
-            var additionalFront = insertInfo.rowInState.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRear);
+            var additionalFront = insertInfo.rowInState.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
             var additionalFrontWrite = additionalFront.GetWriteable();
             additionalFrontWrite.SetRackingRelationInstruction(RackingRelation.FullPitchReRacking);
             additionalFrontWrite.SetValue(insertInfo.rackingRear);
-            insertInfo.rowInState.Set(ControlDataKind.RackingRear, additionalFrontWrite);
+            insertInfo.rowInState.Set(ControlDataKind.RackingRearValue, additionalFrontWrite);
 
             // Additional front and rear racking values are only written for mcType_t machines
             // whose KE uses additional needle beds. Other machines get only the rear racking
             // value.
             if (mcTypeKind == McTypeKind.mcType_t && hasKeAdditionalNB)
             {
-                var additionalFrontVal = insertInfo.rowInState.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFront);
+                var additionalFrontVal = insertInfo.rowInState.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue);
                 var additionalFrontValWrite = additionalFrontVal.GetWriteable();
                 additionalFrontValWrite.SetValue(insertInfo.rackingAdditionalFront);
-                insertInfo.rowInState.Set(ControlDataKind.RackingAdditionalFront, additionalFrontValWrite);
+                insertInfo.rowInState.Set(ControlDataKind.RackingAdditionalFrontValue, additionalFrontValWrite);
 
-                var additionalRearVal = insertInfo.rowInState.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRear);
+                var additionalRearVal = insertInfo.rowInState.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRearValue);
                 var additionalRearValWrite = additionalRearVal.GetWriteable();
                 additionalRearValWrite.SetValue(insertInfo.rackingAdditionalRear);
-                insertInfo.rowInState.Set(ControlDataKind.RackingAdditionalRear, additionalRearValWrite);
+                insertInfo.rowInState.Set(ControlDataKind.RackingAdditionalRearValue, additionalRearValWrite);
             }
         }
 

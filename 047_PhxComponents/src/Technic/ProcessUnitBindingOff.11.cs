@@ -199,7 +199,7 @@ namespace Phx.Components.Technic
 			{
 				return null;
 			}
-			CarriageDirection? carriageDirection = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CARRIAGE_DIRECTION_CMD).CarriageDirectionInstruction;
+			CarriageDirection? carriageDirection = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction;
 			if (carriageDirection.HasValue)
 			{
 				return carriageDirection;

@@ -288,8 +288,8 @@ namespace Phx.Components.Technic
         {
             if (hasKeAdditionalNB && mcTypeKind == McTypeKind.mcType_t)
             {
-                insertInfo.rackingAdditionalFront = insertInfo.rowInKe.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingDataKeAdditionalF).Value ?? 0;
-                insertInfo.rackingAdditionalRear = insertInfo.rowInKe.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingDataKeAdditionalR).Value ?? 0;
+                insertInfo.rackingAdditionalFront = insertInfo.rowInKe.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue).Value ?? 0;
+                insertInfo.rackingAdditionalRear = insertInfo.rowInKe.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRearValue).Value ?? 0;
             }
 
             // A missing rowIndex yields the default element. This is treated as a row with no rule
@@ -344,7 +344,7 @@ namespace Phx.Components.Technic
                     {
                         // An absolute rule without its own value keeps the pattern row's rear
                         // racking. A missing value or row gives 0.
-                        actAbsoluteRacking = rowInState != null ? rowInState.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingDataR).Value ?? 0 : (sbyte)0;
+                        actAbsoluteRacking = rowInState != null ? rowInState.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value ?? 0 : (sbyte)0;
                     }
                     else
                     {
@@ -358,7 +358,7 @@ namespace Phx.Components.Technic
                         // When the row is not an overwrite row, the racking is taken from the row
                         // before it.
                         var prevRow = rowInState != null ? State.GetPreviousRow(rowInState) : null;
-                        actAbsoluteRacking = prevRow != null ? prevRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingDataR).Value ?? 0 : (sbyte)0;
+                        actAbsoluteRacking = prevRow != null ? prevRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value ?? 0 : (sbyte)0;
                     }
                     else
                     {
@@ -376,7 +376,7 @@ namespace Phx.Components.Technic
                     var prevRow = State.GetPreviousRow(rowInState);
                     if (prevRow != null)
                     {
-                        actAbsoluteRacking = prevRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingDataR).Value ?? 0;
+                        actAbsoluteRacking = prevRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value ?? 0;
                     }
                 }
                 else

@@ -75,8 +75,8 @@ public partial class ProcessUnitBindingOff : ProcessUnitTechnicBase, IProcessUni
         var evaluateAllRear = false;
 
         // Add the current stitch lengths
-        var cishlencfr = pd.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.StitchLengthFrontMV);
-        var cishlencrr = pd.GetOrDefault<IControlDataStitchLengthRear>(ControlDataKind.StitchLengthRearMV);
+        var cishlencfr = pd.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.StitchLengthFront);
+        var cishlencrr = pd.GetOrDefault<IControlDataStitchLengthRear>(ControlDataKind.StitchLengthRear);
 
         ((IDangerousTryGetInternalNeedleDataBuffer<Key16>)pd.GetOrDefault(NeedleDataKind.StitchLengthIndexFront)).TryGetInternalBuffer(out var cdStitchLengthIndexFront);
         ((IDangerousTryGetInternalNeedleDataBuffer<Key16>)pd.GetOrDefault(NeedleDataKind.StitchLengthIndexRear)).TryGetInternalBuffer(out var cdStitchLengthIndexRear);

@@ -202,7 +202,7 @@ namespace Phx.Components.Technic
             controlDataToCopy = controlDataKindAry.ToList().FindAll(entry => entry != ControlDataKind.YcChangeBorder &&
                                                                               entry != ControlDataKind.YcControllerWindings &&
                                                                               entry != ControlDataKind.CarriageDirection &&
-                                                                              entry != ControlDataKind.Yc &&
+                                                                              entry != ControlDataKind.Ycs &&
                                                                               entry != ControlDataKind.YcPluckingCam &&
                                                                               entry != ControlDataKind.YcInsertionMechanismControl &&
                                                                               entry != ControlDataKind.YcGuidePositionParameters2 &&
@@ -469,7 +469,7 @@ namespace Phx.Components.Technic
                 if (i >= State.NrOfRows)
                     break;
 
-                var ycs = State.GetRowByIndex(i).GetOrDefault<IControlDataYcs>(ControlDataKind.Yc);
+                var ycs = State.GetRowByIndex(i).GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
                 foreach (var yc in ycs)
                     if (yc.YcColorKey.Key == colorId.Key)
                     {
@@ -712,7 +712,7 @@ namespace Phx.Components.Technic
             for (var i = 0; i < State.NrOfRows; i++)
             {
                 var row = State.GetRowByIndex(i);
-                var yc = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Yc);
+                var yc = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
                 var directionIstruction = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
                 var isLeftToRight = sharedMethods.IsDirectionLeftToRight(directionIstruction.CarriageDirectionInstruction);
 
@@ -1600,7 +1600,7 @@ namespace Phx.Components.Technic
                             row.Set(NeedleDataKind.YcDefinitionColorKeyFront, ycColorF);
                             row.Set(NeedleDataKind.YcDefinitionColorKeyRear, ycColorR);
 
-                            var ycs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Yc).GetWriteable();
+                            var ycs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
 
                             var existingYc = ycs.FirstOrDefault(x => x.YcColorKey.Key == currentYc.colorId.Key);
 
@@ -1620,7 +1620,7 @@ namespace Phx.Components.Technic
                                 yc.ColorPosRightNeedle = (ushort)pinPos;
 
                                 ycs.Add(yc);
-                                row.Set(ControlDataKind.Yc, ycs);
+                                row.Set(ControlDataKind.Ycs, ycs);
 
                                 // The YcColorRanges metadata is read right after
                                 // ComputeYcRangesOfRows, which rebuilds it for this row. Its
@@ -1644,7 +1644,7 @@ namespace Phx.Components.Technic
                             {
                                 foreach (var additional in ycHasPlatingColor[currentYc.bi.controlData.UsedYcPlatingColorKey])
                                 {
-                                    ycs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Yc).GetWriteable();
+                                    ycs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                                     existingYc = ycs.FirstOrDefault(x => x.YcColorKey.Key == additional.colorId.Key);
                                     if (existingYc == null)
                                     {
@@ -1658,7 +1658,7 @@ namespace Phx.Components.Technic
                                         yc.ColorPosLeftNeedle = (ushort)pinPos;
                                         yc.ColorPosRightNeedle = (ushort)pinPos;
                                         ycs.Add(yc);
-                                        row.Set(ControlDataKind.Yc, ycs);
+                                        row.Set(ControlDataKind.Ycs, ycs);
 
                                         sharedMethods.ComputeYcRangesOfRows(row.RowIndex, row.RowIndex);
                                         var ranges = row.MetaData.GetCustomMetaData("YcColorRanges").Value as List<YcRangeInfo>;
@@ -1690,7 +1690,7 @@ namespace Phx.Components.Technic
                         row.Set(NeedleDataKind.KeOffsetX, originColumn);
                         row.Set(NeedleDataKind.KeOffsetY, originRow);
 
-                        var ycsForSort = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Yc).GetWriteable();
+                        var ycsForSort = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
 
                         if (ycsForSort.Count > 1)
                         {
@@ -1709,7 +1709,7 @@ namespace Phx.Components.Technic
                                 ycsForSort.Add(sortedYc);
                             }
 
-                            row.Set(ControlDataKind.Yc, ycsForSort);
+                            row.Set(ControlDataKind.Ycs, ycsForSort);
                         }
                     }
 
@@ -1832,7 +1832,7 @@ namespace Phx.Components.Technic
                         fixationRow.Set(NeedleDataKind.YcDefinitionColorKeyFront, ycColorF21);
                         fixationRow.Set(NeedleDataKind.YcDefinitionColorKeyRear, ycColorR21);
 
-                        var ycs21 = fixationRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Yc).GetWriteable();
+                        var ycs21 = fixationRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
 
                         var existingYc21 = ycs21.FirstOrDefault(x => x.YcColorKey.Key == currentYc.colorId.Key);
                         if (existingYc21 == null)
@@ -1847,7 +1847,7 @@ namespace Phx.Components.Technic
                             yc.ColorPosRightNeedle = (ushort)currentNeedle;
 
                             ycs21.Add(yc);
-                            fixationRow.Set(ControlDataKind.Yc, ycs21);
+                            fixationRow.Set(ControlDataKind.Ycs, ycs21);
 
                             sharedMethods.ComputeYcRangesOfRows(fixationRow.RowIndex, fixationRow.RowIndex);
                             var ranges = fixationRow.MetaData.GetCustomMetaData("YcColorRanges").Value as List<YcRangeInfo>;
@@ -1882,7 +1882,7 @@ namespace Phx.Components.Technic
                                     yc.ColorPosLeftNeedle = (ushort)currentNeedle;
                                     yc.ColorPosRightNeedle = (ushort)currentNeedle;
                                     ycs21.Add(yc);
-                                    fixationRow.Set(ControlDataKind.Yc, ycs21);
+                                    fixationRow.Set(ControlDataKind.Ycs, ycs21);
 
                                     sharedMethods.ComputeYcRangesOfRows(fixationRow.RowIndex, fixationRow.RowIndex);
                                     var ranges = fixationRow.MetaData.GetCustomMetaData("YcColorRanges").Value as List<YcRangeInfo>;
@@ -2063,7 +2063,7 @@ namespace Phx.Components.Technic
                 var row = State.GetRowByIndex(j);
                 // Consecutive rows with the same cycle key extend one range. A gap starts a new
                 // range for that key.
-                foreach (var colKey in row.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycle).Keys)
+                foreach (var colKey in row.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles).Keys)
                 {
                     var found = false;
                     foreach (var cr in cycleRanges)

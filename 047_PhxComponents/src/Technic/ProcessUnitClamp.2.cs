@@ -217,7 +217,7 @@ namespace Phx.Components.Technic
                         }
                     }
                 }
-                IControlDataYcsRw controlDataYcsRw = rowByIndex2.GetOrDefault<IControlDataYcs>(ControlDataKind.YCs).GetWriteable();
+                IControlDataYcsRw controlDataYcsRw = rowByIndex2.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                 IControlDataCarriageDirection controlDataCarriageDirection = rowByIndex2.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
                 foreach (IControlDataYcRw controlDataYcRw in controlDataYcsRw)
                 {

@@ -29,19 +29,19 @@ namespace Phx.Components.Technic
             // Null keeps the direction copied from rowOrg.
             if (carriageDirection != null)
             {
-                var cd = clampRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirectionInstruction).GetWriteable();
+                var cd = clampRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).GetWriteable();
                 cd.SetCarriageDirectionInstruction((CarriageDirection)carriageDirection);
-                clampRow.Set(ControlDataKind.CarriageDirectionInstruction, cd);
+                clampRow.Set(ControlDataKind.CarriageDirection, cd);
             }
 
-            var clamp = clampRow.GetOrDefault<IControlDataCollectionClamp>(ControlDataKind.CollectionClampInstruction).GetWriteable();
+            var clamp = clampRow.GetOrDefault<IControlDataCollectionClamp>(ControlDataKind.CollectionClamp).GetWriteable();
             clamp.SetItems(clampInstructions);
-            clampRow.Set(ControlDataKind.CollectionClampInstruction, clamp);
+            clampRow.Set(ControlDataKind.CollectionClamp, clamp);
 
             //A Machine with Sinker gets KS D instruction for clamping-row #7046
-            var ks = clampRow.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystemInstruction).GetWriteable();
+            var ks = clampRow.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).GetWriteable();
             ks.SetKnittingSystemInstruction(KnittingSystem.NoFeederActive);
-            clampRow.Set(ControlDataKind.KnittingSystemInstruction, ks);
+            clampRow.Set(ControlDataKind.KnittingSystem, ks);
 
             // An empty rs17cycle key skips the cycle even when setWithRs17 is true.
             if (setWithRs17 && rs17cycle.Key != Key16.Empty.Key)
@@ -66,7 +66,7 @@ namespace Phx.Components.Technic
             clampRow.Set(ControlDataKind.CyclesCount, null);
             sharedMethods.CopyOutsideFormInformation(rowOrg, clampRow, false);
 
-            var ycs = clampRow.GetOrDefault<IControlDataYcs>(ControlDataKind.YarnCarrier).GetWriteable();
+            var ycs = clampRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
             // A new carrier entry is always added. No existing entry for ycColor is looked up.
             var ycRw = ycs.CreateYc();
             ycRw.Clamp = ClampInstruction.ClampYc;
@@ -74,11 +74,11 @@ namespace Phx.Components.Technic
             ycRw.UsedDesignColorKey = usedDesignColorKey;
             ycRw.UsedYcDefinitionColorKey = ycColorKey;
             ycs.Add(ycRw);
-            clampRow.Set(ControlDataKind.YarnCarrier, ycs);
+            clampRow.Set(ControlDataKind.Ycs, ycs);
 
-            var cd = clampRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirectionInstruction).GetWriteable();
+            var cd = clampRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).GetWriteable();
             cd.SetCarriageDirectionInstruction(carriageDirection);
-            clampRow.Set(ControlDataKind.CarriageDirectionInstruction, cd);
+            clampRow.Set(ControlDataKind.CarriageDirection, cd);
 
             if (setWithRs17 && rs17cycle.Key != Key16.Empty.Key)
             {
@@ -104,7 +104,7 @@ namespace Phx.Components.Technic
                     // set comb thread to the point where it stays in the middle, the move will
                     // be done while building the comb thread rows
                     var cr = kv.Value.Last();
-                    var ycs = cr.GetOrDefault<IControlDataYcs>(ControlDataKind.YarnCarrier).GetWriteable();
+                    var ycs = cr.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                     // Only the first carrier with design key 208 or 211 is changed. If there is
                     // none, the row is written back unchanged.
                     var yc = ycs.FirstOrDefault(a => a.UsedDesignColorKey.Key == 208 || a.UsedDesignColorKey.Key == 211);
@@ -112,10 +112,10 @@ namespace Phx.Components.Technic
                     {
                         yc.Clamp = ClampInstruction.ClampYc;
                         yc.BorderPos = YCBorderPos.Left;
-                        cr.Set(ControlDataKind.YarnCarrier, ycs);
+                        cr.Set(ControlDataKind.Ycs, ycs);
                     }
 
-                    cr.Set(ControlDataKind.YarnCarrier, ycs);
+                    cr.Set(ControlDataKind.Ycs, ycs);
                 }
             }
             else
@@ -219,9 +219,9 @@ namespace Phx.Components.Technic
                 row.Set(NeedleDataKind.NeedlesLeftYCDefinitionColorKey, ycDefColorLeft);
                 row.Set(NeedleDataKind.NeedlesRightYCDefinitionColorKey, ycDefColorRight);
 
-                var cd = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirectionInstruction).GetWriteable();
+                var cd = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).GetWriteable();
                 cd.SetCarriageDirectionInstruction(carriageDirection);
-                row.Set(ControlDataKind.CarriageDirectionInstruction, cd);
+                row.Set(ControlDataKind.CarriageDirection, cd);
 
                 // Flipped so the second row returns in the opposite direction.
                 carriageDirection = (carriageDirection == CarriageDirection.Backward) ? CarriageDirection.Forward : CarriageDirection.Backward;
@@ -245,12 +245,12 @@ namespace Phx.Components.Technic
             // Only the second inserted row gets ClampYc on the carrier for ycColor, and only if
             // that carrier is present.
             var r = combThreadRowsCurrent[1];
-            var ycs = r.GetOrDefault<IControlDataYcs>(ControlDataKind.YarnCarrier).GetWriteable();
+            var ycs = r.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
             var movedJump = ycs.GetYC(ycColor).GetWriteable();
             if (movedJump != null)
             {
                 movedJump.Clamp = ClampInstruction.ClampYc;
-                r.Set(ControlDataKind.YarnCarrier, ycs);
+                r.Set(ControlDataKind.Ycs, ycs);
             }
         }
 
@@ -274,7 +274,7 @@ namespace Phx.Components.Technic
 
                 bool foundRow = false;
                 // check and change if last is a clamp on right side
-                foreach (CollectionClampItem item in row.GetOrDefault<IControlDataCollectionClamp>(ControlDataKind.CollectionClampInstruction).Items)
+                foreach (CollectionClampItem item in row.GetOrDefault<IControlDataCollectionClamp>(ControlDataKind.CollectionClamp).Items)
                 {
                     CollectionClampInstruction s = item.Instruction;
                     // Left and Close count as the left side, Right and Open as the right side. One
@@ -308,7 +308,7 @@ namespace Phx.Components.Technic
             //check for need of a return of the carriage to be in the correct
             //position prior to next strand (#3950-#3958)
             bool insertRow = false;
-            IControlDataCarriageDirection cd = lastRowWithAClampDone.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirectionInstruction);
+            IControlDataCarriageDirection cd = lastRowWithAClampDone.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
 
             // stranded starts using normal 'clamping' function, i.e. RTL when finished   LTR
             CarriageDirection direction = CarriageDirection.Forward;
@@ -332,7 +332,7 @@ namespace Phx.Components.Technic
                             break;
                         }
 
-                        CarriageDirection? cdi = r.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirectionInstruction).CarriageDirectionInstruction;
+                        CarriageDirection? cdi = r.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction;
                         if (cdi == CarriageDirection.Forward)
                         {
                             break;
@@ -359,7 +359,7 @@ namespace Phx.Components.Technic
                             break;
                         }
 
-                        CarriageDirection? cdi = r.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirectionInstruction).CarriageDirectionInstruction;
+                        CarriageDirection? cdi = r.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction;
                         if (cdi == CarriageDirection.Backward)
                         {
                             break;
@@ -379,13 +379,13 @@ namespace Phx.Components.Technic
             row2.Set(ControlDataKind.CyclesCount, null);
             sharedMethods.CopyOutsideFormInformation(lastRowWithAClampDone, row2, false);
 
-            var cd2 = row2.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirectionInstruction).GetWriteable();
+            var cd2 = row2.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).GetWriteable();
             cd2.SetCarriageDirectionInstruction(direction);
-            row2.Set(ControlDataKind.CarriageDirectionInstruction, cd2);
+            row2.Set(ControlDataKind.CarriageDirection, cd2);
 
-            var d = row2.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystemInstruction).GetWriteable();
+            var d = row2.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).GetWriteable();
             d.SetKnittingSystemInstruction(KnittingSystem.NoFeederActive);
-            row2.Set(ControlDataKind.KnittingSystemInstruction, d);
+            row2.Set(ControlDataKind.KnittingSystem, d);
 
             if (setWithRs17 && rs17cycle.Key != Key16.Empty.Key)
             {
@@ -434,24 +434,24 @@ namespace Phx.Components.Technic
                     clampRow.Set( ControlDataKind.CyclesCount, null );
                     sharedMethods.CopyOutsideFormInformation( rowOrg, clampRow, false );
                         
-                    var cd = clampRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirectionInstruction).GetWriteable();
+                    var cd = clampRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).GetWriteable();
                     // Left side closes Forward and right side Backward, matching the stop test
                     // below.
                     cd.SetCarriageDirectionInstruction(forLeftSide?CarriageDirection.Forward:CarriageDirection.Backward);
-                    clampRow.Set(ControlDataKind.CarriageDirectionInstruction, cd);
+                    clampRow.Set(ControlDataKind.CarriageDirection, cd);
 
-                    var d = clampRow.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystemInstruction).GetWriteable();
+                    var d = clampRow.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).GetWriteable();
                     d.SetKnittingSystemInstruction(KnittingSystem.NoFeederActive);
-                    clampRow.Set(ControlDataKind.KnittingSystemInstruction, d);
+                    clampRow.Set(ControlDataKind.KnittingSystem, d);
 
                     common.UpdateNotMovedYarnCarriers(clampRow.RowIndex);                    
                     break;
                 }
 
                 // Rows with no direction instruction never stop the search.
-                if (clampRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirectionInstruction).CarriageDirectionInstruction != null &&
-                    ((forLeftSide && clampRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirectionInstruction).CarriageDirectionInstruction == CarriageDirection.Forward)
-                    || (!forLeftSide && clampRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirectionInstruction).CarriageDirectionInstruction == CarriageDirection.Backward)))
+                if (clampRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction != null &&
+                    ((forLeftSide && clampRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction == CarriageDirection.Forward)
+                    || (!forLeftSide && clampRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction == CarriageDirection.Backward)))
                     break;
             }
         }

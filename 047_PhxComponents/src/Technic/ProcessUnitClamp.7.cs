@@ -134,7 +134,7 @@ namespace Phx.Components.Technic
 
 		private void SkipInlayRow(ref IRowData row, bool above)
 		{
-			IControlDataLockRearrangeRow crow = row.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrange);
+			IControlDataLockRearrangeRow crow = row.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow);
 			bool inlay = crow.LockInstruction == LockInstructionKind.Inlay;
 			bool lockloop = crow.LockInstruction == LockInstructionKind.LockLoop;
 			// Above a lock-loop row the insert point moves one row down; below an inlay row it

@@ -73,7 +73,7 @@ namespace Phx.Components.Technic
                             // A writeable copy is edited, and it is stored back on the row only
                             // when no manual setting clashes, so a conflict leaves the row's
                             // carrier data unchanged.
-                            var ycs = currentField.GetOrDefault<IControlDataYcs>(ControlDataKind.YC).GetWriteable();
+                            var ycs = currentField.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
 
                             var yc = (IControlDataYcRw)ycs.GetYC(field.ycColor);
 
@@ -128,7 +128,7 @@ namespace Phx.Components.Technic
                             else
                             {
                                 // This write is reached only when neither conflict flag is set.
-                                currentField.Set(ControlDataKind.YC, ycs);
+                                currentField.Set(ControlDataKind.Ycs, ycs);
                             }
                         }
 
@@ -149,7 +149,7 @@ namespace Phx.Components.Technic
                                 {
                                     rClampOpenRow = this.State.GetRowByIndex(i);
 
-                                    if (rClampOpenRow.GetOrDefault<IControlDataYcs>(ControlDataKind.YC).Any(x => x.YcColorKey.Key == field.ycColor.Key))
+                                    if (rClampOpenRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).Any(x => x.YcColorKey.Key == field.ycColor.Key))
                                     {
                                         break;
                                     }
@@ -162,7 +162,7 @@ namespace Phx.Components.Technic
 
                             if (ciBor.ClampOpenInstruction != ClampInstruction.Char_H && ciBor.ClampOpenInstruction != ClampInstruction.Char_G && ciBor.ClampOpenInstruction != ClampInstruction.Char_I)
                             {
-                                var ycs = rClampOpenRow.GetOrDefault<IControlDataYcs>(ControlDataKind.YC).GetWriteable();
+                                var ycs = rClampOpenRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                                 var yc = (IControlDataYcRw)ycs.GetYC(field.ycColor);
 
                                 if (yc != null)
@@ -174,7 +174,7 @@ namespace Phx.Components.Technic
                                         yc.Clamp = ClampInstruction.Char_G;
                                         yc.ClampOffsetRow = unchecked((byte)clampOpenOffsetRows);
 
-                                        rClampOpenRow.Set(ControlDataKind.YC, ycs);
+                                        rClampOpenRow.Set(ControlDataKind.Ycs, ycs);
                                     }
                                 }
                             }
@@ -255,7 +255,7 @@ namespace Phx.Components.Technic
                                     }
                                     while (!r.IsKnitRow);
 
-                                    if (r.GetOrDefault<IControlDataYcs>(ControlDataKind.YC).Any(a => a.YcColorKey.Key == ycColor.Key))
+                                    if (r.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).Any(a => a.YcColorKey.Key == ycColor.Key))
                                     {
                                         this.ycKnitsSoonPinPositions.Add((null, this.lastStartRow.RowId, ControlDataKind.YcPreset));
                                         this.ycKnitsSoonList.Add(this.searchSyntaxGenerator.SearchRowById(this.lastStartRow.RowId));
@@ -289,7 +289,7 @@ namespace Phx.Components.Technic
 
                                 for (int i = clampField.rowEnd.RowIndex + 1; i <= clampRow.RowIndex; i++)
                                 {
-                                    var yccInRow = this.State.GetRowByIndex(i).GetOrDefault<IControlDataYcs>(ControlDataKind.YC);
+                                    var yccInRow = this.State.GetRowByIndex(i).GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
 
                                     if (yccInRow.Any(a => a.YcColorKey.Key == clampField.ycColor.Key))
                                     {
@@ -312,7 +312,7 @@ namespace Phx.Components.Technic
                                 // Without an offset, an Undef clamp needs a separate row when any
                                 // switchable cycle on the end row is not complete for this
                                 // carrier, or when the end row is row 0.
-                                var cycleIds = clampField.rowEnd.GetOrDefault<IControlDataCycles>(ControlDataKind.FosCycle).Keys;
+                                var cycleIds = clampField.rowEnd.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles).Keys;
 
                                 if (cycleIds.Any())
                                 {

@@ -130,7 +130,7 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
                 // Last() throws on an empty list, so every list stored in combThreadRows must hold
                 // at least one row.
                 IRowData lastRow = combThread.Value.Last();
-                foreach (IControlDataYcRw ycRw in lastRow.GetOrDefault<IControlDataYcs>(ControlDataKind.YarnColorState).GetWriteable())
+                foreach (IControlDataYcRw ycRw in lastRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable())
                 {
                     ClampRow clampRow = new ClampRow() { ycColor = ycRw.YcColorKey, designColor = ycRw.UsedDesignColorKey, separateRowRequired = false, rowDest = lastRow, colorFieldRow = lastRow };
                     AddToClampList(clampRow);
@@ -200,7 +200,7 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
     {
         foreach (IRowData row in State.Rows)
         {
-            IControlDataYcs ycs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.YarnColorState);
+            IControlDataYcs ycs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
             foreach (IControlDataYcRw ycRw in ycs.GetWriteable())
             {
                 Key16 ycKey = ycRw.YcColorKey;
@@ -298,7 +298,7 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
             // times carriers per row.
             foreach (IRowData row in State.Rows)
             {
-                foreach (IControlDataYc ycRw in row.GetOrDefault<IControlDataYcs>(ControlDataKind.YarnColorState))
+                foreach (IControlDataYc ycRw in row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs))
                 {
                     // check plating cds
                     if (ycRw.UsedDesignColorKey.GetTableColorType() == TableColorTypes.PlatingColor)

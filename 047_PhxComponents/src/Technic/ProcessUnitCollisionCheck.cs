@@ -49,7 +49,7 @@ namespace Phx.Components.Technic
             for (int rowIndex = 0; rowIndex < State.NrOfRows; rowIndex++)
             {
                 IRowData rowData = State.GetRowByIndex(rowIndex);
-                IControlDataYcsRw ycRW = rowData.GetOrDefault<IControlDataYcs>(ControlDataKind.YarnColorState).GetWriteable();
+                IControlDataYcsRw ycRW = rowData.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                 IControlDataCarriageDirection carDirectionData = rowData.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
                 // Advances the carrier calculation by exactly this row, so the state reflects all
                 // rows up to and including it when collisions are checked.

@@ -1029,7 +1029,7 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
                 .Where(color => color.Key != 0).ToList();
             if (colList.Count == 0)
                 continue;
-            CarriageDirection? carriageDirectionOfKe = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirectionInstruction).CarriageDirectionInstruction;
+            CarriageDirection? carriageDirectionOfKe = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction;
             foreach (Key16 keyCol in colList)
             {
                 if (keyCol.GetTableColorType() != TableColorTypes.TechnicColor)

@@ -109,7 +109,7 @@ public class ProcessUnitEvaluateKeData : ProcessUnitTechnicBase, IProcessUnitEva
                 case ControlDataKind.CutSpeed:
                     evaluateData[(int)item] = false;
                     break;
-                case ControlDataKind.AuxiliaryTakedown:
+                case ControlDataKind.TakeDownAuxiliary:
                 case ControlDataKind.CarriageSpeed:
                 case ControlDataKind.Comb:
                 case ControlDataKind.DoffSpeed:
@@ -117,11 +117,11 @@ public class ProcessUnitEvaluateKeData : ProcessUnitTechnicBase, IProcessUnitEva
                 case ControlDataKind.FabricTensionAdjustment:
                 case ControlDataKind.KnittingSystem:
                 case ControlDataKind.MachineStop:
-                case ControlDataKind.Nm00Functions:
+                case ControlDataKind.Cycles:
                 case ControlDataKind.NnAdjustment:
                 case ControlDataKind.NnBlowJetPosition:
                 case ControlDataKind.NnPick:
-                case ControlDataKind.NnPick11SintralPrint:
+                case ControlDataKind.SintralPrint:
                 case ControlDataKind.NnPickBizerba:
                 case ControlDataKind.NnPickLoepfeKnittronic:
                 case ControlDataKind.NnPickLoepfeQuadroCap:
@@ -155,7 +155,7 @@ public class ProcessUnitEvaluateKeData : ProcessUnitTechnicBase, IProcessUnitEva
                 case ControlDataKind.YcPreset:
                 case ControlDataKind.YpiDoffing:
                 case ControlDataKind.YpiPDoffing:
-                case ControlDataKind.YpiRw:
+                case ControlDataKind.Ypi:
                     if (MachineData.IsControlDataAvailable(item)) {
                         evaluateData[(int)item] = true;
                     } else {
@@ -205,7 +205,7 @@ public class ProcessUnitEvaluateKeData : ProcessUnitTechnicBase, IProcessUnitEva
                             evaluateRowData[(int)ControlDataKind.KnittingSystem] = true;
                         }
                     }
-                } else if (item is ControlDataKind.NnPick11SintralPrint or ControlDataKind.YcPreset or ControlDataKind.Nm00Functions) {
+                } else if (item is ControlDataKind.SintralPrint or ControlDataKind.YcPreset or ControlDataKind.Cycles) {
                     evaluateRowData[(int)item] = true;
                 } else if (row.GetOrDefault<IControlDataBase>(item).IsAuto) {
                     evaluateRowData[(int)item] = true;
@@ -338,8 +338,8 @@ public class ProcessUnitEvaluateKeData : ProcessUnitTechnicBase, IProcessUnitEva
                             }
                         }
                     }
-                } else if (item2 == ControlDataKind.NnPick11SintralPrint) {
-                    var sp = rowInKe.GetOrDefault<IControlDataSintralPrint>(ControlDataKind.NnPick11SintralPrint);
+                } else if (item2 == ControlDataKind.SintralPrint) {
+                    var sp = rowInKe.GetOrDefault<IControlDataSintralPrint>(ControlDataKind.SintralPrint);
                     if (sp.IsTransparent) {
                         continue;
                     }
@@ -382,8 +382,8 @@ public class ProcessUnitEvaluateKeData : ProcessUnitTechnicBase, IProcessUnitEva
                             ycClampOpens[ycClampOpen] += count;
                         }
                     }
-                } else if (item2 == ControlDataKind.Nm00Functions) {
-                    var cycle = rowInKe.GetOrDefault<IControlDataCycles>(ControlDataKind.Nm00Functions);
+                } else if (item2 == ControlDataKind.Cycles) {
+                    var cycle = rowInKe.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles);
                     if (cycle.IsTransparent) {
                         continue;
                     }
@@ -391,8 +391,8 @@ public class ProcessUnitEvaluateKeData : ProcessUnitTechnicBase, IProcessUnitEva
                     foreach (var item3 in cycle.Keys) {
                         cycles.Add(item3);
                     }
-                } else if (item2 == ControlDataKind.YpiRw) {
-                    var ypiKe = rowInKe.GetOrDefault<IControlDataYpi>(ControlDataKind.YpiRw);
+                } else if (item2 == ControlDataKind.Ypi) {
+                    var ypiKe = rowInKe.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi);
                     // Works on a clone so that changing the instruction below does not alter the
                     // module's own data.
                     var ypi = (IControlDataYpiRw)(ypiKe.GetWriteable().PhxClone());
@@ -440,7 +440,7 @@ public class ProcessUnitEvaluateKeData : ProcessUnitTechnicBase, IProcessUnitEva
             // These columns only take a value when every module agrees: exactly one distinct value
             // is copied into the row, and two or more record the row as a conflict and leave the
             // row unchanged.
-            if (item is ControlDataKind.DoffSpeed or ControlDataKind.YarnStopp or ControlDataKind.KnittingSystem or ControlDataKind.NnAdjustment or ControlDataKind.FabricTensionAdjustment or ControlDataKind.NnBlowJetPosition or ControlDataKind.NnPick or ControlDataKind.StrokesPerTurns or ControlDataKind.StrokesPerTurnsSteps or ControlDataKind.TakeLast or ControlDataKind.PatternShift or ControlDataKind.ReadYarn or ControlDataKind.FabricTakedown or ControlDataKind.ReedlesKey or ControlDataKind.ReedlesSocker or ControlDataKind.SinkerControlKeyFront or ControlDataKind.SinkerControlKeyRear or ControlDataKind.SinkerControlSockerFront or ControlDataKind.SinkerControlSockerRear or ControlDataKind.CamData or ControlDataKind.AuxiliaryTakedown or ControlDataKind.CarriageSpeed or ControlDataKind.Comb or ControlDataKind.RackingSpeed or ControlDataKind.SlideSpeed or ControlDataKind.StitchLength or ControlDataKind.YarnCarrierSpeed) {
+            if (item is ControlDataKind.DoffSpeed or ControlDataKind.YarnStopp or ControlDataKind.KnittingSystem or ControlDataKind.NnAdjustment or ControlDataKind.FabricTensionAdjustment or ControlDataKind.NnBlowJetPosition or ControlDataKind.NnPick or ControlDataKind.StrokesPerTurns or ControlDataKind.StrokesPerTurnsSteps or ControlDataKind.TakeLast or ControlDataKind.PatternShift or ControlDataKind.ReadYarn or ControlDataKind.FabricTakedown or ControlDataKind.ReedlesKey or ControlDataKind.ReedlesSocker or ControlDataKind.SinkerControlKeyFront or ControlDataKind.SinkerControlKeyRear or ControlDataKind.SinkerControlSockerFront or ControlDataKind.SinkerControlSockerRear or ControlDataKind.CamData or ControlDataKind.TakeDownAuxiliary or ControlDataKind.CarriageSpeed or ControlDataKind.Comb or ControlDataKind.RackingSpeed or ControlDataKind.SlideSpeed or ControlDataKind.StitchLength or ControlDataKind.YarnCarrierSpeed) {
                 if (dataInKes[(int)item].Count == 1) {
                     var data = dataInKes[(int)item].First().Key.GetWriteable();
                     row.Set(item, data);
@@ -451,18 +451,18 @@ public class ProcessUnitEvaluateKeData : ProcessUnitTechnicBase, IProcessUnitEva
                     controlColumnConflict[item].Add(row.RowId);
                 }
             } else {
-                if (item == ControlDataKind.NnPick11SintralPrint) {
+                if (item == ControlDataKind.SintralPrint) {
                     if (sintralPrint.Any()) {
-                        var sp = row.GetOrDefault<IControlDataSintralPrint>(ControlDataKind.NnPick11SintralPrint).GetWriteable();
+                        var sp = row.GetOrDefault<IControlDataSintralPrint>(ControlDataKind.SintralPrint).GetWriteable();
                         foreach (ushort item2 in sintralPrint) {
                             sp.Add((Key16)item2);
                         }
-                        row.Set(ControlDataKind.NnPick11SintralPrint, sp);
+                        row.Set(ControlDataKind.SintralPrint, sp);
                     }
-                } else if (item == ControlDataKind.Nm00Functions) {
+                } else if (item == ControlDataKind.Cycles) {
                     if (cycles.Any()) {
                         bool isChanged = false;
-                        var c = row.GetOrDefault<IControlDataCycles>(ControlDataKind.Nm00Functions).GetWriteable();
+                        var c = row.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles).GetWriteable();
                         List<(Key16 Nm00CycleKey, ushort? RsIndex)> tmpRSKeys = [];
                         for (int i = 0; i < c.Count(); i++) {
                             // Collects the cycle keys and RS indices already in the row so that
@@ -492,7 +492,7 @@ public class ProcessUnitEvaluateKeData : ProcessUnitTechnicBase, IProcessUnitEva
                         }
 
                         if (isChanged) {
-                            row.Set(ControlDataKind.Nm00Functions, c);
+                            row.Set(ControlDataKind.Cycles, c);
                         }
                     }
                 } else if (item == ControlDataKind.MachineStop) {

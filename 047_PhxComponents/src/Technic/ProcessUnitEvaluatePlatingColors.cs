@@ -191,8 +191,8 @@ namespace Phx.Components.Technic
             {
                 IRowData row = state.GetRowByIndex(rowIndex);
 
-                IControlDataPresserFootW pressfootControlDataW = row.GetOrDefault<IControlDataPresserFootW>(ControlDataKind.PressfootW);
-                IControlDataPresserFootE pressfootControlDataE = row.GetOrDefault<IControlDataPresserFootE>(ControlDataKind.PressfootE);
+                IControlDataPresserFootW pressfootControlDataW = row.GetOrDefault<IControlDataPresserFootW>(ControlDataKind.PresserFootW);
+                IControlDataPresserFootE pressfootControlDataE = row.GetOrDefault<IControlDataPresserFootE>(ControlDataKind.PresserFootE);
 
                 // A side counts as locked whenever its data is not automatic, whether the pattern
                 // or the plating pass made it so.
@@ -244,8 +244,8 @@ namespace Phx.Components.Technic
 
                     // These are writable copies. They are only stored back through row.Set at the
                     // end, and only for a side whose type was actually assigned.
-                    IControlDataPresserFootWRw pressFootW = row.GetOrDefault<IControlDataPresserFootW>(ControlDataKind.PressfootW).GetWriteable();
-                    IControlDataPresserFootERw pressFootE = row.GetOrDefault<IControlDataPresserFootE>(ControlDataKind.PressfootE).GetWriteable();
+                    IControlDataPresserFootWRw pressFootW = row.GetOrDefault<IControlDataPresserFootW>(ControlDataKind.PresserFootW).GetWriteable();
+                    IControlDataPresserFootERw pressFootE = row.GetOrDefault<IControlDataPresserFootE>(ControlDataKind.PresserFootE).GetWriteable();
 
                     IControlDataKnittingSystem knittingSystemData = row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem);
                     // A knitting system or direction counts only when the row states it
@@ -486,8 +486,8 @@ namespace Phx.Components.Technic
 
                     // Only sides changed in this pass are written back, so an untouched manual
                     // entry keeps its stored object.
-                    if (lockedPresserFootW) row.Set(ControlDataKind.PressfootW, pressFootW);
-                    if (lockedPresserFootE) row.Set(ControlDataKind.PressfootE, pressFootE);
+                    if (lockedPresserFootW) row.Set(ControlDataKind.PresserFootW, pressFootW);
+                    if (lockedPresserFootE) row.Set(ControlDataKind.PresserFootE, pressFootE);
                 }
             }
         }
@@ -517,8 +517,8 @@ namespace Phx.Components.Technic
             // Analyzing each row ...
             foreach (IRowData row in State.Rows)
             {
-                IControlDataPresserFootW pressfootControlDataW = row.GetOrDefault<IControlDataPresserFootW>(ControlDataKind.PressfootW);
-                IControlDataPresserFootE pressfootControlDataE = row.GetOrDefault<IControlDataPresserFootE>(ControlDataKind.PressfootE);
+                IControlDataPresserFootW pressfootControlDataW = row.GetOrDefault<IControlDataPresserFootW>(ControlDataKind.PresserFootW);
+                IControlDataPresserFootE pressfootControlDataE = row.GetOrDefault<IControlDataPresserFootE>(ControlDataKind.PresserFootE);
 
                 if (!pressfootControlDataW.IsAuto || !pressfootControlDataE.IsAuto)
                 {
@@ -696,7 +696,7 @@ namespace Phx.Components.Technic
                     {
                         // The row is re-read on every matching key, so this sees the type written
                         // for an earlier key in the same row.
-                        IControlDataPresserFootWRw pressFoot = row.GetOrDefault<IControlDataPresserFootW>(ControlDataKind.PressfootW).GetWriteable();
+                        IControlDataPresserFootWRw pressFoot = row.GetOrDefault<IControlDataPresserFootW>(ControlDataKind.PresserFootW).GetWriteable();
                         pressFoot.IsAuto = false;
 
                         // The first plating key in a row is never compared; it only fills an
@@ -721,7 +721,7 @@ namespace Phx.Components.Technic
                         if (pressFoot.PresserFootType == PresserFootTypeKind.Undef) pressFoot.SetPresserFootType(platingColorInfo[colorIndex]);
 
                         firstKeyFound = true;
-                        row.Set(ControlDataKind.PressfootW, pressFoot);
+                        row.Set(ControlDataKind.PresserFootW, pressFoot);
                     }
                 }
             }

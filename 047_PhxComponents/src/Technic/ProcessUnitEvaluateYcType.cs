@@ -240,7 +240,7 @@ public class ProcessUnitEvaluateYcType : ProcessUnitTechnicBase, IProcessUnitEva
 
             if (this.isAdfMachine)
             {
-                var yciData = row.GetOrDefault<IControlDataYci>(ControlDataKind.YarnCarrierInformation);
+                var yciData = row.GetOrDefault<IControlDataYci>(ControlDataKind.Yci);
                 // A row with an explicit YCI value becomes the new current key. Rows set to auto
                 // take the current key only when the previous row changed it.
                 if (!yciData.IsAuto)
@@ -254,7 +254,7 @@ public class ProcessUnitEvaluateYcType : ProcessUnitTechnicBase, IProcessUnitEva
                 {
                     var yciDataW = yciData.GetWriteable();
                     yciDataW.SetKey(yciKey);
-                    row.Set(ControlDataKind.YarnCarrierInformation, yciDataW);
+                    row.Set(ControlDataKind.Yci, yciDataW);
                 }
 
                 // The change flag only lives from one row to the next; EvaluateYci can set it
@@ -262,7 +262,7 @@ public class ProcessUnitEvaluateYcType : ProcessUnitTechnicBase, IProcessUnitEva
                 isYciValueChanged = false;
             }
 
-            if (!row.IsKnitRow || row.GetOrDefault<IControlDataYcs>(ControlDataKind.YarnCarrierState).Count == 0)
+            if (!row.IsKnitRow || row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).Count == 0)
             {
                 continue;
             }
@@ -271,12 +271,12 @@ public class ProcessUnitEvaluateYcType : ProcessUnitTechnicBase, IProcessUnitEva
             // This relies on ComputeYcRangesOfRows having stored the "YcColorRanges" meta data for
             // every row before this loop runs.
             var ycRangeList = (List<YcRangeInfo>)row.MetaData.GetCustomMetaData("YcColorRanges").Value;
-            var ycStates = row.GetOrDefault<IControlDataYcs>(ControlDataKind.YarnCarrierState);
-            var ycPreset = row.GetOrDefault<IControlDataYcPreset>(ControlDataKind.YarnCarrierPreset);
+            var ycStates = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
+            var ycPreset = row.GetOrDefault<IControlDataYcPreset>(ControlDataKind.YcPreset);
             var knittingSystem = row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).KnittingSystemInstruction;
             var isJacquard = knittingSystem == KnittingSystem.Jacquard;
             
-            var ypiInstruction = row.GetOrDefault<IControlDataYpi>(ControlDataKind.YarnPresetInformation).YpiInstruction;
+            var ypiInstruction = row.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).YpiInstruction;
             var isDefinedAsNormalYarn = ypiInstruction.HasValue && ypiInstruction.Value == YpiInstructionKind.NormalYarn;
             var setYpi = false;
             var indexForEngagingWidth = 0;
@@ -653,16 +653,16 @@ public class ProcessUnitEvaluateYcType : ProcessUnitTechnicBase, IProcessUnitEva
             // recalculated with the new states.
             if (yarnCarriersChanged)
             {
-                row.Set(ControlDataKind.YarnCarrierState, ycStates.GetWriteable());
+                row.Set(ControlDataKind.Ycs, ycStates.GetWriteable());
                 this.CalculateOverrunnings(row.RowIndex);
             }
 
             // When any carrier in the row set setYpi, the row's YPI gets the fixed key 900.
             if (setYpi)
             {
-                var ypiDataW = row.GetOrDefault<IControlDataYpi>(ControlDataKind.YarnPresetInformation).GetWriteable();
+                var ypiDataW = row.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).GetWriteable();
                 ypiDataW.SetKey(new Key16(900));
-                row.Set(ControlDataKind.YarnPresetInformation, ypiDataW);
+                row.Set(ControlDataKind.Ypi, ypiDataW);
             }
         }
 
@@ -797,7 +797,7 @@ public class ProcessUnitEvaluateYcType : ProcessUnitTechnicBase, IProcessUnitEva
         for (var i = currentRowIndex + 1; i < this.State.NrOfRows; i++)
         {
             var row = this.State.GetRowByIndex(i);
-            if (row.GetOrDefault<IControlDataYcs>(ControlDataKind.YarnCarrierState).GetYC(yc.YcColorKey) != null)
+            if (row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetYC(yc.YcColorKey) != null)
             {
                 // On machines of the autarkic type the carrier swings only if presser foot is
                 // automatic on the next row that uses it and both rows run in the same yarn
@@ -882,14 +882,14 @@ public class ProcessUnitEvaluateYcType : ProcessUnitTechnicBase, IProcessUnitEva
         for (var i = currentRowIndex + 1; i < this.State.NrOfRows; i++)
         {
             var row = this.State.GetRowByIndex(i);
-            if (row.GetOrDefault<IControlDataYcs>(ControlDataKind.YarnCarrierState).GetYC(yc.YcColorKey) != null)
+            if (row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetYC(yc.YcColorKey) != null)
             {
                 break;
             }
 
             row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out var nafBuffer);
             row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out var narBuffer);
-            var rackingPosR = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRear).Value ?? 0;
+            var rackingPosR = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value ?? 0;
 
             var naFront = NeedleActionId.Not;
             var naRear = NeedleActionId.Not;
@@ -1092,7 +1092,7 @@ public class ProcessUnitEvaluateYcType : ProcessUnitTechnicBase, IProcessUnitEva
                 continue;
             }
 
-            var ypiData = row.GetOrDefault<IControlDataYpi>(ControlDataKind.YarnPresetInformation);
+            var ypiData = row.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi);
             var ycTypeNormal = YcType.Automatic;
             // For a YPI instruction not listed below, the type stays Automatic. Automatic is also
             // not NotAssigned, so unassigned carriers in such rows are set to Automatic.
@@ -1119,7 +1119,7 @@ public class ProcessUnitEvaluateYcType : ProcessUnitTechnicBase, IProcessUnitEva
 
                 if (ycTypeNormal != YcType.NotAssigned)
                 {
-                    foreach (var ycState in row.GetOrDefault<IControlDataYcs>(ControlDataKind.YarnCarrierState))
+                    foreach (var ycState in row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs))
                     {
                         var ycItem = this.ycTable.FirstOrDefault(tmpYc => tmpYc.Key.Key == ycState.YcColorKey.Key);
                         if (ycItem == null)
@@ -1601,7 +1601,7 @@ public class ProcessUnitEvaluateYcType : ProcessUnitTechnicBase, IProcessUnitEva
         // key; the result is Key16.Empty when there is none.
         for (var i = fromRowIndex - 1; i >= 0; i--)
         {
-            var yciData = this.State.GetRowByIndex(i).GetOrDefault<IControlDataYci>(ControlDataKind.YarnCarrierInformation);
+            var yciData = this.State.GetRowByIndex(i).GetOrDefault<IControlDataYci>(ControlDataKind.Yci);
             if (!yciData.IsAuto)
             {
                 yciData.GetWriteable();
@@ -1694,9 +1694,9 @@ public class ProcessUnitEvaluateYcType : ProcessUnitTechnicBase, IProcessUnitEva
 
                 if (!isYciValueChanged)
                 {
-                    var ycData = row.GetOrDefault<IControlDataYci>(ControlDataKind.YarnCarrierInformation).GetWriteable();
+                    var ycData = row.GetOrDefault<IControlDataYci>(ControlDataKind.Yci).GetWriteable();
                     ycData.SetKey(new Key16(2000));
-                    row.Set(ControlDataKind.YarnCarrierInformation, ycData);
+                    row.Set(ControlDataKind.Yci, ycData);
                     isYciValueChanged = true;
                 }
 
@@ -1785,9 +1785,9 @@ public class ProcessUnitEvaluateYcType : ProcessUnitTechnicBase, IProcessUnitEva
 
         if (!isYciValueChanged)
         {
-            var ycData = row.GetOrDefault<IControlDataYci>(ControlDataKind.YarnCarrierInformation).GetWriteable();
+            var ycData = row.GetOrDefault<IControlDataYci>(ControlDataKind.Yci).GetWriteable();
             ycData.SetKey(new Key16(1900));
-            row.Set(ControlDataKind.YarnCarrierInformation, ycData);
+            row.Set(ControlDataKind.Yci, ycData);
             isYciValueChanged = true;
         }
     }

@@ -37,7 +37,7 @@ namespace Phx.Components.Technic
 			while (GetNextRow(startRow.RowId, maxRow.RowId, counter, out startRow))
 			{
 				counter = 1;
-				IControlDataCA caKey = startRow.GetOrDefault<IControlDataCA>(ControlDataKind.ColorArrangement);
+				IControlDataCA caKey = startRow.GetOrDefault<IControlDataCA>(ControlDataKind.CA);
 				if (!caKey.Key.HasValue)
 				{
 					if (lastTargetRowIdx != -1 && currSrcRowIdx >= lastTargetRowIdx)
@@ -260,7 +260,7 @@ namespace Phx.Components.Technic
 						lastDupInfo = defaultDupInfo;
 						lastCaKey = KeKey16.Empty;
 						string caQueryString = searchSyntaxGenerator.SearchRowById(startRow.RowId);
-						(uint? TargetRowId, uint SourceRowId, ControlDataKind? HighlightedColumn) position = (null, startRow.RowId, ControlDataKind.ColorArrangement);
+						(uint? TargetRowId, uint SourceRowId, ControlDataKind? HighlightedColumn) position = (null, startRow.RowId, ControlDataKind.CA);
 						// Only one message of this kind exists; later hits add their pin position
 						// and query to it.
 						if (!caExpandErrorMessages.ContainsKey(ProcessUnitExpandCaMessageKind.ECA_CaWithWarpFunctionFound))
@@ -464,14 +464,14 @@ namespace Phx.Components.Technic
 			{
 				// All rows of the pattern, not only the update range, are searched so that one
 				// warning selects every row using the flagged arrangement.
-				List<IRowData> rowsCA = State.Rows.Where((IRowData row) => row.GetOrDefault<IControlDataCA>(ControlDataKind.ColorArrangement).Key.HasValue).ToList();
+				List<IRowData> rowsCA = State.Rows.Where((IRowData row) => row.GetOrDefault<IControlDataCA>(ControlDataKind.CA).Key.HasValue).ToList();
 				foreach (ushort caKey2 in caKeysWithMessages)
 				{
 					uint[] uniqueRowIds = (from row in rowsCA
-						where row.GetOrDefault<IControlDataCA>(ControlDataKind.ColorArrangement).Key.Value.Key == caKey2
+						where row.GetOrDefault<IControlDataCA>(ControlDataKind.CA).Key.Value.Key == caKey2
 						select row.RowId).ToArray();
 					string caQueryString2 = searchSyntaxGenerator.SearchRowsById(uniqueRowIds);
-					(uint?, uint, ControlDataKind?) pinPosition = (null, uniqueRowIds.First(), ControlDataKind.ColorArrangement);
+					(uint?, uint, ControlDataKind?) pinPosition = (null, uniqueRowIds.First(), ControlDataKind.CA);
 					if (!caExpandErrorMessages.TryGetValue(ProcessUnitExpandCaMessageKind.ECA_CaWithWarnings, out var expandErrorMessage))
 					{
 						IEnumerable<(uint? TargetRowId, uint SourceRowId, ControlDataKind? HighlightedColumn)> pinPositions = new List<(uint? TargetRowId, uint SourceRowId, ControlDataKind? HighlightedColumn)> { pinPosition };
@@ -495,7 +495,7 @@ namespace Phx.Components.Technic
 		/// </summary>
 		private void SafeOriginalColorData()
 		{
-			IEnumerable<IRowData> rows = State.Rows.Where((IRowData entry) => entry.RowIndex >= FirstUpdateRow.RowIndex && entry.RowIndex <= LastUpdateRow.RowIndex && !entry.GetOrDefault(ControlDataKind.ColorArrangement).IsAuto);
+			IEnumerable<IRowData> rows = State.Rows.Where((IRowData entry) => entry.RowIndex >= FirstUpdateRow.RowIndex && entry.RowIndex <= LastUpdateRow.RowIndex && !entry.GetOrDefault(ControlDataKind.CA).IsAuto);
 			foreach (IRowData srcRow in rows)
 			{
 				if (srcRow.MetaData.GetCustomMetaData("OriginalRow") != null)
@@ -524,7 +524,7 @@ namespace Phx.Components.Technic
 			int n = 1;
 			foreach (IRowData row in State.GetRowRange(startRow, LastUpdateRow.RowIndex))
 			{
-				IControlDataCA caKey = row.GetOrDefault<IControlDataCA>(ControlDataKind.ColorArrangement);
+				IControlDataCA caKey = row.GetOrDefault<IControlDataCA>(ControlDataKind.CA);
 				if (!caKey.Key.HasValue)
 				{
 					break;

@@ -22,10 +22,10 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
         // The cache slot is filled only while it is null, from a writable clone of the current
         // row's layer data. Once filled, it is reused and overwritten for every later row rather
         // than cloned again.
-        if (controlDataModuleNoBases[(int)ControlDataKind.KnittingLayer] == null)
+        if (controlDataModuleNoBases[(int)ControlDataKind.KwLayer] == null)
         {
-            controlDataModuleNoBases[(int)ControlDataKind.KnittingLayer] =
-                actualRow.GetOrDefault(ControlDataKind.KnittingLayer).PhxClone().GetWriteable();
+            controlDataModuleNoBases[(int)ControlDataKind.KwLayer] =
+                actualRow.GetOrDefault(ControlDataKind.KwLayer).PhxClone().GetWriteable();
         }
 
         // Bei beinder Warenseite, also KwLayer steht auf definiert, alles gut, 
@@ -34,14 +34,14 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
         if (caFormInfo.CaKnitPosData.Any(knitPosData => knitPosData.Layer == LayerInfo.Front) !=
             caFormInfo.CaKnitPosData.Any(knitPosData => knitPosData.Layer == LayerInfo.Rear))
         {
-            ((IControlDataKwLayerRw)this.CacheDestRowData.ControlDataCache.ControlDataBaseRws[(int)ControlDataKind.KnittingLayer]).SetKnittingLayer(
+            ((IControlDataKwLayerRw)this.CacheDestRowData.ControlDataCache.ControlDataBaseRws[(int)ControlDataKind.KwLayer]).SetKnittingLayer(
                 caFormInfo.CaKnitPosData.Any(knitPosData => knitPosData.Layer == LayerInfo.Front)
                     ? KwLayer.L0
                     : KwLayer.L1);
         }
         else
         {
-            ((IControlDataKwLayerRw)this.CacheDestRowData.ControlDataCache.ControlDataBaseRws[(int)ControlDataKind.KnittingLayer]).SetKnittingLayer(
+            ((IControlDataKwLayerRw)this.CacheDestRowData.ControlDataCache.ControlDataBaseRws[(int)ControlDataKind.KwLayer]).SetKnittingLayer(
                 KwLayer.Undefined);
         }
     }
@@ -217,7 +217,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
             }
 
             // get part knitting layer
-            var kwLayer = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KnittingLayer);
+            var kwLayer = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer);
             if (layerInfo == LayerInfo.Front && kwLayer.KnittingLayer == KwLayer.L1)
             {
                 continue;
@@ -460,7 +460,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
             }
 
             // get knitting layer
-            var kwLayer = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KnittingLayer);
+            var kwLayer = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer);
             if (layerInfo == LayerInfo.Front && kwLayer.KnittingLayer == KwLayer.L1)
             {
                 continue;

@@ -30,7 +30,7 @@ namespace Phx.Components.Technic
                 var row = mInfo.Row;
                 if (row.IsTransferRow)
                 {
-                    var controlData = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValueRw);
+                    var controlData = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
                     if (controlData.IsUnknown)
                     {
                         continue;

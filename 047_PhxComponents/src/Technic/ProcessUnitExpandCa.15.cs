@@ -173,7 +173,7 @@ namespace Phx.Components.Technic
                 this.knitAreaSpansPerRow.Add(currentRow.RowId, knitAreaSpansWithPieceNumbers);
 
                 var kwRowData = currentRow.GetOrDefault<IControlDataKwLayer>(
-                    ControlDataKind.CN_ColorFront | ControlDataKind.CN_ColorRear | ControlDataKind.KnittingLayer);
+                    ControlDataKind.CN_ColorFront | ControlDataKind.CN_ColorRear | ControlDataKind.KwLayer);
                 var currentLayer = kwRowData.KnittingLayer == KwLayer.L1 ? ExpandCaData.LayerInfo.Rear : ExpandCaData.LayerInfo.Front;
 
                 byte? tmpMultiPieceNumber = null;

@@ -396,7 +396,7 @@ namespace Phx.Components.Technic
                                                     // Any other row supplies all of its used control
                                                     // data.
                                                     useControlData = isAdditionalRow ?
-                                                                     copyRefRow.UsedControlData.Where(cdk => cdk == ControlDataKind.NeedleAction || cdk == ControlDataKind.NeedleRuleFront || cdk == ControlDataKind.NeedleRuleRear || cdk == ControlDataKind.CarriageDirection || cdk == ControlDataKind.CaData || cdk == ControlDataKind.EChannelCr || cdk == ControlDataKind.EChannelKd).ToArray() :
+                                                                     copyRefRow.UsedControlData.Where(cdk => cdk == ControlDataKind.NeedleAction || cdk == ControlDataKind.NeedleRuleFront || cdk == ControlDataKind.NeedleRuleRear || cdk == ControlDataKind.CarriageDirection || cdk == ControlDataKind.CA || cdk == ControlDataKind.EChannelCr || cdk == ControlDataKind.EChannelKd).ToArray() :
                                                                      copyRefRow.UsedControlData.ToArray();
 
                                                     CacheDestRowData.ControlDataCache.OriginalRow = copyRefRow;
@@ -645,7 +645,7 @@ namespace Phx.Components.Technic
                                                                 // rows without that metadata are passed over. In
                                                                 // both cases the work is done on an unattached row
                                                                 // created by State.
-                                                                if (((IControlDataCA)actKnitRow.GetOrDefault<IControlDataCA>(ControlDataKind.CaData)).IsAuto)
+                                                                if (((IControlDataCA)actKnitRow.GetOrDefault<IControlDataCA>(ControlDataKind.CA)).IsAuto)
                                                                 {
                                                                     tmpActKnitRow = State.CreateUnattachedRow(false);
                                                                     actKnitRow.CopyTo(tmpActKnitRow, true);
@@ -740,7 +740,7 @@ namespace Phx.Components.Technic
                                                             {
                                                                 IRowData tmpActKnitRow;
 
-                                                                if (((IControlDataCA)actKnitRow.GetOrDefault<IControlDataCA>(ControlDataKind.CaData)).IsAuto)
+                                                                if (((IControlDataCA)actKnitRow.GetOrDefault<IControlDataCA>(ControlDataKind.CA)).IsAuto)
                                                                 {
                                                                     tmpActKnitRow = State.CreateUnattachedRow(false);
                                                                     actKnitRow.CopyTo(tmpActKnitRow, true);
@@ -1019,7 +1019,7 @@ namespace Phx.Components.Technic
                                                             {
                                                                 IRowData tmpActKnitRow;
 
-                                                                if (((IControlDataCA)actKnitRow.GetOrDefault<IControlDataCA>(ControlDataKind.CaData)).IsAuto)
+                                                                if (((IControlDataCA)actKnitRow.GetOrDefault<IControlDataCA>(ControlDataKind.CA)).IsAuto)
                                                                 {
                                                                     tmpActKnitRow = State.CreateUnattachedRow(false);
                                                                     actKnitRow.CopyTo(tmpActKnitRow, true);
@@ -1107,7 +1107,7 @@ namespace Phx.Components.Technic
                                                             {
                                                                 IRowData tmpActKnitRow;
 
-                                                                if (((IControlDataCA)actKnitRow.GetOrDefault<IControlDataCA>(ControlDataKind.CaData)).IsAuto)
+                                                                if (((IControlDataCA)actKnitRow.GetOrDefault<IControlDataCA>(ControlDataKind.CA)).IsAuto)
                                                                 {
                                                                     tmpActKnitRow = State.CreateUnattachedRow(false);
                                                                     actKnitRow.CopyTo(tmpActKnitRow, true);
@@ -1433,16 +1433,16 @@ namespace Phx.Components.Technic
 
                     // Rows without a rear racking value pass 0 on to the next row.
                     prevRackingValue = 0;
-                    if (((IControlDataRackingRearValueRw)CacheDestRowData.ControlDataCache.ControlDataBaseRws[(int)ControlDataKind.RackingRear])?.Value != null)
-                        prevRackingValue = ((IControlDataRackingRearValueRw)CacheDestRowData.ControlDataCache.ControlDataBaseRws[(int)ControlDataKind.RackingRear]).Value.Value;
+                    if (((IControlDataRackingRearValueRw)CacheDestRowData.ControlDataCache.ControlDataBaseRws[(int)ControlDataKind.RackingRearValue])?.Value != null)
+                        prevRackingValue = ((IControlDataRackingRearValueRw)CacheDestRowData.ControlDataCache.ControlDataBaseRws[(int)ControlDataKind.RackingRearValue]).Value.Value;
 
-                    if (CacheDestRowData.ControlDataCache.ControlDataBaseRws[(int)ControlDataKind.CaData] == null)
+                    if (CacheDestRowData.ControlDataCache.ControlDataBaseRws[(int)ControlDataKind.CA] == null)
                     {
                         // Missing CA data is taken from a writable clone of actualRow's CA data.
-                        CacheDestRowData.ControlDataCache.ControlDataBaseRws[(int)ControlDataKind.CaData] = (IControlDataCARw)(actualRow.GetOrDefault<IControlDataCA>(ControlDataKind.CaData).PhxClone()).GetWriteable();
+                        CacheDestRowData.ControlDataCache.ControlDataBaseRws[(int)ControlDataKind.CA] = (IControlDataCARw)(actualRow.GetOrDefault<IControlDataCA>(ControlDataKind.CA).PhxClone()).GetWriteable();
                     }
 
-                    ((IControlDataCARw)CacheDestRowData.ControlDataCache.ControlDataBaseRws[(int)ControlDataKind.CaData]).IsStart = isFirstEditRow;
+                    ((IControlDataCARw)CacheDestRowData.ControlDataCache.ControlDataBaseRws[(int)ControlDataKind.CA]).IsStart = isFirstEditRow;
                     // Only the first accepted row gets IsStart set to true.
                     isFirstEditRow = false;
 

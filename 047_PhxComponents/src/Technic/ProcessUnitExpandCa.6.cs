@@ -379,7 +379,7 @@ namespace Phx.Components.Technic
         if (this.IsKw)
         {
           KwLayer layer = KwLayer.L0;
-          IControlDataKwLayerRw writeable = metaDataPerRow.Row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KnittingLayer).GetWriteable();
+          IControlDataKwLayerRw writeable = metaDataPerRow.Row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).GetWriteable();
           bool hasUnknownLayer = false;
           if (cacheRow.NeedleDataCache.RowLayerCache != null)
           {
@@ -406,7 +406,7 @@ namespace Phx.Components.Technic
               layer = KwLayer.FrontAndRear_RearWinsRaised_FrontWinsDepressed;
           }
           writeable.SetKnittingLayer(layer);
-          metaDataPerRow.Row.Set(ControlDataKind.KnittingLayer, (IControlDataBaseRw) writeable);
+          metaDataPerRow.Row.Set(ControlDataKind.KwLayer, (IControlDataBaseRw) writeable);
           if (hasUnknownLayer && cacheRow.NeedleDataCache.RowLayerCache != null)
           {
             // Unknown needles are filled left to right. A known layer is carried forward to the

@@ -226,7 +226,7 @@ namespace Phx.Components.Technic
                             // source row. For example, number 3 reads srcRowDataList[2].
                             var sourceRow = srcRowDataList[accumulatedNeedleNumber - 1].CopyRow;
 
-                            var knittingLayer = sourceRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.CaYarnFeederAssignment_KwLayer);
+                            var knittingLayer = sourceRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer);
                             // The layer check for rear rows applies only when IsKw is set, while
                             // the check for front rows applies in every case.
                             if (IsKw && knittingLayer != null && knittingLayer.KnittingLayer == KwLayer.L1 && layerInfo == ExpandCaData.LayerInfo.Rear)

@@ -315,8 +315,8 @@ namespace Phx.Components.Technic
                 {
                     hasNormalNaInRow = false;
                     nOldVisRow = nY;
-                    tmpXCA = r.GetOrDefault<IControlDataCA>(ControlDataKind.Ca).Key?.Key ?? Key16.Empty.Key;
-                    tmpXMA = r.GetOrDefault<IControlDataMa>(ControlDataKind.Ma).Key?.Key ?? Key16.Empty.Key;
+                    tmpXCA = r.GetOrDefault<IControlDataCA>(ControlDataKind.CA).Key?.Key ?? Key16.Empty.Key;
+                    tmpXMA = r.GetOrDefault<IControlDataMa>(ControlDataKind.MA).Key?.Key ?? Key16.Empty.Key;
                     isCAInRow = 0 != tmpXCA;
                     if (0 == tmpXMA)
                     {
@@ -775,9 +775,9 @@ namespace Phx.Components.Technic
                 if (nY != nOldVisRow)
                 {
                     nOldVisRow = nY;
-                    int tmpXCA = r.GetOrDefault<IControlDataCA>(ControlDataKind.Ca).Key?.Key?? Key16.Empty.Key;
+                    int tmpXCA = r.GetOrDefault<IControlDataCA>(ControlDataKind.CA).Key?.Key?? Key16.Empty.Key;
                     isCAInRow = 0 != tmpXCA;
-                    int tmpXMA = r.GetOrDefault<IControlDataMa>(ControlDataKind.Ma).Key?.Key ?? Key16.Empty.Key;
+                    int tmpXMA = r.GetOrDefault<IControlDataMa>(ControlDataKind.MA).Key?.Key ?? Key16.Empty.Key;
                     nArrNr = tmpXMA;
                     if (0 == nArrNr)
                     {
@@ -1872,7 +1872,7 @@ namespace Phx.Components.Technic
                 
                 IRowData r = srcIRowDatas[nIndex];
 		        bool isVJACA = r?.GetOrDefault<IControlDataKnittingInRacking>(ControlDataKind.KnittingInRacking)?.IsVjaV ?? false;
-                int nXCA = r?.GetOrDefault<IControlDataCA>(ControlDataKind.Ca).Key?.Key ?? Key16.Empty.Key;
+                int nXCA = r?.GetOrDefault<IControlDataCA>(ControlDataKind.CA).Key?.Key ?? Key16.Empty.Key;
                 bool isCAInRow = 0 != nXCA;
                 INeedleDataSymbolId tmpSymbolId = r.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
                 INeedleDataKeKey tmpKeKey = r.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey);
@@ -2261,7 +2261,7 @@ namespace Phx.Components.Technic
                 var pos = State.GetPositionIdsAtIndex(rowJc.Item2, rowJc.Item1.RowIndex);
                 var searchQueryBuilder = DependencyInjectionFactory.GetInstance<ISearchQueryBuilder>();
                 var searchPoint = new List<string>() {searchQueryBuilder.SearchPointById(pos.X, pos.Y)};
-                if (Key16.Empty.Key == (rowJc.Item1.GetOrDefault<IControlDataCA>(ControlDataKind.Ca)?.Key?.Key ?? Key16.Empty.Key))
+                if (Key16.Empty.Key == (rowJc.Item1.GetOrDefault<IControlDataCA>(ControlDataKind.CA)?.Key?.Key ?? Key16.Empty.Key))
                 {
                     AddMessage(new EKA_JacquardSymbolNoCaMessage(iKaCU.SrcState, searchPoint, pos));    
                 }

@@ -110,11 +110,11 @@ public class ProcessUnitExpandNeedleActions : ProcessUnitExpandedBase, IProcessU
                     copyColumn.Set(ControlDataKind.KwLayer, kwLayerRw);
                 }
 
-                IControlDataColumnCycles cycles = origColumn.GetOrDefault<IControlDataColumnCycles>(ControlDataKind.RCycles);
+                IControlDataColumnCycles cycles = origColumn.GetOrDefault<IControlDataColumnCycles>(ControlDataKind.ColumnCycles);
                 // Cycles are copied only when the design column has at least one key.
                 if (cycles.Keys.Length > 0)
                 {
-                    copyColumn.Set(ControlDataKind.RCycles, cycles.GetWriteable());
+                    copyColumn.Set(ControlDataKind.ColumnCycles, cycles.GetWriteable());
                 }
             }
         }
@@ -172,9 +172,9 @@ public class ProcessUnitExpandNeedleActions : ProcessUnitExpandedBase, IProcessU
             int rear = 0;
             // A rear racking offset is read only for rows whose FontUse reports IsVjaV. For every
             // other row rear stays 0 and the data is copied without a shift.
-            if(origRow.GetOrDefault<IControlDataKnittingInRacking>(ControlDataKind.FontUse)?.IsVjaV == true)
+            if(origRow.GetOrDefault<IControlDataKnittingInRacking>(ControlDataKind.KnittingInRacking)?.IsVjaV == true)
             { 
-                rear = origRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RearValue).Value ?? 0;
+                rear = origRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value ?? 0;
             }
                        
             foreach (NeedleDataKind needleDataKind in existingNeedleDataKinds)
@@ -404,45 +404,45 @@ public class ProcessUnitExpandNeedleActions : ProcessUnitExpandedBase, IProcessU
                 copyRow.Set(ControlDataKind.RackingRearType, row);
             }
            
-            var value1 = copyRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RearValue).Value;
+            var value1 = copyRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value;
             if (value1.HasValue)
             {
                 lastFrontValue = value1;
             }
             else if (lastFrontValue.HasValue)
             {
-                IControlDataRackingRearValueRw rearValueRw = copyRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RearValue).GetWriteable();
+                IControlDataRackingRearValueRw rearValueRw = copyRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).GetWriteable();
                 rearValueRw.SetValue(lastFrontValue.Value);
-                copyRow.Set(ControlDataKind.RearValue, rearValueRw);
+                copyRow.Set(ControlDataKind.RackingRearValue, rearValueRw);
             }
 
             if (isRear2)
             {
-                var value2 =  copyRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.AddFront).Value;
+                var value2 =  copyRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue).Value;
                 if (value2.HasValue)
                 {
                     lastFrontValue2 = value2;
                 }
                 else if (lastFrontValue2.HasValue)
                 {
-                    IControlDataRackingAdditionalFrontValueRw addFrontRw = copyRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.AddFront).GetWriteable();
+                    IControlDataRackingAdditionalFrontValueRw addFrontRw = copyRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue).GetWriteable();
                     addFrontRw.SetValue(lastFrontValue2.Value);
-                    copyRow.Set(ControlDataKind.AddFront, addFrontRw);
+                    copyRow.Set(ControlDataKind.RackingAdditionalFrontValue, addFrontRw);
                 }
             }
 
             if (isRear4)
             {
-                var value3 =  copyRow.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.AddRear).Value;
+                var value3 =  copyRow.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRearValue).Value;
                 if (value3.HasValue)
                 {
                     lastRearValue2 = value3;
                 }
                 else if (lastRearValue2.HasValue)
                 {
-                    IControlDataRackingAdditionalRearValueRw addRearRw = copyRow.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.AddRear).GetWriteable();
+                    IControlDataRackingAdditionalRearValueRw addRearRw = copyRow.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRearValue).GetWriteable();
                     addRearRw.SetValue(lastRearValue2.Value);
-                    copyRow.Set(ControlDataKind.AddRear, addRearRw);
+                    copyRow.Set(ControlDataKind.RackingAdditionalRearValue, addRearRw);
                 }
             }
         }

@@ -108,7 +108,7 @@ namespace Phx.Components.Technic
                     continue;
                 }
 
-                var rowLockInstruction = processRow.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockInstruction).LockInstruction;
+                var rowLockInstruction = processRow.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction;
                 // Rows already locked to a station were split before, so they are not processed
                 // again.
                 if (rowLockInstruction == LockInstructionKind.LockPredStation || rowLockInstruction == LockInstructionKind.LockPostStation)
@@ -215,12 +215,12 @@ namespace Phx.Components.Technic
                     processRow.Set(NeedleDataKind.NeedleActionRear, actualWheelRearNeedleChartNew);
 
                     processRow.Set(ControlDataKind.PresserFootW, null);
-                    var actualYarnCarrierLock = processRow.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockInstruction).GetWriteable();
+                    var actualYarnCarrierLock = processRow.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).GetWriteable();
                     // The inserted row is locked to the station before and the original row to the
                     // station after. This pairing also keeps both rows out of later passes,
                     // because locked rows are skipped above.
                     actualYarnCarrierLock.SetInstruction(LockInstructionKind.LockPredStation);
-                    processRow.Set(ControlDataKind.LockInstruction, actualYarnCarrierLock);
+                    processRow.Set(ControlDataKind.LockRearrangeRow, actualYarnCarrierLock);
 
                     var processRowOld = State.GetRowByIndex(index + 1);
 
@@ -236,9 +236,9 @@ namespace Phx.Components.Technic
                         // Take out this colour's weft carriers from the original row so that only
                         // the remaining yarns knit there. The inserted row keeps just the weft
                         // carriers, further below.
-                        var currentYcColors = (IControlDataYcsRw)processRowOld.GetOrDefault<IControlDataYcs>(ControlDataKind.YcColors).PhxClone();
+                        var currentYcColors = (IControlDataYcsRw)processRowOld.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).PhxClone();
 
-                        foreach (var yc in processRowOld.GetOrDefault<IControlDataYcs>(ControlDataKind.YcColors).GetWriteable())
+                        foreach (var yc in processRowOld.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable())
                         {
                             if (weftYarnInfo.SingleMainYcColorsQs.Contains(yc.YcColorKey.Key))
                             {
@@ -246,7 +246,7 @@ namespace Phx.Components.Technic
                             }
                         }
 
-                        processRowOld.Set(ControlDataKind.YcColors, currentYcColors);
+                        processRowOld.Set(ControlDataKind.Ycs, currentYcColors);
 
                         var restColorRanges = new List<YcRangeInfo>();
                         // Range entries are split by carrier. Entries whose main carrier moved to
@@ -266,9 +266,9 @@ namespace Phx.Components.Technic
                     presserFoodW.IsAuto = false;
                     processRowOld.Set(ControlDataKind.PresserFootW, presserFoodW);
 
-                    var oldYarnCarrierLock = processRowOld.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockInstruction).GetWriteable();
+                    var oldYarnCarrierLock = processRowOld.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).GetWriteable();
                     oldYarnCarrierLock.SetInstruction(LockInstructionKind.LockPostStation);
-                    processRowOld.Set(ControlDataKind.LockInstruction, oldYarnCarrierLock);
+                    processRowOld.Set(ControlDataKind.LockRearrangeRow, oldYarnCarrierLock);
 
                     // The first and last original rows touched bound the range given to the
                     // presser foot recalculation. int.MinValue means no row was changed.
@@ -285,16 +285,16 @@ namespace Phx.Components.Technic
 
                 if (newYarnCarriers.Any())
                 {
-                    var oldYcColors = (IControlDataYcsRw)processRow.GetOrDefault<IControlDataYcs>(ControlDataKind.YcColors).PhxClone();
+                    var oldYcColors = (IControlDataYcsRw)processRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).PhxClone();
                     // The inserted row keeps only the carriers that lay in weft yarn.
-                    foreach (var yc in processRow.GetOrDefault<IControlDataYcs>(ControlDataKind.YcColors).GetWriteable())
+                    foreach (var yc in processRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable())
                     {
                         if (!newYarnCarriers.Contains(yc.YcColorKey.Key))
                         {
                             oldYcColors.Remove(yc);
                         }
                     }
-                    processRow.Set(ControlDataKind.YcColors, oldYcColors);
+                    processRow.Set(ControlDataKind.Ycs, oldYcColors);
 
                     // Both the inserted row and the original row below it need their non-moving
                     // carriers refreshed.
@@ -371,7 +371,7 @@ namespace Phx.Components.Technic
             rowInserted.Set(NeedleDataKind.YcDefinitionColorKeyFront, needleYcColorPreFront);
             rowInserted.Set(NeedleDataKind.YcDefinitionColorKeyRear, needleYcColorPreRear);
             // The row is left with no yarn carriers at all.
-            rowInserted.Set(ControlDataKind.YcColors, null);
+            rowInserted.Set(ControlDataKind.Ycs, null);
         }
 
         private class WeftYarnInformation

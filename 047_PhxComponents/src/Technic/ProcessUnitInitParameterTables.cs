@@ -44,7 +44,7 @@ namespace Phx.Components.Technic
 				// Advances the overrun calculator to this row so that the carrier states read
 				// below are the ones for this row.
 				overrunCalculator.Start(nRow, nRow);
-				var yc = row.GetOrDefault<IControlDataYcs>(ControlDataKind.YC);
+				var yc = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
 				// ycToCheck holds the carriers of this row that have already been the centre of a
 				// check, so they are skipped as neighbours of later carriers.
 				ycToCheck.Clear();
@@ -162,7 +162,7 @@ namespace Phx.Components.Technic
 
 			// A table gets indexes only when the machine supports its control data kind. The other
 			// tables are left untouched.
-			if (MachineData.IsControlDataAvailable(ControlDataKind.Cycle))
+			if (MachineData.IsControlDataAvailable(ControlDataKind.Cycles))
 				HandleCycleTable();
 
 			if (MachineData.IsControlDataAvailable(ControlDataKind.TakeDownMain))
@@ -189,13 +189,13 @@ namespace Phx.Components.Technic
 			if (MachineData.IsControlDataAvailable(ControlDataKind.PresserFootCorrection))
 				HandlePresserFootCorrectionTable();
 
-			if (MachineData.IsControlDataAvailable(ControlDataKind.YPI))
+			if (MachineData.IsControlDataAvailable(ControlDataKind.Ypi))
 				HandleYpiTable();
 
-			if (MachineData.IsControlDataAvailable(ControlDataKind.YDI))
+			if (MachineData.IsControlDataAvailable(ControlDataKind.Ydi))
 				HandleYdiTable();
 
-			if (MachineData.IsControlDataAvailable(ControlDataKind.YCI))
+			if (MachineData.IsControlDataAvailable(ControlDataKind.Yci))
 				HandleYciTable();
 
 			// Runs after the tables, on the whole pattern whatever row range was passed.

@@ -259,7 +259,7 @@ namespace Phx.Components.Technic
 
             // The row's carriers are changed on a clone, which is stored with row.Set only after a
             // successful update.
-            IControlDataYcsRw ycs = (IControlDataYcsRw)row.GetOrDefault<IControlDataYcs>(ControlDataKind.Yc).PhxClone();
+            IControlDataYcsRw ycs = (IControlDataYcsRw)row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).PhxClone();
 
             // If there are some yacos already
             IControlDataYcRw ycTmp = ycs.FirstOrDefault(yctmp => yctmp.YcColorKey.Key == ycMainColor);
@@ -299,7 +299,7 @@ namespace Phx.Components.Technic
                 ycs.Add(yc);
             }
 
-            row.Set(ControlDataKind.Yc, ycs);
+            row.Set(ControlDataKind.Ycs, ycs);
             
 
             return true;
@@ -309,10 +309,10 @@ namespace Phx.Components.Technic
                                           IRowData row,
                                           IModuleCollection keCollection)
         {
-            IControlDataYcs yarnCarriersOfRow = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Yc);
+            IControlDataYcs yarnCarriersOfRow = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
             // Deletions go to a separate writeable copy, while the read-only collection is used
             // for the loop. The row is written back only when at least one carrier is dropped.
-            IControlDataYcsRw yarnCarriersOfRowWriteable = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Yc).GetWriteable();
+            IControlDataYcsRw yarnCarriersOfRowWriteable = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
 
             bool bFound = false;
             // some yarncarriers of the row were removed because the associated color was not used any more in the row
@@ -350,7 +350,7 @@ namespace Phx.Components.Technic
             {
                 foreach (IControlDataYcRw yc in yarnCarrierToDelete)
                     yarnCarriersOfRowWriteable.Remove(yc);
-                row.Set(ControlDataKind.Yc, yarnCarriersOfRowWriteable);
+                row.Set(ControlDataKind.Ycs, yarnCarriersOfRowWriteable);
             }
         }
 

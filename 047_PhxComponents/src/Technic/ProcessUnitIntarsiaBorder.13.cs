@@ -267,13 +267,13 @@ namespace Phx.Components.Technic
       /// </summary>
       private void CorrectCycles(int lowerRowIndex, int upperRowIndex)
       {
-         IControlDataCycles cyclesInLowerRow = this.State.GetRowByIndex(lowerRowIndex).GetOrDefault<IControlDataCycles>(ControlDataKind.WriteCPSwRkCycleDef);
+         IControlDataCycles cyclesInLowerRow = this.State.GetRowByIndex(lowerRowIndex).GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles);
          if (cyclesInLowerRow.Count() == 0)
          {
             return;
          }
 
-         IControlDataCycles cyclesInUpperRow = this.State.GetRowByIndex(upperRowIndex).GetOrDefault<IControlDataCycles>(ControlDataKind.WriteCPSwRkCycleDef);
+         IControlDataCycles cyclesInUpperRow = this.State.GetRowByIndex(upperRowIndex).GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles);
          if (cyclesInUpperRow.Count() == 0)
          {
             return;
@@ -287,7 +287,7 @@ namespace Phx.Components.Technic
          ////changed, so get all new inserted rows
          foreach (IRowData row in this.insertedRows.Where(insertedRow => insertedRow.RowIndex > lowerRowIndex && insertedRow.RowIndex < upperRowIndex).ToList())
          {
-            IControlDataCyclesRw cyclesActRow = row.GetOrDefault<IControlDataCycles>(ControlDataKind.WriteCPSwRkCycleDef).GetWriteable();
+            IControlDataCyclesRw cyclesActRow = row.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles).GetWriteable();
             bool changed = false;
             foreach (Key16 cycle in cyclesForMissingInUpperRow)
             {
@@ -302,7 +302,7 @@ namespace Phx.Components.Technic
 
             if (changed)
             {
-               row.Set(ControlDataKind.WriteCPSwRkCycleDef, cyclesActRow);
+               row.Set(ControlDataKind.Cycles, cyclesActRow);
             }
          }
       }

@@ -385,7 +385,7 @@ namespace Phx.Components.Technic
 			INeedleDataNeedleActionFront needleActionFront = rowPattern.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
 			INeedleDataNeedleActionRear needleActionRear = rowPattern.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
 			
-			sbyte rackingRear = rowPattern.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRear).Value ?? 0;
+			sbyte rackingRear = rowPattern.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value ?? 0;
 			
 			bool isStitchLengthIndexFrontModified = false;
 			bool isStitchLengthIndexRearModified = false;
@@ -529,7 +529,7 @@ namespace Phx.Components.Technic
 			INeedleDataYcDefinitionColorKeyFrontRw ycindexFrontPattern = row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).GetWriteable();
 			INeedleDataYcDefinitionColorKeyRearRw ycindexRearPattern = row.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
             
-			sbyte rackingRear = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRear).Value ?? 0;
+			sbyte rackingRear = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value ?? 0;
               
 			for (int pos = start; pos < start + count; pos++)
 			{

@@ -22,7 +22,7 @@ namespace Phx.Components.Technic
 			var ycRange = lstRanges.Find(e => e.SingleMainYcColor == ycDefinitionColor.Key);
 			if (ycRange != null)
 			{
-				var instructionDirection = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirectionKind).CarriageDirectionInstruction.Value;
+				var instructionDirection = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction.Value;
 				insertInfo = new KnitInsertInfo()
 				{
 					isKnitIn = true,
@@ -51,7 +51,7 @@ namespace Phx.Components.Technic
 			var ycRange = lstRanges.Find(e => e.UsedColors.First().SingleDesignColor == rfk.singleDesignColor.Key && e.SingleMainYcColor == rfk.singleYcColor.Key);
 			if (ycRange != null)
 			{
-				var instructionDirection = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirectionKind).CarriageDirectionInstruction.Value;
+				var instructionDirection = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction.Value;
 				insertInfo = new KnitInsertInfo()
 				{
 					isKnitIn = true,

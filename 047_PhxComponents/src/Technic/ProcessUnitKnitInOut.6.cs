@@ -325,7 +325,7 @@ public partial class ProcessUnitKnitInOut : ProcessUnitTechnicBase, IProcessUnit
 
         // Rows that change the amount of waste yarn or start or stop tail yarn insertion also
         // force an extra row.
-        switch (insertInfo.refRow.GetOrDefault<IControlDataYpi>(ControlDataKind.YpiInstruction).YpiInstruction)
+        switch (insertInfo.refRow.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).YpiInstruction)
         {
             case YpiInstructionKind.ChangeOfAmountOfWaste:
             case YpiInstructionKind.ChangeOfAmountOfWasteFront:

@@ -298,7 +298,7 @@ namespace Phx.Components.Technic
 				isExtraRow = true;
 			}
 
-			if (insertInfo.refRow.GetOrDefault<IControlDataYpi>(ControlDataKind.YpiInstructions).YpiInstruction is YpiInstructionKind.YpiCheckLocationAndInstructNeedlebedRightAndReturnToCarriage or YpiInstructionKind.YpiCheckLocationAndInstructNeedlebedLeftAndReturnToCarriage or YpiInstructionKind.YpiUpperKnittingCard0 or YpiInstructionKind.YpiUpperKnittingCard1 or YpiInstructionKind.YpiUpperKnittingCard2)
+			if (insertInfo.refRow.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).YpiInstruction is YpiInstructionKind.YpiCheckLocationAndInstructNeedlebedRightAndReturnToCarriage or YpiInstructionKind.YpiCheckLocationAndInstructNeedlebedLeftAndReturnToCarriage or YpiInstructionKind.YpiUpperKnittingCard0 or YpiInstructionKind.YpiUpperKnittingCard1 or YpiInstructionKind.YpiUpperKnittingCard2)
 			{	
 				// don`t add multiple Ypi instructions
 				isExtraRow = true;
@@ -1335,13 +1335,13 @@ namespace Phx.Components.Technic
 							// knit row? Set carriage direction from insertParameters and invert it
 							var carriageDirectionMetaData =
 								setRow.GetOrDefault<IControlDataCarriageDirection>(
-									ControlDataKind.CarriageDirectionKind);
+									ControlDataKind.CarriageDirection);
 
 							var carriageDirectionWriteable = carriageDirectionMetaData.GetWriteable();
 
 							carriageDirectionWriteable.SetCarriageDirectionInstruction(currDirection);
 
-							setRow.Set(ControlDataKind.CarriageDirectionKind, carriageDirectionWriteable);
+							setRow.Set(ControlDataKind.CarriageDirection, carriageDirectionWriteable);
 
 							// The direction alternates for each knit row, starting from the
 							// direction worked out above.
@@ -1466,13 +1466,13 @@ namespace Phx.Components.Technic
 							// knit row? Set carriage direction from insertParameters
 							var carriageDirectionMetaData =
 								setRow.GetOrDefault<IControlDataCarriageDirection>(
-									ControlDataKind.CarriageDirectionKind);
+									ControlDataKind.CarriageDirection);
 
 							var carriageDirectionWriteable = carriageDirectionMetaData.GetWriteable();
 
 							carriageDirectionWriteable.SetCarriageDirectionInstruction(insertInfo.direction);
 
-							setRow.Set(ControlDataKind.CarriageDirectionKind, carriageDirectionWriteable);
+							setRow.Set(ControlDataKind.CarriageDirection, carriageDirectionWriteable);
 
 							if (!doneKickBack)
 							{
@@ -1626,10 +1626,10 @@ namespace Phx.Components.Technic
 					if (rws.row.IsKnitRow)
 					{
 						// knit row? Set carriage direction from insertParameters
-						var carriageDirectionMetaData = setRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirectionKind);
+						var carriageDirectionMetaData = setRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
 						var carriageDirectionWriteable = carriageDirectionMetaData.GetWriteable();
 						carriageDirectionWriteable.SetCarriageDirectionInstruction(insertInfo.direction);
-						setRow.Set(ControlDataKind.CarriageDirectionKind, carriageDirectionWriteable);
+						setRow.Set(ControlDataKind.CarriageDirection, carriageDirectionWriteable);
 					}
 
 					// Set kw from rowsWithSymbolId into pattern

@@ -205,7 +205,7 @@ namespace Phx.Components.Technic
                 for (int rowIndex = 0; rowIndex < State.NrOfRows; rowIndex++)
                 {
                     var row = State.GetRowByIndex(rowIndex);
-                    var cols = row.GetOrDefault<IControlDataYcs>(ControlDataKind.YidYcControl).GetWriteable();
+                    var cols = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                     foreach (IControlDataYcRw item in cols)
                     {
                         var key = item.YcColorKey;
@@ -226,7 +226,7 @@ namespace Phx.Components.Technic
                             item.YdOptimizeRightDeziNic = 1600;
                         }
                     }
-                    row.Set(ControlDataKind.YidYcControl, cols);
+                    row.Set(ControlDataKind.Ycs, cols);
                 }
 
 
@@ -251,10 +251,10 @@ namespace Phx.Components.Technic
                                     var cycleItem = tableCyc[yccycle.cycleIndex];
                                     
                                     var dict = (Dictionary<Key16, YarnCarrierMetaData>)row.MetaData.GetCustomMetaData("YcMetaDataDict").Value;
-                                    var cols = row.GetOrDefault<IControlDataYcs>(ControlDataKind.YidYcControl).GetWriteable();
+                                    var cols = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                                     var colToChange = cols.FirstOrDefault(ycToFind => ycToFind.YcColorKey.Key == colorId.Key);
 
-                                    var prevCols = prevRow.GetOrDefault<IControlDataYcs>(ControlDataKind.YidYcControl).GetWriteable();
+                                    var prevCols = prevRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                                     var prevColToChange = prevCols.FirstOrDefault(ycToFind => ycToFind.YcColorKey.Key == colorId.Key);
 
                                     // When the cycle ends in the carrier's last row, the table
@@ -307,7 +307,7 @@ namespace Phx.Components.Technic
                                             {
                                                 colToChange.HomePosLeft = modifiedHLHomePos;
 
-                                                row.Set(ControlDataKind.YidYcControl, cols); // colorId changed
+                                                row.Set(ControlDataKind.Ycs, cols); // colorId changed
                                                 firstModifiedRowIndex = Math.Min(row.RowIndex, firstModifiedRowIndex);
                                                 lastModifiedRowIndex = Math.Max(row.RowIndex, lastModifiedRowIndex);
                                             }
@@ -319,7 +319,7 @@ namespace Phx.Components.Technic
                                             {
                                                 prevColToChange.HomePosLeft = modifiedHLHomePos;
 
-                                                prevRow.Set(ControlDataKind.YidYcControl, prevCols); // colorId changed
+                                                prevRow.Set(ControlDataKind.Ycs, prevCols); // colorId changed
                                                 firstModifiedRowIndex = Math.Min(prevRow.RowIndex, firstModifiedRowIndex);
                                                 lastModifiedRowIndex = Math.Max(prevRow.RowIndex, lastModifiedRowIndex);
                                             }
@@ -347,7 +347,7 @@ namespace Phx.Components.Technic
                                             {
                                                 colToChange.HomePosRight = modifiedHROffset;
 
-                                                row.Set(ControlDataKind.YidYcControl, cols);
+                                                row.Set(ControlDataKind.Ycs, cols);
                                                 firstModifiedRowIndex = Math.Min(row.RowIndex, firstModifiedRowIndex);
                                                 lastModifiedRowIndex = Math.Max(row.RowIndex, lastModifiedRowIndex);
                                             }
@@ -359,7 +359,7 @@ namespace Phx.Components.Technic
                                             {
                                                 prevColToChange.HomePosRight = modifiedHROffset;
 
-                                                prevRow.Set(ControlDataKind.YidYcControl, prevCols);
+                                                prevRow.Set(ControlDataKind.Ycs, prevCols);
                                                 firstModifiedRowIndex = Math.Min(prevRow.RowIndex, firstModifiedRowIndex);
                                                 lastModifiedRowIndex = Math.Max(prevRow.RowIndex, lastModifiedRowIndex);
                                             }
@@ -380,7 +380,7 @@ namespace Phx.Components.Technic
                         // first row, so the pattern starts and ends at the same home position.
                         var lastrow = State.GetRowByIndex(ycStateDict[colorId].lastRowMoved);
                         ITableItemRefYc yc = tableYcComplete[colorId];
-                        var cols = lastrow.GetOrDefault<IControlDataYcs>(ControlDataKind.YidYcControl).GetWriteable();
+                        var cols = lastrow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                         var colToCheck = cols.FirstOrDefault(ycToFind => ycToFind.YcColorKey.Key == colorId.Key);
                         bool modified = false;
 
@@ -396,7 +396,7 @@ namespace Phx.Components.Technic
                                 yc.SetLeftHomePosition(SinglePattern, colToCheck.HomePosLeft.Value);
 
                                 lastrow = State.GetRowByIndex(ycStateDict[colorId].firstRowMoved);
-                                cols = lastrow.GetOrDefault<IControlDataYcs>(ControlDataKind.YidYcControl).GetWriteable();
+                                cols = lastrow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                                 colToCheck = cols.FirstOrDefault(ycToFind => ycToFind.YcColorKey.Key == colorId.Key);
                                 colToCheck.HomePosLeft = yc.GetLeftHomePosition(SinglePattern);
                                 modified = true;
@@ -414,7 +414,7 @@ namespace Phx.Components.Technic
                                 yc.SetRightHomePosition(SinglePattern, colToCheck.HomePosRight.Value);
 
                                 lastrow = State.GetRowByIndex(ycStateDict[colorId].firstRowMoved);
-                                cols = lastrow.GetOrDefault<IControlDataYcs>(ControlDataKind.YidYcControl).GetWriteable();
+                                cols = lastrow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                                 colToCheck = cols.FirstOrDefault(ycToFind => ycToFind.YcColorKey.Key == colorId.Key);
                                 colToCheck.HomePosRight = yc.GetRightHomePosition(SinglePattern);
                                 modified = true;
@@ -423,7 +423,7 @@ namespace Phx.Components.Technic
 
                         if (modified)
                         {
-                            lastrow.Set(ControlDataKind.YidYcControl, cols);
+                            lastrow.Set(ControlDataKind.Ycs, cols);
                         }
                     }
                 }
@@ -502,14 +502,14 @@ namespace Phx.Components.Technic
                         }
 
                         // Take over the YD values of the current yarn carrier states
-                        var cols = row.GetOrDefault<IControlDataYcs>(ControlDataKind.YidYcControl).GetWriteable();
+                        var cols = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                         foreach (IControlDataYcRw item in cols)
                         {
                             YcStateContainer container = state[item.YcColorKey];
                             item.YdOptimizeLeftDeziNic = (short)container.current.YDLeftDeziNic;
                             item.YdOptimizeRightDeziNic = (short)container.current.YDRightDeziNic;
                         }
-                        row.Set(ControlDataKind.YidYcControl, cols);
+                        row.Set(ControlDataKind.Ycs, cols);
 
                         int numberOfFabricPieces = shapeBorderMetaData.ShapeEdgesLeft.Count(x => x >= 0);
                         var ycKeysAtSamePosition = new List<Key16>();
@@ -692,8 +692,8 @@ namespace Phx.Components.Technic
             for (int rowIndex = 0; rowIndex < State.NrOfRows; rowIndex++)
             {
                 var row = State.GetRowByIndex(rowIndex);
-                var cycles = row.GetOrDefault<IControlDataCycles>(ControlDataKind.CycleControl);
-                foreach (Key16 colorId in row.GetOrDefault<IControlDataYcs>(ControlDataKind.YidYcControl).Select(ycFromControlColumn => ycFromControlColumn.YcColorKey))
+                var cycles = row.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles);
+                foreach (Key16 colorId in row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).Select(ycFromControlColumn => ycFromControlColumn.YcColorKey))
                 {
                     Key16[] prevCycles;
                     if (ycStateDict.ContainsKey(colorId))
@@ -971,7 +971,7 @@ namespace Phx.Components.Technic
         /// </summary>
         public void OptimizeHlHr(IRowData row)
         {
-            var cols = row.GetOrDefault<IControlDataYcs>(ControlDataKind.YidYcControl).GetWriteable();
+            var cols = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
             var tableYc = this.Order.TableYc;
             if (!cols.Any())
             {
@@ -1076,7 +1076,7 @@ namespace Phx.Components.Technic
                                 {
                                     // Get HR YC
                                     IRowData changeRow = State.GetRowByIndex(ycStateDict[colorId].lastRowMoved);
-                                    IControlDataYcsRw cols2 = changeRow.GetOrDefault<IControlDataYcs>(ControlDataKind.YidYcControl).GetWriteable();
+                                    IControlDataYcsRw cols2 = changeRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                                     IControlDataYcRw colToChange = cols2.FirstOrDefault(ycToFind => ycToFind.YcColorKey.Key == colorId.Key);
 
                                     elementCount++;
@@ -1105,7 +1105,7 @@ namespace Phx.Components.Technic
 
                                     colToChange.HomePosRight = elementCount;
 
-                                    changeRow.Set(ControlDataKind.YidYcControl, cols2); // HRSetByProcesUnit changed
+                                    changeRow.Set(ControlDataKind.Ycs, cols2); // HRSetByProcesUnit changed
 
                                     if (colorIdMoved.Key == colorId.Key)
                                     {
@@ -1124,11 +1124,11 @@ namespace Phx.Components.Technic
                     if (!wasMoved)
                     {
                         // If there is no other yc on the same track on the left, force idle yc position
-                        var colors = row.GetOrDefault<IControlDataYcs>(ControlDataKind.YidYcControl);
+                        var colors = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
                         IControlDataYcsRw colsMoved = colors.GetWriteable();
                         var colToChange = colsMoved.FirstOrDefault(ycToFind => ycToFind.YcColorKey.Key == colorIdMoved.Key);
                         colToChange.HomePosRight = ycStateDict[colorIdMoved].currentHR;
-                        row.Set(ControlDataKind.YidYcControl, colsMoved); // HomePosRight changed
+                        row.Set(ControlDataKind.Ycs, colsMoved); // HomePosRight changed
                     }
 
                     // From left to right pass: Maximize HL
@@ -1162,7 +1162,7 @@ namespace Phx.Components.Technic
                                 {
                                     // Get HL yc
                                     IRowData changeRow = State.GetRowByIndex(ycStateDict[colorId].lastRowMoved);
-                                    IControlDataYcsRw cols2 = changeRow.GetOrDefault<IControlDataYcs>(ControlDataKind.YidYcControl).GetWriteable();
+                                    IControlDataYcsRw cols2 = changeRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                                     IControlDataYcRw colToChange = cols2.FirstOrDefault(ycToFind => ycToFind.YcColorKey.Key == colorId.Key);
 
                                     elementCount++;
@@ -1188,7 +1188,7 @@ namespace Phx.Components.Technic
 
                                     colToChange.HomePosLeft = elementCount;
 
-                                    changeRow.Set(ControlDataKind.YidYcControl, cols2); // HLSetByProcesUnit changed
+                                    changeRow.Set(ControlDataKind.Ycs, cols2); // HLSetByProcesUnit changed
 
                                     if (colorIdMoved.Key == colorId.Key)
                                     {
@@ -1205,11 +1205,11 @@ namespace Phx.Components.Technic
                     if (!wasMovedLeft)
                     {
                         // If there is no other YC on the same track on the right, force idle yc position
-                        var colors = row.GetOrDefault<IControlDataYcs>(ControlDataKind.YidYcControl);
+                        var colors = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
                         IControlDataYcsRw colsMoved = colors.GetWriteable();
                         var colToChange = colsMoved.FirstOrDefault(ycToFind => ycToFind.YcColorKey.Key == colorIdMoved.Key);
                         colToChange.HomePosLeft = ycStateDict[colorIdMoved].currentHL;
-                        row.Set(ControlDataKind.YidYcControl, colsMoved); // HomePosLeft changed
+                        row.Set(ControlDataKind.Ycs, colsMoved); // HomePosLeft changed
                     }
                 }
             }
@@ -1240,7 +1240,7 @@ namespace Phx.Components.Technic
             for (int rowIndex = 0; rowIndex < State.NrOfRows; rowIndex++)
             {
                 var currentRow = State.GetRowByIndex(rowIndex);
-                var currentCols = currentRow.GetOrDefault<IControlDataYcs>(ControlDataKind.YidYcControl);
+                var currentCols = currentRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
                 if (rowsClampEnableRight.Contains(currentRow))
                 {
                     enableRight = true;
@@ -1389,7 +1389,7 @@ namespace Phx.Components.Technic
             for (int rowIndex = 0; rowIndex < State.NrOfRows; rowIndex++)
             {
                 var row = State.GetRowByIndex(rowIndex);
-                var controls = row.GetOrDefault<IControlDataYcs>(ControlDataKind.YidYcControl);
+                var controls = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
 
                 overrunCalculator.Start(rowIndex, rowIndex);
 
@@ -1982,7 +1982,7 @@ namespace Phx.Components.Technic
             for (int rowIndex = 0; rowIndex < State.NrOfRows; rowIndex++)
             {
                 var row = State.GetRowByIndex(rowIndex);
-                var controls = row.GetOrDefault<IControlDataYcs>(ControlDataKind.YidYcControl).GetWriteable();
+                var controls = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
 
                 overrunCalculator.Start(rowIndex, rowIndex);
 
@@ -2041,7 +2041,7 @@ namespace Phx.Components.Technic
 
                     }
                 }
-                row.Set(ControlDataKind.YidYcControl, controls); // YDOptimize values changed
+                row.Set(ControlDataKind.Ycs, controls); // YDOptimize values changed
 
                 // Update YD minimum distance
                 int numberOfFabricPieces = shapeBorderMetaData.ShapeEdgesLeft.Count(x => x >= 0);
@@ -2231,7 +2231,7 @@ namespace Phx.Components.Technic
             for (int rowIndex = 0; rowIndex < State.NrOfRows; rowIndex++)
             {
                 var row = State.GetRowByIndex(rowIndex);
-                var controlList = row.GetOrDefault<IControlDataYcs>(ControlDataKind.YidYcControl).GetWriteable();
+                var controlList = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                 var carrierState = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
                 if (!shared.IsVerticalDirection(carrierState.CarriageDirectionInstruction))
                 {
@@ -2263,7 +2263,7 @@ namespace Phx.Components.Technic
 
                     if (modified)
                     {
-                        row.Set(ControlDataKind.YidYcControl, controlList); // YDOptimize values changed
+                        row.Set(ControlDataKind.Ycs, controlList); // YDOptimize values changed
                     }
                 }
             }
@@ -2864,11 +2864,11 @@ namespace Phx.Components.Technic
                 {
                     int to = converter.Nic32RangeToNeedle(elem2nic32, RoundingType.RoundUp);
                     IRowData row = State.GetRowByIndex(item.knitOutRowIndex);
-                    IControlDataYcsRw ycs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.YidYcControl).GetWriteable();
+                    IControlDataYcsRw ycs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                     var control = ycs.First(x => x.YcColorKey.Key == item.thisYcColorKey.Key);
                     control.BorderPos = YCBorderPos.UserDefined;
                     control.BorderPosOffsetNeedle = (ushort)to;
-                    row.Set(ControlDataKind.YidYcControl, ycs);
+                    row.Set(ControlDataKind.Ycs, ycs);
 
                     overrunCalculator.RestoreState(row.RowIndex > 0 ? row.RowIndex - 1 : 0);
                     for (int rowIndex = row.RowIndex; rowIndex < State.NrOfRows; rowIndex++)
@@ -2919,7 +2919,7 @@ namespace Phx.Components.Technic
         private void SetYdValue(BorderInfo item, int ydNic32)
         {
             IRowData row = State.GetRowByIndex(item.knitOutRowIndex);
-            IControlDataYcsRw controlList = row.GetOrDefault<IControlDataYcs>(ControlDataKind.YidYcControl).GetWriteable();
+            IControlDataYcsRw controlList = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
             var colCheck = controlList.First(x => x.YcColorKey.Key == item.thisYcColorKey.Key);
             if (item.border == Border.left)
             {
@@ -2938,7 +2938,7 @@ namespace Phx.Components.Technic
                 item.absDistFromBorderNic32 = ydNic32 + GetSlotPositionNic32(item);
             }
 
-            row.Set(ControlDataKind.YidYcControl, controlList); // YDOptimize values changed
+            row.Set(ControlDataKind.Ycs, controlList); // YDOptimize values changed
         }
 
         private readonly Dictionary<Key16, YdOptState> YdOptStateDict = new Dictionary<Key16, YdOptState>();

@@ -776,7 +776,7 @@ namespace Phx.Components.Technic
             for (int i = 0; i < State.NrOfRows; i++)
             {
                 IRowData row = State.GetRowByIndex(i);
-                IControlDataYcs controlData = row.GetOrDefault<IControlDataYcs>(ControlDataKind.YCs);
+                IControlDataYcs controlData = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
                 var insideShapeSpans = row.GetInsideShapeSpans().ToArray();
 
                 // The first row in which a carrier appears with a shape sets its kick position. A
@@ -1012,7 +1012,7 @@ namespace Phx.Components.Technic
             // Skip all rows until we are at the valid state to process row-id = fromRowIndex
             if (fromRowIndex > 0 && lastProcessedRowIndex != fromRowIndex - 1 && lastProcessedRowIndex != fromRowIndex)
             {
-                var controlData = State.GetRowByIndex(fromRowIndex).GetOrDefault<IControlDataYcs>(ControlDataKind.YCs);
+                var controlData = State.GetRowByIndex(fromRowIndex).GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
 
                 // Going backwards needs RestoreState first; the native state can't be rewound
                 // here.
@@ -1074,7 +1074,7 @@ namespace Phx.Components.Technic
                     break;
 
                 IRowData row = State.GetRowByIndex(rowIndex);
-                IControlDataYcsRw controlData = row.GetOrDefault<IControlDataYcs>(ControlDataKind.YCs).GetWriteable();
+                IControlDataYcsRw controlData = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                 IControlDataCarriageDirection controlDataCarriageDirection = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
                 IControlDataKnittingSystem controlDataKnittingSystem = row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem);
                 var endFromRack = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value.GetValueOrDefault();
@@ -1962,7 +1962,7 @@ namespace Phx.Components.Technic
 
                     if (isUpdatePattern)
                     {
-                        row.Set(ControlDataKind.YCs, controlData);
+                        row.Set(ControlDataKind.Ycs, controlData);
                         row.MetaData.SetCustomMetaData(CustomMetaDataKind_YcMetaDataDict_String, new CustomMetaDataItem { Value = yarnCarrierMetaDataDict });
                     }
 
@@ -2519,13 +2519,13 @@ namespace Phx.Components.Technic
         private void CalculateBindingPosition(int rowIndex, BorderInfoType borderInfo)
         {
             IRowData row = State.GetRowByIndex(rowIndex);
-            IControlDataYcs controlData = row.GetOrDefault<IControlDataYcs>(ControlDataKind.YCs);
+            IControlDataYcs controlData = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
             INeedleDataNeedleActionFront needleActionFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
             INeedleDataNeedleActionRear needleActionRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear);
 
             int fwdRackingRear = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value.GetValueOrDefault();
-            int fwdRackingAuxFront = row.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAuxiliaryFrontValue).Value.GetValueOrDefault();
-            int fwdRackingAuxRear = row.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAuxiliaryRearValue).Value.GetValueOrDefault();
+            int fwdRackingAuxFront = row.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue).Value.GetValueOrDefault();
+            int fwdRackingAuxRear = row.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRearValue).Value.GetValueOrDefault();
 
             INeedleDataNeedleAllocationFront needleAllocationFront = null;
             INeedleDataNeedleAllocationRear needleAllocationRear = null;
@@ -3353,7 +3353,7 @@ namespace Phx.Components.Technic
             engagingWidthLeft = 0;
             engagingWidthRight = 0;
 
-            var ycPlatingInstruction = row.GetOrDefault<IControlDataYpi>(ControlDataKind.YpiInstruction);
+            var ycPlatingInstruction = row.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi);
 
             // These plating instructions make every carrier in the row an inlay thread, with no
             // engaging width data.

@@ -1048,7 +1048,7 @@ namespace Phx.Components.Technic
 					continue;
 				}
 
-				IControlDataCarriageDirection cd = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirectionInstruction);
+				IControlDataCarriageDirection cd = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
 
 				if (cd.CarriageDirectionInstruction.HasValue)
 				{

@@ -460,12 +460,12 @@ namespace Phx.Components.Technic
                     dict[TableKind.StitchLength].Add(tableElementKey.Value);
                 }
 
-                tableElementKey = rowData.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.StitchLengthAdjustmentFront).Key;
+                tableElementKey = rowData.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.StitchLengthFront).Key;
                 if (tableElementKey != null)
                 {
                     dict[TableKind.TableStitchLengthAdjustment].Add(tableElementKey.Value);
                 }
-                tableElementKey = rowData.GetOrDefault<IControlDataStitchLengthRear>(ControlDataKind.StitchLengthAdjustmentRear).Key;
+                tableElementKey = rowData.GetOrDefault<IControlDataStitchLengthRear>(ControlDataKind.StitchLengthRear).Key;
                 if (tableElementKey != null)
                 {
                     dict[TableKind.TableStitchLengthAdjustment].Add(tableElementKey.Value);

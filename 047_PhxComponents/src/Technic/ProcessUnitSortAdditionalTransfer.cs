@@ -108,8 +108,8 @@ namespace Phx.Components.Technic
             Trace.WriteLine("ProcessUnitSortAdditionalTransfer started...");
 
             // Check if the necessary control data is available
-            if (!MachineData.IsControlDataAvailable(Data.PatternData.State.ControlDataKind.temp_rackingAdditionalFront)
-                || !MachineData.IsControlDataAvailable(Data.PatternData.State.ControlDataKind.temp_rackingAdditionalRear))
+            if (!MachineData.IsControlDataAvailable(Data.PatternData.State.ControlDataKind.RackingAdditionalFrontValue)
+                || !MachineData.IsControlDataAvailable(Data.PatternData.State.ControlDataKind.RackingAdditionalRearValue))
             {
                 return;
             }
@@ -335,9 +335,9 @@ namespace Phx.Components.Technic
             var isCollisionTransferBlock = false;
             var isCollisionTransferBlockNormalAndAux = false;
 
-            var rackingRearAct = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.temp_rackingRear);
-            var rackingRearAdditionalFrontAct = row.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.temp_rackingAdditionalFront);
-            var rackingRearAdditionalRearAct = row.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.temp_rackingAdditionalRear);
+            var rackingRearAct = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
+            var rackingRearAdditionalFrontAct = row.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue);
+            var rackingRearAdditionalRearAct = row.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRearValue);
 
             // Offset from a rear needle to its place on the auxiliary front bed: rear racking
             // minus auxiliary front racking. For example, rear racking 2 and auxiliary front
@@ -506,9 +506,9 @@ namespace Phx.Components.Technic
                 {
                     break;
                 }
-                var rackingRearInd = actRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.temp_rackingRear);
-                var rackingRearAdditionalFrontInd = actRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.temp_rackingAdditionalFront);
-                var rackingRearAdditionalRearInd = actRow.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.temp_rackingAdditionalRear);
+                var rackingRearInd = actRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
+                var rackingRearAdditionalFrontInd = actRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue);
+                var rackingRearAdditionalRearInd = actRow.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRearValue);
 
                 // The same offsets as above, taken from the candidate row's own racking, so
                 // positions on both rows can be compared on the needle bed.
@@ -558,8 +558,8 @@ namespace Phx.Components.Technic
                             {
                                 break;
                             }
-                            var rackingRearOld = curRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.temp_rackingRear);
-                            var rackingRearAdditionalFront = curRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.temp_rackingAdditionalFront);
+                            var rackingRearOld = curRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
+                            var rackingRearAdditionalFront = curRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue);
                             var rackingRearRangeOld = rackingRearOld.Value.GetValueOrDefault() - rackingRearAdditionalFront.Value.GetValueOrDefault();
 
                             curRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out NeedleActionId[] naOldRearRow);
@@ -634,7 +634,7 @@ namespace Phx.Components.Technic
                             {
                                 break;
                             }
-                            var rackingRearAdditionalFrontOld = curRow.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.temp_rackingAdditionalRear);
+                            var rackingRearAdditionalFrontOld = curRow.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRearValue);
                             var rackingAuxRangeOld = -rackingRearAdditionalFrontOld.Value.GetValueOrDefault();
 
                             curRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out NeedleActionId[] naFrontRowOld);
@@ -868,8 +868,8 @@ namespace Phx.Components.Technic
                 // completed across several rows, only that row is treated as nextRow.
                 var iFound = indexRowFound;
                 nextRow = State.GetRowByIndex(iFound);
-                var rackingRearAdditionalFrontFound = nextRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.temp_rackingAdditionalFront);
-                var rackingRearAdditionalRearFound = nextRow.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.temp_rackingAdditionalRear);
+                var rackingRearAdditionalFrontFound = nextRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue);
+                var rackingRearAdditionalRearFound = nextRow.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRearValue);
 
                 TransferMask nextRowTransferMask = this.GetTransferMask(nextRow.RowId);
 
@@ -1199,9 +1199,9 @@ namespace Phx.Components.Technic
                     var numRangeCollision = rowRangeCollisions.Count - 1;
                     if (rowRangeCollisions[numRangeCollision].row == nextRow)
                     {
-                        var rackingRear = nextRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.temp_rackingRear);
-                        var rackingRearAdditionalFront = nextRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.temp_rackingAdditionalFront);
-                        var rackingRearAdditionalRear = nextRow.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.temp_rackingAdditionalRear);
+                        var rackingRear = nextRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
+                        var rackingRearAdditionalFront = nextRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue);
+                        var rackingRearAdditionalRear = nextRow.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRearValue);
 
                         List<PhxSpan<int>> spansFront = rowRangeCollisions[numRangeCollision].FrontSpans;
                         List<PhxSpan<int>> spansRear = rowRangeCollisions[numRangeCollision].RearSpans;
@@ -1534,8 +1534,8 @@ namespace Phx.Components.Technic
                         destRow.Set(NeedleDataKind.SourceRow, actRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).PhxClone());
                         destRow.Set(NeedleDataKind.SourceNeedle, actRow.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle).PhxClone());
 
-                        var rackingAuxFront = actRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.temp_rackingAdditionalFront);
-                        var rackingAuxRear = actRow.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.temp_rackingAdditionalRear);
+                        var rackingAuxFront = actRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue);
+                        var rackingAuxRear = actRow.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRearValue);
 
                         for (int indexPos = 0; indexPos < rowRangeCollisions[indexRCollision].AuxFrontSpans.Count; ++indexPos)
                         {
@@ -1707,8 +1707,8 @@ namespace Phx.Components.Technic
                 if ((((nextTransferMask & TransferMask.TransferFrontToRear) != 0) || ((nextTransferMask & TransferMask.TransferRearToFront) != 0))
                     && ((nextTransferMask & TransferMask.TransferUpFrontToAuxRear) == 0 && (nextTransferMask & TransferMask.TransferUpRearToAuxFront) == 0 && (nextTransferMask & TransferMask.TransferDownAuxFrontToRear) == 0 && (nextTransferMask & TransferMask.TransferDownAuxRearToFront) == 0))
                 {
-                    var rackInd = srcRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.temp_rackingRear);
-                    var rackFound = nextRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.temp_rackingRear);
+                    var rackInd = srcRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
+                    var rackFound = nextRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
                     sbyte? valRack = rackInd.Value;
                     int? valRackInt = valRack.HasValue ? (int)(int)valRack : null;
                     sbyte? valRackFound = rackFound.Value;
@@ -1834,7 +1834,7 @@ namespace Phx.Components.Technic
                 destRow = nextRow;
             }
 
-            var rackRear = dstRowTemp.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.temp_rackingRear);
+            var rackRear = dstRowTemp.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
 
             for (int indexPos = 0; indexPos < rowRange.FrontSpans.Count; ++indexPos)
             {
@@ -1864,7 +1864,7 @@ namespace Phx.Components.Technic
 
             if (changedSequence && isEqualRacking && destRow != null)
             {
-                IControlDataRackingAdditionalFrontValueRw rackingAuxFrontFoundRw = destRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.temp_rackingAdditionalFront).GetWriteable();
+                IControlDataRackingAdditionalFrontValueRw rackingAuxFrontFoundRw = destRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue).GetWriteable();
                 var sVal = rackingAuxFrontFoundRw.Value;
                 int? valVal = sVal.HasValue ? (int)(int)sVal : null;
 
@@ -1873,17 +1873,17 @@ namespace Phx.Components.Technic
                 if (valVal != 0)
                 {
                     rackingAuxFrontFoundRw.SetValue(0);
-                    destRow.Set(ControlDataKind.temp_rackingAdditionalFront, rackingAuxFrontFoundRw);
+                    destRow.Set(ControlDataKind.RackingAdditionalFrontValue, rackingAuxFrontFoundRw);
                 }
 
-                IControlDataRackingAdditionalRearValueRw rackingAuxRearFoundRw = destRow.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.temp_rackingAdditionalRear).GetWriteable();
+                IControlDataRackingAdditionalRearValueRw rackingAuxRearFoundRw = destRow.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRearValue).GetWriteable();
                 sVal = rackingAuxRearFoundRw.Value;
                 valVal = sVal.HasValue ? (int)(int)sVal : null;
 
                 if (valVal != 0)
                 {
                     rackingAuxRearFoundRw.SetValue(0);
-                    destRow.Set(ControlDataKind.temp_rackingAdditionalRear, rackingAuxRearFoundRw);
+                    destRow.Set(ControlDataKind.RackingAdditionalRearValue, rackingAuxRearFoundRw);
                 }
             }
 

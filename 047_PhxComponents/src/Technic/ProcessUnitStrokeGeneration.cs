@@ -1332,7 +1332,7 @@ namespace Phx.Components.Technic {
 
                 case ProcessUnitStrokeGenerationMessageKind.STG_RowProcCannotClampGivenDirection:
                     {
-                        positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.CarrDirection));
+                        positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.CarriageDirection));
 
                         message = new STG_RowProcCannotClampGivenDirectionMessage(
                             currentState: currentState,
@@ -1396,7 +1396,7 @@ namespace Phx.Components.Technic {
 
                 case ProcessUnitStrokeGenerationMessageKind.STG_PreProcNoCarriageDirectionInKnitRow:
                     {
-                        positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.CarrDirection));
+                        positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.CarriageDirection));
                         message = new STG_PreProcNoCarriageDirectionInKnitRowMessage(
                             currentState: currentState,
                             strokeinputSearchQueries: searchQueries,
@@ -1407,7 +1407,7 @@ namespace Phx.Components.Technic {
 
                 case ProcessUnitStrokeGenerationMessageKind.STG_RowProcYcSameDirection:
                     {
-                        positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.CarrDirection));
+                        positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.CarriageDirection));
                         // For this kind, ErrorParam carries the color key of the yarn carrier.
                         message = new STG_RowProcYcSameDirectionMessage(
                             colorKey: processingAndErrorStatus.ErrorParam,
@@ -1468,7 +1468,7 @@ namespace Phx.Components.Technic {
                 case ProcessUnitStrokeGenerationMessageKind.STG_NoCombinationOfCarriageDirectionAndSystemPossible:
                     {
                         positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.KnittingSystem));
-                        positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.CarrDirection));
+                        positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.CarriageDirection));
 
                         message = new STG_NoCombinationOfCarriageDirectionAndSystemPossibleMessage(
                             currentState: currentState,
@@ -1673,7 +1673,7 @@ namespace Phx.Components.Technic {
 
                 case ProcessUnitStrokeGenerationMessageKind.STG_WrongCarrigeDirectionForCollectionClampCommand:
                     {
-                        positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.CarrDirection));
+                        positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.CarriageDirection));
 
                         message = new STG_WrongCarrigeDirectionForCollectionClampCommandMessage(
                             currentState: currentState,
@@ -2163,7 +2163,7 @@ namespace Phx.Components.Technic {
 
                 case ProcessUnitStrokeGenerationMessageKind.STG_CarriageDirectionInRowWithAdditionalTransferIgnoredWarning:
                     {
-                        positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.CarrDirection));
+                        positions.Add((null, processingAndErrorStatus.RowId, ControlDataKind.CarriageDirection));
 
                         message = new STG_CarriageDirectionInRowWithAdditionalTransferIgnoredWarningMessage(
                             currentState: currentState,
@@ -2265,7 +2265,7 @@ namespace Phx.Components.Technic {
                     // RowId.
                     foreach (var badRows in processingAndErrorStatus.RowIds)
                     {
-                        positions.Add((null, badRows, ControlDataKind.Racking));
+                        positions.Add((null, badRows, ControlDataKind.RackingRearValue));
 
                     }
                     message = new STG_RRKnittingIsNotPossibleForCurrentMcConfigurationMessage(
@@ -2715,7 +2715,7 @@ namespace Phx.Components.Technic {
                     WriteStrokeControlDataToPatternRow(stroke, strokeIndex, strokeRow, tmp, ControlDataKind.StrokeNumber);
                     insertIdx = tmp.RowIndex;
 
-                    WriteStrokeControlDataToPatternRow(stroke, strokeIndex, strokeRow, tmp, ControlDataKind.CarrDirection);
+                    WriteStrokeControlDataToPatternRow(stroke, strokeIndex, strokeRow, tmp, ControlDataKind.CarriageDirection);
                     WriteStrokeControlDataToPatternRow(stroke, strokeIndex, strokeRow, tmp, ControlDataKind.CarriageSpeed);
                     WriteStrokeControlDataToPatternRow(stroke, strokeIndex, strokeRow, tmp, ControlDataKind.KnittingSystem);
 
@@ -2857,9 +2857,9 @@ namespace Phx.Components.Technic {
                     newbackupRow.Set(ControlDataKind.KnittingSystem, ksd);
 
                     // carriagedirection
-                    var cdcd = newbackupRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarrDirection).GetWriteable();
+                    var cdcd = newbackupRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).GetWriteable();
                     cdcd.SetCarriageDirectionInstruction(CarriageDirection.LeftToRight);
-                    newbackupRow.Set(ControlDataKind.CarrDirection, cdcd);
+                    newbackupRow.Set(ControlDataKind.CarriageDirection, cdcd);
 
                     // stroke number
                     var cdsnd = newbackupRow.GetOrDefault<IControlDataStrokeNumber>(ControlDataKind.StrokeNumber).GetWriteable();
@@ -2888,8 +2888,8 @@ namespace Phx.Components.Technic {
                     {
                         if (row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).KnittingSystemInstruction != null
                             && row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).KnittingSystemInstruction == KnittingSystem.S7_NoKnitting
-                            && row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarrDirection).CarriageDirectionInstruction != null
-                            && row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarrDirection).CarriageDirectionInstruction == CarriageDirection.RightToLeft)
+                            && row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction != null
+                            && row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction == CarriageDirection.RightToLeft)
                         {
                             var cycleData = row.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles).GetWriteable();
                             cycleData.Add(scoIDToSwitch);
@@ -2918,9 +2918,9 @@ namespace Phx.Components.Technic {
             // kept unless they are empty. Auto values are always replaced.
             switch (cdKind)
             {
-                case ControlDataKind.CarrDirection:
+                case ControlDataKind.CarriageDirection:
                     {
-                        var carriageDir = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarrDirection);
+                        var carriageDir = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
                         if (!carriageDir.IsAuto && (strokeRow.CarrDirection == null || carriageDir.CarriageDirectionInstruction == strokeRow.CarrDirection))
                         {
                             return;
@@ -2956,7 +2956,7 @@ namespace Phx.Components.Technic {
                             cdCarriageDirW.SetCarriageDirectionInstruction((CarriageDirection)strokeRow.CarrDirection);
                         }
 
-                        row.Set(ControlDataKind.CarrDirection, cdCarriageDirW);
+                        row.Set(ControlDataKind.CarriageDirection, cdCarriageDirW);
                         break;
                     }
 
@@ -3099,7 +3099,7 @@ namespace Phx.Components.Technic {
             newScoRow.Set(ControlDataKind.KnittingSystem, newKnittingSystem);
 
             // also apply carriage direction and stroke number of stroke
-            WriteStrokeControlDataToPatternRow(stroke, strokeIndex, strokeRow, newScoRow, ControlDataKind.CarrDirection);
+            WriteStrokeControlDataToPatternRow(stroke, strokeIndex, strokeRow, newScoRow, ControlDataKind.CarriageDirection);
             WriteStrokeControlDataToPatternRow(stroke, strokeIndex, strokeRow, newScoRow, ControlDataKind.StrokeNumber);
 
             // and add the other cycles (writeable requery because WriteStrokeControlDataToPatternRow might have changed cycle data)

@@ -400,7 +400,7 @@ namespace Phx.Components.Technic
         #region PrivateMethods
         private static bool IsTakeDownW0(IRowData row)
         {
-            return row.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.TakeDown).TakeDownMainInstruction == IControlDataEnums.TakeDownMain.TakeDown0;
+            return row.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.TakeDownMain).TakeDownMainInstruction == IControlDataEnums.TakeDownMain.TakeDown0;
         }
 
         private static bool IsCombThread(IRowData row)

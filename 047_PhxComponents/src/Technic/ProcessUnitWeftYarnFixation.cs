@@ -100,10 +100,10 @@ public class ProcessUnitWeftYarnFixation : ProcessUnitTechnicBase, IProcessUnitW
 			{
 				continue;
 			}
-			IControlDataRackingRearValue cdActRacking = actRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRear);
+			IControlDataRackingRearValue cdActRacking = actRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
 			if (isLockRow)
 			{
-				IControlDataRackingRearValue cdFixRacking = fixRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRear);
+				IControlDataRackingRearValue cdFixRacking = fixRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
 				int? actRacking = cdActRacking.Value;
 				int? fixRacking = cdFixRacking.Value;
 				// Lock rows whose successor uses a different rear racking are skipped, because the
@@ -231,8 +231,8 @@ public class ProcessUnitWeftYarnFixation : ProcessUnitTechnicBase, IProcessUnitW
 							{
 								continue;
 							}
-							IControlDataRackingRearValue cdNextRacking = nextWeftRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRear);
-							IControlDataRackingRearValue cdFollowingRacking = followingRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRear);
+							IControlDataRackingRearValue cdNextRacking = nextWeftRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
+							IControlDataRackingRearValue cdFollowingRacking = followingRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
 							int? nextRacking = cdNextRacking.Value;
 							int? followingRacking = cdFollowingRacking.Value;
 							if (nextRacking != followingRacking)
@@ -790,8 +790,8 @@ public class ProcessUnitWeftYarnFixation : ProcessUnitTechnicBase, IProcessUnitW
 						}
 						continue;
 					}
-					sbyte keRacking = keRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRear).Value.GetValueOrDefault();
-					sbyte patternRacking = patternRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRear).Value.GetValueOrDefault();
+					sbyte keRacking = keRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value.GetValueOrDefault();
+					sbyte patternRacking = patternRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value.GetValueOrDefault();
 					if (keRacking == patternRacking)
 					{
 						isFound = true;
@@ -837,7 +837,7 @@ public class ProcessUnitWeftYarnFixation : ProcessUnitTechnicBase, IProcessUnitW
 					{
 						patternRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out var otherActionsFront);
 						patternRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out var otherActionsRear);
-						sbyte otherRacking = patternRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRear).Value.GetValueOrDefault();
+						sbyte otherRacking = patternRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value.GetValueOrDefault();
 						for (int k = spanInPattern.Start; k < spanInPattern.Start + spanInPattern.Count; k++)
 						{
 							if (!otherActionsFront[k].IsEmptyOrNANot() || !otherActionsRear[k - otherRacking].IsEmptyOrNANot())
@@ -863,8 +863,8 @@ public class ProcessUnitWeftYarnFixation : ProcessUnitTechnicBase, IProcessUnitW
 						}
 						continue;
 					}
-					sbyte keRacking = keRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRear).Value.GetValueOrDefault();
-					sbyte patternRacking = patternRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRear).Value.GetValueOrDefault();
+					sbyte keRacking = keRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value.GetValueOrDefault();
+					sbyte patternRacking = patternRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value.GetValueOrDefault();
 					if (keRacking == patternRacking)
 					{
 						isFound = true;
@@ -921,7 +921,7 @@ public class ProcessUnitWeftYarnFixation : ProcessUnitTechnicBase, IProcessUnitW
 		NeedleDataKind insertMask = (NeedleDataKind)6755433800797240L;
 		ControlDataKind[] values = (ControlDataKind[])Enum.GetValues(typeof(ControlDataKind));
 		ControlDataKind[] valuesForInsert = values.ToArray();
-		ControlDataKind[] valuesForChanging = values.ToList().FindAll((ControlDataKind entry) => entry != ControlDataKind.RackingFront && entry != ControlDataKind.RackingRear && entry != ControlDataKind.RackingFrontFirstHalf && entry != ControlDataKind.RackingRearFirstHalf).ToArray();
+		ControlDataKind[] valuesForChanging = values.ToList().FindAll((ControlDataKind entry) => entry != ControlDataKind.RackingFront && entry != ControlDataKind.RackingRearValue && entry != ControlDataKind.RackingFrontFirstHalf && entry != ControlDataKind.RackingRearFirstHalf).ToArray();
 		if (infoForInsert.keWithMatching)
 		{
 			keInsert.HasWriteXYSrcOffsetData = true;
@@ -965,7 +965,7 @@ public class ProcessUnitWeftYarnFixation : ProcessUnitTechnicBase, IProcessUnitW
 					colorIndexRear = row.rowInPattern.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
 					ycColorKeyFront = row.rowInPattern.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).GetWriteable();
 					ycColorKeyRear = row.rowInPattern.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
-					racking = row.rowInPattern.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRear).Value.GetValueOrDefault();
+					racking = row.rowInPattern.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value.GetValueOrDefault();
 				}
 				for (int j = destPos.X; j <= destPos.X + range.countInsert * range.length; j++)
 				{

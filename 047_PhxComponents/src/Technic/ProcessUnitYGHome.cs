@@ -202,7 +202,7 @@ namespace Phx.Components.Technic
                 // ComputeInsertRows runs first and adds each of them.
                 foreach (var rowDataBase in State.Rows.Where(entry => entry.RowIndex > insertRowsRegular[shapeRangeInfo.span].RowIndex && entry.IsKnitRow))
                 {
-                    var controlDataYcs = rowDataBase.GetOrDefault<IControlDataYcs>(ControlDataKind.ControlDataYcs);
+                    var controlDataYcs = rowDataBase.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
                     foreach (var yarnCarrier in controlDataYcs)
                     {
                         if (yarnCarrier.ColorPosLeftNeedle >= shapeRangeInfo.span.Start &&
@@ -219,8 +219,8 @@ namespace Phx.Components.Technic
                 var row = State.GetRowByIndex(index);
                 if (row.IsKnitRow)
                 {
-                    var controlDataYcs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.ControlDataYcs);
-                    var controlDataYcPreset = row.GetOrDefault<IControlDataYcPreset>(ControlDataKind.ControlDataYcPreset);
+                    var controlDataYcs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
+                    var controlDataYcPreset = row.GetOrDefault<IControlDataYcPreset>(ControlDataKind.YcPreset);
                     foreach (var yarnCarrier in controlDataYcs)
                     {
                         // Keys are compared by their Key value, so a second occurrence of the same
@@ -257,7 +257,7 @@ namespace Phx.Components.Technic
                         }
 
                         // A row without a direction instruction gives the default value 0.
-                        CarriageDirection carriageDirectionForCklAndOperation = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.ControlDataCarriageDirection).CarriageDirectionInstruction ?? 0;
+                        CarriageDirection carriageDirectionForCklAndOperation = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction ?? 0;
                         YcInfo ycInfo = new YcInfo
                         {
                             orgRow = row,
@@ -454,7 +454,7 @@ namespace Phx.Components.Technic
             {
                 // 65535 marks a carrier position that could not be determined.
                 if (info.ycData.ColorPosLeftNeedle == 65535 || info.ycData.ColorPosRightNeedle == 65535) continue;    //no valid position found
-                var clampInstruction = info.orgRow.GetOrDefault<IControlDataYcPreset>(ControlDataKind.ControlDataYcPreset).ClampInstruction;
+                var clampInstruction = info.orgRow.GetOrDefault<IControlDataYcPreset>(ControlDataKind.YcPreset).ClampInstruction;
                 // A carrier clamped on pass-over that is already moving toward its home side needs
                 // no knit-out row.
                 if (clampInstruction == ClampInstruction.ClampOnPassOver &&
@@ -1187,7 +1187,7 @@ namespace Phx.Components.Technic
 
             //special handling for rows which change their carriage direction (541_InsertAdjKeRowsChangesDirection.pms) -> if possible insert them at the correct position.
             bool colStartsAtBorder = false;
-            CarriageDirection? actDir =  moduleData.StateData.GetRowByIndex(rowIndexKe).GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.ControlDataCarriageDirection).CarriageDirectionInstruction;
+            CarriageDirection? actDir =  moduleData.StateData.GetRowByIndex(rowIndexKe).GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction;
             
             bool after = true;
             Key16 color = 0;
@@ -1394,9 +1394,9 @@ namespace Phx.Components.Technic
             }
 
             CarriageDirection cardir = fromLeft ? CarriageDirection.LeftToRight : CarriageDirection.RightToLeft;
-            var ctData = newRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.ControlDataCarriageDirection).GetWriteable();
+            var ctData = newRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).GetWriteable();
             ctData.SetCarriageDirectionInstruction(cardir);
-            newRow.Set(ControlDataKind.ControlDataCarriageDirection, ctData);
+            newRow.Set(ControlDataKind.CarriageDirection, ctData);
             
             // This uses from.Y and to.Y as left by the last keInsertList entry. If keInsertList is
             // empty, both are still 0.
@@ -1413,7 +1413,7 @@ namespace Phx.Components.Technic
                 // 65535 after the ushort cast in SetYcData.
                 var potstartCKL = NdData.ToList().FindIndex(entry => entry.Key != 0);
                 var potendCKL = NdData.ToList().FindLastIndex(entry => entry.Key != 0);
-                var ccYCs = newRow.GetOrDefault<IControlDataYcs>(ControlDataKind.ControlDataYcs).GetWriteable();
+                var ccYCs = newRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                 foreach (var ycInfo in ycInfoList)
                 {
                     var newYc = ccYCs.CreateYc();
@@ -1421,24 +1421,24 @@ namespace Phx.Components.Technic
                     ccYCs.Add(newYc);
                     // Every carrier in the original last row is set to clamp immediately, not only
                     // the one being knitted out.
-                    var prevYCs = ycInfo.orgRow.GetOrDefault<IControlDataYcs>(ControlDataKind.ControlDataYcs).GetWriteable();
+                    var prevYCs = ycInfo.orgRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                     foreach (var yc in prevYCs)
                     {
                         yc.Clamp = ClampInstruction.ClampImmediate;
                     }
-                    ycInfo.orgRow.Set(ControlDataKind.ControlDataYcs, prevYCs);
+                    ycInfo.orgRow.Set(ControlDataKind.Ycs, prevYCs);
                 }
-                newRow.Set(ControlDataKind.ControlDataYcs, ccYCs);
+                newRow.Set(ControlDataKind.Ycs, ccYCs);
             }
 
-            var yCs = newRow.GetOrDefault<IControlDataYcs>(ControlDataKind.ControlDataYcs).GetWriteable();
+            var yCs = newRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
 
 
             // Carriers of the row just before that are not moved in the new row are recorded as
             // not moved. Carriers already listed there keep their original row id, while the
             // others point at rowbefor. Carriers knitted in this row are skipped.
             var rowbefor = State.GetRowByIndex(newRow.RowIndex - 1);
-            var ycFind = rowbefor.GetOrDefault<IControlDataYcs>(ControlDataKind.ControlDataYcs);
+            var ycFind = rowbefor.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
             foreach (var notMovedYc in ycFind.NotMovedYCs)
             {
                 if (ycInfoList != null)
@@ -1468,7 +1468,7 @@ namespace Phx.Components.Technic
                 yCs.SetNotMovedYC(previousYc.YcColorKey, rowbefor.RowId);
             }
 
-            newRow.Set(ControlDataKind.ControlDataYcs, yCs);
+            newRow.Set(ControlDataKind.Ycs, yCs);
 
 
             // Colour ranges are recomputed only for the new row, after its needle data and

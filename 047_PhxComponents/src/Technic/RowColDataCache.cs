@@ -3829,7 +3829,7 @@ namespace Phx.Components.Technic
                 // the last one read wins.
                 if (0 <= visualRowNumber && visualRowNumber < ySizeVisualRows)
                 {
-                    var ma = iRowData.GetOrDefault<IControlDataMa>(ControlDataKind.Ma);
+                    var ma = iRowData.GetOrDefault<IControlDataMa>(ControlDataKind.MA);
                     aMaRowLut[visualRowNumber] = ma?.Key ?? Key16.Empty;
 
                     var ca = iRowData.GetOrDefault<IControlDataCA>(ControlDataKind.CA);

@@ -259,7 +259,7 @@ namespace Phx.Components.Technic
 
             if (isClampOnly)
             {
-                IControlDataYcs controlDataYcs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.ControlYcs);
+                IControlDataYcs controlDataYcs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
                 if (controlDataYcs.Any())
                 {
                     foreach (IControlDataYc yc in controlDataYcs)
@@ -698,7 +698,7 @@ namespace Phx.Components.Technic
             // transfer, no fixed knitting system, and a known racking value.
             if ((IsTransferRow || IsCastOffLoopSinkRow) && !HasTransferFromAddNb && !HasTransferToAddNb && KnitSys == null && RackingRearNeedles != null)
             {
-                if (row.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.CLockRearrangeRow).LockInstruction == null)
+                if (row.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction == null)
                 {
 
                     // Integer division by the density truncates before the comparison. The row
@@ -736,27 +736,27 @@ namespace Phx.Components.Technic
             CarriageDirectionInRow = carriageDataInRow.IsAuto ? null : carriageDataInRow.CarriageDirectionInstruction;
             IControlDataKnittingSystem kss = (IControlDataKnittingSystem)row.GetOrDefault(ControlDataKind.CKnittingSystem);
             KnitSys = kss.IsAuto ? null : kss.KnittingSystemInstruction;
-            ControlDataYcs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.ControlYcs);
-            ControlDataCycles = row.GetOrDefault<IControlDataCycles>(ControlDataKind.CControlCycles);
-            ControlDataPresserFootW = row.GetOrDefault<IControlDataPresserFootW>(ControlDataKind.CPresserFootW);
-            ControlDataPresserFootE = row.GetOrDefault<IControlDataPresserFootE>(ControlDataKind.CPresserFootE);
-            ControlDataPresserFootS = row.GetOrDefault<IControlDataPresserFootS>(ControlDataKind.CPresserFootS);
-            TechnicRowOrder = row.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.CLockRearrangeRow);
+            ControlDataYcs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
+            ControlDataCycles = row.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles);
+            ControlDataPresserFootW = row.GetOrDefault<IControlDataPresserFootW>(ControlDataKind.PresserFootW);
+            ControlDataPresserFootE = row.GetOrDefault<IControlDataPresserFootE>(ControlDataKind.PresserFootE);
+            ControlDataPresserFootS = row.GetOrDefault<IControlDataPresserFootS>(ControlDataKind.PresserFootS);
+            TechnicRowOrder = row.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow);
 
-            IControlDataSystemFunction sdf = row.GetOrDefault<IControlDataSystemFunction>(ControlDataKind.CSystemFunction);
+            IControlDataSystemFunction sdf = row.GetOrDefault<IControlDataSystemFunction>(ControlDataKind.SystemFunction);
             IsDevoree2SystemBindingThread = sdf.SystemFunction.HasValue && sdf.SystemFunction.Value == SystemFunctionKind.SystemDevoree2SystemBindingThreadActiv;
             IsDevoree2SystemMotivThread = sdf.SystemFunction.HasValue && sdf.SystemFunction.Value == SystemFunctionKind.SystemDevoree2SystemMotivThreadActiv;
             SysFunc = sdf;
-            FabricSensor = row.GetOrDefault<IControlDataTakeDownFabricSensor>(ControlDataKind.CTakeDownFabricSensor);
-            SeparateKnitAndTransfer = row.GetOrDefault<IControlDataSeparateKnitAndTransfer>(ControlDataKind.CSeparateKnitAndTransfer);
-            ControlDataStroke = row.GetOrDefault<IControlDataStroke>(ControlDataKind.CStroke);
-            ControlDataComb = row.GetOrDefault<IControlDataComb>(ControlDataKind.CComb);
-            ControlDataKwLayer = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.CKwLayer);
+            FabricSensor = row.GetOrDefault<IControlDataTakeDownFabricSensor>(ControlDataKind.TakeDownFabricSensor);
+            SeparateKnitAndTransfer = row.GetOrDefault<IControlDataSeparateKnitAndTransfer>(ControlDataKind.SeparateKnitAndTransfer);
+            ControlDataStroke = row.GetOrDefault<IControlDataStroke>(ControlDataKind.Stroke);
+            ControlDataComb = row.GetOrDefault<IControlDataComb>(ControlDataKind.Comb);
+            ControlDataKwLayer = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer);
             RackingRearNeedles = GetRowRackingRear(row);
             RackingRearType = GetRowRackingRearType(row);
             RackingAdditionalFrontValue = GetRackingAdditionalFrontValue(row);
             RackingAdditionalRearValue = GetRackingAdditionalRearValue(row);
-            TakeDownMain = row.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.CTakeDownMain);
+            TakeDownMain = row.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.TakeDownMain);
             // This must run before CheckForRowDevidingOptimization and CalculateRowRange, which
             // use the leftmost and rightmost positions.
             FindNaRange(out LeftmostUsedNeedleActionPosition, out RightmostUsedNeedleActionPosition, out HasRRNeedleSelectionForKnitting, RackingRearNeedles);
@@ -1093,7 +1093,7 @@ namespace Phx.Components.Technic
                 // clamp carriers.
                 if (isExcludedYcColor)
                 {
-                    IControlDataYcsRw writeable = row.GetOrDefault<IControlDataYcs>(ControlDataKind.ControlYcs).GetWriteable();
+                    IControlDataYcsRw writeable = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                     foreach (IControlDataYcRw yc2 in writeable)
                     {
                         if (yc2.IsMovementToClampPos() && globAccessor.YcTable.ContainsKey(yc2.YcColorKey) && globAccessor.YcTable[yc2.YcColorKey].IsExcludingYcForClamping)
@@ -1102,7 +1102,7 @@ namespace Phx.Components.Technic
                             yc2.BorderPos = IControlDataEnums.YCBorderPos.Left;
                         }
                     }
-                    row.Set(ControlDataKind.ControlYcs, writeable);
+                    row.Set(ControlDataKind.Ycs, writeable);
                 }
 
                 // Becomes true only while every carrier seen so far is a plating colour. The first
@@ -1140,14 +1140,14 @@ namespace Phx.Components.Technic
             this.ParseForSintralCommands(row, globAccessor?.TableRefSinPrint);
             this.CheckForRowDevidingOptimization(row, globAccessor?.McConfigData.MachineData, ref IsRowDevidableForOptimization, ref this.LeftDevidableAreaRightmostUsedNeedleActionPosition, ref this.RightDevidableAreaLeftmostUsedNeedleActionPosition, RackingRearNeedles);
 
-            CollectionClamp = row.GetOrDefault<IControlDataCollectionClamp>(ControlDataKind.CCollectionClamp);
+            CollectionClamp = row.GetOrDefault<IControlDataCollectionClamp>(ControlDataKind.CollectionClamp);
 
             bool hasPresserFootWAction = !this.ControlDataPresserFootW.IsAuto;
             bool hasPresserFootEAction = !this.ControlDataPresserFootE.IsAuto;
             if (hasPresserFootWAction || hasPresserFootEAction)
             {
                 ITableItemRefPresserFootCorrection tableItemPresserFootCorrection = null;
-                var presserFootCorrectionData = row.GetOrDefault<IControlDataPresserFootCorrection>(ControlDataKind.CPresserFootCorrection);
+                var presserFootCorrectionData = row.GetOrDefault<IControlDataPresserFootCorrection>(ControlDataKind.PresserFootCorrection);
                 if (presserFootCorrectionData.Key.HasValue)
                 {
                     if (globAccessor.TablePresserFootCorrection.ContainsKey(presserFootCorrectionData.Key))
@@ -1167,7 +1167,7 @@ namespace Phx.Components.Technic
                 standingThreadsForPresserFootChoosing.Init();
             }
 
-            Yci = row.GetOrDefault<IControlDataYci>(ControlDataKind.CYci);
+            Yci = row.GetOrDefault<IControlDataYci>(ControlDataKind.Yci);
             InlayPositionCheckData = InlayPositionCheckResult.Ok;
             if (Yci.Key.HasValue)
             {
@@ -1186,11 +1186,11 @@ namespace Phx.Components.Technic
 
 
             }
-            FournisseurData = row.GetOrDefault<IControlDataFournisseur>(ControlDataKind.CFournisseur);
+            FournisseurData = row.GetOrDefault<IControlDataFournisseur>(ControlDataKind.Fournisseur);
             IsChangingNeedleBedDistanceRequiredNewStroke = this.GetIsNeedleBedDistanceChanging(globAccessor.State, row);
 
 
-            IControlDataSystemFunction csf = row.GetOrDefault<IControlDataSystemFunction>(ControlDataKind.CSystemFunction);
+            IControlDataSystemFunction csf = row.GetOrDefault<IControlDataSystemFunction>(ControlDataKind.SystemFunction);
             if (csf.SystemFunction.HasValue && (csf.SystemFunction.Value == SystemFunctionKind.Stricken || csf.SystemFunction.Value == SystemFunctionKind.F6Jacquard) && (HasFrontStitch || HasFrontTuck))
             {
                 this.HasSystenFunctionKnittingOverSplitCurveFront = true;
@@ -1283,8 +1283,8 @@ namespace Phx.Components.Technic
             {
                 return false;
             }
-            IControlDataNeedleBedDistance ctrlDataNeBedDistThis = row.GetOrDefault<IControlDataNeedleBedDistance>(ControlDataKind.CNeedleBedDistance);
-            IControlDataNeedleBedDistance ctrlDataNeBedDistBefore = state.GetRowByIndex(rowIdx - 1).GetOrDefault<IControlDataNeedleBedDistance>(ControlDataKind.CNeedleBedDistance);
+            IControlDataNeedleBedDistance ctrlDataNeBedDistThis = row.GetOrDefault<IControlDataNeedleBedDistance>(ControlDataKind.NeedleBedDistance);
+            IControlDataNeedleBedDistance ctrlDataNeBedDistBefore = state.GetRowByIndex(rowIdx - 1).GetOrDefault<IControlDataNeedleBedDistance>(ControlDataKind.NeedleBedDistance);
             if (ctrlDataNeBedDistBefore.Key.HasValue)
             {
                 if (ctrlDataNeBedDistThis.Key.HasValue)
@@ -1307,7 +1307,7 @@ namespace Phx.Components.Technic
             Key16? stitchLengthKeyAboveSideC = null;
             if (isFront)
             {
-                var ctrlDataStLenFront = row.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.CStitchLengthFront);
+                var ctrlDataStLenFront = row.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.StitchLengthFront);
                 if (ctrlDataStLenFront.Key.HasValue)
                 {
                     stitchLengthKeyAboveSideC = ctrlDataStLenFront.Key;
@@ -1316,7 +1316,7 @@ namespace Phx.Components.Technic
             }
             else
             {
-                var ctrlDataStLenRear = row.GetOrDefault<IControlDataStitchLengthRear>(ControlDataKind.CStitchLengthRear);
+                var ctrlDataStLenRear = row.GetOrDefault<IControlDataStitchLengthRear>(ControlDataKind.StitchLengthRear);
                 if (ctrlDataStLenRear.Key.HasValue)
                 {
                     stitchLengthKeyAboveSideC = ctrlDataStLenRear.Key;
@@ -1600,7 +1600,7 @@ namespace Phx.Components.Technic
         }
         internal void CacheCarriageSpeedFromRow(StrokeGenGlobAccessor gA)
         {
-            IControlDataCarriageSpeed cdCarSpeed = Row.GetOrDefault<IControlDataCarriageSpeed>(ControlDataKind.CCarriageSpeed);
+            IControlDataCarriageSpeed cdCarSpeed = Row.GetOrDefault<IControlDataCarriageSpeed>(ControlDataKind.CarriageSpeed);
             if (cdCarSpeed.Key.HasValue)
             {
                 this.CarSpeedKey = cdCarSpeed.Key.Value;

@@ -111,9 +111,9 @@ namespace Phx.Components.Technic
             rackValueCDValue = [
                 ControlDataKind.S8Instruction,
                 ControlDataKind.Unknown,
-                ControlDataKind.RackingRear,
-                ControlDataKind.RackingAdditionalFront,
-                ControlDataKind.RackingAdditionalRear,
+                ControlDataKind.RackingRearValue,
+                ControlDataKind.RackingAdditionalFrontValue,
+                ControlDataKind.RackingAdditionalRearValue,
                 ControlDataKind.RackingRearType,
             ];
 
@@ -135,17 +135,17 @@ namespace Phx.Components.Technic
             // Slot 5 stores the racking type; Unknown is -1, which SameRackValue treats as a
             // wildcard.
             rackValue[5] = (sbyte)rackingType;
-            var rackValueRear = (IControlDataRackingRearValue)iRowData.GetOrDefault(ControlDataKind.RackingRear);
+            var rackValueRear = (IControlDataRackingRearValue)iRowData.GetOrDefault(ControlDataKind.RackingRearValue);
             // Unknown or transparent rear racking marks the row as having no racking of its own,
             // while its value still counts as 0.
             isRackingEmpty = rackValueRear.IsUnknown || rackValueRear.IsTransparent;
             rackValue[2] = rackValueRear.Value ?? 0;
             rackingRelationInstruction = rackValueRear.RackingRelationInstruction ?? 0;
 
-            var rackValueFront = (IControlDataRackingAdditionalFrontValue)iRowData.GetOrDefault(ControlDataKind.RackingAdditionalFront);
+            var rackValueFront = (IControlDataRackingAdditionalFrontValue)iRowData.GetOrDefault(ControlDataKind.RackingAdditionalFrontValue);
             rackValue[3] = rackValueFront.Value ?? 0;
 
-            var rackValueRearAdditional = (IControlDataRackingAdditionalRearValue)iRowData.GetOrDefault(ControlDataKind.RackingAdditionalRear);
+            var rackValueRearAdditional = (IControlDataRackingAdditionalRearValue)iRowData.GetOrDefault(ControlDataKind.RackingAdditionalRearValue);
             rackValue[4] = rackValueRearAdditional.Value ?? 0;
 
             UidRow = iRowData.RowId;
@@ -505,7 +505,7 @@ namespace Phx.Components.Technic
             {
                 // Auto counts as zero only for non-rear references; a rear racking marked auto
                 // keeps its value.
-                if (rearRefReference.IsTransparent || (rearRefReference.Kind != ControlDataKind.RackingRear && rearRefReference.IsAuto))
+                if (rearRefReference.IsTransparent || (rearRefReference.Kind != ControlDataKind.RackingRearValue && rearRefReference.IsAuto))
                 {
                     valRefReference = 0;
                 }
@@ -590,12 +590,12 @@ namespace Phx.Components.Technic
         {
             switch (nBed)
             {
-                case IControlDataEnums.NeedleBed.Rear: return ControlDataKind.RackingRear;
+                case IControlDataEnums.NeedleBed.Rear: return ControlDataKind.RackingRearValue;
                 // The front bed has no racking entry of its own and is the zero reference, so
                 // Unknown makes its value 0.
                 case IControlDataEnums.NeedleBed.Front: return ControlDataKind.Unknown;
-                case IControlDataEnums.NeedleBed.AdditionalFront: return ControlDataKind.RackingAdditionalFront;
-                case IControlDataEnums.NeedleBed.AdditionalRear: return ControlDataKind.RackingAdditionalRear;
+                case IControlDataEnums.NeedleBed.AdditionalFront: return ControlDataKind.RackingAdditionalFrontValue;
+                case IControlDataEnums.NeedleBed.AdditionalRear: return ControlDataKind.RackingAdditionalRearValue;
             }
             return ControlDataKind.Unknown;
         }

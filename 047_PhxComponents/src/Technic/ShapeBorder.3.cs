@@ -517,11 +517,11 @@ namespace Phx.Components.Technic
                                                 aWorkRowbase.Set(NeedleDataKind.FormPieceSeparation, nagFormPieceSeparationFlagsWrt);
                                             }
 
-                                            var knittingLayerCtrl = aWorkRowbase.GetOrDefault<IControlDataKwLayer>( ControlDataKind.KnittingLayer).GetWriteable();
+                                            var knittingLayerCtrl = aWorkRowbase.GetOrDefault<IControlDataKwLayer>( ControlDataKind.KwLayer).GetWriteable();
                                             if (layer != knittingLayerCtrl.KnittingLayer)
                                             {
                                                 knittingLayerCtrl.SetKnittingLayer(layer);
-                                                aWorkRowbase.Set(ControlDataKind.KnittingLayer, knittingLayerCtrl);
+                                                aWorkRowbase.Set(ControlDataKind.KwLayer, knittingLayerCtrl);
                                             }
 
                                             // The cache is refreshed last, after all needle and

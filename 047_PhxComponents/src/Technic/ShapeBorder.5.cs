@@ -81,7 +81,7 @@ namespace Phx.Components.Technic
                 pieceLayer = hasDoL1 ? KwLayer.L1 : KwLayer.Layer2;
             }
 
-            var ma = iRd.GetOrDefault<IControlDataMa>(ControlDataKind.Ma)?.Key ?? Key16.Empty;
+            var ma = iRd.GetOrDefault<IControlDataMa>(ControlDataKind.MA)?.Key ?? Key16.Empty;
             var ca = iRd.GetOrDefault<IControlDataCA>(ControlDataKind.CA)?.Key ?? Key16.Empty;
 
             // The list is cleared first, so a null result leaves it empty rather than stale. A

@@ -74,15 +74,15 @@ namespace Phx.Components.Technic
             this.sharedMethods.State = this.StateData;
             this.tableStitchLength = this.StateData.PatternProject.TableStitchLength;
             this.defaultCdStitchLengthFront =
-                this.StateData.DefaultControlData.Get<IControlDataStitchLengthFront>(ControlDataKind.ControlDataStitchLengthFront).Key;
-            this.defaultCdStitchLengthRear = this.StateData.DefaultControlData.Get<IControlDataStitchLengthRear>(ControlDataKind.ControlDataStitchLengthRear).Key;
+                this.StateData.DefaultControlData.Get<IControlDataStitchLengthFront>(ControlDataKind.StitchLengthFront).Key;
+            this.defaultCdStitchLengthRear = this.StateData.DefaultControlData.Get<IControlDataStitchLengthRear>(ControlDataKind.StitchLengthRear).Key;
             // Carriage direction, stroke, sintral print and sintral function are left out of the
             // general control-data copy. SetDataToDestination handles each of them on its own.
             this.controlData = ((ControlDataKind[])Enum.GetValues(typeof(ControlDataKind))).ToHashSet();
-            this.controlData.Remove(ControlDataKind.ControlDataCarriageDirection);
+            this.controlData.Remove(ControlDataKind.CarriageDirection);
             this.controlData.Remove(ControlDataKind.ControlDataStroke);
-            this.controlData.Remove(ControlDataKind.ControlDataSintralPrint); // to remove, do it only for found spans, because messages may be added
-            this.controlData.Remove(ControlDataKind.ControlDataSintralFunction); // to remove, do it only for found spans, because messages may be added
+            this.controlData.Remove(ControlDataKind.SintralPrint); // to remove, do it only for found spans, because messages may be added
+            this.controlData.Remove(ControlDataKind.SintralFunction); // to remove, do it only for found spans, because messages may be added
 
             this.SearchLocalizedKesWithConnectionPoints();
             if (doGetAndSavePatternData && !this.GetPatternDataAndSave()) {
@@ -448,15 +448,15 @@ namespace Phx.Components.Technic
                     isKnitRow = actRow.IsKnitRow,
                     isTransferRow = actRow.IsTransferRow,
                     isCastOffLoopSinkRow = actRow.IsCastOffLoopSinkRow,
-                    isCaInRow = !actRow.GetOrDefault<IControlDataCA>(ControlDataKind.ControlDataCA).IsAuto,
+                    isCaInRow = !actRow.GetOrDefault<IControlDataCA>(ControlDataKind.CA).IsAuto,
                     cdCarDir = this.GetCarriageDirectionOfRow(actRow),
                     knitOutInfo = actRow.KnitOutInfos?.ToHashSet(),
                     rackingData = new SortRowsRackingData {
                         cdRackingRearType =
-                            (IControlDataRackingRearType)actRow.GetOrDefault<IControlDataRackingRearType>(ControlDataKind.ControlDataRackingRearType)
+                            (IControlDataRackingRearType)actRow.GetOrDefault<IControlDataRackingRearType>(ControlDataKind.RackingRearType)
                                                         .PhxClone(),
                         cdRackingRearValue =
-                            (IControlDataRackingRearValue)actRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.ControlDataRackingRearValue)
+                            (IControlDataRackingRearValue)actRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue)
                                                         .PhxClone(),
                         cdRackingAddFrontValue =
                             (IControlDataRackingAdditionalFrontValue)actRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind
@@ -519,11 +519,11 @@ namespace Phx.Components.Technic
                     // still cached when its key is valid and not zero. Other kinds that are at
                     // their defaults are stored as null.
                     if (this.DoPatternSpansByStitchLengthExtraRow) {
-                        if (controlDataType == ControlDataKind.ControlDataStitchLengthFront ||
-                            controlDataType == ControlDataKind.ControlDataStitchLengthRear) {
+                        if (controlDataType == ControlDataKind.StitchLengthFront ||
+                            controlDataType == ControlDataKind.StitchLengthRear) {
                             var controlData = actRow.GetOrDefault(controlDataType);
                             if (actRow.IsDefault(controlDataType)) {
-                                if (controlDataType == ControlDataKind.ControlDataStitchLengthFront) {
+                                if (controlDataType == ControlDataKind.StitchLengthFront) {
                                     if (((IControlDataStitchLengthFront)controlData).Key.IsKeyValid() &&
                                         ((IControlDataStitchLengthFront)controlData).Key.Value.Key != 0) {
                                         rowData.CdControlData[(int)controlDataType] = controlData.PhxClone();
@@ -658,7 +658,7 @@ namespace Phx.Components.Technic
         private CarriageDirection? GetCarriageDirectionOfRow(IRowData row)
         {
             // value is of IControlDataCarriageDirection
-            var controlData = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.ControlDataCarriageDirection);
+            var controlData = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
             return controlData.IsAuto ? null : controlData.CarriageDirectionInstruction;
         }
 
@@ -914,14 +914,14 @@ namespace Phx.Components.Technic
             }
 
             var lastYcColor = Key16.Empty;
-            var stitchLengthFrontCdKey = this.patternDataByRowIndex[rowIndex].CdControlData[(int)ControlDataKind.ControlDataStitchLengthFront] != null
+            var stitchLengthFrontCdKey = this.patternDataByRowIndex[rowIndex].CdControlData[(int)ControlDataKind.StitchLengthFront] != null
                                              ? ((IControlDataStitchLengthFront)this.patternDataByRowIndex[rowIndex].CdControlData[(int)ControlDataKind
                                                                                        .ControlDataStitchLengthFront])?.Key
                                              : null;
             var cdStitchLengthFront = stitchLengthFrontCdKey.IsKeyValid()
                                           ? stitchLengthFrontCdKey.Value
                                           : Key16.Empty;
-            var stitchLengthRearCdKey = this.patternDataByRowIndex[rowIndex].CdControlData[(int)ControlDataKind.ControlDataStitchLengthRear] != null
+            var stitchLengthRearCdKey = this.patternDataByRowIndex[rowIndex].CdControlData[(int)ControlDataKind.StitchLengthRear] != null
                                             ? ((IControlDataStitchLengthRear)this.patternDataByRowIndex[rowIndex].CdControlData[(int)ControlDataKind
                                                                                       .ControlDataStitchLengthRear])?.Key
                                             : null;
@@ -1667,17 +1667,17 @@ namespace Phx.Components.Technic
             // differs from the computed one. If no direction was computed and the row had none to
             // begin with, any direction that was copied in is removed.
             if (sourceData.CalculatedCarriageDirection != null) {
-                var dstCarDir = (IControlDataCarriageDirectionRw)dstRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.ControlDataCarriageDirection)
+                var dstCarDir = (IControlDataCarriageDirectionRw)dstRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection)
                                                                        .GetWriteable();
                 if (sourceData.IsInsertedRow || dstCarDir.IsAuto ||
                     dstCarDir.CarriageDirectionInstruction !=
                     sourceData.CalculatedCarriageDirection) {
                     dstCarDir.SetCarriageDirectionInstruction(sourceData.CalculatedCarriageDirection.Value);
-                    dstRow.Set(ControlDataKind.ControlDataCarriageDirection, dstCarDir);
+                    dstRow.Set(ControlDataKind.CarriageDirection, dstCarDir);
                 }
             }
             else if (sourceData.OriginalCarriageDirection == null) {
-                dstRow.Remove(ControlDataKind.ControlDataCarriageDirection);
+                dstRow.Remove(ControlDataKind.CarriageDirection);
             }
 
             dstRow.VisualRowNumber = sourceData.OriginalVisRowNumber;
@@ -1721,9 +1721,9 @@ namespace Phx.Components.Technic
                 foreach (var bindedSpan in sourceData.BindedPatternSpanList.ToArray()) { //ToArray for preventing modifiying
                     var patternData = this.StateData.GetRowByIndex(bindedSpan.SrcRowIndex);
                     var actCdStitchLengthFront = (IControlDataStitchLengthFront)this.patternDataByRowIndex[patternData.RowIndex]
-                        .CdControlData[(int)ControlDataKind.ControlDataStitchLengthFront];
+                        .CdControlData[(int)ControlDataKind.StitchLengthFront];
                     var actCdStitchLengthRear = (IControlDataStitchLengthRear)this.patternDataByRowIndex[patternData.RowIndex]
-                        .CdControlData[(int)ControlDataKind.ControlDataStitchLengthRear];
+                        .CdControlData[(int)ControlDataKind.StitchLengthRear];
 
                     ((IDangerousTryGetInternalNeedleDataBuffer<KeKey16>)patternData.GetOrDefault(NeedleDataKind.FormModuleKey))
                         .TryGetInternalBuffer(out KeKey16[] actNdFormModuleKey);
@@ -1734,7 +1734,7 @@ namespace Phx.Components.Technic
                     ((IDangerousTryGetInternalNeedleDataBuffer<Key16>)patternData.GetOrDefault(NeedleDataKind.StitchLengthIndexRear))
                         .TryGetInternalBuffer(out Key16[] actNdStitchLengthRear);
                     var realRackingRear =
-                        ((IControlDataRackingRearValue)patternData.GetOrDefault(ControlDataKind.ControlDataRackingRearValue)).Value
+                        ((IControlDataRackingRearValue)patternData.GetOrDefault(ControlDataKind.RackingRearValue)).Value
                         .GetValueOrDefault();
 
                     var hasChangedFormModuleKey = false;
@@ -1937,7 +1937,7 @@ namespace Phx.Components.Technic
                             }
                         }
 
-                        var actSintralFunction = (IControlDataSintralFunction)this.patternDataByRowIndex[patternData.RowIndex].CdControlData[(int)ControlDataKind.ControlDataSintralFunction];
+                        var actSintralFunction = (IControlDataSintralFunction)this.patternDataByRowIndex[patternData.RowIndex].CdControlData[(int)ControlDataKind.SintralFunction];
                         bool hasExpandedSintralFunction = false;
                         // Only sintral function calls defined ForNRows travel with the span. Like
                         // the stroke, they are then removed from the source row and from its
@@ -1946,7 +1946,7 @@ namespace Phx.Components.Technic
                             var table = this.StateData.PatternProject.TableRowSintralFunctionCall;
                             switch (table[actSintralFunction.Key.Value].ExecutionDefinition) {
                                 case SintralExecutionDefinitionType.ForNRows:
-                                    typesToCheck.Add(ControlDataKind.ControlDataSintralFunction);
+                                    typesToCheck.Add(ControlDataKind.SintralFunction);
                                     hasExpandedSintralFunction = true;
                                     break;
                             }
@@ -1959,12 +1959,12 @@ namespace Phx.Components.Technic
                             }
 
                             if (hasExpandedSintralFunction) {
-                                this.patternDataByRowIndex[patternData.RowIndex].CdControlData[(int)ControlDataKind.ControlDataSintralFunction] = null;
-                                patternData.Set(ControlDataKind.ControlDataSintralFunction, null);
+                                this.patternDataByRowIndex[patternData.RowIndex].CdControlData[(int)ControlDataKind.SintralFunction] = null;
+                                patternData.Set(ControlDataKind.SintralFunction, null);
                             }
                         }
 
-                        var actSintralPrint = (IControlDataSintralPrint)this.patternDataByRowIndex[patternData.RowIndex].CdControlData[(int)ControlDataKind.ControlDataSintralPrint];
+                        var actSintralPrint = (IControlDataSintralPrint)this.patternDataByRowIndex[patternData.RowIndex].CdControlData[(int)ControlDataKind.SintralPrint];
                         if (actSintralPrint != null) {
                             var actSintralPrintWriteable = (IControlDataSintralPrintRw)actSintralPrint.GetWriteable();
                             var hasChanges = false;
@@ -1979,12 +1979,12 @@ namespace Phx.Components.Technic
                                         continue;
                                 }
 
-                                var tmpDstSintralPrint = (IControlDataSintralPrintRw)dstRow.GetOrDefault<IControlDataSintralPrint>(ControlDataKind.ControlDataSintralPrint).GetWriteable();
+                                var tmpDstSintralPrint = (IControlDataSintralPrintRw)dstRow.GetOrDefault<IControlDataSintralPrint>(ControlDataKind.SintralPrint).GetWriteable();
                                 if (tmpDstSintralPrint != null) {
                                     tmpDstSintralPrint.Add(key);
                                 }
 
-                                dstRow.Set(ControlDataKind.ControlDataSintralPrint, tmpDstSintralPrint);
+                                dstRow.Set(ControlDataKind.SintralPrint, tmpDstSintralPrint);
                                 actSintralPrintWriteable.Remove(key);
                                 hasChanges = true;
                             }
@@ -1993,9 +1993,9 @@ namespace Phx.Components.Technic
                             // spans from the same source row read the cache and must not move the
                             // same print key again.
                             if (hasChanges) {
-                                this.patternDataByRowIndex[patternData.RowIndex].CdControlData[(int)ControlDataKind.ControlDataSintralPrint] = 
+                                this.patternDataByRowIndex[patternData.RowIndex].CdControlData[(int)ControlDataKind.SintralPrint] = 
                                     (IControlDataSintralPrint)actSintralPrintWriteable;
-                                patternData.Set(ControlDataKind.ControlDataSintralPrint, actSintralPrintWriteable);
+                                patternData.Set(ControlDataKind.SintralPrint, actSintralPrintWriteable);
                             }
                         }
 
@@ -2337,7 +2337,7 @@ namespace Phx.Components.Technic
                     if (changedControlData[(int)cd]) {
                         continue;
                     }
-                    if (cd == ControlDataKind.ControlDataCA) {
+                    if (cd == ControlDataKind.CA) {
                         var tmpCdCa = ((IControlDataCARw)srcControlDataBase[(int)cd].PhxClone().GetWriteable());
                         tmpCdCa.IsStart = false;
                         destRow.Set(cd, tmpCdCa);
@@ -2349,7 +2349,7 @@ namespace Phx.Components.Technic
                     continue;
                 }
 
-                if (cd == ControlDataKind.ControlDataCA) {
+                if (cd == ControlDataKind.CA) {
                     var tmpCdCa = ((IControlDataCARw)srcControlDataBase[(int)cd].PhxClone().GetWriteable());
                     tmpCdCa.IsStart = false;
                     destRow.Set(cd, tmpCdCa);

@@ -762,8 +762,8 @@ namespace Phx.Components.Technic
             // Set Stroke if RackingType is different
             if (configuration.DoEqualizeRackingOnStroke == false)
             {
-                IControlDataRackingRearType rackRear = row.GetOrDefault(ControlDataKind.RackingTypeRear) as IControlDataRackingRearType;
-                IControlDataRackingRearType prevRackRear = prevRow.GetOrDefault(ControlDataKind.RackingTypeRear) as IControlDataRackingRearType;
+                IControlDataRackingRearType rackRear = row.GetOrDefault(ControlDataKind.RackingRearType) as IControlDataRackingRearType;
+                IControlDataRackingRearType prevRackRear = prevRow.GetOrDefault(ControlDataKind.RackingRearType) as IControlDataRackingRearType;
                 if (
                     rackRear != null &&
                     rackRear.RackingType.HasValue &&

@@ -59,7 +59,7 @@ namespace Phx.Components.Technic
             }
 
             var refRow = StateData.GetRowByIndex(fromRowIndex);
-            var refYcData = refRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Yc).GetWriteable();
+            var refYcData = refRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
             // Stays empty for any state kind other than TechnicState. Then the loops below find no
             // carriers to record.
             var ycList = Enumerable.Empty<ITableItemRefYc>().ToList();
@@ -106,7 +106,7 @@ namespace Phx.Components.Technic
                 }
                 bool rowNotChanged = false;
                 var row = StateData.GetRowByIndex(nextRowIndex);
-                refYcData = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Yc).GetWriteable();
+                refYcData = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                 // Past the requested range, existing records are only checked and not cleared. A
                 // row with nothing to change stops the walk.
                 if (nextRowIndex > toRowIndex)
@@ -154,7 +154,7 @@ namespace Phx.Components.Technic
                                     continue;
                                 }
 
-                                var yc = searchRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Yc);
+                                var yc = searchRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
                                 if (!yc.All(yc => yc.YcColorKey.Key != ycInTable.Key.Key))
                                 {
                                     lastFoundedRow = searchRow;
@@ -207,7 +207,7 @@ namespace Phx.Components.Technic
 
                 // The record is written back even for unchanged rows, because the writeable copy
                 // is what the row keeps.
-                row.Set(ControlDataKind.Yc, refYcData);
+                row.Set(ControlDataKind.Ycs, refYcData);
                 nextRowIndex++;
             }
         }
@@ -229,7 +229,7 @@ namespace Phx.Components.Technic
                 debugWriter.Close();
                 return null;
             }
-            var ycInRow = rowFound.GetOrDefault<IControlDataYcs>(ControlDataKind.Yc);
+            var ycInRow = rowFound.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
             var currenCYc = ycInRow.FirstOrDefault(ycToFind => ycToFind.YcColorKey.Key == colorId.Key);
             if (currenCYc == null)
             {
@@ -241,7 +241,7 @@ namespace Phx.Components.Technic
                     rowFound = StateData.GetRowByUid(nextRowIndex.Value);
                     if (rowFound != null)
                     {
-                        ycInRow = rowFound.GetOrDefault<IControlDataYcs>(ControlDataKind.Yc);
+                        ycInRow = rowFound.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
 
                         currenCYc = ycInRow.FirstOrDefault(ycToFind => ycToFind.YcColorKey.Key == colorId.Key);
                     }
@@ -335,7 +335,7 @@ namespace Phx.Components.Technic
             while (!endReached)
             {
                 var row = StateData.GetRowByIndex(nextRowIndex);
-                var yc = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Yc).GetWriteable();
+                var yc = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                 bool rowInserted = false;
                 IRowData newRow = null;
                 IControlDataYcsRw ycRow = null;
@@ -1051,7 +1051,7 @@ namespace Phx.Components.Technic
                                                     newRow.Set(ControlDataKind.Cycles, newYarnCarrierTechnics);
                                                 }
 
-                                                ycRow = newRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Yc).GetWriteable();
+                                                ycRow = newRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                                                 var carriageDirectionRow = (IControlDataCarriageDirectionRw)newRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).GetWriteable();
                                                 carriageDirectionRow.SetCarriageDirectionInstruction(carriageDirection);
                                                 newRow.Set(ControlDataKind.CarriageDirection, carriageDirectionRow);
@@ -1148,7 +1148,7 @@ namespace Phx.Components.Technic
                                                 newRow.Set(NeedleDataKind.NeedleActionFront, needleFront);
                                                 newRow.Set(NeedleDataKind.NeedleActionRear, needleRear);
 
-                                                newRow.Set(ControlDataKind.Yc, ycRow);
+                                                newRow.Set(ControlDataKind.Ycs, ycRow);
 
                                                 // After an insert one row earlier, the calculator is
                                                 // set back to the row before it, or replayed from
@@ -1206,7 +1206,7 @@ namespace Phx.Components.Technic
             IRowData foundRow = null;
 
             //get yarn carriers that have to be recovered
-            var ycNotMoveValue = rowFound.GetOrDefault<IControlDataYcs>(ControlDataKind.Yc).GetWriteable();
+            var ycNotMoveValue = rowFound.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
             var alreadyCheckedYcs = new Dictionary<Key16, uint>();
 
             //Yarn carriers that have to be updated
@@ -1219,7 +1219,7 @@ namespace Phx.Components.Technic
                 if (destRowIndex > 0)
                 {
                     foundRow = StateData.GetRowByIndex(destRowIndex - 1);
-                    lastYc = foundRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Yc);
+                    lastYc = foundRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
                 }
                 else
                 {
@@ -1227,7 +1227,7 @@ namespace Phx.Components.Technic
                     for (int i = 1; i < StateData.NrOfRows; i++)
                     {
                         foundRow = StateData.GetRowByIndex(i);
-                        lastYc = foundRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Yc);
+                        lastYc = foundRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
 
                         if (lastYc.Any() || lastYc.NotMovedYCs.Any())
                         {
@@ -1274,7 +1274,7 @@ namespace Phx.Components.Technic
             }
 
             //save data back to current row
-            rowFound.Set(ControlDataKind.Yc, ycNotMoveValue);
+            rowFound.Set(ControlDataKind.Ycs, ycNotMoveValue);
 
             if (ycsToBeUpdated.Any())
             {
@@ -1282,7 +1282,7 @@ namespace Phx.Components.Technic
                 for (int i = destRowIndex + 1; i < StateData.NrOfRows; i++)
                 {
                     var checkRow = StateData.GetRowByIndex(i);
-                    var checkYc = checkRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Yc).GetWriteable();
+                    var checkYc = checkRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
 
                     foreach (var yc in checkYc)
                     {
@@ -1317,7 +1317,7 @@ namespace Phx.Components.Technic
                         checkYc.SetNotMovedYC(pair, alreadyCheckedYcs[pair]);
                     }
 
-                    checkRow.Set(ControlDataKind.Yc, checkYc);
+                    checkRow.Set(ControlDataKind.Ycs, checkYc);
                 }
             }
         }
@@ -1374,7 +1374,7 @@ namespace Phx.Components.Technic
 
             foreach (var technicRow in rowsToCheck)
             {
-                var yc = technicRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Yc).GetWriteable();
+                var yc = technicRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
 
                 //Find platings to be changed
                 var ycMetaData = yc.FirstOrDefault(yc => !(yc.UsedYcPlatingColorKey.Key == Key16.Empty.Key));
@@ -1438,7 +1438,7 @@ namespace Phx.Components.Technic
                         ycMetaData.UsedYcDefinitionColorKey = ycMetaData.YcColorKey;
                         ycMetaData.UsedDesignColorKey = designColorEntry;
 
-                        technicRow.Set(ControlDataKind.Yc, yc);
+                        technicRow.Set(ControlDataKind.Ycs, yc);
                     }
                     else if (yc.Count > 1)
                     {
@@ -1482,7 +1482,7 @@ namespace Phx.Components.Technic
                         technicRow.Set(NeedleDataKind.YcDefinitionColorKeyRear, yarnCarrierRear);
 
                         //Change carrier
-                        technicRow.Set(ControlDataKind.Yc, yc);
+                        technicRow.Set(ControlDataKind.Ycs, yc);
                     }
                 }
             }
@@ -1527,7 +1527,7 @@ namespace Phx.Components.Technic
 
                 var carrierDirection = currentRow.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).GetWriteable();
                 var knittingSystem = currentRow.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).GetWriteable();
-                var ycData = currentRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Yc).GetWriteable();
+                var ycData = currentRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                 // Kick data is optional; rows without it skip the float update.
                 var ycKickDataDict = (Dictionary<Key16, YcKickData>)currentRow.MetaData.GetCustomMetaData("YcKickDataDict")?.Value;
                 var insideShapes = currentRow.GetInsideShapeSpans().ToArray();
@@ -1661,7 +1661,7 @@ namespace Phx.Components.Technic
                             // keeps.
                             currentRow.Set(ControlDataKind.CarriageDirection, carrierDirection);
                             currentRow.Set(ControlDataKind.KnittingSystem, knittingSystem);
-                            currentRow.Set(ControlDataKind.Yc, ycData);
+                            currentRow.Set(ControlDataKind.Ycs, ycData);
                         }
                     }
                 }

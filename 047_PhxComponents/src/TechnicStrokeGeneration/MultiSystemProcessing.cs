@@ -69,7 +69,7 @@ internal class MultiSystemProcessing
 		if (shapeRanges.Count() > 1) return Key16.Empty;
 		if (row.IsKnitRow)
 		{
-			var ycs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.RenderYcs);
+			var ycs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
 			if (ycs.Any())
 			{
 				var yc = ycs.GetAt(0);
@@ -407,7 +407,7 @@ internal class MultiSystemProcessing
 				RowDataCache row = patternCache.Get(i);
 				if (row.ControlDataYcs.Any())
 				{
-					IControlDataYcsRw ycs = row.Row.GetOrDefault<IControlDataYcs>(ControlDataKind.RenderYcs).GetWriteable();
+					IControlDataYcsRw ycs = row.Row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
 					foreach (var ycRw in ycs)
 					{
 						if (ycRw.Clamp == ClampInstruction.CloseSystem)
@@ -422,8 +422,8 @@ internal class MultiSystemProcessing
 
 					// Writes the changed carriers back and refreshes the cache, so later reads see
 					// the cleared clamps.
-					row.Row.Set(ControlDataKind.RenderYcs, ycs);
-					row.ControlDataYcs = row.Row.GetOrDefault<IControlDataYcs>(ControlDataKind.RenderYcs);
+					row.Row.Set(ControlDataKind.Ycs, ycs);
+					row.ControlDataYcs = row.Row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
 				}
 			}
 		}

@@ -198,7 +198,7 @@ namespace Phx.Components.UI.Dialogs.Pattern.GoToLine
                     var jacquardNumbers = new List<int?>();
                     foreach (var row in this.SelectedStateData.Rows)
                     {
-                        var jacquardNumber = row.GetOrDefault<IControlDataJacquardNumber>(ControlDataKind.ControlJacquardNumber).Number;
+                        var jacquardNumber = row.GetOrDefault<IControlDataJacquardNumber>(ControlDataKind.JacquardNumber).Number;
                         if (jacquardNumber.HasValue)
                         {
                             jacquardNumbers.Add(jacquardNumber.Value);
@@ -229,7 +229,7 @@ namespace Phx.Components.UI.Dialogs.Pattern.GoToLine
                     var sintralNumbers = new List<int?>();
                     foreach (var row in this.SelectedStateData.Rows)
                     {
-                        var sintralNumber = row.GetOrDefault<IControlDataSintralRowNo>(ControlDataKind.Sintral).Number;
+                        var sintralNumber = row.GetOrDefault<IControlDataSintralRowNo>(ControlDataKind.SintralRowNo).Number;
                         if (sintralNumber.HasValue)
                         {
                             sintralNumbers.Add(sintralNumber);
@@ -941,7 +941,7 @@ namespace Phx.Components.UI.Dialogs.Pattern.GoToLine
                 var rowNumbers = new List<int?>();
                 foreach (var row in this.SelectedStateData.Rows)
                 {
-                    var jacquardNumber = row.GetOrDefault<IControlDataJacquardNumber>(ControlDataKind.ControlJacquardNumber).Number;
+                    var jacquardNumber = row.GetOrDefault<IControlDataJacquardNumber>(ControlDataKind.JacquardNumber).Number;
                     if (jacquardNumber.HasValue)
                     {
                         rowNumbers.Add(jacquardNumber);
@@ -972,7 +972,7 @@ namespace Phx.Components.UI.Dialogs.Pattern.GoToLine
                 foreach (var row in this.SelectedStateData.Rows)
                 {
                     // The variable is named jacquard but holds the sintral row number.
-                    var jacquardNumber = row.GetOrDefault<IControlDataSintralRowNo>(ControlDataKind.Sintral).Number;
+                    var jacquardNumber = row.GetOrDefault<IControlDataSintralRowNo>(ControlDataKind.SintralRowNo).Number;
                     if (jacquardNumber.HasValue)
                     {
                         rowNumbers.Add(jacquardNumber);
@@ -1239,7 +1239,7 @@ namespace Phx.Components.UI.Dialogs.Pattern.GoToLine
                     break;
                 case RowOptions.Jacquard:
                     {
-                        var selectedRowData = this.SelectedStateData.Rows.Where(r => r.GetOrDefault<IControlDataJacquardNumber>(ControlDataKind.ControlJacquardNumber).Number == this.SelectedRowNumber);
+                        var selectedRowData = this.SelectedStateData.Rows.Where(r => r.GetOrDefault<IControlDataJacquardNumber>(ControlDataKind.JacquardNumber).Number == this.SelectedRowNumber);
                         rowData.AddRange(selectedRowData);
                         if (rowData.Count > 0)
                         {
@@ -1251,7 +1251,7 @@ namespace Phx.Components.UI.Dialogs.Pattern.GoToLine
 
                 case RowOptions.Sintral:
                     {
-                        var selectedRowData = this.SelectedStateData.Rows.Where(r => r.GetOrDefault<IControlDataSintralRowNo>(ControlDataKind.Sintral).Number == this.SelectedRowNumber);
+                        var selectedRowData = this.SelectedStateData.Rows.Where(r => r.GetOrDefault<IControlDataSintralRowNo>(ControlDataKind.SintralRowNo).Number == this.SelectedRowNumber);
                         rowData.AddRange(selectedRowData);
                         if (rowData.Count > 0)
                         {
@@ -1727,7 +1727,7 @@ namespace Phx.Components.UI.Dialogs.Pattern.GoToLine
         {
             var rowData = new List<IRowData>();
 
-            var selectedRowData = this.SelectedStateData.Rows.Where(r => r.GetOrDefault<IControlDataJacquardNumber>(ControlDataKind.ControlJacquardNumber).Number == this.SelectedRowNumber);
+            var selectedRowData = this.SelectedStateData.Rows.Where(r => r.GetOrDefault<IControlDataJacquardNumber>(ControlDataKind.JacquardNumber).Number == this.SelectedRowNumber);
             rowData.AddRange(selectedRowData);
 
             return rowData;
@@ -1737,7 +1737,7 @@ namespace Phx.Components.UI.Dialogs.Pattern.GoToLine
         {
             var rowData = new List<IRowData>();
 
-            var selectedRowData = this.SelectedStateData.Rows.Where(r => r.GetOrDefault<IControlDataSintralRowNo>(ControlDataKind.Sintral).Number == this.SelectedRowNumber);
+            var selectedRowData = this.SelectedStateData.Rows.Where(r => r.GetOrDefault<IControlDataSintralRowNo>(ControlDataKind.SintralRowNo).Number == this.SelectedRowNumber);
             rowData.AddRange(selectedRowData);
 
             return rowData;

@@ -172,7 +172,7 @@ namespace Phx.Components.UI.Dialogs.Shape.KwShapeToKwPattern
         {
             get
             {
-                return this.ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.GradingShape;
+                return this.ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.GradingShapes;
             }
         }
 
@@ -583,7 +583,7 @@ namespace Phx.Components.UI.Dialogs.Shape.KwShapeToKwPattern
             // Grading projects list the pieces of the grading table once; other projects list
             // every single shape of every size, ordered by size SortIndex and then shape
             // SortIndex, with the size name added to the text, e.g. "Front (M)".
-            if (this.ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.GradingShape)
+            if (this.ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.GradingShapes)
             {
                 ITableRefFabricPiece table = this.ShapeCollection.Grading.TableFabricPiece;
                 if (table.Any())
@@ -670,7 +670,7 @@ namespace Phx.Components.UI.Dialogs.Shape.KwShapeToKwPattern
                             YarnCarrierDescription.GetMachineDefinedYarnCarrierDescriptions(
                                 machineData,
                                 this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Pattern
-                                || this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.KwPattern);
+                                || this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternKw);
 
                     DependencyInjectionFactory.GetInstance<ITemplateManager>()
                         .CreateItemsOfYcTable(machineData.Attrib.BaseData.TableYc, true);

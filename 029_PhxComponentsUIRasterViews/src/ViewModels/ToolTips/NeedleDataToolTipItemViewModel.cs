@@ -1235,7 +1235,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
           // data key then selects the table item.
           if (stitchLengthSecondFront == StitchLengthSecondKind.Collar)
           {
-            IControlDataStitchLengthSecondFront stitchLengthSecondFrontValue = GetValidControlData<IControlDataStitchLengthSecondFront>(ControlDataKind.ControlDataStitchLengthSecondFront);
+            IControlDataStitchLengthSecondFront stitchLengthSecondFrontValue = GetValidControlData<IControlDataStitchLengthSecondFront>(ControlDataKind.StitchLengthSecondFront);
             var stitchLengthSecondFrontKey = stitchLengthSecondFrontValue.Key;
             if (stitchLengthSecondFrontKey == null)
             {
@@ -1268,7 +1268,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
             GetValidStitchLengthSecond(StateCoordinate, CurrentRowData, out var _, out var stitchLengthSecondRear);
             if (stitchLengthSecondRear == StitchLengthSecondKind.Collar)
             {
-              IControlDataStitchLengthSecondRear stitchLengthSecondRearValue = GetValidControlData<IControlDataStitchLengthSecondRear>(ControlDataKind.ControlDataStitchLengthSecondRear);
+              IControlDataStitchLengthSecondRear stitchLengthSecondRearValue = GetValidControlData<IControlDataStitchLengthSecondRear>(ControlDataKind.StitchLengthSecondRear);
               var stitchLengthSecondRearKey = stitchLengthSecondRearValue.Key;
               if (stitchLengthSecondRearKey == null)
               {
@@ -1448,18 +1448,18 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
       switch (type)
       {
         case ToolTipConfigurationControlKind.ControlDataSintralRowNo:
-          var currentSintralRowNumber = GetValidControlData<IControlDataSintralRowNo>(ControlDataKind.ControlDataSintralRowNo).Number;
+          var currentSintralRowNumber = GetValidControlData<IControlDataSintralRowNo>(ControlDataKind.SintralRowNo).Number;
           // 0 or negative numbers mean not set and are shown as empty.
           DisplayString = currentSintralRowNumber > 0 ? currentSintralRowNumber.ToString() : string.Empty;
           break;
 
         case ToolTipConfigurationControlKind.ControlDataStrokeNumber:
-          var strokeNumber = GetValidControlData<IControlDataStrokeNumber>(ControlDataKind.ControlDataStrokeNumber).Number;
+          var strokeNumber = GetValidControlData<IControlDataStrokeNumber>(ControlDataKind.StrokeNumber).Number;
           DisplayString = strokeNumber > 0 ? strokeNumber.ToString() : string.Empty;
           break;
 
         case ToolTipConfigurationControlKind.ControlDataCarriageDirection:
-          var carriageDirectionValue = GetValidControlData<IControlDataCarriageDirection>(ControlDataKind.ControlDataCarriageDirection);
+          var carriageDirectionValue = GetValidControlData<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
           if (carriageDirectionValue.IsAuto)
           {
             DisplayString = string.Empty;
@@ -1484,7 +1484,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
           break;
 
         case ToolTipConfigurationControlKind.ControlDataKnittingSystem:
-          var knittingSystemValue = GetValidControlData<IControlDataKnittingSystem>(ControlDataKind.ControlDataKnittingSystem);
+          var knittingSystemValue = GetValidControlData<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem);
           if (knittingSystemValue.IsAuto)
           {
             DisplayString = string.Empty;
@@ -1510,7 +1510,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
           break;
 
         case ToolTipConfigurationControlKind.ControlDataHoldDownRear:
-          var holdDownRearValue = GetValidControlData<IControlDataHoldDownRear>(ControlDataKind.ControlDataHoldDownRear);
+          var holdDownRearValue = GetValidControlData<IControlDataHoldDownRear>(ControlDataKind.HoldDownRear);
           if (holdDownRearValue.IsAuto)
           {
             DisplayString = string.Empty;
@@ -1534,7 +1534,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
           break;
 
         case ToolTipConfigurationControlKind.ControlDataHoldDownFront:
-          var holdDownFrontValue = GetValidControlData<IControlDataHoldDownFront>(ControlDataKind.ControlDataHoldDownFront);
+          var holdDownFrontValue = GetValidControlData<IControlDataHoldDownFront>(ControlDataKind.HoldDownFront);
           if (holdDownFrontValue.IsAuto)
           {
             DisplayString = string.Empty;
@@ -1558,7 +1558,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
           break;
 
         case ToolTipConfigurationControlKind.ControlDataPresserFoot:
-          var presserFootESpecValue = GetValidControlData<IControlDataPresserFootE>(ControlDataKind.ControlDataPresserFootE);
+          var presserFootESpecValue = GetValidControlData<IControlDataPresserFootE>(ControlDataKind.PresserFootE);
           if (presserFootESpecValue.IsAuto)
           {
             DisplayString = string.Empty;
@@ -1583,7 +1583,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
           break;
 
         case ToolTipConfigurationControlKind.ControlDataPresserFootWool:
-          var presserFootWSpecValue = GetValidControlData<IControlDataPresserFootW>(ControlDataKind.ControlDataPresserFootW);
+          var presserFootWSpecValue = GetValidControlData<IControlDataPresserFootW>(ControlDataKind.PresserFootW);
           if (presserFootWSpecValue.IsAuto)
           {
             DisplayString = string.Empty;
@@ -1606,7 +1606,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
           break;
 
         case ToolTipConfigurationControlKind.ControlDataPresserFootStitch:
-          var presserFootSSpecValue = GetValidControlData<IControlDataPresserFootS>(ControlDataKind.ControlDataPresserFootS);
+          var presserFootSSpecValue = GetValidControlData<IControlDataPresserFootS>(ControlDataKind.PresserFootS);
           if (presserFootSSpecValue.IsAuto)
           {
             DisplayString = string.Empty;
@@ -1650,7 +1650,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
           break;
 
         case ToolTipConfigurationControlKind.ControlDataTakeDownMainOpen:
-          var takeDownMainOpenValue = GetValidControlData<IControlDataTakeDownMainOpen>(ControlDataKind.ControlDataTakeDownMainOpen);
+          var takeDownMainOpenValue = GetValidControlData<IControlDataTakeDownMainOpen>(ControlDataKind.TakeDownMainOpen);
           if (takeDownMainOpenValue.IsAuto)
           {
             DisplayString = string.Empty;
@@ -1695,7 +1695,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
           break;
 
         case ToolTipConfigurationControlKind.ControlDataComb:
-          var combValue = GetValidControlData<IControlDataComb>(ControlDataKind.ControlDataComb);
+          var combValue = GetValidControlData<IControlDataComb>(ControlDataKind.Comb);
           if (combValue.IsAuto)
           {
             DisplayString = string.Empty;
@@ -1778,7 +1778,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
         case ToolTipConfigurationControlKind.ControlDataStitchLengthSecondFrontOrCE:
           {
-            IControlDataStitchLengthSecondFront stitchLengthSecondFrontValue = GetValidControlData<IControlDataStitchLengthSecondFront>(ControlDataKind.ControlDataStitchLengthSecondFront);
+            IControlDataStitchLengthSecondFront stitchLengthSecondFrontValue = GetValidControlData<IControlDataStitchLengthSecondFront>(ControlDataKind.StitchLengthSecondFront);
             var stitchLengthSecondFrontKey = stitchLengthSecondFrontValue.Key;
             if (stitchLengthSecondFrontKey == null)
             {
@@ -1807,7 +1807,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
         case ToolTipConfigurationControlKind.ControlDataStitchLengthSecondRearOrCA:
           {
-            IControlDataStitchLengthSecondRear stitchLengthSecondRearValue = GetValidControlData<IControlDataStitchLengthSecondRear>(ControlDataKind.ControlDataStitchLengthSecondRear);
+            IControlDataStitchLengthSecondRear stitchLengthSecondRearValue = GetValidControlData<IControlDataStitchLengthSecondRear>(ControlDataKind.StitchLengthSecondRear);
             var stitchLengthSecondRearKey = stitchLengthSecondRearValue.Key;
             if (stitchLengthSecondRearKey == null)
             {
@@ -1836,7 +1836,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
         case ToolTipConfigurationControlKind.ControlDataReclaimingRefFront:
           {
-            IControlDataReclaimingFront reclaimingFrontValue = GetValidControlData<IControlDataReclaimingFront>(ControlDataKind.ControlDataReclaimingFront);
+            IControlDataReclaimingFront reclaimingFrontValue = GetValidControlData<IControlDataReclaimingFront>(ControlDataKind.ReclaimingFront);
             var reclaimingFrontKey = reclaimingFrontValue.Key;
             if (reclaimingFrontKey == null)
             {
@@ -1868,7 +1868,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
         case ToolTipConfigurationControlKind.ControlDataReclaimingRefRear:
           {
-            IControlDataReclaimingRear reclaimingRearValue = GetValidControlData<IControlDataReclaimingRear>(ControlDataKind.ControlDataReclaimingRear);
+            IControlDataReclaimingRear reclaimingRearValue = GetValidControlData<IControlDataReclaimingRear>(ControlDataKind.ReclaimingRear);
             var reclaimingRearKey = reclaimingRearValue.Key;
             if (reclaimingRearKey == null)
             {
@@ -1899,7 +1899,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
           break;
 
         case ToolTipConfigurationControlKind.ControlDataCycles:
-          var cyclesValue = GetValidControlData<IControlDataCycles>(ControlDataKind.ControlDataCycles);
+          var cyclesValue = GetValidControlData<IControlDataCycles>(ControlDataKind.Cycles);
           if (cyclesValue.IsAuto)
           {
             DisplayString = string.Empty;
@@ -1951,7 +1951,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
         case ToolTipConfigurationControlKind.ControlDataRackingCorrectionRefFront:
           {
-            IControlDataRackingCorrection rackingCorrectionValue = GetValidControlData<IControlDataRackingCorrection>(ControlDataKind.ControlDataRackingCorrection);
+            IControlDataRackingCorrection rackingCorrectionValue = GetValidControlData<IControlDataRackingCorrection>(ControlDataKind.RackingCorrection);
             var rackingCorrectionKey = rackingCorrectionValue.Key;
             if (rackingCorrectionKey == null)
             {
@@ -1994,7 +1994,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
             if (addOperation)
             {
-              IControlDataRackingCorrection rackingCorrectionRearValue = GetValidControlData<IControlDataRackingCorrection>(ControlDataKind.ControlDataRackingCorrection);
+              IControlDataRackingCorrection rackingCorrectionRearValue = GetValidControlData<IControlDataRackingCorrection>(ControlDataKind.RackingCorrection);
               var rackingCorrectionRearKey = rackingCorrectionRearValue.Key;
               if (rackingCorrectionRearKey == null)
               {
@@ -2037,7 +2037,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
             if (addOperation)
             {
               IControlDataRackingCorrection rackingCorrectionAdditionalFrontValue =
-                GetValidControlData<IControlDataRackingCorrection>(ControlDataKind.ControlDataRackingCorrection);
+                GetValidControlData<IControlDataRackingCorrection>(ControlDataKind.RackingCorrection);
               var rackingCorrectionAdditionalFrontKey = rackingCorrectionAdditionalFrontValue.Key;
               if (rackingCorrectionAdditionalFrontKey == null)
               {
@@ -2070,7 +2070,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
         case ToolTipConfigurationControlKind.ControlDataRackingAdditionalRearValue:
           {
             IControlDataRackingAdditionalRearValue rackingAdditionalRearValueValue =
-              GetValidControlData<IControlDataRackingAdditionalRearValue>(ControlDataKind.ControlDataRackingAdditionalRearValue);
+              GetValidControlData<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRearValue);
             if (rackingAdditionalRearValueValue.IsAuto)
             {
               DisplayString = string.Empty;
@@ -2096,7 +2096,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
         case ToolTipConfigurationControlKind.ControlDataRackingAdditionalFrontValue:
           {
             IControlDataRackingAdditionalFrontValue rackingAdditionalFrontValueValue =
-              GetValidControlData<IControlDataRackingAdditionalFrontValue>(ControlDataKind.ControlDataRackingAdditionalFrontValue);
+              GetValidControlData<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue);
             if (rackingAdditionalFrontValueValue.IsAuto)
             {
               DisplayString = string.Empty;
@@ -2121,7 +2121,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
         case ToolTipConfigurationControlKind.ControlDataYci:
           {
-            Key16? controlDataYciKey = GetValidControlData<IControlDataYci>(ControlDataKind.ControlDataYci).Key;
+            Key16? controlDataYciKey = GetValidControlData<IControlDataYci>(ControlDataKind.Yci).Key;
             // Key 0 is treated like a missing key.
             if (controlDataYciKey == null || controlDataYciKey.Value.Key == 0)
             {
@@ -2147,7 +2147,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
         case ToolTipConfigurationControlKind.ControlDataYpiRef:
           {
-            Key16? ypiValueKey = GetValidControlData<IControlDataYpi>(ControlDataKind.ControlDataYpi).Key;
+            Key16? ypiValueKey = GetValidControlData<IControlDataYpi>(ControlDataKind.Ypi).Key;
             if (ypiValueKey == null)
             {
               DisplayString = string.Empty;
@@ -2175,7 +2175,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
           break;
 
         case ToolTipConfigurationControlKind.ControlDataYcsRef:
-          var ycsValue = GetValidControlData<IControlDataYcs>(ControlDataKind.ControlDataYcs);
+          var ycsValue = GetValidControlData<IControlDataYcs>(ControlDataKind.Ycs);
           if (ycsValue.IsAuto)
           {
             DisplayString = string.Empty;

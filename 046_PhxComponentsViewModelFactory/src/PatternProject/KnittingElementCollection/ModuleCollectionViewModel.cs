@@ -310,7 +310,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
                         }
                     }
                 }
-                else if (gs.DrawingAttributes.TryGetValue(DrawingAttributeKind.ActuallyStitch, ControlDataKind.Ma, out var actuallyStitch))
+                else if (gs.DrawingAttributes.TryGetValue(DrawingAttributeKind.ActuallyStitch, ControlDataKind.MA, out var actuallyStitch))
                 {
                     if (actuallyStitch is IControlDataMa controlDataMa)
                     {

@@ -531,7 +531,7 @@ namespace Phx.Components.Business.DrawingAttribute
             // Einzel-ControlData aus Data-Container-Sets erzeugen!
             switch (controlDataKind)
             {
-                case ControlDataKind.Cycle:
+                case ControlDataKind.Cycles:
                     // A list of cycles is merged into one control data object. The first entry
                     // creates it and the rest add their keys; for example, cycles A, B, C give one
                     // object created from A with B and C added. An empty list leaves the list
@@ -699,7 +699,7 @@ namespace Phx.Components.Business.DrawingAttribute
                     }
 
                     break;
-                case ControlDataKind.RowRangeMark:
+                case ControlDataKind.RowRangeMarks:
                     if (value is List<ITableItemRefRowRangeMark> rowRangeMarks)
                     {
                         var first = true;
@@ -838,7 +838,7 @@ namespace Phx.Components.Business.DrawingAttribute
                     return DrawingAttributeKind.CollectionClamp;
                 case ControlDataKind.Comb:
                     return DrawingAttributeKind.Comb;
-                case ControlDataKind.Cycle:
+                case ControlDataKind.Cycles:
                     return DrawingAttributeKind.Cycle;
                 case ControlDataKind.HoldDownFront:
                     return DrawingAttributeKind.HoldDownFront;
@@ -894,7 +894,7 @@ namespace Phx.Components.Business.DrawingAttribute
                     return DrawingAttributeKind.SintralFunction;
                 case ControlDataKind.SintralPrint:
                     return DrawingAttributeKind.SintralPrint;
-                case ControlDataKind.RowRangeMark:
+                case ControlDataKind.RowRangeMarks:
                     return DrawingAttributeKind.RowRangeMark;
                 case ControlDataKind.StitchLengthFront:
                     return DrawingAttributeKind.StitchLengthFront;
@@ -954,7 +954,7 @@ namespace Phx.Components.Business.DrawingAttribute
                     return DrawingAttributeKind.Fournisseur;
                 case ControlDataKind.NeedleBedDistance:
                     return DrawingAttributeKind.NeedleBedDistance;
-                case ControlDataKind.ColumnCycle:
+                case ControlDataKind.ColumnCycles:
                     return DrawingAttributeKind.ColumnCycle;
             }
 
@@ -1037,7 +1037,7 @@ namespace Phx.Components.Business.DrawingAttribute
                 case DrawingAttributeKind.Comb:
                     return ControlDataKind.Comb;
                 case DrawingAttributeKind.Cycle:
-                    return ControlDataKind.Cycle;
+                    return ControlDataKind.Cycles;
                 case DrawingAttributeKind.HoldDownFront:
                     return ControlDataKind.HoldDownFront;
                 case DrawingAttributeKind.HoldDownRear:
@@ -1093,7 +1093,7 @@ namespace Phx.Components.Business.DrawingAttribute
                 case DrawingAttributeKind.SintralPrint:
                     return ControlDataKind.SintralPrint;
                 case DrawingAttributeKind.RowRangeMark:
-                    return ControlDataKind.RowRangeMark;
+                    return ControlDataKind.RowRangeMarks;
                 case DrawingAttributeKind.StitchLengthFront:
                     return ControlDataKind.StitchLengthFront;
                 case DrawingAttributeKind.StitchLengthRear:
@@ -1153,7 +1153,7 @@ namespace Phx.Components.Business.DrawingAttribute
                 case DrawingAttributeKind.NeedleBedDistance:
                     return ControlDataKind.NeedleBedDistance;
                 case DrawingAttributeKind.ColumnCycle:
-                    return ControlDataKind.ColumnCycle;
+                    return ControlDataKind.ColumnCycles;
             }
 
             return ControlDataKind.None;

@@ -572,7 +572,7 @@ namespace Phx.Components.Business.DrawingAttribute
 
                     break;
 
-                case ControlDataKind.RowRangeMark:
+                case ControlDataKind.RowRangeMarks:
                     if (value is List<ITableItemRefRowRangeMark>)
                     {
                         var isFirstFailsafeImplementation = true;
@@ -712,7 +712,7 @@ namespace Phx.Components.Business.DrawingAttribute
                     return DrawingAttributeKind.Comb;
                 case ControlDataKind.CycleInfo:
                     return DrawingAttributeKind.Cycle;
-                case ControlDataKind.ColumnCycle:
+                case ControlDataKind.ColumnCycles:
                     return DrawingAttributeKind.ColumnCycle;
                 case ControlDataKind.HoldDownFront:
                     return DrawingAttributeKind.HoldDownFront;
@@ -768,7 +768,7 @@ namespace Phx.Components.Business.DrawingAttribute
                     return DrawingAttributeKind.SintralFunction;
                 case ControlDataKind.SintralPrint:
                     return DrawingAttributeKind.SintralPrint;
-                case ControlDataKind.RowRangeMark:
+                case ControlDataKind.RowRangeMarks:
                     return DrawingAttributeKind.RowRangeMark;
                 case ControlDataKind.StitchLengthFront:
                     return DrawingAttributeKind.StitchLengthFront;
@@ -915,7 +915,7 @@ namespace Phx.Components.Business.DrawingAttribute
                 case IDrawingAttribute.DrawingAttributeKind.Cycle:
                     return ControlDataKind.CycleInfo;
                 case IDrawingAttribute.DrawingAttributeKind.ColumnCycle:
-                    return ControlDataKind.ColumnCycle;
+                    return ControlDataKind.ColumnCycles;
                 case IDrawingAttribute.DrawingAttributeKind.HoldDownFront:
                     return ControlDataKind.HoldDownFront;
                 case IDrawingAttribute.DrawingAttributeKind.HoldDownRear:
@@ -971,7 +971,7 @@ namespace Phx.Components.Business.DrawingAttribute
                 case IDrawingAttribute.DrawingAttributeKind.SintralPrint:
                     return ControlDataKind.SintralPrint;
                 case IDrawingAttribute.DrawingAttributeKind.RowRangeMark:
-                    return ControlDataKind.RowRangeMark;
+                    return ControlDataKind.RowRangeMarks;
                 case IDrawingAttribute.DrawingAttributeKind.StitchLengthFront:
                     return ControlDataKind.StitchLengthFront;
                 case IDrawingAttribute.DrawingAttributeKind.StitchLengthRear:

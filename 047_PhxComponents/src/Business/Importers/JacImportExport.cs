@@ -286,7 +286,7 @@ namespace Phx.Components.Business.Importers
                 GetSymbolIdsFromKeKeys(currRow, ref symbolIds);
 
                 // A row without a stored number uses -1, which the compressed path raises to 0.
-                int rowNr = currRow.GetOrDefault<IControlDataJacquardNumber>(ControlDataKind.Number).GetWriteable().Number ?? -1;
+                int rowNr = currRow.GetOrDefault<IControlDataJacquardNumber>(ControlDataKind.JacquardNumber).GetWriteable().Number ?? -1;
 
                 // Automatic numbering applies only when both startLine and stepSize are set. For
                 // example, startLine 10 and stepSize 5 number the rows 10, 15, 20 and so on, and

@@ -325,7 +325,7 @@ namespace Phx.Components.Business.Localizing
                         // so nothing is written.
                         var tempIndex = targetSinglePattern.DesignState.Rows.Count(row =>
                         {
-                            foreach (var tableItem in row.GetOrDefault<IControlDataCycles>(ControlDataKind.GarmentDoublingNeedles).Keys)
+                            foreach (var tableItem in row.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles).Keys)
                             {
                                 if (tableCycles[tableItem].RSIndex != 1 && tableCycles[tableItem].RSIndex != 14)
                                 {

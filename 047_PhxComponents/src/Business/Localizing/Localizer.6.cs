@@ -479,7 +479,7 @@ namespace Phx.Components.Business.Localizing
                 // its Kind. Kinds that are not listed here are left untouched.
                 switch (controlData.Kind)
                 {
-                    case ControlDataKind.ColorArrangement:
+                    case ControlDataKind.CA:
                         var controlDataColorArrangement = (IControlDataCARw)controlData;
 
                         if (controlDataColorArrangement.Key != null)

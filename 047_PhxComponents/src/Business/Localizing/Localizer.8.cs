@@ -463,7 +463,7 @@ namespace Phx.Components.Business.Localizing
 
                 #region ---- control data row sintral function
                 var rowSintralFunctionWithoutCheckedKey = rowData.GetOrDefault<IControlDataSintralFunction>(
-                                                              ControlDataKind.RowSintralFunctionCall);
+                                                              ControlDataKind.SintralFunction);
 
                 if ((rowSintralFunctionWithoutCheckedKey.Key ?? Key16.Empty) is var rowSintralFunctionKey
                     && rowSintralFunctionKey.Key != 0)
@@ -481,14 +481,14 @@ namespace Phx.Components.Business.Localizing
                         buf.SetKey(mappedKey);
 
                         rowData.Set(
-                            ControlDataKind.RowSintralFunctionCall,
+                            ControlDataKind.SintralFunction,
                             buf);
                     }
                 }
                 #endregion
 
                 #region ---- control data yci
-                var yciWithoutCheckedKey = rowData.GetOrDefault<IControlDataYci>(ControlDataKind.YarnCarrierInput);
+                var yciWithoutCheckedKey = rowData.GetOrDefault<IControlDataYci>(ControlDataKind.Yci);
 
                 if ((yciWithoutCheckedKey.Key ?? Key16.Empty) is var yciKey && yciKey.Key != 0)
 
@@ -507,7 +507,7 @@ namespace Phx.Components.Business.Localizing
                         buf.SetKey(mappedKey);
 
                         rowData.Set(
-                            ControlDataKind.YarnCarrierInput,
+                            ControlDataKind.Yci,
                             buf);
                     }
                 }
@@ -821,7 +821,7 @@ namespace Phx.Components.Business.Localizing
                 if (state.StateKind is StateKind.Garment or StateKind.Jacquard)
                 {
                     #region ---- control data color arrangement
-                    var colorArrangementKey = rowData.GetOrDefault<IControlDataCA>(ControlDataKind.ColorArrangement);
+                    var colorArrangementKey = rowData.GetOrDefault<IControlDataCA>(ControlDataKind.CA);
 
                     if ((colorArrangementKey.Key ?? Key16.Empty) is var colorArrangement && colorArrangement.Key != 0)
                     {
@@ -845,7 +845,7 @@ namespace Phx.Components.Business.Localizing
                                 buf.SetKey(localizedValue.Key);
 
                                 rowData.Set(
-                                    ControlDataKind.ColorArrangement,
+                                    ControlDataKind.CA,
                                     buf);
                             }
                         }
@@ -854,7 +854,7 @@ namespace Phx.Components.Business.Localizing
 
                     #region ---- control data module arrangement
                     var moduleArrangementKey = rowData.GetOrDefault<IControlDataMa>(
-                                                   ControlDataKind.ModuleArrangement);
+                                                   ControlDataKind.MA);
 
                     if ((moduleArrangementKey.Key ?? Key16.Empty) is var moduleArrangement && moduleArrangement.Key != 0)
                     {
@@ -874,7 +874,7 @@ namespace Phx.Components.Business.Localizing
                                 buf.SetKey(localizedValue.Key);
 
                                 rowData.Set(
-                                    ControlDataKind.ModuleArrangement,
+                                    ControlDataKind.MA,
                                     buf);
                             }
                         }

@@ -102,7 +102,7 @@ namespace Phx.Components.Business.Localizing
                 }
                 // Cycle control data can carry several keys. Each one is checked separately, and
                 // zero entries are skipped.
-                var keys = rowData.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataCycles>(Phx.Components.Data.PatternData.State.ControlDataKind.Cycle).Keys;
+                var keys = rowData.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataCycles>(Phx.Components.Data.PatternData.State.ControlDataKind.Cycles).Keys;
                 foreach (Phx.Components.Data.Key16 key2 in keys)
                 {
                     if (key2.Key != 0)

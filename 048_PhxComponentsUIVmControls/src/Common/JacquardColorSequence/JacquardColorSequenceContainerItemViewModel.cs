@@ -546,12 +546,12 @@ public class JacquardColorSequenceContainerItemViewModel : BindingBase, ICleanup
         // When no needle in the range has a front stitch length, the row's jacquard control value
         // is used instead, and an empty key if that is null too.
         if (stitchLengthFrontKeyFromModule.Key == Key16.Empty.Key)
-            stitchLengthFrontKeyFromModule = jacquardRowInfo.row.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.JacquardStitchLengthFront).Key ?? Key16.Empty;
+            stitchLengthFrontKeyFromModule = jacquardRowInfo.row.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.StitchLengthFront).Key ?? Key16.Empty;
         // The early return only skips the rear fallback when a needle already supplied a rear key;
         // no work comes after it.
         if (!(stitchLengthRearKeyFromModule.Key == Key16.Empty.Key))
             return;
-        stitchLengthRearKeyFromModule = jacquardRowInfo.row.GetOrDefault<IControlDataStitchLengthRear>(ControlDataKind.JacquardStitchLengthRear).Key ?? Key16.Empty;
+        stitchLengthRearKeyFromModule = jacquardRowInfo.row.GetOrDefault<IControlDataStitchLengthRear>(ControlDataKind.StitchLengthRear).Key ?? Key16.Empty;
     }
 
     public void ChangeLanguage() => this.OnPropertyChanged(() => this.Translation);

@@ -1452,7 +1452,7 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
             {
                 // The colour arrangement and module arrangement are read straight from the row.
                 // The table-backed control data goes through GetValidControlData.
-                var ca = CurrentRow.GetOrDefault<IControlDataCA>(ControlDataKind.ControlDataCA);
+                var ca = CurrentRow.GetOrDefault<IControlDataCA>(ControlDataKind.CA);
                 if (ca.Key != null)
                 {
                     CaKnittingElementDataViewModel =
@@ -1464,7 +1464,7 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
                     CaKnittingElementDataViewModel = null;
                 }
 
-                var moduleArrangement = CurrentRow.GetOrDefault<IControlDataMa>(ControlDataKind.ControlDataMA);
+                var moduleArrangement = CurrentRow.GetOrDefault<IControlDataMa>(ControlDataKind.MA);
                 if (moduleArrangement.Key != null)
                 {
                     ModuleArrangementLocalViewModel =
@@ -1476,7 +1476,7 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
                     ModuleArrangementLocalViewModel = null;
                 }
 
-                var takeDownMain = GetValidControlData<IControlDataTakeDownMain>(ControlDataKind.ControlDataTakeDownMain);
+                var takeDownMain = GetValidControlData<IControlDataTakeDownMain>(ControlDataKind.TakeDownMain);
                 if (takeDownMain.Key != null)
                 {
                     var takeDownMainViewModel = PatternProjectDataViewModel?.TableTakeDownMainViewModel;
@@ -1491,7 +1491,7 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
                 }
 
                 var takeDownAux =
-                    GetValidControlData<IControlDataTakeDownAuxiliary>(ControlDataKind.ControlDataTakeDownAuxiliary);
+                    GetValidControlData<IControlDataTakeDownAuxiliary>(ControlDataKind.TakeDownAuxiliary);
                 if (takeDownAux.Key != null)
                 {
                     var takeDownAuxiliaryViewModel = PatternProjectDataViewModel?.TableTakeDownAuxiliaryViewModel;
@@ -1504,7 +1504,7 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
                 }
 
                 var carriageSpeed =
-                    GetValidControlData<IControlDataCarriageSpeed>(ControlDataKind.ControlDataCarriageSpeed);
+                    GetValidControlData<IControlDataCarriageSpeed>(ControlDataKind.CarriageSpeed);
                 if (carriageSpeed.Key != null)
                 {
                     var carriageSpeedViewModel = PatternProjectDataViewModel?.TableCarriageSpeedViewModel;
@@ -1516,7 +1516,7 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
                     TableItemCarriageSpeedViewModel = null;
                 }
 
-                var ydi = GetValidControlData<IControlDataYdi>(ControlDataKind.ControlDataYdi);
+                var ydi = GetValidControlData<IControlDataYdi>(ControlDataKind.Ydi);
                 if (ydi.Key != null)
                 {
                     var ydiViewModel = PatternProjectDataViewModel?.TableYdiViewModel;
@@ -1528,7 +1528,7 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
                     TableItemYdiViewModel = null;
                 }
 
-                var yci = GetValidControlData<IControlDataYci>(ControlDataKind.ControlDataYci);
+                var yci = GetValidControlData<IControlDataYci>(ControlDataKind.Yci);
                 if (yci.Key != null)
                 {
                     var yciViewModel = PatternProjectDataViewModel?.TableYciViewModel;
@@ -1541,7 +1541,7 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
                 }
 
                 var sintralFunctionCall =
-                    GetValidControlData<IControlDataSintralFunction>(ControlDataKind.ControlDataSintralFunction);
+                    GetValidControlData<IControlDataSintralFunction>(ControlDataKind.SintralFunction);
                 if (sintralFunctionCall.Key != null)
                 {
                     var rowSintralFunctionCallViewModel = PatternProjectDataViewModel?.TableRowSintralFunctionCallViewModel;
@@ -1555,7 +1555,7 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
                 }
 
                 var rackingCorrection =
-                    GetValidControlData<IControlDataRackingCorrection>(ControlDataKind.ControlDataRackingCorrection);
+                    GetValidControlData<IControlDataRackingCorrection>(ControlDataKind.RackingCorrection);
                 if (rackingCorrection.Key != null)
                 {
                     var tableItemRackingCorrectionViewModel = PatternProjectDataViewModel?.TableRackingCorrectionViewModel;
@@ -1568,7 +1568,7 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
                     TableItemRackingCorrectionViewModel = null;
                 }
 
-                var singlePatternCycles = GetValidControlData<IControlDataCycles>(ControlDataKind.ControlDataCycles);
+                var singlePatternCycles = GetValidControlData<IControlDataCycles>(ControlDataKind.Cycles);
                 // Keys with no matching table entry are skipped, so the list can be shorter than
                 // the key list. No keys at all gives an empty list, which removes all cycle
                 // highlights.
@@ -1594,7 +1594,7 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
                 }
 
                 var singlePatternSintralPrint =
-                    GetValidControlData<IControlDataSintralPrint>(ControlDataKind.ControlDataSintralPrint);
+                    GetValidControlData<IControlDataSintralPrint>(ControlDataKind.SintralPrint);
                 // Sintral print entries use the same rule as the cycle entries above.
                 if (singlePatternSintralPrint.Keys.Any())
                 {
@@ -1918,7 +1918,7 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
             }
             else if (StateData.Rows.Count > StateCoordinate.Y && StateCoordinate.Y >= 0)
             {
-                var tilda = GetValidControlData<IControlDataStitchLengthFront>(ControlDataKind.ControlDataStitchLengthFront);
+                var tilda = GetValidControlData<IControlDataStitchLengthFront>(ControlDataKind.StitchLengthFront);
                 if (tilda != null)
                 {
                     Key16? rhombus = tilda.Key;
@@ -1936,7 +1936,7 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
             else if (StateData.Rows.Count > StateCoordinate.Y && StateCoordinate.Y >= 0)
             {
                 var tilda = GetValidControlData<IControlDataStitchLengthRear>(
-                    ControlDataKind.ControlDataStitchLengthRear);
+                    ControlDataKind.StitchLengthRear);
                 if (tilda != null)
                 {
                     Key16? rhombus = tilda.Key;

@@ -135,7 +135,7 @@ public class CreateSintralSequenceAllViewModel : ViewModelBase,
       this.processing.PatternData = this.PatternCollectionViewModel.PatternCollection.PatternProject;
       this.processing.SinglePattern = item.SinglePatternDataViewModel.SinglePattern;
       this.processing.WorkingMode = ProcessingWorkingMode.AllSingle;
-      if (this.processing.PatternData.ProjectKind == PatternProjectKind.KwPattern)
+      if (this.processing.PatternData.ProjectKind == PatternProjectKind.PatternKw)
         this.processing.LoadWorkflow(ApplicationSettings.Directories.ApplicationDirectory + "Workflow\\Default-kw.xml");
       else
         this.processing.LoadWorkflow(ApplicationSettings.Directories.ApplicationDirectory + "Workflow\\Default.xml");

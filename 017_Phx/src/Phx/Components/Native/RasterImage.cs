@@ -1008,7 +1008,7 @@ namespace Phx.Components.Native
             {
                 int rackingIndexOfThisRow = rowIndexToHandle.Item1;
                 Phx.Components.Data.PatternData.State.IRowData thisRow = rowIndexToHandle.Item2;
-                Phx.Components.Data.PatternData.State.IControlDataRackingRearValue rackingValue = thisRow.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataRackingRearValue>(Phx.Components.Data.PatternData.State.ControlDataKind.RackingValue);
+                Phx.Components.Data.PatternData.State.IControlDataRackingRearValue rackingValue = thisRow.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataRackingRearValue>(Phx.Components.Data.PatternData.State.ControlDataKind.RackingRearValue);
                 if (rackingValue.Value != null)
                 {
                     sbyte rackingAddToLastRow = rackingValue.Value.Value;

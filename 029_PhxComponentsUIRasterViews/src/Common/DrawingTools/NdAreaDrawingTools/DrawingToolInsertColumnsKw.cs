@@ -91,7 +91,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
             // A null column yields a null layer, which is not L1, so the direction becomes Right.
             // The insert goes to the left of an L1 column and to the right of any other column.
             var knittingLayer = this.DrawingViewViewModelBase.StateData.GetColumnByIndex(index)
-                ?.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.KnittingLayerMask).KnittingLayer;
+                ?.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
             return knittingLayer == KwLayer.L1 ? InsertDirectionHorizontalKind.Left : InsertDirectionHorizontalKind.Right;
         }
 
@@ -155,7 +155,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                     // First() throws on an element without columns. It runs before the zero-width
                     // check, so even a width of 0 needs at least one column.
                     var firstColumnKnittingLayer = patternElement.ActivePatternElementData.StateData.Columns.First()
-                        .GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.KnittingLayerMask)
+                        .GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer)
                         .KnittingLayer;
                     var firstColumnIsL1 = firstColumnKnittingLayer == KwLayer.L1;
                     // Zero width skips both checks. Otherwise the width must be even and the first
@@ -191,7 +191,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                     // First() has the same rule here: at least one column is required even when
                     // the width is 0.
                     var firstColumnKnittingLayer = knittingElement.ActiveRegionizedDesignModuleData.StateData.Columns.First()
-                        .GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.KnittingLayerMask)
+                        .GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer)
                         .KnittingLayer;
                     var firstColumnIsL1 = firstColumnKnittingLayer == KwLayer.L1;
 

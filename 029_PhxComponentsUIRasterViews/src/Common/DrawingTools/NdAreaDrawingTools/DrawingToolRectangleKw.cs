@@ -202,8 +202,8 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 
             IColumnData stateColumn = checkState.GetColumnByIndex(movedP1.X);
             // A missing row, column or setting gives no layer, and the check then fails.
-            KwLayer? stateRowKwLayer = checkState.GetRowByIndex(movedP1.Y)?.GetOrDefault<IControlDataKwLayer>(ControlDataKind.MachineSettingsRow).KnittingLayer;
-            KwLayer? stateColumnKwLayer = stateColumn?.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.MachineSettingsColumn).KnittingLayer;
+            KwLayer? stateRowKwLayer = checkState.GetRowByIndex(movedP1.Y)?.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer;
+            KwLayer? stateColumnKwLayer = stateColumn?.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
 
             if (stateRowKwLayer.HasValue && stateColumnKwLayer.HasValue)
             {

@@ -66,7 +66,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.CursorEchos
 							// The state column index is relative to the horizontal offset. A
 							// missing column gives null, which never equals NoLayer, so the
 							// position is kept.
-							var knittingLayer = imageState.GetColumnByIndex(actionedColumnIndexPosition - virtualHorizontlaOffset)?.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ControlDataColumnKwLayer).KnittingLayer;
+							var knittingLayer = imageState.GetColumnByIndex(actionedColumnIndexPosition - virtualHorizontlaOffset)?.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
 
 							// A column with no knitting layer moves the duplicate marker one
 							// column to the left, onto its partner column.

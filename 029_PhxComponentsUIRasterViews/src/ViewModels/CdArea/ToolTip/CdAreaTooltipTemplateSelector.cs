@@ -233,7 +233,7 @@ public class CdAreaTooltipTemplateSelector : DataTemplateSelector
             {
                 case ControlDataKind.CycleLayer:
                     return ControlDataTooltipCollectionCyclesHeaderTemplate;
-                case ControlDataKind.ColumnCycle:
+                case ControlDataKind.ColumnCycles:
                     return ControlDataTooltipCollectionColumnCyclesHeaderTemplate;
                 case ControlDataKind.RowRange:
                     return ControlDataTooltipCollectionRowRangeMarkHeaderTemplate;

@@ -20,9 +20,9 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 		{
 			var cdKind = ControlDataKind.ControlDataKindUnknown;
 			if (typeof(T) == typeof(IControlDataStitchLengthSecondFrontRw))
-				cdKind = ControlDataKind.ControlDataKindStitchLengthSecondFront;
+				cdKind = ControlDataKind.StitchLengthSecondFront;
 			else if (typeof(T) == typeof(IControlDataStitchLengthSecondRearRw))
-				cdKind = ControlDataKind.ControlDataKindStitchLengthSecondRear;
+				cdKind = ControlDataKind.StitchLengthSecondRear;
 			else return;
 
 			var list = new List<ContextMenuItemBaseViewModel>();

@@ -206,7 +206,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                     /*
                      * racking rear
                      */
-                    case ControlDataKind.RackingRear:
+                    case ControlDataKind.RackingRearValue:
                         // A racking item is selected only when the value lies outside -6..6, for
                         // example 7 or -8. Values from -6 to 6 leave the current selection
                         // unchanged. If no item in RackingValues has the exact value, the
@@ -226,7 +226,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                     /*
                      * racking front
                      */
-                    case ControlDataKind.RackingAdditionalFront:
+                    case ControlDataKind.RackingAdditionalFrontValue:
                         // Same rule as racking rear: only values beyond ±6 that match an entry in
                         // RackingValues change the selection.
                         if (controlDataBaseOfGlobalStatusOrCurrentRowData is IControlDataRackingAdditionalFrontValue data2 &&
@@ -245,7 +245,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                     /*
                      * racking rear
                      */
-                    case ControlDataKind.RackingAdditionalRear:
+                    case ControlDataKind.RackingAdditionalRearValue:
                         // Same rule as the other racking kinds: only values beyond ±6 that match
                         // an entry change the selection.
                         if (controlDataBaseOfGlobalStatusOrCurrentRowData is IControlDataRackingAdditionalRearValue data3 &&
@@ -404,7 +404,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
             // needs the row under the mouse, independent of the global attribute value used above.
             switch (kind)
             {
-                case ControlDataKind.CaItem:
+                case ControlDataKind.CA:
                     var contextMenuDrawingAttributeCa = (DrawingAttributeCdOptionsViewModel)this.controlDataKindContextMenuItemsCache[(RasterImageControlDataKind)(byte)kind].FirstOrDefault(d => d.ContextMenuItemType == ContextMenuItemType.SpecificCd)!;
 
                     // The open item is visible only when the row has a CA key that resolves to a
@@ -606,7 +606,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                                                         // the row under the mouse.
                                                         foreach (var row in designViewViewModelReplaceCa.DesignStateData.Rows)
                                                         {
-                                                            var cd = row.GetOrDefault<IControlDataCA>(ControlDataKind.CaItem);
+                                                            var cd = row.GetOrDefault<IControlDataCA>(ControlDataKind.CA);
 
                                                             if (cd?.Key != null)
                                                             {
@@ -619,7 +619,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                                                                     var setCa = cd.GetWriteable();
 
                                                                     setCa.SetKey(localizedCa.Key);
-                                                                    row.Set(ControlDataKind.CaItem, setCa);
+                                                                    row.Set(ControlDataKind.CA, setCa);
                                                                 }
                                                             }
                                                         }
@@ -680,7 +680,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                     }
 
                     break;
-                case ControlDataKind.Ma:
+                case ControlDataKind.MA:
                     var contextMenuDrawingAttributeMa = (DrawingAttributeCdOptionsViewModel)this.controlDataKindContextMenuItemsCache[(RasterImageControlDataKind)(byte)kind].FirstOrDefault(d => d.ContextMenuItemType == ContextMenuItemType.SpecificCd)!;
                     if (contextMenuDrawingAttributeMa != null)
                     {

@@ -156,13 +156,13 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                 // arrangement's key.
                 var repositoryItem = DependencyInjectionFactory.GetInstance<IControlDataCARw>();
                 repositoryItem.SetKey(item.ColorArrangementData.Key);
-                var concreteRepositoryViewModel = CreateContextMenuItemsOfKnittingElementBasedRepositoryItems(item, ControlDataKind.ColorArrangement, repositoryItem);
+                var concreteRepositoryViewModel = CreateContextMenuItemsOfKnittingElementBasedRepositoryItems(item, ControlDataKind.CA, repositoryItem);
                 itemsOfZC.Add(concreteRepositoryViewModel);
             }
             // add separator
             itemsOfZC.Add(new ContextMenuItemSeparatorViewModel());
 
-            Add_Transparent_Default_Delete_MenuItems(ControlDataKind.ColorArrangement, ref itemsOfZC);
+            Add_Transparent_Default_Delete_MenuItems(ControlDataKind.CA, ref itemsOfZC);
 
             // add separator
             itemsOfZC.Add(new ContextMenuItemSeparatorViewModel());

@@ -83,7 +83,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                 // arrangement.
                 IControlDataMaRw controlDataEntry = DependencyInjectionFactory.GetInstance<IControlDataMaRw>();
                 controlDataEntry.SetKey(moduleArrangement.ModuleArrangementData.Key);
-                contextMenuItems.Add(CreateContextMenuItemsOfKnittingElementBasedRepositoryItems(moduleArrangement, ControlDataKind.Ma, controlDataEntry));
+                contextMenuItems.Add(CreateContextMenuItemsOfKnittingElementBasedRepositoryItems(moduleArrangement, ControlDataKind.MA, controlDataEntry));
             }
 
             // The separator divides the value entries from the transparent, default and delete
@@ -91,7 +91,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
             // a separator.
             contextMenuItems.Add(new ContextMenuItemSeparatorViewModel());
 
-            Add_Transparent_Default_Delete_MenuItems(ControlDataKind.Ma, ref contextMenuItems);
+            Add_Transparent_Default_Delete_MenuItems(ControlDataKind.MA, ref contextMenuItems);
             contextMenuItems.Add(new ContextMenuItemSeparatorViewModel());
             // A hidden, row-dependent attribute-options entry is appended last; it starts with no
             // attribute and invisible, so something else must set it before it shows.

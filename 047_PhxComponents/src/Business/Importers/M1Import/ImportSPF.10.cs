@@ -45,9 +45,9 @@ namespace Phx.Components.Business.Importers.M1Import
 
 						// The cycles list is fetched, made writeable and then set back on the row.
 						// Without the Set call the added key would not reach the row.
-						IControlDataCyclesRw controlDataCyclesC = this.currentRow.GetOrDefault<IControlDataCycles>(ControlDataKind.ControlDataCycles).GetWriteable();
+						IControlDataCyclesRw controlDataCyclesC = this.currentRow.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles).GetWriteable();
 						controlDataCyclesC.Add(cycleModuleKey);
-						this.currentRow.Set(ControlDataKind.ControlDataCycles, controlDataCyclesC);
+						this.currentRow.Set(ControlDataKind.Cycles, controlDataCyclesC);
 						break;
 
 					default:
@@ -69,14 +69,14 @@ namespace Phx.Components.Business.Importers.M1Import
 			{
 				// Here the carrier is created from the element's default control data, not from
 				// the row, because it only feeds the preset.
-				IControlDataYcRw yc = this.currentStateData.DefaultControlData.Get<IControlDataYcs>(ControlDataKind.ControlDataYcs).CreateYc();
+				IControlDataYcRw yc = this.currentStateData.DefaultControlData.Get<IControlDataYcs>(ControlDataKind.Ycs).CreateYc();
 
 				// The preset is written only when ReadYcElement returns true. The swing flag is
 				// copied only when the file actually changed it, so an absent swing value leaves
 				// the preset's swing as it was.
 				if (ReadYcElement(node, yc, out bool isSwingChanged))
 				{
-					IControlDataYcPresetRw ycPresetC = this.currentRow.GetOrDefault<IControlDataYcPreset>(ControlDataKind.ControlDataYcPreset).GetWriteable();
+					IControlDataYcPresetRw ycPresetC = this.currentRow.GetOrDefault<IControlDataYcPreset>(ControlDataKind.YcPreset).GetWriteable();
 
 					if (isSwingChanged)
 					{
@@ -104,14 +104,14 @@ namespace Phx.Components.Business.Importers.M1Import
 							ycPresetC.SetClampOpenOffsetRows(yc.ClampOffsetRow);
 						}
 					}
-					this.currentRow.Set(ControlDataKind.ControlDataYcPreset, ycPresetC);
+					this.currentRow.Set(ControlDataKind.YcPreset, ycPresetC);
 				}
 			}
 			else
 			{
 				// Outside knitting elements the return value of ReadYcElement is ignored, so a
 				// carrier is added even when reading it did not succeed.
-				IControlDataYcRw yc = this.currentRow.GetOrDefault<IControlDataYcs>(ControlDataKind.ControlDataYcs).GetWriteable().CreateYc();
+				IControlDataYcRw yc = this.currentRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable().CreateYc();
 
 				ReadYcElement(node, yc, out bool isSwingChanged);
 

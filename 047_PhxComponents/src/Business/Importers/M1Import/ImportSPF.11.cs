@@ -341,14 +341,14 @@ namespace Phx.Components.Business.Importers.M1Import
 							byte[] arBytes = ArrayBase64.FromBase64<byte>(ds.Value);
 							for (int i = 0; i < arBytes.Length; i++)
 							{
-								var kwLayerRef = this.currentStateData.Columns[i].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ControlDataColumnKwLayer);
+								var kwLayerRef = this.currentStateData.Columns[i].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer);
 								var kwLayerWriteable = kwLayerRef == null ? null : kwLayerRef.GetWriteable();
 
 								if (kwLayerWriteable != null)
 								{
 									kwLayerWriteable.SetKnittingLayer((KwLayer)(arBytes[i] != 0 ? (byte)1 : (byte)0));
 
-									this.currentStateData.Columns[i].Set(ControlDataKind.ControlDataColumnKwLayer, kwLayerWriteable);
+									this.currentStateData.Columns[i].Set(ControlDataKind.ColumnKwLayer, kwLayerWriteable);
 								}
 							}
 						}

@@ -331,7 +331,7 @@ namespace Phx.Components.Business.Importers.M1Import
  }
  // Runs after every child node, not once per row; a nonzero rear racking shifts the needle data
  // again each time.
- IControlDataRackingRearValue racking = currentRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.ControlRackingRearValue);
+ IControlDataRackingRearValue racking = currentRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
  if (racking.Value != null)
  {
  if (racking.Value.Value != 0)
@@ -357,7 +357,7 @@ namespace Phx.Components.Business.Importers.M1Import
  ITableRefPlatingColor platingColorTable = patternCollection.PatternProject.TablePlatingColor;
 
  //Write all Colors as a tuple into a list with additional information
- IControlDataYcsRw currentControlDataYcs = currentRow.GetOrDefault<IControlDataYcs>(ControlDataKind.AllYarnCarriers).GetWriteable();
+ IControlDataYcsRw currentControlDataYcs = currentRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
 
  INeedleDataColorIndex neeldeDataColorIndexFront = currentRow.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.NeedleColorFront);
  INeedleDataColorIndex neeldeDataColorIndexRear = currentRow.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.NeedleColorRear);
@@ -416,7 +416,7 @@ namespace Phx.Components.Business.Importers.M1Import
  }
 
  //Write back the sorted list of yc colors to the current row
- currentRow.Set(ControlDataKind.AllYarnCarriers, currentControlDataYcs);
+ currentRow.Set(ControlDataKind.Ycs, currentControlDataYcs);
 
  //Clear sorting list and sorted Ycs for the next row
  ycsOfCurrentRow.Clear();

@@ -132,8 +132,8 @@ namespace Phx.Components.Business.Importers.M1Import
                         // The control stitch-length keys, auto and transparent flags are swapped
                         // on every non-design row, even when neither mirroring nor 1x1 is
                         // requested; callers only clone when at least one flag is set.
-                        var ccslFrontRw = r.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.CC_SL_FRONT).GetWriteable();
-                        var ccslRearRw = r.GetOrDefault<IControlDataStitchLengthRear>(ControlDataKind.CC_SL_REAR).GetWriteable();
+                        var ccslFrontRw = r.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.StitchLengthFront).GetWriteable();
+                        var ccslRearRw = r.GetOrDefault<IControlDataStitchLengthRear>(ControlDataKind.StitchLengthRear).GetWriteable();
 
                         var keyslFront = ccslFrontRw.Key;
                         var isautoFront = ccslFrontRw.IsAuto;
@@ -154,8 +154,8 @@ namespace Phx.Components.Business.Importers.M1Import
                         ccslRearRw.IsAuto = isautoFront;
                         ccslRearRw.IsTransparent = istransparentFront;
 
-                        r.Set(ControlDataKind.CC_SL_FRONT, ccslFrontRw);
-                        r.Set(ControlDataKind.CC_SL_REAR, ccslRearRw);
+                        r.Set(ControlDataKind.StitchLengthFront, ccslFrontRw);
+                        r.Set(ControlDataKind.StitchLengthRear, ccslRearRw);
                     }
                     else // design row
                     {

@@ -334,7 +334,7 @@ namespace Phx.Components.Business.Importers.M1Import
                 {
                     var row = combinedModule.StateData.GetRowByIndex(r);
                     IControlDataCyclesRw writeableCycles = null;
-                    var cycles = row.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycle);
+                    var cycles = row.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles);
                     // Works on a snapshot of the keys because the loop removes entries.
                     foreach (var cycleKey in cycles.Keys.ToArray())
                     {
@@ -355,11 +355,11 @@ namespace Phx.Components.Business.Importers.M1Import
                     {
                         if (writeableCycles.Count() == 0)
                         {
-                            row.Set(ControlDataKind.Cycle, null);
+                            row.Set(ControlDataKind.Cycles, null);
                         }
                         else
                         {
-                            row.Set(ControlDataKind.Cycle, writeableCycles);
+                            row.Set(ControlDataKind.Cycles, writeableCycles);
                         }
                     }
                 }

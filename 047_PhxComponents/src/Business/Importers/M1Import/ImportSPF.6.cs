@@ -89,9 +89,9 @@ public partial class ImportSPF : IImportSPF
             IRowData rowData = stateData.GetRowByIndex(rowIndex);
             // The preset is copied as writeable, changed and written back, because the read view
             // cannot be edited in place.
-            var yarnClampData = rowData.GetOrDefault<IControlDataYcPreset>(ControlDataKind.YarnClampData).GetWriteable();
+            var yarnClampData = rowData.GetOrDefault<IControlDataYcPreset>(ControlDataKind.YcPreset).GetWriteable();
             yarnClampData.SetClampInstruction(ClampInstruction.HoldingDown);
-            rowData.Set(ControlDataKind.YarnClampData, yarnClampData);
+            rowData.Set(ControlDataKind.YcPreset, yarnClampData);
         }
     }
 

@@ -570,9 +570,9 @@ namespace Phx.Components.Business.Importers.M1Import
                                         // Set. Without the Set call the change may not reach the
                                         // column. A second import adds the key again, because
                                         // nothing checks for duplicates.
-                                        var cycleIdList = column.GetOrDefault<IControlDataColumnCycles>(ControlDataKind.ControlDataColumnCycles).GetWriteable();
+                                        var cycleIdList = column.GetOrDefault<IControlDataColumnCycles>(ControlDataKind.ColumnCycles).GetWriteable();
                                         cycleIdList.Add(fragment.Key);
-                                        column.Set(ControlDataKind.ControlDataColumnCycles, cycleIdList);
+                                        column.Set(ControlDataKind.ColumnCycles, cycleIdList);
                                     }
                                 }
                             }

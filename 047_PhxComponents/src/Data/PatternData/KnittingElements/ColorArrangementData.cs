@@ -484,7 +484,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
         /// <summary>
         /// Determines whether this instance has used row range marks.
         /// </summary>
-        public bool HasUsedRowRangeMarks => stateData.Rows.Any(rowData => !rowData.IsDefault(ControlDataKind.UsedControlDataKind));
+        public bool HasUsedRowRangeMarks => stateData.Rows.Any(rowData => !rowData.IsDefault(ControlDataKind.RowRangeMarks));
 
         public void ChangeIdentity(bool changeColor = true, Guid? newGuid = null)
         {

@@ -511,7 +511,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
     {
       get
       {
-        return stateData.Rows.Any(row => !row.IsDefault(ControlDataKind.RowRangeMark));
+        return stateData.Rows.Any(row => !row.IsDefault(ControlDataKind.RowRangeMarks));
       }
     }
 

@@ -262,7 +262,7 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
   [NotNull]
   internal TableRefRowRangeMark TableRowRangeMark => tableRowRangeMark;
 
-  public bool HasUsedRowRangeMarks => stateData.Rows.Any(row => !row.IsDefault(ControlDataKind.RowRangeMark));
+  public bool HasUsedRowRangeMarks => stateData.Rows.Any(row => !row.IsDefault(ControlDataKind.RowRangeMarks));
 
   /// <summary>
   /// Built lazily and only for form and new PRF elements; for other sources it stays null unless a

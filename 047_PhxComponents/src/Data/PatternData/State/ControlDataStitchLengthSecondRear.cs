@@ -114,7 +114,7 @@ namespace Phx.Components.Data.PatternData.State {
               // isAuto after the value still hides it.
               for (XmlKind kind = node.AttribIteratorXmlKindFirst(); kind != XmlKind.NotExists; kind = node.AttribIteratorXmlKindNext()) {
                 switch (kind) {
-                  case StorageDataIdentifier.VersionAttribute:
+                  case XmlKind.VersionAttribute:
                   case StorageDataIdentifier.TimestampGregorianAttribute:
                   case StorageDataIdentifier.DeletedAttribute:
                   case StorageDataIdentifier.GroupAttribute:

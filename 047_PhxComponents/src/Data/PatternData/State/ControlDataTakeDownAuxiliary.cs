@@ -101,7 +101,7 @@ namespace Phx.Components.Data.PatternData.State {
           case 1: {
               for (XmlKind kind = node.AttribIteratorXmlKindFirst(); kind != XmlKind.NotExists; kind = node.AttribIteratorXmlKindNext()) {
                 switch (kind) {
-                  case StorageDataIdentifier.VersionAttribute:
+                  case XmlKind.VersionAttribute:
                   case StorageDataIdentifier.TimestampGregorianAttribute:
                   case StorageDataIdentifier.DeletedAttribute:
                   case StorageDataIdentifier.GroupAttribute:

@@ -141,7 +141,7 @@ namespace Phx.Components.Data.PatternData.State
             var allSelectedControlDataKinds = new HashSet<ControlDataKind>();
             var somethingSelected = false;
             var forceCopy = false;
-            ControlDataKind[] forcedCdInclude = [ ControlDataKind.RackingFront, ControlDataKind.RackingRear ];
+            ControlDataKind[] forcedCdInclude = [ ControlDataKind.RackingFront, ControlDataKind.RackingRearValue ];
 
             //Find selection borders
             for(int i = 0; i < affectedRows.Length; i++)
@@ -304,7 +304,7 @@ namespace Phx.Components.Data.PatternData.State
                 var newRow = patternElement.StateData.GetRowByIndex(y - yMin);
                 // Only the rear racking value shifts rear-side data; without racking the offset is
                 // 0.
-                var racking = actualWithRacking ? rowDesignFilterState.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRear).Value ?? 0 : 0;
+                var racking = actualWithRacking ? rowDesignFilterState.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value ?? 0 : 0;
 
                 if(newRow != null)
                 {

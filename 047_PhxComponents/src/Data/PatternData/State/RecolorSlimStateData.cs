@@ -325,7 +325,7 @@ namespace Phx.Components.Data.PatternData.State
       // versions other than 1 only the version attribute is written.
       if (version != -1)
       {
-        targetNode.SetAttributeValue(StorageDataIdentifier.v, version);
+        targetNode.SetAttributeValue(XmlKind.v, version);
 
         // version 1
         if (version == 1)
@@ -336,7 +336,7 @@ namespace Phx.Components.Data.PatternData.State
           // the stored ids are always consecutive.
           this.Rows.ForEach(a => a.RowId = (uint)rowId++);
 
-          targetNode.Add(base.Save(schema, new System.Xml.Linq.YElement(StorageDataIdentifier.b)));
+          targetNode.Add(base.Save(schema, new System.Xml.Linq.YElement(XmlKind.b)));
         }
 
         return targetNode;
@@ -362,14 +362,14 @@ namespace Phx.Components.Data.PatternData.State
         {
           switch (element.Name.LocalName)
           {
-            case StorageDataIdentifier.b:
+            case XmlKind.b:
               if (!base.Load(element))
               {
                 return false;
               }
 
               break;
-            case StorageDataIdentifier.b1:
+            case XmlKind.b1:
               // Loaded in Json restore State already (ColorrayIncRow table always saved)
               break;
             default:
@@ -386,7 +386,7 @@ namespace Phx.Components.Data.PatternData.State
       }
       else
       {
-        FileReportWriter.AddError(node.Name.LocalName, StorageDataIdentifier.VersionAttribute, FileReport.ErrorType.VersionUnsupported, false);
+        FileReportWriter.AddError(node.Name.LocalName, XmlKind.VersionAttribute, FileReport.ErrorType.VersionUnsupported, false);
       }
 
       return true;

@@ -25,7 +25,7 @@ namespace Phx.Components.Data.PatternData.State
       // and count unchanged.
       if (considerRacking)
       {
-        var cf = ((IControlDataRackingRearValue)GetOrDefault(ControlDataKind.RackingRear)).Value;
+        var cf = ((IControlDataRackingRearValue)GetOrDefault(ControlDataKind.RackingRearValue)).Value;
         // A missing racking value counts as zero. Example: fromPosition 5 with racking 3 gives 2,
         // and count stays the same.
         updatedPosition -= cf ?? 0;

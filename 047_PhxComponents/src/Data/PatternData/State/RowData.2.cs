@@ -29,7 +29,7 @@ namespace Phx.Components.Data.PatternData.State
                 int maximumLengthToNeedle = countNeedles;
 
                 // Get the racking offset of the target needles;
-                sbyte rearRacking = ((IControlDataRackingRearValue)targetRow.GetOrDefault(ControlDataKind.RackingRear)).Value.GetValueOrDefault();
+                sbyte rearRacking = ((IControlDataRackingRearValue)targetRow.GetOrDefault(ControlDataKind.RackingRearValue)).Value.GetValueOrDefault();
 
                 // Subtracting the rear racking moves the rear start in the target to the needle
                 // that lines up with toNeedle after racking. Example: toNeedle 10 with rear
@@ -58,7 +58,7 @@ namespace Phx.Components.Data.PatternData.State
                 if (considerRacking == ConsiderRacking.SourceAndDestinationPosition)
                 {
                     // Compensate for differing source fromNeedle.
-                    sbyte fromRearRacking = ((IControlDataRackingRearValue)this.GetOrDefault(ControlDataKind.RackingRear)).Value.GetValueOrDefault();
+                    sbyte fromRearRacking = ((IControlDataRackingRearValue)this.GetOrDefault(ControlDataKind.RackingRearValue)).Value.GetValueOrDefault();
                     // This is the same shift as on the target side, but it uses the racking stored
                     // on this row. The rear data is read from the source needles that faced
                     // fromNeedle.

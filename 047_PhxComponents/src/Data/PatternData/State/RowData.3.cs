@@ -728,7 +728,7 @@ namespace Phx.Components.Data.PatternData.State
             // RackingRear has no value, the array keeps whatever racking value it already had.
             if ( dataArray != null && dataArray.IsNeedleBedRear )
             {
-                var racking = this.GetOrDefault<ControlDataRackingRearValue>(ControlDataKind.RackingRear);
+                var racking = this.GetOrDefault<ControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
                 if ( racking.Value.HasValue )
                 {
                     dataArray.RackingValue = racking.Value.Value;
@@ -789,7 +789,7 @@ namespace Phx.Components.Data.PatternData.State
             // Rear index = position minus rear racking. For example, position 10 with racking 3
             // reads rear index 7.
             var offset = pos;
-            var rackingValueProvider = (IControlDataRackingRearValue)this.GetOrDefault(ControlDataKind.RackingRear);
+            var rackingValueProvider = (IControlDataRackingRearValue)this.GetOrDefault(ControlDataKind.RackingRearValue);
             if (rackingValueProvider.Value.HasValue)
             {
                 offset -= rackingValueProvider.Value.Value;
@@ -821,7 +821,7 @@ namespace Phx.Components.Data.PatternData.State
             int effectiveNeedleIndex = needleIndex;
             if (considerRacking)
             {
-                var rackingValue = (IControlDataRackingRearValue)this.GetOrDefault(ControlDataKind.RackingRear);
+                var rackingValue = (IControlDataRackingRearValue)this.GetOrDefault(ControlDataKind.RackingRearValue);
                 if (rackingValue.Value.HasValue)
                 {
                     effectiveNeedleIndex -= rackingValue.Value.Value;
@@ -973,7 +973,7 @@ namespace Phx.Components.Data.PatternData.State
             var effectiveCount = count;
             if (considerRacking)
             {
-                var rackingValue = (IControlDataRackingRearValue)this.GetOrDefault(ControlDataKind.RackingRear);
+                var rackingValue = (IControlDataRackingRearValue)this.GetOrDefault(ControlDataKind.RackingRearValue);
                 if (rackingValue.Value.HasValue)
                 {
                     effectiveNeedleIndex -= rackingValue.Value.Value;

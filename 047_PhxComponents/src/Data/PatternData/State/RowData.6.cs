@@ -269,7 +269,7 @@ namespace Phx.Components.Data.PatternData.State
             // kinds lose needles from 17 and front kinds from 20. A null racking means no shift.
             if (considerRacking)
             {
-                IControlDataRackingRearValue rear = (IControlDataRackingRearValue)this.GetOrDefault(ControlDataKind.RackingRear);
+                IControlDataRackingRearValue rear = (IControlDataRackingRearValue)this.GetOrDefault(ControlDataKind.RackingRearValue);
                 if (rear.Value != null)
                 {
                     x -= (int)rear.Value;
@@ -322,7 +322,7 @@ namespace Phx.Components.Data.PatternData.State
 
                 if (considerRacking)
                 {
-                    IControlDataRackingRearValue rear = (IControlDataRackingRearValue)this.GetOrDefault(ControlDataKind.RackingRear);
+                    IControlDataRackingRearValue rear = (IControlDataRackingRearValue)this.GetOrDefault(ControlDataKind.RackingRearValue);
                     if (rear.Value != null)
                     {
                         // The rear shift is applied after the left-shift correction, so rear kinds
@@ -364,7 +364,7 @@ namespace Phx.Components.Data.PatternData.State
             int rearOffset = 0;
             if (considerRacking)
             {
-                IControlDataRackingRearValue rear = (IControlDataRackingRearValue)this.GetOrDefault(ControlDataKind.RackingRear);
+                IControlDataRackingRearValue rear = (IControlDataRackingRearValue)this.GetOrDefault(ControlDataKind.RackingRearValue);
                 if (rear.Value != null)
                 {
                     rearOffset = (int)rear.Value;
@@ -435,7 +435,7 @@ namespace Phx.Components.Data.PatternData.State
             int offset = 0;
             if (considerRacking)
             {
-                IControlDataRackingRearValue rear = (IControlDataRackingRearValue)this.GetOrDefault(ControlDataKind.RackingRear);
+                IControlDataRackingRearValue rear = (IControlDataRackingRearValue)this.GetOrDefault(ControlDataKind.RackingRearValue);
                 if (rear.Value != null)
                 {
                     offset = (int)rear.Value;

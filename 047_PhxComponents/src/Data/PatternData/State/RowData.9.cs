@@ -379,7 +379,7 @@ namespace Phx.Components.Data.PatternData.State
 		/// </summary>
 		public void AdjustNdRackingFromCd()
 		{
-			sbyte nadRacking = GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRear).Value ?? 0;
+			sbyte nadRacking = GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value ?? 0;
 
 			foreach (var usedNeedleDataKind in UsedNeedleData)
 			{

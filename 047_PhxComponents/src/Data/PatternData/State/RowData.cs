@@ -213,7 +213,7 @@ namespace Phx.Components.Data.PatternData.State
 
       // Racking also shifts the rear-bed needle data, so each racking change is pushed into the
       // rear needle data objects.
-      if (kind == ControlDataKind.RackingRear)
+      if (kind == ControlDataKind.RackingRearValue)
       {
         var rackingRear = (ControlDataRackingRearValue)value;
 
@@ -264,7 +264,7 @@ namespace Phx.Components.Data.PatternData.State
             if (previousRow != null)
             {
               // A null racking on the previous row or on this value counts as 0.
-              var racking = previousRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRear).Value ?? 0;
+              var racking = previousRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value ?? 0;
               racking += rackingRear.Value ?? 0;
               rackingRear.SetValue(racking);
             }
@@ -356,9 +356,9 @@ namespace Phx.Components.Data.PatternData.State
 
       // Removing a row racking means the default racking now applies, so the rear needle data is
       // shifted to that default. A default with no value leaves it as is.
-      if (kind == ControlDataKind.RackingRear)
+      if (kind == ControlDataKind.RackingRearValue)
       {
-        var defaultRacking = parentState.DefaultControlData.Get<IControlDataRackingRearValue>(ControlDataKind.RackingRear);
+        var defaultRacking = parentState.DefaultControlData.Get<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
         if (defaultRacking.Value.HasValue)
         {
           UpdateNeedleDataRacking(defaultRacking.Value.Value);
@@ -757,7 +757,7 @@ namespace Phx.Components.Data.PatternData.State
       if (considerRacking)
       {
         // Calculate rear needle index - fromNeedle + fromNeedleRear = row index of rear needle
-        var rackingRear = (IControlDataRackingRearValue)GetOrDefault(ControlDataKind.RackingRear);
+        var rackingRear = (IControlDataRackingRearValue)GetOrDefault(ControlDataKind.RackingRearValue);
         if (rackingRear.Value != null)
         {
           // The rear start is the front start minus the racking. Example: fromNeedle 10, racking 3

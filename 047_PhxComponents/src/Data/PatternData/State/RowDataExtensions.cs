@@ -17,7 +17,7 @@ namespace Phx.Components.Data.PatternData.State
         /// </summary>
         public static int GetSystemNumber(this IRowData row)
         {
-            var controlDataKnittingSystem = row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystemInstruction);
+            var controlDataKnittingSystem = row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem);
             if (controlDataKnittingSystem.KnittingSystemInstruction == null) 
             {
                 // The instruction is null here, so this always yields 0, the same as MAC.

@@ -239,7 +239,7 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
         var result = new List<ControlDataRange>();
 
         var rowNumber = fromRow;
-        if (kind == ControlDataKind.CM0_StartMarks || kind == ControlDataKind.CP_CopyCycles)
+        if (kind == ControlDataKind.RowRangeMarks || kind == ControlDataKind.Cycles)
         {
             // Rows are picked by 1-based RowNumber, so fromRow and toRow are 0-based indices.
             // rowNumber counts them in the same 0-based form.
@@ -247,8 +247,8 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
             {
                 if (!row.GetOrDefault<IControlDataBase>(kind).IsAuto)
                 {
-                    foreach (var key in kind == ControlDataKind.CM0_StartMarks ? row.GetOrDefault<IControlDataRowRangeMarks>(ControlDataKind.CM0_StartMarks).Keys
-                        : row.GetOrDefault<IControlDataCycles>(ControlDataKind.CP_CopyCycles).Keys)
+                    foreach (var key in kind == ControlDataKind.RowRangeMarks ? row.GetOrDefault<IControlDataRowRangeMarks>(ControlDataKind.RowRangeMarks).Keys
+                        : row.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles).Keys)
                     {
                         var foundRange = false;
                         foreach (var range in result)

@@ -64,7 +64,7 @@ namespace Phx.Components.Data.PatternData.State
             ControlDataKind[] cdConsiderForRacking =
             {
                 ControlDataKind.RackingRearValue,
-                ControlDataKind.RackingFrontValue
+                ControlDataKind.RackingAdditionalFrontValue
             };
 
             #endregion

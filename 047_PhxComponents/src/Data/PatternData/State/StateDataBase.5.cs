@@ -369,9 +369,9 @@ internal abstract partial class StateDataBase : IStateDataBase, IFilter<IRowData
 				{
 					foreach(var row in rows)
 					{
-						if(!row.IsDefault(ControlDataKind.PART_NO_LEFT))
+						if(!row.IsDefault(ControlDataKind.Ypi))
 						{
-							var ypi = row.GetOrDefault<IControlDataYpi>(ControlDataKind.PART_NO_LEFT);
+							var ypi = row.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi);
 							if (ypi.Key != null)
 							{
 								var itemFromKey = this.PatternProject.TableYpi[ypi.Key.Value];
@@ -379,7 +379,7 @@ internal abstract partial class StateDataBase : IStateDataBase, IFilter<IRowData
 								{
 									var newY = ypi.GetWriteable();
 									newY.SetYpiInstruction(YpiInstructionKind.OPERATE);
-									row.Set(ControlDataKind.PART_NO_LEFT, newY);
+									row.Set(ControlDataKind.Ypi, newY);
 								}
 							}
 						}
@@ -581,9 +581,9 @@ internal abstract partial class StateDataBase : IStateDataBase, IFilter<IRowData
 				{
 					foreach(var row in rows)
 					{
-						if(!row.IsDefault(ControlDataKind.PART_NO_LEFT))
+						if(!row.IsDefault(ControlDataKind.Ypi))
 						{
-							var ypi = row.GetOrDefault<IControlDataYpi>(ControlDataKind.PART_NO_LEFT);
+							var ypi = row.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi);
 							if (ypi.Key != null)
 							{
 								var itemFromKey = this.PatternProject.TableYpi[ypi.Key.Value];
@@ -591,7 +591,7 @@ internal abstract partial class StateDataBase : IStateDataBase, IFilter<IRowData
 								{
 									var newY = ypi.GetWriteable();
 									newY.SetYpiInstruction(YpiInstructionKind.OPERATE);
-									row.Set(ControlDataKind.PART_NO_LEFT, newY);
+									row.Set(ControlDataKind.Ypi, newY);
 								}
 							}
 						}
@@ -786,9 +786,9 @@ internal abstract partial class StateDataBase : IStateDataBase, IFilter<IRowData
 				{
 					foreach(var row in rows)
 					{
-						if(!row.IsDefault(ControlDataKind.PART_NO_LEFT))
+						if(!row.IsDefault(ControlDataKind.Ypi))
 						{
-							var ypi = row.GetOrDefault<IControlDataYpi>(ControlDataKind.PART_NO_LEFT);
+							var ypi = row.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi);
 							if (ypi.Key != null)
 							{
 								var itemFromKey = this.PatternProject.TableYpi[ypi.Key.Value];
@@ -796,7 +796,7 @@ internal abstract partial class StateDataBase : IStateDataBase, IFilter<IRowData
 								{
 									var newY = ypi.GetWriteable();
 									newY.SetYpiInstruction(YpiInstructionKind.OPERATE);
-									row.Set(ControlDataKind.PART_NO_LEFT, newY);
+									row.Set(ControlDataKind.Ypi, newY);
 								}
 							}
 						}

@@ -595,7 +595,7 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
                             {
                                 // Rear racking counts as used even when it is Auto; other kinds
                                 // count only when neither transparent nor Auto.
-                                if (controlDataKind == ControlDataKind.RackingRear)
+                                if (controlDataKind == ControlDataKind.RackingRearValue)
                                 {
                                     usedKinds.Add(controlDataKind);
                                 }
@@ -627,7 +627,7 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
                 {
                     if (controlData is not null && !controlData.IsTransparent && !usedKinds.Contains(controlData.Kind))
                     {
-                        if (controlData.Kind == ControlDataKind.RackingRear)
+                        if (controlData.Kind == ControlDataKind.RackingRearValue)
                         {
                             usedKinds.Add(controlData.Kind);
                         }
@@ -654,9 +654,9 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
         {
             foreach (RowData row in this.rows.ToList())
             {
-                var rowRacking = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRear);
-                var extraRacking1 = row.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFront);
-                var extraRacking2 = row.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRear);
+                var rowRacking = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
+                var extraRacking1 = row.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue);
+                var extraRacking2 = row.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRearValue);
                 // The largest absolute value of the three racking kinds across all rows; a missing
                 // value counts as 0. The byte cast truncates magnitudes above 255.
                 result = Math.Max(result, (byte)Math.Abs(rowRacking.Value ?? 0));
@@ -674,7 +674,7 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
         var result = 0;
         foreach (RowData row in this.rows)
         {
-            var rowRacking = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRear);
+            var rowRacking = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
             if (rowRacking.Value is not null)
             {
                 var absValue = rowRacking.Value.Value;
@@ -712,7 +712,7 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
         var result = 0;
         foreach (RowData row in this.rows)
         {
-            var rowRacking = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRear);
+            var rowRacking = row.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
             if (rowRacking.Value is not null)
             {
                 var absValue = rowRacking.Value.Value;

@@ -110,7 +110,7 @@ internal partial class TechnicStateData : SinglePatternStateDataBase, ITechnicSt
                     if (knitRow != null)
                     {
                         this.CopyControlData(knitRow, targetRow);
-                        var rearShift = knitRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.GaugeshiftValueYarncarriercontrol);
+                        var rearShift = knitRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
                         if (rearShift.Value.HasValue && rearShift.Value.Value != 0)
                         {
                             // The rear bed is addressed at column + reducedCombHookShift. For
@@ -122,7 +122,7 @@ internal partial class TechnicStateData : SinglePatternStateDataBase, ITechnicSt
                     else
                     {
                         this.CopyControlData(sourceRow, targetRow);
-                        var rearShift = sourceRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.GaugeshiftValueYarncarriercontrol);
+                        var rearShift = sourceRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
                         if (rearShift.Value.HasValue && rearShift.Value.Value != 0)
                         {
                             reducedCombHookShift = -rearShift.Value.Value;
@@ -312,7 +312,7 @@ internal partial class TechnicStateData : SinglePatternStateDataBase, ITechnicSt
 
         sourceRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out var needleActionsFront);
         sourceRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out var needleActionsRear);
-        var rearShift = sourceRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.GaugeshiftValueYarncarriercontrol);
+        var rearShift = sourceRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue);
         var reducedCombHookShift = 0;
         if (rearShift.Value.HasValue && rearShift.Value.Value != 0)
         {

@@ -684,7 +684,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         // The version attribute is added last and only when at least one value was
                         // written. Checking HasAttributes earlier would always see an empty node.
                         // This also assumes targetNode arrives without attributes of its own.
-                        if (targetNode.HasAttributes) targetNode.SetAttributeValue(nameof(StorageDataIdentifier.v), savingVersion);
+                        if (targetNode.HasAttributes) targetNode.SetAttributeValue(nameof(XmlKind.v), savingVersion);
                         break;
                     }
                 default:
@@ -724,7 +724,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         {
                             switch (kind)
                             {
-                                case StorageDataIdentifier.v:
+                                case XmlKind.v:
                                     break;
 
                                 case StorageDataPropertyIdentifierVersion1.t0:
@@ -817,7 +817,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         {
                             switch (kind)
                             {
-                                case StorageDataIdentifier.v:
+                                case XmlKind.v:
                                     break;
 
                                 case StorageDataPropertyIdentifierVersion1.t0:
@@ -909,7 +909,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         {
                             switch (kind)
                             {
-                                case StorageDataIdentifier.v:
+                                case XmlKind.v:
                                     break;
 
                                 case StorageDataPropertyIdentifierVersion3.t0:
@@ -1002,7 +1002,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         {
                             switch (kind)
                             {
-                                case StorageDataIdentifier.v:
+                                case XmlKind.v:
                                     break;
 
                                 case StorageDataPropertyIdentifierVersion4.t0:

@@ -762,7 +762,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                         {
                             // These identifiers are accepted in format 0 but their values are
                             // dropped on purpose, so they raise no "ignored" warning.
-                            case (uint)StorageDataIdentifier.versionAttribute:
+                            case (uint)XmlKind.versionAttribute:
                             case (uint)StorageDataIdentifier.attribute557:
                             case (uint)StorageDataIdentifier.attribute558:
                             case (uint)StorageDataIdentifier.attribute559:
@@ -891,7 +891,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                             // Format 1 drops the same identifiers as format 0 except attribute557,
                             // which is not listed here. If it appears, it falls to the default
                             // branch and is reported as ignored.
-                            case (uint)StorageDataIdentifier.versionAttribute:
+                            case (uint)XmlKind.versionAttribute:
                             case (uint)StorageDataIdentifier.attribute558:
                             case (uint)StorageDataIdentifier.attribute559:
                             case (uint)StorageDataIdentifier.attribute560:
@@ -1021,7 +1021,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                     {
                         switch ((uint)id)
                         {
-                            case (uint)StorageDataIdentifier.versionAttribute:
+                            case (uint)XmlKind.versionAttribute:
                                 break;
                             case (uint)StorageDataIdentifier.attribute544:
                                 {
@@ -1180,7 +1180,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef
                     {
                         switch ((uint)id)
                         {
-                            case (uint)StorageDataIdentifier.versionAttribute:
+                            case (uint)XmlKind.versionAttribute:
                                 break;
                             case (uint)StorageDataIdentifier.attribute544:
                                 {

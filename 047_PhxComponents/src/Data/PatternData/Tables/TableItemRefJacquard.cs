@@ -1280,7 +1280,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                 case Data.PatternData.StorageDataIdentifier.xn1n1: // v
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.t1: // description
+                                case XmlKind.t1: // description
                                     // A failed read still continues with the next attribute. Each
                                     // attribute error is reported as non-fatal, so one bad value
                                     // does not abort the load.
@@ -1291,7 +1291,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.t2: // color usage
+                                case XmlKind.t2: // color usage
                                     string colorUsageText;
                                     if (node.AttribIteratorValue(out colorUsageText) &&
                                         Enum.TryParse(colorUsageText, out this.colorUsage))
@@ -1304,7 +1304,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.t3: // knit. element
+                                case XmlKind.t3: // knit. element
                                     string knittingElementText;
                                     if (node.AttribIteratorValue(out knittingElementText) &&
                                         UnionKeKeyOrId.TryParse(knittingElementText, out this.jacquardKnittingElement))
@@ -1317,7 +1317,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.t4: // net back narrower knitting element
+                                case XmlKind.t4: // net back narrower knitting element
                                     string netBackNarrowerKnittingElementText;
                                     if (node.AttribIteratorValue(out netBackNarrowerKnittingElementText) &&
                                         UnionKeKeyOrId.TryParse(netBackNarrowerKnittingElementText, out this.netBackNarrowerKnittingElement))
@@ -1330,7 +1330,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.t7: //  indexOfReliefColor
+                                case XmlKind.t7: //  indexOfReliefColor
                                     if (node.AttribIteratorValue(out this.indexOfReliefColor))
                                     {
                                     }
@@ -1342,7 +1342,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                     continue;
 
 
-                                case Data.PatternData.StorageDataIdentifier.t8: // jac. type
+                                case XmlKind.t8: // jac. type
                                     string jacquardTypeText;
                                     if (node.AttribIteratorValue(out jacquardTypeText) &&
                                        Enum.TryParse(jacquardTypeText, out this.jacquardType))
@@ -1355,7 +1355,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.t9: // knitting layer
+                                case XmlKind.t9: // knitting layer
                                     string knittingLayerText;
                                     if (node.AttribIteratorValue(out knittingLayerText) &&
                                         Enum.TryParse(knittingLayerText, out this.knittingLayer))
@@ -1368,7 +1368,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.u0: // knitting technology
+                                case XmlKind.u0: // knitting technology
                                     string knittingTechnologyText;
                                     if (node.AttribIteratorValue(out knittingTechnologyText) &&
                                         Enum.TryParse(knittingTechnologyText, out this.knittingTechnology))
@@ -1381,7 +1381,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.u1: // back narrower width
+                                case XmlKind.u1: // back narrower width
                                     if (node.AttribIteratorValue(out this.netBackNarrowerWidth))
                                     {
                                     }
@@ -1392,7 +1392,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.u2: // offset
+                                case XmlKind.u2: // offset
                                     string offsetText;
                                     if (node.AttribIteratorValue(out offsetText) &&
                                         Position<int>.TryParse(offsetText, out this.offset))
@@ -1405,7 +1405,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.u3: // offset transition start
+                                case XmlKind.u3: // offset transition start
                                     if (node.AttribIteratorValue(out this.offsetTransitionStart))
                                     {
                                     }
@@ -1416,7 +1416,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.u4: // picture side
+                                case XmlKind.u4: // picture side
                                     string pictureSideText;
                                     if (node.AttribIteratorValue(out pictureSideText) &&
                                         Enum.TryParse(pictureSideText, out this.pictureSide))
@@ -1429,7 +1429,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.u5: // use stitch length
+                                case XmlKind.u5: // use stitch length
                                     string stitchLengthUsageText;
                                     if (node.AttribIteratorValue(out stitchLengthUsageText) &&
                                         Enum.TryParse(stitchLengthUsageText, out this.stitchLengthUsage))
@@ -1442,7 +1442,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.u6: // use second primary color sequence
+                                case XmlKind.u6: // use second primary color sequence
                                     if (node.AttribIteratorValue(out this.useSecondColorSequence))
                                     {
                                     }
@@ -1453,7 +1453,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.u7: // sort index
+                                case XmlKind.u7: // sort index
                                     if (node.AttribIteratorValue(out this.sortIndex))
                                     {
                                     }
@@ -1464,7 +1464,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.u8: // color table color key
+                                case XmlKind.u8: // color table color key
                                     if (node.AttribIteratorValue(out this.colorTableColorKey))
                                     {
                                     }
@@ -1475,7 +1475,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.u9: // knit element net pickup int.
+                                case XmlKind.u9: // knit element net pickup int.
                                     string netPickupIntarsiaKnittingElementText;
                                     UnionKeKeyOrId netPickupIntarsiaKnittingElement;
                                     if (node.AttribIteratorValue(out netPickupIntarsiaKnittingElementText) &&
@@ -1492,7 +1492,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.k0: // knit element net pickup block
+                                case XmlKind.k0: // knit element net pickup block
                                     string netPickupBlockKnittingElementText;
                                     UnionKeKeyOrId netPickupBlockKnittingElement;
                                     if (node.AttribIteratorValue(out netPickupBlockKnittingElementText) &&
@@ -1506,7 +1506,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                     }
 
                                     continue;
-                                case Data.PatternData.StorageDataIdentifier.k1:
+                                case XmlKind.k1:
                                     if (node.AttribIteratorValue(out this.netPickupBlockColorKey))
                                     {
                                     }
@@ -1515,7 +1515,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                         FileReportWriter.AddError(node.Name.LocalName, attribColNameKind, FileReport.ErrorType.InvalidValue, false);
                                     }
                                     continue;
-                                case Data.PatternData.StorageDataIdentifier.k2:
+                                case XmlKind.k2:
                                     string netEndBlockKnittingElementText;
                                     UnionKeKeyOrId netEndBlockKnittingElement;
                                     if (node.AttribIteratorValue(out netEndBlockKnittingElementText) &&
@@ -1529,7 +1529,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                     }
 
                                     continue;
-                                case Data.PatternData.StorageDataIdentifier.k3:
+                                case XmlKind.k3:
                                     if (node.AttribIteratorValue(out this.netEndBlockColorKey))
                                     {
                                     }
@@ -1548,7 +1548,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         {
                             switch (elColNameKind)
                             {
-                                case Data.PatternData.StorageDataIdentifier.n0: // color item
+                                case XmlKind.n0: // color item
                                     // Loaded color items are created with this item as parent and
                                     // appended directly. This bypasses AddJacquardColorItem, so
                                     // the IsBare check, the duplicate color key check and usage
@@ -1567,7 +1567,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                 // The "pb" child carries the settings handled by the base class.
                                 // Save writes it with the same name, and the two must match.
-                                case Data.PatternData.StorageDataIdentifier.pb: // jacquard settings
+                                case XmlKind.pb: // jacquard settings
                                     if (!base.Load(elChild))
                                     {
                                         return false;
@@ -1589,7 +1589,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                 case Data.PatternData.StorageDataIdentifier.xn1n1: // v
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.t1: // description
+                                case XmlKind.t1: // description
                                     if (node.AttribIteratorValue(out this.description))
                                     {
                                     }
@@ -1600,7 +1600,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.t2: // color usage
+                                case XmlKind.t2: // color usage
                                     string colorUsageText;
                                     if (node.AttribIteratorValue(out colorUsageText) &&
                                         Enum.TryParse(colorUsageText, out this.colorUsage))
@@ -1613,7 +1613,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.t3: // knit. element
+                                case XmlKind.t3: // knit. element
                                     string knittingElementText;
                                     if (node.AttribIteratorValue(out knittingElementText) &&
                                         UnionKeKeyOrId.TryParse(knittingElementText, out this.jacquardKnittingElement))
@@ -1626,7 +1626,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.t4: // net back narrower knitting element
+                                case XmlKind.t4: // net back narrower knitting element
                                     string netBackNarrowerKnittingElementText;
                                     if (node.AttribIteratorValue(out netBackNarrowerKnittingElementText) &&
                                         UnionKeKeyOrId.TryParse(netBackNarrowerKnittingElementText, out this.netBackNarrowerKnittingElement))
@@ -1639,7 +1639,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.t7: //  indexOfReliefColor
+                                case XmlKind.t7: //  indexOfReliefColor
                                     if (node.AttribIteratorValue(out this.indexOfReliefColor))
                                     {
                                     }
@@ -1651,7 +1651,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                     continue;
 
 
-                                case Data.PatternData.StorageDataIdentifier.t8: // jac. type
+                                case XmlKind.t8: // jac. type
                                     string jacquardTypeText;
                                     if (node.AttribIteratorValue(out jacquardTypeText) &&
                                        Enum.TryParse(jacquardTypeText, out this.jacquardType))
@@ -1664,7 +1664,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.t9: // knitting layer
+                                case XmlKind.t9: // knitting layer
                                     string knittingLayerText;
                                     if (node.AttribIteratorValue(out knittingLayerText) &&
                                         Enum.TryParse(knittingLayerText, out this.knittingLayer))
@@ -1677,7 +1677,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.u0: // knitting technology
+                                case XmlKind.u0: // knitting technology
                                     string knittingTechnologyText;
                                     if (node.AttribIteratorValue(out knittingTechnologyText) &&
                                         Enum.TryParse(knittingTechnologyText, out this.knittingTechnology))
@@ -1690,7 +1690,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.u1: // back narrower width
+                                case XmlKind.u1: // back narrower width
                                     if (node.AttribIteratorValue(out this.netBackNarrowerWidth))
                                     {
                                     }
@@ -1701,7 +1701,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.u2: // offset
+                                case XmlKind.u2: // offset
                                     string offsetText;
                                     if (node.AttribIteratorValue(out offsetText) &&
                                         Position<int>.TryParse(offsetText, out this.offset))
@@ -1714,7 +1714,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.u3: // offset transition start
+                                case XmlKind.u3: // offset transition start
                                     if (node.AttribIteratorValue(out this.offsetTransitionStart))
                                     {
                                     }
@@ -1725,7 +1725,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.u4: // picture side
+                                case XmlKind.u4: // picture side
                                     string pictureSideText;
                                     if (node.AttribIteratorValue(out pictureSideText) &&
                                         Enum.TryParse(pictureSideText, out this.pictureSide))
@@ -1738,7 +1738,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.u5: // use stitch length
+                                case XmlKind.u5: // use stitch length
                                     string stitchLengthUsageText;
                                     if (node.AttribIteratorValue(out stitchLengthUsageText) &&
                                         Enum.TryParse(stitchLengthUsageText, out this.stitchLengthUsage))
@@ -1751,7 +1751,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.u6: // use second primary color sequence
+                                case XmlKind.u6: // use second primary color sequence
                                     if (node.AttribIteratorValue(out this.useSecondColorSequence))
                                     {
                                     }
@@ -1762,7 +1762,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.u7: // sort index
+                                case XmlKind.u7: // sort index
                                     if (node.AttribIteratorValue(out this.sortIndex))
                                     {
                                     }
@@ -1773,7 +1773,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.u8: // color table color key
+                                case XmlKind.u8: // color table color key
                                     if (node.AttribIteratorValue(out this.colorTableColorKey))
                                     {
                                     }
@@ -1784,7 +1784,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.u9: // knit element net pickup int.
+                                case XmlKind.u9: // knit element net pickup int.
                                     string netPickupIntarsiaKnittingElementText;
                                     UnionKeKeyOrId netPickupIntarsiaKnittingElement;
                                     if (node.AttribIteratorValue(out netPickupIntarsiaKnittingElementText) &&
@@ -1799,7 +1799,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.k0: // knit element net pickup block
+                                case XmlKind.k0: // knit element net pickup block
                                     string netPickupBlockKnittingElementText;
                                     UnionKeKeyOrId netPickupBlockKnittingElement;
                                     if (node.AttribIteratorValue(out netPickupBlockKnittingElementText) &&
@@ -1813,7 +1813,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                     }
 
                                     continue;
-                                case Data.PatternData.StorageDataIdentifier.k1:
+                                case XmlKind.k1:
                                     if (node.AttribIteratorValue(out this.netPickupBlockColorKey))
                                     {
                                     }
@@ -1822,7 +1822,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                         FileReportWriter.AddError(node.Name.LocalName, attribColNameKind, FileReport.ErrorType.InvalidValue, false);
                                     }
                                     continue;
-                                case Data.PatternData.StorageDataIdentifier.k2:
+                                case XmlKind.k2:
                                     string netEndBlockKnittingElementText;
                                     UnionKeKeyOrId netEndBlockKnittingElement;
                                     if (node.AttribIteratorValue(out netEndBlockKnittingElementText) &&
@@ -1836,7 +1836,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                     }
 
                                     continue;
-                                case Data.PatternData.StorageDataIdentifier.k3:
+                                case XmlKind.k3:
                                     if (node.AttribIteratorValue(out this.netEndBlockColorKey))
                                     {
                                     }
@@ -1845,7 +1845,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                         FileReportWriter.AddError(node.Name.LocalName, attribColNameKind, FileReport.ErrorType.InvalidValue, false);
                                     }
                                     continue;
-                                case Data.PatternData.StorageDataIdentifier.k4:
+                                case XmlKind.k4:
                                     if (node.AttribIteratorValue(out this.jacquardSystemWorkflow))
                                     {
                                     }
@@ -1864,7 +1864,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         {
                             switch (elColNameKind)
                             {
-                                case Data.PatternData.StorageDataIdentifier.n0: // color item
+                                case XmlKind.n0: // color item
                                     // Same as the version 4 path: direct append with this as
                                     // parent, and no duplicate or usage checks.
                                     JacquardColorItemRef colorItem = new JacquardColorItemRef(this);
@@ -1876,7 +1876,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                     this.colorItems.Add(colorItem);
                                     continue;
 
-                                case Data.PatternData.StorageDataIdentifier.pb: // jacquard settings
+                                case XmlKind.pb: // jacquard settings
                                     if (!base.Load(elChild))
                                     {
                                         return false;

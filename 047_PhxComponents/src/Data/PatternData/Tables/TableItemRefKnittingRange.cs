@@ -647,7 +647,7 @@ namespace Phx.Components.Data.PatternData.Tables
                 // key. A null key on the entry counts as empty, so nothing is registered for it.
                 switch (value.Kind)
                 {
-                    case ControlDataKind.CarriageSpeedMain:
+                    case ControlDataKind.CarriageSpeed:
                         var speedC = (IControlDataCarriageSpeed)value;
                         UpdateTableUsed(Key16.Empty, speedC.Key ?? Key16.Empty, TableKind.CarriageSpeed, this);
                         break;
@@ -700,7 +700,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                 switch (value.Kind)
                 {
-                    case ControlDataKind.CarriageSpeedMain:
+                    case ControlDataKind.CarriageSpeed:
                         // The key is read from the stored entry, not from the argument. This
                         // releases exactly the usage that was registered when the entry was added,
                         // even if the passed value carries a different key.

@@ -393,7 +393,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         switch (xmlKind)
                         {
                             // The version was already evaluated above and is not data.
-                            case StorageDataIdentifier.versionAttribute:
+                            case XmlKind.versionAttribute:
                                 continue;
                             case StorageDataIdentifier.attr2582468:
                                 if (node.AttribIteratorValue(out string? singlePatternKeyAsString))

@@ -143,7 +143,7 @@ namespace Phx.Components.Data.PatternData.Tables
 						var cds11 = (IControlDataCarriageSpeed)cds;
 						this.UpdateTableUsed(Key16.Empty, cds11.Key ?? Key16.Empty, TableKind.CarriageSpeed, this);
 						break;
-					case ControlDataKind.ControlAction:
+					case ControlDataKind.CA:
 						var cds37 = (IControlDataCA)cds;
 						var ca = cds37.Key ?? Key16.Empty;
 						this.UpdateColorArrangementUsed(Key16.Empty, ca, this);
@@ -202,7 +202,7 @@ namespace Phx.Components.Data.PatternData.Tables
 							var cds11 = (IControlDataCarriageSpeed)cds;
 							this.UpdateTableUsed(cds11.Key ?? Key16.Empty, Key16.Empty, TableKind.CarriageSpeed, this);
 							break;
-						case ControlDataKind.ControlAction:
+						case ControlDataKind.CA:
 							var cds37 = (IControlDataCA)cds;
 							var ca = cds37.Key ?? Key16.Empty;
 							this.UpdateColorArrangementUsed(ca, Key16.Empty, this);

@@ -91,17 +91,17 @@ namespace Phx.Components.Data.PatternData.Tables
         // do not save the sintral functions in firmware tables
         switch (PatternProject.ProjectKind)
         {
-          case PatternProjectKind.KnittingProgram:
+          case PatternProjectKind.KnittingElement:
             // Only the first module, colour arrangement or module arrangement is checked for the
             // firmware flag.
             if (PatternProject.ModuleCollection.ModuleRegionHosts[0].Module.MetaData.IsFirmware) return null;
             break;
 
-          case PatternProjectKind.ColorArrangementProgram:
+          case PatternProjectKind.ColorArrangement:
             if (PatternProject.ColorArrangementCollection.ColorArrangements[0].MetaData.IsFirmware) return null;
             break;
 
-          case PatternProjectKind.ModuleArrangementProgram:
+          case PatternProjectKind.ModuleArrangement:
             if (PatternProject.ModuleArrangementCollection.ModuleArrangements[0].MetaData.IsFirmware) return null;
             break;
 

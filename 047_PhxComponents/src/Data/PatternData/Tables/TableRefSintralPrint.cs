@@ -86,22 +86,22 @@ namespace Phx.Components.Data.PatternData.Tables
             {
                 switch (this.PatternProject.ProjectKind)
                 {
-                    case PatternProjectKind.ModuleRegionEditor:
+                    case PatternProjectKind.KnittingElement:
                         if (this.PatternProject.ModuleCollection.ModuleRegionHosts[0].Module.MetaData.IsFirmware)
                             return null;
                         break;
 
-                    case PatternProjectKind.ColorArrangementEditor:
+                    case PatternProjectKind.ColorArrangement:
                         if (this.PatternProject.ColorArrangementCollection.ColorArrangements[0].MetaData.IsFirmware)
                             return null;
                         break;
 
-                    case PatternProjectKind.ModuleArrangementEditor :
+                    case PatternProjectKind.ModuleArrangement :
                         if (this.PatternProject.ModuleArrangementCollection.ModuleArrangements[0].MetaData.IsFirmware)
                             return null;
                         break;
 
-                    case PatternProjectKind.PatternElementEditor:
+                    case PatternProjectKind.PatternElement:
                         if (this.PatternProject.PatternElementCollection.PatternElements[0].MetaData.IsFirmware)
                             return null;
                         break;

@@ -34,7 +34,7 @@ namespace Phx.Components.Business
             .Where(a => a != ControlDataKind.KnittingType1And2)
             .Where(a => a != ControlDataKind.KnittingTypes)
             .Where(a => a != ControlDataKind.TransferType)
-            .Where(a => a != ControlDataKind.KnittingLayer)
+            .Where(a => a != ControlDataKind.KwLayer)
             .Where(a => a != ControlDataKind.NeedleGap)
             .ToArray();
 
@@ -331,13 +331,13 @@ namespace Phx.Components.Business
                     // The knitting layer is copied independently of copyControlData. It must be
                     // set before SetCrossingDesignSymbols, which reads it to swap symbols for
                     // L1Optic.
-                    designRow.Set(ControlDataKind.KnittingLayer, determineRowData.GetOrDefault(ControlDataKind.KnittingLayer).GetWriteable());
+                    designRow.Set(ControlDataKind.KwLayer, determineRowData.GetOrDefault(ControlDataKind.KwLayer).GetWriteable());
 
                     if (Module.ModuleType == ModuleTypes.Feeds && transferTypeRows.Count != 0)
                     {
                         // Crossing symbols are derived only for Feeds modules that have at least
                         // one transfer row with racking after the knit row.
-                        var isTransferDirectionMove = transferTypeRows.Any(tr => tr.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearwardMoveNeedleSpaces).Value != 0);
+                        var isTransferDirectionMove = transferTypeRows.Any(tr => tr.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value != 0);
                         if (isTransferDirectionMove)
                         {
                             // The traces use all rows of the visual row, not only
@@ -983,7 +983,7 @@ namespace Phx.Components.Business
                     // the front. For example, with racking 2, a front delivery at needle 10 gives
                     // rear 8, and a later rear delivery (tested at the source index 10) brings it
                     // back to front 10.
-                    var rackingRearwardMoveNeedleSpaces = rowDataOfTransferType.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearwardMoveNeedleSpaces).Value ?? 0;
+                    var rackingRearwardMoveNeedleSpaces = rowDataOfTransferType.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value ?? 0;
                     // The front test reads the current target needle, while the rear test reads
                     // the source needle. The bed guards make deliveries alternate: after a move to
                     // the rear only a rear delivery counts, and vice versa.
@@ -1192,7 +1192,7 @@ namespace Phx.Components.Business
                 }
             }
 
-            var kwLayer = designRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KnittingLayer).KnittingLayer;
+            var kwLayer = designRow.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer;
 
             // In layer L1Optic, 2104/2105 and 2106/2107 are swapped across the whole row,
             // including cells not written above.

@@ -224,7 +224,7 @@ namespace Phx.Components.Business
                 // A row with no knitting-layer value gets 255. GetRowKwLayer also returns 255 for
                 // an out-of-range index, so callers see the same value for "no layer" and "no such
                 // row".
-                kwLayerOfRows[rowIndex] = targetRows[rowIndex].GetOrDefault<IControlDataKwLayer>(ControlDataKind.StitchController_KnittingLayer).KnittingLayer.GetValueOrDefault((KwLayer)255);
+                kwLayerOfRows[rowIndex] = targetRows[rowIndex].GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer.GetValueOrDefault((KwLayer)255);
             }
             kwLayerOfColumns = new KwLayer[width];
             for (int colIndex = 0; colIndex < width; colIndex++)
@@ -232,7 +232,7 @@ namespace Phx.Components.Business
                 // Unlike rows, a column with no knitting-layer value gets the enum's default
                 // value, not 255. Only GetColumnKwLayer's out-of-range case returns 255 for
                 // columns.
-                kwLayerOfColumns[colIndex] = targetElementData.StateData.GetColumnByIndex(colIndex).GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.StitchControllerColumn_KnittingLayer).KnittingLayer.GetValueOrDefault();
+                kwLayerOfColumns[colIndex] = targetElementData.StateData.GetColumnByIndex(colIndex).GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer.GetValueOrDefault();
             }
 
             // Every per-row buffer starts out null. A slot is filled only when its accessor is

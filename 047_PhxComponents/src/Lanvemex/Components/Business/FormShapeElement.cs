@@ -634,7 +634,7 @@ namespace Phx.Components.Business
                             // onto the form. At least one such column must exist, or needle runs
                             // past the element width.
                             while (form1.StateData.GetColumnByIndex(needle).GetOrDefault<IControlDataColumnKwLayer>(
-                                ControlDataKind.KnittingLayer).KnittingLayer.ToString() != dataReferences.RasterFormMode.ToString())
+                                ControlDataKind.KwLayer).KnittingLayer.ToString() != dataReferences.RasterFormMode.ToString())
                             {
                                 needle++;
                             }
@@ -647,7 +647,7 @@ namespace Phx.Components.Business
                                 {
                                     needle = 0;
                                     while (form1.StateData.GetColumnByIndex(needle).GetOrDefault<IControlDataColumnKwLayer>(
-                                        ControlDataKind.KnittingLayer).KnittingLayer.ToString() != dataReferences.RasterFormMode.ToString())
+                                        ControlDataKind.KwLayer).KnittingLayer.ToString() != dataReferences.RasterFormMode.ToString())
                                     {
                                         needle++;
                                     }

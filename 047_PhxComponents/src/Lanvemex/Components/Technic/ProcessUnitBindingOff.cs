@@ -96,7 +96,7 @@ namespace Phx.Components.Technic
 
                     // Rows with these YPI instructions always count as a new binding-off row, so
                     // the direction check below cannot skip them.
-                    if (row.GetOrDefault<IControlDataYpi>(ControlDataKind.YpiInstruction).YpiInstruction is 
+                    if (row.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi).YpiInstruction is 
                         YpiInstructionKind.Yp or YpiInstructionKind.Gr or YpiInstructionKind.Ge or 
                         YpiInstructionKind.Ac or YpiInstructionKind.Rs)
                         isNewBindingOffRow = true;

@@ -34,7 +34,7 @@ namespace Phx.Components.Technic
         {
             // Look in current table, to find a cycle with that rest, otherwise create and add this
 
-            IControlDataCycles rowsControlData = rowToSet.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycle);
+            IControlDataCycles rowsControlData = rowToSet.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles);
             bool anyFound = false;
             // The change is made on a writeable copy and only reaches the row through the Set
             // below.
@@ -80,7 +80,7 @@ namespace Phx.Components.Technic
             }
 
             // Always writes back, even when nothing was found or created.
-            rowToSet.Set(ControlDataKind.Cycle, newControlCyclesData);
+            rowToSet.Set(ControlDataKind.Cycles, newControlCyclesData);
         }
 
         /// <summary>

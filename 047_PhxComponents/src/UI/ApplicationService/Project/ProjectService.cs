@@ -53,7 +53,7 @@ namespace Phx.Components.UI.ApplicationService.Project
             break;
           }
 
-        case PatternProjectKind.KwPattern:
+        case PatternProjectKind.PatternKw:
           {
             SavePatternFileAs(patternProjectDataViewModel, TranslationManager.Translation["MainWindow_CommonSaveFileDialog_WindowPatternTextKwPattern"].ToString(), ".spfkw");
             break;
@@ -80,7 +80,7 @@ namespace Phx.Components.UI.ApplicationService.Project
             break;
           }
 
-        case PatternProjectKind.KwPattern:
+        case PatternProjectKind.PatternKw:
           {
             SavePatternFile(patternProjectDataViewModel, TranslationManager.Translation["MainWindow_CommonSaveFileDialog_WindowPatternTextKwPattern"].ToString(), ".spfkw");
             break;

@@ -432,7 +432,7 @@ namespace Phx.Components.UI.ApplicationService.Technic {
 
                 // Prefers the matching row whose jacquard line also matches the reported one;
                 // otherwise the first row with the matching program row is used.
-                var bestMatchingRow = matchingRows.Count > 0 ? (matchingRows.FirstOrDefault(d => !d.IsDefault(ControlDataKind.SintralRowNo) && d.GetOrDefault<IControlDataJacquardNumber>(ControlDataKind.JacquardLineNo).Number == e.FirstArgument.JacquardLineNumber) ?? matchingRows[0]) : null;
+                var bestMatchingRow = matchingRows.Count > 0 ? (matchingRows.FirstOrDefault(d => !d.IsDefault(ControlDataKind.SintralRowNo) && d.GetOrDefault<IControlDataJacquardNumber>(ControlDataKind.JacquardNumber).Number == e.FirstArgument.JacquardLineNumber) ?? matchingRows[0]) : null;
 
                 if (e.FirstArgument.IsError) {
                     var pins = new List<(uint? PinNumberY, uint RowId, ControlDataKind? ControlKind)>();
@@ -440,8 +440,8 @@ namespace Phx.Components.UI.ApplicationService.Technic {
                     var selectionQueryList = new List<string>();
 
                     if (bestMatchingRow != null) {
-                        if (bestMatchingRow.GetOrDefault<IControlDataJacquardNumber>(ControlDataKind.JacquardLineNo).Number == e.FirstArgument.JacquardLineNumber) {
-                            pins.Add((null, bestMatchingRow.RowId, ControlDataKind.JacquardLineNo));
+                        if (bestMatchingRow.GetOrDefault<IControlDataJacquardNumber>(ControlDataKind.JacquardNumber).Number == e.FirstArgument.JacquardLineNumber) {
+                            pins.Add((null, bestMatchingRow.RowId, ControlDataKind.JacquardNumber));
                         }
 
                         if (bestMatchingRow.GetOrDefault<IControlDataSintralRowNo>(ControlDataKind.SintralRowNo).Number == e.FirstArgument.SintralLineNumber) {

@@ -63,11 +63,11 @@ public partial class
         {
             // Racking values are stored in the control data, so this checks ChangedControlData
             // rather than ChangedNeedleData.
-            if (message is not null && !message.ChangedControlData.Contains(ControlDataKind.RackingRearGroup))
+            if (message is not null && !message.ChangedControlData.Contains(ControlDataKind.RackingRearValue))
                 return;
 
             {
-                var itm = SearchOptionViewModel.AllCategories.FirstOrDefault(itm => itm.ControlDataKind is not null && itm.ControlDataKind.Value == ControlDataKind.RackingRearGroup);
+                var itm = SearchOptionViewModel.AllCategories.FirstOrDefault(itm => itm.ControlDataKind is not null && itm.ControlDataKind.Value == ControlDataKind.RackingRearValue);
                 if (itm is not null)
                 {
                     // Each item is marked as used only when some row has the same Value and the
@@ -77,7 +77,7 @@ public partial class
                     // racking value. The list is built once, so the loop below does not query the
                     // rows again for every item.
                     var allRackingRearValues = SearchTargetStateData.Rows
-                       .Select(rowData => rowData.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearGroup)!)
+                       .Select(rowData => rowData.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue)!)
                        .ToList();
                     foreach (ControlDataItemRackingRearValueViewModel rackingRearValueItemViewModel in rackingRearValueItemViewModels)
                         rackingRearValueItemViewModel.IsUsedInPattern = allRackingRearValues.Any(itm => itm.Value == rackingRearValueItemViewModel.Value && itm.RackingRelationInstruction == rackingRearValueItemViewModel.RackingRelationInstruction);
@@ -85,14 +85,14 @@ public partial class
             }
 
             {
-                var itm = ExchangeOptionViewModel.AllCategories.FirstOrDefault(itm => itm.ControlDataKind is not null && itm.ControlDataKind.Value == ControlDataKind.RackingRearGroup);
+                var itm = ExchangeOptionViewModel.AllCategories.FirstOrDefault(itm => itm.ControlDataKind is not null && itm.ControlDataKind.Value == ControlDataKind.RackingRearValue);
                 if (itm is not null)
                 {
                     // This is the same matching as the search side, applied to the replacement
                     // list, so both lists show the same used state.
                     var rackingRearValueItemViewModels = itm.Items.OfType<ControlDataItemRackingRearValueViewModel>();
                     var allRackingRearValues = SearchTargetStateData.Rows
-                        .Select(rowData => rowData.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearGroup)!)
+                        .Select(rowData => rowData.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue)!)
                         .ToList();
                     foreach (ControlDataItemRackingRearValueViewModel rackingRearValueItemViewModel in rackingRearValueItemViewModels)
                         rackingRearValueItemViewModel.IsUsedInPattern = allRackingRearValues.Any(itm => itm.Value == rackingRearValueItemViewModel.Value && itm.RackingRelationInstruction == rackingRearValueItemViewModel.RackingRelationInstruction);

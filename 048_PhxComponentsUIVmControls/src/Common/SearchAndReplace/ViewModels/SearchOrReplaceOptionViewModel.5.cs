@@ -45,7 +45,7 @@ public partial class SearchOrReplaceOptionViewModel : BindingBase, ICleanup
         // the key or fields the selection supplies.
         switch (controlDataKind)
         {
-            case ControlDataKind.Yc:
+            case ControlDataKind.Ycs:
             case ControlDataKind.YarnFeed:
             case ControlDataKind.NostFeed:
             case ControlDataKind.EgFeed:
@@ -151,7 +151,7 @@ public partial class SearchOrReplaceOptionViewModel : BindingBase, ICleanup
                     return (IControlDataBase)item;
                 }
 
-            case ControlDataKind.TakeDown:
+            case ControlDataKind.TakeDownMain:
             {
                 var item = (IControlDataTakeDownMainRw)DependencyInjectionFactory.GetInstance<IControlDataTakeDownMainRw>();
                 // The take-down additional view model supplies its own control data; the freshly
@@ -224,7 +224,7 @@ public partial class SearchOrReplaceOptionViewModel : BindingBase, ICleanup
                     item.SetKey(GetKeyFromTableRepositoryItem(selectedItem));
                     return (IControlDataBase)item;
                 }
-            case ControlDataKind.Ca:
+            case ControlDataKind.CA:
             {
                 var controlDataItemArrangeViewModel = selectedItem as SearchAndReplaceColorArrangeElementItemViewModel;
                 var item = (IControlDataCARw)DependencyInjectionFactory.GetInstance<IControlDataCARw>();
@@ -236,7 +236,7 @@ public partial class SearchOrReplaceOptionViewModel : BindingBase, ICleanup
                 }
                 return (IControlDataBase)item;
             }
-            case ControlDataKind.Ma:
+            case ControlDataKind.MA:
             {
                 var controlDataItemArrangeViewModel = selectedItem as SearchAndReplaceKnittingArrangeElementItemViewModel;
                 var item = (IControlDataMaRw)DependencyInjectionFactory.GetInstance<IControlDataMaRw>();
@@ -335,7 +335,7 @@ public partial class SearchOrReplaceOptionViewModel : BindingBase, ICleanup
                     item.SetKey(GetKeyFromTableRepositoryItem(selectedItem));
                     return (IControlDataBase)item;
                 }
-            case ControlDataKind.YarnCarrierPreset:
+            case ControlDataKind.YcPreset:
             {
                 var item = (IControlDataYcPresetRw)DependencyInjectionFactory.GetInstance<IControlDataYcPresetRw>();
                 // Every qualifying Yp constraint writes into the same preset, so a later

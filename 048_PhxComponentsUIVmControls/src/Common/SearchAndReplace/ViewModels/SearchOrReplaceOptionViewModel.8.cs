@@ -40,7 +40,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
             // matches the kind, sets IsAuto, and returns the result as IControlDataBase. A new
             // case should keep all three steps, because a missing IsAuto leaves the default in
             // whatever state the container hands out.
-            case ControlDataKind.RackingRear:
+            case ControlDataKind.RackingRearValue:
                {
                   // The type interface is resolved here, not the value interface used for
                   // RackingRearWithTransparent, so this kind's default carries the automatic
@@ -51,13 +51,13 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                   controlDataAuto.IsAuto = true;
                   return controlDataAuto as IControlDataBase;
                }
-            case ControlDataKind.RackingAdditionalFront:
+            case ControlDataKind.RackingAdditionalFrontValue:
                {
                   IControlDataRackingAdditionalFrontValueRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataRackingAdditionalFrontValueRw>();
                   controlDataAuto.IsAuto = true;
                   return controlDataAuto as IControlDataBase;
                }
-            case ControlDataKind.RackingAdditionalRear:
+            case ControlDataKind.RackingAdditionalRearValue:
                {
                   IControlDataRackingAdditionalRearValueRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataRackingAdditionalRearValueRw>();
                   controlDataAuto.IsAuto = true;
@@ -289,13 +289,13 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                }
             // The second stitch length kinds use their own interfaces. Their defaults are
             // independent of the first stitch length front and rear defaults.
-            case ControlDataKind.SecondStitchLengthFront:
+            case ControlDataKind.StitchLengthSecondFront:
                {
                   IControlDataStitchLengthSecondFrontRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataStitchLengthSecondFrontRw>();
                   controlDataAuto.IsAuto = true;
                   return controlDataAuto as IControlDataBase;
                }
-            case ControlDataKind.SecondStitchLengthRear:
+            case ControlDataKind.StitchLengthSecondRear:
                {
                   IControlDataStitchLengthSecondRearRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataStitchLengthSecondRearRw>();
                   controlDataAuto.IsAuto = true;
@@ -365,7 +365,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                   controlDataAuto.IsAuto = true;
                   return controlDataAuto as IControlDataBase;
                }
-            case ControlDataKind.Ma:
+            case ControlDataKind.MA:
                {
                   IControlDataMaRw controlDataAuto = DependencyInjectionFactory.GetInstance<IControlDataMaRw>();
                   controlDataAuto.IsAuto = true;

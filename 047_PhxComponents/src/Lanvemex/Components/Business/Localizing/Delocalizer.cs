@@ -605,9 +605,9 @@ namespace Phx.Components.Business.Localizing
                     }
                 }
 
-                if (row.UsedControlData.Contains(ControlDataKind.ColorArrangement))
+                if (row.UsedControlData.Contains(ControlDataKind.CA))
                 {
-                    var colorArrangementKey = row.GetOrDefault<IControlDataCA>(ControlDataKind.ColorArrangement).Key;
+                    var colorArrangementKey = row.GetOrDefault<IControlDataCA>(ControlDataKind.CA).Key;
                     // A missing or zero key means the row sets no color arrangement.
                     if (colorArrangementKey != null && colorArrangementKey.Value.Key != 0)
                     {
@@ -621,9 +621,9 @@ namespace Phx.Components.Business.Localizing
                     }
                 }
 
-                if (row.UsedControlData.Contains(ControlDataKind.ModuleArrangement))
+                if (row.UsedControlData.Contains(ControlDataKind.MA))
                 {
-                    var moduleArrangementKey = row.GetOrDefault<IControlDataMa>(ControlDataKind.ModuleArrangement).Key;
+                    var moduleArrangementKey = row.GetOrDefault<IControlDataMa>(ControlDataKind.MA).Key;
                     // A missing or zero key means the row sets no module arrangement.
                     if (moduleArrangementKey != null && moduleArrangementKey.Value.Key != 0)
                     {
@@ -1815,7 +1815,7 @@ namespace Phx.Components.Business.Localizing
                     }
 
                     var caKey = tableItemRefKnittingRange.ControlDataValues.FirstOrDefault(
-                        value => value.Kind == ControlDataKind.ColorArrangement) as IControlDataCARw;
+                        value => value.Kind == ControlDataKind.CA) as IControlDataCARw;
 
                     if (caKey != null)
                     {

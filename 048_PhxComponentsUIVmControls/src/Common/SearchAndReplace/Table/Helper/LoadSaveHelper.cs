@@ -772,7 +772,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 							item.Value = searchOrReplaceCategoryViewModel.Items.OfType<ITableItemSintralPrintViewModel>().FirstOrDefault(x => x.Key.Key == key);
 						}
 						break;
-					case ControlDataKind.RowSintralFunctionCall:
+					case ControlDataKind.SintralFunction:
 						if (item.ControlDataValue.ControlDataValues.Any() && item.ControlDataValue.ControlDataValues.First() != null)
 						{
 							ushort.TryParse((string)item.ControlDataValue.ControlDataValues[0], out ushort key);
@@ -988,28 +988,28 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 							item.Value = searchOrReplaceCategoryViewModel.Items.OfType<ITableItemYdiViewModel>().FirstOrDefault(x => x.Key.Key == key);
 						}
 						break;
-					case ControlDataKind.Cycle:
+					case ControlDataKind.Cycles:
 						if (item.ControlDataValue.ControlDataValues.Any() && item.ControlDataValue.ControlDataValues.First() != null)
 						{
 							ushort.TryParse((string)item.ControlDataValue.ControlDataValues[0], out ushort key);
 							item.Value = searchOrReplaceCategoryViewModel.Items.OfType<ITableItemCycleViewModel>().FirstOrDefault(x => x.Key.Key == key);
 						}
 						break;
-                    case ControlDataKind.ColumnCycle:
+                    case ControlDataKind.ColumnCycles:
                         if (item.ControlDataValue.ControlDataValues.Any() && item.ControlDataValue.ControlDataValues.First() != null)
                         {
                             ushort.TryParse((string)item.ControlDataValue.ControlDataValues[0], out ushort key);
                             item.Value = searchOrReplaceCategoryViewModel.Items.OfType<ITableItemColumnCycleViewModel>().FirstOrDefault(x => x.Key.Key == key);
                         }
                         break;
-                    case ControlDataKind.RowRangeMark:
+                    case ControlDataKind.RowRangeMarks:
 						if (item.ControlDataValue.ControlDataValues.Any() && item.ControlDataValue.ControlDataValues.First() != null)
 						{
 							ushort.TryParse((string)item.ControlDataValue.ControlDataValues[0], out ushort key);
 							item.Value = searchOrReplaceCategoryViewModel.Items.OfType<ITableItemRowRangeMarkViewModel>().FirstOrDefault(x => x.Key.Key == key);
 						}
 						break;
-					case ControlDataKind.ModuleArrangement:
+					case ControlDataKind.MA:
 						if (item.ControlDataValue.ControlDataValues.Any() && item.ControlDataValue.ControlDataValues.First() != null)
 						{
 							ushort.TryParse((string)item.ControlDataValue.ControlDataValues[0], out ushort key);
@@ -1018,7 +1018,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 							item.Value = searchOrReplaceCategoryViewModel.Items.OfType<SearchAndReplaceKnittingArrangeElementItemViewModel>().FirstOrDefault(x => x.ModuleArrangementLocalViewModel.Key.Key == key);
 						}
 						break;
-					case ControlDataKind.ColorArrangement:
+					case ControlDataKind.CA:
 						if (item.ControlDataValue.ControlDataValues.Any() && item.ControlDataValue.ControlDataValues.First() != null)
 						{
 							ushort.TryParse((string)item.ControlDataValue.ControlDataValues[0], out ushort key);
@@ -1043,7 +1043,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 							}
 						}
 						break;
-					case ControlDataKind.RackingRear:
+					case ControlDataKind.RackingRearValue:
 						if (item.ControlDataValue.ControlDataValues.Any())
 						{
 							object? enumObject = item.ControlDataValue.ControlDataValues.First();
@@ -1136,7 +1136,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 							item.Value = searchOrReplaceCategoryViewModel.Items.OfType<ITableItemYciViewModel>().FirstOrDefault(x => x.Key.Key == key);
 						}
 						break;
-					case ControlDataKind.Yc:
+					case ControlDataKind.Ycs:
 						if (item.ControlDataValue.ControlDataValues.Any())
 						{
 							object? enumObject = item.ControlDataValue.ControlDataValues.First();

@@ -98,13 +98,13 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
                         return;
                     ControlDataValues.Add(iCtlDataKnittingSystem.KnittingSystemInstruction);
                     break;
-                case ControlDataKind.KnittingLayer:
+                case ControlDataKind.KwLayer:
                     IControlDataKwLayer iCtlDataKwLayer=controlDataBase as IControlDataKwLayer;
                     if(iCtlDataKwLayer is null)
                         return;
                     ControlDataValues.Add(iCtlDataKwLayer.KnittingLayer);
                     break;
-                case ControlDataKind.TakeDown:
+                case ControlDataKind.TakeDownMain:
                     IControlDataTakeDownMain iCtlDataTakeDown=controlDataBase as IControlDataTakeDownMain;
                     if(iCtlDataTakeDown is null)
                         return;
@@ -316,13 +316,13 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
                         return;
 					ControlDataValues.Add(iCtlDataRowRangeMarks.Keys.First().Key.ToString());
 					break;
-                case ControlDataKind.Ma:
+                case ControlDataKind.MA:
 					IControlDataMa iCtlDataMa = controlDataBase as IControlDataMa;
                     if(iCtlDataMa is null)
                         return;
 					ControlDataValues.Add(iCtlDataMa.Key is not null ? iCtlDataMa.Key.Value.ToString() : string.Empty);
 					break;
-                case ControlDataKind.Ca:
+                case ControlDataKind.CA:
 					IControlDataCA iCtlDataCa = controlDataBase as IControlDataCA;
                     if(iCtlDataCa is null)
                         return;

@@ -172,7 +172,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper
                 case ControlDataKind.Stroke:
                     controlData = DependencyInjectionFactory.GetInstance<IControlDataStrokeRw>();
                     break;
-                case ControlDataKind.Kw:
+                case ControlDataKind.KwLayer:
                     controlData = DependencyInjectionFactory.GetInstance<IControlDataKwStructureTransferSequenceRw>();
                     break;
                 case ControlDataKind.KnitOut:
@@ -196,13 +196,13 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper
                 case ControlDataKind.RackingCorrection:
                     controlData = DependencyInjectionFactory.GetInstance<IControlDataRackingCorrectionRw>();
                     break;
-                case ControlDataKind.Ma:
+                case ControlDataKind.MA:
                     controlData = DependencyInjectionFactory.GetInstance<IControlDataMaRw>();
                     break;
                 case ControlDataKind.MachineStop:
                     controlData = DependencyInjectionFactory.GetInstance<IControlDataMachineStopRw>();
                     break;
-                case ControlDataKind.Ca:
+                case ControlDataKind.CA:
                     controlData = DependencyInjectionFactory.GetInstance<IControlDataCARw>();
                     break;
                 case ControlDataKind.TransferMultiSystem:

@@ -750,7 +750,7 @@ public class ViewPositionSynchronizationService
         if (openCaViews.Any())
         {
             IRowData? stateRowData = stateData.GetRowByUid(rowId);
-            IControlDataCA? caData = stateRowData?.GetOrDefault<IControlDataCA>(ControlDataKind.ControlDataCa);
+            IControlDataCA? caData = stateRowData?.GetOrDefault<IControlDataCA>(ControlDataKind.CA);
             if (caData != null)
             {
                 if (caData.Key != null)

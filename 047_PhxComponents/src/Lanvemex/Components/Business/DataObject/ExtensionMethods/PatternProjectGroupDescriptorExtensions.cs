@@ -180,7 +180,7 @@ namespace Phx.Components.Business.DataObject.ExtensionMethods
             List<(string Name, IModuleArrangementData KnittingArrangement, IEnumerable<ErrorItem>? Errors)> kas = new List<(string Name, IModuleArrangementData KnittingArrangement, IEnumerable<ErrorItem>? Errors)>();
             knittingArrangeElements = kas;
             groupDescription.Descriptors
-                .Where(a => a.ProjectKind == Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.KnittingArrangement)
+                .Where(a => a.ProjectKind == Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.ModuleArrangement)
                 .ForEach(a =>
                 {
                     FileReport.Init();

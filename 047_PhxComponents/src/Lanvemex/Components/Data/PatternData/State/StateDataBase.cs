@@ -39,7 +39,7 @@ namespace Phx.Components.Data.PatternData.State
             #endregion
             #region обрабатываем используемые управляющие данные состояния
             // обрабатываем таблицу комбинации решеток
-            var ca = defaultControlDataOfState.Get<IControlDataCA>(ControlDataKind.DATA_KIND_CA);
+            var ca = defaultControlDataOfState.Get<IControlDataCA>(ControlDataKind.CA);
             // если в таблице используется комбинация решеток
             if (ca.Key.HasValue && ca.Key.Value.Key != 0)
             {
@@ -50,7 +50,7 @@ namespace Phx.Components.Data.PatternData.State
             }
 
             // обрабатываем таблицу комбинации нитеводителей
-            var ma = defaultControlDataOfState.Get<IControlDataMa>(ControlDataKind.DATA_KIND_MA);
+            var ma = defaultControlDataOfState.Get<IControlDataMa>(ControlDataKind.MA);
             // если в таблице используется комбинация нитеводителей
             if (ma.Key.HasValue && ma.Key.Value.Key != 0)
             {
@@ -61,21 +61,21 @@ namespace Phx.Components.Data.PatternData.State
             }
 
             // обрабатываем таблицу опускания главной системы вязания
-            var takeDownMain = defaultControlDataOfState.Get<IControlDataTakeDownMain>(ControlDataKind.DATA_KIND_TAKE_DOWN_MAIN);
+            var takeDownMain = defaultControlDataOfState.Get<IControlDataTakeDownMain>(ControlDataKind.TakeDownMain);
             // если в таблице используется опускание главной системы вязания
             if (takeDownMain.Key.HasValue && takeDownMain.Key.Value.Key != 0)
                 // добавляем ключ в таблицу опускания главной системы вязания
                 tableKeys[(int)TableKind.TakeDownMain].Add(takeDownMain.Key.Value);
 
             // обрабатываем таблицу опускания вспомогательной системы вязания
-            var takeDownAuxiliary = defaultControlDataOfState.Get<IControlDataTakeDownAuxiliary>(ControlDataKind.DATA_KIND_TAKE_DOWN_AUXILIARY);
+            var takeDownAuxiliary = defaultControlDataOfState.Get<IControlDataTakeDownAuxiliary>(ControlDataKind.TakeDownAuxiliary);
             // если в таблице используется опускание вспомогательной системы вязания
             if (takeDownAuxiliary.Key.HasValue && takeDownAuxiliary.Key.Value.Key != 0)
                 // добавляем ключ в таблицу опускания вспомогательной системы вязания
                 tableKeys[(int)TableKind.TakeDownAuxiliary].Add(takeDownAuxiliary.Key.Value);
 
             // обрабатываем таблицу скорости каретки
-            var carriageSpeed = defaultControlDataOfState.Get<IControlDataCarriageSpeed>(ControlDataKind.DATA_KIND_CARRIAGE_SPEED);
+            var carriageSpeed = defaultControlDataOfState.Get<IControlDataCarriageSpeed>(ControlDataKind.CarriageSpeed);
             // если в таблице используется скорость каретки
             if (carriageSpeed.Key.HasValue && carriageSpeed.Key.Value.Key != 0)
                 // добавляем ключ в таблицу скорости каретки
@@ -83,7 +83,7 @@ namespace Phx.Components.Data.PatternData.State
 
 
             // обрабатываем таблицу поставщиков
-            var provider = defaultControlDataOfState.Get<IControlDataFournisseur>(ControlDataKind.DATA_KIND_FOURNISSEUR);
+            var provider = defaultControlDataOfState.Get<IControlDataFournisseur>(ControlDataKind.Fournisseur);
             // если в таблице используется поставщик
             if (provider.Key.HasValue && provider.Key.Value.Key != 0)
                 // добавляем ключ в таблицу поставщиков
@@ -91,126 +91,126 @@ namespace Phx.Components.Data.PatternData.State
 
 
             // обрабатываем перечень таблиц печати
-            var sintralPrint = defaultControlDataOfState.Get<IControlDataSintralPrint>(ControlDataKind.DATA_KIND_SINTRAL_PRINT);
+            var sintralPrint = defaultControlDataOfState.Get<IControlDataSintralPrint>(ControlDataKind.SintralPrint);
             // проходим все ключи таблиц
             foreach (var key in sintralPrint.Keys)
                 // добавляем найденный ключ
                 tableKeys[(int)TableKind.SintralPrint].Add(key);
 
             // обрабатываем таблицы циклов
-            var cycles = defaultControlDataOfState.Get<IControlDataCycles>(ControlDataKind.DATA_KIND_CYCLES);
+            var cycles = defaultControlDataOfState.Get<IControlDataCycles>(ControlDataKind.Cycles);
             // проходим все ключи таблиц
             foreach (var key in cycles.Keys)
                 // добавляем найденный ключ
                 tableKeys[(int)TableKind.Cycle].Add(key);
 
             // обрабатываем таблицу функции выбора
-            var selectionFunction = defaultControlDataOfState.Get<IControlDataSintralFunction>(ControlDataKind.DATA_KIND_SINTRAL_FUNCTION);
+            var selectionFunction = defaultControlDataOfState.Get<IControlDataSintralFunction>(ControlDataKind.SintralFunction);
             // если в таблице используется функция выбора
             if (selectionFunction.Key.HasValue && selectionFunction.Key.Value.Key != 0)
                 // добавляем ключ в таблицу функции выбора
                 tableKeys[(int)TableKind.TableSelectionFunctionKind].Add(selectionFunction.Key.Value);
 
             // обрабатываем таблицу длины стежка
-            var stitchLengthFront = defaultControlDataOfState.Get<IControlDataStitchLengthFront>(ControlDataKind.DATA_KIND_STITCH_LENGTH_FRONT);
+            var stitchLengthFront = defaultControlDataOfState.Get<IControlDataStitchLengthFront>(ControlDataKind.StitchLengthFront);
             // если в таблице используется длина стежка
             if (stitchLengthFront.Key.HasValue && stitchLengthFront.Key.Value.Key != 0)
                 // добавляем ключ в таблицу длины стежка
                 tableKeys[(int)TableKind.StitchLength].Add(stitchLengthFront.Key.Value);
 
             // обрабатываем таблицу длины стежка
-            var stitchLengthRear = defaultControlDataOfState.Get<IControlDataStitchLengthRear>(ControlDataKind.DATA_KIND_STITCH_LENGTH_REAR);
+            var stitchLengthRear = defaultControlDataOfState.Get<IControlDataStitchLengthRear>(ControlDataKind.StitchLengthRear);
             // если в таблице используется длина стежка
             if (stitchLengthRear.Key.HasValue && stitchLengthRear.Key.Value.Key != 0)
                 // добавляем ключ в таблицу длины стежка
                 tableKeys[(int)TableKind.StitchLength].Add(stitchLengthRear.Key.Value);
 
             // обрабатываем таблицу длины второго яруса стежка
-            var stitchLengthSecondFront = defaultControlDataOfState.Get<IControlDataStitchLengthSecondFront>(ControlDataKind.DATA_KIND_STITCH_LENGTH_SECOND_FRONT);
+            var stitchLengthSecondFront = defaultControlDataOfState.Get<IControlDataStitchLengthSecondFront>(ControlDataKind.StitchLengthSecondFront);
             // если в таблице используется длина стежка
             if (stitchLengthSecondFront.Key.HasValue && stitchLengthSecondFront.Key.Value.Key != 0)
                 // добавляем ключ в таблицу длины стежка
                 tableKeys[(int)TableKind.StitchLengthSecond].Add(stitchLengthSecondFront.Key.Value);
 
             // обрабатываем таблицу длины второго яруса стежка
-            var stitchLengthSecondRear = defaultControlDataOfState.Get<IControlDataStitchLengthSecondRear>(ControlDataKind.DATA_KIND_STITCH_LENGTH_SECOND_REAR);
+            var stitchLengthSecondRear = defaultControlDataOfState.Get<IControlDataStitchLengthSecondRear>(ControlDataKind.StitchLengthSecondRear);
             // если в таблице используется длина стежка
             if (stitchLengthSecondRear.Key.HasValue && stitchLengthSecondRear.Key.Value.Key != 0)
                 // добавляем ключ в таблицу длины стежка
                 tableKeys[(int)TableKind.StitchLengthSecond].Add(stitchLengthSecondRear.Key.Value);
 
             // обрабатываем таблицу величины возврата
-            var reclaimingFront = defaultControlDataOfState.Get<IControlDataReclaimingFront>(ControlDataKind.DATA_KIND_RECLAIMING_FRONT);
+            var reclaimingFront = defaultControlDataOfState.Get<IControlDataReclaimingFront>(ControlDataKind.ReclaimingFront);
             // если в таблице используется величина возврата
             if (reclaimingFront.Key.HasValue && reclaimingFront.Key.Value.Key != 0)
                 // добавляем ключ в таблицу величины возврата
                 tableKeys[(int)TableKind.Reclaiming].Add(reclaimingFront.Key.Value);
 
             // обрабатываем таблицу величины возврата
-            var reclaimingRear = defaultControlDataOfState.Get<IControlDataReclaimingRear>(ControlDataKind.DATA_KIND_RECLAIMING_REAR);
+            var reclaimingRear = defaultControlDataOfState.Get<IControlDataReclaimingRear>(ControlDataKind.ReclaimingRear);
             // если в таблице используется величина возврата
             if (reclaimingRear.Key.HasValue && reclaimingRear.Key.Value.Key != 0)
                 // добавляем ключ в таблицу величины возврата
                 tableKeys[(int)TableKind.Reclaiming].Add(reclaimingRear.Key.Value);
 
             // обрабатываем таблицу ydi
-            var ydi = defaultControlDataOfState.Get<IControlDataYdi>(ControlDataKind.DATA_KIND_YDI);
+            var ydi = defaultControlDataOfState.Get<IControlDataYdi>(ControlDataKind.Ydi);
             // если в таблице используется ydi
             if (ydi.Key.HasValue && ydi.Key.Value.Key != 0)
                 // добавляем ключ в таблицу ydi
                 tableKeys[(int)TableKind.Ydi].Add(ydi.Key.Value);
 
             // обрабатываем таблицу коррекции диаметра пружины платины
-            var presserFootCorrection = defaultControlDataOfState.Get<IControlDataPresserFootCorrection>(ControlDataKind.DATA_KIND_PRESSER_FOOT_CORRECTION);
+            var presserFootCorrection = defaultControlDataOfState.Get<IControlDataPresserFootCorrection>(ControlDataKind.PresserFootCorrection);
             // если в таблице используется коррекция диаметра пружины платины
             if (presserFootCorrection.Key.HasValue && presserFootCorrection.Key.Value.Key != 0)
                 // добавляем ключ в таблицу коррекции диаметра пружины платины
                 tableKeys[(int)TableKind.PresserFootCorrection].Add(presserFootCorrection.Key.Value);
 
             // обрабатываем таблицу YPI
-            var ypi = defaultControlDataOfState.Get<IControlDataYpi>(ControlDataKind.DATA_KIND_YPI);
+            var ypi = defaultControlDataOfState.Get<IControlDataYpi>(ControlDataKind.Ypi);
             // если в таблице используется YPI
             if (ypi.Key.HasValue && ypi.Key.Value.Key != 0)
                 // добавляем ключ в таблицу YPI
                 tableKeys[(int)TableKind.Ypi].Add(ypi.Key.Value);
 
             // обрабатываем таблицу YCI
-            var yci = defaultControlDataOfState.Get<IControlDataYci>(ControlDataKind.DATA_KIND_YCI);
+            var yci = defaultControlDataOfState.Get<IControlDataYci>(ControlDataKind.Yci);
             // если в таблице используется YCI
             if (yci.Key.HasValue && yci.Key.Value.Key != 0)
                 // добавляем ключ в таблицу YCI
                 tableKeys[(int)TableKind.Yci].Add(yci.Key.Value);
 
             // обрабатываем таблицу YCLI
-            var ycli = defaultControlDataOfState.Get<IControlDataYcli>(ControlDataKind.DATA_KIND_YCLI);
+            var ycli = defaultControlDataOfState.Get<IControlDataYcli>(ControlDataKind.Ycli);
             // если в таблице используется YCLI
             if (ycli.Key.HasValue && ycli.Key.Value.Key != 0)
                 // добавляем ключ в таблицу YCLI
                 tableKeys[(int)TableKind.Ycli].Add(ycli.Key.Value);
 
             // обрабатываем таблицу коррекции задвижки
-            var rackingCorrection = defaultControlDataOfState.Get<IControlDataRackingCorrection>(ControlDataKind.DATA_KIND_RACKING_CORRECTION);
+            var rackingCorrection = defaultControlDataOfState.Get<IControlDataRackingCorrection>(ControlDataKind.RackingCorrection);
             // если в таблице используется UVTO
             if (rackingCorrection.Key.HasValue && rackingCorrection.Key.Value.Key != 0)
                 // добавляем ключ в таблицу UVTO
                 tableKeys[(int)TableKind.RackingCorrection].Add(rackingCorrection.Key.Value);
 
             // обрабатываем таблицу коррекции диаметра пружины платины
-            presserFootCorrection = defaultControlDataOfState.Get<IControlDataPresserFootCorrection>(ControlDataKind.DATA_KIND_PRESSER_FOOT_CORRECTION);
+            presserFootCorrection = defaultControlDataOfState.Get<IControlDataPresserFootCorrection>(ControlDataKind.PresserFootCorrection);
             // если в таблице используется коррекция диаметра пружины платины
             if (presserFootCorrection.Key.HasValue && presserFootCorrection.Key.Value.Key != 0)
                 // добавляем ключ в таблицу коррекции диаметра пружины платины
                 tableKeys[(int)TableKind.PresserFootCorrection].Add(presserFootCorrection.Key.Value);
 
             // обрабатываем таблицу поставщика данных
-            provider = defaultControlDataOfState.Get<IControlDataFournisseur>(ControlDataKind.DATA_KIND_FOURNISSEUR);
+            provider = defaultControlDataOfState.Get<IControlDataFournisseur>(ControlDataKind.Fournisseur);
             // если в таблице используется поставщик данных
             if (provider.Key.HasValue && provider.Key.Value.Key != 0)
                 // добавляем ключ в таблицу поставщика данных
                 tableKeys[(int)TableKind.FournisseurIndex].Add(provider.Key.Value);
 
             // обрабатываем таблицу коррекции расстояния между игольницами
-            var distance = defaultControlDataOfState.Get<IControlDataNeedleBedDistance>(ControlDataKind.DATA_KIND_NEEDLE_BED_DISTANCE);
+            var distance = defaultControlDataOfState.Get<IControlDataNeedleBedDistance>(ControlDataKind.NeedleBedDistance);
             // если в таблице используется коррекции расстояния между игольницами
             if (distance.Key.HasValue && distance.Key.Value.Key != 0)
                 // добавляем ключ в таблицу коррекции расстояния между игольницами
@@ -270,9 +270,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается таблица комбинации решеток
-                        case ControlDataKind.DATA_KIND_CA:
+                        case ControlDataKind.CA:
                             // обрабатываем таблицу комбинации решеток
-                            var ca = row.GetOrDefault<IControlDataCA>(ControlDataKind.DATA_KIND_CA);
+                            var ca = row.GetOrDefault<IControlDataCA>(ControlDataKind.CA);
                             // если в таблице используется комбинация решеток
                             if (ca.Key.HasValue && ca.Key.Value.Key != 0)
                                 // блокируем доступ к музыкальным таблицам
@@ -288,9 +288,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается таблица комбинации нитеводителей
-                        case ControlDataKind.DATA_KIND_MA:
+                        case ControlDataKind.MA:
                             // обрабатываем таблицу комбинации нитеводителей
-                            var ma = row.GetOrDefault<IControlDataMa>(ControlDataKind.DATA_KIND_MA);
+                            var ma = row.GetOrDefault<IControlDataMa>(ControlDataKind.MA);
                             // если в таблице используется комбинация нитеводителей
                             if (ma.Key.HasValue && ma.Key.Value.Key != 0)
                                 // блокируем доступ к музыкальным таблицам
@@ -306,9 +306,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается таблица опускания главной системы вязания
-                        case ControlDataKind.DATA_KIND_TAKE_DOWN_MAIN:
+                        case ControlDataKind.TakeDownMain:
                             // обрабатываем таблицу опускания главной системы вязания
-                            var takeDownMain = row.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.DATA_KIND_TAKE_DOWN_MAIN);
+                            var takeDownMain = row.GetOrDefault<IControlDataTakeDownMain>(ControlDataKind.TakeDownMain);
                             // если в таблице используется опускание главной системы вязания
                             if (takeDownMain.Key.HasValue && takeDownMain.Key.Value.Key != 0)
                                 // блокируем доступ к таблице комбинаций опусканий главной вязальной системы
@@ -320,9 +320,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается таблица опускания вспомогательной системы вязания
-                        case ControlDataKind.DATA_KIND_TAKE_DOWN_AUXILIARY:
+                        case ControlDataKind.TakeDownAuxiliary:
                             // обрабатываем таблицу опускания вспомогательной системы вязания
-                            var takeDownAuxiliary = row.GetOrDefault<IControlDataTakeDownAuxiliary>(ControlDataKind.DATA_KIND_TAKE_DOWN_AUXILIARY);
+                            var takeDownAuxiliary = row.GetOrDefault<IControlDataTakeDownAuxiliary>(ControlDataKind.TakeDownAuxiliary);
                             // если в таблице используется опускание вспомогательной системы вязания
                             if (takeDownAuxiliary.Key.HasValue && takeDownAuxiliary.Key.Value.Key != 0)
                                 // блокируем доступ к таблице комбинаций опусканий вспомогательной вязальной системы
@@ -333,9 +333,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается таблица скорости вязания
-                        case ControlDataKind.DATA_KIND_CARRIAGE_SPEED:
+                        case ControlDataKind.CarriageSpeed:
                             // обрабатываем таблицу скорости вязания
-                            var carriageSpeed = row.GetOrDefault<IControlDataCarriageSpeed>(ControlDataKind.DATA_KIND_CARRIAGE_SPEED);
+                            var carriageSpeed = row.GetOrDefault<IControlDataCarriageSpeed>(ControlDataKind.CarriageSpeed);
                             // если в таблице используется скорость каретки
                             if (carriageSpeed.Key.HasValue && carriageSpeed.Key.Value.Key != 0)
                                 // блокируем доступ к таблице скорости каретки
@@ -345,9 +345,9 @@ namespace Phx.Components.Data.PatternData.State
                             // выходим из обработки
                             break;
                         // если обрабатывается таблица печати
-                        case ControlDataKind.DATA_KIND_SINTRAL_PRINT:
+                        case ControlDataKind.SintralPrint:
                             // обрабатываем таблицу печати
-                            var sintralPrint = row.GetOrDefault<IControlDataSintralPrint>(ControlDataKind.DATA_KIND_SINTRAL_PRINT);
+                            var sintralPrint = row.GetOrDefault<IControlDataSintralPrint>(ControlDataKind.SintralPrint);
 
                             // проходим все ключи таблиц
                             foreach (var key in sintralPrint.Keys)
@@ -362,9 +362,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается таблица циклов
-                        case ControlDataKind.DATA_KIND_CYCLES:
+                        case ControlDataKind.Cycles:
                             // обрабатываем таблицу циклов
-                            var cycles = row.GetOrDefault<IControlDataCycles>(ControlDataKind.DATA_KIND_CYCLES);
+                            var cycles = row.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles);
 
                             // проходим все ключи таблиц
                             foreach (var key in cycles.Keys)
@@ -379,9 +379,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается таблица функции выбора
-                        case ControlDataKind.DATA_KIND_SINTRAL_FUNCTION:
+                        case ControlDataKind.SintralFunction:
                             // обрабатываем таблицу функции выбора
-                            var selectionFunction = row.GetOrDefault<IControlDataSintralFunction>(ControlDataKind.DATA_KIND_SINTRAL_FUNCTION);
+                            var selectionFunction = row.GetOrDefault<IControlDataSintralFunction>(ControlDataKind.SintralFunction);
                             // если в таблице используется функция выбора
                             if (selectionFunction.Key.HasValue && selectionFunction.Key.Value.Key != 0)
                                 // блокируем доступ к таблице функции выбора
@@ -393,9 +393,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается данные длины стежка переднего переплетенияя
-                        case ControlDataKind.DATA_KIND_STITCH_LENGTH_FRONT:
+                        case ControlDataKind.StitchLengthFront:
                             // обрабатываем таблицу длины стежка переднего переплетенияя
-                            var stitchLengthFront = row.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.DATA_KIND_STITCH_LENGTH_FRONT);
+                            var stitchLengthFront = row.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.StitchLengthFront);
                             // если в таблице используется длина стежка
                             if (stitchLengthFront.Key.HasValue && stitchLengthFront.Key.Value.Key != 0)
                                 // блокируем доступ к таблице длин стежков
@@ -407,9 +407,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается данные длины стежка заднего переплетения
-                        case ControlDataKind.DATA_KIND_STITCH_LENGTH_REAR:
+                        case ControlDataKind.StitchLengthRear:
                             // обрабатываем таблицу длины стежка заднего переплетения
-                            var stitchLengthRear = row.GetOrDefault<IControlDataStitchLengthRear>(ControlDataKind.DATA_KIND_STITCH_LENGTH_REAR);
+                            var stitchLengthRear = row.GetOrDefault<IControlDataStitchLengthRear>(ControlDataKind.StitchLengthRear);
                             // если в таблице используется длина стежка
                             if (stitchLengthRear.Key.HasValue && stitchLengthRear.Key.Value.Key != 0)
                                 // блокируем доступ к таблице длин стежков
@@ -420,9 +420,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается таблица длины стежка второго яруса переднего переплетенияя
-                        case ControlDataKind.DATA_KIND_STITCH_LENGTH_SECOND_FRONT:
+                        case ControlDataKind.StitchLengthSecondFront:
                             // обрабатываем длину стежка второго яруса переднего переплетенияя
-                            var stitchLengthSecondFront = row.GetOrDefault<IControlDataStitchLengthSecondFront>(ControlDataKind.DATA_KIND_STITCH_LENGTH_SECOND_FRONT);
+                            var stitchLengthSecondFront = row.GetOrDefault<IControlDataStitchLengthSecondFront>(ControlDataKind.StitchLengthSecondFront);
                             // если в таблице используется длина стежка
                             if (stitchLengthSecondFront.Key.HasValue && stitchLengthSecondFront.Key.Value.Key != 0)
                                 // блокируем доступ к таблице длин стежков
@@ -434,9 +434,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается данные длины стежка второго яруса заднего переплетения
-                        case ControlDataKind.DATA_KIND_STITCH_LENGTH_SECOND_REAR:
+                        case ControlDataKind.StitchLengthSecondRear:
                             // обрабатываем длину стежка второго яруса заднего переплетения
-                            var stitchLengthSecondRear = row.GetOrDefault<IControlDataStitchLengthSecondRear>(ControlDataKind.DATA_KIND_STITCH_LENGTH_SECOND_REAR);
+                            var stitchLengthSecondRear = row.GetOrDefault<IControlDataStitchLengthSecondRear>(ControlDataKind.StitchLengthSecondRear);
                             // если в таблице используется длина стежка
                             if (stitchLengthSecondRear.Key.HasValue && stitchLengthSecondRear.Key.Value.Key != 0)
                                 // блокируем доступ к таблице длин стежков
@@ -447,9 +447,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается данные величины возврата переднего яруса
-                        case ControlDataKind.DATA_KIND_RECLAIMING_FRONT:
+                        case ControlDataKind.ReclaimingFront:
                             // обрабатываем таблицу величины возврата переднего яруса
-                            var reclaimingFront = row.GetOrDefault<IControlDataReclaimingFront>(ControlDataKind.DATA_KIND_RECLAIMING_FRONT);
+                            var reclaimingFront = row.GetOrDefault<IControlDataReclaimingFront>(ControlDataKind.ReclaimingFront);
                             // если в таблице используется величина возврата
                             if (reclaimingFront.Key.HasValue && reclaimingFront.Key.Value.Key != 0)
                                 // блокируем доступ к таблице таблице переднего яруса
@@ -461,9 +461,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается данные величины возврата заднего яруса
-                        case ControlDataKind.DATA_KIND_RECLAIMING_REAR:
+                        case ControlDataKind.ReclaimingRear:
                             // обрабатываем таблицу величины возврата заднего яруса
-                            var reclaimingRear = row.GetOrDefault<IControlDataReclaimingRear>(ControlDataKind.DATA_KIND_RECLAIMING_REAR);
+                            var reclaimingRear = row.GetOrDefault<IControlDataReclaimingRear>(ControlDataKind.ReclaimingRear);
                             // если в таблице используется величина возврата
                             if (reclaimingRear.Key.HasValue && reclaimingRear.Key.Value.Key != 0)
                                 // блокируем доступ к таблице таблице заднего яруса
@@ -475,9 +475,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается таблица ydi
-                        case ControlDataKind.DATA_KIND_YDI:
+                        case ControlDataKind.Ydi:
                             // обрабатываем таблицу ydi
-                            var ydi = row.GetOrDefault<IControlDataYdi>(ControlDataKind.DATA_KIND_YDI);
+                            var ydi = row.GetOrDefault<IControlDataYdi>(ControlDataKind.Ydi);
                             // если в таблице используется
                             if (ydi.Key.HasValue && ydi.Key.Value.Key != 0)
                                 // блокируем доступ к таблице
@@ -489,9 +489,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается таблица коррекции диаметра пружины платины
-                        case ControlDataKind.DATA_KIND_PRESSER_FOOT_CORRECTION:
+                        case ControlDataKind.PresserFootCorrection:
                             // обрабатываем таблицу коррекции диаметра пружины платины
-                            var presserFootCorrection = row.GetOrDefault<IControlDataPresserFootCorrection>(ControlDataKind.DATA_KIND_PRESSER_FOOT_CORRECTION);
+                            var presserFootCorrection = row.GetOrDefault<IControlDataPresserFootCorrection>(ControlDataKind.PresserFootCorrection);
                             // если в таблице используется коррекция диаметра пружины платины
                             if (presserFootCorrection.Key.HasValue && presserFootCorrection.Key.Value.Key != 0)
                                 // блокируем доступ к таблице
@@ -503,9 +503,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается таблица коррекции расстояния между игольницами
-                        case ControlDataKind.DATA_KIND_NEEDLE_BED_DISTANCE:
+                        case ControlDataKind.NeedleBedDistance:
                             // обрабатываем таблицу коррекции расстояния между игольницами
-                            var distance = row.GetOrDefault<IControlDataNeedleBedDistance>(ControlDataKind.DATA_KIND_NEEDLE_BED_DISTANCE);
+                            var distance = row.GetOrDefault<IControlDataNeedleBedDistance>(ControlDataKind.NeedleBedDistance);
                             // если в таблице используется коррекции расстояния между игольницами
                             if (distance.Key.HasValue && distance.Key.Value.Key != 0)
                                 // блокируем доступ к таблице
@@ -517,9 +517,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается таблица YPI
-                        case ControlDataKind.DATA_KIND_YPI:
+                        case ControlDataKind.Ypi:
                             // обрабатываем таблицу YPI
-                            var ypi = row.GetOrDefault<IControlDataYpi>(ControlDataKind.DATA_KIND_YPI);
+                            var ypi = row.GetOrDefault<IControlDataYpi>(ControlDataKind.Ypi);
                             // если в таблице используется YPI
                             if (ypi.Key.HasValue && ypi.Key.Value.Key != 0)
                                 // блокируем доступ к таблице
@@ -531,9 +531,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается таблица YCI
-                        case ControlDataKind.DATA_KIND_YCI:
+                        case ControlDataKind.Yci:
                             // обрабатываем таблицу YCI
-                            var yci = row.GetOrDefault<IControlDataYci>(ControlDataKind.DATA_KIND_YCI);
+                            var yci = row.GetOrDefault<IControlDataYci>(ControlDataKind.Yci);
                             // если в таблице используется YCI
                             if (yci.Key.HasValue && yci.Key.Value.Key != 0)
                                 // блокируем доступ к таблице
@@ -545,9 +545,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается таблица YCLI
-                        case ControlDataKind.DATA_KIND_YCLI:
+                        case ControlDataKind.Ycli:
                             // обрабатываем таблицу YCLI
-                            var ycli = row.GetOrDefault<IControlDataYcli>(ControlDataKind.DATA_KIND_YCLI);
+                            var ycli = row.GetOrDefault<IControlDataYcli>(ControlDataKind.Ycli);
                             // если в таблице используется YCLI
                             if (ycli.Key.HasValue && ycli.Key.Value.Key != 0)
                                 // блокируем доступ к таблице
@@ -559,9 +559,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается протокол строк вывода
-                        case ControlDataKind.DATA_KIND_ROW_RANGE:
+                        case ControlDataKind.RowRangeMarks:
                             // обрабатываем таблицу используемых меток вывода
-                            var outputReference = row.GetOrDefault<IControlDataRowRangeMarks>(ControlDataKind.DATA_KIND_ROW_RANGE);
+                            var outputReference = row.GetOrDefault<IControlDataRowRangeMarks>(ControlDataKind.RowRangeMarks);
                             // запоминаем используемые метки вывода
                             foreach (var markKey in outputReference.Keys)
                                 // блокируем доступ к таблице маркеров отрисовки
@@ -573,9 +573,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается таблица коррекции задвижки
-                        case ControlDataKind.DATA_KIND_RACKING_CORRECTION:
+                        case ControlDataKind.RackingCorrection:
                             // обрабатываем таблицу коррекции задвижки
-                            var rackingCorrection = row.GetOrDefault<IControlDataRackingCorrection>(ControlDataKind.DATA_KIND_RACKING_CORRECTION);
+                            var rackingCorrection = row.GetOrDefault<IControlDataRackingCorrection>(ControlDataKind.RackingCorrection);
                             // если в таблице используется UVTO
                             if (rackingCorrection.Key.HasValue && rackingCorrection.Key.Value.Key != 0)
                                 // блокируем доступ к таблице
@@ -587,9 +587,9 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается таблица поставщика данных
-                        case ControlDataKind.DATA_KIND_FOURNISSEUR:
+                        case ControlDataKind.Fournisseur:
                             // обрабатываем таблицу поставщика данных
-                            var provider = row.GetOrDefault<IControlDataFournisseur>(ControlDataKind.DATA_KIND_FOURNISSEUR);
+                            var provider = row.GetOrDefault<IControlDataFournisseur>(ControlDataKind.Fournisseur);
                             // если в таблице используется поставщик данных
                             if (provider.Key.HasValue && provider.Key.Value.Key != 0)
                                 // блокируем доступ к таблице
@@ -876,9 +876,9 @@ namespace Phx.Components.Data.PatternData.State
                     switch (usedControlData)
                     {
                         // если обрабатывается циклы переключения столбца
-                        case ControlDataKind.DATA_KIND_COLUMN_CYCLES:
+                        case ControlDataKind.ColumnCycles:
                             // обрабатываем таблицу циклов столбца
-                            var columnCounts = column.GetOrDefault<IControlDataColumnCycles>(ControlDataKind.DATA_KIND_COLUMN_CYCLES);
+                            var columnCounts = column.GetOrDefault<IControlDataColumnCycles>(ControlDataKind.ColumnCycles);
 
                             // проходим все ключи таблиц
                             foreach (var key in columnCounts.Keys)

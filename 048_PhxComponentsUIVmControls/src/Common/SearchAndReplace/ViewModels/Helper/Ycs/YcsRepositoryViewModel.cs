@@ -97,7 +97,7 @@ public class YcsRepositoryViewModel : BindingBase, IRepository<YcsItemViewModel>
         {
             // Rows without YCs control data are expected to give an empty set from GetOrDefault,
             // adding nothing.
-            foreach (IControlDataYc controlDataYc in row.GetOrDefault<IControlDataYcs>(ControlDataKind.YCs))
+            foreach (IControlDataYc controlDataYc in row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs))
             {
                 usedItems.Add(controlDataYc.YcColorKey);
             }

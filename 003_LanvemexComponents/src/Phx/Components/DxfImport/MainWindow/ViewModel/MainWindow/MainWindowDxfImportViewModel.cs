@@ -1093,7 +1093,7 @@ namespace Phx.Components.DxfImport.MainWindow.ViewModel.MainWindow
 
         private void OnNewGradingShapeCommandExecute()
         {
-            DoDxfImport(PatternProjectKind.GradingShape);
+            DoDxfImport(PatternProjectKind.GradingShapes);
         }
 
         private bool OnNewShapeCommandCanExecute(object obj)
@@ -1103,12 +1103,12 @@ namespace Phx.Components.DxfImport.MainWindow.ViewModel.MainWindow
 
         private void OnNewShapeCommandExecute()
         {
-            DoDxfImport(PatternProjectKind.Shape);
+            DoDxfImport(PatternProjectKind.LineShapes);
         }
 
         private void OnNewShapeKwCommandExecute()
         {
-            DoDxfImport(PatternProjectKind.ShapeKw);
+            DoDxfImport(PatternProjectKind.LineShapesKw);
         }
 
         private void OnMoveShapeCommandExecute()

@@ -76,7 +76,7 @@ internal static class RepositoryItemExtension
         // relies on the kind matching the interface.
         switch (item.Kind)
         {
-            case ControlDataKind.ColJacquardNo:
+            case ControlDataKind.JacquardNumber:
             case ControlDataKind.StrokeNumber:
             case ControlDataKind.SintralRowNo:
                 // These number kinds share a single row description built from the row under the
@@ -300,7 +300,7 @@ internal static class RepositoryItemExtension
         var visualRowNumber = rowDataBase.VisualRowNumber;
         var rowId = rowDataBase.RowId;
         var controlDataStrokeNumber = rowDataBase.GetOrDefault<IControlDataStrokeNumber>(ControlDataKind.StrokeNumber);
-        var controlDataJacquardNumber = rowDataBase.GetOrDefault<IControlDataJacquardNumber>(ControlDataKind.ColJacquardNo);
+        var controlDataJacquardNumber = rowDataBase.GetOrDefault<IControlDataJacquardNumber>(ControlDataKind.JacquardNumber);
         var controlDataSintralRowNo = rowDataBase.GetOrDefault<IControlDataSintralRowNo>(ControlDataKind.SintralRowNo);
 
         // correction in case of LN22 and LnaSpace
