@@ -544,6 +544,7 @@ public enum TableColorTypes
 /// </summary>
 public enum TableItemCarriageSpeedType
 {
+    Undefined = 0, // the zero value that names no type (the setup importer reads it as "not set")
     Direct = 1,
     Index = 2,
     MSEC0 = 3,
