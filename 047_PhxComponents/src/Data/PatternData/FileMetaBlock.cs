@@ -534,8 +534,8 @@ namespace Phx.Components.Data.PatternData
 
 			public ModuleTypes Type
 			{
-				// An unknown or missing type reads as ModuleTypes.Pattern.
-				get => Enum.TryParse(GetValue(XmlTags.Type), out ModuleTypes result) ? result : ModuleTypes.Pattern;
+				// An unknown or missing type reads as ModuleTypes.DrawingModule.
+				get => Enum.TryParse(GetValue(XmlTags.Type), out ModuleTypes result) ? result : ModuleTypes.DrawingModule;
 
 				set => SetValue(XmlTags.Type, value.ToString());
 			}
