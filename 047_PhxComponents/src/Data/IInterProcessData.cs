@@ -42,6 +42,10 @@ namespace Phx.Components.Data
     void SetRepositoryDataChanged(XElement value);
     void RegisterNotifyRepositoryDataChanged(Action<InterProcessDataKey> callback);
     void UnregisterNotifyRepositoryDataChanged(Action<InterProcessDataKey> callback);
+    string GetTeamDepotNetworkPath();
+    string GetKnittingExplorerTeamRepositoryServer();
+    int GetKnittingExplorerTeamRepositoryServerPort();
+    string GetKnittingExplorerTeamRepositoryWriteAccessKey();
     string GetNewShapeSizesDialogPosition();
     void SetNewShapeSizesDialogPosition(string value);
     Guid GetSelectionInKnitExplorer();

@@ -12,7 +12,7 @@ namespace Phx.Components.Data
 		{
 			// Writes string.Empty, the same value GetLastDisplayOptionTableFormBorderColor-style
 			// getters use as fallback, so a reset key and a never-set key read alike.
-			SetValue(InterProcessDataKey.LastDisplayOptionTableFormBorderColor, string.Empty, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.LastDisplayOptionTableFormBorderColor, string.Empty, isVersionIndependend: false);
 		}
 
 		/// <summary>
@@ -54,9 +54,9 @@ namespace Phx.Components.Data
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.LastDisplayOptionYcViewProperties"/>.</returns>
 		public string GetLastDisplayOptionYcViewProperties()
 		{
-			// Every accessor passes useFallbackIfKeyUnknown: false. Reads of a missing key rely on
-			// the explicit fallbackValue given here, string.Empty.
-			return this.GetValue(InterProcessDataKey.LastDisplayOptionYcViewProperties, useFallbackIfKeyUnknown: false, fallbackValue: string.Empty);
+			// Every accessor passes isVersionIndependend: false. Reads of a missing key rely on
+			// the explicit defaultValue given here, string.Empty.
+			return this.GetValue(InterProcessDataKey.LastDisplayOptionYcViewProperties, isVersionIndependend: false, defaultValue: string.Empty);
 		}
 		/// <summary>
 		/// Set last properties of last yarn carrier view, as xml serialized data.
@@ -66,7 +66,7 @@ namespace Phx.Components.Data
 		{
 			// Any string is stored as given, and no XML check is made here. Readers of this key
 			// must cope with content that does not parse.
-			SetValue(InterProcessDataKey.LastDisplayOptionYcViewProperties, value, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.LastDisplayOptionYcViewProperties, value, isVersionIndependend: false);
 		}
 		/// <summary>
 		/// Reset this configuration value to it's default value. Simply setting it to default() of CS-Language is misleading in some cases.
@@ -74,7 +74,7 @@ namespace Phx.Components.Data
 		/// </summary>
 		public void ResetToDefaultLastDisplayOptionYcViewProperties()
 		{
-			SetValue(InterProcessDataKey.LastDisplayOptionYcViewProperties, string.Empty, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.LastDisplayOptionYcViewProperties, string.Empty, isVersionIndependend: false);
 		}
 
 		/// <summary>
@@ -115,7 +115,7 @@ namespace Phx.Components.Data
 		public string GetLastDisplayContainerTableShapeLine()
 		{
 			// Returns string.Empty when unset, which callers must treat like "no lines".
-			return this.GetValue(InterProcessDataKey.LastDisplayContainerTableShapeLine, useFallbackIfKeyUnknown: false, fallbackValue: string.Empty);
+			return this.GetValue(InterProcessDataKey.LastDisplayContainerTableShapeLine, isVersionIndependend: false, defaultValue: string.Empty);
 		}
 		/// <summary>
 		/// (Yarn Carrier Perspective, Master Mode only) Set marked lines with physical drawing area.
@@ -123,7 +123,7 @@ namespace Phx.Components.Data
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.LastDisplayContainerTableShapeLine"/>.</returns>
 		public void SetLastDisplayContainerTableShapeLine(string value)
 		{
-			SetValue(InterProcessDataKey.LastDisplayContainerTableShapeLine, value, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.LastDisplayContainerTableShapeLine, value, isVersionIndependend: false);
 		}
 		/// <summary>
 		/// Reset this configuration value to it's default value. Simply setting it to default() of CS-Language is misleading in some cases.
@@ -135,7 +135,7 @@ namespace Phx.Components.Data
 		public void ResetToDefaultLastDisplayContainerTableShapeLine()
 		{
 			// Resets to string.Empty, the same value the getter falls back to.
-			SetValue(InterProcessDataKey.LastDisplayContainerTableShapeLine, string.Empty, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.LastDisplayContainerTableShapeLine, string.Empty, isVersionIndependend: false);
 		}
 
 		/// <summary>
@@ -176,7 +176,7 @@ namespace Phx.Components.Data
 		{
 			// The fallback is string.Empty, matching
 			// ResetToDefaultLastDisplayContainerTableFormMarks.
-			return this.GetValue(InterProcessDataKey.LastDisplayContainerTableFormMarks, useFallbackIfKeyUnknown: false, fallbackValue: string.Empty);
+			return this.GetValue(InterProcessDataKey.LastDisplayContainerTableFormMarks, isVersionIndependend: false, defaultValue: string.Empty);
 		}
 		/// <summary>
 		/// (Yarn Carrier Perspective, Master Mode only) Per Container value from <see cref="InterProcessDataKey.LastDisplayContainerTableShapeLine"/>.
@@ -185,7 +185,7 @@ namespace Phx.Components.Data
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.LastDisplayContainerTableFormMarks"/>.</returns>
 		public void SetLastDisplayContainerTableFormMarks(string value)
 		{
-			SetValue(InterProcessDataKey.LastDisplayContainerTableFormMarks, value, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.LastDisplayContainerTableFormMarks, value, isVersionIndependend: false);
 		}
 		/// <summary>
 		/// Reset this configuration value to it's default value. Simply setting it to default() of CS-Language is misleading in some cases.
@@ -195,7 +195,7 @@ namespace Phx.Components.Data
 		public void ResetToDefaultLastDisplayContainerTableFormMarks()
 		{
 			// Resets to string.Empty, matching the getter's fallback.
-			SetValue(InterProcessDataKey.LastDisplayContainerTableFormMarks, string.Empty, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.LastDisplayContainerTableFormMarks, string.Empty, isVersionIndependend: false);
 		}
 
 		/// <summary>
@@ -234,7 +234,7 @@ namespace Phx.Components.Data
 		{
 			// The fallback is string.Empty, matching
 			// ResetToDefaultLastDisplayContainerTableFormBorderColor.
-			return this.GetValue(InterProcessDataKey.LastDisplayContainerTableFormBorderColor, useFallbackIfKeyUnknown: false, fallbackValue: string.Empty);
+			return this.GetValue(InterProcessDataKey.LastDisplayContainerTableFormBorderColor, isVersionIndependend: false, defaultValue: string.Empty);
 		}
 		/// <summary>
 		/// (Yarn Carrier Perspective, Master Mode only) Per Container value from <see cref="InterProcessDataKey.LastDisplayContainerTableShapeLine"/>.
@@ -242,7 +242,7 @@ namespace Phx.Components.Data
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.LastDisplayContainerTableFormBorderColor"/>.</returns>
 		public void SetLastDisplayContainerTableFormBorderColor(string value)
 		{
-			SetValue(InterProcessDataKey.LastDisplayContainerTableFormBorderColor, value, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.LastDisplayContainerTableFormBorderColor, value, isVersionIndependend: false);
 		}
 		/// <summary>
 		/// Reset this configuration value to it's default value. Simply setting it to default() of CS-Language is misleading in some cases.
@@ -252,7 +252,7 @@ namespace Phx.Components.Data
 		public void ResetToDefaultLastDisplayContainerTableFormBorderColor()
 		{
 			// Resets to string.Empty, matching the getter.
-			SetValue(InterProcessDataKey.LastDisplayContainerTableFormBorderColor, string.Empty, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.LastDisplayContainerTableFormBorderColor, string.Empty, isVersionIndependend: false);
 		}
 
 		/// <summary>
@@ -291,7 +291,7 @@ namespace Phx.Components.Data
 		public string GetLastDisplayContainerYcViewProperties()
 		{
 			// The fallback is string.Empty, matching the reset method for this key.
-			return this.GetValue(InterProcessDataKey.LastDisplayContainerYcViewProperties, useFallbackIfKeyUnknown: false, fallbackValue: string.Empty);
+			return this.GetValue(InterProcessDataKey.LastDisplayContainerYcViewProperties, isVersionIndependend: false, defaultValue: string.Empty);
 		}
 		/// <summary>
 		/// (Yarn Carrier Perspective, Master Mode only) Per Container value from <see cref="InterProcessDataKey.LastDisplayContainerTableShapeLine"/>.
@@ -300,7 +300,7 @@ namespace Phx.Components.Data
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.LastDisplayContainerYcViewProperties"/>.</returns>
 		public void SetLastDisplayContainerYcViewProperties(string value)
 		{
-			SetValue(InterProcessDataKey.LastDisplayContainerYcViewProperties, value, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.LastDisplayContainerYcViewProperties, value, isVersionIndependend: false);
 		}
 		/// <summary>
 		/// Reset this configuration value to it's default value. Simply setting it to default() of CS-Language is misleading in some cases.
@@ -310,7 +310,7 @@ namespace Phx.Components.Data
 		public void ResetToDefaultLastDisplayContainerYcViewProperties()
 		{
 			// Resets to string.Empty, matching the getter.
-			SetValue(InterProcessDataKey.LastDisplayContainerYcViewProperties, string.Empty, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.LastDisplayContainerYcViewProperties, string.Empty, isVersionIndependend: false);
 		}
 
 		/// <summary>
@@ -350,7 +350,7 @@ namespace Phx.Components.Data
 		public bool GetWasTableShapeLineOpenBefore()
 		{
 			// The fallback is false, so an unset key reads as "was not open before".
-			return this.GetValue(InterProcessDataKey.WasTableShapeLineOpenBefore, useFallbackIfKeyUnknown: false, fallbackValue: false);
+			return this.GetValue(InterProcessDataKey.WasTableShapeLineOpenBefore, isVersionIndependend: false, defaultValue: false);
 		}
 		/// <summary>
 		/// Did a previous yarn carrier module session happen with the open <see cref="ShapeOfWindow"/> in this perspective,
@@ -361,7 +361,7 @@ namespace Phx.Components.Data
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.WasTableShapeLineOpenBefore"/>.</returns>
 		public void SetWasTableShapeLineOpenBefore(bool value)
 		{
-			SetValue(InterProcessDataKey.WasTableShapeLineOpenBefore, value, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.WasTableShapeLineOpenBefore, value, isVersionIndependend: false);
 		}
 		/// <summary>
 		/// Reset this configuration value to it's default value. Simply setting it to default() of CS-Language is misleading in some cases.
@@ -374,7 +374,7 @@ namespace Phx.Components.Data
 		{
 			// Resets to false. This equals the C# default of bool, but it is written explicitly so
 			// that the key exists afterwards.
-			SetValue(InterProcessDataKey.WasTableShapeLineOpenBefore, false, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.WasTableShapeLineOpenBefore, false, isVersionIndependend: false);
 		}
 
 		/// <summary>
@@ -416,7 +416,7 @@ namespace Phx.Components.Data
 		public bool GetWasTableFormMarksOpenBefore()
 		{
 			// The fallback is false, matching the reset method.
-			return this.GetValue(InterProcessDataKey.WasTableFormMarksOpenBefore, useFallbackIfKeyUnknown: false, fallbackValue: false);
+			return this.GetValue(InterProcessDataKey.WasTableFormMarksOpenBefore, isVersionIndependend: false, defaultValue: false);
 		}
 		/// <summary>
 		/// Did a previous yarn carrier module session happen with the open <see cref="InspectionProcessBuildBenchmarksWindow"/> in this perspective,
@@ -427,7 +427,7 @@ namespace Phx.Components.Data
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.WasTableFormMarksOpenBefore"/>.</returns>
 		public void SetWasTableFormMarksOpenBefore(bool value)
 		{
-			SetValue(InterProcessDataKey.WasTableFormMarksOpenBefore, value, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.WasTableFormMarksOpenBefore, value, isVersionIndependend: false);
 		}
 		/// <summary>
 		/// Reset this configuration value to it's default value. Simply setting it to default() of CS-Language is misleading in some cases.
@@ -439,7 +439,7 @@ namespace Phx.Components.Data
 		public void ResetToDefaultWasTableFormMarksOpenBefore()
 		{
 			// Resets to false, matching the getter.
-			SetValue(InterProcessDataKey.WasTableFormMarksOpenBefore, false, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.WasTableFormMarksOpenBefore, false, isVersionIndependend: false);
 		}
 
 		/// <summary>
@@ -482,7 +482,7 @@ namespace Phx.Components.Data
 		public bool GetWasTableFormBorderColorOpenBefore()
 		{
 			// The fallback is false, matching the reset method.
-			return this.GetValue(InterProcessDataKey.WasTableFormBorderColorOpenBefore, useFallbackIfKeyUnknown: false, fallbackValue: false);
+			return this.GetValue(InterProcessDataKey.WasTableFormBorderColorOpenBefore, isVersionIndependend: false, defaultValue: false);
 		}
 		/// <summary>
 		/// Did a previous yarn carrier module session happen with the open <see cref="Color"/> in this perspective,
@@ -494,7 +494,7 @@ namespace Phx.Components.Data
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.WasTableFormBorderColorOpenBefore"/>.</returns>
 		public void SetWasTableFormBorderColorOpenBefore(bool value)
 		{
-			SetValue(InterProcessDataKey.WasTableFormBorderColorOpenBefore, value, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.WasTableFormBorderColorOpenBefore, value, isVersionIndependend: false);
 		}
 		/// <summary>
 		/// Reset this configuration value to it's default value. Simply setting it to default() of CS-Language is misleading in some cases.
@@ -507,7 +507,7 @@ namespace Phx.Components.Data
 		public void ResetToDefaultWasTableFormBorderColorOpenBefore()
 		{
 			// Resets to false, matching the getter.
-			SetValue(InterProcessDataKey.WasTableFormBorderColorOpenBefore, false, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.WasTableFormBorderColorOpenBefore, false, isVersionIndependend: false);
 		}
 
 		/// <summary>
@@ -546,12 +546,12 @@ namespace Phx.Components.Data
 		public bool GetWasYcViewPropertiesOpenBefore()
 		{
 			// The fallback is false, matching ResetToDefaultWasYcViewPropertiesOpenBefore.
-			return this.GetValue(InterProcessDataKey.WasYcViewPropertiesOpenBefore, useFallbackIfKeyUnknown: false, fallbackValue: false);
+			return this.GetValue(InterProcessDataKey.WasYcViewPropertiesOpenBefore, isVersionIndependend: false, defaultValue: false);
 		}
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.WasYcViewPropertiesOpenBefore"/>.</returns>
 		public void SetWasYcViewPropertiesOpenBefore(bool value)
 		{
-			SetValue(InterProcessDataKey.WasYcViewPropertiesOpenBefore, value, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.WasYcViewPropertiesOpenBefore, value, isVersionIndependend: false);
 		}
 		/// <summary>
 		/// Reset this configuration value to it's default value. Simply setting it to default() of CS-Language is misleading in some cases.
@@ -559,7 +559,7 @@ namespace Phx.Components.Data
 		public void ResetToDefaultWasYcViewPropertiesOpenBefore()
 		{
 			// Resets to false, matching the getter.
-			SetValue(InterProcessDataKey.WasYcViewPropertiesOpenBefore, false, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.WasYcViewPropertiesOpenBefore, false, isVersionIndependend: false);
 		}
 
 		/// <summary>
@@ -596,7 +596,7 @@ namespace Phx.Components.Data
 		public bool GetOpenTableShapeLineInitially()
 		{
 			// The fallback is false, matching the reset method.
-			return this.GetValue(InterProcessDataKey.OpenTableShapeLineInitially, useFallbackIfKeyUnknown: false, fallbackValue: false);
+			return this.GetValue(InterProcessDataKey.OpenTableShapeLineInitially, isVersionIndependend: false, defaultValue: false);
 		}
 		/// <summary>
 		/// Whether <see cref="ShapeOfWindow"/> shall even be opened initially (e.g. checkbox in view menu item),
@@ -605,7 +605,7 @@ namespace Phx.Components.Data
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.OpenTableShapeLineInitially"/>.</returns>
 		public void SetOpenTableShapeLineInitially(bool value)
 		{
-			SetValue(InterProcessDataKey.OpenTableShapeLineInitially, value, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.OpenTableShapeLineInitially, value, isVersionIndependend: false);
 		}
 		/// <summary>
 		/// Reset this configuration value to it's default value. Simply setting it to default() of CS-Language is misleading in some cases.
@@ -615,7 +615,7 @@ namespace Phx.Components.Data
 		public void ResetToDefaultOpenTableShapeLineInitially()
 		{
 			// Resets to false, matching the getter.
-			SetValue(InterProcessDataKey.OpenTableShapeLineInitially, false, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.OpenTableShapeLineInitially, false, isVersionIndependend: false);
 		}
 
 		/// <summary>
@@ -653,7 +653,7 @@ namespace Phx.Components.Data
 		public bool GetOpenTableFormMarksInitially()
 		{
 			// The fallback is false, matching the reset method.
-			return this.GetValue(InterProcessDataKey.OpenTableFormMarksInitially, useFallbackIfKeyUnknown: false, fallbackValue: false);
+			return this.GetValue(InterProcessDataKey.OpenTableFormMarksInitially, isVersionIndependend: false, defaultValue: false);
 		}
 		/// <summary>
 		/// Whether <see cref="InspectionProcessBuildBenchmarksWindow"/> shall even be opened initially (e.g. checkbox in view menu item),
@@ -662,7 +662,7 @@ namespace Phx.Components.Data
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.OpenTableFormMarksInitially"/>.</returns>
 		public void SetOpenTableFormMarksInitially(bool value)
 		{
-			SetValue(InterProcessDataKey.OpenTableFormMarksInitially, value, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.OpenTableFormMarksInitially, value, isVersionIndependend: false);
 		}
 		/// <summary>
 		/// Reset this configuration value to it's default value. Simply setting it to default() of CS-Language is misleading in some cases.
@@ -672,7 +672,7 @@ namespace Phx.Components.Data
 		public void ResetToDefaultOpenTableFormMarksInitially()
 		{
 			// Resets to false, matching the getter.
-			SetValue(InterProcessDataKey.OpenTableFormMarksInitially, false, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.OpenTableFormMarksInitially, false, isVersionIndependend: false);
 		}
 
 		/// <summary>
@@ -710,7 +710,7 @@ namespace Phx.Components.Data
 		public bool GetOpenTableFormBorderColorInitially()
 		{
 			// The fallback is false, matching the reset method.
-			return this.GetValue(InterProcessDataKey.OpenTableFormBorderColorInitially, useFallbackIfKeyUnknown: false, fallbackValue: false);
+			return this.GetValue(InterProcessDataKey.OpenTableFormBorderColorInitially, isVersionIndependend: false, defaultValue: false);
 		}
 		/// <summary>
 		/// Whether <see cref="Color"/> shall even be opened initially (e.g. checkbox in view menu item),
@@ -719,7 +719,7 @@ namespace Phx.Components.Data
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.OpenTableFormBorderColorInitially"/>.</returns>
 		public void SetOpenTableFormBorderColorInitially(bool value)
 		{
-			SetValue(InterProcessDataKey.OpenTableFormBorderColorInitially, value, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.OpenTableFormBorderColorInitially, value, isVersionIndependend: false);
 		}
 		/// <summary>
 		/// Reset this configuration value to it's default value. Simply setting it to default() of CS-Language is misleading in some cases.
@@ -729,7 +729,7 @@ namespace Phx.Components.Data
 		public void ResetToDefaultOpenTableFormBorderColorInitially()
 		{
 			// Resets to false, matching the getter.
-			SetValue(InterProcessDataKey.OpenTableFormBorderColorInitially, false, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.OpenTableFormBorderColorInitially, false, isVersionIndependend: false);
 		}
 
 		/// <summary>
@@ -768,7 +768,7 @@ namespace Phx.Components.Data
 			// The fallback is true, and it must match the value written by
 			// ResetToDefaultOpenYcViewPropertiesInitially. Otherwise a key that was never set and
 			// a key that was reset would read differently.
-			return this.GetValue(InterProcessDataKey.OpenYcViewPropertiesInitially, useFallbackIfKeyUnknown: false, fallbackValue: true);
+			return this.GetValue(InterProcessDataKey.OpenYcViewPropertiesInitially, isVersionIndependend: false, defaultValue: true);
 		}
 		/// <summary>
 		/// default is <c>true</c>.
@@ -776,7 +776,7 @@ namespace Phx.Components.Data
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.OpenYcViewPropertiesInitially"/>.</returns>
 		public void SetOpenYcViewPropertiesInitially(bool value)
 		{
-			SetValue(InterProcessDataKey.OpenYcViewPropertiesInitially, value, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.OpenYcViewPropertiesInitially, value, isVersionIndependend: false);
 		}
 		/// <summary>
 		/// Reset this configuration value to it's default value. Simply setting it to default() of CS-Language is misleading in some cases.
@@ -787,7 +787,7 @@ namespace Phx.Components.Data
 			// The default here is true, unlike every other flag in this file, so resetting to the
 			// C# default of bool would turn this option off instead of restoring it. Keep this
 			// value equal to the fallback in GetOpenYcViewPropertiesInitially.
-			SetValue(InterProcessDataKey.OpenYcViewPropertiesInitially, true, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.OpenYcViewPropertiesInitially, true, isVersionIndependend: false);
 		}
 
 		/// <summary>
@@ -825,7 +825,7 @@ namespace Phx.Components.Data
 		{
 			// The fallback is a null XElement, so callers must handle null both before the
 			// settings are first stored and after a reset.
-			return this.GetValue(InterProcessDataKey.CanDockToolWindowSettings, useFallbackIfKeyUnknown: false, fallbackValue: default(XElement?));
+			return this.GetValue(InterProcessDataKey.CanDockToolWindowSettings, isVersionIndependend: false, defaultValue: default(XElement?));
 		}
 		/// <summary>
 		/// Can-dock-tool-window latest values from a program start or one session, see <see cref="InterProcessDataKey.GermanyBuild"/> for an example use case of this key.
@@ -833,7 +833,7 @@ namespace Phx.Components.Data
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.CanDockToolWindowSettings"/>.</returns>
 		public void SetCanDockToolWindowSettings(XElement? value)
 		{
-			SetValue(InterProcessDataKey.CanDockToolWindowSettings, value, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.CanDockToolWindowSettings, value, isVersionIndependend: false);
 		}
 		/// <summary>
 		/// Reset this configuration value to it's default value. Simply setting it to default() of CS-Language is misleading in some cases.
@@ -843,7 +843,7 @@ namespace Phx.Components.Data
 		{
 			// Stores null explicitly rather than removing the key, so ExistsValue stays true after
 			// a reset and a later register call does not seed it again.
-			SetValue(InterProcessDataKey.CanDockToolWindowSettings, default(XElement?), useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.CanDockToolWindowSettings, default(XElement?), isVersionIndependend: false);
 		}
 
 		/// <summary>
@@ -884,7 +884,7 @@ namespace Phx.Components.Data
 			// The fallback is a new Position of (200, 200), X and Y in the same units the window
 			// uses. A fresh instance is built on each call, so callers never share one default
 			// object.
-			return this.GetValue(InterProcessDataKey.TableFormBorderColorInitialFloatingPoint, useFallbackIfKeyUnknown: false, fallbackValue: new Position<double>(200, 200));
+			return this.GetValue(InterProcessDataKey.TableFormBorderColorInitialFloatingPoint, isVersionIndependend: false, defaultValue: new Position<double>(200, 200));
 		}
 		/// <summary>
 		/// Initial floating widow point, that is configuration which is meant for testing purposes,
@@ -894,7 +894,7 @@ namespace Phx.Components.Data
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.TableFormBorderColorInitialFloatingPoint"/>.</returns>
 		public void SetTableFormBorderColorInitialFloatingPoint(Position<double> value)
 		{
-			SetValue(InterProcessDataKey.TableFormBorderColorInitialFloatingPoint, value, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.TableFormBorderColorInitialFloatingPoint, value, isVersionIndependend: false);
 		}
 		/// <summary>
 		/// Reset this configuration value to it's default value. Simply setting it to default() of CS-Language is misleading in some cases.
@@ -906,7 +906,7 @@ namespace Phx.Components.Data
 		{
 			// Must stay equal to the fallback in the getter, (200, 200). Otherwise a reset and a
 			// missing key would place the window differently.
-			SetValue(InterProcessDataKey.TableFormBorderColorInitialFloatingPoint, new Position<double>(200, 200), useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.TableFormBorderColorInitialFloatingPoint, new Position<double>(200, 200), isVersionIndependend: false);
 		}
 
 		/// <summary>
@@ -948,7 +948,7 @@ namespace Phx.Components.Data
 		{
 			// For this size the fallback is (748, 748): X is the width and Y the height, reusing
 			// Position<double> as a size.
-			return this.GetValue(InterProcessDataKey.TableFormBorderColorInitialSize, useFallbackIfKeyUnknown: false, fallbackValue: new Position<double>(748, 748));
+			return this.GetValue(InterProcessDataKey.TableFormBorderColorInitialSize, isVersionIndependend: false, defaultValue: new Position<double>(748, 748));
 		}
 		/// <summary>
 		/// Initial floating widow size, that is configuration which is meant for testing purposes,
@@ -958,7 +958,7 @@ namespace Phx.Components.Data
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.TableFormBorderColorInitialSize"/>.</returns>
 		public void SetTableFormBorderColorInitialSize(Position<double> value)
 		{
-			SetValue(InterProcessDataKey.TableFormBorderColorInitialSize, value, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.TableFormBorderColorInitialSize, value, isVersionIndependend: false);
 		}
 		/// <summary>
 		/// Reset this configuration value to it's default value. Simply setting it to default() of CS-Language is misleading in some cases.
@@ -970,7 +970,7 @@ namespace Phx.Components.Data
 		{
 			// Resets to (748, 748), the same size the getter falls back to. Keep both literals in
 			// step when changing the default.
-			SetValue(InterProcessDataKey.TableFormBorderColorInitialSize, new Position<double>(748, 748), useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.TableFormBorderColorInitialSize, new Position<double>(748, 748), isVersionIndependend: false);
 		}
 
 		/// <summary>
@@ -1010,7 +1010,7 @@ namespace Phx.Components.Data
 		{
 			// The fallback point is (200, 200), the same start point as the other floating tool
 			// windows here.
-			return this.GetValue(InterProcessDataKey.TableFormMarksInitialFloatingPoint, useFallbackIfKeyUnknown: false, fallbackValue: new Position<double>(200, 200));
+			return this.GetValue(InterProcessDataKey.TableFormMarksInitialFloatingPoint, isVersionIndependend: false, defaultValue: new Position<double>(200, 200));
 		}
 		/// <summary>
 		/// Initial floating widow point, that is configuration which is meant for testing purposes,
@@ -1019,7 +1019,7 @@ namespace Phx.Components.Data
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.TableFormMarksInitialFloatingPoint"/>.</returns>
 		public void SetTableFormMarksInitialFloatingPoint(Position<double> value)
 		{
-			SetValue(InterProcessDataKey.TableFormMarksInitialFloatingPoint, value, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.TableFormMarksInitialFloatingPoint, value, isVersionIndependend: false);
 		}
 		/// <summary>
 		/// Reset this configuration value to it's default value. Simply setting it to default() of CS-Language is misleading in some cases.
@@ -1029,7 +1029,7 @@ namespace Phx.Components.Data
 		public void ResetToDefaultTableFormMarksInitialFloatingPoint()
 		{
 			// Resets to (200, 200), matching the getter's fallback for this key.
-			SetValue(InterProcessDataKey.TableFormMarksInitialFloatingPoint, new Position<double>(200, 200), useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.TableFormMarksInitialFloatingPoint, new Position<double>(200, 200), isVersionIndependend: false);
 		}
 
 		/// <summary>
@@ -1068,7 +1068,7 @@ namespace Phx.Components.Data
 		{
 			// The fallback size is (700, 400): 700 wide and 400 high, so unlike the other windows
 			// this one is not square.
-			return this.GetValue(InterProcessDataKey.TableFormMarksInitialSize, useFallbackIfKeyUnknown: false, fallbackValue: new Position<double>(700, 400));
+			return this.GetValue(InterProcessDataKey.TableFormMarksInitialSize, isVersionIndependend: false, defaultValue: new Position<double>(700, 400));
 		}
 		/// <summary>
 		/// Initial floating widow size, that is configuration which is meant for testing purposes,
@@ -1077,7 +1077,7 @@ namespace Phx.Components.Data
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.TableFormMarksInitialSize"/>.</returns>
 		public void SetTableFormMarksInitialSize(Position<double> value)
 		{
-			SetValue(InterProcessDataKey.TableFormMarksInitialSize, value, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.TableFormMarksInitialSize, value, isVersionIndependend: false);
 		}
 		/// <summary>
 		/// Reset this configuration value to it's default value. Simply setting it to default() of CS-Language is misleading in some cases.
@@ -1088,7 +1088,7 @@ namespace Phx.Components.Data
 		{
 			// Resets to (700, 400), matching the getter. Swapping the two numbers would give a
 			// tall window instead of a wide one.
-			SetValue(InterProcessDataKey.TableFormMarksInitialSize, new Position<double>(700, 400), useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.TableFormMarksInitialSize, new Position<double>(700, 400), isVersionIndependend: false);
 		}
 
 		/// <summary>
@@ -1126,7 +1126,7 @@ namespace Phx.Components.Data
 		public Position<double> GetToolWindowYarnCarrierInitialFloatingPoint()
 		{
 			// The fallback point is (200, 200), matching the other tool windows.
-			return this.GetValue(InterProcessDataKey.ToolWindowYarnCarrierInitialFloatingPoint, useFallbackIfKeyUnknown: false, fallbackValue: new Position<double>(200, 200));
+			return this.GetValue(InterProcessDataKey.ToolWindowYarnCarrierInitialFloatingPoint, isVersionIndependend: false, defaultValue: new Position<double>(200, 200));
 		}
 		/// <summary>
 		/// Initial floating widow point, that is configuration which is meant for testing purposes,
@@ -1135,7 +1135,7 @@ namespace Phx.Components.Data
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.ToolWindowYarnCarrierInitialFloatingPoint"/>.</returns>
 		public void SetToolWindowYarnCarrierInitialFloatingPoint(Position<double> value)
 		{
-			SetValue(InterProcessDataKey.ToolWindowYarnCarrierInitialFloatingPoint, value, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.ToolWindowYarnCarrierInitialFloatingPoint, value, isVersionIndependend: false);
 		}
 		/// <summary>
 		/// Reset this configuration value to it's default value. Simply setting it to default() of CS-Language is misleading in some cases.
@@ -1145,7 +1145,7 @@ namespace Phx.Components.Data
 		public void ResetToDefaultToolWindowYarnCarrierInitialFloatingPoint()
 		{
 			// Resets to (200, 200), matching the getter's fallback.
-			SetValue(InterProcessDataKey.ToolWindowYarnCarrierInitialFloatingPoint, new Position<double>(200, 200), useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.ToolWindowYarnCarrierInitialFloatingPoint, new Position<double>(200, 200), isVersionIndependend: false);
 		}
 
 		/// <summary>
@@ -1183,7 +1183,7 @@ namespace Phx.Components.Data
 		public Position<double> GetToolWindowYarnCarrierInitialSize()
 		{
 			// The fallback size is (1220, 880), the largest default window in this file.
-			return this.GetValue(InterProcessDataKey.ToolWindowYarnCarrierInitialSize, useFallbackIfKeyUnknown: false, fallbackValue: new Position<double>(1220, 880));
+			return this.GetValue(InterProcessDataKey.ToolWindowYarnCarrierInitialSize, isVersionIndependend: false, defaultValue: new Position<double>(1220, 880));
 		}
 		/// <summary>
 		/// Initial floating widow size, that is configuration which is meant for testing purposes,
@@ -1192,7 +1192,7 @@ namespace Phx.Components.Data
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.ToolWindowYarnCarrierInitialSize"/>.</returns>
 		public void SetToolWindowYarnCarrierInitialSize(Position<double> value)
 		{
-			SetValue(InterProcessDataKey.ToolWindowYarnCarrierInitialSize, value, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.ToolWindowYarnCarrierInitialSize, value, isVersionIndependend: false);
 		}
 		/// <summary>
 		/// Reset this configuration value to it's default value. Simply setting it to default() of CS-Language is misleading in some cases.
@@ -1202,7 +1202,7 @@ namespace Phx.Components.Data
 		public void ResetToDefaultToolWindowYarnCarrierInitialSize()
 		{
 			// Resets to (1220, 880), matching the getter. Both literals must be changed together.
-			SetValue(InterProcessDataKey.ToolWindowYarnCarrierInitialSize, new Position<double>(1220, 880), useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.ToolWindowYarnCarrierInitialSize, new Position<double>(1220, 880), isVersionIndependend: false);
 		}
 
 		/// <summary>
@@ -1242,7 +1242,7 @@ namespace Phx.Components.Data
 		{
 			// The fallback point is (15, 15), much closer to the origin than the (200, 200) used
 			// by the other windows.
-			return this.GetValue(InterProcessDataKey.SingleShapeShapeTableInitialFloatingPoint, useFallbackIfKeyUnknown: false, fallbackValue: new Position<double>(15, 15));
+			return this.GetValue(InterProcessDataKey.SingleShapeShapeTableInitialFloatingPoint, isVersionIndependend: false, defaultValue: new Position<double>(15, 15));
 		}
 		/// <summary>
 		/// Initial floating widow point, that is configuration which is meant for testing purposes,
@@ -1252,7 +1252,7 @@ namespace Phx.Components.Data
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.SingleShapeShapeTableInitialFloatingPoint"/>.</returns>
 		public void SetSingleShapeShapeTableInitialFloatingPoint(Position<double> value)
 		{
-			SetValue(InterProcessDataKey.SingleShapeShapeTableInitialFloatingPoint, value, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.SingleShapeShapeTableInitialFloatingPoint, value, isVersionIndependend: false);
 		}
 		/// <summary>
 		/// Reset this configuration value to it's default value. Simply setting it to default() of CS-Language is misleading in some cases.
@@ -1263,7 +1263,7 @@ namespace Phx.Components.Data
 		public void ResetToDefaultSingleShapeShapeTableInitialFloatingPoint()
 		{
 			// Resets to (15, 15), matching the getter's fallback for this key.
-			SetValue(InterProcessDataKey.SingleShapeShapeTableInitialFloatingPoint, new Position<double>(15, 15), useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.SingleShapeShapeTableInitialFloatingPoint, new Position<double>(15, 15), isVersionIndependend: false);
 		}
 
 		/// <summary>
@@ -1303,7 +1303,7 @@ namespace Phx.Components.Data
 		public Position<double> GetSingleShapeShapeTableInitialSize()
 		{
 			// The fallback size is (1340, 400): a wide, low window.
-			return this.GetValue(InterProcessDataKey.SingleShapeShapeTableInitialSize, useFallbackIfKeyUnknown: false, fallbackValue: new Position<double>(1340, 400));
+			return this.GetValue(InterProcessDataKey.SingleShapeShapeTableInitialSize, isVersionIndependend: false, defaultValue: new Position<double>(1340, 400));
 		}
 		/// <summary>
 		/// Initial floating widow size, that is configuration which is meant for testing purposes,
@@ -1313,7 +1313,7 @@ namespace Phx.Components.Data
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.SingleShapeShapeTableInitialSize"/>.</returns>
 		public void SetSingleShapeShapeTableInitialSize(Position<double> value)
 		{
-			SetValue(InterProcessDataKey.SingleShapeShapeTableInitialSize, value, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.SingleShapeShapeTableInitialSize, value, isVersionIndependend: false);
 		}
 		/// <summary>
 		/// Reset this configuration value to it's default value. Simply setting it to default() of CS-Language is misleading in some cases.
@@ -1324,7 +1324,7 @@ namespace Phx.Components.Data
 		public void ResetToDefaultSingleShapeShapeTableInitialSize()
 		{
 			// Resets to (1340, 400), matching the getter.
-			SetValue(InterProcessDataKey.SingleShapeShapeTableInitialSize, new Position<double>(1340, 400), useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.SingleShapeShapeTableInitialSize, new Position<double>(1340, 400), isVersionIndependend: false);
 		}
 
 		/// <summary>
@@ -1363,7 +1363,7 @@ namespace Phx.Components.Data
 		{
 			// Empty string means no template path has been stored, so callers must check for it
 			// before using the value as a path.
-			return this.GetValue(InterProcessDataKey.PatternParameterTemplatePathForModule, useFallbackIfKeyUnknown: false, fallbackValue: string.Empty);
+			return this.GetValue(InterProcessDataKey.PatternParameterTemplatePathForModule, isVersionIndependend: false, defaultValue: string.Empty);
 		}
 		/// <summary>
 		/// Set path configuration value for the last modules pattern-parameter that was used throughout the whole system.
@@ -1371,7 +1371,7 @@ namespace Phx.Components.Data
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.PatternParameterTemplatePathForModule"/>.</returns>
 		public void SetPatternParameterTemplatePathForModule(string value)
 		{
-			SetValue(InterProcessDataKey.PatternParameterTemplatePathForModule, value, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.PatternParameterTemplatePathForModule, value, isVersionIndependend: false);
 		}
 		/// <summary>
 		/// Reset this configuration value to it's default value. Simply setting it to default() of CS-Language is misleading in some cases.
@@ -1380,7 +1380,7 @@ namespace Phx.Components.Data
 		public void ResetToDefaultPatternParameterTemplatePathForModule()
 		{
 			// Resets to string.Empty, matching the getter.
-			SetValue(InterProcessDataKey.PatternParameterTemplatePathForModule, string.Empty, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.PatternParameterTemplatePathForModule, string.Empty, isVersionIndependend: false);
 		}
 
 		/// <summary>
@@ -1420,7 +1420,7 @@ namespace Phx.Components.Data
 		{
 			// Empty string is the fallback, so a parser of the stored JSON must accept an empty
 			// value as "nothing suppressed" before anything is stored.
-			return this.GetValue(InterProcessDataKey.SuppressiblePhxMessageBoxSuppressedMessageBoxesV2, useFallbackIfKeyUnknown: false, fallbackValue: string.Empty);
+			return this.GetValue(InterProcessDataKey.SuppressiblePhxMessageBoxSuppressedMessageBoxesV2, isVersionIndependend: false, defaultValue: string.Empty);
 		}
 		/// <summary>
 		/// Latest suppressed <see cref="PhxMessageBoxView"/> per id-frame and dialog id, as json serialized <see cref="PhxMessageBoxSupression"/>.
@@ -1430,7 +1430,7 @@ namespace Phx.Components.Data
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.SuppressiblePhxMessageBoxSuppressedMessageBoxesV2"/>.</returns>
 		public void SetSuppressiblePhxMessageBoxSuppressedMessageBoxesV2(string value)
 		{
-			SetValue(InterProcessDataKey.SuppressiblePhxMessageBoxSuppressedMessageBoxesV2, value, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.SuppressiblePhxMessageBoxSuppressedMessageBoxesV2, value, isVersionIndependend: false);
 		}
 		/// <summary>
 		/// Reset this configuration value to it's default value. Simply setting it to default() of CS-Language is misleading in some cases.
@@ -1442,7 +1442,7 @@ namespace Phx.Components.Data
 		{
 			// Writing string.Empty clears every stored suppression for this key at once, not a
 			// single dialog's entry.
-			SetValue(InterProcessDataKey.SuppressiblePhxMessageBoxSuppressedMessageBoxesV2, string.Empty, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.SuppressiblePhxMessageBoxSuppressedMessageBoxesV2, string.Empty, isVersionIndependend: false);
 		}
 
 		/// <summary>
@@ -1481,7 +1481,7 @@ namespace Phx.Components.Data
 		public string GetQuickAccessToolBarConfigurationKnittingElement2()
 		{
 			// Empty string means no stored toolbar layout, which is also what a reset writes.
-			return this.GetValue(InterProcessDataKey.QuickAccessToolBarConfigurationKnittingElement2, useFallbackIfKeyUnknown: false, fallbackValue: string.Empty);
+			return this.GetValue(InterProcessDataKey.QuickAccessToolBarConfigurationKnittingElement2, isVersionIndependend: false, defaultValue: string.Empty);
 		}
 		/// <summary>
 		/// Set Stored Toolbar (QAT)-Settings for knitting element.
@@ -1489,7 +1489,7 @@ namespace Phx.Components.Data
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.QuickAccessToolBarConfigurationKnittingElement2"/>.</returns>
 		public void SetQuickAccessToolBarConfigurationKnittingElement2(string value)
 		{
-			SetValue(InterProcessDataKey.QuickAccessToolBarConfigurationKnittingElement2, value, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.QuickAccessToolBarConfigurationKnittingElement2, value, isVersionIndependend: false);
 		}
 		/// <summary>
 		/// Reset this configuration value to it's default value. Simply setting it to default() of CS-Language is misleading in some cases.
@@ -1497,7 +1497,7 @@ namespace Phx.Components.Data
 		/// </summary>
 		public void ResetToDefaultQuickAccessToolBarConfigurationKnittingElement2()
 		{
-			SetValue(InterProcessDataKey.QuickAccessToolBarConfigurationKnittingElement2, string.Empty, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.QuickAccessToolBarConfigurationKnittingElement2, string.Empty, isVersionIndependend: false);
 		}
 
 		/// <summary>
@@ -1533,7 +1533,7 @@ namespace Phx.Components.Data
 		public string GetQuickAccessToolBarConfigurationPatternElement2()
 		{
 			// Empty string means no stored toolbar layout, which is also what a reset writes.
-			return this.GetValue(InterProcessDataKey.QuickAccessToolBarConfigurationPatternElement2, useFallbackIfKeyUnknown: false, fallbackValue: string.Empty);
+			return this.GetValue(InterProcessDataKey.QuickAccessToolBarConfigurationPatternElement2, isVersionIndependend: false, defaultValue: string.Empty);
 		}
 		/// <summary>
 		/// Set Stored Toolbar (QAT)-Settings for pattern element.
@@ -1541,7 +1541,7 @@ namespace Phx.Components.Data
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.QuickAccessToolBarConfigurationPatternElement2"/>.</returns>
 		public void SetQuickAccessToolBarConfigurationPatternElement2(string value)
 		{
-			SetValue(InterProcessDataKey.QuickAccessToolBarConfigurationPatternElement2, value, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.QuickAccessToolBarConfigurationPatternElement2, value, isVersionIndependend: false);
 		}
 		/// <summary>
 		/// Reset this configuration value to it's default value. Simply setting it to default() of CS-Language is misleading in some cases.
@@ -1549,7 +1549,7 @@ namespace Phx.Components.Data
 		/// </summary>
 		public void ResetToDefaultQuickAccessToolBarConfigurationPatternElement2()
 		{
-			SetValue(InterProcessDataKey.QuickAccessToolBarConfigurationPatternElement2, string.Empty, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.QuickAccessToolBarConfigurationPatternElement2, string.Empty, isVersionIndependend: false);
 		}
 
 		/// <summary>
@@ -1585,7 +1585,7 @@ namespace Phx.Components.Data
 		public string GetQuickAccessToolBarConfigurationMcJacquard2()
 		{
 			// Empty string means no stored toolbar layout, which is also what a reset writes.
-			return this.GetValue(InterProcessDataKey.QuickAccessToolBarConfigurationMcJacquard2, useFallbackIfKeyUnknown: false, fallbackValue: string.Empty);
+			return this.GetValue(InterProcessDataKey.QuickAccessToolBarConfigurationMcJacquard2, isVersionIndependend: false, defaultValue: string.Empty);
 		}
 		/// <summary>
 		/// Set Stored Toolbar (QAT)-Settings for McJacquard element.
@@ -1593,7 +1593,7 @@ namespace Phx.Components.Data
 		/// <returns>Value of the variable that is stored for <see cref="InterProcessDataKey.QuickAccessToolBarConfigurationMcJacquard2"/>.</returns>
 		public void SetQuickAccessToolBarConfigurationMcJacquard2(string value)
 		{
-			SetValue(InterProcessDataKey.QuickAccessToolBarConfigurationMcJacquard2, value, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.QuickAccessToolBarConfigurationMcJacquard2, value, isVersionIndependend: false);
 		}
 		/// <summary>
 		/// Reset this configuration value to it's default value. Simply setting it to default() of CS-Language is misleading in some cases.
@@ -1601,7 +1601,7 @@ namespace Phx.Components.Data
 		/// </summary>
 		public void ResetToDefaultQuickAccessToolBarConfigurationMcJacquard2()
 		{
-			SetValue(InterProcessDataKey.QuickAccessToolBarConfigurationMcJacquard2, string.Empty, useFallbackIfKeyUnknown: false);
+			SetValue(InterProcessDataKey.QuickAccessToolBarConfigurationMcJacquard2, string.Empty, isVersionIndependend: false);
 		}
 
 		/// <summary>

@@ -2812,24 +2812,24 @@ namespace Phx.Components.Data
 				}
 				// The getter's result still passes through ToString. If it already is a string, it
 				// comes back unchanged, and null comes back as empty text.
-				case InterProcessDataKey.SuppressibleLanvemexMessageBoxSavedValuesDictionaryAsString:
+				case InterProcessDataKey.SuppressiblePhxMessageBoxSavedValuesDictionaryAsString:
 				{
 					object data;
-					data = GetSuppressibleLanvemexMessageBoxSavedValuesDictionaryAsString();   //conversion
+					data = GetSuppressiblePhxMessageBoxSavedValuesDictionaryAsString();   //conversion
 					if(data != null) return data.ToString();
 										return string.Empty;
 				}
-				case InterProcessDataKey.SuppressibleLanvemexMessageBoxLastSelectedValueDictionaryAsString:
+				case InterProcessDataKey.SuppressiblePhxMessageBoxLastSelectedValueDictionaryAsString:
 				{
 					object data;
-					data = GetSuppressibleLanvemexMessageBoxLastSelectedValueDictionaryAsString();   //conversion
+					data = GetSuppressiblePhxMessageBoxLastSelectedValueDictionaryAsString();   //conversion
 					if(data != null) return data.ToString();
 										return string.Empty;
 				}
-				case InterProcessDataKey.SuppressibleLanvemexMessageBoxSuppressedMessageBoxes:
+				case InterProcessDataKey.SuppressiblePhxMessageBoxSuppressedMessageBoxes:
 				{
 					object data;
-					data = GetSuppressibleLanvemexMessageBoxSuppressedMessageBoxes();   //conversion
+					data = GetSuppressiblePhxMessageBoxSuppressedMessageBoxes();   //conversion
 					if(data != null) return data.ToString();
 										return string.Empty;
 				}
@@ -3556,10 +3556,10 @@ namespace Phx.Components.Data
 					if(data != null) return data.ToString();
 										return string.Empty;
 				}
-				case InterProcessDataKey.SuppressibleLanvemexMessageBoxSuppressedMessageBoxesV2:
+				case InterProcessDataKey.SuppressiblePhxMessageBoxSuppressedMessageBoxesV2:
 				{
 					object data;
-					data = GetSuppressibleLanvemexMessageBoxSuppressedMessageBoxesV2();   //conversion
+					data = GetSuppressiblePhxMessageBoxSuppressedMessageBoxesV2();   //conversion
 					if(data != null) return data.ToString();
 										return string.Empty;
 				}
