@@ -208,20 +208,20 @@ namespace Phx.Components.Data
             //directories in Local and share
             if (newTargetDirectory.RepositoryKind == RepositoryKind.Share && currentDirectory.RepositoryKind == RepositoryKind.Share)
             {
-                return this.MoveFromShareToShare();
+                return MoveFromShareToShare();
             }
 
             if (newTargetDirectory.RepositoryKind == RepositoryKind.Share && currentDirectory.RepositoryKind != RepositoryKind.Share)
             {
-                return this.MoveFromCustomToShare();
+                return MoveFromCustomToShare();
             }
 
             //directories in share and local
-            if (newTargetDirectory.RepositoryKind == RepositoryKind.Customer || newTargetDirectory.RepositoryKind == RepositoryKind.Unknown)
+            if (newTargetDirectory.RepositoryKind == RepositoryKind.Customer || newTargetDirectory.RepositoryKind == RepositoryKind.Dalranix)
             {
                 if (currentDirectory.RepositoryKind == RepositoryKind.Share)
                 {
-                    return this.MoveFromShareToCustom();
+                    return MoveFromShareToCustom();
                 }
             }
 

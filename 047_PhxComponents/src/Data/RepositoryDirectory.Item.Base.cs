@@ -916,7 +916,7 @@ namespace Phx.Components.Data
 				{
 					// try legacy mode (EMB repository data)
 					var document = XDocument.Load(memStream);
-					ok = ((PatternData.IDataContract)deserializedShape).Load(document.Root);
+					ok = ((PatternData.IDataContract)deserializedShape).Load(new YElement(document.Root));
 				}
 
 				return ok;
@@ -947,7 +947,7 @@ namespace Phx.Components.Data
 				{
 					// try legacy mode (EMB repository data)
 					var document = XDocument.Load(memStream);
-					ok = ((PatternData.IDataContract)deserializedShape).Load(document.Root);
+					ok = ((PatternData.IDataContract)deserializedShape).Load(new YElement(document.Root));
 				}
 
 				return ok;
@@ -976,7 +976,7 @@ namespace Phx.Components.Data
 				{
 					// try legacy mode (EMB repository data)
 					var document = XDocument.Load(memStream);
-					ok = ((PatternData.IDataContract)deserializedKe).Load(document.Root);
+					ok = ((PatternData.IDataContract)deserializedKe).Load(new YElement(document.Root));
 				}
 
 				return ok;
@@ -1007,7 +1007,7 @@ namespace Phx.Components.Data
 					var document = XDocument.Load(memStream);
 					// Machine data is loaded through its own Load method, without the
 					// data-contract cast used for shapes and knitting elements.
-					ok = deserializedMachine.Load(document.Root);
+					ok = deserializedMachine.Load(new YElement(document.Root));
 				}
 
 				return ok;
@@ -1036,7 +1036,7 @@ namespace Phx.Components.Data
 				{
 					// try legacy mode (EMB repository data)
 					var document = XDocument.Load(memStream);
-					ok = deserializedElement.Load(document.Root);
+					ok = deserializedElement.Load(new YElement(document.Root));
 				}
 
 				return ok;

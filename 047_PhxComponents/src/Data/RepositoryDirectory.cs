@@ -1354,14 +1354,14 @@ namespace Phx.Components.Data
 		}
 
 		/// <summary>
-		/// Reads only telegrams of type Directory or Recycle. Any other type, or a missing type,
+		/// Reads only telegrams of type Directory or RootDirectory. Any other type, or a missing type,
 		/// leaves every field unchanged. The method always returns false.
 		/// </summary>
 		private bool InitInternal(Repository.Telegram telegram)
 		{
 			if (Enum.TryParse(telegram[RepositoryItemProperties.RepositoryType], out RepositoryItemType repositoryType))
 			{
-				if ((repositoryType == RepositoryItemType.Directory) || (repositoryType == RepositoryItemType.Recycle))
+				if ((repositoryType == RepositoryItemType.Directory) || (repositoryType == RepositoryItemType.RootDirectory))
 				{
 					foreach (RepositoryDirectoryProperties prop in Enum.GetValues(typeof(RepositoryDirectoryProperties)))
 					{
@@ -2106,7 +2106,7 @@ namespace Phx.Components.Data
 			}
 			// The Recycle folder is checked after the emptiness test, so a non-empty Recycle
 			// folder reports FolderNotEmpty, not AccessDenied.
-			if (RepositoryItemType == RepositoryItemType.Recycle)
+			if (ItemId == ConstantId.RecycleBinId)
 			{
 				// recycle.bin may not be removed
 				return RepositoryProviderResult.AccessDenied;
@@ -2165,7 +2165,7 @@ namespace Phx.Components.Data
 		/// </summary>
 		public RepositoryProviderResult RemoveInternal()
 		{
-			if (RepositoryItemType == RepositoryItemType.Recycle)
+			if (ItemId == ConstantId.RecycleBinId)
 			{
 				// recycle.bin may not be removed
 				return RepositoryProviderResult.AccessDenied;

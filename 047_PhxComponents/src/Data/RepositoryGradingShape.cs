@@ -583,7 +583,7 @@ namespace Phx.Components.Data
             {
                 return MoveFromCustomToShare();
             }
-            if (newTargetDirectory.RepositoryKind == RepositoryKind.Customer || newTargetDirectory.RepositoryKind == RepositoryKind.Local)
+            if (newTargetDirectory.RepositoryKind == RepositoryKind.Customer || newTargetDirectory.RepositoryKind == RepositoryKind.Dalranix)
             {
                 if (currentDirectory.RepositoryKind == RepositoryKind.Share)
                 {

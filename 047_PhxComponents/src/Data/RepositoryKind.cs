@@ -8,6 +8,9 @@ namespace Phx.Components.Data
         Dalranix,
         Customer,
         Team,
-        Share
+        Share,
+
+        /// <summary>No repository; an item read with this kind is taken as a customer item.</summary>
+        None = -1
     }
 }

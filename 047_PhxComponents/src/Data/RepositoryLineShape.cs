@@ -12,6 +12,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using Phx.Components.Infrastructure;
 using static Phx.Components.Infrastructure.ApplicationSettings;
 using System.Windows.Threading;
 
@@ -545,7 +546,7 @@ namespace Phx.Components.Data
             {
                 return MoveFromCustomToShare();
             }
-            else if((newTargetDirectory.RepositoryKind == RepositoryKind.Customer || newTargetDirectory.RepositoryKind == RepositoryKind.User))
+            else if((newTargetDirectory.RepositoryKind == RepositoryKind.Customer || newTargetDirectory.RepositoryKind == RepositoryKind.Dalranix))
             {
                 if (currentDirectory.RepositoryKind == RepositoryKind.Share)
                 {

@@ -121,7 +121,7 @@ namespace Phx.Components.Data
                 var telegram = task.Result;
                 if (telegram.Response.HasValue)
                 {
-                    if (telegram.Response.Value == ErrorResponse.Ok)
+                    if (telegram.Response.Value == TelegramResponse.Ok)
                     {
                         targetId = linkSourceId;
                         // Clearing the cached target forces the next TargetItem read to look up
@@ -184,7 +184,7 @@ namespace Phx.Components.Data
                 var response = task.Result;
                 if (response.Response.HasValue)
                 {
-                    if (response.Response.Value == ErrorResponse.Ok)
+                    if (response.Response.Value == TelegramResponse.Ok)
                     {
                         name = value;
                         // The same change telegram that went to the service is broadcast after

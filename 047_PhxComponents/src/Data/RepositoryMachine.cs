@@ -563,9 +563,9 @@ namespace Phx.Components.Data
             else if ((newTargetDirectory.RepositoryKind == RepositoryKind.Share) && (currentDirectory.RepositoryKind != RepositoryKind.Share))
                 return MoveFromCustomToShare();
 
-            else if ((newTargetDirectory.RepositoryKind == RepositoryKind.Customer) || (newTargetDirectory.RepositoryKind == RepositoryKind.None))
+            else if ((newTargetDirectory.RepositoryKind == RepositoryKind.Customer) || (newTargetDirectory.RepositoryKind == RepositoryKind.Dalranix))
             {
-                // A move from Customer or None into Customer or None falls through to the plain
+                // A move from Customer or Dalranix into Customer or Dalranix falls through to the plain
                 // reparent below.
                 if (currentDirectory.RepositoryKind == RepositoryKind.Share)
                     return MoveFromShareToCustom();

@@ -550,9 +550,9 @@ namespace Phx.Components.Data
                 return MoveFromCustomToShare();
             }
 
-            // An Unspecified target is treated like Customer only when the source is a share.
+            // A Dalranix target is treated like Customer only when the source is a share.
             if ((newTargetDirectory.RepositoryKind == RepositoryKind.Customer    ||
-                newTargetDirectory.RepositoryKind == RepositoryKind.Unspecified) &&
+                newTargetDirectory.RepositoryKind == RepositoryKind.Dalranix) &&
                 currentDirectory.RepositoryKind == RepositoryKind.Share)
             {
                 return MoveFromShareToCustom();
@@ -1968,7 +1968,7 @@ namespace Phx.Components.Data
 
             // Visual rows are recorded only for Jacquard. For other types the value stays null,
             // and WriteMetaData then omits the key.
-            visualRowHeight = moduleData.ModuleType == KnittingElements.ModuleTypes.Jacquard
+            visualRowHeight = moduleData.ModuleType == KnittingElements.ModuleTypes.JacquardElement
                ? moduleData.StateData.GetNrOfVisualRows()
                : default(int?);
 

@@ -676,9 +676,9 @@ namespace Phx.Components.Data
         return MoveFromCustomToShare();
       }
 
-      // Only share-to-customer and share-to-USB need special handling here. Customer or USB to
-      // Customer or USB falls through to the plain re-index below.
-      if (newTargetDirectory.RepositoryKind == RepositoryKind.Customer || newTargetDirectory.RepositoryKind == RepositoryKind.Usb)
+      // Only share-to-customer and share-to-Dalranix need special handling here. Customer or Dalranix to
+      // Customer or Dalranix falls through to the plain re-index below.
+      if (newTargetDirectory.RepositoryKind == RepositoryKind.Customer || newTargetDirectory.RepositoryKind == RepositoryKind.Dalranix)
       {
         if (currentDirectory.RepositoryKind == RepositoryKind.Share)
         {

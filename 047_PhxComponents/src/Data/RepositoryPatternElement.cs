@@ -16,6 +16,7 @@ namespace Phx.Components.Data
     using Phx.Components.Data.PatternData.Tables;
     using Phx.Components.Data.PatternData.UsedFlags;
     using Phx.Components.Data.Repository;
+    using Phx.Components.Infrastructure;
     using static Phx.Components.Infrastructure.ApplicationSettings;
     using Phx.Components.Technic;
 
@@ -350,7 +351,7 @@ namespace Phx.Components.Data
 
             // Vom Share-Repository in ein Customer-Repository verschieben
             if (newTargetDirectory.RepositoryKind == RepositoryKind.Customer ||
-                newTargetDirectory.RepositoryKind == RepositoryKind.Std)
+                newTargetDirectory.RepositoryKind == RepositoryKind.Dalranix)
             {
                 if (currentDirectory.RepositoryKind == RepositoryKind.Share)
                 {
@@ -2018,8 +2019,8 @@ namespace Phx.Components.Data
             variant = patternElementData.MetaData.Variant;
             color = patternElementData.MetaData.Color;
             isRepetitionElement = patternElementData.MetaData.IsRepetition;
-            isArgyle = patternElementData.MetaData.Source == PatternElementSource.ArgyleKnit;
-            isRasterform = patternElementData.MetaData.Source == PatternElementSource.RasterKnit;
+            isArgyle = patternElementData.MetaData.Source == PatternElementSource.Diamond;
+            isRasterform = patternElementData.MetaData.Source == PatternElementSource.RasterForm;
             // These two flags are always stored as false from this path, whatever the pattern
             // holds.
             isMultiGauge = false;

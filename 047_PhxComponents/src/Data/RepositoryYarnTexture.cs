@@ -525,7 +525,7 @@ internal class RepositoryYarnTexture : RepositoryItemBase, IRepositoryYarnTextur
         // deletes the share file and copies the data locally.
         if (newTargetDirectory.RepositoryKind == RepositoryKind.Share && currentDirectory.RepositoryKind == RepositoryKind.Share) return MoveFromShareToShare();
         if (newTargetDirectory.RepositoryKind == RepositoryKind.Share && currentDirectory.RepositoryKind != RepositoryKind.Share) return MoveFromCustomToShare();
-        if (newTargetDirectory.RepositoryKind == RepositoryKind.Customer || newTargetDirectory.RepositoryKind == RepositoryKind.Firmware)
+        if (newTargetDirectory.RepositoryKind == RepositoryKind.Customer || newTargetDirectory.RepositoryKind == RepositoryKind.Dalranix)
         {
             if (currentDirectory.RepositoryKind == RepositoryKind.Share) return MoveFromShareToCustom();
         }
@@ -1322,13 +1322,13 @@ internal class RepositoryYarnTexture : RepositoryItemBase, IRepositoryYarnTextur
         }
 
         // Create Thumbnail
-        if (ApplicationConfiguration.UIDispatcher == null || ApplicationConfiguration.UIDispatcher.CheckAccess())
+        if (UIDispatcher == null || UIDispatcher.CheckAccess())
         {
             GenerateThumbnail(yarnTexture);
             return;
         }
 
-        ApplicationConfiguration.UIDispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() => GenerateThumbnail(yarnTexture)));
+        UIDispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() => GenerateThumbnail(yarnTexture)));
     }
 
     private void ImportMetaData(ref IYarnTextureData yarnTextureData)

@@ -624,7 +624,7 @@ namespace Phx.Components.Data
                 return MoveFromCustomToShare();
             }
             else if (newTargetDirectory.RepositoryKind == RepositoryKind.Customer ||
-                newTargetDirectory.RepositoryKind == RepositoryKind.Opal)
+                newTargetDirectory.RepositoryKind == RepositoryKind.Dalranix)
             {
                 if (currentDirectory.RepositoryKind == RepositoryKind.Share)
                 {
@@ -1506,7 +1506,7 @@ namespace Phx.Components.Data
                 ApplicationSettings.UIDispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
                 {
                     var renderer = DependencyInjectionFactory.GetInstance<IYarnThumbnailGenerator2>();
-                    var bitmap = renderer.CreateBitmapSource(64, 64, yarnType);
+                    var bitmap = renderer.CreateBitmapSource(64, 64, yarnType, -1);
                     if (bitmap is object)
                     {
                         var pngFile = new PngBitmapEncoder();
@@ -1525,7 +1525,7 @@ namespace Phx.Components.Data
             else
             {
                 var renderer = DependencyInjectionFactory.GetInstance<IYarnThumbnailGenerator2>();
-                var bitmap = renderer.CreateBitmapSource(64, 64, yarnType);
+                var bitmap = renderer.CreateBitmapSource(64, 64, yarnType, -1);
                 if (bitmap is object)
                 {
                     var pngFile = new PngBitmapEncoder();

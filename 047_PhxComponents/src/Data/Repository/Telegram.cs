@@ -1,3 +1,4 @@
+using System.Collections;
 using JetBrains.Annotations;
 using System.Text;
 using System.Xml.Linq;
@@ -9,7 +10,7 @@ namespace Phx.Components.Data.Repository;
 /// Message with two maps: control parameters (names starting with '_') and free data sets,
 /// serialised either as Unicode bytes or as XML.
 /// </summary>
-public class Telegram
+public class Telegram : IEnumerable<KeyValuePair<string, string>>
 {
     // Telegram parameter as local classified information
     private const string TelegramLabel              = "_TelegramLabel";
@@ -94,6 +95,23 @@ public class Telegram
         // Keys beginning with '_' are held back, matching the naming of the control parameters.
         return dataSets.Where(valuePair => !valuePair.Key.StartsWith('_'));
     }
+
+    /// <summary>
+    /// Sets a data set and returns this telegram, so data sets can be chained
+    /// (<c>.Add(key, value).Add(...)</c>) or given in a collection initializer.
+    /// </summary>
+    public Telegram Add(Enum key, string value)
+    {
+        this[key] = value;
+        return this;
+    }
+
+    /// <summary>
+    /// The data sets, as <see cref="DataSetEntries"/> gives them.
+    /// </summary>
+    public IEnumerator<KeyValuePair<string, string>> GetEnumerator() => DataSetEntries().GetEnumerator();
+
+    IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
     public TelegramCommand? Command
     {

@@ -33,5 +33,11 @@ namespace Phx.Components.Infrastructure
         UploadToPatternShop,
 
         SequenceEditor,
+
+        /// <summary>
+        /// The board pattern program, which stores elements without a modification history. It is
+        /// not part of this version, so no run has this kind.
+        /// </summary>
+        BoardPattern,
     }
 }

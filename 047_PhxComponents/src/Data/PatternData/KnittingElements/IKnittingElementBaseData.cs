@@ -67,7 +67,7 @@ public interface IKnittingElementBaseData : IDataContractRef, IUsedInformationPr
     /// <returns>
     ///   <c>true</c> if the file was successfully saved; otherwise <c>false</c>.
     /// </returns>
-    bool SaveFile([NotNull] string fileName, IStorageSchema schema, bool isModifyHistory);
+    bool SaveFile([NotNull] string fileName, IStorageSchema schema, bool isModifyHistory = true);
     /// <summary>
     /// Returns a success flag rather than throwing; createMetaBlock and isModifyHistory control
     /// what is written.
