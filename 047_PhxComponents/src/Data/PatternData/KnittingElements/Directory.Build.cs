@@ -175,8 +175,8 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 						// actions are both set, both color keys are non-zero, and the symbol is
 						// neither Disabled nor Blocked. Any column missing one of these is
 						// trimmed.
-						if (needleActionFront[i] != NeedleActionId.NA
-							&& needleActionRear[i] != NeedleActionId.NA
+						if (needleActionFront[i] != NeedleActionId.Undefined
+							&& needleActionRear[i] != NeedleActionId.Undefined
 							&& colorIndexFront[i].Key != 0
 							&& colorIndexRear[i].Key != 0
 							&& symbolIds[i] != SymbolId.Disabled
@@ -193,8 +193,8 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 					// rows decides the result.
 					for (int i = stateData.StateData.NrOfNeedles - 1; i >= 0; i--)
 					{
-						if (needleActionFront[i] != NeedleActionId.NA
-							&& needleActionRear[i] != NeedleActionId.NA
+						if (needleActionFront[i] != NeedleActionId.Undefined
+							&& needleActionRear[i] != NeedleActionId.Undefined
 							&& colorIndexFront[i].Key != 0
 							&& colorIndexRear[i].Key != 0
 							&& symbolIds[i] != SymbolId.Disabled
@@ -1138,12 +1138,12 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 				{
 					if (symIds[i] == SymbolId.ReducedAttributeDirectionLeft)
 					{
-						keTile.AttribValues.Directions.Add(CarriageDirection.Left);
+						keTile.AttribValues.Directions.Add(CarriageDirection.RightToLeft);
 					}
 
 					if (symIds[i] == SymbolId.ReducedAttributeDirectionRight)
 					{
-						keTile.AttribValues.Directions.Add(CarriageDirection.Right);
+						keTile.AttribValues.Directions.Add(CarriageDirection.LeftToRight);
 					}
 				}
 
@@ -1173,13 +1173,13 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 					// The first layer symbol from the left wins.
 					if (symId == SymbolId.KwLayer0)
 					{
-						keTile.AttribValues.KwLayer = KwLayer.First;
+						keTile.AttribValues.KwLayer = KwLayer.L0;
 
 						break;
 					}
 					else if (symId == SymbolId.KwLayer1)
 					{
-						keTile.AttribValues.KwLayer = KwLayer.Second;
+						keTile.AttribValues.KwLayer = KwLayer.L1;
 
 						break;
 					}
@@ -1258,7 +1258,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 					}
 					else if (symId == SymbolId.ReducedAttributeJPFrontAndBackSide)
 					{
-						keTile.AttribValues.JacquardPictureSide = JacquardPictureSide.All;
+						keTile.AttribValues.JacquardPictureSide = JacquardPictureSide.FrontAndBack;
 
 						break;
 					}
@@ -1267,9 +1267,9 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 				keTile.AttribValues.ColorCount = 0;
 
 				// determination of the colors
-				if (ke.ModuleType == ModuleTypes.JacquardKnitting && keTile.SearchRowRanges != null)
+				if (ke.ModuleType == ModuleTypes.JacquardElement && keTile.SearchRowRanges != null)
 				{
-					if (keTile.AttribValues.JacquardPictureSide == JacquardPictureSide.All && searchRowData != null)
+					if (keTile.AttribValues.JacquardPictureSide == JacquardPictureSide.FrontAndBack && searchRowData != null)
 					{
 						var createKeysOfColors = new HashSet<Key16>();
 						var keyList = searchRowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
@@ -1319,7 +1319,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 				}
 
 				// Looking for front picture attributes
-				keTile.AttribValues.FrontsPictureSide = PictureSide.Right;
+				keTile.AttribValues.FrontsPictureSide = PictureSide.FrontSide;
 
 				for (int i = keTile.FromNeedle; i <= lastNeedleOfIterationRange; i++)
 				{
@@ -1363,13 +1363,13 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 				{
 					if (symIds[i] == SymbolId.ReducedAttributeNeedleBedSideFront)
 					{
-						keTile.AttribValues.MultiGaugeNeedleBedSide = MultiGaugeNeedleBedSide.FrontBed;
+						keTile.AttribValues.MultiGaugeNeedleBedSide = MultiGaugeNeedleBedSide.FrontNeedleBed;
 
 						break;
 					}
 					else if (symIds[i] == SymbolId.ReducedAttributeNeedleBedSideRear)
 					{
-						keTile.AttribValues.MultiGaugeNeedleBedSide = MultiGaugeNeedleBedSide.RearBed;
+						keTile.AttribValues.MultiGaugeNeedleBedSide = MultiGaugeNeedleBedSide.RearNeedleBed;
 
 						break;
 					}
@@ -1443,7 +1443,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 			var hasRangeMarks = false;
 			var startRangeMark = false;
 			var currentStartIndex = from;
-			var rangeMarks = row.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.RangeMark);
+			var rangeMarks = row.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks);
 			List<KeTile.NeedleRangeMarkItem> rangeMarkItemList = new List<KeTile.NeedleRangeMarkItem>();
 
 			// This splits the needles into runs of equal non-zero marks. For marks [0, 2, 2, 3, 0]

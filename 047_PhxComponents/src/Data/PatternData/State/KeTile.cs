@@ -179,11 +179,11 @@ namespace Phx.Components.Data.PatternData.State
                 IRowData row = StateData.GetRowByIndex(s.RowIndex);
                 if (row != null && row.IsKnitRow)
                 {
-                    IControlDataCarriageDirection ctrRow = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirectionInstruction);
-                    // Only NoneKnit and NoneSpace rows take part; knit rows with any other
+                    IControlDataCarriageDirection ctrRow = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection);
+                    // Only LeftToRight and RightToLeft rows take part; knit rows with any other
                     // direction and non-knit rows are dropped before counting, not treated as a
                     // break in the run.
-                    if (ctrRow.CarriageDirectionInstruction == CarriageDirection.NoneKnit || ctrRow.CarriageDirectionInstruction == CarriageDirection.NoneSpace)
+                    if (ctrRow.CarriageDirectionInstruction == CarriageDirection.LeftToRight || ctrRow.CarriageDirectionInstruction == CarriageDirection.RightToLeft)
                     {
                         return new { dir = ctrRow.CarriageDirectionInstruction };
                     }
@@ -200,7 +200,7 @@ namespace Phx.Components.Data.PatternData.State
                 return CountKnittingRowsInsameDir;
             }
             var dir = directions[0];
-            // For NoneKnit, NoneKnit, NoneSpace, NoneKnit the result is 2.
+            // For LeftToRight, LeftToRight, RightToLeft, LeftToRight the result is 2.
             CountKnittingRowsInsameDir = directions.TakeWhile(i => dir.dir == i.dir).Count();
             return CountKnittingRowsInsameDir;
         }

@@ -18,5 +18,15 @@ public enum AttribMultiGauge : byte
     /// <summary>
     /// Point is for fine (strong) gauge.
     /// </summary>
-    Fine = 1
+    Fine = 1,
+
+    /// <summary>
+    /// Tile attribute symbol ReducedAttributeMGLeftParallel.
+    /// </summary>
+    LeftParallel = 1 << 1,
+
+    /// <summary>
+    /// Tile attribute symbol ReducedAttributeMGLeftCross.
+    /// </summary>
+    LeftCross = 1 << 2
 }
