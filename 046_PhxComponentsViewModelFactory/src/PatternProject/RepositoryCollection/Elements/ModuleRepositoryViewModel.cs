@@ -62,7 +62,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
         public override KnittingActionKind KnittingActionKind => KnittingActionKind.Collection;
         public override ModuleRegionKind ActiveRegionKind
         {
-            get => ModuleData?.MetaData.ActiveRegionKind ?? ModuleRegionKind.Main;
+            get => ModuleData?.MetaData.ActiveRegionKind ?? ModuleRegionKind.RegionStandardLeft;
             set
             {
                 // With no module data there is nowhere to store the region, so the assignment is

@@ -135,8 +135,8 @@ namespace Phx.Components.UI.BasicControls.Helpers {
             var knittingElementRegionKinds = new List<ModuleRegionKind>();
 
             //Add first region to select if we have content
-            if (existingRegions.Any(d => d.RegionKind == ModuleRegionKind.Main)) {
-                knittingElementRegionKinds.Add(ModuleRegionKind.Main);
+            if (existingRegions.Any(d => d.RegionKind == ModuleRegionKind.RegionStandardLeft)) {
+                knittingElementRegionKinds.Add(ModuleRegionKind.RegionStandardLeft);
             }
 
 
