@@ -12,6 +12,7 @@ using System;
 using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
+using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 
 namespace Phx.Components.UI
 {

@@ -3,6 +3,7 @@ using Phx.Components.ViewModelFactory.Option.ViewOption.Shape;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 using System.Windows.Ink;
 using System.Windows;
+using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 
 namespace Phx.Components.UI
 {

@@ -4,6 +4,7 @@ using Phx.Components.ViewModelFactory.PatternProject.KnittingArrangeElementColle
 using System.Windows.Ink;
 using System.Windows;
 using JetBrains.Annotations;
+using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 
 namespace Phx.Components.UI
 {

@@ -5,6 +5,7 @@ using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elemen
 using System.Windows.Ink;
 using System.Windows;
 using JetBrains.Annotations;
+using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 
 namespace Phx.Components.UI
 {

@@ -2,6 +2,7 @@ using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.Sin
 using System.Windows.Ink;
 using System.Windows;
 using Phx.Components.Data.PatternData.State;
+using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 
 namespace Phx.Components.UI
 {

@@ -4,6 +4,7 @@ using System.Windows;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;
 using JetBrains.Annotations;
+using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 
 namespace Phx.Components.UI
 {

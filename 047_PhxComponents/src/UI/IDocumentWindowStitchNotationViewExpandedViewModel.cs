@@ -1,6 +1,7 @@
 using System.Windows.Ink;
 using System.Windows;
 using Phx.Components.Data.PatternData.State;
+using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 
 namespace Phx.Components.UI
 {

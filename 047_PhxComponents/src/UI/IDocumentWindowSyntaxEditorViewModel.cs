@@ -1,4 +1,5 @@
 using Phx.Components.Data.PatternData.Pattern;
+using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 
 namespace Phx.Components.UI
 {

@@ -7,6 +7,7 @@ using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.Infrastructure;
 using Phx.Components.Business;
 using Phx;
+using static Phx.Components.Data.PatternData.FileReport;
 
 namespace Phx.Components.UI.ApplicationService
 {

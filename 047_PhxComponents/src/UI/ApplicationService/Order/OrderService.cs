@@ -33,12 +33,12 @@ namespace Phx.Components.UI.ApplicationService.Order
     /// </summary>
     internal class OrderService : IOrderService
     {
-        public OrderService(Infrastructure.ApplicationService applicationService)
+        public OrderService(UI.ApplicationService.ApplicationService applicationService)
         {
             this.ApplicationService = applicationService;
         }
 
-        public Infrastructure.ApplicationService ApplicationService { get; }
+        public UI.ApplicationService.ApplicationService ApplicationService { get; }
 
         public void CreateNewOrder(IPatternCollectionViewModel patternCollectionViewModel)
         {

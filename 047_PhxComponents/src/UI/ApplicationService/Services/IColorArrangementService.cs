@@ -5,6 +5,7 @@ using Key16 = Phx.Components.Data.Key16;
 using Phx.Components.ViewModelFactory.PatternProject;
 using JetBrains.Annotations;
 using Phx.Components.Data;
+using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 
 namespace Phx.Components.UI.ApplicationService.Services
 {

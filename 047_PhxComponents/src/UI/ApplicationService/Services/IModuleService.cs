@@ -6,6 +6,7 @@ using Phx.Components.ViewModelFactory.PatternProject;
 using Key16 = Phx.Components.Data.Key16;
 using JetBrains.Annotations;
 using Phx.Components.Data;
+using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 
 namespace Phx.Components.UI.ApplicationService.Services
 {

@@ -1,3 +1,4 @@
+using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 namespace Phx.Components.UI.ApplicationService.Services
 {
     using System;

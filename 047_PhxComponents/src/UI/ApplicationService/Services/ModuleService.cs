@@ -16,13 +16,14 @@ using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 using System.IO;
 using System.Windows;
+using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 
 namespace Phx.Components.UI.ApplicationService.Services
 {
     internal class ModuleService : IModuleService
     {
-        public ModuleService(Base.ApplicationService applicationService) => ApplicationService = applicationService;
-        public Base.ApplicationService ApplicationService { get; }
+        public ModuleService(UI.ApplicationService.ApplicationService applicationService) => ApplicationService = applicationService;
+        public UI.ApplicationService.ApplicationService ApplicationService { get; }
 
         /// <summary>
         /// Creates a new new KnittingElement <see cref="IModuleData"/> with a given module type (except Start or Stop elements)

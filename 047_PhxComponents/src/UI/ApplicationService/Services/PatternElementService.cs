@@ -18,6 +18,7 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.KnittingElements.MCJacquard;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.Data.PatternData.PatternProject;
+using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 
 namespace Phx.Components.UI.ApplicationService.Services
 {

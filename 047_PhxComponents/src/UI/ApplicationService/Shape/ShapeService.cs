@@ -2,6 +2,7 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Business;
 using Phx.Components.Data.PatternData.PatternProject;
+using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 namespace Phx.Components.UI.ApplicationService.Shape
 {
 	#region Using Directives
@@ -35,7 +36,7 @@ namespace Phx.Components.UI.ApplicationService.Shape
 	using ViewModelFactory.PatternProject.ShapeCollection;
 	using ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 	using ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
-	using ViewModelFactory.ViewModel;
+	using static Phx.Components.ViewModelFactory.ViewModel;
 	using Services;
 
 	#endregion

@@ -21,6 +21,7 @@ using Phx.Components.UI.ApplicationService.Services;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
 using Phx.Extensions;
 using Phx.Framework;
+using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 
 
 namespace Phx.Components.UI.ApplicationService.Technic {
@@ -513,7 +514,7 @@ namespace Phx.Components.UI.ApplicationService.Technic {
             }
         }
 
-        public class SintralCheckMessage : EvidenceMessage {
+        public class SintralCheckMessage : Infrastructure.EvidenceMessage {
             private enum MessageIds {
                 SintralCheck = 101,
             }

@@ -147,7 +147,7 @@ namespace Phx.Components.Business.DataObject.ExtensionMethods
         }
 
         /// <summary>
-        /// Loads descriptors of kind ColorUnitArrangement into IColorArrangementData, one entry per
+        /// Loads descriptors of kind ColorArrangement into IColorArrangementData, one entry per
         /// descriptor, with either the data or the errors.
         /// </summary>
         public static void GetColorArrangeElements(this IPatternProjectGroupDescriptor groupDescription, out IEnumerable<(string Name, IColorArrangementData ColorArrangement, IEnumerable<ErrorItem>? Errors)> colorArrangeElements)
@@ -155,7 +155,7 @@ namespace Phx.Components.Business.DataObject.ExtensionMethods
             List<(string Name, IColorArrangementData ColorArrangement, IEnumerable<ErrorItem>? Errors)> cas = new List<(string Name, IColorArrangementData ColorArrangementata, IEnumerable<ErrorItem>? Errors)>();
             colorArrangeElements = cas;
             groupDescription.Descriptors
-                .Where(a => a.ProjectKind == Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.ColorUnitArrangement)
+                .Where(a => a.ProjectKind == Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.ColorArrangement)
                 .ForEach(a =>
                 {
                     FileReport.Init();
