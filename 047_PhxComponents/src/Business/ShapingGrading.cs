@@ -20,7 +20,7 @@ namespace Phx.Components.Business
         /// </summary>
         public ShapingGrading(IShapeCollectionViewModel shapeCollection)
         {
-            ControlDimensioningBusinessInternal = new ControlDimensioningBusinessForGrading(this);
+            ControlDimensioningBusinessInternal = new ControlDimensionBusinessForGrading(this);
             FabricPieceBusinessBaseInternal = new FabricPieceBusinessForGrading(this);
             GradingPointBusinessInternal = new GradingPointBusinessForGrading(this);
             GradingPointGroupingBusinessInternal = new GradingPointGroupingBusinessForGrading(this);
@@ -60,16 +60,26 @@ namespace Phx.Components.Business
         public UpdateSingleShapeForGradingChangeHandler UpdateSingleShapeForGradingChangeHandler { get; private set; }
 
         public UpdateRasterizationChangeHandler UpdateRasterizationChangeHandler { get; private set; }
+
+        /// <summary>
+        /// Narrows the base slot to the grading variant, as ShapingLineShape does for its own, so
+        /// the grading classes reach the grading single shape members through it.
+        /// </summary>
+        internal new SingleShapeBusinessForGrading SingleShapeBusinessBaseInternal
+        {
+            get => base.SingleShapeBusinessBaseInternal as SingleShapeBusinessForGrading;
+            set => base.SingleShapeBusinessBaseInternal = value;
+        }
         /// <summary>
         /// Narrows the base property to the grading interface; "as" yields null if the slot ever
         /// holds an object without that interface, so callers get null rather than an exception.
         /// </summary>
-        public new IControlDimensioningBusinessForGrading ControlDimensioningBusiness
+        public new IControlDimensionBusinessForGrading ControlDimensioningBusiness
         {
             get
             {
-                IControlDimensioningBusinessForGrading result =
-                    base.ControlDimensioningBusiness as IControlDimensioningBusinessForGrading;
+                IControlDimensionBusinessForGrading result =
+                    base.ControlDimensioningBusiness as IControlDimensionBusinessForGrading;
                 return result;
             }
         }
@@ -118,14 +128,14 @@ namespace Phx.Components.Business
             }
         }
         /// <summary>
-        /// Narrows to IShapeLineBusinessForGradingBase, which the constructor's
+        /// Narrows to IShapeLineBusinessForGrading, which the constructor's
         /// ShapeLineBusinessForGrading must implement for this to be non-null.
         /// </summary>
-        public new IShapeLineBusinessForGradingBase ShapeLineBusiness
+        public new IShapeLineBusinessForGrading ShapeLineBusiness
         {
             get
             {
-                IShapeLineBusinessForGradingBase result = base.ShapeLineBusiness as IShapeLineBusinessForGradingBase;
+                IShapeLineBusinessForGrading result = base.ShapeLineBusiness as IShapeLineBusinessForGrading;
                 return result;
             }
         }
