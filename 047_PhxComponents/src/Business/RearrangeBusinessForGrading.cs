@@ -3,7 +3,6 @@ using Phx.Components.Business.Base;
 using Phx.Components.Business.Grading;
 using Phx.Components.Business.LineShape;
 using Newtonsoft.Json;
-using static Phx.Convert.Machines.Grading.BandGradingAttributes;
 
 namespace Phx.Components.Business
 {

@@ -25,7 +25,7 @@ namespace Phx.Components.Business
         /// <summary>
         /// Controls which automatic recalculations are skipped while batch operations change data.
         /// </summary>
-        internal Phx.Components.Business.Base.Commands.Ignore IgnoreUpdate { get; set; }
+        internal Ignore IgnoreUpdate { get; set; }
 
         internal KnittingRangeBusinessBase KnittingRangeBusinessInternal { get; set; }
         internal KnittingRangePlacementBusinessBase KnittingRangePlacementBusinessInternal { get; set; }

@@ -3,7 +3,6 @@ using Phx.Components.Business.Grading;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using SpacedRaglanInjectionPattern.Components.Business.Base;
 using SpacedRaglanInjectionPattern.Components.Render;
-using static Phx.Components.Data.PatternData.ShapeCollection.Shapes.ShapeRules;
 
 namespace Phx.Components.Business
 {
