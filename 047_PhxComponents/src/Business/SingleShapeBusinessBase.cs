@@ -1,4 +1,10 @@
+using System;
+using System.Linq;
+
 using Phx.Components.Business.Base;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 
 namespace Phx.Components.Business
@@ -32,5 +38,39 @@ namespace Phx.Components.Business
         /// The single shape the running operation works on; each operation sets it first.
         /// </summary>
         internal ISingleShapeDataViewModel SingleShapeDataViewModel { get; set; }
+
+        /// <summary>
+        /// The start modules of a V neck (even and uneven numbered width, knitting wear or not)
+        /// that FabricPieceBusinessBase.GetVStartModule places at the origin mark of a flare.
+        /// </summary>
+        private static readonly Guid[] VStartModuleIds =
+        {
+            ConstantId.StartVNeckEvenNumbered,
+            ConstantId.StartVNeckUnevenNumbered,
+            ConstantId.StartVNeckEvenNumberedKw,
+            ConstantId.StartVNeckUnevenNumberedKw
+        };
+
+        /// <summary>
+        /// Whether a mark's knitting element is one of the V neck start modules: given by its id,
+        /// or by the key of a module of the pattern project.
+        /// </summary>
+        internal bool IsDalranix_V_StartModule(UnionKeKeyOrId knittingElement, IShapeCollectionViewModel shapeCollectionViewModel)
+        {
+            if (knittingElement.IsId)
+            {
+                return VStartModuleIds.Contains(knittingElement.Id);
+            }
+
+            if (!knittingElement.IsKey)
+            {
+                return false;
+            }
+
+            var moduleCollection = shapeCollectionViewModel?.PatternProjectDataViewModel?.ModuleCollectionViewModel?.ModuleCollection;
+            var moduleRegionHost = moduleCollection?.ModuleRegionHosts
+                .FirstOrDefault(host => host.Module.Key.UnFlaggedKey.Key == knittingElement.Key.Key);
+            return moduleRegionHost != null && VStartModuleIds.Contains(moduleRegionHost.Module.Id);
+        }
     }
 }
