@@ -40,6 +40,15 @@ namespace Phx.Components.Business
         internal ISingleShapeDataViewModel SingleShapeDataViewModel { get; set; }
 
         /// <summary>
+        /// Works out the raster information (stitch raster) of the current single shape, after its
+        /// shape lines were calculated.
+        /// </summary>
+        internal void CalculateRasterInformation()
+        {
+            DependencyInjectionFactory.GetInstance<IShapeToForm>().CreateRasterizeInformation(SingleShapeDataViewModel.SingleShape);
+        }
+
+        /// <summary>
         /// The start modules of a V neck (even and uneven numbered width, knitting wear or not)
         /// that FabricPieceBusinessBase.GetVStartModule places at the origin mark of a flare.
         /// </summary>
