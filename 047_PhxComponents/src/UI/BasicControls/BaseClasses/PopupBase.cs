@@ -28,6 +28,30 @@ namespace Phx.Components.UI.BasicControls.BaseClasses
 			set => this.SetValue(AlwaysShowHeightProperty, value);
 		}
 
+		/// <summary>
+		/// The view model taken from the DataContext by <see cref="InitViewModel"/>.
+		/// </summary>
+		public ViewModelBase ViewModel { get; private set; }
+
+		/// <summary>
+		/// Takes the DataContext as view model; the popup controllers call it after setting the
+		/// DataContext, before showing the popup.
+		/// </summary>
+		public void InitViewModel()
+		{
+			this.ViewModel = this.DataContext as ViewModelBase;
+		}
+
+		/// <summary>
+		/// Cleans the view model up and detaches from it; the popup controllers call it before
+		/// closing the popup.
+		/// </summary>
+		public void CleanupViewModel()
+		{
+			this.ViewModel?.Cleanup();
+			this.ViewModel = null;
+		}
+
 		protected override void OnContentRendered(EventArgs e)
 		{
 			base.OnContentRendered(e);
