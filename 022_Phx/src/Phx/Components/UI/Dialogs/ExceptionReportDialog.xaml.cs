@@ -3,6 +3,7 @@ using Phx.Components.Infrastructure.Extensions;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.Theme;
 using Phx.Translation;
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using Phx.Components.UI.UserControls.ErrorMessageControl;
