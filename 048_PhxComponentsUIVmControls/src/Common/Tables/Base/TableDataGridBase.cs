@@ -139,7 +139,7 @@ public class TableDataGridBase : DataGridBase
               {
                 object item = itemsToRemove[j];
                 // The new-row placeholder cannot be removed from the view and is skipped.
-                if (item != NewItemPlaceholder)
+                if (!IsNewItemPlaceholder(item))
                 {
                   itemsView.Remove(item);
                 }
