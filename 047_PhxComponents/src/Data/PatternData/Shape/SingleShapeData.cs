@@ -290,27 +290,27 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
     /// </summary>
     public void UpdateModuleUsed(UnionKeKeyOrId oldValue, UnionKeKeyOrId newValue, IDataContract source)
     {
-        _ = isUsedFlagActive ? TableItemFabricPiece?.UpdateModuleUsed(oldValue, newValue, source) : false;
+        if (isUsedFlagActive) TableItemFabricPiece?.UpdateModuleUsed(oldValue, newValue, source);
     }
 
     public void UpdateColorArrangementUsed(UnionKeyOrId oldValue, UnionKeyOrId newValue, IDataContract source)
     {
-        _ = isUsedFlagActive ? TableItemFabricPiece?.UpdateColorArrangementUsed(oldValue, newValue, source) : false;
+        if (isUsedFlagActive) TableItemFabricPiece?.UpdateColorArrangementUsed(oldValue, newValue, source);
     }
 
     public void UpdateModuleArrangementUsed(UnionKeyOrId oldValue, UnionKeyOrId newValue, IDataContract source)
     {
-        _ = isUsedFlagActive ? TableItemFabricPiece?.UpdateModuleArrangementUsed(oldValue, newValue, source) : false;
+        if (isUsedFlagActive) TableItemFabricPiece?.UpdateModuleArrangementUsed(oldValue, newValue, source);
     }
 
     public void UpdatePatternElementUsed(UnionKeyOrId oldValue, UnionKeyOrId newValue, IDataContract source)
     {
-        _ = isUsedFlagActive ? TableItemFabricPiece?.UpdatePatternElementUsed(oldValue, newValue, source) : false;
+        if (isUsedFlagActive) TableItemFabricPiece?.UpdatePatternElementUsed(oldValue, newValue, source);
     }
 
     public void UpdateYarnElementUsed(YarnKey oldValue, YarnKey newValue, IDataContract source)
     {
-        _ = isUsedFlagActive ? TableItemFabricPiece?.UpdateYarnElementUsed(oldValue, newValue, source) : false;
+        if (isUsedFlagActive) TableItemFabricPiece?.UpdateYarnElementUsed(oldValue, newValue, source);
     }
 
     /// <summary>
@@ -339,59 +339,59 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                 // as a reference to entry 0.
                 if (shapeElement.FillOptionsRef.BorderColorKey.Key != 0)
                 {
-                    _ = fabricPieceItem.UpdateTableUsed(Key16.Empty, shapeElement.FillOptionsRef.BorderColorKey, TableKind.Color, shapeElement.FillOptionsRef);
+                    fabricPieceItem.UpdateTableUsed(Key16.Empty, shapeElement.FillOptionsRef.BorderColorKey, TableKind.Color, shapeElement.FillOptionsRef);
                 }
                 if (shapeElement.FillOptionsRef.FillColorKey.Key != 0)
                 {
-                    _ = fabricPieceItem.UpdateTableUsed(Key16.Empty, shapeElement.FillOptionsRef.FillColorKey, TableKind.Color, shapeElement.FillOptionsRef);
+                    fabricPieceItem.UpdateTableUsed(Key16.Empty, shapeElement.FillOptionsRef.FillColorKey, TableKind.Color, shapeElement.FillOptionsRef);
                 }
                 // Only key-based references are tables entries; Id-based elements are not
                 // registered here.
                 if (shapeElement.FillOptionsRef.BorderElement.IsKey)
                 {
-                    _ = fabricPieceItem.UpdateModuleUsed(KeKey16.Empty, shapeElement.FillOptionsRef.BorderElement, shapeElement.FillOptionsRef);
+                    fabricPieceItem.UpdateModuleUsed(KeKey16.Empty, shapeElement.FillOptionsRef.BorderElement, shapeElement.FillOptionsRef);
                 }
                 if (shapeElement.FillOptionsRef.FillElement.IsKey)
                 {
-                    _ = fabricPieceItem.UpdateModuleUsed(KeKey16.Empty, shapeElement.FillOptionsRef.FillElement, shapeElement.FillOptionsRef);
+                    fabricPieceItem.UpdateModuleUsed(KeKey16.Empty, shapeElement.FillOptionsRef.FillElement, shapeElement.FillOptionsRef);
                 }
                 if (shapeElement.FillOptionsRef.FillPatternElement.IsKey)
                 {
                     // The pattern element is unwrapped to its Key, since the fabric piece call
                     // takes a UnionKeyOrId built from a key.
-                    _ = fabricPieceItem.UpdatePatternElementUsed(Key16.Empty, shapeElement.FillOptionsRef.FillPatternElement.Key, shapeElement.FillOptionsRef);
+                    fabricPieceItem.UpdatePatternElementUsed(Key16.Empty, shapeElement.FillOptionsRef.FillPatternElement.Key, shapeElement.FillOptionsRef);
                 }
             }
 
             if (FillColorKey.Key != 0)
             {
-                _ = fabricPieceItem.UpdateTableUsed(Key16.Empty, FillColorKey, TableKind.Color, this);
+                fabricPieceItem.UpdateTableUsed(Key16.Empty, FillColorKey, TableKind.Color, this);
             }
             if (FillKnittingElementOrNeedleAction.IsKey)
             {
-                _ = fabricPieceItem.UpdateModuleUsed(KeKey16.Empty, FillKnittingElementOrNeedleAction, this);
+                fabricPieceItem.UpdateModuleUsed(KeKey16.Empty, FillKnittingElementOrNeedleAction, this);
             }
             if (FillPatternElement.IsKey)
             {
-                _ = fabricPieceItem.UpdatePatternElementUsed(Key16.Empty, FillPatternElement.Key, this);
+                fabricPieceItem.UpdatePatternElementUsed(Key16.Empty, FillPatternElement.Key, this);
             }
 
             // Lines and marks register through their own tables rather than through the fabric
             // piece call used above.
             foreach (var item in TableShapeLine)
             {
-                _ = TableShapeLine.AddToUsedInformation(item);
+                TableShapeLine.AddToUsedInformation(item);
             }
             foreach (var item in TableShapeMark)
             {
-                _ = TableShapeMark.AddToUsedInformation(item);
+                TableShapeMark.AddToUsedInformation(item);
             }
         }
     }
 
     public void UpdateTableUsed(Key16 oldKey, Key16 newKey, TableKind targetTableKind, IDataContract source)
     {
-        _ = isUsedFlagActive ? TableItemFabricPiece?.UpdateTableUsed(oldKey, newKey, targetTableKind, source) : false;
+        if (isUsedFlagActive) TableItemFabricPiece?.UpdateTableUsed(oldKey, newKey, targetTableKind, source);
     }
 
     ITableRefShapeLine ISingleShapeData.TableShapeLine => tableShapeLine;
@@ -422,7 +422,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
             // data change events are enabled globally.
             if (ApplicationConfiguration.IsDataChangeEventEnabled)
             {
-                _ = EventAggregator.Publish(new SingleShapeChangedMessage(this, SingleShapeChangedMessage.ChangeKind.Dimension));
+                EventAggregator.Publish(new SingleShapeChangedMessage(this, SingleShapeChangedMessage.ChangeKind.Dimension));
             }
 
             // Two separate Changed events fire, Width first, then Height, even when only one value
@@ -525,7 +525,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                 if (ApplicationConfiguration.IsDataChangeEventEnabled)
                 {
-                    _ = EventAggregator.Publish(new SingleShapeChangedMessage(this, SingleShapeChangedMessage.ChangeKind.InputType, value));
+                    EventAggregator.Publish(new SingleShapeChangedMessage(this, SingleShapeChangedMessage.ChangeKind.InputType, value));
                 }
 
                 this.SetModified();
@@ -725,7 +725,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
         if (!IoStatus.IsLoadingOrCloningActive)
         {
             // TableItemFabricPiece can be null here, and the message is still sent with that null.
-            _ = EventAggregator.MultiPublish(new TableItemModifyMessage(TableItemFabricPiece));
+            EventAggregator.MultiPublish(new TableItemModifyMessage(TableItemFabricPiece));
         }
     }
 
@@ -735,7 +735,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
         if (!IoStatus.IsLoadingOrCloningActive)
         {
-            _ = EventAggregator.MultiPublish(new TableItemModifyMessage(TableItemFabricPiece));
+            EventAggregator.MultiPublish(new TableItemModifyMessage(TableItemFabricPiece));
         }
     }
 
@@ -744,7 +744,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
         rangeAttributesCollectionChangedEvent.FireEvent(this, new EventArgs<RangeAttributeItemsChangeType, IRangeAttributeItem>(changeType, item));
         if (!IoStatus.IsLoadingOrCloningActive)
         {
-            _ = EventAggregator.MultiPublish(new TableItemModifyMessage(TableItemFabricPiece));
+            EventAggregator.MultiPublish(new TableItemModifyMessage(TableItemFabricPiece));
         }
     }
 
@@ -1054,52 +1054,52 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
             case 8:  // Es wird diese Version gespeichert
                 // Attributes equal to their zero or empty value are left out to keep files small.
                 // Load leaves such fields at the value the instance already has.
-                if (sortIndex != 0) { _ = targetNode.SetAttributeValue("s1", sortIndex); }
-                if (key.Key != 0) { _ = targetNode.SetAttributeValue("s2", (int)key.Key); }
-                if (nextUniqueMarkCounter != 0) { _ = targetNode.SetAttributeValue("s3", nextUniqueMarkCounter); }
-                if (width != 0) { _ = targetNode.SetAttributeValue("s4", width); }
-                if (height != 0) { _ = targetNode.SetAttributeValue("s5", height); }
-                if (shapeInputType != 0) { _ = targetNode.SetAttributeValue("s7", shapeInputType); }
+                if (sortIndex != 0) { targetNode.SetAttributeValue("s1", sortIndex); }
+                if (key.Key != 0) { targetNode.SetAttributeValue("s2", (int)key.Key); }
+                if (nextUniqueMarkCounter != 0) { targetNode.SetAttributeValue("s3", nextUniqueMarkCounter); }
+                if (width != 0) { targetNode.SetAttributeValue("s4", width); }
+                if (height != 0) { targetNode.SetAttributeValue("s5", height); }
+                if (shapeInputType != 0) { targetNode.SetAttributeValue("s7", shapeInputType); }
                 // A Guid.Empty Id is not written, so reloading gives the instance a new Guid from
                 // its initializer.
-                if (id != Guid.Empty) { _ = targetNode.SetAttributeValue("s9", id); }
+                if (id != Guid.Empty) { targetNode.SetAttributeValue("s9", id); }
                 // Vertical is the field initializer's value and is omitted. A reload of a fresh
                 // instance gets Vertical back.
-                if (firstWideningAfterStartSteppingLogic != FirstWideningAfterStartSteppingLogic.Vertical) { _ = targetNode.SetAttributeValue("t1", firstWideningAfterStartSteppingLogic); }
+                if (firstWideningAfterStartSteppingLogic != FirstWideningAfterStartSteppingLogic.Vertical) { targetNode.SetAttributeValue("t1", firstWideningAfterStartSteppingLogic); }
                 // Densities are skipped only when exactly 0. A saved 0 is therefore read back as
                 // the field initializer's 30 or 10.
-                if (!stitchDensityX.Equals(0)) { _ = targetNode.SetAttributeValue("t2", stitchDensityX); }
-                if (!stitchDensityY.Equals(0)) { _ = targetNode.SetAttributeValue("t3", stitchDensityY); }
-                if (!stitchDensityTo.Equals(0)) { _ = targetNode.SetAttributeValue("t4", stitchDensityTo); }
-                if (unevenNumberedWidth != 0) { _ = targetNode.SetAttributeValue("t5", unevenNumberedWidth); }
-                if (distanceLeftRight != 0) { _ = targetNode.SetAttributeValue("t6", distanceLeftRight); }
-                if (fabricPieceKey.Key != 0) { _ = targetNode.SetAttributeValue("t8", (int)fabricPieceKey.Key); }
-                if (!fillKnittingElementOrNeedleAction.IsEmpty) { _ = targetNode.SetAttributeValue("t9", fillKnittingElementOrNeedleAction); }
-                if (!fillPatternElement.IsEmpty) { _ = targetNode.SetAttributeValue("n7", fillPatternElement); }
-                if (fillColorKey.Key != 0) { _ = targetNode.SetAttributeValue("u0", (int)fillColorKey.Key); }
+                if (!stitchDensityX.Equals(0)) { targetNode.SetAttributeValue("t2", stitchDensityX); }
+                if (!stitchDensityY.Equals(0)) { targetNode.SetAttributeValue("t3", stitchDensityY); }
+                if (!stitchDensityTo.Equals(0)) { targetNode.SetAttributeValue("t4", stitchDensityTo); }
+                if (unevenNumberedWidth != 0) { targetNode.SetAttributeValue("t5", unevenNumberedWidth); }
+                if (distanceLeftRight != 0) { targetNode.SetAttributeValue("t6", distanceLeftRight); }
+                if (fabricPieceKey.Key != 0) { targetNode.SetAttributeValue("t8", (int)fabricPieceKey.Key); }
+                if (!fillKnittingElementOrNeedleAction.IsEmpty) { targetNode.SetAttributeValue("t9", fillKnittingElementOrNeedleAction); }
+                if (!fillPatternElement.IsEmpty) { targetNode.SetAttributeValue("n7", fillPatternElement); }
+                if (fillColorKey.Key != 0) { targetNode.SetAttributeValue("u0", (int)fillColorKey.Key); }
                 // Every shape element goes into its own node with the same name, the base element
                 // first. Load treats the first such node as the base element and every later one
                 // as an additional element, so this order must stay.
                 foreach (ShapeElementData item in AllShapeElements)
                 {
-                    _ = targetNode.Add(item.Save(schema, new YElement("n0")));
+                    targetNode.Add(item.Save(schema, new YElement("n0")));
                 }
                 // Line and mark tables, metadata and start data are always added, even if they
                 // save nothing.
-                _ = targetNode.Add(tableShapeLine.Save(schema, new YElement("n1")));
-                _ = targetNode.Add(tableShapeMark.Save(schema, new YElement("n2")));
-                _ = targetNode.Add(metaData.Save(schema, new YElement("n3")));
-                _ = targetNode.Add(start.Save(schema, new YElement("n4")));
+                targetNode.Add(tableShapeLine.Save(schema, new YElement("n1")));
+                targetNode.Add(tableShapeMark.Save(schema, new YElement("n2")));
+                targetNode.Add(metaData.Save(schema, new YElement("n3")));
+                targetNode.Add(start.Save(schema, new YElement("n4")));
                 foreach (RangeAttributeItem item in rangeAttributeItems)
                 {
-                    _ = targetNode.Add(item.Save(schema, new YElement("n5")));
+                    targetNode.Add(item.Save(schema, new YElement("n5")));
                 }
 
                 // The version attribute is only written when something else was written, so an
                 // entirely default shape leaves the node empty.
                 if (targetNode.HasAttributes || targetNode.HasElements)
                 {
-                    _ = targetNode.SetAttributeValue("v", selectedVersion);
+                    targetNode.SetAttributeValue("v", selectedVersion);
                 }
 
                 break;
@@ -2926,7 +2926,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
             if (ApplicationConfiguration.IsDataChangeEventEnabled)
             {
-                _ = EventAggregator.Publish(new SingleShapeChangedMessage(this, SingleShapeChangedMessage.ChangeKind.BaseElementChanged, baseShapeElement));
+                EventAggregator.Publish(new SingleShapeChangedMessage(this, SingleShapeChangedMessage.ChangeKind.BaseElementChanged, baseShapeElement));
             }
 
             shapeCollection.SetModified();
@@ -2962,7 +2962,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                     if (ApplicationConfiguration.IsDataChangeEventEnabled)
                     {
-                        _ = EventAggregator.Publish(new SingleShapeChangedMessage(this, SingleShapeChangedMessage.ChangeKind.BaseElementChanged, baseShapeElement));
+                        EventAggregator.Publish(new SingleShapeChangedMessage(this, SingleShapeChangedMessage.ChangeKind.BaseElementChanged, baseShapeElement));
                     }
 
                     // Uses ?. here although the collection is expected to be set through the
@@ -3075,7 +3075,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
             if (ApplicationConfiguration.IsDataChangeEventEnabled)
             {
-                _ = EventAggregator.Publish(new SingleShapeChangedMessage(this, SingleShapeChangedMessage.ChangeKind.AdditionalElementRemoved, shapeElement));
+                EventAggregator.Publish(new SingleShapeChangedMessage(this, SingleShapeChangedMessage.ChangeKind.AdditionalElementRemoved, shapeElement));
             }
 
             this.SetModified();
@@ -3120,7 +3120,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
             if (ApplicationConfiguration.IsDataChangeEventEnabled)
             {
-                _ = EventAggregator.Publish(new SingleShapeChangedMessage(this, SingleShapeChangedMessage.ChangeKind.AdditionalElementAdded, newElement));
+                EventAggregator.Publish(new SingleShapeChangedMessage(this, SingleShapeChangedMessage.ChangeKind.AdditionalElementAdded, newElement));
             }
 
             this.SetModified();

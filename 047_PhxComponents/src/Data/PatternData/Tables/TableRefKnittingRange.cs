@@ -25,9 +25,9 @@ namespace Phx.Components.Data.PatternData.Tables
 
 		public TableRefKnittingRange([NotNull] GradingData gradingData) : base(gradingData) { }
 
-		IGradingData ITableRefKnittingRange.GradingData => Presenter;
+		IGradingData ITableRefKnittingRange.GradingData => (IGradingData)Presenter;
 
-		[NotNull] internal GradingData GradingData => Presenter;
+		[NotNull] internal GradingData GradingData => (GradingData)Presenter;
 
 		#region Factory
 

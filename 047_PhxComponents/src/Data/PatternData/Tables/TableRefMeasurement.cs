@@ -12,9 +12,9 @@ namespace Phx.Components.Data.PatternData.Tables
 	{
 		public TableRefMeasurement([NotNull] GradingData gradingData) : base(gradingData) { }
 
-		IGradingData ITableRefMeasurement.GradingData => Presenter;
+		IGradingData ITableRefMeasurement.GradingData => (IGradingData)Presenter;
 
-		[NotNull] internal GradingData GradingData => Presenter;
+		[NotNull] internal GradingData GradingData => (GradingData)Presenter;
 
 		#region Factory
 

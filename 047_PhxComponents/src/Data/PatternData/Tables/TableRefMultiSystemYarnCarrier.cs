@@ -20,9 +20,9 @@ namespace Phx.Components.Data.PatternData.Tables
 
 		public TableRefMultiSystemYarnCarrier([NotNull] OrderData modifyEnqueue, [CanBeNull] RecolorSlimStateData recolorSlimState) : base(modifyEnqueue) { this.recolorSlimState = recolorSlimState; }
 
-		IOrderData ITableRefMultiSystemYarnCarrier.Order => Presenter;
+		IOrderData ITableRefMultiSystemYarnCarrier.Order => (IOrderData)Presenter;
 
-		[NotNull] internal OrderData Order => Presenter;
+		[NotNull] internal OrderData Order => (OrderData)Presenter;
 
 		/// <summary>
 		/// Routes the modified flag to the recolour state when there is one, so the order itself is

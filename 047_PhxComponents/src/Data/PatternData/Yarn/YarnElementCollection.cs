@@ -771,10 +771,11 @@ namespace Phx.Components.Data.PatternData.Yarn
         private bool RemoveElement<T>(Dictionary<Key16, T> dictionary, Key16 key)
             where T : YarnBaseElementData, IPhxCloneable<T>
         {
+            T element;
             lock (dictionary)
             {
                 // An unknown key returns false, so removing something twice is a no-op.
-                if (!dictionary.TryGetValue(key, out var element))
+                if (!dictionary.TryGetValue(key, out element))
                 {
                     return false;
                 }

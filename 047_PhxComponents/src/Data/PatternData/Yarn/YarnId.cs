@@ -29,7 +29,7 @@ namespace Phx.Components.Data.PatternData.Yarn
             return new YarnId(Guid.Empty, YarnElementKind.Empty, -1);
         }
 
-        public YarnId(Guid guid, YarnElementKind kind, int colorVariant)
+        public YarnId(Guid guid, YarnElementKind kind, int colorVariant = -1)
         {
             Guid = guid;
             Kind = kind;

@@ -25,7 +25,7 @@ namespace Phx.Components.Data.PatternData.Yarn
         private static readonly YarnKey empty = new YarnKey(Key16.Empty, YarnElementKind.Empty, -1);
         public static YarnKey Empty => empty;
 
-        public YarnKey(Key16 key, YarnElementKind kind, int colorVariant)
+        public YarnKey(Key16 key, YarnElementKind kind, int colorVariant = -1)
         {
             Key = key;
             Kind = kind;

@@ -19,7 +19,7 @@ namespace Phx.Components.Data.PatternData.Grading
   /// <summary>
   /// grading data
   /// </summary>
-  internal class GradingData : IGradingData
+  internal class GradingData : IGradingData, IModifyEnqueue
   {
     #region Attributes
 
