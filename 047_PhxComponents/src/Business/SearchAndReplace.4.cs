@@ -169,7 +169,7 @@ namespace Phx.Components.Business
                     {
                         switch (dat.Kind)
                         {
-                            case NeedleDataKind.NeedleDataSymbolIdKey:
+                            case NeedleDataKind.SymbolId:
                                 {
                                     // continue skips this needle, not the entry. The unchanged
                                     // writeData is still set back after the loop.
@@ -240,7 +240,7 @@ namespace Phx.Components.Business
                                         var data5 = currentRow.GetOrDefault(NeedleDataKind.KeKey).GetWriteable() as INeedleDataKeKeyRw;
                                         var data6 = currentRow.GetOrDefault(NeedleDataKind.KeOffsetX).GetWriteable() as INeedleDataKeOffsetXRw;
                                         var data7 = currentRow.GetOrDefault(NeedleDataKind.KeOffsetY).GetWriteable() as INeedleDataKeOffsetYRw;
-                                        var data8 = currentRow.GetOrDefault(NeedleDataKind.NeedleDataSymbolIdKey).GetWriteable() as INeedleDataSymbolIdRw;
+                                        var data8 = currentRow.GetOrDefault(NeedleDataKind.SymbolId).GetWriteable() as INeedleDataSymbolIdRw;
                                         // The as-casts yield null on a type mismatch, and these
                                         // indexer writes then throw.
                                         data5[j] = stateData.DefaultNeedleData.DefaultKeKeyValue;
@@ -252,7 +252,7 @@ namespace Phx.Components.Business
                                         currentRow.Set(NeedleDataKind.KeKey, data5);
                                         currentRow.Set(NeedleDataKind.KeOffsetX, data6);
                                         currentRow.Set(NeedleDataKind.KeOffsetY, data7);
-                                        currentRow.Set(NeedleDataKind.NeedleDataSymbolIdKey, data8);
+                                        currentRow.Set(NeedleDataKind.SymbolId, data8);
                                     }
 
                                     currentRow.Set(NeedleDataKind.NeedleActionRear, data4);
@@ -282,7 +282,7 @@ namespace Phx.Components.Business
                                         var data11 = currentRow.GetOrDefault(NeedleDataKind.KeKey).GetWriteable() as INeedleDataKeKeyRw;
                                         var data12 = currentRow.GetOrDefault(NeedleDataKind.KeOffsetX).GetWriteable() as INeedleDataKeOffsetXRw;
                                         var data13 = currentRow.GetOrDefault(NeedleDataKind.KeOffsetY).GetWriteable() as INeedleDataKeOffsetYRw;
-                                        var data14 = currentRow.GetOrDefault(NeedleDataKind.NeedleDataSymbolIdKey).GetWriteable() as INeedleDataSymbolIdRw;
+                                        var data14 = currentRow.GetOrDefault(NeedleDataKind.SymbolId).GetWriteable() as INeedleDataSymbolIdRw;
                                         data11[j] = stateData.DefaultNeedleData.DefaultKeKeyValue;
                                         data12[j] = stateData.DefaultNeedleData.DefaultKeOffsetXValue;
                                         data13[j] = stateData.DefaultNeedleData.DefaultKeOffsetYValue;
@@ -290,7 +290,7 @@ namespace Phx.Components.Business
                                         currentRow.Set(NeedleDataKind.KeKey, data11);
                                         currentRow.Set(NeedleDataKind.KeOffsetX, data12);
                                         currentRow.Set(NeedleDataKind.KeOffsetY, data13);
-                                        currentRow.Set(NeedleDataKind.NeedleDataSymbolIdKey, data14);
+                                        currentRow.Set(NeedleDataKind.SymbolId, data14);
                                     }
 
                                     // Only the rear part is set here. The front part goes back

@@ -254,7 +254,7 @@ namespace Phx.Components.Technic
                         cacheDestRowData.NeedleDataCache.CurrentNeedleCnt,
                         new Phx.Components.Data.PatternData.State.NeedleDataKind[]
                         {
-                            Phx.Components.Data.PatternData.State.NeedleDataKind.FormPieceSeparationFlags
+                            Phx.Components.Data.PatternData.State.NeedleDataKind.FormPieceSeparation
                         });
                 }
 

@@ -972,11 +972,11 @@ namespace Phx.Components.Business.Localizing
                     #endregion
 
                     #region ---- needle data form module level1 front
-                    if (!rowData.IsDefault(NeedleDataKind.FormModuleFrontLevel1))
+                    if (!rowData.IsDefault(NeedleDataKind.FormModuleKeyL1))
                     {
                         foreach (var key in rowData
                                             .GetOrDefault<INeedleDataFormModuleKeyL1>(
-                                                NeedleDataKind.FormModuleFrontLevel1)
+                                                NeedleDataKind.FormModuleKeyL1)
                                             .Occurrences
                                             .ToArray())
                         {
@@ -996,7 +996,7 @@ namespace Phx.Components.Business.Localizing
 
                         var designHandleBuf = rowData
                                              .GetOrDefault<INeedleDataFormModuleKeyL1>(
-                                                 NeedleDataKind.FormModuleFrontLevel1)
+                                                 NeedleDataKind.FormModuleKeyL1)
                                              .GetWriteable();
 
                         var keysArray3 = designHandleBuf.OpenDirectData();
@@ -1011,7 +1011,7 @@ namespace Phx.Components.Business.Localizing
 
                         designHandleBuf.CloseDirectData(true);
 
-                        rowData.Set(NeedleDataKind.FormModuleFrontLevel1, designHandleBuf);
+                        rowData.Set(NeedleDataKind.FormModuleKeyL1, designHandleBuf);
                     }
                     #endregion
                 }

@@ -582,9 +582,9 @@ namespace Phx.Components.Data.PatternData.State
             if (this.defaultRasterNarrowingKeyValue.Key != value.Key)
             {
                this.defaultRasterNarrowingKeyValue = value;
-               if (this.defaultNeedleData.ContainsKey(NeedleDataKind._FormReferenceReferenceKey))
+               if (this.defaultNeedleData.ContainsKey(NeedleDataKind.FormReferenceKey))
                {
-                  this.defaultNeedleData[NeedleDataKind._FormReferenceReferenceKey] = new NeedleDataFormReferenceReferenceKey(this.needles, value, value);
+                  this.defaultNeedleData[NeedleDataKind.FormReferenceKey] = new NeedleDataFormReferenceReferenceKey(this.needles, value, value);
                }
             }
          }

@@ -476,7 +476,7 @@ namespace Phx.Components.Data.PatternData.State
         {
             // Feature: Updating the visual symbols buffer only if there was any change that was relevant to the
             // result ...
-            if (this.isVisualSymbolBufferDirty && requestId == NeedleDataKind.VisualSymbolArray)
+            if (this.isVisualSymbolBufferDirty && requestId == NeedleDataKind.VisualSymbol)
             {
                 // The visual symbol buffer is rebuilt lazily, only when it is both dirty and this
                 // kind is requested. Reading other kinds never triggers the rebuild.
@@ -530,7 +530,7 @@ namespace Phx.Components.Data.PatternData.State
         {
             // Feature: Updating the visual symbols buffer only if there was any change that was relevant to the
             // result ...
-            if (this.isVisualSymbolBufferDirty && requestId == NeedleDataKind.VisualSymbolArray)
+            if (this.isVisualSymbolBufferDirty && requestId == NeedleDataKind.VisualSymbol)
             {
                 // This is the same lazy rebuild as in the generic overload.
                 this.UpdateVisualSymbolIds();
@@ -889,7 +889,7 @@ namespace Phx.Components.Data.PatternData.State
                         }
                         // These kinds are derived or kept apart from needle content, so a needle
                         // reset leaves them alone.
-                        case NeedleDataKind.VisualSymbolArray:
+                        case NeedleDataKind.VisualSymbol:
                         case NeedleDataKind.Selection:
                         case NeedleDataKind.GaugeOffsetYarnRunIn:
                         case NeedleDataKind.GaugeOffsetYarnRunOut:
@@ -1071,7 +1071,7 @@ namespace Phx.Components.Data.PatternData.State
 
                         // These kinds are skipped for the same reasons as in the single-needle
                         // reset.
-                        case NeedleDataKind.VisualSymbolArray:                          //derived/computed needle data on the fly, only (and not deleted by meaningful needle datas)
+                        case NeedleDataKind.VisualSymbol:                          //derived/computed needle data on the fly, only (and not deleted by meaningful needle datas)
                         case NeedleDataKind.Selection:                                  //selection is not part of the needle content
                         case NeedleDataKind.GaugeOffsetYarnRunIn:                       //purely official side-effect indicator (output-accelerator for fast (=bypassing run-in/-out) rows, default is 0)
                         case NeedleDataKind.GaugeOffsetYarnRunOut:                      //dito us G.O.YRI (Gauge offset, yarn run in/out)

@@ -107,7 +107,7 @@ namespace Phx.Components.Data.PatternData.State
                     case NeedleDataKind.StitchLengthSecond:
                     case NeedleDataKind.StitchLengthSecondRear: ((NeedleDataBase<StitchLengthSecondKind>)needleData).Move(srcNeedle, destNeedle, count); break;
                     case NeedleDataKind.ExpandFlags: ((NeedleDataBase<ExpandFlags>)needleData).Move(srcNeedle, destNeedle, count); break;
-                    case NeedleDataKind.FormPieceSeparationFlags: ((NeedleDataBase<FormPieceSeparationFlags>)needleData).Move(srcNeedle, destNeedle, count); break;
+                    case NeedleDataKind.FormPieceSeparation: ((NeedleDataBase<FormPieceSeparationFlags>)needleData).Move(srcNeedle, destNeedle, count); break;
                     case NeedleDataKind.NeedleAllocation:
                     case NeedleDataKind.NeedleAllocationRear:
                     case NeedleDataKind.NeedleAllocationSecond:
@@ -230,7 +230,7 @@ namespace Phx.Components.Data.PatternData.State
                     case NeedleDataKind.KnowledgeLayer: ((NeedleDataBase<KwLayer>)needleData).Insert(x, count, (KwLayer)defaultData.GetDefaultValue(needleKind)); break;
                     case NeedleDataKind.JKnotAndOptions: ((NeedleDataBase<JKey16>)needleData).Insert(x, count, (JKey16)defaultData.GetDefaultValue(needleKind)); break;
                     case NeedleDataKind.ExpandFlags: ((NeedleDataBase<ExpandFlags>)needleData).Insert(x, count, (ExpandFlags)defaultData.GetDefaultValue(needleKind)); break;
-                    case NeedleDataKind.FormPieceSeparationFlags: ((NeedleDataBase<FormPieceSeparationFlags>)needleData).Insert(x, count, (FormPieceSeparationFlags)defaultData.GetDefaultValue(needleKind)); break;
+                    case NeedleDataKind.FormPieceSeparation: ((NeedleDataBase<FormPieceSeparationFlags>)needleData).Insert(x, count, (FormPieceSeparationFlags)defaultData.GetDefaultValue(needleKind)); break;
                     case NeedleDataKind.Selection:
                     case NeedleDataKind.SelectedSecond:
                     // Restored needles take the default of SelectionKind itself, not the value

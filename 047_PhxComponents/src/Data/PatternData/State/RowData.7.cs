@@ -179,7 +179,7 @@ namespace Phx.Components.Data.PatternData.State {
                         case NeedleDataKind.ExpandFlags:
                             ((NeedleDataBase<ExpandFlags>)data).Insert(position, count, defaults.DefaultExpandFlagValue);
                             break;
-                        case NeedleDataKind.FormPieceSeparationFlags:
+                        case NeedleDataKind.FormPieceSeparation:
                             ((NeedleDataBase<FormPieceSeparationFlags>)data).Insert(position, count, defaults.DefaultFormPieceSeparationValue);
                             break;
                         // Selection layers always receive SelectionKind.None rather than a

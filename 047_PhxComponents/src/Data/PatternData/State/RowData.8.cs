@@ -89,11 +89,11 @@ internal partial class RowData : IRowData, IDataContractRef, IDataContract
                     ((NeedleDataBase<SymbolId>)array).Insert(spans, defaultNeedleData.DefaultSymbolIdValue);
                     break;
 
-                case NeedleDataKind.ColorIndexFrontValue:
+                case NeedleDataKind.ColorIndexFront:
                     ((NeedleDataBase<Key16>)array).Insert(spans, defaultNeedleData.DefaultColorIndexFrontValue);
                     break;
 
-                case NeedleDataKind.ColorIndexRearValue:
+                case NeedleDataKind.ColorIndexRear:
                     ((NeedleDataBase<Key16>)array).Insert(rearSpans, defaultNeedleData.DefaultColorIndexRearValue);
                     break;
 
@@ -125,11 +125,11 @@ internal partial class RowData : IRowData, IDataContractRef, IDataContract
                     ((NeedleDataBase<Key16>)array).Insert(rearSpans, defaultNeedleData.DefaultStitchLengthIndexRearValue);
                     break;
 
-                case NeedleDataKind.NeedleActionFrontValue:
+                case NeedleDataKind.NeedleActionFront:
                     ((NeedleDataBase<NeedleActionId>)array).Insert(spans, defaultNeedleData.DefaultNeedleActionFrontValue);
                     break;
 
-                case NeedleDataKind.NeedleActionRearValue:
+                case NeedleDataKind.NeedleActionRear:
                     ((NeedleDataBase<NeedleActionId>)array).Insert(rearSpans, defaultNeedleData.DefaultNeedleActionRearValue);
                     break;
 

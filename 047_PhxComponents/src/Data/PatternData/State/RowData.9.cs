@@ -22,7 +22,7 @@ namespace Phx.Components.Data.PatternData.State
 			usedNeedleData.Keys.CopyTo(kindsTemp, 0);
 			foreach (NeedleDataKind kind in kindsTemp)
 			{
-				if (kind == NeedleDataKind.VisualSymbolId) continue;
+				if (kind == NeedleDataKind.VisualSymbol) continue;
 				var writeable = usedNeedleData[kind].GetWriteable();
 				switch (kind)
 				{
@@ -270,11 +270,11 @@ namespace Phx.Components.Data.PatternData.State
 			// A missing buffer or one sized for a different needle count is replaced by a fresh
 			// array; otherwise the existing buffer is reused in place and must be closed after
 			// writing.
-			if (!usedNeedleData.TryGetValue(NeedleDataKind.VisualSymbolId, out var bufferRaw) ||
+			if (!usedNeedleData.TryGetValue(NeedleDataKind.VisualSymbol, out var bufferRaw) ||
 			    (bufferRaw.Length != nrOfNeedles))
 			{
 				symbolIds = new SymbolId[nrOfNeedles];
-				usedNeedleData[NeedleDataKind.VisualSymbolId] = new NeedleDataVisualSymbol(symbolIds);
+				usedNeedleData[NeedleDataKind.VisualSymbol] = new NeedleDataVisualSymbol(symbolIds);
 			}
 			else
 			{
@@ -353,7 +353,7 @@ namespace Phx.Components.Data.PatternData.State
 
 			foreach (var usedNeedleDataKind in UsedNeedleData)
 			{
-				if (usedNeedleDataKind == NeedleDataKind.VisualSymbolId) continue;
+				if (usedNeedleDataKind == NeedleDataKind.VisualSymbol) continue;
 				// Each kind is cloned so the two rows never share a buffer; clones of length zero
 				// are not written, which leaves any existing target data of that kind in place.
 				var clone = (NeedleDataBase)GetOrDefault(usedNeedleDataKind).PhxClone();
@@ -486,7 +486,7 @@ namespace Phx.Components.Data.PatternData.State
 			bool isEmpty = true;
 			foreach (var kind in Enum.GetValues(typeof(NeedleDataKind)))
 			{
-				if ((NeedleDataKind)kind == NeedleDataKind.VisualSymbolId) continue;
+				if ((NeedleDataKind)kind == NeedleDataKind.VisualSymbol) continue;
 				if (isEmpty)
 				{
 					isEmpty = IsEmptyAtPosition((NeedleDataKind)kind, position);

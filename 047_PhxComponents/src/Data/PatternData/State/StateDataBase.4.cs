@@ -58,7 +58,7 @@ internal abstract partial class StateDataBase:
 					switch(kind)
 					{
 							// if user choose to reset this property to default value
-						case NeedleDataKind.ColorIndexFrontValue:
+						case NeedleDataKind.ColorIndexFront:
 							// no reset to default required
 							if(defaultNeedleData.DefaultColorIndexFrontValue.Key == 0)
 								break;
@@ -76,7 +76,7 @@ internal abstract partial class StateDataBase:
 							continue;
 
 						// if user choose to reset this property to default value
-						case NeedleDataKind.ColorIndexRearValue:
+						case NeedleDataKind.ColorIndexRear:
 							// no reset to default required
 							if(defaultNeedleData.DefaultColorIndexRearValue.Key == 0)
 								break;
@@ -118,7 +118,7 @@ internal abstract partial class StateDataBase:
 							continue;
 
 						// if user choose to reset this property to default value
-						case NeedleDataKind.NeedleActionFrontValue:
+						case NeedleDataKind.NeedleActionFront:
 							// no reset to default required
 							if(defaultNeedleData.DefaultNeedleActionFrontValue == NeedleActionId.Stitch)
 								break;
@@ -132,7 +132,7 @@ internal abstract partial class StateDataBase:
 							continue;
 
 						// if user choose to reset this property to default value
-						case NeedleDataKind.NeedleActionRearValue:
+						case NeedleDataKind.NeedleActionRear:
 							// no reset to default required
 							if(defaultNeedleData.DefaultNeedleActionRearValue != NeedleActionId.Stitch)
 							{
@@ -192,7 +192,7 @@ internal abstract partial class StateDataBase:
                                 row.Set(kind, writeable);
                                 break;
                             }
-                        case NeedleDataKind.NeedleActionFrontValue:
+                        case NeedleDataKind.NeedleActionFront:
                             {
                                 var writeable = row.GetOrDefault(kind).GetWriteable() as INeedleDataNeedleActionRw;
                                 if (writeable == null) continue;
@@ -204,7 +204,7 @@ internal abstract partial class StateDataBase:
                                 row.Set(kind, writeable);
                                 break;
                             }
-                        case NeedleDataKind.NeedleActionRearValue:
+                        case NeedleDataKind.NeedleActionRear:
                             {
                                 var writeable = row.GetOrDefault(kind).GetWriteable() as INeedleDataNeedleActionRw;
                                 if (writeable == null) continue;
@@ -228,7 +228,7 @@ internal abstract partial class StateDataBase:
                                 row.Set(kind, writeable);
                                 break;
                             }
-						case NeedleDataKind.ColorIndexFrontValue:
+						case NeedleDataKind.ColorIndexFront:
 							{
                                 var writeable = row.GetOrDefault(kind).GetWriteable() as INeedleDataColorIndexRw;
                                 if (writeable == null) continue;
@@ -240,7 +240,7 @@ internal abstract partial class StateDataBase:
                                 row.Set(kind, writeable);
                                 break;
                             }
-						case NeedleDataKind.ColorIndexRearValue:
+						case NeedleDataKind.ColorIndexRear:
 							{
                                 var writeable = row.GetOrDefault(kind).GetWriteable() as INeedleDataColorIndexRw;
                                 if (writeable == null) continue;
@@ -392,8 +392,8 @@ internal abstract partial class StateDataBase:
 				{
 					switch (kind)
 					{
-						case NeedleDataKind.NeedleActionFrontValue:
-						case NeedleDataKind.NeedleActionRearValue:
+						case NeedleDataKind.NeedleActionFront:
+						case NeedleDataKind.NeedleActionRear:
 						{
 							if(row.GetOrDefault(kind).GetWriteable() is not INeedleDataNeedleActionRw writeable)
 								break;
@@ -404,7 +404,7 @@ internal abstract partial class StateDataBase:
 
 							break;
 						}
-						case NeedleDataKind.ColorIndexFrontValue:
+						case NeedleDataKind.ColorIndexFront:
 						{
 							if(row.GetOrDefault(kind).GetWriteable() is not INeedleDataColorIndexRw writeable)
 								break;
@@ -415,7 +415,7 @@ internal abstract partial class StateDataBase:
 
 							break;
 						}
-						case NeedleDataKind.ColorIndexRearValue:
+						case NeedleDataKind.ColorIndexRear:
 						{
 							if(row.GetOrDefault(kind).GetWriteable() is not INeedleDataColorIndexRw writeable)
 								break;

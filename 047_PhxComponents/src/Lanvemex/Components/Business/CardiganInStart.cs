@@ -157,10 +157,10 @@ namespace Phx.Components.Business
                         {
                             INeedleDataNeedleActionRw wrnaf =
                                 rowYorenada.GetOrDefault<INeedleDataNeedleActionFront>(
-                                    NeedleDataKind.NeedleDataNeedleActionFrontB).GetWriteable();
+                                    NeedleDataKind.NeedleActionFront).GetWriteable();
                             INeedleDataNeedleActionRw wrnar =
                                 rowYorenada.GetOrDefault<INeedleDataNeedleActionRear>(
-                                    NeedleDataKind.NeedleDataNeedleActionRearB).GetWriteable();
+                                    NeedleDataKind.NeedleActionRear).GetWriteable();
                             INeedleDataColorIndexFrontRw wcf =
                                 rowYorenada.GetOrDefault<INeedleDataColorIndexFront>(
                                     NeedleDataKind.ColorIndexFront).GetWriteable();
@@ -182,8 +182,8 @@ namespace Phx.Components.Business
 
                             // Each writeable copy only takes effect once it is set back on the
                             // row, so all six must be stored.
-                            rowYorenada.Set(NeedleDataKind.NeedleDataNeedleActionFrontB, wrnaf);
-                            rowYorenada.Set(NeedleDataKind.NeedleDataNeedleActionRearB, wrnar);
+                            rowYorenada.Set(NeedleDataKind.NeedleActionFront, wrnaf);
+                            rowYorenada.Set(NeedleDataKind.NeedleActionRear, wrnar);
                             rowYorenada.Set(NeedleDataKind.ColorIndexFront, wcf);
                             rowYorenada.Set(NeedleDataKind.ColorIndexRear, wcr);
                             rowYorenada.Set(NeedleDataKind.SymbolId, wsi);
@@ -195,10 +195,10 @@ namespace Phx.Components.Business
                     {
                         INeedleDataNeedleActionRw wr_middlef =
                             createRow.GetOrDefault<INeedleDataNeedleActionFront>(
-                                NeedleDataKind.NeedleDataNeedleActionFrontB).GetWriteable();
+                                NeedleDataKind.NeedleActionFront).GetWriteable();
                         INeedleDataNeedleActionRw wr_middler =
                             createRow.GetOrDefault<INeedleDataNeedleActionRear>(
-                                NeedleDataKind.NeedleDataNeedleActionRearB).GetWriteable();
+                                NeedleDataKind.NeedleActionRear).GetWriteable();
 
                         wr_middlef.Fill(fillSpan.Start, fillSpan.Count, NeedleActionId.Empty);
                         wr_middler.Fill(fillSpan.Start, fillSpan.Count, NeedleActionId.Empty);
@@ -251,8 +251,8 @@ namespace Phx.Components.Business
 
                         // The needle actions are stored on both paths, so the empty gap is kept
                         // even when the margins are only made transparent.
-                        createRow.Set(NeedleDataKind.NeedleDataNeedleActionFrontB, wr_middlef);
-                        createRow.Set(NeedleDataKind.NeedleDataNeedleActionRearB, wr_middler);
+                        createRow.Set(NeedleDataKind.NeedleActionFront, wr_middlef);
+                        createRow.Set(NeedleDataKind.NeedleActionRear, wr_middler);
                     }
                 }
             }
