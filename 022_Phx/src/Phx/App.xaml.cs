@@ -392,7 +392,7 @@ namespace Phx
                 }
                 else if (StartupArguments.IsOption(StartOptions.NewJacquardKnittingElement))
                 {
-                    mainService.NewKnittingElementOfType(Components.Data.PatternData.KnittingElements.ModuleTypes.Jacquard);
+                    mainService.NewKnittingElementOfType(Components.Data.PatternData.KnittingElements.ModuleTypes.JacquardElement);
                 }
                 else if (StartupArguments.IsOption(StartOptions.OpenKnittingElement))
                 {

@@ -438,7 +438,7 @@ public abstract partial class DrawingViewViewModelBase : RasterViewViewModel, IM
             {
                 // This case occurs if the minimized start module is dragged in
 					
-                if (vmItem.ModuleType == ModuleTypes.StartModule)
+                if (vmItem.ModuleType == ModuleTypes.StartElement)
                 {
                     // if a minimized start is dragged in, there is a "StartRegionizedModule", but no item in the KE-Explorer
                     // to open the corresponding start module.
@@ -542,7 +542,7 @@ public abstract partial class DrawingViewViewModelBase : RasterViewViewModel, IM
 
         var displayRowRangeMarksKeys = new List<Key16>();
 
-        if (module2.ModuleType == ModuleTypes.StartModule)
+        if (module2.ModuleType == ModuleTypes.StartElement)
         {
             IStartData startData = null;
 
@@ -584,7 +584,7 @@ public abstract partial class DrawingViewViewModelBase : RasterViewViewModel, IM
 
         // True for local stitch patterns and start modules, which then open with design rows
         // hidden and technic rows shown.
-        var moduleFilterOptions = module2.ModuleType is ModuleTypes.StitchPatternLocal or ModuleTypes.StartModule;
+        var moduleFilterOptions = module2.ModuleType is ModuleTypes.StitchPatternLocal or ModuleTypes.StartElement;
 
         var patternFilterOptions = new KnittingElementFilterOptions
         {

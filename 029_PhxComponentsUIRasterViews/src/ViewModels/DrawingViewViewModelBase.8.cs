@@ -154,7 +154,7 @@ public abstract partial class DrawingViewViewModelBase : RasterViewViewModel, IM
 
 			return;
 		}
-		if (moduleType == ModuleTypes.Jacquard)
+		if (moduleType == ModuleTypes.JacquardElement)
 		{
 			var attributeJacquard = DependencyInjectionFactory.GetInstance<IDrawingAttributeJacquard>();
 			attributeJacquard.ModuleRegionHost = moduleLocalViewModel.ModuleRegionHost;

@@ -145,7 +145,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
 		bool hasJacArea = false;
 
 		Key16[] jacquardKes = stateData.PatternProject.ModuleCollection.ModuleRegionHosts
-			.Where(host => host.Module.ModuleType == ModuleTypes.Jacquard)
+			.Where(host => host.Module.ModuleType == ModuleTypes.JacquardElement)
 			.Select(host => host.Module.Key.UnFlaggedKey)
 			.ToArray();
 

@@ -454,7 +454,7 @@ namespace Phx.Components.Business
 			if (regionizedKe == null)
 				return;
 
-			if (regionizedKe.ModuleType != ModuleTypes.Jacquard)
+			if (regionizedKe.ModuleType != ModuleTypes.JacquardElement)
 				return;
 
 			var jacquardItems = regionizedKe.GetTilesOfKe(0, regionizedKe.StateData.NrOfRows - 1).ToList()

@@ -71,7 +71,7 @@ namespace Phx.Components.Business
       {
         // A knitting element that is not a jacquard gives null, while a knitting element that is
         // not found gives an empty list. Callers can tell the two apart.
-        if (ke.ModuleType != ModuleTypes.Jacquard) { return null; }
+        if (ke.ModuleType != ModuleTypes.JacquardElement) { return null; }
         var tiles = ke.GetTilesOfKe(0, ke.StateData.NrOfRows - 1).ToList();
         return tiles.FindAll(entry => entry.AttribValues.ColorCount == colorsCount)
           .Where(tile => tile.AttribValues.JacquardPictureSide != null).Select(tile => (JacquardPictureSide)tile
@@ -120,7 +120,7 @@ namespace Phx.Components.Business
       if (!ComputeOffset()) { return null; }
       if (tableItemFromVM.JacquardKnittingElement.IsEmpty) { return null; }
       var ke = GetRegionizedKe(tableItemFromVM.JacquardKnittingElement, false);
-      if ((ke == null) || (ke.ModuleType != ModuleTypes.Jacquard)) { return null; }
+      if ((ke == null) || (ke.ModuleType != ModuleTypes.JacquardElement)) { return null; }
       var tiles = ke.GetTilesOfKe(0, ke.StateData.NrOfRows - 1).ToList();
       var jacquardColors = new List<IJacquardColorItemRef>();
       // The color keys are copied before the items are removed below, because each new item takes
@@ -216,7 +216,7 @@ namespace Phx.Components.Business
       }
       var moleculeJac =
         patternProjectData.ModuleCollection.ModuleRegionHosts.Where(host =>
-          host.Module.ModuleType == ModuleTypes.Jacquard);
+          host.Module.ModuleType == ModuleTypes.JacquardElement);
       var parentKeyArray = moleculeJac.Select(host => host.Module.Key.UnFlaggedKey).ToArray();
       bool retVal = false;
       workArea = new BitArray[State.NrOfRows];

@@ -480,7 +480,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
         idJacquard = jacquardKeKey;
         regionizedKeJac = GetRegionizedKe(jacquardKeKey, true);
         // A null element fails this test too, so nothing is drawn without a jacquard element.
-        if (regionizedKeJac?.ModuleType != ModuleTypes.Jacquard)
+        if (regionizedKeJac?.ModuleType != ModuleTypes.JacquardElement)
         {
             return;
         }

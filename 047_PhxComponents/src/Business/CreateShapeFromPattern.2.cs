@@ -96,13 +96,13 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
             _borderColorDataToUpdate.Contains(RasterformUpdateTypes.WideningWidth))
         {
             if (_borderColorDataToUpdate.Contains(RasterformUpdateTypes.NarrowingWidth) &&
-                mustBeInriBorders.KeType != ModuleTypes.Narrowing)
+                mustBeInriBorders.KeType != ModuleTypes.NarrowingFormModule)
             {
                 return originFormSymbolList;
             }
 
             if (_borderColorDataToUpdate.Contains(RasterformUpdateTypes.WideningWidth) &&
-                mustBeInriBorders.KeType != ModuleTypes.Widening)
+                mustBeInriBorders.KeType != ModuleTypes.WideningFormModule)
             {
                 return originFormSymbolList;
             }
@@ -194,12 +194,12 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
         if (_borderColorDataToUpdate.Contains(RasterformUpdateTypes.NarrowingKnittingElement) ||
             _borderColorDataToUpdate.Contains(RasterformUpdateTypes.WideningKnittingElement))
         {
-            if (_borderColorDataToUpdate.Contains(RasterformUpdateTypes.NarrowingKnittingElement) && mustBeInriBorders.KeType != ModuleTypes.Narrowing)
+            if (_borderColorDataToUpdate.Contains(RasterformUpdateTypes.NarrowingKnittingElement) && mustBeInriBorders.KeType != ModuleTypes.NarrowingFormModule)
             {
                 return originFormSymbolList;
             }
 
-            if (_borderColorDataToUpdate.Contains(RasterformUpdateTypes.WideningKnittingElement) && mustBeInriBorders.KeType != ModuleTypes.Widening)
+            if (_borderColorDataToUpdate.Contains(RasterformUpdateTypes.WideningKnittingElement) && mustBeInriBorders.KeType != ModuleTypes.WideningFormModule)
             {
                 return originFormSymbolList;
             }
@@ -231,7 +231,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
 
         if (_borderColorDataToUpdate.Contains(RasterformUpdateTypes.NarrowingLook))
         {
-            if (mustBeInriBorders.KeType != ModuleTypes.Narrowing)
+            if (mustBeInriBorders.KeType != ModuleTypes.NarrowingFormModule)
             {
                 return originFormSymbolList;
             }
@@ -261,7 +261,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
 
         if (_borderColorDataToUpdate.Contains(RasterformUpdateTypes.SteppingDirectionForNarrowingOrWidening))
         {
-            if (mustBeInriBorders.KeType != ModuleTypes.Narrowing && mustBeInriBorders.KeType != ModuleTypes.Widening)
+            if (mustBeInriBorders.KeType != ModuleTypes.NarrowingFormModule && mustBeInriBorders.KeType != ModuleTypes.WideningFormModule)
             {
                 return originFormSymbolList;
             }
@@ -304,7 +304,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
             byte newOverlapWidth = 0;
             if (_borderColorDataToUpdate.Contains(RasterformUpdateTypes.NarrowingOverlappingWidth))
             {
-                if (mustBeInriBorders.KeType != ModuleTypes.Narrowing)
+                if (mustBeInriBorders.KeType != ModuleTypes.NarrowingFormModule)
                 {
                     return originFormSymbolList;
                 }
@@ -316,7 +316,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
             }
             if (_borderColorDataToUpdate.Contains(RasterformUpdateTypes.WideningOverlappingWidth))
             {
-                if (mustBeInriBorders.KeType != ModuleTypes.Widening)
+                if (mustBeInriBorders.KeType != ModuleTypes.WideningFormModule)
                 {
                     return originFormSymbolList;
                 }

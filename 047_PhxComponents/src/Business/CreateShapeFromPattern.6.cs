@@ -157,7 +157,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
 
                         switch (keType)
                         {
-                            case ModuleTypes.Narrowing:
+                            case ModuleTypes.NarrowingFormModule:
                                 {
                                     shapeLineDataViewModel.ShapeLineFunctionType = ShapeLineFunctionType.Narrowing;
 
@@ -211,7 +211,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
 
                                     break;
                                 }
-                            case ModuleTypes.Widening:
+                            case ModuleTypes.WideningFormModule:
                                 {
                                     shapeLineDataViewModel.ShapeLineFunctionType = ShapeLineFunctionType.Widening;
                                     if (!(defaultShapeLineValueData.WideningFillingUnionKeyOrId.IsKey &&
@@ -234,7 +234,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                                     }
                                     break;
                                 }
-                            case ModuleTypes.BindOff:
+                            case ModuleTypes.BindOffFormModule:
                                 {
                                     // Bind-off is kept only on left edges, right edges and
                                     // horizontal side rows. For any other element type the line

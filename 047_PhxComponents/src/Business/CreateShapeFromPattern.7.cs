@@ -115,7 +115,7 @@ namespace Phx.Components.Business
 
                         switch (keType)
                         {
-                            case ModuleTypes.Narrowing:
+                            case ModuleTypes.NarrowingFormModule:
                                 shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.Narrowing;
 
                                 // A default given as a key is compared by key. A default given as
@@ -168,7 +168,7 @@ namespace Phx.Components.Business
                                 }
 
                                 break;
-                            case ModuleTypes.Widening:
+                            case ModuleTypes.WideningFormModule:
                                 shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.Widening;
 
                                 if (defaultShapeLineValues.WideningFillingUnionKeyOrId.IsKey)
@@ -195,7 +195,7 @@ namespace Phx.Components.Business
                                 }
 
                                 break;
-                            case ModuleTypes.BindOff:
+                            case ModuleTypes.BindOffFormModule:
                                 // Only head, right and collar elements get a bind-off function. On
                                 // other elements the symbol sets no function, but its key is still
                                 // recorded.

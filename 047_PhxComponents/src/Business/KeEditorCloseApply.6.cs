@@ -288,11 +288,11 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
 
         switch (ke.ModuleType)
         {
-            case ModuleTypes.Drawing:
+            case ModuleTypes.DrawingModule:
                 return ApplyDrawingModule(ke, isDBItemUpdate, workingMode);
             case ModuleTypes.JacquardNetEndNetTransfer:
                 return ApplyJacquardNetEndNetTransferModule(ke, isDBItemUpdate, workingMode);
-            case ModuleTypes.Start:
+            case ModuleTypes.StartElement:
                 return ApplyStartModule(ke, isDBItemUpdate, workingMode);
             case ModuleTypes.Technic:
                 return ApplyTechnicModule(ke, isDBItemUpdate, workingMode);
@@ -303,7 +303,7 @@ internal partial class KeEditorCloseApply : IKeEditorCloseApply
             case ModuleTypes.WidthReductionStart:
             case ModuleTypes.WidthReductionEnd:
                 return ApplyFormModule(ke, isDBItemUpdate, workingMode);
-            case ModuleTypes.Jacquard:
+            case ModuleTypes.JacquardElement:
                 return ApplyJacquardModule(ke, isDBItemUpdate, workingMode);
             // Any module type not listed is rejected, so a new type needs its own case here or it
             // can never be applied.

@@ -192,7 +192,7 @@ namespace Phx.Components.Business
 						}
 					}
 				}
-				else if (newKe.ModuleType == ModuleTypes.Jacquard || newKe.ModuleType == ModuleTypes.DoubleBedJacquard)
+				else if (newKe.ModuleType == ModuleTypes.JacquardElement || newKe.ModuleType == ModuleTypes.DoubleBedJacquard)
 				{
 					IModuleRegionHost? newModuleRegionHost = patternProjectData.ModuleCollection.GetModuleRegionHost(newKe.Key.UnFlaggedKey);
 					if (newModuleRegionHost != null)

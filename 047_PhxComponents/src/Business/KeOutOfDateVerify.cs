@@ -150,7 +150,7 @@ namespace Phx.Components.Business
 
             IRepositoryItemBase repoBase = repos.GetItem(host.Module.Id);
 
-            if(host.Module.ModuleType != ModuleTypes.StartModule)
+            if(host.Module.ModuleType != ModuleTypes.StartElement)
             {
                 switch (repoBase)
                 {
@@ -230,7 +230,7 @@ namespace Phx.Components.Business
 
             // For a minimized start with a known original, the stored original variant replaces
             // the module's own variant in the comparison.
-            if(host.Module.ModuleType == ModuleTypes.StartModule)
+            if(host.Module.ModuleType == ModuleTypes.StartElement)
             {
                 IStartModuleData startModule = (IStartModuleData)host.Module;
                 // With an empty original id the module's own variant is used.

@@ -59,7 +59,7 @@ internal class KwStart : IKwStart
 			return false;
 		}
 
-		if (((IRegionizedModuleData)highlightedModule).ModuleType != ModuleTypes.StartModule)
+		if (((IRegionizedModuleData)highlightedModule).ModuleType != ModuleTypes.StartElement)
 		{
 			return false;
 		}

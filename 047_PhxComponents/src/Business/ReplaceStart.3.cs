@@ -107,7 +107,7 @@ namespace Phx.Components.Business
 
         internal bool IsStartWithRowRangeMarks(IModuleData moduleData)
         {
-            if (moduleData != null && moduleData.ModuleType == ModuleTypes.Start)
+            if (moduleData != null && moduleData.ModuleType == ModuleTypes.StartElement)
             {
                 IRowData[] rowsWithRangeMarks = moduleData.StateData.Rows.Where(rowData => rowData.UsedControlData.Contains(ControlDataKind.RowRangeMarks)).ToArray();
                 if (rowsWithRangeMarks.Length > 0)

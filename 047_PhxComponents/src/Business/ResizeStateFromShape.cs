@@ -37,7 +37,7 @@ namespace Phx.Components.Business {
                 return ResizeStateFromShapeResult.NoResizingRequired;
             // The first row's keys are searched for a start module; only that module's key counts
             // when counting the shape's start rows below.
-            IModuleData startModule = form.StateData.Rows.First().GetOrDefault(NeedleDataKind.KeKey).Occurrences.Where(a => a.Key != Key16.Empty.Key).Select(keKey => designState.PatternProject.ModuleCollection.GetModuleRegionHost(keKey.UnFlaggedKey)?.Module).Where(a => a != null).ToArray().FirstOrDefault(a=> a.ModuleType == ModuleTypes.Start);
+            IModuleData startModule = form.StateData.Rows.First().GetOrDefault(NeedleDataKind.KeKey).Occurrences.Where(a => a.Key != Key16.Empty.Key).Select(keKey => designState.PatternProject.ModuleCollection.GetModuleRegionHost(keKey.UnFlaggedKey)?.Module).Where(a => a != null).ToArray().FirstOrDefault(a=> a.ModuleType == ModuleTypes.StartElement);
             bool shapeStartFound = false;
             int nrOfRowsInShapeStart = 0;
 

@@ -216,7 +216,7 @@ namespace Phx.Components.Business
             out Dictionary<KeKey16, KeKey16> replaceRegionModuleKeys)
         {
             replaceRegionModuleKeys = new Dictionary<KeKey16, KeKey16>();
-            foreach (var key in usedRegionizedKeysOfModules.Where(key => moduleCollectionOfProject.GetModuleType(key) == ModuleTypes.Drawing))
+            foreach (var key in usedRegionizedKeysOfModules.Where(key => moduleCollectionOfProject.GetModuleType(key) == ModuleTypes.DrawingModule))
             {
                 if (!replaceRegionModuleKeys.ContainsKey(key))
                 {
@@ -506,7 +506,7 @@ namespace Phx.Components.Business
                         else
                         {
                             // Letztes vorhandenes Zeichnungs-Segment finden
-                            segment = maInstance.Segments.LastOrDefault(seg => patternProject.ModuleCollection.GetModuleType(seg.KeKey) == ModuleTypes.Drawing);
+                            segment = maInstance.Segments.LastOrDefault(seg => patternProject.ModuleCollection.GetModuleType(seg.KeKey) == ModuleTypes.DrawingModule);
 
                             if (segment != null)
                             {
@@ -874,7 +874,7 @@ namespace Phx.Components.Business
                     
                     // Den nicht gespiegelten KeKey holen und prüfen, ob es sich um eine Zeichnung handelt
                     var source = knittingElementKeyOrId.GetKeKey(targetDesignState.SinglePattern.KnittingTechnology, MirrorKind.NotMirrored);
-                    if (patternProject.ModuleCollection.GetModuleType(source) == ModuleTypes.Drawing)
+                    if (patternProject.ModuleCollection.GetModuleType(source) == ModuleTypes.DrawingModule)
                     {
                         formMarksItem.KnittingElement = MirrorDrawingModule(source);
                     }

@@ -1079,7 +1079,7 @@ namespace Phx.Components.Business
                     {
                         var type = targetRow.State.PatternProject.ModuleCollection.GetModuleType(sourceKe[j]);
                         if (updateTypeDefinitionToTypes == RasterformUpdateTypes.NarrowingWidth &&
-                            type == ModuleTypes.Narrowing)
+                            type == ModuleTypes.NarrowingFormModule)
                         {
                             narrowingIndexSource = j;
                             if (exchangeItem.BorderPosition.X + k < targetKe.Length)
@@ -1088,7 +1088,7 @@ namespace Phx.Components.Business
                             }
                         }
                         else if (updateTypeDefinitionToTypes == RasterformUpdateTypes.WideningWidth &&
-                                 type == ModuleTypes.Widening)
+                                 type == ModuleTypes.WideningFormModule)
                         {
                             narrowingIndexSource = j;
                             if (exchangeItem.BorderPosition.X + k < targetKe.Length)
@@ -1108,14 +1108,14 @@ namespace Phx.Components.Business
 
                     var previousType = targetRow.State.PatternProject.ModuleCollection.GetModuleType(targetKe[index]);
                     if (updateTypeDefinitionToTypes == RasterformUpdateTypes.NarrowingWidth &&
-                        previousType == ModuleTypes.Narrowing)
+                        previousType == ModuleTypes.NarrowingFormModule)
                     {
                         narrowingColIndex = index;
                     }
                     else
                     {
                         if (updateTypeDefinitionToTypes == RasterformUpdateTypes.WideningWidth &&
-                            previousType == ModuleTypes.Widening)
+                            previousType == ModuleTypes.WideningFormModule)
                         {
                             narrowingColIndex = index;
                         }
@@ -1139,7 +1139,7 @@ namespace Phx.Components.Business
                     {
                         var type = targetRow.State.PatternProject.ModuleCollection.GetModuleType(sourceKe[j]);
                         if (updateTypeDefinitionToTypes == RasterformUpdateTypes.NarrowingWidth &&
-                            type == ModuleTypes.Narrowing)
+                            type == ModuleTypes.NarrowingFormModule)
                         {
                             narrowingIndexSource = j;
                             if (exchangeItem.BorderPosition.X + k >= 0)
@@ -1150,7 +1150,7 @@ namespace Phx.Components.Business
                         else
                         {
                             if (updateTypeDefinitionToTypes == RasterformUpdateTypes.WideningWidth &&
-                                type == ModuleTypes.Widening)
+                                type == ModuleTypes.WideningFormModule)
                             {
                                 narrowingIndexSource = j;
                                 if (exchangeItem.BorderPosition.X + k >= 0)
@@ -1169,14 +1169,14 @@ namespace Phx.Components.Business
 
                     var previousType = targetRow.State.PatternProject.ModuleCollection.GetModuleType(targetKe[index]);
                     if (updateTypeDefinitionToTypes == RasterformUpdateTypes.NarrowingWidth &&
-                        previousType == ModuleTypes.Narrowing)
+                        previousType == ModuleTypes.NarrowingFormModule)
                     {
                         narrowingColIndex = index;
                     }
                     else
                     {
                         if (updateTypeDefinitionToTypes == RasterformUpdateTypes.WideningWidth &&
-                            previousType == ModuleTypes.Widening)
+                            previousType == ModuleTypes.WideningFormModule)
                         {
                             narrowingColIndex = index;
                         }
@@ -1276,7 +1276,7 @@ namespace Phx.Components.Business
                 {
                     case RasterformUpdateTypes.NarrowingLook:
                         // A null parameter value means that option is left as it is.
-                        if (typeOfKeAtPosition == ModuleTypes.Narrowing && updateParameter.NarrowingLook.HasValue &&
+                        if (typeOfKeAtPosition == ModuleTypes.NarrowingFormModule && updateParameter.NarrowingLook.HasValue &&
                             targetFlags[idx].GetNarrowingLook() != updateParameter.NarrowingLook.Value)
                         {
                             targetFlags[idx] = targetFlags[idx].SetNarrowingLook(updateParameter.NarrowingLook.Value);
@@ -1285,7 +1285,7 @@ namespace Phx.Components.Business
 
                         break;
                     case RasterformUpdateTypes.SteppingDirectionForNarrowingOrWidening:
-                        if (typeOfKeAtPosition == ModuleTypes.Narrowing && updateParameter.SteppingDirectionForNarrowingOrWidening.HasValue &&
+                        if (typeOfKeAtPosition == ModuleTypes.NarrowingFormModule && updateParameter.SteppingDirectionForNarrowingOrWidening.HasValue &&
                             targetFlags[idx].GetNarrowingSteppingDirection() != updateParameter.SteppingDirectionForNarrowingOrWidening.Value)
                         {
                             targetFlags[idx] =
@@ -1293,7 +1293,7 @@ namespace Phx.Components.Business
                                     .SteppingDirectionForNarrowingOrWidening.Value);
                             updatedFlags = true;
                         }
-                        else if (typeOfKeAtPosition == ModuleTypes.Widening &&
+                        else if (typeOfKeAtPosition == ModuleTypes.WideningFormModule &&
                                 updateParameter.SteppingDirectionForNarrowingOrWidening.HasValue &&
                                 targetFlags[idx].GetWideningSteppingDirection() !=
                                 updateParameter.SteppingDirectionForNarrowingOrWidening.Value)
@@ -1306,7 +1306,7 @@ namespace Phx.Components.Business
 
                         break;
                     case RasterformUpdateTypes.NarrowingOverlappingWidth:
-                        if (typeOfKeAtPosition == ModuleTypes.Narrowing &&
+                        if (typeOfKeAtPosition == ModuleTypes.NarrowingFormModule &&
                             updateParameter.OverlappingWidthNarrowing.HasValue &&
                             targetFlags[idx].GetNarrowingOverlapWidth() != updateParameter.OverlappingWidthNarrowing.Value)
                         {
@@ -1316,7 +1316,7 @@ namespace Phx.Components.Business
 
                         break;
                     case RasterformUpdateTypes.WideningOverlappingWidth:
-                        if (typeOfKeAtPosition == ModuleTypes.Widening &&
+                        if (typeOfKeAtPosition == ModuleTypes.WideningFormModule &&
                             updateParameter.OverlappingWidthWidening.HasValue &&
                             targetFlags[idx].GetWideningOverlapWidth() != updateParameter.OverlappingWidthWidening.Value)
                         {
@@ -1327,7 +1327,7 @@ namespace Phx.Components.Business
                         break;
                     case RasterformUpdateTypes.NarrowingKnittingElement:
 
-                        if (typeOfKeAtPosition == ModuleTypes.Narrowing)
+                        if (typeOfKeAtPosition == ModuleTypes.NarrowingFormModule)
                         {
                             // A null ModuleData removes the module. Otherwise the module is
                             // replaced when its unflagged key differs.
@@ -1357,7 +1357,7 @@ namespace Phx.Components.Business
                         }
                         break;
                     case RasterformUpdateTypes.WideningKnittingElement:
-                        if (typeOfKeAtPosition == ModuleTypes.Widening)
+                        if (typeOfKeAtPosition == ModuleTypes.WideningFormModule)
                         {
                             if (updateParameter.ModuleData == null && targetKe[idx].Key != KeKey16.Empty.Key)
                             {

@@ -331,7 +331,7 @@ namespace Phx.Components.Native
                                         var module = (IRegionizedModuleData)data.Module;
                                         switch (module.ModuleType)
                                         {
-                                            case ModuleTypes.Jacquard:
+                                            case ModuleTypes.JacquardElement:
                                             case ModuleTypes.Intarsia:
                                             case ModuleTypes.Links:
                                             case ModuleTypes.Tubular:

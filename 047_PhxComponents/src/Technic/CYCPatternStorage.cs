@@ -217,7 +217,7 @@ namespace Phx.Components.Technic
 						row.flags |= CYCRowInfo.RowFlags.ContainsMg;
 					}
 
-					if (this.keTypCache[kek].Value == ModuleTypes.BindOff)
+					if (this.keTypCache[kek].Value == ModuleTypes.BindOffFormModule)
 					{
 						row.flags |= CYCRowInfo.RowFlags.ContainsBindOff;
 					}

@@ -164,7 +164,7 @@ public partial class FairIsleDoubling:IFairIsleDoubling
                         }
 
                     }
-                    else if (keList.GetModuleType(keylist[i]) == Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.Widening)
+                    else if (keList.GetModuleType(keylist[i]) == Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.WideningFormModule)
                     {
                         shapeInfoDataLeft.isWidening = true;
                         if (Phx.Components.Data.PatternData.FormFlagsEncoder.GetWideningSteppingDirection(flaglist[i]) == Phx.Components.Data.PatternData.Shape.ShapeSteppingDirection.ToLeft)
@@ -269,7 +269,7 @@ public partial class FairIsleDoubling:IFairIsleDoubling
                         }
 
                     }
-                    else if (keList.GetModuleType(keylist[i]) == Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.Widening)
+                    else if (keList.GetModuleType(keylist[i]) == Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.WideningFormModule)
                     {
                         shapeInfoDataRight.isWidening = true;
                         if (Phx.Components.Data.PatternData.FormFlagsEncoder.GetWideningSteppingDirection(flaglist[i]) == Phx.Components.Data.PatternData.Shape.ShapeSteppingDirection.ToRight)

@@ -68,7 +68,7 @@ namespace Phx.Components.Technic
 												kmListAus.Add(kmAttrib);
 											}
 
-											if (ModuleTypes.Narrowing == kmSubAttrib.FormModKeyKind || ModuleTypes.NarrowingCombined == kmSubAttrib.FormModKeyKind)
+											if (ModuleTypes.NarrowingFormModule == kmSubAttrib.FormModKeyKind || ModuleTypes.NarrowingCombined == kmSubAttrib.FormModKeyKind)
 											{
 												kmListSort.Add(kmAttrib);
 											}

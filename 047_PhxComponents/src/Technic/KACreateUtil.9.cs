@@ -181,7 +181,7 @@ namespace Phx.Components.Technic
                 return false;
 
             return (ModuleTypes.Repeat != shadowKe.ModuleType
-                   && ModuleTypes.Pattern != shadowKe.ModuleType
+                   && ModuleTypes.DrawingModule != shadowKe.ModuleType
                    && ModuleTypes.Automatic != shadowKe.ModuleType
                    && ModuleTypes.Rack != shadowKe.ModuleType
                    && ModuleTypes.Stitch != shadowKe.ModuleType

@@ -38,7 +38,7 @@ public class KASearchData :
 		kaSearchDataOut.IsBelow2 = true;
 		kaSearchDataOut.CoverWidth2 = 0;
 
-		if (ModuleTypes.Narrowing == kaSearchDataOut.ModuleType) {
+		if (ModuleTypes.NarrowingFormModule == kaSearchDataOut.ModuleType) {
 
 			// CoverWidth is only written for a nonzero overlap, so a zero width leaves whatever
 			// value kaSearchDataOut already had, possibly null.
@@ -54,7 +54,7 @@ public class KASearchData :
 				// A narrowing stepping to the right is searched on the right side.
 				kaSearchDataOut.Side = (AttribSide)(ShapeSteppingDirection.ToRight == stepDirection ? (Int32)AttribSide.Right : (Int32)AttribSide.Left);
 			}
-		} else if (ModuleTypes.Widening == kaSearchDataOut.ModuleType) {
+		} else if (ModuleTypes.WideningFormModule == kaSearchDataOut.ModuleType) {
 
 			if (0 != FormFlagsEncoder.GetWideningOverlapWidth(formFlags)) {
 				kaSearchDataOut.CoverWidth = (byte)FormFlagsEncoder.GetWideningOverlapWidth(formFlags);

@@ -236,7 +236,7 @@ namespace Phx.Components.Technic
                                         needlePositionTable.Add(newRange);
                                     }
                                 }
-                                else if (Module.ModuleType != ModuleTypes.Jacquard
+                                else if (Module.ModuleType != ModuleTypes.JacquardElement
                                     || keNeedleActionFront.Occurrences.All(x => x == (NeedleActionId)0)) // All 'b' in the row no search attribute
                                 {
                                     NeedleRange newRange = new NeedleRange()
@@ -534,7 +534,7 @@ namespace Phx.Components.Technic
 
                                             // Check search attributes (outer edges)
                                             // Jacquard only
-                                            if (Module.ModuleType == ModuleTypes.Jacquard)
+                                            if (Module.ModuleType == ModuleTypes.JacquardElement)
                                             {
                                                 if (actCpInfo.IsLeftIn)
                                                 {
@@ -674,7 +674,7 @@ namespace Phx.Components.Technic
 
                                             // Check search attributes (outer edges)
                                             // Jacquard only
-                                            if (Module.ModuleType == ModuleTypes.Jacquard)
+                                            if (Module.ModuleType == ModuleTypes.JacquardElement)
                                             {
                                                 if (actCpInfo.IsLeftOut)
                                                 {

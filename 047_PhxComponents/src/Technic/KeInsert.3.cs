@@ -162,7 +162,7 @@ internal partial class KEInsert : IKEInsert
         IList<IRowData> rowsOfKe = null;
         if (ikeisData.KEStateData is IModuleStateData kePattern)
         {
-            if (kePattern.Module.ModuleType == ModuleTypes.Jacquard)
+            if (kePattern.Module.ModuleType == ModuleTypes.JacquardElement)
             {
                 rowsOfKe = kePattern.Rows.Where(dRow => dRow.IsDesignRow).ToList();
             }

@@ -37,7 +37,7 @@ namespace Phx.Components.Technic
 					int j;
 					for (j = info.FromNeedleOrg; j <= info.ToNeedleOrg; j++)
 					{
-						if (formData[j].Key != 0 && moduleCollection.GetModuleType(formData[j]) == ModuleTypes.BindingOff)
+						if (formData[j].Key != 0 && moduleCollection.GetModuleType(formData[j]) == ModuleTypes.BindOffFormModule)
 						{
 							writeKeyModules[j] = formData[j];
 						}
@@ -53,7 +53,7 @@ namespace Phx.Components.Technic
 					int k;
 					for (k = info.FromNeedleOrg; k <= info.ToNeedleOrg; k++)
 					{
-						if (formData[k].Key != 0 && moduleCollection.GetModuleType(formData[k]) == ModuleTypes.BindingOff)
+						if (formData[k].Key != 0 && moduleCollection.GetModuleType(formData[k]) == ModuleTypes.BindOffFormModule)
 						{
 							writeKeyModules[k] = formData[k];
 						}
@@ -67,7 +67,7 @@ namespace Phx.Components.Technic
 					int l;
 					for (l = info.FromNeedle; l <= info.ToNeedle; l++)
 					{
-						if (formData[l].Key != 0 && moduleCollection.GetModuleType(formData[l]) == ModuleTypes.BindingOff)
+						if (formData[l].Key != 0 && moduleCollection.GetModuleType(formData[l]) == ModuleTypes.BindOffFormModule)
 						{
 							writeKeyModules[l] = formData[l];
 						}
@@ -115,7 +115,7 @@ namespace Phx.Components.Technic
 					int h;
 					for (h = info.FromNeedleOrg; h <= info.ToNeedleOrg; h++)
 					{
-						if (formData[h].Key != 0 && moduleCollection.GetModuleType(formData[h]) == ModuleTypes.BindingOff)
+						if (formData[h].Key != 0 && moduleCollection.GetModuleType(formData[h]) == ModuleTypes.BindOffFormModule)
 						{
 							writeKeyModules[h] = formData[h];
 						}
@@ -128,7 +128,7 @@ namespace Phx.Components.Technic
 					int m;
 					for (m = info.FromNeedleOrg; m <= info.ToNeedleOrg; m++)
 					{
-						if (formData[m].Key != 0 && moduleCollection.GetModuleType(formData[m]) == ModuleTypes.BindingOff)
+						if (formData[m].Key != 0 && moduleCollection.GetModuleType(formData[m]) == ModuleTypes.BindOffFormModule)
 						{
 							writeKeyModules[m] = formData[m];
 						}
@@ -140,7 +140,7 @@ namespace Phx.Components.Technic
 					int n;
 					for (n = info.FromNeedle; n <= info.ToNeedle; n++)
 					{
-						if (formData[n].Key != 0 && moduleCollection.GetModuleType(formData[n]) == ModuleTypes.BindingOff)
+						if (formData[n].Key != 0 && moduleCollection.GetModuleType(formData[n]) == ModuleTypes.BindOffFormModule)
 						{
 							writeKeyModules[n] = formData[n];
 						}

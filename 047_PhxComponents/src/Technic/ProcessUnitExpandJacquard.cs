@@ -110,7 +110,7 @@ namespace Phx.Components.Technic
 			// Indexed directly by a module key number; only jacquard modules are set, every other
 			// key stays false.
 			_validKeArray = new Boolean[UInt16.MaxValue];
-			foreach (IModuleRegionHost regHost in regHosts.Where(ke => ke.Module.ModuleType == ModuleTypes.Jacquard))
+			foreach (IModuleRegionHost regHost in regHosts.Where(ke => ke.Module.ModuleType == ModuleTypes.JacquardElement))
 			{
 				_validKeArray[regHost.Module.Key.Key] = regHost.Module.MetaData.ValidOfVersion >= 0;
 			}

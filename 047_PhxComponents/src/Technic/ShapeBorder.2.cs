@@ -84,7 +84,7 @@ namespace Phx.Components.Technic
 									ExpandFlags formProgExpFlags =
 										Key16.Empty.Key.Equals(el.CaArrangementNr.Key) ? ExpandFlags.None : ExpandFlags.AutoExpanding;
 
-									if (ModuleTypes.Narrowing == firstModSubAttrib.FormModKeyKind ||
+									if (ModuleTypes.NarrowingFormModule == firstModSubAttrib.FormModKeyKind ||
 									    ModuleTypes.NarrowingNeedlewise == firstModSubAttrib.FormModKeyKind ||
 									    ModuleTypes.NarrowingAll == firstModSubAttrib.FormModKeyKind)
 									{

@@ -120,10 +120,10 @@ namespace Phx.Components.Technic
                                     }
                                     else
                                     {
-                                        // ModuleTypes.None is handled like a right-only narrowing.
+                                        // ModuleTypes.Undefined is handled like a right-only narrowing.
                                         // Any other kind that reaches this point takes the
                                         // widening path below.
-                                        if ((ModuleTypes)ModuleTypes.NarrowingRightOnly == kaFormMod.ListModSubAttribs[i].FormModKeyKind || kaFormMod.ListModSubAttribs[i].FormModKeyKind == (ModuleTypes)ModuleTypes.None)
+                                        if ((ModuleTypes)ModuleTypes.NarrowingRightOnly == kaFormMod.ListModSubAttribs[i].FormModKeyKind || kaFormMod.ListModSubAttribs[i].FormModKeyKind == (ModuleTypes)ModuleTypes.Undefined)
                                         {
                                             if ((ShapeSteppingDirection)ShapeSteppingDirection.NotDock == FormFlagsEncoder.GetNarrowingSteppingDirection(needleFlagsOfSubShape[kaFormMod.ListModSubAttribs[i].ColumnMark]))
                                             {

@@ -90,7 +90,7 @@ public class RepositoryColorArrangementViewModel : RepositoryItemBaseViewModel
 
     public ModuleTypes ModuleType
     {
-        get { return ModuleTypes.Unknown; }
+        get { return ModuleTypes.Undefined; }
     }
 
     public ModuleSubTypes ModuleSubType

@@ -879,7 +879,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items;
             var previousCursor = Mouse.OverrideCursor;
             Mouse.OverrideCursor = Cursors.Wait;
             var newKnittingElementDialog = DependencyInjectionFactory.GetInstance<INewKnittingElementDialog>();
-            newKnittingElementDialog.Init(ModuleTypes.Pattern);
+            newKnittingElementDialog.Init(ModuleTypes.DrawingModule);
 
             newKnittingElementDialog.Closed += this.CreateNewKnittingElementOnDialogClosed;
             Mouse.OverrideCursor = previousCursor;
@@ -1511,7 +1511,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items;
                     case KnittingElementTypes.Module:
                         switch (newKnittingElementDialog.SelectedModuleType)
                         {
-                            case ModuleTypes.Pattern:
+                            case ModuleTypes.DrawingModule:
                             case ModuleTypes.Structure:
                             case ModuleTypes.Surface:
                             case ModuleTypes.Repeat:

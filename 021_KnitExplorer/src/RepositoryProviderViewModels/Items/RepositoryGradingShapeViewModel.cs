@@ -88,7 +88,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items
     /// </summary>
     public bool AreMetaDataLoaded => loadMetaDataLock?.WaitOne(1000) ?? true;
 
-    public ModuleTypes ModuleType => ModuleTypes.Unknown;
+    public ModuleTypes ModuleType => ModuleTypes.Undefined;
 
     public ModuleSubTypes ModuleSubType => ModuleSubTypes.Unknown;
 

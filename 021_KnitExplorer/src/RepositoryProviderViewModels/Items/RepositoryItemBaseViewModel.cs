@@ -185,7 +185,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items
         {
             // Only knitting-element view models carry a module type; all other items report
             // Unknown.
-            get => RepositoryItem.RepositoryItemType == RepositoryItemType.KnittingElement && this is RepositoryKnittingElementViewModel kev ? kev.ModuleType : ModuleTypes.Unknown;
+            get => RepositoryItem.RepositoryItemType == RepositoryItemType.KnittingElement && this is RepositoryKnittingElementViewModel kev ? kev.ModuleType : ModuleTypes.Undefined;
         }
 
         public ModuleSubTypes BaseModuleSubType
@@ -197,7 +197,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items
         public IModuleTypesItemViewModel ModuleTypesItemViewModel
         {
             // Unknown maps to no entry at all instead of being looked up in the static list.
-            get => BaseModuleType == ModuleTypes.Unknown ?
+            get => BaseModuleType == ModuleTypes.Undefined ?
                 null : ViewModel.Factory.GetModuleTypesViewModel().Items.FirstOrDefault(itm => ((IStaticRepositoryItem<ModuleTypes>)itm).Value == BaseModuleType);
         }
 

@@ -165,7 +165,7 @@ public class RepositoryKnittingElementViewModel
                     return "EnumToString_KnittingElementTypes_DrawingModule";
                 case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.TechnicModule:
                     return "EnumToString_KnittingElementTypes_TechnicModule";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.StartModule:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.StartElement:
                     return "EnumToString_KnittingElementTypes_StartElement";
                 case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.NarrowingModule:
                     return "NarrowingFormModule";
@@ -177,7 +177,7 @@ public class RepositoryKnittingElementViewModel
                     return "MultiWideningFormModule";
                 case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.BindOffModule:
                     return "BindOffFormModule";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.JacquardModule:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.JacquardElement:
                     return "JacquardElement";
                 case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.TechnicDesignModule:
                     return "DesignTechnicModule";

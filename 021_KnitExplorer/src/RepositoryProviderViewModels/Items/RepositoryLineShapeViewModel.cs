@@ -98,7 +98,7 @@ public class RepositoryLineShapeViewModel
     #region Interface ModuleData
     public ModuleTypes ModuleType
     {
-        get => ModuleTypes.None;
+        get => ModuleTypes.Undefined;
     }
     public ModuleSubTypes ModuleSubType
     {

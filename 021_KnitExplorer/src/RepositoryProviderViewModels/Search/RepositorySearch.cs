@@ -61,7 +61,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Search
         // nothing is searched.
         if(ActiveSearch.SearchString.Length > 0 || oldSearchString.Length > 0 || sameOptions ||
            ActiveSearch.RepositoryType.HasValue ||
-           ActiveSearch.ModuleType != ModuleTypes.None ||
+           ActiveSearch.ModuleType != ModuleTypes.Undefined ||
            ActiveSearch.ModuleSubType != ModuleSubTypes.None ||
            ActiveSearch.ObjectSize.HasValue ||
            ActiveSearch.LastModifyPeriod.HasValue ||
@@ -251,7 +251,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Search
         return null;
       }
 
-      if(searchOptions.ModuleType != ModuleTypes.None && searchOptions.ModuleType != itemToCheck.BaseModuleType)
+      if(searchOptions.ModuleType != ModuleTypes.Undefined && searchOptions.ModuleType != itemToCheck.BaseModuleType)
       {
         return null;
       }

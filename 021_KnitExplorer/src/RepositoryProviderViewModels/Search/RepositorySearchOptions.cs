@@ -188,7 +188,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Search
                         // An item type and a module type or sub type are mutually exclusive.
                         // Setting them to None does not feed back here, because the module setters
                         // only clear RepositoryType for values other than None.
-                        ModuleType = ModuleTypes.None;
+                        ModuleType = ModuleTypes.Undefined;
                         ModuleSubType = ModuleSubTypes.None;
                     }
                     OnAutoPropertyChanged(nameof(RepositoryType));
@@ -249,7 +249,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Search
                     // Choosing a module type clears the item type and the sub type. Clearing to
                     // None leaves the other filters alone, which stops the setters from calling
                     // each other endlessly.
-                    if(moduleType != ModuleTypes.None)
+                    if(moduleType != ModuleTypes.Undefined)
                     {
                         RepositoryType = null;
                         ModuleSubType = ModuleSubTypes.None;
@@ -273,7 +273,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Search
                     if(moduleSubType != ModuleSubTypes.None)
                     {
                         RepositoryType = null;
-                        ModuleType = ModuleTypes.None;
+                        ModuleType = ModuleTypes.Undefined;
                     }
                     OnAutoPropertyChanged(nameof(ModuleSubType));
                     OnPropertyChanged(() => HasDateAndSizeEntry);
@@ -345,7 +345,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Search
             this.SearchOnAuthor = false;
             this.SearchOnDescription = false;
             this.RepositoryType = null;
-            this.ModuleType = ModuleTypes.None;
+            this.ModuleType = ModuleTypes.Undefined;
             this.ModuleSubType = ModuleSubTypes.None;
             this.LastModifyPeriod = null;
             this.DateCreatedPeriod = null;
@@ -481,7 +481,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Search
                         var filterItem = searchFilterCollection.FirstOrDefault(d => d.SearchOption == FilterSearchOption.KnittingElementType);
                         if (filterItem != null)
                         {
-                            if (ModuleType != ModuleTypes.None)
+                            if (ModuleType != ModuleTypes.Undefined)
                             {
                                 filterItem.OptionValue = ModuleType;
                             }
@@ -490,9 +490,9 @@ namespace KnitExplorer.RepositoryProviderViewModels.Search
                                 searchFilterCollection.Remove(filterItem);
                             }
                         }
-                        else if (ModuleType != ModuleTypes.None)
+                        else if (ModuleType != ModuleTypes.Undefined)
                         {
-                            searchFilterCollection.Add(new RepositorySearchFilterItem(FilterSearchOption.KnittingElementType, ModuleType, (() => { ModuleType = ModuleTypes.None; })));
+                            searchFilterCollection.Add(new RepositorySearchFilterItem(FilterSearchOption.KnittingElementType, ModuleType, (() => { ModuleType = ModuleTypes.Undefined; })));
                         }
                     }
                     break;

@@ -122,7 +122,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
   {
    get
     {
-     if (ModuleData.ModuleType == ModuleTypes.Start && ModuleData is IStartModuleData startModule)
+     if (ModuleData.ModuleType == ModuleTypes.StartElement && ModuleData is IStartModuleData startModule)
      {
       //if in dalranix db, falls es sich um ein start element handelt, muss man abfragen, ob es sich um ein relatives start element von dalranix handelt
       if (startModule.IsMinimizedStart && startModule.MinimizedStartOriginalId != Guid.Empty)

@@ -349,7 +349,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
             get
             {
                 // Checked first, so the repository lookup runs only for start modules.
-                if (ParentViewModel.ModuleType == ModuleTypes.Start)
+                if (ParentViewModel.ModuleType == ModuleTypes.StartElement)
                 {
                     if (ParentViewModel.ModuleData is IStartModuleData startModuleData
                         && startModuleData.IsMinimizedStart

@@ -34,7 +34,7 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.ModuleTypes
                     this.IndicatorIconResource = "Dummy16";
                     this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
                     break;
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.Drawing:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.DrawingModule:
                     this.IndicatorIconResource = "DrawingModule16";
                     this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
                     break;
@@ -42,11 +42,11 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.ModuleTypes
                     this.IndicatorIconResource = "TechnicModule16";
                     this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
                     break;
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.Start:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.StartElement:
                     this.IndicatorIconResource = "StartElement16";
                     this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
                     break;
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.Widening:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.WideningFormModule:
                 case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.WideningRandBASt:
                 case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.Decrease:
                 case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.End:
@@ -54,7 +54,7 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.ModuleTypes
                     this.IndicatorIconResource = "Shape16";
                     this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
                     break;
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.Jacquard:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.JacquardElement:
                     this.IndicatorIconResource = "JacquardModule16";
                     this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
                     break;
@@ -68,7 +68,7 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.ModuleTypes
                     // LooseCast and Jacquard fall back to the dummy icon, while any other unlisted
                     // member gets no icon at all.
                     if (this.Value > Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.LooseCast
-                        && this.Value < Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.Jacquard)
+                        && this.Value < Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.JacquardElement)
                     {
                         this.IndicatorIconResource = "Dummy16";
                         this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";

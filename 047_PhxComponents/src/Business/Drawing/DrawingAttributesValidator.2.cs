@@ -77,7 +77,7 @@ namespace Phx.Components.Business.Drawing
                             // module that already has design rows. The only other way through is
                             // the McJacquard case below.
                             if (!(activeModuleRegion.StateData.DesignRows.Any() && moduleType ==
-                                    ModuleTypes.Jacquard))
+                                    ModuleTypes.JacquardElement))
                             {
                                 // The second way through needs all three conditions together: the
                                 // host module is McJacquard, the McJacquard mode is switched on in

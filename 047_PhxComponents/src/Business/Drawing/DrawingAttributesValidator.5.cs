@@ -64,7 +64,7 @@ internal partial class DrawingAttributesValidator : IDrawingAttributesValidator
                     // Jacquard, has at least one design row, and the host module's ValidOfVersion
                     // is above zero. Every other case is rejected.
                     if (activeModule.StateData.DesignRows.Count != 0
-                        && activeModule.ModuleType == ModuleTypes.Jacquard
+                        && activeModule.ModuleType == ModuleTypes.JacquardElement
                         && iKnittingElement.ModuleRegionHost.Module.MetaData.ValidOfVersion > 0)
                     {
                         continue;

@@ -307,13 +307,13 @@ namespace Phx.Components.Business.Drawing
 					IModuleStateData moduleData = (IModuleStateData)state;
 					switch (moduleData.Module.ModuleType)
 					{
-						case ModuleTypes.Drawing:
+						case ModuleTypes.DrawingModule:
 							// The filter is cast with as, so a filter of another type arrives as
 							// null rather than throwing.
 							IKnittingElementStateFilter? knittingElementStateFilter = stateFilter as IKnittingElementStateFilter;
 							return FindDrawingAttributesInDrawingModule(moduleData, knittingElementStateFilter, drawingAttributes);
 
-						case ModuleTypes.Jacquard:
+						case ModuleTypes.JacquardElement:
 							IKnittingElementStateFilter? fillFilter = stateFilter as IKnittingElementStateFilter;
 							return FindDrawingAttributesInJacquardModule(moduleData, fillFilter, drawingAttributes);
 

@@ -109,7 +109,7 @@ namespace Phx.Components.Business.DrawingAttribute
         public void CheckAndSetShapeFlags(FormFlags newFormFlags)
         {
             // Determine ketype:
-            var ketype = ModuleTypes.None;
+            var ketype = ModuleTypes.Undefined;
             if (this.ModuleRegionHost != null)
             {
                 ketype = this.ModuleRegionHost.Module.ModuleType;

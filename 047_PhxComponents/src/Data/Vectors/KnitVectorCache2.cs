@@ -544,7 +544,7 @@ namespace Phx.Components.Data.Vectors
 
 			switch (moduleType)
 			{
-				case ModuleTypes.Narrowing:
+				case ModuleTypes.NarrowingFormModule:
 				// ModulBuender is drawn exactly like a narrowing.
 				case ModuleTypes.ModulBuender:
 					moduleKind = FormModuleKind.Narrowing;
@@ -553,24 +553,24 @@ namespace Phx.Components.Data.Vectors
 					// The cast keeps only the low 8 bits of the decoded overlap width.
 					overlapWidth = (byte)FormFlagsEncoder.GetNarrowingOverlapWidth(formFlags);
 					break;
-				case ModuleTypes.MultiNarrowing:
+				case ModuleTypes.MultiNarrowingFormModule:
 					moduleKind = FormModuleKind.MultiNarrowing;
 					steppingDirection = FormFlagsEncoder.GetNarrowingSteppingDirection(formFlags);
 					underlying = FormFlagsEncoder.GetNarrowingLook(formFlags) == ShapeNarrowingLook.Underlying;
 					overlapWidth = (byte)FormFlagsEncoder.GetNarrowingOverlapWidth(formFlags);
 					break;
 				// Widening has no look setting, so underlying stays true.
-				case ModuleTypes.Widening:
+				case ModuleTypes.WideningFormModule:
 					moduleKind = FormModuleKind.Widening;
 					steppingDirection = FormFlagsEncoder.GetWideningSteppingDirection(formFlags);
 					overlapWidth = (byte)FormFlagsEncoder.GetWideningOverlapWidth(formFlags);
 					break;
-				case ModuleTypes.MultiWidening:
+				case ModuleTypes.MultiWideningFormModule:
 					moduleKind = FormModuleKind.MultiWidening;
 					steppingDirection = FormFlagsEncoder.GetWideningSteppingDirection(formFlags);
 					overlapWidth = (byte)FormFlagsEncoder.GetWideningOverlapWidth(formFlags);
 					break;
-				case ModuleTypes.BindOff:
+				case ModuleTypes.BindOffFormModule:
 					moduleKind = FormModuleKind.BindOff;
 					break;
 				case ModuleTypes.TechnikFormModule:

@@ -275,8 +275,8 @@ public static class GlobalStatusHelper
 
             case ModuleTypes.WideningRepetition:
             case ModuleTypes.NarrowingRepetition:
-            case ModuleTypes.Widening:
-            case ModuleTypes.Narrowing:
+            case ModuleTypes.WideningFormModule:
+            case ModuleTypes.NarrowingFormModule:
             case ModuleTypes.NarrowingWideningSingle:
             case ModuleTypes.WideningNarrowingSingle:
                bool isShiftPressed = false;
@@ -316,7 +316,7 @@ public static class GlobalStatusHelper
                   FormFlags formFlags = drawingAttributeFormNeedleData.FormFlags;
                   switch (moduleViewModelBase.ModuleType)
                   {
-                     case ModuleTypes.Narrowing:
+                     case ModuleTypes.NarrowingFormModule:
                      case ModuleTypes.NarrowingWideningSingle:
                         IList<ShapeNarrowingLook> shapeNarrowingLooks = moduleViewModelBase.ActiveRegionizedModuleViewModel.ModuleNarrowingInfoViewModel.PossibleShapeNarrowingLook;
                         if (!shapeNarrowingLooks.Contains(FormFlagsEncoder.GetNarrowingLook(formFlags)))
@@ -335,7 +335,7 @@ public static class GlobalStatusHelper
                         ShapeOverlapWidthNarrowing shapeOverlapWidthNarrowing = shapeOverlapWidthNarrowings.FirstOrDefault();
                         formFlags = FormFlagsEncoder.SetNarrowingOverlapWidth(formFlags, shapeOverlapWidthNarrowing);
                         break;
-                     case ModuleTypes.Widening:
+                     case ModuleTypes.WideningFormModule:
                      case ModuleTypes.WideningNarrowingSingle:
                         IList<ShapeOverlapWidthWidening> shapeOverlapWidthWideings = moduleViewModelBase.ActiveRegionizedModuleViewModel.ModuleWideningInfoViewModel.PossibleShapeOverlapWidthWidening;
                         if (!shapeOverlapWidthWideings.Contains(FormFlagsEncoder.GetWideningOverlapWidth(formFlags)))
@@ -365,7 +365,7 @@ public static class GlobalStatusHelper
                   }
                }
                break;
-            case ModuleTypes.Jacquard:
+            case ModuleTypes.JacquardElement:
                IDrawingAttribute.IDrawingAttributeJacquard drawingAttributeJacquard = DependencyInjectionFactory.GetInstance<IDrawingAttribute.IDrawingAttributeJacquard>();
                if (doClone)
                {

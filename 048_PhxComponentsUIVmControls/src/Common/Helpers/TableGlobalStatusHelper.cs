@@ -596,7 +596,7 @@ namespace Phx.Components.UI.VmControls.Common.Helpers
                         }
                         break;
 
-                    case ModuleTypes.JacquardModule:
+                    case ModuleTypes.JacquardElement:
                         var drawingAttributeJacquard = DependencyInjectionFactory.GetInstance<IDrawingAttributeJacquard>();
                         if (isEditOrAdd)
                         {

@@ -815,7 +815,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
                        ModuleType == ModuleTypes.DesignPanel ||
                        ModuleType == ModuleTypes.Motif ||
                        ModuleType == ModuleTypes.TechnicPanel ||
-                       ModuleType == ModuleTypes.Widening;
+                       ModuleType == ModuleTypes.WideningFormModule;
             }
         }
 
@@ -829,8 +829,8 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
                 // on knit weave widening or start, else the technic list.
                 switch (module.ModuleType)
                 {
-                    case ModuleTypes.Jacquard: { return items.JacquardTypes; }
-                    case ModuleTypes.DesignTechnic: { return items.DesignTechnicTypes; }
+                    case ModuleTypes.JacquardElement: { return items.JacquardTypes; }
+                    case ModuleTypes.DesignTechnicModule: { return items.DesignTechnicTypes; }
                     default:
                         if (IsKwWideningModule)
                         {
@@ -889,7 +889,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                return module.ModuleType == ModuleTypes.Widening && module.MetaData.FabricType == FabricType.KnitWeave;
+                return module.ModuleType == ModuleTypes.WideningFormModule && module.MetaData.FabricType == FabricType.KnitWeave;
             }
         }
 
@@ -897,7 +897,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                return module.ModuleType == ModuleTypes.Start && module.MetaData.FabricType == FabricType.KnitWeave;
+                return module.ModuleType == ModuleTypes.StartElement && module.MetaData.FabricType == FabricType.KnitWeave;
             }
         }
 
@@ -1158,7 +1158,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             // True only for a minimized start whose original repository item is marked firmware;
             // an empty original id or a missing item counts as false.
-            if (Module.ModuleType == ModuleTypes.Start && Module is IStartModuleData startModule)
+            if (Module.ModuleType == ModuleTypes.StartElement && Module is IStartModuleData startModule)
             {
                 if (!startModule.IsMinimizedStart || startModule.MinimizedStartOriginalId == Guid.Empty)
                 {

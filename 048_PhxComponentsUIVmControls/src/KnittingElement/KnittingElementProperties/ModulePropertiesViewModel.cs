@@ -78,10 +78,10 @@ public class ModulePropertiesViewModel : ViewModelBase
     {
       switch (ModuleViewModel.ModuleType)
       {
-        case ModuleTypes.DesignTechnic:
+        case ModuleTypes.DesignTechnicModule:
           return true;
 
-        case ModuleTypes.Jacquard:
+        case ModuleTypes.JacquardElement:
           return true;
 
         case ModuleTypes.AuxiliaryYarnCarriers:
@@ -116,9 +116,9 @@ public class ModulePropertiesViewModel : ViewModelBase
       IModuleSubTypesViewModel enumViewModels = Factory.GetModuleSubTypesViewModel();
       switch (ModuleViewModel.ModuleType)
       {
-        case ModuleTypes.Jacquard:
+        case ModuleTypes.JacquardElement:
           return enumViewModels.JacquardTypes;
-        case ModuleTypes.DesignTechnic:
+        case ModuleTypes.DesignTechnicModule:
           return enumViewModels.DesignTechnicTypes;
         default:
 

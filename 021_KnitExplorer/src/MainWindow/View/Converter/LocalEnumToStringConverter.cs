@@ -66,9 +66,9 @@ namespace KnitExplorer.MainWindow.View.Converter
 						return TranslationManager.Translation[$"EnumToString_KnittingElementTypes_TechnicModule"];
 					// Start and JacquardModule map to keys named StartElement and Jacquard, not to
 					// their member names.
-					case ModuleTypes.Start:
+					case ModuleTypes.StartElement:
 						return TranslationManager.Translation[$"EnumToString_KnittingElementTypes_StartElement"];
-					case ModuleTypes.JacquardModule:
+					case ModuleTypes.JacquardElement:
 						return TranslationManager.Translation[$"EnumToString_KnittingElementTypes_Jacquard"];
 				}
 			else if (value is ModuleSubTypes)

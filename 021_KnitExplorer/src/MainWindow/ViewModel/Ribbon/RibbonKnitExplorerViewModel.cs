@@ -337,10 +337,10 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     };
     SearchKnittingElementTypeDrawingModuleCommand = new ActionRibbonCommand(() =>
     {
-      // Knitting-element types reset to ModuleTypes.None rather than null, so None is this slot's
+      // Knitting-element types reset to ModuleTypes.Undefined rather than null, so None is this slot's
       // "no filter" value. Only one module type is selectable at a time.
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleType =
-        ParentViewModel.ProviderViewModel.SearchOptions.ModuleType == ModuleTypes.ModuleDrawing ? ModuleTypes.None : ModuleTypes.ModuleDrawing;
+        ParentViewModel.ProviderViewModel.SearchOptions.ModuleType == ModuleTypes.ModuleDrawing ? ModuleTypes.Undefined : ModuleTypes.ModuleDrawing;
     })
     {
       LabelTranslationKey = "EnumToString_KnittingElementTypes_DrawingModule"
@@ -348,7 +348,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementTypeJacquardElementCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleType =
-        ParentViewModel.ProviderViewModel.SearchOptions.ModuleType == ModuleTypes.ModuleJacquard ? ModuleTypes.None : ModuleTypes.ModuleJacquard;
+        ParentViewModel.ProviderViewModel.SearchOptions.ModuleType == ModuleTypes.ModuleJacquard ? ModuleTypes.Undefined : ModuleTypes.ModuleJacquard;
     })
     {
       LabelTranslationKey = "EnumToString_KnittingElementTypes_Jacquard"
@@ -356,7 +356,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementTypeTechnicModuleCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleType =
-        ParentViewModel.ProviderViewModel.SearchOptions.ModuleType == ModuleTypes.ModuleTechnic ? ModuleTypes.None : ModuleTypes.ModuleTechnic;
+        ParentViewModel.ProviderViewModel.SearchOptions.ModuleType == ModuleTypes.ModuleTechnic ? ModuleTypes.Undefined : ModuleTypes.ModuleTechnic;
     })
     {
       LabelTranslationKey = "EnumToString_KnittingElementTypes_TechnicModule"
@@ -364,7 +364,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementTypeStartElementCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleType =
-        ParentViewModel.ProviderViewModel.SearchOptions.ModuleType == ModuleTypes.ModuleStartElement ? ModuleTypes.None : ModuleTypes.ModuleStartElement;
+        ParentViewModel.ProviderViewModel.SearchOptions.ModuleType == ModuleTypes.ModuleStartElement ? ModuleTypes.Undefined : ModuleTypes.ModuleStartElement;
     })
     {
       LabelTranslationKey = "EnumToString_KnittingElementTypes_StartElement"

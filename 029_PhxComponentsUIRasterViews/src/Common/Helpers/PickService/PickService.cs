@@ -2027,7 +2027,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                     }
                     else
                     {
-                        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(formData.Item2, ModuleTypes.None);
+                        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(formData.Item2, ModuleTypes.Undefined);
                     }
                 }
                 else

@@ -295,7 +295,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Fo
                     case ModuleTypes.BindOffForm:
                         text = "BindOffFormModules";
                         break;
-                    case ModuleTypes.JacquardModule:
+                    case ModuleTypes.JacquardElement:
                         text = "JacquardElements";
                         break;
                     case ModuleTypes.DoubleThreadModule:

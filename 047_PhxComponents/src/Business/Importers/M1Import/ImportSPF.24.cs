@@ -48,7 +48,7 @@ namespace Phx.Components.Business.Importers.M1Import
                 // A 4-row pattern module whose last row holds one of these basic symbols carries a
                 // surplus double row. The last two rows are removed and design symbols are
                 // recalculated for the shorter module, with sizeY kept in step.
-                if (moduleData.StateData.NrOfRows == 4 && m.sizeY == 4 && m.ModuleType == ModuleTypes.Pattern)
+                if (moduleData.StateData.NrOfRows == 4 && m.sizeY == 4 && m.ModuleType == ModuleTypes.DrawingModule)
                 {
                     INeedleDataSymbolId lastRow = moduleData.StateData.GetRowByIndex(
                         moduleData.StateData.NrOfRows - 1).GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);

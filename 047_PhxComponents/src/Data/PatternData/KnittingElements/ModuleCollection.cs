@@ -492,7 +492,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
         {
             if (key.Key == 0)
             {
-                return ModuleTypes.Unknown;
+                return ModuleTypes.Undefined;
             }
 
             if (this.cache.TryGetValue(key.UnFlaggedKey.Key, out ModuleTypes moduleKind))
@@ -500,7 +500,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                 return moduleKind;
             }
 
-            return ModuleTypes.Unknown;
+            return ModuleTypes.Undefined;
         }
 
         /// <summary>
@@ -511,7 +511,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
         {
             if (key.Key == 0)
             {
-                return ModuleTypes.Unknown;
+                return ModuleTypes.Undefined;
             }
 
             if (this.cache.TryGetValue(key.Key, out ModuleTypes moduleKind))
@@ -519,7 +519,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                 return moduleKind;
             }
 
-            return ModuleTypes.Unknown;
+            return ModuleTypes.Undefined;
         }
 
         /// <summary>

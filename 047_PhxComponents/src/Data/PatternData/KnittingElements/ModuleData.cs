@@ -404,7 +404,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
         switch (ModuleType)
         {
           case ModuleTypes.DesignModule:
-          case ModuleTypes.StartModule:
+          case ModuleTypes.StartElement:
           {
             return true;
           }
@@ -585,7 +585,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
       metaData.FabricType = FabricType.FullyFashion;
         
-      if (moduleType == ModuleTypes.StartModule)
+      if (moduleType == ModuleTypes.StartElement)
       {
         ModuleSubType = (ModuleSubTypes)(ModuleSubTypesDesign.Fixed);
       }
@@ -595,7 +595,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
     public void Create(int nrOfNeedles, int nrOfRows, KwLayer knittingLayer)
     {
       Create(Guid.NewGuid(), nrOfNeedles, nrOfRows, knittingLayer);
-      if (moduleType == ModuleTypes.StartModule && !moduleSubType.IsKwStart())
+      if (moduleType == ModuleTypes.StartElement && !moduleSubType.IsKwStart())
       {
         ModuleSubType = (ModuleSubTypes)(ModuleSubTypesDesign.FixedKw);
       }
@@ -652,7 +652,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
       tableRowRangeMark.CopyTo(module.tableRowRangeMark);
 
       // Minimized Start Specific Stuff
-      if (moduleType == ModuleTypes.StartModule)
+      if (moduleType == ModuleTypes.StartElement)
       {
         module.minimizedStartOriginalId = minimizedStartOriginalId;
         module.minimizedStartOriginalRowRangeMarkKeys = minimizedStartOriginalRowRangeMarkKeys;
@@ -859,7 +859,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
               filter.Init(stateData, true, true, new [] { regionKind });                  
               break;
             }
-            case ModuleTypes.StartModule:
+            case ModuleTypes.StartElement:
             case ModuleTypes.MultiGaugeTransferModule:
             {
               filter.Init(stateData, true, false, new [] { regionKind });                  
@@ -1663,7 +1663,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
             // A start module with Kw fabric must carry a Kw start subtype. A non-Kw subtype read
             // from the file is replaced by FixedKw. This needs metaData already loaded, which is
             // why it runs after the element loop.
-            if ((moduleType == ModuleTypes.StartModule) &&
+            if ((moduleType == ModuleTypes.StartElement) &&
                 (metaData.FabricType == Phx.Components.Data.PatternData.FabricType.Kw))
             {
                 if (!moduleSubType.IsKwStart())
@@ -1825,7 +1825,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
           this.ConvertKeCleanupSymbolIdAndNeedleActions();
 
-            if ((moduleType == ModuleTypes.StartModule) &&
+            if ((moduleType == ModuleTypes.StartElement) &&
                 (metaData.FabricType == Phx.Components.Data.PatternData.FabricType.Kw))
             {
                 if (!moduleSubType.IsKwStart())
@@ -1986,7 +1986,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
           this.ConvertKeCleanupSymbolIdAndNeedleActions();
 
-            if ((moduleType == ModuleTypes.StartModule) &&
+            if ((moduleType == ModuleTypes.StartElement) &&
                 (metaData.FabricType == Phx.Components.Data.PatternData.FabricType.Kw))
             {
                 if (!moduleSubType.IsKwStart())
@@ -2133,7 +2133,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
           this.ConvertKeCleanupSymbolIdAndNeedleActions();
 
-            if ((moduleType == ModuleTypes.StartModule) &&
+            if ((moduleType == ModuleTypes.StartElement) &&
                 (metaData.FabricType == Phx.Components.Data.PatternData.FabricType.Kw))
             {
                 if (!moduleSubType.IsKwStart())
@@ -2280,7 +2280,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
             // Format 11 applies the Kw start correction but not the symbol and needle-action
             // conversion.
-            if ((moduleType == ModuleTypes.StartModule) &&
+            if ((moduleType == ModuleTypes.StartElement) &&
                 (metaData.FabricType == Phx.Components.Data.PatternData.FabricType.Kw))
             {
                 if (!moduleSubType.IsKwStart())

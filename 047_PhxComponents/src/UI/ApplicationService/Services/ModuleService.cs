@@ -62,7 +62,7 @@ namespace Phx.Components.UI.ApplicationService.Services
                                  ? ConstantId.DefaultTechnicElementId
                                  : ConstantId.DefaultTechnicElement1x1Id;
                         break;
-                    case ModuleTypes.DesignTechnic:
+                    case ModuleTypes.DesignTechnicModule:
                         id = knittingTechnology == KnittingTechnology.SingleJersey
                                  ? ConstantId.DefaultDesignTechnicElementId
                                  : ConstantId.DefaultDesignTechnicElement1x1Id;
@@ -82,7 +82,7 @@ namespace Phx.Components.UI.ApplicationService.Services
                                  ? ConstantId.DefaultFormBindOffElementId
                                  : ConstantId.DefaultFormBindOffElement1x1Id;
                         break;
-                    case ModuleTypes.Jacquard:
+                    case ModuleTypes.JacquardElement:
                         id = knittingTechnology == KnittingTechnology.SingleJersey
                                  ? ConstantId.DefaultJacquardElementId
                                  : ConstantId.DefaultJacquardElement1x1Id;
@@ -105,8 +105,8 @@ namespace Phx.Components.UI.ApplicationService.Services
                     case ModuleTypes.FormNarrowingElement:
                     case ModuleTypes.FormWideningElement:
                     case ModuleTypes.FormBindOffElement:
-                    case ModuleTypes.Jacquard:
-                    case ModuleTypes.DesignTechnic:
+                    case ModuleTypes.JacquardElement:
+                    case ModuleTypes.DesignTechnicModule:
                         id = Guid.Empty;
                         break;
                 }
@@ -215,7 +215,7 @@ namespace Phx.Components.UI.ApplicationService.Services
                                  ? ConstantId.DefaultTechnicElementId
                                  : ConstantId.DefaultTechnicElement1x1Id;
                         break;
-                    case ModuleTypes.DesignTechnic:
+                    case ModuleTypes.DesignTechnicModule:
                         id = knittingTechnology == KnittingTechnology.SingleJersey
                                  ? ConstantId.DefaultDesignTechnicElementId
                                  : ConstantId.DefaultDesignTechnicElement1x1Id;
@@ -235,7 +235,7 @@ namespace Phx.Components.UI.ApplicationService.Services
                                  ? ConstantId.DefaultFormBindOffElementId
                                  : ConstantId.DefaultFormBindOffElement1x1Id;
                         break;
-                    case ModuleTypes.Jacquard:
+                    case ModuleTypes.JacquardElement:
                         id = knittingTechnology == KnittingTechnology.SingleJersey
                                  ? ConstantId.DefaultJacquardElementId
                                  : ConstantId.DefaultJacquardElement1x1Id;
@@ -256,8 +256,8 @@ namespace Phx.Components.UI.ApplicationService.Services
                     case ModuleTypes.FormNarrowingElement:
                     case ModuleTypes.FormWideningElement:
                     case ModuleTypes.FormBindOffElement:
-                    case ModuleTypes.Jacquard:
-                    case ModuleTypes.DesignTechnic:
+                    case ModuleTypes.JacquardElement:
+                    case ModuleTypes.DesignTechnicModule:
                         id = Guid.Empty;
                         break;
                 }
@@ -340,7 +340,7 @@ namespace Phx.Components.UI.ApplicationService.Services
         /// </summary>
         public bool UpdateModule(IModuleData moduleData, IPatternProjectDataViewModel patternProjectDataViewModel)
         {
-            if (((IRegionizedModuleData)moduleData).ModuleType != ModuleTypes.Start)
+            if (((IRegionizedModuleData)moduleData).ModuleType != ModuleTypes.StartElement)
             {
                 var savedModule = patternProjectDataViewModel.RepositoryCollectionViewModel.RepositoryProvider.GetItem(moduleData.Id);
                 // A repository link is resolved to its target, so the update always reads the
@@ -445,7 +445,7 @@ namespace Phx.Components.UI.ApplicationService.Services
         /// </summary>
         public bool UpdateModule(IModuleData moduleData, IPatternProjectData patternProjectData)
         {
-            if (((IRegionizedModuleData)moduleData).ModuleType != ModuleTypes.Start)
+            if (((IRegionizedModuleData)moduleData).ModuleType != ModuleTypes.StartElement)
             {
                 var savedModule = DependencyInjectionFactory.GetInstance<IRepositoryProvider>().GetItem(moduleData.Id);
                 if (savedModule is IRepositoryLink repositoryLink)
@@ -640,7 +640,7 @@ namespace Phx.Components.UI.ApplicationService.Services
 
             // If the project is a cam aggregate then only module type Jacquard is allowed
             if (moduleCollection.PatternProject.ProjectKind == PatternProjectKind.CamAggregate &&
-                module.ModuleType != ModuleTypes.Jacquard)
+                module.ModuleType != ModuleTypes.JacquardElement)
             {
                 if (showPossibleErrorMessage)
                 {

@@ -104,8 +104,8 @@ namespace Phx.Components.UI.VmControls.Common.KnittingActionSelector.DragDrop
 
                 var allowedTypes = dropKnittingActionHandler.GetAllowedKnittingElementTypes();
 
-                // Slider station modules need the target to allow ModuleTypes.None.
-                if (repositoryType == RepositoryItemType.SliderStationModule && allowedTypes.Contains(Data.PatternData.KnittingElements.ModuleTypes.None))
+                // Slider station modules need the target to allow ModuleTypes.Undefined.
+                if (repositoryType == RepositoryItemType.SliderStationModule && allowedTypes.Contains(Data.PatternData.KnittingElements.ModuleTypes.Undefined))
                 {
                     dragEventArgs.Effects = DragDropEffects.Copy;
                 }

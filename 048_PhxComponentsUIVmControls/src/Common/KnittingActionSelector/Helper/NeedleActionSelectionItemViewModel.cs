@@ -40,8 +40,8 @@ namespace Phx.Components.UI.VmControls.Common.KnittingActionSelector.Helper
         public override void UpdateVisibility()
         {
             // Needle actions carry no module type, so the item is shown only when the parent
-            // allows ModuleTypes.None; an empty allowed set always hides it.
-            this.IsVisible = this.ParentViewModel.AllowedKnittingElementTypes.Contains(ModuleTypes.None); // Keine weitere Filtrerung, da keine weiteren Infos vorliegen
+            // allows ModuleTypes.Undefined; an empty allowed set always hides it.
+            this.IsVisible = this.ParentViewModel.AllowedKnittingElementTypes.Contains(ModuleTypes.Undefined); // Keine weitere Filtrerung, da keine weiteren Infos vorliegen
         }
     }
 }

@@ -1399,19 +1399,19 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                                     // selects nothing.
                                     switch (engineKnittingElementMetaBaseViewModelBase.ModuleType)
                                     {
-                                        case ModuleTypes.Narrowing:
+                                        case ModuleTypes.NarrowingFormModule:
                                             itemToSelect = tmp.Items.FirstOrDefault(itm => itm.StepMarkType == StepMarkType.Narrowing);
                                             break;
-                                        case ModuleTypes.MultiNarrowing:
+                                        case ModuleTypes.MultiNarrowingFormModule:
                                             itemToSelect = tmp.Items.FirstOrDefault(itm => itm.StepMarkType == StepMarkType.MultiNarrowing);
                                             break;
-                                        case ModuleTypes.Widening:
+                                        case ModuleTypes.WideningFormModule:
                                             itemToSelect = tmp.Items.FirstOrDefault(itm => itm.StepMarkType == StepMarkType.Widening);
                                             break;
-                                        case ModuleTypes.MultiWidening:
+                                        case ModuleTypes.MultiWideningFormModule:
                                             itemToSelect = tmp.Items.FirstOrDefault(itm => itm.StepMarkType == StepMarkType.MultiWidening);
                                             break;
-                                        case ModuleTypes.BindOff:
+                                        case ModuleTypes.BindOffFormModule:
                                             itemToSelect = tmp.Items.FirstOrDefault(itm => itm.StepMarkType == StepMarkType.BindOff);
                                             break;
                                     }
@@ -1425,14 +1425,14 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
                                         // sets no shape values.
                                         switch (engineKnittingElementMetaBaseViewModelBase.ModuleType)
                                         {
-                                            case ModuleTypes.Narrowing:
-                                            case ModuleTypes.MultiNarrowing:
+                                            case ModuleTypes.NarrowingFormModule:
+                                            case ModuleTypes.MultiNarrowingFormModule:
                                                 itemToSelect.ShapeNarrowingLook = FormFlagsEncoder.GetNarrowingLook(dataRow.FormFlags);
                                                 itemToSelect.ShapeOverlapWidthNarrowing = FormFlagsEncoder.GetNarrowingOverlapWidth(dataRow.FormFlags);
                                                 itemToSelect.ShapeSteppingDirection = FormFlagsEncoder.GetNarrowingSteppingDirection(dataRow.FormFlags);
                                                 break;
-                                            case ModuleTypes.Widening:
-                                            case ModuleTypes.MultiWidening:
+                                            case ModuleTypes.WideningFormModule:
+                                            case ModuleTypes.MultiWideningFormModule:
                                                 itemToSelect.ShapeOverlapWidthWidening = FormFlagsEncoder.GetWideningOverlapWidth(dataRow.FormFlags);
                                                 itemToSelect.ShapeSteppingDirection = FormFlagsEncoder.GetWideningSteppingDirection(dataRow.FormFlags);
                                                 break;

@@ -49,7 +49,7 @@ namespace Phx.Components.UI.VmControls.Common.StartConfig.Helper
 
       StartKnittingActionSelectorViewModel = new KnittingActionSelectorViewModel(ParentViewModel.PatternProjectDataViewModel)
       {
-        AllowedKnittingElementTypes = new List<ModuleTypes> { ModuleTypes.Start },
+        AllowedKnittingElementTypes = new List<ModuleTypes> { ModuleTypes.StartElement },
         AllowedKnittingElementSubTypes = allowedSubTypes
       };
 

@@ -1744,7 +1744,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             fillingKnittingActionSelector = new KnittingActionSelectorHelper(ShapeCollectionViewModel.PatternProjectDataViewModel)
             {
                 ShowPatternElements = true,
-                AllowedKnittingElementTypes = new List<ModuleTypes> { ModuleTypes.Unknown, ModuleTypes.Duo },
+                AllowedKnittingElementTypes = new List<ModuleTypes> { ModuleTypes.Undefined, ModuleTypes.Duo },
                 ShowChangeDirectoryEntry = true
             };
 

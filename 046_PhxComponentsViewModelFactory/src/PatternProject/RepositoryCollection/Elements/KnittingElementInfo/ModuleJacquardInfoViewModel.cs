@@ -80,7 +80,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
 
         private void LoadInformation()
         {
-            if (regionizedModule == null || regionizedModule.ModuleType != ModuleTypes.Jacquard)
+            if (regionizedModule == null || regionizedModule.ModuleType != ModuleTypes.JacquardElement)
             {
                 return;
             }

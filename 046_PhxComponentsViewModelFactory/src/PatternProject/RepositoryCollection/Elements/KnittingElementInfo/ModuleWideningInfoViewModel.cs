@@ -40,7 +40,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
 
             // Jacquard modules always offer Off besides the reported widths; the returned list
             // must accept Add.
-            if (regionizedModule.ModuleType == ModuleTypes.Jacquard)
+            if (regionizedModule.ModuleType == ModuleTypes.JacquardElement)
             {
                 shapeOverlapWidthWidening.Add(ShapeOverlapWidthWidening.Off);
             }

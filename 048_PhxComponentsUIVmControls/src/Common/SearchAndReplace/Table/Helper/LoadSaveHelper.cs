@@ -376,23 +376,23 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 								// BindOff is the fallback. A module type outside the five listed
 								// still looks for the BindOff step mark entry.
 								StepMarkType stepMarkType = StepMarkType.BindOff;
-								if (moduleLocalViewModel.ModuleType == ModuleTypes.BindOff)
+								if (moduleLocalViewModel.ModuleType == ModuleTypes.BindOffFormModule)
 								{
 									stepMarkType = StepMarkType.BindOff;
 								}
-								else if (moduleLocalViewModel.ModuleType == ModuleTypes.MultiNarrowing)
+								else if (moduleLocalViewModel.ModuleType == ModuleTypes.MultiNarrowingFormModule)
 								{
 									stepMarkType = StepMarkType.MultiNarrowing;
 								}
-								else if (moduleLocalViewModel.ModuleType == ModuleTypes.MultiWidening)
+								else if (moduleLocalViewModel.ModuleType == ModuleTypes.MultiWideningFormModule)
 								{
 									stepMarkType = StepMarkType.MultiWidening;
 								}
-								else if (moduleLocalViewModel.ModuleType == ModuleTypes.Widening)
+								else if (moduleLocalViewModel.ModuleType == ModuleTypes.WideningFormModule)
 								{
 									stepMarkType = StepMarkType.Widening;
 								}
-								else if (moduleLocalViewModel.ModuleType == ModuleTypes.Narrowing)
+								else if (moduleLocalViewModel.ModuleType == ModuleTypes.NarrowingFormModule)
 								{
 									stepMarkType = StepMarkType.Narrowing;
 								}
@@ -417,23 +417,23 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 						if (knittingActionItemViewModel is IModuleRepositoryViewModel { } moduleRepositoryViewModel)
 						{
 							StepMarkType stepMarkType2 = StepMarkType.BindOff;
-							if (moduleRepositoryViewModel.ModuleType == ModuleTypes.BindOff)
+							if (moduleRepositoryViewModel.ModuleType == ModuleTypes.BindOffFormModule)
 							{
 								stepMarkType2 = StepMarkType.BindOff;
 							}
-							else if (moduleRepositoryViewModel.ModuleType == ModuleTypes.MultiNarrowing)
+							else if (moduleRepositoryViewModel.ModuleType == ModuleTypes.MultiNarrowingFormModule)
 							{
 								stepMarkType2 = StepMarkType.MultiNarrowing;
 							}
-							else if (moduleRepositoryViewModel.ModuleType == ModuleTypes.MultiWidening)
+							else if (moduleRepositoryViewModel.ModuleType == ModuleTypes.MultiWideningFormModule)
 							{
 								stepMarkType2 = StepMarkType.MultiWidening;
 							}
-							else if (moduleRepositoryViewModel.ModuleType == ModuleTypes.Widening)
+							else if (moduleRepositoryViewModel.ModuleType == ModuleTypes.WideningFormModule)
 							{
 								stepMarkType2 = StepMarkType.Widening;
 							}
-							else if (moduleRepositoryViewModel.ModuleType == ModuleTypes.Narrowing)
+							else if (moduleRepositoryViewModel.ModuleType == ModuleTypes.NarrowingFormModule)
 							{
 								stepMarkType2 = StepMarkType.Narrowing;
 							}

@@ -1487,7 +1487,7 @@ namespace Phx.Components.UI.MainWindow.Service
             // shown.
             switch (knittingElementType)
             {
-                case ModuleTypes.Start:
+                case ModuleTypes.StartElement:
                 case ModuleTypes.End:
                 case ModuleTypes.KnittingElementSwitch:
                 {

@@ -69,11 +69,11 @@ public class StepMarkItemViewModel : BindingBase, IRepositoryItem
         // Kw projects open widening, narrowing and bind-off in their own root folders; multi-step
         // widening uses one folder for both project kinds.
         var isKwProject = parentViewModel.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Kw;
-        var moduleType = ModuleTypes.None;
+        var moduleType = ModuleTypes.Undefined;
         switch (value)
         {
             case StepMarkType.Widening:
-                moduleType = ModuleTypes.Widening;
+                moduleType = ModuleTypes.WideningFormModule;
                 if (!ParentViewModel.IsSearchOption)
                 {
                     KnittingActionSelectorHelper.FolderId =
@@ -114,7 +114,7 @@ public class StepMarkItemViewModel : BindingBase, IRepositoryItem
                 break;
         }
 
-        // A mark type with no case here leaves the list holding ModuleTypes.None.
+        // A mark type with no case here leaves the list holding ModuleTypes.Undefined.
         KnittingActionSelectorHelper.AllowedKnittingElementTypes = new List<ModuleTypes> { moduleType };
         // Set after the switch so the search option always starts at the local root, whatever the
         // mark type.

@@ -228,7 +228,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon
                                         {
                                             // Only start modules get a second lookup. Other
                                             // modules without a repository entry are skipped.
-                                            if (irh.Module.ModuleType != ModuleTypes.Start)
+                                            if (irh.Module.ModuleType != ModuleTypes.StartElement)
                                             {
                                                 continue;
                                             }

@@ -1094,7 +1094,7 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
                 // The picture sides are refreshed only for jacquard modules. A stored picture side
                 // that the region does not allow is replaced with the first allowed one before any
                 // CanExecute reads it.
-                if (ModuleViewModelBase.ModuleType == ModuleTypes.Jacquard)
+                if (ModuleViewModelBase.ModuleType == ModuleTypes.JacquardElement)
                 {
                     possibleJacquardPictureSides = regionizedModuleViewModel.ModuleJacquardInfoViewModel.PossiblePictureSides;
                     if (GsDrawingAttributeJacquard != null && !possibleJacquardPictureSides.Contains(GsDrawingAttributeJacquard.PictureSide))

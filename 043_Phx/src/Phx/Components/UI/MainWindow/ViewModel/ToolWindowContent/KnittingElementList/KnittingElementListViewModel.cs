@@ -759,12 +759,12 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingEleme
         #endregion
 
         /// <summary>
-        /// Nothing changes for ModuleTypes.None, when no group is selected, or when the current
+        /// Nothing changes for ModuleTypes.Undefined, when no group is selected, or when the current
         /// group already has this type. Only in the remaining case does the group change.
         /// </summary>
         internal void SwitchSelectedGroup(ModuleTypes moduleType)
         {
-            if (moduleType == ModuleTypes.None)
+            if (moduleType == ModuleTypes.Undefined)
             {
                 return;
             }
@@ -878,13 +878,13 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingEleme
                 IconResource = "TechnicModule16"
             });
 
-            IKnittingActionLocalFolderModuleTypeViewModel teStartFolder = PatternProjectDataViewModel.RepositoryCollectionViewModel.GetLocalModuleTypeFolder(ModuleTypes.Start);
+            IKnittingActionLocalFolderModuleTypeViewModel teStartFolder = PatternProjectDataViewModel.RepositoryCollectionViewModel.GetLocalModuleTypeFolder(ModuleTypes.StartElement);
             KnittingElementGroupItems.Add(new KnittingElementGroupViewModel(teStartFolder, KnittingElementGroupItems.Count)
             {
                 IconResource = "StartElement16"
             });
 
-            // The all-elements folder is not a module-type folder, so its type is ModuleTypes.None
+            // The all-elements folder is not a module-type folder, so its type is ModuleTypes.Undefined
             // and selecting it shows every element. It must stay last: both this method and
             // RemoveNotUsedInGroup find it with Last().
             IKnittingActionLocalFolderKnittingElementTypeViewModel moduleFolder = PatternProjectDataViewModel.RepositoryCollectionViewModel.KnittingActionLocalFolderModuleViewModel;
@@ -909,7 +909,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingEleme
             // The all-elements group, or any folder without a module type, makes every wrapper
             // visible. A typed group shows only the wrappers whose module is in that folder's
             // elements.
-            if (GetKnittingElementTypeOfKeNavigationItem(SelectedGroup) == ModuleTypes.None)
+            if (GetKnittingElementTypeOfKeNavigationItem(SelectedGroup) == ModuleTypes.Undefined)
             {
                 KnittingElementItemWrapperViewModelsInPattern.ForEach(itm => itm.IsVisible = true);
             }
@@ -937,7 +937,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingEleme
         }
 
         /// <summary>
-        /// Returns the module type of a typed local folder, and ModuleTypes.None for any other
+        /// Returns the module type of a typed local folder, and ModuleTypes.Undefined for any other
         /// folder, such as the all-elements folder.
         /// </summary>
         private static ModuleTypes GetKnittingElementTypeOfKeNavigationItem(KnittingElementGroupViewModel item)
@@ -947,7 +947,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingEleme
                 return kefolder.ModuleType;
             }
 
-            return ModuleTypes.None;
+            return ModuleTypes.Undefined;
         }
 
         /// <summary>
@@ -976,7 +976,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingEleme
                 }
             }
 
-            if (GetKnittingElementTypeOfKeNavigationItem(SelectedGroup) == ModuleTypes.None)
+            if (GetKnittingElementTypeOfKeNavigationItem(SelectedGroup) == ModuleTypes.Undefined)
             {
                 KnittingElementItemWrapperViewModelsInPattern.ForEach(itm => itm.IsVisible = true);
             }
@@ -1368,7 +1368,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingEleme
                 case KnittingElementTypes.Module:
                     switch (dialog.SelectedModuleType)
                     {
-                        case ModuleTypes.None:
+                        case ModuleTypes.Undefined:
                             break;
                         case ModuleTypes.ModuleLocal01:
                         case ModuleTypes.ModuleLocal02:
@@ -1380,7 +1380,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingEleme
                         case ModuleTypes.ShapeSplitMerge:
                         case ModuleTypes.TechnicModul:
                         case ModuleTypes.TransferModul:
-                        case ModuleTypes.Start:
+                        case ModuleTypes.StartElement:
                             {
                                 IModuleData newElem = dialog.ModuleData;
                                 // ValidOfVersion is set to 1 before localizing, so the project
@@ -1740,7 +1740,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingEleme
                         return true;
                     }
 
-                    if (selectedKeItem.ModuleViewModelBase.IsLocalElement && selectedKeItem.ModuleViewModelBase.ModuleType == ModuleTypes.Start
+                    if (selectedKeItem.ModuleViewModelBase.IsLocalElement && selectedKeItem.ModuleViewModelBase.ModuleType == ModuleTypes.StartElement
                         && selectedKeItem.ModuleViewModelBase.IsDalranixDbStart)
                     {
                         return true;
@@ -1763,7 +1763,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingEleme
             {
                 // A start element opens the explorer on its repository original when one is found.
                 // Otherwise it falls back to its own Id below.
-                if (selectedKeItem.ModuleViewModelBase.ModuleType == ModuleTypes.Start)
+                if (selectedKeItem.ModuleViewModelBase.ModuleType == ModuleTypes.StartElement)
                 {
                     var result = selectedKeItem?.ModuleViewModelBase?.ModuleRegionHost?.Module as IStartModuleData;
                     if (result != null)
