@@ -281,7 +281,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
         if (!doReduceJacColorsIfPossible)
         {
             tableJac
-                .Where(jacquard => unflaggedJacKeysinState.Contains(jacquard.Key) && (jacquard.JacquardType.IsNetJacquard() || jacquard.JacquardType == ModuleSubTypes.StripeTwill))
+                .Where(jacquard => unflaggedJacKeysinState.Contains(jacquard.Key) && (jacquard.JacquardType.IsNetJacquard() || jacquard.JacquardType == ModuleSubTypes.JacquardStripeTwill))
                 .ForEach(jacquard2 => jacKeysToCheck.Add(new Key16(jacquard2.Key.Key)));
         }
         else

@@ -1028,7 +1028,7 @@ internal class JacquardTransitionDesign : IJacquardTransitionDesign
           {
             var intersectionJacquardKeys = new Key16[StateData.NrOfNeedles];
             var intersectionKe = new KeKey16[StateData.NrOfNeedles];
-            var single = Enumerable.Repeat(ModuleSubTypes.None, StateData.NrOfNeedles).ToArray();
+            var single = Enumerable.Repeat(ModuleSubTypes.Undefined, StateData.NrOfNeedles).ToArray();
 
             var jacquardN = row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey);
             var kekeyN = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey);
@@ -1048,11 +1048,11 @@ internal class JacquardTransitionDesign : IJacquardTransitionDesign
                 var regHost = moduleCollection.GetModuleRegionHost(kekeyN[i].UnFlaggedKey);
                 // Needles whose module is unknown, or is a jumping device, are left out of the
                 // intersection.
-                var jacType = regHost == null ? ModuleSubTypes.None : (ModuleSubTypes)((IRegionizedModuleData)regHost.Module).ModuleSubType;
+                var jacType = regHost == null ? ModuleSubTypes.Undefined : (ModuleSubTypes)((IRegionizedModuleData)regHost.Module).ModuleSubType;
 
                 // add jacquard to range entry
                 if (jacType != ModuleSubTypes.XXXXJumpingDevice &&
-                    jacType != ModuleSubTypes.None)
+                    jacType != ModuleSubTypes.Undefined)
                 {
                   intersectionKe[i] = kekeyN[i];
                   intersectionJacquardKeys[i] = jacquardN[i].UnFlaggedKey;
@@ -1102,8 +1102,8 @@ internal class JacquardTransitionDesign : IJacquardTransitionDesign
           // will be replaced with jacquards that follow in the range after the first jacquard in next row.
           for (var i = 0; i < StateData.NrOfNeedles; i++)
           {
-            if (currentRow.IntersectionJacquardType[i] == ModuleSubTypes.None && 
-                prevRow.IntersectionJacquardType[i] > ModuleSubTypes.None)
+            if (currentRow.IntersectionJacquardType[i] == ModuleSubTypes.Undefined && 
+                prevRow.IntersectionJacquardType[i] > ModuleSubTypes.Undefined)
             {
               v[i] = prevRow.IntersectionJacquardType[i];
             }
@@ -1476,7 +1476,7 @@ internal class JacquardTransitionDesign : IJacquardTransitionDesign
     // pos collects the start of each run of equal types. Example: [A,A,None,B,B] gives 0, 2 and 3,
     // and thus ranges 0..1 (A) and 3..4 (B); the None run is skipped.
     var jacCurrType = jacTypes[0];
-    if (jacCurrType != ModuleSubTypes.None)
+    if (jacCurrType != ModuleSubTypes.Undefined)
       pos.Add(0);
 
     if (SinglePattern == null)
@@ -1499,7 +1499,7 @@ internal class JacquardTransitionDesign : IJacquardTransitionDesign
     for (var i = 0; i < pos.Count; i++)
     {
       var from = pos[i];
-      if (jacTypes[from] == ModuleSubTypes.None)
+      if (jacTypes[from] == ModuleSubTypes.Undefined)
         continue;
 
       var jrInfo = new JacquardRangeInfo { PositionFrom = from, JacquardType = jacTypes[from] };

@@ -338,7 +338,7 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
          }
 
       // A row that starts with a defined type always opens a range at needle 0.
-      if (jType != ModuleSubTypes.NotDefined)
+      if (jType != ModuleSubTypes.Undefined)
          insertPositions.Add(0);
 
       for (var posOfNeedleInRow = 0; posOfNeedleInRow < State.NrOfNeedles; posOfNeedleInRow++)
@@ -448,7 +448,7 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
          {
          var fromPos = insertPositions[i];
          // Ranges starting on an undefined type are dropped, leaving a gap up to the next split.
-         if (jacTypes[fromPos] == ModuleSubTypes.NotDefined)
+         if (jacTypes[fromPos] == ModuleSubTypes.Undefined)
             continue; // invalid
          if (i < insertPositions.Count - 1)
             {

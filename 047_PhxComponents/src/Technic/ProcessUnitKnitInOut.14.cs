@@ -329,17 +329,17 @@ namespace Phx.Components.Technic
                 }
                 IRepositoryModule repoModule = this.DependencyInjectionFactory.GetInstance<IRepositoryProvider>().GetItem(keKeyOrId.Id) as IRepositoryModule;
                 if (repoModule == null)
-                    return ModuleSubTypes.None;
+                    return ModuleSubTypes.Undefined;
                 return repoModule.ModuleSubType;
             }
             else if (keKeyOrId.IsKey)
             {
                 IModuleRegionHost mh = PatternProject.ModuleCollection.GetModuleRegionHost(keKeyOrId.Key);
                 if (mh == null)
-                    return ModuleSubTypes.None;
+                    return ModuleSubTypes.Undefined;
                 return mh.Module.ModuleSubType;
             }
-            return ModuleSubTypes.None;
+            return ModuleSubTypes.Undefined;
         }
 
         private static int SpanEnd(PhxSpan<int> span) => span.Start + span.Count - 1;

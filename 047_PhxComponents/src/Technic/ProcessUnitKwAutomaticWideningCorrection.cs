@@ -830,7 +830,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         // Standardzunahme, 
         // - mit Transferwechsel 
         // - außer Okante
-        wideningRules[0].type = ModuleSubTypes.KwWideningStandard;
+        wideningRules[0].type = ModuleSubTypes.WideningKwStandard;
         wideningRules[0].dirRowGreater = CarriageDirection.Dir1;
         wideningRules[0].layerRowGreater = KwLayer.Layer2;
         wideningRules[0].layerRowSmaller = null;     // unabhängig gleiches Layer gilt auch NULL als Layer1
@@ -852,7 +852,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         wideningRules[0].layerSequenceRowGreater = null;
 
         // Folgeregel Gruppe 1
-        wideningRules[1].type = ModuleSubTypes.KwWideningStandard;
+        wideningRules[1].type = ModuleSubTypes.WideningKwStandard;
         wideningRules[1].dirRowGreater = CarriageDirection.Dir1;
         wideningRules[1].layerRowGreater = KwLayer.L1;
         wideningRules[1].layerRowSmaller = null;
@@ -875,7 +875,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
 
         // Standardzunahme, mit Transferwechsel 
         // - außer Okante
-        wideningRules[2].type = ModuleSubTypes.KwWideningStandard;
+        wideningRules[2].type = ModuleSubTypes.WideningKwStandard;
         wideningRules[2].dirRowGreater = CarriageDirection.Dir2;
         wideningRules[2].layerRowGreater = KwLayer.L1;
         wideningRules[2].layerRowSmaller = null;     // unabhängig gleiches Layer gilt auch NULL als Layer1
@@ -897,7 +897,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         wideningRules[2].layerSequenceRowGreater = null;
 
         // Folgeregel Gruppe 2
-        wideningRules[3].type = ModuleSubTypes.KwWideningStandard;
+        wideningRules[3].type = ModuleSubTypes.WideningKwStandard;
         wideningRules[3].dirRowGreater = CarriageDirection.Dir2;
         wideningRules[3].layerRowGreater = KwLayer.Layer2;
         wideningRules[3].layerRowSmaller = null;
@@ -921,7 +921,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         // Standardzunahme, 
         // - mit Transferwechsel 
         // - außer Okante
-        wideningRules[4].type = ModuleSubTypes.KwWideningStandard;
+        wideningRules[4].type = ModuleSubTypes.WideningKwStandard;
         wideningRules[4].dirRowGreater = CarriageDirection.Dir2;
         wideningRules[4].layerRowGreater = KwLayer.Layer2;
         wideningRules[4].layerRowSmaller = null;     // unabhängig gleiches Layer gilt auch NULL als Layer1
@@ -944,7 +944,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         wideningRules[4].layerSequenceRowGreater = new[] { new[] { 1, 0, 1, 0 }, new[] { 0, 1, 0, 1 }, new[] { 1, 0, 0, 1 }, new[] { 0, 1, 1, 0 } };
 
         // Folgeregel Gruppe 3
-        wideningRules[5].type = ModuleSubTypes.KwWideningStandard;
+        wideningRules[5].type = ModuleSubTypes.WideningKwStandard;
         wideningRules[5].dirRowGreater = CarriageDirection.Dir1;
         wideningRules[5].layerRowGreater = KwLayer.L1;
         wideningRules[5].layerRowSmaller = null;
@@ -968,7 +968,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         // Standardzunahme, 
         // ohne Transferwechsel 
         // - außer Okante
-        wideningRules[6].type = ModuleSubTypes.KwWideningStandard;
+        wideningRules[6].type = ModuleSubTypes.WideningKwStandard;
         wideningRules[6].dirRowGreater = CarriageDirection.Dir1;
         wideningRules[6].layerRowGreater = KwLayer.L1;
         wideningRules[6].layerRowSmaller = null;     // unabhängig gleiches Layer gilt auch NULL als Layer1
@@ -990,7 +990,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         wideningRules[6].layerSequenceRowGreater = new[] { new[] { 1, 0, 1, 0 }, new[] { 0, 1, 0, 1 }, new[] { 1, 0, 0, 1 }, new[] { 0, 1, 1, 0 } };
 
         // Folgeregel Gruppe 4
-        wideningRules[7].type = ModuleSubTypes.KwWideningStandard;
+        wideningRules[7].type = ModuleSubTypes.WideningKwStandard;
         wideningRules[7].dirRowGreater = CarriageDirection.Dir2;
         wideningRules[7].layerRowGreater = KwLayer.Layer2;
         wideningRules[7].layerRowSmaller = null;
@@ -1014,7 +1014,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         // Standardzunahme, 
         // - ohne Transferwechsel 
         // - außer Okante
-        wideningRules[8].type = ModuleSubTypes.KwWideningStandard;
+        wideningRules[8].type = ModuleSubTypes.WideningKwStandard;
         wideningRules[8].dirRowGreater = CarriageDirection.Dir2;
         wideningRules[8].layerRowGreater = KwLayer.Layer2;
         wideningRules[8].layerRowSmaller = null;     // unabhängig gleiches Layer gilt auch NULL als Layer1
@@ -1036,7 +1036,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         wideningRules[8].layerSequenceRowGreater = new[] { new[] { 1, 0, 1, 0 }, new[] { 0, 1, 0, 1 }, new[] { 1, 0, 0, 1 }, new[] { 0, 1, 1, 0 } };
 
         // Folgeregel Gruppe 5
-        wideningRules[9].type = ModuleSubTypes.KwWideningStandard;
+        wideningRules[9].type = ModuleSubTypes.WideningKwStandard;
         wideningRules[9].dirRowGreater = null;
         wideningRules[9].layerRowGreater = KwLayer.L1;
         wideningRules[9].layerRowSmaller = null;
@@ -1060,7 +1060,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         // Standardzunahme, 
         // - ohne Transferwechsel 
         // - außer Okante
-        wideningRules[10].type = ModuleSubTypes.KwWideningStandard;
+        wideningRules[10].type = ModuleSubTypes.WideningKwStandard;
         wideningRules[10].dirRowGreater = CarriageDirection.Dir2;
         wideningRules[10].layerRowGreater = KwLayer.L1;
         wideningRules[10].layerRowSmaller = null;     // unabhängig gleiches Layer gilt auch NULL als Layer1
@@ -1082,7 +1082,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         wideningRules[10].layerSequenceRowGreater = new[] { new[] { 1, 0, 1, 0 }, new[] { 0, 1, 0, 1 }, new[] { 1, 0, 0, 1 }, new[] { 0, 1, 1, 0 } };
 
         // Folgeregel Gruppe 6
-        wideningRules[11].type = ModuleSubTypes.KwWideningStandard;
+        wideningRules[11].type = ModuleSubTypes.WideningKwStandard;
         wideningRules[11].dirRowGreater = null;
         wideningRules[11].layerRowGreater = KwLayer.Layer2;
         wideningRules[11].layerRowSmaller = null;
@@ -1105,7 +1105,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
 
 
         // Splitzunahmen
-        wideningRules[12].type = ModuleSubTypes.KwWideningSplit;
+        wideningRules[12].type = ModuleSubTypes.WideningKwSplit;
         wideningRules[12].dirRowGreater = CarriageDirection.Dir2;
         wideningRules[12].layerRowGreater = KwLayer.Layer2;
         wideningRules[12].layerRowSmaller = null;     // unabhängig gleiches Layer gilt auch NULL als Layer1
@@ -1129,7 +1129,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         wideningRules[12].layerSequenceRowGreater = null;
 
         // Splitzunahmen
-        wideningRules[13].type = ModuleSubTypes.KwWideningSplit;
+        wideningRules[13].type = ModuleSubTypes.WideningKwSplit;
         wideningRules[13].dirRowGreater = CarriageDirection.Dir2;
         wideningRules[13].layerRowGreater = KwLayer.L1;
         wideningRules[13].layerRowSmaller = null;     // unabhängig gleiches Layer gilt auch NULL als Layer1
@@ -1151,7 +1151,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         wideningRules[13].layerSequenceRowGreater = null;
 
         // Splitzunahmen
-        wideningRules[14].type = ModuleSubTypes.KwWideningSplit;
+        wideningRules[14].type = ModuleSubTypes.WideningKwSplit;
         wideningRules[14].dirRowGreater = CarriageDirection.Dir1;
         wideningRules[14].layerRowGreater = KwLayer.Layer2;
         wideningRules[14].layerRowSmaller = null;
@@ -1173,7 +1173,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         wideningRules[14].layerSequenceRowGreater = null;
 
         // Splitzunahmen
-        wideningRules[15].type = ModuleSubTypes.KwWideningSplit;
+        wideningRules[15].type = ModuleSubTypes.WideningKwSplit;
         wideningRules[15].dirRowGreater = CarriageDirection.Dir1;
         wideningRules[15].layerRowGreater = KwLayer.L1;
         wideningRules[15].layerRowSmaller = null;
@@ -1196,7 +1196,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         wideningRules[15].layerSequenceRowGreater = null;
 
         // Pfropfzunahmen
-        wideningRules[16].type = ModuleSubTypes.KwWideningPlug;
+        wideningRules[16].type = ModuleSubTypes.WideningKwPlug;
         wideningRules[16].dirRowGreater = null;
         wideningRules[16].layerRowGreater = KwLayer.Layer2;
         wideningRules[16].layerRowSmaller = null;     // unabhängig gleiches Layer gilt auch NULL als Layer1
@@ -1218,7 +1218,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         wideningRules[16].layerSequenceRowGreater = null;
 
         // Pfropfen
-        wideningRules[17].type = ModuleSubTypes.KwWideningPlug;
+        wideningRules[17].type = ModuleSubTypes.WideningKwPlug;
         wideningRules[17].dirRowGreater = null;
         wideningRules[17].layerRowGreater = KwLayer.Layer2;
         wideningRules[17].layerRowSmaller = null;     // unabhängig gleiches Layer gilt auch NULL als Layer1
@@ -1240,7 +1240,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         wideningRules[17].layerSequenceRowGreater = null;
 
         // Pfropfen
-        wideningRules[18].type = ModuleSubTypes.KwWideningPlug;
+        wideningRules[18].type = ModuleSubTypes.WideningKwPlug;
         wideningRules[18].dirRowGreater = CarriageDirection.Dir2;
         wideningRules[18].layerRowGreater = null;
         wideningRules[18].layerRowSmaller = null;     // unabhängig gleiches Layer gilt auch NULL als Layer1
@@ -1262,7 +1262,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         wideningRules[18].layerSequenceRowGreater = null;
 
         // Pfropfen
-        wideningRules[19].type = ModuleSubTypes.KwWideningPlug;
+        wideningRules[19].type = ModuleSubTypes.WideningKwPlug;
         wideningRules[19].dirRowGreater = CarriageDirection.Dir1;
         wideningRules[19].layerRowGreater = null;
         wideningRules[19].layerRowSmaller = null;     // unabhängig gleiches Layer gilt auch NULL als Layer1
@@ -1284,7 +1284,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         wideningRules[19].layerSequenceRowGreater = null;
 
         // Pfropfzunahmen	Setzen am BorderPoint
-        wideningRules[20].type = ModuleSubTypes.KwWideningPlug;
+        wideningRules[20].type = ModuleSubTypes.WideningKwPlug;
         wideningRules[20].dirRowGreater = null;
         wideningRules[20].layerRowGreater = null;
         wideningRules[20].layerRowSmaller = null;     // unabhängig gleiches Layer gilt auch NULL als Layer1
@@ -1308,7 +1308,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         wideningRules[20].layerSequenceRowGreater = null;
 
         // Pfropfen
-        wideningRules[21].type = ModuleSubTypes.KwWideningPlug;
+        wideningRules[21].type = ModuleSubTypes.WideningKwPlug;
         wideningRules[21].dirRowGreater = null;
         wideningRules[21].layerRowGreater = null;
         wideningRules[21].layerRowSmaller = null;     // unabhängig gleiches Layer gilt auch NULL als Layer1
@@ -1330,7 +1330,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         wideningRules[21].layerSequenceRowGreater = null;
 
         // Pfropfen
-        wideningRules[22].type = ModuleSubTypes.KwWideningPlug;
+        wideningRules[22].type = ModuleSubTypes.WideningKwPlug;
         wideningRules[22].dirRowGreater = null;
         wideningRules[22].layerRowGreater = null;
         wideningRules[22].layerRowSmaller = null;     // unabhängig gleiches Layer gilt auch NULL als Layer1
@@ -1352,7 +1352,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         wideningRules[22].layerSequenceRowGreater = null;
 
         // Pfropfen
-        wideningRules[23].type = ModuleSubTypes.KwWideningPlug;
+        wideningRules[23].type = ModuleSubTypes.WideningKwPlug;
         wideningRules[23].dirRowGreater = null;
         wideningRules[23].layerRowGreater = null;
         wideningRules[23].layerRowSmaller = null;     // unabhängig gleiches Layer gilt auch NULL als Layer1
@@ -1375,7 +1375,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
 
         // Wellenzunahmen
         // Hin- und Zurück
-        wideningRules[24].type = ModuleSubTypes.KwWideningStandardOpenEdge;
+        wideningRules[24].type = ModuleSubTypes.WideningKwStandardOpenEdge;
         wideningRules[24].dirRowGreater = null;
         wideningRules[24].layerRowGreater = null;
         // Open edge rules test the layer of the lower row and require that row to be knitted, with
@@ -1399,7 +1399,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         wideningRules[24].layerSequenceRowGreater = null;
 
         // Hin- und Zurück
-        wideningRules[25].type = ModuleSubTypes.KwWideningStandardOpenEdge;
+        wideningRules[25].type = ModuleSubTypes.WideningKwStandardOpenEdge;
         wideningRules[25].dirRowGreater = null;
         wideningRules[25].layerRowGreater = null;
         wideningRules[25].layerRowSmaller = KwLayer.L1;
@@ -1420,7 +1420,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         wideningRules[25].layerSequenceRowGreater = null;
 
         // Hin- und Zurück
-        wideningRules[26].type = ModuleSubTypes.KwWideningStandardOpenEdge;
+        wideningRules[26].type = ModuleSubTypes.WideningKwStandardOpenEdge;
         wideningRules[26].dirRowGreater = null;
         wideningRules[26].layerRowGreater = null;
         wideningRules[26].layerRowSmaller = KwLayer.Layer2;
@@ -1441,7 +1441,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         wideningRules[26].layerSequenceRowGreater = null;
 
         // Hin- und Zurück
-        wideningRules[27].type = ModuleSubTypes.KwWideningStandardOpenEdge;
+        wideningRules[27].type = ModuleSubTypes.WideningKwStandardOpenEdge;
         wideningRules[27].dirRowGreater = null;
         wideningRules[27].layerRowGreater = null;
         wideningRules[27].layerRowSmaller = KwLayer.L1;
@@ -1462,7 +1462,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         wideningRules[27].layerSequenceRowGreater = null;
 
         // Hin- und Zurück
-        wideningRules[28].type = ModuleSubTypes.KwWideningStandardOpenEdge;
+        wideningRules[28].type = ModuleSubTypes.WideningKwStandardOpenEdge;
         wideningRules[28].dirRowGreater = null;
         wideningRules[28].layerRowGreater = null;
         wideningRules[28].layerRowSmaller = KwLayer.Layer2;
@@ -1483,7 +1483,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
         wideningRules[28].layerSequenceRowGreater = null;
 
         // Hin- und Zurück
-        wideningRules[29].type = ModuleSubTypes.KwWideningStandardOpenEdge;
+        wideningRules[29].type = ModuleSubTypes.WideningKwStandardOpenEdge;
         wideningRules[29].dirRowGreater = null;
         wideningRules[29].layerRowGreater = null;
         wideningRules[29].layerRowSmaller = KwLayer.L1;

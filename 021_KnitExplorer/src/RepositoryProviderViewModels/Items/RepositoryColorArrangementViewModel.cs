@@ -95,7 +95,7 @@ public class RepositoryColorArrangementViewModel : RepositoryItemBaseViewModel
 
     public ModuleSubTypes ModuleSubType
     {
-        get { return ModuleSubTypes.Unknown; }
+        get { return ModuleSubTypes.Undefined; }
     }
 
     /// <summary>Gets the description of the module.</summary>

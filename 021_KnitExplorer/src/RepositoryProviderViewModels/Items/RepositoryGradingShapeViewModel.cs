@@ -90,7 +90,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items
 
     public ModuleTypes ModuleType => ModuleTypes.Undefined;
 
-    public ModuleSubTypes ModuleSubType => ModuleSubTypes.Unknown;
+    public ModuleSubTypes ModuleSubType => ModuleSubTypes.Undefined;
 
     #endregion
 

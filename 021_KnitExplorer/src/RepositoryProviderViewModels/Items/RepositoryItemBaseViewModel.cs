@@ -190,7 +190,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items
 
         public ModuleSubTypes BaseModuleSubType
         {
-            get => RepositoryItem.RepositoryItemType == RepositoryItemType.KnittingElement && this is RepositoryKnittingElementViewModel kev ? kev.ModuleSubType : ModuleSubTypes.Unknown;
+            get => RepositoryItem.RepositoryItemType == RepositoryItemType.KnittingElement && this is RepositoryKnittingElementViewModel kev ? kev.ModuleSubType : ModuleSubTypes.Undefined;
         }
 
 
@@ -203,7 +203,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items
 
         public IModuleSubTypesItemViewModel ModuleSubTypeItemViewModel
         {
-            get => BaseModuleSubType == ModuleSubTypes.Unknown ?
+            get => BaseModuleSubType == ModuleSubTypes.Undefined ?
                 null : ViewModel.Factory.GetModuleSubTypesViewModel().Items.FirstOrDefault(itm => ((IStaticRepositoryItem<ModuleSubTypes>)itm).Value == BaseModuleSubType);
         }
 

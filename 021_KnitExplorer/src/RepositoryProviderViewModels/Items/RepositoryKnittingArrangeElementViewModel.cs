@@ -99,7 +99,7 @@ public class RepositoryKnittingArrangeElementViewModel : RepositoryItemBaseViewM
 
     public ModuleTypes ModuleType => ModuleTypes.Unused;
 
-    public ModuleSubTypes ModuleSubType => ModuleSubTypes.Unknown;
+    public ModuleSubTypes ModuleSubType => ModuleSubTypes.Undefined;
 
     /// <summary>
     /// A missing width or height becomes int.MinValue in the reported size.

@@ -102,7 +102,7 @@ public class RepositoryLineShapeViewModel
     }
     public ModuleSubTypes ModuleSubType
     {
-        get => ModuleSubTypes.None;
+        get => ModuleSubTypes.Undefined;
     }
     #endregion
 

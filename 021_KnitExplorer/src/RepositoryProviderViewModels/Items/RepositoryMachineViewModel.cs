@@ -136,7 +136,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items {
 
     public ModuleSubTypes ModuleSubType {
       get {
-        return ModuleSubTypes.NotDefined;
+        return ModuleSubTypes.Undefined;
       }
     }
 

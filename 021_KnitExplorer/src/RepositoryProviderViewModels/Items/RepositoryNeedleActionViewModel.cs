@@ -36,7 +36,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items {
 
     public ModuleSubTypes ModuleSubType {
       get {
-        return ModuleSubTypes.NotDefined;
+        return ModuleSubTypes.Undefined;
       }
     }
 

@@ -62,7 +62,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Search
         if(ActiveSearch.SearchString.Length > 0 || oldSearchString.Length > 0 || sameOptions ||
            ActiveSearch.RepositoryType.HasValue ||
            ActiveSearch.ModuleType != ModuleTypes.Undefined ||
-           ActiveSearch.ModuleSubType != ModuleSubTypes.None ||
+           ActiveSearch.ModuleSubType != ModuleSubTypes.Undefined ||
            ActiveSearch.ObjectSize.HasValue ||
            ActiveSearch.LastModifyPeriod.HasValue ||
            ActiveSearch.DateCreatedPeriod.HasValue)
@@ -256,7 +256,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Search
         return null;
       }
 
-      if(searchOptions.ModuleSubType != ModuleSubTypes.None && searchOptions.ModuleSubType != itemToCheck.BaseModuleSubType)
+      if(searchOptions.ModuleSubType != ModuleSubTypes.Undefined && searchOptions.ModuleSubType != itemToCheck.BaseModuleSubType)
       {
         return null;
       }

@@ -189,7 +189,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Search
                         // Setting them to None does not feed back here, because the module setters
                         // only clear RepositoryType for values other than None.
                         ModuleType = ModuleTypes.Undefined;
-                        ModuleSubType = ModuleSubTypes.None;
+                        ModuleSubType = ModuleSubTypes.Undefined;
                     }
                     OnAutoPropertyChanged(nameof(RepositoryType));
                     // HasDateAndSizeEntry is computed from repositoryType, so listeners must be
@@ -252,7 +252,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Search
                     if(moduleType != ModuleTypes.Undefined)
                     {
                         RepositoryType = null;
-                        ModuleSubType = ModuleSubTypes.None;
+                        ModuleSubType = ModuleSubTypes.Undefined;
                     }
                     OnAutoPropertyChanged(nameof(ModuleType));
                     OnPropertyChanged(() => HasDateAndSizeEntry);
@@ -270,7 +270,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Search
                     moduleSubType = value;
                     // Same rule as ModuleType: a sub type excludes both the item type and the
                     // module type.
-                    if(moduleSubType != ModuleSubTypes.None)
+                    if(moduleSubType != ModuleSubTypes.Undefined)
                     {
                         RepositoryType = null;
                         ModuleType = ModuleTypes.Undefined;
@@ -346,7 +346,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Search
             this.SearchOnDescription = false;
             this.RepositoryType = null;
             this.ModuleType = ModuleTypes.Undefined;
-            this.ModuleSubType = ModuleSubTypes.None;
+            this.ModuleSubType = ModuleSubTypes.Undefined;
             this.LastModifyPeriod = null;
             this.DateCreatedPeriod = null;
             this.ObjectSize = null;
@@ -501,7 +501,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Search
                         var filterItem = searchFilterCollection.FirstOrDefault(d => d.SearchOption == FilterSearchOption.KnittingElementSubType);
                         if (filterItem != null)
                         {
-                            if (ModuleSubType != ModuleSubTypes.None)
+                            if (ModuleSubType != ModuleSubTypes.Undefined)
                             {
                                 filterItem.OptionValue = ModuleSubType;
                             }
@@ -510,9 +510,9 @@ namespace KnitExplorer.RepositoryProviderViewModels.Search
                                 searchFilterCollection.Remove(filterItem);
                             }
                         }
-                        else if (ModuleSubType != ModuleSubTypes.None)
+                        else if (ModuleSubType != ModuleSubTypes.Undefined)
                         {
-                            searchFilterCollection.Add(new RepositorySearchFilterItem(FilterSearchOption.KnittingElementSubType, ModuleSubType, (() => { ModuleSubType = ModuleSubTypes.None; })));
+                            searchFilterCollection.Add(new RepositorySearchFilterItem(FilterSearchOption.KnittingElementSubType, ModuleSubType, (() => { ModuleSubType = ModuleSubTypes.Undefined; })));
                         }
                     }
                     break;

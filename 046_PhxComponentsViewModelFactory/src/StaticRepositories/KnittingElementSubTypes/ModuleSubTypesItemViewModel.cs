@@ -153,7 +153,7 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.KnittingElementSubT
 
             switch (this.Value)
             {
-                case ModuleSubTypes.None:
+                case ModuleSubTypes.Undefined:
                     // Returns early so None shows as blank and never reaches the translation
                     // lookup.
                     this.DisplayText = string.Empty;

@@ -19,7 +19,7 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.KnittingElementSubT
             // listed once; adding a value twice would give duplicate entries.
             this.InternalItems = new AsyncObservableCollection<IModuleSubTypesItemViewModel>
                                      {
-                                         this.CreateNewItem(ModuleSubTypes.None),
+                                         this.CreateNewItem(ModuleSubTypes.Undefined),
                                          this.CreateNewItem(ModuleSubTypes.Ajour),
                                          this.CreateNewItem(ModuleSubTypes.AjourNL),
                                          this.CreateNewItem(ModuleSubTypes.Crimp),

@@ -371,12 +371,12 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     };
     SearchKnittingElementSubTypeIntarsiaKnitInCommand = new ActionRibbonCommand(() =>
     {
-      // Subtypes clear to ModuleSubTypes.UnknownSubType, which acts as "no subtype filter" here.
+      // Subtypes clear to ModuleSubTypes.Undefined, which acts as "no subtype filter" here.
       // Every subtype button writes the same slot, so selecting one replaces any other. Changing
       // the module type above does not clear this slot.
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleIntarsiaKnitIn
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleIntarsiaKnitIn;
     })
     {
@@ -386,7 +386,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleIntarsiaKnitOut
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleIntarsiaKnitOut;
     })
     {
@@ -398,7 +398,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
       // is the enum ModuleIntarsiaNodeStart whatever the label reads.
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleIntarsiaNodeStart
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleIntarsiaNodeStart;
     })
     {
@@ -410,7 +410,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
       // ModuleIntarsiaNodeEnd.
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleIntarsiaNodeEnd
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleIntarsiaNodeEnd;
     })
     {
@@ -420,7 +420,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleIntarsiaNode
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleIntarsiaNode;
     })
     {
@@ -430,7 +430,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleIntarsiaBinding
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleIntarsiaBinding;
     })
     {
@@ -440,7 +440,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleIntarsiaFeedIn
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleIntarsiaFeedIn;
     })
     {
@@ -450,7 +450,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleJacquardEmpty
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleJacquardEmpty;
     })
     {
@@ -462,7 +462,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
       // button state depends on that enum value, not on the name.
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleJacquardNet1x0
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleJacquardNet1x0;
     })
     {
@@ -472,7 +472,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleJacquardNet1x1
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleJacquardNet1x1;
     })
     {
@@ -482,7 +482,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleJacquardNet1x2
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleJacquardNet1x2;
     })
     {
@@ -492,7 +492,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleJacquardNet1x3
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleJacquardNet1x3;
     })
     {
@@ -502,7 +502,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleJacquardNet1x4
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleJacquardNet1x4;
     })
     {
@@ -512,7 +512,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleJacquardStripeTwill
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleJacquardStripeTwill;
     })
     {
@@ -522,7 +522,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleBorderFixation
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleBorderFixation;
     })
     {
@@ -532,7 +532,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleProtectionRowsWithComb
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleProtectionRowsWithComb;
     })
     {
@@ -542,7 +542,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleProtectionRowsWithoutComb
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleProtectionRowsWithoutComb;
     })
     {
@@ -552,7 +552,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleYGHome
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleYGHome;
     })
     {
@@ -562,7 +562,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleMultiGaugeTransferCoarseToFineSplit
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleMultiGaugeTransferCoarseToFineSplit;
     })
     {
@@ -573,7 +573,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleMultiGaugeTransferCoarseToFineStitch
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleMultiGaugeTransferCoarseToFineStitch;
     })
     {
@@ -584,7 +584,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleMultiGaugeTransferFineToCoarse
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleMultiGaugeTransferFineToCoarse;
     })
     {
@@ -595,7 +595,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleNetPickupIntarsiaJacquard
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleNetPickupIntarsiaJacquard;
     })
     {
@@ -606,7 +606,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleNetEndIntarsiaJacquard
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleNetEndIntarsiaJacquard;
     })
     {
@@ -617,7 +617,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleNetPickupBlockJacquard
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleNetPickupBlockJacquard;
     })
     {
@@ -628,7 +628,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleNetEndBlockJacquard
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleNetEndBlockJacquard;
     })
     {
@@ -639,7 +639,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleCombYarn1Piece
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleCombYarn1Piece;
     })
     {
@@ -649,7 +649,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleCombYarn2Piece
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleCombYarn2Piece;
     })
     {
@@ -659,7 +659,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleFloatAndLock1Piece
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleFloatAndLock1Piece;
     })
     {
@@ -669,7 +669,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleFloatAndLock2Piece
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleFloatAndLock2Piece;
     })
     {
@@ -679,7 +679,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleKnitInEmptyRoom2Piece
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleKnitInEmptyRoom2Piece;
     })
     {
@@ -690,7 +690,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleFancyStitchJacquard
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleFancyStitchJacquard;
     })
     {
@@ -703,7 +703,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
       // compares and stores that enum member.
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleFadeoutBorder
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleFadeoutBorder;
     })
     {
@@ -715,7 +715,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.
                                                                         ModuleKnittingTransitionBeltTakeDown
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.
                                                                           ModuleKnittingTransitionBeltTakeDown;
     })
@@ -728,7 +728,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.
                                                                         ModuleKnittingTransitionBeltTakeDown2Piece
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.
                                                                           ModuleKnittingTransitionBeltTakeDown2Piece;
     })
@@ -741,7 +741,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.
                                                                         ModuleBorderFixationWeft
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.
                                                                           ModuleBorderFixationWeft;
     })
@@ -754,7 +754,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.
                                                                         ModuleBorderFixationWeftShorten
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.
                                                                           ModuleBorderFixationWeftShorten;
     })
@@ -766,7 +766,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.ModuleMultiGauge
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.ModuleMultiGauge;
     })
     {
@@ -778,7 +778,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.
                                                                         ModuleKwStartAllTubularsTogether
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.
                                                                           ModuleKwStartAllTubularsTogether;
     })
@@ -791,7 +791,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.
                                                                         ModuleKwStartLongTubularWithProtectionThread
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.
                                                                           ModuleKwStartLongTubularWithProtectionThread;
     })
@@ -804,7 +804,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.
                                                                         ModuleKwStartLongTubularWithoutProtectionThread
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.
                                                                           ModuleKwStartLongTubularWithoutProtectionThread;
     })
@@ -817,7 +817,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.
                                                                         ModuleKwStartShortTubularWithProtectionThread
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.
                                                                           ModuleKwStartShortTubularWithProtectionThread;
     })
@@ -830,7 +830,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.
                                                                         ModuleKwStartShortTubularWithoutProtectionThread
-                                                                        ? ModuleSubTypes.UnknownSubType
+                                                                        ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.
                                                                           ModuleKwStartShortTubularWithoutProtectionThread;
     })

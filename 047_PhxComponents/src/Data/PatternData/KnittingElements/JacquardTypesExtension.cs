@@ -15,22 +15,22 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     result = ModuleSubTypes.Empty;
                     break;
                 case JacquardTypes.NetFull:
-                    result = ModuleSubTypes.NetFull;
+                    result = ModuleSubTypes.JacquardNetFull;
                     break;
                 case JacquardTypes.Net1x1:
-                    result = ModuleSubTypes.Net1x1;
+                    result = ModuleSubTypes.JacquardNet1x1;
                     break;
                 case JacquardTypes.Net1x2:
-                    result = ModuleSubTypes.Net1x2;
+                    result = ModuleSubTypes.JacquardNet1x2;
                     break;
                 case JacquardTypes.Net1x3:
-                    result = ModuleSubTypes.Net1x3;
+                    result = ModuleSubTypes.JacquardNet1x3;
                     break;
                 case JacquardTypes.Net1x4:
-                    result = ModuleSubTypes.Net1x4;
+                    result = ModuleSubTypes.JacquardNet1x4;
                     break;
                 case JacquardTypes.StripeTwill:
-                    result = ModuleSubTypes.StripeTwill;
+                    result = ModuleSubTypes.JacquardStripeTwill;
                     break;
             }
             return result;

@@ -206,15 +206,15 @@ namespace Phx.Components.Technic
         public ModuleSubTypes GetKnittingElementSubTypes(IModuleCollection keCollection, IStateDataBase stateData, ISinglePatternData singlePattern, KeKey16 key)
         {
             // Same source order as GetKnittingElementType; an unknown key yields NoSubType.
-            if (KeKey16.Empty.Key == key.Key) return ModuleSubTypes.NoSubType;
+            if (KeKey16.Empty.Key == key.Key) return ModuleSubTypes.Undefined;
 
-            if (null != keCollection) return keCollection.GetRegionizedModule(key)?.ModuleSubType ?? ModuleSubTypes.NoSubType;
+            if (null != keCollection) return keCollection.GetRegionizedModule(key)?.ModuleSubType ?? ModuleSubTypes.Undefined;
 
-            if (null != stateData) return stateData.FindModulesDataPresenter().GetRegionizedModule(key)?.ModuleSubType ?? ModuleSubTypes.NoSubType;
+            if (null != stateData) return stateData.FindModulesDataPresenter().GetRegionizedModule(key)?.ModuleSubType ?? ModuleSubTypes.Undefined;
 
-            if (null != singlePattern) return singlePattern.Order.PatternCollection.PatternProject.ModuleCollection.GetRegionizedModule(key)?.ModuleSubType ?? ModuleSubTypes.NoSubType;
+            if (null != singlePattern) return singlePattern.Order.PatternCollection.PatternProject.ModuleCollection.GetRegionizedModule(key)?.ModuleSubType ?? ModuleSubTypes.Undefined;
 
-            return ModuleSubTypes.NoSubType;
+            return ModuleSubTypes.Undefined;
         }
 
         /// <summary>

@@ -495,7 +495,7 @@ namespace Phx.Components.UI.VmControls.Common.KnittingActionSelector.Helper
         {
           isVisible = true;
         }
-        else if (this.ModuleViewModelBase.ModuleSubType == ModuleSubTypes.None || this.ParentViewModel.AllowedKnittingElementSubTypes.Contains(this.ModuleViewModelBase.ModuleSubType))
+        else if (this.ModuleViewModelBase.ModuleSubType == ModuleSubTypes.Undefined || this.ParentViewModel.AllowedKnittingElementSubTypes.Contains(this.ModuleViewModelBase.ModuleSubType))
         {
           isVisible = true;
         }
