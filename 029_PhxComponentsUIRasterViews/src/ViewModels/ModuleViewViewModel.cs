@@ -614,17 +614,17 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 			}
 		}
 
-		public ActionRibbonCommand? Create1x1L1LeftRegionCommand => this.GetCreateRegionCommand(ModuleRegionKind.KwL1Left);
+		public ActionRibbonCommand? Create1x1L1LeftRegionCommand => this.GetCreateRegionCommand(ModuleRegionKind.RegionKwL1Left);
 
-		public ActionRibbonCommand? Create1x1L1RightRegionCommand => this.GetCreateRegionCommand(ModuleRegionKind.KwL1Right);
+		public ActionRibbonCommand? Create1x1L1RightRegionCommand => this.GetCreateRegionCommand(ModuleRegionKind.RegionKwL1Right);
 
 		public ActionRibbonCommand? CreateStandardLeftRegionCommand => this.GetCreateRegionCommand(ModuleRegionKind.Left);
 
 		public ActionRibbonCommand? CreateStandardRightRegionCommand => this.GetCreateRegionCommand(ModuleRegionKind.Right);
 
-		public ActionRibbonCommand? CreateRegionKwL0LeftCommand => this.GetCreateRegionCommand(ModuleRegionKind.KwL0Left);
+		public ActionRibbonCommand? CreateRegionKwL0LeftCommand => this.GetCreateRegionCommand(ModuleRegionKind.RegionKwL0Left);
 
-		public ActionRibbonCommand? CreateRegionKwL0RightCommand => this.GetCreateRegionCommand(ModuleRegionKind.KwL0Right);
+		public ActionRibbonCommand? CreateRegionKwL0RightCommand => this.GetCreateRegionCommand(ModuleRegionKind.RegionKwL0Right);
 
 		/// <summary>
 		/// The Left and Right names on these two properties map to the 1x1L1 and 1x1L0 variants of
@@ -654,20 +654,20 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 						actionRibbonCommand.ScreenTipDescriptionTranslationKey = "CreateKeRegionAllNeedleMirroredTooltip";
 						actionRibbonCommand.ScreenTipHeaderTranslationKey = "CreateKeRegionAllNeedleMirroredTooltipHeader";
 						break;
-					case ModuleRegionKind.KwL1Left:
+					case ModuleRegionKind.RegionKwL1Left:
 						actionRibbonCommand.LabelTranslationKey = "CreateKeRegionOneByOne";
 						actionRibbonCommand.ScreenTipDescriptionTranslationKey = "CreateKeRegionOneByOneTooltip";
 						actionRibbonCommand.ScreenTipHeaderTranslationKey = "CreateKeRegionOneByOneTooltipHeader";
 						break;
-					case ModuleRegionKind.KwL1Right:
+					case ModuleRegionKind.RegionKwL1Right:
 						actionRibbonCommand.LabelTranslationKey = "CreateKeRegionOneByOneMirrored";
 						actionRibbonCommand.ScreenTipDescriptionTranslationKey = "CreateKeRegionOneByOneMirroredTooltip";
 						actionRibbonCommand.ScreenTipHeaderTranslationKey = "CreateKeRegionOneByOneMirroredTooltipHeader";
 						break;
-					case ModuleRegionKind.KwL0Left:
+					case ModuleRegionKind.RegionKwL0Left:
 						actionRibbonCommand.LabelTranslationKey = "RegionKwL0Left_ToolwinKe";
 						break;
-					case ModuleRegionKind.KwL0Right:
+					case ModuleRegionKind.RegionKwL0Right:
 						actionRibbonCommand.LabelTranslationKey = "RegionKwL0Right_ToolwinKe";
 						break;
 					case ModuleRegionKind.KwL1Right_1x1L1:
@@ -809,10 +809,10 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 					{
 						ModuleRegionKind.Left,
 						ModuleRegionKind.Right,
-						ModuleRegionKind.KwL1Left,
-						ModuleRegionKind.KwL1Right,
-						ModuleRegionKind.KwL0Left,
-						ModuleRegionKind.KwL0Right,
+						ModuleRegionKind.RegionKwL1Left,
+						ModuleRegionKind.RegionKwL1Right,
+						ModuleRegionKind.RegionKwL0Left,
+						ModuleRegionKind.RegionKwL0Right,
 						ModuleRegionKind.KwL1Right_1x1L1,
 						ModuleRegionKind.KwL1Right_1x1L0
 					};
@@ -888,10 +888,10 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 				{
 					ModuleRegionKind.Left => this.Translation["CreateKeRegionAllNeedle"].ToString(),
 					ModuleRegionKind.Right => this.Translation["CreateKeRegionAllNeedleMirrored"].ToString(),
-					ModuleRegionKind.KwL1Left => this.Translation["CreateKeRegionOneByOne"].ToString(),
-					ModuleRegionKind.KwL1Right => this.Translation["CreateKeRegionOneByOneMirrored"].ToString(),
-					ModuleRegionKind.KwL0Left => this.Translation["RegionKwL0Left"].ToString(),
-					ModuleRegionKind.KwL0Right => this.Translation["RegionKwL0Right"].ToString(),
+					ModuleRegionKind.RegionKwL1Left => this.Translation["CreateKeRegionOneByOne"].ToString(),
+					ModuleRegionKind.RegionKwL1Right => this.Translation["CreateKeRegionOneByOneMirrored"].ToString(),
+					ModuleRegionKind.RegionKwL0Left => this.Translation["RegionKwL0Left"].ToString(),
+					ModuleRegionKind.RegionKwL0Right => this.Translation["RegionKwL0Right"].ToString(),
 					ModuleRegionKind.KwL1Right_1x1L1 => this.Translation["RegionKwL1Left"].ToString(),
 					ModuleRegionKind.KwL1Right_1x1L0 => this.Translation["RegionKwL1Right"].ToString(),
 					_ => throw new ArgumentOutOfRangeException(nameof(targetRegionKind), targetRegionKind, null)

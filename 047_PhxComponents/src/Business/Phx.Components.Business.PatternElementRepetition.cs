@@ -601,9 +601,9 @@ namespace Phx.Components.Business
         {
             return regionKind switch
             {
-                ModuleRegionKind.Standard => TranslationManager.Translation[
+                ModuleRegionKind.RegionStandardLeft => TranslationManager.Translation[
                     "SymbolViewControlData_Tooltip_RegionInfoRegionRegionStandardLeft"].ToString(),
-                ModuleRegionKind.StandardRight => TranslationManager.Translation[
+                ModuleRegionKind.RegionStandardRight => TranslationManager.Translation[
                     "SymbolViewControlData_Tooltip_RegionInfoRegionRegionStandardRight"].ToString(),
                 ModuleRegionKind.OccupancyCheck1X1L1 => TranslationManager.Translation[
                     "SymbolViewControlData_Tooltip_RegionInfoRegionRegion1x1L1Left"].ToString(),

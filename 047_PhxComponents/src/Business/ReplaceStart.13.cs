@@ -69,9 +69,9 @@ namespace Phx.Components.Business
             // get all needle indexes for form
             ModuleRegionKind modRegKind;
             if (pickingUpKnittingElement.KnittingTechnology.HasValue)
-                modRegKind = pickingUpKnittingElement.KnittingTechnology == KnittingTechnology.Bit1 ? ModuleRegionKind.Bit1 : ModuleRegionKind.Standard;
+                modRegKind = pickingUpKnittingElement.KnittingTechnology == KnittingTechnology.Bit1 ? ModuleRegionKind.Bit1 : ModuleRegionKind.RegionStandardLeft;
             else
-                modRegKind = designState.SinglePattern.KnittingTechnology == KnittingTechnology.Bit1 ? ModuleRegionKind.Bit1 : ModuleRegionKind.Standard;
+                modRegKind = designState.SinglePattern.KnittingTechnology == KnittingTechnology.Bit1 ? ModuleRegionKind.Bit1 : ModuleRegionKind.RegionStandardLeft;
 
             // The is1X1Start field is set from the element's own technology when it has one,
             // otherwise from the pattern's technology.
@@ -182,9 +182,9 @@ namespace Phx.Components.Business
             // get all needle indexes for form
             ModuleRegionKind modRegKind;
             if (pickingUpKnittingElement.KnittingTechnology.HasValue)
-                modRegKind = pickingUpKnittingElement.KnittingTechnology == KnittingTechnology.Bit1 ? ModuleRegionKind.Bit1 : ModuleRegionKind.Standard;
+                modRegKind = pickingUpKnittingElement.KnittingTechnology == KnittingTechnology.Bit1 ? ModuleRegionKind.Bit1 : ModuleRegionKind.RegionStandardLeft;
             else
-                modRegKind = peState.PatternElement.MetaData.KnittingTechnology == KnittingTechnology.Bit1 ? ModuleRegionKind.Bit1 : ModuleRegionKind.Standard;
+                modRegKind = peState.PatternElement.MetaData.KnittingTechnology == KnittingTechnology.Bit1 ? ModuleRegionKind.Bit1 : ModuleRegionKind.RegionStandardLeft;
 
             is1X1Start = modRegKind == ModuleRegionKind.Bit1;
 
@@ -546,7 +546,7 @@ namespace Phx.Components.Business
 
             var insertedStartKey = startKnittingElement.GetKeKey(knittingTechnology, MirrorKind.None);
 
-            var regionKind = knittingTechnology == KnittingTechnology.Bit1 ? ModuleRegionKind.Bit1 : ModuleRegionKind.Standard;
+            var regionKind = knittingTechnology == KnittingTechnology.Bit1 ? ModuleRegionKind.Bit1 : ModuleRegionKind.RegionStandardLeft;
             var modRegionHost = moduleCollection.GetModuleRegionHost(insertedStartKey.UnFlaggedKey);
 
             if (modRegionHost == null)

@@ -350,7 +350,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                return module.StateData.Regions.Any(itm => itm.RegionKind == ModuleRegionKind.KwL0Left);
+                return module.StateData.Regions.Any(itm => itm.RegionKind == ModuleRegionKind.RegionKwL0Left);
             }
         }
 
@@ -358,7 +358,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                return module.StateData.Regions.Any(itm => itm.RegionKind == ModuleRegionKind.KwL0Right);
+                return module.StateData.Regions.Any(itm => itm.RegionKind == ModuleRegionKind.RegionKwL0Right);
             }
         }
 
@@ -366,7 +366,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                return module.StateData.Regions.Any(itm => itm.RegionKind == ModuleRegionKind.KwL1Left);
+                return module.StateData.Regions.Any(itm => itm.RegionKind == ModuleRegionKind.RegionKwL1Left);
             }
         }
 
@@ -374,7 +374,7 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                return module.StateData.Regions.Any(itm => itm.RegionKind == ModuleRegionKind.KwL1Right);
+                return module.StateData.Regions.Any(itm => itm.RegionKind == ModuleRegionKind.RegionKwL1Right);
             }
         }
 
@@ -1001,14 +1001,14 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                return module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.KwL0Left)?.Color.Color ?? System.Windows.Media.Colors.Transparent;
+                return module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.RegionKwL0Left)?.Color.Color ?? System.Windows.Media.Colors.Transparent;
             }
 
             set
             {
                 if (KwL0LeftRegionColor != value)
                 {
-                    if (module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.KwL0Left) is IModuleRegionData itm)
+                    if (module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.RegionKwL0Left) is IModuleRegionData itm)
                     {
                         itm.Color = new DataColor(value);
                     }
@@ -1022,14 +1022,14 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                return module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.KwL1Left)?.Color.Color ?? System.Windows.Media.Colors.Transparent;
+                return module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.RegionKwL1Left)?.Color.Color ?? System.Windows.Media.Colors.Transparent;
             }
 
             set
             {
                 if (KwL1LeftRegionColor != value)
                 {
-                    if (module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.KwL1Left) is IModuleRegionData itm)
+                    if (module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.RegionKwL1Left) is IModuleRegionData itm)
                     {
                         itm.Color = new DataColor(value);
                     }
@@ -1043,14 +1043,14 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                return module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.KwL0Right)?.Color.Color ?? System.Windows.Media.Colors.Transparent;
+                return module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.RegionKwL0Right)?.Color.Color ?? System.Windows.Media.Colors.Transparent;
             }
 
             set
             {
                 if (KwL0RightRegionColor != value)
                 {
-                    if (module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.KwL0Right) is IModuleRegionData itm)
+                    if (module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.RegionKwL0Right) is IModuleRegionData itm)
                     {
                         itm.Color = new DataColor(value);
                     }
@@ -1064,14 +1064,14 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
         {
             get
             {
-                return module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.KwL1Right)?.Color.Color ?? System.Windows.Media.Colors.Transparent;
+                return module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.RegionKwL1Right)?.Color.Color ?? System.Windows.Media.Colors.Transparent;
             }
 
             set
             {
                 if (KwL1RightRegionColor != value)
                 {
-                    if (module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.KwL1Right) is IModuleRegionData itm)
+                    if (module.StateData.Regions.FirstOrDefault(itm => itm.RegionKind == ModuleRegionKind.RegionKwL1Right) is IModuleRegionData itm)
                     {
                         itm.Color = new DataColor(value);
                     }

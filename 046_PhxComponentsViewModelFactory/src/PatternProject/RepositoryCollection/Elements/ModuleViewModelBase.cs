@@ -47,12 +47,12 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
             switch (knittingTechnology)
             {
                 case KnittingTechnology.Standard:
-                    contains0 = ModuleRegionHost.IsRegionAvailable((ModuleRegionKind.Standard));
-                    contains1 = ModuleRegionHost.IsRegionAvailable((ModuleRegionKind.StandardRight));
+                    contains0 = ModuleRegionHost.IsRegionAvailable((ModuleRegionKind.RegionStandardLeft));
+                    contains1 = ModuleRegionHost.IsRegionAvailable((ModuleRegionKind.RegionStandardRight));
                     break;
                 case KnittingTechnology.technique1x1:
-                    contains0 = ModuleRegionHost.IsRegionAvailable((ModuleRegionKind.Region1x1Left));
-                    contains1 = ModuleRegionHost.IsRegionAvailable((ModuleRegionKind.Region1x1Right));
+                    contains0 = ModuleRegionHost.IsRegionAvailable((ModuleRegionKind.Region1x1L1Left));
+                    contains1 = ModuleRegionHost.IsRegionAvailable((ModuleRegionKind.Region1x1L1Right));
                     break;
             }
             if (contains0)
@@ -77,20 +77,20 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
                 switch (kwLayer)
                 {
                     case KwLayer.Lower:
-                        contains0 = Regions.Contains((ModuleRegionKind.KwLayer0));
-                        contains1 = Regions.Contains((ModuleRegionKind.KwLayer0Right));
+                        contains0 = Regions.Contains((ModuleRegionKind.RegionKwL0Left));
+                        contains1 = Regions.Contains((ModuleRegionKind.RegionKwL0Right));
                         break;
                     case KwLayer.Upper:
-                        contains0 = Regions.Contains((ModuleRegionKind.KwLayer1));
-                        contains1 = Regions.Contains((ModuleRegionKind.KwLayer1Right));
+                        contains0 = Regions.Contains((ModuleRegionKind.RegionKwL1Left));
+                        contains1 = Regions.Contains((ModuleRegionKind.RegionKwL1Right));
                         break;
                 }
             else
             {
                 // With no layer given, each side counts only if both layers have it. For example,
                 // KwLayer0, KwLayer1 and KwLayer0Right without KwLayer1Right gives Normal only.
-                contains0 = Regions.Contains(ModuleRegionKind.KwLayer0) && Regions.Contains(ModuleRegionKind.KwLayer1);
-                contains1 = Regions.Contains(ModuleRegionKind.KwLayer0Right) && Regions.Contains(ModuleRegionKind.KwLayer1Right);
+                contains0 = Regions.Contains(ModuleRegionKind.RegionKwL0Left) && Regions.Contains(ModuleRegionKind.RegionKwL1Left);
+                contains1 = Regions.Contains(ModuleRegionKind.RegionKwL0Right) && Regions.Contains(ModuleRegionKind.RegionKwL1Right);
             }
 
             if (contains0)
@@ -269,11 +269,11 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
         {
             get
             {
-                bool containsTechnology1 = ModuleRegionHost.IsRegionAvailable ((ModuleRegionKind.Region1x1Left)) ||
-                                            ModuleRegionHost.IsRegionAvailable ((ModuleRegionKind.Region1x1Right));
+                bool containsTechnology1 = ModuleRegionHost.IsRegionAvailable ((ModuleRegionKind.Region1x1L1Left)) ||
+                                            ModuleRegionHost.IsRegionAvailable ((ModuleRegionKind.Region1x1L1Right));
 
-                bool containsStandard = ModuleRegionHost.IsRegionAvailable((ModuleRegionKind.Standard)) ||
-                                       ModuleRegionHost.IsRegionAvailable((ModuleRegionKind.StandardRight));
+                bool containsStandard = ModuleRegionHost.IsRegionAvailable((ModuleRegionKind.RegionStandardLeft)) ||
+                                       ModuleRegionHost.IsRegionAvailable((ModuleRegionKind.RegionStandardRight));
                 var knittingTechnologies = new List<KnittingTechnology>();
                 if (containsTechnology1)
                 {
@@ -297,12 +297,12 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
                 switch (knittingTechnology)
                 {
                     case KnittingTechnology.Standard:
-                        contains0 = Regions.Contains(ModuleRegionKind.Standard);
-                        contains1 = Regions.Contains(ModuleRegionKind.StandardRight);
+                        contains0 = Regions.Contains(ModuleRegionKind.RegionStandardLeft);
+                        contains1 = Regions.Contains(ModuleRegionKind.RegionStandardRight);
                         break;
                     case KnittingTechnology.technique1x1:
-                        contains0 = Regions.Contains(ModuleRegionKind.Region1x1Left);
-                        contains1 = Regions.Contains(ModuleRegionKind.Region1x1Right);
+                        contains0 = Regions.Contains(ModuleRegionKind.Region1x1L1Left);
+                        contains1 = Regions.Contains(ModuleRegionKind.Region1x1L1Right);
                         break;
                 }
             else
@@ -310,8 +310,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
                 // With no technology given, a side counts only if both Standard and 1x1 have a
                 // region on it. For example, Standard, Region1x1Left and StandardRight alone gives
                 // Normal only.
-                contains0 = Regions.Contains(ModuleRegionKind.Standard) && Regions.Contains(ModuleRegionKind.Region1x1Left);
-                contains1 = Regions.Contains(ModuleRegionKind.StandardRight) && Regions.Contains(ModuleRegionKind.Region1x1Right);
+                contains0 = Regions.Contains(ModuleRegionKind.RegionStandardLeft) && Regions.Contains(ModuleRegionKind.Region1x1L1Left);
+                contains1 = Regions.Contains(ModuleRegionKind.RegionStandardRight) && Regions.Contains(ModuleRegionKind.Region1x1L1Right);
             }
 
             if (contains0)
@@ -333,10 +333,10 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
         {
             get
             {
-                bool containsTechnology1 = Regions.Contains(ModuleRegionKind.Region1x1Left) ||
-                                           Regions.Contains(ModuleRegionKind.Region1x1Right);
-                bool containsStandard = Regions.Contains(ModuleRegionKind.Standard) ||
-                                        Regions.Contains(ModuleRegionKind.StandardRight);
+                bool containsTechnology1 = Regions.Contains(ModuleRegionKind.Region1x1L1Left) ||
+                                           Regions.Contains(ModuleRegionKind.Region1x1L1Right);
+                bool containsStandard = Regions.Contains(ModuleRegionKind.RegionStandardLeft) ||
+                                        Regions.Contains(ModuleRegionKind.RegionStandardRight);
                 var knittingTechnologies = new List<KnittingTechnology?>();
                 if (containsTechnology1)
                 {
@@ -359,10 +359,10 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
         {
             get
             {
-                bool containsKwLayerLeft = Regions.Contains(ModuleRegionKind.KwLayer0) ||
-                                           Regions.Contains(ModuleRegionKind.KwLayer0Right);
-                bool containsKwLayerRight = Regions.Contains(ModuleRegionKind.KwLayer1) ||
-                                            Regions.Contains(ModuleRegionKind.KwLayer1Right);
+                bool containsKwLayerLeft = Regions.Contains(ModuleRegionKind.RegionKwL0Left) ||
+                                           Regions.Contains(ModuleRegionKind.RegionKwL0Right);
+                bool containsKwLayerRight = Regions.Contains(ModuleRegionKind.RegionKwL1Left) ||
+                                            Regions.Contains(ModuleRegionKind.RegionKwL1Right);
                 var kwLayers = new List<KwLayer?>();
                 if (containsKwLayerLeft)
                 {
@@ -389,22 +389,22 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
                 switch (knittingTechnology)
                 {
                     case KnittingTechnology.Standard:
-                        isPossible = Regions.Contains(ModuleRegionKind.Standard) &&
-                                        Regions.Contains(ModuleRegionKind.StandardRight);
+                        isPossible = Regions.Contains(ModuleRegionKind.RegionStandardLeft) &&
+                                        Regions.Contains(ModuleRegionKind.RegionStandardRight);
                         break;
                     case KnittingTechnology.technique1x1:
-                        isPossible = Regions.Contains(ModuleRegionKind.Region1x1Left) &&
-                                    Regions.Contains(ModuleRegionKind.Region1x1Right);
+                        isPossible = Regions.Contains(ModuleRegionKind.Region1x1L1Left) &&
+                                    Regions.Contains(ModuleRegionKind.Region1x1L1Right);
                         break;
                 }
             else
             {
                 // With no technology given, all four regions are required: left and right for
                 // Standard and for 1x1.
-                isPossible = Regions.Contains(ModuleRegionKind.Standard) &&
-                                      Regions.Contains(ModuleRegionKind.StandardRight);
-                isPossible &= Regions.Contains(ModuleRegionKind.Region1x1Left) &&
-                             Regions.Contains(ModuleRegionKind.Region1x1Right);
+                isPossible = Regions.Contains(ModuleRegionKind.RegionStandardLeft) &&
+                                      Regions.Contains(ModuleRegionKind.RegionStandardRight);
+                isPossible &= Regions.Contains(ModuleRegionKind.Region1x1L1Left) &&
+                             Regions.Contains(ModuleRegionKind.Region1x1L1Right);
             }
             return isPossible;
         }
@@ -416,21 +416,21 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
                 switch (kwLayer)
                 {
                     case KwLayer.Lower:
-                        isPossible = Regions.Contains(ModuleRegionKind.KwLayer0) && Regions.Contains(ModuleRegionKind.KwLayer0Right);
+                        isPossible = Regions.Contains(ModuleRegionKind.RegionKwL0Left) && Regions.Contains(ModuleRegionKind.RegionKwL0Right);
                         break;
                     case KwLayer.Upper:
-                        isPossible = Regions.Contains(ModuleRegionKind.KwLayer1) &&
-                                     Regions.Contains(ModuleRegionKind.KwLayer1Right);
+                        isPossible = Regions.Contains(ModuleRegionKind.RegionKwL1Left) &&
+                                     Regions.Contains(ModuleRegionKind.RegionKwL1Right);
                         break;
                 }
             else
             {
                 // With no layer given, all four layer regions must exist: left and right on both
                 // layers.
-                isPossible = Regions.Contains(ModuleRegionKind.KwLayer0) &&
-                                      Regions.Contains(ModuleRegionKind.KwLayer0Right);
-                isPossible &= Regions.Contains(ModuleRegionKind.KwLayer1) &&
-                              Regions.Contains(ModuleRegionKind.KwLayer1Right);
+                isPossible = Regions.Contains(ModuleRegionKind.RegionKwL0Left) &&
+                                      Regions.Contains(ModuleRegionKind.RegionKwL0Right);
+                isPossible &= Regions.Contains(ModuleRegionKind.RegionKwL1Left) &&
+                              Regions.Contains(ModuleRegionKind.RegionKwL1Right);
             }
             return isPossible;
         }
@@ -450,15 +450,15 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
         /// plus StandardRight is enough even if no left regions exist.
         /// </summary>
         public bool IsAutoTechnologyPossible =>
-            (Regions.Contains(ModuleRegionKind.Region1x1Left) && Regions.Contains(ModuleRegionKind.Standard)) ||
-            (Regions.Contains(ModuleRegionKind.Region1x1Right) && Regions.Contains(ModuleRegionKind.StandardRight));
+            (Regions.Contains(ModuleRegionKind.Region1x1L1Left) && Regions.Contains(ModuleRegionKind.RegionStandardLeft)) ||
+            (Regions.Contains(ModuleRegionKind.Region1x1L1Right) && Regions.Contains(ModuleRegionKind.RegionStandardRight));
 
         /// <summary>
         /// True when at least one layer has both its left and its right region.
         /// </summary>
         public bool IsAutoKwLayerPossible =>
-            (Regions.Contains(ModuleRegionKind.KwLayer0) && Regions.Contains(ModuleRegionKind.KwLayer0Right)) ||
-            (Regions.Contains(ModuleRegionKind.KwLayer1) && Regions.Contains(ModuleRegionKind.KwLayer1Right));
+            (Regions.Contains(ModuleRegionKind.RegionKwL0Left) && Regions.Contains(ModuleRegionKind.RegionKwL0Right)) ||
+            (Regions.Contains(ModuleRegionKind.RegionKwL1Left) && Regions.Contains(ModuleRegionKind.RegionKwL1Right));
 
         /// <summary>
         /// Lazily built cache of region view models keyed by region kind. Null means not built yet,
@@ -486,28 +486,28 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
                     // the dictionary.
                     switch (regionData.RegionKind)
                     {
-                        case ModuleRegionKind.Standard:
+                        case ModuleRegionKind.RegionStandardLeft:
                             RegionStandardLeftViewModel = vm;
                             break;
-                        case ModuleRegionKind.StandardRight:
+                        case ModuleRegionKind.RegionStandardRight:
                             RegionStandardRightViewModel = vm;
                             break;
-                        case ModuleRegionKind.Region1x1Left:
+                        case ModuleRegionKind.Region1x1L1Left:
                             Region1x1LeftViewModel = vm;
                             break;
-                        case ModuleRegionKind.Region1x1Right:
+                        case ModuleRegionKind.Region1x1L1Right:
                             Region1x1RightViewModel = vm;
                             break;
-                        case ModuleRegionKind.KwLayer0:
+                        case ModuleRegionKind.RegionKwL0Left:
                             RegionKwL0LeftViewModel = vm;
                             break;
-                        case ModuleRegionKind.KwLayer0Right:
+                        case ModuleRegionKind.RegionKwL0Right:
                             RegionKwL0RightViewModel = vm;
                             break;
-                        case ModuleRegionKind.KwLayer1:
+                        case ModuleRegionKind.RegionKwL1Left:
                             RegionKwL1LeftViewModel = vm;
                             break;
-                        case ModuleRegionKind.KwLayer1Right:
+                        case ModuleRegionKind.RegionKwL1Right:
                             RegionKwL1RightViewModel = vm;
                             break;
                     }

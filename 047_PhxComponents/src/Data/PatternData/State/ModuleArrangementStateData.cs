@@ -154,7 +154,7 @@ namespace Phx.Components.Data.PatternData.State
                             // ModuleRegionData.Save at version 3: "t1" kind, "m3" key, "m4" sort
                             // index and "v" version. That lets it load as an ordinary Standard
                             // region.
-                            moduleRegionsNode.SetAttributeValue("t1", ModuleRegionKind.Standard);
+                            moduleRegionsNode.SetAttributeValue("t1", ModuleRegionKind.RegionStandardLeft);
                             moduleRegionsNode.SetAttributeValue("m3", 1);
                             moduleRegionsNode.SetAttributeValue("m4", 0);
                             moduleRegionsNode.SetAttributeValue("v", 3);

@@ -144,7 +144,7 @@ namespace Phx.Components.Data.PatternData.State
                     // A Standard region never stores its own color. Setting it changes the
                     // module's color instead and records no transaction, so undo goes through the
                     // module metadata.
-                    if (regionKind != ModuleRegionKind.Standard)
+                    if (regionKind != ModuleRegionKind.RegionStandardLeft)
                     {
                         AddTransactionTask(color, value, ModuleRegionDataProperties.Color);
                         color = value;
@@ -474,7 +474,7 @@ namespace Phx.Components.Data.PatternData.State
             static ModuleRegionConverterFromOldFormat()
             {
                 resolver = new System.Collections.Generic.Dictionary<ModuleRegionKind, Guid>();
-                resolver[ModuleRegionKind.Standard] = RegionIdStandardLeft;
+                resolver[ModuleRegionKind.RegionStandardLeft] = RegionIdStandardLeft;
                 resolver[ModuleRegionKind.Standard1x1L1Left] = RegionIdStandardRight;
                 resolver[ModuleRegionKind.Standard1x1L2Left] = RegionId1x1L1Left;
                 resolver[ModuleRegionKind.Standard1x1L3Left] = RegionId1x1L1Right;

@@ -763,7 +763,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.DesignPattern
     {
       IModuleData moduleData = (ParentViewModel.CurrentActiveDocumentWindow as IDocumentWindowModuleViewViewModel)?.ModuleViewModelBase.ModuleData;
       IRepeatSegments repeatSegments = DependencyInjectionFactory.GetInstance<IRepeatSegments>();
-      repeatSegments.Init(moduleData, ModuleRegionKind.Main);
+      repeatSegments.Init(moduleData, ModuleRegionKind.RegionStandardLeft);
       foreach (IRepeatSegment segment in repeatSegments.Segments)
       {
       }
@@ -839,7 +839,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.DesignPattern
       IKEInsert keInsert = DependencyInjectionFactory.GetInstance<IKEInsert>();
       keInsert.IsTechnicMode = true;
       DependencyInjectionFactory.GetInstance<ILocalizer>().LocalizeKnittingElement(moduleData, modules, out IModuleRegionHost moduleRegionHost);
-      IRegionizedModuleData regionizedModule = moduleRegionHost.GetRegionizedModule(ModuleRegionKind.Main);
+      IRegionizedModuleData regionizedModule = moduleRegionHost.GetRegionizedModule(ModuleRegionKind.RegionStandardLeft);
 
       IKEIPositions positions = DependencyInjectionFactory.GetInstance<IKEIPositions>();
       positions.XYFrom = new Position<int>(0, 0);
