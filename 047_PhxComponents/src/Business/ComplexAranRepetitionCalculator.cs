@@ -170,22 +170,22 @@ namespace Phx.Components.Business {
 			bool isValid = true;
 			IStateDataBase sourceState = GetSourceStateAndQuery(out List<string> sourceColumnLabels);
 
-			if (!areas.ContainsKey(NeedleRangeMark.Repeat1)) {
+			if (!areas.ContainsKey(NeedleRangeMark.RepeatRange1)) {
 				Messages.Add(new PER_MissingRepeatRange1InComplexMessage(sourceState, sourceColumnLabels));
 				isValid = false;
 			}
 
-			if (!areas.ContainsKey(NeedleRangeMark.Repeat2)) {
+			if (!areas.ContainsKey(NeedleRangeMark.RepeatRange2)) {
 				Messages.Add(new PER_MissingRepeatRange2InComplexMessage(sourceState, sourceColumnLabels));
 				isValid = false;
 			}
 
-			if (!areas.ContainsKey(NeedleRangeMark.Start)) {
+			if (!areas.ContainsKey(NeedleRangeMark.StartRange)) {
 				Messages.Add(new PER_MissingStartRangeInComplexMessage(sourceState, sourceColumnLabels));
 				isValid = false;
 			}
 
-			if (!areas.ContainsKey(NeedleRangeMark.End)) {
+			if (!areas.ContainsKey(NeedleRangeMark.EndRange)) {
 				Messages.Add(new PER_MissingEndRangeInComplexMessage(sourceState, sourceColumnLabels));
 				isValid = false;
 			}
@@ -196,7 +196,7 @@ namespace Phx.Components.Business {
 
 			// Each Repeat1 range must pair with exactly one Repeat2 range, so their counts must be
 			// equal before pairing.
-			if (areas[NeedleRangeMark.Repeat1].Count != areas[NeedleRangeMark.Repeat2].Count) {
+			if (areas[NeedleRangeMark.RepeatRange1].Count != areas[NeedleRangeMark.RepeatRange2].Count) {
 				Messages.Add(new PER_DifferentCountOfRepeatRanges1AndRepeatRanges2InComplexMessage(sourceState,
 					sourceColumnLabels));
 
@@ -206,14 +206,14 @@ namespace Phx.Components.Business {
 			repetitionUnits.Clear();
 
 			int r = 0;
-			List<CartesianRectangle> rects1 = areas[NeedleRangeMark.Repeat1];
+			List<CartesianRectangle> rects1 = areas[NeedleRangeMark.RepeatRange1];
 			foreach (CartesianRectangle rect1 in rects1) {
 				// The rectangle is grown by one on every side so that ranges that only touch
 				// Repeat1 count as adjacent.
 				CartesianRectangle testRect = rect1;
 				testRect.Inflate(1, 1);
 
-				CartesianRectangle[] startRanges = areas[NeedleRangeMark.Start].Where(a => a.IntersectsWith(testRect))
+				CartesianRectangle[] startRanges = areas[NeedleRangeMark.StartRange].Where(a => a.IntersectsWith(testRect))
 					.ToArray();
 				// A unit needs exactly one adjacent start range; zero and several both end
 				// validation.
@@ -226,7 +226,7 @@ namespace Phx.Components.Business {
 
 				CartesianRectangle startRange = startRanges.First();
 
-				CartesianRectangle[] rects2 = areas[NeedleRangeMark.Repeat2].Where(a => a.IntersectsWith(testRect))
+				CartesianRectangle[] rects2 = areas[NeedleRangeMark.RepeatRange2].Where(a => a.IntersectsWith(testRect))
 					.ToArray();
 
 				if (rects2.Length != 1) {
@@ -241,7 +241,7 @@ namespace Phx.Components.Business {
 				testRect = rect2;
 				testRect.Inflate(1, 1);
 
-				CartesianRectangle[] endRanges = areas[NeedleRangeMark.End].Where(a => a.IntersectsWith(testRect))
+				CartesianRectangle[] endRanges = areas[NeedleRangeMark.EndRange].Where(a => a.IntersectsWith(testRect))
 					.ToArray();
 				if (endRanges.Length != 1) {
 					Messages.Add(new PER_RepeatRange2WithMultipleAdjacentEndRangesInComplexMessage(sourceState,
@@ -497,23 +497,23 @@ namespace Phx.Components.Business {
 
 				Position<int> sop = unit.TargetStartPosition;
 				CartesianRectangle sor = unit.SourceStartRectangle;
-				CopyStateDataRangeTo(targetState, sop, sourceState, sor, NeedleRangeMark.Start);
+				CopyStateDataRangeTo(targetState, sop, sourceState, sor, NeedleRangeMark.StartRange);
 
 				sop = unit.TargetRepeat1Position;
 				sor = unit.SourceRepeat1Rectangle;
-				CopyStateDataRangeTo(targetState, sop, sourceState, sor, NeedleRangeMark.Repeat1);
+				CopyStateDataRangeTo(targetState, sop, sourceState, sor, NeedleRangeMark.RepeatRange1);
 
 				// Repeat2 is copied once per repetition to the positions precomputed by
 				// CalculateTargetPositions, while start, Repeat1 and end are copied once each.
 				for (int i = 0; i < repetitionFactor; i++) {
 					sop = unit.TargetRepeat2Positions[i];
 					sor = unit.SourceRepeat2Rectangle;
-					CopyStateDataRangeTo(targetState, sop, sourceState, sor, NeedleRangeMark.Repeat2);
+					CopyStateDataRangeTo(targetState, sop, sourceState, sor, NeedleRangeMark.RepeatRange2);
 				}
 
 				sop = unit.TargetEndPosition;
 				sor = unit.SourceEndRectangle;
-				CopyStateDataRangeTo(targetState, sop, sourceState, sor, NeedleRangeMark.End);
+				CopyStateDataRangeTo(targetState, sop, sourceState, sor, NeedleRangeMark.EndRange);
 			}
 		}
 

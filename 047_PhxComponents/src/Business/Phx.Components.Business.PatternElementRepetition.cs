@@ -156,7 +156,7 @@ namespace Phx.Components.Business
             // With two occupancy marks, no start/end marks gives SimplyAran and both give
             // ComplexAran. Exactly one start/end mark reports the missing one below and leaves the
             // type Invalid.
-            var list2 = set.Where(a => a is NeedleRangeMark.Start or NeedleRangeMark.ChangeNeedleActionEnd).ToList();
+            var list2 = set.Where(a => a is NeedleRangeMark.StartRange or NeedleRangeMark.ChangeNeedleActionEnd).ToList();
 
             ModuleRegionKind? moduleRegionKind = null;
 
@@ -229,13 +229,13 @@ namespace Phx.Components.Business
                 }
                 else
                 {
-                    if ( !list2.Contains(NeedleRangeMark.Start) )
+                    if ( !list2.Contains(NeedleRangeMark.StartRange) )
                     {
                         if ( IsDesign )
                         {
                             if ( !moduleRegionKind.HasValue )
                             {
-                                result.Messages.Add(new PER_MissingStartOrEndRangeInDesignRowsMessage(NeedleRangeMarkToString(NeedleRangeMark.Start),
+                                result.Messages.Add(new PER_MissingStartOrEndRangeInDesignRowsMessage(NeedleRangeMarkToString(NeedleRangeMark.StartRange),
                                                                                                       null));
                             }
                             else
@@ -250,7 +250,7 @@ namespace Phx.Components.Business
                                                                  .Select(a => searchSyntaxGenerator.SearchRowByIndex(a.RowIndex)) ?? new String[0];
                                     result.Messages.Add(
                                         new PER_MissingStartOrEndRangeInDesignRowsOfRegionMessage(
-                                                                                                  NeedleRangeMarkToString(NeedleRangeMark.Start),
+                                                                                                  NeedleRangeMarkToString(NeedleRangeMark.StartRange),
                                                                                                   RegionKindToString(moduleRegionKind.Value),
                                                                                                   SourceModule.StateData,
                                                                                                   enumerable));
@@ -263,7 +263,7 @@ namespace Phx.Components.Business
                             {
                                 result.Messages.Add(
                                                     new PER_MissingStartOrEndRangeMessage(
-                                                                                          NeedleRangeMarkToString(NeedleRangeMark.Start),
+                                                                                          NeedleRangeMarkToString(NeedleRangeMark.StartRange),
                                                                                           SourcePatternElement.StateData,
                                                                                           String.Empty));
                             }
@@ -280,7 +280,7 @@ namespace Phx.Components.Business
 
                                     result.Messages.Add(
                                                         new PER_MissingStartOrEndRangeMessage(
-                                                                                              NeedleRangeMarkToString(NeedleRangeMark.Start),
+                                                                                              NeedleRangeMarkToString(NeedleRangeMark.StartRange),
                                                                                               SourceModule.StateData,
                                                                                               searchQueryBuilder));
                                 }
@@ -620,7 +620,7 @@ namespace Phx.Components.Business
         {
             return rangeMark switch
             {
-                NeedleRangeMark.Start => TranslationManager.Translation["TPL_5A79B40B-BE8A-4DB9-9230-A33A42209FA5"].ToString(),
+                NeedleRangeMark.StartRange => TranslationManager.Translation["TPL_5A79B40B-BE8A-4DB9-9230-A33A42209FA5"].ToString(),
                 NeedleRangeMark.ChangeNeedleActionEnd => TranslationManager.Translation["TPL_8B24E382-81E9-4274-A6B9-0D275A3A412B"].ToString(),
                 NeedleRangeMark.Occupancy => TranslationManager.Translation["TPL_95EC958B-35D2-474D-BEDB-CDD8CC04D7AB"].ToString(),
                 NeedleRangeMark.OccupancyLeftNeedle3 => TranslationManager.Translation["TPL_6CC20C95-0B20-4AAA-B85A-9953E4314905"].ToString(),

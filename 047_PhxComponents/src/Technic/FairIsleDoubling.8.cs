@@ -396,7 +396,7 @@ public partial class FairIsleDoubling:IFairIsleDoubling
         // single option ends up as Ende, because the second assignment overwrites the first.
         foreach (var rangeInfo in rangeInfosOfPattern)
         {
-            rangeInfo.shapeBorderOptions.First().rangeMark = Data.PatternData.State.NeedleRangeMark.Start;
+            rangeInfo.shapeBorderOptions.First().rangeMark = Data.PatternData.State.NeedleRangeMark.StartRange;
             rangeInfo.shapeBorderOptions.Last().rangeMark = Data.PatternData.State.NeedleRangeMark.Ende;
             if (rangeInfo.shapeBorderOptions.Count() >= 3) rangeInfo.shapeBorderOptions.ElementAt(1).rangeMark = Data.PatternData.State.NeedleRangeMark.MinorStart;
             for (int i = 2; i < rangeInfo.shapeBorderOptions.Count() - 1; i++)

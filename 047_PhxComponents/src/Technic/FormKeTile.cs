@@ -361,7 +361,7 @@ namespace Phx.Components.Technic
         public bool HasTileNoRepeatColumns { get; set; }
 
         /// <summary>
-        /// Muster/Rapport ohne alle Zeilen mit RangeMark == NeedleRangeMark.Repeat1 oder NeedleRangeMark.Repeat2 sind gesetzt?
+        /// Muster/Rapport ohne alle Zeilen mit RangeMark == NeedleRangeMark.RepeatRange1 oder NeedleRangeMark.RepeatRange2 sind gesetzt?
         /// </summary>
         public bool HasFilteredRepeatRowRanges { get; set; }
 
@@ -823,7 +823,7 @@ namespace Phx.Components.Technic
                 // the color search ranges below do not overwrite it.
                 if (false == this.HasIncludeRangeMarkRanges)
                 {
-                    hasRectValuesFromRangeMarks = includeRowRM.RangeMarkRanges.Any(i => NeedleRangeMark.Repeat1 == i.RangeMark);
+                    hasRectValuesFromRangeMarks = includeRowRM.RangeMarkRanges.Any(i => NeedleRangeMark.RepeatRange1 == i.RangeMark);
                 }
             }
 
@@ -1113,10 +1113,10 @@ namespace Phx.Components.Technic
                             case NeedleRangeMark.StartRange1:
                                 this.SetRectValues(ref keVRow.rectStartRange, rows[ind].RowIndex, rmItem);
                                 break;
-                            case NeedleRangeMark.Repeat1:
+                            case NeedleRangeMark.RepeatRange1:
                                 this.SetRectValues(ref keVRow.rectRepeat1Range, rows[ind].RowIndex, rmItem);
                                 break;
-                            case NeedleRangeMark.Repeat2:
+                            case NeedleRangeMark.RepeatRange2:
                                 this.SetRectValues(ref keVRow.rectRepeat2Range, rows[ind].RowIndex, rmItem);
                                 break;
                             case NeedleRangeMark.EndRange1:

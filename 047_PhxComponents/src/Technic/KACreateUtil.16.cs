@@ -212,7 +212,7 @@ public partial class KACreateUtil : IKACreateUtil
                 iRows.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks).TryGetInternalBuffer(out var r);
                 var srcOffsetXRanges = r.Where((ro, n) => inFKeTile.FromNeedleFm <= n && n <= inFKeTile.ToNeedleFm).ToArray();
 
-                if (srcOffsetXRanges.Any(ro => ro == NeedleRangeMark.RepeatNeedle1 || ro == NeedleRangeMark.RepeatNeedle2 ||
+                if (srcOffsetXRanges.Any(ro => ro == NeedleRangeMark.RepeatRange1 || ro == NeedleRangeMark.RepeatRange2 ||
                                                ro == NeedleRangeMark.SearchNeedle))
                 {
                     if (srcOffsetXRanges.All(ro => ro != NeedleRangeMark.PatternNeedle))
@@ -261,7 +261,7 @@ public partial class KACreateUtil : IKACreateUtil
                 {
                     var nRow   = module.StateData.GetRowByIndex(i);
                     var series = nRow.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks);
-                    if (series.Select(s => s).Any(s => s == NeedleRangeMark.RepeatNeedle1 || s == NeedleRangeMark.RepeatNeedle2 || s == NeedleRangeMark.SearchNeedle))
+                    if (series.Select(s => s).Any(s => s == NeedleRangeMark.RepeatRange1 || s == NeedleRangeMark.RepeatRange2 || s == NeedleRangeMark.SearchNeedle))
                     {
                         module.StateData.RemoveRow(nRow);
                         continue;
@@ -549,8 +549,8 @@ public partial class KACreateUtil : IKACreateUtil
                             {
                                 if (series.Any(r => r == NeedleRangeMark.PatternNeedle)) break;
                             }
-                            else if (series.Any(r => r == NeedleRangeMark.PatternNeedle || r == NeedleRangeMark.RepeatNeedle1 ||
-                                                     r == NeedleRangeMark.RepeatNeedle2 || r == NeedleRangeMark.SearchNeedle))
+                            else if (series.Any(r => r == NeedleRangeMark.PatternNeedle || r == NeedleRangeMark.RepeatRange1 ||
+                                                     r == NeedleRangeMark.RepeatRange2 || r == NeedleRangeMark.SearchNeedle))
                             {
                                 continue;
                             }
@@ -741,8 +741,8 @@ public partial class KACreateUtil : IKACreateUtil
                             {
                                 if (series.Any(r => r == NeedleRangeMark.PatternNeedle)) break;
                             }
-                            else if (series.Any(r => r == NeedleRangeMark.PatternNeedle || r == NeedleRangeMark.RepeatNeedle1 ||
-                                                     r == NeedleRangeMark.RepeatNeedle2 || r == NeedleRangeMark.SearchNeedle))
+                            else if (series.Any(r => r == NeedleRangeMark.PatternNeedle || r == NeedleRangeMark.RepeatRange1 ||
+                                                     r == NeedleRangeMark.RepeatRange2 || r == NeedleRangeMark.SearchNeedle))
                             {
                                 continue;
                             }
@@ -980,8 +980,8 @@ public partial class KACreateUtil : IKACreateUtil
                             {
                                 if (series.Any(r => r == NeedleRangeMark.PatternNeedle)) break;
                             }
-                            else if (series.Any(r => r == NeedleRangeMark.PatternNeedle || r == NeedleRangeMark.RepeatNeedle1 ||
-                                                     r == NeedleRangeMark.RepeatNeedle2 || r == NeedleRangeMark.SearchNeedle))
+                            else if (series.Any(r => r == NeedleRangeMark.PatternNeedle || r == NeedleRangeMark.RepeatRange1 ||
+                                                     r == NeedleRangeMark.RepeatRange2 || r == NeedleRangeMark.SearchNeedle))
                             {
                                 continue;
                             }

@@ -306,7 +306,7 @@ namespace Phx.Components.Data.PatternData.State
                                             // A cell whose range mark is End sets start, so a
                                             // later Start mark on the rightward walk is read as
                                             // the beginning of a neighbouring range.
-                                            if (kndRangeMarks[offsetX] == NeedleRangeMark.End)
+                                            if (kndRangeMarks[offsetX] == NeedleRangeMark.EndRange)
                                             {
                                                 start = true;
                                             }
@@ -314,7 +314,7 @@ namespace Phx.Components.Data.PatternData.State
                                             // A Start mark after an End mark, or an offset X of
                                             // zero, means the next range begins here, so the walk
                                             // stops before this needle.
-                                            if (kndRangeMarks[offsetX] == NeedleRangeMark.Start & start == true)
+                                            if (kndRangeMarks[offsetX] == NeedleRangeMark.StartRange & start == true)
                                             {
                                                 // Here maxNeedles is the last needle inside the
                                                 // range, so the width below adds one; in the other
