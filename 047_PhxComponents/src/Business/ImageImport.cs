@@ -121,7 +121,7 @@ namespace Phx.Components.Business
 			imagePatternElement.StateData.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.Stitch;
 			imagePatternElement.StateData.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.Stitch;
 
-			imagePatternElement.MetaData.KnittingTechnology = is1X1Checked ? KnittingTechnology._1x1 : KnittingTechnology._2x2;
+			imagePatternElement.MetaData.KnittingTechnology = is1X1Checked ? KnittingTechnology.OneXOne : KnittingTechnology._2x2;
 			// Breite 2x bei 1x1-Technik, damit jedes Bild-Pixel auf zwei Nadeln abgebildet wird
 			var copiedWidth = width * (is1X1Checked ? 2 : 1);
 			var copiedHeight = height;

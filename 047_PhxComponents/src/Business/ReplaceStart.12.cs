@@ -183,11 +183,11 @@ namespace Phx.Components.Business
             ModuleRegionKind KeTechnology;
             if (kePatternStartKeyOrId.KnittingTechnology != null)
             {
-                KeTechnology = kePatternStartKeyOrId.KnittingTechnology == KnittingTechnology.KnittingTechnology_1x1 ? ModuleRegionKind._1x1 : ModuleRegionKind._1x2;
+                KeTechnology = kePatternStartKeyOrId.KnittingTechnology == KnittingTechnology.OneXOne ? ModuleRegionKind._1x1 : ModuleRegionKind._1x2;
             }
             else
             {
-                KeTechnology = patternElement.MetaData.KnittingTechnology == KnittingTechnology.KnittingTechnology_1x1 ? ModuleRegionKind._1x1 : ModuleRegionKind._1x2;
+                KeTechnology = patternElement.MetaData.KnittingTechnology == KnittingTechnology.OneXOne ? ModuleRegionKind._1x1 : ModuleRegionKind._1x2;
             }
 
             var defaultModuleRegionOfStart = LocalizeKnittingElement(patternElementStateData, modulePattern, KeTechnology, patternElementStateData.FindModulesDataPresenter());
@@ -226,7 +226,7 @@ namespace Phx.Components.Business
                 if (startDataToInsert.DoublingElementKeyOrId.KnittingTechnology != null)
                 {
                     // A mismatch is reported but does not abort the insert.
-                    if (is1X1Start != (startDataToInsert.DoublingElementKeyOrId.KnittingTechnology == KnittingTechnology.KnittingTechnology_1x1))
+                    if (is1X1Start != (startDataToInsert.DoublingElementKeyOrId.KnittingTechnology == KnittingTechnology.OneXOne))
                     {
                         AddError(new RST_KeDoublingWrongKnittingTechnologyMessage(), patternElementStateData);
                     }
@@ -247,7 +247,7 @@ namespace Phx.Components.Business
                 }
                 if (startDataToInsert.InverseDoublingElementKeyOrId.KnittingTechnology != null)
                 {
-                    if (is1X1Start != (startDataToInsert.InverseDoublingElementKeyOrId.KnittingTechnology == KnittingTechnology.KnittingTechnology_1x1))
+                    if (is1X1Start != (startDataToInsert.InverseDoublingElementKeyOrId.KnittingTechnology == KnittingTechnology.OneXOne))
                     {
                         AddError(new RST_KeInversDoublingWrongKnittingTechnologyMessage(), patternElementStateData);
                     }
@@ -579,7 +579,7 @@ namespace Phx.Components.Business
                 var modelRowAheadOffsetRowCountOrFault = startDataToInsert.MoveInsertPositionStartElementOffset;
 
 
-                if (patternElement.MetaData.KnittingTechnology == KnittingTechnology.KnittingTechnology_1x1)
+                if (patternElement.MetaData.KnittingTechnology == KnittingTechnology.OneXOne)
                 {
                     // The offset is given in rows of the start. A 1x1 element needs twice the
                     // rows, so 3 becomes 6. The value is cast back to short, which can wrap if the

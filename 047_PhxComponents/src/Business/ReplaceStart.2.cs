@@ -211,11 +211,11 @@ namespace Phx.Components.Business
             {
                 if (newStart.StartElementKeyOrId.KnittingTechnology != null)
                 {
-                    moduleRegionKind = newStart.StartElementKeyOrId.KnittingTechnology == KnittingTechnology._1x1 ? ModuleRegionKind._1X1 : ModuleRegionKind.Needles;
+                    moduleRegionKind = newStart.StartElementKeyOrId.KnittingTechnology == KnittingTechnology.OneXOne ? ModuleRegionKind._1X1 : ModuleRegionKind.Needles;
                 }
                 else
                 {
-                    moduleRegionKind = singlePatternState.SinglePattern.KnittingTechnology == KnittingTechnology._1x1 ? ModuleRegionKind._1X1 : ModuleRegionKind.Needles;
+                    moduleRegionKind = singlePatternState.SinglePattern.KnittingTechnology == KnittingTechnology.OneXOne ? ModuleRegionKind._1X1 : ModuleRegionKind.Needles;
                 }
             }
             else
@@ -293,7 +293,7 @@ namespace Phx.Components.Business
                 }
 
                 if (sourceStart.DoublingElementKeyOrId.KnittingTechnology != null &&
-                    is1X1Start != (sourceStart.DoublingElementKeyOrId.KnittingTechnology == KnittingTechnology._1x1))
+                    is1X1Start != (sourceStart.DoublingElementKeyOrId.KnittingTechnology == KnittingTechnology.OneXOne))
                 {
                     AddError(new RST_KeDoublingWrongKnittingTechnologyMessage(), singlePatternState);
                 }
@@ -316,7 +316,7 @@ namespace Phx.Components.Business
                 }
 
                 if (sourceStart.InverseDoublingElementKeyOrId.KnittingTechnology != null &&
-                    is1X1Start != (sourceStart.InverseDoublingElementKeyOrId.KnittingTechnology == KnittingTechnology._1x1))
+                    is1X1Start != (sourceStart.InverseDoublingElementKeyOrId.KnittingTechnology == KnittingTechnology.OneXOne))
                 {
                     AddError(new RST_KeInversDoublingWrongKnittingTechnologyMessage(), singlePatternState);
                 }
@@ -458,7 +458,7 @@ namespace Phx.Components.Business
                 // For a 1x1 start the earlier start is searched under its 1x1 key.
                 if (is1X1Start)
                 {
-                    overtakingKeTypeData = new KeKey16(overtakingKeTypeData.UnFlaggedKey, KnittingTechnology._1x1, MirrorKind.None);
+                    overtakingKeTypeData = new KeKey16(overtakingKeTypeData.UnFlaggedKey, KnittingTechnology.OneXOne, MirrorKind.None);
                 }
 
                 if (GetFirstAndLastRowOfInsertedStart(overtakingKeTypeData, singlePatternState, out _, out IRowData lastRowOfInsert))
@@ -479,7 +479,7 @@ namespace Phx.Components.Business
 
                 // Inserted rows get the 1x1 float only when the design is not already 1x1 but the
                 // pattern uses 1x1 technology.
-                if (!is1X1Design && (singlePatternState.StateKind == StateKind.Design && designStateData.SinglePattern.KnittingTechnology == KnittingTechnology._1x1))
+                if (!is1X1Design && (singlePatternState.StateKind == StateKind.Design && designStateData.SinglePattern.KnittingTechnology == KnittingTechnology.OneXOne))
                 {
                     SetFloatFor1x1(insertedRows);
                 }
@@ -610,7 +610,7 @@ namespace Phx.Components.Business
                 IRowData[] insertedRows = singlePatternState.InsertRows(startWriteStateRow, keRowData.Count);
                 SetToOutside(insertedRows);
 
-                if (!is1X1Design && (singlePatternState.StateKind == StateKind.Design && designStateData.SinglePattern.KnittingTechnology == KnittingTechnology._1x1))
+                if (!is1X1Design && (singlePatternState.StateKind == StateKind.Design && designStateData.SinglePattern.KnittingTechnology == KnittingTechnology.OneXOne))
                 {
                     SetFloatFor1x1(insertedRows);
                 }
@@ -637,7 +637,7 @@ namespace Phx.Components.Business
 
                 // For 1x1 technology the offset is counted in needles, so the stitch offset is
                 // doubled.
-                if (designStateData.SinglePattern.KnittingTechnology == KnittingTechnology._1x1)
+                if (designStateData.SinglePattern.KnittingTechnology == KnittingTechnology.OneXOne)
                 {
                     moveData1X5Start *= 2;
                 }

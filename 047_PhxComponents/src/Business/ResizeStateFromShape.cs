@@ -78,7 +78,7 @@ namespace Phx.Components.Business {
 
             var replaceStartService = DependencyInjectionFactory.GetInstance<IReplaceStart>();
 
-            var isStateUsingPlatingAndPlatedBinding = designState.SinglePattern.KnittingTechnology == KnittingTechnology._1x1;
+            var isStateUsingPlatingAndPlatedBinding = designState.SinglePattern.KnittingTechnology == KnittingTechnology.OneXOne;
 
             var startData = designState.SinglePattern.StartData;
             var pickingUpData = designState.SinglePattern.PickingUpElementKeyOrId;
@@ -237,7 +237,7 @@ namespace Phx.Components.Business {
                 KwLayer? kwColumnLayerLeft = designState.LastRow.GetOrDefault(ControlDataKind.KwLayerModuleKeKey).KnittingLayer;
                 bool isKwColumnLayerLeftBack = kwColumnLayerLeft == KwLayer.L1;
                 ushort maxNeedles = ValueRanges.Pattern_MaxNeedles;
-                var isStateUsingPlatingAndPlatedBinding2 = designState.SinglePattern.KnittingTechnology == KnittingTechnology._1x1;
+                var isStateUsingPlatingAndPlatedBinding2 = designState.SinglePattern.KnittingTechnology == KnittingTechnology.OneXOne;
                 var holdingMaxNeedles = maxNeedles;
 
                 // The needle limit is doubled for this project kind and for this technology,
@@ -259,7 +259,7 @@ namespace Phx.Components.Business {
                         insertRowOffset = 10;
                         insertRowOffsetHelper = 10;
 
-                        if(designState.SinglePattern.KnittingTechnology == KnittingTechnology._1x1)
+                        if(designState.SinglePattern.KnittingTechnology == KnittingTechnology.OneXOne)
                         {
                             insertRowOffsetHelper *= 2;
                         }
@@ -431,7 +431,7 @@ namespace Phx.Components.Business {
                                 naIdFront,
                                 naIdRear,
                                 false,
-                                designState.SinglePattern.KnittingTechnology == KnittingTechnology._1x1,
+                                designState.SinglePattern.KnittingTechnology == KnittingTechnology.OneXOne,
                                 0,
                                 addNeedlesLeft - 1,
                                 isKw,
@@ -445,7 +445,7 @@ namespace Phx.Components.Business {
                                 naIdFront,
                                 naIdRear,
                                 false,
-                                designState.SinglePattern.KnittingTechnology == KnittingTechnology._1x1,
+                                designState.SinglePattern.KnittingTechnology == KnittingTechnology.OneXOne,
                                 designState.NrOfNeedles - addNeedlesRight,
                                 designState.NrOfNeedles - 1,
                                 isKw,
@@ -470,7 +470,7 @@ namespace Phx.Components.Business {
                             naIdFront,
                             naIdRear,
                             true,
-                            designState.SinglePattern.KnittingTechnology == KnittingTechnology._1x1,
+                            designState.SinglePattern.KnittingTechnology == KnittingTechnology.OneXOne,
                             0,
                             designState.NrOfNeedles - 1,
                             isKw,

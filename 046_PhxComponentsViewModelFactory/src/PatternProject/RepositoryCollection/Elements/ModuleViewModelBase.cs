@@ -50,7 +50,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
                     contains0 = ModuleRegionHost.IsRegionAvailable((ModuleRegionKind.RegionStandardLeft));
                     contains1 = ModuleRegionHost.IsRegionAvailable((ModuleRegionKind.RegionStandardRight));
                     break;
-                case KnittingTechnology.technique1x1:
+                case KnittingTechnology.OneXOne:
                     contains0 = ModuleRegionHost.IsRegionAvailable((ModuleRegionKind.Region1x1L1Left));
                     contains1 = ModuleRegionHost.IsRegionAvailable((ModuleRegionKind.Region1x1L1Right));
                     break;
@@ -277,7 +277,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
                 var knittingTechnologies = new List<KnittingTechnology>();
                 if (containsTechnology1)
                 {
-                    knittingTechnologies.Add(KnittingTechnology.technique1x1);
+                    knittingTechnologies.Add(KnittingTechnology.OneXOne);
                 }
 
                 if (containsStandard)
@@ -300,7 +300,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
                         contains0 = Regions.Contains(ModuleRegionKind.RegionStandardLeft);
                         contains1 = Regions.Contains(ModuleRegionKind.RegionStandardRight);
                         break;
-                    case KnittingTechnology.technique1x1:
+                    case KnittingTechnology.OneXOne:
                         contains0 = Regions.Contains(ModuleRegionKind.Region1x1L1Left);
                         contains1 = Regions.Contains(ModuleRegionKind.Region1x1L1Right);
                         break;
@@ -340,7 +340,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
                 var knittingTechnologies = new List<KnittingTechnology?>();
                 if (containsTechnology1)
                 {
-                    knittingTechnologies.Add(KnittingTechnology.technique1x1);
+                    knittingTechnologies.Add(KnittingTechnology.OneXOne);
                 }
 
                 if (containsStandard)
@@ -392,7 +392,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
                         isPossible = Regions.Contains(ModuleRegionKind.RegionStandardLeft) &&
                                         Regions.Contains(ModuleRegionKind.RegionStandardRight);
                         break;
-                    case KnittingTechnology.technique1x1:
+                    case KnittingTechnology.OneXOne:
                         isPossible = Regions.Contains(ModuleRegionKind.Region1x1L1Left) &&
                                     Regions.Contains(ModuleRegionKind.Region1x1L1Right);
                         break;
