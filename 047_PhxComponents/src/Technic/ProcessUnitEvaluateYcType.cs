@@ -1053,16 +1053,16 @@ public class ProcessUnitEvaluateYcType : ProcessUnitTechnicBase, IProcessUnitEva
                             case WeftYarnFlags.FixedWeft:
                                 this.SetYcType(yc, this.GetDefinedYcTypeNormal(yc.Track));
                                 break;
-                            case WeftYarnFlags.InlayThreadQw:
+                            case WeftYarnFlags.Qw:
                                 this.SetYcType(yc, YcType.InlayThreadQw);
                                 break;
-                            case WeftYarnFlags.InlayThreadQt1:
+                            case WeftYarnFlags.Qt1:
                                 this.SetYcType(yc, YcType.InlayThreadQt1);
                                 break;
-                            case WeftYarnFlags.InlayThreadQt2:
+                            case WeftYarnFlags.Qt2:
                                 this.SetYcType(yc, YcType.InlayThreadQt2);
                                 break;
-                            case WeftYarnFlags.InlayThreadQt3:
+                            case WeftYarnFlags.Qt3:
                                 this.SetYcType(yc, YcType.InlayThreadQt3);
                                 break;
                             default:
@@ -1071,10 +1071,10 @@ public class ProcessUnitEvaluateYcType : ProcessUnitTechnicBase, IProcessUnitEva
                     }
                     else if (
                         flags == WeftYarnFlags.Weft && yc.YarnCarrierType != YcType.InlayThread ||
-                        flags == WeftYarnFlags.InlayThreadQw && yc.YarnCarrierType != YcType.InlayThreadQw ||
-                        flags == WeftYarnFlags.InlayThreadQt1 && yc.YarnCarrierType != YcType.InlayThreadQt1 ||
-                        flags == WeftYarnFlags.InlayThreadQt2 && yc.YarnCarrierType != YcType.InlayThreadQt2 ||
-                        flags == WeftYarnFlags.InlayThreadQt3 && yc.YarnCarrierType != YcType.InlayThreadQt3)
+                        flags == WeftYarnFlags.Qw && yc.YarnCarrierType != YcType.InlayThreadQw ||
+                        flags == WeftYarnFlags.Qt1 && yc.YarnCarrierType != YcType.InlayThreadQt1 ||
+                        flags == WeftYarnFlags.Qt2 && yc.YarnCarrierType != YcType.InlayThreadQt2 ||
+                        flags == WeftYarnFlags.Qt3 && yc.YarnCarrierType != YcType.InlayThreadQt3)
                     {
                         var err = new YCT_WrongPredefinedYCTypeMessage(yc.Key.Key);
                         this.AddMessage(err);

@@ -205,7 +205,7 @@ namespace Phx.Components.Technic
                                 platingYcColors = true;
                                 // Any weft yarn flag on the plating carrier's colours disables
                                 // yarn protection.
-                                if (ccTableYc[ccYc.Key].GetColorAndWeftYarnFlags().ToArray().Any(entry => entry.Item2 != WeftYarnFlags.None))
+                                if (ccTableYc[ccYc.Key].GetColorAndWeftYarnFlags().ToArray().Any(entry => entry.Item2 != WeftYarnFlags.Empty))
                                 {
                                     yarnProtections = false;
                                 }

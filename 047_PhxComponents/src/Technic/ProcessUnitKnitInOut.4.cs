@@ -325,7 +325,7 @@ public partial class ProcessUnitKnitInOut
 									// Knit-in keeps its colors only if no entry carries weft-yarn
 									// flags, every derivation is already known, and all of them
 									// last stopped at the same column.
-									if (tableRefPlatingYarnCarrier[(Key16)derivationCol].GetColorAndWeftYarnFlags().ToArray ().Any (entry => entry.Flags != WeftYarnFlags.None))
+									if (tableRefPlatingYarnCarrier[(Key16)derivationCol].GetColorAndWeftYarnFlags().ToArray ().Any (entry => entry.Flags != WeftYarnFlags.Empty))
 									{
 										notEnoughSpaceForKnitIn = true;
 									}

@@ -3404,12 +3404,12 @@ namespace Phx.Components.Technic
                     weftYarnFlag == WeftYarnFlags.InlayOnCutter ||
                     weftYarnFlag == WeftYarnFlags.InlayOnMachineSettings ||
                     weftYarnFlag == WeftYarnFlags.InlayOnNotCutter ||
-                    weftYarnFlag == WeftYarnFlags.QSInlay ||
+                    weftYarnFlag == WeftYarnFlags.Qs ||
                     weftYarnFlag == WeftYarnFlags.QSInlayElastiPrint)
                 {
                     // A QS inlay sets isQsInlayThread but is not returned as an inlay thread.
                     // Other weft flags return true.
-                    isQsInlayThread = weftYarnFlag == WeftYarnFlags.QSInlay;
+                    isQsInlayThread = weftYarnFlag == WeftYarnFlags.Qs;
 
                     return !isQsInlayThread;
                 /*

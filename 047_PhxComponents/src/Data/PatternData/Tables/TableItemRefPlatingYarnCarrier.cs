@@ -665,14 +665,14 @@ namespace Phx.Components.Data.PatternData.Tables
         /// These flags come from the plating color item, not from this item's own fields, so they
         /// change whenever PlatingColorKey points elsewhere.
         /// </summary>
-        public WeftYarnFlags WeftYarnFlags1 => CorrespondingPlatingColorItem?.WeftYarnFlags1 ?? WeftYarnFlags.None;
-        public WeftYarnFlags WeftYarnFlags2 => CorrespondingPlatingColorItem?.WeftYarnFlags2 ?? WeftYarnFlags.None;
-        public WeftYarnFlags WeftYarnFlags3 => CorrespondingPlatingColorItem?.WeftYarnFlags3 ?? WeftYarnFlags.None;
-        public WeftYarnFlags WeftYarnFlags4 => CorrespondingPlatingColorItem?.WeftYarnFlags4 ?? WeftYarnFlags.None;
-        public WeftYarnFlags WeftYarnFlags5 => CorrespondingPlatingColorItem?.WeftYarnFlags5 ?? WeftYarnFlags.None;
-        public WeftYarnFlags WeftYarnFlags6 => CorrespondingPlatingColorItem?.WeftYarnFlags6 ?? WeftYarnFlags.None;
-        public WeftYarnFlags WeftYarnFlags7 => CorrespondingPlatingColorItem?.WeftYarnFlags7 ?? WeftYarnFlags.None;
-        public WeftYarnFlags WeftYarnFlags8 => CorrespondingPlatingColorItem?.WeftYarnFlags8 ?? WeftYarnFlags.None;
+        public WeftYarnFlags WeftYarnFlags1 => CorrespondingPlatingColorItem?.WeftYarnFlags1 ?? WeftYarnFlags.Empty;
+        public WeftYarnFlags WeftYarnFlags2 => CorrespondingPlatingColorItem?.WeftYarnFlags2 ?? WeftYarnFlags.Empty;
+        public WeftYarnFlags WeftYarnFlags3 => CorrespondingPlatingColorItem?.WeftYarnFlags3 ?? WeftYarnFlags.Empty;
+        public WeftYarnFlags WeftYarnFlags4 => CorrespondingPlatingColorItem?.WeftYarnFlags4 ?? WeftYarnFlags.Empty;
+        public WeftYarnFlags WeftYarnFlags5 => CorrespondingPlatingColorItem?.WeftYarnFlags5 ?? WeftYarnFlags.Empty;
+        public WeftYarnFlags WeftYarnFlags6 => CorrespondingPlatingColorItem?.WeftYarnFlags6 ?? WeftYarnFlags.Empty;
+        public WeftYarnFlags WeftYarnFlags7 => CorrespondingPlatingColorItem?.WeftYarnFlags7 ?? WeftYarnFlags.Empty;
+        public WeftYarnFlags WeftYarnFlags8 => CorrespondingPlatingColorItem?.WeftYarnFlags8 ?? WeftYarnFlags.Empty;
 
         /// <summary>
         /// Gets the weft yarn flags at the requested index.
@@ -683,7 +683,7 @@ namespace Phx.Components.Data.PatternData.Tables
         {
             var correspondingPlatingColorItem = CorrespondingPlatingColorItem;
             if (correspondingPlatingColorItem == null)
-                return WeftYarnFlags.None;
+                return WeftYarnFlags.Empty;
 
             return correspondingPlatingColorItem.GetWeftYarnFlags(index);
         }
@@ -697,7 +697,7 @@ namespace Phx.Components.Data.PatternData.Tables
         {
             var correspondingPlatingColorItem = CorrespondingPlatingColorItem;
             // Without a plating color item this returns Key16.Empty and no weft yarn flags.
-            return correspondingPlatingColorItem == null ? (Key16.Empty, WeftYarnFlags.None) : correspondingPlatingColorItem.GetColorAndWeftYarnFlags(index);
+            return correspondingPlatingColorItem == null ? (Key16.Empty, WeftYarnFlags.Empty) : correspondingPlatingColorItem.GetColorAndWeftYarnFlags(index);
         }
 
         /// <summary>

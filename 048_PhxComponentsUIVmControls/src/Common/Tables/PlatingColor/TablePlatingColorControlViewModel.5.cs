@@ -39,7 +39,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.PlatingColor
                     TableGlobalStatusHelper.SetTableItemToGlobalStatusAdditive(model.ItemViewModel.Ypi1ViewModel.DataItem,
                         Business.DrawingAttributeKind.Table_Ypi);
                 }
-                else if (model.ItemViewModel.WeftYarnFlags1 != WeftYarnFlags.None)
+                else if (model.ItemViewModel.WeftYarnFlags1 != WeftYarnFlags.Empty)
                 {
                     // The additional Ypi items are created fresh on each pick; First throws
                     // InvalidOperationException if the item for the mapped instruction kind is
@@ -105,7 +105,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.PlatingColor
                     TableGlobalStatusHelper.SetTableItemToGlobalStatusAdditive(model.ItemViewModel.Ypi2ViewModel.DataItem,
                         Business.DrawingAttributeKind.Table_Ypi);
                 }
-                else if (model.ItemViewModel.WeftYarnFlags2 != WeftYarnFlags.None)
+                else if (model.ItemViewModel.WeftYarnFlags2 != WeftYarnFlags.Empty)
                 {
                     var ypiAdditional = PatternProjectDataViewModel.ControlDataYpiAdditionalViewModel.CreateNewEditableItems();
                     IControlDataItemYpiAdditionalViewModel item;
@@ -162,7 +162,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.PlatingColor
                     TableGlobalStatusHelper.SetTableItemToGlobalStatusAdditive(model.ItemViewModel.Ypi3ViewModel.DataItem,
                         Business.DrawingAttributeKind.Table_Ypi);
                 }
-                else if (model.ItemViewModel.WeftYarnFlags3 != WeftYarnFlags.None)
+                else if (model.ItemViewModel.WeftYarnFlags3 != WeftYarnFlags.Empty)
                 {
                     var ypiAdditional = PatternProjectDataViewModel.ControlDataYpiAdditionalViewModel.CreateNewEditableItems();
                     IControlDataItemYpiAdditionalViewModel item;

@@ -34,7 +34,7 @@ public partial class TablePlatingColorControlViewModel : TableBaseControlViewMod
       // hook attribute.
       if (tableItemPlatingColorWrapperViewModel.ItemViewModel.Ypi4Key.Key != Key16.Empty.Key)
         TableGlobalStatusHelper.SetTableItemToGlobalStatusAdditive(tableItemPlatingColorWrapperViewModel.ItemViewModel.Ypi4ViewModel.DataItem, new DrawingAttributeKind?(DrawingAttributeKind.CarriageHookOod));
-      else if (tableItemPlatingColorWrapperViewModel.ItemViewModel.WeftYarnFlags4 != WeftYarnFlags.None)
+      else if (tableItemPlatingColorWrapperViewModel.ItemViewModel.WeftYarnFlags4 != WeftYarnFlags.Empty)
       {
         // A fresh set of editable items is created on each pick; the lookups below select from it
         // by instruction kind, not by position.
@@ -114,7 +114,7 @@ public partial class TablePlatingColorControlViewModel : TableBaseControlViewMod
       // A non-empty slot 5 instruction key wins over its weft yarn flags.
       if (tableItemPlatingColorWrapperViewModel.ItemViewModel.Ypi5Key.Key != Key16.Empty.Key)
         TableGlobalStatusHelper.SetTableItemToGlobalStatusAdditive(tableItemPlatingColorWrapperViewModel.ItemViewModel.Ypi5ViewModel.DataItem, new DrawingAttributeKind?(DrawingAttributeKind.CarriageHookOod));
-      else if (tableItemPlatingColorWrapperViewModel.ItemViewModel.WeftYarnFlags5 != WeftYarnFlags.None)
+      else if (tableItemPlatingColorWrapperViewModel.ItemViewModel.WeftYarnFlags5 != WeftYarnFlags.Empty)
       {
         // A fresh set of editable items is created on each pick.
         IEnumerable<IControlDataItemYpiAdditionalViewModel> editableItems = PatternProjectDataViewModel.ControlDataYpiAdditionalViewModel.CreateNewEditableItems();
@@ -187,7 +187,7 @@ public partial class TablePlatingColorControlViewModel : TableBaseControlViewMod
       // A non-empty slot 6 instruction key wins over its weft yarn flags.
       if (tableItemPlatingColorWrapperViewModel.ItemViewModel.Ypi6Key.Key != Key16.Empty.Key)
         TableGlobalStatusHelper.SetTableItemToGlobalStatusAdditive(tableItemPlatingColorWrapperViewModel.ItemViewModel.Ypi6ViewModel.DataItem, new DrawingAttributeKind?(DrawingAttributeKind.CarriageHookOod));
-      else if (tableItemPlatingColorWrapperViewModel.ItemViewModel.WeftYarnFlags6 != WeftYarnFlags.None)
+      else if (tableItemPlatingColorWrapperViewModel.ItemViewModel.WeftYarnFlags6 != WeftYarnFlags.Empty)
       {
         // A fresh set of editable items is created on each pick.
         IEnumerable<IControlDataItemYpiAdditionalViewModel> editableItems = PatternProjectDataViewModel.ControlDataYpiAdditionalViewModel.CreateNewEditableItems();

@@ -73,7 +73,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.PlatingColor
                     {
                         TableGlobalStatusHelper.SetTableItemToGlobalStatusAdditive(wrapperViewModel.ItemViewModel.Ypi7ViewModel.DataItem, DrawingAttributeKind.PlatingColorYpi);
                     }
-                    else if (wrapperViewModel.ItemViewModel.WeftYarnFlags7 != WeftYarnFlags.None)
+                    else if (wrapperViewModel.ItemViewModel.WeftYarnFlags7 != WeftYarnFlags.Empty)
                     {
                         // When there is no instruction key, a fresh set of editable additional
                         // items is built, and the one matching the flag supplies the control data.
@@ -144,7 +144,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.PlatingColor
                     {
                         TableGlobalStatusHelper.SetTableItemToGlobalStatusAdditive(wrapperViewModel.ItemViewModel.Ypi8ViewModel.DataItem, DrawingAttributeKind.PlatingColorYpi);
                     }
-                    else if (wrapperViewModel.ItemViewModel.WeftYarnFlags8 != WeftYarnFlags.None)
+                    else if (wrapperViewModel.ItemViewModel.WeftYarnFlags8 != WeftYarnFlags.Empty)
                     {
                         IEnumerable<IControlDataItemYpiAdditionalViewModel> ctItems =
                             PatternProjectDataViewModel.ControlDataYpiAdditionalViewModel.CreateNewEditableItems();

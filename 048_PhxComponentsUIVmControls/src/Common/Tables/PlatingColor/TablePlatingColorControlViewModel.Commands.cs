@@ -45,35 +45,35 @@ public partial class TablePlatingColorControlViewModel
                         przGroup.WeftYarnFlags1 = obj.Item1.Value;
                         // A weft-yarn flag and a YPI entry don't share a slot. Setting any flag
                         // other than None clears that slot's YPI key, while None keeps it.
-                        if (obj.Item1.Value != WeftYarnFlags.None) przGroup.Ypi1Key = Key16.Empty;
+                        if (obj.Item1.Value != WeftYarnFlags.Empty) przGroup.Ypi1Key = Key16.Empty;
                         break;
                     case 2:
                         przGroup.WeftYarnFlags2 = obj.Item1.Value;
-                        if (obj.Item1.Value != WeftYarnFlags.None) przGroup.Ypi2Key = Key16.Empty;
+                        if (obj.Item1.Value != WeftYarnFlags.Empty) przGroup.Ypi2Key = Key16.Empty;
                         break;
                     case 3:
                         przGroup.WeftYarnFlags3 = obj.Item1.Value;
-                        if (obj.Item1.Value != WeftYarnFlags.None) przGroup.Ypi3Key = Key16.Empty;
+                        if (obj.Item1.Value != WeftYarnFlags.Empty) przGroup.Ypi3Key = Key16.Empty;
                         break;
                     case 4:
                         przGroup.WeftYarnFlags4 = obj.Item1.Value;
-                        if (obj.Item1.Value != WeftYarnFlags.None) przGroup.Ypi4Key = Key16.Empty;
+                        if (obj.Item1.Value != WeftYarnFlags.Empty) przGroup.Ypi4Key = Key16.Empty;
                         break;
                     case 5:
                         przGroup.WeftYarnFlags5 = obj.Item1.Value;
-                        if (obj.Item1.Value != WeftYarnFlags.None) przGroup.Ypi5Key = Key16.Empty;
+                        if (obj.Item1.Value != WeftYarnFlags.Empty) przGroup.Ypi5Key = Key16.Empty;
                         break;
                     case 6:
                         przGroup.WeftYarnFlags6 = obj.Item1.Value;
-                        if (obj.Item1.Value != WeftYarnFlags.None) przGroup.Ypi6Key = Key16.Empty;
+                        if (obj.Item1.Value != WeftYarnFlags.Empty) przGroup.Ypi6Key = Key16.Empty;
                         break;
                     case 7:
                         przGroup.WeftYarnFlags7 = obj.Item1.Value;
-                        if (obj.Item1.Value != WeftYarnFlags.None) przGroup.Ypi7Key = Key16.Empty;
+                        if (obj.Item1.Value != WeftYarnFlags.Empty) przGroup.Ypi7Key = Key16.Empty;
                         break;
                     case 8:
                         przGroup.WeftYarnFlags8 = obj.Item1.Value;
-                        if (obj.Item1.Value != WeftYarnFlags.None) przGroup.Ypi8Key = Key16.Empty;
+                        if (obj.Item1.Value != WeftYarnFlags.Empty) przGroup.Ypi8Key = Key16.Empty;
                         break;
                 }
 
@@ -253,14 +253,14 @@ public partial class TablePlatingColorControlViewModel
                 // with the slots.
                 wrapper.ItemViewModel.PresserFootType = null;
 
-                wrapper.ItemViewModel.WeftYarnFlags1 = WeftYarnFlags.None;
-                wrapper.ItemViewModel.WeftYarnFlags2 = WeftYarnFlags.None;
-                wrapper.ItemViewModel.WeftYarnFlags3 = WeftYarnFlags.None;
-                wrapper.ItemViewModel.WeftYarnFlags4 = WeftYarnFlags.None;
-                wrapper.ItemViewModel.WeftYarnFlags5 = WeftYarnFlags.None;
-                wrapper.ItemViewModel.WeftYarnFlags6 = WeftYarnFlags.None;
-                wrapper.ItemViewModel.WeftYarnFlags7 = WeftYarnFlags.None;
-                wrapper.ItemViewModel.WeftYarnFlags8 = WeftYarnFlags.None;
+                wrapper.ItemViewModel.WeftYarnFlags1 = WeftYarnFlags.Empty;
+                wrapper.ItemViewModel.WeftYarnFlags2 = WeftYarnFlags.Empty;
+                wrapper.ItemViewModel.WeftYarnFlags3 = WeftYarnFlags.Empty;
+                wrapper.ItemViewModel.WeftYarnFlags4 = WeftYarnFlags.Empty;
+                wrapper.ItemViewModel.WeftYarnFlags5 = WeftYarnFlags.Empty;
+                wrapper.ItemViewModel.WeftYarnFlags6 = WeftYarnFlags.Empty;
+                wrapper.ItemViewModel.WeftYarnFlags7 = WeftYarnFlags.Empty;
+                wrapper.ItemViewModel.WeftYarnFlags8 = WeftYarnFlags.Empty;
             }
         }
     }
@@ -303,14 +303,14 @@ public partial class TablePlatingColorControlViewModel
 
                 wrapper.ItemViewModel.PresserFootType = null;
 
-                wrapper.ItemViewModel.WeftYarnFlags1 = WeftYarnFlags.None;
-                wrapper.ItemViewModel.WeftYarnFlags2 = WeftYarnFlags.None;
-                wrapper.ItemViewModel.WeftYarnFlags3 = WeftYarnFlags.None;
-                wrapper.ItemViewModel.WeftYarnFlags4 = WeftYarnFlags.None;
-                wrapper.ItemViewModel.WeftYarnFlags5 = WeftYarnFlags.None;
-                wrapper.ItemViewModel.WeftYarnFlags6 = WeftYarnFlags.None;
-                wrapper.ItemViewModel.WeftYarnFlags7 = WeftYarnFlags.None;
-                wrapper.ItemViewModel.WeftYarnFlags8 = WeftYarnFlags.None;
+                wrapper.ItemViewModel.WeftYarnFlags1 = WeftYarnFlags.Empty;
+                wrapper.ItemViewModel.WeftYarnFlags2 = WeftYarnFlags.Empty;
+                wrapper.ItemViewModel.WeftYarnFlags3 = WeftYarnFlags.Empty;
+                wrapper.ItemViewModel.WeftYarnFlags4 = WeftYarnFlags.Empty;
+                wrapper.ItemViewModel.WeftYarnFlags5 = WeftYarnFlags.Empty;
+                wrapper.ItemViewModel.WeftYarnFlags6 = WeftYarnFlags.Empty;
+                wrapper.ItemViewModel.WeftYarnFlags7 = WeftYarnFlags.Empty;
+                wrapper.ItemViewModel.WeftYarnFlags8 = WeftYarnFlags.Empty;
             }
         }
     }
@@ -344,7 +344,7 @@ public partial class TablePlatingColorControlViewModel
                             case PlatingColorColumns.Color1:
                                 wrapper.ItemViewModel.Color1Key = Key16.Empty;
                                 wrapper.ItemViewModel.Ypi1Key = Key16.Empty;
-                                wrapper.ItemViewModel.WeftYarnFlags1 = WeftYarnFlags.None;
+                                wrapper.ItemViewModel.WeftYarnFlags1 = WeftYarnFlags.Empty;
                                 // Clearing any single colour slot also clears the row-wide presser
                                 // foot type.
                                 wrapper.ItemViewModel.PresserFootType = null;
@@ -352,43 +352,43 @@ public partial class TablePlatingColorControlViewModel
                             case PlatingColorColumns.Color2:
                                 wrapper.ItemViewModel.Color2Key = Key16.Empty;
                                 wrapper.ItemViewModel.Ypi2Key = Key16.Empty;
-                                wrapper.ItemViewModel.WeftYarnFlags2 = WeftYarnFlags.None;
+                                wrapper.ItemViewModel.WeftYarnFlags2 = WeftYarnFlags.Empty;
                                 wrapper.ItemViewModel.PresserFootType = null;
                                 break;
                             case PlatingColorColumns.Color3:
                                 wrapper.ItemViewModel.Color3Key = Key16.Empty;
                                 wrapper.ItemViewModel.Ypi3Key = Key16.Empty;
-                                wrapper.ItemViewModel.WeftYarnFlags3 = WeftYarnFlags.None;
+                                wrapper.ItemViewModel.WeftYarnFlags3 = WeftYarnFlags.Empty;
                                 wrapper.ItemViewModel.PresserFootType = null;
                                 break;
                             case PlatingColorColumns.Color4:
                                 wrapper.ItemViewModel.Color4Key = Key16.Empty;
                                 wrapper.ItemViewModel.Ypi4Key = Key16.Empty;
-                                wrapper.ItemViewModel.WeftYarnFlags4 = WeftYarnFlags.None;
+                                wrapper.ItemViewModel.WeftYarnFlags4 = WeftYarnFlags.Empty;
                                 wrapper.ItemViewModel.PresserFootType = null;
                                 break;
                             case PlatingColorColumns.Color5:
                                 wrapper.ItemViewModel.Color5Key = Key16.Empty;
                                 wrapper.ItemViewModel.Ypi5Key = Key16.Empty;
-                                wrapper.ItemViewModel.WeftYarnFlags5 = WeftYarnFlags.None;
+                                wrapper.ItemViewModel.WeftYarnFlags5 = WeftYarnFlags.Empty;
                                 wrapper.ItemViewModel.PresserFootType = null;
                                 break;
                             case PlatingColorColumns.Color6:
                                 wrapper.ItemViewModel.Color6Key = Key16.Empty;
                                 wrapper.ItemViewModel.Ypi6Key = Key16.Empty;
-                                wrapper.ItemViewModel.WeftYarnFlags6 = WeftYarnFlags.None;
+                                wrapper.ItemViewModel.WeftYarnFlags6 = WeftYarnFlags.Empty;
                                 wrapper.ItemViewModel.PresserFootType = null;
                                 break;
                             case PlatingColorColumns.Color7:
                                 wrapper.ItemViewModel.Color7Key = Key16.Empty;
                                 wrapper.ItemViewModel.Ypi7Key = Key16.Empty;
-                                wrapper.ItemViewModel.WeftYarnFlags7 = WeftYarnFlags.None;
+                                wrapper.ItemViewModel.WeftYarnFlags7 = WeftYarnFlags.Empty;
                                 wrapper.ItemViewModel.PresserFootType = null;
                                 break;
                             case PlatingColorColumns.Color8:
                                 wrapper.ItemViewModel.Color8Key = Key16.Empty;
                                 wrapper.ItemViewModel.Ypi8Key = Key16.Empty;
-                                wrapper.ItemViewModel.WeftYarnFlags8 = WeftYarnFlags.None;
+                                wrapper.ItemViewModel.WeftYarnFlags8 = WeftYarnFlags.Empty;
                                 wrapper.ItemViewModel.PresserFootType = null;
                                 break;
                         }
