@@ -463,7 +463,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                 shape.AddSingleShape(singleShapeData);
 
                 IShapeElementData shapeElement = singleShapeData.CreateBaseShapeElement();
-                shapeElement.ShapeElementType = ShapeElementType.BaseShape;
+                shapeElement.ShapeElementType = ShapeElementType.Base;
                 shapeElement.GeometryMirrorType = MirrorKind.NoMirror;
                 shapeElement.IsClockwiseTurningForLeftLines = true;
                 shapeElement.IsClockwiseTurningForRightLines = false;

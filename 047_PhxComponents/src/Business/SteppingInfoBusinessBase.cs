@@ -345,7 +345,7 @@ internal abstract class SteppingInfoBusinessBase : ISteppingInfoBusinessBase, IS
         var shapeElementData = shapeLine.ShapeElementDataViewModel.ShapeElementData;
 
         StringBuilder halfName = new StringBuilder();
-        if (shapeElementData.ShapeElementType == ShapeElementType.BaseShape)
+        if (shapeElementData.ShapeElementType == ShapeElementType.Base)
         {
             if (insideVNeck)
             {
@@ -563,7 +563,7 @@ internal abstract class SteppingInfoBusinessBase : ISteppingInfoBusinessBase, IS
 
     public string GetTotalWidth(IShapeElementDataViewModel shapeElementDataViewModel)
     {
-        if (shapeElementDataViewModel.ShapeElementType != ShapeElementType.BaseShape)
+        if (shapeElementDataViewModel.ShapeElementType != ShapeElementType.Base)
         {
             return string.Empty;
         }
@@ -637,7 +637,7 @@ internal abstract class SteppingInfoBusinessBase : ISteppingInfoBusinessBase, IS
 
     public string GetTotalHeight(IShapeElementDataViewModel shapeElementDataViewModel)
     {
-        if (shapeElementDataViewModel.ShapeElementType != ShapeElementType.BaseShape)
+        if (shapeElementDataViewModel.ShapeElementType != ShapeElementType.Base)
         {
             return string.Empty;
         }

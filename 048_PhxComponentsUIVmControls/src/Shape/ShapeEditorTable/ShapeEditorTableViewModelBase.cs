@@ -196,7 +196,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeEditorTable
             // First throws if the collection has no base element, so every single shape must
             // contain one. The field is set directly so the global selection is not overwritten
             // here.
-            selectedShapeElementDataViewModel = SingleShapeDataViewModel.ShapeElementCollection.First(itm => itm.ShapeElementType == ShapeElementType.BaseShapeElement);
+            selectedShapeElementDataViewModel = SingleShapeDataViewModel.ShapeElementCollection.First(itm => itm.ShapeElementType == ShapeElementType.Base);
 
             // build viewmodel for shapeline columns
             if (TableShapeLineControlViewModelLineShape == null)
@@ -274,14 +274,14 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeEditorTable
         private Boolean OnDeleteShapeElementCommand_CanExecute(ShapeElementWrapperViewModel parameter)
         {
             // Throws if the parameter is null, unlike the rename and properties checks.
-            return !parameter.ShapeElementDataViewModel.ShapeElementType.Equals(ShapeElementType.BaseShapeElement);
+            return !parameter.ShapeElementDataViewModel.ShapeElementType.Equals(ShapeElementType.Base);
         }
 
         private void OnDeleteShapeElementCommandExecute(ShapeElementWrapperViewModel shapeElementItem)
         {
             // Repeats the CanExecute rule for calls that bypass CanExecute, and tells the user
             // instead of deleting silently.
-            if (shapeElementItem.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.BaseShapeElement)
+            if (shapeElementItem.ShapeElementDataViewModel.ShapeElementType == ShapeElementType.Base)
             {
                 PhxMessageBox.Show(Translation["ShapeEditorControlViewModel_Message_ItIsNotAllowedToDeleteTheBaseShapeElement"].ToString());
             }
@@ -300,7 +300,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeEditorTable
 
         private Boolean OnOpenShapeElementPropertiesCommandCanExecute(ShapeElementWrapperViewModel obj)
         {
-            return (obj?.ShapeElementDataViewModel != null) && (obj.ShapeElementDataViewModel.ShapeElementType != ShapeElementType.BaseShapeElement);
+            return (obj?.ShapeElementDataViewModel != null) && (obj.ShapeElementDataViewModel.ShapeElementType != ShapeElementType.Base);
         }
 
         private void OnOpenShapeElementPropertiesCommandExecute(ShapeElementWrapperViewModel shapeElementWrapperViewModel)
@@ -312,7 +312,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeEditorTable
 
         private Boolean OnRenameShapeElementCommandCanExecute(ShapeElementWrapperViewModel obj)
         {
-            return (obj?.ShapeElementDataViewModel != null) && (obj.ShapeElementDataViewModel.ShapeElementType != ShapeElementType.BaseShapeElement);
+            return (obj?.ShapeElementDataViewModel != null) && (obj.ShapeElementDataViewModel.ShapeElementType != ShapeElementType.Base);
         }
 
         private void OnRenameShapeElementCommandExecute(ShapeElementWrapperViewModel shapeElementWrapperViewModel)
@@ -340,7 +340,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeEditorTable
                             }
                             else
                             {
-                                isSelected = itm.ShapeElementType == ShapeElementType.BaseShapeElement;
+                                isSelected = itm.ShapeElementType == ShapeElementType.Base;
                             }
 
                             var wrapperViewModel = new ShapeElementWrapperViewModel(this, itm) { IsSelected = isSelected };

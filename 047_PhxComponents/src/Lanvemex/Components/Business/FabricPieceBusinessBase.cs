@@ -63,7 +63,7 @@ namespace Phx.Components.Business
         /// </summary>
         public void RemoveShapeElement(IShapeElementDataViewModel shapeElementDataViewModel)
         {
-            if (shapeElementDataViewModel.ShapeElementType == ShapeElementType.BaseShape)
+            if (shapeElementDataViewModel.ShapeElementType == ShapeElementType.Base)
             {
                 throw new Exception("Bad type to remove! (base element not allowed to remove)");
             }

@@ -167,13 +167,13 @@ public partial class GksSingleShapeViewModel : ViewModelBase, ISelectable, IActi
 
         var originViewModels = new List<OriginShapeMarkViewModelBase>();
 
-        var baseShapeElement = SingleShapeDataViewModel.ShapeElementCollection.FirstOrDefault(m => m.ShapeElementType.Equals(ShapeElementType.BaseElement));
+        var baseShapeElement = SingleShapeDataViewModel.ShapeElementCollection.FirstOrDefault(m => m.ShapeElementType.Equals(ShapeElementType.Base));
         if (baseShapeElement != null)
         {
             originViewModels.Add(new OriginShapeMarkViewModelOfBaseShapeElement(this, baseShapeElement));
         }
 
-        foreach (var shapeElement in SingleShapeDataViewModel.ShapeElementCollection.Where(m => !m.ShapeElementType.Equals(ShapeElementType.BaseElement)))
+        foreach (var shapeElement in SingleShapeDataViewModel.ShapeElementCollection.Where(m => !m.ShapeElementType.Equals(ShapeElementType.Base)))
         {
             // Under grading, an added element gets an origin mark only if it has both a left-half
             // and a right-half line. Elements with only one half are skipped.
@@ -251,9 +251,9 @@ public partial class GksSingleShapeViewModel : ViewModelBase, ISelectable, IActi
         // right half mirrors them. Otherwise every base-element point is used.
         var mainShapeLinePoints = SingleShapeDataViewModel.BaseShapeElementDataViewModel.GeometryMirrorType == MirrorKind.Vertical
             ? MainShapeLinePointViewModelsOfAllShapeElements
-                .Where(m => m.IsCurrentPointLocationLeftHalf && m.TableItemShapeLineViewModel.ShapeElementDataViewModel.ShapeElementType.Equals(ShapeElementType.BaseElement)).ToList()
+                .Where(m => m.IsCurrentPointLocationLeftHalf && m.TableItemShapeLineViewModel.ShapeElementDataViewModel.ShapeElementType.Equals(ShapeElementType.Base)).ToList()
             : MainShapeLinePointViewModelsOfAllShapeElements
-                .Where(m => m.TableItemShapeLineViewModel.ShapeElementDataViewModel.ShapeElementType.Equals(ShapeElementType.BaseElement)).ToList();
+                .Where(m => m.TableItemShapeLineViewModel.ShapeElementDataViewModel.ShapeElementType.Equals(ShapeElementType.Base)).ToList();
 
         // If there are no origin marks, the grading point passed here is null.
         CreateVerticalControlDimensionsOfShapeElement(mainShapeLinePoints, OriginShapeMarkViewModels.FirstOrDefault()?.TableItemGradingPointViewModel);
