@@ -376,7 +376,7 @@ namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
     /// </summary>
     private static string GetIconResourceKeyOfYcPresetInstruction(IControlDataYcPreset ycPreset)
     {
-      if (ycPreset.ClampInstruction is not ClampInstruction.None)
+      if (ycPreset.ClampInstruction is not ClampInstruction.Undefined)
       {
         if (ycPreset.ClampInstruction is ClampInstruction.ClampImmediate)
         {
@@ -412,7 +412,7 @@ namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
         return "StateError16";
       }
 
-      if (ycPreset.ClampOpenInstruction is not ClampInstruction.None)
+      if (ycPreset.ClampOpenInstruction is not ClampInstruction.Undefined)
       {
         if (ycPreset.ClampOpenInstruction is ClampInstruction.CdClampOpenImmediate)
         {

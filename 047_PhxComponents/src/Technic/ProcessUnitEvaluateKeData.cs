@@ -362,7 +362,7 @@ public class ProcessUnitEvaluateKeData : ProcessUnitTechnicBase, IProcessUnitEva
                     }
                     // Clamp settings come from modules only when the row preset is automatic or
                     // its clamp is Unknown, and only when the module gives a known clamp.
-                    if ((current.IsAuto || current.ClampInstruction == ClampInstruction.Unknown) && ycPreset.ClampInstruction.HasValue && ycPreset.ClampInstruction != ClampInstruction.Unknown) {
+                    if ((current.IsAuto || current.ClampInstruction == ClampInstruction.Undefined) && ycPreset.ClampInstruction.HasValue && ycPreset.ClampInstruction != ClampInstruction.Undefined) {
                         ycClamp.clampEnum = ycPreset.ClampInstruction.Value;
                         // ClampOffsetRows is assumed to have a value whenever ClampInstruction has
                         // one.
@@ -373,7 +373,7 @@ public class ProcessUnitEvaluateKeData : ProcessUnitTechnicBase, IProcessUnitEva
                             ycClamps[ycClamp] += count;
                         }
                     }
-                    if ((current.IsAuto || current.ClampOpenInstruction == ClampInstruction.Unknown) && ycPreset.ClampOpenInstruction.HasValue && ycPreset.ClampOpenInstruction != ClampInstruction.Unknown) {
+                    if ((current.IsAuto || current.ClampOpenInstruction == ClampInstruction.Undefined) && ycPreset.ClampOpenInstruction.HasValue && ycPreset.ClampOpenInstruction != ClampInstruction.Undefined) {
                         ycClampOpen.clampOpenEnum = ycPreset.ClampOpenInstruction.Value;
                         ycClampOpen.clampOpenOffset = ycPreset.ClampOpenOffsetRows!.Value;
                         if (!ycClampOpens.ContainsKey(ycClampOpen)) {

@@ -1441,7 +1441,7 @@ namespace Phx.Components.Technic
                             yarnCarrier.Clamp == ClampInstruction.ToPositionClampPos_8 ||
                             yarnCarrier.Clamp == ClampInstruction.ToPositionClampPos_10)
                         {
-                            yarnCarrier.Clamp = ClampInstruction.None;
+                            yarnCarrier.Clamp = ClampInstruction.Undefined;
                             yarnCarriersChanged = true;
                         }
                     }
@@ -1454,13 +1454,13 @@ namespace Phx.Components.Technic
                     bool ycPresetChanged = false;
                     if (ycPreset.ClampOpenInstruction.HasValue)
                     {
-                        ycPreset.SetClampOpenInstruction(ClampInstruction.None);
+                        ycPreset.SetClampOpenInstruction(ClampInstruction.Undefined);
                         ycPresetChanged = true;
                     }
                     if (ycPreset.ClampInstruction.HasValue &&
                         ycPreset.ClampInstruction.Value == ClampInstruction.ToPositionClampPos_5)
                     {
-                        ycPreset.SetClampInstruction(ClampInstruction.None);
+                        ycPreset.SetClampInstruction(ClampInstruction.Undefined);
                         ycPresetChanged = true;
                     }
                     if (ycPresetChanged)

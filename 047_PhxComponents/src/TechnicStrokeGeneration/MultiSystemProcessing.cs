@@ -416,7 +416,7 @@ internal class MultiSystemProcessing
 							{
 								msRange.MultiSystemYcToClampAtRangeEnd.Add(ycRw.YcColorKey);
 							}
-							ycRw.Clamp = ClampInstruction.None;
+							ycRw.Clamp = ClampInstruction.Undefined;
 						}
 					}
 

@@ -20,7 +20,7 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
             // Only carriers not seen in earlier rows are handled here, and only when this row's
             // preset asks for neither clamping nor opening; the next preset that uses the carrier
             // then decides its clamp state.
-            if (rowsFloatLock.Contains(row) && !ycInUse.Contains(yc.YcColorKey) && controlDataYcPreset.ClampInstruction == ClampInstruction.ClampNo && controlDataYcPreset.ClampOpenInstruction == ClampInstruction.ClampNo)
+            if (rowsFloatLock.Contains(row) && !ycInUse.Contains(yc.YcColorKey) && controlDataYcPreset.ClampInstruction == ClampInstruction.DontClamp && controlDataYcPreset.ClampOpenInstruction == ClampInstruction.DontClamp)
             {
                 // The search begins after the last float-and-lock row and stops at the first row
                 // that uses the same carrier key, or at the end of the pattern.
@@ -45,13 +45,13 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
                 Phx.Components.Data.PatternData.State.IControlDataYcPreset nextPreset = nextRow.GetOrDefault<Phx.Components.Data.PatternData.State.IControlDataYcPreset>(Phx.Components.Data.PatternData.State.ControlDataKind.YcPreset);
                 // An opening instruction on the next preset wins over a clamp instruction; ClampNo
                 // and a missing value both count as no instruction.
-                if (nextPreset.ClampOpenInstruction.HasValue && nextPreset.ClampOpenInstruction != ClampInstruction.ClampNo)
+                if (nextPreset.ClampOpenInstruction.HasValue && nextPreset.ClampOpenInstruction != ClampInstruction.DontClamp)
                 {
                     yc.Clamp = nextPreset.ClampOpenInstruction.Value;
                     yc.ClampOffsetRow = nextPreset.ClampOpenOffsetRows ?? 0;
                     row.Set(Phx.Components.Data.PatternData.State.ControlDataKind.Ycs, (Phx.Components.Data.PatternData.State.IControlDataBaseRw)controlDataYcs);
                 }
-                else if (nextPreset.ClampInstruction.HasValue && nextPreset.ClampInstruction != ClampInstruction.ClampNo)
+                else if (nextPreset.ClampInstruction.HasValue && nextPreset.ClampInstruction != ClampInstruction.DontClamp)
                 {
                     yc.Clamp = nextPreset.ClampInstruction.Value;
                     // Both branches take the offset from ClampOpenOffsetRows, even when the value
@@ -66,7 +66,7 @@ public partial class ProcessUnitClamp : ProcessUnitTechnicBase, IProcessUnitClam
         }
         // Auto or transparent presets, or presets with no clamp, no opening and no border
         // position, leave the carriers unchanged.
-        if (((Phx.Components.Data.PatternData.State.IControlDataBase)controlDataYcPreset).IsAuto || ((Phx.Components.Data.PatternData.State.IControlDataBase)controlDataYcPreset).IsTransparent || (controlDataYcPreset.ClampInstruction == ClampInstruction.ClampNo && controlDataYcPreset.ClampOpenInstruction == ClampInstruction.ClampNo && controlDataYcPreset.YcBorderPos == Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.None))
+        if (((Phx.Components.Data.PatternData.State.IControlDataBase)controlDataYcPreset).IsAuto || ((Phx.Components.Data.PatternData.State.IControlDataBase)controlDataYcPreset).IsTransparent || (controlDataYcPreset.ClampInstruction == ClampInstruction.DontClamp && controlDataYcPreset.ClampOpenInstruction == ClampInstruction.DontClamp && controlDataYcPreset.YcBorderPos == Phx.Components.Data.PatternData.State.IControlDataEnums.YCBorderPos.None))
         {
             return;
         }

@@ -1168,7 +1168,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 								// Each matching block below overwrites item.Value, so the last
 								// applicable one wins. The order is clamp, open, border position,
 								// swing, then exclude-from-combining.
-								if (clampInstruction != ClampInstruction.None)
+								if (clampInstruction != ClampInstruction.Undefined)
 								{
 									IControlDataItemYcPresetViewModel? ycPresetViewModel = searchOrReplaceCategoryViewModel.Items.OfType<IControlDataItemYcPresetViewModel>().FirstOrDefault(x => x.ClampInstruction == clampInstruction);
 									if (ycPresetViewModel != null)
@@ -1180,7 +1180,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Table.Helper
 									item.Value = ycPresetViewModel;
 								}
 
-								if (clampOpenInstruction != ClampInstruction.None)
+								if (clampOpenInstruction != ClampInstruction.Undefined)
 								{
 									IControlDataItemYcPresetViewModel? ycPresetViewModel = searchOrReplaceCategoryViewModel.Items.OfType<IControlDataItemYcPresetViewModel>().FirstOrDefault(x => x.ClampOpenInstruction == clampOpenInstruction);
 									if (ycPresetViewModel != null)

@@ -129,9 +129,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                         case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampAroundPatternStart:
                             hasEditableValue = true;
                             break;
-                        case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampAfterPatternEnd:
+                        case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampOnPatternEnd:
                             break;
-                        case global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp:
+                        case global::Phx.Components.Data.PatternData.State.ClampInstruction.DontClamp:
                             break;
                     }
                 }
@@ -154,9 +154,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                             case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampAroundPatternStart:
                                 hasEditableValue = true;
                                 break;
-                            case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampAfterPatternEnd:
+                            case global::Phx.Components.Data.PatternData.State.ClampInstruction.ClampOnPatternEnd:
                                 break;
-                            case global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp:
+                            case global::Phx.Components.Data.PatternData.State.ClampInstruction.DontClamp:
                                 break;
                         }
                     }
@@ -266,14 +266,14 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
             {
                 if(this.ControlData.ClampInstruction != null)
                 {
-                    if(this.ControlData.ClampInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                    if(this.ControlData.ClampInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DontClamp)
                     {
                         return (this.ClampOffsetRows);
                     }
                 }
                 if (this.ControlData.ClampOpenInstruction != null)
                 {
-                    if (this.ControlData.ClampOpenInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                    if (this.ControlData.ClampOpenInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DontClamp)
                     {
                         return (this.ClampOpenOffsetRows);
                     }
@@ -295,7 +295,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
             {
                 if (this.ControlData.ClampInstruction != null)
                 {
-                    if (this.ControlData.ClampInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                    if (this.ControlData.ClampInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DontClamp)
                     {
                         // Each of these assignments goes through the property setter. That setter
                         // ignores null and unchanged values, refreshes the display text and raises
@@ -305,7 +305,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                 }
                 if (this.ControlData.ClampOpenInstruction != null)
                 {
-                    if (this.ControlData.ClampOpenInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                    if (this.ControlData.ClampOpenInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DontClamp)
                     {
                         ClampOpenOffsetRows = value;
                     }
@@ -333,14 +333,14 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
             {
                 if (this.ControlData.ClampInstruction != null)
                 {
-                    if (this.ControlData.ClampInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                    if (this.ControlData.ClampInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DontClamp)
                     {
                         return (this.ValueRangeMinimumClampOffsetRows);
                     }
                 }
                 if (this.ControlData.ClampOpenInstruction != null)
                 {
-                    if (this.ControlData.ClampOpenInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                    if (this.ControlData.ClampOpenInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DontClamp)
                     {
                         return (this.ValueRangeMinimumClampOpenOffsetRows);
                     }
@@ -365,14 +365,14 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
             {
                 if (this.ControlData.ClampInstruction != null)
                 {
-                    if (this.ControlData.ClampInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                    if (this.ControlData.ClampInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DontClamp)
                     {
                         return (this.ValueRangeMaximumClampOffsetRows);
                     }
                 }
                 if (this.ControlData.ClampOpenInstruction != null)
                 {
-                    if (this.ControlData.ClampOpenInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                    if (this.ControlData.ClampOpenInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DontClamp)
                     {
                         return (this.ValueRangeMaximumClampOpenOffsetRows);
                     }
@@ -722,8 +722,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
             // with default(bool?) means this is a test for not-null.
             if ((this.IsSwing != default(bool?))
                 && (!this.IsExcludeFromCombining.HasValue)
-                && (this.ClampInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
-                && (this.ClampOpenInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                && (this.ClampInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DontClamp)
+                && (this.ClampOpenInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DontClamp)
                 && (this.YcBorderPos == IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp))
             {
                 return true;
@@ -737,8 +737,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
             // DoNotClamp, a null clamp instruction also passes this test.
             if ((!this.IsSwing.HasValue)
                 && (!this.IsExcludeFromCombining.HasValue)
-                && (this.ClampInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
-                && (this.ClampOpenInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                && (this.ClampInstruction != global::Phx.Components.Data.PatternData.State.ClampInstruction.DontClamp)
+                && (this.ClampOpenInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DontClamp)
                 && (this.YcBorderPos == IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp))
             {
                 return true;
@@ -751,8 +751,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
             // Combining case: only the combining exclusion is set, whether true or false.
             if ((this.IsExcludeFromCombining != default(bool?))
                 && (!this.IsSwing.HasValue)
-                && (this.ClampInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
-                && (this.ClampOpenInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                && (this.ClampInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DontClamp)
+                && (this.ClampOpenInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DontClamp)
                 && (this.YcBorderPos == IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp))
             {
                 return true;
@@ -766,8 +766,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
             // is not equal to YCBorderPos_DontClamp, null also passes this test.
             if ((!this.IsSwing.HasValue)
                 && (!this.IsExcludeFromCombining.HasValue)
-                && (this.ClampInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
-                && (this.ClampOpenInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DoNotClamp)
+                && (this.ClampInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DontClamp)
+                && (this.ClampOpenInstruction == global::Phx.Components.Data.PatternData.State.ClampInstruction.DontClamp)
                 && (this.YcBorderPos != IControlDataEnums.YCBorderPos.YCBorderPos_DontClamp))
             {
                 return true;
