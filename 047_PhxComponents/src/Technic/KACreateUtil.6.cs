@@ -694,7 +694,7 @@ namespace Phx.Components.Technic
                         }
                         if ((byte)arsystemModificationFront[aubKeKeyFrontIndex] != 0)
                         {
-                            arsystemModificationFront[aubKeKeyFrontIndex] = SystemModificationKind.OhneSenken;
+                            arsystemModificationFront[aubKeKeyFrontIndex] = SystemModificationKind.NotSunken;
                             isSystemModFront = true;
                         }
                     }
@@ -717,7 +717,7 @@ namespace Phx.Components.Technic
                         }
                         if ((byte)arsystemModificationRear[aubKeKeyRearIndex] != 0)
                         {
-                            arsystemModificationRear[aubKeKeyRearIndex] = SystemModificationKind.OhneSenken;
+                            arsystemModificationRear[aubKeKeyRearIndex] = SystemModificationKind.NotSunken;
                             isSystemModRear = true;
                         }
                     }

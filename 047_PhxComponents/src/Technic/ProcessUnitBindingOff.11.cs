@@ -39,7 +39,7 @@ namespace Phx.Components.Technic
 						needleActions[needle - value] = needleActions[needle];
 						needleActions[needle] = NeedleActionId.Empty;
 						systemModifications[needle - value] = systemModifications[needle];
-						systemModifications[needle] = SystemModificationKind.NONE;
+						systemModifications[needle] = SystemModificationKind.None;
 					}
 					if (colorIndices[needle].Key != 0)
 					{
@@ -64,7 +64,7 @@ namespace Phx.Components.Technic
 						needleActions[needle - value] = needleActions[needle];
 						needleActions[needle] = NeedleActionId.Empty;
 						systemModifications[needle - value] = systemModifications[needle];
-						systemModifications[needle] = SystemModificationKind.NONE;
+						systemModifications[needle] = SystemModificationKind.None;
 					}
 					if (colorIndices[needle].Key != 0)
 					{

@@ -152,7 +152,7 @@ namespace Phx.Components.UI.VmControls.Common.NotSunkenSymbols
                     return;
                 }
                 IDrawingAttributeSystemModificationNeedleData daSystemModification = GetGsSystemModificationNeedleDataDrawingAttribute();
-                daSystemModification.Front = value ? SystemModificationKind.NotSunkenStitch : SystemModificationKind.NotSet;
+                daSystemModification.Front = value ? SystemModificationKind.NotSunken : SystemModificationKind.NotSet;
                 // The backing field is not set here. It updates only when the global attribute
                 // raises Changed and GsChanged reads it back.
                 UpdateGsAttribute(daSystemModification);
@@ -169,7 +169,7 @@ namespace Phx.Components.UI.VmControls.Common.NotSunkenSymbols
                     return;
                 }
                 IDrawingAttributeSystemModificationNeedleData daSystemModification = GetGsSystemModificationNeedleDataDrawingAttribute();
-                daSystemModification.Rear = value ? SystemModificationKind.NotSunkenStitch : SystemModificationKind.NotSet;
+                daSystemModification.Rear = value ? SystemModificationKind.NotSunken : SystemModificationKind.NotSet;
                 UpdateGsAttribute(daSystemModification);
             }
         }
@@ -186,8 +186,8 @@ namespace Phx.Components.UI.VmControls.Common.NotSunkenSymbols
                 // Front and rear are written together. Without Alt the attribute is fresh, so any
                 // devoré marking is replaced.
                 IDrawingAttributeSystemModificationNeedleData daSystemModification = GetGsSystemModificationNeedleDataDrawingAttribute();
-                daSystemModification.Front = value ? SystemModificationKind.NotSunkenStitch : SystemModificationKind.NotSet;
-                daSystemModification.Rear = value ? SystemModificationKind.NotSunkenStitch : SystemModificationKind.NotSet;
+                daSystemModification.Front = value ? SystemModificationKind.NotSunken : SystemModificationKind.NotSet;
+                daSystemModification.Rear = value ? SystemModificationKind.NotSunken : SystemModificationKind.NotSet;
                 UpdateGsAttribute(daSystemModification);
             }
         }
@@ -253,9 +253,9 @@ namespace Phx.Components.UI.VmControls.Common.NotSunkenSymbols
         {
             if (globalStatus.DrawingAttributes.TryGetValue(DrawingAttributeKind.SystemModificationNeedleDraw, out IDrawingAttributeSystemModificationNeedleData daSystemModification))
             {
-                isNotSunkenFrontChecked = daSystemModification.Front == SystemModificationKind.NotSunkenStitch;
-                isNotSunkenRearChecked = daSystemModification.Rear == SystemModificationKind.NotSunkenStitch;
-                isNotSunkenFrontAndRearChecked = daSystemModification.Front == SystemModificationKind.NotSunkenStitch && daSystemModification.Rear == SystemModificationKind.NotSunkenStitch;
+                isNotSunkenFrontChecked = daSystemModification.Front == SystemModificationKind.NotSunken;
+                isNotSunkenRearChecked = daSystemModification.Rear == SystemModificationKind.NotSunken;
+                isNotSunkenFrontAndRearChecked = daSystemModification.Front == SystemModificationKind.NotSunken && daSystemModification.Rear == SystemModificationKind.NotSunken;
                 isNotSunkenDeleteChecked = daSystemModification.DoDelete;
                 // Front holds a single kind, so not-sunken front and devoré front can never both
                 // be true.
