@@ -111,7 +111,7 @@ namespace Phx.Components.Business
                     // A needle counts as inside unless it is both FloatRear and Outside; the break
                     // stops at the first inside needle per row, so only a smaller index than the
                     // current minimum can lower leftInsideMin.
-                    if (frontAction[i] != NeedleActionId.FloatRear || trans[i] != NeedleTransparency.Outside)
+                    if (frontAction[i] != NeedleActionId.FloatRear || trans[i] != NeedleTransparency.OutsideForm)
                     {
                         if (i < leftInsideMin)
                         {
@@ -123,7 +123,7 @@ namespace Phx.Components.Business
                 }
                 for (var i = stateData.NrOfNeedles - 1; i >= 0; i--) // dto.
                 {
-                    if (frontAction[i] != NeedleActionId.FloatRear || trans[i] != NeedleTransparency.Outside)
+                    if (frontAction[i] != NeedleActionId.FloatRear || trans[i] != NeedleTransparency.OutsideForm)
                     {
                         if (i > rightInsideMax)
                         {
@@ -179,7 +179,7 @@ namespace Phx.Components.Business
 
                     // Design states mark outside through transparency and clear the needle
                     // actions; other states mark it through the needle actions.
-                    transp.Fill(0, transp.Length, NeedleTransparency.Outside);
+                    transp.Fill(0, transp.Length, NeedleTransparency.OutsideForm);
                     ci.Fill(0, ci.Length, Key16.Empty);
                     ciTrans.Fill(0, ciTrans.Length, Key16.Empty);
 
@@ -215,9 +215,9 @@ namespace Phx.Components.Business
                 {
                     var transp = row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
                     if (countLeft > 0)
-                        transp.Fill(startLeft, countLeft, NeedleTransparency.Outside);
+                        transp.Fill(startLeft, countLeft, NeedleTransparency.OutsideForm);
                     if (countRight > 0)
-                        transp.Fill(startRight, countRight, NeedleTransparency.Outside);
+                        transp.Fill(startRight, countRight, NeedleTransparency.OutsideForm);
                     row.Set(transp);
                 }
                 else
