@@ -162,17 +162,17 @@ namespace Phx.Components.Business
                     switch (fpStep.FormPieceType)
                     {
                         case KwFormPieceType.FoldedLeft:
-                            singleShapeHandleViewModel.ShapeKind = Data.PatternData.Tables.SingleShapeKind.LeftSleeve;
+                            singleShapeHandleViewModel.ShapeKind = Data.PatternData.Tables.SingleShapeKind.SleeveLeft;
                             singleShapeHandleViewModel.PositionAtBody = SingleShapePositionAtBody.BothSidesBody;
                             break;
 
                         case KwFormPieceType.FoldedRight:
-                            singleShapeHandleViewModel.ShapeKind = Data.PatternData.Tables.SingleShapeKind.RightSleeve;
+                            singleShapeHandleViewModel.ShapeKind = Data.PatternData.Tables.SingleShapeKind.SleeveRight;
                             singleShapeHandleViewModel.PositionAtBody = SingleShapePositionAtBody.BothSidesBody;
                             break;
 
                         case KwFormPieceType.FoldedLeftSingleLayer:
-                            singleShapeHandleViewModel.ShapeKind = Data.PatternData.Tables.SingleShapeKind.LeftSleeve;
+                            singleShapeHandleViewModel.ShapeKind = Data.PatternData.Tables.SingleShapeKind.SleeveLeft;
                             // Layer0 pieces lie outside the body and Layer1 pieces lie inside it.
                             // Both-sides placement applies only to the double-layer folded
                             // sleeves.
@@ -180,7 +180,7 @@ namespace Phx.Components.Business
                             break;
 
                         case KwFormPieceType.FoldedRightSingleLayer:
-                            singleShapeHandleViewModel.ShapeKind = Data.PatternData.Tables.SingleShapeKind.RightSleeve;
+                            singleShapeHandleViewModel.ShapeKind = Data.PatternData.Tables.SingleShapeKind.SleeveRight;
                             singleShapeHandleViewModel.PositionAtBody = (byte)fpStep.KwLayer == 0 ? SingleShapePositionAtBody.OutsideBody : SingleShapePositionAtBody.InsideBody;
                             break;
 

@@ -1131,7 +1131,7 @@ namespace Phx.Components.Business
                 // side, a later shape overwrites the key of an earlier one.
                 shapes.Add(shape.Key, shape);
 
-                if (shape.TableItemFabricPiece.ShapeKind == SingleShapeKind.Body)
+                if (shape.TableItemFabricPiece.ShapeKind == SingleShapeKind.Torso)
                 {
                     if (shape.TableItemFabricPiece.PositionAtBody == SingleShapePositionAtBody.Right)
                     {

@@ -29,7 +29,7 @@ public class SingleShapeKindItemViewModel : StaticRepositoryItem<Data.PatternDat
                 resourceKey = nameof(StringResources.SingleShapeTypeViewModel_Item_ShapeKindNone);
                 break;
 
-            case Data.PatternData.Tables.SingleShapeKind.Body:
+            case Data.PatternData.Tables.SingleShapeKind.Torso:
                 resourceKey = nameof(StringResources.SingleShapeTypeViewModel_Item_ShapeKindBody);
                 break;
 
@@ -41,11 +41,11 @@ public class SingleShapeKindItemViewModel : StaticRepositoryItem<Data.PatternDat
                 resourceKey = nameof(StringResources.SingleShapeTypeViewModel_Item_ShapeKindCollar);
                 break;
 
-            case Data.PatternData.Tables.SingleShapeKind.LeftSleeve:
+            case Data.PatternData.Tables.SingleShapeKind.SleeveLeft:
                 resourceKey = nameof(StringResources.SingleShapeTypeViewModel_Item_ShapeKindLeftSleeve);
                 break;
 
-            case Data.PatternData.Tables.SingleShapeKind.RightSleeve:
+            case Data.PatternData.Tables.SingleShapeKind.SleeveRight:
                 resourceKey = nameof(StringResources.SingleShapeTypeViewModel_Item_ShapeKindRightSleeve);
                 break;
 

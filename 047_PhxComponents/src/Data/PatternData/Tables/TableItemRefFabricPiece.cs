@@ -23,7 +23,7 @@ namespace Phx.Components.Data.PatternData.Tables
         private DataColor itemColor = DataColor.Empty;
         private string name = string.Empty;
         private string description = string.Empty;
-        private SingleShapeKind shapeKind = SingleShapeKind.Body;
+        private SingleShapeKind shapeKind = SingleShapeKind.Torso;
         private SingleShapePositionAtBody positionAtBody;
 
         private UnionKeKeyOrId fillKnittingElementOrNeedleAction;
@@ -861,7 +861,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     // Values equal to the field initialisers are omitted: Body, a count of 1, and
                     // show and print set to true. A reader relies on those initialisers when an
                     // attribute is absent.
-                    if (shapeKind != SingleShapeKind.Body)
+                    if (shapeKind != SingleShapeKind.Torso)
                     {
                         targetNode.SetAttributeValue("t0", shapeKind);
                     }
@@ -1030,7 +1030,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                         shapeKind = SingleShapeKind.None;
                                         break;
                                     case "Body":
-                                        shapeKind = SingleShapeKind.Body;
+                                        shapeKind = SingleShapeKind.Torso;
                                         break;
                                     case "Sleeve":
                                         shapeKind = SingleShapeKind.Sleeve;
@@ -1333,7 +1333,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                         shapeKind = SingleShapeKind.None;
                                         break;
                                     case "Body":
-                                        shapeKind = SingleShapeKind.Body;
+                                        shapeKind = SingleShapeKind.Torso;
                                         break;
                                     case "Sleeve":
                                         shapeKind = SingleShapeKind.Sleeve;
@@ -1606,7 +1606,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                         shapeKind = SingleShapeKind.None;
                                         break;
                                     case "Body":
-                                        shapeKind = SingleShapeKind.Body;
+                                        shapeKind = SingleShapeKind.Torso;
                                         break;
                                     case "Sleeve":
                                         shapeKind = SingleShapeKind.Sleeve;
@@ -1887,7 +1887,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                         shapeKind = SingleShapeKind.None;
                                         break;
                                     case "Body":
-                                        shapeKind = SingleShapeKind.Body;
+                                        shapeKind = SingleShapeKind.Torso;
                                         break;
                                     case "Sleeve":
                                         shapeKind = SingleShapeKind.Sleeve;
