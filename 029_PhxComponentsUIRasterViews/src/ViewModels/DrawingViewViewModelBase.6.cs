@@ -432,7 +432,7 @@ public abstract partial class DrawingViewViewModelBase :
 
         // Marks the element as a copy before saving, so the source stored in the clipboard text,
         // and on the drawing attribute, says Copy. This changes the element object passed in.
-        newPatternElement.MetaData.Source = PatternElementSource.Copy;
+        newPatternElement.MetaData.Source = PatternElementSource.CopyOperation;
 
         // The root element name must match the clipboard format name used below, so the paste side
         // can find and read it.

@@ -1603,7 +1603,7 @@ namespace Phx.Components.Business
             IStorageSchema schema = DependencyInjectionFactory.GetInstance<IStorageSchema>();
             schema.LoadLatestSchema();
 
-            patternElement.MetaData.Source = PatternElementSource.Copy;
+            patternElement.MetaData.Source = PatternElementSource.CopyOperation;
             YElement element = patternElement.PatternProject.Save(schema, new YElement("PatternElement"));
             if (element != null)
             {

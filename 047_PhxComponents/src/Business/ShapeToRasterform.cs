@@ -159,7 +159,7 @@ internal class ShapeToRasterform : IShapeToRasterform
         // rastered there, then copied into the target at the given offset.
         var sourceState = patternProject.PatternElementCollection.CreatePatternElement();
         sourceState.StateData.IsUndoAbility = false;
-        sourceState.MetaData.Source = PatternElementSource.User;
+        sourceState.MetaData.Source = PatternElementSource.UserGenerated;
 
         var shapeToForm = DependencyInjectionFactory.GetInstance<IShapeToForm>();
 

@@ -75,7 +75,7 @@ namespace Phx.Components.Technic
 
             if (!isAutoSelectorProject)
             {
-                if (orgPe.MetaData.Source == PatternElementSource.DiamondPatternElement)
+                if (orgPe.MetaData.Source == PatternElementSource.Diamond)
                 {
                     newPattern.CreateDiamondPatternElement(orgPe.StateData.NrOfNeedles, orgPe.StateData.NrOfRows);
                 }

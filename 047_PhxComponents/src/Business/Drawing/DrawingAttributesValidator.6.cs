@@ -65,7 +65,7 @@ partial class DrawingAttributesValidator : IDrawingAttributesValidator
 						case PatternElementSource.KnittingElement_ControlData:
 							break;
 						case PatternElementSource.Table:
-						case PatternElementSource.User:
+						case PatternElementSource.UserGenerated:
 							returnValue.Add((value.Key, TranslationManager.Translation["DrawingAttributeValidator_KnittingElement_PatternElement"].ToString()));
 							break;
 					}

@@ -105,7 +105,7 @@ namespace Phx.Components.Business.Drawing
                                 // elements are accepted.
                                 switch (peData.MetaData.Source)
                                 {
-                                    case PatternElementSource.User:
+                                    case PatternElementSource.UserGenerated:
                                     case PatternElementSource.Server:
                                         faultyAttributes.Add((attribute.Key, $"{TranslationManager.Translation["DrawingAttributeValidator_KnittingElement_PatternElement"]}"));
                                         break;

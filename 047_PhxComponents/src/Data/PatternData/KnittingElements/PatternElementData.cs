@@ -277,7 +277,7 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
 
       switch (metaData.Source)
       {
-        case PatternElementSource.FormPatternElement:
+        case PatternElementSource.Form:
         case PatternElementSource.NewPrfPatternElement:
           formInfoCenter = new();
           break;
@@ -301,7 +301,7 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
       return;
 
     diamond = null;
-    if (metaData.Source == PatternElementSource.DiamondPatternElement)
+    if (metaData.Source == PatternElementSource.Diamond)
       metaData.Source = PatternElementSource.NewPatternElement;
   }
 
@@ -315,7 +315,7 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
       return;
 
     isChanged = true;
-    if (metaData.Source == PatternElementSource.FormPatternElement)
+    if (metaData.Source == PatternElementSource.Form)
       return;
 
     patternProject.SetModified();
@@ -454,7 +454,7 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
     if (diamond == null)
       diamond = new(this);
 
-    metaData.Source = PatternElementSource.DiamondPatternElement;
+    metaData.Source = PatternElementSource.Diamond;
     metaData.AddModificationToHistory(new ModificationHistoryItem(ModificationHistoryClassification.Created));
   }
 
@@ -503,7 +503,7 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
       else
       {
         clone = patternProject.PatternElementCollection.CreatePatternElement();
-        if (MetaData.Source == PatternElementSource.DiamondPatternElement)
+        if (MetaData.Source == PatternElementSource.Diamond)
           clone.CreateDiamondPatternElement(stateData.NrOfNeedles, stateData.NrOfRows);
         else
           clone.CreatePatternElement(stateData.NrOfNeedles, stateData.NrOfRows);
@@ -942,7 +942,7 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
 
       // Form info is written only for form pattern elements, so a form info center built for a new
       // PRF element is not persisted.
-      if (formInfoCenter != null && metaData.Source == PatternElementSource.FormPatternElement)
+      if (formInfoCenter != null && metaData.Source == PatternElementSource.Form)
       {
         targetNode.Add(formInfoCenter.Save(schema, new("n4")));
       }
@@ -973,7 +973,7 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
 
       // Diamond data is written only while the source is still DiamondPatternElement; an element
       // whose source was changed drops its diamond node on save.
-      if (diamond != null && metaData.Source == PatternElementSource.DiamondPatternElement)
+      if (diamond != null && metaData.Source == PatternElementSource.Diamond)
       {
         var data = diamond.Save(schema, new("n9"));
         targetNode.Add(data);
