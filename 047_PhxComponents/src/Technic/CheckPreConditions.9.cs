@@ -130,7 +130,7 @@ namespace Phx.Components.Technic
                         {
                             // A cast-off without allocation neither starts nor ends a run; only a
                             // different needle action resets it.
-                            if (fNeedleAllocationBuffer[i] != NeedleAllocationId.NoAllocation)
+                            if (fNeedleAllocationBuffer[i] != NeedleAllocationId.Empty)
                             {
                                 if (tracker[i] >= 0)
                                 {
@@ -170,7 +170,7 @@ namespace Phx.Components.Technic
                     {
                         if (rNeedleActionBuffer[i] == NeedleActionId.CastOff)
                         {
-                            if (rNeedleAllocationBuffer[i] != NeedleAllocationId.NoAllocation)
+                            if (rNeedleAllocationBuffer[i] != NeedleAllocationId.Empty)
                             {
                                 if (trackerR[i] >= 0)
                                 {

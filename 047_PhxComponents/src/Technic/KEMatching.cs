@@ -99,8 +99,8 @@ namespace Phx.Components.Technic
                 // have the same length.
                 for (int i = 0; i < allocationFrontRw.Length; i++)
                 {
-                    allocationFrontRw[i] = NeedleAllocationId.NotAlloc;
-                    allocationRearRw[i] = NeedleAllocationId.NotAlloc;
+                    allocationFrontRw[i] = NeedleAllocationId.Empty;
+                    allocationRearRw[i] = NeedleAllocationId.Empty;
                 }
             }
 
@@ -406,8 +406,8 @@ namespace Phx.Components.Technic
             {
                 for (int i = 0; i < allocationFrontRw.Length; i++)
                 {
-                    allocationFrontRw[i] = NeedleAllocationId.NotAlloc;
-                    allocationRearRw[i] = NeedleAllocationId.NotAlloc;
+                    allocationFrontRw[i] = NeedleAllocationId.Empty;
+                    allocationRearRw[i] = NeedleAllocationId.Empty;
                 }
             }
 
@@ -771,35 +771,35 @@ namespace Phx.Components.Technic
             // symbol not listed here never matches.
             if (symbolIdKe == SymbolId.CDOUBLE)
             {
-                if (allocIdFrontPattern != NeedleAllocationId.NotAlloc && allocIdRearPattern != NeedleAllocationId.NotAlloc)
+                if (allocIdFrontPattern != NeedleAllocationId.Empty && allocIdRearPattern != NeedleAllocationId.Empty)
                 {
                     return true;
                 }
             }
             else if (symbolIdKe == SymbolId.CFRONT)
             {
-                if (allocIdFrontPattern != NeedleAllocationId.NotAlloc)
+                if (allocIdFrontPattern != NeedleAllocationId.Empty)
                 {
                     return true;
                 }
             }
             else if (symbolIdKe == SymbolId.CFRONTBUTNOTREAR)
             {
-                if (allocIdFrontPattern != NeedleAllocationId.NotAlloc && allocIdRearPattern == NeedleAllocationId.NotAlloc)
+                if (allocIdFrontPattern != NeedleAllocationId.Empty && allocIdRearPattern == NeedleAllocationId.Empty)
                 {
                     return true;
                 }
             }
             else if (symbolIdKe == SymbolId.CREAR)
             {
-                if (allocIdRearPattern != NeedleAllocationId.NotAlloc)
+                if (allocIdRearPattern != NeedleAllocationId.Empty)
                 {
                     return true;
                 }
             }
             else if (symbolIdKe == SymbolId.CFREEREAR)
             {
-                if (allocIdRearPattern == NeedleAllocationId.NotAlloc)
+                if (allocIdRearPattern == NeedleAllocationId.Empty)
                 {
                     return true;
                 }
@@ -811,14 +811,14 @@ namespace Phx.Components.Technic
             }
             else if (symbolIdKe == SymbolId.CREARBUTNOTFRONT)
             {
-                if (allocIdFrontPattern == NeedleAllocationId.NotAlloc && allocIdRearPattern != NeedleAllocationId.NotAlloc)
+                if (allocIdFrontPattern == NeedleAllocationId.Empty && allocIdRearPattern != NeedleAllocationId.Empty)
                 {
                     return true;
                 }
             }
             else if (symbolIdKe == SymbolId.CNOTFRONT)
             {
-                if (allocIdFrontPattern == NeedleAllocationId.NotAlloc)
+                if (allocIdFrontPattern == NeedleAllocationId.Empty)
                 {
                     return true;
                 }
@@ -826,7 +826,7 @@ namespace Phx.Components.Technic
             else if (symbolIdKe == SymbolId.CNOTREAR)
             {
                 // CNOTREAR requires both beds to be unallocated.
-                if (allocIdFrontPattern == NeedleAllocationId.NotAlloc && allocIdRearPattern == NeedleAllocationId.NotAlloc)
+                if (allocIdFrontPattern == NeedleAllocationId.Empty && allocIdRearPattern == NeedleAllocationId.Empty)
                 {
                     return true;
                 }

@@ -30,7 +30,7 @@ namespace Phx.Components.Data.Vectors
             DrawingGroup drawingGroup = new DrawingGroup();
             
             //fist layer. symbols
-            if (needleAllocationFront != NeedleAllocationId.None)
+            if (needleAllocationFront != NeedleAllocationId.Empty)
             {
                 Geometry myGeometry;
 
@@ -90,7 +90,7 @@ namespace Phx.Components.Data.Vectors
                 drawingGroup.Children.Add(drawing2);
             }
 
-            if (needleAllocationRear != NeedleAllocationId.None)
+            if (needleAllocationRear != NeedleAllocationId.Empty)
             {
                 Geometry myGeometry;
 
@@ -144,7 +144,7 @@ namespace Phx.Components.Data.Vectors
 
             //Aux symbols
 
-            if (needleAllocationAuxFront != NeedleAllocationId.None)
+            if (needleAllocationAuxFront != NeedleAllocationId.Empty)
             {
                 Geometry myGeometry;
 
@@ -194,7 +194,7 @@ namespace Phx.Components.Data.Vectors
                 drawingGroup.Children.Add(drawing1);
             }
 
-            if (needleAllocationAuxRear != NeedleAllocationId.None)
+            if (needleAllocationAuxRear != NeedleAllocationId.Empty)
             {
                 Geometry myGeometry;
 
