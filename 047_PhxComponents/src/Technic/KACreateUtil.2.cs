@@ -529,11 +529,11 @@ namespace Phx.Components.Technic
           var sl_sr = rowForSl.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.StitchLengthSecondRear).GetWriteable();
           if (sl_sf != null)
           {
-            sl_sf.Fill(posTo.X, spanlen, StitchLengthSecondKind.None);
+            sl_sf.Fill(posTo.X, spanlen, StitchLengthSecondKind.Empty);
           }
           if (sl_sr != null)
           {
-            sl_sr.Fill(posTo.X, spanlen, StitchLengthSecondKind.None);
+            sl_sr.Fill(posTo.X, spanlen, StitchLengthSecondKind.Empty);
           }
           rowForSl?.Set(NeedleDataKind.StitchLengthIndexFront, sl_f);
           rowForSl?.Set(NeedleDataKind.StitchLengthIndexRear, sl_r);

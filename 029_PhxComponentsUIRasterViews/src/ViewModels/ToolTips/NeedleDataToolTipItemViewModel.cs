@@ -1069,14 +1069,14 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
     private static void GetValidStitchLengthSecond(Position<int> cursorPosition, IRowData row, out StitchLengthSecondKind stitchLengthSecondKindFront,
                                                    out StitchLengthSecondKind stitchLengthSecondKindRear)
     {
-      stitchLengthSecondKindFront = StitchLengthSecondKind.NotSetInProject;
-      stitchLengthSecondKindRear = StitchLengthSecondKind.NotSetInProject;
-      if (stitchLengthSecondKindFront == StitchLengthSecondKind.NotSetInProject)
+      stitchLengthSecondKindFront = StitchLengthSecondKind.Empty;
+      stitchLengthSecondKindRear = StitchLengthSecondKind.Empty;
+      if (stitchLengthSecondKindFront == StitchLengthSecondKind.Empty)
       {
         stitchLengthSecondKindFront = row.GetOrDefault<INeedleDataStitchLengthSecondFront>(NeedleDataKind.StitchLengthSecondFront).GetAt(cursorPosition.X);
       }
 
-      if (stitchLengthSecondKindRear == StitchLengthSecondKind.NotSetInProject)
+      if (stitchLengthSecondKindRear == StitchLengthSecondKind.Empty)
       {
         stitchLengthSecondKindRear = row.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.StitchLengthSecondRear).GetAt(cursorPosition.X);
       }

@@ -2285,8 +2285,8 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers.PickService
                 return;
             }
 
-            var stitchLengthSecondFrontKind = StitchLengthSecondKind.NoValueEntered;
-            var stitchLengthSecondRearKind = StitchLengthSecondKind.NoValueEntered;
+            var stitchLengthSecondFrontKind = StitchLengthSecondKind.Empty;
+            var stitchLengthSecondRearKind = StitchLengthSecondKind.Empty;
 
             bool getData = false;
 
