@@ -1210,7 +1210,7 @@ namespace Phx.Components.Business
                 this.fadeOutKind = config.CuttedModuleFadeout;
 
                 // None switches cut-off handling off entirely, including the scan below.
-                if (this.fadeOutKind == CuttedModuleFadeoutKind.None)
+                if (this.fadeOutKind == CuttedModuleFadeoutKind.NoFadeout)
                 {
                     return;
                 }
