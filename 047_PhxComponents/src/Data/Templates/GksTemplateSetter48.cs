@@ -645,7 +645,7 @@ public sealed class GksTemplateSetter48: IGksTemplateSetter
 		// 2.
 		item2.CountOfPiecesToKnit = 2;
 		item2.LinkingRowStitchLengthKey = Key16.Parse( "4200" );
-		item2.LinkingRowPosition = LinkingRowPositionKind.NoLinkingRow;
+		item2.LinkingRowPosition = LinkingRowPositionKind.None;
 		item2.ProtectionRowsRef.WithCombKnittingElementOrNeedleAction = UnionKeKeyOrId.Parse( "8d6a2bf2-dece-45a3-8493-64196981b103" );
 		item2.ProtectionRowsRef.WithoutCombKnittingElementOrNeedleAction = UnionKeKeyOrId.Parse( "9d8c9677-002d-48fc-a113-29798caf5d16" );
 		item2.FillKnittingElementOrNeedleAction = UnionKeKeyOrId.Parse( "a1159eba-629b-4cc7-93e3-203586fd1bf1" );
