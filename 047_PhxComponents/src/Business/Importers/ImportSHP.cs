@@ -494,11 +494,11 @@ internal class ImportSHP : IImportSHP
                         switch(tmp)
                         {
                             case 0:
-                                positionAtBody = SingleShapePositionAtBody.AtFront;
+                                positionAtBody = SingleShapePositionAtBody.Front;
                                 this.isShapeKw = true;
                                 break;
                             case 1:
-                                positionAtBody = SingleShapePositionAtBody.AtBack;
+                                positionAtBody = SingleShapePositionAtBody.Rear;
                                 this.isShapeKw = true;
                                 break;
                             case 2:

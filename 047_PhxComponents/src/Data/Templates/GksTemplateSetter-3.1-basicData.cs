@@ -843,7 +843,7 @@ namespace Phx.Components.Data.Templates
 
             gradingFabricPieceItem = gradingFabricPiece.CreateItem();
             gradingFabricPieceItem.ShapeKind = SingleShapeKind.Sleeve;
-            gradingFabricPieceItem.PositionAtBody = SingleShapePositionAtBody.Back;
+            gradingFabricPieceItem.PositionAtBody = SingleShapePositionAtBody.Rear;
             gradingFabricPieceItem.ShapeTypeControlId = Guid.Parse("25e03650-be72-4869-9e6b-df72e084e60c");
             gradingFabricPieceItem.VerticalReferenceGradingPointKey = Key16.Parse("3301");
             // 4200 does not appear among the measurements added above.

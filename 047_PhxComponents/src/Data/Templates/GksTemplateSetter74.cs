@@ -412,7 +412,7 @@ namespace Phx.Components.Data.Templates
 			Phx.Components.Data.PatternData.Tables.ITableRefFabricPiece table_4 = shapeData.Grading.TableFabricPiece;
 			Phx.Components.Data.PatternData.Tables.ITableItemRefFabricPiece item_4 = table_4.CreateItem();
 			item_4.ShapeKind = SingleShapeKind.Round;
-			item_4.PositionAtBody = SingleShapePositionAtBody.Back;
+			item_4.PositionAtBody = SingleShapePositionAtBody.Rear;
 			item_4.ShapeTypeControlId = Guid.Parse("c7f2d339-b3a8-4122-9e8e-b33a28f7b109");
 			// Vertical reference is 11303, the start point of outline line 30300.
 			item_4.VerticalReferenceGradingPointKey = Key16.Parse("11303");

@@ -760,7 +760,7 @@ namespace Phx.Components.Data.Templates
     table_3a1e18b5_53ce_48b3_8742_e59ef95c0d3c.AddOrSet(item_603ac740_a6d0_4717_af03_2b06dc34dec4);
     var item_c2ddf2ff_9ad9_4a24_a4fb_533d2eb44261 = table_3a1e18b5_53ce_48b3_8742_e59ef95c0d3c.CreateItem();
     item_c2ddf2ff_9ad9_4a24_a4fb_533d2eb44261.ShapeKind = SingleShapeKind.DoublePack;
-    item_c2ddf2ff_9ad9_4a24_a4fb_533d2eb44261.PositionAtBody = SingleShapePositionAtBody.Back;
+    item_c2ddf2ff_9ad9_4a24_a4fb_533d2eb44261.PositionAtBody = SingleShapePositionAtBody.Rear;
     item_c2ddf2ff_9ad9_4a24_a4fb_533d2eb44261.ShapeTypeControlId = Guid.Parse("13a68841-3e2c-419e-afa2-ae35aba5abb2");
     item_c2ddf2ff_9ad9_4a24_a4fb_533d2eb44261.VerticalReferenceGradingPointKey = Key16.Parse("3303");
     // CountOfPiecesToKnit 2 matches the DoublePack kind of this piece.

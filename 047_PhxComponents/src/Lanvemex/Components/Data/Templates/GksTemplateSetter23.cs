@@ -854,7 +854,7 @@ namespace Phx.Components.Data.Templates
             // Piece 65 is a single shape at the back, and its vertical reference is 15303, the
             // start point of the side line 30300.
             refFabricPiece.ShapeKind = SingleShapeKind.SingleShape;
-            refFabricPiece.PositionAtBody = SingleShapePositionAtBody.Back;
+            refFabricPiece.PositionAtBody = SingleShapePositionAtBody.Rear;
             refFabricPiece.ShapeTypeControlId = Guid.Parse("c7f2d339-b3a8-4122-9e8e-b33a28f7b109");
             refFabricPiece.VerticalReferenceGradingPointKey=Key16.Parse("15303");
             refFabricPiece.LinkingRowStitchLengthKey=Key16.Parse("4200");
