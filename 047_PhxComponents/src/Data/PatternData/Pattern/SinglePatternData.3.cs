@@ -308,7 +308,7 @@ namespace Phx.Components.Data.PatternData.Pattern
 								// DeleteFlags precedence code over overlay code
 								DeleteFlags[] deleteFlags;
 								// Delete flags come from the merged result row. A needle flagged
-								// DeleteFlags.ColorIndex blocks almost every overlay write below,
+								// DeleteFlags.Colors blocks almost every overlay write below,
 								// so deletions win over form content.
 								rRd.GetOrDefault<INeedleDataDeleteFlags>(NeedleDataKind.DeleteFlags)
 								   .TryGetInternalBuffer(out deleteFlags);
@@ -360,7 +360,7 @@ namespace Phx.Components.Data.PatternData.Pattern
 												// A form Jump never replaces a Stitch. At a deleted
 												// position the action stays as it is, but the needle
 												// is still made transparent.
-												if (deleteFlags[retValNeedle] != DeleteFlags.ColorIndex)
+												if (deleteFlags[retValNeedle] != DeleteFlags.Colors)
 												{
 													ntFDirect[retValNeedle] = cols[overlayNeedle];
 													tDirect[retValNeedle] = NeedleTransparency.AllTransparent;
@@ -408,7 +408,7 @@ namespace Phx.Components.Data.PatternData.Pattern
 											{ tDirect[retValNeedle] = NeedleTransparency.AllTransparent; }
 											else if (cols[overlayNeedle] != NeedleActionId.Jump)
 											{
-												if (deleteFlags[retValNeedle] != DeleteFlags.ColorIndex)
+												if (deleteFlags[retValNeedle] != DeleteFlags.Colors)
 												{
 													ntRDirect[retValNeedle] = cols[overlayNeedle];
 													tDirect[retValNeedle] = NeedleTransparency.AllTransparent;
@@ -446,7 +446,7 @@ namespace Phx.Components.Data.PatternData.Pattern
 										if (retValNeedle >= 0
 										    && cols[overlayNeedle].Key != 0
 										    && fmFDirect[retValNeedle].Key == 0 // Priority design element forms
-										    && deleteFlags[retValNeedle] != DeleteFlags.ColorIndex)
+										    && deleteFlags[retValNeedle] != DeleteFlags.Colors)
 										{
 											fmFDirect[retValNeedle] = cols[overlayNeedle];
 										}
@@ -476,7 +476,7 @@ namespace Phx.Components.Data.PatternData.Pattern
 										if (retValNeedle >= 0
 										    && cols[overlayNeedle].Key != 0
 										    && fmRDirect[retValNeedle].Key == 0 // Priority design element forms
-										    && deleteFlags[retValNeedle] != DeleteFlags.ColorIndex)
+										    && deleteFlags[retValNeedle] != DeleteFlags.Colors)
 										{
 											fmRDirect[retValNeedle] = cols[overlayNeedle];
 										}
@@ -551,7 +551,7 @@ namespace Phx.Components.Data.PatternData.Pattern
 												if (naf == NeedleActionId.Not
 												    || naf == NeedleActionId.Stitch)
 												{
-													if (deleteFlags[retValNeedle] != DeleteFlags.ColorIndex)
+													if (deleteFlags[retValNeedle] != DeleteFlags.Colors)
 													{
 														dst[retValNeedle] = cols[overlayNeedle];
 														keyColorsOut[retValNeedle] = keyColorsIn[overlayNeedle];
@@ -593,7 +593,7 @@ namespace Phx.Components.Data.PatternData.Pattern
 											if (retValNeedle >= 0
 											    && colsIn[overlayNeedle] != 0
 											    && ffDirect[retValNeedle] == 0
-											    && deleteFlags[retValNeedle] != DeleteFlags.ColorIndex)
+											    && deleteFlags[retValNeedle] != DeleteFlags.Colors)
 											{ ffDirect[retValNeedle] |= colsIn[overlayNeedle]; }
 										}
 										ff.CloseDirectData(true);
@@ -619,7 +619,7 @@ namespace Phx.Components.Data.PatternData.Pattern
 											if (retValNeedle >= 0
 											    && colsIn[overlayNeedle].Key != 0
 											    && kDirect[retValNeedle].Key == 0
-											    && deleteFlags[retValNeedle] != DeleteFlags.ColorIndex)
+											    && deleteFlags[retValNeedle] != DeleteFlags.Colors)
 											{ kDirect[retValNeedle] = colsIn[overlayNeedle]; }
 										}
 										kk.CloseDirectData(true);
@@ -645,7 +645,7 @@ namespace Phx.Components.Data.PatternData.Pattern
 											if (retValNeedle >= 0
 											    && colsIn[overlayNeedle].Key != 0
 											    && jkDirect[retValNeedle].Key == 0
-											    && deleteFlags[retValNeedle] != DeleteFlags.ColorIndex)
+											    && deleteFlags[retValNeedle] != DeleteFlags.Colors)
 											{ jkDirect[retValNeedle] = colsIn[overlayNeedle]; }
 										}
 										jkk.CloseDirectData(true);
@@ -671,7 +671,7 @@ namespace Phx.Components.Data.PatternData.Pattern
 											if (retValNeedle >= 0
 											    && colsIn[overlayNeedle] != SystemModificationKind.Normal
 											    && smfDirect[retValNeedle] == SystemModificationKind.Normal
-											    && deleteFlags[retValNeedle] != DeleteFlags.ColorIndex)
+											    && deleteFlags[retValNeedle] != DeleteFlags.Colors)
 											{ smfDirect[retValNeedle] = colsIn[overlayNeedle]; }
 										}
 										smf.CloseDirectData(true);
@@ -696,7 +696,7 @@ namespace Phx.Components.Data.PatternData.Pattern
 											if (retValNeedle >= 0
 											    && colsIn[overlayNeedle] != SystemModificationKind.Normal
 											    && smfDirect[retValNeedle] == SystemModificationKind.Normal
-											    && deleteFlags[retValNeedle] != DeleteFlags.ColorIndex)
+											    && deleteFlags[retValNeedle] != DeleteFlags.Colors)
 											{ smfDirect[retValNeedle] = colsIn[overlayNeedle]; }
 										}
 										smf.CloseDirectData(true);
@@ -721,7 +721,7 @@ namespace Phx.Components.Data.PatternData.Pattern
 											// Take only not over written by other commands.
 											if (retValNeedle >= 0
 											    && colsIn[overlayNeedle].Key != 0
-											    && deleteFlags[retValNeedle] != DeleteFlags.ColorIndex)
+											    && deleteFlags[retValNeedle] != DeleteFlags.Colors)
 											{
 												ffkDirect[retValNeedle] = colsIn[overlayNeedle];
 												hasData = true;
@@ -752,7 +752,7 @@ namespace Phx.Components.Data.PatternData.Pattern
 											// Take only not over written by other commands.
 											if (retValNeedle >= 0
 											    && colsIn[overlayNeedle].Key != 0
-											    && deleteFlags[retValNeedle] != DeleteFlags.ColorIndex)
+											    && deleteFlags[retValNeedle] != DeleteFlags.Colors)
 											{
 												ffkDirect[retValNeedle] = colsIn[overlayNeedle];
 												hasData = true;
@@ -779,7 +779,7 @@ namespace Phx.Components.Data.PatternData.Pattern
 											if (retValNeedle >= 0
 											    && cols[overlayNeedle].Key != 0
 											    && fmSDirect[retValNeedle].Key == 0
-											    && deleteFlags[retValNeedle] != DeleteFlags.ColorIndex)
+											    && deleteFlags[retValNeedle] != DeleteFlags.Colors)
 											{ fmSDirect[retValNeedle] = cols[overlayNeedle]; }
 										}
 										fmkS.CloseDirectData(true);
@@ -803,7 +803,7 @@ namespace Phx.Components.Data.PatternData.Pattern
 											if (retValNeedle >= 0
 											    && cols[overlayNeedle].Key != 0
 											    && fmSDirect[retValNeedle].Key == 0
-											    && deleteFlags[retValNeedle] != DeleteFlags.ColorIndex)
+											    && deleteFlags[retValNeedle] != DeleteFlags.Colors)
 											{ fmSDirect[retValNeedle] = cols[overlayNeedle]; }
 										}
 										fmkS.CloseDirectData(true);
@@ -918,7 +918,7 @@ namespace Phx.Components.Data.PatternData.Pattern
 											// Take only not over written by other commands.
 											if (retValNeedle >= 0
 											    && colsIn[overlayNeedle] != 0
-											    && deleteFlags[retValNeedle] != DeleteFlags.ColorIndex)
+											    && deleteFlags[retValNeedle] != DeleteFlags.Colors)
 											{
 												ffDirect[retValNeedle] = colsIn[overlayNeedle];
 												hasData = true;
