@@ -136,6 +136,10 @@ namespace Phx.Components.UI.GksViews.Common.DrawingVisualHosts
             };
             ContextMenu = new ContextMenu();
 
+            // A transparent background makes the empty space of the panel take the mouse too
+            // (clicks and the context menu beside the shape parts).
+            Background = Brushes.Transparent;
+
             AttachEvents();
         }
 
@@ -647,12 +651,14 @@ namespace Phx.Components.UI.GksViews.Common.DrawingVisualHosts
 
         /// <summary>
         /// Puts the shape parts that have a drawing order (lines, points, marks, knitting ranges,
-        /// additional elements) on top of the others, the lowest z-index first.
+        /// additional elements) on top of the others, the lowest z-index first. A background
+        /// image has a drawing order among the background images only and stays below.
         /// </summary>
         protected void ShowZIndexedShapeParts()
         {
-            RemoveFromVisualCollection(VisualCollection.OfType<IZIndexed>().OfType<Visual>().ToList());
-            AddToVisualCollection(RenderedVisualCollection.OfType<IZIndexed>().OrderBy(item => item.ZIndex).OfType<Visual>());
+            RemoveFromVisualCollection(VisualCollection.OfType<IZIndexed>().Where(item => !(item is BackgroundImage)).OfType<Visual>().ToList());
+            AddToVisualCollection(RenderedVisualCollection.OfType<IZIndexed>().Where(item => !(item is BackgroundImage))
+                .OrderBy(item => item.ZIndex).OfType<Visual>());
         }
 
         private void AddToVisualCollection(IEnumerable<Visual> visuals)
