@@ -113,6 +113,13 @@ namespace Phx.Components.Data.PatternData
             }
         }
 
+        // The XML loaders pass an attribute's XName as the tag; it is stored by its name, as the string overloads store theirs.
+        public static void AddError([NotNull] string item, [NotNull] System.Xml.Linq.XName tag, FileReport.ErrorType type, bool isFatal = false) => AddError(item, tag.ToString(), type, isFatal);
+
+        public static void AddError([NotNull] string item, [NotNull] System.Xml.Linq.XName tag, FileReport.ErrorType type, string text, bool isFatal = false) => AddError(item, tag.ToString(), type, text, isFatal);
+
+        public static void AddWarning([NotNull] string item, [NotNull] System.Xml.Linq.XName tag, FileReport.WarningType type) => AddWarning(item, tag.ToString(), type);
+
         public static string CurrentLoadingWorkingDirForGKS2_3 { get; set; }
         #endregion
     }

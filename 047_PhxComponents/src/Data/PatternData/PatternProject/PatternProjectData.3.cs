@@ -44,7 +44,7 @@ internal partial class PatternProjectData : IPatternProjectData {
             case 3: {
                     // This switch has no default branch, so unknown attributes are skipped without
                     // a warning. Unknown child elements are reported further down.
-                    foreach (XmlKind attribute in node.AttribIteratorXmlKindFirst ()) {
+                    foreach (XmlKind attribute in node.AttribIteratorXmlKindFirstToLast ()) {
                         switch (attribute) {
                             case XmlKind.fileSchema: {
                                     // fileSchema is first checked for loadability as a whole. Only
@@ -123,7 +123,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                     // Children are processed in file order. The first section whose Load returns
                     // false ends the whole load, and sections loaded before it stay in this
                     // object.
-                    foreach (XmlKind element in node.ElementIteratorXmlKindFirst ( out YElement child)) {
+                    for (XmlKind element = node.ElementIteratorXmlKindFirst ( out YElement child); element != XmlKind.None; element = node.ElementIteratorXmlKindNext (child)) {
                         switch (element) {
                             // other and redundant children are skipped without a warning in this
                             // version.
@@ -392,7 +392,7 @@ internal partial class PatternProjectData : IPatternProjectData {
             // tableYcTrack and the order detection, and it adds tableSinglePatternGroup.
             case 5: {
                     // As in version 3, unknown attributes are skipped without a warning.
-                    foreach (XmlKind attribute in node.AttribIteratorXmlKindFirst ()) {
+                    foreach (XmlKind attribute in node.AttribIteratorXmlKindFirstToLast ()) {
                         switch (attribute) {
                             case XmlKind.fileSchema: {
                                     // This is the same two-stage check as in version 3: first
@@ -447,7 +447,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                         }
                     }
                     // The first failing section stops the load. Sections already loaded are kept.
-                    foreach (XmlKind element in node.ElementIteratorXmlKindFirst ( out YElement child)) {
+                    for (XmlKind element = node.ElementIteratorXmlKindFirst ( out YElement child); element != XmlKind.None; element = node.ElementIteratorXmlKindNext (child)) {
                         switch (element) {
                             case XmlKind.other:
                             case XmlKind.redundant:
@@ -687,7 +687,7 @@ internal partial class PatternProjectData : IPatternProjectData {
             // Version 6 also accepts name and redundant attributes without comment, checks the
             // projectType attribute, and adds moduleCollectionForLargeBackup.
             case 6: {
-                    foreach (XmlKind attribute in node.AttribIteratorXmlKindFirst ()) {
+                    foreach (XmlKind attribute in node.AttribIteratorXmlKindFirstToLast ()) {
                         switch (attribute) {
                             // name and redundant are listed so that they are clearly ignored.
                             // Other unknown attributes are skipped as well, since there is no
@@ -764,7 +764,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                         }
                     }
                     // The first failing section stops the load.
-                    foreach (XmlKind element in node.ElementIteratorXmlKindFirst ( out YElement child)) {
+                    for (XmlKind element = node.ElementIteratorXmlKindFirst ( out YElement child); element != XmlKind.None; element = node.ElementIteratorXmlKindNext (child)) {
                         switch (element) {
                             case XmlKind.other:
                             case XmlKind.redundant:
@@ -1009,7 +1009,7 @@ internal partial class PatternProjectData : IPatternProjectData {
             // Version 7 matches version 6 and adds tableColorSchema. Every unparsable project type
             // is now reported, with no exception for the name Shapes.
             case 7: {
-                    foreach (XmlKind attribute in node.AttribIteratorXmlKindFirst ()) {
+                    foreach (XmlKind attribute in node.AttribIteratorXmlKindFirstToLast ()) {
                         switch (attribute) {
                             case XmlKind.name:
                             case XmlKind.redundant:
@@ -1073,7 +1073,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                         }
                     }
                     // The first failing section stops the load.
-                    foreach (XmlKind element in node.ElementIteratorXmlKindFirst ( out YElement child)) {
+                    for (XmlKind element = node.ElementIteratorXmlKindFirst ( out YElement child); element != XmlKind.None; element = node.ElementIteratorXmlKindNext (child)) {
                         switch (element) {
                             case XmlKind.other:
                             case XmlKind.redundant:
@@ -1327,7 +1327,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                     // Version 8 adds the module and color arrangement collections and their
                     // edit-mode copies. From this version on, an unreadable project type stops the
                     // load.
-                    foreach (XmlKind attribute in node.AttribIteratorXmlKindFirst ()) {
+                    foreach (XmlKind attribute in node.AttribIteratorXmlKindFirstToLast ()) {
                         switch (attribute) {
                             case XmlKind.name:
                             case XmlKind.redundant:
@@ -1403,7 +1403,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                         }
                     }
                     // The first failing section stops the load.
-                    foreach (XmlKind element in node.ElementIteratorXmlKindFirst ( out YElement child)) {
+                    for (XmlKind element = node.ElementIteratorXmlKindFirst ( out YElement child); element != XmlKind.None; element = node.ElementIteratorXmlKindNext (child)) {
                         switch (element) {
                             case XmlKind.other:
                             case XmlKind.redundant:
@@ -1684,7 +1684,7 @@ internal partial class PatternProjectData : IPatternProjectData {
             case 9: // ColorArrangeElement, ModuleArrangeElement with sfo
                 {
                     // Version 9 matches version 8 and adds tableSfo and tableSfoInit.
-                    foreach (XmlKind attribute in node.AttribIteratorXmlKindFirst ()) {
+                    foreach (XmlKind attribute in node.AttribIteratorXmlKindFirstToLast ()) {
                         switch (attribute) {
                             case XmlKind.name:
                             case XmlKind.redundant:
@@ -1755,7 +1755,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                         }
                     }
                     // The first failing section stops the load.
-                    foreach (XmlKind element in node.ElementIteratorXmlKindFirst ( out YElement child)) {
+                    for (XmlKind element = node.ElementIteratorXmlKindFirst ( out YElement child); element != XmlKind.None; element = node.ElementIteratorXmlKindNext (child)) {
                         switch (element) {
                             case XmlKind.other:
                             case XmlKind.redundant:
@@ -2050,7 +2050,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                 {
                     // Version 10 matches version 9 and adds the two yarn measure tables. It no
                     // longer skips other children silently.
-                    foreach (XmlKind attribute in node.AttribIteratorXmlKindFirst ()) {
+                    foreach (XmlKind attribute in node.AttribIteratorXmlKindFirstToLast ()) {
                         switch (attribute) {
                             case XmlKind.name:
                             case XmlKind.redundant:
@@ -2122,7 +2122,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                     }
                     // From version 10 on, only redundant is skipped silently. An "other" child
                     // falls through to the default branch and produces a warning.
-                    foreach (XmlKind element in node.ElementIteratorXmlKindFirst ( out YElement child)) {
+                    for (XmlKind element = node.ElementIteratorXmlKindFirst ( out YElement child); element != XmlKind.None; element = node.ElementIteratorXmlKindNext (child)) {
                         switch (element) {
                             case XmlKind.redundant:
                                 break;
@@ -2430,7 +2430,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                 break;
             // Version 11 matches version 10 and adds yarnElementCollection.
             case 11: {
-                    foreach (XmlKind attribute in node.AttribIteratorXmlKindFirst ()) {
+                    foreach (XmlKind attribute in node.AttribIteratorXmlKindFirstToLast ()) {
                         switch (attribute) {
                             case XmlKind.name:
                             case XmlKind.redundant:
@@ -2501,7 +2501,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                         }
                     }
                     // The first failing section stops the load.
-                    foreach (XmlKind element in node.ElementIteratorXmlKindFirst ( out YElement child)) {
+                    for (XmlKind element = node.ElementIteratorXmlKindFirst ( out YElement child); element != XmlKind.None; element = node.ElementIteratorXmlKindNext (child)) {
                         switch (element) {
                             case XmlKind.redundant:
                                 break;
@@ -2816,7 +2816,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                 {
                     // Version 12 accepts the same attributes and child sections as version 11. Any
                     // difference in content lies inside the sections, not in this switch.
-                    foreach (XmlKind attribute in node.AttribIteratorXmlKindFirst ()) {
+                    foreach (XmlKind attribute in node.AttribIteratorXmlKindFirstToLast ()) {
                         switch (attribute) {
                             case XmlKind.name:
                             case XmlKind.redundant:
@@ -2887,7 +2887,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                         }
                     }
                     // The first failing section stops the load.
-                    foreach (XmlKind element in node.ElementIteratorXmlKindFirst ( out YElement child)) {
+                    for (XmlKind element = node.ElementIteratorXmlKindFirst ( out YElement child); element != XmlKind.None; element = node.ElementIteratorXmlKindNext (child)) {
                         switch (element) {
                             case XmlKind.redundant:
                                 break;
@@ -3202,7 +3202,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                 {
                     // Version 13 reads the same sections as version 12. It is the first version
                     // that does not call ConvertKnitInAndOut after loading.
-                    foreach (XmlKind attribute in node.AttribIteratorXmlKindFirst ()) {
+                    foreach (XmlKind attribute in node.AttribIteratorXmlKindFirstToLast ()) {
                         switch (attribute) {
                             case XmlKind.name:
                             case XmlKind.redundant:
@@ -3273,7 +3273,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                         }
                     }
                     // The first failing section stops the load.
-                    foreach (XmlKind element in node.ElementIteratorXmlKindFirst ( out YElement child)) {
+                    for (XmlKind element = node.ElementIteratorXmlKindFirst ( out YElement child); element != XmlKind.None; element = node.ElementIteratorXmlKindNext (child)) {
                         switch (element) {
                             case XmlKind.redundant:
                                 break;
@@ -3586,7 +3586,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                     // Version 14 takes the project type only through TryParse and adds four
                     // tables: tableFournisseurIndex, tableNeedleBedDistance, tableYcli and
                     // tableColumnCycle.
-                    foreach (XmlKind attribute in node.AttribIteratorXmlKindFirst ()) {
+                    foreach (XmlKind attribute in node.AttribIteratorXmlKindFirstToLast ()) {
                         switch (attribute) {
                             case XmlKind.name:
                             case XmlKind.redundant:
@@ -3654,7 +3654,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                         }
                     }
                     // The first failing section stops the load.
-                    foreach (XmlKind element in node.ElementIteratorXmlKindFirst ( out YElement child)) {
+                    for (XmlKind element = node.ElementIteratorXmlKindFirst ( out YElement child); element != XmlKind.None; element = node.ElementIteratorXmlKindNext (child)) {
                         switch (element) {
                             case XmlKind.redundant:
                                 break;
@@ -3995,7 +3995,7 @@ internal partial class PatternProjectData : IPatternProjectData {
             case 15: {
                     // Version 15 reads the same attributes and sections as version 14, but runs no
                     // post-load step inside its case.
-                    foreach (XmlKind attribute in node.AttribIteratorXmlKindFirst ()) {
+                    foreach (XmlKind attribute in node.AttribIteratorXmlKindFirstToLast ()) {
                         switch (attribute) {
                             case XmlKind.name:
                             case XmlKind.redundant:
@@ -4061,7 +4061,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                         }
                     }
                     // The first failing section stops the load.
-                    foreach (XmlKind element in node.ElementIteratorXmlKindFirst ( out YElement child)) {
+                    for (XmlKind element = node.ElementIteratorXmlKindFirst ( out YElement child); element != XmlKind.None; element = node.ElementIteratorXmlKindNext (child)) {
                         switch (element) {
                             case XmlKind.redundant:
                                 break;
@@ -4403,7 +4403,7 @@ internal partial class PatternProjectData : IPatternProjectData {
             default: {
                     // Only fileSchema is looked at, so that a file from a newer release gets the
                     // more specific message before the generic one.
-                    foreach (XmlKind attribute in node.AttribIteratorXmlKindFirst ()) {
+                    foreach (XmlKind attribute in node.AttribIteratorXmlKindFirstToLast ()) {
                         switch (attribute) {
                             case XmlKind.fileSchema: {
                                     if (node.AttribIteratorValue ( out string fileSchema)) {

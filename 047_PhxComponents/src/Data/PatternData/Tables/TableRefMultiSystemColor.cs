@@ -34,17 +34,17 @@ namespace Phx.Components.Data.PatternData.Tables
 		{
 			// depending table stuff
 			if (item.Color1Key.Key != 0)
-				this.UpdateTableUsed(Key16.Empty, item.Color1Key, TableKind.YarnColor, item);
+				this.UpdateTableUsed(Key16.Empty, item.Color1Key, TableKind.Color, item);
 			if (item.Color2Key.Key != 0)
-				this.UpdateTableUsed(Key16.Empty, item.Color2Key, TableKind.YarnColor, item);
+				this.UpdateTableUsed(Key16.Empty, item.Color2Key, TableKind.Color, item);
 			if (item.Color3Key.Key != 0)
-				this.UpdateTableUsed(Key16.Empty, item.Color3Key, TableKind.YarnColor, item);
+				this.UpdateTableUsed(Key16.Empty, item.Color3Key, TableKind.Color, item);
 			if (item.Color4Key.Key != 0)
-				this.UpdateTableUsed(Key16.Empty, item.Color4Key, TableKind.YarnColor, item);
+				this.UpdateTableUsed(Key16.Empty, item.Color4Key, TableKind.Color, item);
 			if (item.Color5Key.Key != 0)
-				this.UpdateTableUsed(Key16.Empty, item.Color5Key, TableKind.YarnColor, item);
+				this.UpdateTableUsed(Key16.Empty, item.Color5Key, TableKind.Color, item);
 			if (item.Color6Key.Key != 0)
-				this.UpdateTableUsed(Key16.Empty, item.Color6Key, TableKind.YarnColor, item);
+				this.UpdateTableUsed(Key16.Empty, item.Color6Key, TableKind.Color, item);
 
 			return base.Add(item);
 		}
@@ -60,17 +60,17 @@ namespace Phx.Components.Data.PatternData.Tables
 				var item = this[key];
 				// depending table stuff
 				if (item.Color1Key.Key != 0)
-					this.UpdateTableUsed(item.Color1Key, Key16.Empty, TableKind.YarnColor, item);
+					this.UpdateTableUsed(item.Color1Key, Key16.Empty, TableKind.Color, item);
 				if (item.Color2Key.Key != 0)
-					this.UpdateTableUsed(item.Color2Key, Key16.Empty, TableKind.YarnColor, item);
+					this.UpdateTableUsed(item.Color2Key, Key16.Empty, TableKind.Color, item);
 				if (item.Color3Key.Key != 0)
-					this.UpdateTableUsed(item.Color3Key, Key16.Empty, TableKind.YarnColor, item);
+					this.UpdateTableUsed(item.Color3Key, Key16.Empty, TableKind.Color, item);
 				if (item.Color4Key.Key != 0)
-					this.UpdateTableUsed(item.Color4Key, Key16.Empty, TableKind.YarnColor, item);
+					this.UpdateTableUsed(item.Color4Key, Key16.Empty, TableKind.Color, item);
 				if (item.Color5Key.Key != 0)
-					this.UpdateTableUsed(item.Color5Key, Key16.Empty, TableKind.YarnColor, item);
+					this.UpdateTableUsed(item.Color5Key, Key16.Empty, TableKind.Color, item);
 				if (item.Color6Key.Key != 0)
-					this.UpdateTableUsed(item.Color6Key, Key16.Empty, TableKind.YarnColor, item);
+					this.UpdateTableUsed(item.Color6Key, Key16.Empty, TableKind.Color, item);
 			}
 
 			return base.Remove(key, setModified);
