@@ -667,19 +667,19 @@ namespace Phx.Components.Data.PatternData.Tables
                 // throws below rather than writing an older format.
                 case 5:
                     {
-                        if (firstKnittingDirection.HasValue) targetNode.SetAttributeValue(nameof(StorageDataPropertyIdentifierVersion5.t0), firstKnittingDirection);
-                        if (knittingElement.HasValue) targetNode.SetAttributeValue(nameof(StorageDataPropertyIdentifierVersion5.t1), knittingElement);
-                        if (repetitionWidth.HasValue) targetNode.SetAttributeValue(nameof(StorageDataPropertyIdentifierVersion5.t2), repetitionWidth);
-                        if (moveRowOffset.HasValue) targetNode.SetAttributeValue(nameof(StorageDataPropertyIdentifierVersion5.t3), moveRowOffset);
-                        if (visualRowOffset.HasValue) targetNode.SetAttributeValue(nameof(StorageDataPropertyIdentifierVersion5.t4), visualRowOffset);
-                        if (rowPlacement.HasValue) targetNode.SetAttributeValue(nameof(StorageDataPropertyIdentifierVersion5.t5), rowPlacement);
-                        if (bindingOrKnotAtColorFieldBeginKnittingElement.HasValue) targetNode.SetAttributeValue(nameof(StorageDataPropertyIdentifierVersion5.t6), bindingOrKnotAtColorFieldBeginKnittingElement);
-                        if (bindingOrKnotAtColorFieldBeginType.HasValue) targetNode.SetAttributeValue(nameof(StorageDataPropertyIdentifierVersion5.t7), bindingOrKnotAtColorFieldBeginType);
-                        if (knotColumnOffset.HasValue) targetNode.SetAttributeValue(nameof(StorageDataPropertyIdentifierVersion5.t8), knotColumnOffset);
-                        if (countMinColumns.HasValue) targetNode.SetAttributeValue(nameof(StorageDataPropertyIdentifierVersion5.t9), countMinColumns);
+                        if (firstKnittingDirection.HasValue) targetNode.SetAttributeValue(nameof(XmlKind.t0), firstKnittingDirection);
+                        if (knittingElement.HasValue) targetNode.SetAttributeValue(nameof(XmlKind.t1), knittingElement);
+                        if (repetitionWidth.HasValue) targetNode.SetAttributeValue(nameof(XmlKind.t2), repetitionWidth);
+                        if (moveRowOffset.HasValue) targetNode.SetAttributeValue(nameof(XmlKind.t3), moveRowOffset);
+                        if (visualRowOffset.HasValue) targetNode.SetAttributeValue(nameof(XmlKind.t4), visualRowOffset);
+                        if (rowPlacement.HasValue) targetNode.SetAttributeValue(nameof(XmlKind.t5), rowPlacement);
+                        if (bindingOrKnotAtColorFieldBeginKnittingElement.HasValue) targetNode.SetAttributeValue(nameof(XmlKind.t6), bindingOrKnotAtColorFieldBeginKnittingElement);
+                        if (bindingOrKnotAtColorFieldBeginType.HasValue) targetNode.SetAttributeValue(nameof(XmlKind.t7), bindingOrKnotAtColorFieldBeginType);
+                        if (knotColumnOffset.HasValue) targetNode.SetAttributeValue(nameof(XmlKind.t8), knotColumnOffset);
+                        if (countMinColumns.HasValue) targetNode.SetAttributeValue(nameof(XmlKind.t9), countMinColumns);
                         // The technic row offset uses u0 because the t names run out at t9. Load
                         // reads u0 only for versions 4 and 5.
-                        if (technicRowOffset.HasValue) targetNode.SetAttributeValue(nameof(StorageDataPropertyIdentifierVersion5.u0), technicRowOffset);
+                        if (technicRowOffset.HasValue) targetNode.SetAttributeValue(nameof(XmlKind.u0), technicRowOffset);
 
                         // The version attribute is added last and only when at least one value was
                         // written. Checking HasAttributes earlier would always see an empty node.
@@ -727,70 +727,70 @@ namespace Phx.Components.Data.PatternData.Tables
                                 case XmlKind.v:
                                     break;
 
-                                case StorageDataPropertyIdentifierVersion1.t0:
+                                case XmlKind.t0:
                                     {
                                         if (node.AttribIteratorValue(out string value) && Enum.TryParse(value, out FirstKnittingDirection valueConverted)) firstKnittingDirection = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion1.t1:
+                                case XmlKind.t1:
                                     {
                                         if (node.AttribIteratorValue(out string value) && UnionKeKeyOrId.TryParse(value, out UnionKeKeyOrId valueConverted)) knittingElement = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion1.t2:
+                                case XmlKind.t2:
                                     {
                                         if (node.AttribIteratorValue(out byte valueConverted)) repetitionWidth = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion1.t3:
+                                case XmlKind.t3:
                                     {
                                         if (node.AttribIteratorValue(out byte valueConverted)) moveRowOffset = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion1.t4:
+                                case XmlKind.t4:
                                     {
                                         if (node.AttribIteratorValue(out short valueConverted)) visualRowOffset = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion1.t5:
+                                case XmlKind.t5:
                                     {
                                         if (node.AttribIteratorValue(out string value) && Enum.TryParse(value, out KnittingRowPlacement valueConverted)) rowPlacement = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion1.t6:
+                                case XmlKind.t6:
                                     {
                                         if (node.AttribIteratorValue(out string value) && UnionKeKeyOrId.TryParse(value, out UnionKeKeyOrId valueConverted)) bindingOrKnotAtColorFieldBeginKnittingElement = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion1.t7:
+                                case XmlKind.t7:
                                     {
                                         if (node.AttribIteratorValue(out string value) && Enum.TryParse(value, out TypeBindingFieldBeginAndEnd valueConverted)) bindingOrKnotAtColorFieldBeginType = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion1.t8:
+                                case XmlKind.t8:
                                     {
                                         if (node.AttribIteratorValue(out short valueConverted)) knotColumnOffset = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion1.t9:
+                                case XmlKind.t9:
                                     {
                                         if (node.AttribIteratorValue(out ushort valueConverted)) countMinColumns = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
@@ -820,70 +820,70 @@ namespace Phx.Components.Data.PatternData.Tables
                                 case XmlKind.v:
                                     break;
 
-                                case StorageDataPropertyIdentifierVersion1.t0:
+                                case XmlKind.t0:
                                     {
                                         if (node.AttribIteratorValue(out string value) && Enum.TryParse(value, out FirstKnittingDirection valueConverted)) firstKnittingDirection = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion1.t1:
+                                case XmlKind.t1:
                                     {
                                         if (node.AttribIteratorValue(out string value) && UnionKeKeyOrId.TryParse(value, out UnionKeKeyOrId valueConverted)) knittingElement = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion1.t2:
+                                case XmlKind.t2:
                                     {
                                         if (node.AttribIteratorValue(out byte valueConverted)) repetitionWidth = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion1.t3:
+                                case XmlKind.t3:
                                     {
                                         if (node.AttribIteratorValue(out byte valueConverted)) moveRowOffset = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion1.t4:
+                                case XmlKind.t4:
                                     {
                                         if (node.AttribIteratorValue(out short valueConverted)) visualRowOffset = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion1.t5:
+                                case XmlKind.t5:
                                     {
                                         if (node.AttribIteratorValue(out string value) && Enum.TryParse(value, out KnittingRowPlacement valueConverted)) rowPlacement = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion1.t6:
+                                case XmlKind.t6:
                                     {
                                         if (node.AttribIteratorValue(out string value) && UnionKeKeyOrId.TryParse(value, out UnionKeKeyOrId valueConverted)) bindingOrKnotAtColorFieldBeginKnittingElement = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion1.t7:
+                                case XmlKind.t7:
                                     {
                                         if (node.AttribIteratorValue(out string value) && Enum.TryParse(value, out TypeBindingFieldBeginAndEnd valueConverted)) bindingOrKnotAtColorFieldBeginType = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion1.t8:
+                                case XmlKind.t8:
                                     {
                                         if (node.AttribIteratorValue(out short valueConverted)) knotColumnOffset = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion1.t9:
+                                case XmlKind.t9:
                                     {
                                         if (node.AttribIteratorValue(out ushort valueConverted)) countMinColumns = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
@@ -912,70 +912,70 @@ namespace Phx.Components.Data.PatternData.Tables
                                 case XmlKind.v:
                                     break;
 
-                                case StorageDataPropertyIdentifierVersion3.t0:
+                                case XmlKind.t0:
                                     {
                                         if (node.AttribIteratorValue(out string value) && Enum.TryParse(value, out FirstKnittingDirection valueConverted)) firstKnittingDirection = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion3.t1:
+                                case XmlKind.t1:
                                     {
                                         if (node.AttribIteratorValue(out string value) && UnionKeKeyOrId.TryParse(value, out UnionKeKeyOrId valueConverted)) knittingElement = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion3.t2:
+                                case XmlKind.t2:
                                     {
                                         if (node.AttribIteratorValue(out byte valueConverted)) repetitionWidth = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion3.t3:
+                                case XmlKind.t3:
                                     {
                                         if (node.AttribIteratorValue(out byte valueConverted)) moveRowOffset = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion3.t4:
+                                case XmlKind.t4:
                                     {
                                         if (node.AttribIteratorValue(out short valueConverted)) visualRowOffset = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion3.t5:
+                                case XmlKind.t5:
                                     {
                                         if (node.AttribIteratorValue(out string value) && Enum.TryParse(value, out KnittingRowPlacement valueConverted)) rowPlacement = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion3.t6:
+                                case XmlKind.t6:
                                     {
                                         if (node.AttribIteratorValue(out string value) && UnionKeKeyOrId.TryParse(value, out UnionKeKeyOrId valueConverted)) bindingOrKnotAtColorFieldBeginKnittingElement = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion3.t7:
+                                case XmlKind.t7:
                                     {
                                         if (node.AttribIteratorValue(out string value) && Enum.TryParse(value, out TypeBindingFieldBeginAndEnd valueConverted)) bindingOrKnotAtColorFieldBeginType = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion3.t8:
+                                case XmlKind.t8:
                                     {
                                         if (node.AttribIteratorValue(out short valueConverted)) knotColumnOffset = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion3.t9:
+                                case XmlKind.t9:
                                     {
                                         if (node.AttribIteratorValue(out ushort valueConverted)) countMinColumns = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
@@ -1005,77 +1005,77 @@ namespace Phx.Components.Data.PatternData.Tables
                                 case XmlKind.v:
                                     break;
 
-                                case StorageDataPropertyIdentifierVersion4.t0:
+                                case XmlKind.t0:
                                     {
                                         if (node.AttribIteratorValue(out string value) && Enum.TryParse(value, out FirstKnittingDirection valueConverted)) firstKnittingDirection = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion4.t1:
+                                case XmlKind.t1:
                                     {
                                         if (node.AttribIteratorValue(out string value) && UnionKeKeyOrId.TryParse(value, out UnionKeKeyOrId valueConverted)) knittingElement = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion4.t2:
+                                case XmlKind.t2:
                                     {
                                         if (node.AttribIteratorValue(out byte valueConverted)) repetitionWidth = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion4.t3:
+                                case XmlKind.t3:
                                     {
                                         if (node.AttribIteratorValue(out byte valueConverted)) moveRowOffset = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion4.t4:
+                                case XmlKind.t4:
                                     {
                                         if (node.AttribIteratorValue(out short valueConverted)) visualRowOffset = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion4.t5:
+                                case XmlKind.t5:
                                     {
                                         if (node.AttribIteratorValue(out string value) && Enum.TryParse(value, out KnittingRowPlacement valueConverted)) rowPlacement = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion4.t6:
+                                case XmlKind.t6:
                                     {
                                         if (node.AttribIteratorValue(out string value) && UnionKeKeyOrId.TryParse(value, out UnionKeKeyOrId valueConverted)) bindingOrKnotAtColorFieldBeginKnittingElement = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion4.t7:
+                                case XmlKind.t7:
                                     {
                                         if (node.AttribIteratorValue(out string value) && Enum.TryParse(value, out TypeBindingFieldBeginAndEnd valueConverted)) bindingOrKnotAtColorFieldBeginType = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion4.t8:
+                                case XmlKind.t8:
                                     {
                                         if (node.AttribIteratorValue(out short valueConverted)) knotColumnOffset = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion4.t9:
+                                case XmlKind.t9:
                                     {
                                         if (node.AttribIteratorValue(out ushort valueConverted)) countMinColumns = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                         break;
                                     }
 
-                                case StorageDataPropertyIdentifierVersion4.u0:
+                                case XmlKind.u0:
                                     {
                                         if (node.AttribIteratorValue(out short valueConverted)) technicRowOffset = valueConverted;
                                         else FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);

@@ -222,25 +222,25 @@ internal class TableItemRefNodeYarnMeasureNp : ITableItemRefNodeYarnMeasureNp
         {
           switch (type)
           {
-            case StorageDataIdentifierXmlKind.v:
+            case XmlKind.v:
               continue;
-            case StorageDataIdentifierXmlKind.t0:
+            case XmlKind.t0:
               if (!node.AttribIteratorValue(out singlePatternKey))
                 FileReportWriter.AddError(node.Name.LocalName, (Enum) type, FileReport.ErrorType.InvalidValue, false);
               continue;
-            case StorageDataIdentifierXmlKind.t1:
+            case XmlKind.t1:
               if (!node.AttribIteratorValue(out stitchLengthKeyFront))
                 FileReportWriter.AddError(node.Name.LocalName, (Enum) type, FileReport.ErrorType.InvalidValue, false);
               continue;
-            case StorageDataIdentifierXmlKind.t2:
+            case XmlKind.t2:
               if (!node.AttribIteratorValue(out stitchLengthKeyRear))
                 FileReportWriter.AddError(node.Name.LocalName, (Enum) type, FileReport.ErrorType.InvalidValue, false);
               continue;
-            case StorageDataIdentifierXmlKind.t3:
+            case XmlKind.t3:
               if (!node.AttribIteratorValue(out wheelNumber))
                 FileReportWriter.AddError(node.Name.LocalName, (Enum) type, FileReport.ErrorType.InvalidValue, false);
               continue;
-            case StorageDataIdentifierXmlKind.t4:
+            case XmlKind.t4:
               if (!node.AttribIteratorValue(out isActive))
                 FileReportWriter.AddError(node.Name.LocalName, (Enum) type, FileReport.ErrorType.InvalidValue, false);
               continue;

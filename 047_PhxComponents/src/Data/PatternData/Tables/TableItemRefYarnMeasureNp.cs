@@ -341,7 +341,7 @@ internal class TableItemRefYarnMeasureNp :
         XmlKind type = node.AttribIteratorXmlKindFirst();
         while ((int) type != -1)
         {
-          if (type != StorageDataIdentifierXmlKind.v)
+          if (type != XmlKind.v)
             FileReportWriter.AddWarning(node.Name.LocalName, (Enum) type, FileReport.WarningType.ValueIgnored);
           type = node.AttribIteratorXmlKindNext();
         }
@@ -351,11 +351,11 @@ internal class TableItemRefYarnMeasureNp :
         {
           switch (type1)
           {
-            case StorageDataIdentifierXmlKind.n0:
+            case XmlKind.n0:
               if (!this.mainNode.Load(yElement))
                 return false;
               break;
-            case StorageDataIdentifierXmlKind.n1:
+            case XmlKind.n1:
               Key16 idValue;
               // An override needs a readable t0 key to be placed; without one the whole load
               // fails.
@@ -371,7 +371,7 @@ internal class TableItemRefYarnMeasureNp :
               this.nodes[newItem.SinglePatternKey] = newItem;
               newItem.Relocate(this);
               break;
-            case StorageDataIdentifierXmlKind.pb:
+            case XmlKind.pb:
               if (!base.Load(yElement))
                 return false;
               break;
