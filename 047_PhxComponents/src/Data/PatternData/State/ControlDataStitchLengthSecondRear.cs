@@ -156,7 +156,7 @@ namespace Phx.Components.Data.PatternData.State {
           default: {
               // An unknown version is reported yet Load still returns true, leaving fields
               // unchanged.
-              FileReportWriter.AddError(node.Name.LocalName, StorageValueIdentifier.VersionAttribute, FileReport.ErrorType.InvalidValue);
+              FileReportWriter.AddError(node.Name.LocalName, XmlKind.VersionAttribute, FileReport.ErrorType.InvalidValue);
               break;
             }
         }

@@ -142,7 +142,7 @@ namespace Phx.Components.Data.PatternData.State {
             }
           default: {
               // An unsupported version is reported but the method still returns true.
-              FileReportWriter.AddError(node.Name.LocalName, StorageValueIdentifier.VersionAttribute, FileReport.ErrorType.InvalidValue);
+              FileReportWriter.AddError(node.Name.LocalName, XmlKind.VersionAttribute, FileReport.ErrorType.InvalidValue);
               break;
             }
         }

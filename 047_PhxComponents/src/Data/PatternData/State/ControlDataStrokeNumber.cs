@@ -139,7 +139,7 @@ namespace Phx.Components.Data.PatternData.State {
             }
           default: {
               // An unknown version is reported while Load still returns true.
-              FileReportWriter.AddError(node.Name.LocalName, StorageValueIdentifier.VersionAttribute, FileReport.ErrorType.InvalidValue);
+              FileReportWriter.AddError(node.Name.LocalName, XmlKind.VersionAttribute, FileReport.ErrorType.InvalidValue);
               break;
             }
         }

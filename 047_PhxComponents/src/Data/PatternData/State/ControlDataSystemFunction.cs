@@ -143,7 +143,7 @@ namespace Phx.Components.Data.PatternData.State {
             }
           default: {
               // An unsupported version is reported but still returns true.
-              FileReportWriter.AddError(node.Name.LocalName, StorageValueIdentifier.VersionAttribute, FileReport.ErrorType.InvalidValue);
+              FileReportWriter.AddError(node.Name.LocalName, XmlKind.VersionAttribute, FileReport.ErrorType.InvalidValue);
               break;
             }
         }

@@ -458,10 +458,10 @@ namespace Phx.Components.Data.PatternData.Tables
                     switch(child)
                     {
                         // version
-                        case YAttributeName.v:
+                        case XmlKind.v:
                             continue;
                         // single pattern key
-                        case YAttributeName.t0:
+                        case XmlKind.t0:
                         {
                             // The key is read straight into the field. If parsing fails, the error
                             // is logged and the field keeps whatever the out call left in it.
@@ -473,7 +473,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         }
                         continue;
                         // description
-                        case YAttributeName.t2:
+                        case XmlKind.t2:
                         {
                             if(!node.AttribIteratorValue(out description))
                             {
@@ -483,7 +483,7 @@ namespace Phx.Components.Data.PatternData.Tables
                             continue;
                         }
                         // engaging width left
-                        case YAttributeName.t3:
+                        case XmlKind.t3:
                         {
                             if(!node.AttribIteratorValue(out string txtValue))
                             {
@@ -509,7 +509,7 @@ namespace Phx.Components.Data.PatternData.Tables
                             continue;
                         }
                         // engaging width right
-                        case YAttributeName.t4:
+                        case XmlKind.t4:
                         {
                             if(!node.AttribIteratorValue(out string txtValue))
                             {
@@ -530,7 +530,7 @@ namespace Phx.Components.Data.PatternData.Tables
                             continue;
                         }
                         // height offset to left
-                        case YAttributeName.t5:
+                        case XmlKind.t5:
                         {
                             if(!node.AttribIteratorValue(out string txtValue))
                             {
@@ -553,7 +553,7 @@ namespace Phx.Components.Data.PatternData.Tables
                             continue;
                         }
                         // height offset to right
-                        case YAttributeName.t6:
+                        case XmlKind.t6:
                         {
                             if(!node.AttribIteratorValue(out string txtValue))
                             {
