@@ -8,14 +8,6 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 using KwLayer = Phx.Components.Data.PatternData.State.KwLayer;
 
 /// <summary>
-/// Interface for class "ControlDataKwLayerViewModel".
-/// </summary>
-public interface IControlDataKwLayerViewModel : IControlDataRepository<IControlDataItemKwLayerViewModel, IControlDataKwLayerRw>
-{
-
-}
-
-/// <summary>
 /// This class will hold all knitting layer items.
 /// </summary>
 public class ControlDataKwLayerViewModel : ControlDataRepository<IControlDataItemKwLayerViewModel, IControlDataKwLayerRw>, IControlDataKwLayerViewModel

@@ -6,14 +6,6 @@ using Phx.Components.ViewModelFactory.PatternProject.PatternCollection;
 namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.LockBorderFixation;
 
 /// <summary>
-/// Interface for class "ControlDataLockBorderFixationViewModel".
-/// </summary>
-public interface IControlDataLockBorderFixationViewModel : IControlDataRepository<IControlDataItemLockBorderFixationViewModel, IControlDataLockBorderFixationRw>
-{
-
-}
-
-/// <summary>
 /// This class will hold all lock border fixation items.
 /// </summary>
 public class ControlDataLockBorderFixationViewModel : ControlDataRepository<IControlDataItemLockBorderFixationViewModel, IControlDataLockBorderFixationRw>, IControlDataLockBorderFixationViewModel

@@ -6,14 +6,6 @@ using Phx.Components.ViewModelFactory.PatternProject.PatternCollection;
 namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.LockRearrangeRow;
 
 /// <summary>
-/// Interface for class "ControlDataLockRearrangeRowViewModel".
-/// </summary>
-public interface IControlDataLockRearrangeRowViewModel : IControlDataRepository<IControlDataItemLockRearrangeRowViewModel, IControlDataLockRearrangeRowRw>
-{
-
-}
-
-/// <summary>
 /// This class will hold all lock rearrange row items.
 /// </summary>
 public class ControlDataLockRearrangeRowViewModel : ControlDataRepository<IControlDataItemLockRearrangeRowViewModel, IControlDataLockRearrangeRowRw>, IControlDataLockRearrangeRowViewModel

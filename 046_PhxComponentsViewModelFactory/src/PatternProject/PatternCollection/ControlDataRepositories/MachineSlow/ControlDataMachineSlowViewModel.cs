@@ -8,14 +8,6 @@ using Phx.Components.ViewModelFactory.PatternProject.PatternCollection;
 namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.MachineSlow;
 
 /// <summary>
-/// Interface for class "ControlDataMachineSlowViewModel".
-/// </summary>
-public interface IControlDataMachineSlowViewModel : IControlDataRepository<IControlDataItemMachineSlowViewModel, IControlDataMachineSlowRw>
-{
-
-}
-
-/// <summary>
 /// This class will hold all machine slow items.
 /// </summary>
 public class ControlDataMachineSlowViewModel : ControlDataRepository<IControlDataItemMachineSlowViewModel, IControlDataMachineSlowRw>, IControlDataMachineSlowViewModel

@@ -8,14 +8,6 @@ using Phx.Components.ViewModelFactory.PatternProject.PatternCollection;
 namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.MachineStop;
 
 /// <summary>
-/// Interface for class "ControlDataMachineStopViewModel".
-/// </summary>
-public interface IControlDataMachineStopViewModel : IControlDataRepository<IControlDataItemMachineStopViewModel, IControlDataMachineStopRw>
-{
-
-}
-
-/// <summary>
 /// This class will hold all machine stop items.
 /// </summary>
 public class ControlDataMachineStopViewModel : ControlDataRepository<IControlDataItemMachineStopViewModel, IControlDataMachineStopRw>, IControlDataMachineStopViewModel

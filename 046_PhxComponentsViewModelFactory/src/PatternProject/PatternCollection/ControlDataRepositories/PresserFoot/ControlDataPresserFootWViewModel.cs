@@ -6,14 +6,6 @@ using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDa
 
 namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.PresserFoot;
 
-/// <summary>
-/// Interface for class "ControlDataPresserFootWViewModel".
-/// </summary>
-public interface IControlDataPresserFootWViewModel : IControlDataRepository<IControlDataItemPresserFootWViewModel, IControlDataPresserFootWRw>
-{
-        
-}
-
 
 /// <summary>
 /// This class will hold all presser foot W items.<br />

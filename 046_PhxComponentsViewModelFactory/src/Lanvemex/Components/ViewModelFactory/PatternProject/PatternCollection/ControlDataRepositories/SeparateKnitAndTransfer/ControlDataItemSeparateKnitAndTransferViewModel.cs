@@ -8,20 +8,6 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 {
 	#region Interface
 
-	/// <summary>
-	/// Interface of the separate knit and transfer control data ViewModel class.
-	/// </summary>
-	public interface IControlDataItemSeparateKnitAndTransferViewModel : IControlDataRepositoryItem<IControlDataSeparateKnitAndTransferRw>
-	{
-		/// <summary>
-		/// Gets or sets the value of the <see cref="IsSeparation"/> property.
-		/// </summary>
-		/// <value>
-		/// More information: <see cref="IControlDataSeparateKnitAndTransferRw.IsSeparation"/>
-		/// </value>
-		bool? IsSeparation { get; set; }
-	}
-
 	#endregion
 
 	/// <summary>

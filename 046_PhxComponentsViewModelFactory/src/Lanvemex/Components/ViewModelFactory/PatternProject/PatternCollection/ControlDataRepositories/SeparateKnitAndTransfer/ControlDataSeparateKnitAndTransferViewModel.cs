@@ -8,13 +8,6 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 {
 	#region Interface
 
-	/// <summary>
-	/// Interface of the separate knit and transfer control data repository ViewModel class.
-	/// </summary>
-	public interface IControlDataSeparateKnitAndTransferViewModel : IControlDataRepository<IControlDataItemSeparateKnitAndTransferViewModel, IControlDataSeparateKnitAndTransferRw>
-	{
-	}
-
 	#endregion
 
 	/// <summary>

@@ -8,20 +8,6 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 {
 	#region Interface
 
-	/// <summary>
-	/// Interface of the stroke control data ViewModel class.
-	/// </summary>
-	public interface IControlDataItemStrokeViewModel : IControlDataRepositoryItem<IControlDataStrokeRw>
-	{
-		/// <summary>
-		/// Gets or sets the value of the <see cref="StrokeInstruction"/> property.
-		/// </summary>
-		/// <value>
-		/// More information: <see cref="IControlDataEnums.Stroke"/>
-		/// </value>
-		IControlDataEnums.Stroke? StrokeInstruction { get; set; }
-	}
-
 	#endregion
 
 	/// <summary>

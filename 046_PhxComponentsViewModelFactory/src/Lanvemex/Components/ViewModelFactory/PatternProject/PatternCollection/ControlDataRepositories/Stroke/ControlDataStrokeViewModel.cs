@@ -9,13 +9,6 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 {
 	#region Interface
 
-	/// <summary>
-	/// Interface of the stroke control data repository ViewModel class.
-	/// </summary>
-	public interface IControlDataStrokeViewModel : IControlDataRepository<IControlDataItemStrokeViewModel, IControlDataStrokeRw>
-	{
-	}
-
 	#endregion
 
 	/// <summary>

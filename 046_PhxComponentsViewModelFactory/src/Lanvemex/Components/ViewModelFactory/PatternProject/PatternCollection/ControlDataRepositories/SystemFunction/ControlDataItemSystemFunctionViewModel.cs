@@ -9,21 +9,6 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 {
 	#region Interface
 
-	/// <summary>
-	/// Interface of the system function control data ViewModel class.
-	/// </summary>
-	[SuppressMessage("Minor Code Smell", "S101:Types should be named in PascalCase", Justification = "TALMERO Window11 exception necessary: <Interface><Lanvemex><Projectname><Classname)>")]
-	public interface IControlDataItemSystemFunctionViewModel : IControlDataRepositoryItem<IControlDataSystemFunctionRw>
-	{
-		/// <summary>
-		/// Gets or sets the value of the <see cref="SystemFunction"/> property.
-		/// </summary>
-		/// <value>
-		/// More information: <see cref="IControlDataSystemFunctionRw.SystemFunction"/>
-		/// </value>
-		SystemFunctionKind? SystemFunction { get; set; }
-	}
-
 	#endregion
 
 	/// <summary>

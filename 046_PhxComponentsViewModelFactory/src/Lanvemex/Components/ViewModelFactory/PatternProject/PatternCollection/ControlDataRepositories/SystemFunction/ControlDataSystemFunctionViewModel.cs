@@ -10,14 +10,6 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 {
 	#region Interface
 
-	/// <summary>
-	/// Interface of the system function control data repository ViewModel class.
-	/// </summary>
-	[SuppressMessage("Minor Code Smell", "S101:Types should be named in PascalCase", Justification = "TALMERO Window11 exception necessary: <Interface><Lanvemex><Projectname><Classname)>")]
-	public interface IControlDataSystemFunctionViewModel : IControlDataRepository<IControlDataItemSystemFunctionViewModel, IControlDataSystemFunctionRw>
-	{
-	}
-
 	#endregion
 
 	/// <summary>
