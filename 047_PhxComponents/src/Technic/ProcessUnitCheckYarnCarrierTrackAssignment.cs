@@ -31,7 +31,7 @@ namespace Phx.Components.Technic
 
     public class ProcessUnitCheckYarnCarrierTrackAssignment : ProcessUnitBase, IProcessUnitCheckYarnCarrierTrackAssignment
     {
-        public override string UnitAbbreviation => EvidenceMessageKind.CheckYarnCarrierTrackAssignment.ToString();
+        public override string UnitAbbreviation => EvidenceMessageKind.CTA.ToString();
 
         /// <summary>
         /// only used for interface.

@@ -25,7 +25,7 @@ namespace Phx.Components.Technic
             this.startPos.Y = 0;
             this.CntX = 0;
             this.CntY = 0;
-            this.RepeatRangeKind = NeedleRangeMark.Default;
+            this.RepeatRangeKind = NeedleRangeMark.Empty;
         }
     }
 }

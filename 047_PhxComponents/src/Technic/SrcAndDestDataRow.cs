@@ -237,7 +237,7 @@ namespace Phx.Components.Technic
         {
             // Selects ranges of the given main colours that overlap the inclusive range from
             // fromPos to toPos.
-            var srcYcrList = YcRangesOfRow.Where(ycr => mainColors.Contains(ycr.SingleMainYcColor) && fromPos <= ycr.Span.Start + ycr.Span.Count - 1 && !(toPos < ycr.Span.Start)).ToList();
+            var srcYcrList = YcRangesOfRow.Where(ycr => mainColors.Contains((Key16)ycr.SingleMainYcColor) && fromPos <= ycr.Span.Start + ycr.Span.Count - 1 && !(toPos < ycr.Span.Start)).ToList();
             destData.YcRangesOfRow ??= [];
 
             // The colours at the copy edges are carried over between loop passes, so a range
@@ -305,7 +305,7 @@ namespace Phx.Components.Technic
         private void RemoveYcRangeData(IEnumerable<Key16> mainColors, int fromPos, int toPos)
         {
             var ycRList = YcRangesOfRow
-                .Where(ycr => mainColors.Contains(ycr.SingleMainYcColor) && fromPos <= ycr.Span.Start + ycr.Span.Count - 1 && !(toPos < ycr.Span.Start))
+                .Where(ycr => mainColors.Contains((Key16)ycr.SingleMainYcColor) && fromPos <= ycr.Span.Start + ycr.Span.Count - 1 && !(toPos < ycr.Span.Start))
                 .ToList();
 
             // Walks backwards so the ranges removed from YcRangesOfRow do not affect the snapshot
