@@ -126,7 +126,7 @@ namespace Phx.Components.UI.BasicControls.Helpers
 		/// <summary>
 		/// The first descendant of type T, depth first, or null.
 		/// </summary>
-		public static T FindVisualChild<T>(DependencyObject parent) where T : DependencyObject
+		public static T FindVisualChild<T>(this DependencyObject parent) where T : DependencyObject
 		{
 			return FindChild<T>(parent);
 		}
