@@ -130,9 +130,9 @@ namespace Phx.Components.UI.BasicControls.Controls
             // Inside any other container the click does nothing.
             if (this.Parent is PopupButton parentPopupButton)
             {
-                // Setting IsPopupOpen to false closes the popup. SelectedColor keeps whatever
+                // Setting IsDropDownOpen to false closes the popup. SelectedColor keeps whatever
                 // value was already pushed, since it updates its source on every change.
-                parentPopupButton.IsPopupOpen = false;
+                parentPopupButton.IsDropDownOpen = false;
             }
         }
         #endregion

@@ -99,7 +99,7 @@ namespace Phx.Components.UI.BasicControls.Helpers
 		/// The first descendant of type T (depth first) whose name is childName (any name when
 		/// childName is empty) and that meets the condition (if given), or null.
 		/// </summary>
-		public static T FindChild<T>(DependencyObject parent, string childName = null, Func<T, bool> condition = null) where T : DependencyObject
+		public static T FindChild<T>(this DependencyObject parent, string childName = null, Func<T, bool> condition = null) where T : DependencyObject
 		{
 			if (parent == null)
 			{
