@@ -67,7 +67,7 @@ namespace Phx.Components.UI.BasicControls.Helpers
 		/// <summary>
 		/// The nearest ancestor of type T (the element itself included), or null.
 		/// </summary>
-		public static T FindAncestor<T>(DependencyObject element) where T : DependencyObject
+		public static T FindAncestor<T>(this DependencyObject element) where T : DependencyObject
 		{
 			return FindVisualParent<T>(element);
 		}
