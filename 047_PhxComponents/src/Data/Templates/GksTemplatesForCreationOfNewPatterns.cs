@@ -5,7 +5,8 @@ using System.Runtime.InteropServices;
 
 namespace Phx.Components.Data.Templates
 {
-    public sealed partial class GksTemplateSetter95basicData : IGksTemplateSetter
+    // No piece of this setter holds its template data (SetTemplateData): TemplateManager reports it as not creatable.
+    public sealed partial class GksTemplateSetter95basicData
     {
     }
 
