@@ -64,7 +64,7 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             case NeedleDataKind.YarnArea: return DefaultYarnAreaValue;
             case NeedleDataKind.DesignVisualRow: return DefaultDesignVisualRowValue;
             case NeedleDataKind.FormFadeoutKey: return DefaultRasterFadeoutKeyValue;
-            case NeedleDataKind.RasterFormKey: return DefaultRasterFormKeyValue;
+            case NeedleDataKind.FormReferenceKey: return DefaultRasterFormKeyValue;
             case NeedleDataKind.ProtectionFlag: return DefaultProtectionFlagValue;
             case NeedleDataKind.ChangedFlag: return DefaultChangedFlagValue;
             case NeedleDataKind.JacquardKey: return DefaultJacquardKeyValue;
@@ -138,7 +138,7 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             case NeedleDataKind.YarnArea: return EmptyYarnAreaValue;
             case NeedleDataKind.DesignVisualRow: return EmptyDesignVisualRowValue;
             case NeedleDataKind.FormFadeoutKey: return EmptyRasterFadeoutKeyValue;
-            case NeedleDataKind.RasterFormKey: return EmptyRasterFormKeyValue;
+            case NeedleDataKind.FormReferenceKey: return EmptyRasterFormKeyValue;
             case NeedleDataKind.ProtectionFlag: return EmptyProtectionFlagValue;
             case NeedleDataKind.ChangedFlag: return EmptyChangedFlagValue;
             case NeedleDataKind.JacquardKey: return EmptyJacquardKeyValue;
@@ -171,11 +171,11 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                 // The stored entry is only replaced, never added. A kind whose default entry has
                 // not been created yet picks up the new value from the field whenever that entry
                 // is built later.
-                if (defaultNeedleData.ContainsKey(NeedleDataKind.Sk))
+                if (defaultNeedleData.ContainsKey(NeedleDataKind.SymbolId))
                 {
                   // The entry is rebuilt with the new value passed twice, so both of its value
                   // arguments carry the same default.
-                  defaultNeedleData[NeedleDataKind.Sk] = new NeedleDataSymbolId(needles, value, value);
+                  defaultNeedleData[NeedleDataKind.SymbolId] = new NeedleDataSymbolId(needles, value, value);
                 }
             }
         }
@@ -191,9 +191,9 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             if (defaultColorIndexFrontValue.Key != value.Key)
             {
                 defaultColorIndexFrontValue = value;
-                if (defaultNeedleData.ContainsKey(NeedleDataKind.FdIfKey))
+                if (defaultNeedleData.ContainsKey(NeedleDataKind.ColorIndexFront))
                 {
-                  defaultNeedleData[NeedleDataKind.FdIfKey] = new NeedleDataColorIndexFront(needles, value, value);
+                  defaultNeedleData[NeedleDataKind.ColorIndexFront] = new NeedleDataColorIndexFront(needles, value, value);
                 }
             }
         }
@@ -208,9 +208,9 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             if (defaultColorIndexRearValue.Key != value.Key)
             {
                 defaultColorIndexRearValue = value;
-                if (defaultNeedleData.ContainsKey(NeedleDataKind.FdIrKey))
+                if (defaultNeedleData.ContainsKey(NeedleDataKind.ColorIndexRear))
                 {
-                  defaultNeedleData[NeedleDataKind.FdIrKey] = new NeedleDataColorIndexRear(needles, value, value);
+                  defaultNeedleData[NeedleDataKind.ColorIndexRear] = new NeedleDataColorIndexRear(needles, value, value);
                 }
             }
         }
@@ -224,9 +224,9 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             if (defaultFormBorderColorKeyValue.Key != value.Key)
             {
                 defaultFormBorderColorKeyValue = value;
-                if (defaultNeedleData.ContainsKey(NeedleDataKind.SpKey))
+                if (defaultNeedleData.ContainsKey(NeedleDataKind.FormBorderColorKey))
                 {
-                  defaultNeedleData[NeedleDataKind.SpKey] = new NeedleDataFormFormBorderColorKey(needles, value, value);
+                  defaultNeedleData[NeedleDataKind.FormBorderColorKey] = new NeedleDataFormFormBorderColorKey(needles, value, value);
                 }
             }
         }
@@ -240,9 +240,9 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             if (defaultFormMarkKeyValue.Key != value.Key)
             {
                 defaultFormMarkKeyValue = value;
-                if (defaultNeedleData.ContainsKey(NeedleDataKind.KemKey))
+                if (defaultNeedleData.ContainsKey(NeedleDataKind.FormMarkKey))
                 {
-                  defaultNeedleData[NeedleDataKind.KemKey] = new NeedleDataFormMarkKey(needles, value, value);
+                  defaultNeedleData[NeedleDataKind.FormMarkKey] = new NeedleDataFormMarkKey(needles, value, value);
                 }
             }
         }
@@ -258,9 +258,9 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             if (defaultNeedleActionFrontValue != value)
             {
                 defaultNeedleActionFrontValue = value;
-                if (defaultNeedleData.ContainsKey(NeedleDataKind.Fku))
+                if (defaultNeedleData.ContainsKey(NeedleDataKind.NeedleActionFront))
                 {
-                  defaultNeedleData[NeedleDataKind.Fku] = new NeedleDataNeedleActionFront(needles, value, value);
+                  defaultNeedleData[NeedleDataKind.NeedleActionFront] = new NeedleDataNeedleActionFront(needles, value, value);
                 }
             }
         }
@@ -274,9 +274,9 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             if (defaultNeedleActionRearValue != value)
             {
                 defaultNeedleActionRearValue = value;
-                if (defaultNeedleData.ContainsKey(NeedleDataKind.Rku))
+                if (defaultNeedleData.ContainsKey(NeedleDataKind.NeedleActionRear))
                 {
-                  defaultNeedleData[NeedleDataKind.Rku] = new NeedleDataNeedleActionRear(needles, value, value);
+                  defaultNeedleData[NeedleDataKind.NeedleActionRear] = new NeedleDataNeedleActionRear(needles, value, value);
                 }
             }
         }
@@ -308,9 +308,9 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             if (defaultStitchLengthIndexFrontValue.Key != value.Key)
             {
                 defaultStitchLengthIndexFrontValue = value;
-                if (defaultNeedleData.ContainsKey(NeedleDataKind.FluIfKey))
+                if (defaultNeedleData.ContainsKey(NeedleDataKind.StitchLengthIndexFront))
                 {
-                  defaultNeedleData[NeedleDataKind.FluIfKey] = new NeedleDataStitchLengthIndexFront(needles, value, value);
+                  defaultNeedleData[NeedleDataKind.StitchLengthIndexFront] = new NeedleDataStitchLengthIndexFront(needles, value, value);
                 }
             }
         }
@@ -324,9 +324,9 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             if (defaultStitchLengthIndexRearValue.Key != value.Key)
             {
                 defaultStitchLengthIndexRearValue = value;
-                if (defaultNeedleData.ContainsKey(NeedleDataKind.FluIrKey))
+                if (defaultNeedleData.ContainsKey(NeedleDataKind.StitchLengthIndexRear))
                 {
-                  defaultNeedleData[NeedleDataKind.FluIrKey] = new NeedleDataStitchLengthIndexRear(needles, value, value);
+                  defaultNeedleData[NeedleDataKind.StitchLengthIndexRear] = new NeedleDataStitchLengthIndexRear(needles, value, value);
                 }
             }
         }
@@ -340,9 +340,9 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             if (defaultStitchLengthSecondFrontValue != value)
             {
                 defaultStitchLengthSecondFrontValue = value;
-                if (defaultNeedleData.ContainsKey(NeedleDataKind.FluIfValue))
+                if (defaultNeedleData.ContainsKey(NeedleDataKind.StitchLengthSecondFront))
                 {
-                  defaultNeedleData[NeedleDataKind.FluIfValue] = new NeedleDataStitchLengthSecondFront(needles, value, value);
+                  defaultNeedleData[NeedleDataKind.StitchLengthSecondFront] = new NeedleDataStitchLengthSecondFront(needles, value, value);
                 }
             }
         }
@@ -356,9 +356,9 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             if (defaultStitchLengthSecondRearValue != value)
             {
                 defaultStitchLengthSecondRearValue = value;
-                if (defaultNeedleData.ContainsKey(NeedleDataKind.FluIrValue))
+                if (defaultNeedleData.ContainsKey(NeedleDataKind.StitchLengthSecondRear))
                 {
-                  defaultNeedleData[NeedleDataKind.FluIrValue] = new NeedleDataStitchLengthSecondRear(needles, value, value);
+                  defaultNeedleData[NeedleDataKind.StitchLengthSecondRear] = new NeedleDataStitchLengthSecondRear(needles, value, value);
                 }
             }
         }
@@ -374,9 +374,9 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             if (defaultKeOffsetXValue != value)
             {
                 defaultKeOffsetXValue = value;
-                if (defaultNeedleData.ContainsKey(NeedleDataKind.KX))
+                if (defaultNeedleData.ContainsKey(NeedleDataKind.KeOffsetX))
                 {
-                  defaultNeedleData[NeedleDataKind.KX] = new NeedleDataKeOffsetX(needles, value, value);
+                  defaultNeedleData[NeedleDataKind.KeOffsetX] = new NeedleDataKeOffsetX(needles, value, value);
                 }
             }
         }
@@ -390,9 +390,9 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             if (defaultKeOffsetYValue != value)
             {
                 defaultKeOffsetYValue = value;
-                if (defaultNeedleData.ContainsKey(NeedleDataKind.KY))
+                if (defaultNeedleData.ContainsKey(NeedleDataKind.KeOffsetY))
                 {
-                  defaultNeedleData[NeedleDataKind.KY] = new NeedleDataKeOffsetY(needles, value, value);
+                  defaultNeedleData[NeedleDataKind.KeOffsetY] = new NeedleDataKeOffsetY(needles, value, value);
                 }
             }
         }
@@ -406,9 +406,9 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             if (defaultCaOffsetXValue != value)
             {
                 defaultCaOffsetXValue = value;
-                if (defaultNeedleData.ContainsKey(NeedleDataKind.LX))
+                if (defaultNeedleData.ContainsKey(NeedleDataKind.CaOffsetX))
                 {
-                  defaultNeedleData[NeedleDataKind.LX] = new NeedleDataCaOffsetX(needles, value, value);
+                  defaultNeedleData[NeedleDataKind.CaOffsetX] = new NeedleDataCaOffsetX(needles, value, value);
                 }
             }
         }
@@ -422,9 +422,9 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             if (defaultCaOffsetYValue != value)
             {
                 defaultCaOffsetYValue = value;
-                if (defaultNeedleData.ContainsKey(NeedleDataKind.LY))
+                if (defaultNeedleData.ContainsKey(NeedleDataKind.CaOffsetY))
                 {
-                  defaultNeedleData[NeedleDataKind.LY] = new NeedleDataCaOffsetY(needles, value, value);
+                  defaultNeedleData[NeedleDataKind.CaOffsetY] = new NeedleDataCaOffsetY(needles, value, value);
                 }
             }
         }
@@ -439,16 +439,16 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             if (defaultNeedleAllocationValue != value)
             {
                 defaultNeedleAllocationValue = value;
-                if (defaultNeedleData.ContainsKey(NeedleDataKind.NeF))
+                if (defaultNeedleData.ContainsKey(NeedleDataKind.NeedleAllocationFront))
                 {
                   // All four allocation kinds share one default, so the check on the front entry
                   // alone decides whether all four stored entries are rebuilt together. A change
                   // therefore leaves the rear and aux entries untouched whenever the front entry
                   // is absent.
-                  defaultNeedleData[NeedleDataKind.NeF] = new NeedleDataNeedleAllocationFront(needles, value, value);
-                  defaultNeedleData[NeedleDataKind.NeR] = new NeedleDataNeedleAllocationRear(needles, value, value);
-                  defaultNeedleData[NeedleDataKind.NeHf] = new NeedleDataNeedleAllocationAuxFront(needles, value, value);
-                  defaultNeedleData[NeedleDataKind.NeHr] = new NeedleDataNeedleAllocationAuxRear(needles, value, value);
+                  defaultNeedleData[NeedleDataKind.NeedleAllocationFront] = new NeedleDataNeedleAllocationFront(needles, value, value);
+                  defaultNeedleData[NeedleDataKind.NeedleAllocationRear] = new NeedleDataNeedleAllocationRear(needles, value, value);
+                  defaultNeedleData[NeedleDataKind.NeedleAllocationAuxFront] = new NeedleDataNeedleAllocationAuxFront(needles, value, value);
+                  defaultNeedleData[NeedleDataKind.NeedleAllocationAuxRear] = new NeedleDataNeedleAllocationAuxRear(needles, value, value);
                 }
             }
         }
@@ -463,9 +463,9 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             if (defaultFormModuleKey.Key != value.Key)
             {
                 defaultFormModuleKey = value;
-                if (defaultNeedleData.ContainsKey(NeedleDataKind.FikKey))
+                if (defaultNeedleData.ContainsKey(NeedleDataKind.FormModuleKey))
                 {
-                  defaultNeedleData[NeedleDataKind.FikKey] = new NeedleDataFormModuleKey(needles, value, value);
+                  defaultNeedleData[NeedleDataKind.FormModuleKey] = new NeedleDataFormModuleKey(needles, value, value);
                 }
             }
         }
@@ -481,9 +481,9 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             if (defaultFormModuleKeyL1.Key != value.Key)
             {
                 defaultFormModuleKeyL1 = value;
-                if (defaultNeedleData.ContainsKey(NeedleDataKind.FikL1Key))
+                if (defaultNeedleData.ContainsKey(NeedleDataKind.FormModuleKeyL1))
                 {
-                  defaultNeedleData[NeedleDataKind.FikL1Key] = new NeedleDataFormModuleKeyL1(needles, value, value);
+                  defaultNeedleData[NeedleDataKind.FormModuleKeyL1] = new NeedleDataFormModuleKeyL1(needles, value, value);
                 }
             }
         }
@@ -499,9 +499,9 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             if (defaultFormFlagsValue != value)
             {
                 defaultFormFlagsValue = value;
-                if (defaultNeedleData.ContainsKey(NeedleDataKind.FfL0))
+                if (defaultNeedleData.ContainsKey(NeedleDataKind.FormFlags))
                 {
-                  defaultNeedleData[NeedleDataKind.FfL0] = new NeedleDataFormFlags(needles, value, value);
+                  defaultNeedleData[NeedleDataKind.FormFlags] = new NeedleDataFormFlags(needles, value, value);
                 }
             }
         }
@@ -516,9 +516,9 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             if (defaultDeleteFlagsValue != value)
             {
                 defaultDeleteFlagsValue = value;
-                if (defaultNeedleData.ContainsKey(NeedleDataKind.LkF))
+                if (defaultNeedleData.ContainsKey(NeedleDataKind.DeleteFlags))
                 {
-                  defaultNeedleData[NeedleDataKind.LkF] = new NeedleDataDeleteFlags(needles, value, value);
+                  defaultNeedleData[NeedleDataKind.DeleteFlags] = new NeedleDataDeleteFlags(needles, value, value);
                 }
             }
         }

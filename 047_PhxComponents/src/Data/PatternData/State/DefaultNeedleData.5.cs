@@ -151,7 +151,7 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                         // The property and all three Key16 arguments come from the same uValue, so
                         // after a successful read they agree.
                         DefaultColorIndexFrontValue = new Key16(uValue);
-                        defaultNeedleData[NeedleDataKind.FrontColorIndex] =
+                        defaultNeedleData[NeedleDataKind.ColorIndexFront] =
                             new NeedleDataColorIndexFront(needles, new Key16(uValue), new Key16(uValue));
                     }
 
@@ -168,7 +168,7 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                         // This mirrors the front color index. The property and the RearColorIndex
                         // entry are written only after a successful read.
                         DefaultColorIndexRearValue = new Key16(value);
-                        defaultNeedleData[NeedleDataKind.RearColorIndex] =
+                        defaultNeedleData[NeedleDataKind.ColorIndexRear] =
                             new NeedleDataColorIndexRear(needles, new Key16(value), new Key16(value));
                     }
 

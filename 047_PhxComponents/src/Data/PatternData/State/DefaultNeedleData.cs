@@ -235,7 +235,7 @@ namespace Phx.Components.Data.PatternData.State
 			defaultNeedleData[NeedleDataKind.FormFadeoutKey] =
 				new NeedleDataFormFadeoutKey(needles, DefaultRasterFadeoutKeyValue, DefaultRasterFadeoutKeyValue);
 
-			defaultNeedleData[NeedleDataKind.RasterFormKey] =
+			defaultNeedleData[NeedleDataKind.FormReferenceKey] =
 				new NeedleDataFormReferenceReferenceKey(needles, DefaultRasterFormKeyValue, DefaultRasterFormKeyValue);
 
 			defaultNeedleData[NeedleDataKind.ProtectionFlag] =

@@ -116,7 +116,7 @@ internal partial class RowData : IRowData, IDataContractRef, IDataContract
 						((NeedleDataBase<Key16>)tensorWrapper).Insert(insertStart, count, emptyValue);
 						break;
 					}
-					case NeedleDataKind.RasterFormKey:
+					case NeedleDataKind.FormReferenceKey:
 					{
 						FKey32 emptyValue = copyNeedleData ? ((NeedleDataBase<FKey32>)tensorWrapper).GetAt(start) : defaultData.EmptyRasterFormKeyValue;
 						((NeedleDataBase<FKey32>)tensorWrapper).Insert(insertStart, count, emptyValue);

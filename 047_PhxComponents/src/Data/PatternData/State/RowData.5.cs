@@ -163,7 +163,7 @@ namespace Phx.Components.Data.PatternData.State
                                         break;
                                     }
 
-                                    case NeedleDataKind.RasterFormKey:
+                                    case NeedleDataKind.FormReferenceKey:
                                     {
                                         var data = copyNeedleData ? formKeyData.GetAt(srcRealIndex) : defaultData.EmptyRasterFormKeyValue;
                                         formKeyData.Insert(tgtRealIndex, count, data);

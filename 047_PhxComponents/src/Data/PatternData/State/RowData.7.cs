@@ -89,7 +89,7 @@ namespace Phx.Components.Data.PatternData.State {
                         case NeedleDataKind.FormFadeoutKey:
                             ((NeedleDataBase<Key16>)data).Insert(position, count, defaults.DefaultRasterFadeoutKeyValue);
                             break;
-                        case NeedleDataKind.RasterFormKey:
+                        case NeedleDataKind.FormReferenceKey:
                             ((NeedleDataBase<FKey32>)data).Insert(position, count, defaults.DefaultRasterFormKeyValue);
                             break;
                         case NeedleDataKind.StitchLengthIndexFront:

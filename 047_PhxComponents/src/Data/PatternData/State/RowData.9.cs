@@ -54,7 +54,7 @@ namespace Phx.Components.Data.PatternData.State
 						var n7 = (NeedleDataRasterFadeoutKey)writeable;
 						n7.Insert(insertSpans, def.DefaultRasterFadeoutKeyValue);
 						break;
-					case NeedleDataKind.RasterFormKey:
+					case NeedleDataKind.FormReferenceKey:
 						var n8 = (NeedleDataRasterFormKey)writeable;
 						n8.Insert(insertSpans, def.DefaultRasterFormKeyValue);
 						break;
