@@ -188,7 +188,7 @@ namespace Phx.Components.Technic
                                     if (!MultiSystemTableOut.ContainsKey(cpKey)) {
                                         continue;
                                     }
-                                    copyOfMultiSystemColors[cpIndex] = MultiSystemTableOut[cpKey].LanvemexClone();
+                                    copyOfMultiSystemColors[cpIndex] = MultiSystemTableOut[cpKey].PhxClone();
                                 }
                             }
                             else if (isPlatingColor) {
@@ -231,12 +231,12 @@ namespace Phx.Components.Technic
                                         continue;
                                     }
                                     else {
-                                        copyOfPlatingColors[cpIndex] = PlatingYcTableOut[cpKey].LanvemexClone();
+                                        copyOfPlatingColors[cpIndex] = PlatingYcTableOut[cpKey].PhxClone();
                                     }
                                 }
                             }
                         }
-                        copyOfAllColors[cpIndex] = cp.LanvemexClone();
+                        copyOfAllColors[cpIndex] = cp.PhxClone();
                     }
                 }
             }
