@@ -1,5 +1,6 @@
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.Infrastructure;
 
 namespace Phx.Components.ViewModelFactory.StaticRepositories.WeftYarnFlags;
 

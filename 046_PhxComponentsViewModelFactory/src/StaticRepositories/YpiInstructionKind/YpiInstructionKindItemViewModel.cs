@@ -1,4 +1,5 @@
 using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.Infrastructure;
 
 namespace Phx.Components.ViewModelFactory.StaticRepositories.YpiInstructionKind;
 

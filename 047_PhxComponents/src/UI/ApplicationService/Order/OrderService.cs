@@ -23,6 +23,7 @@ using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
 using Phx.Translation;
 using static Phx.Components.Data.PatternData.FileReport;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.UI.ApplicationService.Order
 {

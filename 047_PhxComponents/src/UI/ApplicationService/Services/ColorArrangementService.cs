@@ -19,6 +19,7 @@ namespace Phx.Components.UI.ApplicationService.Services
     using Phx.Components.ViewModelFactory.PatternProject.ColorArrangeElementCollection;
     using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
     using Phx.Translation;
+    using static Phx.Components.ViewModelFactory.ViewModel;
 
     /// <summary>
     /// Class Color Arrangement Service

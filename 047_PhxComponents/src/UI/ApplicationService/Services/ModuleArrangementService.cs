@@ -20,6 +20,7 @@ namespace Phx.Components.UI.ApplicationService.Services
     using Phx.Components.ViewModelFactory.PatternProject.KnittingArrangeElementCollection;
     using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
     using Phx.Translation;
+    using static Phx.Components.ViewModelFactory.ViewModel;
 
     /// <summary>
     /// Class Module Arrangement Service

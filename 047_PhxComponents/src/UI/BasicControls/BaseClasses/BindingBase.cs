@@ -5,6 +5,7 @@ namespace Phx.Components.UI.BasicControls.BaseClasses
 	using System.Linq.Expressions;
 	using System.Runtime.CompilerServices;
 	using System.Windows.Threading;
+	using Phx.Components.Data;
 	using Phx.Components.Infrastructure;
 	using Phx.Translation;
 
@@ -29,6 +30,12 @@ namespace Phx.Components.UI.BasicControls.BaseClasses
 		{
 			get { return TranslationManager.Translation; }
 		}
+
+		/// <summary>
+		/// The data the program's processes share (option and tool settings), from the dependency
+		/// injection factory.
+		/// </summary>
+		protected IInterProcessData InterProcessData => DependencyInjectionFactory.GetInstance<IInterProcessData>();
 
 		/// <summary>
 		/// Raises PropertyChanged for the named property; an empty name means all properties.

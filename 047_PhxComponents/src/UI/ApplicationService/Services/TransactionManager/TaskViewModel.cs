@@ -12,6 +12,7 @@ using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.ViewModelFactory.Base;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.UI.ApplicationService.Services.TransactionManager
 {

@@ -2,6 +2,7 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
 using static Phx.Components.Infrastructure.ApplicationSettings;
 using Phx.Components.ViewModelFactory.Base;
+using Phx.Components.Infrastructure;
 
 
 namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.Stroke

@@ -3,6 +3,7 @@ using static Phx.Components.Infrastructure.ApplicationSettings;
 using Phx.Components.ViewModelFactory.Base;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Media;
+using Phx.Components.Infrastructure;
 
 
 namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.SystemFunction
