@@ -88,6 +88,7 @@ namespace Phx.Components.Technic
 
         private readonly ColorFactory factory;
         private ColorEntry[] memberColors;
+        private string name;
 
         /// <summary>
         /// Only for <see cref="CreateArray"/>: the entry is filled by Read.
@@ -165,7 +166,16 @@ namespace Phx.Components.Technic
             }
         }
 
-        public string Name => ColorFactory.GetNameForColorIndex(ColorIndex, factory?.ycTable);
+        /// <summary>
+        /// The name of the colour key (<see cref="ColorFactory.GetNameForColorIndex"/>) until a
+        /// caller names the entry otherwise (the yarn area analysis names plating and
+        /// multi-system variants after their base colour).
+        /// </summary>
+        public string Name
+        {
+            get => name ?? ColorFactory.GetNameForColorIndex(ColorIndex, factory?.ycTable);
+            set => name = value;
+        }
 
         /// <summary>
         /// The description of the colour table entry of this key, empty without one.
