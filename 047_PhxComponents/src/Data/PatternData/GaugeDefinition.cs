@@ -13,7 +13,7 @@ namespace Phx.Components.Data.PatternData
     /// its own: the gauges are the entries (GaugeID, Gauge, Density = needles per inch) of the gauge
     /// table of the machine database, table_gaugedensity.mdat in the json folder of the database
     /// directory, the same table the machine attributes (McAttribGauges) take their gauge names and
-    /// densities from. The table is read once, on first use; without a database there are no gauges
+    /// densities from, read through its process-wide cache on first use; without a database there are no gauges
     /// and every lookup gives null.
     /// </summary>
     public static class GaugeDefinition
@@ -42,15 +42,10 @@ namespace Phx.Components.Data.PatternData
         {
             var elements = new List<GaugeElement>();
             var sortOrders = new Dictionary<byte, int>();
-            string file = Path.Combine(ApplicationSettings.Directories.DatabaseDirectory, "json", "table_gaugedensity.mdat");
-            if (File.Exists(file))
+            string directory = Path.Combine(ApplicationSettings.Directories.DatabaseDirectory, "json");
+            if (File.Exists(Path.Combine(directory, "table_gaugedensity.mdat")))
             {
-                var table = new JsonTableGaugeDensity();
-                using (var root = YElement.Load(file))
-                {
-                    table.Read(new YElementJsonTextReader(root));
-                }
-
+                var table = JsonDalranixTables.ReadGaugeDensity(directory);
                 foreach (var item in table.GaugeDensity ?? new List<JsonTableItemGaugeDensity>())
                 {
                     elements.Add(new GaugeElement((byte)item.GaugeID, item.Gauge, item.Density));

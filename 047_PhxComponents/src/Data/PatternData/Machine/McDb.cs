@@ -485,6 +485,25 @@ namespace Phx.Components.Data.PatternData.Machine
         static JsonTableNeedleBedGaps cache4TableNeedleBedGaps;
 
         /// <summary>
+        /// The gauge table of the directory from the same process-wide cache as Read, for the
+        /// gauge lookup (GaugeDefinition) that needs no other table.
+        /// </summary>
+        internal static JsonTableGaugeDensity ReadGaugeDensity(string directory)
+        {
+            if (cache4TableGaugeDensity == null)
+            {
+                using (var root = YElement.Load(Path.Combine(directory, "table_gaugedensity.mdat")))
+                {
+                    var table = new JsonTableGaugeDensity();
+                    table.Read(new MachineDbCryptTool.YElementJsonTextReader(root));
+                    cache4TableGaugeDensity = table;
+                }
+            }
+
+            return cache4TableGaugeDensity;
+        }
+
+        /// <summary>
         /// Returns false only when the directory is missing. Each table file is loaded the first
         /// time its cache is empty, and on later calls the cached instance is handed out. A missing
         /// or unreadable table file makes YElement.Load fail, and that table's cache stays null.
