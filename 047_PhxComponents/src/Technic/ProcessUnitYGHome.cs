@@ -777,7 +777,7 @@ namespace Phx.Components.Technic
                             if (configurationData.KnitYgHomeKe.IsId)
                             {
                                 var keyForConfig = new UnionKeKeyOrId(regionizedKeNormal.Key.UnFlaggedKey, configurationData.KnitYgHomeKe.KnittingTechnology, configurationData.KnitYgHomeKe.MirrorKind);
-                                configurationData.ReplaceKeIdToKey(ConfigurationProperties.KeKnitYGHome, keyForConfig);
+                                configurationData.ReplaceKeIdToKey(ConfigurationProperties.KnitYgHomeKe, keyForConfig);
                             }
 
                         }
@@ -878,7 +878,7 @@ namespace Phx.Components.Technic
                             if (configurationData.YgForOpenNeckKe.IsId)
                             {
                                 var keyForConfig = new UnionKeKeyOrId(regionizedKeVNeck.Key.UnFlaggedKey, configurationData.YgForOpenNeckKe.KnittingTechnology, configurationData.YgForOpenNeckKe.MirrorKind);
-                                configurationData.ReplaceKeIdToKey(ConfigurationProperties.KeYGForOpenNeck, keyForConfig);
+                                configurationData.ReplaceKeIdToKey(ConfigurationProperties.YgForOpenNeckKe, keyForConfig);
                             }
 
                         }

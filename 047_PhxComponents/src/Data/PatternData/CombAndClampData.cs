@@ -300,29 +300,29 @@ namespace Phx.Components.Data.PatternData
             // anything absent, so these defaults must stay in line with the field initial values.
             if (this.isCombthreadModule)
             {
-              targetNode.SetAttributeValue(XmlLimitation.Key.CombAndClampDataIsCombthreadModuleAttribute, this.isCombthreadModule);
+              targetNode.SetAttributeValue(XmlKind.CombAndClampDataIsCombthreadModuleAttribute, this.isCombthreadModule);
             }
 
             if (this.isClampingAtCastOff)
             {
-              targetNode.SetAttributeValue(XmlLimitation.Key.CombAndClampDataIsClampingAtCastOffAttribute, this.isClampingAtCastOff);
+              targetNode.SetAttributeValue(XmlKind.CombAndClampDataIsClampingAtCastOffAttribute, this.isClampingAtCastOff);
             }
 
             if (this.useClamp)
             {
-              targetNode.SetAttributeValue(XmlLimitation.Key.CombAndClampDataUseClampAttribute, this.useClamp);
+              targetNode.SetAttributeValue(XmlKind.CombAndClampDataUseClampAttribute, this.useClamp);
             }
 
             if (!this.pickupAfterPressOffModule.IsEmpty)
             {
-              targetNode.SetAttributeValue(XmlLimitation.Key.CombAndClampDataPickupModuleAttribute, this.pickupAfterPressOffModule);
+              targetNode.SetAttributeValue(XmlKind.CombAndClampDataPickupModuleAttribute, this.pickupAfterPressOffModule);
             }
 
             // The version attribute is added only when there is other content. A node left with
             // all default values therefore gets no attributes and the method returns null.
             if (targetNode.HasAttributes || targetNode.HasElements)
             {
-              targetNode.SetAttributeValue(XmlLimitation.Key.VersionAttribute, version);
+              targetNode.SetAttributeValue(XmlKind.VersionAttribute, version);
             }
 
             break;

@@ -64,6 +64,12 @@ namespace Phx.Components.Data.PatternData
                 });
 
         /// <summary>
+        /// Lets the table above give each pair as plain symbol numbers.
+        /// </summary>
+        private static void Add(this Dictionary<System.Guid, (SymbolId mcJacSymbolId, SymbolId normalSymbolId)> map, System.Guid guid, (int mcJacSymbolId, int normalSymbolId) symbolIds)
+            => map.Add(guid, ((SymbolId)symbolIds.mcJacSymbolId, (SymbolId)symbolIds.normalSymbolId));
+
+        /// <summary>
         /// Let you iterate over all mcJacquard Symbols
         /// </summary>
         public static IReadOnlyCollection<SymbolId> GetMcJacSymbolIds =>

@@ -375,7 +375,7 @@ namespace Phx.Components.Data.PatternData
           case 2:
             if (this.isUserDefined)
             {
-              targetNode.SetAttributeValue(XmlLimitation.Key.ThumbnailIsUserDefinedAttribute, this.isUserDefined);
+              targetNode.SetAttributeValue(XmlKind.ThumbnailIsUserDefinedAttribute, this.isUserDefined);
             }
 
             if (this.thumbnailData != null)
@@ -383,57 +383,57 @@ namespace Phx.Components.Data.PatternData
               // Images are stored as Base64 text attributes. A 3-byte image becomes 4 characters,
               // and the size grows by about a third.
               string value = Convert.ToBase64String(this.thumbnailData);
-              targetNode.SetAttributeValue(XmlLimitation.Key.ThumbnailImageAttribute, value);
+              targetNode.SetAttributeValue(XmlKind.ThumbnailImageAttribute, value);
             }
             if ( this.isUserDefinedFabric )
             {
-              targetNode.SetAttributeValue ( XmlLimitation.Key.ThumbnailIsUserDefinedFabricAttribute, this.isUserDefinedFabric );
+              targetNode.SetAttributeValue ( XmlKind.ThumbnailIsUserDefinedFabricAttribute, this.isUserDefinedFabric );
             }
 
             if ( this.thumbnailDataFabric != null )
             {
               string value = Convert.ToBase64String ( this.thumbnailDataFabric );
-              targetNode.SetAttributeValue ( XmlLimitation.Key.ThumbnailImageFabricAttribute, value );
+              targetNode.SetAttributeValue ( XmlKind.ThumbnailImageFabricAttribute, value );
             }
 
             if (targetNode.HasAttributes)
             {
-              targetNode.SetAttributeValue(XmlLimitation.Key.VersionAttribute, version);
+              targetNode.SetAttributeValue(XmlKind.VersionAttribute, version);
             }
 
             break;
           case 3:
             if (this.isUserDefined)
             {
-              targetNode.SetAttributeValue ( XmlLimitation.Key.ThumbnailIsUserDefinedAttribute, this.isUserDefined );
+              targetNode.SetAttributeValue ( XmlKind.ThumbnailIsUserDefinedAttribute, this.isUserDefined );
             }
 
             if (this.thumbnailData != null)
             {
               string value = Convert.ToBase64String(this.thumbnailData);
-              targetNode.SetAttributeValue(XmlLimitation.Key.ThumbnailImageAttribute, value);
+              targetNode.SetAttributeValue(XmlKind.ThumbnailImageAttribute, value);
             }
 
             if ( this.isUserDefinedFabric )
             {
-              targetNode.SetAttributeValue ( XmlLimitation.Key.ThumbnailIsUserDefinedFabricAttribute, this.isUserDefinedFabric );
+              targetNode.SetAttributeValue ( XmlKind.ThumbnailIsUserDefinedFabricAttribute, this.isUserDefinedFabric );
             }
 
             if ( this.thumbnailDataFabric != null )
             {
               string value = Convert.ToBase64String ( this.thumbnailDataFabric );
-              targetNode.SetAttributeValue ( XmlLimitation.Key.ThumbnailImageFabricAttribute, value );
+              targetNode.SetAttributeValue ( XmlKind.ThumbnailImageFabricAttribute, value );
             }
 
             if (this.thumbnailDataFabricOriginal != null)
             {
               string value = Convert.ToBase64String(this.thumbnailDataFabricOriginal);
-              targetNode.SetAttributeValue(XmlLimitation.Key.ThumbnailImageFabricOriginalAttribute, value);
+              targetNode.SetAttributeValue(XmlKind.ThumbnailImageFabricOriginalAttribute, value);
             }
 
             if ( targetNode.HasAttributes )
             {
-              targetNode.SetAttributeValue ( XmlLimitation.Key.VersionAttribute, version );
+              targetNode.SetAttributeValue ( XmlKind.VersionAttribute, version );
             }
 
             break;

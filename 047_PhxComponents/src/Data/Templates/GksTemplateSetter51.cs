@@ -704,10 +704,10 @@ public sealed class GksTemplateSetter51 : IGksTemplateSetter
         // left-half lines are inserted before it, and the right-half lines are appended at the
         // end.
         var baseShapeKey = baseShapeElement.ShapeLineKeys.FirstOrDefault(k => k.Key % 200 == 0);
-        _ = baseShapeElement.InsertShapeLineKey(new Key16(36300), baseShapeKey);
-        _ = baseShapeElement.InsertShapeLineKey(new Key16(36500), baseShapeKey);
-        _ = baseShapeElement.AddShapeLineKey(new Key16(36400));
-        _ = baseShapeElement.AddShapeLineKey(new Key16(36600));
+        baseShapeElement.InsertShapeLineKey(new Key16(36300), baseShapeKey);
+        baseShapeElement.InsertShapeLineKey(new Key16(36500), baseShapeKey);
+        baseShapeElement.AddShapeLineKey(new Key16(36400));
+        baseShapeElement.AddShapeLineKey(new Key16(36600));
 
         // Lines whose hundreds digit is odd (36300, 36500) use the default location. Their even
         // partners (36400, 36600) are set to RightHalf and use the mirrored grading point. Each
@@ -798,12 +798,12 @@ public sealed class GksTemplateSetter51 : IGksTemplateSetter
         // Piece 52 gets three pairs. The insert calls come in reverse key order (36500, 36300,
         // 36100), and the appended ones follow the same reverse order.
         baseShapeKey = baseShapeElementR.ShapeLineKeys.FirstOrDefault(k => k.Key % 200 == 0);
-        _ = baseShapeElementR.InsertShapeLineKey(new Key16(36500), baseShapeKey);
-        _ = baseShapeElementR.InsertShapeLineKey(new Key16(36300), baseShapeKey);
-        _ = baseShapeElementR.InsertShapeLineKey(new Key16(36100), baseShapeKey);
-        _ = baseShapeElementR.AddShapeLineKey(new Key16(36600));
-        _ = baseShapeElementR.AddShapeLineKey(new Key16(36400));
-        _ = baseShapeElementR.AddShapeLineKey(new Key16(36200));
+        baseShapeElementR.InsertShapeLineKey(new Key16(36500), baseShapeKey);
+        baseShapeElementR.InsertShapeLineKey(new Key16(36300), baseShapeKey);
+        baseShapeElementR.InsertShapeLineKey(new Key16(36100), baseShapeKey);
+        baseShapeElementR.AddShapeLineKey(new Key16(36600));
+        baseShapeElementR.AddShapeLineKey(new Key16(36400));
+        baseShapeElementR.AddShapeLineKey(new Key16(36200));
 
         var shapeLineR = newShapeElementR.TableShapeLine;
         item1 = shapeLineR.CreateItem();
@@ -923,15 +923,15 @@ public sealed class GksTemplateSetter51 : IGksTemplateSetter
 
         // Left-half keys (odd hundreds digit) are added first, then the right-half keys. 31000
         // exists only on piece 65.
-        _ = baseShapeElement2.AddShapeLineKey(new Key16(30100));
-        _ = baseShapeElement2.AddShapeLineKey(new Key16(30300));
-        _ = baseShapeElement2.AddShapeLineKey(new Key16(30500));
-        _ = baseShapeElement2.AddShapeLineKey(new Key16(30700));
-        _ = baseShapeElement2.AddShapeLineKey(new Key16(30200));
-        _ = baseShapeElement2.AddShapeLineKey(new Key16(30400));
-        _ = baseShapeElement2.AddShapeLineKey(new Key16(30600));
-        _ = baseShapeElement2.AddShapeLineKey(new Key16(30800));
-        _ = baseShapeElement2.AddShapeLineKey(new Key16(31000));
+        baseShapeElement2.AddShapeLineKey(new Key16(30100));
+        baseShapeElement2.AddShapeLineKey(new Key16(30300));
+        baseShapeElement2.AddShapeLineKey(new Key16(30500));
+        baseShapeElement2.AddShapeLineKey(new Key16(30700));
+        baseShapeElement2.AddShapeLineKey(new Key16(30200));
+        baseShapeElement2.AddShapeLineKey(new Key16(30400));
+        baseShapeElement2.AddShapeLineKey(new Key16(30600));
+        baseShapeElement2.AddShapeLineKey(new Key16(30800));
+        baseShapeElement2.AddShapeLineKey(new Key16(31000));
 
         var shapeLine2 = newShape.TableShapeLine;
         item1 = shapeLine2.CreateItem();
@@ -1174,14 +1174,14 @@ public sealed class GksTemplateSetter51 : IGksTemplateSetter
         baseShapeElement2 = newShape.BaseShapeElement;
         baseShapeElement2.GeometryMirrorType = MirrorKind.Left;
 
-        _ = baseShapeElement2.AddShapeLineKey(new Key16(30100));
-        _ = baseShapeElement2.AddShapeLineKey(new Key16(30300));
-        _ = baseShapeElement2.AddShapeLineKey(new Key16(30500));
-        _ = baseShapeElement2.AddShapeLineKey(new Key16(30700));
-        _ = baseShapeElement2.AddShapeLineKey(new Key16(30200));
-        _ = baseShapeElement2.AddShapeLineKey(new Key16(30400));
-        _ = baseShapeElement2.AddShapeLineKey(new Key16(30600));
-        _ = baseShapeElement2.AddShapeLineKey(new Key16(30800));
+        baseShapeElement2.AddShapeLineKey(new Key16(30100));
+        baseShapeElement2.AddShapeLineKey(new Key16(30300));
+        baseShapeElement2.AddShapeLineKey(new Key16(30500));
+        baseShapeElement2.AddShapeLineKey(new Key16(30700));
+        baseShapeElement2.AddShapeLineKey(new Key16(30200));
+        baseShapeElement2.AddShapeLineKey(new Key16(30400));
+        baseShapeElement2.AddShapeLineKey(new Key16(30600));
+        baseShapeElement2.AddShapeLineKey(new Key16(30800));
 
         shapeLine2 = newShape.TableShapeLine;
         item1 = shapeLine2.CreateItem();

@@ -839,7 +839,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.Header
 
         private void SinglePatternConfigurationDataViewModel_ConfigurationChanged(object sender, EventArgs<ConfigurationProperties> e)
         {
-            if (e.Argument == ConfigurationProperties.YarnLengthControlWorkingMode)
+            if (e.Argument == ConfigurationProperties.YlcWm)
             {
                 UpdateRasterImage();
             }

@@ -14,6 +14,7 @@ namespace System.Xml.Linq
         None = -1,
         __Version = -121322748,
         _singleRef = -1880311926,
+        _v = 2126677,
         a0 = 2160649,
         a0ColumnKwLayer = -363910470,
         a1 = 2160798,

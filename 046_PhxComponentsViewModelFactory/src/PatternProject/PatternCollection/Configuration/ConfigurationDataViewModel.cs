@@ -1970,13 +1970,13 @@ public class ConfigurationDataViewModel
             case ConfigurationProperties.YDF:
                 this.OnPropertyChanged(() => this.YDF);
                 break;
-            case ConfigurationProperties.IsStitchLengthInMM:
+            case ConfigurationProperties.StitchLengthInMM:
                 this.OnPropertyChanged(() => this.IsStitchLengthInMM);
                 break;
-            case ConfigurationProperties.DoS0YOnMcStart:
+            case ConfigurationProperties.S0YOnMcStart:
                 this.OnPropertyChanged(() => this.DoS0YOnMcStart);
                 break;
-            case ConfigurationProperties.DoS0YBeforeMcStop:
+            case ConfigurationProperties.S0YBeforeMcStop:
                 this.OnPropertyChanged(() => this.DoS0YBeforeMcStop);
                 break;
             case ConfigurationProperties.MessageTextMcStop:
@@ -1986,10 +1986,10 @@ public class ConfigurationDataViewModel
                 this.OnPropertyChanged(() => this.FurtherCommands);
                 break;
 
-            case ConfigurationProperties.DoGroupTransferRows:
+            case ConfigurationProperties.GroupTransferRows:
                 this.OnPropertyChanged(() => this.DoGroupTransferRows);
                 break;
-            case ConfigurationProperties.DoMinimizeSintralByFunction:
+            case ConfigurationProperties.MinimizeSintralByFunction:
                 this.OnPropertyChanged(() => this.DoMinimizeSintralByFunction);
                 break;
             case ConfigurationProperties.CycleSwitchInSintralSetup2:
@@ -2104,7 +2104,7 @@ public class ConfigurationDataViewModel
                 this.OnPropertyChanged(() => this.YgForOpenNeckKe);
                 break;
 
-            case ConfigurationProperties.UseProtectionRow:
+            case ConfigurationProperties.ProtectionRowsUsed:
                 this.OnPropertyChanged(() => this.UseProtectionRow);
                 break;
             case ConfigurationProperties.ProtectionRowWithCombKe:
@@ -2120,11 +2120,11 @@ public class ConfigurationDataViewModel
                 this.OnPropertyChanged(() => this.ProtectionRowKnotKe);
                 break;
 
-            case ConfigurationProperties.CanReducedCombHooks:
+            case ConfigurationProperties.ReducedCombHooks:
                 this.OnPropertyChanged(() => this.CanReducedCombHooks);
                 break;
 
-            case ConfigurationProperties.IsClampingDisableAfterKnitIn:
+            case ConfigurationProperties.ClampingDisableAfterKnitIn:
                 this.OnPropertyChanged(() => this.IsClampingDisableAfterKnitIn);
                 break;
 
@@ -2138,7 +2138,7 @@ public class ConfigurationDataViewModel
                 this.OnPropertyChanged(() => this.CombThreadTwoPartsKe);
                 break;
 
-            case ConfigurationProperties.KnitInBeforeStart:
+            case ConfigurationProperties.KnitInBeforeStartByKind:
                 this.OnPropertyChanged(() => this.KnitInBeforeStart);
                 break;
             case ConfigurationProperties.KnitInOnePartKe:
@@ -2154,7 +2154,7 @@ public class ConfigurationDataViewModel
             case ConfigurationProperties.SintralPrintKeyRs17:
                 this.OnPropertyChanged(() => this.SintralPrintKeyRs17);
                 break;
-            case ConfigurationProperties.UseCombFromSintralPrint:
+            case ConfigurationProperties.CombBySintralPrint:
                 this.OnPropertyChanged(() => this.UseCombFromSintralPrint);
                 break;
             case ConfigurationProperties.CombUsage:
@@ -2164,10 +2164,10 @@ public class ConfigurationDataViewModel
             case ConfigurationProperties.SeparatePatternAreasInstruction:
                 this.OnPropertyChanged(() => this.SeparatePatternAreasInstruction);
                 break;
-            case ConfigurationProperties.CanHaveDifferentStichLengthOnRow:
+            case ConfigurationProperties.DifferentStichLengthOnRows:
                 this.OnPropertyChanged(() => this.CanHaveDifferentStichLengthOnRow);
                 break;
-            case ConfigurationProperties.CanHaveDifferentStichLengthShapeEdge:
+            case ConfigurationProperties.DifferentStichLengthShapeEdge:
                 this.OnPropertyChanged(() => this.CanHaveDifferentStichLengthShapeEdge);
                 break;
             case ConfigurationProperties.ValueNpjP:
@@ -2177,7 +2177,7 @@ public class ConfigurationDataViewModel
                 this.OnPropertyChanged(() => this.ValueNpjN);
                 break;
 
-            case ConfigurationProperties.IsSwitchOffFabriceSensorOnW0:
+            case ConfigurationProperties.SwitchOfFabriceSensorOnW0:
                 this.OnPropertyChanged(() => this.IsSwitchOffFabriceSensorOnW0);
                 break;
             case ConfigurationProperties.YcCombineInstruction:
@@ -2191,61 +2191,61 @@ public class ConfigurationDataViewModel
             case ConfigurationProperties.KnittingInRackingCollect:
                 this.OnPropertyChanged(() => this.KnittingInRackingCollect);
                 break;
-            case ConfigurationProperties.CanShiftNeedleActionWhileKnitInRacking:
+            case ConfigurationProperties.KnittingInRackingShiftNeedleAction:
                 this.OnPropertyChanged(() => this.CanShiftNeedleActionWhileKnitInRacking);
                 break;
-            case ConfigurationProperties.UseKnittingInRacking:
+            case ConfigurationProperties.KnittingInRacking:
                 this.OnPropertyChanged(() => this.UseKnittingInRacking);
                 break;
 
-            case ConfigurationProperties.YarnLengthControlWorkingMode:
+            case ConfigurationProperties.YlcWm:
                 this.OnPropertyChanged(() => this.YarnLengthControlWorkingMode);
                 break;
-            case ConfigurationProperties.YarnLengthControlWorkingModeDescription:
+            case ConfigurationProperties.YlcWmD:
                 this.OnPropertyChanged(() => this.YarnLengthControlWorkingModeDescription);
                 break;
-            case ConfigurationProperties.YarnLengthControlCorrectionAllWheels:
+            case ConfigurationProperties.YlcCw:
                 this.OnPropertyChanged(() => this.YarnLengthControlCorrectionAllWheels);
                 break;
-            case ConfigurationProperties.YarnLengthControlCorrectionAllWheelsDescription:
+            case ConfigurationProperties.YlcCwD:
                 this.OnPropertyChanged(() => this.YarnLengthControlCorrectionAllWheelsDescription);
                 break;
-            case ConfigurationProperties.YarnLengthControlMaxDeviationPerRow:
+            case ConfigurationProperties.YlcMdr:
                 this.OnPropertyChanged(() => this.YarnLengthControlMaxDeviationPerRow);
                 break;
-            case ConfigurationProperties.YarnLengthControlMaxDeviationPerRowDescription:
+            case ConfigurationProperties.YlcMdrD:
                 this.OnPropertyChanged(() => this.YarnLengthControlMaxDeviationPerRowDescription);
                 break;
-            case ConfigurationProperties.YarnLengthControlCorrectionOriginal:
+            case ConfigurationProperties.YlcCo:
                 this.OnPropertyChanged(() => this.YarnLengthControlCorrectionOriginal);
                 break;
-            case ConfigurationProperties.YarnLengthControlCorrectionOriginalDescription:
+            case ConfigurationProperties.YlcCoD:
                 this.OnPropertyChanged(() => this.YarnLengthControlCorrectionOriginalDescription);
                 break;
-            case ConfigurationProperties.YarnLengthControlMinDistanceOriginal:
+            case ConfigurationProperties.YlcMdo:
                 this.OnPropertyChanged(() => this.YarnLengthControlMinDistanceOriginal);
                 break;
-            case ConfigurationProperties.YarnLengthControlMinDistanceOriginalChangedNeedles:
+            case ConfigurationProperties.YlcMdoN:
                 this.OnPropertyChanged(() => this.YarnLengthControlMinDistanceOriginalChangedNeedles);
                 break;
-            case ConfigurationProperties.YarnLengthControlMinDistanceOriginalDescription:
+            case ConfigurationProperties.YlcMdoD:
                 this.OnPropertyChanged(() => this.YarnLengthControlMinDistanceOriginalDescription);
                 break;
 
-            case ConfigurationProperties.DoEqualizeRackingOnStroke:
+            case ConfigurationProperties.EqualizeRackingOnStroke:
                 this.OnPropertyChanged(() => this.DoEqualizeRackingOnStroke);
                 break;
             case ConfigurationProperties.UseMiddleRacking:
                 this.OnPropertyChanged(() => this.UseMiddleRacking);
                 break;
-            case ConfigurationProperties.DoOptimizeStrokeOnTechRun:
+            case ConfigurationProperties.OptimizeStrokeOnTechRun:
                 this.OnPropertyChanged(() => this.DoOptimizeStrokeOnTechRun);
                 break;
-            case ConfigurationProperties.DoOptimizeStrokeOnSecondTechRun:
+            case ConfigurationProperties.OptimizeStrokeOnSecondTechRun:
                 this.OnPropertyChanged(() => this.DoOptimizeStrokeOnSecondTechRun);
                 break;
 
-            case ConfigurationProperties.DoOptimizeYd:
+            case ConfigurationProperties.YdOptimized:
                 this.OnPropertyChanged(() => this.DoOptimizeYd);
                 break;
             case ConfigurationProperties.YdDistanceFirstYc:
@@ -2260,7 +2260,7 @@ public class ConfigurationDataViewModel
             case ConfigurationProperties.FloatBindingDistance:
                 this.OnPropertyChanged(() => this.FloatBindingDistance);
                 break;
-            case ConfigurationProperties.CanPickUpOneNeedle:
+            case ConfigurationProperties.AllowOneNeedlePickUp:
                 this.OnPropertyChanged(() => this.CanPickUpOneNeedle);
                 break;
             case ConfigurationProperties.JacquardIntarsiaStartKe:

@@ -138,7 +138,7 @@ public class TableJacquardViewModel : TableRefBaseViewModel<ITableRefJacquard, I
         var configProperty = e.SecondArgument;
         switch (configProperty)
         {
-            case ConfigurationProperties.DefaultJacquardIntarsiaBlockStartKnittingElement:
+            case ConfigurationProperties.JacquardIntarsiaStartKe:
                 // Only items of the concrete type are updated; other ITableItemJacquardViewModel
                 // implementations in InternalItems are skipped.
                 foreach (TableItemJacquardViewModel jItem in this.InternalItems.OfType<TableItemJacquardViewModel>())
@@ -148,7 +148,7 @@ public class TableJacquardViewModel : TableRefBaseViewModel<ITableRefJacquard, I
 
                 break;
 
-            case ConfigurationProperties.DefaultBlockStartKnittingElement:
+            case ConfigurationProperties.JacquardBlockStartKe:
                 foreach (TableItemJacquardViewModel jItem in this.InternalItems.OfType<TableItemJacquardViewModel>())
                 {
                     jItem.UpdateDefaultBlockStartKnittingElement();
@@ -156,7 +156,7 @@ public class TableJacquardViewModel : TableRefBaseViewModel<ITableRefJacquard, I
 
                 break;
 
-            case ConfigurationProperties.DefaultBlockEndKnittingElement:
+            case ConfigurationProperties.JacquardBlockEndKe:
                 foreach (TableItemJacquardViewModel jItem in this.InternalItems.OfType<TableItemJacquardViewModel>())
                 {
                     jItem.UpdateDefaultBlockEndKnittingElement();

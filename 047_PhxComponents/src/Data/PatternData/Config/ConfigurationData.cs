@@ -85,7 +85,7 @@ namespace Phx.Components.Data.PatternData.Config
       {
         switch (property)
         {
-          case ConfigurationProperties.UseProtectionRow:
+          case ConfigurationProperties.ProtectionRowsUsed:
           case ConfigurationProperties.ProtectionRowWithCombKe:
           case ConfigurationProperties.ProtectionRowWithoutCombKe:
           case ConfigurationProperties.ProtectionRowColorKey:
@@ -533,8 +533,8 @@ namespace Phx.Components.Data.PatternData.Config
 
     public bool CanPickUpOneNeedle
     {
-      get => GetValue<bool>(ConfigurationProperties.IsPickUpOneNeedle);
-      set => SetValue(ConfigurationProperties.IsPickUpOneNeedle, value);
+      get => GetValue<bool>(ConfigurationProperties.AllowOneNeedlePickUp);
+      set => SetValue(ConfigurationProperties.AllowOneNeedlePickUp, value);
     }
 
     public UnionKeKeyOrId JacquardIntarsiaStartKe
@@ -619,8 +619,8 @@ namespace Phx.Components.Data.PatternData.Config
 
     public bool UseProtectionRow
     {
-      get => GetValue<bool>(ConfigurationProperties.UseProtectionRow);
-      set => SetValue(ConfigurationProperties.UseProtectionRow, value);
+      get => GetValue<bool>(ConfigurationProperties.ProtectionRowsUsed);
+      set => SetValue(ConfigurationProperties.ProtectionRowsUsed, value);
     }
 
     public ProtectionRowColorModeKind ProtectionRowColorMode
@@ -667,10 +667,10 @@ namespace Phx.Components.Data.PatternData.Config
     {
       get
       {
-        Enum.TryParse(GetValue<string>(ConfigurationProperties.KwShapeCuttingOut), out KwShapeCuttingOutKind value);
+        Enum.TryParse(GetValue<string>(ConfigurationProperties.KwShapeCuttingOutKind), out KwShapeCuttingOutKind value);
         return value;
       }
-      set => SetValue(ConfigurationProperties.KwShapeCuttingOut, value.ToString());
+      set => SetValue(ConfigurationProperties.KwShapeCuttingOutKind, value.ToString());
     }
 
     public byte KwDistanceSleeveBody
@@ -745,8 +745,8 @@ namespace Phx.Components.Data.PatternData.Config
 
     public bool DoEqualizeRackingOnStroke
     {
-      get => GetValue<bool>(ConfigurationProperties.DoEqualizeRackingOnStroke);
-      set => SetValue(ConfigurationProperties.DoEqualizeRackingOnStroke, value);
+      get => GetValue<bool>(ConfigurationProperties.EqualizeRackingOnStroke);
+      set => SetValue(ConfigurationProperties.EqualizeRackingOnStroke, value);
     }
 
     public bool UseMiddleRacking
@@ -767,20 +767,20 @@ namespace Phx.Components.Data.PatternData.Config
 
     public bool DoOptimizeStrokeOnTechRun
     {
-      get => GetValue<bool>(ConfigurationProperties.DoOptimizeStrokeOnTechRun);
-      set => SetValue(ConfigurationProperties.DoOptimizeStrokeOnTechRun, value);
+      get => GetValue<bool>(ConfigurationProperties.OptimizeStrokeOnTechRun);
+      set => SetValue(ConfigurationProperties.OptimizeStrokeOnTechRun, value);
     }
 
     public bool DoOptimizeStrokeOnSecondTechRun
     {
-      get => GetValue<bool>(ConfigurationProperties.DoOptimizeStrokeOnSecondTechRun);
-      set => SetValue(ConfigurationProperties.DoOptimizeStrokeOnSecondTechRun, value);
+      get => GetValue<bool>(ConfigurationProperties.OptimizeStrokeOnSecondTechRun);
+      set => SetValue(ConfigurationProperties.OptimizeStrokeOnSecondTechRun, value);
     }
 
     public bool DoOptimizeYd
     {
-      get => GetValue<bool>(ConfigurationProperties.DoOptimizeYd);
-      set => SetValue(ConfigurationProperties.DoOptimizeYd, value);
+      get => GetValue<bool>(ConfigurationProperties.YdOptimized);
+      set => SetValue(ConfigurationProperties.YdOptimized, value);
     }
 
     public ushort YdDistanceFirstYc
@@ -890,7 +890,7 @@ namespace Phx.Components.Data.PatternData.Config
                 if (bool.TryParse(attrib.Value, out bool value))
                   if (IsProjectConfiguration)
                   {
-                    ownValues[ConfigurationProperties.KnitInBeforeStart] = value ? KnitInBeforeStartKind.Free.ToString() : KnitInBeforeStartKind.Off.ToString();
+                    ownValues[ConfigurationProperties.KnitInBeforeStartByKind] = value ? KnitInBeforeStartKind.Free.ToString() : KnitInBeforeStartKind.Off.ToString();
                     if (!value)
                     {
                       ConvertingDataKinds.Add(ConvertDataKind.KnitInBeforeStart);
@@ -1080,7 +1080,7 @@ namespace Phx.Components.Data.PatternData.Config
               {
                 case ConfigurationProperties.SensUsed:
                 case ConfigurationProperties.SenDistance:
-                case ConfigurationProperties.KnitInBeforeStart:
+                case ConfigurationProperties.KnitInBeforeStartByKind:
                 case ConfigurationProperties.UseClamp:
                 case ConfigurationProperties.CombUsage:
                 case ConfigurationProperties.JacquardIntarsiaStartKe:
@@ -2553,20 +2553,20 @@ namespace Phx.Components.Data.PatternData.Config
 
     public bool IsStitchLengthInMM
     {
-      get => GetValue<bool>(ConfigurationProperties.IsStitchLengthInMM);
-      set => SetValue(ConfigurationProperties.IsStitchLengthInMM, value);
+      get => GetValue<bool>(ConfigurationProperties.StitchLengthInMM);
+      set => SetValue(ConfigurationProperties.StitchLengthInMM, value);
     }
 
     public bool DoS0YOnMcStart
     {
-      get => GetValue<bool>(ConfigurationProperties.DoS0YOnMcStart);
-      set => SetValue(ConfigurationProperties.DoS0YOnMcStart, value);
+      get => GetValue<bool>(ConfigurationProperties.S0YOnMcStart);
+      set => SetValue(ConfigurationProperties.S0YOnMcStart, value);
     }
 
     public bool DoS0YBeforeMcStop
     {
-      get => GetValue<bool>(ConfigurationProperties.DoS0YBeforeMcStop);
-      set => SetValue(ConfigurationProperties.DoS0YBeforeMcStop, value);
+      get => GetValue<bool>(ConfigurationProperties.S0YBeforeMcStop);
+      set => SetValue(ConfigurationProperties.S0YBeforeMcStop, value);
     }
 
     public string MessageTextMcStop
@@ -2583,14 +2583,14 @@ namespace Phx.Components.Data.PatternData.Config
 
     public bool DoGroupTransferRows
     {
-      get => GetValue<bool>(ConfigurationProperties.DoGroupTransferRows);
-      set => SetValue(ConfigurationProperties.DoGroupTransferRows, value);
+      get => GetValue<bool>(ConfigurationProperties.GroupTransferRows);
+      set => SetValue(ConfigurationProperties.GroupTransferRows, value);
     }
 
     public bool DoMinimizeSintralByFunction
     {
-      get => GetValue<bool>(ConfigurationProperties.DoMinimizeSintralByFunction);
-      set => SetValue(ConfigurationProperties.DoMinimizeSintralByFunction, value);
+      get => GetValue<bool>(ConfigurationProperties.MinimizeSintralByFunction);
+      set => SetValue(ConfigurationProperties.MinimizeSintralByFunction, value);
     }
 
     public CycleSwitchInSintral CycleSwitchInSintralSetup2
@@ -2954,74 +2954,74 @@ namespace Phx.Components.Data.PatternData.Config
     {
       get
       {
-        if (!Enum.TryParse(GetValue<string>(ConfigurationProperties.YarnLengthControlWorkingMode), out YarnLengthControlWorkingMode value))
+        if (!Enum.TryParse(GetValue<string>(ConfigurationProperties.YlcWm), out YarnLengthControlWorkingMode value))
         {
           return YarnLengthControlWorkingMode.None;
         }
 
         return value;
       }
-      set => SetValue(ConfigurationProperties.YarnLengthControlWorkingMode, value.ToString());
+      set => SetValue(ConfigurationProperties.YlcWm, value.ToString());
     }
 
     public string YarnLengthControlWorkingModeDescription
     {
-      get => GetValue<string>(ConfigurationProperties.YarnLengthControlWorkingModeDescription);
-      set => SetValue(ConfigurationProperties.YarnLengthControlWorkingModeDescription, value);
+      get => GetValue<string>(ConfigurationProperties.YlcWmD);
+      set => SetValue(ConfigurationProperties.YlcWmD, value);
     }
 
     public short YarnLengthControlCorrectionAllWheels
     {
-      get => GetValue<short>(ConfigurationProperties.YarnLengthControlCorrectionAllWheels);
-      set => SetValue(ConfigurationProperties.YarnLengthControlCorrectionAllWheels, value);
+      get => GetValue<short>(ConfigurationProperties.YlcCw);
+      set => SetValue(ConfigurationProperties.YlcCw, value);
     }
 
     public string YarnLengthControlCorrectionAllWheelsDescription
     {
-      get => GetValue<string>(ConfigurationProperties.YarnLengthControlCorrectionAllWheelsDescription);
-      set => SetValue(ConfigurationProperties.YarnLengthControlCorrectionAllWheelsDescription, value);
+      get => GetValue<string>(ConfigurationProperties.YlcCwD);
+      set => SetValue(ConfigurationProperties.YlcCwD, value);
     }
 
     public ushort YarnLengthControlMaxDeviationPerRow
     {
-      get => GetValue<ushort>(ConfigurationProperties.YarnLengthControlMaxDeviationPerRow);
-      set => SetValue(ConfigurationProperties.YarnLengthControlMaxDeviationPerRow, value);
+      get => GetValue<ushort>(ConfigurationProperties.YlcMdr);
+      set => SetValue(ConfigurationProperties.YlcMdr, value);
     }
 
     public string YarnLengthControlMaxDeviationPerRowDescription
     {
-      get => GetValue<string>(ConfigurationProperties.YarnLengthControlMaxDeviationPerRowDescription);
-      set => SetValue(ConfigurationProperties.YarnLengthControlMaxDeviationPerRowDescription, value);
+      get => GetValue<string>(ConfigurationProperties.YlcMdrD);
+      set => SetValue(ConfigurationProperties.YlcMdrD, value);
     }
 
     public short YarnLengthControlCorrectionOriginal
     {
-      get => GetValue<short>(ConfigurationProperties.YarnLengthControlCorrectionOriginal);
-      set => SetValue(ConfigurationProperties.YarnLengthControlCorrectionOriginal, value);
+      get => GetValue<short>(ConfigurationProperties.YlcCo);
+      set => SetValue(ConfigurationProperties.YlcCo, value);
     }
 
     public string YarnLengthControlCorrectionOriginalDescription
     {
-      get => GetValue<string>(ConfigurationProperties.YarnLengthControlCorrectionOriginalDescription);
-      set => SetValue(ConfigurationProperties.YarnLengthControlCorrectionOriginalDescription, value);
+      get => GetValue<string>(ConfigurationProperties.YlcCoD);
+      set => SetValue(ConfigurationProperties.YlcCoD, value);
     }
 
     public short YarnLengthControlMinDistanceOriginal
     {
-      get => GetValue<short>(ConfigurationProperties.YarnLengthControlMinDistanceOriginal);
-      set => SetValue(ConfigurationProperties.YarnLengthControlMinDistanceOriginal, value);
+      get => GetValue<short>(ConfigurationProperties.YlcMdo);
+      set => SetValue(ConfigurationProperties.YlcMdo, value);
     }
 
     public short YarnLengthControlMinDistanceOriginalChangedNeedles
     {
-      get => GetValue<short>(ConfigurationProperties.YarnLengthControlMinDistanceOriginalChangedNeedles);
-      set => SetValue(ConfigurationProperties.YarnLengthControlMinDistanceOriginalChangedNeedles, value);
+      get => GetValue<short>(ConfigurationProperties.YlcMdoN);
+      set => SetValue(ConfigurationProperties.YlcMdoN, value);
     }
 
     public string YarnLengthControlMinDistanceOriginalDescription
     {
-      get => GetValue<string>(ConfigurationProperties.YarnLengthControlMinDistanceOriginalDescription);
-      set => SetValue(ConfigurationProperties.YarnLengthControlMinDistanceOriginalDescription, value);
+      get => GetValue<string>(ConfigurationProperties.YlcMdoD);
+      set => SetValue(ConfigurationProperties.YlcMdoD, value);
     }
 
     public SeparatePatternAreasInstruction SeparatePatternAreasInstruction
@@ -3036,20 +3036,20 @@ namespace Phx.Components.Data.PatternData.Config
 
     public bool IsSwitchOffFabriceSensorOnW0
     {
-      get => GetValue<bool>(ConfigurationProperties.IsSwitchOffFabriceSensorOnW0);
-      set => SetValue(ConfigurationProperties.IsSwitchOffFabriceSensorOnW0, value);
+      get => GetValue<bool>(ConfigurationProperties.SwitchOfFabriceSensorOnW0);
+      set => SetValue(ConfigurationProperties.SwitchOfFabriceSensorOnW0, value);
     }
 
     public bool CanHaveDifferentStichLengthOnRow
     {
-      get => GetValue<bool>(ConfigurationProperties.CanHaveDifferentStichLengthOnRow);
-      set => SetValue(ConfigurationProperties.CanHaveDifferentStichLengthOnRow, value);
+      get => GetValue<bool>(ConfigurationProperties.DifferentStichLengthOnRows);
+      set => SetValue(ConfigurationProperties.DifferentStichLengthOnRows, value);
     }
 
     public bool CanHaveDifferentStichLengthShapeEdge
     {
-      get => GetValue<bool>(ConfigurationProperties.CanHaveDifferentStichLengthShapeEdge);
-      set => SetValue(ConfigurationProperties.CanHaveDifferentStichLengthShapeEdge, value);
+      get => GetValue<bool>(ConfigurationProperties.DifferentStichLengthShapeEdge);
+      set => SetValue(ConfigurationProperties.DifferentStichLengthShapeEdge, value);
     }
 
     public YcCombineKind YcCombineInstruction
@@ -3090,14 +3090,14 @@ namespace Phx.Components.Data.PatternData.Config
 
     public bool CanShiftNeedleActionWhileKnitInRacking
     {
-      get => GetValue<bool>(ConfigurationProperties.CanShiftNeedleActionWhileKnitInRacking);
-      set => SetValue(ConfigurationProperties.CanShiftNeedleActionWhileKnitInRacking, value);
+      get => GetValue<bool>(ConfigurationProperties.KnittingInRackingShiftNeedleAction);
+      set => SetValue(ConfigurationProperties.KnittingInRackingShiftNeedleAction, value);
     }
 
     public bool UseKnittingInRacking
     {
-      get => GetValue<bool>(ConfigurationProperties.UseKnittingInRacking);
-      set => SetValue(ConfigurationProperties.UseKnittingInRacking, value);
+      get => GetValue<bool>(ConfigurationProperties.KnittingInRacking);
+      set => SetValue(ConfigurationProperties.KnittingInRacking, value);
     }
 
     public ushort ValueNpjP
@@ -3204,14 +3204,14 @@ namespace Phx.Components.Data.PatternData.Config
 
     public bool CanReducedCombHooks
     {
-      get => GetValue<bool>(ConfigurationProperties.CanReducedCombHooks);
-      set => SetValue(ConfigurationProperties.CanReducedCombHooks, value);
+      get => GetValue<bool>(ConfigurationProperties.ReducedCombHooks);
+      set => SetValue(ConfigurationProperties.ReducedCombHooks, value);
     }
 
     public bool IsClampingDisableAfterKnitIn
     {
-      get => GetValue<bool>(ConfigurationProperties.IsClampingDisableAfterKnitIn);
-      set => SetValue(ConfigurationProperties.IsClampingDisableAfterKnitIn, value);
+      get => GetValue<bool>(ConfigurationProperties.ClampingDisableAfterKnitIn);
+      set => SetValue(ConfigurationProperties.ClampingDisableAfterKnitIn, value);
     }
 
     public CombThreadType UsedCombThreadType
@@ -3287,11 +3287,11 @@ namespace Phx.Components.Data.PatternData.Config
     {
       get
       {
-        var text = GetValue<string>(ConfigurationProperties.KnitInBeforeStart);
+        var text = GetValue<string>(ConfigurationProperties.KnitInBeforeStartByKind);
         if (string.IsNullOrEmpty(text))
         {
           text = "Free";
-          SetValue(ConfigurationProperties.KnitInBeforeStart, text);
+          SetValue(ConfigurationProperties.KnitInBeforeStartByKind, text);
         }
 
         Enum.TryParse(text, out KnitInBeforeStartKind value);
@@ -3300,7 +3300,7 @@ namespace Phx.Components.Data.PatternData.Config
       set
       {
         if (projectConfiguration == null)
-          SetValue(ConfigurationProperties.KnitInBeforeStart, value.ToString());
+          SetValue(ConfigurationProperties.KnitInBeforeStartByKind, value.ToString());
       }
     }
 
@@ -3380,8 +3380,8 @@ namespace Phx.Components.Data.PatternData.Config
 
     public bool UseCombFromSintralPrint
     {
-      get => GetValue<bool>(ConfigurationProperties.UseCombFromSintralPrint);
-      set => SetValue(ConfigurationProperties.UseCombFromSintralPrint, value);
+      get => GetValue<bool>(ConfigurationProperties.CombBySintralPrint);
+      set => SetValue(ConfigurationProperties.CombBySintralPrint, value);
     }
 
     public UnionKeKeyOrId KnittingPieceTransitionKe

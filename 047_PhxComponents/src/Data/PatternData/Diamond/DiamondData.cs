@@ -419,7 +419,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
                     AddTransactionTask(this.leftUpFillingColorKey, value, DiamondDataProperties.LeftUpFillingColorKey);
                     // This must run before the assignment, because it reads the field as the old
                     // key to release in the ColorAndFinish table.
-                    UpdateTableUsed(this.leftUpFillingColorKey, value, TableKind.ColorAndFinish, this.patternElement);
+                    UpdateTableUsed(this.leftUpFillingColorKey, value, TableKind.Color, this.patternElement);
                     this.leftUpFillingColorKey = value;
                     SetModified();
                     FireChangedEvent(DiamondDataProperties.LeftUpFillingColorKey);
@@ -435,7 +435,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
             set {
                 if (this.leftDownFillingColorKey.Key != value.Key) {
                     AddTransactionTask(this.leftDownFillingColorKey, value, DiamondDataProperties.LeftDownFillingColorKey);
-                    UpdateTableUsed(this.leftDownFillingColorKey, value, TableKind.ColorAndFinish, this.patternElement);
+                    UpdateTableUsed(this.leftDownFillingColorKey, value, TableKind.Color, this.patternElement);
                     this.leftDownFillingColorKey = value;
                     SetModified();
                     FireChangedEvent(DiamondDataProperties.LeftDownFillingColorKey);
@@ -451,7 +451,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
             set {
                 if (this.rightUpFillingColorKey.Key != value.Key) {
                     AddTransactionTask(this.rightUpFillingColorKey, value, DiamondDataProperties.RightUpFillingColorKey);
-                    UpdateTableUsed(this.rightUpFillingColorKey, value, TableKind.ColorAndFinish, this.patternElement);
+                    UpdateTableUsed(this.rightUpFillingColorKey, value, TableKind.Color, this.patternElement);
                     this.rightUpFillingColorKey = value;
                     SetModified();
                     FireChangedEvent(DiamondDataProperties.RightUpFillingColorKey);
@@ -467,7 +467,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
             set {
                 if (this.rightDownFillingColorKey.Key != value.Key) {
                     AddTransactionTask(this.rightDownFillingColorKey, value, DiamondDataProperties.RightDownFillingColorKey);
-                    UpdateTableUsed(this.rightDownFillingColorKey, value, TableKind.ColorAndFinish, this.patternElement);
+                    UpdateTableUsed(this.rightDownFillingColorKey, value, TableKind.Color, this.patternElement);
                     this.rightDownFillingColorKey = value;
                     SetModified();
                     FireChangedEvent(DiamondDataProperties.RightDownFillingColorKey);
@@ -483,7 +483,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
             set {
                 if (this.centerFillingColorKey.Key != value.Key) {
                     AddTransactionTask(this.centerFillingColorKey, value, DiamondDataProperties.CenterFillingColorKey);
-                    UpdateTableUsed(this.centerFillingColorKey, value, TableKind.ColorAndFinish, this.patternElement);
+                    UpdateTableUsed(this.centerFillingColorKey, value, TableKind.Color, this.patternElement);
                     this.centerFillingColorKey = value;
                     SetModified();
                     FireChangedEvent(DiamondDataProperties.CenterFillingColorKey);
@@ -659,7 +659,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
             set {
                 if (this.leftUpFancyStitchFirstColorKey.Key != value.Key) {
                     AddTransactionTask(this.leftUpFancyStitchFirstColorKey, value, DiamondDataProperties.LeftUpFancyStitchFirstColorKey);
-                    UpdateTableUsed(this.leftUpFancyStitchFirstColorKey, value, TableKind.ColorAndFinish, this.patternElement);
+                    UpdateTableUsed(this.leftUpFancyStitchFirstColorKey, value, TableKind.Color, this.patternElement);
                     this.leftUpFancyStitchFirstColorKey = value;
                     SetModified();
                     FireChangedEvent(DiamondDataProperties.LeftUpFancyStitchFirstColorKey);
@@ -706,7 +706,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
             set {
                 if (this.leftUpFancyStitchSecondColorKey.Key != value.Key) {
                     AddTransactionTask(this.leftUpFancyStitchSecondColorKey, value, DiamondDataProperties.LeftUpFancyStitchSecondColorKey);
-                    UpdateTableUsed(this.leftUpFancyStitchSecondColorKey, value, TableKind.ColorAndFinish, this.patternElement);
+                    UpdateTableUsed(this.leftUpFancyStitchSecondColorKey, value, TableKind.Color, this.patternElement);
                     this.leftUpFancyStitchSecondColorKey = value;
                     SetModified();
                     FireChangedEvent(DiamondDataProperties.LeftUpFancyStitchSecondColorKey);
@@ -753,7 +753,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
             set {
                 if (this.leftDownFancyStitchFirstColorKey.Key != value.Key) {
                     AddTransactionTask(this.leftDownFancyStitchFirstColorKey, value, DiamondDataProperties.LeftDownFancyStitchFirstColorKey);
-                    UpdateTableUsed(this.leftDownFancyStitchFirstColorKey, value, TableKind.ColorAndFinish, this.patternElement);
+                    UpdateTableUsed(this.leftDownFancyStitchFirstColorKey, value, TableKind.Color, this.patternElement);
                     this.leftDownFancyStitchFirstColorKey = value;
                     SetModified();
                     FireChangedEvent(DiamondDataProperties.LeftDownFancyStitchFirstColorKey);
@@ -800,7 +800,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
             set {
                 if (this.leftDownFancyStitchSecondColorKey.Key != value.Key) {
                     AddTransactionTask(this.leftDownFancyStitchSecondColorKey, value, DiamondDataProperties.LeftDownFancyStitchSecondColorKey);
-                    UpdateTableUsed(this.leftDownFancyStitchSecondColorKey, value, TableKind.ColorAndFinish, this.patternElement);
+                    UpdateTableUsed(this.leftDownFancyStitchSecondColorKey, value, TableKind.Color, this.patternElement);
                     this.leftDownFancyStitchSecondColorKey = value;
                     SetModified();
                     FireChangedEvent(DiamondDataProperties.LeftDownFancyStitchSecondColorKey);
@@ -847,7 +847,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
             set {
                 if (this.rightUpFancyStitchFirstColorKey.Key != value.Key) {
                     AddTransactionTask(this.rightUpFancyStitchFirstColorKey, value, DiamondDataProperties.RightUpFancyStitchFirstColorKey);
-                    UpdateTableUsed(this.rightUpFancyStitchFirstColorKey, value, TableKind.ColorAndFinish, this.patternElement);
+                    UpdateTableUsed(this.rightUpFancyStitchFirstColorKey, value, TableKind.Color, this.patternElement);
                     this.rightUpFancyStitchFirstColorKey = value;
                     SetModified();
                     FireChangedEvent(DiamondDataProperties.RightUpFancyStitchFirstColorKey);
@@ -894,7 +894,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
             set {
                 if (this.rightUpFancyStitchSecondColorKey.Key != value.Key) {
                     AddTransactionTask(this.rightUpFancyStitchSecondColorKey, value, DiamondDataProperties.RightUpFancyStitchSecondColorKey);
-                    UpdateTableUsed(this.rightUpFancyStitchSecondColorKey, value, TableKind.ColorAndFinish, this.patternElement);
+                    UpdateTableUsed(this.rightUpFancyStitchSecondColorKey, value, TableKind.Color, this.patternElement);
                     this.rightUpFancyStitchSecondColorKey = value;
                     SetModified();
                     FireChangedEvent(DiamondDataProperties.RightUpFancyStitchSecondColorKey);
@@ -941,7 +941,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
             set {
                 if (this.rightDownFancyStitchFirstColorKey.Key != value.Key) {
                     AddTransactionTask(this.rightDownFancyStitchFirstColorKey, value, DiamondDataProperties.RightDownFancyStitchFirstColorKey);
-                    UpdateTableUsed(this.rightDownFancyStitchFirstColorKey, value, TableKind.ColorAndFinish, this.patternElement);
+                    UpdateTableUsed(this.rightDownFancyStitchFirstColorKey, value, TableKind.Color, this.patternElement);
                     this.rightDownFancyStitchFirstColorKey = value;
                     SetModified();
                     FireChangedEvent(DiamondDataProperties.RightDownFancyStitchFirstColorKey);
@@ -988,7 +988,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
             set {
                 if (this.rightDownFancyStitchSecondColorKey.Key != value.Key) {
                     AddTransactionTask(this.rightDownFancyStitchSecondColorKey, value, DiamondDataProperties.RightDownFancyStitchSecondColorKey);
-                    UpdateTableUsed(this.rightDownFancyStitchSecondColorKey, value, TableKind.ColorAndFinish, this.patternElement);
+                    UpdateTableUsed(this.rightDownFancyStitchSecondColorKey, value, TableKind.Color, this.patternElement);
                     this.rightDownFancyStitchSecondColorKey = value;
                     SetModified();
                     FireChangedEvent(DiamondDataProperties.RightDownFancyStitchSecondColorKey);
@@ -1035,7 +1035,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
             set {
                 if (this.centerFancyStitchFirstColorKey.Key != value.Key) {
                     AddTransactionTask(this.centerFancyStitchFirstColorKey, value, DiamondDataProperties.CenterFancyStitchFirstColorKey);
-                    UpdateTableUsed(this.centerFancyStitchFirstColorKey, value, TableKind.ColorAndFinish, this.patternElement);
+                    UpdateTableUsed(this.centerFancyStitchFirstColorKey, value, TableKind.Color, this.patternElement);
                     this.centerFancyStitchFirstColorKey = value;
                     SetModified();
                     FireChangedEvent(DiamondDataProperties.CenterFancyStitchFirstColorKey);
@@ -1082,7 +1082,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
             set {
                 if (this.centerFancyStitchSecondColorKey.Key != value.Key) {
                     AddTransactionTask(this.centerFancyStitchSecondColorKey, value, DiamondDataProperties.CenterFancyStitchSecondColorKey);
-                    UpdateTableUsed(this.centerFancyStitchSecondColorKey, value, TableKind.ColorAndFinish, this.patternElement);
+                    UpdateTableUsed(this.centerFancyStitchSecondColorKey, value, TableKind.Color, this.patternElement);
                     this.centerFancyStitchSecondColorKey = value;
                     SetModified();
                     FireChangedEvent(DiamondDataProperties.CenterFancyStitchSecondColorKey);
@@ -2032,35 +2032,35 @@ namespace Phx.Components.Data.PatternData.Diamond {
                                 if (!node.AttribIteratorValue(out this.leftUpFillingColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.leftUpFillingColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.leftUpFillingColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.leftDownFillingColorKey:
                                 if (!node.AttribIteratorValue(out this.leftDownFillingColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.leftDownFillingColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.leftDownFillingColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.rightUpFillingColorKey:
                                 if (!node.AttribIteratorValue(out this.rightUpFillingColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.rightUpFillingColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.rightUpFillingColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.rightDownFillingColorKey:
                                 if (!node.AttribIteratorValue(out this.rightDownFillingColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.rightDownFillingColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.rightDownFillingColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.centerFillingColorKey:
                                 if (!node.AttribIteratorValue(out this.centerFillingColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.centerFillingColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.centerFillingColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.leftUpFillingElementKeyOrId:
@@ -2102,7 +2102,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
                                 if (!node.AttribIteratorValue(out this.leftUpFancyStitchFirstColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.leftUpFancyStitchFirstColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.leftUpFancyStitchFirstColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.leftUpFancyStitchFirstElementKeyOrId:
@@ -2116,7 +2116,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
                                 if (!node.AttribIteratorValue(out this.leftUpFancyStitchSecondColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.leftUpFancyStitchSecondColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.leftUpFancyStitchSecondColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.leftUpFancyStitchSecondElementKeyOrId:
@@ -2130,7 +2130,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
                                 if (!node.AttribIteratorValue(out this.leftDownFancyStitchFirstColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.leftDownFancyStitchFirstColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.leftDownFancyStitchFirstColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.leftDownFancyStitchFirstElementKeyOrId:
@@ -2144,7 +2144,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
                                 if (!node.AttribIteratorValue(out this.leftDownFancyStitchSecondColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.leftDownFancyStitchSecondColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.leftDownFancyStitchSecondColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.leftDownFancyStitchSecondElementKeyOrId:
@@ -2158,7 +2158,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
                                 if (!node.AttribIteratorValue(out this.rightUpFancyStitchFirstColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.rightUpFancyStitchFirstColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.rightUpFancyStitchFirstColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.rightUpFancyStitchFirstElementKeyOrId:
@@ -2172,7 +2172,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
                                 if (!node.AttribIteratorValue(out this.rightUpFancyStitchSecondColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.rightUpFancyStitchSecondColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.rightUpFancyStitchSecondColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.rightUpFancyStitchSecondElementKeyOrId:
@@ -2186,7 +2186,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
                                 if (!node.AttribIteratorValue(out this.rightDownFancyStitchFirstColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.rightDownFancyStitchFirstColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.rightDownFancyStitchFirstColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.rightDownFancyStitchFirstElementKeyOrId:
@@ -2200,7 +2200,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
                                 if (!node.AttribIteratorValue(out this.rightDownFancyStitchSecondColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.rightDownFancyStitchSecondColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.rightDownFancyStitchSecondColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.rightDownFancyStitchSecondElementKeyOrId:
@@ -2214,7 +2214,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
                                 if (!node.AttribIteratorValue(out this.centerFancyStitchFirstColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.centerFancyStitchFirstColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.centerFancyStitchFirstColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.centerFancyStitchFirstElementKeyOrId:
@@ -2228,7 +2228,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
                                 if (!node.AttribIteratorValue(out this.centerFancyStitchSecondColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.centerFancyStitchSecondColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.centerFancyStitchSecondColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.centerFancyStitchSecondElementKeyOrId:
@@ -2435,35 +2435,35 @@ namespace Phx.Components.Data.PatternData.Diamond {
                                 if (!node.AttribIteratorValue(out this.leftUpFillingColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.leftUpFillingColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.leftUpFillingColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.leftDownFillingColorKey:
                                 if (!node.AttribIteratorValue(out this.leftDownFillingColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.leftDownFillingColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.leftDownFillingColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.rightUpFillingColorKey:
                                 if (!node.AttribIteratorValue(out this.rightUpFillingColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.rightUpFillingColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.rightUpFillingColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.rightDownFillingColorKey:
                                 if (!node.AttribIteratorValue(out this.rightDownFillingColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.rightDownFillingColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.rightDownFillingColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.centerFillingColorKey:
                                 if (!node.AttribIteratorValue(out this.centerFillingColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.centerFillingColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.centerFillingColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.leftUpFillingElementKeyOrId:
@@ -2505,7 +2505,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
                                 if (!node.AttribIteratorValue(out this.leftUpFancyStitchFirstColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.leftUpFancyStitchFirstColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.leftUpFancyStitchFirstColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.leftUpFancyStitchFirstElementKeyOrId:
@@ -2519,7 +2519,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
                                 if (!node.AttribIteratorValue(out this.leftUpFancyStitchSecondColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.leftUpFancyStitchSecondColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.leftUpFancyStitchSecondColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.leftUpFancyStitchSecondElementKeyOrId:
@@ -2533,7 +2533,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
                                 if (!node.AttribIteratorValue(out this.leftDownFancyStitchFirstColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.leftDownFancyStitchFirstColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.leftDownFancyStitchFirstColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.leftDownFancyStitchFirstElementKeyOrId:
@@ -2547,7 +2547,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
                                 if (!node.AttribIteratorValue(out this.leftDownFancyStitchSecondColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.leftDownFancyStitchSecondColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.leftDownFancyStitchSecondColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.leftDownFancyStitchSecondElementKeyOrId:
@@ -2561,7 +2561,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
                                 if (!node.AttribIteratorValue(out this.rightUpFancyStitchFirstColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.rightUpFancyStitchFirstColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.rightUpFancyStitchFirstColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.rightUpFancyStitchFirstElementKeyOrId:
@@ -2575,7 +2575,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
                                 if (!node.AttribIteratorValue(out this.rightUpFancyStitchSecondColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.rightUpFancyStitchSecondColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.rightUpFancyStitchSecondColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.rightUpFancyStitchSecondElementKeyOrId:
@@ -2589,7 +2589,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
                                 if (!node.AttribIteratorValue(out this.rightDownFancyStitchFirstColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.rightDownFancyStitchFirstColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.rightDownFancyStitchFirstColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.rightDownFancyStitchFirstElementKeyOrId:
@@ -2603,7 +2603,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
                                 if (!node.AttribIteratorValue(out this.rightDownFancyStitchSecondColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.rightDownFancyStitchSecondColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.rightDownFancyStitchSecondColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.rightDownFancyStitchSecondElementKeyOrId:
@@ -2617,7 +2617,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
                                 if (!node.AttribIteratorValue(out this.centerFancyStitchFirstColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.centerFancyStitchFirstColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.centerFancyStitchFirstColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.centerFancyStitchFirstElementKeyOrId:
@@ -2631,7 +2631,7 @@ namespace Phx.Components.Data.PatternData.Diamond {
                                 if (!node.AttribIteratorValue(out this.centerFancyStitchSecondColorKey))
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 else
-                                    UpdateTableUsed(Key16.Empty, this.centerFancyStitchSecondColorKey, TableKind.ColorAndFinish, this.patternElement);
+                                    UpdateTableUsed(Key16.Empty, this.centerFancyStitchSecondColorKey, TableKind.Color, this.patternElement);
                                 break;
 
                             case XmlKind.centerFancyStitchSecondElementKeyOrId:

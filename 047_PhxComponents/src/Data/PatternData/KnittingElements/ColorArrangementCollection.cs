@@ -1,3 +1,4 @@
+using Phx.Components.PatternEngine.Checking;
 using System.Diagnostics;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.ModificationHistory;

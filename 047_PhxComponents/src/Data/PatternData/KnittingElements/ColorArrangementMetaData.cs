@@ -548,7 +548,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
       // The schema chooses the output layout. Only dataset 4 can be written; any other number
       // throws below.
       var dataSet = schema[StorageDataIdentifier.dataset314];
-      if (dataSet == Constants.CLASS_NOT_AVAILABLE)
+      if (dataSet == -1)
       {
         return null;
       }
@@ -559,65 +559,65 @@ namespace Phx.Components.Data.PatternData.KnittingElements
           // A firmware name is read from translations by Id, so only a user-given name is stored.
           if (!IsFirmware)
           {
-            targetNode.SetAttributeValue((XmlKind)Dataset314Constants.Attribute_M_name, name);
+            targetNode.SetAttributeValue(XmlKind.t0, name);
           }
           // Optional values are written only when they differ from their defaults. Load keeps the
           // field default when an attribute is missing, so leaving them out costs nothing on
           // reload.
           if (!string.IsNullOrEmpty(filePath))
           {
-            targetNode.SetAttributeValue((XmlKind)Dataset314Constants.Attribute_M_filePath, filePath);
+            targetNode.SetAttributeValue(XmlKind.t1, filePath);
           }
           // The variant and the colour are always written, because their defaults are time-based
           // or random and could not be rebuilt on load.
-          targetNode.SetAttributeValue((XmlKind)Dataset314Constants.Attribute_M_variant, variant);
+          targetNode.SetAttributeValue(XmlKind.t2, variant);
           if (isFirmware)
           {
-            targetNode.SetAttributeValue((XmlKind)Dataset314Constants.Attribute_M_isFirmware, isFirmware);
+            targetNode.SetAttributeValue(XmlKind.t3, isFirmware);
           }
           if (validOfVersion != 0)
           {
-            targetNode.SetAttributeValue((XmlKind)Dataset314Constants.Attribute_M_validOfVersion, validOfVersion);
+            targetNode.SetAttributeValue(XmlKind.t4, validOfVersion);
           }
           if (!string.IsNullOrEmpty(description))
           {
-            targetNode.SetAttributeValue((XmlKind)Dataset314Constants.Attribute_M_description, description);
+            targetNode.SetAttributeValue(XmlKind.t5, description);
           }
-          targetNode.SetAttributeValue((XmlKind)Dataset314Constants.Attribute_M_color, color.ToHex());
+          targetNode.SetAttributeValue(XmlKind.t6, color.ToHex());
           if (isHiddenCps)
           {
-            targetNode.SetAttributeValue((XmlKind)Dataset314Constants.Attribute_M_isHiddenCps, isHiddenCps);
+            targetNode.SetAttributeValue(XmlKind.t7, isHiddenCps);
           }
           if (isHiddenCpsLite)
           {
-            targetNode.SetAttributeValue((XmlKind)Dataset314Constants.Attribute_M_isHiddenCpsLite, isHiddenCpsLite);
+            targetNode.SetAttributeValue(XmlKind.t8, isHiddenCpsLite);
           }
           if (isHiddenCpsDesign)
           {
-            targetNode.SetAttributeValue((XmlKind)Dataset314Constants.Attribute_M_isHiddenCpsDesign, isHiddenCpsDesign);
+            targetNode.SetAttributeValue(XmlKind.t9, isHiddenCpsDesign);
           }
           if(sortIndexForToolWindowsInProject != 0)
           {
-            targetNode.SetAttributeValue((XmlKind)Dataset314Constants.Attribute_M_sortIndexForToolWindowsInProject, sortIndexForToolWindowsInProject);
+            targetNode.SetAttributeValue(XmlKind.u0, sortIndexForToolWindowsInProject);
           }
           if (fabricType != default(FabricType))
           {
-            targetNode.SetAttributeValue((XmlKind)Dataset314Constants.Attribute_M_fabricType, fabricType);
+            targetNode.SetAttributeValue(XmlKind.u1, fabricType);
           }
           if (isFromDb)
           {
-            targetNode.SetAttributeValue((XmlKind)Dataset314Constants.Attribute_M_isFromDb, isFromDb);
+            targetNode.SetAttributeValue(XmlKind.u2, isFromDb);
           }
           foreach (var modificationHistory in modificationHistoryLocalized)
           {
-            targetNode.Add(modificationHistory.Save(schema, new XmlFile.YElement((XmlKind)Dataset314Constants.Element_M_modificationHistory)));
+            targetNode.Add(modificationHistory.Save(schema, new XmlFile.YElement(XmlKind.n0)));
           }
-          targetNode.Add(thumbnail.Save(schema, new XmlFile.YElement((XmlKind)Dataset314Constants.Element_M_thumbnail)));
+          targetNode.Add(thumbnail.Save(schema, new XmlFile.YElement(XmlKind.n1)));
           // The version attribute goes on only when something else was written, so an empty node
           // stays empty.
           if (targetNode.HasAttributes || targetNode.HasElements)
           {
-            targetNode.SetAttributeValue((XmlKind)Dataset314Constants.Attribute_version, dataSet);
+            targetNode.SetAttributeValue(XmlKind.v, dataSet);
           }
           break;
         default:
@@ -639,18 +639,18 @@ namespace Phx.Components.Data.PatternData.KnittingElements
       switch (version)
       {
         // A node without a version attribute is not a node of this type and is rejected.
-        case Constants.CLASS_NOT_AVAILABLE:
+        case -1:
           FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, true);
           return false;
         case 1:
-          for (var attribKind = node.AttribIteratorXmlKindFirst(); attribKind != Constants.XMLKIND_NOT_AVAILABLE; attribKind = node.AttribIteratorXmlKindNext())
+          for (var attribKind = node.AttribIteratorXmlKindFirst(); attribKind != XmlKind.None; attribKind = node.AttribIteratorXmlKindNext())
           {
             switch (attribKind)
             {
               // Versions 1 to 3 skip this attribute silently; only version 4 reads it.
-              case (XmlKind)Dataset314Constants.Attribute_M_isHiddenCpsLite: break;
-              case (XmlKind)Dataset314Constants.Attribute_version: break;
-              case (XmlKind)Dataset314Constants.Attribute_M_name:
+              case XmlKind.t8: break;
+              case XmlKind.v: break;
+              case XmlKind.t0:
                 // On a failed read the error is only reported and loading goes on with the next
                 // attribute. The field may then hold whatever the out parameter received.
                 if (!node.AttribIteratorValue(out name))
@@ -658,40 +658,40 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_filePath:
+              case XmlKind.t1:
                 if (!node.AttribIteratorValue(out filePath))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_variant:
+              case XmlKind.t2:
                 if (!node.AttribIteratorValue(out variant))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_isFirmware:
+              case XmlKind.t3:
                 if (!node.AttribIteratorValue(out isFirmware))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_validOfVersion:
+              case XmlKind.t4:
                 if (!node.AttribIteratorValue(out validOfVersion))
                 {
                   // An unreadable version value is marked as not available instead of keeping the
                   // parse result.
-                  validOfVersion = Constants.CLASS_NOT_AVAILABLE;
+                  validOfVersion = -1;
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_description:
+              case XmlKind.t5:
                 if (!node.AttribIteratorValue(out description))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_color:
+              case XmlKind.t6:
                 if (!node.AttribIteratorValue(out string colorValue))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
@@ -710,13 +710,13 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                   }
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_isHiddenCps:
+              case XmlKind.t7:
                 if (!node.AttribIteratorValue(out isHiddenCps))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_isHiddenCpsDesign:
+              case XmlKind.t9:
                 if (!node.AttribIteratorValue(out isHiddenCpsDesign))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
@@ -733,11 +733,11 @@ namespace Phx.Components.Data.PatternData.KnittingElements
           // The history is rebuilt from the file, so entries already in memory must not be kept or
           // duplicated.
           modificationHistoryLocalized.Clear();
-          for (var elementKind = node.ElementIteratorXmlKindFirst(out var xmlNode); elementKind != Constants.XMLKIND_NOT_AVAILABLE; elementKind = node.ElementIteratorXmlKindNext(xmlNode))
+          for (var elementKind = node.ElementIteratorXmlKindFirst(out var xmlNode); elementKind != XmlKind.None; elementKind = node.ElementIteratorXmlKindNext(xmlNode))
           {
             switch (elementKind)
             {
-              case (XmlKind)Dataset314Constants.Element_M_modificationHistory:
+              case XmlKind.n0:
                 var modificationHistory = PatternData.ModificationHistory.ModificationHistoryItem.CreateFromXml(xmlNode);
                 if (modificationHistory == null)
                 {
@@ -747,7 +747,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                 }
                 modificationHistoryLocalized.Add(modificationHistory);
                 break;
-              case (XmlKind)Dataset314Constants.Element_M_thumbnail:
+              case XmlKind.n1:
                 // A thumbnail that fails to load aborts the load in the same way.
                 if (!thumbnail.Load(xmlNode))
                 {
@@ -762,50 +762,50 @@ namespace Phx.Components.Data.PatternData.KnittingElements
           break;
         // Version 2 adds the sort index and the fabric type to the version 1 attributes.
         case 2:
-          for (var attribKind = node.AttribIteratorXmlKindFirst(); attribKind != Constants.XMLKIND_NOT_AVAILABLE; attribKind = node.AttribIteratorXmlKindNext())
+          for (var attribKind = node.AttribIteratorXmlKindFirst(); attribKind != XmlKind.None; attribKind = node.AttribIteratorXmlKindNext())
           {
             switch (attribKind)
             {
-              case (XmlKind)Dataset314Constants.Attribute_M_isHiddenCpsLite: break;
-              case (XmlKind)Dataset314Constants.Attribute_version: break;
-              case (XmlKind)Dataset314Constants.Attribute_M_name:
+              case XmlKind.t8: break;
+              case XmlKind.v: break;
+              case XmlKind.t0:
                 if (!node.AttribIteratorValue(out name))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_filePath:
+              case XmlKind.t1:
                 if (!node.AttribIteratorValue(out filePath))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_variant:
+              case XmlKind.t2:
                 if (!node.AttribIteratorValue(out variant))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_isFirmware:
+              case XmlKind.t3:
                 if (!node.AttribIteratorValue(out isFirmware))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_validOfVersion:
+              case XmlKind.t4:
                 if (!node.AttribIteratorValue(out validOfVersion))
                 {
-                  validOfVersion = Constants.CLASS_NOT_AVAILABLE;
+                  validOfVersion = -1;
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_description:
+              case XmlKind.t5:
                 if (!node.AttribIteratorValue(out description))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_color:
+              case XmlKind.t6:
                 if (!node.AttribIteratorValue(out string colorValue))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
@@ -822,25 +822,25 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                   }
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_isHiddenCps:
+              case XmlKind.t7:
                 if (!node.AttribIteratorValue(out isHiddenCps))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_isHiddenCpsDesign:
+              case XmlKind.t9:
                 if (!node.AttribIteratorValue(out isHiddenCpsDesign))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_sortIndexForToolWindowsInProject:
+              case XmlKind.u0:
                 if (!node.AttribIteratorValue(out sortIndexForToolWindowsInProject))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_fabricType:
+              case XmlKind.u1:
                 // The fabric type is stored as the enum name text. It fails when the text is
                 // missing or is not a FabricType name.
                 if (!node.AttribIteratorValue(out string fabricTypeValue) || Enum.TryParse(fabricTypeValue, out fabricType) == false)
@@ -855,11 +855,11 @@ namespace Phx.Components.Data.PatternData.KnittingElements
           }
 
           modificationHistoryLocalized.Clear();
-          for (var elementKind = node.ElementIteratorXmlKindFirst(out var xmlNode); elementKind != Constants.XMLKIND_NOT_AVAILABLE; elementKind = node.ElementIteratorXmlKindNext(xmlNode))
+          for (var elementKind = node.ElementIteratorXmlKindFirst(out var xmlNode); elementKind != XmlKind.None; elementKind = node.ElementIteratorXmlKindNext(xmlNode))
           {
             switch (elementKind)
             {
-              case (XmlKind)Dataset314Constants.Element_M_modificationHistory:
+              case XmlKind.n0:
                 var modificationHistory = PatternData.ModificationHistory.ModificationHistoryItem.CreateFromXml(xmlNode);
                 if (modificationHistory == null)
                 {
@@ -867,7 +867,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                 }
                 modificationHistoryLocalized.Add(modificationHistory);
                 break;
-              case (XmlKind)Dataset314Constants.Element_M_thumbnail:
+              case XmlKind.n1:
                 if (!thumbnail.Load(xmlNode))
                 {
                   return false;
@@ -881,50 +881,50 @@ namespace Phx.Components.Data.PatternData.KnittingElements
           break;
         // Version 3 adds IsFromDb.
         case 3:
-          for (var attribKind = node.AttribIteratorXmlKindFirst(); attribKind != Constants.XMLKIND_NOT_AVAILABLE; attribKind = node.AttribIteratorXmlKindNext())
+          for (var attribKind = node.AttribIteratorXmlKindFirst(); attribKind != XmlKind.None; attribKind = node.AttribIteratorXmlKindNext())
           {
             switch (attribKind)
             {
-              case (XmlKind)Dataset314Constants.Attribute_M_isHiddenCpsLite: break;
-              case (XmlKind)Dataset314Constants.Attribute_version: break;
-              case (XmlKind)Dataset314Constants.Attribute_M_name:
+              case XmlKind.t8: break;
+              case XmlKind.v: break;
+              case XmlKind.t0:
                 if (!node.AttribIteratorValue(out name))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_filePath:
+              case XmlKind.t1:
                 if (!node.AttribIteratorValue(out filePath))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_variant:
+              case XmlKind.t2:
                 if (!node.AttribIteratorValue(out variant))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_isFirmware:
+              case XmlKind.t3:
                 if (!node.AttribIteratorValue(out isFirmware))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_validOfVersion:
+              case XmlKind.t4:
                 if (!node.AttribIteratorValue(out validOfVersion))
                 {
-                  validOfVersion = Constants.CLASS_NOT_AVAILABLE;
+                  validOfVersion = -1;
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_description:
+              case XmlKind.t5:
                 if (!node.AttribIteratorValue(out description))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_color:
+              case XmlKind.t6:
                 if (!node.AttribIteratorValue(out string colorValue))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
@@ -941,31 +941,31 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                   }
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_isHiddenCps:
+              case XmlKind.t7:
                 if (!node.AttribIteratorValue(out isHiddenCps))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_isHiddenCpsDesign:
+              case XmlKind.t9:
                 if (!node.AttribIteratorValue(out isHiddenCpsDesign))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_sortIndexForToolWindowsInProject:
+              case XmlKind.u0:
                 if (!node.AttribIteratorValue(out sortIndexForToolWindowsInProject))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_fabricType:
+              case XmlKind.u1:
                 if (!node.AttribIteratorValue(out string fabricTypeValue) || Enum.TryParse(fabricTypeValue, out fabricType) == false)
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_isFromDb:
+              case XmlKind.u2:
                 if (!node.AttribIteratorValue(out isFromDb))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
@@ -978,11 +978,11 @@ namespace Phx.Components.Data.PatternData.KnittingElements
           }
 
           modificationHistoryLocalized.Clear();
-          for (var elementKind = node.ElementIteratorXmlKindFirst(out var xmlNode); elementKind != Constants.XMLKIND_NOT_AVAILABLE; elementKind = node.ElementIteratorXmlKindNext(xmlNode))
+          for (var elementKind = node.ElementIteratorXmlKindFirst(out var xmlNode); elementKind != XmlKind.None; elementKind = node.ElementIteratorXmlKindNext(xmlNode))
           {
             switch (elementKind)
             {
-              case (XmlKind)Dataset314Constants.Element_M_modificationHistory:
+              case XmlKind.n0:
                 var modificationHistory = PatternData.ModificationHistory.ModificationHistoryItem.CreateFromXml(xmlNode);
                 if (modificationHistory == null)
                 {
@@ -990,7 +990,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                 }
                 modificationHistoryLocalized.Add(modificationHistory);
                 break;
-              case (XmlKind)Dataset314Constants.Element_M_thumbnail:
+              case XmlKind.n1:
                 if (!thumbnail.Load(xmlNode))
                 {
                   return false;
@@ -1004,49 +1004,49 @@ namespace Phx.Components.Data.PatternData.KnittingElements
           break;
         // Version 4 is the layout Save writes, and it is the first to read IsHiddenCpsLite.
         case 4:
-          for (var attribKind = node.AttribIteratorXmlKindFirst(); attribKind != Constants.XMLKIND_NOT_AVAILABLE; attribKind = node.AttribIteratorXmlKindNext())
+          for (var attribKind = node.AttribIteratorXmlKindFirst(); attribKind != XmlKind.None; attribKind = node.AttribIteratorXmlKindNext())
           {
             switch (attribKind)
             {
-              case (XmlKind)Dataset314Constants.Attribute_version: break;
-              case (XmlKind)Dataset314Constants.Attribute_M_name:
+              case XmlKind.v: break;
+              case XmlKind.t0:
                 if (!node.AttribIteratorValue(out name))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_filePath:
+              case XmlKind.t1:
                 if (!node.AttribIteratorValue(out filePath))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_variant:
+              case XmlKind.t2:
                 if (!node.AttribIteratorValue(out variant))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_isFirmware:
+              case XmlKind.t3:
                 if (!node.AttribIteratorValue(out isFirmware))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_validOfVersion:
+              case XmlKind.t4:
                 if (!node.AttribIteratorValue(out validOfVersion))
                 {
-                  validOfVersion = Constants.CLASS_NOT_AVAILABLE;
+                  validOfVersion = -1;
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_description:
+              case XmlKind.t5:
                 if (!node.AttribIteratorValue(out description))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_color:
+              case XmlKind.t6:
                 if (!node.AttribIteratorValue(out string colorValue))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
@@ -1063,37 +1063,37 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                   }
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_isHiddenCps:
+              case XmlKind.t7:
                 if (!node.AttribIteratorValue(out isHiddenCps))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_isHiddenCpsLite:
+              case XmlKind.t8:
                 if (!node.AttribIteratorValue(out isHiddenCpsLite))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_isHiddenCpsDesign:
+              case XmlKind.t9:
                 if (!node.AttribIteratorValue(out isHiddenCpsDesign))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_sortIndexForToolWindowsInProject:
+              case XmlKind.u0:
                 if (!node.AttribIteratorValue(out sortIndexForToolWindowsInProject))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_fabricType:
+              case XmlKind.u1:
                 if (!node.AttribIteratorValue(out string fabricTypeValue) || Enum.TryParse(fabricTypeValue, out fabricType) == false)
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                 }
                 break;
-              case (XmlKind)Dataset314Constants.Attribute_M_isFromDb:
+              case XmlKind.u2:
                 if (!node.AttribIteratorValue(out isFromDb))
                 {
                   FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
@@ -1106,11 +1106,11 @@ namespace Phx.Components.Data.PatternData.KnittingElements
           }
 
           modificationHistoryLocalized.Clear();
-          for (var elementKind = node.ElementIteratorXmlKindFirst(out var xmlNode); elementKind != Constants.XMLKIND_NOT_AVAILABLE; elementKind = node.ElementIteratorXmlKindNext(xmlNode))
+          for (var elementKind = node.ElementIteratorXmlKindFirst(out var xmlNode); elementKind != XmlKind.None; elementKind = node.ElementIteratorXmlKindNext(xmlNode))
           {
             switch (elementKind)
             {
-              case (XmlKind)Dataset314Constants.Element_M_modificationHistory:
+              case XmlKind.n0:
                 var modificationHistory = PatternData.ModificationHistory.ModificationHistoryItem.CreateFromXml(xmlNode);
                 if (modificationHistory == null)
                 {
@@ -1118,7 +1118,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                 }
                 modificationHistoryLocalized.Add(modificationHistory);
                 break;
-              case (XmlKind)Dataset314Constants.Element_M_thumbnail:
+              case XmlKind.n1:
                 if (!thumbnail.Load(xmlNode))
                 {
                   return false;

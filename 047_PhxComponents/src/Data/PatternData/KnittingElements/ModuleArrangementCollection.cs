@@ -1,3 +1,4 @@
+using Phx.Components.PatternEngine.Checking;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Infrastructure;
 using JetBrains.Annotations;

@@ -1,3 +1,4 @@
+using Phx.Components.PatternEngine.Checking;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,3 +1,4 @@
+using Phx.Components.PatternEngine.Checking;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -888,7 +889,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                                     foreach (IEvidenceMessageData message in knittingElement.StateData.EvidenceMessages)
                                                     {
                                                         string messageText = knittingElement.MetaData.Name + ": " + message.TranslatedMessage;
-                                                        this.PatternProject.AddOutputMessage(new EvidenceMessageOutput(messageText, isWarning: false));
+                                                        this.PatternProject.AddOutputMessage(new EvidenceMessageOutput(messageText) { IsWarning = false });
                                                     }
                                                 }
 
@@ -1000,7 +1001,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                                 foreach(IEvidenceMessageData message in knittingElement.StateData.EvidenceMessages)
                                                 {
                                                     string messageText = knittingElement.MetaData.Name + ": " + message.TranslatedMessage;
-                                                    this.PatternProject.AddOutputMessage(new EvidenceMessageOutput(messageText, isWarning: false));
+                                                    this.PatternProject.AddOutputMessage(new EvidenceMessageOutput(messageText) { IsWarning = false });
                                                 }
                                             }
 

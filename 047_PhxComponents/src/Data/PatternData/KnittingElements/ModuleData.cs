@@ -587,7 +587,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
         
       if (moduleType == ModuleTypes.StartElement)
       {
-        ModuleSubType = (ModuleSubTypes)(ModuleSubTypesDesign.Fixed);
+        ModuleSubType = (ModuleSubTypes)(ModuleSubTypes.Fixed);
       }
       SetModified();
     }
@@ -1186,7 +1186,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
           if (double.Parse(PatternProject.MetaData.LoadedSchemaVersion, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo) 
             > double.Parse(schema.LatestSchemaVersion, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo))
           {
-            var output = new Phx.Components.Data.EvidenceMessageOutput(string.Format(TranslationManager.Translation["PatternProject_MsgBox_LoadNewerSchema"].ToString(), PatternProject.MetaData.LoadedSchemaVersion), false);
+            var output = new Phx.Components.PatternEngine.Checking.EvidenceMessageOutput(string.Format(TranslationManager.Translation["PatternProject_MsgBox_LoadNewerSchema"].ToString(), PatternProject.MetaData.LoadedSchemaVersion), false);
             PatternProject.AddOutputMessage(output);
           }
         }
@@ -1563,7 +1563,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                   }
                   else if (value == "Fixed")
                   {
-                      moduleSubType = (ModuleSubTypes)ModuleSubTypesDesign.Fixed;
+                      moduleSubType = (ModuleSubTypes)ModuleSubTypes.Fixed;
                       break;
                   }
                   else if (value == "OrnamentalStitchJacquard")

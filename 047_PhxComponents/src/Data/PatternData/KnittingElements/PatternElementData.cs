@@ -1,4 +1,5 @@
 #region Usings
+using Phx.Components.PatternEngine.Checking;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -826,7 +827,7 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
           var latestSchemaVersion = double.Parse(schema.LatestSchemaVersion, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo);
           // A file from a newer schema still loads, but a message is raised.
           if (currentSchemaVersion > latestSchemaVersion)
-            _ = PatternProject.AddOutputMessage(new EvidenceMessageOutput(string.Format(Translation.TranslationManager.Translation["PatternProject_MsgBox_LoadNewerSchema"].ToString(), PatternProject.MetaData.LoadedSchemaVersion), false));
+            PatternProject.AddOutputMessage(new EvidenceMessageOutput(string.Format(Translation.TranslationManager.Translation["PatternProject_MsgBox_LoadNewerSchema"].ToString(), PatternProject.MetaData.LoadedSchemaVersion), false));
         }
 
         // A file renamed outside the application becomes a new item named after the file, unless

@@ -296,9 +296,9 @@ internal class McAttribYarnMeasuring : IMcAttribYarnMeasuring
                 {
                     switch (x)
                     {
-                        case ObjectName.dot_v:
+                        case XmlKind.v:
                             break;
-                        case ObjectName.Attributes.Option:
+                        case XmlKind.a0:
                             if (!node.AttribIteratorValue(out bool stixxOption))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, x, FileReport.ErrorType.InvalidValue);
@@ -309,7 +309,7 @@ internal class McAttribYarnMeasuring : IMcAttribYarnMeasuring
                             clientData.stixxOption = stixxOption;
                             HasClientData = true;
                             break;
-                        case ObjectName.Attributes.Type:
+                        case XmlKind.a1:
                             // The stored enum text must parse as a StixxExtensionType. If it does
                             // not, the error is reported and the current value is kept.
                             if (!node.AttribIteratorValue(out string? stixxTypeId) || !Enum.TryParse(stixxTypeId, out StixxExtensionType value))
@@ -320,7 +320,7 @@ internal class McAttribYarnMeasuring : IMcAttribYarnMeasuring
                             clientData.stixxTypeId = value;
                             HasClientData = true;
                             break;
-                        case ObjectName.Attributes.FournisseurType:
+                        case XmlKind.a2:
                             if (!node.AttribIteratorValue(out string? fournisseurTypeId) || !Enum.TryParse(fournisseurTypeId, out FournisseurType value1))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, x, FileReport.ErrorType.InvalidValue);
@@ -329,7 +329,7 @@ internal class McAttribYarnMeasuring : IMcAttribYarnMeasuring
                             clientData.fournisseurTypeId = value1;
                             HasClientData = true;
                             break;
-                        case ObjectName.Attributes.Mounting:
+                        case XmlKind.a3:
                             if (!node.AttribIteratorValue(out string? yarnMeasuringMountingTypeId) || !Enum.TryParse(yarnMeasuringMountingTypeId, out YarnMeasuringMountingType value2))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, x, FileReport.ErrorType.InvalidValue);

@@ -189,9 +189,9 @@ internal class McAttribYcSettingItem : IMcAttribYcSettingItem
                 {
                     switch (x)
                     {
-                        case ObjectName.dot_v:
+                        case XmlKind.v:
                             break;
-                        case ObjectName.Attributes.YcType:
+                        case XmlKind.a0:
                             if (!node.AttribIteratorValue(out string? ycTypeId) || !Enum.TryParse(ycTypeId, out YcType value))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, x, FileReport.ErrorType.InvalidValue);
@@ -199,7 +199,7 @@ internal class McAttribYcSettingItem : IMcAttribYcSettingItem
                             }
                             YcType = value;
                             break;
-                        case ObjectName.Attributes.YarnID:
+                        case XmlKind.a1:
                             if (!node.AttribIteratorValue(out int yarnID))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, x, FileReport.ErrorType.InvalidValue);
@@ -207,7 +207,7 @@ internal class McAttribYcSettingItem : IMcAttribYcSettingItem
                             }
                             YarnID = yarnID;
                             break;
-                        case ObjectName.Attributes.YcID:
+                        case XmlKind.a2:
                             if (!node.AttribIteratorValue(out int ycID))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, x, FileReport.ErrorType.InvalidValue);
@@ -215,7 +215,7 @@ internal class McAttribYcSettingItem : IMcAttribYcSettingItem
                             }
                             YcID = ycID;
                             break;
-                        case ObjectName.Attributes.Position:
+                        case XmlKind.a3:
                             if (!node.AttribIteratorValue(out int ycGroundPositionID))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, x, FileReport.ErrorType.InvalidValue);

@@ -122,7 +122,7 @@ namespace Phx.Components.Data.PatternData.Machine
                         {
                             case XmlKind.Version: break;
                             //Read all data
-                            case McDbExtension.XmlKindYcTrack:
+                            case XmlKind.a0:
                                 // A bad value is reported and that field keeps its old value; the
                                 // rest is still read.
                                 if (!node.AttribIteratorValue(out int val))
@@ -135,7 +135,7 @@ namespace Phx.Components.Data.PatternData.Machine
                                 TrackNumber = val;
                                 break;
 
-                            case McDbExtension.XmlKindNormalLeft:
+                            case XmlKind.a1:
                                 if (!node.AttribIteratorValue(out int val2))
                                 {
                                     FileReportWriter.AddError(node.Name.LocalName, attrib, FileReport.ErrorType.InvalidValue, false);
@@ -144,7 +144,7 @@ namespace Phx.Components.Data.PatternData.Machine
                                 NormalLeft = val2;
                                 break;
 
-                            case McDbExtension.XmlKindNormalRight:
+                            case XmlKind.a2:
                                 if (!node.AttribIteratorValue(out int val3))
                                 {
                                     FileReportWriter.AddError(node.Name.LocalName, attrib, FileReport.ErrorType.InvalidValue, false);
@@ -153,7 +153,7 @@ namespace Phx.Components.Data.PatternData.Machine
                                 NormalRight = val3;
                                 break;
 
-                            case McDbExtension.XmlKindClampLeft:
+                            case XmlKind.a3:
                                 if (!node.AttribIteratorValue(out int val4))
                                 {
                                     FileReportWriter.AddError(node.Name.LocalName, attrib, FileReport.ErrorType.InvalidValue, false);
@@ -162,7 +162,7 @@ namespace Phx.Components.Data.PatternData.Machine
                                 ClampLeft = val4;
                                 break;
 
-                            case McDbExtension.XmlKindClampRight:
+                            case XmlKind.a4:
                                 if (!node.AttribIteratorValue(out int val5))
                                 {
                                     FileReportWriter.AddError(node.Name.LocalName, attrib, FileReport.ErrorType.InvalidValue, false);
@@ -171,7 +171,7 @@ namespace Phx.Components.Data.PatternData.Machine
                                 ClampRight = val5;
                                 break;
 
-                            case McDbExtension.XmlKindKawLeft:
+                            case XmlKind.a5:
                                 if (!node.AttribIteratorValue(out int val6))
                                 {
                                     FileReportWriter.AddError(node.Name.LocalName, attrib, FileReport.ErrorType.InvalidValue, false);
@@ -180,7 +180,7 @@ namespace Phx.Components.Data.PatternData.Machine
                                 KawLeft = val6;
                                 break;
 
-                            case McDbExtension.XmlKindKawRight:
+                            case XmlKind.a6:
                                 if (!node.AttribIteratorValue(out int val7))
                                 {
                                     FileReportWriter.AddError(node.Name.LocalName, attrib, FileReport.ErrorType.InvalidValue, false);

@@ -1,3 +1,4 @@
+using Phx.Components.PatternEngine.Checking;
 using static Phx.Components.Data.PatternData.FileMetaBlock;
 using Phx.Components.Data.PatternData.Config;
 using Phx.Components.Data.PatternData.ModificationHistory;
@@ -822,16 +823,16 @@ namespace Phx.Components.Data.PatternData.Pattern
                     {
                         switch (kind)
                         {
-                            case PatternCollectionEnumsXml.Attv:
+                            case XmlKind.v:
                                 break;
-                            case PatternCollectionEnumsXml.Attwisworkingwithgroups:
+                            case XmlKind.t0:
                                 if (!node.AttribIteratorValue(out this.isWorkingWithGroups))
                                 {
                                     FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue);
                                 }
 
                                 break;
-                            case PatternCollectionEnumsXml.Attwisworkingwithorders:
+                            case XmlKind.t1:
                                     if (!node.AttribIteratorValue(out this.isWorkingWithOrders))
                                     {
                                         FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue);
@@ -848,13 +849,13 @@ namespace Phx.Components.Data.PatternData.Pattern
                     {
                         switch (kind)
                         {
-                            case PatternCollectionEnumsXml.Xmlnconfiguration:
+                            case XmlKind.n0:
                                 if (!configuration.Load(element))
                                 {
                                     return false;
                                 }
                                 break;
-                            case PatternCollectionEnumsXml.Xmlnmachinedata:
+                            case XmlKind.n1:
                                 try
                                 {
                                     if (!machineData.Load(element))
@@ -868,20 +869,20 @@ namespace Phx.Components.Data.PatternData.Pattern
                                     return false;
                                 }
                                 break;
-                            case PatternCollectionEnumsXml.Xmlnorder:
+                            case XmlKind.n2:
                                 if (!CreateOrder().Load(element))
                                 {
                                     return false;
                                 }
                                 break;
-                            case PatternCollectionEnumsXml.Xmlnsinglepatterndefaults:
+                            case XmlKind.n3:
                                 if (!singlePatternDefaults.Load(element))
                                 {
                                     return false;
                                 }
 
                                 break;
-                            case PatternCollectionEnumsXml.Xmlnmetadata:
+                            case XmlKind.n4:
                                 if (!metaData.Load(element))
                                 {
                                     return false;

@@ -1,3 +1,4 @@
+using Phx.Components.PatternEngine.Checking;
 using JetBrains.Annotations;
 using Newtonsoft.Json;
 using Phx.Components.Business;

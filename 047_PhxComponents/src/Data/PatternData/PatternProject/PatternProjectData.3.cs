@@ -747,7 +747,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                                         // A mismatch counts only when both kinds are known. If
                                         // either side is Unknown, the file loads whatever the
                                         // other side holds.
-                                        if (projectKind != projecKindBuffer && projectKind != PatternProjectKind.Unknown && projecKindBuffer != PatternProjectKind.Unknown) {
+                                        if (projectKind != projecKindBuffer && Enum.IsDefined(projectKind) && Enum.IsDefined(projecKindBuffer)) {
                                             // The translated "ErrorFileProjectKind" text is added
                                             // to the report, so the message follows the UI
                                             // language.
@@ -1059,7 +1059,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                             case XmlKind.projectType: {
                                     if (node.AttribIteratorValue ( out string projtectTypeString) && Enum.TryParse ( projtectTypeString, out PatternProjectKind projecKindBuffer)) {
                                         // Unknown on either side skips the kind comparison.
-                                        if (projectKind != projecKindBuffer && projectKind != PatternProjectKind.Unknown && projecKindBuffer != PatternProjectKind.Unknown) {
+                                        if (projectKind != projecKindBuffer && Enum.IsDefined(projectKind) && Enum.IsDefined(projecKindBuffer)) {
                                             FileReportWriter.AddError (node.Name.LocalName, attribute, FileReport.ErrorType.InvalidValue, Translation.TranslationManager.Translation["ErrorFileProjectKind"].ToString (), true);
                                             return false;
                                         }
@@ -1394,7 +1394,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                                     // For example, a ModuleArrangeElement project reading a file
                                     // marked ColorArrangeElement is refused, but either one
                                     // reading a file marked Unknown is accepted.
-                                    if (projectKind != projecKindBuffer && projectKind != PatternProjectKind.Unknown && projecKindBuffer != PatternProjectKind.Unknown) {
+                                    if (projectKind != projecKindBuffer && Enum.IsDefined(projectKind) && Enum.IsDefined(projecKindBuffer)) {
                                         FileReportWriter.AddError (node.Name.LocalName, attribute, FileReport.ErrorType.InvalidValue, Translation.TranslationManager.Translation["ErrorFileProjectKind"].ToString (), true);
                                         return false;
                                     }
@@ -1746,7 +1746,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                                         return false;
                                     }
                                     // The kind comparison works as in version 8.
-                                    if (projectKind != projecKindBuffer && projectKind != PatternProjectKind.Unknown && projecKindBuffer != PatternProjectKind.Unknown) {
+                                    if (projectKind != projecKindBuffer && Enum.IsDefined(projectKind) && Enum.IsDefined(projecKindBuffer)) {
                                         FileReportWriter.AddError (node.Name.LocalName, attribute, FileReport.ErrorType.InvalidValue, Translation.TranslationManager.Translation["ErrorFileProjectKind"].ToString (), true);
                                         return false;
                                     }
@@ -2112,7 +2112,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                                         return false;
                                     }
                                     // The kind comparison works as in version 8.
-                                    if (projectKind != projecKindBuffer && projectKind != PatternProjectKind.Unknown && projecKindBuffer != PatternProjectKind.Unknown) {
+                                    if (projectKind != projecKindBuffer && Enum.IsDefined(projectKind) && Enum.IsDefined(projecKindBuffer)) {
                                         FileReportWriter.AddError (node.Name.LocalName, attribute, FileReport.ErrorType.InvalidValue, Translation.TranslationManager.Translation["ErrorFileProjectKind"].ToString (), true);
                                         return false;
                                     }
@@ -2492,7 +2492,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                                         return false;
                                     }
                                     // The kind comparison works as in version 8.
-                                    if (projectKind != projecKindBuffer && projectKind != PatternProjectKind.Unknown && projecKindBuffer != PatternProjectKind.Unknown) {
+                                    if (projectKind != projecKindBuffer && Enum.IsDefined(projectKind) && Enum.IsDefined(projecKindBuffer)) {
                                         FileReportWriter.AddError (node.Name.LocalName, attribute, FileReport.ErrorType.InvalidValue, Translation.TranslationManager.Translation["ErrorFileProjectKind"].ToString (), true);
                                         return false;
                                     }
@@ -2878,7 +2878,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                                         return false;
                                     }
                                     // The kind comparison works as in version 8.
-                                    if (projectKind != projecKindBuffer && projectKind != PatternProjectKind.Unknown && projecKindBuffer != PatternProjectKind.Unknown) {
+                                    if (projectKind != projecKindBuffer && Enum.IsDefined(projectKind) && Enum.IsDefined(projecKindBuffer)) {
                                         FileReportWriter.AddError (node.Name.LocalName, attribute, FileReport.ErrorType.InvalidValue, Translation.TranslationManager.Translation["ErrorFileProjectKind"].ToString (), true);
                                         return false;
                                     }
@@ -3264,7 +3264,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                                         return false;
                                     }
                                     // The kind comparison works as in version 8.
-                                    if (projectKind != projecKindBuffer && projectKind != PatternProjectKind.Unknown && projecKindBuffer != PatternProjectKind.Unknown) {
+                                    if (projectKind != projecKindBuffer && Enum.IsDefined(projectKind) && Enum.IsDefined(projecKindBuffer)) {
                                         FileReportWriter.AddError (node.Name.LocalName, attribute, FileReport.ErrorType.InvalidValue, Translation.TranslationManager.Translation["ErrorFileProjectKind"].ToString (), true);
                                         return false;
                                     }
@@ -3645,7 +3645,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                                         return false;
                                     }
                                     // The kind comparison works as in version 8.
-                                    if (projectKind != projecKindBuffer && projectKind != PatternProjectKind.Unknown && projecKindBuffer != PatternProjectKind.Unknown) {
+                                    if (projectKind != projecKindBuffer && Enum.IsDefined(projectKind) && Enum.IsDefined(projecKindBuffer)) {
                                         FileReportWriter.AddError (node.Name.LocalName, attribute, FileReport.ErrorType.InvalidValue, Translation.TranslationManager.Translation["ErrorFileProjectKind"].ToString (), true);
                                         return false;
                                     }
@@ -4052,7 +4052,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                                         return false;
                                     }
                                     // The kind comparison works as in version 8.
-                                    if (projectKind != projecKindBuffer && projectKind != PatternProjectKind.Unknown && projecKindBuffer != PatternProjectKind.Unknown) {
+                                    if (projectKind != projecKindBuffer && Enum.IsDefined(projectKind) && Enum.IsDefined(projecKindBuffer)) {
                                         FileReportWriter.AddError (node.Name.LocalName, attribute, FileReport.ErrorType.InvalidValue, Translation.TranslationManager.Translation["ErrorFileProjectKind"].ToString (), true);
                                         return false;
                                     }

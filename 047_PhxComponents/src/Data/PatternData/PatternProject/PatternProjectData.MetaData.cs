@@ -254,11 +254,11 @@ internal class PatternProjectMetaData : IPatternProjectMetaData
                 {
                     switch (xmlKind)
                     {
-                        case YKind.v:
-                        case YKind._v:
+                        case XmlKind.v:
+                        case XmlKind._v:
                             break;
 
-                        case YKind.m4:
+                        case XmlKind.m4:
                             // An id that cannot be parsed is reported as invalid. Because TryParse
                             // writes its out field, the id is then left empty.
                             if (!node.AttribIteratorValue(out string? val) || !Guid.TryParse(val, out this.id))

@@ -98,9 +98,9 @@ internal class CustomerLayout : ICustomerLayout
 		// Only the paper id and item positions change; HeaderHeight and FooterHeight are not
 		// scaled.
 		paperId = newPaperId;
-		_ = items.Scale(xScale, yScale);
-		_ = itemsFooter.Scale(xScale, yScale);
-		_ = itemsHeader.Scale(xScale, yScale);
+		items.Scale(xScale, yScale);
+		itemsFooter.Scale(xScale, yScale);
+		itemsHeader.Scale(xScale, yScale);
 	}
 
 	/// <inheritdoc />
@@ -116,8 +116,8 @@ internal class CustomerLayout : ICustomerLayout
 		RemoveHiddenItems();
 
 		YDocument xml = new();
-		_ = xml.WriteHeader();
-		_ = xml.Root!.Add(Save(storageSchema, new YElement("Layout")));
+		xml.WriteHeader();
+		xml.Root!.Add(Save(storageSchema, new YElement("Layout")));
 		xml.Save(filename, YElementSaveFormat.None);
 		isModified = false;
 		return true;
@@ -138,18 +138,18 @@ internal class CustomerLayout : ICustomerLayout
 		switch (v)
 		{
 			case 2:
-				_ = targetNode.SetAttributeValue("v", v);
-				_ = targetNode.SetAttributeValue("schema", schema.SchemaVersion);
-				_ = targetNode.SetAttributeValue("mssv", schema.MinimalSupportedSoftwareVersion);
-				_ = targetNode.SetAttributeValue("a0", paperId);
-				_ = targetNode.SetAttributeValue("a1", HeaderHeight);
-				_ = targetNode.SetAttributeValue("a2", FooterHeight);
+				targetNode.SetAttributeValue("v", v);
+				targetNode.SetAttributeValue("schema", schema.SchemaVersion);
+				targetNode.SetAttributeValue("mssv", schema.MinimalSupportedSoftwareVersion);
+				targetNode.SetAttributeValue("a0", paperId);
+				targetNode.SetAttributeValue("a1", HeaderHeight);
+				targetNode.SetAttributeValue("a2", FooterHeight);
 				// Written as a3 in format 2; format 1 reads the flag from an attribute named
 				// customized.
-				_ = targetNode.SetAttributeValue("a3", isCustomized);
-				_ = targetNode.Add(itemsHeader.Save(schema, new("e0")));
-				_ = targetNode.Add(itemsFooter.Save(schema, new("e1")));
-				_ = targetNode.Add(items.Save(schema, new("e2")));
+				targetNode.SetAttributeValue("a3", isCustomized);
+				targetNode.Add(itemsHeader.Save(schema, new("e0")));
+				targetNode.Add(itemsFooter.Save(schema, new("e1")));
+				targetNode.Add(items.Save(schema, new("e2")));
 				return targetNode;
 			case -1:
 				return null;
@@ -436,7 +436,7 @@ internal class CustomerLayout : ICustomerLayout
 			{
 				if (item.IsHidden)
 				{
-					_ = itemsHeader.Remove(item);
+					itemsHeader.Remove(item);
 				}
 			}
 
@@ -446,7 +446,7 @@ internal class CustomerLayout : ICustomerLayout
 			{
 				if (item.IsHidden)
 				{
-					_ = itemsFooter.Remove(item);
+					itemsFooter.Remove(item);
 				}
 			}
 
@@ -454,7 +454,7 @@ internal class CustomerLayout : ICustomerLayout
 			{
 				if (item.IsHidden)
 				{
-					_ = items.Remove(item);
+					items.Remove(item);
 				}
 			}
 		}

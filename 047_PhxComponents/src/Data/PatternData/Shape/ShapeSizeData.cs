@@ -791,9 +791,9 @@ internal class ShapeSizeData : IShapeSizeData, IDataContractRef, IDataContract, 
     /// </summary>
     public YElement Save(IStorageSchema schema, YElement targetNode)
     {
-        const int versionId = Constants.SchemaVersion25_1;
+        const int versionId = 5;
         var version = schema[StorageDataIdentifier.dataset003];
-        if (version != Constants.UNDEFINED)
+        if (version != -1)
         {
             switch (version)
             {
@@ -872,7 +872,7 @@ internal class ShapeSizeData : IShapeSizeData, IDataContractRef, IDataContract, 
 
         switch (version)
         {
-            case Constants.UNDEFINED:
+            case -1:
                 // A node without a version attribute cannot be read and makes the whole load fail,
                 // unlike an unknown version, which is reported but still returns true.
                 FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, true);
@@ -880,7 +880,7 @@ internal class ShapeSizeData : IShapeSizeData, IDataContractRef, IDataContract, 
 
             #region formatversion 2
 
-            case Constants.SchemaVersion18_0:
+            case 2:
 
                 // Old attribute names and short names both map to the same field, so files from
                 // either writer of format 18 load.
@@ -1001,7 +1001,7 @@ internal class ShapeSizeData : IShapeSizeData, IDataContractRef, IDataContract, 
 
             #region formatversion 4
 
-            case Constants.SchemaVersion23_0:
+            case 4:
                 for (var hasAttrib = node.AttribIteratorXmlKindFirst(); hasAttrib != XmlKind.Undefined; hasAttrib = node.AttribIteratorXmlKindNext())
                 {
                     switch (hasAttrib)
@@ -1133,7 +1133,7 @@ internal class ShapeSizeData : IShapeSizeData, IDataContractRef, IDataContract, 
 
             #region formatversion 5
 
-            case Constants.SchemaVersion25_1:
+            case 5:
 
                 for (var hasAttrib = node.AttribIteratorXmlKindFirst(); hasAttrib != XmlKind.Undefined; hasAttrib = node.AttribIteratorXmlKindNext())
                 {

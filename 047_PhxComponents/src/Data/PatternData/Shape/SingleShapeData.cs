@@ -1139,7 +1139,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                     // key.
                     switch (attributeKind)
                     {
-                        case TagsMain.sortIndexXmlKind:
+                        case XmlKind.s1:
                             if (!node.AttribIteratorValue(out sortIndex))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1147,7 +1147,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.widthXmlKind:
+                        case XmlKind.s4:
                             if (!node.AttribIteratorValue(out width))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1155,7 +1155,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.heightXmlKind:
+                        case XmlKind.s5:
                             if (!node.AttribIteratorValue(out height))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1163,7 +1163,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.shapeInputTypeXmlKind:
+                        case XmlKind.s7:
                             if (node.AttribIteratorValue(out string value))
                             {
                                 if (!Enum.TryParse(value, out shapeInputType))
@@ -1188,7 +1188,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.strIdXmlKind:
+                        case XmlKind.s9:
                             if (!node.AttribIteratorValue(out value) || !Guid.TryParse(value, out id))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1196,7 +1196,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.firstWideningAfterStartStepingLogicXmlKind:
+                        case XmlKind.t1:
                             if (!node.AttribIteratorValue(out value) || !Enum.TryParse(value, out firstWideningAfterStartSteppingLogic))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1204,7 +1204,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.stitchDensityXXmlKind:
+                        case XmlKind.t2:
                             if (!node.AttribIteratorValue(out stitchDensityX))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1212,7 +1212,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.stitchDensityYXmlKind:
+                        case XmlKind.t3:
                             if (!node.AttribIteratorValue(out stitchDensityY))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1220,7 +1220,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.stitchDensityToXmlKind:
+                        case XmlKind.t4:
                             if (!node.AttribIteratorValue(out stitchDensityTo))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1228,7 +1228,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.unevenNumberedWidthXmlKind:
+                        case XmlKind.t5:
                             if (!node.AttribIteratorValue(out unevenNumberedWidth))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1236,7 +1236,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.distanceLeftRightXmlKind:
+                        case XmlKind.t6:
                             if (!node.AttribIteratorValue(out distanceLeftRight))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1244,7 +1244,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.fabricPieceKeyXmlKind:
+                        case XmlKind.t8:
                             if (!node.AttribIteratorValue(out fabricPieceKey))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1252,7 +1252,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.SingleShape_FillPieceIsElementXmlKind:
+                        case XmlKind.t9:
                             if (!node.AttribIteratorValue(out value) || !UnionKeKeyOrId.TryParse(value, out fillKnittingElementOrNeedleAction))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1260,14 +1260,14 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             }
                             break;
 
-                        case TagsMain.shapeElementPatternElementXmlKind:
+                        case XmlKind.n7:
                             if (!node.AttribIteratorValue(out value) || !UnionKeyOrId.TryParse(value, out fillPatternElement))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
                             break;
 
-                        case TagsMain.fillColorKeyXmlKind:
+                        case XmlKind.u0:
                             if (!node.AttribIteratorValue(out fillColorKey))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1301,7 +1301,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                 {
                     switch (childKind)
                     {
-                        case TagsMain.shapeElementCollectionXmlKind:
+                        case XmlKind.n0:
 
                             // The first shape element node becomes the base element; every later
                             // one becomes an additional Grayish element.
@@ -1329,7 +1329,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.tableShapeMarkXmlKind:
+                        case XmlKind.n2:
                             // Version 3 kept lines and marks in a single old-style table node. The
                             // emulator reads it and the entries are copied into the current line
                             // and mark tables.
@@ -1343,7 +1343,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.metaDataXmlKind:
+                        case XmlKind.n3:
                             if (!metaData.Load(child))
                             {
                                 return false;
@@ -1351,7 +1351,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.rangeAttributeCollectionXmlKind:
+                        case XmlKind.n5:
 
                             var rangeAttributeItem = new Data.PatternData.Shape.RangeAttributeItem();
                             if (!rangeAttributeItem.Load(child))
@@ -1440,32 +1440,32 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                     {
                         // These attributes are known but carry nothing this class keeps, so they
                         // are skipped without a warning.
-                        case TagsMain.versionXmlKind:
+                        case XmlKind.v:
                         case TagsMain.isAppliedAsDuplicateSequenceXmlKind:
-                        case TagsMain.unusedT7_deprecatedXmlKind:
+                        case XmlKind.t7:
                             break;
-                        case TagsMain.sortIndexXmlKind:
+                        case XmlKind.s1:
                             if (!node.AttribIteratorValue(out sortIndex))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
 
                             break;
-                        case TagsMain.keyxmlKind:
+                        case XmlKind.s2:
                             if (!node.AttribIteratorValue(out key))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
 
                             break;
-                        case TagsMain.nextUniqueMarkCounterXmlKind:
+                        case XmlKind.s3:
                             if (!node.AttribIteratorValue(out nextUniqueMarkCounter))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
 
                             break;
-                        case TagsMain.widthXmlKind:
+                        case XmlKind.s4:
                             if (!node.AttribIteratorValue(out width))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1473,7 +1473,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.heightXmlKind:
+                        case XmlKind.s5:
                             if (!node.AttribIteratorValue(out height))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1481,7 +1481,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.shapeInputTypeXmlKind:
+                        case XmlKind.s7:
                             if (node.AttribIteratorValue(out string value1))
                             {
                                 if (!Enum.TryParse(value1, out shapeInputType))
@@ -1502,56 +1502,56 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             }
 
                             break;
-                        case TagsMain.strIdXmlKind:
+                        case XmlKind.s9:
                             if (!node.AttribIteratorValue(out value1) || !Guid.TryParse(value1, out id))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
 
                             break;
-                        case TagsMain.firstWideningAfterStartStepingLogicXmlKind:
+                        case XmlKind.t1:
                             if (!node.AttribIteratorValue(out value1) || !Enum.TryParse(value1, out firstWideningAfterStartSteppingLogic))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
 
                             break;
-                        case TagsMain.stitchDensityXXmlKind:
+                        case XmlKind.t2:
                             if (!node.AttribIteratorValue(out stitchDensityX))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
 
                             break;
-                        case TagsMain.stitchDensityYXmlKind:
+                        case XmlKind.t3:
                             if (!node.AttribIteratorValue(out stitchDensityY))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
 
                             break;
-                        case TagsMain.stitchDensityToXmlKind:
+                        case XmlKind.t4:
                             if (!node.AttribIteratorValue(out stitchDensityTo))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
 
                             break;
-                        case TagsMain.unevenNumberedWidthXmlKind:
+                        case XmlKind.t5:
                             if (!node.AttribIteratorValue(out unevenNumberedWidth))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
 
                             break;
-                        case TagsMain.distanceLeftRightXmlKind:
+                        case XmlKind.t6:
                             if (!node.AttribIteratorValue(out distanceLeftRight))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
 
                             break;
-                        case TagsMain.fabricPieceKeyXmlKind:
+                        case XmlKind.t8:
                             if (!node.AttribIteratorValue(out fabricPieceKey))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1559,21 +1559,21 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.SingleShape_FillPieceIsElementXmlKind:
+                        case XmlKind.t9:
                             if (!node.AttribIteratorValue(out value1) || !UnionKeKeyOrId.TryParse(value1, out fillKnittingElementOrNeedleAction))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
                             break;
 
-                        case TagsMain.shapeElementPatternElementXmlKind:
+                        case XmlKind.n7:
                             if (!node.AttribIteratorValue(out value1) || !UnionKeyOrId.TryParse(value1, out fillPatternElement))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
                             break;
 
-                        case TagsMain.fillColorKeyXmlKind:
+                        case XmlKind.u0:
                             if (!node.AttribIteratorValue(out fillColorKey))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1609,7 +1609,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                 {
                     switch (childKind)
                     {
-                        case TagsMain.shapeElementCollectionXmlKind:
+                        case XmlKind.n0:
 
                             // Same rule as version 3: the first shape element node becomes the
                             // base element. Here additional elements keep the key they loaded
@@ -1625,7 +1625,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             break;
 
                         // From version 4 on, lines and marks have their own table nodes.
-                        case TagsMain.tableShapeLineXmlKind:
+                        case XmlKind.n1:
                             if (!tableShapeLine.Load(child))
                             {
                                 return false;
@@ -1633,7 +1633,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.tableShapeMarkXmlKind:
+                        case XmlKind.n2:
                             if (!tableShapeMark.Load(child))
                             {
                                 return false;
@@ -1641,7 +1641,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.metaDataXmlKind:
+                        case XmlKind.n3:
                             if (!metaData.Load(child))
                             {
                                 return false;
@@ -1649,7 +1649,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.rangeAttributeCollectionXmlKind:
+                        case XmlKind.n5:
 
                             var rangeAttributeItem = new Data.PatternData.Shape.RangeAttributeItem();
                             if (!rangeAttributeItem.Load(child))
@@ -1727,11 +1727,11 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                 {
                     switch (attributeKind)
                     {
-                        case TagsMain.versionXmlKind:
+                        case XmlKind.v:
                         case TagsMain.isAppliedAsDuplicateSequenceXmlKind:
                             break;
 
-                        case TagsMain.sortIndexXmlKind:
+                        case XmlKind.s1:
                             if (!node.AttribIteratorValue(out sortIndex))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1739,7 +1739,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.keyxmlKind:
+                        case XmlKind.s2:
                             if (!node.AttribIteratorValue(out key))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1747,7 +1747,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.nextUniqueMarkCounterXmlKind:
+                        case XmlKind.s3:
                             if (!node.AttribIteratorValue(out nextUniqueMarkCounter))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1755,7 +1755,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.widthXmlKind:
+                        case XmlKind.s4:
                             if (!node.AttribIteratorValue(out width))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1763,7 +1763,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.heightXmlKind:
+                        case XmlKind.s5:
                             if (!node.AttribIteratorValue(out height))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1771,7 +1771,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.shapeInputTypeXmlKind:
+                        case XmlKind.s7:
                             if (node.AttribIteratorValue(out string value2))
                             {
                                 if (!Enum.TryParse(value2, out shapeInputType))
@@ -1793,7 +1793,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.strIdXmlKind:
+                        case XmlKind.s9:
                             if (!node.AttribIteratorValue(out value2) || !Guid.TryParse(value2, out id))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1801,7 +1801,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.firstWideningAfterStartStepingLogicXmlKind:
+                        case XmlKind.t1:
                             if (!node.AttribIteratorValue(out value2) || !Enum.TryParse(value2, out firstWideningAfterStartSteppingLogic))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1809,7 +1809,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.stitchDensityXXmlKind:
+                        case XmlKind.t2:
                             if (!node.AttribIteratorValue(out stitchDensityX))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1817,7 +1817,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.stitchDensityYXmlKind:
+                        case XmlKind.t3:
                             if (!node.AttribIteratorValue(out stitchDensityY))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1825,7 +1825,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.stitchDensityToXmlKind:
+                        case XmlKind.t4:
                             if (!node.AttribIteratorValue(out stitchDensityTo))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1833,7 +1833,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.unevenNumberedWidthXmlKind:
+                        case XmlKind.t5:
                             if (!node.AttribIteratorValue(out unevenNumberedWidth))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1841,7 +1841,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.distanceLeftRightXmlKind:
+                        case XmlKind.t6:
                             if (!node.AttribIteratorValue(out distanceLeftRight))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1849,7 +1849,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.fabricPieceKeyXmlKind:
+                        case XmlKind.t8:
                             if (!node.AttribIteratorValue(out fabricPieceKey))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1857,7 +1857,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.SingleShape_FillPieceIsElementXmlKind:
+                        case XmlKind.t9:
                             if (!node.AttribIteratorValue(out value2) || !UnionKeKeyOrId.TryParse(value2, out fillKnittingElementOrNeedleAction))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1865,7 +1865,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.shapeElementPatternElementXmlKind:
+                        case XmlKind.n7:
                             if (!node.AttribIteratorValue(out value2) || !UnionKeyOrId.TryParse(value2, out fillPatternElement))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1873,7 +1873,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.fillColorKeyXmlKind:
+                        case XmlKind.u0:
                             if (!node.AttribIteratorValue(out fillColorKey))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -1908,7 +1908,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                 {
                     switch (childKind)
                     {
-                        case TagsMain.shapeElementCollectionXmlKind:
+                        case XmlKind.n0:
 
                             if (!(baseShapeElement is null
                                     ? CreateBaseShapeElement()
@@ -1920,7 +1920,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.tableShapeLineXmlKind:
+                        case XmlKind.n1:
                             if (!tableShapeLine.Load(child))
                             {
                                 return false;
@@ -1928,7 +1928,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.tableShapeMarkXmlKind:
+                        case XmlKind.n2:
                             if (!tableShapeMark.Load(child))
                             {
                                 return false;
@@ -1936,7 +1936,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.metaDataXmlKind:
+                        case XmlKind.n3:
                             if (!metaData.Load(child))
                             {
                                 return false;
@@ -1944,7 +1944,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.rangeAttributeCollectionXmlKind:
+                        case XmlKind.n5:
 
                             var rangeAttributeItem = new Data.PatternData.Shape.RangeAttributeItem();
                             if (!rangeAttributeItem.Load(child))
@@ -2022,11 +2022,11 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                 {
                     switch (attributeKind)
                     {
-                        case TagsMain.versionXmlKind:
+                        case XmlKind.v:
                         case TagsMain.isAppliedAsDuplicateSequenceXmlKind:
                             break;
 
-                        case TagsMain.sortIndexXmlKind:
+                        case XmlKind.s1:
                             if (!node.AttribIteratorValue(out sortIndex))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2034,7 +2034,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.keyxmlKind:
+                        case XmlKind.s2:
                             if (!node.AttribIteratorValue(out key))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2042,7 +2042,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.nextUniqueMarkCounterXmlKind:
+                        case XmlKind.s3:
                             if (!node.AttribIteratorValue(out nextUniqueMarkCounter))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2050,7 +2050,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.widthXmlKind:
+                        case XmlKind.s4:
                             if (!node.AttribIteratorValue(out width))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2058,7 +2058,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.heightXmlKind:
+                        case XmlKind.s5:
                             if (!node.AttribIteratorValue(out height))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2066,7 +2066,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.shapeInputTypeXmlKind:
+                        case XmlKind.s7:
                             if (node.AttribIteratorValue(out string value3))
                             {
                                 if (!Enum.TryParse(value3, out shapeInputType))
@@ -2088,7 +2088,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.strIdXmlKind:
+                        case XmlKind.s9:
                             if (!node.AttribIteratorValue(out value3) || !Guid.TryParse(value3, out id))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2096,7 +2096,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.firstWideningAfterStartStepingLogicXmlKind:
+                        case XmlKind.t1:
                             if (!node.AttribIteratorValue(out value3) || !Enum.TryParse(value3, out firstWideningAfterStartSteppingLogic))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2104,7 +2104,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.stitchDensityXXmlKind:
+                        case XmlKind.t2:
                             if (!node.AttribIteratorValue(out stitchDensityX))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2112,7 +2112,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.stitchDensityYXmlKind:
+                        case XmlKind.t3:
                             if (!node.AttribIteratorValue(out stitchDensityY))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2120,7 +2120,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.stitchDensityToXmlKind:
+                        case XmlKind.t4:
                             if (!node.AttribIteratorValue(out stitchDensityTo))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2128,7 +2128,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.unevenNumberedWidthXmlKind:
+                        case XmlKind.t5:
                             if (!node.AttribIteratorValue(out unevenNumberedWidth))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2136,7 +2136,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.distanceLeftRightXmlKind:
+                        case XmlKind.t6:
                             if (!node.AttribIteratorValue(out distanceLeftRight))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2144,7 +2144,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.fabricPieceKeyXmlKind:
+                        case XmlKind.t8:
                             if (!node.AttribIteratorValue(out fabricPieceKey))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2152,7 +2152,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.SingleShape_FillPieceIsElementXmlKind:
+                        case XmlKind.t9:
                             if (!node.AttribIteratorValue(out value3) || !UnionKeKeyOrId.TryParse(value3, out fillKnittingElementOrNeedleAction))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2160,7 +2160,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.shapeElementPatternElementXmlKind:
+                        case XmlKind.n7:
                             if (!node.AttribIteratorValue(out value3) || !UnionKeyOrId.TryParse(value3, out fillPatternElement))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2168,7 +2168,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.fillColorKeyXmlKind:
+                        case XmlKind.u0:
                             if (!node.AttribIteratorValue(out fillColorKey))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2191,7 +2191,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                 {
                     switch (childKind)
                     {
-                        case TagsMain.shapeElementCollectionXmlKind:
+                        case XmlKind.n0:
 
                             if (!(baseShapeElement is null
                                     ? CreateBaseShapeElement()
@@ -2203,7 +2203,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.tableShapeLineXmlKind:
+                        case XmlKind.n1:
                             if (!tableShapeLine.Load(child))
                             {
                                 return false;
@@ -2211,7 +2211,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.tableShapeMarkXmlKind:
+                        case XmlKind.n2:
                             if (!tableShapeMark.Load(child))
                             {
                                 return false;
@@ -2219,7 +2219,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.metaDataXmlKind:
+                        case XmlKind.n3:
                             if (!metaData.Load(child))
                             {
                                 return false;
@@ -2227,7 +2227,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.patternParaSectionXmlKind:
+                        case XmlKind.n4:
                             if (!start.Load(child))
                             {
                                 return false;
@@ -2235,7 +2235,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.rangeAttributeCollectionXmlKind:
+                        case XmlKind.n5:
 
                             var rangeAttributeItem = new Data.PatternData.Shape.RangeAttributeItem();
                             if (!rangeAttributeItem.Load(child))
@@ -2311,11 +2311,11 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                 {
                     switch (attributeKind)
                     {
-                        case TagsMain.versionXmlKind:
+                        case XmlKind.v:
                         case TagsMain.isAppliedAsDuplicateSequenceXmlKind:
                             break;
 
-                        case TagsMain.sortIndexXmlKind:
+                        case XmlKind.s1:
                             if (!node.AttribIteratorValue(out sortIndex))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2323,7 +2323,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.keyxmlKind:
+                        case XmlKind.s2:
                             if (!node.AttribIteratorValue(out key))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2331,7 +2331,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.nextUniqueMarkCounterXmlKind:
+                        case XmlKind.s3:
                             if (!node.AttribIteratorValue(out nextUniqueMarkCounter))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2339,7 +2339,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.widthXmlKind:
+                        case XmlKind.s4:
                             if (!node.AttribIteratorValue(out width))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2347,7 +2347,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.heightXmlKind:
+                        case XmlKind.s5:
                             if (!node.AttribIteratorValue(out height))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2355,7 +2355,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.shapeInputTypeXmlKind:
+                        case XmlKind.s7:
                             if (node.AttribIteratorValue(out string value4))
                             {
                                 if (!Enum.TryParse(value4, out shapeInputType))
@@ -2377,7 +2377,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.strIdXmlKind:
+                        case XmlKind.s9:
                             if (!node.AttribIteratorValue(out value4) || !Guid.TryParse(value4, out id))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2385,7 +2385,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.firstWideningAfterStartStepingLogicXmlKind:
+                        case XmlKind.t1:
                             if (!node.AttribIteratorValue(out value4) || !Enum.TryParse(value4, out firstWideningAfterStartSteppingLogic))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2393,7 +2393,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.stitchDensityXXmlKind:
+                        case XmlKind.t2:
                             if (!node.AttribIteratorValue(out stitchDensityX))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2401,7 +2401,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.stitchDensityYXmlKind:
+                        case XmlKind.t3:
                             if (!node.AttribIteratorValue(out stitchDensityY))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2409,7 +2409,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.stitchDensityToXmlKind:
+                        case XmlKind.t4:
                             if (!node.AttribIteratorValue(out stitchDensityTo))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2417,7 +2417,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.unevenNumberedWidthXmlKind:
+                        case XmlKind.t5:
                             if (!node.AttribIteratorValue(out unevenNumberedWidth))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2425,7 +2425,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.distanceLeftRightXmlKind:
+                        case XmlKind.t6:
                             if (!node.AttribIteratorValue(out distanceLeftRight))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2433,7 +2433,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.fabricPieceKeyXmlKind:
+                        case XmlKind.t8:
                             if (!node.AttribIteratorValue(out fabricPieceKey))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2441,7 +2441,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.SingleShape_FillPieceIsElementXmlKind:
+                        case XmlKind.t9:
                             if (!node.AttribIteratorValue(out value4) || !UnionKeKeyOrId.TryParse(value4, out fillKnittingElementOrNeedleAction))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2449,7 +2449,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.shapeElementPatternElementXmlKind:
+                        case XmlKind.n7:
                             if (!node.AttribIteratorValue(out value4) || !UnionKeyOrId.TryParse(value4, out fillPatternElement))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2457,7 +2457,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.fillColorKeyXmlKind:
+                        case XmlKind.u0:
                             if (!node.AttribIteratorValue(out fillColorKey))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2480,7 +2480,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                 {
                     switch (childKind)
                     {
-                        case TagsMain.shapeElementCollectionXmlKind:
+                        case XmlKind.n0:
 
                             if (!(baseShapeElement is null
                                     ? CreateBaseShapeElement()
@@ -2492,7 +2492,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.tableShapeLineXmlKind:
+                        case XmlKind.n1:
                             if (!tableShapeLine.Load(child))
                             {
                                 return false;
@@ -2500,7 +2500,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.tableShapeMarkXmlKind:
+                        case XmlKind.n2:
                             if (!tableShapeMark.Load(child))
                             {
                                 return false;
@@ -2508,7 +2508,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.metaDataXmlKind:
+                        case XmlKind.n3:
                             if (!metaData.Load(child))
                             {
                                 return false;
@@ -2516,7 +2516,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.patternParaSectionXmlKind:
+                        case XmlKind.n4:
                             if (!start.Load(child))
                             {
                                 return false;
@@ -2524,7 +2524,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.rangeAttributeCollectionXmlKind:
+                        case XmlKind.n5:
 
                             var rangeAttributeItem = new Data.PatternData.Shape.RangeAttributeItem();
                             if (!rangeAttributeItem.Load(child))
@@ -2602,11 +2602,11 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                 {
                     switch (attributeKind)
                     {
-                        case TagsMain.versionXmlKind:
+                        case XmlKind.v:
                         case TagsMain.isAppliedAsDuplicateSequenceXmlKind:
                             break;
 
-                        case TagsMain.sortIndexXmlKind:
+                        case XmlKind.s1:
                             if (!node.AttribIteratorValue(out sortIndex))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2614,7 +2614,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.keyxmlKind:
+                        case XmlKind.s2:
                             if (!node.AttribIteratorValue(out key))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2622,7 +2622,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.nextUniqueMarkCounterXmlKind:
+                        case XmlKind.s3:
                             if (!node.AttribIteratorValue(out nextUniqueMarkCounter))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2630,7 +2630,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.widthXmlKind:
+                        case XmlKind.s4:
                             if (!node.AttribIteratorValue(out width))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2638,7 +2638,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.heightXmlKind:
+                        case XmlKind.s5:
                             if (!node.AttribIteratorValue(out height))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2646,7 +2646,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.shapeInputTypeXmlKind:
+                        case XmlKind.s7:
                             if (node.AttribIteratorValue(out string value5))
                             {
                                 if (!Enum.TryParse(value5, out shapeInputType))
@@ -2668,7 +2668,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.strIdXmlKind:
+                        case XmlKind.s9:
                             if (!node.AttribIteratorValue(out value5) || !Guid.TryParse(value5, out id))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2676,7 +2676,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.firstWideningAfterStartStepingLogicXmlKind:
+                        case XmlKind.t1:
                             if (!node.AttribIteratorValue(out value5) || !Enum.TryParse(value5, out firstWideningAfterStartSteppingLogic))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2684,7 +2684,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.stitchDensityXXmlKind:
+                        case XmlKind.t2:
                             if (!node.AttribIteratorValue(out stitchDensityX))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2692,7 +2692,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.stitchDensityYXmlKind:
+                        case XmlKind.t3:
                             if (!node.AttribIteratorValue(out stitchDensityY))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2700,7 +2700,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.stitchDensityToXmlKind:
+                        case XmlKind.t4:
                             if (!node.AttribIteratorValue(out stitchDensityTo))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2708,7 +2708,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.unevenNumberedWidthXmlKind:
+                        case XmlKind.t5:
                             if (!node.AttribIteratorValue(out unevenNumberedWidth))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2716,7 +2716,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.distanceLeftRightXmlKind:
+                        case XmlKind.t6:
                             if (!node.AttribIteratorValue(out distanceLeftRight))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2724,7 +2724,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.fabricPieceKeyXmlKind:
+                        case XmlKind.t8:
                             if (!node.AttribIteratorValue(out fabricPieceKey))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2732,7 +2732,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.SingleShape_FillPieceIsElementXmlKind:
+                        case XmlKind.t9:
                             if (!node.AttribIteratorValue(out value5) || !UnionKeKeyOrId.TryParse(value5, out fillKnittingElementOrNeedleAction))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2740,7 +2740,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.shapeElementPatternElementXmlKind:
+                        case XmlKind.n7:
                             if (!node.AttribIteratorValue(out value5) || !UnionKeyOrId.TryParse(value5, out fillPatternElement))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2748,7 +2748,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.fillColorKeyXmlKind:
+                        case XmlKind.u0:
                             if (!node.AttribIteratorValue(out fillColorKey))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
@@ -2771,7 +2771,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                 {
                     switch (childKind)
                     {
-                        case TagsMain.shapeElementCollectionXmlKind:
+                        case XmlKind.n0:
 
                             if (!(baseShapeElement is null
                                     ? CreateBaseShapeElement()
@@ -2783,7 +2783,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.tableShapeLineXmlKind:
+                        case XmlKind.n1:
                             if (!tableShapeLine.Load(child))
                             {
                                 return false;
@@ -2791,7 +2791,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.tableShapeMarkXmlKind:
+                        case XmlKind.n2:
                             if (!tableShapeMark.Load(child))
                             {
                                 return false;
@@ -2799,7 +2799,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.metaDataXmlKind:
+                        case XmlKind.n3:
                             if (!metaData.Load(child))
                             {
                                 return false;
@@ -2807,7 +2807,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.patternParaSectionXmlKind:
+                        case XmlKind.n4:
                             if (!start.Load(child))
                             {
                                 return false;
@@ -2815,7 +2815,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
 
-                        case TagsMain.rangeAttributeCollectionXmlKind:
+                        case XmlKind.n5:
 
                             var rangeAttributeItem = new Data.PatternData.Shape.RangeAttributeItem();
                             if (!rangeAttributeItem.Load(child))

@@ -110,7 +110,7 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                 AddTransactionTask(startElementKeyOrId, value, StartDataProperties.StartElementKeyOrId);
                 // Moves the usage count from the old module to the new one. This must happen
                 // before the field is overwritten, because the old value is needed here.
-                UpdateModuleUsed(startElementKeyOrId, value, modifyParent);
+                UpdateModuleUsed(startElementKeyOrId, value, modifyParent as IDataContract);
                 startElementKeyOrId = value;
                 SetModified();
                 FireChangedEvent(StartDataProperties.StartElementKeyOrId);
@@ -177,9 +177,9 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
             if (colorKey.Key != value.Key)
             {
                 AddTransactionTask(colorKey, value, StartDataProperties.ColorKey);
-                // Colour keys point into the multifunctional table. Usage moves from the old key
+                // Colour keys point into the colour table. Usage moves from the old key
                 // to the new one before the field changes.
-                UpdateTableUsed(colorKey, value, TableKind.Multifunctional, modifyParent);
+                UpdateTableUsed(colorKey, value, TableKind.Color, modifyParent as IDataContract);
                 colorKey = value;
                 SetModified();
                 FireChangedEvent(StartDataProperties.ColorKey);
@@ -367,7 +367,7 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
             if (doublingElementKeyOrId != value)
             {
                 AddTransactionTask(doublingElementKeyOrId, value, StartDataProperties.DoublingElementKeyOrId);
-                UpdateModuleUsed(doublingElementKeyOrId, value, modifyParent);
+                UpdateModuleUsed(doublingElementKeyOrId, value, modifyParent as IDataContract);
                 doublingElementKeyOrId = value;
                 SetModified();
                 FireChangedEvent(StartDataProperties.DoublingElementKeyOrId);
@@ -610,7 +610,7 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
             {
                 AddTransactionTask(inverseDoublingElementKeyOrId, value,
                     StartDataProperties.InverseDoublingElementKeyOrId);
-                UpdateModuleUsed(inverseDoublingElementKeyOrId, value, modifyParent);
+                UpdateModuleUsed(inverseDoublingElementKeyOrId, value, modifyParent as IDataContract);
                 inverseDoublingElementKeyOrId = value;
                 SetModified();
                 FireChangedEvent(StartDataProperties.InverseDoublingElementKeyOrId);
@@ -1109,7 +1109,7 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                                 // on, because this version has no separate flag for it.
                                 useDoubling = true;
                                 UpdateModuleUsed(KeKey16.Empty, doublingElementKeyOrId,
-                                    modifyParent);
+                                    modifyParent as IDataContract);
                             }
 
                             break;
@@ -1128,7 +1128,7 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                             {
                                 useInverseDoubling = true;
                                 UpdateModuleUsed(KeKey16.Empty,
-                                    inverseDoublingElementKeyOrId, modifyParent);
+                                    inverseDoublingElementKeyOrId, modifyParent as IDataContract);
                             }
 
                             break;
@@ -1183,7 +1183,7 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                             }
                             else
                             {
-                                UpdateModuleUsed(KeKey16.Empty, startElementKeyOrId, modifyParent);
+                                UpdateModuleUsed(KeKey16.Empty, startElementKeyOrId, modifyParent as IDataContract);
                             }
 
                             break;
@@ -1199,7 +1199,7 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                             }
                             else
                             {
-                                UpdateModuleUsed(KeKey16.Empty, startElementKeyOrId, modifyParent);
+                                UpdateModuleUsed(KeKey16.Empty, startElementKeyOrId, modifyParent as IDataContract);
                             }
 
                             break;
@@ -1224,7 +1224,7 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                                 FileReportWriter.AddError(node.Name.LocalName, attribute,
                                     FileReport.ErrorType.InvalidValue, false);
                             else
-                                UpdateTableUsed(Key16.Empty, colorKey, TableKind.Multifunctional, modifyParent);
+                                UpdateTableUsed(Key16.Empty, colorKey, TableKind.Color, modifyParent as IDataContract);
                             break;
                         default:
                             FileReportWriter.AddWarning(node.Name.LocalName, attribute,
@@ -1315,7 +1315,7 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                             {
                                 useDoubling = true;
                                 UpdateModuleUsed(KeKey16.Empty, doublingElementKeyOrId,
-                                    modifyParent);
+                                    modifyParent as IDataContract);
                             }
 
                             break;
@@ -1334,7 +1334,7 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                             {
                                 useInverseDoubling = true;
                                 UpdateModuleUsed(KeKey16.Empty,
-                                    inverseDoublingElementKeyOrId, modifyParent);
+                                    inverseDoublingElementKeyOrId, modifyParent as IDataContract);
                             }
 
                             break;
@@ -1374,7 +1374,7 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                             }
                             else
                             {
-                                UpdateModuleUsed(KeKey16.Empty, startElementKeyOrId, modifyParent);
+                                UpdateModuleUsed(KeKey16.Empty, startElementKeyOrId, modifyParent as IDataContract);
                             }
 
                             break;
@@ -1479,7 +1479,7 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                             }
                             else
                             {
-                                UpdateModuleUsed(KeKey16.Empty, doublingElementKeyOrId, modifyParent);
+                                UpdateModuleUsed(KeKey16.Empty, doublingElementKeyOrId, modifyParent as IDataContract);
                             }
 
                             break;
@@ -1492,7 +1492,7 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                             }
                             else
                             {
-                                UpdateModuleUsed(KeKey16.Empty, inverseDoublingElementKeyOrId, modifyParent);
+                                UpdateModuleUsed(KeKey16.Empty, inverseDoublingElementKeyOrId, modifyParent as IDataContract);
                             }
 
                             break;
@@ -1524,7 +1524,7 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                                 FileReportWriter.AddWarning(node.Name.LocalName, attribute,
                                     FileReport.WarningType.ValueIgnored);
                             else
-                                UpdateModuleUsed(KeKey16.Empty, startElementKeyOrId, modifyParent);
+                                UpdateModuleUsed(KeKey16.Empty, startElementKeyOrId, modifyParent as IDataContract);
                             break;
 
                         #region Start inverted Step Repeat
@@ -1549,7 +1549,7 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                                 FileReportWriter.AddError(node.Name.LocalName, attribute,
                                     FileReport.ErrorType.InvalidValue, false);
                             else
-                                UpdateTableUsed(Key16.Empty, colorKey, TableKind.Multifunctional, modifyParent);
+                                UpdateTableUsed(Key16.Empty, colorKey, TableKind.Color, modifyParent as IDataContract);
                             break;
                         default:
                             FileReportWriter.AddWarning(node.Name.LocalName, attribute,
@@ -1637,7 +1637,7 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                             }
                             else
                             {
-                                UpdateModuleUsed(KeKey16.Empty, doublingElementKeyOrId, modifyParent);
+                                UpdateModuleUsed(KeKey16.Empty, doublingElementKeyOrId, modifyParent as IDataContract);
                             }
 
                             break;
@@ -1650,7 +1650,7 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                             }
                             else
                             {
-                                UpdateModuleUsed(KeKey16.Empty, inverseDoublingElementKeyOrId, modifyParent);
+                                UpdateModuleUsed(KeKey16.Empty, inverseDoublingElementKeyOrId, modifyParent as IDataContract);
                             }
 
                             break;
@@ -1680,7 +1680,7 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                                 FileReportWriter.AddWarning(node.Name.LocalName, attribute,
                                     FileReport.WarningType.ValueIgnored);
                             else
-                                UpdateModuleUsed(KeKey16.Empty, startElementKeyOrId, modifyParent);
+                                UpdateModuleUsed(KeKey16.Empty, startElementKeyOrId, modifyParent as IDataContract);
                             break;
 
                         #region Start inverted Step Repeat
@@ -1759,7 +1759,7 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                                 FileReportWriter.AddError(node.Name.LocalName, attribute,
                                     FileReport.ErrorType.InvalidValue, false);
                             else
-                                UpdateTableUsed(Key16.Empty, colorKey, TableKind.Multifunctional, modifyParent);
+                                UpdateTableUsed(Key16.Empty, colorKey, TableKind.Color, modifyParent as IDataContract);
                             break;
                         default:
                             FileReportWriter.AddWarning(node.Name.LocalName, attribute,
@@ -1847,7 +1847,7 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                             }
                             else
                             {
-                                UpdateModuleUsed(KeKey16.Empty, doublingElementKeyOrId, modifyParent);
+                                UpdateModuleUsed(KeKey16.Empty, doublingElementKeyOrId, modifyParent as IDataContract);
                             }
 
                             break;
@@ -1860,7 +1860,7 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                             }
                             else
                             {
-                                UpdateModuleUsed(KeKey16.Empty, inverseDoublingElementKeyOrId, modifyParent);
+                                UpdateModuleUsed(KeKey16.Empty, inverseDoublingElementKeyOrId, modifyParent as IDataContract);
                             }
 
                             break;
@@ -1890,7 +1890,7 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                                 FileReportWriter.AddWarning(node.Name.LocalName, attribute,
                                     FileReport.WarningType.ValueIgnored);
                             else
-                                UpdateModuleUsed(KeKey16.Empty, startElementKeyOrId, modifyParent);
+                                UpdateModuleUsed(KeKey16.Empty, startElementKeyOrId, modifyParent as IDataContract);
                             break;
 
                         #region Start inverted Step Repeat
@@ -1970,7 +1970,7 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                                 FileReportWriter.AddError(node.Name.LocalName, attribute,
                                     FileReport.ErrorType.InvalidValue, false);
                             else
-                                UpdateTableUsed(Key16.Empty, colorKey, TableKind.Multifunctional, modifyParent);
+                                UpdateTableUsed(Key16.Empty, colorKey, TableKind.Color, modifyParent as IDataContract);
                             break;
 
                         default:
@@ -2059,7 +2059,7 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                             }
                             else
                             {
-                                UpdateModuleUsed(KeKey16.Empty, doublingElementKeyOrId, modifyParent);
+                                UpdateModuleUsed(KeKey16.Empty, doublingElementKeyOrId, modifyParent as IDataContract);
                             }
 
                             break;
@@ -2072,7 +2072,7 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                             }
                             else
                             {
-                                UpdateModuleUsed(KeKey16.Empty, inverseDoublingElementKeyOrId, modifyParent);
+                                UpdateModuleUsed(KeKey16.Empty, inverseDoublingElementKeyOrId, modifyParent as IDataContract);
                             }
 
                             break;
@@ -2102,7 +2102,7 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                                 FileReportWriter.AddWarning(node.Name.LocalName, attribute,
                                     FileReport.WarningType.ValueIgnored);
                             else
-                                UpdateModuleUsed(KeKey16.Empty, startElementKeyOrId, modifyParent);
+                                UpdateModuleUsed(KeKey16.Empty, startElementKeyOrId, modifyParent as IDataContract);
                             break;
 
                         #region Start inverted Step Repeat
@@ -2187,7 +2187,7 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                                 FileReportWriter.AddError(node.Name.LocalName, attribute,
                                     FileReport.ErrorType.InvalidValue, false);
                             else
-                                UpdateTableUsed(Key16.Empty, colorKey, TableKind.Multifunctional, modifyParent);
+                                UpdateTableUsed(Key16.Empty, colorKey, TableKind.Color, modifyParent as IDataContract);
                             break;
                         default:
                             FileReportWriter.AddWarning(node.Name.LocalName, attribute,

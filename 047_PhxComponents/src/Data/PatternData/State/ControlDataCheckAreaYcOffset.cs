@@ -256,7 +256,7 @@ namespace Phx.Components.Data.PatternData.State
 						{
 							switch (Kind)
 							{
-								case StorageAttributeIdentifier.attribute178_auto:
+								case XmlKind.b0:
 									{
 										if (!node.AttribIteratorValue(out isAuto))
 										{
@@ -265,7 +265,7 @@ namespace Phx.Components.Data.PatternData.State
 										break;
 									}
 
-								case StorageAttributeIdentifier.attribute178_transparent:
+								case XmlKind.b1:
 									{
 										if (!node.AttribIteratorValue(out isTransparent))
 										{
@@ -296,7 +296,7 @@ namespace Phx.Components.Data.PatternData.State
 										{
 											switch (Kind)
 											{
-												case StorageAttributeIdentifier.attribute178_1:
+												case XmlKind.c1:
 													{
 														string checkAreaYcOffsetKind;
 
@@ -318,7 +318,7 @@ namespace Phx.Components.Data.PatternData.State
 														break;
 													}
 
-												case StorageAttributeIdentifier.attribute178_2:
+												case XmlKind.c2:
 													{
 														if (!root.AttribIteratorValue(out offsetNeedlesTemp))
 														{
@@ -378,7 +378,7 @@ namespace Phx.Components.Data.PatternData.State
 										break;
 									}
 
-								case StorageAttributeIdentifier.attribute178_auto:
+								case XmlKind.b0:
 									{
 										if (!node.AttribIteratorValue(out isAuto))
 										{
@@ -387,7 +387,7 @@ namespace Phx.Components.Data.PatternData.State
 										break;
 									}
 
-								case StorageAttributeIdentifier.attribute178_transparent:
+								case XmlKind.b1:
 									{
 										if (!node.AttribIteratorValue(out isTransparent))
 										{
@@ -410,7 +410,7 @@ namespace Phx.Components.Data.PatternData.State
 						{
 							switch (Kind)
 							{
-								case StorageCollectionIdentifier.collection178:
+								case XmlKind.n0:
 									{
 										IControlDataEnums.CheckAreaYcOffsetKind checkAreaYcOffsetKindTemp = IControlDataEnums.CheckAreaYcOffsetKind.Default;
 										byte offsetNeedlesTemp = 0;
@@ -422,7 +422,7 @@ namespace Phx.Components.Data.PatternData.State
 										{
 											switch (xmlKind)
 											{
-												case StorageAttributeIdentifier.attribute178_1:
+												case XmlKind.c1:
 													{
 														string checkAreaYcOffsetKind;
 
@@ -442,7 +442,7 @@ namespace Phx.Components.Data.PatternData.State
 														break;
 													}
 
-												case StorageAttributeIdentifier.attribute178_2:
+												case XmlKind.c2:
 													{
 														if (!root.AttribIteratorValue(out offsetNeedlesTemp))
 														{

@@ -102,12 +102,12 @@ internal class ControlDataColumnKwLayer: ControlDataBase, IControlDataColumnKwLa
                 return null; // not saving or reading
             case 1:
                 {
-                    _ = Save(version, targetNode); // adds version attribute
+                    Save(version, targetNode); // adds version attribute
                     if (!isAuto && !isTransparent)
                     {
                         // Automatic or transparent columns write no c0, and on reload the field
                         // keeps whatever it held before loading.
-                        _ = targetNode.SetAttributeValue("c0", knittingLayer);
+                        targetNode.SetAttributeValue("c0", knittingLayer);
                     }
                 }
                 break;

@@ -92,7 +92,7 @@ namespace Phx.Components.Data.PatternData.State {
               // The value attribute is written only for explicit entries, matching what the Key
               // getter exposes.
               if (!isAuto && !isTransparent) {
-                targetNode.SetAttributeValue(StorageValueIdentifier.value_c0, key.Key);
+                targetNode.SetAttributeValue(XmlKind.c0, key.Key);
               }
               break;
             }
@@ -126,19 +126,19 @@ namespace Phx.Components.Data.PatternData.State {
                   case StorageDataIdentifier.DataNodeSize:
                     // Common bookkeeping attributes are handled elsewhere and skipped here.
                     break;
-                  case StorageValueIdentifier.dataset123__value_c0: {
+                  case XmlKind.c0: {
                       if (node.AttribIteratorValue(out key) == false) {
                         FileReportWriter.AddError(node.Name.LocalName, (System.Enum)kind, FileReport.ErrorType.InvalidValue);
                       }
                       break;
                     }
-                  case StorageValueIdentifier.AttrisAuto: {
+                  case XmlKind.b0: {
                       if (node.AttribIteratorValue(out isAuto) == false) {
                         FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue);
                       }
                       break;
                     }
-                  case StorageValueIdentifier.AttrisTransparent: {
+                  case XmlKind.b1: {
                       if (node.AttribIteratorValue(out isTransparent) == false) {
                         FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue);
                       }

@@ -78,7 +78,7 @@ namespace Phx.Components.Data.PatternData.State {
               if (!isAuto && !isTransparent) {
                 // The enum is written as an attribute value only for explicit entries; Load reads
                 // it back as text through Enum.TryParse.
-                targetNode.SetAttributeValue(StorageValueIdentifier.value_c0, strokeInstruction);
+                targetNode.SetAttributeValue(XmlKind.c0, strokeInstruction);
               }
               break;
             }
@@ -110,7 +110,7 @@ namespace Phx.Components.Data.PatternData.State {
                   case StorageDataIdentifier.DataNodeSize:
                     // Shared bookkeeping attributes are ignored here.
                     break;
-                  case StorageValueIdentifier.dataset123__value_c0: {
+                  case XmlKind.c0: {
                       string value;
                       // A missing or unparsable value is reported as an error and the load
                       // continues.
@@ -119,13 +119,13 @@ namespace Phx.Components.Data.PatternData.State {
                       }
                       break;
                     }
-                  case StorageValueIdentifier.AttrisAuto: {
+                  case XmlKind.b0: {
                       if (node.AttribIteratorValue(out isAuto) == false) {
                         FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue);
                       }
                       break;
                     }
-                  case StorageValueIdentifier.AttrisTransparent: {
+                  case XmlKind.b1: {
                       if (node.AttribIteratorValue(out isTransparent) == false) {
                         FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue);
                       }

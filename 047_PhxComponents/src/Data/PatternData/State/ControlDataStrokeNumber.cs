@@ -77,7 +77,7 @@ namespace Phx.Components.Data.PatternData.State {
               if (!isAuto && !isTransparent) {
                 // Only explicit entries write the number; automatic or transparent ones save just
                 // the base attributes.
-                targetNode.SetAttributeValue(StorageValueIdentifier.value_c0, number);
+                targetNode.SetAttributeValue(XmlKind.c0, number);
               }
               break;
             }
@@ -109,20 +109,20 @@ namespace Phx.Components.Data.PatternData.State {
                   case StorageDataIdentifier.DataNodeSize:
                     // Bookkeeping attributes are read elsewhere.
                     break;
-                  case StorageValueIdentifier.dataset123__value_c0: {
+                  case XmlKind.c0: {
                       // Values outside 0 to 65535 or non-numeric text are reported as invalid.
                       if (node.AttribIteratorValue(out number) == false) {
                         FileReportWriter.AddError(node.Name.LocalName, (System.Enum)kind, FileReport.ErrorType.InvalidValue);
                       }
                       break;
                     }
-                  case StorageValueIdentifier.AttrisAuto: {
+                  case XmlKind.b0: {
                       if (node.AttribIteratorValue(out isAuto) == false) {
                         FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue);
                       }
                       break;
                     }
-                  case StorageValueIdentifier.AttrisTransparent: {
+                  case XmlKind.b1: {
                       if (node.AttribIteratorValue(out isTransparent) == false) {
                         FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue);
                       }

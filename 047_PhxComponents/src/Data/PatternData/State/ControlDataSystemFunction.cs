@@ -77,7 +77,7 @@ namespace Phx.Components.Data.PatternData.State {
               Save(version, targetNode);
               if (!isAuto && !isTransparent) {
                 // The name is written as text so Load can read it back with Enum.TryParse.
-                targetNode.SetAttributeValue(StorageValueIdentifier.value_c0, systemFunction.ToString());
+                targetNode.SetAttributeValue(XmlKind.c0, systemFunction.ToString());
               }
               break;
             }
@@ -111,7 +111,7 @@ namespace Phx.Components.Data.PatternData.State {
                   case StorageDataIdentifier.DataNodeSize:
                     // Shared bookkeeping attributes are skipped.
                     break;
-                  case StorageValueIdentifier.dataset123__value_c0: {
+                  case XmlKind.c0: {
                       string value;
                       // A missing or unparsable name is reported and loading goes on.
                       if ((node.AttribIteratorValue(out value) == false) ||
@@ -120,13 +120,13 @@ namespace Phx.Components.Data.PatternData.State {
                       }
                       break;
                     }
-                  case StorageValueIdentifier.AttrisAuto: {
+                  case XmlKind.b0: {
                       if (node.AttribIteratorValue(out isAuto) == false) {
                         FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue);
                       }
                       break;
                     }
-                  case StorageValueIdentifier.AttrisTransparent: {
+                  case XmlKind.b1: {
                       if (node.AttribIteratorValue(out isTransparent) == false) {
                         FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue);
                       }

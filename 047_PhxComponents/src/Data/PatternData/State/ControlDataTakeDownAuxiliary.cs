@@ -81,7 +81,7 @@ namespace Phx.Components.Data.PatternData.State {
               Save(version, targetNode);
               if (!isAuto && !isTransparent) {
                 // The key is written only for explicit entries.
-                targetNode.SetAttributeValue(StorageValueIdentifier.value_c0, key.Key);
+                targetNode.SetAttributeValue(XmlKind.c0, key.Key);
               }
               break;
             }
@@ -113,20 +113,20 @@ namespace Phx.Components.Data.PatternData.State {
                   case StorageDataIdentifier.DataNodeSize:
                     // Bookkeeping attributes are skipped here.
                     break;
-                  case StorageValueIdentifier.dataset123__value_c0: {
+                  case XmlKind.c0: {
                       // An unreadable key is reported as invalid and loading continues.
                       if (node.AttribIteratorValue(out key) == false) {
                         FileReportWriter.AddError(node.Name.LocalName, (System.Enum)kind, FileReport.ErrorType.InvalidValue);
                       }
                       break;
                     }
-                  case StorageValueIdentifier.AttrisAuto: {
+                  case XmlKind.b0: {
                       if (node.AttribIteratorValue(out isAuto) == false) {
                         FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue);
                       }
                       break;
                     }
-                  case StorageValueIdentifier.AttrisTransparent: {
+                  case XmlKind.b1: {
                       if (node.AttribIteratorValue(out isTransparent) == false) {
                         FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue);
                       }

@@ -361,7 +361,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         switch (xmlKind)
                         {
                             case XmlKind.Version: break;
-                            case YNames.n007E_6:
+                            case XmlKind.t0:
                                 var
                                     stringUnionKeKeyOrId = string.Empty;
                                 // The parsed value goes into a local first, so an invalid key
@@ -385,7 +385,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     {
                         switch (childXmlKind)
                         {
-                            case YNames.n0078_0:
+                            case XmlKind.n0:
                             {
                                 // Entries are created with this list as parent and added straight
                                 // to the list, bypassing undo steps and collection events.
@@ -409,7 +409,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         switch (xmlKind)
                         {
                             case XmlKind.Version: break;
-                            case YNames.n007E_6:
+                            case XmlKind.t0:
                                 var
                                     stringUnionKeKeyOrId = string.Empty;
                                 if (!node.AttribIteratorValue(out stringUnionKeKeyOrId) || !UnionKeKeyOrId.TryParse(stringUnionKeKeyOrId, out var fillingUnionKeyOrId))
@@ -421,7 +421,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                     this.fillingUnionKeyOrId = fillingUnionKeyOrId;
                                 }
                                 break;
-                            case YNames.n007E_7:
+                            case XmlKind.t2:
                                 // On a parse failure the error is reported and loading continues;
                                 // isAutomatic keeps whatever the failed read left in it.
                                 if (!node.AttribIteratorValue(out isAutomatic)) { FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue); }
@@ -436,7 +436,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     {
                         switch (childXmlKind)
                         {
-                            case YNames.n0078_0:
+                            case XmlKind.n0:
                             {
                                 var target = new MultiStepWideningItemRef(this);
                                 if (!target.Load(element)) return false;

@@ -347,33 +347,33 @@ internal class TableItemRefRowRangeMark : TableItemRefBase, ITableItemRefRowRang
         {
             if (this.itemColor != DataColor.Empty)
             {
-                _ = targetNode.SetAttributeValue("t0", this.itemColor.ToHex());
+                targetNode.SetAttributeValue("t0", this.itemColor.ToHex());
             }
 
             if (!string.IsNullOrEmpty(this.description))
             {
-                _ = targetNode.SetAttributeValue("t1", this.description);
+                targetNode.SetAttributeValue("t1", this.description);
             }
 
             // None, false, an empty colour and an empty description are never written. Load keeps
             // these defaults when the attributes are missing.
             if (this.itemType != TableItemRowRangeMarkType.None)
             {
-                _ = targetNode.SetAttributeValue("t2", this.itemType);
+                targetNode.SetAttributeValue("t2", this.itemType);
             }
 
             if (this.isEmptyItemPossible)
             {
-                _ = targetNode.SetAttributeValue("t3", this.isEmptyItemPossible);
+                targetNode.SetAttributeValue("t3", this.isEmptyItemPossible);
             }
 
-            _ = targetNode.Add(base.Save(schema, new YElement("pb")));
+            targetNode.Add(base.Save(schema, new YElement("pb")));
 
             // The version is written only when something else was written, so an item with every
             // value at its default saves nothing.
             if (targetNode.HasAttributes || targetNode.HasElements)
             {
-                _ = targetNode.SetAttributeValue("v", dataLayout);
+                targetNode.SetAttributeValue("v", dataLayout);
             }
         }
         else

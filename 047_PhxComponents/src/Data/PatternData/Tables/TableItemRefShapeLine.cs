@@ -1,6 +1,7 @@
 namespace Phx.Components.Data.PatternData.Tables
 {
     using System;
+    using Phx.Components.PatternEngine.Checking;
     using System.Collections.Generic;
     using System.Xml.Linq;
     using Phx.Components.Data;

@@ -182,7 +182,7 @@ internal class TableRefStitchLength(
                 {
                     // Overwrites the existing item's data in place, so references to that item
                     // remain valid.
-                    _ = sl.CopyTo(this[sl.Key], false);
+                    sl.CopyTo(this[sl.Key], false);
                 }
                 else
                 {

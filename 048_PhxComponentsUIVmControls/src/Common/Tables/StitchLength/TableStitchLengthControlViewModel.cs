@@ -1004,7 +1004,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLength
         {
             // The order matters: notify the binding first, then convert the values to the new
             // unit, and only then swap the visible columns.
-            if (e.Argument == ConfigurationProperties.IsStitchLengthInMM)
+            if (e.Argument == ConfigurationProperties.StitchLengthInMM)
             {
                 this.OnPropertyChanged(() => this.IsStitchLengthInMm);
 

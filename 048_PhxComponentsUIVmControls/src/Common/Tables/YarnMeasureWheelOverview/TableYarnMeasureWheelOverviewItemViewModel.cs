@@ -134,10 +134,10 @@ namespace Phx.Components.UI.VmControls.Common.Tables.YarnMeasureWheelOverview
         {
             switch (e.Argument)
             {
-                case ConfigurationProperties.YarnLengthControlWorkingMode:
+                case ConfigurationProperties.YlcWm:
                     OnPropertyChanged(() => WorkingMode);
                     break;
-                case ConfigurationProperties.YarnLengthControlWorkingModeDescription:
+                case ConfigurationProperties.YlcWmD:
                     OnPropertyChanged(() => Comment);
                     break;
             }

@@ -88,13 +88,13 @@ public partial class RegionizedConfigurations : ICleanup
     {
         // A new item view model replaces any earlier one each time this is called. Callers must
         // use the returned instance, because the property is reassigned here.
-        DoGroupTransferRows = new RegionizedConfigurationItemViewModel<bool>(ConfigurationProperties.DoGroupTransferRows)
+        DoGroupTransferRows = new RegionizedConfigurationItemViewModel<bool>(ConfigurationProperties.GroupTransferRows)
         {
             GetRegionInfo = (regionKey) => new RegionItemInfo<bool>
             {
                 RegionKey = regionKey,
                 IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-                ConfigurationProperty = ConfigurationProperties.DoGroupTransferRows,
+                ConfigurationProperty = ConfigurationProperties.GroupTransferRows,
                 RegionValue = GetConfig(regionKey).DoGroupTransferRows
             },
 
@@ -132,13 +132,13 @@ public partial class RegionizedConfigurations : ICleanup
     /// </summary>
     public IRegionizedConfigurationItemViewModel InitDoMinimizeSintralByFunctionVm(SectionViewModelBase sectionViewModel)
     {
-        DoMinimizeSintralByFunction = new RegionizedConfigurationItemViewModel<bool>(ConfigurationProperties.DoMinimizeSintralByFunction)
+        DoMinimizeSintralByFunction = new RegionizedConfigurationItemViewModel<bool>(ConfigurationProperties.MinimizeSintralByFunction)
         {
             GetRegionInfo = (regionKey) => new RegionItemInfo<bool>
             {
                 RegionKey = regionKey,
                 IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-                ConfigurationProperty = ConfigurationProperties.DoMinimizeSintralByFunction,
+                ConfigurationProperty = ConfigurationProperties.MinimizeSintralByFunction,
                 RegionValue = GetConfig(regionKey).DoMinimizeSintralByFunction
             },
 

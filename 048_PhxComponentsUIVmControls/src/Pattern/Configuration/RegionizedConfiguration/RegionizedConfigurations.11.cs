@@ -209,13 +209,13 @@ public partial class RegionizedConfigurations : ICleanup
       // The flag settings share one shape: read from the current configuration, and write only
       // when the value differs.
       DoS0YBeforeMcStop = new RegionizedConfigurationItemViewModel<bool>(
-        ConfigurationProperties.DoS0YBeforeMcStop)
+        ConfigurationProperties.S0YBeforeMcStop)
       {
         GetRegionInfo = (regionKey) => new RegionItemInfo<bool>
         {
           RegionKey = regionKey,
           IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-          ConfigurationProperty = ConfigurationProperties.DoS0YBeforeMcStop,
+          ConfigurationProperty = ConfigurationProperties.S0YBeforeMcStop,
           RegionValue = GetConfig(regionKey).DoS0YBeforeMcStop
         },
         GetValue = () => GetSinglePatternCurrentConfig().DoS0YBeforeMcStop,
@@ -246,13 +246,13 @@ public partial class RegionizedConfigurations : ICleanup
         SectionViewModelBase sectionViewModel)
     {
       DoS0YOnMcStart = new RegionizedConfigurationItemViewModel<bool>(
-        ConfigurationProperties.DoS0YOnMcStart)
+        ConfigurationProperties.S0YOnMcStart)
       {
         GetRegionInfo = (regionKey) => new RegionItemInfo<bool>
         {
           RegionKey = regionKey,
           IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-          ConfigurationProperty = ConfigurationProperties.DoS0YOnMcStart,
+          ConfigurationProperty = ConfigurationProperties.S0YOnMcStart,
           RegionValue = GetConfig(regionKey).DoS0YOnMcStart
         },
         GetValue = () => GetSinglePatternCurrentConfig().DoS0YOnMcStart,

@@ -349,7 +349,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
 		public IRegionizedConfigurationItemViewModel InitCanShiftNeedleActionWhileKnitInRackingVm(SectionViewModelBase sectionViewModel)
 		{
 			this.CanShiftNeedleActionWhileKnitInRacking = new RegionizedConfigurationItemViewModel<bool>(
-				ConfigurationProperties.CanShiftNeedleActionWhileKnitInRacking)
+				ConfigurationProperties.KnittingInRackingShiftNeedleAction)
 			{
 				GetRegionInfo = (regionKey) =>
 				{
@@ -357,7 +357,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
 					{
 						RegionKey = regionKey,
 						IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-						ConfigurationProperty = ConfigurationProperties.CanShiftNeedleActionWhileKnitInRacking,
+						ConfigurationProperty = ConfigurationProperties.KnittingInRackingShiftNeedleAction,
 						RegionValue = this.GetConfig(regionKey).CanShiftNeedleActionWhileKnitInRacking
 					};
 				},

@@ -18,7 +18,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
 		/// </summary>
 		public IRegionizedConfigurationItemViewModel InitSintralFunctionCombThreadVm(SectionViewModelBase sectionViewModel)
 		{
-			SintralFunctionCombThread = new RegionizedConfigurationItemViewModel<Key16>(ConfigurationProperties.SintralFunctionCombThreadKey)
+			SintralFunctionCombThread = new RegionizedConfigurationItemViewModel<Key16>(ConfigurationProperties.SintralFunctionCombTheadKey)
 			{
 				GetRegionInfo = (Key16 regionKey) =>
 					{
@@ -29,7 +29,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
 						{
 							RegionKey = regionKey,
 							IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-							ConfigurationProperty = ConfigurationProperties.SintralFunctionCombThreadKey,
+							ConfigurationProperty = ConfigurationProperties.SintralFunctionCombTheadKey,
 							TableRef = patternProjectData.TableGlobalSintralFunctionCall,
 							RegionValue = GetConfig(regionKey).SintralFunctionCombTheadKey
 						};
@@ -52,7 +52,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
 
 		public IRegionizedConfigurationItemViewModel InitSintralFunctionCombThread2PieceVm(SectionViewModelBase sectionViewModel)
 		{
-			SintralFunctionCombThread2Piece = new RegionizedConfigurationItemViewModel<Key16>(ConfigurationProperties.SintralFunctionCombThread2PieceKey)
+			SintralFunctionCombThread2Piece = new RegionizedConfigurationItemViewModel<Key16>(ConfigurationProperties.SintralFunctionCombThead2PieceKey)
 			{
 				GetRegionInfo = (Key16 regionKey) =>
 					{
@@ -60,7 +60,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
 						{
 							RegionKey = regionKey,
 							IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-							ConfigurationProperty = ConfigurationProperties.SintralFunctionCombThread2PieceKey,
+							ConfigurationProperty = ConfigurationProperties.SintralFunctionCombThead2PieceKey,
 							TableRef = patternProjectData.TableGlobalSintralFunctionCall,
 							RegionValue = GetConfig(regionKey).SintralFunctionCombThead2PieceKey
 						};
@@ -79,7 +79,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
 
 		public IRegionizedConfigurationItemViewModel InitSintralFunctionKnittingPieceTransitionVm(SectionViewModelBase sectionViewModel)
 		{
-			SintralFunctionKnittingPieceTransition = new RegionizedConfigurationItemViewModel<Key16>(ConfigurationProperties.SintralFunctionKnittingPieceTransitionKey)
+			SintralFunctionKnittingPieceTransition = new RegionizedConfigurationItemViewModel<Key16>(ConfigurationProperties.SintralFunctionKnittingPieceTransition)
 			{
 				GetRegionInfo = (Key16 regionKey) =>
 					{
@@ -87,7 +87,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
 						{
 							RegionKey = regionKey,
 							IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-							ConfigurationProperty = ConfigurationProperties.SintralFunctionKnittingPieceTransitionKey,
+							ConfigurationProperty = ConfigurationProperties.SintralFunctionKnittingPieceTransition,
 							TableRef = patternProjectData.TableGlobalSintralFunctionCall,
 							RegionValue = GetConfig(regionKey).SintralFunctionKnittingPieceTransition
 						};
@@ -118,7 +118,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
 					{
 						RegionKey = regionKey,
 						IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-						ConfigurationProperty = ConfigurationProperties.KnittingPieceTransitionKeKey,
+						ConfigurationProperty = ConfigurationProperties.KnittingPieceTransitionKe,
 						RegionValue = GetConfig(regionKey).KnittingPieceTransitionKe
 					};
 				}
@@ -134,7 +134,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
 
 		public IRegionizedConfigurationItemViewModel InitSintralFunctionKnittingPieceTransition2PiecesVm(SectionViewModelBase sectionViewModel)
 		{
-			SintralFunctionKnittingPieceTransition2Pieces = new RegionizedConfigurationItemViewModel<Key16>(ConfigurationProperties.SintralFunctionKnittingPieceTransition2PiecesKey)
+			SintralFunctionKnittingPieceTransition2Pieces = new RegionizedConfigurationItemViewModel<Key16>(ConfigurationProperties.SintralFunctionKnittingPieceTransition2Pieces)
 			{
 				GetRegionInfo = (Key16 regionKey) =>
 					{
@@ -142,7 +142,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
 						{
 							RegionKey = regionKey,
 							IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-							ConfigurationProperty = ConfigurationProperties.SintralFunctionKnittingPieceTransition2PiecesKey,
+							ConfigurationProperty = ConfigurationProperties.SintralFunctionKnittingPieceTransition2Pieces,
 							TableRef = patternProjectData.TableGlobalSintralFunctionCall,
 							RegionValue = GetConfig(regionKey).SintralFunctionKnittingPieceTransition2Pieces
 						};
@@ -161,7 +161,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
 
 		public IRegionizedConfigurationItemViewModel InitKnitInOnePartKeVm(SectionViewModelBase sectionViewModel)
 		{
-			KnitInOnePartKe = new RegionizedConfigurationItemViewModel<UnionKeKeyOrId>(ConfigurationProperties.KnitInOnePartKeKey)
+			KnitInOnePartKe = new RegionizedConfigurationItemViewModel<UnionKeKeyOrId>(ConfigurationProperties.KnitInOnePartKe)
 			{
 				GetRegionInfo = (Key16 regionKey) =>
 				{
@@ -169,7 +169,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
 					{
 						RegionKey = regionKey,
 						IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-						ConfigurationProperty = ConfigurationProperties.KnitInOnePartKeKey,
+						ConfigurationProperty = ConfigurationProperties.KnitInOnePartKe,
 						RegionValue = GetConfig(regionKey).KnitInOnePartKe
 					};
 				},
@@ -202,7 +202,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
 
 		public IRegionizedConfigurationItemViewModel InitKnitInTwoPartsKeVm(SectionViewModelBase sectionViewModel)
 		{
-			KnitInTwoPartsKe = new RegionizedConfigurationItemViewModel<UnionKeKeyOrId>(ConfigurationProperties.KnitInTwoPartsKeKey)
+			KnitInTwoPartsKe = new RegionizedConfigurationItemViewModel<UnionKeKeyOrId>(ConfigurationProperties.KnitInTwoPartsKe)
 			{
 				GetRegionInfo = (Key16 regionKey) =>
 				{
@@ -210,7 +210,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
 					{
 						RegionKey = regionKey,
 						IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-						ConfigurationProperty = ConfigurationProperties.KnitInTwoPartsKeKey,
+						ConfigurationProperty = ConfigurationProperties.KnitInTwoPartsKe,
 						RegionValue = GetConfig(regionKey).KnitInTwoPartsKe
 					};
 				},

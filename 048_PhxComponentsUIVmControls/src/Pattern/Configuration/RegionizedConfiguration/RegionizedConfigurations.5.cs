@@ -87,8 +87,8 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                 case CombYgForOpenNeck:
                     UpdateToolTipInfo(CombYgForOpenNeck, YgForOpenNeckKe);
                     break;
-                case ConfigurationProperties.UseProtectionRow:
-                    UpdateToolTipInfo(ConfigurationProperties.UseProtectionRow, UseProtectionRow);
+                case ConfigurationProperties.ProtectionRowsUsed:
+                    UpdateToolTipInfo(ConfigurationProperties.ProtectionRowsUsed, UseProtectionRow);
                     break;
                 case ConfigurationProperties.ProtectionRowWithCombKe:
                     UpdateToolTipInfo(ConfigurationProperties.ProtectionRowWithCombKe, ProtectionRowWithCombKe);
@@ -105,8 +105,8 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                     break;
                 // Mirrors the first protection row colour key for the second row, which has its
                 // own substitute entry ProtectionRow2.
-                case ConfigurationProperties.ProtectionRowColorKey2:
-                    UpdateToolTipInfo(ConfigurationProperties.ProtectionRowColorKey2, ProtectionRowColorKey2);
+                case ConfigurationProperties.ProtectionRowColor2Key:
+                    UpdateToolTipInfo(ConfigurationProperties.ProtectionRowColor2Key, ProtectionRowColorKey2);
                     UpdateToolTipInfo(SubstituteProperty.ProtectionRow2, ProtectionRow2);
                     break;
                 case ConfigurationProperties.ProtectionRowKnotKe:
@@ -118,11 +118,11 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                 case ConfigurationProperties.KwDistanceSleeveBody:
                     UpdateToolTipInfo(ConfigurationProperties.KwDistanceSleeveBody, KwDistanceSleeveBody);
                     break;
-                case ConfigurationProperties.CanReducedCombHooks:
-                    UpdateToolTipInfo(ConfigurationProperties.CanReducedCombHooks, CanReducedCombHooks);
+                case ConfigurationProperties.ReducedCombHooks:
+                    UpdateToolTipInfo(ConfigurationProperties.ReducedCombHooks, CanReducedCombHooks);
                     break;
-                case ConfigurationProperties.IsClampingDisableAfterKnitIn:
-                    UpdateToolTipInfo(ConfigurationProperties.IsClampingDisableAfterKnitIn, IsClampingDisableAfterKnitIn);
+                case ConfigurationProperties.ClampingDisableAfterKnitIn:
+                    UpdateToolTipInfo(ConfigurationProperties.ClampingDisableAfterKnitIn, IsClampingDisableAfterKnitIn);
                     break;
                 case ConfigurationProperties.IsCombthreadModule:
                     UpdateToolTipInfo(ConfigurationProperties.IsCombthreadModule, IsCombthreadModule);
@@ -169,11 +169,11 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                     UpdateToolTipInfo(ConfigurationProperties.SintralPrintKeyRs17, SintralPrintKeyRs17);
                     UpdateToolTipInfo(SubstituteProperty.CombFromSintralPrint, CombFromSintralPrint);
                     break;
-                case ConfigurationProperties.UseCombFromSintralPrint:
+                case ConfigurationProperties.CombBySintralPrint:
                     // UseCombFromSintralPrint is cast to IRegionizedConfigurationItemViewModel,
                     // unlike the other members passed here, so the member must keep implementing
                     // that interface for the call to compile.
-                    UpdateToolTipInfo(ConfigurationProperties.UseCombFromSintralPrint, (IRegionizedConfigurationItemViewModel)UseCombFromSintralPrint);
+                    UpdateToolTipInfo(ConfigurationProperties.CombBySintralPrint, (IRegionizedConfigurationItemViewModel)UseCombFromSintralPrint);
                     UpdateToolTipInfo(SubstituteProperty.CombFromSintralPrint, CombFromSintralPrint);
                     break;
                 // The transition properties are shown only through substitute entries; the keys
@@ -219,20 +219,20 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                 case ConfigurationProperties.SeparatePatternAreasInstruction:
                     UpdateToolTipInfo(ConfigurationProperties.SeparatePatternAreasInstruction, SeparatePatternAreasInstruction);
                     break;
-                case ConfigurationProperties.NpjP:
-                    UpdateToolTipInfo(ConfigurationProperties.NpjP, NpjP);
+                case ConfigurationProperties.ValueNpjP:
+                    UpdateToolTipInfo(ConfigurationProperties.ValueNpjP, NpjP);
                     break;
-                case ConfigurationProperties.NpjN:
-                    UpdateToolTipInfo(ConfigurationProperties.NpjN, NpjN);
+                case ConfigurationProperties.ValueNpjN:
+                    UpdateToolTipInfo(ConfigurationProperties.ValueNpjN, NpjN);
                     break;
                 case ConfigurationProperties.IsNPJCombineYarnCarriers:
                     UpdateToolTipInfo(ConfigurationProperties.IsNPJCombineYarnCarriers, IsNPJCombineYarnCarriers);
                     break;
-                case ConfigurationProperties.IsYcCombineIncludeRowsWithCA:
-                    UpdateToolTipInfo(ConfigurationProperties.IsYcCombineIncludeRowsWithCA, IsYcCombineIncludeRowsWithCA);
+                case ConfigurationProperties.YcCombineIncludeRowsWithCA:
+                    UpdateToolTipInfo(ConfigurationProperties.YcCombineIncludeRowsWithCA, IsYcCombineIncludeRowsWithCA);
                     break;
-                case ConfigurationProperties.IsSwitchOffFabriceSensorOnW0:
-                    UpdateToolTipInfo(ConfigurationProperties.IsSwitchOffFabriceSensorOnW0, IsSwitchOffFabriceSensorOnW0);
+                case ConfigurationProperties.SwitchOfFabriceSensorOnW0:
+                    UpdateToolTipInfo(ConfigurationProperties.SwitchOfFabriceSensorOnW0, IsSwitchOffFabriceSensorOnW0);
                     break;
                 case ConfigurationProperties.YcCombineInstruction:
                     UpdateToolTipInfo(ConfigurationProperties.YcCombineInstruction, YcCombineInstruction);
@@ -240,8 +240,8 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                 case ConfigurationProperties.AdditionalDistanceForYcCorrection:
                     UpdateToolTipInfo(ConfigurationProperties.AdditionalDistanceForYcCorrection, AdditionalDistanceForYcCorrection);
                     break;
-                case ConfigurationProperties.CanShiftNeedleActionWhileKnitInRacking:
-                    UpdateToolTipInfo(ConfigurationProperties.CanShiftNeedleActionWhileKnitInRacking, CanShiftNeedleActionWhileKnitInRacking);
+                case ConfigurationProperties.KnittingInRackingShiftNeedleAction:
+                    UpdateToolTipInfo(ConfigurationProperties.KnittingInRackingShiftNeedleAction, CanShiftNeedleActionWhileKnitInRacking);
                     break;
                 case ConfigurationProperties.KnitTuckWithNonLoopSunkenTuck:
                     UpdateToolTipInfo(ConfigurationProperties.KnitTuckWithNonLoopSunkenTuck, KnitTuckWithNonLoopSunkenTuck);
@@ -270,52 +270,52 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                 case ConfigurationProperties.KwOpenMainTakeDownWaitingTimeSeconds:
                     UpdateToolTipInfo(ConfigurationProperties.KwOpenMainTakeDownWaitingTimeSeconds, KwOpenMainTakeDownWaitingTimeSeconds);
                     break;
-                case ConfigurationProperties.IsKwWideningCorrection:
-                    UpdateToolTipInfo(ConfigurationProperties.IsKwWideningCorrection, IsKwWideningCorrection);
+                case ConfigurationProperties.KwWideningCorrection:
+                    UpdateToolTipInfo(ConfigurationProperties.KwWideningCorrection, IsKwWideningCorrection);
                     break;
-                case ConfigurationProperties.YarnLengthControlWorkingMode:
-                    UpdateToolTipInfo(ConfigurationProperties.YarnLengthControlWorkingMode, YarnLengthControlWorkingMode);
+                case ConfigurationProperties.YlcWm:
+                    UpdateToolTipInfo(ConfigurationProperties.YlcWm, YarnLengthControlWorkingMode);
                     break;
                 // The Description keys have their own entries and are refreshed on their own; a
                 // change to a working mode or correction value does not refresh the matching
                 // description entry.
-                case ConfigurationProperties.YarnLengthControlWorkingModeDescription:
-                    UpdateToolTipInfo(ConfigurationProperties.YarnLengthControlWorkingModeDescription, YarnLengthControlWorkingModeDescription);
+                case ConfigurationProperties.YlcWmD:
+                    UpdateToolTipInfo(ConfigurationProperties.YlcWmD, YarnLengthControlWorkingModeDescription);
                     break;
-                case ConfigurationProperties.YarnLengthControlCorrectionAllWheels:
-                    UpdateToolTipInfo(ConfigurationProperties.YarnLengthControlCorrectionAllWheels, YarnLengthControlCorrectionAllWheels);
+                case ConfigurationProperties.YlcCw:
+                    UpdateToolTipInfo(ConfigurationProperties.YlcCw, YarnLengthControlCorrectionAllWheels);
                     break;
-                case ConfigurationProperties.YarnLengthControlCorrectionAllWheelsDescription:
-                    UpdateToolTipInfo(ConfigurationProperties.YarnLengthControlCorrectionAllWheelsDescription, YarnLengthControlCorrectionAllWheelsDescription);
+                case ConfigurationProperties.YlcCwD:
+                    UpdateToolTipInfo(ConfigurationProperties.YlcCwD, YarnLengthControlCorrectionAllWheelsDescription);
                     break;
-                case ConfigurationProperties.YarnLengthControlMaxDeviationPerRow:
-                    UpdateToolTipInfo(ConfigurationProperties.YarnLengthControlMaxDeviationPerRow, YarnLengthControlMaxDeviationPerRow);
+                case ConfigurationProperties.YlcMdr:
+                    UpdateToolTipInfo(ConfigurationProperties.YlcMdr, YarnLengthControlMaxDeviationPerRow);
                     break;
-                case ConfigurationProperties.YarnLengthControlMaxDeviationPerRowDescription:
-                    UpdateToolTipInfo(ConfigurationProperties.YarnLengthControlMaxDeviationPerRowDescription, YarnLengthControlMaxDeviationPerRowDescription);
+                case ConfigurationProperties.YlcMdrD:
+                    UpdateToolTipInfo(ConfigurationProperties.YlcMdrD, YarnLengthControlMaxDeviationPerRowDescription);
                     break;
-                case ConfigurationProperties.YarnLengthControlCorrectionOriginal:
-                    UpdateToolTipInfo(ConfigurationProperties.YarnLengthControlCorrectionOriginal, YarnLengthControlCorrectionOriginal);
+                case ConfigurationProperties.YlcCo:
+                    UpdateToolTipInfo(ConfigurationProperties.YlcCo, YarnLengthControlCorrectionOriginal);
                     break;
-                case ConfigurationProperties.YarnLengthControlCorrectionOriginalDescription:
-                    UpdateToolTipInfo(ConfigurationProperties.YarnLengthControlCorrectionOriginalDescription, YarnLengthControlCorrectionOriginalDescription);
+                case ConfigurationProperties.YlcCoD:
+                    UpdateToolTipInfo(ConfigurationProperties.YlcCoD, YarnLengthControlCorrectionOriginalDescription);
                     break;
-                case ConfigurationProperties.YarnLengthControlMinDistanceOriginal:
-                    UpdateToolTipInfo(ConfigurationProperties.YarnLengthControlMinDistanceOriginal, YarnLengthControlMinDistanceOriginal);
+                case ConfigurationProperties.YlcMdo:
+                    UpdateToolTipInfo(ConfigurationProperties.YlcMdo, YarnLengthControlMinDistanceOriginal);
                     break;
-                case ConfigurationProperties.YarnLengthControlMinDistanceOriginalChangedNeedles:
-                    UpdateToolTipInfo(ConfigurationProperties.YarnLengthControlMinDistanceOriginalChangedNeedles, YarnLengthControlMinDistanceOriginalChangedNeedles);
+                case ConfigurationProperties.YlcMdoN:
+                    UpdateToolTipInfo(ConfigurationProperties.YlcMdoN, YarnLengthControlMinDistanceOriginalChangedNeedles);
                     break;
-                case ConfigurationProperties.YarnLengthControlMinDistanceOriginalDescription:
-                    UpdateToolTipInfo(ConfigurationProperties.YarnLengthControlMinDistanceOriginalDescription, YarnLengthControlMinDistanceOriginalDescription);
+                case ConfigurationProperties.YlcMdoD:
+                    UpdateToolTipInfo(ConfigurationProperties.YlcMdoD, YarnLengthControlMinDistanceOriginalDescription);
                     break;
                 // From here to the end each key maps to the member of the same name with no
                 // substitute involved.
-                case ConfigurationProperties.Ydf:
-                    UpdateToolTipInfo(ConfigurationProperties.Ydf, Ydf);
+                case ConfigurationProperties.YDF:
+                    UpdateToolTipInfo(ConfigurationProperties.YDF, Ydf);
                     break;
-                case ConfigurationProperties.DoEqualizeRackingOnStroke:
-                    UpdateToolTipInfo(ConfigurationProperties.DoEqualizeRackingOnStroke, DoEqualizeRackingOnStroke);
+                case ConfigurationProperties.EqualizeRackingOnStroke:
+                    UpdateToolTipInfo(ConfigurationProperties.EqualizeRackingOnStroke, DoEqualizeRackingOnStroke);
                     break;
                 case ConfigurationProperties.UseMiddleRacking:
                     UpdateToolTipInfo(ConfigurationProperties.UseMiddleRacking, UseMiddleRacking);
@@ -323,14 +323,14 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                 case ConfigurationProperties.EqualizeRackingOnStrokeInSingleBedKnitting:
                     UpdateToolTipInfo(ConfigurationProperties.EqualizeRackingOnStrokeInSingleBedKnitting, EqualizeRackingOnStrokeInSingleBedKnitting);
                     break;
-                case ConfigurationProperties.DoOptimizeStrokeOnTechRun:
-                    UpdateToolTipInfo(ConfigurationProperties.DoOptimizeStrokeOnTechRun, DoOptimizeStrokeOnTechRun);
+                case ConfigurationProperties.OptimizeStrokeOnTechRun:
+                    UpdateToolTipInfo(ConfigurationProperties.OptimizeStrokeOnTechRun, DoOptimizeStrokeOnTechRun);
                     break;
-                case ConfigurationProperties.DoOptimizeStrokeOnSecondTechRun:
-                    UpdateToolTipInfo(ConfigurationProperties.DoOptimizeStrokeOnSecondTechRun, DoOptimizeStrokeOnSecondTechRun);
+                case ConfigurationProperties.OptimizeStrokeOnSecondTechRun:
+                    UpdateToolTipInfo(ConfigurationProperties.OptimizeStrokeOnSecondTechRun, DoOptimizeStrokeOnSecondTechRun);
                     break;
-                case ConfigurationProperties.DoOptimizeYd:
-                    UpdateToolTipInfo(ConfigurationProperties.DoOptimizeYd, DoOptimizeYd);
+                case ConfigurationProperties.YdOptimized:
+                    UpdateToolTipInfo(ConfigurationProperties.YdOptimized, DoOptimizeYd);
                     break;
                 case ConfigurationProperties.YdDistanceFirstYc:
                     UpdateToolTipInfo(ConfigurationProperties.YdDistanceFirstYc, YdDistanceFirstYc);
@@ -344,8 +344,8 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                 case ConfigurationProperties.FloatBindingDistance:
                     UpdateToolTipInfo(ConfigurationProperties.FloatBindingDistance, FloatBindingDistance);
                     break;
-                case ConfigurationProperties.CanPickUpOneNeedle:
-                    UpdateToolTipInfo(ConfigurationProperties.CanPickUpOneNeedle, CanPickUpOneNeedle);
+                case ConfigurationProperties.AllowOneNeedlePickUp:
+                    UpdateToolTipInfo(ConfigurationProperties.AllowOneNeedlePickUp, CanPickUpOneNeedle);
                     break;
                 case ConfigurationProperties.IsMultiFabricPiecesActive:
                     UpdateToolTipInfo(ConfigurationProperties.IsMultiFabricPiecesActive, IsMultiFabricPiecesActive);
@@ -371,8 +371,8 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                 case ConfigurationProperties.MultiFabricPiecesDistanceMode:
                     UpdateToolTipInfo(ConfigurationProperties.MultiFabricPiecesDistanceMode, MultiFabricPiecesDistanceMode);
                     break;
-                case ConfigurationProperties.CuttedModuleFadeoutKind:
-                    UpdateToolTipInfo(ConfigurationProperties.CuttedModuleFadeoutKind, CuttedModuleFadeoutKind);
+                case ConfigurationProperties.CuttedModuleFadeout:
+                    UpdateToolTipInfo(ConfigurationProperties.CuttedModuleFadeout, CuttedModuleFadeoutKind);
                     break;
                 case ConfigurationProperties.FillingCuttedModuleFadeout:
                     UpdateToolTipInfo(ConfigurationProperties.FillingCuttedModuleFadeout, FillingCuttedModuleFadeout);

@@ -430,13 +430,13 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
         {
             // Boolean racking option. It gets the same reset and regionized hooks, which have no
             // case for it either.
-            DoEqualizeRackingOnStroke = new RegionizedConfigurationItemViewModel<bool>(ConfigurationProperties.DoEqualizeRackingOnStroke)
+            DoEqualizeRackingOnStroke = new RegionizedConfigurationItemViewModel<bool>(ConfigurationProperties.EqualizeRackingOnStroke)
             {
                 GetRegionInfo = regionKey => new RegionItemInfo<bool>
                 {
                     RegionKey = regionKey,
                     IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-                    ConfigurationProperty = ConfigurationProperties.DoEqualizeRackingOnStroke,
+                    ConfigurationProperty = ConfigurationProperties.EqualizeRackingOnStroke,
                     RegionValue = GetConfig(regionKey).DoEqualizeRackingOnStroke
                 },
                 GetValue = () => GetSinglePatternCurrentConfig().DoEqualizeRackingOnStroke,

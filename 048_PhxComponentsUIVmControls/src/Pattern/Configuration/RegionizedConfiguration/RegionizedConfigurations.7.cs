@@ -134,13 +134,13 @@ public partial class RegionizedConfigurations : ICleanup
     {
         // The pattern is the same as for middle racking: a fresh item per call, with reads and
         // writes going through the current single-pattern configuration.
-        this.DoOptimizeStrokeOnTechRun = new(ConfigurationProperties.DoOptimizeStrokeOnTechRun)
+        this.DoOptimizeStrokeOnTechRun = new(ConfigurationProperties.OptimizeStrokeOnTechRun)
         {
             GetRegionInfo = RegionKey => new RegionItemInfo<bool>
             {
                 RegionKey = RegionKey,
                 IsActiveRegion = RegionKey.Key == this.singlePatternKey.Key,
-                ConfigurationProperty = ConfigurationProperties.DoOptimizeStrokeOnTechRun,
+                ConfigurationProperty = ConfigurationProperties.OptimizeStrokeOnTechRun,
                 RegionValue = this.GetConfig(RegionKey).DoOptimizeStrokeOnTechRun
             },
             GetValue = () => this.GetSinglePatternCurrentConfig().DoOptimizeStrokeOnTechRun,
@@ -184,13 +184,13 @@ public partial class RegionizedConfigurations : ICleanup
     {
         // This item is kept separate from the first tech-run flag and is stored in its own
         // configuration property.
-        this.DoOptimizeStrokeOnSecondTechRun = new(ConfigurationProperties.DoOptimizeStrokeOnSecondTechRun)
+        this.DoOptimizeStrokeOnSecondTechRun = new(ConfigurationProperties.OptimizeStrokeOnSecondTechRun)
         {
             GetRegionInfo = RegionKey => new RegionItemInfo<bool>
             {
                 RegionKey = RegionKey,
                 IsActiveRegion = RegionKey.Key == this.singlePatternKey.Key,
-                ConfigurationProperty = ConfigurationProperties.DoOptimizeStrokeOnSecondTechRun,
+                ConfigurationProperty = ConfigurationProperties.OptimizeStrokeOnSecondTechRun,
                 RegionValue = this.GetConfig(RegionKey).DoOptimizeStrokeOnSecondTechRun
             },
             GetValue = () => this.GetSinglePatternCurrentConfig().DoOptimizeStrokeOnSecondTechRun,
@@ -377,13 +377,13 @@ public partial class RegionizedConfigurations : ICleanup
     public IRegionizedConfigurationItemViewModel InitIsSwitchOffFabriceSensorOnW0Vm(SectionViewModelBase sectionViewModel)
     {
         // The configuration property name is used exactly as declared, including its spelling.
-        this.IsSwitchOffFabriceSensorOnW0 = new (ConfigurationProperties.IsSwitchOffFabriceSensorOnW0)
+        this.IsSwitchOffFabriceSensorOnW0 = new (ConfigurationProperties.SwitchOfFabriceSensorOnW0)
         {
             GetRegionInfo = RegionKey => new RegionItemInfo<bool>
             {
                 RegionKey = RegionKey,
                 IsActiveRegion = RegionKey.Key == this.singlePatternKey.Key,
-                ConfigurationProperty = ConfigurationProperties.IsSwitchOffFabriceSensorOnW0,
+                ConfigurationProperty = ConfigurationProperties.SwitchOfFabriceSensorOnW0,
                 RegionValue = this.GetConfig(RegionKey).IsSwitchOffFabriceSensorOnW0
             },
             GetValue = () => this.GetSinglePatternCurrentConfig().IsSwitchOffFabriceSensorOnW0,
@@ -426,7 +426,7 @@ public partial class RegionizedConfigurations : ICleanup
     {
         // The property is named TakeDownInEmptyStrokes while the configuration property id is
         // TakeDownInEmptyStrokesInstruction; both names refer to this one item.
-        this.TakeDownInEmptyStrokes = new(ConfigurationProperties.TakeDownInEmptyStrokesInstruction)
+        this.TakeDownInEmptyStrokes = new(ConfigurationProperties.TakeDownInEmptyStrokes)
         {
             GetRegionInfo = RegionKey =>
             {
@@ -437,7 +437,7 @@ public partial class RegionizedConfigurations : ICleanup
                 {
                     RegionKey = RegionKey,
                     IsActiveRegion = RegionKey.Key == this.singlePatternKey.Key,
-                    ConfigurationProperty = ConfigurationProperties.TakeDownInEmptyStrokesInstruction
+                    ConfigurationProperty = ConfigurationProperties.TakeDownInEmptyStrokes
                 };
 
                 // An empty region key stands for the whole pattern collection, so its value comes
@@ -651,13 +651,13 @@ public partial class RegionizedConfigurations : ICleanup
     {
         // The value type is the YarnLengthControlWorkingMode enum, which shares its name with this
         // property.
-        this.YarnLengthControlWorkingMode = new(ConfigurationProperties.YarnLengthControlWorkingMode)
+        this.YarnLengthControlWorkingMode = new(ConfigurationProperties.YlcWm)
         {
             GetRegionInfo = RegionKey => new RegionItemInfo<YarnLengthControlWorkingMode>
             {
                 RegionKey = RegionKey,
                 IsActiveRegion = RegionKey.Key == this.singlePatternKey.Key,
-                ConfigurationProperty = ConfigurationProperties.YarnLengthControlWorkingMode,
+                ConfigurationProperty = ConfigurationProperties.YlcWm,
                 RegionValue = this.GetConfig(RegionKey).YarnLengthControlWorkingMode
             },
             GetValue = () => this.GetSinglePatternCurrentConfig().YarnLengthControlWorkingMode,

@@ -65,13 +65,13 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
         {
             // Each call replaces UseProtectionRow with a fresh instance. Earlier references stop
             // tracking the property.
-            UseProtectionRow = new RegionizedConfigurationItemViewModel<bool>(ConfigurationProperties.UseProtectionRow)
+            UseProtectionRow = new RegionizedConfigurationItemViewModel<bool>(ConfigurationProperties.ProtectionRowsUsed)
             {
                 GetRegionInfo = (regionKey) => new RegionItemInfo<bool>()
                 {
                     RegionKey = regionKey,
                     IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-                    ConfigurationProperty = ConfigurationProperties.UseProtectionRow,
+                    ConfigurationProperty = ConfigurationProperties.ProtectionRowsUsed,
                     RegionValue = GetConfig(regionKey).UseProtectionRow,
                 },
                 GetValue = () => GetSinglePatternCurrentConfig().UseProtectionRow,
@@ -219,13 +219,13 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
 
         public IRegionizedConfigurationItemViewModel InitProtectionRowColorKey2Vm(SectionViewModelBase sectionViewModel)
         {
-            ProtectionRowColorKey2 = new RegionizedConfigurationItemViewModel<Key16>(ConfigurationProperties.ProtectionRowColorKey2)
+            ProtectionRowColorKey2 = new RegionizedConfigurationItemViewModel<Key16>(ConfigurationProperties.ProtectionRowColor2Key)
             {
                 GetRegionInfo = (regionKey) => new RegionItemInfo<Key16>()
                 {
                     RegionKey = regionKey,
                     IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-                    ConfigurationProperty = ConfigurationProperties.ProtectionRowColorKey2,
+                    ConfigurationProperty = ConfigurationProperties.ProtectionRowColor2Key,
                     TableRef = patternProjectData.TableColor,
                     RegionValue = GetConfig(regionKey).ProtectionRowColor2Key,
                 },
@@ -299,13 +299,13 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
             // The combo variant of the view model is used for this enum setting. Its constant and
             // config member are named KwShapeCuttingOut, without the Kind suffix used by the view
             // model property.
-            KwShapeCuttingOutKind = new RegionizedConfigurationComboItemViewModel<KwShapeCuttingOutKind>(ConfigurationProperties.KwShapeCuttingOut)
+            KwShapeCuttingOutKind = new RegionizedConfigurationComboItemViewModel<KwShapeCuttingOutKind>(ConfigurationProperties.KwShapeCuttingOutKind)
             {
                 GetRegionInfo = (regionKey) => new RegionItemInfo<KwShapeCuttingOutKind>()
                 {
                     RegionKey = regionKey,
                     IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-                    ConfigurationProperty = ConfigurationProperties.KwShapeCuttingOut,
+                    ConfigurationProperty = ConfigurationProperties.KwShapeCuttingOutKind,
                     RegionValue = GetConfig(regionKey).KwShapeCuttingOut,
                 },
                 GetValue = () => GetSinglePatternCurrentConfig().KwShapeCuttingOut,

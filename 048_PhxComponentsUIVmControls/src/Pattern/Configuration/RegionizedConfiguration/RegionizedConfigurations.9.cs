@@ -17,13 +17,13 @@ public partial class RegionizedConfigurations : ICleanup
     /// </summary>
     public IRegionizedConfigurationItemViewModel InitMultiFabricPiecesDistanceBetweenBordersNeedlesVm(SectionViewModelBase sectionViewModel)
     {
-        this.MultiFabricPiecesDistanceBetweenBordersNeedles = new RegionizedConfigurationItemViewModel<ushort>(ConfigurationProperties.MULTIFABRIC_PIECES_DISTANCE_BETWEEN_BORDERS_NEEDLES)
+        this.MultiFabricPiecesDistanceBetweenBordersNeedles = new RegionizedConfigurationItemViewModel<ushort>(ConfigurationProperties.MultiFabricPiecesDistanceBetweenBordersNeedles)
         {
             GetRegionInfo = (Key16 regionKey) => new RegionItemInfo<ushort>
             {
                 RegionKey = regionKey,
                 IsActiveRegion = regionKey.Key == this.singlePatternKey.Key,
-                ConfigurationProperty = ConfigurationProperties.MULTIFABRIC_PIECES_DISTANCE_BETWEEN_BORDERS_NEEDLES,
+                ConfigurationProperty = ConfigurationProperties.MultiFabricPiecesDistanceBetweenBordersNeedles,
                 RegionValue = this.GetConfig(regionKey).MultiFabricPiecesDistanceBetweenBordersNeedles
             },
             GetValue = () => this.GetSinglePatternCurrentConfig().MultiFabricPiecesDistanceBetweenBordersNeedles,
@@ -64,13 +64,13 @@ public partial class RegionizedConfigurations : ICleanup
     /// </summary>
     public IRegionizedConfigurationItemViewModel InitMultiFabricPiecesByDesignDistanceFromMiddleNeedlesVm(SectionViewModelBase sectionViewModel)
     {
-        this.MultiFabricPiecesByDesignDistanceFromMiddleNeedles = new RegionizedConfigurationItemViewModel<ushort>(ConfigurationProperties.MULTIFABRIC_PIECES_BY_DESIGN_DISTANCE_FROM_MIDDLE_NEEDLES)
+        this.MultiFabricPiecesByDesignDistanceFromMiddleNeedles = new RegionizedConfigurationItemViewModel<ushort>(ConfigurationProperties.MultiFabricPiecesByDesignDistanceFromMiddleNeedles)
         {
             GetRegionInfo = (Key16 regionKey) => new RegionItemInfo<ushort>
             {
                 RegionKey = regionKey,
                 IsActiveRegion = regionKey.Key == this.singlePatternKey.Key,
-                ConfigurationProperty = ConfigurationProperties.MULTIFABRIC_PIECES_BY_DESIGN_DISTANCE_FROM_MIDDLE_NEEDLES,
+                ConfigurationProperty = ConfigurationProperties.MultiFabricPiecesByDesignDistanceFromMiddleNeedles,
                 RegionValue = this.GetConfig(regionKey).MultiFabricPiecesByDesignDistanceFromMiddleNeedles
             },
             GetValue = () => this.GetSinglePatternCurrentConfig().MultiFabricPiecesByDesignDistanceFromMiddleNeedles,
@@ -105,13 +105,13 @@ public partial class RegionizedConfigurations : ICleanup
     /// </summary>
     public IRegionizedConfigurationItemViewModel InitMultiFabricPiecesByDesignDistanceBetweenBordersNeedlesVm(SectionViewModelBase sectionViewModel)
     {
-        this.MultiFabricPiecesByDesignDistanceBetweenBordersNeedles = new RegionizedConfigurationItemViewModel<ushort>(ConfigurationProperties.MULTIFABRIC_PIECES_BY_DESIGN_DISTANCE_BETWEEN_BORDER_NEEDLE)
+        this.MultiFabricPiecesByDesignDistanceBetweenBordersNeedles = new RegionizedConfigurationItemViewModel<ushort>(ConfigurationProperties.MultiFabricPiecesByDesignDistanceBetweenBordersNeedles)
         {
             GetRegionInfo = (Key16 regionKey) => new RegionItemInfo<ushort>
             {
                 RegionKey = regionKey,
                 IsActiveRegion = regionKey.Key == this.singlePatternKey.Key,
-                ConfigurationProperty = ConfigurationProperties.MULTIFABRIC_PIECES_BY_DESIGN_DISTANCE_BETWEEN_BORDER_NEEDLE,
+                ConfigurationProperty = ConfigurationProperties.MultiFabricPiecesByDesignDistanceBetweenBordersNeedles,
                 RegionValue = this.GetConfig(regionKey).MultiFabricPiecesByDesignDistanceBetweenBordersNeedles
             },
             GetValue = () => this.GetSinglePatternCurrentConfig().MultiFabricPiecesByDesignDistanceBetweenBordersNeedles,
@@ -145,13 +145,13 @@ public partial class RegionizedConfigurations : ICleanup
     /// </summary>
     public IRegionizedConfigurationItemViewModel InitMultiFabricPiecesByDesignDistanceModeVm(SectionViewModelBase sectionViewModel)
     {
-        this.MultiFabricPiecesByDesignDistanceMode = new RegionizedConfigurationComboItemViewModel<MultiFabricPieceDistanceMode>(ConfigurationProperties.MULTIFABRIC_PIECES_BY_DESIGN_DISTANCE_MODE)
+        this.MultiFabricPiecesByDesignDistanceMode = new RegionizedConfigurationComboItemViewModel<MultiFabricPieceDistanceMode>(ConfigurationProperties.MultiFabricPiecesByDesignDistanceMode)
         {
             GetRegionInfo = (Key16 regionKey) => new RegionItemInfo<MultiFabricPieceDistanceMode>
             {
                 RegionKey = regionKey,
                 IsActiveRegion = regionKey.Key == this.singlePatternKey.Key,
-                ConfigurationProperty = ConfigurationProperties.MULTIFABRIC_PIECES_BY_DESIGN_DISTANCE_MODE,
+                ConfigurationProperty = ConfigurationProperties.MultiFabricPiecesByDesignDistanceMode,
                 RegionValue = this.GetConfig(regionKey).MultiFabricPiecesByDesignDistanceMode
             },
             GetValue = () => this.GetSinglePatternCurrentConfig().MultiFabricPiecesByDesignDistanceMode,
@@ -185,13 +185,13 @@ public partial class RegionizedConfigurations : ICleanup
     /// </summary>
     public IRegionizedConfigurationItemViewModel InitMultiFabricPiecesDistanceModeVm(SectionViewModelBase sectionViewModel)
     {
-        this.MultiFabricPiecesDistanceMode = new RegionizedConfigurationComboItemViewModel<MultiFabricPieceDistanceMode>(ConfigurationProperties.MULTIFABRIC_PIECES_DISTANCE_MODE)
+        this.MultiFabricPiecesDistanceMode = new RegionizedConfigurationComboItemViewModel<MultiFabricPieceDistanceMode>(ConfigurationProperties.MultiFabricPiecesDistanceMode)
         {
             GetRegionInfo = (Key16 regionKey) => new RegionItemInfo<MultiFabricPieceDistanceMode>
             {
                 RegionKey = regionKey,
                 IsActiveRegion = regionKey.Key == this.singlePatternKey.Key,
-                ConfigurationProperty = ConfigurationProperties.MULTIFABRIC_PIECES_DISTANCE_MODE,
+                ConfigurationProperty = ConfigurationProperties.MultiFabricPiecesDistanceMode,
                 RegionValue = this.GetConfig(regionKey).MultiFabricPiecesDistanceMode
             },
             GetValue = () => this.GetSinglePatternCurrentConfig().MultiFabricPiecesDistanceMode,

@@ -19,13 +19,13 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
         /// </summary>
         public IRegionizedConfigurationItemViewModel InitYarnLengthControlWorkingModeDescriptionVm(SectionViewModelBase sectionViewModel)
         {
-            YarnLengthControlWorkingModeDescription = new RegionizedConfigurationItemViewModel<string>(ConfigurationProperties.YarnLengthControlWorkingModeDescription)
+            YarnLengthControlWorkingModeDescription = new RegionizedConfigurationItemViewModel<string>(ConfigurationProperties.YlcWmD)
             {
                 GetRegionInfo = (regionKey) => new RegionItemInfo<string>
                 {
                     RegionKey = regionKey,
                     IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-                    ConfigurationProperty = ConfigurationProperties.YarnLengthControlWorkingModeDescription,
+                    ConfigurationProperty = ConfigurationProperties.YlcWmD,
                     RegionValue = GetConfig(regionKey).YarnLengthControlWorkingModeDescription,
                 },
                 GetValue = () => GetSinglePatternCurrentConfig().YarnLengthControlWorkingModeDescription,
@@ -72,13 +72,13 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
         /// </summary>
         public IRegionizedConfigurationItemViewModel InitYarnLengthControlCorrectionAllWheelsVm(SectionViewModelBase sectionViewModel)
         {
-            YarnLengthControlCorrectionAllWheels = new RegionizedConfigurationItemViewModel<short>(ConfigurationProperties.YarnLengthControlCorrectionAllWheels)
+            YarnLengthControlCorrectionAllWheels = new RegionizedConfigurationItemViewModel<short>(ConfigurationProperties.YlcCw)
             {
                 GetRegionInfo = (regionKey) => new RegionItemInfo<short>
                 {
                     RegionKey = regionKey,
                     IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-                    ConfigurationProperty = ConfigurationProperties.YarnLengthControlCorrectionAllWheels,
+                    ConfigurationProperty = ConfigurationProperties.YlcCw,
                     RegionValue = GetConfig(regionKey).YarnLengthControlCorrectionAllWheels,
                 },
                 GetValue = () => GetSinglePatternCurrentConfig().YarnLengthControlCorrectionAllWheels,
@@ -112,13 +112,13 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
         /// </summary>
         public IRegionizedConfigurationItemViewModel InitYarnLengthControlCorrectionAllWheelsDescriptionVm(SectionViewModelBase sectionViewModel)
         {
-            YarnLengthControlCorrectionAllWheelsDescription = new RegionizedConfigurationItemViewModel<string>(ConfigurationProperties.YarnLengthControlCorrectionAllWheelsDescription)
+            YarnLengthControlCorrectionAllWheelsDescription = new RegionizedConfigurationItemViewModel<string>(ConfigurationProperties.YlcCwD)
             {
                 GetRegionInfo = (regionKey) => new RegionItemInfo<string>
                 {
                     RegionKey = regionKey,
                     IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-                    ConfigurationProperty = ConfigurationProperties.YarnLengthControlCorrectionAllWheelsDescription,
+                    ConfigurationProperty = ConfigurationProperties.YlcCwD,
                     RegionValue = GetConfig(regionKey).YarnLengthControlCorrectionAllWheelsDescription,
                 },
                 GetValue = () => GetSinglePatternCurrentConfig().YarnLengthControlCorrectionAllWheelsDescription,
@@ -151,13 +151,13 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
         /// </summary>
         public IRegionizedConfigurationItemViewModel InitYarnLengthControlMaxDeviationPerRowVm(SectionViewModelBase sectionViewModel)
         {
-            YarnLengthControlMaxDeviationPerRow = new RegionizedConfigurationItemViewModel<ushort>(ConfigurationProperties.YarnLengthControlMaxDeviationPerRow)
+            YarnLengthControlMaxDeviationPerRow = new RegionizedConfigurationItemViewModel<ushort>(ConfigurationProperties.YlcMdr)
             {
                 GetRegionInfo = (regionKey) => new RegionItemInfo<ushort>
                 {
                     RegionKey = regionKey,
                     IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-                    ConfigurationProperty = ConfigurationProperties.YarnLengthControlMaxDeviationPerRow,
+                    ConfigurationProperty = ConfigurationProperties.YlcMdr,
                     RegionValue = GetConfig(regionKey).YarnLengthControlMaxDeviationPerRow,
                 },
                 GetValue = () => GetSinglePatternCurrentConfig().YarnLengthControlMaxDeviationPerRow,
@@ -190,13 +190,13 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
         /// </summary>
         public IRegionizedConfigurationItemViewModel InitYarnLengthControlMaxDeviationPerRowDescriptionVm(SectionViewModelBase sectionViewModel)
         {
-            YarnLengthControlMaxDeviationPerRowDescription = new RegionizedConfigurationItemViewModel<string>(ConfigurationProperties.YarnLengthControlMaxDeviationPerRowDescription)
+            YarnLengthControlMaxDeviationPerRowDescription = new RegionizedConfigurationItemViewModel<string>(ConfigurationProperties.YlcMdrD)
             {
                 GetRegionInfo = (regionKey) => new RegionItemInfo<string>
                 {
                     RegionKey = regionKey,
                     IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-                    ConfigurationProperty = ConfigurationProperties.YarnLengthControlMaxDeviationPerRowDescription,
+                    ConfigurationProperty = ConfigurationProperties.YlcMdrD,
                     RegionValue = GetConfig(regionKey).YarnLengthControlMaxDeviationPerRowDescription,
                 },
                 GetValue = () => GetSinglePatternCurrentConfig().YarnLengthControlMaxDeviationPerRowDescription,
@@ -228,13 +228,13 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
         /// </summary>
         public IRegionizedConfigurationItemViewModel InitYarnLengthControlCorrectionOriginalVm(SectionViewModelBase sectionViewModel)
         {
-            YarnLengthControlCorrectionOriginal = new RegionizedConfigurationItemViewModel<short>(ConfigurationProperties.YarnLengthControlCorrectionOriginal)
+            YarnLengthControlCorrectionOriginal = new RegionizedConfigurationItemViewModel<short>(ConfigurationProperties.YlcCo)
             {
                 GetRegionInfo = (regionKey) => new RegionItemInfo<short>
                 {
                     RegionKey = regionKey,
                     IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-                    ConfigurationProperty = ConfigurationProperties.YarnLengthControlCorrectionOriginal,
+                    ConfigurationProperty = ConfigurationProperties.YlcCo,
                     RegionValue = GetConfig(regionKey).YarnLengthControlCorrectionOriginal,
                 },
                 GetValue = () => GetSinglePatternCurrentConfig().YarnLengthControlCorrectionOriginal,
@@ -266,13 +266,13 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
         /// </summary>
         public IRegionizedConfigurationItemViewModel InitYarnLengthControlCorrectionOriginalDescriptionVm(SectionViewModelBase sectionViewModel)
         {
-            YarnLengthControlCorrectionOriginalDescription = new RegionizedConfigurationItemViewModel<string>(ConfigurationProperties.YarnLengthControlCorrectionOriginalDescription)
+            YarnLengthControlCorrectionOriginalDescription = new RegionizedConfigurationItemViewModel<string>(ConfigurationProperties.YlcCoD)
             {
                 GetRegionInfo = (regionKey) => new RegionItemInfo<string>
                 {
                     RegionKey = regionKey,
                     IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-                    ConfigurationProperty = ConfigurationProperties.YarnLengthControlCorrectionOriginalDescription,
+                    ConfigurationProperty = ConfigurationProperties.YlcCoD,
                     RegionValue = GetConfig(regionKey).YarnLengthControlCorrectionOriginalDescription,
                 },
                 GetValue = () => GetSinglePatternCurrentConfig().YarnLengthControlCorrectionOriginalDescription,
@@ -304,13 +304,13 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
         /// </summary>
         public IRegionizedConfigurationItemViewModel InitYarnLengthControlMinDistanceOriginalVm(SectionViewModelBase sectionViewModel)
         {
-            YarnLengthControlMinDistanceOriginal = new RegionizedConfigurationItemViewModel<short>(ConfigurationProperties.YarnLengthControlMinDistanceOriginal)
+            YarnLengthControlMinDistanceOriginal = new RegionizedConfigurationItemViewModel<short>(ConfigurationProperties.YlcMdo)
             {
                 GetRegionInfo = (regionKey) => new RegionItemInfo<short>
                 {
                     RegionKey = regionKey,
                     IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-                    ConfigurationProperty = ConfigurationProperties.YarnLengthControlMinDistanceOriginal,
+                    ConfigurationProperty = ConfigurationProperties.YlcMdo,
                     RegionValue = GetConfig(regionKey).YarnLengthControlMinDistanceOriginal,
                 },
                 GetValue = () => GetSinglePatternCurrentConfig().YarnLengthControlMinDistanceOriginal,
@@ -343,13 +343,13 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
         /// </summary>
         public IRegionizedConfigurationItemViewModel InitYarnLengthControlMinDistanceOriginalChangedNeedlesVm(SectionViewModelBase sectionViewModel)
         {
-            YarnLengthControlMinDistanceOriginalChangedNeedles = new RegionizedConfigurationItemViewModel<short>(ConfigurationProperties.YarnLengthControlMinDistanceOriginalChangedNeedles)
+            YarnLengthControlMinDistanceOriginalChangedNeedles = new RegionizedConfigurationItemViewModel<short>(ConfigurationProperties.YlcMdoN)
             {
                 GetRegionInfo = (regionKey) => new RegionItemInfo<short>
                 {
                     RegionKey = regionKey,
                     IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-                    ConfigurationProperty = ConfigurationProperties.YarnLengthControlMinDistanceOriginalChangedNeedles,
+                    ConfigurationProperty = ConfigurationProperties.YlcMdoN,
                     RegionValue = GetConfig(regionKey).YarnLengthControlMinDistanceOriginalChangedNeedles,
                 },
                 GetValue = () => GetSinglePatternCurrentConfig().YarnLengthControlMinDistanceOriginalChangedNeedles,
@@ -381,13 +381,13 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
         /// </summary>
         public IRegionizedConfigurationItemViewModel InitYarnLengthControlMinDistanceOriginalDescriptionVm(SectionViewModelBase sectionViewModel)
         {
-            YarnLengthControlMinDistanceOriginalDescription = new RegionizedConfigurationItemViewModel<string>(ConfigurationProperties.YarnLengthControlMinDistanceOriginalDescription)
+            YarnLengthControlMinDistanceOriginalDescription = new RegionizedConfigurationItemViewModel<string>(ConfigurationProperties.YlcMdoD)
             {
                 GetRegionInfo = (regionKey) => new RegionItemInfo<string>
                 {
                     RegionKey = regionKey,
                     IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-                    ConfigurationProperty = ConfigurationProperties.YarnLengthControlMinDistanceOriginalDescription,
+                    ConfigurationProperty = ConfigurationProperties.YlcMdoD,
                     RegionValue = GetConfig(regionKey).YarnLengthControlMinDistanceOriginalDescription,
                 },
                 GetValue = () => GetSinglePatternCurrentConfig().YarnLengthControlMinDistanceOriginalDescription,
@@ -465,13 +465,13 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
         /// </summary>
         public IRegionizedConfigurationItemViewModel InitCanPickUpOneNeedleVm(SectionViewModelBase sectionViewModel)
         {
-            CanPickUpOneNeedle = new RegionizedConfigurationItemViewModel<bool>(ConfigurationProperties.CanPickUpOneNeedle)
+            CanPickUpOneNeedle = new RegionizedConfigurationItemViewModel<bool>(ConfigurationProperties.AllowOneNeedlePickUp)
             {
                 GetRegionInfo = (regionKey) => new RegionItemInfo<bool>
                 {
                     RegionKey = regionKey,
                     IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-                    ConfigurationProperty = ConfigurationProperties.CanPickUpOneNeedle,
+                    ConfigurationProperty = ConfigurationProperties.AllowOneNeedlePickUp,
                     RegionValue = GetConfig(regionKey).CanPickUpOneNeedle,
                 },
                 GetValue = () => GetSinglePatternCurrentConfig().CanPickUpOneNeedle,

@@ -325,13 +325,13 @@ public partial class RegionizedConfigurations : ICleanup
     public IRegionizedConfigurationItemViewModel InitDoOptimizeYdVm(SectionViewModelBase? sectionViewModel)
     {
         DoOptimizeYd =
-            new RegionizedConfigurationItemViewModel<bool>(ConfigurationProperties.DoOptimizeYd)
+            new RegionizedConfigurationItemViewModel<bool>(ConfigurationProperties.YdOptimized)
             {
                 GetRegionInfo = regionKey => new RegionItemInfo<bool>
                 {
                     RegionKey = regionKey,
                     IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-                    ConfigurationProperty = ConfigurationProperties.DoOptimizeYd,
+                    ConfigurationProperty = ConfigurationProperties.YdOptimized,
                     RegionValue = GetConfig(regionKey).DoOptimizeYd,
                 },
                 GetValue = () => GetSinglePatternCurrentConfig().DoOptimizeYd,
@@ -376,7 +376,7 @@ public partial class RegionizedConfigurations : ICleanup
                             // stays. ToArray takes the key list before any RemoveNode call, so the
                             // removals never run while this query is still being enumerated.
                             regionizedInfoOfConfigurations
-                                .Where(p => !p.Value[ConfigurationProperties.DoOptimizeYd])
+                                .Where(p => !p.Value[ConfigurationProperties.YdOptimized])
                                 .Select(p => p.Key)
                                 .ToArray()
                                 .ForEach(itm =>

@@ -464,7 +464,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
         /// </summary>
         public IRegionizedConfigurationItemViewModel InitIsClampingDisableAfterKnitInVm(SectionViewModelBase sectionViewModel)
         {
-            IsClampingDisableAfterKnitIn = new RegionizedConfigurationItemViewModel<bool>(ConfigurationProperties.IsClampingDisableAfterKnitIn)
+            IsClampingDisableAfterKnitIn = new RegionizedConfigurationItemViewModel<bool>(ConfigurationProperties.ClampingDisableAfterKnitIn)
             {
                 GetRegionInfo = (regionKey) =>
                 {
@@ -472,7 +472,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                     {
                         RegionKey = regionKey,
                         IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-                        ConfigurationProperty = ConfigurationProperties.IsClampingDisableAfterKnitIn,
+                        ConfigurationProperty = ConfigurationProperties.ClampingDisableAfterKnitIn,
                         RegionValue = GetConfig(regionKey).IsClampingDisableAfterKnitIn
                     };
                 },
@@ -510,7 +510,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
         /// </summary>
         public RegionizedConfigurationItemViewModel<bool> InitUseCombFromSintralPrintVm(SectionViewModelBase sectionViewModel)
         {
-            UseCombFromSintralPrint = new RegionizedConfigurationItemViewModel<bool>(ConfigurationProperties.UseCombFromSintralPrint)
+            UseCombFromSintralPrint = new RegionizedConfigurationItemViewModel<bool>(ConfigurationProperties.CombBySintralPrint)
             {
                 GetRegionInfo = (regionKey) =>
                 {
@@ -518,7 +518,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                     {
                         RegionKey = regionKey,
                         IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-                        ConfigurationProperty = ConfigurationProperties.UseCombFromSintralPrint,
+                        ConfigurationProperty = ConfigurationProperties.CombBySintralPrint,
                         RegionValue = GetConfig(regionKey).UseCombFromSintralPrint
                     };
                 },
@@ -606,7 +606,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
         /// </summary>
         public IRegionizedConfigurationItemViewModel InitCanReducedCombHooksVm(SectionViewModelBase sectionViewModel)
         {
-            CanReducedCombHooks = new RegionizedConfigurationItemViewModel<bool>(ConfigurationProperties.CanReducedCombHooks)
+            CanReducedCombHooks = new RegionizedConfigurationItemViewModel<bool>(ConfigurationProperties.ReducedCombHooks)
             {
                 GetRegionInfo = (regionKey) =>
                 {
@@ -614,7 +614,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                     {
                         RegionKey = regionKey,
                         IsActiveRegion = regionKey.Key == singlePatternKey.Key,
-                        ConfigurationProperty = ConfigurationProperties.CanReducedCombHooks,
+                        ConfigurationProperty = ConfigurationProperties.ReducedCombHooks,
                         RegionValue = GetConfig(regionKey).CanReducedCombHooks
                     };
                 },

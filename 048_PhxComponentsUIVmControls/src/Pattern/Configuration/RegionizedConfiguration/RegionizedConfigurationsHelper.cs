@@ -66,10 +66,10 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
         {
             switch (configurationProperties)
             {
-                case ConfigurationProperties.DoS0YOnMcStart:
+                case ConfigurationProperties.S0YOnMcStart:
                     DoS0YOnMcStart.Reload();
                     break;
-                case ConfigurationProperties.DoS0YBeforeMcStop:
+                case ConfigurationProperties.S0YBeforeMcStop:
                     DoS0YBeforeMcStop.Reload();
                     break;
                 case ConfigurationProperties.MessageTextMcStop:
@@ -78,10 +78,10 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                 case ConfigurationProperties.FurtherCommands:
                     FurtherCommands.Reload();
                     break;
-                case ConfigurationProperties.DoGroupTransferRows:
+                case ConfigurationProperties.GroupTransferRows:
                     DoGroupTransferRows.Reload();
                     break;
-                case ConfigurationProperties.DoMinimizeSintralByFunction:
+                case ConfigurationProperties.MinimizeSintralByFunction:
                     DoMinimizeSintralByFunction.Reload();
                     break;
                 case ConfigurationProperties.CycleSwitchInSintralSetup2:
@@ -103,7 +103,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                 case ConfigurationProperties.YgForOpenNeckKe:
                     YgForOpenNeckKe.Reload();
                     break;
-                case ConfigurationProperties.UseProtectionRow:
+                case ConfigurationProperties.ProtectionRowsUsed:
                     UseProtectionRow.Reload();
                     break;
                 case ConfigurationProperties.ProtectionRowWithCombKe:
@@ -119,7 +119,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                     ProtectionRow.Reload();
                     break;
                 // Same pairing as above, for the second protection row.
-                case ConfigurationProperties.ProtectionRowColorKey2:
+                case ConfigurationProperties.ProtectionRowColor2Key:
                     ProtectionRowColorKey2.Reload();
                     ProtectionRow2.Reload();
                     break;
@@ -132,13 +132,13 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                 case ConfigurationProperties.KwDistanceSleeveBody:
                     KwDistanceSleeveBody.Reload();
                     break;
-                case ConfigurationProperties.CanReducedCombHooks:
+                case ConfigurationProperties.ReducedCombHooks:
                     CanReducedCombHooks.Reload();
                     break;
                 case ConfigurationProperties.PartClampingAtCastOff:
                     PartClampingAtCastOff.Reload();
                     break;
-                case ConfigurationProperties.IsClampingDisableAfterKnitIn:
+                case ConfigurationProperties.ClampingDisableAfterKnitIn:
                     IsClampingDisableAfterKnitIn.Reload();
                     break;
                 case ConfigurationProperties.IsCombthreadModule:
@@ -182,7 +182,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                     break;
                 // Also reloads CombFromSintralPrint, which is shared with the print key case
                 // above.
-                case ConfigurationProperties.UseCombFromSintralPrint:
+                case ConfigurationProperties.CombBySintralPrint:
                     UseCombFromSintralPrint.Reload();
                     CombFromSintralPrint.Reload();
                     break;
@@ -227,19 +227,19 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                     SeparatePatternAreasInstruction.Reload();
                     break;
 
-                case ConfigurationProperties.NpjP:
+                case ConfigurationProperties.ValueNpjP:
                     NpjP.Reload();
                     break;
-                case ConfigurationProperties.NpjN:
+                case ConfigurationProperties.ValueNpjN:
                     NpjN.Reload();
                     break;
                 case ConfigurationProperties.IsNPJCombineYarnCarriers:
                     IsNPJCombineYarnCarriers.Reload();
                     break;
-                case ConfigurationProperties.IsYcCombineIncludeRowsWithCA:
+                case ConfigurationProperties.YcCombineIncludeRowsWithCA:
                     IsYcCombineIncludeRowsWithCA.Reload();
                     break;
-                case ConfigurationProperties.IsSwitchOffFabriceSensorOnW0:
+                case ConfigurationProperties.SwitchOfFabriceSensorOnW0:
                     IsSwitchOffFabriceSensorOnW0.Reload();
                     break;
                 case ConfigurationProperties.YcCombineInstruction:
@@ -249,7 +249,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                     AdditionalDistanceForYcCorrection.Reload();
                     break;
 
-                case ConfigurationProperties.CanShiftNeedleActionWhileKnitInRacking:
+                case ConfigurationProperties.KnittingInRackingShiftNeedleAction:
                     CanShiftNeedleActionWhileKnitInRacking.Reload();
                     break;
 
@@ -274,59 +274,59 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                     IsLockYarnAreaFixationWeft.Reload();
                     break;
 
-                case ConfigurationProperties.KwOpenMainTakedownAfterNarrowingCount:
+                case ConfigurationProperties.KwOpenMainTakeDownAfterNarrowingCount:
                     KwOpenMainTakeDownAfterNarrowingCount.Reload();
                     break;
-                case ConfigurationProperties.KwOpenMainTakedownMethod:
+                case ConfigurationProperties.KwOpenMainTakeDownMethod:
                     KwOpenMainTakeDownMethod.Reload();
                     break;
-                case ConfigurationProperties.KwOpenMainTakedownWaitingTimeSeconds:
+                case ConfigurationProperties.KwOpenMainTakeDownWaitingTimeSeconds:
                     KwOpenMainTakeDownWaitingTimeSeconds.Reload();
                     break;
 
-                case ConfigurationProperties.IsKwWideningCorrection:
+                case ConfigurationProperties.KwWideningCorrection:
                     IsKwWideningCorrection.Reload();
                     break;
 
-                case ConfigurationProperties.YarnLengthControlWorkingMode:
+                case ConfigurationProperties.YlcWm:
                     YarnLengthControlWorkingMode.Reload();
                     break;
-                case ConfigurationProperties.YarnLengthControlWorkingModeDescription:
+                case ConfigurationProperties.YlcWmD:
                     YarnLengthControlWorkingModeDescription.Reload();
                     break;
-                case ConfigurationProperties.YarnLengthControlCorrectionAllWheels:
+                case ConfigurationProperties.YlcCw:
                     YarnLengthControlCorrectionAllWheels.Reload();
                     break;
-                case ConfigurationProperties.YarnLengthControlCorrectionAllWheelsDescription:
+                case ConfigurationProperties.YlcCwD:
                     YarnLengthControlCorrectionAllWheelsDescription.Reload();
                     break;
-                case ConfigurationProperties.YarnLengthControlMaxDeviationPerRow:
+                case ConfigurationProperties.YlcMdr:
                     YarnLengthControlMaxDeviationPerRow.Reload();
                     break;
-                case ConfigurationProperties.YarnLengthControlMaxDeviationPerRowDescription:
+                case ConfigurationProperties.YlcMdrD:
                     YarnLengthControlMaxDeviationPerRowDescription.Reload();
                     break;
-                case ConfigurationProperties.YarnLengthControlCorrectionOriginal:
+                case ConfigurationProperties.YlcCo:
                     YarnLengthControlCorrectionOriginal.Reload();
                     break;
-                case ConfigurationProperties.YarnLengthControlCorrectionOriginalDescription:
+                case ConfigurationProperties.YlcCoD:
                     YarnLengthControlCorrectionOriginalDescription.Reload();
                     break;
-                case ConfigurationProperties.YarnLengthControlMinDistanceOriginal:
+                case ConfigurationProperties.YlcMdo:
                     YarnLengthControlMinDistanceOriginal.Reload();
                     break;
-                case ConfigurationProperties.YarnLengthControlMinDistanceOriginalChangedNeedles:
+                case ConfigurationProperties.YlcMdoN:
                     YarnLengthControlMinDistanceOriginalChangedNeedles.Reload();
                     break;
-                case ConfigurationProperties.YarnLengthControlMinDistanceOriginalDescription:
+                case ConfigurationProperties.YlcMdoD:
                     YarnLengthControlMinDistanceOriginalDescription.Reload();
                     break;
 
-                case ConfigurationProperties.Ydf:
+                case ConfigurationProperties.YDF:
                     Ydf.Reload();
                     break;
 
-                case ConfigurationProperties.DoEqualizeRackingOnStroke:
+                case ConfigurationProperties.EqualizeRackingOnStroke:
                     DoEqualizeRackingOnStroke.Reload();
                     break;
                 case ConfigurationProperties.UseMiddleRacking:
@@ -335,14 +335,14 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                 case ConfigurationProperties.EqualizeRackingOnStrokeInSingleBedKnitting:
                     EqualizeRackingOnStrokeInSingleBedKnitting.Reload();
                     break;
-                case ConfigurationProperties.DoOptimizeStrokeOnTechRun:
+                case ConfigurationProperties.OptimizeStrokeOnTechRun:
                     DoOptimizeStrokeOnTechRun.Reload();
                     break;
-                case ConfigurationProperties.DoOptimizeStrokeOnSecondTechRun:
+                case ConfigurationProperties.OptimizeStrokeOnSecondTechRun:
                     DoOptimizeStrokeOnSecondTechRun.Reload();
                     break;
 
-                case ConfigurationProperties.DoOptimizeYd:
+                case ConfigurationProperties.YdOptimized:
                     DoOptimizeYd.Reload();
                     break;
                 case ConfigurationProperties.YdDistanceFirstYc:
@@ -360,7 +360,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                     FloatBindingDistance.Reload();
                     break;
 
-                case ConfigurationProperties.CanPickUpOneNeedle:
+                case ConfigurationProperties.AllowOneNeedlePickUp:
                     CanPickUpOneNeedle.Reload();
                     break;
 
@@ -389,7 +389,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                     MultiFabricPiecesDistanceMode.Reload();
                     break;
 
-                case ConfigurationProperties.CuttedModuleFadeoutKind:
+                case ConfigurationProperties.CuttedModuleFadeout:
                     CuttedModuleFadeoutKind.Reload();
                     break;
                 case ConfigurationProperties.FillingCuttedModuleFadeout:
@@ -476,7 +476,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
 
             // Only DoOptimizeYd has a side effect outside the configuration: its additional Yd
             // table entries may need removing.
-            if (configProperty == ConfigurationProperties.DoOptimizeYd)
+            if (configProperty == ConfigurationProperties.YdOptimized)
                 UpdateYdOptimizedFlag(configurationData, singlePatternKey);
         }
 
@@ -505,7 +505,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                 // For the collection-wide case, only patterns that do not override DoOptimizeYd
                 // are collected. They inherit the now-disabled value, so their nodes are removed.
                 // Patterns with their own override keep their nodes.
-                var keys = regionizedInfoOfConfigurations.Where(p => !p.Value[ConfigurationProperties.DoOptimizeYd]).Select(p => p.Key).ToArray();
+                var keys = regionizedInfoOfConfigurations.Where(p => !p.Value[ConfigurationProperties.YdOptimized]).Select(p => p.Key).ToArray();
                 // The AdditionalYD item is looked up again for each key. If there are no matching
                 // keys, nothing is removed.
                 keys.ForEach(itm => vm.Items.FirstOrDefault(itm2 => itm2.ItemType == TableItemYdiType.AdditionalYD)?.RemoveNode(itm));

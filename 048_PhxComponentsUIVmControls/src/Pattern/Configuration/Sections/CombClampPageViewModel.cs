@@ -654,7 +654,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
                 case ConfigurationProperties.UseComb:
                     this.UpdateCombData(true);
                     break;
-                case ConfigurationProperties.IsClampingDisableAfterKnitIn:
+                case ConfigurationProperties.ClampingDisableAfterKnitIn:
                     // The flag is armed here because the change came from the configuration, not
                     // from a KE selector.
                     validateKnitInKeForClampDisableAfterKnitIn = true;
@@ -701,7 +701,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
                     this.OnClampingAtCastOffChanged();
                     break;
 
-                case ConfigurationProperties.CanReducedCombHooks:
+                case ConfigurationProperties.ReducedCombHooks:
                     OnPropertyChanged(() => CanReducedCombHooks);
                     break;
             }
@@ -870,7 +870,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
         {
             switch (e.Argument)
             {
-                case ConfigurationProperties.KnitInBeforeStart:
+                case ConfigurationProperties.KnitInBeforeStartByKind:
                     OnPropertyChanged(() => this.KnitInSelectionVisible);
                     break;
             }
@@ -1128,8 +1128,8 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
 
                     // The reset runs whether or not a key was set, so every single pattern
                     // inherits the comb thread functions again from the parent.
-                    singlePatternVm.Configuration.ResetToParent(ConfigurationProperties.SintralFunctionCombThreadKey);
-                    singlePatternVm.Configuration.ResetToParent(ConfigurationProperties.SintralFunctionCombThread2PieceKey);
+                    singlePatternVm.Configuration.ResetToParent(ConfigurationProperties.SintralFunctionCombTheadKey);
+                    singlePatternVm.Configuration.ResetToParent(ConfigurationProperties.SintralFunctionCombThead2PieceKey);
                 }
             }
             else

@@ -880,7 +880,7 @@ public class KnittingAreaPageViewModel : SectionViewModelBase, IEventAggregatorC
                 this.ProtectionRow2ColorSelectionViewModel.SelectedKey = this.ConfigurationData.ProtectionRowColor2Key;
                 this.OnPropertyChanged(() => this.ProtectionRowColor2KeyVm);
                 break;
-            case ConfigurationProperties.Sen1StartAtNeedle:
+            case ConfigurationProperties.Sen1StartAtNeedleIndex:
                 // Only a notification is needed, because Sen1StartAtNeedle reads straight from
                 // ConfigurationData.
                 this.OnPropertyChanged(() => this.Sen1StartAtNeedle);

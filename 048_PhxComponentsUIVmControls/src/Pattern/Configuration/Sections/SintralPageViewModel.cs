@@ -474,7 +474,7 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
         {
             // Only the stitch length unit affects this page directly; other changes arrive through
             // the handlers below.
-            if (eventArgs.SecondArgument == ConfigurationProperties.IsStitchLengthInMM)
+            if (eventArgs.SecondArgument == ConfigurationProperties.StitchLengthInMM)
             {
                 this.UpdateIsStitchLengthInMm();
             }
