@@ -147,13 +147,6 @@ namespace Phx.Components.ViewModelFactory.Base
         /// </summary>
         public static ControlDataKind ToControlDataKind(this RasterImageControlDataKind rasterImageControlDataKind)
         {
-            // The selection kinds and None are raster-image-only values with no control data
-            // counterpart, so they map to 0 instead of being cast.
-            if (rasterImageControlDataKind == RasterImageControlDataKind.SelectionFilterNew ||
-                rasterImageControlDataKind == RasterImageControlDataKind.SelectionNew ||
-                rasterImageControlDataKind == RasterImageControlDataKind.None)
-                return 0;
-
             // This is a plain numeric cast, so it depends on both enums using the same underlying
             // value for every shared member. Changing a value in one enum and not the other
             // silently maps to the wrong kind.
@@ -172,7 +165,7 @@ namespace Phx.Components.ViewModelFactory.Base
             {
                 case TableKind.CarriageSpeed:
                     return ControlDataKind.CarriageSpeed;
-                case TableKind.Cycles:
+                case TableKind.Cycle:
                     return ControlDataKind.Cycles;
                 case TableKind.RackingCorrection:
                     return ControlDataKind.RackingCorrection;
@@ -182,15 +175,13 @@ namespace Phx.Components.ViewModelFactory.Base
                     return ControlDataKind.TakeDownAuxiliary;
                 case TableKind.TakeDownMain:
                     return ControlDataKind.TakeDownMain;
-                // The table name and the control data name differ for these pairs. YcInterVenienz
-                // maps to Yci, and YarnCarrierSelectionY maps to Ypi.
-                case TableKind.YcInterVenienz:
+                case TableKind.Yci:
                     return ControlDataKind.Yci;
                 case TableKind.Ydi:
                     return ControlDataKind.Ydi;
-                case TableKind.YarnCarrierSelectionY:
+                case TableKind.Ypi:
                     return ControlDataKind.Ypi;
-                case TableKind.SintralFunction:
+                case TableKind.RowSintralFunctionCall:
                     return ControlDataKind.SintralFunction;
                 case TableKind.SintralPrint:
                     return ControlDataKind.SintralPrint;
@@ -305,7 +296,7 @@ namespace Phx.Components.ViewModelFactory.Base
                 case ControlDataKind.CarriageSpeed:
                     return TableKind.CarriageSpeed;
                 case ControlDataKind.Cycles:
-                    return TableKind.Cycles;
+                    return TableKind.Cycle;
                 case ControlDataKind.RackingCorrection:
                     return TableKind.RackingCorrection;
                 case ControlDataKind.TakeDownAuxiliary:
@@ -313,13 +304,13 @@ namespace Phx.Components.ViewModelFactory.Base
                 case ControlDataKind.TakeDownMain:
                     return TableKind.TakeDownMain;
                 case ControlDataKind.Yci:
-                    return TableKind.YcInterVenienz;
+                    return TableKind.Yci;
                 case ControlDataKind.Ydi:
                     return TableKind.Ydi;
                 case ControlDataKind.Ypi:
-                    return TableKind.YarnCarrierSelectionY;
+                    return TableKind.Ypi;
                 case ControlDataKind.SintralFunction:
-                    return TableKind.SintralFunction;
+                    return TableKind.RowSintralFunctionCall;
                 case ControlDataKind.SintralPrint:
                     return TableKind.SintralPrint;
                 case ControlDataKind.RowRangeMarks:
