@@ -11,7 +11,7 @@ namespace Phx.Components.Data
   /// </summary>
   [Singleton]
   [Guid("C66971FB-4FD0-43E3-BF88-3C98797161DE")]
-  public interface IInterProcessData
+  public partial interface IInterProcessData
   {
     string GetSuppressiblePhxMessageBoxSuppressedMessageBoxesV2();
     void SetSuppressiblePhxMessageBoxSuppressedMessageBoxesV2(string value);

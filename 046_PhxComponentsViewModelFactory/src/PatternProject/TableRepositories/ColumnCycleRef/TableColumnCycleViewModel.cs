@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.UI.BasicControls.Validation;
+using ValidationHelper = Phx.Components.ViewModelFactory.Base.ValidationHelper;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table;
 

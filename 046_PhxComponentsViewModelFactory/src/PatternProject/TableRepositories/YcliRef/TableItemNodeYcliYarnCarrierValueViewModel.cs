@@ -3,6 +3,7 @@ using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Validation;
+using ValidationHelper = Phx.Components.ViewModelFactory.Base.ValidationHelper;
 using Phx.Components.UI.BasicControls.Validation.Rules;
 using Phx.Components.ViewModelFactory.Base;
 

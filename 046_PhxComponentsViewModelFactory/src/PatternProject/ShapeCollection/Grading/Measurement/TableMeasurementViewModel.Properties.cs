@@ -5,6 +5,7 @@ using System.Linq;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.Validation;
+using ValidationHelper = Phx.Components.ViewModelFactory.Base.ValidationHelper;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;

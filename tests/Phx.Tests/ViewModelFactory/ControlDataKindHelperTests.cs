@@ -1,0 +1,48 @@
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.Tables;
+using Phx.Components.Native;
+using Phx.Components.ViewModelFactory.Base;
+using Xunit;
+
+namespace Phx.Tests.ViewModelFactory
+{
+  public class ControlDataKindHelperTests
+  {
+    /// <summary>
+    /// The control data repositories find the table behind a control data kind and back; the
+    /// yarn carrier kinds and the row sintral functions keep their table, presser foot correction
+    /// maps one way only, kinds without a table give 0.
+    /// </summary>
+    [Theory]
+    [InlineData(ControlDataKind.Cycles, TableKind.Cycle)]
+    [InlineData(ControlDataKind.Yci, TableKind.Yci)]
+    [InlineData(ControlDataKind.Ypi, TableKind.Ypi)]
+    [InlineData(ControlDataKind.SintralFunction, TableKind.RowSintralFunctionCall)]
+    [InlineData(ControlDataKind.RowRangeMarks, TableKind.RowRangeMark)]
+    public void TableKindsRoundTrip(ControlDataKind kind, TableKind table)
+    {
+      Assert.Equal(table, kind.ToTableKind());
+      Assert.Equal(kind, table.ToControlDataKind());
+    }
+
+    [Fact]
+    public void KindsWithoutTableMapToZero()
+    {
+      Assert.Equal((TableKind)0, ControlDataKind.Stroke.ToTableKind());
+      Assert.Equal((TableKind)0, ControlDataKind.PresserFootCorrection.ToTableKind());
+      Assert.Equal(ControlDataKind.PresserFootCorrection, TableKind.PresserFootCorrection.ToControlDataKind());
+      Assert.Equal((ControlDataKind)0, TableKind.Color.ToControlDataKind());
+    }
+
+    [Fact]
+    public void RasterKindsMapByValueAndGroup()
+    {
+      Assert.Equal(ControlDataKind.Ycli, RasterImageControlDataKind.Ycli.ToControlDataKind());
+      Assert.Equal((ControlDataKind)0, ((RasterImageControlDataKind?)null).ToControlDataKind());
+      Assert.Equal(ControlDataGroupKind.YarnCarrier, ControlDataKindHelper.GetControlDataGroupKindOfControlDataKind(RasterImageControlDataKind.Ypi));
+      Assert.Equal(ControlDataGroupKind.NumericRow, ControlDataKindHelper.GetControlDataGroupKindOfControlDataKind(RasterImageControlDataKind.RowId));
+      Assert.False(ControlDataKindHelper.IsControlDataTypeSelectable(RasterImageControlDataKind.StrokeNumber));
+      Assert.True(ControlDataKindHelper.IsControlDataTypeSelectable(null));
+    }
+  }
+}
