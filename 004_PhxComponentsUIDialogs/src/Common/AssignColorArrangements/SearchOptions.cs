@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Threading;
 using Phx.Components.UI.Dialogs.Shape.SingleSintral;
-using static Phx.Components.UI.Dialogs.Common.AssignColorArrangements.AssignColorArrangementsDialogVM;
-using TextboxWatermarkHelper = Phx.Components.UI.Dialogs.Common.AssignColorArrangements.TextboxWatermarkHelper;
 
 namespace Phx.Components.UI.Dialogs.Common.AssignColorArrangements
 {

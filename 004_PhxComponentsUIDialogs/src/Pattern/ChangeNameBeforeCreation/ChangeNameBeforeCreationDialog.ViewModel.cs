@@ -3,33 +3,21 @@ namespace Phx.Components.UI.Dialogs.Pattern.ChangeNameBeforeCreation
     using System.Collections.Generic;
     using System.Windows;
     using Business;
-    using ApplicationService.Services.ApplicationEvents;
     using BasicControls.ActionCommands;
     using BasicControls.BaseClasses;
     using BasicControls.Enums;
     using BasicControls.Helpers;
-    using BasicControls.ProgressReporter;
     using BasicControls.Validation;
     using BasicControls.Validation.Rules;
     using Common;
-    using Common.Enums;
-    using Common.ProgressReporter;
     using Data;
-    using Data.DataCheck;
     using Data.Enums;
-    using Data.FileManagement;
-    using Data.FileManagement.Helpers;
-    using Data.Machine;
     using Data.PatternData.PatternProject;
-    using Data.Version;
     using Framework;
-    using Hardware.Qbrics;
     using Infrastructure;
     using Infrastructure.Extensions;
     using Infrastructure.Interfaces;
     using UI;
-    using UI.Controls.Validation;
-    using ViewModelFactory.Machine;
 
     public class ChangeNameBeforeCreationDialogViewModel : DialogViewModelBase
     {

@@ -14,7 +14,6 @@ using Phx.Components.UI.BasicControls.Extensions;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection;
 using Phx.Extensions;
-using Screen = Phx.Components.UI.BasicControls.Helpers.Screen;
 
 namespace Phx.Components.UI.Dialogs.Pattern.DesignToPattern
 {

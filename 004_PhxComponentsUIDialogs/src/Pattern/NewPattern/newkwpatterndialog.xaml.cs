@@ -9,7 +9,6 @@ using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.UI.BasicControls.Extensions;
 using Size = System.Windows.Size;
 using Phx.Components.UI.BasicControls.Helpers;
-using SelectionChangedEventArgs = GongSolutions.Wpf.DragDrop.SelectionChangedEventArgs;
 using Phx.Components.UI.BasicControls.BaseClasses;
 
 namespace Phx.Components.UI.Dialogs.Pattern.NewPattern

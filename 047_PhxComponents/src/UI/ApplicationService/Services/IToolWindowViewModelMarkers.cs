@@ -199,3 +199,122 @@ public interface IToolWindowYarnMeasureWheelViewModel : IToolWindowViewModel
 public interface IToolWindowYarnToColorAssignmentViewModel : IToolWindowViewModel
 {
 }
+
+/// <summary>
+/// Tool window of the colour table.
+/// </summary>
+public interface IToolWindowColorViewModel : IToolWindowViewModel
+{
+}
+
+/// <summary>
+/// Tool window of the colour combinations.
+/// </summary>
+public interface IToolWindowColorCombinationViewModel : IToolWindowViewModel
+{
+}
+
+/// <summary>
+/// Tool window of the colour parameter table.
+/// </summary>
+public interface IToolWindowColorParameterViewModel : IToolWindowViewModel
+{
+}
+
+/// <summary>
+/// Tool window of the comment of the active document.
+/// </summary>
+public interface IToolWindowCommentViewModel : IToolWindowViewModel
+{
+}
+
+/// <summary>
+/// Tool window of the debugging tree.
+/// </summary>
+public interface IToolWindowDebuggingViewModel : IToolWindowViewModel
+{
+}
+
+/// <summary>
+/// Tool window of the output messages.
+/// </summary>
+public interface IToolWindowOutputMessagesViewModel : IToolWindowViewModel
+{
+}
+
+/// <summary>
+/// Tool window of the presser foot correction table.
+/// </summary>
+public interface IToolWindowPresserFootCorrectionViewModel : IToolWindowViewModel
+{
+}
+
+/// <summary>
+/// Tool window of the racking correction table.
+/// </summary>
+public interface IToolWindowRackingCorrectionViewModel : IToolWindowViewModel
+{
+}
+
+/// <summary>
+/// Tool window of the shape configuration of knitted-to-shape patterns.
+/// </summary>
+public interface IToolWindowShapeKwConfigurationViewModel : IToolWindowViewModel
+{
+}
+
+/// <summary>
+/// Tool window of the stitch length group table.
+/// </summary>
+public interface IToolWindowStitchLengthGroupViewModel : IToolWindowViewModel
+{
+}
+
+/// <summary>
+/// Tool window of the yarn carriers.
+/// </summary>
+public interface IToolWindowYarnCarrierViewModel : IToolWindowViewModel
+{
+}
+
+/// <summary>
+/// Tool window of the yarn carrier configuration.
+/// </summary>
+public interface IToolWindowYarnCarrierConfigurationViewModel : IToolWindowViewModel
+{
+}
+
+/// <summary>
+/// Tool window of the Yc table.
+/// </summary>
+public interface IToolWindowYcViewModel : IToolWindowViewModel
+{
+}
+
+/// <summary>
+/// Tool window of the Yci table.
+/// </summary>
+public interface IToolWindowYciViewModel : IToolWindowViewModel
+{
+}
+
+/// <summary>
+/// Tool window of the YcWidth table.
+/// </summary>
+public interface IToolWindowYcWidthViewModel : IToolWindowViewModel
+{
+}
+
+/// <summary>
+/// Tool window of the Ydi table.
+/// </summary>
+public interface IToolWindowYdiViewModel : IToolWindowViewModel
+{
+}
+
+/// <summary>
+/// Tool window of the Ypi table.
+/// </summary>
+public interface IToolWindowYpiViewModel : IToolWindowViewModel
+{
+}

@@ -16,7 +16,6 @@ using Phx.Components.Infrastructure.ShapeDataSerializer;
 using Phx.Components.UI.BasicControls.AttachedProperty;
 using Phx.Components.UI.BasicControls.Controls.Common.Layout.Helpers;
 using Phx.Components.UI.BasicControls.Extensions;
-using Phx.Components.UI.Controls.Commands;
 using Phx.Components.UI.GksViews.Common.Controls.DrawingTools.Helpers;
 using Phx.Components.UI.GksViews.Common.Controls.ShapeViewLayoutPanels;
 using Phx.Components.UI.GksViews.Common.Controls.ShapeViewLayoutPanels.FabricPieceHeader;
@@ -24,7 +23,6 @@ using Phx.Components.UI.GksViews.Common.Controls.ShapeViewLayoutPanels.SingleSha
 using Phx.Components.UI.GksViews.Common.Controls.ShapeViewLayoutPanels.SingleShapeOutlineParts.SingleShapeMarkLines;
 using Phx.Components.UI.GksViews.Common.Controls.ShapeViewLayoutPanels.SingleShapeOutlineParts.SingleShapeParts;
 using Phx.Components.UI.GksViews.Common.Controls.ShapeViewLayoutPanels.SingleShapeSideMarkings;
-using Phx.Components.UI.GksViews.Common.Data;
 using Phx.Components.UI.GksViews.Common.Helpers;
 using Phx.Components.UI.GksViews.Common.ViewModels;
 using Phx.Components.UI.GksViews.Common.ViewModels.FabricPiece;

@@ -6,7 +6,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Helper;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;

@@ -5,7 +5,6 @@ using System.Xml.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.UI.BasicControls.Enums;
-using Phx.Components.UI.MainWindow.ViewModel.Dialog;
 using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 
 namespace Phx.Components.UI.MainWindow.Helper

@@ -2,8 +2,6 @@ using ActiproSoftware.Windows;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using Phx.Components.Business;
 using Phx.Components.Data;
-using Phx.Components.Data.IO.Deserialization;
-using Phx.Components.Data.IO.Serialization;
 using static Phx.Components.Data.PatternData.FileReport;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.KnittingElements.MCJacquard;
@@ -42,7 +40,6 @@ using Phx.Components.ViewModelFactory.PatternProject.KnittingArrangeElementColle
 using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection;
 using Phx.Components.ViewModelFactory.PatternProject.PatternElementCollection;
 using static Phx.Components.ViewModelFactory.ViewModel;
-using Phx.DesignView.Service.MainWindow.DesignView;
 using Phx.Extensions;
 using Phx.Logging;
 using Phx.PatternMode.Service.MainWindow.PatternMode;

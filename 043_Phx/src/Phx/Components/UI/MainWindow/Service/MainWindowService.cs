@@ -25,7 +25,6 @@ namespace Phx.Components.UI.MainWindow.Service
     using Phx.Components.Data.PatternData.Shape;
     using Phx.Components.Data.PatternData.State;
     using Phx.Components.Data.PatternData.Tables;
-    using Phx.Components.Data.Process;
     using Phx.Components.Infrastructure;
     using Phx.Components.UI.ApplicationService;
     using Phx.Components.UI.BasicControls.Contracts;
@@ -45,7 +44,6 @@ namespace Phx.Components.UI.MainWindow.Service
     using Phx.Components.UI.MainWindow.ViewModel.MainWindow;
     using Phx.Translation;
 
-    using static Phx.Components.Data.PatternData.UtilityLibrary.PatternDataHelper;
 
     #endregion using
 

@@ -8,7 +8,6 @@ using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.UsageListData;
-using Phx.Components.RasterViews.Controls.Expander.PartlyExpander.ViewModel;
 using Phx.Components.UI;
 using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.ApplicationService.Services;

@@ -1,5 +1,4 @@
 using Phx.Components.Business.Appearance;
-using Phx.Components.Business.PatternProject.ShapeCollection;
 using Phx.Components.Infrastructure.Selectable;
 using Phx.Components.UI.GksViews.Common.Extensions;
 using Phx.Components.UI.GksViews.Common.FrameworkElements;

@@ -14,7 +14,6 @@ using Phx.Components.UI.GksViews.Common.ViewModels;
 using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 using Phx.Components.UI.Shortcut.Controls;
 using Phx.Components.UI.Shortcut.ShortcutMenus.ToolTips;
-using Phx.Components.Version.Version.PublicApi.ChangeSet;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Grading.DimensionCorrection;
 using Phx.Components.ViewModelFactory.Base.Grading.Styling;

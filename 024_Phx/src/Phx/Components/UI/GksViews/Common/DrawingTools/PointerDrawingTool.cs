@@ -3,7 +3,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
 using JetBrains.Annotations;
-using Phx.Application;
 using Phx.Components.Business;
 using Phx.Components.Business.SelectionService;
 using Phx.Components.Data;

@@ -16,7 +16,6 @@ using Phx.Components.Business;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.GksViews.Common.Helpers;
 using Phx.Components.Data.PatternData.DependencyObject;
-using Phx.Components.Data.PatternData.Shape.Size;
 using Phx.Extensions.Collections.Specialized;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 using Phx.Components.UI.BasicControls;

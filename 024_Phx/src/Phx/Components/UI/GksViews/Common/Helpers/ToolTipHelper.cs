@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows.Media;
-using Phx.Block.DataProvider;
-using Phx.Block.Geometry;
 using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.Language;
@@ -26,7 +24,6 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.S
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeElementType;
 using Phx.Locale.Interfaces;
-using Phx.Properties;
 using Phx.Translation;
 
 namespace Phx.Components.UI.GksViews.Common.Helpers

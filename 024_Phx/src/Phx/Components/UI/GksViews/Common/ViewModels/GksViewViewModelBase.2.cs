@@ -1,6 +1,4 @@
 using Phx.Algorithms;
-using Phx.Classic.System;
-using Phx.Classic.System.IO;
 using Phx.Common;
 using Phx.Components;
 using Phx.Components.Classic.GksText.EditorInfoString;
@@ -30,8 +28,6 @@ using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.AbstractShapePiece;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
-using Phx.Contracts.Components.InteractionDeviceWatcherAndControlKeys;
-using Phx.Control.UserMessenger;
 using Phx.Extensions;
 using System;
 using System.Collections;

@@ -5,14 +5,12 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels
     using Phx.Components.Business;
     using Phx.Components.Business.Grading;
     using Phx.Components.Data;
-    using Phx.Components.Options;
     using Phx.Components.UI.ApplicationService;
     using Phx.Components.UI.BasicControls;
     using Phx.Components.UI.BasicControls.ActionCommands;
     using Phx.Components.UI.BasicControls.Extensions;
     using Phx.Components.UI.BasicControls.Helpers;
     using Phx.Components.UI.BasicControls.IO.FileDialogs;
-    using Phx.Components.UI.GksViews.Common.ViewModels.Extensions;
     using Phx.Components.UI.GksViews.Common.ViewModels.FabricPiece;
     using Phx.Components.UI.GksViews.Common.ViewModels.ReferenceImage;
     using Phx.Components.ViewModelFactory;

@@ -1,6 +1,5 @@
 using System.Windows;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.BasicControls.HotkeyConfiguration.Dialog;
 using Phx.Components.UI.BasicControls.Infrastructure;
 using Phx.Components.UI.YcView.ViewModels;
 

@@ -26,7 +26,6 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow
     using System.Windows;
     using System.Windows.Input;
 
-    using MouseButtons = Phx.Components.ViewModelFactory.Base.MouseButtons;
 
     public class DocumentWindowYcViewViewModel : DocumentWindowViewModelBase, IDocumentWindowStateDataViewModelBase, IDocumentWindowLayoutStorageProvider
     {

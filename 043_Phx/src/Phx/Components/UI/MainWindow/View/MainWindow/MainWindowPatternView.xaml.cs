@@ -1,6 +1,5 @@
 using ActiproSoftware.Windows.Controls.Docking;
 using Phx.Components.Data;
-using Phx.Components.Extensions.WpfSystemExtension;
 using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.Extensions;
 using Phx.Components.UI.BasicControls.Helpers;

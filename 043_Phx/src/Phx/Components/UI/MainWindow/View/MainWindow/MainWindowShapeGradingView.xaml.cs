@@ -1,5 +1,4 @@
 using Phx.Components.Data;
-using Phx.Components.Extensions.WpfSystemExtension;
 using Phx.Components.UI.BasicControls.Extensions;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.MainWindow.ViewModel.MainWindow;

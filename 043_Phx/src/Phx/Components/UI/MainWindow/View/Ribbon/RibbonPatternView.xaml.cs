@@ -1,9 +1,5 @@
-using BaseUtils;
 using Phx.ApplicationModel.ComponentModel.EventBus;
 using Phx.Components.UI.MainWindow.Class;
-using Phx.Components.UI.MainWindow.MenuItem;
-using Phx.Components.UI.MainWindow.MenuItem.Arg;
-using Phx.Components.UI.MainWindow.Tab.View.Bases;
 using Dalranix.CPS.Adapters.Plugin;
 using Dalranix.CPS.Adapters.Plugin.Manager;
 using Dalranix.CPS.Class;

@@ -5,7 +5,6 @@ using Phx.Components.UI.GksViews.Views;
 using Phx.Components.UI.IconAndImages.Resources;
 using Phx.Components.UI.IconAndImages.Resources.ApplicationIcons;
 using Phx.Components.UI.MainWindow.ViewModel.MainWindow;
-using Phx.Components.UI.Resources;
 using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Shape;
 using System.Windows.Input;

@@ -1,7 +1,6 @@
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.IconAndImages.Resources.ApplicationIcons;
 using Phx.Components.UI.MainWindow.ViewModel.MainWindow;
-using Phx.Components.UI.Resources;
 using Phx.Components.UI.YcDebugView.ViewModels;
 using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 

@@ -28,16 +28,6 @@ using static Phx.Components.UI.Printing;
 using Phx.Components.UI.VmControls.Common.Tables.Base;
 using Phx.Components.UI.VmControls.Common.Tables.SintralPrint;
 using Phx.Components.UI.VmControls.OTI.DocumentWindow.KnittingSequence;
-using Phx.Components.UI.VmControls.PatternProjectData.DocumentWindow.DesignView.DocumentWindow;
-using Phx.Components.UI.VmControls.PatternProjectData.DocumentWindow.KnittingSequence;
-using Phx.Components.UI.VmControls.PatternProjectData.DocumentWindow.LoopStitchConstructionWindow;
-using Phx.Components.UI.VmControls.PatternProjectData.DocumentWindow.SimulationView;
-using Phx.Components.UI.VmControls.PatternProjectData.TableRepositorie.Ref.FeederInstructionsRef;
-using Phx.Components.UI.VmControls.PatternProjectData.TableRepositorie.Ref.MainTables.TrickPatternRepRef;
-using Phx.Components.UI.VmControls.PatternProjectData.TableRepositorie.Ref.StitchLengthGroupRepRef;
-using Phx.Components.UI.VmControls.PatternProjectData.TableRepositorie.Ref.StitchLengthSecondRepRef;
-using Phx.Components.UI.VmControls.PatternProjectData.ToolWindow.CurveEditor;
-using Phx.Components.UI.VmControls.PatternProjectData.Tools.PatternProjectExplorer;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
 using Phx.Components.ViewModelFactory.Option;
 using Phx.Components.ViewModelFactory.PatternProject;
@@ -59,13 +49,6 @@ using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YdiMainRe
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YdiRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YdiUnitStartRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YpiRef;
-using Phx.Components.ViewModelFactory.PatternProject.Views.Base;
-using Phx.Components.ViewModelFactory.PatternProject.Views.KnittingSequenceView;
-using Phx.Components.ViewModelFactory.PatternProject.Views.LoopStitchConstructionView;
-using Phx.Components.ViewModelFactory.PatternProject.Views.SetupEditorView;
-using Phx.Components.ViewModelFactory.PatternProject.Views.SimulationView;
-using Phx.Controls.Dialogs.Print;
-using Prism.Commands;
 
 
 namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow

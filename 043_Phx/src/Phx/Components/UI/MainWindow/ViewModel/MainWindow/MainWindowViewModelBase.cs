@@ -36,7 +36,6 @@ using Phx.Components.ViewModelFactory.Simulate;
 using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Context;
 using Phx.Translation;
-using Phx.Components.Data.PatternData.Columns.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.MainWindow.ViewModel.ToolWindow.Measurement;
 using Phx.Components.UI.MainWindow.ViewModel.ToolWindow.OutputMessages;
@@ -44,8 +43,6 @@ using Phx.Components.UI.MainWindow.ViewModel.ToolWindow.SetupEditor;
 using Phx.Components.UI.MainWindow.ViewModel.ToolWindow.StitchLength;
 using Phx.Components.UI.MainWindow.ViewModel.ToolWindow.Variables;
 using Phx.Components.UI.VmControls.Common.Tables.StitchCreationDataCopyList;
-using ITableItemRefImage = Phx.Components.Data.PatternData.Tables.ITableItemRefImage;
-using TableItemRef = Phx.Components.ViewModelFactory.Base.Table.TableItem.TableItemRef;
 
 namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
 {

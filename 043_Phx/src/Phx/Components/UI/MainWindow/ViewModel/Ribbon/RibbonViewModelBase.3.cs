@@ -48,7 +48,6 @@ using Phx.Components.ViewModelFactory.Drawing.DrawingArea;
 using Phx.Components.ViewModelFactory.Drawing.DrawingOptionItem;
 using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 using Phx.Components.ViewModelFactory.Option.SymbolViewToolTip;
-using Phx.Drawing.EngineeringTools;
 using Phx.Framework;
 using Phx.Framework.Colorline;
 

@@ -32,8 +32,6 @@ using Phx.Components.UI.MainWindow.ViewModel.Ribbon.BackstageTabs;
 using Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls;
 using Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls.DrawingOptions;
 using Phx.Components.UI.MainWindow.ViewModel.ToolWindow;
-using Phx.Components.UI.MainWindow.Windows.ToolWindows;
-using Phx.Components.UI.MainWindow.Windows.ToolWindows.PatternElementOptions.FormMark;
 using Phx.Components.UI.VmControls.Common.GlobalDeleteDefault;
 using Phx.Components.ViewModelFactory;
 using Phx.Components.ViewModelFactory.Option;
@@ -61,8 +59,6 @@ using Phx.Components.ViewModelFactory.PatternProject.WorkspaceManager;
 using Phx.Components.ViewModelFactory.PatternProject.WorkspaceManager.Ribbon.EdgingCollection;
 using Phx.Components.ViewModelFactory.PatternProject.WorkspaceManager.Ribbon.NeedleBedCollection;
 using Phx.Components.ViewModelFactory.PatternProject.WorkspaceManager.Ribbon.SelectionCollection;
-using Phx.Components.ViewModelFactory.Settings;
-using Phx.Components.ViewModelFactory.Settings.Summary;
 using Phx.Extensions;
 using ActiproSoftware.Shared.DragDrop;
 

@@ -5,9 +5,7 @@ using Microsoft.Win32;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.UI.ApplicationService.Services;
-using Phx.Components.UI.MainWindow.ApplicationService;
 using Phx.Components.UI.VmControls.Common.SetupEditor;
-using Phx.Components.ViewModelFactory.Base.ViewModel;
 using Phx.Components.ViewModelFactory.PatternData;
 using Dalranix.Cps.VmControls.ApplicationService;
 

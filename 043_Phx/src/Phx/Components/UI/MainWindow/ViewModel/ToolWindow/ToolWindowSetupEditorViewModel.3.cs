@@ -16,7 +16,6 @@ using Phx.Components.UI.VmControls.Common.Tables.Base;
 using Phx.Components.UI.VmControls.Common.Tables.CarriageSpeed;
 using Phx.Components.UI.VmControls.Common.Tables.ColumnCycles;
 using Phx.Components.UI.VmControls.Common.Tables.Reposition;
-using Phx.Components.UI.VmControls.Dialog;
 using Phx.Components.UI.VmControls.YkDesigner.LibraryImportWizard;
 using Phx.Components.UI.VmControls.YkDesigner.MainPreview.Main;
 using Phx.Components.UX.Dialog;

@@ -1,9 +1,7 @@
 using Phx.Components.Business;
-using Phx.Components.Business.Shape.ShapeSize;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.GksViews.Common.ViewModels.SingleShape;
-using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts.Dimensions.Helpers;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
 using System.Collections.Generic;
 

@@ -33,9 +33,7 @@ using Phx.Logging;
 using Phx.Mappings.Data.FormatConverterBoundary;
 using Phx.Mappings.DataTableMapping;
 using Phx.PerfMon;
-using Phx.Shape.Geometry;
 using Phx.Workers;
-using Phx.Shape.Layout;
 
 namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShape
 {

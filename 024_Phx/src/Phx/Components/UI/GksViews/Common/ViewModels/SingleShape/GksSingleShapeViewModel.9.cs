@@ -11,8 +11,6 @@ using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.GksViews.Common.Actions.ShapeMarkActions;
 using Phx.Components.UI.GksViews.Common.Actions.ShapeMarkActions.LineDependentPart;
 using Phx.Components.UI.GksViews.Common.Actions.ShapeMarkActions.OriginMarkPart;
-using Phx.Components.UI.GksViews.Common.Commands.RibbonCommands.ActionRibbons.ShapeMarkRibbons;
-using Phx.Components.UI.GksViews.Common.Commands.RibbonCommands.ActionRibbons.ShapeMarkRibbons.OriginShapeMarkRibbons;
 using Phx.Components.UI.GksViews.Common.Definition.GeometryArrowHeadItems;
 using Phx.Components.UI.GksViews.Common.Interfaces;
 using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;

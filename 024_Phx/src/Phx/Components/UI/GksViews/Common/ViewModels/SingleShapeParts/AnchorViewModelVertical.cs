@@ -1,9 +1,6 @@
 using Phx.Components.UI.GksViews.Common.Interfaces;
 using Phx.Components.UI.GksViews.Common.ViewModels.FabricPiece;
-using Phx.Components.UI.GksViews.Common.ViewModels.ShapeCollection;
 using Phx.Components.UI.GksViews.Common.ViewModels.SingleShape;
-using Phx.Components.UI.GksViews.Common.Views;
-using Phx.Components.UI.GksViews.Common.Views.SingleShapePartControls;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Anchors;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading;
 using Phx.Extensions.UI;

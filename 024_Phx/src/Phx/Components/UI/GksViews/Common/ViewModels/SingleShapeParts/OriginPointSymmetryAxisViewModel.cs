@@ -3,9 +3,6 @@ using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.GksViews.Common.Helpers;
 using Phx.Components.UI.GksViews.Common.ViewModels.SingleShape;
 using Phx.Components.ViewModelFactory.PatternProject.SingleShapeEntities;
-using Phx.Shape.Contracts;
-using Phx.Shape.Diagnostics;
-using Phx.Shapes.Base.ViewModels.ShapeElement;
 
 namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 

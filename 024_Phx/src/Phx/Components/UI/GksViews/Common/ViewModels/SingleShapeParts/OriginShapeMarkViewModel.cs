@@ -6,14 +6,7 @@ using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.GksViews.Common.ViewModels.SingleShape;
 using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts.ShapeElements;
 using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts.ShapeElementTemplates;
-using Phx.Components.UI.GksViews.Gks.Resources;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;
-using Phx.Shape.Contracts;
-using Phx.Shape.Contracts.Drawing;
-using Phx.Shape.Contracts.ModificationObserver;
-using Phx.Shape.Diagnostics;
-using Phx.Shapes.Base.ViewModels;
-using Phx.Utility.ComponentModel;
 
 namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 

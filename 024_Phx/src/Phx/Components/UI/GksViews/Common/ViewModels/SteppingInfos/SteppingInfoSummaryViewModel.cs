@@ -9,7 +9,6 @@ using Business;
 using Data.PatternData;
 using Data.PatternData.Shape;
 using Data.PatternData.Tables;
-using Extensions.UI;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeLine;
 using SingleShape;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement;

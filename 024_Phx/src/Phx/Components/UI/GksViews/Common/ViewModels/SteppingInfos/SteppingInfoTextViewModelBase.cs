@@ -2,7 +2,6 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SteppingInfos;
 
 using System.Windows;
 
-using Notifications;
 using SingleShape;
 
 /// <summary>

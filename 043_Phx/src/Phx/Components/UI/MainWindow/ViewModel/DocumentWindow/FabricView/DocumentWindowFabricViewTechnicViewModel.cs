@@ -15,10 +15,8 @@ using Phx.Components.Data.Watch;
 using Phx.Components.Data;
 using Phx.Components.Infrastructure;
 using Phx.Components.Security;
-using Phx.Components.UI.ApplicationService.Dialog;
 using Phx.Components.UI.ApplicationService.Scripting;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.BasicControls.Colors;
 using Phx.Components.UI.BasicControls.Commands;
 using Phx.Components.UI.BasicControls.Contracts;
 using Phx.Components.UI.BasicControls.Threading;
@@ -47,7 +45,6 @@ using Phx.Components.UI.MainWindow.ViewModel.ToolWindow;
 using Phx.Components.UI.MainWindow.ViewModel.ToolWindowSelector;
 using Phx.Components.UI.MainWindow.ViewModel.TsCodeEditor;
 using Phx.Components.UI.MainWindow.ViewModel.Workaround;
-using Phx.Components.UI.Tools;
 using Phx.Components.UI.VmControls;
 using Phx.Components.UI.VmControls.Base;
 using Phx.Components.UI.VmControls.MemoryAccessObserver;
@@ -71,8 +68,6 @@ using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Grading;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.SizeRun;
 using System.Linq.Expressions;
 using System.Windows.Controls;
-using TranslationMemory.Business;
-using VmControls.Shape.PatternPieces;
 
 namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.FabricView
 {

@@ -17,10 +17,8 @@ using Phx.Components.Data.Watch;
 using Phx.Components.Data;
 using Phx.Components.Infrastructure;
 using Phx.Components.Security;
-using Phx.Components.UI.ApplicationService.Dialog;
 using Phx.Components.UI.ApplicationService.Scripting;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.BasicControls.Colors;
 using Phx.Components.UI.BasicControls.Commands;
 using Phx.Components.UI.BasicControls.Contracts;
 using Phx.Components.UI.BasicControls.Converters;
@@ -51,7 +49,6 @@ using Phx.Components.UI.MainWindow.ViewModel.ToolWindow;
 using Phx.Components.UI.MainWindow.ViewModel.ToolWindowSelector;
 using Phx.Components.UI.MainWindow.ViewModel.TsCodeEditor;
 using Phx.Components.UI.MainWindow.ViewModel.Workaround;
-using Phx.Components.UI.Tools;
 using Phx.Components.UI.VmControls;
 using Phx.Components.UI.VmControls.Base;
 using Phx.Components.UI.VmControls.MemoryAccessObserver;
@@ -79,14 +76,9 @@ using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Data;
-using Phx.Components.Data.PatternData.Geometry;
 using Phx.Components.UI.GksViews.GksShape.Views.SingleShape;
 using Phx.Components.UI.GksViews.Views.LineShapeView;
 using Phx.Components.UI.VmControls.Fabric;
-using TranslationMemory.Business;
-using VmControls.ComponentCommands;
-using VmControls.Shape.PatternPieces;
 
 namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.FabricView
 {

@@ -16,11 +16,9 @@ using Phx.Components.Data;
 using Phx.Components.Infrastructure;
 using Phx.Components.Security;
 using Phx.Components.UI;
-using Phx.Components.UI.ApplicationService.Dialog;
 using Phx.Components.UI.ApplicationService.Scripting;
 using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.BasicControls.Colors;
 using Phx.Components.UI.BasicControls.Commands;
 using Phx.Components.UI.BasicControls.Contracts;
 using Phx.Components.UI.BasicControls.Threading;
@@ -49,7 +47,6 @@ using Phx.Components.UI.MainWindow.ViewModel.RulerWindow;
 using Phx.Components.UI.MainWindow.ViewModel.ToolWindow;
 using Phx.Components.UI.MainWindow.ViewModel.ToolWindowSelector;
 using Phx.Components.UI.MainWindow.ViewModel.TsCodeEditor;
-using Phx.Components.UI.Tools;
 using Phx.Components.UI.VmControls;
 using Phx.Components.UI.VmControls.Base;
 using Phx.Components.UI.VmControls.MemoryAccessObserver;
@@ -72,9 +69,6 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.S
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Grading;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.SizeRun;
 using Phx.Extensions;
-using TranslationMemory.Business;
-using VmControls.Command;
-using VmControls.Shape.PatternPieces;
 
 namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.FabricView2
 {

@@ -8,7 +8,6 @@ using Phx.Components.UI.MainWindow.Commands;
 using Phx.Components.UI.MainWindow.MenuRibbon.RibbonView;
 using Phx.Components.UI.MainWindow.ViewModel.MainWindow;
 using Phx.Components.UI.SidePane;
-using Phx.Components.UI.System;
 using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Fabric;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;

@@ -7,7 +7,6 @@ using Phx.Components.UI.MainWindow.MenuRibbon.RibbonView;
 using Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.FabricView2;
 using Phx.Components.UI.MainWindow.ViewModel.MainWindow;
 using Phx.Components.UI.MainWindow.ViewModel.Pane;
-using Phx.Components.UI.System;
 using Phx.Components.ViewModelFactory.Option.OpenViewParameter.FabricView2;
 
 namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.FabricView2

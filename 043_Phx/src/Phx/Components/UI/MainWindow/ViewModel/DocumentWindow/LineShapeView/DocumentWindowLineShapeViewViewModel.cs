@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Windows;
 using ActiproSoftware.Windows.Controls.Docking.Serialization;
-using Data;
 using Phx.Components.Business;
 using Phx.Components.Business.Base;
 using Phx.Components.Data;
@@ -17,7 +16,6 @@ using Phx.Components.Data.Watch;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI;
 using Phx.Components.UI.ApplicationService;
-using Phx.Components.UI.ApplicationService.Dialog;
 using Phx.Components.UI.BasicControls.Extensions;
 using Phx.Components.UI.GksViews.Common.ViewModels;
 using Phx.Components.UI.GksViews.Doc.DocShape;
@@ -43,7 +41,6 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
 using Phx.Extensions;
-using TranslationMemory.Business;
 
 namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.LineShapeView
 {

@@ -1,7 +1,5 @@
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.Knitting;
-using Phx.Components.Data.PatternData.State.Knitting.Repository;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.MainWindow.ViewModel.MainWindow;
 using Phx.Components.ViewModelFactory.Base;

@@ -13,7 +13,6 @@ using Phx.Components.UI.RasterViews.ViewModels.ToolWindow;
 using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;
 using Phx.Components.ViewModelFactory.Option.OpenViewService.Helper;
-using Phx.Drawing.Shapes.Editing;
 using Phx.Extensions;
 using Phx.Logging;
 

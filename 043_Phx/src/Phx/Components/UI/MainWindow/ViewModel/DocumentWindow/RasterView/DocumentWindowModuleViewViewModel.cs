@@ -20,7 +20,6 @@ using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;
 using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 using static Phx.Components.ViewModelFactory.ViewModel;
-using Phx.Constants;
 namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
 {
     /// <summary>

@@ -37,7 +37,6 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading.Kni
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormBorderColorRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormMarksRef;
 using Phx.Extensions;
-using Phx.Resources;
 using Phx.Translation;
 using System;
 using System.Collections.Generic;

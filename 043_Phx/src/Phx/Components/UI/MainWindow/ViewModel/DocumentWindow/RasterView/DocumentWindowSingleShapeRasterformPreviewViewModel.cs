@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using JetBrains.Annotations;
 using Phx.Components.Data;
-using Phx.Components.Data.PatternData.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.UI.BasicControls.BaseClasses;

@@ -14,7 +14,6 @@ using Phx.Components.UI.VmControls.Common.SyntaxEditor;
 using Phx.Components.UI.VmControls.Pattern.Comment;
 using Phx.Components.UI.VmControls.Pattern.Configuration;
 using Phx.Components.UI.VmControls.Pattern.ShapeSetting.ShapeConfiguration;
-using Phx.Components.Validation;
 using Phx.Components.ViewModelFactory.PatternProject;
 using System.ComponentModel;
 

@@ -54,10 +54,8 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.DesignPattern
   using Phx.Components.UI.Dialogs.Pattern.ResizePattern;
   using Phx.Components.UI.Dialogs.Shape.ExportShape;
   using Phx.Components.UI.Dialogs.Shape.EditShape;
-  using Phx.Components.UI.IO;
   using Phx.Components.UI.MainWindow.ViewModel.MainWindow.DesignPattern;
   using Phx.Components.UI.MainWindow.ViewModel.ToolWindow;
-  using Phx.Components.UI.ToolWindows.Text;
   using Phx.Components.UI.VmControls.Pattern.PatternManagement;
   using Phx.Components.UI.VmControls.Pattern.PatternProperties;
   using Phx.Components.UI.VmControls.Pattern.SinglePatternGroupManagement;
@@ -67,7 +65,6 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.DesignPattern
   using System.IO;
   using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
   using Phx.Components.UI.MainWindow.ViewModel.Ribbon;
-  using Phx.Helper;
   using Phx.Serializer.Technic.Kit;
   using Phx.Components.UI.Dialogs.Common;
   using Phx.Translation;

@@ -8,9 +8,8 @@ using Microsoft.Win32;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using Phx.Components.Business;
 using Phx.Components.Business.Importers;
-using Phx.Components.Business.Independency;
+using static Phx.Components.Business.Independency;
 using Phx.Components.Business.PatternActions;
-using Phx.Components.Business.Shapes.Manager.Exporter;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Shape;
@@ -24,7 +23,6 @@ using Phx.Components.UI.Model.PatternDataHelper;
 using Phx.Components.UI.VmControls.Shape.Manager;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using Phx.Translation;
-using DialogResult = Phx.Components.UI.BasicControls.Common.DataTransfer.DialogResult;
 using OpenFileDialog = System.Windows.Forms.OpenFileDialog;
 
 namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.LineShape

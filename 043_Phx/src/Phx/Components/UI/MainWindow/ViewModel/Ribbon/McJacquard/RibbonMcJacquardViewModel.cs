@@ -11,7 +11,6 @@ using Phx.Components.Business.Importers;
 using Phx.Components.Data;
 using Phx.Components.Data.Extensions;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.McJacquard;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.Repositories;
 using Phx.Components.Infrastructure;

@@ -11,7 +11,6 @@ using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
-using Phx.Components.IO;
 using Phx.Components.Technic;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.Enums;

@@ -34,7 +34,6 @@ using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.Sin
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YcTrackRef;
 using Phx.Components.ViewModelFactory.StaticRepositories.FancyStitchMode;
-using Phx.Components.YcView.YcViewBusinessLogic;
 using JetBrains.Annotations;
 using System;
 using System.Collections.Generic;

@@ -39,7 +39,6 @@ using Microsoft.WindowsAPICodePack.Dialogs.Controls;
 using Microsoft.WindowsAPICodePack.Shell;
 using ViewModelFactory;
 using ViewModelFactory.PatternProject.RepositoryCollection.Elements;
-using ViewModelFactory.Windows.Threading;
 using Point = System.Windows.Point;
 
 /// <summary>Represents a key element ribbon tab view model type.</summary>

@@ -19,7 +19,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
     using Phx.Components.UI.Dialogs.Pattern.Mirroring;
     using Phx.Components.UI.MainWindow.View.Resources;
     using Phx.Components.ViewModelFactory.Drawing;
-    using Phx.Components.ViewModelFactory.ViewModel;
+    using static Phx.Components.ViewModelFactory.ViewModel;
 
     /// <summary>
     /// Ribbon view model for the drawing tools. It turns ribbon commands into tool selections on

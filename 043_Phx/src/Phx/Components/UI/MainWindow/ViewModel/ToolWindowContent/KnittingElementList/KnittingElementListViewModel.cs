@@ -15,7 +15,6 @@ using Microsoft.WindowsAPICodePack.Dialogs;
 using Phx.Components.Business;
 using Phx.Components.Business.IDrawingAttribute;
 using Phx.Components.Business.Localizing;
-using Phx.Components.Controls.Repository;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;

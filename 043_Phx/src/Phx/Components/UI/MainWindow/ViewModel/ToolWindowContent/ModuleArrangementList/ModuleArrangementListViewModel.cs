@@ -24,12 +24,9 @@ using Phx.Components.ViewModelFactory.RepositoryCollection.Folder;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.BasicControls.ActionCommands;
-using Phx.Components.UI.BasicControls.DataGrid;
 using Phx.Components.UI.BasicControls.Enums;
 using Phx.Components.UI.BasicControls.Extensions;
 using Phx.Components.UI.BasicControls.Helpers;
-using Phx.Components.UI.BasicControls.ViewModel;
-using Phx.Components.UI.BasicControls.ViewModel.ToolUserControl.KeNavigation;
 using Phx.Components.UI.Dialogs.Common.ColorSelection;
 using Phx.Components.UI.Dialogs.Common.UsedInformation;
 using Phx.Components.UI.Dialogs.Common.UsedInformation.Helper;
@@ -55,7 +52,6 @@ using ActiproSoftware.Windows.Controls.Ribbon.Input;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.UI.Dialogs.Common.MultipleRenaming;
 using Phx.Components.UI.Dialogs.KnittingArrangeElement.KnittingArrangeElementProperties;
-using Phx.Components.UI.ViewModel.ToolWindowContent.KnittingElementList;
 
 namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.ModuleArrangementList
 {

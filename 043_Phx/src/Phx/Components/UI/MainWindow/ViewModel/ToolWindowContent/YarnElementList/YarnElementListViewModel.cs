@@ -39,7 +39,6 @@ using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.PatternProject.YarnCollection;
 using Phx.Components.ViewModelFactory.PatternProject.YarnCollection.Common;
 using Phx.Extensions;
-using Phx.Resources;
 using Phx.Translation;
 using Application = System.Windows.Application;
 using Clipboard = System.Windows.Clipboard;

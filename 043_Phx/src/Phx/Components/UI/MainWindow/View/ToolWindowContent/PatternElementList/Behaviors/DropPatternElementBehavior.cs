@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Xaml.Behaviors;
 using Phx.Components.Business;
-using Phx.Components.Enums.PatternProject.DesignCenterOutput;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.PatternElementList;
 using Phx.Extensions;
