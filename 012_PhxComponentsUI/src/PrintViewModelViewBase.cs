@@ -8,6 +8,7 @@ namespace Phx.Components.UI;
 
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
+using Phx.Components.UI;
 
 /// <summary>
 /// The insert and delete commands act on the shared static ActiveOutLinesOrderingPanel, so every

@@ -14,6 +14,7 @@ using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.BasicControls.Validation;
 using Phx.Components.UI.BasicControls.Validation.Rules;
 using Phx.Extensions.UI;
+using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 
 namespace Phx.Components.UI.Dialogs.Shape.NewLineShape
 {

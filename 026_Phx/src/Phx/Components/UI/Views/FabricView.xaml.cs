@@ -23,6 +23,7 @@ using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Contracts;
 using Phx.Components.UI.VmControls.Common.MouseOverStateData;
 using Phx.Components.Infrastructure.Win32Helper;
+using Phx.Components.Business;
 
 namespace Phx.Components.UI.Views
 {

@@ -127,13 +127,7 @@ namespace Phx.Components.UI.MainWindow.Service
             }
         }
 
-        /// <summary>
-        ///     Performs application-defined tasks associated with freeing, releasing, or resetting
-        ///     unmanaged resources.
-        /// </summary>
-        public void Cleanup()
-        {
-        }
+        // Cleanup is declared by the MainWindowService.10.cs piece.
 
         /// <summary>
         ///     Exits the application.

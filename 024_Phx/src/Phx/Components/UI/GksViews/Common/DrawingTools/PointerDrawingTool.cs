@@ -39,6 +39,7 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.S
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
 using Phx.Extensions;
 using Phx.Extensions.UI;
+using Phx.Components.UI.RasterViews.Common.PureImplementations;
 
 namespace Phx.Components.UI.GksViews.Common.DrawingTools
 {

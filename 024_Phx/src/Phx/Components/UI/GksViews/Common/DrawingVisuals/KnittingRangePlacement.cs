@@ -13,6 +13,7 @@ using Phx.Components.ViewModelFactory.Option.ViewOption.Shape;
 using Phx.Extensions;
 using Phx.Extensions.Base;
 using Phx.Extensions.UI;
+using System.Windows;
 
 
 namespace Phx.Components.UI.GksViews.Common.DrawingVisuals;

@@ -6,6 +6,7 @@ using Phx.Components.UI.GksViews.Common.Helpers;
 using Phx.Components.UI.GksViews.Common.Resources;
 using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 using Phx.Extensions.UI;
+using System.Windows;
 
 
 namespace Phx.Components.UI.GksViews.Common.DrawingVisuals;

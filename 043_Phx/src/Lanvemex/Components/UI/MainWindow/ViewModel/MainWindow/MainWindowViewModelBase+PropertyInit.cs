@@ -36,17 +36,8 @@ public abstract partial class MainWindowViewModelBase
 {
     #region Property
 
-    public Phx.Components.ViewModelFactory.PatternProject.IPatternProjectDataViewModel PatternProjectDataViewModel { get; }
-
-    public Phx.Components.ViewModelFactory.Option.IOptionManagementViewModel OptionManagementViewModel { get; }
-
-    public ShapeAttributeSymbolsViewModel ShapeAttributeSymbolsViewModel { get; }
-
-    /// <summary>
-    /// This property has a public setter, unlike the other properties here. It is assigned when the
-    /// output window is initialised.
-    /// </summary>
-    public IToolWindowOutputMessagesViewModel ToolWindowOutputMessagesViewModel { get; set; }
+    // PatternProjectDataViewModel, OptionManagementViewModel, ShapeAttributeSymbolsViewModel and
+    // ToolWindowOutputMessagesViewModel are declared by the other pieces of this class.
 
     #region Toolwindow - Module Arrangement List
 

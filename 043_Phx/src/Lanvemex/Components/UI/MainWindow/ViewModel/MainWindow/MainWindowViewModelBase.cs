@@ -28,6 +28,7 @@ using Phx.Components.ViewModelFactory.PatternProject.PatternElementCollection;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.CarriageSpeedRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.JacquardRef;
+using Phx.Components.PatternEngine.Checking;
 
 namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
     {

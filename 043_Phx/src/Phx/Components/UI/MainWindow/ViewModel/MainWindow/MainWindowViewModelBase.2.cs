@@ -49,6 +49,7 @@ using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YdiMainRe
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YdiRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YdiUnitStartRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YpiRef;
+using Phx.Components.PatternEngine.Checking;
 
 
 namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow

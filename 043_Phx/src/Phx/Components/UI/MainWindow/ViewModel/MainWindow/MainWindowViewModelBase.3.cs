@@ -38,6 +38,7 @@ using ViewModelFactory.PatternProject.PatternElementCollection;
 using ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 using ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 using ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
+using Phx.Components.PatternEngine.Checking;
 
 public abstract partial class MainWindowViewModelBase : ViewModelBase, IToolWindowManagerService, IEventAggregatorConsumer<ActivateHelpMessage>, IHotkeyConfigurationMainWindowViewModel, IHotKeyMouseOverService, IEventAggregatorConsumer<EvidenceMessageOutput>
 {

@@ -23,6 +23,7 @@ using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.PatternElementCollection;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 using Phx.Extensions;
+using Phx.Components.PatternEngine.Checking;
 
 namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
 {

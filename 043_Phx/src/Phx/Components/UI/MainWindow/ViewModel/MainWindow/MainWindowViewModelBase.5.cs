@@ -15,6 +15,7 @@ using Phx.Components.UI.MainWindow.ViewModel.MainWindow.KnittingElement;
 using Phx.Components.UI.MainWindow.ViewModel.MainWindow.PatternElement;
 using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
+using Phx.Components.PatternEngine.Checking;
 
 namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
 {

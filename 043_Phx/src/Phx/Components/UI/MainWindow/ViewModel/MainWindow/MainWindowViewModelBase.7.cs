@@ -68,6 +68,7 @@ using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YpiRef;
 using Phx.Components.ViewModelFactory.PatternProject.YarnCollection;
 using System;
 using System.Linq;
+using Phx.Components.PatternEngine.Checking;
 
 namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
 {

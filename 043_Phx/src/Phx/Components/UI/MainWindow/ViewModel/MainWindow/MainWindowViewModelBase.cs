@@ -43,6 +43,7 @@ using Phx.Components.UI.MainWindow.ViewModel.ToolWindow.SetupEditor;
 using Phx.Components.UI.MainWindow.ViewModel.ToolWindow.StitchLength;
 using Phx.Components.UI.MainWindow.ViewModel.ToolWindow.Variables;
 using Phx.Components.UI.VmControls.Common.Tables.StitchCreationDataCopyList;
+using Phx.Components.PatternEngine.Checking;
 
 namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
 {

@@ -82,16 +82,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon
 
         #region properties
 
-        /// <summary>
-        /// Gets the <see cref="IApplicationService"/>.
-        /// </summary>
-        public IApplicationService ApplicationService { get; }
-
-        /// <summary>
-        /// Gets the view-model of the main window.
-        /// </summary>
-        public MainWindowViewModelBase ParentViewModel { get; }
-
+        // ApplicationService and ParentViewModel are declared by the other pieces of this class.
 
         internal async void OnConsoleProcessCommand(object sender, EventArgs<string> commandParameter)
         {

@@ -33,6 +33,7 @@ using Dalranix.Cps.System.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Phx.Components.ViewModelFactory;
 
 namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShape
 {

@@ -8,6 +8,7 @@ using Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.FabricView2;
 using Phx.Components.UI.MainWindow.ViewModel.MainWindow;
 using Phx.Components.UI.MainWindow.ViewModel.Pane;
 using Phx.Components.ViewModelFactory.Option.OpenViewParameter.FabricView2;
+using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
 
 namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.FabricView2
 {

@@ -41,6 +41,7 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FabricPiece;
 using Phx.Extensions;
+using Phx.Components.Data.PatternData.Shape;
 
 namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.LineShapeView
 {

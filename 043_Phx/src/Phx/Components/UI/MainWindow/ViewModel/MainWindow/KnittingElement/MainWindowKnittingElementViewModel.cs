@@ -1,4 +1,9 @@
 using Phx.Components.UI.MainWindow.ViewModel.ToolWindow;
+using Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView;
+using Phx.Components.ViewModelFactory.Option.FileOption;
+using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection;
+using Phx.Components.UI.MainWindow.ViewModel.Ribbon.KnittingElement;
+using System.Windows.Input;
 
 namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow.KnittingElement;
 

@@ -7,6 +7,7 @@ using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.ViewModelFactory.Drawing;
 using Phx.Components.ViewModelFactory.ViewModel.Factory;
 using System.Linq;
+using Phx.Components.Infrastructure;
 
 namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls.DrawingOptions
 {
