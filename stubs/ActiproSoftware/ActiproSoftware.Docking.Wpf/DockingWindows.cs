@@ -12,6 +12,14 @@ using System.Windows.Media;
 
 namespace ActiproSoftware.Windows.Controls.Docking
 {
+    /// <summary>
+    /// The directions in which a docking window sizes itself to its content; the document windows
+    /// keep one as a property and name no value of it.
+    /// </summary>
+    public enum SizeToContentModes
+    {
+    }
+
     public enum DockingWindowState
     {
         Docked,

@@ -33,6 +33,7 @@ using Dalranix.Cps.Scripting;
 using System;
 using System.Runtime.InteropServices;
 using System.Windows.Input;
+using Cps.Scripting;
 
 namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon
 {

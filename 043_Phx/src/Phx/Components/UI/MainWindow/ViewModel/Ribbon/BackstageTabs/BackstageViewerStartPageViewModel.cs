@@ -9,7 +9,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.BackstageTabs
     /// <summary>
     /// Start page of the backstage, pairing the shared recent lists with the ribbon that owns it.
     /// </summary>
-    [HelpTopic(GenericHelpTopics.RibbonUi.Type.WorkPageStart)]
+    [HelpTopic(HelpTopicId.Control_RibbonBackstageStartpage)]
     public class BackstageViewerStartPageViewModel : BindingBase
     {
         public BackstageViewerRecentViewModel BackstageViewerRecentViewModel { get; }

@@ -13,6 +13,7 @@ using ActiproSoftware.Windows.Controls.Ribbon.Input;
 using JetBrains.Annotations;
 using System.Windows.Media.Imaging;
 using System.Collections.Generic;
+using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
 
 namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingElementList;
 
