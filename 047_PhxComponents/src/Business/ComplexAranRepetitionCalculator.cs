@@ -10,6 +10,7 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Extensions;
+using CartesianRectangle = System.Drawing.Rectangle;
 
 namespace Phx.Components.Business {
 	/// <summary>

@@ -1,6 +1,6 @@
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
-using static Phx.Components.Data.PatternData.Shape;
+using Phx.Components.Data.PatternData.Shape;
 
 namespace Phx.Components.Business
 {

@@ -117,7 +117,7 @@ public interface IGlobalStatus : IDisposable
     /// The first is the one that has the focus and the second the one that had just had the focus.
     /// </summary>
     /// <value>The current active drawing table view model.</value>
-    ValueTuple<IDrawingNdAreaBaseViewModel, IDrawingNdAreaBaseViewModel> CurrentAndLastActiveDrawingViewModel { get; set; }
+    (IDrawingNdAreaBaseViewModel Current, IDrawingNdAreaBaseViewModel Last) CurrentAndLastActiveDrawingViewModel { get; set; }
 
     /// <summary>
     /// Gets or sets Current design state for search and replace on pattern process.

@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.State;
+using Phx.Components.PatternEngine.Checking;
 
 namespace Phx.Components.Business
 {

@@ -20,3 +20,8 @@ namespace Phx.Components.UI.WorkArea.Patterns.Parameters { }
 namespace Phx.Components.UI.WorkArea.Patterns.ReX.Commands { }
 namespace Phx.Components.UI.WorkArea.Patterns.ReX.Commands.Patterns { }
 namespace Phx.Components.UI.WorkArea.Patterns.ReX.Events { }
+namespace Phx.Components.UI.CommandService { }
+namespace Phx.Components.UI.SelectionStrategyEngine { }
+namespace Phx.Components.UI.GraphicalKnittingStructureRenderer { }
+namespace Phx.Components.UI.AI.Util.MessageBox { }
+namespace Phx.Components.UI.Docking.RailControl { }

@@ -5,6 +5,7 @@ namespace Phx.Components.Business
     using System.Collections.ObjectModel;
     using Phx.Components.Data;
     using Phx.Components.Infrastructure;
+    using Phx.Components.PatternEngine.Checking;
 
     /// <inheritdoc />
     internal class OutputMessageService : IOutputMessageService, IEventAggregatorConsumer<EvidenceMessageOutput>

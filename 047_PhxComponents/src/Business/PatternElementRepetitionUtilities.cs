@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
+using CartesianRectangle = System.Drawing.Rectangle;
 
 namespace Phx.Components.Business;
 class PatternElementRepetitionUtilities

@@ -6,6 +6,7 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Extensions.UI;
 using System.Drawing;
+using CartesianRectangle = System.Drawing.Rectangle;
 
 #nullable enable
 

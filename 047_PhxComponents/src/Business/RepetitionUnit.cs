@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Phx.Components.Data;
 using Phx.Extensions.UI;
+using CartesianRectangle = System.Drawing.Rectangle;
 
 namespace Phx.Components.Business;
 

@@ -13,6 +13,8 @@ using System.Windows.Input;
 namespace Phx.Components.Business.DrawingAttribute
 {
     using Phx.Extensions;
+    // IDrawingAttribute.DrawingAttributeKind: the kinds stand in Phx.Components.Business (DrawingAttributeKind.cs).
+    using IDrawingAttribute = Phx.Components.Business;
 
     /// <summary>
     /// Dictionary of the currently chosen drawing attributes, keyed by kind. Each write removes
