@@ -3,6 +3,6 @@ namespace Phx.Components.Data.PatternData.State;
 /// <summary>
 /// Interface representing a writable copy of the <see cref="INeedleDataColorIndexFront"/>.
 /// </summary>
-public interface INeedleDataColorIndexFrontRw : INeedleDataBaseRw<Key16>
+public interface INeedleDataColorIndexFrontRw : INeedleDataColorIndexRw
 {
 }

@@ -3,6 +3,6 @@ namespace Phx.Components.Data.PatternData.State;
 /// <summary>
 /// Interface representing a writable copy of the <see cref="INeedleDataColorIndexRear"/>.
 /// </summary>
-public interface INeedleDataColorIndexRearRw : INeedleDataBaseRw<Key16>
+public interface INeedleDataColorIndexRearRw : INeedleDataColorIndexRw
 {
 }

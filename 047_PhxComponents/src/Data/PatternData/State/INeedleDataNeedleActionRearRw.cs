@@ -3,6 +3,6 @@ namespace Phx.Components.Data.PatternData.State;
 /// <summary>
 /// Interface representing a writable copy of the <see cref="INeedleDataNeedleActionRear"/>.
 /// </summary>
-public interface INeedleDataNeedleActionRearRw : INeedleDataBaseRw<NeedleActionId>
+public interface INeedleDataNeedleActionRearRw : INeedleDataNeedleActionRw
 {
 }

@@ -3,6 +3,6 @@ namespace Phx.Components.Data.PatternData.State;
 /// <summary>
 /// Interface representing a writable copy of the <see cref="INeedleDataStitchLengthIndexFront"/>.
 /// </summary>
-public interface INeedleDataStitchLengthIndexFrontRw : INeedleDataBaseRw<Key16>
+public interface INeedleDataStitchLengthIndexFrontRw : INeedleDataStitchLengthIndexRw
 {
 }

@@ -3,6 +3,6 @@ namespace Phx.Components.Data.PatternData.State;
 /// <summary>
 /// Interface representing a writable copy of the <see cref="INeedleDataStitchLengthIndexRear"/>.
 /// </summary>
-public interface INeedleDataStitchLengthIndexRearRw : INeedleDataBaseRw<Key16>
+public interface INeedleDataStitchLengthIndexRearRw : INeedleDataStitchLengthIndexRw
 {
 }

@@ -3,6 +3,6 @@ namespace Phx.Components.Data.PatternData.State;
 /// <summary>
 /// Interface representing a writable copy of the <see cref="INeedleDataStitchLengthSecondFront"/>.
 /// </summary>
-public interface INeedleDataStitchLengthSecondFrontRw : INeedleDataBaseRw<StitchLengthSecondKind>
+public interface INeedleDataStitchLengthSecondFrontRw : INeedleDataStitchLengthSecondRw
 {
 }

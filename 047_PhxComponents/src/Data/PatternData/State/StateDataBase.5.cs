@@ -616,60 +616,60 @@ internal abstract partial class StateDataBase : IStateDataBase, IFilter<IRowData
 				{
 					switch (attribNameTmp)
 					{
-						case XmlKind.VERSION:
+						case XmlKind.v:
 							break;
-						case XmlKind.NR_OF_NEEDLES:
+						case XmlKind.w:
 							if (!node.AttribIteratorValue(out numberOfNeedles))
 							{
 								FileReportWriter.AddError(node.Name.LocalName, attribNameTmp, ErrorType.InvalidValue, true);
 								return false;
 							}
 							break;
-						case XmlKind.NR_OF_ROWS:
+						case XmlKind.h:
 							if (!node.AttribIteratorValue(out numberOfRows))
 							{
 								FileReportWriter.AddError(node.Name.LocalName, attribNameTmp, ErrorType.InvalidValue, true);
 								return false;
 							}
 							break;
-						case XmlKind.WATERMARK:
+						case XmlKind.b0:
 							if (!node.AttribIteratorValue(out watermark))
 							{
 								FileReportWriter.AddError(node.Name.LocalName, attribNameTmp, ErrorType.InvalidValue, true);
 								return false;
 							}
 							break;
-						case XmlKind.STITCH_DENSITY_NEEDLES:
+						case XmlKind.b1:
 							if (!node.AttribIteratorValue(out stitchDensityNeedles))
 							{
 								FileReportWriter.AddError(node.Name.LocalName, attribNameTmp, ErrorType.InvalidValue, false);
 							}
 							break;
-						case XmlKind.STITCH_DENSITY_ROWS:
+						case XmlKind.b2:
 							if (!node.AttribIteratorValue(out stitchDensityRows))
 							{
 								FileReportWriter.AddError(node.Name.LocalName, attribNameTmp, ErrorType.InvalidValue, false);
 							}
 							break;
-						case XmlKind.IS_STITCH_DENSITY_IN_INCH:
+						case XmlKind.b3:
 							if (!node.AttribIteratorValue(out isStitchDensityInInch))
 							{
 								FileReportWriter.AddError(node.Name.LocalName, attribNameTmp, ErrorType.InvalidValue, false);
 							}
 							break;
-						case XmlKind.ID:
+						case XmlKind.b5:
 							if (!(node.AttribIteratorValue(out string guidTmp) && Guid.TryParse(guidTmp, out id)))
 							{
 								FileReportWriter.AddError(node.Name.LocalName, attribNameTmp, ErrorType.InvalidValue, false);
 							}
 							break;
-						case XmlKind.MULTI_FABRIC_PIECE_COUNT:
+						case XmlKind.b6:
 							if (!node.AttribIteratorValue(out multiFabricPieceCount))
 							{
 								FileReportWriter.AddError(node.Name.LocalName, attribNameTmp, ErrorType.InvalidValue, false);
 							}
 							break;
-						case XmlKind.CommentsVisible:
+						case XmlKind.b7:
 							if (!node.AttribIteratorValue(out isCommentsVisible))
 							{
 								FileReportWriter.AddError(node.Name.LocalName, attribNameTmp, ErrorType.InvalidValue, false);
@@ -707,7 +707,7 @@ internal abstract partial class StateDataBase : IStateDataBase, IFilter<IRowData
 					{
 						case XmlKind.MetaData:
 							break;
-						case XmlKind.COMMENT:
+						case XmlKind.n1:
 							// 2.1.0.0 Comment in der Rapportdatei einlesen
 							var comment = new CommentData();
 							if (!comment.Load(memberElement))
@@ -717,19 +717,19 @@ internal abstract partial class StateDataBase : IStateDataBase, IFilter<IRowData
 							comment.ParentState = this;
 							comments.Add(comment);
 							break;
-						case XmlKind.MemberDefaultControls:
+						case XmlKind.n2:
 							if (!defaultControlDataOfState.Load(memberElement))
 							{
 								return false;
 							}
 							break;
-						case XmlKind.MemberDefaultNeedle:
+						case XmlKind.n3:
 							if (!defaultNeedleData.Load(memberElement))
 							{
 								return false;
 							}
 							break;
-						case XmlKind.ROW:
+						case XmlKind.n6:
 						{
 							var rowNodes = memberElement.ElementsAsArray();
 							var result = Parallel.For(0, rowNodes.Length,
@@ -749,19 +749,19 @@ internal abstract partial class StateDataBase : IStateDataBase, IFilter<IRowData
 							}
 							break;
 						}
-						case XmlKind.COLUMN:
+						case XmlKind.n5:
 							if (!columns[columnIndex++].Load(memberElement))
 							{
 								return false;
 							}
 							break;
-						case XmlKind.ColorsAndSettingsForRasterViews:
+						case XmlKind.n8:
 							if (!colorsAndSettingsForRasterViews.Load(memberElement))
 							{
 								return false;
 							}
 							break;
-						case XmlKind.EvidenceMessage:
+						case XmlKind.n9:
 							var message = new EvidenceMessageData {StateData = this};
 							if (!message.Load(memberElement))
 							{
