@@ -10,6 +10,7 @@ namespace Phx.Components.Data.PatternData.State
     using System.Diagnostics;
     using System.Linq;
     using System.Xml.Linq;
+    using Phx.Components.Infrastructure;
 
     /// <summary>
     /// Describes the column a lot of data is assigned to and arranged by.

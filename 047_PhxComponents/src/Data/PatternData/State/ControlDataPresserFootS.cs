@@ -22,7 +22,7 @@ namespace Phx.Components.Data.PatternData.State {
       }
 
       public ControlDataPresserFootS(PresserFootS presserFootInstruction)
-            : base(isTransparent : false) {
+            : base(false) {
          this.presserFootInstruction = presserFootInstruction;
       }
 

@@ -21,7 +21,7 @@ namespace Phx.Components.Data.PatternData.State {
       }
 
       public ControlDataRackingAdditionalFrontValue(sbyte value)
-            : base(isTransparent : false) {
+            : base(false) {
          this.value = value;
       }
 

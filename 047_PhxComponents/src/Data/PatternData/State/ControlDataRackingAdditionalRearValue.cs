@@ -20,7 +20,7 @@ namespace Phx.Components.Data.PatternData.State {
       }
 
       public ControlDataRackingAdditionalRearValue(sbyte value)
-            : base(isTransparent : false) {
+            : base(false) {
          // Relation and maximum keep their enum defaults here, because this constructor does not
          // call Reset.
          this.value = value;

@@ -12,6 +12,7 @@ using System.Data;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Windows.Media.Imaging;
+using Phx.Components.Infrastructure;
 
 namespace Phx.Components.Data.PatternData.State
 {

@@ -11,6 +11,7 @@ namespace Phx.Components.Data.PatternData.State
     using Phx.Components.Data.PatternData.PatternProject;
     using Phx.Components.Data.PatternData.Pattern;
     using JetBrains.Annotations;
+    using Phx.Components.Infrastructure;
 
     // Index:
     //   - Constructors + Basic Properties

@@ -6,6 +6,7 @@ using System.Xml.Linq;
 using Phx;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.PatternProject;
+using Phx.Components.Infrastructure;
 
 namespace Phx.Components.Data.PatternData.State;
 

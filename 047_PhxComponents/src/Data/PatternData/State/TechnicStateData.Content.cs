@@ -16,6 +16,7 @@ using Phx.Components.Data.PatternData.Pattern;
 using Phx.Extensions;
 using Application = System.Windows.Application;
 using Task = System.Threading.Tasks.Task;
+using Phx.Components.Infrastructure;
 
 #endregion
 

@@ -37,5 +37,5 @@ public interface ITableItemRefBase : IDataContractRef, IPhxCloneable<ITableItemR
     /// <summary>
     /// withKey false copies the values but keeps the target's key; call CanCopyTo before.
     /// </summary>
-    void CopyTo([NotNull] ITableItemRefBase item, bool withKey);
+    void CopyTo([NotNull] ITableItemRefBase item, bool withKey = false);
 }

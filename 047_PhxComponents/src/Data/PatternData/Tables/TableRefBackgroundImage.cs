@@ -24,13 +24,13 @@ internal class TableRefBackgroundImage : TableRefBase<ITableItemRefBackgroundIma
 
     #region Properties
 
-    IShapeSizeData ITableRefBackgroundImage.ShapeSize => Presenter;
+    IShapeSizeData ITableRefBackgroundImage.ShapeSize => (IShapeSizeData)Presenter;
 
     /// <summary>
     /// Gets the shape Size.
     /// </summary>
     [NotNull]
-    internal ShapeSizeData ShapeSize => Presenter;
+    internal ShapeSizeData ShapeSize => (ShapeSizeData)Presenter;
 
     #endregion // Properties
 

@@ -55,13 +55,13 @@ internal class TableRefColor : TableRefBase<ITableItemRefColor>, ITableRefColor
 
     #region - Properties -
 
-    IPatternProjectData ITableRefColor.PatternProject => Presenter;
+    IPatternProjectData ITableRefColor.PatternProject => (IPatternProjectData)Presenter;
 
     /// <summary>
     /// Gets the pattern project.
     /// </summary>
     [NotNull]
-    internal PatternProjectData PatternProject => Presenter;
+    internal PatternProjectData PatternProject => (PatternProjectData)Presenter;
 
     #endregion // - Properties -
 

@@ -21,13 +21,13 @@ internal class TableRefColorCombination : TableRefBase<ITableItemRefColorCombina
     }
     #endregion // - Constructor -
     #region - Properties -
-    ISinglePatternData ITableRefColorCombination.SinglePattern => Presenter;
+    ISinglePatternData ITableRefColorCombination.SinglePattern => (ISinglePatternData)Presenter;
 
     /// <summary>
     /// Gets the single pattern.
     /// </summary>
     [NotNull]
-    internal SinglePatternData SinglePattern => Presenter;
+    internal SinglePatternData SinglePattern => (SinglePatternData)Presenter;
     #endregion // - Properties -
 
     #region - Methods -

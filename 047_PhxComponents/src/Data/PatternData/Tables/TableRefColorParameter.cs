@@ -23,13 +23,13 @@ internal class TableRefColorParameter : TableRefBase<ITableItemRefColorParameter
     }
     #endregion // - Constructor -
     #region - Properties -
-    IPatternProjectData ITableRefColorParameter.PatternProject => Presenter;
+    IPatternProjectData ITableRefColorParameter.PatternProject => (IPatternProjectData)Presenter;
 
     /// <summary>
     /// Gets the pattern project.
     /// </summary>
     [NotNull]
-    internal PatternProjectData PatternProject => Presenter;
+    internal PatternProjectData PatternProject => (PatternProjectData)Presenter;
     #endregion // - Properties -
 
     #region - Methods -

@@ -24,7 +24,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
 		public override ITableItemRefColorSchema CreateItem()
 		{
-			return new TableItemRefColorSchema();
+			return new TableItemRefColorSchema(null);
 		}
 
 		public override TableKind Kind => TableKind.ColorSchema;
@@ -38,7 +38,7 @@ namespace Phx.Components.Data.PatternData.Tables
 			{
 				lock (items)
 				{
-					if (!items.ContainsKey(key))
+					if (!items.ContainsKey((Key16)key))
 					{
 						return new Key16(key);
 					}

@@ -17,7 +17,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
 		public override ITableItemRefControlDimensioning CreateItem()
 		{
-			return new TableItemRefControlDimensioning();
+			return new TableItemRefControlDimensioning(null);
 		}
 
 		public override TableKind Kind => TableKind.ControlDimensioning;

@@ -17,7 +17,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
 		public override ITableItemRefDimensioning CreateItem()
 		{
-			return new TableItemRefDimensioning();
+			return new TableItemRefDimensioning(null);
 		}
 
 		public override TableKind Kind => TableKind.Dimensioning;

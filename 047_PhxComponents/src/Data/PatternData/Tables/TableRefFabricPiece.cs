@@ -20,7 +20,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
 		public override ITableItemRefFabricPiece CreateItem()
 		{
-			return new TableItemRefFabricPiece();
+			return new TableItemRefFabricPiece(null);
 		}
 
 		public override TableKind Kind => TableKind.FabricPiece;

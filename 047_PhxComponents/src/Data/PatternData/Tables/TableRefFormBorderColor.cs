@@ -31,7 +31,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
 		public override ITableItemRefFormBorderColor CreateItem()
 		{
-			return new TableItemRefFormBorderColor();
+			return new TableItemRefFormBorderColor(null);
 		}
 
 		public override TableKind Kind => TableKind.FormBorderColor;
@@ -137,7 +137,7 @@ namespace Phx.Components.Data.PatternData.Tables
 			// scan runs without a lock.
 			for (ushort key = 1; key < ushort.MaxValue; key++)
 			{
-				if (!items.ContainsKey(key))
+				if (!items.ContainsKey((Key16)key))
 				{
 					return new Key16(key);
 				}

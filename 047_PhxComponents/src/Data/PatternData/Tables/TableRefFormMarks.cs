@@ -29,7 +29,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
 		public override ITableItemRefFormMarks CreateItem()
 		{
-			return new TableItemRefFormMarks();
+			return new TableItemRefFormMarks(null);
 		}
 
 		public override TableKind Kind => TableKind.FormMarks;
@@ -104,7 +104,7 @@ namespace Phx.Components.Data.PatternData.Tables
 			// First free key between 1 and 65534. Throws when none is left.
 			for (ushort key = 1; key < ushort.MaxValue; key++)
 			{
-				if (!items.ContainsKey(key))
+				if (!items.ContainsKey((Key16)key))
 				{
 					return new Key16(key);
 				}

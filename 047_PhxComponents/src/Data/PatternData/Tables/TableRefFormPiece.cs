@@ -30,7 +30,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
 		public override ITableItemRefFormPiece CreateItem()
 		{
-			return new TableItemRefFormPiece();
+			return new TableItemRefFormPiece(null);
 		}
 
 		public override TableKind Kind => TableKind.FormPiece;
@@ -40,7 +40,7 @@ namespace Phx.Components.Data.PatternData.Tables
 			// First free key between 1 and 65534. Throws when none is left.
 			for (ushort key = 1; key < ushort.MaxValue; key++)
 			{
-				if (!this.items.ContainsKey(key))
+				if (!this.items.ContainsKey((Key16)key))
 				{
 					return new Key16(key);
 				}

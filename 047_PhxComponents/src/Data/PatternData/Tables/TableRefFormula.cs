@@ -17,7 +17,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
 		public override ITableItemRefFormula CreateItem()
 		{
-			return new TableItemRefFormula();
+			return new TableItemRefFormula(null);
 		}
 
 		public override TableKind Kind => TableKind.Formula;

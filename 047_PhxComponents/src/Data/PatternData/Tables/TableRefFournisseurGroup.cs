@@ -23,7 +23,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
 		public override ITableItemRefFournisseurGroup CreateItem()
 		{
-			return new TableItemRefFournisseurGroup();
+			return new TableItemRefFournisseurGroup(null);
 		}
 
 		public override TableKind Kind => TableKind.FournisseurGroups;
@@ -33,7 +33,7 @@ namespace Phx.Components.Data.PatternData.Tables
 			// First free key between 1 and 65534. Throws when none is left.
 			for (ushort key = 1; key < ushort.MaxValue; key++)
 			{
-				if (!items.ContainsKey(key))
+				if (!items.ContainsKey((Key16)key))
 				{
 					return new Key16(key);
 				}

@@ -15,7 +15,7 @@ namespace Phx.Components.Data.PatternData.Tables
 	{
 		public TableRefMultiSystemColor([NotNull] PatternProjectData patternProject) : base(patternProject) { }
 
-		public IPatternProjectData PatternProject => Presenter;
+		public IPatternProjectData PatternProject => (IPatternProjectData)Presenter;
 
 		#region Factory
 

@@ -14,7 +14,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
 		public override TableKind Kind => TableKind.NeedleBedDistance;
 
-		public IPatternProjectData PatternProject => Presenter;
+		public IPatternProjectData PatternProject => (IPatternProjectData)Presenter;
 
 		#region Factory
 
@@ -32,7 +32,7 @@ namespace Phx.Components.Data.PatternData.Tables
 		{
 			for (ushort k = 1; k < 65535; k++)
 			{
-				if (this.items.ContainsKey(k) == false)
+				if (this.items.ContainsKey((Key16)k) == false)
 					return new Key16(k);
 			}
 

@@ -41,7 +41,7 @@ namespace Phx.Components.Data.PatternData.Tables
         /// <returns>New instance of the table item</returns>
         public override ITableItemRefSintralPrint CreateItem()
         {
-            return new TableItemRefSintralPrint();
+            return new TableItemRefSintralPrint(null);
         }
 
         /// <summary>
@@ -59,9 +59,9 @@ namespace Phx.Components.Data.PatternData.Tables
             // is excluded by the strict bound.
             for (ushort i = 33001; i < 65535; i++)
             {
-                if (!this.ContainsKey(i))
+                if (!this.ContainsKey((Key16)i))
                 {
-                    return i;
+                    return (Key16)i;
                 }
             }
 

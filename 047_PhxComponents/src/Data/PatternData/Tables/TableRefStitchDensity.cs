@@ -66,7 +66,7 @@ namespace Phx.Components.Data.PatternData.Tables
         /// <returns>New instance of the table item</returns>
         public override ITableItemRefStitchDensity CreateItem()
         {
-            return new TableItemRefStitchDensity();
+            return new TableItemRefStitchDensity(null);
         }
 
         /// <summary>

@@ -133,7 +133,7 @@ namespace Phx.Components.Data.PatternData.Tables
         /// <returns>New instance of the table item</returns>
         public override ITableItemRefTechnicColor CreateItem()
         {
-            return new TableItemRefTechnicColor();
+            return new TableItemRefTechnicColor(null);
         }
 
         /// <summary>

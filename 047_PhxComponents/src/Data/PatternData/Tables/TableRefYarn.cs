@@ -32,7 +32,7 @@ namespace Phx.Components.Data.PatternData.Tables
         /// <returns>New instance of the table item</returns>
         public override ITableItemRefYarn CreateItem()
         {
-            return new TableItemRefYarn();
+            return new TableItemRefYarn(null);
         }
 
         /// <summary>
@@ -50,9 +50,9 @@ namespace Phx.Components.Data.PatternData.Tables
             for (ushort i = 1; i < 65535; i++)
             {
                 // The item dictionary is read without the lock that the save methods take.
-                if (!this.items.ContainsKey(i))
+                if (!this.items.ContainsKey((Key16)i))
                 {
-                    return i;
+                    return (Key16)i;
                 }
             }
 

@@ -38,7 +38,7 @@ namespace Phx.Components.Data.PatternData.Tables
         /// <returns>New instance of the table item</returns>
         public override ITableItemRefYarnFeeding CreateItem()
         {
-            return new TableItemRefYarnFeeding();
+            return new TableItemRefYarnFeeding(null);
         }
 
         /// <summary>
@@ -56,9 +56,9 @@ namespace Phx.Components.Data.PatternData.Tables
             for (ushort mainKey = 1; mainKey < 65535; mainKey++)
             {
                 // The item dictionary is read here without taking the item lock.
-                if (!this.items.ContainsKey(mainKey))
+                if (!this.items.ContainsKey((Key16)mainKey))
                 {
-                    return mainKey;
+                    return (Key16)mainKey;
                 }
             }
 

@@ -43,7 +43,7 @@ namespace Phx.Components.Data.PatternData.Tables
         /// <returns>New instance of the table item</returns>
         public override ITableItemRefYarnToColorAssignment CreateItem()
         {
-            return new TableItemRefYarnToColorAssignment();
+            return new TableItemRefYarnToColorAssignment(null);
         }
 
         /// <summary>

@@ -120,7 +120,7 @@ namespace Phx.Components.Data.PatternData.Tables
         /// <returns>New instance of the table item</returns>
         public override ITableItemRefYc CreateItem()
         {
-            return new TableItemRefYc();
+            return new TableItemRefYc(null);
         }
 
         /// <summary>

@@ -47,7 +47,7 @@ namespace Phx.Components.Data.PatternData.Tables
         /// <returns>New instance of the table item</returns>
         public override ITableItemRefYcTrack CreateItem()
         {
-            return new TableItemRefYcTrack();
+            return new TableItemRefYcTrack(null);
         }
 
         /// <summary>
@@ -64,9 +64,9 @@ namespace Phx.Components.Data.PatternData.Tables
             // Returns the lowest free raw key from 1 to 65534.
             for (ushort mainKey = 1; mainKey < 65535; mainKey++)
             {
-                if (!this.items.ContainsKey(mainKey))
+                if (!this.items.ContainsKey((Key16)mainKey))
                 {
-                    return mainKey;
+                    return (Key16)mainKey;
                 }
             }
 
