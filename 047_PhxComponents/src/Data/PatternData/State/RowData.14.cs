@@ -215,7 +215,7 @@ namespace Phx.Components.Data.PatternData.State
 
                     if (Enum.IsDefined(typeof(ControlDataKind), dummyKind))
                     {
-                        this.SetDirect(dummyKind, defaultDummyControlData);
+                        this.SetDirect(dummyKind, DefaultControlDataWrapper.Default);
                     }
 
                     continue;

@@ -174,20 +174,20 @@ internal class TableItemRefFormula : TableItemRefMeasurementOrFormulaBase, ITabl
                 case TableItemRefFormulaProperties.FormulaExpression:
                     // Undo restores OldValue; any other process type applies NewValue.
                     FormulaExpression = processType == ProcessType.Undo
-                        ? dataTaskRef.AsDataTask<TableItemRefFormulaProperties, string>().OldValue
-                        : dataTaskRef.AsDataTask<TableItemRefFormulaProperties, string>().NewValue;
+                        ? dataTaskRef.CastDataTaskRef<string>().OldValue
+                        : dataTaskRef.CastDataTaskRef<string>().NewValue;
                     break;
 
                 case TableItemRefFormulaProperties.UserFormatFormulaExpression:
                     UserFormatFormulaExpression = processType == ProcessType.Undo
-                        ? dataTaskRef.AsDataTask<TableItemRefFormulaProperties, string>().OldValue
-                        : dataTaskRef.AsDataTask<TableItemRefFormulaProperties, string>().NewValue;
+                        ? dataTaskRef.CastDataTaskRef<string>().OldValue
+                        : dataTaskRef.CastDataTaskRef<string>().NewValue;
                     break;
 
                 case TableItemRefFormulaProperties.UsedMeasurementOrFormula:
                     UsedMeasurementOrFormula = processType == ProcessType.Undo
-                        ? dataTaskRef.AsDataTask<TableItemRefFormulaProperties, UsedMeasurementOrFormulaReference[]?>().OldValue
-                        : dataTaskRef.AsDataTask<TableItemRefFormulaProperties, UsedMeasurementOrFormulaReference[]?>().NewValue;
+                        ? dataTaskRef.CastDataTaskRef<UsedMeasurementOrFormulaReference[]?>().OldValue
+                        : dataTaskRef.CastDataTaskRef<UsedMeasurementOrFormulaReference[]?>().NewValue;
                     break;
 
                 default:

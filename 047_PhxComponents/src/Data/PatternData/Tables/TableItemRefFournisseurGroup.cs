@@ -120,14 +120,14 @@ internal class TableItemRefFournisseurGroup : TableItemRefBase, ITableItemRefFou
                 case TableItemRefFournisseurGroupProperties.Model:
                     // Undo restores OldValue; any other process type applies NewValue.
                     Model = processType == ProcessType.Undo
-                        ? dataTaskRef.AsDataTask<TableItemRefFournisseurGroupProperties, FournisseurModel>().OldValue
-                        : dataTaskRef.AsDataTask<TableItemRefFournisseurGroupProperties, FournisseurModel>().NewValue;
+                        ? dataTaskRef.CastDataTaskRef<FournisseurModel>().OldValue
+                        : dataTaskRef.CastDataTaskRef<FournisseurModel>().NewValue;
                     break;
 
                 case TableItemRefFournisseurGroupProperties.IsUsed:
                     IsUsed = processType == ProcessType.Undo
-                        ? dataTaskRef.AsDataTask<TableItemRefFournisseurGroupProperties, bool>().OldValue
-                        : dataTaskRef.AsDataTask<TableItemRefFournisseurGroupProperties, bool>().NewValue;
+                        ? dataTaskRef.CastDataTaskRef<bool>().OldValue
+                        : dataTaskRef.CastDataTaskRef<bool>().NewValue;
                     break;
 
                 default:

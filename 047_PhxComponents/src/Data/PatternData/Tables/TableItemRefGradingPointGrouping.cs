@@ -131,20 +131,20 @@ internal class TableItemRefGradingPointGrouping : TableItemRefBase, ITableItemRe
                 case TableItemRefGradingPointGroupingProperties.GradingPointKeys:
                     // Undo restores OldValue; any other process type applies NewValue.
                     GradingPointKeys = processType == ProcessType.Undo
-                        ? dataTaskRef.AsDataTask<TableItemRefGradingPointGroupingProperties, Key16[]>().OldValue
-                        : dataTaskRef.AsDataTask<TableItemRefGradingPointGroupingProperties, Key16[]>().NewValue;
+                        ? dataTaskRef.CastDataTaskRef<Key16[]>().OldValue
+                        : dataTaskRef.CastDataTaskRef<Key16[]>().NewValue;
                     break;
 
                 case TableItemRefGradingPointGroupingProperties.IsAbsolutePositionXFixedForMove:
                     IsAbsolutePositionXFixedForMove = processType == ProcessType.Undo
-                        ? dataTaskRef.AsDataTask<TableItemRefGradingPointGroupingProperties, bool>().OldValue
-                        : dataTaskRef.AsDataTask<TableItemRefGradingPointGroupingProperties, bool>().NewValue;
+                        ? dataTaskRef.CastDataTaskRef<bool>().OldValue
+                        : dataTaskRef.CastDataTaskRef<bool>().NewValue;
                     break;
 
                 case TableItemRefGradingPointGroupingProperties.IsAbsolutePositionYFixedForMove:
                     IsAbsolutePositionYFixedForMove = processType == ProcessType.Undo
-                        ? dataTaskRef.AsDataTask<TableItemRefGradingPointGroupingProperties, bool>().OldValue
-                        : dataTaskRef.AsDataTask<TableItemRefGradingPointGroupingProperties, bool>().NewValue;
+                        ? dataTaskRef.CastDataTaskRef<bool>().OldValue
+                        : dataTaskRef.CastDataTaskRef<bool>().NewValue;
                     break;
             }
         }

@@ -683,7 +683,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         // The task's values are applied through the property setter, so the replay
                         // records a transaction, raises events and marks the parent modified like
                         // a user edit.
-                        this.NpgkIndex = (ushort)(processType == ProcessType.Undo ? dataTaskRef.DowncastTo<ushort>().OldValue : dataTaskRef.DowncastTo<ushort>().NewValue);
+                        this.NpgkIndex = (ushort)(processType == ProcessType.Undo ? dataTaskRef.CastDataTaskRef<ushort>().OldValue : dataTaskRef.CastDataTaskRef<ushort>().NewValue);
                         break;
                     default:
                         // Any property of this item other than NpgkIndex is rejected.
@@ -696,31 +696,31 @@ namespace Phx.Components.Data.PatternData.Tables
                 {
                     case TableItemRefNodesChangeType.Added:
                         // Tasks with a null node are skipped and leave the collection unchanged.
-                        if (dataTaskRef.DowncastTo<TableItemRefNodeStitchLengthGroup>().NewValue != null)
+                        if (dataTaskRef.CastDataTaskRef<TableItemRefNodeStitchLengthGroup>().NewValue != null)
                         {
                             if (processType == ProcessType.Undo)
                             {
-                                this.RemoveNode(dataTaskRef.DowncastTo<TableItemRefNodeStitchLengthGroup>().NewValue);
+                                this.RemoveNode(dataTaskRef.CastDataTaskRef<TableItemRefNodeStitchLengthGroup>().NewValue);
                             }
                             else
                             {
-                                this.AddNode(dataTaskRef.DowncastTo<TableItemRefNodeStitchLengthGroup>().NewValue);
+                                this.AddNode(dataTaskRef.CastDataTaskRef<TableItemRefNodeStitchLengthGroup>().NewValue);
                             }
                         }
 
                         break;
                     case TableItemRefNodesChangeType.Removed:
-                        if (dataTaskRef.DowncastTo<TableItemRefNodeStitchLengthGroup>().OldValue != null)
+                        if (dataTaskRef.CastDataTaskRef<TableItemRefNodeStitchLengthGroup>().OldValue != null)
                         {
                             if (processType == ProcessType.Undo)
                             {
                                 // Undoing a removal re-adds the same node instance. If a node for
                                 // that pattern already exists, AddNode throws.
-                                this.AddNode(dataTaskRef.DowncastTo<TableItemRefNodeStitchLengthGroup>().OldValue);
+                                this.AddNode(dataTaskRef.CastDataTaskRef<TableItemRefNodeStitchLengthGroup>().OldValue);
                             }
                             else
                             {
-                                this.RemoveNode(dataTaskRef.DowncastTo<TableItemRefNodeStitchLengthGroup>().OldValue);
+                                this.RemoveNode(dataTaskRef.CastDataTaskRef<TableItemRefNodeStitchLengthGroup>().OldValue);
                             }
                         }
 
