@@ -37,8 +37,8 @@ namespace Phx.Components.Data.PatternData.State
                     // or reusing a code for another field, breaks reading of files already saved.
                     if (needles != 0) targetNode.SetAttributeValue("n0", needles);
                     if (defaultSymbolIdValue != 0) targetNode.SetAttributeValue("n1", defaultSymbolIdValue);
-                    if (defaultNeedleActionFrontValue != NeedleActionId.Action2x) targetNode.SetAttributeValue("n2", defaultNeedleActionFrontValue);
-                    if (defaultNeedleActionRearValue != NeedleActionId.Action2x) targetNode.SetAttributeValue("n3", defaultNeedleActionRearValue);
+                    if (defaultNeedleActionFrontValue != NeedleActionId.Not) targetNode.SetAttributeValue("n2", defaultNeedleActionFrontValue);
+                    if (defaultNeedleActionRearValue != NeedleActionId.Not) targetNode.SetAttributeValue("n3", defaultNeedleActionRearValue);
                     if (defaultNeedleAllocationValue != NeedleAllocationId.Constructive) targetNode.SetAttributeValue("n4", defaultNeedleAllocationValue);
                     // The front and rear color keys are stored as a pair, and only when the front
                     // key is nonzero. When the front key is zero, neither attribute is written,
@@ -117,8 +117,8 @@ namespace Phx.Components.Data.PatternData.State
 
                     if (needles != 0) targetNode.SetAttributeValue("n0", needles);
                     if (defaultSymbolIdValue != 0) targetNode.SetAttributeValue("n1", defaultSymbolIdValue);
-                    if (defaultNeedleActionFrontValue != NeedleActionId.Action2x) targetNode.SetAttributeValue("n2", defaultNeedleActionFrontValue);
-                    if (defaultNeedleActionRearValue != NeedleActionId.Action2x) targetNode.SetAttributeValue("n3", defaultNeedleActionRearValue);
+                    if (defaultNeedleActionFrontValue != NeedleActionId.Not) targetNode.SetAttributeValue("n2", defaultNeedleActionFrontValue);
+                    if (defaultNeedleActionRearValue != NeedleActionId.Not) targetNode.SetAttributeValue("n3", defaultNeedleActionRearValue);
                     if (defaultNeedleAllocationValue != NeedleAllocationId.Constructive) targetNode.SetAttributeValue("n4", defaultNeedleAllocationValue);
                     if (defaultColorIndexFrontValue.Key != 0)
                     {

@@ -76,8 +76,8 @@ namespace Phx.Components.Data.PatternData.State
 		public DefaultNeedleData(int needles)
 		{
 			this.needles = needles;
-			this.defaultNeedleActionFrontValue = NeedleActionId.Held;
-			this.defaultNeedleActionRearValue = NeedleActionId.Held;
+			this.defaultNeedleActionFrontValue = NeedleActionId.Not;
+			this.defaultNeedleActionRearValue = NeedleActionId.Not;
 			// The offset, source row, source needle and yarn area defaults use the type's MaxValue
 			// rather than zero. Code that compares against these defaults must use the same
 			// MaxValue.
@@ -94,8 +94,8 @@ namespace Phx.Components.Data.PatternData.State
 			AllocDefaultBuffers(needles);
 
 			this.EmptySymbolIdValue = SymbolId.Empty;
-			this.EmptyNeedleActionFrontValue = NeedleActionId.Held;
-			this.EmptyNeedleActionRearValue = NeedleActionId.Held;
+			this.EmptyNeedleActionFrontValue = NeedleActionId.Not;
+			this.EmptyNeedleActionRearValue = NeedleActionId.Not;
 			this.EmptyKeOffsetXValue = ushort.MaxValue;
 			this.EmptyKeOffsetYValue = ushort.MaxValue;
 			this.EmptyCaOffsetXValue = ushort.MaxValue;

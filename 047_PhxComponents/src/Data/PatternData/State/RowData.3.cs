@@ -738,8 +738,8 @@ namespace Phx.Components.Data.PatternData.State
 
             // Only these three kinds feed the action cache and the visual symbol buffer. Changing
             // any other kind leaves both of them valid.
-            if ( kind == NeedleDataKind.NeedleAction
-                 || kind == NeedleDataKind.RackingRear
+            if ( kind == NeedleDataKind.NeedleActionFront
+                 || kind == NeedleDataKind.NeedleActionRear
                  || kind == NeedleDataKind.VisualSymbolIdFront )
             {
                 this.needleActionCache = null;
@@ -850,7 +850,7 @@ namespace Phx.Components.Data.PatternData.State
                     //but the datakind might need explicit strategy, too
                     switch (item)
                     {
-                        case NeedleDataKind.NeedleAction:
+                        case NeedleDataKind.NeedleActionFront:
                         {
                             //var default action is 'NOP', not '0', so set 'NOP'
                             if (this.GetOrDefault(item).GetWriteable() is INeedleDataNeedleActionRw writableAction)
@@ -860,7 +860,7 @@ namespace Phx.Components.Data.PatternData.State
                             }
                             break;
                         }
-                        case NeedleDataKind.RackingRear:
+                        case NeedleDataKind.NeedleActionRear:
                         {
                             //var default action is 'NOP', not '0', so set 'NOP' (shifted by racking)
                             if (this.GetOrDefault(item).GetWriteable() is INeedleDataNeedleActionRw writableAction)
@@ -999,7 +999,7 @@ namespace Phx.Components.Data.PatternData.State
                     //but the datakind might need explicit strategy, too
                     switch (item)
                     {
-                        case NeedleDataKind.NeedleAction:
+                        case NeedleDataKind.NeedleActionFront:
                         {
                             // Front needle actions use the unshifted range needleIndex through
                             // needleIndex + count - 1.
@@ -1012,7 +1012,7 @@ namespace Phx.Components.Data.PatternData.State
                             break;
                         }
 
-                        case NeedleDataKind.RackingRear:
+                        case NeedleDataKind.NeedleActionRear:
                         {
                             // The rear range uses the shifted and clamped start and the adjusted
                             // count.
@@ -1137,8 +1137,8 @@ namespace Phx.Components.Data.PatternData.State
 
             // Unlike Set, this does not clear the needle action cache. Only the visual symbol
             // buffer is marked dirty.
-            if (kind == NeedleDataKind.NeedleAction
-                 || kind == NeedleDataKind.RackingRear
+            if (kind == NeedleDataKind.NeedleActionFront
+                 || kind == NeedleDataKind.NeedleActionRear
                  || kind == NeedleDataKind.VisualSymbolIdFront)
             {
                 this.isVisualSymbolBufferDirty = true;

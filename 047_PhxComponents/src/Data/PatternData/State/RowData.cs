@@ -811,7 +811,7 @@ namespace Phx.Components.Data.PatternData.State
           case NeedleDataKind.SymbolId:
             CopyFrontNeedleData<SymbolId>();
             break;
-          case NeedleDataKind.Color:
+          case NeedleDataKind.ColorIndexFront:
           case NeedleDataKind.StitchLengthIndexFront:
           case NeedleDataKind.PolygonId:
           case NeedleDataKind.BackgroundColor:
@@ -820,17 +820,17 @@ namespace Phx.Components.Data.PatternData.State
           case NeedleDataKind.LowerYarnType:
           case NeedleDataKind.EdgeSymbol:
           case NeedleDataKind.SecondaryColor:
-          case NeedleDataKind.YcDefinitionColorKey:
+          case NeedleDataKind.YcDefinitionColorKeyFront:
           case NeedleDataKind.DisplayColor:
             CopyFrontNeedleData<Key16>();
             break;
           case NeedleDataKind.StitchLengthSecondFront:
             CopyFrontNeedleData<StitchLengthSecondKind>();
             break;
-          case NeedleDataKind.NeedleAction:
+          case NeedleDataKind.NeedleActionFront:
             CopyFrontNeedleData<NeedleActionId>();
             break;
-          case NeedleDataKind.KnittingElementKey:
+          case NeedleDataKind.KeKey:
           case NeedleDataKind.ModuleKey:
           case NeedleDataKind.ModuleKeyAux:
             CopyFrontNeedleData<KeKey16>();
@@ -862,7 +862,7 @@ namespace Phx.Components.Data.PatternData.State
           case NeedleDataKind.UserIndices2:
             CopyFrontNeedleData<int>();
             break;
-          case NeedleDataKind.SystemModification:
+          case NeedleDataKind.SystemModificationFront:
             CopyFrontNeedleData<SystemModificationKind>();
             break;
           case NeedleDataKind.TreatmentBit:
@@ -880,8 +880,8 @@ namespace Phx.Components.Data.PatternData.State
           case NeedleDataKind.FormPieceSeparation:
             CopyFrontNeedleData<FormPieceSeparationFlags>();
             break;
-          case NeedleDataKind.NeedleAllocation:
-          case NeedleDataKind.NeedleAllocationAux:
+          case NeedleDataKind.NeedleAllocationFront:
+          case NeedleDataKind.NeedleAllocationAuxFront:
             CopyFrontNeedleData<NeedleAllocationId>();
             break;
           case NeedleDataKind.SectorMarks:
