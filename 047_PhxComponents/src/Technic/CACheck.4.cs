@@ -10,7 +10,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
-using static Phx.Components.Data.PhxError;
 
 namespace Phx.Components.Technic
 {

@@ -7,7 +7,6 @@ using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Tools;
 
-using static Phx.Components.Data.PatternData.State.DyedPatternState;
 
 namespace Phx.Components.Technic
 {

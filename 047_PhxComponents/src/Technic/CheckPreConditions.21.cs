@@ -5,9 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
-using static Phx.Components.Infrastructure.Data.WpfMessageHandlingResult;
 using Phx.Components.Data;
-using static Phx.Components.Data.PatternData.State.IRowDataEnums;
 
 namespace Phx.Components.Technic
 {

@@ -560,7 +560,7 @@ namespace Phx.Components.Technic
         /// <summary>
         /// Erstellen eines KE ohne Parameter
         /// </summary>
-        private IModuleData CreateKnittingElement(int columns, int rows, ModuleTypes keType, FabricType fabricType, NeedleActionId defaultNeedleActionId = NeedleActionId.Remains, NeedleActionId emptyNeedleActionValue = NeedleActionId.Remains)
+        private IModuleData CreateKnittingElement(int columns, int rows, ModuleTypes keType, FabricType fabricType, NeedleActionId defaultNeedleActionId = NeedleActionId.DontCare, NeedleActionId emptyNeedleActionValue = NeedleActionId.DontCare)
         {
             KnittingTechnology knittingTechnologyFlat = KnittingTechnology.Flat;
             KnittingTechnology knittingTechnologyTubular = KnittingTechnology.Tubular;

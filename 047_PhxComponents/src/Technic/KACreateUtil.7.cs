@@ -9,7 +9,6 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Technic;
 using Phx.Extensions;
 using static System.Linq.Enumerable;
-using static Phx.NullableHelper;
 
 #endregion
 

@@ -12,7 +12,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Technic.Messages;
 
-using static Phx.Components.System.VisionFallbackRules;
 
 using ShapeRangeList = System.Collections.Generic.IEnumerable<ShapeRangeInfo>;
 using ShapeRangeResult = (System.Collections.Generic.IEnumerable<ShapeRangeInfo> Outside, System.Collections.Generic.IEnumerable<ShapeRangeInfo> Inside);

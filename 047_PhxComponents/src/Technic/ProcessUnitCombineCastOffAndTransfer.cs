@@ -3,7 +3,6 @@ using System.Linq;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using static Phx.Components.Data.PatternData.State.IControlDataEnums;
-using static Dalranix.Cps.Algorithms.Extensions.EnumExtension;
 
 namespace Phx.Components.Technic
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Business;
 using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;

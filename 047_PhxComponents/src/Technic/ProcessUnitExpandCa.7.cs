@@ -9,7 +9,6 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
-using IStateGetSet = Phx.Components.Data.PatternData.State.IStateGetSet;
 
 namespace Phx.Components.Technic
 {

@@ -6,13 +6,11 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Phx.Components.Business;
 using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
-using static Phx.Components.Data.PatternData.State.NeedleColorUtilities;
-using static Phx.Components.Technic.Calculations.CreateStitchLengthCalculations;
-using static Phx.Components.Technic.ExpandPattern.ExpandCaHelper;
-using static Phx.Components.Data.PatternData.MachineData.StandardParameters.ENK.EnkMachineParameters;
-using static Phx.Components.Technic.PlanningUnits.Expand.ExpandCaAlgorithms.AlgorithmHelpers;
 
 namespace Phx.Components.Technic
 {

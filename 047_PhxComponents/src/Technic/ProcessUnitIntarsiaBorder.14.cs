@@ -7,7 +7,6 @@ namespace Phx.Components.Technic
     using Phx.Components.Data.PatternData.KnittingElements;
     using Phx.Components.Data.PatternData;
     using Phx.Components.Data.PatternData.State;
-    using static Technic.Components.ProcessUnitPattern;
 
     public partial class ProcessUnitIntarsiaBorder : ProcessUnitTechnicBase, IProcessUnitIntarsiaBorder
     {

@@ -2,8 +2,6 @@
 using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
-using static Phx.Vision.Handling.Technic.ProcessUnits.ProcessUnitKnitInBeforeStartValues;
-using static Phx.Components.Technic.ProcessUnitKnitInBeforeStart_CommonHelper;
 
 namespace Phx.Components.Technic
 {

@@ -5,7 +5,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
-using static Phx.Vision.Handling.Technic.ProcessUnits.ProcessUnitKnitInBeforeStartValues;
 
 namespace Phx.Components.Technic
 {

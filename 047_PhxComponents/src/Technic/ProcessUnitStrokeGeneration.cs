@@ -16,8 +16,6 @@ using Phx.Components.TechnicStrokeGeneration;
 using Phx.Translation;
 
 namespace Phx.Components.Technic {
-    using static ProcessUnitStrokeGenerationHelper;
-    using static StrokeGenerationUtility;
     /// <summary>
     /// Processunit for Stroke generation, starting after Clamp process
     /// </summary>

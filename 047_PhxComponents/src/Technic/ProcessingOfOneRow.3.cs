@@ -6,7 +6,6 @@ using Phx.Components.Infrastructure;
 using Phx.Components.Technic.Messages;
 using Phx.Components.TechnicStrokeGeneration;
 
-using static Phx.Components.Utility.Math;
 
 using PatternNeedleActionId = Phx.Components.Data.PatternData.State.NeedleActionId;
 

@@ -7,7 +7,6 @@ using System.Timers;
 
 
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.Messages;
 using Phx.Components.Data.PatternData.Tables;
 
 using Phx.Components.Infrastructure;
