@@ -90,7 +90,7 @@ namespace Phx.Components.Technic
 
             //In intarsia, only the asynchrone tandem feature is important....
             if (mcAttribs.Attrib.Tandem.IsAvailable && mcAttribs.Attrib.Tandem.IsEnabled &&
-                cfgData.CombUsage != CombUsage.NoCombUsed)
+                cfgData.CombUsage != CombUsage.None)
             {
                 IsAsyncTandem = true;
             }

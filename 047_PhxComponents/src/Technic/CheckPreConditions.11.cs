@@ -47,12 +47,12 @@ namespace Phx.Components.Technic
 
             IControlDataEnums.KnittingSystem[] knittingSystems =
             [
-                IControlDataEnums.KnittingSystem.System1,
-                IControlDataEnums.KnittingSystem.System2,
-                IControlDataEnums.KnittingSystem.System3,
-                IControlDataEnums.KnittingSystem.System4,
-                IControlDataEnums.KnittingSystem.System5,
-                IControlDataEnums.KnittingSystem.System6
+                IControlDataEnums.KnittingSystem.S1,
+                IControlDataEnums.KnittingSystem.S2,
+                IControlDataEnums.KnittingSystem.S3,
+                IControlDataEnums.KnittingSystem.S4,
+                IControlDataEnums.KnittingSystem.S5,
+                IControlDataEnums.KnittingSystem.S6
             ];
             IControlDataEnums.NeedleBed[] needleBeds =
             [
@@ -119,12 +119,12 @@ namespace Phx.Components.Technic
                     // value is treated like no instruction.
                     switch (systemInstruction.Value)
                     {
-                        case IControlDataEnums.KnittingSystem.System1:
-                        case IControlDataEnums.KnittingSystem.System2:
-                        case IControlDataEnums.KnittingSystem.System3:
-                        case IControlDataEnums.KnittingSystem.System4:
-                        case IControlDataEnums.KnittingSystem.System5:
-                        case IControlDataEnums.KnittingSystem.System6:
+                        case IControlDataEnums.KnittingSystem.S1:
+                        case IControlDataEnums.KnittingSystem.S2:
+                        case IControlDataEnums.KnittingSystem.S3:
+                        case IControlDataEnums.KnittingSystem.S4:
+                        case IControlDataEnums.KnittingSystem.S5:
+                        case IControlDataEnums.KnittingSystem.S6:
                             useSystemInstruction = true;
                             break;
                     }

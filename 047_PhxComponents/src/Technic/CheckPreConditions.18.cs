@@ -127,7 +127,7 @@ namespace Phx.Components.Technic
         /// <summary>
         /// The enum member's name is used as the short sign string.
         /// </summary>
-        public string ShortSign => EvidenceMessageKind.PRE_Message.ToString();
+        public string ShortSign => EvidenceMessageKind.PRE.ToString();
 
         /// <summary>
         /// Set the message type <see cref="PreConditionMessageType"/> for a precondition check <see cref="PreConditions"/>

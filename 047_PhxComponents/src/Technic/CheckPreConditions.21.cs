@@ -35,7 +35,7 @@ namespace Phx.Components.Technic
             List<(int, int)> receiveAdditionalActionForWrongSystem = new List<(int, int)>();
             List<(int, int)> deliverAdditionalActionForWrongSystem = new List<(int, int)>();
 
-            IControlDataEnums.KnittingSystem[] knittingSystems = { IControlDataEnums.KnittingSystem.System1, IControlDataEnums.KnittingSystem.System2, IControlDataEnums.KnittingSystem.System3, IControlDataEnums.KnittingSystem.System4, IControlDataEnums.KnittingSystem.System5, IControlDataEnums.KnittingSystem.System6 };
+            IControlDataEnums.KnittingSystem[] knittingSystems = { IControlDataEnums.KnittingSystem.S1, IControlDataEnums.KnittingSystem.S2, IControlDataEnums.KnittingSystem.S3, IControlDataEnums.KnittingSystem.S4, IControlDataEnums.KnittingSystem.S5, IControlDataEnums.KnittingSystem.S6 };
             // Both lists are cut to SysCount. A SysCount above six makes GetRange throw.
             List<IControlDataEnums.KnittingSystem> knittingSystemIndexFront = knittingSystems.ToList().GetRange(0, machineData.Attrib.System.SysCount);
             List<IControlDataEnums.KnittingSystem> knittingSystemIndexBack = knittingSystems.ToList().GetRange(0, machineData.Attrib.System.SysCount); ;

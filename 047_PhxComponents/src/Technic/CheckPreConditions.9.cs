@@ -478,7 +478,7 @@ namespace Phx.Components.Technic
                 IRegionizedModuleData knitinOnePartKe = GetRegionizedKnittingElement(state, configData.KnitInOnePartKe);
 
                 // comb is used and comb thread one part not used
-                if (configData.CombUsage != CombUsage.NoComb &&
+                if (configData.CombUsage != CombUsage.None &&
                     combthreadOnePartKe != null &&
                     combthreadOnePartKe.ModuleSubType != ModuleSubTypes.CombThreadOnePart)
                 {
@@ -513,7 +513,7 @@ namespace Phx.Components.Technic
                 IRegionizedModuleData knitinTwoPartsKe = GetRegionizedKnittingElement(state, configData.KnitInTwoPartsKe);
 
                 // comb is used and comb thread two parts not used
-                if (configData.CombUsage != CombUsage.NoComb &&
+                if (configData.CombUsage != CombUsage.None &&
                     combthreadTwoPartsKe != null &&
                     combthreadTwoPartsKe.ModuleSubType != ModuleSubTypes.CombThreadTwoParts)
                 {
@@ -544,7 +544,7 @@ namespace Phx.Components.Technic
 
             // It makes no sense to check for TANDEM machine, tandem has always no mutli pieces
             // so do not check exit
-            if (machine.Attrib.Tandem.IsEnabled && configData.CombUsage != CombUsage.NoComb)
+            if (machine.Attrib.Tandem.IsEnabled && configData.CombUsage != CombUsage.None)
             {
                 return false;
             }

@@ -32,12 +32,12 @@ namespace Phx.Components.Technic
 
             // Only systems 1 to 6 are checked here, whatever SysCount the machine reports.
             Dictionary<IControlDataEnums.KnittingSystem, string> knittingSystems = new Dictionary<IControlDataEnums.KnittingSystem, string>();
-            knittingSystems.Add(IControlDataEnums.KnittingSystem.System1, "S1");
-            knittingSystems.Add(IControlDataEnums.KnittingSystem.System2, "S2");
-            knittingSystems.Add(IControlDataEnums.KnittingSystem.System3, "S3");
-            knittingSystems.Add(IControlDataEnums.KnittingSystem.System4, "S4");
-            knittingSystems.Add(IControlDataEnums.KnittingSystem.System5, "S5");
-            knittingSystems.Add(IControlDataEnums.KnittingSystem.System6, "S6");
+            knittingSystems.Add(IControlDataEnums.KnittingSystem.S1, "S1");
+            knittingSystems.Add(IControlDataEnums.KnittingSystem.S2, "S2");
+            knittingSystems.Add(IControlDataEnums.KnittingSystem.S3, "S3");
+            knittingSystems.Add(IControlDataEnums.KnittingSystem.S4, "S4");
+            knittingSystems.Add(IControlDataEnums.KnittingSystem.S5, "S5");
+            knittingSystems.Add(IControlDataEnums.KnittingSystem.S6, "S6");
 
             Dictionary<IControlDataEnums.NeedleBed, string> needleBeds = new Dictionary<IControlDataEnums.NeedleBed, string>
             {
@@ -121,12 +121,12 @@ namespace Phx.Components.Technic
             IMachineData machineData = patternProject.PatternCollection.MachineData;
 
             Dictionary<IControlDataEnums.KnittingSystem, string> knittingSystems = new Dictionary<IControlDataEnums.KnittingSystem, string>();
-            knittingSystems.Add(IControlDataEnums.KnittingSystem.System1, "S1");
-            knittingSystems.Add(IControlDataEnums.KnittingSystem.System2, "S2");
-            knittingSystems.Add(IControlDataEnums.KnittingSystem.System3, "S3");
-            knittingSystems.Add(IControlDataEnums.KnittingSystem.System4, "S4");
-            knittingSystems.Add(IControlDataEnums.KnittingSystem.System5, "S5");
-            knittingSystems.Add(IControlDataEnums.KnittingSystem.System6, "S6");
+            knittingSystems.Add(IControlDataEnums.KnittingSystem.S1, "S1");
+            knittingSystems.Add(IControlDataEnums.KnittingSystem.S2, "S2");
+            knittingSystems.Add(IControlDataEnums.KnittingSystem.S3, "S3");
+            knittingSystems.Add(IControlDataEnums.KnittingSystem.S4, "S4");
+            knittingSystems.Add(IControlDataEnums.KnittingSystem.S5, "S5");
+            knittingSystems.Add(IControlDataEnums.KnittingSystem.S6, "S6");
 
 
             Dictionary<IControlDataEnums.NeedleBed, string> needleBeds = new Dictionary<IControlDataEnums.NeedleBed, string>

@@ -206,7 +206,7 @@ namespace Phx.Components.Technic
     /// <summary>
     /// Gets technic action abbreviation.
     /// </summary>
-    public override string UnitAbbreviation => EvidenceMessageKind.BindOff.ToString();
+    public override string UnitAbbreviation => EvidenceMessageKind.BIO.ToString();
 
     /// <summary>Starts the whole process unit.</summary>
     public override void Start()

@@ -149,7 +149,7 @@ namespace Phx.Components.Technic
         private int optimizedStrokesSearch;
         private int shortStrokesSearch;
 
-        public override string UnitAbbreviation => EvidenceMessageKind.BFIX.ToString();
+        public override string UnitAbbreviation => EvidenceMessageKind.FIX.ToString();
 
         public override void Start()
         {

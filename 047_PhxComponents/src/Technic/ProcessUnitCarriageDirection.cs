@@ -61,7 +61,7 @@ namespace Phx.Components.Technic
 
         #endregion CurrentState
 
-        public override string UnitAbbreviation => EvidenceMessageKind.CarriageDirection.ToString();
+        public override string UnitAbbreviation => EvidenceMessageKind.CAD.ToString();
 
         public override void Start()
         {

@@ -460,7 +460,7 @@ namespace Phx.Components.Technic
         public override string UnitAbbreviation
         {
             // Returns the enum member's name as text.
-            get { return EvidenceMessageKind.MachineConfigurationSwitched2.ToString(); }
+            get { return EvidenceMessageKind.CLP.ToString(); }
         }
 
         public override void Start()

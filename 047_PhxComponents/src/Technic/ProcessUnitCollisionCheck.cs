@@ -20,7 +20,7 @@ namespace Phx.Components.Technic
         /// Returns the unit abbreviation.
         /// </summary>
         /// <returns>The unit abbreviation.</returns>
-        public override string UnitAbbreviation => EvidenceMessageKind.CollisionCheck.ToString();
+        public override string UnitAbbreviation => EvidenceMessageKind.COC.ToString();
 
 
         /// <summary>Starts processing of the pattern data.</summary>

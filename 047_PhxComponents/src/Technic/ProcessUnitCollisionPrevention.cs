@@ -59,7 +59,7 @@ namespace Phx.Components.Technic
         #endregion
 
         #region Properties
-        public override string UnitAbbreviation => EvidenceMessageKind.UnitCollisionPrevention.ToString();
+        public override string UnitAbbreviation => EvidenceMessageKind.COP.ToString();
 
         public bool CheckOnly
         {

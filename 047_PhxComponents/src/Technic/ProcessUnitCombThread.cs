@@ -31,7 +31,7 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
     private IKEInsert keInsert;
     private IProcessUnitSharedMethods sharedMethods;
 
-    public override string UnitAbbreviation => EvidenceMessageKind.CombThread.ToString();
+    public override string UnitAbbreviation => EvidenceMessageKind.CTH.ToString();
 
     /// <summary>
     /// Handles the whole pattern by passing its first and last row indices.

@@ -120,7 +120,7 @@ namespace Phx.Components.Technic
             int maxPressfootTypesECount = 0;
 
             // Init existance of pressfoot types in pattern for all available systems
-            for (IControlDataEnums.KnittingSystem i = IControlDataEnums.KnittingSystem.System1; i <= (IControlDataEnums.KnittingSystem)systemCount; i++)
+            for (IControlDataEnums.KnittingSystem i = IControlDataEnums.KnittingSystem.S1; i <= (IControlDataEnums.KnittingSystem)systemCount; i++)
             {
                 PresserFootTypeId pressfootTypIdRear = machineData.Attrib.PresserFoot.GetTypeID(i, IControlDataEnums.NeedleBed.RearNeedleBed);
                 PresserFootTypeId pressfootTypIdFront = machineData.Attrib.PresserFoot.GetTypeID(i, IControlDataEnums.NeedleBed.FrontNeedleBed);
@@ -257,7 +257,7 @@ namespace Phx.Components.Technic
 
                     // Instructions outside System1..System6 are treated as having no system, and
                     // such rows fall through to the most-used fallbacks.
-                    bool isSystemInstructionAvailable = knittingSystem != null && knittingSystem >= IControlDataEnums.KnittingSystem.System1 && knittingSystem <= IControlDataEnums.KnittingSystem.System6;
+                    bool isSystemInstructionAvailable = knittingSystem != null && knittingSystem >= IControlDataEnums.KnittingSystem.S1 && knittingSystem <= IControlDataEnums.KnittingSystem.S6;
                     bool isDirectionRight = direction != null && direction == CarriageDirection.LeftToRight; // yarn feeder is right in front
                     bool isDirectionLeft = direction != null && direction == CarriageDirection.RightToLeft; // yarn feeder is left in front
 

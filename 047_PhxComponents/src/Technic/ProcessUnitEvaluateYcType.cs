@@ -50,7 +50,7 @@ public class ProcessUnitEvaluateYcType : ProcessUnitTechnicBase, IProcessUnitEva
     /// <summary>
     /// Abbreviation of this technical processing unit.
     /// </summary>
-    public override string UnitAbbreviation => EvidenceMessageKind.YcTypeEvaluation.ToString();
+    public override string UnitAbbreviation => EvidenceMessageKind.YCT.ToString();
 
     private IProcessUnitOverrunCalculator overrunCalculator;
     private IProcessUnitCollisionPrevention collisionPrevention;

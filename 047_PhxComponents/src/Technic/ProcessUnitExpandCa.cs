@@ -69,7 +69,7 @@ namespace Phx.Components.Technic
 
         private List<ReferenzPositions> referenzPositions;
         
-        public override string UnitAbbreviation => EvidenceMessageKind.ECA_General.ToString();
+        public override string UnitAbbreviation => EvidenceMessageKind.ECA.ToString();
 
         public override void Start()
         {

@@ -44,7 +44,7 @@ namespace Phx.Components.Technic
 		private const ushort RackingRow = 1000;
 		private IJacquardSystemWorkflows _workflows;
 
-		public override string UnitAbbreviation => EvidenceMessageKind.OutputHandlerDir.ToString();
+		public override string UnitAbbreviation => EvidenceMessageKind.EJA.ToString();
 
 		public Boolean HandleOnlyAsRangesOfColors
 		{

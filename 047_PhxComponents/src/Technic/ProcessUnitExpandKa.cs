@@ -181,7 +181,7 @@ namespace Phx.Components.Technic
         // Debug only
         int isDebugReplaceAutomaticDataToValues = 0;
 
-        public override string UnitAbbreviation => EvidenceMessageKind.eStateCombinedExceedFormFieldMessage.ToString();
+        public override string UnitAbbreviation => EvidenceMessageKind.EKA.ToString();
         public override void Start()
         {
             iKaCU.SinglePattern = SinglePattern;

@@ -199,7 +199,7 @@ namespace Phx.Components.Technic
 
       // ComputePatternWidthData
       bool wasCreatedWithFixWidth =
-        _configData.CombUsage != CombUsage.NoComb ||
+        _configData.CombUsage != CombUsage.None ||
         _configData.UseClamp;
 
       if (wasCreatedWithFixWidth)

@@ -88,7 +88,7 @@ namespace Phx.Components.Technic {
         /// <value>The unit abbreviation.</value>
         public override String UnitAbbreviation {
             // The abbreviation is the name of the matching evidence message kind.
-            get { return EvidenceMessageKind.TechnicInsertJacquardTransition.ToString(); }
+            get { return EvidenceMessageKind.IJT.ToString(); }
         }
 
         #endregion ProcessUnitBase abstracts

@@ -60,7 +60,7 @@ namespace Phx.Components.Technic
         {
             get
             {
-                return EvidenceMessageKind.TechnicInsertYarnCarrier.ToString();
+                return EvidenceMessageKind.IYC.ToString();
             }
         }
 

@@ -65,7 +65,7 @@ namespace Phx.Components.Technic
         private Stopwatch sw = null!;
 
         /// <inheritdoc/>
-        public override string UnitAbbreviation => EvidenceMessageKind.KcInBefore.ToString();
+        public override string UnitAbbreviation => EvidenceMessageKind.KIS.ToString();
 
         /// <inheritdoc/>
         public override void Start() => this.Start(0, this.State.NrOfRows - 1);

@@ -88,7 +88,7 @@ namespace Phx.Components.Technic
         /// <summary>
         /// The evidence message kind is used as the short name of this unit.
         /// </summary>
-        public override string UnitAbbreviation => EvidenceMessageKind.Uch.ToString();
+        public override string UnitAbbreviation => EvidenceMessageKind.KIO.ToString();
 
         #endregion
 

@@ -1029,7 +1029,7 @@ namespace Phx.Components.Technic
         }
 
 
-        public override string UnitAbbreviation => EvidenceMessageKind.Kos.ToString();
+        public override string UnitAbbreviation => EvidenceMessageKind.KOS.ToString();
         
 
         public override void Start()

@@ -72,7 +72,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
 
     public override string UnitAbbreviation
     {
-        get => EvidenceMessageKind.KwRakeAutomaticWideningCorrection.ToString();
+        get => EvidenceMessageKind.AKZ.ToString();
     }
 
     public override void Start()
@@ -309,7 +309,7 @@ public class ProcessUnitKwAutomaticWideningCorrection : ProcessUnitExpandedBase,
                             string searchPoint = searchSyntaxGenerator.SearchPointById(State.GetColumnByIndex(info.ActBorderPos).ColumnId, info.ActRowData.RowId);
                             // All failures of this unit are merged into one message with code 100;
                             // a pin already listed is not added twice.
-                            var hasAkzMessage = AkzMessageList.FirstOrDefault(i => (int)EvidenceMessageKind.KwRakeAutomaticWideningCorrection == (int)i.ShortSign && 100 == i.MessageCode);
+                            var hasAkzMessage = AkzMessageList.FirstOrDefault(i => (int)EvidenceMessageKind.AKZ == (int)i.ShortSign && 100 == i.MessageCode);
                             if (null != hasAkzMessage)
                             {
                                 if (false == hasAkzMessage.PinPositions.Contains(pinArea))

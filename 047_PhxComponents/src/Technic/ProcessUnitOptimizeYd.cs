@@ -121,7 +121,7 @@ namespace Phx.Components.Technic
 
         public int LastModifiedRowIndex { get { return lastModifiedRowIndex; } }
 
-        public override string UnitAbbreviation => EvidenceMessageKind.OverlayYarnDistance.ToString();
+        public override string UnitAbbreviation => EvidenceMessageKind.OYD.ToString();
 
         public override void Start()
         {

@@ -87,7 +87,7 @@ namespace Phx.Components.Technic
         #endregion TransferFormat
 
         /// <inheritdoc />
-        public override string UnitAbbreviation => Infrastructure.EvidenceMessageKind.SAT_ErrorInAdditionalTransferToSort.ToString();
+        public override string UnitAbbreviation => Infrastructure.EvidenceMessageKind.SAT.ToString();
 
         /// <inheritdoc />
         /// <remarks>

@@ -34,7 +34,7 @@ public class ProcessUnitTuckToFloatJacquard : ProcessUnitTechnicBase
 
     private readonly List<FloatSpanInfo> spansWithFloat = new();
 
-    public override string UnitAbbreviation => EvidenceMessageKind.MaxFloatsCorrected.ToString();
+    public override string UnitAbbreviation => EvidenceMessageKind.TFJ.ToString();
 
     public override void Start()
     {

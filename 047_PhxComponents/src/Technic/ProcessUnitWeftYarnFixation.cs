@@ -37,7 +37,7 @@ public class ProcessUnitWeftYarnFixation : ProcessUnitTechnicBase, IProcessUnitW
 
 	private IKEMatching matcher;
 
-	public override string UnitAbbreviation => EvidenceMessageKind.TMP.ToString();
+	public override string UnitAbbreviation => EvidenceMessageKind.WYF.ToString();
 
 	public override void Start()
 	{

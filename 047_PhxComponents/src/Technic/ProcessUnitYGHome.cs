@@ -78,7 +78,7 @@ namespace Phx.Components.Technic
             public int shapeRangeIndex;
         }
 
-        public override string UnitAbbreviation => EvidenceMessageKind.YGHomeTechnic.ToString();
+        public override string UnitAbbreviation => EvidenceMessageKind.YGH.ToString();
 
         private IConfigurationData configurationData;
         private IRegionizedModuleData regionizedKeNormal;

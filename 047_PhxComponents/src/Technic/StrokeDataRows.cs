@@ -238,7 +238,7 @@ namespace Phx.Components.Technic
         {
             // Relies on System1 to System6 being consecutive in the enum. None and any system
             // outside that range return false.
-            return this.KnitSystem >= IControlDataEnums.KnittingSystem.System1 && this.KnitSystem <= IControlDataEnums.KnittingSystem.System6;
+            return this.KnitSystem >= IControlDataEnums.KnittingSystem.S1 && this.KnitSystem <= IControlDataEnums.KnittingSystem.S6;
         }
 
         internal DataExistingRow StrokeRowExistingRowData

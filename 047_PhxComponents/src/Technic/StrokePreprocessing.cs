@@ -1226,7 +1226,7 @@ namespace Phx.Components.Technic
             // Asynchronous tandem runs late, after all direction and cycle fixes. It inserts and
             // removes rows based on the final carriage directions.
             if (machineData != null && machineData.Attrib.Tandem.IsAvailable && machineData.Attrib.Tandem.IsEnabled 
-                && configuration != null && configuration.CombUsage != CombUsage.Off)
+                && configuration != null && configuration.CombUsage != CombUsage.None)
             {
                 // Async Tandem
                 AsyncTandemProcessing(stateData, preProcessingAndErrorStatus, machineData, thisPu);
@@ -2020,8 +2020,8 @@ namespace Phx.Components.Technic
                         if (knittingSystem.KnittingSystemInstruction.HasValue && !row.IsDefault(ControlDataKind.KnittingSystem))
                         {
                             IControlDataEnums.KnittingSystem knittingSystemValue = knittingSystem.KnittingSystemInstruction.Value;
-                            if ((knittingSystemValue >= IControlDataEnums.KnittingSystem.System1 &&
-                                 knittingSystemValue <= IControlDataEnums.KnittingSystem.System6) ||
+                            if ((knittingSystemValue >= IControlDataEnums.KnittingSystem.S1 &&
+                                 knittingSystemValue <= IControlDataEnums.KnittingSystem.S6) ||
                                 knittingSystemValue == IControlDataEnums.KnittingSystem.Invalid)
                             {
                                 preProcessingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
@@ -2141,8 +2141,8 @@ namespace Phx.Components.Technic
                     IControlDataKnittingSystemRw knittingSystemW = row.GetOrDefault<IControlDataKnittingSystem>(ControlDataKind.KnittingSystem).GetWriteable();
                     if (!knittingSystemW.IsAuto &&
                         knittingSystemW.KnittingSystemInstruction.HasValue &&
-                        knittingSystemW.KnittingSystemInstruction.Value >= IControlDataEnums.KnittingSystem.System1 &&
-                        knittingSystemW.KnittingSystemInstruction.Value <= IControlDataEnums.KnittingSystem.System6)
+                        knittingSystemW.KnittingSystemInstruction.Value >= IControlDataEnums.KnittingSystem.S1 &&
+                        knittingSystemW.KnittingSystemInstruction.Value <= IControlDataEnums.KnittingSystem.S6)
                     {
                         knittingSystemW.IsAuto = true;
                         row.Set(ControlDataKind.KnittingSystem, knittingSystemW);

@@ -393,7 +393,7 @@ namespace Phx.Components.TechnicStrokeGeneration
         {
             // A null result for system 1, front bed, right to left is taken to mean the cam
             // function table is not built yet, so it is initialised once here.
-            if (MachineData.Attrib.CamFunction.PossibleCamFunctions(IControlDataEnums.KnittingSystem.System1, IControlDataEnums.NeedleBed.Front, CarriageDirection.RightToLeft) == null)
+            if (MachineData.Attrib.CamFunction.PossibleCamFunctions(IControlDataEnums.KnittingSystem.S1, IControlDataEnums.NeedleBed.Front, CarriageDirection.RightToLeft) == null)
             {
                 MachineData.Attrib.CamFunction.InitCamFunctions();
             }
