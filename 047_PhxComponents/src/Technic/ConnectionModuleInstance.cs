@@ -334,7 +334,7 @@ namespace Phx.Components.Technic
             for (int i = 0; i < spans.Length; i++)
             {
                 LinkedYarnSegmentSpan s = spans[i];
-                if (s.CombinedCarriageDirection == CarriageDirectionForExpand.undefined)
+                if (s.CombinedCarriageDirection == CarriageDirectionForExpand.unknown)
                 {
                     s.CombinedCarriageDirection = carDat[i];
                 }
@@ -950,7 +950,7 @@ namespace Phx.Components.Technic
                 }
                 // allLeft and allRight record whether cds1 or cds2 agrees with every direction
                 // already fixed on the spans.
-                if (s.CombinedCarriageDirection != CarriageDirectionForExpand.undefined)
+                if (s.CombinedCarriageDirection != CarriageDirectionForExpand.unknown)
                 {
                     if (s.CombinedCarriageDirection == CarriageDirectionForExpand.toTheLeft)
                     {

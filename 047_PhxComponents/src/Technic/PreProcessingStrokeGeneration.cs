@@ -291,7 +291,7 @@ namespace Phx.Components.Technic
                             // error number.
                             if (errorPresserFootCompatibleWithRowData.Status != ErrorState.ErrorStatus.NoErrorDetected)
                             {
-                                returnValue.Status = ProcessingAndErrorState.ProcessingStatus.ErrorDetected;
+                                returnValue.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                                 returnValue.RowId = row.RowId;
                                 returnValue.ErrorNumber = errorPresserFootCompatibleWithRowData.ErrorNumber;
 
@@ -303,7 +303,7 @@ namespace Phx.Components.Technic
             }
 
             // No errors detected
-            returnValue.Status = ProcessingAndErrorState.ProcessingStatus.NoErrorDetected;
+            returnValue.Status = ProcessingAndErrorState.ProcessingStatus.Ok;
 
             return returnValue;
         }

@@ -623,10 +623,10 @@ namespace Phx.Components.Technic
                     {
                         ErrorState result = processUnitStrokeGeneration.IsPresserFootCompatibleWithRowData(rowInformationForPressfoot, presserFootCarriageConfigInfo);
 
-                        if (result.Status != ProcessingAndErrorState.ProcessingStatus.NoError)
+                        if (result.Status != ProcessingAndErrorState.ProcessingStatus.Ok)
                         {
                             ProcessingAndErrorState? state = new();
-                            state.Status = ProcessingAndErrorState.ProcessingStatus.Error;
+                            state.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                             state.RowId = row.RowId;
                             state.ErrorNumber = result.ErrorNumber;
 
@@ -704,7 +704,7 @@ namespace Phx.Components.Technic
                         if (firstKeyFound && pressFoot.PresserFootType != platingColorInfo[colorIndex] && platingColorInfo[colorIndex] != PresserFootTypeKind.Undef)
                         {
                             ProcessingAndErrorState messageState = new ProcessingAndErrorState();
-                            messageState.Status = ProcessingAndErrorState.ProcessingStatus.Error;
+                            messageState.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                             messageState.RowId = row.RowId;
                             messageState.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_PlatingYarnInRowWithDifferentPresserFootSetting;
 

@@ -70,7 +70,7 @@ internal partial class ProcessingOfOneRow
                         cacheRow,
                         globAccessor.State.NrOfNeedles,
                         false);
-                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.ErrorOccured;
+                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                     processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForLoopSinking;
                     processingAndErrorStatus.RowId = request.RowId;
                     processingAndErrorStatus.ErrorParam = "v";
@@ -97,7 +97,7 @@ internal partial class ProcessingOfOneRow
                                             cacheRow,
                                             globAccessor.State.NrOfNeedles,
                                             false);
-                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.ErrorOccured;
+                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                     processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForLoopSinking;
                     processingAndErrorStatus.RowId = request.RowId;
                     processingAndErrorStatus.ErrorParam = "^";
@@ -125,7 +125,7 @@ internal partial class ProcessingOfOneRow
                                            cacheRow,
                                            globAccessor.State.NrOfNeedles,
                                            false);
-                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.ErrorOccured;
+                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                     processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransfer;
                     processingAndErrorStatus.RowId = request.RowId;
                     processingAndErrorStatus.ErrorParam = "v";
@@ -155,7 +155,7 @@ internal partial class ProcessingOfOneRow
                                            cacheRow,
                                            globAccessor.State.NrOfNeedles,
                                            false);
-                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.ErrorOccured;
+                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                     processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransfer;
                     processingAndErrorStatus.RowId = request.RowId;
                     processingAndErrorStatus.ErrorParam = "^";
@@ -181,7 +181,7 @@ internal partial class ProcessingOfOneRow
                                            cacheRow,
                                            globAccessor.State.NrOfNeedles,
                                            false);
-                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.ErrorOccured;
+                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                     processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferToAdditionalBed;
                     processingAndErrorStatus.RowId = request.RowId;
                     processingAndErrorStatus.ErrorParam = "v";
@@ -208,7 +208,7 @@ internal partial class ProcessingOfOneRow
                                            cacheRow,
                                            globAccessor.State.NrOfNeedles,
                                            false);
-                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.ErrorOccured;
+                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                     processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferToAdditionalBed;
                     processingAndErrorStatus.RowId = request.RowId;
                     processingAndErrorStatus.ErrorParam = "^";
@@ -234,7 +234,7 @@ internal partial class ProcessingOfOneRow
                                            cacheRow,
                                            globAccessor.State.NrOfNeedles,
                                            false);
-                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.ErrorOccured;
+                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                     processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferFromAdditionalBed;
                     processingAndErrorStatus.RowId = request.RowId;
                     processingAndErrorStatus.ErrorParam = "v";
@@ -261,7 +261,7 @@ internal partial class ProcessingOfOneRow
                                            cacheRow,
                                            globAccessor.State.NrOfNeedles,
                                            false);
-                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.ErrorOccured;
+                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                     processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTransferFromAdditionalBed;
                     processingAndErrorStatus.RowId = request.RowId;
                     processingAndErrorStatus.ErrorParam = "^";
@@ -293,7 +293,7 @@ internal partial class ProcessingOfOneRow
                                                cacheRow,
                                                globAccessor.State.NrOfNeedles,
                                                true);
-                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.ErrorOccured;
+                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                         processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForNotSunkenStitch;
                         processingAndErrorStatus.RowId = request.RowId;
                         processingAndErrorStatus.ErrorParam = "v";
@@ -318,7 +318,7 @@ internal partial class ProcessingOfOneRow
                                                cacheRow,
                                                globAccessor.State.NrOfNeedles,
                                                false);
-                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.ErrorOccured;
+                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                         processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForStitch;
                         processingAndErrorStatus.RowId = request.RowId;
                         processingAndErrorStatus.ErrorParam = "v";
@@ -349,7 +349,7 @@ internal partial class ProcessingOfOneRow
                                                cacheRow,
                                                globAccessor.State.NrOfNeedles,
                                                true);
-                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.ErrorOccured;
+                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                         processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForNotSunkenStitch;
                         processingAndErrorStatus.RowId = request.RowId;
                         processingAndErrorStatus.ErrorParam = "^";
@@ -373,7 +373,7 @@ internal partial class ProcessingOfOneRow
                         cacheRow,
                         globAccessor.State.NrOfNeedles,
                         false);
-                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.ErrorOccured;
+                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                     processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForStitch;
                     processingAndErrorStatus.RowId = request.RowId;
                     processingAndErrorStatus.ErrorParam = "^";
@@ -473,7 +473,7 @@ internal partial class ProcessingOfOneRow
                                                cacheRow,
                                                globAccessor.State.NrOfNeedles,
                                                true);
-                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.ErrorOccured;
+                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                         processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForNotSunkenTuck;
                         processingAndErrorStatus.RowId = request.RowId;
                         processingAndErrorStatus.ErrorParam = "v";
@@ -498,7 +498,7 @@ internal partial class ProcessingOfOneRow
                                                cacheRow,
                                                globAccessor.State.NrOfNeedles,
                                                false);
-                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.ErrorOccured;
+                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                         processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForHoldingDeep;
                         processingAndErrorStatus.RowId = request.RowId;
                         processingAndErrorStatus.ErrorParam = "v";
@@ -523,7 +523,7 @@ internal partial class ProcessingOfOneRow
                                                cacheRow,
                                                globAccessor.State.NrOfNeedles,
                                                false);
-                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.ErrorOccured;
+                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                         processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTuck;
                         processingAndErrorStatus.RowId = request.RowId;
                         processingAndErrorStatus.ErrorParam = "v";
@@ -554,7 +554,7 @@ internal partial class ProcessingOfOneRow
                                                cacheRow,
                                                globAccessor.State.NrOfNeedles,
                                                true);
-                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.ErrorOccured;
+                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                         processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForNotSunkenTuck;
                         processingAndErrorStatus.RowId = request.RowId;
                         processingAndErrorStatus.ErrorParam = "^";
@@ -579,7 +579,7 @@ internal partial class ProcessingOfOneRow
                                                cacheRow,
                                                globAccessor.State.NrOfNeedles,
                                                false);
-                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.ErrorOccured;
+                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                         processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForHoldingDeep;
                         processingAndErrorStatus.RowId = request.RowId;
                         processingAndErrorStatus.ErrorParam = "^";
@@ -604,7 +604,7 @@ internal partial class ProcessingOfOneRow
                                                cacheRow,
                                                globAccessor.State.NrOfNeedles,
                                                false);
-                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.ErrorOccured;
+                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                         processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForTuck;
                         processingAndErrorStatus.RowId = request.RowId;
                         processingAndErrorStatus.ErrorParam = "^";
@@ -632,7 +632,7 @@ internal partial class ProcessingOfOneRow
                     // hard error.
                     if (!globAccessor.McConfigData.MachineData.Attrib.System.IsSplit)
                     {
-                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.ErrorOccured;
+                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                         processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_MachineTypeCanNotSplit;
                         processingAndErrorStatus.RowId = request.RowId;
                         processingAndErrorStatus.ColumnIndex = GetFirstIndexOfNeedleAction(
@@ -694,7 +694,7 @@ internal partial class ProcessingOfOneRow
                 {
                     if (!globAccessor.McConfigData.MachineData.Attrib.System.IsSplit)
                     {
-                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.ErrorOccured;
+                        processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                         processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_MachineTypeCanNotSplit;
                         processingAndErrorStatus.RowId = request.RowId;
                         return false;
@@ -747,7 +747,7 @@ internal partial class ProcessingOfOneRow
                                            forBedFront: true,
                                            cacheRow,
                                            globAccessor.State.NrOfNeedles);
-                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.ErrorOccured;
+                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                     processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForDevorreOneSystem;
                     processingAndErrorStatus.RowId = request.RowId;
                     processingAndErrorStatus.ErrorParam = "v";
@@ -772,7 +772,7 @@ internal partial class ProcessingOfOneRow
                                            forBedFront: false,
                                            cacheRow,
                                            globAccessor.State.NrOfNeedles);
-                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.ErrorOccured;
+                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                     processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForDevorreOneSystem;
                     processingAndErrorStatus.RowId = request.RowId;
                     processingAndErrorStatus.ErrorParam = "^";
@@ -853,7 +853,7 @@ internal partial class ProcessingOfOneRow
                                            forBedFront: true,
                                            cacheRow,
                                            globAccessor.State.NrOfNeedles);
-                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.ErrorOccured;
+                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                     processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForFlexPly;
                     processingAndErrorStatus.RowId = request.RowId;
                     processingAndErrorStatus.ErrorParam = "v";
@@ -878,7 +878,7 @@ internal partial class ProcessingOfOneRow
                                            forBedFront: false,
                                            cacheRow,
                                            globAccessor.State.NrOfNeedles);
-                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.ErrorOccured;
+                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                     processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_NoSystemIsConfiguredForFlexPly;
                     processingAndErrorStatus.RowId = request.RowId;
                     processingAndErrorStatus.ErrorParam = "^";
@@ -977,7 +977,7 @@ internal partial class ProcessingOfOneRow
                 if (!IsAnySystemWithoutFunction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Front, direction, NeedleActionId.DevideCam, globAccessor)
                     || cacheRow.KnitSys == request.KnitSys)
                 {
-                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.ErrorOccured;
+                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                     processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_StitchLengthExceedsMaxValueForDevidedCam;
                     processingAndErrorStatus.RowId = request.RowId;
                     processingAndErrorStatus.ErrorParam = "v";
@@ -1003,7 +1003,7 @@ internal partial class ProcessingOfOneRow
                 if (!IsAnySystemWithoutFunction(globAccessor.McConfigData.MaxUsableKnitSys, BedId.Rear, direction, NeedleActionId.DevideCam, globAccessor)
                     || cacheRow.KnitSys == request.KnitSys)
                 {
-                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.ErrorOccured;
+                    processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                     processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_StitchLengthExceedsMaxValueForDevidedCam;
                     processingAndErrorStatus.RowId = request.RowId;
                     processingAndErrorStatus.ErrorParam = "^";
@@ -1028,7 +1028,7 @@ internal partial class ProcessingOfOneRow
             if (cacheRow.KnitSys == request.KnitSys)
             {
                 processingAndErrorStatus.ErrorParam = cacheRow.KnitSys.ToString();
-                processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.ErrorOccured;
+                processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.Failed;
                 processingAndErrorStatus.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_RowProcKnittingSystemNotAvailable;
                 processingAndErrorStatus.RowId = request.RowId;
                 return false;
