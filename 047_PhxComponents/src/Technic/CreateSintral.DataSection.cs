@@ -356,9 +356,9 @@ namespace Phx.Components.Technic
             // A presser foot type other than S, W or WK writes no PresserFootType attribute.
             switch (machineData.Attrib.System.PresserFootType)
             {
-                case PresserFootType.TypeS: element.Add(new XAttribute("PresserFootType", "S")); break;
-                case PresserFootType.TypeW: element.Add(new XAttribute("PresserFootType", "W")); break;
-                case PresserFootType.TypeWK: element.Add(new XAttribute("PresserFootType", "WK")); break;
+                case Phx.Components.Data.PatternData.Machine.PresserFootType.TypeS: element.Add(new XAttribute("PresserFootType", "S")); break;
+                case Phx.Components.Data.PatternData.Machine.PresserFootType.TypeW: element.Add(new XAttribute("PresserFootType", "W")); break;
+                case Phx.Components.Data.PatternData.Machine.PresserFootType.TypeWK: element.Add(new XAttribute("PresserFootType", "WK")); break;
             }
 
             // A comb type outside this list writes no CombType attribute.

@@ -51,8 +51,8 @@ namespace Phx.Components.Technic
             }
 
             // Presser foot selection (W or E from UI) is only available for these machines
-            bool presserFootWofUi = machine.Attrib.System.PresserFootType == PresserFootType.TypeW ||
-                machine.Attrib.System.PresserFootType == PresserFootType.TypeWK;
+            bool presserFootWofUi = machine.Attrib.System.PresserFootType == Phx.Components.Data.PatternData.Machine.PresserFootType.TypeW ||
+                machine.Attrib.System.PresserFootType == Phx.Components.Data.PatternData.Machine.PresserFootType.TypeWK;
 
 
             //------------------------------

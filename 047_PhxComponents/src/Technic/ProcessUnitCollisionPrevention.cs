@@ -326,7 +326,7 @@ namespace Phx.Components.Technic
 
                     var parkingOfW = false;
                     var parkingOfE = false;
-                    if (presserFootType == PresserFootType.TypeW || presserFootType == PresserFootType.TypeWK)
+                    if (presserFootType == Phx.Components.Data.PatternData.Machine.PresserFootType.TypeW || presserFootType == Phx.Components.Data.PatternData.Machine.PresserFootType.TypeWK)
                     {
                         parkingOfW = !row.GetOrDefault<IControlDataPresserFootW>(ControlDataKind.PresserFootW).IsAuto;
                         parkingOfE = !row.GetOrDefault<IControlDataPresserFootE>(ControlDataKind.PresserFootE).IsAuto;
@@ -3708,7 +3708,7 @@ namespace Phx.Components.Technic
 
                 var parkingOfW = false;
                 var parkingOfE = false;
-                if (presserFootType == PresserFootType.TypeW || presserFootType == PresserFootType.TypeWK)
+                if (presserFootType == Phx.Components.Data.PatternData.Machine.PresserFootType.TypeW || presserFootType == Phx.Components.Data.PatternData.Machine.PresserFootType.TypeWK)
                 {
                     parkingOfW = !row.GetOrDefault<IControlDataPresserFootW>(ControlDataKind.PresserFootW).IsAuto;
                     parkingOfE = !row.GetOrDefault<IControlDataPresserFootE>(ControlDataKind.PresserFootE).IsAuto;
@@ -3782,7 +3782,7 @@ namespace Phx.Components.Technic
 
                 var parkingOfW = false;
                 var parkingOfE = false;
-                if (presserFootType == PresserFootType.TypeW || presserFootType == PresserFootType.TypeWK)
+                if (presserFootType == Phx.Components.Data.PatternData.Machine.PresserFootType.TypeW || presserFootType == Phx.Components.Data.PatternData.Machine.PresserFootType.TypeWK)
                 {
                     parkingOfW = !row.GetOrDefault<IControlDataPresserFootW>(ControlDataKind.PresserFootW).IsAuto;
                     parkingOfE = !row.GetOrDefault<IControlDataPresserFootE>(ControlDataKind.PresserFootE).IsAuto;

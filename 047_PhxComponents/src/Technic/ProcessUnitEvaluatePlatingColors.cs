@@ -69,7 +69,7 @@ namespace Phx.Components.Technic
 
             // All work, including the plating colour pass, runs only for machines whose system
             // presser foot type is TypeW or TypeWK. Other machines leave the rows untouched.
-            if (machineData.Attrib.System.PresserFootType == PresserFootType.TypeW || machineData.Attrib.System.PresserFootType == PresserFootType.TypeWK)
+            if (machineData.Attrib.System.PresserFootType == Phx.Components.Data.PatternData.Machine.PresserFootType.TypeW || machineData.Attrib.System.PresserFootType == Phx.Components.Data.PatternData.Machine.PresserFootType.TypeWK)
             {
                  List<EvidenceMessage> errorList = new();
                 errorList.Clear();

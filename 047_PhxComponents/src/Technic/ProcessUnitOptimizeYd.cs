@@ -1428,7 +1428,7 @@ namespace Phx.Components.Technic
 
                 bool wfootFbActive = false;
                 bool efootFbActive = false;
-                if (presserFootType == PresserFootType.TypeW || presserFootType == PresserFootType.TypeWK)
+                if (presserFootType == Phx.Components.Data.PatternData.Machine.PresserFootType.TypeW || presserFootType == Phx.Components.Data.PatternData.Machine.PresserFootType.TypeWK)
                 {
                     // Use presser foot settings from row control data
                     wfootFbActive = !row.GetOrDefault<IControlDataPresserFootW>(ControlDataKind.PresserFootW).IsAuto;

@@ -1313,8 +1313,8 @@ namespace Phx.Components.Technic
 
                     switch (this.presserFootType)
                     {
-                        case PresserFootType.TypeW:
-                        case PresserFootType.TypeWK:
+                        case Phx.Components.Data.PatternData.Machine.PresserFootType.TypeW:
+                        case Phx.Components.Data.PatternData.Machine.PresserFootType.TypeWK:
                             var ctrlPfW = row.GetOrDefault<IControlDataPresserFootW>(ControlDataKind.PresserFootW);
                             ycData.IsWeavePresserFootActive = !ctrlPfW.IsAuto;
 

@@ -435,13 +435,13 @@ namespace Phx.Components.Technic
         {
             switch (globAccessor.McConfigData.MachineData.Attrib.System.PresserFootType)
             {
-                case PresserFootType.TypeW:
-                case PresserFootType.TypeWK:
+                case Phx.Components.Data.PatternData.Machine.PresserFootType.TypeW:
+                case Phx.Components.Data.PatternData.Machine.PresserFootType.TypeWK:
                     {
                         return CheckAndDeterminePresserFootDataW(ref request, globAccessor, processingAndErrorStatus, processStateAttribs,
                                                                          state, strokeRowModificationInfoList);
                     }
-                case PresserFootType.TypeS:
+                case Phx.Components.Data.PatternData.Machine.PresserFootType.TypeS:
                     {
                         return CheckAndDeterminePresserFootDataS(ref request, globAccessor, processingAndErrorStatus, processStateAttribs,
                                                                          state, strokeRowModificationInfoList);
@@ -488,7 +488,7 @@ namespace Phx.Components.Technic
             }
 
             // The front-to-rear collision check applies only to TypeWK, not to plain TypeW.
-            if (globAccessor.McConfigData.MachineData.Attrib.System.PresserFootType == PresserFootType.TypeWK
+            if (globAccessor.McConfigData.MachineData.Attrib.System.PresserFootType == Phx.Components.Data.PatternData.Machine.PresserFootType.TypeWK
                 && IsNecessaryToAvoidPresserCollisionFrontToRear(request, globAccessor, processingAndErrorStatus,
                                                                            processStateAttribs, state, currentRow))
             {
@@ -720,8 +720,8 @@ namespace Phx.Components.Technic
         private static bool IsCollisionPresserFoodWithAutarkicMovement(RequestedParameters request, StrokeGenGlobAccessor globAccessor,
                                                               ProcessingAndErrorState processingAndErrorStatus, ProcessStateData processStateAttribs, OptimState state, RowDataCache cacheRow)
         {
-            if (globAccessor.McConfigData.MachineData.Attrib.System.PresserFootType != PresserFootType.TypeW &&
-                globAccessor.McConfigData.MachineData.Attrib.System.PresserFootType != PresserFootType.TypeWK)
+            if (globAccessor.McConfigData.MachineData.Attrib.System.PresserFootType != Phx.Components.Data.PatternData.Machine.PresserFootType.TypeW &&
+                globAccessor.McConfigData.MachineData.Attrib.System.PresserFootType != Phx.Components.Data.PatternData.Machine.PresserFootType.TypeWK)
                 return false;
 
             if (request.IsAutarcMovementOrVertical() || request.IsSystemS0() || cacheRow.ControlDataPresserFootW.IsAuto)

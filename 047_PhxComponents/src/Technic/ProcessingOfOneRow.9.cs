@@ -208,7 +208,7 @@ namespace Phx.Components.Technic
             }
 
             // With presser foot type S, only system 1 may move a carrier into the clamp.
-            if (ycMovementType == YcMoveMentType.ToClamp && mcConfig.MachineData.Attrib.System.PresserFootType == PresserFootType.TypeS && systemNo != 1)
+            if (ycMovementType == YcMoveMentType.ToClamp && mcConfig.MachineData.Attrib.System.PresserFootType == Phx.Components.Data.PatternData.Machine.PresserFootType.TypeS && systemNo != 1)
             {
                 return false;
             }

@@ -16,7 +16,7 @@ namespace Phx.Components.Technic
 			var machine = patternProject.PatternCollection.MachineData;
 			// Only one presser-foot type applies per machine. A setting left on auto writes no
 			// PresserFoot element at all.
-			if (machine.Attrib.System.PresserFootType == PresserFootType.TypeS)
+			if (machine.Attrib.System.PresserFootType == Phx.Components.Data.PatternData.Machine.PresserFootType.TypeS)
 			{
 				var presserFoot = row.GetOrDefault<IControlDataPresserFootS>((ControlDataKind)ControlDataKind.PresserFootS);
 				if (presserFoot.IsAuto)
@@ -41,7 +41,7 @@ namespace Phx.Components.Technic
 				}
 				xmlSystem.Add(pressFootElement);
 			}
-			else if (machine.Attrib.System.PresserFootType == PresserFootType.TypeW)
+			else if (machine.Attrib.System.PresserFootType == Phx.Components.Data.PatternData.Machine.PresserFootType.TypeW)
 			{
 				var presserFoot = row.GetOrDefault<IControlDataPresserFootW>((ControlDataKind)ControlDataKind.PresserFootWk);
 				if (presserFoot.IsAuto)
@@ -81,7 +81,7 @@ namespace Phx.Components.Technic
 
 				xmlSystem.Add(pressFootElement);
 			}
-			else if (machine.Attrib.System.PresserFootType == PresserFootType.TypeWK)
+			else if (machine.Attrib.System.PresserFootType == Phx.Components.Data.PatternData.Machine.PresserFootType.TypeWK)
 			{
 				var presserFootW = row.GetOrDefault<IControlDataPresserFootW>((ControlDataKind)ControlDataKind.PresserFootWk);
 				var presserFootE = row.GetOrDefault<IControlDataPresserFootE>((ControlDataKind)ControlDataKind.PresserFootWkE);
