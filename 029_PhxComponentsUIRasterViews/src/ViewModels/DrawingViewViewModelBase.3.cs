@@ -29,7 +29,6 @@ using Phx.Components.UI.Common.UIEventHandling;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.UI.RasterViews.Common.Helpers;
 using Phx.Components.UI.RasterViews.ViewModels.CursorEcho;
-using Phx.Components.UI.RasterViews.ViewModels.Drawing.DragDrop;
 using Phx.Components.UI.RasterViews.ViewModels.DrawingBusinessManagement;
 using Phx.Components.UI.RasterViews.ViewModels.DrawingBusinessManagement.BindingMethods;
 using Phx.Components.UI.RasterViews.ViewModels.DrawingBusinessManagement.State;

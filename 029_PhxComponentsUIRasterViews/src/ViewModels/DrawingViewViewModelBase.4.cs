@@ -1,7 +1,6 @@
 using JetBrains.Annotations;
 using Phx.Components.Business;
 using Phx.Components.Data;
-using Phx.Components.Data.Components;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.State;

@@ -1,11 +1,12 @@
+using Phx.Components.UI.BasicControls.ActionCommands;
+using Phx.Components.Data.PatternData.KnittingElements;
 using ActiproSoftware.Windows.Input;
-using IControl = Phx.Components.UI.BasicControls.Helpers.IControl;
 
 namespace Phx.Components.UI.RasterViews.ViewModels;
 
 public abstract partial class DrawingViewViewModelBase :
     RasterViewViewModel,
-    MouseOverStateData.IMouseOverStateDataDataSource
+    VmControls.Common.MouseOverStateData.IMouseOverStateDataDataSource
 {
     #region ApplicationService
 

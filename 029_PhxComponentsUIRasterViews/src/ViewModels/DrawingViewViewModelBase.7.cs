@@ -29,7 +29,6 @@ using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.UI.Dialogs.KnittingElement.StateScript;
 using Phx.Components.UI.RasterViews.ViewModels.Shapes;
 using Phx.Components.UI.RasterViews.ViewModels.Shapes.BordersDrawings;
-using Phx.Components.UI.VmControls.Common.Helpers;
 using Phx.Components.UI.VmControls.Common.MousePositions;
 using Phx.Components.UI.VmControls.RasterViews.ActionCommands;
 using Phx.Components.UI.VmControls.RasterViews.Shapes;

@@ -10,7 +10,7 @@ using Phx.Components.ViewModelFactory.Base.State;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Raster.Common;
 using Phx.Translation;
-using HotkeyActions = Phx.Components.Native.RasterImage2Controllers.Common.HotkeyActions;
+using HotkeyActions = Phx.Components.UI.HotkeyActions;
 
 namespace Phx.Components.UI.RasterViews.ViewModels
 {

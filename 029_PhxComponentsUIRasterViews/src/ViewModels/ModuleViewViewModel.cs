@@ -13,13 +13,10 @@ using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.KnittingElements.BasicUIBindings;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.GlobalStatus.Common.Constants;
-using Phx.Components.GlobalStatus.Common.Extensions;
 using Phx.Components.Native;
 using Phx.Components.Native.Drawing;
 using Phx.Components.Native.Shape;
 using Phx.Components.Technic;
-using Phx.Components.Technic.Data;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.RasterViews.Common;
 using Phx.Components.UI.RasterViews.Common.DrawingTools;
@@ -46,14 +43,9 @@ using Dalranix.Patterns.RasterViews.Common.DrawingTools;
 using Phx.Components.Data.PatternData.State.NeedleDataHelpers;
 using Phx.Components.Native.Drawing.DrawingAttributes.CdMetaData;
 using Phx.Components.UI.Common.Helpers;
-using Phx.Components.UI.RasterViews.Common.DrawingAttributes;
 using Phx.Components.UI.RasterViews.Common.Markers;
-using Phx.Components.UI.RasterViews.Common.Views;
 using Phx.Components.UI.RasterViews.ViewModels.EvidenceMessages;
 using Phx.Components.ViewModelFactory.Drawing;
-using Phx.Components.ViewModelFactory.View.Raster;
-using Phx.Components.ViewModelFactory.View.Raster.Columns;
-using Phx.Components.ViewModelFactory.View.Raster.Rows;
 
 namespace Phx.Components.UI.RasterViews.ViewModels
 {

@@ -21,7 +21,6 @@ using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Raster.Common;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
-using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Pattern;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormBorderColorRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormMarksRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.JacquardRef;

@@ -1,8 +1,7 @@
+using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data;
 using Phx.Components.Data.Contracts;
 using Phx.Components.Data.Filters;
-using Phx.Components.Data.Helper;
-using Phx.Components.Data.Pattern;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.Vectors;
@@ -33,7 +32,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using ControlDataKindHelper = Phx.Components.ViewModelFactory.Base.ControlDataKindHelper;
-using Factory = Phx.Components.ViewModelFactory.ViewModel.Factory;
+using static Phx.Components.ViewModelFactory.ViewModel;
 
 namespace Phx.Components.UI.RasterViews.ViewModels;
 

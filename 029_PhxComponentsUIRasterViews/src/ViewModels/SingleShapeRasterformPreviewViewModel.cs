@@ -9,7 +9,7 @@ using Phx.Components.Native;
 using Phx.Components.UI.RasterViews.ViewModels.Options;
 using Phx.Components.ViewModelFactory.Base.State;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;
-using Phx.Components.ViewModelFactory.ViewModel.ViewOption.Raster.Common;
+using Phx.Components.ViewModelFactory.Option.ViewOption.Raster.Common;
 using Phx.Translation;
 
 /// <summary>

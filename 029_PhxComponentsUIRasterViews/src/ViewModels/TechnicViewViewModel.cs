@@ -9,10 +9,9 @@ using Phx.Components.Infrastructure;
 using Phx.Components.UI.RasterViews.ViewModels.Options;
 using Phx.Components.ViewModelFactory.Base.State;
 using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;
-using Phx.Components.ViewModelFactory.PatternProject.Factory;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.Ycs;
-using Phx.Components.ViewModelFactory.ViewModel.ViewOption.Raster;
-using Phx.Components.ViewModelFactory.ViewModel.ViewOption.Raster.Common;
+using Phx.Components.ViewModelFactory.Option.ViewOption.Raster;
+using Phx.Components.ViewModelFactory.Option.ViewOption.Raster.Common;
 
 /// <summary>
 /// The technic view view model.

@@ -50,7 +50,7 @@ public sealed class CaSegmentVisual : DrawingVisualBase
     }
   }
 
-  public override void InitScreenTip(Controls.ScreenTipWithErrorState screenTip)
+  public override void InitScreenTip(BasicControls.Controls.ScreenTipWithErrorState screenTip)
   {
     screenTip.Header = $"Segment#  {CaSegmentModel.CaSegment.Number}";
     screenTip.Description = $"SegmentKind:{CaSegmentModel.CaSegment.CaSegmentKind} \nStart: {CaSegmentModel.CaSegment.StartPosition} \nColumnCount: {CaSegmentModel.CaSegment.Count} \n{SegmentRect}";

@@ -79,7 +79,7 @@ public abstract class HitPointsBoundingRectVisualBase : DrawingVisualBase, IMove
     }
   }
 
-  public override void InitScreenTip(Controls.ScreenTipWithErrorState screenTip)
+  public override void InitScreenTip(BasicControls.Controls.ScreenTipWithErrorState screenTip)
   {
     screenTip.Header = "HitPoints Bounding Rect";
 

@@ -283,7 +283,7 @@ public class CursorEchoDesignKwViewModel : CursorEchoDesignViewModel
 
     #region Methods
 
-    protected override IDrawingAttribute.IDrawingAttributeInsertMode GetDrawingAttributeInsertMode()
+    protected override Business.IDrawingAttribute.IDrawingAttributeInsertMode GetDrawingAttributeInsertMode()
     {
         // The insert mode is taken from the global status and overwritten with the active Nd
         // tool's Kw layer mode before use.
@@ -331,7 +331,7 @@ public class CursorEchoDesignViewModel:CursorEchoViewModel
 
     #region Methods
 
-    protected override IDrawingAttribute.IDrawingAttributeInsertMode GetDrawingAttributeInsertMode()
+    protected override Business.IDrawingAttribute.IDrawingAttributeInsertMode GetDrawingAttributeInsertMode()
     {
         IDrawingAttribute.IDrawingAttributeInsertMode result = GlobalStatus.DrawingAttributeInsertMode;
 

@@ -5,8 +5,6 @@ using Phx.Components.Business;
 using Phx.Components.Native.Drawing;
 using Phx.Components.ViewModelFactory.Drawing;
 using Phx.Components.UI.BasicControls.ActionCommands;
-using Phx.Body.Bodies;
-using Phx.Body.Bodies.ImageLibraryExtensions;
 using Phx.Components.Native.Geometry;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Extensions;

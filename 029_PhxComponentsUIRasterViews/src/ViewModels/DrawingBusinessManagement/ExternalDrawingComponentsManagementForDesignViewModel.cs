@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Windows;
 
-using Phx.Components.Application.ViewModel.Home;
 using Phx.Components.Business.IDrawingAttribute;
 using Phx.Components.Business.IDrawingAttribute.GlobalStatusInsert;
 using Phx.Components.Data;

@@ -29,7 +29,6 @@ using Phx.Components.UI.RasterViews.ViewModels.LayerSwitcher;
 using Phx.Components.ViewModelFactory.Drawing;
 using Phx.Extensions.DataContext;
 using Phx.Extensions.UI;
-using Phx.Util;
 using Phx.Components.Data.Storage.Command;
 using Phx.Components.UI.RasterViews.Common.DrawingTools;
 using Phx.Components.UI.RasterViews.ViewModels.KwProperties.ModuleKwObjectProperties;

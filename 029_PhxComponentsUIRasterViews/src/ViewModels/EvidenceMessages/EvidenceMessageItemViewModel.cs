@@ -8,7 +8,6 @@ namespace Phx.Components.UI.RasterViews.ViewModels.EvidenceMessages
     using ApplicationService;
     using Base;
     using BasicControls.BaseClasses;
-    using Hosts;
     using Models.PinModels;
     using Phx.Converters;
     using Phx.Extensions.UI;

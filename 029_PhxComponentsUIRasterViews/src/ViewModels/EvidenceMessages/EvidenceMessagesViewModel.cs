@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 namespace Phx.Components.UI.RasterViews.ViewModels.EvidenceMessages;
 
 using System.Collections;
@@ -12,7 +13,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.Filters;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.Data.PatternData.State.NeedleData;
 using Phx.Components.Infrastructure;
 using Phx.Components.Interna.StateDataService.StateBackReferenceService;
 using Phx.Components.Native;
@@ -20,7 +20,6 @@ using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.RasterViews.ViewModels.Models.PinModels;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
-using Phx.Components.Workflow;
 using Phx.Extensions;
 using ActionCommands = Phx.Components.UI.BasicControls.ActionCommands;
 using OpenViewParameter = Phx.Components.ViewModelFactory.Option.OpenViewParameter;

@@ -16,7 +16,7 @@ using Phx.Components.UI.RasterViews.ViewModels.CdArea.ToolTip.RepositoryViewMode
 using Phx.Components.UI.RasterViews.Views.RasterViews;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Option.SymbolViewToolTip;
-using Phx.Components.ViewModelFactory.ViewModel.Factory;
+using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Translation;
 
 /// <summary>
@@ -62,7 +62,7 @@ public class CdAreaTooltipViewModel : BindingBase, ICleanup
         // tooltip stays reachable from the shared objects.
         this.DrawingViewViewModelBase.GlobalStatus.DrawingAttributes.Changed += this.OnDrawingAttributesChanged;
         this.drawingViewModelTooltip = new ControlDataTooltipDrawingViewModel(this);
-        this.ToolTipOptionViewModel = ViewModelFactory.GetOptionManagementViewModel().GeneralOptionViewModel?.SymbolViewToolTipOptionViewModel;
+        this.ToolTipOptionViewModel = Factory.GetOptionManagementViewModel().GeneralOptionViewModel?.SymbolViewToolTipOptionViewModel;
         // With no tooltip options available the tooltip is visible by default.
         this.IsVisible = this.ToolTipOptionViewModel?.IsSymbolViewControlDataToolTipActive ?? true;
         // Cleanup unsubscribes through StateData.PatternProject, so it relies on that path

@@ -1,3 +1,4 @@
+using Phx.Components.Data;
 namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 {
     using System.Windows.Input;

@@ -9,7 +9,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
     using Phx.Components.UI.RasterViews.ViewModels;
     using Phx.Components.UI.RasterViews.Common.VisualHosts;
     using Phx.Components.UI.RasterViews.Common.Helpers;
-    using Phx.Components.ViewModelFactory.ViewModel;
+    using static Phx.Components.ViewModelFactory.ViewModel;
 
     /// <summary>
     /// Freehand pen: every mouse move while drawing adds a grasper, and the stroke ends on left

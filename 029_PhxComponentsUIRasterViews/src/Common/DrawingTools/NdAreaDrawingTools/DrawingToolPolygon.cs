@@ -12,7 +12,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
     using Phx.Components.UI.BasicControls.Contracts;
     using Phx.Components.UI.RasterViews.Common.VisualHosts;
     using Phx.Components.UI.RasterViews.Common.DrawingVisuals.DrawingToolVisuals;
-    using Phx.Components.ViewModelFactory.ViewModel;
+    using static Phx.Components.ViewModelFactory.ViewModel;
 
 
     /// <summary>

@@ -1,13 +1,10 @@
 using Phx.Components.Data;
 using Phx.Components.Native.Drawing;
 using Phx.Components.PatternGenerator.State;
-using Phx.Components.UI.RasterViews.Common.Drawing.Methods.GenericHotKeyCommands;
 using Phx.Components.UI.RasterViews.Common.Helpers;
 using Phx.Components.UI.RasterViews.Common.VisualHosts;
 using Phx.Components.ViewModelFactory.Drawing;
 using static Phx.Components.ViewModelFactory.ViewModel;
-using Phx.Configuration;
-using Phx.Configuration.Options;
 using Phx.DependencyInjection;
 using Phx.Extensions;
 using Phx.Extensions.UI;

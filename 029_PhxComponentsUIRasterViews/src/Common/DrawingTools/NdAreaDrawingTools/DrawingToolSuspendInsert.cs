@@ -12,7 +12,6 @@ using Phx.Components.Native.Drawing;
 using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.RasterViews.Common.Helpers;
 using Phx.Components.UI.RasterViews.Common.Messages;
-using View = Phx.Components.UI.RasterViews.Common.Types.View;
 
 namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 {

@@ -6,7 +6,6 @@ using Phx.Components.UI.RasterViews.Common.Helpers;
 
 using Phx.Components.Native.Drawing;
 
-using Phx.Applications.PresentationLayer.Phx.Applications.Common.Resources;
 
 namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.CursorEchos;
 

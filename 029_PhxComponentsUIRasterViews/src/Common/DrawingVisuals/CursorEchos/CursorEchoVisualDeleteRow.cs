@@ -4,7 +4,6 @@ using System.Windows.Media;
 using Phx.Components.UI.RasterViews.Common.VisualHosts;
 using Phx.Components.UI.RasterViews.Common.Helpers;
 using Phx.Components.Native.Drawing;
-using Phx.Applications.PresentationLayer.Phx.Applications.Common.Resources;
 
 namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.CursorEchos;
 

@@ -3,7 +3,6 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.DrawingToolVisuals
 using System.Text;
 using System.Windows;
 using System.Windows.Media;
-using Extensions.UI;
 using Phx.Components.UI.BasicControls.Controls;
 using RasterViews.Common.VisualHosts;
 using RasterViews.ViewModels.Models;

@@ -22,7 +22,6 @@ using Phx.Components.UI.RasterViews.Common.Extensions;
 using Phx.Components.UI.RasterViews.Common.Resources;
 using Phx.Components.UI.RasterViews.Common.Interfaces;
 using Phx.Extensions.UI;
-using Phx.Applications.PresentationLayer.Phx.Applications.Common.Resources;
 
 namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.DrawingToolVisuals;
 

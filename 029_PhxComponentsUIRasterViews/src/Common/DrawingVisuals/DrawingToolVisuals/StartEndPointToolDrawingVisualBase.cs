@@ -5,7 +5,6 @@ using System.Security.RightsManagement;
 using System.Windows;
 using System.Windows.Media;
 
-using Phx.Applications.PresentationLayer.Phx.Applications.Common.Resources;
 using Phx.Components.Native.Graphs;
 using Phx.Components.Native.Docking;
 using Phx.Components.Native.Enums;

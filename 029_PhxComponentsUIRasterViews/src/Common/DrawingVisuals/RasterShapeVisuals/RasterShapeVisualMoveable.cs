@@ -3,7 +3,6 @@ using System.Windows.Media;
 using Phx.Components.Business;
 using Phx.Components.UI.RasterViews.Common.Interfaces;
 using Phx.Components.UI.RasterViews.Common.VisualHosts;
-using Phx.Components.UI.RasterViews.Controls.UserInput;
 using Phx.Components.UI.RasterViews.ViewModels.Models.RasterShapeModels;
 
 namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.RasterShapeVisuals

@@ -4,7 +4,6 @@ using Phx.Components.UI.BasicControls.Controls;
 using Phx.Components.UI.RasterViews.Common.Helpers;
 using Phx.Components.UI.RasterViews.Common.Interfaces;
 using Phx.Components.UI.RasterViews.Common.VisualHosts;
-using Phx.Components.UI.RasterViews.ViewModels.Common;
 using Phx.Components.UI.RasterViews.ViewModels.Models.SingleShape;
 using Phx.Components.UI.UserControls.ShapeShared.Helpers;
 using Phx.Extensions.UI;

@@ -6,7 +6,6 @@ using Phx.Components.UI.RasterViews.Common.Helpers;
 using Phx.Components.UI.RasterViews.Common.Interfaces;
 using Phx.Components.UI.RasterViews.Common.Resources;
 using Phx.Components.UI.RasterViews.Common.VisualHosts;
-using Phx.Components.UI.RasterViews.ViewModels.Common;
 using Phx.Components.UI.RasterViews.ViewModels.Models.SingleShape;
 using Phx.Extensions.UI;
 using Phx.Translation;

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Phx.Components.UI.BasicControls.ActionCommands;
-using Phx.Components.ViewModel.Base;
 
 #nullable enable
 

@@ -1,10 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using Phx.Components.UI.MachineData.ViewModels.NeedleBarPattern;
 using Phx.Components.UI.RasterViews.ViewModels.MenubarViewModels;
 using Phx.Components.UI.RasterViews.ViewModels.MenubarViewModels.Definitions;
 using Phx.Components.ViewModelFactory.RowsMarks;
-using Action = Phx.Documents.ItemManagers.Expressions.Action;
 
 namespace Phx.Components.UI.RasterViews.Common.Resources.StatusBarResources;
 

@@ -1,8 +1,6 @@
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.EnumBindings;
 using Phx.Components.UI.BasicControls.Views;
-using Phx.Components.UI.MachineData.ViewModels.Binding;
-using Phx.Components.UI.MachineData.ViewModels.NeedleBarPattern;
 using Phx.Components.UI.RasterViews.Common.ResourcesAndDefinitions.DrawingToolReaderElementStatus;
 using Phx.Components.UI.RasterViews.ViewModels.DesignProjectControl;
 

@@ -1,6 +1,4 @@
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.MachineData.ViewModels.Binding;
-using Phx.Components.UI.MachineData.ViewModels.NeedleBarPattern;
 using Phx.Components.UI.RasterViews.Common.ResourcesAndDefinitions.DrawingToolReaderElementStatus;
 using Phx.Components.UI.RasterViews.ViewModels.DesignProjectControl;
 

@@ -4,7 +4,6 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.Native;
-using Phx.Components.Resources.Properties;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.RasterViews.Interfaces;
 using Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Base;

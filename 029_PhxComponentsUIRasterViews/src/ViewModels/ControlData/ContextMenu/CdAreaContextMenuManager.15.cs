@@ -8,9 +8,6 @@ using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.Native;
 using Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Base;
-using Phx.Components.UI.RasterViews.ViewModels.Pattern;
-using Phx.Components.UI.RasterViews.ViewModels.Pattern.ControlData;
-using Phx.Components.ViewModelFactory.PatternProject.Base.ControlDataRepository;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.YdiAdditional;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.YpiAdditional;
@@ -18,7 +15,6 @@ using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.RowSintra
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YdiRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YpiRef;
 using Phx.Framework;
-using tel.StrokeDrawer.CommandDataProcessing.PatData;
 
 
 namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu

@@ -13,7 +13,6 @@ using Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Base;
 using Phx.Components.UI.RasterViews.ViewModels.ControlData.Messages;
 #if CTRCAD
 #else
-using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.Convert;
 #endif
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.YpiAdditional;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.CessorialProductRef;

@@ -23,8 +23,6 @@ using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.IntarsiaFilling;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.IntarsiaFilling.AttribRelated;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.YpiAdditional;
-using Phx.Components.ViewModelFactory.PatternProject.Project.Version1.Status.StatusPanelsVersion1;
-using Phx.Components.ViewModelFactory.PatternProject.State.SinglePattern;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.CarriageSpeedRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColumnCycleRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.CycleRef;
@@ -37,7 +35,6 @@ using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeDownA
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeDownMainRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YpiRef;
 using IControlDataYpiRw = Phx.Components.Data.PatternData.State.IControlDataYpiRw;
-using WindowHelper = Phx.Components.UI.BasicControls.UiHelper.WindowHelper;
 using YpiInstructionKind = Phx.Components.Data.PatternData.State.YpiInstructionKind;
 
 namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu;

@@ -10,7 +10,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.State.RowContent;
 using Phx.Components.Infrastructure;
-using Phx.Components.Local.DrawingTool.Utilities.Data;
 using Phx.Components.Native;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.RasterViews.Common.Helpers;

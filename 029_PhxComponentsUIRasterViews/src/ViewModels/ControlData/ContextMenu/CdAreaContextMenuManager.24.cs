@@ -4,13 +4,9 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Components.Loaders;
 using Phx.Components.Native;
-using Phx.Components.UI.RasterViews.Action.ControlCopy;
-using Phx.Components.UI.RasterViews.Action.ControlPaste;
 using Phx.Components.UI.RasterViews.DialogBoxes.YarnCarrierValues;
 using Phx.Components.UI.RasterViews.OtherAreaBlockers.YarnCarrierValues;
-using Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Group;
 using Phx.Components.UI.RasterViews.ViewModels.ControlData.Header;
-using Phx.Components.UI.VmControls.ContextMenu.ViewData;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.PatternProject.ColorArrangeElementCollection;
 using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection.RowRangeMarkRef;
@@ -37,9 +33,6 @@ using Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Base;
 using Phx.Components.UI.RasterViews.ViewModels.ControlData.Interfaces;
 using Phx.Components.ViewModelFactory.TwoLevelTables;
 using Phx.Components.ViewModelFactory.PatternProject.Structure;
-using Phx.Components.ViewModelFactory.PatternProject.YarnCarrier;
-using Phx.Components.ViewModelFactory.YarnCarrier;
-using ViewKeys = Phx.Components.Native.ViewKeys;
 
 namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu;
 

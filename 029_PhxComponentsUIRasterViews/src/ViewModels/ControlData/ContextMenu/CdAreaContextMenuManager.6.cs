@@ -8,7 +8,6 @@ using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Base;
-using Phx.Components.UI.RasterViews.ViewModels.Drawing;
 using Phx.Components.UI.RasterViews.ViewModels.StateData.ViewModelStateData;
 using Phx.Components.ViewModelFactory;
 using Phx.Components.ViewModelFactory.Base;

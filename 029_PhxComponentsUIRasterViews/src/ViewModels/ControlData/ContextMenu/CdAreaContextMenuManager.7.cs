@@ -1,9 +1,7 @@
 using Phx.Components.Data.PatternData.State;
-using Phx.Components.UI.RasterViews.Drawing.Primitives;
 using Phx.Components.Controller;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.Table.TableItem;
-using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.Color;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColumnCycleRef;
 using Phx.Components.UI.BasicControls.ActionCommands;

@@ -11,7 +11,6 @@ using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.UI.RasterViews.ViewModels.ControlData.Dialogs;
 using Phx.Components.Infrastructure;
-using Phx.Components.Data.PatternData.Basic;
 using Phx.Components.ViewModelFactory.Base.Basic;
 
 namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu

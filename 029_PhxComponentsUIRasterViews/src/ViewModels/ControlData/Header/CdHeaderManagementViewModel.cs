@@ -14,7 +14,6 @@ using Phx.Components.Native;
 using Phx.Components.Native.EventArguments;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.RasterViews.Common.Helpers;
-using Phx.Components.UI.RasterViews.ViewModels.State;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.Base.State;
 using Phx.Components.ViewModelFactory.PatternProject;

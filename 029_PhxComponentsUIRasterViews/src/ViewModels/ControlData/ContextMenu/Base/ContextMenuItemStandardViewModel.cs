@@ -1,6 +1,5 @@
 using System;
 using Phx.Components.Infrastructure;
-using Phx.Application.Services;
 using Phx.Translation;
 // ReSharper disable once CheckNamespace
 namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Base 

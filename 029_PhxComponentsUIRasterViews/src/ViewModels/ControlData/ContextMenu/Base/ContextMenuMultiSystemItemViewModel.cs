@@ -5,7 +5,6 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.ViewModelFactory.Base;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.Feeders;
-using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.Fournisseur;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.OpenBeltFeeder;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.Ribbing;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.ControlDataRepositories.TransferMultiSystem;

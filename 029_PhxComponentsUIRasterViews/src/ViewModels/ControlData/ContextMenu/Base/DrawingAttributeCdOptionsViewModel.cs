@@ -6,7 +6,6 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Base
     using Phx.Components.UI.RasterViews.ViewModels.ControlData.Base;
     using Phx.Components.ViewModelFactory.Base;
 
-    using RasterViews.Properties;
 
     using Phx.Components.UI.RasterViews.ViewModels.ControlData.SymbolView.Elements.Props.DrawingAttribute;
     using Phx.WpfBasics;

@@ -37,7 +37,6 @@ public abstract partial class GksViewViewModelBase :
         private ActionRibbonCommand<ReferenceImageViewModel> createVectorizedFabricPieceCommand;
         private ActionRibbonCommand<ReferenceImageViewModel> createVectorizedMirroredFabricPieceCommand;
         private ActionRibbonCommand debugClearDebugOutputCommand;
-        private ActionRibbonCommand debugMoveShapeLinePointsViaCursorKeysCommand;
         private ActionRibbonCommand debugShowDebugOutputCommand;
         private ActionRibbonCommand debugShowGradingPointInfoCommand;
         private ActionRibbonCommand debugShowLineInfoCommand;
@@ -52,35 +51,6 @@ public abstract partial class GksViewViewModelBase :
         private ActionRibbonCommand duplicateFabricPieceCommand;
         private ActionRibbonCommand groupGradingPointsDrawingToolCommand;
         private ActionRibbonCommand hideFabricPieceCommand;
-        private ActionRibbonCommand<IShapeSizeDataViewModel> insertNewShapeSizeAfterCommand;
-        private ActionRibbonCommand<IShapeSizeDataViewModel> insertNewShapeSizeBeforeCommand;
-        private ActionRibbonCommand insertShapeSizesCommand;
-        private bool isDebugShowDebugOutput;
-        private bool isDebugShowGradingPointInfo;
-        private bool isDebugShowLineInfo;
-        private bool isDebugShowLineSteppingInfo;
-        private bool isDebugShowPatternElementRasterImage;
-        private bool isDebugShowZLayerInfo;
-        private bool isMoveableGradingPointsSetToRelativeMovements;
-        private bool isMoveShapeLinePointsViaCursorKeys;
-        private ActionRibbonCommand loadReferenceImageCommand;
-        private ActionRibbonCommand mirrorFabricPieceVerticalCommand;
-        private ActionRibbonCommand<IShapeSizeDataViewModel> moveShapeSizeDownCommand;
-        private ActionRibbonCommand<IShapeSizeDataViewModel> moveShapeSizeUpCommand;
-        private ActionRibbonCommand multiRefreshCommand;
-        private ActionRibbonCommand newFabricPieceCommand;
-        private ActionRibbonCommand<IShapeSizeDataViewModel> openRegradingShapeSizeDialogCommand;
-        private ActionRibbonCommand refreshCommand;
-        private ActionRibbonCommand removeGradingPointsFromGroupsDrawingToolCommand;
-        private ActionRibbonCommand repositionFabricPiecesCommand;
-        private ActionRibbonCommand<IShapeSizeDataViewModel> setAsBaseShapeSizeCommand;
-        private ActionRibbonCommand showAllSizesCommand;
-        private ActionRibbonCommand showControlDimensioningCommand;
-        private ActionRibbonCommand showCorrectionValuesCommand;
-        private ActionRibbonCommand showDimensioningMasterSlaveCommand;
-        private ActionRibbonCommand showDimensioningValueCommand;
-        private ActionRibbonCommand showFabricPieceHeaderCommand;
-        private ActionRibbonCommand showKnittingAreas;
         private ActionRibbonCommand showMainLineInSubColors;
         private ActionRibbonCommand showMarkPointImages;
         private ActionRibbonCommand showMixedItemBorderCommand;
@@ -402,14 +372,5 @@ public abstract partial class GksViewViewModelBase :
 
     #endregion
     #region Protected Methods
-        /// <summary>
-        /// The three overloads return the parts related to a free mark, a main line or a line
-        /// point. These feed the drawing relations and drawing targets kept in the fields above. An
-        /// empty sequence means nothing related, and the caller should still receive a sequence,
-        /// not null.
-        /// </summary>
-        protected abstract IEnumerable<SingleShapePartViewModel> FindRelatedViewModels(FreeShapeMarkViewModel freeShapeMarkViewModel);
-        protected abstract IEnumerable<SingleShapePartViewModel> FindRelatedViewModels(MainShapeLineViewModel mainShapeLineViewModel);
-        protected abstract IEnumerable<SingleShapePartViewModel> FindRelatedViewModels(MainShapeLinePointViewModel mainShapeLinePointViewModel);
     #endregion
 }

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Phx.Components.Native;
 using Phx.Components.UI.RasterViews.ViewModels;
-using Phx.Components.UI.RasterViews.ViewModels.RasterImage;
 using static Phx.Components.ViewModelFactory.ViewModel;
 using MouseEventArgs = System.Windows.Input.MouseEventArgs;
 using Microsoft.Xaml.Behaviors;

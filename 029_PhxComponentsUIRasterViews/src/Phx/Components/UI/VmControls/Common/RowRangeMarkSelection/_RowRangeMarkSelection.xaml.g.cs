@@ -2,9 +2,6 @@ namespace Phx.Components.UI.VmControls.Common.RowRangeMarkSelection {
     using Phx.Components.Core.VmControls;
     using Phx.Components.Data.PatternData.KnittingElements;
     using Phx.Components.UI.RasterViews.Common.Services.Markers;
-    using Phx.Components.UI.Resources.VmControls;
-    using Phx.Components.UI.Resources.VmControls.ExtendedToolContainerControl;
-    using Phx.Components.UI.Styles.VmControls;
     using Phx.Components.UI.VmControls.Common.StartConfig;
     using Phx.Components.UI.VmControls.PatternConfig.Steps;
     using Phx.Components.UI.VmControls.RawPatternData;

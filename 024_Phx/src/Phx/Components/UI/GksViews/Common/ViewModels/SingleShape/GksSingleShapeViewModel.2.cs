@@ -7,7 +7,6 @@ using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Extensions;
 using Phx.Components.UI.GksViews.Common.Interfaces;
 using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
-using Phx.Components.UI.UserControls.ShapeShared.PopupWindows.ShapeElementAnchorOffsetEditor;
 using Phx.Extensions;
 
 namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShape

@@ -1,7 +1,6 @@
 using Phx.Components.UI.RasterViews.Common.VisualHosts;
 using System.Windows.Input;
 using Phx.Components.Native.Drawing;
-using Phx.Components.Localization;
 using Phx.Components.Native;
 using Phx.Extensions.UI;
 using Phx.Components.UI.RasterViews.Common.Helpers;

@@ -5,7 +5,6 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.Native;
-using Phx.Components.Resources;
 using Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Base;
 using Phx.Components.UI.RasterViews.ViewModels.ControlData.Parameters;
 using Phx.Components.UI.RasterViews.ViewModels.ControlData.Parameters.Base;

@@ -5,7 +5,6 @@ using Phx.Components.UI.RasterViews.Common.Helpers;
 using Phx.Components.UI.RasterViews.ViewModels.SingleShape;
 using Phx.Components.UI.RasterViews.ViewModels.SingleShape.ShapeElementSettings.Base;
 using Phx.Components.ViewModelFactory.Base.Table;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.Base;
 
 namespace Phx.Components.UI.RasterViews.ViewModels.Models.SingleShape
 {
