@@ -1,5 +1,4 @@
 using System;
-using Phx.Components.Data.PatternData.MachineData;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Infrastructure;
 using Phx.Components.Injection.Abstract;

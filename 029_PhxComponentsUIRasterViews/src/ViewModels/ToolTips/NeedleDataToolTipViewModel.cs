@@ -752,20 +752,4 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
         }
         #endregion
     }
-
-    /// <summary>
-    /// Holds what one tool tip line shows: data object, text, colour brush and related pattern view
-    /// model.
-    /// </summary>
-    public struct NeedleDataToolTipContainer
-    {
-        #region public
-
-        public INotifyPropertyChanged? DisplayData { get; set; }
-        public string? DisplayString { get; set; }
-        public SolidColorBrush? DisplayColorBrush { get; set; }
-
-        public INotifyPropertyChanged? SinglePatternViewModel { get; set; }
-        #endregion
-    }
 }

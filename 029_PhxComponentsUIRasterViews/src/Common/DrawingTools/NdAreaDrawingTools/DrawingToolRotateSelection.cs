@@ -1,3 +1,4 @@
+using Phx.Components.UI.RasterViews.ViewModels;
 using Phx.Components.Data;
 using Phx.Components.Native.Drawing;
 using Phx.Components.PatternGenerator.State;

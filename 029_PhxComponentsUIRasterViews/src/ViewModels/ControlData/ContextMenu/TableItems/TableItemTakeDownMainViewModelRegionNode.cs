@@ -23,11 +23,11 @@ internal class TableItemTakeDownMainViewModelRegionNode(
             // back to the main node's.
             switch (RegionNodeViewModel.BeltAction)
             {
-                case Data.PatternData.Tables.BeltActionType.None:
+                case Data.PatternData.Tables.BeltActionType.Wb:
                     return "TakeDownMain_BeltActionType_Wb";
-                case Data.PatternData.Tables.BeltActionType.Relieve:
+                case Data.PatternData.Tables.BeltActionType.WbRelieve:
                     return "TakeDownMain_BeltActionType_WbRelieve";
-                case Data.PatternData.Tables.BeltActionType.Open:
+                case Data.PatternData.Tables.BeltActionType.WbOpen:
                     return "TakeDownMain_BeltActionType_WbOpen";
                 // Any belt action not listed here gets an empty key, so no text is shown.
                 default:

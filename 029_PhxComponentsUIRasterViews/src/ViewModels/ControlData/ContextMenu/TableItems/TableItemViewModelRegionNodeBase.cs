@@ -78,7 +78,9 @@ internal abstract class TableItemViewModelRegionNodeBase<TTableItemVm, TRegionNo
     public abstract TRegionNodeVm RegionNodeViewModel { get; }
 
     /// <inheritdoc />
-    public ITableItemRefBaseViewModel TableItemViewModel { get; }
+    public TTableItemVm TableItemViewModel { get; }
+
+    ITableItemRefBaseViewModel ITableItemViewModelRegionNode.TableItemViewModel => TableItemViewModel;
 
     #endregion
 }

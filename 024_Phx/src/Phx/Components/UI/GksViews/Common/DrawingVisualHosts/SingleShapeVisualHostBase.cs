@@ -295,9 +295,24 @@ namespace Phx.Components.UI.GksViews.Common.DrawingVisualHosts
 
         /// <summary>
         /// The last mouse position over this host, relative to the origin point of its single
-        /// shape (Y upward).
+        /// shape (Y upward). The view model of the view gets it too: its tools read the position
+        /// of the host under the mouse.
         /// </summary>
-        internal Point MousePositionRelatedToActiveSingleShapeOriginPoint { get; set; }
+        internal Point MousePositionRelatedToActiveSingleShapeOriginPoint
+        {
+            get => mousePositionRelatedToActiveSingleShapeOriginPoint;
+            set
+            {
+                mousePositionRelatedToActiveSingleShapeOriginPoint = value;
+                var gksViewViewModelBase = SingleShapeHelper.GetGksSingleShapeViewModel(this)?.GksViewViewModelBase;
+                if (gksViewViewModelBase != null)
+                {
+                    gksViewViewModelBase.MousePositionRelatedToActiveSingleShapeOriginPoint = value;
+                }
+            }
+        }
+
+        private Point mousePositionRelatedToActiveSingleShapeOriginPoint;
 
         /// <summary>
         /// The drawing tools of the view that shows this single shape.
