@@ -88,7 +88,7 @@ namespace Phx.Components.ViewModelFactory.Base
             {
                 // Image bytes are exposed through BitmapSource, so an Image change notifies that
                 // property.
-                case CommentDataProperties.Image:
+                case CommentDataProperties.ImageData:
                     OnPropertyChanged(() => BitmapSource);
                     break;
             }

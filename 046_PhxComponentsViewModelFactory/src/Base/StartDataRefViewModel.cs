@@ -458,12 +458,12 @@ namespace Phx.Components.ViewModelFactory.Base
         {
             switch (e.FirstArgument)
             {
-                case MultiStepNarrowingItemsChangeType.Add:
+                case MultiStepNarrowingItemsChangeType.Added:
                     // Add and Remove both refresh the list binding; any other change type only
                     // reaches the forwarded event below.
                     OnPropertyChanged(() => MultiStepNarrowingItems);
                     break;
-                case MultiStepNarrowingItemsChangeType.Remove:
+                case MultiStepNarrowingItemsChangeType.Removed:
                     OnPropertyChanged(() => MultiStepNarrowingItems);
                     break;
             }
@@ -478,10 +478,10 @@ namespace Phx.Components.ViewModelFactory.Base
         {
             switch (e.FirstArgument)
             {
-                case MultiStepWideningItemsChangeType.Add:
+                case MultiStepWideningItemsChangeType.Added:
                     OnPropertyChanged(() => MultiStepWideningItems);
                     break;
-                case MultiStepWideningItemsChangeType.Remove:
+                case MultiStepWideningItemsChangeType.Removed:
                     OnPropertyChanged(() => MultiStepWideningItems);
                     break;
             }

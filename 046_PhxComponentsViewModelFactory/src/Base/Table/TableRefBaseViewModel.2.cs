@@ -263,25 +263,25 @@ namespace Phx.Components.ViewModelFactory.Base.Table
                 case TableKind.ShapeMark:
                     result = ((ITableRefShapeMark)this.DataTable).GetNextFreeKey();
                     break;
-                case TableKind.ShapePart:
+                case TableKind.SintralPrint:
                     result = ((ITableRefSintralPrint)this.DataTable).GetNextFreeKey();
                     break;
-                case TableKind.KnittingRowRangeMark:
+                case TableKind.RowRangeMark:
                     result = ((ITableRefRowRangeMark)DataTable).GetNextFreeMainKey();
                     break;
-                case TableKind.Equalizing:
+                case TableKind.FabricPiece:
                     result = ((ITableRefFabricPiece)DataTable).GetNextFreeMainKey();
                     break;
                 case TableKind.GradingPoint:
                     result = ((ITableRefGradingPoint)DataTable).GetNextFreeMainKey();
                     break;
-                case TableKind.Insertion:
+                case TableKind.ControlDimensioning:
                     result = ((ITableRefControlDimensioning)DataTable).GetNextFreeMainKey();
                     break;
-                case TableKind.ShapeDimension:
+                case TableKind.Dimensioning:
                     result = ((ITableRefDimensioning)DataTable).GetNextFreeMainKey();
                     break;
-                case TableKind.MachineTypeRangeKnitting:
+                case TableKind.KnittingRangeType:
                     result = ((ITableRefKnittingRange)DataTable).GetNextFreeMainKey();
                     break;
                 case TableKind.Yarn:

@@ -169,7 +169,7 @@ namespace Phx.Components.ViewModelFactory.Base.Thumbnail
         {
             switch (e.Argument)
             {
-                case ThumbnailProperties.Data:
+                case ThumbnailProperties.ThumbnailImage:
                     // Data changes raised while the stored data is being read are ignored here;
                     // any other data change clears all cached sizes so they are rendered again.
                     if (!isPossibleLoadThumbnail)
@@ -185,7 +185,7 @@ namespace Phx.Components.ViewModelFactory.Base.Thumbnail
                 case ThumbnailProperties.IsUserDefined:
                     OnPropertyChanged(() => IsUserDefined);
                     break;
-                case ThumbnailProperties.FabricData:
+                case ThumbnailProperties.FabricThumbnailImage:
                     OnPropertyChanged(() => FabricThumbnailStream);
                     break;
             }

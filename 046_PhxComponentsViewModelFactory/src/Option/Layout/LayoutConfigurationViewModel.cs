@@ -49,7 +49,7 @@ namespace Phx.Components.ViewModelFactory.Option.Layout
                 // Each lookup returns the first match or null. The loader adds exactly one
                 // CurrentConfiguration item and one DefaultLayout item, so these are normally not
                 // null.
-                return ItemViewModels.FirstOrDefault(itm => itm.Type == LayoutType.CurrentConfiguration);
+                return ItemViewModels.FirstOrDefault(itm => itm.Type == LayoutType.Current);
             }
         }
 
@@ -64,7 +64,7 @@ namespace Phx.Components.ViewModelFactory.Option.Layout
         {
             get
             {
-                return ItemViewModels.FirstOrDefault(itm => itm.Type == LayoutType.DefaultLayout);
+                return ItemViewModels.FirstOrDefault(itm => itm.Type == LayoutType.Default);
             }
         }
 

@@ -175,14 +175,14 @@ namespace Phx.Components.ViewModelFactory.Option.Layout
                 if (!loadFail)
                 {
                     // remove all Layouts, that are saved in the XML
-                    if (layoutConfigurationData.Items.Any(itm => itm.Type == LayoutType.DefaultLayout))
+                    if (layoutConfigurationData.Items.Any(itm => itm.Type == LayoutType.Default))
                     {
                         foreach (var item in layoutConfigurationData.Items.ToList())
                         {
                             switch (item.Type)
                             {
-                                case LayoutType.CurrentConfiguration:
-                                case LayoutType.DefaultLayout:
+                                case LayoutType.Current:
+                                case LayoutType.Default:
                                     layoutConfigurationData.Items.Remove(item);
                                     break;
                             }
@@ -195,7 +195,7 @@ namespace Phx.Components.ViewModelFactory.Option.Layout
                 {
                     LoadDefaultLayoutItems(layoutConfigurationData, mainWindowType);
 
-                    layoutConfigurationData.LastTimeSelectedLayout = layoutConfigurationData.Items.First(itm => itm.Type == LayoutType.CurrentConfiguration).Id;
+                    layoutConfigurationData.LastTimeSelectedLayout = layoutConfigurationData.Items.First(itm => itm.Type == LayoutType.Current).Id;
                 }
             }
 
@@ -204,7 +204,7 @@ namespace Phx.Components.ViewModelFactory.Option.Layout
                 // if load fail, create new LayoutConfigurationData
                 LoadDefaultLayoutItems(layoutConfigurationData, mainWindowType);
 
-                layoutConfigurationData.LastTimeSelectedLayout = layoutConfigurationData.Items.First(itm => itm.Type == LayoutType.DefaultLayout).Id;
+                layoutConfigurationData.LastTimeSelectedLayout = layoutConfigurationData.Items.First(itm => itm.Type == LayoutType.Default).Id;
             }
 
             return new LayoutConfigurationViewModel(layoutConfigurationData, mainWindowType);
@@ -230,7 +230,7 @@ namespace Phx.Components.ViewModelFactory.Option.Layout
             {
                 Id = defaultLayoutId,
                 SortIndex = 0,
-                Type = LayoutType.DefaultLayout,
+                Type = LayoutType.Default,
                 TranslationNameKey = "MainWindowLayout_DefaultLayout",
                 Layout = layout,
                 ViewConfiguration = GetDefaultViewConfiguration(mainWindowType),
@@ -242,7 +242,7 @@ namespace Phx.Components.ViewModelFactory.Option.Layout
             {
                 Id = Guid.NewGuid(),
                 SortIndex = 2,
-                Type = LayoutType.CurrentConfiguration,
+                Type = LayoutType.Current,
                 Layout = new XElement(layout),
                 ViewConfiguration = GetDefaultViewConfiguration(mainWindowType)
             };

@@ -130,7 +130,7 @@ public class SymbolViewToolTipOptionViewModel : BindingBase, ISymbolViewToolTipO
                 // and other processes read the same value.
                 this.ParentViewModel.InterProcessData.SetCurrentToolTipConfigurationType(value.ToString());
                 this.OnAutoPropertyChanged();
-                this.propertyChangeWeakEvent.FireEvent(this, SymbolViewToolTipOptionProperties.CurrentConfigurationType);
+                this.propertyChangeWeakEvent.FireEvent(this, SymbolViewToolTipOptionProperties.CurrentToolTipConfiguration);
             }
         }
     }

@@ -82,7 +82,7 @@ public class ToolTipConfigurationItemData
                                 // on this item is used.
                                 switch (this.Category)
                                 {
-                                    case ToolTipConfigurationCategory.Needle:
+                                    case ToolTipConfigurationCategory.NeedleData:
                                         if (System.Enum.TryParse<ToolTipConfigurationNeedleKind>(attribute.Value, out var needleType))
                                         {
                                             this.Type = needleType;
@@ -96,7 +96,7 @@ public class ToolTipConfigurationItemData
 
                                         break;
 
-                                    case ToolTipConfigurationCategory.Control:
+                                    case ToolTipConfigurationCategory.ControlData:
                                         if (System.Enum.TryParse<ToolTipConfigurationControlKind>(attribute.Value, out var controlType))
                                         {
                                             this.Type = controlType;

@@ -72,7 +72,7 @@ public class ToolTipConfigurationItemViewModel : BindingBase, IToolTipConfigurat
 
             switch (Category)
             {
-                case ToolTipConfigurationCategory.Needle:
+                case ToolTipConfigurationCategory.NeedleData:
                     {
                         // Type is cast straight to the needle enum, so Type must hold a value of
                         // that enum whenever Category is Needle. The same pairing holds for the
@@ -203,7 +203,7 @@ public class ToolTipConfigurationItemViewModel : BindingBase, IToolTipConfigurat
 
                         break;
                     }
-                case ToolTipConfigurationCategory.Control:
+                case ToolTipConfigurationCategory.ControlData:
                     switch ((ToolTipConfigurationControlKind)Type)
                     {
                         case ToolTipConfigurationControlKind.SpeedValue:
@@ -577,7 +577,7 @@ public class ToolTipConfigurationItemViewModel : BindingBase, IToolTipConfigurat
                     }
 
                     break;
-                case ToolTipConfigurationCategory.DrawingType:
+                case ToolTipConfigurationCategory.Drawing:
                     switch ((ToolTipConfigurationDrawingType)Type)
                     {
                         // An undefined drawing type has no sample and gives an empty preview.
@@ -688,19 +688,19 @@ public class ToolTipConfigurationItemViewModel : BindingBase, IToolTipConfigurat
         {
             switch (Category)
             {
-                case ToolTipConfigurationCategory.Needle:
+                case ToolTipConfigurationCategory.NeedleData:
                 {
                     var needleDataKind = (ToolTipConfigurationNeedleKind)Type;
                     return ViewModel.Factory.GetToolTipConfigurationNeedleKindViewModel().Items
                                     .FirstOrDefault(itm => itm.Value == needleDataKind);
                 }
-                case ToolTipConfigurationCategory.Control:
+                case ToolTipConfigurationCategory.ControlData:
                 {
                     var controlDataKind = (ToolTipConfigurationControlKind)Type;
                     return ViewModel.Factory.GetToolTipConfigurationControlKindViewModel().Items
                                     .FirstOrDefault(itm => itm.Value == controlDataKind);
                 }
-                case ToolTipConfigurationCategory.DrawingType:
+                case ToolTipConfigurationCategory.Drawing:
                 {
                     var drawingType = (ToolTipConfigurationDrawingType)Type;
                     return ViewModel.Factory.GetToolTipConfigurationDrawingTypeViewModel().Items

@@ -59,7 +59,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ColorArrangeElementColl
             {
                 OnInEditModeCollectionChanged(null,
                     new EventArgs<ColorArrangementCollectionInEditModeChangeType, IColorArrangementData>(
-                        ColorArrangementCollectionInEditModeChangeType.NewInEditMode, data));
+                        ColorArrangementCollectionInEditModeChangeType.Added, data));
             }
 
             ColorArrangementCollectionInEditMode.CollectionChanged += OnInEditModeCollectionChanged;
@@ -185,13 +185,13 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ColorArrangeElementColl
             {
                 // The temporary view model is added on the UI thread because the change event may
                 // arrive from another thread.
-                case ColorArrangementCollectionInEditModeChangeType.NewInEditMode:
+                case ColorArrangementCollectionInEditModeChangeType.Added:
                     var viewmodelinedit = new ColorArrangementLocalTemporaryViewModel(this, e.SecondArgument);
                     InEditModeInternalItems.AddSyncToUiThread(viewmodelinedit);
                     break;
                 // Cleanup runs before removal so the view model drops its data subscription before
                 // it leaves the list.
-                case ColorArrangementCollectionInEditModeChangeType.RemovedInEditMode:
+                case ColorArrangementCollectionInEditModeChangeType.Removed:
                     var viewmodellocalTemporaryViewModel =
                         InEditModeInternalItems.OfType<ColorArrangementLocalTemporaryViewModel>()
                             .FirstOrDefault(itm => itm.ColorArrangementData == e.SecondArgument);

@@ -130,7 +130,7 @@ public class ColorArrangementMetaDataViewModel : RepositoryBindingBase, IColorAr
     /// makes it true.
     /// </summary>
     public bool IsValid => MetaData.ValidOfVersion > 0;
-    public bool IsKw => MetaData.FabricType == FabricType.KnitWear;
+    public bool IsKw => MetaData.FabricType == FabricType.Kw;
     public IColorArrangementMetaData MetaData { get; }
     public IModificationHistoryItem[] ModificationHistory => MetaData.ModificationHistory;
 

@@ -40,14 +40,14 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingArrangeElementC
             //
             foreach(IModuleArrangementData element in ModuleArrangementCollection.ModuleArrangements)
                 OnCollectionChanged(null,
-                new EventArgs<ModuleArrangementsCollectionChangeType, IModuleArrangementData>(ModuleArrangementsCollectionChangeType.AddItem, element));
+                new EventArgs<ModuleArrangementsCollectionChangeType, IModuleArrangementData>(ModuleArrangementsCollectionChangeType.Added, element));
             // Existing entries are replayed as AddItem before subscribing, so the view models are
             // built through the same path as later additions.
             ModuleArrangementCollection.CollectionChanged += OnCollectionChanged;
             //
             foreach(IModuleArrangementData element in ModuleArrangementCollectionInEditMode.ModuleArrangements)
                 OnInEditModeCollectionChanged(null,
-                new EventArgs<ModuleArrangementCollectionInEditModeChangeType, IModuleArrangementData>(ModuleArrangementCollectionInEditModeChangeType.AddItem, element));
+                new EventArgs<ModuleArrangementCollectionInEditModeChangeType, IModuleArrangementData>(ModuleArrangementCollectionInEditModeChangeType.Added, element));
             ModuleArrangementCollectionInEditMode.CollectionChanged += OnInEditModeCollectionChanged;
             //
             InitUsedFlags();
@@ -144,12 +144,12 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingArrangeElementC
         {
             switch(e.FirstArgument)
             {
-                case ModuleArrangementCollectionInEditModeChangeType.AddItem:
+                case ModuleArrangementCollectionInEditModeChangeType.Added:
                     var addModuleArrangementLocalViewModelWithoutCreationProcess = new ModuleArrangementLocalTemporaryViewModel(this, e.SecondArgument);
                     Factory.AddSyncToUiThread<IModuleArrangementLocalTemporaryViewModel>(InEditModeInternalItems, addModuleArrangementLocalViewModelWithoutCreationProcess);
                     break;
 
-                case ModuleArrangementCollectionInEditModeChangeType.RemoveItem:
+                case ModuleArrangementCollectionInEditModeChangeType.Removed:
                     // An unknown arrangement is ignored, so a remove for one never added is
                     // harmless.
                     var removeModuleArrangementLocalViewModelWithoutCreationProcess = InEditModeInternalItems.OfType<ModuleArrangementLocalTemporaryViewModel>().FirstOrDefault(itm => itm.ModuleArrangementData == e.SecondArgument);
@@ -168,12 +168,12 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingArrangeElementC
         {
             switch(e.FirstArgument)
             {
-                case ModuleArrangementsCollectionChangeType.AddItem:
+                case ModuleArrangementsCollectionChangeType.Added:
                     var addModuleArrangementLocalViewModel = new ModuleArrangementLocalViewModel(this, e.SecondArgument);
                     Factory.AddSyncToUiThread<IModuleArrangementLocalViewModel>(InternalItems, addModuleArrangementLocalViewModel);
                     break;
 
-                case ModuleArrangementsCollectionChangeType.RemoveItem:
+                case ModuleArrangementsCollectionChangeType.Removed:
                     var removeModuleArrangementLocalViewModel = InternalItems.OfType<ModuleArrangementLocalViewModel>().FirstOrDefault(itm => itm.ModuleArrangementData == e.SecondArgument);
                     if(removeModuleArrangementLocalViewModel != null)
                     {
@@ -198,7 +198,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingArrangeElementC
                     }
                     break;
 
-                case ModuleArrangementsCollectionChangeType.ChangeItem:
+                case ModuleArrangementsCollectionChangeType.Exchanged:
                     // Matched by key rather than by reference because a change brings a new data
                     // object that replaces the one held by the view model.
                     var changeModuleArrangementLocalViewModel = InternalItems.OfType<ModuleArrangementLocalViewModel>().FirstOrDefault(itm => itm.ModuleArrangementData.Key.Equals(e.SecondArgument.Key));

@@ -115,7 +115,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingArrangeElementC
         /// <summary>
         /// True only when the fabric type is KW. Other fabric types give false.
         /// </summary>
-        public bool IsKw => MetaData.FabricType == FabricType.KW;
+        public bool IsKw => MetaData.FabricType == FabricType.Kw;
         /// <summary>
         /// A ValidOfVersion of zero or below counts as invalid.
         /// </summary>

@@ -62,7 +62,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection
         // The existing orders are replayed through the same handler used for live changes, so
         // initial orders get the same sort-index defaulting and display-name update as orders
         // added later.
-        OnOrderItemsCollectionChanged(this, new EventArgs<OrdersCollectionChangeType, IOrderData>(OrdersCollectionChangeType.AddItem, item));
+        OnOrderItemsCollectionChanged(this, new EventArgs<OrdersCollectionChangeType, IOrderData>(OrdersCollectionChangeType.Added, item));
       }
       // The read-only wrapper is created after the replay. It still reflects later changes because
       // it wraps the same OrderItems instance.
@@ -248,7 +248,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection
     {
       switch (e.FirstArgument)
       {
-        case OrdersCollectionChangeType.AddItem:
+        case OrdersCollectionChangeType.Added:
           // Duplicate add notifications for the same order are ignored, so replaying the existing
           // orders in the constructor and later live events never create two view models for one
           // order.
@@ -268,7 +268,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection
             OrderItems.AddSyncToUiThread(dataViewModel);
           }
           break;
-        case OrdersCollectionChangeType.RemoveItem:
+        case OrdersCollectionChangeType.Removed:
           // Only a view model that actually holds the removed order is cleaned up and removed. An
           // unknown order is ignored.
           OrderDataViewModel vm = (OrderDataViewModel)OrderItems.FirstOrDefault(itm => itm.OrderData == e.SecondArgument);

@@ -48,7 +48,7 @@ public class PatternElementCollectionViewModel : RepositoryBindingBase
         // additions build view models the same way; sender is null for these replays.
         foreach (IPatternElementData itm in this.PatternElementCollection.PatternElements)
         {
-            this.OnCollectionChanged(null, new EventArgs<PatternElementsCollectionChangeType, IPatternElementData>(PatternElementsCollectionChangeType.Add, itm));
+            this.OnCollectionChanged(null, new EventArgs<PatternElementsCollectionChangeType, IPatternElementData>(PatternElementsCollectionChangeType.Added, itm));
         }
 
         // The subscription comes after the replay; an element added in between would be missed,
@@ -59,7 +59,7 @@ public class PatternElementCollectionViewModel : RepositoryBindingBase
         // lists.
         foreach (IPatternElementData itm in this.PatternElementCollectionInEditMode.PatternElements)
         {
-            this.OnInEditModeCollectionChanged(null, new EventArgs<PatternElementCollectionInEditModeChangeType, IPatternElementData>(PatternElementCollectionInEditModeChangeType.Add, itm));
+            this.OnInEditModeCollectionChanged(null, new EventArgs<PatternElementCollectionInEditModeChangeType, IPatternElementData>(PatternElementCollectionInEditModeChangeType.Added, itm));
         }
 
         this.PatternElementCollectionInEditMode.CollectionChanged += this.OnInEditModeCollectionChanged;
@@ -315,7 +315,7 @@ public class PatternElementCollectionViewModel : RepositoryBindingBase
         PatternElementCollectionInEditModeChangeType atype = e.FirstArgument;
         switch (atype)
         {
-            case PatternElementCollectionInEditModeChangeType.Add:
+            case PatternElementCollectionInEditModeChangeType.Added:
             {
                 // The runtime type of the data decides the target list; MC jacquard data never
                 // goes to InEditModeInternalItems.
@@ -334,7 +334,7 @@ public class PatternElementCollectionViewModel : RepositoryBindingBase
 
                 break;
             }
-            case PatternElementCollectionInEditModeChangeType.Remove:
+            case PatternElementCollectionInEditModeChangeType.Removed:
             {
                 IPatternElementData itm3 = e.SecondArgument;
                 if (itm3 is IMcJacquardPatternElementData mcJacquardPatternKnittingElement2)
@@ -380,7 +380,7 @@ public class PatternElementCollectionViewModel : RepositoryBindingBase
         PatternElementsCollectionChangeType atype = e.FirstArgument;
         switch (atype)
         {
-            case PatternElementsCollectionChangeType.Add:
+            case PatternElementsCollectionChangeType.Added:
             {
                 PatternElementLocalViewModel itm;
                 // MC jacquard data gets the subtype so its jacquard properties can be bound; both
@@ -397,7 +397,7 @@ public class PatternElementCollectionViewModel : RepositoryBindingBase
                 Factory.AddSyncToUiThread(this.InternalItems, itm);
                 break;
             }
-            case PatternElementsCollectionChangeType.Remove:
+            case PatternElementsCollectionChangeType.Removed:
             {
                 IPatternElementData itm2 = e.SecondArgument;
                 if (itm2 is IMcJacquardPatternElementData mcJacquardPatternKnittingElement2)

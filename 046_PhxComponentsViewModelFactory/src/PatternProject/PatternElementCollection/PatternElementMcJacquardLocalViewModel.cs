@@ -161,13 +161,13 @@ public class PatternElementMcJacquardLocalViewModel : PatternElementLocalViewMod
             case PatternElementDataProperties.McJacquardDataPropertyChange:
                 this.OnPropertyChanged(() => this.JacquardStartLine);
                 break;
-            case PatternElementDataProperties.McJacquardDataJacquardEndingLine:
+            case PatternElementDataProperties.JacquardEndingLine:
                 this.OnPropertyChanged(() => this.JacquardEndingLine);
                 break;
-            case PatternElementDataProperties.McJacquardDataJacquardStepWidth:
+            case PatternElementDataProperties.JacquardStepWidth:
                 this.OnPropertyChanged(() => this.JacquardStepWidth);
                 break;
-            case PatternElementDataProperties.McJacquardDataJacquardUseEndingLine:
+            case PatternElementDataProperties.JacquardUseEndingLine:
                 this.OnPropertyChanged(() => this.JacquardUseEndingLine);
                 break;
         }

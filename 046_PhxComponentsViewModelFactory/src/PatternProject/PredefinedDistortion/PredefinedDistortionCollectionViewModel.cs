@@ -31,7 +31,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PredefinedDistortion
             {
                 // Existing items are fed through the same Add path as live additions, so both
                 // produce identical view models.
-                OnCollectionChanged(null, new EventArgs<PredefinedDistortionCollectionChangeType, IPredefinedDistortionData>(PredefinedDistortionCollectionChangeType.Add, item));
+                OnCollectionChanged(null, new EventArgs<PredefinedDistortionCollectionChangeType, IPredefinedDistortionData>(PredefinedDistortionCollectionChangeType.Added, item));
             }
         }
 
@@ -45,11 +45,11 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PredefinedDistortion
         {
             switch (e.FirstArgument)
             {
-                case PredefinedDistortionCollectionChangeType.Add:
+                case PredefinedDistortionCollectionChangeType.Added:
                     IPredefinedDistortionViewModel addedItem = new PredefinedDistortionViewModel(this, e.SecondArgument);
                     predefinedDistortionItems.Add(addedItem);
                     break;
-                case PredefinedDistortionCollectionChangeType.Remove:
+                case PredefinedDistortionCollectionChangeType.Removed:
                     // Matches by reference to the data object; when nothing matches, Remove gets
                     // null and the list stays unchanged.
                     IPredefinedDistortionViewModel itemToRemove = predefinedDistortionItems.FirstOrDefault(itm => itm.PredefinedDistortionData == e.SecondArgument);

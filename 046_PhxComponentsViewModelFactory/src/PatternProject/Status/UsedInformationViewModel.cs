@@ -331,7 +331,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.Status
                     return ParentViewModel.TableColorViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // ColorParameter
-                case TableKind.TableColorParameter:
+                case TableKind.ColorParameter:
                     return ParentViewModel.TableColorParameterViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // Cycle
@@ -472,7 +472,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.Status
                         return ParentViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel.TableFormBorderColorViewModel.Items
                             .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                     }
-                    else if (ParentViewModel.ProjectKind == Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.Form)
+                    else if (ParentViewModel.ProjectKind == Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.RasterForms)
                     {
                         // Fix for FormEditor. There we have only one view model
                         return ParentViewModel.PatternElementCollectionViewModel.Collection.First().TableFormBorderColorViewModel.Items
@@ -486,7 +486,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.Status
                         return ParentViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel.TableFormMarksViewModel.Items
                             .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                     }
-                    else if (ParentViewModel.ProjectKind == Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.Form)
+                    else if (ParentViewModel.ProjectKind == Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.RasterForms)
                     {
                         // Fix for FormEditor. There we have only one view model
                         return ParentViewModel.PatternElementCollectionViewModel.Collection.First().TableFormMarksViewModel.Items
@@ -508,7 +508,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.Status
                     return ParentViewModel.TableSfoViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // TableSfoInit
-                case TableKind.TableSfoInit:
+                case TableKind.SfoInit:
                     return ParentViewModel.TableSfoInitViewModel.Items
                         .FirstOrDefault(itm => itm.DataItem == tableItemRefBase);
                 // YarnToColorAssignment
@@ -901,7 +901,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.Status
                 case TableKind.Color:
                     UpdateUsedTable(ParentViewModel.TableColorViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
-                case TableKind.TableColorParameter:
+                case TableKind.ColorParameter:
                     UpdateUsedTable(ParentViewModel.TableColorParameterViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
                 case TableKind.Cycle:
@@ -985,7 +985,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.Status
                     {
                         UpdateUsedTable(ParentViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel.TableFormBorderColorViewModel, e.SecondArgument, e.ThirdArgument);
                     }
-                    else if (ParentViewModel.ProjectKind == Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.Form)
+                    else if (ParentViewModel.ProjectKind == Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.RasterForms)
                     {
                         // Fix for FormEditor. There we have only one view model
                         UpdateUsedTable(ParentViewModel.PatternElementCollectionViewModel.Collection.First().TableFormBorderColorViewModel, e.SecondArgument, e.ThirdArgument);
@@ -1007,7 +1007,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.Status
                     {
                         UpdateUsedTable(ParentViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel.TableFormMarksViewModel, e.SecondArgument, e.ThirdArgument);
                     }
-                    else if (ParentViewModel.ProjectKind == Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.Form)
+                    else if (ParentViewModel.ProjectKind == Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.RasterForms)
                     {
                         // Fix for FormEditor. There we have only one view model
                         UpdateUsedTable(ParentViewModel.PatternElementCollectionViewModel.Collection.First().TableFormMarksViewModel, e.SecondArgument, e.ThirdArgument);
@@ -1036,7 +1036,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.Status
                 case TableKind.Sfo:
                     UpdateUsedTable(ParentViewModel.TableSfoViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
-                case TableKind.TableSfoInit:
+                case TableKind.SfoInit:
                     UpdateUsedTable(ParentViewModel.TableSfoInitViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
                 // This case must stay in step with the matching case in GetTableItemViewModel so

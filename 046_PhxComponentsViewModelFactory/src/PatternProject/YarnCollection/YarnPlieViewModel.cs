@@ -37,13 +37,13 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
 		{
 			switch (e.FirstArgument)
 			{
-				case YarnPlieDataStartsCollectionChangeType.Add:
+				case YarnPlieDataStartsCollectionChangeType.Added:
 				{
 					this.PlieStartItems.Add(new PlieStartParameterViewModel(this, e.SecondArgument));
 
 					break;
 				}
-				case YarnPlieDataStartsCollectionChangeType.Remove:
+				case YarnPlieDataStartsCollectionChangeType.Removed:
 				{
 					// Matched by reference to the data object; a start with no view model is
 					// skipped without an error.

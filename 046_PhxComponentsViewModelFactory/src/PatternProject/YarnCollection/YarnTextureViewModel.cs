@@ -737,7 +737,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
           OnPropertyChanged(() => Denoise);
           UpdateBitmap();
           break;
-        case YarnTextureDataProperties.YarnBitmapLength:
+        case YarnTextureDataProperties.YarnBitmapLenghtInCentimeter:
           OnPropertyChanged(() => YarnBitmapLenghtInCentimeter);
           UpdateBitmap();
           break;

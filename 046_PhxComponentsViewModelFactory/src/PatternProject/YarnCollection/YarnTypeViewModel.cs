@@ -383,7 +383,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
                 case YarnPlieModelStandardDataProperties.FibreOrientationAngle:
                 case YarnPlieModelStandardDataProperties.LayingAngle:
                 case YarnPlieModelStandardDataProperties.LogarithmicConeFactor:
-                case YarnPlieModelStandardDataProperties.NumberofLines:
+                case YarnPlieModelStandardDataProperties.NumberOfLines:
                 case YarnPlieModelStandardDataProperties.CenterDistancePercent:
                 case YarnPlieModelStandardDataProperties.RadiusMax:
                 case YarnPlieModelStandardDataProperties.CenterConeSlope:
@@ -633,7 +633,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
         {
             switch (e.Argument)
             {
-                case YarnTypeDataProperties.Rotation:
+                case YarnTypeDataProperties.YarnRotation:
                     OnPropertyChanged(() => YarnRotation);
                     UpdateBitmap();
                     break;
@@ -641,7 +641,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
                     OnPropertyChanged(() => UsePreviewColorTable);
                     UpdateBitmap();
                     break;
-                case YarnTypeDataProperties.RotationModel:
+                case YarnTypeDataProperties.YarnRotationModel:
                     OnPropertyChanged(() => YarnRotationModel);
                     UpdateBitmap();
                     break;

@@ -95,7 +95,7 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.ControlDataGroup
                     this.IndicatorColor = ApplicationSettings.DefaultColors.ColorGroupRacking;
                     break;
 
-                case ViewModelFactory.Base.ControlDataGroupKind.Region:
+                case ViewModelFactory.Base.ControlDataGroupKind.RegionInfo:
                     this.IndicatorColor = ApplicationSettings.DefaultColors.ColorGroupRegion;
                     break;
 
@@ -182,7 +182,7 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.ControlDataGroup
                     displayTextResource = "SymbolView_Tooltip_ControlDataGroupSelectorGroupRacking";
                     break;
 
-                case ViewModelFactory.Base.ControlDataGroupKind.Region:
+                case ViewModelFactory.Base.ControlDataGroupKind.RegionInfo:
                     // The Region key ends in "RegionInfo".
                     displayTextResource = "SymbolView_Tooltip_ControlDataGroupSelectorGroupRegionInfo";
                     break;

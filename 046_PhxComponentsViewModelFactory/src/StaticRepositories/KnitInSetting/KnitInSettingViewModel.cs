@@ -35,10 +35,10 @@ public class KnitInSettingItemViewModel : StaticRepositoryItem<Data.PatternData.
         // the lookup below runs with an empty key.
         switch (Value)
         {    
-            case Data.PatternData.Tables.KnitInSetting.YgHomeAtShapeEdge:
+            case Data.PatternData.Tables.KnitInSetting.StopAtShapeEdge:
                 key = "YarnCarrierDialog_ComboBox_YgHomeAtShapeEdge";
                 break;
-            case Data.PatternData.Tables.KnitInSetting.YgHomeAtSenEdge:
+            case Data.PatternData.Tables.KnitInSetting.StopAtSenEdge:
                 key = "YarnCarrierDialog_ComboBox_YgHomeAtSenEdge";
                 break;
         }

@@ -44,15 +44,15 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.Symbol
             // tables are separate, so this is not a duplicate.
             NeedleRangeMarkDictionary = new()
             {
-                { SymbolId.NeedleAreaStart, NeedleRangeMark.RangeStart },
-                { SymbolId.NeedleAreaRepeating1, NeedleRangeMark.Repeating1 },
-                { SymbolId.NeedleAreaRepeating2, NeedleRangeMark.Repeating2 },
-                { SymbolId.NeedleAreaEnd, NeedleRangeMark.RangeEnd },
-                { SymbolId.NeedleAreaDelete, NeedleRangeMark.Delete },
-                { SymbolId.ChangeNeedleActionStart, NeedleRangeMark.ChangeStart },
-                { SymbolId.ChangeNeedleActionEnd, NeedleRangeMark.ChangeEnd },
-                { SymbolId.OccupancyGroup1, NeedleRangeMark.Group1 },
-                { SymbolId.OccupancyGroup2, NeedleRangeMark.Group2 },
+                { SymbolId.NeedleAreaStart, NeedleRangeMark.StartRange },
+                { SymbolId.NeedleAreaRepeating1, NeedleRangeMark.RepeatRange1 },
+                { SymbolId.NeedleAreaRepeating2, NeedleRangeMark.RepeatRange2 },
+                { SymbolId.NeedleAreaEnd, NeedleRangeMark.EndRange },
+                { SymbolId.NeedleAreaDelete, NeedleRangeMark.Empty },
+                { SymbolId.ChangeNeedleActionStart, NeedleRangeMark.ChangeNeedleActionStart },
+                { SymbolId.ChangeNeedleActionEnd, NeedleRangeMark.ChangeNeedleActionEnd },
+                { SymbolId.OccupancyGroup1, NeedleRangeMark.OccupancyGroup1 },
+                { SymbolId.OccupancyGroup2, NeedleRangeMark.OccupancyGroup2 },
             };
 
             // From here on, every named symbol maps to a key made of "SymbolId_" and the member

@@ -30,13 +30,13 @@ namespace Phx.Components.ViewModelFactory.Option.SymbolViewToolTip.Category
             {
                 // CONTROLS and STITCH use the resource names as they stand, and the pairing
                 // between value and key is kept exactly as written.
-                case ToolTipConfigurationCategory.CONTROLS:
+                case ToolTipConfigurationCategory.ControlData:
                     ressourcename = "NeedleDataHeaderFindReplaceDialog";
                     break;
-                case ToolTipConfigurationCategory.STITCH:
+                case ToolTipConfigurationCategory.NeedleData:
                     ressourcename = "ControlDataHeaderFindReplaceDialog";
                     break;
-                case ToolTipConfigurationCategory.DRAWING:
+                case ToolTipConfigurationCategory.Drawing:
                     ressourcename = "ToolTipConfiguration_Category_Drawing";
                     break;
             }
@@ -49,17 +49,17 @@ namespace Phx.Components.ViewModelFactory.Option.SymbolViewToolTip.Category
             // Write into the properties here
             switch (Value)
             {
-                case ToolTipConfigurationCategory.CONTROLS:
+                case ToolTipConfigurationCategory.ControlData:
                     IndicatorIconResource = "NeedleActionStitch";
                     // The white icon name is the base name with "_White" appended, giving
                     // "NeedleActionStitch_White".
                     IndicatorWhiteIconResource = $"{"NeedleActionStitch"}{"_White"}";
                     break;
-                case ToolTipConfigurationCategory.STITCH:
+                case ToolTipConfigurationCategory.NeedleData:
                     IndicatorIconResource = "ControlData16";
                     IndicatorWhiteIconResource = $"{"ControlData16"}{"_White"}";
                     break;
-                case ToolTipConfigurationCategory.DRAWING:
+                case ToolTipConfigurationCategory.Drawing:
                     IndicatorIconResource = "Pencil16";
                     IndicatorWhiteIconResource = $"{"Pencil16"}{"_White"}";
                     break;

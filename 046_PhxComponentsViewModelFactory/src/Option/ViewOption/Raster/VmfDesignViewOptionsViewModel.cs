@@ -60,7 +60,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster
                 if (this.IsRasterformBorderColorTableVisible != value)
                 {
                     this.isRasterformBorderColorTableVisible = value;
-                    this.FireChangedEvent(DesignViewOptionProperties.IsRasterformBorderColorTableVisible);
+                    this.FireChangedEvent(DesignViewOptionProperties.IsRasterformBorderColorsTableVisible);
                     OnAutoPropertyChanged();
                 }
             }
@@ -239,7 +239,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster
                                 this.isRasterformSymbolsTableVisible = Convert.ToBoolean(loadAttribute.Value);
                                 break;
 
-                            case DesignViewOptionProperties.IsRasterformBorderColorTableVisible:
+                            case DesignViewOptionProperties.IsRasterformBorderColorsTableVisible:
                                 this.isRasterformBorderColorTableVisible = Convert.ToBoolean(loadAttribute.Value);
                                 break;
 

@@ -65,7 +65,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster {
 					return;
 
 				initialFloatingSize = value;
-				FireChangedEvent(RasterViewBaseOptionProperties.InitialFloatingSizeProperty);
+				FireChangedEvent(RasterViewBaseOptionProperties.InitialFloatingSize);
 				OnAutoPropertyChanged();
 			}
 		}
@@ -101,7 +101,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster {
 					return;
 
 				scrollViewerOffset = value;
-				FireChangedEvent(RasterViewBaseOptionProperties.ScrollViewerOffset);
+				FireChangedEvent(RasterViewBaseOptionProperties.ScrollViewerOrNeedlePositionOffset);
 				OnAutoPropertyChanged();
 			}
 		}
@@ -263,11 +263,11 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster {
 					double.TryParse(attribute.Value, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint | NumberStyles.AllowExponent, NumberFormatInfo.InvariantInfo, out zoom);
 					break;
 
-				case RasterViewBaseOptionProperties.ScrollViewerOffset:
+				case RasterViewBaseOptionProperties.ScrollViewerOrNeedlePositionOffset:
 					scrollViewerOffset = Position<double>.Parse(attribute.Value);
 					break;
 
-				case RasterViewBaseOptionProperties.InitialFloatingSizeProperty:
+				case RasterViewBaseOptionProperties.InitialFloatingSize:
 					initialFloatingSize = attribute.Value.ParseToSize();
 					break;
 
@@ -301,7 +301,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster {
 					showDrawingToolDistanceInformationControl = Convert.ToBoolean(attribute.Value);
 					break;
 
-				case RasterViewBaseOptionProperties.Modified:
+				case RasterViewBaseOptionProperties.IsModified:
 					SetModified(Convert.ToBoolean(attribute.Value));
 					break;
 

@@ -62,7 +62,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster {
 					return;
 
 				showRasterformSymbols = value;
-				FireChangedEvent(TechnicViewOptionProperties.ShowRasterformSymbol);
+				FireChangedEvent(TechnicViewOptionProperties.ShowRasterformSymbols);
 				OnAutoPropertyChanged();
 			}
 		}
@@ -98,7 +98,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster {
 					case TechnicViewOptionProperties.ShowYarnCarrier:
 						showYarnCarrier = Convert.ToBoolean(attribute.Value);
 						break;
-					case TechnicViewOptionProperties.ShowRasterformSymbol:
+					case TechnicViewOptionProperties.ShowRasterformSymbols:
 						showRasterformSymbols = Convert.ToBoolean(attribute.Value);
 						break;
 					case TechnicViewOptionProperties.ShowCollapsedState:

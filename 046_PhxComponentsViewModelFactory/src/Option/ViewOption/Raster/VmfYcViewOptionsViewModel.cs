@@ -41,7 +41,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster {
 					return;
 				
 				showYarnCarrierColors = value;
-				FireChangedEvent(RasterViewYarnCarrierOptionProperties.ShowYarnCarrierColorsProperty);
+				FireChangedEvent(RasterViewYarnCarrierOptionProperties.ShowYarnCarrierColors);
 				OnAutoPropertyChanged();
 			}
 		}
@@ -53,7 +53,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster {
 					return;
 
 				showKnitOuts = value;
-				FireChangedEvent(RasterViewYarnCarrierOptionProperties.ShowKnitOutsProperty);
+				FireChangedEvent(RasterViewYarnCarrierOptionProperties.ShowKnitOuts);
 				OnAutoPropertyChanged();
 			}
 		}
@@ -65,7 +65,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster {
 					return;
 
 				showCollapsedPatternRows = value;
-				FireChangedEvent(RasterViewYarnCarrierOptionProperties.ShowCollapsedPatternRowsProperty);
+				FireChangedEvent(RasterViewYarnCarrierOptionProperties.ShowCollapsedPatternRows);
 				OnAutoPropertyChanged();
 			}
 		}
@@ -77,7 +77,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster {
 					return;
 
 				showToolTip = value;
-				FireChangedEvent(RasterViewYarnCarrierOptionProperties.ShowToolTipProperty);
+				FireChangedEvent(RasterViewYarnCarrierOptionProperties.ShowToolTip);
 				OnAutoPropertyChanged();
 			}
 		}
@@ -89,7 +89,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster {
 					return;
 
 				showSymbols = value;
-				FireChangedEvent(RasterViewYarnCarrierOptionProperties.ShowSymbolsProperty);
+				FireChangedEvent(RasterViewYarnCarrierOptionProperties.ShowSymbols);
 				OnAutoPropertyChanged();
 			}
 		}
@@ -124,21 +124,21 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster {
 						continue;
 
 					switch (property) {
-					case RasterViewYarnCarrierOptionProperties.ShowYarnCarrierColorsProperty:
+					case RasterViewYarnCarrierOptionProperties.ShowYarnCarrierColors:
 						showYarnCarrierColors = Convert.ToBoolean(attribute.Value);
 						break;
-					case RasterViewYarnCarrierOptionProperties.ShowKnitOutsProperty:
+					case RasterViewYarnCarrierOptionProperties.ShowKnitOuts:
 						showKnitOuts = Convert.ToBoolean(attribute.Value);
 						break;
-					case RasterViewYarnCarrierOptionProperties.ShowSymbolsProperty:
+					case RasterViewYarnCarrierOptionProperties.ShowSymbols:
 						showSymbols = Convert.ToBoolean(attribute.Value);
 						break;
-					case RasterViewYarnCarrierOptionProperties.ShowToolTipProperty:
+					case RasterViewYarnCarrierOptionProperties.ShowToolTip:
 						showToolTip = Convert.ToBoolean(attribute.Value);
 						break;
 					// A layout can come from an attribute string or from a Layout child element.
 					// The element is read later, so it wins when both are present.
-					case RasterViewYarnCarrierOptionProperties.LayoutProperty:
+					case RasterViewYarnCarrierOptionProperties.Layout:
 						string layoutString = Convert.ToString(attribute.Value);
 						layout = DockSiteLayoutHelper.ConvertLayoutStringToXmlLayout(layoutString);
 						break;

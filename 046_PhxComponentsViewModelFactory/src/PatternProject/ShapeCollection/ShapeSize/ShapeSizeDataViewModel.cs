@@ -318,12 +318,12 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                 // An Add for a shape that already has a view model is ignored. This keeps a shape
                 // created in InitSingleShapes, or announced twice, from appearing twice in the
                 // collection.
-                case ShapeSizeSingleShapesChangeType.Add when MySingleShapes.All(itm => itm.SingleShape != e.SecondArgument):
+                case ShapeSizeSingleShapesChangeType.Added when MySingleShapes.All(itm => itm.SingleShape != e.SecondArgument):
                     var singleShapeViewModel = new SingleShapeDataViewModel(this, e.SecondArgument);
                     SingleShapeItems.AddSyncToUiThread(singleShapeViewModel);
                     ParentViewModel.OnSingleShapeCollectionChanged(CollectionChangeAction.Add, singleShapeViewModel);
                     break;
-                case ShapeSizeSingleShapesChangeType.Remove:
+                case ShapeSizeSingleShapesChangeType.Removed:
                     var removedSingleShape = e.SecondArgument;
                     // The status view model is told about the removal even when no view model was
                     // found for the shape. The view model's own Cleanup runs before it leaves the

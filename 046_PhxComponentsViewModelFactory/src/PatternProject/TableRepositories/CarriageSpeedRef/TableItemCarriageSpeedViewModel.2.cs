@@ -296,7 +296,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Carri
                 case TableItemRefCarriageSpeedProperties.IsFirmware:
                     OnPropertyChanged(() => IsFirmware);
                     break;
-                case TableItemRefCarriageSpeedProperties.Color:
+                case TableItemRefCarriageSpeedProperties.ItemColor:
                     OnPropertyChanged(() => ItemColor);
                     OnPropertyChanged(() => IndicatorColor);
                     break;

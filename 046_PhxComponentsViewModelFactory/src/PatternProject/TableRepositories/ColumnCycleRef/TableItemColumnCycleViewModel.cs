@@ -362,13 +362,13 @@ public class TableItemColumnCycleViewModel : TableItemRefParameterBaseViewModel<
             case TableItemRefColumnCycleProperties.IsFirmware:
                 OnPropertyChanged(() => IsFirmware);
                 break;
-            case TableItemRefColumnCycleProperties.IsFavoriteItem:
+            case TableItemRefColumnCycleProperties.IsFavorite:
                 OnPropertyChanged(() => IsFavorite);
                 break;
             case TableItemRefColumnCycleProperties.IsOverwritable:
                 OnPropertyChanged(() => IsOverwritable);
                 break;
-            case TableItemRefColumnCycleProperties.RsIndex:
+            case TableItemRefColumnCycleProperties.RSIndex:
                 OnPropertyChanged(() => RSIndex);
                 OnPropertyChanged(() => RSIndexEditable);
                 OnPropertyChanged(() => IndicatorText);
@@ -378,7 +378,7 @@ public class TableItemColumnCycleViewModel : TableItemRefParameterBaseViewModel<
                 OnPropertyChanged(() => CounterName);
                 OnPropertyChanged(() => IndicatorText);
                 break;
-            case TableItemRefColumnCycleProperties.ColumnCycleItemType:
+            case TableItemRefColumnCycleProperties.ItemType:
                 OnPropertyChanged(() => ItemType);
                 OnPropertyChanged(() => RSIndexEditable);
                 break;
@@ -399,7 +399,7 @@ public class TableItemColumnCycleViewModel : TableItemRefParameterBaseViewModel<
             case TableItemRefColumnCycleProperties.MatchingName:
                 OnPropertyChanged(() => MatchingName);
                 break;
-            case TableItemRefColumnCycleProperties.UsedInSintraCanFunction:
+            case TableItemRefColumnCycleProperties.IsUsedInSintralFunction:
                 OnPropertyChanged(() => IsUsedInSintralFunction);
                 break;
             case TableItemRefColumnCycleProperties.IsInSetup:

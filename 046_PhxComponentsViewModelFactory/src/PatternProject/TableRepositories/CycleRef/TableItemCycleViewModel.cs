@@ -343,7 +343,7 @@ public class TableItemCycleViewModel : TableItemRefParameterBaseViewModel<TableC
             case TableItemRefCycleProperties.Key:
                 OnPropertyChanged(() => Key);
                 break;
-            case TableItemRefCycleProperties.Color:
+            case TableItemRefCycleProperties.ItemColor:
                 OnPropertyChanged(() => ItemColor);
                 OnPropertyChanged(() => IndicatorColor);
                 break;
@@ -394,7 +394,7 @@ public class TableItemCycleViewModel : TableItemRefParameterBaseViewModel<TableC
             case TableItemRefCycleProperties.IsInSetup:
                 OnPropertyChanged(() => IsInSetup);
                 break;
-            case TableItemRefCycleProperties.MatchingNameGuid:
+            case TableItemRefCycleProperties.MatchingName:
                 OnPropertyChanged(() => MatchingName);
                 break;
             case TableItemRefCycleProperties.IsFromTemplate:

@@ -88,7 +88,7 @@ public class TableItemSinglePatternCycleValuesViewModel : TableItemSinglePattern
         // Value. Other node properties are ignored.
         switch (e.Argument)
         {
-            case TableItemRefNodeCycleProperties.Key:
+            case TableItemRefNodeCycleProperties.SinglePatternKey:
                 OnPropertyChanged(() => Description);
                 break;
             case TableItemRefNodeCycleProperties.Value:

@@ -329,7 +329,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormB
           this.OnPropertyChanged(() => this.Key);
           break;
 
-        case TableItemRefFormBorderColorProperties.Color:
+        case TableItemRefFormBorderColorProperties.ItemColor:
           this.OnPropertyChanged(() => this.ItemColor);
           break;
 
@@ -339,17 +339,17 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormB
           this.OnPropertyChanged(() => this.DirectionTypeItemViewModel);
           break;
 
-        case TableItemRefFormBorderColorProperties.FadeoutKeKeyOrId:
+        case TableItemRefFormBorderColorProperties.FadeoutKnittingElementKeyOrId:
           this.OnPropertyChanged(() => this.FadeoutKnittingElementKeyOrId);
           this.UpdateFadeoutKnittingAction();
           break;
 
-        case TableItemRefFormBorderColorProperties.FadeoutPeKeyOrId:
+        case TableItemRefFormBorderColorProperties.FadeoutPatternElementKeyOrId:
           this.OnPropertyChanged(() => this.FadeoutPatternElementKeyOrId);
           this.UpdateFadeoutKnittingAction();
           break;
 
-        case TableItemRefFormBorderColorProperties.FadeoutJacquardKeKeyOrId:
+        case TableItemRefFormBorderColorProperties.FadeoutJacquardKnittingElementKeyOrId:
           this.OnPropertyChanged(() => this.FadeoutJacquardKnittingElementKeyOrId);
           this.UpdateJacquardFadeout();
           break;

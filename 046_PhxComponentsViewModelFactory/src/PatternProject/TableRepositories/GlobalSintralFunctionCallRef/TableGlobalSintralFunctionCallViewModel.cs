@@ -287,7 +287,7 @@ public class TableItemGlobalSintralFunctionCallViewModel : TableItemRefBaseViewM
                 this.OnPropertyChanged(() => this.InstructionCode);
                 break;
 
-            case TableItemRefGlobalSintralFunctionCallProperties.SintralPosition:
+            case TableItemRefGlobalSintralFunctionCallProperties.Position:
                 this.OnPropertyChanged(() => this.Position);
                 break;
 

@@ -782,7 +782,7 @@ public class TableItemJacquardViewModel : TableItemRefBaseViewModel<TableJacquar
                 OnPropertyChanged(() => StitchLengthUsage);
                 break;
 
-            case TableItemRefJacquardProperties.UseSecondColorSquence:
+            case TableItemRefJacquardProperties.UseSecondColorSequence:
                 OnPropertyChanged(() => UseSecondColorSequence);
                 break;
 

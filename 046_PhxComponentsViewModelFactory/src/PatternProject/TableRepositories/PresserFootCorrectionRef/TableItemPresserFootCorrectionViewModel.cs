@@ -217,16 +217,16 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Press
                 case TableItemRefPresserFootCorrectionProperties.Key:
                     OnPropertyChanged(() => Key);
                     break;
-                case TableItemRefPresserFootCorrectionProperties.Firmware:
+                case TableItemRefPresserFootCorrectionProperties.IsFirmware:
                     OnPropertyChanged(() => IsFirmware);
                     break;
-                case TableItemRefPresserFootCorrectionProperties.Color:
+                case TableItemRefPresserFootCorrectionProperties.ItemColor:
                     OnPropertyChanged(() => ItemColor);
                     break;
-                case TableItemRefPresserFootCorrectionProperties.Favorite:
+                case TableItemRefPresserFootCorrectionProperties.IsFavorite:
                     OnPropertyChanged(() => IsFavorite);
                     break;
-                case TableItemRefPresserFootCorrectionProperties.Overwritable:
+                case TableItemRefPresserFootCorrectionProperties.IsOverwritable:
                     OnPropertyChanged(() => IsOverwritable);
                     break;
                 case TableItemRefPresserFootCorrectionProperties.IsInSetup:
@@ -254,7 +254,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Press
                 case TableItemRefPresserFootCorrectionProperties.CustomerName:
                     OnPropertyChanged(() => MatchingName);
                     break;
-                case TableItemRefPresserFootCorrectionProperties.TemplateFlag:
+                case TableItemRefPresserFootCorrectionProperties.IsFromTemplate:
                     OnPropertyChanged(() => IsFromTemplate);
                     break;
             }

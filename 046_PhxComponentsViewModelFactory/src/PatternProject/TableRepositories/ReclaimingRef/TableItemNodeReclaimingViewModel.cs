@@ -109,11 +109,11 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Recla
         {
             switch (e.Argument)
             {
-                case TableItemRefNodeReclaimingProperties.DESCRIPTION:
+                case TableItemRefNodeReclaimingProperties.Description:
                     OnPropertyChanged(() => Description);
                     break;
 
-                case TableItemRefNodeReclaimingProperties.VALUE:
+                case TableItemRefNodeReclaimingProperties.Value:
                     OnPropertyChanged(() => Value);
                     break;
             }

@@ -317,7 +317,7 @@ public class TableItemSinglePatternReclaimingValueViewModel : TableItemSinglePat
 		{
 			// A node value change affects the description, while an added position affects the
 			// numeric value.
-			case TableItemRefNodeReclaimingProperties.ItemValue:
+			case TableItemRefNodeReclaimingProperties.Value:
 				OnPropertyChanged(() => Description);
 				break;
 

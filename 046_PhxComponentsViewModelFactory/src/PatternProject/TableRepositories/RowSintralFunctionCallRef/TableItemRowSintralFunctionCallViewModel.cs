@@ -54,7 +54,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.RowSi
                 {
                     // Clearing IsOverwritable inside the same transaction lets one undo restore
                     // both the flag and the instruction.
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TABLEITEMROWSINTRALFUNCTIONADDITIONALINSTRUCTIONCHANGE, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.Table_RowSintralFunctionCall_AdditionalInstruction_Changed, () =>
                     {
                         this.IsOverwritable = false;
                         this.DataItem.AdditionalInstruction = value;
@@ -81,7 +81,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.RowSi
             {
                 if (this.IsOverwritable != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TABLEITEMROWSINTRALFUNCTIONCALLISWRITINGABLECHANGE, () => this.DataItem.IsOverwritable = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.Table_RowSintralFunctionCall_IsOverwritable_Changed, () => this.DataItem.IsOverwritable = value);
                 }
             }
         }
@@ -98,7 +98,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.RowSi
             {
                 if (this.Description != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TABLEITEMREFROWSINTRALFUNCTIONCALLISDESCRIPTIONCHANGE, () => this.DataItem.Description = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.Table_Base_Description_Changed, () => this.DataItem.Description = value);
                 }
             }
         }
@@ -113,7 +113,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.RowSi
             {
                 if (this.MatchingName != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TABLEITEMROWSINTRALFUNCTIONITEMREFCHANGEMATCHING, () => this.DataItem.MatchingName = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.MatchingValueName, () => this.DataItem.MatchingName = value);
                 }
             }
         }
@@ -156,7 +156,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.RowSi
             {
                 if (this.ExecutionDefinition != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TABLEITEMROWSINTRALFUNCTIONCALLISEXECUTIONDEFINITIONCHANGE, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.Table_RowSintralFunctionCall_ExecutionDefinition_Changed, () =>
                     {
                         this.IsOverwritable = false;
                         this.DataItem.ExecutionDefinition = value;
@@ -194,7 +194,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.RowSi
             {
                 if (this.InstructionCode != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TABLEITEMROWSINTRALFUNCTIONCALLINSTRUCTIONCHANGE, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.Table_RowSintralFunctionCall_InstructionCode_Changed, () =>
                     {
                         this.IsOverwritable = false;
                         this.DataItem.InstructionCode = value;
@@ -232,7 +232,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.RowSi
             {
                 if (this.ItemColor != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TABLEITEMFUNCTIONITEMREFCHANGEITEMCOLOR, () => this.DataItem.ItemColor = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.Table_Base_Color_Changed, () => this.DataItem.ItemColor = value);
                 }
             }
         }
@@ -247,7 +247,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.RowSi
             {
                 if (this.IsFavorite != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TABLEITEMFUNCTIONITEMREFCHANGEISFAVORITE, () => this.DataItem.IsFavorite = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.Table_Base_IsFavorite_Changed, () => this.DataItem.IsFavorite = value);
                 }
             }
         }
@@ -262,7 +262,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.RowSi
             {
                 if (this.Name != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TABLEITEMSINTRALFUNCTIONITEMREFCHANGENAME, () => this.DataItem.Name = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.Table_RowSintralFunctionCall_Name_Changed, () => this.DataItem.Name = value);
                 }
             }
         }
@@ -277,7 +277,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.RowSi
             {
                 if (this.Repeat != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TABLEITEMROWSINTRALFUNCTIONISREPEATCHANGE, () =>
+                    TransactionManagerHelper.UseTransaction(TransactionId.Table_RowSintralFunctionCall_Repeat_Changed, () =>
                     {
                         this.IsOverwritable = false;
                         this.DataItem.Repeat = value;
@@ -304,7 +304,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.RowSi
             {
                 if (this.SortIndex != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TABLEITEMFUNCTIONITEMREFCHANGESORTINDEX, () => this.DataItem.SortIndex = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.Table_Base_SortIndex_Changed, () => this.DataItem.SortIndex = value);
                 }
             }
         }
@@ -361,56 +361,56 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.RowSi
         {
             switch (eventArgs.Argument)
             {
-                case TableItemRefRowSintralFunctionCallProperties.KEY:
+                case TableItemRefRowSintralFunctionCallProperties.Key:
                     OnPropertyChanged(() => Key);
                     break;
 
-                case TableItemRefRowSintralFunctionCallProperties.ISFIRMWARE:
+                case TableItemRefRowSintralFunctionCallProperties.IsFirmware:
                     OnPropertyChanged(() => IsFirmware);
                     break;
 
-                case TableItemRefRowSintralFunctionCallProperties.COLOR:
+                case TableItemRefRowSintralFunctionCallProperties.ItemColor:
                     OnPropertyChanged(() => ItemColor);
                     OnPropertyChanged(() => IndicatorColor);
                     break;
 
-                case TableItemRefRowSintralFunctionCallProperties.DESCRIPTION:
+                case TableItemRefRowSintralFunctionCallProperties.Description:
                     OnPropertyChanged(() => Description);
                     break;
 
-                case TableItemRefRowSintralFunctionCallProperties.NAME:
+                case TableItemRefRowSintralFunctionCallProperties.Name:
                     OnPropertyChanged(() => Name);
                     break;
 
-                case TableItemRefRowSintralFunctionCallProperties.MATCHING:
+                case TableItemRefRowSintralFunctionCallProperties.MatchingName:
                     OnPropertyChanged(() => MatchingName);
                     break;
 
-                case TableItemRefRowSintralFunctionCallProperties.INSTRUCTIONCODE:
+                case TableItemRefRowSintralFunctionCallProperties.InstructionCode:
                     OnPropertyChanged(() => InstructionCode);
                     break;
 
-                case TableItemRefRowSintralFunctionCallProperties.ADDITIONALINSTRUCTION:
+                case TableItemRefRowSintralFunctionCallProperties.AdditionalInstruction:
                     OnPropertyChanged(() => AdditionalInstruction);
                     break;
 
-                case TableItemRefRowSintralFunctionCallProperties.REPEAT:
+                case TableItemRefRowSintralFunctionCallProperties.Repeat:
                     OnPropertyChanged(() => Repeat);
                     break;
 
-                case TableItemRefRowSintralFunctionCallProperties.EXECUTIONDEFINITION:
+                case TableItemRefRowSintralFunctionCallProperties.ExecutionDefinition:
                     OnPropertyChanged(() => ExecutionDefinition);
                     break;
 
-                case TableItemRefRowSintralFunctionCallProperties.SORTINDEX:
+                case TableItemRefRowSintralFunctionCallProperties.SortIndex:
                     this.OnPropertyChanged(() => this.SortIndex);
                     break;
 
-                case TableItemRefRowSintralFunctionCallProperties.ISFAVORITE:
+                case TableItemRefRowSintralFunctionCallProperties.IsFavorite:
                     this.OnPropertyChanged(() => this.IsFavorite);
                     break;
 
-                case TableItemRefRowSintralFunctionCallProperties.ISOVERWRITABLE:
+                case TableItemRefRowSintralFunctionCallProperties.IsOverwritable:
                     this.OnPropertyChanged(() => this.IsOverwritable);
                     break;
             }

@@ -205,7 +205,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.SfoRe
                     OnPropertyChanged(() => SortIndex);
                     break;
 
-                case TableItemRefSfoProperties.FournisseurIndexKey:
+                case TableItemRefSfoProperties.TableFournisseurIndexKey:
                     OnPropertyChanged(() => TableFournisseurIndexKey);
                     // The index view model is looked up by key, so it changes whenever the key
                     // does.

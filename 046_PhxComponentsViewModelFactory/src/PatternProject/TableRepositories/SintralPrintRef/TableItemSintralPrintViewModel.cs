@@ -226,7 +226,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Sintr
                 case TableItemRefSintralPrintProperties.IsFirmware:
                     OnPropertyChanged(() => IsFirmware);
                     break;
-                case TableItemRefSintralPrintProperties.Color:
+                case TableItemRefSintralPrintProperties.ItemColor:
                     OnPropertyChanged(() => ItemColor);
                     OnPropertyChanged(() => IndicatorColor);
                     break;
@@ -251,7 +251,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Sintr
                 case TableItemRefSintralPrintProperties.IsFavorite:
                     OnPropertyChanged(() => IsFavorite);
                     break;
-                case TableItemRefSintralPrintProperties.IsOverwriteable:
+                case TableItemRefSintralPrintProperties.IsOverwritable:
                     OnPropertyChanged(() => IsOverwritable);
                     break;
             }

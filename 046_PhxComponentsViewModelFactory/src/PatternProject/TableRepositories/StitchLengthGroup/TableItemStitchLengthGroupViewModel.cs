@@ -136,7 +136,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Stitc
                 case TableItemRefStitchLengthGroupProperties.IsFirmware:
                     OnPropertyChanged(() => IsFirmware);
                     break;
-                case TableItemRefStitchLengthGroupProperties.Color:
+                case TableItemRefStitchLengthGroupProperties.ItemColor:
                     OnPropertyChanged(() => ItemColor);
                     OnPropertyChanged(() => IndicatorColor);
                     break;

@@ -277,7 +277,7 @@ public class TableItemStitchLengthViewModel :
             case TableItemRefStitchLengthProperties.IsFavorite:
                 OnPropertyChanged(() => IsFavorite);
                 break;
-            case TableItemRefStitchLengthProperties.IsOverwriteable:
+            case TableItemRefStitchLengthProperties.IsOverwritable:
                 OnPropertyChanged(() => IsOverwritable);
                 break;
             case TableItemRefStitchLengthProperties.SortIndex:

@@ -131,7 +131,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Stitc
             {
                 // Handle all events explicit because of compatibility.
                 // Missing or new types need to be handled here!
-                case TableItemRefNodeStitchLengthSecondProperties.Name:
+                case TableItemRefNodeStitchLengthSecondProperties.Description:
                     this.OnPropertyChanged(() => this.Description);
                     break;
                 case TableItemRefNodeStitchLengthSecondProperties.Value:

@@ -254,28 +254,28 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Stitc
 				case TableItemRefStitchLengthSecondProperties.Key:
 					OnPropertyChanged(() => Key);
 					break;
-				case TableItemRefStitchLengthSecondProperties.FirmwareItem:
+				case TableItemRefStitchLengthSecondProperties.IsFirmware:
 					OnPropertyChanged(() => IsFirmware);
 					break;
 				case TableItemRefStitchLengthSecondProperties.ItemColor:
 					OnPropertyChanged(() => ItemColor);
 					break;
-				case TableItemRefStitchLengthSecondProperties.Favorite:
+				case TableItemRefStitchLengthSecondProperties.IsFavorite:
 					OnPropertyChanged(() => IsFavorite);
 					break;
-				case TableItemRefStitchLengthSecondProperties.OverwritableByExcel:
+				case TableItemRefStitchLengthSecondProperties.IsOverwritable:
 					OnPropertyChanged(() => IsOverwritable);
 					break;
-				case TableItemRefStitchLengthSecondProperties.InSetup:
+				case TableItemRefStitchLengthSecondProperties.IsInSetup:
 					OnPropertyChanged(() => IsInSetup);
 					break;
-				case TableItemRefStitchLengthSecondProperties.UsedInSintralFunction:
+				case TableItemRefStitchLengthSecondProperties.IsUsedInSintralFunction:
 					OnPropertyChanged(() => IsUsedInSintralFunction);
 					break;
 				case TableItemRefStitchLengthSecondProperties.SortIndex:
 					OnPropertyChanged(() => SortIndex);
 					break;
-				case TableItemRefStitchLengthSecondProperties.NpsType:
+				case TableItemRefStitchLengthSecondProperties.ItemType:
 					OnPropertyChanged(() => ItemType);
 					OnPropertyChanged(() => NpsIndexEditable);
 					break;
@@ -290,7 +290,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Stitc
 				case TableItemRefStitchLengthSecondProperties.MatchingName:
 					OnPropertyChanged(() => MatchingName);
 					break;
-				case TableItemRefStitchLengthSecondProperties.FromTemplate:
+				case TableItemRefStitchLengthSecondProperties.IsFromTemplate:
 					OnPropertyChanged(() => IsFromTemplate);
 					break;
 			}

@@ -252,17 +252,17 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeD
                 case TableItemRefTakeDownAuxiliaryProperties.Key:
                     this.OnPropertyChanged(() => this.Key);
                     break;
-                case TableItemRefTakeDownAuxiliaryProperties.Firmware:
+                case TableItemRefTakeDownAuxiliaryProperties.IsFirmware:
                     this.OnPropertyChanged(() => this.IsFirmware);
                     break;
-                case TableItemRefTakeDownAuxiliaryProperties.ColorTakedown:
+                case TableItemRefTakeDownAuxiliaryProperties.ItemColor:
                     this.OnPropertyChanged(() => this.ItemColor);
                     this.OnPropertyChanged(() => this.IndicatorColor);
                     break;
-                case TableItemRefTakeDownAuxiliaryProperties.Favorite:
+                case TableItemRefTakeDownAuxiliaryProperties.IsFavorite:
                     this.OnPropertyChanged(() => this.IsFavorite);
                     break;
-                case TableItemRefTakeDownAuxiliaryProperties.Overwritable:
+                case TableItemRefTakeDownAuxiliaryProperties.IsOverwritable:
                     this.OnPropertyChanged(() => this.IsOverwritable);
                     break;
                 case TableItemRefTakeDownAuxiliaryProperties.SortIndex:
@@ -281,16 +281,16 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeD
                     this.NodeViewModels.OfType<TableItemNodeTakeDownAuxiliaryViewModel>().
                         ForEach(itm => itm.UpdateIndex());
                     break;
-                case TableItemRefTakeDownAuxiliaryProperties.UsedInSintralFunction:
+                case TableItemRefTakeDownAuxiliaryProperties.IsUsedInSintralFunction:
                     this.OnPropertyChanged(() => this.IsUsedInSintralFunction);
                     break;
-                case TableItemRefTakeDownAuxiliaryProperties.UsedInSetup:
+                case TableItemRefTakeDownAuxiliaryProperties.IsInSetup:
                     this.OnPropertyChanged(() => this.IsInSetup);
                     break;
                 case TableItemRefTakeDownAuxiliaryProperties.MatchingName:
                     this.OnPropertyChanged(() => this.MatchingName);
                     break;
-                case TableItemRefTakeDownAuxiliaryProperties.FromTemplate:
+                case TableItemRefTakeDownAuxiliaryProperties.IsFromTemplate:
                     this.OnPropertyChanged(() => this.IsFromTemplate);
                     break;
                     // Handle all events explicit because of compatibility.

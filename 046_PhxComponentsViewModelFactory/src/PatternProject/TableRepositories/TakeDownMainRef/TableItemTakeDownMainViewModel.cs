@@ -273,7 +273,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeD
                 case TableItemRefTakeDownMainProperties.IsOverwritable:
                     OnPropertyChanged(() => IsOverwritable);
                     break;
-                case TableItemRefTakeDownMainProperties.SortNumber:
+                case TableItemRefTakeDownMainProperties.SortIndex:
                     OnPropertyChanged(() => SortIndex);
                     break;
                 // The editable text depends on the type, so it is raised too.
@@ -290,10 +290,10 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeD
                     NodeViewModels.OfType<TableItemNodeTakeDownMainViewModel>()
                         .ForEach(itm => itm.UpdateIndex());
                     break;
-                case TableItemRefTakeDownMainProperties.UsedInSintralFunctions:
+                case TableItemRefTakeDownMainProperties.IsUsedInSintralFunction:
                     OnPropertyChanged(() => IsUsedInSintralFunction);
                     break;
-                case TableItemRefTakeDownMainProperties.UsedInSetup:
+                case TableItemRefTakeDownMainProperties.IsInSetup:
                     OnPropertyChanged(() => IsInSetup);
                     break;
                 case TableItemRefTakeDownMainProperties.ItemName:

@@ -144,7 +144,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YarnM
                     OnPropertyChanged(() => StitchLengthRear);
                     break;
 
-                case TableItemRefNodeYarnMeasureNpProperties.YarnMeasureWheelNumber:
+                case TableItemRefNodeYarnMeasureNpProperties.WheelNumber:
                     OnPropertyChanged(() => WheelNumber);
                     OnPropertyChanged(() => MeasureWheelNumber);
                     break;

@@ -78,7 +78,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YarnM
 
         private void OnTableItemChanged(object sender, EventArgs<TableItemRefYarnMeasureNpProperties> e)
         {
-            if(e.Argument == TableItemRefYarnMeasureNpProperties.TableItemKey)
+            if(e.Argument == TableItemRefYarnMeasureNpProperties.Key)
             {
                 OnPropertyChanged(() => Key);
             }

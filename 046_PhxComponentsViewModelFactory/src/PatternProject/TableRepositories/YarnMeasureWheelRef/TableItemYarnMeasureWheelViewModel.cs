@@ -141,7 +141,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YarnM
         {
             switch (eventArgs.Argument)
             {
-                case TableItemRefYarnMeasureWheelProperties.TableItemKey:
+                case TableItemRefYarnMeasureWheelProperties.Key:
                     OnPropertyChanged(() => Key);
                     break;
 

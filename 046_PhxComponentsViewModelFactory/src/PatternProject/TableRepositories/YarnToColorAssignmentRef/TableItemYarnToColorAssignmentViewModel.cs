@@ -189,7 +189,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YarnT
         {
             switch (eventArgs.Argument)
             {
-                case TableItemRefYarnToColorAssignmentProperties.TableItemRefKey:
+                case TableItemRefYarnToColorAssignmentProperties.Key:
                     this.OnPropertyChanged(nameof(this.Key));
 
                     // The cache is cleared before the notification so that bindings re-reading the

@@ -44,7 +44,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YcTra
 				{
 					// Every setter writes through a transaction of its own, so each edit can be
 					// undone on its own.
-					TransactionManagerHelper.UseTransaction(TransactionIdList.ChangedTrackForTandemRight, () => DataItem.ChangedTrackForTandemRight = value);
+					TransactionManagerHelper.UseTransaction(TransactionId.Table_YcTrack_ChangedTrackForTandemRight_Changed, () => DataItem.ChangedTrackForTandemRight = value);
 				}
 			}
 		}
@@ -65,7 +65,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YcTra
 				// still counts as a change.
 				if(!LeftSideForAllocationLocked.Equals(value))
 				{
-					TransactionManagerHelper.UseTransaction(TransactionIdList.LeftSideForAllocationLocked, () => DataItem.LeftSideForAllocationLocked = value);
+					TransactionManagerHelper.UseTransaction(TransactionId.Table_YcTrack_LeftSideForAllocationLocked_Changed, () => DataItem.LeftSideForAllocationLocked = value);
 				}
 			}
 		}
@@ -77,7 +77,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YcTra
 			{
 				if(!RightSideForAllocationLocked.Equals(value))
 				{
-					TransactionManagerHelper.UseTransaction(TransactionIdList.RightSideForAllocationLocked, () => DataItem.RightSideForAllocationLocked = value);
+					TransactionManagerHelper.UseTransaction(TransactionId.Table_YcTrack_RightSideForAllocationLocked_Changed, () => DataItem.RightSideForAllocationLocked = value);
 				}
 			}
 		}
@@ -89,7 +89,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YcTra
 			{
 				if(!Track.Equals(value))
 				{
-					TransactionManagerHelper.UseTransaction(TransactionIdList.Track, () => DataItem.Track = value);
+					TransactionManagerHelper.UseTransaction(TransactionId.Table_YcTrack_Track_Changed, () => DataItem.Track = value);
 				}
 			}
 		}
@@ -101,7 +101,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YcTra
 			{
 				if(!TrackSplitPositionSen2.Equals(value))
 				{
-					TransactionManagerHelper.UseTransaction(TransactionIdList.TrackSplitPositionSen2, () => DataItem.TrackSplitPositionSen2 = value);
+					TransactionManagerHelper.UseTransaction(TransactionId.Table_YcTrack_TrackSplitPositionSen2_Changed, () => DataItem.TrackSplitPositionSen2 = value);
 				}
 			}
 		}
@@ -113,7 +113,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YcTra
 			{
 				if(!TrackSplitPositionSen3.Equals(value))
 				{
-					TransactionManagerHelper.UseTransaction(TransactionIdList.TrackSplitPositionSen3, () => DataItem.TrackSplitPositionSen3 = value);
+					TransactionManagerHelper.UseTransaction(TransactionId.Table_YcTrack_TrackSplitPositionSen3_Changed, () => DataItem.TrackSplitPositionSen3 = value);
 				}
 			}
 		}
@@ -125,7 +125,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YcTra
 			{
 				if(!TrackSplitPositionSen4.Equals(value))
 				{
-					TransactionManagerHelper.UseTransaction(TransactionIdList.TrackSplitPositionSen4, () => DataItem.TrackSplitPositionSen4 = value);
+					TransactionManagerHelper.UseTransaction(TransactionId.Table_YcTrack_TrackSplitPositionSen4_Changed, () => DataItem.TrackSplitPositionSen4 = value);
 				}
 			}
 		}
@@ -137,7 +137,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YcTra
 			{
 				if(!YcTrackEntryType.Equals(value))
 				{
-					TransactionManagerHelper.UseTransaction(TransactionIdList.YcTrackEntryType, () => DataItem.YcTrackEntryType = value);
+					TransactionManagerHelper.UseTransaction(TransactionId.Table_YcTrack_YcTrackEntryType_Changed, () => DataItem.YcTrackEntryType = value);
 				}
 			}
 		}

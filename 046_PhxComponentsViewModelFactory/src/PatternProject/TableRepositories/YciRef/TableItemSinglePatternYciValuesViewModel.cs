@@ -101,7 +101,7 @@ public class TableItemSinglePatternYciValuesViewModel : TableItemSinglePatternVa
     /// <param name="e">The <see cref="EventArgs{TableItemRefNodeYciProperties}"/> instance containing the event data.</param>
     private void NodeChanged(object sender, EventArgs<TableItemRefNodeYciProperties> e)
     {
-        if (e.Argument == TableItemRefNodeYciProperties.Name)
+        if (e.Argument == TableItemRefNodeYciProperties.Description)
         {
             this.OnPropertyChanged(() => this.Description);
         }

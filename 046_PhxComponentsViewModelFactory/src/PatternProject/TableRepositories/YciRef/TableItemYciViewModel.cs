@@ -203,7 +203,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YciRe
         {
             switch (e.Argument)
             {
-                case TableItemRefYciProperties.TableItemRefKey:
+                case TableItemRefYciProperties.Key:
                     this.OnPropertyChanged(nameof(this.Key));
                     break;
 

@@ -110,12 +110,12 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YcliR
 		{
 			switch(e.FirstArgument)
 			{
-				case YarnCarrierCollectionChangeType.Add:
+				case YarnCarrierCollectionChangeType.Added:
 					
 					var newYarnCarrierValue = new TableItemNodeYcliYarnCarrierValueViewModel(this, e.SecondArgument);
 					YarnCarrierValues.Add(newYarnCarrierValue);
 					break;
-				case YarnCarrierCollectionChangeType.Remove:
+				case YarnCarrierCollectionChangeType.Removed:
 
 					// Remove matches by reference to the data value; an unknown value is ignored.
 					var removedYarnCarrierValue = YarnCarrierValues.FirstOrDefault(itm => itm.YcliYarnCarrierValue == e.SecondArgument);

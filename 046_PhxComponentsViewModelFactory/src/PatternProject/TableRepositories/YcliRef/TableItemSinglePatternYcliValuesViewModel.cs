@@ -54,7 +54,7 @@ public class TableItemSinglePatternYcliValuesViewModel : TableItemSinglePatternV
     private void NodeChanged(object sender, EventArgs<TableItemRefNodeYcliProperties> e)
     {
         // Only a row name change affects the description text.
-        if (e.Argument == TableItemRefNodeYcliProperties.RowName)
+        if (e.Argument == TableItemRefNodeYcliProperties.Description)
         {
             OnPropertyChanged(() => Description);
         }

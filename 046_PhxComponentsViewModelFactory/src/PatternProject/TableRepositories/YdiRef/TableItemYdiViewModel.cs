@@ -227,7 +227,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YdiRe
                     this.OnPropertyChanged(() => Key);
                     break;
 
-                case TableItemRefYdiProperties.ItemIsFirmware:
+                case TableItemRefYdiProperties.IsFirmware:
                     this.OnPropertyChanged(() => IsFirmware);
                     break;
 
@@ -235,23 +235,23 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YdiRe
                     this.OnPropertyChanged(() => ItemColor);
                     break;
 
-                case TableItemRefYdiProperties.ItemIsFavorite:
+                case TableItemRefYdiProperties.IsFavorite:
                     this.OnPropertyChanged(() => IsFavorite);
                     break;
 
-                case TableItemRefYdiProperties.ItemIsOverwritable:
+                case TableItemRefYdiProperties.IsOverwritable:
                     this.OnPropertyChanged(() => IsOverwritable);
                     break;
 
-                case TableItemRefYdiProperties.ItemIsInSetup:
+                case TableItemRefYdiProperties.IsInSetup:
                     this.OnPropertyChanged(() => IsInSetup);
                     break;
 
-                case TableItemRefYdiProperties.ItemIsUsedYDISintralFunction:
+                case TableItemRefYdiProperties.IsUsedInSintralFunction:
                     this.OnPropertyChanged(() => this.IsUsedInSintralFunction);
                     break;
 
-                case TableItemRefYdiProperties.ItemSortIndex:
+                case TableItemRefYdiProperties.SortIndex:
                     this.OnPropertyChanged(() => this.SortIndex);
                     break;
 
@@ -268,7 +268,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YdiRe
                     items.ForEach(itm => itm.UpdateIndex());
                     break;
 
-                case TableItemRefYdiProperties.SinglePatternMatchingName:
+                case TableItemRefYdiProperties.MatchingName:
                     this.OnPropertyChanged(() => this.MatchingName);
                     break;
 

@@ -155,7 +155,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YpiRe
                     OnPropertyChanged(() => ItemColor);
                     OnPropertyChanged(() => IndicatorColor);
                     break;
-                case TableItemRefYpiProperties.IsFavorit:
+                case TableItemRefYpiProperties.IsFavorite:
                     OnPropertyChanged(() => IsFavorite);
                     break;
                 case TableItemRefYpiProperties.IsOverwritable:

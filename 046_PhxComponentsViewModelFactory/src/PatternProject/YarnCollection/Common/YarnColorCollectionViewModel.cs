@@ -231,11 +231,11 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection.Common
             var yarnColorCombinationData = e.SecondArgument;
             switch (e.FirstArgument)
             {
-                case YarnColorCollectionDataColorCombinationsCollectionChangeType.Add:
+                case YarnColorCollectionDataColorCombinationsCollectionChangeType.Added:
                     var viewModel = new YarnColorCombinationViewModel(this, yarnColorCombinationData);
                     YarnColorCombinationItems.Add(viewModel);
                     break;
-                case YarnColorCollectionDataColorCombinationsCollectionChangeType.Remove:
+                case YarnColorCollectionDataColorCombinationsCollectionChangeType.Removed:
                     {
                         // Items are matched by their data object, not by index. Data with no view
                         // model here is ignored.

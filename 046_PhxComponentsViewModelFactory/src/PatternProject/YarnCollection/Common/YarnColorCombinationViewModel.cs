@@ -237,12 +237,12 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection.Common
         {
             switch (e.FirstArgument)
             {
-                case YarnColorCombinationDataColorsCollectionChangeType.ItemAdded:
+                case YarnColorCombinationDataColorsCollectionChangeType.Added:
                     // An added item is appended at the end. This assumes the data also appended
                     // it.
                     YarnColorItems.Add(new YarnColorParameterViewModel(this, e.SecondArgument));
                     break;
-                case YarnColorCombinationDataColorsCollectionChangeType.ItemRemoved:
+                case YarnColorCombinationDataColorsCollectionChangeType.Removed:
                     // The match is by reference to the data object, so two equal-valued colors are
                     // not confused.
                     var itemToRemove = YarnColorItems.FirstOrDefault(itm =>

@@ -128,12 +128,12 @@ public class YarnTextureColorReferenceViewModel : BindingBase, IYarnTextureColor
     {
         switch (e.FirstArgument)
         {
-            case YarnTextureColorReferenceDataReferencePointsCollectionChangeType.Add:
+            case YarnTextureColorReferenceDataReferencePointsCollectionChangeType.Added:
                 var newViewModel = new YarnTextureColorReferencePointViewModel(this, e.SecondArgument);
                 this.ColorReferencePointItems.Add(newViewModel);
                 break;
 
-            case YarnTextureColorReferenceDataReferencePointsCollectionChangeType.Remove:
+            case YarnTextureColorReferenceDataReferencePointsCollectionChangeType.Removed:
                 // The matching view model is found by data reference; if none matches, nothing is
                 // cleaned up but the change is still forwarded.
                 var viewModel = this.ColorReferencePointItems.FirstOrDefault(itm =>

@@ -75,7 +75,7 @@ public class GridOptionViewModel : BindingBase, IGridOptionViewModel
             if (IsVisible != value)
             {
                 isVisible = value;
-                FireChangedEvent(GridOptionProperties.Visible);
+                FireChangedEvent(GridOptionProperties.IsVisible);
                 OnAutoPropertyChanged();
             }
         }
@@ -216,7 +216,7 @@ public class GridOptionViewModel : BindingBase, IGridOptionViewModel
                     // values are skipped so the current setting stays.
                     if (!string.IsNullOrEmpty(attribute.Value) && System.Enum.TryParse(attribute.Name.LocalName, out GridOptionProperties optionProperty))
                     {
-                        if (optionProperty == GridOptionProperties.Visible)
+                        if (optionProperty == GridOptionProperties.IsVisible)
                         {
                             // Writes the field directly, so loading neither raises Changed nor
                             // notifies bindings; Convert.ToBoolean throws on text other than true

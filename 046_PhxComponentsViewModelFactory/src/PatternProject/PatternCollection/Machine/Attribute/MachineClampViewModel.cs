@@ -106,7 +106,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Machi
         {
             // Only the used configuration id raises a property change here; other clamp properties
             // only go to AttributeChanged subscribers.
-            if (e.Argument == ClampProperties.ClampUsedConfigurationId)
+            if (e.Argument == ClampProperties.UsedConfigId)
                 OnPropertyChanged(() => UsedConfigId);
 
             _attributeChangedUiWeakEvent.FireEvent(this, new EventArgs<ClampProperties>(e.Argument));
@@ -130,7 +130,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Machi
             // Subscribers are told the used configuration changed because the new attribute may
             // hold a different one; this happens before the bound properties refresh.
             _attributeChangedUiWeakEvent.FireEvent(this,
-                                                   new EventArgs<ClampProperties>(ClampProperties.ClampUsedConfigurationId));
+                                                   new EventArgs<ClampProperties>(ClampProperties.UsedConfigId));
             OnAllPropertiesChanged();
         }
     }

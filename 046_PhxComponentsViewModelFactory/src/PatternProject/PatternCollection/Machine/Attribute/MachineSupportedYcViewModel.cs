@@ -133,7 +133,7 @@ public class MachineSupportedYcViewModel : BindingBase, IMachineSupportedYcViewM
                 OnPropertyChanged(() => IntarsiaYarnCarrierDriveType);
                 break;
             }
-            case SupportedYcProperties.PossibleYcTypes:
+            case SupportedYcProperties.PossibleYarnCarrierTypes:
             {
                 OnPropertyChanged(() => PossibleYcTypes);
                 break;

@@ -313,7 +313,7 @@ public class TableItemMultiSystemYarnCarrierViewModel
 				OnPropertyChanged(() => TableItemColorViewModel);
 				break;
 
-			case TableItemRefMultiSystemYarnCarrierProperties.Color:
+			case TableItemRefMultiSystemYarnCarrierProperties.ItemColor:
 				// Color is derived from ItemColor, so both are raised for the same change.
 				OnPropertyChanged(() => Color);
 				OnPropertyChanged(() => ItemColor);
@@ -324,7 +324,7 @@ public class TableItemMultiSystemYarnCarrierViewModel
 				OnPropertyChanged(() => Description);
 				break;
 
-			case TableItemRefMultiSystemYarnCarrierProperties.MultiSystemColor:
+			case TableItemRefMultiSystemYarnCarrierProperties.MultiSystemColorKey:
 				OnPropertyChanged(() => MultiSystemColorKey);
 
 				multiSystemColorViewModel = null;

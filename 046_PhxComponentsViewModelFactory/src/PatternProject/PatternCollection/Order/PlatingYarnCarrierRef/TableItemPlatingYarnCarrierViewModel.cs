@@ -307,7 +307,7 @@ public class TableItemPlatingYarnCarrierViewModel
                 tableItemColorViewModel = null;
                 OnPropertyChanged(() => TableItemColorViewModel);
                 break;
-            case TableItemRefPlatingYarnCarrierProperties.Color:
+            case TableItemRefPlatingYarnCarrierProperties.ItemColor:
                 OnPropertyChanged(() => Color);
                 OnPropertyChanged(() => ItemColor);
                 break;

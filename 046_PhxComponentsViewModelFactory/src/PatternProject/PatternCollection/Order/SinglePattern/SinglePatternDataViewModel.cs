@@ -110,7 +110,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
             {
                 // do "InitPendingFormItems" directly in constructor, because normally the complete viewmodel 
                 // structure is built before the structure is filled with data.
-                this.OnPendingFormCollectionChanged(null, new EventArgs<PendingFormsChangeType, IPendingFormData>(PendingFormsChangeType.Add, pendingFormData));
+                this.OnPendingFormCollectionChanged(null, new EventArgs<PendingFormsChangeType, IPendingFormData>(PendingFormsChangeType.Added, pendingFormData));
             }
 
             // The read-only wrapper is created after the replay. It still tracks later changes,
@@ -1727,7 +1727,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
         {
             switch (e.FirstArgument)
             {
-                case PendingFormsChangeType.Add:
+                case PendingFormsChangeType.Added:
 
                     // Adds are ignored for data that already has a view model. The constructor
                     // replays existing forms, and the data layer may report the same form again,
@@ -1752,7 +1752,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
 
                     break;
 
-                case PendingFormsChangeType.Remove:
+                case PendingFormsChangeType.Removed:
                     // Matching is by reference, so a different data instance with equal content is
                     // not removed.
                     var removedPendingFormItem = (PendingFormDataViewModel)this.PendingFormItems.FirstOrDefault(itm => ReferenceEquals(itm.PendingFormData, e.SecondArgument));

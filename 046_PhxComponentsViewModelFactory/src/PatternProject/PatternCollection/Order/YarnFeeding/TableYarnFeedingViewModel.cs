@@ -121,13 +121,13 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
         {
             switch (message.StatusInfo)
             {
-                case TechnicalProcessingStatusMessage.Status.Start:
+                case TechnicalProcessingStatusMessage.Status.Started:
                     isTechnicalProcessingRunning = true;
                     break;
 
                 case TechnicalProcessingStatusMessage.Status.Error:
                 case TechnicalProcessingStatusMessage.Status.Cancel:
-                case TechnicalProcessingStatusMessage.Status.Finished:
+                case TechnicalProcessingStatusMessage.Status.Completed:
                     isTechnicalProcessingRunning = false;
                     break;
             }

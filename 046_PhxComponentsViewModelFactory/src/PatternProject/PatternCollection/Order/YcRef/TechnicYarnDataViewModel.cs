@@ -278,7 +278,7 @@ public class TechnicYarnDataViewModel : RepositoryBindingBase, ITechnicYarnDataV
                 this.OnPropertyChanged(() => this.TechnicColorsPresetViewModels);
                 break;
             // A change of the function flag can also change IsUsed, so both properties are raised.
-            case TableItemRefTechnicColorProperties.SinTralFunction:
+            case TableItemRefTechnicColorProperties.IsFromSintralFunction:
                 this.OnPropertyChanged(() => this.IsFromSintralFunction);
                 this.OnPropertyChanged(() => this.IsUsed);
                 break;

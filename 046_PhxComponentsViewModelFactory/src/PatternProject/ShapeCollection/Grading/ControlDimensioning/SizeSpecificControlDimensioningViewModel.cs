@@ -154,7 +154,7 @@ public class SizeSpecificControlDimensioningViewModel : BindingBase, ICleanup, I
     {
         switch (e.Argument)
         {
-            case SizeSpecificControlDimensioningDataProperties.ShapeSizeDataEntityId:
+            case SizeSpecificControlDimensioningDataProperties.ShapeSizeId:
             {
                 OnPropertyChanged(() => ShapeSizeId);
                 // The cache is cleared between the ShapeSizeId and ShapeSizeDataViewModel

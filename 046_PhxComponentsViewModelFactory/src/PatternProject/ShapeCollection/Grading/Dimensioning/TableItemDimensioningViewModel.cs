@@ -321,7 +321,7 @@ public class TableItemDimensioningViewModel : TableItemRefBaseViewModel<TableDim
     {
         switch (e.FirstArgument)
         {
-            case ConcreteDimensioningDataChangeType.Add:
+            case ConcreteDimensioningDataChangeType.Added:
             {
                 // Add events can arrive off the UI thread, so the collection is changed through
                 // the factory's UI sync helpers instead of directly.
@@ -330,7 +330,7 @@ public class TableItemDimensioningViewModel : TableItemRefBaseViewModel<TableDim
                 break;
             }
 
-            case ConcreteDimensioningDataChangeType.Remove:
+            case ConcreteDimensioningDataChangeType.Removed:
             {
                 // Entries are matched by reference to the data object; an unknown item is ignored
                 // rather than treated as an error.
@@ -355,14 +355,14 @@ public class TableItemDimensioningViewModel : TableItemRefBaseViewModel<TableDim
     {
         switch (e.FirstArgument)
         {
-            case SizeSpecificDimensioningDataChangeType.Add:
+            case SizeSpecificDimensioningDataChangeType.Added:
             {
                 Factory.AddSyncToUiThread(SizeSpecificDimensionings,
                     new SizeSpecificDimensioningViewModel(this, e.SecondArgument));
                 break;
             }
 
-            case SizeSpecificDimensioningDataChangeType.Remove:
+            case SizeSpecificDimensioningDataChangeType.Removed:
             {
                 var sizeSpecificDimensioningViewModel =
                     SizeSpecificDimensionings.FirstOrDefault(itm =>
@@ -389,7 +389,7 @@ public class TableItemDimensioningViewModel : TableItemRefBaseViewModel<TableDim
                 break;
             }
 
-            case TableItemRefDimensioningProperties.FabricPiece:
+            case TableItemRefDimensioningProperties.FabricPieceKey:
             {
                 OnPropertyChanged(() => FabricPieceKey);
                 // The cached view model is cleared between the two notifications, so bindings that
@@ -405,7 +405,7 @@ public class TableItemDimensioningViewModel : TableItemRefBaseViewModel<TableDim
                 break;
             }
 
-            case TableItemRefDimensioningProperties.Measurement:
+            case TableItemRefDimensioningProperties.MeasurementKey:
             {
                 OnPropertyChanged(() => MeasurementKey);
                 OnPropertyChanged(() => IsDependentOnMeasurement);
@@ -414,7 +414,7 @@ public class TableItemDimensioningViewModel : TableItemRefBaseViewModel<TableDim
                 break;
             }
 
-            case TableItemRefDimensioningProperties.Formula:
+            case TableItemRefDimensioningProperties.FormulaKey:
             {
                 OnPropertyChanged(() => FormulaKey);
                 OnPropertyChanged(() => IsDependentOnFormula);
@@ -424,7 +424,7 @@ public class TableItemDimensioningViewModel : TableItemRefBaseViewModel<TableDim
                 break;
             }
 
-            case TableItemRefDimensioningProperties.ShapeType:
+            case TableItemRefDimensioningProperties.ShapeTypeControlId:
             {
                 OnPropertyChanged(() => ShapeTypeControlId);
 

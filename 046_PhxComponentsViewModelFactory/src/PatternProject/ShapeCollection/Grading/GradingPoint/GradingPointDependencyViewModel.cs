@@ -72,7 +72,7 @@ public class GradingPointDependencyViewModel : BindingBase, IGradingPointDepende
     public IGradingPointDependencyRef GradingPointDependencyData { get; }
 
     /// <inheritdoc />
-    public bool IsMirroredOnVerticalOriginAxis => Kind == GradingPointDependendyKind.KindMirror
+    public bool IsMirroredOnVerticalOriginAxis => Kind == GradingPointDependendyKind.Mirror
                                                   && Orientation == GradingPointDependencyOrientation.Vertical
                                                   && KindMirrorGradingPointAxis.HasValue && KindMirrorGradingPointAxis.Value.Key == Key16.Empty.Key;
 

@@ -264,12 +264,12 @@ public class TableItemGradingPointViewModel : TableItemRefBaseViewModel<TableGra
     {
         switch (e.FirstArgument)
         {
-            case GradingPointDependenciesChangeType.Add:
+            case GradingPointDependenciesChangeType.Added:
                 // Dependency changes reach the UI thread through Factory, so the bound collection
                 // is only changed there.
                 Factory.AddSyncToUiThread(GradingPointDependencies, new GradingPointDependencyViewModel(this, e.SecondArgument));
                 break;
-            case GradingPointDependenciesChangeType.Remove:
+            case GradingPointDependenciesChangeType.Removed:
                 // The match is by reference to the data dependency. An unknown dependency is
                 // ignored.
                 var depencency = GradingPointDependencies.FirstOrDefault(itm => itm.GradingPointDependencyData == e.SecondArgument);
@@ -290,7 +290,7 @@ public class TableItemGradingPointViewModel : TableItemRefBaseViewModel<TableGra
                 OnPropertyChanged(() => Key);
                 break;
 
-            case TableItemRefGradingPointProperties.ShapeTypeKey:
+            case TableItemRefGradingPointProperties.ShapeTypeControlId:
                 OnPropertyChanged(() => ShapeTypeControlId);
                 break;
 

@@ -1130,12 +1130,12 @@ public class TableItemKnittingRangeViewModel :
                 UpdateFillingKnittingAction();
                 break;
 
-            case TableItemRefKnittingRangeProperties.FormulaHeightByMeasurementKey:
+            case TableItemRefKnittingRangeProperties.HeightByMeasurementKey:
                 OnPropertyChanged(() => HeightByMeasurementKey);
                 heightByMeasurementViewModel = null;
                 OnPropertyChanged(() => HeightByMeasurementViewModel);
                 break;
-            case TableItemRefKnittingRangeProperties.FormulaHeightByFormulaKey:
+            case TableItemRefKnittingRangeProperties.HeightByFormulaKey:
                 OnPropertyChanged(() => HeightByFormulaKey);
                 heightByFormulaViewModel = null;
                 OnPropertyChanged(() => HeightByFormulaViewModel);

@@ -107,7 +107,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
 				case TableItemRefMeasurementProperties.Description: OnPropertyChanged(() => this.Description); 
 					OnPropertyChanged(() => DescriptionWithoutTranslation);
 					break;
-				case TableItemRefMeasurementProperties.Color: OnPropertyChanged(() => this.ItemColor); break;
+				case TableItemRefMeasurementProperties.ItemColor: OnPropertyChanged(() => this.ItemColor); break;
 				case TableItemRefMeasurementProperties.ShapeTypeControlId : OnPropertyChanged(() => this.ShapeTypeControlId); break;
 				case TableItemRefMeasurementProperties.DifferenceToNextSizeInCm: OnPropertyChanged(() => this.DifferenceToNextSizeInCm); break;
 				case TableItemRefMeasurementProperties.IsPrintOut: OnPropertyChanged(() => this.IsPrintOut); break;

@@ -259,7 +259,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
                     OnPropertyChanged(() => NeedlesAfterKnitForChecking);
                     break;
                 // A colour change is exposed through three properties, so each is notified.
-                case TableItemRefStitchDensityProperties.StitchDensityColor:
+                case TableItemRefStitchDensityProperties.ItemColor:
                     OnPropertyChanged(() => ItemColor);
                     OnPropertyChanged(() => Color);
                     OnPropertyChanged(() => IndicatorColor);

@@ -342,7 +342,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
         {
             switch (changeType)
             {
-                case TableChangeType.Add:
+                case TableChangeType.Added:
                     {
                         // A sub line added before this main line has its own shape element parent
                         // is not given one here, so it keeps no parent until something else sets
@@ -357,7 +357,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                         SubTableItemShapeLines.Add(changedItem);
                         break;
                     }
-                case TableChangeType.Remove:
+                case TableChangeType.Removed:
                     {
                         SubTableItemShapeLines.Remove(changedItem);
                         break;

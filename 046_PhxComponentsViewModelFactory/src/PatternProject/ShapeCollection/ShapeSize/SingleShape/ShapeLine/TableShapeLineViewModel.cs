@@ -76,7 +76,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
 
                 if (tableItemViewModel.IsSubLine)
                 {
-                    GetMainLine(tableItemViewModel)?.UpdateSubLineItems(TableChangeType.ItemAdded, tableItemViewModel);
+                    GetMainLine(tableItemViewModel)?.UpdateSubLineItems(TableChangeType.Added, tableItemViewModel);
                 }
                 else
                 {
@@ -84,7 +84,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                     // same MainIndex.
                     foreach (var tableItemShapeLineViewModelItem in MyItems.Where(itm => itm.IsSubLine && itm.MainIndex == item.MainIndex))
                     {
-                        tableItemViewModel.UpdateSubLineItems(TableChangeType.ItemAdded, tableItemShapeLineViewModelItem);
+                        tableItemViewModel.UpdateSubLineItems(TableChangeType.Added, tableItemShapeLineViewModelItem);
                     }
                 }
                 return tableItemViewModel;
@@ -100,7 +100,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             // line are not touched here.
             if (tableItemViewModel is { IsSubLine: true })
             {
-                GetMainLine(tableItemViewModel)?.UpdateSubLineItems(TableChangeType.ItemRemoved, tableItemViewModel);
+                GetMainLine(tableItemViewModel)?.UpdateSubLineItems(TableChangeType.Removed, tableItemViewModel);
             }
             // The main line is unlinked first, while the item is still in InternalItems and can be
             // found.

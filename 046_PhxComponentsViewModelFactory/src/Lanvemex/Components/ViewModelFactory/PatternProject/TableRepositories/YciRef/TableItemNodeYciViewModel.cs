@@ -147,13 +147,13 @@ public class TableItemNodeYciViewModel : TableItemNodeBaseViewModel<TableYciView
    {
       switch (e.FirstArgument)
       {
-         case YarnCarrierCollectionChangeType.Add:
+         case YarnCarrierCollectionChangeType.Added:
             TableItemNodeYciYarnCarrierValueViewModel newItem =
                new TableItemNodeYciYarnCarrierValueViewModel(this, e.SecondArgument);
 
             YarnCarrierValues.Add(newItem);
             break;
-         case YarnCarrierCollectionChangeType.Remove:
+         case YarnCarrierCollectionChangeType.Removed:
             // Removal matches by value reference; a value not held here is ignored.
             ITableItemNodeYciYarnCarrierValueViewModel? existingItemRemove =
                YarnCarrierValues.FirstOrDefault(itm => itm.YciYarnCarrierValue == e.SecondArgument);
@@ -165,7 +165,7 @@ public class TableItemNodeYciViewModel : TableItemNodeBaseViewModel<TableYciView
             }
 
             break;
-         case YarnCarrierCollectionChangeType.Replace:
+         case YarnCarrierCollectionChangeType.Exchanged:
             // Replace matches by carrier number, not reference, and adds the new value even when
             // no old one was found.
             ITableItemNodeYciYarnCarrierValueViewModel? existingItemReplace =

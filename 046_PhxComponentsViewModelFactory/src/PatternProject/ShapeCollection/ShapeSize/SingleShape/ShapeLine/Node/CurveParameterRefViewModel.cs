@@ -393,10 +393,10 @@ public class CurveParameterRefViewModel : BindingBase, ICurveParameterRefViewMod
          // These enum members are named differently from the properties they refresh.
          // MultiStepCountMarksFairIsle maps to CountStepMarksFairIsle, and
          // MultiStepCountStepsFairIsle maps to CountStepsFairIsle.
-         case CurveParameterRefProperties.MultiStepCountMarksFairIsle:
+         case CurveParameterRefProperties.CountStepMarksFairIsle:
             OnPropertyChanged(() => CountStepMarksFairIsle);
             break;
-         case CurveParameterRefProperties.MultiStepCountStepsFairIsle:
+         case CurveParameterRefProperties.CountStepsFairIsle:
             OnPropertyChanged(() => CountStepsFairIsle);
             break;
          case CurveParameterRefProperties.IsBindOffAndNarrowingInOneRow:
@@ -454,7 +454,7 @@ public class CurveParameterRefViewModel : BindingBase, ICurveParameterRefViewMod
             OnPropertyChanged(() => SteppingHeightOption);
             break;
          // MultiStepCountType refreshes CountTypeFairIsle.
-         case CurveParameterRefProperties.MultiStepCountType:
+         case CurveParameterRefProperties.CountTypeFairIsle:
             OnPropertyChanged(() => CountTypeFairIsle);
             break;
       }

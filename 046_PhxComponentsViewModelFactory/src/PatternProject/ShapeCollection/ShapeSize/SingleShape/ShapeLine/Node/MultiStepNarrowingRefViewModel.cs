@@ -32,7 +32,7 @@ public class MultiStepNarrowingRefViewModel : BaseNodeViewModel, IMultiStepNarro
         // change to MultiStepNarrowingItems.
         MultiStepNarrowingItemCollection = new ReadOnlyObservableCollection<IMultiStepNarrowingItemRefViewModel>(MultiStepNarrowingItems);
         //Init collections
-        DataItem.MultiStepNarrowingItems.ForEach(itm => OnCollectionChanged(null, new(MultiStepNarrowingItemsChangeType.Add, itm)));
+        DataItem.MultiStepNarrowingItems.ForEach(itm => OnCollectionChanged(null, new(MultiStepNarrowingItemsChangeType.Added, itm)));
 
         // Without a main line (a main line itself or a detached sub line) no inherited values can
         // change, so nothing is subscribed.
@@ -320,7 +320,7 @@ public class MultiStepNarrowingRefViewModel : BaseNodeViewModel, IMultiStepNarro
     public override void Cleanup()
     {
         //Unsubscribe DataItemChanged
-        DataItem.MultiStepNarrowingItems.ForEach(itm => OnCollectionChanged(null, new(MultiStepNarrowingItemsChangeType.Remove, itm)));
+        DataItem.MultiStepNarrowingItems.ForEach(itm => OnCollectionChanged(null, new(MultiStepNarrowingItemsChangeType.Removed, itm)));
 
         DataItem.Changed -= OnMultiStepNarrowingChanged;
         DataItem.ItemsCollectionChanged -= OnCollectionChanged;
@@ -379,14 +379,14 @@ public class MultiStepNarrowingRefViewModel : BaseNodeViewModel, IMultiStepNarro
     {
         switch (e.FirstArgument)
         {
-            case MultiStepNarrowingItemsChangeType.Add:
+            case MultiStepNarrowingItemsChangeType.Added:
                 {
                     IMultiStepNarrowingItemRef dataItem = e.SecondArgument;
                     // Adds on the UI thread because data events may arrive from another thread.
                     MultiStepNarrowingItems.AddSyncToUiThread(new MultiStepNarrowingItemRefViewModel(dataItem));
                 }
                 break;
-            case MultiStepNarrowingItemsChangeType.Remove:
+            case MultiStepNarrowingItemsChangeType.Removed:
                 {
                     IMultiStepNarrowingItemRef oldItem = e.SecondArgument;
                     // A data item with no matching view model is skipped silently, so a duplicate
@@ -407,12 +407,12 @@ public class MultiStepNarrowingRefViewModel : BaseNodeViewModel, IMultiStepNarro
                 // branch, so it iterates over a copy.
                 foreach (IMultiStepNarrowingItemRefViewModel itm in MultiStepNarrowingItems.ToList())    //ToList is needed because MultiStepNarrowingItems is changing
                 {
-                    EventArgs<MultiStepNarrowingItemsChangeType, IMultiStepNarrowingItemRef> args = new(MultiStepNarrowingItemsChangeType.Remove, itm.DataItem);
+                    EventArgs<MultiStepNarrowingItemsChangeType, IMultiStepNarrowingItemRef> args = new(MultiStepNarrowingItemsChangeType.Removed, itm.DataItem);
                     OnCollectionChanged(null, args);
                 }
                 foreach (IMultiStepNarrowingItemRef itm in DataItem.MultiStepNarrowingItems)
                 {
-                    EventArgs<MultiStepNarrowingItemsChangeType, IMultiStepNarrowingItemRef> args = new(MultiStepNarrowingItemsChangeType.Add, itm);
+                    EventArgs<MultiStepNarrowingItemsChangeType, IMultiStepNarrowingItemRef> args = new(MultiStepNarrowingItemsChangeType.Added, itm);
                     OnCollectionChanged(null, args);
                 }
                 break;

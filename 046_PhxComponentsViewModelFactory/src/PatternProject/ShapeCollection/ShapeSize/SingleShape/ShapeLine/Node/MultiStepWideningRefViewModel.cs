@@ -234,7 +234,7 @@ public class MultiStepWideningRefViewModel : BaseNodeViewModel, IMultiStepWideni
     {
         switch (e.Argument)
         {
-            case DefaultShapeLineValueProperties.MultiStepWideningUnionKeyOrId:
+            case DefaultShapeLineValueProperties.MultiStepWideningFillingUnionKeyOrId:
                 // Raises the default notices only when this line shows the default, meaning its
                 // own value is unset and, on a sub line, the main line's is unset too.
                 if (this.ShouldPropertyChangedByDefaultChanged<UnionKeKeyOrId>(

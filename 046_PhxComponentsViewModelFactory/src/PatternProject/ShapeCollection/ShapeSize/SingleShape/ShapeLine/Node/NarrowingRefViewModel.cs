@@ -283,7 +283,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
       {
          switch(e.Argument)
          {
-            case DefaultShapeLineValueProperties.ShapeNarrowingLook:
+            case DefaultShapeLineValueProperties.NarrowingShapeNarrowingLook:
                // A default change is passed on only when this line does not set the value itself
                // and, for a sub line, neither does the main line.
                if(this.ShouldPropertyChangedByDefaultChanged
@@ -302,7 +302,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
 
                break;
 
-            case DefaultShapeLineValueProperties.IncreaseNarrowing:
+            case DefaultShapeLineValueProperties.NarrowingIncrease:
                if(this.ShouldPropertyChangedByDefaultChanged(m => m.Increase, () => OnPropertyChanged(() => DefaultIncrease)))
                {
                   itemChangedUiWeakEvent.FireEvent(this, new EventArgs<NarrowingRefProperties>(NarrowingRefProperties.Increase));

@@ -194,7 +194,7 @@ public class StitchLengthBorderViewModel
                   stitchLengthUsageFrontViewModel.DefaultStitchLengthKey = DefaultKeyFront;
                }
 
-               itemChangedUiWeakEvent.FireEvent(this, new EventArgs<StitchLengthBorderProperties>(StitchLengthBorderProperties.KeyFront));
+               itemChangedUiWeakEvent.FireEvent(this, new EventArgs<StitchLengthBorderProperties>(StitchLengthBorderProperties.StitchLengthBorderKeyFront));
             }
 
             break;
@@ -212,7 +212,7 @@ public class StitchLengthBorderViewModel
                   stitchLengthUsageRearViewModel.DefaultStitchLengthKey = DefaultKeyRear;
                }
 
-               itemChangedUiWeakEvent.FireEvent(this, new EventArgs<StitchLengthBorderProperties>(StitchLengthBorderProperties.KeyRear));
+               itemChangedUiWeakEvent.FireEvent(this, new EventArgs<StitchLengthBorderProperties>(StitchLengthBorderProperties.StitchLengthBorderKeyRear));
             }
 
             break;
@@ -258,7 +258,7 @@ public class StitchLengthBorderViewModel
                   stitchLengthUsageFrontViewModel.DefaultStitchLengthKey = DefaultKeyFront;
                }
 
-               itemChangedUiWeakEvent.FireEvent(this, new EventArgs<StitchLengthBorderProperties>(StitchLengthBorderProperties.KeyFront));
+               itemChangedUiWeakEvent.FireEvent(this, new EventArgs<StitchLengthBorderProperties>(StitchLengthBorderProperties.StitchLengthBorderKeyFront));
             }
 
             break;
@@ -276,7 +276,7 @@ public class StitchLengthBorderViewModel
                   stitchLengthUsageRearViewModel.DefaultStitchLengthKey = DefaultKeyRear;
                }
 
-               itemChangedUiWeakEvent.FireEvent(this, new EventArgs<StitchLengthBorderProperties>(StitchLengthBorderProperties.KeyRear));
+               itemChangedUiWeakEvent.FireEvent(this, new EventArgs<StitchLengthBorderProperties>(StitchLengthBorderProperties.StitchLengthBorderKeyRear));
             }
 
             break;
@@ -309,7 +309,7 @@ public class StitchLengthBorderViewModel
                stitchLengthUsageFrontViewModel.DefaultStitchLengthKey = DefaultKeyFront;
             }
 
-            itemChangedUiWeakEvent.FireEvent(this, new EventArgs<StitchLengthBorderProperties>(StitchLengthBorderProperties.KeyFront));
+            itemChangedUiWeakEvent.FireEvent(this, new EventArgs<StitchLengthBorderProperties>(StitchLengthBorderProperties.StitchLengthBorderKeyFront));
             break;
          case TableItemShapeLineViewModelProperties.StitchLengthBorderKeyRear:
             OnPropertyChanged(() => KeyRear);
@@ -320,7 +320,7 @@ public class StitchLengthBorderViewModel
                stitchLengthUsageRearViewModel.DefaultStitchLengthKey = DefaultKeyRear;
             }
 
-            itemChangedUiWeakEvent.FireEvent(this, new EventArgs<StitchLengthBorderProperties>(StitchLengthBorderProperties.KeyRear));
+            itemChangedUiWeakEvent.FireEvent(this, new EventArgs<StitchLengthBorderProperties>(StitchLengthBorderProperties.StitchLengthBorderKeyRear));
             break;
       }
    }
