@@ -40,7 +40,7 @@ public class KnittingElementStateViewModel : StateBaseViewModel, IKnittingElemen
         {
             // The flags are checked separately, so a message carrying both RowModified and
             // AllRowsInitialized reloads regions twice.
-            if (e.Argument.Kind.HasFlag(StateDataChangedMessage.ChangeKind.RowModified))
+            if (e.Argument.Kind.HasFlag(StateDataChangedMessage.ChangeKind.RowChanged))
             {
                 ParentViewModel.ReloadRegions();
             }
@@ -50,7 +50,7 @@ public class KnittingElementStateViewModel : StateBaseViewModel, IKnittingElemen
             }
             // Raises change notifications only for the two row counts; DocumentTitle gets no
             // notification here.
-            if (e.Argument.Kind.HasFlag(StateDataChangedMessage.ChangeKind.RowSizeModified))
+            if (e.Argument.Kind.HasFlag(StateDataChangedMessage.ChangeKind.SizeChanged))
             {
                 OnPropertyChanged(() => TechnicalRows);
                 OnPropertyChanged(() => DesignRows);

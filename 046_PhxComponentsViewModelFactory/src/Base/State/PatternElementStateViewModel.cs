@@ -40,7 +40,7 @@ public class PatternElementStateViewModel : StateBaseViewModel, IPatternElementS
         {
             // Only a size change affects the needles × rows text, so other change kinds leave the
             // title alone.
-            if (e.Argument.Kind.HasFlag(StateDataChangedMessage.ChangeKind.RowSizeModified))
+            if (e.Argument.Kind.HasFlag(StateDataChangedMessage.ChangeKind.SizeChanged))
             {
                 UpdateTitle();
             }

@@ -79,7 +79,7 @@ public class SinglePatternStateViewModelBase : StateBaseViewModel, ISinglePatter
         base.OnStateDataChanged(sender, e);
         ThreadingHelper.SyncToUiThread(() =>
         {
-            if (e.Argument.Kind.HasFlag(StateDataChangedMessage.ChangeKind.RowSizeModified))
+            if (e.Argument.Kind.HasFlag(StateDataChangedMessage.ChangeKind.SizeChanged))
             {
                 UpdateTitle();
             }

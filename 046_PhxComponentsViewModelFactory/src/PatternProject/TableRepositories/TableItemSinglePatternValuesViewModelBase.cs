@@ -1,3 +1,4 @@
+using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI.BasicControls.BaseClasses;
@@ -31,8 +32,8 @@ public abstract partial class
         this.SubNode =
             this.ParentViewModel.NodeViewModels.FirstOrDefault(n =>
                 n.SinglePatternDataViewModel is
-                { SinglePatternData: ISinglePatternData singlePatternData } &&
-                singlePatternData == singlePatternDataViewModel.SinglePatternData);
+                { SinglePattern: ISinglePatternData singlePatternData } &&
+                singlePatternData == singlePatternDataViewModel.SinglePattern);
         // The main node always gets a handler, the sub node only when found.
         this.AddChangeHandler(this.MainNode);
         if (this.SubNode is not null)
@@ -54,6 +55,32 @@ public abstract partial class
 
     public TViewModel2 ParentViewModel { get; }
     public ISinglePatternDataViewModel SinglePatternDataViewModel { get; }
+
+    /// <summary>
+    /// A node of this view model's single pattern added to or removed from the parameter picks up
+    /// (or drops) the sub node with its change handler; the values are announced again.
+    /// </summary>
+    private void NodeViewModelsOnCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+    {
+        TNodeViewModel subNode = this.ParentViewModel.NodeViewModels.FirstOrDefault(n =>
+            n.SinglePatternDataViewModel is { SinglePattern: ISinglePatternData singlePatternData } &&
+            singlePatternData == this.SinglePatternDataViewModel.SinglePattern);
+        if (!Equals(subNode, this.SubNode))
+        {
+            if (this.SubNode is not null)
+            {
+                this.RemoveChangeHandler(this.SubNode);
+            }
+
+            this.SubNode = subNode;
+            if (this.SubNode is not null)
+            {
+                this.AddChangeHandler(this.SubNode);
+            }
+        }
+
+        this.UpdateAfterNodeAddOrRemove();
+    }
 
     /// <summary>
     /// Releases the same handlers added in the constructor, checking SubNode for null as there.

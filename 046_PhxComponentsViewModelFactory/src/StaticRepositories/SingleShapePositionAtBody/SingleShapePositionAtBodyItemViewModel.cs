@@ -25,15 +25,15 @@ public class SingleShapePositionAtBodyItemViewModel : StaticRepositoryItem<Data.
         switch (this.Value)
         {
             case Data.PatternData.Tables.SingleShapePositionAtBody.Front:
-                resourceKey = nameof(Framework.Resources.StringResources.SingleShapePositionAtBodyViewModel_Item_PositionFront);
+                resourceKey = nameof(StringResources.SingleShapePositionAtBodyViewModel_Item_PositionFront);
                 break;
 
             case Data.PatternData.Tables.SingleShapePositionAtBody.Rear:
-                resourceKey = nameof(Framework.Resources.StringResources.SingleShapePositionAtBodyViewModel_Item_PositionRear);
+                resourceKey = nameof(StringResources.SingleShapePositionAtBodyViewModel_Item_PositionRear);
                 break;
 
             case Data.PatternData.Tables.SingleShapePositionAtBody.FrontAndRear:
-                resourceKey = nameof(Framework.Resources.StringResources.SingleShapePositionAtBodyViewModel_Item_PositionFrontAndRear);
+                resourceKey = nameof(StringResources.SingleShapePositionAtBodyViewModel_Item_PositionFrontAndRear);
                 break;
         }
 

@@ -27,18 +27,18 @@ public class SintralExecutionDefinitionTypeItemViewModel : StaticRepositoryItem<
             case Data.PatternData.Tables.SintralExecutionDefinitionType.Undefined:
                 // Undefined has its own resource, unlike the instruction position list where
                 // Undefined has none.
-                resourceKey = nameof(Framework.Resources.StringResources.ExecuteFunctionUndefined);
+                resourceKey = nameof(StringResources.ExecuteFunctionUndefined);
                 break;
 
             case Data.PatternData.Tables.SintralExecutionDefinitionType.BeforeStroke:
-                resourceKey = nameof(Framework.Resources.StringResources.ExecuteFunctionBeforeStroke);
+                resourceKey = nameof(StringResources.ExecuteFunctionBeforeStroke);
                 break;
 
             case Data.PatternData.Tables.SintralExecutionDefinitionType.AfterStroke:
-                resourceKey = nameof(Framework.Resources.StringResources.ExecuteFunctionAfterStroke);
+                resourceKey = nameof(StringResources.ExecuteFunctionAfterStroke);
                 break;
             case Data.PatternData.Tables.SintralExecutionDefinitionType.BeforeSystem:
-                resourceKey = nameof(Framework.Resources.StringResources.ExecuteFunctionBeforeSystem);
+                resourceKey = nameof(StringResources.ExecuteFunctionBeforeSystem);
                 break;
         }
 

@@ -25,15 +25,15 @@ public class SintralInstructionPositionItemViewModel : StaticRepositoryItem<Data
         switch (this.Value)
         {
             case Data.PatternData.Tables.SintralInstructionPosition.AtEnd:
-                resourceKey = nameof(Framework.Resources.StringResources.Tables_SintralFunctionTableControl_PositionAtEnd);
+                resourceKey = nameof(StringResources.Tables_SintralFunctionTableControl_PositionAtEnd);
                 break;
 
             case Data.PatternData.Tables.SintralInstructionPosition.AtStart:
-                resourceKey = nameof(Framework.Resources.StringResources.Tables_SintralFunctionTableControl_PositionAtStart);
+                resourceKey = nameof(StringResources.Tables_SintralFunctionTableControl_PositionAtStart);
                 break;
 
             case Data.PatternData.Tables.SintralInstructionPosition.AtStartAndEnd:
-                resourceKey = nameof(Framework.Resources.StringResources.Tables_SintralFunctionTableControl_PositionAtStartAndEnd);
+                resourceKey = nameof(StringResources.Tables_SintralFunctionTableControl_PositionAtStartAndEnd);
                 break;
 
             case Data.PatternData.Tables.SintralInstructionPosition.Undefined:
