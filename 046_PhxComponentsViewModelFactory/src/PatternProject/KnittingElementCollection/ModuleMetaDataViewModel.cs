@@ -48,7 +48,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
                 // Equal values are skipped so that no empty transaction lands on the undo stack.
                 if (ActiveRegionKind != value)
                 {
-                    TransactionManagerHelper.UseTransaction(CommonTransactionIds.TRANSACTION_SINGLE_EDIT,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => MetaData.ActiveRegionKind = value
                     );
                 }
@@ -62,7 +62,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
             {
                 if (ActiveFormFlags != value)
                 {
-                    TransactionManagerHelper.UseTransaction(CommonTransactionIds.TRANSACTION_SINGLE_EDIT,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => MetaData.ActiveFormFlags = value
                     );
                 }
@@ -77,7 +77,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
             {
                 if (DataColor != value)
                 {
-                    TransactionManagerHelper.UseTransaction(CommonTransactionIds.TRANSACTION_SINGLE_EDIT,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => MetaData.Color = value
                     );
                 }
@@ -91,7 +91,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
             {
                 if (Description != value)
                 {
-                    TransactionManagerHelper.UseTransaction(CommonTransactionIds.TRANSACTION_SINGLE_EDIT,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => MetaData.Description = value
                     );
                 }
@@ -110,7 +110,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
             {
                 if (FilePath != value)
                 {
-                    TransactionManagerHelper.UseTransaction(CommonTransactionIds.TRANSACTION_SINGLE_EDIT,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => MetaData.FilePath = value
                     );
                 }
@@ -124,7 +124,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
             {
                 if (HasConnections != value)
                 {
-                    TransactionManagerHelper.UseTransaction(CommonTransactionIds.TRANSACTION_SINGLE_EDIT,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => MetaData.HasConnections = value
                     );
                     // Raised right after the transaction as well as by OnMetaDataChanged, so
@@ -146,7 +146,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
                 {
                     // Uses its own transaction id rather than the single-edit id, so this edit is
                     // grouped apart from plain field edits.
-                    TransactionManagerHelper.UseTransaction(CommonTransactionIds.TRANSACTION_CONNECTIONPOINT_HANDLING,
+                    TransactionManagerHelper.UseTransaction(TransactionId.KnittingElement_MetaData_IsConnectionPointsHandledTogether_Changed,
                         () =>
                         {
                             // Force triggering of object lifecycle.
@@ -173,7 +173,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
             {
                 if (IsAttribCombineCastOffAndTransfer != value)
                 {
-                    TransactionManagerHelper.UseTransaction(CommonTransactionIds.TRANSACTION_SINGLE_EDIT,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => MetaData.IsAttribCombineCastOffAndTransfer = value
                     );
                 }
@@ -187,7 +187,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
             {
                 if (IsAttribKwNoMoveOverLayers != value)
                 {
-                    TransactionManagerHelper.UseTransaction(CommonTransactionIds.TRANSACTION_SINGLE_EDIT,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => MetaData.IsAttribKwNoMoveOverLayers = value
                     );
                 }
@@ -201,7 +201,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
             {
                 if (IsAttribKwTransferLayerSeparation != value)
                 {
-                    TransactionManagerHelper.UseTransaction(CommonTransactionIds.TRANSACTION_SINGLE_EDIT,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => MetaData.IsAttribKwTransferLayerSeparation = value
                     );
                 }
@@ -215,7 +215,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
             {
                 if (IsAttribTransfer1x1 != value)
                 {
-                    TransactionManagerHelper.UseTransaction(CommonTransactionIds.TRANSACTION_SINGLE_EDIT,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => MetaData.IsAttribTransfer1x1 = value
                     );
                 }
@@ -229,7 +229,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
             {
                 if (IsAttribTransferSurrounding != value)
                 {
-                    TransactionManagerHelper.UseTransaction(CommonTransactionIds.TRANSACTION_SINGLE_EDIT,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => MetaData.IsAttribTransferSurrounding = value
                     );
                 }
@@ -243,7 +243,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
             {
                 if (IsFirmware != value)
                 {
-                    TransactionManagerHelper.UseTransaction(CommonTransactionIds.TRANSACTION_SINGLE_EDIT,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => MetaData.IsFirmware = value
                     );
                 }
@@ -257,7 +257,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
             {
                 if (IsFromDb != value)
                 {
-                    TransactionManagerHelper.UseTransaction(CommonTransactionIds.TRANSACTION_SINGLE_EDIT,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => MetaData.IsFromDb = value
                     );
                 }
@@ -271,7 +271,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
             {
                 if (IsOutOfDate != value)
                 {
-                    TransactionManagerHelper.UseTransaction(CommonTransactionIds.TRANSACTION_SINGLE_EDIT,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => MetaData.IsOutOfDate = value
                     );
                 }
@@ -285,7 +285,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
             {
                 if (IsRepetition != value)
                 {
-                    TransactionManagerHelper.UseTransaction(CommonTransactionIds.TRANSACTION_SINGLE_EDIT,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => MetaData.IsRepetition = value
                     );
                 }
@@ -314,7 +314,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
             {
                 if (Name != value)
                 {
-                    TransactionManagerHelper.UseTransaction(CommonTransactionIds.TRANSACTION_SINGLE_EDIT,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => MetaData.Name = value
                     );
                 }
@@ -332,7 +332,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
             {
                 if (Variant != value)
                 {
-                    TransactionManagerHelper.UseTransaction(CommonTransactionIds.TRANSACTION_SINGLE_EDIT,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => MetaData.Variant = value
                     );
                 }

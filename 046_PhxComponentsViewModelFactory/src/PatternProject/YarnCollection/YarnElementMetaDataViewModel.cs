@@ -78,7 +78,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
                 case YarnElementMetaBaseDataProperties.Color:
                     OnPropertyChanged(() => Color);
                     break;
-                case YarnElementMetaBaseDataProperties.SortIndex:
+                case YarnElementMetaBaseDataProperties.SortIndexForToolWindowsInProject:
                     OnPropertyChanged(() => SortIndexForToolWindowsInProject);
                     break;
                 case YarnElementMetaBaseDataProperties.IsFirmware:

@@ -135,7 +135,7 @@ public class LineShapeViewOptionViewModel : ShapeViewOptionViewModel, ILineShape
                             break;
                         // LayoutBlob is the attribute form of the layout; a child Layout element,
                         // read afterwards, replaces it.
-                        case LineShapeViewOptionProperties.LayoutBlob:
+                        case LineShapeViewOptionProperties.LayoutString:
                             {
                                 var blobAsString = Convert.ToString(attribute.Value);
                                 layout = DockSiteLayoutHelper.ConvertLayoutStringToXmlLayout(blobAsString);

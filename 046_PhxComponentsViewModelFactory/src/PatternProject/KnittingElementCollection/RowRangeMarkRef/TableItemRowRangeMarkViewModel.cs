@@ -53,7 +53,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
                 if (Description != value)
                 {
                     // The value as passed in is stored as the description, replacing the text id.
-                    TransactionManagerHelper.UseTransaction(CommonTransactionIds.TRANSACTION_SINGLE_EDIT,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => DataItem.Description = value
                     );
                 }
@@ -67,7 +67,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
             {
                 if (IsEmptyItemPossible != value)
                 {
-                    TransactionManagerHelper.UseTransaction(CommonTransactionIds.TRANSACTION_SINGLE_EDIT,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => DataItem.IsEmptyItemPossible = value
                     );
                 }
@@ -89,7 +89,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
             {
                 if (ItemColor != value)
                 {
-                    TransactionManagerHelper.UseTransaction(CommonTransactionIds.TRANSACTION_SINGLE_EDIT,
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                         () => DataItem.ItemColor = value
                     );
                 }

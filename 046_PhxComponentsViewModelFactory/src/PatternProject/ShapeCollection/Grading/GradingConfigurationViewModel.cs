@@ -41,7 +41,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
                     return;
                 }
 
-                TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId,
+                TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                                                         () => GradingConfiguration.FabricType = value);
             }
         }
@@ -61,7 +61,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
                     return;
                 }
 
-                TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId,
+                TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
                                                         () => GradingConfiguration.ShapeId = value);
             }
         }

@@ -117,7 +117,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
             {
                 if (DeliverDate != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId, () => GradingDefinitionData.DeliverDate = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => GradingDefinitionData.DeliverDate = value);
                 }
             }
         }
@@ -128,7 +128,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
             {
                 if (GaugeId != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId, () => GradingDefinitionData.GaugeId = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => GradingDefinitionData.GaugeId = value);
                 }
             }
         }
@@ -139,7 +139,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
             {
                 if (KnittingTechnology != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId, () => GradingDefinitionData.KnittingTechnology = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => GradingDefinitionData.KnittingTechnology = value);
                 }
             }
         }
@@ -150,7 +150,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
             {
                 if (ArticleDescription != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId, () => GradingDefinitionData.ArticleDescription = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => GradingDefinitionData.ArticleDescription = value);
                 }
             }
         }
@@ -161,7 +161,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
             {
                 if (Comment != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId, () => GradingDefinitionData.Comment = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => GradingDefinitionData.Comment = value);
                 }
             }
         }
@@ -172,7 +172,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
             {
                 if (Customer != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId, () => GradingDefinitionData.Customer = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => GradingDefinitionData.Customer = value);
                 }
             }
         }
@@ -183,7 +183,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
             {
                 if (CustomerNumber != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId, () => GradingDefinitionData.CustomerNumber = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => GradingDefinitionData.CustomerNumber = value);
                 }
             }
         }
@@ -194,7 +194,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
             {
                 if (LinkingGauge != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId, () => GradingDefinitionData.LinkingGauge = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => GradingDefinitionData.LinkingGauge = value);
                 }
             }
         }
@@ -205,7 +205,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
             {
                 if (LinkingMaterial != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId, () => GradingDefinitionData.LinkingMaterial = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => GradingDefinitionData.LinkingMaterial = value);
                 }
             }
         }
@@ -216,7 +216,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
             {
                 if (Retailer != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId, () => GradingDefinitionData.Retailer = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => GradingDefinitionData.Retailer = value);
                 }
             }
         }
@@ -227,7 +227,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
             {
                 if (Season != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId, () => GradingDefinitionData.Season = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => GradingDefinitionData.Season = value);
                 }
             }
         }
@@ -238,7 +238,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
             {
                 if (StyleNumber != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId, () => GradingDefinitionData.StyleNumber = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => GradingDefinitionData.StyleNumber = value);
                 }
             }
         }
@@ -249,7 +249,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
             {
                 if (Technician != value)
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId, () => GradingDefinitionData.Technician = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => GradingDefinitionData.Technician = value);
                 }
             }
         }
@@ -261,7 +261,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
                 // Compared by reference, so an equal copy still starts a transaction.
                 if (!ReferenceEquals(Image1, value))
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId, () => GradingDefinitionData.Image1 = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => GradingDefinitionData.Image1 = value);
                 }
             }
         }
@@ -273,7 +273,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
                 // Compared by reference, so an equal copy still starts a transaction.
                 if (!ReferenceEquals(Image2, value))
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId, () => GradingDefinitionData.Image2 = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => GradingDefinitionData.Image2 = value);
                 }
             }
         }
@@ -286,7 +286,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
                 // Compared by reference, so an equal copy still starts a transaction.
                 if (!ReferenceEquals(ImageCompanyLogo, value))
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId, () => GradingDefinitionData.ImageCompanyLogo = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => GradingDefinitionData.ImageCompanyLogo = value);
                 }
             }
         }
@@ -299,7 +299,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
                 // Compared by reference, so an equal copy still starts a transaction.
                 if (!ReferenceEquals(ImageCompanyLogoAsData, value))
                 {
-                    TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId, () => GradingDefinitionData.ImageCompanyLogoAsData = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => GradingDefinitionData.ImageCompanyLogoAsData = value);
                 }
             }
         }

@@ -119,7 +119,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
         /// Derived from UserInputUnit, so it gets no event of its own and is notified together with
         /// UserInputUnit.
         /// </summary>
-        public bool IsInputInCm => UserInputUnit == ShapeInputUnit.Cm;
+        public bool IsInputInCm => UserInputUnit == ShapeInputUnit.cm;
 
         public double MaximumDeviationLength
         {

@@ -89,7 +89,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Stitc
 		{
 			get
 			{
-				if (ItemType == TableItemStitchLengthSecondType.TableIndex)
+				if (ItemType == TableItemStitchLengthSecondType.Index)
 				{
 					if (NpsIndex != null) return NpsIndex.ToString();
 					return StaticTableItem.UndefinedIndex;
@@ -140,7 +140,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Stitc
 				{
 					case TableItemStitchLengthSecondType.DirectValue:
 						return StaticTableItem.DirectValueString;
-					case TableItemStitchLengthSecondType.TableIndex:
+					case TableItemStitchLengthSecondType.Index:
 						if (NpsIndex != null) return NpsIndex.ToString();
 						return string.Empty;
 				}
@@ -161,7 +161,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Stitc
 						// The index is written before the type, so each is its own transaction and
 						// change notification.
 						NpsIndex = numValue;
-						ItemType = TableItemStitchLengthSecondType.TableIndex;
+						ItemType = TableItemStitchLengthSecondType.Index;
 						// Returning here keeps numeric text from reaching the marker and empty
 						// checks below.
 						return;
@@ -175,7 +175,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Stitc
 					if (string.IsNullOrEmpty(value))
 					{
 						NpsIndex = null;
-						ItemType = TableItemStitchLengthSecondType.TableIndex;
+						ItemType = TableItemStitchLengthSecondType.Index;
 					}
 				}
 			}

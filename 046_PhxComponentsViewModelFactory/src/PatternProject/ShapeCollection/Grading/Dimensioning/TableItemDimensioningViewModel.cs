@@ -383,7 +383,7 @@ public class TableItemDimensioningViewModel : TableItemRefBaseViewModel<TableDim
     {
         switch (eventArgs.Argument)
         {
-            case TableItemRefDimensioningProperties.Id:
+            case TableItemRefDimensioningProperties.Key:
             {
                 OnPropertyChanged(() => Key);
                 break;

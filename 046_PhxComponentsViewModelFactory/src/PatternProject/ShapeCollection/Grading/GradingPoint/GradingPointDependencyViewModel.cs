@@ -73,7 +73,7 @@ public class GradingPointDependencyViewModel : BindingBase, IGradingPointDepende
 
     /// <inheritdoc />
     public bool IsMirroredOnVerticalOriginAxis => Kind == GradingPointDependendyKind.Mirror
-                                                  && Orientation == GradingPointDependencyOrientation.Vertical
+                                                  && Orientation == GradingPointDependencyOrientation.OnVerticalAxis
                                                   && KindMirrorGradingPointAxis.HasValue && KindMirrorGradingPointAxis.Value.Key == Key16.Empty.Key;
 
     /// <inheritdoc />

@@ -49,7 +49,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
 
                 // The write runs inside a table transaction so it can be undone; the resulting
                 // TableItemChanged event is what refreshes bindings.
-                TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId, () =>
+                TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () =>
                                                                                                      DataItem.ImageKey = value);
             }
         }
@@ -69,7 +69,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                     return;
                 }
 
-                TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId, () =>
+                TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () =>
                                                                                                      DataItem.RotationAngle = value);
             }
         }
@@ -84,7 +84,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                     return;
                 }
 
-                TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId, () =>
+                TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () =>
                                                                                                      DataItem.Opacity = value);
             }
         }
@@ -101,7 +101,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                     return;
                 }
 
-                TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId, () =>
+                TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () =>
                                                                                                      DataItem.Position = value);
             }
         }
@@ -116,7 +116,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                     return;
                 }
 
-                TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId, () =>
+                TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () =>
                                                                                                      DataItem.ScaleX = value);
             }
         }
@@ -131,7 +131,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                     return;
                 }
 
-                TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId, () =>
+                TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () =>
                                                                                                      DataItem.ScaleY = value);
             }
         }
@@ -146,7 +146,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                     return;
                 }
 
-                TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId, () =>
+                TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () =>
                                                                                                      DataItem.SingleShapeKey = value);
             }
         }
@@ -161,7 +161,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                     return;
                 }
 
-                TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId, () =>
+                TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () =>
                                                                                                      DataItem.StitchDensityKey = value);
             }
         }
@@ -196,7 +196,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                     return;
                 }
 
-                TransactionManagerHelper.UseTransaction(TransactionIdDefinition.TableTransactionId, () =>
+                TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () =>
                                                                                                      DataItem.
                                                                                                          MidBottomOffsetToSingleShapeOriginPoint =
                                                                                                               value);

@@ -48,7 +48,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
             {
                 // The write runs inside a transaction tagged with the table's UndoGroupId, so it
                 // is undone within that group.
-                using (new Phx.Components.Data.TransactionUnit(Phx.Components.Data.TransactionId.DefaultTransaction, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+                using (new Phx.Components.Data.TransactionUnit(Phx.Components.Data.TransactionId.DefaultChangeValue, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
                 {
                     ParameterData.YcBorderPosInstruction = value;
                 }
@@ -67,7 +67,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
         {
             if (YcBorderPosNeedleOffset != value)
             {
-                using (new Phx.Components.Data.TransactionUnit(Phx.Components.Data.TransactionId.DefaultTransaction, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+                using (new Phx.Components.Data.TransactionUnit(Phx.Components.Data.TransactionId.DefaultChangeValue, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
                 {
                     ParameterData.YcBorderPosNeedleOffset = value;
                 }
@@ -81,7 +81,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
         {
             if (YcInSystem != value)
             {
-                using (new Phx.Components.Data.TransactionUnit(Phx.Components.Data.TransactionId.DefaultTransaction, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+                using (new Phx.Components.Data.TransactionUnit(Phx.Components.Data.TransactionId.DefaultChangeValue, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
                 {
                     ParameterData.YcInSystem = value;
                 }

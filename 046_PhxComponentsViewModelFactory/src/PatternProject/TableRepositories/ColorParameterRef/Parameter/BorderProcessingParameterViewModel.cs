@@ -76,7 +76,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
             {
                 // The write runs inside a transaction tagged with the table's UndoGroupId, so it
                 // is undone within that group.
-                using (new Phx.Components.Data.TransactionUnit(Phx.Components.Data.TransactionId.DefaultTransaction, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+                using (new Phx.Components.Data.TransactionUnit(Phx.Components.Data.TransactionId.DefaultChangeValue, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
                 {
                     ParameterData.LeftCorrectingKnittingElement = value;
                 }
@@ -91,7 +91,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
         {
             if (MultiGaugeKnittingElement != value)
             {
-                using (new Phx.Components.Data.TransactionUnit(Phx.Components.Data.TransactionId.DefaultTransaction, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+                using (new Phx.Components.Data.TransactionUnit(Phx.Components.Data.TransactionId.DefaultChangeValue, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
                 {
                     ParameterData.MultiGaugeKnittingElement = value;
                 }
@@ -109,7 +109,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
         {
             if (RightCorrectingKnittingElement != value)
             {
-                using (new Phx.Components.Data.TransactionUnit(Phx.Components.Data.TransactionId.DefaultTransaction, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+                using (new Phx.Components.Data.TransactionUnit(Phx.Components.Data.TransactionId.DefaultChangeValue, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
                 {
                     ParameterData.RightCorrectingKnittingElement = value;
                 }
@@ -123,7 +123,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
         {
             if (StepLeft != value)
             {
-                using (new Phx.Components.Data.TransactionUnit(Phx.Components.Data.TransactionId.DefaultTransaction, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+                using (new Phx.Components.Data.TransactionUnit(Phx.Components.Data.TransactionId.DefaultChangeValue, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
                 {
                     ParameterData.StepLeft = value;
                 }
@@ -147,7 +147,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
         {
             if (StepMultiGauge != value)
             {
-                using (new Phx.Components.Data.TransactionUnit(Phx.Components.Data.TransactionId.DefaultTransaction, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+                using (new Phx.Components.Data.TransactionUnit(Phx.Components.Data.TransactionId.DefaultChangeValue, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
                 {
                     ParameterData.StepMultiGauge = value;
                 }
@@ -161,7 +161,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
         {
             if (StepRight != value)
             {
-                using (new Phx.Components.Data.TransactionUnit(Phx.Components.Data.TransactionId.DefaultTransaction, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
+                using (new Phx.Components.Data.TransactionUnit(Phx.Components.Data.TransactionId.DefaultChangeValue, true, InternParentViewModel.TableColorParameterViewModel.UndoGroupId))
                 {
                     ParameterData.StepRight = value;
                 }
