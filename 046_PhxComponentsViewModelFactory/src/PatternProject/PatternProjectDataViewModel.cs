@@ -266,7 +266,7 @@ public class PatternProjectDataViewModel : RepositoryBindingBase, IPatternProjec
         this.PatternProjectMetaDataViewModel = new PatternProjectMetaDataViewModel(this, this.PatternProjectData.MetaData);
         // The status is set active only after every child view model this mode needs has been
         // constructed.
-        this.StatusViewModel.SetActive();
+        ((StatusViewModel)this.StatusViewModel).SetActive();
 
         // The handler is attached before the SetupEditor early return, so a SetupEditor project
         // still reports IsModified changes. Cleanup detaches the same handler, so this must stay a
@@ -315,7 +315,7 @@ public class PatternProjectDataViewModel : RepositoryBindingBase, IPatternProjec
                 case PatternProjectKind.McJacquard:
                     this.FileOptionViewModel = option.LoadMcJacquardFileOption(this, id);
                     break;
-                case PatternProjectKind.DesignPattern:
+                case PatternProjectKind.Design:
                     this.FileOptionViewModel = option.LoadDesignPatternFileOption(this, id);
                     break;
                 case PatternProjectKind.GradingShapes:
@@ -650,7 +650,7 @@ public class PatternProjectDataViewModel : RepositoryBindingBase, IPatternProjec
 
         // The repository collection is cleaned up only by its owner. A temporary project that
         // borrowed the primary's collection must leave it intact.
-        if (this.RepositoryCollectionViewModel.ParentViewModel == this)
+        if (this.RepositoryCollectionViewModel.PatternProjectDataViewModel == this)
         {
             this.RepositoryCollectionViewModel.Cleanup();
         }

@@ -28,6 +28,11 @@ public interface IYarnElementCollectionViewModel
     event EventHandler<EventArgs<IYarnElementViewModel>> StitchGeometryModelChanged;
 
     /// <summary>
+    /// Refreshes the texts of the collection and its elements after the language changed.
+    /// </summary>
+    void ChangeLanguage();
+
+    /// <summary>
     /// The collections are read-only to callers; elements are added and removed only through this
     /// collection view model.
     /// </summary>
