@@ -59,7 +59,7 @@ public class ShapeCollectionViewModel : RepositoryBindingBase, IShapeCollectionV
 
     public PatternProjectDataViewModel ParentViewModel { get; }
 
-    public bool IsGKS => ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.Gks;
+    public bool IsGKS => ShapeCollection.PatternProject.ProjectKind == PatternProjectKind.GradingShapes;
 
     public IPatternProjectDataViewModel PatternProjectDataViewModel => ParentViewModel;
 
