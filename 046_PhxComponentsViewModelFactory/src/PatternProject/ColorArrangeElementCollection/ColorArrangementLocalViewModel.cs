@@ -92,7 +92,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ColorArrangeElementColl
 
         public override Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern.Thumbnail.IThumbnailViewModel ThumbnailViewModel => MetaDataViewModel.ThumbnailViewModel;
         public IColorArrangementMetaDataViewModel MetaDataViewModel { get; set; }
-        public override KnittingActionKind KnittingActionKind => KnittingActionKind.Arrangement;
+        public override KnittingActionKind KnittingActionKind => KnittingActionKind.LocalColorArrangeElement;
 
         public event EventHandler<EventArgs<IColorArrangementLocalViewModel>> ContentExchange
         {

@@ -82,7 +82,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingArrangeElementC
         public override IThumbnailViewModel ThumbnailViewModel => MetaDataViewModel.ThumbnailViewModel;
         public IModuleArrangementMetaDataViewModel MetaDataViewModel { get; set; }
 
-        public override KnittingActionKind KnittingActionKind => KnittingActionKind.Module;
+        public override KnittingActionKind KnittingActionKind => KnittingActionKind.LocalKnittingArrangeElement;
 
         /// <summary>
         /// Topdown call to exchange data for MVVM REI changes. You shall not use this feature elsewhere and no other class is allowed to use this method!

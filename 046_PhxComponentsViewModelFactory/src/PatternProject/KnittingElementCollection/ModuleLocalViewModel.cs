@@ -89,7 +89,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
 
   public override bool IsFromDb => ModuleData.MetaData.IsFromDb;
 
-  public override bool IsJacquardSymbol => ModuleType == ModuleTypes.JacquardSymbolModule;
+  public override bool IsJacquardSymbol => ModuleType == ModuleTypes.JacquardSymbol;
 
   public override bool IsHidden => ModuleData.MetaData.IsHiddenCps;
 
@@ -173,7 +173,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
    keKeyOrId = new UnionKeKeyOrId(Key.UnFlaggedKey);
   }
 
-  public override KnittingActionKind KnittingActionKind => KnittingActionKind.Module;
+  public override KnittingActionKind KnittingActionKind => KnittingActionKind.LocalKnittingElement;
 
   public IPredefinedDistortionCollectionViewModel PredefinedDistortionCollectionViewModel { get; private set; }
 

@@ -108,7 +108,7 @@ public class PatternElementLocalViewModel : PatternElementViewModelBase, IPatter
     /// Gets the type of the symbol.
     /// </summary>
     /// <value>The type of the symbol.</value>
-    public override KnittingActionKind KnittingActionKind => KnittingActionKind.Symbol;
+    public override KnittingActionKind KnittingActionKind => KnittingActionKind.LocalPatternElement;
 
     /// <summary>
     /// Gets the parent folder.

@@ -158,7 +158,7 @@ public class DefaultPatternElementLocalViewModel : BindingBase, IPatternElementL
 	{
 		get
 		{
-			return KnittingElementTypes.PatternElementLocal;
+			return KnittingElementTypes.PatternElement;
 		}
 	}
 

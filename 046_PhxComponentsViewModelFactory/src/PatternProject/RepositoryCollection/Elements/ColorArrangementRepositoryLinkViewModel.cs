@@ -32,7 +32,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
         /// A link never reports itself as used or referenced, whatever the real element reports.
         /// </summary>
         public bool IsUsed => false;
-        public KnittingElementTypes KnittingElementType => KnittingElementTypes.CaExpander;
+        public KnittingElementTypes KnittingElementType => KnittingElementTypes.ColorArrangement;
         /// <summary>
         /// Goes through ColorArrangementData, so it also depends on the real element.
         /// </summary>

@@ -125,7 +125,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
             }
         }
 
-        public override KnittingActionKind KnittingActionKind => KnittingActionKind.File;
+        public override KnittingActionKind KnittingActionKind => KnittingActionKind.RepositoryKnittingArrangeElement;
 
         public sealed override IKnittingActionFolderViewModel ParentFolder { get; set; }
 

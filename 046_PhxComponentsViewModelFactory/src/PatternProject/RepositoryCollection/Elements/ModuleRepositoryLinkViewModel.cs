@@ -126,7 +126,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
         /// The element type reports Repository, not the type of the linked module, so callers can
         /// tell a link apart from a real module.
         /// </summary>
-        public KnittingElementTypes KnittingElementType => KnittingElementTypes.Repository;
+        public KnittingElementTypes KnittingElementType => KnittingElementTypes.Module;
 
         public IModuleTypesItemViewModel ModuleTypesItemViewModel => this.RealKnittingElement.ModuleTypesItemViewModel;
 

@@ -59,7 +59,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
 
         #region IElementViewModelBase
 
-        public override KnittingActionKind KnittingActionKind => KnittingActionKind.Collection;
+        public override KnittingActionKind KnittingActionKind => KnittingActionKind.RepositoryKnittingElement;
         public override ModuleRegionKind ActiveRegionKind
         {
             get => ModuleData?.MetaData.ActiveRegionKind ?? ModuleRegionKind.RegionStandardLeft;

@@ -81,7 +81,7 @@ public class NeedleActionRepositoryViewModel : KnittingActionViewModelBase, INee
     /// </summary>
     public override string Name => RepositoryNeedleAction.IsFirmware ? TranslationManager.GetTextByKDB(RepositoryNeedleAction.ItemId) : RepositoryNeedleAction.Name;
 
-    public override KnittingActionKind KnittingActionKind => KnittingActionKind.ElementAction;
+    public override KnittingActionKind KnittingActionKind => KnittingActionKind.RepositoryNeedleAction;
 
     public override IKnittingActionFolderViewModel ParentFolder
     {

@@ -36,7 +36,7 @@ public class PatternElementRepositoryLinkViewModel : KnittingActionRepositoryLin
 
     public bool IsUsed => false;
 
-    public KnittingElementTypes KnittingElementType => KnittingElementTypes.IndividualPatternElement;
+    public KnittingElementTypes KnittingElementType => KnittingElementTypes.PatternElement;
 
     public IStateDataBase StateData => PatternElementData.StateData;
 

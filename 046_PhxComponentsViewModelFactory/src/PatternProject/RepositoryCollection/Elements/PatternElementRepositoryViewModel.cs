@@ -74,7 +74,7 @@ public class PatternElementRepositoryViewModel : PatternElementViewModelBase, IP
 
     public override string Name => IsFirmware ? TranslationManager.GetTextByKDB(RepositoryPatternElement.ItemId) : RepositoryPatternElement.Name;
 
-    public override KnittingActionKind KnittingActionKind => KnittingActionKind.PatternElement;
+    public override KnittingActionKind KnittingActionKind => KnittingActionKind.RepositoryPatternElement;
 
     public override sealed IKnittingActionFolderViewModel ParentFolder { get; set; }
 

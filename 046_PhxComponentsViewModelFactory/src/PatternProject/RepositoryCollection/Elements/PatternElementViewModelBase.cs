@@ -30,7 +30,7 @@ public abstract class PatternElementViewModelBase : KnittingActionViewModelBase,
     
     public bool IsUsed => false;
 
-    public KnittingElementTypes KnittingElementType => KnittingElementTypes.IndividualPatternElement;
+    public KnittingElementTypes KnittingElementType => KnittingElementTypes.PatternElement;
 
     /// <summary>
     /// Reading this loads the element data through PatternElementData.
