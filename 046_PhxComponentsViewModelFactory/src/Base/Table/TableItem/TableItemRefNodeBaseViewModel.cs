@@ -43,7 +43,7 @@ public abstract class
 
         // This is fixed at construction, so a main node added later is not picked up, and it is
         // null if no node is marked as main.
-        this.MainNodeViewModel = this.NodeViewModels.FirstOrDefault(node => node.NodeItem.IsMainNode);
+        this.MainNodeViewModel = this.NodeViewModels.FirstOrDefault(node => node.IsMainNode);
         this.NodeCollection = new(this.NodeViewModels);
     }
 
