@@ -8,6 +8,7 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Validation;
+using ValidationHelper = Phx.Components.ViewModelFactory.Base.ValidationHelper;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using Phx.Extensions;
 using Phx.Translation;
