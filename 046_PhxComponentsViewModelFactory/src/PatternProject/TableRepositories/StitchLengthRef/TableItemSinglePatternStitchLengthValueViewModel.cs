@@ -20,7 +20,7 @@ public class TableItemSinglePatternStitchLengthValueViewModel :
     }
 
     public string Description =>
-        Translation.TranslationManager.GetTextByGID(ParentViewModel.DataItem.GetDescription(SinglePatternDataViewModel.SinglePattern));
+        global::Phx.Translation.TranslationManager.GetTextByGID(ParentViewModel.DataItem.GetDescription(SinglePatternDataViewModel.SinglePattern));
 
     /// <summary>
     /// Stored values are hundredths, so a stored 350 shows as 3.5; a null stored value stays null.
