@@ -114,7 +114,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Carri
                     item.SortIndex = (ushort)(InternalItems.Count(itm => itm.IsFirmware == item.IsFirmware) + 1);
                 }
                 var viewModel = new TableItemCarriageSpeedViewModel(this, item);
-                InternalItems.AddSyncToUiThread<ITableItemCarriageSpeedViewModel>(viewModel);
+                InternalItems.AddSyncToUiThread(viewModel);
                 return viewModel;
             }
             return null;

@@ -65,7 +65,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
             if (MyItems.All(itm => itm.DataItem != item))
             {
                 var viewModel = new TableItemColorCombinationViewModel(this, item);
-                InternalItems.AddSyncToUiThread<ITableItemColorCombinationViewModel>(viewModel);
+                InternalItems.AddSyncToUiThread(viewModel);
                 return viewModel;
             }
             return null;

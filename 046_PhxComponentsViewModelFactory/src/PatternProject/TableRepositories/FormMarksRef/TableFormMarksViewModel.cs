@@ -86,7 +86,7 @@ public class TableFormMarksViewModel : TableRefBaseViewModel<ITableRefFormMarks,
     {
         IEnumerable<Base.Table.TableItem.TableItemRefBaseViewModel> items = MyItems.OfType<Base.Table.TableItem.TableItemRefBaseViewModel>();
         foreach (Base.Table.TableItem.TableItemRefBaseViewModel item in items)
-            _ = Status.UsedInformationViewModel.UpdateTableItemStatus(item, usedInfos, null);
+            Status.UsedInformationViewModel.UpdateTableItemStatus(item, usedInfos, null);
     }
 
     protected sealed override ITableItemFormMarksViewModel? OnItemAdded(ITableItemRefFormMarks item)

@@ -131,8 +131,8 @@ public class TableItemFormPieceViewModel : TableItemRefBaseViewModel<TableFormPi
     /// number of symbols in that range throws.
     /// </summary>
     public ISymbolItemViewModel? SelectedCaFormPieceSymbolIdViewModel => CaFormPiece == 0
-    ? GetSymbolViewModel().GetSymbol(Data.PatternData.State.SymbolId.FormPieceNothing)
-    : GetSymbolViewModel().Items.Where(itm => (int)itm.Value >= 4201 && (int)itm.Value <= 4231).ToList()[CaFormPiece - 1];
+    ? ViewModel.Factory.GetSymbolViewModel().GetSymbol(Data.PatternData.State.SymbolId.FormPieceNothing)
+    : ViewModel.Factory.GetSymbolViewModel().Items.Where(itm => (int)itm.Value >= 4201 && (int)itm.Value <= 4231).ToList()[CaFormPiece - 1];
 
     /// <summary>
     /// Builds a new validator on each read, so the deny list reflects the current names of the
