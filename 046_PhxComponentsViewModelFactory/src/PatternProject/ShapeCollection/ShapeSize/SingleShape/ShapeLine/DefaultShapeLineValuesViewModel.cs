@@ -53,7 +53,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                 {
                     // The setter raises no notification itself. OnDefaultShapeLineValuesChanged
                     // raises it once the data object reports the change.
-                    TransactionManagerHelper.UseTransaction(DAU.DefaultShapeLineValues_BindingOffFromStepWidth, () => DefaultShapeLineValues.BindingOffFromStepWidth = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultShapeLine_BindingOffFromStepWidth_Changed, () => DefaultShapeLineValues.BindingOffFromStepWidth = value);
                 }
             }
         }
@@ -66,7 +66,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (BindOffKnittingElement != value)
                 {
-                    TransactionManagerHelper.UseTransaction(DAU.DefaultShapeLineValues_BindOffKnittingElement, () => DefaultShapeLineValues.BindOffKnittingElement = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultShapeLine_BindOffKnittingElement_Changed, () => DefaultShapeLineValues.BindOffKnittingElement = value);
                 }
             }
         }
@@ -81,7 +81,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (FadeOutFillingUnionKeyOrId != value)
                 {
-                    TransactionManagerHelper.UseTransaction(DAU.DefaultShapeLineValues_FadeOutFillingKnittingElementKeyOrId, () => DefaultShapeLineValues.FadeOutFillingKnittingElementKeyOrId = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultShapeLine_FadeOutFillingUnionKeyOrId_Changed, () => DefaultShapeLineValues.FadeOutFillingKnittingElementKeyOrId = value);
                 }
             }
         }
@@ -94,7 +94,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (FadeOutWidth != value)
                 {
-                    TransactionManagerHelper.UseTransaction(DAU.DefaultShapeLineValues_FadeOutWidth, () => DefaultShapeLineValues.FadeOutWidth = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultShapeLine_FadeOutWidth_Changed, () => DefaultShapeLineValues.FadeOutWidth = value);
                 }
             }
         }
@@ -110,7 +110,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (JacquardFillingUnionKeyOrId != value)
                 {
-                    TransactionManagerHelper.UseTransaction(DAU.DefaultShapeLineValues_FadeOutJacquardFillingKnittingElementKeyOrId, () => DefaultShapeLineValues.FadeOutJacquardFillingKnittingElementKeyOrId = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultShapeLine_FadeOutJacquardFillingUnionKeyOrId_Changed, () => DefaultShapeLineValues.FadeOutJacquardFillingKnittingElementKeyOrId = value);
                 }
             }
         }
@@ -123,7 +123,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (FadeOutJacquardWidth != value)
                 {
-                    TransactionManagerHelper.UseTransaction(DAU.DefaultShapeLineValues_FadeOutJacquardWidth, () => DefaultShapeLineValues.FadeOutJacquardWidth = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultShapeLine_FadeOutJacquardWidth_Changed, () => DefaultShapeLineValues.FadeOutJacquardWidth = value);
                 }
             }
         }
@@ -136,7 +136,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (MultiStepNarrowingFillingUnionKeyOrId != value)
                 {
-                    TransactionManagerHelper.UseTransaction(DAU.DefaultShapeLineValues_MultiStepNarrowingFillingUnionKeyOrId, () => DefaultShapeLineValues.MultiStepNarrowingFillingUnionKeyOrId = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultShapeLine_MultiStepNarrowingFillingUnionKeyOrId_Changed, () => DefaultShapeLineValues.MultiStepNarrowingFillingUnionKeyOrId = value);
                 }
             }
         }
@@ -149,7 +149,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (MultiStepWideningFillingUnionKeyOrId != value)
                 {
-                    TransactionManagerHelper.UseTransaction(DAU.DefaultShapeLineValues_MultiStepWideningFillingUnionKeyOrId, () => DefaultShapeLineValues.MultiStepWideningFillingUnionKeyOrId = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultShapeLine_MultiStepWideningFillingUnionKeyOrId_Changed, () => DefaultShapeLineValues.MultiStepWideningFillingUnionKeyOrId = value);
                 }
             }
         }
@@ -162,7 +162,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (NarrowingFillingUnionKeyOrId != value)
                 {
-                    TransactionManagerHelper.UseTransaction(DAU.DefaultShapeLineValues_NarrowingFillingUnionKeyOrId, () => DefaultShapeLineValues.NarrowingFillingUnionKeyOrId = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultShapeLine_NarrowingFillingUnionKeyOrId_Changed, () => DefaultShapeLineValues.NarrowingFillingUnionKeyOrId = value);
                 }
             }
         }
@@ -175,7 +175,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (NarrowingIncrease != value)
                 {
-                    TransactionManagerHelper.UseTransaction(DAU.DefaultShapeLineValues_NarrowingIncrease, () => DefaultShapeLineValues.NarrowingIncrease = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultShapeLine_NarrowingIncrease_Changed, () => DefaultShapeLineValues.NarrowingIncrease = value);
                 }
             }
         }
@@ -227,7 +227,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (NarrowingShapeNarrowingLook != value)
                 {
-                    TransactionManagerHelper.UseTransaction(DAU.DefaultShapeLineValues_NarrowingShapeNarrowingLook, () => DefaultShapeLineValues.NarrowingShapeNarrowingLook = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultShapeLine_NarrowingShapeNarrowingLook_Changed, () => DefaultShapeLineValues.NarrowingShapeNarrowingLook = value);
                 }
             }
         }
@@ -240,7 +240,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (NarrowingWidth != value)
                 {
-                    TransactionManagerHelper.UseTransaction(DAU.DefaultShapeLineValues_NarrowingWidth, () => DefaultShapeLineValues.NarrowingWidth = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultShapeLine_NarrowingWidth_Changed, () => DefaultShapeLineValues.NarrowingWidth = value);
                 }
             }
         }
@@ -253,7 +253,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (StitchLengthBorderWidthFront != value)
                 {
-                    TransactionManagerHelper.UseTransaction(DAU.DefaultShapeLineValues_StitchLengthBorderWidthFront, () => DefaultShapeLineValues.StitchLengthBorderWidthFront = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultShapeLine_StitchLengthBorderWidthFront_Changed, () => DefaultShapeLineValues.StitchLengthBorderWidthFront = value);
                 }
             }
         }
@@ -266,7 +266,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (StitchLengthBorderWidthRear != value)
                 {
-                    TransactionManagerHelper.UseTransaction(DAU.DefaultShapeLineValues_StitchLengthBorderWidthRear, () => DefaultShapeLineValues.StitchLengthBorderWidthRear = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultShapeLine_StitchLengthBorderWidthRear_Changed, () => DefaultShapeLineValues.StitchLengthBorderWidthRear = value);
                 }
             }
         }
@@ -280,7 +280,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                 // Equals check to avoid recording an unchanged value.
                 if (StitchLengthBorderKeyFront.Equals(value) == false)
                 {
-                    TransactionManagerHelper.UseTransaction(DAU.DefaultShapeLineValues_StitchLengthBorderKeyFront, () => DefaultShapeLineValues.StitchLengthBorderKeyFront = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultShapeLine_StitchLengthBorderKeyFront_Changed, () => DefaultShapeLineValues.StitchLengthBorderKeyFront = value);
                 }
             }
         }
@@ -293,7 +293,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (StitchLengthBorderKeyRear.Equals(value) == false)
                 {
-                    TransactionManagerHelper.UseTransaction(DAU.DefaultShapeLineValues_StitchLengthBorderKeyRear, () => DefaultShapeLineValues.StitchLengthBorderKeyRear = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultShapeLine_StitchLengthBorderKeyRear_Changed, () => DefaultShapeLineValues.StitchLengthBorderKeyRear = value);
                 }
             }
         }
@@ -310,7 +310,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (SteppingWidhtNarrowing.Equals(value) == false)
                 {
-                    TransactionManagerHelper.UseTransaction(DAU.DefaultShapeLineValues_SteppingWidthNarrowing, () => DefaultShapeLineValues.SteppingWidthNarrowing = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultShapeLine_SteppingWidthNarrowing_Changed, () => DefaultShapeLineValues.SteppingWidthNarrowing = value);
                 }
             }
         }
@@ -323,7 +323,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (SteppingWidhtWidening.Equals(value) == false)
                 {
-                    TransactionManagerHelper.UseTransaction(DAU.DefaultShapeLineValues_SteppingWidthWidening, () => DefaultShapeLineValues.SteppingWidthWidening = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultShapeLine_SteppingWidthWidening_Changed, () => DefaultShapeLineValues.SteppingWidthWidening = value);
                 }
             }
         }
@@ -336,7 +336,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (MultiStepNarrowingShapeNarrowingLook.Equals(value) == false)
                 {
-                    TransactionManagerHelper.UseTransaction(DAU.DefaultShapeLineValues_MultiStepNarrowingShapeNarrowingLook, () => DefaultShapeLineValues.MultiStepNarrowingShapeNarrowingLook = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultShapeLine_MultiStepNarrowingShapeNarrowingLook_Changed, () => DefaultShapeLineValues.MultiStepNarrowingShapeNarrowingLook = value);
                 }
             }
         }
@@ -349,7 +349,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (MultiStepNarrowingShapeOverlapWidthNarrowing.Equals(value) == false)
                 {
-                    TransactionManagerHelper.UseTransaction(DAU.DefaultShapeLineValues_MultiStepNarrowingShapeOverlapWidthNarrowing, () => DefaultShapeLineValues.MultiStepNarrowingShapeOverlapWidthNarrowing = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultShapeLine_MultiStepNarrowingShapeOverlapWidthNarrowing_Changed, () => DefaultShapeLineValues.MultiStepNarrowingShapeOverlapWidthNarrowing = value);
                 }
             }
         }
@@ -368,7 +368,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (RibType != value)
                 {
-                    TransactionManagerHelper.UseTransaction(DAU.DefaultShapeLineValues_RibType, () => DefaultShapeLineValues.RibType = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultShapeLine_RibType_Changed, () => DefaultShapeLineValues.RibType = value);
                 }
             }
         }
@@ -381,7 +381,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (WideningFillingUnionKeyOrId != value)
                 {
-                    TransactionManagerHelper.UseTransaction(DAU.DefaultShapeLineValues_WideningFillingUnionKeyOrId, () => DefaultShapeLineValues.WideningFillingUnionKeyOrId = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultShapeLine_WideningFillingUnionKeyOrId_Changed, () => DefaultShapeLineValues.WideningFillingUnionKeyOrId = value);
                 }
             }
         }
@@ -394,7 +394,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (WideningIncrease != value)
                 {
-                    TransactionManagerHelper.UseTransaction(DAU.DefaultShapeLineValues_WideningIncrease, () => DefaultShapeLineValues.WideningIncrease = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultShapeLine_WideningIncrease_Changed, () => DefaultShapeLineValues.WideningIncrease = value);
                 }
             }
         }
@@ -407,7 +407,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (WideningShapeOverlapWidthWidening != value)
                 {
-                    TransactionManagerHelper.UseTransaction(DAU.DefaultShapeLineValues_WideningShapeOverlapWidthWidening, () => DefaultShapeLineValues.WideningShapeOverlapWidthWidening = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultShapeLine_WideningShapeOverlapWidthWidening_Changed, () => DefaultShapeLineValues.WideningShapeOverlapWidthWidening = value);
                 }
             }
         }
@@ -420,7 +420,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (WideningWidth != value)
                 {
-                    TransactionManagerHelper.UseTransaction(DAU.DefaultShapeLineValues_WideningWidth, () => DefaultShapeLineValues.WideningWidth = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultShapeLine_WideningWidth_Changed, () => DefaultShapeLineValues.WideningWidth = value);
                 }
             }
         }
@@ -438,7 +438,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             {
                 if (FadeOutFillingPatternElementKeyOrId != value)
                 {
-                    TransactionManagerHelper.UseTransaction(DAU.DefaultShapeLineValues_FadeOutFillingKnittingElementKeyOrId, () => DefaultShapeLineValues.FadeOutFillingPatternElementKeyOrId = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultShapeLine_FadeOutFillingUnionKeyOrId_Changed, () => DefaultShapeLineValues.FadeOutFillingPatternElementKeyOrId = value);
                 }
             }
         }
