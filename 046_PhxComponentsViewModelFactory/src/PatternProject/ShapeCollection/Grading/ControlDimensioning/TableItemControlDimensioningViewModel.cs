@@ -90,7 +90,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
             {
                 // Unchanged values are skipped so that no empty undo transaction is recorded.
                 if (!EndGradingPointKey.Equals(value))
-                    TransactionManagerHelper.UseTransaction(TransactionManagerExtension.GradingDataTransactionId, () => DataItem.EndGradingPointKey = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => DataItem.EndGradingPointKey = value);
 
             }
         }
@@ -143,7 +143,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
             set
             {
                 if (IsHorizontal != value)
-                    TransactionManagerHelper.UseTransaction(TransactionManagerExtension.GradingDataTransactionId, () => DataItem.IsHorizontal = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => DataItem.IsHorizontal = value);
 
             }
         }
@@ -158,7 +158,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
                 // double.Equals treats NaN as equal to NaN, so setting NaN again does not start a
                 // transaction.
                 if (!Offset.Equals(value))
-                    TransactionManagerHelper.UseTransaction(TransactionManagerExtension.GradingDataTransactionId, () => DataItem.Offset = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => DataItem.Offset = value);
 
             }
         }
@@ -191,7 +191,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
             set
             {
                 if (!StartGradingPointKey.Equals(value))
-                    TransactionManagerHelper.UseTransaction(TransactionManagerExtension.GradingDataTransactionId, () => DataItem.StartGradingPointKey = value);
+                    TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue, () => DataItem.StartGradingPointKey = value);
 
             }
         }
