@@ -41,7 +41,7 @@ namespace Phx.Components.ViewModelFactory.Option.Layout
                 return false;
 
             // Enum.TryParse also accepts numeric strings, so "3" reads as V3 here.
-            if (!Enum.TryParse(verionAtt.Value, out VersionEnum versionEnum))
+            if (!System.Enum.TryParse(verionAtt.Value, out VersionEnum versionEnum))
                 return false;
 
             switch (versionEnum)
@@ -56,7 +56,7 @@ namespace Phx.Components.ViewModelFactory.Option.Layout
                     // other than Version and LastTimeSelectedLayout would make the load fail.
                     foreach (XAttribute attribute in element.Attributes())
                     {
-                        if (Enum.TryParse(attribute.Name.ToString(), out Properties propertiesEnum))
+                        if (System.Enum.TryParse(attribute.Name.ToString(), out Properties propertiesEnum))
                         {
                             if (propertiesEnum is Properties.Version)
                                 continue;
