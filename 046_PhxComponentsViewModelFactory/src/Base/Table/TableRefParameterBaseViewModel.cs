@@ -287,7 +287,10 @@ public abstract partial class TableRefParameterBaseViewModel<TDataTable, TDataTa
 
         // Firmware items are hidden only while a pattern is being reported and a single pattern is
         // selected; with no selected pattern they are always shown.
-        var showFirmwareItems = this.PatternProjectDataViewModel.StatusViewModel.ReportingState == ReportingState.None;
+        // The reporting states of this version (Project, Order, CurrentView) are all reporting
+        // states (the enum has no "not reporting" None), so firmware items show only without a
+        // selected single pattern.
+        var showFirmwareItems = false;
         if (this.PatternProjectDataViewModel.PatternCollectionViewModel?.CurrentSinglePatternDataViewModel == null)
         {
             showFirmwareItems = true;
