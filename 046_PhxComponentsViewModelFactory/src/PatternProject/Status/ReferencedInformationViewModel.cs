@@ -514,47 +514,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.Status
                     UpdateReferencedTable(ParentViewModel.TableNeedleBedDistanceViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
 
-                // These kinds, and any value not named above, have no table view model handled
+                // Other kinds, and any value not named above, have no table view model handled
                 // here. Change events for them leave ReferencedObjects and all flags unchanged.
-                case TableKind.Ast:
-                case TableKind.CarrierDefinition:
-                case TableKind.CarriagePathDefinition:
-                case TableKind.ClearAstLoop:
-                case TableKind.ClearTable:
-                case TableKind.CorrectionTable:
-                case TableKind.Definition:
-                case TableKind.DsrCalibration:
-                case TableKind.FeederPathDefinition:
-                case TableKind.FeederProperties:
-                case TableKind.GaugeSampling:
-                case TableKind.HomepositionTable:
-                case TableKind.LaserSensorCorrection:
-                case TableKind.LaserSensorSetting:
-                case TableKind.MainTakedown:
-                case TableKind.NeedleIndividualSetting:
-                case TableKind.NeedleMarkOffsetSetting:
-                case TableKind.Num:
-                case TableKind.OldMachineSintralPrint:
-                case TableKind.OldMachineSintralPrintData:
-                case TableKind.PatternRegister:
-                case TableKind.PreStitchMovementSetting:
-                case TableKind.PreStitchSensorSucking:
-                case TableKind.QuantityCorrection:
-                case TableKind.RackingCorrectionSetting:
-                case TableKind.SfoOverwrite:
-                case TableKind.ShaftingTableHandle:
-                case TableKind.ShaftingTableHold:
-                case TableKind.ShoulderWidthSetup:
-                case TableKind.Sint:
-                case TableKind.SintralPrintNr:
-                case TableKind.SintralPrintP:
-                case TableKind.SintralPrintPositionSetting:
-                case TableKind.SintralPrintProperty:
-                case TableKind.SintralPrintV2:
-                case TableKind.SlopeSetting:
-                case TableKind.SpeedEnvelope:
-                case TableKind.StitchPatternMovementSetting:
-                case TableKind.Undefined:
                 default:
                     break;
             }
