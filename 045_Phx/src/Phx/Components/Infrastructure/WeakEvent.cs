@@ -123,6 +123,12 @@ namespace Phx.Components.Infrastructure
         }
 
         /// <summary>
+        /// Calls the handlers with the sender and the event arguments passed as one array
+        /// (sender, e), the form several table and shape data classes use.
+        /// </summary>
+        public void FireEvent(object[] args) => FireEvent(args[0], (EventArgs)args[1]);
+
+        /// <summary>
         /// Calls every handler whose target is alive with the sender and the event arguments, in
         /// the order they were added; handlers of collected targets are dropped. The handlers are
         /// called outside the lock, so a handler may add or remove handlers.
