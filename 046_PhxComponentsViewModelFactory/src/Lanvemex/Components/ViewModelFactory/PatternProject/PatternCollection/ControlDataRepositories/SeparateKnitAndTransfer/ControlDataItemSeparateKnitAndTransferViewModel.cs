@@ -76,7 +76,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 		{
 			// The label comes from a symbol view menu entry, so changing that entry's text changes
 			// this label too.
-			DisplayText = Translation[Translation.Entry.SymbolView_MenuItem_CdSeparateKnitAndTransfer].ToString();
+			DisplayText = Translation[LanguageStrings.SymbolView_MenuItem_CdSeparateKnitAndTransfer].ToString();
 		}
 
 		/// <summary>

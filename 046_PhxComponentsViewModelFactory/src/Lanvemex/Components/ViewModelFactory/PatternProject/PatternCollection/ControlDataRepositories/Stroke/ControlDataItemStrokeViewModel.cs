@@ -80,10 +80,10 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 			switch(this.StrokeInstruction)
 			{
 				case IControlDataEnums.Stroke.End:
-					entry = Translation.Entry.StrokeEndControlDataStrokeContext;
+					entry = LanguageStrings.StrokeEndControlDataStrokeContext;
 					break;
 				case IControlDataEnums.Stroke.Start:
-					entry = Translation.Entry.StrokeStartControlDataStrokeContext;
+					entry = LanguageStrings.StrokeStartControlDataStrokeContext;
 					break;
 			}
 

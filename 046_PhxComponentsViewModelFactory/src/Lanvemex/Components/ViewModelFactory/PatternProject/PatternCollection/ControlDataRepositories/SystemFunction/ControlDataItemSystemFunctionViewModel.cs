@@ -178,51 +178,51 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 			switch (this.SystemFunction)
 			{
 				case SystemFunctionKind.BindingThread:
-					entry = Translation.Entry.ViewModelFactory_ControlDataSystemFunction_RepositoryItemDisplayTextBindingThread;
+					entry = LanguageStrings.ViewModelFactory_ControlDataSystemFunction_RepositoryItemDisplayTextBindingThread;
 					break;
 				case SystemFunctionKind.MotifThread:
-					entry = Translation.Entry.ViewModelFactory_ControlDataSystemFunction_RepositoryItemDisplayTextMotifThread;
+					entry = LanguageStrings.ViewModelFactory_ControlDataSystemFunction_RepositoryItemDisplayTextMotifThread;
 					break;
 				case SystemFunctionKind.HoldFrontDeep:
-					entry = Translation.Entry.ViewModelFactory_ControlDataSystemFunction_RepositoryItemDisplayTextHoldFrontDeep;
+					entry = LanguageStrings.ViewModelFactory_ControlDataSystemFunction_RepositoryItemDisplayTextHoldFrontDeep;
 					break;
 				case SystemFunctionKind.HoldRearDeep:
-					entry = Translation.Entry.ViewModelFactory_ControlDataSystemFunction_RepositoryItemDisplayTextHoldRearDeep;
+					entry = LanguageStrings.ViewModelFactory_ControlDataSystemFunction_RepositoryItemDisplayTextHoldRearDeep;
 					break;
 				case SystemFunctionKind.HoldFrontAndRearDeep:
-					entry = Translation.Entry.ViewModelFactory_ControlDataSystemFunction_RepositoryItemDisplayTextHoldFrontAndRearDeep;
+					entry = LanguageStrings.ViewModelFactory_ControlDataSystemFunction_RepositoryItemDisplayTextHoldFrontAndRearDeep;
 					break;
 				case SystemFunctionKind.SplitCurveFront:
-					entry = Translation.Entry.ViewModelFactory_ControlDataSystemFunction_RepositoryItemDisplayTextSplitStitchFront;
+					entry = LanguageStrings.ViewModelFactory_ControlDataSystemFunction_RepositoryItemDisplayTextSplitStitchFront;
 					break;
 				case SystemFunctionKind.SplitCurveRear:
-					entry = Translation.Entry.ViewModelFactory_ControlDataSystemFunction_RepositoryItemDisplayTextSplitStitchRear;
+					entry = LanguageStrings.ViewModelFactory_ControlDataSystemFunction_RepositoryItemDisplayTextSplitStitchRear;
 					break;
 				case SystemFunctionKind.SplitCurveFrontAndRear:
-					entry = Translation.Entry.ViewModelFactory_ControlDataSystemFunction_RepositoryItemDisplayTextSplitStitchFrontAndRear;
+					entry = LanguageStrings.ViewModelFactory_ControlDataSystemFunction_RepositoryItemDisplayTextSplitStitchFrontAndRear;
 					break;
 				case SystemFunctionKind.TuckNonLoopSunkenFront:
 					// From this case on the labels come from the ControlDataComb entries, not the
 					// ControlDataSystemFunction ones.
-					entry = Translation.Entry.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextNkfFront;
+					entry = LanguageStrings.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextNkfFront;
 					break;
 				case SystemFunctionKind.TuckNonLoopSunkenRear:
-					entry = Translation.Entry.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextNkfRear;
+					entry = LanguageStrings.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextNkfRear;
 					break;
 				case SystemFunctionKind.TuckNonLoopSunkenFrontAndRear:
-					entry = Translation.Entry.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextNkfFrontAndRear;
+					entry = LanguageStrings.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextNkfFrontAndRear;
 					break;
 				case SystemFunctionKind.ComprADevoreeSystemFront:
-					entry = Translation.Entry.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextDevoree1SystemFront;
+					entry = LanguageStrings.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextDevoree1SystemFront;
 					break;
 				case SystemFunctionKind.ComprADevoreeSystemRear:
-					entry = Translation.Entry.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextDevoree1SystemRear;
+					entry = LanguageStrings.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextDevoree1SystemRear;
 					break;
 				case SystemFunctionKind.ComprADevoreeSystemFrontAndRear:
-					entry = Translation.Entry.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextDevoree1SystemFrontAndRear;
+					entry = LanguageStrings.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextDevoree1SystemFrontAndRear;
 					break;
 				case SystemFunctionKind.FlexPlyFrontAndRear:
-					entry = Translation.Entry.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextFlexPlyFrontAndRear;
+					entry = LanguageStrings.ViewModelFactory_ControlDataComb_RepositoryItemDisplayTextFlexPlyFrontAndRear;
 					break;
 			}
 
