@@ -42,7 +42,7 @@ class DesignStateFilter : StateFilter<IDesignStateData>, IDesignStateFilter
 
 		if (!ShowStart) {
 			if (pattern.StartData.StartElementKeyOrId.IsKey) {
-				KeKey16 startKey = pattern.StartData.StartElementKeyOrId.GetKeKey(pattern.KnittingTechnology);
+				KeKey16 startKey = pattern.StartData.StartElementKeyOrId.GetKeKey(pattern.KnittingTechnology, MirrorKind.NotMirrored);
 
 				IRowData[] rows = SourceState.Rows.ToArray();
 				IRowData? startRow = rows.FirstOrDefault(a => a.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).Occurrences.Contains(startKey));

@@ -23,7 +23,7 @@ namespace Phx.Components.Data.PatternData
 		/// as a thumbnail. The caller keeps ownership of the image; only the temporary bitmap is
 		/// disposed here.
 		/// </summary>
-		public static byte[] ImageAsJpeg(Image image)
+		public static byte[] ImageAsJpeg(this Image image)
 		{
 			using (Bitmap bmp = new Bitmap(image.Width, image.Height))
 			{
@@ -58,7 +58,7 @@ namespace Phx.Components.Data.PatternData
 		/// WPF counterpart for BitmapSource inputs. It returns the encoded JPEG bytes, and the
 		/// source is not modified.
 		/// </summary>
-		public static byte[] ImageAsJpeg(BitmapSource source)
+		public static byte[] ImageAsJpeg(this BitmapSource source)
 		{
 			var enc = new JpegBitmapEncoder();
 			enc.Frames.Add(BitmapFrame.Create(source));

@@ -358,7 +358,7 @@ namespace Phx.Components.Data.PatternData.Config
       FireChangedEvent(key);
       if (ApplicationConfiguration.IsDataChangeEventEnabled)
       {
-        EventAggregator.Publish(new ConfigurationDataChangedMessage(this, changeKind, key), functionName: nameof(SetValue));
+        EventAggregator.Publish(new ConfigurationDataChangedMessage(this, changeKind, key), propertyName: nameof(SetValue));
       }
     }
 
@@ -410,7 +410,7 @@ namespace Phx.Components.Data.PatternData.Config
           FireChangedEvent(key);
           if (ApplicationConfiguration.IsDataChangeEventEnabled)
           {
-            EventAggregator.Publish(new ConfigurationDataChangedMessage(this, changeKind, key), functionName: nameof(RemoveValue));
+            EventAggregator.Publish(new ConfigurationDataChangedMessage(this, changeKind, key), propertyName: nameof(RemoveValue));
           }
         }
     }
@@ -2912,7 +2912,7 @@ namespace Phx.Components.Data.PatternData.Config
                   config.ownValues.Remove(property);
                   if (ApplicationConfiguration.IsDataChangeEventEnabled)
                   {
-                    EventAggregator.Publish(new ConfigurationDataChangedMessage(this, kind, property), functionName: nameof(HandleUndoOperation));
+                    EventAggregator.Publish(new ConfigurationDataChangedMessage(this, kind, property), propertyName: nameof(HandleUndoOperation));
                   }
                 }
               }

@@ -3,6 +3,7 @@ using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Infrastructure;
 using JetBrains.Annotations;
 using System.Diagnostics;
+using System.Data;
 namespace Phx.Components.Data.PatternData.KnittingElements;
 
 [DebuggerDisplay("ModuleArrangementCollection: {moduleArrangements.Count} MAs")]
@@ -326,7 +327,7 @@ internal class ModuleArrangementCollection : IModuleArrangementCollection
     Key16[] caKeys = this.patternProject.ColorArrangementCollection.ColorArrangementKeys;
     for(ushort key = 1; key < ushort.MaxValue; key++)
     {
-      if(!caKeys.Contains(key) && !maKeys.Contains(key) && !moduleKeys.Contains(key))
+      if(!caKeys.Contains((Key16)key) && !maKeys.Contains((Key16)key) && !moduleKeys.Contains((Key16)key))
       {
         return new Key16(key);
       }

@@ -476,7 +476,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
             // number of keys.
             for (ushort i = 1; i < ushort.MaxValue; ++i)
             {
-                if (!colorArrangementKeys.Contains(i) && !moduleArrangementKeys.Contains(i) && !moduleKeys.Contains(i))
+                if (!colorArrangementKeys.Contains((Key16)i) && !moduleArrangementKeys.Contains((Key16)i) && !moduleKeys.Contains((Key16)i))
                 {
                     return new KeKey16(i, KnittingTechnology.Null, MirrorKind.Null);
                 }
@@ -778,7 +778,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
             switch (cacheVersion)
             {
                 case -1:
-                    FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, severe: true);
+                    FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, isFatal: true);
                     return false;
 
                 // Version 1: each child is a colour arrangement, a module arrangement or a module,
@@ -1048,7 +1048,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
             switch (cacheVersion)
             {
                 case -1:
-                    FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, severe: true);
+                    FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, isFatal: true);
                     return null;
 
                 case 6:
@@ -1311,7 +1311,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
             switch (cacheVersion)
             {
                 case -1:
-                    FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, severe: true);
+                    FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, isFatal: true);
                     return false;
 
                 case 4:
@@ -1747,7 +1747,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
             switch (cacheVersion)
             {
                 case -1:
-                    FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, severe: true);
+                    FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, isFatal: true);
                     return null;
 
                 case 6:
@@ -2002,7 +2002,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
             switch (cacheVersion)
             {
                 case -1:
-                    FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, severe: true);
+                    FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, isFatal: true);
                     return false;
 
                 case 4:

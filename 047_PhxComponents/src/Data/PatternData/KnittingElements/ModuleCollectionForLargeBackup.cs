@@ -3,6 +3,7 @@ using Phx.Components.Data.PatternData.PatternProject;
 using JetBrains.Annotations;
 using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
 using System.Diagnostics;
+using System.Data;
 namespace Phx.Components.Data.PatternData.KnittingElements;
 
 [DebuggerDisplay("ModuleCollectionForLargeBackup: {modules.Count} Module")]

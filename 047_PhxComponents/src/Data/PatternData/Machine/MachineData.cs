@@ -224,7 +224,7 @@ internal class MachineData : IMachineData
         // raises both.
         if (this.patternCollection != null)
         {
-            EventAggregator.Publish(new MachineChangedMessage(this), logicalReason: nameof(Init));
+            EventAggregator.Publish(new MachineChangedMessage(this), propertyName: nameof(Init));
         }
     }
 
@@ -281,7 +281,7 @@ internal class MachineData : IMachineData
         this.changedEvent.FireEvent(this, new EventArgs<MachineDataChangeType>(MachineDataChangeType.Changed));
         if (this.patternCollection != null)
         {
-            EventAggregator.Publish(new MachineChangedMessage(this), logicalReason: nameof(Init));
+            EventAggregator.Publish(new MachineChangedMessage(this), propertyName: nameof(Init));
         }
     }
 
@@ -312,7 +312,7 @@ internal class MachineData : IMachineData
                         this.changedEvent.FireEvent(this, new EventArgs<MachineDataChangeType>(MachineDataChangeType.Changed));
                         if (this.patternCollection != null)
                         {
-                            EventAggregator.Publish(new MachineChangedMessage(this), logicalReason: nameof(Process));
+                            EventAggregator.Publish(new MachineChangedMessage(this), propertyName: nameof(Process));
                         }
                     }
                     else
@@ -322,7 +322,7 @@ internal class MachineData : IMachineData
                         this.changedEvent.FireEvent(this, new EventArgs<MachineDataChangeType>(MachineDataChangeType.Changed));
                         if (this.patternCollection != null)
                         {
-                            EventAggregator.Publish(new MachineChangedMessage(this), logicalReason: nameof(Process));
+                            EventAggregator.Publish(new MachineChangedMessage(this), propertyName: nameof(Process));
                         }
                     }
                     break;
@@ -689,7 +689,7 @@ internal class MachineData : IMachineData
                     string xmlNameTypeOfMachine = string.Empty;
                     var xmlYpFromSystem = new List<string>();
 
-                    foreach (var xattrib in node.AttribIterator())
+                    foreach (var xattrib in node.AttribsXmlKind())
                     {
                         switch (xattrib.Name.LocalName)
                         {
@@ -901,7 +901,7 @@ internal class MachineData : IMachineData
                     string xmlNameTypeOfMachine = string.Empty;
                     var xmlYpFromSystem = new List<string>();
 
-                    foreach (var xattrib in node.AttribIterator())
+                    foreach (var xattrib in node.AttribsXmlKind())
                     {
                         switch (xattrib.Name.LocalName)
                         {
@@ -1090,7 +1090,7 @@ internal class MachineData : IMachineData
                     string xmlNameTypeOfMachine = string.Empty;
                     var xmlYpFromSystem = new List<string>();
 
-                    foreach (var xattrib in node.AttribIterator())
+                    foreach (var xattrib in node.AttribsXmlKind())
                     {
                         switch (xattrib.Name.LocalName)
                         {
@@ -1285,7 +1285,7 @@ internal class MachineData : IMachineData
                     string xmlNameTypeOfMachine = string.Empty;
                     var xmlYpFromSystem = new List<string>();
 
-                    foreach (var xattrib in node.AttribIterator())
+                    foreach (var xattrib in node.AttribsXmlKind())
                     {
                         switch (xattrib.Name.LocalName)
                         {
@@ -1479,7 +1479,7 @@ internal class MachineData : IMachineData
                     string xmlConfigurationTemplateFileNameKW = string.Empty;
                     var xmlYpFromSystem = new List<string>();
 
-                    foreach (var xattrib in node.AttribIterator())
+                    foreach (var xattrib in node.AttribsXmlKind())
                     {
                         switch (xattrib.Name.LocalName)
                         {
@@ -1696,7 +1696,7 @@ internal class MachineData : IMachineData
                     string xmlConfigurationTemplateFileNameKW = string.Empty;
                     var xmlYpFromSystem = new List<string>();
 
-                    foreach (var xattrib in node.AttribIterator())
+                    foreach (var xattrib in node.AttribsXmlKind())
                     {
                         switch (xattrib.Name.LocalName)
                         {

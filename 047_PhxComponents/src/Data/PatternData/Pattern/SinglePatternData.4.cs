@@ -121,7 +121,7 @@ namespace Phx.Components.Data.PatternData.Pattern
                             rowSource.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out var colorIndexFrontBufferSource);
                             rowMod.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out var colorIndexFrontBufferMod);
 
-                            var startIndex = Array.IndexOf(elementBufferSource, startData.StartElementKeyOrId.GetKeKey(this.KnittingTechnology));
+                            var startIndex = Array.IndexOf(elementBufferSource, startData.StartElementKeyOrId.GetKeKey(this.KnittingTechnology, MirrorKind.NotMirrored));
                             // If the start element is missing from a row inside the start range,
                             // needles in that row were overwritten by hand.
                             if (startIndex == -1)
@@ -129,9 +129,9 @@ namespace Phx.Components.Data.PatternData.Pattern
                                 modified = true;
                                 break;
                             }
-                            var endIndex = Array.LastIndexOf(elementBufferSource, startData.StartElementKeyOrId.GetKeKey(this.KnittingTechnology));
+                            var endIndex = Array.LastIndexOf(elementBufferSource, startData.StartElementKeyOrId.GetKeKey(this.KnittingTechnology, MirrorKind.NotMirrored));
 
-                            var endIndexMod = Array.LastIndexOf(elementBufferMod, startData.StartElementKeyOrId.GetKeKey(this.KnittingTechnology));
+                            var endIndexMod = Array.LastIndexOf(elementBufferMod, startData.StartElementKeyOrId.GetKeKey(this.KnittingTechnology, MirrorKind.NotMirrored));
                             // Only the needle range covered by the start element in both rows is
                             // compared.
                             var minEnd = Math.Min(endIndex, endIndexMod);

@@ -562,7 +562,7 @@ internal class ShapeSizeData : IShapeSizeData, IDataContractRef, IDataContract, 
     private void FireSingleShapeCollectionChangedEvent(ShapeSizeSingleShapesChangeType changeType, SingleShapeData item)
     {
         // Passes sender and event arguments as one array, as the weak event raises them.
-        this.singleShapesCollectionChangedEvent.FireEvent(new object[] { this, new EventArgs<ShapeSizeSingleShapesChangeType, ISingleShapeData>(changeType, item) });
+        this.singleShapesCollectionChangedEvent.FireEvent(this, new EventArgs<ShapeSizeSingleShapesChangeType, ISingleShapeData>(changeType, item));
     }
 
     #endregion FireEvent

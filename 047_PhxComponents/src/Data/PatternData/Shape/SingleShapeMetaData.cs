@@ -139,7 +139,7 @@ namespace Phx.Components.Data.PatternData.Shape
 
         private void FireChangedEvent(SingleShapeMetaDataProperties property)
         {
-            changedEvent.FireEvent(new object[2] { this, new EventArgs<SingleShapeMetaDataProperties>(property) });
+            changedEvent.FireEvent(this, new EventArgs<SingleShapeMetaDataProperties>(property));
         }
 
         #region IDataProcessor, IDataProcessorRef member

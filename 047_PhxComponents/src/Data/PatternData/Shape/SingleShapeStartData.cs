@@ -94,11 +94,7 @@ namespace Phx.Components.Data.PatternData.Shape
 
         private void FireChangedEvent(SingleShapeStartDataProperties property)
         {
-            changedEvent.FireEvent(new object[2]
-            {
-                this,
-                new EventArgs<SingleShapeStartDataProperties>(property)
-            });
+            changedEvent.FireEvent(this, new EventArgs<SingleShapeStartDataProperties>(property));
         }
 
         public void SetModified()

@@ -1,5 +1,7 @@
 using System.Diagnostics;
 using System.Text;
+using System.IO;
+using System.Threading;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.Infrastructure;

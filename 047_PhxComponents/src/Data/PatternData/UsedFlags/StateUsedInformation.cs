@@ -112,7 +112,7 @@ namespace Phx.Components.Data.PatternData.UsedFlags
 
                 case 1:
 
-                    foreach (YElement children in node.ElementIterator())
+                    foreach (YElement children in node.ElementsXmlKind())
                     {
                         switch (children.Name.Item)
                         {

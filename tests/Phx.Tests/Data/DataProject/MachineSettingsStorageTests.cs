@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.Xml.Linq;
+
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.Machine;
+using Phx.Components.Data.PatternData.State;
+
+using Xunit;
+
+namespace Phx.Tests.Data.DataProject
+{
+  /// <summary>
+  /// The machine settings a pattern file carries for the yarn carriers (their settings and their
+  /// stagger per track) are read back under the short names their Save writes.
+  /// </summary>
+  public class MachineSettingsStorageTests
+  {
+    private sealed class FirstVersionSchema : IStorageSchema
+    {
+      public string SchemaVersion => "1";
+      public double SchemaVersionNumeric => 1;
+      public string SchemaTitle => "test";
+      public int this[Enum id] => 1;
+      public int GetVersion(Enum id) => 1;
+      public bool LoadSchema(string version) => true;
+      public bool LoadLatestSchema() => true;
+      public string LatestSchemaVersion => "1";
+      public string MinimalSupportedSoftwareVersion => "1";
+      public bool IsShortName { get; set; }
+      public bool IsTargetNative { get; set; }
+      public int CompareToCurrent(string schemaVersion) => 0;
+      public IEnumerable<IStorageSchema> GetPossibleSchemas() => new[] { this };
+    }
+
+    [Fact]
+    public void YarnCarrierSetting_ComesBackFromItsSavedNode()
+    {
+      var written = new McAttribYcSettingItem { YcType = YcType.Intarsia1, YarnID = 7, YcID = 12, YcGroundPositionID = 2 };
+      YElement node = written.Save(new FirstVersionSchema(), new YElement("YcSetting"));
+
+      var read = new McAttribYcSettingItem();
+      Assert.True(read.Load(YElement.Parse(node.ToString())));
+      Assert.Equal(YcType.Intarsia1, read.YcType);
+      Assert.Equal(7, read.YarnID);
+      Assert.Equal(12, read.YcID);
+      Assert.Equal(2, read.YcGroundPositionID);
+    }
+
+    [Fact]
+    public void YarnCarrierStagger_ComesBackFromItsSavedNode_AndANodeWithoutVersionIsRefused()
+    {
+      var written = new McAttribYcStaggerItem { TrackNumber = 3, NormalLeft = 10, NormalRight = 11, ClampLeft = 20, ClampRight = 21, KawLeft = 30, KawRight = 31 };
+      YElement node = written.Save(new FirstVersionSchema(), new YElement("YcStagger"));
+
+      var read = new McAttribYcStaggerItem();
+      Assert.True(read.Load(YElement.Parse(node.ToString())));
+      Assert.Equal((3, 10, 11, 20, 21, 30, 31), (read.TrackNumber, read.NormalLeft, read.NormalRight, read.ClampLeft, read.ClampRight, read.KawLeft, read.KawRight));
+
+      Assert.False(new McAttribYcStaggerItem().Load(YElement.Parse("<YcStagger a0=\"3\" />")));
+    }
+
+    [Fact]
+    public void McJacquardBuildingBlocks_MapBothWays_AndAnUnknownBlockGetsTheFallbackSymbol()
+    {
+      var guid = new Guid("2A12E6F4-0B18-4103-862A-9ACF4D0C00AA");
+
+      Assert.Equal((SymbolId)2846, McJacquardSymbolModuleGuidToSymbolIdMap.GetMcJacSymbolId(guid));
+      Assert.Equal((SymbolId)1546, McJacquardSymbolModuleGuidToSymbolIdMap.GetNormalSymbolIdByMcJacSymbolId((SymbolId)2846));
+      Assert.Equal(guid, McJacquardSymbolModuleGuidToSymbolIdMap.GetGuidByNormalSymbolId((SymbolId)1546));
+      Assert.Equal((SymbolId)1336, McJacquardSymbolModuleGuidToSymbolIdMap.GetMcJacSymbolId(Guid.Empty));
+    }
+  }
+}
