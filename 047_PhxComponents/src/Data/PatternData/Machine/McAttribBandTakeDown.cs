@@ -257,10 +257,10 @@ namespace Phx.Components.Data.PatternData.Machine
             {
                 switch (kind)
                 {
-                    case Storage.XmlAttribute.Version:
+                    case XmlKind.v:
                         break;
 
-                    case Storage.XmlAttribute.IsEnabled:
+                    case XmlKind.a0:
                         if (node.AttribIteratorValue(out bool isEnabledValue) == false)
                         {
                             FileReportWriter.AddError(node.Name.LocalName,  kind, FileReport.ErrorType.InvalidValue, false);

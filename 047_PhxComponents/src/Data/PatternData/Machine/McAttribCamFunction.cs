@@ -343,8 +343,8 @@ internal class McAttribCamFunction : IMcAttribCamFunction, IDataContractRef, IDa
         // not touched by this overload.
         var systemNumbers = new[]
                             {
-                                IControlDataEnums.KnittingSystem.One, IControlDataEnums.KnittingSystem.Two, IControlDataEnums.KnittingSystem.Three,
-                                IControlDataEnums.KnittingSystem.Four, IControlDataEnums.KnittingSystem.Five, IControlDataEnums.KnittingSystem.Six
+                                IControlDataEnums.KnittingSystem.S1, IControlDataEnums.KnittingSystem.S2, IControlDataEnums.KnittingSystem.S3,
+                                IControlDataEnums.KnittingSystem.S4, IControlDataEnums.KnittingSystem.S5, IControlDataEnums.KnittingSystem.S6
                             };
 
         var needleBeds = new[]

@@ -71,9 +71,9 @@ namespace Phx.Components.Data.PatternData.Machine
             {
                 // Only the four beds are accepted, and any other value throws.
                 if (value == IControlDataEnums.NeedleBed.frontNeedleBed ||
-                    value == IControlDataEnums.NeedleBed.backNeedleBed ||
+                    value == IControlDataEnums.NeedleBed.Rear ||
                     value == IControlDataEnums.NeedleBed.frontAuxNeedleBed ||
-                    value == IControlDataEnums.NeedleBed.backAuxNeedleBed)
+                    value == IControlDataEnums.NeedleBed.AuxRear)
                 {
                     needleBed = value;
                 }
@@ -227,9 +227,9 @@ namespace Phx.Components.Data.PatternData.Machine
             }
 
             if (needleBed != IControlDataEnums.NeedleBed.frontNeedleBed &&
-                needleBed != IControlDataEnums.NeedleBed.backNeedleBed &&
+                needleBed != IControlDataEnums.NeedleBed.Rear &&
                 needleBed != IControlDataEnums.NeedleBed.frontAuxNeedleBed &&
-                needleBed != IControlDataEnums.NeedleBed.backAuxNeedleBed)
+                needleBed != IControlDataEnums.NeedleBed.AuxRear)
             {
                 return -1;
             }
@@ -418,7 +418,7 @@ namespace Phx.Components.Data.PatternData.Machine
             foreach (var attribute in node.Attributes())
             {
                 // Unknown attribute names are reported and skipped, and reading continues.
-                if (!Enum.TryParse(attribute.Name, out XTagNames attributeTag))
+                if (!Enum.TryParse(attribute.Name.LocalName, out XTagNames attributeTag))
                 {
                     FileReportWriter.AddWarning(node.Name.LocalName, attribute.Name, FileReport.WarningType.ValueIgnored);
                     continue;
@@ -449,11 +449,11 @@ namespace Phx.Components.Data.PatternData.Machine
                             // accepted and mapped to the back beds.
                             if (attribute.Value == "Back")
                             {
-                                NeedleBed = IControlDataEnums.NeedleBed.backNeedleBed;
+                                NeedleBed = IControlDataEnums.NeedleBed.Rear;
                             }
                             else if (attribute.Value == "AuxBack")
                             {
-                                NeedleBed = IControlDataEnums.NeedleBed.backAuxNeedleBed;
+                                NeedleBed = IControlDataEnums.NeedleBed.AuxRear;
                             }
                             else
                             {

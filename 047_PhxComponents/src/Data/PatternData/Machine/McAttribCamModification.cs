@@ -151,7 +151,7 @@ namespace Phx.Components.Data.PatternData.Machine
             }
             if ( rear && left )
             {
-              var key = McAttribCamModificationItem.CreateKey( ( KnittingSystem )sys, NeedleBed.Back, CarriageDirection.Front );
+              var key = McAttribCamModificationItem.CreateKey( ( KnittingSystem )sys, NeedleBed.Rear, CarriageDirection.Front );
               if ( !dalranixData.camModifications.TryGetValue( key, out var data ) )
               {
                 data            = new McAttribCamModificationItem { Key = key };
@@ -162,7 +162,7 @@ namespace Phx.Components.Data.PatternData.Machine
             }
             if ( rear && right )
             {
-              var key = McAttribCamModificationItem.CreateKey( ( KnittingSystem )sys, NeedleBed.Back, CarriageDirection.Rear );
+              var key = McAttribCamModificationItem.CreateKey( ( KnittingSystem )sys, NeedleBed.Rear, CarriageDirection.Rear );
               if ( !dalranixData.camModifications.TryGetValue( key, out var data ) )
               {
                 data            = new McAttribCamModificationItem { Key = key };
@@ -251,7 +251,7 @@ namespace Phx.Components.Data.PatternData.Machine
     /// either carriage direction allows it.
     /// </summary>
     public bool IsCamModificationValid( KnittingSystem systemNumber, CamModification camModification )
-      => IsCamModificationValid( systemNumber, NeedleBed.Front, camModification ) || IsCamModificationValid( systemNumber, NeedleBed.Back, camModification );
+      => IsCamModificationValid( systemNumber, NeedleBed.Front, camModification ) || IsCamModificationValid( systemNumber, NeedleBed.Rear, camModification );
     public bool IsCamModificationValid( KnittingSystem systemNumber, NeedleBed needleBed, CamModification camModification )
       => IsCamModificationValid( systemNumber, needleBed, CarriageDirection.Front, camModification ) || IsCamModificationValid( systemNumber, needleBed, CarriageDirection.Rear, camModification );
     public bool IsCamModificationValid( KnittingSystem systemNumber, NeedleBed needleBed, CarriageDirection carriageDirection, CamModification camModification )
@@ -266,7 +266,7 @@ namespace Phx.Components.Data.PatternData.Machine
       return dalranixData.camModifications.TryGetValue( key, out var data ) && data.HasCamModification( camModification );
     }
     public bool HasCamModification( KnittingSystem systemNumber, CamModification camModification )
-      => HasCamModification( systemNumber, NeedleBed.Front, camModification ) || HasCamModification( systemNumber, NeedleBed.Back, camModification );
+      => HasCamModification( systemNumber, NeedleBed.Front, camModification ) || HasCamModification( systemNumber, NeedleBed.Rear, camModification );
     public bool HasCamModification( KnittingSystem systemNumber, NeedleBed needleBed, CamModification camModification )
       => HasCamModification( systemNumber, needleBed, CarriageDirection.Front, camModification ) || HasCamModification( systemNumber, needleBed, CarriageDirection.Rear, camModification );
     public bool HasCamModification( KnittingSystem systemNumber, NeedleBed needleBed, CarriageDirection carriageDirection, CamModification camModification )
@@ -289,7 +289,7 @@ namespace Phx.Components.Data.PatternData.Machine
     public bool SetCamModification( KnittingSystem systemNumber, CamModification camModification )
     {
       var outcome0 = SetCamModification( systemNumber, NeedleBed.Front, camModification );
-      var outcome1 = SetCamModification( systemNumber, NeedleBed.Back, camModification );
+      var outcome1 = SetCamModification( systemNumber, NeedleBed.Rear, camModification );
 
       return outcome0 & outcome1;
     }
@@ -367,7 +367,7 @@ namespace Phx.Components.Data.PatternData.Machine
     public void RemoveCamModification( KnittingSystem systemNumber, CamModification camModification )
     {
       RemoveCamModification( systemNumber, NeedleBed.Front, camModification );
-      RemoveCamModification( systemNumber, NeedleBed.Back, camModification );
+      RemoveCamModification( systemNumber, NeedleBed.Rear, camModification );
     }
     public void RemoveCamModification( KnittingSystem systemNumber, NeedleBed needleBed, CamModification camModification )
     {
@@ -587,7 +587,7 @@ namespace Phx.Components.Data.PatternData.Machine
         var systems = parent.System.SysCount;
         for ( var sys = 1; sys <= systems; sys++ )
         {
-          if ( HasCamModification( (KnittingSystem)sys, NeedleBed.Back, CamModification.DevoreOneSystem ) )
+          if ( HasCamModification( (KnittingSystem)sys, NeedleBed.Rear, CamModification.DevoreOneSystem ) )
             return true;
         }
         return false;

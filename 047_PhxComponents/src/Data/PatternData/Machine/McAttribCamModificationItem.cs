@@ -61,12 +61,12 @@ namespace Phx.Components.Data.PatternData.Machine
                 // the enum, throws.
                 switch (value)
                 {
-                    case KnittingSystem.One:
-                    case KnittingSystem.Two:
-                    case KnittingSystem.Three:
-                    case KnittingSystem.Four:
-                    case KnittingSystem.Five:
-                    case KnittingSystem.Six:
+                    case KnittingSystem.S1:
+                    case KnittingSystem.S2:
+                    case KnittingSystem.S3:
+                    case KnittingSystem.S4:
+                    case KnittingSystem.S5:
+                    case KnittingSystem.S6:
                         break;
                     default:
                         throw new ArgumentException($"SystemNumber {value} out of range.");
@@ -90,7 +90,7 @@ namespace Phx.Components.Data.PatternData.Machine
                 switch (value)
                 {
                     case NeedleBed.Front:
-                    case NeedleBed.Back:
+                    case NeedleBed.Rear:
                     case NeedleBed.TransferF:
                     case NeedleBed.TransferB:
                         break;
@@ -235,17 +235,17 @@ namespace Phx.Components.Data.PatternData.Machine
         /// <returns>Key from specified parameters</returns>
         public static int CreateKey(KnittingSystem systemNumber, NeedleBed needleBed, CarriageDirection carriageDirection)
         {
-            if (systemNumber != KnittingSystem.One &&
-                systemNumber != KnittingSystem.Two &&
-                systemNumber != KnittingSystem.Three &&
-                systemNumber != KnittingSystem.Four &&
-                systemNumber != KnittingSystem.Five &&
-                systemNumber != KnittingSystem.Six)
+            if (systemNumber != KnittingSystem.S1 &&
+                systemNumber != KnittingSystem.S2 &&
+                systemNumber != KnittingSystem.S3 &&
+                systemNumber != KnittingSystem.S4 &&
+                systemNumber != KnittingSystem.S5 &&
+                systemNumber != KnittingSystem.S6)
             {
                 return -1;
             }
             if (needleBed != NeedleBed.Front &&
-                needleBed != NeedleBed.Back &&
+                needleBed != NeedleBed.Rear &&
                 needleBed != NeedleBed.TransferF &&
                 needleBed != NeedleBed.TransferB)
             {
@@ -404,7 +404,7 @@ namespace Phx.Components.Data.PatternData.Machine
             foreach (var attribute in node.Attributes())
             {
                 XTagNames xTagName;
-                if (!Enum.TryParse(attribute.Name, out xTagName))
+                if (!Enum.TryParse(attribute.Name.LocalName, out xTagName))
                 {
                     FileReportWriter.AddWarning(node.Name.LocalName, attribute.Name, FileReport.WarningType.ValueIgnored);
                     continue;
@@ -433,7 +433,7 @@ namespace Phx.Components.Data.PatternData.Machine
                             switch (attribute.Value)
                             {
                                 case "Back":
-                                    NeedleBed = NeedleBed.Back;
+                                    NeedleBed = NeedleBed.Rear;
                                     break;
                                 case "AuxBack":
                                     NeedleBed = NeedleBed.TransferB;

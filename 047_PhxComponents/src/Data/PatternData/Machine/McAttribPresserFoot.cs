@@ -474,9 +474,9 @@ namespace Phx.Components.Data.PatternData.Machine
           {
             switch ( atribute )
             {
-              case StorageAttribute.Version:
+              case XmlKind.v:
                 continue;
-              case StorageAttribute.Value0:
+              case XmlKind.a0:
                 if ( !node.AttribIteratorValue( out string values0 ) )
                 {
                   FileReportWriter.AddError( node.Name.LocalName, atribute, FileReport.ErrorType.InvalidValue );
@@ -491,7 +491,7 @@ namespace Phx.Components.Data.PatternData.Machine
                   FileReportWriter.AddError( node.Name.LocalName, atribute, FileReport.ErrorType.InvalidValue );
                 HasClientData = true;
                 continue;
-              case StorageAttribute.Value1:
+              case XmlKind.b0:
                 if ( !node.AttribIteratorValue( out string values1 ) )
                 {
                   FileReportWriter.AddError( node.Name.LocalName, atribute, FileReport.ErrorType.InvalidValue );
@@ -512,9 +512,9 @@ namespace Phx.Components.Data.PatternData.Machine
           {
             switch ( atribute )
             {
-              case StorageAttribute.Version:
+              case XmlKind.v:
                 continue;
-              case StorageAttribute.Value0:
+              case XmlKind.a0:
                 // Unlike version 2, HasClientData stays unchanged when the value cannot be read or
                 // parsed.
                 if ( !node.AttribIteratorValue( out string values0 ) || !values0.TryParse( ',', out clientData.mountedTypesFront ) )
@@ -524,7 +524,7 @@ namespace Phx.Components.Data.PatternData.Machine
                 }
                 HasClientData = true;
                 continue;
-              case StorageAttribute.Value1:
+              case XmlKind.b0:
                 if ( !node.AttribIteratorValue( out string values1 ) || !values1.TryParse( ',', out clientData.mountedTypesRear ) )
                 {
                   FileReportWriter.AddError( node.Name.LocalName, atribute, FileReport.ErrorType.InvalidValue );

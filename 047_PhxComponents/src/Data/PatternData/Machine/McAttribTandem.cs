@@ -291,7 +291,7 @@ namespace Phx.Components.Data.PatternData.Machine
                             case Machine.dataset210.specialAttributesV1:
                                 break; //known
 
-                            case Machine.dataset210.isEnabled:
+                            case XmlKind.a0:
                                 if (!node.AttribIteratorValue(out bool x0))
                                     FileReportWriter.AddError(node.Name.LocalName, key, FileReport.ErrorType.InvalidValue);
                                 else
@@ -301,7 +301,7 @@ namespace Phx.Components.Data.PatternData.Machine
                                 }
                                 break;
 
-                            case Machine.dataset210.isAsychron:
+                            case XmlKind.a1:
                                 if (!node.AttribIteratorValue(out bool x1))
                                     FileReportWriter.AddError(node.Name.LocalName, key, FileReport.ErrorType.InvalidValue);
                                 else
@@ -311,7 +311,7 @@ namespace Phx.Components.Data.PatternData.Machine
                                 }
                                 break;
 
-                            case Machine.dataset210.couplingWidth:
+                            case XmlKind.a2:
                                 if (!node.AttribIteratorValue(out int x2))
                                     FileReportWriter.AddError(node.Name.LocalName, key, FileReport.ErrorType.InvalidValue);
                                 else

@@ -232,7 +232,7 @@ namespace Phx.Components.Data.PatternData.Machine
                             case XmlKind.Version:
                                 break; //known
 
-                            case Machine.dataset200.usedConfigId:
+                            case XmlKind.a0:
                                 if (!node.AttribIteratorValue(out int x0))
                                     FileReportWriter.AddError(node.Name.LocalName, key, FileReport.ErrorType.InvalidValue);
                                 else
