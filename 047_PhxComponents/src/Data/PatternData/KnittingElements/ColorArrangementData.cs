@@ -1158,7 +1158,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
             ColorArrangementMetaBlock metaBlock = new ColorArrangementMetaBlock
             {
                 FileSchema = schema.SchemaVersion,
-                StreamLock = PatternProjectData.SchemaLock.StoryStreamLockName,
+                StreamLock = Phx.Components.Data.PatternData.PatternProject.SchemaLock.StoryStreamLockName,
                 Width = stateData.NrOfNeedles,
                 Height = stateData.NrOfRows
             };

@@ -14,7 +14,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
   /// the arrangement as modified where it affects the saved data, and raises Changed with the
   /// property that changed.
   /// </summary>
-  internal class ColorArrangementMetaData : CustomMeta.CustomMetaDataBase, IColorArrangementMetaData
+  internal class ColorArrangementMetaData : CustomMeta.CustomMetaDataBase, IColorArrangementMetaData, IDataContractRef
   {
     #region implementation of the interface IKnittingElementMetaData
     private readonly ColorArrangementData colorArrangement;

@@ -15,7 +15,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
     /// Metadata belonging to one ModuleData. Every undoable setter goes through AddTransactionTask,
     /// and Process replays those records.
     /// </summary>
-    internal class ModuleMetaData : CustomMetaDataBase, IModuleMetaData
+    internal class ModuleMetaData : CustomMetaDataBase, IModuleMetaData, IDataContractRef
     {
         #region Fields
 

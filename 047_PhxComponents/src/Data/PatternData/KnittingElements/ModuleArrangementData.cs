@@ -887,10 +887,10 @@ internal class ModuleArrangementData : IModuleArrangementData, ICleanup
                 {
                     switch (xmlKind)
                     {
-                        case sVersion: continue;
-                        case sSchema: continue;
-                        case sMssv: continue;
-                        case sId:
+                        case XmlKind.v: continue;
+                        case XmlKind.schema: continue;
+                        case XmlKind.mssv: continue;
+                        case XmlKind.t0:
                             if (node.AttribIteratorValue(out string guidData))
                             {
                                 if (Guid.TryParse(guidData, out this.id))
@@ -902,7 +902,7 @@ internal class ModuleArrangementData : IModuleArrangementData, ICleanup
                             return false;
                         // An unreadable key is reported as an error but loading continues, unlike
                         // an unreadable id, which aborts.
-                        case sKey:
+                        case XmlKind.t1:
                             if (!node.AttribIteratorValue(out this.key))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue, false);
@@ -918,13 +918,13 @@ internal class ModuleArrangementData : IModuleArrangementData, ICleanup
                 {
                     switch (node1)
                     {
-                        case sMetaData:
+                        case XmlKind.n0:
                             if (!this.metaData.Load(child))
                             {
                                 return false;
                             }
                             continue;
-                        case sStateData:
+                        case XmlKind.n1:
                             if (!this.stateData.Load(child))
                             {
                                 return false;
@@ -933,7 +933,7 @@ internal class ModuleArrangementData : IModuleArrangementData, ICleanup
                             // to this arrangement is set again.
                             this.stateData.Presenter = this;
                             continue;
-                        case sKnittingElementAssignment:
+                        case XmlKind.n2:
                             var keId = Guid.Empty;
                             var keKey = Key16.Empty;
 
@@ -941,7 +941,7 @@ internal class ModuleArrangementData : IModuleArrangementData, ICleanup
                             {
                                 switch (xmlKind)
                                 {
-                                    case sKeId:
+                                    case XmlKind.s1:
                                         if (child.AttribIteratorValue(out string guidData))
                                         {
                                             if (Guid.TryParse(guidData, out keId))
@@ -951,7 +951,7 @@ internal class ModuleArrangementData : IModuleArrangementData, ICleanup
                                         }
                                         FileReportWriter.AddWarning(node.Name.LocalName, node1, FileReport.WarningType.ValueIgnored);
                                         continue;
-                                    case sKeKey:
+                                    case XmlKind.s2:
                                         if (!child.AttribIteratorValue(out keKey))
                                         {
                                             FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue, false);
@@ -1009,7 +1009,7 @@ internal class ModuleArrangementData : IModuleArrangementData, ICleanup
         var block = new KnittingArrangementMetaBlock
         {
             FileSchema = schema.SchemaVersion,
-            StreamLock = PatternProject.SchemaLock.StoryStreamLockName,
+            StreamLock = Phx.Components.Data.PatternData.PatternProject.SchemaLock.StoryStreamLockName,
             Width = this.stateData.NrOfNeedles,
             Height = this.stateData.NrOfRows,
         };

@@ -12,7 +12,7 @@ using YLinq = System.Xml.Linq;
 namespace Phx.Components.Data.PatternData.KnittingElements
 {
     [System.Diagnostics.CodeAnalysis.SuppressMessage("ReSharper", "BuiltInTypeReferenceStyle")]
-    internal class ModuleArrangementMetaData : CustomMetaDataBase, IModuleArrangementMetaData
+    internal class ModuleArrangementMetaData : CustomMetaDataBase, IModuleArrangementMetaData, IDataContractRef
     {
         private readonly ModuleArrangementData moduleArrangement;
         private readonly Thumbnail thumbnail;

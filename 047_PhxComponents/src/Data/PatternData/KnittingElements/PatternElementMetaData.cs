@@ -17,7 +17,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 /// element as modified. Load writes the fields directly, so a load creates no undo steps and raises
 /// no events.
 /// </summary>
-internal class PatternElementMetaData : CustomMeta.CustomMetaDataBase, IPatternElementMetaData
+internal class PatternElementMetaData : CustomMeta.CustomMetaDataBase, IPatternElementMetaData, IDataContractRef
 {
 #region Private Fields
 private readonly WeakEvent changedEvent = new();

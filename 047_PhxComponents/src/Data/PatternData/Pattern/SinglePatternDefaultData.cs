@@ -14,7 +14,7 @@ namespace Phx.Components.Data.PatternData.Pattern;
 /// Default settings of a single pattern, owned by one PatternCollection. Setters raise Changed only
 /// when the value really differs, and usage updates are passed up to the collection.
 /// </summary>
-internal class SinglePatternDefaultData : ISinglePatternDefaultData
+internal class SinglePatternDefaultData : ISinglePatternDefaultData, IModifyEnqueue
 {
     private readonly PatternCollection patternCollection;
     private readonly StartData startData;

@@ -14,7 +14,7 @@ namespace Phx.Components.Data.PatternData.Start
     /// <summary>
     /// Represents the data of a knit & wide start tube.
     /// </summary>
-    internal class KwStartTubeData : IKwStartTubeData
+    internal class KwStartTubeData : IKwStartTubeData, IModifyEnqueue
     {
         /// <summary>
         /// Subscribers go through a WeakEvent rather than a plain delegate field; the add and
