@@ -13,6 +13,7 @@ using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 using System.Windows.Input;
 using Phx.Components.UI.BasicControls.Enums;
+using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
 
 namespace Phx.Components.UI.VmControls.Common.Helpers;
 

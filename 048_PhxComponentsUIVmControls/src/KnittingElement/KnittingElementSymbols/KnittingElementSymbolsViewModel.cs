@@ -16,6 +16,7 @@ using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.StaticRepositories.Symbol;
 using static Phx.DependencyInjectionFactory;
 using Dalranix.Phx.HelpManagement.Model;
+using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
 
 namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementSymbols
 {

@@ -135,7 +135,7 @@ namespace Phx.Components.Infrastructure
         /// </summary>
         /// <param name="sender">The sender.</param>
         /// <param name="e">The event arguments.</param>
-        public void FireEvent(object sender, EventArgs e)
+        public void FireEvent(object sender, object e)
         {
             List<(Link link, object target)> alive = new List<(Link, object)>();
             lock (listeners)
@@ -194,7 +194,7 @@ namespace Phx.Components.Infrastructure
         /// </summary>
         protected virtual void Invoke(object state, Action call) => call();
 
-        private static void Call(Link link, object target, object sender, EventArgs e)
+        private static void Call(Link link, object target, object sender, object e)
         {
             try
             {

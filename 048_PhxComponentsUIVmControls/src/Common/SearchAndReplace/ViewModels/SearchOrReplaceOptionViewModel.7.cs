@@ -24,6 +24,7 @@ using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.VmControls.Common.SearchAndReplace.Common.Enums;
 using Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper;
 using Phx.Extensions;
+using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
 
 namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels;
 

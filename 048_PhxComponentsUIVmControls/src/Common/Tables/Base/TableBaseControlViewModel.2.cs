@@ -6,6 +6,7 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.ViewModelFactory.PatternProject;
+using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
 
 namespace Phx.Components.UI.VmControls.Common.Tables.Base
 {

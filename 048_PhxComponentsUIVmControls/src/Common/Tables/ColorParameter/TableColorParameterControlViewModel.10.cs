@@ -26,6 +26,7 @@ using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.ColorPara
 using Phx.Library.Foundation.Extensions;
 
 using Action = System.Action;
+using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
 
 namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
 {

@@ -58,6 +58,7 @@ using Phx.Controls.ScrollableGrid.Command;
 using Phx.Controls.ScrollableGrid.Widget;
 using Phx.Diagnostics;
 using GS = Phx.Components.UI.VmControls.Common.GlobalStatusTableControl.GlobalStatusTableControlViewModel;
+using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
 
 namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
 {

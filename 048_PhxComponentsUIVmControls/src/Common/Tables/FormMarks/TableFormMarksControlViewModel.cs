@@ -34,6 +34,7 @@ using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elemen
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormMarksRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchLengthRef;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeMarkAlignment;
+using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
 
 namespace Phx.Components.UI.VmControls.Common.Tables.FormMarks
 {
