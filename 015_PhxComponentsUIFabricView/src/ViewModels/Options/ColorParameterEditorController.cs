@@ -10,12 +10,10 @@ using Phx.Components.Native.Types;
 using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.ApplicationService.Interfaces;
 using Phx.Components.UI.FabricView.Common.Resources;
-using Phx.Components.UI.FabricView.Options.ViewModels;
 using Phx.Components.UI.RasterViews.Interactivity;
 using Phx.Components.UI.WindowSystem.Service;
 using Phx.Components.UI.WindowSystem.ValueTypes;
 using Phx.Components.ViewModelFactory.Base;
-using Phx.Components.ViewModelFactory.Pattern.Item;
 using Phx.Plugins.Common;
 
 namespace Phx.Components.UI.FabricView.ViewModels.Options;
