@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Threading;
 using Phx.Components.Data;
+using Phx.Extensions.UI;
 using Xunit;
 
 namespace Phx.Tests.Foundation
@@ -42,11 +43,10 @@ namespace Phx.Tests.Foundation
     }
 
     [Fact]
-    public void Position_Empty_IsNoRealPosition()
+    public void Position_Empty_IsTheZeroOffset()
     {
-      // "not placed" / "not found" must differ from a position at the origin.
-      Assert.NotEqual(new Position<int>(0, 0), Position<int>.Empty);
-      Assert.NotEqual(default(Position<uint>), Position<uint>.Empty);
+      // Offsets start from Empty and are added to positions (RepetitionUnit's target offset).
+      Assert.Equal(new Position<int>(2, 3), new Position<int>(2, 3).Addition(Position<int>.Empty));
       Assert.True(new Position<int>(2, 3) == new Position<int>(2, 3));
       Assert.True(new Position<int>(2, 3) != new Position<int>(3, 2));
       Assert.Equal(Dimension<int>.Empty, new Dimension<int>(0, 0));

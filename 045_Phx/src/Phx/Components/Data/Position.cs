@@ -15,11 +15,11 @@ namespace Phx.Components.Data
     public struct Position<T> : IEquatable<Position<T>> where T : struct
     {
         /// <summary>
-        /// The empty position: both coordinates hold the largest value of T, so it differs from the
-        /// struct default (0, 0), which is a real position. Callers use it for "not placed" and
-        /// "not found".
+        /// The empty position (0, 0), as Dimension&lt;T&gt;.Empty: callers start offsets and
+        /// accumulated deltas from it and add it to positions (RepetitionUnit, the scale tools'
+        /// default offset, hotspot offsets), besides marking "not found".
         /// </summary>
-        public static Position<T> Empty { get; } = new Position<T>(MaxValue(), MaxValue());
+        public static Position<T> Empty { get; } = default(Position<T>);
 
         /// <summary>
         /// The x-coordinate (column).
@@ -145,18 +145,5 @@ namespace Phx.Components.Data
         }
 
         private static double ToDouble(T value) => Convert.ToDouble(value, CultureInfo.InvariantCulture);
-
-        private static T MaxValue()
-        {
-            Type type = typeof(T);
-            if (type.IsEnum)
-            {
-                Type underlying = Enum.GetUnderlyingType(type);
-                return (T)Enum.ToObject(type, underlying.GetField(nameof(Int32.MaxValue)).GetValue(null));
-            }
-
-            FieldInfo field = type.GetField(nameof(Int32.MaxValue), BindingFlags.Public | BindingFlags.Static);
-            return field != null ? (T)field.GetValue(null) : default(T);
-        }
     }
 }
