@@ -53,7 +53,7 @@ namespace Phx
         {
             
             
-            ApplicationSettings.ApplicationKind = ApplicationKind.FullApplication;
+            ApplicationSettings.ApplicationKind = ApplicationKind.Cps;
             EventAggregator.Subscribe(this);
             
             // The profile root must be set before any StartProfile call below. Each start mode
@@ -330,7 +330,7 @@ namespace Phx
                 else if (StartupArguments.IsOption(StartOptions.NewKnittingelement))
                 {
                     ProfileOptimization.StartProfile("NewKnittingelement.Startup.Profile");
-                    mainService.NewKnittingElementOfType(Components.Data.PatternData.KnittingElements.ModuleTypes.Area);
+                    mainService.NewKnittingElementOfType(Components.Data.PatternData.KnittingElements.ModuleTypes.DrawingModule);
                 }
                 else if (StartupArguments.IsOption(StartOptions.NewPatternelement))
                 {
@@ -351,9 +351,9 @@ namespace Phx
                 }
                 else if (StartupArguments.IsOption(StartOptions.NewLacElement))
                 {
-                    // Creates the same Area element type as NewKnittingelement, but without
+                    // Creates the same element type as NewKnittingelement, but without
                     // starting a profile.
-                    mainService.NewKnittingElementOfType(Components.Data.PatternData.KnittingElements.ModuleTypes.Area);
+                    mainService.NewKnittingElementOfType(Components.Data.PatternData.KnittingElements.ModuleTypes.DrawingModule);
                 }
                 else if (StartupArguments.IsOption(StartOptions.ConvertSizesToPattern))
                 {
