@@ -114,7 +114,7 @@ namespace Phx.Components.UI.BasicControls.BaseClasses
 		/// <summary>
 		/// Shrinks the dialog to the screen when it is larger.
 		/// </summary>
-		protected void SizeToScreen()
+		public void SizeToScreen()
 		{
 			if (this.Height > SystemParameters.VirtualScreenHeight)
 			{

@@ -40,7 +40,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon
     /// <summary>
     /// Represents the base view-model for the ribbon view-models.
     /// </summary>
-    public abstract class RibbonViewModelBase : ViewModelBase
+    public abstract partial class RibbonViewModelBase : ViewModelBase
     {
         /// <summary>
         /// Holds the scripting host used by this ribbon view-model.

@@ -18,7 +18,7 @@ using Phx.Components.UI.VmControls.Common.Tables.Ycli;
 /// Tool window that opens the setup editor on a chosen tab and sub tab. The keyed overloads also
 /// scroll to the matching table rows and select them.
 /// </summary>
-public class ToolWindowSetupEditorViewModel : ToolWindowViewModelBase<SetupEditorViewModel>, IToolWindowSetupDataViewModel
+public partial class ToolWindowSetupEditorViewModel : ToolWindowViewModelBase<SetupEditorViewModel>, IToolWindowSetupDataViewModel
 {
 	public ToolWindowSetupEditorViewModel(
 		MainWindowViewModelBase mainWindowViewModel, Func<SetupEditorViewModel> viewModel)

@@ -18,7 +18,6 @@ using Phx.Components.UI.VmControls.Shape;
 using Phx.Components.ViewModelFactory;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeMark;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeMarkLinePos;
-using Factory = Phx.Components.ViewModelFactory.ViewModel.Factory;
 using PatternProject = Phx.Components.Data.PatternData.PatternProject;
 
 namespace Phx.Components.UI.UserControls.ShapeShared.PopupWindows.ShapeMarkOffsetEditor
@@ -116,7 +115,7 @@ namespace Phx.Components.UI.UserControls.ShapeShared.PopupWindows.ShapeMarkOffse
 
         public KnittingActionComboBoxViewModel KnittingActionComboBoxViewModel { get; }
 
-        public static IShapeMarkLinePosViewModel ShapeMarkLinePosViewModel => Factory.GetShapeMarkLinePosViewModel();
+        public static IShapeMarkLinePosViewModel ShapeMarkLinePosViewModel => ViewModel.Factory.GetShapeMarkLinePosViewModel();
 
         public IShapeMarkLinePosItemViewModel ShapeMarkStartPositionViewModel =>
             ShapeMarkLinePosViewModel.Items.FirstOrDefault(itm => itm.Value == ShapeMarkLinePos.Start);

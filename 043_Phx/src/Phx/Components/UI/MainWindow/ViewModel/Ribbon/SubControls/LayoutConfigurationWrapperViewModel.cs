@@ -3,7 +3,6 @@ using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.ViewModelFactory.Drawing;
 using Phx.Components.ViewModelFactory.Option.Layout;
 using Phx.Components.ViewModelFactory.Option.Layout.Enum;
-using Phx.Components.ViewModelFactory.ViewModel.Factory;
 
 namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
 {

@@ -5,7 +5,6 @@ using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.ViewModelFactory.Drawing;
-using Phx.Components.ViewModelFactory.ViewModel.Factory;
 using System.Linq;
 using Phx.Components.Infrastructure;
 
