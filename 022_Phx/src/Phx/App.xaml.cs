@@ -14,8 +14,10 @@ using Phx.Components.UI.Theme;
 using Phx.Components.UI.UserControls.Tree;
 using Phx.Components.UI.VmControls.Common.Credit;
 using Phx.Translation;
+using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime;
 using System.Runtime.CompilerServices;
@@ -81,7 +83,7 @@ namespace Phx
                                         message.Title ?? string.Empty,
                                         MessageBoxButton.OK,
                                         message.Image == MessageBoxMessageImage.Error ? MessageBoxImage.Stop :
-                                        message.Image == MessageBoxMessageImage.Info ? MessageBoxImage.Information : MessageBoxImage.Warning);
+                                        message.Image == MessageBoxMessageImage.Information ? MessageBoxImage.Information : MessageBoxImage.Warning);
         }
 
         #endregion
