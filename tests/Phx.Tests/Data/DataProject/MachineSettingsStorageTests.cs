@@ -12,7 +12,8 @@ namespace Phx.Tests.Data.DataProject
 {
   /// <summary>
   /// The machine settings a pattern file carries for the yarn carriers (their settings and their
-  /// stagger per track) are read back under the short names their Save writes.
+  /// stagger per track, the auxiliary take-down) are read back under the short names their Save
+  /// writes.
   /// </summary>
   public class MachineSettingsStorageTests
   {
@@ -58,6 +59,21 @@ namespace Phx.Tests.Data.DataProject
       Assert.Equal((3, 10, 11, 20, 21, 30, 31), (read.TrackNumber, read.NormalLeft, read.NormalRight, read.ClampLeft, read.ClampRight, read.KawLeft, read.KawRight));
 
       Assert.False(new McAttribYcStaggerItem().Load(YElement.Parse("<YcStagger a0=\"3\" />")));
+    }
+
+    [Fact]
+    public void AuxiliaryTakeDownChoice_IsSavedOnlyOnceMade_AndAMachineWithoutOneKeepsItOff()
+    {
+      var schema = new FirstVersionSchema();
+      var takeDown = new McAttribAuxTakeDown();
+      Assert.Null(takeDown.Save(schema, new YElement("AuxTakeDown")));
+
+      Assert.True(takeDown.Load(YElement.Parse("<AuxTakeDown v=\"1\" a0=\"true\" />")));
+      Assert.False(takeDown.IsEnabled);
+      YElement saved = takeDown.Save(schema, new YElement("AuxTakeDown"));
+      Assert.False(bool.Parse(saved.Attribute("a0").Value));
+
+      Assert.False(new McAttribAuxTakeDown().Load(YElement.Parse("<AuxTakeDown a0=\"true\" />")));
     }
 
     [Fact]
