@@ -88,7 +88,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                                         // lock, when it is one of the obsolete locks, or when the
                                         // program was started with ResetProperties. Any other lock
                                         // stops the load.
-                                        if (streamlockIdBufferString != SchemaLock.StoryStreamLockName && !IsObsoleteLock (streamlockIdBufferString) && !StartupArguments.IsOption (StartOptions.ResetProperties)) {
+                                        if (streamlockIdBufferString != SchemaLock.StoryStreamLockName && !IsObsoleteLock (streamlockIdBufferString) /* && !StartupArguments.IsOption (StartOptions.ResetProperties): other version, no such start option here */) {
                                             // The offending lock name is included in the report so
                                             // the user can see which lock blocked the file.
                                             FileReportWriter.AddError (node.Name.LocalName, "Stream Lock", FileReport.ErrorType.StreamLock, streamlockIdBufferString, true);
@@ -421,7 +421,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                                         // The same lock rule as in version 3 applies: the current
                                         // lock, an obsolete lock, or the ResetProperties start
                                         // option lets the file through.
-                                        if (streamlockIdBufferString != SchemaLock.StoryStreamLockName && !IsObsoleteLock (streamlockIdBufferString) && !StartupArguments.IsOption (StartOptions.ResetProperties)) {
+                                        if (streamlockIdBufferString != SchemaLock.StoryStreamLockName && !IsObsoleteLock (streamlockIdBufferString) /* && !StartupArguments.IsOption (StartOptions.ResetProperties): other version, no such start option here */) {
                                             FileReportWriter.AddError (node.Name.LocalName, "Stream Lock", FileReport.ErrorType.StreamLock, streamlockIdBufferString, true);
                                             return false;
                                         }
@@ -718,7 +718,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                             case XmlKind.projectKind: {
                                     if (node.AttribIteratorValue ( out string streamlockIdBufferString)) {
                                         // The stream lock rule is unchanged from version 3.
-                                        if (streamlockIdBufferString != SchemaLock.StoryStreamLockName && !IsObsoleteLock (streamlockIdBufferString) && !StartupArguments.IsOption (StartOptions.ResetProperties)) {
+                                        if (streamlockIdBufferString != SchemaLock.StoryStreamLockName && !IsObsoleteLock (streamlockIdBufferString) /* && !StartupArguments.IsOption (StartOptions.ResetProperties): other version, no such start option here */) {
                                             FileReportWriter.AddError (node.Name.LocalName, "Stream Lock", FileReport.ErrorType.StreamLock, streamlockIdBufferString, true);
                                             return false;
                                         }
@@ -1036,7 +1036,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                             case XmlKind.projectKind: {
                                     if (node.AttribIteratorValue ( out string streamlockIdBufferString)) {
                                         // The stream lock rule is unchanged.
-                                        if (streamlockIdBufferString != SchemaLock.StoryStreamLockName && !IsObsoleteLock (streamlockIdBufferString) && !StartupArguments.IsOption (StartOptions.ResetProperties)) {
+                                        if (streamlockIdBufferString != SchemaLock.StoryStreamLockName && !IsObsoleteLock (streamlockIdBufferString) /* && !StartupArguments.IsOption (StartOptions.ResetProperties): other version, no such start option here */) {
                                             FileReportWriter.AddError (node.Name.LocalName, "Stream Lock", FileReport.ErrorType.StreamLock, streamlockIdBufferString, true);
                                             return false;
                                         }
@@ -1354,7 +1354,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                             case XmlKind.projectKind: {
                                     if (node.AttribIteratorValue ( out string streamlockIdBufferString)) {
                                         // The stream lock rule is unchanged.
-                                        if (streamlockIdBufferString != SchemaLock.StoryStreamLockName && !IsObsoleteLock (streamlockIdBufferString) && !StartupArguments.IsOption (StartOptions.ResetProperties)) {
+                                        if (streamlockIdBufferString != SchemaLock.StoryStreamLockName && !IsObsoleteLock (streamlockIdBufferString) /* && !StartupArguments.IsOption (StartOptions.ResetProperties): other version, no such start option here */) {
                                             FileReportWriter.AddError (node.Name.LocalName, "Stream Lock", FileReport.ErrorType.StreamLock, streamlockIdBufferString, true);
                                             return false;
                                         }
@@ -1711,7 +1711,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                             case XmlKind.projectKind: {
                                     if (node.AttribIteratorValue ( out string streamlockIdBufferString)) {
                                         // The stream lock rule is unchanged.
-                                        if (streamlockIdBufferString != SchemaLock.StoryStreamLockName && !IsObsoleteLock (streamlockIdBufferString) && !StartupArguments.IsOption (StartOptions.ResetProperties)) {
+                                        if (streamlockIdBufferString != SchemaLock.StoryStreamLockName && !IsObsoleteLock (streamlockIdBufferString) /* && !StartupArguments.IsOption (StartOptions.ResetProperties): other version, no such start option here */) {
                                             FileReportWriter.AddError (node.Name.LocalName, "Stream Lock", FileReport.ErrorType.StreamLock, streamlockIdBufferString, true);
                                             return false;
                                         }
@@ -2077,7 +2077,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                             case XmlKind.projectKind: {
                                     if (node.AttribIteratorValue ( out string streamlockIdBufferString)) {
                                         // The stream lock rule is unchanged.
-                                        if (streamlockIdBufferString != SchemaLock.StoryStreamLockName && !IsObsoleteLock (streamlockIdBufferString) && !StartupArguments.IsOption (StartOptions.ResetProperties)) {
+                                        if (streamlockIdBufferString != SchemaLock.StoryStreamLockName && !IsObsoleteLock (streamlockIdBufferString) /* && !StartupArguments.IsOption (StartOptions.ResetProperties): other version, no such start option here */) {
                                             FileReportWriter.AddError (node.Name.LocalName, "Stream Lock", FileReport.ErrorType.StreamLock, streamlockIdBufferString, true);
                                             return false;
                                         }
@@ -2457,7 +2457,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                             case XmlKind.projectKind: {
                                     if (node.AttribIteratorValue ( out string streamlockIdBufferString)) {
                                         // The stream lock rule is unchanged.
-                                        if (streamlockIdBufferString != SchemaLock.StoryStreamLockName && !IsObsoleteLock (streamlockIdBufferString) && !StartupArguments.IsOption (StartOptions.ResetProperties)) {
+                                        if (streamlockIdBufferString != SchemaLock.StoryStreamLockName && !IsObsoleteLock (streamlockIdBufferString) /* && !StartupArguments.IsOption (StartOptions.ResetProperties): other version, no such start option here */) {
                                             FileReportWriter.AddError (node.Name.LocalName, "Stream Lock", FileReport.ErrorType.StreamLock, streamlockIdBufferString, true);
                                             return false;
                                         }
@@ -2843,7 +2843,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                             case XmlKind.projectKind: {
                                     if (node.AttribIteratorValue ( out string streamlockIdBufferString)) {
                                         // The stream lock rule is unchanged.
-                                        if (streamlockIdBufferString != SchemaLock.StoryStreamLockName && !IsObsoleteLock (streamlockIdBufferString) && !StartupArguments.IsOption (StartOptions.ResetProperties)) {
+                                        if (streamlockIdBufferString != SchemaLock.StoryStreamLockName && !IsObsoleteLock (streamlockIdBufferString) /* && !StartupArguments.IsOption (StartOptions.ResetProperties): other version, no such start option here */) {
                                             FileReportWriter.AddError (node.Name.LocalName, "Stream Lock", FileReport.ErrorType.StreamLock, streamlockIdBufferString, true);
                                             return false;
                                         }
@@ -3229,7 +3229,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                             case XmlKind.projectKind: {
                                     if (node.AttribIteratorValue ( out string streamlockIdBufferString)) {
                                         // The stream lock rule is unchanged.
-                                        if (streamlockIdBufferString != SchemaLock.StoryStreamLockName && !IsObsoleteLock (streamlockIdBufferString) && !StartupArguments.IsOption (StartOptions.ResetProperties)) {
+                                        if (streamlockIdBufferString != SchemaLock.StoryStreamLockName && !IsObsoleteLock (streamlockIdBufferString) /* && !StartupArguments.IsOption (StartOptions.ResetProperties): other version, no such start option here */) {
                                             FileReportWriter.AddError (node.Name.LocalName, "Stream Lock", FileReport.ErrorType.StreamLock, streamlockIdBufferString, true);
                                             return false;
                                         }
@@ -3613,7 +3613,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                             case XmlKind.projectKind: {
                                     if (node.AttribIteratorValue ( out string streamlockIdBufferString)) {
                                         // The stream lock rule is unchanged.
-                                        if (streamlockIdBufferString != SchemaLock.StoryStreamLockName && !IsObsoleteLock (streamlockIdBufferString) && !StartupArguments.IsOption (StartOptions.ResetProperties)) {
+                                        if (streamlockIdBufferString != SchemaLock.StoryStreamLockName && !IsObsoleteLock (streamlockIdBufferString) /* && !StartupArguments.IsOption (StartOptions.ResetProperties): other version, no such start option here */) {
                                             FileReportWriter.AddError (node.Name.LocalName, "Stream Lock", FileReport.ErrorType.StreamLock, streamlockIdBufferString, true);
                                             return false;
                                         }
@@ -4022,7 +4022,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                             case XmlKind.projectKind: {
                                     if (node.AttribIteratorValue ( out string streamlockIdBufferString)) {
                                         // The stream lock rule is unchanged.
-                                        if (streamlockIdBufferString != SchemaLock.StoryStreamLockName && !IsObsoleteLock (streamlockIdBufferString) && !StartupArguments.IsOption (StartOptions.ResetProperties)) {
+                                        if (streamlockIdBufferString != SchemaLock.StoryStreamLockName && !IsObsoleteLock (streamlockIdBufferString) /* && !StartupArguments.IsOption (StartOptions.ResetProperties): other version, no such start option here */) {
                                             FileReportWriter.AddError (node.Name.LocalName, "Stream Lock", FileReport.ErrorType.StreamLock, streamlockIdBufferString, true);
                                             return false;
                                         }

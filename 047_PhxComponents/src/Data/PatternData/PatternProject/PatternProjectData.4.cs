@@ -154,13 +154,13 @@ internal partial class PatternProjectData : IPatternProjectData
                 // Adapter or Static project whose shape uses fabric type Kw.
                 case "12.0":
                     // Save as 12.0 only, when there is no ColorArrangement and it is no Manu
-                    if (this.colorArrangementCollection.ColorArrangementKeys.Length != 0 || this.projectKind == PatternProjectKind.Manu)
+                    if (this.colorArrangementCollection.ColorArrangementKeys.Length != 0 /* || this.projectKind == PatternProjectKind.Manu: other version, no such kind here */)
                     {
                         continue;
                     }
             
                     // Ribbon-12.0 can not be saved, when a module has FabricType Kw
-                    if (this.projectKind == PatternProjectKind.Ribbon)
+                    if (false /* this.projectKind == PatternProjectKind.Ribbon: other version, no such kind here */)
                     {
                         if (this.moduleCollection.ModuleRegionHosts.Any(
                             host => host.Module.MetaData.FabricType is FabricType.Kw))
@@ -173,8 +173,8 @@ internal partial class PatternProjectData : IPatternProjectData
                     // collection; a null shape collection does not block the save.
                     var projectFabricType = this.projectKind switch
                     {
-                        PatternProjectKind.Adapter => true,
-                        PatternProjectKind.Static => true,
+                        // other version: PatternProjectKind.Adapter => true, (no such kind here)
+                        // other version: PatternProjectKind.Static => true, (no such kind here)
                         _ => false
                     };
                     if (projectFabricType)
