@@ -115,7 +115,7 @@ internal class ColorArrangementCollection : IColorArrangementCollection, IDataCo
       return false;
     }
 
-    if (patternProject.ProjectKind == PatternProjectKind.Library)
+    if (false /* patternProject.ProjectKind == PatternProjectKind.Library: other version, no such kind here */)
     {
       return false;
     }
@@ -123,7 +123,7 @@ internal class ColorArrangementCollection : IColorArrangementCollection, IDataCo
     // A zero key means no key yet; it is replaced by the lowest key that no module, module
     // arrangement or colour arrangement uses. Machine training projects keep key 0, their single
     // arrangement is stored under the empty key.
-    if ((ca.Key.Key == 0) && (patternProject.ProjectKind != PatternProjectKind.MachineTraining))
+    if ((ca.Key.Key == 0) && (true /* patternProject.ProjectKind != PatternProjectKind.MachineTraining: other version, no such kind here */))
     {
       ca.Key = GetNextFreeKey();
     }
@@ -145,7 +145,7 @@ internal class ColorArrangementCollection : IColorArrangementCollection, IDataCo
       }
     }
 
-    if (patternProject.ProjectKind != PatternProjectKind.MachineTraining)
+    if (true /* patternProject.ProjectKind != PatternProjectKind.MachineTraining: other version, no such kind here */)
     {
       // The transaction stores a clone, so later edits to ca do not alter what redo adds back.
       AddTransactionTask((ColorArrangementData)null, (ColorArrangementData)ca.PhxClone(), ColorArrangementsCollectionChangeType.Added);
@@ -166,7 +166,7 @@ internal class ColorArrangementCollection : IColorArrangementCollection, IDataCo
 
   public void AttachColorArrangement(IColorArrangementData ca)
   {
-    if ((ca.Key.Key == 0) && (((IKnittingElementBaseData)ca).PatternProject.ProjectKind == PatternProjectKind.MachineTraining))
+    if ((ca.Key.Key == 0) && (false /* ((IKnittingElementBaseData)ca).PatternProject.ProjectKind == PatternProjectKind.MachineTraining: other version, no such kind here */))
     {
       ((ColorArrangementData)ca).PatternProject = this.patternProject;
     }
@@ -191,7 +191,7 @@ internal class ColorArrangementCollection : IColorArrangementCollection, IDataCo
       return false;
     }
 
-    if (patternProject.ProjectKind == PatternProjectKind.Library)
+    if (false /* patternProject.ProjectKind == PatternProjectKind.Library: other version, no such kind here */)
     {
       return false;
     }
@@ -240,8 +240,8 @@ internal class ColorArrangementCollection : IColorArrangementCollection, IDataCo
     // arrangement and set them modified
     if (!IoStatus.IsLoadingOrCloningActive)
     {
-      if ((patternProject.ProjectKind == PatternProjectKind.Single) ||
-          (patternProject.ProjectKind == PatternProjectKind.Multi))
+      if ((false /* patternProject.ProjectKind == PatternProjectKind.Single: other version, no such kind here */) ||
+          (false /* patternProject.ProjectKind == PatternProjectKind.Multi: other version, no such kind here */))
       {
         if (patternProject.PatternCollection != null)
         {
@@ -307,7 +307,7 @@ internal class ColorArrangementCollection : IColorArrangementCollection, IDataCo
 
   public void RemoveColorArrangement(Key16 key)
   {
-    if (patternProject.ProjectKind == PatternProjectKind.MachineTraining)
+    if (false /* patternProject.ProjectKind == PatternProjectKind.MachineTraining: other version, no such kind here */)
     {
       return;
     }
@@ -519,7 +519,7 @@ internal class ColorArrangementCollection : IColorArrangementCollection, IDataCo
       {
         // ca (colourArrangement)
         case XmlKind.kFinestCA:
-          if (this.patternProject.ProjectKind != PatternProjectKind.MachineTraining)
+          if (true /* this.patternProject.ProjectKind != PatternProjectKind.MachineTraining: other version, no such kind here */)
           {
             ColorArrangementData ca = CreateColorArrangement();
             if (ca.Load(child) == false)

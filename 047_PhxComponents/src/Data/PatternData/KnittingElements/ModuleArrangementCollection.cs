@@ -96,7 +96,7 @@ internal class ModuleArrangementCollection : IModuleArrangementCollection
       return false;
     }
 
-    if(this.patternProject.ProjectKind == PatternProjectKind.NewGdmExclusiveDataBackup)
+    if(false /* this.patternProject.ProjectKind == PatternProjectKind.NewGdmExclusiveDataBackup: other version, no such kind here */)
     {
       return false;
     }
@@ -104,7 +104,7 @@ internal class ModuleArrangementCollection : IModuleArrangementCollection
     // A zero key means "not yet assigned", so a free key is taken here. Large backup projects keep
     // key 0 as it is, because their single arrangement is stored under the empty key.
     if(ma.Key.Key == 0 &&
-       this.patternProject.ProjectKind != PatternProjectKind.LargePatternProjectData)
+       true /* this.patternProject.ProjectKind != PatternProjectKind.LargePatternProjectData: other version, no such kind here */)
     {
       ma.Key = this.GetNextFreeKey();
     }
@@ -124,7 +124,7 @@ internal class ModuleArrangementCollection : IModuleArrangementCollection
     }
 
     // Large backup projects are never recorded for undo, and their Process throws for undo anyway.
-    if(this.patternProject.ProjectKind != PatternProjectKind.LargePatternProjectData)
+    if(true /* this.patternProject.ProjectKind != PatternProjectKind.LargePatternProjectData: other version, no such kind here */)
     {
       // A clone is recorded so that later edits to the live object cannot change the undo
       // snapshot.
@@ -165,7 +165,7 @@ internal class ModuleArrangementCollection : IModuleArrangementCollection
       return false;
     }
 
-    if(this.patternProject.ProjectKind == PatternProjectKind.LargePatternProjectData)
+    if(false /* this.patternProject.ProjectKind == PatternProjectKind.LargePatternProjectData: other version, no such kind here */)
     {
       return false;
     }
@@ -226,7 +226,7 @@ internal class ModuleArrangementCollection : IModuleArrangementCollection
         }
       }
 
-      if(this.patternProject.ProjectKind == PatternProjectKind.EdesignPattern)
+      if(false /* this.patternProject.ProjectKind == PatternProjectKind.EdesignPattern: other version, no such kind here */)
       {
         foreach(PatternElementData patternElement in this.patternProject.PatternElementCollection.PatternElements)
         {
@@ -268,7 +268,7 @@ internal class ModuleArrangementCollection : IModuleArrangementCollection
 
   public void RemoveModuleArrangement(Key16 key)
   {
-    if(this.patternProject.ProjectKind == PatternProjectKind.LargePatternProjectData)
+    if(false /* this.patternProject.ProjectKind == PatternProjectKind.LargePatternProjectData: other version, no such kind here */)
     {
       return;
     }
@@ -500,7 +500,7 @@ internal class ModuleArrangementCollection : IModuleArrangementCollection
       {
         case XmlKind.KnitMa:
         {
-          if(this.patternProject.ProjectKind != PatternProjectKind.LargePatternProjectData)
+          if(true /* this.patternProject.ProjectKind != PatternProjectKind.LargePatternProjectData: other version, no such kind here */)
           {
             ModuleArrangementData ma = this.CreateModuleArrangement();
 

@@ -168,7 +168,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
         /// </summary>
         public void AttachModule(IModuleData module)
         {
-            if (module.Key.Key == 0 && module.PatternProject.ProjectKind == PatternProjectKind.Dalranix)
+            if (module.Key.Key == 0 && false /* module.PatternProject.ProjectKind == PatternProjectKind.Dalranix: other version, no such kind here */)
             {
                 ((ModuleData)module).PatternProject = this.patternProject;
             }
@@ -198,7 +198,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
             // Key 0 means "no key yet". Outside Dalranix projects a free key is taken here, before
             // the lock. Dalranix modules keep key 0.
-            if (module.Key.Key == 0 && this.patternProject.ProjectKind != PatternProjectKind.Dalranix)
+            if (module.Key.Key == 0 && true /* this.patternProject.ProjectKind != PatternProjectKind.Dalranix: other version, no such kind here */)
             {
                 module.Key = this.GetNextFreeKey();
             }
@@ -225,13 +225,13 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
             // No undo record is made while loading or cloning, or for Dalranix projects. The
             // record holds a PhxClone of the module rather than the stored instance.
-            if (!IoStatus.IsLoadingOrCloningActive && this.patternProject.ProjectKind != PatternProjectKind.Dalranix)
+            if (!IoStatus.IsLoadingOrCloningActive && true /* this.patternProject.ProjectKind != PatternProjectKind.Dalranix: other version, no such kind here */)
             {
                 this.AddTransactionTask<ModuleData>(null, (ModuleData)module.PhxClone(), ModuleCollectionChangeType.Added);
             }
 
             // Only a thumbnail that the user did not define is marked for regeneration.
-            if (!host.Module.MetaData.Thumbnail.IsUserDefined && this.patternProject.ProjectKind != PatternProjectKind.Dalranix)
+            if (!host.Module.MetaData.Thumbnail.IsUserDefined && true /* this.patternProject.ProjectKind != PatternProjectKind.Dalranix: other version, no such kind here */)
             {
                 host.Module.MetaData.Thumbnail.SetDirty();
             }
@@ -803,7 +803,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
                                     // A Dalranix project becomes a colour-arrangement project as
                                     // soon as one colour arrangement is found in the file.
-                                    if (this.patternProject.ProjectKind == PatternProjectKind.Dalranix)
+                                    if (false /* this.patternProject.ProjectKind == PatternProjectKind.Dalranix: other version, no such kind here */)
                                     {
                                         this.patternProject.ChangeProjectKind(PatternProjectKind.ColorArrangement);
                                     }
@@ -821,7 +821,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
                                     // Likewise, a module arrangement switches a Dalranix project
                                     // to the module-arrangement kind.
-                                    if (this.patternProject.ProjectKind == PatternProjectKind.Dalranix)
+                                    if (false /* this.patternProject.ProjectKind == PatternProjectKind.Dalranix: other version, no such kind here */)
                                     {
                                         this.patternProject.ChangeProjectKind(PatternProjectKind.ModuleArrangement);
                                     }
@@ -830,7 +830,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                 }
                                 else
                                 {
-                                    if (this.patternProject.ProjectKind != PatternProjectKind.Dalranix)
+                                    if (true /* this.patternProject.ProjectKind != PatternProjectKind.Dalranix: other version, no such kind here */)
                                     {
                                         // The type name MarkingFormModule is read as
                                         // TechnicFormModule. Any other type must parse as a
@@ -872,7 +872,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                     // The check runs only outside Dalranix projects and outside
                                     // the server application, and only when the module was
                                     // validated against a different check version.
-                                    if (this.patternProject.ProjectKind != PatternProjectKind.Dalranix && ApplicationSettings.ApplicationKind != ApplicationKind.DalranixServer)
+                                    if (true /* this.patternProject.ProjectKind != PatternProjectKind.Dalranix: other version, no such kind here */ && ApplicationSettings.ApplicationKind != ApplicationKind.DalranixServer)
                                     {
                                         if (knittingElement.MetaData.ValidOfVersion != keCheck.KECheckVersion)
                                         {
@@ -951,7 +951,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             case XmlKind.Element:
                                 string type = subNode2.Attribute("k2")?.Value;
                                 ModuleData knittingElement;
-                                if (this.patternProject.ProjectKind != PatternProjectKind.Dalranix)
+                                if (true /* this.patternProject.ProjectKind != PatternProjectKind.Dalranix: other version, no such kind here */)
                                 {
                                     if (type == "MarkingFormModule")
                                     {
@@ -987,7 +987,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                     return false;
                                 }
 
-                                if (this.patternProject.ProjectKind != PatternProjectKind.Dalranix && ApplicationSettings.ApplicationKind != ApplicationKind.DalranixServer)
+                                if (true /* this.patternProject.ProjectKind != PatternProjectKind.Dalranix: other version, no such kind here */ && ApplicationSettings.ApplicationKind != ApplicationKind.DalranixServer)
                                 {
                                     if (knittingElement.MetaData.ValidOfVersion != keCheck.KECheckVersion)
                                     {
@@ -1078,7 +1078,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             {
                                 // In a Dalranix project the stored key is skipped, so the
                                 // arrangement keeps the key it was created with.
-                                if (this.patternProject.ProjectKind == PatternProjectKind.Dalranix)
+                                if (false /* this.patternProject.ProjectKind == PatternProjectKind.Dalranix: other version, no such kind here */)
                                 {
                                     break; // old& wrong ca's building Keys are not loaded
                                 }
@@ -1181,7 +1181,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
                             case (XmlKind)StorageDataIdentifier.dataset2091:
                             {
-                                if (this.patternProject.ProjectKind == PatternProjectKind.Dalranix)
+                                if (false /* this.patternProject.ProjectKind == PatternProjectKind.Dalranix: other version, no such kind here */)
                                 {
                                     break; // old& wrong ca's building Keys are not loaded
                                 }
@@ -1775,7 +1775,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             {
                                 // As with colour arrangements, a Dalranix project keeps the key
                                 // from creation.
-                                if (this.patternProject.ProjectKind != PatternProjectKind.Dalranix)
+                                if (true /* this.patternProject.ProjectKind != PatternProjectKind.Dalranix: other version, no such kind here */)
                                 {
                                     if (!node.AttribIteratorValue(out Key16 entryValue))
                                     {
@@ -1893,7 +1893,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
                             case (XmlKind)StorageDataIdentifier.dataset2091:
                             {
-                                if (this.patternProject.ProjectKind != PatternProjectKind.Dalranix)
+                                if (true /* this.patternProject.ProjectKind != PatternProjectKind.Dalranix: other version, no such kind here */)
                                 {
                                     if (!node.AttribIteratorValue(out Key16 entryValue))
                                     {

@@ -151,7 +151,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
     {
       metaData.Thumbnail.UpdateThumbnailRequest -= OnUpdateThumbnailRequest;
 
-      if (PatternProject.ProjectKind == PatternProjectKind.StandAloneModuleData)
+      if (false /* PatternProject.ProjectKind == PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
       {
         if (Directory.Exists(WorkingDirectory))
         {
@@ -197,7 +197,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
     public bool IsStandAlone
     {
-      get { return PatternProject.ProjectKind == PatternProjectKind.StandAloneModuleData; }
+      get { return false /* PatternProject.ProjectKind == PatternProjectKind.StandAloneModuleData: other version, no such kind here */; }
     }
 
     public bool IsLocalAndAttached
@@ -970,7 +970,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
     /// </summary>
     public bool SaveFile(string fileName, IStorageSchema schema, bool isModifyHistory)
     {
-      if(PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData)
+      if(true /* PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
         return false;
 
       if (!Directory.Exists(WorkingDirectory))
@@ -1041,7 +1041,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
     public bool SaveAsFileStream(IStorageSchema schema, System.IO.Stream stream, bool createMetaBlock= true, bool isModifyHistory = true)
     {
-      if (PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData)
+      if (true /* PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
           return false;
 
       if (!Directory.Exists(WorkingDirectory))
@@ -1097,7 +1097,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
     public byte[] SaveAsFileStream(IStorageSchema schema, bool createMetaBlock = true, bool addHistory = true)
     {
-      if (PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData)
+      if (true /* PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
           return null;
 
       if (!Directory.Exists(WorkingDirectory))
@@ -1293,7 +1293,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
             // The key is written only for modules inside a project. Loaders likewise ignore KeId
             // for stand-alone projects, so a stand-alone module keeps the key it already has.
-            if (this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData)
+            if (true /* this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
             {
                 targetNode.SetAttributeValue("t1", (int)key.Key);
             }
@@ -1348,7 +1348,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
           {
             targetNode.SetAttributeValue("t0", id);
 
-            if (this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData)
+            if (true /* this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
             {
               targetNode.SetAttributeValue("t1", (int)key.Key);
             }
@@ -1390,7 +1390,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
           {
             targetNode.SetAttributeValue("t0", id);
 
-            if (this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData)
+            if (true /* this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
             {
               targetNode.SetAttributeValue("t1", (int)key.Key);
             }
@@ -1499,7 +1499,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
               }
               case XmlKind.KeId:
               {
-                if (this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData)
+                if (true /* this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
                 {
                   if (node.AttribIteratorValue(out key))
                   {
@@ -1697,7 +1697,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
               }
               case XmlKind.KeId:
               {
-                if (this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData)
+                if (true /* this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
                 {
                   if (node.AttribIteratorValue(out key))
                   {
@@ -1858,7 +1858,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
               }
               case XmlKind.KeId:
               {
-                if (this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData)
+                if (true /* this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
                 {
                   if (node.AttribIteratorValue(out key))
                   {
@@ -2019,7 +2019,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
               }
               case XmlKind.KeId:
               {
-                if (this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData)
+                if (true /* this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
                 {
                   if (node.AttribIteratorValue(out key))
                   {
@@ -2166,7 +2166,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                         }
                     case XmlKind.KeId:
                         {
-                            if (this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData)
+                            if (true /* this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
                             {
                                 if (node.AttribIteratorValue(out key))
                                 {
@@ -2312,7 +2312,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
               }
               case XmlKind.KeId:
               {
-                if (this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData)
+                if (true /* this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
                 {
                   if (node.AttribIteratorValue(out key))
                   {
@@ -2447,7 +2447,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
               }
               case XmlKind.KeId:
               {
-                if (this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData)
+                if (true /* this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
                 {
                   if (node.AttribIteratorValue(out key))
                   {
@@ -2594,7 +2594,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
               }
               case XmlKind.KeId:
               {
-                if (this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData)
+                if (true /* this.PatternProject.ProjectKind != PatternProjectKind.StandAloneModuleData: other version, no such kind here */)
                 {
                   if (node.AttribIteratorValue(out key))
                   {

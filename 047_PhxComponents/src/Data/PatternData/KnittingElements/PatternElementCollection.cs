@@ -136,13 +136,13 @@ namespace Phx.Components.Data.PatternData.KnittingElements
             // Only parts created for this collection are accepted.
             if (!ReferenceEquals(patternElement.Collection, this)) return false;
             // Library projects never accept added parts.
-            if (patternProject.ProjectKind == PatternProjectKind.WesH1Library ||
-                patternProject.ProjectKind == PatternProjectKind.WesH1LibrarySilent ||
-                patternProject.ProjectKind == PatternProjectKind.WesH1LibraryShifted) return false;
+            if (false /* patternProject.ProjectKind == PatternProjectKind.WesH1Library: other version, no such kind here */ ||
+                false /* patternProject.ProjectKind == PatternProjectKind.WesH1LibrarySilent: other version, no such kind here */ ||
+                false /* patternProject.ProjectKind == PatternProjectKind.WesH1LibraryShifted: other version, no such kind here */) return false;
 
             // Key 0 means unassigned and gets the lowest free key, except in an empty new H1
             // project, where the single part keeps key 0.
-            if(patternElement.Key.Key == 0 && patternProject.ProjectKind != PatternProjectKind.WesH1NewEmpty)
+            if(patternElement.Key.Key == 0 && true /* patternProject.ProjectKind != PatternProjectKind.WesH1NewEmpty: other version, no such kind here */)
                 patternElement.Key = GetNextFreeKey();
             
             lock (patternElements)
@@ -154,8 +154,8 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                 if (!patternElements.TryAdd(patternElement.Key, patternElement)) return false;
             }
 
-            if (patternProject.ProjectKind != PatternProjectKind.WesH1NewEmpty && 
-                patternProject.ProjectKind != PatternProjectKind.WesH6NewEmpty)
+            if (true /* patternProject.ProjectKind != PatternProjectKind.WesH1NewEmpty: other version, no such kind here */ && 
+                true /* patternProject.ProjectKind != PatternProjectKind.WesH6NewEmpty: other version, no such kind here */)
             {
                 // A clone is stored for undo so later edits to the live part don't change what
                 // redo restores.
@@ -206,7 +206,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
             // Only an unkeyed part from an empty new H1 project is moved over to this project; any
             // other part is left as it is.
             if (patternElement.Key.Key == 0 && 
-                patternElement.PatternProject.ProjectKind == PatternProjectKind.WesH1NewEmpty)
+                false /* patternElement.PatternProject.ProjectKind == PatternProjectKind.WesH1NewEmpty: other version, no such kind here */)
             {
                 ((PatternElementData)patternElement).PatternProject = this.patternProject;
             }
@@ -224,7 +224,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
             // Key 0 is never stored under a real key, so such a part cannot replace anything.
             if (patternElement.Key.Key == 0) return false;
             if (!ReferenceEquals(patternElement.Collection, this)) return false;
-            if (patternProject.ProjectKind == PatternProjectKind.WesH1LibrarySilent) return false;
+            if (false /* patternProject.ProjectKind == PatternProjectKind.WesH1LibrarySilent: other version, no such kind here */) return false;
 
             PatternElementData oldPatternElement;
             lock (patternElements)
@@ -301,7 +301,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
         public void RemovePatternElement(Key16 key)
         {
             // Silent library projects never lose parts.
-            if (patternProject.ProjectKind == PatternProjectKind.WesH1LibrarySilent) return;
+            if (false /* patternProject.ProjectKind == PatternProjectKind.WesH1LibrarySilent: other version, no such kind here */) return;
 
             PatternElementData element;
             lock (patternElements)
@@ -489,8 +489,8 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             switch (item.XmlKind)
                             {
                                 case XmlKindDescriptionFileTranslationItem.P0:
-                                    if (this.PatternProject.ProjectKind == PatternProjectKind.WesH1NewEmpty ||
-                                        this.PatternProject.ProjectKind == PatternProjectKind.WesH6NewEmpty)
+                                    if (false /* this.PatternProject.ProjectKind == PatternProjectKind.WesH1NewEmpty: other version, no such kind here */ ||
+                                        false /* this.PatternProject.ProjectKind == PatternProjectKind.WesH6NewEmpty: other version, no such kind here */)
                                     {
                                         if (isFirst)
                                         {
@@ -512,7 +512,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                     // Projects of kind None keep only named parts; parts whose Id
                                     // is already present are skipped so duplicates are not loaded
                                     // twice.
-                                    if (this.PatternProject.ProjectKind != PatternProjectKind.None
+                                    if (true /* this.PatternProject.ProjectKind != PatternProjectKind.None: other version, no such kind here */
                                         || !string.IsNullOrEmpty(element.MetaData.Name))
                                     {
                                         // Version 1 does not attach the parts' used information to
@@ -549,8 +549,8 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             switch (item.XmlKind)
                             {
                                 case XmlKindDescriptionFileTranslationItem.P0:
-                                    if (this.PatternProject.ProjectKind == PatternProjectKind.WesH1NewEmpty ||
-                                        this.PatternProject.ProjectKind == PatternProjectKind.WesH6NewEmpty)
+                                    if (false /* this.PatternProject.ProjectKind == PatternProjectKind.WesH1NewEmpty: other version, no such kind here */ ||
+                                        false /* this.PatternProject.ProjectKind == PatternProjectKind.WesH6NewEmpty: other version, no such kind here */)
                                     {
                                         if (isFirst)
                                         {

@@ -145,7 +145,7 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
     // Ribbing technique projects preset the matching fabric type; every other project kind leaves
     // it unknown.
     metaData.FabricType =
-      this.patternProject.ProjectKind == PatternProjectKind.RibbingTechnique
+      false /* this.patternProject.ProjectKind == PatternProjectKind.RibbingTechnique: other version, no such kind here */
       ? FabricType.RibbingTechnique
       : FabricType.Unknown;
     tableRowRangeMark = new(this);
@@ -663,7 +663,7 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
   /// </summary>
   public bool SaveFile(string fileName, IStorageSchema schema, bool isModifyHistory)
   {
-    if (patternProject.ProjectKind != PatternProjectKind.PatternElement && patternProject.ProjectKind != PatternProjectKind.ChangeNorm)
+    if (patternProject.ProjectKind != PatternProjectKind.PatternElement && true /* patternProject.ProjectKind != PatternProjectKind.ChangeNorm: other version, no such kind here */)
       return false;
 
     if (!Directory.Exists(WorkingDirectory))
@@ -746,7 +746,7 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
   /// </summary>
   public bool SaveAsFileStream(IStorageSchema schema, Stream stream, bool createMetaBlock = true, bool addHistory = true)
   {
-    if (patternProject.ProjectKind != PatternProjectKind.PatternElement && patternProject.ProjectKind != PatternProjectKind.ChangeNorm)
+    if (patternProject.ProjectKind != PatternProjectKind.PatternElement && true /* patternProject.ProjectKind != PatternProjectKind.ChangeNorm: other version, no such kind here */)
       return false;
 
     if (!Directory.Exists(WorkingDirectory))

@@ -841,7 +841,7 @@ internal class MachineData : IMachineData
                         {
                             // Only version 2 passes the template flag. Later versions always pass
                             // false.
-                            var isTemplate = this.patternCollection != null && this.patternCollection.PatternProject.ProjectKind == PatternProjectKind.TemplateProject;
+                            var isTemplate = this.patternCollection != null && false /* this.patternCollection.PatternProject.ProjectKind == PatternProjectKind.TemplateProject: other version, no such kind here */;
                             // Templates based on PB2.xx uses device settings for these new OQ features
                             YarnCarrierDescription.SetTechnicYarnPresets(YarnCarrierDescription.GetMachineDefinedYarnCarrierDescriptions(this, isTemplate), this.Attrib.BaseData.TableYc);
                             dependencyManager.UpdateYcTableMachineDependentDataForOwnMachine(this);

@@ -442,8 +442,8 @@ namespace Phx.Components.Data.PatternData.Pattern
         {
             // If the PatternProjectType is not supported for saving it's an empty PatternCollection
             if (this.PatternProject.ProjectKind != PatternProjectKind.Pattern &&
-                this.PatternProject.ProjectKind != PatternProjectKind.WorkPattern &&
-                this.PatternProject.ProjectKind != PatternProjectKind.DesignPattern)
+                true /* this.PatternProject.ProjectKind != PatternProjectKind.WorkPattern: other version, no such kind here */ &&
+                true /* this.PatternProject.ProjectKind != PatternProjectKind.DesignPattern: other version, no such kind here */)
             {
                 return false;
             }
@@ -728,7 +728,7 @@ namespace Phx.Components.Data.PatternData.Pattern
                 File.WriteAllText(ApplicationSettings.Directories.TempDirectory + "pattern" + ".rec", metaData.FilePath);
                 return tempFileName;
             }
-            if (patternProject.ProjectKind == PatternProjectKind.WorkPattern)
+            if (false /* patternProject.ProjectKind == PatternProjectKind.WorkPattern: other version, no such kind here */)
             {
                 tempFileName = ApplicationSettings.Directories.TempDirectory + "pattern" + ".spfkw";
                 this.SaveFile(tempFileName, schema);

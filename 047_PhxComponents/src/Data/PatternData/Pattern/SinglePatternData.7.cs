@@ -235,7 +235,7 @@ internal partial class SinglePatternData : ISinglePatternData, IDataContractRef,
             rs.GetFirstAndLastRowOfInsertedStart(startData.StartElementKeyOrId, DesignState, out IRowData firstRow, out IRowData lastRow);
             // Needle projects always use the else branch, even when the start in the design state
             // has been changed.
-            if (PatternProject.ProjectKind != PatternProjectKind.Needle && HasModifiedStartInDesignState())
+            if (true /* PatternProject.ProjectKind != PatternProjectKind.Needle: other version, no such kind here */ && HasModifiedStartInDesignState())
             {
                 // Rows below the first pending form's bottom edge are saved before rasterizing, so
                 // they can be put back after the start is removed; if the form sits at row 0 the

@@ -76,7 +76,7 @@ namespace Phx.Components.Data.PatternData.Shape
         {
             // Only these two project kinds own a working directory to delete here. For other kinds
             // the directory is left in place.
-            if (patternProject.ProjectKind == PatternProjectKind.ShapeFromKnittingWear || patternProject.ProjectKind == PatternProjectKind.MatrixShape)
+            if (false /* patternProject.ProjectKind == PatternProjectKind.ShapeFromKnittingWear: other version, no such kind here */ || false /* patternProject.ProjectKind == PatternProjectKind.MatrixShape: other version, no such kind here */)
             {
                 if (Directory.Exists(WorkingDirectory))
                 {
@@ -275,8 +275,8 @@ namespace Phx.Components.Data.PatternData.Shape
         /// Matrix shapes and knitting-wear shapes are excluded from localization. Every other
         /// project kind counts as localized.
         /// </summary>
-        public bool IsLocalized => patternProject.ProjectKind != PatternProjectKind.MatrixShape &&
-                                   patternProject.ProjectKind != PatternProjectKind.ShapeFromKnittingWear;
+        public bool IsLocalized => true /* patternProject.ProjectKind != PatternProjectKind.MatrixShape: other version, no such kind here */ &&
+                                   true /* patternProject.ProjectKind != PatternProjectKind.ShapeFromKnittingWear: other version, no such kind here */;
 
         #endregion
 
@@ -465,9 +465,9 @@ namespace Phx.Components.Data.PatternData.Shape
         /// </summary>
         public bool SaveFile(string fileName, IStorageSchema schema)
         {
-            if (patternProject.ProjectKind != PatternProjectKind.MatrixShape &&
-                patternProject.ProjectKind != PatternProjectKind.PhxStandardShape &&
-                patternProject.ProjectKind != PatternProjectKind.ShapeFromKnittingWear)
+            if (true /* patternProject.ProjectKind != PatternProjectKind.MatrixShape: other version, no such kind here */ &&
+                true /* patternProject.ProjectKind != PatternProjectKind.PhxStandardShape: other version, no such kind here */ &&
+                true /* patternProject.ProjectKind != PatternProjectKind.ShapeFromKnittingWear: other version, no such kind here */)
             {
                 return false;
             }
@@ -614,7 +614,7 @@ namespace Phx.Components.Data.PatternData.Shape
         /// </returns>
         public bool SaveAsFileStream(IStorageSchema schema, Stream stream, bool createMetaBlock = true, bool addHistory = true)
         {
-            if (patternProject.ProjectKind != PatternProjectKind.MatrixShape && patternProject.ProjectKind != PatternProjectKind.ShapeFromKnittingWear && patternProject.ProjectKind != PatternProjectKind.PhxStandardShape)
+            if (true /* patternProject.ProjectKind != PatternProjectKind.MatrixShape: other version, no such kind here */ && true /* patternProject.ProjectKind != PatternProjectKind.ShapeFromKnittingWear: other version, no such kind here */ && true /* patternProject.ProjectKind != PatternProjectKind.PhxStandardShape: other version, no such kind here */)
             {
                 return false;
             }
@@ -1522,7 +1522,7 @@ namespace Phx.Components.Data.PatternData.Shape
                 StreamLock = SchemaLock.StoryStreamLockName,
                 Description = this.metaData.Description,
                 FabricType = this.metaData.FabricType,
-                IsGradingShape = patternProject.ProjectKind == PatternProjectKind.ShapeFromKnittingWear
+                IsGradingShape = false /* patternProject.ProjectKind == PatternProjectKind.ShapeFromKnittingWear: other version, no such kind here */
             };
 
             // Last-entry data goes into FirstModification, overwriting the first entry's value.
@@ -1557,7 +1557,7 @@ namespace Phx.Components.Data.PatternData.Shape
 
             // Grading shapes use the first available grading image as the thumbnail and skip the
             // user and matrix thumbnails.
-            if (patternProject.ProjectKind == PatternProjectKind.ShapeFromKnittingWear)
+            if (false /* patternProject.ProjectKind == PatternProjectKind.ShapeFromKnittingWear: other version, no such kind here */)
             {
                 if (this.grading.GradingDefinition.ImageSource1 != null)
                 {

@@ -3154,7 +3154,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
             // Technical drawing projects use the line's absolute position and steppings in cm; all
             // other projects use end position and steppings in stitches. The two units are never
             // mixed within one thumbnail.
-            if (PatternProject.ProjectKind == PatternProjectKind.TechnicalDrawingAccurateShapeobject)
+            if (false /* PatternProject.ProjectKind == PatternProjectKind.TechnicalDrawingAccurateShapeobject: other version, no such kind here */)
             {
                 currentGridPoint = lineRef.AbsolutePositionInCm.ToPoint();
 
@@ -3230,7 +3230,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
         // When no line is marked as start geometry, a stitch-based project with start data and a
         // positive Rs1 falls back to a drawn start area below the base element.
-        if (!startGeomtryPointsSorted.Any() && PatternProject.ProjectKind != PatternProjectKind.TechnicalDrawingAccurateShapeobject)
+        if (!startGeomtryPointsSorted.Any() && true /* PatternProject.ProjectKind != PatternProjectKind.TechnicalDrawingAccurateShapeobject: other version, no such kind here */)
         {
             var start = Start;
             if (!TableItemFabricPiece.StartData.StartElementKeyOrId.IsEmpty && start.Rs1 is not null)

@@ -231,7 +231,7 @@ internal class ProjectUsedInformation : UsedInformation
     /// </summary>
     public override void CreateHtmlReportOfUsedItemsPerNode ()
     {
-        if ( patternProject.ProjectKind != PatternProjectKind.Pattern && patternProject.ProjectKind != PatternProjectKind.Shape )
+        if ( patternProject.ProjectKind != PatternProjectKind.Pattern && true /* patternProject.ProjectKind != PatternProjectKind.Shape: other version, no such kind here */ )
         {
             return;
         }

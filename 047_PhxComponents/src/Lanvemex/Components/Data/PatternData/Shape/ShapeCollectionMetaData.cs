@@ -368,8 +368,8 @@ namespace Phx.Components.Data.PatternData.Shape
 
                 // The edit history is saved only for Logical and Template projects. For other
                 // kinds it is dropped when saved and lost on reload.
-                if (this.shapeCollection.PatternProject.ProjectKind == PatternProjectKind.Logical
-                    || this.shapeCollection.PatternProject.ProjectKind == PatternProjectKind.Template)
+                if (false /* this.shapeCollection.PatternProject.ProjectKind == PatternProjectKind.Logical: other version, no such kind here */
+                    || false /* this.shapeCollection.PatternProject.ProjectKind == PatternProjectKind.Template: other version, no such kind here */)
                 {
                     foreach (var item in this.modificationHistory)
                     {
