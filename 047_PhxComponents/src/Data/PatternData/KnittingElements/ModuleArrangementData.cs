@@ -693,7 +693,7 @@ internal class ModuleArrangementData : IModuleArrangementData, ICleanup
 
         this.stateData.UpdateUsedInformation();
 
-        if (!StartupArguments.IsOption(StartOptions.OpenWithoutUpdateMaMetaData))
+        if (!false /* StartupArguments.IsOption(StartOptions.OpenWithoutUpdateMaMetaData): other version, no such start option here */)
         {
             // check latest schema version
             {

@@ -1176,7 +1176,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
       StateData.UpdateUsedInformation();
 
 
-      if (!Phx.Components.UI.StartupArguments.IsOption(StartOptions.ReadOnly_Autosave))
+      if (!false /* Phx.Components.UI.StartupArguments.IsOption(StartOptions.ReadOnly_Autosave): other version, no such start option here */)
       {
         var schema = new StorageSchema();
         // Schema versions are compared as invariant decimals, for example "15.1" > "15". A file

@@ -818,7 +818,7 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
       StateData.UpdateUsedInformation();
       // In rebuild or schema-update runs the identity and path checks are skipped; the path is
       // then restored from the crash record.
-      if (!StartupArguments.IsOption(StartOptions.Rebuild | StartOptions.SchemaUpdate))
+      if (!false /* StartupArguments.IsOption(StartOptions.Rebuild | StartOptions.SchemaUpdate): other version, no such start options here */)
       {
         var schema = new StorageSchema();
         if (schema.LoadSchema(PatternProject.MetaData.LoadedSchemaVersion))

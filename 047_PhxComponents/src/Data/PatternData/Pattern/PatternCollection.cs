@@ -652,7 +652,7 @@ namespace Phx.Components.Data.PatternData.Pattern
             }
 
             // für Rekonstruktion wird die Datei ohne Reset der Modify-Flags geladen
-            if (!StartupArguments.IsOption(StartOptions.ReconstructDataProject))
+            if (!false /* StartupArguments.IsOption(StartOptions.ReconstructDataProject): other version, no such start option here */)
             {
                 if (schema.LoadSchema(PatternProject.MetaData.LoadedSchemaVersion))
                 {
