@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using Phx.Components.Business;
 using Phx.Components.Data.PatternData.Tables;
 using System.Windows.Input;
+using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
 
 namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
 {

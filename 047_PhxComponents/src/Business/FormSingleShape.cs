@@ -1,5 +1,6 @@
 using JetBrains.Annotations;
 using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Pattern;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Start;

@@ -158,9 +158,9 @@ internal class RepetitionUnit
         SourceRepeat2Rectangle = repeat2;
         SourceEndRectangle = end;
 
-        targetStartPosition = SourceStartRectangle.Location;
-        targetRepeat1Position = SourceRepeat1Rectangle.Location;
-        targetEndPosition = SourceEndRectangle.Location;
+        targetStartPosition = new Position<int>(SourceStartRectangle.X, SourceStartRectangle.Y);
+        targetRepeat1Position = new Position<int>(SourceRepeat1Rectangle.X, SourceRepeat1Rectangle.Y);
+        targetEndPosition = new Position<int>(SourceEndRectangle.X, SourceEndRectangle.Y);
 
         // The step between repeats is repeat2's location minus repeat1's. Example: repeat1 at (4,
         // 0) and repeat2 at (10, 0) give (6, 0), a horizontal repeat.
@@ -198,9 +198,9 @@ internal class RepetitionUnit
     public void ResetTargets()
     {
         targetOffset = Position<int>.Empty;
-        targetStartPosition = SourceStartRectangle.Location;
-        targetRepeat1Position = SourceRepeat1Rectangle.Location;
-        targetEndPosition = SourceEndRectangle.Location;
+        targetStartPosition = new Position<int>(SourceStartRectangle.X, SourceStartRectangle.Y);
+        targetRepeat1Position = new Position<int>(SourceRepeat1Rectangle.X, SourceRepeat1Rectangle.Y);
+        targetEndPosition = new Position<int>(SourceEndRectangle.X, SourceEndRectangle.Y);
 
         targetRepeat2Positions.Clear();
     }

@@ -16,6 +16,7 @@ using Phx.Components.UI.RasterViews.Common.Resources;
 using Phx.Components.UI.RasterViews.DrawingTools;
 using Phx.Components.UI.RasterViews.ViewModels.DrawingElementItem;
 using Phx.Components.UI.RasterViews.ViewModels.KwProperties;
+using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
 
 namespace Phx.Components.UI.RasterViews.ViewModels.CursorEcho;
 

@@ -8,6 +8,7 @@ using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.ViewModelFactory.StaticRepositories;
 using System;
 using System.Linq;
+using RasterImageForegroundMode = Phx.Components.ViewModelFactory.StaticRepositories.RasterImageForegroundMode;
 
 namespace Phx.Components.Business.DrawingAttribute;
 
