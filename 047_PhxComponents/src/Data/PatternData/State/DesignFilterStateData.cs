@@ -355,7 +355,7 @@ namespace Phx.Components.Data.PatternData.State
                                     break;
 
                                 case NeedleDataKind.FormFlags:
-                                case NeedleDataKind.FormFlagsPhysical:
+                                // other version: case NeedleDataKind.FormFlagsPhysical: (no such kind here)
                                     var formFlagTmp = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<FormFlags>);
                                     var formFlagValues = CopySelectionAreaHelper_DesignFilterState(newSelection, formFlagTmp, xMin, xMax, rowDesignFilterState);
                                     newRow.Set(needleDataKind, (INeedleDataBaseRw)NeedleDataBase<FormFlags>.Create(needleDataKind, formFlagValues, (FormFlags)defaultNeedleData.GetDefaultValue(needleDataKind)));
@@ -480,18 +480,18 @@ namespace Phx.Components.Data.PatternData.State
                                     newRow.Set(needleDataKind, (NeedleDataBase)NeedleDataBase<Key16>.Create(needleDataKind, values9, (Key16)defaultNeedleData.GetDefaultValue(needleDataKind)));
                                     break;
                                     
-                                case NeedleDataKind.NeedleColorFront:
-                                case NeedleDataKind.NeedleColorRear:
-                                case NeedleDataKind.SourceNeedlePhysical:
+                                // other version: case NeedleDataKind.NeedleColorFront: (no such kind here)
+                                // other version: case NeedleDataKind.NeedleColorRear: (no such kind here)
+                                // other version: case NeedleDataKind.SourceNeedlePhysical: (no such kind here)
                                 case NeedleDataKind.SourceNeedle:
-                                case NeedleDataKind.YarnColor:
+                                // other version: case NeedleDataKind.YarnColor: (no such kind here)
                                     var tmp10 = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<ushort>);
                                     var values10 = CopySelectionAreaHelper_DesignFilterState(newSelection, tmp10, xMin, xMax, rowDesignFilterState);
                                     newRow.Set(needleDataKind, (NeedleDataBase)NeedleDataBase<ushort>.Create(needleDataKind, values10, (ushort)defaultNeedleData.GetDefaultValue(needleDataKind)));
                                     break;
 
-                                case NeedleDataKind.NeedleUid:
-                                case NeedleDataKind.SourceRowPhysical:
+                                // other version: case NeedleDataKind.NeedleUid: (no such kind here)
+                                // other version: case NeedleDataKind.SourceRowPhysical: (no such kind here)
                                 case NeedleDataKind.SourceRow:
                                     var tmp17 = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<uint>);
                                     var values17 = CopySelectionAreaHelper_DesignFilterState(newSelection, tmp17, xMin, xMax, rowDesignFilterState);

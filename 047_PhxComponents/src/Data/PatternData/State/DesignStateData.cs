@@ -91,7 +91,7 @@ namespace Phx.Components.Data.PatternData.State
                         case NeedleDataKind.NeedleActionRear:
                         case NeedleDataKind.ColorIndexFront:
                         case NeedleDataKind.ColorIndexRear:
-                        case NeedleDataKind.PlatingInfo:
+                        // other version: case NeedleDataKind.PlatingInfo: (no such kind here)
                             visibleDataChanged = true;
                             break;
                     }

@@ -175,11 +175,11 @@ namespace Phx.Components.Data.PatternData.State
                                         case NeedleDataKind.StitchLengthSecond:
                                             CopyNeedleData<StitchLengthSecondKind>();
                                             break;
-                                        case NeedleDataKind.StitchLength:
+                                        // other version: case NeedleDataKind.StitchLength: (no such kind here)
                                         case NeedleDataKind.StitchLengthIndexRear:
-                                        case NeedleDataKind.StitchLengthExtra1:
-                                        case NeedleDataKind.StitchLengthExtra2:
-                                        case NeedleDataKind.StitchLengthExtra3:
+                                        // other version: case NeedleDataKind.StitchLengthExtra1: (no such kind here)
+                                        // other version: case NeedleDataKind.StitchLengthExtra2: (no such kind here)
+                                        // other version: case NeedleDataKind.StitchLengthExtra3: (no such kind here)
                                             CopyNeedleData<ushort>();
                                             break;
                                         case NeedleDataKind.MarkerSeries:

@@ -183,12 +183,12 @@ namespace Phx.Components.Data.PatternData.State
                 {
                     switch (needleData)
                     {
-                        case NeedleDataKind.ColorIndexRaw:
-                        case NeedleDataKind.ColorIndex:
-                        case NeedleDataKind.NeedleDx:
-                        case NeedleDataKind.NeedleSi:
+                        // other version: case NeedleDataKind.ColorIndexRaw: (no such kind here)
+                        // other version: case NeedleDataKind.ColorIndex: (no such kind here)
+                        // other version: case NeedleDataKind.NeedleDx: (no such kind here)
+                        // other version: case NeedleDataKind.NeedleSi: (no such kind here)
                         case NeedleDataKind.SymbolId:
-                        case NeedleDataKind.FootKey16:
+                        // other version: case NeedleDataKind.FootKey16: (no such kind here)
                             reachability = true;
                             break;
                     }

@@ -64,17 +64,17 @@ namespace Phx.Components.Data.PatternData.State
             }
 
             break;
-          case NeedleDataKind.NeedleAllocationAssignmentFront:
+          // other version: case NeedleDataKind.NeedleAllocationAssignmentFront: (no such kind here)
           case NeedleDataKind.NeedleAllocationFront:
-          case NeedleDataKind.VerticalPositionFront:
-          case NeedleDataKind.VerticalPositionRear:
-          case NeedleDataKind.YarnCarrierKey:
-          case NeedleDataKind.StitchLengthKeyFront:
-          case NeedleDataKind.StitchLengthKeyRear:
-          case NeedleDataKind.TakeDownKey:
-          case NeedleDataKind.SpeedKey:
-          case NeedleDataKind.FabricPressKey:
-          case NeedleDataKind.ModuleKey:
+          // other version: case NeedleDataKind.VerticalPositionFront: (no such kind here)
+          // other version: case NeedleDataKind.VerticalPositionRear: (no such kind here)
+          // other version: case NeedleDataKind.YarnCarrierKey: (no such kind here)
+          // other version: case NeedleDataKind.StitchLengthKeyFront: (no such kind here)
+          // other version: case NeedleDataKind.StitchLengthKeyRear: (no such kind here)
+          // other version: case NeedleDataKind.TakeDownKey: (no such kind here)
+          // other version: case NeedleDataKind.SpeedKey: (no such kind here)
+          // other version: case NeedleDataKind.FabricPressKey: (no such kind here)
+          // other version: case NeedleDataKind.ModuleKey: (no such kind here)
             {
               // The cast must match the element type stored for this kind. A mismatch throws
               // InvalidCastException at run time.
@@ -84,9 +84,9 @@ namespace Phx.Components.Data.PatternData.State
             }
 
             break;
-          case NeedleDataKind.NeedleAllocationAssignmentRear:
+          // other version: case NeedleDataKind.NeedleAllocationAssignmentRear: (no such kind here)
           case NeedleDataKind.NeedleAllocationRear:
-          case NeedleDataKind.NeedleAllocationRmf:
+          // other version: case NeedleDataKind.NeedleAllocationRmf: (no such kind here)
             {
               NeedleDataBase<Key16> item = (NeedleDataBase<Key16>)GetOrDefault(key).GetWriteable();
               // Rear allocation data follows the rear racking, so it is cleared over the shifted
@@ -178,7 +178,7 @@ namespace Phx.Components.Data.PatternData.State
 
             break;
           case NeedleDataKind.FormFlags:
-          case NeedleDataKind.FormFlagsBackup:
+          // other version: case NeedleDataKind.FormFlagsBackup: (no such kind here)
             {
               NeedleDataBase<FormFlags> item = (NeedleDataBase<FormFlags>)GetOrDefault(key).GetWriteable();
               item.Fill(fromPosition, count, (FormFlags)defaultNeedleData.GetDefaultValue(key));
@@ -420,7 +420,7 @@ namespace Phx.Components.Data.PatternData.State
           switch (na)
           {
             case NeedleActionId.SplitStitch:
-            case NeedleActionId.SplitLow:
+            // other version: case NeedleActionId.SplitLow: (no such kind here)
               return true;
           }
         }
@@ -441,8 +441,8 @@ namespace Phx.Components.Data.PatternData.State
         {
           switch (na)
           {
-            case NeedleActionId.DeliveredHigh:
-            case NeedleActionId.DeliveredLow:
+            // other version: case NeedleActionId.DeliveredHigh: (no such kind here)
+            // other version: case NeedleActionId.DeliveredLow: (no such kind here)
             case NeedleActionId.CastOffFloat:
               return true;
           }
@@ -517,28 +517,28 @@ namespace Phx.Components.Data.PatternData.State
         {
           switch (na)
           {
-            case NeedleActionId.LoopSink:
-            case NeedleActionId.CastOffLow:
-            case NeedleActionId.CastOffHigh:
-            case NeedleActionId.TransferFrontToRear:
-            case NeedleActionId.TransferRearToFront:
-            case NeedleActionId.TransferRearToAux:
-            case NeedleActionId.TransferFrontToAux:
-            case NeedleActionId.TransferAuxToRear:
-            case NeedleActionId.TransferAuxToFront:
-            case NeedleActionId.TransferAuxRearToAuxFront:
-            case NeedleActionId.TransferAuxFrontToAuxRear:
+            // other version: case NeedleActionId.LoopSink: (no such kind here)
+            // other version: case NeedleActionId.CastOffLow: (no such kind here)
+            // other version: case NeedleActionId.CastOffHigh: (no such kind here)
+            // other version: case NeedleActionId.TransferFrontToRear: (no such kind here)
+            // other version: case NeedleActionId.TransferRearToFront: (no such kind here)
+            // other version: case NeedleActionId.TransferRearToAux: (no such kind here)
+            // other version: case NeedleActionId.TransferFrontToAux: (no such kind here)
+            // other version: case NeedleActionId.TransferAuxToRear: (no such kind here)
+            // other version: case NeedleActionId.TransferAuxToFront: (no such kind here)
+            // other version: case NeedleActionId.TransferAuxRearToAuxFront: (no such kind here)
+            // other version: case NeedleActionId.TransferAuxFrontToAuxRear: (no such kind here)
             case NeedleActionId.Stitch:
-            case NeedleActionId.KnitLow:
-            case NeedleActionId.Hold:
-            case NeedleActionId.HoldLow:
+            // other version: case NeedleActionId.KnitLow: (no such kind here)
+            // other version: case NeedleActionId.Hold: (no such kind here)
+            // other version: case NeedleActionId.HoldLow: (no such kind here)
             case NeedleActionId.CastOffFloat:
             case NeedleActionId.Float:
             case NeedleActionId.SplitStitch:
-            case NeedleActionId.SplitLow:
-            case NeedleActionId.DeliveredHigh:
-            case NeedleActionId.DeliveredLow:
-            case NeedleActionId.SplitCounterRow:
+            // other version: case NeedleActionId.SplitLow: (no such kind here)
+            // other version: case NeedleActionId.DeliveredHigh: (no such kind here)
+            // other version: case NeedleActionId.DeliveredLow: (no such kind here)
+            // other version: case NeedleActionId.SplitCounterRow: (no such kind here)
               return true;
           }
         }

@@ -892,8 +892,8 @@ namespace Phx.Components.Data.PatternData.State
                         // reset leaves them alone.
                         case NeedleDataKind.VisualSymbol:
                         case NeedleDataKind.Selection:
-                        case NeedleDataKind.GaugeOffsetYarnRunIn:
-                        case NeedleDataKind.GaugeOffsetYarnRunOut:
+                        // other version: case NeedleDataKind.GaugeOffsetYarnRunIn: (no such kind here)
+                        // other version: case NeedleDataKind.GaugeOffsetYarnRunOut: (no such kind here)
                             //nop, otherwise there will be interferences  with next three cases,
                             continue;
                         case NeedleDataKind.RackingFront:
@@ -914,7 +914,7 @@ namespace Phx.Components.Data.PatternData.State
                         }
                         // Front symbol ids and any kind not named above are cleared at the
                         // unshifted index.
-                        case NeedleDataKind.VisualSymbolIdFront:
+                        // other version: case NeedleDataKind.VisualSymbolIdFront: (no such kind here)
                         default:
                         {
                             //even if we *know that* only NeedleAction,RackingRear,ColorIndexFront,ColorIndexRear are supported,
@@ -1074,14 +1074,14 @@ namespace Phx.Components.Data.PatternData.State
                         // reset.
                         case NeedleDataKind.VisualSymbol:                          //derived/computed needle data on the fly, only (and not deleted by meaningful needle datas)
                         case NeedleDataKind.Selection:                                  //selection is not part of the needle content
-                        case NeedleDataKind.GaugeOffsetYarnRunIn:                       //purely official side-effect indicator (output-accelerator for fast (=bypassing run-in/-out) rows, default is 0)
-                        case NeedleDataKind.GaugeOffsetYarnRunOut:                      //dito us G.O.YRI (Gauge offset, yarn run in/out)
+                        // other version: case NeedleDataKind.GaugeOffsetYarnRunIn: (no such kind here)
+                        // other version: case NeedleDataKind.GaugeOffsetYarnRunOut: (no such kind here)
                             //nop, otherwise there will be interferences with the following cases, which use/change */+data from the underlying unsigned value
                             continue;
                         // Here RackingFront and VisualSymbolIdRear are cleared over the unshifted
                         // range, unlike in ResetNeedleDataAt, which shifts them.
-                        case NeedleDataKind.RackingFront:
-                        case NeedleDataKind.VisualSymbolIdRear:
+                        // other version: case NeedleDataKind.RackingFront: (no such kind here)
+                        // other version: case NeedleDataKind.VisualSymbolIdRear: (no such kind here)
                         default:
                         {
                             //even if we *know that* only NeedleAction,RackingRear,ColorIndexFront,ColorIndexRear are supported,

@@ -295,8 +295,8 @@ internal partial class RowData : IRowData, IDataContractRef, IDataContract
 					// The selection layers ignore copyNeedleData and always take the value at
 					// start, so new needles inherit the selection state of their neighbour.
 					case NeedleDataKind.Selection:
-					case NeedleDataKind.SelectionFront:
-					case NeedleDataKind.SelectionRear:
+					// other version: case NeedleDataKind.SelectionFront: (no such kind here)
+					// other version: case NeedleDataKind.SelectionRear: (no such kind here)
 					{
 						SelectionKind emptyValue = ((NeedleDataBase<SelectionKind>)tensorWrapper).GetAt(start);
 						((NeedleDataBase<SelectionKind>)tensorWrapper).Insert(insertStart, count, emptyValue);

@@ -386,8 +386,8 @@ namespace Phx.Components.Data.PatternData.State
                                     // copyNeedleData says. There is no empty selection default to
                                     // fall back on.
                                     case NeedleDataKind.Selection:
-                                    case NeedleDataKind.SelectionFront:
-                                    case NeedleDataKind.SelectionRear:
+                                    // other version: case NeedleDataKind.SelectionFront: (no such kind here)
+                                    // other version: case NeedleDataKind.SelectionRear: (no such kind here)
                                     {
                                         var data = ((NeedleDataBase<SelectionKind>)w).GetAt(srcRealIndex);
                                         ((NeedleDataBase<SelectionKind>)w).Insert(tgtRealIndex, count, data);

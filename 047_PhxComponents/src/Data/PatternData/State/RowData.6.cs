@@ -108,12 +108,12 @@ namespace Phx.Components.Data.PatternData.State
                     case NeedleDataKind.StitchLengthSecondRear: ((NeedleDataBase<StitchLengthSecondKind>)needleData).Move(srcNeedle, destNeedle, count); break;
                     case NeedleDataKind.ExpandFlags: ((NeedleDataBase<ExpandFlags>)needleData).Move(srcNeedle, destNeedle, count); break;
                     case NeedleDataKind.FormPieceSeparation: ((NeedleDataBase<FormPieceSeparationFlags>)needleData).Move(srcNeedle, destNeedle, count); break;
-                    case NeedleDataKind.NeedleAllocation:
+                    // other version: case NeedleDataKind.NeedleAllocation: (no such kind here)
                     case NeedleDataKind.NeedleAllocationRear:
-                    case NeedleDataKind.NeedleAllocationSecond:
+                    // other version: case NeedleDataKind.NeedleAllocationSecond: (no such kind here)
                     case NeedleDataKind.NeedleAllocationThird: ((NeedleDataBase<NeedleAllocationId>)needleData).Move(srcNeedle, destNeedle, count); break;
                     case NeedleDataKind.Selection:
-                    case NeedleDataKind.SelectedSecond:
+                    // other version: case NeedleDataKind.SelectedSecond: (no such kind here)
                     case NeedleDataKind.SelectedThird: ((NeedleDataBase<SelectionKind>)needleData).Move(srcNeedle, destNeedle, count); break;
                     case NeedleDataKind.WarpRotation: ((NeedleDataBase<WarpRotationKind>)needleData).Move(srcNeedle, destNeedle, count); break;
                     case NeedleDataKind.JKnotAndOptions: ((NeedleDataBase<Phx.Components.Data.JKey16>)needleData).Move(srcNeedle, destNeedle, count); break;
@@ -214,9 +214,9 @@ namespace Phx.Components.Data.PatternData.State
                     case NeedleDataKind.AdditionalIndex3: ((NeedleDataBase<ushort>)needleData).Insert(x, count, (ushort)defaultData.GetDefaultValue(needleKind)); break;
                     case NeedleDataKind.StitchLengthSecond:
                     case NeedleDataKind.StitchLengthSecondRear: ((NeedleDataBase<StitchLengthSecondKind>)needleData).Insert(x, count, (StitchLengthSecondKind)defaultData.GetDefaultValue(needleKind)); break;
-                    case NeedleDataKind.NeedleAllocation:
+                    // other version: case NeedleDataKind.NeedleAllocation: (no such kind here)
                     case NeedleDataKind.NeedleAllocationRear:
-                    case NeedleDataKind.NeedleAllocationSecond:
+                    // other version: case NeedleDataKind.NeedleAllocationSecond: (no such kind here)
                     case NeedleDataKind.NeedleAllocationThird: ((NeedleDataBase<NeedleAllocationId>)needleData).Insert(x, count, (NeedleAllocationId)defaultData.GetDefaultValue(needleKind)); break;
                     case NeedleDataKind.SystemModification:
                     case NeedleDataKind.SystemModificationRear: ((NeedleDataBase<SystemModificationKind>)needleData).Insert(x, count, (SystemModificationKind)defaultData.GetDefaultValue(needleKind)); break;
@@ -232,7 +232,7 @@ namespace Phx.Components.Data.PatternData.State
                     case NeedleDataKind.ExpandFlags: ((NeedleDataBase<ExpandFlags>)needleData).Insert(x, count, (ExpandFlags)defaultData.GetDefaultValue(needleKind)); break;
                     case NeedleDataKind.FormPieceSeparation: ((NeedleDataBase<FormPieceSeparationFlags>)needleData).Insert(x, count, (FormPieceSeparationFlags)defaultData.GetDefaultValue(needleKind)); break;
                     case NeedleDataKind.Selection:
-                    case NeedleDataKind.SelectedSecond:
+                    // other version: case NeedleDataKind.SelectedSecond: (no such kind here)
                     // Restored needles take the default of SelectionKind itself, not the value
                     // from the defaults table.
                     case NeedleDataKind.SelectedThird: ((NeedleDataBase<SelectionKind>)needleData).Insert(x, count, default(SelectionKind)); break;
@@ -405,12 +405,12 @@ namespace Phx.Components.Data.PatternData.State
                 {
                     // Only the kinds listed here get the rear racking offset. All other kinds,
                     // including ones with a rear flag not listed, get 0.
-                    case NeedleDataKind.LD_P_P_MD_KR_XR_BitmaskRear:
-                    case NeedleDataKind.ActionIndexBitmaskRear:
-                    case NeedleDataKind.TransferBitmaskRear:
+                    // other version: case NeedleDataKind.LD_P_P_MD_KR_XR_BitmaskRear: (no such kind here)
+                    // other version: case NeedleDataKind.ActionIndexBitmaskRear: (no such kind here)
+                    // other version: case NeedleDataKind.TransferBitmaskRear: (no such kind here)
                     case NeedleDataKind.StitchLengthSecondRear:
                     case NeedleDataKind.NeedleAllocationRear:
-                    case NeedleDataKind.ProtectionBitmaskRear:
+                    // other version: case NeedleDataKind.ProtectionBitmaskRear: (no such kind here)
                     case NeedleDataKind.SystemModificationRear:
                         needleData.Remove(ranges, rearOffset);
                         break;

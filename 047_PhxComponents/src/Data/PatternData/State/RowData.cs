@@ -813,15 +813,15 @@ namespace Phx.Components.Data.PatternData.State
             break;
           case NeedleDataKind.ColorIndexFront:
           case NeedleDataKind.StitchLengthIndexFront:
-          case NeedleDataKind.PolygonId:
-          case NeedleDataKind.BackgroundColor:
-          case NeedleDataKind.BackgroundColorRear:
-          case NeedleDataKind.UpperYarnType:
-          case NeedleDataKind.LowerYarnType:
-          case NeedleDataKind.EdgeSymbol:
-          case NeedleDataKind.SecondaryColor:
+          // other version: case NeedleDataKind.PolygonId: (no such kind here)
+          // other version: case NeedleDataKind.BackgroundColor: (no such kind here)
+          // other version: case NeedleDataKind.BackgroundColorRear: (no such kind here)
+          // other version: case NeedleDataKind.UpperYarnType: (no such kind here)
+          // other version: case NeedleDataKind.LowerYarnType: (no such kind here)
+          // other version: case NeedleDataKind.EdgeSymbol: (no such kind here)
+          // other version: case NeedleDataKind.SecondaryColor: (no such kind here)
           case NeedleDataKind.YcDefinitionColorKeyFront:
-          case NeedleDataKind.DisplayColor:
+          // other version: case NeedleDataKind.DisplayColor: (no such kind here)
             CopyFrontNeedleData<Key16>();
             break;
           case NeedleDataKind.StitchLengthSecondFront:
@@ -831,8 +831,8 @@ namespace Phx.Components.Data.PatternData.State
             CopyFrontNeedleData<NeedleActionId>();
             break;
           case NeedleDataKind.KeKey:
-          case NeedleDataKind.ModuleKey:
-          case NeedleDataKind.ModuleKeyAux:
+          // other version: case NeedleDataKind.ModuleKey: (no such kind here)
+          // other version: case NeedleDataKind.ModuleKeyAux: (no such kind here)
             CopyFrontNeedleData<KeKey16>();
             break;
           case NeedleDataKind.JacquardKey:
@@ -846,12 +846,12 @@ namespace Phx.Components.Data.PatternData.State
             CopyFrontNeedleData<ushort>();
             break;
           case NeedleDataKind.FormFlags:
-          case NeedleDataKind.FormFlagsRear:
+          // other version: case NeedleDataKind.FormFlagsRear: (no such kind here)
             CopyFrontNeedleData<FormFlags>();
             break;
           case NeedleDataKind.Selection:
-          case NeedleDataKind.NeedleSelectionNavigator:
-          case NeedleDataKind.NeedleSelectionWorkflowDiagram:
+          // other version: case NeedleDataKind.NeedleSelectionNavigator: (no such kind here)
+          // other version: case NeedleDataKind.NeedleSelectionWorkflowDiagram: (no such kind here)
             CopyFrontNeedleData<SelectionKind>();
             break;
           case NeedleDataKind.CourseAssignment:

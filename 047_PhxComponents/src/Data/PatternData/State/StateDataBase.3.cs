@@ -271,10 +271,10 @@ namespace Phx.Components.Data.PatternData.State
                             {
                                 switch (kind)
                                 {
-                                    case NeedleDataKind.SelectionPreview:
+                                    // other version: case NeedleDataKind.SelectionPreview: (no such kind here)
                                     case NeedleDataKind.Selection:
-                                    case NeedleDataKind.HighlightFront:
-                                    case NeedleDataKind.HighlightRear:
+                                    // other version: case NeedleDataKind.HighlightFront: (no such kind here)
+                                    // other version: case NeedleDataKind.HighlightRear: (no such kind here)
                                         continue;
                                     default:
                                         {
@@ -351,10 +351,10 @@ namespace Phx.Components.Data.PatternData.State
                                             slicedRowData.Set(kind, NeedleDataBase<NeedleActionId>.Create(kind, CopyAreaHelperWithRacking(rowData.GetOrDefault(kind) as NeedleDataBase<NeedleActionId>, iColumnMin, iColumnMax, rackingValue), (NeedleActionId)defaultNeedleData.GetDefaultValue(kind)));
                                             break;
                                         }
-                                    case NeedleDataKind.SelectionPreview:
+                                    // other version: case NeedleDataKind.SelectionPreview: (no such kind here)
                                     case NeedleDataKind.Selection:
-                                    case NeedleDataKind.HighlightFront:
-                                    case NeedleDataKind.HighlightRear:
+                                    // other version: case NeedleDataKind.HighlightFront: (no such kind here)
+                                    // other version: case NeedleDataKind.HighlightRear: (no such kind here)
                                         continue;
                                     default:
                                         {

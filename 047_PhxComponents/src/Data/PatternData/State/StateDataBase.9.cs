@@ -156,26 +156,26 @@ namespace Phx.Components.Data.PatternData.State {
                         // These control kinds, and any kind not listed, never trigger a refresh,
                         // and unlike the needle data switch there is no debug assertion for
                         // unlisted values.
-                        case ControlDataKind.HeaderRow:
-                        case ControlDataKind.Position:
-                        case ControlDataKind.MachineSetting:
-                        case ControlDataKind.KfsPattern:
-                        case ControlDataKind.GaugeDensity:
-                        case ControlDataKind.StitchDensity:
-                        case ControlDataKind.RcsYarnBatchType:
-                        case ControlDataKind.UsedMachine:
-                        case ControlDataKind.CommentRepetitionStateAllYarnBatches:
-                        case ControlDataKind.CommentRepetitionMachineAllYarnBatches:
-                        case ControlDataKind.SymbolSequenceRowNumbers:
-                        case ControlDataKind.EditFlags:
-                        case ControlDataKind.Coordinates:
-                        case ControlDataKind.RollStep:
-                        case ControlDataKind.RollContinue:
-                        case ControlDataKind.RollPatternFlags:
-                        case ControlDataKind.FullscreenRollFlags:
-                        case ControlDataKind.StateData:
-                        case ControlDataKind.StateDataXml:
-                        case ControlDataKind.ReportRow:
+                        // other version: case ControlDataKind.HeaderRow: (no such kind here)
+                        // other version: case ControlDataKind.Position: (no such kind here)
+                        // other version: case ControlDataKind.MachineSetting: (no such kind here)
+                        // other version: case ControlDataKind.KfsPattern: (no such kind here)
+                        // other version: case ControlDataKind.GaugeDensity: (no such kind here)
+                        // other version: case ControlDataKind.StitchDensity: (no such kind here)
+                        // other version: case ControlDataKind.RcsYarnBatchType: (no such kind here)
+                        // other version: case ControlDataKind.UsedMachine: (no such kind here)
+                        // other version: case ControlDataKind.CommentRepetitionStateAllYarnBatches: (no such kind here)
+                        // other version: case ControlDataKind.CommentRepetitionMachineAllYarnBatches: (no such kind here)
+                        // other version: case ControlDataKind.SymbolSequenceRowNumbers: (no such kind here)
+                        // other version: case ControlDataKind.EditFlags: (no such kind here)
+                        // other version: case ControlDataKind.Coordinates: (no such kind here)
+                        // other version: case ControlDataKind.RollStep: (no such kind here)
+                        // other version: case ControlDataKind.RollContinue: (no such kind here)
+                        // other version: case ControlDataKind.RollPatternFlags: (no such kind here)
+                        // other version: case ControlDataKind.FullscreenRollFlags: (no such kind here)
+                        // other version: case ControlDataKind.StateData: (no such kind here)
+                        // other version: case ControlDataKind.StateDataXml: (no such kind here)
+                        // other version: case ControlDataKind.ReportRow: (no such kind here)
                         default:
                             break;
                     }

@@ -103,7 +103,7 @@ namespace Phx.Components.Data.PatternData.State {
       public static bool IsATuck(NeedleActionId needleAction) {
          switch (needleAction) {
             case NeedleActionId.Tuck:
-            case NeedleActionId.NoStitch:
+            // other version: case NeedleActionId.NoStitch: (no such kind here)
                return true;
 
             default:

@@ -178,7 +178,7 @@ internal partial class TechnicStateData : SinglePatternStateDataBase, ITechnicSt
                                     this.CopyNeedleData<ushort>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
                                     break;
                                 case NeedleDataKind.FormFlags:
-                                case NeedleDataKind.FormflagsRear:
+                                // other version: case NeedleDataKind.FormflagsRear: (no such kind here)
                                     this.CopyNeedleData<FormFlags>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
                                     break;
                                 case NeedleDataKind.SelectionByte1:
