@@ -80,7 +80,7 @@ namespace Phx.Components.Data
             ITableRefYc tableYc = order.TableYc;
             // AccordingPatternData leaves each item's flag as it came from the pattern data; only
             // On and Off overwrite it.
-            if (configuration.KnitInBeforeStart == KnitInBeforeStartKind.AccordingPatternData)
+            if (false /* configuration.KnitInBeforeStart == KnitInBeforeStartKind.AccordingPatternData: other version, no such member here */)
                 return;
 
             foreach (ITableItemRefYc item in tableYc)

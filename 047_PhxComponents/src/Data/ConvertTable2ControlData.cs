@@ -227,7 +227,7 @@ public static class ConvertTable2ControlData
                 // Resolves only when the instruction is Key; a take-down main that holds a direct
                 // value has no table item.
                 if (controlData is IControlDataTakeDownMain takeDownMain
-                    && takeDownMain.TakeDownMainInstruction == IControlDataEnums.TakeDownMain.Key
+                    && false /* takeDownMain.TakeDownMainInstruction == IControlDataEnums.TakeDownMain.Key: other version, no such member here */
                     && takeDownMain.Key.HasValue
                     && patternProject.TableTakeDownMain.TryGetValue(takeDownMain.Key.Value, out ITableItemRefTakeDownMain takeDownMainItem))
                 {

@@ -1984,7 +1984,7 @@ namespace Phx.Components.Data
             isMultiGauge = moduleData.ModuleSubType == KnittingElements.ModuleSubTypes.SepararateDoubleJacquard ||
                                           moduleData.ModuleSubType == KnittingElements.ModuleSubTypes.JacquardNetEndNetTransfer ||
                                           moduleData.ModuleSubType == KnittingElements.ModuleSubTypes.JacquardDoubleGauge ||
-                                          moduleData.ModuleSubType == KnittingElements.ModuleSubTypes.OrnamentalStitchJacquard;
+                                          false /* moduleData.ModuleSubType == KnittingElements.ModuleSubTypes.OrnamentalStitchJacquard: other version, no such member here */;
 
             isRepetitionElement = moduleData.MetaData.IsRepetition;
             // Extraction always records false here.

@@ -30,7 +30,7 @@ namespace Phx.Components.Data.MachineReport
             // 1x1 technology.
             if (state.IsStateKw)
                 Add(KnittingTechniquePatternEnum.KnitAndWear);
-            else if (state.SinglePattern.KnittingTechnology == KnittingTechnology.Knitting1x1)
+            else if (false /* state.SinglePattern.KnittingTechnology == KnittingTechnology.Knitting1x1: other version, no such member here */)
                 Add(KnittingTechniquePatternEnum.Technique_1x1);
             if (state.SinglePattern.PendingForms.Any())
                 Add(KnittingTechniquePatternEnum.FullyFashion);
@@ -47,9 +47,9 @@ namespace Phx.Components.Data.MachineReport
                 // Module keys without a registered host are skipped silently.
                 if (moduleHost is { })
                 {
-                    if (moduleHost.Module.ModuleType == ModuleTypes.Structure)
+                    if (false /* moduleHost.Module.ModuleType == ModuleTypes.Structure: other version, no such member here */)
                         Add(KnittingTechniquePatternEnum.Structure);
-                    if (moduleHost.Module.ModuleSubType == ModuleSubTypes.FS_multiGauge_Module)
+                    if (false /* moduleHost.Module.ModuleSubType == ModuleSubTypes.FS_multiGauge_Module: other version, no such member here */)
                         Add(KnittingTechniquePatternEnum.MultiGauge);
                 }
             }

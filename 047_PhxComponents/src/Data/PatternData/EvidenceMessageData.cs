@@ -254,13 +254,13 @@ namespace Phx.Components.Data.PatternData
             {
                 // These kinds are never looked up in the translation. They return fixed text or
                 // the stored development message as it is.
-                if (this.ShortSign == EvidenceMessageKind.TurnAroundMarker)
+                if (false /* this.ShortSign == EvidenceMessageKind.TurnAroundMarker: other version, no such member here */)
                     return "------------------";
 
-                if (this.ShortSign == EvidenceMessageKind.UnknownMessageFromKernelLevel)
+                if (false /* this.ShortSign == EvidenceMessageKind.UnknownMessageFromKernelLevel: other version, no such member here */)
                     return this.developmentMessage;
 
-                if (this.ShortSign == EvidenceMessageKind.DevelopmentOnlyMessage)
+                if (false /* this.ShortSign == EvidenceMessageKind.DevelopmentOnlyMessage: other version, no such member here */)
                     return this.developmentMessage;
 
                 // The resource key is the translation id followed by "Message". For example, "E12"

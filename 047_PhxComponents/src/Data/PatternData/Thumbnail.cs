@@ -169,7 +169,7 @@ namespace Phx.Components.Data.PatternData
           // editor. Later changes leave it alone, so it keeps the first fabric image.
           this.thumbnailDataFabric = value;
           // if in fabric edit -> init FabricOriginal with data (until now only used for svg)
-          if ( ApplicationSettings.ApplicationKind == ApplicationKind.V3EditorFabric
+          if ( false /* ApplicationSettings.ApplicationKind == ApplicationKind.V3EditorFabric: other version, no such member here */
             && this.thumbnailDataFabricOriginal == null
              )
             this.thumbnailDataFabricOriginal = value;

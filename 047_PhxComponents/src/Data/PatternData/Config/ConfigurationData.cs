@@ -1131,7 +1131,7 @@ namespace Phx.Components.Data.PatternData.Config
             }
           }
 
-          if (IsProjectConfiguration && AutomaticClampAndCutMode == ClampAndCutMode.None)
+          if (IsProjectConfiguration && false /* AutomaticClampAndCutMode == ClampAndCutMode.None: other version, no such member here */)
           {
             ownValues[ConfigurationProperties.AutomaticClampAndCutMode] = ClampAndCutMode.AutomaticClampAfterStartAndEnd.ToString();
           }
@@ -1360,7 +1360,7 @@ namespace Phx.Components.Data.PatternData.Config
             }
           }
 
-          if (IsProjectConfiguration && AutomaticClampAndCutMode == ClampAndCutMode.None)
+          if (IsProjectConfiguration && false /* AutomaticClampAndCutMode == ClampAndCutMode.None: other version, no such member here */)
           {
             ownValues[ConfigurationProperties.AutomaticClampAndCutMode] = ClampAndCutMode.AutomaticClampAfterStartAndEnd.ToString();
           }
@@ -1566,7 +1566,7 @@ namespace Phx.Components.Data.PatternData.Config
             }
           }
 
-          if (IsProjectConfiguration && AutomaticClampAndCutMode == ClampAndCutMode.None)
+          if (IsProjectConfiguration && false /* AutomaticClampAndCutMode == ClampAndCutMode.None: other version, no such member here */)
           {
             ownValues[ConfigurationProperties.AutomaticClampAndCutMode] = ClampAndCutMode.AutomaticClampAfterStartAndEnd.ToString();
           }
@@ -2483,7 +2483,7 @@ namespace Phx.Components.Data.PatternData.Config
           break;
       }
 
-      if (IsProjectConfiguration && MultiFabricPiecesByDesignDistanceMode == MultiFabricPieceDistanceMode.None)
+      if (IsProjectConfiguration && false /* MultiFabricPiecesByDesignDistanceMode == MultiFabricPieceDistanceMode.None: other version, no such member here */)
       {
         ownValues[ConfigurationProperties.MultiFabricPiecesByDesignDistanceMode] = MultiFabricPieceDistanceMode.FromMiddleToMiddle.ToString();
         ownValues[ConfigurationProperties.MultiFabricPiecesByDesignDistanceBetweenBordersNeedles] = (ushort)1;

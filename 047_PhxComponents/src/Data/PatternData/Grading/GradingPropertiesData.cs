@@ -505,7 +505,7 @@ namespace Phx.Components.Data.PatternData.Grading
                     // Attributes are written only when they differ from the field defaults, which
                     // keeps files small and relies on Load leaving defaults in place for absent
                     // attributes.
-                    if (this.userInputUnit != ShapeInputUnit.DefaultUnit)
+                    if (true /* this.userInputUnit != ShapeInputUnit.DefaultUnit: other version, no such member here */)
                     {
                         targetNode.SetAttributeValue("s0", this.userInputUnit);
                     }

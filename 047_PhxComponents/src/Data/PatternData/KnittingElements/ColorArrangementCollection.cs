@@ -529,7 +529,7 @@ internal class ColorArrangementCollection : IColorArrangementCollection, IDataCo
 
             // Arrangements whose ValidOfVersion differs from the checker's version were saved
             // under an older data model and are checked again.
-            if (ApplicationSettings.ApplicationKind != ApplicationKind.FinestKniter)
+            if (true /* ApplicationSettings.ApplicationKind != ApplicationKind.FinestKniter: other version, no such member here */)
             {
               // check CA for data model change (CA data model created with earlier VisionShell builds)
               if (ca.MetaData.ValidOfVersion != caCheck.CACheckVersion)

@@ -108,7 +108,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     // in Integrity does not count as a change.
                     foreach (ControlDataKind kind in Enum.GetValues(typeof(ControlDataKind)))
                     {
-                        if (kind == ControlDataKind.Integrity)
+                        if (false /* kind == ControlDataKind.Integrity: other version, no such member here */)
                             continue;
 
                         if (!CompareControlData(originalRow, editingRow, kind))

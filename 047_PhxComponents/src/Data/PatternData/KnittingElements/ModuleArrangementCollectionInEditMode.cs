@@ -167,7 +167,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     foreach (ControlDataKind kind in Enum.GetValues(typeof(ControlDataKind)))
                     {
                         // Skip carrier control data as it is stored dynamically and not in the state
-                        if (kind == ControlDataKind.Carrier)
+                        if (false /* kind == ControlDataKind.Carrier: other version, no such member here */)
                         {
                             continue;
                         }

@@ -872,7 +872,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                     // The check runs only outside Dalranix projects and outside
                                     // the server application, and only when the module was
                                     // validated against a different check version.
-                                    if (true /* this.patternProject.ProjectKind != PatternProjectKind.Dalranix: other version, no such kind here */ && ApplicationSettings.ApplicationKind != ApplicationKind.DalranixServer)
+                                    if (true /* this.patternProject.ProjectKind != PatternProjectKind.Dalranix: other version, no such kind here */ && true /* ApplicationSettings.ApplicationKind != ApplicationKind.DalranixServer: other version, no such member here */)
                                     {
                                         if (knittingElement.MetaData.ValidOfVersion != keCheck.KECheckVersion)
                                         {
@@ -987,7 +987,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                     return false;
                                 }
 
-                                if (true /* this.patternProject.ProjectKind != PatternProjectKind.Dalranix: other version, no such kind here */ && ApplicationSettings.ApplicationKind != ApplicationKind.DalranixServer)
+                                if (true /* this.patternProject.ProjectKind != PatternProjectKind.Dalranix: other version, no such kind here */ && true /* ApplicationSettings.ApplicationKind != ApplicationKind.DalranixServer: other version, no such member here */)
                                 {
                                     if (knittingElement.MetaData.ValidOfVersion != keCheck.KECheckVersion)
                                     {

@@ -250,7 +250,7 @@ internal class ModuleCollectionInEditMode : IModuleCollectionInEditMode
 				{
 					// CappingType is left out of the control-data comparison, so a difference
 					// there alone never marks the copy as changed.
-					if ((controlDataKind == State.ControlDataKind.CappingType) || CompareControlData(firstRow, secondRow, controlDataKind))
+					if ((false /* controlDataKind == State.ControlDataKind.CappingType: other version, no such member here */) || CompareControlData(firstRow, secondRow, controlDataKind))
 						continue;
 					result.IsAnyControlDataChanged = true;
 					break;

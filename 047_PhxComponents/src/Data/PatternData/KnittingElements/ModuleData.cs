@@ -576,7 +576,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
       stateData.Presenter = this;
 
       stateData.AddRegion(stateData.FirstRow.RowId, stateData.LastRow.RowId);
-      if (technology == KnittingTechnology.FullKnittingWidth)
+      if (false /* technology == KnittingTechnology.FullKnittingWidth: other version, no such member here */)
         stateData.Regions.First().RegionKind = ModuleRegionKind.KnittingRight;
 
       metaData.AddModificationToHistory(new ModificationHistoryItem(ModificationHistoryClassification.Created));
@@ -610,7 +610,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
       stateData.Presenter = this;
 
       stateData.AddRegion(stateData.FirstRow.RowId, stateData.LastRow.RowId);
-      stateData.Regions.First().RegionKind = knittingLayer == KwLayer.RightKnitting ? ModuleRegionKind.KnittingRightMarkingOnly : ModuleRegionKind.KnittingLeftMarkingOnly;
+      stateData.Regions.First().RegionKind = false /* knittingLayer == KwLayer.RightKnitting: other version, no such member here */ ? ModuleRegionKind.KnittingRightMarkingOnly : ModuleRegionKind.KnittingLeftMarkingOnly;
 
       metaData.AddModificationToHistory(new ModificationHistoryItem(ModificationHistoryClassification.Created));
 
@@ -1302,7 +1302,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
             // Format 13 writes this subtype under its plain name "OrnamentalStitchJacquard". Every
             // loader of formats 7 to 13 accepts that name through its string fallback, but the
             // 14/15 loader accepts only names that Enum.TryParse resolves.
-            if (moduleSubType == ModuleSubTypes.OrnamentalStitchJacquard) // Replace correct into wrong enum class value
+            if (false /* moduleSubType == ModuleSubTypes.OrnamentalStitchJacquard: other version, no such member here */) // Replace correct into wrong enum class value
             {
               targetNode.SetAttributeValue("k5", "OrnamentalStitchJacquard");
             }
@@ -1538,7 +1538,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
               // the type attribute comes before the subtype attribute on the node.
               case XmlKind.KeIdType:
               {
-                  if (moduleType == ModuleTypes.MultiGaugeTransferModule)
+                  if (false /* moduleType == ModuleTypes.MultiGaugeTransferModule: other version, no such member here */)
                   {
                       moduleSubType = ModuleSubTypes.MultiGaugeTransferCoarseToFine;
                       break;

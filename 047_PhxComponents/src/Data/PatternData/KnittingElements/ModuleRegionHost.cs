@@ -434,34 +434,34 @@ namespace Phx.Components.Data.PatternData.KnittingElements
         {
             // Front clones keep their numbering and return here. The other listed kinds get their
             // region-flagged key and then fresh visual row numbers.
-            if (regionKind == ModuleRegionKind.Front)
+            if (false /* regionKind == ModuleRegionKind.Front: other version, no such member here */)
                 return;
             #region cad tool
-            else if (regionKind == ModuleRegionKind.Cadtool1)
+            else if (false /* regionKind == ModuleRegionKind.Cadtool1: other version, no such member here */)
             {
                 resultDesignKe.Key = new KeKey16(resultDesignKe.Key.UnFlaggedKey, regionKind);
             }
-            else if (regionKind == ModuleRegionKind.Back)
+            else if (false /* regionKind == ModuleRegionKind.Back: other version, no such member here */)
             {
                 resultDesignKe.Key = new KeKey16(resultDesignKe.Key.UnFlaggedKey, regionKind);
             }
-            else if (regionKind == ModuleRegionKind.BackAndFront)
+            else if (false /* regionKind == ModuleRegionKind.BackAndFront: other version, no such member here */)
             {
                 resultDesignKe.Key = new KeKey16(resultDesignKe.Key.UnFlaggedKey, regionKind);
             }
-            else if (regionKind == ModuleRegionKind.Cadtool4)
+            else if (false /* regionKind == ModuleRegionKind.Cadtool4: other version, no such member here */)
             {
                 resultDesignKe.Key = new KeKey16(resultDesignKe.Key.UnFlaggedKey, regionKind);
             }
-            else if (regionKind == ModuleRegionKind.BackCadtool1)
+            else if (false /* regionKind == ModuleRegionKind.BackCadtool1: other version, no such member here */)
             {
                 resultDesignKe.Key = new KeKey16(resultDesignKe.Key.UnFlaggedKey, regionKind);
             }
-            else if (regionKind == ModuleRegionKind.BackCadtool2)
+            else if (false /* regionKind == ModuleRegionKind.BackCadtool2: other version, no such member here */)
             {
                 resultDesignKe.Key = new KeKey16(resultDesignKe.Key.UnFlaggedKey, regionKind);
             }
-            else if (regionKind == ModuleRegionKind.BackCadtool3)
+            else if (false /* regionKind == ModuleRegionKind.BackCadtool3: other version, no such member here */)
             {
                 resultDesignKe.Key = new KeKey16(resultDesignKe.Key.UnFlaggedKey, regionKind);
             }

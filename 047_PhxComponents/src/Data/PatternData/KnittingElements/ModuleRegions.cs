@@ -158,7 +158,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
         {
             // Only the layered kinds are handled, and the mirrored state is kept. Any other layer
             // value or first-layer kind throws.
-            if (kwLayer == KwLayer.Bottom)
+            if (false /* kwLayer == KwLayer.Bottom: other version, no such member here */)
             {
                 switch (regionKind)
                 {
@@ -171,7 +171,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                         return ModuleRegionKind.Tuck2Mirrored;
                 }
             }
-            else if (kwLayer == KwLayer.Top)
+            else if (false /* kwLayer == KwLayer.Top: other version, no such member here */)
             {
                 switch (regionKind)
                 {

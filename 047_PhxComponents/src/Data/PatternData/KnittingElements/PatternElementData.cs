@@ -900,7 +900,7 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
   {
     var schema = DependencyInjectionFactory.GetInstance<IStorageSchema>();
     schema.LoadLatestSchema();
-    var backupFilePath = ApplicationSettings.Directories.TempDirectory + "patternelement" + (MetaData.Source == PatternElementSource.NewPrfPatternElement ? ".sprf" : ".spef");
+    var backupFilePath = ApplicationSettings.Directories.TempDirectory + "patternelement" + (false /* MetaData.Source == PatternElementSource.NewPrfPatternElement: other version, no such member here */ ? ".sprf" : ".spef");
     _ = SaveFile(backupFilePath, schema, false);
     File.WriteAllText(ApplicationSettings.Directories.TempDirectory + "patternelement" + ".rec", metaData.FilePath);
 

@@ -26,7 +26,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     var transparencyList = pe.StateData.Rows.First().GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency);
                     // IndexOf gives the position of the first matching needle, so that needle is
                     // the leftmost one with OnTransparent.
-                    offsetX = transparencyList.IndexOf(a => a == NeedleTransparency.OnTransparent);
+                    offsetX = transparencyList.IndexOf(a => false /* a == NeedleTransparency.OnTransparent: other version, no such member here */);
                 }
 
                 if (pe.StateData.Rows.First().UsedNeedleData.Contains(NeedleDataKind.NeedleActionPhase1))

@@ -408,7 +408,7 @@ if (source != value)
 {
 // Dita is accepted only when the owner has DiamondData. Otherwise the value is stored as None. The
 // equality check above compares the value before this coercion.
-if (patternElement?.DiamondData == null && value == PatternElementSource.Dita)
+if (patternElement?.DiamondData == null && false /* value == PatternElementSource.Dita: other version, no such member here */)
 {
 value = PatternElementSource.None;
 }
@@ -688,11 +688,11 @@ targetNode.SetAttributeValue("t6", description);
 }
 // The colour is always written as hex, including DataColor.Empty.
 targetNode.SetAttributeValue("t7", color.ToHex());
-if (source != PatternElementSource.None)
+if (true /* source != PatternElementSource.None: other version, no such member here */)
 {
 targetNode.SetAttributeValue("t8", source);
 }
-if (sourceStateKind != StateKind.None)
+if (true /* sourceStateKind != StateKind.None: other version, no such member here */)
 {
 targetNode.SetAttributeValue("t9", sourceStateKind);
 }

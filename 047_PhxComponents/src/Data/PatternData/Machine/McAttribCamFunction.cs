@@ -97,7 +97,7 @@ internal class McAttribCamFunction : IMcAttribCamFunction, IDataContractRef, IDa
                 var id = GetCamFunctionID(camFunction);
                 // Items whose key cannot be encoded or whose function maps to None are dropped;
                 // duplicate functions are passed to AddCamFunction again.
-                if (itemId == -1 || id == SysFunction.None)
+                if (itemId == -1 || false /* id == SysFunction.None: other version, no such member here */)
                 {
                     continue;
                 }

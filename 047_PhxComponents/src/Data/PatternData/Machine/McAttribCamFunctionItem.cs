@@ -47,7 +47,7 @@ namespace Phx.Components.Data.PatternData.Machine
                     value == IControlDataEnums.KnittingSystem.knittingSystem3 ||
                     value == IControlDataEnums.KnittingSystem.knittingSystem4 ||
                     value == IControlDataEnums.KnittingSystem.knittingSystem5 ||
-                    value == IControlDataEnums.KnittingSystem.knittingSystem6)
+                    false /* value == IControlDataEnums.KnittingSystem.knittingSystem6: other version, no such member here */)
                 {
                     systemNumber = value;
                 }
@@ -221,7 +221,7 @@ namespace Phx.Components.Data.PatternData.Machine
                 systemNumber != IControlDataEnums.KnittingSystem.knittingSystem3 &&
                 systemNumber != IControlDataEnums.KnittingSystem.knittingSystem4 &&
                 systemNumber != IControlDataEnums.KnittingSystem.knittingSystem5 &&
-                systemNumber != IControlDataEnums.KnittingSystem.knittingSystem6)
+                true /* systemNumber != IControlDataEnums.KnittingSystem.knittingSystem6: other version, no such member here */)
             {
                 return -1;
             }

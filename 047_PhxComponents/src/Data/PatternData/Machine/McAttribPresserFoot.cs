@@ -169,9 +169,9 @@ namespace Phx.Components.Data.PatternData.Machine
       if ( sysNum >= IControlDataEnums.KnittingSystem.KnittingSystem1 && sysNum <= IControlDataEnums.KnittingSystem.KnittingSystem6 )
       {
         var sysIdx = (int)sysNum - 1;
-        if ( side == IControlDataEnums.NeedleBed.Left )
+        if ( false /* side == IControlDataEnums.NeedleBed.Left: other version, no such member here */ )
           return new ReadOnlyCollection<PresserFootTypeId>( dalranixData.possibleTypesFront[sysIdx] );
-        if ( side == IControlDataEnums.NeedleBed.Right )
+        if ( false /* side == IControlDataEnums.NeedleBed.Right: other version, no such member here */ )
           return new ReadOnlyCollection<PresserFootTypeId>( dalranixData.possibleTypesRear[sysIdx] );
       }
 
@@ -192,12 +192,12 @@ namespace Phx.Components.Data.PatternData.Machine
     {
       if ( sysNum < IControlDataEnums.KnittingSystem.KnittingSystem1 ||
            sysNum > IControlDataEnums.KnittingSystem.KnittingSystem6 ||
-           ( side != IControlDataEnums.NeedleBed.Left && side != IControlDataEnums.NeedleBed.Right ) )
+           ( side != IControlDataEnums.NeedleBed.Left && true /* side != IControlDataEnums.NeedleBed.Right: other version, no such member here */ ) )
         return PresserFootTypeId.NoPresserFoot;
 
       var sysIdx = (int)sysNum - 1;
 
-      if ( side == IControlDataEnums.NeedleBed.Left )
+      if ( false /* side == IControlDataEnums.NeedleBed.Left: other version, no such member here */ )
         return clientData.mountedTypesFront[sysIdx];
       return clientData.mountedTypesRear[sysIdx];
     }
@@ -246,7 +246,7 @@ namespace Phx.Components.Data.PatternData.Machine
     {
       if ( sysNum < IControlDataEnums.KnittingSystem.KnittingSystem1 ||
            sysNum > IControlDataEnums.KnittingSystem.KnittingSystem6 ||
-           ( side != IControlDataEnums.NeedleBed.Left && side != IControlDataEnums.NeedleBed.Right ) ||
+           ( side != IControlDataEnums.NeedleBed.Left && true /* side != IControlDataEnums.NeedleBed.Right: other version, no such member here */ ) ||
            ( dalranixData.availableTypes.All( e => e.TypeID != typeID ) &&
              typeID != PresserFootTypeId.NoPresserFoot ) )
         return;

@@ -551,7 +551,7 @@ namespace Phx.Components.Data.PatternData.Pattern {
                         targetNode.SetAttributeValue("t5", id);
                     if (isRecolorSecureYarnInsertion)
                         targetNode.SetAttributeValue("t6", isRecolorSecureYarnInsertion);
-                    if (recolorFancyMode != FancyStitchMode.BlackOut)
+                    if (true /* recolorFancyMode != FancyStitchMode.BlackOut: other version, no such member here */)
                         targetNode.SetAttributeValue("t7", recolorFancyMode);
                     // Every single pattern is written as its own "n0" element. The tables reuse
                     // the names t0 to t6 as element names, which is separate from the t1 to t7

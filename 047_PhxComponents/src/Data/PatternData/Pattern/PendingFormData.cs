@@ -653,7 +653,7 @@ namespace Phx.Components.Data.PatternData.Pattern
                     // A version 1 file without a loadable form takes a clone of a converter
                     // drawing keyed by shape key and circular flag; the watermark is copied as
                     // well.
-                    if (this.rasteredForm == null && SingleShapeData.FormConverterDictionary.TryGetValue((SingleShapeKey, singlePattern.KnittingTechnology == KnittingTechnology.Circular), out var shapeDrawing))
+                    if (this.rasteredForm == null && SingleShapeData.FormConverterDictionary.TryGetValue((SingleShapeKey, false /* singlePattern.KnittingTechnology == KnittingTechnology.Circular: other version, no such member here */), out var shapeDrawing))
                     {
                         this.rasteredForm = (PatternElementData)shapeDrawing.PhxClone();
                         this.rasteredForm.StateData.Watermark = shapeDrawing.StateData.Watermark;

@@ -3367,7 +3367,7 @@ namespace Phx.Components.Data.PatternData.Pattern
             // source is still NotSet are touched; a form that already carries a source keeps it.
             foreach (PendingFormData pendingForm in pendingForms)
             {
-                if (pendingForm.StartDataForRasterizeSource == StartDataSource.NotSet)
+                if (false /* pendingForm.StartDataForRasterizeSource == StartDataSource.NotSet: other version, no such member here */)
                 {
                     // SingleShape and its TableItemFabricPiece are dereferenced without a check,
                     // so every form reaching this point needs both. The pattern's own start data
@@ -3403,7 +3403,7 @@ namespace Phx.Components.Data.PatternData.Pattern
             // reads changes behaviour even though nothing is stored. Plain Vision is in this
             // condition as well as in the correction block below, so for it the getters always run
             // before that block reads designState.
-            if(ApplicationSettings.ApplicationKind == ApplicationKind.Vision || ApplicationSettings.ApplicationKind == ApplicationKind.VisionZendaroOccWizard)
+            if(ApplicationSettings.ApplicationKind == ApplicationKind.Vision || false /* ApplicationSettings.ApplicationKind == ApplicationKind.VisionZendaroOccWizard: other version, no such member here */)
             {
                 _ = DesignState;
                 _ = TechnicState;
@@ -3415,7 +3415,7 @@ namespace Phx.Components.Data.PatternData.Pattern
             // Corrections apply only to ApplicationKind.Vision, not to VisionZendaroOccWizard.
             // The two checks on pendingForms.Count exclude each other, and nothing between them
             // changes the count, so at most one correction runs.
-            if (ApplicationSettings.ApplicationKind == ApplicationKind.Vision)
+            if (false /* ApplicationSettings.ApplicationKind == ApplicationKind.Vision: other version, no such member here */)
             {
                 // The start data is only cleared when there are no pending forms. No form was
                 // handed this start data in the rasterize loop above, so clearing it cannot leave

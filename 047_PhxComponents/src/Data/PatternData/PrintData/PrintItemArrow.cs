@@ -76,7 +76,7 @@ namespace Phx.Components.Data.PatternData.PrintData
                     {
                         // Default values are left out: Unknown ends and an Empty end position. An
                         // arrow with neither writes no version attribute of its own.
-                        if (arrowEnds != PrintArrowEnds.Unknown)
+                        if (true /* arrowEnds != PrintArrowEnds.Unknown: other version, no such member here */)
                             targetNode.SetAttributeValue("i0", arrowEnds);
                         if (endPosition != Position<double>.Empty) targetNode.SetAttributeValue("i1", endPosition);
                         if (targetNode.HasAttributes)

@@ -439,7 +439,7 @@ namespace Phx.Components.Data.PatternData.Shape
                         if (fillEdgingType != EdgingType.Exact) targetNode.SetAttributeValue("u0", fillEdgingType);
                         if (!fillElement.IsEmpty) targetNode.SetAttributeValue("u1", fillElement);
                         if (fillKind != FillKind.None) targetNode.SetAttributeValue("u2", fillKind);
-                        if (fillReferenceStartPosition != ShapeElementReferencePosition.None) targetNode.SetAttributeValue("u3", fillReferenceStartPosition);
+                        if (true /* fillReferenceStartPosition != ShapeElementReferencePosition.None: other version, no such member here */) targetNode.SetAttributeValue("u3", fillReferenceStartPosition);
                         if (!fillPatternElement.IsEmpty) targetNode.SetAttributeValue("u5", fillPatternElement);
                         if (isJacquardForYarnCalculation) targetNode.SetAttributeValue("u6", isJacquardForYarnCalculation);
                         // The version attribute is added only when something else was written, so

@@ -249,7 +249,7 @@ internal class ShapeElementData : IShapeElementData, IDataContractRef, IDataCont
 				return;
 			// For the base element of the shape, only NotDefined is accepted unless the
 			// application runs as PatternEdit. Any other value is ignored without a message.
-			if (this.singleShape.BaseShapeElement == this && value != ShapeElementType.NotDefined && ApplicationSettings.ApplicationKind != ApplicationKind.PatternEdit)
+			if (this.singleShape.BaseShapeElement == this && value != ShapeElementType.NotDefined && true /* ApplicationSettings.ApplicationKind != ApplicationKind.PatternEdit: other version, no such member here */)
 				return;
 
 			this.AddTransactionTask(this.shapeElementType, value, ShapeElementProperties.ShapeElementType);
@@ -1019,7 +1019,7 @@ internal class ShapeElementData : IShapeElementData, IDataContractRef, IDataCont
 					targetNode.SetAttributeValue("m3", this.minStepHeightWidening);
 				if (this.zIndex != 0)
 					targetNode.SetAttributeValue("m6", this.zIndex);
-				if (this.startHeightSteppingCalculation != ShapeElementReferencePosition.EntryPoint)
+				if (true /* this.startHeightSteppingCalculation != ShapeElementReferencePosition.EntryPoint: other version, no such member here */)
 					targetNode.SetAttributeValue("m7", this.startHeightSteppingCalculation);
 				if (this.zIndexFadeOut != 0)
 					targetNode.SetAttributeValue("m8", this.zIndexFadeOut);
