@@ -514,8 +514,47 @@ namespace Phx.Components.ViewModelFactory.PatternProject.Status
                     UpdateReferencedTable(ParentViewModel.TableNeedleBedDistanceViewModel, e.SecondArgument, e.ThirdArgument);
                     break;
 
-                // Other kinds, and any value not named above, have no table view model handled
+                // These kinds, and any value not named above, have no table view model handled
                 // here. Change events for them leave ReferencedObjects and all flags unchanged.
+                // other version: case TableKind.Ast: (no such kind here)
+                // other version: case TableKind.CarrierDefinition: (no such kind here)
+                // other version: case TableKind.CarriagePathDefinition: (no such kind here)
+                // other version: case TableKind.ClearAstLoop: (no such kind here)
+                // other version: case TableKind.ClearTable: (no such kind here)
+                // other version: case TableKind.CorrectionTable: (no such kind here)
+                // other version: case TableKind.Definition: (no such kind here)
+                // other version: case TableKind.DsrCalibration: (no such kind here)
+                // other version: case TableKind.FeederPathDefinition: (no such kind here)
+                // other version: case TableKind.FeederProperties: (no such kind here)
+                // other version: case TableKind.GaugeSampling: (no such kind here)
+                // other version: case TableKind.HomepositionTable: (no such kind here)
+                // other version: case TableKind.LaserSensorCorrection: (no such kind here)
+                // other version: case TableKind.LaserSensorSetting: (no such kind here)
+                // other version: case TableKind.MainTakedown: (no such kind here)
+                // other version: case TableKind.NeedleIndividualSetting: (no such kind here)
+                // other version: case TableKind.NeedleMarkOffsetSetting: (no such kind here)
+                // other version: case TableKind.Num: (no such kind here)
+                // other version: case TableKind.OldMachineSintralPrint: (no such kind here)
+                // other version: case TableKind.OldMachineSintralPrintData: (no such kind here)
+                // other version: case TableKind.PatternRegister: (no such kind here)
+                // other version: case TableKind.PreStitchMovementSetting: (no such kind here)
+                // other version: case TableKind.PreStitchSensorSucking: (no such kind here)
+                // other version: case TableKind.QuantityCorrection: (no such kind here)
+                // other version: case TableKind.RackingCorrectionSetting: (no such kind here)
+                // other version: case TableKind.SfoOverwrite: (no such kind here)
+                // other version: case TableKind.ShaftingTableHandle: (no such kind here)
+                // other version: case TableKind.ShaftingTableHold: (no such kind here)
+                // other version: case TableKind.ShoulderWidthSetup: (no such kind here)
+                // other version: case TableKind.Sint: (no such kind here)
+                // other version: case TableKind.SintralPrintNr: (no such kind here)
+                // other version: case TableKind.SintralPrintP: (no such kind here)
+                // other version: case TableKind.SintralPrintPositionSetting: (no such kind here)
+                // other version: case TableKind.SintralPrintProperty: (no such kind here)
+                // other version: case TableKind.SintralPrintV2: (no such kind here)
+                // other version: case TableKind.SlopeSetting: (no such kind here)
+                // other version: case TableKind.SpeedEnvelope: (no such kind here)
+                // other version: case TableKind.StitchPatternMovementSetting: (no such kind here)
+                // other version: case TableKind.Undefined: (no such kind here)
                 default:
                     break;
             }

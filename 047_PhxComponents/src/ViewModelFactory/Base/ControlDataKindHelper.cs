@@ -147,6 +147,10 @@ namespace Phx.Components.ViewModelFactory.Base
         /// </summary>
         public static ControlDataKind ToControlDataKind(this RasterImageControlDataKind rasterImageControlDataKind)
         {
+            // other version: if (rasterImageControlDataKind == RasterImageControlDataKind.SelectionFilterNew ||
+            //     rasterImageControlDataKind == RasterImageControlDataKind.SelectionNew ||
+            //     rasterImageControlDataKind == RasterImageControlDataKind.None) return 0; (no such kinds here)
+
             // This is a plain numeric cast, so it depends on both enums using the same underlying
             // value for every shared member. Changing a value in one enum and not the other
             // silently maps to the wrong kind.
