@@ -1,6 +1,7 @@
-// Stand-in for ActiproSoftware.Windows.Extensions: the collection extension methods the callers use.
+// Stand-in for ActiproSoftware.Windows.Extensions: the collection and element extension methods the callers use.
 using System;
 using System.Collections.Generic;
+using System.Windows;
 
 namespace ActiproSoftware.Windows.Extensions
 {
@@ -17,6 +18,19 @@ namespace ActiproSoftware.Windows.Extensions
                 removed++;
             }
             return removed;
+        }
+    }
+
+    public static class UIElementExtensions
+    {
+        /// <summary>
+        /// The element's size as of its last layout pass: the size it asked for in its last
+        /// measure while that measure is valid (a panel reads it between measuring and arranging),
+        /// else the size it was rendered at.
+        /// </summary>
+        public static Size GetCurrentSize(this UIElement element)
+        {
+            return element.IsMeasureValid ? element.DesiredSize : element.RenderSize;
         }
     }
 }

@@ -230,7 +230,7 @@ namespace Phx.Components.UI.VmControls.Common.StitchDensitySelector
 
                 sb.Append(" [");
                 // Any unit other than Cm is shown in inches.
-                if (GradingPropertiesData.UserInputUnit == ShapeInputUnit.Cm)
+                if (GradingPropertiesData.UserInputUnit == ShapeInputUnit.cm)
                 {
                     // StitchDensityTo is treated as centimetres; for example 10.04 shows as "10".
                     sb.Append(Math.Round(GradingPropertiesData.StitchDensityTo, 1) + " ");

@@ -560,8 +560,8 @@ namespace Phx.Components.UI.VmControls.Shape.NewGradingShape
 
             gradingPropertiesData.StitchDensityTo = stitchDensityTo;
             gradingPropertiesData.UserInputUnit = isUserInputCm
-                                                      ? ShapeInputUnit.Centimeter
-                                                      : ShapeInputUnit.Inch;
+                                                      ? ShapeInputUnit.cm
+                                                      : ShapeInputUnit.inch;
             gradingPropertiesData.IsHandKnittingMethod = isHandKnittingMode;
             gradingPropertiesData.FirstWideningAfterStartSteppingLogic =
                 widening
@@ -654,8 +654,8 @@ namespace Phx.Components.UI.VmControls.Shape.NewGradingShape
 
                 this.gradingPropertiesData.StitchDensityTo = stitchDensityTo;
                 this.gradingPropertiesData.UserInputUnit = isUserInputCm
-                                                               ? ShapeInputUnit.Centimeter
-                                                               : ShapeInputUnit.Inch;
+                                                               ? ShapeInputUnit.cm
+                                                               : ShapeInputUnit.inch;
                 this.gradingPropertiesData.IsHandKnittingMethod = isHandKnittingMode;
                 this.gradingPropertiesData.FirstWideningAfterStartSteppingLogic =
                     widening

@@ -125,7 +125,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeDataConfiguration
                     {
                         // The setter on the data model takes a unit enum; the getter reads a bool,
                         // so true maps to Cm and false to Inch.
-                        this.GradingPropertiesDataViewModel.UserInputUnit = value ? ShapeInputUnit.Cm : ShapeInputUnit.Inch;
+                        this.GradingPropertiesDataViewModel.UserInputUnit = value ? ShapeInputUnit.cm : ShapeInputUnit.inch;
                         DependencyInjectionFactory.GetInstance<IApplicationService>().ShapeService.ShapingBase.GradingPropertiesBusiness.UpdateUserInputUnit(this.GradingPropertiesDataViewModel);
                     });
                 }

@@ -119,7 +119,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeGradingConfiguration
 						() =>
 							{
 								// adapt the internal gradingshape properties too
-								this.GradingPropertiesDataViewModel.UserInputUnit = value ? ShapeInputUnit.Cm : ShapeInputUnit.Inch;
+								this.GradingPropertiesDataViewModel.UserInputUnit = value ? ShapeInputUnit.cm : ShapeInputUnit.inch;
 
 								// Percent limits have no unit, so only length monitoring needs
 								// converting.

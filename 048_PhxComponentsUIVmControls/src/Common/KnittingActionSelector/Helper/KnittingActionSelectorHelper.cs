@@ -37,6 +37,7 @@ using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.ColorArrangeElementCollection;
 using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection;
 using Phx.Components.ViewModelFactory.PatternProject.PatternElementCollection;
+using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Folder;
 using Phx.Components.ViewModelFactory.StaticRepositories.KnittingElementSubTypes;

@@ -18,7 +18,6 @@ using Phx.Components.ViewModelFactory.StaticRepositories.KwLayer;
 using Phx.Components.ViewModelFactory.StaticRepositories.MirrorKind;
 using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Components.ViewModelGateways;
-using Binding = Phx.Components.ViewModelGateways.Binding;
 
 namespace Phx.Components.UI.VmControls.Common.KnittingActionSelector.Helper
 {

@@ -837,14 +837,14 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
 
             switch (ShapeCollectionViewModel.GradingDataViewModel.GradingPropertiesDataViewModel.UserInputUnit)
             {
-                case ShapeInputUnit.Cm:
+                case ShapeInputUnit.cm:
                 {
                     linearHeightInCm.ColumnProperties.IsVisible = true;
                     linearHeightInInch.ColumnProperties.IsVisible = false;
                     break;
                 }
 
-                case ShapeInputUnit.Inch:
+                case ShapeInputUnit.inch:
                 {
                     linearHeightInCm.ColumnProperties.IsVisible = false;
                     linearHeightInInch.ColumnProperties.IsVisible = true;

@@ -214,7 +214,7 @@ public abstract partial class TableShapeLineControlViewModelBase :
         return new ShapeLineNumberColumnPropertyWrapper(ShapeLineColumns.LineSizeXInCm)
         {
             ShapeInputType = ShapeInputType.LineSizeXyInMeasurement,
-            ShapeInputUnit = ShapeInputUnit.Centimeter,
+            ShapeInputUnit = ShapeInputUnit.cm,
             Binding = Property.NameOf(() => DefaultTableItemShapeLineWrapperViewModel.LineSizeXInCm),
             DecimalPlaces = 1,
             MinValue = ValueRanges.Table_ShapeLine_CoordinateX_MinValue,
@@ -248,7 +248,7 @@ public abstract partial class TableShapeLineControlViewModelBase :
         return new ShapeLineNumberColumnPropertyWrapper(ShapeLineColumns.LineSizeXInInch)
         {
             ShapeInputType = ShapeInputType.LineSizeXyInMeasurement,
-            ShapeInputUnit = ShapeInputUnit.Inch,
+            ShapeInputUnit = ShapeInputUnit.inch,
             Binding = Property.NameOf(() => DefaultTableItemShapeLineWrapperViewModel.LineSizeXInInch),
             DecimalPlaces = 2,
             MinValue = ValueRanges.Table_ShapeLine_CoordinateX_MinValue,
@@ -350,7 +350,7 @@ public abstract partial class TableShapeLineControlViewModelBase :
         return new ShapeLineNumberColumnPropertyWrapper(ShapeLineColumns.LineSizeYInCm)
         {
             ShapeInputType = ShapeInputType.LineSizeXyInMeasurement,
-            ShapeInputUnit = ShapeInputUnit.Centimeter,
+            ShapeInputUnit = ShapeInputUnit.cm,
             Binding = Property.NameOf(() => DefaultTableItemShapeLineWrapperViewModel.LineSizeYInCm),
             DecimalPlaces = 1,
             MinValue = ValueRanges.Table_ShapeLine_CoordinateY_MinValue,
@@ -383,7 +383,7 @@ public abstract partial class TableShapeLineControlViewModelBase :
         return new ShapeLineNumberColumnPropertyWrapper(ShapeLineColumns.LineSizeYInInch)
         {
             ShapeInputType = ShapeInputType.LineSizeXyInMeasurement,
-            ShapeInputUnit = ShapeInputUnit.Inch,
+            ShapeInputUnit = ShapeInputUnit.inch,
             Binding = Property.NameOf(() => DefaultTableItemShapeLineWrapperViewModel.LineSizeYInInch),
             DecimalPlaces = 2,
             MinValue = ValueRanges.Table_ShapeLine_CoordinateY_MinValue,

@@ -373,12 +373,12 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeMark
         /// <summary>
         /// Determines whether the shape input unit of measurement is CM.
         /// </summary>
-        public bool IsInputUnitCm => SingleShape?.ShapeCollection.Grading.GradingProperties.UserInputUnit == ShapeInputUnit.Cm;
+        public bool IsInputUnitCm => SingleShape?.ShapeCollection.Grading.GradingProperties.UserInputUnit == ShapeInputUnit.cm;
 
         /// <summary>
         /// Determines whether the shape input unit of measurement is inch.
         /// </summary>
-        public bool IsInputUnitInch => SingleShape?.ShapeCollection.Grading.GradingProperties.UserInputUnit == ShapeInputUnit.Inch;
+        public bool IsInputUnitInch => SingleShape?.ShapeCollection.Grading.GradingProperties.UserInputUnit == ShapeInputUnit.inch;
 
         /// <summary>
         /// Gets or sets the selected shape mark.

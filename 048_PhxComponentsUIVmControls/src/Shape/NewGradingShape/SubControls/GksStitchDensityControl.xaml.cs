@@ -143,7 +143,7 @@ namespace Phx.Components.UI.VmControls.Shape.NewGradingShape.SubControls
 
                 header.Append(" [");
 
-                if (this.GradingPropertiesData.UserInputUnit == ShapeInputUnit.Metric)
+                if (this.GradingPropertiesData.UserInputUnit == ShapeInputUnit.cm)
                 {
                     header.Append(Math.Round(this.GradingPropertiesData.StitchDensityTo, 1).ToString() + " ");
                     header.Append(TranslationManager.Translation["OptionsDlgGradingControl_RadioButton_Cm"] + "]");
@@ -314,11 +314,7 @@ namespace Phx.Components.UI.VmControls.Shape.NewGradingShape.SubControls
         /// </summary>
         private void OnStitchDensityChanged()
         {
-            this.stitchDensityChangedEvent.FireEvent(new object[]
-                                                     {
-                                                         this,
-                                                         EventArgs.Empty
-                                                     });
+            this.stitchDensityChangedEvent.FireEvent(this, EventArgs.Empty);
         }
 
         #endregion

@@ -55,7 +55,7 @@ public class SymbolRepositoryViewModel : BindingBase, IRepository<SymbolItemView
         var symbolIds = new List<SymbolId>();
         foreach (var symbolData in symbolDataList)
         {
-            var symbolIdSet = symbolData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.My);
+            var symbolIdSet = symbolData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
 
             // Reads NrOfNeedles entries per row, so each row's symbol set must hold at least that
             // many needles.
