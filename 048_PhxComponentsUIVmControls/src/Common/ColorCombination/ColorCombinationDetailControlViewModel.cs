@@ -875,8 +875,8 @@ namespace Phx.Components.UI.VmControls.Common.ColorCombination
 
         private void DataTableOnTableCollectionChanged(object sender, EventArgs<Enum, ITableItemRefBase> e)
         {
-            const TableChangeType itemAdded = TableChangeType.Add;
-            const TableChangeType itemDeleted = TableChangeType.Remove;
+            const TableChangeType itemAdded = TableChangeType.Added;
+            const TableChangeType itemDeleted = TableChangeType.Removed;
 
             if (e.FirstArgument is itemAdded)
             {

@@ -932,7 +932,7 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                             case TableColorTypes.YarnColor:
                                 header.IconResourceKey = IconResourceKeys.YarnColors16;
                                 break;
-                            case TableColorTypes.YarnCarrier:
+                            case TableColorTypes.YarnCarrierColor:
                                 header.IconResourceKey = IconResourceKeys.YarnCarrierColorBase16;
                                 break;
                             case TableColorTypes.Magazine:

@@ -240,7 +240,7 @@ namespace Phx.Components.UI.VmControls.Pattern.SinglePatternGroupManagement
         /// </summary>
         private void OnSinglePatternDataCollectionChanged(object sender, EventArgs<SinglePatternsChangeType, ISinglePatternData> e)
         {
-            if (e.FirstArgument == SinglePatternsChangeType.Add)
+            if (e.FirstArgument == SinglePatternsChangeType.Added)
             {
                 var movedItem = ParentViewModel.PatternCollectionViewModel.GetSinglePatternViewModel(e.SecondArgument);
                 if (movedItem == null) return;

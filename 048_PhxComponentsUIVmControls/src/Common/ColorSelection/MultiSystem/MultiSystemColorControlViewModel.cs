@@ -54,7 +54,7 @@ namespace Phx.Components.UI.VmControls.Common.ColorSelection.MultiSystem
 
     protected override void OnItemAdded(ITableItemColorViewModel newItem)
     {
-      if (newItem.Key.GetTableColorType() == TableColorTypes.MultiSystem)
+      if (newItem.Key.GetTableColorType() == TableColorTypes.MultiSystemColor)
       {
         // A sub item whose parent is not listed yet is dropped, so parents must be added before
         // their sub items.

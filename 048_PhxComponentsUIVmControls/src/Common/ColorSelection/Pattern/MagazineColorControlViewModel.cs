@@ -31,7 +31,7 @@ public class MagazineColorControlViewModel : ColorBaseViewModel<ColorElementItem
 
     protected override void OnItemAdded(ITableItemColorViewModel newItem)
     {
-        if (newItem.Key.GetTableColorType() == TableColorTypes.MagazineColor)
+        if (newItem.Key.GetTableColorType() == TableColorTypes.MagazinColor)
         {
             if (newItem.IsSubItem)
             {

@@ -85,7 +85,7 @@ public class YarnCarrierColorControlViewModel : ColorBaseViewModel<YarnCarrierCo
         // One rail is created per four top-level yarn carrier colors, numbered from the highest
         // track down to 1; e.g. 10 such colors give rails 2 and 1, and the remaining two colors
         // find no rail.
-        for (var i = (byte)(TableColorViewModel.Items.Count(itm => !itm.IsSubItem && itm.Key.GetTableColorType() == TableColorTypes.YarnCarrier) / 4); i > 0; i--)
+        for (var i = (byte)(TableColorViewModel.Items.Count(itm => !itm.IsSubItem && itm.Key.GetTableColorType() == TableColorTypes.YarnCarrierColor) / 4); i > 0; i--)
             YarnCarrierContainerItems.Add(new YarnCarrierColorRailItem(i, !UseComb));
 
         if (PatternProjectDataViewModel is not null)
@@ -110,7 +110,7 @@ public class YarnCarrierColorControlViewModel : ColorBaseViewModel<YarnCarrierCo
 
     protected override void OnItemAdded(ITableItemColorViewModel newItem)
     {
-        if (newItem.Key.GetTableColorType() == TableColorTypes.YarnCarrier)
+        if (newItem.Key.GetTableColorType() == TableColorTypes.YarnCarrierColor)
             if (newItem.IsSubItem)
                 // add sub item
                 Items.FirstOrDefault(itm => itm.MainItem.MainIndex == newItem.MainIndex)?.AddSubItem(newItem);

@@ -70,7 +70,7 @@ public static class TableItemRefJacquardExtension
 
             var minColorValid = minColorCount <= colorIndexCount;
             var maxColorValid = maxColorCount >= colorIndexCount;
-            var misplacedMultiBandColors = tableItemRefJacquard.ColorSequence1Items.Any(itm => itm.ColorKey.GetTableColorType() == TableColorTypes.MultiSystem);
+            var misplacedMultiBandColors = tableItemRefJacquard.ColorSequence1Items.Any(itm => itm.ColorKey.GetTableColorType() == TableColorTypes.MultiSystemColor);
 
             if (minColorValid == false)
             {

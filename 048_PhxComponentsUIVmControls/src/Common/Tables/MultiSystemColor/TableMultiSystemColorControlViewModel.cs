@@ -657,7 +657,7 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
                     case TableColorTypes.YarnCarrierColor:
                         applyGlobalStatusColor = ColorSelectionViewModel.ShowYarnCarrierColor;
                         break;
-                    case TableColorTypes.MagazineColor:
+                    case TableColorTypes.MagazinColor:
                         applyGlobalStatusColor = ColorSelectionViewModel.ShowMagazineColor;
                         break;
                     case TableColorTypes.PlatingColor:

@@ -89,7 +89,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.PlatingColor
                                         canDrawColor = this.ColorSelectionViewModel.ShowYarnCarrierColor;
                                         break;
 
-                                    case TableColorTypes.MagazineColor :
+                                    case TableColorTypes.MagazinColor :
                                         canDrawColor = this.ColorSelectionViewModel.ShowMagazineColor;
                                         break;
 

@@ -246,7 +246,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.YarnMeasureWheelOverview
 
             switch (type)
             {
-                case SinglePatternsChangeType.Add:
+                case SinglePatternsChangeType.Added:
                     {
                         var viewModel = this.PatternProjectDataViewModel.PatternCollectionViewModel.GetSinglePatternViewModel(e.SecondArgument);
                         if (viewModel is not null)

@@ -258,7 +258,7 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamFunctionC
                         // variant. UpdateCamFunctions reads it back the same way through
                         // GetCorrespondSysFunction.
                         if (camFunctionInfo.SysFunction == SysFunction.PresentToNeedleBed &&
-                            camFunctionInfo.NeedleBed == NeedleBed.FrontNeedleBed)
+                            camFunctionInfo.NeedleBed == NeedleBed.Front)
                         {
                             MachineData.Attrib.CamFunction.SetCamFunction(camFunctionInfo.KnittingSystem, camFunctionInfo.NeedleBed, camFunctionInfo.CarriageDirection, SysFunction.PresentToNeedleBedDoubleBed);
                         }
@@ -282,7 +282,7 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamFunctionC
                         MachineData.Attrib.CamFunction.RemoveCamFunction(camFunctionInfo.KnittingSystem, camFunctionInfo.NeedleBed, camFunctionInfo.CarriageDirection, camFunctionInfo.SysFunction);
                     }
                     else if (camFunctionInfo.SysFunction == SysFunction.PresentToNeedleBed &&
-                             camFunctionInfo.NeedleBed == NeedleBed.FrontNeedleBed)
+                             camFunctionInfo.NeedleBed == NeedleBed.Front)
                     {
                         using var modelRemoveTransaction = new TransactionUnit(TransactionId.Edit);
                         MachineData.Attrib.CamFunction.RemoveCamFunction(camFunctionInfo.KnittingSystem, camFunctionInfo.NeedleBed, camFunctionInfo.CarriageDirection, SysFunction.PresentToNeedleBedDoubleBed);
@@ -436,7 +436,7 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamFunctionC
                     // set states of all functions
                     foreach (var cfItem in systemItem.CamFunctions)
                     {
-                        foreach (var needleBed in new[] { NeedleBed.FrontNeedleBed, NeedleBed.RearNeedleBed })
+                        foreach (var needleBed in new[] { NeedleBed.Front, NeedleBed.Rear })
                         {
                             // get the correct SysFunction for the needle bed
                             // present to needle bed on the front needle bed is a special case, as 'Present to needle bed' and 'present to needle bed double bed' cam functions are mutually exclusive options
@@ -476,9 +476,9 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamFunctionC
                                         if (cfItem.SystemFunction == SysFunction.PresentToNeedleBed)
                                         {
                                             // Present to needle bed double bed is associated with the front needle bed
-                                            MachineData.Attrib.CamFunction.RemoveCamFunction(systemItem.KnittingSystem, NeedleBed.FrontNeedleBed, direction, SysFunction.PresentToNeedleBedDoubleBed);
-                                            var presentToNeedleBedRearFunctionItem = cfItem.GetCamFunctionState(NeedleBed.RearNeedleBed).GetDirectionState(direction);
-                                            var presentToNeedleBedFrontFunctionItem = cfItem.GetCamFunctionState(NeedleBed.FrontNeedleBed).GetDirectionState(direction);
+                                            MachineData.Attrib.CamFunction.RemoveCamFunction(systemItem.KnittingSystem, NeedleBed.Front, direction, SysFunction.PresentToNeedleBedDoubleBed);
+                                            var presentToNeedleBedRearFunctionItem = cfItem.GetCamFunctionState(NeedleBed.Rear).GetDirectionState(direction);
+                                            var presentToNeedleBedFrontFunctionItem = cfItem.GetCamFunctionState(NeedleBed.Front).GetDirectionState(direction);
                                             presentToNeedleBedRearFunctionItem.IsValidOnMachine = false;
                                             presentToNeedleBedFrontFunctionItem.IsValidOnMachine = false;
                                         }
@@ -491,9 +491,9 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamFunctionC
                                         if (cfItem.SystemFunction == SysFunction.PresentToNeedleBed)
                                         {
                                             // Present to needle bed double bed is associated with the front needle bed
-                                            MachineData.Attrib.CamFunction.RemoveCamFunction(systemItem.KnittingSystem, NeedleBed.FrontNeedleBed, direction, SysFunction.PresentToNeedleBedDoubleBed);
-                                            var presentToNeedleBedRearFunctionItem = cfItem.GetCamFunctionState(NeedleBed.RearNeedleBed).GetDirectionState(direction);
-                                            var presentToNeedleBedFrontFunctionItem = cfItem.GetCamFunctionState(NeedleBed.FrontNeedleBed).GetDirectionState(direction);
+                                            MachineData.Attrib.CamFunction.RemoveCamFunction(systemItem.KnittingSystem, NeedleBed.Front, direction, SysFunction.PresentToNeedleBedDoubleBed);
+                                            var presentToNeedleBedRearFunctionItem = cfItem.GetCamFunctionState(NeedleBed.Rear).GetDirectionState(direction);
+                                            var presentToNeedleBedFrontFunctionItem = cfItem.GetCamFunctionState(NeedleBed.Front).GetDirectionState(direction);
                                             presentToNeedleBedRearFunctionItem.IsValidOnMachine = false;
                                             presentToNeedleBedFrontFunctionItem.IsValidOnMachine = false;
                                         }
@@ -759,7 +759,7 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamFunctionC
             switch (sysFunction)
             {
                 case SysFunction.PresentToNeedleBed:
-                    if (needleBed == NeedleBed.FrontNeedleBed)
+                    if (needleBed == NeedleBed.Front)
                     {
                         return SysFunction.PresentToNeedleBedDoubleBed;
                     }
@@ -767,14 +767,14 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamFunctionC
                     break;
 
                 case SysFunction.TransferDia:
-                    if (needleBed == NeedleBed.FrontNeedleBed)
+                    if (needleBed == NeedleBed.Front)
                     {
                         return SysFunction.TransferDiaGivingToRearNeedleBed;
                     }
                     break;
 
                 case SysFunction.PresentFromAddBed:
-                    if (needleBed == NeedleBed.RearNeedleBed)
+                    if (needleBed == NeedleBed.Rear)
                     {
                         return SysFunction.PresentFromAddBedGivingToFrontNeedleBed;
                     }
@@ -880,12 +880,12 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamFunctionC
         {
             // This clears the front double-bed variant and the rear plain variant without checking
             // row state. Each call removes only if the model has the entry.
-            camFunctionInfo.NeedleBed = NeedleBed.FrontNeedleBed;
+            camFunctionInfo.NeedleBed = NeedleBed.Front;
             camFunctionInfo.SysFunction = SysFunction.PresentToNeedleBedDoubleBed;
             camFunctionInfo.IsActive = false;
             this.OnCamFunctionStateChanged(camFunctionInfo);
 
-            camFunctionInfo.NeedleBed = NeedleBed.RearNeedleBed;
+            camFunctionInfo.NeedleBed = NeedleBed.Rear;
             camFunctionInfo.SysFunction = SysFunction.PresentToNeedleBed;
             this.OnCamFunctionStateChanged(camFunctionInfo);
         }
@@ -897,10 +897,10 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamFunctionC
         {
             switch (needleBed)
             {
-                case NeedleBed.FrontNeedleBed:
-                    return NeedleBed.RearNeedleBed;
-                case NeedleBed.RearNeedleBed:
-                    return NeedleBed.FrontNeedleBed;
+                case NeedleBed.Front:
+                    return NeedleBed.Rear;
+                case NeedleBed.Rear:
+                    return NeedleBed.Front;
                 case NeedleBed.FrontAddNeedleBed:
                     return NeedleBed.RearAddNeedleBed;
                 case NeedleBed.RearAddNeedleBed:
@@ -926,7 +926,7 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamFunctionC
                     // PresentToNeedleBed row reflects the double-bed variant.
                     switch (camFunctionInfo.NeedleBed)
                     {
-                        case NeedleBed.FrontNeedleBed:
+                        case NeedleBed.Front:
                             switch (camFunctionInfo.CarriageDirection)
                             {
                                 case CarriageDirection.RightToLeft: return camFunction.FrontState.ToLeftState.IsActive;
@@ -934,7 +934,7 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamFunctionC
                             }
 
                             break;
-                        case NeedleBed.RearNeedleBed:
+                        case NeedleBed.Rear:
                             switch (camFunctionInfo.CarriageDirection)
                             {
                                 case CarriageDirection.RightToLeft: return camFunction.RearState.ToLeftState.IsActive;

@@ -120,8 +120,8 @@ public class MachinePresserFootViewModel : BindingBase
             {
                 // Both beds of every system are set to none before the rows are rebuilt to show
                 // the new values.
-                MachineData.Attrib.PresserFoot.SetTypeID(knittingSystem, NeedleBed.FrontNeedleBed, PresserFootTypeId.None);
-                MachineData.Attrib.PresserFoot.SetTypeID(knittingSystem, NeedleBed.RearNeedleBed, PresserFootTypeId.None);
+                MachineData.Attrib.PresserFoot.SetTypeID(knittingSystem, NeedleBed.Front, PresserFootTypeId.None);
+                MachineData.Attrib.PresserFoot.SetTypeID(knittingSystem, NeedleBed.Rear, PresserFootTypeId.None);
             }
         }
 

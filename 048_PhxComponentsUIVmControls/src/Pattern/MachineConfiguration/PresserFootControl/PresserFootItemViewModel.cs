@@ -79,7 +79,7 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.PresserFootC
                     selectedPresserFootFront = value;
                     // The choice is written straight into the machine data. A null value throws
                     // here because PresserFootTypeId is read from it.
-                    SetNewPresserFootType(value.PresserFootTypeId, IControlDataEnums.NeedleBed.FrontNeedleBed);
+                    SetNewPresserFootType(value.PresserFootTypeId, IControlDataEnums.NeedleBed.Front);
                     OnAutoPropertyChanged();
                 }
             }
@@ -103,7 +103,7 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.PresserFootC
                     selectedPresserFootRear = value;
                     // The choice is written straight into the machine data. A null value throws
                     // here because PresserFootTypeId is read from it.
-                    SetNewPresserFootType(value.PresserFootTypeId, IControlDataEnums.NeedleBed.RearNeedleBed);
+                    SetNewPresserFootType(value.PresserFootTypeId, IControlDataEnums.NeedleBed.Rear);
                     OnAutoPropertyChanged();
                 }
             }
@@ -176,19 +176,19 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.PresserFootC
 
         private void InitPossibleData()
         {
-            var presserFootTypesFront = MachineData.Attrib.PresserFoot.PossibleTypeIDs(KnittingSystem, IControlDataEnums.NeedleBed.FrontNeedleBed);
-            var presserFootTypesRear = MachineData.Attrib.PresserFoot.PossibleTypeIDs(KnittingSystem, IControlDataEnums.NeedleBed.RearNeedleBed);
+            var presserFootTypesFront = MachineData.Attrib.PresserFoot.PossibleTypeIDs(KnittingSystem, IControlDataEnums.NeedleBed.Front);
+            var presserFootTypesRear = MachineData.Attrib.PresserFoot.PossibleTypeIDs(KnittingSystem, IControlDataEnums.NeedleBed.Rear);
 
             // Every list starts with a None entry, so "no presser foot" can always be chosen. None
             // from the machine data is skipped below to avoid a duplicate.
             var tempTypesFront = new List<PresserFootTypeViewModel>
             {
-                new PresserFootTypeViewModel(PresserFootTypeId.None, IControlDataEnums.NeedleBed.FrontNeedleBed)
+                new PresserFootTypeViewModel(PresserFootTypeId.None, IControlDataEnums.NeedleBed.Front)
             };
 
             var tempTypesRear = new List<PresserFootTypeViewModel>
             {
-                new PresserFootTypeViewModel(PresserFootTypeId.None, IControlDataEnums.NeedleBed.FrontNeedleBed)
+                new PresserFootTypeViewModel(PresserFootTypeId.None, IControlDataEnums.NeedleBed.Front)
             };
 
             foreach (var presserFootTypeId in presserFootTypesFront)
@@ -196,7 +196,7 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.PresserFootC
                 if (presserFootTypeId is not PresserFootTypeId.None)
                 {
                     PresserFootTypeViewModel tempModel =
-                        new PresserFootTypeViewModel(presserFootTypeId, IControlDataEnums.NeedleBed.FrontNeedleBed);
+                        new PresserFootTypeViewModel(presserFootTypeId, IControlDataEnums.NeedleBed.Front);
                     tempTypesFront.Add(tempModel);
                 }
             }
@@ -206,7 +206,7 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.PresserFootC
                 if (presserFootTypeId is not PresserFootTypeId.None)
                 {
                     PresserFootTypeViewModel tempModel =
-                        new PresserFootTypeViewModel(presserFootTypeId, IControlDataEnums.NeedleBed.RearNeedleBed);
+                        new PresserFootTypeViewModel(presserFootTypeId, IControlDataEnums.NeedleBed.Rear);
                     tempTypesRear.Add(tempModel);
                 }
             }
@@ -221,17 +221,17 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.PresserFootC
             // With one type or none, the selector stays disabled.
             FrontIsEnabled =
                 MachineData.Attrib.PresserFoot.PossibleTypeIDs(KnittingSystem,
-                    IControlDataEnums.NeedleBed.FrontNeedleBed).Count > 1;
+                    IControlDataEnums.NeedleBed.Front).Count > 1;
             RearIsEnabled =
                 MachineData.Attrib.PresserFoot.PossibleTypeIDs(KnittingSystem,
-                    IControlDataEnums.NeedleBed.RearNeedleBed).Count > 1;
+                    IControlDataEnums.NeedleBed.Rear).Count > 1;
 
             var selectedTypeFront =
                 MachineData.Attrib.PresserFoot.GetTypeID(KnittingSystem,
-                    IControlDataEnums.NeedleBed.FrontNeedleBed);
+                    IControlDataEnums.NeedleBed.Front);
             var selectedTypeRear =
                 MachineData.Attrib.PresserFoot.GetTypeID(KnittingSystem,
-                    IControlDataEnums.NeedleBed.RearNeedleBed);
+                    IControlDataEnums.NeedleBed.Rear);
 
             // A disabled bed keeps its previous selection, which is null on first load. If the
             // stored type is not in the list, the selection also becomes null.

@@ -78,29 +78,29 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.PresserFootC
                     PresserFootName = Translation["MachineConfiguration_PresserFootName_Type1"].ToString();
                     // The icon depends on the needle bed. Any bed other than front gets the rear
                     // variant.
-                    IndicatorIconResource = NeedleBed == IControlDataEnums.NeedleBed.FrontNeedleBed ? "PresserFootType2Front16" : "PresserFootType2Rear16";
+                    IndicatorIconResource = NeedleBed == IControlDataEnums.NeedleBed.Front ? "PresserFootType2Front16" : "PresserFootType2Rear16";
                     break;
                 case PresserFootTypeId.Type2:   
                     PresserFootName = Translation["MachineConfiguration_PresserFootName_Type2"].ToString();
-                    IndicatorIconResource = NeedleBed == IControlDataEnums.NeedleBed.FrontNeedleBed ? "PresserFootType2Front16" : "PresserFootType2Rear16";
+                    IndicatorIconResource = NeedleBed == IControlDataEnums.NeedleBed.Front ? "PresserFootType2Front16" : "PresserFootType2Rear16";
                     break;
                 case PresserFootTypeId.Type3A:
                     PresserFootName = Translation["MachineConfiguration_PresserFootName_Type3A"].ToString();
-                    IndicatorIconResource = NeedleBed == IControlDataEnums.NeedleBed.FrontNeedleBed ? "PresserFootType3AFront16" : "PresserFootType3ARear16";
+                    IndicatorIconResource = NeedleBed == IControlDataEnums.NeedleBed.Front ? "PresserFootType3AFront16" : "PresserFootType3ARear16";
                     break;
                 case PresserFootTypeId.Type3B:   
                     PresserFootName = Translation["MachineConfiguration_PresserFootName_Type3B"].ToString();
-                    IndicatorIconResource = NeedleBed == IControlDataEnums.NeedleBed.FrontNeedleBed ? "PresserFootType3BFront16" : "PresserFootType3BRear16";
+                    IndicatorIconResource = NeedleBed == IControlDataEnums.NeedleBed.Front ? "PresserFootType3BFront16" : "PresserFootType3BRear16";
                     break;
                 case PresserFootTypeId.Type10A:
                     PresserFootName = Translation["MachineConfiguration_PresserFootName_Type10A"].ToString();
                     // Type10A uses the same icons as Type3A.
-                    IndicatorIconResource = NeedleBed == IControlDataEnums.NeedleBed.FrontNeedleBed ? "PresserFootType3AFront16" : "PresserFootType3ARear16";  
+                    IndicatorIconResource = NeedleBed == IControlDataEnums.NeedleBed.Front ? "PresserFootType3AFront16" : "PresserFootType3ARear16";  
                     break;
                 case PresserFootTypeId.TypeS: 
                     PresserFootName = Translation["MachineConfiguration_PresserFootName_TypeS"].ToString();
                     // TypeS uses the same icons as Type1 and Type2.
-                    IndicatorIconResource = NeedleBed == IControlDataEnums.NeedleBed.FrontNeedleBed ? "PresserFootType2Front16" : "PresserFootType2Rear16";
+                    IndicatorIconResource = NeedleBed == IControlDataEnums.NeedleBed.Front ? "PresserFootType2Front16" : "PresserFootType2Rear16";
                     break;
             }
         }

@@ -42,7 +42,7 @@ public class YcsRepositoryViewModel : BindingBase, IRepository<YcsItemViewModel>
         {
             // Only top-level yarn carrier colours are listed; sub-items and other colour types are
             // skipped.
-            if (item.ColorType == TableColorTypes.YarnCarrier && !item.IsSubItem)
+            if (item.ColorType == TableColorTypes.YarnCarrierColor && !item.IsSubItem)
             {
                 this.InternalItems.Add(new YcsItemViewModel(item));
             }
