@@ -190,6 +190,7 @@ namespace Phx.Components.Data.PatternData.Visibility.Options { }
 namespace Phx.Components.Data.PatternData.Visitor { }
 namespace Phx.Components.Data.PatternData.WorkPlans { }
 namespace Phx.Components.Data.PatternElementState { }
+namespace Phx.Components.Data.PatternProject.KnittingElements { }
 namespace Phx.Components.Data.PatternProject.PatternCollection { }
 namespace Phx.Components.Data.PatternProject.PatternCollection.ControlDataClamps.Base { }
 namespace Phx.Components.Data.PatternProject.PatternCollection.ControlDataRepositories.CollectionClamp { }
@@ -698,6 +699,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Pa
 namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.PatternElementBase.SpacingConfiguration.Controls { }
 namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Patterns { }
 namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Picto { }
+namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.PresserFootCorrectionCollection { }
 namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Technique.YarnAndYarnCarrier.MachineYarn { }
 namespace Phx.Components.ViewModelFactory.PatternProject.Sections.Parts.Cylinder { }
 namespace Phx.Components.ViewModelFactory.PatternProject.SelectedAndReservedYarns { }

@@ -24,6 +24,7 @@ using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection;
 using Phx.Components.ViewModelFactory.PatternProject.PatternElementCollection;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern;
 using Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order.SinglePattern.PendingForm;
+using ActionCommands = Phx.Components.UI.BasicControls.ActionCommands;
 
 namespace Phx.Components.UI.VmControls.Common.StatisticsTool
 {
