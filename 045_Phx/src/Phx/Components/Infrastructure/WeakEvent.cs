@@ -126,7 +126,7 @@ namespace Phx.Components.Infrastructure
         /// Calls the handlers with the sender and the event arguments passed as one array
         /// (sender, e), the form several table and shape data classes use.
         /// </summary>
-        public void FireEvent(object[] args) => FireEvent(args[0], (EventArgs)args[1]);
+        public void FireEvent(object[] args) => FireEvent(args[0], args[1]);
 
         /// <summary>
         /// Calls every handler whose target is alive with the sender and the event arguments, in
