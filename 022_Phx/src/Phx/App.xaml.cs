@@ -384,10 +384,11 @@ namespace Phx
                 {
                     mainService.NewColorArrangement();
                 }
-                else if (StartupArguments.IsOption(StartOptions.NewAdvancedKnittingElement))
-                {
-                    mainService.NewKnittingElementOfType(Components.Data.PatternData.KnittingElements.ModuleTypes.AdvancedArea);
-                }
+                // other version: StartOptions.NewAdvancedKnittingElement (ModuleTypes.AdvancedArea: no such module type here)
+                // else if (StartupArguments.IsOption(StartOptions.NewAdvancedKnittingElement))
+                // {
+                //     mainService.NewKnittingElementOfType(Components.Data.PatternData.KnittingElements.ModuleTypes.AdvancedArea);
+                // }
                 else if (StartupArguments.IsOption(StartOptions.NewModuleArrange))
                 {
                     mainService.NewModuleArrangement();

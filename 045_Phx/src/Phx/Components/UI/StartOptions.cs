@@ -238,6 +238,41 @@ namespace Phx.Components.UI
         /// </summary>
         m1DbImportOption_KeepM1plusGuid,
 
+        /// <summary>
+        /// start for a cursor operation: the native runtime is not loaded / syntax: CursorOperation
+        /// </summary>
+        CursorOperation,
+
+        /// <summary>
+        /// install the repositories and exit, with no licence check or window / syntax: InitialInstall
+        /// </summary>
+        InitialInstall,
+
+        /// <summary>
+        /// create a new pattern in the new pattern dialog / syntax: NewPatternMc
+        /// </summary>
+        NewPatternMc,
+
+        /// <summary>
+        /// create a new drawing knitting element without a start profile / syntax: NewLacElement
+        /// </summary>
+        NewLacElement,
+
+        /// <summary>
+        /// create a new jacquard knitting element / syntax: NewJacquardKnittingElement
+        /// </summary>
+        NewJacquardKnittingElement,
+
+        /// <summary>
+        /// open the line shape of the given repository id / syntax: OpenLineShape:id
+        /// </summary>
+        OpenLineShape,
+
+        /// <summary>
+        /// open the grading shape of the given repository id / syntax: OpenGradingShape:id
+        /// </summary>
+        OpenGradingShape,
+
         // Names the callers and the starting programs use for the members above (same meaning;
         // StartupArguments reads any of them back to the same member).
         NewPattern = newpattern,
