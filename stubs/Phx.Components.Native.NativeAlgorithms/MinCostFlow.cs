@@ -1,9 +1,10 @@
 // Stand-in for the native min cost flow solver (Phx.Components.Native.NativeAlgorithms.MinCostFlow,
 // part of the program's C++/CLI native library, which is not here). Only what the yarn area
-// calculation (047 KnittingResolutionGraph.SolveMinCostFlowCPP) calls: the edge list, the solve and
-// the flow per edge. It solves the same problem as the C# solver beside it: flow is pushed from the
-// start node to the end node along the cheapest path (Bellman-Ford on the residual graph, as the
-// costs of knitting edges are negative) while that path costs less than nothing.
+// calculation (047 KnittingResolutionGraph) calls: the edge list, the solve and the flow per edge,
+// the cheapest paths from one node over the residual graph, and disabling edges. It solves the same
+// problems as the C# graph beside it: flow is pushed from the start node to the end node along the
+// cheapest path (Bellman-Ford on the residual graph, as the costs of knitting edges are negative)
+// while that path costs less than nothing.
 namespace Phx.Components.Native.NativeAlgorithms
 {
     public class MinCostFlow
@@ -113,6 +114,71 @@ namespace Phx.Components.Native.NativeAlgorithms
                 ++increments;
             }
             return increments;
+        }
+
+        /// <summary>
+        /// The cost of the cheapest residual path from the node given to
+        /// <see cref="FindShortestPathTree"/> to each node (long.MaxValue where none leads).
+        /// </summary>
+        public long[] NodeDistances { get; private set; }
+
+        /// <summary>
+        /// Removes all flow, so each edge has its whole capacity again and no reverse (residual
+        /// backward) edge is left to walk.
+        /// </summary>
+        public void ResetEdgeCapacitiesAndDisableReverseEdges()
+        {
+            System.Array.Clear(FlowValues, 0, FlowValues.Length);
+        }
+
+        /// <summary>
+        /// Takes the edge out of every later search, as the C# graph does: no capacity, the
+        /// highest cost.
+        /// </summary>
+        public void DisableEdge(int edgeIndex)
+        {
+            edges[edgeIndex].Capacity = 0;
+            edges[edgeIndex].Cost = long.MaxValue;
+            FlowValues[edgeIndex] = 0;
+        }
+
+        /// <summary>
+        /// Computes <see cref="NodeDistances"/> from the given node over the edges that still have
+        /// residual capacity (Bellman-Ford, as costs can be negative).
+        /// </summary>
+        public void FindShortestPathTree(int sourceNodeIndex)
+        {
+            var dist = new long[numNodes];
+            for (int n = 0; n < numNodes; n++)
+                dist[n] = long.MaxValue;
+            dist[sourceNodeIndex] = 0;
+            for (int round = 0; round < numNodes; round++)
+            {
+                bool changed = false;
+                for (int i = 0; i < edges.Length; i++)
+                {
+                    Edge e = edges[i];
+                    if (FlowValues[i] < e.Capacity && dist[e.StartNode] != long.MaxValue && dist[e.StartNode] + e.Cost < dist[e.EndNode])
+                    {
+                        dist[e.EndNode] = dist[e.StartNode] + e.Cost;
+                        changed = true;
+                    }
+                    if (FlowValues[i] > 0 && dist[e.EndNode] != long.MaxValue && dist[e.EndNode] - e.Cost < dist[e.StartNode])
+                    {
+                        dist[e.StartNode] = dist[e.EndNode] - e.Cost;
+                        changed = true;
+                    }
+                }
+                if (!changed)
+                    break;
+            }
+            NodeDistances = dist;
+        }
+
+        /// <summary>Releases the solver's memory; the stand-in holds only managed arrays.</summary>
+        public void Free()
+        {
+            NodeDistances = null;
         }
     }
 }

@@ -107,6 +107,35 @@ namespace ActiproSoftware.Windows.Controls.Docking
 
         public bool IsFloating => State == DockingWindowState.Floating;
 
+        /// <summary>Whether the window may float (the stand-in's dock site sets no rule of its own).</summary>
+        public bool CanFloatResolved => CanFloat;
+
+        // The stand-in's dock site shows its windows in one container: there is no other container
+        // to move a window to, and a new one is not made.
+        public bool CanMoveToNextContainer => false;
+
+        public bool CanMoveToPreviousContainer => false;
+
+        public bool CanMoveToNewHorizontalContainer => false;
+
+        public bool CanMoveToNewVerticalContainer => false;
+
+        public void MoveToNextContainer()
+        {
+        }
+
+        public void MoveToPreviousContainer()
+        {
+        }
+
+        public void MoveToNewHorizontalContainer()
+        {
+        }
+
+        public void MoveToNewVerticalContainer()
+        {
+        }
+
         public DateTime LastActiveDateTime { get; internal set; }
 
         /// <summary>The dock site that hosts this window.</summary>
@@ -207,19 +236,6 @@ namespace ActiproSoftware.Windows.Controls.Docking
         }
 
         public string FileName { get; set; }
-
-        public bool CanMoveToNextContainer => false;
-
-        public bool CanMoveToPreviousContainer => false;
-
-        public bool CanMoveToNewHorizontalContainer => false;
-
-        public bool CanMoveToNewVerticalContainer => false;
-
-        /// <summary>Moves the document to the previous container; the stand-in has one container, so there is none.</summary>
-        public void MoveToPreviousContainer()
-        {
-        }
 
         public static RoutedCommand MoveToNewHorizontalContainerCommand { get; } = new RoutedCommand(nameof(MoveToNewHorizontalContainerCommand), typeof(DocumentWindow));
 
