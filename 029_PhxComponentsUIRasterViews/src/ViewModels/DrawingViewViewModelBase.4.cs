@@ -375,7 +375,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 
             switch (GlobalStatus.CurrentActiveDrawingNdAreaViewModel.WorkingMode)
             {
-                case WorkingModeKind.Drawing:
+                case WorkingModeKind.Active:
                     globalStatusVisualizerInactive = false;
                     break;
                 case WorkingModeKind.MovingWithHitpoints:
@@ -390,7 +390,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
             {
                 switch (GlobalStatus.CurrentActiveDrawingNdAreaViewModel.WorkingMode)
                 {
-                    case WorkingModeKind.Drawing:
+                    case WorkingModeKind.Active:
                         {
                             if (IsGlobalStatusVisualizerInactive)
                             {

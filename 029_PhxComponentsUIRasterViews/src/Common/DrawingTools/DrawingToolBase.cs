@@ -152,8 +152,7 @@ public abstract class DrawingToolBase
             case HotkeyActions.DeleteProcess:
                 // Delete resets the tool only while a drawing is in progress; otherwise the key is
                 // left for other handlers.
-                if (this.WorkingMode is WorkingModeKind.DrawingProcess or
-                    WorkingModeKind.DrawingWithSelectionProcess)
+                if (this.WorkingMode is WorkingModeKind.Active)
                 {
                     this.Reset();
                     return true;
@@ -242,8 +241,7 @@ public abstract class DrawingToolBase
     {
         // Attributes are rechecked only during an active drawing; the result is discarded because
         // the check itself sets or clears the error message.
-        if (this.DrawingBusinessViewModel.WorkingMode is WorkingModeKind.DrawingProcess or
-            WorkingModeKind.DrawingWithSelectionProcess)
+        if (this.DrawingBusinessViewModel.WorkingMode is WorkingModeKind.Active)
         {
             _ = this.IsDrawingAttributesOfGlobalStatusValidForDrawing(this.DrawingBusinessViewModel.CurrentStateFilter);
         }

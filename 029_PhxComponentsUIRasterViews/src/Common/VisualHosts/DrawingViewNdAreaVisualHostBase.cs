@@ -158,7 +158,7 @@ namespace Phx.Components.UI.RasterViews.Common.VisualHosts
             else if (CurrentActiveDrawingNdAreaViewModel is not IDrawingNdAreaMoveViewModel and not IDrawingNdAreaRotateViewModel
                 and not IDrawingNdAreaRotateSelectionViewModel and not IDrawingNdAreaScaleViewModel
                 and not IDrawingNdAreaScaleSelectionViewModel and not IDrawingNdAreaSuspendInsertViewModel
-                && CurrentActiveDrawingNdAreaViewModel.WorkingMode == WorkingModeKind.Edit)
+                && CurrentActiveDrawingNdAreaViewModel.WorkingMode == WorkingModeKind.Finalized)
             {
                 List<GrasperVisual> grasperVisuals = CreateDrawingGraspers(GrasperModels, CurrentActiveDrawingNdAreaViewModel).ToList();
                 RenderedVisualCollection.AddRange(grasperVisuals);

@@ -795,17 +795,17 @@ public class CursorEchoViewModel : ViewModelBase
             return false;
         }
 
-        if (this.GlobalStatus.CurrentActiveDrawingNdAreaViewModel.WorkingMode is WorkingModeKind.Edit)
+        if (this.GlobalStatus.CurrentActiveDrawingNdAreaViewModel.WorkingMode is WorkingModeKind.Finalized)
         {
             return false;
         }
 
-        if (this.GlobalStatus.CurrentActiveDrawingCdAreaViewModel.WorkingMode is WorkingModeKind.Edit)
+        if (this.GlobalStatus.CurrentActiveDrawingCdAreaViewModel.WorkingMode is WorkingModeKind.Finalized)
         {
             return false;
         }
 
-        if (this.GlobalStatus.CurrentActiveDrawingNdBarAreaViewModel.WorkingMode is WorkingModeKind.Edit)
+        if (this.GlobalStatus.CurrentActiveDrawingNdBarAreaViewModel.WorkingMode is WorkingModeKind.Finalized)
         {
             return false;
         }
@@ -1001,7 +1001,7 @@ public class CursorEchoViewModel : ViewModelBase
         {
             // Rotation uses standard method (without hotspot) So this is to prevent rotation changing the position of the cursor.
             if (this.DrawingViewViewModelBase.DrawingToolsControllerViewModel.CurrentActiveDrawingToolNdArea is DrawingToolRotate or DrawingToolRotateSelection &&
-                this.DrawingViewViewModelBase.DrawingToolsControllerViewModel.CurrentActiveDrawingToolNdArea.WorkingMode == WorkingModeKind.Edit)
+                this.DrawingViewViewModelBase.DrawingToolsControllerViewModel.CurrentActiveDrawingToolNdArea.WorkingMode == WorkingModeKind.Finalized)
             {
                 this.CursorEchoRectNdArea = new Rect();
             }
@@ -1232,17 +1232,17 @@ public class CursorEchoViewModel : ViewModelBase
             return false;
         }
 
-        if (this.GlobalStatus.CurrentActiveDrawingNdAreaViewModel.WorkingMode is WorkingModeKind.Edit)
+        if (this.GlobalStatus.CurrentActiveDrawingNdAreaViewModel.WorkingMode is WorkingModeKind.Finalized)
         {
             return false;
         }
 
-        if (this.GlobalStatus.CurrentActiveDrawingCdAreaViewModel.WorkingMode is WorkingModeKind.Edit)
+        if (this.GlobalStatus.CurrentActiveDrawingCdAreaViewModel.WorkingMode is WorkingModeKind.Finalized)
         {
             return false;
         }
 
-        if (this.GlobalStatus.CurrentActiveDrawingNdBarAreaViewModel.WorkingMode is WorkingModeKind.Edit)
+        if (this.GlobalStatus.CurrentActiveDrawingNdBarAreaViewModel.WorkingMode is WorkingModeKind.Finalized)
         {
             return false;
         }

@@ -84,7 +84,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.DrawingBusinessManagement
                 // The search-area echo is recalculated only when the active drawing is out of
                 // Normal mode, has points, and targets the very state and filter instances the
                 // search-area image shows.
-                if (GlobalStatus.CurrentActiveDrawingNdAreaViewModel.WorkingMode != WorkingModeKind.Normal &&
+                if (GlobalStatus.CurrentActiveDrawingNdAreaViewModel.WorkingMode != WorkingModeKind.Idle &&
                     !GlobalStatus.CurrentActiveDrawingNdAreaViewModel.CloudOfPoints.IsEmpty &&
                     ReferenceEquals(searchAreaRasterImage.State, GlobalStatus.CurrentActiveDrawingNdAreaViewModel.CurrentActiveStateData) &&
                     ReferenceEquals(GlobalStatus.CurrentActiveDrawingNdAreaViewModel.CurrentStateFilter, searchAreaRasterImage.Filter)

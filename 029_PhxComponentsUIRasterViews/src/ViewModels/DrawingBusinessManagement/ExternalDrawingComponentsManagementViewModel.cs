@@ -128,7 +128,7 @@ public class ExternalDrawingComponentsManagementViewModel : ViewModelBase
             GlobalStatus.CurrentActiveDrawingNdBarAreaViewModel.WorkingMode = value;
             // Only Edit and Overview bind the view's state to the bar drawing. Other modes clear
             // it.
-            if (value is WorkingModeKind.Edit or WorkingModeKind.Overview)
+            if (value is WorkingModeKind.Finalized or WorkingModeKind.Overview)
             {
                 GlobalStatus.CurrentActiveDrawingNdBarAreaViewModel.CurrentActiveStateData = DrawingViewViewModelBase.StateData;
             }
@@ -414,7 +414,7 @@ public class ExternalDrawingComponentsManagementViewModel : ViewModelBase
                 // other grasper keeps Undefined.
                 if (ndAreaModelToVisualize.Graspers.Count == 2 && ndAreaModelToVisualize.MaxGraspers == 2)
                 {
-                    if (ndAreaModelToVisualize.WorkingMode.Equals(WorkingModeKind.Edit))
+                    if (ndAreaModelToVisualize.WorkingMode.Equals(WorkingModeKind.Finalized))
                     {
                         if (grasper == leftTop)
                         {
@@ -878,7 +878,7 @@ public class ExternalDrawingComponentsManagementViewModel : ViewModelBase
     private void GlobalStatus_OnCurrentDrawingToolEchoModeChanged(object sender, bool eventArgs)
     {
         // Set no animation at all, because no squares are visible while echomode is off.
-        if (DrawingToolsControllerViewModel.CurrentActiveDrawingToolNdArea.WorkingMode == WorkingModeKind.Edit &&
+        if (DrawingToolsControllerViewModel.CurrentActiveDrawingToolNdArea.WorkingMode == WorkingModeKind.Finalized &&
             !eventArgs)
         {
             DrawingToolsControllerViewModel.CurrentActiveDrawingToolNdArea.Reset();

@@ -165,7 +165,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.DrawingToolsControllers {
 			if (IsRepetitionElementInGlobalStatus() &&
 				!IsRepetitionElementSizingModeActive &&
 				DrawingViewViewModelBase.IsMouseOverNdArea &&
-				CurrentActiveDrawingToolNdArea.WorkingMode == WorkingModeKind.BasicWorkingMode &&
+				CurrentActiveDrawingToolNdArea.WorkingMode == WorkingModeKind.Idle &&
 				Keyboard.Modifiers.HasFlag(ModifierKeys.Control) &&
 				Keyboard.Modifiers.HasFlag(ModifierKeys.Alt)) {
 				StartRepetitionElementMode(true);
@@ -230,7 +230,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.DrawingToolsControllers {
 				// The first click starts sizing, and a later click commits the size when sizing is
 				// already active or the mouse is outside the nd area.
 				if (!IsRepetitionElementSizingModeActive && DrawingViewViewModelBase.IsMouseOverNdArea) {
-					if (CurrentActiveDrawingToolNdArea.WorkingMode == WorkingModeKind.BasicWorkingMode) {
+					if (CurrentActiveDrawingToolNdArea.WorkingMode == WorkingModeKind.Idle) {
 						StartRepetitionElementMode();
 					}
 				} else {

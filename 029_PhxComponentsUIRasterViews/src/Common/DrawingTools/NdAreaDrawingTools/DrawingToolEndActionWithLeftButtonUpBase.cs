@@ -53,7 +53,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 
             // The mouse is captured only in these two modes, so the matching button-up reaches
             // this host even when released outside it.
-            if (WorkingMode == WorkingModeKind.Normal || WorkingMode == WorkingModeKind.DrawSearchSelection)
+            if (WorkingMode == WorkingModeKind.Idle || WorkingMode == WorkingModeKind.DrawSearchSelection)
             {
                 //set MouseCatch until MouseLeftButtonUp
                 Mouse.Capture(visualHostBase);
@@ -88,7 +88,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
         {
             // In Normal mode no action was left open by the button-down, so there is nothing to
             // end here.
-            if (WorkingMode == WorkingModeKind.Normal)
+            if (WorkingMode == WorkingModeKind.Idle)
             {
                 return false;
             }

@@ -44,7 +44,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 
             // In Normal mode start, apply and reset all run inside the button-down, so the fill is
             // done as soon as the button is pressed.
-            if (WorkingMode == WorkingModeKind.Normal && StartAction(visualHostBase, GetActionedRowColumnIndexWithoutHotspot()))
+            if (WorkingMode == WorkingModeKind.Idle && StartAction(visualHostBase, GetActionedRowColumnIndexWithoutHotspot()))
             {
                 CallHitPointApply();
                 Reset();

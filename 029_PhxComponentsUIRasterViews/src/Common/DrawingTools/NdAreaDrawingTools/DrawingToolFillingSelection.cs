@@ -42,7 +42,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
             }
 
             // In Normal mode the whole fill runs in the button-down; there is no button-up step.
-            if (WorkingMode == WorkingModeKind.Normal && StartAction(visualHostBase, GetActionedRowColumnIndexWithoutHotspot()))
+            if (WorkingMode == WorkingModeKind.Idle && StartAction(visualHostBase, GetActionedRowColumnIndexWithoutHotspot()))
             {
                 CallHitPointApply();
                 Reset();

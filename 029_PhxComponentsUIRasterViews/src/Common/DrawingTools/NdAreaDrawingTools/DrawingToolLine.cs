@@ -69,7 +69,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
             {
                 // Outside drawing or handle moving, the release is ignored and the 45-degree type
                 // stays set.
-                if (WorkingMode == WorkingModeKind.Drawing || IsMovingGrasperActive)
+                if (WorkingMode == WorkingModeKind.Active || IsMovingGrasperActive)
                 {
                     switch (keyEventArgs.Key)
                     {

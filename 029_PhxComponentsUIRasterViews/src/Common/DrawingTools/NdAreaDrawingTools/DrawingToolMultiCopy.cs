@@ -53,11 +53,11 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 			this.SetLayerVisibility();
 			switch (this.WorkingMode)
 			{
-			case WorkingModeKind.OneStepIsActive:
+			case WorkingModeKind.Active:
 				this.CallHitPointApply();
 				this.Reset();
 				return true;
-			case WorkingModeKind.TwoStepIsActive:
+			case WorkingModeKind.Finalized:
 				// Only the two-step apply checks the drawing attributes. One step applies and
 				// resets without that check.
 				if (!this.IsDrawingAttributesOfGlobalStatusValidForDrawing(this.CurrentActionedVisualHost))
@@ -77,7 +77,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 
 		public override bool HandleHotKey(object sender, KeyEventArgs keyEventArgs)
 		{
-			if (this.WorkingMode != WorkingModeKind.nil)
+			if (this.WorkingMode != WorkingModeKind.Idle)
 			{
 				// Stays at (0, 0) unless a plain arrow key sets one axis to plus or minus one.
 				Point zero = default(Point);
@@ -219,7 +219,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 			case Drawing2PropertyKind.SizeOfDrawingElement:
 				// The offset only follows a size change while no action is running, so copies
 				// already being previewed do not move.
-				if (this.DrawingBusinessMultiCopyViewModel.WorkingMode == WorkingModeKind.nil)
+				if (this.DrawingBusinessMultiCopyViewModel.WorkingMode == WorkingModeKind.Idle)
 				{
 					this.AutoAdjustMultiCopyOffset();
 				}
@@ -238,7 +238,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 			Position<int> rowColumnIndex = this.GetActionedRowColumnIndexWithHotspot();
 			// A click in TwoStepIsActive starts a new run, and StartAction applies the pending one
 			// first. Only OneStepIsActive ends the action with a click.
-			if (this.WorkingMode == WorkingModeKind.nil || this.WorkingMode == WorkingModeKind.TwoStepIsActive)
+			if (this.WorkingMode == WorkingModeKind.Idle || this.WorkingMode == WorkingModeKind.Finalized)
 			{
 				return this.StartAction(visualHostBase, rowColumnIndex);
 			}
@@ -274,7 +274,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 			// In a design view the preview also follows when the design filter state is the active
 			// state data.
 			flag = (this.DrawingViewViewModelBase is DesignViewViewModel designViewViewModel) && designViewViewModel.DesignStateData.DesignFilterState == this.DrawingBusinessViewModel.CurrentActiveStateData;
-			if (this.WorkingMode == WorkingModeKind.TwoStepIsActive && (this.DrawingViewViewModelBase.StateData == this.DrawingBusinessViewModel.CurrentActiveStateData || flag))
+			if (this.WorkingMode == WorkingModeKind.Finalized && (this.DrawingViewViewModelBase.StateData == this.DrawingBusinessViewModel.CurrentActiveStateData || flag))
 			{
 				Position<int> rowColumnIndex = this.GetActionedRowColumnIndexWithoutHotspot();
 				this.DrawingBusinessNdAreaViewModel.AddTemporaryGrasper(ref rowColumnIndex);
@@ -286,7 +286,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 		public void SetStartupConditions()
 		{
 			// Runs only when idle, and only for the view that is currently active.
-			if (this.WorkingMode != WorkingModeKind.nil)
+			if (this.WorkingMode != WorkingModeKind.Idle)
 			{
 				return;
 			}
@@ -327,7 +327,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 
 		internal override bool EndAction(VisualHostBase visualHostBase, MouseEventArgs mouseEventArgs, Position<int> rowColumnIndex)
 		{
-			if (this.WorkingMode == WorkingModeKind.nil)
+			if (this.WorkingMode == WorkingModeKind.Idle)
 			{
 				return false;
 			}
@@ -338,7 +338,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 			// The click fixes the grasper and keeps the tool in two-step mode, ready for the
 			// apply.
 			this.DrawingBusinessNdAreaViewModel.AddGrasper(ref rowColumnIndex);
-			this.WorkingMode = WorkingModeKind.TwoStepIsActive;
+			this.WorkingMode = WorkingModeKind.Finalized;
 			return true;
 		}
 
@@ -353,7 +353,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 				return false;
 			}
 			// Starting again while copies are pending commits those copies first.
-			if (this.WorkingMode == WorkingModeKind.TwoStepIsActive)
+			if (this.WorkingMode == WorkingModeKind.Finalized)
 			{
 				this.CallHitPointApply();
 			}
@@ -361,9 +361,9 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 			this.StartActionOf3rdPartyComponents(visualHostBase, startPositionRowColumnIndex, doApplyInTwoStepWorkingMode: false);
 			// StartAction leaves nil unchanged. Only OneStepIsActive moves on to TwoStepIsActive
 			// here.
-			if (this.WorkingMode == WorkingModeKind.OneStepIsActive)
+			if (this.WorkingMode == WorkingModeKind.Active)
 			{
-				this.WorkingMode = WorkingModeKind.TwoStepIsActive;
+				this.WorkingMode = WorkingModeKind.Finalized;
 			}
 			return true;
 		}
@@ -445,9 +445,9 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 			}
 			// Dropping to nil makes StartAction begin a fresh run. Left in TwoStepIsActive,
 			// StartAction would apply the previous result a second time.
-			if (this.WorkingMode == WorkingModeKind.TwoStepIsActive)
+			if (this.WorkingMode == WorkingModeKind.Finalized)
 			{
-				this.WorkingMode = WorkingModeKind.nil;
+				this.WorkingMode = WorkingModeKind.Idle;
 			}
 			return this.StartAction(this.CurrentActionedVisualHost, positionRowColumnIndex);
 		}

@@ -71,7 +71,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 
             switch (this.WorkingMode)
             {
-                case WorkingModeKind.StateIsWaitingForStartAction:
+                case WorkingModeKind.Active:
                 {
                     // A shape still being drawn is finished at the current unvalidated mouse
                     // position, so the position may lie outside the page.
@@ -79,7 +79,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                     break;
                 }
 
-                case WorkingModeKind.StateIsWaitingForValues:
+                case WorkingModeKind.Finalized:
                 {
                     if (this.IsDrawingAttributesOfGlobalStatusValidForDrawing((VisualHostBase)this.CurrentActionedVisualHost) == false)
                     {
@@ -176,20 +176,20 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
             DrawingToolCdAreaBase currentActiveDrawingToolCdArea = this.DrawingViewViewModelBase.ExternalDrawingComponentsManagementViewModel.DrawingToolsControllerViewModel.CurrentActiveDrawingToolCdArea;
             // Stands back while a CdArea or NdBar tool is mid-drawing, so its mouse moves are not
             // overridden by this tool.
-            if (currentActiveDrawingToolCdArea != null && currentActiveDrawingToolCdArea.WorkingMode == WorkingModeKind.StateIsWaitingForStartAction)
+            if (currentActiveDrawingToolCdArea != null && currentActiveDrawingToolCdArea.WorkingMode == WorkingModeKind.Active)
             {
                 return false;
             }
 
             DrawingToolNdBarAreaBase currentActiveDrawingToolNdBarArea = this.DrawingViewViewModelBase.ExternalDrawingComponentsManagementViewModel.DrawingToolsControllerViewModel.CurrentActiveDrawingToolNdBarArea;
-            if (currentActiveDrawingToolNdBarArea != null && currentActiveDrawingToolNdBarArea.WorkingMode == WorkingModeKind.StateIsWaitingForStartAction)
+            if (currentActiveDrawingToolNdBarArea != null && currentActiveDrawingToolNdBarArea.WorkingMode == WorkingModeKind.Active)
             {
                 return false;
             }
 
             // Short-circuits: while this tool is drawing itself, the move is left to the subclass
             // and never reaches grasper or hit-test handling.
-            return this.WorkingMode != WorkingModeKind.StateIsWaitingForStartAction && this.HandleMouseMoveIfDrawingStateNotActive(visualHostBase, mouseEventArgs);
+            return this.WorkingMode != WorkingModeKind.Active && this.HandleMouseMoveIfDrawingStateNotActive(visualHostBase, mouseEventArgs);
         }
 
         protected bool CanStartActionInNdArea(bool isExternalTriggeringAllowed = false)
@@ -235,13 +235,13 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
             // Unlike the mouse checks, a CdArea or NdBar tool that is mid-drawing blocks a start
             // even for external triggering.
             DrawingToolCdAreaBase currentActiveDrawingToolCdArea = this.DrawingToolsControllerViewModel.CurrentActiveDrawingToolCdArea;
-            if (currentActiveDrawingToolCdArea != null && currentActiveDrawingToolCdArea.WorkingMode == WorkingModeKind.StateIsWaitingForStartAction)
+            if (currentActiveDrawingToolCdArea != null && currentActiveDrawingToolCdArea.WorkingMode == WorkingModeKind.Active)
             {
                 return false;
             }
 
             DrawingToolNdBarAreaBase currentActiveDrawingToolNdBarArea = this.DrawingToolsControllerViewModel.CurrentActiveDrawingToolNdBarArea;
-            if (currentActiveDrawingToolNdBarArea != null && currentActiveDrawingToolNdBarArea.WorkingMode == WorkingModeKind.StateIsWaitingForStartAction)
+            if (currentActiveDrawingToolNdBarArea != null && currentActiveDrawingToolNdBarArea.WorkingMode == WorkingModeKind.Active)
             {
                 return false;
             }
@@ -425,7 +425,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
             }
             else
             {
-                this.WorkingMode = WorkingModeKind.StateIsWaitingForValues;
+                this.WorkingMode = WorkingModeKind.Finalized;
             }
 
             return true;
@@ -454,7 +454,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
             }
 
             // Only when starting a new one.
-            if (this.WorkingMode == WorkingModeKind.StateIsWaitingForValues)
+            if (this.WorkingMode == WorkingModeKind.Finalized)
             {
                 this.CallHitPointApply();
             }
@@ -511,7 +511,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 
             // The mode changes before the first grasper is added, so mouse moves from here on are
             // read as drawing moves.
-            this.WorkingMode = WorkingModeKind.StateIsWaitingForStartAction;
+            this.WorkingMode = WorkingModeKind.Active;
             this.DrawingBusinessNdAreaViewModel.VisibleControlDataKinds = this.DrawingViewViewModelBase.RasterImage?.VisibleControlData;
             this.DrawingBusinessNdAreaViewModel.AddGrasper(ref startPositionRowColumnIndex);
         }

@@ -28,7 +28,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
             // drawing its result is dropped.
             bool doCompletelyHandleMouseEvent = base.OnPreviewMouseMoveFromHost(visualHostBase, sender, mouseEventArgs);
 
-            if (this.WorkingMode == WorkingModeKind.StateIsWaitingForStartAction)
+            if (this.WorkingMode == WorkingModeKind.Active)
             {
                 Position<int> rowColumnIndex = this.GetActionedRowColumnIndexWithHotspot();
                 this.DrawingBusinessNdAreaViewModel.AddGrasper(ref rowColumnIndex);
@@ -52,7 +52,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 
             // A new stroke starts only when the tool is idle or waiting for values; the capture
             // happens before StartAction and is kept even if the start is refused.
-            if (this.WorkingMode == WorkingModeKind.CancelStateIsActive || this.WorkingMode == WorkingModeKind.StateIsWaitingForValues)
+            if (this.WorkingMode == WorkingModeKind.CancelStateIsActive || this.WorkingMode == WorkingModeKind.Finalized)
             {
                 Position<int> rowColumnIndex = this.GetActionedRowColumnIndexWithHotspot();
                 Mouse.Capture(visualHostBase);

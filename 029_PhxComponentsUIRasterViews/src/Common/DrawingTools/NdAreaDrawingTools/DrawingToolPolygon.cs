@@ -76,7 +76,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
         {
             if (this.DrawingBusinessPolygonViewModel != null)
             {
-                if (this.WorkingMode == WorkingModeKind.StateIsWaitingForStartAction || this.IsMovingGrasperActive == true)
+                if (this.WorkingMode == WorkingModeKind.Active || this.IsMovingGrasperActive == true)
                 {
                     switch (keyEventArgs.Key)
                     {

@@ -35,7 +35,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
             {
                 // Square mode turns on only while drawing or moving a grasper, but the key up
                 // below turns it off in any mode.
-                if (this.WorkingMode == WorkingModeKind.StateIsWaitingForStartAction || this.IsMovingGrasperActive == true)
+                if (this.WorkingMode == WorkingModeKind.Active || this.IsMovingGrasperActive == true)
                 {
                     switch (keyEventArgs.Key)
                     {

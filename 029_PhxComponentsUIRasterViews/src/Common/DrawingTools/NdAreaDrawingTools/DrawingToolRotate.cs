@@ -110,7 +110,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                 return false;
             }
 
-            if (WorkingMode == WorkingModeKind.NotActive)
+            if (WorkingMode == WorkingModeKind.Idle)
             {
                 StartAction(visualHostBase, GetActionedRowColumnIndexWithoutHotspot(), false);
             }
@@ -132,7 +132,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
         public override bool OnPreviewMouseMoveFromHost(VisualHostBase visualHostBase, object sender, MouseEventArgs mouseEventArgs)
         {
             // logic handling (bug 19429)
-            if (WorkingMode != WorkingModeKind.Rotate)
+            if (WorkingMode != WorkingModeKind.Finalized)
             {
                 // Left button active and working mode not set to rotate
                 if (mouseEventArgs.LeftButton == MouseButtonState.Pressed)
@@ -174,7 +174,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
         {
             // Returns at once when an action is already running, so a second call does not restart
             // it.
-            if (DrawingBusinessNdAreaRotateViewModel != null && DrawingBusinessNdAreaRotateViewModel.WorkingMode != WorkingModeKind.NotActive)
+            if (DrawingBusinessNdAreaRotateViewModel != null && DrawingBusinessNdAreaRotateViewModel.WorkingMode != WorkingModeKind.Idle)
             {
                 return;
             }
@@ -211,7 +211,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 
         internal override bool EndAction(VisualHostBase visualHostBase, MouseEventArgs mouseEventArgs, Position<int> rowColumnIndex)
         {
-            if (WorkingMode == WorkingModeKind.NotActive)
+            if (WorkingMode == WorkingModeKind.Idle)
             {
                 return false;
             }
@@ -229,7 +229,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
             }
 
             // A start while rotating first applies the running rotation, so it is not lost.
-            if (WorkingMode == WorkingModeKind.Rotate)
+            if (WorkingMode == WorkingModeKind.Finalized)
             {
                 CallHitPointApply();
             }
@@ -238,9 +238,9 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 
             // Only the Initialised mode moves on to Rotate; other modes stay as they are after the
             // start.
-            if (WorkingMode == WorkingModeKind.Initialised)
+            if (WorkingMode == WorkingModeKind.Active)
             {
-                WorkingMode = WorkingModeKind.Rotate;
+                WorkingMode = WorkingModeKind.Finalized;
             }
             return true;
         }

@@ -82,7 +82,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
         /// <returns></returns>
         public override bool ApplyDrawing(bool doCascadeEcho = true)
         {
-            if (WorkingMode == WorkingModeKind.Rotate)
+            if (WorkingMode == WorkingModeKind.Finalized)
             {
                 if (IsDrawingAttributesOfGlobalStatusValidForDrawing(CurrentActionedVisualHost) == false)
                 {
@@ -110,7 +110,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
         /// </summary>
         public override void Cleanup()
         {
-            if ((DrawingBusinessRotateSelectionViewModel != null) && (DrawingBusinessRotateSelectionViewModel.WorkingMode != WorkingModeKind.NotActive))
+            if ((DrawingBusinessRotateSelectionViewModel != null) && (DrawingBusinessRotateSelectionViewModel.WorkingMode != WorkingModeKind.Idle))
             {
                 if (DrawingViewViewModelBase.GlobalStatus.CurrentActiveDrawingNdAreaViewModel is IDrawingNdAreaRotateSelectionViewModel drawingNdAreaRotateSelectionViewModel)
                 {
@@ -153,7 +153,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                     {
                         return false;
                     }
-                    else if (WorkingMode == WorkingModeKind.Initialised || WorkingMode == WorkingModeKind.Rotate)
+                    else if (WorkingMode == WorkingModeKind.Active || WorkingMode == WorkingModeKind.Finalized)
                     {
                         Reset();
                         return true;
@@ -241,7 +241,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
         /// </summary>
         public void SetStartupConditions()
         {
-            if ((DrawingBusinessRotateSelectionViewModel != null) && (DrawingBusinessRotateSelectionViewModel.WorkingMode != WorkingModeKind.NotActive))
+            if ((DrawingBusinessRotateSelectionViewModel != null) && (DrawingBusinessRotateSelectionViewModel.WorkingMode != WorkingModeKind.Idle))
             {
                 return;
             }
@@ -296,7 +296,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 
         internal override bool EndAction(VisualHostBase visualHostBase, MouseEventArgs mouseEventArgs, Position<int> rowColumnIndex)
         {
-            if (WorkingMode == WorkingModeKind.NotActive)
+            if (WorkingMode == WorkingModeKind.Idle)
             {
                 return false;
             }
@@ -330,7 +330,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                 return false;
             }
 
-            if (WorkingMode == WorkingModeKind.Rotate)
+            if (WorkingMode == WorkingModeKind.Finalized)
             {
                 CallHitPointApply();
             }
@@ -338,9 +338,9 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
             // The true argument makes the selection area always count as expanded.
             StartActionOf3rdPartyComponents(visualHostBase, startPositionRowColumnIndex, true);//SelectionArea is always handled as expanded
 
-            if (WorkingMode == WorkingModeKind.Initialised)
+            if (WorkingMode == WorkingModeKind.Active)
             {
-                WorkingMode = WorkingModeKind.Rotate;
+                WorkingMode = WorkingModeKind.Finalized;
             }
             return true;
         }

@@ -88,7 +88,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                 return false;
             }
 
-            if (WorkingMode == WorkingModeKind.None)
+            if (WorkingMode == WorkingModeKind.Idle)
             {
                 // Only an idle tool starts on click; the start position ignores the cursor
                 // hotspot.
@@ -103,7 +103,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
         {
             // Before the scale is fixed, dragging moves the visual and hovering shows step 1 or
             // step 2 help depending on whether a pattern element is loaded.
-            if (WorkingMode != WorkingModeKind.EndAction)
+            if (WorkingMode != WorkingModeKind.Finalized)
             {
                 if (mouseEventArgs.LeftButton == MouseButtonState.Pressed)
                 {
@@ -145,7 +145,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
             // An action already in progress is never restarted by the startup conditions.
             if (DrawingBusinessScaleViewModel is not null)
             {
-                if (DrawingBusinessScaleViewModel.WorkingMode != WorkingModeKind.None)
+                if (DrawingBusinessScaleViewModel.WorkingMode != WorkingModeKind.Idle)
                 {
                     return;
                 }
@@ -179,7 +179,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
         internal override bool EndAction(VisualHostBase visualHostBase, MouseEventArgs mouseEventArgs, Position<int> rowColumnIndex)
         {
             // Nothing to apply when no action was started.
-            if (WorkingMode == WorkingModeKind.None)
+            if (WorkingMode == WorkingModeKind.Idle)
             {
                 return false;
             }
@@ -197,7 +197,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
             }
 
             // A pending scale is applied before a new start, so it is not lost.
-            if (WorkingMode == WorkingModeKind.EndAction)
+            if (WorkingMode == WorkingModeKind.Finalized)
             {
                 CallHitPointApply();
             }
@@ -206,9 +206,9 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
             StartActionOf3rdPartyComponents(visualHostBase, startPositionRowColumnIndex, false);
 
             // Moves straight to EndAction, so the next end or start applies the scale.
-            if (WorkingMode == WorkingModeKind.StartAction)
+            if (WorkingMode == WorkingModeKind.Active)
             {
-                WorkingMode = WorkingModeKind.EndAction;
+                WorkingMode = WorkingModeKind.Finalized;
             }
 
             return true;

@@ -71,7 +71,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
         public override bool ApplyDrawing(bool doCascadeEcho = true)
         {
             // In EndAction, applying scales the selection. Calls in any other mode go to the base.
-            if (WorkingMode == WorkingModeKind.EndAction)
+            if (WorkingMode == WorkingModeKind.Finalized)
             {
                 if (!IsDrawingAttributesOfGlobalStatusValidForDrawing(CurrentActionedVisualHost))
                 {
@@ -98,7 +98,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
         {
             if (DrawingBusinessScaleSelectionViewModel is not null)
             {
-                if (DrawingBusinessScaleSelectionViewModel.WorkingMode != WorkingModeKind.None)
+                if (DrawingBusinessScaleSelectionViewModel.WorkingMode != WorkingModeKind.Idle)
                 {
                     if (DrawingViewViewModelBase.GlobalStatus.CurrentActiveDrawingNdAreaViewModel is IDrawingNdAreaScaleSelectionViewModel drawingNdAreaScaleSelectionViewModel)
                     {
@@ -137,7 +137,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                                 return false;
                             }
 
-                            if (WorkingMode == WorkingModeKind.StartAction || WorkingMode == WorkingModeKind.EndAction)
+                            if (WorkingMode == WorkingModeKind.Active || WorkingMode == WorkingModeKind.Finalized)
                             {
                                 // Reset applies nothing by itself; it restarts from the stored
                                 // external start position.
@@ -205,7 +205,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
         {
             if (DrawingBusinessScaleSelectionViewModel is not null)
             {
-                if (DrawingBusinessScaleSelectionViewModel.WorkingMode != WorkingModeKind.None)
+                if (DrawingBusinessScaleSelectionViewModel.WorkingMode != WorkingModeKind.Idle)
                 {
                     return;
                 }
@@ -255,7 +255,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
         /// <inheritdoc/>
         internal override bool EndAction(VisualHostBase visualHostBase, MouseEventArgs mouseEventArgs, Position<int> rowColumnIndex)
         {
-            if (WorkingMode == WorkingModeKind.None)
+            if (WorkingMode == WorkingModeKind.Idle)
             {
                 return false;
             }
@@ -290,7 +290,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                 return false;
             }
 
-            if (WorkingMode == WorkingModeKind.EndAction)
+            if (WorkingMode == WorkingModeKind.Finalized)
             {
                 CallHitPointApply();
             }
@@ -298,9 +298,9 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
             // True allows external triggering, unlike the plain scale tool.
             StartActionOf3rdPartyComponents(visualHostBase, startPositionRowColumnIndex, true);
 
-            if (WorkingMode == WorkingModeKind.StartAction)
+            if (WorkingMode == WorkingModeKind.Active)
             {
-                WorkingMode = WorkingModeKind.EndAction;
+                WorkingMode = WorkingModeKind.Finalized;
             }
 
             return true;

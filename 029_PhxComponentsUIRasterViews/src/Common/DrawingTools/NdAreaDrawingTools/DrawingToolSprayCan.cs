@@ -48,7 +48,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
             {
                 // Arrow keys adjust density and thickness only while spraying or moving a grasper;
                 // otherwise the key is passed on unhandled.
-                if (WorkingMode == WorkingModeKind.StartAction || IsMovingGrasperActive)
+                if (WorkingMode == WorkingModeKind.Active || IsMovingGrasperActive)
                 {
                     switch (keyEventArgs.Key)
                     {
@@ -78,7 +78,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
         {
             bool result = base.OnPreviewMouseMoveFromHost(visualHostBase, sender, mouseEventArgs);
 
-            if (WorkingMode == WorkingModeKind.StartAction)
+            if (WorkingMode == WorkingModeKind.Active)
             {
                 Position<int> currentPosition = GetActionedRowColumnIndexWithoutHotspot();
 
@@ -98,7 +98,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
         /// <inheritdoc/>
         internal override bool EndAction(VisualHostBase visualHostBase, MouseEventArgs mouseEventArgs, Position<int> rowColumnIndex)
         {
-            if (WorkingMode == WorkingModeKind.None)
+            if (WorkingMode == WorkingModeKind.Idle)
             {
                 return false;
             }
@@ -145,12 +145,12 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
         }
 
         /// <summary>
-        /// Sets the conditions for working mode as <see cref="WorkingModeKind.None"/>
+        /// Sets the conditions for working mode as <see cref="WorkingModeKind.Idle"/>
         /// </summary>
         /// <param name="startPositionRowColumnIndex">The <see cref="Position{int}"/> row index</param>
         public void SetStartupConditions(Position<int> startPositionRowColumnIndex)
         {
-            if (DrawingNdAreaSprayCanViewModel is null || DrawingNdAreaSprayCanViewModel.WorkingMode != WorkingModeKind.None)
+            if (DrawingNdAreaSprayCanViewModel is null || DrawingNdAreaSprayCanViewModel.WorkingMode != WorkingModeKind.Idle)
             {
                 return;
             }

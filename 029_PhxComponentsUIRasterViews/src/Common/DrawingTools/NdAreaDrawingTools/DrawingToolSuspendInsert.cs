@@ -100,8 +100,8 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                     // When the tool is running, the added row count is reset and true is returned.
                     // This marks the key as handled, so EndAction runs before the next tool
                     // action.
-                    if (WorkingMode == WorkingModeKind.Started ||
-                        WorkingMode == WorkingModeKind.HotspotHasBeenSet)
+                    if (WorkingMode == WorkingModeKind.Active ||
+                        WorkingMode == WorkingModeKind.Finalized)
                     {
                         DrawingBusinessSuspendInsertViewModel.AdditionalRowsCount = 0;
                         // always trigger EndAction before next drawing tool action is triggered
@@ -134,7 +134,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
             if (StartPositionRowColumnIndex != default(Phx.Components.Data.Position<int>))
                 return false;
 
-            if (WorkingMode == WorkingModeKind.NotStarted)
+            if (WorkingMode == WorkingModeKind.Idle)
                 StartAction(visualHostBase, GetActionedRowColumnIndexWithoutHotspot());
 
             return false;
@@ -144,7 +144,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
         {
             // Until the hotspot is set, a drag moves the visual under the mouse. Without a drag,
             // the hint shows step 2 if a pattern element is already chosen and step 1 if not.
-            if (WorkingMode != WorkingModeKind.HotspotHasBeenSet)
+            if (WorkingMode != WorkingModeKind.Finalized)
             {
                 if (mouseEventArgs.LeftButton == MouseButtonState.Pressed)
                 {
@@ -184,7 +184,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
         public void SetStartupConditions()
         {
             if (DrawingBusinessSuspendInsertViewModel != null &&
-                DrawingBusinessSuspendInsertViewModel.WorkingMode != WorkingModeKind.NotStarted)
+                DrawingBusinessSuspendInsertViewModel.WorkingMode != WorkingModeKind.Idle)
                 return;
 
             var activeView = DependencyInjectionFactory.GetInstance<IApplicationService>().ViewManagerService.GetActiveView() as IDocumentWindowDrawingViewViewModelBase;
@@ -214,7 +214,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
         {
             // With nothing started there is nothing to apply, and false tells the caller the end
             // was not handled.
-            if (WorkingMode == WorkingModeKind.NotStarted)
+            if (WorkingMode == WorkingModeKind.Idle)
                 return false;
 
             // apply if drawing tool was already started
@@ -229,15 +229,15 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                 return false;
 
             // apply if drawing tool was already started
-            if (WorkingMode == WorkingModeKind.HotspotHasBeenSet)
+            if (WorkingMode == WorkingModeKind.Finalized)
                 CallHitPointApply();
 
             StartActionOf3rdPartyComponents(visualHostBase, startPositionRowColumnIndex, false);
 
             // After the third-party start, Started moves to HotspotHasBeenSet. A start from
             // NotStarted is left as the components set it.
-            if (WorkingMode == WorkingModeKind.Started)
-                WorkingMode = WorkingModeKind.HotspotHasBeenSet;
+            if (WorkingMode == WorkingModeKind.Active)
+                WorkingMode = WorkingModeKind.Finalized;
 
             return true;
         }

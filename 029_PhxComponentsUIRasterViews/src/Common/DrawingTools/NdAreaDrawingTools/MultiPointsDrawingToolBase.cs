@@ -2,6 +2,7 @@ using System.Windows.Input;
 using Phx.Components.UI.RasterViews.Common.Helpers;
 using Phx.Components.UI.RasterViews.Common.VisualHosts;
 using Phx.Components.UI.RasterViews.ViewModels;
+using Phx.Components.Native.Drawing;
 using Phx.Components.ViewModelFactory.Drawing;
 using Phx.Components.ViewModelFactory.Option.DrawingTool;
 using Phx.Extensions.UI;
@@ -35,8 +36,8 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
             // position, so they land under the cursor.
             var rowColumnIndexPosition = GetActionedRowColumnIndexWithHotspot();
             // Polyline, Polygon
-            if (WorkingMode == WorkingModeKind.NotStarted ||
-                WorkingMode == WorkingModeKind.HotspotHasBeenSet)
+            if (WorkingMode == WorkingModeKind.Idle ||
+                WorkingMode == WorkingModeKind.Finalized)
                 return StartAction(visualHostBase, rowColumnIndexPosition);
 
             rowColumnIndexPosition = GetActionedRowColumnIndexWithoutHotspot();
@@ -57,7 +58,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
             var isDesignFilterTheActiveState = DrawingViewViewModelBase is DesignViewViewModel &&
                                                ((DesignViewViewModel)DrawingViewViewModelBase).DesignStateData.DesignFilterState == DrawingBusinessViewModel.CurrentActiveStateData;
 
-            if (WorkingMode == WorkingModeKind.Started &&
+            if (WorkingMode == WorkingModeKind.Active &&
                (DrawingViewViewModelBase.StateData == DrawingBusinessViewModel.CurrentActiveStateData || isDesignFilterTheActiveState))
             {
                 var rowColumnIndex = GetActionedRowColumnIndexWithoutHotspot();

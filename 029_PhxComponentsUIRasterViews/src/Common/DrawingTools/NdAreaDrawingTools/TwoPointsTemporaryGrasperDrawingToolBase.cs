@@ -4,6 +4,7 @@ using System.Windows.Input;
 using Phx.Components.UI.RasterViews.Common.Helpers;
 using Phx.Components.UI.RasterViews.Common.VisualHosts;
 using Phx.Components.UI.RasterViews.ViewModels;
+using Phx.Components.Native.Drawing;
 using Phx.Components.ViewModelFactory.Drawing;
 using Phx.Components.ViewModelFactory.Option.DrawingTool;
 
@@ -50,8 +51,8 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                 return false;
 
             var rowColumnIndexPosition = GetActionedRowColumnIndexWithHotspot();
-            if (WorkingMode == WorkingModeKind.NotStarted ||
-                WorkingMode == WorkingModeKind.HotspotHasBeenSet)
+            if (WorkingMode == WorkingModeKind.Idle ||
+                WorkingMode == WorkingModeKind.Finalized)
             {
                 // The press position in host pixels is stored so mouse moves can be compared
                 // against the system minimum drag distance.
@@ -67,7 +68,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
         {
             var rowColumnIndex = GetActionedRowColumnIndexWithoutHotspot();
 
-            if (WorkingMode == WorkingModeKind.Started)
+            if (WorkingMode == WorkingModeKind.Active)
             {
                 // Under a click-move C-area model, releasing the button ends the action right
                 // away.
@@ -77,7 +78,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 
             #region Issue 0064528 / 35598: Drawing tool Insert Sign (=line) doesn't work any more
 
-            if (WorkingMode == WorkingModeKind.Started && IsMouseMoveRangeExceedsWhileLeftMouseButtonPressed)
+            if (WorkingMode == WorkingModeKind.Active && IsMouseMoveRangeExceedsWhileLeftMouseButtonPressed)
             {
                 // Drag & Drop operation (=left mouse down+mouse down move+left mouse up) detected:
                 // - finish drawing tool action
@@ -103,7 +104,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
             var isDesignFilterTheActiveState = DrawingViewViewModelBase is DesignViewViewModel &&
                                                ((DesignViewViewModel)DrawingViewViewModelBase).DesignStateData.DesignFilterState == DrawingBusinessNdAreaViewModel.CurrentActiveStateData;
 
-            if (WorkingMode == WorkingModeKind.Started &&
+            if (WorkingMode == WorkingModeKind.Active &&
                (DrawingViewViewModelBase.StateData == DrawingBusinessNdAreaViewModel.CurrentActiveStateData || isDesignFilterTheActiveState))
             {
                 #region Drag and Drop of DrawingToolsOfSameType

@@ -4,6 +4,7 @@ using System;
 using System.Windows;
 using System.Windows.Media;
 using RasterViews.Common.VisualHosts;
+using Native.Drawing;
 using ViewModelFactory.Drawing;
 
 /// <summary>

@@ -139,7 +139,7 @@ public abstract class CursorEchoVisualMoveBase : CursorEchoVisualForIDrawingBase
             return;
         }
 
-        if (Drawing2Move.WorkingMode == WorkingModeKind.Inactive)
+        if (Drawing2Move.WorkingMode == WorkingModeKind.Idle)
         {
             destinationRect = new Rect();
             return;
@@ -244,7 +244,7 @@ public abstract class CursorEchoVisualMoveBase : CursorEchoVisualForIDrawingBase
         // Only a change of move mode while the tool is active rebuilds the destination; other
         // property changes are ignored here.
         if (propertyChangedEventArgs == Drawing2PropertyKind.MoveDestinationMode &&
-            Drawing2Move.WorkingMode != WorkingModeKind.Inactive)
+            Drawing2Move.WorkingMode != WorkingModeKind.Idle)
             RefreshDestinationGeometry();
     }
 

@@ -26,7 +26,7 @@ public sealed class CursorEchoVisualMoveCdArea : CursorEchoVisualMoveBase
             return;
         }
 
-        if (Drawing2Move.WorkingMode == WorkingModeKind.Inactive)
+        if (Drawing2Move.WorkingMode == WorkingModeKind.Idle)
         {
             destinationRect = new Rect();
             return;

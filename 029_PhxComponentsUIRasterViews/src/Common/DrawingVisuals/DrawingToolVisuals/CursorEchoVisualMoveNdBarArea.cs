@@ -58,7 +58,7 @@ public sealed class CursorEchoVisualMoveNdBarArea : CursorEchoVisualMoveBase
             return;
         }
 
-        if (Drawing2Move.WorkingMode == WorkingModeKind.Inactive)
+        if (Drawing2Move.WorkingMode == WorkingModeKind.Idle)
         {
             destinationRect = new Rect();
             return;

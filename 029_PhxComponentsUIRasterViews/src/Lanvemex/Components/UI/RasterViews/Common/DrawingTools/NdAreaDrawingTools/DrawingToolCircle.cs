@@ -3,6 +3,7 @@ using Phx.Components.UI.RasterViews.Common.VisualHosts;
 using Phx.Components.UI.RasterViews.ViewModels;
 using System.Windows.Input;
 using static Phx.Components.ViewModelFactory.ViewModel;
+using Phx.Components.Native.Drawing;
 using Phx.Components.ViewModelFactory.Drawing;
 
 namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
@@ -27,7 +28,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
     public override void HandlePreviewKeyDown(KeyEventArgs keyEventArgs)
     {
       // Shift is only taken during an active grasper move; otherwise the key is left to others.
-      if ((this.WorkingMode == WorkingModeKind.MoveGrasper) || (this.IsMovingGrasperActive == true))
+      if ((this.WorkingMode == WorkingModeKind.Active) || (this.IsMovingGrasperActive == true))
       {
         switch (keyEventArgs.Key)
         {

@@ -2,6 +2,7 @@ using Phx.Components.Data;
 using Phx.Components.UI.RasterViews.Common.VisualHosts;
 using Phx.Components.UI.RasterViews.ViewModels;
 using System.Windows.Input;
+using Phx.Components.Native.Drawing;
 using Phx.Components.ViewModelFactory.Drawing;
 
 namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
@@ -24,7 +25,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
       var drawingViewStateSelected = (this.DrawingViewViewModelBase is DesignViewViewModel designViewViewModel)
         && (designViewViewModel.DesignStateData.DesignFilterState == this.DrawingBusinessNdAreaViewModel.CurrentActiveStateData);
 
-      if ((this.WorkingMode == WorkingModeKind.MoveGrasper)
+      if ((this.WorkingMode == WorkingModeKind.Active)
         && ((this.DrawingViewViewModelBase.StateData == this.DrawingBusinessNdAreaViewModel.CurrentActiveStateData)
             || drawingViewStateSelected))
       {

@@ -3,6 +3,7 @@ using Phx.Components.UI.RasterViews.Common.VisualHosts;
 using Phx.Components.UI.RasterViews.ViewModels;
 using System.Windows.Input;
 using static Phx.Components.ViewModelFactory.ViewModel;
+using Phx.Components.Native.Drawing;
 using Phx.Components.ViewModelFactory.Drawing;
 
 namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
@@ -32,7 +33,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
       }
 
       // An unfinished definition is committed before the new start replaces it.
-      if (this.WorkingMode == WorkingModeKind.Defining)
+      if (this.WorkingMode == WorkingModeKind.Finalized)
       {
         this.CallHitPointApply();
       }

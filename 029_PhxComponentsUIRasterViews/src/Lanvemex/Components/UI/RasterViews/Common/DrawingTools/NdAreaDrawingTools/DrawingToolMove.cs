@@ -70,12 +70,12 @@ public class DrawingToolMove : DrawingToolEndActionWithLeftButtonUpBase
 	/// </summary>
 	public override void HandlePreviewKeyDown(KeyEventArgs keyEventArgs)
 	{
-		if (Keyboard.Modifiers == ModifierKeys.Control && DrawingBusinessMoveViewModel.WorkingMode == WorkingModeKind.Drawing)
+		if (Keyboard.Modifiers == ModifierKeys.Control && DrawingBusinessMoveViewModel.WorkingMode == WorkingModeKind.Active)
 		{
 			switch (DrawingBusinessMoveViewModel.MoveMode)
 			{
 			case MoveModeKind.None:
-				if (base.WorkingMode == WorkingModeKind.Reset)
+				if (base.WorkingMode == WorkingModeKind.Idle)
 				{
 					if (DrawingBusinessMoveViewModel.MoveRangeCalculation == MoveRangeKindCalculation.Row)
 					{
@@ -117,7 +117,7 @@ public class DrawingToolMove : DrawingToolEndActionWithLeftButtonUpBase
 			{
 				// Insert mode is also cleared after a drag has ended, but only if it was switched
 				// on or off during that drag.
-				if (base.WorkingMode == WorkingModeKind.Drawing || (base.WorkingMode == WorkingModeKind.Reset && isMoveModeChangedDuringDrawing))
+				if (base.WorkingMode == WorkingModeKind.Active || (base.WorkingMode == WorkingModeKind.Idle && isMoveModeChangedDuringDrawing))
 				{
 					MoveModeKind moveMode = DrawingBusinessMoveViewModel.MoveMode;
 					switch (moveMode)
@@ -151,7 +151,7 @@ public class DrawingToolMove : DrawingToolEndActionWithLeftButtonUpBase
 	/// </summary>
 	public override void OnCurrentActiveDrawingNdAreaDrawingProperty_HasChanged(object? sender, EventArgs<Drawing2PropertyKind> drawing2PropertyKind)
 	{
-		if (drawing2PropertyKind.Argument == Drawing2PropertyKind.CurrentActiveStateData && base.WorkingMode == WorkingModeKind.Reset)
+		if (drawing2PropertyKind.Argument == Drawing2PropertyKind.CurrentActiveStateData && base.WorkingMode == WorkingModeKind.Idle)
 		{
 			RefreshCursorPositions();
 		}
@@ -159,7 +159,7 @@ public class DrawingToolMove : DrawingToolEndActionWithLeftButtonUpBase
 
 	public override bool OnPreviewMouseMoveFromHost(VisualHostBase visualHostBase, object? sender, MouseEventArgs mouseEventArgs)
 	{
-		if (base.WorkingMode != WorkingModeKind.Drawing)
+		if (base.WorkingMode != WorkingModeKind.Active)
 		{
 			// The button is down but no drag has started here, for example when the press began
 			// elsewhere. The visual under the mouse handles the move instead of updating hover
@@ -176,7 +176,7 @@ public class DrawingToolMove : DrawingToolEndActionWithLeftButtonUpBase
 		// When the design filter state is the active state, dragging is also allowed even though
 		// the view's StateData does not match the active state.
 		bool isDesignFilterStateActive = base.DrawingViewViewModelBase is DesignViewViewModel designViewViewModel && designViewViewModel.DesignStateData.DesignFilterState == ((IDrawingBaseViewModel)DrawingBusinessNdAreaViewModel).CurrentActiveStateData;
-		if ((base.WorkingMode == WorkingModeKind.Drawing && base.DrawingViewViewModelBase.StateData == ((IDrawingBaseViewModel)DrawingBusinessMoveViewModel).CurrentActiveStateData) || isDesignFilterStateActive)
+		if ((base.WorkingMode == WorkingModeKind.Active && base.DrawingViewViewModelBase.StateData == ((IDrawingBaseViewModel)DrawingBusinessMoveViewModel).CurrentActiveStateData) || isDesignFilterStateActive)
 		{
 			// Keeps the offset between the grasp point and the press point constant while
 			// dragging. This way the moved block follows the mouse without jumping so that its
@@ -296,12 +296,12 @@ public class DrawingToolMove : DrawingToolEndActionWithLeftButtonUpBase
 		StartPositionRowColumnIndex = visualHostBase.CurrentMousePositionInVirtualRowColumnIndex_Validated;
 		StartActionedVisualHost = visualHostBase;
 		DrawingToolCdAreaBase currentActiveDrawingToolCdArea = base.DrawingToolsControllerViewModel.CurrentActiveDrawingToolCdArea;
-		if (currentActiveDrawingToolCdArea != null && currentActiveDrawingToolCdArea.WorkingMode == WorkingModeKind.Drawing)
+		if (currentActiveDrawingToolCdArea != null && currentActiveDrawingToolCdArea.WorkingMode == WorkingModeKind.Active)
 		{
 			return false;
 		}
 		DrawingToolNdBarAreaBase currentActiveDrawingToolNdBarArea = base.DrawingToolsControllerViewModel.CurrentActiveDrawingToolNdBarArea;
-		if (currentActiveDrawingToolNdBarArea != null && currentActiveDrawingToolNdBarArea.WorkingMode == WorkingModeKind.Drawing)
+		if (currentActiveDrawingToolNdBarArea != null && currentActiveDrawingToolNdBarArea.WorkingMode == WorkingModeKind.Active)
 		{
 			return false;
 		}
@@ -333,7 +333,7 @@ public class DrawingToolMove : DrawingToolEndActionWithLeftButtonUpBase
 		{
 			base.DrawingViewViewModelBase.SetGlobalStatusCurrentActiveDrawingStateAndFilter(drawingViewVisualHostBase.RasterImage.Filter, includeMoveArea: false);
 		}
-		base.WorkingMode = WorkingModeKind.Drawing;
+		base.WorkingMode = WorkingModeKind.Active;
 		((IDrawingNdAreaBaseViewModel)DrawingBusinessMoveViewModel).AddGrasper(ref startGrasperPosition);
 		// The cloud computed while hovering is copied into the view model only when it differs. If
 		// the view model has no cloud yet, it is always copied.

@@ -45,7 +45,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdBarAreaDrawingTool
       var drawingViewStateSelected = (this.DrawingViewViewModelBase is DesignViewViewModel designViewViewModel)
         && (designViewViewModel.DesignStateData.DesignFilterState == this.DrawingBusinessNdBarAreaViewModel.CurrentActiveStateData);
 
-     if ((this.WorkingMode == WorkingModeKind.MoveGrasper)
+     if ((this.WorkingMode == WorkingModeKind.Active)
        && ((this.DrawingViewViewModelBase.StateData == this.DrawingBusinessNdBarAreaViewModel.CurrentActiveStateData)
            || drawingViewStateSelected))
       {
@@ -69,7 +69,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdBarAreaDrawingTool
         return false;
       }
 
-      if (this.WorkingMode == WorkingModeKind.Off)
+      if (this.WorkingMode == WorkingModeKind.Idle)
       {
         return false;
       }
@@ -119,7 +119,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdBarAreaDrawingTool
 
       // Any shape still being defined in the need-area tool is committed before that tool is
       // reset, so it is not discarded.
-      if (this.DrawingViewViewModelBase.DrawingToolsControllerViewModel.CurrentActiveDrawingToolNdArea.WorkingMode == WorkingModeKind.Defining)
+      if (this.DrawingViewViewModelBase.DrawingToolsControllerViewModel.CurrentActiveDrawingToolNdArea.WorkingMode == WorkingModeKind.Finalized)
       {
         this.DrawingViewViewModelBase.DrawingToolsControllerViewModel.CurrentActiveDrawingToolNdArea.CallHitPointApply();
       }
@@ -132,7 +132,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdBarAreaDrawingTool
       }
 
       // This tool's own pending definition is committed before a new start.
-      if (this.WorkingMode == WorkingModeKind.Defining)
+      if (this.WorkingMode == WorkingModeKind.Finalized)
       {
         this.CallHitPointApply();
       }
@@ -198,7 +198,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdBarAreaDrawingTool
         this.DrawingViewViewModelBase.UpdateViewDependentPropertiesOfDrawingTool();
       }
 
-      this.WorkingMode = WorkingModeKind.MoveGrasper;
+      this.WorkingMode = WorkingModeKind.Active;
       if (this.DrawingViewViewModelBase != null)
       {
         this.DrawingBusinessNdBarAreaViewModel.SetStartGrasper(startPositionOfNdBarArea);

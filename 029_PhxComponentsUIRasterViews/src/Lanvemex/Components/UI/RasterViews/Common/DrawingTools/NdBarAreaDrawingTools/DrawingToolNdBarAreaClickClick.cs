@@ -28,7 +28,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdBarAreaDrawingTool
       // it set.
       this.IsMouseMoveRangeExceedsWhileLeftMouseButtonPressed = false;
       // Defining counts as idle: the next click commits it inside StartAction and starts again.
-      if ((this.WorkingMode == WorkingModeKind.Off) || (this.WorkingMode == WorkingModeKind.Defining))
+      if ((this.WorkingMode == WorkingModeKind.Idle) || (this.WorkingMode == WorkingModeKind.Finalized))
       {
         return this.StartAction(visualHostBase);
       }
@@ -47,7 +47,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdBarAreaDrawingTool
         var drawingViewStateSelected = (this.DrawingViewViewModelBase is DesignViewViewModel designViewViewModel)
           && (designViewViewModel.DesignStateData.DesignFilterState == this.DrawingBusinessNdBarAreaViewModel.CurrentActiveStateData);
 
-        if ((this.WorkingMode == WorkingModeKind.MoveGrasper)
+        if ((this.WorkingMode == WorkingModeKind.Active)
           && ((this.DrawingViewViewModelBase.StateData == this.DrawingBusinessNdBarAreaViewModel.CurrentActiveStateData)
               || drawingViewStateSelected))
         {
@@ -74,7 +74,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdBarAreaDrawingTool
     public override bool OnPreviewMouseLeftButtonUpFromHost(VisualHostBase visualHostBase, object sender, MouseButtonEventArgs mouseButtonEventArgs)
     {
       // A plain click keeps the action open for a second click; only a drag ends it here.
-      if ((this.WorkingMode == WorkingModeKind.MoveGrasper) && this.IsMouseMoveRangeExceedsWhileLeftMouseButtonPressed)
+      if ((this.WorkingMode == WorkingModeKind.Active) && this.IsMouseMoveRangeExceedsWhileLeftMouseButtonPressed)
       {
         this.EndAction(visualHostBase);
       }

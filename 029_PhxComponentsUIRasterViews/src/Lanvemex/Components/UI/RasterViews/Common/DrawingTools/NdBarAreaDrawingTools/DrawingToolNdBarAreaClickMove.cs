@@ -21,7 +21,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdBarAreaDrawingTool
 
     public override bool OnPreviewMouseLeftButtonDownFromHost(VisualHostBase visualHostBase, object sender, MouseButtonEventArgs mouseButtonEventArgs)
     {
-      if ((this.WorkingMode == WorkingModeKind.Off) || (this.WorkingMode == WorkingModeKind.Defining))
+      if ((this.WorkingMode == WorkingModeKind.Idle) || (this.WorkingMode == WorkingModeKind.Finalized))
       {
         var result = this.StartAction(visualHostBase);
         if (result)

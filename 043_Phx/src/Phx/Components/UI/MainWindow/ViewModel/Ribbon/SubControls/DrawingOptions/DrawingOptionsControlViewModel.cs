@@ -220,7 +220,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls.DrawingOptio
             return false;
          }
 
-         return GlobalStatus.CurrentActiveDrawingNdAreaViewModel.WorkingMode is Native.Drawing.WorkingModeKind.Edit;
+         return GlobalStatus.CurrentActiveDrawingNdAreaViewModel.WorkingMode is Native.Drawing.WorkingModeKind.Finalized;
       }
 
       private void OnApplyContinueExecute()
@@ -236,7 +236,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls.DrawingOptio
 
       private bool OnApplyContinueCanExecute(object obj)
       {
-         return GlobalStatus?.CurrentActiveDrawingNdAreaViewModel?.WorkingMode is Native.Drawing.WorkingModeKind.Edit;
+         return GlobalStatus?.CurrentActiveDrawingNdAreaViewModel?.WorkingMode is Native.Drawing.WorkingModeKind.Finalized;
       }
 
       private void OnApplyExecute()
