@@ -21,6 +21,10 @@ using Phx.Components.UI.RasterViews.ViewModels.CursorEcho;
 using Phx.Components.UI.RasterViews.ViewModels.KwProperties;
 using Phx.Components.UI.RasterViews.ViewModels.LayerSwitcher;
 using Phx.Components.UI.RasterViews.ViewModels.Options;
+using Phx.Components.Native;
+using Phx.Components.UI.RasterViews.ViewModels.DrawingBusinessManagement;
+using Phx.Components.UI.RasterViews.ViewModels.DrawingToolsControllers;
+using Phx.Components.UI.RasterViews.ViewModels.RasterShape;
 
 namespace Phx.Components.UI.RasterViews.ViewModels;
 

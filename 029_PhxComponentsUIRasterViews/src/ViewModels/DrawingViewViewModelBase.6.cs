@@ -1,6 +1,15 @@
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.Data.PatternData.KnittingElements;
 using ActiproSoftware.Windows.Input;
+using Phx.Components.Business;
+using Phx.Components.Business.IDrawingAttribute;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData;
+using Phx.Components.Data.PatternData.State;
+using Phx.Components.Native;
+using Phx.Components.UI.ApplicationService;
+using Phx.Components.UI.ApplicationService.Services;
+using Phx.Components.UI.BasicControls.Helpers;
 
 namespace Phx.Components.UI.RasterViews.ViewModels;
 

@@ -46,6 +46,8 @@ using Phx.Components.UI.Common.Helpers;
 using Phx.Components.UI.RasterViews.Common.Markers;
 using Phx.Components.UI.RasterViews.ViewModels.EvidenceMessages;
 using Phx.Components.ViewModelFactory.Drawing;
+using Phx.Components.Business.IDrawingAttribute;
+using Phx.Components.ViewModelFactory.Option.ViewOption.Raster.Common;
 
 namespace Phx.Components.UI.RasterViews.ViewModels
 {

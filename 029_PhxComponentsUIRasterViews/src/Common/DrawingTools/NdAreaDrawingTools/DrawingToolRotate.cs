@@ -13,6 +13,7 @@ using System;
 using System.Linq;
 using System.Windows.Input;
 using System.Xml.Linq;
+using Phx.Components.ViewModelFactory;
 
 namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 {

@@ -14,6 +14,7 @@ using Phx.Translation;
 using System;
 using System.Linq;
 using System.Windows.Input;
+using Phx.Components.ViewModelFactory;
 
 namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 {

@@ -36,6 +36,7 @@ using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Extensions.UI;
 using Phx.Extensions;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
+using Phx.Components.UI.UserControls.ShapeShared.PopupWindows.ShapeElementAnchorOffsetEditor;
 using ToolTip = System.Windows.Controls.ToolTip;
 
 

@@ -18,6 +18,7 @@ using Phx.Extensions;
 using Phx.Translation;
 using System.Collections.Generic;
 using System.Linq;
+using Phx.Components.Data.PatternData.Tables;
 using TableReclaimingType = Phx.Components.Data.PatternData.Tables.TableItemReclaimingType;
 
 namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu

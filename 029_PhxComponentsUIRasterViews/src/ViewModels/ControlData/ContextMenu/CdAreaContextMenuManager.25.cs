@@ -1,3 +1,5 @@
+using Phx.Components.Data.PatternData.PatternProject;
+using Phx.Components.ViewModelFactory.PatternProject;
 namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu;
 
 using System;

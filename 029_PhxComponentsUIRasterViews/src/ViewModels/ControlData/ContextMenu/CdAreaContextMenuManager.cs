@@ -23,6 +23,7 @@ using Phx.Components.ViewModelFactory.Drawing;
 using Phx.Components.ViewModelFactory.Materials;
 using static Phx.Components.ViewModelFactory.ViewModel;
 using Dalranix.Cps.Resources;
+using Phx.Components.ViewModelFactory;
 
 #endregion
 
