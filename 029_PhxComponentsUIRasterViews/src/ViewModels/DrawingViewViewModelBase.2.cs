@@ -213,7 +213,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 
             // Any result other than Success is reported through the error message; the transaction
             // has already ended by then.
-            if (result != HitPointApplyResult.Success)
+            if (result != HitPointApplyResult.Sucessfull)
             {
                 SetErrorMessage(result);
             }
@@ -761,7 +761,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                                     }
                                 }
 
-                                if (result != HitPointApplyResult.Success)
+                                if (result != HitPointApplyResult.Sucessfull)
                                 {
                                     SetErrorMessage(result);
                                 }

@@ -239,10 +239,10 @@ namespace Phx.Components.UI.RasterViews.ViewModels
         {
             switch (result)
             {
-                case HitPointApplyResult.Success:
+                case HitPointApplyResult.Sucessfull:
                     // do nothing
                     break;
-                case HitPointApplyResult.NotSuccessful:
+                case HitPointApplyResult.NotSucessfull:
                     {
                         var text = TranslationManager.Translation["RasterView_ErrorMessage_HitPointApplyResult_NotSucessfull"];
                         ErrorMessage = text.ToString();
@@ -260,7 +260,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                         ErrorMessage = text.ToString();
                     }
                     break;
-                case HitPointApplyResult.MovingNotSuccessful:
+                case HitPointApplyResult.MoveTool_NotSuccessfull:
                     {
                         var text = TranslationManager.Translation["RasterView_ErrorMessage_HitPointApplyResult_MovingNotSucessfull"];
                         ErrorMessage = text.ToString();
@@ -268,7 +268,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                     break;
                 // Combines the generic failure text with the maximum needle count text on a second
                 // line.
-                case HitPointApplyResult.MovingMaximumNrExceeded:
+                case HitPointApplyResult.InsertNeedle_Pattern_MaxNeedles:
                     {
                         var text = TranslationManager.Translation["RasterView_ErrorMessage_HitPointApplyResult_NotSucessfull"];
                         var errorMessage = text.ToString();
@@ -278,37 +278,37 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                         ErrorMessage = errorMessage;
                     }
                     break;
-                case HitPointApplyResult.CantInsertInRacking:
+                case HitPointApplyResult.InsertNeedle_Racking:
                     {
                         var text = TranslationManager.Translation["SymbolView_ErrorPopupMessage_TextInsertingNeedlesInRackingRegion"];
                         ErrorMessage = text.ToString();
                     }
                     break;
-                case HitPointApplyResult.CantDeleteInRacking:
+                case HitPointApplyResult.DeleteNeedle_Racking:
                     {
                         var text = TranslationManager.Translation["SymbolView_ErrorPopupMessage_TextRemovingNeedlesInRackingRegion"];
                         ErrorMessage = text.ToString();
                     }
                     break;
-                case HitPointApplyResult.CannotDrawInStartArea:
+                case HitPointApplyResult.NotSucessfull_CannotDrawInStartArea:
                     {
                         var text = TranslationManager.Translation["RasterView_ErrorMessage_HitPointApplyResult_CannotDrawInStartArea"];
                         ErrorMessage = text.ToString();
                     }
                     break;
-                case HitPointApplyResult.CanOnlyDrawColorInStartAreaInDesignProject:
+                case HitPointApplyResult.NotSucessfull_CanOnlyDrawColorInStartAreaInDesignProject:
                     {
                         var text = TranslationManager.Translation["RasterView_ErrorMessage_HitPointApplyResult_CanOnlyDrawColorInStartAreaInDesignProject"];
                         ErrorMessage = text.ToString();
                     }
                     break;
-                case HitPointApplyResult.ColumnCyclesWithGapsFilled:
+                case HitPointApplyResult.Sucessfull_ColumnCyclesWithGapsWereFilled:
                     {
                         var text = TranslationManager.Translation["RasterView_ErrorMessage_HitPointApplyResult_ColumnCyclesWithGapsWereFilled"];
                         ErrorMessage = text.ToString();
                     }
                     break;
-                case HitPointApplyResult.SymbolIdNeedleActionIdCombinationIsNotValid:
+                case HitPointApplyResult.NotSucessfull_InvalidSymbolIdNeedleActionIdCombination:
                     {
                         var text = TranslationManager.Translation["RasterView_ErrorMessage_HitPointApplyResult_InvalidSymbolIdNeedleActionIdCombination"];
                         ErrorMessage = text.ToString();

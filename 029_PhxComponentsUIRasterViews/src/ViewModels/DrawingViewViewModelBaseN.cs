@@ -168,7 +168,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
          // rejected before the helper changes anything.
          if (StateData.NrOfNeedles + 1 > needleMaxCount)
          {
-            SetErrorMessage(HitPointApplyResult.StateSizeMaximumExceeded);
+            SetErrorMessage(HitPointApplyResult.InsertNeedle_Pattern_MaxNeedles);
             return;
          }
 
@@ -182,7 +182,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
          // rejected.
          if (StateData.NrOfNeedles + 2 > ValueRanges.Pattern_MaxNeedles * 2)
          {
-            SetErrorMessage(HitPointApplyResult.StateSizeMaximumExceeded);
+            SetErrorMessage(HitPointApplyResult.InsertNeedle_Pattern_MaxNeedles);
             return;
          }
 
@@ -203,7 +203,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
          // number of selected columns.
          if (StateData.NrOfNeedles + selectedColumns.Length > needleMaxCount)
          {
-            SetErrorMessage(HitPointApplyResult.StateSizeMaximumExceeded);
+            SetErrorMessage(HitPointApplyResult.InsertNeedle_Pattern_MaxNeedles);
             return;
          }
 
@@ -217,7 +217,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
          // extended to complete pairs below.
          if (StateData.NrOfNeedles + selectedColumns.Length > ValueRanges.Pattern_MaxNeedles * 2)
          {
-            SetErrorMessage(HitPointApplyResult.StateSizeMaximumExceeded);
+            SetErrorMessage(HitPointApplyResult.InsertNeedle_Pattern_MaxNeedles);
             return;
          }
 
@@ -261,7 +261,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
          // patterns.
          if (StateData.NrOfNeedles + 1 > needleMaxCount)
          {
-            SetErrorMessage(HitPointApplyResult.StateSizeMaximumExceeded);
+            SetErrorMessage(HitPointApplyResult.InsertNeedle_Pattern_MaxNeedles);
             return;
          }
 
@@ -273,7 +273,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
          // The same plus-two check against the doubled limit as for duplicating a KW pair.
          if (StateData.NrOfNeedles + 2 > ValueRanges.Pattern_MaxNeedles * 2)
          {
-            SetErrorMessage(HitPointApplyResult.StateSizeMaximumExceeded);
+            SetErrorMessage(HitPointApplyResult.InsertNeedle_Pattern_MaxNeedles);
             return;
          }
 
@@ -416,7 +416,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 
                      // Failures are shown as an error message; on success any existing message is
                      // left unchanged.
-                     if (result != HitPointApplyResult.NoError)
+                     if (result != HitPointApplyResult.Sucessfull)
                      {
                         SetErrorMessage(result);
                      }
@@ -537,7 +537,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                   result = DependencyInjectionFactory.GetInstance<IHitPointApply>().Apply(rasterImageEchoProxy, InsertExtensionMode.Auto,  rasterImage.HorizontalStateOffset, isWithRackingShown,null, isDrawingWithSelectionModeActive);
                }
 
-               if (result != HitPointApplyResult.NoError)
+               if (result != HitPointApplyResult.Sucessfull)
                {
                   SetErrorMessage(result);
                }

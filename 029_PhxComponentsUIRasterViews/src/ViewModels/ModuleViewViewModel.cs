@@ -175,7 +175,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 								.ApplyInKnittingElement(rasterImageEchoProxy, insertExtensionMode, this.IsDetermineControlDataToDesignRow, this.RasterImage.HorizontalStateOffset, isIndividualRackingActive, isSelectionActive);
 						}
 
-						if (hitPointApplyResult != HitPointApplyResult.Succeeded)
+						if (hitPointApplyResult != HitPointApplyResult.Sucessfull)
 						{
 							this.SetErrorMessage(hitPointApplyResult);
 						}
@@ -251,7 +251,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 
 							if (drawingToolDependentRasterImageEchoBusiness != null)
 							{
-								HitPointApplyResult hitPointApplyResult = HitPointApplyResult.Succeeded;
+								HitPointApplyResult hitPointApplyResult = HitPointApplyResult.Sucessfull;
 								using (IRasterImageEchoProxy rasterImageEchoProxy = drawingToolDependentRasterImageEchoBusiness
 								.CalculateEchoForRasterImage(insertExtensionMode, GlobalStatus.DrawingAttributeInsertMode, this.RasterImage.HorizontalStateOffset))
 								{
@@ -264,7 +264,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 									}
 								}
 
-								if (hitPointApplyResult != HitPointApplyResult.Succeeded)
+								if (hitPointApplyResult != HitPointApplyResult.Sucessfull)
 								{
 									this.SetErrorMessage(hitPointApplyResult);
 								}

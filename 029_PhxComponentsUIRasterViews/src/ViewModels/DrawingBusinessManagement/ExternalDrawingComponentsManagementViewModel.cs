@@ -746,7 +746,7 @@ public class ExternalDrawingComponentsManagementViewModel : ViewModelBase
         {
             switch (eventArgs.Argument)
             {
-                case Drawing2PropertyKind.CurrentActiveState:
+                case Drawing2PropertyKind.DrawingCdArea_CurrentActiveState:
                     // Only a state switch of the Cd drawing changes cursor echo visibility. Other
                     // Cd properties are ignored here.
                     DrawingViewViewModelBase.CursorEchoViewModel.UpdateCursorEchosVisibility();
@@ -781,7 +781,7 @@ public class ExternalDrawingComponentsManagementViewModel : ViewModelBase
             {
                 switch (eventArgs.Argument)
                 {
-                    case Drawing2PropertyKind.MovePosition:
+                    case Drawing2PropertyKind.Move_DestinationPosition:
                         if (DoSuppressUpdateEcho())
                         {
                             // Reset RasterImage Echo, to be sure, there is no animation shown
@@ -790,8 +790,8 @@ public class ExternalDrawingComponentsManagementViewModel : ViewModelBase
 
                         return;
 
-                    case Drawing2PropertyKind.CloudOfPoints:
-                    case Drawing2PropertyKind.Graspers:
+                    case Drawing2PropertyKind.Move_CloudOfPointsToMove:
+                    case Drawing2PropertyKind.Drawing_Graspers:
                         return;
                 }
             }
@@ -811,8 +811,8 @@ public class ExternalDrawingComponentsManagementViewModel : ViewModelBase
                     DrawingViewViewModelBase.UpdateGlobalStatusVisualizerInactiveMode(false);
                     break;
 
-                case Drawing2PropertyKind.ToolKind:
-                case Drawing2PropertyKind.WorkingMode:
+                case Drawing2PropertyKind.Drawing_ToolKind:
+                case Drawing2PropertyKind.Drawing_WorkingMode:
                 case Drawing2PropertyKind.RepetitionElementData:
                     DrawingViewViewModelBase.UpdateViewDependentPropertiesOfDrawingTool();
 

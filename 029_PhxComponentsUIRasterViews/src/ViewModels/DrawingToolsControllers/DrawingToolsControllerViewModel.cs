@@ -640,12 +640,12 @@ namespace Phx.Components.UI.RasterViews.ViewModels.DrawingToolsControllers
 
             // Kinds other than ClickMove fall back to a click-click tool, which is the same choice
             // as for CdPointClickClickTool.
-            if (currentActiveDrawingCdAreaViewModel.ToolKind == DrawingToolKind.CdPointClickMoveTool)
+            if (currentActiveDrawingCdAreaViewModel.ToolKind == DrawingToolKind.CdAreaClickMove)
             {
                 CurrentActiveDrawingToolCdArea = DrawingKwPropertiesViewModel == null
                     ? DrawingToolCdAreaClickMove : (DrawingToolCdAreaBase) DrawingToolCdAreaClickMoveKw;
             }
-            else if (currentActiveDrawingCdAreaViewModel.ToolKind == DrawingToolKind.CdPointClickClickTool)
+            else if (currentActiveDrawingCdAreaViewModel.ToolKind == DrawingToolKind.CdAreaClickClick)
             {
                 CurrentActiveDrawingToolCdArea = DrawingKwPropertiesViewModel == null
                     ? DrawingToolCdAreaClickClick : (DrawingToolCdAreaBase) DrawingToolCdAreaClickClickKw;
@@ -743,7 +743,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.DrawingToolsControllers
                         CurrentActiveDrawingToolNdArea = DrawingToolMove;
                         DrawingToolMove.RefreshCursorPositions();
                         break;
-                    case DrawingToolKind.Pointer:
+                    case DrawingToolKind.SingleShapePointer:
                         CurrentActiveDrawingToolNdArea?.Reset();
                         CurrentActiveDrawingToolNdArea = SingleShapePointerDrawingTool;
                         break;
@@ -751,7 +751,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.DrawingToolsControllers
                         CurrentActiveDrawingToolNdArea = DrawingToolMultiCopy;
                         DrawingToolMultiCopy.SetStartupConditions();
                         break;
-                    case DrawingToolKind.InsertModulesInMa:
+                    case DrawingToolKind.InsertModuleInMa:
                         CurrentActiveDrawingToolNdArea = DrawingToolInsertModuleInMa;
                         break;
                     case DrawingToolKind.Text:

@@ -5,7 +5,7 @@ namespace Phx.Components.Native.Drawing;
 #pragma warning disable CA1069
 /// <summary>
 /// Each value identifies one drawing property and is sent through DrawingPropertyChanged. The
-/// values run without gaps from 0 to 187 and are grouped by tool, so a new entry must take an
+/// values run without gaps from 0 to 199 and are grouped by tool, so a new entry must take an
 /// unused number and existing numbers must not change. CA1069 is suppressed for this enum because
 /// of duplicate values.
 /// </summary>
@@ -292,5 +292,29 @@ public enum Drawing2PropertyKind
    DrawingNdBarArea_KwLayerMode                                       = 184,
    DrawingNdBarArea_KwLayersOfDrawingElement                          = 185,
    DrawingNdBarArea_KwLayerFilterSizeOfDrawingElement                 = 186,
-   DrawingNdBarArea_KwLayerInfoOfFirstRowColumnOfDrawingElement       = 187
+   DrawingNdBarArea_KwLayerInfoOfFirstRowColumnOfDrawingElement       = 187,
+   /// <summary>Insert rows/needles: the ghost echo of the inserted rows or columns was switched on or off (cursor echo of the insert tools).</summary>
+   DrawingShowGhosts                                                  = 188,
+   /// <summary>The pattern elements of the drawing element changed (cursor echo update).</summary>
+   PatternElements                                                    = 189,
+   /// <summary>The pattern elements taken from the selection changed (cursor echo update).</summary>
+   PatternElementsFromSelection                                       = 190,
+   /// <summary>The origin index of the drawing element's pattern elements changed (cursor echo update).</summary>
+   PatternElementsOriginIndex                                         = 191,
+   /// <summary>The drawing element itself changed (cursor echo update).</summary>
+   DrawingElement                                                     = 192,
+   /// <summary>The index of the grasper in use changed; the nd area hit points are not recreated.</summary>
+   GrasperIndex                                                       = 193,
+   /// <summary>The data separation drawing changed; the nd area hit points are not recreated.</summary>
+   DataSeparationDrawingViewModel                                     = 194,
+   /// <summary>The adjacent state of the drawing changed; the nd area hit points are not recreated.</summary>
+   AdjacentState                                                      = 195,
+   /// <summary>The broken needle echo was switched; the nd area hit points are not recreated.</summary>
+   HasBrokenNeedleEcho                                                = 196,
+   /// <summary>The inactive mode of the drawing changed; the global status visualizer follows it.</summary>
+   InactiveMode                                                       = 197,
+   /// <summary>The repetition element data changed; the view-dependent tool properties and the echo attributes are renewed.</summary>
+   RepetitionElementData                                              = 198,
+   /// <summary>The cloud of points of the needle bar area drawing changed; the cursor echo visibility is renewed.</summary>
+   NdBarCloudOfPoints                                                 = 199,
 }

@@ -216,7 +216,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 		{
 			switch (drawing2PropertyKind.Argument)
 			{
-			case Drawing2PropertyKind.SizeOfDrawingElement:
+			case Drawing2PropertyKind.Drawing_SizeOfDrawingElement:
 				// The offset only follows a size change while no action is running, so copies
 				// already being previewed do not move.
 				if (this.DrawingBusinessMultiCopyViewModel.WorkingMode == WorkingModeKind.Idle)

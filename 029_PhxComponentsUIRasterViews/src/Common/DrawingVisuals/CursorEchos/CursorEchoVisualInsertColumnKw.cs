@@ -172,8 +172,8 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.CursorEchos
 			switch (propertyChangedEventArgs)
 			{
 				case Drawing2PropertyKind.DrawingShowGhosts:
-				case Drawing2PropertyKind.DrawingInsertCount:
-				case Drawing2PropertyKind.DrawingInsertMode:
+				case Drawing2PropertyKind.InsertNeedles_InsertCount:
+				case Drawing2PropertyKind.InsertNeedles_InsertMode:
 
 					this.CreateGeometry();
 
@@ -182,7 +182,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.CursorEchos
 
 					break;
 
-				case Drawing2PropertyKind.DrawingInsertDirection:
+				case Drawing2PropertyKind.InsertNeedles_InsertDirection:
 
 					this.SetCursorAtCurrentColumnIndexPosition();
 

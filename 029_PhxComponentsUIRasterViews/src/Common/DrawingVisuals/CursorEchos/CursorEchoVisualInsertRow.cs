@@ -114,8 +114,8 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.CursorEchos
 			switch (propertyChangedEventArgs)
 			{
 				case Drawing2PropertyKind.DrawingShowGhosts:
-				case Drawing2PropertyKind.DrawingInsertCount:
-				case Drawing2PropertyKind.DrawingInsertMode:
+				case Drawing2PropertyKind.InsertRows_InsertCount:
+				case Drawing2PropertyKind.InsertRows_InsertMode:
 
 					this.CreateGeometry();
 					this.CreateLabelRect();
@@ -123,7 +123,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.CursorEchos
 
 					break;
 
-				case Drawing2PropertyKind.DrawingInsertDirection:
+				case Drawing2PropertyKind.InsertRows_InsertDirection:
 
 					this.SetCursorAtCurrentRowIndexPosition();
 

@@ -243,7 +243,7 @@ public abstract class CursorEchoVisualMoveBase : CursorEchoVisualForIDrawingBase
     {
         // Only a change of move mode while the tool is active rebuilds the destination; other
         // property changes are ignored here.
-        if (propertyChangedEventArgs == Drawing2PropertyKind.MoveDestinationMode &&
+        if (propertyChangedEventArgs == Drawing2PropertyKind.Move_MoveMode &&
             Drawing2Move.WorkingMode != WorkingModeKind.Idle)
             RefreshDestinationGeometry();
     }

@@ -748,7 +748,7 @@ public partial class CdAreaContextMenuManager : ICleanup
 
                 // Any result other than Fine is shown to the user. The transaction has already
                 // ended by this point.
-                if (result != HitPointApplyResult.Fine)
+                if (result != HitPointApplyResult.Sucessfull)
                 {
                     DrawingViewViewModelBase.SetErrorMessage(result);
                 }

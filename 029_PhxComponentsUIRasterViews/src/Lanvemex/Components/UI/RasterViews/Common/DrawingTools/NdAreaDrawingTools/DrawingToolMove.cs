@@ -151,7 +151,7 @@ public class DrawingToolMove : DrawingToolEndActionWithLeftButtonUpBase
 	/// </summary>
 	public override void OnCurrentActiveDrawingNdAreaDrawingProperty_HasChanged(object? sender, EventArgs<Drawing2PropertyKind> drawing2PropertyKind)
 	{
-		if (drawing2PropertyKind.Argument == Drawing2PropertyKind.CurrentActiveStateData && base.WorkingMode == WorkingModeKind.Idle)
+		if (drawing2PropertyKind.Argument == Drawing2PropertyKind.Drawing_CurrentActiveState && base.WorkingMode == WorkingModeKind.Idle)
 		{
 			RefreshCursorPositions();
 		}
