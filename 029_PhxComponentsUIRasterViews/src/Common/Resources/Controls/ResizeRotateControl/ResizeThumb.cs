@@ -154,10 +154,10 @@ namespace Phx.Components.UI.RasterViews.Common.Resources.Controls.ResizeRotateCo
                         scaleValueNewX = isKeepRatio ? Math.Abs(scaleValueNewY) * Math.Sign(scaleValueNewX) : 1;
                         break;
                     }
-                case ScaleFixPointKind.TopLeft:
-                case ScaleFixPointKind.TopRight:
-                case ScaleFixPointKind.BottomLeft:
-                case ScaleFixPointKind.BottomRight:
+                case ScaleFixPointKind.LeftTop:
+                case ScaleFixPointKind.RightTop:
+                case ScaleFixPointKind.LeftBottom:
+                case ScaleFixPointKind.RightBottom:
                     {
                         // On corners with keep-ratio, the axis that moved further relative to its
                         // start wins, and the other axis takes its magnitude. Example: ratios 1.5
@@ -349,17 +349,17 @@ namespace Phx.Components.UI.RasterViews.Common.Resources.Controls.ResizeRotateCo
                     case ScaleFixPointKind.Right:
                         scaleFixPoint = ScaleFixPointKind.Left;
                         break;
-                    case ScaleFixPointKind.TopLeft:
-                        scaleFixPoint = ScaleFixPointKind.TopRight;
+                    case ScaleFixPointKind.LeftTop:
+                        scaleFixPoint = ScaleFixPointKind.RightTop;
                         break;
-                    case ScaleFixPointKind.TopRight:
-                        scaleFixPoint = ScaleFixPointKind.TopLeft;
+                    case ScaleFixPointKind.RightTop:
+                        scaleFixPoint = ScaleFixPointKind.LeftTop;
                         break;
-                    case ScaleFixPointKind.BottomLeft:
-                        scaleFixPoint = ScaleFixPointKind.BottomRight;
+                    case ScaleFixPointKind.LeftBottom:
+                        scaleFixPoint = ScaleFixPointKind.RightBottom;
                         break;
-                    case ScaleFixPointKind.BottomRight:
-                        scaleFixPoint = ScaleFixPointKind.BottomLeft;
+                    case ScaleFixPointKind.RightBottom:
+                        scaleFixPoint = ScaleFixPointKind.LeftBottom;
                         break;
                 }
             }
@@ -377,17 +377,17 @@ namespace Phx.Components.UI.RasterViews.Common.Resources.Controls.ResizeRotateCo
                     case ScaleFixPointKind.Bottom:
                         scaleFixPoint = ScaleFixPointKind.Top;
                         break;
-                    case ScaleFixPointKind.TopLeft:
-                        scaleFixPoint = ScaleFixPointKind.BottomLeft;
+                    case ScaleFixPointKind.LeftTop:
+                        scaleFixPoint = ScaleFixPointKind.LeftBottom;
                         break;
-                    case ScaleFixPointKind.TopRight:
-                        scaleFixPoint = ScaleFixPointKind.BottomRight;
+                    case ScaleFixPointKind.RightTop:
+                        scaleFixPoint = ScaleFixPointKind.RightBottom;
                         break;
-                    case ScaleFixPointKind.BottomLeft:
-                        scaleFixPoint = ScaleFixPointKind.TopLeft;
+                    case ScaleFixPointKind.LeftBottom:
+                        scaleFixPoint = ScaleFixPointKind.LeftTop;
                         break;
-                    case ScaleFixPointKind.BottomRight:
-                        scaleFixPoint = ScaleFixPointKind.TopRight;
+                    case ScaleFixPointKind.RightBottom:
+                        scaleFixPoint = ScaleFixPointKind.RightTop;
                         break;
                 }
             }
@@ -496,7 +496,7 @@ namespace Phx.Components.UI.RasterViews.Common.Resources.Controls.ResizeRotateCo
                         }
                     }
                     break;
-                case ScaleFixPointKind.TopLeft:
+                case ScaleFixPointKind.LeftTop:
                     {
                         this.fixPoint = this.resizeRotateControl.TranslatePoint(new Point(0, parentResizeRotateControlsHeight), this.mousePositionDeltaMeasuringCanvas);
 
@@ -520,7 +520,7 @@ namespace Phx.Components.UI.RasterViews.Common.Resources.Controls.ResizeRotateCo
                         }
                     }
                     break;
-                case ScaleFixPointKind.TopRight:
+                case ScaleFixPointKind.RightTop:
                     {
                         this.fixPoint = this.resizeRotateControl.TranslatePoint(new Point(parentResizeRotateControlsWidth, parentResizeRotateControlsHeight), this.mousePositionDeltaMeasuringCanvas);
 
@@ -544,7 +544,7 @@ namespace Phx.Components.UI.RasterViews.Common.Resources.Controls.ResizeRotateCo
                         }
                     }
                     break;
-                case ScaleFixPointKind.BottomLeft:
+                case ScaleFixPointKind.LeftBottom:
                     {
                         this.fixPoint = this.resizeRotateControl.TranslatePoint(new Point(0, 0), this.mousePositionDeltaMeasuringCanvas);
 
@@ -568,7 +568,7 @@ namespace Phx.Components.UI.RasterViews.Common.Resources.Controls.ResizeRotateCo
                         }
                     }
                     break;
-                case ScaleFixPointKind.BottomRight:
+                case ScaleFixPointKind.RightBottom:
                     {
                         this.fixPoint = this.resizeRotateControl.TranslatePoint(new Point(parentResizeRotateControlsWidth, 0), this.mousePositionDeltaMeasuringCanvas);
 
