@@ -1,3 +1,4 @@
+using System;
 using Phx.Components.Data;
 using Phx.Components.UI.BasicControls.BaseClasses;
 
