@@ -20,16 +20,16 @@ namespace Phx.Components.UI.VmControls.Common.Helpers;
 public static class GlobalStatusHelper
 {
    /// <summary>
-   /// ColorExchange allows picking both a colour and a knitting element.
+   /// Both allows picking both a colour and a knitting element.
    /// </summary>
    public static bool CanPickColor(PickUpType pickUpType)
    {
-      return pickUpType == PickUpType.ColorPicker || pickUpType == PickUpType.ColorExchange;
+      return pickUpType == PickUpType.Color || pickUpType == PickUpType.Both;
    }
 
    public static bool CanPickKnittingElement(PickUpType pickUpType)
    {
-      return pickUpType == PickUpType.KnittingElementPicker || pickUpType == PickUpType.ColorExchange;
+      return pickUpType == PickUpType.KnittingElement || pickUpType == PickUpType.Both;
    }
 
    public static void SetColorArrangementToGlobalStatus(IColorArrangementViewModelBase colorArrangementViewModelBase, IPatternProjectDataViewModel patternProjectDataViewModel)

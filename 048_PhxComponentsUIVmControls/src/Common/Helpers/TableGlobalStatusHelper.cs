@@ -19,9 +19,9 @@ namespace Phx.Components.UI.VmControls.Common.Helpers
     /// </summary>
     public static class TableGlobalStatusHelper
     {
-        public static bool CanPickColor(PickUpType pickUpType) => pickUpType == PickUpType.Colors || pickUpType == PickUpType.Both;
+        public static bool CanPickColor(PickUpType pickUpType) => pickUpType == PickUpType.Color || pickUpType == PickUpType.Both;
 
-        public static bool CanPickKnittingElement(PickUpType pickUpType) => pickUpType == PickUpType.Elements || pickUpType == PickUpType.Both;
+        public static bool CanPickKnittingElement(PickUpType pickUpType) => pickUpType == PickUpType.KnittingElement || pickUpType == PickUpType.Both;
 
         /// <summary>
         /// Repository arrangements are resolved to the project's own copy by Id; the repository

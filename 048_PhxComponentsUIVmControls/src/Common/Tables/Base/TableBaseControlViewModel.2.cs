@@ -264,17 +264,20 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Base
             var drawingAttributeKindRear = GlobalStatus.DrawingAttributes.GetDrawingAttributeKind(this.GetTableKind());
 
             switch (this.GetTableKind()) {
-                case TableKind.PerforationGlobalState:
-                    drawingAttributeKindRear = DrawingAttributeKind.GlobalState2;
-                    break;
+                // other version: TableKind.PerforationGlobalState (no such kind here)
+                // case TableKind.PerforationGlobalState:
+                //     drawingAttributeKindRear = DrawingAttributeKind.GlobalState2;
+                //     break;
 
-                case TableKind.PerfDistTableGlobalState:
-                    drawingAttributeKindRear = DrawingAttributeKind.PerfDistTableGlobalState2;
-                    break;
+                // other version: TableKind.PerfDistTableGlobalState (no such kind here)
+                // case TableKind.PerfDistTableGlobalState:
+                //     drawingAttributeKindRear = DrawingAttributeKind.PerfDistTableGlobalState2;
+                //     break;
 
-                case TableKind.TectoningGlobalState:
-                    drawingAttributeKindRear = DrawingAttributeKind.TectoningGlobalState2;
-                    break;
+                // other version: TableKind.TectoningGlobalState (no such kind here)
+                // case TableKind.TectoningGlobalState:
+                //     drawingAttributeKindRear = DrawingAttributeKind.TectoningGlobalState2;
+                //     break;
             }
             return drawingAttributeKindRear;
         }

@@ -325,11 +325,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Base
         }
 
         /// <summary>
-        /// Only the SetColor pick type is handled; other picks and non-row objects are ignored.
+        /// Only the TableItem pick type is handled; other picks and non-row objects are ignored.
         /// </summary>
         internal void PickItem(PickUpType pickUpType, object obj)
         {
-            if (pickUpType == PickUpType.SetColor)
+            if (pickUpType == PickUpType.TableItem)
             {
                 if (obj is TWrapperItem wrapperItem)
                 {
@@ -340,7 +340,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Base
 
         internal void PickItemRear(PickUpType pickUpType, object obj)
         {
-            if (pickUpType == PickUpType.SetColor)
+            if (pickUpType == PickUpType.TableItem)
             {
                 if (obj is TWrapperItem wrapperItem)
                 {
@@ -369,7 +369,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Base
                 DrawingAttributeKind kindFront = kind;
                 // Line colours always replace the selection with a one-element list instead of
                 // toggling.
-                if (kindFront == DrawingAttributeKind.PanelLineColor || kindFront == DrawingAttributeKind.PointLineColor)
+                if (false) // other version: DrawingAttributeKind.PanelLineColor / PointLineColor (no such kinds here)
                 {
                     List<TDataTableItem> selectedImages = new List<TDataTableItem> { wrapperItem.ItemViewModel.DataItem };
                     GlobalStatus.DrawingAttributes.Add(kind, selectedImages);
@@ -425,7 +425,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Base
             TableKind tableKind = TableBaseViewModel.TableKind;
             // Seams and seam allowances keep a list of all selected rows; other tables take only
             // the clicked item.
-            if (tableKind == TableKind.Seams || tableKind == TableKind.SeamAllowanceTable)
+            if (false) // other version: TableKind.Seams / SeamAllowanceTable (no such kinds here)
             {
                 GlobalStatus.DrawingAttributes.Add(kind, lst);
             }
@@ -572,15 +572,16 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Base
             DrawingAttributeKind kindRear = GlobalStatus.DrawingAttributes.GetDrawingAttributeKind(TableBaseViewModel.TableKind);
             switch (TableBaseViewModel.TableKind)
             {
-                case TableKind.RuleFrontBarcode:
-                    kindRear = DrawingAttributeKind.RuleBarcodeColorRear;
-                    break;
-                case TableKind.RuleFrontClip:
-                    kindRear = DrawingAttributeKind.RuleClipColorRear;
-                    break;
-                case TableKind.OtherGroup:
-                    kindRear = DrawingAttributeKind.ElementColorGroupColorRear;
-                    break;
+                // other version: TableKind.RuleFrontBarcode, RuleFrontClip, OtherGroup (no such kinds here)
+                // case TableKind.RuleFrontBarcode:
+                //     kindRear = DrawingAttributeKind.RuleBarcodeColorRear;
+                //     break;
+                // case TableKind.RuleFrontClip:
+                //     kindRear = DrawingAttributeKind.RuleClipColorRear;
+                //     break;
+                // case TableKind.OtherGroup:
+                //     kindRear = DrawingAttributeKind.ElementColorGroupColorRear;
+                //     break;
             }
             return kindRear;
         }

@@ -93,7 +93,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Base
             }
         }
         public bool IsKeyColumnShown => AccessSecurity.IsRightGranted(SecurityRights.ShowKeysInTable);
-        public static bool IsTemplateEditor => ApplicationSettings.ApplicationKind == ApplicationKind.TableEditor;
+        public static bool IsTemplateEditor => ApplicationSettings.ApplicationKind == ApplicationKind.TemplateEditor;
         public bool IsKwEnabled => Features.IsFeatureEnabled(FeatureKind.KeywayByte);
         public static IApplicationService ApplicationService =>
             DependencyInjectionFactory.GetInstance<IApplicationService>();

@@ -233,6 +233,12 @@ public abstract class TableItemBaseWrapperViewModel<TDataTableItem, TItemViewMod
 
     public TItemViewModel ItemViewModel{ get; private set; }
 
+    /// <summary>
+    /// The row may go when the table's unused entries are removed: nothing (control data or other
+    /// structural data) refers to its item.
+    /// </summary>
+    public bool CanBeRemovedFromDataTable => !ItemViewModel.IsReferenced;
+
     public virtual void Cleanup()
     {
 
