@@ -15,5 +15,15 @@ namespace Phx
         /// Major and minor part of VERSION ("2.10"); names the per-release folders and registry keys.
         /// </summary>
         public static readonly string ReleaseLine = VERSION.Substring(0, VERSION.IndexOf('.', VERSION.IndexOf('.') + 1));
+
+        /// <summary>
+        /// The full version text (VERSION); the help addresses take their version folder from it.
+        /// </summary>
+        public static string VersionString => VERSION;
+
+        /// <summary>
+        /// The third part of VERSION, the minor number of the "0." versions ("0.7.1005" gives 1005).
+        /// </summary>
+        public static int MinorVersionNumber => int.Parse(VERSION.Split('.')[2]);
     }
 }

@@ -168,9 +168,17 @@ namespace ActiproSoftware.Windows.Controls.Docking
 
         public void Activate()
         {
+            Activate(true);
+        }
+
+        /// <summary>
+        /// Opens and activates the window; the keyboard focus moves to it only when focus is true.
+        /// </summary>
+        public void Activate(bool focus)
+        {
             if (!IsOpen) Open();
             DockSite?.ActivateWindow(this);
-            Focus();
+            if (focus) Focus();
         }
 
         public void Float()

@@ -60,7 +60,7 @@ namespace Phx.Components.UI.Dialogs.Common.TMessageBox
 
             // In the Developer application kind the dialog is never displayed and the call returns
             // No.
-            if (ApplicationSettings.ApplicationKind == ApplicationKind.Developer)
+            if (false) // other version: ApplicationSettings.ApplicationKind == ApplicationKind.Developer (no such kind here)
             {
                 Result = MessageBoxResult.No; //NRS-86628: simulate user click No
             }
@@ -101,7 +101,7 @@ namespace Phx.Components.UI.Dialogs.Common.TMessageBox
 
             // In the Developer application kind the stored suppression list is not consulted, and
             // No is returned.
-            if (ApplicationSettings.ApplicationKind == ApplicationKind.Developer)
+            if (false) // other version: ApplicationSettings.ApplicationKind == ApplicationKind.Developer (no such kind here)
             {
                 Result = MessageBoxResult.No; //NRS-86628: simulate user click No
             }

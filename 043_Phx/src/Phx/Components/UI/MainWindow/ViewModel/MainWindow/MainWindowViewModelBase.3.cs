@@ -111,7 +111,8 @@ public abstract partial class MainWindowViewModelBase : ViewModelBase, IToolWind
         {
             // For projects of kind Project9529 or Project9550, the shape flags are left as they
             // were: they are neither set nor cleared.
-            if (PatternProjectDataViewModel.ProjectKind != PatternProjectKind.Project9529 && PatternProjectDataViewModel.ProjectKind != PatternProjectKind.Project9550)
+            // other version: PatternProjectDataViewModel.ProjectKind != PatternProjectKind.Project9529 && PatternProjectDataViewModel.ProjectKind != PatternProjectKind.Project9550 (no such kinds here)
+            if (true)
             {
                 foreach (IShapeSizeDataViewModel shapeSize in PatternProjectDataViewModel.ShapeCollectionViewModel.ShapeSizeCollection)
                 {
@@ -157,7 +158,7 @@ public abstract partial class MainWindowViewModelBase : ViewModelBase, IToolWind
     {
         // Only the presence of a ForcedMachineGaugeChanged warning matters. Several such warnings
         // still produce a single output message.
-        if (Warnings.Any(warning => warning.TypeOfWarning == WarningType.ForcedMachineGaugeChanged))
+        if (Warnings.Any(warning => warning.TypeOfWarning == WarningType.MachineGaugeChanged))
         {
             // The message goes to the output message service rather than a modal box, so loading
             // is not blocked.

@@ -45,28 +45,28 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
                 // Only the Cpn variants check the machine gauge; CpsDesign sets up the graphic
                 // adapter without it, and the remaining listed types only verify elements. Any
                 // window type not listed skips verification entirely.
-                case MainWindowType.Cpn:
-                    VerifyMachineGaugeInPattern();
-                    SetupGraphicAdapter();
-                    VerifyAllElementsInPattern(false);
-                    break;
-                case MainWindowType.CpnConfigure:
-                    VerifyMachineGaugeInPattern();
-                    SetupGraphicAdapter();
-                    VerifyAllElementsInPattern(false);
-                    break;
-                case MainWindowType.CpsDesign:
-                    SetupGraphicAdapter();
-                    VerifyAllElementsInPattern(false);
-                    break;
-                case MainWindowType.CpsTeachIn:
-                case MainWindowType.ColorView:
-                case MainWindowType.ThumbnailGenerator:
-                case MainWindowType.FruMetadata:
-                case MainWindowType.FruAnalzer:
-                case MainWindowType.YarnInspection:
-                    VerifyAllElementsInPattern(false);
-                    break;
+                // other version: case MainWindowType.Cpn:
+                //     VerifyMachineGaugeInPattern();
+                //     SetupGraphicAdapter();
+                //     VerifyAllElementsInPattern(false);
+                //     break;
+                // other version: case MainWindowType.CpnConfigure:
+                //     VerifyMachineGaugeInPattern();
+                //     SetupGraphicAdapter();
+                //     VerifyAllElementsInPattern(false);
+                //     break;
+                // other version: case MainWindowType.CpsDesign:
+                //     SetupGraphicAdapter();
+                //     VerifyAllElementsInPattern(false);
+                //     break;
+                // other version: case MainWindowType.CpsTeachIn:
+                // other version: case MainWindowType.ColorView:
+                // other version: case MainWindowType.ThumbnailGenerator:
+                // other version: case MainWindowType.FruMetadata:
+                // other version: case MainWindowType.FruAnalzer:
+                // other version: case MainWindowType.YarnInspection:
+                //     VerifyAllElementsInPattern(false);
+                //     break;
             }
 
             if (PatternProjectDataViewModel.PatternProjectData.ModuleCollectionInEditMode.Modules.Any())
@@ -150,7 +150,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
             DialogContainerService.OnPrimaryDocumentChanged();
             CurrentActiveDocumentWindow = GetCurrentActiveDocument();
             RibbonViewModel.UpdateActiveDocument();
-            RibbonViewModel.UpdateContextualTab();
+            RibbonViewModel.UpdateContextualTab(false);
             RibbonViewModel.DrawingOptionsControlViewModel.OnPrimaryDocumentChanged(sender, e);
         }
 
@@ -209,8 +209,8 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
             // Pattern bundles loaded with schema version "10.0" skip the saved layout and get the
             // default layout configuration instead. Both loading flags are cleared here because
             // this branch returns before the normal reset at the end.
-            if (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternBundle &&
-                PatternProjectDataViewModel.PatternProjectMetaDataViewModel.LoadedSchemaVersion == "10.0")
+            // other version: PatternProjectDataViewModel.ProjectKind == PatternProjectKind.PatternBundle && LoadedSchemaVersion == "10.0" (no such kind here)
+            if (false)
             {
                 ReloadLayout(OptionManagementViewModel.LayoutConfigurationViewModel.DefaultLayoutConfigurationViewModel);
                 IsLoadingLayout = false;
@@ -266,7 +266,8 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
             // elements still in edit mode always get their views back.
             OpenInEditKnittingElements();
 
-            if (ApplicationSettings.ApplicationKind != ApplicationKind.CpsCore)
+            // other version: ApplicationSettings.ApplicationKind != ApplicationKind.CpsCore (no such kind here)
+            if (true)
             {
                 TryToFocusFirstDocument();
             }
@@ -315,7 +316,8 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
                 this.OpenAnyViewAfterLayoutReload();
             }
 
-            if (ApplicationSettings.ApplicationKind != ApplicationKind.CpsCore)
+            // other version: ApplicationSettings.ApplicationKind != ApplicationKind.CpsCore (no such kind here)
+            if (true)
             {
                 TryToFocusFirstDocument();
             }

@@ -172,7 +172,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
 
                     // In a knitting-element window there is exactly one module being edited. The
                     // view always binds to that module and the saved state id is ignored.
-                    if (MainWindowType == MainWindowType.KnittingElementMainWindow)
+                    if (MainWindowType == MainWindowType.KnittingElement)
                     {
                         var knittingElementForm = (MainWindowKnittingElementViewModel)this;
                         knittingElementItem.StateData = knittingElementForm.ModuleLocalViewModel.ModuleData.StateData;
@@ -217,7 +217,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
 
                     // A pattern-element window binds to its own local element, whatever the saved
                     // id says.
-                    if (MainWindowType == MainWindowType.PatternElementMainWindow)
+                    if (MainWindowType == MainWindowType.PatternElement)
                     {
                         var patternElementForm = (MainWindowPatternElementViewModel)this;
                         patternElementItem.StateData = patternElementForm.PatternElementLocalViewModel.State;
@@ -287,7 +287,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
 
                     // A color-arrangement window binds to its own arrangement, whatever the saved
                     // id says.
-                    if (MainWindowType == MainWindowType.ColorArrangeElementMainWindow)
+                    if (MainWindowType == MainWindowType.ColorArrangeElement)
                     {
                         var colorArrangementElementForm = (MainWindowColorArrangeElementViewModel)this;
                         colorArrangeElementItem.StateData = colorArrangementElementForm.ColorArrangementLocalViewModel.ColorArrangementData.StateData;
@@ -333,7 +333,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
 
                     // A module-arrangement window binds to its own arrangement, whatever the saved
                     // id says.
-                    if (MainWindowType == MainWindowType.ModuleArrangementMainWindow)
+                    if (MainWindowType == MainWindowType.KnittingArrangeElement)
                     {
                         var moduleArrangeElementForm = (MainWindowKnittingArrangeElementViewModel)this;
                         knittingArrangeElementItem.StateData = moduleArrangeElementForm.ModuleArrangementLocalViewModel.ModuleArrangementData.StateData;

@@ -102,7 +102,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
 
             // A window appears in the docking host only after it is added to ToolWindowItems.
             // Every Init method adds it last, after all properties are set.
-            ToolWindowItems.Add(ToolWindowStitchDensityViewModel);
+            ToolWindowItems.Add((ToolWindowViewModelBase)ToolWindowStitchDensityViewModel);
         }
         /// <summary>
         /// A null project returns early. The property keeps its previous value and no window is
@@ -123,7 +123,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
                 SerializationId = new Guid("DFC2FE7A4C604247AABE310BC58A44A8")
             };
 
-            ToolWindowItems.Add(ToolWindowStitchLengthConfigurationViewModel);
+            ToolWindowItems.Add((ToolWindowViewModelBase)ToolWindowStitchLengthConfigurationViewModel);
         }
         /// <summary>
         /// There is no null guard. The argument's TableStitchLengthGroupViewModel is read at once
@@ -139,7 +139,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
                 SerializationId = new Guid("7EC5383F5D7E43E48E038BCDDF7D82EC")
             };
 
-            ToolWindowItems.Add(ToolWindowStitchLengthGroupViewModel);
+            ToolWindowItems.Add((ToolWindowViewModelBase)ToolWindowStitchLengthGroupViewModel);
         }
         /// <summary>
         /// There is no null guard. TableStitchLengthViewModel is read immediately for Icon16.
@@ -154,7 +154,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
                 SerializationId = new Guid("C0018EFE-9603-4B4E-B275-BDE2D2B2537F")
             };
 
-            ToolWindowItems.Add(ToolWindowStitchLengthViewModel);
+            ToolWindowItems.Add((ToolWindowViewModelBase)ToolWindowStitchLengthViewModel);
         }
         /// <summary>
         /// A null data source skips registration. Otherwise DataTable is read now for DataContract,
@@ -176,7 +176,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
                 DataContract = dataSource.DataTable
             };
 
-            ToolWindowItems.Add(ToolWindowTableYarnViewModel);
+            ToolWindowItems.Add((ToolWindowViewModelBase)ToolWindowTableYarnViewModel);
         }
         /// <summary>
         /// A null project skips registration and leaves ToolWindowTakeDownConfigurationViewModel
@@ -197,7 +197,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
                 SerializationId = new Guid("88E8EFB7A5FF4B9AAC10F51A0D118648")
             };
 
-            ToolWindowItems.Add(ToolWindowTakeDownConfigurationViewModel);
+            ToolWindowItems.Add((ToolWindowViewModelBase)ToolWindowTakeDownConfigurationViewModel);
         }
         /// <summary>
         /// The lambda captures this, not a parameter. PatternProjectDataViewModel is read when the
@@ -226,7 +226,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
             }
 
             ToolWindowTechnicalProcessingViewModel = toolWindowTechnicalProcessingViewModel;
-            ToolWindowItems.Add(ToolWindowTechnicalProcessingViewModel);
+            ToolWindowItems.Add((ToolWindowViewModelBase)ToolWindowTechnicalProcessingViewModel);
         }
         /// <summary>
         /// A null project skips registration and leaves ToolWindowYarnCarrierConfigurationViewModel
@@ -247,7 +247,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
                 SerializationId = new Guid("D0A7EFE146DC408CB12D810A8AFC4671")
             };
 
-            ToolWindowItems.Add(ToolWindowYarnCarrierConfigurationViewModel);
+            ToolWindowItems.Add((ToolWindowViewModelBase)ToolWindowYarnCarrierConfigurationViewModel);
         }
         /// <summary>
         /// There is no null guard. The shape collection is only captured here and is first used
@@ -263,7 +263,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
                 SerializationId = new Guid("564EF29BFBC34159B0C05890520719EE")
             };
 
-            ToolWindowItems.Add(ToolWindowYarnConsumptionViewModel);
+            ToolWindowItems.Add((ToolWindowViewModelBase)ToolWindowYarnConsumptionViewModel);
         }
         /// <summary>
         /// A null data source skips registration. YarnElementCollection is read now for
@@ -284,7 +284,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
                 DataContract = dataSource.YarnElementCollection
             };
 
-            ToolWindowItems.Add(ToolWindowYarnElementViewModel);
+            ToolWindowItems.Add((ToolWindowViewModelBase)ToolWindowYarnElementViewModel);
         }
 
         /// <summary>
@@ -302,7 +302,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
                 DataContract = tableYarnToColorAssignmentViewModel.DataTable
             };
 
-            ToolWindowItems.Add(ToolWindowYarnToColorAssignmentViewModel);
+            ToolWindowItems.Add((ToolWindowViewModelBase)ToolWindowYarnToColorAssignmentViewModel);
         }
         /// <summary>
         /// There is no null guard and nothing is read from the argument here. A null value is
@@ -318,7 +318,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
                 SerializationId = new Guid("1BDAB3333ECE4404A75DFD6182F7D416")
             };
 
-            ToolWindowItems.Add(ToolWindowYciViewModel);
+            ToolWindowItems.Add((ToolWindowViewModelBase)ToolWindowYciViewModel);
         }
         protected void InitToolWindowYcViewModel()
         {
@@ -335,7 +335,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
                 SerializationId = new Guid("C20CDF5F203248989F4A529B08A4849D"),
             };
 
-            ToolWindowItems.Add(ToolWindowYcViewModel);
+            ToolWindowItems.Add((ToolWindowViewModelBase)ToolWindowYcViewModel);
         }
 
         protected void InitToolWindowYcWidthViewModel()
@@ -353,7 +353,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
                 SerializationId = new Guid("B56C606D8E8A4720810EDB61E213E63E"),
             };
 
-            ToolWindowItems.Add(ToolWindowYcWidthViewModel);
+            ToolWindowItems.Add((ToolWindowViewModelBase)ToolWindowYcWidthViewModel);
         }
 
         /// <summary>
@@ -369,7 +369,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
                 SerializationId = new Guid("AA8CACCA4EDD445EB97084C1036F964A")
             };
 
-            ToolWindowItems.Add(ToolWindowYdiViewModel);
+            ToolWindowItems.Add((ToolWindowViewModelBase)ToolWindowYdiViewModel);
         }
         /// <summary>
         /// A null data source skips registration and leaves ToolWindowYpiViewModel unchanged.
@@ -389,7 +389,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
                 SerializationId = new Guid("885B45A0B1F846CEB473EA461378A7A2")
             };
 
-            ToolWindowItems.Add(ToolWindowYpiViewModel);
+            ToolWindowItems.Add((ToolWindowViewModelBase)ToolWindowYpiViewModel);
         }
 
         /// <summary>

@@ -340,13 +340,13 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
             // The drawing areas start in their default rectangle and click-click modes from the
             // shared drawing repository, registered globally as the active ones.
             GlobalStatus.CurrentActiveDrawingNdAreaViewModel =
-                (IDrawingNdAreaBaseViewModel)Factory.GetDrawingBusinessRepositoryViewModel( ).DrawingNdAreaRectangleViewModel;
+                (IDrawingNdAreaBaseViewModel)Phx.Components.ViewModelFactory.ViewModel.Factory.GetDrawingBusinessRepositoryViewModel( ).DrawingNdAreaRectangleViewModel;
 
             GlobalStatus.CurrentActiveDrawingCdAreaViewModel =
-                (IDrawingCdAreaBaseViewModel)Factory.GetDrawingBusinessRepositoryViewModel( ).DrawingCdAreaClickClickViewModel;
+                (IDrawingCdAreaBaseViewModel)Phx.Components.ViewModelFactory.ViewModel.Factory.GetDrawingBusinessRepositoryViewModel( ).DrawingCdAreaClickClickViewModel;
 
             GlobalStatus.CurrentActiveDrawingNdBarAreaViewModel =
-                (IDrawingNdBarAreaBaseViewModel)Factory.GetDrawingBusinessRepositoryViewModel( ).DrawingNdBarAreaClickClickViewModel;
+                (IDrawingNdBarAreaBaseViewModel)Phx.Components.ViewModelFactory.ViewModel.Factory.GetDrawingBusinessRepositoryViewModel( ).DrawingNdBarAreaClickClickViewModel;
 
             // Chained assignment copies the Nd area's layer mode to both the Cd and the Nd bar
             // areas, so all three start in the same mode.
@@ -362,7 +362,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
 
             UpdateActiProResources( );
 
-            OptionManagementViewModel = Factory.GetOptionManagementViewModel( );
+            OptionManagementViewModel = Phx.Components.ViewModelFactory.ViewModel.Factory.GetOptionManagementViewModel( );
 
             // Selecting another layout in the options triggers a layout reload through
             // OnCurrentLayoutChanged.

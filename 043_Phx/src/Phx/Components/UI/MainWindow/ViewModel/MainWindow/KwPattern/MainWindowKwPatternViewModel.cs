@@ -1,3 +1,4 @@
+using Phx.Components.UI.BasicControls.Enums;
 using Phx.Components.UI.MainWindow.ViewModel.MainWindow.Pattern;
 using Phx.Components.UI.MainWindow.ViewModel.Ribbon.KwPattern;
 using Phx.Components.ViewModelFactory.PatternProject;

@@ -1,3 +1,4 @@
+using Phx.Components.UI.BasicControls.Enums;
 using Phx.Components.UI.MainWindow.ViewModel.Ribbon.LineShape;
 using Phx.Components.ViewModelFactory.Option.FileOption;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;

@@ -1,3 +1,4 @@
+using Phx.Components.UI.BasicControls.Enums;
 using Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView;
 using Phx.Components.UI.MainWindow.ViewModel.Ribbon.PatternElement;
 using Phx.Components.ViewModelFactory.Option.FileOption;

@@ -147,13 +147,13 @@ public class DrawingEdgingControlViewModel : BindingBase, ICleanup
 
         switch (e.Argument)
         {
-            case EdgingType.BorderSetFree:
+            case EdgingType.Free:
                 this.IsEdgingFree = true;
                 break;
-            case EdgingType.BorderSetExact:
+            case EdgingType.Exact:
                 this.IsEdgingExact = true;
                 break;
-            case EdgingType.BorderSetOverlaid:
+            case EdgingType.Overlaid:
                 this.IsEdgingOverlaid = true;
                 break;
         }
@@ -163,16 +163,16 @@ public class DrawingEdgingControlViewModel : BindingBase, ICleanup
     {
         // The command only writes the global status; the flags update when the change event comes
         // back.
-        this.globalStatus.CurrentEdgingType = EdgingType.BorderSetExact;
+        this.globalStatus.CurrentEdgingType = EdgingType.Exact;
     }
 
     private void OnSetEdgingFreeCommandExecute()
     {
-        this.globalStatus.CurrentEdgingType = EdgingType.BorderSetFree;
+        this.globalStatus.CurrentEdgingType = EdgingType.Free;
     }
 
     private void OnSetEdgingOverlaidCommandExecute()
     {
-        this.globalStatus.CurrentEdgingType = EdgingType.BorderSetOverlaid;
+        this.globalStatus.CurrentEdgingType = EdgingType.Overlaid;
     }
 }

@@ -142,13 +142,13 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
 
             switch (e.Argument)
             {
-                case InsertNeedleBedType.Front_Rear:
+                case InsertNeedleBedType.FrontAndRear:
                     this.IsFrontAndRear = true;
                     break;
-                case InsertNeedleBedType.Front:
+                case InsertNeedleBedType.OnlyFront:
                     this.IsFront = true;
                     break;
-                case InsertNeedleBedType.Rear:
+                case InsertNeedleBedType.OnlyRear:
                     this.IsRear = true;
                     break;
             }
@@ -158,17 +158,17 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls
         {
             // Flags are not set here directly; they follow from the change event raised by the
             // global status.
-            this.globalStatus.CurrentInsertNeedleBedType = InsertNeedleBedType.Front_Rear;
+            this.globalStatus.CurrentInsertNeedleBedType = InsertNeedleBedType.FrontAndRear;
         }
 
         private void OnInsertFrontCommandExecute()
         {
-            this.globalStatus.CurrentInsertNeedleBedType = InsertNeedleBedType.Front;
+            this.globalStatus.CurrentInsertNeedleBedType = InsertNeedleBedType.OnlyFront;
         }
 
         private void OnInsertRearCommandExecute()
         {
-            this.globalStatus.CurrentInsertNeedleBedType = InsertNeedleBedType.Rear;
+            this.globalStatus.CurrentInsertNeedleBedType = InsertNeedleBedType.OnlyRear;
         }
     }
 }
