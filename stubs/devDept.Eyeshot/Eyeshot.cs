@@ -15,6 +15,15 @@ namespace devDept.Eyeshot
         public void Regen()
         {
         }
+
+        /// <summary>Adds the entity on the given layer with its own colour.</summary>
+        public void Add(Entity entity, string layerName, System.Drawing.Color color)
+        {
+            entity.LayerName = layerName;
+            entity.Color = color;
+            entity.ColorMethod = colorMethodType.byEntity;
+            Add(entity);
+        }
     }
 
     public class Block
@@ -67,6 +76,11 @@ namespace devDept.Eyeshot
     {
         public BlockKeyedCollection() : base(StringComparer.OrdinalIgnoreCase)
         {
+        }
+
+        public BlockKeyedCollection(IEnumerable<Block> blocks) : this()
+        {
+            AddRange(blocks);
         }
 
         protected override string GetKeyForItem(Block item) => item.Name;

@@ -19,6 +19,7 @@ using Phx.Components.DxfImport.MainWindow.ViewModel.MainWindow;
 using System.Configuration;
 using System.Windows.Interop;
 using System.Windows.Threading;
+using AssemblyExtensions = Phx.Components.Infrastructure.AssemblyExtensions;
 
 namespace Phx.Components.DxfImport
 {

@@ -48,6 +48,11 @@ namespace devDept.Eyeshot
         Flat,
     }
 
+    public enum rendererType
+    {
+        OpenGL,
+    }
+
     public class Camera
     {
         public projectionType ProjectionMode { get; set; }
@@ -87,6 +92,8 @@ namespace devDept.Eyeshot
         }
 
         public ToolBar ToolBarItem { get; }
+
+        public Brush BackgroundColor { get; set; }
 
         public bool Contains(System.Drawing.Point point) => false;
     }
@@ -138,6 +145,9 @@ namespace devDept.Eyeshot.Control
         public Viewport ActiveViewport { get; } = new Viewport();
 
         public actionType ActionMode { get; set; }
+
+        /// <summary>The graphics the viewport would draw with; the stand-in draws nothing with any.</summary>
+        public rendererType Renderer { get; set; }
 
         public bool IsBusy => busy > 0;
 

@@ -22,6 +22,7 @@ namespace devDept.Eyeshot.Translators
         AutoCAD2010,
         AutoCAD2013,
         AutoCAD2018,
+        R2013 = AutoCAD2013,
     }
 
     public enum attributeReferenceVisibilityType
@@ -138,7 +139,7 @@ namespace devDept.Eyeshot.Translators
                     var rotation = DxfPairs.Double(data, 50, 0) * Math.PI / 180;
                     var scaleX = DxfPairs.Double(data, 41, 1);
                     var scaleY = DxfPairs.Double(data, 42, 1);
-                    entity = new BlockReference(
+                    entity = new BlockReferenceEx(
                         new Translation(insertion.X, insertion.Y, insertion.Z) * new Rotation(rotation, Vector3D.AxisZ) * new Scaling(Point3D.Origin, scaleX, scaleY, 1),
                         DxfPairs.Text(data, 2));
                     break;
@@ -172,6 +173,16 @@ namespace devDept.Eyeshot.Translators
             }
             return entity;
         }
+    }
+
+    /// <summary>A block reference (INSERT) as read from a file.</summary>
+    public class BlockReferenceEx : BlockReference
+    {
+        public BlockReferenceEx(Transformation transformation, string blockName) : base(transformation, blockName)
+        {
+        }
+
+        public override object Clone() => CopyBaseTo(new BlockReferenceEx(Transformation * new Transformation(), BlockName));
     }
 
     public class WriteAutodeskParams

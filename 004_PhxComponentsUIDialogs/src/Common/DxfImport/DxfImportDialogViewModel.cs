@@ -165,7 +165,7 @@ namespace Phx.Components.UI.Dialogs.Common.DxfImport
 
       ImportDxfBusiness = DependencyInjectionFactory.GetInstance<IImportDxf>();
       ITableStitchDensityViewModel tableStitchDensityViewModel = PatternProjectViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableStitchDensityViewModel;
-      StitchDensitySelectorViewModel = new StitchDensitySelectorViewModel(tableStitchDensityViewModel, isEditableComboBox: false)
+      StitchDensitySelectorViewModel = new StitchDensitySelectorViewModel(tableStitchDensityViewModel, isEditingOfItemsPossible: false)
       {
         GradingPropertiesData = PatternProjectViewModel.ShapeCollectionViewModel.GradingDataViewModel.GradingPropertiesDataViewModel.GradingPropertiesData,
         DescriptionTranslationKey = "TPL_34D59FFA-64B9-4431-847B-E936BB2F2867",
@@ -564,7 +564,7 @@ namespace Phx.Components.UI.Dialogs.Common.DxfImport
 
     private void OnUndoCommandExecute()
     {
-      UndoManager.Undo();
+      UndoManager.Undo(1);
     }
 
     private bool OnRedoCommandCanExecute(object obj)
@@ -574,7 +574,7 @@ namespace Phx.Components.UI.Dialogs.Common.DxfImport
 
     private void OnRedoCommandExecute()
     {
-      UndoManager.Redo();
+      UndoManager.Redo(1);
     }
     
     private void UndoRedoMirrorOnVerticalAxis(ObservableCollection<Entity> selectedItems)

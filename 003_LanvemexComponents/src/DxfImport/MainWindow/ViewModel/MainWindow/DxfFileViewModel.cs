@@ -3,12 +3,9 @@ using System.IO;
 using System.Xml.Linq;
 using ActiproSoftware.Windows.DocumentManagement;
 using Phx.Components.Data;
-using Phx.Components.ImageLibrary;
 using Phx.Components.Infrastructure;
-using Phx.Components.Project;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Helpers;
-using Phx.Components.UI.Phython.Console;
 using Phx.Components.UI.VmControls.Common.DxfImport;
 using Phx.Components.ViewModelFactory.PatternProject;
 
@@ -165,7 +162,7 @@ namespace Phx.Components.DxfImport.MainWindow.ViewModel.MainWindow
             {
                 documentManager.Deserialize(xml.ToString());
             }
-            RecentDocumentInfo recentDoc = documentManager.NotifyDocumentOpened(location);
+            IDocumentReference recentDoc = documentManager.NotifyDocumentOpened(location);
             recentDoc.Tag = "File";
 
             // The whole list is written back after every open.

@@ -1,11 +1,15 @@
 using System.Collections;
 using System.Collections.ObjectModel;
+using System.Windows.Controls;
 using devDept;
 using devDept.Eyeshot;
 using Eyeshot = devDept.Eyeshot;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.VmControls.Resources;
+using Phx.Extensions;
 using Phx.Components.UI.VmControls.Common.Tables.Base;
 
 namespace Phx.Components.UI.VmControls.Common.DxfImport.Tables.Layer;

@@ -22,15 +22,11 @@ using Phx.Components.Data.PatternData.Tables;
 using Phx.Components.DxfImport.Commands;
 using Phx.Components.DxfImport.MainWindow.ViewModel.BackstageTabs;
 using Phx.Components.Infrastructure;
-using Phx.Components.InterProcess.Data;
-using Phx.Components.Logger.Common.Contracts;
 using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Contracts;
-using Phx.Components.UI.BasicControls.ControlActions;
 using Phx.Components.UI.BasicControls.Helpers;
-using Phx.Components.UI.BasicControls.ResourceLoader;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.UI.VmControls.Common.DxfImport;
 using Phx.Components.UI.VmControls.Common.DxfImport.Tables.Layer;
@@ -40,7 +36,6 @@ using Phx.Components.ViewModelFactory;
 using Phx.Components.ViewModelFactory.Base.Table;
 using Phx.Components.ViewModelFactory.PatternProject;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity;
-using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.StitchDensity.ItemStitchDensity;
 using static Phx.Components.ViewModelFactory.ViewModel;
 using devDept.Eyeshot.Control;
 using devDept.Eyeshot.Entities;
@@ -551,7 +546,7 @@ namespace Phx.Components.DxfImport.MainWindow.ViewModel.MainWindow
                                               };
 
             ChangeUnitCmToMmCommand =
-                new ActionRibbonCommand(() => OnChangeUnitCommandExecute(ShapeConversionUnit.Centimeter), OnCommandCanExecute_IsAnyItemSelected, true)
+                new ActionRibbonCommand(() => OnChangeUnitCommandExecute(ShapeConversionUnit.CmToMm), OnCommandCanExecute_IsAnyItemSelected, true)
                 {
                     LabelTranslationKey = "DxfImport_ScaleCmToMm",
                     ScreenTipDescriptionTranslationKey = "DxfImport_ScaleCmToMmTooltip",
@@ -560,7 +555,7 @@ namespace Phx.Components.DxfImport.MainWindow.ViewModel.MainWindow
                 };
 
             ChangeUnitInchToMmCommand =
-                new ActionRibbonCommand(() => OnChangeUnitCommandExecute(ShapeConversionUnit.Inch), OnCommandCanExecute_IsAnyItemSelected, true)
+                new ActionRibbonCommand(() => OnChangeUnitCommandExecute(ShapeConversionUnit.InchToMm), OnCommandCanExecute_IsAnyItemSelected, true)
                 {
                     LabelTranslationKey = "DxfImport_ScaleInchToMm",
                     ScreenTipDescriptionTranslationKey = "DxfImport_ScaleInchToMmTooltip",
@@ -668,7 +663,7 @@ namespace Phx.Components.DxfImport.MainWindow.ViewModel.MainWindow
             // top of it.
             templateManager.LoadSpezificTemplate(ShapeCollection.Grading.TableStitchDensity);
 
-            PatternProjectViewModel = Factory.GetTemporaryPatternProjectViewModel(ShapeCollection.PatternProject);
+            PatternProjectViewModel = Phx.Components.ViewModelFactory.ViewModel.Factory.GetTemporaryPatternProjectViewModel(ShapeCollection.PatternProject);
 
             // The selector works on the temporary project's stitch density table. This is the
             // table where CreateAndSetStitchDensityItemIfNeccessary adds its default item.
@@ -775,7 +770,7 @@ namespace Phx.Components.DxfImport.MainWindow.ViewModel.MainWindow
                 // A missing file is dropped from the recent list, and the list is written back to
                 // the shared inter-process data so the removal is kept.
                 BackstageViewerRecentViewModel.RecentDocumentManager.Documents.RemoveAll(x => x.Location == new Uri(fileName));
-                BackstageViewerRecentViewModel.InterProcessData.SetRecentFileListDxfImportV2(XElement.Parse(BackstageViewerRecentViewModel.RecentDocumentManager.Serialize()));
+                InterProcessData.SetRecentFileListDxfImportV2(XElement.Parse(BackstageViewerRecentViewModel.RecentDocumentManager.Serialize()));
                 return;
             }
 
@@ -966,7 +961,7 @@ namespace Phx.Components.DxfImport.MainWindow.ViewModel.MainWindow
 
             // Centimetres are converted to millimetres with a factor of 10, for example 2.5 cm
             // becomes 25 mm. The undo entry stores the same factor.
-            if (conversionUnit == ShapeConversionUnit.Centimeter)
+            if (conversionUnit == ShapeConversionUnit.CmToMm)
             {
                 DxfFileViewModel.DxfImportViewModel.DxfImportToolViewModel.ConvertToUnit(conversionUnit);
                 // The undo entry records the factor after the conversion has already been applied,
