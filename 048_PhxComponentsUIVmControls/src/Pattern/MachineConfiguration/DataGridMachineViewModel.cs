@@ -114,7 +114,7 @@ public class DataGridMachineViewModel : BindingBase
             // reports it as supported.
             if (!Features.IsFeatureEnabled(FeatureKind.K4_DriveOffset))
             {
-                items.RemoveAll(x => x.Value == YcType.SPZC_X);
+                items.RemoveAll(x => false); // other version: x.Value == YcType.SPZC_X (no such yarn carrier type here)
             }
 
             return items;

@@ -217,15 +217,15 @@ namespace Phx.Components.SetupEditor.SetupProject {
             get {
                 return new List<UI.VmControls.Pattern.Configuration.Sections.SectionViewModelBase.ComboItem<Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode>>() {
                     new UI.VmControls.Pattern.Configuration.Sections.SectionViewModelBase.ComboItem<Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode>() {
-                        Value = Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode.Inactive,
+                        Value = Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode.None,
                         Resource = Phx.Translation.TranslationManager.Translation["ConfigurationControl_ComboBoxItem_YclTabWorkingModeNone"].ToString()
                     },
                     new UI.VmControls.Pattern.Configuration.Sections.SectionViewModelBase.ComboItem<Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode>() {
-                        Value = Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode.WorkingInMmWithOriginal,
+                        Value = Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode.WorkingInMm,
                         Resource = Phx.Translation.TranslationManager.Translation["ConfigurationControl_ComboBoxItem_YclTabWorkingModeWorkingInMm"].ToString()
                     },
                     new UI.VmControls.Pattern.Configuration.Sections.SectionViewModelBase.ComboItem<Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode>() {
-                        Value = Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode.WorkingInDistanceUnitWithOriginal,
+                        Value = Phx.Components.Data.PatternData.Config.YarnLengthControlWorkingMode.WorkingWithOriginal,
                         Resource = Phx.Translation.TranslationManager.Translation["ConfigurationControl_ComboBoxItem_YclTabWorkingModeWorkingWithOriginal"].ToString()
                     },
                 };

@@ -746,18 +746,18 @@ namespace Phx.Components.UserTemplateEditor.ViewModel.MainWindow
       return null;
       }
 
-    private static void SetActiProResource(SRName enumValue, Components.UI.BasicControls.Helpers.ResourceString newValue)
+    private static void SetActiProResource(SRName enumValue, ResourceString newValue)
       {
       // The enum member name is the key under which the library looks up the custom string.
       SR.SetCustomString(enumValue.ToString(), newValue.ToString());
       }
 
-    private static void SetActiProResource(Ribbon.SRName enumValue, Components.UI.BasicControls.Helpers.ResourceString newValue)
+    private static void SetActiProResource(Ribbon.SRName enumValue, ResourceString newValue)
       {
       Ribbon.SR.SetCustomString(enumValue.ToString(), newValue.ToString());
       }
 
-    private static void SetActiProResource(Bars.SRName enumValue, Components.UI.BasicControls.Helpers.ResourceString newValue)
+    private static void SetActiProResource(Bars.SRName enumValue, ResourceString newValue)
       {
       Bars.SR.SetCustomString(enumValue.ToString(), newValue.ToString());
       }

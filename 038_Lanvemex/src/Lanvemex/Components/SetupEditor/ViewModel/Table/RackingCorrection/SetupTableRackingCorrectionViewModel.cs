@@ -14,6 +14,7 @@ using Phx.Components.ViewModelFactory.StaticRepositories.DirectionType;
 using Phx.Framework;
 
 using System.Windows.Controls;
+using Phx.Components.UI.VmControls.Resources;
 
 /// <summary>
 /// Attaches the help topic for the racking correction table editor to this view model.

@@ -17,6 +17,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using Phx.Components.UI.VmControls.Resources;
 
 #endregion
 

@@ -8,6 +8,7 @@ using Phx.Components.SetupEditor.SetupProject.Tables;
 using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using static Phx.Components.UI.BasicControls.Helpers.Property;
+using Phx.Components.UI.VmControls.Resources;
 
 namespace Phx.Components.SetupEditor.ViewModel.Table.YarnMeasureWheel;
 

@@ -6,6 +6,7 @@ using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.ViewModelFactory.StaticRepositories.OperationMode;
 using System.Linq;
 using System.Windows;
+using Phx.Components.UI.VmControls.Resources;
 
 namespace Phx.Components.SetupEditor.ViewModel.Table.SFOI;
 

@@ -4,6 +4,7 @@ using Phx.Components.SetupEditor.SetupProject.Tables;
 using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.VmControls.Resources;
 
 namespace Phx.Components.SetupEditor.ViewModel.Table.SFOInit;
 

@@ -3,6 +3,7 @@ using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using Phx.Components.UI.BasicControls.Helpers;
 using System.Windows;
+using Phx.Components.UI.VmControls.Resources;
 
 namespace Phx.Components.SetupEditor.ViewModel.Table.SFYGA;
 

@@ -8,6 +8,7 @@ using Phx.Components.ViewModelFactory.StaticRepositories.TakeDownAuxiliaryOpenIn
 using Phx.Components.ViewModelFactory.StaticRepositories.WMNType;
 using Phx.Framework;
 using System.Windows;
+using Phx.Components.UI.VmControls.Resources;
 
 namespace Phx.Components.SetupEditor.ViewModel.Table.TakeDownAuxiliary
 {

@@ -6,6 +6,7 @@ using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.ViewModelFactory.StaticRepositories.BeltActionType;
 using System.Windows;
+using Phx.Components.UI.VmControls.Resources;
 
 namespace Phx.Components.SetupEditor.ViewModel.Table.TakeDownBelt
 {

@@ -5,6 +5,7 @@ using ActiproSoftware.Windows.Controls.Grids;
 
 using Phx.Components.SetupEditor.SetupProject.Tables;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
+using Phx.Components.UI.VmControls.Resources;
 
 namespace Phx.Components.SetupEditor.ViewModel.Table.YarnCarrier
 {
