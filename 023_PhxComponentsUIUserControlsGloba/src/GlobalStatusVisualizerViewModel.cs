@@ -44,6 +44,7 @@ using Dalranix.Cps.System.Drawing;
 using Dalranix.Cps.System.Drawing.Interfaces;
 using Dalranix.Cps.Vision.Interfaces;
 using System.Windows.Threading;
+using Phx.Components.Data.PatternData;
 using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
 
 namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer

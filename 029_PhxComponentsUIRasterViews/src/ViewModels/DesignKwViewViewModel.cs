@@ -250,7 +250,7 @@ public class DesignKwViewViewModel : DesignViewViewModel, IKwViewViewModel
         // a filtered projection and not the real design size.
         if (DesignStateData?.DesignFilterState != null &&
             (DesignStateData.DesignFilterState
-                .DesignFilterStateKind & (DesignFilterStateKind.FoldedIn | DesignFilterStateKind.Collapsed)) != default)
+                .DesignFilterStateKind & (DesignFilterStateKind.IsFolded | DesignFilterStateKind.IsCollapsed)) != default)
         {
             return false;
         }

@@ -53,7 +53,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
         /// </summary>
         public bool IsInsertModeDrawingAttributes
         {
-            get { return this.InsertMode == InsertModeKind.DrawingAttribute && this.DrawingAttributes != null; }
+            get { return this.InsertMode == InsertModeKind.InsertDrawingAttributes && this.DrawingAttributes != null; }
         }
 
         public IRowData TargetRow { get; set; }

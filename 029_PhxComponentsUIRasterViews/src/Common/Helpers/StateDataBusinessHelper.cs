@@ -995,7 +995,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
                 InsertMode = InsertModeKind.Duplicate,
                 CopyMode = CopyModeKind.DrawingAttributes,
                 InsertCount = 1,
-                InsertDirection = InsertDirectionVerticalKind.Up,
+                InsertDirection = InsertDirectionVerticalKind.Above,
                 DeselectNewRows = duplicateRowIndex + 1 == lastIndex,
                 TargetRow = duplicateRow,
                 DrawingAttributes = drawingViewViewModelBase.GlobalStatus.DrawingAttributes
@@ -1052,7 +1052,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
                 CopyMode = CopyModeKind.Empty,
                 DeselectNewRows = true,
                 InsertCount = 1,
-                InsertDirection = InsertDirectionVerticalKind.Up,
+                InsertDirection = InsertDirectionVerticalKind.Above,
                 InsertMode = InsertModeKind.Insert,
                 TargetRow = duplicateRow
             };
@@ -1083,7 +1083,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
                 CopyMode = CopyModeKind.Empty,
                 DeselectNewRows = true,
                 InsertCount = 1,
-                InsertDirection = InsertDirectionVerticalKind.Down,
+                InsertDirection = InsertDirectionVerticalKind.Below,
                 InsertMode = InsertModeKind.Insert,
                 TargetRow = duplicateRow
             };

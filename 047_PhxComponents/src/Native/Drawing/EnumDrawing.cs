@@ -52,6 +52,14 @@ namespace Phx.Components.Native.Drawing
 
         /// <summary>Concerns <see langword="col-insert" /> operation. This function moves down existing rows to insert new from right.</summary>
         InsertLeft,
+        /// <summary>Move with insert: the moved rows are inserted after the row nearest the mouse (the mouse is closer to the next row).</summary>
+        InsertRow,
+        /// <summary>Move with insert: the moved rows are inserted at the index of the row nearest the mouse (the mouse is closer to the previous row).</summary>
+        InsertRowToIndex,
+        /// <summary>Move with insert: the moved columns are inserted after the column (segment end) nearest the mouse.</summary>
+        InsertColumn,
+        /// <summary>Move with insert: the moved columns are inserted at the index of the column (segment start) nearest the mouse.</summary>
+        InsertColumnToIndex,
     }
 
     /// <summary>Enumeration for the calculation of the move range.</summary>
@@ -65,6 +73,16 @@ namespace Phx.Components.Native.Drawing
 
         /// <summary>Value for column only.</summary>
         Column,
+        /// <summary>The moved range is given by closed needles: the move inserts rows.</summary>
+        NeedlesClosed,
+        /// <summary>A complex area (control data area): the control data area echo of the move is drawn for it.</summary>
+        ComplexArea,
+        /// <summary>A needle range area (needle bar area): the needle bar area echo of the move is drawn for it.</summary>
+        NdRangeArea,
+        /// <summary>A simple sequence range: the nd area echo of the move is drawn for it.</summary>
+        SimpleSequenceRange,
+        /// <summary>The range is given by the view model (search area echo of the CA/MA views).</summary>
+        ViewModel,
     }
 
     /// <summary>Enumeration for selection move range in UI.</summary>
@@ -78,6 +96,12 @@ namespace Phx.Components.Native.Drawing
 
         /// <summary>Restrict moving the selection only to a single cell.</summary>
         Cell = 2,
+        /// <summary>Move the area of the same architecture (Shift widens it to the current one with the same architecture).</summary>
+        AreaArchitecture = 3,
+        /// <summary>Move the current range only.</summary>
+        Current = 4,
+        /// <summary>Move the current range together with the ranges of the same architecture (while Shift is held).</summary>
+        CurrentWithSameArchitecture = 5,
     }
 
     /// <summary>An empty delegate to notify an UI.</summary>

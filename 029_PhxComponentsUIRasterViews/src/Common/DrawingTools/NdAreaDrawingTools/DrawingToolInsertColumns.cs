@@ -64,7 +64,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
             }
             else
             {
-                DrawingBusinessInsertNeedlesViewModel.InsertDirection = InsertDirectionHorizontalKind.Next;
+                DrawingBusinessInsertNeedlesViewModel.InsertDirection = InsertDirectionHorizontalKind.Right;
             }
             return base.OnPreviewMouseMoveFromHost(visualHostBase, sender, mouseEventArgs);
         }
@@ -75,10 +75,10 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
             // insert goes before it.
             if (!DrawingViewViewModelBase.IsCurrentMousePositionCloserNextThanPrevColumn)
             {
-                return InsertDirectionHorizontalKind.Prev;
+                return InsertDirectionHorizontalKind.Left;
             }
 
-            return InsertDirectionHorizontalKind.Next;
+            return InsertDirectionHorizontalKind.Right;
         }
 
         /// <summary>

@@ -93,8 +93,8 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
             {
                 this.DrawingBusinessInsertRowsViewModel.InsertDirection =
                     this.DrawingViewViewModelBase.IsCurrentMousePositionCloserNextThanPrevRow
-                        ? InsertDirectionVerticalKind.Bottom
-                        : InsertDirectionVerticalKind.Top;
+                        ? InsertDirectionVerticalKind.Below
+                        : InsertDirectionVerticalKind.Above;
             }
 
             return base.OnPreviewMouseMoveFromHost(visualHostBase, sender, mouseEventArgs);

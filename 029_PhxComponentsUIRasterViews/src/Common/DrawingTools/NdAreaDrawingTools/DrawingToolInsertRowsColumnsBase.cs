@@ -68,7 +68,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                 }
 
                 // special actions for global status JacquardModule will restrict the start action.
-                InsertModeKind insertMode = InsertModeKind.Copy;
+                InsertModeKind insertMode = InsertModeKind.Duplicate;
                 if (DrawingBusinessViewModel is IDrawingNdAreaInsertNeedlesViewModel drawingBusinessInsertNeedlesViewModel)
                 {
                     insertMode = drawingBusinessInsertNeedlesViewModel.InsertMode;

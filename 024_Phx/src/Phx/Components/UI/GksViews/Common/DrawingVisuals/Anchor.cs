@@ -3,6 +3,8 @@ using Phx.Components.UI.BasicControls.Controls;
 using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 using System.Windows;
 using System.Windows.Media;
+using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.GksViews.Common.Helpers;
 
 namespace Phx.Components.UI.GksViews.Common.DrawingVisuals;
 

@@ -4,6 +4,8 @@ using Phx.Components.UI.GksViews.Common.Interfaces;
 using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 using System.Windows;
 using System.Windows.Media;
+using Phx.Components.UI.GksViews.Common.Helpers;
+using Phx.Components.ViewModelFactory;
 
 namespace Phx.Components.UI.GksViews.Common.DrawingVisuals;
 

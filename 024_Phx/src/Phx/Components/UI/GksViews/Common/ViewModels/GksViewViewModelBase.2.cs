@@ -35,6 +35,7 @@ using System.Collections.Generic;
 using System.Diagnostics.Contracts;
 using System.Linq;
 using System.Windows;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 
 namespace Phx.Components.UI.GksViews.Common.ViewModels
 {

@@ -19,6 +19,8 @@ using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.S
 using static Phx.Components.ViewModelFactory.ViewModel;
 using Phx.Components.UI.GksViews.Common.ViewModels;
 using Phx.Components.Business;
+using Phx.Components.ViewModelFactory.Option.ViewOption;
+using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 
 namespace Phx.Components.UI.GksViews.Views.LineShapeView
 {

@@ -37,7 +37,7 @@ public class InsertNeedleParameter
     /// Drawing-attribute mode needs both the matching InsertMode and a non-null DrawingAttributes;
     /// without the attributes it counts as not in that mode.
     /// </summary>
-    public bool IsInsertModeDrawingAttributes => this.InsertMode == InsertModeKind.DrawingAttributes && this.DrawingAttributes != null;
+    public bool IsInsertModeDrawingAttributes => this.InsertMode == InsertModeKind.InsertDrawingAttributes && this.DrawingAttributes != null;
 
     public int InsertNeedle { get; set; }
 }

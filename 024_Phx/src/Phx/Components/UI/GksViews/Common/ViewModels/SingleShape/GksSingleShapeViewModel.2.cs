@@ -8,6 +8,7 @@ using Phx.Components.UI.BasicControls.Extensions;
 using Phx.Components.UI.GksViews.Common.Interfaces;
 using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 using Phx.Extensions;
+using Phx.Components.UI.UserControls.ShapeShared.PopupWindows.ShapeElementAnchorOffsetEditor;
 
 namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShape
 {

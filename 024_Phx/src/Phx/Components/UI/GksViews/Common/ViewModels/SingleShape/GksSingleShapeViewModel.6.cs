@@ -53,6 +53,7 @@ using ActiproSoftware.Windows.Controls.Ribbon.Input;
 using Phx.Components.UI.GksViews.Common.ViewModels.History;
 using Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts.SpecialPoints;
 using Phx.Components.Utilities.Helpers.Mapping;
+using Phx.Components.Data.PatternData;
 
 namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShape;
 

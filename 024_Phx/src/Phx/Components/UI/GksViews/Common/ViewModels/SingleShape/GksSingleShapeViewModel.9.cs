@@ -34,6 +34,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.ViewModelFactory;
+using Phx.Components.Business.SelectionService;
 
 namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShape
 {

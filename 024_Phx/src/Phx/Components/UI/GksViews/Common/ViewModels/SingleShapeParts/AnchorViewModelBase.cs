@@ -4,6 +4,7 @@ using Phx.Components.UI.GksViews.Common.ViewModels.SingleShape;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize.SingleShape.ShapeElement.ShapeElementAnchor;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.Helpers;
+using Phx.Components.UI.UserControls.ShapeShared.PopupWindows.ShapeElementAnchorOffsetEditor;
 
 namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 

@@ -1,3 +1,4 @@
+using Phx.Components.Business;
 namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts;
 
 using System;

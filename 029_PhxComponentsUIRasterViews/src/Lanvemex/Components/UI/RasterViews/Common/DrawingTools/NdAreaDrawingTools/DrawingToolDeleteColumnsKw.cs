@@ -30,7 +30,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 
         // The test is on flags: either Folded or Collapsed alone is enough to refuse.
         if ((designFilterState != null) &&
-          ((designFilterState.DesignFilterStateKind & (DesignFilterStateKind.Folded | DesignFilterStateKind.Collapsed)) != 0))
+          ((designFilterState.DesignFilterStateKind & (DesignFilterStateKind.IsFolded | DesignFilterStateKind.IsCollapsed)) != 0))
         {
           this.DrawingViewViewModelBase.ErrorMessage = this.DrawingViewViewModelBase.Translation["RasterView_Error_Message_NoSizeChangeWhenFoldedInOrCollapsed"].ToString();
           return false;

@@ -74,7 +74,7 @@ public class DrawingToolMove : DrawingToolEndActionWithLeftButtonUpBase
 		{
 			switch (DrawingBusinessMoveViewModel.MoveMode)
 			{
-			case MoveModeKind.None:
+			case MoveModeKind.Overwrite:
 				if (base.WorkingMode == WorkingModeKind.Idle)
 				{
 					if (DrawingBusinessMoveViewModel.MoveRangeCalculation == MoveRangeKindCalculation.Row)
@@ -126,7 +126,7 @@ public class DrawingToolMove : DrawingToolEndActionWithLeftButtonUpBase
 					case MoveModeKind.InsertRowToIndex:
 					case MoveModeKind.InsertColumn:
 					case MoveModeKind.InsertColumnToIndex:
-						DrawingBusinessMoveViewModel.MoveMode = MoveModeKind.None;
+						DrawingBusinessMoveViewModel.MoveMode = MoveModeKind.Overwrite;
 						break;
 					}
 				}
@@ -183,12 +183,12 @@ public class DrawingToolMove : DrawingToolEndActionWithLeftButtonUpBase
 			// corner lands under the cursor.
 			Position<int> grasperOffset = StartMoveGrasperPositionInRowColumn.Subtract(StartPositionRowColumnIndex);
 			Position<int> nextGrasperPoint = base.DrawingViewViewModelBase.CurrentMousePositionInVirtualRowColumnIndex_NotValidated.Addition(grasperOffset);
-			if (base.DrawingViewViewModelBase is CaViewViewModel caViewViewModel && currentMovingCaSegmentModel != null && DrawingBusinessMoveViewModel.MoveRangeUi == MoveRangeKindUi.AreaArchitecture && DrawingBusinessMoveViewModel.MoveMode != MoveModeKind.None)
+			if (base.DrawingViewViewModelBase is CaViewViewModel caViewViewModel && currentMovingCaSegmentModel != null && DrawingBusinessMoveViewModel.MoveRangeUi == MoveRangeKindUi.AreaArchitecture && DrawingBusinessMoveViewModel.MoveMode != MoveModeKind.Overwrite)
 			{
 				MoveCaSegment(caViewViewModel, nextGrasperPoint);
 				return true;
 			}
-			if (base.DrawingViewViewModelBase is MaViewViewModel maViewViewModel && currentMovingMaSegmentModel != null && DrawingBusinessMoveViewModel.MoveRangeUi == MoveRangeKindUi.AreaArchitecture && DrawingBusinessMoveViewModel.MoveMode != MoveModeKind.None)
+			if (base.DrawingViewViewModelBase is MaViewViewModel maViewViewModel && currentMovingMaSegmentModel != null && DrawingBusinessMoveViewModel.MoveRangeUi == MoveRangeKindUi.AreaArchitecture && DrawingBusinessMoveViewModel.MoveMode != MoveModeKind.Overwrite)
 			{
 				MoveMaSegment(maViewViewModel, nextGrasperPoint);
 				return true;
@@ -224,7 +224,7 @@ public class DrawingToolMove : DrawingToolEndActionWithLeftButtonUpBase
 			}
 			// The insert direction is recomputed on every move unless a CA segment is being
 			// dragged. In that case MoveCaSegment has already chosen the mode.
-			if (DrawingBusinessMoveViewModel.MoveMode != MoveModeKind.None && currentMovingCaSegmentModel == null)
+			if (DrawingBusinessMoveViewModel.MoveMode != MoveModeKind.Overwrite && currentMovingCaSegmentModel == null)
 			{
 				ConfigureInsertMoveModeDirection(DrawingBusinessMoveViewModel, nextGrasperPoint);
 			}
@@ -264,7 +264,7 @@ public class DrawingToolMove : DrawingToolEndActionWithLeftButtonUpBase
 			Position<int> lastGrasperPosition = ((IDrawingNdAreaBaseViewModel)DrawingBusinessMoveViewModel).Graspers.LastOrDefault();
 			// With an insert mode active, a zero offset is still committed, since inserting at the
 			// same place changes the layout.
-			if (lastGrasperPosition.Subtract(StartMoveGrasperPositionInRowColumn) == default(Position<int>) && DrawingBusinessMoveViewModel.MoveMode == MoveModeKind.None)
+			if (lastGrasperPosition.Subtract(StartMoveGrasperPositionInRowColumn) == default(Position<int>) && DrawingBusinessMoveViewModel.MoveMode == MoveModeKind.Overwrite)
 			{
 				Reset();
 			}
@@ -371,7 +371,7 @@ public class DrawingToolMove : DrawingToolEndActionWithLeftButtonUpBase
 		}
 		if (drawingNdAreaMoveViewModel.MoveMode != moveModeKind)
 		{
-			if (drawingNdAreaMoveViewModel.MoveMode == MoveModeKind.None || moveModeKind == MoveModeKind.None)
+			if (drawingNdAreaMoveViewModel.MoveMode == MoveModeKind.Overwrite || moveModeKind == MoveModeKind.Overwrite)
 			{
 				isMoveModeChangedDuringDrawing = true;
 			}
@@ -1020,7 +1020,7 @@ public class DrawingToolMove : DrawingToolEndActionWithLeftButtonUpBase
 	private void SetDrawing2InsertModeIfInRowOrColumnWhileFigureOutMoveArea(MoveRangeKindCalculation moveRangeKindCalculation)
 	{
 		DrawingBusinessMoveViewModel.MoveRangeCalculation = moveRangeKindCalculation;
-		if (DrawingBusinessMoveViewModel.MoveMode == MoveModeKind.None)
+		if (DrawingBusinessMoveViewModel.MoveMode == MoveModeKind.Overwrite)
 		{
 			return;
 		}
