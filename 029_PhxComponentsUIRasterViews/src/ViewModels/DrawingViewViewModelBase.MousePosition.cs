@@ -1,8 +1,10 @@
 using System.Windows;
+using System.Collections.Generic;
 using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.Filters;
 using Phx.Components.Data.PatternData.State;
+using Phx.Components.Infrastructure;
 using Phx.Components.Native;
 using Phx.Extensions.UI;
 using Phx.Components.UI.RasterViews.ViewModels.CursorEcho;
@@ -247,5 +249,74 @@ public abstract partial class DrawingViewViewModelBase
     protected virtual bool GetDetermineControlDataToDesignRow()
     {
         return false;
+    }
+
+    /// <summary>
+    /// The rows the selection commands work on: those of the raster image's filter, else every row
+    /// of the state (as the clearing of the selection does).
+    /// </summary>
+    private IReadOnlyList<IRowData> RowsOfExecutionArea => RasterImage?.Filter?.GetFilteredRows() ?? StateData.Rows;
+
+    /// <summary>Selects every row of the execution area, in the view's transaction group.</summary>
+    public void SelectAll()
+    {
+        DependencyInjectionFactory.GetInstance<IStateSelection>().SelectAll(RowsOfExecutionArea, true, TransactionGroupId);
+    }
+
+    /// <summary>Clears the selection of the execution area.</summary>
+    public void DeselectAll()
+    {
+        ClearStateDataSelectionInExecutionArea();
+    }
+
+    /// <summary>Inverts the selection of the execution area.</summary>
+    public void InvertSelection()
+    {
+        DependencyInjectionFactory.GetInstance<IStateSelection>().InvertSelection(RowsOfExecutionArea, true, TransactionGroupId);
+    }
+
+    /// <summary>Extends the selection to whole rows.</summary>
+    public void ExtendSelectionToRow()
+    {
+        DependencyInjectionFactory.GetInstance<IStateSelection>().ExtendSelectionToRowSelection(RowsOfExecutionArea, true, TransactionGroupId);
+    }
+
+    /// <summary>Extends the selection to whole columns.</summary>
+    public void ExtendSelectionToColumn()
+    {
+        DependencyInjectionFactory.GetInstance<IStateSelection>().ExtendSelectionToColumnSelection(RowsOfExecutionArea, true, TransactionGroupId);
+    }
+
+    /// <summary>Selects the whole of every module the selection touches.</summary>
+    public void SelectPartlySelectedModules()
+    {
+        DependencyInjectionFactory.GetInstance<IStateSelection>().SelectPartlySelectedModules(RowsOfExecutionArea, true, TransactionGroupId);
+    }
+
+    /// <summary>Deselects every module the selection touches only in part.</summary>
+    public void DeselectPartlySelectedModules()
+    {
+        DependencyInjectionFactory.GetInstance<IStateSelection>().DeselectPartlySelectedModules(RowsOfExecutionArea, true, TransactionGroupId);
+    }
+
+    /// <summary>Protects the selected needles of the state (allowed where CanProtectSelection).</summary>
+    public void ProtectSelection()
+    {
+        DependencyInjectionFactory.GetInstance<IProtectionFlagHandler>().ProtectSelection(StateData);
+        UpdateHasStateProtectedRanges();
+    }
+
+    /// <summary>Removes the protection of the selected needles.</summary>
+    public void RemoveProtectionAtSelection()
+    {
+        DependencyInjectionFactory.GetInstance<IProtectionFlagHandler>().UnprotectSelection(StateData);
+        UpdateHasStateProtectedRanges();
+    }
+
+    /// <summary>Removes every protection of the pattern state.</summary>
+    public void RemoveProtectionAtPattern()
+    {
+        DependencyInjectionFactory.GetInstance<IProtectionFlagHandler>().UnprotectAll(StateData);
+        UpdateHasStateProtectedRanges();
     }
 }
