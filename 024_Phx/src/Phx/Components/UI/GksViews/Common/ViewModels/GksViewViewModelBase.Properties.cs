@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Input;
 using Phx.Components.Business;
@@ -61,6 +62,12 @@ public abstract partial class GksViewViewModelBase
     /// made on the first load.
     /// </summary>
     protected static Dictionary<string, GradingViewSettings> RecentGradingViewSettings { get; set; }
+
+    /// <summary>
+    /// The items laid over the shapes, in drawing order: the fabric pieces and the reference
+    /// images (both resizable and rotatable).
+    /// </summary>
+    public ObservableCollection<ResizeRotateViewModelBase> MixedItems { get; } = new();
 
     /// <summary>The lowest zoom factor the view allows.</summary>
     public double MinZoomFactor { get; protected set; }
