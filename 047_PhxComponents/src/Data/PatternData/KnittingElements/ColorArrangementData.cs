@@ -1478,7 +1478,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                     // with both color indices set becomes knit on both sides.
                                     // Otherwise, knitting depends on the repeat row symbol in the
                                     // same column and on the multicolor findings.
-                                    if (needleActionIdFront[column] == NeedleActionId.Transfer && needleActionIdRear[column] == NeedleActionId.Transfer)
+                                    if (false /* needleActionIdFront[column] == NeedleActionId.Transfer: other version, no such member here */ && false /* needleActionIdRear[column] == NeedleActionId.Transfer: other version, no such member here */)
                                     {
                                         if (colorIndexFrontBuffer[column].Key != Key16.Empty.Key && colorIndexRearBuffer[column].Key != Key16.Empty.Key)
                                         {
@@ -1511,13 +1511,13 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                     needleSymbolIdBufferNew[column] = SymbolId.Symbol1602;
                                     symbolIdChanged = true;
 
-                                    if (needleActionIdFront[column] != NeedleActionId.Transparent)
+                                    if (true /* needleActionIdFront[column] != NeedleActionId.Transparent: other version, no such member here */)
                                     {
                                         needleActionIdFront[column] = NeedleActionId.Transparent;
                                         frontNeedleActionChanged = true;
                                     }
 
-                                    if (needleActionIdRear[column] != NeedleActionId.Transparent)
+                                    if (true /* needleActionIdRear[column] != NeedleActionId.Transparent: other version, no such member here */)
                                     {
                                         needleActionIdRear[column] = NeedleActionId.Transparent;
                                         rearNeedleActionChanged = true;
@@ -1541,7 +1541,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             }
                             else if (completePatternBorderColumnInfos[column])
                             {
-                                if (needleActionIdFront[column] == NeedleActionId.Transfer && needleActionIdRear[column] == NeedleActionId.Transfer)
+                                if (false /* needleActionIdFront[column] == NeedleActionId.Transfer: other version, no such member here */ && false /* needleActionIdRear[column] == NeedleActionId.Transfer: other version, no such member here */)
                                 {
                                     needleActionIdFront[column] = NeedleActionId.Stitch;
                                     needleActionIdRear[column] = NeedleActionId.Stitch;
@@ -1641,13 +1641,13 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     if (column == 0)
                     {
                         // on column 0 reset all element.
-                        if (needleActionIdFront[column] != NeedleActionId.Transparent)
+                        if (true /* needleActionIdFront[column] != NeedleActionId.Transparent: other version, no such member here */)
                         {
                             needleActionIdFront[column] = NeedleActionId.Transparent;
                             needleActionFrontDataChanged = true;
                         }
 
-                        if (needleActionIdRear[column] != NeedleActionId.Transparent)
+                        if (true /* needleActionIdRear[column] != NeedleActionId.Transparent: other version, no such member here */)
                         {
                             needleActionIdRear[column] = NeedleActionId.Transparent;
                             needleActionRearDataChanged = true;
@@ -1664,13 +1664,13 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     else if (rowData.IsAlternativeExcessWidthRow())
                     {
                         // reset all element but symbol 1 on the alternative excess width row
-                        if (needleActionIdFront[column] != NeedleActionId.Transparent)
+                        if (true /* needleActionIdFront[column] != NeedleActionId.Transparent: other version, no such member here */)
                         {
                             needleActionIdFront[column] = NeedleActionId.Transparent;
                             needleActionFrontDataChanged = true;
                         }
 
-                        if (needleActionIdRear[column] != NeedleActionId.Transparent)
+                        if (true /* needleActionIdRear[column] != NeedleActionId.Transparent: other version, no such member here */)
                         {
                             needleActionIdRear[column] = NeedleActionId.Transparent;
                             needleActionRearDataChanged = true;
@@ -1698,13 +1698,13 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     else if (rowData.IsRepeatRow())
                     {
                         // reset all elements except symbol 1 on the repeat row
-                        if (needleActionIdFront[column] != NeedleActionId.Transparent)
+                        if (true /* needleActionIdFront[column] != NeedleActionId.Transparent: other version, no such member here */)
                         {
                             needleActionIdFront[column] = NeedleActionId.Transparent;
                             needleActionFrontDataChanged = true;
                         }
 
-                        if (needleActionIdRear[column] != NeedleActionId.Transparent)
+                        if (true /* needleActionIdRear[column] != NeedleActionId.Transparent: other version, no such member here */)
                         {
                             needleActionIdRear[column] = NeedleActionId.Transparent;
                             needleActionRearDataChanged = true;
@@ -1719,13 +1719,13 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     else if (rowData.IsSearchRow())
                     {
                         // reset all elements on the search row
-                        if (needleActionIdFront[column] != NeedleActionId.Transparent)
+                        if (true /* needleActionIdFront[column] != NeedleActionId.Transparent: other version, no such member here */)
                         {
                             needleActionIdFront[column] = NeedleActionId.Transparent;
                             needleActionFrontDataChanged = true;
                         }
 
-                        if (needleActionIdRear[column] != NeedleActionId.Transparent)
+                        if (true /* needleActionIdRear[column] != NeedleActionId.Transparent: other version, no such member here */)
                         {
                             needleActionIdRear[column] = NeedleActionId.Transparent;
                             needleActionRearDataChanged = true;
@@ -1764,7 +1764,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     else if (needleSymbolIdBufferNew[column] == SymbolId.Empty)
                     {
                         // reset needle actions on symbol id is empty case and not complete.
-                        if (needleActionIdFront[column] == NeedleActionId.Transparent && needleActionIdRear[column] == NeedleActionId.Transparent)
+                        if (false /* needleActionIdFront[column] == NeedleActionId.Transparent: other version, no such member here */ && false /* needleActionIdRear[column] == NeedleActionId.Transparent: other version, no such member here */)
                         {
                             // in case that the symbol id cell ist empty we set a needle action on colored columns,
                             // on the other columns we set symbol 1.
@@ -1800,12 +1800,12 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     else
                     {
                         // complete -> reset needle actions.
-                        if (needleActionIdFront[column] != NeedleActionId.Transparent)
+                        if (true /* needleActionIdFront[column] != NeedleActionId.Transparent: other version, no such member here */)
                         {
                             needleActionIdFront[column] = NeedleActionId.Transparent;
                             needleActionFrontDataChanged = true;
                         }
-                        if (needleActionIdRear[column] != NeedleActionId.Transparent)
+                        if (true /* needleActionIdRear[column] != NeedleActionId.Transparent: other version, no such member here */)
                         {
                             needleActionIdRear[column] = NeedleActionId.Transparent;
                             needleActionRearDataChanged = true;

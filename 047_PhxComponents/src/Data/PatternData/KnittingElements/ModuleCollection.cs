@@ -1059,71 +1059,71 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                         {
                             // A missing or invalid Id aborts the arrangement, because the Id is
                             // what identifies it.
-                            case (XmlKind)StorageDataIdentifier.dataset2090:
-                            {
-                                if (!node.AttribIteratorValue(out string idString) || !Guid.TryParse(idString, out Guid panelLayoutId))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, entry, FileReport.ErrorType.InvalidValue);
-                                    return null;
-                                }
-                                else
-                                {
-                                    result.Id = panelLayoutId;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2090: (no such kind here)
+                            // {
+                                // if (!node.AttribIteratorValue(out string idString) || !Guid.TryParse(idString, out Guid panelLayoutId))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, entry, FileReport.ErrorType.InvalidValue);
+                                    // return null;
+                                // }
+                                // else
+                                // {
+                                    // result.Id = panelLayoutId;
+                                // }
 
-                                break;
-                            }
+                                // break;
+                            // }
 
-                            case (XmlKind)StorageDataIdentifier.dataset2091:
-                            {
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2091: (no such kind here)
+                            // {
                                 // In a Dalranix project the stored key is skipped, so the
                                 // arrangement keeps the key it was created with.
-                                if (false /* this.patternProject.ProjectKind == PatternProjectKind.Dalranix: other version, no such kind here */)
-                                {
-                                    break; // old& wrong ca's building Keys are not loaded
-                                }
+                                // if (false /* this.patternProject.ProjectKind == PatternProjectKind.Dalranix: other version, no such kind here */)
+                                // {
+                                    // break; // old& wrong ca's building Keys are not loaded
+                                // }
 
                                 // An unreadable key, row count or warp flag is reported, and the
                                 // default value from creation is kept.
-                                if (!node.AttribIteratorValue(out Key16 entryValue))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, entry, FileReport.ErrorType.InvalidValue);
-                                }
-                                else
-                                {
-                                    result.Key = entryValue;
-                                }
+                                // if (!node.AttribIteratorValue(out Key16 entryValue))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, entry, FileReport.ErrorType.InvalidValue);
+                                // }
+                                // else
+                                // {
+                                    // result.Key = entryValue;
+                                // }
 
-                                break;
-                            }
+                                // break;
+                            // }
 
-                            case (XmlKind)StorageDataIdentifier.dataset2256:
-                            {
-                                if (!node.AttribIteratorValue(out ushort entryValue))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, entry, FileReport.ErrorType.InvalidValue);
-                                }
-                                else
-                                {
-                                    result.NumberDesignRowsForStart = entryValue;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2256: (no such kind here)
+                            // {
+                                // if (!node.AttribIteratorValue(out ushort entryValue))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, entry, FileReport.ErrorType.InvalidValue);
+                                // }
+                                // else
+                                // {
+                                    // result.NumberDesignRowsForStart = entryValue;
+                                // }
 
-                                break;
-                            }
+                                // break;
+                            // }
 
-                            case (XmlKind)StorageDataIdentifier.dataset2261:
-                            {
-                                if (!node.AttribIteratorValue(out bool entryValue))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, entry, FileReport.ErrorType.InvalidValue);
-                                }
-                                else
-                                {
-                                    result.IsWarpSupported = entryValue;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2261: (no such kind here)
+                            // {
+                                // if (!node.AttribIteratorValue(out bool entryValue))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, entry, FileReport.ErrorType.InvalidValue);
+                                // }
+                                // else
+                                // {
+                                    // result.IsWarpSupported = entryValue;
+                                // }
 
-                                break;
-                            }
+                                // break;
+                            // }
                         }
                     }
 
@@ -1132,25 +1132,25 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     {
                         switch (subEntry)
                         {
-                            case (XmlKind)StorageDataIdentifier.dataset2382:
-                            {
-                                if (!result.StateData.Load(subNode))
-                                {
-                                    return null;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2382: (no such kind here)
+                            // {
+                                // if (!result.StateData.Load(subNode))
+                                // {
+                                    // return null;
+                                // }
 
-                                break;
-                            }
+                                // break;
+                            // }
 
-                            case (XmlKind)StorageDataIdentifier.dataset2383:
-                            {
-                                if (!this.LoadMetaDataCa(subNode, result.MetaData))
-                                {
-                                    return null;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2383: (no such kind here)
+                            // {
+                                // if (!this.LoadMetaDataCa(subNode, result.MetaData))
+                                // {
+                                    // return null;
+                                // }
 
-                                break;
-                            }
+                                // break;
+                            // }
                         }
 
                         subEntry = node.ElementIteratorXmlKindNext(subNode);
@@ -1164,67 +1164,67 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     {
                         switch (entry)
                         {
-                            case (XmlKind)StorageDataIdentifier.dataset2090:
-                            {
-                                if (!node.AttribIteratorValue(out string idString) || !Guid.TryParse(idString, out Guid panelLayoutId))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, entry, FileReport.ErrorType.InvalidValue);
-                                    return null;
-                                }
-                                else
-                                {
-                                    result.Id = panelLayoutId;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2090: (no such kind here)
+                            // {
+                                // if (!node.AttribIteratorValue(out string idString) || !Guid.TryParse(idString, out Guid panelLayoutId))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, entry, FileReport.ErrorType.InvalidValue);
+                                    // return null;
+                                // }
+                                // else
+                                // {
+                                    // result.Id = panelLayoutId;
+                                // }
 
-                                break;
-                            }
+                                // break;
+                            // }
 
-                            case (XmlKind)StorageDataIdentifier.dataset2091:
-                            {
-                                if (false /* this.patternProject.ProjectKind == PatternProjectKind.Dalranix: other version, no such kind here */)
-                                {
-                                    break; // old& wrong ca's building Keys are not loaded
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2091: (no such kind here)
+                            // {
+                                // if (false /* this.patternProject.ProjectKind == PatternProjectKind.Dalranix: other version, no such kind here */)
+                                // {
+                                    // break; // old& wrong ca's building Keys are not loaded
+                                // }
 
-                                if (!node.AttribIteratorValue(out Key16 entryValue))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, entry, FileReport.ErrorType.InvalidValue);
-                                }
-                                else
-                                {
-                                    result.Key = entryValue;
-                                }
+                                // if (!node.AttribIteratorValue(out Key16 entryValue))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, entry, FileReport.ErrorType.InvalidValue);
+                                // }
+                                // else
+                                // {
+                                    // result.Key = entryValue;
+                                // }
 
-                                break;
-                            }
+                                // break;
+                            // }
 
-                            case (XmlKind)StorageDataIdentifier.dataset2256:
-                            {
-                                if (!node.AttribIteratorValue(out ushort entryValue))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, entry, FileReport.ErrorType.InvalidValue);
-                                }
-                                else
-                                {
-                                    result.NumberDesignRowsForStart = entryValue;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2256: (no such kind here)
+                            // {
+                                // if (!node.AttribIteratorValue(out ushort entryValue))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, entry, FileReport.ErrorType.InvalidValue);
+                                // }
+                                // else
+                                // {
+                                    // result.NumberDesignRowsForStart = entryValue;
+                                // }
 
-                                break;
-                            }
+                                // break;
+                            // }
 
-                            case (XmlKind)StorageDataIdentifier.dataset2261:
-                            {
-                                if (!node.AttribIteratorValue(out bool entryValue))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, entry, FileReport.ErrorType.InvalidValue);
-                                }
-                                else
-                                {
-                                    result.IsWarpSupported = entryValue;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2261: (no such kind here)
+                            // {
+                                // if (!node.AttribIteratorValue(out bool entryValue))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, entry, FileReport.ErrorType.InvalidValue);
+                                // }
+                                // else
+                                // {
+                                    // result.IsWarpSupported = entryValue;
+                                // }
 
-                                break;
-                            }
+                                // break;
+                            // }
                         }
                     }
 
@@ -1233,25 +1233,25 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     {
                         switch (subEntry)
                         {
-                            case (XmlKind)StorageDataIdentifier.dataset2382:
-                            {
-                                if (!result.StateData.Load(subNode))
-                                {
-                                    return null;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2382: (no such kind here)
+                            // {
+                                // if (!result.StateData.Load(subNode))
+                                // {
+                                    // return null;
+                                // }
 
-                                break;
-                            }
+                                // break;
+                            // }
 
-                            case (XmlKind)StorageDataIdentifier.dataset2383:
-                            {
-                                if (!this.LoadMetaDataCa(subNode, result.MetaData))
-                                {
-                                    return null;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2383: (no such kind here)
+                            // {
+                                // if (!this.LoadMetaDataCa(subNode, result.MetaData))
+                                // {
+                                    // return null;
+                                // }
 
-                                break;
-                            }
+                                // break;
+                            // }
                         }
 
                         subEntry = node.ElementIteratorXmlKindNext(subNode);
@@ -1320,109 +1320,109 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     {
                         switch (xmlKind1)
                         {
-                            case (XmlKind)StorageDataIdentifier.dataset2090:
-                                if (!node.AttribIteratorValue(out string value))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
-                                }
-                                else
-                                {
-                                    metaData.Name = value;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2090: (no such kind here)
+                                // if (!node.AttribIteratorValue(out string value))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                // }
+                                // else
+                                // {
+                                    // metaData.Name = value;
+                                // }
 
-                                break;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2091:
-                                if (!node.AttribIteratorValue(out string value1))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
-                                }
-                                else
-                                {
-                                    metaData.FilePath = value1;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2091: (no such kind here)
+                                // if (!node.AttribIteratorValue(out string value1))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                // }
+                                // else
+                                // {
+                                    // metaData.FilePath = value1;
+                                // }
 
-                                break;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2093:
-                                if (!node.AttribIteratorValue(out long value2))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
-                                }
-                                else
-                                {
-                                    metaData.Variant = value2;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2093: (no such kind here)
+                                // if (!node.AttribIteratorValue(out long value2))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                // }
+                                // else
+                                // {
+                                    // metaData.Variant = value2;
+                                // }
 
-                                break;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2097:
-                                if (!node.AttribIteratorValue(out bool value2a))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
-                                }
-                                else
-                                {
-                                    metaData.IsFirmware = value2a;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2097: (no such kind here)
+                                // if (!node.AttribIteratorValue(out bool value2a))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                // }
+                                // else
+                                // {
+                                    // metaData.IsFirmware = value2a;
+                                // }
 
-                                break;
+                                // break;
 
                             // ValidOfVersion is read as an int. Older files store a bool instead,
                             // which maps to 1 for true and -1 for false. A value that is neither
                             // sets 0, meaning not validated.
-                            case (XmlKind)StorageDataIdentifier.dataset2261:
-                                if (!node.AttribIteratorValue(out int value3))
-                                {
-                                    if (!node.AttribIteratorValue(out bool value4))
-                                    {
-                                        metaData.ValidOfVersion = 0;
-                                        FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
-                                    }
-                                    else
-                                    {
-                                        metaData.ValidOfVersion = value4 ? 1 : -1;
-                                    }
-                                }
-                                else
-                                {
-                                    metaData.ValidOfVersion = value3;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2261: (no such kind here)
+                                // if (!node.AttribIteratorValue(out int value3))
+                                // {
+                                    // if (!node.AttribIteratorValue(out bool value4))
+                                    // {
+                                        // metaData.ValidOfVersion = 0;
+                                        // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                    // }
+                                    // else
+                                    // {
+                                        // metaData.ValidOfVersion = value4 ? 1 : -1;
+                                    // }
+                                // }
+                                // else
+                                // {
+                                    // metaData.ValidOfVersion = value3;
+                                // }
 
-                                break;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2094:
-                                if (!node.AttribIteratorValue(out string value3a))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
-                                }
-                                else
-                                {
-                                    metaData.Description = value3a;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2094: (no such kind here)
+                                // if (!node.AttribIteratorValue(out string value3a))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                // }
+                                // else
+                                // {
+                                    // metaData.Description = value3a;
+                                // }
 
-                                break;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2095:
-                                if (!node.AttribIteratorValue(out string value4a))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
-                                }
-                                else
-                                {
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2095: (no such kind here)
+                                // if (!node.AttribIteratorValue(out string value4a))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                // }
+                                // else
+                                // {
                                     // A colour string that DataColor rejects is reported, and the
                                     // previous colour is kept.
-                                    try
-                                    {
-                                        metaData.Color = new DataColor(value4a);
-                                    }
-                                    catch (Exception exception)
-                                    {
-                                        FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
-                                    }
-                                }
+                                    // try
+                                    // {
+                                        // metaData.Color = new DataColor(value4a);
+                                    // }
+                                    // catch (Exception exception)
+                                    // {
+                                        // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                    // }
+                                // }
 
-                                break;
+                                // break;
                         }
 
                         xmlKind1 = node.AttribIteratorXmlKindNext();
@@ -1436,22 +1436,22 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     {
                         switch (xmlKind2)
                         {
-                            case (XmlKind)StorageDataIdentifier.dataset2382:
-                                ModificationHistoryItem modificationHistoryItem = ModificationHistoryItem.CreateFromXml(subNode);
-                                if (modificationHistoryItem == null)
-                                {
-                                    return false;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2382: (no such kind here)
+                                // ModificationHistoryItem modificationHistoryItem = ModificationHistoryItem.CreateFromXml(subNode);
+                                // if (modificationHistoryItem == null)
+                                // {
+                                    // return false;
+                                // }
 
-                                metaData.AddModificationToHistory(modificationHistoryItem);
-                                break;
+                                // metaData.AddModificationToHistory(modificationHistoryItem);
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2383:
-                                if (!metaData.Thumbnail.Load(subNode))
-                                {
-                                    return false;
-                                }
-                                break;
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2383: (no such kind here)
+                                // if (!metaData.Thumbnail.Load(subNode))
+                                // {
+                                    // return false;
+                                // }
+                                // break;
                         }
 
                         xmlKind2 = node.ElementIteratorXmlKindNext(subNode);
@@ -1465,100 +1465,100 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     {
                         switch (xmlKind3)
                         {
-                            case (XmlKind)StorageDataIdentifier.dataset2090:
-                                if (!node.AttribIteratorValue(out string value))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2090: (no such kind here)
+                                // if (!node.AttribIteratorValue(out string value))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                metaData.Name = value;
-                                break;
+                                // metaData.Name = value;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2091:
-                                if (!node.AttribIteratorValue(out string value1))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2091: (no such kind here)
+                                // if (!node.AttribIteratorValue(out string value1))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                metaData.FilePath = value1;
-                                break;
+                                // metaData.FilePath = value1;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2093:
-                                if (!node.AttribIteratorValue(out long value2))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2093: (no such kind here)
+                                // if (!node.AttribIteratorValue(out long value2))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                metaData.Variant = value2;
-                                break;
+                                // metaData.Variant = value2;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2097:
-                                if (!node.AttribIteratorValue(out bool value2a))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2097: (no such kind here)
+                                // if (!node.AttribIteratorValue(out bool value2a))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                metaData.IsFirmware = value2a;
-                                break;
+                                // metaData.IsFirmware = value2a;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2261:
-                                if (!node.AttribIteratorValue(out int value3))
-                                {
-                                    if (!node.AttribIteratorValue(out bool value4))
-                                    {
-                                        metaData.ValidOfVersion = 0;
-                                        FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
-                                        break;
-                                    }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2261: (no such kind here)
+                                // if (!node.AttribIteratorValue(out int value3))
+                                // {
+                                    // if (!node.AttribIteratorValue(out bool value4))
+                                    // {
+                                        // metaData.ValidOfVersion = 0;
+                                        // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                        // break;
+                                    // }
 
-                                    metaData.ValidOfVersion = value4 ? 1 : -1;
-                                    break;
-                                }
+                                    // metaData.ValidOfVersion = value4 ? 1 : -1;
+                                    // break;
+                                // }
 
-                                metaData.ValidOfVersion = value3;
-                                break;
+                                // metaData.ValidOfVersion = value3;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2094:
-                                if (!node.AttribIteratorValue(out string value3a))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2094: (no such kind here)
+                                // if (!node.AttribIteratorValue(out string value3a))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                metaData.Description = value3a;
-                                break;
+                                // metaData.Description = value3a;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2095:
-                                if (!node.AttribIteratorValue(out string value4a))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2095: (no such kind here)
+                                // if (!node.AttribIteratorValue(out string value4a))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                try
-                                {
-                                    metaData.Color = new DataColor(value4a);
-                                }
-                                catch (Exception exception)
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
-                                }
+                                // try
+                                // {
+                                    // metaData.Color = new DataColor(value4a);
+                                // }
+                                // catch (Exception exception)
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                // }
 
-                                break;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2130:
-                                if (!node.AttribIteratorValue(out bool value5))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2130: (no such kind here)
+                                // if (!node.AttribIteratorValue(out bool value5))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                metaData.IsHiddenCps = value5;
-                                break;
+                                // metaData.IsHiddenCps = value5;
+                                // break;
                         }
 
                         xmlKind3 = node.AttribIteratorXmlKindNext();
@@ -1570,22 +1570,22 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     {
                         switch (xmlKind4)
                         {
-                            case (XmlKind)StorageDataIdentifier.dataset2382:
-                                ModificationHistoryItem modificationHistoryItem1 = ModificationHistoryItem.CreateFromXml(subNode1);
-                                if (modificationHistoryItem1 == null)
-                                {
-                                    return false;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2382: (no such kind here)
+                                // ModificationHistoryItem modificationHistoryItem1 = ModificationHistoryItem.CreateFromXml(subNode1);
+                                // if (modificationHistoryItem1 == null)
+                                // {
+                                    // return false;
+                                // }
 
-                                metaData.AddModificationToHistory(modificationHistoryItem1);
-                                break;
+                                // metaData.AddModificationToHistory(modificationHistoryItem1);
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2383:
-                                if (!metaData.Thumbnail.Load(subNode1))
-                                {
-                                    return false;
-                                }
-                                break;
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2383: (no such kind here)
+                                // if (!metaData.Thumbnail.Load(subNode1))
+                                // {
+                                    // return false;
+                                // }
+                                // break;
                         }
 
                         xmlKind4 = node.ElementIteratorXmlKindNext(subNode1);
@@ -1599,100 +1599,100 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     {
                         switch (xmlKind5)
                         {
-                            case (XmlKind)StorageDataIdentifier.dataset2090:
-                                if (!node.AttribIteratorValue(out string value))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2090: (no such kind here)
+                                // if (!node.AttribIteratorValue(out string value))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                metaData.Name = value;
-                                break;
+                                // metaData.Name = value;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2091:
-                                if (!node.AttribIteratorValue(out string value1))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2091: (no such kind here)
+                                // if (!node.AttribIteratorValue(out string value1))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                metaData.FilePath = value1;
-                                break;
+                                // metaData.FilePath = value1;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2093:
-                                if (!node.AttribIteratorValue(out long value2))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2093: (no such kind here)
+                                // if (!node.AttribIteratorValue(out long value2))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                metaData.Variant = value2;
-                                break;
+                                // metaData.Variant = value2;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2097:
-                                if (!node.AttribIteratorValue(out bool value2a))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2097: (no such kind here)
+                                // if (!node.AttribIteratorValue(out bool value2a))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                metaData.IsFirmware = value2a;
-                                break;
+                                // metaData.IsFirmware = value2a;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2261:
-                                if (!node.AttribIteratorValue(out int value3))
-                                {
-                                    if (!node.AttribIteratorValue(out bool value4))
-                                    {
-                                        metaData.ValidOfVersion = 0;
-                                        FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
-                                        break;
-                                    }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2261: (no such kind here)
+                                // if (!node.AttribIteratorValue(out int value3))
+                                // {
+                                    // if (!node.AttribIteratorValue(out bool value4))
+                                    // {
+                                        // metaData.ValidOfVersion = 0;
+                                        // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                        // break;
+                                    // }
 
-                                    metaData.ValidOfVersion = value4 ? 1 : -1;
-                                    break;
-                                }
+                                    // metaData.ValidOfVersion = value4 ? 1 : -1;
+                                    // break;
+                                // }
 
-                                metaData.ValidOfVersion = value3;
-                                break;
+                                // metaData.ValidOfVersion = value3;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2094:
-                                if (!node.AttribIteratorValue(out string value3a))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2094: (no such kind here)
+                                // if (!node.AttribIteratorValue(out string value3a))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                metaData.Description = value3a;
-                                break;
+                                // metaData.Description = value3a;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2095:
-                                if (!node.AttribIteratorValue(out string value4a))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2095: (no such kind here)
+                                // if (!node.AttribIteratorValue(out string value4a))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                try
-                                {
-                                    metaData.Color = new DataColor(value4a);
-                                }
-                                catch (Exception exception)
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
-                                }
+                                // try
+                                // {
+                                    // metaData.Color = new DataColor(value4a);
+                                // }
+                                // catch (Exception exception)
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                // }
 
-                                break;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2130:
-                                if (!node.AttribIteratorValue(out bool value5))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2130: (no such kind here)
+                                // if (!node.AttribIteratorValue(out bool value5))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                metaData.IsHiddenCps = value5;
-                                break;
+                                // metaData.IsHiddenCps = value5;
+                                // break;
                         }
 
                         xmlKind5 = node.AttribIteratorXmlKindNext();
@@ -1704,22 +1704,22 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     {
                         switch (xmlKind6)
                         {
-                            case (XmlKind)StorageDataIdentifier.dataset2382:
-                                ModificationHistoryItem modificationHistoryItem2 = ModificationHistoryItem.CreateFromXml(subNode2);
-                                if (modificationHistoryItem2 == null)
-                                {
-                                    return false;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2382: (no such kind here)
+                                // ModificationHistoryItem modificationHistoryItem2 = ModificationHistoryItem.CreateFromXml(subNode2);
+                                // if (modificationHistoryItem2 == null)
+                                // {
+                                    // return false;
+                                // }
 
-                                metaData.AddModificationToHistory(modificationHistoryItem2);
-                                break;
+                                // metaData.AddModificationToHistory(modificationHistoryItem2);
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2383:
-                                if (!metaData.Thumbnail.Load(subNode2))
-                                {
-                                    return false;
-                                }
-                                break;
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2383: (no such kind here)
+                                // if (!metaData.Thumbnail.Load(subNode2))
+                                // {
+                                    // return false;
+                                // }
+                                // break;
                         }
 
                         xmlKind6 = node.ElementIteratorXmlKindNext(subNode2);
@@ -1756,39 +1756,39 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     {
                         switch (entry)
                         {
-                            case (XmlKind)StorageDataIdentifier.dataset2090:
-                            {
-                                if (!node.AttribIteratorValue(out string idString) || !Guid.TryParse(idString, out Guid panelLayoutId))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, entry, FileReport.ErrorType.InvalidValue);
-                                    return null;
-                                }
-                                else
-                                {
-                                    result.Id = panelLayoutId;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2090: (no such kind here)
+                            // {
+                                // if (!node.AttribIteratorValue(out string idString) || !Guid.TryParse(idString, out Guid panelLayoutId))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, entry, FileReport.ErrorType.InvalidValue);
+                                    // return null;
+                                // }
+                                // else
+                                // {
+                                    // result.Id = panelLayoutId;
+                                // }
 
-                                break;
-                            }
+                                // break;
+                            // }
 
-                            case (XmlKind)StorageDataIdentifier.dataset2091:
-                            {
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2091: (no such kind here)
+                            // {
                                 // As with colour arrangements, a Dalranix project keeps the key
                                 // from creation.
-                                if (true /* this.patternProject.ProjectKind != PatternProjectKind.Dalranix: other version, no such kind here */)
-                                {
-                                    if (!node.AttribIteratorValue(out Key16 entryValue))
-                                    {
-                                        FileReportWriter.AddError(node.Name.LocalName, entry, FileReport.ErrorType.InvalidValue);
-                                    }
-                                    else
-                                    {
-                                        result.Key = entryValue;
-                                    }
-                                }
+                                // if (true /* this.patternProject.ProjectKind != PatternProjectKind.Dalranix: other version, no such kind here */)
+                                // {
+                                    // if (!node.AttribIteratorValue(out Key16 entryValue))
+                                    // {
+                                        // FileReportWriter.AddError(node.Name.LocalName, entry, FileReport.ErrorType.InvalidValue);
+                                    // }
+                                    // else
+                                    // {
+                                        // result.Key = entryValue;
+                                    // }
+                                // }
 
-                                break;
-                            }
+                                // break;
+                            // }
                         }
                     }
 
@@ -1797,72 +1797,72 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     {
                         switch (subEntry)
                         {
-                            case (XmlKind)StorageDataIdentifier.dataset2382:
-                            {
-                                if (!result.StateData.Load(subNode))
-                                {
-                                    return null;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2382: (no such kind here)
+                            // {
+                                // if (!result.StateData.Load(subNode))
+                                // {
+                                    // return null;
+                                // }
 
-                                break;
-                            }
+                                // break;
+                            // }
 
-                            case (XmlKind)StorageDataIdentifier.dataset2383:
-                            {
-                                if (!this.LoadMetaDataKa(subNode, result.MetaData))
-                                {
-                                    return null;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2383: (no such kind here)
+                            // {
+                                // if (!this.LoadMetaDataKa(subNode, result.MetaData))
+                                // {
+                                    // return null;
+                                // }
 
-                                break;
-                            }
+                                // break;
+                            // }
 
                             // Each assignment child links an item Guid to a key. It is applied
                             // only when the Guid parsed and is not empty. A missing or invalid key
                             // leaves Key16.Empty as the assigned key.
-                            case (XmlKind)StorageDataIdentifier.dataset2560:
-                            {
-                                Guid itemsGuid = Guid.Empty;
-                                Key16 keyAssignment = Key16.Empty;
-                                for (XmlKind subEntry1 = subNode.AttribIteratorXmlKindFirst(); subEntry1 != XmlKind.None; subEntry1 = subNode.AttribIteratorXmlKindNext())
-                                {
-                                    switch (subEntry1)
-                                    {
-                                        case (XmlKind)StorageDataIdentifier.dataset2561:
-                                        {
-                                            if (!subNode.AttribIteratorValue(out string entryString) || !Guid.TryParse(entryString, out itemsGuid))
-                                            {
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2560: (no such kind here)
+                            // {
+                                // Guid itemsGuid = Guid.Empty;
+                                // Key16 keyAssignment = Key16.Empty;
+                                // for (XmlKind subEntry1 = subNode.AttribIteratorXmlKindFirst(); subEntry1 != XmlKind.None; subEntry1 = subNode.AttribIteratorXmlKindNext())
+                                // {
+                                    // switch (subEntry1)
+                                    // {
+                                        // other version: case (XmlKind)StorageDataIdentifier.dataset2561: (no such kind here)
+                                        // {
+                                            // if (!subNode.AttribIteratorValue(out string entryString) || !Guid.TryParse(entryString, out itemsGuid))
+                                            // {
                                                 // An unreadable Guid is only a warning. It leaves
                                                 // Guid.Empty, so the assignment is skipped.
-                                                FileReportWriter.AddWarning(node.Name.LocalName, subEntry, FileReport.WarningType.ValueIgnored);
-                                            }
+                                                // FileReportWriter.AddWarning(node.Name.LocalName, subEntry, FileReport.WarningType.ValueIgnored);
+                                            // }
 
-                                            break;
-                                        }
+                                            // break;
+                                        // }
 
-                                        case (XmlKind)StorageDataIdentifier.dataset2562:
-                                        {
-                                            if (!subNode.AttribIteratorValue(out Key16 entryValue))
-                                            {
-                                                FileReportWriter.AddError(node.Name.LocalName, subEntry1, FileReport.ErrorType.InvalidValue);
-                                            }
-                                            else
-                                            {
-                                                keyAssignment = entryValue;
-                                            }
+                                        // other version: case (XmlKind)StorageDataIdentifier.dataset2562: (no such kind here)
+                                        // {
+                                            // if (!subNode.AttribIteratorValue(out Key16 entryValue))
+                                            // {
+                                                // FileReportWriter.AddError(node.Name.LocalName, subEntry1, FileReport.ErrorType.InvalidValue);
+                                            // }
+                                            // else
+                                            // {
+                                                // keyAssignment = entryValue;
+                                            // }
 
-                                            break;
-                                        }
-                                    }
-                                }
+                                            // break;
+                                        // }
+                                    // }
+                                // }
 
-                                if (itemsGuid != Guid.Empty)
-                                {
-                                    result.SetKnittingElementAssignment(itemsGuid, keyAssignment);
-                                }
+                                // if (itemsGuid != Guid.Empty)
+                                // {
+                                    // result.SetKnittingElementAssignment(itemsGuid, keyAssignment);
+                                // }
 
-                                break;
-                            }
+                                // break;
+                            // }
                         }
 
                         subEntry = node.ElementIteratorXmlKindNext(subNode);
@@ -1876,37 +1876,37 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     {
                         switch (entry)
                         {
-                            case (XmlKind)StorageDataIdentifier.dataset2090:
-                            {
-                                if (!node.AttribIteratorValue(out string idString) || !Guid.TryParse(idString, out Guid panelLayoutId))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, entry, FileReport.ErrorType.InvalidValue);
-                                    return null;
-                                }
-                                else
-                                {
-                                    result.Id = panelLayoutId;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2090: (no such kind here)
+                            // {
+                                // if (!node.AttribIteratorValue(out string idString) || !Guid.TryParse(idString, out Guid panelLayoutId))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, entry, FileReport.ErrorType.InvalidValue);
+                                    // return null;
+                                // }
+                                // else
+                                // {
+                                    // result.Id = panelLayoutId;
+                                // }
 
-                                break;
-                            }
+                                // break;
+                            // }
 
-                            case (XmlKind)StorageDataIdentifier.dataset2091:
-                            {
-                                if (true /* this.patternProject.ProjectKind != PatternProjectKind.Dalranix: other version, no such kind here */)
-                                {
-                                    if (!node.AttribIteratorValue(out Key16 entryValue))
-                                    {
-                                        FileReportWriter.AddError(node.Name.LocalName, entry, FileReport.ErrorType.InvalidValue);
-                                    }
-                                    else
-                                    {
-                                        result.Key = entryValue;
-                                    }
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2091: (no such kind here)
+                            // {
+                                // if (true /* this.patternProject.ProjectKind != PatternProjectKind.Dalranix: other version, no such kind here */)
+                                // {
+                                    // if (!node.AttribIteratorValue(out Key16 entryValue))
+                                    // {
+                                        // FileReportWriter.AddError(node.Name.LocalName, entry, FileReport.ErrorType.InvalidValue);
+                                    // }
+                                    // else
+                                    // {
+                                        // result.Key = entryValue;
+                                    // }
+                                // }
 
-                                break;
-                            }
+                                // break;
+                            // }
                         }
                     }
 
@@ -1915,67 +1915,67 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     {
                         switch (subEntry)
                         {
-                            case (XmlKind)StorageDataIdentifier.dataset2382:
-                            {
-                                if (!result.StateData.Load(subNode))
-                                {
-                                    return null;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2382: (no such kind here)
+                            // {
+                                // if (!result.StateData.Load(subNode))
+                                // {
+                                    // return null;
+                                // }
 
-                                break;
-                            }
+                                // break;
+                            // }
 
-                            case (XmlKind)StorageDataIdentifier.dataset2383:
-                            {
-                                if (!this.LoadMetaDataKa(subNode, result.MetaData))
-                                {
-                                    return null;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2383: (no such kind here)
+                            // {
+                                // if (!this.LoadMetaDataKa(subNode, result.MetaData))
+                                // {
+                                    // return null;
+                                // }
 
-                                break;
-                            }
+                                // break;
+                            // }
 
-                            case (XmlKind)StorageDataIdentifier.dataset2560:
-                            {
-                                Guid itemsGuid = Guid.Empty;
-                                Key16 keyAssignment = Key16.Empty;
-                                for (XmlKind subEntry1 = subNode.AttribIteratorXmlKindFirst(); subEntry1 != XmlKind.None; subEntry1 = subNode.AttribIteratorXmlKindNext())
-                                {
-                                    switch (subEntry1)
-                                    {
-                                        case (XmlKind)StorageDataIdentifier.dataset2561:
-                                        {
-                                            if (!subNode.AttribIteratorValue(out string entryString) || !Guid.TryParse(entryString, out itemsGuid))
-                                            {
-                                                FileReportWriter.AddWarning(node.Name.LocalName, subEntry, FileReport.WarningType.ValueIgnored);
-                                            }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2560: (no such kind here)
+                            // {
+                                // Guid itemsGuid = Guid.Empty;
+                                // Key16 keyAssignment = Key16.Empty;
+                                // for (XmlKind subEntry1 = subNode.AttribIteratorXmlKindFirst(); subEntry1 != XmlKind.None; subEntry1 = subNode.AttribIteratorXmlKindNext())
+                                // {
+                                    // switch (subEntry1)
+                                    // {
+                                        // other version: case (XmlKind)StorageDataIdentifier.dataset2561: (no such kind here)
+                                        // {
+                                            // if (!subNode.AttribIteratorValue(out string entryString) || !Guid.TryParse(entryString, out itemsGuid))
+                                            // {
+                                                // FileReportWriter.AddWarning(node.Name.LocalName, subEntry, FileReport.WarningType.ValueIgnored);
+                                            // }
 
-                                            break;
-                                        }
+                                            // break;
+                                        // }
 
-                                        case (XmlKind)StorageDataIdentifier.dataset2562:
-                                        {
-                                            if (!subNode.AttribIteratorValue(out Key16 entryValue))
-                                            {
-                                                FileReportWriter.AddError(node.Name.LocalName, subEntry1, FileReport.ErrorType.InvalidValue);
-                                            }
-                                            else
-                                            {
-                                                keyAssignment = entryValue;
-                                            }
+                                        // other version: case (XmlKind)StorageDataIdentifier.dataset2562: (no such kind here)
+                                        // {
+                                            // if (!subNode.AttribIteratorValue(out Key16 entryValue))
+                                            // {
+                                                // FileReportWriter.AddError(node.Name.LocalName, subEntry1, FileReport.ErrorType.InvalidValue);
+                                            // }
+                                            // else
+                                            // {
+                                                // keyAssignment = entryValue;
+                                            // }
 
-                                            break;
-                                        }
-                                    }
-                                }
+                                            // break;
+                                        // }
+                                    // }
+                                // }
 
-                                if (itemsGuid != Guid.Empty)
-                                {
-                                    result.SetKnittingElementAssignment(itemsGuid, keyAssignment);
-                                }
+                                // if (itemsGuid != Guid.Empty)
+                                // {
+                                    // result.SetKnittingElementAssignment(itemsGuid, keyAssignment);
+                                // }
 
-                                break;
-                            }
+                                // break;
+                            // }
                         }
 
                         subEntry = node.ElementIteratorXmlKindNext(subNode);
@@ -2011,104 +2011,104 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     {
                         switch (xmlKind1)
                         {
-                            case (XmlKind)StorageDataIdentifier.dataset2090:
-                                if (!node.AttribIteratorValue(out string value))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
-                                }
-                                else
-                                {
-                                    metaData.Name = value;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2090: (no such kind here)
+                                // if (!node.AttribIteratorValue(out string value))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                // }
+                                // else
+                                // {
+                                    // metaData.Name = value;
+                                // }
 
-                                break;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2091:
-                                if (!node.AttribIteratorValue(out string value1))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
-                                }
-                                else
-                                {
-                                    metaData.FilePath = value1;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2091: (no such kind here)
+                                // if (!node.AttribIteratorValue(out string value1))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                // }
+                                // else
+                                // {
+                                    // metaData.FilePath = value1;
+                                // }
 
-                                break;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2093:
-                                if (!node.AttribIteratorValue(out long value2))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
-                                }
-                                else
-                                {
-                                    metaData.Variant = value2;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2093: (no such kind here)
+                                // if (!node.AttribIteratorValue(out long value2))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                // }
+                                // else
+                                // {
+                                    // metaData.Variant = value2;
+                                // }
 
-                                break;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2097:
-                                if (!node.AttribIteratorValue(out bool value2a))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
-                                }
-                                else
-                                {
-                                    metaData.IsFirmware = value2a;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2097: (no such kind here)
+                                // if (!node.AttribIteratorValue(out bool value2a))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                // }
+                                // else
+                                // {
+                                    // metaData.IsFirmware = value2a;
+                                // }
 
-                                break;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2261:
-                                if (!node.AttribIteratorValue(out int value3))
-                                {
-                                    if (!node.AttribIteratorValue(out bool value4))
-                                    {
-                                        metaData.ValidOfVersion = 0;
-                                        FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
-                                    }
-                                    else
-                                    {
-                                        metaData.ValidOfVersion = value4 ? 1 : -1;
-                                    }
-                                }
-                                else
-                                {
-                                    metaData.ValidOfVersion = value3;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2261: (no such kind here)
+                                // if (!node.AttribIteratorValue(out int value3))
+                                // {
+                                    // if (!node.AttribIteratorValue(out bool value4))
+                                    // {
+                                        // metaData.ValidOfVersion = 0;
+                                        // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                    // }
+                                    // else
+                                    // {
+                                        // metaData.ValidOfVersion = value4 ? 1 : -1;
+                                    // }
+                                // }
+                                // else
+                                // {
+                                    // metaData.ValidOfVersion = value3;
+                                // }
 
-                                break;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2094:
-                                if (!node.AttribIteratorValue(out string value3a))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
-                                }
-                                else
-                                {
-                                    metaData.Description = value3a;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2094: (no such kind here)
+                                // if (!node.AttribIteratorValue(out string value3a))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                // }
+                                // else
+                                // {
+                                    // metaData.Description = value3a;
+                                // }
 
-                                break;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2095:
-                                if (!node.AttribIteratorValue(out string value4a))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
-                                }
-                                else
-                                {
-                                    try
-                                    {
-                                        metaData.Color = new DataColor(value4a);
-                                    }
-                                    catch (Exception exception)
-                                    {
-                                        FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
-                                    }
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2095: (no such kind here)
+                                // if (!node.AttribIteratorValue(out string value4a))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                // }
+                                // else
+                                // {
+                                    // try
+                                    // {
+                                        // metaData.Color = new DataColor(value4a);
+                                    // }
+                                    // catch (Exception exception)
+                                    // {
+                                        // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                    // }
+                                // }
 
-                                break;
+                                // break;
                         }
 
                         xmlKind1 = node.AttribIteratorXmlKindNext();
@@ -2120,22 +2120,22 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     {
                         switch (xmlKind2)
                         {
-                            case (XmlKind)StorageDataIdentifier.dataset2382:
-                                ModificationHistoryItem modificationHistoryItem = ModificationHistoryItem.CreateFromXml(subNode);
-                                if (modificationHistoryItem == null)
-                                {
-                                    return false;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2382: (no such kind here)
+                                // ModificationHistoryItem modificationHistoryItem = ModificationHistoryItem.CreateFromXml(subNode);
+                                // if (modificationHistoryItem == null)
+                                // {
+                                    // return false;
+                                // }
 
-                                metaData.AddModificationToHistory(modificationHistoryItem);
-                                break;
+                                // metaData.AddModificationToHistory(modificationHistoryItem);
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2383:
-                                if (!metaData.Thumbnail.Load(subNode))
-                                {
-                                    return false;
-                                }
-                                break;
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2383: (no such kind here)
+                                // if (!metaData.Thumbnail.Load(subNode))
+                                // {
+                                    // return false;
+                                // }
+                                // break;
                         }
 
                         xmlKind2 = node.ElementIteratorXmlKindNext(subNode);
@@ -2149,100 +2149,100 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     {
                         switch (xmlKind3)
                         {
-                            case (XmlKind)StorageDataIdentifier.dataset2090:
-                                if (!node.AttribIteratorValue(out string value))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2090: (no such kind here)
+                                // if (!node.AttribIteratorValue(out string value))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                metaData.Name = value;
-                                break;
+                                // metaData.Name = value;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2091:
-                                if (!node.AttribIteratorValue(out string value1))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2091: (no such kind here)
+                                // if (!node.AttribIteratorValue(out string value1))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                metaData.FilePath = value1;
-                                break;
+                                // metaData.FilePath = value1;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2093:
-                                if (!node.AttribIteratorValue(out long value2))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2093: (no such kind here)
+                                // if (!node.AttribIteratorValue(out long value2))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                metaData.Variant = value2;
-                                break;
+                                // metaData.Variant = value2;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2097:
-                                if (!node.AttribIteratorValue(out bool value2a))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2097: (no such kind here)
+                                // if (!node.AttribIteratorValue(out bool value2a))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                metaData.IsFirmware = value2a;
-                                break;
+                                // metaData.IsFirmware = value2a;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2261:
-                                if (!node.AttribIteratorValue(out int value3))
-                                {
-                                    if (!node.AttribIteratorValue(out bool value4))
-                                    {
-                                        metaData.ValidOfVersion = 0;
-                                        FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
-                                        break;
-                                    }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2261: (no such kind here)
+                                // if (!node.AttribIteratorValue(out int value3))
+                                // {
+                                    // if (!node.AttribIteratorValue(out bool value4))
+                                    // {
+                                        // metaData.ValidOfVersion = 0;
+                                        // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                        // break;
+                                    // }
 
-                                    metaData.ValidOfVersion = value4 ? 1 : -1;
-                                    break;
-                                }
+                                    // metaData.ValidOfVersion = value4 ? 1 : -1;
+                                    // break;
+                                // }
 
-                                metaData.ValidOfVersion = value3;
-                                break;
+                                // metaData.ValidOfVersion = value3;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2094:
-                                if (!node.AttribIteratorValue(out string value3a))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2094: (no such kind here)
+                                // if (!node.AttribIteratorValue(out string value3a))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                metaData.Description = value3a;
-                                break;
+                                // metaData.Description = value3a;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2095:
-                                if (!node.AttribIteratorValue(out string value4a))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2095: (no such kind here)
+                                // if (!node.AttribIteratorValue(out string value4a))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                try
-                                {
-                                    metaData.Color = new DataColor(value4a);
-                                }
-                                catch (Exception exception)
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
-                                }
+                                // try
+                                // {
+                                    // metaData.Color = new DataColor(value4a);
+                                // }
+                                // catch (Exception exception)
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                // }
 
-                                break;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2130:
-                                if (!node.AttribIteratorValue(out bool value5))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2130: (no such kind here)
+                                // if (!node.AttribIteratorValue(out bool value5))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                metaData.IsHiddenCps = value5;
-                                break;
+                                // metaData.IsHiddenCps = value5;
+                                // break;
                         }
 
                         xmlKind3 = node.AttribIteratorXmlKindNext();
@@ -2254,22 +2254,22 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     {
                         switch (xmlKind4)
                         {
-                            case (XmlKind)StorageDataIdentifier.dataset2382:
-                                ModificationHistoryItem modificationHistoryItem1 = ModificationHistoryItem.CreateFromXml(subNode1);
-                                if (modificationHistoryItem1 == null)
-                                {
-                                    return false;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2382: (no such kind here)
+                                // ModificationHistoryItem modificationHistoryItem1 = ModificationHistoryItem.CreateFromXml(subNode1);
+                                // if (modificationHistoryItem1 == null)
+                                // {
+                                    // return false;
+                                // }
 
-                                metaData.AddModificationToHistory(modificationHistoryItem1);
-                                break;
+                                // metaData.AddModificationToHistory(modificationHistoryItem1);
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2383:
-                                if (!metaData.Thumbnail.Load(subNode1))
-                                {
-                                    return false;
-                                }
-                                break;
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2383: (no such kind here)
+                                // if (!metaData.Thumbnail.Load(subNode1))
+                                // {
+                                    // return false;
+                                // }
+                                // break;
                         }
 
                         xmlKind4 = node.ElementIteratorXmlKindNext(subNode1);
@@ -2283,100 +2283,100 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     {
                         switch (xmlKind5)
                         {
-                            case (XmlKind)StorageDataIdentifier.dataset2090:
-                                if (!node.AttribIteratorValue(out string value))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2090: (no such kind here)
+                                // if (!node.AttribIteratorValue(out string value))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                metaData.Name = value;
-                                break;
+                                // metaData.Name = value;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2091:
-                                if (!node.AttribIteratorValue(out string value1))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2091: (no such kind here)
+                                // if (!node.AttribIteratorValue(out string value1))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                metaData.FilePath = value1;
-                                break;
+                                // metaData.FilePath = value1;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2093:
-                                if (!node.AttribIteratorValue(out long value2))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2093: (no such kind here)
+                                // if (!node.AttribIteratorValue(out long value2))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                metaData.Variant = value2;
-                                break;
+                                // metaData.Variant = value2;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2097:
-                                if (!node.AttribIteratorValue(out bool value2a))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2097: (no such kind here)
+                                // if (!node.AttribIteratorValue(out bool value2a))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                metaData.IsFirmware = value2a;
-                                break;
+                                // metaData.IsFirmware = value2a;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2261:
-                                if (!node.AttribIteratorValue(out int value3))
-                                {
-                                    if (!node.AttribIteratorValue(out bool value4))
-                                    {
-                                        metaData.ValidOfVersion = 0;
-                                        FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
-                                        break;
-                                    }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2261: (no such kind here)
+                                // if (!node.AttribIteratorValue(out int value3))
+                                // {
+                                    // if (!node.AttribIteratorValue(out bool value4))
+                                    // {
+                                        // metaData.ValidOfVersion = 0;
+                                        // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                        // break;
+                                    // }
 
-                                    metaData.ValidOfVersion = value4 ? 1 : -1;
-                                    break;
-                                }
+                                    // metaData.ValidOfVersion = value4 ? 1 : -1;
+                                    // break;
+                                // }
 
-                                metaData.ValidOfVersion = value3;
-                                break;
+                                // metaData.ValidOfVersion = value3;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2094:
-                                if (!node.AttribIteratorValue(out string value3a))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2094: (no such kind here)
+                                // if (!node.AttribIteratorValue(out string value3a))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                metaData.Description = value3a;
-                                break;
+                                // metaData.Description = value3a;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2095:
-                                if (!node.AttribIteratorValue(out string value4a))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2095: (no such kind here)
+                                // if (!node.AttribIteratorValue(out string value4a))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                try
-                                {
-                                    metaData.Color = new DataColor(value4a);
-                                }
-                                catch (Exception exception)
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
-                                }
+                                // try
+                                // {
+                                    // metaData.Color = new DataColor(value4a);
+                                // }
+                                // catch (Exception exception)
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                // }
 
-                                break;
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2130:
-                                if (!node.AttribIteratorValue(out bool value5))
-                                {
-                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
-                                    break;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2130: (no such kind here)
+                                // if (!node.AttribIteratorValue(out bool value5))
+                                // {
+                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // break;
+                                // }
 
-                                metaData.IsHiddenCps = value5;
-                                break;
+                                // metaData.IsHiddenCps = value5;
+                                // break;
                         }
 
                         xmlKind5 = node.AttribIteratorXmlKindNext();
@@ -2388,22 +2388,22 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     {
                         switch (xmlKind6)
                         {
-                            case (XmlKind)StorageDataIdentifier.dataset2382:
-                                ModificationHistoryItem modificationHistoryItem2 = ModificationHistoryItem.CreateFromXml(subNode2);
-                                if (modificationHistoryItem2 == null)
-                                {
-                                    return false;
-                                }
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2382: (no such kind here)
+                                // ModificationHistoryItem modificationHistoryItem2 = ModificationHistoryItem.CreateFromXml(subNode2);
+                                // if (modificationHistoryItem2 == null)
+                                // {
+                                    // return false;
+                                // }
 
-                                metaData.AddModificationToHistory(modificationHistoryItem2);
-                                break;
+                                // metaData.AddModificationToHistory(modificationHistoryItem2);
+                                // break;
 
-                            case (XmlKind)StorageDataIdentifier.dataset2383:
-                                if (!metaData.Thumbnail.Load(subNode2))
-                                {
-                                    return false;
-                                }
-                                break;
+                            // other version: case (XmlKind)StorageDataIdentifier.dataset2383: (no such kind here)
+                                // if (!metaData.Thumbnail.Load(subNode2))
+                                // {
+                                    // return false;
+                                // }
+                                // break;
                         }
 
                         xmlKind6 = node.ElementIteratorXmlKindNext(subNode2);

@@ -276,15 +276,15 @@ namespace Phx.Components.Data.PatternData.KnittingElements
       {
         switch (moduleType)
         {
-          case ModuleTypes.ShapingModule:
-          case ModuleTypes.BindOffModule:
-          case ModuleTypes.CastOnModule:
-          case ModuleTypes.TuningModule:
-          case ModuleTypes.ConvectionModule:
-          case ModuleTypes.MarkingFormModule:
-          {
-            return true;
-          }
+          // other version: case ModuleTypes.ShapingModule: (no such kind here)
+          // other version: case ModuleTypes.BindOffModule: (no such kind here)
+          // other version: case ModuleTypes.CastOnModule: (no such kind here)
+          // other version: case ModuleTypes.TuningModule: (no such kind here)
+          // other version: case ModuleTypes.ConvectionModule: (no such kind here)
+          // other version: case ModuleTypes.MarkingFormModule: (no such kind here)
+          // {
+            // return true;
+          // }
         }
 
         return false;
@@ -403,7 +403,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
       {
         switch (ModuleType)
         {
-          case ModuleTypes.DesignModule:
+          // other version: case ModuleTypes.DesignModule: (no such kind here)
           case ModuleTypes.StartElement:
           {
             return true;
@@ -831,36 +831,36 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
           switch (ModuleType)
           {
-            case ModuleTypes.DesignModule:
-            {
+            // other version: case ModuleTypes.DesignModule: (no such kind here)
+            // {
               // Show anchor thumbnail for anchor module: 1 design row
-              if (MetaData.HasConnections)
-              {
-                var anchorKey = new KeKey16(Key.UnFlaggedKey, regionKind);
-                var designModuleRegion = stateData.FindModulesDataPresenter().GetRegionizedModule(anchorKey);
-                if (designModuleRegion != null && designModuleRegion.StateData.NrOfDesignRows == 1)
-                {
-                  filter.Init(stateData, false, true, new [] { regionKind });
-                  break;
-                }
-              }
+              // if (MetaData.HasConnections)
+              // {
+                // var anchorKey = new KeKey16(Key.UnFlaggedKey, regionKind);
+                // var designModuleRegion = stateData.FindModulesDataPresenter().GetRegionizedModule(anchorKey);
+                // if (designModuleRegion != null && designModuleRegion.StateData.NrOfDesignRows == 1)
+                // {
+                  // filter.Init(stateData, false, true, new [] { regionKind });
+                  // break;
+                // }
+              // }
 
               // Use full module with transfers for non-anchors
-              filter.Init(stateData, true, false, new [] { regionKind });                  
-              break;
-            }
-            case ModuleTypes.TransferModule:
-            {
-              filter.Init(stateData, true, false, new [] { regionKind });                  
-              break;
-            }
-            case ModuleTypes.DoubleBedDoubleGaugeRibModule:
-            {
-              filter.Init(stateData, true, true, new [] { regionKind });                  
-              break;
-            }
+              // filter.Init(stateData, true, false, new [] { regionKind });                  
+              // break;
+            // }
+            // other version: case ModuleTypes.TransferModule: (no such kind here)
+            // {
+              // filter.Init(stateData, true, false, new [] { regionKind });                  
+              // break;
+            // }
+            // other version: case ModuleTypes.DoubleBedDoubleGaugeRibModule: (no such kind here)
+            // {
+              // filter.Init(stateData, true, true, new [] { regionKind });                  
+              // break;
+            // }
             case ModuleTypes.StartElement:
-            case ModuleTypes.MultiGaugeTransferModule:
+            // other version: case ModuleTypes.MultiGaugeTransferModule: (no such kind here)
             {
               filter.Init(stateData, true, false, new [] { regionKind });                  
               break;
@@ -2797,12 +2797,12 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
           switch (ModuleType)
           {
-            case ModuleTypes.DesignModule:
-            case ModuleTypes.TransferModule:
-            {
-              filter.Init(stateData, true, false, new[] { stateData.Regions.OrderBy(region => region.SortIndex).Last().RegionKind });
-              break;
-            }
+            // other version: case ModuleTypes.DesignModule: (no such kind here)
+            // other version: case ModuleTypes.TransferModule: (no such kind here)
+            // {
+              // filter.Init(stateData, true, false, new[] { stateData.Regions.OrderBy(region => region.SortIndex).Last().RegionKind });
+              // break;
+            // }
             default:
               {
                 filter.Init(stateData, true, true, new[] { stateData.Regions.OrderBy(region => region.SortIndex).Last().RegionKind });
@@ -2886,12 +2886,12 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                 // is overwritten on both beds.
                 if (symbolIdBuffer[i] != SymbolId.Kkn)
                 {
-                    if (buffer[i] != NeedleActionId.MoveToBedCenterU)
+                    if (true /* buffer[i] != NeedleActionId.MoveToBedCenterU: other version, no such member here */)
                     {
                         buffer[i] = NeedleActionId.MoveToBedCenterU;
                         changedFront = true;
                     }
-                    if (buffer2[i] != NeedleActionId.MoveToBedCenterU)
+                    if (true /* buffer2[i] != NeedleActionId.MoveToBedCenterU: other version, no such member here */)
                     {
                         buffer2[i] = NeedleActionId.MoveToBedCenterU;
                         changedRear = true;

@@ -17,11 +17,11 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                 default:
                     return false;
 
-                case ModuleRegionKind.ForwardMirrored:
-                case ModuleRegionKind.TuckMirrored:
-                case ModuleRegionKind.Tuck2Mirrored:
-                case ModuleRegionKind.Forward2Mirrored:
-                    return true;
+                // other version: case ModuleRegionKind.ForwardMirrored: (no such kind here)
+                // other version: case ModuleRegionKind.TuckMirrored: (no such kind here)
+                // other version: case ModuleRegionKind.Tuck2Mirrored: (no such kind here)
+                // other version: case ModuleRegionKind.Forward2Mirrored: (no such kind here)
+                    // return true;
             }
         }
 
@@ -36,9 +36,9 @@ namespace Phx.Components.Data.PatternData.KnittingElements
             switch (regionKind)
             {
                 // rk
-                case ModuleRegionKind.Forward:
-                case ModuleRegionKind.ForwardMirrored:
-                    return KnittingTechnology.Rk;
+                // other version: case ModuleRegionKind.Forward: (no such kind here)
+                // other version: case ModuleRegionKind.ForwardMirrored: (no such kind here)
+                    // return KnittingTechnology.Rk;
 
                 default:
                     return KnittingTechnology.Kw;
@@ -56,18 +56,18 @@ namespace Phx.Components.Data.PatternData.KnittingElements
             switch (regionKind)
             {
                 // original
-                case ModuleRegionKind.Tuck:
-                case ModuleRegionKind.Forward:
-                case ModuleRegionKind.Tuck2:
-                case ModuleRegionKind.Forward2:
-                    return MirrorKind.NotMirrored;
+                // other version: case ModuleRegionKind.Tuck: (no such kind here)
+                // other version: case ModuleRegionKind.Forward: (no such kind here)
+                // other version: case ModuleRegionKind.Tuck2: (no such kind here)
+                // other version: case ModuleRegionKind.Forward2: (no such kind here)
+                    // return MirrorKind.NotMirrored;
 
                 // mirrored
-                case ModuleRegionKind.TuckMirrored:
-                case ModuleRegionKind.ForwardMirrored:
-                case ModuleRegionKind.Tuck2Mirrored:
-                case ModuleRegionKind.Forward2Mirrored:
-                    return MirrorKind.Mirrored;
+                // other version: case ModuleRegionKind.TuckMirrored: (no such kind here)
+                // other version: case ModuleRegionKind.ForwardMirrored: (no such kind here)
+                // other version: case ModuleRegionKind.Tuck2Mirrored: (no such kind here)
+                // other version: case ModuleRegionKind.Forward2Mirrored: (no such kind here)
+                    // return MirrorKind.Mirrored;
 
                 default:
                     throw new System.NotImplementedException();
@@ -82,29 +82,29 @@ namespace Phx.Components.Data.PatternData.KnittingElements
         {
             switch (regionKind)
             {
-                case ModuleRegionKind.Tuck:
-                    return ModuleRegionKind.TuckMirrored;
+                // other version: case ModuleRegionKind.Tuck: (no such kind here)
+                    // return ModuleRegionKind.TuckMirrored;
 
-                case ModuleRegionKind.TuckMirrored:
-                    return ModuleRegionKind.Tuck;
+                // other version: case ModuleRegionKind.TuckMirrored: (no such kind here)
+                    // return ModuleRegionKind.Tuck;
 
-                case ModuleRegionKind.Forward:
-                    return ModuleRegionKind.ForwardMirrored;
+                // other version: case ModuleRegionKind.Forward: (no such kind here)
+                    // return ModuleRegionKind.ForwardMirrored;
 
-                case ModuleRegionKind.ForwardMirrored:
-                    return ModuleRegionKind.Forward;
+                // other version: case ModuleRegionKind.ForwardMirrored: (no such kind here)
+                    // return ModuleRegionKind.Forward;
 
-                case ModuleRegionKind.Tuck2:
-                    return ModuleRegionKind.Tuck2Mirrored;
+                // other version: case ModuleRegionKind.Tuck2: (no such kind here)
+                    // return ModuleRegionKind.Tuck2Mirrored;
 
-                case ModuleRegionKind.Tuck2Mirrored:
-                    return ModuleRegionKind.Tuck2;
+                // other version: case ModuleRegionKind.Tuck2Mirrored: (no such kind here)
+                    // return ModuleRegionKind.Tuck2;
 
-                case ModuleRegionKind.Forward2:
-                    return ModuleRegionKind.Forward2Mirrored;
+                // other version: case ModuleRegionKind.Forward2: (no such kind here)
+                    // return ModuleRegionKind.Forward2Mirrored;
 
-                case ModuleRegionKind.Forward2Mirrored:
-                    return ModuleRegionKind.Forward2;
+                // other version: case ModuleRegionKind.Forward2Mirrored: (no such kind here)
+                    // return ModuleRegionKind.Forward2;
             }
             throw new System.NotImplementedException();
         }
@@ -120,31 +120,31 @@ namespace Phx.Components.Data.PatternData.KnittingElements
             // kind such as Tuck2 throws for either technology.
             switch (knittingTechnology)
             {
-                case KnittingTechnology.Kw:
-                    switch (regionKind)
-                    {
-                        case ModuleRegionKind.Forward:
-                        case ModuleRegionKind.Tuck:
-                            return ModuleRegionKind.Tuck;
+                // other version: case KnittingTechnology.Kw: (no such kind here)
+                    // switch (regionKind)
+                    // {
+                        // other version: case ModuleRegionKind.Forward: (no such kind here)
+                        // other version: case ModuleRegionKind.Tuck: (no such kind here)
+                            // return ModuleRegionKind.Tuck;
 
-                        case ModuleRegionKind.ForwardMirrored:
-                        case ModuleRegionKind.TuckMirrored:
-                            return ModuleRegionKind.TuckMirrored;
-                    }
-                    break;
+                        // other version: case ModuleRegionKind.ForwardMirrored: (no such kind here)
+                        // other version: case ModuleRegionKind.TuckMirrored: (no such kind here)
+                            // return ModuleRegionKind.TuckMirrored;
+                    // }
+                    // break;
 
-                case KnittingTechnology.Rk:
-                    switch (regionKind)
-                    {
-                        case ModuleRegionKind.Forward:
-                        case ModuleRegionKind.Tuck:
-                            return ModuleRegionKind.Forward;
+                // other version: case KnittingTechnology.Rk: (no such kind here)
+                    // switch (regionKind)
+                    // {
+                        // other version: case ModuleRegionKind.Forward: (no such kind here)
+                        // other version: case ModuleRegionKind.Tuck: (no such kind here)
+                            // return ModuleRegionKind.Forward;
 
-                        case ModuleRegionKind.ForwardMirrored:
-                        case ModuleRegionKind.TuckMirrored:
-                            return ModuleRegionKind.ForwardMirrored;
-                    }
-                    break;
+                        // other version: case ModuleRegionKind.ForwardMirrored: (no such kind here)
+                        // other version: case ModuleRegionKind.TuckMirrored: (no such kind here)
+                            // return ModuleRegionKind.ForwardMirrored;
+                    // }
+                    // break;
             }
             throw new System.NotImplementedException();
         }
@@ -162,26 +162,26 @@ namespace Phx.Components.Data.PatternData.KnittingElements
             {
                 switch (regionKind)
                 {
-                    case ModuleRegionKind.Tuck2:
-                    case ModuleRegionKind.Forward2:
-                        return ModuleRegionKind.Tuck2;
+                    // other version: case ModuleRegionKind.Tuck2: (no such kind here)
+                    // other version: case ModuleRegionKind.Forward2: (no such kind here)
+                        // return ModuleRegionKind.Tuck2;
 
-                    case ModuleRegionKind.Tuck2Mirrored:
-                    case ModuleRegionKind.Forward2Mirrored:
-                        return ModuleRegionKind.Tuck2Mirrored;
+                    // other version: case ModuleRegionKind.Tuck2Mirrored: (no such kind here)
+                    // other version: case ModuleRegionKind.Forward2Mirrored: (no such kind here)
+                        // return ModuleRegionKind.Tuck2Mirrored;
                 }
             }
             else if (false /* kwLayer == KwLayer.Top: other version, no such member here */)
             {
                 switch (regionKind)
                 {
-                    case ModuleRegionKind.Tuck2:
-                    case ModuleRegionKind.Forward2:
-                        return ModuleRegionKind.Forward2;
+                    // other version: case ModuleRegionKind.Tuck2: (no such kind here)
+                    // other version: case ModuleRegionKind.Forward2: (no such kind here)
+                        // return ModuleRegionKind.Forward2;
 
-                    case ModuleRegionKind.Tuck2Mirrored:
-                    case ModuleRegionKind.Forward2Mirrored:
-                        return ModuleRegionKind.Forward2Mirrored;
+                    // other version: case ModuleRegionKind.Tuck2Mirrored: (no such kind here)
+                    // other version: case ModuleRegionKind.Forward2Mirrored: (no such kind here)
+                        // return ModuleRegionKind.Forward2Mirrored;
                 }
             }
             throw new System.NotImplementedException();
@@ -197,13 +197,13 @@ namespace Phx.Components.Data.PatternData.KnittingElements
             // throw.
             switch (regionKind)
             {
-                case ModuleRegionKind.Tuck2:
-                case ModuleRegionKind.Tuck2Mirrored:
-                    return KwLayer.Bottom;
+                // other version: case ModuleRegionKind.Tuck2: (no such kind here)
+                // other version: case ModuleRegionKind.Tuck2Mirrored: (no such kind here)
+                    // return KwLayer.Bottom;
 
-                case ModuleRegionKind.Forward2:
-                case ModuleRegionKind.Forward2Mirrored:
-                    return KwLayer.Top;
+                // other version: case ModuleRegionKind.Forward2: (no such kind here)
+                // other version: case ModuleRegionKind.Forward2Mirrored: (no such kind here)
+                    // return KwLayer.Top;
             }
             throw new System.NotImplementedException();
         }

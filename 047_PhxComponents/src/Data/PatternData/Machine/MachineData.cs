@@ -33,76 +33,76 @@ internal class MachineData : IMachineData
     {
         switch (kind)
         {
-            case ControlDataKind.ControlGuideChange:
+            // other version: case ControlDataKind.ControlGuideChange: (no such kind here)
                 // Guide changes need a real comb. The no-comb type and the belt take-down pseudo
                 // type both rule them out.
-                return Attrib.Comb.TypeId != CombType.CombNone &&
-                       Attrib.Comb.TypeId != CombType.CombPseudoForBeltTakeDown;
-            case ControlDataKind.ControlGuideCrabChange:
-                return Attrib.Comb.TypeId != CombType.CombNone &&
-                       Attrib.Comb.TypeId != CombType.CombPseudoForBeltTakeDown;
-            case ControlDataKind.PresserElementingAndFindingNotchTimings:
-                return Attrib.System.PresserFootType == PresserFootType.TypeS;
-            case ControlDataKind.PresserElementingTiming:
-                return Attrib.System.PresserFootType == PresserFootType.TypeW ||
-                       Attrib.System.PresserFootType == PresserFootType.TypeWK;
-            case ControlDataKind.PresserElementingFindingNotchActive:
-                return Attrib.System.PresserFootType == PresserFootType.TypeWK;
-            case ControlDataKind.PresserResetTiming:
-                return Attrib.System.PresserFootType == PresserFootType.TypeW ||
-                       Attrib.System.PresserFootType == PresserFootType.TypeWK;
-            case ControlDataKind.AdditionalDownHold:
+                // return Attrib.Comb.TypeId != CombType.CombNot &&
+                       // Attrib.Comb.TypeId != CombType.CombPseudoForBeltTakeDown;
+            // other version: case ControlDataKind.ControlGuideCrabChange: (no such kind here)
+                // return Attrib.Comb.TypeId != CombType.CombNot &&
+                       // Attrib.Comb.TypeId != CombType.CombPseudoForBeltTakeDown;
+            // other version: case ControlDataKind.PresserElementingAndFindingNotchTimings: (no such kind here)
+                // return Attrib.System.PresserFootType == PresserFootType.TypeS;
+            // other version: case ControlDataKind.PresserElementingTiming: (no such kind here)
+                // return Attrib.System.PresserFootType == PresserFootType.TypeW ||
+                       // Attrib.System.PresserFootType == PresserFootType.TypeWK;
+            // other version: case ControlDataKind.PresserElementingFindingNotchActive: (no such kind here)
+                // return Attrib.System.PresserFootType == PresserFootType.TypeWK;
+            // other version: case ControlDataKind.PresserResetTiming: (no such kind here)
+                // return Attrib.System.PresserFootType == PresserFootType.TypeW ||
+                       // Attrib.System.PresserFootType == PresserFootType.TypeWK;
+            // other version: case ControlDataKind.AdditionalDownHold: (no such kind here)
                 // Both the plain and the vector-controlled holding-down sinker enable the
                 // down-hold settings.
-                return Attrib.NeedleBed.IsHoldingDownSinkerToControl || Attrib.NeedleBed.IsHoldingDownSinkerToControlWithVector;
-            case ControlDataKind.AdditionalDownHoldOff:
-                return Attrib.NeedleBed.IsHoldingDownSinkerToControl || Attrib.NeedleBed.IsHoldingDownSinkerToControlWithVector;
-            case ControlDataKind.SecondStitchCamSwitchOn:
-                return Attrib.System.IsSecondStitchLength;
-            case ControlDataKind.SecondStitchCamSwitchOff:
-                return Attrib.System.IsSecondStitchLength;
-            case ControlDataKind.ReclaimingCamSwitchOn:
-                return Attrib.System.IsReclaiming;
-            case ControlDataKind.ReclaimingCamSwitchOff:
-                return Attrib.System.IsReclaiming;
+                // return Attrib.NeedleBed.IsHoldingDownSinkerToControl || Attrib.NeedleBed.IsHoldingDownSinkerToControlWithVector;
+            // other version: case ControlDataKind.AdditionalDownHoldOff: (no such kind here)
+                // return Attrib.NeedleBed.IsHoldingDownSinkerToControl || Attrib.NeedleBed.IsHoldingDownSinkerToControlWithVector;
+            // other version: case ControlDataKind.SecondStitchCamSwitchOn: (no such kind here)
+                // return Attrib.System.IsSecondStitchLength;
+            // other version: case ControlDataKind.SecondStitchCamSwitchOff: (no such kind here)
+                // return Attrib.System.IsSecondStitchLength;
+            // other version: case ControlDataKind.ReclaimingCamSwitchOn: (no such kind here)
+                // return Attrib.System.IsReclaiming;
+            // other version: case ControlDataKind.ReclaimingCamSwitchOff: (no such kind here)
+                // return Attrib.System.IsReclaiming;
             case ControlDataKind.CollectionClamp:
                 return Attrib.Clamp.UsedConfig.CollectionClamp;
-            case ControlDataKind.AuxTakeDownSpeed:
-                return Attrib.AuxTakeDown.IsEnabled;
-            case ControlDataKind.PEP1Stop:
+            // other version: case ControlDataKind.AuxTakeDownSpeed: (no such kind here)
+                // return Attrib.AuxTakeDown.IsEnabled;
+            // other version: case ControlDataKind.PEP1Stop: (no such kind here)
                 // These settings appear only in debug mode, and only on the machine with DkNo 689.
-                return Features.IsFeatureEnabled(FeatureKind.DebugMode) && this.Attrib.BaseData.DkNo == 689;
-            case ControlDataKind.PEP1Go:
-                return Features.IsFeatureEnabled(FeatureKind.DebugMode) && this.Attrib.BaseData.DkNo == 689;
-            case ControlDataKind.NoCollectionClamp:
+                // return Features.IsFeatureEnabled(FeatureKind.DebugMode) && this.Attrib.BaseData.DkNo == 689;
+            // other version: case ControlDataKind.PEP1Go: (no such kind here)
+                // return Features.IsFeatureEnabled(FeatureKind.DebugMode) && this.Attrib.BaseData.DkNo == 689;
+            // other version: case ControlDataKind.NoCollectionClamp: (no such kind here)
                 // This is the exact inverse of the collection clamp flag checked for Clamp and
                 // CollectionClamp.
-                return !Attrib.Clamp.UsedConfig.CollectionClamp;
-            case ControlDataKind.Clamp:
-                return Attrib.Clamp.UsedConfig.CollectionClamp;
-            case ControlDataKind.Inlay:
+                // return !Attrib.Clamp.UsedConfig.CollectionClamp;
+            // other version: case ControlDataKind.Clamp: (no such kind here)
+                // return Attrib.Clamp.UsedConfig.CollectionClamp;
+            // other version: case ControlDataKind.Inlay: (no such kind here)
                 // Inlay is offered for Autarc carriers and for any of the QW or QT1 to QT3 inlay
                 // thread types. The plain inlay thread type counts only when its feature switch is
                 // on.
-                return (this.Attrib.SupportedYc.IsYcTypeAutarc || (Features.IsFeatureEnabled(FeatureKind.IntarsiaThreadingInlayKw) && this.Attrib.SupportedYc.AllSupportedYcTypes.Any(a => a.YcType == YcType.InlayThread)) || this.Attrib.SupportedYc.AllSupportedYcTypes.Any(a => a.YcType == YcType.InlayThreadQw) || this.Attrib.SupportedYc.AllSupportedYcTypes.Any(a => a.YcType == YcType.InlayThreadQt1) ||
-                        this.Attrib.SupportedYc.AllSupportedYcTypes.Any(a => a.YcType == YcType.InlayThreadQt2) || this.Attrib.SupportedYc.AllSupportedYcTypes.Any(a => a.YcType == YcType.InlayThreadQt3));
-            case ControlDataKind.TakeDownConfirmPointer:
-                return Attrib.TakeDown.Sensors>0;
+                // return (this.Attrib.SupportedYc.IsYcTypeAutarc || (Features.IsFeatureEnabled(FeatureKind.IntarsiaThreadingInlayKw) && this.Attrib.SupportedYc.AllSupportedYcTypes.Any(a => a.YcType == YcType.InlayThread)) || this.Attrib.SupportedYc.AllSupportedYcTypes.Any(a => a.YcType == YcType.InlayThreadQw) || this.Attrib.SupportedYc.AllSupportedYcTypes.Any(a => a.YcType == YcType.InlayThreadQt1) ||
+                        // this.Attrib.SupportedYc.AllSupportedYcTypes.Any(a => a.YcType == YcType.InlayThreadQt2) || this.Attrib.SupportedYc.AllSupportedYcTypes.Any(a => a.YcType == YcType.InlayThreadQt3));
+            // other version: case ControlDataKind.TakeDownConfirmPointer: (no such kind here)
+                // return Attrib.TakeDown.Sensors>0;
 
-            case ControlDataKind.EnableSpecialStitchForMachinegauge3:
+            // other version: case ControlDataKind.EnableSpecialStitchForMachinegauge3: (no such kind here)
                 // Both settings need exactly four needle beds where the additional bed is not
                 // divisible.
-                return Attrib.NeedleBed.Count == 4 && !Attrib.NeedleBed.IsAdditionalBedDivisible;
-            case ControlDataKind.DifferenceNeedleBedHeights:
-                return Attrib.NeedleBed.Count == 4 && !Attrib.NeedleBed.IsAdditionalBedDivisible;
-            case ControlDataKind.FeedWheel:
+                // return Attrib.NeedleBed.Count == 4 && !Attrib.NeedleBed.IsAdditionalBedDivisible;
+            // other version: case ControlDataKind.DifferenceNeedleBedHeights: (no such kind here)
+                // return Attrib.NeedleBed.Count == 4 && !Attrib.NeedleBed.IsAdditionalBedDivisible;
+            // other version: case ControlDataKind.FeedWheel: (no such kind here)
                 // Any one of the listed feed wheel types enables the setting.
-                return Attrib.FeedWheel.HasFeedWheelType(FeedWheelType.Memminger_EFS_Serial) || Attrib.FeedWheel.HasFeedWheelType(FeedWheelType.Memminger_EFS_CAN) ||
-                       Attrib.FeedWheel.HasFeedWheelType(FeedWheelType.LGL_CAN) || Attrib.FeedWheel.HasFeedWheelType(FeedWheelType.BTSR_CAN);
-            case ControlDataKind.NeedleBedGapAdjustment:
-                return Attrib.BaseData.IsNeedleBedGapAdjustable;
-            case ControlDataKind.PEP1Return:
-                return Features.IsFeatureEnabled(FeatureKind.DebugMode) && this.Attrib.BaseData.DkNo == 689;
+                // return Attrib.FeedWheel.HasFeedWheelType(FeedWheelType.Memminger_EFS_Serial) || Attrib.FeedWheel.HasFeedWheelType(FeedWheelType.Memminger_EFS_CAN) ||
+                       // Attrib.FeedWheel.HasFeedWheelType(FeedWheelType.LGL_CAN) || Attrib.FeedWheel.HasFeedWheelType(FeedWheelType.BTSR_CAN);
+            // other version: case ControlDataKind.NeedleBedGapAdjustment: (no such kind here)
+                // return Attrib.BaseData.IsNeedleBedGapAdjustable;
+            // other version: case ControlDataKind.PEP1Return: (no such kind here)
+                // return Features.IsFeatureEnabled(FeatureKind.DebugMode) && this.Attrib.BaseData.DkNo == 689;
             default:
                 return true;
         }

@@ -149,7 +149,7 @@ namespace Phx.Components.Data.PatternData.Pattern
 									// Stitch and Jump count as plain needles. Any other action on
 									// either bed makes the needle transparent.
 									if (cols[count] != NeedleActionId.Stitch
-									    && cols[count] != NeedleActionId.Jump)
+									    && true /* cols[count] != NeedleActionId.Jump: other version, no such member here */)
 									{ tDirect[count] = NeedleTransparency.AllTransparent; }
 								}
 							}
@@ -162,7 +162,7 @@ namespace Phx.Components.Data.PatternData.Pattern
 								for (var count = 0; count < cols.Length; ++count)
 								{
 									if (cols[count] != NeedleActionId.Stitch
-									    && cols[count] != NeedleActionId.Jump)
+									    && true /* cols[count] != NeedleActionId.Jump: other version, no such member here */)
 									{ tDirect[count] = NeedleTransparency.AllTransparent; }
 								}
 							}
@@ -255,7 +255,7 @@ namespace Phx.Components.Data.PatternData.Pattern
 								// For system modifications, anything other than Normal counts as
 								// content.
 								for (var count = 0; count < cols.Length; ++count)
-								{ if (cols[count] != SystemModificationKind.Normal) { tDirect[count] = NeedleTransparency.AllTransparent; } }
+								{ if (cols[count] != SystemModificationKind.Empty) { tDirect[count] = NeedleTransparency.AllTransparent; } }
 							}
 							// SystemModificationRear
 							if (!fRd.IsDefault(NeedleDataKind.SystemModificationRear))
@@ -264,7 +264,7 @@ namespace Phx.Components.Data.PatternData.Pattern
 								fRd.GetOrDefault<INeedleDataSystemModificationRear>(NeedleDataKind.SystemModificationRear)
 								   .TryGetInternalBuffer(out cols);
 								for (var count = 0; count < cols.Length; ++count)
-								{ if (cols[count] != SystemModificationKind.Normal) { tDirect[count] = NeedleTransparency.AllTransparent; } }
+								{ if (cols[count] != SystemModificationKind.Empty) { tDirect[count] = NeedleTransparency.AllTransparent; } }
 							}
 
 							// The map is set even when no needle changed, so the row always
@@ -329,7 +329,7 @@ namespace Phx.Components.Data.PatternData.Pattern
 								for (var count = 0; count < ntFDirect.Length; ++count)
 								{
 									if (ntFDirect[count] != NeedleActionId.Stitch
-									    && ntFDirect[count] != NeedleActionId.Jump)
+									    && true /* ntFDirect[count] != NeedleActionId.Jump: other version, no such member here */)
 									{ tDirect[count] = NeedleTransparency.AllTransparent; }
 								}
 								// Perform command options.
@@ -351,11 +351,11 @@ namespace Phx.Components.Data.PatternData.Pattern
 										if (retValNeedle >= 0)
 										{
 											// Priority design element forms
-											if (ntFDirect[retValNeedle] == NeedleActionId.Jump)
+											if (false /* ntFDirect[retValNeedle] == NeedleActionId.Jump: other version, no such member here */)
 											{ tDirect[retValNeedle] = NeedleTransparency.ControlNeedleAflJ; }
 											else if (ntFDirect[retValNeedle] != NeedleActionId.Stitch)
 											{ tDirect[retValNeedle] = NeedleTransparency.AllTransparent; }
-											else if (cols[overlayNeedle] != NeedleActionId.Jump)
+											else if (true /* cols[overlayNeedle] != NeedleActionId.Jump: other version, no such member here */)
 											{
 												// A form Jump never replaces a Stitch. At a deleted
 												// position the action stays as it is, but the needle
@@ -382,7 +382,7 @@ namespace Phx.Components.Data.PatternData.Pattern
 								for (var count = 0; count < ntRDirect.Length; ++count)
 								{
 									if (ntRDirect[count] != NeedleActionId.Stitch
-									    && ntRDirect[count] != NeedleActionId.Jump)
+									    && true /* ntRDirect[count] != NeedleActionId.Jump: other version, no such member here */)
 									{ tDirect[count] = NeedleTransparency.AllTransparent; }
 								}
 								// Perform command options.
@@ -402,11 +402,11 @@ namespace Phx.Components.Data.PatternData.Pattern
 										if (retValNeedle >= 0)
 										{
 											// Priority design element forms
-											if (ntRDirect[retValNeedle] == NeedleActionId.Jump)
+											if (false /* ntRDirect[retValNeedle] == NeedleActionId.Jump: other version, no such member here */)
 											{ tDirect[retValNeedle] = NeedleTransparency.ControlNeedleAflJ; }
 											else if (ntRDirect[retValNeedle] != NeedleActionId.Stitch)
 											{ tDirect[retValNeedle] = NeedleTransparency.AllTransparent; }
-											else if (cols[overlayNeedle] != NeedleActionId.Jump)
+											else if (true /* cols[overlayNeedle] != NeedleActionId.Jump: other version, no such member here */)
 											{
 												if (deleteFlags[retValNeedle] != DeleteFlags.Colors)
 												{
@@ -669,8 +669,8 @@ namespace Phx.Components.Data.PatternData.Pattern
 										{
 											// Take only not over written by other commands.
 											if (retValNeedle >= 0
-											    && colsIn[overlayNeedle] != SystemModificationKind.Normal
-											    && smfDirect[retValNeedle] == SystemModificationKind.Normal
+											    && colsIn[overlayNeedle] != SystemModificationKind.Empty
+											    && smfDirect[retValNeedle] == SystemModificationKind.Empty
 											    && deleteFlags[retValNeedle] != DeleteFlags.Colors)
 											{ smfDirect[retValNeedle] = colsIn[overlayNeedle]; }
 										}
@@ -694,8 +694,8 @@ namespace Phx.Components.Data.PatternData.Pattern
 										{
 											// Take only not over written by other commands.
 											if (retValNeedle >= 0
-											    && colsIn[overlayNeedle] != SystemModificationKind.Normal
-											    && smfDirect[retValNeedle] == SystemModificationKind.Normal
+											    && colsIn[overlayNeedle] != SystemModificationKind.Empty
+											    && smfDirect[retValNeedle] == SystemModificationKind.Empty
 											    && deleteFlags[retValNeedle] != DeleteFlags.Colors)
 											{ smfDirect[retValNeedle] = colsIn[overlayNeedle]; }
 										}

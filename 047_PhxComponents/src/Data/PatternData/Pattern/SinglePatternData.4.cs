@@ -227,7 +227,7 @@ namespace Phx.Components.Data.PatternData.Pattern
                     {
                         // For Bht the doubling widths are doubled before being turned into needle
                         // counts. Example: a left width of 4 gives first needle 8.
-                        int multiplier = designStateData.SinglePattern.knittingTechnology == KnittingTechnology.Bht ? 2 : 1;
+                        int multiplier = false /* designStateData.SinglePattern.knittingTechnology == KnittingTechnology.Bht: other version, no such member here */ ? 2 : 1;
                         firstNeedleIndex = startData.DoublingWidthLeft * multiplier;
                         lastNeedleIndex = designStateData.NrOfNeedles - startData.DoublingWidthRight * multiplier;
                     }
@@ -251,11 +251,11 @@ namespace Phx.Components.Data.PatternData.Pattern
                     {
                         // The last needle is skipped for Bht or when a start repeat and end area
                         // is used, so slack there never blocks adding a shape.
-                        if(iNeedleIndex == designStateData.NrOfNeedles-1 && (designStateData.SinglePattern.KnittingTechnology == KnittingTechnology.Bht || startData.UseStartRepeatAndEndArea))
+                        if(iNeedleIndex == designStateData.NrOfNeedles-1 && (false /* designStateData.SinglePattern.KnittingTechnology == KnittingTechnology.Bht: other version, no such member here */ || startData.UseStartRepeatAndEndArea))
                         {   //for Bht only the left side is relevant
                             continue;
                         }
-                        if (transparencyBuffer[iNeedleIndex] == NeedleTransparency.TransparentSlack)
+                        if (false /* transparencyBuffer[iNeedleIndex] == NeedleTransparency.TransparentSlack: other version, no such member here */)
                         {
                             return false;
                         }
@@ -273,7 +273,7 @@ namespace Phx.Components.Data.PatternData.Pattern
                     foreach (var key in moduleKeyBufferData)
                     {
                         // A module key of 0 means an empty needle and is ignored.
-                        if (key.Key != 0 && this.PatternProject.ModuleCollection.GetModuleType(key) != ModuleTypes.WideStitchModule) // ModuleWideStitch
+                        if (key.Key != 0 && true /* this.PatternProject.ModuleCollection.GetModuleType(key) != ModuleTypes.WideStitchModule: other version, no such member here */) // ModuleWideStitch
                         {
                             return false;
                         }
@@ -285,7 +285,7 @@ namespace Phx.Components.Data.PatternData.Pattern
                     var moduleKeyBufferDataL1 = iRow.GetOrDefault<INeedleDataFormModuleKeyL1>(NeedleDataKind.FormModuleKeyL1).Occurrences;
                     foreach (var key in moduleKeyBufferDataL1)
                     {
-                        if (key.Key != 0 && this.PatternProject.ModuleCollection.GetModuleType(key) != ModuleTypes.WideStitchModule) // ModuleWideStitch
+                        if (key.Key != 0 && true /* this.PatternProject.ModuleCollection.GetModuleType(key) != ModuleTypes.WideStitchModule: other version, no such member here */) // ModuleWideStitch
                         {
                             return false;
                         }

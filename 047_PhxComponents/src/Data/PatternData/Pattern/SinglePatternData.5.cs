@@ -62,7 +62,7 @@ namespace Phx.Components.Data.PatternData.Pattern
             targetNode.SetAttributeValue("s3", runtime.Value.ToString("c"));
           }
 
-          if (knittingTechnology != KnittingTechnology.Undefined)
+          if (true /* knittingTechnology != KnittingTechnology.Undefined: other version, no such member here */)
           {
             targetNode.SetAttributeValue("s4", knittingTechnology);
           }

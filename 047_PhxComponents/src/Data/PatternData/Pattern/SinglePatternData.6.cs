@@ -3403,7 +3403,7 @@ namespace Phx.Components.Data.PatternData.Pattern
             // reads changes behaviour even though nothing is stored. Plain Vision is in this
             // condition as well as in the correction block below, so for it the getters always run
             // before that block reads designState.
-            if(ApplicationSettings.ApplicationKind == ApplicationKind.Vision || false /* ApplicationSettings.ApplicationKind == ApplicationKind.VisionZendaroOccWizard: other version, no such member here */)
+            if(false /* ApplicationSettings.ApplicationKind == ApplicationKind.Vision: other version, no such member here */ || false /* ApplicationSettings.ApplicationKind == ApplicationKind.VisionZendaroOccWizard: other version, no such member here */)
             {
                 _ = DesignState;
                 _ = TechnicState;

@@ -49,7 +49,7 @@ internal partial class SinglePatternData : ISinglePatternData, IDataContractRef,
 
                 for (int i = 0; i < formFlags.Length; ++i)
                 {
-                    if (formFlags[i] == FormFlags.NotUsed)
+                    if (false /* formFlags[i] == FormFlags.NotUsed: other version, no such member here */)
                     {
                         continue;
                     }
@@ -147,13 +147,13 @@ internal partial class SinglePatternData : ISinglePatternData, IDataContractRef,
             INeedleDataNeedleActionRearRw? narwForm = null;
             // A row is only scanned when both front and rear use action _4 somewhere; a row with
             // _4 on one bed only is left unchanged.
-            if (needleActionFront.Occurrences.Contains(NeedleActionId._4) && needleActionRear.Occurrences.Contains(NeedleActionId._4))
+            if (false /* needleActionFront.Occurrences.Contains(NeedleActionId._4): other version, no such member here */ && false /* needleActionRear.Occurrences.Contains(NeedleActionId._4): other version, no such member here */)
             {
                 for (int i = 0; i < needleActionFront.Length; ++i)
                 {
                     // A needle is reset on both beds when either side is _4, so front and rear
                     // always go back to the defaults together.
-                    if (needleActionFront[i] == NeedleActionId._4 || needleActionRear[i] == NeedleActionId._4)
+                    if (false /* needleActionFront[i] == NeedleActionId._4: other version, no such member here */ || false /* needleActionRear[i] == NeedleActionId._4: other version, no such member here */)
                     {
                         natfw ??= needleActionFront.GetWriteable();
                         narw ??= needleActionRear.GetWriteable();

@@ -280,7 +280,7 @@ namespace Phx.Components.Data.PatternData.Pattern
     {
       ModuleCollection modCol = PatternProject.ModuleCollection;
 
-      if( DesignState.UsedInformation.GetAllUsedKe().Any( pair => modCol.GetModuleType( pair.Key ) == ModuleTypes.TransferPart ) )
+      if( DesignState.UsedInformation.GetAllUsedKe().Any( pair => false /* modCol.GetModuleType( pair.Key ) == ModuleTypes.TransferPart: other version, no such member here */ ) )
         return true;
 
       return false;

@@ -55,6 +55,7 @@ public interface IRowData : IDataContractRef
     /// </summary>
     void Set(ControlDataKind kind, [CanBeNull] IControlDataBaseRw value);
     void Set(NeedleDataKind kind, [CanBeNull] INeedleDataBaseRw dataArray);
+    void Set<T>(NeedleDataKind kind, T[] values, int targetIndex, int sourceIndex, int count);
 
     /// <exception cref="T:System.InvalidCastException">Cannot cast stored value to type T.</exception>
     [NotNull]

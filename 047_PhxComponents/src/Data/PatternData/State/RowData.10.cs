@@ -53,7 +53,7 @@ namespace Phx.Components.Data.PatternData.State
             // that has a front action.
             for (int i = relationIndex; i <= ((spanSegment.Start + spanSegment.Count) - 1); i++)
             {
-                if (needleDataNeedleActionFront[i] != NeedleActionId.NoNeedle)
+                if (true /* needleDataNeedleActionFront[i] != NeedleActionId.NoNeedle: other version, no such member here */)
                 {
                     relationIndex = i;
                     break;
@@ -177,7 +177,7 @@ namespace Phx.Components.Data.PatternData.State
 
             for (int i = relationIndex; i <= ((spanSegment.Start + spanSegment.Count) - 1); i++)
             {
-                if (needleDataNeedleActionFront[i] != NeedleActionId.NoNeedle)
+                if (true /* needleDataNeedleActionFront[i] != NeedleActionId.NoNeedle: other version, no such member here */)
                 {
                     relationIndex = i;
                     break;
@@ -196,7 +196,7 @@ namespace Phx.Components.Data.PatternData.State
                 // A NoNeedle needle with a different symbol does not start a new range. It stays
                 // in the current range, and the split happens only at the next needle that has a
                 // front action.
-                if (needleDataNeedleActionFront[i] == NeedleActionId.NoNeedle)
+                if (false /* needleDataNeedleActionFront[i] == NeedleActionId.NoNeedle: other version, no such member here */)
                 {
                     continue;
                 }
@@ -229,16 +229,16 @@ namespace Phx.Components.Data.PatternData.State
             var occurrences = needleDataTransparency.Occurrences;
 
             // Shape only contains InsideShape. No use to computate InsideShapeSpans, because the complete control is inside shape.
-            if ((insideShape.Count == 1) && insideShape.Contains(NeedleActionId.InsideShape))
+            if ((insideShape.Count == 1) && false /* insideShape.Contains(NeedleActionId.InsideShape): other version, no such member here */)
             {
                 return ranges;
             }
             // Shape only contains transparent needles. No use to computate InsideShapeSpans, because the complete control is inside shape.
-            NeedleTransparency insideShapeTransparency = NeedleTransparency.NoNeedle;
-            NeedleTransparency transparentNeedle = NeedleTransparency.Transparent;
+            // other version: NeedleTransparency insideShapeTransparency = NeedleTransparency.NoNeedle; (no such transparency here)
+            // other version: NeedleTransparency transparentNeedle = NeedleTransparency.Transparent; (no such transparency here)
             // An all-transparent row counts as entirely inside the shape only if no needle is
             // NoNeedle.
-            if ((occurrences.Count == 1) && occurrences.Contains(transparentNeedle) && needleDataTransparency.All(needleTransparency => needleTransparency != insideShapeTransparency))
+            if ((occurrences.Count == 1) && false /* occurrences.Contains(NeedleTransparency.Transparent): other version, no such member here */ && true /* needleDataTransparency.All(needleTransparency => needleTransparency != NeedleTransparency.NoNeedle): other version, no such member here */)
             {
                 return ranges;
             }
@@ -250,7 +250,7 @@ namespace Phx.Components.Data.PatternData.State
             if (usedNeedleData.ContainsKey(NeedleDataKind.FormFlags))
             {
                 needleFormFlags = GetOrDefault<NeedleDataFormFlags>(NeedleDataKind.FormFlags);
-                needleFormFlagsContainInsideShapeValue = needleFormFlags.Occurrences.Any(value => (value & FormFlags.InsideShape) != 0);
+                needleFormFlagsContainInsideShapeValue = needleFormFlags.Occurrences.Any(value => false /* (value & FormFlags.InsideShape) != 0: other version, no such member here */);
             }
             
             // Contains occurrences of InsideShape?
@@ -259,7 +259,7 @@ namespace Phx.Components.Data.PatternData.State
             int shapeLength = needleDataNeedleActionFront.Length;
             // With no inside-shape action, no transparent needle and no inside-shape form flag,
             // the whole row is one part.
-            if (!insideShape.Contains(NeedleActionId.InsideShape) && !occurrences.Contains(transparentNeedle) && !needleFormFlagsContainInsideShapeValue)
+            if (!false /* insideShape.Contains(NeedleActionId.InsideShape): other version, no such member here */ && !false /* occurrences.Contains(NeedleTransparency.Transparent): other version, no such member here */ && !needleFormFlagsContainInsideShapeValue)
             {
                 ranges.Add(new PhxSpan<int>{ Start = 0, Count = shapeLength });
                 return ranges;
@@ -287,7 +287,7 @@ namespace Phx.Components.Data.PatternData.State
                 // A span covers consecutive needles that are neither InsideShape nor transparent.
                 // A needle that is either one closes the open span, and that needle is left out of
                 // it.
-                if (data[i] == NeedleActionId.InsideShape || transparent[i] == transparentNeedle)
+                if (false /* data[i] == NeedleActionId.InsideShape: other version, no such member here */ || false /* transparent[i] == NeedleTransparency.Transparent: other version, no such member here */)
                 {
                     if (isInsideShapeOrTransparent)
                     {
@@ -304,13 +304,13 @@ namespace Phx.Components.Data.PatternData.State
                         // A form flag with InsideShape closes the span and includes that needle.
                         // With actions [I, K, K, I] and a flag on needle 1, the result is the
                         // spans (1,1) and (2,1).
-                        if (needleFormFlagsContainInsideShapeValue && ((form[i] & FormFlags.InsideShape) != 0))
+                        if (needleFormFlagsContainInsideShapeValue && (false /* (form[i] & FormFlags.InsideShape) != 0: other version, no such member here */))
                         {
                             isInsideShapeOrTransparent = false;
                             ranges.Add(new PhxSpan<int> { Start = start, Count = i - start + 1 });
                         }
                     }
-                    else if (needleFormFlagsContainInsideShapeValue && ((form[i] & FormFlags.InsideShape) != 0))
+                    else if (needleFormFlagsContainInsideShapeValue && (false /* (form[i] & FormFlags.InsideShape) != 0: other version, no such member here */))
                     {
                         isInsideShapeOrTransparent = false;
                         ranges.Add(new PhxSpan<int> { Start = start, Count = i - start + 1 });
@@ -338,12 +338,12 @@ namespace Phx.Components.Data.PatternData.State
             var insideShape = needleDataNeedleActionFront.Occurrences;
             NeedleDataTransparency needleDataTransparency = GetOrDefault<NeedleDataTransparency>(NeedleDataKind.Transparency);
             var occurrences = needleDataTransparency.Occurrences;
-            NeedleTransparency insideShapeTransparency = NeedleTransparency.NoNeedle;
-            NeedleTransparency transparentNeedle = NeedleTransparency.Transparent;
+            // other version: NeedleTransparency insideShapeTransparency = NeedleTransparency.NoNeedle; (no such transparency here)
+            // other version: NeedleTransparency transparentNeedle = NeedleTransparency.Transparent; (no such transparency here)
             // Shape only contains InsideShape. No use to computate InsideShapeSpans, because the complete control is inside shape.
             // Shape only contains transparent needles. No use to computate InsideShapeSpans, because the complete control is inside shape.
-            if ((insideShape.Count == 1) && insideShape.Contains(NeedleActionId.InsideShape) ||
-                (occurrences.Count == 1) && occurrences.Contains(transparentNeedle) && needleDataTransparency.All(needleTransparency => needleTransparency != insideShapeTransparency))
+            if ((insideShape.Count == 1) && false /* insideShape.Contains(NeedleActionId.InsideShape): other version, no such member here */ ||
+                (occurrences.Count == 1) && false /* occurrences.Contains(NeedleTransparency.Transparent): other version, no such member here */ && true /* needleDataTransparency.All(needleTransparency => needleTransparency != NeedleTransparency.NoNeedle): other version, no such member here */)
             {
                 return ranges;
             }
@@ -356,28 +356,28 @@ namespace Phx.Components.Data.PatternData.State
             if (usedNeedleData.ContainsKey(NeedleDataKind.FormFlags))
             {
                 needleFormFlags = GetOrDefault<NeedleDataFormFlags>(NeedleDataKind.FormFlags);
-                needleFormFlagsContainInsideShapeValue = needleFormFlags.Occurrences.Any(value => (value & FormFlags.InsideShape) != 0);
+                needleFormFlagsContainInsideShapeValue = needleFormFlags.Occurrences.Any(value => false /* (value & FormFlags.InsideShape) != 0: other version, no such member here */);
             }
 
             if (usedNeedleData.ContainsKey(NeedleDataKind.FormPieceSeparation))
             {
                 needleFormPieceSeparation = GetOrDefault<NeedleDataFormPieceSeparation>(NeedleDataKind.FormPieceSeparation);
                 // Only the multi-piece bits of the separation flags count here.
-                needleFormPieceSeparationContainPieceSeparationValue = needleFormPieceSeparation.Occurrences.Any(value => (value & FormPieceSeparationFlags.MaskMultiPieceSeparation) != 0);
+                needleFormPieceSeparationContainPieceSeparationValue = needleFormPieceSeparation.Occurrences.Any(value => (value & FormPieceSeparationFlags.AnyMultiPieceSeparations) != 0);
             }
 
             // Contains occurrences of InsideShape?
             // Contains occurences of transparent needles?
             // Shape contains inside shape needle actions, transparent needles AND only forms
             int shapeLength = needleDataNeedleActionFront.Length;
-            if (!insideShape.Contains(NeedleActionId.InsideShape) && !occurrences.Contains(transparentNeedle) && !needleFormFlagsContainInsideShapeValue)
+            if (!false /* insideShape.Contains(NeedleActionId.InsideShape): other version, no such member here */ && !false /* occurrences.Contains(NeedleTransparency.Transparent): other version, no such member here */ && !needleFormFlagsContainInsideShapeValue)
             {
                 // When the whole row is one part, only needle 0 sets its part number. Without a
                 // marker there, the number is 0.
                 if (needleFormPieceSeparationContainPieceSeparationValue)
                 {
                     byte shapePartNumber = 0;
-                    if ((needleFormPieceSeparation[0] & FormPieceSeparationFlags.MaskMultiPieceSeparation) != 0)
+                    if ((needleFormPieceSeparation[0] & FormPieceSeparationFlags.AnyMultiPieceSeparations) != 0)
                     {
                         shapePartNumber = FormPieceSeparationFlagsEncoder.GetMultiPieceSeparationNumber(needleFormPieceSeparation[0]);
                     }
@@ -414,11 +414,11 @@ namespace Phx.Components.Data.PatternData.State
             {
                 // The part number is updated before the needle is classified, so a marker on the
                 // closing needle already applies to the span it closes.
-                if (needleFormPieceSeparationContainPieceSeparationValue && ((needleFormPieceSeparation[i] & FormPieceSeparationFlags.MaskMultiPieceSeparation) != 0))
+                if (needleFormPieceSeparationContainPieceSeparationValue && ((needleFormPieceSeparation[i] & FormPieceSeparationFlags.AnyMultiPieceSeparations) != 0))
                 {
                     multiPieceSeparationNumber = FormPieceSeparationFlagsEncoder.GetMultiPieceSeparationNumber(needleFormPieceSeparation[i]);
                 }
-                if (data[i] == NeedleActionId.InsideShape || transparent[i] == transparentNeedle)
+                if (false /* data[i] == NeedleActionId.InsideShape: other version, no such member here */ || false /* transparent[i] == NeedleTransparency.Transparent: other version, no such member here */)
                 {
                     if (isInsideShapeOrTransparent)
                     {
@@ -432,13 +432,13 @@ namespace Phx.Components.Data.PatternData.State
                     {
                         isInsideShapeOrTransparent = true;
                         start = i;
-                        if (needleFormFlagsContainInsideShapeValue && ((form[i] & FormFlags.InsideShape) != 0))
+                        if (needleFormFlagsContainInsideShapeValue && (false /* (form[i] & FormFlags.InsideShape) != 0: other version, no such member here */))
                         {
                             isInsideShapeOrTransparent = false;
                             ranges.Add((span: new PhxSpan<int>{ Start = start, Count = i - start + 1}, partNumber: multiPieceSeparationNumber));
                         }
                     }
-                    else if (needleFormFlagsContainInsideShapeValue && ((form[i] & FormFlags.InsideShape) != 0))
+                    else if (needleFormFlagsContainInsideShapeValue && (false /* (form[i] & FormFlags.InsideShape) != 0: other version, no such member here */))
                     {
                         isInsideShapeOrTransparent = false;
                         ranges.Add((span: new PhxSpan<int>{ Start = start, Count = i - start + 1}, partNumber: multiPieceSeparationNumber));
@@ -465,11 +465,11 @@ namespace Phx.Components.Data.PatternData.State
             var insideShape = needleDataNeedleActionFront.Occurrences;
             NeedleDataTransparency needleDataTransparency = GetOrDefault<NeedleDataTransparency>(NeedleDataKind.Transparency);
             var occurrences = needleDataTransparency.Occurrences;
-            NeedleTransparency transparentNeedle = NeedleTransparency.Transparent;
+            // other version: NeedleTransparency transparentNeedle = NeedleTransparency.Transparent; (no such transparency here)
             // Shape only contains InsideShape. No use to computate InsideShapeSpans, because the complete control is inside shape.
             // Shape only contains transparent needles. No use to computate InsideShapeSpans, because the complete control is inside shape.
-            if ((insideShape.Count == 1) && insideShape.Contains(NeedleActionId.InsideShape) ||
-                (occurrences.Count == 1) && occurrences.Contains(transparentNeedle))
+            if ((insideShape.Count == 1) && false /* insideShape.Contains(NeedleActionId.InsideShape): other version, no such member here */ ||
+                (occurrences.Count == 1) && false /* occurrences.Contains(NeedleTransparency.Transparent): other version, no such member here */)
             {
                 return ranges;
             }
@@ -491,7 +491,7 @@ namespace Phx.Components.Data.PatternData.State
                 if ((layer == KwLayer.L1) && usedNeedleData.ContainsKey(NeedleDataKind.FormFlagsL1))
                 {
                     needleFormFlagsL1 = GetOrDefault<NeedleDataFormFlagsL1>(NeedleDataKind.FormFlagsL1);
-                    needleFormFlagsL1ContainInsideShapeValue = needleFormFlagsL1.Occurrences.Any(value => (value & FormFlags.InsideShape) != 0);
+                    needleFormFlagsL1ContainInsideShapeValue = needleFormFlagsL1.Occurrences.Any(value => false /* (value & FormFlags.InsideShape) != 0: other version, no such member here */);
                 }
             }
             
@@ -500,14 +500,14 @@ namespace Phx.Components.Data.PatternData.State
             if ((layer == KwLayer.L0) && usedNeedleData.ContainsKey(NeedleDataKind.FormFlags))
             {
                 needleFormFlags = GetOrDefault<NeedleDataFormFlags>(NeedleDataKind.FormFlags);
-                needleFormFlagsContainInsideShapeValue = needleFormFlags.Occurrences.Any(value => (value & FormFlags.InsideShape) != 0);
+                needleFormFlagsContainInsideShapeValue = needleFormFlags.Occurrences.Any(value => false /* (value & FormFlags.InsideShape) != 0: other version, no such member here */);
             }
             
             if (usedNeedleData.ContainsKey(NeedleDataKind.FormPieceSeparation))
             {
                 needleFormPieceSeparation = GetOrDefault<NeedleDataFormPieceSeparation>(NeedleDataKind.FormPieceSeparation);
-                needleFormPieceSeparationContainPieceSeparationValue = needleFormPieceSeparation.Occurrences.Any(value => (value & FormPieceSeparationFlags.MaskMultiPieceSeparation) != 0);
-                needleFormPieceSeparationContainKwFormPieceSeparationValue = needleFormPieceSeparation.Occurrences.Any(value => (value & FormPieceSeparationFlags.MaskKwFormPieceSeparation) != 0);
+                needleFormPieceSeparationContainPieceSeparationValue = needleFormPieceSeparation.Occurrences.Any(value => (value & FormPieceSeparationFlags.AnyMultiPieceSeparations) != 0);
+                needleFormPieceSeparationContainKwFormPieceSeparationValue = needleFormPieceSeparation.Occurrences.Any(value => (value & FormPieceSeparationFlags.AnyKwPieceSeparations) != 0);
             }
 
             // Contains occurrences of InsideShape?
@@ -516,7 +516,7 @@ namespace Phx.Components.Data.PatternData.State
             int shapeLength = needleDataNeedleActionFront.Length;
             // Any piece separation marker, multi-piece or KW, means the row has to be scanned
             // needle by needle, even without inside-shape needles.
-            if (!insideShape.Contains(NeedleActionId.InsideShape) && !occurrences.Contains(transparentNeedle) && !needleFormFlagsContainInsideShapeValue && !needleFormFlagsL1ContainInsideShapeValue && !needleFormPieceSeparationContainPieceSeparationValue && !needleFormPieceSeparationContainKwFormPieceSeparationValue)
+            if (!false /* insideShape.Contains(NeedleActionId.InsideShape): other version, no such member here */ && !false /* occurrences.Contains(NeedleTransparency.Transparent): other version, no such member here */ && !needleFormFlagsContainInsideShapeValue && !needleFormFlagsL1ContainInsideShapeValue && !needleFormPieceSeparationContainPieceSeparationValue && !needleFormPieceSeparationContainKwFormPieceSeparationValue)
             {
                 // A row with no markers is a single piece, numbered part 1 and KW piece 1.
                 ranges.Add((span: new PhxSpan<int>{ Start = 0, Count = shapeLength }, partNumber: (byte)1, kwPieceNumber: (byte)1));
@@ -557,13 +557,13 @@ namespace Phx.Components.Data.PatternData.State
             byte kwPieceSeparationNumber = (byte)1;
             for (int i = 0; i < shapeLength; i++)
             {
-                if (needleFormPieceSeparationContainPieceSeparationValue && ((formPieceSeparation[i] & FormPieceSeparationFlags.MaskMultiPieceSeparation) != 0))
+                if (needleFormPieceSeparationContainPieceSeparationValue && ((formPieceSeparation[i] & FormPieceSeparationFlags.AnyMultiPieceSeparations) != 0))
                 {
                     multiPieceSeparationNumber = FormPieceSeparationFlagsEncoder.GetMultiPieceSeparationNumber(formPieceSeparation[i]);
                 }
                 // A KW form piece marker closes any open span just before needle i. The closed
                 // span keeps the old KW number, and the new number applies from needle i on.
-                if (needleFormPieceSeparationContainKwFormPieceSeparationValue && ((formPieceSeparation[i] & FormPieceSeparationFlags.MaskKwFormPieceSeparation) != 0))
+                if (needleFormPieceSeparationContainKwFormPieceSeparationValue && ((formPieceSeparation[i] & FormPieceSeparationFlags.AnyKwPieceSeparations) != 0))
                 {
                     if (isInsideShapeOrTransparent)
                     {
@@ -576,7 +576,7 @@ namespace Phx.Components.Data.PatternData.State
                     // needle sets it again, so in that case this has no effect.
                     start = i;
                 }
-                if (data[i] == NeedleActionId.InsideShape || transparent[i] == transparentNeedle)
+                if (false /* data[i] == NeedleActionId.InsideShape: other version, no such member here */ || false /* transparent[i] == NeedleTransparency.Transparent: other version, no such member here */)
                 {
                     if (isInsideShapeOrTransparent)
                     {
@@ -592,13 +592,13 @@ namespace Phx.Components.Data.PatternData.State
                         start = i;
                         // Only one of the two flag sets can be true, so both branches test the
                         // same form buffer for the current layer.
-                        if ((needleFormFlagsContainInsideShapeValue && ((form[i] & FormFlags.InsideShape) != 0)) || (needleFormFlagsL1ContainInsideShapeValue && ((form[i] & FormFlags.InsideShape) != 0)))
+                        if ((needleFormFlagsContainInsideShapeValue && (false /* (form[i] & FormFlags.InsideShape) != 0: other version, no such member here */)) || (needleFormFlagsL1ContainInsideShapeValue && (false /* (form[i] & FormFlags.InsideShape) != 0: other version, no such member here */)))
                         {
                             isInsideShapeOrTransparent = false;
                             ranges.Add((span: new PhxSpan<int>{ Start = start, Count = i - start + 1}, partNumber: multiPieceSeparationNumber, kwPieceNumber: kwPieceSeparationNumber));
                         }
                     }
-                    else if ((needleFormFlagsContainInsideShapeValue && ((form[i] & FormFlags.InsideShape) != 0)) || (needleFormFlagsL1ContainInsideShapeValue && ((form[i] & FormFlags.InsideShape) != 0)))
+                    else if ((needleFormFlagsContainInsideShapeValue && (false /* (form[i] & FormFlags.InsideShape) != 0: other version, no such member here */)) || (needleFormFlagsL1ContainInsideShapeValue && (false /* (form[i] & FormFlags.InsideShape) != 0: other version, no such member here */)))
                     {
                         isInsideShapeOrTransparent = false;
                         ranges.Add((span: new PhxSpan<int>{ Start = start, Count = i - start + 1}, partNumber: multiPieceSeparationNumber, kwPieceNumber: kwPieceSeparationNumber));
@@ -621,7 +621,7 @@ namespace Phx.Components.Data.PatternData.State
         {
             List<PhxSpan<int>> ranges = new List<PhxSpan<int>>();
             INeedleDataNeedleActionFront needleDataNeedleActionFront = GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
-            if (needleDataNeedleActionFront.Occurrences.All(value => value == NeedleActionId.InsideShape))
+            if (needleDataNeedleActionFront.Occurrences.All(value => false /* value == NeedleActionId.InsideShape: other version, no such member here */))
             {
                 return ranges;
             }
@@ -637,7 +637,7 @@ namespace Phx.Components.Data.PatternData.State
             {
                 // InsideShape needles without a flag do not split a part. With [K, K, I, K] and no
                 // flags, the result is one span, (0,4).
-                if (needleDataNeedleActionFront[i] != NeedleActionId.InsideShape)
+                if (true /* needleDataNeedleActionFront[i] != NeedleActionId.InsideShape: other version, no such member here */)
                 {
                     if (!isNeedleData)
                     {
@@ -646,7 +646,7 @@ namespace Phx.Components.Data.PatternData.State
                     }
                     // A flag on a needle that is not InsideShape closes the part and includes that
                     // needle.
-                    if ((needleDataFormFlags[i] & FormFlags.InsideShape) != 0)
+                    if (false /* (needleDataFormFlags[i] & FormFlags.InsideShape) != 0: other version, no such member here */)
                     {
                         PhxSpan<int> partSpan = new PhxSpan<int>();
                         isNeedleData = false;
@@ -660,7 +660,7 @@ namespace Phx.Components.Data.PatternData.State
                 }
                 // A flag on an InsideShape needle closes an open part at end, so the InsideShape
                 // needles after end are left out.
-                if (!isNeedleData || ((needleDataFormFlags[i] & FormFlags.InsideShape) == 0))
+                if (!isNeedleData || (true /* (needleDataFormFlags[i] & FormFlags.InsideShape) == 0: other version, no such member here */))
                 {
                     continue;
                 }

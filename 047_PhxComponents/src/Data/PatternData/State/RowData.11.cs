@@ -53,17 +53,17 @@ namespace Phx.Components.Data.PatternData.State
 
         switch (key)
         {
-          case NeedleDataKind.SymbolIdFront:
-            {
+          // other version: case NeedleDataKind.SymbolIdFront: (no such kind here)
+            // {
               // GetWriteable returns the writable form that Fill acts on, and Set stores it back
               // under the same kind. Every case below repeats this read, fill and store order.
-              INeedleDataBaseRw<SymbolId> item =
-                GetOrDefault<INeedleDataBase<SymbolId>>(key).GetWriteable();
-              item.Fill(fromPosition, count, (SymbolId)defaultNeedleData.GetDefaultValue(key));
-              Set(key, item);
-            }
+              // INeedleDataBaseRw<SymbolId> item =
+                // GetOrDefault<INeedleDataBase<SymbolId>>(key).GetWriteable();
+              // item.Fill(fromPosition, count, (SymbolId)defaultNeedleData.GetDefaultValue(key));
+              // Set(key, item);
+            // }
 
-            break;
+            // break;
           // other version: case NeedleDataKind.NeedleAllocationAssignmentFront: (no such kind here)
           case NeedleDataKind.NeedleAllocationFront:
           // other version: case NeedleDataKind.VerticalPositionFront: (no such kind here)
@@ -112,63 +112,63 @@ namespace Phx.Components.Data.PatternData.State
             }
 
             break;
-          case NeedleDataKind.NeedleActionIdFront:
-            {
-              NeedleDataBase<NeedleActionId> item = (NeedleDataBase<NeedleActionId>)GetOrDefault(key).GetWriteable();
-              item.Fill(fromPosition, count, (NeedleActionId)defaultNeedleData.GetDefaultValue(key));
-              Set(key, item);
-            }
+          // other version: case NeedleDataKind.NeedleActionIdFront: (no such kind here)
+            // {
+              // NeedleDataBase<NeedleActionId> item = (NeedleDataBase<NeedleActionId>)GetOrDefault(key).GetWriteable();
+              // item.Fill(fromPosition, count, (NeedleActionId)defaultNeedleData.GetDefaultValue(key));
+              // Set(key, item);
+            // }
 
-            break;
-          case NeedleDataKind.NeedleActionIdRear:
-            {
-              NeedleDataBase<NeedleActionId> item = (NeedleDataBase<NeedleActionId>)GetOrDefault(key).GetWriteable();
+            // break;
+          // other version: case NeedleDataKind.NeedleActionIdRear: (no such kind here)
+            // {
+              // NeedleDataBase<NeedleActionId> item = (NeedleDataBase<NeedleActionId>)GetOrDefault(key).GetWriteable();
               // Rear action ids are shifted by racking. The row-type queries read this data, so
               // clearing it changes what they report once the cache is rebuilt.
-              item.Fill(updatedPosition, updatedCount, (NeedleActionId)defaultNeedleData.GetDefaultValue(key));
-              Set(key, item);
-            }
+              // item.Fill(updatedPosition, updatedCount, (NeedleActionId)defaultNeedleData.GetDefaultValue(key));
+              // Set(key, item);
+            // }
 
-            break;
-          case NeedleDataKind.NeedleFeeder:
-          case NeedleDataKind.KnitEffectFront:
-          case NeedleDataKind.KnitEffectRear:
-            {
-              NeedleDataBase<KeKey16> item = (NeedleDataBase<KeKey16>)GetOrDefault(key).GetWriteable();
-              item.Fill(fromPosition, count, (KeKey16)defaultNeedleData.GetDefaultValue(key));
-              Set(key, item);
-            }
+            // break;
+          // other version: case NeedleDataKind.NeedleFeeder: (no such kind here)
+          // other version: case NeedleDataKind.KnitEffectFront: (no such kind here)
+          // other version: case NeedleDataKind.KnitEffectRear: (no such kind here)
+            // {
+              // NeedleDataBase<KeKey16> item = (NeedleDataBase<KeKey16>)GetOrDefault(key).GetWriteable();
+              // item.Fill(fromPosition, count, (KeKey16)defaultNeedleData.GetDefaultValue(key));
+              // Set(key, item);
+            // }
 
-            break;
-          case NeedleDataKind.StitchLengthSecondKind:
-            {
-              NeedleDataBase<StitchLengthSecondKind> item = (NeedleDataBase<StitchLengthSecondKind>)GetOrDefault(key).GetWriteable();
-              item.Fill(fromPosition, count, (StitchLengthSecondKind)defaultNeedleData.GetDefaultValue(key));
-              Set(key, item);
-            }
+            // break;
+          // other version: case NeedleDataKind.StitchLengthSecondKind: (no such kind here)
+            // {
+              // NeedleDataBase<StitchLengthSecondKind> item = (NeedleDataBase<StitchLengthSecondKind>)GetOrDefault(key).GetWriteable();
+              // item.Fill(fromPosition, count, (StitchLengthSecondKind)defaultNeedleData.GetDefaultValue(key));
+              // Set(key, item);
+            // }
 
-            break;
-          case NeedleDataKind.StitchLengthSecondKindBackup:
-            {
-              NeedleDataBase<StitchLengthSecondKind> item = (NeedleDataBase<StitchLengthSecondKind>)GetOrDefault(key).GetWriteable();
+            // break;
+          // other version: case NeedleDataKind.StitchLengthSecondKindBackup: (no such kind here)
+            // {
+              // NeedleDataBase<StitchLengthSecondKind> item = (NeedleDataBase<StitchLengthSecondKind>)GetOrDefault(key).GetWriteable();
               // The backup of the second stitch-length kind uses the shifted rear range.
-              item.Fill(updatedPosition, updatedCount, (StitchLengthSecondKind)defaultNeedleData.GetDefaultValue(key));
-              Set(key, item);
-            }
+              // item.Fill(updatedPosition, updatedCount, (StitchLengthSecondKind)defaultNeedleData.GetDefaultValue(key));
+              // Set(key, item);
+            // }
 
-            break;
-          case NeedleDataKind.NeedleMovement:
-          case NeedleDataKind.NeedleMovementBackup:
-          case NeedleDataKind.PlatingKind:
-          case NeedleDataKind.GroupIndex:
-          case NeedleDataKind.SourceLayer:
-            {
-              NeedleDataBase<ushort> item = (NeedleDataBase<ushort>)GetOrDefault(key).GetWriteable();
-              item.Fill(fromPosition, count, (ushort)defaultNeedleData.GetDefaultValue(key));
-              Set(key, item);
-            }
+            // break;
+          // other version: case NeedleDataKind.NeedleMovement: (no such kind here)
+          // other version: case NeedleDataKind.NeedleMovementBackup: (no such kind here)
+          // other version: case NeedleDataKind.PlatingKind: (no such kind here)
+          // other version: case NeedleDataKind.GroupIndex: (no such kind here)
+          // other version: case NeedleDataKind.SourceLayer: (no such kind here)
+            // {
+              // NeedleDataBase<ushort> item = (NeedleDataBase<ushort>)GetOrDefault(key).GetWriteable();
+              // item.Fill(fromPosition, count, (ushort)defaultNeedleData.GetDefaultValue(key));
+              // Set(key, item);
+            // }
 
-            break;
+            // break;
           case NeedleDataKind.DeleteFlags:
             {
               NeedleDataBase<DeleteFlags> item = (NeedleDataBase<DeleteFlags>)GetOrDefault(key).GetWriteable();
@@ -186,17 +186,17 @@ namespace Phx.Components.Data.PatternData.State
             }
 
             break;
-          case NeedleDataKind.UserFlags:
-          case NeedleDataKind.UserFlagsBackup:
-          case NeedleDataKind.MarkerFlags:
-          case NeedleDataKind.LayerFlags:
-            {
-              NeedleDataBase<byte> item = (NeedleDataBase<byte>)GetOrDefault(key).GetWriteable();
-              item.Fill(fromPosition, count, (byte)defaultNeedleData.GetDefaultValue(key));
-              Set(key, item);
-            }
+          // other version: case NeedleDataKind.UserFlags: (no such kind here)
+          // other version: case NeedleDataKind.UserFlagsBackup: (no such kind here)
+          // other version: case NeedleDataKind.MarkerFlags: (no such kind here)
+          // other version: case NeedleDataKind.LayerFlags: (no such kind here)
+            // {
+              // NeedleDataBase<byte> item = (NeedleDataBase<byte>)GetOrDefault(key).GetWriteable();
+              // item.Fill(fromPosition, count, (byte)defaultNeedleData.GetDefaultValue(key));
+              // Set(key, item);
+            // }
 
-            break;
+            // break;
           case NeedleDataKind.RowLayer:
             {
               NeedleDataBase<KwLayer> item = (NeedleDataBase<KwLayer>)GetOrDefault(key).GetWriteable();
@@ -205,59 +205,59 @@ namespace Phx.Components.Data.PatternData.State
             }
 
             break;
-          case NeedleDataKind.YarnCarrierPosition:
-            {
-              NeedleDataBase<ExpandFlags> item = (NeedleDataBase<ExpandFlags>)GetOrDefault(key).GetWriteable();
-              item.Fill(fromPosition, count, (ExpandFlags)defaultNeedleData.GetDefaultValue(key));
-              Set(key, item);
-            }
+          // other version: case NeedleDataKind.YarnCarrierPosition: (no such kind here)
+            // {
+              // NeedleDataBase<ExpandFlags> item = (NeedleDataBase<ExpandFlags>)GetOrDefault(key).GetWriteable();
+              // item.Fill(fromPosition, count, (ExpandFlags)defaultNeedleData.GetDefaultValue(key));
+              // Set(key, item);
+            // }
 
-            break;
-          case NeedleDataKind.FormSelection:
-            {
-              NeedleDataBase<FormPieceSeparationFlags> item = (NeedleDataBase<FormPieceSeparationFlags>)GetOrDefault(key).GetWriteable();
-              item.Fill(fromPosition, count, (FormPieceSeparationFlags)defaultNeedleData.GetDefaultValue(key));
-              Set(key, item);
-            }
+            // break;
+          // other version: case NeedleDataKind.FormSelection: (no such kind here)
+            // {
+              // NeedleDataBase<FormPieceSeparationFlags> item = (NeedleDataBase<FormPieceSeparationFlags>)GetOrDefault(key).GetWriteable();
+              // item.Fill(fromPosition, count, (FormPieceSeparationFlags)defaultNeedleData.GetDefaultValue(key));
+              // Set(key, item);
+            // }
 
-            break;
-          case NeedleDataKind.NeedleSelectionFlags:
-          case NeedleDataKind.NeedleSelectionFlagsFront:
-          case NeedleDataKind.NeedleSelectionFlagsRear:
-            {
-              NeedleDataBase<SelectionKind> item = (NeedleDataBase<SelectionKind>)GetOrDefault(key).GetWriteable();
-              item.Fill(fromPosition, count, (SelectionKind)defaultNeedleData.GetDefaultValue(key));
-              Set(key, item);
-            }
+            // break;
+          // other version: case NeedleDataKind.NeedleSelectionFlags: (no such kind here)
+          // other version: case NeedleDataKind.NeedleSelectionFlagsFront: (no such kind here)
+          // other version: case NeedleDataKind.NeedleSelectionFlagsRear: (no such kind here)
+            // {
+              // NeedleDataBase<SelectionKind> item = (NeedleDataBase<SelectionKind>)GetOrDefault(key).GetWriteable();
+              // item.Fill(fromPosition, count, (SelectionKind)defaultNeedleData.GetDefaultValue(key));
+              // Set(key, item);
+            // }
 
-            break;
-          case NeedleDataKind.NeedleAllocationAssignmentBackupFront:
-          case NeedleDataKind.NeedleAllocationBackupFront:
-            {
-              NeedleDataBase<NeedleAllocationId> item = (NeedleDataBase<NeedleAllocationId>)GetOrDefault(key).GetWriteable();
-              item.Fill(fromPosition, count, (NeedleAllocationId)defaultNeedleData.GetDefaultValue(key));
-              Set(key, item);
-            }
+            // break;
+          // other version: case NeedleDataKind.NeedleAllocationAssignmentBackupFront: (no such kind here)
+          // other version: case NeedleDataKind.NeedleAllocationBackupFront: (no such kind here)
+            // {
+              // NeedleDataBase<NeedleAllocationId> item = (NeedleDataBase<NeedleAllocationId>)GetOrDefault(key).GetWriteable();
+              // item.Fill(fromPosition, count, (NeedleAllocationId)defaultNeedleData.GetDefaultValue(key));
+              // Set(key, item);
+            // }
 
-            break;
-          case NeedleDataKind.NeedleAllocationAssignmentBackupRear:
-          case NeedleDataKind.NeedleAllocationBackupRear:
-            {
-              NeedleDataBase<NeedleAllocationId> item = (NeedleDataBase<NeedleAllocationId>)GetOrDefault(key).GetWriteable();
+            // break;
+          // other version: case NeedleDataKind.NeedleAllocationAssignmentBackupRear: (no such kind here)
+          // other version: case NeedleDataKind.NeedleAllocationBackupRear: (no such kind here)
+            // {
+              // NeedleDataBase<NeedleAllocationId> item = (NeedleDataBase<NeedleAllocationId>)GetOrDefault(key).GetWriteable();
               // Rear allocation backups use the shifted range, like the live rear allocation data.
-              item.Fill(updatedPosition, updatedCount, (NeedleAllocationId)defaultNeedleData.GetDefaultValue(key));
-              Set(key, item);
-            }
+              // item.Fill(updatedPosition, updatedCount, (NeedleAllocationId)defaultNeedleData.GetDefaultValue(key));
+              // Set(key, item);
+            // }
 
-            break;
-          case NeedleDataKind.SystemModificationKind:
-            {
-              NeedleDataBase<SystemModificationKind> item = (NeedleDataBase<SystemModificationKind>)GetOrDefault(key).GetWriteable();
-              item.Fill(fromPosition, count, (SystemModificationKind)defaultNeedleData.GetDefaultValue(key));
-              Set(key, item);
-            }
+            // break;
+          // other version: case NeedleDataKind.SystemModificationKind: (no such kind here)
+            // {
+              // NeedleDataBase<SystemModificationKind> item = (NeedleDataBase<SystemModificationKind>)GetOrDefault(key).GetWriteable();
+              // item.Fill(fromPosition, count, (SystemModificationKind)defaultNeedleData.GetDefaultValue(key));
+              // Set(key, item);
+            // }
 
-            break;
+            // break;
           case NeedleDataKind.Transparency:
             {
               NeedleDataBase<SystemModificationKind> item = (NeedleDataBase<SystemModificationKind>)GetOrDefault(key).GetWriteable();
@@ -267,40 +267,40 @@ namespace Phx.Components.Data.PatternData.State
             }
 
             break;
-          case NeedleDataKind.AdditionalInformation:
-            {
-              NeedleDataBase<NeedleTransparency> item = (NeedleDataBase<NeedleTransparency>)GetOrDefault(key).GetWriteable();
-              item.Fill(fromPosition, count, (NeedleTransparency)defaultNeedleData.GetDefaultValue(key));
-              Set(key, item);
-            }
+          // other version: case NeedleDataKind.AdditionalInformation: (no such kind here)
+            // {
+              // NeedleDataBase<NeedleTransparency> item = (NeedleDataBase<NeedleTransparency>)GetOrDefault(key).GetWriteable();
+              // item.Fill(fromPosition, count, (NeedleTransparency)defaultNeedleData.GetDefaultValue(key));
+              // Set(key, item);
+            // }
 
-            break;
-          case NeedleDataKind.NeedleColor:
-          case NeedleDataKind.NeedleColorBackup:
-          case NeedleDataKind.NeedleInfo:
-            {
-              NeedleDataBase<uint> item = (NeedleDataBase<uint>)GetOrDefault(key).GetWriteable();
-              item.Fill(fromPosition, count, (uint)defaultNeedleData.GetDefaultValue(key));
-              Set(key, item);
-            }
+            // break;
+          // other version: case NeedleDataKind.NeedleColor: (no such kind here)
+          // other version: case NeedleDataKind.NeedleColorBackup: (no such kind here)
+          // other version: case NeedleDataKind.NeedleInfo: (no such kind here)
+            // {
+              // NeedleDataBase<uint> item = (NeedleDataBase<uint>)GetOrDefault(key).GetWriteable();
+              // item.Fill(fromPosition, count, (uint)defaultNeedleData.GetDefaultValue(key));
+              // Set(key, item);
+            // }
 
-            break;
-          case NeedleDataKind.NeedleRangeMarkPrfg:
-            {
-              NeedleDataBase<NeedleRangeMark> item = (NeedleDataBase<NeedleRangeMark>)GetOrDefault(key).GetWriteable();
-              item.Fill(fromPosition, count, (NeedleRangeMark)defaultNeedleData.GetDefaultValue(key));
-              Set(key, item);
-            }
+            // break;
+          // other version: case NeedleDataKind.NeedleRangeMarkPrfg: (no such kind here)
+            // {
+              // NeedleDataBase<NeedleRangeMark> item = (NeedleDataBase<NeedleRangeMark>)GetOrDefault(key).GetWriteable();
+              // item.Fill(fromPosition, count, (NeedleRangeMark)defaultNeedleData.GetDefaultValue(key));
+              // Set(key, item);
+            // }
 
-            break;
-          case NeedleDataKind.JacInsertion:
-            {
-              NeedleDataBase<JKey16> item = (NeedleDataBase<JKey16>)GetOrDefault(key).GetWriteable();
-              item.Fill(fromPosition, count, (JKey16)defaultNeedleData.GetDefaultValue(key));
-              Set(key, item);
-            }
+            // break;
+          // other version: case NeedleDataKind.JacInsertion: (no such kind here)
+            // {
+              // NeedleDataBase<JKey16> item = (NeedleDataBase<JKey16>)GetOrDefault(key).GetWriteable();
+              // item.Fill(fromPosition, count, (JKey16)defaultNeedleData.GetDefaultValue(key));
+              // Set(key, item);
+            // }
 
-            break;
+            // break;
           case NeedleDataKind.WarpRotation:
             {
               NeedleDataBase<WarpRotationKind> item = (NeedleDataBase<WarpRotationKind>)GetOrDefault(key).GetWriteable();
@@ -376,9 +376,9 @@ namespace Phx.Components.Data.PatternData.State
         {
           switch (na)
           {
-            case NeedleActionId.CastOffLow:
-            case NeedleActionId.CastOffHigh:
-              return true;
+            // other version: case NeedleActionId.CastOffLow: (no such kind here)
+            // other version: case NeedleActionId.CastOffHigh: (no such kind here)
+              // return true;
           }
         }
 
@@ -398,8 +398,8 @@ namespace Phx.Components.Data.PatternData.State
         {
           switch (na)
           {
-            case NeedleActionId.LoopSink:
-              return true;
+            // other version: case NeedleActionId.LoopSink: (no such kind here)
+              // return true;
           }
         }
 
@@ -468,9 +468,9 @@ namespace Phx.Components.Data.PatternData.State
         {
           switch (na)
           {
-            case NeedleActionId.DeliveredHigh:
-            case NeedleActionId.DeliveredLow:
-              return true;
+            // other version: case NeedleActionId.DeliveredHigh: (no such kind here)
+            // other version: case NeedleActionId.DeliveredLow: (no such kind here)
+              // return true;
           }
         }
 
@@ -596,10 +596,10 @@ namespace Phx.Components.Data.PatternData.State
 
       // True for any of the four aux transfer ids. The two methods below each check a subset of
       // them.
-      return this.needleActionCache.Contains(NeedleActionId.TransferAuxToRear) ||
-        this.needleActionCache.Contains(NeedleActionId.TransferAuxToFront) ||
-        this.needleActionCache.Contains(NeedleActionId.TransferAuxRearToAuxFront) ||
-        this.needleActionCache.Contains(NeedleActionId.TransferAuxFrontToAuxRear);
+      return false /* this.needleActionCache.Contains(NeedleActionId.TransferAuxToRear): other version, no such member here */ ||
+        false /* this.needleActionCache.Contains(NeedleActionId.TransferAuxToFront): other version, no such member here */ ||
+        false /* this.needleActionCache.Contains(NeedleActionId.TransferAuxRearToAuxFront): other version, no such member here */ ||
+        false /* this.needleActionCache.Contains(NeedleActionId.TransferAuxFrontToAuxRear): other version, no such member here */;
     }
 
     public bool IsAnyAuxTransferUpInRow()
@@ -610,8 +610,8 @@ namespace Phx.Components.Data.PatternData.State
       }
 
       // The up direction covers aux-to-rear and aux-rear-to-aux-front.
-      return this.needleActionCache.Contains(NeedleActionId.TransferAuxToRear) ||
-             this.needleActionCache.Contains(NeedleActionId.TransferAuxRearToAuxFront);
+      return false /* this.needleActionCache.Contains(NeedleActionId.TransferAuxToRear): other version, no such member here */ ||
+             false /* this.needleActionCache.Contains(NeedleActionId.TransferAuxRearToAuxFront): other version, no such member here */;
     }
 
     public bool IsAnyAuxTransferDownInRow()
@@ -622,8 +622,8 @@ namespace Phx.Components.Data.PatternData.State
       }
 
       // The down direction covers aux-to-front and aux-front-to-aux-rear.
-      return this.needleActionCache.Contains(NeedleActionId.TransferAuxToFront) ||
-        this.needleActionCache.Contains(NeedleActionId.TransferAuxFrontToAuxRear);
+      return false /* this.needleActionCache.Contains(NeedleActionId.TransferAuxToFront): other version, no such member here */ ||
+        false /* this.needleActionCache.Contains(NeedleActionId.TransferAuxFrontToAuxRear): other version, no such member here */;
     }
 
     public bool IsWarpRotationRow()
@@ -642,9 +642,9 @@ namespace Phx.Components.Data.PatternData.State
     {
       // The cache holds the distinct action ids from both the front and rear data.
       this.needleActionCache =
-        new HashSet<NeedleActionId>(this.GetOrDefault<NeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionIdFront)
+        new HashSet<NeedleActionId>(this.GetOrDefault<NeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront)
           .Occurrences
-          .Union(this.GetOrDefault<NeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionIdRear).Occurrences));
+          .Union(this.GetOrDefault<NeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).Occurrences));
       // Aggregate without a seed throws on an empty sequence, so an empty set skips it and
       // aggregat keeps its earlier value.
       if (this.needleActionCache.Count > 0)

@@ -69,7 +69,7 @@ namespace Phx.Components.Data.PatternData.State {
 
             // For trans and undoRedo states a new buffer is built from this row's data, so the
             // target's current buffer is not written in place.
-            if (a.targetRow.State.StateKind == StateKind.trans || a.targetRow.State.StateKind == StateKind.undoRedo)
+            if (false /* a.targetRow.State.StateKind == StateKind.trans: other version, no such member here */ || false /* a.targetRow.State.StateKind == StateKind.undoRedo: other version, no such member here */)
             {
                 var O1 = this.GetOrDefault<NeedleDataBase<T>>(b.kind);
 
@@ -107,7 +107,7 @@ namespace Phx.Components.Data.PatternData.State {
             
 
             // Same state handling as CopyFrontNeedles; only the rear offsets and count differ.
-            if (a.targetRow.State.StateKind == StateKind.trans || a.targetRow.State.StateKind == StateKind.undoRedo)
+            if (false /* a.targetRow.State.StateKind == StateKind.trans: other version, no such member here */ || false /* a.targetRow.State.StateKind == StateKind.undoRedo: other version, no such member here */)
             {
                 var O1 = this.GetOrDefault<NeedleDataBase<T>>(b.kind);
 

@@ -101,7 +101,7 @@ namespace Phx.Components.Data.PatternData.State
                 // also runs when the rows belong to different states whose default values for the
                 // kind differ. Otherwise both sides would show the same default value, and the
                 // copy is skipped so the target does not gain data it did not hold before.
-                if (kind != NeedleDataKind.PartialRows && (usedNeedleData.ContainsKey(kind) || !targetRow.IsDefault(kind)
+                if (true /* kind != NeedleDataKind.PartialRows: other version, no such member here */ && (usedNeedleData.ContainsKey(kind) || !targetRow.IsDefault(kind)
                     || (!bSameState && !srcDefault.GetDefaultValue(kind).Equals(targetRow.State.DefaultNeedleData.GetDefaultValue(kind)))))
                 {
                     // Kinds without a case here pass the filter but are silently left alone. A new
@@ -364,46 +364,46 @@ namespace Phx.Components.Data.PatternData.State
                                 targetRow.Set(kind, dest);
                                 break;
                             }
-                        case NeedleDataKind.ShapeLineColorKeyLeft:
-                            {
-                                INeedleDataShapeLineKeyLeftRw dest = targetRow.GetOrDefault<INeedleDataShapeLineKeyLeft>(kind).GetWriteable();
-                                Key16[] source;
-                                this.GetOrDefault<INeedleDataShapeLineKeyLeft>(kind).TryGetInternalBuffer(out source);
-                                Array.Copy(source, fromNeedle, dest.OpenDirectData(), toNeedle, countNeedles);
-                                dest.CloseDirectData(true);
-                                targetRow.Set(kind, dest);
-                                break;
-                            }
-                        case NeedleDataKind.ShapeLineColorKeyRight:
-                            {
-                                INeedleDataShapeLineKeyRightRw dest = targetRow.GetOrDefault<INeedleDataShapeLineKeyRight>(kind).GetWriteable();
-                                Key16[] source;
-                                this.GetOrDefault<INeedleDataShapeLineKeyRight>(kind).TryGetInternalBuffer(out source);
-                                Array.Copy(source, fromNeedle, dest.OpenDirectData(), toNeedle, countNeedles);
-                                dest.CloseDirectData(true);
-                                targetRow.Set(kind, dest);
-                                break;
-                            }
-                        case NeedleDataKind.ShapeLineColorKeyTop:
-                            {
-                                INeedleDataShapeLineKeyTopRw dest = targetRow.GetOrDefault<INeedleDataShapeLineKeyTop>(kind).GetWriteable();
-                                Key16[] source;
-                                this.GetOrDefault<INeedleDataShapeLineKeyTop>(kind).TryGetInternalBuffer(out source);
-                                Array.Copy(source, fromNeedle, dest.OpenDirectData(), toNeedle, countNeedles);
-                                dest.CloseDirectData(true);
-                                targetRow.Set(kind, dest);
-                                break;
-                            }
-                        case NeedleDataKind.ShapeLineColorKeyBottom:
-                            {
-                                INeedleDataShapeLineKeyBottomRw dest = targetRow.GetOrDefault<INeedleDataShapeLineKeyBottom>(kind).GetWriteable();
-                                Key16[] source;
-                                this.GetOrDefault<INeedleDataShapeLineKeyBottom>(kind).TryGetInternalBuffer(out source);
-                                Array.Copy(source, fromNeedle, dest.OpenDirectData(), toNeedle, countNeedles);
-                                dest.CloseDirectData(true);
-                                targetRow.Set(kind, dest);
-                                break;
-                            }
+                        // other version: case NeedleDataKind.ShapeLineColorKeyLeft: (no such kind here)
+                            // {
+                                // INeedleDataShapeLineKeyLeftRw dest = targetRow.GetOrDefault<INeedleDataShapeLineKeyLeft>(kind).GetWriteable();
+                                // Key16[] source;
+                                // this.GetOrDefault<INeedleDataShapeLineKeyLeft>(kind).TryGetInternalBuffer(out source);
+                                // Array.Copy(source, fromNeedle, dest.OpenDirectData(), toNeedle, countNeedles);
+                                // dest.CloseDirectData(true);
+                                // targetRow.Set(kind, dest);
+                                // break;
+                            // }
+                        // other version: case NeedleDataKind.ShapeLineColorKeyRight: (no such kind here)
+                            // {
+                                // INeedleDataShapeLineKeyRightRw dest = targetRow.GetOrDefault<INeedleDataShapeLineKeyRight>(kind).GetWriteable();
+                                // Key16[] source;
+                                // this.GetOrDefault<INeedleDataShapeLineKeyRight>(kind).TryGetInternalBuffer(out source);
+                                // Array.Copy(source, fromNeedle, dest.OpenDirectData(), toNeedle, countNeedles);
+                                // dest.CloseDirectData(true);
+                                // targetRow.Set(kind, dest);
+                                // break;
+                            // }
+                        // other version: case NeedleDataKind.ShapeLineColorKeyTop: (no such kind here)
+                            // {
+                                // INeedleDataShapeLineKeyTopRw dest = targetRow.GetOrDefault<INeedleDataShapeLineKeyTop>(kind).GetWriteable();
+                                // Key16[] source;
+                                // this.GetOrDefault<INeedleDataShapeLineKeyTop>(kind).TryGetInternalBuffer(out source);
+                                // Array.Copy(source, fromNeedle, dest.OpenDirectData(), toNeedle, countNeedles);
+                                // dest.CloseDirectData(true);
+                                // targetRow.Set(kind, dest);
+                                // break;
+                            // }
+                        // other version: case NeedleDataKind.ShapeLineColorKeyBottom: (no such kind here)
+                            // {
+                                // INeedleDataShapeLineKeyBottomRw dest = targetRow.GetOrDefault<INeedleDataShapeLineKeyBottom>(kind).GetWriteable();
+                                // Key16[] source;
+                                // this.GetOrDefault<INeedleDataShapeLineKeyBottom>(kind).TryGetInternalBuffer(out source);
+                                // Array.Copy(source, fromNeedle, dest.OpenDirectData(), toNeedle, countNeedles);
+                                // dest.CloseDirectData(true);
+                                // targetRow.Set(kind, dest);
+                                // break;
+                            // }
                         case NeedleDataKind.YarnArea:
                             {
                                 INeedleDataYarnAreaRw dest = targetRow.GetOrDefault<INeedleDataYarnArea>(kind).GetWriteable();

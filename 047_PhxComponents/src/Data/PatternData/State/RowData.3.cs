@@ -80,10 +80,10 @@ namespace Phx.Components.Data.PatternData.State
             // the row kind keeps its field default.
             switch (this.parentState.StateKind)
             {
-                case StateKind.Raw:
-                case StateKind.Undefined:
-                    this.rowKind = RowKind.Design;
-                    break;
+                // other version: case StateKind.Raw: (no such kind here)
+                // other version: case StateKind.Undefined: (no such kind here)
+                    // this.rowKind = RowKind.DesignRow;
+                    // break;
             }
         }
 
@@ -252,25 +252,25 @@ namespace Phx.Components.Data.PatternData.State
         /// <summary>Determine wether the row is a design row or a 'red' row (visual design only)</summary>
         public bool IsDesignRow
         {
-            get { return this.rowKind == RowKind.Design; }
+            get { return this.rowKind == RowKind.DesignRow; }
             set
             {
                 // Only Design and Individual are switched between. Other row kinds stay unchanged
                 // for either value.
-                if ( value && this.rowKind == RowKind.Individual )
+                if ( value && this.rowKind == RowKind.TechnicRow )
                 {
-                    this.AddTransactionTask(rowKind, RowKind.Design, RowDataProperty.RowKind);
-                    this.rowKind = RowKind.Design;
+                    this.AddTransactionTask(rowKind, RowKind.DesignRow, RowDataProperty.RowKind);
+                    this.rowKind = RowKind.DesignRow;
                     if (!IoStatus.IsLoadingOrCloningActive)
                     {
                         parentState.ChangeReportAddRowChange(RowDataProperty.RowKind, RowIndex);
                         parentState.ChangeReportAddRowChange(RowDataProperty.IsDesignRow, RowIndex);
                     }
                 }
-                else if ( !value && this.rowKind == RowKind.Design )
+                else if ( !value && this.rowKind == RowKind.DesignRow )
                 {
-                    this.AddTransactionTask(rowKind, RowKind.Individual, RowDataProperty.RowKind);
-                    this.rowKind = RowKind.Individual;
+                    this.AddTransactionTask(rowKind, RowKind.TechnicRow, RowDataProperty.RowKind);
+                    this.rowKind = RowKind.TechnicRow;
                     if (!IoStatus.IsLoadingOrCloningActive)
                     {
                         parentState.ChangeReportAddRowChange(RowDataProperty.RowKind, RowIndex);
@@ -292,45 +292,45 @@ namespace Phx.Components.Data.PatternData.State
                     // dropped silently. All other states accept it.
                     switch (parentState.StateKind)
                     {
-                        case StateKind.Raw:
-                            return;
-                        case StateKind.Rendered:
-                            return;
+                        // other version: case StateKind.Raw: (no such kind here)
+                            // return;
+                        // other version: case StateKind.Rendered: (no such kind here)
+                            // return;
                         case StateKind.Design:
                             return;
-                        case StateKind.YarnsAndStitches:
-                            switch (((IPatternElementStateData) parentState).PatternElement.MetaData.Source)
-                            {
-                                case PatternElementSource.Production:
-                                    break;
-                                case PatternElementSource.Orr:
-                                    break;
-                                case PatternElementSource.Drawing:
-                                    break;
-                                case PatternElementSource.Unknown:
-                                    break;
-                                case PatternElementSource.Toplevel:
-                                    break;
-                                case PatternElementSource.H1L3:
-                                    break;
-                                case PatternElementSource.Default:
-                                    break;
-                                case PatternElementSource.Legacy:
-                                    break;
-                                case PatternElementSource.Crl:
-                                    break;
-                                case PatternElementSource.JacRev:
-                                    break;
-                            }
-                            break;
-                        case StateKind.Undefined:
-                            return;
+                        // other version: case StateKind.YarnsAndStitches: (no such kind here)
+                            // switch (((IPatternElementStateData) parentState).PatternElement.MetaData.Source)
+                            // {
+                                // other version: case PatternElementSource.Production: (no such kind here)
+                                    // break;
+                                // other version: case PatternElementSource.Orr: (no such kind here)
+                                    // break;
+                                // case PatternElementSource.Drawing:
+                                    // break;
+                                // other version: case PatternElementSource.Unknown: (no such kind here)
+                                    // break;
+                                // other version: case PatternElementSource.Toplevel: (no such kind here)
+                                    // break;
+                                // other version: case PatternElementSource.H1L3: (no such kind here)
+                                    // break;
+                                // other version: case PatternElementSource.Default: (no such kind here)
+                                    // break;
+                                // other version: case PatternElementSource.Legacy: (no such kind here)
+                                    // break;
+                                // other version: case PatternElementSource.Crl: (no such kind here)
+                                    // break;
+                                // other version: case PatternElementSource.JacRev: (no such kind here)
+                                    // break;
+                            // }
+                            // break;
+                        // other version: case StateKind.Undefined: (no such kind here)
+                            // return;
                         case StateKind.PatternElement:
                             break;
-                        case StateKind.PatternElementInSolutionRange:
-                            break;
-                        case StateKind.PatternElementStitch:
-                            break;
+                        // other version: case StateKind.PatternElementInSolutionRange: (no such kind here)
+                            // break;
+                        // other version: case StateKind.PatternElementStitch: (no such kind here)
+                            // break;
                     }
 
                     this.AddTransactionTask(this.rowKind, value, RowDataProperty.RowKind);
@@ -508,7 +508,7 @@ namespace Phx.Components.Data.PatternData.State
                 throw new InvalidOperationException(String.Format("NeedleData {0} has an entry in 'usedNeedleData' that is a null reference and the default needledata is null, too", requestId));
             }
 
-            return (T)data;
+            return (T)(object)data;
         }
 
         /// <summary>
@@ -740,7 +740,7 @@ namespace Phx.Components.Data.PatternData.State
             // any other kind leaves both of them valid.
             if ( kind == NeedleDataKind.NeedleActionFront
                  || kind == NeedleDataKind.NeedleActionRear
-                 || kind == NeedleDataKind.VisualSymbolIdFront )
+                 || false /* kind == NeedleDataKind.VisualSymbolIdFront: other version, no such member here */ )
             {
                 this.needleActionCache = null;
                 this.isVisualSymbolBufferDirty = true;
@@ -833,7 +833,7 @@ namespace Phx.Components.Data.PatternData.State
             //set the needles color to a real value (0=not-color, 1..4 white,yellow,green,red), instead
             //it 'shrinks' the color indices, assuming that the actions of a needle left of the machine's
             //knit area will be ignored (ie: 'grey'/green colors are more or less ignored, 'red' color must be kept at final output )
-            var isToBeAutoADaptToDefaultColors = this.State.PatternProject.ProjectKind == PatternProjectKind.JcpProject;
+            var isToBeAutoADaptToDefaultColors = false /* this.State.PatternProject.ProjectKind == PatternProjectKind.JcpProject: other version, no such member here */;
 
             var autoAdaptedDefaultColorIndexFront = isToBeAutoADaptToDefaultColors ? this.State.DefaultNeedleData.DefaultColorIndexFrontValue : Key16.Empty;
             var autoAdaptedDefaultColorIndexRear =  isToBeAutoADaptToDefaultColors ? this.State.DefaultNeedleData.DefaultColorIndexRearValue : Key16.Empty;
@@ -896,22 +896,22 @@ namespace Phx.Components.Data.PatternData.State
                         // other version: case NeedleDataKind.GaugeOffsetYarnRunOut: (no such kind here)
                             //nop, otherwise there will be interferences  with next three cases,
                             continue;
-                        case NeedleDataKind.RackingFront:
-                        case NeedleDataKind.VisualSymbolIdRear:
-                        case NeedleDataKind.NeedleInfoRear:
-                        case NeedleDataKind.StitchRear:
-                        {
+                        // other version: case NeedleDataKind.RackingFront: (no such kind here)
+                        // other version: case NeedleDataKind.VisualSymbolIdRear: (no such kind here)
+                        // other version: case NeedleDataKind.NeedleInfoRear: (no such kind here)
+                        // other version: case NeedleDataKind.StitchRear: (no such kind here)
+                        // {
                             //data shifted by racking
-                            if (!UsedNeedleData.Contains(item))
-                            {
-                                continue;
-                            }
+                            // if (!UsedNeedleData.Contains(item))
+                            // {
+                                // continue;
+                            // }
 
-                            var writable = this.GetOrDefault(item).GetWriteable();
-                            writable.SetEmptyAt(effectiveNeedleIndex);
-                            this.Set(item, writable);
-                            break;
-                        }
+                            // var writable = this.GetOrDefault(item).GetWriteable();
+                            // writable.SetEmptyAt(effectiveNeedleIndex);
+                            // this.Set(item, writable);
+                            // break;
+                        // }
                         // Front symbol ids and any kind not named above are cleared at the
                         // unshifted index.
                         // other version: case NeedleDataKind.VisualSymbolIdFront: (no such kind here)
@@ -963,7 +963,7 @@ namespace Phx.Components.Data.PatternData.State
             //set the needles color to a real value (0=not-color, 1..4 white,yellow,green,red), instead
             //it 'shrinks' the color indices, assuming that the actions of a needle left of the machine's
             //knit area will be ignored (ie: 'grey'/green colors are more or less ignored, 'red' color must be kept at final output )
-            var isTomBeAutoAdaptedToDefaultColors = this.State.PatternProject.ProjectKind == PatternProjectKind.JcpProject;
+            var isTomBeAutoAdaptedToDefaultColors = false /* this.State.PatternProject.ProjectKind == PatternProjectKind.JcpProject: other version, no such member here */;
 
             var autoAdaptedDefaultColorIndexFront = isTomBeAutoAdaptedToDefaultColors ? this.State.DefaultNeedleData.DefaultColorIndexFrontValue : Key16.Empty;
             var autoAdaptedDefaultColorIndexRear = isTomBeAutoAdaptedToDefaultColors ? this.State.DefaultNeedleData.DefaultColorIndexRearValue : Key16.Empty;
@@ -1047,28 +1047,28 @@ namespace Phx.Components.Data.PatternData.State
                             break;
                         }
 
-                        case NeedleDataKind.VisualSymbolIdFront:
-                        {
+                        // other version: case NeedleDataKind.VisualSymbolIdFront: (no such kind here)
+                        // {
                             // Front symbol ids are cleared over the racking-shifted range, unlike
                             // the other front kinds. In a JCP project they are set to the default
                             // symbol id instead of empty.
-                            if (this.GetOrDefault(item).GetWriteable() is INeedleDataSymbolIdRw writableSymbolId)
-                            {
-                                for (var k = effectiveNeedleIndex; k < effectiveNeedleIndex + effectiveCount; ++k)
-                                    if (isTomBeAutoAdaptedToDefaultColors)
-                                    {
+                            // if (this.GetOrDefault(item).GetWriteable() is INeedleDataSymbolIdRw writableSymbolId)
+                            // {
+                                // for (var k = effectiveNeedleIndex; k < effectiveNeedleIndex + effectiveCount; ++k)
+                                    // if (isTomBeAutoAdaptedToDefaultColors)
+                                    // {
                                         //kind of ArrowSymbole
-                                        writableSymbolId[k] = this.DefaultNeedleData.DefaultSymbolIdValue;
+                                        // writableSymbolId[k] = this.DefaultNeedleData.DefaultSymbolIdValue;
                                         
-                                    }
-                                    else
-                                    {
-                                        writableSymbolId.SetEmptyAt(k);
-                                    }
-                                this.Set(item, writableSymbolId);
-                            }
-                            break;
-                        }
+                                    // }
+                                    // else
+                                    // {
+                                        // writableSymbolId.SetEmptyAt(k);
+                                    // }
+                                // this.Set(item, writableSymbolId);
+                            // }
+                            // break;
+                        // }
 
                         // These kinds are skipped for the same reasons as in the single-needle
                         // reset.
@@ -1139,7 +1139,7 @@ namespace Phx.Components.Data.PatternData.State
             // buffer is marked dirty.
             if (kind == NeedleDataKind.NeedleActionFront
                  || kind == NeedleDataKind.NeedleActionRear
-                 || kind == NeedleDataKind.VisualSymbolIdFront)
+                 || false /* kind == NeedleDataKind.VisualSymbolIdFront: other version, no such member here */)
             {
                 this.isVisualSymbolBufferDirty = true;
             }

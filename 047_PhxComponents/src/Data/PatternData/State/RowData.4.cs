@@ -59,7 +59,7 @@ internal partial class RowData : IRowData, IDataContractRef, IDataContract
 		foreach (var arrayKind in needleDataKindKeys)
 		{
 			// The VisualRow layer gets no entries and is not written back to usedNeedleData.
-			if (arrayKind == NeedleDataKind.VisualRow)
+			if (false /* arrayKind == NeedleDataKind.VisualRow: other version, no such member here */)
 			{
 				// ignoring complete row
 			}
@@ -70,14 +70,14 @@ internal partial class RowData : IRowData, IDataContractRef, IDataContract
 				INeedleDataBaseRw tensorWrapper = this.GetOrDefault(arrayKind).GetWriteable();
 				switch (arrayKind)
 				{
-					case NeedleDataKind.SymbolIdFront:
-					{
+					// other version: case NeedleDataKind.SymbolIdFront: (no such kind here)
+					// {
 						// The copy source is read before Insert, so it is the value at start
 						// before any shifting.
-						SymbolId emptyValue = copyNeedleData ? ((NeedleDataBase<SymbolId>)tensorWrapper).GetAt(start) : defaultData.EmptySymbolIdValue;
-						((NeedleDataBase<SymbolId>)tensorWrapper).Insert(insertStart, count, emptyValue);
-						break;
-					}
+						// SymbolId emptyValue = copyNeedleData ? ((NeedleDataBase<SymbolId>)tensorWrapper).GetAt(start) : defaultData.EmptySymbolIdValue;
+						// ((NeedleDataBase<SymbolId>)tensorWrapper).Insert(insertStart, count, emptyValue);
+						// break;
+					// }
 					case NeedleDataKind.ColorIndexFront:
 					{
 						Key16 emptyValue = copyNeedleData ? ((NeedleDataBase<Key16>)tensorWrapper).GetAt(start) : defaultData.EmptyColorIndexFrontValue;
@@ -196,30 +196,30 @@ internal partial class RowData : IRowData, IDataContractRef, IDataContract
 						((NeedleDataBase<NeedleAllocationId>)tensorWrapper).Insert(insertStartRacked, count, emptyValue);
 						break;
 					}
-					case NeedleDataKind.RelativeNeedleAllocationFront:
-					{
-						NeedleAllocationId emptyValue = copyNeedleData ? ((NeedleDataBase<NeedleAllocationId>)tensorWrapper).GetAt(start) : defaultData.EmptyNeedleAllocationValue;
-						((NeedleDataBase<NeedleAllocationId>)tensorWrapper).Insert(insertStart, count, emptyValue);
-						break;
-					}
-					case NeedleDataKind.RelativeNeedleAllocationRear:
-					{
-						NeedleAllocationId emptyValue = copyNeedleData ? ((NeedleDataBase<NeedleAllocationId>)tensorWrapper).GetAt(startRacked) : defaultData.EmptyNeedleAllocationValue;
-						((NeedleDataBase<NeedleAllocationId>)tensorWrapper).Insert(insertStartRacked, count, emptyValue);
-						break;
-					}
+					// other version: case NeedleDataKind.RelativeNeedleAllocationFront: (no such kind here)
+					// {
+						// NeedleAllocationId emptyValue = copyNeedleData ? ((NeedleDataBase<NeedleAllocationId>)tensorWrapper).GetAt(start) : defaultData.EmptyNeedleAllocationValue;
+						// ((NeedleDataBase<NeedleAllocationId>)tensorWrapper).Insert(insertStart, count, emptyValue);
+						// break;
+					// }
+					// other version: case NeedleDataKind.RelativeNeedleAllocationRear: (no such kind here)
+					// {
+						// NeedleAllocationId emptyValue = copyNeedleData ? ((NeedleDataBase<NeedleAllocationId>)tensorWrapper).GetAt(startRacked) : defaultData.EmptyNeedleAllocationValue;
+						// ((NeedleDataBase<NeedleAllocationId>)tensorWrapper).Insert(insertStartRacked, count, emptyValue);
+						// break;
+					// }
 					case NeedleDataKind.FormModuleKey:
 					{
 						KeKey16 emptyValue = copyNeedleData ? ((NeedleDataBase<KeKey16>)tensorWrapper).GetAt(start) : defaultData.EmptyFormModuleKey;
 						((NeedleDataBase<KeKey16>)tensorWrapper).Insert(insertStart, count, emptyValue);
 						break;
 					}
-					case NeedleDataKind.FormModuleKeyLevel1:
-					{
-						KeKey16 emptyValue = copyNeedleData ? ((NeedleDataBase<KeKey16>)tensorWrapper).GetAt(start) : defaultData.EmptyFormModuleKeyL1;
-						((NeedleDataBase<KeKey16>)tensorWrapper).Insert(insertStart, count, emptyValue);
-						break;
-					}
+					// other version: case NeedleDataKind.FormModuleKeyLevel1: (no such kind here)
+					// {
+						// KeKey16 emptyValue = copyNeedleData ? ((NeedleDataBase<KeKey16>)tensorWrapper).GetAt(start) : defaultData.EmptyFormModuleKeyL1;
+						// ((NeedleDataBase<KeKey16>)tensorWrapper).Insert(insertStart, count, emptyValue);
+						// break;
+					// }
 					case NeedleDataKind.DeleteFlags:
 					{
 						DeleteFlags emptyValue = copyNeedleData ? ((NeedleDataBase<DeleteFlags>)tensorWrapper).GetAt(start) : defaultData.EmptyDeleteFlagsValue;
@@ -326,30 +326,30 @@ internal partial class RowData : IRowData, IDataContractRef, IDataContract
 						((NeedleDataBase<NeedleRangeMark>)tensorWrapper).Insert(insertStart, count, emptyValue);
 						break;
 					}
-					case NeedleDataKind.ShapeLineLeftKey:
-					{
-						Key16 emptyValue = copyNeedleData ? ((NeedleDataBase<Key16>)tensorWrapper).GetAt(start) : defaultData.EmptyShapeLineKeyLeftValue;
-						((NeedleDataBase<Key16>)tensorWrapper).Insert(insertStart, count, emptyValue);
-						break;
-					}
-					case NeedleDataKind.ShapeLineRightKey:
-					{
-						Key16 emptyValue = copyNeedleData ? ((NeedleDataBase<Key16>)tensorWrapper).GetAt(start) : defaultData.EmptyShapeLineKeyRightValue;
-						((NeedleDataBase<Key16>)tensorWrapper).Insert(insertStart, count, emptyValue);
-						break;
-					}
-					case NeedleDataKind.ShapeLineTopKey:
-					{
-						Key16 emptyValue = copyNeedleData ? ((NeedleDataBase<Key16>)tensorWrapper).GetAt(start) : defaultData.EmptyShapeLineKeyTopValue;
-						((NeedleDataBase<Key16>)tensorWrapper).Insert(insertStart, count, emptyValue);
-						break;
-					}
-					case NeedleDataKind.ShapeLineBottomKey:
-					{
-						Key16 emptyValue = copyNeedleData ? ((NeedleDataBase<Key16>)tensorWrapper).GetAt(start) : defaultData.EmptyShapeLineKeyBottomValue;
-						((NeedleDataBase<Key16>)tensorWrapper).Insert(insertStart, count, emptyValue);
-						break;
-					}
+					// other version: case NeedleDataKind.ShapeLineLeftKey: (no such kind here)
+					// {
+						// Key16 emptyValue = copyNeedleData ? ((NeedleDataBase<Key16>)tensorWrapper).GetAt(start) : defaultData.EmptyShapeLineKeyLeftValue;
+						// ((NeedleDataBase<Key16>)tensorWrapper).Insert(insertStart, count, emptyValue);
+						// break;
+					// }
+					// other version: case NeedleDataKind.ShapeLineRightKey: (no such kind here)
+					// {
+						// Key16 emptyValue = copyNeedleData ? ((NeedleDataBase<Key16>)tensorWrapper).GetAt(start) : defaultData.EmptyShapeLineKeyRightValue;
+						// ((NeedleDataBase<Key16>)tensorWrapper).Insert(insertStart, count, emptyValue);
+						// break;
+					// }
+					// other version: case NeedleDataKind.ShapeLineTopKey: (no such kind here)
+					// {
+						// Key16 emptyValue = copyNeedleData ? ((NeedleDataBase<Key16>)tensorWrapper).GetAt(start) : defaultData.EmptyShapeLineKeyTopValue;
+						// ((NeedleDataBase<Key16>)tensorWrapper).Insert(insertStart, count, emptyValue);
+						// break;
+					// }
+					// other version: case NeedleDataKind.ShapeLineBottomKey: (no such kind here)
+					// {
+						// Key16 emptyValue = copyNeedleData ? ((NeedleDataBase<Key16>)tensorWrapper).GetAt(start) : defaultData.EmptyShapeLineKeyBottomValue;
+						// ((NeedleDataBase<Key16>)tensorWrapper).Insert(insertStart, count, emptyValue);
+						// break;
+					// }
 					case NeedleDataKind.YarnArea:
 					{
 						uint emptyValue = copyNeedleData ? ((NeedleDataBase<uint>)tensorWrapper).GetAt(start) : defaultData.EmptyYarnAreaValue;

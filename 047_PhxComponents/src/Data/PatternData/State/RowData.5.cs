@@ -132,7 +132,7 @@ namespace Phx.Components.Data.PatternData.State
 
                                     // Front colour keys use real indices, because the front bed is
                                     // not shifted by rear racking.
-                                    case NeedleDataKind.YcColorKeyFront:
+                                    case NeedleDataKind.ColorIndexFront:
                                     {
                                         var data = copyNeedleData ? typedData.GetAt(srcRealIndex) : defaultData.EmptyColorIndexFrontValue;
                                         typedData.Insert(tgtRealIndex, 1, data);
@@ -142,7 +142,7 @@ namespace Phx.Components.Data.PatternData.State
                                     // Rear colour keys are read and written at virtual indices, so
                                     // copied rear values keep their position relative to the
                                     // racked rear bed.
-                                    case NeedleDataKind.YcColorKeyRear:
+                                    case NeedleDataKind.ColorIndexRear:
                                     {
                                         var data = copyNeedleData ? typedData.GetAt(srcVirtIndex) : defaultData.EmptyColorIndexRearValue;
                                         typedData.Insert(tgtVirtIndex, 1, data);
@@ -248,33 +248,33 @@ namespace Phx.Components.Data.PatternData.State
 
                                     // Of the allocation kinds, the front index and the id use real
                                     // indices. The rear index and the help id use virtual indices.
-                                    case NeedleDataKind.NeedleAllocationIndexFront:
-                                    {
-                                        var data = copyNeedleData ? needleAlloc.GetAt(srcRealIndex) : defaultData.EmptyNeedleAllocationValue;
-                                        needleAlloc.Insert(tgtRealIndex, count, data);
-                                        break;
-                                    }
+                                    // other version: case NeedleDataKind.NeedleAllocationIndexFront: (no such kind here)
+                                    // {
+                                        // var data = copyNeedleData ? needleAlloc.GetAt(srcRealIndex) : defaultData.EmptyNeedleAllocationValue;
+                                        // needleAlloc.Insert(tgtRealIndex, count, data);
+                                        // break;
+                                    // }
 
-                                    case NeedleDataKind.NeedleAllocationIndexRear:
-                                    {
-                                        var data = copyNeedleData ? needleAlloc.GetAt(srcVirtIndex) : defaultData.EmptyNeedleAllocationValue;
-                                        needleAlloc.Insert(tgtVirtIndex, count, data);
-                                        break;
-                                    }
+                                    // other version: case NeedleDataKind.NeedleAllocationIndexRear: (no such kind here)
+                                    // {
+                                        // var data = copyNeedleData ? needleAlloc.GetAt(srcVirtIndex) : defaultData.EmptyNeedleAllocationValue;
+                                        // needleAlloc.Insert(tgtVirtIndex, count, data);
+                                        // break;
+                                    // }
 
-                                    case NeedleDataKind.NeedleAllocationId:
-                                    {
-                                        var data = copyNeedleData ? needleAlloc.GetAt(srcRealIndex) : defaultData.EmptyNeedleAllocationValue;
-                                        needleAlloc.Insert(tgtRealIndex, count, data);
-                                        break;
-                                    }
+                                    // other version: case NeedleDataKind.NeedleAllocationId: (no such kind here)
+                                    // {
+                                        // var data = copyNeedleData ? needleAlloc.GetAt(srcRealIndex) : defaultData.EmptyNeedleAllocationValue;
+                                        // needleAlloc.Insert(tgtRealIndex, count, data);
+                                        // break;
+                                    // }
 
-                                    case NeedleDataKind.NeedleAllocationIdHelp:
-                                    {
-                                        var data = copyNeedleData ? needleAlloc.GetAt(srcVirtIndex) : defaultData.EmptyNeedleAllocationValue;
-                                        needleAlloc.Insert(tgtVirtIndex, count, data);
-                                        break;
-                                    }
+                                    // other version: case NeedleDataKind.NeedleAllocationIdHelp: (no such kind here)
+                                    // {
+                                        // var data = copyNeedleData ? needleAlloc.GetAt(srcVirtIndex) : defaultData.EmptyNeedleAllocationValue;
+                                        // needleAlloc.Insert(tgtVirtIndex, count, data);
+                                        // break;
+                                    // }
 
                                     case NeedleDataKind.FormModuleKeyL1:
                                     {
@@ -283,12 +283,12 @@ namespace Phx.Components.Data.PatternData.State
                                         break;
                                     }
 
-                                    case NeedleDataKind.FormModuleKeyL2:
-                                    {
-                                        var data = copyNeedleData ? keKeyData.GetAt(srcRealIndex) : defaultData.EmptyFormModuleKeyL1;
-                                        keKeyData.Insert(tgtRealIndex, count, data);
-                                        break;
-                                    }
+                                    // other version: case NeedleDataKind.FormModuleKeyL2: (no such kind here)
+                                    // {
+                                        // var data = copyNeedleData ? keKeyData.GetAt(srcRealIndex) : defaultData.EmptyFormModuleKeyL1;
+                                        // keKeyData.Insert(tgtRealIndex, count, data);
+                                        // break;
+                                    // }
 
                                     case NeedleDataKind.DeleteFlags:
                                     {
@@ -574,28 +574,28 @@ namespace Phx.Components.Data.PatternData.State
 
                 // Front yarn colour defaults are created the same way, over the same real-index
                 // range.
-                if (!availableNeedleKinds.Contains(NeedleDataKind.YcColorKeyFront))
+                if (!availableNeedleKinds.Contains(NeedleDataKind.ColorIndexFront))
                 {
-                    var ndNew = this.Create<INeedleDataColorIndexFrontRw>(NeedleDataKind.YcColorKeyFront);
+                    var ndNew = this.Create<INeedleDataColorIndexFrontRw>(NeedleDataKind.ColorIndexFront);
                     for (var i = tgtRealNeedleIndex; i < tgtRealNeedleIndex + (count * srcNeedleCount); i++)
                     {
                         ndNew[i] = defaultData.EmptyColorIndexFrontValue;
                     }
 
-                    this.usedNeedleData.Add(NeedleDataKind.YcColorKeyFront, (NeedleDataBase)ndNew);
+                    this.usedNeedleData.Add(NeedleDataKind.ColorIndexFront, (NeedleDataBase)ndNew);
                 }
 
                 // Rear yarn colour defaults are filled at real indices, unlike the copy path,
                 // which uses virtual indices for this kind.
-                if (!availableNeedleKinds.Contains(NeedleDataKind.YcColorKeyRear))
+                if (!availableNeedleKinds.Contains(NeedleDataKind.ColorIndexRear))
                 {
-                    var ndNew = this.Create<INeedleDataColorIndexRearRw>(NeedleDataKind.YcColorKeyRear);
+                    var ndNew = this.Create<INeedleDataColorIndexRearRw>(NeedleDataKind.ColorIndexRear);
                     for (var i = tgtRealNeedleIndex; i < tgtRealNeedleIndex + (count * srcNeedleCount); i++)
                     {
                         ndNew[i] = defaultData.EmptyColorIndexRearValue;
                     }
 
-                    this.usedNeedleData.Add(NeedleDataKind.YcColorKeyRear, (NeedleDataBase)ndNew);
+                    this.usedNeedleData.Add(NeedleDataKind.ColorIndexRear, (NeedleDataBase)ndNew);
                 }
             }
 

@@ -63,60 +63,60 @@ namespace Phx.Components.Data.PatternData.State
                 switch (needleKind)
                 {
                     case NeedleDataKind.SymbolId: ((NeedleDataBase<SymbolId>)needleData).Move(srcNeedle, destNeedle, count); break;
-                    case NeedleDataKind.LD_P_P_MD_KR_XR_Bitmask:
-                    case NeedleDataKind.LD_P_P_MD_KR_XR_BitmaskRear:
-                    case NeedleDataKind.TransferBitmask:
-                    case NeedleDataKind.TransferBitmaskRear:
-                    case NeedleDataKind.AdditionalBitmask1:
-                    case NeedleDataKind.AdditionalBitmask2:
-                    case NeedleDataKind.AdditionalBitmask3:
-                    case NeedleDataKind.AdditionalBitmask4:
-                    case NeedleDataKind.AdditionalBitmask5:
-                    case NeedleDataKind.AdditionalBitmask6:
-                    case NeedleDataKind.AdditionalBitmask7:
-                    case NeedleDataKind.AdditionalBitmask8:
-                    case NeedleDataKind.ProtectionBitmask:
-                    case NeedleDataKind.ProtectionBitmaskRear: ((NeedleDataBase<Key16>)needleData).Move(srcNeedle, destNeedle, count); break;
-                    case NeedleDataKind.FD: ((NeedleDataBase<FKey32>)needleData).Move(srcNeedle, destNeedle, count); break;
-                    case NeedleDataKind.KE:
-                    case NeedleDataKind.KESecond:
-                    case NeedleDataKind.KEThird: ((NeedleDataBase<KeKey16>)needleData).Move(srcNeedle, destNeedle, count); break;
-                    case NeedleDataKind.ActionIndexBitmask:
-                    case NeedleDataKind.ActionIndexBitmaskRear: ((NeedleDataBase<NeedleActionId>)needleData).Move(srcNeedle, destNeedle, count); break;
-                    case NeedleDataKind.PLeg1Count_PLeg2Count_Threading:
-                    case NeedleDataKind.PLeg1Count_PLeg2Count_ThreadingSecond:
-                    case NeedleDataKind.AdditionalIndex1:
-                    case NeedleDataKind.AdditionalIndex2:
-                    case NeedleDataKind.AdditionalIndex3: ((NeedleDataBase<ushort>)needleData).Move(srcNeedle, destNeedle, count); break;
-                    case NeedleDataKind.RequiredForAssemblingObsolete: ((NeedleDataBase<int>)needleData).Move(srcNeedle, destNeedle, count); break;
-                    case NeedleDataKind.LastFullRow:
-                    case NeedleDataKind.AdditionalRowIndex1:
-                    case NeedleDataKind.AdditionalRowIndex2: ((NeedleDataBase<uint>)needleData).Move(srcNeedle, destNeedle, count); break;
-                    case NeedleDataKind.SystemModification:
+                    // other version: case NeedleDataKind.LD_P_P_MD_KR_XR_Bitmask: (no such kind here)
+                    // other version: case NeedleDataKind.LD_P_P_MD_KR_XR_BitmaskRear: (no such kind here)
+                    // other version: case NeedleDataKind.TransferBitmask: (no such kind here)
+                    // other version: case NeedleDataKind.TransferBitmaskRear: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalBitmask1: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalBitmask2: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalBitmask3: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalBitmask4: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalBitmask5: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalBitmask6: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalBitmask7: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalBitmask8: (no such kind here)
+                    // other version: case NeedleDataKind.ProtectionBitmask: (no such kind here)
+                    // other version: case NeedleDataKind.ProtectionBitmaskRear: ((NeedleDataBase<Key16>)needleData).Move(srcNeedle, destNeedle, count); break; (no such kind here)
+                    // other version: case NeedleDataKind.FD: ((NeedleDataBase<FKey32>)needleData).Move(srcNeedle, destNeedle, count); break; (no such kind here)
+                    // other version: case NeedleDataKind.KE: (no such kind here)
+                    // other version: case NeedleDataKind.KESecond: (no such kind here)
+                    // other version: case NeedleDataKind.KEThird: ((NeedleDataBase<KeKey16>)needleData).Move(srcNeedle, destNeedle, count); break; (no such kind here)
+                    // other version: case NeedleDataKind.ActionIndexBitmask: (no such kind here)
+                    // other version: case NeedleDataKind.ActionIndexBitmaskRear: ((NeedleDataBase<NeedleActionId>)needleData).Move(srcNeedle, destNeedle, count); break; (no such kind here)
+                    // other version: case NeedleDataKind.PLeg1Count_PLeg2Count_Threading: (no such kind here)
+                    // other version: case NeedleDataKind.PLeg1Count_PLeg2Count_ThreadingSecond: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalIndex1: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalIndex2: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalIndex3: ((NeedleDataBase<ushort>)needleData).Move(srcNeedle, destNeedle, count); break; (no such kind here)
+                    // other version: case NeedleDataKind.RequiredForAssemblingObsolete: ((NeedleDataBase<int>)needleData).Move(srcNeedle, destNeedle, count); break; (no such kind here)
+                    // other version: case NeedleDataKind.LastFullRow: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalRowIndex1: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalRowIndex2: ((NeedleDataBase<uint>)needleData).Move(srcNeedle, destNeedle, count); break; (no such kind here)
+                    // other version: case NeedleDataKind.SystemModification: (no such kind here)
                     case NeedleDataKind.SystemModificationRear: ((NeedleDataBase<SystemModificationKind>)needleData).Move(srcNeedle, destNeedle, count); break;
                     case NeedleDataKind.DeleteFlags: ((NeedleDataBase<DeleteFlags>)needleData).Move(srcNeedle, destNeedle, count); break;
                     case NeedleDataKind.FormFlags:
-                    case NeedleDataKind.FormFlagsSecond: ((NeedleDataBase<FormFlags>)needleData).Move(srcNeedle, destNeedle, count); break;
-                    case NeedleDataKind.FlagsForContainerEndObsolete:
-                    case NeedleDataKind.FlagsForContainerStartObsolete:
-                    case NeedleDataKind.AdditionalFlags1:
-                    case NeedleDataKind.AdditionalFlags2: ((NeedleDataBase<byte>)needleData).Move(srcNeedle, destNeedle, count); break;
-                    case NeedleDataKind.KnowledgeLayer: ((NeedleDataBase<KwLayer>)needleData).Move(srcNeedle, destNeedle, count); break;
+                    /* other version: case NeedleDataKind.FormFlagsSecond: (no such kind here) */ ((NeedleDataBase<FormFlags>)needleData).Move(srcNeedle, destNeedle, count); break;
+                    // other version: case NeedleDataKind.FlagsForContainerEndObsolete: (no such kind here)
+                    // other version: case NeedleDataKind.FlagsForContainerStartObsolete: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalFlags1: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalFlags2: ((NeedleDataBase<byte>)needleData).Move(srcNeedle, destNeedle, count); break; (no such kind here)
+                    // other version: case NeedleDataKind.KnowledgeLayer: ((NeedleDataBase<KwLayer>)needleData).Move(srcNeedle, destNeedle, count); break; (no such kind here)
                     case NeedleDataKind.Transparency: ((NeedleDataBase<NeedleTransparency>)needleData).Move(srcNeedle, destNeedle, count); break;
                     case NeedleDataKind.NeedleRangeMarks: ((NeedleDataBase<NeedleRangeMark>)needleData).Move(srcNeedle, destNeedle, count); break;
-                    case NeedleDataKind.StitchLengthSecond:
+                    // other version: case NeedleDataKind.StitchLengthSecond: (no such kind here)
                     case NeedleDataKind.StitchLengthSecondRear: ((NeedleDataBase<StitchLengthSecondKind>)needleData).Move(srcNeedle, destNeedle, count); break;
                     case NeedleDataKind.ExpandFlags: ((NeedleDataBase<ExpandFlags>)needleData).Move(srcNeedle, destNeedle, count); break;
                     case NeedleDataKind.FormPieceSeparation: ((NeedleDataBase<FormPieceSeparationFlags>)needleData).Move(srcNeedle, destNeedle, count); break;
                     // other version: case NeedleDataKind.NeedleAllocation: (no such kind here)
                     case NeedleDataKind.NeedleAllocationRear:
                     // other version: case NeedleDataKind.NeedleAllocationSecond: (no such kind here)
-                    case NeedleDataKind.NeedleAllocationThird: ((NeedleDataBase<NeedleAllocationId>)needleData).Move(srcNeedle, destNeedle, count); break;
+                    /* other version: case NeedleDataKind.NeedleAllocationThird: (no such kind here) */ ((NeedleDataBase<NeedleAllocationId>)needleData).Move(srcNeedle, destNeedle, count); break;
                     case NeedleDataKind.Selection:
                     // other version: case NeedleDataKind.SelectedSecond: (no such kind here)
-                    case NeedleDataKind.SelectedThird: ((NeedleDataBase<SelectionKind>)needleData).Move(srcNeedle, destNeedle, count); break;
+                    /* other version: case NeedleDataKind.SelectedThird: (no such kind here) */ ((NeedleDataBase<SelectionKind>)needleData).Move(srcNeedle, destNeedle, count); break;
                     case NeedleDataKind.WarpRotation: ((NeedleDataBase<WarpRotationKind>)needleData).Move(srcNeedle, destNeedle, count); break;
-                    case NeedleDataKind.JKnotAndOptions: ((NeedleDataBase<Phx.Components.Data.JKey16>)needleData).Move(srcNeedle, destNeedle, count); break;
+                    // other version: case NeedleDataKind.JKnotAndOptions: ((NeedleDataBase<Phx.Components.Data.JKey16>)needleData).Move(srcNeedle, destNeedle, count); break; (no such kind here)
                     // Kinds not listed are not moved but are still written back and reported.
                     default: break;
                 }
@@ -186,61 +186,61 @@ namespace Phx.Components.Data.PatternData.State
                 switch (needleKind)
                 {
                     case NeedleDataKind.SymbolId: ((NeedleDataBase<SymbolId>)needleData).Insert(x, count, (SymbolId)defaultData.GetDefaultValue(needleKind)); break;
-                    case NeedleDataKind.LD_P_P_MD_KR_XR_Bitmask:
-                    case NeedleDataKind.LD_P_P_MD_KR_XR_BitmaskRear:
-                    case NeedleDataKind.TransferBitmask:
-                    case NeedleDataKind.TransferBitmaskRear:
-                    case NeedleDataKind.AdditionalBitmask1:
-                    case NeedleDataKind.AdditionalBitmask2:
-                    case NeedleDataKind.AdditionalBitmask3:
-                    case NeedleDataKind.AdditionalBitmask4:
-                    case NeedleDataKind.AdditionalBitmask5:
-                    case NeedleDataKind.AdditionalBitmask6:
-                    case NeedleDataKind.AdditionalBitmask7:
-                    case NeedleDataKind.AdditionalBitmask8:
-                    case NeedleDataKind.ProtectionBitmask:
-                    case NeedleDataKind.ProtectionBitmaskRear: ((NeedleDataBase<Key16>)needleData).Insert(x, count, (Key16)defaultData.GetDefaultValue(needleKind)); break;
-                    case NeedleDataKind.FD: ((NeedleDataBase<FKey32>)needleData).Insert(x, count, (FKey32)defaultData.GetDefaultValue(needleKind)); break;
-                    case NeedleDataKind.RequiredForAssemblingObsolete: ((NeedleDataBase<int>)needleData).Insert(x, count, (int)defaultData.GetDefaultValue(needleKind)); break;
-                    case NeedleDataKind.KE:
-                    case NeedleDataKind.KESecond:
-                    case NeedleDataKind.KEThird: ((NeedleDataBase<KeKey16>)needleData).Insert(x, count, (KeKey16)defaultData.GetDefaultValue(needleKind)); break;
-                    case NeedleDataKind.ActionIndexBitmask:
-                    case NeedleDataKind.ActionIndexBitmaskRear: ((NeedleDataBase<NeedleActionId>)needleData).Insert(x, count, (NeedleActionId)defaultData.GetDefaultValue(needleKind)); break;
-                    case NeedleDataKind.PLeg1Count_PLeg2Count_Threading:
-                    case NeedleDataKind.PLeg1Count_PLeg2Count_ThreadingSecond:
-                    case NeedleDataKind.AdditionalIndex1:
-                    case NeedleDataKind.AdditionalIndex2:
-                    case NeedleDataKind.AdditionalIndex3: ((NeedleDataBase<ushort>)needleData).Insert(x, count, (ushort)defaultData.GetDefaultValue(needleKind)); break;
-                    case NeedleDataKind.StitchLengthSecond:
+                    // other version: case NeedleDataKind.LD_P_P_MD_KR_XR_Bitmask: (no such kind here)
+                    // other version: case NeedleDataKind.LD_P_P_MD_KR_XR_BitmaskRear: (no such kind here)
+                    // other version: case NeedleDataKind.TransferBitmask: (no such kind here)
+                    // other version: case NeedleDataKind.TransferBitmaskRear: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalBitmask1: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalBitmask2: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalBitmask3: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalBitmask4: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalBitmask5: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalBitmask6: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalBitmask7: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalBitmask8: (no such kind here)
+                    // other version: case NeedleDataKind.ProtectionBitmask: (no such kind here)
+                    // other version: case NeedleDataKind.ProtectionBitmaskRear: ((NeedleDataBase<Key16>)needleData).Insert(x, count, (Key16)defaultData.GetDefaultValue(needleKind)); break; (no such kind here)
+                    // other version: case NeedleDataKind.FD: ((NeedleDataBase<FKey32>)needleData).Insert(x, count, (FKey32)defaultData.GetDefaultValue(needleKind)); break; (no such kind here)
+                    // other version: case NeedleDataKind.RequiredForAssemblingObsolete: ((NeedleDataBase<int>)needleData).Insert(x, count, (int)defaultData.GetDefaultValue(needleKind)); break; (no such kind here)
+                    // other version: case NeedleDataKind.KE: (no such kind here)
+                    // other version: case NeedleDataKind.KESecond: (no such kind here)
+                    // other version: case NeedleDataKind.KEThird: ((NeedleDataBase<KeKey16>)needleData).Insert(x, count, (KeKey16)defaultData.GetDefaultValue(needleKind)); break; (no such kind here)
+                    // other version: case NeedleDataKind.ActionIndexBitmask: (no such kind here)
+                    // other version: case NeedleDataKind.ActionIndexBitmaskRear: ((NeedleDataBase<NeedleActionId>)needleData).Insert(x, count, (NeedleActionId)defaultData.GetDefaultValue(needleKind)); break; (no such kind here)
+                    // other version: case NeedleDataKind.PLeg1Count_PLeg2Count_Threading: (no such kind here)
+                    // other version: case NeedleDataKind.PLeg1Count_PLeg2Count_ThreadingSecond: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalIndex1: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalIndex2: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalIndex3: ((NeedleDataBase<ushort>)needleData).Insert(x, count, (ushort)defaultData.GetDefaultValue(needleKind)); break; (no such kind here)
+                    // other version: case NeedleDataKind.StitchLengthSecond: (no such kind here)
                     case NeedleDataKind.StitchLengthSecondRear: ((NeedleDataBase<StitchLengthSecondKind>)needleData).Insert(x, count, (StitchLengthSecondKind)defaultData.GetDefaultValue(needleKind)); break;
                     // other version: case NeedleDataKind.NeedleAllocation: (no such kind here)
                     case NeedleDataKind.NeedleAllocationRear:
                     // other version: case NeedleDataKind.NeedleAllocationSecond: (no such kind here)
-                    case NeedleDataKind.NeedleAllocationThird: ((NeedleDataBase<NeedleAllocationId>)needleData).Insert(x, count, (NeedleAllocationId)defaultData.GetDefaultValue(needleKind)); break;
-                    case NeedleDataKind.SystemModification:
+                    /* other version: case NeedleDataKind.NeedleAllocationThird: (no such kind here) */ ((NeedleDataBase<NeedleAllocationId>)needleData).Insert(x, count, (NeedleAllocationId)defaultData.GetDefaultValue(needleKind)); break;
+                    // other version: case NeedleDataKind.SystemModification: (no such kind here)
                     case NeedleDataKind.SystemModificationRear: ((NeedleDataBase<SystemModificationKind>)needleData).Insert(x, count, (SystemModificationKind)defaultData.GetDefaultValue(needleKind)); break;
                     case NeedleDataKind.DeleteFlags: ((NeedleDataBase<DeleteFlags>)needleData).Insert(x, count, (DeleteFlags)defaultData.GetDefaultValue(needleKind)); break;
                     case NeedleDataKind.FormFlags:
-                    case NeedleDataKind.FormFlagsSecond: ((NeedleDataBase<FormFlags>)needleData).Insert(x, count, (FormFlags)defaultData.GetDefaultValue(needleKind)); break;
-                    case NeedleDataKind.FlagsForContainerEndObsolete:
-                    case NeedleDataKind.FlagsForContainerStartObsolete:
-                    case NeedleDataKind.AdditionalFlags1:
-                    case NeedleDataKind.AdditionalFlags2: ((NeedleDataBase<byte>)needleData).Insert(x, count, (byte)defaultData.GetDefaultValue(needleKind)); break;
-                    case NeedleDataKind.KnowledgeLayer: ((NeedleDataBase<KwLayer>)needleData).Insert(x, count, (KwLayer)defaultData.GetDefaultValue(needleKind)); break;
-                    case NeedleDataKind.JKnotAndOptions: ((NeedleDataBase<JKey16>)needleData).Insert(x, count, (JKey16)defaultData.GetDefaultValue(needleKind)); break;
+                    /* other version: case NeedleDataKind.FormFlagsSecond: (no such kind here) */ ((NeedleDataBase<FormFlags>)needleData).Insert(x, count, (FormFlags)defaultData.GetDefaultValue(needleKind)); break;
+                    // other version: case NeedleDataKind.FlagsForContainerEndObsolete: (no such kind here)
+                    // other version: case NeedleDataKind.FlagsForContainerStartObsolete: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalFlags1: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalFlags2: ((NeedleDataBase<byte>)needleData).Insert(x, count, (byte)defaultData.GetDefaultValue(needleKind)); break; (no such kind here)
+                    // other version: case NeedleDataKind.KnowledgeLayer: ((NeedleDataBase<KwLayer>)needleData).Insert(x, count, (KwLayer)defaultData.GetDefaultValue(needleKind)); break; (no such kind here)
+                    // other version: case NeedleDataKind.JKnotAndOptions: ((NeedleDataBase<JKey16>)needleData).Insert(x, count, (JKey16)defaultData.GetDefaultValue(needleKind)); break; (no such kind here)
                     case NeedleDataKind.ExpandFlags: ((NeedleDataBase<ExpandFlags>)needleData).Insert(x, count, (ExpandFlags)defaultData.GetDefaultValue(needleKind)); break;
                     case NeedleDataKind.FormPieceSeparation: ((NeedleDataBase<FormPieceSeparationFlags>)needleData).Insert(x, count, (FormPieceSeparationFlags)defaultData.GetDefaultValue(needleKind)); break;
                     case NeedleDataKind.Selection:
                     // other version: case NeedleDataKind.SelectedSecond: (no such kind here)
                     // Restored needles take the default of SelectionKind itself, not the value
                     // from the defaults table.
-                    case NeedleDataKind.SelectedThird: ((NeedleDataBase<SelectionKind>)needleData).Insert(x, count, default(SelectionKind)); break;
+                    // other version: case NeedleDataKind.SelectedThird: ((NeedleDataBase<SelectionKind>)needleData).Insert(x, count, default(SelectionKind)); break; (no such kind here)
                     case NeedleDataKind.Transparency: ((NeedleDataBase<NeedleTransparency>)needleData).Insert(x, count, (NeedleTransparency)defaultData.GetDefaultValue(needleKind)); break;
                     case NeedleDataKind.NeedleRangeMarks: ((NeedleDataBase<NeedleRangeMark>)needleData).Insert(x, count, (NeedleRangeMark)defaultData.GetDefaultValue(needleKind)); break;
-                    case NeedleDataKind.LastFullRow:
-                    case NeedleDataKind.AdditionalRowIndex1:
-                    case NeedleDataKind.AdditionalRowIndex2: ((NeedleDataBase<uint>)needleData).Insert(x, count, (uint)defaultData.GetDefaultValue(needleKind)); break;
+                    // other version: case NeedleDataKind.LastFullRow: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalRowIndex1: (no such kind here)
+                    // other version: case NeedleDataKind.AdditionalRowIndex2: ((NeedleDataBase<uint>)needleData).Insert(x, count, (uint)defaultData.GetDefaultValue(needleKind)); break; (no such kind here)
                     case NeedleDataKind.WarpRotation: ((NeedleDataBase<WarpRotationKind>)needleData).Insert(x, count, (WarpRotationKind)defaultData.GetDefaultValue(needleKind)); break;
                     // Kinds not listed get no inserted needles but are still written back.
                     default: break;

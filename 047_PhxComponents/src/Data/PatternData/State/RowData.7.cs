@@ -77,9 +77,9 @@ namespace Phx.Components.Data.PatternData.State {
                         case NeedleDataKind.ColorIndexRear:
                             ((NeedleDataBase<Key16>)data).Insert(positionRear, count, defaults.DefaultColorIndexRearValue);
                             break;
-                        case NeedleDataKind.FormFrontBorderLineColorKey:
-                            ((NeedleDataBase<Key16>)data).Insert(position, count, defaults.DefaultFormBorderColorKeyValue);
-                            break;
+                        // other version: case NeedleDataKind.FormFrontBorderLineColorKey: (no such kind here)
+                            // ((NeedleDataBase<Key16>)data).Insert(position, count, defaults.DefaultFormBorderColorKeyValue);
+                            // break;
                         case NeedleDataKind.FormMarkKey:
                             ((NeedleDataBase<Key16>)data).Insert(position, count, defaults.DefaultFormMarkKeyValue);
                             break;
@@ -128,12 +128,12 @@ namespace Phx.Components.Data.PatternData.State {
                         case NeedleDataKind.NeedleAllocationRear:
                             ((NeedleDataBase<NeedleAllocationId>)data).Insert(positionRear, count, defaults.DefaultNeedleAllocationValue);
                             break;
-                        case NeedleDataKind.NeedleAllocationKeFront:
-                            ((NeedleDataBase<NeedleAllocationId>)data).Insert(position, count, defaults.DefaultNeedleAllocationValue);
-                            break;
-                        case NeedleDataKind.NeedleAllocationKeRear:
-                            ((NeedleDataBase<NeedleAllocationId>)data).Insert(positionRear, count, defaults.DefaultNeedleAllocationValue);
-                            break;
+                        // other version: case NeedleDataKind.NeedleAllocationKeFront: (no such kind here)
+                            // ((NeedleDataBase<NeedleAllocationId>)data).Insert(position, count, defaults.DefaultNeedleAllocationValue);
+                            // break;
+                        // other version: case NeedleDataKind.NeedleAllocationKeRear: (no such kind here)
+                            // ((NeedleDataBase<NeedleAllocationId>)data).Insert(positionRear, count, defaults.DefaultNeedleAllocationValue);
+                            // break;
                         case NeedleDataKind.SystemModificationFront:
                             ((NeedleDataBase<SystemModificationKind>)data).Insert(position, count, defaults.DefaultSystemModificationFrontValue);
                             break;
@@ -184,11 +184,11 @@ namespace Phx.Components.Data.PatternData.State {
                             break;
                         // Selection layers always receive SelectionKind.None rather than a
                         // configurable default, so re-inserted needles are never selected.
-                        case NeedleDataKind.SelectionFlags:
-                        case NeedleDataKind.SelectionFlagsL1:
-                        case NeedleDataKind.SelectionFlagsL2:
-                            ((NeedleDataBase<SelectionKind>)data).Insert(position, count, SelectionKind.None);
-                            break;
+                        // other version: case NeedleDataKind.SelectionFlags: (no such kind here)
+                        // other version: case NeedleDataKind.SelectionFlagsL1: (no such kind here)
+                        // other version: case NeedleDataKind.SelectionFlagsL2: (no such kind here)
+                            // ((NeedleDataBase<SelectionKind>)data).Insert(position, count, SelectionKind.None);
+                            // break;
                         case NeedleDataKind.SourceRow:
                             ((NeedleDataBase<uint>)data).Insert(position, count, defaults.DefaultSourceRowValue);
                             break;

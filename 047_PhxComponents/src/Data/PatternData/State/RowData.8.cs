@@ -71,7 +71,7 @@ internal partial class RowData : IRowData, IDataContractRef, IDataContract
         {
             // The visual symbol buffer is not refilled here. It is rebuilt from the other data
             // once isVisualSymbolBufferDirty is set at the end of the method.
-            if (NeedleDataKind.VisualSymbolValue == valueKind)
+            if (false /* NeedleDataKind.VisualSymbolValue == valueKind: other version, no such member here */)
             {
                 continue;
             }
@@ -97,33 +97,33 @@ internal partial class RowData : IRowData, IDataContractRef, IDataContract
                     ((NeedleDataBase<Key16>)array).Insert(rearSpans, defaultNeedleData.DefaultColorIndexRearValue);
                     break;
 
-                case NeedleDataKind.FormBorderColorKeyValue:
-                    ((NeedleDataBase<Key16>)array).Insert(spans, defaultNeedleData.DefaultFormBorderColorKeyValue);
-                    break;
+                // other version: case NeedleDataKind.FormBorderColorKeyValue: (no such kind here)
+                    // ((NeedleDataBase<Key16>)array).Insert(spans, defaultNeedleData.DefaultFormBorderColorKeyValue);
+                    // break;
 
-                case NeedleDataKind.FormMarkKeyValue:
-                    ((NeedleDataBase<Key16>)array).Insert(spans, defaultNeedleData.DefaultFormMarkKeyValue);
-                    break;
+                // other version: case NeedleDataKind.FormMarkKeyValue: (no such kind here)
+                    // ((NeedleDataBase<Key16>)array).Insert(spans, defaultNeedleData.DefaultFormMarkKeyValue);
+                    // break;
 
-                case NeedleDataKind.KeKeyValue:
-                    ((NeedleDataBase<KeKey16>)array).Insert(spans, defaultNeedleData.DefaultKeKeyValue);
-                    break;
+                // other version: case NeedleDataKind.KeKeyValue: (no such kind here)
+                    // ((NeedleDataBase<KeKey16>)array).Insert(spans, defaultNeedleData.DefaultKeKeyValue);
+                    // break;
 
-                case NeedleDataKind.RasterFadeoutKeyValue:
-                    ((NeedleDataBase<Key16>)array).Insert(spans, defaultNeedleData.DefaultRasterFadeoutKeyValue);
-                    break;
+                // other version: case NeedleDataKind.RasterFadeoutKeyValue: (no such kind here)
+                    // ((NeedleDataBase<Key16>)array).Insert(spans, defaultNeedleData.DefaultRasterFadeoutKeyValue);
+                    // break;
 
-                case NeedleDataKind.RasterFormKeyValue:
-                    ((NeedleDataBase<FKey32>)array).Insert(spans, defaultNeedleData.DefaultRasterFormKeyValue);
-                    break;
+                // other version: case NeedleDataKind.RasterFormKeyValue: (no such kind here)
+                    // ((NeedleDataBase<FKey32>)array).Insert(spans, defaultNeedleData.DefaultRasterFormKeyValue);
+                    // break;
 
-                case NeedleDataKind.StitchLengthIndexFrontValue:
-                    ((NeedleDataBase<Key16>)array).Insert(spans, defaultNeedleData.DefaultStitchLengthIndexFrontValue);
-                    break;
+                // other version: case NeedleDataKind.StitchLengthIndexFrontValue: (no such kind here)
+                    // ((NeedleDataBase<Key16>)array).Insert(spans, defaultNeedleData.DefaultStitchLengthIndexFrontValue);
+                    // break;
 
-                case NeedleDataKind.StitchLengthIndexRearValue:
-                    ((NeedleDataBase<Key16>)array).Insert(rearSpans, defaultNeedleData.DefaultStitchLengthIndexRearValue);
-                    break;
+                // other version: case NeedleDataKind.StitchLengthIndexRearValue: (no such kind here)
+                    // ((NeedleDataBase<Key16>)array).Insert(rearSpans, defaultNeedleData.DefaultStitchLengthIndexRearValue);
+                    // break;
 
                 case NeedleDataKind.NeedleActionFront:
                     ((NeedleDataBase<NeedleActionId>)array).Insert(spans, defaultNeedleData.DefaultNeedleActionFrontValue);
@@ -133,21 +133,21 @@ internal partial class RowData : IRowData, IDataContractRef, IDataContract
                     ((NeedleDataBase<NeedleActionId>)array).Insert(rearSpans, defaultNeedleData.DefaultNeedleActionRearValue);
                     break;
 
-                case NeedleDataKind.KeOffsetXValue:
-                    ((NeedleDataBase<UInt16>)array).Insert(spans, defaultNeedleData.DefaultKeOffsetXValue);
-                    break;
+                // other version: case NeedleDataKind.KeOffsetXValue: (no such kind here)
+                    // ((NeedleDataBase<UInt16>)array).Insert(spans, defaultNeedleData.DefaultKeOffsetXValue);
+                    // break;
 
-                case NeedleDataKind.KeOffsetYValue:
-                    ((NeedleDataBase<UInt16>)array).Insert(spans, defaultNeedleData.DefaultKeOffsetYValue);
-                    break;
+                // other version: case NeedleDataKind.KeOffsetYValue: (no such kind here)
+                    // ((NeedleDataBase<UInt16>)array).Insert(spans, defaultNeedleData.DefaultKeOffsetYValue);
+                    // break;
 
-                case NeedleDataKind.CaOffsetXValue:
-                    ((NeedleDataBase<UInt16>)array).Insert(spans, defaultNeedleData.DefaultCaOffsetXValue);
-                    break;
+                // other version: case NeedleDataKind.CaOffsetXValue: (no such kind here)
+                    // ((NeedleDataBase<UInt16>)array).Insert(spans, defaultNeedleData.DefaultCaOffsetXValue);
+                    // break;
 
-                case NeedleDataKind.CaOffsetYValue:
-                    ((NeedleDataBase<UInt16>)array).Insert(spans, defaultNeedleData.DefaultCaOffsetYValue);
-                    break;
+                // other version: case NeedleDataKind.CaOffsetYValue: (no such kind here)
+                    // ((NeedleDataBase<UInt16>)array).Insert(spans, defaultNeedleData.DefaultCaOffsetYValue);
+                    // break;
 
                 case NeedleDataKind.StitchLengthSecondFront:
                     ((NeedleDataBase<StitchLengthSecondKind>)array).Insert(spans, defaultNeedleData.DefaultStitchLengthSecondFrontValue);
@@ -169,21 +169,21 @@ internal partial class RowData : IRowData, IDataContractRef, IDataContract
 
                 // NeedleAllocationRear2 uses the unshifted spans while NeedleAllocationRear and
                 // NeedleAllocationRear3 use rearSpans.
-                case NeedleDataKind.NeedleAllocationRear2:
-                    ((NeedleDataBase<NeedleAllocationId>)array).Insert(spans, defaultNeedleData.DefaultNeedleAllocationValue);
-                    break;
+                // other version: case NeedleDataKind.NeedleAllocationRear2: (no such kind here)
+                    // ((NeedleDataBase<NeedleAllocationId>)array).Insert(spans, defaultNeedleData.DefaultNeedleAllocationValue);
+                    // break;
 
-                case NeedleDataKind.NeedleAllocationRear3:
-                    ((NeedleDataBase<NeedleAllocationId>)array).Insert(rearSpans, defaultNeedleData.DefaultNeedleAllocationValue);
-                    break;
+                // other version: case NeedleDataKind.NeedleAllocationRear3: (no such kind here)
+                    // ((NeedleDataBase<NeedleAllocationId>)array).Insert(rearSpans, defaultNeedleData.DefaultNeedleAllocationValue);
+                    // break;
 
-                case NeedleDataKind.SystemModificationFrontValue:
-                    ((NeedleDataBase<SystemModificationKind>)array).Insert(spans, defaultNeedleData.DefaultSystemModificationFrontValue);
-                    break;
+                // other version: case NeedleDataKind.SystemModificationFrontValue: (no such kind here)
+                    // ((NeedleDataBase<SystemModificationKind>)array).Insert(spans, defaultNeedleData.DefaultSystemModificationFrontValue);
+                    // break;
 
-                case NeedleDataKind.SystemModificationRearValue:
-                    ((NeedleDataBase<SystemModificationKind>)array).Insert(rearSpans, defaultNeedleData.DefaultSystemModificationRearValue);
-                    break;
+                // other version: case NeedleDataKind.SystemModificationRearValue: (no such kind here)
+                    // ((NeedleDataBase<SystemModificationKind>)array).Insert(rearSpans, defaultNeedleData.DefaultSystemModificationRearValue);
+                    // break;
 
                 case NeedleDataKind.FormModuleKey:
                     ((NeedleDataBase<KeKey16>)array).Insert(spans, defaultNeedleData.DefaultFormModuleKey);
@@ -193,17 +193,17 @@ internal partial class RowData : IRowData, IDataContractRef, IDataContract
                     ((NeedleDataBase<KeKey16>)array).Insert(spans, defaultNeedleData.DefaultFormModuleKeyL1);
                     break;
 
-                case NeedleDataKind.DeleteFlagsValue:
-                    ((NeedleDataBase<DeleteFlags>)array).Insert(spans, defaultNeedleData.DefaultDeleteFlagsValue);
-                    break;
+                // other version: case NeedleDataKind.DeleteFlagsValue: (no such kind here)
+                    // ((NeedleDataBase<DeleteFlags>)array).Insert(spans, defaultNeedleData.DefaultDeleteFlagsValue);
+                    // break;
 
-                case NeedleDataKind.FormFlagsValue:
-                    ((NeedleDataBase<FormFlags>)array).Insert(spans, defaultNeedleData.DefaultFormFlagsValue);
-                    break;
+                // other version: case NeedleDataKind.FormFlagsValue: (no such kind here)
+                    // ((NeedleDataBase<FormFlags>)array).Insert(spans, defaultNeedleData.DefaultFormFlagsValue);
+                    // break;
 
-                case NeedleDataKind.FormFlagsL1Value:
-                    ((NeedleDataBase<FormFlags>)array).Insert(spans, defaultNeedleData.DefaultFormFlagsL1Value);
-                    break;
+                // other version: case NeedleDataKind.FormFlagsL1Value: (no such kind here)
+                    // ((NeedleDataBase<FormFlags>)array).Insert(spans, defaultNeedleData.DefaultFormFlagsL1Value);
+                    // break;
 
                 case NeedleDataKind.TransferBlocking:
                     ((NeedleDataBase<byte>)array).Insert(spans, defaultNeedleData.DefaultTransferBlockingValue);
@@ -217,37 +217,37 @@ internal partial class RowData : IRowData, IDataContractRef, IDataContract
                     ((NeedleDataBase<byte>)array).Insert(spans, defaultNeedleData.DefaultChangedFlagValue);
                     break;
 
-                case NeedleDataKind.JacquardKeyValue:
-                    ((NeedleDataBase<JKey16>)array).Insert(spans, defaultNeedleData.DefaultJacquardKeyValue);
-                    break;
+                // other version: case NeedleDataKind.JacquardKeyValue: (no such kind here)
+                    // ((NeedleDataBase<JKey16>)array).Insert(spans, defaultNeedleData.DefaultJacquardKeyValue);
+                    // break;
 
-                case NeedleDataKind.YcDefinitionColorKeyFrontValue:
-                    ((NeedleDataBase<Key16>)array).Insert(spans, defaultNeedleData.DefaultYcDefinitionColorKeyFrontValue);
-                    break;
+                // other version: case NeedleDataKind.YcDefinitionColorKeyFrontValue: (no such kind here)
+                    // ((NeedleDataBase<Key16>)array).Insert(spans, defaultNeedleData.DefaultYcDefinitionColorKeyFrontValue);
+                    // break;
 
-                case NeedleDataKind.YcDefinitionColorKeyRearValue:
-                    ((NeedleDataBase<Key16>)array).Insert(rearSpans, defaultNeedleData.DefaultYcDefinitionColorKeyRearValue);
-                    break;
+                // other version: case NeedleDataKind.YcDefinitionColorKeyRearValue: (no such kind here)
+                    // ((NeedleDataBase<Key16>)array).Insert(rearSpans, defaultNeedleData.DefaultYcDefinitionColorKeyRearValue);
+                    // break;
 
                 case NeedleDataKind.TechnicInsertion:
                     ((NeedleDataBase<byte>)array).Insert(spans, defaultNeedleData.DefaultTechnicInsertionValue);
                     break;
 
-                case NeedleDataKind.ExpandFlagValue:
-                    ((NeedleDataBase<ExpandFlags>)array).Insert(spans, defaultNeedleData.DefaultExpandFlagValue);
-                    break;
+                // other version: case NeedleDataKind.ExpandFlagValue: (no such kind here)
+                    // ((NeedleDataBase<ExpandFlags>)array).Insert(spans, defaultNeedleData.DefaultExpandFlagValue);
+                    // break;
 
-                case NeedleDataKind.FormPieceSeparationValue:
-                    ((NeedleDataBase<FormPieceSeparationFlags>)array).Insert(spans, defaultNeedleData.DefaultFormPieceSeparationValue);
-                    break;
+                // other version: case NeedleDataKind.FormPieceSeparationValue: (no such kind here)
+                    // ((NeedleDataBase<FormPieceSeparationFlags>)array).Insert(spans, defaultNeedleData.DefaultFormPieceSeparationValue);
+                    // break;
 
                 // All three selection buffers are reset to Unselected directly instead of to a
                 // value from DefaultNeedleData.
-                case NeedleDataKind.SelectionValue:
-                case NeedleDataKind.SelectionValueRycBufferSl:
-                case NeedleDataKind.SelectionValueRycBufferSr:
-                    ((NeedleDataBase<SelectionKind>)array).Insert(spans, SelectionKind.None);
-                    break;
+                // other version: case NeedleDataKind.SelectionValue: (no such kind here)
+                // other version: case NeedleDataKind.SelectionValueRycBufferSl: (no such kind here)
+                // other version: case NeedleDataKind.SelectionValueRycBufferSr: (no such kind here)
+                    // ((NeedleDataBase<SelectionKind>)array).Insert(spans, SelectionKind.None);
+                    // break;
 
                 case NeedleDataKind.SourceRow:
                     ((NeedleDataBase<uint>)array).Insert(spans, defaultNeedleData.DefaultSourceRowValue);
@@ -261,50 +261,50 @@ internal partial class RowData : IRowData, IDataContractRef, IDataContract
                     ((NeedleDataBase<NeedleTransparency>)array).Insert(spans, defaultNeedleData.DefaultTransparencyValue);
                     break;
 
-                case NeedleDataKind.RangeMarkValue:
-                    ((NeedleDataBase<NeedleRangeMark>)array).Insert(spans, defaultNeedleData.DefaultRangeMarkValue);
-                    break;
+                // other version: case NeedleDataKind.RangeMarkValue: (no such kind here)
+                    // ((NeedleDataBase<NeedleRangeMark>)array).Insert(spans, defaultNeedleData.DefaultRangeMarkValue);
+                    // break;
 
                 // Only the Sl buffer of the range marks has a case here.
-                case NeedleDataKind.RangeMarkValueRycBufferSl:
-                    ((NeedleDataBase<NeedleRangeMark>)array).Insert(spans, defaultNeedleData.DefaultRangeMarkValue);
-                    break;
+                // other version: case NeedleDataKind.RangeMarkValueRycBufferSl: (no such kind here)
+                    // ((NeedleDataBase<NeedleRangeMark>)array).Insert(spans, defaultNeedleData.DefaultRangeMarkValue);
+                    // break;
 
-                case NeedleDataKind.ShapeLineKeyRightValue:
-                    ((NeedleDataBase<Key16>)array).Insert(spans, defaultNeedleData.DefaultShapeLineKeyRightValue);
-                    break;
+                // other version: case NeedleDataKind.ShapeLineKeyRightValue: (no such kind here)
+                    // ((NeedleDataBase<Key16>)array).Insert(spans, defaultNeedleData.DefaultShapeLineKeyRightValue);
+                    // break;
 
-                case NeedleDataKind.ShapeLineKeyTopValue:
-                    ((NeedleDataBase<Key16>)array).Insert(spans, defaultNeedleData.DefaultShapeLineKeyTopValue);
-                    break;
+                // other version: case NeedleDataKind.ShapeLineKeyTopValue: (no such kind here)
+                    // ((NeedleDataBase<Key16>)array).Insert(spans, defaultNeedleData.DefaultShapeLineKeyTopValue);
+                    // break;
 
-                case NeedleDataKind.ShapeLineKeyBottomValue:
-                    ((NeedleDataBase<Key16>)array).Insert(spans, defaultNeedleData.DefaultShapeLineKeyBottomValue);
-                    break;
+                // other version: case NeedleDataKind.ShapeLineKeyBottomValue: (no such kind here)
+                    // ((NeedleDataBase<Key16>)array).Insert(spans, defaultNeedleData.DefaultShapeLineKeyBottomValue);
+                    // break;
 
-                case NeedleDataKind.YarnAreaValue:
-                    ((NeedleDataBase<UInt32>)array).Insert(spans, defaultNeedleData.DefaultYarnAreaValue);
-                    break;
+                // other version: case NeedleDataKind.YarnAreaValue: (no such kind here)
+                    // ((NeedleDataBase<UInt32>)array).Insert(spans, defaultNeedleData.DefaultYarnAreaValue);
+                    // break;
 
-                case NeedleDataKind.DesignVisualRowValue:
-                    ((NeedleDataBase<int>)array).Insert(spans, defaultNeedleData.DefaultDesignVisualRowValue);
-                    break;
+                // other version: case NeedleDataKind.DesignVisualRowValue: (no such kind here)
+                    // ((NeedleDataBase<int>)array).Insert(spans, defaultNeedleData.DefaultDesignVisualRowValue);
+                    // break;
 
-                case NeedleDataKind.WarpYcColorKeyValue:
-                    ((NeedleDataBase<Key16>)array).Insert(spans, defaultNeedleData.DefaultWarpYcColorKeyValue);
-                    break;
+                // other version: case NeedleDataKind.WarpYcColorKeyValue: (no such kind here)
+                    // ((NeedleDataBase<Key16>)array).Insert(spans, defaultNeedleData.DefaultWarpYcColorKeyValue);
+                    // break;
 
-                case NeedleDataKind.WarpRotationValue:
-                    ((NeedleDataBase<WarpRotationKind>)array).Insert(spans, defaultNeedleData.DefaultWarpRotationValue);
-                    break;
+                // other version: case NeedleDataKind.WarpRotationValue: (no such kind here)
+                    // ((NeedleDataBase<WarpRotationKind>)array).Insert(spans, defaultNeedleData.DefaultWarpRotationValue);
+                    // break;
 
-                case NeedleDataKind.RowLayerValue:
-                    ((NeedleDataBase<KwLayer>)array).Insert(spans, defaultNeedleData.DefaultRowLayerValue);
-                    break;
+                // other version: case NeedleDataKind.RowLayerValue: (no such kind here)
+                    // ((NeedleDataBase<KwLayer>)array).Insert(spans, defaultNeedleData.DefaultRowLayerValue);
+                    // break;
 
-                case NeedleDataKind.DistortionValue:
-                    ((NeedleDataBase<uint>)array).Insert(spans, defaultNeedleData.DefaultDistortionsValue);
-                    break;
+                // other version: case NeedleDataKind.DistortionValue: (no such kind here)
+                    // ((NeedleDataBase<uint>)array).Insert(spans, defaultNeedleData.DefaultDistortionsValue);
+                    // break;
             }
 
             usedNeedleData[valueKind] = (NeedleDataBase)array;

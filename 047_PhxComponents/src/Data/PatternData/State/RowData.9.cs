@@ -39,7 +39,7 @@ namespace Phx.Components.Data.PatternData.State
 						n3.Insert(insertSpans, def.DefaultColorIndexRearValue);
 						break;
 					case NeedleDataKind.FormBorderColorKey:
-						var n4 = (NeedleDataFormBorderColorKey)writeable;
+						var n4 = (NeedleDataFormFormBorderColorKey)writeable;
 						n4.Insert(insertSpans, def.DefaultFormBorderColorKeyValue);
 						break;
 					case NeedleDataKind.FormMarkKey:
@@ -51,11 +51,11 @@ namespace Phx.Components.Data.PatternData.State
 						n6.Insert(insertSpans, def.DefaultKeKeyValue);
 						break;
 					case NeedleDataKind.FormFadeoutKey:
-						var n7 = (NeedleDataRasterFadeoutKey)writeable;
+						var n7 = (NeedleDataFormFadeoutKey)writeable;
 						n7.Insert(insertSpans, def.DefaultRasterFadeoutKeyValue);
 						break;
 					case NeedleDataKind.FormReferenceKey:
-						var n8 = (NeedleDataRasterFormKey)writeable;
+						var n8 = (NeedleDataFormReferenceReferenceKey)writeable;
 						n8.Insert(insertSpans, def.DefaultRasterFormKeyValue);
 						break;
 					case NeedleDataKind.StitchLengthIndexFront:
@@ -98,22 +98,22 @@ namespace Phx.Components.Data.PatternData.State
 						var n18 = (NeedleDataStitchLengthSecondRear)writeable;
 						n18.Insert(insertSpans, def.DefaultStitchLengthSecondFrontValue);
 						break;
-					case NeedleDataKind.NeedleAllocation:
-						var n19 = (NeedleDataNeedleAllocation)writeable;
-						n19.Insert(insertSpans, def.DefaultNeedleAllocationValue);
-						break;
-					case NeedleDataKind.NeedleAllocationYarnPath1:
-						var n20 = (NeedleDataNeedleAllocationYarnPath1)writeable;
-						n20.Insert(insertSpans, def.DefaultNeedleAllocationValue);
-						break;
-					case NeedleDataKind.NeedleAllocationYarnPath2:
-						var n21 = (NeedleDataNeedleAllocationYarnPath2)writeable;
-						n21.Insert(insertSpans, def.DefaultNeedleAllocationValue);
-						break;
-					case NeedleDataKind.NeedleAllocationYarnPath3:
-						var n22 = (NeedleDataNeedleAllocationYarnPath3)writeable;
-						n22.Insert(insertSpans, def.DefaultNeedleAllocationValue);
-						break;
+					// other version: case NeedleDataKind.NeedleAllocation: (no such kind here)
+						// var n19 = (NeedleDataNeedleAllocation)writeable;
+						// n19.Insert(insertSpans, def.DefaultNeedleAllocationValue);
+						// break;
+					// other version: case NeedleDataKind.NeedleAllocationYarnPath1: (no such kind here)
+						// var n20 = (NeedleDataNeedleAllocationYarnPath1)writeable;
+						// n20.Insert(insertSpans, def.DefaultNeedleAllocationValue);
+						// break;
+					// other version: case NeedleDataKind.NeedleAllocationYarnPath2: (no such kind here)
+						// var n21 = (NeedleDataNeedleAllocationYarnPath2)writeable;
+						// n21.Insert(insertSpans, def.DefaultNeedleAllocationValue);
+						// break;
+					// other version: case NeedleDataKind.NeedleAllocationYarnPath3: (no such kind here)
+						// var n22 = (NeedleDataNeedleAllocationYarnPath3)writeable;
+						// n22.Insert(insertSpans, def.DefaultNeedleAllocationValue);
+						// break;
 					case NeedleDataKind.SystemModificationFront:
 						var n23 = (NeedleDataSystemModificationFront)writeable;
 						n23.Insert(insertSpans, def.DefaultSystemModificationFrontValue);
@@ -180,15 +180,15 @@ namespace Phx.Components.Data.PatternData.State
 						break;
 					// Selection kinds are restored as unselected rather than taking a value from
 					// the default needle data.
-					case NeedleDataKind.SelectionSelected:
-						var n39 = (NeedleDataSelectionSelected)writeable;
-						n39.Insert(insertSpans, SelectionKind.None);
-						break;
-					case NeedleDataKind.SelectionHighlighted:
-					case NeedleDataKind.SelectionMarked:
-						var n53 = (NeedleDataBase<SelectionKind>)writeable;
-						n53.Insert(insertSpans, SelectionKind.None);
-						break;
+					// other version: case NeedleDataKind.Selection: (no such kind here)
+						// var n39 = (NeedleDataSelectionSelected)writeable;
+						// n39.Insert(insertSpans, SelectionKind.None);
+						// break;
+					// other version: case NeedleDataKind.SelectionHighlighted: (no such kind here)
+					// other version: case NeedleDataKind.SelectionMarked: (no such kind here)
+						// var n53 = (NeedleDataBase<SelectionKind>)writeable;
+						// n53.Insert(insertSpans, SelectionKind.None);
+						// break;
 					case NeedleDataKind.SourceRow:
 						var n40 = (NeedleDataSourceRow)writeable;
 						n40.Insert(insertSpans, def.DefaultSourceRowValue);
@@ -202,25 +202,25 @@ namespace Phx.Components.Data.PatternData.State
 						n42.Insert(insertSpans, def.DefaultTransparencyValue);
 						break;
 					case NeedleDataKind.NeedleRangeMarks:
-						var n43 = (NeedleDataRangeMark)writeable;
+						var n43 = (NeedleDataRangeMarks)writeable;
 						n43.Insert(insertSpans, def.DefaultRangeMarkValue);
 						break;
-					case NeedleDataKind.RangeMarkL1:
-						var n54 = (NeedleDataBase<NeedleRangeMark>)writeable;
-						n54.Insert(insertSpans, def.DefaultRangeMarkValue);
-						break;
-					case NeedleDataKind.ShapeLineRightKey:
-						var n44 = (NeedleDataShapeLineKeyRight)writeable;
-						n44.Insert(insertSpans, def.DefaultShapeLineKeyRightValue);
-						break;
-					case NeedleDataKind.ShapeLineTopKey:
-						var n45 = (NeedleDataShapeLineKeyTop)writeable;
-						n45.Insert(insertSpans, def.DefaultShapeLineKeyTopValue);
-						break;
-					case NeedleDataKind.ShapeLineBottomKey:
-						var n46 = (NeedleDataShapeLineKeyBottom)writeable;
-						n46.Insert(insertSpans, def.DefaultShapeLineKeyBottomValue);
-						break;
+					// other version: case NeedleDataKind.RangeMarkL1: (no such kind here)
+						// var n54 = (NeedleDataBase<NeedleRangeMark>)writeable;
+						// n54.Insert(insertSpans, def.DefaultRangeMarkValue);
+						// break;
+					// other version: case NeedleDataKind.ShapeLineRightKey: (no such kind here)
+						// var n44 = (NeedleDataShapeLineKeyRight)writeable;
+						// n44.Insert(insertSpans, def.DefaultShapeLineKeyRightValue);
+						// break;
+					// other version: case NeedleDataKind.ShapeLineTopKey: (no such kind here)
+						// var n45 = (NeedleDataShapeLineKeyTop)writeable;
+						// n45.Insert(insertSpans, def.DefaultShapeLineKeyTopValue);
+						// break;
+					// other version: case NeedleDataKind.ShapeLineBottomKey: (no such kind here)
+						// var n46 = (NeedleDataShapeLineKeyBottom)writeable;
+						// n46.Insert(insertSpans, def.DefaultShapeLineKeyBottomValue);
+						// break;
 					case NeedleDataKind.YarnArea:
 						var n47 = (NeedleDataYarnArea)writeable;
 						n47.Insert(insertSpans, def.DefaultYarnAreaValue);
@@ -229,10 +229,10 @@ namespace Phx.Components.Data.PatternData.State
 						var n48 = (NeedleDataDesignVisualRow)writeable;
 						n48.Insert(insertSpans, def.DefaultDesignVisualRowValue);
 						break;
-					case NeedleDataKind.WarpYcColorKeyKey:
-						var n49 = (NeedleDataWarpYcColorKeyKey)writeable;
-						n49.Insert(insertSpans, def.DefaultWarpYcColorKeyValue);
-						break;
+					// other version: case NeedleDataKind.WarpYcColorKeyKey: (no such kind here)
+						// var n49 = (NeedleDataWarpYcColorKeyKey)writeable;
+						// n49.Insert(insertSpans, def.DefaultWarpYcColorKeyValue);
+						// break;
 					case NeedleDataKind.WarpRotation:
 						var n50 = (NeedleDataWarpRotation)writeable;
 						n50.Insert(insertSpans, def.DefaultWarpRotationValue);
@@ -242,7 +242,7 @@ namespace Phx.Components.Data.PatternData.State
 						n51.Insert(insertSpans, def.DefaultRowLayerValue);
 						break;
 					case NeedleDataKind.Distortions:
-						var n52 = (NeedleDataDistortion)writeable;
+						var n52 = (NeedleDataDistortions)writeable;
 						n52.Insert(insertSpans, def.DefaultDistortionsValue);
 						break;
 				}
@@ -320,9 +320,9 @@ namespace Phx.Components.Data.PatternData.State
 
 		public void RemoveNeedleSelection()
 		{
-			if (usedNeedleData.ContainsKey(NeedleDataKind.SelectionSelected))
+			if (usedNeedleData.ContainsKey(NeedleDataKind.Selection))
 			{
-				Set(NeedleDataKind.SelectionSelected, null);
+				Set(NeedleDataKind.Selection, null);
 			}
 		}
 
@@ -406,10 +406,10 @@ namespace Phx.Components.Data.PatternData.State
 						case NeedleDataKind.StitchLengthSecondRear:
 							((NeedleDataBase<StitchLengthSecondKind>)newND).RackingValue = nadRacking;
 							break;
-						case NeedleDataKind.NeedleAllocationYarnPath1:
-						case NeedleDataKind.NeedleAllocationYarnPath3:
-							((NeedleDataBase<NeedleAllocationId>)newND).RackingValue = nadRacking;
-							break;
+						// other version: case NeedleDataKind.NeedleAllocationYarnPath1: (no such kind here)
+						// other version: case NeedleDataKind.NeedleAllocationYarnPath3: (no such kind here)
+							// ((NeedleDataBase<NeedleAllocationId>)newND).RackingValue = nadRacking;
+							// break;
 					}											
 									
 					usedNeedleData[usedNeedleDataKind] = (NeedleDataBase)newND;
@@ -455,12 +455,12 @@ namespace Phx.Components.Data.PatternData.State
 		/// </summary>
 		public void CopySelectionNeedleDataTo(RowData targetRow)
 		{
-			if (UsedNeedleData.Contains(NeedleDataKind.SelectionSelected))
+			if (UsedNeedleData.Contains(NeedleDataKind.Selection))
 			{
-				var selection = (NeedleDataBase)GetOrDefault(NeedleDataKind.SelectionSelected);
+				var selection = (NeedleDataBase)GetOrDefault(NeedleDataKind.Selection);
 				if (selection.Length > 0)
 				{
-					targetRow.usedNeedleData[NeedleDataKind.SelectionSelected] = (NeedleDataBase)selection.PhxClone();
+					targetRow.usedNeedleData[NeedleDataKind.Selection] = (NeedleDataBase)selection.PhxClone();
 				}
 			}
 		}
@@ -495,8 +495,7 @@ namespace Phx.Components.Data.PatternData.State
 					if ((NeedleDataKind)kind == NeedleDataKind.NeedleActionFront ||
 					    (NeedleDataKind)kind == NeedleDataKind.NeedleActionRear)
 					{
-						if (((INeedleDataNeedleAction)GetOrDefault((NeedleDataKind)kind))[position] ==
-						    NeedleActionId.OutBetweenStep)
+						if (false /* ((INeedleDataNeedleAction)GetOrDefault((NeedleDataKind)kind))[position] == NeedleActionId.OutBetweenStep: other version, no such member here */)
 						{
 							isEmpty = true;
 						}
@@ -515,9 +514,9 @@ namespace Phx.Components.Data.PatternData.State
 			// Both beds being OutStep marks the position as out of shape, whatever the other data
 			// holds.
 			if (((INeedleDataNeedleActionFront)GetOrDefault(NeedleDataKind.NeedleActionFront))[position] ==
-			    NeedleActionId.OutStep &&
+			    NeedleActionId.OutsideForm &&
 			    ((INeedleDataNeedleActionRear)GetOrDefault(NeedleDataKind.NeedleActionRear))[position] ==
-			    NeedleActionId.OutStep)
+			    NeedleActionId.OutsideForm)
 			{
 				isShapeOutsDouble = true;
 			}
@@ -533,9 +532,9 @@ namespace Phx.Components.Data.PatternData.State
 			if (usedNeedleData.ContainsKey(NeedleDataKind.SymbolId))
 			{
 				var occs = GetOrDefault<NeedleDataSymbolId>(NeedleDataKind.SymbolId).Occurrences;
-				if (occs.Contains(2522) ||   // search
-				    occs.Contains(2528) ||   // search start
-				    occs.Contains(2529))     // search end
+				if (occs.Contains((SymbolId)2522) ||   // search
+				    occs.Contains((SymbolId)2528) ||   // search start
+				    occs.Contains((SymbolId)2529))     // search end
 				{
 					return true;
 				}
@@ -548,7 +547,7 @@ namespace Phx.Components.Data.PatternData.State
 			if (usedNeedleData.ContainsKey(NeedleDataKind.SymbolId))
 			{
 				var occs = GetOrDefault<NeedleDataSymbolId>(NeedleDataKind.SymbolId).Occurrences;
-				if (occs.Contains(2520))   // repeat is searches in the same row
+				if (occs.Contains((SymbolId)2520))   // repeat is searches in the same row
 				{
 					return true;
 				}
@@ -561,7 +560,7 @@ namespace Phx.Components.Data.PatternData.State
 			if (usedNeedleData.ContainsKey(NeedleDataKind.SymbolId))
 			{
 				var occs = GetOrDefault<NeedleDataSymbolId>(NeedleDataKind.SymbolId).Occurrences;
-				if (occs.Contains(2530))   // single attribute
+				if (occs.Contains((SymbolId)2530))   // single attribute
 				{
 					return true;
 				}
@@ -574,7 +573,7 @@ namespace Phx.Components.Data.PatternData.State
 			if (usedNeedleData.ContainsKey(NeedleDataKind.SymbolId))
 			{
 				var occs = GetOrDefault<NeedleDataSymbolId>(NeedleDataKind.SymbolId).Occurrences;
-				if (occs.Contains(2534))
+				if (occs.Contains((SymbolId)2534))
 				{
 					return true;
 				}
@@ -587,7 +586,7 @@ namespace Phx.Components.Data.PatternData.State
 			if (usedNeedleData.ContainsKey(NeedleDataKind.SymbolId))
 			{
 				var occs = GetOrDefault<NeedleDataSymbolId>(NeedleDataKind.SymbolId).Occurrences;
-				if (occs.Contains(1350))
+				if (occs.Contains((SymbolId)1350))
 				{
 					return true;
 				}
@@ -608,11 +607,11 @@ namespace Phx.Components.Data.PatternData.State
 			var beginIndex = 0;
 			for (int i = 0; i < NdSi.Length; i++)
 			{
-				if (NdSi[i] == 2520)
+				if (NdSi[i] == (SymbolId)2520)
 				{
 					beginIndex = i;
 				}
-				if (NdSi[i] == 2521)
+				if (NdSi[i] == (SymbolId)2521)
 				{
 					var span = PhxSpan<int>.Empty;
 					span.Start = beginIndex;

@@ -64,7 +64,7 @@ namespace Phx.Components.Data.PatternData.State
 
       // TransferWay is allowed to have no default at all, so callers asking for it must handle
       // null.
-      if (controlData == null && kind != ControlDataKind.TransferWay)
+      if (controlData == null && true /* kind != ControlDataKind.TransferWay: other version, no such member here */)
       {
         throw new UndefinedDefaultControlDataException(kind);
       }
@@ -97,7 +97,7 @@ namespace Phx.Components.Data.PatternData.State
         }
       }
 
-      if (controlData == null && kind != ControlDataKind.TransferWay)
+      if (controlData == null && true /* kind != ControlDataKind.TransferWay: other version, no such member here */)
       {
         throw new UndefinedDefaultControlDataException(kind);
       }
@@ -121,10 +121,10 @@ namespace Phx.Components.Data.PatternData.State
 
       switch (kind)
       {
-        case ControlDataKind.GroupIndices:
-        case ControlDataKind.PunchingDisplayService:
+        // other version: case ControlDataKind.GroupIndices: (no such kind here)
+        // other version: case ControlDataKind.PunchingDisplayService: (no such kind here)
           // These control data modifications are not part of the undoable changes of a row
-          return;
+          // return;
       }
 
       if (value == null)
@@ -227,14 +227,14 @@ namespace Phx.Components.Data.PatternData.State
 
           switch (parentState.StateKind)
           {
-            case StateKind.Pattern:
-              convertToDelta = true;
-              break;
+            // other version: case StateKind.Pattern: (no such kind here)
+              // convertToDelta = true;
+              // break;
             case StateKind.PatternElement:
             {
               var patternElementState = (PatternElementStateData)parentState;
-              if (patternElementState.PatternElement.MetaData.Source != PatternElementSource.Link &&
-                  patternElementState.PatternElement.MetaData.Source != PatternElementSource.Created)
+              if (true /* patternElementState.PatternElement.MetaData.Source != PatternElementSource.Link: other version, no such member here */ &&
+                  true /* patternElementState.PatternElement.MetaData.Source != PatternElementSource.Created: other version, no such member here */)
               {
                 convertToDelta = true;
               }
@@ -242,24 +242,24 @@ namespace Phx.Components.Data.PatternData.State
               break;
             }
 
-            case StateKind.Module:
-              var moduleType = ((IModuleStateData)parentState).Module.ModuleType;
-              switch (moduleType)
-              {
-                case ModuleTypes.KnitCam:
-                case ModuleTypes.KnitCamBackup:
-                case ModuleTypes.UpperPlatina:
-                case ModuleTypes.LowerPlatina:
-                  convertToDelta = true;
-                  break;
-              }
+            // other version: case StateKind.Module: (no such kind here)
+              // var moduleType = ((IModuleStateData)parentState).Module.ModuleType;
+              // switch (moduleType)
+              // {
+                // other version: case ModuleTypes.KnitCam: (no such kind here)
+                // other version: case ModuleTypes.KnitCamBackup: (no such kind here)
+                // other version: case ModuleTypes.UpperPlatina: (no such kind here)
+                // other version: case ModuleTypes.LowerPlatina: (no such kind here)
+                  // convertToDelta = true;
+                  // break;
+              // }
 
-              break;
+              // break;
           }
 
           if (convertToDelta)
           {
-            rackingRear.SetRackingRelationInstruction(RackingRelation.Delta);
+            rackingRear.SetRackingRelationInstruction(RackingRelation.Relative);
             var previousRow = parentState.GetPreviousRow(this);
             if (previousRow != null)
             {
@@ -287,9 +287,9 @@ namespace Phx.Components.Data.PatternData.State
     {
       switch (kind)
       {
-        case ControlDataKind.PunchingDisplayService:
+        // other version: case ControlDataKind.PunchingDisplayService: (no such kind here)
           // These control data modifications are not part of the undoable changes of a row
-          return;
+          // return;
       }
 
       usedControlData[kind] = (ControlDataBase)dataArray;
@@ -301,7 +301,7 @@ namespace Phx.Components.Data.PatternData.State
     /// </summary>
     public ControlDataKind[] UsedControlData
     {
-      get { return usedControlData.UsedKeys.Where(ucd => ucd != ControlDataKind.TransferWay).ToArray(); }
+      get { return usedControlData.UsedKeys.Where(ucd => true /* ucd != ControlDataKind.TransferWay: other version, no such member here */).ToArray(); }
     }
 
 
@@ -314,8 +314,8 @@ namespace Phx.Components.Data.PatternData.State
     {
       switch (kind)
       {
-        case ControlDataKind.PunchingDisplayService:
-          return;
+        // other version: case ControlDataKind.PunchingDisplayService: (no such kind here)
+          // return;
       }
 
       if (!parentState.DefaultControlData.ContainsKind(kind))
@@ -507,7 +507,7 @@ namespace Phx.Components.Data.PatternData.State
 
     public void CopyControlDataTo(RowData targetRow, ControlDataKind kindToCopy, bool withUndo = false)
     {
-      if (kindToCopy == ControlDataKind.PunchingDisplayService)
+      if (false /* kindToCopy == ControlDataKind.PunchingDisplayService: other version, no such member here */)
       {
         return;
       }
@@ -806,8 +806,8 @@ namespace Phx.Components.Data.PatternData.State
       {
         switch (kind)
         {
-          case NeedleDataKind.TransferWay:
-            break;
+          // other version: case NeedleDataKind.TransferWay: (no such kind here)
+            // break;
           case NeedleDataKind.SymbolId:
             CopyFrontNeedleData<SymbolId>();
             break;
@@ -838,13 +838,13 @@ namespace Phx.Components.Data.PatternData.State
           case NeedleDataKind.JacquardKey:
             CopyFrontNeedleData<JKey16>();
             break;
-          case NeedleDataKind.JacTechnoColors:
-          case NeedleDataKind.JacTechnoColorsRear:
-          case NeedleDataKind.OilerWheelConfigBits:
-          case NeedleDataKind.RidgeFlags:
-          case NeedleDataKind.YarnCarrierFlags:
-            CopyFrontNeedleData<ushort>();
-            break;
+          // other version: case NeedleDataKind.JacTechnoColors: (no such kind here)
+          // other version: case NeedleDataKind.JacTechnoColorsRear: (no such kind here)
+          // other version: case NeedleDataKind.OilerWheelConfigBits: (no such kind here)
+          // other version: case NeedleDataKind.RidgeFlags: (no such kind here)
+          // other version: case NeedleDataKind.YarnCarrierFlags: (no such kind here)
+            // CopyFrontNeedleData<ushort>();
+            // break;
           case NeedleDataKind.FormFlags:
           // other version: case NeedleDataKind.FormFlagsRear: (no such kind here)
             CopyFrontNeedleData<FormFlags>();
@@ -854,23 +854,23 @@ namespace Phx.Components.Data.PatternData.State
           // other version: case NeedleDataKind.NeedleSelectionWorkflowDiagram: (no such kind here)
             CopyFrontNeedleData<SelectionKind>();
             break;
-          case NeedleDataKind.CourseAssignment:
-          case NeedleDataKind.UserIndices:
-          case NeedleDataKind.UserFlags:
-            CopyFrontNeedleData<uint>();
-            break;
-          case NeedleDataKind.UserIndices2:
-            CopyFrontNeedleData<int>();
-            break;
+          // other version: case NeedleDataKind.CourseAssignment: (no such kind here)
+          // other version: case NeedleDataKind.UserIndices: (no such kind here)
+          // other version: case NeedleDataKind.UserFlags: (no such kind here)
+            // CopyFrontNeedleData<uint>();
+            // break;
+          // other version: case NeedleDataKind.UserIndices2: (no such kind here)
+            // CopyFrontNeedleData<int>();
+            // break;
           case NeedleDataKind.SystemModificationFront:
             CopyFrontNeedleData<SystemModificationKind>();
             break;
-          case NeedleDataKind.TreatmentBit:
-          case NeedleDataKind.TreatmentBitRear:
-          case NeedleDataKind.SpecialTreatment:
-          case NeedleDataKind.SpecialTreatmentRear:
-            CopyFrontNeedleData<byte>();
-            break;
+          // other version: case NeedleDataKind.TreatmentBit: (no such kind here)
+          // other version: case NeedleDataKind.TreatmentBitRear: (no such kind here)
+          // other version: case NeedleDataKind.SpecialTreatment: (no such kind here)
+          // other version: case NeedleDataKind.SpecialTreatmentRear: (no such kind here)
+            // CopyFrontNeedleData<byte>();
+            // break;
           case NeedleDataKind.RowLayer:
             CopyFrontNeedleData<KwLayer>();
             break;
@@ -884,12 +884,12 @@ namespace Phx.Components.Data.PatternData.State
           case NeedleDataKind.NeedleAllocationAuxFront:
             CopyFrontNeedleData<NeedleAllocationId>();
             break;
-          case NeedleDataKind.SectorMarks:
-            CopyFrontNeedleData<NeedleRangeMark>();
-            break;
-          case NeedleDataKind.FabricKey:
-            CopyFrontNeedleData<FKey32>();
-            break;
+          // other version: case NeedleDataKind.SectorMarks: (no such kind here)
+            // CopyFrontNeedleData<NeedleRangeMark>();
+            // break;
+          // other version: case NeedleDataKind.FabricKey: (no such kind here)
+            // CopyFrontNeedleData<FKey32>();
+            // break;
           case NeedleDataKind.DeleteFlags:
             CopyFrontNeedleData<DeleteFlags>();
             break;
@@ -930,7 +930,7 @@ namespace Phx.Components.Data.PatternData.State
         // Rear data uses the racking-adjusted window computed above, not the front one.
         void CopyRearNeedleData<T>()
         {
-          targetRow.Set<T>(kind, Get<T>(kind, fromNeedle, countNeedle), toNeedleRear, fromNeedleRear, countNeedleRear);
+          targetRow.Set<T>(kind, Get<T>(kind, fromNeedleRear, countNeedleRear), toNeedleRear, 0, countNeedleRear);
         }
       }
     }

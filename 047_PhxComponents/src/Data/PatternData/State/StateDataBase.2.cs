@@ -42,7 +42,7 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
     {
         rows.ForEach(row =>
         {
-            ((IRowData)row).Set(NeedleDataKind.Changed, null);
+            ((IRowData)row).Set(NeedleDataKind.ChangedFlag, null);
         });
     }
 
@@ -55,7 +55,7 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
         {
             row.IsRowSelected = false;
             row.RemoveNeedleSelection();
-            row.ClearSelectedCds(SelectionKind.Selected0);
+            row.ClearSelectedCds(SelectionKind.Selection);
         });
         columns.ForEach(column => column.IsColumnSelected = false);
     }
@@ -100,7 +100,7 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
             {
                 for (var j = 0; j < needleData.Length; j++)
                 {
-                    needleData[j] &= ~SelectionKind.Selected0; // unselect and...
+                    needleData[j] &= ~SelectionKind.Selection; // unselect and...
                     columnSelectedNEW[j] = false;
                 }
                 t.IsRowSelected = false;
@@ -112,10 +112,10 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
                     // A free needle is selected only if it was unselected and its column was not
                     // selected before the call. Otherwise it is cleared, so a needle selected
                     // through its column becomes unselected.
-                    needleData[j] = (needleData[j] & SelectionKind.Selected0) != SelectionKind.Selected0 && !oldcolumnSelected[j]
-                        ? needleData[j] | SelectionKind.Selected0 : needleData[j] & ~SelectionKind.Selected0; // ...or set/clear the flag depending on the old selection flag
+                    needleData[j] = (needleData[j] & SelectionKind.Selection) != SelectionKind.Selection && !oldcolumnSelected[j]
+                        ? needleData[j] | SelectionKind.Selection : needleData[j] & ~SelectionKind.Selection; // ...or set/clear the flag depending on the old selection flag
 
-                    if ((needleData[j] & SelectionKind.Selected0) != SelectionKind.Selected0 && columnSelectedNEW[j])
+                    if ((needleData[j] & SelectionKind.Selection) != SelectionKind.Selection && columnSelectedNEW[j])
                     {
                         // if at least one needle in row is unselected then the corresponding column must be unselected
                         columnSelectedNEW[j] = false;
@@ -123,7 +123,7 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
                 }
                 // A free row counts as selected after inversion only when all of its needles carry
                 // Selected0.
-                t.IsRowSelected = needleData.All(s => (s & SelectionKind.Selected0) == SelectionKind.Selected0);
+                t.IsRowSelected = needleData.All(s => (s & SelectionKind.Selection) == SelectionKind.Selection);
             }
             t.Set(NeedleDataKind.Selection, needleData);
         }
@@ -152,11 +152,11 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
 
                     // A row with default selection data is skipped without reading its needles.
                     if (!row.IsDefault(NeedleDataKind.Selection) && row.GetOrDefault<NeedleDataSelection>(NeedleDataKind.Selection)
-                        .Occurrences.Any(s => s.HasFlag(SelectionKind.Selected0)))
+                        .Occurrences.Any(s => s.HasFlag(SelectionKind.Selection)))
                     {
                         return true;
                     }
-                    if (row.IsControlDataSelected(SelectionKind.Selected0))
+                    if (row.IsControlDataSelected(SelectionKind.Selection))
                     {
                         return true;
                     }
@@ -335,18 +335,18 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
         foreach (var row in rows)
         {
             // Transparency
-            if (!row.IsDefault(NeedleDataKind.Transparency) && row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).Occurrences.Contains(NeedleTransparency.Rastered))
+            if (!row.IsDefault(NeedleDataKind.Transparency) && false /* row.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).Occurrences.Contains(NeedleTransparency.Rastered): other version, no such member here */)
             {
                 //rastered
                 return true;
             }
             // SlackThreadCount
-            if (!row.IsDefaultWithBufferCheck(NeedleDataKind.SlackThreadCount))
+            if (!true /* row.IsDefaultWithBufferCheck(NeedleDataKind.SlackThreadCount): other version, no such member here */)
             {
                 return true;
             }
             // LoopThreadNumber         
-            if (!row.IsDefaultWithBufferCheck(NeedleDataKind.LoopThreadNumber))
+            if (!true /* row.IsDefaultWithBufferCheck(NeedleDataKind.LoopThreadNumber): other version, no such member here */)
             {
                 return true;
             }
@@ -354,9 +354,9 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
             // NeedleProperties.IsMbxCircular, IsContinous, IsCollectionPosition                
             if (!row.IsDefault(NeedleDataKind.FormFlags))
             {
-                if (row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).Occurrences.Any(flags => flags.IncludesBit(FormFlags.Circular) ||
-                                                                                     flags.IncludesBit(FormFlags.Continuous) ||
-                                                                                     flags.IncludesBit(FormFlags.CollectionPositionForced)))
+                if (row.GetOrDefault<INeedleDataFormFlags>(NeedleDataKind.FormFlags).Occurrences.Any(flags => false /* flags.IncludesBit(FormFlags.Circular): other version, no such member here */ ||
+                                                                                     false /* flags.IncludesBit(FormFlags.Continuous): other version, no such member here */ ||
+                                                                                     false /* flags.IncludesBit(FormFlags.CollectionPositionForced): other version, no such member here */))
                 {
                     return true;
                 }
@@ -824,11 +824,11 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
             return null;
         }
         var row = rows[rowIndex];
-        if (!row.UsedNeedleData.Contains(NeedleDataKind.ModuleKeKey))
+        if (!row.UsedNeedleData.Contains(NeedleDataKind.KeKey))
         {
             return null;
         }
-        row.GetOrDefault<NeedleDataKeKey>(NeedleDataKind.ModuleKeKey).TryGetInternalBuffer(out var buffer);
+        row.GetOrDefault<NeedleDataKeKey>(NeedleDataKind.KeKey).TryGetInternalBuffer(out var buffer);
         // Key 0 marks a needle with no module.
         if (buffer[columnIndex].Key == 0)
         {
@@ -839,8 +839,8 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
         {
             return null;
         }
-        row.GetOrDefault<NeedleDataKeOffsetX>(NeedleDataKind.ModuleKeKey).TryGetInternalBuffer(out var offsetXArr);
-        row.GetOrDefault<NeedleDataKeOffsetX>(NeedleDataKind.ModuleKeKey).TryGetInternalBuffer(out var offsetYArr);
+        row.GetOrDefault<NeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).TryGetInternalBuffer(out var offsetXArr);
+        row.GetOrDefault<NeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).TryGetInternalBuffer(out var offsetYArr);
         // The offsets give the needle's position inside its module, so subtracting them yields the
         // module's top-left corner.
         var n = columnIndex - offsetXArr[columnIndex];

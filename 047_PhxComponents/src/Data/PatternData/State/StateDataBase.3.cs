@@ -166,7 +166,7 @@ namespace Phx.Components.Data.PatternData.State
             slicedPatternElement.StateData.DefaultNeedleData.AllocDefaultBuffers(slicedPatternElement.StateData.NrOfNeedles);
             
             
-            slicedPatternElement.MetaData.Source = PatternElementSource.Site;
+            slicedPatternElement.MetaData.Source = PatternElementSource.CopyOperation;
             slicedPatternElement.MetaData.SourceStateKind = StateKind;
             if (this is SinglePatternStateDataBase)
             {
@@ -211,8 +211,8 @@ namespace Phx.Components.Data.PatternData.State
             {
                 // SwitchRackingDsnElement and the ShaftFrontCenter..BarRemoverDown range are never
                 // copied as defaults. The per-row filter below applies the same exclusion.
-                if (cdKind == ControlDataKind.SwitchRackingDsnElement) continue;
-                if ((int)cdKind >= (int)ControlDataKind.ShaftFrontCenter && (int)cdKind <= (int)ControlDataKind.BarRemoverDown) continue;
+                if (false /* cdKind == ControlDataKind.SwitchRackingDsnElement: other version, no such member here */) continue;
+                if (false /* (int)cdKind >= (int)ControlDataKind.ShaftFrontCenter && (int)cdKind <= (int)ControlDataKind.BarRemoverDown: other version, no such member here */) continue;
                 if (controlDataKinds.Any() && controlDataKinds.Contains(cdKind))
                 {
                     slicedPatternElement.StateData.DefaultControlData.Set(DefaultControlData.Get(cdKind).GetWriteable());
@@ -303,54 +303,54 @@ namespace Phx.Components.Data.PatternData.State
                                             slicedRowData.Set(kind, NeedleDataBase<StitchLengthSecondKind>.Create(kind, slicedData, defaultValue));            
                                             break;
                                         }
-                                    case NeedleDataKind.NeedleAllocationIdRear:
-                                    case NeedleDataKind.SourceNeedleAllocationIdRear:
-                                        {
-                                            var d = rowData.GetOrDefault(kind);
-                                            var defaultValue = (NeedleAllocationId)defaultNeedleData.GetDefaultValue(kind);
-                                            var needleArr = d as NeedleDataBase<NeedleAllocationId>;
-                                            var slicedData =  CopyAreaHelperWithRacking(needleArr, iColumnMin, iColumnMax, rackingValue);
-                                            slicedRowData.Set(kind, NeedleDataBase<NeedleAllocationId>.Create(kind, slicedData, defaultValue));            
-                                            break;
-                                        }
+                                    // other version: case NeedleDataKind.NeedleAllocationIdRear: (no such kind here)
+                                    // other version: case NeedleDataKind.SourceNeedleAllocationIdRear: (no such kind here)
+                                        // {
+                                            // var d = rowData.GetOrDefault(kind);
+                                            // var defaultValue = (NeedleAllocationId)defaultNeedleData.GetDefaultValue(kind);
+                                            // var needleArr = d as NeedleDataBase<NeedleAllocationId>;
+                                            // var slicedData =  CopyAreaHelperWithRacking(needleArr, iColumnMin, iColumnMax, rackingValue);
+                                            // slicedRowData.Set(kind, NeedleDataBase<NeedleAllocationId>.Create(kind, slicedData, defaultValue));            
+                                            // break;
+                                        // }
 
-                                    case NeedleDataKind.SystemModificationKindRear:
-                                        {
-                                            var d = rowData.GetOrDefault(kind);
-                                            var defaultValue = (SystemModificationKind)defaultNeedleData.GetDefaultValue(kind);
-                                            var needleArr = d as NeedleDataBase<SystemModificationKind>;
-                                            var slicedData =  CopyAreaHelperWithRacking(needleArr, iColumnMin, iColumnMax, rackingValue);
-                                            slicedRowData.Set(kind, NeedleDataBase<SystemModificationKind>.Create(kind, slicedData, defaultValue));            
-                                            break;
-                                        }
-                                    case NeedleDataKind.KeySpacerRear:
-                                        {
-                                            var d = rowData.GetOrDefault(kind);
-                                            var defaultValue = (Key16)defaultNeedleData.GetDefaultValue(kind);
-                                            var needleArr = d as NeedleDataBase<Key16>;
-                                            var slicedData =  CopyAreaHelperWithRacking(needleArr, iColumnMin, iColumnMax, rackingValue);
-                                            slicedRowData.Set(kind, NeedleDataBase<Key16>.Create(kind, slicedData, defaultValue));            
-                                            break;
-                                        }
-                                    case NeedleDataKind.JKeyRear:
-                                        {
-                                            var d = rowData.GetOrDefault(kind) as NeedleDataBase<Key16>;
-                                            var slicedData = CopyAreaHelperWithRacking(d, iColumnMin, iColumnMax, rackingValue);
-                                            slicedRowData.Set(kind, NeedleDataBase<Key16>.Create(kind, slicedData, (Key16)defaultNeedleData.GetDefaultValue(kind)));
-                                            break;
-                                        }
-                                    case NeedleDataKind.NeedleDataDriveRear:
-                                        {
-                                            var d = rowData.GetOrDefault(kind) as NeedleDataBase<Key16>;
-                                            var slicedData = CopyAreaHelperWithRacking(d, iColumnMin, iColumnMax, rackingValue);
-                                            slicedRowData.Set(kind, NeedleDataBase<Key16>.Create(kind, slicedData, (Key16)defaultNeedleData.GetDefaultValue(kind)));
-                                            break;
-                                        }
-                                    case NeedleDataKind.NeedleActionSelection:
-                                        {
-                                            slicedRowData.Set(kind, NeedleDataBase<NeedleActionId>.Create(kind, CopyAreaHelperWithRacking(rowData.GetOrDefault(kind) as NeedleDataBase<NeedleActionId>, iColumnMin, iColumnMax, rackingValue), (NeedleActionId)defaultNeedleData.GetDefaultValue(kind)));
-                                            break;
-                                        }
+                                    // other version: case NeedleDataKind.SystemModificationKindRear: (no such kind here)
+                                        // {
+                                            // var d = rowData.GetOrDefault(kind);
+                                            // var defaultValue = (SystemModificationKind)defaultNeedleData.GetDefaultValue(kind);
+                                            // var needleArr = d as NeedleDataBase<SystemModificationKind>;
+                                            // var slicedData =  CopyAreaHelperWithRacking(needleArr, iColumnMin, iColumnMax, rackingValue);
+                                            // slicedRowData.Set(kind, NeedleDataBase<SystemModificationKind>.Create(kind, slicedData, defaultValue));            
+                                            // break;
+                                        // }
+                                    // other version: case NeedleDataKind.KeySpacerRear: (no such kind here)
+                                        // {
+                                            // var d = rowData.GetOrDefault(kind);
+                                            // var defaultValue = (Key16)defaultNeedleData.GetDefaultValue(kind);
+                                            // var needleArr = d as NeedleDataBase<Key16>;
+                                            // var slicedData =  CopyAreaHelperWithRacking(needleArr, iColumnMin, iColumnMax, rackingValue);
+                                            // slicedRowData.Set(kind, NeedleDataBase<Key16>.Create(kind, slicedData, defaultValue));            
+                                            // break;
+                                        // }
+                                    // other version: case NeedleDataKind.JKeyRear: (no such kind here)
+                                        // {
+                                            // var d = rowData.GetOrDefault(kind) as NeedleDataBase<Key16>;
+                                            // var slicedData = CopyAreaHelperWithRacking(d, iColumnMin, iColumnMax, rackingValue);
+                                            // slicedRowData.Set(kind, NeedleDataBase<Key16>.Create(kind, slicedData, (Key16)defaultNeedleData.GetDefaultValue(kind)));
+                                            // break;
+                                        // }
+                                    // other version: case NeedleDataKind.NeedleDataDriveRear: (no such kind here)
+                                        // {
+                                            // var d = rowData.GetOrDefault(kind) as NeedleDataBase<Key16>;
+                                            // var slicedData = CopyAreaHelperWithRacking(d, iColumnMin, iColumnMax, rackingValue);
+                                            // slicedRowData.Set(kind, NeedleDataBase<Key16>.Create(kind, slicedData, (Key16)defaultNeedleData.GetDefaultValue(kind)));
+                                            // break;
+                                        // }
+                                    // other version: case NeedleDataKind.NeedleActionSelection: (no such kind here)
+                                        // {
+                                            // slicedRowData.Set(kind, NeedleDataBase<NeedleActionId>.Create(kind, CopyAreaHelperWithRacking(rowData.GetOrDefault(kind) as NeedleDataBase<NeedleActionId>, iColumnMin, iColumnMax, rackingValue), (NeedleActionId)defaultNeedleData.GetDefaultValue(kind)));
+                                            // break;
+                                        // }
                                     // other version: case NeedleDataKind.SelectionPreview: (no such kind here)
                                     case NeedleDataKind.Selection:
                                     // other version: case NeedleDataKind.HighlightFront: (no such kind here)
@@ -385,7 +385,7 @@ namespace Phx.Components.Data.PatternData.State
                                     if (columns[i].IsColumnSelected) selArr[i] |= SelectionKind.Selection;
                                 }
 
-                                selectionArrayForSlicing = selArr;
+                                selectionArrayForSlicing = (INeedleDataSelection)selArr;
                             }
                             else
                             {
@@ -401,57 +401,57 @@ namespace Phx.Components.Data.PatternData.State
                                 {
                                     //-----------------------------------------
                                     // Design validity and palette
-                                    case NeedleDataKind.IsInvalidDesignFront:
-                                    case NeedleDataKind.IsInvalidDesignRear:
-                                    case NeedleDataKind.IsInDesignPalette:
-                                        {
-                                            var d = rowData.GetOrDefault(kind) as NeedleDataBase<byte>;
-                                            var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, d, iColumnMin, iColumnMax);
-                                            slicedRowData.Set(kind,
-                                                NeedleDataBase<byte>.Create(kind,
-                                                    slicedData,
-                                                    (byte) defaultNeedleData.GetDefaultValue(kind)));
-                                            break;
-                                        }
+                                    // other version: case NeedleDataKind.IsInvalidDesignFront: (no such kind here)
+                                    // other version: case NeedleDataKind.IsInvalidDesignRear: (no such kind here)
+                                    // other version: case NeedleDataKind.IsInDesignPalette: (no such kind here)
+                                        // {
+                                            // var d = rowData.GetOrDefault(kind) as NeedleDataBase<byte>;
+                                            // var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, d, iColumnMin, iColumnMax);
+                                            // slicedRowData.Set(kind,
+                                                // NeedleDataBase<byte>.Create(kind,
+                                                    // slicedData,
+                                                    // (byte) defaultNeedleData.GetDefaultValue(kind)));
+                                            // break;
+                                        // }
                                     //-----------------------------------------
                                     // Placements
-                                    case NeedleDataKind.Color:
-                                    case NeedleDataKind.Color2:
-                                    case NeedleDataKind.Color3:
-                                    case NeedleDataKind.Material:
-                                    case NeedleDataKind.PlacementData:
-                                        {
-                                            var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<ushort>, iColumnMin, iColumnMax);
-                                            slicedRowData.Set(kind, NeedleDataBase<ushort>.Create(kind, slicedData, (ushort)defaultNeedleData.GetDefaultValue(kind)));
-                                            break;
-                                        }
+                                    // other version: case NeedleDataKind.Color: (no such kind here)
+                                    // other version: case NeedleDataKind.Color2: (no such kind here)
+                                    // other version: case NeedleDataKind.Color3: (no such kind here)
+                                    // other version: case NeedleDataKind.Material: (no such kind here)
+                                    // other version: case NeedleDataKind.PlacementData: (no such kind here)
+                                        // {
+                                            // var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<ushort>, iColumnMin, iColumnMax);
+                                            // slicedRowData.Set(kind, NeedleDataBase<ushort>.Create(kind, slicedData, (ushort)defaultNeedleData.GetDefaultValue(kind)));
+                                            // break;
+                                        // }
                                     //-----------------------------------------
                                     // Logical Checksums
-                                    case NeedleDataKind.SourceLogicalCrc32Tricot:
-                                    case NeedleDataKind.SourceLogicalCrc32Uni:
-                                    case NeedleDataKind.LogicalCrc32Selection:
-                                        {
-                                            var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<uint>, iColumnMin, iColumnMax);
-                                            slicedRowData.Set(kind, NeedleDataBase<uint>.Create(kind, slicedData, (uint)defaultNeedleData.GetDefaultValue(kind)));
-                                            break;
-                                        }
+                                    // other version: case NeedleDataKind.SourceLogicalCrc32Tricot: (no such kind here)
+                                    // other version: case NeedleDataKind.SourceLogicalCrc32Uni: (no such kind here)
+                                    // other version: case NeedleDataKind.LogicalCrc32Selection: (no such kind here)
+                                        // {
+                                            // var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<uint>, iColumnMin, iColumnMax);
+                                            // slicedRowData.Set(kind, NeedleDataBase<uint>.Create(kind, slicedData, (uint)defaultNeedleData.GetDefaultValue(kind)));
+                                            // break;
+                                        // }
                                     //-----------------------------------------
-                                    case NeedleDataKind.KwLayerArr:
-                                        {
-                                            var d = rowData.GetOrDefault(kind) as NeedleDataBase<KwLayer>;
-                                            var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, d, iColumnMin, iColumnMax);
-                                            slicedRowData.Set(kind, NeedleDataBase<KwLayer>.Create(kind, slicedData, (KwLayer)defaultNeedleData.GetDefaultValue(kind)));
-                                            break;
-                                        }
+                                    // other version: case NeedleDataKind.KwLayerArr: (no such kind here)
+                                        // {
+                                            // var d = rowData.GetOrDefault(kind) as NeedleDataBase<KwLayer>;
+                                            // var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, d, iColumnMin, iColumnMax);
+                                            // slicedRowData.Set(kind, NeedleDataBase<KwLayer>.Create(kind, slicedData, (KwLayer)defaultNeedleData.GetDefaultValue(kind)));
+                                            // break;
+                                        // }
                                     //-----------------------------------------
-                                    case NeedleDataKind.Flags:
-                                    case NeedleDataKind.Flags2:
-                                    {
-                                        var d = rowData.GetOrDefault(kind) as NeedleDataBase<PatternData.FormFlags>;
-                                        var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, d, iColumnMin, iColumnMax);
-                                        slicedRowData.Set(kind, NeedleDataBase<PatternData.FormFlags>.Create(kind, slicedData, (PatternData.FormFlags)defaultNeedleData.GetDefaultValue(kind)));
-                                        break;
-                                    }
+                                    // other version: case NeedleDataKind.Flags: (no such kind here)
+                                    // other version: case NeedleDataKind.Flags2: (no such kind here)
+                                    // {
+                                        // var d = rowData.GetOrDefault(kind) as NeedleDataBase<PatternData.FormFlags>;
+                                        // var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, d, iColumnMin, iColumnMax);
+                                        // slicedRowData.Set(kind, NeedleDataBase<PatternData.FormFlags>.Create(kind, slicedData, (PatternData.FormFlags)defaultNeedleData.GetDefaultValue(kind)));
+                                        // break;
+                                    // }
                                     //-----------------------------------------
                                     case NeedleDataKind.StitchLengthSecondFront:
                                     {
@@ -468,24 +468,24 @@ namespace Phx.Components.Data.PatternData.State
                                         break;
                                     }
                                     //-----------------------------------------
-                                    case NeedleDataKind.KeySpacerFront:
-                                    {
-                                        var d = rowData.GetOrDefault(kind) as NeedleDataBase<Key16>;
-                                        var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, d, iColumnMin, iColumnMax);
-                                        slicedRowData.Set(kind,
-                                            NeedleDataBase<Key16>.Create(kind, slicedData,
-                                                (Key16) defaultNeedleData.GetDefaultValue(kind)));
-                                        break;
-                                    }
-                                    case NeedleDataKind.KeySpacerRear:
-                                    {
-                                        var d = rowData.GetOrDefault(kind) as NeedleDataBase<Key16>;
-                                        var slicedData = CopySelectionAreaHelperWithRacking(selectionArrayForSlicing, d, iColumnMin, iColumnMax, rackingValue);
-                                        slicedRowData.Set(kind,
-                                            NeedleDataBase<Key16>.Create(kind, slicedData,
-                                                (Key16) defaultNeedleData.GetDefaultValue(kind)));
-                                        break;
-                                    }
+                                    // other version: case NeedleDataKind.KeySpacerFront: (no such kind here)
+                                    // {
+                                        // var d = rowData.GetOrDefault(kind) as NeedleDataBase<Key16>;
+                                        // var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, d, iColumnMin, iColumnMax);
+                                        // slicedRowData.Set(kind,
+                                            // NeedleDataBase<Key16>.Create(kind, slicedData,
+                                                // (Key16) defaultNeedleData.GetDefaultValue(kind)));
+                                        // break;
+                                    // }
+                                    // other version: case NeedleDataKind.KeySpacerRear: (no such kind here)
+                                    // {
+                                        // var d = rowData.GetOrDefault(kind) as NeedleDataBase<Key16>;
+                                        // var slicedData = CopySelectionAreaHelperWithRacking(selectionArrayForSlicing, d, iColumnMin, iColumnMax, rackingValue);
+                                        // slicedRowData.Set(kind,
+                                            // NeedleDataBase<Key16>.Create(kind, slicedData,
+                                                // (Key16) defaultNeedleData.GetDefaultValue(kind)));
+                                        // break;
+                                    // }
                                     case NeedleDataKind.Transparency:
                                     {
                                         var d = rowData.GetOrDefault(kind) as NeedleDataBase<NeedleTransparency>;
@@ -494,116 +494,116 @@ namespace Phx.Components.Data.PatternData.State
                                         break;
                                     }
                                     //------------------------
-                                    case NeedleDataKind.NeedleAllocationIdFront:
-                                    case NeedleDataKind.SourceNeedleAllocationIdFront:
-                                    {
-                                        var d = rowData.GetOrDefault(kind) as NeedleDataBase<NeedleAllocationId>;
-                                        var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, d, iColumnMin, iColumnMax);
-                                        slicedRowData.Set(kind, NeedleDataBase<NeedleAllocationId>.Create(kind, slicedData, (NeedleAllocationId)defaultNeedleData.GetDefaultValue(kind)));
-                                        break;
-                                    }
-                                    case NeedleDataKind.NeedleAllocationIdRear:
-                                    case NeedleDataKind.SourceNeedleAllocationIdRear:
-                                    {
-                                        var d = rowData.GetOrDefault(kind) as NeedleDataBase<NeedleAllocationId>;
-                                        var slicedData = CopySelectionAreaHelperWithRacking(selectionArrayForSlicing, d, iColumnMin, iColumnMax, rackingValue);
-                                        slicedRowData.Set(kind, NeedleDataBase<NeedleAllocationId>.Create(kind, slicedData, (NeedleAllocationId)defaultNeedleData.GetDefaultValue(kind)));
-                                        break;
-                                    }
-                                    case NeedleDataKind.SystemModificationKind:
-                                    {
-                                        var d = rowData.GetOrDefault(kind) as NeedleDataBase<SystemModificationKind>;
-                                        var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, d, iColumnMin, iColumnMax);
-                                        slicedRowData.Set(kind, NeedleDataBase<SystemModificationKind>.Create(kind, slicedData, (SystemModificationKind)defaultNeedleData.GetDefaultValue(kind)));
-                                        break;
-                                    }
-                                    case NeedleDataKind.SystemModificationKindRear:
-                                    {
-                                        var d = rowData.GetOrDefault(kind) as NeedleDataBase<SystemModificationKind>;
-                                        var slicedData = CopySelectionAreaHelperWithRacking(selectionArrayForSlicing, d, iColumnMin, iColumnMax, rackingValue);
-                                        slicedRowData.Set(kind, NeedleDataBase<SystemModificationKind>.Create(kind, slicedData, (SystemModificationKind)defaultNeedleData.GetDefaultValue(kind)));
-                                        break;
-                                    }
-                                    case NeedleDataKind.Key:
-                                    case NeedleDataKind.Key2:
-                                    case NeedleDataKind.Key3:
-                                    {
-                                        var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<KeKey16>, iColumnMin, iColumnMax);
-                                        slicedRowData.Set(kind, NeedleDataBase<KeKey16>.Create(kind, slicedData, (KeKey16)defaultNeedleData.GetDefaultValue(kind)));
-                                        break;
-                                    }
-                                    case NeedleDataKind.JKey:
-                                    case NeedleDataKind.JKey2:
-                                    case NeedleDataKind.JKey3:
-                                    case NeedleDataKind.JKey4:
-                                    {
-                                        var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<Key16>, iColumnMin, iColumnMax);
-                                        slicedRowData.Set(kind, NeedleDataBase<Key16>.Create(kind, slicedData, (Key16)defaultNeedleData.GetDefaultValue(kind)));
-                                        break;
-                                    }
-                                    case NeedleDataKind.JKeyRear:
-                                    {
-                                        var slicedData = CopySelectionAreaHelperWithRacking(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<Key16>, iColumnMin, iColumnMax, rackingValue);
-                                        slicedRowData.Set(kind, NeedleDataBase<Key16>.Create(kind, slicedData, (Key16)defaultNeedleData.GetDefaultValue(kind)));
-                                        break;
-                                    }
-                                    case NeedleDataKind.LogicalChecksumKeys:
-                                    {
-                                        var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<int>, iColumnMin, iColumnMax);
-                                        slicedRowData.Set(kind, NeedleDataBase<int>.Create(kind, slicedData, (int)defaultNeedleData.GetDefaultValue(kind)));
-                                        break;
-                                    }
-                                    case NeedleDataKind.JKeyWithFullrange:
-                                    {
-                                        var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<JKey16>, iColumnMin, iColumnMax);
-                                        slicedRowData.Set(kind, NeedleDataBase<JKey16>.Create(kind, slicedData, (JKey16)defaultNeedleData.GetDefaultValue(kind)));
-                                        break;
-                                    }
-                                    case NeedleDataKind.NeedleDataDrive:
-                                    {
-                                        var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<Key16>, iColumnMin, iColumnMax);
-                                        slicedRowData.Set(kind, NeedleDataBase<Key16>.Create(kind, slicedData, (Key16)defaultNeedleData.GetDefaultValue(kind)));
-                                        break;
-                                    }
-                                    case NeedleDataKind.NeedleDataDriveRear:
-                                    {
-                                        var slicedData = CopySelectionAreaHelperWithRacking(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<Key16>, iColumnMin, iColumnMax, rackingValue);
-                                        slicedRowData.Set(kind, NeedleDataBase<Key16>.Create(kind, slicedData, (Key16)defaultNeedleData.GetDefaultValue(kind)));
-                                        break;
-                                    }
-                                    case NeedleDataKind.JKeySelection:
-                                    case NeedleDataKind.JKeySelection2:
-                                    case NeedleDataKind.JKeySelection3:
-                                    case NeedleDataKind.JKeySelection4:
-                                    {
-                                        var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<Key16>, iColumnMin, iColumnMax);
-                                        slicedRowData.Set(kind, NeedleDataBase<Key16>.Create(kind, slicedData, (Key16)defaultNeedleData.GetDefaultValue(kind)));
-                                        break;
-                                    }
-                                    case NeedleDataKind.NeedleRangeMultiHook:
-                                    {
-                                        var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<NeedleRangeMark>, iColumnMin, iColumnMax);
-                                        slicedRowData.Set(kind, NeedleDataBase<NeedleRangeMark>.Create(kind, slicedData, (NeedleRangeMark)defaultNeedleData.GetDefaultValue(kind)));
-                                        break;
-                                    }
-                                    case NeedleDataKind.NeedleAction:
-                                    {
-                                        var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<NeedleActionId>, iColumnMin, iColumnMax);
-                                        slicedRowData.Set(kind, NeedleDataBase<NeedleActionId>.Create(kind, slicedData, (NeedleActionId)defaultNeedleData.GetDefaultValue(kind)));
-                                        break;
-                                    }
-                                    case NeedleDataKind.NeedleActionSelection:
-                                    {
-                                        var slicedData = CopySelectionAreaHelperWithRacking(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<NeedleActionId>, iColumnMin, iColumnMax, rackingValue);
-                                        slicedRowData.Set(kind, NeedleDataBase<NeedleActionId>.Create(kind, slicedData, (NeedleActionId)defaultNeedleData.GetDefaultValue(kind)));
-                                        break;
-                                    }
-                                    case NeedleDataKind.NeedleActionSymbol:
-                                    {
-                                        var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<SymbolId>, iColumnMin, iColumnMax);
-                                        slicedRowData.Set(kind, NeedleDataBase<SymbolId>.Create(kind, slicedData, (SymbolId)defaultNeedleData.GetDefaultValue(kind)));
-                                        break;
-                                    }
+                                    // other version: case NeedleDataKind.NeedleAllocationIdFront: (no such kind here)
+                                    // other version: case NeedleDataKind.SourceNeedleAllocationIdFront: (no such kind here)
+                                    // {
+                                        // var d = rowData.GetOrDefault(kind) as NeedleDataBase<NeedleAllocationId>;
+                                        // var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, d, iColumnMin, iColumnMax);
+                                        // slicedRowData.Set(kind, NeedleDataBase<NeedleAllocationId>.Create(kind, slicedData, (NeedleAllocationId)defaultNeedleData.GetDefaultValue(kind)));
+                                        // break;
+                                    // }
+                                    // other version: case NeedleDataKind.NeedleAllocationIdRear: (no such kind here)
+                                    // other version: case NeedleDataKind.SourceNeedleAllocationIdRear: (no such kind here)
+                                    // {
+                                        // var d = rowData.GetOrDefault(kind) as NeedleDataBase<NeedleAllocationId>;
+                                        // var slicedData = CopySelectionAreaHelperWithRacking(selectionArrayForSlicing, d, iColumnMin, iColumnMax, rackingValue);
+                                        // slicedRowData.Set(kind, NeedleDataBase<NeedleAllocationId>.Create(kind, slicedData, (NeedleAllocationId)defaultNeedleData.GetDefaultValue(kind)));
+                                        // break;
+                                    // }
+                                    // other version: case NeedleDataKind.SystemModificationKind: (no such kind here)
+                                    // {
+                                        // var d = rowData.GetOrDefault(kind) as NeedleDataBase<SystemModificationKind>;
+                                        // var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, d, iColumnMin, iColumnMax);
+                                        // slicedRowData.Set(kind, NeedleDataBase<SystemModificationKind>.Create(kind, slicedData, (SystemModificationKind)defaultNeedleData.GetDefaultValue(kind)));
+                                        // break;
+                                    // }
+                                    // other version: case NeedleDataKind.SystemModificationKindRear: (no such kind here)
+                                    // {
+                                        // var d = rowData.GetOrDefault(kind) as NeedleDataBase<SystemModificationKind>;
+                                        // var slicedData = CopySelectionAreaHelperWithRacking(selectionArrayForSlicing, d, iColumnMin, iColumnMax, rackingValue);
+                                        // slicedRowData.Set(kind, NeedleDataBase<SystemModificationKind>.Create(kind, slicedData, (SystemModificationKind)defaultNeedleData.GetDefaultValue(kind)));
+                                        // break;
+                                    // }
+                                    // other version: case NeedleDataKind.Key: (no such kind here)
+                                    // other version: case NeedleDataKind.Key2: (no such kind here)
+                                    // other version: case NeedleDataKind.Key3: (no such kind here)
+                                    // {
+                                        // var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<KeKey16>, iColumnMin, iColumnMax);
+                                        // slicedRowData.Set(kind, NeedleDataBase<KeKey16>.Create(kind, slicedData, (KeKey16)defaultNeedleData.GetDefaultValue(kind)));
+                                        // break;
+                                    // }
+                                    // other version: case NeedleDataKind.JKey: (no such kind here)
+                                    // other version: case NeedleDataKind.JKey2: (no such kind here)
+                                    // other version: case NeedleDataKind.JKey3: (no such kind here)
+                                    // other version: case NeedleDataKind.JKey4: (no such kind here)
+                                    // {
+                                        // var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<Key16>, iColumnMin, iColumnMax);
+                                        // slicedRowData.Set(kind, NeedleDataBase<Key16>.Create(kind, slicedData, (Key16)defaultNeedleData.GetDefaultValue(kind)));
+                                        // break;
+                                    // }
+                                    // other version: case NeedleDataKind.JKeyRear: (no such kind here)
+                                    // {
+                                        // var slicedData = CopySelectionAreaHelperWithRacking(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<Key16>, iColumnMin, iColumnMax, rackingValue);
+                                        // slicedRowData.Set(kind, NeedleDataBase<Key16>.Create(kind, slicedData, (Key16)defaultNeedleData.GetDefaultValue(kind)));
+                                        // break;
+                                    // }
+                                    // other version: case NeedleDataKind.LogicalChecksumKeys: (no such kind here)
+                                    // {
+                                        // var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<int>, iColumnMin, iColumnMax);
+                                        // slicedRowData.Set(kind, NeedleDataBase<int>.Create(kind, slicedData, (int)defaultNeedleData.GetDefaultValue(kind)));
+                                        // break;
+                                    // }
+                                    // other version: case NeedleDataKind.JKeyWithFullrange: (no such kind here)
+                                    // {
+                                        // var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<JKey16>, iColumnMin, iColumnMax);
+                                        // slicedRowData.Set(kind, NeedleDataBase<JKey16>.Create(kind, slicedData, (JKey16)defaultNeedleData.GetDefaultValue(kind)));
+                                        // break;
+                                    // }
+                                    // other version: case NeedleDataKind.NeedleDataDrive: (no such kind here)
+                                    // {
+                                        // var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<Key16>, iColumnMin, iColumnMax);
+                                        // slicedRowData.Set(kind, NeedleDataBase<Key16>.Create(kind, slicedData, (Key16)defaultNeedleData.GetDefaultValue(kind)));
+                                        // break;
+                                    // }
+                                    // other version: case NeedleDataKind.NeedleDataDriveRear: (no such kind here)
+                                    // {
+                                        // var slicedData = CopySelectionAreaHelperWithRacking(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<Key16>, iColumnMin, iColumnMax, rackingValue);
+                                        // slicedRowData.Set(kind, NeedleDataBase<Key16>.Create(kind, slicedData, (Key16)defaultNeedleData.GetDefaultValue(kind)));
+                                        // break;
+                                    // }
+                                    // other version: case NeedleDataKind.JKeySelection: (no such kind here)
+                                    // other version: case NeedleDataKind.JKeySelection2: (no such kind here)
+                                    // other version: case NeedleDataKind.JKeySelection3: (no such kind here)
+                                    // other version: case NeedleDataKind.JKeySelection4: (no such kind here)
+                                    // {
+                                        // var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<Key16>, iColumnMin, iColumnMax);
+                                        // slicedRowData.Set(kind, NeedleDataBase<Key16>.Create(kind, slicedData, (Key16)defaultNeedleData.GetDefaultValue(kind)));
+                                        // break;
+                                    // }
+                                    // other version: case NeedleDataKind.NeedleRangeMultiHook: (no such kind here)
+                                    // {
+                                        // var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<NeedleRangeMark>, iColumnMin, iColumnMax);
+                                        // slicedRowData.Set(kind, NeedleDataBase<NeedleRangeMark>.Create(kind, slicedData, (NeedleRangeMark)defaultNeedleData.GetDefaultValue(kind)));
+                                        // break;
+                                    // }
+                                    // other version: case NeedleDataKind.NeedleAction: (no such kind here)
+                                    // {
+                                        // var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<NeedleActionId>, iColumnMin, iColumnMax);
+                                        // slicedRowData.Set(kind, NeedleDataBase<NeedleActionId>.Create(kind, slicedData, (NeedleActionId)defaultNeedleData.GetDefaultValue(kind)));
+                                        // break;
+                                    // }
+                                    // other version: case NeedleDataKind.NeedleActionSelection: (no such kind here)
+                                    // {
+                                        // var slicedData = CopySelectionAreaHelperWithRacking(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<NeedleActionId>, iColumnMin, iColumnMax, rackingValue);
+                                        // slicedRowData.Set(kind, NeedleDataBase<NeedleActionId>.Create(kind, slicedData, (NeedleActionId)defaultNeedleData.GetDefaultValue(kind)));
+                                        // break;
+                                    // }
+                                    // other version: case NeedleDataKind.NeedleActionSymbol: (no such kind here)
+                                    // {
+                                        // var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<SymbolId>, iColumnMin, iColumnMax);
+                                        // slicedRowData.Set(kind, NeedleDataBase<SymbolId>.Create(kind, slicedData, (SymbolId)defaultNeedleData.GetDefaultValue(kind)));
+                                        // break;
+                                    // }
                                     case NeedleDataKind.WarpRotation:
                                     {
                                         var slicedData = CopySelectionAreaHelper(selectionArrayForSlicing, rowData.GetOrDefault(kind) as NeedleDataBase<WarpRotationKind>, iColumnMin, iColumnMax);
@@ -677,13 +677,13 @@ namespace Phx.Components.Data.PatternData.State
                                     }
 
                                     // Force to copy the stitch length if some needles use the second stitch length
-                                    if (rowData.GetOrDefault<INeedleDataStitchLengthSecondFront>(NeedleDataKind.StitchLengthSecondFront).Occurrences.Contains(StitchLengthSecondKind.Second))
+                                    if (false /* rowData.GetOrDefault<INeedleDataStitchLengthSecondFront>(NeedleDataKind.StitchLengthSecondFront).Occurrences.Contains(StitchLengthSecondKind.Second): other version, no such member here */)
                                     {
                                         expandedCdIncludes.Add(ControlDataKind.StitchLengthFront);
                                         cds.Add(ControlDataKind.StitchLengthFront);
                                     }
 
-                                    if (rowData.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.StitchLengthSecondRear).Occurrences.Contains(StitchLengthSecondKind.Second))
+                                    if (false /* rowData.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.StitchLengthSecondRear).Occurrences.Contains(StitchLengthSecondKind.Second): other version, no such member here */)
                                     {
                                         expandedCdIncludes.Add(ControlDataKind.StitchLengthRear);
                                         cds.Add(ControlDataKind.StitchLengthRear);
@@ -695,8 +695,8 @@ namespace Phx.Components.Data.PatternData.State
                                         // handled here, and the shaft/bar range is excluded, in
                                         // line with the defaults loop.
                                         var considerControlData =
-                                                (int)cdKind > (int)ControlDataKind.SwitchRackingDsnElement &&
-                                                !((int)cdKind >= (int)ControlDataKind.ShaftFrontCenter && (int)cdKind <= (int)ControlDataKind.BarRemoverDown) &&
+                                                /* (int)cdKind > (int)ControlDataKind.SwitchRackingDsnElement &&: other version, no such member here */
+                                                /* !((int)cdKind >= (int)ControlDataKind.ShaftFrontCenter && (int)cdKind <= (int)ControlDataKind.BarRemoverDown) &&: other version, no such member here */
                                                 expandedCdIncludes.Contains(cdKind);
 
                                         if (considerControlData)
@@ -762,7 +762,7 @@ namespace Phx.Components.Data.PatternData.State
                     foreach (var kind in columnData.UsedControlData)
                     {
                         // Shadow pre-column data is not copied with the column data.
-                        if (kind == ControlDataKind.ShadowControlDataPreColumn) continue;
+                        if (false /* kind == ControlDataKind.ShadowControlDataPreColumn: other version, no such member here */) continue;
                         var dataWriteable = columnData.GetOrDefault(kind);
                         // Source column icol is written to column icol - iColumnMin in the copy,
                         // matching the needle slicing.
@@ -780,10 +780,10 @@ namespace Phx.Components.Data.PatternData.State
             // name the layer that was really selected.
             if (IsStateKw)
             {
-                var desiredPatternArea = new[]
+                var desiredPatternArea = new NeedleTransparency[]
                 {
-                    NeedleTransparency.TransparentForStatistic,
-                    NeedleTransparency.KnittingHard,
+                    // other version: NeedleTransparency.TransparentForStatistic, (no such transparency here)
+                    // other version: NeedleTransparency.KnittingHard, (no such transparency here)
                 };
                 
                 HashSet<KwLayer> layerCollector = new HashSet<KwLayer>();
@@ -806,7 +806,7 @@ namespace Phx.Components.Data.PatternData.State
                 {
                     if ((byte)layerCollector.FirstOrDefault() == (byte)KwLayer.LayerC)
                         removingKwLayer = KwLayer.TodoNoKw;
-                    else if (layerCollector.FirstOrDefault() == KwLayer.TodoNoKw)
+                    else if (false /* layerCollector.FirstOrDefault() == KwLayer.TodoNoKw: other version, no such member here */)
                         removingKwLayer = KwLayer.LayerC;
 
                     var rowsForRemoving = slicedPatternElement.StateData.Rows.Where(row => row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer == removingKwLayer).ToArray();

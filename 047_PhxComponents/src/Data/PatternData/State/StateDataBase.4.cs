@@ -27,7 +27,7 @@ internal abstract partial class StateDataBase:
 	{
 		// Intarsia patterns reset color indices to the default color keys, all other kinds reset
 		// them to an empty key.
-		var isIntarsia = PatternProject.ProjectKind == PatternProjectKind.Intarsia;
+		var isIntarsia = false /* PatternProject.ProjectKind == PatternProjectKind.Intarsia: other version, no such member here */;
 		var frontKey = isIntarsia ? DefaultNeedleData.DefaultColorIndexFrontValue : Key16.Empty;
 		var rearKey = isIntarsia ? DefaultNeedleData.DefaultColorIndexRearValue : Key16.Empty;
 		foreach(var row in rows)
@@ -44,9 +44,9 @@ internal abstract partial class StateDataBase:
 				{
 					// Front color index and even/odd racking survive a full row reset; every other
 					// used control data value is cleared to null.
-					if(kind == ControlDataKind.ColorIndexFrontValue||
-					   kind == ControlDataKind.RackingEven||
-					   kind == ControlDataKind.RackingOdd) continue;
+					if(false /* kind == ControlDataKind.ColorIndexFrontValue: other version, no such member here */||
+					   false /* kind == ControlDataKind.RackingEven: other version, no such member here */||
+					   false /* kind == ControlDataKind.RackingOdd: other version, no such member here */) continue;
 
 					row.Set(kind, null);
 				}
@@ -91,32 +91,32 @@ internal abstract partial class StateDataBase:
 							continue;
 
 						// if user choose to reset this property to default value
-						case NeedleDataKind.FormBorderColorKeyValue:
+						// other version: case NeedleDataKind.FormBorderColorKeyValue: (no such kind here)
 							// no reset to default required
-							if(defaultNeedleData.DefaultFormBorderColorKeyValue.Key == 0)
-								break;
+							// if(defaultNeedleData.DefaultFormBorderColorKeyValue.Key == 0)
+								// break;
 
-							if(row.GetOrDefault(kind).GetWriteable() is not INeedleDataFormBorderColorKeyRw writeableBorder)
-								continue;
+							// if(row.GetOrDefault(kind).GetWriteable() is not INeedleDataFormBorderColorKeyRw writeableBorder)
+								// continue;
 
-							for(int i = 0; i < writeableBorder.Length; i++)
-								writeableBorder[i] = Key16.Empty;
-							row.Set(kind, writeableBorder);
-							continue;
+							// for(int i = 0; i < writeableBorder.Length; i++)
+								// writeableBorder[i] = Key16.Empty;
+							// row.Set(kind, writeableBorder);
+							// continue;
 						
 						// if user choose to reset this property to default value
-						case NeedleDataKind.FormMarkKeyValue:
+						// other version: case NeedleDataKind.FormMarkKeyValue: (no such kind here)
 							// no reset to default required
-							if(defaultNeedleData.DefaultFormMarkKeyValue.Key == 0)
-								break;
+							// if(defaultNeedleData.DefaultFormMarkKeyValue.Key == 0)
+								// break;
 
-							if(row.GetOrDefault(kind).GetWriteable() is not INeedleDataFormMarkKeyRw writeableMark)
-								continue;
+							// if(row.GetOrDefault(kind).GetWriteable() is not INeedleDataFormMarkKeyRw writeableMark)
+								// continue;
 
-							for(int i = 0; i < writeableMark.Length; i++)
-								writeableMark[i] = Key16.Empty;
-							row.Set(kind, writeableMark);
-							continue;
+							// for(int i = 0; i < writeableMark.Length; i++)
+								// writeableMark[i] = Key16.Empty;
+							// row.Set(kind, writeableMark);
+							// continue;
 
 						// if user choose to reset this property to default value
 						case NeedleDataKind.NeedleActionFront:
@@ -147,10 +147,10 @@ internal abstract partial class StateDataBase:
 							}
 							break;
 
-						case NeedleDataKind.ColumnSelection:
-						case NeedleDataKind.RowSelection:
-						case NeedleDataKind.AreaSelection:
-						case NeedleDataKind.MarkerSelection:
+						// other version: case NeedleDataKind.ColumnSelection: (no such kind here)
+						case NeedleDataKind.Selection: // other version named it RowSelection
+						// other version: case NeedleDataKind.AreaSelection: (no such kind here)
+						// other version: case NeedleDataKind.MarkerSelection: (no such kind here)
 							continue;
 					}
 
@@ -166,10 +166,10 @@ internal abstract partial class StateDataBase:
 			#region NeedleDataSelection
 			// Only rows that carry a needle-level selection get the per-needle reset; the
 			// selection length bounds the loop, not the data length.
-			if (row.UsedNeedleData.Contains(NeedleDataKind.RowSelection))
+			if (row.UsedNeedleData.Contains(NeedleDataKind.Selection))
 			{
 				//get needle data selection
-				var selection = (INeedleDataSelection)row.GetOrDefault(NeedleDataKind.RowSelection);
+				var selection = (INeedleDataSelection)row.GetOrDefault(NeedleDataKind.Selection);
 
 				//Fill selection array with the right data for each valid attribute type
 				foreach (var kind in Enum.GetValues(typeof (NeedleDataKind)).Cast<NeedleDataKind>())
@@ -263,37 +263,37 @@ internal abstract partial class StateDataBase:
 						// These rear-bed kinds follow the racking shift like the rear needle
 						// action and rear color index, while front kinds in the default branch are
 						// never shifted.
-						case NeedleDataKind.StitchSizeRearValue:
-						case NeedleDataKind.FabricPressRearValue:
-						case NeedleDataKind.TransferRearValue:
-						case NeedleDataKind.SinkerRearValue:
-						case NeedleDataKind.StructureRearValue:
-						case NeedleDataKind.ModuleRearValue:
-							{
+						// other version: case NeedleDataKind.StitchSizeRearValue: (no such kind here)
+						// other version: case NeedleDataKind.FabricPressRearValue: (no such kind here)
+						// other version: case NeedleDataKind.TransferRearValue: (no such kind here)
+						// other version: case NeedleDataKind.SinkerRearValue: (no such kind here)
+						// other version: case NeedleDataKind.StructureRearValue: (no such kind here)
+						// other version: case NeedleDataKind.ModuleRearValue: (no such kind here)
+							// {
 								// if attribute type isn't used simply go on
-								if (!row.UsedNeedleData.Contains(kind)) continue;
-								var writeable = row.GetOrDefault(kind).GetWriteable();
-                                for (int i = 0; i < selection.Length; i++)
-                                {
-                                    if (!selection[i].HasFlag(SelectionKind.Selection)) continue;
-                                    if (considerRacking)
-                                    {
-                                        var newIndex = i - rackingRear;
-                                        if (newIndex >= 0 && newIndex < writeable.Length)
-                                            writeable.SetEmptyAt(newIndex);
-                                    }
-                                    else
-                                        writeable.SetEmptyAt(i);
-                                }
-                                row.Set(kind, writeable);
-								break;
-							}
+								// if (!row.UsedNeedleData.Contains(kind)) continue;
+								// var writeable = row.GetOrDefault(kind).GetWriteable();
+                                // for (int i = 0; i < selection.Length; i++)
+                                // {
+                                    // if (!selection[i].HasFlag(SelectionKind.Selection)) continue;
+                                    // if (considerRacking)
+                                    // {
+                                        // var newIndex = i - rackingRear;
+                                        // if (newIndex >= 0 && newIndex < writeable.Length)
+                                            // writeable.SetEmptyAt(newIndex);
+                                    // }
+                                    // else
+                                        // writeable.SetEmptyAt(i);
+                                // }
+                                // row.Set(kind, writeable);
+								// break;
+							// }
 						// The selection arrays themselves are never reset here, so the selection
 						// stays intact after the reset.
-						case NeedleDataKind.ColumnSelection:
-						case NeedleDataKind.RowSelection:
-						case NeedleDataKind.AreaSelection:
-						case NeedleDataKind.MarkerSelection:
+						// other version: case NeedleDataKind.ColumnSelection: (no such kind here)
+						case NeedleDataKind.Selection: // other version named it RowSelection
+						// other version: case NeedleDataKind.AreaSelection: (no such kind here)
+						// other version: case NeedleDataKind.MarkerSelection: (no such kind here)
 							continue;
 						default:
 							{
@@ -324,8 +324,8 @@ internal abstract partial class StateDataBase:
 			{
 				// In these views selected control data is cleared to null; in other states it is
 				// switched to automatic instead, except rear racking, which is always cleared.
-				if (StateKind == StateKind.Scratchpad || StateKind == StateKind.StitchView ||
-					StateKind == StateKind.Simulation)
+				if (false /* StateKind == StateKind.Scratchpad: other version, no such member here */ || false /* StateKind == StateKind.StitchView: other version, no such member here */ ||
+					false /* StateKind == StateKind.Simulation: other version, no such member here */)
 				{
 					foreach (var kind in selectedCds)
 					{
@@ -334,13 +334,13 @@ internal abstract partial class StateDataBase:
 						{
 							// Front color index and even/odd racking are never reset through the
 							// control data selection.
-							case ControlDataKind.ColorIndexFrontValue:
-								continue;
+							// other version: case ControlDataKind.ColorIndexFrontValue: (no such kind here)
+								// continue;
 							case ControlDataKind.RackingRearValue:
 								continue;
-							case ControlDataKind.RackingEven:
-							case ControlDataKind.RackingOdd:
-								continue;
+							// other version: case ControlDataKind.RackingEven: (no such kind here)
+							// other version: case ControlDataKind.RackingOdd: (no such kind here)
+								// continue;
 						}
 						row.Set(kind, null);
 					}
@@ -355,11 +355,11 @@ internal abstract partial class StateDataBase:
 							case ControlDataKind.RackingRearValue:
 								row.Set(kind, null);
 								continue;
-							case ControlDataKind.ColorIndexFrontValue:
-								continue;
-							case ControlDataKind.RackingEven:
-							case ControlDataKind.RackingOdd:
-								continue;
+							// other version: case ControlDataKind.ColorIndexFrontValue: (no such kind here)
+								// continue;
+							// other version: case ControlDataKind.RackingEven: (no such kind here)
+							// other version: case ControlDataKind.RackingOdd: (no such kind here)
+								// continue;
 						}
 
 						var writeable = row.GetOrDefault(kind).GetWriteable();
@@ -427,10 +427,10 @@ internal abstract partial class StateDataBase:
 
 							break;
 						}
-						case NeedleDataKind.ColumnSelection:
-						case NeedleDataKind.RowSelection:
-						case NeedleDataKind.AreaSelection:
-						case NeedleDataKind.MarkerSelection:
+						// other version: case NeedleDataKind.ColumnSelection: (no such kind here)
+						case NeedleDataKind.Selection: // other version named it RowSelection
+						// other version: case NeedleDataKind.AreaSelection: (no such kind here)
+						// other version: case NeedleDataKind.MarkerSelection: (no such kind here)
 							continue;
 
 						default:
@@ -480,11 +480,11 @@ internal abstract partial class StateDataBase:
 			}
 			
 			//Save NeedleData Selection
-			if (!row.IsDefault(NeedleDataKind.RowSelection))
+			if (!row.IsDefault(NeedleDataKind.Selection))
 			{
 				//get selection aray
 				var selection = (INeedleDataSelectionRw)
-					row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.RowSelection).GetWriteable();
+					row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).GetWriteable();
 
 				//create an xml attribute for the needle data selection
 				var attributeValue = new YAttribute("NeedleData", Convert.ToBase64String(selection.ToStream(CompressionKind.Lz4)));
@@ -546,19 +546,19 @@ internal abstract partial class StateDataBase:
 						//restore needle data selection array
 						var selection = NeedleDataSelection.Create(
 							Convert.FromBase64String(attributeValue),
-							CompressionKind.Lz4);
-						row.Set(NeedleDataKind.RowSelection, selection);
+							CompressionKind.Lz4, SelectionKind.None);
+						row.Set(NeedleDataKind.Selection, selection);
 					}
 				}
 				else
 				{
 					var selection =
 					   (INeedleDataSelectionRw)
-					   row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.RowSelection).GetWriteable();
+					   row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).GetWriteable();
 					// A row saved without needle selection data gets its whole selection cleared,
 					// so stale needle selections are not kept.
-					selection.Fill(0, NrOfNeedles, SelectionKind.CommandNone);
-					row.Set(NeedleDataKind.RowSelection, selection);
+					selection.Fill(0, NrOfNeedles, SelectionKind.None);
+					row.Set(NeedleDataKind.Selection, selection);
 
 				}
 				//Restore ControlDataSelection

@@ -176,10 +176,10 @@ namespace Phx.Components.Data.PatternData.State;
          this.defaultNeedleData.AllocDefaultBuffers(this.nrOfNeedles);
          // In a finishing state, the default action for empty needles on both beds is set to
          // Normal after the buffers grow.
-         if (this.StateKind == StateKind.Finishing)
+         if (false /* this.StateKind == StateKind.Finishing: other version, no such member here */)
          {
-            this.defaultNeedleData.EmptyNeedleActionFrontValue = NeedleActionId.Normal;
-            this.defaultNeedleData.EmptyNeedleActionRearValue = NeedleActionId.Normal;
+            // other version: this.defaultNeedleData.EmptyNeedleActionFrontValue = NeedleActionId.Normal; (no such state kind here)
+            // other version: this.defaultNeedleData.EmptyNeedleActionRearValue = NeedleActionId.Normal; (no such state kind here)
          }
 
          var newColumns = new ColumnData[count];
@@ -322,18 +322,18 @@ namespace Phx.Components.Data.PatternData.State;
             case StateKind.Design:
                regionId = ((DesignStateData)(object)this).SinglePattern.Key;
                break;
-            case StateKind.Finishing:
-               regionId = ((FinishingStateData)(object)this).SinglePattern.Key;
-               break;
+            // other version: case StateKind.Finishing: (no such kind here)
+               // regionId = ((FinishingStateData)(object)this).SinglePattern.Key;
+               // break;
             case StateKind.Expanded:
-            case StateKind.ToolExpanded:
+            // other version: case StateKind.ToolExpanded: (no such kind here)
                regionId = ((ExpandedStateData)(object)this).SinglePattern.Key;
                break;
             case StateKind.Technic:
                regionId = ((TechnicStateData)(object)this).SinglePattern.Key;
                break;
-            case StateKind.Knitting:
-            case StateKind.Transfer:
+            // other version: case StateKind.Knitting: (no such kind here)
+            // other version: case StateKind.Transfer: (no such kind here)
             default:
                break;
          }
@@ -374,7 +374,7 @@ namespace Phx.Components.Data.PatternData.State;
             {
                // Finishing rows are not given an empty needle action and colour here. The
                // finishing defaults set when needles are inserted are relied on instead.
-               if (this.StateKind != StateKind.Finishing)
+               if (true /* this.StateKind != StateKind.Finishing: other version, no such member here */)
                {
                   rowData.CreateEmptyNeedleActionAndColor();
                }
@@ -431,18 +431,18 @@ namespace Phx.Components.Data.PatternData.State;
             case StateKind.Design:
                regionId = ((DesignStateData)(object)this).SinglePattern.Key;
                break;
-            case StateKind.Finishing:
-               regionId = ((FinishingStateData)(object)this).SinglePattern.Key;
-               break;
+            // other version: case StateKind.Finishing: (no such kind here)
+               // regionId = ((FinishingStateData)(object)this).SinglePattern.Key;
+               // break;
             case StateKind.Expanded:
-            case StateKind.ToolExpanded:
+            // other version: case StateKind.ToolExpanded: (no such kind here)
                regionId = ((ExpandedStateData)(object)this).SinglePattern.Key;
                break;
             case StateKind.Technic:
                regionId = ((TechnicStateData)(object)this).SinglePattern.Key;
                break;
-            case StateKind.Knitting:
-            case StateKind.Transfer:
+            // other version: case StateKind.Knitting: (no such kind here)
+            // other version: case StateKind.Transfer: (no such kind here)
             default:
                break;
          }
@@ -503,11 +503,11 @@ namespace Phx.Components.Data.PatternData.State;
             case StateKind.Design:
                regionId = ((DesignStateData)(object)this).SinglePattern.Key;
                break;
-            case StateKind.Finishing:
-               regionId = ((FinishingStateData)(object)this).SinglePattern.Key;
-               break;
+            // other version: case StateKind.Finishing: (no such kind here)
+               // regionId = ((FinishingStateData)(object)this).SinglePattern.Key;
+               // break;
             case StateKind.Expanded:
-            case StateKind.ToolExpanded:
+            // other version: case StateKind.ToolExpanded: (no such kind here)
                regionId = ((ExpandedStateData)(object)this).SinglePattern.Key;
                break;
             case StateKind.Technic:
@@ -570,12 +570,12 @@ namespace Phx.Components.Data.PatternData.State;
                regionId = ((DesignStateData)(object)this).SinglePattern.Key;
                break;
 
-            case StateKind.Finishing:
-               regionId = ((FinishingStateData)(object)this).SinglePattern.Key;
-               break;
+            // other version: case StateKind.Finishing: (no such kind here)
+               // regionId = ((FinishingStateData)(object)this).SinglePattern.Key;
+               // break;
 
             case StateKind.Expanded:
-            case StateKind.ToolExpanded:
+            // other version: case StateKind.ToolExpanded: (no such kind here)
                regionId = ((ExpandedStateData)(object)this).SinglePattern.Key;
                break;
 
@@ -586,14 +586,14 @@ namespace Phx.Components.Data.PatternData.State;
             // A region state takes the key of the row at the target, clamped to the last row. When
             // the target directly follows the source block, it uses the key of the last source row
             // instead, so an appended copy stays in the source region.
-            case StateKind.Regions:
-               regionId = this.rows[Math.Min(this.rows.Count - 1, targetRowIndex)].RegionOrSinglePatternKey;
-               if (srcRowIndex + srcRowCount == targetRowIndex)
-               {
-                  regionId = this.rows[srcRowIndex + srcRowCount - 1].RegionOrSinglePatternKey;
-               }
+            // other version: case StateKind.Regions: (no such kind here)
+               // regionId = this.rows[Math.Min(this.rows.Count - 1, targetRowIndex)].RegionOrSinglePatternKey;
+               // if (srcRowIndex + srcRowCount == targetRowIndex)
+               // {
+                  // regionId = this.rows[srcRowIndex + srcRowCount - 1].RegionOrSinglePatternKey;
+               // }
 
-               break;
+               // break;
          }
 
          var newRows = new IRowData[insertCount * srcRowCount];

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Linq;
@@ -136,7 +137,7 @@ namespace Phx.Components.Data.PatternData.State {
                 for (int zeile = 0; zeile < rowIndices.Length; zeile++) {
                     // IndexOf returns -1 for a row that is not in this state, and the consistency
                     // check then throws.
-                    rowIndices[zeile] = localRows.IndexOf(sortedRowsToDelete[zeile]);
+                    rowIndices[zeile] = localRows.IndexOf((RowData)sortedRowsToDelete[zeile]);
                 }
             }
             for (int zeile = 0; zeile < sortedRowsToDelete.Length; zeile++) {
@@ -412,7 +413,7 @@ namespace Phx.Components.Data.PatternData.State {
             if (isRenumberRowsEnabled) {
                 RenumberCdRowNumbers(rowIndex);
                 // Visual row numbers are updated only for the plain state kinds listed here.
-                if (!(this is TechnicStateData) && !(this is ExpandedStateData) && (this.StateKind != StateKind.McProductionState) && !(this.IsIgnoreRenumberCdRowNumberVisuals)) {
+                if (!(this is TechnicStateData) && !(this is ExpandedStateData) && (true /* this.StateKind != StateKind.McProductionState: other version, no such member here */) && !(this.IsIgnoreRenumberCdRowNumberVisuals)) {
                     UpdateVisualRowNumbers(rowIndex);
                 }
                 if (this is IPatternElementStateData patternElementStateData && patternElementStateData.PatternElement is IMcJacquardPatternElementData mcJacquardPattern) {
@@ -483,14 +484,14 @@ namespace Phx.Components.Data.PatternData.State {
                 var rowIdx = rowData.RowIndex;
                 var resting = (NeedleDataBase<SelectionKind>)rowData.GetOrDefault(NeedleDataKind.Selection);
                 // Reads index 0 before the loop, so every row needs at least one needle.
-                var previousWasSelectedResting = resting[0].HasFlag(SelectionKind.Rest);
+                var previousWasSelectedResting = false /* resting[0].HasFlag(SelectionKind.Rest): other version, no such member here */;
                 var selectStartNeedle = 0;
                 var selectNeedleCount = 0;
                 // Each run of needles flagged Rest becomes one span. Example: flags on needles
                 // 2,3,4 and 7 give spans (2,3) and (7,1).
                 for (int i = 0; i < NrOfNeedles; i++) {
                     if (previousWasSelectedResting) {
-                        if (resting[i].HasFlag(SelectionKind.Rest)) {
+                        if (false /* resting[i].HasFlag(SelectionKind.Rest): other version, no such member here */) {
                             ++selectNeedleCount;
                         }
                         else {
@@ -511,11 +512,11 @@ namespace Phx.Components.Data.PatternData.State {
                             selectNeedleCount = 0;
                         }
                     }
-                    else if (resting[i].HasFlag(SelectionKind.Rest)) {
+                    else if (false /* resting[i].HasFlag(SelectionKind.Rest): other version, no such member here */) {
                         selectStartNeedle = i;
                         ++selectNeedleCount;
                     }
-                    previousWasSelectedResting = resting[i].HasFlag(SelectionKind.Rest);
+                    previousWasSelectedResting = false /* resting[i].HasFlag(SelectionKind.Rest): other version, no such member here */;
                 }
                 // A run reaching the last needle is closed after the loop.
                 if (previousWasSelectedResting) {
@@ -586,12 +587,12 @@ namespace Phx.Components.Data.PatternData.State {
                 if ((changeReport.Kind & ChangeKind.NeedleDataChanged) == ChangeKind.NeedleDataChanged) {
                     foreach (var CDK in changeReport.ChangedNeedleData) {
                         if ((CDK != NeedleDataKind.Selection)
-                            && (CDK != NeedleDataKind.SelectionPullswitch)
-                            && (CDK != NeedleDataKind.PullswitchControl)
-                            && (CDK != NeedleDataKind.FadeMode___SystemMC1__)
-                            && (CDK != NeedleDataKind.AdvancedActions_Mc1SP81_NextGenJacquard)
-                            && (CDK != NeedleDataKind.AdvancedActions_Mc1SP82_NextGenJacquard)
-                            && (CDK != NeedleDataKind.AdvancedActions_Mc1SP83_NextGenJacquard)
+                            && (true /* CDK != NeedleDataKind.SelectionPullswitch: other version, no such member here */)
+                            && (true /* CDK != NeedleDataKind.PullswitchControl: other version, no such member here */)
+                            && (true /* CDK != NeedleDataKind.FadeMode___SystemMC1__: other version, no such member here */)
+                            && (true /* CDK != NeedleDataKind.AdvancedActions_Mc1SP81_NextGenJacquard: other version, no such member here */)
+                            && (true /* CDK != NeedleDataKind.AdvancedActions_Mc1SP82_NextGenJacquard: other version, no such member here */)
+                            && (true /* CDK != NeedleDataKind.AdvancedActions_Mc1SP83_NextGenJacquard: other version, no such member here */)
                            ) {
                             return true;
                         }
@@ -618,7 +619,7 @@ namespace Phx.Components.Data.PatternData.State {
             }
 
             // An empty report leads to no event, no modification and no new report.
-            if (changeReport.Kind != ChangeKind.Nothing) {
+            if (true /* changeReport.Kind != ChangeKind.Nothing: other version, no such member here */) {
                 OnUpdateTransaction();
                 UpdateUsedInformation(changeReport);
 

@@ -49,68 +49,68 @@ namespace Phx.Components.Data.PatternData.State {
                     switch (needleChange) {
                         // These needle data kinds feed the used information, so a change to any
                         // one of them triggers a refresh.
-                        case NeedleDataKind.NeedleAction:
-                        case NeedleDataKind.ActiveBedSide:
-                        case NeedleDataKind.Needle:
-                        case NeedleDataKind.Yarn:
-                        case NeedleDataKind.PresentYarns:
-                        case NeedleDataKind.MotifNumbers:
-                        case NeedleDataKind.SymbolSequence:
-                        case NeedleDataKind.YarnInlay:
-                        case NeedleDataKind.MachineAction:
-                        case NeedleDataKind.YarnTension:
-                        case NeedleDataKind.YarnSpeed:
-                        case NeedleDataKind.YarnRollStop:
-                        case NeedleDataKind.YarnRollStopForce:
-                        case NeedleDataKind.StitchSpeed:
-                            needToRefreshInformation = true;
-                            break;
+                        // other version: case NeedleDataKind.NeedleAction: (no such kind here)
+                        // other version: case NeedleDataKind.ActiveBedSide: (no such kind here)
+                        // other version: case NeedleDataKind.Needle: (no such kind here)
+                        // other version: case NeedleDataKind.Yarn: (no such kind here)
+                        // other version: case NeedleDataKind.PresentYarns: (no such kind here)
+                        // other version: case NeedleDataKind.MotifNumbers: (no such kind here)
+                        // other version: case NeedleDataKind.SymbolSequence: (no such kind here)
+                        // other version: case NeedleDataKind.YarnInlay: (no such kind here)
+                        // other version: case NeedleDataKind.MachineAction: (no such kind here)
+                        // other version: case NeedleDataKind.YarnTension: (no such kind here)
+                        // other version: case NeedleDataKind.YarnSpeed: (no such kind here)
+                        // other version: case NeedleDataKind.YarnRollStop: (no such kind here)
+                        // other version: case NeedleDataKind.YarnRollStopForce: (no such kind here)
+                        // other version: case NeedleDataKind.StitchSpeed: (no such kind here)
+                            // needToRefreshInformation = true;
+                            // break;
                         // These needle data kinds are known but never affect the used information.
                         // A new NeedleDataKind must be added to one of the two groups, or the
                         // assertion below fires in debug builds.
-                        case NeedleDataKind.ViolationStatus:
-                        case NeedleDataKind.Draft:
-                        case NeedleDataKind.Sinker:
-                        case NeedleDataKind.DrawStatus:
-                        case NeedleDataKind.RackBottomNeedleDelay:
-                        case NeedleDataKind.RackTopNeedleDelay:
-                        case NeedleDataKind.DoubleRack:
-                        case NeedleDataKind.FreeWidthLeft:
-                        case NeedleDataKind.FreeWidthRight:
-                        case NeedleDataKind.StopMotion:
-                        case NeedleDataKind.IndividualRackingSetting:
-                        case NeedleDataKind.UserColumn1:
-                        case NeedleDataKind.UserColumn2:
-                        case NeedleDataKind.UserColumn3:
-                        case NeedleDataKind.UserColumn4:
-                        case NeedleDataKind.ColorRepetition:
-                        case NeedleDataKind.YarnConveyor:
-                        case NeedleDataKind.CastOnNeedle:
-                        case NeedleDataKind.ViolationType:
-                        case NeedleDataKind.BoosterStroke:
-                        case NeedleDataKind.TensionZone:
-                        case NeedleDataKind.SessionColor:
-                        case NeedleDataKind.CourseNumberRight:
-                        case NeedleDataKind.CourseNumberLeft:
-                        case NeedleDataKind.GageCorrectionAscending:
-                        case NeedleDataKind.GageCorrectionDescending:
-                        case NeedleDataKind.HeightCorrectionAscending:
-                        case NeedleDataKind.HeightCorrectionDescending:
-                        case NeedleDataKind.NominalCourseLengthAscending:
-                        case NeedleDataKind.NominalCourseLengthDescending:
-                        case NeedleDataKind.StsCorrectionFactorAscending:
-                        case NeedleDataKind.StsCorrectionFactorDescending:
-                        case NeedleDataKind.CorrNeedleGroup:
-                        case NeedleDataKind.CustomData1:
-                        case NeedleDataKind.CustomData2:
-                        case NeedleDataKind.CustomData3:
-                        case NeedleDataKind.CustomData4:
-                        case NeedleDataKind.CustomData5:
-                        case NeedleDataKind.CustomData6:
-                        case NeedleDataKind.CustomData7:
-                        case NeedleDataKind.CustomData8:
-                        case NeedleDataKind.CustomData9:
-                            break;
+                        // other version: case NeedleDataKind.ViolationStatus: (no such kind here)
+                        // other version: case NeedleDataKind.Draft: (no such kind here)
+                        // other version: case NeedleDataKind.Sinker: (no such kind here)
+                        // other version: case NeedleDataKind.DrawStatus: (no such kind here)
+                        // other version: case NeedleDataKind.RackBottomNeedleDelay: (no such kind here)
+                        // other version: case NeedleDataKind.RackTopNeedleDelay: (no such kind here)
+                        // other version: case NeedleDataKind.DoubleRack: (no such kind here)
+                        // other version: case NeedleDataKind.FreeWidthLeft: (no such kind here)
+                        // other version: case NeedleDataKind.FreeWidthRight: (no such kind here)
+                        // other version: case NeedleDataKind.StopMotion: (no such kind here)
+                        // other version: case NeedleDataKind.IndividualRackingSetting: (no such kind here)
+                        // other version: case NeedleDataKind.UserColumn1: (no such kind here)
+                        // other version: case NeedleDataKind.UserColumn2: (no such kind here)
+                        // other version: case NeedleDataKind.UserColumn3: (no such kind here)
+                        // other version: case NeedleDataKind.UserColumn4: (no such kind here)
+                        // other version: case NeedleDataKind.ColorRepetition: (no such kind here)
+                        // other version: case NeedleDataKind.YarnConveyor: (no such kind here)
+                        // other version: case NeedleDataKind.CastOnNeedle: (no such kind here)
+                        // other version: case NeedleDataKind.ViolationType: (no such kind here)
+                        // other version: case NeedleDataKind.BoosterStroke: (no such kind here)
+                        // other version: case NeedleDataKind.TensionZone: (no such kind here)
+                        // other version: case NeedleDataKind.SessionColor: (no such kind here)
+                        // other version: case NeedleDataKind.CourseNumberRight: (no such kind here)
+                        // other version: case NeedleDataKind.CourseNumberLeft: (no such kind here)
+                        // other version: case NeedleDataKind.GageCorrectionAscending: (no such kind here)
+                        // other version: case NeedleDataKind.GageCorrectionDescending: (no such kind here)
+                        // other version: case NeedleDataKind.HeightCorrectionAscending: (no such kind here)
+                        // other version: case NeedleDataKind.HeightCorrectionDescending: (no such kind here)
+                        // other version: case NeedleDataKind.NominalCourseLengthAscending: (no such kind here)
+                        // other version: case NeedleDataKind.NominalCourseLengthDescending: (no such kind here)
+                        // other version: case NeedleDataKind.StsCorrectionFactorAscending: (no such kind here)
+                        // other version: case NeedleDataKind.StsCorrectionFactorDescending: (no such kind here)
+                        // other version: case NeedleDataKind.CorrNeedleGroup: (no such kind here)
+                        // other version: case NeedleDataKind.CustomData1: (no such kind here)
+                        // other version: case NeedleDataKind.CustomData2: (no such kind here)
+                        // other version: case NeedleDataKind.CustomData3: (no such kind here)
+                        // other version: case NeedleDataKind.CustomData4: (no such kind here)
+                        // other version: case NeedleDataKind.CustomData5: (no such kind here)
+                        // other version: case NeedleDataKind.CustomData6: (no such kind here)
+                        // other version: case NeedleDataKind.CustomData7: (no such kind here)
+                        // other version: case NeedleDataKind.CustomData8: (no such kind here)
+                        // other version: case NeedleDataKind.CustomData9: (no such kind here)
+                            // break;
                         default:
                             // Only debug builds stop here; in release builds an unlisted kind is
                             // ignored and causes no refresh.
@@ -127,32 +127,32 @@ namespace Phx.Components.Data.PatternData.State {
                     switch (controlChange) {
                         // Changes to motif, color scale, RCS yarn, measurement and symbol sequence
                         // control data alter the used information.
-                        case ControlDataKind.MotifSymbol:
-                        case ControlDataKind.MotifNumberAssignment:
-                        case ControlDataKind.MotifNumberSymbol:
-                        case ControlDataKind.RcsYarnNo:
-                        case ControlDataKind.ColorScaleAssignment:
-                        case ControlDataKind.ColorScaleSymbol:
-                        case ControlDataKind.SymbolTraverseMeasurement:
-                        case ControlDataKind.SymbolRowMeasurement:
-                        case ControlDataKind.SymbolBlankMeasurement:
-                        case ControlDataKind.SymbolOpenMeasurement:
-                        case ControlDataKind.SymbolOpenPartMeasurement:
-                        case ControlDataKind.SymbolBackAndForthRowMeasurement:
-                        case ControlDataKind.SymbolSlipRowMeasurement:
-                        case ControlDataKind.SymbolTransferLastRowMeasurement:
-                        case ControlDataKind.SymbolTraverseMeasurementMachineSpecific:
-                        case ControlDataKind.SymbolRowMeasurementMachineSpecific:
-                        case ControlDataKind.SymbolBlankMeasurementMachineSpecific:
-                        case ControlDataKind.SymbolOpenMeasurementMachineSpecific:
-                        case ControlDataKind.SymbolOpenPartMeasurementMachineSpecific:
-                        case ControlDataKind.SymbolBackAndForthRowMeasurementMachineSpecific:
-                        case ControlDataKind.SymbolSlipRowMeasurementMachineSpecific:
-                        case ControlDataKind.SymbolTransferLastRowMeasurementMachineSpecific:
-                        case ControlDataKind.SymbolSequence:
-                        case ControlDataKind.SymbolSequencePatternRow:
-                            needToRefreshInformation = true;
-                            break;
+                        // other version: case ControlDataKind.MotifSymbol: (no such kind here)
+                        // other version: case ControlDataKind.MotifNumberAssignment: (no such kind here)
+                        // other version: case ControlDataKind.MotifNumberSymbol: (no such kind here)
+                        // other version: case ControlDataKind.RcsYarnNo: (no such kind here)
+                        // other version: case ControlDataKind.ColorScaleAssignment: (no such kind here)
+                        // other version: case ControlDataKind.ColorScaleSymbol: (no such kind here)
+                        // other version: case ControlDataKind.SymbolTraverseMeasurement: (no such kind here)
+                        // other version: case ControlDataKind.SymbolRowMeasurement: (no such kind here)
+                        // other version: case ControlDataKind.SymbolBlankMeasurement: (no such kind here)
+                        // other version: case ControlDataKind.SymbolOpenMeasurement: (no such kind here)
+                        // other version: case ControlDataKind.SymbolOpenPartMeasurement: (no such kind here)
+                        // other version: case ControlDataKind.SymbolBackAndForthRowMeasurement: (no such kind here)
+                        // other version: case ControlDataKind.SymbolSlipRowMeasurement: (no such kind here)
+                        // other version: case ControlDataKind.SymbolTransferLastRowMeasurement: (no such kind here)
+                        // other version: case ControlDataKind.SymbolTraverseMeasurementMachineSpecific: (no such kind here)
+                        // other version: case ControlDataKind.SymbolRowMeasurementMachineSpecific: (no such kind here)
+                        // other version: case ControlDataKind.SymbolBlankMeasurementMachineSpecific: (no such kind here)
+                        // other version: case ControlDataKind.SymbolOpenMeasurementMachineSpecific: (no such kind here)
+                        // other version: case ControlDataKind.SymbolOpenPartMeasurementMachineSpecific: (no such kind here)
+                        // other version: case ControlDataKind.SymbolBackAndForthRowMeasurementMachineSpecific: (no such kind here)
+                        // other version: case ControlDataKind.SymbolSlipRowMeasurementMachineSpecific: (no such kind here)
+                        // other version: case ControlDataKind.SymbolTransferLastRowMeasurementMachineSpecific: (no such kind here)
+                        // other version: case ControlDataKind.SymbolSequence: (no such kind here)
+                        // other version: case ControlDataKind.SymbolSequencePatternRow: (no such kind here)
+                            // needToRefreshInformation = true;
+                            // break;
                         // These control kinds, and any kind not listed, never trigger a refresh,
                         // and unlike the needle data switch there is no debug assertion for
                         // unlisted values.

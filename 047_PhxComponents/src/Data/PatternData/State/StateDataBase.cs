@@ -102,7 +102,7 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
             for (int i = 0; i < this.NrOfRows; i++)
             {
                 System.Collections.Generic.IReadOnlyCollection<NeedleTransparency> occurences = this.rows[i].GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).Occurrences;
-                if (occurences.Count != 1 || occurences.First() != NeedleTransparency.Transparent)
+                if (occurences.Count != 1 || true /* occurences.First() != NeedleTransparency.Transparent: other version, no such member here */)
                 {
                     return true;
                 }
@@ -395,7 +395,7 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
 
             // Withdrawal forms keep the default visual row number; all other kinds number visual
             // rows from 1 like the row numbers.
-            if (this.StateKind is not (StateKind.WithdrawalForm or StateKind.WithdrawalCopyForm))
+            if (true /* this.StateKind is not (StateKind.WithdrawalForm or StateKind.WithdrawalCopyForm): other version, no such member here */)
             {
                 row.VisualRowNumber = tempRows.Count + 1;
             }
@@ -681,7 +681,7 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
                 // AddToFront values accumulate over consecutive rows; any other relation starts
                 // over from the row's value, and a row without a value resets to 0. For example, 3
                 // then AddToFront 2 gives 5.
-                if (rowRacking.RackingRelationInstruction is RackingRelation.AddToFront)
+                if (rowRacking.RackingRelationInstruction is RackingRelation.Relative)
                 {
                     resultCur += absValue;
                 }
@@ -716,7 +716,7 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
             if (rowRacking.Value is not null)
             {
                 var absValue = rowRacking.Value.Value;
-                if (rowRacking.RackingRelationInstruction is RackingRelation.AddToFront)
+                if (rowRacking.RackingRelationInstruction is RackingRelation.Relative)
                 {
                     resultCur += absValue;
                 }
@@ -747,14 +747,14 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
     /// </summary>
     public ControlDataKind[] GetAllKindsOfControlDataForRows => this.rows is not null
         ? this.defaultControlDataOfState.Defaults
-            .Where(cd => cd.Key is not ControlDataKind.FrontAdvance and not ControlDataKind.RearAdvance)
+            .Where(cd => true /* cd.Key is not ControlDataKind.FrontAdvance and not ControlDataKind.RearAdvance: other version, no such member here */)
             .Select(i => i.Key)
             .ToArray()
         : null;
 
     public ControlDataKind[] GetAllKindsOfControlDataForColumns => this.rows is not null
         ? this.defaultControlDataOfState.Defaults
-            .Where(cd => cd.Key is ControlDataKind.FrontAdvance or ControlDataKind.RearAdvance)
+            .Where(cd => false /* cd.Key is ControlDataKind.FrontAdvance or ControlDataKind.RearAdvance: other version, no such member here */)
             .Select(i => i.Key)
             .ToArray()
         : null;

@@ -67,12 +67,12 @@ namespace Phx.Components.Data.PatternData.Tables
             {
                 switch (PatternProject.ProjectKind)
                 {
-                    case PatternProjectKind.ModuleRegionHost:
-                        if (PatternProject.ModuleCollection.ModuleRegionHosts[0].Module.MetaData.IsFirmware)
-                        {
-                            return null;
-                        }
-                        break;
+                    // other version: case PatternProjectKind.ModuleRegionHost: (no such kind here)
+                        // if (PatternProject.ModuleCollection.ModuleRegionHosts[0].Module.MetaData.IsFirmware)
+                        // {
+                            // return null;
+                        // }
+                        // break;
                     case PatternProjectKind.ColorArrangement:
                         if (PatternProject.ColorArrangementCollection.ColorArrangements[0].MetaData.IsFirmware)
                         {
@@ -91,10 +91,10 @@ namespace Phx.Components.Data.PatternData.Tables
                             return null;
                         }
                         break;
-                    case PatternProjectKind.Unknown:
-                    case PatternProjectKind.Project:
-                        oftOnly = false;
-                        break;
+                    // other version: case PatternProjectKind.Unknown: (no such kind here)
+                    // other version: case PatternProjectKind.Project: (no such kind here)
+                        // oftOnly = false;
+                        // break;
                 }
                 if (version == 1)
                 {

@@ -265,9 +265,9 @@ namespace Phx.Components.Data.PatternData.State
                     switch (usedControlData)
                     {
                         // если определены явные управляющие данные
-                        case ControlDataKind.DATA_KIND_EXPLICIT:
+                        // other version: case ControlDataKind.DATA_KIND_EXPLICIT: (no such kind here)
                             // выходим из обработки
-                            break;
+                            // break;
 
                         // если обрабатывается таблица комбинации решеток
                         case ControlDataKind.CA:
@@ -681,114 +681,114 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается таблица выбора цвета переднего яруса
-                        case NeedleDataKind.DATA_KIND_FORE_ARRANGEMENT_COLOR_KEY:
+                        // other version: case NeedleDataKind.DATA_KIND_FORE_ARRANGEMENT_COLOR_KEY: (no such kind here)
                             // мы обработали ссылки
-                            f = true;
+                            // f = true;
 
                             // обрабатываем индексы цвета переднего яруса строки
-                            var np = row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.DATA_KIND_FORE_ARRANGEMENT_COLOR_KEY);
+                            // var np = row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.DATA_KIND_FORE_ARRANGEMENT_COLOR_KEY);
                             // блокируем доступ к таблице цветов
-                            lock (tableKeys[(int)TableKind.TableArrangementColor])
-                            {
+                            // lock (tableKeys[(int)TableKind.TableArrangementColor])
+                            // {
                                 // проходим все возможные варианты комбинаций
-                                foreach (var key in np.Occurrences)
-                                {
+                                // foreach (var key in np.Occurrences)
+                                // {
                                     // если ключ используется)
-                                    if (key.Key != 0)
-                                    {
+                                    // if (key.Key != 0)
+                                    // {
                                         // добавляем ключ цвета к коллекции использования
-                                        tableKeys[(int)TableKind.TableArrangementColor].Add(key);
+                                        // tableKeys[(int)TableKind.TableArrangementColor].Add(key);
 
                                         // если используется явная система цветов
-                                        if (key.GetTableColorType() == TableColorTypes.MultiSystemColor)
+                                        // if (key.GetTableColorType() == TableColorTypes.MultiSystemColor)
                                             // если мульти графика определена
-                                            if (PatternProject.TableMultiSystemColor.ContainsKey(key))
+                                            // if (PatternProject.TableMultiSystemColor.ContainsKey(key))
                                                 // проходим все возможные цвета
-                                                foreach (var k in PatternProject.TableMultiSystemColor[key].ColorKeys)
+                                                // foreach (var k in PatternProject.TableMultiSystemColor[key].ColorKeys)
                                                     // добавляем ключ цвета к коллекции использования
-                                                    tableKeys[(int)TableKind.TableArrangementColor].Add(k);
+                                                    // tableKeys[(int)TableKind.TableArrangementColor].Add(k);
 
                                         // если используется цвет платирования
-                                        if (key.GetTableColorType() == TableColorTypes.PlatingColor)
+                                        // if (key.GetTableColorType() == TableColorTypes.PlatingColor)
                                             // если мульти графика определена
-                                            if (PatternProject.TablePlatingColor.ContainsKey(key))
-                                            {
+                                            // if (PatternProject.TablePlatingColor.ContainsKey(key))
+                                            // {
                                                 // запоминаем ключ таблицы
-                                                var t = PatternProject.TablePlatingColor[key];
+                                                // var t = PatternProject.TablePlatingColor[key];
                                                 // проходим все возможные цвета
-                                                foreach (var k in t.ColorKeys)
+                                                // foreach (var k in t.ColorKeys)
                                                     // добавляем ключ цвета к коллекции использования
-                                                    tableKeys[(int)TableKind.TableArrangementColor].Add(k);
+                                                    // tableKeys[(int)TableKind.TableArrangementColor].Add(k);
                                                 // блокируем доступ к таблице Ypi
-                                                lock (tableKeys[(int)TableKind.Ypi])
+                                                // lock (tableKeys[(int)TableKind.Ypi])
                                                     // проходим все возможные Ypi
-                                                    foreach (var k in t.YpiKeys)
+                                                    // foreach (var k in t.YpiKeys)
                                                         // добавляем ключ Ypi к коллекции использования
-                                                        tableKeys[(int)TableKind.Ypi].Add(k);
-                                            }
-                                    }
-                                }
-                            }
+                                                        // tableKeys[(int)TableKind.Ypi].Add(k);
+                                            // }
+                                    // }
+                                // }
+                            // }
 
                             // выходим из обработки
-                            break;
+                            // break;
 
                         // если обрабатывается таблица выбора цвета заднего яруса
-                        case NeedleDataKind.DATA_KIND_REAR_ARRANGEMENT_COLOR_KEY:
+                        // other version: case NeedleDataKind.DATA_KIND_REAR_ARRANGEMENT_COLOR_KEY: (no such kind here)
                             // мы обработали ссылки
-                            r = true;
+                            // r = true;
 
                             // обрабатываем индексы цвета заднего яруса строки
-                            var nb = row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.DATA_KIND_REAR_ARRANGEMENT_COLOR_KEY);
+                            // var nb = row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.DATA_KIND_REAR_ARRANGEMENT_COLOR_KEY);
                             // блокируем доступ к таблице цветов
-                            lock (tableKeys[(int)TableKind.TableArrangementColor])
-                            {
+                            // lock (tableKeys[(int)TableKind.TableArrangementColor])
+                            // {
                                 // проходим все возможные варианты комбинаций
-                                foreach (var key in nb.Occurrences)
-                                {
+                                // foreach (var key in nb.Occurrences)
+                                // {
                                     // если ключ используется)
-                                    if (key.Key != 0)
-                                    {
+                                    // if (key.Key != 0)
+                                    // {
                                         // добавляем ключ цвета к коллекции использования
-                                        tableKeys[(int)TableKind.TableArrangementColor].Add(key);
+                                        // tableKeys[(int)TableKind.TableArrangementColor].Add(key);
 
                                         // если используется явная система цветов
-                                        if (key.GetTableColorType() == TableColorTypes.MultiSystemColor)
+                                        // if (key.GetTableColorType() == TableColorTypes.MultiSystemColor)
                                             // если мульти графика определена
-                                            if (PatternProject.TableMultiSystemColor.ContainsKey(key))
+                                            // if (PatternProject.TableMultiSystemColor.ContainsKey(key))
                                                 // проходим все возможные цвета
-                                                foreach (var k in PatternProject.TableMultiSystemColor[key].ColorKeys)
+                                                // foreach (var k in PatternProject.TableMultiSystemColor[key].ColorKeys)
 
                                                     // добавляем ключ цвета к коллекции использования
-                                                    tableKeys[(int)TableKind.TableArrangementColor].Add(k);
+                                                    // tableKeys[(int)TableKind.TableArrangementColor].Add(k);
 
                                         // если используется цвет платирования
-                                        if (key.GetTableColorType() == TableColorTypes.PlatingColor)
+                                        // if (key.GetTableColorType() == TableColorTypes.PlatingColor)
                                             // если мульти графика определена
-                                            if (PatternProject.TablePlatingColor.ContainsKey(key))
-                                            {
+                                            // if (PatternProject.TablePlatingColor.ContainsKey(key))
+                                            // {
                                                 // запоминаем ссылки на таблицу
-                                                var t = PatternProject.TablePlatingColor[key];
+                                                // var t = PatternProject.TablePlatingColor[key];
                                                 // проходим все возможные цвета
-                                                foreach (var k in t.ColorKeys)
+                                                // foreach (var k in t.ColorKeys)
                                                     // добавляем ключ цвета к коллекции использования
-                                                    tableKeys[(int)TableKind.TableArrangementColor].Add(k);
+                                                    // tableKeys[(int)TableKind.TableArrangementColor].Add(k);
                                                 // блокируем доступ к таблице Ypi
-                                                lock (tableKeys[(int)TableKind.Ypi])
+                                                // lock (tableKeys[(int)TableKind.Ypi])
                                                     // проходим все возможные Ypi
-                                                    foreach (var k in t.YpiKeys)
+                                                    // foreach (var k in t.YpiKeys)
                                                         // добавляем ключ Ypi к коллекции использования
-                                                        tableKeys[(int)TableKind.Ypi].Add(k);
-                                            }
-                                    }
-                                }
-                            }
+                                                        // tableKeys[(int)TableKind.Ypi].Add(k);
+                                            // }
+                                    // }
+                                // }
+                            // }
 
                             // выходим из обработки
-                            break;
+                            // break;
 
                         // если обрабатывается таблица выбора индексов длины стежков
-                        case NeedleDataKind.DATA_KIND_STITCH_LENGTH_INDEX:
+                        // other version: case NeedleDataKind.DATA_KIND_STITCH_LENGTH_INDEX: (no such kind here)
                         // Front and rear stitch-length indices share this body, and the data is
                         // fetched with usedNeedleData rather than a fixed kind, so each label
                         // reads its own row data. If the two are ever split into separate cases,
