@@ -24,4 +24,6 @@ public enum NeedleTransparency : byte
 	Dynamic = 2,
 	OutsideForm = 3,
 	DeleteTransparency = 4,
+	/// <summary>A needle of a copied selection that was not selected: CopySelection marks it so the copy passes over it.</summary>
+	TransparentForStatistic = 5,
 }

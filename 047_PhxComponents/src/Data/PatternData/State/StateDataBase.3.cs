@@ -782,7 +782,7 @@ namespace Phx.Components.Data.PatternData.State
             {
                 var desiredPatternArea = new NeedleTransparency[]
                 {
-                    // other version: NeedleTransparency.TransparentForStatistic, (no such transparency here)
+                    NeedleTransparency.TransparentForStatistic,
                     // other version: NeedleTransparency.KnittingHard, (no such transparency here)
                 };
                 
@@ -801,17 +801,17 @@ namespace Phx.Components.Data.PatternData.State
                     }
                 }
 
-                KwLayer removingKwLayer = KwLayer.None;
-                if (layerCollector.Count == 1)
-                {
-                    if ((byte)layerCollector.FirstOrDefault() == (byte)KwLayer.LayerC)
-                        removingKwLayer = KwLayer.TodoNoKw;
-                    else if (false /* layerCollector.FirstOrDefault() == KwLayer.TodoNoKw: other version, no such member here */)
-                        removingKwLayer = KwLayer.LayerC;
+                // other version: KwLayer removingKwLayer = KwLayer.None; (no such KW layers here: L0/L1/L0L1 only, so no row is removed)
+                // other version: if (layerCollector.Count == 1)
+                // other version: {
+                    // other version: if ((byte)layerCollector.FirstOrDefault() == (byte)KwLayer.LayerC)
+                        // other version: removingKwLayer = KwLayer.TodoNoKw;
+                    // other version: else if (layerCollector.FirstOrDefault() == KwLayer.TodoNoKw)
+                        // other version: removingKwLayer = KwLayer.LayerC;
 
-                    var rowsForRemoving = slicedPatternElement.StateData.Rows.Where(row => row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer == removingKwLayer).ToArray();
-                    slicedPatternElement.StateData.RemoveRows(rowsForRemoving);
-                }
+                    // other version: var rowsForRemoving = slicedPatternElement.StateData.Rows.Where(row => row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer == removingKwLayer).ToArray();
+                    // other version: slicedPatternElement.StateData.RemoveRows(rowsForRemoving);
+                // other version: }
             }
             #endregion
 

@@ -378,7 +378,7 @@ internal abstract partial class StateDataBase : IStateDataBase, IFilter<IRowData
 								if(itemFromKey is TableItemRefYpi itemRef && itemRef.IsItemOldQFromOlderVersion)
 								{
 									var newY = ypi.GetWriteable();
-									newY.SetYpiInstruction(YpiInstructionKind.OPERATE);
+									// other version: newY.SetYpiInstruction(YpiInstructionKind.OPERATE); (no such Ypi instruction here)
 									row.Set(ControlDataKind.Ypi, newY);
 								}
 							}
@@ -590,7 +590,7 @@ internal abstract partial class StateDataBase : IStateDataBase, IFilter<IRowData
 								if(itemFromKey is TableItemRefYpi itemRef && itemRef.IsItemOldQFromOlderVersion)
 								{
 									var newY = ypi.GetWriteable();
-									newY.SetYpiInstruction(YpiInstructionKind.OPERATE);
+									// other version: newY.SetYpiInstruction(YpiInstructionKind.OPERATE); (no such Ypi instruction here)
 									row.Set(ControlDataKind.Ypi, newY);
 								}
 							}
@@ -795,7 +795,7 @@ internal abstract partial class StateDataBase : IStateDataBase, IFilter<IRowData
 								if(itemFromKey is TableItemRefYpi itemRef && itemRef.IsItemOldQFromOlderVersion)
 								{
 									var newY = ypi.GetWriteable();
-									newY.SetYpiInstruction(YpiInstructionKind.OPERATE);
+									// other version: newY.SetYpiInstruction(YpiInstructionKind.OPERATE); (no such Ypi instruction here)
 									row.Set(ControlDataKind.Ypi, newY);
 								}
 							}

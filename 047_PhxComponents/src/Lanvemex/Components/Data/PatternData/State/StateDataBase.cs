@@ -109,7 +109,7 @@ namespace Phx.Components.Data.PatternData.State
             // если в таблице используется функция выбора
             if (selectionFunction.Key.HasValue && selectionFunction.Key.Value.Key != 0)
                 // добавляем ключ в таблицу функции выбора
-                tableKeys[(int)TableKind.TableSelectionFunctionKind].Add(selectionFunction.Key.Value);
+                tableKeys[(int)TableKind.RowSintralFunctionCall].Add(selectionFunction.Key.Value);
 
             // обрабатываем таблицу длины стежка
             var stitchLengthFront = defaultControlDataOfState.Get<IControlDataStitchLengthFront>(ControlDataKind.StitchLengthFront);
@@ -385,9 +385,9 @@ namespace Phx.Components.Data.PatternData.State
                             // если в таблице используется функция выбора
                             if (selectionFunction.Key.HasValue && selectionFunction.Key.Value.Key != 0)
                                 // блокируем доступ к таблице функции выбора
-                                lock (tableKeys[(int)TableKind.TableSelectionFunctionKind])
+                                lock (tableKeys[(int)TableKind.RowSintralFunctionCall])
                                     // добавляем ключ таблицы к коллекции функций выбора
-                                    tableKeys[(int)TableKind.TableSelectionFunctionKind].Add(selectionFunction.Key.Value);
+                                    tableKeys[(int)TableKind.RowSintralFunctionCall].Add(selectionFunction.Key.Value);
 
                             // выходим из обработки
                             break;
@@ -565,9 +565,9 @@ namespace Phx.Components.Data.PatternData.State
                             // запоминаем используемые метки вывода
                             foreach (var markKey in outputReference.Keys)
                                 // блокируем доступ к таблице маркеров отрисовки
-                                lock (tableKeys[(int)TableKind.TableMarker])
+                                lock (tableKeys[(int)TableKind.RowRangeMark])
                                     // добавляем ссылку на маркер
-                                    tableKeys[(int)TableKind.TableMarker].Add(markKey);
+                                    tableKeys[(int)TableKind.RowRangeMark].Add(markKey);
 
                             // выходим из обработки
                             break;
@@ -681,114 +681,114 @@ namespace Phx.Components.Data.PatternData.State
                             break;
 
                         // если обрабатывается таблица выбора цвета переднего яруса
-                        // other version: case NeedleDataKind.DATA_KIND_FORE_ARRANGEMENT_COLOR_KEY: (no such kind here)
+                        case NeedleDataKind.ColorIndexFront:
                             // мы обработали ссылки
-                            // f = true;
+                            f = true;
 
                             // обрабатываем индексы цвета переднего яруса строки
-                            // var np = row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.DATA_KIND_FORE_ARRANGEMENT_COLOR_KEY);
+                            var np = row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexFront);
                             // блокируем доступ к таблице цветов
-                            // lock (tableKeys[(int)TableKind.TableArrangementColor])
-                            // {
+                            lock (tableKeys[(int)TableKind.Color])
+                            {
                                 // проходим все возможные варианты комбинаций
-                                // foreach (var key in np.Occurrences)
-                                // {
+                                foreach (var key in np.Occurrences)
+                                {
                                     // если ключ используется)
-                                    // if (key.Key != 0)
-                                    // {
+                                    if (key.Key != 0)
+                                    {
                                         // добавляем ключ цвета к коллекции использования
-                                        // tableKeys[(int)TableKind.TableArrangementColor].Add(key);
+                                        tableKeys[(int)TableKind.Color].Add(key);
 
                                         // если используется явная система цветов
-                                        // if (key.GetTableColorType() == TableColorTypes.MultiSystemColor)
+                                        if (key.GetTableColorType() == TableColorTypes.MultiSystemColor)
                                             // если мульти графика определена
-                                            // if (PatternProject.TableMultiSystemColor.ContainsKey(key))
+                                            if (PatternProject.TableMultiSystemColor.ContainsKey(key))
                                                 // проходим все возможные цвета
-                                                // foreach (var k in PatternProject.TableMultiSystemColor[key].ColorKeys)
+                                                foreach (var k in PatternProject.TableMultiSystemColor[key].ColorKeys)
                                                     // добавляем ключ цвета к коллекции использования
-                                                    // tableKeys[(int)TableKind.TableArrangementColor].Add(k);
+                                                    tableKeys[(int)TableKind.Color].Add(k);
 
                                         // если используется цвет платирования
-                                        // if (key.GetTableColorType() == TableColorTypes.PlatingColor)
+                                        if (key.GetTableColorType() == TableColorTypes.PlatingColor)
                                             // если мульти графика определена
-                                            // if (PatternProject.TablePlatingColor.ContainsKey(key))
-                                            // {
+                                            if (PatternProject.TablePlatingColor.ContainsKey(key))
+                                            {
                                                 // запоминаем ключ таблицы
-                                                // var t = PatternProject.TablePlatingColor[key];
+                                                var t = PatternProject.TablePlatingColor[key];
                                                 // проходим все возможные цвета
-                                                // foreach (var k in t.ColorKeys)
+                                                foreach (var k in t.ColorKeys)
                                                     // добавляем ключ цвета к коллекции использования
-                                                    // tableKeys[(int)TableKind.TableArrangementColor].Add(k);
+                                                    tableKeys[(int)TableKind.Color].Add(k);
                                                 // блокируем доступ к таблице Ypi
-                                                // lock (tableKeys[(int)TableKind.Ypi])
+                                                lock (tableKeys[(int)TableKind.Ypi])
                                                     // проходим все возможные Ypi
-                                                    // foreach (var k in t.YpiKeys)
+                                                    foreach (var k in t.YpiKeys)
                                                         // добавляем ключ Ypi к коллекции использования
-                                                        // tableKeys[(int)TableKind.Ypi].Add(k);
-                                            // }
-                                    // }
-                                // }
-                            // }
+                                                        tableKeys[(int)TableKind.Ypi].Add(k);
+                                            }
+                                    }
+                                }
+                            }
 
                             // выходим из обработки
-                            // break;
+                            break;
 
                         // если обрабатывается таблица выбора цвета заднего яруса
-                        // other version: case NeedleDataKind.DATA_KIND_REAR_ARRANGEMENT_COLOR_KEY: (no such kind here)
+                        case NeedleDataKind.ColorIndexRear:
                             // мы обработали ссылки
-                            // r = true;
+                            r = true;
 
                             // обрабатываем индексы цвета заднего яруса строки
-                            // var nb = row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.DATA_KIND_REAR_ARRANGEMENT_COLOR_KEY);
+                            var nb = row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexRear);
                             // блокируем доступ к таблице цветов
-                            // lock (tableKeys[(int)TableKind.TableArrangementColor])
-                            // {
+                            lock (tableKeys[(int)TableKind.Color])
+                            {
                                 // проходим все возможные варианты комбинаций
-                                // foreach (var key in nb.Occurrences)
-                                // {
+                                foreach (var key in nb.Occurrences)
+                                {
                                     // если ключ используется)
-                                    // if (key.Key != 0)
-                                    // {
+                                    if (key.Key != 0)
+                                    {
                                         // добавляем ключ цвета к коллекции использования
-                                        // tableKeys[(int)TableKind.TableArrangementColor].Add(key);
+                                        tableKeys[(int)TableKind.Color].Add(key);
 
                                         // если используется явная система цветов
-                                        // if (key.GetTableColorType() == TableColorTypes.MultiSystemColor)
+                                        if (key.GetTableColorType() == TableColorTypes.MultiSystemColor)
                                             // если мульти графика определена
-                                            // if (PatternProject.TableMultiSystemColor.ContainsKey(key))
+                                            if (PatternProject.TableMultiSystemColor.ContainsKey(key))
                                                 // проходим все возможные цвета
-                                                // foreach (var k in PatternProject.TableMultiSystemColor[key].ColorKeys)
+                                                foreach (var k in PatternProject.TableMultiSystemColor[key].ColorKeys)
 
                                                     // добавляем ключ цвета к коллекции использования
-                                                    // tableKeys[(int)TableKind.TableArrangementColor].Add(k);
+                                                    tableKeys[(int)TableKind.Color].Add(k);
 
                                         // если используется цвет платирования
-                                        // if (key.GetTableColorType() == TableColorTypes.PlatingColor)
+                                        if (key.GetTableColorType() == TableColorTypes.PlatingColor)
                                             // если мульти графика определена
-                                            // if (PatternProject.TablePlatingColor.ContainsKey(key))
-                                            // {
+                                            if (PatternProject.TablePlatingColor.ContainsKey(key))
+                                            {
                                                 // запоминаем ссылки на таблицу
-                                                // var t = PatternProject.TablePlatingColor[key];
+                                                var t = PatternProject.TablePlatingColor[key];
                                                 // проходим все возможные цвета
-                                                // foreach (var k in t.ColorKeys)
+                                                foreach (var k in t.ColorKeys)
                                                     // добавляем ключ цвета к коллекции использования
-                                                    // tableKeys[(int)TableKind.TableArrangementColor].Add(k);
+                                                    tableKeys[(int)TableKind.Color].Add(k);
                                                 // блокируем доступ к таблице Ypi
-                                                // lock (tableKeys[(int)TableKind.Ypi])
+                                                lock (tableKeys[(int)TableKind.Ypi])
                                                     // проходим все возможные Ypi
-                                                    // foreach (var k in t.YpiKeys)
+                                                    foreach (var k in t.YpiKeys)
                                                         // добавляем ключ Ypi к коллекции использования
-                                                        // tableKeys[(int)TableKind.Ypi].Add(k);
-                                            // }
-                                    // }
-                                // }
-                            // }
+                                                        tableKeys[(int)TableKind.Ypi].Add(k);
+                                            }
+                                    }
+                                }
+                            }
 
                             // выходим из обработки
-                            // break;
+                            break;
 
                         // если обрабатывается таблица выбора индексов длины стежков
-                        // other version: case NeedleDataKind.DATA_KIND_STITCH_LENGTH_INDEX: (no such kind here)
+                        case NeedleDataKind.StitchLengthIndexFront:
                         // Front and rear stitch-length indices share this body, and the data is
                         // fetched with usedNeedleData rather than a fixed kind, so each label
                         // reads its own row data. If the two are ever split into separate cases,
@@ -831,7 +831,7 @@ namespace Phx.Components.Data.PatternData.State
                             // обрабатываем индексы цвета ЯЦ строки
                             var ys = row.GetOrDefault<INeedleDataWarpYcColorKey>(NeedleDataKind.WarpYcColorKey);
                             // блокируем доступ к таблице цветов
-                            lock (tableKeys[(int)TableKind.TableArrangementColor])
+                            lock (tableKeys[(int)TableKind.Color])
                             {
                                 // проходим все возможные варианты комбинаций
                                 foreach (var key in ys.Occurrences)
@@ -839,7 +839,7 @@ namespace Phx.Components.Data.PatternData.State
                                     if (key.Key != 0)
                                     {
                                         // добавляем ключ цвета к коллекции использования
-                                        tableKeys[(int)TableKind.TableArrangementColor].Add(key);
+                                        tableKeys[(int)TableKind.Color].Add(key);
                                     }
                             }
 
@@ -851,16 +851,16 @@ namespace Phx.Components.Data.PatternData.State
                 // если ссылки формирования цвета переднего яруса нитеводителя не обработаны
                 if (!f && defaultNeedleData.DefaultColorIndexFrontValue.Key != 0)
                     // блокируем доступ к таблице цветов
-                    lock (tableKeys[(int)TableKind.TableArrangementColor])
+                    lock (tableKeys[(int)TableKind.Color])
                         // добавляем ключ цвета к коллекции использования
-                        tableKeys[(int)TableKind.TableArrangementColor].Add(defaultNeedleData.DefaultColorIndexFrontValue);
+                        tableKeys[(int)TableKind.Color].Add(defaultNeedleData.DefaultColorIndexFrontValue);
 
                 // если ссылки формирования цвета заднего яруса нитеводителя не обработаны
                 if (!r && defaultNeedleData.DefaultColorIndexRearValue.Key != 0)
                     // блокируем доступ к таблице цветов
-                    lock (tableKeys[(int)TableKind.TableArrangementColor])
+                    lock (tableKeys[(int)TableKind.Color])
                         // добавляем ключ цвета к коллекции использования
-                        tableKeys[(int)TableKind.TableArrangementColor].Add(defaultNeedleData.DefaultColorIndexRearValue);
+                        tableKeys[(int)TableKind.Color].Add(defaultNeedleData.DefaultColorIndexRearValue);
                 #endregion
             });
             #endregion
@@ -906,7 +906,7 @@ namespace Phx.Components.Data.PatternData.State
                     // проходим все ссылки на музыкальные ссылки
                     foreach (var item in table.ColorSequence1Items)
                         // добавляем ссылки на таблицу цветов
-                        tableKeys[(int)TableKind.TableArrangementColor].Add(item.ColorKey);
+                        tableKeys[(int)TableKind.Color].Add(item.ColorKey);
 
             // добавляем собранные ссылки на комбинации
             usedInformation.AddModuleReferences(keKeys, this);
