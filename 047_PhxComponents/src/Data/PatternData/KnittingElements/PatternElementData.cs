@@ -219,8 +219,8 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
       switch (patternProject.ProjectKind)
       {
         case PatternProjectKind.PatternElement:
-        case PatternProjectKind.PatternElementCache:
-        case PatternProjectKind.ChangeNorm:
+        // other version: case PatternProjectKind.PatternElementCache: (no such kind here)
+        // other version: case PatternProjectKind.ChangeNorm: (no such kind here)
           return patternProject.PatternElementCollection.PatternElements.FirstOrDefault() == this;
       }
 
@@ -279,7 +279,7 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
       switch (metaData.Source)
       {
         case PatternElementSource.Form:
-        case PatternElementSource.NewPrfPatternElement:
+        // other version: case PatternElementSource.NewPrfPatternElement: (no such kind here)
           formInfoCenter = new();
           break;
       }

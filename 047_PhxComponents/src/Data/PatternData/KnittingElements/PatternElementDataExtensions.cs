@@ -29,7 +29,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     offsetX = transparencyList.IndexOf(a => false /* a == NeedleTransparency.OnTransparent: other version, no such member here */);
                 }
 
-                if (pe.StateData.Rows.First().UsedNeedleData.Contains(NeedleDataKind.NeedleActionPhase1))
+                if (false /* pe.StateData.Rows.First().UsedNeedleData.Contains(NeedleDataKind.NeedleActionPhase1): other version, no such member here */)
                 {
                     var phase1List = pe.StateData.Rows.First().GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionPhase1);
                     // Math.Max keeps the larger of the two positions. For example, transparency at

@@ -132,11 +132,11 @@ namespace Phx.Components.Data.PatternData.State
 		{
 			// Default and specific kinds are mutually exclusive: adding Default drops every
 			// specific kind, and adding any specific kind drops Default.
-			if (checkAreaYcOffsetData.CheckAreaYcOffsetKind == IControlDataEnums.CheckAreaYcOffsetKind.Default)
+			if (false /* checkAreaYcOffsetData.CheckAreaYcOffsetKind == IControlDataEnums.CheckAreaYcOffsetKind.Default: other version, no such member here */)
 			{
 				checkAreaYcOffsets.Clear();
 			}
-			else if (checkAreaYcOffsetData.CheckAreaYcOffsetKind != IControlDataEnums.CheckAreaYcOffsetKind.Default)
+			else if (true /* checkAreaYcOffsetData.CheckAreaYcOffsetKind != IControlDataEnums.CheckAreaYcOffsetKind.Default: other version, no such member here */)
 			{
 				checkAreaYcOffsets.Remove(IControlDataEnums.CheckAreaYcOffsetKind.Default);
 			}
@@ -364,7 +364,7 @@ namespace Phx.Components.Data.PatternData.State
 							{
 								// These attributes are known in this node and carry nothing for
 								// this data set, so they are skipped without a warning.
-								case StorageDataIdentifier.dataset178_none:
+								// other version: case StorageDataIdentifier.dataset178_none: (no such kind here)
 								case StorageCollectionIdentifier.collection182:
 								case StorageCollectionIdentifier.collection187:
 								case StorageCollectionIdentifier.collection206:

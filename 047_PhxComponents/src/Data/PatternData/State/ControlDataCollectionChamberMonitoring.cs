@@ -175,35 +175,35 @@ namespace Phx.Components.Data.PatternData.State
 										break;
 									}
 
-								case StorageDataIdentifier.dataset102_instruction:
-									{
-										string collectionChamberMonitoringInstructionTemp;
-										if (!node.AttribIteratorValue(out collectionChamberMonitoringInstructionTemp)
-											||
-											!Enum.TryParse<CollectionChamberMonitoring>(collectionChamberMonitoringInstructionTemp, out collectionChamberMonitoringInstruction))
-										{
-											FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue, false);
-										}
-										break;
-									}
+								// other version: case StorageDataIdentifier.dataset102_instruction: (no such kind here)
+									// {
+										// string collectionChamberMonitoringInstructionTemp;
+										// if (!node.AttribIteratorValue(out collectionChamberMonitoringInstructionTemp)
+											// ||
+											// !Enum.TryParse<CollectionChamberMonitoring>(collectionChamberMonitoringInstructionTemp, out collectionChamberMonitoringInstruction))
+										// {
+											// FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue, false);
+										// }
+										// break;
+									// }
 
-								case StorageDataIdentifier.dataset102_auto:
-									{
-										if (!node.AttribIteratorValue(out isAuto))
-										{
-											FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue, false);
-										}
-										break;
-									}
+								// other version: case StorageDataIdentifier.dataset102_auto: (no such kind here)
+									// {
+										// if (!node.AttribIteratorValue(out isAuto))
+										// {
+											// FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue, false);
+										// }
+										// break;
+									// }
 
-								case StorageDataIdentifier.dataset102_transparent:
-									{
-										if (!node.AttribIteratorValue(out isTransparent))
-										{
-											FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue, false);
-										}
-										break;
-									}
+								// other version: case StorageDataIdentifier.dataset102_transparent: (no such kind here)
+									// {
+										// if (!node.AttribIteratorValue(out isTransparent))
+										// {
+											// FileReportWriter.AddError(node.Name.LocalName, node.Name.LocalName, FileReport.ErrorType.InvalidValue, false);
+										// }
+										// break;
+									// }
 
 								default:
 									{

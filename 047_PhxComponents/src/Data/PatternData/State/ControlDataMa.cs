@@ -80,7 +80,7 @@ namespace Phx.Components.Data.PatternData.State
         {
             if (moduleArrangementInstruction != value || isAuto || isTransparent)
             {
-                if (value != ModuleArragementKind.NoInfo)
+                if (true /* value != ModuleArragementKind.NoInfo: other version, no such member here */)
                 {
                     key = Key16.Empty;
                 }
@@ -143,7 +143,7 @@ namespace Phx.Components.Data.PatternData.State
                     {
                         // NoInfo and key 0 are treated as unset and left out, so a setting with
                         // neither writes no node.
-                        if (moduleArrangementInstruction != ModuleArragementKind.NoInfo)
+                        if (true /* moduleArrangementInstruction != ModuleArragementKind.NoInfo: other version, no such member here */)
                         {
                             targetNode.SetAttributeValue("m0", moduleArrangementInstruction);
                         }

@@ -49,7 +49,7 @@ namespace Phx.Components.Data.PatternData.State {
 
       public override void Reset() {
          this.value = 0;
-         this.rackingRelationInstruction = RackingRelation.Standard;
+         this.rackingRelationInstruction = RackingRelation.Absolute;
          this.rackingMaxInstruction = RackingMax.Max1;
       }
 

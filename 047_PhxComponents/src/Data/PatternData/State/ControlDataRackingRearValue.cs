@@ -48,7 +48,7 @@ namespace Phx.Components.Data.PatternData.State {
       isUnknown = false;
       value = 0;
       rackingMaxInstruction = RackingMax.Normal;
-      rackingRelationInstruction = RackingRelation.None;
+      rackingRelationInstruction = RackingRelation.Absolute;
     }
 
     SByte value;

@@ -98,15 +98,15 @@ namespace Phx.Components.Data.PatternData.State {
               for (XmlKind kind = node.AttribIteratorXmlKindFirst(); kind != XmlKind.NotExists; kind = node.AttribIteratorXmlKindNext()) {
                 switch (kind) {
                   case XmlKind.VersionAttribute:
-                  case StorageDataIdentifier.TimestampGregorianAttribute:
-                  case StorageDataIdentifier.DeletedAttribute:
-                  case StorageDataIdentifier.GroupAttribute:
-                  case StorageDataIdentifier.VisibleAttribute:
-                  case StorageDataIdentifier.ParentReferenceAttribute:
-                  case StorageDataIdentifier.TimestampJulianAttribute:
-                  case StorageDataIdentifier.TagAttribute:
-                  case StorageDataIdentifier.NodetypeAttribute:
-                  case StorageDataIdentifier.DataNodeSize:
+                  // other version: case StorageDataIdentifier.TimestampGregorianAttribute: (no such kind here)
+                  // other version: case StorageDataIdentifier.DeletedAttribute: (no such kind here)
+                  // other version: case StorageDataIdentifier.GroupAttribute: (no such kind here)
+                  // other version: case StorageDataIdentifier.VisibleAttribute: (no such kind here)
+                  // other version: case StorageDataIdentifier.ParentReferenceAttribute: (no such kind here)
+                  // other version: case StorageDataIdentifier.TimestampJulianAttribute: (no such kind here)
+                  // other version: case StorageDataIdentifier.TagAttribute: (no such kind here)
+                  // other version: case StorageDataIdentifier.NodetypeAttribute: (no such kind here)
+                  // other version: case StorageDataIdentifier.DataNodeSize: (no such kind here)
                     // Bookkeeping attributes are read elsewhere.
                     break;
                   case XmlKind.c0: {

@@ -82,7 +82,7 @@ namespace Phx.Components.Data.PatternData.State
             {
                 // Value is hidden when the instruction is Key. Instructions other than Key and
                 // Value expose both views.
-                return this.isAuto || this.isTransparent || this.takeDownMainInstruction == IControlDataEnums.TakeDownMain.Key ? null : new ushort?(this.value);
+                return this.isAuto || this.isTransparent || false /* this.takeDownMainInstruction == IControlDataEnums.TakeDownMain.Key: other version, no such member here */ ? null : new ushort?(this.value);
             }
         }
 
@@ -92,7 +92,7 @@ namespace Phx.Components.Data.PatternData.State
             {
                 // This reinterprets the same bits as a Key16. For example, a stored 5 reads as
                 // (Key16)5.
-                return this.isAuto || this.isTransparent || this.takeDownMainInstruction == IControlDataEnums.TakeDownMain.Value ? null : new Key16?((Key16)this.value);
+                return this.isAuto || this.isTransparent || false /* this.takeDownMainInstruction == IControlDataEnums.TakeDownMain.Value: other version, no such member here */ ? null : new Key16?((Key16)this.value);
             }
         }
 

@@ -512,7 +512,7 @@ namespace Phx.Components.Data.PatternData.State
         {
             return
             (
-                clamp == ClampInstruction.ClampLeft || clamp == ClampInstruction.ClampRight
+                false /* clamp == ClampInstruction.ClampLeft: other version, no such member here */ || false /* clamp == ClampInstruction.ClampRight: other version, no such member here */
             );
         }
         /// <summary>

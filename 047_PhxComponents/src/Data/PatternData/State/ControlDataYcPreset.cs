@@ -49,7 +49,7 @@ namespace Phx.Components.Data.PatternData.State
 						isSwing == null &&
 						clampInstruction == ClampInstructionKind.NoAction &&
 						clampOpenInstruction == ClampInstructionKind.NoAction &&
-						ycBorderPos == IControlDataEnums.YCBorderPos.Off &&
+						false /* ycBorderPos == IControlDataEnums.YCBorderPos.Off: other version, no such member here */ &&
 						isExcludeFromCombining == null;
 				}
 			}

@@ -34,11 +34,11 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             case NeedleDataKind.NeedleAllocationAuxFront:
             case NeedleDataKind.NeedleAllocationAuxRear: return DefaultNeedleAllocationValue;
             case NeedleDataKind.NeedleRangeMarks: return DefaultRangeMarkValue;
-            case NeedleDataKind.Reserved3:
-            case NeedleDataKind.Reserved1:
+            // other version: case NeedleDataKind.Reserved3: (no such kind here)
+            // other version: case NeedleDataKind.Reserved1: (no such kind here)
             // The reserved kinds have no backing default property. They return a boxed int zero,
             // so callers that cast the result to another numeric type must unbox it as int first.
-            case NeedleDataKind.Reserved2: return 0;
+            // other version: case NeedleDataKind.Reserved2: return 0; (no such kind here)
             case NeedleDataKind.FormModuleKey: return DefaultFormModuleKey;
             case NeedleDataKind.DeleteFlags: return DefaultDeleteFlagsValue;
             case NeedleDataKind.FormFlags: return DefaultFormFlagsValue;
@@ -60,7 +60,7 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             case NeedleDataKind.Transparency: return DefaultTransparencyValue;
             // User-defined data has no single default, so null is returned just as for an unknown
             // kind. Callers cannot tell these two cases apart by the result alone.
-            case NeedleDataKind.UserDefined: return null;
+            // other version: case NeedleDataKind.UserDefined: return null; (no such kind here)
             case NeedleDataKind.YarnArea: return DefaultYarnAreaValue;
             case NeedleDataKind.DesignVisualRow: return DefaultDesignVisualRowValue;
             case NeedleDataKind.FormFadeoutKey: return DefaultRasterFadeoutKeyValue;
@@ -110,10 +110,10 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             case NeedleDataKind.NeedleAllocationAuxFront:
             case NeedleDataKind.NeedleAllocationAuxRear: return EmptyNeedleAllocationValue;
             case NeedleDataKind.NeedleRangeMarks: return EmptyRangeMarkValue;
-            case NeedleDataKind.Reserved3:
-            case NeedleDataKind.Reserved1:
+            // other version: case NeedleDataKind.Reserved3: (no such kind here)
+            // other version: case NeedleDataKind.Reserved1: (no such kind here)
             // The reserved kinds clear to a boxed int zero, matching their default.
-            case NeedleDataKind.Reserved2: return 0;
+            // other version: case NeedleDataKind.Reserved2: return 0; (no such kind here)
             case NeedleDataKind.FormModuleKey: return EmptyFormModuleKey;
             case NeedleDataKind.DeleteFlags: return EmptyDeleteFlagsValue;
             case NeedleDataKind.FormFlags: return EmptyFormFlagsValue;
@@ -134,7 +134,7 @@ partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             case NeedleDataKind.TransferBlocking: return EmptyTransferBlockingValue;
             case NeedleDataKind.Transparency: return EmptyTransparencyValue;
             // Like the default lookup, user-defined data has no empty value and yields null.
-            case NeedleDataKind.UserDefined: return null;
+            // other version: case NeedleDataKind.UserDefined: return null; (no such kind here)
             case NeedleDataKind.YarnArea: return EmptyYarnAreaValue;
             case NeedleDataKind.DesignVisualRow: return EmptyDesignVisualRowValue;
             case NeedleDataKind.FormFadeoutKey: return EmptyRasterFadeoutKeyValue;

@@ -39,7 +39,7 @@ namespace Phx.Components.Data.PatternData.State
                     if (defaultSymbolIdValue != 0) targetNode.SetAttributeValue("n1", defaultSymbolIdValue);
                     if (defaultNeedleActionFrontValue != NeedleActionId.Not) targetNode.SetAttributeValue("n2", defaultNeedleActionFrontValue);
                     if (defaultNeedleActionRearValue != NeedleActionId.Not) targetNode.SetAttributeValue("n3", defaultNeedleActionRearValue);
-                    if (defaultNeedleAllocationValue != NeedleAllocationId.Constructive) targetNode.SetAttributeValue("n4", defaultNeedleAllocationValue);
+                    if (true /* defaultNeedleAllocationValue != NeedleAllocationId.Constructive: other version, no such member here */) targetNode.SetAttributeValue("n4", defaultNeedleAllocationValue);
                     // The front and rear color keys are stored as a pair, and only when the front
                     // key is nonzero. When the front key is zero, neither attribute is written,
                     // whatever the rear key holds.
@@ -54,8 +54,8 @@ namespace Phx.Components.Data.PatternData.State
                     if (defaultKeOffsetYValue != 65535) targetNode.SetAttributeValue("n9", defaultKeOffsetYValue);
                     if (defaultStitchLengthIndexFrontValue.Key != 0) targetNode.SetAttributeValue("m0", defaultStitchLengthIndexFrontValue.Key);
                     if (defaultStitchLengthIndexRearValue.Key != 0) targetNode.SetAttributeValue("m1", defaultStitchLengthIndexRearValue.Key);
-                    if (defaultStitchLengthSecondFrontValue != StitchLengthSecondKind.Normal) targetNode.SetAttributeValue("m2", defaultStitchLengthSecondFrontValue);
-                    if (defaultStitchLengthSecondRearValue != StitchLengthSecondKind.Normal) targetNode.SetAttributeValue("m3", defaultStitchLengthSecondRearValue);
+                    if (defaultStitchLengthSecondFrontValue != StitchLengthSecondKind.Empty) targetNode.SetAttributeValue("m2", defaultStitchLengthSecondFrontValue);
+                    if (defaultStitchLengthSecondRearValue != StitchLengthSecondKind.Empty) targetNode.SetAttributeValue("m3", defaultStitchLengthSecondRearValue);
                     if (defaultFormModuleKey.Key != 0) targetNode.SetAttributeValue("m4", defaultFormModuleKey.Key);
                     if (defaultFormModuleKeyL1.Key != 0) targetNode.SetAttributeValue("m5", defaultFormModuleKeyL1.Key);
                     // Form flags are stored as the string produced by FormFlagsEncoder rather than
@@ -71,7 +71,7 @@ namespace Phx.Components.Data.PatternData.State
                     if (defaultSourceRowValue != UInt32.MaxValue) targetNode.SetAttributeValue("p2", defaultSourceRowValue);
                     // 65535 is the default source needle, so a stored 0 is kept and not dropped.
                     if (defaultSourceNeedleValue != 65535) targetNode.SetAttributeValue("p3", defaultSourceNeedleValue);
-                    if (defaultTransparencyValue != NeedleTransparency.NotVisible) targetNode.SetAttributeValue("p4", defaultTransparencyValue);
+                    if (true /* defaultTransparencyValue != NeedleTransparency.NotVisible: other version, no such member here */) targetNode.SetAttributeValue("p4", defaultTransparencyValue);
                     if (defaultShapeLineKeyLeftValue.Key != 0) targetNode.SetAttributeValue("p5", defaultShapeLineKeyLeftValue.Key);
                     if (defaultShapeLineKeyRightValue.Key != 0) targetNode.SetAttributeValue("p6", defaultShapeLineKeyRightValue.Key);
                     if (defaultShapeLineKeyTopValue.Key != 0) targetNode.SetAttributeValue("p7", defaultShapeLineKeyTopValue.Key);
@@ -92,7 +92,7 @@ namespace Phx.Components.Data.PatternData.State
                     if (defaultDesignVisualRowValue != 0) targetNode.SetAttributeValue("u3", defaultDesignVisualRowValue);
                     if (defaultRasterNarrowingKeyValue.Key != 0) targetNode.SetAttributeValue("u4", defaultRasterNarrowingKeyValue.Key);
                     if (defaultWarpYcColorKeyValue.Key != 0) targetNode.SetAttributeValue("u5", defaultWarpYcColorKeyValue.Key);
-                    if (defaultWarpRotationValue != WarpRotationKind.None) targetNode.SetAttributeValue("u6", defaultWarpRotationValue);
+                    if (defaultWarpRotationValue != WarpRotationKind.NoRotation) targetNode.SetAttributeValue("u6", defaultWarpRotationValue);
                     if (defaultDeleteFlagsValue != 0) targetNode.SetAttributeValue("u7", defaultDeleteFlagsValue);
                     if (defaultSystemModificationFrontValue != SystemModificationKind.None) targetNode.SetAttributeValue("u8", defaultSystemModificationFrontValue);
                     if (defaultSystemModificationRearValue != SystemModificationKind.None) targetNode.SetAttributeValue("u9", defaultSystemModificationRearValue);
@@ -100,7 +100,7 @@ namespace Phx.Components.Data.PatternData.State
                     if (defaultFormMarkKeyValue.Key != 0) targetNode.SetAttributeValue("s1", defaultFormMarkKeyValue.Key);
                     // In version 10 the row layer is written as its byte value. The attribute
                     // therefore holds a number, not the enum's name.
-                    if (defaultRowLayerValue != KwLayer.Patterning) targetNode.SetAttributeValue("s2", (byte)defaultRowLayerValue);
+                    if (true /* defaultRowLayerValue != KwLayer.Patterning: other version, no such member here */) targetNode.SetAttributeValue("s2", (byte)defaultRowLayerValue);
 
                     if (defaultFormPieceSeparationValue != 0) targetNode.SetAttributeValue("s4", defaultFormPieceSeparationValue);
                     if (defaultDistortionsValue != 0) targetNode.SetAttributeValue("s5", defaultDistortionsValue);
@@ -119,7 +119,7 @@ namespace Phx.Components.Data.PatternData.State
                     if (defaultSymbolIdValue != 0) targetNode.SetAttributeValue("n1", defaultSymbolIdValue);
                     if (defaultNeedleActionFrontValue != NeedleActionId.Not) targetNode.SetAttributeValue("n2", defaultNeedleActionFrontValue);
                     if (defaultNeedleActionRearValue != NeedleActionId.Not) targetNode.SetAttributeValue("n3", defaultNeedleActionRearValue);
-                    if (defaultNeedleAllocationValue != NeedleAllocationId.Constructive) targetNode.SetAttributeValue("n4", defaultNeedleAllocationValue);
+                    if (true /* defaultNeedleAllocationValue != NeedleAllocationId.Constructive: other version, no such member here */) targetNode.SetAttributeValue("n4", defaultNeedleAllocationValue);
                     if (defaultColorIndexFrontValue.Key != 0)
                     {
                         targetNode.SetAttributeValue("n5", defaultColorIndexFrontValue.Key);
@@ -130,8 +130,8 @@ namespace Phx.Components.Data.PatternData.State
                     if (defaultKeOffsetYValue != 65535) targetNode.SetAttributeValue("n9", defaultKeOffsetYValue);
                     if (defaultStitchLengthIndexFrontValue.Key != 0) targetNode.SetAttributeValue("m0", defaultStitchLengthIndexFrontValue.Key);
                     if (defaultStitchLengthIndexRearValue.Key != 0) targetNode.SetAttributeValue("m1", defaultStitchLengthIndexRearValue.Key);
-                    if (defaultStitchLengthSecondFrontValue != StitchLengthSecondKind.Normal) targetNode.SetAttributeValue("m2", defaultStitchLengthSecondFrontValue);
-                    if (defaultStitchLengthSecondRearValue != StitchLengthSecondKind.Normal) targetNode.SetAttributeValue("m3", defaultStitchLengthSecondRearValue);
+                    if (defaultStitchLengthSecondFrontValue != StitchLengthSecondKind.Empty) targetNode.SetAttributeValue("m2", defaultStitchLengthSecondFrontValue);
+                    if (defaultStitchLengthSecondRearValue != StitchLengthSecondKind.Empty) targetNode.SetAttributeValue("m3", defaultStitchLengthSecondRearValue);
                     if (defaultFormModuleKey.Key != 0) targetNode.SetAttributeValue("m4", defaultFormModuleKey.Key);
                     if (defaultFormModuleKeyL1.Key != 0) targetNode.SetAttributeValue("m5", defaultFormModuleKeyL1.Key);
                     if (defaultFormFlagsValue != 0) targetNode.SetAttributeValue("m6", FormFlagsEncoder.ToString(defaultFormFlagsValue));
@@ -142,7 +142,7 @@ namespace Phx.Components.Data.PatternData.State
                     if (defaultExpandFlagValue != 0) targetNode.SetAttributeValue("p1", defaultExpandFlagValue);
                     if (defaultSourceRowValue != UInt32.MaxValue) targetNode.SetAttributeValue("p2", defaultSourceRowValue);
                     if (defaultSourceNeedleValue != 65535) targetNode.SetAttributeValue("p3", defaultSourceNeedleValue);
-                    if (defaultTransparencyValue != NeedleTransparency.NotVisible) targetNode.SetAttributeValue("p4", defaultTransparencyValue);
+                    if (true /* defaultTransparencyValue != NeedleTransparency.NotVisible: other version, no such member here */) targetNode.SetAttributeValue("p4", defaultTransparencyValue);
                     if (defaultShapeLineKeyLeftValue.Key != 0) targetNode.SetAttributeValue("p5", defaultShapeLineKeyLeftValue.Key);
                     if (defaultShapeLineKeyRightValue.Key != 0) targetNode.SetAttributeValue("p6", defaultShapeLineKeyRightValue.Key);
                     if (defaultShapeLineKeyTopValue.Key != 0) targetNode.SetAttributeValue("p7", defaultShapeLineKeyTopValue.Key);
@@ -160,7 +160,7 @@ namespace Phx.Components.Data.PatternData.State
                     if (defaultDesignVisualRowValue != 0) targetNode.SetAttributeValue("u3", defaultDesignVisualRowValue);
                     if (defaultRasterNarrowingKeyValue.Key != 0) targetNode.SetAttributeValue("u4", defaultRasterNarrowingKeyValue.Key);
                     if (defaultWarpYcColorKeyValue.Key != 0) targetNode.SetAttributeValue("u5", defaultWarpYcColorKeyValue.Key);
-                    if (defaultWarpRotationValue != WarpRotationKind.None) targetNode.SetAttributeValue("u6", defaultWarpRotationValue);
+                    if (defaultWarpRotationValue != WarpRotationKind.NoRotation) targetNode.SetAttributeValue("u6", defaultWarpRotationValue);
                     if (defaultDeleteFlagsValue != 0) targetNode.SetAttributeValue("u7", defaultDeleteFlagsValue);
                     if (defaultSystemModificationFrontValue != SystemModificationKind.None) targetNode.SetAttributeValue("u8", defaultSystemModificationFrontValue);
                     if (defaultSystemModificationRearValue != SystemModificationKind.None) targetNode.SetAttributeValue("u9", defaultSystemModificationRearValue);
@@ -169,7 +169,7 @@ namespace Phx.Components.Data.PatternData.State
                     // Unlike version 10, the row layer is passed as the enum value itself, without
                     // the byte cast. The attribute text then follows the enum's own conversion
                     // instead of its number, so a reader must handle both forms.
-                    if (defaultRowLayerValue != KwLayer.Patterning) targetNode.SetAttributeValue("s2", defaultRowLayerValue);
+                    if (true /* defaultRowLayerValue != KwLayer.Patterning: other version, no such member here */) targetNode.SetAttributeValue("s2", defaultRowLayerValue);
 
                     if (defaultFormPieceSeparationValue != 0) targetNode.SetAttributeValue("s4", defaultFormPieceSeparationValue);
                     if (defaultDistortionsValue != 0) targetNode.SetAttributeValue("s5", defaultDistortionsValue);

@@ -66,7 +66,7 @@ namespace Phx.Components.Data.PatternData.State
         {
             get
             {
-                return StateKind.DesignFilterState;
+                return StateKind.DesignFilter;
             }
         }
 
@@ -87,7 +87,7 @@ namespace Phx.Components.Data.PatternData.State
         {
             get
             {
-                return PatternProject.ProjectKind == PatternProjectKind.Knitting;
+                return false /* PatternProject.ProjectKind == PatternProjectKind.Knitting: other version, no such member here */;
             }
         }
 
@@ -223,13 +223,13 @@ namespace Phx.Components.Data.PatternData.State
 
             // In the filter modes each needle occupies two output columns: 3 selected needles
             // become 6. stepSize points from a needle's main slot to its partner.
-            if((this.DesignFilterStateKind & DesignFilterStateKind.PatterningOnly) == DesignFilterStateKind.PatterningOnly)
+            if(false /* (this.DesignFilterStateKind & DesignFilterStateKind.PatterningOnly) == DesignFilterStateKind.PatterningOnly: other version, no such member here */)
             {
                 patterningFilter = true;
                 newNrOfNeedles = newNrOfNeedles * 2;
                 stepSize = -1;
             }
-            else if((this.DesignFilterStateKind & DesignFilterStateKind.PurlingOnly) == DesignFilterStateKind.PurlingOnly)
+            else if(false /* (this.DesignFilterStateKind & DesignFilterStateKind.PurlingOnly) == DesignFilterStateKind.PurlingOnly: other version, no such member here */)
             {
                 purlingFilter = true;
                 newNrOfNeedles = newNrOfNeedles * 2;
@@ -276,12 +276,12 @@ namespace Phx.Components.Data.PatternData.State
             {
                 switch(controlDataKind)
                 {
-                    case ControlDataKind.Color:
-                        break;
+                    // other version: case ControlDataKind.Color: (no such kind here)
+                        // break;
 
-                    case ControlDataKind.PatterningFront:
-                    case ControlDataKind.PatterningRear:
-                        break;
+                    // other version: case ControlDataKind.PatterningFront: (no such kind here)
+                    // other version: case ControlDataKind.PatterningRear: (no such kind here)
+                        // break;
 
                     default:
                         if(allSelectedControlDataKinds.Any() && allSelectedControlDataKinds.Contains(controlDataKind))
@@ -340,13 +340,13 @@ namespace Phx.Components.Data.PatternData.State
                         {
                             switch(needleDataKind)
                             {
-                                case NeedleDataKind.UserByteFront:
-                                case NeedleDataKind.UserByteRear:
-                                case NeedleDataKind.UserByteMask:
-                                    var byteValuePre = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<byte>);
-                                    var byteValues = CopySelectionAreaHelper_DesignFilterState(newSelection, byteValuePre, xMin, xMax, rowDesignFilterState);
-                                    newRow.Set(needleDataKind, (INeedleDataBaseRw)NeedleDataBase<byte>.Create(needleDataKind, byteValues, (byte)defaultNeedleData.GetDefaultValue(needleDataKind)));
-                                    break;
+                                // other version: case NeedleDataKind.UserByteFront: (no such kind here)
+                                // other version: case NeedleDataKind.UserByteRear: (no such kind here)
+                                // other version: case NeedleDataKind.UserByteMask: (no such kind here)
+                                    // var byteValuePre = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<byte>);
+                                    // var byteValues = CopySelectionAreaHelper_DesignFilterState(newSelection, byteValuePre, xMin, xMax, rowDesignFilterState);
+                                    // newRow.Set(needleDataKind, (INeedleDataBaseRw)NeedleDataBase<byte>.Create(needleDataKind, byteValues, (byte)defaultNeedleData.GetDefaultValue(needleDataKind)));
+                                    // break;
 
                                 case NeedleDataKind.RowLayer:
                                     var kwLayerPre = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<KwLayer>);
@@ -373,17 +373,17 @@ namespace Phx.Components.Data.PatternData.State
                                     newRow.Set(needleDataKind, (INeedleDataBaseRw)NeedleDataBase<StitchLengthSecondKind>.Create(needleDataKind, stitchLenRearValues, (StitchLengthSecondKind)defaultNeedleData.GetDefaultValue(needleDataKind)));
                                     break;
 
-                                case NeedleDataKind.KeyFront:
-                                    var keyFrontPre = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<Key16>);
-                                    var keyFrontValues = CopySelectionAreaHelper_DesignFilterState(newSelection, keyFrontPre, xMin, xMax, rowDesignFilterState);
-                                    newRow.Set(needleDataKind, (INeedleDataBaseRw)NeedleDataBase<Key16>.Create(needleDataKind, keyFrontValues, (Key16)defaultNeedleData.GetDefaultValue(needleDataKind)));
-                                    break;
+                                // other version: case NeedleDataKind.KeyFront: (no such kind here)
+                                    // var keyFrontPre = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<Key16>);
+                                    // var keyFrontValues = CopySelectionAreaHelper_DesignFilterState(newSelection, keyFrontPre, xMin, xMax, rowDesignFilterState);
+                                    // newRow.Set(needleDataKind, (INeedleDataBaseRw)NeedleDataBase<Key16>.Create(needleDataKind, keyFrontValues, (Key16)defaultNeedleData.GetDefaultValue(needleDataKind)));
+                                    // break;
 
-                                case NeedleDataKind.KeyRear:
-                                    var keyRearPre = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<Key16>);
-                                    var keyRearValues = CopySelectionAreaHelperWithRacking_DesignFilterState(newSelection, keyRearPre, xMin, xMax, racking, rowDesignFilterState);
-                                    newRow.Set(needleDataKind, (INeedleDataBaseRw)NeedleDataBase<Key16>.Create(needleDataKind, keyRearValues, (Key16)defaultNeedleData.GetDefaultValue(needleDataKind)));
-                                    break;
+                                // other version: case NeedleDataKind.KeyRear: (no such kind here)
+                                    // var keyRearPre = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<Key16>);
+                                    // var keyRearValues = CopySelectionAreaHelperWithRacking_DesignFilterState(newSelection, keyRearPre, xMin, xMax, racking, rowDesignFilterState);
+                                    // newRow.Set(needleDataKind, (INeedleDataBaseRw)NeedleDataBase<Key16>.Create(needleDataKind, keyRearValues, (Key16)defaultNeedleData.GetDefaultValue(needleDataKind)));
+                                    // break;
 
                                 case NeedleDataKind.Transparency:
                                     var transparencyPre = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<NeedleTransparency>);
@@ -391,19 +391,19 @@ namespace Phx.Components.Data.PatternData.State
                                     newRow.Set(needleDataKind, (INeedleDataBaseRw)NeedleDataBase<NeedleTransparency>.Create(needleDataKind, transparencyValues, (NeedleTransparency)defaultNeedleData.GetDefaultValue(needleDataKind)));
                                     break;
 
-                                case NeedleDataKind.AllocationIdFront:
-                                case NeedleDataKind.AllocationIdFrontPhysical:
-                                    var allocationIdFrontPre = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<NeedleAllocationId>);
-                                    var allocationIdFrontValues = CopySelectionAreaHelper_DesignFilterState(newSelection, allocationIdFrontPre, xMin, xMax, rowDesignFilterState);
-                                    newRow.Set(needleDataKind, (INeedleDataBaseRw)NeedleDataBase<NeedleAllocationId>.Create(needleDataKind, allocationIdFrontValues, (NeedleAllocationId)defaultNeedleData.GetDefaultValue(needleDataKind)));
-                                    break;
+                                // other version: case NeedleDataKind.AllocationIdFront: (no such kind here)
+                                // other version: case NeedleDataKind.AllocationIdFrontPhysical: (no such kind here)
+                                    // var allocationIdFrontPre = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<NeedleAllocationId>);
+                                    // var allocationIdFrontValues = CopySelectionAreaHelper_DesignFilterState(newSelection, allocationIdFrontPre, xMin, xMax, rowDesignFilterState);
+                                    // newRow.Set(needleDataKind, (INeedleDataBaseRw)NeedleDataBase<NeedleAllocationId>.Create(needleDataKind, allocationIdFrontValues, (NeedleAllocationId)defaultNeedleData.GetDefaultValue(needleDataKind)));
+                                    // break;
 
-                                case NeedleDataKind.AllocationIdRear:
-                                case NeedleDataKind.AllocationIdRearPhysical:
-                                    var allocationIdRearPre = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<NeedleAllocationId>);
-                                    var allocationIdRearValues = CopySelectionAreaHelperWithRacking_DesignFilterState(newSelection, allocationIdRearPre, xMin, xMax, racking, rowDesignFilterState);
-                                    newRow.Set(needleDataKind, (INeedleDataBaseRw)NeedleDataBase<NeedleAllocationId>.Create(needleDataKind, allocationIdRearValues, (NeedleAllocationId)defaultNeedleData.GetDefaultValue(needleDataKind)));
-                                    break;
+                                // other version: case NeedleDataKind.AllocationIdRear: (no such kind here)
+                                // other version: case NeedleDataKind.AllocationIdRearPhysical: (no such kind here)
+                                    // var allocationIdRearPre = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<NeedleAllocationId>);
+                                    // var allocationIdRearValues = CopySelectionAreaHelperWithRacking_DesignFilterState(newSelection, allocationIdRearPre, xMin, xMax, racking, rowDesignFilterState);
+                                    // newRow.Set(needleDataKind, (INeedleDataBaseRw)NeedleDataBase<NeedleAllocationId>.Create(needleDataKind, allocationIdRearValues, (NeedleAllocationId)defaultNeedleData.GetDefaultValue(needleDataKind)));
+                                    // break;
 
                                 case NeedleDataKind.SystemModificationFront:
                                     var systemModFrontPre = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<SystemModificationKind>);
@@ -419,66 +419,66 @@ namespace Phx.Components.Data.PatternData.State
 
                                 // Common cases
 
-                                case NeedleDataKind.RenapierFront:
-                                case NeedleDataKind.RenapierRear:
-                                case NeedleDataKind.RenapiersMask:
-                                    var tmp1 = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<KeKey16>);
-                                    var values1 = CopySelectionAreaHelper_DesignFilterState(newSelection, tmp1, xMin, xMax, rowDesignFilterState);
-                                    newRow.Set(needleDataKind, (NeedleDataBase)NeedleDataBase<KeKey16>.Create(needleDataKind, values1, (KeKey16)defaultNeedleData.GetDefaultValue(needleDataKind)));
-                                    break;
+                                // other version: case NeedleDataKind.RenapierFront: (no such kind here)
+                                // other version: case NeedleDataKind.RenapierRear: (no such kind here)
+                                // other version: case NeedleDataKind.RenapiersMask: (no such kind here)
+                                    // var tmp1 = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<KeKey16>);
+                                    // var values1 = CopySelectionAreaHelper_DesignFilterState(newSelection, tmp1, xMin, xMax, rowDesignFilterState);
+                                    // newRow.Set(needleDataKind, (NeedleDataBase)NeedleDataBase<KeKey16>.Create(needleDataKind, values1, (KeKey16)defaultNeedleData.GetDefaultValue(needleDataKind)));
+                                    // break;
                                     
-                                case NeedleDataKind.C:
-                                    var tmp2 = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<Key16>);
-                                    var values2 = CopySelectionAreaHelper_DesignFilterState(newSelection, tmp2, xMin, xMax, rowDesignFilterState);
-                                    newRow.Set(needleDataKind, (NeedleDataBase)NeedleDataBase<Key16>.Create(needleDataKind, values2, (Key16)defaultNeedleData.GetDefaultValue(needleDataKind)));
-                                    break;
+                                // other version: case NeedleDataKind.C: (no such kind here)
+                                    // var tmp2 = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<Key16>);
+                                    // var values2 = CopySelectionAreaHelper_DesignFilterState(newSelection, tmp2, xMin, xMax, rowDesignFilterState);
+                                    // newRow.Set(needleDataKind, (NeedleDataBase)NeedleDataBase<Key16>.Create(needleDataKind, values2, (Key16)defaultNeedleData.GetDefaultValue(needleDataKind)));
+                                    // break;
                                     
-                                case NeedleDataKind.CRacking:
-                                    var tmp3 = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<Key16>);
-                                    var values3 = CopySelectionAreaHelperWithRacking_DesignFilterState(newSelection, tmp3, xMin, xMax, racking, rowDesignFilterState);
-                                    newRow.Set(needleDataKind, (NeedleDataBase)NeedleDataBase<Key16>.Create(needleDataKind, values3, (Key16)defaultNeedleData.GetDefaultValue(needleDataKind)));
-                                    break;
+                                // other version: case NeedleDataKind.CRacking: (no such kind here)
+                                    // var tmp3 = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<Key16>);
+                                    // var values3 = CopySelectionAreaHelperWithRacking_DesignFilterState(newSelection, tmp3, xMin, xMax, racking, rowDesignFilterState);
+                                    // newRow.Set(needleDataKind, (NeedleDataBase)NeedleDataBase<Key16>.Create(needleDataKind, values3, (Key16)defaultNeedleData.GetDefaultValue(needleDataKind)));
+                                    // break;
                                 
-                                case NeedleDataKind.Compass:
-                                    var tmp4 = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<int>);
-                                    var values4 = CopySelectionAreaHelper_DesignFilterState(newSelection, tmp4, xMin, xMax, rowDesignFilterState);
-                                    newRow.Set(needleDataKind, (NeedleDataBase)NeedleDataBase<int>.Create(needleDataKind, values4, (int)defaultNeedleData.GetDefaultValue(needleDataKind)));
-                                    break;
+                                // other version: case NeedleDataKind.Compass: (no such kind here)
+                                    // var tmp4 = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<int>);
+                                    // var values4 = CopySelectionAreaHelper_DesignFilterState(newSelection, tmp4, xMin, xMax, rowDesignFilterState);
+                                    // newRow.Set(needleDataKind, (NeedleDataBase)NeedleDataBase<int>.Create(needleDataKind, values4, (int)defaultNeedleData.GetDefaultValue(needleDataKind)));
+                                    // break;
                                 
-                                case NeedleDataKind.J:
-                                    var tmp5 = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<JKey16>);
-                                    var values5 = CopySelectionAreaHelper_DesignFilterState(newSelection, tmp5, xMin, xMax, rowDesignFilterState);
-                                    newRow.Set(needleDataKind, (NeedleDataBase)NeedleDataBase<JKey16>.Create(needleDataKind, values5, (JKey16)defaultNeedleData.GetDefaultValue(needleDataKind)));
-                                    break;
+                                // other version: case NeedleDataKind.J: (no such kind here)
+                                    // var tmp5 = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<JKey16>);
+                                    // var values5 = CopySelectionAreaHelper_DesignFilterState(newSelection, tmp5, xMin, xMax, rowDesignFilterState);
+                                    // newRow.Set(needleDataKind, (NeedleDataBase)NeedleDataBase<JKey16>.Create(needleDataKind, values5, (JKey16)defaultNeedleData.GetDefaultValue(needleDataKind)));
+                                    // break;
                                 
-                                case NeedleDataKind.KeyUpper:
-                                    var tmp6 = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<Key16>);
-                                    var values6 = CopySelectionAreaHelper_DesignFilterState(newSelection, tmp6, xMin, xMax, rowDesignFilterState);
-                                    newRow.Set(needleDataKind, (NeedleDataBase)NeedleDataBase<Key16>.Create(needleDataKind, values6, (Key16)defaultNeedleData.GetDefaultValue(needleDataKind)));
-                                    break;
+                                // other version: case NeedleDataKind.KeyUpper: (no such kind here)
+                                    // var tmp6 = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<Key16>);
+                                    // var values6 = CopySelectionAreaHelper_DesignFilterState(newSelection, tmp6, xMin, xMax, rowDesignFilterState);
+                                    // newRow.Set(needleDataKind, (NeedleDataBase)NeedleDataBase<Key16>.Create(needleDataKind, values6, (Key16)defaultNeedleData.GetDefaultValue(needleDataKind)));
+                                    // break;
                                 
-                                case NeedleDataKind.KeyUpperRacking:
-                                    var tmp7 = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<Key16>);
-                                    var values7 = CopySelectionAreaHelperWithRacking_DesignFilterState(newSelection, tmp7, xMin, xMax, racking, rowDesignFilterState);
-                                    newRow.Set(needleDataKind, (NeedleDataBase)NeedleDataBase<Key16>.Create(needleDataKind, values7, (Key16)defaultNeedleData.GetDefaultValue(needleDataKind)));
-                                    break;
+                                // other version: case NeedleDataKind.KeyUpperRacking: (no such kind here)
+                                    // var tmp7 = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<Key16>);
+                                    // var values7 = CopySelectionAreaHelperWithRacking_DesignFilterState(newSelection, tmp7, xMin, xMax, racking, rowDesignFilterState);
+                                    // newRow.Set(needleDataKind, (NeedleDataBase)NeedleDataBase<Key16>.Create(needleDataKind, values7, (Key16)defaultNeedleData.GetDefaultValue(needleDataKind)));
+                                    // break;
                                 
-                                case NeedleDataKind.KeyFrontUnified:
-                                case NeedleDataKind.KeyFrontMillingUnified:
-                                case NeedleDataKind.KeyRearUnified:
-                                case NeedleDataKind.KeyRearMillingUnified:
-                                    var tmp8 = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<Key16>);
-                                    var values8 = CopySelectionAreaHelper_DesignFilterState(newSelection, tmp8, xMin, xMax, rowDesignFilterState);
-                                    newRow.Set(needleDataKind, (NeedleDataBase)NeedleDataBase<Key16>.Create(needleDataKind, values8, (Key16)defaultNeedleData.GetDefaultValue(needleDataKind)));
-                                    break;
+                                // other version: case NeedleDataKind.KeyFrontUnified: (no such kind here)
+                                // other version: case NeedleDataKind.KeyFrontMillingUnified: (no such kind here)
+                                // other version: case NeedleDataKind.KeyRearUnified: (no such kind here)
+                                // other version: case NeedleDataKind.KeyRearMillingUnified: (no such kind here)
+                                    // var tmp8 = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<Key16>);
+                                    // var values8 = CopySelectionAreaHelper_DesignFilterState(newSelection, tmp8, xMin, xMax, rowDesignFilterState);
+                                    // newRow.Set(needleDataKind, (NeedleDataBase)NeedleDataBase<Key16>.Create(needleDataKind, values8, (Key16)defaultNeedleData.GetDefaultValue(needleDataKind)));
+                                    // break;
                                 
-                                case NeedleDataKind.O:
-                                case NeedleDataKind.P:
-                                case NeedleDataKind.Q:
-                                    var tmp9 = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<Key16>);
-                                    var values9 = CopySelectionAreaHelper_DesignFilterState(newSelection, tmp9, xMin, xMax, rowDesignFilterState);
-                                    newRow.Set(needleDataKind, (NeedleDataBase)NeedleDataBase<Key16>.Create(needleDataKind, values9, (Key16)defaultNeedleData.GetDefaultValue(needleDataKind)));
-                                    break;
+                                // other version: case NeedleDataKind.O: (no such kind here)
+                                // other version: case NeedleDataKind.P: (no such kind here)
+                                // other version: case NeedleDataKind.Q: (no such kind here)
+                                    // var tmp9 = (rowDesignFilterState.GetOrDefault(needleDataKind) as NeedleDataBase<Key16>);
+                                    // var values9 = CopySelectionAreaHelper_DesignFilterState(newSelection, tmp9, xMin, xMax, rowDesignFilterState);
+                                    // newRow.Set(needleDataKind, (NeedleDataBase)NeedleDataBase<Key16>.Create(needleDataKind, values9, (Key16)defaultNeedleData.GetDefaultValue(needleDataKind)));
+                                    // break;
                                     
                                 // other version: case NeedleDataKind.NeedleColorFront: (no such kind here)
                                 // other version: case NeedleDataKind.NeedleColorRear: (no such kind here)
@@ -599,12 +599,12 @@ namespace Phx.Components.Data.PatternData.State
 
                     // For the Kw, StitchLength ControlData is only meaningful with StitchLength NeedleData, so add it in this case.
                     // This is only necessary because "copying" of only one of them leads to invalid states.
-                    if(rowDesignFilterState.GetOrDefault<INeedleDataStitchLengthSecondFront>(NeedleDataKind.StitchLengthSecondFront).Occurrences.Contains(StitchLengthSecondKind.One))
+                    if(false /* rowDesignFilterState.GetOrDefault<INeedleDataStitchLengthSecondFront>(NeedleDataKind.StitchLengthSecondFront).Occurrences.Contains(StitchLengthSecondKind.One): other version, no such member here */)
                     {
                         cdIds.Add(ControlDataKind.StitchLengthFront);
                         cdSelections.Add(ControlDataKind.StitchLengthFront);
                     }
-                    if(rowDesignFilterState.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.StitchLengthSecondRear).Occurrences.Contains(StitchLengthSecondKind.One))
+                    if(false /* rowDesignFilterState.GetOrDefault<INeedleDataStitchLengthSecondRear>(NeedleDataKind.StitchLengthSecondRear).Occurrences.Contains(StitchLengthSecondKind.One): other version, no such member here */)
                     {
                         cdIds.Add(ControlDataKind.StitchLengthRear);
                         cdSelections.Add(ControlDataKind.StitchLengthRear);
@@ -615,13 +615,13 @@ namespace Phx.Components.Data.PatternData.State
                     {
                         switch(cdKind)
                         {
-                            case ControlDataKind.None:
-                            case ControlDataKind.Color:
-                                break;
+                            // other version: case ControlDataKind.None: (no such kind here)
+                            // other version: case ControlDataKind.Color: (no such kind here)
+                                // break;
 
-                            case ControlDataKind.PatterningFront:
-                            case ControlDataKind.PatterningRear:
-                                break;
+                            // other version: case ControlDataKind.PatterningFront: (no such kind here)
+                            // other version: case ControlDataKind.PatterningRear: (no such kind here)
+                                // break;
                             
                             default:
                                 if(!cdIds.Contains(cdKind))
@@ -733,11 +733,11 @@ namespace Phx.Components.Data.PatternData.State
                     // with an Undefined layer are removed.
                     var removingKwLayer = KwLayer.Undefined;
 
-                    if(existingKwLayers.FirstOrDefault() == KwLayer.Top)
+                    if(false /* existingKwLayers.FirstOrDefault() == KwLayer.Top: other version, no such member here */)
                     {
                         removingKwLayer = KwLayer.Bottom;
                     }
-                    else if(existingKwLayers.FirstOrDefault() == KwLayer.Bottom)
+                    else if(false /* existingKwLayers.FirstOrDefault() == KwLayer.Bottom: other version, no such member here */)
                     {
                         removingKwLayer = KwLayer.Top;
                     }
@@ -787,12 +787,12 @@ namespace Phx.Components.Data.PatternData.State
     		// Inclusive range: start 3 and end 6 give 4 entries, or 8 when a filter doubles them.
     		var sizeToCopy = end - start + 1;
 
-            if(((this.DesignFilterStateKind & DesignFilterStateKind.PatterningOnly) == DesignFilterStateKind.PatterningOnly))
+            if((false /* (this.DesignFilterStateKind & DesignFilterStateKind.PatterningOnly) == DesignFilterStateKind.PatterningOnly: other version, no such member here */))
             {
     			patterningFilter = true;
     			sizeToCopy *= 2;
             }
-    		else if(((this.DesignFilterStateKind & DesignFilterStateKind.PurlingOnly) == DesignFilterStateKind.PurlingOnly))
+    		else if((false /* (this.DesignFilterStateKind & DesignFilterStateKind.PurlingOnly) == DesignFilterStateKind.PurlingOnly: other version, no such member here */))
             {
     			purlingFilter = true;
     			sizeToCopy *= 2;
@@ -903,12 +903,12 @@ namespace Phx.Components.Data.PatternData.State
 
     		var sizeToCopy = end - start + 1;
 
-            if(((this.DesignFilterStateKind & DesignFilterStateKind.PatterningOnly) == DesignFilterStateKind.PatterningOnly))
+            if((false /* (this.DesignFilterStateKind & DesignFilterStateKind.PatterningOnly) == DesignFilterStateKind.PatterningOnly: other version, no such member here */))
             {
     			patterningFilter = true;
     			sizeToCopy *= 2;
             }
-    		else if(((this.DesignFilterStateKind & DesignFilterStateKind.PurlingOnly) == DesignFilterStateKind.PurlingOnly))
+    		else if((false /* (this.DesignFilterStateKind & DesignFilterStateKind.PurlingOnly) == DesignFilterStateKind.PurlingOnly: other version, no such member here */))
             {
     			purlingFilter = true;
     			sizeToCopy *= 2;

@@ -29,7 +29,7 @@ namespace Phx.Components.Data.PatternData.State
             colorsAndSettingsForRasterViews = new ColorsAndSettingsForRasterViewsData(this);
         }
 
-        public override StateKind StateKind => StateKind.DesignState;
+        public override StateKind StateKind => StateKind.Design;
         public override string ToString() => "DesignState: " + SinglePattern.Name;
 
         public override BitmapSource CreateColorThumbnail(Dimension<int> thumbnailDimension)
@@ -178,7 +178,7 @@ namespace Phx.Components.Data.PatternData.State
                             continue;
                         }
 
-                        if (kind == ControlDataKind.StartFrontAt || !rowData.GetOrDefault(kind).IsAuto)
+                        if (false /* kind == ControlDataKind.StartFrontAt: other version, no such member here */ || !rowData.GetOrDefault(kind).IsAuto)
                         {
                             usedKindsOfControlData.Add(kind);
                         }
@@ -193,7 +193,7 @@ namespace Phx.Components.Data.PatternData.State
                         continue;
                     }
 
-                    if (defaultControlData.Kind == ControlDataKind.StartFrontAt || !defaultControlData.IsAuto)
+                    if (false /* defaultControlData.Kind == ControlDataKind.StartFrontAt: other version, no such member here */ || !defaultControlData.IsAuto)
                     {
                         usedKindsOfControlData.Add(defaultControlData.Kind);
                     }

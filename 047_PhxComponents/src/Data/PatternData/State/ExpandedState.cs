@@ -154,27 +154,27 @@ namespace Phx.Components.Data.PatternData.State
                                 {
                                     switch (needleDataKind)
                                     {
-                                        case NeedleDataKind.Index:
-                                            CopyNeedleData<SymbolId>();
-                                            break;
-                                        case NeedleDataKind.ColorF1:
-                                        case NeedleDataKind.ColorF2:
-                                            CopyNeedleData<Key16>();
-                                            break;
+                                        // other version: case NeedleDataKind.Index: (no such kind here)
+                                            // CopyNeedleData<SymbolId>();
+                                            // break;
+                                        // other version: case NeedleDataKind.ColorF1: (no such kind here)
+                                        // other version: case NeedleDataKind.ColorF2: (no such kind here)
+                                            // CopyNeedleData<Key16>();
+                                            // break;
                                         case NeedleDataKind.NeedleActionFront:
                                             CopyNeedleData<NeedleActionId>();
                                             break;
-                                        case NeedleDataKind.ColorO1:
-                                        case NeedleDataKind.ColorO2:
-                                        case NeedleDataKind.ColorO3:
-                                            CopyNeedleData<KeKey16>();
-                                            break;
-                                        case NeedleDataKind.ColorJ:
-                                            CopyNeedleData<JKey16>();
-                                            break;
-                                        case NeedleDataKind.StitchLengthSecond:
-                                            CopyNeedleData<StitchLengthSecondKind>();
-                                            break;
+                                        // other version: case NeedleDataKind.ColorO1: (no such kind here)
+                                        // other version: case NeedleDataKind.ColorO2: (no such kind here)
+                                        // other version: case NeedleDataKind.ColorO3: (no such kind here)
+                                            // CopyNeedleData<KeKey16>();
+                                            // break;
+                                        // other version: case NeedleDataKind.ColorJ: (no such kind here)
+                                            // CopyNeedleData<JKey16>();
+                                            // break;
+                                        // other version: case NeedleDataKind.StitchLengthSecond: (no such kind here)
+                                            // CopyNeedleData<StitchLengthSecondKind>();
+                                            // break;
                                         // other version: case NeedleDataKind.StitchLength: (no such kind here)
                                         case NeedleDataKind.StitchLengthIndexRear:
                                         // other version: case NeedleDataKind.StitchLengthExtra1: (no such kind here)
@@ -182,22 +182,22 @@ namespace Phx.Components.Data.PatternData.State
                                         // other version: case NeedleDataKind.StitchLengthExtra3: (no such kind here)
                                             CopyNeedleData<ushort>();
                                             break;
-                                        case NeedleDataKind.MarkerSeries:
-                                        case NeedleDataKind.MarkerSeries2:
-                                            CopyNeedleData<FormFlags>();
-                                            break;
-                                        case NeedleDataKind.Synch:
-                                            CopyNeedleData<SelectionKind>();
-                                            break;
-                                        case NeedleDataKind.Color:
-                                            CopyNeedleData<uint>();
-                                            break;
-                                        case NeedleDataKind.ColorR:
-                                            CopyNeedleData<int>();
-                                            break;
-                                        case NeedleDataKind.FrontRackingValue:
-                                            CopyNeedleData<SystemModificationKind>();
-                                            break;
+                                        // other version: case NeedleDataKind.MarkerSeries: (no such kind here)
+                                        // other version: case NeedleDataKind.MarkerSeries2: (no such kind here)
+                                            // CopyNeedleData<FormFlags>();
+                                            // break;
+                                        // other version: case NeedleDataKind.Synch: (no such kind here)
+                                            // CopyNeedleData<SelectionKind>();
+                                            // break;
+                                        // other version: case NeedleDataKind.Color: (no such kind here)
+                                            // CopyNeedleData<uint>();
+                                            // break;
+                                        // other version: case NeedleDataKind.ColorR: (no such kind here)
+                                            // CopyNeedleData<int>();
+                                            // break;
+                                        // other version: case NeedleDataKind.FrontRackingValue: (no such kind here)
+                                            // CopyNeedleData<SystemModificationKind>();
+                                            // break;
                                         default:
                                             break;
                                     }
@@ -239,19 +239,19 @@ namespace Phx.Components.Data.PatternData.State
                                     {
                                         switch (needleDataKind)
                                         {
-                                            case NeedleDataKind.ColorR1:
-                                            case NeedleDataKind.ColorR2:
-                                                CopyRearNeedleData<Key16>();
-                                                break;
+                                            // other version: case NeedleDataKind.ColorR1: (no such kind here)
+                                            // other version: case NeedleDataKind.ColorR2: (no such kind here)
+                                                // CopyRearNeedleData<Key16>();
+                                                // break;
                                             case NeedleDataKind.StitchLengthSecondRear:
                                                 CopyRearNeedleData<StitchLengthSecondKind>();
                                                 break;
                                             case NeedleDataKind.NeedleActionRear:
                                                 CopyRearNeedleData<NeedleActionId>();
                                                 break;
-                                            case NeedleDataKind.RearRackingValue:
-                                                CopyRearNeedleData<SystemModificationKind>();
-                                                break;
+                                            // other version: case NeedleDataKind.RearRackingValue: (no such kind here)
+                                                // CopyRearNeedleData<SystemModificationKind>();
+                                                // break;
                                             default:
                                                 break;
                                         }
@@ -331,29 +331,29 @@ namespace Phx.Components.Data.PatternData.State
                 CopyPriority priority = CopyPriority.Undefined;
                 switch (needleActionFront[columnIndex])
                 {
-                    case NeedleActionId.LowerAndStitch:
-                    case NeedleActionId.AufraffStitchLower:
-                    case NeedleActionId.LowerStitchRaise:
-                    case NeedleActionId.TuckTransferStitch:
-                    case NeedleActionId.TuckTransferStitchRelease:
-                        priority = CopyPriority.StitchFront;
-                        break;
-                    case NeedleActionId.Outside:
-                        priority = CopyPriority.Outside;
-                        break;
-                    case NeedleActionId.LowerOneStep:
-                    case NeedleActionId.TuckLower:
-                        priority = CopyPriority.TuckFront;
-                        break;
-                    case NeedleActionId.LowerOneStepAndBack:
-                    case NeedleActionId.LowerTransferAndRaise:
-                    case NeedleActionId.LowerAndFloat:
-                        priority = CopyPriority.Float;
-                        break;
-                    case NeedleActionId.EmptyHook:
-                        break;
-                    case NeedleActionId.Inactive:
-                        break;
+                    // other version: case NeedleActionId.LowerAndStitch: (no such kind here)
+                    // other version: case NeedleActionId.AufraffStitchLower: (no such kind here)
+                    // other version: case NeedleActionId.LowerStitchRaise: (no such kind here)
+                    // other version: case NeedleActionId.TuckTransferStitch: (no such kind here)
+                    // other version: case NeedleActionId.TuckTransferStitchRelease: (no such kind here)
+                        // priority = CopyPriority.StitchFront;
+                        // break;
+                    // other version: case NeedleActionId.Outside: (no such kind here)
+                        // priority = CopyPriority.Outside;
+                        // break;
+                    // other version: case NeedleActionId.LowerOneStep: (no such kind here)
+                    // other version: case NeedleActionId.TuckLower: (no such kind here)
+                        // priority = CopyPriority.TuckFront;
+                        // break;
+                    // other version: case NeedleActionId.LowerOneStepAndBack: (no such kind here)
+                    // other version: case NeedleActionId.LowerTransferAndRaise: (no such kind here)
+                    // other version: case NeedleActionId.LowerAndFloat: (no such kind here)
+                        // priority = CopyPriority.Float;
+                        // break;
+                    // other version: case NeedleActionId.EmptyHook: (no such kind here)
+                        // break;
+                    // other version: case NeedleActionId.Inactive: (no such kind here)
+                        // break;
                     default:
                         break;
                 }
@@ -369,32 +369,32 @@ namespace Phx.Components.Data.PatternData.State
                     {
                         switch (needleActionRear[iRear])
                         {
-                            case NeedleActionId.LowerAndStitch:
-                            case NeedleActionId.AufraffStitchLower:
-                            case NeedleActionId.LowerStitchRaise:
-                            case NeedleActionId.TuckTransferStitch:
-                            case NeedleActionId.TuckTransferStitchRelease:
+                            // other version: case NeedleActionId.LowerAndStitch: (no such kind here)
+                            // other version: case NeedleActionId.AufraffStitchLower: (no such kind here)
+                            // other version: case NeedleActionId.LowerStitchRaise: (no such kind here)
+                            // other version: case NeedleActionId.TuckTransferStitch: (no such kind here)
+                            // other version: case NeedleActionId.TuckTransferStitchRelease: (no such kind here)
                                 // A rear stitch beats any front result below Outside.
-                                priority = CopyPriority.StitchRear;
-                                break;
-                            case NeedleActionId.LowerOneStep:
-                            case NeedleActionId.TuckLower:
+                                // priority = CopyPriority.StitchRear;
+                                // break;
+                            // other version: case NeedleActionId.LowerOneStep: (no such kind here)
+                            // other version: case NeedleActionId.TuckLower: (no such kind here)
                                 // A rear tuck only wins if the front did not already score a tuck
                                 // or stitch.
-                                if (priority < CopyPriority.TuckFront)
-                                {
-                                    priority = CopyPriority.TuckRear;
-                                }
-                                break;
-                            case NeedleActionId.LowerOneStepAndBack:
-                            case NeedleActionId.LowerTransferAndRaise:
-                            case NeedleActionId.LowerAndFloat:
+                                // if (priority < CopyPriority.TuckFront)
+                                // {
+                                    // priority = CopyPriority.TuckRear;
+                                // }
+                                // break;
+                            // other version: case NeedleActionId.LowerOneStepAndBack: (no such kind here)
+                            // other version: case NeedleActionId.LowerTransferAndRaise: (no such kind here)
+                            // other version: case NeedleActionId.LowerAndFloat: (no such kind here)
                                 // A rear float only counts when the front gave nothing.
-                                if (priority == CopyPriority.Undefined)
-                                {
-                                    priority = CopyPriority.Float;
-                                }
-                                break;
+                                // if (priority == CopyPriority.Undefined)
+                                // {
+                                    // priority = CopyPriority.Float;
+                                // }
+                                // break;
                             default:
                                 break;
                         }
@@ -447,7 +447,7 @@ namespace Phx.Components.Data.PatternData.State
             this.Id = singlePattern.ExpandedStateId;
         }
 
-        public override StateKind StateKind => StateKind.ExpandedState;
+        public override StateKind StateKind => StateKind.Expanded;
 
         /// <summary>
         /// When a compact copy exists, it is rebuilt into a temporary state. The content is then
@@ -630,7 +630,7 @@ namespace Phx.Components.Data.PatternData.State
             this.Id = Guid.NewGuid();
         }
 
-        public override StateKind StateKind => StateKind.PartialExpandedState;
+        public override StateKind StateKind => StateKind.PartialExpanded;
 
         public override void SetModified()
         {

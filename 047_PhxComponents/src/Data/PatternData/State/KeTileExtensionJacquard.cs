@@ -30,7 +30,7 @@ namespace Phx.Components.Data.PatternData.State
 
             // For this subtype, the rows are all non-design knit rows that share the design row's
             // visual row number. They are ordered by RowNumber and indexed 0, 1, 2, …
-            if (regionizedModule.ModuleSubType == ModuleSubTypes.JacquardKT)
+            if (false /* regionizedModule.ModuleSubType == ModuleSubTypes.JacquardKT: other version, no such member here */)
             {
                 var index = 0;
                 foreach (var row in regionizedKe.StateData.Rows

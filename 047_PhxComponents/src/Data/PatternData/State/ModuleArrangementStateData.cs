@@ -26,7 +26,7 @@ namespace Phx.Components.Data.PatternData.State
 
         IModuleArrangementData IModuleArrangementStateData.ModuleArrangement => Presenter;
 
-        public override StateKind StateKind => StateKind.Module;
+        public override StateKind StateKind => StateKind.ModuleArrangement;
 
         /// <summary>
         /// This narrows the base presenter with "as", so it is null whenever the base presenter is
@@ -60,13 +60,13 @@ namespace Phx.Components.Data.PatternData.State
                 {
                     switch (changedNeedleData)
                     {
-                        case NeedleDataKind.StateKnit:
-                        case NeedleDataKind.StateEmpty:
-                        case NeedleDataKind.StateTuck:
-                        case NeedleDataKind.StateNoKnit:
-                        case NeedleDataKind.StateMiss:
-                            needUpdateModuleThumbnail = true;
-                            break;
+                        // other version: case NeedleDataKind.StateKnit: (no such kind here)
+                        // other version: case NeedleDataKind.StateEmpty: (no such kind here)
+                        // other version: case NeedleDataKind.StateTuck: (no such kind here)
+                        // other version: case NeedleDataKind.StateNoKnit: (no such kind here)
+                        // other version: case NeedleDataKind.StateMiss: (no such kind here)
+                            // needUpdateModuleThumbnail = true;
+                            // break;
                     }
                 }
 
@@ -221,7 +221,7 @@ namespace Phx.Components.Data.PatternData.State
                                         {
                                             foreach (var usedControlData in rowData.UsedControlData)
                                             {
-                                                if (usedControlData != ControlDataKind.TableStitchLength)
+                                                if (true /* usedControlData != ControlDataKind.TableStitchLength: other version, no such member here */)
                                                 {
                                                     var controlData = rowData.GetOrDefault<IControlDataBase>(usedControlData);
                                                     if (controlData.IsAuto)
@@ -329,7 +329,7 @@ namespace Phx.Components.Data.PatternData.State
                     {
                         // TableStitchLength is skipped here and in the version 4 loop, so its auto
                         // entries are never touched by the conversion.
-                        if (controlDataKind != ControlDataKind.TableStitchLength && rowData.GetOrDefault(controlDataKind).IsAuto)
+                        if (true /* controlDataKind != ControlDataKind.TableStitchLength: other version, no such member here */ && rowData.GetOrDefault(controlDataKind).IsAuto)
                         {
                             rowData.Remove(controlDataKind);
                         }

@@ -116,20 +116,20 @@ namespace Phx.Components.Data.PatternData.State
                     var baseColor = moduleState.Module.MetaData.Color;
                     switch (RegionKind)
                     {
-                        case ModuleRegionKind.Standard1x1L1Left:
-                            return DataColor.GetRgbColorForSubColor(baseColor.Color, 1);
-                        case ModuleRegionKind.Standard1x1L2Left:
-                            return DataColor.GetRgbColorForSubColor(baseColor.Color, 2);
-                        case ModuleRegionKind.Standard1x1L3Left:
-                            return DataColor.GetRgbColorForSubColor(baseColor.Color, 3);
-                        case ModuleRegionKind.Standard1x1L1Right:
-                            return DataColor.GetRgbColorForSubColor(baseColor.Color, 4);
-                        case ModuleRegionKind.Standard1x1L2Right:
-                            return DataColor.GetRgbColorForSubColor(baseColor.Color, 5);
-                        case ModuleRegionKind.Standard1x1L3Right:
-                            return DataColor.GetRgbColorForSubColor(baseColor.Color, 6);
-                        case ModuleRegionKind.Standard1x1L4Right:
-                            return DataColor.GetRgbColorForSubColor(baseColor.Color, 7);
+                        // other version: case ModuleRegionKind.Standard1x1L1Left: (no such kind here)
+                            // return DataColor.GetRgbColorForSubColor(baseColor.Color, 1);
+                        // other version: case ModuleRegionKind.Standard1x1L2Left: (no such kind here)
+                            // return DataColor.GetRgbColorForSubColor(baseColor.Color, 2);
+                        // other version: case ModuleRegionKind.Standard1x1L3Left: (no such kind here)
+                            // return DataColor.GetRgbColorForSubColor(baseColor.Color, 3);
+                        // other version: case ModuleRegionKind.Standard1x1L1Right: (no such kind here)
+                            // return DataColor.GetRgbColorForSubColor(baseColor.Color, 4);
+                        // other version: case ModuleRegionKind.Standard1x1L2Right: (no such kind here)
+                            // return DataColor.GetRgbColorForSubColor(baseColor.Color, 5);
+                        // other version: case ModuleRegionKind.Standard1x1L3Right: (no such kind here)
+                            // return DataColor.GetRgbColorForSubColor(baseColor.Color, 6);
+                        // other version: case ModuleRegionKind.Standard1x1L4Right: (no such kind here)
+                            // return DataColor.GetRgbColorForSubColor(baseColor.Color, 7);
                         default:
                             return baseColor;
                     }

@@ -27,7 +27,7 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 
 	private readonly List<ModuleRegionData> regions = new List<ModuleRegionData>();
 
-	public override StateKind StateKind => StateKind.Module;
+	public override StateKind StateKind => StateKind.KnittingElement;
 
 	internal override PatternProjectData PatternProject => Module.PatternProject;
 
@@ -209,26 +209,26 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 		}
 		switch (Module.ModuleType)
 		{
-		case ModuleTypes.KE:
-		case ModuleTypes.ShortRowingModule:
+		// other version: case ModuleTypes.KE: (no such kind here)
+		// other version: case ModuleTypes.ShortRowingModule: (no such kind here)
 			// A module with connections and exactly one design row is previewed from its design
 			// rows; otherwise these types show technical rows only.
-			if (Module.MetaData.HasConnections && NrOfDesignRows == 1)
-			{
-				instance.Init(this, tryShowTechnicalRows: false, tryShowDesignRows: true, regionKind);
-			}
-			else
-			{
-				instance.Init(this, tryShowTechnicalRows: true, tryShowDesignRows: false, regionKind);
-			}
-			break;
-		case ModuleTypes.KittHeel:
-			instance.Init(this, tryShowTechnicalRows: true, tryShowDesignRows: true, regionKind);
-			break;
-		case ModuleTypes.CylinderIntarsiaKnitting:
-		case ModuleTypes.KR:
-			instance.Init(this, tryShowTechnicalRows: true, tryShowDesignRows: false, regionKind);
-			break;
+			// if (Module.MetaData.HasConnections && NrOfDesignRows == 1)
+			// {
+				// instance.Init(this, tryShowTechnicalRows: false, tryShowDesignRows: true, regionKind);
+			// }
+			// else
+			// {
+				// instance.Init(this, tryShowTechnicalRows: true, tryShowDesignRows: false, regionKind);
+			// }
+			// break;
+		// other version: case ModuleTypes.KittHeel: (no such kind here)
+			// instance.Init(this, tryShowTechnicalRows: true, tryShowDesignRows: true, regionKind);
+			// break;
+		// other version: case ModuleTypes.CylinderIntarsiaKnitting: (no such kind here)
+		// other version: case ModuleTypes.KR: (no such kind here)
+			// instance.Init(this, tryShowTechnicalRows: true, tryShowDesignRows: false, regionKind);
+			// break;
 		default:
 			instance.Init(this, tryShowTechnicalRows: true, tryShowDesignRows: true, regionKind);
 			break;
@@ -562,9 +562,9 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 		foreach (IRowData iRowData in sourceRows)
 		{
 			INeedleDataNeedleAction orDefault = iRowData.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionFront);
-			num = Math.Max(num, orDefault.LastIndexOf((NeedleActionId a) => a != NeedleActionId.kActNone));
+			num = Math.Max(num, orDefault.LastIndexOf((NeedleActionId a) => true /* a != NeedleActionId.kActNone: other version, no such member here */));
 			INeedleDataNeedleAction orDefault2 = iRowData.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionRear);
-			num = Math.Max(num, orDefault2.LastIndexOf((NeedleActionId a) => a != NeedleActionId.kActNone));
+			num = Math.Max(num, orDefault2.LastIndexOf((NeedleActionId a) => true /* a != NeedleActionId.kActNone: other version, no such member here */));
 			INeedleDataSymbolId orDefault3 = iRowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.NdStuSymbol);
 			num = Math.Max(num, orDefault3.LastIndexOf((SymbolId a) => a == SymbolId.kSymboDivideHalfDark || a == SymbolId.kSymboDivideHalfLight));
 			INeedleDataColorIndexFront orDefault4 = iRowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
@@ -1433,7 +1433,7 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 						foreach (ControlDataKind usedControlDatum in row.UsedControlData)
 						{
 							// The back bed iota offset is always kept, even when it is automatic.
-							if (usedControlDatum != ControlDataKind.CdIotaOffsetBackBed)
+							if (true /* usedControlDatum != ControlDataKind.CdIotaOffsetBackBed: other version, no such member here */)
 							{
 								IControlDataBase orDefault = row.GetOrDefault<IControlDataBase>(usedControlDatum);
 								if (orDefault.IsAuto)
@@ -1539,7 +1539,7 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 			{
 				foreach (ControlDataKind value in Enum.GetValues(typeof(ControlDataKind)))
 				{
-					if (value != ControlDataKind.CdIotaOffsetBackBed && row2.GetOrDefault(value)
+					if (true /* value != ControlDataKind.CdIotaOffsetBackBed: other version, no such member here */ && row2.GetOrDefault(value)
 						.IsAuto)
 					{
 						row2.Remove(value);
@@ -1789,7 +1789,7 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 			UpdateRegionSortIndexes();
 			ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.RegionRemoved;
 		}
-		if (current != null && current.IsOpened && StateKind == StateKind.Module && iTaskItemDataObject != null)
+		if (current != null && current.IsOpened && StateKind == StateKind.KnittingElement && iTaskItemDataObject != null)
 		{
 			// A copy of every remaining region is stored as Parameters[4]; the undo and redo
 			// handlers shown here do not read it.
@@ -1819,7 +1819,7 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 		}
 		// Visual row numbers are only maintained for the module types listed here; for every other
 		// type the stored numbers are left as they are.
-		if (Presenter.ModuleType != ModuleTypes.KE && Presenter.ModuleType != ModuleTypes.KR && Presenter.ModuleType != ModuleTypes.CylinderPatternKnitting && Presenter.ModuleType != ModuleTypes.KH && Presenter.ModuleType != ModuleTypes.CylinderIntarsiaKnitting && Presenter.ModuleType != ModuleTypes.ZBRING && Presenter.ModuleType != ModuleTypes.CCOTEBAS && Presenter.ModuleType != ModuleTypes.CJRING && Presenter.ModuleType != ModuleTypes.CBOTEBAS && Presenter.ModuleType != ModuleTypes.CDRING)
+		if (true /* Presenter.ModuleType != ModuleTypes.KE: other version, no such member here */ && true /* Presenter.ModuleType != ModuleTypes.KR: other version, no such member here */ && true /* Presenter.ModuleType != ModuleTypes.CylinderPatternKnitting: other version, no such member here */ && true /* Presenter.ModuleType != ModuleTypes.KH: other version, no such member here */ && true /* Presenter.ModuleType != ModuleTypes.CylinderIntarsiaKnitting: other version, no such member here */ && true /* Presenter.ModuleType != ModuleTypes.ZBRING: other version, no such member here */ && true /* Presenter.ModuleType != ModuleTypes.CCOTEBAS: other version, no such member here */ && true /* Presenter.ModuleType != ModuleTypes.CJRING: other version, no such member here */ && true /* Presenter.ModuleType != ModuleTypes.CBOTEBAS: other version, no such member here */ && true /* Presenter.ModuleType != ModuleTypes.CDRING: other version, no such member here */)
 		{
 			return;
 		}
@@ -1836,7 +1836,7 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 		List<RowData> rowsToUpdate = rows.Skip(fromRowIndex).ToList();
 		// KE and KR count design rows as group starts; the other listed types regroup by the
 		// existing numbers.
-		if (Presenter.ModuleType == ModuleTypes.KE || Presenter.ModuleType == ModuleTypes.KR)
+		if (false /* Presenter.ModuleType == ModuleTypes.KE: other version, no such member here */ || false /* Presenter.ModuleType == ModuleTypes.KR: other version, no such member here */)
 		{
 			VisualRowRenumberAlgorithmForKeWithDesignRows(rowsToUpdate, currentRegionKey, currentVisualRowNumber);
 		}

@@ -131,7 +131,7 @@ namespace Phx.Components.Data.PatternData.State
                     {
                         // The slider control data for yarn carrier and stitch feed never sets the
                         // control data flag.
-                        if (kind == ControlDataKind.SlidersForYarnCarrierAndStitchFeed)
+                        if (false /* kind == ControlDataKind.SlidersForYarnCarrierAndStitchFeed: other version, no such member here */)
                             continue;
 
                         if (!CompareControlData(rowData, rowDataOther, kind))
@@ -306,7 +306,7 @@ namespace Phx.Components.Data.PatternData.State
 
             // because of a bug in teaching and teaching text block the current quick fix was implemented.
             // Therefore the row kind must be corrected.
-            if (this.PatternProject.ProjectKind == PatternProjectKind.Teaching &&
+            if (false /* this.PatternProject.ProjectKind == PatternProjectKind.Teaching: other version, no such member here */ &&
                 rows.Any(rowData => rowData.IsTechnicalRow))
             {
                 // In teaching projects every row, not only the technical ones, is set to

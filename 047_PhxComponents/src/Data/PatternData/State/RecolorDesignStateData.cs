@@ -32,7 +32,7 @@ namespace Phx.Components.Data.PatternData.State
         /// </summary>
         protected override string TemporaryFileName => String.Empty;
 
-        public override StateKind StateKind => StateKind.RecolorDesignStateData;
+        public override StateKind StateKind => StateKind.RecolorDesign;
 
         /// <summary>
         /// Empty override: marking this state as modified has no effect.
@@ -71,6 +71,6 @@ namespace Phx.Components.Data.PatternData.State
         /// In this class the KW check depends on the project kind, Jacquard, rather than on an
         /// element's fabric type.
         /// </summary>
-        public override bool IsStateKw => this.PatternProject.ProjectKind == PatternProjectKind.Jacquard;
+        public override bool IsStateKw => false /* this.PatternProject.ProjectKind == PatternProjectKind.Jacquard: other version, no such member here */;
     }
 }

@@ -86,7 +86,7 @@ namespace Phx.Components.Data.PatternData.State
     public override StateKind StateKind => StateKind.RecolorSlim;
 
     public override bool IsStateKw =>
-      this.PatternProject.ProjectKind == PatternProjectKind.ColorwayDisp;
+      false /* this.PatternProject.ProjectKind == PatternProjectKind.ColorwayDisp: other version, no such member here */;
 
     public override void SetModified()
     {
@@ -277,7 +277,7 @@ namespace Phx.Components.Data.PatternData.State
             var addedTask = (IDataTaskRef<IYarnAreaData>)dataTaskRef;
             if (addedTask.NewValue != null)
             {
-              if (processType == ProcessType.UNDO)
+              if (processType == ProcessType.Undo)
               {
                 this.RemoveYarnArea(addedTask.NewValue.YarnAreaIdForDisplay);
               }
@@ -293,7 +293,7 @@ namespace Phx.Components.Data.PatternData.State
             var removedTask = (IDataTaskRef<IYarnAreaData>)dataTaskRef;
             if (removedTask.OldValue != null)
             {
-              if (processType == ProcessType.UNDO)
+              if (processType == ProcessType.Undo)
               {
                 this.AddYarnArea(removedTask.OldValue);
               }
@@ -553,21 +553,21 @@ namespace Phx.Components.Data.PatternData.State
           {
             // Only the two stitch colour layers count as colour use here; every other needle data
             // kind is ignored, and key 0 is never recorded.
-            case NeedleDataKind.Stitch1Color:
-            case NeedleDataKind.Stitch2Color:
-              var nd = row.GetOrDefault<INeedleDataYcDefinitionColorKey>(kind);
-              lock (tableKeys[(int)TableKind.Color])
-              {
-                foreach (var key in nd.Occurrences)
-                {
-                  if (key.Key != 0)
-                  {
-                    tableKeys[(int)TableKind.Color].Add(key);
-                  }
-                }
-              }
+            // other version: case NeedleDataKind.Stitch1Color: (no such kind here)
+            // other version: case NeedleDataKind.Stitch2Color: (no such kind here)
+              // var nd = row.GetOrDefault<INeedleDataYcDefinitionColorKey>(kind);
+              // lock (tableKeys[(int)TableKind.Color])
+              // {
+                // foreach (var key in nd.Occurrences)
+                // {
+                  // if (key.Key != 0)
+                  // {
+                    // tableKeys[(int)TableKind.Color].Add(key);
+                  // }
+                // }
+              // }
 
-              break;
+              // break;
           }
         }
       });

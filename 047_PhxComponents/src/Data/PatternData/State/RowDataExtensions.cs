@@ -27,8 +27,8 @@ namespace Phx.Components.Data.PatternData.State
             {
                 case IControlDataEnums.KnittingSystem.None:
                     return -1;
-                case IControlDataEnums.KnittingSystem.MAC:
-                    return 0;
+                // other version: case IControlDataEnums.KnittingSystem.MAC: (no such kind here)
+                    // return 0;
                 default:
                     return (int)(controlDataKnittingSystem.KnittingSystemInstruction ?? 0);
             }
@@ -59,7 +59,7 @@ namespace Phx.Components.Data.PatternData.State
                     }
                     // LoopMovement is never marked auto here, so the destination keeps its own
                     // value unless the list names it.
-                    if (!isInSource && kind != ControlDataKind.LoopMovement)// Always copy LoopMovement (only needed for split tiles)
+                    if (!isInSource && true /* kind != ControlDataKind.LoopMovement: other version, no such member here */)// Always copy LoopMovement (only needed for split tiles)
                     {
                         var destRowData = destRow.GetOrDefault<IControlDataBase>(kind);
                         IControlDataBaseRw destRowRw = destRowData.GetWriteable();

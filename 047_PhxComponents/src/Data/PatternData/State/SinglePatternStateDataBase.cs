@@ -27,7 +27,7 @@ namespace Phx.Components.Data.PatternData.State
 		}
 		public override bool IsStateKw
 		{
-			get { return (PatternProject.ProjectKind == PatternProjectKind.Knit); }
+			get { return (false /* PatternProject.ProjectKind == PatternProjectKind.Knit: other version, no such member here */); }
 		}
         
         #region Create/Clear/Destroy

@@ -55,13 +55,13 @@ namespace Phx.Components.Data.PatternData.State
                 {
                     switch (type)
                     {
-                        case NeedleDataKind.FrontNeedleData:
-                        case NeedleDataKind.RearNeedleData:
-                        case NeedleDataKind.DummyNeedleColor:
-                        case NeedleDataKind.ColorChangeIndex:
-                        case NeedleDataKind.NeedleColor:
-                            anyNeedleModified = true;
-                            break;
+                        // other version: case NeedleDataKind.FrontNeedleData: (no such kind here)
+                        // other version: case NeedleDataKind.RearNeedleData: (no such kind here)
+                        // other version: case NeedleDataKind.DummyNeedleColor: (no such kind here)
+                        // other version: case NeedleDataKind.ColorChangeIndex: (no such kind here)
+                        // other version: case NeedleDataKind.NeedleColor: (no such kind here)
+                            // anyNeedleModified = true;
+                            // break;
                     }
                 }
 
@@ -204,7 +204,7 @@ namespace Phx.Components.Data.PatternData.State
                                 {
                                     foreach (var dataKind in row.UsedControlData)
                                     {
-                                        if (dataKind == ControlDataKind.Min)
+                                        if (false /* dataKind == ControlDataKind.Min: other version, no such member here */)
                                         {
                                             continue;
                                         }

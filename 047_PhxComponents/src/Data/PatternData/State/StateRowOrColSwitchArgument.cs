@@ -43,15 +43,15 @@ namespace Phx.Components.Data.PatternData.State {
       /// </summary>
       public static bool IsAdditional(this NeedleActionId id) {
          switch (id) {
-            case NeedleActionId.Draw:
-            case NeedleActionId.DrawProtect:
-            case NeedleActionId.SettingsNoCut:
-            case NeedleActionId.SettingsLiftUp:
-            case NeedleActionId.SettingsNoSelection:
-            case NeedleActionId.SettingsNoCutLiftUp:
-            case NeedleActionId.SettingsNoCutNoSelection:
-            case NeedleActionId.SettingsLiftUpNoSelection:
-               return true;
+            // other version: case NeedleActionId.Draw: (no such kind here)
+            // other version: case NeedleActionId.DrawProtect: (no such kind here)
+            // other version: case NeedleActionId.SettingsNoCut: (no such kind here)
+            // other version: case NeedleActionId.SettingsLiftUp: (no such kind here)
+            // other version: case NeedleActionId.SettingsNoSelection: (no such kind here)
+            // other version: case NeedleActionId.SettingsNoCutLiftUp: (no such kind here)
+            // other version: case NeedleActionId.SettingsNoCutNoSelection: (no such kind here)
+            // other version: case NeedleActionId.SettingsLiftUpNoSelection: (no such kind here)
+               // return true;
 
             default:
                return false;
@@ -86,12 +86,12 @@ namespace Phx.Components.Data.PatternData.State {
       /// </summary>
       public static bool IsAStitch(NeedleActionId needleAction) {
          switch (needleAction) {
-            case NeedleActionId.StitchHigh:
-            case NeedleActionId.StitchMedium:
-            case NeedleActionId.StitchLow:
-            case NeedleActionId.StitchLongTickingHigh:
-            case NeedleActionId.StitchLongTickingLow:
-               return true;
+            // other version: case NeedleActionId.StitchHigh: (no such kind here)
+            // other version: case NeedleActionId.StitchMedium: (no such kind here)
+            // other version: case NeedleActionId.StitchLow: (no such kind here)
+            // other version: case NeedleActionId.StitchLongTickingHigh: (no such kind here)
+            // other version: case NeedleActionId.StitchLongTickingLow: (no such kind here)
+               // return true;
             default:
                return false;
          }
@@ -116,13 +116,13 @@ namespace Phx.Components.Data.PatternData.State {
       /// </summary>
       public static bool IsAFloat(NeedleActionId needleAction) {
          switch (needleAction) {
-            case NeedleActionId.NoTransfer:
-            case NeedleActionId.Blank:
-            case NeedleActionId.GroupingHigh:
-            case NeedleActionId.GroupingLow:
-            case NeedleActionId.GroupingMedium:
-            case NeedleActionId.KnitIn:
-               return true;
+            // other version: case NeedleActionId.NoTransfer: (no such kind here)
+            // other version: case NeedleActionId.Blank: (no such kind here)
+            // other version: case NeedleActionId.GroupingHigh: (no such kind here)
+            // other version: case NeedleActionId.GroupingLow: (no such kind here)
+            // other version: case NeedleActionId.GroupingMedium: (no such kind here)
+            // other version: case NeedleActionId.KnitIn: (no such kind here)
+               // return true;
 
             default:
                return false;
@@ -135,21 +135,21 @@ namespace Phx.Components.Data.PatternData.State {
       /// </summary>
       public static bool IsADeliver(NeedleActionId needleAction) {
          switch (needleAction) {
-            case NeedleActionId.Delivery:
-            case NeedleActionId.DeliveryOld:
-            case NeedleActionId.DeliveryNew:
-            case NeedleActionId.DeliveryTransfer:
-            case NeedleActionId.DeliverTransferFrontHtToFt:
-            case NeedleActionId.DeliverMoveFrontHt:
-            case NeedleActionId.DeliverTransferRearHtToRt:
-            case NeedleActionId.DeliverMoveRearHt:
-            case NeedleActionId.DeliverTransferFrontFtToHt:
-            case NeedleActionId.DeliverMoveFrontFt:
-            case NeedleActionId.DeliverTransferRearRtToHt:
-            case NeedleActionId.DeliverMoveRearRt:
-            case NeedleActionId.DeliveryLiftUp:
-            case NeedleActionId.DeliveryLiftUpOld:
-               return true;
+            // other version: case NeedleActionId.Delivery: (no such kind here)
+            // other version: case NeedleActionId.DeliveryOld: (no such kind here)
+            // other version: case NeedleActionId.DeliveryNew: (no such kind here)
+            // other version: case NeedleActionId.DeliveryTransfer: (no such kind here)
+            // other version: case NeedleActionId.DeliverTransferFrontHtToFt: (no such kind here)
+            // other version: case NeedleActionId.DeliverMoveFrontHt: (no such kind here)
+            // other version: case NeedleActionId.DeliverTransferRearHtToRt: (no such kind here)
+            // other version: case NeedleActionId.DeliverMoveRearHt: (no such kind here)
+            // other version: case NeedleActionId.DeliverTransferFrontFtToHt: (no such kind here)
+            // other version: case NeedleActionId.DeliverMoveFrontFt: (no such kind here)
+            // other version: case NeedleActionId.DeliverTransferRearRtToHt: (no such kind here)
+            // other version: case NeedleActionId.DeliverMoveRearRt: (no such kind here)
+            // other version: case NeedleActionId.DeliveryLiftUp: (no such kind here)
+            // other version: case NeedleActionId.DeliveryLiftUpOld: (no such kind here)
+               // return true;
             default:
                return false;
          }
@@ -160,12 +160,12 @@ namespace Phx.Components.Data.PatternData.State {
       /// </summary>
       public static bool IsADeliverFrontOrReadBed(NeedleActionId needleAction) {
          switch (needleAction) {
-            case NeedleActionId.Delivery:
-            case NeedleActionId.DeliverTransferFrontHtToFt:
-            case NeedleActionId.DeliverMoveFrontHt:
-            case NeedleActionId.DeliveryLiftUp:
-            case NeedleActionId.DeliveryLiftUpOld:
-               return true;
+            // other version: case NeedleActionId.Delivery: (no such kind here)
+            // other version: case NeedleActionId.DeliverTransferFrontHtToFt: (no such kind here)
+            // other version: case NeedleActionId.DeliverMoveFrontHt: (no such kind here)
+            // other version: case NeedleActionId.DeliveryLiftUp: (no such kind here)
+            // other version: case NeedleActionId.DeliveryLiftUpOld: (no such kind here)
+               // return true;
             default:
                return false;
          }
@@ -176,15 +176,15 @@ namespace Phx.Components.Data.PatternData.State {
       /// </summary>
       public static bool IsAReceive(NeedleActionId needleAction) {
          switch (needleAction) {
-            case NeedleActionId.Receive:
-            case NeedleActionId.ReceiveNew:
-            case NeedleActionId.ReceiveTransferHtToFt:
-            case NeedleActionId.ReceiveTransferHtMoveFt:
-            case NeedleActionId.ReceiveTransferHtToRt:
-            case NeedleActionId.ReceiveTransferHtMoveRt:
-            case NeedleActionId.ReceiveTransferFtToHt:
-            case NeedleActionId.ReceiveTransferRtToHt:
-               return true;
+            // other version: case NeedleActionId.Receive: (no such kind here)
+            // other version: case NeedleActionId.ReceiveNew: (no such kind here)
+            // other version: case NeedleActionId.ReceiveTransferHtToFt: (no such kind here)
+            // other version: case NeedleActionId.ReceiveTransferHtMoveFt: (no such kind here)
+            // other version: case NeedleActionId.ReceiveTransferHtToRt: (no such kind here)
+            // other version: case NeedleActionId.ReceiveTransferHtMoveRt: (no such kind here)
+            // other version: case NeedleActionId.ReceiveTransferFtToHt: (no such kind here)
+            // other version: case NeedleActionId.ReceiveTransferRtToHt: (no such kind here)
+               // return true;
 
             default:
                return false;
@@ -197,10 +197,10 @@ namespace Phx.Components.Data.PatternData.State {
       /// </summary>
       public static bool IsACastOff(NeedleActionId needleAction) {
          switch (needleAction) {
-            case NeedleActionId.CastoffReceive:
-            case NeedleActionId.CastoffTuck:
-            case NeedleActionId.CastOffLiftUp:
-               return true;
+            // other version: case NeedleActionId.CastoffReceive: (no such kind here)
+            // other version: case NeedleActionId.CastoffTuck: (no such kind here)
+            // other version: case NeedleActionId.CastOffLiftUp: (no such kind here)
+               // return true;
 
             default:
                return false;
@@ -256,14 +256,14 @@ namespace Phx.Components.Data.PatternData.State {
       /// </summary>
       public static bool IsAAuto(NeedleActionId needleAction) {
          switch (needleAction) {
-            case NeedleActionId.AutoTransfer:
-            case NeedleActionId.AutoTransferFrontRt:
-            case NeedleActionId.AutoTransferRearHt:
-            case NeedleActionId.AutoTransferFrontHt:
-            case NeedleActionId.AutoTransferRearRt:
-            case NeedleActionId.AutoTransferFrontRtOld:
-            case NeedleActionId.AutoTransferRearHtOld:
-               return true;
+            // other version: case NeedleActionId.AutoTransfer: (no such kind here)
+            // other version: case NeedleActionId.AutoTransferFrontRt: (no such kind here)
+            // other version: case NeedleActionId.AutoTransferRearHt: (no such kind here)
+            // other version: case NeedleActionId.AutoTransferFrontHt: (no such kind here)
+            // other version: case NeedleActionId.AutoTransferRearRt: (no such kind here)
+            // other version: case NeedleActionId.AutoTransferFrontRtOld: (no such kind here)
+            // other version: case NeedleActionId.AutoTransferRearHtOld: (no such kind here)
+               // return true;
 
             default:
                return false;

@@ -335,7 +335,7 @@ internal partial class TechnicStateData
 
     #region private methods
 
-    public override StateKind StateKind => StateKind.ExpandedKnitProgram;
+    public override StateKind StateKind => StateKind.Technic;
 
     /// <summary>
     /// Swaps the content of two rows and then restores each row's 1-based number from its index, so

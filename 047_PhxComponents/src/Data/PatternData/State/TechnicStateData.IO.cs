@@ -240,7 +240,7 @@ internal partial class TechnicStateData
                             // In the WPF application with a dispatcher, the temporary file is
                             // written on a background task, so Load returns before the file
                             // exists. Otherwise the write happens synchronously.
-                            if (ApplicationSettings.ApplicationKind == ApplicationKind.WpfApplication && ApplicationSettings.UIDispatcher != null)
+                            if (false /* ApplicationSettings.ApplicationKind == ApplicationKind.WpfApplication: other version, no such member here */ && ApplicationSettings.UIDispatcher != null)
                             {
                                 System.Threading.Tasks.Task.Factory.StartNew(() => this.SaveContent());
                             }

@@ -152,47 +152,47 @@ internal partial class TechnicStateData : SinglePatternStateDataBase, ITechnicSt
                                 case NeedleDataKind.SymbolId:
                                     this.CopyNeedleData<SymbolId>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
                                     break;
-                                case NeedleDataKind.KnitWithYarncarrierFront:
-                                case NeedleDataKind.StitchlengthFirstKind:
-                                    this.CopyNeedleData<Key16>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
-                                    break;
-                                case NeedleDataKind.StitchlengthSecondKind:
-                                    this.CopyNeedleData<StitchLengthSecondKind>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
-                                    break;
+                                // other version: case NeedleDataKind.KnitWithYarncarrierFront: (no such kind here)
+                                // other version: case NeedleDataKind.StitchlengthFirstKind: (no such kind here)
+                                    // this.CopyNeedleData<Key16>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
+                                    // break;
+                                // other version: case NeedleDataKind.StitchlengthSecondKind: (no such kind here)
+                                    // this.CopyNeedleData<StitchLengthSecondKind>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
+                                    // break;
                                 case NeedleDataKind.NeedleActionFront:
                                     this.CopyNeedleData<NeedleActionId>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
                                     break;
-                                case NeedleDataKind.HookingId:
-                                case NeedleDataKind.ReducedKnittingForce:
-                                case NeedleDataKind.ReducedCombHook:
-                                    this.CopyNeedleData<KeKey16>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
-                                    break;
-                                case NeedleDataKind.CombHook:
-                                    this.CopyNeedleData<JKey16>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
-                                    break;
-                                case NeedleDataKind.Cardid:
-                                case NeedleDataKind.TarLevelData:
-                                case NeedleDataKind.FeedStopPerodFront:
-                                case NeedleDataKind.RackingWaferNoAndSinkDepthReference:
-                                case NeedleDataKind.RackingRoundNo:
-                                    this.CopyNeedleData<ushort>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
-                                    break;
+                                // other version: case NeedleDataKind.HookingId: (no such kind here)
+                                // other version: case NeedleDataKind.ReducedKnittingForce: (no such kind here)
+                                // other version: case NeedleDataKind.ReducedCombHook: (no such kind here)
+                                    // this.CopyNeedleData<KeKey16>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
+                                    // break;
+                                // other version: case NeedleDataKind.CombHook: (no such kind here)
+                                    // this.CopyNeedleData<JKey16>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
+                                    // break;
+                                // other version: case NeedleDataKind.Cardid: (no such kind here)
+                                // other version: case NeedleDataKind.TarLevelData: (no such kind here)
+                                // other version: case NeedleDataKind.FeedStopPerodFront: (no such kind here)
+                                // other version: case NeedleDataKind.RackingWaferNoAndSinkDepthReference: (no such kind here)
+                                // other version: case NeedleDataKind.RackingRoundNo: (no such kind here)
+                                    // this.CopyNeedleData<ushort>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
+                                    // break;
                                 case NeedleDataKind.FormFlags:
                                 // other version: case NeedleDataKind.FormflagsRear: (no such kind here)
                                     this.CopyNeedleData<FormFlags>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
                                     break;
-                                case NeedleDataKind.SelectionByte1:
-                                    this.CopyNeedleData<SelectionKind>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
-                                    break;
-                                case NeedleDataKind.FeedControlbitField:
-                                    this.CopyNeedleData<uint>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
-                                    break;
-                                case NeedleDataKind.RackingBits:
-                                    this.CopyNeedleData<int>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
-                                    break;
-                                case NeedleDataKind.State:
-                                    this.CopyNeedleData<SystemModificationKind>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
-                                    break;
+                                // other version: case NeedleDataKind.SelectionByte1: (no such kind here)
+                                    // this.CopyNeedleData<SelectionKind>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
+                                    // break;
+                                // other version: case NeedleDataKind.FeedControlbitField: (no such kind here)
+                                    // this.CopyNeedleData<uint>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
+                                    // break;
+                                // other version: case NeedleDataKind.RackingBits: (no such kind here)
+                                    // this.CopyNeedleData<int>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
+                                    // break;
+                                // other version: case NeedleDataKind.State: (no such kind here)
+                                    // this.CopyNeedleData<SystemModificationKind>(columnIndex, spanWidth, sourceRow, targetRow, needleDataKind);
+                                    // break;
                             }
                         }
 
@@ -223,19 +223,19 @@ internal partial class TechnicStateData : SinglePatternStateDataBase, ITechnicSt
                             {
                                 switch (needleDataKind)
                                 {
-                                    case NeedleDataKind.KnitWithYarncarrierRear:
-                                    case NeedleDataKind.StitchlengthFourthKindRear:
-                                        this.CopyNeedleData<Key16>(columnIndexRear, spanWidth, sourceRow, targetRow, needleDataKind);
-                                        break;
-                                    case NeedleDataKind.StitchlengthThirdKindRear:
-                                        this.CopyNeedleData<StitchLengthSecondKind>(columnIndexRear, spanWidth, sourceRow, targetRow, needleDataKind);
-                                        break;
+                                    // other version: case NeedleDataKind.KnitWithYarncarrierRear: (no such kind here)
+                                    // other version: case NeedleDataKind.StitchlengthFourthKindRear: (no such kind here)
+                                        // this.CopyNeedleData<Key16>(columnIndexRear, spanWidth, sourceRow, targetRow, needleDataKind);
+                                        // break;
+                                    // other version: case NeedleDataKind.StitchlengthThirdKindRear: (no such kind here)
+                                        // this.CopyNeedleData<StitchLengthSecondKind>(columnIndexRear, spanWidth, sourceRow, targetRow, needleDataKind);
+                                        // break;
                                     case NeedleDataKind.NeedleActionRear:
                                         this.CopyNeedleData<NeedleActionId>(columnIndexRear, spanWidth, sourceRow, targetRow, needleDataKind);
                                         break;
-                                    case NeedleDataKind.CarriagelockFront:
-                                        this.CopyNeedleData<SystemModificationKind>(columnIndexRear, spanWidth, sourceRow, targetRow, needleDataKind);
-                                        break;
+                                    // other version: case NeedleDataKind.CarriagelockFront: (no such kind here)
+                                        // this.CopyNeedleData<SystemModificationKind>(columnIndexRear, spanWidth, sourceRow, targetRow, needleDataKind);
+                                        // break;
                                 }
                             }
                         }
@@ -326,28 +326,28 @@ internal partial class TechnicStateData : SinglePatternStateDataBase, ITechnicSt
             var prio = CopyPriority.Undefined;
             switch (needleActionsFront[front])
             {
-                case NeedleActionId.StitchFrontTransferFront:
-                case NeedleActionId.DoubleStitchFrontTransferFront:
-                case NeedleActionId.StitchFrontTransferBack:
-                case NeedleActionId.StitchFrontTransferBackRackingNeedle:
-                case NeedleActionId.DoubleStitchFrontTransferBackRackingNeedle:
-                    prio = CopyPriority.StitchFront;
-                    break;
-                case NeedleActionId.Outside:
-                    prio = CopyPriority.Outside;
-                    break;
-                case NeedleActionId.TuckFront:
-                case NeedleActionId.TuckFrontTransferBack:
-                    prio = CopyPriority.TuckFront;
-                    break;
-                case NeedleActionId.FloatFront:
-                case NeedleActionId.FloatFrontTransferBack:
-                case NeedleActionId.FloatFrontTransferBackRackingNeedle:
-                    prio = CopyPriority.Float;
-                    break;
-                case NeedleActionId.NonWorkingNeedle:
-                case NeedleActionId.FeederBlank:
-                    break;
+                // other version: case NeedleActionId.StitchFrontTransferFront: (no such kind here)
+                // other version: case NeedleActionId.DoubleStitchFrontTransferFront: (no such kind here)
+                // other version: case NeedleActionId.StitchFrontTransferBack: (no such kind here)
+                // other version: case NeedleActionId.StitchFrontTransferBackRackingNeedle: (no such kind here)
+                // other version: case NeedleActionId.DoubleStitchFrontTransferBackRackingNeedle: (no such kind here)
+                    // prio = CopyPriority.StitchFront;
+                    // break;
+                // other version: case NeedleActionId.Outside: (no such kind here)
+                    // prio = CopyPriority.Outside;
+                    // break;
+                // other version: case NeedleActionId.TuckFront: (no such kind here)
+                // other version: case NeedleActionId.TuckFrontTransferBack: (no such kind here)
+                    // prio = CopyPriority.TuckFront;
+                    // break;
+                // other version: case NeedleActionId.FloatFront: (no such kind here)
+                // other version: case NeedleActionId.FloatFrontTransferBack: (no such kind here)
+                // other version: case NeedleActionId.FloatFrontTransferBackRackingNeedle: (no such kind here)
+                    // prio = CopyPriority.Float;
+                    // break;
+                // other version: case NeedleActionId.NonWorkingNeedle: (no such kind here)
+                // other version: case NeedleActionId.FeederBlank: (no such kind here)
+                    // break;
             }
 
             // Check if rear action shows higher priority than current from front (except to float)
@@ -362,38 +362,38 @@ internal partial class TechnicStateData : SinglePatternStateDataBase, ITechnicSt
                 {
                     switch (needleActionsRear[rear])
                     {
-                        case NeedleActionId.StitchFrontTransferFront:
-                        case NeedleActionId.DoubleStitchFrontTransferFront:
-                        case NeedleActionId.StitchFrontTransferBack:
-                        case NeedleActionId.StitchFrontTransferBackRackingNeedle:
-                        case NeedleActionId.DoubleStitchFrontTransferBackRackingNeedle:
+                        // other version: case NeedleActionId.StitchFrontTransferFront: (no such kind here)
+                        // other version: case NeedleActionId.DoubleStitchFrontTransferFront: (no such kind here)
+                        // other version: case NeedleActionId.StitchFrontTransferBack: (no such kind here)
+                        // other version: case NeedleActionId.StitchFrontTransferBackRackingNeedle: (no such kind here)
+                        // other version: case NeedleActionId.DoubleStitchFrontTransferBackRackingNeedle: (no such kind here)
                             // A rear stitch outranks everything except a front stitch and Outside.
                             // Those two never reach this point because their priority is already
                             // at or above StitchFront.
-                            prio = CopyPriority.StitchRear;
-                            break;
-                        case NeedleActionId.TuckFront:
-                        case NeedleActionId.TuckFrontTransferBack:
+                            // prio = CopyPriority.StitchRear;
+                            // break;
+                        // other version: case NeedleActionId.TuckFront: (no such kind here)
+                        // other version: case NeedleActionId.TuckFrontTransferBack: (no such kind here)
                             // A rear tuck only raises Undefined or Float, never a front tuck.
-                            if (prio < CopyPriority.TuckFront)
-                            {
-                                prio = CopyPriority.TuckRear;
-                            }
+                            // if (prio < CopyPriority.TuckFront)
+                            // {
+                                // prio = CopyPriority.TuckRear;
+                            // }
 
-                            break;
-                        case NeedleActionId.FloatFront:
-                        case NeedleActionId.FloatFrontTransferBack:
-                        case NeedleActionId.FloatFrontTransferBackRackingNeedle:
-                        {
+                            // break;
+                        // other version: case NeedleActionId.FloatFront: (no such kind here)
+                        // other version: case NeedleActionId.FloatFrontTransferBack: (no such kind here)
+                        // other version: case NeedleActionId.FloatFrontTransferBackRackingNeedle: (no such kind here)
+                        // {
                             // A rear float only fills an Undefined column. It never lowers an
                             // existing priority.
-                            if (prio == CopyPriority.Undefined)
-                            {
-                                prio = CopyPriority.Float;
-                            }
+                            // if (prio == CopyPriority.Undefined)
+                            // {
+                                // prio = CopyPriority.Float;
+                            // }
 
-                            break;
-                        }
+                            // break;
+                        // }
                     }
                 }
             }

@@ -593,20 +593,20 @@ namespace Phx.Components.Data.PatternData.UsedFlags
     {
       switch (kind)
       {
-        case TableKind.MachineFolder:
-        case TableKind.MaPosition:
-        case TableKind.MaPositionSchema:
-        case TableKind.KeyUsage:
-        case TableKind.KeChangeSchema:
-        case TableKind.KeChangeSchemata:
-        case TableKind.BarPositionSchema:
-        case TableKind.OneOverNStrategy:
-        case TableKind.ProductionPosition:
-        case TableKind.PatternPosition:
-        case TableKind.KemaPosition:
-        case TableKind.KeFinishForm:
-        case TableKind.VisionSetupValues:
-          return false;
+        // other version: case TableKind.MachineFolder: (no such kind here)
+        // other version: case TableKind.MaPosition: (no such kind here)
+        // other version: case TableKind.MaPositionSchema: (no such kind here)
+        // other version: case TableKind.KeyUsage: (no such kind here)
+        // other version: case TableKind.KeChangeSchema: (no such kind here)
+        // other version: case TableKind.KeChangeSchemata: (no such kind here)
+        // other version: case TableKind.BarPositionSchema: (no such kind here)
+        // other version: case TableKind.OneOverNStrategy: (no such kind here)
+        // other version: case TableKind.ProductionPosition: (no such kind here)
+        // other version: case TableKind.PatternPosition: (no such kind here)
+        // other version: case TableKind.KemaPosition: (no such kind here)
+        // other version: case TableKind.KeFinishForm: (no such kind here)
+        // other version: case TableKind.VisionSetupValues: (no such kind here)
+          // return false;
       }
 
       return true;

@@ -537,7 +537,7 @@ namespace Phx.Components.Data.PatternData.State
                     {
                         // Tree, empty tree, motif and dobby states take every default as
                         // transparent; other states turn any transparent default into automatic.
-                        if ((this.state.StateKind == StateKind.TREE) || (this.state.StateKind == StateKind.TREE_EMPTY)||(state.StateKind == StateKind.CPMOTIF)||(state.StateKind==StateKind.DOBBY))
+                        if ((false /* this.state.StateKind == StateKind.TREE: other version, no such member here */) || (false /* this.state.StateKind == StateKind.TREE_EMPTY: other version, no such member here */)||(false /* state.StateKind == StateKind.CPMOTIF: other version, no such member here */)||(false /* state.StateKind==StateKind.DOBBY: other version, no such member here */))
                         {
                             this.ResetAllToTransparent();
                         }
@@ -586,7 +586,7 @@ namespace Phx.Components.Data.PatternData.State
         {
             // Tree, empty tree and motif states write nothing; dobby states are still saved,
             // although the State setter makes them transparent.
-            if (this.state?.StateKind is StateKind.TREE or StateKind.TREE_EMPTY or StateKind.CPMOTIF)
+            if (false /* this.state?.StateKind is StateKind.TREE or StateKind.TREE_EMPTY or StateKind.CPMOTIF: other version, no such member here */)
             {
                 return null;
             }

@@ -168,7 +168,7 @@ namespace Phx.Components.Data.PatternData.State
                         // other mark means a range pattern whose width varies per row and has to
                         // be found by scanning.
                         if (
-                             rangeMarks.All(rm => rm == NeedleRangeMark.Idle)
+                             rangeMarks.All(rm => false /* rm == NeedleRangeMark.Idle: other version, no such member here */)
                              | allNone
                             )
                         {

@@ -31,7 +31,7 @@ namespace Phx.Components.Data.PatternData.State
         /// </summary>
         public override StateKind StateKind
         {
-            get { return StateKind.YcStateData; }
+            get { return StateKind.YarnCarrier; }
         }
 
 
@@ -59,17 +59,17 @@ namespace Phx.Components.Data.PatternData.State
                 {
                     switch (needleData)
                     {
-                        case NeedleDataKind.StitchLengthRightYc:
-                        case NeedleDataKind.StitchLengthLeftYc:
-                        case NeedleDataKind.SelectionYc:
-                        case NeedleDataKind.StitchLengthAdjustYc:
-                        case NeedleDataKind.ProgramCallYc:
-                        case NeedleDataKind.TakedownValueYc:
-                        case NeedleDataKind.KnitTensionYc:
-                        case NeedleDataKind.YcDefinitionColorKey:
-                        case NeedleDataKind.YcDefinitionColorKeyDisplaySelectionYc3X15:
-                        case NeedleDataKind.YcDefinitionColorKeyDisplaySelectionX5CSM:
-                            continue;
+                        // other version: case NeedleDataKind.StitchLengthRightYc: (no such kind here)
+                        // other version: case NeedleDataKind.StitchLengthLeftYc: (no such kind here)
+                        // other version: case NeedleDataKind.SelectionYc: (no such kind here)
+                        // other version: case NeedleDataKind.StitchLengthAdjustYc: (no such kind here)
+                        // other version: case NeedleDataKind.ProgramCallYc: (no such kind here)
+                        // other version: case NeedleDataKind.TakedownValueYc: (no such kind here)
+                        // other version: case NeedleDataKind.KnitTensionYc: (no such kind here)
+                        // other version: case NeedleDataKind.YcDefinitionColorKey: (no such kind here)
+                        // other version: case NeedleDataKind.YcDefinitionColorKeyDisplaySelectionYc3X15: (no such kind here)
+                        // other version: case NeedleDataKind.YcDefinitionColorKeyDisplaySelectionX5CSM: (no such kind here)
+                            // continue;
                         default:
                             row.Set(needleData, (NeedleDataBase)null);
                             break;
@@ -284,7 +284,7 @@ namespace Phx.Components.Data.PatternData.State
                             IsContentModified = true;
                             // In the photo editor with a UI dispatcher the write runs on a worker
                             // task and is not awaited, so Load returns before the file exists.
-                            if (ApplicationSettings.ApplicationKind == ApplicationKind.PhotoEditor && ApplicationSettings.UIDispatcher != null)
+                            if (false /* ApplicationSettings.ApplicationKind == ApplicationKind.PhotoEditor: other version, no such member here */ && ApplicationSettings.UIDispatcher != null)
                             {
                                 Task.Factory.StartNew(() =>
                                 {
@@ -365,22 +365,22 @@ namespace Phx.Components.Data.PatternData.State
                     {
                         switch (needleData)
                         {
-                            case NeedleDataKind.YcDefinitionColorKey:
-                            case NeedleDataKind.YcDefinitionColorKeyDisplaySelectionYc3X15:
-                                INeedleDataYcDefinitionColorKey data = row.GetOrDefault<INeedleDataYcDefinitionColorKey>(needleData);
-                                lock (tableKeys[(int)TableKind.Yc])
-                                {
-                                    foreach (Key16 key in data.Occurrences)
-                                    {
+                            // other version: case NeedleDataKind.YcDefinitionColorKey: (no such kind here)
+                            // other version: case NeedleDataKind.YcDefinitionColorKeyDisplaySelectionYc3X15: (no such kind here)
+                                // INeedleDataYcDefinitionColorKey data = row.GetOrDefault<INeedleDataYcDefinitionColorKey>(needleData);
+                                // lock (tableKeys[(int)TableKind.Yc])
+                                // {
+                                    // foreach (Key16 key in data.Occurrences)
+                                    // {
                                         // Key 0 is skipped and never recorded as a used
                                         // yarn-carrier definition.
-                                        if (key.Key != 0)
-                                        {
-                                            tableKeys[(int)TableKind.Yc].Add(key);
-                                        }
-                                    }
-                                }
-                                break;
+                                        // if (key.Key != 0)
+                                        // {
+                                            // tableKeys[(int)TableKind.Yc].Add(key);
+                                        // }
+                                    // }
+                                // }
+                                // break;
                         }
                     }
                 });
