@@ -14,6 +14,7 @@ using BindingBase = Phx.Components.UI.BasicControls.BaseClasses.BindingBase;
 using Phx.Components.UI.BasicControls.Contracts;
 using Phx.Components.UI.BasicControls.HelpEnumTypes;
 using Phx.Components.ViewModelFactory.PatternProject;
+using Phx.Components.PatternEngine.Checking;
 
 namespace Phx.Components.UI.VmControls.Common.Output
 {
