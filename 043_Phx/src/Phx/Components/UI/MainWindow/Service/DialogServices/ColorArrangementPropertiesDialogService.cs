@@ -20,7 +20,7 @@ namespace Phx.Components.UI.MainWindow.Service.DialogServices
             IColorArrangeElementPropertiesDialog dialog = DependencyInjectionFactory.GetInstance<IColorArrangeElementPropertiesDialog>();
             // Init runs before the base class shows the window, so it appears already bound to its
             // item.
-            dialog.Init(data);
+            dialog.Init(data, false, null);
 
             return dialog;
         }

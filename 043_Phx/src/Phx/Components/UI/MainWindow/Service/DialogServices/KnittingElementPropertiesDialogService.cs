@@ -18,7 +18,7 @@ namespace Phx.Components.UI.MainWindow.Service.DialogServices
             // window.
             IKnittingElementPropertiesDialog dialog = DependencyInjectionFactory.GetInstance<IKnittingElementPropertiesDialog>();
             // Init binds the window to its module before it is shown.
-            dialog.Init(data);
+            dialog.Init(data, null);
 
             return dialog;
         }

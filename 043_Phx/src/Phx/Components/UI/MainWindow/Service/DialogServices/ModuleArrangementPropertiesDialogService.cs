@@ -19,7 +19,7 @@ namespace Phx.Components.UI.MainWindow.Service.DialogServices
             // dictionary.
             IKnittingArrangeElementPropertiesDialog dialog = DependencyInjectionFactory.GetInstance<IKnittingArrangeElementPropertiesDialog>();
             // Bound before the base class registers and shows it.
-            dialog.Init(data);
+            dialog.Init(data, false, null);
             return dialog;
         }
     }

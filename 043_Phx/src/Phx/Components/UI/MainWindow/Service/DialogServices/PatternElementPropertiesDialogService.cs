@@ -19,7 +19,7 @@ namespace Phx.Components.UI.MainWindow.Service.DialogServices
             // activates its existing window.
             IPatternElementPropertiesDialog dialog = DependencyInjectionFactory.GetInstance<IPatternElementPropertiesDialog>();
             // Init comes before registration and display, so the window appears already bound.
-            dialog.Init(patternElementLocalViewModel);
+            dialog.Init(patternElementLocalViewModel, false, null);
 
             return dialog;
         }
