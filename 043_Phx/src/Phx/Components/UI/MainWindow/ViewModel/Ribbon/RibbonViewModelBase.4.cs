@@ -390,30 +390,30 @@ public abstract partial class RibbonViewModelBase : ViewModelBase
             // the same kind share it. The message center and unknown kinds always report false.
             switch (ParentViewModel.MainWindowType)
             {
-                case MainWindowType.MainWindowPattern:
+                case MainWindowType.Pattern:
                     return InterProcessData.GetMainWindowPatternIsRibbonMinimized();
-                case MainWindowType.MainWindowKwPattern:
+                case MainWindowType.KwPattern:
                     return InterProcessData.GetMainWindowKwPatternIsRibbonMinimized();
-                case MainWindowType.MainWindowPatternElement:
+                case MainWindowType.PatternElement:
                     return InterProcessData.GetMainWindowPatternElementIsRibbonMinimized();
-                case MainWindowType.MainWindowMcJacquard:
+                case MainWindowType.McJacquard:
                     return InterProcessData.GetMainWindowMcJacquardIsRibbonMinimized();
-                case MainWindowType.MainWindowArrangeColor:
+                case MainWindowType.ColorArrangeElement:
                     return InterProcessData.GetMainWindowColorArrangeElementIsRibbonMinimized();
-                case MainWindowType.MainWindowArrangeKnitting:
+                case MainWindowType.KnittingArrangeElement:
                     return InterProcessData.GetMainWindowKnittingArrangeElementIsRibbonMinimized();
-                case MainWindowType.MainWindowKnittingElement:
+                case MainWindowType.KnittingElement:
                     return InterProcessData.GetMainWindowKnittingElementIsRibbonMinimized();
-                case MainWindowType.MainWindowShapeEditor:
+                case MainWindowType.LineShape:
                     return InterProcessData.GetMainWindowShapeEditorIsRibbonMinimized();
-                case MainWindowType.MainWindowShapeEditorKw:
+                case MainWindowType.LineShapeKw:
                     return InterProcessData.GetMainWindowShapeEditorKwIsRibbonMinimized();
-                case MainWindowType.MainWindowGradingShape:
+                case MainWindowType.GradingShape:
                     return InterProcessData.GetMainWindowGradingShapeIsRibbonMinimized();
-                case MainWindowType.MainWindowDesignPattern:
+                case MainWindowType.DesignPattern:
                     return InterProcessData.GetMainWindowDesignPatternIsRibbonMinimized();
-                case MainWindowType.MainWindowMessageCenter:
-                    break;
+                // other version: case MainWindowType.MainWindowMessageCenter: (no such window here)
+                //     break;
                 default:
                     break;
             }
@@ -425,41 +425,41 @@ public abstract partial class RibbonViewModelBase : ViewModelBase
         {
             switch (ParentViewModel.MainWindowType)
             {
-                case MainWindowType.MainWindowPattern:
+                case MainWindowType.Pattern:
                     InterProcessData.SetMainWindowPatternIsRibbonMinimized(value);
                     break;
-                case MainWindowType.MainWindowKwPattern:
+                case MainWindowType.KwPattern:
                     InterProcessData.SetMainWindowKwPatternIsRibbonMinimized(value);
                     break;
-                case MainWindowType.MainWindowPatternElement:
+                case MainWindowType.PatternElement:
                     InterProcessData.SetMainWindowPatternElementIsRibbonMinimized(value);
                     break;
-                case MainWindowType.MainWindowMcJacquard:
+                case MainWindowType.McJacquard:
                     InterProcessData.SetMainWindowMcJacquardIsRibbonMinimized(value);
                     break;
-                case MainWindowType.MainWindowArrangeColor:
+                case MainWindowType.ColorArrangeElement:
                     InterProcessData.SetMainWindowColorArrangeElementIsRibbonMinimized(value);
                     break;
-                case MainWindowType.MainWindowArrangeKnitting:
+                case MainWindowType.KnittingArrangeElement:
                     InterProcessData.SetMainWindowKnittingArrangeElementIsRibbonMinimized(value);
                     break;
-                case MainWindowType.MainWindowKnittingElement:
+                case MainWindowType.KnittingElement:
                     InterProcessData.SetMainWindowKnittingElementIsRibbonMinimized(value);
                     break;
-                case MainWindowType.MainWindowShapeEditor:
+                case MainWindowType.LineShape:
                     InterProcessData.SetMainWindowShapeEditorIsRibbonMinimized(value);
                     break;
-                case MainWindowType.MainWindowShapeEditorKw:
+                case MainWindowType.LineShapeKw:
                     InterProcessData.SetMainWindowShapeEditorKwIsRibbonMinimized(value);
                     break;
-                case MainWindowType.MainWindowGradingShape:
+                case MainWindowType.GradingShape:
                     InterProcessData.SetMainWindowGradingShapeIsRibbonMinimized(value);
                     break;
-                case MainWindowType.MainWindowDesignPattern:
+                case MainWindowType.DesignPattern:
                     InterProcessData.SetMainWindowDesignPatternIsRibbonMinimized(value);
                     break;
-                case MainWindowType.MainWindowMessageCenter:
-                    break;
+                // other version: case MainWindowType.MainWindowMessageCenter: (no such window here)
+                //     break;
                 default:
                     break;
             }

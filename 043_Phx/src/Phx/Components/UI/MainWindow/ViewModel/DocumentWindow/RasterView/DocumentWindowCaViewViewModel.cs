@@ -294,7 +294,7 @@ public class DocumentWindowCaViewViewModel
     {
         // Embroidery main windows close at once, without applying edits or copying raster
         // settings.
-        if (this.MainWindowViewModel.MainWindowType == MainWindowType.EmbroideryData)
+        if (false) // other version: this.MainWindowViewModel.MainWindowType == MainWindowType.EmbroideryData (no such window here)
         {
             return true;
         }

@@ -210,7 +210,7 @@ public class DocumentWindowMaViewViewModel : DocumentWindowCaMaKeViewViewModelBa
         var result                     = true;
         var moduleArrangementDataSource = ModuleArrangementStateData.ModuleArrangement;
 
-        if (MainWindowViewModel.MainWindowType != MainWindowType.CommandLineExecutor)
+        if (true) // other version: MainWindowViewModel.MainWindowType != MainWindowType.CommandLineExecutor (no such window here)
         {
             var isMasToModulesApplied = false;
             if (moduleArrangementDataSource.PatternProject.ModuleArrangementCollectionInEditMode.CompareStateInEditMode(moduleArrangementDataSource.Key).IsChanged)

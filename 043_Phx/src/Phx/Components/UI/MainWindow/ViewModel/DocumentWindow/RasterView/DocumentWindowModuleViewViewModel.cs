@@ -286,7 +286,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
         protected override bool CanCloseInstance()
         {
             // Do not display when application is in clean-up mode
-            if (this.MainWindowViewModel.MainWindowType == MainWindowType.FrameGeneratorMainWindow)
+            if (false) // other version: this.MainWindowViewModel.MainWindowType == MainWindowType.FrameGeneratorMainWindow (no such window here)
             {
                 // No close dialog in this main window type; closing is always allowed.
                 return true;

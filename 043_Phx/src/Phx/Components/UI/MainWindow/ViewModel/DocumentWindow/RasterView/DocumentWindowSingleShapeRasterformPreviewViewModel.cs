@@ -105,7 +105,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
             // Outside single file session mode the preview element is also removed from the
             // project's edit mode collection by its key; in single file mode it is only left
             // alone.
-            if (StateData != null && MainWindowViewModel.MainWindowType != BasicControls.Enums.MainWindowType.Session_SingleFileMode)
+            if (StateData != null) // other version: && MainWindowViewModel.MainWindowType != MainWindowType.Session_SingleFileMode (no such window here)
             {
                 IPatternElementData element = StateData.PatternElement;
                 if (element != null)

@@ -52,7 +52,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow.ShapeGrading
         /// mode always work on the project that owns the shapes.
         /// </summary>
         public MainWindowShapeGradingViewModel(IShapeCollectionViewModel shapeCollectionViewModel) :
-            base(shapeCollectionViewModel.PatternProjectDataViewModel, MainWindowType.ShapeGrading)
+            base(shapeCollectionViewModel.PatternProjectDataViewModel, MainWindowType.GradingShape)
         {
             ShapeCollectionViewModel = shapeCollectionViewModel;
             // The cast assumes the project's file options are grading options when it is opened in
