@@ -445,7 +445,7 @@ public partial class MainWindowService : IMainWindowService, ICleanup
                 // above, so for an unlisted kind only keData stays set.
                 switch (keData.PatternProject.ProjectKind)
                 {
-                    case PatternProjectKind.Knitting:
+                    case PatternProjectKind.KnittingElement:
                         keData.MetaData.FilePath = filename;
                         templateManager.LoadTemplates(keData);
                         // If a pattern parameter template file path was passed to ME we want to create a user defined template from this.

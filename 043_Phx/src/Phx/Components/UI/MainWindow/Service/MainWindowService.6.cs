@@ -397,16 +397,16 @@ namespace Phx.Components.UI.MainWindow.Service
                 IShapeCollection shapeCollection;
                 switch(projectKind)
                 {
-                    case PatternProjectKind.Shape:
+                    case PatternProjectKind.LineShapes:
                         shapeCollection = DependencyInjectionFactory.GetInstance<IShapeCollection>();
                         break;
-                    case PatternProjectKind.ShapeKw:
+                    case PatternProjectKind.LineShapesKw:
                         shapeCollection = DependencyInjectionFactory.GetInstance<IShapeCollectionKw>();                        
                         break;
-                    case PatternProjectKind.ShapeGrading:
+                    case PatternProjectKind.GradingShapes:
                         shapeCollection = DependencyInjectionFactory.GetInstance<IShapeCollectionGrading>();
                         break;
-                    case PatternProjectKind.ShapeRasterForms:
+                    case PatternProjectKind.RasterForms:
                         shapeCollection = DependencyInjectionFactory.GetInstance<IShapeCollectionRasterForms>();
                         break;
                     default:
@@ -491,11 +491,11 @@ namespace Phx.Components.UI.MainWindow.Service
 
                         // Kinds other than ShapeGrading and Shape, which are ShapeKw and
                         // ShapeRasterForms, are initialised with InitShapeKw.
-                        if (projectKind == PatternProjectKind.ShapeGrading)
+                        if (projectKind == PatternProjectKind.GradingShapes)
                         {
                             InitShapeGrading(shapeCollection, false);
                         }
-                        else if (projectKind == PatternProjectKind.Shape)
+                        else if (projectKind == PatternProjectKind.LineShapes)
                         {
                             InitShape(shapeCollection);
                         }

@@ -584,7 +584,7 @@ namespace Phx.Components.UI.MainWindow.Service
                         {
                             // Do first pass for optimization!
                             ProfileOptimization.StartProfile("GradingShape.Startup.Profile");
-                            result = this.OpenShapeFile(filename, PatternProjectKind.GradingPattern);
+                            result = this.OpenShapeFile(filename, PatternProjectKind.GradingShapes);
                             break;
                         }
 
@@ -592,7 +592,7 @@ namespace Phx.Components.UI.MainWindow.Service
                         {
                             // Do first pass for optimization!
                             ProfileOptimization.StartProfile("GradingShape.Startup.Profile");
-                            result = this.OpenShapeFile(filename, PatternProjectKind.GradingPattern);
+                            result = this.OpenShapeFile(filename, PatternProjectKind.GradingShapes);
                             break;
                         }
 
@@ -600,7 +600,7 @@ namespace Phx.Components.UI.MainWindow.Service
                         {
                             // Do first pass for optimization!
                             ProfileOptimization.StartProfile("Shape.Startup.Profile");
-                            result = this.OpenShapeFile(filename, PatternProjectKind.Shape);
+                            result = this.OpenShapeFile(filename, PatternProjectKind.LineShapes);
                             break;
                         }
 
@@ -608,7 +608,7 @@ namespace Phx.Components.UI.MainWindow.Service
                         {
                             // Do first pass for optimization!
                             ProfileOptimization.StartProfile("ShapeKw.Startup.Profile");
-                            result = this.OpenShapeFile(filename, PatternProjectKind.ShapeForKwPattern);
+                            result = this.OpenShapeFile(filename, PatternProjectKind.LineShapesKw);
                             break;
                         }
 
@@ -616,7 +616,7 @@ namespace Phx.Components.UI.MainWindow.Service
                         {
                             // Do first pass for optimization!
                             ProfileOptimization.StartProfile("ShapeRasterForm.Startup.Profile");
-                            result = this.OpenShapeFile(filename, PatternProjectKind.ShapeRasterForm);
+                            result = this.OpenShapeFile(filename, PatternProjectKind.RasterForms);
                             break;
                         }
 
@@ -754,7 +754,7 @@ namespace Phx.Components.UI.MainWindow.Service
             filename = filename.Substring(0, filename.LastIndexOf('\\') + 1);
 
             // Open Pullover pattern
-            if (this.OpenShapeFile(filename + "UnitTest\\ShapeReferences\\Eigener_V.sgsf_", PatternProjectKind.GradingPattern))
+            if (this.OpenShapeFile(filename + "UnitTest\\ShapeReferences\\Eigener_V.sgsf_", PatternProjectKind.GradingShapes))
             {
                 // User may not exit immediately
                 await Task.Delay(2000);
