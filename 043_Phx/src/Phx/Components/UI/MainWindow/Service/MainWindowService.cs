@@ -154,7 +154,7 @@ namespace Phx.Components.UI.MainWindow.Service
             // and its Closed handler have run.
             INewPatternDialog dialog = DependencyInjectionFactory.GetInstance<INewPatternDialog>();
             dialog.Closed += OnNewPatternDialogClosed;
-            dialog.DoModal();
+            dialog.DoModal(Application.Current.MainWindow);
 
             CloseTemporaryWindowLifeCycle();
         }
@@ -172,7 +172,7 @@ namespace Phx.Components.UI.MainWindow.Service
 
             INewKwPatternDialog dialog = DependencyInjectionFactory.GetInstance<INewKwPatternDialog>();
             dialog.Closed += OnNewKwPatternDialogClosed;
-            dialog.DoModal();
+            dialog.DoModal(Application.Current.MainWindow);
 
             CloseTemporaryWindowLifeCycle();
         }
@@ -190,7 +190,7 @@ namespace Phx.Components.UI.MainWindow.Service
 
             INewDesignPatternDialog dialog = DependencyInjectionFactory.GetInstance<INewDesignPatternDialog>();
             dialog.Closed += OnNewDesignPatternDialogClosed;
-            dialog.DoModal();
+            dialog.DoModal(Application.Current.MainWindow);
 
             CloseTemporaryWindowLifeCycle();
         }
@@ -216,7 +216,7 @@ namespace Phx.Components.UI.MainWindow.Service
             ISoftwareUpdateDialog dialog = DependencyInjectionFactory.GetInstance<ISoftwareUpdateDialog>();
             if (dialog.IsValid)
             {
-                dialog.DoModal();
+                dialog.DoModal(Application.Current.MainWindow);
 
                 if (dialog.ExitState == DialogExitState.Ok)
                 {
@@ -264,7 +264,7 @@ namespace Phx.Components.UI.MainWindow.Service
             INewKnittingElementDialog dialog = DependencyInjectionFactory.GetInstance<INewKnittingElementDialog>();
             dialog.Init(type);
             dialog.Closed += OnNewKnittingElementDialogClosed;
-            dialog.DoModal();
+            dialog.DoModal(Application.Current.MainWindow);
 
             CloseTemporaryWindowLifeCycle();
         }
@@ -304,7 +304,7 @@ namespace Phx.Components.UI.MainWindow.Service
             INewJacquardModuleDialog dialog = DependencyInjectionFactory.GetInstance<INewJacquardModuleDialog>();
             dialog.Init();
             dialog.Closed += OnNewJacquardModuleDialogClosed;
-            dialog.DoModal();
+            dialog.DoModal(Application.Current.MainWindow);
 
             CloseTemporaryWindowLifeCycle();
         }
@@ -382,7 +382,7 @@ namespace Phx.Components.UI.MainWindow.Service
 
             INewMcJacquardDialog dialog = DependencyInjectionFactory.GetInstance<INewMcJacquardDialog>();
             dialog.Closed += OnNewMcJacquardDialogClosed;
-            dialog.DoModal();
+            dialog.DoModal(Application.Current.MainWindow);
 
             CloseTemporaryWindowLifeCycle();
         }
@@ -446,7 +446,7 @@ namespace Phx.Components.UI.MainWindow.Service
             dialog.PatternElementData = newModulePatternElementData;
             dialog.WidthOfJacquard = newModulePatternElementData.StateData.NrOfNeedles;
             dialog.HeightOfJacquard = newModulePatternElementData.StateData.NrOfRows;
-            dialog.DoModal();
+            dialog.DoModal(Application.Current.MainWindow);
             // The passed file is deleted after the modal dialog returns, whatever its result.
             File.Delete(file);
 
@@ -470,7 +470,7 @@ namespace Phx.Components.UI.MainWindow.Service
             INewLineShapeDialog dialog = DependencyInjectionFactory.GetInstance<INewLineShapeDialog>();
             dialog.Init(null);
             dialog.Closed += OnNewShapeDialogClosed;
-            dialog.DoModal();
+            dialog.DoModal(Application.Current.MainWindow);
 
             CloseTemporaryWindowLifeCycle();
         }
@@ -492,7 +492,7 @@ namespace Phx.Components.UI.MainWindow.Service
             INewLineShapeKwDialog dialog = DependencyInjectionFactory.GetInstance<INewLineShapeKwDialog>();
             dialog.Init(null);
             dialog.Closed += OnNewShapeKwDialogClosed;
-            dialog.DoModal();
+            dialog.DoModal(Application.Current.MainWindow);
 
             CloseTemporaryWindowLifeCycle();
         }
@@ -828,7 +828,7 @@ namespace Phx.Components.UI.MainWindow.Service
                 // Events are enabled again before the modal dialog so edits made in the dialog
                 // raise change notifications.
                 ApplicationSettings.ApplicationConfiguration.IsDataChangeEventEnabled = isEventsEnabled;
-                shapeToPatternDialog.DoModal();
+                shapeToPatternDialog.DoModal(Application.Current.MainWindow);
             }
             else
             {

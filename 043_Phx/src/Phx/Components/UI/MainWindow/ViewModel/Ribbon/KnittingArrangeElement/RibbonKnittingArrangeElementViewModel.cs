@@ -28,6 +28,7 @@ using Microsoft.WindowsAPICodePack.Shell;
 using System.Windows;
 using System.Globalization;
 using ActiproSoftware.Windows.Controls.Docking;
+using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
 
 namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.KnittingArrangeElement
 {

@@ -33,6 +33,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using MessageBox = Phx.Components.UI.Dialogs.Common.PhxMessageBox;
+using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
 
 namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
 {

@@ -40,6 +40,7 @@ using Microsoft.WindowsAPICodePack.Shell;
 using ViewModelFactory;
 using ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 using Point = System.Windows.Point;
+using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
 
 /// <summary>Represents a key element ribbon tab view model type.</summary>
 public class RibbonPatternElementViewModel : RibbonViewModelBase

@@ -11,6 +11,7 @@ using Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.QuickAccess;
 using Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollection;
 using Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.Elements;
 using Phx.Components.UI.VmControls.Common.Helpers;
+using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
 
 namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingElementList;
 

@@ -1105,7 +1105,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.ModuleArrange
             nameChangeDlg.NameForCreation = newMaName;
             nameChangeDlg.Topmost = true;
 
-            nameChangeDlg.DoModal();
+            nameChangeDlg.DoModal(Application.Current.MainWindow);
             if (nameChangeDlg.ExitState == DialogExitState.OK)
             {
                 IModuleArrangementData newMa;
