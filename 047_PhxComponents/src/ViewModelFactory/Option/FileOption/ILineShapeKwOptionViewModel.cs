@@ -7,6 +7,6 @@ namespace Phx.Components.ViewModelFactory.Option.FileOption;
 /// <summary>
 /// The contract of LineShapeKwOptionViewModel, as its callers use it.
 /// </summary>
-public interface ILineShapeKwOptionViewModel : IFileOptionBaseViewModel
+public interface ILineShapeKwOptionViewModel : ILineShapeOptionBaseViewModel
 {
 }

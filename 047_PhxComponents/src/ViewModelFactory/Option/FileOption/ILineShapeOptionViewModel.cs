@@ -7,6 +7,6 @@ namespace Phx.Components.ViewModelFactory.Option.FileOption;
 /// <summary>
 /// The contract of LineShapeOptionViewModel, as its callers use it.
 /// </summary>
-public interface ILineShapeOptionViewModel : IFileOptionBaseViewModel
+public interface ILineShapeOptionViewModel : ILineShapeOptionBaseViewModel
 {
 }

@@ -1,3 +1,7 @@
+using Phx.Components.UI.VmControls.Common.PredefinedDistortionList;
+using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
+using Phx.Components.Business;
+using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.BasicControls.Enums;
 using Phx.Components.UI.MainWindow.ViewModel.ToolWindow;
 using Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView;
@@ -26,7 +30,7 @@ public class MainWindowKnittingElementViewModel : MainWindowViewModelBase
         IsSingleDocumentApplication = true;
 
         ModuleLocalViewModel = moduleLocalViewModel;
-        FileOptionViewModel = PatternProjectDataViewModel.FileOptionViewModel;
+        FileOptionViewModel = (IKnittingElementOptionViewModel)PatternProjectDataViewModel.FileOptionViewModel;
 
         // Switches the shared shape service to line-shape shaping before the ribbon and tool
         // windows are built.

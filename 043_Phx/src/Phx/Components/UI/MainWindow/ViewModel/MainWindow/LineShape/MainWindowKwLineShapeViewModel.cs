@@ -16,7 +16,7 @@ public class MainWindowKwLineShapeViewModel : MainWindowLineShapeViewModelBase
     {
         // Runs after the base constructor, so the tool windows built there exist before the option
         // view model is set.
-        FileOptionViewModel = PatternProjectDataViewModel.FileOptionViewModel;
+        FileOptionViewModel = (ILineShapeKwOptionViewModel)PatternProjectDataViewModel.FileOptionViewModel;
 
         RibbonViewModel = new RibbonKwLineShapeViewModel(this, ShapeCollectionViewModel);
     }

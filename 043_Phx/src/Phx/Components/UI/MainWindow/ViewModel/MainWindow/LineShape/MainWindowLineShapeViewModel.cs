@@ -15,7 +15,7 @@ public class MainWindowLineShapeViewModel : MainWindowLineShapeViewModelBase
         : base(shapeCollectionViewModel, MainWindowType.LineShape)
     {
         // Set after the base constructor has already built the tool windows.
-        FileOptionViewModel = PatternProjectDataViewModel.FileOptionViewModel;
+        FileOptionViewModel = (ILineShapeOptionViewModel)PatternProjectDataViewModel.FileOptionViewModel;
 
         RibbonViewModel = new RibbonLineShapeViewModel(this, ShapeCollectionViewModel);
     }

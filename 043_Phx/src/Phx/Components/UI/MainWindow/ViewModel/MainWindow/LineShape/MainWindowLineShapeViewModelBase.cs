@@ -1,3 +1,7 @@
+using Phx.Components.ViewModelFactory.Option.FileOption;
+using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
+using Phx.Components.Business;
+using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.BasicControls.Enums;
 using Phx.Components.UI.MainWindow.ViewModel.Ribbon.LineShape;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;

@@ -1,3 +1,6 @@
+using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
+using Phx.Components.Business;
+using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.BasicControls.Enums;
 using Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView;
 using Phx.Components.UI.MainWindow.ViewModel.Ribbon.McJacquard;
@@ -24,7 +27,7 @@ public class MainWindowMcJacquardViewModel : MainWindowViewModelBase
         IsSingleDocumentApplication = true;
 
         PatternElementMcJacquardLocalViewModel = patternElementMcJacquardLocalViewModel;
-        FileOptionViewModel = PatternProjectDataViewModel.FileOptionViewModel;
+        FileOptionViewModel = (IMcJacquardOptionViewModel)PatternProjectDataViewModel.FileOptionViewModel;
 
         // Switches the shared shape service to line-shape shaping before the ribbon and tool
         // windows are built.

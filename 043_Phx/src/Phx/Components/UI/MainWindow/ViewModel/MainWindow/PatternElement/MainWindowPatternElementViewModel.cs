@@ -1,3 +1,7 @@
+using Phx.Components.Data.PatternData.KnittingElements;
+using Phx.Components.ViewModelFactory.Option.OpenViewParameter;
+using Phx.Components.Business;
+using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.BasicControls.Enums;
 using Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView;
 using Phx.Components.UI.MainWindow.ViewModel.Ribbon.PatternElement;
@@ -25,7 +29,7 @@ public class MainWindowPatternElementViewModel : MainWindowViewModelBase
         IsSingleDocumentApplication = true;
 
         PatternElementLocalViewModel = patternElementLocalViewModel;
-        FileOptionViewModel = PatternProjectDataViewModel.FileOptionViewModel;
+        FileOptionViewModel = (IPatternElementOptionViewModel)PatternProjectDataViewModel.FileOptionViewModel;
 
         // Pattern element editing uses line-shape shaping, so the shared shape service is switched
         // over before the ribbon and tool windows are created.

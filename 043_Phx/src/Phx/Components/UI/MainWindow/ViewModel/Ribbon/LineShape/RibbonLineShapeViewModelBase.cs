@@ -455,10 +455,10 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.LineShape
             ParentViewModel.InterProcessData.SetLastDirectory(Path.GetDirectoryName(fileName) ?? string.Empty);
 
             // Die Datei landet auch in der FileLock-List
-            if (MainWindowService.FileLockMutex.mutex is not null)
+            if (MainWindowService.FileLockMutex.Mutex is not null)
             {
-                MainWindowService.FileLockMutex.mutex.ReleaseMutex();
-                MainWindowService.FileLockMutex.mutex.Dispose();
+                MainWindowService.FileLockMutex.Mutex.ReleaseMutex();
+                MainWindowService.FileLockMutex.Mutex.Dispose();
             }
 
             // The new lock mutex is created as owned and is kept in MainWindowService, so it stays
@@ -560,10 +560,10 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.LineShape
                 InterProcessData.SetLastDirectory(Path.GetDirectoryName(filePath) ?? string.Empty);
 
                 // Die Datei landet auch in der FileLock-List
-                if (MainWindowService.FileLockMutex.mutex is not null)
+                if (MainWindowService.FileLockMutex.Mutex is not null)
                 {
-                    MainWindowService.FileLockMutex.mutex.ReleaseMutex();
-                    MainWindowService.FileLockMutex.mutex.Dispose();
+                    MainWindowService.FileLockMutex.Mutex.ReleaseMutex();
+                    MainWindowService.FileLockMutex.Mutex.Dispose();
                 }
 
                 MainWindowService.FileLockMutex = (filePath.Replace(Path.DirectorySeparatorChar, '_').ToLower(), new Mutex(true, filePath.Replace(Path.DirectorySeparatorChar, '_').ToLower(), out var createFileNew));

@@ -60,7 +60,7 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetWideningSteppingDirection(GsDrawingAttributeFormNeedleData.FormFlags) ==
-                                  ShapeSteppingDirection.Auto;
+                                  ShapeSteppingDirection.Automatic;
             parameter.Handled = true;
 
             if (ModuleViewModelBase != null)
@@ -97,7 +97,7 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         // The direction is encoded into the existing flags, so the other flag fields keep their
         // values. The attribute is then re-added under its kind so the shared settings hold the
         // updated instance. This same pattern is repeated by every shape command below.
-        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetWideningSteppingDirection(drawingAttributeFormNeedleData.FormFlags, ShapeSteppingDirection.Auto));
+        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetWideningSteppingDirection(drawingAttributeFormNeedleData.FormFlags, ShapeSteppingDirection.Automatic));
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
     }
 
@@ -107,7 +107,7 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetWideningSteppingDirection(GsDrawingAttributeFormNeedleData.FormFlags) ==
-                                  ShapeSteppingDirection.Left;
+                                  ShapeSteppingDirection.ToLeft;
             parameter.Handled = true;
         }
 
@@ -122,7 +122,7 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
             return;
         }
         
-        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetWideningSteppingDirection(drawingAttributeFormNeedleData.FormFlags, ShapeSteppingDirection.Left));
+        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetWideningSteppingDirection(drawingAttributeFormNeedleData.FormFlags, ShapeSteppingDirection.ToLeft));
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
     }
 
@@ -132,7 +132,7 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetWideningSteppingDirection(GsDrawingAttributeFormNeedleData.FormFlags) ==
-                                  ShapeSteppingDirection.Right;
+                                  ShapeSteppingDirection.ToRight;
             parameter.Handled = true;
         }
 
@@ -147,7 +147,7 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
             return;
         }
         
-        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetWideningSteppingDirection(drawingAttributeFormNeedleData.FormFlags, ShapeSteppingDirection.Right));
+        drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetWideningSteppingDirection(drawingAttributeFormNeedleData.FormFlags, ShapeSteppingDirection.ToRight));
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
     }
 
@@ -359,15 +359,15 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetNarrowingSteppingDirection(GsDrawingAttributeFormNeedleData.FormFlags) ==
-                                  ShapeSteppingDirection.Auto &&
+                                  ShapeSteppingDirection.Automatic &&
                                   FormFlagsEncoder.GetNarrowingLook(GsDrawingAttributeFormNeedleData.FormFlags) ==
-                                  ShapeNarrowingLook.Above;
+                                  ShapeNarrowingLook.Overlying;
             parameter.Handled = true;
         }
 
         // Auto, Left and Right under Above share one condition: they are enabled exactly when the
         // region allows the Above look. Direction itself is not restricted here.
-        return shapeNarrowingLooksInKe != null && shapeNarrowingLooksInKe.Contains(ShapeNarrowingLook.Above);
+        return shapeNarrowingLooksInKe != null && shapeNarrowingLooksInKe.Contains(ShapeNarrowingLook.Overlying);
     }
 
     private void OnNarrowingAboveAutoCommandExecute()
@@ -381,8 +381,8 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         // The direction and the look are encoded into one flags value and applied in a single
         // CheckAndSetShapeFlags call, so both fields change together.
         drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingLook(
-                                          FormFlagsEncoder.SetNarrowingSteppingDirection(drawingAttributeFormNeedleData.FormFlags, ShapeSteppingDirection.Auto),
-                                          ShapeNarrowingLook.Above));
+                                          FormFlagsEncoder.SetNarrowingSteppingDirection(drawingAttributeFormNeedleData.FormFlags, ShapeSteppingDirection.Automatic),
+                                          ShapeNarrowingLook.Overlying));
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
     }
 
@@ -392,13 +392,13 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetNarrowingSteppingDirection(GsDrawingAttributeFormNeedleData.FormFlags) ==
-                                  ShapeSteppingDirection.Left &&
+                                  ShapeSteppingDirection.ToLeft &&
                                   FormFlagsEncoder.GetNarrowingLook(GsDrawingAttributeFormNeedleData.FormFlags) ==
-                                  ShapeNarrowingLook.Above;
+                                  ShapeNarrowingLook.Overlying;
             parameter.Handled = true;
         }
 
-        return shapeNarrowingLooksInKe != null && shapeNarrowingLooksInKe.Contains(ShapeNarrowingLook.Above);
+        return shapeNarrowingLooksInKe != null && shapeNarrowingLooksInKe.Contains(ShapeNarrowingLook.Overlying);
     }
 
     private void NarrowingAboveLeftCommand_Executed()
@@ -410,8 +410,8 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         }
         
         drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingLook(
-                                          FormFlagsEncoder.SetNarrowingSteppingDirection(drawingAttributeFormNeedleData.FormFlags, ShapeSteppingDirection.Left),  
-                                          ShapeNarrowingLook.Above));
+                                          FormFlagsEncoder.SetNarrowingSteppingDirection(drawingAttributeFormNeedleData.FormFlags, ShapeSteppingDirection.ToLeft),  
+                                          ShapeNarrowingLook.Overlying));
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
     }
 
@@ -421,13 +421,13 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetNarrowingSteppingDirection(GsDrawingAttributeFormNeedleData.FormFlags) ==
-                                  ShapeSteppingDirection.Right &&
+                                  ShapeSteppingDirection.ToRight &&
                                   FormFlagsEncoder.GetNarrowingLook(GsDrawingAttributeFormNeedleData.FormFlags) ==
-                                  ShapeNarrowingLook.Above;
+                                  ShapeNarrowingLook.Overlying;
             parameter.Handled = true;
         }
 
-        return shapeNarrowingLooksInKe != null && shapeNarrowingLooksInKe.Contains(ShapeNarrowingLook.Above);
+        return shapeNarrowingLooksInKe != null && shapeNarrowingLooksInKe.Contains(ShapeNarrowingLook.Overlying);
     }
 
     private void NarrowingAboveRightCommand_Executed()
@@ -439,8 +439,8 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         }
         
         drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingLook(
-                                          FormFlagsEncoder.SetNarrowingSteppingDirection(drawingAttributeFormNeedleData.FormFlags, ShapeSteppingDirection.Right),
-                                          ShapeNarrowingLook.Above));
+                                          FormFlagsEncoder.SetNarrowingSteppingDirection(drawingAttributeFormNeedleData.FormFlags, ShapeSteppingDirection.ToRight),
+                                          ShapeNarrowingLook.Overlying));
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
     }
 
@@ -624,15 +624,15 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetNarrowingSteppingDirection(GsDrawingAttributeFormNeedleData.FormFlags) ==
-                                  ShapeSteppingDirection.Auto &&
+                                  ShapeSteppingDirection.Automatic &&
                                   FormFlagsEncoder.GetNarrowingLook(GsDrawingAttributeFormNeedleData.FormFlags) ==
-                                  ShapeNarrowingLook.Underneath;
+                                  ShapeNarrowingLook.Underlying;
             parameter.Handled = true;
         }
 
         // The Underneath buttons mirror the Above ones, gated on the region allowing the
         // Underneath look.
-        return shapeNarrowingLooksInKe != null && shapeNarrowingLooksInKe.Contains(ShapeNarrowingLook.Underneath);
+        return shapeNarrowingLooksInKe != null && shapeNarrowingLooksInKe.Contains(ShapeNarrowingLook.Underlying);
     }
 
     private void NarrowingUnderneathAutoCommand_Executed()
@@ -644,8 +644,8 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         }
         
         drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingLook(
-                                          FormFlagsEncoder.SetNarrowingSteppingDirection(drawingAttributeFormNeedleData.FormFlags, ShapeSteppingDirection.Auto),
-                                          ShapeNarrowingLook.Underneath));
+                                          FormFlagsEncoder.SetNarrowingSteppingDirection(drawingAttributeFormNeedleData.FormFlags, ShapeSteppingDirection.Automatic),
+                                          ShapeNarrowingLook.Underlying));
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
     }
 
@@ -655,13 +655,13 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetNarrowingSteppingDirection(GsDrawingAttributeFormNeedleData.FormFlags) ==
-                                  ShapeSteppingDirection.Left &&
+                                  ShapeSteppingDirection.ToLeft &&
                                   FormFlagsEncoder.GetNarrowingLook(GsDrawingAttributeFormNeedleData.FormFlags) ==
-                                  ShapeNarrowingLook.Underneath;
+                                  ShapeNarrowingLook.Underlying;
             parameter.Handled = true;
         }
 
-        return shapeNarrowingLooksInKe != null && shapeNarrowingLooksInKe.Contains(ShapeNarrowingLook.Underneath);
+        return shapeNarrowingLooksInKe != null && shapeNarrowingLooksInKe.Contains(ShapeNarrowingLook.Underlying);
     }
 
     private void NarrowingUnderneathLeftCommand_Executed()
@@ -673,8 +673,8 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         }
         
         drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingLook(
-                                          FormFlagsEncoder.SetNarrowingSteppingDirection(drawingAttributeFormNeedleData.FormFlags, ShapeSteppingDirection.Left),
-                                          ShapeNarrowingLook.Underneath));
+                                          FormFlagsEncoder.SetNarrowingSteppingDirection(drawingAttributeFormNeedleData.FormFlags, ShapeSteppingDirection.ToLeft),
+                                          ShapeNarrowingLook.Underlying));
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
     }
 
@@ -684,13 +684,13 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetNarrowingSteppingDirection(GsDrawingAttributeFormNeedleData.FormFlags) ==
-                                  ShapeSteppingDirection.Right &&
+                                  ShapeSteppingDirection.ToRight &&
                                   FormFlagsEncoder.GetNarrowingLook(GsDrawingAttributeFormNeedleData.FormFlags) ==
-                                  ShapeNarrowingLook.Underneath;
+                                  ShapeNarrowingLook.Underlying;
             parameter.Handled = true;
         }
 
-        return shapeNarrowingLooksInKe != null && shapeNarrowingLooksInKe.Contains(ShapeNarrowingLook.Underneath);
+        return shapeNarrowingLooksInKe != null && shapeNarrowingLooksInKe.Contains(ShapeNarrowingLook.Underlying);
     }
 
     private void NarrowingUnderneathRightCommand_Executed()
@@ -702,8 +702,8 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         }
         
         drawingAttributeFormNeedleData.CheckAndSetShapeFlags(FormFlagsEncoder.SetNarrowingLook(
-                                          FormFlagsEncoder.SetNarrowingSteppingDirection(drawingAttributeFormNeedleData.FormFlags, ShapeSteppingDirection.Right),
-                                          ShapeNarrowingLook.Underneath));
+                                          FormFlagsEncoder.SetNarrowingSteppingDirection(drawingAttributeFormNeedleData.FormFlags, ShapeSteppingDirection.ToRight),
+                                          ShapeNarrowingLook.Underlying));
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeFormNeedleData, drawingAttributeFormNeedleData);
     }
     #endregion // Commands for narrowing settings
