@@ -49,7 +49,7 @@ public class MainWindowPatternElementViewModel : MainWindowViewModelBase
         OpenStateDataViewParameterBase param;
         // Rasterform elements open with their own parameter type; every other source uses the
         // general pattern element parameter.
-        if(PatternElementLocalViewModel.MetaDataViewModel.Source == PatternElementSource.Rasterform)
+        if(PatternElementLocalViewModel.MetaDataViewModel.Source == PatternElementSource.RasterForm)
         {
             param = new OpenRasterViewPatternElementRasterformParameter
             {
