@@ -187,6 +187,34 @@ namespace ActiproSoftware.Windows.Controls.Docking
             if (!IsOpen) Open();
         }
 
+        /// <summary>
+        /// Floats the window in a host of the given size.
+        /// </summary>
+        public void Float(Size size)
+        {
+            FloatingSize = size;
+            Float();
+        }
+
+        /// <summary>
+        /// Floats the window in a host of the given size at the given screen location.
+        /// </summary>
+        public void Float(Point location, Size size)
+        {
+            FloatingLocation = location;
+            Float(size);
+        }
+
+        /// <summary>
+        /// The screen location of the floating host, when one was given.
+        /// </summary>
+        public Point? FloatingLocation { get; private set; }
+
+        /// <summary>
+        /// The size of the floating host, when one was given.
+        /// </summary>
+        public Size? FloatingSize { get; private set; }
+
         internal void SetActive(bool active)
         {
             IsActive = active;

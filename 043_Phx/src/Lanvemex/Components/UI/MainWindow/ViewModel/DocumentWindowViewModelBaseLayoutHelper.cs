@@ -12,6 +12,7 @@ using Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.LineShapeView;
 using Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView;
 using Phx.Components.ViewModelFactory.Option.ViewOption;
 using Phx.Extensions;
+using DockStyle = System.Windows.Forms.DockStyle;
 
 namespace Phx.Components.UI.MainWindow.ViewModel
 {

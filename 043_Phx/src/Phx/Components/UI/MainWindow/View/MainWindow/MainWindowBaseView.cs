@@ -28,6 +28,7 @@ using Phx.Components.UI.MainWindow.ViewModel.MainWindow;
 using Phx.Components.UI.MainWindow.ViewModel.ToolWindow;
 using Phx.Components.UI.VmControls.Common.Tables.Base;
 using Phx.Components.ViewModelFactory.Option.ViewOption;
+using DockStyle = System.Windows.Forms.DockStyle;
 
 namespace Phx.Components.UI.MainWindow.View.MainWindow;
 
