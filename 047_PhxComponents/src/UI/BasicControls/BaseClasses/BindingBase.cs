@@ -35,7 +35,7 @@ namespace Phx.Components.UI.BasicControls.BaseClasses
 		/// The data the program's processes share (option and tool settings), from the dependency
 		/// injection factory.
 		/// </summary>
-		protected IInterProcessData InterProcessData => DependencyInjectionFactory.GetInstance<IInterProcessData>();
+		public IInterProcessData InterProcessData => DependencyInjectionFactory.GetInstance<IInterProcessData>();
 
 		/// <summary>
 		/// Raises PropertyChanged for the named property; an empty name means all properties.
