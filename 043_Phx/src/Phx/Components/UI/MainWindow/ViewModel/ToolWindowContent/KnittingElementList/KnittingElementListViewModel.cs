@@ -1675,7 +1675,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingEleme
             {
                 Filters = { new CommonFileDialogFilter(TranslationManager.Translation["ComponentControls_CommonSaveFileDialog_KeNavigationBarTextKnittingElement"].ToString(), "*.smf") }, 
                 DefaultExtension = ".smf",
-                DefaultFileName = moduleData.MetaData.Name.RemoveIllegalFilenameChars(),
+                DefaultFileName = moduleData.MetaData.Name.MakeWindowsFileSystemCompatibleFilename(),
                 DefaultDirectory = InterProcessData.GetLastDirectory()
             };
             // Schemas are ordered newest first. The combo box index refers to this same list, so

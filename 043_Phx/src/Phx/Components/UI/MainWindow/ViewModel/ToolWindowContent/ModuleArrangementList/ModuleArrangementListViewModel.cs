@@ -1247,7 +1247,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.ModuleArrange
             var saveFileDialog = new CommonSaveFileDialog();
             saveFileDialog.Filters.Add(new CommonFileDialogFilter(TranslationManager.Translation["ComponentControls_CommonSaveFileDialog_KeNavigationBarTextKnittingElement"].ToString(), "*.smaf"));
             saveFileDialog.DefaultExtension = ".smaf";
-            saveFileDialog.DefaultFileName = projectKnittingElement.MetaData.Name.RemoveIllegalFilenameChars();
+            saveFileDialog.DefaultFileName = projectKnittingElement.MetaData.Name.MakeWindowsFileSystemCompatibleFilename();
             saveFileDialog.DefaultDirectory = InterProcessData.GetLastDirectory();
 
             var schemas = DependencyInjectionFactory.GetInstance<IStorageSchema>().GetPossibleSchemas().OrderBy(itm => itm.SchemaVersionNumeric).Reverse().ToList();

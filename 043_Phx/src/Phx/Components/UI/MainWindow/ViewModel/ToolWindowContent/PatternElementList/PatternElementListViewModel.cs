@@ -1355,14 +1355,14 @@ public class PatternElementListViewModel : KnittingElementListViewModelBase
 			dlg.Filters.Add(new CommonFileDialogFilter(TranslationManager.Translation[TranslationKeys.ComponentControls_CommonSaveFileDialog_PatternElement].ToString(), "*.spef"));
 			dlg.DefaultExtension = ".spef";
 			dlg.DefaultDirectory = InterProcessData.GetLastDirectoryForPatternElements();
-			dlg.DefaultFileName = copyOfPatternElement.MetaData.Name.RemoveIllegalFilenameChars() + ".spef";
+			dlg.DefaultFileName = copyOfPatternElement.MetaData.Name.MakeWindowsFileSystemCompatibleFilename() + ".spef";
 		}
 		else
 		{
 			dlg.Filters.Add(new CommonFileDialogFilter(TranslationManager.Translation[TranslationKeys.ComponentControls_CommonSaveFileDialog_PatternElementRasterForm].ToString(), "*.sprf"));
 			dlg.DefaultExtension = ".sprf";
 			dlg.DefaultDirectory = InterProcessData.GetLastDirectoryForPatternElements();
-			dlg.DefaultFileName = copyOfPatternElement.MetaData.Name.RemoveIllegalFilenameChars() + ".sprf";
+			dlg.DefaultFileName = copyOfPatternElement.MetaData.Name.MakeWindowsFileSystemCompatibleFilename() + ".sprf";
 		}
 
 		// Schemas are listed newest first, so index 0 (the default selection) is the latest

@@ -1475,7 +1475,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.YarnElementLi
             saveFileDialog.DefaultExtension = extension;
             // The default file name is the delocalized name with illegal file-name characters
             // removed, plus the kind's extension.
-            saveFileDialog.DefaultFileName = delocalizedOutBaseElementData.MetaData.Name.RemoveIllegalFilenameChars() + extension;
+            saveFileDialog.DefaultFileName = delocalizedOutBaseElementData.MetaData.Name.MakeWindowsFileSystemCompatibleFilename() + extension;
 
             IStorageSchema latestSchema = DependencyInjectionFactory.GetInstance<IStorageSchema>();
             latestSchema.LoadLatestSchema();
@@ -1547,7 +1547,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.YarnElementLi
 
             saveFileDialog.Filters.Add(new CommonFileDialogFilter(descriptionPrefix, "*" + extension));
             saveFileDialog.DefaultExtension = extension;
-            saveFileDialog.DefaultFileName = delocalizedOutBaseElementData.MetaData.Name.RemoveIllegalFilenameChars() + extension;
+            saveFileDialog.DefaultFileName = delocalizedOutBaseElementData.MetaData.Name.MakeWindowsFileSystemCompatibleFilename() + extension;
 
             IStorageSchema latestSchema = DependencyInjectionFactory.GetInstance<IStorageSchema>();
             latestSchema.LoadLatestSchema();
