@@ -959,7 +959,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.ColorArrangem
             var dlg = new CommonSaveFileDialog();
             dlg.Filters.Add(new CommonFileDialogFilter(TranslationManager.Translation["MainWindow_CommonSaveFileDialog_WindowColorArrangeElementTextColorArrangeElement"].ToString(), "*.scaf"));
             dlg.DefaultExtension = ".scaf";
-            dlg.DefaultFileName = StringExtensions.RemoveIllegalFilenameChars(ca.MetaData.Name);
+            dlg.DefaultFileName = StringExtensions.MakeWindowsFileSystemCompatibleFilename(ca.MetaData.Name);
             dlg.DefaultDirectory = InterProcessData.GetLastDirectory();
 
             // Schemas are ordered newest first, so preselected index 0 is the latest one and the
