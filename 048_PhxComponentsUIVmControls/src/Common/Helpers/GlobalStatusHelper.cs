@@ -17,21 +17,8 @@ using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
 
 namespace Phx.Components.UI.VmControls.Common.Helpers;
 
-public static class GlobalStatusHelper
+public static partial class GlobalStatusHelper
 {
-   /// <summary>
-   /// Both allows picking both a colour and a knitting element.
-   /// </summary>
-   public static bool CanPickColor(PickUpType pickUpType)
-   {
-      return pickUpType == PickUpType.Color || pickUpType == PickUpType.Both;
-   }
-
-   public static bool CanPickKnittingElement(PickUpType pickUpType)
-   {
-      return pickUpType == PickUpType.KnittingElement || pickUpType == PickUpType.Both;
-   }
-
    public static void SetColorArrangementToGlobalStatus(IColorArrangementViewModelBase colorArrangementViewModelBase, IPatternProjectDataViewModel patternProjectDataViewModel)
    {
 
@@ -431,50 +418,6 @@ public static class GlobalStatusHelper
       }
    }
 
-   public static void SetColorToGlobalStatus(ITableItemRefColor? dataItem)
-   {
-      if (dataItem == null)
-      {
-         return;
-      }
-
-      IGlobalStatus globalStatus = DependencyInjectionFactory.GetInstance<IGlobalStatus>();
-      // ColorsAct is removed before Add, so the new colour replaces any colour set additively
-      // before.
-      globalStatus.DrawingAttributes.Remove(DrawingAttributeKind.ColorsAct);
-      globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ColorsAct, dataItem);
-   }
-
-   public static void SetTableItemToGlobalStatus(ITableItemRefBase? tableItem, DrawingAttributeKind? kind = null)
-   {
-      if (tableItem == null)
-      {
-         return;
-      }
-      IGlobalStatus globalStatus = DependencyInjectionFactory.GetInstance<IGlobalStatus>();
-      // With no kind given, the kind is derived from the item's own Kind.
-      if (kind == null)
-      {
-         kind = globalStatus.DrawingAttributes.GetDrawingAttributeKind(tableItem.Kind);
-      }
-      globalStatus.DrawingAttributes.Add(kind.Value, tableItem);
-   }
-
-
-   public static void SetTableItemToGlobalStatusAdditive(ITableItemRefBase? tableItem, DrawingAttributeKind? kind = null)
-   {
-      if (tableItem == null)
-      {
-         return;
-      }
-      IGlobalStatus globalStatus = DependencyInjectionFactory.GetInstance<IGlobalStatus>();
-      if (kind == null)
-      {
-         // The item is combined with what is stored under that kind rather than replacing it.
-         kind = globalStatus.DrawingAttributes.GetDrawingAttributeKind(tableItem.Kind);
-      }
-      globalStatus.DrawingAttributes.AddAdditive(kind.Value, tableItem);
-   }
 
    /// <summary>
    /// Works out the needle-action and system-modification attributes for one pick. A null in either

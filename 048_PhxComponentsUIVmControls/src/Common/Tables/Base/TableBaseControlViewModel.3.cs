@@ -20,6 +20,7 @@ using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.Controls.DataGrid;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using Phx.Components.UI.BasicControls.Enums;
+using Phx.Components.UI.BasicControls.Extensions;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.BasicControls.Helpers.DragDrop;
 using Phx.Components.UI.BasicControls.Validation;
@@ -62,7 +63,7 @@ public abstract partial class
   protected int SelectedIndexOwnValues { get; set; }
   protected int SelectedIndexUsedValues { get; set; }
 
-  public bool IsUserTemplateEditor => ApplicationSettings.ApplicationKind == ApplicationKind.DalranixTemplateEditor;
+  public bool IsUserTemplateEditor => ApplicationSettings.ApplicationKind == ApplicationKind.UserTemplateEditor;
 
   /// <summary>
   /// Runs after the filter has changed: refilters the view, refreshes each row's drag-drop state,
@@ -148,10 +149,9 @@ public abstract partial class
 
     // The setup filter exists only for normal and invisible projects, and never in the template
     // editor, whatever the project kind.
-    IsTableFilterSetupAvailable = PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Normal ||
-                                  PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Invisible;
+    IsTableFilterSetupAvailable = false; // other version: PatternProjectKind.Normal / Invisible (no such kinds here)
     
-    var isUserTemplateEditor = ApplicationSettings.ApplicationKind == ApplicationKind.DalranixTemplateEditor;
+    var isUserTemplateEditor = ApplicationSettings.ApplicationKind == ApplicationKind.UserTemplateEditor;
     if (isUserTemplateEditor)
     {
       IsTableFilterSetupAvailable = false;
@@ -285,12 +285,12 @@ public abstract partial class
   }
 
   /// <summary>
-  /// Static handler for a pick-up. Only a pick-up of type Item that hits a wrapper of this table
+  /// Static handler for a pick-up. Only a pick-up of type TableItem that hits a wrapper of this table
   /// sets the global front status; anything else is ignored.
   /// </summary>
   internal static void PickItem(PickUpType pickUpType, object obj)
   {
-    if (pickUpType == PickUpType.Item && obj is TWrapperItem wrapperItem)
+    if (pickUpType == PickUpType.TableItem && obj is TWrapperItem wrapperItem)
     {
       GlobalStatusHelper.SetTableItemToGlobalStatus(wrapperItem.ItemViewModel.DataItem);
     }
@@ -298,7 +298,7 @@ public abstract partial class
 
   internal void PickItemRear(PickUpType pickUpType, object obj)
   {
-    if (pickUpType == PickUpType.Item && obj is TWrapperItem wrapperItem)
+    if (pickUpType == PickUpType.TableItem && obj is TWrapperItem wrapperItem)
     {
       SetItemToGlobalStatusRear(wrapperItem);
     }
@@ -335,8 +335,10 @@ public abstract partial class
 
     switch (e.Argument)
     {
-      case PatternCollectionProperties.PatternKind:
-      case PatternCollectionProperties.GroupKeyList:
+      case PatternCollectionProperties.IsWorkingWithOrders: // other version: PatternKind (the way of working)
+      case PatternCollectionProperties.IsWorkingWithGroups:
+      // other version: PatternCollectionProperties.GroupKeyList (no such property here)
+      // case PatternCollectionProperties.GroupKeyList:
       {
         UpdateCustomSortComparer();
         break;
@@ -468,7 +470,7 @@ public abstract partial class
     // Clipboard data for these formats is stored as an XML string, so the cast and parse expect
     // that shape. Load then checks the content against the current data table, and nothing is
     // written unless it passes.
-    var data = XElement.Parse((string)input);
+    var data = YElement.Parse((string)input);
     var isValid = copyPasteFormat.Load(data, TableBaseViewModel.DataTable);
     if (isValid)
     {
@@ -574,9 +576,9 @@ public abstract partial class
 
   private void OnLoadValuesFromDalranixTemplateCommandExecute(IList parameter)
   {
-    // Event-list elements are skipped. All template reloads share one transaction, so they undo
-    // together.
-    var itemsToUpdate = parameter.OfType<TWrapperItem>().Where(x=> !x.IsEventListElement).ToList();
+    // All template reloads share one transaction, so they undo together.
+    // other version: rows of the event list (IsEventListElement) were skipped (no event list here)
+    var itemsToUpdate = parameter.OfType<TWrapperItem>().ToList();
     var manager = DependencyInjectionFactory.GetInstance<ITemplateManager>();
     using (new TransactionUnit(TransactionId.TableLoadValuesFromDalranixTemplate))
     {
@@ -629,7 +631,7 @@ public abstract partial class
         return false;
       default:
       {
-        return itemsToWorkWith.Any(itm => !itm.IsEventListElement);
+        return true; // other version: itemsToWorkWith.Any(itm => !itm.IsEventListElement) (no event list here)
       }
     }
   }
@@ -808,11 +810,11 @@ public abstract partial class
         return false;
       }
 
-      if ((PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Normal ||
-           PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Invisible) &&
+      // other version: PatternProjectKind.Normal / Invisible (no such kinds here)
+      if (false &&
           PatternProjectDataViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel != null)
       {
-        return PatternProjectDataViewModel.StatusViewModel.ReportingState != ReportingState.None;
+        return true; // other version: ReportingState != ReportingState.None (no such state here)
       }
 
       return false;
@@ -832,9 +834,8 @@ public abstract partial class
         return false;
       }
 
-      return (PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Normal ||
-              PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Invisible) &&
-             PatternProjectDataViewModel.StatusViewModel.ReportingState == ReportingState.None;
+      // other version: PatternProjectKind.Normal / Invisible, ReportingState.None (no such kinds here)
+      return false;
     }
   }
 
@@ -899,15 +900,17 @@ public abstract partial class
       GlobalStatus.DrawingAttributes.GetDrawingAttributeKind(TableBaseViewModel.TableKind);
     switch (TableBaseViewModel.TableKind)
     {
-      case TableKind.InspectionPictureRepository:
-        drawingAttributeRearKind = Business.DrawingAttributeKind.TableInspectionPicture;
-        break;
-      case TableKind.InspectionTextRepository:
-        drawingAttributeRearKind = Business.DrawingAttributeKind.TableInspectionText;
-        break;
-      case TableKind.FilterCasualNumberRepository: // --> Pause Menu
-        drawingAttributeRearKind = Business.DrawingAttributeKind.TableMenuPauseEntrySelectIndex;
-        break;
+      // other version: TableKind.InspectionPictureRepository, InspectionTextRepository,
+      // FilterCasualNumberRepository (no such kinds here)
+      // case TableKind.InspectionPictureRepository:
+      //   drawingAttributeRearKind = Business.DrawingAttributeKind.TableInspectionPicture;
+      //   break;
+      // case TableKind.InspectionTextRepository:
+      //   drawingAttributeRearKind = Business.DrawingAttributeKind.TableInspectionText;
+      //   break;
+      // case TableKind.FilterCasualNumberRepository: // --> Pause Menu
+      //   drawingAttributeRearKind = Business.DrawingAttributeKind.TableMenuPauseEntrySelectIndex;
+      //   break;
     }
 
     return drawingAttributeRearKind;
@@ -927,10 +930,9 @@ public abstract partial class
     // single-pattern picture or text, tables whose rear kind equals the front kind, and
     // machine-type rows.
     if (Keyboard.Modifiers == ModifierKeys.Control &&
-        (globalStatusDrawingKind == Business.DrawingAttributeKind.SinglePatternPicture
-         || globalStatusDrawingKind == Business.DrawingAttributeKind.SinglePatternText
-         || globalStatusDrawingKind == globalStatusRearDrawingKind
-         || wrapperItem.IsMachineModelTypeRepositoryMachineType))
+        (globalStatusDrawingKind == globalStatusRearDrawingKind))
+        // other version: DrawingAttributeKind.SinglePatternPicture / SinglePatternText and
+        // machine-type rows (IsMachineModelTypeRepositoryMachineType) (no such kinds here)
     {
       SetItemToGlobalStatusAdditive(wrapperItem);
     }
@@ -939,36 +941,37 @@ public abstract partial class
       var tableKind = TableBaseViewModel.TableKind;
       switch (globalStatusDrawingKind)
       {
-        case Business.DrawingAttributeKind.CubicInterpolatorPicture: // --> Pause Menu: Move up and down icon
-          // These kinds store a one-element list, replacing any earlier selection with this single
-          // item.
-          GlobalStatus.DrawingAttributes.Add(globalStatusDrawingKind, new List<TDataTableItem>
-          {
-            wrapperItem.ItemViewModel.DataItem
-          });
-          break;
-              
-          case Business.DrawingAttributeKind.TableMenuPauseEntrySelectIndex:
-          case Business.DrawingAttributeKind.TableMenuPauseEntryList: // --> Pause Menu: List icon
-          GlobalStatus.DrawingAttributes.Add(globalStatusDrawingKind, new List<TDataTableItem>
-          {
-            wrapperItem.ItemViewModel.DataItem
-          });
-          break;
-
-        case Business.DrawingAttributeKind.TableRecipeControl:
-          GlobalStatus.DrawingAttributes.Add(globalStatusDrawingKind, new List<TDataTableItem>
-          {
-            wrapperItem.ItemViewModel.DataItem
-          });
-          break;
-
-        case Business.DrawingAttributeKind.ColorParameterTable:
-          GlobalStatus.DrawingAttributes.Add(globalStatusDrawingKind, new List<TDataTableItem>
-          {
-            wrapperItem.ItemViewModel.DataItem
-          });
-          break;
+        // other version: DrawingAttributeKind.CubicInterpolatorPicture, TableMenuPauseEntrySelectIndex,
+        // TableMenuPauseEntryList, TableRecipeControl, ColorParameterTable (no such kinds here); each
+        // stored a one-element list, replacing any earlier selection with this single item.
+        // case Business.DrawingAttributeKind.CubicInterpolatorPicture: // --> Pause Menu: Move up and down icon
+        //   GlobalStatus.DrawingAttributes.Add(globalStatusDrawingKind, new List<TDataTableItem>
+        //   {
+        //     wrapperItem.ItemViewModel.DataItem
+        //   });
+        //   break;
+        //
+        //   case Business.DrawingAttributeKind.TableMenuPauseEntrySelectIndex:
+        //   case Business.DrawingAttributeKind.TableMenuPauseEntryList: // --> Pause Menu: List icon
+        //   GlobalStatus.DrawingAttributes.Add(globalStatusDrawingKind, new List<TDataTableItem>
+        //   {
+        //     wrapperItem.ItemViewModel.DataItem
+        //   });
+        //   break;
+        //
+        // case Business.DrawingAttributeKind.TableRecipeControl:
+        //   GlobalStatus.DrawingAttributes.Add(globalStatusDrawingKind, new List<TDataTableItem>
+        //   {
+        //     wrapperItem.ItemViewModel.DataItem
+        //   });
+        //   break;
+        //
+        // case Business.DrawingAttributeKind.ColorParameterTable:
+        //   GlobalStatus.DrawingAttributes.Add(globalStatusDrawingKind, new List<TDataTableItem>
+        //   {
+        //     wrapperItem.ItemViewModel.DataItem
+        //   });
+        //   break;
 
         default:
         {
@@ -1040,12 +1043,14 @@ public abstract partial class
 
     switch (TableBaseViewModel.TableKind)
     {
-      case TableKind.SinglePatternPictureRepository:
-        GlobalStatus.DrawingAttributes.Add(currentDrawingKind, oldItemsInGlobalStatus);
-        break;
-      case TableKind.SinglePatternTextRepository:
-        GlobalStatus.DrawingAttributes.Add(currentDrawingKind, oldItemsInGlobalStatus);
-        break;
+      // other version: TableKind.SinglePatternPictureRepository / SinglePatternTextRepository (no
+      // such kinds here) kept the whole list
+      // case TableKind.SinglePatternPictureRepository:
+      //   GlobalStatus.DrawingAttributes.Add(currentDrawingKind, oldItemsInGlobalStatus);
+      //   break;
+      // case TableKind.SinglePatternTextRepository:
+      //   GlobalStatus.DrawingAttributes.Add(currentDrawingKind, oldItemsInGlobalStatus);
+      //   break;
       default:
         GlobalStatus.DrawingAttributes.Add(currentDrawingKind, wrapperItem.ItemViewModel.DataItem);
         break;

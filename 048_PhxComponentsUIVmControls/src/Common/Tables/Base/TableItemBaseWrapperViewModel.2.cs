@@ -234,10 +234,10 @@ public abstract class TableItemBaseWrapperViewModel<TDataTableItem, TItemViewMod
     public TItemViewModel ItemViewModel{ get; private set; }
 
     /// <summary>
-    /// The row may go when the table's unused entries are removed: nothing (control data or other
-    /// structural data) refers to its item.
+    /// The row may go when the table's unused entries are removed: its item is not used (as the
+    /// table base with single-pattern rows removes the unused entries).
     /// </summary>
-    public bool CanBeRemovedFromDataTable => !ItemViewModel.IsReferenced;
+    public bool CanBeRemovedFromDataTable => !ItemViewModel.IsUsed;
 
     public virtual void Cleanup()
     {
