@@ -16,11 +16,11 @@ public static class TableCustomSort
   /// <summary>
   /// Haupsschrittimpuls oder Unterschrittimpuls > 99 => SubPower = 10^2
   /// </summary>
-  public static double SubPower = 100;
+  public static decimal SubPower = 100;
   /// <summary>
   /// Schaltimpulse > 9999 => SubPower = 10^4
   /// </summary>
-  public static double SubSubPower = 10000;
+  public static decimal SubSubPower = 10000;
 }
 
 /// <summary>

@@ -121,8 +121,9 @@ public class TableItemColorCombinationWrapperViewModel : TableItemBaseWrapperVie
                 break;
             case TableItemRefColorCombinationProperties.Rating:
                 break;
-            case TableItemRefColorCombinationProperties.IsHidden:
-                break;
+            // other version: TableItemRefColorCombinationProperties.IsHidden (no such property here)
+            // case TableItemRefColorCombinationProperties.IsHidden:
+            //     break;
         }
     }
 

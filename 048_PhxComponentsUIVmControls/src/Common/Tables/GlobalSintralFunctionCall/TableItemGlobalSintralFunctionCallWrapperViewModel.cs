@@ -159,9 +159,10 @@ namespace Phx.Components.UI.VmControls.Common.Tables.GlobalSintralFunctionCall
                     OnPropertyChanged(() => Description);
                     OnPropertyChanged(() => Name);
                     break;
-                case TableItemRefGlobalSintralFunctionCallProperties.GroupIndex:
-                    OnPropertyChanged(() => CanEditPosition);
-                    break;
+                // other version: TableItemRefGlobalSintralFunctionCallProperties.GroupIndex (no such property here)
+                // case TableItemRefGlobalSintralFunctionCallProperties.GroupIndex:
+                //     OnPropertyChanged(() => CanEditPosition);
+                //     break;
             }
         }
     }

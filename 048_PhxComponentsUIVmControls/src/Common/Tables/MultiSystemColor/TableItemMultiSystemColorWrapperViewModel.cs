@@ -381,7 +381,7 @@ public class TableItemMultiSystemColorWrapperViewModel : BindingBase, IChangeabl
             case TableItemRefMultiSystemColorProperties.Color6Key:
                 Slot6.SetSelectedKey(ItemViewModel.Color6Key);
                 break;
-            case TableItemRefMultiSystemColorProperties.MSKnitting:
+            case TableItemRefMultiSystemColorProperties.MultiSystemKnitting:
                 OnPropertyChanged(() => IsMultiSystemKnittingEven);
                 OnPropertyChanged(() => IsMultiSystemKnittingOptimized);
                 break;

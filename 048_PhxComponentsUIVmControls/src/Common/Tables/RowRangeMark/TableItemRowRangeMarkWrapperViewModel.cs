@@ -58,7 +58,7 @@ public class TableItemRowRangeMarkWrapperViewModel
     /// A group row is editable when its type is RKT_Empty, or any group row when the table runs as
     /// template editor.
     /// </summary>
-    public bool CanEditEmptyItem => IsGroupItem && (ItemViewModel.ItemType == TableItemRowRangeMarkType.RKT_Empty || TableBaseControlViewModel.IsTemplateEditor);
+    public bool CanEditEmptyItem => IsGroupItem && (false /* other version: ItemType == TableItemRowRangeMarkType.RKT_Empty (no such type here) */ || TableBaseControlViewModel.IsTemplateEditor);
 
     /// <summary>
     /// The upper sort bound comes from the whole parent table, not from this row.

@@ -126,17 +126,18 @@ public class TableItemSfoWrapperViewModel : TableItemBaseWrapperViewModel<ITable
     {
         switch (e.Argument)
         {
-            case TableItemRefSfoProperties.Geometry:
-                // A geometry change moves the item, so all three sort indexes are refreshed
-                // together.
-                this.OnPropertyChanged(() => this.SortIndex);
-                this.OnPropertyChanged(() => this.SortIndexForWorkWithGroup);
-                this.OnPropertyChanged(() => this.SortIndexForWorkWithOrder);
-                break;
-            case TableItemRefSfoProperties.IsSelected:
-                this.OnPropertyChanged(() => this.ItemColor);
-                break;
-            case TableItemRefSfoProperties.TableFournisseurIndex:
+            // other version: TableItemRefSfoProperties.Geometry, IsSelected (no such properties here)
+            // case TableItemRefSfoProperties.Geometry:
+            //     // A geometry change moves the item, so all three sort indexes are refreshed
+            //     // together.
+            //     this.OnPropertyChanged(() => this.SortIndex);
+            //     this.OnPropertyChanged(() => this.SortIndexForWorkWithGroup);
+            //     this.OnPropertyChanged(() => this.SortIndexForWorkWithOrder);
+            //     break;
+            // case TableItemRefSfoProperties.IsSelected:
+            //     this.OnPropertyChanged(() => this.ItemColor);
+            //     break;
+            case TableItemRefSfoProperties.TableFournisseurIndexKey:
                 this.OnPropertyChanged(() => this.TableFournisseurIndex);
                 break;
             case TableItemRefSfoProperties.FournisseurGroup:

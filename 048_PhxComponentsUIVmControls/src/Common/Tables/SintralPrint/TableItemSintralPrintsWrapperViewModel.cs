@@ -143,7 +143,7 @@ public class TableItemSintralPrintsWrapperViewModel : TableItemBaseWrapperViewMo
     {
         switch (e.Argument)
         {
-            case TableItemRefSintralPrintProperties.Color:
+            case TableItemRefSintralPrintProperties.ItemColor:
                 OnPropertyChanged(() => ItemColor);
                 break;
 

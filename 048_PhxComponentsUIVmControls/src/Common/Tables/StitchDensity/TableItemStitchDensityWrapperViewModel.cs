@@ -192,7 +192,7 @@ public class TableItemStitchDensityWrapperViewModel : TableItemBaseWrapperViewMo
                 this.OnPropertyChanged(() => Needles);
                 break;
 
-            case TableItemRefStitchDensityProperties.DataColor:
+            case TableItemRefStitchDensityProperties.ItemColor:
                 // A color change raises both Color and ItemColor, because bindings may use either.
                 this.OnPropertyChanged(() => Color);
                 this.OnPropertyChanged(() => ItemColor);

@@ -631,7 +631,7 @@ public class TableStitchDensityControlViewModel : TableBaseControlViewModel<ITab
     {
         // Unit changes alter the validator, the displayed value and the unit label, so all three
         // are raised together.
-        if (e.Argument == GradingPropertiesDataProperties.IsInputInCm)
+        if (e.Argument == GradingPropertiesDataProperties.UserInputUnit)
         {
             this.OnPropertyChanged(() => this.StitchDensityValidation);
             this.OnPropertyChanged(() => this.StitchDensity);
@@ -648,7 +648,7 @@ public class TableStitchDensityControlViewModel : TableBaseControlViewModel<ITab
         // opened instead.
         try
         {
-            var topicId = this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.AllInOne ? HelpTopicId.HLP_tables_stitch_density_allinone : HelpTopicId.HLP_tables_stitch_density;
+            var topicId = false /* other version: ProjectKind == PatternProjectKind.AllInOne (no such kind here) */ ? HelpTopicId.HLP_tables_stitch_density_allinone : HelpTopicId.HLP_tables_stitch_density;
 
             ProcessStarter.StartBrowser(HelpUriBuilder.ToTopic(topicId));
         }

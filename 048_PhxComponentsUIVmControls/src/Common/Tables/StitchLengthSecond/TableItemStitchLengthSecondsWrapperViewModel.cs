@@ -296,9 +296,10 @@ public class TableItemStitchLengthSecondsWrapperViewModel : TableItemBaseWrapper
                     OnPropertyChanged(() => SortIndexForWorkWithOrder);
                 }
                 break;
-            case TableItemRefStitchLengthSecondProperties.IsNotUsedInNpsPattern:
-                OnPropertyChanged(() => IndexToolTip);
-                break;
+            // other version: TableItemRefStitchLengthSecondProperties.IsNotUsedInNpsPattern (no such property here)
+            // case TableItemRefStitchLengthSecondProperties.IsNotUsedInNpsPattern:
+            //     OnPropertyChanged(() => IndexToolTip);
+            //     break;
         }
     }
 

@@ -125,11 +125,11 @@ public class TableItemYarnWrapperViewModel : TableItemBaseWrapperViewModel<ITabl
 
         // A thread type change alters the twisted-thread brush, and an image change alters Image.
         // No other property raises a notification here.
-        if (property == TableItemRefYarnProperties.ThreadType)
+        if (false) // other version: property == TableItemRefYarnProperties.ThreadType (no such property here)
         {
             OnPropertyChanged(nameof(TwistedThreadBrush));
         }
-        else if (property == TableItemRefYarnProperties.Image)
+        else if (property == TableItemRefYarnProperties.ImageKey)
         {
             OnPropertyChanged(nameof(Image));
         }

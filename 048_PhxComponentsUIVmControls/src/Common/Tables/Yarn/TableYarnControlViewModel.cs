@@ -385,7 +385,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Yarn
 
 			try
 			{
-				ProcessStarter.StartBrowser(PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Shadow_JoinedPieceCuttingAndBarCalculation
+				ProcessStarter.StartBrowser(false /* other version: ProjectKind == PatternProjectKind.Shadow_JoinedPieceCuttingAndBarCalculation (no such kind here) */
 					? HelpUriBuilder.ToTopic(HelpTopicId.ToolWindowAddYarns_F_014_R_002_01)
 					: HelpUriBuilder.ToTopic(HelpTopicId.ToolWindowYarns));
 			}

@@ -163,7 +163,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.YarnMeasureWheel
 
 		private void OnItemChanged(object? sender, EventArgs<Phx.Components.Data.PatternData.Tables.TableItemRefYarnMeasureWheelProperties> e)
 		{
-			if (e.Argument == Phx.Components.Data.PatternData.Tables.TableItemRefYarnMeasureWheelProperties.CarrierId)
+			if (false) // other version: e.Argument == TableItemRefYarnMeasureWheelProperties.CarrierId (no such property here)
 				OnPropertyChanged(() => SelectedYcItemViewModel);
 		}
 		/// <summary>
@@ -191,13 +191,15 @@ namespace Phx.Components.UI.VmControls.Common.Tables.YarnMeasureWheel
 			{
 				// A position change can move the carrier, so the table is refreshed and
 				// YarnCarrierKey is re-raised; a length change only needs the refresh.
-				case Phx.Components.Data.PatternData.Tables.TableItemRefNodeYarnMeasureWheelProperties.YarnMeasureWheelPositionChanged:
-					ParentViewModel.RefreshTable();
-					OnPropertyChanged(() => YarnCarrierKey);
-					break;
-				case Phx.Components.Data.PatternData.Tables.TableItemRefNodeYarnMeasureWheelProperties.YarnMeasureWheelLengthChanged:
-					ParentViewModel.RefreshTable();
-					break;
+				// other version: TableItemRefNodeYarnMeasureWheelProperties.YarnMeasureWheelPositionChanged,
+				// YarnMeasureWheelLengthChanged (no such properties here)
+				// case Phx.Components.Data.PatternData.Tables.TableItemRefNodeYarnMeasureWheelProperties.YarnMeasureWheelPositionChanged:
+				// 	ParentViewModel.RefreshTable();
+				// 	OnPropertyChanged(() => YarnCarrierKey);
+				// 	break;
+				// case Phx.Components.Data.PatternData.Tables.TableItemRefNodeYarnMeasureWheelProperties.YarnMeasureWheelLengthChanged:
+				// 	ParentViewModel.RefreshTable();
+				// 	break;
 			}
 		}
 	}
