@@ -248,7 +248,7 @@ namespace Phx.Components.UI
         {
             // This assumes TableColorViewModel and its PatternProjectDataViewModel are set for
             // carrier items; either being null throws here.
-            if (item.TableColorViewModel.PatternProjectDataViewModel.ProjectKind == Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.Design || item.TableColorViewModel.PatternProjectDataViewModel.ProjectKind == Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.Shape)
+            if (item.TableColorViewModel.PatternProjectDataViewModel.ProjectKind == Phx.Components.Data.PatternData.PatternProject.PatternProjectKind.Design) // other version: || ProjectKind == PatternProjectKind.Shape (no such kind here)
             {
                 if (item.TableColorViewModel.PatternProjectDataViewModel.PatternCollectionViewModel != null && item.TableColorViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel != null)
                 {

@@ -23,7 +23,6 @@ using Data.Extensions;
 
 using Data.PatternData.PatternProject;
 using Data.PatternData.Tables;
-using Data.PatternData.Tables.RegionNode;
 using ViewModelFactory.PatternProject.TableRepositories.PresserFootCorrection;
 
 using Infrastructure;

@@ -21,7 +21,6 @@ using Phx.Components.UI.BasicControls.Controls.DataGrid;
 using Phx.Components.UI.BasicControls.Controls.DataGrid.ColumnDefinition;
 using Phx.Components.UI.VmControls.Common.Tables.Interfaces;
 using WrapperType = Phx.Components.UI.VmControls.Common.Tables.Base.WrapperType;
-using SelectionMode = Phx.Components.UI.BasicControls.Controls.DataGrid.SelectionMode;
 
 namespace Phx.Components.UI.VmControls.Common.Tables.StitchLength
 {

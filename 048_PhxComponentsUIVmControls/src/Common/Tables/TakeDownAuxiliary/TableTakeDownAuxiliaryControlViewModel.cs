@@ -18,7 +18,6 @@ using Phx.Components.UI.VmControls.Resources;
 using Phx.Components.ViewModelFactory.Base.Table.Collections;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeDownAuxiliaryRef;
 using Phx.Components.ViewModelFactory.StaticRepositories.WMNType;
-using View.Base;
 
 namespace Phx.Components.UI.VmControls.Common.Tables.TakeDownAuxiliary
 {
