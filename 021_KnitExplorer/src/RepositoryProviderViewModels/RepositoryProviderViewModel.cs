@@ -263,7 +263,7 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
                 {
                     switch (this.selectedTreeViewNode.RepositoryItemType)
                     {
-                        case RepositoryItemType.Root:
+                        case RepositoryItemType.RootDirectory:
                         case RepositoryItemType.Directory:
                             this.ActiveDirectory = this.selectedTreeViewNode as RepositoryDirectoryViewModel;
                             break;
@@ -1275,7 +1275,7 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
 
         RepositoryDirectoryViewModel parentViewModel;
         if (itemToSetActive.RepositoryItemType == RepositoryItemType.Directory ||
-            itemToSetActive.RepositoryItemType == RepositoryItemType.Root)
+            itemToSetActive.RepositoryItemType == RepositoryItemType.RootDirectory)
         {
             parentViewModel = this.GetItemViewModel(itemToSetActive) as RepositoryDirectoryViewModel;
         }
@@ -1551,7 +1551,7 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
 
                     break;
 
-                case RepositoryItemType.ColorArrangeElement:
+                case RepositoryItemType.ColorArrangement:
                     if (item is not SlimColorArrangeElementItem slimColorArrangeElementItem)
                     {
                         return false;
@@ -1771,7 +1771,7 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
 
                     break;
 
-                case RepositoryItemType.ColorArrangeElement:
+                case RepositoryItemType.ColorArrangement:
                     var colorArrangeElementVm = this.GetItemViewModel(repositoryItem) as RepositoryColorArrangementViewModel;
                     if (colorArrangeElementVm == null)
                     {
@@ -2335,7 +2335,7 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
                     return new RepositoryPatternElementViewModel(item as IRepositoryPatternElement, this);
                 case RepositoryItemType.NeedleAction:
                     return new RepositoryNeedleActionViewModel(item as IRepositoryNeedleAction, this);
-                case RepositoryItemType.ColorArrangeElement:
+                case RepositoryItemType.ColorArrangement:
                     return new RepositoryColorArrangementViewModel(item as IRepositoryColorArrangement, this);
                 case RepositoryItemType.YarnType:
                     return new RepositoryYarnTypeViewModel(item as IRepositoryYarnType, this);

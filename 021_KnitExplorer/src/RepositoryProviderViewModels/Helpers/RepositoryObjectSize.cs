@@ -2,7 +2,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.Repository;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
-using Phx.Components.Data.PatternData.Pattern.PatternElement;
 using Phx.Components.Data.PatternData.Shape;
 using ZuluLocalPath = Phx.Components.Data.PatternData.PatternProject.ZuluLocalPath;
 

@@ -7,7 +7,6 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Machine;
-using Phx.Components.Data.PatternData.Pattern.PatternElement;
 using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Yarn.Elements;
 using Phx.Components.Data.Repository;
@@ -47,7 +46,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Helpers
 					case RepositoryItemType.Link:
 						return new SlimLinkItem(telegram);
 
-					case RepositoryItemType.Module:
+					case RepositoryItemType.KnittingElement:
 						return new SlimKnittingElementItem(telegram);
 
 					case RepositoryItemType.PatternElement:
@@ -93,7 +92,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Helpers
 				case RepositoryItemType.Link:
 					return new SlimLinkItem((IRepositoryLink) repositoryItem);
 
-				case RepositoryItemType.Module:
+				case RepositoryItemType.KnittingElement:
 					return await SlimKnittingElementItem.CreateAsync((IRepositoryModule) repositoryItem);
 
 				case RepositoryItemType.PatternElement:
@@ -111,8 +110,8 @@ namespace KnitExplorer.RepositoryProviderViewModels.Helpers
 				case RepositoryItemType.YarnType:
 					return SlimYarnTypeItem.Create((IRepositoryYarnType) repositoryItem);
 
-				case RepositoryItemType.Pattern:
-					return null;
+				// other version: case RepositoryItemType.Pattern: (no such member here)
+					// return null;
 
 				case RepositoryItemType.Machine:
 					return SlimMachineItem.Create((IRepositoryMachine) repositoryItem);

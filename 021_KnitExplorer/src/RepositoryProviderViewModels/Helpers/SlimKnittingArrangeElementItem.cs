@@ -24,11 +24,11 @@ internal class SlimKnittingArrangeElementItem : SlimBaseItem
     {
         // The type is set before the check, so even a rejected telegram yields an item of the
         // expected type, with every other value left at its default.
-        RepositoryItemType = RepositoryItemType.ModuleArrangeElement;
+        RepositoryItemType = RepositoryItemType.ModuleArrangement;
 
         //make sure the item is a module arrangement element
         if (!Enum.TryParse(telegram[RepositoryItemProperties.ItemType], out RepositoryItemType itemType) ||
-            itemType != RepositoryItemType.ModuleArrangeElement)
+            itemType != RepositoryItemType.ModuleArrangement)
         {
             // For a telegram of another or unparsable item type, this returns before the
             // properties, the serialized data and ReadAdditional are read, so Id and ParentId stay
@@ -93,7 +93,7 @@ internal class SlimKnittingArrangeElementItem : SlimBaseItem
             slimKnittingArrangeElementItem.SerializedKnittingArrangeElementData = moduleArrangementData.Save(schema, new System.Xml.Linq.YElement("ModuleArrangementData")).ToString();
         }
 
-        slimKnittingArrangeElementItem.RepositoryItemType = RepositoryItemType.ModuleArrangeElement;
+        slimKnittingArrangeElementItem.RepositoryItemType = RepositoryItemType.ModuleArrangement;
         slimKnittingArrangeElementItem.Id = moduleArrangement.ItemId;
         // Directory is dereferenced without a check, so an arrangement without a directory raises
         // a NullReferenceException here.

@@ -24,11 +24,11 @@ internal class SlimKnittingElementItem : SlimBaseItem
     {
         // The type is preset, so a telegram of the wrong type still produces a KnittingModule item
         // with empty Id, ParentId and Name.
-        RepositoryItemType = RepositoryItemType.KnittingModule;
+        RepositoryItemType = RepositoryItemType.KnittingElement;
 
         //make sure the item is a KnittingModule
         if (!Enum.TryParse(telegram[RepositoryItemProperties.ItemType], out RepositoryItemType itemType) ||
-            itemType != RepositoryItemType.KnittingModule)
+            itemType != RepositoryItemType.KnittingElement)
         {
             // Returning here skips the serialized data and ReadAdditional as well, not just the
             // typed properties.
@@ -88,7 +88,7 @@ internal class SlimKnittingElementItem : SlimBaseItem
             slimKnittingElementItem.SerializedKnittingElementData = moduleData.Save(schema, new System.Xml.Linq.YElement("ModuleData")).ToString();
         }
 
-        slimKnittingElementItem.RepositoryItemType = RepositoryItemType.KnittingModule;
+        slimKnittingElementItem.RepositoryItemType = RepositoryItemType.KnittingElement;
         slimKnittingElementItem.Id = module.ItemId;
         slimKnittingElementItem.ParentId = module.Directory.ItemId;
         // Firmware modules get a display name translated by their ItemId instead of their stored

@@ -5,7 +5,6 @@ using Microsoft.WindowsAPICodePack.Dialogs;
 using Phx;
 using Phx.Components.Business.Importers;
 using Phx.Components.Data;
-using Phx.Components.Data.Design;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Machine;
@@ -14,25 +13,16 @@ using Phx.Components.Data.PatternData.State;
 using Phx.Components.Data.PatternData.Yarn;
 using Phx.Components.Data.PatternData.Yarn.Elements;
 using Phx.Components.Data.Repository;
-using Phx.Components.Data.VirtualYarn.VisibilityCalculation;
 using Phx.Components.Infrastructure;
 using Phx.Components.Native;
-using Phx.Components.RasterViews.FormattingAreas;
 using Phx.Components.UI;
 using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.BasicControls.Enums;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.Dialogs.Common;
-using Phx.Components.UI.Dialogs.KnittingElement.Export;
 using Phx.Components.UI.Dialogs.KnittingElement.NewKnittingElement;
 using Phx.Extensions;
 using Phx.Framework;
-using Phx.Reports;
-using Phx.Reports.Data;
-using Phx.Reports.Design;
-using PhxProcess.ServerClient;
-using PhxProcess.ServerClient.DtoClasses.EntityCollections;
-using PhxProcess.ServerProcess;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -1724,7 +1714,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items;
                         break;
                     }
 
-                    case RepositoryItemType.Module:
+                    case RepositoryItemType.KnittingElement:
                         this.repositoryItems.Add(new RepositoryKnittingElementViewModel((IRepositoryModule)item, this.ProviderViewModel));
                         break;
 
@@ -1732,7 +1722,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items;
                         this.repositoryItems.Add(new RepositoryPatternElementViewModel((IRepositoryPatternElement)item, this.ProviderViewModel));
                         break;
 
-                    case RepositoryItemType.NeedleactionCollection:
+                    case RepositoryItemType.NeedleAction:
                         this.repositoryItems.Add(new RepositoryNeedleActionViewModel((IRepositoryNeedleAction)item, this.ProviderViewModel));
                         break;
 
@@ -1756,11 +1746,11 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items;
                         this.repositoryItems.Add(new RepositoryMachineViewModel((IRepositoryMachine)item, this.ProviderViewModel));
                         break;
 
-                    case RepositoryItemType.ShapeCollection:
+                    case RepositoryItemType.LineShape:
                         this.repositoryItems.Add(new RepositoryLineShapeViewModel((IRepositoryLineShape)item, this.ProviderViewModel));
                         break;
 
-                    case RepositoryItemType.ShapeCollectionGrading:
+                    case RepositoryItemType.GradingShape:
                         this.repositoryItems.Add(new RepositoryGradingShapeViewModel((IRepositoryGradingShape)item, this.ProviderViewModel));
                         break;
                 }

@@ -142,7 +142,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items
                     case RepositoryItemType.ChildDirectory:
                         return "KnitExplorer_RepositoryItemTypeDisplayText_Directory";
 
-                    case RepositoryItemType.LinkItem:
+                    case RepositoryItemType.Link:
                         return "KnitExplorer_RepositoryItemTypeDisplayText_Link";
 
                     case RepositoryItemType.KnittingElement:
@@ -151,10 +151,10 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items
                     case RepositoryItemType.PatternElement:
                         return "KnitExplorer_RepositoryItemTypeDisplayText_PatternElement";
 
-                    case RepositoryItemType.ColorArrangeElement:
+                    case RepositoryItemType.ColorArrangement:
                         return "KnitExplorer_RepositoryItemTypeDisplayText_ColorArrangeElement";
 
-                    case RepositoryItemType.KnittingArrangeElement:
+                    case RepositoryItemType.ModuleArrangement:
                         return "KnitExplorer_RepositoryItemTypeDisplayText_KnittingArrangeElement";
 
                     case RepositoryItemType.NeedleAction:

@@ -167,19 +167,19 @@ public class RepositoryKnittingElementViewModel
                     return "EnumToString_KnittingElementTypes_TechnicModule";
                 case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.StartElement:
                     return "EnumToString_KnittingElementTypes_StartElement";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.NarrowingModule:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.NarrowingFormModule:
                     return "NarrowingFormModule";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.NarrowingMultiModule:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.MultiNarrowingFormModule:
                     return "MultiNarrowingFormModule";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.WideningModule:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.WideningFormModule:
                     return "WideningFormModule";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.WideningMultiModule:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.MultiWideningFormModule:
                     return "MultiWideningFormModule";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.BindOffModule:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.BindOffFormModule:
                     return "BindOffFormModule";
                 case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.JacquardElement:
                     return "JacquardElement";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.TechnicDesignModule:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.DesignTechnicModule:
                     return "DesignTechnicModule";
                 case Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.TechnicFormModule:
                     return "TechnicFormModule";
@@ -195,70 +195,70 @@ public class RepositoryKnittingElementViewModel
         {
             switch (RepositoryModule.ModuleSubType)
             {
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.DesignIntarsiaKnitIn:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.IntarsiaKnitIn:
                     return "KnittingElementSubTypes_IntarsiaKnitIn";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.DesignIntarsiaKnitInBinding:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.IntarsiaKnitInBinding:
                     return "KnittingElementSubTypes_IntarsiaKnitInBinding";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.DesignIntarsiaKnitOut:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.IntarsiaKnitOut:
                     return "KnittingElementSubTypes_IntarsiaKnitOut";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.DesignIntarsiaKnitOutBinding:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.IntarsiaKnitOutBinding:
                     return "KnittingElementSubTypes_IntarsiaKnitOutBinding";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.DesignIntarsiaBinding:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.IntarsiaBinding:
                     return "KnittingElementSubTypes_IntarsiaBinding";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.DesignIntarsiaFeedIn:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.IntarsiaFeedIn:
                     return "KnittingElementSubTypes_IntarsiaFeedIn";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.DesignBorderFixation:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.BorderFixation:
                     return "KnittingElementSubTypes_BorderFixation";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.DesignProtectionRowsWithComb:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.ProtectionRowsWithComb:
                     return "KnittingElementSubTypes_ProtectionRowsWithComb";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.DesignProtectionRowsWithoutComb:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.ProtectionRowsWithoutComb:
                     return "KnittingElementSubTypes_ProtectionRowsWithoutComb";
                 case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.YGHome:
                     return "KnittingElementSubTypes_YGHome";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.DesignMultiGaugeTransferCoarseToFineSplit:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.MultiGaugeTransferCoarseToFineSplit:
                     return "KnittingElementSubTypes_MultiGaugeTransferCoarseToFineSplit";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.DesignMultiGaugeTransferCoarseToFineStitch:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.MultiGaugeTransferCoarseToFineStitch:
                     return "KnittingElementSubTypes_MultiGaugeTransferCoarseToFineStitch";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.DesignMultiGaugeTransferFineToCoarse:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.MultiGaugeTransferFineToCoarse:
                     return "KnittingElementSubTypes_MultiGaugeTransferFineToCoarse";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.NetPickupIntarsiaJaquard:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.NetPickupIntarsiaJacquard:
                     return "KnittingElementSubTypes_NetPickupIntarsiaJacquard";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.NetPickupBlockJaquard:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.NetPickupBlockJacquard:
                     return "KnittingElementSubTypes_NetPickupBlockJacquard";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.NetEndBlockJaquard:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.NetEndBlockJacquard:
                     return "KnittingElementSubTypes_NetEndBlockJacquard";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.NetEndIntarsiaJaquard:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.NetEndIntarsiaJacquard:
                     return "KnittingElementSubTypes_NetEndIntarsiaJacquard";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.FancyStitchJaquard:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.FancyStitchJacquard:
                     return "KnittingElementSubTypes_FancyStitchJacquard";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.DesignCombYarnOnePiece:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.CombYarn1Piece:
                     return "KnittingElementSubTypes_CombYarn1Piece";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.DesignCombYarnTwoPiece:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.CombYarn2Piece:
                     return "KnittingElementSubTypes_CombYarn2Piece";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.DesignFloatAndLockOnePiece:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.FloatAndLock1Piece:
                     return "KnittingElementSubTypes_FloatAndLock1Piece";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.DesignFloatAndLockTwoPiece:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.FloatAndLock2Piece:
                     return "KnittingElementSubTypes_FloatAndLock2Piece";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.DesignKnitInEmptyRoomTwoPiece:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.KnitInEmptyRoom2Piece:
                     return "KnittingElementSubTypes_KnitInEmptyRoom2Piece";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.DesignJacquardEmpty:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.JacquardEmpty:
                     return "JacquardType_Empty";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.DesignJacquardNetFull:
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.DesignJacquardNetFullWithManualColoring:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.JacquardNetFull:
+                // other version: case ModuleSubTypes.DesignJacquardNetFullWithManualColoring: (no such member here)
                     return "JacquardType_NetFull";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.DesignJacquardNet1X2:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.JacquardNet1x2:
                     return "JacquardType_Net1x2";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.DesignJacquardNet1X3:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.JacquardNet1x3:
                     return "JacquardType_Net1x3";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.DesignJacquardNet1X4:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.JacquardNet1x4:
                     return "JacquardType_Net1x4";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.DesignJacquardStripeTwill:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.JacquardStripeTwill:
                     return "JacquardType_StripeTwill";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.DesignMultiGaugeDrawingModule:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.MultiGauge:
                     return "KETypeDrawingModuleIsMultiGauge";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.DesignKnittingTransitionBeltTakeDown:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.KnittingTransitionBeltTakeDown:
                     return "KnittingElementSubTypes_KnittingTransitionBeltTakeDown";
-                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.DesignKnittingTransitionBeltTakeDownTwoPiece:
+                case Phx.Components.Data.PatternData.KnittingElements.ModuleSubTypes.KnittingTransitionBeltTakeDown2Piece:
                     return "KnittingElementSubTypes_KnittingTransitionBeltTakeDown2Piece";
                 case ModuleSubTypes.KwStartAllTubularsTogether:
                     return "KnittingElementSubTypes_KwStartAllTubularsTogether";

@@ -9,13 +9,11 @@ using Phx;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Infrastructure;
-using Phx.Components.MessageBroker;
 using Phx.Components.UI;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Translation;
 
 using KnitExplorer.MainWindow.ViewModel.MainWindow;
-using KnitExplorer.RepositoryProviderViewModels.TreeView;
 
 
 #endregion
@@ -81,18 +79,18 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items {
               return "Module16";
             case RepositoryItemType.ColorArrangement:
               return "CaCdSubContextRowBar16";
-            case RepositoryItemType.KnittingArrangeElement:
+            case RepositoryItemType.ModuleArrangement:
               return "KaCdSubContextRowBar16";
-            case RepositoryItemType.Yarn:
+            case RepositoryItemType.YarnType:
               return "Yarn16";
-            case RepositoryItemType.Image:
-              return "Image16";
+            // other version: case RepositoryItemType.Image: (no such member here)
+              // return "Image16";
             case RepositoryItemType.Machine:
               return "SelectMachine16";
-            case RepositoryItemType.Line:
+            case RepositoryItemType.LineShape:
               return "LineShape16";
-            case RepositoryItemType.Formular:
-              return "FormularShape16";
+            // other version: case RepositoryItemType.Formular: (no such member here)
+              // return "FormularShape16";
           }
         }
         return string.Empty;
@@ -101,7 +99,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items {
 
     public ModuleTypes ModuleType {
       get {
-        return ModuleTypes.NotDefined;
+        return ModuleTypes.Undefined;
       }
     }
 
@@ -130,14 +128,14 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items {
             case RepositoryItemType.ColorArrangement:
               var colorArrangementViewModel = LinkTargetViewModel as RepositoryColorArrangementViewModel;
               return colorArrangementViewModel != null && colorArrangementViewModel.IsFileVersionIncompatible;
-            case RepositoryItemType.KnittingArrangeElement:
+            case RepositoryItemType.ModuleArrangement:
               var knittingArrangeElementViewModel = LinkTargetViewModel as RepositoryKnittingArrangeElementViewModel;
               return knittingArrangeElementViewModel != null && knittingArrangeElementViewModel.IsFileVersionIncompatible;
-            case RepositoryItemType.Yarn:
-            case RepositoryItemType.Image:
+            case RepositoryItemType.YarnType:
+            // other version: case RepositoryItemType.Image: (no such member here)
             case RepositoryItemType.Machine:
-            case RepositoryItemType.Line:
-            case RepositoryItemType.Formular:
+            case RepositoryItemType.LineShape:
+            // other version: case RepositoryItemType.Formular: (no such member here)
               return false;
           }
         }
@@ -164,14 +162,14 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items {
             case RepositoryItemType.ColorArrangement:
               var colorArrangementViewModel = LinkTargetViewModel as RepositoryColorArrangementViewModel;
               return colorArrangementViewModel != null ? colorArrangementViewModel.AppVersion : string.Empty;
-            case RepositoryItemType.KnittingArrangeElement:
+            case RepositoryItemType.ModuleArrangement:
               var knittingArrangeElementViewModel = LinkTargetViewModel as RepositoryKnittingArrangeElementViewModel;
               return knittingArrangeElementViewModel != null ? knittingArrangeElementViewModel.AppVersion : string.Empty;
-            case RepositoryItemType.Yarn:
-            case RepositoryItemType.Image:
+            case RepositoryItemType.YarnType:
+            // other version: case RepositoryItemType.Image: (no such member here)
             case RepositoryItemType.Machine:
-            case RepositoryItemType.Line:
-            case RepositoryItemType.Formular:
+            case RepositoryItemType.LineShape:
+            // other version: case RepositoryItemType.Formular: (no such member here)
               return string.Empty;
           }
         }
@@ -296,7 +294,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items {
         case RepositoryItemType.ColorArrangement:
           ProcessStarter.StartPhxApp("-" + (Phx.Components.UI.StartOptions.OpenColorArrangementWithCalculation) + ":" + LinkTargetViewModel.ItemId);
           break;
-        case RepositoryItemType.KnittingArrangeElement:
+        case RepositoryItemType.ModuleArrangement:
           ProcessStarter.StartPhxApp("-" + (Phx.Components.UI.StartOptions.OpenKnittingArrangeElementDefinition) + ":" + LinkTargetViewModel.ItemId);
           break;
       }

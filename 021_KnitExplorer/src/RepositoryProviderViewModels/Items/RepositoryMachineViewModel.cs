@@ -9,7 +9,6 @@ using System.Windows.Media;
 using JetBrains.Annotations;
 
 using Phx;
-using Phx.Components.Controls.Contracts;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Machine;
@@ -130,7 +129,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items {
 
     public ModuleTypes ModuleType {
       get {
-        return ModuleTypes.NotDefined;
+        return ModuleTypes.Undefined;
       }
     }
 

@@ -30,7 +30,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items {
 
     public ModuleTypes ModuleType {
       get {
-        return ModuleTypes.NotDefined;
+        return ModuleTypes.Undefined;
       }
     }
 

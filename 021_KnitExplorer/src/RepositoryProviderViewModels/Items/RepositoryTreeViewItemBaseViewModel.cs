@@ -7,10 +7,8 @@ using System.Windows.Media;
 
 using JetBrains.Annotations;
 
-using KnitExplorer.JSHost;
 using KnitExplorer.MainWindow.ViewModel.Helpers;
 using KnitExplorer.MainWindow.View.Dialog;
-using KnitExplorer.RepositoryProviderViewModels.Context;
 
 using Phx;
 using Phx.Components.Data;
@@ -20,8 +18,6 @@ using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.Contracts;
 using Phx.Components.UI.Dialogs.Common;
-using Phx.Components.UI.Hotkey;
-using Phx.Components.UI.ResourceKeys;
 
 namespace KnitExplorer.RepositoryProviderViewModels.Items
 {

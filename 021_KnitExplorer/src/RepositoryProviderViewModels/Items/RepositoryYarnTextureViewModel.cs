@@ -6,7 +6,6 @@ using System.Windows.Media;
 
 using JetBrains.Annotations;
 
-using KnitExplorer.JSHost.Contracts;
 using KnitExplorer.RepositoryProviderViewModels.Helpers;
 
 using Phx;
@@ -18,10 +17,8 @@ using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.Enums;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.UI.Dialogs.YarnElement.YarnTextureProperties;
-using Phx.Components.ViewModel;
 using Phx.Components.ViewModelFactory.PatternProject.YarnCollection;
 using static Phx.Components.ViewModelFactory.ViewModel;
-using Phx.WIF.WPF.ViewModels.DataContexts;
 
 namespace KnitExplorer.RepositoryProviderViewModels.Items
 {

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using JetBrains.Annotations;
-using KnitExplorer.RepositoryProviderModel;
 using KnitExplorer.RepositoryProviderViewModels.Helpers;
 using Phx;
 using Phx.Components.Data;

@@ -314,7 +314,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Search
             return (itemToCheck as RepositoryPatternElementViewModel)?.AreMetaDataLoaded ?? false;
           case RepositoryItemType.ColorArrangement:
             return (itemToCheck as RepositoryColorArrangementViewModel)?.AreMetaDataLoaded ?? false;
-          case RepositoryItemType.KnittingArrangeElement:
+          case RepositoryItemType.ModuleArrangement:
             return (itemToCheck as RepositoryKnittingArrangeElementViewModel)?.AreMetaDataLoaded ?? false;
           case RepositoryItemType.YarnType:
             return (itemToCheck as RepositoryYarnTypeViewModel)?.AreMetaDataLoaded ?? false;

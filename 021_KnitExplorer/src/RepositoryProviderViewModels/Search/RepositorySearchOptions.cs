@@ -178,8 +178,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Search
                         // These two item types have no date or size criteria, so those filters are
                         // cleared. Each of those setters raises its own change, so their chips are
                         // removed too.
-                        if (repositoryType == RepositoryItemType.PatternData ||
-                            repositoryType == RepositoryItemType.PhvData)
+                        if (false) // other version: repositoryType == RepositoryItemType.PatternData || repositoryType == RepositoryItemType.PhvData (no such item types here)
                         {
                             DateCreatedPeriod = null;
                             LastModifyPeriod = null;
@@ -286,8 +285,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Search
             get
             {
                 // A null item type counts as having date and size entries.
-                return repositoryType != RepositoryItemType.PatternData &&
-                    repositoryType != RepositoryItemType.PhvData;
+                return true; // other version: repositoryType != RepositoryItemType.PatternData && repositoryType != RepositoryItemType.PhvData (no such item types here)
 
             }
         }

@@ -28,7 +28,7 @@ namespace KnitExplorer.MainWindow.View.Converter
 					// name: KnittingElementLink uses "_Link", Needles uses "_NeedleAction".
 					case RepositoryItemType.Directory:
 						return TranslationManager.Translation["KnitExplorer_RepositoryItemTypeDisplayText_Directory"];
-					case RepositoryItemType.KnittingElementLink:
+					case RepositoryItemType.Link:
 						return TranslationManager.Translation["KnitExplorer_RepositoryItemTypeDisplayText_Link"];
 					case RepositoryItemType.KnittingElement:
 						return TranslationManager.Translation["KnitExplorer_RepositoryItemTypeDisplayText_KnittingElement"];
@@ -40,11 +40,11 @@ namespace KnitExplorer.MainWindow.View.Converter
 						return TranslationManager.Translation["KnitExplorer_RepositoryItemTypeDisplayText_LineShape"];
 					case RepositoryItemType.GradingShape:
 						return TranslationManager.Translation["KnitExplorer_RepositoryItemTypeDisplayText_GradingShape"];
-					case RepositoryItemType.ColorArrangeElement:
+					case RepositoryItemType.ColorArrangement:
 						return TranslationManager.Translation["KnitExplorer_RepositoryItemTypeDisplayText_ColorArrangeElement"];
-					case RepositoryItemType.KnittingArrangeElement:
+					case RepositoryItemType.ModuleArrangement:
 						return TranslationManager.Translation["KnitExplorer_RepositoryItemTypeDisplayText_KnittingArrangeElement"];
-					case RepositoryItemType.Needles:
+					case RepositoryItemType.NeedleAction:
 						return TranslationManager.Translation["KnitExplorer_RepositoryItemTypeDisplayText_NeedleAction"];
 					case RepositoryItemType.YarnType:
 						return TranslationManager.Translation["KnitExplorer_RepositoryItemTypeDisplayText_YarnType"];
@@ -57,9 +57,9 @@ namespace KnitExplorer.MainWindow.View.Converter
 				{
 					// Folders have no display text and fall through to the empty string at the
 					// end.
-					case ModuleTypes.DrawingFolder:
-					case ModuleTypes.TechnicFolder:
-						break;
+					// other version: case ModuleTypes.DrawingFolder: (no such member here)
+					// other version: case ModuleTypes.TechnicFolder: (no such member here)
+						// break;
 					case ModuleTypes.DrawingModule:
 						return TranslationManager.Translation[$"EnumToString_KnittingElementTypes_DrawingModule"];
 					case ModuleTypes.TechnicModule:
@@ -80,55 +80,55 @@ namespace KnitExplorer.MainWindow.View.Converter
 					// These keys come from the member name, e.g. Welt gives
 					// "KnittingElementSubTypes_Welt"; renaming a member changes the key it looks
 					// up.
-					case ModuleSubTypes.Plain:
-					case ModuleSubTypes.PlainGradient:
-					case ModuleSubTypes.Welt:
-					case ModuleSubTypes.Jersey:
-					case ModuleSubTypes.Jacquard:
-					case ModuleSubTypes.Transfer:
-					case ModuleSubTypes.Links:
-					case ModuleSubTypes.JacquardTransfer:
-					case ModuleSubTypes.JacquardLoop:
-					case ModuleSubTypes.JacquardCross:
-					case ModuleSubTypes.JacquardTwist:
-					case ModuleSubTypes.JacquardCrossDoubleRibber:
-					case ModuleSubTypes.Links_with_OnPalStitches:
-					case ModuleSubTypes.Links_with_OffPalStitches:
-					case ModuleSubTypes.JacquardDoubleIntarsia:
-					case ModuleSubTypes.JacquardCrochet:
-					case ModuleSubTypes.JacquardCrochetTransfer:
-					case ModuleSubTypes.JacquardSelvage:
-					case ModuleSubTypes.JacquardSelvageTransfer:
-					case ModuleSubTypes.JacquardSelvageLooping:
-					case ModuleSubTypes.JacquardTuck:
-					case ModuleSubTypes.JacquardChineseLaying:
-					case ModuleSubTypes.JacquardWrapKntier:
-					case ModuleSubTypes.JacquardThreeNeedleRibber:
-					case ModuleSubTypes.JacquardClearCut:
-					case ModuleSubTypes.JacquardStichbildTransfer:
-					case ModuleSubTypes.JacquardCrosses:
-					case ModuleSubTypes.JacquardPlating:
-					case ModuleSubTypes.JacquardFloat:
-					case ModuleSubTypes.JacquardTubular:
-					case ModuleSubTypes.JacquardBirdseye:
-					case ModuleSubTypes.JacquardLadderback:
-					case ModuleSubTypes.JacquardStriped:
-					case ModuleSubTypes.JacquardNetwork:
-					case ModuleSubTypes.JacquardInlay:
-					case ModuleSubTypes.JacquardPiquet:
-					case ModuleSubTypes.JacquardTwill:
-						return TranslationManager.Translation[$"KnittingElementSubTypes_{subType.ToString()}"];
+					// other version: case ModuleSubTypes.Plain: (no such member here)
+					// other version: case ModuleSubTypes.PlainGradient: (no such member here)
+					// other version: case ModuleSubTypes.Welt: (no such member here)
+					// other version: case ModuleSubTypes.Jersey: (no such member here)
+					// other version: case ModuleSubTypes.Jacquard: (no such member here)
+					// other version: case ModuleSubTypes.Transfer: (no such member here)
+					// other version: case ModuleSubTypes.Links: (no such member here)
+					// other version: case ModuleSubTypes.JacquardTransfer: (no such member here)
+					// other version: case ModuleSubTypes.JacquardLoop: (no such member here)
+					// other version: case ModuleSubTypes.JacquardCross: (no such member here)
+					// other version: case ModuleSubTypes.JacquardTwist: (no such member here)
+					// other version: case ModuleSubTypes.JacquardCrossDoubleRibber: (no such member here)
+					// other version: case ModuleSubTypes.Links_with_OnPalStitches: (no such member here)
+					// other version: case ModuleSubTypes.Links_with_OffPalStitches: (no such member here)
+					// other version: case ModuleSubTypes.JacquardDoubleIntarsia: (no such member here)
+					// other version: case ModuleSubTypes.JacquardCrochet: (no such member here)
+					// other version: case ModuleSubTypes.JacquardCrochetTransfer: (no such member here)
+					// other version: case ModuleSubTypes.JacquardSelvage: (no such member here)
+					// other version: case ModuleSubTypes.JacquardSelvageTransfer: (no such member here)
+					// other version: case ModuleSubTypes.JacquardSelvageLooping: (no such member here)
+					// other version: case ModuleSubTypes.JacquardTuck: (no such member here)
+					// other version: case ModuleSubTypes.JacquardChineseLaying: (no such member here)
+					// other version: case ModuleSubTypes.JacquardWrapKntier: (no such member here)
+					// other version: case ModuleSubTypes.JacquardThreeNeedleRibber: (no such member here)
+					// other version: case ModuleSubTypes.JacquardClearCut: (no such member here)
+					// other version: case ModuleSubTypes.JacquardStichbildTransfer: (no such member here)
+					// other version: case ModuleSubTypes.JacquardCrosses: (no such member here)
+					// other version: case ModuleSubTypes.JacquardPlating: (no such member here)
+					// other version: case ModuleSubTypes.JacquardFloat: (no such member here)
+					// other version: case ModuleSubTypes.JacquardTubular: (no such member here)
+					// other version: case ModuleSubTypes.JacquardBirdseye: (no such member here)
+					// other version: case ModuleSubTypes.JacquardLadderback: (no such member here)
+					// other version: case ModuleSubTypes.JacquardStriped: (no such member here)
+					// other version: case ModuleSubTypes.JacquardNetwork: (no such member here)
+					// other version: case ModuleSubTypes.JacquardInlay: (no such member here)
+					// other version: case ModuleSubTypes.JacquardPiquet: (no such member here)
+					// other version: case ModuleSubTypes.JacquardTwill: (no such member here)
+						// return TranslationManager.Translation[$"KnittingElementSubTypes_{subType.ToString()}"];
 					// The prefix is stripped from the name: JacquardSZS gives "JacquardType_SZS",
 					// JacquardModulo gives "JacquardType_Modulo". Replace removes every
 					// occurrence, so a name containing Jacquard twice would lose both.
-					case ModuleSubTypes.JacquardS:
-					case ModuleSubTypes.JacquardZ:
-					case ModuleSubTypes.JacquardSZS:
-					case ModuleSubTypes.JacquardZSZ:
-					case ModuleSubTypes.JacquardSZ:
-					case ModuleSubTypes.JacquardZS:
-					case ModuleSubTypes.JacquardModulo:
-						return TranslationManager.Translation[$"JacquardType_{subType.ToString().Replace("Jacquard", string.Empty)}"];
+					// other version: case ModuleSubTypes.JacquardS: (no such member here)
+					// other version: case ModuleSubTypes.JacquardZ: (no such member here)
+					// other version: case ModuleSubTypes.JacquardSZS: (no such member here)
+					// other version: case ModuleSubTypes.JacquardZSZ: (no such member here)
+					// other version: case ModuleSubTypes.JacquardSZ: (no such member here)
+					// other version: case ModuleSubTypes.JacquardZS: (no such member here)
+					// other version: case ModuleSubTypes.JacquardModulo: (no such member here)
+						// return TranslationManager.Translation[$"JacquardType_{subType.ToString().Replace("Jacquard", string.Empty)}"];
 				}
 			}
 			else if (value is PeriodSearchOption)

@@ -1,5 +1,3 @@
-using Phx.WpfDataModelClient;
-using Phx.WpfDataModelClient.Common;
 using System.Windows.Controls;
 
 namespace KnitExplorer.MainWindow.View.Ribbon

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using KnitExplorer.MainWindow.View;
-using KnitExplorer.MainWindow.ViewModel.Main;
 using KnitExplorer.RepositoryProviderViewModels.Items;
 using KnitExplorer.RepositoryProviderViewModels.Search;
 using Phx.Components.Data;
@@ -13,7 +12,6 @@ using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Interfaces;
-using Phx.Components.UI.FolderBrowser;
 
 public partial class KnitExplorerCommands : BindingBase
 {

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.UI.BasicControls.BaseClasses;
+using BindingBase = Phx.Components.UI.BasicControls.BaseClasses.BindingBase;
 using Phx.Components.UI;
 using Phx.Components.Data;
-using Phx.Components.Data.RepositoryItems.KnittingElements;
 using KnitExplorer.MainWindow.ViewModel.MainWindow;
 using KnitExplorer.RepositoryProviderViewModels;
 using KnitExplorer.RepositoryProviderViewModels.Items;
@@ -38,8 +38,8 @@ public partial class KnitExplorerCommands : BindingBase
 
         switch (selectedItem.RepositoryItemType)
             {
-                case RepositoryItemType.ProgramKnittingElement:
-                case RepositoryItemType.KnittingArrangeElement:
+                // other version: case RepositoryItemType.ProgramKnittingElement: (no such item type here)
+                // other version: case RepositoryItemType.KnittingArrangeElement: (its ModuleArrangement is edited below)
                 case RepositoryItemType.Machine:
                 case RepositoryItemType.YarnType:
                 case RepositoryItemType.YarnTexture:
@@ -53,7 +53,7 @@ public partial class KnitExplorerCommands : BindingBase
                 case RepositoryItemType.ColorArrangement:
                     ProcessStarter.StartPhxApp($"-{StartOptions.ColorArrangementEdit}:{selectedItem.ItemId}");
                     break;
-                case RepositoryItemType.ModuleArrange:
+                case RepositoryItemType.ModuleArrangement:
                     ProcessStarter.StartPhxApp($"-{StartOptions.ModuleArrangeEdit}:{selectedItem.ItemId}");
                     break;
                 case RepositoryItemType.LineShape:
@@ -126,7 +126,7 @@ public partial class KnitExplorerCommands : BindingBase
                         return !(selectedItem is RepositoryPatternElementViewModel patternViewModel && patternViewModel.IsFileVersionIncompatible);
                     case RepositoryItemType.ColorArrangement:
                         return !(selectedItem is RepositoryColorArrangementViewModel colorwayViewModel && colorwayViewModel.IsFileVersionIncompatible);
-                    case RepositoryItemType.ModuleArrange:
+                    case RepositoryItemType.ModuleArrangement:
                         return !(selectedItem is RepositoryKnittingArrangeElementViewModel moduleArrangeViewModel && moduleArrangeViewModel.IsFileVersionIncompatible);
                     case RepositoryItemType.LineShape:
                     case RepositoryItemType.GradingShape:

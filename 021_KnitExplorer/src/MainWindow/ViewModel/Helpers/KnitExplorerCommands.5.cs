@@ -7,12 +7,10 @@ using Microsoft.WindowsAPICodePack.Dialogs.Controls;
 using Microsoft.WindowsAPICodePack.Shell;
 using Phx;
 using Phx.Components.Infrastructure;
-using Phx.Components.UI.Converters;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data;
 using KnitExplorer.RepositoryProviderViewModels.Items;
-using Phx.Components.Data.PatternData.Validation;
 using System.Windows;
 using Phx.Components.UI.BasicControls.BaseClasses;
 
@@ -383,7 +381,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
             return providerViewModel.ActiveDirectory.IsSubDirectory && providerViewModel.SelectedItems.Any() && providerViewModel.SelectedItems.All(itm => (itm.RepositoryItemType == RepositoryItemType.Sequence ||
                                                                                                                                                           itm.RepositoryItemType == RepositoryItemType.PatternElement ||
                                                                                                                                                           itm.RepositoryItemType == RepositoryItemType.ColorArrangement ||
-                                                                                                                                                          itm.RepositoryItemType == RepositoryItemType.KnittingArrangement ||
+                                                                                                                                                          itm.RepositoryItemType == RepositoryItemType.ModuleArrangement ||
                                                                                                                                                           itm.RepositoryItemType == RepositoryItemType.YarnType ||
                                                                                                                                                           itm.RepositoryItemType == RepositoryItemType.YarnTexture ||
                                                                                                                                                           itm.RepositoryItemType == RepositoryItemType.GradingShape ||

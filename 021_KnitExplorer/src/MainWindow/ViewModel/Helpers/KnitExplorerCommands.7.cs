@@ -8,26 +8,17 @@ using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.Repository;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.BasicControls.Base.Localizeable;
 using Phx.Components.UI.BasicControls.Contracts;
 using Phx.Components.UI.BasicControls.Enums;
-using Phx.Components.UI.BasicControls.UserControls.Setup;
 using Phx.Components.UI.Dialogs.Common;
-using Phx.Components.UI.Dialogs.Contracts;
 using Phx.Components.UI.Dialogs.Shape.NewGradingShape;
 using Phx.Components.UI.Dialogs.Shape.NewLineShape;
 using Phx.Components.ViewModelFactory;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Line;
-using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Line.Spacing;
 using Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSize;
 using Phx.Extensions;
-using KnitExplorer.MainWindow.UI.Search;
-using KnitExplorer.MainWindow.UI.Search.SearchOptions;
-using KnitExplorer.MainWindow.ViewModel.Controls.RepositoryExplorerTreeViewProvider;
 using KnitExplorer.MainWindow.ViewModel.MainWindow;
-using KnitExplorer.Properties;
 using KnitExplorer.RepositoryProviderViewModels;
 using KnitExplorer.RepositoryProviderViewModels.Items;
 using System;
@@ -446,7 +437,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
 						if (item is RepositoryColorArrangementViewModel colorArrangementViewModel && colorArrangementViewModel.IsFileVersionIncompatible)
 							return true;
 						break;
-					case RepositoryItemType.KnittingArrangement:
+					case RepositoryItemType.ModuleArrangement:
 						if (item is RepositoryKnittingArrangeElementViewModel knittingArrangeElementViewModel && knittingArrangeElementViewModel.IsFileVersionIncompatible)
 							return true;
 						break;
@@ -484,7 +475,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
 							if (target is RepositoryColorArrangementViewModel colorArrangementViewModel && colorArrangementViewModel.IsFileVersionIncompatible)
 								return true;
 							break;
-						case RepositoryItemType.KnittingArrangement:
+						case RepositoryItemType.ModuleArrangement:
 							if (target is RepositoryKnittingArrangeElementViewModel knittingArrangeElementViewModel && knittingArrangeElementViewModel.IsFileVersionIncompatible)
 								return true;
 							break;

@@ -188,7 +188,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
 					Clipboard.SetData("ColorArrangeElementCollection", list);
 				}
 			}
-			else if (providerViewModel.SelectedItems.All((RepositoryItemBaseViewModel d) => d.RepositoryItemType == RepositoryItemType.KnittingArrangeElement))
+			else if (providerViewModel.SelectedItems.All((RepositoryItemBaseViewModel d) => d.RepositoryItemType == RepositoryItemType.ModuleArrangement))
 			{
 				if (providerViewModel.SelectedItems.Count <= 1 && providerViewModel.SelectedItems.FirstOrDefault<RepositoryItemBaseViewModel>() is RepositoryKnittingArrangeElementViewModel repositoryKnittingArrangeElementViewModel)
 				{

@@ -1,24 +1,9 @@
 using Phx.Components.UI;
-using Dalranix.Cps.CSharpLibrary.Framework;
-using Dalranix.Cps.Framework.Patterns;
-using Dalranix.Cps.Framework.Plugins;
-using Dalranix.Cps.Language.LanguageService;
-using Dalranix.Cps.Shared;
-using Dalranix.Cps.System.Communication;
-using Dalranix.Cps.VmControls.MessageBoxes;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using KnitExplorer.MainWindow.ViewModel.MainWindow;
 using KnitExplorer.RepositoryProviderViewModels;
 using Dalranix.Cps.Framework;
-using Dalranix.Cps.Framework.Drawing;
-using Dalranix.Cps.Framework.Interface.Operation;
-using Dalranix.Cps.Framework.Interface.Patterns;
-using Phx.Components.Logic.Interface;
-using Dalranix.Cps.Language.LanguageService.Message;
-using Dalranix.Cps.Yarn.Interface;
-using Dalranix.Cps.Yarn.DataService.Common.ServiceResponse;
-using Dalranix.CPS.Shared.Transaction;
 
 namespace KnitExplorer.MainWindow.ViewModel.Helpers
 {

@@ -17,25 +17,19 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.PatternProject;
 using Phx.Components.Data.Repository;
-using Phx.Components.Data.Repository.Providers;
 using Phx.Components.UI;
 using Phx.Components.UI.ApplicationService.Services;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Contracts;
 using Phx.Components.UI.BasicControls.Extensions;
 using Phx.Components.UI.BasicControls.Helpers;
-using Phx.Components.UI.BasicControls.Themes.AceTools;
-using Phx.Components.UI.BasicControls.Themes.Ribbon;
-using Phx.Components.UI.ImageViews;
 using Phx.Components.UI.RasterViews;
 using Phx.Components.UI.RasterViews.ViewModels;
-using Phx.DataBasics.LifeTime;
 
 using KnitExplorer.MainWindow.ViewModel.Helpers;
 using KnitExplorer.MainWindow.ViewModel.Ribbon;
 using KnitExplorer.MainWindow.ViewModel.ToolWindow;
 using KnitExplorer.RepositoryProviderViewModels;
-using KnitExplorer.RepositoryViewer.ViewModel.Tree;
 
 using SRName = ActiproSoftware.Products.Docking.SRName;
 #endregion using directive

@@ -5,14 +5,12 @@ using Phx;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.Repository;
-using Phx.Components.Domain;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.Dialogs.Common.Options;
 using KnitExplorer.MainWindow.ViewModel.MainWindow;
-using KnitExplorer.MainWindow.ViewModel.ToolWindowSearch;
 using KnitExplorer.RepositoryProviderViewModels;
 using KnitExplorer.RepositoryProviderViewModels.Search;
 
@@ -272,7 +270,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchTypeColorArrangeElementCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.RepositoryType =
-        ParentViewModel.ProviderViewModel.SearchOptions.RepositoryType == RepositoryItemType.ColorArrangeElement ? null : RepositoryItemType.ColorArrangeElement;
+        ParentViewModel.ProviderViewModel.SearchOptions.RepositoryType == RepositoryItemType.ColorArrangement ? null : RepositoryItemType.ColorArrangement;
     })
     {
       LabelTranslationKey = "KnitExplorer_RepositoryItemTypeDisplayText_ColorArrangeElement"
@@ -304,7 +302,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchTypeKnittingArrangeElementCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.RepositoryType =
-        ParentViewModel.ProviderViewModel.SearchOptions.RepositoryType == RepositoryItemType.KnittingArrangeElement ? null : RepositoryItemType.KnittingArrangeElement;
+        ParentViewModel.ProviderViewModel.SearchOptions.RepositoryType == RepositoryItemType.ModuleArrangement ? null : RepositoryItemType.ModuleArrangement;
     })
     {
       LabelTranslationKey = "KnitExplorer_RepositoryItemTypeDisplayText_KnittingArrangeElement"
@@ -320,7 +318,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchTypeYarnCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.RepositoryType =
-        ParentViewModel.ProviderViewModel.SearchOptions.RepositoryType == RepositoryItemType.Yarn ? null : RepositoryItemType.Yarn;
+        ParentViewModel.ProviderViewModel.SearchOptions.RepositoryType == RepositoryItemType.YarnType ? null : RepositoryItemType.YarnType;
     })
     {
       // The Yarn type filter takes its label from a key ending in YarnType; renaming the key must
@@ -340,7 +338,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
       // Knitting-element types reset to ModuleTypes.Undefined rather than null, so None is this slot's
       // "no filter" value. Only one module type is selectable at a time.
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleType =
-        ParentViewModel.ProviderViewModel.SearchOptions.ModuleType == ModuleTypes.ModuleDrawing ? ModuleTypes.Undefined : ModuleTypes.ModuleDrawing;
+        ParentViewModel.ProviderViewModel.SearchOptions.ModuleType == ModuleTypes.DrawingModule ? ModuleTypes.Undefined : ModuleTypes.DrawingModule;
     })
     {
       LabelTranslationKey = "EnumToString_KnittingElementTypes_DrawingModule"
@@ -348,7 +346,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementTypeJacquardElementCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleType =
-        ParentViewModel.ProviderViewModel.SearchOptions.ModuleType == ModuleTypes.ModuleJacquard ? ModuleTypes.Undefined : ModuleTypes.ModuleJacquard;
+        ParentViewModel.ProviderViewModel.SearchOptions.ModuleType == ModuleTypes.JacquardElement ? ModuleTypes.Undefined : ModuleTypes.JacquardElement;
     })
     {
       LabelTranslationKey = "EnumToString_KnittingElementTypes_Jacquard"
@@ -356,7 +354,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementTypeTechnicModuleCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleType =
-        ParentViewModel.ProviderViewModel.SearchOptions.ModuleType == ModuleTypes.ModuleTechnic ? ModuleTypes.Undefined : ModuleTypes.ModuleTechnic;
+        ParentViewModel.ProviderViewModel.SearchOptions.ModuleType == ModuleTypes.TechnicModule ? ModuleTypes.Undefined : ModuleTypes.TechnicModule;
     })
     {
       LabelTranslationKey = "EnumToString_KnittingElementTypes_TechnicModule"
@@ -364,7 +362,7 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementTypeStartElementCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleType =
-        ParentViewModel.ProviderViewModel.SearchOptions.ModuleType == ModuleTypes.ModuleStartElement ? ModuleTypes.Undefined : ModuleTypes.ModuleStartElement;
+        ParentViewModel.ProviderViewModel.SearchOptions.ModuleType == ModuleTypes.StartElement ? ModuleTypes.Undefined : ModuleTypes.StartElement;
     })
     {
       LabelTranslationKey = "EnumToString_KnittingElementTypes_StartElement"
@@ -375,9 +373,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
       // Every subtype button writes the same slot, so selecting one replaces any other. Changing
       // the module type above does not clear this slot.
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleIntarsiaKnitIn
+                                                                      ModuleSubTypes.IntarsiaKnitIn
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleIntarsiaKnitIn;
+                                                                        : ModuleSubTypes.IntarsiaKnitIn;
     })
     {
       LabelTranslationKey = "KnittingElementSubTypes_IntarsiaKnitIn"
@@ -385,9 +383,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeIntarsiaKnitOutCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleIntarsiaKnitOut
+                                                                      ModuleSubTypes.IntarsiaKnitOut
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleIntarsiaKnitOut;
+                                                                        : ModuleSubTypes.IntarsiaKnitOut;
     })
     {
       LabelTranslationKey = "KnittingElementSubTypes_IntarsiaKnitOut"
@@ -397,9 +395,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
       // Node start is matched against a label key that mentions knit-in binding; the filter value
       // is the enum ModuleIntarsiaNodeStart whatever the label reads.
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleIntarsiaNodeStart
+                                                                      ModuleSubTypes.IntarsiaNodeStart
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleIntarsiaNodeStart;
+                                                                        : ModuleSubTypes.IntarsiaNodeStart;
     })
     {
       LabelTranslationKey = "KnittingElementSubTypes_IntarsiaKnitInBinding"
@@ -409,9 +407,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
       // Node end likewise uses a knit-out binding label; the stored filter is
       // ModuleIntarsiaNodeEnd.
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleIntarsiaNodeEnd
+                                                                      ModuleSubTypes.IntarsiaNodeEnd
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleIntarsiaNodeEnd;
+                                                                        : ModuleSubTypes.IntarsiaNodeEnd;
     })
     {
       LabelTranslationKey = "KnittingElementSubTypes_IntarsiaKnitOutBinding"
@@ -419,9 +417,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeIntarsiaNodeCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleIntarsiaNode
+                                                                      ModuleSubTypes.IntarsiaNode
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleIntarsiaNode;
+                                                                        : ModuleSubTypes.IntarsiaNode;
     })
     {
       LabelTranslationKey = "KnittingElementSubTypes_IntarsiaNode"
@@ -429,9 +427,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeIntarsiaBindingCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleIntarsiaBinding
+                                                                      ModuleSubTypes.IntarsiaBinding
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleIntarsiaBinding;
+                                                                        : ModuleSubTypes.IntarsiaBinding;
     })
     {
       LabelTranslationKey = "KnittingElementSubTypes_IntarsiaBinding"
@@ -439,9 +437,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeIntarsiaFeedInCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleIntarsiaFeedIn
+                                                                      ModuleSubTypes.IntarsiaFeedIn
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleIntarsiaFeedIn;
+                                                                        : ModuleSubTypes.IntarsiaFeedIn;
     })
     {
       LabelTranslationKey = "KnittingElementSubTypes_IntarsiaFeedIn"
@@ -449,21 +447,19 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeJacquardEmptyCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleJacquardEmpty
+                                                                      ModuleSubTypes.JacquardEmpty
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleJacquardEmpty;
+                                                                        : ModuleSubTypes.JacquardEmpty;
     })
     {
       LabelTranslationKey = "JacquardType_Empty"
     };
     SearchKnittingElementSubTypeJacquardNetFullCommand = new ActionRibbonCommand(() =>
     {
-      // The command and label say NetFull, but the enum value toggled is ModuleJacquardNet1x0. The
-      // button state depends on that enum value, not on the name.
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleJacquardNet1x0
+                                                                      ModuleSubTypes.JacquardNetFull
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleJacquardNet1x0;
+                                                                        : ModuleSubTypes.JacquardNetFull;
     })
     {
       LabelTranslationKey = "JacquardType_NetFull"
@@ -471,9 +467,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeJacquardNet1x1Command = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleJacquardNet1x1
+                                                                      ModuleSubTypes.JacquardNet1x1
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleJacquardNet1x1;
+                                                                        : ModuleSubTypes.JacquardNet1x1;
     })
     {
       LabelTranslationKey = "JacquardType_Net1x1"
@@ -481,9 +477,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeJacquardNet1x2Command = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleJacquardNet1x2
+                                                                      ModuleSubTypes.JacquardNet1x2
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleJacquardNet1x2;
+                                                                        : ModuleSubTypes.JacquardNet1x2;
     })
     {
       LabelTranslationKey = "JacquardType_Net1x2"
@@ -491,9 +487,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeJacquardNet1x3Command = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleJacquardNet1x3
+                                                                      ModuleSubTypes.JacquardNet1x3
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleJacquardNet1x3;
+                                                                        : ModuleSubTypes.JacquardNet1x3;
     })
     {
       LabelTranslationKey = "JacquardType_Net1x3"
@@ -501,9 +497,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeJacquardNet1x4Command = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleJacquardNet1x4
+                                                                      ModuleSubTypes.JacquardNet1x4
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleJacquardNet1x4;
+                                                                        : ModuleSubTypes.JacquardNet1x4;
     })
     {
       LabelTranslationKey = "JacquardType_Net1x4"
@@ -511,9 +507,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeJacquardStripeTwillCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleJacquardStripeTwill
+                                                                      ModuleSubTypes.JacquardStripeTwill
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleJacquardStripeTwill;
+                                                                        : ModuleSubTypes.JacquardStripeTwill;
     })
     {
       LabelTranslationKey = "JacquardType_StripeTwill"
@@ -521,9 +517,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeBorderFixationCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleBorderFixation
+                                                                      ModuleSubTypes.BorderFixation
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleBorderFixation;
+                                                                        : ModuleSubTypes.BorderFixation;
     })
     {
       LabelTranslationKey = "KnittingElementSubTypes_BorderFixation"
@@ -531,9 +527,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeProtectionRowsWithCombCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleProtectionRowsWithComb
+                                                                      ModuleSubTypes.ProtectionRowsWithComb
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleProtectionRowsWithComb;
+                                                                        : ModuleSubTypes.ProtectionRowsWithComb;
     })
     {
       LabelTranslationKey = "KnittingElementSubTypes_ProtectionRowsWithComb"
@@ -541,9 +537,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeProtectionRowsWithoutCombCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleProtectionRowsWithoutComb
+                                                                      ModuleSubTypes.ProtectionRowsWithoutComb
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleProtectionRowsWithoutComb;
+                                                                        : ModuleSubTypes.ProtectionRowsWithoutComb;
     })
     {
       LabelTranslationKey = "KnittingElementSubTypes_ProtectionRowsWithoutComb"
@@ -551,9 +547,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeYGHomeCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleYGHome
+                                                                      ModuleSubTypes.YGHome
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleYGHome;
+                                                                        : ModuleSubTypes.YGHome;
     })
     {
       LabelTranslationKey = "KnittingElementSubTypes_YGHome"
@@ -561,9 +557,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeMultiGaugeTransferCoarseToFineSplitCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleMultiGaugeTransferCoarseToFineSplit
+                                                                      ModuleSubTypes.MultiGaugeTransferCoarseToFineSplit
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleMultiGaugeTransferCoarseToFineSplit;
+                                                                        : ModuleSubTypes.MultiGaugeTransferCoarseToFineSplit;
     })
     {
       LabelTranslationKey =
@@ -572,9 +568,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeMultiGaugeTransferCoarseToFineStitchCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleMultiGaugeTransferCoarseToFineStitch
+                                                                      ModuleSubTypes.MultiGaugeTransferCoarseToFineStitch
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleMultiGaugeTransferCoarseToFineStitch;
+                                                                        : ModuleSubTypes.MultiGaugeTransferCoarseToFineStitch;
     })
     {
       LabelTranslationKey =
@@ -583,9 +579,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeMultiGaugeTransferFineToCoarseCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleMultiGaugeTransferFineToCoarse
+                                                                      ModuleSubTypes.MultiGaugeTransferFineToCoarse
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleMultiGaugeTransferFineToCoarse;
+                                                                        : ModuleSubTypes.MultiGaugeTransferFineToCoarse;
     })
     {
       LabelTranslationKey =
@@ -594,9 +590,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeNetPickupIntarsiaJacquardCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleNetPickupIntarsiaJacquard
+                                                                      ModuleSubTypes.NetPickupIntarsiaJacquard
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleNetPickupIntarsiaJacquard;
+                                                                        : ModuleSubTypes.NetPickupIntarsiaJacquard;
     })
     {
       LabelTranslationKey =
@@ -605,9 +601,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeNetEndIntarsiaJacquardCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleNetEndIntarsiaJacquard
+                                                                      ModuleSubTypes.NetEndIntarsiaJacquard
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleNetEndIntarsiaJacquard;
+                                                                        : ModuleSubTypes.NetEndIntarsiaJacquard;
     })
     {
       LabelTranslationKey =
@@ -616,9 +612,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeNetPickupBlockJacquardCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleNetPickupBlockJacquard
+                                                                      ModuleSubTypes.NetPickupBlockJacquard
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleNetPickupBlockJacquard;
+                                                                        : ModuleSubTypes.NetPickupBlockJacquard;
     })
     {
       LabelTranslationKey =
@@ -627,9 +623,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeNetEndBlockJacquardCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleNetEndBlockJacquard
+                                                                      ModuleSubTypes.NetEndBlockJacquard
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleNetEndBlockJacquard;
+                                                                        : ModuleSubTypes.NetEndBlockJacquard;
     })
     {
       LabelTranslationKey =
@@ -638,9 +634,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeCombYarn1PieceCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleCombYarn1Piece
+                                                                      ModuleSubTypes.CombYarn1Piece
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleCombYarn1Piece;
+                                                                        : ModuleSubTypes.CombYarn1Piece;
     })
     {
       LabelTranslationKey = "KnittingElementSubTypes_CombYarn1Piece"
@@ -648,9 +644,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeCombYarn2PieceCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleCombYarn2Piece
+                                                                      ModuleSubTypes.CombYarn2Piece
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleCombYarn2Piece;
+                                                                        : ModuleSubTypes.CombYarn2Piece;
     })
     {
       LabelTranslationKey = "KnittingElementSubTypes_CombYarn2Piece"
@@ -658,9 +654,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeFloatAndLock1PieceCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleFloatAndLock1Piece
+                                                                      ModuleSubTypes.FloatAndLock1Piece
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleFloatAndLock1Piece;
+                                                                        : ModuleSubTypes.FloatAndLock1Piece;
     })
     {
       LabelTranslationKey = "KnittingElementSubTypes_FloatAndLock1Piece"
@@ -668,9 +664,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeFloatAndLock2PieceCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleFloatAndLock2Piece
+                                                                      ModuleSubTypes.FloatAndLock2Piece
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleFloatAndLock2Piece;
+                                                                        : ModuleSubTypes.FloatAndLock2Piece;
     })
     {
       LabelTranslationKey = "KnittingElementSubTypes_FloatAndLock2Piece"
@@ -678,9 +674,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeKnitInEmptyRoom2PieceCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleKnitInEmptyRoom2Piece
+                                                                      ModuleSubTypes.KnitInEmptyRoom2Piece
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleKnitInEmptyRoom2Piece;
+                                                                        : ModuleSubTypes.KnitInEmptyRoom2Piece;
     })
     {
       LabelTranslationKey =
@@ -689,9 +685,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeFancyStitchJacquardCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleFancyStitchJacquard
+                                                                      ModuleSubTypes.FancyStitchJacquard
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleFancyStitchJacquard;
+                                                                        : ModuleSubTypes.FancyStitchJacquard;
     })
     {
       LabelTranslationKey =
@@ -699,12 +695,10 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     };
     SearchKnittingElementSubTypeJacquardFadeoutBorderCommand = new ActionRibbonCommand(() =>
     {
-      // Command name says JacquardFadeoutBorder while the enum is ModuleFadeoutBorder; the toggle
-      // compares and stores that enum member.
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleFadeoutBorder
+                                                                      ModuleSubTypes.JacquardFadeoutBorder
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleFadeoutBorder;
+                                                                        : ModuleSubTypes.JacquardFadeoutBorder;
     })
     {
       LabelTranslationKey =
@@ -714,10 +708,10 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.
-                                                                        ModuleKnittingTransitionBeltTakeDown
+                                                                        KnittingTransitionBeltTakeDown
                                                                         ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.
-                                                                          ModuleKnittingTransitionBeltTakeDown;
+                                                                          KnittingTransitionBeltTakeDown;
     })
     {
       LabelTranslationKey =
@@ -727,10 +721,10 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.
-                                                                        ModuleKnittingTransitionBeltTakeDown2Piece
+                                                                        KnittingTransitionBeltTakeDown2Piece
                                                                         ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.
-                                                                          ModuleKnittingTransitionBeltTakeDown2Piece;
+                                                                          KnittingTransitionBeltTakeDown2Piece;
     })
     {
       LabelTranslationKey =
@@ -740,10 +734,10 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.
-                                                                        ModuleBorderFixationWeft
+                                                                        BorderFixationWeft
                                                                         ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.
-                                                                          ModuleBorderFixationWeft;
+                                                                          BorderFixationWeft;
     })
     {
       LabelTranslationKey =
@@ -753,10 +747,10 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.
-                                                                        ModuleBorderFixationWeftShorten
+                                                                        BorderFixationWeftShorten
                                                                         ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.
-                                                                          ModuleBorderFixationWeftShorten;
+                                                                          BorderFixationWeftShorten;
     })
     {
       LabelTranslationKey =
@@ -765,9 +759,9 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     SearchKnittingElementSubTypeMultiGaugeCommand = new ActionRibbonCommand(() =>
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
-                                                                      ModuleSubTypes.ModuleMultiGauge
+                                                                      ModuleSubTypes.MultiGauge
                                                                         ? ModuleSubTypes.Undefined
-                                                                        : ModuleSubTypes.ModuleMultiGauge;
+                                                                        : ModuleSubTypes.MultiGauge;
     })
     {
       LabelTranslationKey =
@@ -777,10 +771,10 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.
-                                                                        ModuleKwStartAllTubularsTogether
+                                                                        KwStartAllTubularsTogether
                                                                         ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.
-                                                                          ModuleKwStartAllTubularsTogether;
+                                                                          KwStartAllTubularsTogether;
     })
     {
       LabelTranslationKey =
@@ -790,10 +784,10 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.
-                                                                        ModuleKwStartLongTubularWithProtectionThread
+                                                                        KwStartLongTubularWithProtectionThread
                                                                         ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.
-                                                                          ModuleKwStartLongTubularWithProtectionThread;
+                                                                          KwStartLongTubularWithProtectionThread;
     })
     {
       LabelTranslationKey =
@@ -803,10 +797,10 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.
-                                                                        ModuleKwStartLongTubularWithoutProtectionThread
+                                                                        KwStartLongTubularWithoutProtectionThread
                                                                         ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.
-                                                                          ModuleKwStartLongTubularWithoutProtectionThread;
+                                                                          KwStartLongTubularWithoutProtectionThread;
     })
     {
       LabelTranslationKey =
@@ -816,10 +810,10 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.
-                                                                        ModuleKwStartShortTubularWithProtectionThread
+                                                                        KwStartShortTubularWithProtectionThread
                                                                         ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.
-                                                                          ModuleKwStartShortTubularWithProtectionThread;
+                                                                          KwStartShortTubularWithProtectionThread;
     })
     {
       LabelTranslationKey =
@@ -829,10 +823,10 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
     {
       ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType = ParentViewModel.ProviderViewModel.SearchOptions.ModuleSubType ==
                                                                       ModuleSubTypes.
-                                                                        ModuleKwStartShortTubularWithoutProtectionThread
+                                                                        KwStartShortTubularWithoutProtectionThread
                                                                         ? ModuleSubTypes.Undefined
                                                                         : ModuleSubTypes.
-                                                                          ModuleKwStartShortTubularWithoutProtectionThread;
+                                                                          KwStartShortTubularWithoutProtectionThread;
     })
     {
       LabelTranslationKey =

@@ -276,7 +276,7 @@ namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
                         RepositoryPatternElementViewModel);
                     break;
                 }
-                case RepositoryItemType.ColorArrangeElement:
+                case RepositoryItemType.ColorArrangement:
                 {
                     UpdateColorArrangeElementDisplayer(ProviderViewModel.SelectedItems.FirstOrDefault() as
                         RepositoryColorArrangementViewModel);
@@ -294,7 +294,7 @@ namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
                         RepositoryYarnTextureViewModel);
                     break;
                 }
-                case RepositoryItemType.KnittingArrangeElement:
+                case RepositoryItemType.ModuleArrangement:
                 {
                     UpdateKnittingArrangeElementDisplayer(ProviderViewModel.SelectedItems.FirstOrDefault() as
                         RepositoryKnittingArrangeElementViewModel);
@@ -700,7 +700,7 @@ namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
                             RepositoryPatternElementViewModel);
                         break;
                     }
-                    case RepositoryItemType.ColorArrangeElement:
+                    case RepositoryItemType.ColorArrangement:
                     {
                         UpdateColorArrangeElementDisplayer(previewItemVm.LinkTargetViewModel as
                             RepositoryColorArrangementViewModel);
@@ -717,7 +717,7 @@ namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
                             RepositoryYarnTextureViewModel);
                         break;
                     }
-                    case RepositoryItemType.KnittingArrangeElement:
+                    case RepositoryItemType.ModuleArrangement:
                     {
                         UpdateKnittingArrangeElementDisplayer(previewItemVm.LinkTargetViewModel as
                             RepositoryKnittingArrangeElementViewModel);

@@ -12,18 +12,14 @@ using KnitExplorer.MainWindow.ViewModel.MainWindow;
 using KnitExplorer.RepositoryProviderViewModels;
 using KnitExplorer.RepositoryProviderViewModels.Helpers;
 using KnitExplorer.RepositoryProviderViewModels.Items;
-using KnitExplorer.RepositoryProviderViewModels.Items.Preview3DView;
-using KnitExplorer.RepositoryProviderViewModels.Services;
-using KnitExplorer.RepositoryProviderViewModels.ToolWindow;
 using Phx.Components.Data;
 using Phx.Components.Data.Repository;
-using Phx.Components.Framework;
 using Phx.Components.Infrastructure;
 using Phx.Components.UI;
-using Phx.Components.UI.BaseClasses;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Extensions;
 using BindingBase = Phx.Components.UI.BasicControls.BaseClasses.BindingBase;
+using NotNull = JetBrains.Annotations.NotNullAttribute;
 
 namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
 {

@@ -14,6 +14,7 @@ using KnitExplorer.RepositoryProviderViewModels.Items;
 using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
+using BindingBase = Phx.Components.UI.BasicControls.BaseClasses.BindingBase;
 
 namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
 {

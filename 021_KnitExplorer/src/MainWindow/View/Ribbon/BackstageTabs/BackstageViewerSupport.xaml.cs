@@ -1,4 +1,3 @@
-using Phx.Backstage;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;

@@ -171,7 +171,7 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.Behaviors
                         RepositoryItemType.KnittingElement,
                         RepositoryItemType.PatternElement,
                         RepositoryItemType.ColorArrangement,
-                        RepositoryItemType.KnittingArrangeElement,
+                        RepositoryItemType.ModuleArrangement,
                         RepositoryItemType.YarnType,
                         RepositoryItemType.YarnTexture,
                         RepositoryItemType.Machine,

@@ -16,7 +16,6 @@ using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Yarn.Elements;
 using Phx.Components.UI.ApplicationService;
 using Phx.Components.UI.BasicControls.Helpers;
-using Phx.Standard.LinqEx;
 
 namespace KnitExplorer.MainWindow.View.ToolWindow.Behaviors
 {

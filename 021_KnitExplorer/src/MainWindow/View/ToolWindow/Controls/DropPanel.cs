@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using JetBrains.Annotations;
-using Dalranix.Cps.Framework.Common.Extension;
 
 namespace KnitExplorer.MainWindow.View.ToolWindow.Controls
 {

@@ -134,13 +134,13 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.TemplateSelectors
                         return this.PatternElementCellTemplate ?? EmptyDetailCellTemplate;
                     case RepositoryItemType.NeedleAction:
                         return this.NeedleActionCellTemplate ?? EmptyDetailCellTemplate;
-                    case RepositoryItemType.ColorArrange:
+                    case RepositoryItemType.ColorArrangement:
                         return this.ColorArrangeElementCellTemplate ?? EmptyDetailCellTemplate;
                     case RepositoryItemType.YarnType:
                         return this.YarnTypeCellTemplate ?? EmptyDetailCellTemplate;
                     case RepositoryItemType.YarnTexture:
                         return this.YarnTextureCellTemplate ?? EmptyDetailCellTemplate;
-                    case RepositoryItemType.KnittingArrange:
+                    case RepositoryItemType.ModuleArrangement:
                         return this.KnittingArrangeElementCellTemplate ?? EmptyDetailCellTemplate;
                     case RepositoryItemType.Machine:
                         return this.MachineCellTemplate ?? EmptyDetailCellTemplate;

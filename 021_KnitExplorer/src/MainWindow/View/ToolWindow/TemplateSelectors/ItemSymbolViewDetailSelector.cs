@@ -120,9 +120,9 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.TemplateSelectors
                         return this.PatternElementItemTemplate;
                     case RepositoryItemType.NeedleAction:
                         return this.NeedleActionItemTemplate;
-                    case RepositoryItemType.ColorArrange:
+                    case RepositoryItemType.ColorArrangement:
                         return this.ColorArrangeElementItemTemplate;
-                    case RepositoryItemType.KnittingArrange:
+                    case RepositoryItemType.ModuleArrangement:
                         return this.KnittingArrangeElementItemTemplate;
                     case RepositoryItemType.YarnType:
                         return this.YarnTypeItemTemplate;

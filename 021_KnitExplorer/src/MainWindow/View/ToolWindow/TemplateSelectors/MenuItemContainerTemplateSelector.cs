@@ -3,7 +3,6 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.TemplateSelectors
     using System.Windows;
     using System.Windows.Controls;
 
-    using KnitExplorer.MainWindow.ViewModel.Helpers.KnitExplorerCommands;
 
     /// <summary>
     /// Interaktionslogik für ElementTemplateSelector.

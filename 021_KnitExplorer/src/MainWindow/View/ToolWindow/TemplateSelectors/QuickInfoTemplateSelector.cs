@@ -122,9 +122,9 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.TemplateSelectors
                         return this.YarnTypeQuickInfoTemplate;
                     case RepositoryItemType.YarnTexture:
                         return this.YarnTextureQuickInfoTemplate;
-                    case RepositoryItemType.ColorArrange:
+                    case RepositoryItemType.ColorArrangement:
                         return this.ColorArrangeElementQuickInfoTemplate;
-                    case RepositoryItemType.KnittingArrange:
+                    case RepositoryItemType.ModuleArrangement:
                         return this.KnittingArrangeElementQuickInfoTemplate;
                     case RepositoryItemType.Machine:
                         return this.MachineQuickInfoTemplate;

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Phx.Components.UI.BasicControls.BaseClasses;
-using CM.Utilities;
 using Phx.Components.UI.Theme;
 
 namespace Phx.Components.UI.Dialogs;
