@@ -96,7 +96,7 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
 
     public ActiveViewType DefaultView { get; set; } = ActiveViewType.IconView;
     public SortPropertyType DefaultSortProperty { get; set; } = SortPropertyType.Name;
-    public PreviewStateType DefaultPreviewState { get; set; } = PreviewStateType.Hide;
+    public PreviewStateType DefaultPreviewState { get; set; } = PreviewStateType.Off;
     public FabricThumbnailStateType DefaultFabricThumbnailState { get; set; } = FabricThumbnailStateType.Hide;
 
     #endregion Public Properties
@@ -705,7 +705,7 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
     {
         if (this.ActiveDirectory != null)
         {
-            var element = XElement.Parse(itemAsXml);
+            var element = YElement.Parse(itemAsXml);
             var moduleData = DependencyInjectionFactory.GetInstance<IModuleData>();
             if (!moduleData.PatternProject.Load(element))
             {
@@ -739,7 +739,7 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
     {
         if (this.ActiveDirectory != null)
         {
-            var element = XElement.Parse(itemAsXml);
+            var element = YElement.Parse(itemAsXml);
             var patternElementData = DependencyInjectionFactory.GetInstance<IPatternElementData>();
             if (!patternElementData.PatternProject.Load(element))
             {
@@ -771,7 +771,7 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
     {
         if (this.ActiveDirectory != null)
         {
-            var element = XElement.Parse(itemAsXml);
+            var element = YElement.Parse(itemAsXml);
             var colorArrangeElementData = DependencyInjectionFactory.GetInstance<IColorArrangementData>();
             if (!colorArrangeElementData.PatternProject.Load(element))
             {
@@ -810,7 +810,7 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
             return true;
         }
 
-        var element = XElement.Parse(itemAsXml);
+        var element = YElement.Parse(itemAsXml);
         var yarnTypeData = DependencyInjectionFactory.GetInstance<IYarnTypeData>();
         if (!yarnTypeData.Load(element))
         {
@@ -840,7 +840,7 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
             return true;
         }
 
-        var element = XElement.Parse(itemAsXml);
+        var element = YElement.Parse(itemAsXml);
         var yarnTextureData = DependencyInjectionFactory.GetInstance<IYarnTextureData>();
         if (!yarnTextureData.Load(element))
         {
@@ -870,7 +870,7 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
             return true;
         }
 
-        var element = XElement.Parse(itemAsXml);
+        var element = YElement.Parse(itemAsXml);
         var machineData = DependencyInjectionFactory.GetInstance<IMachineData>();
         if (!machineData.Load(element))
         {
@@ -896,7 +896,7 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
             return true;
         }
 
-        var element = XElement.Parse(itemAsXml);
+        var element = YElement.Parse(itemAsXml);
         var shapeData = DependencyInjectionFactory.GetInstance<IShapeCollection>();
         if (!shapeData.Load(element))
         {
@@ -920,7 +920,7 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
             return true;
         }
 
-        var element = XElement.Parse(itemAsXml);
+        var element = YElement.Parse(itemAsXml);
         var gradingShapeData = DependencyInjectionFactory.GetInstance<IShapeCollectionGrading>();
         if (!gradingShapeData.Load(element))
         {
@@ -944,7 +944,7 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
             return true;
         }
 
-        var element = XElement.Parse(itemAsXml);
+        var element = YElement.Parse(itemAsXml);
         var moduleArrangeElementData = DependencyInjectionFactory.GetInstance<IModuleArrangementData>();
         if (!moduleArrangeElementData.PatternProject.Load(element))
         {
@@ -995,7 +995,7 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
         var result = false;
         if (this.ActiveDirectory != null)
         {
-            var element = XElement.Parse(itemAsXml);
+            var element = YElement.Parse(itemAsXml);
             var moduleData = DependencyInjectionFactory.GetInstance<IModuleData>();
             if (moduleData.PatternProject.Load(element))
             {
@@ -1016,7 +1016,7 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
         var result = false;
         if (this.ActiveDirectory != null)
         {
-            var element = XElement.Parse(itemAsXml);
+            var element = YElement.Parse(itemAsXml);
             var patternElementData = DependencyInjectionFactory.GetInstance<IPatternElementData>();
             if (patternElementData.PatternProject.Load(element))
             {
@@ -1037,7 +1037,7 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
         var result = false;
         if (this.ActiveDirectory != null)
         {
-            var element = XElement.Parse(itemAsXml);
+            var element = YElement.Parse(itemAsXml);
             var colorArrangeElementData = DependencyInjectionFactory.GetInstance<IColorArrangementData>();
             if (colorArrangeElementData.PatternProject.Load(element))
             {
@@ -1058,7 +1058,7 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
         var result = false;
         if (this.ActiveDirectory != null)
         {
-            var element = XElement.Parse(itemAsXml);
+            var element = YElement.Parse(itemAsXml);
             var moduleArrangeElementData = DependencyInjectionFactory.GetInstance<IModuleArrangementData>();
             if (moduleArrangeElementData.PatternProject.Load(element))
             {
@@ -1079,7 +1079,7 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
         var result = false;
         if (this.ActiveDirectory != null)
         {
-            var element = XElement.Parse(itemAsXml);
+            var element = YElement.Parse(itemAsXml);
             var yarnTypeData = DependencyInjectionFactory.GetInstance<IYarnTypeData>();
             if (yarnTypeData.Load(element) && this.GetItemById(yarnTypeData.Id) != null)
             {
@@ -1095,7 +1095,7 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
         var result = false;
         if (this.ActiveDirectory != null)
         {
-            var element = XElement.Parse(itemAsXml);
+            var element = YElement.Parse(itemAsXml);
             var yarnTextureData = DependencyInjectionFactory.GetInstance<IYarnTextureData>();
             if (yarnTextureData.Load(element) && this.GetItemById(yarnTextureData.Id) != null)
             {
@@ -1111,7 +1111,7 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
         var result = false;
         if (this.ActiveDirectory != null)
         {
-            var element = XElement.Parse(itemAsXml);
+            var element = YElement.Parse(itemAsXml);
             var machineData = DependencyInjectionFactory.GetInstance<IMachineData>();
             if (machineData.Load(element) && this.GetItemById(machineData.Id) != null)
             {
@@ -1127,7 +1127,7 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
         var result = false;
         if (this.ActiveDirectory != null)
         {
-            var element = XElement.Parse(itemAsXml);
+            var element = YElement.Parse(itemAsXml);
             var shapeData = DependencyInjectionFactory.GetInstance<IShapeCollection>();
             if (shapeData.Load(element) && this.GetItemById(shapeData.Id) != null)
             {
@@ -1143,7 +1143,7 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
         var result = false;
         if (this.ActiveDirectory != null)
         {
-            var element = XElement.Parse(itemAsXml);
+            var element = YElement.Parse(itemAsXml);
             var gradingShapeData = DependencyInjectionFactory.GetInstance<IShapeCollectionGrading>();
             if (gradingShapeData.Load(element) && this.GetItemById(gradingShapeData.Id) != null)
             {

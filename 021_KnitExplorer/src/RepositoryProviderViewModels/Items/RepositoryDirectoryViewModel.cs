@@ -1787,11 +1787,11 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items;
                         break;
 
                     case SortPropertyType.SortIndex:
-                    case SortPropertyType.CreateDate:
-                    case SortPropertyType.ModifyDate:
-                    case SortPropertyType.Size:
-                    case SortPropertyType.Type:
-                    case SortPropertyType.CreateUser:
+                    case SortPropertyType.DateCreated:
+                    case SortPropertyType.LastModify:
+                    case SortPropertyType.ObjectSize:
+                    case SortPropertyType.RepositoryType:
+                    case SortPropertyType.Author:
                     case SortPropertyType.ModifyUser:
                     case SortPropertyType.DisplayNameHierarchically:
                     case SortPropertyType.DragDropDestination:

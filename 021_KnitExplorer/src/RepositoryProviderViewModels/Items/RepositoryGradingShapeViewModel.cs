@@ -122,7 +122,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items
         IShapeCollectionViewModel shapeCollectionViewModel = Factory.GetPatternProjectDataViewModel(shapeCollectionGrading.PatternProject).ShapeCollectionViewModel;
         // Captured before the dialog opens. A shared repository that is offline or needs
         // synchronizing keeps edits only in memory, and even an Ok exit writes nothing back.
-        var isShareModelLoaded = this.RepositoryGradingShape.RepositoryKind == RepositoryKind.Shared && (this.ProviderViewModel.RepositoryProvider.IsShareOffline || this.ProviderViewModel.RepositoryProvider.IsShareSynchonizeRequired);
+        var isShareModelLoaded = this.RepositoryGradingShape.RepositoryKind == RepositoryKind.Share && (this.ProviderViewModel.RepositoryProvider.IsShareOffline || this.ProviderViewModel.RepositoryProvider.IsShareSynchonizeRequired);
 
         dialog.Init(shapeCollectionViewModel);
         // Restored before the modal call so the wait cursor only covers loading and not the time

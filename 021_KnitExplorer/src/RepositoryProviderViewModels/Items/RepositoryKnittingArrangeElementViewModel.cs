@@ -118,7 +118,7 @@ public class RepositoryKnittingArrangeElementViewModel : RepositoryItemBaseViewM
             return;
         }
 
-        _ = ProcessStarter.StartPhxApp($"-{StartOptions.PhxAppOpenPattern}:{ItemId}");
+        ProcessStarter.StartPhxApp($"-{StartOptions.PhxAppOpenPattern}:{ItemId}");
     }
 
     public override bool CanEditProperties => !IsFileVersionIncompatible;
@@ -135,7 +135,7 @@ public class RepositoryKnittingArrangeElementViewModel : RepositoryItemBaseViewM
             // the share is offline or needs synchronisation.
             var isReadOnly = IsFirmware;
             // set readonly in shared containers when share is offline.
-            if(RepositoryModuleArrangement.RepositoryKind == RepositoryKind.ShareContainer)
+            if(false /* other version: RepositoryModuleArrangement.RepositoryKind == RepositoryKind.ShareContainer (no such repository kind here) */)
             {
                 if(ProviderViewModel.RepositoryProvider.IsShareOffline || ProviderViewModel.RepositoryProvider.IsShareSynchonizeRequired)
                 {
@@ -164,7 +164,7 @@ public class RepositoryKnittingArrangeElementViewModel : RepositoryItemBaseViewM
             // The wait cursor only covers dialog setup; restore it before the modal loop so the
             // dialog shows the normal cursor.
             Mouse.OverrideCursor = cursor;
-            _ = knittingArrangeElementPropertiesDialog.DoModal();
+            knittingArrangeElementPropertiesDialog.DoModal(System.Windows.Application.Current.MainWindow);
 
             // Detach the same handlers that were attached above, otherwise the data object would
             // keep this view model alive and later changes would still be saved.

@@ -366,7 +366,7 @@ public class RepositoryKnittingElementViewModel
         // nothing is written back.
         var isShared = IsFirmware;
                     
-        if (repositoryItem.RepositoryKind == RepositoryKind.Shared &&
+        if (repositoryItem.RepositoryKind == RepositoryKind.Share &&
            (ProviderViewModel.RepositoryProvider.IsShareOffline || ProviderViewModel.RepositoryProvider.IsShareSynchonizeRequired))
         {
             isShared = true;

@@ -144,7 +144,7 @@ public class RepositoryLineShapeViewModel
             var shapeDataViewModel = Phx.Components.ViewModelFactory.ViewModel.Factory.GetPatternProjectDataViewModel(shapeData.PatternProject).ShapeCollectionViewModel;
             // Shared items are edited read-only while the share is offline or needs synchronizing.
             // The dialog still opens, but nothing is saved.
-            var isShared = RepositoryLineShape.RepositoryKind == RepositoryKind.Shared &&
+            var isShared = RepositoryLineShape.RepositoryKind == RepositoryKind.Share &&
                            (ProviderViewModel.RepositoryProvider.IsShareOffline || ProviderViewModel.RepositoryProvider.IsShareSynchonizeRequired);
 
             editLineShapeDlg.Init(shapeDataViewModel);

@@ -280,7 +280,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items
             if (ProviderViewModel.ActiveDirectory != null)
             {
                 RepositoryKind repositoryKind = ProviderViewModel.ActiveDirectory.RepositoryItem.RepositoryKind;
-                num = ((repositoryKind == RepositoryKind.GlobalShare) ? 1 : 0);
+                num = ((repositoryKind == RepositoryKind.Share) ? 1 : 0);
             }
             else
             {
@@ -350,7 +350,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items
             if (ProviderViewModel.ActiveDirectory != null)
             {
                 RepositoryKind repositoryKind = ProviderViewModel.ActiveDirectory.RepositoryItem.RepositoryKind;
-                num = ((repositoryKind == RepositoryKind.GlobalShare) ? 1 : 0);
+                num = ((repositoryKind == RepositoryKind.Share) ? 1 : 0);
             }
             else
             {
@@ -371,7 +371,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items
             if (ProviderViewModel.ActiveDirectory != null)
             {
                 RepositoryKind repositoryKind = ProviderViewModel.ActiveDirectory.RepositoryItem.RepositoryKind;
-                num = ((repositoryKind == RepositoryKind.GlobalShare) ? 1 : 0);
+                num = ((repositoryKind == RepositoryKind.Share) ? 1 : 0);
             }
             else
             {
@@ -387,7 +387,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items
             if (ProviderViewModel.ActiveDirectory != null)
             {
                 RepositoryKind repositoryKind = ProviderViewModel.ActiveDirectory.RepositoryItem.RepositoryKind;
-                num2 = ((repositoryKind == RepositoryKind.GlobalShare) ? 1 : 0);
+                num2 = ((repositoryKind == RepositoryKind.Share) ? 1 : 0);
             }
             else
             {
@@ -478,7 +478,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items
         {
             // ActiveDirectory is read without a null check here and below, so delete must only run
             // while a directory is active.
-            if (ProviderViewModel.ActiveDirectory.RepositoryItem.RepositoryKind == RepositoryKind.GlobalShare && !(ProviderViewModel.SelectedTreeViewNode is RepositoryLinkViewModel))
+            if (ProviderViewModel.ActiveDirectory.RepositoryItem.RepositoryKind == RepositoryKind.Share && !(ProviderViewModel.SelectedTreeViewNode is RepositoryLinkViewModel))
             {
                 string message = Translation["KnitExplorer_DeleteMessageBox_DeleteQuestionDeletePermanentTeamDepot"].ToString();
                 string title = Translation["KnitExplorer_DeleteMessageBox_DeleteQuestionTitle"].ToString();
@@ -533,7 +533,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items
             if (ProviderViewModel.ActiveDirectory != null)
             {
                 RepositoryKind repositoryKind = ProviderViewModel.ActiveDirectory.RepositoryItem.RepositoryKind;
-                num = ((repositoryKind == RepositoryKind.GlobalShare) ? 1 : 0);
+                num = ((repositoryKind == RepositoryKind.Share) ? 1 : 0);
             }
             else
             {

@@ -157,7 +157,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items
                 // A share item that is offline or needs a sync is opened as if it were firmware.
                 // The dialog therefore gets the firmware flag instead of a separate read-only
                 // flag.
-                if (RepositoryItem.RepositoryKind == RepositoryKind.GlobalShare && (ProviderViewModel.RepositoryProvider.IsShareOffline || ProviderViewModel.RepositoryProvider.IsShareSynchonizeRequired))
+                if (RepositoryItem.RepositoryKind == RepositoryKind.Share && (ProviderViewModel.RepositoryProvider.IsShareOffline || ProviderViewModel.RepositoryProvider.IsShareSynchonizeRequired))
                 {
                     isFirmware = true;
                 }
@@ -186,7 +186,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items
 
                     // Saving is skipped for a share item that went offline or needs a sync while
                     // the dialog was open. The dialog result is then dropped without a message.
-                    if (RepositoryItem.RepositoryKind != RepositoryKind.GlobalShare || (!ProviderViewModel.RepositoryProvider.IsShareOffline && !ProviderViewModel.RepositoryProvider.IsShareSynchonizeRequired))
+                    if (RepositoryItem.RepositoryKind != RepositoryKind.Share || (!ProviderViewModel.RepositoryProvider.IsShareOffline && !ProviderViewModel.RepositoryProvider.IsShareSynchonizeRequired))
                     {
                         // WFST-744: Set Variant as workaround to be able to distinguish between saved yarntextures
                         yarnTextureData.MetaData.Variant++;

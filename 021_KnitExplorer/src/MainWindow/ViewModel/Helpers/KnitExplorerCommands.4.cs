@@ -37,7 +37,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
             }
 
             // A depot can only take pasted items while its share is online and synchronized.
-            if (providerViewModel.ActiveDirectory?.RepositoryItem.RepositoryKind == RepositoryKind.Depot)
+            if (providerViewModel.ActiveDirectory?.RepositoryItem.RepositoryKind == RepositoryKind.Team)
             {
                 if (providerViewModel.RepositoryProvider.IsShareOffline
                     || providerViewModel.RepositoryProvider.IsShareSynchonizeRequired)
@@ -353,7 +353,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
         {
             // Links cannot be created inside a depot at all, regardless of its online state,
             // unlike normal paste which only blocks an offline or unsynchronized depot.
-            if (providerViewModel.ActiveDirectory?.RepositoryItem.RepositoryKind == RepositoryKind.Depot)
+            if (providerViewModel.ActiveDirectory?.RepositoryItem.RepositoryKind == RepositoryKind.Team)
             {
                 return false;
             }
@@ -375,7 +375,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
             // Depot items have no recycle bin, so after one confirmation every selected item is
             // deleted permanently. The selection is copied with `ToList` because deleting changes
             // `SelectedItems` during the loop.
-            if (providerViewModel.ActiveDirectory.RepositoryItem.RepositoryKind == RepositoryKind.Depot)
+            if (providerViewModel.ActiveDirectory.RepositoryItem.RepositoryKind == RepositoryKind.Team)
             {
                 if (PhxMessageBox.Show(
                         Translation["KnitExplorer_DeleteMessageBox_DeleteQuestionDeletePermanentTeamDepot"].ToString(),
@@ -456,7 +456,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
 
         private bool OnDeleteSelectedItemsCommandCanExecute(object obj)
         {
-            if (providerViewModel.ActiveDirectory?.RepositoryItem.RepositoryKind == RepositoryKind.Depot)
+            if (providerViewModel.ActiveDirectory?.RepositoryItem.RepositoryKind == RepositoryKind.Team)
             {
                 if (providerViewModel.RepositoryProvider.IsShareOffline
                     || providerViewModel.RepositoryProvider.IsShareSynchonizeRequired)
@@ -502,7 +502,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
                 return false;
             }
 
-            if (providerViewModel.ActiveDirectory?.RepositoryItem.RepositoryKind == RepositoryKind.Depot)
+            if (providerViewModel.ActiveDirectory?.RepositoryItem.RepositoryKind == RepositoryKind.Team)
             {
                 if (providerViewModel.RepositoryProvider.IsShareOffline
                     || providerViewModel.RepositoryProvider.IsShareSynchonizeRequired)

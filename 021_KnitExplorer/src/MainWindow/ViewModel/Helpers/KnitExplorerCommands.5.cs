@@ -57,7 +57,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
             var d = providerViewModel.ActiveDirectory;
             // A Samba share must be online and need no synchronization before anything can be
             // imported into it. Other repository kinds only need an active subdirectory.
-            if (d?.RepositoryItem.RepositoryKind == RepositoryKind.Samba)
+            if (false /* other version: d?.RepositoryItem.RepositoryKind == RepositoryKind.Samba (no such repository kind here) */)
             {
                 if (providerViewModel.RepositoryProvider.IsShareOffline || providerViewModel.RepositoryProvider.IsShareSynchonizeRequired)
                 {
@@ -73,7 +73,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
             var d = providerViewModel.ActiveDirectory;
             // Folder tree import is never offered on a Samba repository, even when the share is
             // online.
-            if (d?.RepositoryItem.RepositoryKind == RepositoryKind.Samba)
+            if (false /* other version: d?.RepositoryItem.RepositoryKind == RepositoryKind.Samba (no such repository kind here) */)
             {
                 return false;
             }
@@ -86,7 +86,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
             var d = providerViewModel.ActiveDirectory;
             // Folder tree export is never offered on a Samba repository, and never from the
             // recycle bin.
-            if (d?.RepositoryItem.RepositoryKind == RepositoryKind.Samba)
+            if (false /* other version: d?.RepositoryItem.RepositoryKind == RepositoryKind.Samba (no such repository kind here) */)
             {
                 return false;
             }
@@ -99,7 +99,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
             var d = providerViewModel.ActiveDirectory;
             // Jacquard import uses the same rules as plain import: the Samba share must be online
             // and synchronized, and the active directory must be a subdirectory.
-            if (d?.RepositoryItem.RepositoryKind == RepositoryKind.Samba)
+            if (false /* other version: d?.RepositoryItem.RepositoryKind == RepositoryKind.Samba (no such repository kind here) */)
             {
                 if (providerViewModel.RepositoryProvider.IsShareOffline || providerViewModel.RepositoryProvider.IsShareSynchonizeRequired)
                 {

@@ -73,49 +73,49 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
                     // added. For example, "C:\\out\\" with the name "A/B" becomes
                     // "C:\\out\\AB.scaf" if the slash counts as illegal, so the caller must pass a
                     // directory that ends in a separator.
-                    return directoryName + ((IKnittingElementMetaBaseData)colorArrangementData.MetaData).Name.RemoveIllegalFilenameChars() + ".scaf";
+                    return directoryName + ((IKnittingElementMetaBaseData)colorArrangementData.MetaData).Name.MakeWindowsFileSystemCompatibleFilename() + ".scaf";
                 }
                 case RepositoryKnittingArrangeElementViewModel knittingArrangeElement:
                 {
                     IModuleArrangementData moduleArrangementData = knittingArrangeElement.ModuleArrangeElementData;
-                    return directoryName + ((IKnittingElementMetaBaseData)moduleArrangementData.MetaData).Name.RemoveIllegalFilenameChars() + ".smaf";
+                    return directoryName + ((IKnittingElementMetaBaseData)moduleArrangementData.MetaData).Name.MakeWindowsFileSystemCompatibleFilename() + ".smaf";
                 }
                 case RepositoryKnittingElementViewModel knittingElement:
                 {
                     IModuleData moduleData = knittingElement.ModuleData;
-                    return directoryName + ((IKnittingElementMetaBaseData)moduleData.MetaData).Name.RemoveIllegalFilenameChars() + ".smf";
+                    return directoryName + ((IKnittingElementMetaBaseData)moduleData.MetaData).Name.MakeWindowsFileSystemCompatibleFilename() + ".smf";
                 }
                 case RepositoryPatternElementViewModel patternElement:
                 {
                     IPatternElementData patternElementData = patternElement.PatternElementData;
-                    return directoryName + ((IKnittingElementMetaBaseData)patternElementData.MetaData).Name.RemoveIllegalFilenameChars() + ".spef";
+                    return directoryName + ((IKnittingElementMetaBaseData)patternElementData.MetaData).Name.MakeWindowsFileSystemCompatibleFilename() + ".spef";
                 }
                 case RepositoryYarnTextureViewModel yarnTexture:
                 {
                     IYarnTextureData yarnTextureData = yarnTexture.YarnTextureData;
-                    return directoryName + ((IYarnBaseElementData)yarnTextureData).MetaData.Name.RemoveIllegalFilenameChars() + ".sytf";
+                    return directoryName + ((IYarnBaseElementData)yarnTextureData).MetaData.Name.MakeWindowsFileSystemCompatibleFilename() + ".sytf";
                 }
                 case RepositoryYarnTypeViewModel yarnType:
                 {
                     IYarnTypeData yarnTypeData = yarnType.YarnTypeData;
-                    return directoryName + ((IYarnBaseElementData)yarnTypeData).MetaData.Name.RemoveIllegalFilenameChars() + ".syf";
+                    return directoryName + ((IYarnBaseElementData)yarnTypeData).MetaData.Name.MakeWindowsFileSystemCompatibleFilename() + ".syf";
                 }
                 case RepositoryMachineViewModel machine:
                 {
                     IMachineData machineData = machine.MachineData;
                     // Machines are named by their base-data TypeName and not by a metadata Name,
                     // unlike every other element kind.
-                    return directoryName + machineData.Attrib.BaseData.TypeName.RemoveIllegalFilenameChars() + ".smd";
+                    return directoryName + machineData.Attrib.BaseData.TypeName.MakeWindowsFileSystemCompatibleFilename() + ".smd";
                 }
                 case RepositoryLineShapeViewModel lineShape:
                 {
                     IShapeCollection shapeData = lineShape.ShapeData;
-                    return directoryName + shapeData.MetaData.Name.RemoveIllegalFilenameChars() + ".slsf";
+                    return directoryName + shapeData.MetaData.Name.MakeWindowsFileSystemCompatibleFilename() + ".slsf";
                 }
                 case RepositoryGradingShapeViewModel gradingShape:
                 {
                     IShapeCollectionGrading shapeData = gradingShape.ShapeData;
-                    return directoryName + ((IShapeCollection)shapeData).MetaData.Name.RemoveIllegalFilenameChars() + ".sgsf";
+                    return directoryName + ((IShapeCollection)shapeData).MetaData.Name.MakeWindowsFileSystemCompatibleFilename() + ".sgsf";
                 }
                 // An unknown item type yields an empty string, not a path. Callers should treat
                 // that as "not exportable"; CanExportElement returns false for the same types.
@@ -217,7 +217,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
         {
             // For cloud repositories, creation is blocked while the share is offline or still
             // needs synchronizing. Local repositories skip this check.
-            if (providerViewModel.ActiveDirectory?.RepositoryItem.RepositoryKind == RepositoryKind.Cloud)
+            if (false /* other version: providerViewModel.ActiveDirectory?.RepositoryItem.RepositoryKind == RepositoryKind.Cloud (no such repository kind here) */)
             {
                 if (providerViewModel.RepositoryProvider.IsShareOffline ||
                     providerViewModel.RepositoryProvider.IsShareSynchonizeRequired)
@@ -255,7 +255,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
             if (MainWindowKnitExplorerViewModel.IsDesign || providerViewModel.IsMachineFolder())
                 return false;
 
-            if (providerViewModel.ActiveDirectory?.RepositoryItem.RepositoryKind == RepositoryKind.Cloud)
+            if (false /* other version: providerViewModel.ActiveDirectory?.RepositoryItem.RepositoryKind == RepositoryKind.Cloud (no such repository kind here) */)
             {
                 if (providerViewModel.RepositoryProvider.IsShareOffline ||
                     providerViewModel.RepositoryProvider.IsShareSynchonizeRequired)
@@ -277,7 +277,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
                 return false;
 
             // Nur beschreibbare Verzeichnisse.
-            if (providerViewModel.ActiveDirectory?.RepositoryItem.RepositoryKind == RepositoryKind.Cloud)
+            if (false /* other version: providerViewModel.ActiveDirectory?.RepositoryItem.RepositoryKind == RepositoryKind.Cloud (no such repository kind here) */)
             {
                 if (providerViewModel.RepositoryProvider.IsShareOffline ||
                     providerViewModel.RepositoryProvider.IsShareSynchonizeRequired)
@@ -297,7 +297,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
                 return false;
 
             // Nur beschreibbare Verzeichnisse.
-            if (providerViewModel.ActiveDirectory?.RepositoryItem.RepositoryKind == RepositoryKind.Cloud)
+            if (false /* other version: providerViewModel.ActiveDirectory?.RepositoryItem.RepositoryKind == RepositoryKind.Cloud (no such repository kind here) */)
             {
                 if (providerViewModel.RepositoryProvider.IsShareOffline ||
                     providerViewModel.RepositoryProvider.IsShareSynchonizeRequired)
@@ -314,7 +314,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
         private bool OnCreateMachineCommandCanExecute(object obj)
         {
             // Nur beschreibbare Verzeichnisse.
-            if (providerViewModel.ActiveDirectory?.RepositoryItem.RepositoryKind == RepositoryKind.Cloud)
+            if (false /* other version: providerViewModel.ActiveDirectory?.RepositoryItem.RepositoryKind == RepositoryKind.Cloud (no such repository kind here) */)
             {
                 if (providerViewModel.RepositoryProvider.IsShareOffline ||
                     providerViewModel.RepositoryProvider.IsShareSynchonizeRequired)
@@ -339,7 +339,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
                 return false;
 
             // Nur beschreibbare Verzeichnisse.
-            if (providerViewModel.ActiveDirectory?.RepositoryItem.RepositoryKind == RepositoryKind.Cloud)
+            if (false /* other version: providerViewModel.ActiveDirectory?.RepositoryItem.RepositoryKind == RepositoryKind.Cloud (no such repository kind here) */)
             {
                 if (providerViewModel.RepositoryProvider.IsShareOffline ||
                     providerViewModel.RepositoryProvider.IsShareSynchonizeRequired)
@@ -359,7 +359,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
                 return false;
 
             // Nur beschreibbare Verzeichnisse.
-            if (providerViewModel.ActiveDirectory?.RepositoryItem.RepositoryKind == RepositoryKind.Cloud)
+            if (false /* other version: providerViewModel.ActiveDirectory?.RepositoryItem.RepositoryKind == RepositoryKind.Cloud (no such repository kind here) */)
             {
                 if (providerViewModel.RepositoryProvider.IsShareOffline ||
                     providerViewModel.RepositoryProvider.IsShareSynchonizeRequired)

@@ -39,7 +39,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
             var shapeDialog = DependencyInjectionFactory.GetInstance<INewLineShapeDialog>();
             shapeDialog.Topmost = true;
             shapeDialog.Init(null);
-            shapeDialog.DoModal();
+            shapeDialog.DoModal(System.Windows.Application.Current.MainWindow);
 
             if (shapeDialog.ExitState == DialogExitState.OK)
             {
@@ -104,7 +104,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
 
             var newGradingShapeData = DependencyInjectionFactory.GetInstance<IShapeCollectionGrading>();
             shapeDialog.Init(newGradingShapeData, false);
-            shapeDialog.DoModal();
+            shapeDialog.DoModal(System.Windows.Application.Current.MainWindow);
 
             if (shapeDialog.ExitState == DialogExitState.OK)
             {
@@ -395,9 +395,9 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
         private void OnShowFabricThumbnailsCommandExecute()
         {
             mainWindowViewModel.ToolWindowElementViewModel.FabricThumbnailState =
-                mainWindowViewModel.ToolWindowElementViewModel.FabricThumbnailState == FabricThumbnailStateType.Visible
+                mainWindowViewModel.ToolWindowElementViewModel.FabricThumbnailState == FabricThumbnailStateType.On
                     ? FabricThumbnailStateType.NotVisible
-                    : FabricThumbnailStateType.Visible;
+                    : FabricThumbnailStateType.On;
             // Toggling thumbnails clears the selection in the active directory.
             providerViewModel.ActiveDirectory?.RepositoryItems.ForEach(itm => { itm.IsSelected = false; });
         }

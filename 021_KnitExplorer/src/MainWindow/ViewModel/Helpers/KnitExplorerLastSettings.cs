@@ -242,7 +242,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
                 output.SetAttributeValue("ld", this.LastActiveDirectory.ToString());
             }
 
-            if (this.DefaultViewType != ActiveViewType.None)
+            if (this.DefaultViewType != ActiveViewType.Default)
             {
                 output.SetAttributeValue("dv", this.DefaultViewType.ToString());
             }
@@ -252,7 +252,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
                 output.SetAttributeValue("dt", this.DefaultFabricThumbnailState.ToString());
             }
 
-            if (this.DefaultSortProperty != SortPropertyType.None)
+            if (this.DefaultSortProperty != SortPropertyType.Default)
             {
                 output.SetAttributeValue("dp", this.DefaultSortProperty.ToString());
             }

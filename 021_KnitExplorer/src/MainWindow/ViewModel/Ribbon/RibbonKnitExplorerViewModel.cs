@@ -1120,16 +1120,16 @@ public class RibbonKnitExplorerViewModel : ViewModelBase
       // can differ.
       if (ParentViewModel.ProviderViewModel?.ActiveDirectory != null)
         ParentViewModel.ProviderViewModel.ActiveDirectory.MetaDataPreviewState = ParentViewModel.ToolWindowDetailViewModel.IsOpen
-          ? PreviewStateType.Visible
-          : PreviewStateType.Hidden;
+          ? PreviewStateType.On
+          : PreviewStateType.Off;
     }
     else
     {
       // Unlike the Ctrl branch, this path dereferences ProviderViewModel without a null check, so
       // it relies on the provider being set whenever the preview command can run.
       ParentViewModel.ProviderViewModel.DefaultPreviewState = ParentViewModel.ToolWindowDetailViewModel.IsOpen
-        ? PreviewStateType.Visible
-        : PreviewStateType.Hidden;
+        ? PreviewStateType.On
+        : PreviewStateType.Off;
     }
   }
 

@@ -73,14 +73,14 @@ namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
             if (ProviderViewModel?.ActiveDirectory != null)
             {
                 IsOpen = ProviderViewModel.ActiveDirectory.MetaDataPreviewState != PreviewStateType.Default
-                    ? ProviderViewModel.ActiveDirectory.MetaDataPreviewState == PreviewStateType.Show
-                    : ProviderViewModel.DefaultPreviewState == PreviewStateType.Show;
+                    ? ProviderViewModel.ActiveDirectory.MetaDataPreviewState == PreviewStateType.On
+                    : ProviderViewModel.DefaultPreviewState == PreviewStateType.On;
             }
             else
             {
                 // With no provider, the null-conditional yields null, which is not Show, so the
                 // panel starts closed.
-                IsOpen = ProviderViewModel?.DefaultPreviewState == PreviewStateType.Show;
+                IsOpen = ProviderViewModel?.DefaultPreviewState == PreviewStateType.On;
             }
 
             // Runs after the subscriptions so an item already selected at construction gets
@@ -763,16 +763,16 @@ namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
                 {
                     case PreviewStateType.Default:
                     {
-                        IsOpen = ProviderViewModel.DefaultPreviewState == PreviewStateType.Show;
+                        IsOpen = ProviderViewModel.DefaultPreviewState == PreviewStateType.On;
                         break;
                     }
-                    case PreviewStateType.Hide:
+                    case PreviewStateType.Off:
                     {
                         if (IsOpen)
                             IsOpen = false;
                         break;
                     }
-                    case PreviewStateType.Show:
+                    case PreviewStateType.On:
                     {
                         if (!IsOpen)
                             IsOpen = true;

@@ -34,8 +34,8 @@ namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
                 { SortPropertyType.SortIndex, (toolWindowElementViewModel, visible) => { toolWindowElementViewModel.IsColumnSortIndexVisible = visible; } },
                 { SortPropertyType.Name, (toolWindowElementViewModel, visible) => { toolWindowElementViewModel.IsColumnNameVisible = visible; } },
                 { SortPropertyType.RepositoryType, (toolWindowElementViewModel, visible) => { toolWindowElementViewModel.IsColumnRepositoryTypeVisible = visible; } },
-                { SortPropertyType.ContentType, (toolWindowElementViewModel, visible) => { toolWindowElementViewModel.IsColumnKnittingElementTypeVisible = visible; } },
-                { SortPropertyType.ContentSubType, (toolWindowElementViewModel, visible) => { toolWindowElementViewModel.IsColumnKnittingElementSubTypeVisible = visible; } },
+                { SortPropertyType.ModuleType, (toolWindowElementViewModel, visible) => { toolWindowElementViewModel.IsColumnKnittingElementTypeVisible = visible; } },
+                { SortPropertyType.ModuleSubType, (toolWindowElementViewModel, visible) => { toolWindowElementViewModel.IsColumnKnittingElementSubTypeVisible = visible; } },
                 { SortPropertyType.ObjectSize, (toolWindowElementViewModel, visible) => { toolWindowElementViewModel.IsColumnObjectSizeVisible = visible; } },
                 { SortPropertyType.LastModify, (toolWindowElementViewModel, visible) => { toolWindowElementViewModel.IsColumnLastModifyVisible = visible; } },
                 { SortPropertyType.DateCreated, (toolWindowElementViewModel, visible) => { toolWindowElementViewModel.IsColumnDateCreatedVisible = visible; } },
@@ -51,8 +51,8 @@ namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
                 { SortPropertyType.SortIndex, d => d.isColumnSortIndexVisible },
                 { SortPropertyType.Name, d => d.isColumnNameVisible },
                 { SortPropertyType.RepositoryType, d => d.isColumnRepositoryTypeVisible },
-                { SortPropertyType.ContentType, d => d.isColumnKnittingElementTypeVisible },
-                { SortPropertyType.ContentSubType, d => d.isColumnKnittingElementSubTypeVisible },
+                { SortPropertyType.ModuleType, d => d.isColumnKnittingElementTypeVisible },
+                { SortPropertyType.ModuleSubType, d => d.isColumnKnittingElementSubTypeVisible },
                 { SortPropertyType.ObjectSize, d => d.isColumnObjectSizeVisible },
                 { SortPropertyType.LastModify, d => d.isColumnLastModifyVisible },
                 { SortPropertyType.DateCreated, d => d.isColumnDateCreatedVisible },
@@ -124,8 +124,8 @@ namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
                     }
                 },
                 { SortPropertyType.RepositoryType, new List<SortDescription>(1) { new("RepositoryItemType", ListSortDirection.Ascending) } },
-                { SortPropertyType.ContentType, new List<SortDescription>(1) { new("ModuleType", ListSortDirection.Ascending) } },
-                { SortPropertyType.ContentSubType, new List<SortDescription>(1) { new("ModuleSubType", ListSortDirection.Ascending) } },
+                { SortPropertyType.ModuleType, new List<SortDescription>(1) { new("ModuleType", ListSortDirection.Ascending) } },
+                { SortPropertyType.ModuleSubType, new List<SortDescription>(1) { new("ModuleSubType", ListSortDirection.Ascending) } },
                 {
                     SortPropertyType.ObjectSize, new List<SortDescription>(2)
                     {
@@ -167,18 +167,18 @@ namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
 			if (ProviderViewModel.ActiveDirectory != null)
 			{
 				itemsView.Source = ProviderViewModel.ActiveDirectory.RepositoryItems;
-				// SortPropertyType.None means the folder has no stored sort, so the provider
+				// SortPropertyType.Default means the folder has no stored sort, so the provider
 				// default is used. The same fallback applies to direction and view type below.
-				ActiveSortColumn = ProviderViewModel.ActiveDirectory.SortProperty == SortPropertyType.None ? ProviderViewModel.DefaultSortProperty : ProviderViewModel.ActiveDirectory.SortProperty;
+				ActiveSortColumn = ProviderViewModel.ActiveDirectory.SortProperty == SortPropertyType.Default ? ProviderViewModel.DefaultSortProperty : ProviderViewModel.ActiveDirectory.SortProperty;
 				// The stored three-state direction is mapped to ListSortDirection. Any value other
 				// than None or Descending becomes Ascending.
-				ActiveSortDirection = ProviderViewModel.ActiveDirectory.SortDirection == SortDirectionType.None
+				ActiveSortDirection = ProviderViewModel.ActiveDirectory.SortDirection == SortDirectionType.Default
 										? ProviderViewModel.DefaultSortDirection
 										: (ProviderViewModel.ActiveDirectory.SortDirection ==
 																SortDirectionType.Descending
 																? ListSortDirection.Descending
 																: ListSortDirection.Ascending);
-				ItemsViewType = ProviderViewModel.ActiveDirectory.MetaDataViewType != ActiveViewType.None
+				ItemsViewType = ProviderViewModel.ActiveDirectory.MetaDataViewType != ActiveViewType.Default
 									 ? ProviderViewModel.ActiveDirectory.MetaDataViewType
 									 : ProviderViewModel.DefaultView;
 
@@ -233,7 +233,7 @@ namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
 
                 var ad = ProviderViewModel.ActiveDirectory;
 
-				return ad == null || ad.RepositoryItem.RepositoryKind != RepositoryKind.AssetRepositoryStructurePortfolio;
+				return ad == null || true /* other version: ad.RepositoryItem.RepositoryKind != RepositoryKind.AssetRepositoryStructurePortfolio (no such repository kind here) */;
 			}
 		}
 
@@ -258,7 +258,7 @@ namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
 					// default, or if the folder already has an explicit value. Folders that use
 					// the default therefore keep None and keep following the default.
 					if(ad != null && (itemsViewType != ProviderViewModel.DefaultView ||
-					                  ad.MetaDataViewType != ActiveViewType.None))
+					                  ad.MetaDataViewType != ActiveViewType.Default))
 						ad.MetaDataViewType = itemsViewType;
 
                     OnAutoPropertyChanged();
@@ -665,7 +665,7 @@ namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
 
         internal void SortByKnittingElementType()
         {
-            ActiveSortColumn = SortPropertyType.ContentType;
+            ActiveSortColumn = SortPropertyType.ModuleType;
             ActiveSortDirection = ActiveSortDirection == ListSortDirection.Ascending
                                   ? ListSortDirection.Descending
                                   : ListSortDirection.Ascending;
@@ -674,7 +674,7 @@ namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
 
         internal void SortByKnittingElementSubType()
         {
-            ActiveSortColumn = SortPropertyType.ContentSubType;
+            ActiveSortColumn = SortPropertyType.ModuleSubType;
             ActiveSortDirection = ActiveSortDirection == ListSortDirection.Ascending
                                   ? ListSortDirection.Descending
                                   : ListSortDirection.Ascending;
@@ -793,7 +793,7 @@ namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
                     setSortColumnKnittingElementTypeCommand = new ActionRibbonCommand(
                                                        () =>
                                                        {
-                                                           ActiveSortColumn = SortPropertyType.ContentType;                                                           
+                                                           ActiveSortColumn = SortPropertyType.ModuleType;                                                           
                                                            SetSort();
                                                        });
                     RibbonCommandHelper.InitAsSortByKnittingElementTypeCommand(setSortColumnKnittingElementTypeCommand);
@@ -811,7 +811,7 @@ namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
                     setSortColumnKnittingElementSubTypeCommand = new ActionRibbonCommand(
                                                        () =>
                                                        {
-                                                           ActiveSortColumn = SortPropertyType.ContentSubType;                                                           
+                                                           ActiveSortColumn = SortPropertyType.ModuleSubType;                                                           
                                                            SetSort();
                                                        });
                     RibbonCommandHelper.InitAsSortByKnittingElementSubTypeCommand(setSortColumnKnittingElementSubTypeCommand);
@@ -989,7 +989,7 @@ namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
             {
                 switch (sortPropertyType)
                 {
-                    case SortPropertyType.None:
+                    case SortPropertyType.Default:
                     // SortIndex is skipped so that its width and position, which the user can
                     // adjust, are not reset on every folder change.
                     case SortPropertyType.SortIndex: // once per session is enaugh, as long this column is user moveable.
@@ -1023,7 +1023,7 @@ namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
                 {
                     switch (sortPropertyType)
                     {
-                        case SortPropertyType.None:
+                        case SortPropertyType.Default:
                         case SortPropertyType.SortIndex:
                             continue;
                         default:
@@ -1043,7 +1043,7 @@ namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
                 {
                     switch (sortPropertyType)
                     {
-                        case SortPropertyType.None:
+                        case SortPropertyType.Default:
                         case SortPropertyType.SortIndex:
                             continue;
                         default:
@@ -1080,11 +1080,11 @@ namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
 				    (directory.SortDirection != SortDirectionType.Descending &&
 				     ActiveSortDirection == ListSortDirection.Ascending))
 				{
-                    ActiveSortColumn = directory.SortProperty == SortPropertyType.None ? ProviderViewModel.DefaultSortProperty : directory.SortProperty;
+                    ActiveSortColumn = directory.SortProperty == SortPropertyType.Default ? ProviderViewModel.DefaultSortProperty : directory.SortProperty;
 					// The direction is read from ProviderViewModel.ActiveDirectory rather than
 					// from directory. The two are only the same object if the provider has already
 					// switched ActiveDirectory before raising the event.
-					ActiveSortDirection = ProviderViewModel.ActiveDirectory.SortDirection == SortDirectionType.None
+					ActiveSortDirection = ProviderViewModel.ActiveDirectory.SortDirection == SortDirectionType.Default
 											? ProviderViewModel.DefaultSortDirection
 											: (ProviderViewModel.ActiveDirectory.SortDirection ==
 																SortDirectionType.Descending
@@ -1095,7 +1095,7 @@ namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
 					// false argument keeps the folder's stored values untouched.
 					SetSort(false);
 
-					ItemsViewType = ProviderViewModel.ActiveDirectory.MetaDataViewType != ActiveViewType.None
+					ItemsViewType = ProviderViewModel.ActiveDirectory.MetaDataViewType != ActiveViewType.Default
 									 ? ProviderViewModel.ActiveDirectory.MetaDataViewType
 									 : ProviderViewModel.DefaultView;
 
