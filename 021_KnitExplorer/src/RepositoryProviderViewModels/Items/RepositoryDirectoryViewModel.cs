@@ -1502,15 +1502,15 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items;
                         switch (newKnittingElementDialog.SelectedModuleType)
                         {
                             case ModuleTypes.DrawingModule:
-                            case ModuleTypes.Structure:
-                            case ModuleTypes.Surface:
-                            case ModuleTypes.Repeat:
-                            case ModuleTypes.Curve:
-                            case ModuleTypes.StockFigure2X2:
-                            case ModuleTypes.StockFigure4X1A:
-                            case ModuleTypes.StockFigure3X1:
-                            case ModuleTypes.StockFigure4X1:
-                            case ModuleTypes.StockFigureOvalU:
+                            // other version: case ModuleTypes.Structure: (no such member here)
+                            // other version: case ModuleTypes.Surface: (no such member here)
+                            // other version: case ModuleTypes.Repeat: (no such member here)
+                            // other version: case ModuleTypes.Curve: (no such member here)
+                            // other version: case ModuleTypes.StockFigure2X2: (no such member here)
+                            // other version: case ModuleTypes.StockFigure4X1A: (no such member here)
+                            // other version: case ModuleTypes.StockFigure3X1: (no such member here)
+                            // other version: case ModuleTypes.StockFigure4X1: (no such member here)
+                            // other version: case ModuleTypes.StockFigureOvalU: (no such member here)
                                 var moduleData = newKnittingElementDialog.ModuleData;
                                 this.AddKnittingElement(moduleData);
                                 ProcessStarter.StartPhxApp("-" + StartOptions.StartServerModuleEditor + ":" + moduleData.Id);
@@ -1792,9 +1792,9 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items;
                     case SortPropertyType.ObjectSize:
                     case SortPropertyType.RepositoryType:
                     case SortPropertyType.Author:
-                    case SortPropertyType.ModifyUser:
-                    case SortPropertyType.DisplayNameHierarchically:
-                    case SortPropertyType.DragDropDestination:
+                    // other version: case SortPropertyType.ModifyUser: (no such member here)
+                    // other version: case SortPropertyType.DisplayNameHierarchically: (no such member here)
+                    // other version: case SortPropertyType.DragDropDestination: (no such member here)
                         sortdescription.PropertyName = Property.NameOf(() => defaultItem.SortIndex);
                         break;
                 }
