@@ -94,10 +94,10 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
 
     public Guid LastActiveDirectoryId { get; private set; } = Guid.Empty;
 
-    public ActiveViewType DefaultView { get; set; } = ActiveViewType.IconView;
+    public ActiveViewType DefaultView { get; set; } = ActiveViewType.Symbol;
     public SortPropertyType DefaultSortProperty { get; set; } = SortPropertyType.Name;
     public PreviewStateType DefaultPreviewState { get; set; } = PreviewStateType.Off;
-    public FabricThumbnailStateType DefaultFabricThumbnailState { get; set; } = FabricThumbnailStateType.Hide;
+    public FabricThumbnailStateType DefaultFabricThumbnailState { get; set; } = FabricThumbnailStateType.Off;
 
     #endregion Public Properties
 

@@ -813,7 +813,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items;
 
             newObject.InitDefaults();
 
-            newObject.MetaData.AddModificationToHistory(Phx.Components.Data.PatternData.ModificationHistory.ModificationHistoryClassification.CreatedClassification);
+            newObject.MetaData.AddModificationToHistory(Phx.Components.Data.PatternData.ModificationHistory.ModificationHistoryClassification.Created);
             // ValidateNameFor is given this directory, so the default name is checked against this
             // directory's contents.
             newObject.MetaData.Name = this.ProviderViewModel.ValidateNameFor(this.Translation["NewYarnType"].ToString(), this);
@@ -838,7 +838,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items;
 
             newObject.InitDefaults();
 
-            newObject.MetaData.AddModificationToHistory(Phx.Components.Data.PatternData.ModificationHistory.ModificationHistoryClassification.CreatedClassification);
+            newObject.MetaData.AddModificationToHistory(Phx.Components.Data.PatternData.ModificationHistory.ModificationHistoryClassification.Created);
             newObject.MetaData.Name = this.ProviderViewModel.ValidateNameFor(this.Translation["NewYarnTexture"].ToString(), this);
 
             newObject.OriginalBitmapHeight = importResult.Height;

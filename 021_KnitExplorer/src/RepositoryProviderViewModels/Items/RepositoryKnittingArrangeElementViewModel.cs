@@ -60,7 +60,7 @@ public class RepositoryKnittingArrangeElementViewModel : RepositoryItemBaseViewM
 
     public int? Height => RepositoryModuleArrangement.Height;
 
-    public bool IsKw => RepositoryModuleArrangement.FabricType == FabricType.Knit;
+    public bool IsKw => RepositoryModuleArrangement.FabricType == FabricType.Kw;
 
     public override string Description => RepositoryModuleArrangement.Description;
 

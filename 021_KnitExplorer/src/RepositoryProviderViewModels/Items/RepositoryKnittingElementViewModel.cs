@@ -90,7 +90,7 @@ public class RepositoryKnittingElementViewModel
         // The fabric thumbnail is shown only when the provider prefers it and one exists;
         // otherwise the plain thumbnail is used.
         get =>
-            ProviderViewModel.DefaultFabricThumbnailState == FabricThumbnailStateType.FabricThumbnailVisible &&
+            ProviderViewModel.DefaultFabricThumbnailState == FabricThumbnailStateType.On &&
             RepositoryModule.FabricThumbnail != null
                 ? RepositoryModule.FabricThumbnail
                 : RepositoryModule.Thumbnail;

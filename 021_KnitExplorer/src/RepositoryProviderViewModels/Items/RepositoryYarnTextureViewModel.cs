@@ -175,7 +175,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items
                 // The firmware check reads the data's own metadata, not the forced local flag. An
                 // offline share item can still reach the branch below, but it is kept from saving
                 // there.
-                if (propertiesDialog.ExitState == DialogExitState.IDOK && !yarnTextureData.MetaData.IsFirmware)
+                if (propertiesDialog.ExitState == DialogExitState.OK && !yarnTextureData.MetaData.IsFirmware)
                 {
                     // The read-only flag is captured before the dialog opens, so a change made
                     // inside the dialog is detected here and every bound property is refreshed.
