@@ -604,7 +604,7 @@ public partial class KnitExplorerCommands : BindingBase
   {
     // Only the detail view is followed by a column resize. The view type is switched first, so the
     // resize works on the columns of the detail layout.
-    this.mainWindowViewModel.ToolWindowElementViewModel.ItemsViewType = ActiveViewType.Detail;
+    this.mainWindowViewModel.ToolWindowElementViewModel.ItemsViewType = ActiveViewType.Details;
     this.mainWindowViewModel.ToolWindowElementViewModel.ResizeVisibleColumns();
   }
 

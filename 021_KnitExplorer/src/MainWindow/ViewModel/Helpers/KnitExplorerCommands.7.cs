@@ -396,7 +396,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
         {
             mainWindowViewModel.ToolWindowElementViewModel.FabricThumbnailState =
                 mainWindowViewModel.ToolWindowElementViewModel.FabricThumbnailState == FabricThumbnailStateType.On
-                    ? FabricThumbnailStateType.NotVisible
+                    ? FabricThumbnailStateType.Off
                     : FabricThumbnailStateType.On;
             // Toggling thumbnails clears the selection in the active directory.
             providerViewModel.ActiveDirectory?.RepositoryItems.ForEach(itm => { itm.IsSelected = false; });

@@ -260,7 +260,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
             // Always written, because there is no "none" value to compare against.
             output.SetAttributeValue("dd", this.DefaultSortDirection.ToString());
 
-            if (this.DefaultPreviewState != PreviewStateType.None)
+            if (this.DefaultPreviewState != PreviewStateType.Default)
             {
                 output.SetAttributeValue("ps", this.DefaultPreviewState.ToString());
             }

@@ -349,7 +349,7 @@ namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
             // The thumbnail shortcut applies only when the provider default is Show and the module
             // actually has a stored fabric thumbnail. Otherwise the full module data is loaded.
             var useThumbnail = previewItemVm.ProviderViewModel.DefaultFabricThumbnailState ==
-                               FabricThumbnailStateType.Show;
+                               FabricThumbnailStateType.On;
 
             if (useThumbnail && previewItemVm.RepositoryModule.FabricThumbnail != null)
             {
