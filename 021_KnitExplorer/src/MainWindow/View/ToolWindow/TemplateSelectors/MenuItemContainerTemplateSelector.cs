@@ -3,6 +3,7 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.TemplateSelectors
     using System.Windows;
     using System.Windows.Controls;
 
+    using static KnitExplorer.MainWindow.ViewModel.Helpers.KnitExplorerCommands;
 
     /// <summary>
     /// Interaktionslogik für ElementTemplateSelector.
