@@ -176,12 +176,16 @@ public static class IControlDataEnums
     public enum KwNarrowingSequence
     {
         Immediately,
-        Delayed
+        Delayed,
+        /// <summary>The reset value of a KW narrowing sequence instruction: no sequence given.</summary>
+        Unknown
     }
 
     public enum KwStructureTransferSequence
     {
         Immediately,
-        Delayed
+        Delayed,
+        /// <summary>The reset value of a KW structure transfer sequence instruction: no sequence given.</summary>
+        Unknown
     }
 }

@@ -10,5 +10,7 @@ public enum ModuleArragementKind
     MA,
     NarrowBeforeTransfer,
     NarrowWithTransfer,
-    NarrowAfterTransfer
+    NarrowAfterTransfer,
+    /// <summary>A key-only module arrangement setting: it names no instruction.</summary>
+    NoInfo
 }

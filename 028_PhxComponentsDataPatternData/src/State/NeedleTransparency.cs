@@ -26,4 +26,10 @@ public enum NeedleTransparency : byte
 	DeleteTransparency = 4,
 	/// <summary>A needle of a copied selection that was not selected: CopySelection marks it so the copy passes over it.</summary>
 	TransparentForStatistic = 5,
+	/// <summary>A needle the merged rastered and overlay form lets through: an overlay or form action or colour other than plain knitting sits on it.</summary>
+	AllTransparent = 6,
+	/// <summary>The default transparency of a merged rastered and overlay form state when forms are used: needles no form touches.</summary>
+	ControlNeedleAflJ = 7,
+	/// <summary>A needle the design filter leaves out: it does not knit in the next row (put).</summary>
+	NotKnitNextRowPut = 8,
 }

@@ -14,4 +14,6 @@ public enum RackingMax
 	Right = RMax,
 	VlMax = LMax,
 	VrMax = RMax,
+	/// <summary>The reset value of the additional rear racking instruction.</summary>
+	Max1,
 }

@@ -154,7 +154,7 @@ namespace Phx.Components.Data.Filters
                         // default.
                         if (!currentRow.IsDefault(NeedleDataKind.PartialSelected))
                         {
-                            currentRow.Set(NeedleDataKind.PartialSelected, null);
+                            // other version: currentRow.Set(NeedleDataKind.PartialSelected, null); (no such kind here, so nothing to clear)
                         }
                     }
                 }

@@ -978,7 +978,7 @@ internal class ModuleArrangementData : IModuleArrangementData, ICleanup
                     // all rows are used (grandfathering)
                     foreach (var rowData in this.stateData.Rows)
                     {
-                        rowData.Set(NeedleDataKind.RowState, null);
+                        // other version: rowData.Set(NeedleDataKind.RowState, null); (no such kind here, so nothing to clear)
                     }
                 }
 

@@ -239,7 +239,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
     public KnittingElementTypes KnittingElementType
     {
-      get { return KnittingElementTypes.ModuleData; }
+      get { return KnittingElementTypes.Module; }
     }
 
     // To be used for old project loading only

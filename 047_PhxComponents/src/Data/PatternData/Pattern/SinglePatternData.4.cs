@@ -106,8 +106,8 @@ namespace Phx.Components.Data.PatternData.Pattern
                             var rowSource = DesignState.GetRowByIndex(iRowIndex);
                             var rowMod = singlePatternCopy.DesignState.GetRowByIndex(iRowIndex);
 
-                            rowSource.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.Element).TryGetInternalBuffer(out var elementBufferSource);
-                            rowMod.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.Element).TryGetInternalBuffer(out var elementBufferMod);
+                            rowSource.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).TryGetInternalBuffer(out var elementBufferSource);
+                            rowMod.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).TryGetInternalBuffer(out var elementBufferMod);
 
                             // If the original row is narrower than the regenerated one, the
                             // per-needle loop could not index the source safely. The row is
@@ -237,11 +237,11 @@ namespace Phx.Components.Data.PatternData.Pattern
             for (int iRowIndex = firstRowIndex; iRowIndex <= lastRowIndex; iRowIndex++)
             {
                 RowData iRow = designStateData.GetRowByIndex(iRowIndex);
-                bool hasTailData = !(iRow.IsDefaultWithBufferCheck(NeedleDataKind.ModuleKeL1) && iRow.IsDefaultWithBufferCheck(NeedleDataKind.ModuleKeL2));
-                bool hasSubElementData = !(iRow.IsDefaultWithBufferCheck(NeedleDataKind.L1SubElementKey) && iRow.IsDefaultWithBufferCheck(NeedleDataKind.L2SubElementKey));
-                bool hasFbLoopData = !iRow.IsDefaultWithBufferCheck(NeedleDataKind.ActivateFBLoop);
-                bool hasSBKFlagData = !iRow.IsDefaultWithBufferCheck(NeedleDataKind.FlagSBK);
-                bool hasModuleData = !iRow.IsDefaultWithBufferCheck(NeedleDataKind.ModuleKey);
+                bool hasTailData = !(true /* iRow.IsDefaultWithBufferCheck(NeedleDataKind.ModuleKeL1): other version, no such member here */ && true /* iRow.IsDefaultWithBufferCheck(NeedleDataKind.ModuleKeL2): other version, no such member here */);
+                bool hasSubElementData = !(true /* iRow.IsDefaultWithBufferCheck(NeedleDataKind.L1SubElementKey): other version, no such member here */ && true /* iRow.IsDefaultWithBufferCheck(NeedleDataKind.L2SubElementKey): other version, no such member here */);
+                bool hasFbLoopData = !true /* iRow.IsDefaultWithBufferCheck(NeedleDataKind.ActivateFBLoop): other version, no such member here */;
+                bool hasSBKFlagData = !true /* iRow.IsDefaultWithBufferCheck(NeedleDataKind.FlagSBK): other version, no such member here */;
+                bool hasModuleData = !iRow.IsDefaultWithBufferCheck(NeedleDataKind.FormModuleKey);
                 bool hasModuleDataL1 = !iRow.IsDefaultWithBufferCheck(NeedleDataKind.FormModuleKeyL1);
 
                 if (!iRow.IsDefault(NeedleDataKind.Transparency))
@@ -269,7 +269,7 @@ namespace Phx.Components.Data.PatternData.Pattern
 
                 if (hasModuleData)
                 {
-                    var moduleKeyBufferData = iRow.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.ModuleKey).Occurrences;
+                    var moduleKeyBufferData = iRow.GetOrDefault<INeedleDataFormModuleKey>(NeedleDataKind.FormModuleKey).Occurrences;
                     foreach (var key in moduleKeyBufferData)
                     {
                         // A module key of 0 means an empty needle and is ignored.

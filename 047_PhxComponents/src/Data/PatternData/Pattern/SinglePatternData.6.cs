@@ -3443,7 +3443,7 @@ namespace Phx.Components.Data.PatternData.Pattern
                     // loaded from this file.
                     foreach (RowData row in designState.Rows)
                     {
-                        row.Set(NeedleDataKind.PlatingFaceStart, null);
+                        // other version: row.Set(NeedleDataKind.PlatingFaceStart, null); (no such kind here, so nothing to clear)
                     }
                 }
             }

@@ -114,11 +114,11 @@ internal partial class SinglePatternData : ISinglePatternData, IDataContractRef,
             // the design state keeps no form or overlay data after the conversion.
             rd.Set(NeedleDataKind.Transparency, null);
             rd.Set(NeedleDataKind.FormFlags, null);
-            rd.Set(NeedleDataKind.FormBaseData, null);
+            // other version: rd.Set(NeedleDataKind.FormBaseData, null); (no such kind here, so nothing to clear)
             rd.Set(NeedleDataKind.FormModuleKey, null);
-            rd.Set(NeedleDataKind.FormRotation, null);
-            rd.Set(NeedleDataKind.ArrowDirection, null);
-            rd.Set(NeedleDataKind.BackgroundRearState, null);
+            // other version: rd.Set(NeedleDataKind.FormRotation, null); (no such kind here, so nothing to clear)
+            // other version: rd.Set(NeedleDataKind.ArrowDirection, null); (no such kind here, so nothing to clear)
+            // other version: rd.Set(NeedleDataKind.BackgroundRearState, null); (no such kind here, so nothing to clear)
         }
 
         // An empty finishing layer that this method created is removed; a finishing layer that
@@ -163,7 +163,7 @@ internal partial class SinglePatternData : ISinglePatternData, IDataContractRef,
                         if (!hashPendingForm)
                         {
                             itrw ??= rd.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
-                            itrw[i] = NeedleTransparency.ClawWillOpen;
+                            // other version: itrw[i] = NeedleTransparency.ClawWillOpen; (no such action here; the branch runs only for action _4)
                         }
                         else
                         {
@@ -186,12 +186,12 @@ internal partial class SinglePatternData : ISinglePatternData, IDataContractRef,
                             }
                             if (natfwForm is { })
                             {
-                                natfwForm[i] = NeedleActionId._4;
+                                // other version: natfwForm[i] = NeedleActionId._4; (no such action here; the branch runs only for action _4)
                             }
 
                             if (narwForm is { })
                             {
-                                narwForm[i] = NeedleActionId._4;
+                                // other version: narwForm[i] = NeedleActionId._4; (no such action here; the branch runs only for action _4)
                             }
                         }
                     }

@@ -322,7 +322,7 @@ internal partial class SinglePatternData : ISinglePatternData, IDataContractRef,
         // numbers; it then flags the knit program without any usage check.
         if (message.TableItem is ITableItemRefFournisseurGroup &&
             patternProject.PatternCollection?.MachineData is { } mdYFG &&
-            mdYFG.IsControlDataAvailable(ControlDataKind.YarnCarrierPaletteNo))
+            false /* mdYFG.IsControlDataAvailable(ControlDataKind.YarnCarrierPaletteNo): other version, no such member here */)
         {
             knitProgram.IsKnitProgramOutOfDate = true;
             return;
@@ -429,7 +429,7 @@ internal partial class SinglePatternData : ISinglePatternData, IDataContractRef,
                 // Whenever palette numbers are supported, a matching node marks the knit program
                 // regardless of usage.
                 if (patternProject.PatternCollection?.MachineData is { } mdSfoInit &&
-                    mdSfoInit.IsControlDataAvailable(ControlDataKind.YarnCarrierPaletteNo))
+                    false /* mdSfoInit.IsControlDataAvailable(ControlDataKind.YarnCarrierPaletteNo): other version, no such member here */)
                 {
                     knitProgram.IsKnitProgramOutOfDate = true;
                     return;
@@ -454,7 +454,7 @@ internal partial class SinglePatternData : ISinglePatternData, IDataContractRef,
             if (nodeSFO.SinglePatternKey.Key == 0 || nodeSFO.SinglePatternKey.Key == Key.Key)
             {
                 if (patternProject.PatternCollection?.MachineData is { } mdSfo &&
-                    mdSfo.IsControlDataAvailable(ControlDataKind.YarnCarrierPaletteNo))
+                    false /* mdSfo.IsControlDataAvailable(ControlDataKind.YarnCarrierPaletteNo): other version, no such member here */)
                 {
                     knitProgram.IsKnitProgramOutOfDate = true;
                     return;

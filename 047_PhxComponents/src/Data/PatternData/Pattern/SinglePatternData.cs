@@ -262,13 +262,13 @@ namespace Phx.Components.Data.PatternData.Pattern
     {
       foreach( RowData rowData in DesignState.Rows )
       {
-        rowData.Set( NeedleDataKind.AllKlChangesForm, null );
-        rowData.Set( NeedleDataKind.CombinedFormEncodingForC9To20, null );
-        rowData.Set( NeedleDataKind.FormEncodingAnchor, null );
-        rowData.Set( NeedleDataKind.FormEncodingCol, null );
-        rowData.Set( NeedleDataKind.FormEncoding2nd, null );
-        rowData.Set( NeedleDataKind.FormEncodingRow, null );
-        rowData.Set( NeedleDataKind.Combinations, null );
+        // other version: rowData.Set( NeedleDataKind.AllKlChangesForm, null ); (no such kind here, so nothing to clear)
+        // other version: rowData.Set( NeedleDataKind.CombinedFormEncodingForC9To20, null ); (no such kind here, so nothing to clear)
+        // other version: rowData.Set( NeedleDataKind.FormEncodingAnchor, null ); (no such kind here, so nothing to clear)
+        // other version: rowData.Set( NeedleDataKind.FormEncodingCol, null ); (no such kind here, so nothing to clear)
+        // other version: rowData.Set( NeedleDataKind.FormEncoding2nd, null ); (no such kind here, so nothing to clear)
+        // other version: rowData.Set( NeedleDataKind.FormEncodingRow, null ); (no such kind here, so nothing to clear)
+        // other version: rowData.Set( NeedleDataKind.Combinations, null ); (no such kind here, so nothing to clear)
       }
     }
 

@@ -148,81 +148,81 @@ namespace Phx.Components.Data.PatternData.State
             {
                 // Only these two kinds are column dependent; other kinds pass the state check but
                 // are ignored here.
-                // other version: case ControlDataKind.ColumnKnitCyclesLayer: (no such kind here)
-                // other version: case ControlDataKind.ColumnKnitWidthLayer: (no such kind here)
-                    // if (value is null)
-                    // {
-                        // this.Remove(kind);
-                    // }
-                    // else
-                    // {
+                case ControlDataKind.ColumnCycles:
+                case ControlDataKind.ColumnKwLayer:
+                    if (value is null)
+                    {
+                        this.Remove(kind);
+                    }
+                    else
+                    {
                         // A value taken from GetOrDefault without an own entry is the state's
                         // shared default; storing it would tie this column to every other column's
                         // fallback.
-                        // if (((ControlDataBase)value).IsDefaultBuffer)
-                        // {
-                            // throw new ArgumentException($"{nameof(value)}");
-                        // }
+                        if (((ControlDataBase)value).IsDefaultBuffer)
+                        {
+                            throw new ArgumentException($"{nameof(value)}");
+                        }
 
-                        // ((ControlDataBase)value).IsUndoAbility = this.parentState.IsUndoAbility;
+                        ((ControlDataBase)value).IsUndoAbility = this.parentState.IsUndoAbility;
 
                         // With undo enabled a clone is stored so later edits to the caller's
                         // object cannot alter the recorded redo value or the column's data behind
                         // the transaction's back.
-                        // if (this.parentState.IsUndoAbility)
-                        // {
-                            // ControlDataBase clone = (ControlDataBase)value.PhxClone();
-                            // ITransactionTask transaction = TransactionManagerAccess.Instance?.Current;
-                            // bool isTransactionOpened = transaction is not null && transaction.IsOpened;
-                            // ITaskItemDataObject task = null;
-                            // if (isTransactionOpened)
-                            // {
-                                // task = transaction.CreateDataObjectElement(this.parentState);
-                                // task.Type = TransactionModification.Changed;
-                                // task.Reference = this;
-                                // task.Parameters.Add(kind);
+                        if (this.parentState.IsUndoAbility)
+                        {
+                            ControlDataBase clone = (ControlDataBase)value.PhxClone();
+                            ITransactionTask transaction = TransactionManagerAccess.Instance?.Current;
+                            bool isTransactionOpened = transaction is not null && transaction.IsOpened;
+                            ITaskItemDataObject task = null;
+                            if (isTransactionOpened)
+                            {
+                                task = transaction.CreateDataObjectElement(this.parentState);
+                                task.Type = TransactionModification.Changed;
+                                task.Reference = this;
+                                task.Parameters.Add(kind);
                                 // Parameters are kind, old value and new value, in this order;
                                 // undo and redo read them by position, and a null old value means
                                 // the column used the default before.
-                                // task.Parameters.Add(this.usedControlData.ContainsKey(kind) ? this.usedControlData[kind] : null);
-                                // task.Parameters.Add(clone);
-                            // }
+                                task.Parameters.Add(this.usedControlData.ContainsKey(kind) ? this.usedControlData[kind] : null);
+                                task.Parameters.Add(clone);
+                            }
 
                             // The entry is replaced before the task is added, so the transaction
                             // only ever sees a change that has already been applied.
-                            // this.usedControlData[kind] = clone;
-                            // if (isTransactionOpened)
-                            // {
+                            this.usedControlData[kind] = clone;
+                            if (isTransactionOpened)
+                            {
                                 // The transaction and the change report are shared objects, locked
                                 // here because columns may be changed from several threads.
-                                // lock (transaction)
-                                // {
-                                    // transaction.Add(task);
-                                // }
-                            // }
-                        // }
-                        // else
-                        // {
+                                lock (transaction)
+                                {
+                                    transaction.Add(task);
+                                }
+                            }
+                        }
+                        else
+                        {
                             // Without undo the caller's instance is stored as is, so later changes
                             // to it go straight into this column.
-                            // this.usedControlData[kind] = (ControlDataBase)value;
-                        // }
+                            this.usedControlData[kind] = (ControlDataBase)value;
+                        }
 
-                        // StateDataChangedMessage changeReport = this.parentState.ChangeReport;
-                        // if (changeReport is not null)
-                        // {
-                            // lock (changeReport)
-                            // {
-                                // changeReport.Kind |= StateDataChangedMessage.ChangeKind.ControlDataChanged;
-                                // changeReport.ChangedControlData.Add(kind);
+                        StateDataChangedMessage changeReport = this.parentState.ChangeReport;
+                        if (changeReport is not null)
+                        {
+                            lock (changeReport)
+                            {
+                                changeReport.Kind |= StateDataChangedMessage.ChangeKind.ControlDataChanged;
+                                changeReport.ChangedControlData.Add(kind);
                                 // Needles are reported by zero-based index, derived from the
                                 // one-based column number.
-                                // changeReport.ChangedNeedles.Add(this.ColumnIndex);
-                            // }
-                        // }
-                    // }
+                                changeReport.ChangedNeedles.Add(this.ColumnIndex);
+                            }
+                        }
+                    }
 
-                    // break;
+                    break;
             }
         }
 
@@ -576,13 +576,13 @@ namespace Phx.Components.Data.PatternData.State
                         {
                             // Tag a1 holds knit cycles and a0 holds knit width, matching the
                             // version 3 loader; other kinds are not written.
-                            // other version: case ControlDataKind.ColumnKnitCyclesLayer: (no such kind here)
-                                // dataNode.Add(currControlData.Value.Save(schema, new YElement("a1")));
-                                // break;
+                            case ControlDataKind.ColumnCycles:
+                                dataNode.Add(currControlData.Value.Save(schema, new YElement("a1")));
+                                break;
 
-                            // other version: case ControlDataKind.ColumnKnitWidthLayer: (no such kind here)
-                                // dataNode.Add(currControlData.Value.Save(schema, new YElement("a0")));
-                                // break;
+                            case ControlDataKind.ColumnKwLayer:
+                                dataNode.Add(currControlData.Value.Save(schema, new YElement("a0")));
+                                break;
                         }
                     }
 
@@ -689,7 +689,7 @@ namespace Phx.Components.Data.PatternData.State
                                     // mapped onto the enum name used as key.
                                     if (tag == "KwLayer")
                                     {
-                                        tag = ControlDataKind.ColumnKnitWidthLayer.ToString();
+                                        tag = ControlDataKind.ColumnKwLayer.ToString();
                                     }
 
                                     if (tagNamesOfControlData.TryGetValue(tag, out ControlDataKind tagKind))
@@ -795,7 +795,7 @@ namespace Phx.Components.Data.PatternData.State
                                                         return false;
                                                     }
 
-                                                    this.SetDirect(ControlDataKind.ColumnKnitWidthLayer, newControlData, doClone: true);
+                                                    this.SetDirect(ControlDataKind.ColumnKwLayer, newControlData, doClone: true);
                                                 }
 
                                                 break;
@@ -888,7 +888,7 @@ namespace Phx.Components.Data.PatternData.State
                                                         return false;
                                                     }
 
-                                                    this.SetDirect(ControlDataKind.ColumnKnitWidthLayer, newControlData, doClone: true);
+                                                    this.SetDirect(ControlDataKind.ColumnKwLayer, newControlData, doClone: true);
                                                 }
 
                                                 break;
@@ -901,7 +901,7 @@ namespace Phx.Components.Data.PatternData.State
                                                         return false;
                                                     }
 
-                                                    this.SetDirect(ControlDataKind.ColumnKnitCyclesLayer, newControlData, doClone: true);
+                                                    this.SetDirect(ControlDataKind.ColumnCycles, newControlData, doClone: true);
                                                 }
 
                                                 break;

@@ -26,9 +26,9 @@ namespace Phx.Components.Data.PatternData.State
         #endregion
         public override void Reset()
         {
-            // The reset state is Positive, not Undefined, so an explicit direction after a mode
-            // change defaults to Positive.
-            carriageDirectionInstruction = CarriageDirection.Positive;
+            // The reset state is the positive direction (left to right), not Undefined, so an
+            // explicit direction after a mode change defaults to it.
+            carriageDirectionInstruction = CarriageDirection.LeftToRight;
         }
         /// <summary>
         /// Copies only when undo is enabled, without the default-buffer check of the base

@@ -80,7 +80,7 @@ namespace Phx.Components.Data.PatternData.State
         {
             if (moduleArrangementInstruction != value || isAuto || isTransparent)
             {
-                if (true /* value != ModuleArragementKind.NoInfo: other version, no such member here */)
+                if (value != ModuleArragementKind.NoInfo)
                 {
                     key = Key16.Empty;
                 }
@@ -143,7 +143,7 @@ namespace Phx.Components.Data.PatternData.State
                     {
                         // NoInfo and key 0 are treated as unset and left out, so a setting with
                         // neither writes no node.
-                        if (true /* moduleArrangementInstruction != ModuleArragementKind.NoInfo: other version, no such member here */)
+                        if (moduleArrangementInstruction != ModuleArragementKind.NoInfo)
                         {
                             targetNode.SetAttributeValue("m0", moduleArrangementInstruction);
                         }

@@ -47,7 +47,7 @@ namespace Phx.Components.Data.PatternData.State {
     public override void Reset() {
       isUnknown = false;
       value = 0;
-      rackingMaxInstruction = RackingMax.Normal;
+      rackingMaxInstruction = RackingMax.Off;
       rackingRelationInstruction = RackingRelation.Absolute;
     }
 

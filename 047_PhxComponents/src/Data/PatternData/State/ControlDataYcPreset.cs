@@ -47,8 +47,8 @@ namespace Phx.Components.Data.PatternData.State
 					// instance that differs only in those still counts as empty.
 					return
 						isSwing == null &&
-						clampInstruction == ClampInstructionKind.NoAction &&
-						clampOpenInstruction == ClampInstructionKind.NoAction &&
+						clampInstruction == ClampInstructionKind.Undefined &&
+						clampOpenInstruction == ClampInstructionKind.Undefined &&
 						false /* ycBorderPos == IControlDataEnums.YCBorderPos.Off: other version, no such member here */ &&
 						isExcludeFromCombining == null;
 				}
@@ -65,9 +65,9 @@ namespace Phx.Components.Data.PatternData.State
 		public override void Reset()
 		{
 			isSwing = null;
-			clampInstruction = ClampInstructionKind.NoAction;
+			clampInstruction = ClampInstructionKind.Undefined;
 			clampOffsetRows = 1;
-			clampOpenInstruction = ClampInstructionKind.NoAction;
+			clampOpenInstruction = ClampInstructionKind.Undefined;
 			clampOpenOffsetRows = 1;
 			ycBorderPos = default;
 			ycBorderPosOffsetNeedle = default;
@@ -246,11 +246,11 @@ namespace Phx.Components.Data.PatternData.State
 						// already had, so loading is expected to start from a reset instance.
 						if (isSwing != null)
 							targetNode.SetAttributeValue("c0", isSwing);
-						if (clampInstruction != ClampInstructionKind.NoAction)
+						if (clampInstruction != ClampInstructionKind.Undefined)
 							targetNode.SetAttributeValue("c1", clampInstruction);
 						if (clampOffsetRows != 1)
 							targetNode.SetAttributeValue("c2", clampOffsetRows);
-						if (clampOpenInstruction != ClampInstructionKind.NoAction)
+						if (clampOpenInstruction != ClampInstructionKind.Undefined)
 							targetNode.SetAttributeValue("c3", clampOpenInstruction);
 						if (clampOpenOffsetRows != 1)
 							targetNode.SetAttributeValue("c4", clampOpenOffsetRows);
@@ -269,11 +269,11 @@ namespace Phx.Components.Data.PatternData.State
 					{
 						if (isSwing != null)
 							targetNode.SetAttributeValue("c0", isSwing);
-						if (clampInstruction != ClampInstructionKind.NoAction)
+						if (clampInstruction != ClampInstructionKind.Undefined)
 							targetNode.SetAttributeValue("c1", clampInstruction);
 						if (clampOffsetRows != 1)
 							targetNode.SetAttributeValue("c2", clampOffsetRows);
-						if (clampOpenInstruction != ClampInstructionKind.NoAction)
+						if (clampOpenInstruction != ClampInstructionKind.Undefined)
 							targetNode.SetAttributeValue("c3", clampOpenInstruction);
 						if (clampOpenOffsetRows != 1)
 							targetNode.SetAttributeValue("c4", clampOpenOffsetRows);

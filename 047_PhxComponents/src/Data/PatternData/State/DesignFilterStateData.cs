@@ -710,7 +710,7 @@ namespace Phx.Components.Data.PatternData.State
             if(IsStateKw)
             {
                 // If only one KwLayer holds knitting content, remove the rows of the other KwLayer
-                var kwLayerStates = new NeedleTransparency[] {NeedleTransparency.NotKnitNextRowNotPut, NeedleTransparency.NotKnitNextRowPut};
+                var kwLayerStates = new NeedleTransparency[] {/* other version: NeedleTransparency.NotKnitNextRowNotPut, (no such transparency here) */ NeedleTransparency.NotKnitNextRowPut};
                 var existingKwLayers = new HashSet<KwLayer>();
 
 				foreach(RowData r in patternElement.StateData.Rows)

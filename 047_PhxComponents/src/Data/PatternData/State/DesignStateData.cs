@@ -120,26 +120,26 @@ namespace Phx.Components.Data.PatternData.State
             base.OptimizeMemoryOfNeedleData();
             foreach (var rowData in this.rows)
             {
-                rowData.Set(NeedleDataKind.MotifsFront, null);
-                rowData.Set(NeedleDataKind.MotifsRear, null);
-                rowData.Set(NeedleDataKind.StitchWeightedFrontPass, null);
-                rowData.Set(NeedleDataKind.ColoredTransferFront, null);
-                rowData.Set(NeedleDataKind.ColoredTransferRear, null);
-                rowData.Set(NeedleDataKind.NuanceFront, null);
-                rowData.Set(NeedleDataKind.NuanceRear, null);
-                rowData.Set(NeedleDataKind.Instructions, null);
-                rowData.Set(NeedleDataKind.ClusterFront, null);
-                rowData.Set(NeedleDataKind.ClusterRear, null);
-                rowData.Set(NeedleDataKind.FingerFront, null);
-                rowData.Set(NeedleDataKind.FingerRear, null);
-                rowData.Set(NeedleDataKind.IntarsiaFront, null);
-                rowData.Set(NeedleDataKind.IntarsiaRear, null);
-                rowData.Set(NeedleDataKind.HandknitFront, null);
-                rowData.Set(NeedleDataKind.HandknitRear, null);
-                rowData.Set(NeedleDataKind.FeedPlattingInfo, null);
-                rowData.Set(NeedleDataKind.HandPlattingInfo, null);
-                rowData.Set(NeedleDataKind.And, null);
-                rowData.Set(NeedleDataKind.ShaftingHandknitData, null);
+                // other version: rowData.Set(NeedleDataKind.MotifsFront, null); (no such kind here, so nothing to clear)
+                // other version: rowData.Set(NeedleDataKind.MotifsRear, null); (no such kind here, so nothing to clear)
+                // other version: rowData.Set(NeedleDataKind.StitchWeightedFrontPass, null); (no such kind here, so nothing to clear)
+                // other version: rowData.Set(NeedleDataKind.ColoredTransferFront, null); (no such kind here, so nothing to clear)
+                // other version: rowData.Set(NeedleDataKind.ColoredTransferRear, null); (no such kind here, so nothing to clear)
+                // other version: rowData.Set(NeedleDataKind.NuanceFront, null); (no such kind here, so nothing to clear)
+                // other version: rowData.Set(NeedleDataKind.NuanceRear, null); (no such kind here, so nothing to clear)
+                // other version: rowData.Set(NeedleDataKind.Instructions, null); (no such kind here, so nothing to clear)
+                // other version: rowData.Set(NeedleDataKind.ClusterFront, null); (no such kind here, so nothing to clear)
+                // other version: rowData.Set(NeedleDataKind.ClusterRear, null); (no such kind here, so nothing to clear)
+                // other version: rowData.Set(NeedleDataKind.FingerFront, null); (no such kind here, so nothing to clear)
+                // other version: rowData.Set(NeedleDataKind.FingerRear, null); (no such kind here, so nothing to clear)
+                // other version: rowData.Set(NeedleDataKind.IntarsiaFront, null); (no such kind here, so nothing to clear)
+                // other version: rowData.Set(NeedleDataKind.IntarsiaRear, null); (no such kind here, so nothing to clear)
+                // other version: rowData.Set(NeedleDataKind.HandknitFront, null); (no such kind here, so nothing to clear)
+                // other version: rowData.Set(NeedleDataKind.HandknitRear, null); (no such kind here, so nothing to clear)
+                // other version: rowData.Set(NeedleDataKind.FeedPlattingInfo, null); (no such kind here, so nothing to clear)
+                // other version: rowData.Set(NeedleDataKind.HandPlattingInfo, null); (no such kind here, so nothing to clear)
+                // other version: rowData.Set(NeedleDataKind.And, null); (no such kind here, so nothing to clear)
+                // other version: rowData.Set(NeedleDataKind.ShaftingHandknitData, null); (no such kind here, so nothing to clear)
             }
         }
 

@@ -58,16 +58,16 @@ namespace Phx.Components.Data.PatternData.State
                 // work for flags that are already set.
                 if (!result.IsAnyColorIndexChanged)
                 {
-                    if (!CompareNeedleData<Key16>(rowData, rowDataOther, NeedleDataKind.ColorIndexRaw) ||
-                        !CompareNeedleData<Key16>(rowData, rowDataOther, NeedleDataKind.ColorIndex))
+                    if (!true /* CompareNeedleData<Key16>(rowData, rowDataOther, NeedleDataKind.ColorIndexRaw): other version, no such member here */ ||
+                        !true /* CompareNeedleData<Key16>(rowData, rowDataOther, NeedleDataKind.ColorIndex): other version, no such member here */)
                         result.IsAnyColorIndexChanged = true;
                 }
 
                 if (!result.IsAnyNeedleActionInfoChanged)
                 {
                     if (!CompareNeedleData<SymbolId>(rowData, rowDataOther, NeedleDataKind.SymbolId) ||
-                        !CompareNeedleData<NeedleActionId>(rowData, rowDataOther, NeedleDataKind.NeedleDx) ||
-                        !CompareNeedleData<NeedleActionId>(rowData, rowDataOther, NeedleDataKind.NeedleSi))
+                        !true /* CompareNeedleData<NeedleActionId>(rowData, rowDataOther, NeedleDataKind.NeedleDx): other version, no such member here */ ||
+                        !true /* CompareNeedleData<NeedleActionId>(rowData, rowDataOther, NeedleDataKind.NeedleSi): other version, no such member here */)
                         result.IsAnyNeedleActionInfoChanged = true;
                 }
 
@@ -79,20 +79,20 @@ namespace Phx.Components.Data.PatternData.State
 
                 if (!result.IsAnyShapeInfoChanged)
                 {
-                    if (!CompareNeedleData<KeKey16>(rowData, rowDataOther, NeedleDataKind.HemKeKey16) ||
+                    if (!true /* CompareNeedleData<KeKey16>(rowData, rowDataOther, NeedleDataKind.HemKeKey16): other version, no such member here */ ||
                         !CompareNeedleData<FormFlags>(rowData, rowDataOther, NeedleDataKind.FormFlags))
                         result.IsAnyShapeInfoChanged = true;
 
                     // Both operands of this condition name the same kind, so only FootKey16 is
                     // compared here.
-                    if (!CompareNeedleData<Key16>(rowData, rowDataOther, NeedleDataKind.FootKey16) ||
-                        !CompareNeedleData<Key16>(rowData, rowDataOther, NeedleDataKind.FootKey16))
+                    if (!true /* CompareNeedleData<Key16>(rowData, rowDataOther, NeedleDataKind.FootKey16): other version, no such member here */ ||
+                        !true /* CompareNeedleData<Key16>(rowData, rowDataOther, NeedleDataKind.FootKey16): other version, no such member here */)
                         result.IsAnyShapeInfoChanged = true;
 
                     // As above, FrontPartNotDesiredKey16 is the only kind compared by this
                     // condition.
-                    if (!CompareNeedleData<Key16>(rowData, rowDataOther, NeedleDataKind.FrontPartNotDesiredKey16) ||
-                        !CompareNeedleData<Key16>(rowData, rowDataOther, NeedleDataKind.FrontPartNotDesiredKey16))
+                    if (!true /* CompareNeedleData<Key16>(rowData, rowDataOther, NeedleDataKind.FrontPartNotDesiredKey16): other version, no such member here */ ||
+                        !true /* CompareNeedleData<Key16>(rowData, rowDataOther, NeedleDataKind.FrontPartNotDesiredKey16): other version, no such member here */)
                         result.IsAnyShapeInfoChanged = true;
                 }
 
@@ -104,21 +104,21 @@ namespace Phx.Components.Data.PatternData.State
 
                 if (!result.IsAnyNPJChanged)
                 {
-                    if (!CompareNeedleData<Key16>(rowData, rowDataOther, NeedleDataKind.NeedlePositionJumpRowBefore) ||
-                        !CompareNeedleData<Key16>(rowData, rowDataOther, NeedleDataKind.NeedlePositionJumpRowAfter))
+                    if (!true /* CompareNeedleData<Key16>(rowData, rowDataOther, NeedleDataKind.NeedlePositionJumpRowBefore): other version, no such member here */ ||
+                        !true /* CompareNeedleData<Key16>(rowData, rowDataOther, NeedleDataKind.NeedlePositionJumpRowAfter): other version, no such member here */)
                         result.IsAnyNPJChanged = true;
                 }
 
                 if (!result.IsAnyNeedleRangeChanged)
                 {
-                    if (!CompareNeedleData<NeedleRangeMark>(rowData, rowDataOther, NeedleDataKind.NeedleRangeMarkSelection))
+                    if (!true /* CompareNeedleData<NeedleRangeMark>(rowData, rowDataOther, NeedleDataKind.NeedleRangeMarkSelection): other version, no such member here */)
                         result.IsAnyNeedleRangeChanged = true;
                 }
 
                 if (!result.IsAnySystemModificationChanged)
                 {
-                    if (!CompareNeedleData<SystemModificationKind>(rowData, rowDataOther, NeedleDataKind.NeedleSystemModification) ||
-                        !CompareNeedleData<SystemModificationKind>(rowData, rowDataOther, NeedleDataKind.NeedleDesignTimeSystemModification))
+                    if (!true /* CompareNeedleData<SystemModificationKind>(rowData, rowDataOther, NeedleDataKind.NeedleSystemModification): other version, no such member here */ ||
+                        !true /* CompareNeedleData<SystemModificationKind>(rowData, rowDataOther, NeedleDataKind.NeedleDesignTimeSystemModification): other version, no such member here */)
                         result.IsAnySystemModificationChanged = true;
                 }
 

@@ -377,20 +377,20 @@ internal partial class TechnicStateData
         // We dont need the data anymore, so we can remove references to clear it sooner
         foreach (var row in this.rows)
         {
-            row.Set(NeedleDataKind.SinkerWheelNo, null);
-            row.Set(NeedleDataKind.DrivingScrewNo, null);
-            row.Set(NeedleDataKind.PowerNetIndexMiddle, null);
-            row.Set(NeedleDataKind.PowerNetIndexRear, null);
-            row.Set(NeedleDataKind.KnittingForceMiddle, null);
-            row.Set(NeedleDataKind.KnittingForceRear, null);
-            row.Set(NeedleDataKind.Needleadvance, null);
-            row.Set(NeedleDataKind.NeedleCycloidAdvance, null);
-            row.Set(NeedleDataKind.ClearerCycloidAdvance, null);
-            row.Set(NeedleDataKind.PowerNetIndexFront, null);
-            row.Set(NeedleDataKind.KnittingForceNo, null);
-            row.Set(NeedleDataKind.KnittingForceYarncarriercontrol, null);
-            row.Set(NeedleDataKind.KnittingForceFront, null);
-            row.Set(NeedleDataKind.NeedleCycloidAdvanceLowSpeedRange, null);
+            // other version: row.Set(NeedleDataKind.SinkerWheelNo, null); (no such kind here, so nothing to clear)
+            // other version: row.Set(NeedleDataKind.DrivingScrewNo, null); (no such kind here, so nothing to clear)
+            // other version: row.Set(NeedleDataKind.PowerNetIndexMiddle, null); (no such kind here, so nothing to clear)
+            // other version: row.Set(NeedleDataKind.PowerNetIndexRear, null); (no such kind here, so nothing to clear)
+            // other version: row.Set(NeedleDataKind.KnittingForceMiddle, null); (no such kind here, so nothing to clear)
+            // other version: row.Set(NeedleDataKind.KnittingForceRear, null); (no such kind here, so nothing to clear)
+            // other version: row.Set(NeedleDataKind.Needleadvance, null); (no such kind here, so nothing to clear)
+            // other version: row.Set(NeedleDataKind.NeedleCycloidAdvance, null); (no such kind here, so nothing to clear)
+            // other version: row.Set(NeedleDataKind.ClearerCycloidAdvance, null); (no such kind here, so nothing to clear)
+            // other version: row.Set(NeedleDataKind.PowerNetIndexFront, null); (no such kind here, so nothing to clear)
+            // other version: row.Set(NeedleDataKind.KnittingForceNo, null); (no such kind here, so nothing to clear)
+            // other version: row.Set(NeedleDataKind.KnittingForceYarncarriercontrol, null); (no such kind here, so nothing to clear)
+            // other version: row.Set(NeedleDataKind.KnittingForceFront, null); (no such kind here, so nothing to clear)
+            // other version: row.Set(NeedleDataKind.NeedleCycloidAdvanceLowSpeedRange, null); (no such kind here, so nothing to clear)
         }
     }
 
@@ -569,8 +569,8 @@ internal partial class TechnicStateData
             {
                 // Only these two column control kinds are released. Other column data stays in
                 // memory.
-                col.Set(ControlDataKind.Stitchlength, null);
-                col.Set(ControlDataKind.ReducedCombhook, null);
+                // other version: col.Set(ControlDataKind.Stitchlength, null); (no such kind here, so nothing to clear)
+                // other version: col.Set(ControlDataKind.ReducedCombhook, null); (no such kind here, so nothing to clear)
             }
 
             this.changeReport = new StateDataChangedMessage(this);

@@ -796,7 +796,7 @@ namespace Phx.Components.Data.PatternData.Tables
             switch (version)
             {
                 case -1:
-                    FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, forceAddition: true);
+                    FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode);
                     // A missing version is a wrong node and stops the load.
                     return false;
                 case 2:
@@ -830,7 +830,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
                                 // Any other t0 value is reported as an error that does not allow
                                 // continuing, but the loop goes on here.
-                                FileReportWriter.AddError(node.Name.LocalName, xml, FileReport.ErrorType.InvalidValue, allowContinue: false);
+                                FileReportWriter.AddError(node.Name.LocalName, xml, FileReport.ErrorType.InvalidValue, isFatal: true);
                                 break;
                             }
                             case XmlKind.t1:

@@ -198,37 +198,37 @@ namespace Phx.Components.Data.PatternData.UsedFlags
                 // yet Load still returns true.
                 case 2:
 
-                    FileReportWriter.AddError(node.Name.LocalName, "raRef_12572234_5", FileReport.ErrorType.VersionObsolete, false);
+                    FileReportWriter.AddError(node.Name.LocalName, "raRef_12572234_5", FileReport.ErrorType.VersionUnsupported, false);
                     break;
 
                 case 3:
 
-                    FileReportWriter.AddError(node.Name.LocalName, "raRef_12572234_6", FileReport.ErrorType.VersionObsolete, false);
+                    FileReportWriter.AddError(node.Name.LocalName, "raRef_12572234_6", FileReport.ErrorType.VersionUnsupported, false);
                     break;
 
                 case 4:
 
-                    FileReportWriter.AddError(node.Name.LocalName, "raRef_97718_3", FileReport.ErrorType.VersionObsolete, false);
+                    FileReportWriter.AddError(node.Name.LocalName, "raRef_97718_3", FileReport.ErrorType.VersionUnsupported, false);
                     break;
 
                 case 5:
 
-                    FileReportWriter.AddError(node.Name.LocalName, "raRef_98024_5", FileReport.ErrorType.VersionObsolete, false);
+                    FileReportWriter.AddError(node.Name.LocalName, "raRef_98024_5", FileReport.ErrorType.VersionUnsupported, false);
                     break;
 
                 case 6:
 
-                    FileReportWriter.AddError(node.Name.LocalName, "raRef_100118_3", FileReport.ErrorType.VersionObsolete, false);
+                    FileReportWriter.AddError(node.Name.LocalName, "raRef_100118_3", FileReport.ErrorType.VersionUnsupported, false);
                     break;
 
                 case 7:
 
-                    FileReportWriter.AddError(node.Name.LocalName, "raRef_100520_a", FileReport.ErrorType.VersionObsolete, false);
+                    FileReportWriter.AddError(node.Name.LocalName, "raRef_100520_a", FileReport.ErrorType.VersionUnsupported, false);
                     break;
 
                 case 8:
 
-                    FileReportWriter.AddError(node.Name.LocalName, "raRef_100914_3", FileReport.ErrorType.VersionObsolete, false);
+                    FileReportWriter.AddError(node.Name.LocalName, "raRef_100914_3", FileReport.ErrorType.VersionUnsupported, false);
                     break;
 
 #endregion Obsoletes

@@ -223,8 +223,8 @@ namespace Phx.Components.Data.PatternData.State
 
                 foreach (ColumnData columnData in Columns)
                 {
-                    columnData.Set(ControlDataKind.OpacityUpJacquardControl, null);
-                    columnData.Set(ControlDataKind.OpacityDownJacquardControl, null);
+                    // other version: columnData.Set(ControlDataKind.OpacityUpJacquardControl, null); (no such kind here, so nothing to clear)
+                    // other version: columnData.Set(ControlDataKind.OpacityDownJacquardControl, null); (no such kind here, so nothing to clear)
                 }
 
                 changeReport = new StateDataChangedMessage(this);
