@@ -1513,13 +1513,13 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
                                     if (true /* needleActionIdFront[column] != NeedleActionId.Transparent: other version, no such member here */)
                                     {
-                                        needleActionIdFront[column] = NeedleActionId.Transparent;
+                                        // other version: needleActionIdFront[column] = NeedleActionId.Transparent; (no such action here)
                                         frontNeedleActionChanged = true;
                                     }
 
                                     if (true /* needleActionIdRear[column] != NeedleActionId.Transparent: other version, no such member here */)
                                     {
-                                        needleActionIdRear[column] = NeedleActionId.Transparent;
+                                        // other version: needleActionIdRear[column] = NeedleActionId.Transparent; (no such action here)
                                         rearNeedleActionChanged = true;
                                     }
                                 }
@@ -1529,12 +1529,12 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                 {
                                     if (needleActionIdFront[column] == NeedleActionId.Stitch)
                                     {
-                                        needleActionIdFront[column] = NeedleActionId.Transfer;
+                                        // other version: needleActionIdFront[column] = NeedleActionId.Transfer; (no such action here)
                                         frontNeedleActionChanged = true;
                                     }
                                     else if (needleActionIdRear[column] == NeedleActionId.Stitch)
                                     {
-                                        needleActionIdRear[column] = NeedleActionId.Transfer;
+                                        // other version: needleActionIdRear[column] = NeedleActionId.Transfer; (no such action here)
                                         rearNeedleActionChanged = true;
                                     }
                                 }
@@ -1554,12 +1554,12 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                 {
                                     if (needleActionIdFront[column] == NeedleActionId.Stitch)
                                     {
-                                        needleActionIdFront[column] = NeedleActionId.Transfer;
+                                        // other version: needleActionIdFront[column] = NeedleActionId.Transfer; (no such action here)
                                         frontNeedleActionChanged = true;
                                     }
                                     else if (needleActionIdRear[column] == NeedleActionId.Stitch)
                                     {
-                                        needleActionIdRear[column] = NeedleActionId.Transfer;
+                                        // other version: needleActionIdRear[column] = NeedleActionId.Transfer; (no such action here)
                                         rearNeedleActionChanged = true;
                                     }
                                 }
@@ -1643,13 +1643,13 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                         // on column 0 reset all element.
                         if (true /* needleActionIdFront[column] != NeedleActionId.Transparent: other version, no such member here */)
                         {
-                            needleActionIdFront[column] = NeedleActionId.Transparent;
+                            // other version: needleActionIdFront[column] = NeedleActionId.Transparent; (no such action here)
                             needleActionFrontDataChanged = true;
                         }
 
                         if (true /* needleActionIdRear[column] != NeedleActionId.Transparent: other version, no such member here */)
                         {
-                            needleActionIdRear[column] = NeedleActionId.Transparent;
+                            // other version: needleActionIdRear[column] = NeedleActionId.Transparent; (no such action here)
                             needleActionRearDataChanged = true;
                         }
 
@@ -1666,13 +1666,13 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                         // reset all element but symbol 1 on the alternative excess width row
                         if (true /* needleActionIdFront[column] != NeedleActionId.Transparent: other version, no such member here */)
                         {
-                            needleActionIdFront[column] = NeedleActionId.Transparent;
+                            // other version: needleActionIdFront[column] = NeedleActionId.Transparent; (no such action here)
                             needleActionFrontDataChanged = true;
                         }
 
                         if (true /* needleActionIdRear[column] != NeedleActionId.Transparent: other version, no such member here */)
                         {
-                            needleActionIdRear[column] = NeedleActionId.Transparent;
+                            // other version: needleActionIdRear[column] = NeedleActionId.Transparent; (no such action here)
                             needleActionRearDataChanged = true;
                         }
 
@@ -1700,13 +1700,13 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                         // reset all elements except symbol 1 on the repeat row
                         if (true /* needleActionIdFront[column] != NeedleActionId.Transparent: other version, no such member here */)
                         {
-                            needleActionIdFront[column] = NeedleActionId.Transparent;
+                            // other version: needleActionIdFront[column] = NeedleActionId.Transparent; (no such action here)
                             needleActionFrontDataChanged = true;
                         }
 
                         if (true /* needleActionIdRear[column] != NeedleActionId.Transparent: other version, no such member here */)
                         {
-                            needleActionIdRear[column] = NeedleActionId.Transparent;
+                            // other version: needleActionIdRear[column] = NeedleActionId.Transparent; (no such action here)
                             needleActionRearDataChanged = true;
                         }
 
@@ -1721,13 +1721,13 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                         // reset all elements on the search row
                         if (true /* needleActionIdFront[column] != NeedleActionId.Transparent: other version, no such member here */)
                         {
-                            needleActionIdFront[column] = NeedleActionId.Transparent;
+                            // other version: needleActionIdFront[column] = NeedleActionId.Transparent; (no such action here)
                             needleActionFrontDataChanged = true;
                         }
 
                         if (true /* needleActionIdRear[column] != NeedleActionId.Transparent: other version, no such member here */)
                         {
-                            needleActionIdRear[column] = NeedleActionId.Transparent;
+                            // other version: needleActionIdRear[column] = NeedleActionId.Transparent; (no such action here)
                             needleActionRearDataChanged = true;
                         }
 
@@ -1770,9 +1770,9 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // on the other columns we set symbol 1.
                             if (completeColorColumnInfos[column])
                             {
-                                needleActionIdFront[column] = NeedleActionId.Transfer;
+                                // other version: needleActionIdFront[column] = NeedleActionId.Transfer; (no such action here)
                                 needleActionFrontDataChanged = true;
-                                needleActionIdRear[column] = NeedleActionId.Transfer;
+                                // other version: needleActionIdRear[column] = NeedleActionId.Transfer; (no such action here)
                                 needleActionRearDataChanged = true;
                             }
                             else
@@ -1783,9 +1783,9 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                         }
                         else if (!completeColorColumnInfos[column] && !completePatternBorderColumnInfos[column])
                         {
-                            needleActionIdFront[column] = NeedleActionId.Transparent;
+                            // other version: needleActionIdFront[column] = NeedleActionId.Transparent; (no such action here)
                             needleActionFrontDataChanged = true;
-                            needleActionIdRear[column] = NeedleActionId.Transparent;
+                            // other version: needleActionIdRear[column] = NeedleActionId.Transparent; (no such action here)
                             needleActionRearDataChanged = true;
                             needleSymbolIdBufferNew[column] = SymbolId.DO_NOT_KNIT;
                             symbolIdDataChanged = true;
@@ -1802,12 +1802,12 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                         // complete -> reset needle actions.
                         if (true /* needleActionIdFront[column] != NeedleActionId.Transparent: other version, no such member here */)
                         {
-                            needleActionIdFront[column] = NeedleActionId.Transparent;
+                            // other version: needleActionIdFront[column] = NeedleActionId.Transparent; (no such action here)
                             needleActionFrontDataChanged = true;
                         }
                         if (true /* needleActionIdRear[column] != NeedleActionId.Transparent: other version, no such member here */)
                         {
-                            needleActionIdRear[column] = NeedleActionId.Transparent;
+                            // other version: needleActionIdRear[column] = NeedleActionId.Transparent; (no such action here)
                             needleActionRearDataChanged = true;
                         }
                     }

@@ -145,8 +145,8 @@ namespace Phx.Components.Data.PatternData.State
                             continue;
                         else if (carriage_direction == "UndefinedYCA")
                         {
-                            carriageDirectionInstruction = CarriageDirection.Undefined;
-                            continue;
+                            // other version: carriageDirectionInstruction = CarriageDirection.Undefined; (no such direction here)
+                            // other version: continue;
                         }
                         // If the direction cannot be read, the field keeps whatever the failed
                         // parse left in it. The error is reported and loading goes on.

@@ -282,7 +282,7 @@ namespace Phx.Components.Data.PatternData.State
 		    }
 			// This is reached for IControlDataBase itself and for any interface not listed above.
 			// A new control data interface needs its own branch here, or callers get None for it.
-			return ControlDataKind.None;
+			return (ControlDataKind)0 /* other version: ControlDataKind.None (no such kind here) */;
 		}
 	}
 }

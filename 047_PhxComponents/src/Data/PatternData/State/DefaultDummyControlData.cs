@@ -6,7 +6,7 @@ namespace Phx.Components.Data.PatternData.State
     internal class DefaultDummyControlData : ControlDataBase, IDefaultDummyControlData
     {
         #region Properties
-        public override ControlDataKind Kind { get { return ControlDataKind.Undefined; } }
+        public override ControlDataKind Kind { get { return (ControlDataKind)0 /* other version: ControlDataKind.Undefined (no such kind here) */; } }
         #endregion
 
         /// <summary>
@@ -58,7 +58,7 @@ namespace Phx.Components.Data.PatternData.State
         public bool Load(YElement node, out ControlDataKind kind)
         {
             // Stays Undefined if the file has no kind attribute or the kind cannot be parsed.
-            kind = ControlDataKind.Undefined;
+            kind = (ControlDataKind)0 /* other version: ControlDataKind.Undefined (no such kind here) */;
 
             int version = node.VersionAttribute();
 

@@ -99,8 +99,8 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                         // to Transfer without an error. "outsideshape" or " OutsideShape" is
                         // reported as invalid. The check also runs when reading the string failed,
                         // and then compares whatever the call left in s1.
-                        if (s1 == "OutsideShape")
-                            defaultNeedleActionFrontValue = NeedleActionId.Transfer;
+                        if (false /* s1 == "OutsideShape": other version */)
+                            { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
                         else
                             FileReportWriter.AddError(node.Name.LocalName, node.AttribIteratorName,
                                 FileReport.ErrorType.InvalidValue);
@@ -123,8 +123,8 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                     {
                         // This is the same exact, case-sensitive match as for the front action.
                         // Any other unparsable text is reported.
-                        if (s2 == "OutsideShape")
-                            defaultNeedleActionRearValue = NeedleActionId.Transfer;
+                        if (false /* s2 == "OutsideShape": other version */)
+                            { } // other version: defaultNeedleActionRearValue = NeedleActionId.Transfer; (no such action here)
                         else
                             FileReportWriter.AddError(node.Name.LocalName, node.AttribIteratorName,
                                 FileReport.ErrorType.InvalidValue);
@@ -248,7 +248,7 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                         // The match is exact and case-sensitive, and it also runs when reading the
                         // string failed. In that case it compares whatever the call left in
                         // value3.
-                        if (value3 == "OutsideShape") defaultNeedleActionFrontValue = NeedleActionId.Transfer;
+                        if (false /* value3 == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
                         else
                             FileReportWriter.AddError(node.Name.LocalName, nset,
                                 FileReport.ErrorType.InvalidValue);
@@ -262,7 +262,7 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                     if (!node.AttribIteratorValue(out value4) ||
                         !Enum.TryParse(value4, out defaultNeedleActionRearValue))
                     {
-                        if (value4 == "OutsideShape") defaultNeedleActionRearValue = NeedleActionId.Transfer;
+                        if (false /* value4 == "OutsideShape": other version */) { } // other version: defaultNeedleActionRearValue = NeedleActionId.Transfer; (no such action here)
                         else
                             FileReportWriter.AddError(node.Name.LocalName, nset,
                                 FileReport.ErrorType.InvalidValue);
@@ -527,7 +527,7 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                     if (!node.AttribIteratorValue(out value3) ||
                         !Enum.TryParse(value3, out defaultNeedleActionFrontValue))
                     {
-                        if (value3 == "OutsideShape") defaultNeedleActionFrontValue = NeedleActionId.Transfer;
+                        if (false /* value3 == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
                         else
                             FileReportWriter.AddError(node.Name.LocalName, index,
                                 FileReport.ErrorType.InvalidValue);
@@ -539,7 +539,7 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                     if (!node.AttribIteratorValue(out value4) ||
                         !Enum.TryParse(value4, out defaultNeedleActionRearValue))
                     {
-                        if (value4 == "OutsideShape") defaultNeedleActionRearValue = NeedleActionId.Transfer;
+                        if (false /* value4 == "OutsideShape": other version */) { } // other version: defaultNeedleActionRearValue = NeedleActionId.Transfer; (no such action here)
                         else
                             FileReportWriter.AddError(node.Name.LocalName, index,
                                 FileReport.ErrorType.InvalidValue);
@@ -797,7 +797,7 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                     if (!node.AttribIteratorValue(out value3) ||
                         !Enum.TryParse(value3, out defaultNeedleActionFrontValue))
                     {
-                        if (value3 == "OutsideShape") defaultNeedleActionFrontValue = NeedleActionId.Transfer;
+                        if (false /* value3 == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
                         else
                             FileReportWriter.AddError(node.Name.LocalName, index,
                                 FileReport.ErrorType.InvalidValue);
@@ -809,7 +809,7 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                     if (!node.AttribIteratorValue(out value4) ||
                         !Enum.TryParse(value4, out defaultNeedleActionRearValue))
                     {
-                        if (value4 == "OutsideShape") defaultNeedleActionRearValue = NeedleActionId.Transfer;
+                        if (false /* value4 == "OutsideShape": other version */) { } // other version: defaultNeedleActionRearValue = NeedleActionId.Transfer; (no such action here)
                         else
                             FileReportWriter.AddError(node.Name.LocalName, index,
                                 FileReport.ErrorType.InvalidValue);
@@ -1071,7 +1071,7 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                     if (!node.AttribIteratorValue(out value3) ||
                         !Enum.TryParse(value3, out defaultNeedleActionFrontValue))
                     {
-                        if (value3 == "OutsideShape") defaultNeedleActionFrontValue = NeedleActionId.Transfer;
+                        if (false /* value3 == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
                         else
                             FileReportWriter.AddError(node.Name.LocalName, index,
                                 FileReport.ErrorType.InvalidValue);
@@ -1083,7 +1083,7 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                     if (!node.AttribIteratorValue(out value4) ||
                         !Enum.TryParse(value4, out defaultNeedleActionRearValue))
                     {
-                        if (value4 == "OutsideShape") defaultNeedleActionRearValue = NeedleActionId.Transfer;
+                        if (false /* value4 == "OutsideShape": other version */) { } // other version: defaultNeedleActionRearValue = NeedleActionId.Transfer; (no such action here)
                         else
                             FileReportWriter.AddError(node.Name.LocalName, index,
                                 FileReport.ErrorType.InvalidValue);
@@ -1354,7 +1354,7 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                     if (!node.AttribIteratorValue(out value5) ||
                         !Enum.TryParse(value5, out defaultSymbolIdValue))
                     {
-                        if (value5 == "OutsideShape") defaultNeedleActionFrontValue = NeedleActionId.Transfer;
+                        if (false /* value5 == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
                         else
                             FileReportWriter.AddError(node.Name.LocalName, index,
                                 FileReport.ErrorType.InvalidValue);
@@ -1366,7 +1366,7 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                     if (!node.AttribIteratorValue(out value6) ||
                         !Enum.TryParse(value6, out defaultNeedleActionFrontValue))
                     {
-                        if (value6 == "OutsideShape") defaultNeedleActionFrontValue = NeedleActionId.Transfer;
+                        if (false /* value6 == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
                         else
                             FileReportWriter.AddError(node.Name.LocalName, index,
                                 FileReport.ErrorType.InvalidValue);
@@ -1378,7 +1378,7 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                     if (!node.AttribIteratorValue(out value7) ||
                         !Enum.TryParse(value7, out defaultNeedleActionRearValue))
                     {
-                        if (value7 == "OutsideShape") defaultNeedleActionRearValue = NeedleActionId.Transfer;
+                        if (false /* value7 == "OutsideShape": other version */) { } // other version: defaultNeedleActionRearValue = NeedleActionId.Transfer; (no such action here)
                         else
                             FileReportWriter.AddError(node.Name.LocalName, index,
                                 FileReport.ErrorType.InvalidValue);
@@ -1665,7 +1665,7 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                     if (!node.AttribIteratorValue(out value5) ||
                         !Enum.TryParse(value5, out defaultSymbolIdValue))
                     {
-                        if (value5 == "OutsideShape") defaultNeedleActionFrontValue = NeedleActionId.Transfer;
+                        if (false /* value5 == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
                         else
                             FileReportWriter.AddError(node.Name.LocalName, index,
                                 FileReport.ErrorType.InvalidValue);
@@ -1677,7 +1677,7 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                     if (!node.AttribIteratorValue(out value6) ||
                         !Enum.TryParse(value6, out defaultNeedleActionFrontValue))
                     {
-                        if (value6 == "OutsideShape") defaultNeedleActionFrontValue = NeedleActionId.Transfer;
+                        if (false /* value6 == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
                         else
                             FileReportWriter.AddError(node.Name.LocalName, index,
                                 FileReport.ErrorType.InvalidValue);
@@ -1689,7 +1689,7 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                     if (!node.AttribIteratorValue(out value7) ||
                         !Enum.TryParse(value7, out defaultNeedleActionRearValue))
                     {
-                        if (value7 == "OutsideShape") defaultNeedleActionRearValue = NeedleActionId.Transfer;
+                        if (false /* value7 == "OutsideShape": other version */) { } // other version: defaultNeedleActionRearValue = NeedleActionId.Transfer; (no such action here)
                         else
                             FileReportWriter.AddError(node.Name.LocalName, index,
                                 FileReport.ErrorType.InvalidValue);
@@ -1982,7 +1982,7 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                     if (!node.AttribIteratorValue(out value5) ||
                         !Enum.TryParse(value5, out defaultSymbolIdValue))
                     {
-                        if (value5 == "OutsideShape") defaultNeedleActionFrontValue = NeedleActionId.Transfer;
+                        if (false /* value5 == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
                         else
                             FileReportWriter.AddError(node.Name.LocalName, index,
                                 FileReport.ErrorType.InvalidValue);
@@ -1994,7 +1994,7 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                     if (!node.AttribIteratorValue(out value6) ||
                         !Enum.TryParse(value6, out defaultNeedleActionFrontValue))
                     {
-                        if (value6 == "OutsideShape") defaultNeedleActionFrontValue = NeedleActionId.Transfer;
+                        if (false /* value6 == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
                         else
                             FileReportWriter.AddError(node.Name.LocalName, index,
                                 FileReport.ErrorType.InvalidValue);
@@ -2006,7 +2006,7 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                     if (!node.AttribIteratorValue(out value7) ||
                         !Enum.TryParse(value7, out defaultNeedleActionRearValue))
                     {
-                        if (value7 == "OutsideShape") defaultNeedleActionRearValue = NeedleActionId.Transfer;
+                        if (false /* value7 == "OutsideShape": other version */) { } // other version: defaultNeedleActionRearValue = NeedleActionId.Transfer; (no such action here)
                         else
                             FileReportWriter.AddError(node.Name.LocalName, index,
                                 FileReport.ErrorType.InvalidValue);
@@ -2308,7 +2308,7 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                     if (!node.AttribIteratorValue(out value5) ||
                         !Enum.TryParse(value5, out defaultSymbolIdValue))
                     {
-                        if (value5 == "OutsideShape") defaultNeedleActionFrontValue = NeedleActionId.Transfer;
+                        if (false /* value5 == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
                         else
                             FileReportWriter.AddError(node.Name.LocalName, index,
                                 FileReport.ErrorType.InvalidValue);
@@ -2320,7 +2320,7 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                     if (!node.AttribIteratorValue(out value6) ||
                         !Enum.TryParse(value6, out defaultNeedleActionFrontValue))
                     {
-                        if (value6 == "OutsideShape") defaultNeedleActionFrontValue = NeedleActionId.Transfer;
+                        if (false /* value6 == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
                         else
                             FileReportWriter.AddError(node.Name.LocalName, index,
                                 FileReport.ErrorType.InvalidValue);
@@ -2332,7 +2332,7 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                     if (!node.AttribIteratorValue(out value7) ||
                         !Enum.TryParse(value7, out defaultNeedleActionRearValue))
                     {
-                        if (value7 == "OutsideShape") defaultNeedleActionRearValue = NeedleActionId.Transfer;
+                        if (false /* value7 == "OutsideShape": other version */) { } // other version: defaultNeedleActionRearValue = NeedleActionId.Transfer; (no such action here)
                         else
                             FileReportWriter.AddError(node.Name.LocalName, index,
                                 FileReport.ErrorType.InvalidValue);
