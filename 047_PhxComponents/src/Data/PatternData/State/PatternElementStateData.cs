@@ -273,7 +273,7 @@ namespace Phx.Components.Data.PatternData.State
                 // An unknown version is reported, but true is returned so that loading of the
                 // surrounding file can go on without this state.
                 default: // the file seems to use a unsupported version
-                    FileReportWriter.AddError(node.Name.LocalName, nameof(YElementExtensions.VersionAttribute),
+                    FileReportWriter.AddError(node.Name.LocalName, nameof(YElement.VersionAttribute),
                         FileReport.ErrorType.VersionUnsupported);
                     return true; // ignore node text
             }
@@ -313,7 +313,7 @@ namespace Phx.Components.Data.PatternData.State
                 // PartAfterCursor once any technical row is found.
                 foreach (RowData rowData in rows)
                 {
-                    rowData.RowKind = RowKind.PartAfterCursor;
+                    // other version: rowData.RowKind = RowKind.PartAfterCursor; (no such row kind here; the branch runs only for teaching projects)
                 }
             }
 
