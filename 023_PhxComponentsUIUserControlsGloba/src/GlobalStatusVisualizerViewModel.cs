@@ -45,7 +45,6 @@ using Dalranix.Cps.System.Drawing.Interfaces;
 using Dalranix.Cps.Vision.Interfaces;
 using System.Windows.Threading;
 using Phx.Components.Data.PatternData;
-using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
 
 namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
 {
@@ -646,20 +645,20 @@ namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
               // A single item carries either a rear or a front modification. The bits are cleared
               // only on the side that is set; an item with both sides set, or neither, changes
               // nothing here.
-              if (systemModKindItem.Value.Rear is not SystemModificationKind.Null && systemModKindItem.Value.Front == SystemModificationKind.Null)
+              if (systemModKindItem.Value.Rear is not SystemModificationKind.Empty && systemModKindItem.Value.Front == SystemModificationKind.Empty)
               {
                 // Going through byte keeps the complement within the enum's byte range before it
                 // is masked back onto Rear.
                 sysModAttribute.Rear &= (SystemModificationKind)(byte)~systemModKindItem.Value.Rear;
               }
 
-              if (systemModKindItem.Value.Rear == SystemModificationKind.Null && systemModKindItem.Value.Front is not SystemModificationKind.Null)
+              if (systemModKindItem.Value.Rear == SystemModificationKind.Empty && systemModKindItem.Value.Front is not SystemModificationKind.Empty)
               {
                 sysModAttribute.Front &= (SystemModificationKind)(byte)~systemModKindItem.Value.Front;
               }
 
               // alle Flags zurücksetzen --> Attribut löschen
-              if (sysModAttribute.Front is SystemModificationKind.Null && sysModAttribute.Rear is SystemModificationKind.Null)
+              if (sysModAttribute.Front is SystemModificationKind.Empty && sysModAttribute.Rear is SystemModificationKind.Empty)
               {
                 this.GlobalStatus.DrawingAttributes.Remove(obj.DrawingAttributeKind);
               }

@@ -1257,19 +1257,19 @@ public partial class GlobalStatusVisualizerViewModel
                         var text = Translation["PasteBufferStartRibbonGroup"].ToString();
                         switch (drawingAttributePatternElement.SourcePatternElementData.MetaData.SourceStateKind)
                         {
-                            case StateKind.DesignState:
+                            case StateKind.Design:
                                 text = Translation["Clipboard_PatternElement_Name_SourceDesignState"].ToString();
                                 break;
-                            case StateKind.ExpandedState:
+                            case StateKind.Expanded:
                                 text = Translation["Clipboard_PatternElement_Name_SourceExpandedState"].ToString();
                                 break;
-                            case StateKind.TechnicState:
+                            case StateKind.Technic:
                                 text = Translation["Clipboard_PatternElement_Name_SourceTechnicState"].ToString();
                                 break;
-                            case StateKind.KnittingElementState:
+                            case StateKind.KnittingElement:
                                 text = Translation["Clipboard_PatternElement_Name_SourceKnittingElementState"].ToString();
                                 break;
-                            case StateKind.PatternElementState:
+                            case StateKind.PatternElement:
                                 text = Translation["Clipboard_PatternElement_Name_SourcePatternElementState"].ToString();
                                 break;
                         }

@@ -697,14 +697,14 @@ public class CaViewViewModel : CaMaViewViewModel
             var selectedView = determinedStates.FirstOrDefault(view => view.StateData == selectedState) as IDocumentWindowDrawingViewViewModelBase;
             if (selectedView != null)
             {
-                var rowSelected = selectedView.StateData?.Rows.FirstOrDefault(row => row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Occurrences.Contains(SelectionKind.Selected));
+                var rowSelected = selectedView.StateData?.Rows.FirstOrDefault(row => row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection).Occurrences.Contains(SelectionKind.Selection));
                 if (rowSelected != null)
                 {
                     var selectionRowData = rowSelected.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection);
                     int firstSelectedNeedleIndex = -1;
                     for (int index = 0; index < selectionRowData.Length; index++)
                     {
-                        if ((selectionRowData[index] & SelectionKind.Selected) == SelectionKind.Selected)
+                        if ((selectionRowData[index] & SelectionKind.Selection) == SelectionKind.Selection)
                         {
                             firstSelectedNeedleIndex = index;
                             break;

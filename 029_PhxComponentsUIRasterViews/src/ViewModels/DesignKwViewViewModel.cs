@@ -1,3 +1,4 @@
+using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
 #nullable enable
 using System;
 using System.Collections.Generic;

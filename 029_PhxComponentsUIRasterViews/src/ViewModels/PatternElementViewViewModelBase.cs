@@ -135,7 +135,7 @@ public class PatternElementViewViewModelBase : PatternElementViewViewModelBasest
                     {
                         // Tests the Selected flag with a mask, so other flags set in the same
                         // value do not affect the result.
-                        if ((selectionData[i] & SelectionKind.Selected) == SelectionKind.Selected)
+                        if ((selectionData[i] & SelectionKind.Selection) == SelectionKind.Selection)
                         {
                             transparencyData[i + rackingOffset] = NeedleTransparency.Transparent;
                             rowData.ResetNeedleDataAt(i, false);

@@ -878,7 +878,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                     row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.StitchLengthSelection);
                 // The needle loop only runs when the row has at least one selected needle or some
                 // column is selected. Otherwise a row costs just this check.
-                var hasSelection = stitchLengthSelection.Occurrences.Any(occurrence => occurrence.HasFlag(SelectionKind.Selected));
+                var hasSelection = stitchLengthSelection.Occurrences.Any(occurrence => occurrence.HasFlag(SelectionKind.Selection));
                 if (hasSelection || columnsSelected.Any())
                 {
                     var itemSl1 =
@@ -895,7 +895,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
                         bool isSelected = StateData.GetColumnByIndex(nnIndex).IsColumnSelected;
                         if (!isSelected)
                         {
-                            isSelected = stitchLengthSelection[nnIndex].HasFlag(SelectionKind.Selected);
+                            isSelected = stitchLengthSelection[nnIndex].HasFlag(SelectionKind.Selection);
                         }
 
                         if (isSelected)

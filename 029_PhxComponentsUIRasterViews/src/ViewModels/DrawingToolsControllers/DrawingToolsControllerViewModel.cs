@@ -1,3 +1,4 @@
+using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
 using System.Collections.Generic;
 using Phx;
 using System;

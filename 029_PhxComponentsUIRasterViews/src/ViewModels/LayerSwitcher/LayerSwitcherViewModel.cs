@@ -1,3 +1,4 @@
+using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
 using Phx.Components.Business;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;

@@ -1,3 +1,4 @@
+using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
 using System;
 using System.Linq;
 using Phx.Components.Business;

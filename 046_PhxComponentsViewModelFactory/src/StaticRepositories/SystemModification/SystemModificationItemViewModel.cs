@@ -6,7 +6,7 @@ using Phx.Components.ViewModelFactory.Base;
 namespace Phx.Components.ViewModelFactory.StaticRepositories.SystemModification;
 
 /// <inheritdoc/>
-public class SystemModificationItemViewModel : StaticRepositoryItem<(SystemModificationKind, SystemModificationKind)>, ISystemModificationItemViewModel
+public class SystemModificationItemViewModel : StaticRepositoryItem<(SystemModificationKind Front, SystemModificationKind Rear)>, ISystemModificationItemViewModel
 {
     /// <summary>
     /// Creates a new instance of <see cref="SystemModificationItemViewModel"/>.

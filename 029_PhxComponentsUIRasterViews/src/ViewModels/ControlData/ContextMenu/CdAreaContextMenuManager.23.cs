@@ -1,3 +1,4 @@
+using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
 namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 {
 	using Phx.Components.Business;

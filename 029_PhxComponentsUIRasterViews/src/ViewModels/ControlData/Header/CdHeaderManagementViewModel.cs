@@ -1,3 +1,4 @@
+using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -603,7 +604,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.Header
                 {
                     var cdKind = hiddenCdHeaderItemViewModel.RasterImageControlDataKind.ToControlDataKind();
 
-                    if (sourceState.StateKind == StateKind.DesignState)
+                    if (sourceState.StateKind == StateKind.Design)
                     {
                         // In a design state only design rows count. A use that equals the default
                         // control data wrapper does not count.
@@ -690,7 +691,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.Header
             foreach (var kind in stateDataSupportedRasterImageControlDataKind)
             {
                 // Outside the design state, penetration factor is never treated as used.
-                if (kind == RasterImageControlDataKind.PenetrationFactor && RasterViewViewModel.StateData.StateKind != StateKind.DesignState)
+                if (kind == RasterImageControlDataKind.PenetrationFactor && RasterViewViewModel.StateData.StateKind != StateKind.Design)
                 {
                     // skip penetration factor CD in the control column layout as it does not have any usage in the control student stripe view.
                     continue;
@@ -711,7 +712,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.Header
                 RasterViewViewModel.StateData.StateKind == StateKind.FeederState ||
                 RasterViewViewModel.StateData.StateKind == StateKind.LayoutState ||
                 RasterViewViewModel.StateData.StateKind == StateKind.KnittingElement ||
-                RasterViewViewModel.StateData.StateKind == StateKind.DesignState)
+                RasterViewViewModel.StateData.StateKind == StateKind.Design)
             {
                 rasterImageControlDataKindsWithFixedItems.Add(RasterImageControlDataKind.RowNumber);
             }

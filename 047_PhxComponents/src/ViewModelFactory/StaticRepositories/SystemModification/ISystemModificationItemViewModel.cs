@@ -7,6 +7,6 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.SystemModification;
 /// <summary>
 /// One entry of the fixed list that SystemModificationViewModel holds.
 /// </summary>
-public interface ISystemModificationItemViewModel : IStaticRepositoryItem<(SystemModificationKind, SystemModificationKind)>
+public interface ISystemModificationItemViewModel : IStaticRepositoryItem<(SystemModificationKind Front, SystemModificationKind Rear)>
 {
 }
