@@ -319,4 +319,27 @@ public abstract partial class DrawingViewViewModelBase
         DependencyInjectionFactory.GetInstance<IProtectionFlagHandler>().UnprotectAll(StateData);
         UpdateHasStateProtectedRanges();
     }
+
+    /// <summary>
+    /// The state position under the mouse (column index and row id) for the views synchronised
+    /// with this one; false, with zero outputs, when the mouse is not over the nd area of a state.
+    /// </summary>
+    public virtual bool GetMouseOverStatePosition(out int columnIndex, out uint rowId)
+    {
+        if (StateData != null && IsMouseOverNdArea)
+        {
+            var position = CurrentMousePositionInStateRowColumnIndex_Validated;
+            var row = StateData.GetRowByIndex(position.Y);
+            if (row != null)
+            {
+                columnIndex = position.X;
+                rowId = row.RowId;
+                return true;
+            }
+        }
+
+        columnIndex = 0;
+        rowId = 0u;
+        return false;
+    }
 }
