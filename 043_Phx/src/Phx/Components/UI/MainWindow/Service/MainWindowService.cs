@@ -43,6 +43,7 @@ namespace Phx.Components.UI.MainWindow.Service
     using Phx.Components.UI.Dialogs.UsedMachines;
     using Phx.Components.UI.MainWindow.ViewModel.MainWindow;
     using Phx.Translation;
+    using AssemblyExtensions = Phx.Components.Infrastructure.AssemblyExtensions;
 
 
     #endregion using
