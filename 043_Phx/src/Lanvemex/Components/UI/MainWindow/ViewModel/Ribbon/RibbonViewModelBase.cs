@@ -388,14 +388,13 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon
             this.SelectAllCommand = new ActionRibbonCommand(this.OnSelectAllCommandExecute);
             ActionRibbonCommandInitializer.InitSelectAllCommand(this.SelectAllCommand);
 
-            // These commands pass isEnabled: true but are gated by a can-execute lambda. The
+            // These commands are gated by a can-execute lambda. The
             // lambda ignores its parameter and depends only on
             // IsStateDataOfCurrentActiveDocumentWindowSelected, so they are usable only while the
             // active document window reports a selection.
             this.DeselectAllCommand = new ActionRibbonCommand(
-                execute: this.OnDeselectAllCommandExecute,
-                canExecute: _ => this.IsStateDataOfCurrentActiveDocumentWindowSelected,
-                isEnabled: true);
+                actionHandler: this.OnDeselectAllCommandExecute,
+                canExecuteHandler: _ => this.IsStateDataOfCurrentActiveDocumentWindowSelected);
             ActionRibbonCommandInitializer.InitDeselectAllCommand(this.DeselectAllCommand);
 
             // Invert selection has no can-execute gate, unlike Deselect All. It stays runnable
@@ -404,33 +403,28 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon
             ActionRibbonCommandInitializer.InitInvertSelectionCommand(this.InvertSelectionCommand);
 
             this.GoToSelectionCommand = new ActionRibbonCommand(
-                execute: this.OnGoToSelectionCommandExecute,
-                canExecute: _ => this.IsStateDataOfCurrentActiveDocumentWindowSelected,
-                isEnabled: true);
+                actionHandler: this.OnGoToSelectionCommandExecute,
+                canExecuteHandler: _ => this.IsStateDataOfCurrentActiveDocumentWindowSelected);
             ActionRibbonCommandInitializer.InitGoToSelectionCommand(this.GoToSelectionCommand);
 
             this.SelectPartlySelectedModulesCommand = new ActionRibbonCommand(
-                execute: this.OnSelectPartlySelectedModulesCommandExecute,
-                canExecute: _ => this.IsStateDataOfCurrentActiveDocumentWindowSelected,
-                isEnabled: true);
+                actionHandler: this.OnSelectPartlySelectedModulesCommandExecute,
+                canExecuteHandler: _ => this.IsStateDataOfCurrentActiveDocumentWindowSelected);
             ActionRibbonCommandInitializer.InitSelectPartlySelectedModulesCommand(this.SelectPartlySelectedModulesCommand);
 
             this.DeselectPartlySelectedModulesCommand = new ActionRibbonCommand(
-                execute: this.OnDeselectPartlySelectedModulesCommandExecute,
-                canExecute: _ => this.IsStateDataOfCurrentActiveDocumentWindowSelected,
-                isEnabled: true);
+                actionHandler: this.OnDeselectPartlySelectedModulesCommandExecute,
+                canExecuteHandler: _ => this.IsStateDataOfCurrentActiveDocumentWindowSelected);
             ActionRibbonCommandInitializer.InitDeselectPartlySelectedModulesCommand(this.DeselectPartlySelectedModulesCommand);
 
             this.ExtendSelectionToRowCommand = new ActionRibbonCommand(
-                execute: this.OnExtendSelectionToRowCommandExecute,
-                canExecute: _ => this.IsStateDataOfCurrentActiveDocumentWindowSelected,
-                isEnabled: true);
+                actionHandler: this.OnExtendSelectionToRowCommandExecute,
+                canExecuteHandler: _ => this.IsStateDataOfCurrentActiveDocumentWindowSelected);
             ActionRibbonCommandInitializer.InitExtendSelectionToRowCommand(this.ExtendSelectionToRowCommand);
 
             this.ExtendSelectionToColumnCommand = new ActionRibbonCommand(
-                execute: this.OnExtendSelectionToColumnCommandExecute,
-                canExecute: _ => this.IsStateDataOfCurrentActiveDocumentWindowSelected,
-                isEnabled: true);
+                actionHandler: this.OnExtendSelectionToColumnCommandExecute,
+                canExecuteHandler: _ => this.IsStateDataOfCurrentActiveDocumentWindowSelected);
             ActionRibbonCommandInitializer.InitExtendSelectionToColumnCommand(this.ExtendSelectionToColumnCommand);
 
             // Delete and Insert Selection take their hotkeys from IHotkeyConfigurationDrawingView,
