@@ -292,7 +292,7 @@ public class RibbonKwPatternViewModel : RibbonPatternViewModelBase
 
         // The unit is opened just before the insert and is disposed when the method returns, so
         // the insert falls in one transaction.
-        using var unit = new TransactionUnit(TransactionIdInternalAndNestedImpl.UndefinedTransaction);
+        using var unit = new TransactionUnit(TransactionId.Undefined);
         insert.InsertTo(ikei, 1, isolatedSelection, false, EdgingType.Default);
     }
 
@@ -326,7 +326,7 @@ public class RibbonKwPatternViewModel : RibbonPatternViewModelBase
             // Unit has to be disposed with out every scope exit, so the updated area of the KW is written. Otherwise
             // the logic in the UI thread containing `ISinglePatternViewModel.OnKnittingElementCollectionChanged()` won't
             // work as it assume the length has changed.
-            using var unit = new TransactionUnit(TransactionIdInternalAndNestedImpl.UndefinedTransaction);
+            using var unit = new TransactionUnit(TransactionId.Undefined);
             foreach (IPendingFormData singlePendingForm in designState.SinglePattern.PendingForms)
             {
                 if (singlePendingForm.RasteredForm != null)
@@ -347,7 +347,7 @@ public class RibbonKwPatternViewModel : RibbonPatternViewModelBase
             // Unit has to be disposed with out every scope exit, so the updated area of the KW is written. Otherwise
             // the logic in the UI thread containing `ISinglePatternViewModel.OnKnittingElementCollectionChanged()` won't
             // work as it assume the length has changed.
-            using var unit = new TransactionUnit(TransactionIdInternalAndNestedImpl.UndefinedTransaction);
+            using var unit = new TransactionUnit(TransactionId.Undefined);
             unfoldSvc.UnFoldJag(
                 this.ParentViewModel.PatternProjectDataViewModel.PatternProjectData,
                 designState,
@@ -430,7 +430,7 @@ public class RibbonKwPatternViewModel : RibbonPatternViewModelBase
         // effect.
         if (keStateData != null && keStateData.IsStateKw)
         {
-            using var unit = new TransactionUnit(TransactionIdInternalAndNestedImpl.UndefinedTransaction);
+            using var unit = new TransactionUnit(TransactionId.Undefined);
             KwLayer keLayerFirst = KwLayer.L0;
             for (int needle = 0; needle < keStateData.NrOfNeedles; needle++)
             {
@@ -478,7 +478,7 @@ public class RibbonKwPatternViewModel : RibbonPatternViewModelBase
 
         // A single transaction unit covers the start insertion, the table additions and the
         // per-row key writes until the method returns.
-        using var unit = new TransactionUnit(TransactionIdInternalAndNestedImpl.UndefinedTransaction);
+        using var unit = new TransactionUnit(TransactionId.Undefined);
         replaceStart.InsertStart(patternToReplace.DesignState, startData);
 
         ITableItemRefFormPiece tableItemRefFormPiece = patternToReplace.TableFormPieceViewModel.DataTable.CreateItem();
