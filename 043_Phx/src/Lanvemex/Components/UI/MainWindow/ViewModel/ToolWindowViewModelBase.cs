@@ -162,10 +162,10 @@ public abstract class ToolWindowViewModelBase : DockingViewModelBase, IToolWindo
             IsFloating = true;
         }
 
-        if (State == ToolItemState.AutoHidden)
+        if (State == ToolItemState.AutoHide)
         {
             // An auto-hidden panel is pinned back into its dock so it stays visible.
-            State = ToolItemState.DockedInternal;
+            State = ToolItemState.Docked;
         }
     }
 
