@@ -69,7 +69,7 @@ public partial class ToolWindowSetupEditorViewModel : ToolWindowViewModelBase<Se
     public void ShowColumnCycle()
     {
         Show();
-        ToolWindowContentViewModel.ActiveMainTab = SetupEditorTab.Column;
+        ToolWindowContentViewModel.ActiveMainTab = SetupEditorTab.ColumnCycle;
     }
     /// <summary>
     /// Same filtering as the cycle variant, but without the main-item rule, for the column tab.

@@ -94,14 +94,14 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindow
         {
             Show();
             ToolWindowContentViewModel.ActiveMainTab = SetupEditorTab.Sintral;
-            ToolWindowContentViewModel.SintralContainerViewModel.ActiveSintralSubTab = SintralSubTab.GlobalFunctions;
+            ToolWindowContentViewModel.SintralContainerViewModel.ActiveSintralSubTab = SintralSubTab.SintralGlobalFunction;
         }
 
         public void ShowRowSintralFunctionCall()
         {
             Show();
             ToolWindowContentViewModel.ActiveMainTab = SetupEditorTab.Sintral;
-            ToolWindowContentViewModel.SintralContainerViewModel.ActiveSintralSubTab = SintralSubTab.RowSintralFunctionCall;
+            ToolWindowContentViewModel.SintralContainerViewModel.ActiveSintralSubTab = SintralSubTab.FunctionCall;
         }
 
         /// <summary>
@@ -143,7 +143,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindow
         {
             Show();
             ToolWindowContentViewModel.ActiveMainTab = SetupEditorTab.Sintral;
-            ToolWindowContentViewModel.SintralContainerViewModel.ActiveSintralSubTab = SintralSubTab.Print;
+            ToolWindowContentViewModel.SintralContainerViewModel.ActiveSintralSubTab = SintralSubTab.SintralPrint;
         }
     }
 }

@@ -239,7 +239,7 @@ public partial class ToolWindowSetupEditorViewModel : ToolWindowViewModelBase<Se
 	public void ShowCycle()
 	{
 		this.Show();
-		this.ToolWindowContentViewModel.ActiveMainTab = SetupEditorTab.Cycles;
+		this.ToolWindowContentViewModel.ActiveMainTab = SetupEditorTab.Cycle;
 	}
 
 	public void ShowCycle(Key16[] keys)
