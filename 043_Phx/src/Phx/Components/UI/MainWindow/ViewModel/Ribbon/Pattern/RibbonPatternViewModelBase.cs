@@ -126,8 +126,8 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
             };
 
             ShowSymbolViewExpandedStateCommand = new ActionRibbonCommand(
-                execute: OnShowSymbolViewExpandedStateCommandExecute,
-                canExecute: HasSelectedSinglePattern)
+                actionHandler: OnShowSymbolViewExpandedStateCommandExecute,
+                canExecuteHandler: HasSelectedSinglePattern)
             {
                 LabelTranslationKey = "OpenSymbolViewRibbonCommand",
                 ScreenTipDescriptionTranslationKey = "OpenSymbolViewRibbonCommandTooltip",
@@ -138,8 +138,8 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
             };
 
             ShowSymbolViewPartlyExpandedStateCommand = new ActionRibbonCommand(
-                execute: OnShowSymbolViewPartlyExpandedStateCommandExecute,
-                canExecute: IsCurrentActiveDocumentPartlyExpandable)
+                actionHandler: OnShowSymbolViewPartlyExpandedStateCommandExecute,
+                canExecuteHandler: IsCurrentActiveDocumentPartlyExpandable)
             {
                 LabelTranslationKey = "OpenSymbolViewPartlyRibbonCommand",
                 ScreenTipDescriptionTranslationKey = "SymbolView_MenuItem_OpenPartlyExpandedView",
@@ -149,8 +149,8 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
             };
 
             ShowRasterViewTechnicStateCommand = new ActionRibbonCommand(
-                execute: OnShowRasterViewTechnicStateCommandExecute,
-                canExecute: HasSelectedSinglePatternTechnicState)
+                actionHandler: OnShowRasterViewTechnicStateCommandExecute,
+                canExecuteHandler: HasSelectedSinglePatternTechnicState)
             {
                 LabelTranslationKey = "OpenProcessSymbolViewRibbonCommand",
                 ScreenTipDescriptionTranslationKey = "OpenProcessSymbolViewRibbonCommandTooltip",
@@ -193,8 +193,8 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
             };
 
             ShowStitchNotationViewTechnicStateCommand = new ActionRibbonCommand(
-                execute: OnShowStitchNotationViewTechnicStateCommandExecute,
-                canExecute: HasSelectedSinglePatternTechnicState)
+                actionHandler: OnShowStitchNotationViewTechnicStateCommandExecute,
+                canExecuteHandler: HasSelectedSinglePatternTechnicState)
             {
                 LabelTranslationKey = "OpenProcessStitchNotationRibbonCommand",
                 ScreenTipDescriptionTranslationKey = "OpenProcessStitchNotationRibbonCommandTooltip",
@@ -238,8 +238,8 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
             // The mode commands copy the header tooltip and hotkey from
             // StartTechnicalProcessCommand, so that command has to be created first.
             StartTechnicalProcessAndSetModeTechnicProcessingCommand = new ActionRibbonCommand<TechnicProcessingMode>(
-                execute: OnStartTechnicalProcessAndSetModeCommandExecute,
-                canExecute: OnStartTechnicalProcessAndSetModeCommandCanExecute)
+                actionHandler: OnStartTechnicalProcessAndSetModeCommandExecute,
+                canExecuteHandler: OnStartTechnicalProcessAndSetModeCommandCanExecute)
             {
                 LabelTranslationKey = "TechnicalProcessMode_TechnicProcessing",
                 ScreenTipDescriptionTranslationKey = "StartTechnicalProcessCommand_ToolTip_TechnicalProcessMode_TechnicProcessing",
@@ -250,8 +250,8 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
             };
 
             StartTechnicalProcessAndSetModeTechnicProcessingAndCreateSintralCommand = new ActionRibbonCommand<TechnicProcessingMode>(
-                execute: OnStartTechnicalProcessAndSetModeCommandExecute,
-                canExecute: OnStartTechnicalProcessAndSetModeCommandCanExecute)
+                actionHandler: OnStartTechnicalProcessAndSetModeCommandExecute,
+                canExecuteHandler: OnStartTechnicalProcessAndSetModeCommandCanExecute)
             {
                 LabelTranslationKey = "TechnicalProcessMode_TechnicProcessingAndCreateSintral",
                 ScreenTipDescriptionTranslationKey = "StartTechnicalProcessCommand_ToolTip_TechnicalProcessMode_TechnicProcessingAndCreateSintral",
@@ -262,8 +262,8 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
             };
 
             StartTechnicalProcessAndSetModeTechnicProcessingAndCreateSintralAndSintralCheckCommand = new ActionRibbonCommand<TechnicProcessingMode>(
-                execute: OnStartTechnicalProcessAndSetModeCommandExecute,
-                canExecute: OnStartTechnicalProcessAndSetModeCommandCanExecute)
+                actionHandler: OnStartTechnicalProcessAndSetModeCommandExecute,
+                canExecuteHandler: OnStartTechnicalProcessAndSetModeCommandCanExecute)
             {
                 LabelTranslationKey = "TechnicalProcessMode_TechnicProcessingAndCreateSintralAndSintralCheck",
                 ScreenTipDescriptionTranslationKey = "StartTechnicalProcessCommand_ToolTip_TechnicalProcessMode_TechnicProcessingAndCreateSintralAndSintralCheck",
@@ -274,8 +274,8 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
             };
 
             StartTechnicalProcessAndSetModeTechnicProcessingAndCreateSintralAndSintralCheckAndExtractCommand = new ActionRibbonCommand<TechnicProcessingMode>(
-                execute: OnStartTechnicalProcessAndSetModeCommandExecute,
-                canExecute: OnStartTechnicalProcessAndSetModeCommandCanExecute)
+                actionHandler: OnStartTechnicalProcessAndSetModeCommandExecute,
+                canExecuteHandler: OnStartTechnicalProcessAndSetModeCommandCanExecute)
             {
                 LabelTranslationKey = "TechnicalProcessMode_TechnicProcessingAndCreateSintralAndSintralCheckAndExtract",
                 ScreenTipDescriptionTranslationKey = "StartTechnicalProcessCommand_ToolTip_TechnicalProcessMode_TechnicProcessingAndCreateSintralAndSintralCheckAndExtract",
@@ -307,8 +307,8 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
             // The mode commands copy tooltip, images and hotkey from
             // CreateSintralFromTechnicCommand, so that command has to be created first.
             CreateSintralFromTechnicAndSetModeCreateSintralCommand = new ActionRibbonCommand<CreateSintralMode>(
-                execute: OnCreateSintralFromTechnicAndSetModeCommandExecute,
-                canExecute: OnCreateSintralFromTechnicAndSetModeCommandCanExecute)
+                actionHandler: OnCreateSintralFromTechnicAndSetModeCommandExecute,
+                canExecuteHandler: OnCreateSintralFromTechnicAndSetModeCommandCanExecute)
             {
                 LabelTranslationKey = "CreateSintralMode_CreateSintral",
                 ScreenTipDescriptionTranslationKey = "CreateSintralFromTechnicCommand_ToolTip_CreateSintralMode_CreateSintral",
@@ -319,8 +319,8 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
             };
 
             CreateSintralFromTechnicAndSetModeCreateSintralAndSintralCheckCommand = new ActionRibbonCommand<CreateSintralMode>(
-                execute: OnCreateSintralFromTechnicAndSetModeCommandExecute,
-                canExecute: OnCreateSintralFromTechnicAndSetModeCommandCanExecute)
+                actionHandler: OnCreateSintralFromTechnicAndSetModeCommandExecute,
+                canExecuteHandler: OnCreateSintralFromTechnicAndSetModeCommandCanExecute)
             {
                 LabelTranslationKey = "CreateSintralMode_CreateSintralAndSintralCheck",
                 ScreenTipDescriptionTranslationKey = "CreateSintralFromTechnicCommand_ToolTip_CreateSintralMode_CreateSintralAndSintralCheck",
@@ -331,8 +331,8 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
             };
 
             CreateSintralFromTechnicAndSetModeCreateSintralAndSintralCheckAndExtractCommand = new ActionRibbonCommand<CreateSintralMode>(
-                execute: OnCreateSintralFromTechnicAndSetModeCommandExecute,
-                canExecute: OnCreateSintralFromTechnicAndSetModeCommandCanExecute)
+                actionHandler: OnCreateSintralFromTechnicAndSetModeCommandExecute,
+                canExecuteHandler: OnCreateSintralFromTechnicAndSetModeCommandCanExecute)
             {
                 LabelTranslationKey = "CreateSintralMode_CreateSintralAndSintralCheckAndExtract",
                 ScreenTipDescriptionTranslationKey = "CreateSintralFromTechnicCommand_ToolTip_CreateSintralMode_CreateSintralAndSintralCheckAndExtract",
