@@ -16,7 +16,7 @@ using Data.PatternData.Pattern;
 using Data.PatternData.PatternProject;
 using Data.PatternData.Shape;
 using Data.PatternData.Tables;
-using Extensions;
+using Phx.Extensions;
 using Infrastructure;
 using static Infrastructure.ApplicationSettings;
 using Microsoft.WindowsAPICodePack.Dialogs;
