@@ -234,7 +234,7 @@ public partial class MainWindowService : IMainWindowService, ICleanup
             // left untouched.
             if (dialog.MachineData.Attrib.Comb.IsAvailable)
             {
-                dialog.MachineData.Attrib.Comb.IsEnabled = shapeToPattern.CombUsage != CbCombUsage.Unused;
+                dialog.MachineData.Attrib.Comb.IsEnabled = shapeToPattern.CombUsage != Data.PatternData.Config.CombUsage.None;
             }
 
             DependencyInjectionFactory.GetInstance<IGlobalStatus>();
@@ -301,7 +301,7 @@ public partial class MainWindowService : IMainWindowService, ICleanup
             shapeToPattern.CombUsage = dialog.CombUsage;
             if (dialog.MachineData.Attrib.Comb.IsAvailable)
             {
-                dialog.MachineData.Attrib.Comb.IsEnabled = shapeToPattern.CombUsage != CbCombUsage.Unused;
+                dialog.MachineData.Attrib.Comb.IsEnabled = shapeToPattern.CombUsage != Data.PatternData.Config.CombUsage.None;
             }
 
             DependencyInjectionFactory.GetInstance<IGlobalStatus>();
@@ -420,7 +420,7 @@ public partial class MainWindowService : IMainWindowService, ICleanup
             // Unused.
             if (dialog.MachineData.Attrib.Comb.IsAvailable)
             {
-                dialog.MachineData.Attrib.Comb.IsEnabled = shapeToPattern.CombUsage != CbCombUsage.Unused;
+                dialog.MachineData.Attrib.Comb.IsEnabled = shapeToPattern.CombUsage != Data.PatternData.Config.CombUsage.None;
             }
 
             DependencyInjectionFactory.GetInstance<IGlobalStatus>();
