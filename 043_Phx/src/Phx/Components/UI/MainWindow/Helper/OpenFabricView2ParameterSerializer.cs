@@ -74,7 +74,7 @@ public static class OpenFabricView2ParameterSerializer
                         case Properties.StateKind:
                             // An unknown StateKind name throws here instead of falling back. Any
                             // kind other than TechnicState keeps the expanded result.
-                            if ((StateKind) Enum.Parse(typeof(StateKind), attributeElement.Value) == StateKind.TechnicState)
+                            if ((StateKind) Enum.Parse(typeof(StateKind), attributeElement.Value) == StateKind.Technic)
                             {
                                 hasValidStateData = false;
                             }

@@ -75,7 +75,7 @@ public static class OpenFabricViewParameterSerializer
                         case Properties.StateKind:
                             // Enum.Parse throws on a kind name it does not know. Only TechnicState
                             // selects the technic result.
-                            if ((StateKind) Enum.Parse(typeof(StateKind), attributeElement.Value) == StateKind.TechnicState)
+                            if ((StateKind) Enum.Parse(typeof(StateKind), attributeElement.Value) == StateKind.Technic)
                             {
                                 hasValidStateData = false;
                             }

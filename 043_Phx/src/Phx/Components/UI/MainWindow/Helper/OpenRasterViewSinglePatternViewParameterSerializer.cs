@@ -122,7 +122,7 @@ namespace Phx.Components.UI.MainWindow.Helper
             {
                 StateKind.Expanded => expandedViewParameter,
                 StateKind.Technic => technicViewParameter,
-                StateKind.PartlyExpanded => partlyExpandedViewParameter,
+                StateKind.PartialExpanded => partlyExpandedViewParameter,
                 _ => designViewParameter
             };
         }

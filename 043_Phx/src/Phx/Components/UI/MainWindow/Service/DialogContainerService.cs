@@ -458,7 +458,7 @@ namespace Phx.Components.UI.MainWindow.Service
 		private void OnSinglePatternCollectionChanged(object? sender, EventArgs<SinglePatternsChangeType, ISinglePatternData> e)
 		{
 			// ReSharper disable once InvertIf
-			if (e.FirstArgument == SinglePatternsChangeType.Remove)
+			if (e.FirstArgument == SinglePatternsChangeType.Removed)
 			{
 				// Single pattern dialogs are keyed by a view model rather than by the pattern
 				// itself, so every key is checked against the removed pattern. A copy is iterated

@@ -362,7 +362,7 @@ namespace Phx.Components.UI.MainWindow.Service
         imageToPatternElement.Init(((IKnittingElementBaseData) patternElement).PatternProject.TableColor);
         // The path must be absolute, because the Uri constructor with UriKind.Absolute throws on a
         // relative path.
-        if (imageToPatternElement.LoadImage(new Uri(peImageFilePath, UriKind.Absolute)) == ImageToPatternElementResult.Succcess)
+        if (imageToPatternElement.LoadImage(new Uri(peImageFilePath, UriKind.Absolute)) == ImageToPatternElementResult.Success)
         {
           // The element created above is replaced by the converted image; it served only to
           // provide the color table for the import.
@@ -423,7 +423,7 @@ namespace Phx.Components.UI.MainWindow.Service
         imageToPatternElement.Init(((IKnittingElementBaseData) patternElement).PatternProject.TableColor);
         // Any result other than Succcess is treated as a load failure and leads to the CantLoadPE
         // message.
-        if (imageToPatternElement.LoadImage(new Uri(peImageFilePath, UriKind.Absolute)) == ImageToPatternElementResult.Succcess)
+        if (imageToPatternElement.LoadImage(new Uri(peImageFilePath, UriKind.Absolute)) == ImageToPatternElementResult.Success)
         {
           patternElement = imageToPatternElement.ConvertImage();
           this.temporaryWindowToHoldLifeCycle = new Window();

@@ -564,7 +564,7 @@ namespace Phx.Components.UI.MainWindow.Service
                         return true;
                     }
                 }
-                else if (stateDataBase.StateKind == StateKind.ColorArrange)
+                else if (stateDataBase.StateKind == StateKind.ColorArrangement)
                 {
                     var stateData = stateDataBase as IColorArrangementStateData;
 
@@ -573,7 +573,7 @@ namespace Phx.Components.UI.MainWindow.Service
                         return true;
                     }
                 }
-                else if (stateDataBase.StateKind == StateKind.ModuleArrange)
+                else if (stateDataBase.StateKind == StateKind.ModuleArrangement)
                 {
                     var stateData = stateDataBase as IModuleArrangementStateData;
 
@@ -765,7 +765,7 @@ namespace Phx.Components.UI.MainWindow.Service
             {
                 var models = MainWindowViewModel.GetOpenDocumentWindowViewModels().OfType<IDocumentWindowCaViewViewModel>().ToList();
                 var colorArrangeKey = colorArrangementStateData.ColorArrangement.Key.Key;
-                if (models.Any(itm => itm.StateData != null && itm.StateData.StateKind == StateKind.ColorArrange))
+                if (models.Any(itm => itm.StateData != null && itm.StateData.StateKind == StateKind.ColorArrangement))
                 {
                     models.ForEach(itm =>
                     {
@@ -787,7 +787,7 @@ namespace Phx.Components.UI.MainWindow.Service
             {
                 var models = MainWindowViewModel.GetOpenDocumentWindowViewModels().OfType<IDocumentWindowMaViewViewModel>().ToList();
                 var knittingArrangeKey = knittingArrangementStateData.ModuleArrangement.Key.Key;
-                if (models.Any(itm => itm.StateData != null && itm.StateData.StateKind == StateKind.ModuleArrange))
+                if (models.Any(itm => itm.StateData != null && itm.StateData.StateKind == StateKind.ModuleArrangement))
                 {
                     models.ForEach(itm =>
                     {
@@ -908,7 +908,7 @@ namespace Phx.Components.UI.MainWindow.Service
                         result.AddRange(GetAllViews(stateData));
                     }
                 }
-                else if (stateDataBase.StateKind == StateKind.ColorArrange)
+                else if (stateDataBase.StateKind == StateKind.ColorArrangement)
                 {
                     var stateData = stateDataBase as IColorArrangementStateData;
 
@@ -917,7 +917,7 @@ namespace Phx.Components.UI.MainWindow.Service
                         result.AddRange(GetAllViews(stateData));
                     }
                 }
-                else if (stateDataBase.StateKind == StateKind.ModuleArrange)
+                else if (stateDataBase.StateKind == StateKind.ModuleArrangement)
                 {
                     var stateData = stateDataBase as IModuleArrangementStateData;
 

@@ -656,7 +656,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.DesignPattern
         updateExpandedStateRegisterToken = registerTask.Result;
       };
       //Wait until IUpdateExpandedStateRegisterToken is finished
-      ApplicationService.ProcessProgressBarService.StartProgress(ProcessName.OpenFabricView,
+      ApplicationService.ProcessProgressBarService.StartProgress(ProcessName.OpenFabricViewExpandedProcess,
                                                                  SubProcesses_OpenFabricView.RegisterExpandedState,
                                                                  action,
                                                                  null);
@@ -678,13 +678,13 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.DesignPattern
     /// </summary>
     private Process GetOpenFabricViewExpandedProcess()
     {
-      Process token = new Process(ProcessName.OpenFabricView)
+      Process token = new Process(ProcessName.OpenFabricViewExpandedProcess)
       {
         DisplayName = TranslationManager.Translation["OpenFabricView_ProgressBar_OpenFabricViewProcess"].ToString(), SubProcesses = new List<SubProcess>(3)
         {
           new SubProcess(SubProcesses_OpenFabricView.RegisterExpandedState)
           { DisplayName = TranslationManager.Translation["OpenFabricView_ProgressBar_ExpandProcess"].ToString() },
-          new SubProcess(SubProcesses_OpenFabricView.InitAndReadInData)
+          new SubProcess(SubProcesses_OpenFabricView.InitAndReadData)
           { DisplayName = TranslationManager.Translation["OpenFabricView_ProgressBar_InitAndReadDataProcess"].ToString() },
           new SubProcess(SubProcesses_OpenFabricView.StartDisplay)
           { DisplayName = TranslationManager.Translation["OpenFabricView_ProgressBar_StartDisplayProcess"].ToString() }
@@ -726,7 +726,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.DesignPattern
     private void OnTestMethodPattern4CommandExecute()
     {
       DateTime timeBeforeStart = DateTime.Now;
-      Process process = new Process(ProcessName.OpenFabricView)
+      Process process = new Process(ProcessName.OpenFabricViewExpandedProcess)
       {
         ToDo = () => System.Threading.Thread.Sleep(60000),
         ProgressBarUpdate = () => ((DateTime.Now - timeBeforeStart).Seconds, 60),

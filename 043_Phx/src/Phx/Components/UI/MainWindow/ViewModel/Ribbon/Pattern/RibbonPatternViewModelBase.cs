@@ -1097,7 +1097,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
 
             // StartProgress runs the action under the InitAndRead sub-process id of the process
             // built by GetOpenFabricViewExpandedProcess.
-            ApplicationService.ProcessProgressBarService.StartProgress(ProcessName.OpenZstFile, SubProcesses_OpenFabricView.InitAndRead, toDo);
+            ApplicationService.ProcessProgressBarService.StartProgress(ProcessName.OpenZstFile, SubProcesses_OpenFabricView.InitAndReadData, toDo);
             // The view opens only when the action produced a token, and the flag is cleared only
             // after the view has been opened.
             if (token is not null)
@@ -1491,7 +1491,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
 
                 SubProcesses = new List<SubProcess>(3)
                 {
-                    new SubProcess(SubProcesses_OpenFabricView.InitAndRead)
+                    new SubProcess(SubProcesses_OpenFabricView.InitAndReadData)
                     {
                         DisplayName = TranslationManager.Translation["OpenFabricView_ProgressBar_ExpandProcess"].ToString()
                     },
@@ -1743,9 +1743,9 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
                 task.Wait();
                 AsynchronousResult result = task.Result;
 
-                isCreateSintralSucceed = result == AsynchronousResult.OK;
+                isCreateSintralSucceed = result == AsynchronousResult.Success;
 
-                if (result != AsynchronousResult.OK)
+                if (result != AsynchronousResult.Success)
                 {
                     OpenRasterViewSinglePatternTechnicViewParameter openRasterViewSinglePatternTechnicViewParameter = new()
                     {
@@ -2040,20 +2040,20 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
 
         private void OnSetReportingStateCurrentViewCommandExecute()
         {
-            PatternProjectDataViewModel.StatusViewModel.ReportingState = ReportingState.Print_CurrentView;
+            PatternProjectDataViewModel.StatusViewModel.ReportingState = ReportingState.CurrentView;
         }
 
         private void OnSetReportingStateOrderCommandExecute()
         {
             // Toggles between Print_Pattern and Print_Order. Any other state, such as
             // Print_CurrentView, becomes Print_Pattern.
-            PatternProjectDataViewModel.StatusViewModel.ReportingState = PatternProjectDataViewModel.StatusViewModel.ReportingState == ReportingState.Print_Pattern ? ReportingState.Print_Order : ReportingState.Print_Pattern;
+            PatternProjectDataViewModel.StatusViewModel.ReportingState = PatternProjectDataViewModel.StatusViewModel.ReportingState == ReportingState.Project ? ReportingState.Order : ReportingState.Project;
         }
 
         private void OnSetReportingStateProjectCommandExecute()
         {
             // Print_Order becomes Print_Pattern; every other state becomes Print_Order.
-            PatternProjectDataViewModel.StatusViewModel.ReportingState = PatternProjectDataViewModel.StatusViewModel.ReportingState == ReportingState.Print_Order ? ReportingState.Print_Pattern : ReportingState.Print_Order;
+            PatternProjectDataViewModel.StatusViewModel.ReportingState = PatternProjectDataViewModel.StatusViewModel.ReportingState == ReportingState.Order ? ReportingState.Project : ReportingState.Order;
         }
 
         private void OnShowChangeMachineDialogCommandExecute()

@@ -270,7 +270,7 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         {
             // The same helper serves all three picture side buttons; only the side argument
             // differs.
-            CheckPictureSide(JacquardPictureSide.FrontAndRear, out var isChecked, out var canExecute);
+            CheckPictureSide(JacquardPictureSide.FrontAndBack, out var isChecked, out var canExecute);
             parameter.IsChecked = isChecked;
             parameter.Handled = true;
 
@@ -289,7 +289,7 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         }
         
         // Only the jacquard attribute's picture side changes here; the form flags are untouched.
-        gsDrawingAttributeJacquard.PictureSide = JacquardPictureSide.FrontAndRear;
+        gsDrawingAttributeJacquard.PictureSide = JacquardPictureSide.FrontAndBack;
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeJacquard, GsDrawingAttributeJacquard!);
     }
 
@@ -323,7 +323,7 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
     {
         if (obj is ICheckableCommandParameter parameter)
         {
-            CheckPictureSide(JacquardPictureSide.Rear, out var isChecked, out var canExecute);
+            CheckPictureSide(JacquardPictureSide.Back, out var isChecked, out var canExecute);
             parameter.IsChecked = isChecked;
             parameter.Handled = true;
 
@@ -341,7 +341,7 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
             return;
         }
         
-        gsDrawingAttributeJacquard.PictureSide = JacquardPictureSide.Rear;
+        gsDrawingAttributeJacquard.PictureSide = JacquardPictureSide.Back;
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.DeDrawingAttributeJacquard, GsDrawingAttributeJacquard!);
     }
 
