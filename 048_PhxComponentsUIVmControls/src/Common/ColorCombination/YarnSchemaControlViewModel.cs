@@ -281,7 +281,7 @@ public class YarnSchemaControlViewModel : BindingBase, ICleanup
     {
         // Gemini projects open the explorer in "Design" mode; every other kind opens it in
         // "Pattern" mode.
-        ProcessStarter.OpenKeExplorer(this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.Gemini ? "Design" : "Pattern");
+        ProcessStarter.OpenKeExplorer(false /* other version: ProjectKind == PatternProjectKind.Gemini (no such kind here) */ ? "Design" : "Pattern");
     }
 
     private void OnDeleteColorFromYarnSchemaExecute(ITableItemColorSchemaViewModel itemToDelete)

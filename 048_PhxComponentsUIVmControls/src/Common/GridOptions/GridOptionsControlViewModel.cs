@@ -119,7 +119,7 @@ namespace Phx.Components.UI.VmControls.Common.GridOptions
             // The event argument goes unused; the option's current DataColor is read instead.
             if (DirectApply)
             {
-                GridOptionViewModel.HelpLine = HelpLineColorOption.DataColor;
+                GridOptionViewModel.HelpLine = HelpLineColorOption.DataColor.Color;
             }
         }
 
@@ -127,7 +127,7 @@ namespace Phx.Components.UI.VmControls.Common.GridOptions
         {
             if (DirectApply)
             {
-                GridOptionViewModel.MainLine = MainLineColorOption.DataColor;
+                GridOptionViewModel.MainLine = MainLineColorOption.DataColor.Color;
             }
         }
 

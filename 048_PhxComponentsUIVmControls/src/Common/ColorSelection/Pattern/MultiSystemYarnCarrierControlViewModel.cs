@@ -20,7 +20,7 @@ public class MultiSystemYarnCarrierControlViewModel(IPatternProjectDataViewModel
 
     protected override void OnItemAdded(ITableItemColorViewModel newItem)
     {
-        if (newItem.Key.GetTableColorType() == TableColorTypes.MultiColor)
+        if (newItem.Key.GetTableColorType() == TableColorTypes.MultiSystemYcColor)
         {
             if (newItem.IsSubItem)
             {

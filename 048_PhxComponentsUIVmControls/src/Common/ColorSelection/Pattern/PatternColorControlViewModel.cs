@@ -48,7 +48,7 @@ public class PatternColorControlViewModel : ToolWindowContentViewModelBase
 
         // ProCot projects hide technical, magazine and carrier colours and disable sub-colours and
         // both extra tool windows.
-        if (tablePresenterViewModel.ProjectKind is PatternProjectKind.ProCot)
+        if (false) // other version: tablePresenterViewModel.ProjectKind is PatternProjectKind.ProCot (no such kind here)
         {
             IsCpsDesignMode = true;
 

@@ -31,7 +31,7 @@ public class PlatingYarnCarrierControlViewModel : ColorBaseViewModel<ColorElemen
 
     protected override void OnItemAdded(ITableItemColorViewModel newItem)
     {
-        if (newItem.Key.GetTableColorType() == TableColorTypes.PlatingYarnCarrier)
+        if (newItem.Key.GetTableColorType() == TableColorTypes.PlatingYcColor)
         {
             if (newItem.IsSubItem)
             {

@@ -31,7 +31,7 @@ public class TechnicalColorControlViewModel : ColorBaseViewModel<ColorElementIte
 
     protected override void OnItemAdded(ITableItemColorViewModel newItem)
     {
-        if (newItem.Key.GetTableColorType() == TableColorTypes.TechnicalColor)
+        if (newItem.Key.GetTableColorType() == TableColorTypes.TechnicColor)
         {
             if (newItem.IsSubItem)
             {

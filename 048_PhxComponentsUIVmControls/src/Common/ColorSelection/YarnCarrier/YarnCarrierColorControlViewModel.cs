@@ -49,7 +49,7 @@ public class YarnCarrierColorControlViewModel : ColorBaseViewModel<YarnCarrierCo
         get
         {
             var patternCollectionVm = PatternProjectDataViewModel?.PatternCollectionViewModel;
-            return patternCollectionVm is not null && patternCollectionVm.ConfigurationDataViewModel.CombUsage == CombUsage.ManualComb;
+            return patternCollectionVm is not null && false; // other version: ConfigurationDataViewModel.CombUsage == CombUsage.ManualComb (no such usage here)
         }
     }
 
@@ -93,7 +93,7 @@ public class YarnCarrierColorControlViewModel : ColorBaseViewModel<YarnCarrierCo
             switch (PatternProjectDataViewModel.ProjectKind)
             {
                 case PatternProjectKind.Pattern:
-                case PatternProjectKind.PatternColor:
+                // other version: case PatternProjectKind.PatternColor: (no such kind here)
                     var pco = PatternProjectDataViewModel.PatternCollectionViewModel;
                     if (pco.CurrentSinglePatternDataViewModel is not null)
                         YcViewModel = pco.CurrentSinglePatternDataViewModel.OrderDataViewModel.TableYcViewModel;

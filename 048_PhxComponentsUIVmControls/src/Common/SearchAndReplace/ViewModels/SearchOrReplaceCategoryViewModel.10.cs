@@ -231,7 +231,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
             // When the status is not reported or no single pattern is current, every non-firmware
             // entry is listed. This check runs last, so a used, setup or favorite entry passes
             // even when it is firmware.
-            if ((PatternProjectDataViewModel.StatusViewModel.ReportingState == ReportingState.NotReported || PatternProjectDataViewModel.PatternCollectionViewModel?.CurrentSinglePatternDataViewModel == null) && !itemRefViewModel.IsFirmware)
+            if ((false /* other version: ReportingState == ReportingState.NotReported (no such state here) */ || PatternProjectDataViewModel.PatternCollectionViewModel?.CurrentSinglePatternDataViewModel == null) && !itemRefViewModel.IsFirmware)
             {
                 return true;
             }

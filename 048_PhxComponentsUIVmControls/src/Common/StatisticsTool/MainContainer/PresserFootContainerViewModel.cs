@@ -16,7 +16,7 @@ public class PresserFootContainerViewModel : BaseContainerViewModel<StatisticsTo
 	private PresserFootSubTabs activePresserFootSubTab;
 
 	public PresserFootContainerViewModel(StatisticsToolViewModel statisticsToolViewModel)
-		: base(StatisticsToolTab.PresserFoot)
+		: base(StatisticsToolTab.PresserFootCorrection)
 	{
 		StatisticsToolViewModel = statisticsToolViewModel;
 		PresserFootCorrectionSubContainerViewModel = new PresserFootCorrectionSubContainerViewModel(this);

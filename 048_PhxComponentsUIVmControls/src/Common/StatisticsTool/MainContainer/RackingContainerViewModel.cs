@@ -16,7 +16,7 @@ public class RackingContainerViewModel : BaseContainerViewModel<StatisticsToolTa
 	private RackingSubTab activeRackingSubTab;
 
 	public RackingContainerViewModel(StatisticsToolViewModel statisticsToolViewModel)
-		: base(StatisticsToolTab.Racking)
+		: base(StatisticsToolTab.RackingCorrection)
 	{
 		StatisticsToolViewModel = statisticsToolViewModel;
 		RackingValueSubContainerViewModel = new RackingValueSubContainerViewModel(this);

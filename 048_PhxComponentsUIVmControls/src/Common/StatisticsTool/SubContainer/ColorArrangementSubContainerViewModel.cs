@@ -17,7 +17,7 @@ namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
     {
         public List<HelperClassColorArrangement> FormattedCas { get; set; } = new List<HelperClassColorArrangement>();
 
-        public ColorArrangementSubContainerViewModel(ColorArrangementContainerViewModel colorArrangementContainerViewModel) : base(StatisticsToolTab.CA)
+        public ColorArrangementSubContainerViewModel(ColorArrangementContainerViewModel colorArrangementContainerViewModel) : base(StatisticsToolTab.ColorArrangement)
         {
             this.ColorArrangementContainerViewModel = colorArrangementContainerViewModel;
 

@@ -257,7 +257,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.YarnMeasureWheelOverview
 
                         break;
                     }
-                case SinglePatternsChangeType.Remove:
+                case SinglePatternsChangeType.Removed:
                     {
                         var singlePatternData = e.SecondArgument;
                         if (singlePatternData != null)

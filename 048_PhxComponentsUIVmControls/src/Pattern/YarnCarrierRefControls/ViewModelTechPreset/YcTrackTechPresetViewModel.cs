@@ -235,7 +235,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModelT
             {
                 // Without an active YLR, the plain track index is shown. Otherwise the
                 // YLR-specific index is shown.
-                if (activeYlr == Ylr.None)
+                if (false) // other version: activeYlr == Ylr.None (no such Ylr here)
                 {
                     return trackIndex;
                 }

@@ -26,7 +26,7 @@ namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
         /// Builds one display row per racking correction counted in the statistics storage, then
         /// sorts the rows for the tab.
         /// </summary>
-        public RackingCorrectionSubContainerViewModel( RackingContainerViewModel rackingContainerViewModel ) : base( StatisticsToolTab.Main2RackingCorrection )
+        public RackingCorrectionSubContainerViewModel( RackingContainerViewModel rackingContainerViewModel ) : base( StatisticsToolTab.RackingCorrection )
         {
             this.RackingContainerViewModel = rackingContainerViewModel;
 

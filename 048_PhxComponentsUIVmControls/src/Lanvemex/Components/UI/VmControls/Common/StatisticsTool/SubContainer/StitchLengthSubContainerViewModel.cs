@@ -33,7 +33,7 @@ namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
         /// Builds one row per counted stitch length that has a matching table item, sets up the
         /// gauge column, and sorts the rows.
         /// </summary>
-        public StitchLengthSubContainerViewModel( StitchLengthContainerViewModel stitchLengthContainerViewModel ) : base( StatisticsToolTab.Main2StitchLength )
+        public StitchLengthSubContainerViewModel( StitchLengthContainerViewModel stitchLengthContainerViewModel ) : base( StatisticsToolTab.StitchLength )
         {
             this.StitchLengthContainerViewModel = stitchLengthContainerViewModel;
 

@@ -31,7 +31,7 @@ namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
         /// Builds one row per combination of stitch length and needle action, links each row to its
         /// table item and needle action, then sorts the rows.
         /// </summary>
-        public StitchLengthWithNeedleActionSubContainerViewModel( StitchLengthContainerViewModel stitchLengthContainerViewModel ) : base( StatisticsToolTab.Main2StitchLength )
+        public StitchLengthWithNeedleActionSubContainerViewModel( StitchLengthContainerViewModel stitchLengthContainerViewModel ) : base( StatisticsToolTab.StitchLength )
         {
             this.StitchLengthContainerViewModel = stitchLengthContainerViewModel;
 

@@ -69,6 +69,7 @@ using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YciRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YdiRef;
 using Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YpiRef;
 using Phx.Components.ViewModelFactory.StaticRepositories.NeedleAction;
+using NeedleActionItemViewModel = Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels.Helper.NeedleAction.NeedleActionItemViewModel;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeFlag;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeNarrowingLook;
 using Phx.Components.ViewModelFactory.StaticRepositories.ShapeOverlapWidthNarrowing;
