@@ -202,6 +202,12 @@ public enum KnittingTechnology
     /// Knit NeedlePattern 1x1.
     /// </summary>
     OneXOne,
+
+    /// <summary>The technology ModuleRegions gives every region kind but the Forward ones; GetRegionKind maps a region to its Tuck kind for it.</summary>
+    Kw,
+
+    /// <summary>The technology ModuleRegions gives the Forward region kinds; GetRegionKind maps a region to its Forward kind for it.</summary>
+    Rk,
 }
 
 /// <summary>

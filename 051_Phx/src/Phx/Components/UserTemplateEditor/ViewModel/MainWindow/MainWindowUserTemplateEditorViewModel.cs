@@ -508,7 +508,7 @@ namespace Phx.Components.UserTemplateEditor.ViewModel.MainWindow
 
         newTemplateManager.LoadTemplates(newPatternCollection);
 
-        DependencyInjectionFactory.GetInstance<IMachineDataDependencies>().UpdateConfigurationMultiPieceKnitting(newPatternCollection.PatternProject);
+        DependencyInjectionFactory.GetInstance<IMachineDataDependencies>().UpdateConfigurationMultiPieceKnitting(newPatternCollection.PatternProject, true);
 
         // The parts are joined without a separator, so TempStorage must end with one; for the name
         // "ConfigurationTemplate" this gives TempStorage followed by "ConfigurationTemplate.ctpl".
@@ -581,7 +581,7 @@ namespace Phx.Components.UserTemplateEditor.ViewModel.MainWindow
 
         newTemplateManager.LoadTemplates(newPatternCollection);
 
-        DependencyInjectionFactory.GetInstance<IMachineDataDependencies>().UpdateConfigurationMultiPieceKnitting(newPatternCollection.PatternProject);
+        DependencyInjectionFactory.GetInstance<IMachineDataDependencies>().UpdateConfigurationMultiPieceKnitting(newPatternCollection.PatternProject, true);
 
         string fullFilePath = ApplicationSettings.Directories.TempStorage + dialog.NameForCreation + ".ctpl";
         DependencyInjectionFactory.GetInstance<IUserTemplates>().ExportConfigurationTemplate(newPatternCollection.PatternProject, fullFilePath);
