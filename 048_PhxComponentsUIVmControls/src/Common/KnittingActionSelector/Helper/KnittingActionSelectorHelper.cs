@@ -2075,7 +2075,7 @@ namespace Phx.Components.UI.VmControls.Common.KnittingActionSelector.Helper
                 {
                     return false;
                 }
-                if (repositoryType == RepositoryItemType.KnittingActionRepositoryLink)
+                if (repositoryType == RepositoryItemType.Link)
                 {
                     IKnittingActionRepositoryLinkViewModel? repositoryLink = PatternProjectDataViewModel.RepositoryCollectionViewModel.GetKnittingActionRepositoryLinkViewModel(new UnionKeKeyOrId(repositoryId.Value));
 
@@ -2086,7 +2086,7 @@ namespace Phx.Components.UI.VmControls.Common.KnittingActionSelector.Helper
 
                     switch (repositoryLink.RealAction.RepositoryType)
                     {
-                        case RepositoryItemType.ModuleRepository:
+                        case RepositoryItemType.KnittingElement:
                             if (repositoryLink.RealAction is IModuleRepositoryViewModel moduleRepositoryViewModel)
                             {
                                 IModuleData? moduleData = moduleRepositoryViewModel.ModuleData;
@@ -2098,7 +2098,7 @@ namespace Phx.Components.UI.VmControls.Common.KnittingActionSelector.Helper
 
                             break;
 
-                        case RepositoryItemType.ColorArrangeRepository:
+                        case RepositoryItemType.ColorArrangement:
                             if (repositoryLink.RealAction is IColorArrangementViewModelBase colorArrangementViewModelBase)
                             {
                                 IColorArrangementData? colorArrangementData = colorArrangementViewModelBase.ColorArrangementData;
@@ -2110,7 +2110,7 @@ namespace Phx.Components.UI.VmControls.Common.KnittingActionSelector.Helper
 
                             break;
 
-                        case RepositoryItemType.PatternElementRepository:
+                        case RepositoryItemType.PatternElement:
                             if (repositoryLink.RealAction is IPatternElementViewModelBase patternElementViewModelBase)
                             {
                                 IPatternElementData? patternElementData = patternElementViewModelBase.PatternElementData;
@@ -2124,12 +2124,12 @@ namespace Phx.Components.UI.VmControls.Common.KnittingActionSelector.Helper
 
                         // A linked needle action is selected without returning, so this path still
                         // ends with false unless the check below applies.
-                        case RepositoryItemType.NeedleActionRepository:
+                        case RepositoryItemType.NeedleAction:
                             SetKeyOrIdAfterDrop(new UnionKeKeyOrId(repositoryId.Value));
                             break;
                     }
                 }
-                if (repositoryType == RepositoryItemType.NeedleActionRepository)
+                if (repositoryType == RepositoryItemType.NeedleAction)
                 {
                     // Needle actions are accepted only when Undefined is among the allowed types.
                     if (AllowedKnittingElementTypes.Contains(ModuleTypes.Undefined))
