@@ -120,9 +120,9 @@ namespace Phx.Components.Data.PatternData.KnittingElements
             // kind such as Tuck2 throws for either technology.
             switch (knittingTechnology)
             {
-                // other version: case KnittingTechnology.Kw: (no such kind here)
-                    // switch (regionKind)
-                    // {
+                case KnittingTechnology.Kw:
+                    switch (regionKind)
+                    {
                         // other version: case ModuleRegionKind.Forward: (no such kind here)
                         // other version: case ModuleRegionKind.Tuck: (no such kind here)
                             // return ModuleRegionKind.Tuck;
@@ -130,12 +130,12 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                         // other version: case ModuleRegionKind.ForwardMirrored: (no such kind here)
                         // other version: case ModuleRegionKind.TuckMirrored: (no such kind here)
                             // return ModuleRegionKind.TuckMirrored;
-                    // }
-                    // break;
+                    }
+                    break;
 
-                // other version: case KnittingTechnology.Rk: (no such kind here)
-                    // switch (regionKind)
-                    // {
+                case KnittingTechnology.Rk:
+                    switch (regionKind)
+                    {
                         // other version: case ModuleRegionKind.Forward: (no such kind here)
                         // other version: case ModuleRegionKind.Tuck: (no such kind here)
                             // return ModuleRegionKind.Forward;
@@ -143,8 +143,8 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                         // other version: case ModuleRegionKind.ForwardMirrored: (no such kind here)
                         // other version: case ModuleRegionKind.TuckMirrored: (no such kind here)
                             // return ModuleRegionKind.ForwardMirrored;
-                    // }
-                    // break;
+                    }
+                    break;
             }
             throw new System.NotImplementedException();
         }
