@@ -187,7 +187,7 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
   #endregion
 
   #region IKnittingElementBaseData, IPatternElementData & IDataContract Members
-  public KnittingElementTypes KnittingElementType => KnittingElementTypes.PatternElementData;
+  public KnittingElementTypes KnittingElementType => KnittingElementTypes.PatternElement;
 
   IPatternElementCollection IPatternElementData.Collection => patternProject.PatternElementCollection;
 

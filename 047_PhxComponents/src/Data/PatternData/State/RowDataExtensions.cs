@@ -121,8 +121,8 @@ namespace Phx.Components.Data.PatternData.State
 
             foreach (PhxSpan<int> index in outsideRanges)
             {
-                needleActionFront.Fill(index.Start, index.Count, NeedleActionId.EmptyNeedle);
-                needleActionRear.Fill(index.Start, index.Count, NeedleActionId.EmptyNeedle);
+                needleActionFront.Fill(index.Start, index.Count, NeedleActionId.OutsideForm);
+                needleActionRear.Fill(index.Start, index.Count, NeedleActionId.OutsideForm);
             }
 
             row.Set(NeedleDataKind.NeedleActionFront, needleActionFront);

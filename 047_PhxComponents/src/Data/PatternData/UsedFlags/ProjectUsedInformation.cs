@@ -23,9 +23,9 @@ internal class ProjectUsedInformation : UsedInformation
         // These kinds are added to lockedChildTableKinds for every project; their handling lies in
         // the base class.
         lockedChildTableKinds.Add( TableKind.FabricPiece );
-        lockedChildTableKinds.Add( TableKind.TableReferencedFabricColor );
-        lockedChildTableKinds.Add( TableKind.TableOutlineEffect );
-        lockedChildTableKinds.Add( TableKind.TableCreatedEffect );
+        // other version: lockedChildTableKinds.Add( TableKind.TableReferencedFabricColor ); (no such table kind here)
+        // other version: lockedChildTableKinds.Add( TableKind.TableOutlineEffect ); (no such table kind here)
+        // other version: lockedChildTableKinds.Add( TableKind.TableCreatedEffect ); (no such table kind here)
     }
 
     /// <summary>
