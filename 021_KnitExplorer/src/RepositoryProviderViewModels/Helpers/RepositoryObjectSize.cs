@@ -3,7 +3,6 @@ using Phx.Components.Data.Repository;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
 using Phx.Components.Data.PatternData.Shape;
-using ZuluLocalPath = Phx.Components.Data.PatternData.PatternProject.ZuluLocalPath;
 
 namespace KnitExplorer.RepositoryProviderViewModels.Helpers
 {

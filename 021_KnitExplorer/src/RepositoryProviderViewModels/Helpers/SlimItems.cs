@@ -11,7 +11,6 @@ using Phx.Components.Data.PatternData.Shape;
 using Phx.Components.Data.PatternData.Yarn.Elements;
 using Phx.Components.Data.Repository;
 using Phx.Translation;
-using ZuluLocalPath = Phx.Components.Data.PatternData.PatternProject.ZuluLocalPath;
 
 namespace KnitExplorer.RepositoryProviderViewModels.Helpers
 {

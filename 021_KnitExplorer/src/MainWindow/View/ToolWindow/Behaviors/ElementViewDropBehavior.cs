@@ -1,5 +1,6 @@
 using KnitExplorer.MainWindow.View.ToolWindow.Controls;
 using KnitExplorer.MainWindow.ViewModel.ToolWindow;
+using KnitExplorer.RepositoryProviderViewModels;
 using KnitExplorer.RepositoryProviderViewModels.Items;
 using Microsoft.Xaml.Behaviors;
 using System;
