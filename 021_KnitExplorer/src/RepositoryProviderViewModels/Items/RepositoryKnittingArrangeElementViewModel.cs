@@ -10,7 +10,6 @@ using System.Windows.Media;
 using KnitExplorer.MainWindow.ViewModel.MainWindow;
 using KnitExplorer.RepositoryProviderViewModels.Helpers;
 using Phx;
-using Phx.Collections;
 using Phx.Components;
 using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
@@ -19,7 +18,6 @@ using Phx.Components.Infrastructure;
 using Phx.Components.UI;
 using Phx.Components.UI.Dialogs.Common;
 using Phx.Components.UI.Dialogs.KnittingArrangeElement.KnittingArrangeElementProperties;
-using Dalranix.Cps.DataBasics.Contracts;
 
 namespace KnitExplorer.RepositoryProviderViewModels.Items;
 

@@ -13,7 +13,6 @@ using KnitExplorer.MainWindow.View.Dialog;
 using Phx;
 using Phx.Components.Data;
 using Phx.Components.Data.Repository;
-using Phx.Components.Infrastructure.Extensions;
 using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.Contracts;

@@ -9,7 +9,6 @@ using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.Helpers;
 using Phx.Components.UI.Dialogs.Common;
-using Dalranix.Cps.DataBasics;
 using Phx.Translation;
 
 namespace KnitExplorer.MainWindow.ViewModel.Dialog

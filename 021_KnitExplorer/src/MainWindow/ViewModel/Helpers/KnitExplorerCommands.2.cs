@@ -11,7 +11,6 @@ using Phx.Components.Data.Repository;
 using Phx.Components.UI;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using Phx.Components.UI.BasicControls.BaseClasses;
-using Phx.Components.UI.BasicControls.Interfaces;
 
 public partial class KnitExplorerCommands : BindingBase
 {

@@ -3,7 +3,6 @@ using Phx.Components.UI.BasicControls.BaseClasses;
 using Phx.Components.UI.BasicControls.ActionCommands;
 using KnitExplorer.MainWindow.ViewModel.MainWindow;
 using KnitExplorer.RepositoryProviderViewModels;
-using Dalranix.Cps.Framework;
 
 namespace KnitExplorer.MainWindow.ViewModel.Helpers
 {
