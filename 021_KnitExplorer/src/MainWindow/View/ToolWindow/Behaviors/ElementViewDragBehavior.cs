@@ -562,7 +562,7 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.Behaviors
         private void Add(RepositoryKnittingElementViewModel repositoryKnittingElementVm, IPatternProjectGroupDescriptor groupDescriptor)
         {
             IPatternProjectDescriptor projectDescriptor = groupDescriptor.Create(true);
-            projectDescriptor.ProjectKind = PatternProjectKind.KnittingModule;
+            projectDescriptor.ProjectKind = PatternProjectKind.KnittingElement;
             projectDescriptor.NameOrIdentifier = repositoryKnittingElementVm.DisplayName;
             projectDescriptor.RepositoryItemType = repositoryKnittingElementVm.RepositoryItemType;
             projectDescriptor.ProjectContentAsByteArray = () =>
@@ -601,7 +601,7 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.Behaviors
         private void Add(RepositoryKnittingArrangeElementViewModel repositoryKnittingArrangeElementViewModel, IPatternProjectGroupDescriptor groupDescriptor)
         {
             IPatternProjectDescriptor projectDescriptor = groupDescriptor.Create(true);
-            projectDescriptor.ProjectKind = PatternProjectKind.KnittingArrangeModule;
+            projectDescriptor.ProjectKind = PatternProjectKind.ModuleArrangement;
             projectDescriptor.NameOrIdentifier = repositoryKnittingArrangeElementViewModel.DisplayName;
             projectDescriptor.RepositoryItemType = repositoryKnittingArrangeElementViewModel.RepositoryItemType;
             projectDescriptor.ProjectContentAsByteArray = () =>
