@@ -8,6 +8,7 @@ using Phx.Components.Infrastructure;
 using Phx.Components.Business;
 using Phx;
 using static Phx.Components.Data.PatternData.FileReport;
+using IDrawingAttribute = Phx.Components.Business.IDrawingAttribute;
 
 namespace Phx.Components.UI.ApplicationService
 {
@@ -39,7 +40,7 @@ namespace Phx.Components.UI.ApplicationService
                 textMsg = hint + Environment.NewLine + textMsg;
             }
 
-            PhxMessageBox.Show(textMsg, errorMsg, messageIcon: System.Windows.MessageBoxImage.Error);
+            PhxMessageBox.Show(textMsg, errorMsg, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
         }
 
         /// <summary>
@@ -81,12 +82,12 @@ namespace Phx.Components.UI.ApplicationService
             if (IsStartWithRowRangeMarks(moduleData))
                 return (false);
             // Standalone collaborative authoring projects only accept free order design elements.
-            if (PatternProjectDataViewModel.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.CollaborativeAuthoringStandalone && moduleData.ModuleType != ModuleTypes.FreeOrderDesign)
+            if (false) // other version: PatternProjectDataViewModel.ProjectKind == Data.PatternData.PatternProject.PatternProjectKind.CollaborativeAuthoringStandalone && moduleData.ModuleType != ModuleTypes.FreeOrderDesign (no such project kind here)
             {
                 var warningMessage = TranslationManager.Translation["VmControls_ImportFileMessageBox_CAStandalone_ImportNotPossible"].ToString();
                 var titleMessage = TranslationManager.Translation["Warning"].ToString();
                 PhxMessageBox.Show(warningMessage , titleMessage, button: System.Windows.MessageBoxButton.OK,
-                    messageIcon: System.Windows.MessageBoxImage.Warning);
+                    image: System.Windows.MessageBoxImage.Warning);
                 return (false);
             }
             // An element whose Id already exists in the project is rejected to avoid duplicates.
@@ -96,7 +97,7 @@ namespace Phx.Components.UI.ApplicationService
             {
                 var warningMessage = String.Format(TranslationManager.Translation["VmControls_ImportFileMessageBox_ElementAlreadyExists"].ToString(), module.MetaDataViewModel.Name);
                 var titelMessage = TranslationManager.Translation["Error"].ToString();
-                PhxMessageBox.Show(warningMessage, titelMessage, button: System.Windows.MessageBoxButton.OK, messageIcon: System.Windows.MessageBoxImage.Information);
+                PhxMessageBox.Show(warningMessage, titelMessage, button: System.Windows.MessageBoxButton.OK, image: System.Windows.MessageBoxImage.Information);
                 return (false);
             }
             return (true);
@@ -112,7 +113,7 @@ namespace Phx.Components.UI.ApplicationService
         {
             // Null module data, or any module type other than TableRowsRangeMark, counts as having
             // no start marks.
-            if (moduleData != null && moduleData.ModuleType == ModuleTypes.TableRowsRangeMark)
+            if (moduleData != null && false) // other version: moduleData.ModuleType == ModuleTypes.TableRowsRangeMark (no such module type here)
             {
                 var rowsWithStartRange = (from a in moduleData.StateData.Rows where a.UsedControlData.Contains(Data.PatternData.State.ControlDataKind.RowRangeMarks) select a).ToArray();
                 if (rowsWithStartRange.Length != 0)
