@@ -256,7 +256,7 @@ namespace Phx.Components.UI.Dialogs.Common.LayoutManagement
                             foreach (var layoutConfigurationItemViewModel in e.NewItems.OfType<ILayoutConfigurationItemViewModel>())
                             {
                                 // Entries of any other layout type stay out of this dialog's list.
-                                if (layoutConfigurationItemViewModel.Type == LayoutType.Layout)
+                                if (layoutConfigurationItemViewModel.Type == LayoutType.Custom)
                                 {
                                     var layoutItemViewModel = new LayoutItemViewModel(layoutConfigurationItemViewModel, this);
                                     LayoutItems.Add(layoutItemViewModel);
@@ -300,7 +300,7 @@ namespace Phx.Components.UI.Dialogs.Common.LayoutManagement
             var viewConfiguration = service.ViewManagerService.GetCurrentViewConfiguration();
 
             model.UserDefinedName = NewName;
-            model.Type = LayoutType.Layout;
+            model.Type = LayoutType.Custom;
             model.Id = Guid.NewGuid();
             model.Layout = layout;
             model.ViewConfiguration = viewConfiguration;
