@@ -164,7 +164,7 @@ namespace Phx.Components.UI.MainWindow.Service
 
             importer.Completed += (instance, impres) =>
                                   {
-                                      if (impres.ResultKind == ImportResultKind.Ok)
+                                      if (impres.ResultKind == ImportResultKind.Success)
                                       {
                                           // The MDV import produces a temporary SPF file, which is
                                           // then opened through the normal M1plus pattern path.
@@ -263,7 +263,7 @@ namespace Phx.Components.UI.MainWindow.Service
             ImportResult result = DependencyInjectionFactory.GetInstance<IImportSPF>().ImportPattern(filename);
             // EmptyById and Conversion40 are also let through here. EmptyById still ends in false
             // further down, but without an error dialog.
-            if ((result.ResultKind != ImportResultKind.Ok) && (result.ResultKind != ImportResultKind.EmptyById) && (result.ResultKind != ImportResultKind.Conversion40))
+            if (result.ResultKind != ImportResultKind.Success) // other version: && != ImportResultKind.EmptyById && != ImportResultKind.Conversion40 (no such results here)
             {
                 var td = new TaskDialog
                 {

@@ -222,15 +222,15 @@ public class QuickAccessKnittingActionListViewModel: BindingBase, IKnittingEleme
                 return Property.NameOf(() => dummyItem!.KnittingElementBaseItemViewModelBase.Name);
             case SortPropertyType.ElementType:
                 return Property.NameOf(() => dummyItem!.RepositoryItemType);
-            case SortPropertyType.LastChange:
+            case SortPropertyType.LastModify:
                 return Property.NameOf(() => dummyItem!.LastModifyDateTime);
-            case SortPropertyType.CreationDate:
+            case SortPropertyType.DateCreated:
                 return Property.NameOf(() => dummyItem!.DateCreated);
             case SortPropertyType.ModuleType:
                 return Property.NameOf(() => dummyItem!.ModuleType);
             case SortPropertyType.ModuleSubType:
                 return Property.NameOf(() => dummyItem!.ModuleSubType);
-            case SortPropertyType.Size:
+            case SortPropertyType.ObjectSize:
                 return Property.NameOf(() => dummyItem!.ObjectSize);
             case SortPropertyType.Author:
                 return Property.NameOf(() => dummyItem!.Author);
