@@ -1900,7 +1900,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingEleme
                 ApplicationService.DialogContainerService.KnittingElementPropertiesDialogService.CloseDialog(keData);
                 // Database knitting elements open in a separate application process through a
                 // start option. All other elements open a view in this window.
-                if (knittingElementItemViewModel.ModuleData.MetaData.IsFromDb && knittingElementItemViewModel.KnittingActionKind == KnittingActionKind.Knittingelement)
+                if (knittingElementItemViewModel.ModuleData.MetaData.IsFromDb && knittingElementItemViewModel.KnittingActionKind == KnittingActionKind.LocalKnittingElement)
                 {
                     ProcessStarter.StartPhxApp($"-{StartOptions.ShowKnittingElement}:{knittingElementItemViewModel.ModuleData.Id}");
                     onOpenViewInvoked = true;

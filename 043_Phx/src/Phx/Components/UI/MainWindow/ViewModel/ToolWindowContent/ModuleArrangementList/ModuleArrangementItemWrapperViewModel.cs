@@ -152,7 +152,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.ModuleArrange
                     // The name is written only for repository arrangements that are also local
                     // view models; otherwise the new value is not stored, yet change notification
                     // still fires, so bindings re-read the old name.
-                    if (ModuleArrangementViewModelBase.KnittingActionKind == KnittingActionKind.Repository)
+                    if (ModuleArrangementViewModelBase.KnittingActionKind == KnittingActionKind.RepositoryKnittingArrangeElement)
                     {
                         if (ModuleArrangementViewModelBase is IModuleArrangementLocalViewModel moduleArrangementLocalViewModel)
                         {
@@ -177,7 +177,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.ModuleArrange
             get
             {
                 // Only local arrangements can report usage; every other kind counts as unused.
-                if (ModuleArrangementViewModelBase.KnittingActionKind == KnittingActionKind.Local)
+                if (ModuleArrangementViewModelBase.KnittingActionKind == KnittingActionKind.LocalKnittingArrangeElement)
                 {
                     if (ModuleArrangementViewModelBase is IModuleArrangementLocalViewModel moduleArrangementLocalViewModel)
                     {

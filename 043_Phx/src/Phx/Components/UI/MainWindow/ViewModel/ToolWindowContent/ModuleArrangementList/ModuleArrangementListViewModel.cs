@@ -1447,7 +1447,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.ModuleArrange
             {
                 var ma = item.ModuleArrangementViewModelBase.ModuleArrangementData;
                 ApplicationService.DialogContainerService.ModuleArrangementPropertiesDialogService.CloseDialog(ma);
-                if (item.ModuleArrangementViewModelBase.ModuleArrangementData.MetaData.IsFromDb && item.ModuleArrangementViewModelBase.KnittingActionKind == KnittingActionKind.LocalModuleArrangement)
+                if (item.ModuleArrangementViewModelBase.ModuleArrangementData.MetaData.IsFromDb && item.ModuleArrangementViewModelBase.KnittingActionKind == KnittingActionKind.LocalKnittingArrangeElement)
                 {
                     ProcessStarter.StartPhxApp("-" + StartOptions.KnittingActionKey + ":" + item.ModuleArrangementViewModelBase.ModuleArrangementData.Id);
                 }
