@@ -402,14 +402,15 @@ namespace Phx.Components.UI.VmControls.Common.ColorSelection
             // created, and a later call creates it when the first sub-color arrives.
             if (SubColorElementsView == null && SubColorElementItems != null)
             {
-                // Only these four color types get a sorted sub-color view; for any other type
+                // Only these color types get a sorted sub-color view; for any other type
                 // SubColorElementsView stays null.
                 switch (MainItem.ColorType)
                 {
-                    case TableColorTypes.ThreadColor:
-                    case TableColorTypes.StitchColor:
-                    case TableColorTypes.NoStitch:
-                    case TableColorTypes.Additional:
+                    case TableColorTypes.YarnColor: // other version: ThreadColor
+                    // other version: TableColorTypes.StitchColor, NoStitch, Additional (no such types here)
+                    // case TableColorTypes.StitchColor:
+                    // case TableColorTypes.NoStitch:
+                    // case TableColorTypes.Additional:
                         if (SubColorElementItems.Any())
                         {
                             SubColorElementsView = new ListCollectionView(SubColorElementItems);
