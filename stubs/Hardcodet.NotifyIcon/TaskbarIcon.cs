@@ -1,3 +1,6 @@
+// Stand-in for the tray icon control (TaskbarIcon) of the Hardcodet NotifyIcon library, which no
+// registry here serves; its other pieces stand in 047_PhxComponents/src/Hardcodet, so the core
+// builds this file with them.
 using System;
 using System.Diagnostics;
 using System.Windows;
