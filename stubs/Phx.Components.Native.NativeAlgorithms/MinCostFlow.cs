@@ -47,36 +47,11 @@ namespace Phx.Components.Native.NativeAlgorithms
         public int SolveMinCostFlow()
         {
             int increments = 0;
-            var dist = new long[numNodes];
             // the residual edge that reaches each node: edge index, + for forward, - (index + 1) for backward
             var via = new int[numNodes];
             while (true)
             {
-                for (int n = 0; n < numNodes; n++)
-                    dist[n] = long.MaxValue;
-                dist[startNode] = 0;
-                for (int round = 0; round < numNodes; round++)
-                {
-                    bool changed = false;
-                    for (int i = 0; i < edges.Length; i++)
-                    {
-                        Edge e = edges[i];
-                        if (FlowValues[i] < e.Capacity && dist[e.StartNode] != long.MaxValue && dist[e.StartNode] + e.Cost < dist[e.EndNode])
-                        {
-                            dist[e.EndNode] = dist[e.StartNode] + e.Cost;
-                            via[e.EndNode] = i;
-                            changed = true;
-                        }
-                        if (FlowValues[i] > 0 && dist[e.EndNode] != long.MaxValue && dist[e.EndNode] - e.Cost < dist[e.StartNode])
-                        {
-                            dist[e.StartNode] = dist[e.EndNode] - e.Cost;
-                            via[e.StartNode] = -(i + 1);
-                            changed = true;
-                        }
-                    }
-                    if (!changed)
-                        break;
-                }
+                long[] dist = ResidualDistances(startNode, via);
 
                 // no path, or one that would raise the total cost
                 if (dist[endNode] == long.MaxValue || dist[endNode] >= 0)
@@ -148,10 +123,20 @@ namespace Phx.Components.Native.NativeAlgorithms
         /// </summary>
         public void FindShortestPathTree(int sourceNodeIndex)
         {
+            NodeDistances = ResidualDistances(sourceNodeIndex, new int[numNodes]);
+        }
+
+        /// <summary>
+        /// The cost of the cheapest residual path from the source to each node (long.MaxValue where
+        /// none leads), by Bellman-Ford; <paramref name="via"/> gets the residual edge that reaches
+        /// each node: edge index, + for forward, - (index + 1) for backward.
+        /// </summary>
+        private long[] ResidualDistances(int source, int[] via)
+        {
             var dist = new long[numNodes];
             for (int n = 0; n < numNodes; n++)
                 dist[n] = long.MaxValue;
-            dist[sourceNodeIndex] = 0;
+            dist[source] = 0;
             for (int round = 0; round < numNodes; round++)
             {
                 bool changed = false;
@@ -161,18 +146,20 @@ namespace Phx.Components.Native.NativeAlgorithms
                     if (FlowValues[i] < e.Capacity && dist[e.StartNode] != long.MaxValue && dist[e.StartNode] + e.Cost < dist[e.EndNode])
                     {
                         dist[e.EndNode] = dist[e.StartNode] + e.Cost;
+                        via[e.EndNode] = i;
                         changed = true;
                     }
                     if (FlowValues[i] > 0 && dist[e.EndNode] != long.MaxValue && dist[e.EndNode] - e.Cost < dist[e.StartNode])
                     {
                         dist[e.StartNode] = dist[e.EndNode] - e.Cost;
+                        via[e.StartNode] = -(i + 1);
                         changed = true;
                     }
                 }
                 if (!changed)
                     break;
             }
-            NodeDistances = dist;
+            return dist;
         }
 
         /// <summary>Releases the solver's memory; the stand-in holds only managed arrays.</summary>
