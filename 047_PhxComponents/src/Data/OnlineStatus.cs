@@ -8,6 +8,10 @@ namespace Phx.Components.Data
     {
         NotConfigured,
         Offline,
-        Online
+        Online,
+        /// <summary>
+        /// Not asked yet: a machine's status in the knit explorer before its first online check.
+        /// </summary>
+        Unknown
     }
 }

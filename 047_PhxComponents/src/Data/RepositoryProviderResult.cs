@@ -54,5 +54,7 @@ namespace Phx.Components.Data
     ErrorIdentifierAlreadyExists = GuidAlreadyExists,
     ErrorNoKnittingElement = NoModule,
     ErrorProviderOutOfSyncWhileOffline = Offline_OutOfSync,
+    ErrorOutOfSync = Offline_OutOfSync,
+    ErrorSyncCanceled = Canceled,
   }
 }

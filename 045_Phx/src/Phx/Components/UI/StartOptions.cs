@@ -327,6 +327,7 @@ namespace Phx.Components.UI
         OpenKnittingElementDefinition = knittingelement,
         PptAppStartRepositoryModuleStart = knittingelement,
         OpenPatternElement = patternelement,
+        OpenContouringElementDefinition = patternelement,
         OpenPatternElements = patternelement,
         PatternDraftEdit = patternelement,
         StartServerPatternEditor = patternelement,
@@ -344,5 +345,14 @@ namespace Phx.Components.UI
         StartServerArrangeEditor = knittingarrangement,
         OpenKnittingArrangeElementDefinition = knittingarrangement,
         PptAppStartRepositoryModuleArrangementStart = knittingarrangement,
+        LineShapeViewer = OpenLineShape,
+        StartStitchLinePattern = OpenLineShape,
+        GradingShapeViewer = OpenGradingShape,
+        Repository = OpenGradingShape,
+
+        // The knit explorer's own names: a shape converted to a pattern by its id, and the
+        // installation it runs before its window opens (install and exit).
+        CreatePatternFromShape = sizestopattern,
+        Setup = InitialInstall,
     }
 }

@@ -8,5 +8,10 @@ public enum ToolItemDockSide
    Left,
    Top,
    Right,
-   Bottom
+   Bottom,
+   /// <summary>
+   /// In the document area rather than at a side (the knit explorer's element and navigation
+   /// panes); docking places it at the bottom, as any side but Left, Top and Right.
+   /// </summary>
+   Documents
 }
