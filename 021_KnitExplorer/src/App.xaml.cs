@@ -174,13 +174,13 @@ namespace KnitExplorer
 				DependencyInjectionFactory.GetInstance<IInterProcessData>().SetSelectionInKnitExplorer(Guid.Empty);
 			}
 
-			PatternProjectKind kind = PatternProjectKind.Base;
-			// The first argument is tried as a kind as well. Plain and Machine open as Base.
+			PatternProjectKind kind = PatternProjectKind.Pattern;
+			// The first argument is tried as a kind as well. (Plain and Machine, which opened as Base, are kinds of another version.)
 			if (e.Args.Length != 0 && Enum.TryParse(e.Args[0], out kind))
 			{
-				if (kind == PatternProjectKind.Plain || kind == PatternProjectKind.Machine)
+				if (false /* other version: kind == PatternProjectKind.Plain || kind == PatternProjectKind.Machine (no such kinds here) */)
 				{
-					kind = PatternProjectKind.Base;
+					kind = PatternProjectKind.Pattern;
 				}
 			}
 			var viewmodel = new MainWindowKnitExplorerViewModel(repositoryProvider, kind, selectedProjectId);

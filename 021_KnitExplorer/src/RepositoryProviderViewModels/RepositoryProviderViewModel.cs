@@ -504,18 +504,18 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
         var (itemId, parentId, oldParentId, _) = message.RepositoryIds;
         switch (message.Kind)
         {
-            case RepositoryItemBaseDataChangedMessage.ChangeKind.ItemAdded:
+            case RepositoryItemBaseDataChangedMessage.ChangeKind.Added:
                 this.AddItemToProviderVm(itemId, parentId);
                 break;
 
-            case RepositoryItemBaseDataChangedMessage.ChangeKind.ItemRemoved:
+            case RepositoryItemBaseDataChangedMessage.ChangeKind.Removed:
                 this.RemoveItemFromProviderVm(itemId, oldParentId);
                 break;
 
-            case RepositoryItemBaseDataChangedMessage.ChangeKind.ItemMoved:
+            case RepositoryItemBaseDataChangedMessage.ChangeKind.Moved:
                 this.MoveItemToDirectoryVm(itemId, parentId, oldParentId);
                 break;
-            case RepositoryItemBaseDataChangedMessage.ChangeKind.ItemChanged:
+            case RepositoryItemBaseDataChangedMessage.ChangeKind.Changed:
                 var changedItem = this.GetItemById(itemId);
                 this.GetItemViewModel(changedItem)?.OnRepositoryDataChanged();
                 break;
@@ -2345,7 +2345,7 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
                     return new RepositoryKnittingArrangeElementViewModel(item as IRepositoryModuleArrangement, this);
                 case RepositoryItemType.Machine:
                     return new RepositoryMachineViewModel(item as IRepositoryMachine, this);
-                case RepositoryItemType.Shape:
+                case RepositoryItemType.LineShape:
                     return new RepositoryLineShapeViewModel(item as IRepositoryLineShape, this);
                 case RepositoryItemType.GradingShape:
                     return new RepositoryGradingShapeViewModel(item as IRepositoryGradingShape, this);

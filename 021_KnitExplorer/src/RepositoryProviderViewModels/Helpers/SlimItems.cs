@@ -35,7 +35,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Helpers
 		/// </summary>
 		internal static SlimBaseItem Create(Telegram telegram)
 		{
-			if (Enum.TryParse<RepositoryItemType>(telegram[RepositoryItemProperties.RepositoryItemType], out var type))
+			if (Enum.TryParse<RepositoryItemType>(telegram[RepositoryItemProperties.RepositoryType], out var type))
 			{
 				switch (type)
 				{
@@ -179,9 +179,9 @@ namespace KnitExplorer.RepositoryProviderViewModels.Helpers
 
 			// A telegram of some other type leaves the item empty apart from RepositoryItemType,
 			// with no exception.
-			if (Enum.TryParse<RepositoryItemType>(telegram[RepositoryItemProperties.RepositoryItemType], out var type) && type == RepositoryItemType.ColorArrangement)
+			if (Enum.TryParse<RepositoryItemType>(telegram[RepositoryItemProperties.RepositoryType], out var type) && type == RepositoryItemType.ColorArrangement)
 			{
-				// Looping over the enum and matching only ItemId, DirectoryId and Name ignores any
+				// Looping over the enum and matching only ItemId, ParentId and Name ignores any
 				// other property keys.
 				foreach (RepositoryColorArrangementProperties repositoryProperty in Enum.GetValues(typeof(RepositoryColorArrangementProperties)))
 				{
@@ -196,8 +196,8 @@ namespace KnitExplorer.RepositoryProviderViewModels.Helpers
 
 							break;
 
-						case RepositoryColorArrangementProperties.DirectoryId:
-							if (Guid.TryParse(telegram[RepositoryColorArrangementProperties.DirectoryId], out var parentId))
+						case RepositoryColorArrangementProperties.ParentId:
+							if (Guid.TryParse(telegram[RepositoryColorArrangementProperties.ParentId], out var parentId))
 							{
 								ParentId = parentId;
 							}
@@ -254,10 +254,10 @@ namespace KnitExplorer.RepositoryProviderViewModels.Helpers
 		{
 			var telegram = new Telegram
 			{
-				[RepositoryColorArrangementProperties.RepositoryItemType] = RepositoryItemType.ToString(),
+				[RepositoryColorArrangementProperties.RepositoryType] = RepositoryItemType.ToString(),
 
 				[RepositoryColorArrangementProperties.ItemId] = Id.ToString(),
-				[RepositoryColorArrangementProperties.DirectoryId] = ParentId.ToString(),
+				[RepositoryColorArrangementProperties.ParentId] = ParentId.ToString(),
 				[RepositoryColorArrangementProperties.Name] = Name,
 
 				[TagColorArrangeElementData] = SerializedColorArrangeElementData
@@ -308,7 +308,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Helpers
 		{
 			RepositoryItemType = RepositoryItemType.Directory;
 
-			if (Enum.TryParse<RepositoryItemType>(telegram[RepositoryItemProperties.RepositoryItemType], out var type) && type == RepositoryItemType.Directory)
+			if (Enum.TryParse<RepositoryItemType>(telegram[RepositoryItemProperties.RepositoryType], out var type) && type == RepositoryItemType.Directory)
 			{
 				foreach (RepositoryDirectoryProperties repositoryProperty in Enum.GetValues(typeof(RepositoryDirectoryProperties)))
 				{
@@ -322,8 +322,8 @@ namespace KnitExplorer.RepositoryProviderViewModels.Helpers
 
 							break;
 
-						case RepositoryDirectoryProperties.DirectoryId:
-							if (Guid.TryParse(telegram[RepositoryDirectoryProperties.DirectoryId], out var parentId))
+						case RepositoryDirectoryProperties.ParentId:
+							if (Guid.TryParse(telegram[RepositoryDirectoryProperties.ParentId], out var parentId))
 							{
 								ParentId = parentId;
 							}
@@ -370,10 +370,10 @@ namespace KnitExplorer.RepositoryProviderViewModels.Helpers
 		{
 			var telegram = new Telegram
 			{
-				[RepositoryDirectoryProperties.RepositoryItemType] = RepositoryItemType.ToString(),
+				[RepositoryDirectoryProperties.RepositoryType] = RepositoryItemType.ToString(),
 
 				[RepositoryDirectoryProperties.ItemId] = Id.ToString(),
-				[RepositoryDirectoryProperties.DirectoryId] = ParentId.ToString(),
+				[RepositoryDirectoryProperties.ParentId] = ParentId.ToString(),
 				[RepositoryDirectoryProperties.Name] = Name
 			};
 
@@ -417,7 +417,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Helpers
 			RepositoryItemType = RepositoryItemType.GradingShape;
 
 			// A telegram of some other type leaves the item empty apart from RepositoryItemType.
-			if (Enum.TryParse<RepositoryItemType>(telegram[RepositoryItemProperties.RepositoryItemType], out var type) && type == RepositoryItemType.GradingShape)
+			if (Enum.TryParse<RepositoryItemType>(telegram[RepositoryItemProperties.RepositoryType], out var type) && type == RepositoryItemType.GradingShape)
 			{
 				foreach (RepositoryGradingShapeProperties repositoryProperty in Enum.GetValues(typeof(RepositoryGradingShapeProperties)))
 				{
@@ -431,8 +431,8 @@ namespace KnitExplorer.RepositoryProviderViewModels.Helpers
 
 							break;
 
-						case RepositoryGradingShapeProperties.DirectoryId:
-							if (Guid.TryParse(telegram[RepositoryGradingShapeProperties.DirectoryId], out var parentId))
+						case RepositoryGradingShapeProperties.ParentId:
+							if (Guid.TryParse(telegram[RepositoryGradingShapeProperties.ParentId], out var parentId))
 							{
 								ParentId = parentId;
 							}
@@ -486,10 +486,10 @@ namespace KnitExplorer.RepositoryProviderViewModels.Helpers
 		{
 			var telegram = new Telegram
 			{
-				[RepositoryGradingShapeProperties.RepositoryItemType] = RepositoryItemType.ToString(),
+				[RepositoryGradingShapeProperties.RepositoryType] = RepositoryItemType.ToString(),
 
 				[RepositoryGradingShapeProperties.ItemId] = Id.ToString(),
-				[RepositoryGradingShapeProperties.DirectoryId] = ParentId.ToString(),
+				[RepositoryGradingShapeProperties.ParentId] = ParentId.ToString(),
 				[RepositoryGradingShapeProperties.Name] = Name,
 
 				[TagShapeGradingData] = SerializedGradingShapeData

@@ -27,7 +27,7 @@ internal class SlimKnittingArrangeElementItem : SlimBaseItem
         RepositoryItemType = RepositoryItemType.ModuleArrangement;
 
         //make sure the item is a module arrangement element
-        if (!Enum.TryParse(telegram[RepositoryItemProperties.ItemType], out RepositoryItemType itemType) ||
+        if (!Enum.TryParse(telegram[RepositoryItemProperties.RepositoryType], out RepositoryItemType itemType) ||
             itemType != RepositoryItemType.ModuleArrangement)
         {
             // For a telegram of another or unparsable item type, this returns before the
@@ -118,7 +118,7 @@ internal class SlimKnittingArrangeElementItem : SlimBaseItem
         // ItemType does not parse to ModuleArrangeElement.
         Telegram telegram = new()
         {
-            [RepositoryModuleArrangeElementProperties.ItemType] = RepositoryItemType.ToString(),
+            [RepositoryModuleArrangeElementProperties.RepositoryType] = RepositoryItemType.ToString(),
             [RepositoryModuleArrangeElementProperties.ItemId] = Id.ToString(),
             [RepositoryModuleArrangeElementProperties.ParentId] = ParentId.ToString(),
             [RepositoryModuleArrangeElementProperties.Name] = Name,

@@ -27,7 +27,7 @@ internal class SlimKnittingElementItem : SlimBaseItem
         RepositoryItemType = RepositoryItemType.KnittingElement;
 
         //make sure the item is a KnittingModule
-        if (!Enum.TryParse(telegram[RepositoryItemProperties.ItemType], out RepositoryItemType itemType) ||
+        if (!Enum.TryParse(telegram[RepositoryItemProperties.RepositoryType], out RepositoryItemType itemType) ||
             itemType != RepositoryItemType.KnittingElement)
         {
             // Returning here skips the serialized data and ReadAdditional as well, not just the
@@ -119,7 +119,7 @@ internal class SlimKnittingElementItem : SlimBaseItem
         // anything else.
         Telegram telegram = new()
         {
-            [RepositoryModuleProperties.ItemType] = RepositoryItemType.ToString(),
+            [RepositoryModuleProperties.RepositoryType] = RepositoryItemType.ToString(),
             [RepositoryModuleProperties.ItemId] = Id.ToString(),
             [RepositoryModuleProperties.ParentId] = ParentId.ToString(),
             [RepositoryModuleProperties.Name] = Name,

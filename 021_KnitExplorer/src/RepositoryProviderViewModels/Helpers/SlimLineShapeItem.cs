@@ -25,7 +25,7 @@ internal class SlimLineShapeItem : SlimBaseItem
         RepositoryItemType = RepositoryItemType.LineShape;
 
         //make sure the item is a line shape
-        if (!Enum.TryParse(telegram[RepositoryItemProperties.ItemType], out RepositoryItemType itemType) ||
+        if (!Enum.TryParse(telegram[RepositoryItemProperties.RepositoryType], out RepositoryItemType itemType) ||
             itemType != RepositoryItemType.LineShape)
         {
             // For a non-LineShape telegram, the shape data and the additional entries are never
@@ -106,7 +106,7 @@ internal class SlimLineShapeItem : SlimBaseItem
         // telegram.
         Telegram telegram = new Telegram
         {
-            [RepositoryLineShapeProperties.ItemType] = RepositoryItemType.ToString(),
+            [RepositoryLineShapeProperties.RepositoryType] = RepositoryItemType.ToString(),
             [RepositoryLineShapeProperties.ItemId] = Id.ToString(),
             [RepositoryLineShapeProperties.ParentId] = ParentId.ToString(),
             [RepositoryLineShapeProperties.Name] = Name,

@@ -24,7 +24,7 @@ internal class SlimLinkItem : SlimBaseItem
         RepositoryItemType = RepositoryItemType.Link;
 
         //make sure the item is a directory link
-        if (!Enum.TryParse(telegram[RepositoryItemProperties.ItemType], out RepositoryItemType itemType) ||
+        if (!Enum.TryParse(telegram[RepositoryItemProperties.RepositoryType], out RepositoryItemType itemType) ||
             itemType != RepositoryItemType.Link)
         {
             return;
@@ -56,10 +56,10 @@ internal class SlimLinkItem : SlimBaseItem
                         TargetId = targetId;
                     }
                     break;
-                case RepositoryLinkProperties.FolderLink:
-                    // FolderLink is parsed from the text bool.ToString writes, "True" or "False";
+                case RepositoryLinkProperties.IsFolderLink:
+                    // IsFolderLink is parsed from the text bool.ToString writes, "True" or "False";
                     // any other text leaves IsFolderLink false.
-                    if (bool.TryParse(telegram[RepositoryLinkProperties.FolderLink], out bool boolean))
+                    if (bool.TryParse(telegram[RepositoryLinkProperties.IsFolderLink], out bool boolean))
                     {
                         IsFolderLink = boolean;
                     }
@@ -111,15 +111,15 @@ internal class SlimLinkItem : SlimBaseItem
     /// <inheritdoc/>
     internal override Telegram GetTelegram()
     {
-        // The ItemType is keyed with RepositoryItemProperties, the same key the telegram
+        // The item type is keyed with RepositoryItemProperties, the same key the telegram
         // constructor reads.
         Telegram telegram = new Telegram
         {
-            [RepositoryItemProperties.ItemType] = RepositoryItemType.ToString(),
+            [RepositoryItemProperties.RepositoryType] = RepositoryItemType.ToString(),
             [RepositoryLinkProperties.ItemId] = Id.ToString(),
             [RepositoryLinkProperties.ParentId] = ParentId.ToString(),
             [RepositoryLinkProperties.TargetId] = TargetId.ToString(),
-            [RepositoryLinkProperties.FolderLink] = IsFolderLink.ToString(),
+            [RepositoryLinkProperties.IsFolderLink] = IsFolderLink.ToString(),
             [RepositoryLinkProperties.Name] = Name,
         };
 

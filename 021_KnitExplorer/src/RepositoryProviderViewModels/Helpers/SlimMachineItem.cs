@@ -23,7 +23,7 @@ internal class SlimMachineItem : SlimBaseItem
         RepositoryItemType = RepositoryItemType.Machine;
 
         //make sure the item is a machine
-        if (!Enum.TryParse(telegram[RepositoryItemProperties.ItemType], out RepositoryItemType itemType) ||
+        if (!Enum.TryParse(telegram[RepositoryItemProperties.RepositoryType], out RepositoryItemType itemType) ||
             itemType != RepositoryItemType.Machine)
         {
             return;
@@ -91,7 +91,7 @@ internal class SlimMachineItem : SlimBaseItem
     {
         Telegram telegram = new Telegram
         {
-            [RepositoryMachineProperties.ItemType] = RepositoryItemType.ToString(),
+            [RepositoryMachineProperties.RepositoryType] = RepositoryItemType.ToString(),
             [RepositoryMachineProperties.ItemId] = Id.ToString(),
             [RepositoryMachineProperties.ParentId] = ParentId.ToString(),
             [RepositoryMachineProperties.Name] = Name,

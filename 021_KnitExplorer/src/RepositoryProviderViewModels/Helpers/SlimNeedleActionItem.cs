@@ -25,7 +25,7 @@ internal class SlimNeedleActionItem : SlimBaseItem
         RepositoryItemType = RepositoryItemType.NeedleAction;
 
         //make sure the item is a needle action
-        if (!Enum.TryParse(telegram[RepositoryItemProperties.ItemType], out RepositoryItemType itemType) ||
+        if (!Enum.TryParse(telegram[RepositoryItemProperties.RepositoryType], out RepositoryItemType itemType) ||
             itemType != RepositoryItemType.NeedleAction)
         {
             return;
@@ -104,7 +104,7 @@ internal class SlimNeedleActionItem : SlimBaseItem
         // can restore them.
         Telegram telegram = new()
         {
-            [RepositoryNeedleActionProperties.ItemType] = RepositoryItemType.ToString(),
+            [RepositoryNeedleActionProperties.RepositoryType] = RepositoryItemType.ToString(),
             [RepositoryNeedleActionProperties.ItemId] = Id.ToString(),
             [RepositoryNeedleActionProperties.ParentId] = ParentId.ToString(),
             [RepositoryNeedleActionProperties.Name] = Name,

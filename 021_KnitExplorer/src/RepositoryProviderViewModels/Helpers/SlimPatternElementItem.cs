@@ -26,7 +26,7 @@ internal class SlimPatternElementItem : SlimBaseItem
         RepositoryItemType = RepositoryItemType.PatternElement;
 
         //make sure the item is a pattern element
-        if (!Enum.TryParse(telegram[RepositoryItemProperties.ItemType], out RepositoryItemType itemType) ||
+        if (!Enum.TryParse(telegram[RepositoryItemProperties.RepositoryType], out RepositoryItemType itemType) ||
             itemType != RepositoryItemType.PatternElement)
         {
             // Returning here also skips the serialized data and ReadAdditional.
@@ -104,7 +104,7 @@ internal class SlimPatternElementItem : SlimBaseItem
         // else.
         Telegram telegram = new()
         {
-            [RepositoryPatternElementProperties.ItemType] = RepositoryItemType.ToString(),
+            [RepositoryPatternElementProperties.RepositoryType] = RepositoryItemType.ToString(),
             [RepositoryPatternElementProperties.ItemId] = Id.ToString(),
             [RepositoryPatternElementProperties.ParentId] = ParentId.ToString(),
             [RepositoryPatternElementProperties.Name] = Name,

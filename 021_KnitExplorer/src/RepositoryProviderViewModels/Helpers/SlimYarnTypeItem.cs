@@ -59,7 +59,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Helpers
             // The type is set before the telegram is checked, so a telegram for another item type
             // still gives a yarn-type item, with an empty id, parent id and name.
             RepositoryItemType = RepositoryItemType.YarnType;
-            if (System.Enum.TryParse(telegram[RepositoryItemProperties.Element_ItemType], out RepositoryItemType repositoryItemType) && repositoryItemType == RepositoryItemType.YarnType)
+            if (System.Enum.TryParse(telegram[RepositoryItemProperties.RepositoryType], out RepositoryItemType repositoryItemType) && repositoryItemType == RepositoryItemType.YarnType)
             {
                 // Looping over every enum value and switching picks up only the three known keys;
                 // other members of the enum are ignored here.
@@ -67,22 +67,22 @@ namespace KnitExplorer.RepositoryProviderViewModels.Helpers
                 {
                     switch (prop)
                     {
-                        case RepositoryYarnTypeProperties.Element_ID:
+                        case RepositoryYarnTypeProperties.ItemId:
                             // An id that does not parse leaves Id at its previous value and no
                             // error is raised.
-                            if (System.Guid.TryParse(telegram[RepositoryYarnTypeProperties.Element_ID], out System.Guid id))
+                            if (System.Guid.TryParse(telegram[RepositoryYarnTypeProperties.ItemId], out System.Guid id))
                             {
                                 Id = id;
                             }
                             break;
-                        case RepositoryYarnTypeProperties.Element_ParentID:
-                            if (System.Guid.TryParse(telegram[RepositoryYarnTypeProperties.Element_ParentID], out System.Guid parentId))
+                        case RepositoryYarnTypeProperties.ParentId:
+                            if (System.Guid.TryParse(telegram[RepositoryYarnTypeProperties.ParentId], out System.Guid parentId))
                             {
                                 ParentId = parentId;
                             }
                             break;
-                        case RepositoryYarnTypeProperties.Element_Name:
-                            Name = telegram[RepositoryYarnTypeProperties.Element_Name];
+                        case RepositoryYarnTypeProperties.Name:
+                            Name = telegram[RepositoryYarnTypeProperties.Name];
                             break;
                     }
                 }
@@ -138,10 +138,10 @@ namespace KnitExplorer.RepositoryProviderViewModels.Helpers
             var telegram = new Telegram();
             // The item type is written under the yarn-type key; the constructor reads it through
             // RepositoryItemProperties, so both keys must map to the same field for a round trip.
-            telegram[RepositoryYarnTypeProperties.Element_ItemType] = RepositoryItemType.ToString();
-            telegram[RepositoryYarnTypeProperties.Element_ID] = Id.ToString();
-            telegram[RepositoryYarnTypeProperties.Element_ParentID] = ParentId.ToString();
-            telegram[RepositoryYarnTypeProperties.Element_Name] = Name;
+            telegram[RepositoryYarnTypeProperties.RepositoryType] = RepositoryItemType.ToString();
+            telegram[RepositoryYarnTypeProperties.ItemId] = Id.ToString();
+            telegram[RepositoryYarnTypeProperties.ParentId] = ParentId.ToString();
+            telegram[RepositoryYarnTypeProperties.Name] = Name;
             telegram[TagColorArrangeElementData] = SerializedYarnTypeData;
             // Additional values are added last and use the same telegram, so they can overwrite
             // the fields written above if their keys collide.

@@ -84,8 +84,8 @@ public class RepositoryColorArrangementViewModel : RepositoryItemBaseViewModel
     /// <summary>Gets a value indicating whether this is a knitwear module.</summary>
     public bool IsKw
     {
-        // True only for the Hose fabric type.
-        get { return this.RepositoryColorArrangement.FabricType == FabricType.Hose; }
+        // True only for the Kw fabric type.
+        get { return this.RepositoryColorArrangement.FabricType == FabricType.Kw; }
     }
 
     public ModuleTypes ModuleType

@@ -1408,7 +1408,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items;
 
         public ModuleSubTypes ModuleSubType
         {
-            get { return ModuleSubTypes.Unrelated; }
+            get { return ModuleSubTypes.Undefined; }
         }
 
         /// <summary>
@@ -1586,7 +1586,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items;
             foreach (var loopItem in repositoryDirectory.Items)
             {
                 // Hide knit and wear directories if the feature is not enabled
-                if (loopItem.RepositoryItemType == RepositoryItemType.Design
+                if (loopItem.RepositoryItemType == RepositoryItemType.Directory
                     && ((IRepositoryDirectory)loopItem).IsKnitAndWear
                     && !Features.IsFeatureEnabled(FeatureKind.KnitAndWear))
                 {
@@ -1615,8 +1615,8 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items;
 
                 switch (loopItem.RepositoryItemType)
                 {
-                    case RepositoryItemType.Folder:
-                    case RepositoryItemType.Design:
+                    case RepositoryItemType.Directory:
+                    // case RepositoryItemType.Design: (other version; its knit and wear directories are directories here)
                         this.treeViewItems.Add(new RepositoryDirectoryViewModel((IRepositoryDirectory)loopItem, this.ProviderViewModel));
                         break;
 
@@ -1663,8 +1663,8 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items;
 
                 switch (item.RepositoryItemType)
                 {
-                    case RepositoryItemType.Folder:
-                    case RepositoryItemType.Design:
+                    case RepositoryItemType.Directory:
+                    // case RepositoryItemType.Design: (other version; its knit and wear directories are directories here)
                     {
                         // Inside the recycle bin, folders get fresh view models because
                         // InitTreeViewList returns early there and there are no tree instances to

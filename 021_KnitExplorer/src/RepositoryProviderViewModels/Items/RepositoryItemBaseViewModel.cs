@@ -139,7 +139,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items
                 switch (RepositoryItem.RepositoryItemType)
                 {
                     case RepositoryItemType.Directory:
-                    case RepositoryItemType.ChildDirectory:
+                    // case RepositoryItemType.ChildDirectory: (other version)
                         return "KnitExplorer_RepositoryItemTypeDisplayText_Directory";
 
                     case RepositoryItemType.Link:

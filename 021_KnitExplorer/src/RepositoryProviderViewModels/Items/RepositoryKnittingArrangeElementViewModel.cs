@@ -85,7 +85,7 @@ public class RepositoryKnittingArrangeElementViewModel : RepositoryItemBaseViewM
             => DependencyInjectionFactory.GetInstance<IStorageSchema>().CompareToCurrent(RepositoryModuleArrangement.FileSchema) > 0;
     }
 
-    public ModuleTypes ModuleType => ModuleTypes.Unused;
+    public ModuleTypes ModuleType => ModuleTypes.Undefined;
 
     public ModuleSubTypes ModuleSubType => ModuleSubTypes.Undefined;
 

@@ -267,11 +267,11 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items {
       }
       // In design mode a message is shown for every non-folder target. The switch below still runs
       // afterwards.
-      if (MainWindowKnitExplorerViewModel.IsDesign && LinkTargetViewModel.RepositoryItemType != RepositoryItemType.Folder) {
+      if (MainWindowKnitExplorerViewModel.IsDesign && LinkTargetViewModel.RepositoryItemType != RepositoryItemType.Directory) {
         PhxMessageBox.Show(Translation["KnitExplorer_Label_OpenOnlyPatternElements"].ToString());
       }
       switch (LinkTargetViewModel.RepositoryItemType) {
-        case RepositoryItemType.Folder:
+        case RepositoryItemType.Directory:
           var directoryViewModel = LinkTargetViewModel as RepositoryDirectoryViewModel;
           if (directoryViewModel == null) {
             break;

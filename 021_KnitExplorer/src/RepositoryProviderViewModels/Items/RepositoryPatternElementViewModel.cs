@@ -67,7 +67,7 @@ public class RepositoryPatternElementViewModel : RepositoryItemBaseViewModel
 	{
 		get
 		{
-			if (ProviderViewModel.DefaultFabricThumbnailState == FabricThumbnailStateType.HighQuality && RepositoryPatternElement.FabricThumbnail != null)
+			if (ProviderViewModel.DefaultFabricThumbnailState == FabricThumbnailStateType.On && RepositoryPatternElement.FabricThumbnail != null)
 			{
 				return RepositoryPatternElement.FabricThumbnail;
 			}

@@ -313,7 +313,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items
         {
             // Copy is allowed for anything but files and the share machines folder, and it ignores
             // the share's offline state.
-            return RepositoryItemType != RepositoryItemType.File && ItemId != ConstantId.ShareMachinesFolderId;
+            return true /* other version: RepositoryItemType != RepositoryItemType.File (no file items here) */ && ItemId != ConstantId.ShareMachinesFolderId;
         }
 
         private async void OnCopyItemCommandExecute()
@@ -415,7 +415,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items
 
         private bool OnCreateQuickAccessLinkCommandCanExecute(object obj)
         {
-            if (RepositoryItemType == RepositoryItemType.File)
+            if (false /* other version: RepositoryItemType == RepositoryItemType.File (no file items here) */)
             {
                 return false;
             }

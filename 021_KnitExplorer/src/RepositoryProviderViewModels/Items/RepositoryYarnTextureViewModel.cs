@@ -139,12 +139,12 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items
                 FabricViewCheckResult fabricViewCheckResult = DependencyInjectionFactory.GetInstance<IFabricView2Check>().Verify2();
                 switch (fabricViewCheckResult)
                 {
-                    case FabricViewCheckResult.Unknown:
-                    case FabricViewCheckResult.GraphicBoardNotSupportingDirectX11:
+                    case FabricViewCheckResult.Fail:
+                    case FabricViewCheckResult.NoDirectXGraphicCard:
                         Mouse.OverrideCursor = overrideCursor;
                         PhxMessageBox.Show(Translation["FabricViewNotSupportedByGraphicBoardMessage"].ToString());
                         return;
-                    case FabricViewCheckResult.CrashedOnTestInit:
+                    case FabricViewCheckResult.CrashOnTestInit:
                         Mouse.OverrideCursor = overrideCursor;
                         PhxMessageBox.Show(Translation["FabricViewCrashOnTestInitMessage"].ToString());
                         return;

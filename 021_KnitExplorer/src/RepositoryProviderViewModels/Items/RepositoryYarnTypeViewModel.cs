@@ -86,7 +86,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items
 		/// </summary>
 		public bool AreMetaDataLoaded => loadMetaDataLock?.WaitOne(1000) ?? true;
 
-		public ModuleTypes ModuleType => ModuleTypes.Yarn;
+		public ModuleTypes ModuleType => ModuleTypes.Undefined;
 
 		public ModuleSubTypes ModuleSubType => ModuleSubTypes.Undefined;
 
@@ -130,16 +130,16 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items
 
 			// Only the two listed failures stop the dialog; any other non-OK result still lets it
 			// open.
-			if (testResult != FabricViewCheckResult.GraphicBoardOk)
+			if (testResult != FabricViewCheckResult.Success)
 			{
-				if (testResult == FabricViewCheckResult.FailNotSupportedByDevice)
+				if (testResult == FabricViewCheckResult.NoDirectXGraphicCard)
 				{
 					Mouse.OverrideCursor = prevCursor;
 					PhxMessageBox.Show(Translation["FabricViewNotSupportedByGraphicBoardMessage"].ToString());
 					return;
 				}
 
-				if (testResult == FabricViewCheckResult.FailTestInitCrash)
+				if (testResult == FabricViewCheckResult.CrashOnTestInit)
 				{
 					Mouse.OverrideCursor = prevCursor;
 					PhxMessageBox.Show(Translation["FabricViewCrashOnTestInitMessage"].ToString());

@@ -378,7 +378,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
 
             // An empty selection, or any item of a type not listed here (machines, for example),
             // disables the export.
-            return providerViewModel.ActiveDirectory.IsSubDirectory && providerViewModel.SelectedItems.Any() && providerViewModel.SelectedItems.All(itm => (itm.RepositoryItemType == RepositoryItemType.Sequence ||
+            return providerViewModel.ActiveDirectory.IsSubDirectory && providerViewModel.SelectedItems.Any() && providerViewModel.SelectedItems.All(itm => (itm.RepositoryItemType == RepositoryItemType.KnittingElement ||
                                                                                                                                                           itm.RepositoryItemType == RepositoryItemType.PatternElement ||
                                                                                                                                                           itm.RepositoryItemType == RepositoryItemType.ColorArrangement ||
                                                                                                                                                           itm.RepositoryItemType == RepositoryItemType.ModuleArrangement ||

@@ -309,7 +309,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
             providerViewModel.DefaultView = mainWindowViewModel.ToolWindowElementViewModel.ItemsViewType;
             // Only two preview states are stored: an open detail window maps to a single preview
             // and a closed one to Closed.
-            providerViewModel.DefaultPreviewState = mainWindowViewModel.ToolWindowDetailViewModel.IsOpen ? PreviewStateType.OpenSinglePreview : PreviewStateType.Closed;
+            providerViewModel.DefaultPreviewState = mainWindowViewModel.ToolWindowDetailViewModel.IsOpen ? PreviewStateType.On : PreviewStateType.Off;
             providerViewModel.DefaultFabricThumbnailState = mainWindowViewModel.ToolWindowElementViewModel.FabricThumbnailState;
             // Defaults are written before the reset, so the reset applies the values just stored.
             providerViewModel.ResetViewOptionsToDefault();

@@ -109,7 +109,7 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.Behaviors
             // This applies only to a fresh press on an unselected item, without Ctrl and outside
             // tile view. In that case the drag may start only from an item's text or image. A
             // press anywhere else on the row is left to rubber-band selection.
-            if (canDrag && repositoryItemVm != null && !repositoryItemVm.IsSelected && !Keyboard.IsKeyDown(Key.LeftCtrl) && !Keyboard.IsKeyDown(Key.RightCtrl) && repositoryItemVm.ProviderViewModel.DefaultView != ActiveViewType.Tile)
+            if (canDrag && repositoryItemVm != null && !repositoryItemVm.IsSelected && !Keyboard.IsKeyDown(Key.LeftCtrl) && !Keyboard.IsKeyDown(Key.RightCtrl) && repositoryItemVm.ProviderViewModel.DefaultView != ActiveViewType.Symbol)
             {
                 // Rubber-band selection is switched off before the hit test, so it cannot start
                 // from this press. It is switched back on below if the press did not hit text or
@@ -362,7 +362,7 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.Behaviors
         private void Add(RepositoryYarnTypeViewModel repositoryPatternElementVm, IPatternProjectGroupDescriptor groupDescriptor)
         {
             IPatternProjectDescriptor projectDescriptor = groupDescriptor.Create(true);
-            projectDescriptor.ProjectKind = PatternProjectKind.YarnType;
+            // other version: projectDescriptor.ProjectKind = PatternProjectKind.YarnType; (no project kind for yarns here: receivers take yarns by RepositoryItemType)
             projectDescriptor.RepositoryItemType = repositoryPatternElementVm.RepositoryItemType;
             projectDescriptor.NameOrIdentifier = repositoryPatternElementVm.DisplayName;
             projectDescriptor.ProjectContentAsByteArray = () =>
@@ -375,7 +375,7 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.Behaviors
         private void Add(RepositoryYarnTextureViewModel repositoryPatternElementVm, IPatternProjectGroupDescriptor groupDescriptor)
         {
             IPatternProjectDescriptor projectDescriptor = groupDescriptor.Create(true);
-            projectDescriptor.ProjectKind = PatternProjectKind.YarnType;
+            // other version: projectDescriptor.ProjectKind = PatternProjectKind.YarnType; (no project kind for yarns here: receivers take yarns by RepositoryItemType)
             projectDescriptor.RepositoryItemType = repositoryPatternElementVm.RepositoryItemType;
             projectDescriptor.NameOrIdentifier = repositoryPatternElementVm.DisplayName;
             projectDescriptor.ProjectContentAsByteArray = () =>
@@ -388,7 +388,7 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.Behaviors
         private void Add(RepositoryMachineViewModel repositoryMachineVm, IPatternProjectGroupDescriptor groupDescriptor)
         {
             IPatternProjectDescriptor projectDescriptor = groupDescriptor.Create(true);
-            projectDescriptor.ProjectKind = PatternProjectKind.Shape;
+            // other version: projectDescriptor.ProjectKind = PatternProjectKind.Shape; (no project kind for machines here)
             projectDescriptor.RepositoryItemType = repositoryMachineVm.RepositoryItemType;
             projectDescriptor.NameOrIdentifier = repositoryMachineVm.DisplayName;
             projectDescriptor.ProjectContentAsByteArray = () =>
@@ -401,7 +401,7 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.Behaviors
         private void Add(RepositoryLineShapeViewModel repositoryLineShapeVm, IPatternProjectGroupDescriptor groupDescriptor)
         {
             IPatternProjectDescriptor projectDescriptor = groupDescriptor.Create(true);
-            projectDescriptor.ProjectKind = PatternProjectKind.Shape;
+            projectDescriptor.ProjectKind = PatternProjectKind.LineShapes;
             projectDescriptor.RepositoryItemType = repositoryLineShapeVm.RepositoryItemType;
             projectDescriptor.NameOrIdentifier = repositoryLineShapeVm.DisplayName;
             projectDescriptor.ProjectContentAsByteArray = () =>
@@ -414,7 +414,7 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.Behaviors
         private void Add(RepositoryGradingShapeViewModel repositoryGradingShapeVm, IPatternProjectGroupDescriptor groupDescriptor)
         {
             IPatternProjectDescriptor projectDescriptor = groupDescriptor.Create(true);
-            projectDescriptor.ProjectKind = PatternProjectKind.Shape;
+            projectDescriptor.ProjectKind = PatternProjectKind.GradingShapes;
             projectDescriptor.RepositoryItemType = repositoryGradingShapeVm.RepositoryItemType;
             projectDescriptor.NameOrIdentifier = repositoryGradingShapeVm.DisplayName;
             projectDescriptor.ProjectContentAsByteArray = () =>

@@ -308,7 +308,7 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.Behaviors
                                         var guid = Guid.NewGuid();
                                         // The folder flag lets the new link act as a folder when
                                         // its source is one.
-                                        directoryViewModel.AddLink((Guid)guid, newItemId, itm.RepositoryItemType == RepositoryItemType.Folder);
+                                        directoryViewModel.AddLink((Guid)guid, newItemId, itm.RepositoryItemType == RepositoryItemType.Directory);
                                         return (Guid)guid;
                                     }
 

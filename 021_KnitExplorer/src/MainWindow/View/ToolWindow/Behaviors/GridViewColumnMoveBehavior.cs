@@ -74,8 +74,8 @@ public class GridViewColumnMoveBehavior : Behavior<ListView>
                                                                                                 header.Tag.ToString(),
                                                                                                 out SortPropertyType type)
                                                                                             ? type
-                                                                                            : SortPropertyType.NotSelected)
-                                                                                   .Where(d => d != SortPropertyType.NotSelected)
+                                                                                            : SortPropertyType.Default)
+                                                                                   .Where(d => d != SortPropertyType.Default)
                                                                                    .ToList();
             }
         }

@@ -230,7 +230,7 @@ public class TreeViewDropBehavior : Behavior<TreeView>
             var entry = directoryViewModel.ProviderViewModel.GetItemById(id);
 
             if (entry != null) {
-                directoryViewModel.AddLink(Guid.NewGuid(), id, entry.RepositoryItemType == RepositoryItemType.File);
+                directoryViewModel.AddLink(Guid.NewGuid(), id, false /* other version: entry.RepositoryItemType == RepositoryItemType.File (no file items here) */);
             }
         }
     }
