@@ -16,7 +16,7 @@ public static class ExtensionKnittingElementSubTypes
     {
         // Both ends are inclusive, so the check depends on the enum order between these two
         // members.
-        return (id >= ModuleSubTypes.StartJacquardNetSilicon) && (id <= ModuleSubTypes.EndJacquardNetBlueFlat);
+        return (id >= ModuleSubTypes.JacquardNetFull) && (id <= ModuleSubTypes.JacquardNet1x4);
     }
 
     /// <summary>
@@ -28,6 +28,6 @@ public static class ExtensionKnittingElementSubTypes
     {
         // Both ends are inclusive and depend on the enum order from the KW start to the circular
         // flat end.
-        return (id >= ModuleSubTypes.StartKnitWinKw) && (id <= ModuleSubTypes.EndKnitWinCircFlat);
+        return (id >= ModuleSubTypes.KwStartAllTubularsTogether) && (id <= ModuleSubTypes.KwStartShortTubularWithoutProtectionThread);
     }
 }

@@ -161,7 +161,7 @@ namespace Phx.Components.Data.PatternData
                         ControlDataKind? kind = null;
                         if (!string.IsNullOrEmpty(partsPosition[2]))
                         {
-                            var k = ControlDataKind.NoData;
+                            var k = (ControlDataKind)0 /* ControlDataKind.NoData: other version; no member holds 0 */;
                             // The kind must parse as a ControlDataKind name or number. An empty
                             // field means no kind.
                             if (!Enum.TryParse(partsPosition[2], out k))
@@ -211,7 +211,7 @@ namespace Phx.Components.Data.PatternData
                         ControlDataKind? ko = null;
                         if (!string.IsNullOrEmpty(partsOffset[2]))
                         {
-                            var k = ControlDataKind.NoData;
+                            var k = (ControlDataKind)0 /* ControlDataKind.NoData: other version; no member holds 0 */;
                             if (!Enum.TryParse(partsOffset[2], out k))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, subNode.Name.LocalName, FileReport.ErrorType.InvalidValue);

@@ -35,7 +35,7 @@ namespace Phx.Components.Data.PatternData
         {
             // The defaults write an empty key list and no table kind attribute, because None is
             // left out on save.
-            tableKind = TableKind.None;
+            tableKind = (TableKind)0 /* TableKind.None: other version; no member holds 0 */;
             tableItemKeys = new Key16[0];
         }
 
@@ -99,7 +99,7 @@ namespace Phx.Components.Data.PatternData
                     // attributes and is returned.
                     targetNode.SetAttributeValue("v", version);
                     // None is left out, and Load then keeps whatever kind it already holds.
-                    if (tableKind != TableKind.None)
+                    if (tableKind != (TableKind)0 /* TableKind.None: other version */)
                     {
                         targetNode.SetAttributeValue("s0", tableKind);
                     }

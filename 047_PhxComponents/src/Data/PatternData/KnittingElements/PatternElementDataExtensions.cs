@@ -31,10 +31,11 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
                 if (false /* pe.StateData.Rows.First().UsedNeedleData.Contains(NeedleDataKind.NeedleActionPhase1): other version, no such member here */)
                 {
-                    var phase1List = pe.StateData.Rows.First().GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionPhase1);
+                    // The branch never runs here (other version): no row holds NeedleActionPhase1.
+                    // var phase1List = pe.StateData.Rows.First().GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionPhase1);
                     // Math.Max keeps the larger of the two positions. For example, transparency at
                     // 3 and the first action at 5 give 5.
-                    offsetX = Math.Max(offsetX, phase1List.IndexOf(a => a != NeedleActionId.Not));
+                    // offsetX = Math.Max(offsetX, phase1List.IndexOf(a => a != NeedleActionId.Not));
                 }
             }
             return offsetX;

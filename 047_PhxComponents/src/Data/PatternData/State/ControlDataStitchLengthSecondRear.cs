@@ -85,7 +85,7 @@ namespace Phx.Components.Data.PatternData.State {
       // The schema decides the write version; if the dataset is absent from the schema nothing is
       // saved and null is returned.
       int version = schema[StorageDataIdentifier.dataset140];
-      if (version != StorageSegments.VersionNotExists) {
+      if (version != (int)DataVersionState.Missing) {
         switch (version) {
           case 1: {
               Save(version, targetNode);
@@ -107,7 +107,7 @@ namespace Phx.Components.Data.PatternData.State {
     }
     public override bool Load(YElement node) {
       int version = node.VersionAttribute();
-      if (version != StorageSegments.VersionNotExists) {
+      if (version != (int)DataVersionState.Missing) {
         switch (version) {
           case 1: {
               // Attributes are read in any order; flags and key are applied as they come, so an

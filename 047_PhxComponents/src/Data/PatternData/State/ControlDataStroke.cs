@@ -71,7 +71,7 @@ namespace Phx.Components.Data.PatternData.State {
     public override YElement Save(IStorageSchema schema, YElement targetNode) {
       // Nothing is saved when the schema has no version for this dataset.
       int version = schema[StorageDataIdentifier.dataset141];
-      if (version != StorageSegments.VersionNotExists) {
+      if (version != (int)DataVersionState.Missing) {
         switch (version) {
           case 1: {
               Save(version, targetNode);
@@ -93,7 +93,7 @@ namespace Phx.Components.Data.PatternData.State {
     }
     public override bool Load(YElement node) {
       int version = node.VersionAttribute();
-      if (version != StorageSegments.VersionNotExists) {
+      if (version != (int)DataVersionState.Missing) {
         switch (version) {
           case 1: {
               for (XmlKind kind = node.AttribIteratorXmlKindFirst(); kind != XmlKind.NotExists; kind = node.AttribIteratorXmlKindNext()) {

@@ -70,7 +70,7 @@ namespace Phx.Components.Data.PatternData.State {
     public override YElement Save(IStorageSchema schema, YElement targetNode) {
       // A schema without this dataset makes Save return null.
       int version = schema[StorageDataIdentifier.dataset142];
-      if (version != StorageSegments.VersionNotExists) {
+      if (version != (int)DataVersionState.Missing) {
         switch (version) {
           case 1: {
               Save(version, targetNode);
@@ -92,7 +92,7 @@ namespace Phx.Components.Data.PatternData.State {
     }
     public override bool Load(YElement node) {
       int version = node.VersionAttribute();
-      if (version != StorageSegments.VersionNotExists) {
+      if (version != (int)DataVersionState.Missing) {
         switch (version) {
           case 1: {
               for (XmlKind kind = node.AttribIteratorXmlKindFirst(); kind != XmlKind.NotExists; kind = node.AttribIteratorXmlKindNext()) {

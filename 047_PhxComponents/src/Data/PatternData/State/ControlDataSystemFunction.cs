@@ -70,7 +70,7 @@ namespace Phx.Components.Data.PatternData.State {
     public override YElement Save(IStorageSchema schema, YElement targetNode) {
       // The schema supplies the version; without it nothing is saved.
       int version = schema[StorageDataIdentifier.dataset272];
-      if (version != StorageSegments.VersionNotExists) {
+      if (version != (int)DataVersionState.Missing) {
         switch (version) {
           // Writing supports only version 2, while Load accepts both 1 and 2.
           case 2: {
@@ -92,7 +92,7 @@ namespace Phx.Components.Data.PatternData.State {
     }
     public override bool Load(YElement node) {
       int version = node.VersionAttribute();
-      if (version != StorageSegments.VersionNotExists) {
+      if (version != (int)DataVersionState.Missing) {
         switch (version) {
           // Versions 1 and 2 share one attribute layout on load.
           case 1:

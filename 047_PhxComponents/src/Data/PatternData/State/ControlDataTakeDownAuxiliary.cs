@@ -75,7 +75,7 @@ namespace Phx.Components.Data.PatternData.State {
     public override YElement Save(IStorageSchema schema, YElement targetNode) {
       // Without a schema version for this dataset nothing is saved.
       int version = schema[StorageDataIdentifier.dataset144];
-      if (version != StorageSegments.VersionNotExists) {
+      if (version != (int)DataVersionState.Missing) {
         switch (version) {
           case 1: {
               Save(version, targetNode);
@@ -96,7 +96,7 @@ namespace Phx.Components.Data.PatternData.State {
     }
     public override bool Load(YElement node) {
       int version = node.VersionAttribute();
-      if (version != StorageSegments.VersionNotExists) {
+      if (version != (int)DataVersionState.Missing) {
         switch (version) {
           case 1: {
               for (XmlKind kind = node.AttribIteratorXmlKindFirst(); kind != XmlKind.NotExists; kind = node.AttribIteratorXmlKindNext()) {

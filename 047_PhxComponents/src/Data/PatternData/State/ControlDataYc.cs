@@ -762,15 +762,15 @@ namespace Phx.Components.Data.PatternData.State
 
                                 case XmlKind.Clamp:
                                     // When parsing fails, clamp is already reset to its 0 member
-                                    // by Enum.TryParse. The text "ClampAfterRows" is then accepted
-                                    // as an extra name and set to ClampWithOffsetRow, so only
-                                    // other texts are reported.
+                                    // by Enum.TryParse, and the text is reported. (The old text
+                                    // "ClampAfterRows" is reported too: other version, its
+                                    // ClampWithOffsetRow has no member here.)
                                     if (node.AttribIteratorValue(out string tempValue2) && Enum.TryParse(tempValue2, out clamp))
                                     {}
-                                    else if(tempValue2 == "ClampAfterRows")
-                                    {
-                                        clamp = ClampInstruction.ClampWithOffsetRow;
-                                    }
+                                    // other version: else if(tempValue2 == "ClampAfterRows")
+                                    // other version: {
+                                    // other version:     clamp = ClampInstruction.ClampWithOffsetRow; (no such instruction here)
+                                    // other version: }
                                     else
                                     {
                                         FileReportWriter.AddError(node.Name.LocalName, aIt, FileReport.ErrorType.InvalidValue);
@@ -1021,15 +1021,15 @@ namespace Phx.Components.Data.PatternData.State
                                     break;
 
                                 case XmlKind.Clamp:
-                                    // Same handling as version 2: "ClampAfterRows" is mapped to
-                                    // ClampWithOffsetRow, and other bad texts reset clamp to its 0
-                                    // member and are reported.
+                                    // Same handling as version 2: bad texts (the old
+                                    // "ClampAfterRows" too) reset clamp to its 0 member and are
+                                    // reported.
                                     if (node.AttribIteratorValue(out string tempValue2) && Enum.TryParse(tempValue2, out clamp))
                                     {}
-                                    else if (tempValue2 == "ClampAfterRows")
-                                    {
-                                        clamp = ClampInstruction.ClampWithOffsetRow;
-                                    }
+                                    // other version: else if (tempValue2 == "ClampAfterRows")
+                                    // other version: {
+                                    // other version:     clamp = ClampInstruction.ClampWithOffsetRow; (no such instruction here)
+                                    // other version: }
                                     else
                                     {
                                         FileReportWriter.AddError(node.Name.LocalName, aIt, FileReport.ErrorType.InvalidValue);

@@ -229,7 +229,7 @@ namespace Phx.Components.Data.PatternData.State
 		{
 			// A version of -1 in the schema means this data is not stored at all, so nothing is
 			// written and the caller gets null.
-			int version = schema[StorageDataIdentifier.YcPreset];
+			int version = schema[StorageDataIdentifier.dataset161 /* YcPreset: chosen, no file gives its data set */];
 			if (version == -1)
 				return null;
 
@@ -340,12 +340,11 @@ namespace Phx.Components.Data.PatternData.State
 								// below runs.
 								if (!(node.AttribIteratorValue(out string t1) && Enum.TryParse(t1, out clampInstruction)))
 								{
-									// "ClampAfterRows" has been inserted without re-arranging the enum - there is no companion string "ClampAfterRowsWithOffset" so 
-									// the value if being loaded can only point towards the old "ClampAfterRows" name which didn't need an offset, so we can use
-									// the new ClampAfterRowsWithOffset for exact value matching.
-									if (t1 == "ClampAfterRows")
-										clampInstruction = ClampInstructionKind.ClampAfterRowsWithOffset;
-									else
+									// The old text "ClampAfterRows" is reported like any other: its ClampAfterRowsWithOffset
+									// is another version's instruction, which this version has not.
+									// other version: if (t1 == "ClampAfterRows")
+									// other version: 	clampInstruction = ClampInstructionKind.ClampAfterRowsWithOffset; (no such instruction here)
+									// other version: else
 										AddError(node.Name.LocalName, kind, ErrorType.InvalidValue);
 								}
 								break;
@@ -358,12 +357,11 @@ namespace Phx.Components.Data.PatternData.State
 							case XmlKind.ControlDataC_3:
 								if (!(node.AttribIteratorValue(out string t3) && Enum.TryParse(t3, out clampOpenInstruction)))
 								{
-									// "ClampAfterRows" has been inserted without re-arranging the enum - there is no companion string "ClampAfterRowsWithOffset" so 
-									// the value if being loaded can only point towards the old "ClampAfterRows" name which didn't need an offset, so we can use
-									// the new ClampAfterRowsWithOffset for exact value matching.
-									if (t3 == "ClampAfterRows")
-										clampOpenInstruction = ClampInstructionKind.ClampAfterRowsWithOffset;
-									else
+									// The old text "ClampAfterRows" is reported like any other: its ClampAfterRowsWithOffset
+									// is another version's instruction, which this version has not.
+									// other version: if (t3 == "ClampAfterRows")
+									// other version: 	clampOpenInstruction = ClampInstructionKind.ClampAfterRowsWithOffset; (no such instruction here)
+									// other version: else
 										AddError(node.Name.LocalName, kind, ErrorType.InvalidValue);
 								}
 								break;
@@ -435,12 +433,11 @@ namespace Phx.Components.Data.PatternData.State
 								// below runs.
 								if (!(node.AttribIteratorValue(out string t1) && Enum.TryParse(t1, out clampInstruction)))
 								{
-									// "ClampAfterRows" has been inserted without re-arranging the enum - there is no companion string "ClampAfterRowsWithOffset" so 
-									// the value if being loaded can only point towards the old "ClampAfterRows" name which didn't need an offset, so we can use
-									// the new ClampAfterRowsWithOffset for exact value matching.
-									if (t1 == "ClampAfterRows")
-										clampInstruction = ClampInstructionKind.ClampAfterRowsWithOffset;
-									else
+									// The old text "ClampAfterRows" is reported like any other: its ClampAfterRowsWithOffset
+									// is another version's instruction, which this version has not.
+									// other version: if (t1 == "ClampAfterRows")
+									// other version: 	clampInstruction = ClampInstructionKind.ClampAfterRowsWithOffset; (no such instruction here)
+									// other version: else
 										AddError(node.Name.LocalName, kind, ErrorType.InvalidValue);
 								}
 								break;
@@ -453,12 +450,11 @@ namespace Phx.Components.Data.PatternData.State
 							case XmlKind.ControlDataC_3:
 								if (!(node.AttribIteratorValue(out string t3) && Enum.TryParse(t3, out clampOpenInstruction)))
 								{
-									// "ClampAfterRows" has been inserted without re-arranging the enum - there is no companion string "ClampAfterRowsWithOffset" so 
-									// the value if being loaded can only point towards the old "ClampAfterRows" name which didn't need an offset, so we can use
-									// the new ClampAfterRowsWithOffset for exact value matching.
-									if (t3 == "ClampAfterRows")
-										clampOpenInstruction = ClampInstructionKind.ClampAfterRowsWithOffset;
-									else
+									// The old text "ClampAfterRows" is reported like any other: its ClampAfterRowsWithOffset
+									// is another version's instruction, which this version has not.
+									// other version: if (t3 == "ClampAfterRows")
+									// other version: 	clampOpenInstruction = ClampInstructionKind.ClampAfterRowsWithOffset; (no such instruction here)
+									// other version: else
 										AddError(node.Name.LocalName, kind, ErrorType.InvalidValue);
 								}
 								break;

@@ -23,7 +23,7 @@ namespace Phx.Components.Data.PatternData.State
             // The schema maps each data identifier to the format version to write. A value of -1
             // means this data is not stored at all, so the node is left untouched and null is
             // returned.
-            int version = schema[StorageDataIdentifier.DefaultNeedleData];
+            int version = schema[StorageDataIdentifier.dataset093 /* DefaultNeedleData: chosen after the row's 091 and the column's 092, no file gives its data set */];
             if (version == -1) return null;
 
             // Each case writes only the attributes whose value differs from its default. A reader

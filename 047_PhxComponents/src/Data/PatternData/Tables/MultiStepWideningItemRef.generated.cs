@@ -209,12 +209,14 @@ namespace Phx.Components.Data.PatternData.Tables
             {
                 case 1:
                     // Values equal to their defaults are left out, so an all-default entry writes
-                    // no attributes and Save returns null.
-                    if (distance != default) targetNode.SetAttributeValue(YNames.n0079_0, (int)distance);
-                    if (shapeOverlapWidthWidening != Shape.ShapeOverlapWidthWidening.One) targetNode.SetAttributeValue(YNames.n0079_2, this.shapeOverlapWidthWidening);
-                    if (index != default) targetNode.SetAttributeValue(YNames.n0079_1, (int)index);
-                    if (side != default(MultiStepSide)) targetNode.SetAttributeValue(YNames.n0079_3, side);
-                    if (steppingRowIndex != default) targetNode.SetAttributeValue(YNames.n007A_0, (int)steppingRowIndex);
+                    // no attributes and Save returns null. (The attribute names are chosen after
+                    // MultiStepNarrowingItemRef's: s0 distance, s3 overlap, s4 index, s5 side, s6
+                    // stepping row; no file gives this version's names.)
+                    if (distance != default) targetNode.SetAttributeValue(XmlKind.s0, (int)distance);
+                    if (shapeOverlapWidthWidening != Shape.ShapeOverlapWidthWidening.One) targetNode.SetAttributeValue(XmlKind.s3, this.shapeOverlapWidthWidening);
+                    if (index != default) targetNode.SetAttributeValue(XmlKind.s4, (int)index);
+                    if (side != default(MultiStepSide)) targetNode.SetAttributeValue(XmlKind.s5, side);
+                    if (steppingRowIndex != default) targetNode.SetAttributeValue(XmlKind.s6, (int)steppingRowIndex);
                     // The version attribute is only added when something else was written, keeping
                     // empty entries out of the file.
                     if (targetNode.HasAttributes) targetNode.SetAttributeValue("v", version);
@@ -242,12 +244,12 @@ namespace Phx.Components.Data.PatternData.Tables
                         switch (xmlKind)
                         {
                             case XmlKind.Version: break;
-                            case YNames.n0079_0:
+                            case XmlKind.s0:
                                 // On a parse failure the error is reported and loading continues;
                                 // the field keeps whatever the failed read left in it.
                                 if (!node.AttribIteratorValue(out distance)) { FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue); }
                                 break;
-                            case YNames.n0079_2  :
+                            case XmlKind.s3  :
                                 var
                                     stringShapeOverlapWidthWidening = string.Empty;
                                 if (!node.AttribIteratorValue(out stringShapeOverlapWidthWidening) || !Enum.TryParse(stringShapeOverlapWidthWidening, out shapeOverlapWidthWidening))
@@ -255,10 +257,10 @@ namespace Phx.Components.Data.PatternData.Tables
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 }
                                 break;
-                            case YNames.n0079_1:
+                            case XmlKind.s4:
                                 if (!node.AttribIteratorValue(out index)) { FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue); }
                                 break;
-                            case YNames.n0079_3  :
+                            case XmlKind.s5  :
                                 var
                                     stringSide = string.Empty;
                                 if (!node.AttribIteratorValue(out stringSide) || !Enum.TryParse(stringSide, out side))
@@ -266,7 +268,7 @@ namespace Phx.Components.Data.PatternData.Tables
                                     FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                 }
                                 break;
-                            case YNames.n007A_0:
+                            case XmlKind.s6:
                                 if (!node.AttribIteratorValue(out steppingRowIndex)) { FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue); }
                                 break;
                             default:

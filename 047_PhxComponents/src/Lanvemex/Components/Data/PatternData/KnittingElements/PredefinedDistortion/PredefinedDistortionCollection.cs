@@ -154,7 +154,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements.PredefinedDistortion
                 }
                 case 1:
                 {
-                    for (var kind = node.ElementIteratorXmlKindFirst(out var child); kind != XmlKindBase.None; kind = node.ElementIteratorXmlKindNext(child))
+                    for (var kind = node.ElementIteratorXmlKindFirst(out var child); kind != XmlKind.None; kind = node.ElementIteratorXmlKindNext(child))
                     {
                         if (kind == XmlKind.PredefinedDistortion)
                         {
